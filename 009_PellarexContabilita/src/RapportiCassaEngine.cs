@@ -399,7 +399,7 @@ namespace Pellarex.Contabilita
             }
 
             magazzinoEntity.CausaleMagazzino = causale;
-            CausaleMagazzinoResult causaleResult = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(
+            CausaleMagazzinoResult causaleResult = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(
                                                                                             AlbeTor,
                                                                                             causale,
                                                                                             Entity.DataRegistrazione,
@@ -411,7 +411,7 @@ namespace Pellarex.Contabilita
 
             if (magazzinoEntity.IdAnagrafica != 0)
             {
-                ControparteMagazzinoResult result = Magazzino.AlbeTorCommon.GetControparteMagazzinoResult(
+                ControparteMagazzinoResult result = Pellarex.Common.AlbeTorCommon.GetControparteMagazzinoResult(
                                                                                             AlbeTor,
                                                                                             magazzinoEntity.TipologiaControparte,
                                                                                             magazzinoEntity.IdAnagrafica);

@@ -233,13 +233,13 @@ namespace Pellarex.Common
 			{
 				// On the picking path a non-accompanying document cannot change warehouse posting.
 				if (!Accompagnatoria)
-					ReadOnlyValues.AddItem("RegistraMagazzino");
+					ReadOnlyValues.Add("RegistraMagazzino");
 				if (paramEntity.RegistraDocumento)
-					ReadOnlyValues.AddItem("NumeraDocumento");
+					ReadOnlyValues.Add("NumeraDocumento");
 				else
 					ReadOnlyValues.Remove("NumeraDocumento");
 				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
-					ReadOnlyValues.AddItem("StampaSchedaTrasporto");
+					ReadOnlyValues.Add("StampaSchedaTrasporto");
 				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
 				{
 					// With OrdineQuadro set, an Ordine keeps RegistraDocumento locked; every other
@@ -256,20 +256,20 @@ namespace Pellarex.Common
 					if (paramEntity.StampaDocumento)
 						ReadOnlyValues.Remove("StampaSchedaTrasporto");
 					else
-						ReadOnlyValues.AddItem("StampaSchedaTrasporto");
+						ReadOnlyValues.Add("StampaSchedaTrasporto");
 					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 				}
 				else
 				{
 					if (paramEntity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || paramEntity.TipoDocumento == TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti)
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 					// Apart from these three receipt types, picking-invoiced documents outside the
 					// group above always get RegistraDocumento locked.
 					if (paramEntity.TipoDocumento == TipologiaDocumento.RicevutaIngresso || paramEntity.TipoDocumento == TipologiaDocumento.DDTRicevutaIngresso || paramEntity.TipoDocumento == TipologiaDocumento.RicevutaIngressoTerzisti)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
-						ReadOnlyValues.AddItem("RegistraDocumento");
+						ReadOnlyValues.Add("RegistraDocumento");
 				}
 				return;
 			}
@@ -277,13 +277,13 @@ namespace Pellarex.Common
 			// picking invoicing, only the deferred purchase switch below removes that lock in this
 			// method.
 			if (paramEntity.DocumentoEmesso || paramEntity.RDAAutorizzazione)
-				ReadOnlyValues.AddItem("NumeraDocumento");
+				ReadOnlyValues.Add("NumeraDocumento");
 			if (paramEntity.DocumentoRegistrato)
-				ReadOnlyValues.AddItem("RegistraDocumento");
+				ReadOnlyValues.Add("RegistraDocumento");
 			else
 				ReadOnlyValues.Remove("RegistraDocumento");
 			if (paramEntity.DocumentoRegistratoMagazzino)
-				ReadOnlyValues.AddItem("RegistraMagazzino");
+				ReadOnlyValues.Add("RegistraMagazzino");
 			else
 				ReadOnlyValues.Remove("RegistraMagazzino");
 			// This switch runs after the posted-state rules and overrides them. For example, a
@@ -295,11 +295,11 @@ namespace Pellarex.Common
 					case TipologiaDocumento.OrdineAcquisto:
 					case TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti:
 						ReadOnlyValues.Remove("NumeraDocumento");
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 						break;
 					case TipologiaDocumento.RicevutaIngresso:
 					case TipologiaDocumento.DDTRicevutaIngresso:
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 						ReadOnlyValues.Remove("RegistraDocumento");
 						break;
 					case TipologiaDocumento.RicevutaIngressoTerzisti:
@@ -307,7 +307,7 @@ namespace Pellarex.Common
 					case TipologiaDocumento.RicevutaIngressoTerzistiRicevibile:
 					case TipologiaDocumento.RicevutaIngressoDaTerzistiRicevibile:
 						ReadOnlyValues.Remove("RegistraDocumento");
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 						break;
 				}
 		}
@@ -324,24 +324,24 @@ namespace Pellarex.Common
 				{
 					if (paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
 					{
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 						if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
 							ReadOnlyValues.Remove("RegistraDocumento");
 						else
-							ReadOnlyValues.AddItem("RegistraDocumento");
+							ReadOnlyValues.Add("RegistraDocumento");
 					}
 					if (paramEntity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria)
 					{
-						ReadOnlyValues.AddItem("RegistraMagazzino");
-						ReadOnlyValues.AddItem("RegistraDocumento");
+						ReadOnlyValues.Add("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraDocumento");
 					}
 					if (paramEntity.TipoDocumento == TipologiaDocumento.BollaTrasferimentoMagazzino || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante || paramEntity.TipoDocumento == TipologiaDocumento.RichiestaMateriale)
 					{
 						if (paramEntity.NumeraDocumento)
 							ReadOnlyValues.Remove("RegistraMagazzino");
 						else
-							ReadOnlyValues.AddItem("RegistraMagazzino");
-						ReadOnlyValues.AddItem("RegistraDocumento");
+							ReadOnlyValues.Add("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraDocumento");
 					}
 					if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaAutomezzo || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso)
 						if (paramEntity.NumeraDocumento)
@@ -351,22 +351,22 @@ namespace Pellarex.Common
 						}
 						else
 						{
-							ReadOnlyValues.AddItem("RegistraMagazzino");
-							ReadOnlyValues.AddItem("RegistraDocumento");
+							ReadOnlyValues.Add("RegistraMagazzino");
+							ReadOnlyValues.Add("RegistraDocumento");
 						}
 					if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaAutomezzoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp)
 					{
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 						if (paramEntity.NumeraDocumento)
 							ReadOnlyValues.Remove("RegistraDocumento");
 						else
-							ReadOnlyValues.AddItem("RegistraDocumento");
+							ReadOnlyValues.Add("RegistraDocumento");
 					}
 				}
 				else if (paramEntity.TipoDocumento == TipologiaDocumento.FatturaDaRicevereDaEstero || paramEntity.TipoDocumento == TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti)
 				{
-					ReadOnlyValues.AddItem("RegistraMagazzino");
-					ReadOnlyValues.AddItem("RegistraDocumento");
+					ReadOnlyValues.Add("RegistraMagazzino");
+					ReadOnlyValues.Add("RegistraDocumento");
 				}
 				// In deferred operations a document that is not numbered cannot keep
 				// RegistraDocumento on.
@@ -379,7 +379,7 @@ namespace Pellarex.Common
 					if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
-						ReadOnlyValues.AddItem("RegistraDocumento");
+						ReadOnlyValues.Add("RegistraDocumento");
 					break;
 				case TipologiaDocumento.OrdineAcquisto:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
@@ -388,7 +388,7 @@ namespace Pellarex.Common
 					if (paramEntity.NumeraDocumento)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
-						ReadOnlyValues.AddItem("RegistraDocumento");
+						ReadOnlyValues.Add("RegistraDocumento");
 					break;
 				case TipologiaDocumento.BollaUscitaConsumoInterno:
 				case TipologiaDocumento.BollaUscitaAutomezzo:
@@ -396,11 +396,11 @@ namespace Pellarex.Common
 					if (paramEntity.NumeraDocumento)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
-						ReadOnlyValues.AddItem("RegistraDocumento");
+						ReadOnlyValues.Add("RegistraDocumento");
 					if (paramEntity.NumeraDocumento)
 						ReadOnlyValues.Remove("RegistraMagazzino");
 					else
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 					break;
 				case TipologiaDocumento.BollaTrasferimentoMagazzino:
 				case TipologiaDocumento.RichiestaMateriale:
@@ -408,7 +408,7 @@ namespace Pellarex.Common
 					if (paramEntity.NumeraDocumento)
 						ReadOnlyValues.Remove("RegistraMagazzino");
 					else
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 					break;
 			}
 			// License rules run last in each handler, so they override every lock set above.
@@ -426,10 +426,10 @@ namespace Pellarex.Common
 					if (paramEntity.RegistraDocumento)
 					{
 						NumeraDocumento = true;
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					}
 					else if (paramEntity.RegistraMagazzino)
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					else
 						ReadOnlyValues.Remove("NumeraDocumento");
 				}
@@ -439,7 +439,7 @@ namespace Pellarex.Common
 					if (paramEntity.RegistraMagazzino || paramEntity.RegistraDocumento)
 					{
 						NumeraDocumento = true;
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					}
 					else
 						ReadOnlyValues.Remove("NumeraDocumento");
@@ -458,7 +458,7 @@ namespace Pellarex.Common
 					// and accounting posting are on. It is cleared only when accounting posting is
 					// off; with warehouse posting off it keeps its value but is locked.
 					if (!paramEntity.RegistraMagazzino || !paramEntity.RegistraDocumento)
-						ReadOnlyValues.AddItem("AggiornaValoriMagazzino");
+						ReadOnlyValues.Add("AggiornaValoriMagazzino");
 					else
 						ReadOnlyValues.Remove("AggiornaValoriMagazzino");
 					if (!paramEntity.RegistraDocumento)
@@ -478,14 +478,14 @@ namespace Pellarex.Common
 					// Posting locks numbering. Turning posting off unlocks it only for documents
 					// not yet issued, so the lock ImpostaFlag sets on issued documents survives.
 					if (paramEntity.RegistraDocumento)
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					else if (!paramEntity.DocumentoEmesso)
 						ReadOnlyValues.Remove("NumeraDocumento");
 					if (!paramEntity.NumeraDocumento && paramEntity.RegistraDocumento)
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					// Warehouse posting without accounting posting also locks numbering.
 					if (paramEntity.RegistraMagazzino && !paramEntity.RegistraDocumento)
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					break;
 			}
 			ImpostaValoriDaLicenza(paramEntity);
@@ -499,7 +499,7 @@ namespace Pellarex.Common
 				ReadOnlyValues.Remove("StampaSchedaTrasporto");
 			else
 			{
-				ReadOnlyValues.AddItem("StampaSchedaTrasporto");
+				ReadOnlyValues.Add("StampaSchedaTrasporto");
 				StampaSchedaTrasporto = false;
 			}
 		}
@@ -513,10 +513,10 @@ namespace Pellarex.Common
 				if (paramEntity.RegistraMagazzino)
 				{
 					NumeraDocumento = true;
-					ReadOnlyValues.AddItem("NumeraDocumento");
+					ReadOnlyValues.Add("NumeraDocumento");
 				}
 				else if (paramEntity.RegistraDocumento)
-					ReadOnlyValues.AddItem("NumeraDocumento");
+					ReadOnlyValues.Add("NumeraDocumento");
 				else
 					ReadOnlyValues.Remove("NumeraDocumento");
 				return;
@@ -533,14 +533,14 @@ namespace Pellarex.Common
 						ReadOnlyValues.Remove("AggiornaValoriMagazzino");
 					else
 					{
-						ReadOnlyValues.AddItem("AggiornaValoriMagazzino");
+						ReadOnlyValues.Add("AggiornaValoriMagazzino");
 						AggiornaValoriMagazzino = false;
 					}
 				}
 				else
 				{
 					if (paramEntity.RegistraMagazzino || paramEntity.RegistraDocumento)
-						ReadOnlyValues.AddItem("NumeraDocumento");
+						ReadOnlyValues.Add("NumeraDocumento");
 					else
 						ReadOnlyValues.Remove("NumeraDocumento");
 				}
@@ -564,7 +564,7 @@ namespace Pellarex.Common
 					if (paramEntity.RegistraMagazzino || paramEntity.AggiornaValoriMagazzino)
 						ReadOnlyValues.Remove("AggiornaValoriMagazzino");
 					else
-						ReadOnlyValues.AddItem("AggiornaValoriMagazzino");
+						ReadOnlyValues.Add("AggiornaValoriMagazzino");
 					// This clears the flag on paramEntity, the caller's object, not on this
 					// instance.
 					if (ReadOnlyValues.Contains("AggiornaValoriMagazzino"))
@@ -572,20 +572,20 @@ namespace Pellarex.Common
 					if (paramEntity.TipoDocumento == TipologiaDocumento.BollaTrasferimentoMagazzino || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante || paramEntity.TipoDocumento == TipologiaDocumento.RichiestaMateriale)
 					{
 						if (paramEntity.RegistraMagazzino)
-							ReadOnlyValues.AddItem("NumeraDocumento");
+							ReadOnlyValues.Add("NumeraDocumento");
 						else
 							ReadOnlyValues.Remove("NumeraDocumento");
 						if (!paramEntity.NumeraDocumento && paramEntity.RegistraMagazzino)
-							ReadOnlyValues.AddItem("NumeraDocumento");
+							ReadOnlyValues.Add("NumeraDocumento");
 					}
 					if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaAutomezzo || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaAutomezzoTrasp)
 					{
 						if (paramEntity.RegistraMagazzino)
-							ReadOnlyValues.AddItem("NumeraDocumento");
+							ReadOnlyValues.Add("NumeraDocumento");
 						else
 							ReadOnlyValues.Remove("NumeraDocumento");
 						if (paramEntity.RegistraDocumento && !paramEntity.RegistraMagazzino)
-							ReadOnlyValues.AddItem("NumeraDocumento");
+							ReadOnlyValues.Add("NumeraDocumento");
 					}
 					// A BollaUscitaConsumoInternoTrasp can never keep warehouse posting from this
 					// handler: the option is cleared on both objects and locked. This happens
@@ -594,7 +594,7 @@ namespace Pellarex.Common
 					{
 						RegistraMagazzino = false;
 						paramEntity.RegistraMagazzino = false;
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 					}
 					break;
 			}
@@ -610,7 +610,7 @@ namespace Pellarex.Common
 					// Updating stock values on a receipt locks warehouse posting. Turning it off
 					// releases that lock only if the document is not yet posted to the warehouse.
 					if (paramEntity.AggiornaValoriMagazzino)
-						ReadOnlyValues.AddItem("RegistraMagazzino");
+						ReadOnlyValues.Add("RegistraMagazzino");
 					else if (!paramEntity.DocumentoRegistratoMagazzino)
 						ReadOnlyValues.Remove("RegistraMagazzino");
 					break;
@@ -625,22 +625,22 @@ namespace Pellarex.Common
 				case TipologiaDocumento.FatturaAccompagnatoria:
 				case TipologiaDocumento.FatturaDaRicevereDaEstero:
 				case TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti:
-					HiddenValues.AddItem("RegistraDocumento");
-					HiddenValues.AddItem("RegistraMagazzino");
-					HiddenValues.AddItem("AggiornaValoriMagazzino");
+					HiddenValues.Add("RegistraDocumento");
+					HiddenValues.Add("RegistraMagazzino");
+					HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
 				case TipologiaDocumento.Ordine:
 					// With OrdineQuadro set, RegistraDocumento is hidden, matching the locks
 					// ImpostaFlag and ImpostaNumeraDocumento set for the same case.
 					if (paramEntity.OrdineQuadro)
-						HiddenValues.AddItem("RegistraDocumento");
-					HiddenValues.AddItem("RegistraMagazzino");
-					HiddenValues.AddItem("AggiornaValoriMagazzino");
+						HiddenValues.Add("RegistraDocumento");
+					HiddenValues.Add("RegistraMagazzino");
+					HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
 				case TipologiaDocumento.OrdineAcquisto:
 				case TipologiaDocumento.OrdineImportazione:
-					HiddenValues.AddItem("RegistraMagazzino");
-					HiddenValues.AddItem("AggiornaValoriMagazzino");
+					HiddenValues.Add("RegistraMagazzino");
+					HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
 				case TipologiaDocumento.BollaTrasferimentoMagazzino:
 				case TipologiaDocumento.RichiestaMateriale:
@@ -648,9 +648,9 @@ namespace Pellarex.Common
 					// RegistraMagazzino is hidden only while it is off, so a document with
 					// warehouse posting on still shows the option.
 					if (!paramEntity.RegistraMagazzino)
-						HiddenValues.AddItem("RegistraMagazzino");
-					HiddenValues.AddItem("RegistraDocumento");
-					HiddenValues.AddItem("AggiornaValoriMagazzino");
+						HiddenValues.Add("RegistraMagazzino");
+					HiddenValues.Add("RegistraDocumento");
+					HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
 				case TipologiaDocumento.BollaUscitaConsumoInterno:
 				case TipologiaDocumento.BollaUscitaAutomezzo:
@@ -658,27 +658,27 @@ namespace Pellarex.Common
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
-					HiddenValues.AddItem("AggiornaValoriMagazzino");
+					HiddenValues.Add("AggiornaValoriMagazzino");
 					if (!paramEntity.RegistraMagazzino)
-						HiddenValues.AddItem("RegistraMagazzino");
+						HiddenValues.Add("RegistraMagazzino");
 					break;
 				case TipologiaDocumento.RicevutaIngresso:
 				case TipologiaDocumento.DDTRicevutaIngresso:
 					// Receipts hide numbering, which matches the posting rules that let them post
 					// without a number.
-					HiddenValues.AddItem("NumeraDocumento");
+					HiddenValues.Add("NumeraDocumento");
 					if (!paramEntity.RegistraMagazzino)
-						HiddenValues.AddItem("RegistraMagazzino");
+						HiddenValues.Add("RegistraMagazzino");
 					break;
 				case TipologiaDocumento.RicevutaIngressoTerzisti:
 				case TipologiaDocumento.RicevutaIngressoDaTerzisti:
 				case TipologiaDocumento.RicevutaIngressoTerzistiRicevibile:
 				case TipologiaDocumento.RicevutaIngressoDaTerzistiRicevibile:
-					HiddenValues.AddItem("NumeraDocumento");
+					HiddenValues.Add("NumeraDocumento");
 					if (!paramEntity.RegistraMagazzino)
-						HiddenValues.AddItem("RegistraMagazzino");
+						HiddenValues.Add("RegistraMagazzino");
 					if (!paramEntity.AggiornaValoriMagazzino)
-						HiddenValues.AddItem("AggiornaValoriMagazzino");
+						HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
 			}
 			ImpostaValoriDaLicenza(paramEntity);
@@ -706,9 +706,9 @@ namespace Pellarex.Common
 				{
 					RegistraDocumento = false;
 					if (!ReadOnlyValues.Contains("RegistraDocumento"))
-						ReadOnlyValues.AddItem("RegistraDocumento");
+						ReadOnlyValues.Add("RegistraDocumento");
 					if (!HiddenValues.Contains("RegistraDocumento"))
-						HiddenValues.AddItem("RegistraDocumento");
+						HiddenValues.Add("RegistraDocumento");
 					if (ReadOnlyValues.Contains("NumeraDocumento"))
 						ReadOnlyValues.Remove("NumeraDocumento");
 				}
@@ -721,13 +721,13 @@ namespace Pellarex.Common
 				// The Contains checks keep a key from being added a second time when an earlier
 				// rule already added it.
 				if (!ReadOnlyValues.Contains("RegistraMagazzino"))
-					ReadOnlyValues.AddItem("RegistraMagazzino");
+					ReadOnlyValues.Add("RegistraMagazzino");
 				if (!ReadOnlyValues.Contains("AggiornaValoriMagazzino"))
-					ReadOnlyValues.AddItem("AggiornaValoriMagazzino");
+					ReadOnlyValues.Add("AggiornaValoriMagazzino");
 				if (!HiddenValues.Contains("RegistraMagazzino"))
-					HiddenValues.AddItem("RegistraMagazzino");
+					HiddenValues.Add("RegistraMagazzino");
 				if (!HiddenValues.Contains("AggiornaValoriMagazzino"))
-					HiddenValues.AddItem("AggiornaValoriMagazzino");
+					HiddenValues.Add("AggiornaValoriMagazzino");
 			}
 		}
 	}

@@ -115,7 +115,7 @@ namespace Pellarex.Common
 
                         if (!string.IsNullOrWhiteSpace(Entity.Classe))
                         {
-                            Magazzino.ClasseArticolo classeArtciolo = Magazzino.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.Classe);
+                            Magazzino.ClasseArticolo classeArtciolo = Pellarex.Common.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.Classe);
                             Entity.Famiglia = classeArtciolo.Famiglia;
                         }
                     }
@@ -126,7 +126,7 @@ namespace Pellarex.Common
                     // nothing is cleared. A blank nature changes nothing.
                     if (Entity.GerarchiaFamigliaClasseNatura && !string.IsNullOrWhiteSpace(Entity.Natura))
                     {
-                        Magazzino.NaturaArticolo naturaArtciolo = Magazzino.AlbeTorCommon.GetNaturaArticolo(mServerCommand.AlbeTor, Entity.Natura);
+                        Magazzino.NaturaArticolo naturaArtciolo = Pellarex.Common.AlbeTorCommon.GetNaturaArticolo(mServerCommand.AlbeTor, Entity.Natura);
                         Entity.Famiglia = naturaArtciolo.Famiglia;
                         Entity.Classe = naturaArtciolo.Classe;
                     }
@@ -143,7 +143,7 @@ namespace Pellarex.Common
                     // The brand is taken from the model. Clearing the model keeps the brand.
                     if (Entity.GerarchiaMarcaModello && !string.IsNullOrWhiteSpace(Entity.Modello))
                     {
-                        Magazzino.ModelloArticolo modelloArtciolo = Magazzino.AlbeTorCommon.GetModelloArticolo(mServerCommand.AlbeTor, Entity.Modello);
+                        Magazzino.ModelloArticolo modelloArtciolo = Pellarex.Common.AlbeTorCommon.GetModelloArticolo(mServerCommand.AlbeTor, Entity.Modello);
                         Entity.Marca = modelloArtciolo.Marca;
                     }
                     break;

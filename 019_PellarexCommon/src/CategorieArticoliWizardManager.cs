@@ -99,7 +99,7 @@ namespace Pellarex.Common
                         Entity.Natura = string.Empty;
                         if (!string.IsNullOrWhiteSpace(Entity.Classe))
                         {
-                            ClasseArticolo classe = Magazzino.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.Classe);
+                            ClasseArticolo classe = Pellarex.Common.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.Classe);
                             Entity.Famiglia = classe.Famiglia;
                         }
                     }
@@ -109,7 +109,7 @@ namespace Pellarex.Common
                     {
                         // A chosen nature fills both its family and its class; a blank nature
                         // changes nothing.
-                        NaturaArticolo natura = Magazzino.AlbeTorCommon.GetNaturaArticolo(mServerCommand.AlbeTor, Entity.Natura);
+                        NaturaArticolo natura = Pellarex.Common.AlbeTorCommon.GetNaturaArticolo(mServerCommand.AlbeTor, Entity.Natura);
                         Entity.Famiglia = natura.Famiglia;
                         Entity.Classe = natura.Classe;
                     }
@@ -125,7 +125,7 @@ namespace Pellarex.Common
                     // A chosen model fills its brand; a blank one changes nothing.
                     if (Entity.GerarchiaMarcaModello && !string.IsNullOrWhiteSpace(Entity.Modello))
                     {
-                        ModelloArticolo modello = Magazzino.AlbeTorCommon.GetModelloArticolo(mServerCommand.AlbeTor, Entity.Modello);
+                        ModelloArticolo modello = Pellarex.Common.AlbeTorCommon.GetModelloArticolo(mServerCommand.AlbeTor, Entity.Modello);
                         Entity.Marca = modello.Marca;
                     }
                     break; ;

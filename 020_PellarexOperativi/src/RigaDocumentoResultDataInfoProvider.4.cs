@@ -866,7 +866,7 @@ namespace Pellarex.Operativi
                                 if (!string.IsNullOrWhiteSpace(((ProdottiArticoli)mProdottiOperativi).Famiglia))
                                 {
                                     long startFamiglie = Logger.StartTime("*** GetFamiglieProdotto ***");
-                                    famiglia = Magazzino.AlbeTorCommon.GetFamiglieProdotto(AlbeTor, ((ProdottiArticoli)mProdottiOperativi).Famiglia);
+                                    famiglia = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(AlbeTor, ((ProdottiArticoli)mProdottiOperativi).Famiglia);
                                     Logger.StopTime(startFamiglie);
                                 }
                                 if (famiglia != null && famiglia.IsValid)

@@ -169,7 +169,7 @@ namespace Pellarex.Analitica
                     this.OnDataSlaveChanged_AnagraficaLavorazioni(currentRow);
                     break;
                 case nameof(RigaMovimentoAnalitico.CategoriaMerceologica):
-                    CategoriaMerceologica categoriaMerceologicaEDI = Magazzino.AlbeTorCommon.GetCategoriaMerceologica(this.mServerCommand.AlbeTor, currentRow.CategoriaMerceologica);
+                    CategoriaMerceologica categoriaMerceologicaEDI = Pellarex.Common.AlbeTorCommon.GetCategoriaMerceologica(this.mServerCommand.AlbeTor, currentRow.CategoriaMerceologica);
                     this.OnDataSlaveChanged_CategoriaMerceologica(currentRow, categoriaMerceologicaEDI);
                     break;
                 case nameof(RigaMovimentoAnalitico.Macchina):

@@ -402,7 +402,7 @@ namespace Pellarex.Analitica
                             break;
 
                         case nameof(rigaMovimentoAnaliticoCorrente.CategoriaMerceologica):
-                            Magazzino.CategoriaMerceologica cm = Magazzino.AlbeTorCommon.GetCategoriaMerceologica(mServerCommand.AlbeTor,
+                            Magazzino.CategoriaMerceologica cm = Pellarex.Common.AlbeTorCommon.GetCategoriaMerceologica(mServerCommand.AlbeTor,
                                 rigaMovimentoAnaliticoCorrente.CategoriaMerceologica);
                             OnDataSlaveChanged_CategoriaMerceologica(rigaMovimentoAnaliticoCorrente, cm);
                             break;

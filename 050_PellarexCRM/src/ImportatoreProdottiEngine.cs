@@ -107,7 +107,7 @@ namespace Pellarex.CRM
                                     // family code on the product.
                                     if (!string.IsNullOrWhiteSpace(prodottoEntity.Famiglia))
                                     {
-                                        Famiglia famiglia = Magazzino.AlbeTorCommon.GetFamiglieProdotto(AlbeTor, prodottoEntity.Famiglia);
+                                        Famiglia famiglia = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(AlbeTor, prodottoEntity.Famiglia);
                                         prodottoEntity.SetInfoFamiglia(famiglia);
                                     }
 

@@ -506,7 +506,7 @@ namespace Pellarex.Vendite
                                     if (!string.IsNullOrWhiteSpace(valoreInseritoSplitted[0]))
                                     {
                                         var result =
-                                            Magazzino.AlbeTorCommon.GetBarCodeArticoloResult(mServerCommand.AlbeTor,
+                                            Pellarex.Common.AlbeTorCommon.GetBarCodeArticoloResult(mServerCommand.AlbeTor,
                                                 valoreInseritoSplitted[0].Replace("\r", ""));
                                         // The auto-discharge flags are reset on every scan. They
                                         // take the barcode result's values only when the decoded
@@ -1240,7 +1240,7 @@ namespace Pellarex.Vendite
 
         protected virtual void LeggiDatiConfezione()
         {
-            var confezione = Magazzino.AlbeTorCommon.GetTipologiaConfezioneArticolo(mServerCommand.AlbeTor, Entity.TipologiaCollo);
+            var confezione = Pellarex.Common.AlbeTorCommon.GetTipologiaConfezioneArticolo(mServerCommand.AlbeTor, Entity.TipologiaCollo);
             if (confezione.IsValid)
             {
                 Entity.DatiConfezione = confezione.DatiConfezione;

@@ -209,7 +209,7 @@ namespace Pellarex.Anagrafiche
                 {
                     // A VAT difference is only a Warning, so saving goes on. The check runs only
                     // when both codes are set and the department has a VAT code.
-                    var repartoArticolo = Magazzino.AlbeTorCommon.GetRepartoArticolo(this.AlbeTor, Entity.Reparto);
+                    var repartoArticolo = Pellarex.Common.AlbeTorCommon.GetRepartoArticolo(this.AlbeTor, Entity.Reparto);
 
                     if (repartoArticolo.IsValid && !String.IsNullOrEmpty(repartoArticolo.Iva) && repartoArticolo.Iva != Entity.Iva)
                     {

@@ -34,7 +34,7 @@ namespace Pellarex.Importatore
             var parametriAziendaProduzione = AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor);
             // Causale movimentazione
             riga.Causale1 = parametriAziendaProduzione.CausaleCaricoPF;
-            var oCausalMagazzinoResult = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, Entity.DataDocumento);
+            var oCausalMagazzinoResult = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, Entity.DataDocumento);
             riga.Causale1_FlagQtaDisponibile = oCausalMagazzinoResult.CausaleMagazzino.FlagQtaDisponibile;
             riga.Causale1_MovimentoAValore = oCausalMagazzinoResult.CausaleMagazzino.MovimentoAValore;
             riga.Causale1_MovimentoDaDepositoADeposito = oCausalMagazzinoResult.CausaleMagazzino.MovimentoDaDepositoADeposito;
@@ -169,7 +169,7 @@ namespace Pellarex.Importatore
                                 riga.Deposito1_NumeroCoordinate = riga.Deposito2_NumeroCoordinate;
                                 riga.Deposito1_UbicazioniFacoltative = riga.Deposito2_UbicazioniFacoltative;
                                 ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetCausale1DepositoRiga(riga,
-                                    Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleScaricoMateriaPrima, ((DocumentoEntityBase)mDocumentoOperativoEntity).DataRegistrazione));
+                                    Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleScaricoMateriaPrima, ((DocumentoEntityBase)mDocumentoOperativoEntity).DataRegistrazione));
                                 riga.Causale2 = string.Empty;
                                 riga.Deposito2 = string.Empty;
                                 riga.Causale2_FlagQtaDisponibile = Segno.Nessuno;
@@ -197,7 +197,7 @@ namespace Pellarex.Importatore
                                 if (!string.IsNullOrWhiteSpace(riga.Deposito1))
                                 {
                                     ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetCausale1DepositoRiga(riga,
-                                        Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleEntrataMateriaPrimaReso, ((DocumentoEntityBase)mDocumentoOperativoEntity).DataRegistrazione));
+                                        Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleEntrataMateriaPrimaReso, ((DocumentoEntityBase)mDocumentoOperativoEntity).DataRegistrazione));
                                 }
                                 riga.Deposito1 = parametriAziendaTerzisti.DepostioEntrataMateriaPrimaReso;
                                 ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetDeposito1(riga, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito1));

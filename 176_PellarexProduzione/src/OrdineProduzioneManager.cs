@@ -1353,7 +1353,7 @@ namespace Pellarex.Produzione
                     this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), messages);
                 }
 
-                CausaleMagazzinoResult causaleMagazzino = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(this.mServerCommand.AlbeTor, rigaLegame.Causale1, this.Entity.DataRegistrazione, false);
+                CausaleMagazzinoResult causaleMagazzino = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(this.mServerCommand.AlbeTor, rigaLegame.Causale1, this.Entity.DataRegistrazione, false);
                 this.Entity.SetCausale1DepositoRiga(rigaLegame, causaleMagazzino);
             }
         }

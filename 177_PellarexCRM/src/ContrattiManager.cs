@@ -646,7 +646,7 @@ namespace Pellarex.CRM
 						case nameof(RigaContrattiProdotti.Famiglia):
 							if (!string.IsNullOrWhiteSpace(rigaProdotti.Famiglia))
 							{
-								var fm = Magazzino.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, rigaProdotti.Famiglia);
+								var fm = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, rigaProdotti.Famiglia);
 								if (fm.IsValid)
 								{
 									rigaProdotti.DescrizioneFamiglia = fm.Descrizione;
@@ -655,7 +655,7 @@ namespace Pellarex.CRM
 									rigaProdotti.TipologiaProdotto = fm.TipologiaProdotto;
 									if (!string.IsNullOrWhiteSpace(rigaProdotti.TipologiaProdotto))
 									{
-										var tp = Magazzino.AlbeTorCommon.GetTipologieProdotto(mServerCommand.AlbeTor, rigaProdotti.TipologiaProdotto);
+										var tp = Pellarex.Common.AlbeTorCommon.GetTipologieProdotto(mServerCommand.AlbeTor, rigaProdotti.TipologiaProdotto);
 										if (tp.IsValid)
 											rigaProdotti.DescrizioneTipologiaProdotto = tp.Descrizione;
 										else
@@ -678,7 +678,7 @@ namespace Pellarex.CRM
 						case nameof(RigaContrattiProdotti.Classe):
 							if (!string.IsNullOrWhiteSpace(rigaProdotti.Classe))
 							{
-								var cl = Magazzino.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, rigaProdotti.Classe);
+								var cl = Pellarex.Common.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, rigaProdotti.Classe);
 								if (cl.IsValid)
 								{
 									rigaProdotti.DescrizioneClasse = cl.Descrizione;
@@ -687,14 +687,14 @@ namespace Pellarex.CRM
 									rigaProdotti.Famiglia = cl.Famiglia;
 									if (!string.IsNullOrWhiteSpace(rigaProdotti.Famiglia))
 									{
-										var fm = Magazzino.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, rigaProdotti.Famiglia);
+										var fm = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, rigaProdotti.Famiglia);
 										if (fm.IsValid)
 										{
 											rigaProdotti.DescrizioneFamiglia = fm.Descrizione;
 											rigaProdotti.TipologiaProdotto = fm.TipologiaProdotto;
 											if (!string.IsNullOrWhiteSpace(rigaProdotti.TipologiaProdotto))
 											{
-												var tp = Magazzino.AlbeTorCommon.GetTipologieProdotto(mServerCommand.AlbeTor, rigaProdotti.TipologiaProdotto);
+												var tp = Pellarex.Common.AlbeTorCommon.GetTipologieProdotto(mServerCommand.AlbeTor, rigaProdotti.TipologiaProdotto);
 												if (tp.IsValid)
 													rigaProdotti.DescrizioneTipologiaProdotto = tp.Descrizione;
 												else

@@ -183,7 +183,7 @@ namespace Pellarex.CRM
         // The family is looked up only when the article data just applied carries one.
         if (!String.IsNullOrWhiteSpace(Entity.Famiglia))
         {
-          Magazzino.Famiglia famiglia = Magazzino.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, Entity.Famiglia);
+          Magazzino.Famiglia famiglia = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, Entity.Famiglia);
           Entity.SetInfoFamiglia(famiglia);
         }
 

@@ -531,7 +531,7 @@ namespace Pellarex.Vendite
                     // The causale is resolved at doc.DataRegistrazione. In the goods-received note
                     // that date is set only when RegistraDDT is on, otherwise it stays at the
                     // engine's value.
-                    var causaleResult1 = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, doc.DataRegistrazione, false);
+                    var causaleResult1 = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, doc.DataRegistrazione, false);
                     doc.SetCausale1DepositoRiga(riga, causaleResult1);
                 }
                 // Deposito - Causale 2 da GestisciCausaleDeposito
@@ -539,7 +539,7 @@ namespace Pellarex.Vendite
                 riga.Causale2 = doc.CausaleMagazzino2;
                 if (!string.IsNullOrWhiteSpace(riga.Causale2))
                 {
-                    var causaleResult2 = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale2, doc.DataRegistrazione, false);
+                    var causaleResult2 = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale2, doc.DataRegistrazione, false);
                     doc.SetCausale2DepositoRiga(riga, causaleResult2);
                 }
 
@@ -728,7 +728,7 @@ namespace Pellarex.Vendite
                 riga.Causale1 = doc.CausaleMagazzino;
                 if (!string.IsNullOrWhiteSpace(riga.Causale1))
                 {
-                    var causaleResult1 = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, doc.DataRegistrazione, false);
+                    var causaleResult1 = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, doc.DataRegistrazione, false);
                     doc.SetCausale1DepositoRiga(riga, causaleResult1);
                 }
                 // Deposito - Causale 2 da GestisciCausaleDeposito
@@ -736,7 +736,7 @@ namespace Pellarex.Vendite
                 riga.Causale2 = doc.CausaleMagazzino2;
                 if (!string.IsNullOrWhiteSpace(riga.Causale2))
                 {
-                    var causaleResult2 = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale2, doc.DataRegistrazione, false);
+                    var causaleResult2 = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale2, doc.DataRegistrazione, false);
                     doc.SetCausale2DepositoRiga(riga, causaleResult2);
                 }
 
@@ -919,7 +919,7 @@ namespace Pellarex.Vendite
                 riga.Causale1 = doc.CausaleMagazzino;
                 if (!string.IsNullOrWhiteSpace(riga.Causale1))
                 {
-                    var causaleResult1 = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, doc.DataRegistrazione, false);
+                    var causaleResult1 = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale1, doc.DataRegistrazione, false);
                     doc.SetCausale1DepositoRiga(riga, causaleResult1);
                 }
                 // Deposito - Causale 2 da GestisciCausaleDeposito
@@ -927,7 +927,7 @@ namespace Pellarex.Vendite
                 riga.Causale2 = doc.CausaleMagazzino2;
                 if (!string.IsNullOrWhiteSpace(riga.Causale2))
                 {
-                    var causaleResult2 = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale2, doc.DataRegistrazione, false);
+                    var causaleResult2 = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, riga.Causale2, doc.DataRegistrazione, false);
                     doc.SetCausale2DepositoRiga(riga, causaleResult2);
                 }
 

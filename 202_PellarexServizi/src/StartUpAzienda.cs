@@ -395,7 +395,7 @@ namespace Pellarex.Servizi
                         idRiga = rigaMagazzino.IdRiga;
                         rigaMagazzino.Articolo = articolo;
 
-                        var rigaMovimentoResult = Magazzino.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, rigaMagazzino, movimentiMagazzinoEntity);
+                        var rigaMovimentoResult = Pellarex.Common.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, rigaMagazzino, movimentiMagazzinoEntity);
                         movimentiMagazzinoEntity.SetRigaDocumento(rigaMagazzino, rigaMovimentoResult);
 
                         // Blank values from the JSON leave the row's current value.

@@ -270,7 +270,7 @@ namespace Pellarex.DistintaBase
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 // A second parameter on the same column compares to null so the pattern can OR it
                 // with the date test.
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -388,17 +388,17 @@ namespace Pellarex.DistintaBase
                     // and never ghost BOMs.
                     arg.Filters.ForceWherePattern = "((CodArt AND TipoDistintaBase) OR (CodArtBaseVariante AND TipoDistintaBaseNeutra)) AND DistintaGhost ";
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Tecnica));
+                    arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Tecnica));
                     arg.Filters.Add(new DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.DistintaBaseNeutra));
+                    arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
 
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equals, false));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     // Appended to the pattern set above, so validity narrows both branches.
                     if (Entity.AbilitaGestioneDateValidita)
                     {
                         arg.Filters.ForceWherePattern += " AND (FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equals, null));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
                     }
                     break;
                 // Sottodistinta offers only ghost technical BOMs, excluding the parent itself.
@@ -407,7 +407,7 @@ namespace Pellarex.DistintaBase
                     {
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equals, null));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
                     }
 
                     // The extra names go into the pattern only when one already exists; with no
@@ -415,9 +415,9 @@ namespace Pellarex.DistintaBase
                     if(!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                         arg.Filters.ForceWherePattern += " AND CodArt AND TipoDistinta AND DistintaGhost";
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Tecnica));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Tecnica));
                     
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equals, true));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
                 // Empty rows share the item lookup so a type can be inferred from the chosen code.
                 case TipoRigaLegameDistintaBase.Nessuno:
@@ -426,13 +426,13 @@ namespace Pellarex.DistintaBase
                     {
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
                     }
                     // Restricts to production items that are not variant bases.
                     if(!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                         arg.Filters.ForceWherePattern += " AND TipoArticoloProduzione AND BaseVariante ";
-                    arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equals, (int)TipoArticolo.Prodotto));
-                    arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, false));
+                    arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticolo.Prodotto));
+                    arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
                     break;
                 default:
                     break;
@@ -451,7 +451,7 @@ namespace Pellarex.DistintaBase
                 case TipoRigaLegameDistintaBase.Articolo:
                 case TipoRigaLegameDistintaBase.Semilavorato:
                 case TipoRigaLegameDistintaBase.Sottodistinta:
-                    arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equals, rigaLegame.CodiceFiglio));
+                    arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, rigaLegame.CodiceFiglio));
                     break;
 
             }

@@ -36,6 +36,14 @@ namespace Pellarex.EstroAF
       this.mMessageType = MessageType.Error;
     }
 
+    public MessageItem(string message, MessageType messageType) : this(message, -1, messageType)
+    {
+    }
+
+    public MessageItem(string message, MessageType messageType, params string[] args) : this(message, -1, messageType, args)
+    {
+    }
+
     public MessageItem(string message, int idMessage, MessageType messageType) : base(message, idMessage)
     {
       this.mMessageType = messageType;

@@ -47,6 +47,12 @@ namespace Pellarex.EstroAF
         {}
 
         /// <summary>
+        /// Messaggio senza id (-1) con argomenti
+        /// </summary>
+        public TextItem(string message, params string[] args) : this(message, -1, args)
+        {}
+
+        /// <summary>
         /// Costruttore
         /// </summary>
         /// <param name="message">Messaggio predefinito</param>

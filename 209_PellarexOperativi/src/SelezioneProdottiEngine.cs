@@ -160,7 +160,7 @@ namespace Pellarex.Operativi
                 #region Matricole
                 // The causal depends only on the code and registration date, not on the article.
                 // Its FlagQtaDisponibile is copied into each serial detail.
-                CausaleMagazzinoResult cmRes = Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, this.Entity.CodCausale, this.Entity.DataRegistrazione, true);
+                CausaleMagazzinoResult cmRes = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, this.Entity.CodCausale, this.Entity.DataRegistrazione, true);
 
                 // Only serial-managed articles get a movement detail. It ties the row to the
                 // product's serial number.
