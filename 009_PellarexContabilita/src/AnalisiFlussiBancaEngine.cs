@@ -537,7 +537,7 @@ namespace Pellarex.Contabilita
                         SELECT SUM (Importo) AS ToImporto
                         FROM SaldiIniziali ");
 
-         return appDb.ExecuteScalar<decimal>(sqlBuilder.ToString(), null);
+         return appDb.ExecuteScalar<decimal>(sqlBuilder.ToString(), (DataParameters)null);
       }
 
       private void ValorizzaCastelletto(TempTable datiAnalisiFinanziaria)

@@ -123,7 +123,7 @@ namespace Pellarex.Contabilita
                 sqlQuery.AppendFormat("SELECT SUM(ImportoDare) From {0} WHERE IsSelected = 1 ", Entity.AperturePeriodo.TableName);
 
             //Utilizzo un dataBase di Default
-            return DataDBFactory.DBCreate().ExecuteScalar<decimal>(sqlQuery.ToString(), null);
+            return DataDBFactory.DBCreate().ExecuteScalar<decimal>(sqlQuery.ToString(), (DataParameters)null);
         }
 
         private TempTable FiltraAperture(TempTable scadenze, RigaTemporaneoScadenzeManutenzione current)

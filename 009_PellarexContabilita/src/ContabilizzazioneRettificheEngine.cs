@@ -164,7 +164,7 @@ namespace Pellarex.Contabilita
 			// New keys continue from the current maximum. With a maximum of 120 and three matching
 			// rows, the inserted IdRRContab values are 121, 122 and 123. An empty table starts
 			// from 0.
-			int maxRow = db.ExecuteScalar<int>("SELECT IsNull(MAX(IdRRContab),0) FROM COGRateiRiscontiContabilizzati", null);
+			int maxRow = db.ExecuteScalar<int>("SELECT IsNull(MAX(IdRRContab),0) FROM COGRateiRiscontiContabilizzati", (DataParameters)null);
 			// Filter values come from the first row of the pair. This relies on every row in the
 			// pair sharing type, analytic causale, CDC detail flag and, when split, Infragruppo,
 			// which the grouping in Contabilizza and EffettuaContabilizzazione provides. The pair

@@ -76,7 +76,7 @@ namespace Pellarex.Contabilita
                 // The total is recomputed from the temp table after the base call has updated the
                 // selection. A null amount counts as 0, and deselecting all gives 0 without a
                 // query. The client receives the total as TotaleRighe.
-                totaleRighe = db.ExecuteScalar<decimal>($"SELECT SUM(ISNULL(ImportoDaEstinguere, 0)) from {pagedData1N.TableName} WHERE IsSelected = {1}", null);
+                totaleRighe = db.ExecuteScalar<decimal>($"SELECT SUM(ISNULL(ImportoDaEstinguere, 0)) from {pagedData1N.TableName} WHERE IsSelected = {1}", (DataParameters)null);
             }
             else
             {

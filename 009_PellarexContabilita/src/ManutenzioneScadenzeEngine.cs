@@ -181,7 +181,7 @@ namespace Pellarex.Contabilita
 
                 sql.AppendFormat("SELECT COUNT(*) FROM {0}", pagedData1N.TableName);
 
-                recordSelezionati = db.ExecuteScalar<int>(sql.ToString(), null);
+                recordSelezionati = db.ExecuteScalar<int>(sql.ToString(), (DataParameters)null);
             }
 
             ResultEntity result = new ResultEntity();

@@ -54,7 +54,7 @@ namespace Pellarex.Common
             return Maiuscola(nome);
         }
 
-        public static string NomeMeseLong(DateTime data)
+        public static string NomeMeseLong(this DateTime data)
         {
             return NomeMeseLong(data.Month);
         }

@@ -210,7 +210,7 @@ namespace Pellarex.Common
             {
                 switch (TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "PASDocRighe";
                     case TipoFamigliaDocumento.Magazzino:
                         if (TipoDocumento == TipologiaDocumento.Scontrini)
@@ -250,7 +250,7 @@ namespace Pellarex.Common
             {
                 switch (TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "PASDocDettaglioRighe";
                     case TipoFamigliaDocumento.Magazzino:
                         if (TipoDocumento == TipologiaDocumento.Scontrini)
@@ -290,7 +290,7 @@ namespace Pellarex.Common
             {
                 switch (TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "PASDocDettaglioMovimentazione";
                     case TipoFamigliaDocumento.Magazzino:
                         if (TipoDocumento == TipologiaDocumento.Scontrini)
@@ -352,7 +352,7 @@ namespace Pellarex.Common
                         {
                             return "IdDoc";
                         }
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                     case TipoFamigliaDocumento.Attivita:
                     case TipoFamigliaDocumento.Amministrativi:
                         return "IdDoc";

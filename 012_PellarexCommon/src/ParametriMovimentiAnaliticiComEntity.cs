@@ -321,12 +321,12 @@ namespace Pellarex.Common
                         return TipoMovimentoAnalitico.ContabileDifferito;
                     }
                     switch (UtilityGestionale.TipoFamiglia(TipoDocumento)) {
-                        case TipoFamigliaDocumento.Vendita:
+                        case TipoFamigliaDocumento.CicloAttivo:
                             if (TipoRegistro == TipoRegistro.Vendite) {
                                 return TipoMovimentoAnalitico.ContabileDifferito;
                             }
                             return TipoMovimentoAnalitico.ContabileImmediato;
-                        case TipoFamigliaDocumento.Acquisto:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             return TipoMovimentoAnalitico.ContabileImmediato;
                         default:
                             return TipoMovimentoAnalitico.ContabileImmediato;

@@ -136,16 +136,18 @@ namespace Pellarex.Common
         #region Testo
 
         /// <summary>
-        /// A value as a field of fixed width for record files: numbers right-aligned and filled
-        /// with zeros on the left (5 in 3 gives "005"), text left-aligned, filled with spaces and
-        /// cut to the width ("" in 6 gives six spaces). Numbers are written without separators
-        /// (invariant culture); a number longer than the width is left whole.
+        /// A value as a field of fixed width for record files; the type argument is the kind of
+        /// field, whatever the value's type ("24".FormatoStringa&lt;int&gt;(3) gives "024"): numbers
+        /// right-aligned and filled with zeros on the left (5 in 3 gives "005"), text (string)
+        /// left-aligned, filled with spaces and cut to the width ("" in 6 gives six spaces).
+        /// Numbers are written without separators (invariant culture); a number longer than the
+        /// width is left whole.
         /// </summary>
-        public static string FormatoStringa<T>(this T valore, int lunghezza)
+        public static string FormatoStringa<T>(this object valore, int lunghezza)
         {
-            if (valore is string || valore == null)
+            if (typeof(T) == typeof(string))
             {
-                string testo = (valore as string) ?? string.Empty;
+                string testo = Convert.ToString(valore, CultureInfo.InvariantCulture) ?? string.Empty;
                 return testo.Length > lunghezza ? testo.Substring(0, lunghezza) : testo.PadRight(lunghezza);
             }
 

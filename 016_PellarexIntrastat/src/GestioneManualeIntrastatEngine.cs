@@ -274,7 +274,7 @@ namespace Pellarex.Intrastat
 
             // New ids continue from the highest IdIntra in COGIntrastat. For example, a maximum of
             // 120 and three added rows give 121, 122 and 123.
-            int maxId = db.ExecuteScalar<int>(sql.ToString(), null);
+            int maxId = db.ExecuteScalar<int>(sql.ToString(), (DataParameters)null);
             DataParameters param = new DataParameters();
             param.Add(new DataParameter("@maxId", DataType.Int, maxId));
             param.Add(new DataParameter("@modified", DataType.Int, (int)TempTableColumnState.Modified));

@@ -521,7 +521,7 @@ namespace Pellarex.Acquisti
             StringBuilder query = new StringBuilder();
             // Counts the rows flagged on the Selezione grid; any count above zero passes.
             query.AppendFormat("SELECT COUNT(*) FROM {0} WHERE isSelected = 1", Entity.SelezioneRitiri.TableName);
-            return data.ExecuteScalar<int>(query.ToString(), null) > 0;
+            return data.ExecuteScalar<int>(query.ToString(), (DataParameters)null) > 0;
         }
 
         /// <summary>

@@ -360,12 +360,12 @@ namespace Pellarex.Produzione
             sbSelect.AppendFormat(
                 "SELECT SUM(QtaBase) As QtaBase FROM {0} WHERE IsSelected = 1", Entity.RigheImpegniIC.TableName);
 
-            var qtaTot = dataDB.ExecuteScalar<decimal>(sbSelect.ToString(), null);
+            var qtaTot = dataDB.ExecuteScalar<decimal>(sbSelect.ToString(), (DataParameters)null);
 
             sbSelect.Clear();
             sbSelect.AppendFormat(
                 "SELECT SUM(QtaBase) As QtaBase FROM {0} WHERE IsSelected = 1", Entity.RigheImpegniMPS.TableName);
-            qtaTot += dataDB.ExecuteScalar<decimal>(sbSelect.ToString(), null);
+            qtaTot += dataDB.ExecuteScalar<decimal>(sbSelect.ToString(), (DataParameters)null);
             return qtaTot;
         }
         #endregion

@@ -65,7 +65,7 @@ namespace Pellarex.Cespiti
             query.Append("AND ItemName = 'AnagraficaCespiti' ");
             // Only the template flagged as default for the asset item is looked up; a blank result
             // makes Read and Action fall back to a plain read.
-            Entity.TemplateName = db.ExecuteScalar<string>(query.ToString(), null);
+            Entity.TemplateName = db.ExecuteScalar<string>(query.ToString(), (DataParameters)null);
         }
         protected void SalvaAnagrafica(ResultEntity result)
         {

@@ -71,10 +71,10 @@ namespace Pellarex.Distinte {
                 DataDB db = DataDBFactory.DBCreate();
                 StringBuilder sbSelect = new StringBuilder();
                 sbSelect.AppendFormat("SELECT SUM(ImportoChiusura) from {0}", pagedData1N.TableName);
-                impChiusura = db.ExecuteScalar<decimal>(sbSelect.ToString(), null);
+                impChiusura = db.ExecuteScalar<decimal>(sbSelect.ToString(), (DataParameters)null);
                 sbSelect.Clear();
                 sbSelect.AppendFormat("SELECT Count(*) from {0}", pagedData1N.TableName);
-                nrRighe = db.ExecuteScalar<int>(sbSelect.ToString(), null);
+                nrRighe = db.ExecuteScalar<int>(sbSelect.ToString(), (DataParameters)null);
             }
             ResultEntity resultE = new ResultEntity();
             resultE.Data.Add("TotaleSelezione", impChiusura);
@@ -438,7 +438,7 @@ namespace Pellarex.Distinte {
             resE.Data.Add("RigheSelezionate", righeSelezionate);
             sbUpdate.Clear();
             sbUpdate.AppendFormat("SELECT SUM(ImportoChiusura) FROM {0} T WHERE IsSelected = 1", Entity.RigheNuove.TableName);
-            resE.Data.Add("ImportoChiusura", db.ExecuteScalar<decimal>(sbUpdate.ToString(), null)); 
+            resE.Data.Add("ImportoChiusura", db.ExecuteScalar<decimal>(sbUpdate.ToString(), (DataParameters)null)); 
             return resE;
         }
 

@@ -473,7 +473,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                             // An empty master table means there is nothing to book for the order,
                             // and the else branch explains why.
-                            int rowCount = dataDB.ExecuteScalar<int>("SELECT IdDocCount = COUNT(IdDoc) FROM " + this.OrdiniProduzione.Master.TableName, null);
+                            int rowCount = dataDB.ExecuteScalar<int>("SELECT IdDocCount = COUNT(IdDoc) FROM " + this.OrdiniProduzione.Master.TableName, (DataParameters)null);
 
                             if (rowCount > 0)
                             {

@@ -62,11 +62,11 @@ namespace Pellarex.Consolidati
                 if (operation == WizardOperation.Update || operation == WizardOperation.LastState)
                 {
 
-                    if (dataDB.ExecuteScalar<int>(@"Select count(*) from " + Entity.SelezioneContiAmmortamento.Master.TableName + " where IsSelected > 0", null) == 0)
+                    if (dataDB.ExecuteScalar<int>(@"Select count(*) from " + Entity.SelezioneContiAmmortamento.Master.TableName + " where IsSelected > 0", (DataParameters)null) == 0)
                         messageList.Add(new MessageItem("Selezionare almeno un Conto", -1));
                     if (Entity.WarningBloccanti)
                     {
-                        if (dataDB.ExecuteScalar<int>(@"Select count(*) from " + Entity.SelezioneContiAmmortamento.Master.TableName + " where IsSelected > 0 and Squadratura <> 0", null) > 0)
+                        if (dataDB.ExecuteScalar<int>(@"Select count(*) from " + Entity.SelezioneContiAmmortamento.Master.TableName + " where IsSelected > 0 and Squadratura <> 0", (DataParameters)null) > 0)
                             messageList.Add(new MessageItem("Sono stati selezionati dei Conti non quadrati", -1));
                     }
                 }

@@ -451,7 +451,7 @@ namespace Pellarex.Anagrafiche
 
             sb.Append("Select GenerazioneArticoliSeparatore1 From STDParametriAziendaExt  ");
 
-            return db.ExecuteScalar<string>(sb.ToString(), null);
+            return db.ExecuteScalar<string>(sb.ToString(), (DataParameters)null);
         }
 
         private void ControllaGenerazioneArticoliSeparatore1Utilizzato(MessageList messageList)

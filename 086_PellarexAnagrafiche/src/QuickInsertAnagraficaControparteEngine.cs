@@ -195,7 +195,7 @@ namespace Pellarex.Anagrafiche
                     _sb.Append("AND ItemName = 'AnagraficaVettori' ");
                     break;
             }
-            Entity.TemplateName = _dataDb.ExecuteScalar<string>(_sb.ToString(), null);
+            Entity.TemplateName = _dataDb.ExecuteScalar<string>(_sb.ToString(), (DataParameters)null);
         }
 
         protected void SalvaAnagrafica(ResultEntity result)

@@ -87,7 +87,7 @@ namespace Pellarex.Anagrafiche
             _sb.Append("WHERE TemplateDefault = 1 ");
 
             _sb.Append("AND ItemName = 'AnagraficaCosti' ");
-            Entity.TemplateName = _dataDb.ExecuteScalar<string>(_sb.ToString(), null);
+            Entity.TemplateName = _dataDb.ExecuteScalar<string>(_sb.ToString(), (DataParameters)null);
         }
 
         protected void SalvaAnagrafica(ResultEntity result)

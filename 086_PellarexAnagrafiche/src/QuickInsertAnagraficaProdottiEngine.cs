@@ -233,7 +233,7 @@ namespace Pellarex.Anagrafiche
                     break;
             }
 
-            this.Entity.TemplateName = db.ExecuteScalar<string>(sqlBuilder.ToString(), null);
+            this.Entity.TemplateName = db.ExecuteScalar<string>(sqlBuilder.ToString(), (DataParameters)null);
         }
 
         protected override ResultEntity Action(string actionName)

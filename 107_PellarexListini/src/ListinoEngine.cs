@@ -331,7 +331,7 @@ namespace Pellarex.Listini
             DataDB db = DataDBFactory.DBCreate();
 
             var sql = string.Format("SELECT MAX(NrRiga) FROM {0}", Entity.RigheListinoMS.Master.TableName);
-            Entity.MaxNrRigaValidita = db.ExecuteScalar<int>(sql, null);
+            Entity.MaxNrRigaValidita = db.ExecuteScalar<int>(sql, (DataParameters)null);
         }
 
         #endregion

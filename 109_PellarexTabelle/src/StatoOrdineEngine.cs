@@ -61,7 +61,7 @@ namespace Pellarex.Tabelle
         private void ImpostaId()
         {
             var db = DataDBFactory.DBCreate();
-            Entity.StatoOrdine = db.ExecuteScalar<short>("SELECT CONVERT(SMALLINT,ISNULL(MAX(IdStato),0) + 1) AS IdStato FROM STDStatoOrdine", null);
+            Entity.StatoOrdine = db.ExecuteScalar<short>("SELECT CONVERT(SMALLINT,ISNULL(MAX(IdStato),0) + 1) AS IdStato FROM STDStatoOrdine", (DataParameters)null);
         }
     }
 }

@@ -86,7 +86,7 @@ namespace Pellarex.Common
                     // The cost-centre and job-order forcing blocks cannot both fire, because
                     // TipoMovimentazioneAnalitica holds only one of the two values. Each block
                     // also needs its own company flag.
-                    if (this.ParametriAziendaAnalitica.ForzaContoAnaliticoSeNonValorizzatoCdc && TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                    if (this.ParametriAziendaAnalitica.ForzaContoAnaliticoSeNonValorizzatoCdc && TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                     {
                         if (!string.IsNullOrWhiteSpace(codContoContabile))
                         {
@@ -161,7 +161,7 @@ namespace Pellarex.Common
 
 				if (this.ParametriAziendaAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.SpecificoPerAnalitica)
 				{
-					if (this.ParametriAziendaAnalitica.ForzaContoAnaliticoSeNonValorizzatoCdc && TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+					if (this.ParametriAziendaAnalitica.ForzaContoAnaliticoSeNonValorizzatoCdc && TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 					{
 						if (!string.IsNullOrWhiteSpace(codContoContabile))
 						{
@@ -233,7 +233,7 @@ namespace Pellarex.Common
                     // CodContoANAAcqComLavIntDefaultRicavo.
                     if (tipoRiparto == TipoRipartoAnalitico.Costo)
 					{
-						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
                             queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcLavIntAcq = ANAPDC2.CodConto ");
                         }
@@ -244,7 +244,7 @@ namespace Pellarex.Common
 					}
                     else
 					{
-						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcLavIntAcqRicavo = ANAPDC2.CodConto ");
 						}
@@ -266,7 +266,7 @@ namespace Pellarex.Common
 
                     if (tipoRiparto == TipoRipartoAnalitico.Costo)
 					{
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcAcq = ANAPDC2.CodConto ");
 						}
@@ -277,7 +277,7 @@ namespace Pellarex.Common
 					}
                     else
                     {
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcAcqRicavo = ANAPDC2.CodConto ");
 						}
@@ -296,7 +296,7 @@ namespace Pellarex.Common
 
                     if (tipoRiparto == TipoRipartoAnalitico.Costo)
 					{
-						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
                             queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcAcq = ANAPDC2.CodConto ");
                         }
@@ -307,7 +307,7 @@ namespace Pellarex.Common
 					}
                     else
 					{
-						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+						if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcAcqRicavo = ANAPDC2.CodConto ");
 						}
@@ -382,7 +382,7 @@ namespace Pellarex.Common
                     
                     if (tipoRiparto == TipoRipartoAnalitico.Costo)
                     {
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
                             queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON ANARuoliAttivita.CodContoANAManodoperaDefaultCdc = ANAPDC2.CodConto ");
                         }
@@ -393,7 +393,7 @@ namespace Pellarex.Common
                     }
                     else
                     {
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON ANARuoliAttivita.CodContoANAManodoperaDefaultCdcRicavo = ANAPDC2.CodConto ");
 						}
@@ -415,7 +415,7 @@ namespace Pellarex.Common
                     
                     if (tipoRiparto == TipoRipartoAnalitico.Costo)
                     {
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON PRDOperai.CodContoANAManodoperaDefaultCdc = ANAPDC2.CodConto ");
 						}
@@ -426,7 +426,7 @@ namespace Pellarex.Common
 					}
                     else
                     {
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON PRDOperai.CodContoANAManodoperaDefaultCdcRicavo = ANAPDC2.CodConto ");
 						}
@@ -446,7 +446,7 @@ namespace Pellarex.Common
 
                     if (tipoRiparto == TipoRipartoAnalitico.Costo)
 					{
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							// Machines have no labour columns. Their Cdc/Com default columns hold
 							// the account.
@@ -459,7 +459,7 @@ namespace Pellarex.Common
 					}
                     else
                     {
-                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                        if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         {
 							queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON PRDMacchinari.CodContoANACdcDefaultRicavo = ANAPDC2.CodConto ");
 						}
@@ -484,7 +484,7 @@ namespace Pellarex.Common
 
 							if (tipoRiparto == TipoRipartoAnalitico.Costo)
 							{
-								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 								{
 									queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcAcq = ANAPDC2.CodConto ");
 								}
@@ -495,7 +495,7 @@ namespace Pellarex.Common
 							}
 							else
 							{
-								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 								{
 									queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON MAGAnagraficaArticoli.CodContoANACdcAcqRicavo = ANAPDC2.CodConto ");
 								}
@@ -519,7 +519,7 @@ namespace Pellarex.Common
 
 							if (tipoRiparto == TipoRipartoAnalitico.Costo)
 							{
-								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 								{
 									queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON PRDFasi.CodContoANACdcDefault = ANAPDC2.CodConto ");
 								}
@@ -530,7 +530,7 @@ namespace Pellarex.Common
 							}
 							else
 							{
-								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 								{
 									queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC2 ON PRDFasi.CodContoANACdcDefaultRicavo = ANAPDC2.CodConto ");
 								}
@@ -551,7 +551,7 @@ namespace Pellarex.Common
 
 							if (tipoRiparto == TipoRipartoAnalitico.Costo)
 							{
-								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 								{
 									// Bought-in processing on a phase reads the LavInt columns,
 									// which are separate from the phase's ordinary default
@@ -565,7 +565,7 @@ namespace Pellarex.Common
 							}
 							else
 							{
-								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+								if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 								{
 									queryBuilder.Append("LEFT OUTER JOIN ANAPianoConti ANAPDC4 ON PRDFasi.CodContoANACdcLavIntDefaultRicavo = ANAPDC4.CodConto ");
 								}
@@ -596,7 +596,7 @@ namespace Pellarex.Common
 							case TipoMovimentoAnalitico.LavorazioneAcquistato:
 								if (tipoRiparto == TipoRipartoAnalitico.Costo)
 								{
-									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 									{
 										queryBuilder.Append("LEFT JOIN ANAPianoConti APC ON PRDCentrilavoro.CodContoANACdcLavIntDefault = APC.CodConto ");
 									}
@@ -607,7 +607,7 @@ namespace Pellarex.Common
 								}
 								else
 								{
-									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 									{
 										queryBuilder.Append("LEFT JOIN ANAPianoConti APC ON PRDCentrilavoro.CodContoANACdcLavIntDefaultRicavo = APC.CodConto ");
 									}
@@ -623,7 +623,7 @@ namespace Pellarex.Common
 							case TipoMovimentoAnalitico.ProduzioneMateriali:
 								if (tipoRiparto == TipoRipartoAnalitico.Costo)
 								{
-									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 									{
 										queryBuilder.Append("LEFT JOIN ANAPianoConti APC ON PRDCentrilavoro.CodContoANACdcDefault = APC.CodConto ");
 									}
@@ -634,7 +634,7 @@ namespace Pellarex.Common
 								}
 								else
 								{
-									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 									{
 										queryBuilder.Append("LEFT JOIN ANAPianoConti APC ON PRDCentrilavoro.CodContoANACdcDefaultRicavo = APC.CodConto ");
 									}
@@ -699,7 +699,7 @@ namespace Pellarex.Common
                     queryBuilder.Append("SELECT ANAPDC3.CodConto, ANAPDC3.Descrizione ");
                     queryBuilder.Append("FROM MAGAnagraficaArticoli a ");
 
-                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                     {
                         queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC3 ON(a.CodContoANACdcLavIntAcq = ANAPDC3.CodConto) ");
                     }
@@ -720,7 +720,7 @@ namespace Pellarex.Common
                     queryBuilder.Append("SELECT ANAPDC2.CodConto, ANAPDC2.Descrizione ");
                     queryBuilder.Append("FROM MAGAnagraficaArticoli a ");
 
-                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                     {
                         queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC2 ON(a.CodContoANACdcAcq = ANAPDC2.CodConto) ");
                     }
@@ -789,7 +789,7 @@ namespace Pellarex.Common
                     queryBuilder.Append("SELECT ANAPDC2.CodConto, ANAPDC2.Descrizione ");
                     queryBuilder.Append("FROM MAGAnagraficaArticoli a ");
 
-                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC2 ON (ANAPDC2.CodConto = a.CodContoANACdcAcq) ");
                     else
                         queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC2 ON (ANAPDC2.CodConto = a.CodContoANAAcqComDefault) ");
@@ -809,7 +809,7 @@ namespace Pellarex.Common
                     queryBuilder.Append("SELECT ANAPDC4.CodConto, ANAPDC4.Descrizione ");
                     queryBuilder.Append("FROM MAGAnagraficaArticoli a ");
 
-                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+                    if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
                         queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC4 ON (ANAPDC4.CodConto = a.CodContoANACdcVen) ");
                     else
                         queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC4 ON (ANAPDC4.CodConto = a.CodContoANAVenComDefault) ");
@@ -854,7 +854,7 @@ namespace Pellarex.Common
 			}
 			else if (tipoRegistro == TipoRegistro.Acquisti)
 			{
-				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 				{
 					queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC ON ANAPDC.CodConto = a.CodContoANAAcqCdcDefault ");
 				}
@@ -865,7 +865,7 @@ namespace Pellarex.Common
 			}
 			else if (tipoRegistro == TipoRegistro.Vendite || tipoRegistro == TipoRegistro.DocumentiClienti)
 			{
-				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 				{
 					queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC ON ANAPDC.CodConto = a.CodContoANAVenCdcDefault ");
 				}
@@ -912,7 +912,7 @@ namespace Pellarex.Common
 				queryBuilder.Append("SELECT ANAPDC1.CodConto, ANAPDC1.Descrizione ");
 				queryBuilder.Append("FROM STDAnagraficaFornitori a ");
 
-				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 				{
 					queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC1 on a.ContoANACdcDefault = ANAPDC1.CodConto ");
 				}
@@ -930,7 +930,7 @@ namespace Pellarex.Common
 				queryBuilder.Append("SELECT ANAPDC1.CodConto, ANAPDC1.Descrizione ");
 				queryBuilder.Append("FROM STDAnagraficaClienti a ");
 
-				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 				{
 					queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC1 on a.ContoANACdcDefault = ANAPDC1.CodConto ");
 				}
@@ -979,7 +979,7 @@ namespace Pellarex.Common
 				queryBuilder.Append("FROM STDCategorieFornitori a ");
 			}
 
-			if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+			if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 			{
 				queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC1 ON a.ContoAnaCdcDefault = ANAPDC1.CodConto ");
 			}
@@ -1022,7 +1022,7 @@ namespace Pellarex.Common
 
 			// piano dei conti
 
-			if (this.TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
+			if (this.TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
 			{
 				// Cost-centre mode reads the Cdc fields. Every other mode reads the job-order
 				// (Com) fields.

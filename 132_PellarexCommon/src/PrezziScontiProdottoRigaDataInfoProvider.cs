@@ -105,8 +105,8 @@ namespace Pellarex.Common
             FillPrezziScontiProdottoRigaDocumento();
             // The line is valid once a general price or discount source was chosen.
             // ApplicaPromozione can also set IsValid.
-            if (mEntityInstance.TipoValoreUnitarioSelezionato != TipoPrezzoProdotto.NessunaImpostazione
-                || mEntityInstance.TipoScontoSelezionato != TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato != TipoPrezzoProdotto.Nessuno
+                || mEntityInstance.TipoScontoSelezionato != TipoScontoProdotto.Nessuno)
             {
                 mEntityInstance.IsValid = true;
             }
@@ -222,7 +222,7 @@ namespace Pellarex.Common
                 LeggeInfoArticolo();
                 if (mProdottiClientiFornitori.IsValid)
                 {
-                    if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+                    if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
                     {
                         // A last transaction with every discount at zero is chosen only when zero
                         // is significant. The detail values are filled either way.
@@ -280,7 +280,7 @@ namespace Pellarex.Common
 
                     mEntityInstance.Dettaglio.DataUltimaOperazione = mProdottiClientiFornitori.DataUltimaOperazione;
                     // A last price of zero is shown in the detail but never chosen.
-                    if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione && mEntityInstance.Dettaglio.UltimaOperazioneImporto != 0)
+                    if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno && mEntityInstance.Dettaglio.UltimaOperazioneImporto != 0)
                     {
                         mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.UltimaOperazioneImporto;
                         mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.UltimaOperazione;
@@ -293,10 +293,10 @@ namespace Pellarex.Common
         {
             if (mProdottiOperativi.IsValid)
             {
-                if ((mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
+                if ((mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno
                      && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
                          || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
-                    || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
+                    || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno
                         && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
                     decimal fattoreConversione = 1M;
@@ -383,7 +383,7 @@ namespace Pellarex.Common
             {
                 if (mParametri.TipoRiga != TipoRigaDocumento.Cespite)
                 {
-                    if ((mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione
+                    if ((mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno
                          && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
                              || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                         || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
@@ -488,8 +488,8 @@ namespace Pellarex.Common
 
             // Processing rows are checked on their own selected type, so a cost can fill them even
             // when a general price type is already set.
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
-                || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno
+                || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno
                     && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
             {
                 if (mEntityInstance.Dettaglio.ProdottoUltimoCosto != 0)
@@ -529,7 +529,7 @@ namespace Pellarex.Common
                 mEntityInstance.Dettaglio.ProdottoCostoMedio = costoMedio;
             }
 
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione && mEntityInstance.Dettaglio.ProdottoCostoMedio != 0)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno && mEntityInstance.Dettaglio.ProdottoCostoMedio != 0)
             {
                 mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.ProdottoCostoMedio;
                 mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoCostoMedio;
@@ -549,7 +549,7 @@ namespace Pellarex.Common
                 mEntityInstance.Dettaglio.ProdottoCostoStandard = costoStandard;
             }
 
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione && mEntityInstance.Dettaglio.ProdottoCostoStandard != 0)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno && mEntityInstance.Dettaglio.ProdottoCostoStandard != 0)
             {
                 mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.ProdottoCostoStandard;
                 mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoCostoStandard;
@@ -591,7 +591,7 @@ namespace Pellarex.Common
 
                     // The holder's discount is chosen only if the first percentage or the amount
                     // discount is non-zero. The detail is filled regardless.
-                    if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione
+                    if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno
                         && (mEntityInstance.Dettaglio.AnagraficaSconto1 != 0 || mEntityInstance.Dettaglio.AnagraficaScontoAValore != 0))
                     {
                         mEntityInstance.Sconto1 = mEntityInstance.Dettaglio.AnagraficaSconto1;
@@ -661,8 +661,8 @@ namespace Pellarex.Common
 
             // Each reader fills the line only while its selected type is still
             // NessunaImpostazione. These resets make the first source that yields a value win.
-            mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.NessunaImpostazione;
-            mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.NessunaImpostazione;
+            mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.Nessuno;
+            mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.Nessuno;
 
             // Detail mode runs every source so Dettaglio holds all candidate values. The first
             // reader that sets a value wins, because none overwrites a selected source.
@@ -742,9 +742,9 @@ namespace Pellarex.Common
             if (causale.IsValid)
             {
                 mTipoDefValUnit1 = causale.TipoValoreMovimento;
-                mTipoDefValUnit2 = TipoPrezzoProdotto.NessunaImpostazione;
-                mTipoDefValUnit3 = TipoPrezzoProdotto.NessunaImpostazione;
-                mTipoDefValUnit4 = TipoPrezzoProdotto.NessunaImpostazione;
+                mTipoDefValUnit2 = TipoPrezzoProdotto.Nessuno;
+                mTipoDefValUnit3 = TipoPrezzoProdotto.Nessuno;
+                mTipoDefValUnit4 = TipoPrezzoProdotto.Nessuno;
 
                 // A warehouse reason gives one price source. A discount is taken only from the
                 // price list, and only when the price also comes from the list.
@@ -754,21 +754,21 @@ namespace Pellarex.Common
                 }
                 else
                 {
-                    mTipoDefSconto1 = TipoScontoProdotto.NessunaImpostazione;
+                    mTipoDefSconto1 = TipoScontoProdotto.Nessuno;
                 }
-                mTipoDefSconto2 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto3 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto4 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto5 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto6 = TipoScontoProdotto.NessunaImpostazione;
+                mTipoDefSconto2 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto3 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto4 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto5 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto6 = TipoScontoProdotto.Nessuno;
 
                 mScontoZeroSignificativo = causale.ScontoZeroSignificativo;
                 // The matrix is never used for warehouse reasons, whatever the reason holds.
                 mApplicaMatrice = false;
                 mApplicaPromozioni = causale.ConsideraPromozioni;
                 mTipoFornitoreAcquisto1 = causale.TipoFornitoreAcquisto;
-                mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.NessunaImpostazione;
-                mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.NessunaImpostazione;
+                mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.Nessuno;
+                mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.Nessuno;
             }
         }
         
@@ -819,34 +819,34 @@ namespace Pellarex.Common
                     case TipoArticolo.Lavorazione:
                         if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
                         {
-                            mTipoDefValUnit1 = TipoPrezzoProdotto.NessunaImpostazione;
+                            mTipoDefValUnit1 = TipoPrezzoProdotto.Nessuno;
                             mTipoDefValUnitLav1 = parametri.TipoDefaultValoreUnitarioLavorazioni;
                         }
                         else
                         {
-                            mTipoDefValUnit1 = TipoPrezzoProdotto.NessunaImpostazione;
+                            mTipoDefValUnit1 = TipoPrezzoProdotto.Nessuno;
                             mTipoDefValUnitLav1 = parametri.TipoDefaultValoreUnitarioLavorazioniRicavo;
                         }
                         break;
                 }
 
-                mTipoDefValUnit2 = TipoPrezzoProdotto.NessunaImpostazione;
-                mTipoDefValUnit3 = TipoPrezzoProdotto.NessunaImpostazione;
-                mTipoDefValUnit4 = TipoPrezzoProdotto.NessunaImpostazione;
+                mTipoDefValUnit2 = TipoPrezzoProdotto.Nessuno;
+                mTipoDefValUnit3 = TipoPrezzoProdotto.Nessuno;
+                mTipoDefValUnit4 = TipoPrezzoProdotto.Nessuno;
 
-                mTipoDefSconto2 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto3 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto4 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto5 = TipoScontoProdotto.NessunaImpostazione;
-                mTipoDefSconto6 = TipoScontoProdotto.NessunaImpostazione;
+                mTipoDefSconto2 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto3 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto4 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto5 = TipoScontoProdotto.Nessuno;
+                mTipoDefSconto6 = TipoScontoProdotto.Nessuno;
 
                 // Analytic lines use no matrix, no promotions and no significant-zero discounts.
                 mScontoZeroSignificativo = false;
                 mApplicaMatrice = false;
                 mApplicaPromozioni = false;
-                mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.NessunaImpostazione;
-                mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.NessunaImpostazione;
-                mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.NessunaImpostazione;
+                mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.Nessuno;
+                mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.Nessuno;
+                mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.Nessuno;
             }
         }
 
@@ -857,8 +857,8 @@ namespace Pellarex.Common
             // Receipts always try the price list first, then the product's selling price.
             mTipoDefValUnit1 = TipoPrezzoProdotto.Listino;
             mTipoDefValUnit2 = TipoPrezzoProdotto.ProdottoVendita;
-            mTipoDefValUnit3 = TipoPrezzoProdotto.NessunaImpostazione;
-            mTipoDefValUnit4 = TipoPrezzoProdotto.NessunaImpostazione;
+            mTipoDefValUnit3 = TipoPrezzoProdotto.Nessuno;
+            mTipoDefValUnit4 = TipoPrezzoProdotto.Nessuno;
 
             // When receipts use the discount matrix, it comes first, ahead of list and product
             // discounts.
@@ -872,18 +872,18 @@ namespace Pellarex.Common
             {
                 mTipoDefSconto1 = TipoScontoProdotto.Listino;
                 mTipoDefSconto2 = TipoScontoProdotto.ProdottoVendita;
-                mTipoDefSconto3 = TipoScontoProdotto.NessunaImpostazione;
+                mTipoDefSconto3 = TipoScontoProdotto.Nessuno;
             }
-            mTipoDefSconto4 = TipoScontoProdotto.NessunaImpostazione;
-            mTipoDefSconto5 = TipoScontoProdotto.NessunaImpostazione;
-            mTipoDefSconto6 = TipoScontoProdotto.NessunaImpostazione;
+            mTipoDefSconto4 = TipoScontoProdotto.Nessuno;
+            mTipoDefSconto5 = TipoScontoProdotto.Nessuno;
+            mTipoDefSconto6 = TipoScontoProdotto.Nessuno;
 
             mScontoZeroSignificativo = parametri.ScontoZeroSignificativo;
             mApplicaMatrice = parametri.ConsideraMatriceSconti;
             mApplicaPromozioni = parametri.ConsideraPromozioni;
-            mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.NessunaImpostazione;
-            mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.NessunaImpostazione;
-            mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.NessunaImpostazione;
+            mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.Nessuno;
+            mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.Nessuno;
+            mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.Nessuno;
         }
 
         private void InitDaPreventivo()
@@ -891,26 +891,26 @@ namespace Pellarex.Common
             // Quotes take their single price source from the caller's parameters. The first
             // discount slot is not set here.
             mTipoDefValUnit1 = mParametri.TipoPrezzoProdotto;
-            mTipoDefValUnit2 = TipoPrezzoProdotto.NessunaImpostazione;
-            mTipoDefValUnit3 = TipoPrezzoProdotto.NessunaImpostazione;
-            mTipoDefValUnit4 = TipoPrezzoProdotto.NessunaImpostazione;
+            mTipoDefValUnit2 = TipoPrezzoProdotto.Nessuno;
+            mTipoDefValUnit3 = TipoPrezzoProdotto.Nessuno;
+            mTipoDefValUnit4 = TipoPrezzoProdotto.Nessuno;
 
             mTipoDefValUnitLav1 = mParametri.TipoPrezzoLavorazione;
-            mTipoDefValUnitLav2 = TipoPrezzoLavorazione.NessunaImpostazione;
-            mTipoDefValUnitLav3 = TipoPrezzoLavorazione.NessunaImpostazione;
+            mTipoDefValUnitLav2 = TipoPrezzoLavorazione.Nessuno;
+            mTipoDefValUnitLav3 = TipoPrezzoLavorazione.Nessuno;
 
-            mTipoDefSconto2 = TipoScontoProdotto.NessunaImpostazione;
-            mTipoDefSconto3 = TipoScontoProdotto.NessunaImpostazione;
-            mTipoDefSconto4 = TipoScontoProdotto.NessunaImpostazione;
-            mTipoDefSconto5 = TipoScontoProdotto.NessunaImpostazione;
-            mTipoDefSconto6 = TipoScontoProdotto.NessunaImpostazione;
+            mTipoDefSconto2 = TipoScontoProdotto.Nessuno;
+            mTipoDefSconto3 = TipoScontoProdotto.Nessuno;
+            mTipoDefSconto4 = TipoScontoProdotto.Nessuno;
+            mTipoDefSconto5 = TipoScontoProdotto.Nessuno;
+            mTipoDefSconto6 = TipoScontoProdotto.Nessuno;
 
             mScontoZeroSignificativo = false;
             mApplicaMatrice = false;
             mApplicaPromozioni = false;
-            mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.NessunaImpostazione;
-            mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.NessunaImpostazione;
-            mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.NessunaImpostazione;
+            mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.Nessuno;
+            mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.Nessuno;
+            mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.Nessuno;
         }
 
         private void InitDaProprieta()
@@ -944,7 +944,7 @@ namespace Pellarex.Common
                     mApplicaPromozioni = proprietaDocumento.ConsideraPromozioni;
                     // Supplier order for markup lists applies only to sales documents, whose
                     // properties are ProprietaDocumentoVendita.
-                    if (mParametri.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (mParametri.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         mTipoFornitoreAcquisto1 = ((ProprietaDocumentoVendita) proprietaDocumento).TipoFornitoreAcquisto1;
                         mTipoFornitoreAcquisto2 = ((ProprietaDocumentoVendita) proprietaDocumento).TipoFornitoreAcquisto2;
@@ -952,9 +952,9 @@ namespace Pellarex.Common
                     }
                     else
                     {
-                        mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.NessunaImpostazione;
-                        mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.NessunaImpostazione;
-                        mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.NessunaImpostazione;
+                        mTipoFornitoreAcquisto1 = TipoFornitoreAcquisto.Nessuno;
+                        mTipoFornitoreAcquisto2 = TipoFornitoreAcquisto.Nessuno;
+                        mTipoFornitoreAcquisto3 = TipoFornitoreAcquisto.Nessuno;
                     }
                 }
             }
@@ -1022,7 +1022,7 @@ namespace Pellarex.Common
                 case TipoPrezzoProdotto.ProdottoCostoStandard:
                     LeggeCostoStandard();
                     break;
-                case TipoPrezzoProdotto.NessunaImpostazione:
+                case TipoPrezzoProdotto.Nessuno:
                     break;
                 default:
                     mEntityInstance.ValoreUnitario = 0;
@@ -1043,7 +1043,7 @@ namespace Pellarex.Common
                 case TipoPrezzoLavorazione.ProdottoUltimoCosto:
                     LeggeCostoUltimo();
                     break;
-                case TipoPrezzoLavorazione.NessunaImpostazione:
+                case TipoPrezzoLavorazione.Nessuno:
                     break;
                 default:
                     mEntityInstance.ValoreUnitario = 0;
@@ -1059,8 +1059,8 @@ namespace Pellarex.Common
         {
             if (LeggeListino())
             {
-                if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
-                    || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
+                if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno
+                    || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno
                         && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
                     // A zero list price is not chosen. The list identity is copied to the line
@@ -1094,7 +1094,7 @@ namespace Pellarex.Common
             // the stored detail values instead of querying again.
             if ((mListinoLetto) || (!mListinoLetto && LeggeListino()))
             {
-                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione
+                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno
                     || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
                         && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
@@ -1159,7 +1159,7 @@ namespace Pellarex.Common
                     mEntityInstance.Sconto3 = 0;
                     mEntityInstance.Sconto4 = 0;
                     break;
-                case TipoScontoProdotto.NessunaImpostazione:
+                case TipoScontoProdotto.Nessuno:
                     break;
                 default:
                     mEntityInstance.Sconto1 = 0;
@@ -1203,22 +1203,22 @@ namespace Pellarex.Common
                 LeggePromozione(true);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno)
             {
                 DefaultValoreUnitario(mTipoDefValUnit1);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno)
             {
                 DefaultValoreUnitario(mTipoDefValUnit2);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno)
             {
                 DefaultValoreUnitario(mTipoDefValUnit3);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno)
             {
                 DefaultValoreUnitario(mTipoDefValUnit4);
             }
@@ -1238,32 +1238,32 @@ namespace Pellarex.Common
                 LeggePromozione(false);
             }
 
-            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
             {
                 DefaultSconto(mTipoDefSconto1);
             }
 
-            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
             {
                 DefaultSconto(mTipoDefSconto2);
             }
 
-            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
             {
                 DefaultSconto(mTipoDefSconto3);
             }
 
-            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
             {
                 DefaultSconto(mTipoDefSconto4);
             }
 
-            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
             {
                 DefaultSconto(mTipoDefSconto5);
             }
 
-            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
             {
                 DefaultSconto(mTipoDefSconto6);
             }
@@ -1291,17 +1291,17 @@ namespace Pellarex.Common
                 LeggePromozione(true);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno)
             {
                 DefaultValoreUnitarioLavorazione(mTipoDefValUnitLav1);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno)
             {
                 DefaultValoreUnitarioLavorazione(mTipoDefValUnitLav2);
             }
 
-            if (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione)
+            if (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno)
             {
                 DefaultValoreUnitarioLavorazione(mTipoDefValUnitLav3);
             }
@@ -1383,7 +1383,7 @@ namespace Pellarex.Common
                 mEntityInstance.Dettaglio.MatriceSconto3 = row.GetField<decimal>("PercSconto3");
                 mEntityInstance.Dettaglio.MatriceSconto4 = row.GetField<decimal>("PercSconto4");
                 mEntityInstance.Dettaglio.MatriceScontoAValore = row.GetField<decimal>("ScontoAValore");
-                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione)
+                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno)
                 {
                     mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.MatriceSconti;
                     mEntityInstance.Sconto1 = mEntityInstance.Dettaglio.MatriceSconto1;
@@ -1489,23 +1489,23 @@ namespace Pellarex.Common
             // Supplier sources are tried in the configured order until one sets
             // TipoFornitoreAcquistoSelezionato. Each Legge method does nothing once a supplier is
             // chosen.
-            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 DefaultFornitoreAcquisto(mTipoFornitoreAcquisto1);
             }
 
-            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 DefaultFornitoreAcquisto(mTipoFornitoreAcquisto2);
             }
 
-            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 DefaultFornitoreAcquisto(mTipoFornitoreAcquisto3);
             }
 
             // No supplier means no markup price. The list amount is left as it was.
-            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 return false;
             }
@@ -1764,7 +1764,7 @@ namespace Pellarex.Common
             // Cespiti and Costi rows have no preferred supplier. A supplier id of 0 means none is
             // set.
             if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo &&
-                mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+                mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 if (((ProdottiOperativi)mProdottiOperativi).FornitorePreferenziale != 0)
                 {
@@ -1779,7 +1779,7 @@ namespace Pellarex.Common
             // Same rule as the preferred supplier, using the last supplier recorded on the
             // product.
             if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo &&
-                mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+                mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 if (((ProdottiOperativi)mProdottiOperativi).FornitoreUltimo != 0)
                 {
@@ -1795,7 +1795,7 @@ namespace Pellarex.Common
         /// </summary>
         private void LeggeFornitoreMinorPrezzo()
         {
-            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
+            if (mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.Nessuno)
             {
                 DataRow rigaFornitore = mListinoDataLayer.FornitoreMinorPrezzo(mParametri.Prodotto, mParametri.IdListino, mParametri.TipoListino, mParametri.TipoAnagrafica, mParametri.IdAnagrafica, mParametri.DataListino, mParametri.UnitaMisura, mParametri.Quantita, mParametri.ValoreUnitarioIvato, mParametri.Divisa, 0, mFattoreConversione);
                 if (rigaFornitore != null)

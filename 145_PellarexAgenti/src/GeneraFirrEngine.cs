@@ -403,7 +403,7 @@ namespace Pellarex.Agenti
                 var db = DataDBFactory.DBCreate();
                 var strb = new StringBuilder();
                 strb.AppendFormat("Select Count(*) from {0} where IsSelected = 1", Entity.SelezioneDocumentiFirr.Master.TableName);
-                return db.ExecuteScalar<int>(strb.ToString(), null) > 0;
+                return db.ExecuteScalar<int>(strb.ToString(), (DataParameters)null) > 0;
             }
             return false;
         }

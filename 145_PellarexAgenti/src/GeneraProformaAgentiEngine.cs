@@ -1115,7 +1115,7 @@ namespace Pellarex.Agenti
                 var dataBase = DataDBFactory.DBCreate();
                 var builder = new StringBuilder();
                 builder.AppendFormat("Select Count(*) from {0} where IsSelected = 1", Entity.ProformaDatiParcella.TableName);
-                return DataDBFactory.DBCreate().ExecuteScalar<int>(builder.ToString(), null) > 0;
+                return DataDBFactory.DBCreate().ExecuteScalar<int>(builder.ToString(), (DataParameters)null) > 0;
             }
             return false;
         }

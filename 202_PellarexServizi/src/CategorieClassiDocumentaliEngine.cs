@@ -53,7 +53,7 @@ namespace Pellarex.Servizi
 		{
 			// Example: if the highest IdCategoria is 7, the next id is 8.
 			const string sql = "SELECT MAX(IdCategoria) + 1 AS IdLibera FROM DMSCategorie";
-			return db.ExecuteScalar<int>(sql, null);
+			return db.ExecuteScalar<int>(sql, (DataParameters)null);
 		}
 
 	}

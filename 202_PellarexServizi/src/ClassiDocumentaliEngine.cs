@@ -156,7 +156,7 @@ namespace Pellarex.Servizi
 			sqlBuilder.Clear();
 			sqlBuilder.Append("SELECT MaxIdTag = MAX(IdTag) FROM DMSTag");
 
-			return db.ExecuteScalar<int>(sqlBuilder.ToString(), null);
+			return db.ExecuteScalar<int>(sqlBuilder.ToString(), (DataParameters)null);
 		}
 
 		/// <summary>

@@ -163,7 +163,7 @@ namespace Pellarex.Servizi
             // not in memory.
             string sql = "SELECT COUNT(*) FROM " + Entity.RigheDocumentiConservazioneSostitutiva.TableName + " WHERE IsSelected = 1";
 
-            int numRigheSelezionate = db.ExecuteScalar<int>(sql, null);
+            int numRigheSelezionate = db.ExecuteScalar<int>(sql, (DataParameters)null);
             if (numRigheSelezionate == 0)
             {
                 //errore, nessuna riga selezionata

@@ -71,7 +71,7 @@ namespace Pellarex.Scadenziari
                 // Summed over the selected rows before StornaAggiorna changes their bank. Example:
                 // 100 selected under bank A and 50 under bank B, moving to C, gives 150 added to
                 // C.
-                decimal importoSpostato = db.ExecuteScalar<decimal>(strSQLClause.ToString(), null);
+                decimal importoSpostato = db.ExecuteScalar<decimal>(strSQLClause.ToString(), (DataParameters)null);
                 
                 pars.Add(new DataParameter("importoSpostato", DataType.Decimal, importoSpostato));
                 pars.Add(new DataParameter("idBancaDitta", DataType.Int, Entity.IdBancaDittaAssegnato));

@@ -146,7 +146,7 @@ namespace Pellarex.Scadenziari
                 strSQL.AppendFormat(
                                 @"SELECT COUNT(*) FROM {0}", pagedData1N.TableName);
 
-                rowCount = db.ExecuteScalar<int>(strSQL.ToString(), null);
+                rowCount = db.ExecuteScalar<int>(strSQL.ToString(), (DataParameters)null);
             }
             
             ResultEntity result = new ResultEntity();

@@ -706,7 +706,7 @@ namespace Pellarex.Common
             // are doubled because the code is written into the SQL text.
             if (idPNPresentazione != 0)
             {
-                return dataDB.ExecuteScalar<decimal>(sqlSelectRigaTransitorioAnticipo, null);
+                return dataDB.ExecuteScalar<decimal>(sqlSelectRigaTransitorioAnticipo, (DataParameters)null);
             }
             else
             {
@@ -1195,7 +1195,7 @@ namespace Pellarex.Common
             var sql = string.Format(@"SELECT TOP 1 CodConto FROM COGPrimeNoteRCont WHERE IdPrimaNota = {0} AND TipoCliFor = {1} 
                                     AND IdCliFor = {2} AND TipoRiga = 1", idPrimaNota, (int)tipoAnagrafica, idAnagrafica);
 
-            return DataDBFactory.DBCreate().ExecuteScalar<string>(sql, null);
+            return DataDBFactory.DBCreate().ExecuteScalar<string>(sql, (DataParameters)null);
         }
 
         /// <summary>
