@@ -181,7 +181,7 @@ namespace Pellarex.Listini
             var Riga = RigheListini.CurrentItem as RigaListino;
             if (Riga.IdListino != 0)
             {
-                arg.Filters.Add(new DataParameter("IdListino", "IdListino", "STDListinoValidita", DataType.Int, Operator.Equals, Riga.IdListino));
+                arg.Filters.Add(new DataParameter("IdListino", "IdListino", "STDListinoValidita", DataType.Int, Operator.Equal, Riga.IdListino));
             }
         }
 
@@ -191,7 +191,7 @@ namespace Pellarex.Listini
             // With Nessuno, all price list types are offered.
             if (Riga.TipoListino != TipoListino.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Int, Operator.Equals, Riga.TipoListino));
+                arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Int, Operator.Equal, Riga.TipoListino));
             }
 
         }

@@ -380,7 +380,7 @@ namespace Pellarex.Acquisti
             righeConsolidate.AddRange(righeConsolidateDocumento);
         }
 
-        protected override RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata)
+        protected override RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Pellarex.Operativi.Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata)
         {
             OrdineAFornitoreEntity ordineAFornitoreEntity = new OrdineAFornitoreEntity();
 
@@ -456,7 +456,7 @@ namespace Pellarex.Acquisti
         /// Purchase parameters are applied after the base settings are built. The settings must be
         /// ImpostazioniAcquisto, matching the type used in Simulazione.
         /// </summary>
-        protected override void CreaEdi(out Cambio cambioDocumento, Impostazioni impostazioniDocumento, TipologiaDocumento tipoDocumento, DataRow dr, bool quadraImpostaInValuta)
+        protected override void CreaEdi(out Cambio cambioDocumento, Pellarex.Operativi.Impostazioni impostazioniDocumento, TipologiaDocumento tipoDocumento, DataRow dr, bool quadraImpostaInValuta)
         {
             base.CreaEdi(out cambioDocumento, impostazioniDocumento, tipoDocumento, dr, quadraImpostaInValuta);
             ParametriAziendaAcquisti parametriAziendaAcquisti = Pellarex.Common.AlbeTorCommon.GetParametriAziendaAcquisti(this.AlbeTor);

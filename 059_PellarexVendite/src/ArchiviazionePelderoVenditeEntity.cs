@@ -106,7 +106,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.DallaData)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataDocumentoDa
         {
             get
@@ -126,7 +126,7 @@ namespace Pellarex.Vendite
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.AllaData)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataDocumentoA
         {
             get

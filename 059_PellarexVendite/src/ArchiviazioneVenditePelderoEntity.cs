@@ -13,6 +13,30 @@ namespace Pellarex.Vendite
     /// </summary>
     public class ArchiviazioneVenditePelderoEntity : AbstractWizardEntity
     {
+        #region Constants
+        // Wizard steps, parameter groups and parameter names. A parameter takes the name of the
+        // property it is set on; the location group is the one the other sales entities use for
+        // Numerazione, Proprieta and the state filters.
+        private const string Name_StepFilters = "Filtri";
+        private const string Name_StepResult = "Esito";
+
+        private const string Name_GroupFilters = "Filtri";
+        private const string Name_GroupLocations = "LocationParameters";
+
+        private const string Name_FieldTipoDocumento = "TipoDocumento";
+        private const string Name_FieldIdAnagrafica = "IdAnagrafica";
+        private const string Name_FieldDataDocumentoDa = "DataDocumentoDa";
+        private const string Name_FieldDataDocumentoA = "DataDocumentoA";
+        private const string Name_FieldNumeroDocumentoa = "NumeroDocumentoDa";
+        private const string Name_FieldNumeroDocumentoA = "NumeroDocumentoA";
+        private const string Name_FieldNumerazione = "Numerazione";
+        private const string Name_FieldProprieta = "Proprieta";
+        private const string Name_FieldStatoStampa = "StatoStampa";
+        private const string Name_FieldStatoInvio = "StatoInvio";
+        private const string Name_FieldStatoRegistrazione = "StatoRegistrazione";
+        private const string Name_FieldStatoEmissione = "StatoEmissione";
+        #endregion
+
         #region Data members
         [DataMember]
         [DataParameter(Group = Name_GroupFilters, Name = Name_FieldTipoDocumento)]

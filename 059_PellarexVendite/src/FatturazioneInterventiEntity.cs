@@ -15,6 +15,24 @@ namespace Pellarex.Vendite
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
     public class FatturazioneInterventiEntity : DocumentMorphingEntity
     {
+        #region Constants
+        // Wizard steps and parameter groups, named as in DocumentMorphingEntity, whose
+        // parameters sit in the "Filtri" and "Selezioni" groups. A parameter takes the name of
+        // the property it is set on.
+        private const string Name_StepFilters = "Filtri";
+        private const string Name_StepSelections = "Selezione";
+        private const string Name_StepSimulation = "Simulazione";
+        private const string Name_StepCheckList = "ListaControllo";
+        private const string Name_StepResult = "Esito";
+
+        private const string Name_GroupFilters = "Filtri";
+        private const string Name_GroupSelections = "Selezioni";
+
+        private const string Name_FieldTipoDocumento = "TipoDocumentoOrigine";
+        private const string Name_FieldTipoDocumentoDestinazione = "TipoDocumentoDestinazione";
+        private const string Name_FieldCondizioneFornitura = "CondizioneGeneraleFornitura";
+        #endregion
+
         #region Constructor
         /// <summary>
         /// These defaults hold for every new instance. DataContractSerializer does not run this

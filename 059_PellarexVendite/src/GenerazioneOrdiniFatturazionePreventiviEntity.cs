@@ -485,7 +485,7 @@ namespace Pellarex.Vendite
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.WorkathonDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumento
         {
             get
@@ -504,7 +504,7 @@ namespace Pellarex.Vendite
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.WorkathonDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get

@@ -17,7 +17,7 @@ namespace Pellarex.Vendite
     /// IV23 are the wire contract.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class ImpostazioniVendite : Impostazioni
+    public class ImpostazioniVendite : Pellarex.Operativi.Impostazioni
     {
         #region PROPERTY
 

@@ -103,7 +103,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.AnnoFatturaDa)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataPresuntaConsegnaDa
         {
             get { return mDataPresuntaConsegnaDa; }
@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
 
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.AnnoFatturaDa)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataPresuntaConsegnaA
         {
             get { return mDataPresuntaConsegnaA; }

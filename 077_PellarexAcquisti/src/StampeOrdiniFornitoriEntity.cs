@@ -87,7 +87,7 @@ namespace Pellarex.Acquisti
         /// Id Anagrafica del cliente/fornitore
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.IdAnagrafica, TableName = "PASDocTeste", FieldName = ColumnNames.IdAnagrafica, Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.IdAnagrafica, TableName = "PASDocTeste", FieldName = ColumnNames.IdAnagrafica, Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty]
         public override int IdAnagrafica
         {
@@ -111,7 +111,7 @@ namespace Pellarex.Acquisti
         /// Classe degli ordini
         ///</summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.ClasseOrdine, TableName = "PASDocTeste", FieldName = ColumnNames.CodClasse, Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.ClasseOrdine, TableName = "PASDocTeste", FieldName = ColumnNames.CodClasse, Operator = Operator.Equal, IgnoreIfDefault = true)]
         [StringLen(10)]
         public string ClasseOrdine
         {
@@ -134,7 +134,7 @@ namespace Pellarex.Acquisti
         /// Stato degli ordini
         ///</summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.StatoOrdine, TableName = "PASDocTeste", FieldName = ColumnNames.StatoOrdine, Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.StatoOrdine, TableName = "PASDocTeste", FieldName = ColumnNames.StatoOrdine, Operator = Operator.Equal, IgnoreIfDefault = true)]
         public Int16 StatoOrdine
         {
             get
@@ -159,7 +159,7 @@ namespace Pellarex.Acquisti
         ///</summary>
         [DataMember]
         [MapInputProperty(SourcePropertyName = "CausaleAnalitica")]
-        [DataParameter(Group = KnownGroups.RecordSelections, FieldName = ColumnNames.CodCausaleAnalitica, TableName = "PASDocRighe", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections, FieldName = ColumnNames.CodCausaleAnalitica, TableName = "PASDocRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string CausaleAnalitica
         {
             get
@@ -185,7 +185,7 @@ namespace Pellarex.Acquisti
         ///</summary>
         [DataMember]
         [MapInputProperty(SourcePropertyName = "Commessa")]
-        [DataParameter(Group = KnownGroups.RecordSelections,FieldName = ColumnNames.CodCommessa, TableName = "PASDocRighe", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections,FieldName = ColumnNames.CodCommessa, TableName = "PASDocRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Commessa
         {
             get
@@ -208,7 +208,7 @@ namespace Pellarex.Acquisti
         ///</summary>
         [DataMember]
         [MapInputProperty(SourcePropertyName = "Sottocommessa")]
-        [DataParameter(Group = KnownGroups.RecordSelections, FieldName = ColumnNames.CodSottoCommessa, TableName = "PASDocRighe", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections, FieldName = ColumnNames.CodSottoCommessa, TableName = "PASDocRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Sottocommessa
         {
             get

@@ -74,7 +74,7 @@ namespace Pellarex.Vendite
                  "TipoIndirizzo",
                  null,
                  DataType.Int,
-                 Operator.Equals,
+                 Operator.Equal,
                  Pellarex.Enum.TipoIndirizzo.SpedizioneMerce));
             // Without an entity only the address type filter applies.
             if (Entity != null)
@@ -84,7 +84,7 @@ namespace Pellarex.Vendite
                         "IdAnagrafica",
                         null,
                         DataType.Int,
-                        Operator.Equals,
+                        Operator.Equal,
                         Entity.Anagrafica));
             }
         }

@@ -78,7 +78,7 @@ namespace Pellarex.Vendite
         {
             if (Entity != null)
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equals, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
             }
         }
 
@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
             {
 
 
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equals, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
 
             }
         }

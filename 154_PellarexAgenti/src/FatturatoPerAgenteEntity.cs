@@ -72,7 +72,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.GreaterThanEquals,
+			Operator = Operator.GreatEqual,
 			TableName = "ATTDocTeste", 
 			FieldName = "DataRegistrazione",
 			Name = "DataRegistrazioneDa",
@@ -100,7 +100,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.LessThanEquals,
+			Operator = Operator.LessEqual,
 			TableName = "ATTDocTeste", 
 			FieldName = "DataRegistrazione",
 			Name = "DataRegistrazioneA",
@@ -132,7 +132,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.GreaterThanEquals,
+			Operator = Operator.GreatEqual,
 			TableName = "ATTDocTeste", 
 			FieldName = "DataDocumento",
 			Name = "DataDocumentoDa",
@@ -158,7 +158,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.LessThanEquals,
+			Operator = Operator.LessEqual,
 			TableName = "ATTDocTeste", 
 			FieldName = "DataDocumento",
 			Name = "DataDocumentoA",
@@ -188,7 +188,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-            Operator = EntityAFOp.EqualTo,
+            Operator = Operator.Equal,
 			TableName = "ATTDocTeste", 
 			FieldName = "CodArea",
             IgnoreIfDefault = true)]
@@ -219,7 +219,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-            Operator = EntityAFOp.EqualTo,
+            Operator = Operator.Equal,
 			TableName = "STDAnagraficaClienti",
 			FieldName = "CodCatCliente",
             IgnoreIfDefault = true

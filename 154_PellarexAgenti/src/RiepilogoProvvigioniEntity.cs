@@ -44,7 +44,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.GreaterThanEquals,
+			Operator = Operator.GreatEqual,
 			TableName="ATTDocTeste", 
 			FieldName = "DataDocumento",
 			Name="DataDocumentoDa",
@@ -72,7 +72,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.LessThanEquals,
+			Operator = Operator.LessEqual,
 			TableName="ATTDocTeste", 
 			FieldName = "DataDocumento",
 			Name="DataDocumentoA",
@@ -104,7 +104,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.EqualTo,
+			Operator = Operator.Equal,
             TableName = "STDAnagraficaAgenti", 
 			FieldName = "IdAnagrafica",
 			Name="IdAnagrafica",

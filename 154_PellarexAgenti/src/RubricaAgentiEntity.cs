@@ -25,7 +25,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.EqualTo,
+			Operator = Operator.Equal,
 			TableName = "STDAnagrafiche", 
 			FieldName = "IdAnagrafica",
 			Name = "IdAnagrafica",
@@ -57,7 +57,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.LikeStart,
+			Operator = Operator.StartsWith,
 			TableName = "STDAnagrafiche", 
 			FieldName = "Citta",
 			Name = "Citta",
@@ -88,7 +88,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.LikeStart,
+			Operator = Operator.StartsWith,
 			TableName = "STDAnagrafiche", 
 			FieldName = "Cap",
 			Name = "Cap",
@@ -117,7 +117,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.LikeStart,
+			Operator = Operator.StartsWith,
 			TableName = "STDAnagrafiche", 
 			FieldName = "Provincia",
 			Name = "Provincia",
@@ -149,7 +149,7 @@ namespace Pellarex.Agenti
 		[DataMember]
 		[DataParameter(
 			Group = "RecordSelections", 
-			Operator = EntityAFOp.EqualTo,
+			Operator = Operator.Equal,
 			TableName = "STDCategorieAgenti", 
 			FieldName = "CodCatAgente",
 			Name = "CodCatAgente",

@@ -149,7 +149,7 @@ namespace Pellarex.Agenti
             Name = "IdAgente",
             TableName = "_RPTTMPEstratto",
             FieldName = "IdAgente",
-            Operator = EntityAFOp.EqualTo,
+            Operator = Operator.Equal,
             IgnoreIfDefault = true)]
 		public override int IdAnagrafica
 		{
@@ -292,7 +292,7 @@ namespace Pellarex.Agenti
             Name = "IdBancaDitta",
             TableName = "_RPTTMPEstratto",
             FieldName = "IdBancaDitta",
-            Operator = EntityAFOp.EqualTo,
+            Operator = Operator.Equal,
             IgnoreIfDefault = true)]
 		public int BancaDitta
 		{

@@ -728,7 +728,7 @@ namespace Pellarex.Vendite
         /// <param name="tipoDocumento"></param>
         /// <param name="dr"></param>
         /// <param name="quadraImpostaInValuta"></param>
-        protected override void CreaEdi(out Cambio cambioDocumento, Impostazioni impostazioniDocumento, TipologiaDocumento tipoDocumento, DataRow dr, bool quadraImpostaInValuta)
+        protected override void CreaEdi(out Cambio cambioDocumento, Pellarex.Operativi.Impostazioni impostazioniDocumento, TipologiaDocumento tipoDocumento, DataRow dr, bool quadraImpostaInValuta)
         {
             // The cast requires sales settings. The company's sales parameters for the destination
             // type are applied after the base setup.
@@ -749,7 +749,7 @@ namespace Pellarex.Vendite
         /// <param name="tipoDocumentoDestinazione"></param>
         /// <param name="qtaNonFatturata"></param>
         /// <returns></returns>
-        protected override RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata)
+        protected override RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Pellarex.Operativi.Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata)
         {
             // A scratch order entity, used only to compute the simulated line's totals; it does
             // not leave this method.

@@ -47,6 +47,16 @@ namespace Pellarex.EstroAF
         /// Data di applicazione (MachineState: App.Date)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        AppDate = 7
+        AppDate = 7,
+        /// <summary>
+        /// Data di applicazione più una settimana
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextWeek = 9,
+        /// <summary>
+        /// Data di applicazione più un mese
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextMonth = 10
     }
 }

@@ -393,6 +393,10 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.NextWeek:
+                    return DataApplicazione.AddDays(7);
+                case DynamicDateValues.NextMonth:
+                    return DataApplicazione.AddMonths(1);
             }
             return DBHelper.NullDateValue;
         }
