@@ -9,9 +9,7 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Enum;
-using CommonEntity = Pellarex.Common.CommonEntity;
 using AnagraficaOperativa = Pellarex.Common.AnagraficaOperativa;
-using ArticoloBaseEntity = Pellarex.Common.ArticoloBaseEntity;
 using Pellarex.Operativi;
 using PrezziScontiProdottoRigaDocumento = Pellarex.Common.PrezziScontiProdottoRigaDocumento;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Context = Pellarex.Inizializzazioni.AppContextAF;
 
 namespace Pellarex.Vendite
 {

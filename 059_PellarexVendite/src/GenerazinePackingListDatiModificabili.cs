@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using W = Pellarex.Utility.W;
 
 namespace Pellarex.Vendite
 {

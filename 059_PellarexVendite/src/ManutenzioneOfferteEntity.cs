@@ -1,5 +1,4 @@
 using System;
-using Context = Pellarex.Inizializzazioni.AppContextAF;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Enum;

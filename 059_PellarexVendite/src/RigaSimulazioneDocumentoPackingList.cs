@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using W = Pellarex.Utility.W;
 
 namespace Pellarex.Vendite
 {

@@ -1,3 +1,4 @@
+using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using System.ComponentModel;

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 

@@ -1,4 +1,3 @@
-using Validator = Pellarex.Common.Validator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,11 +3,9 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Security.Principal;
 using Pellarex.Enum;
-using CommonResources = Pellarex.Vendite.VenditeManagerResources;
 using Pellarex.Common;
 using Pellarex.Operativi;
 using Pellarex.EstroAF;
-using UIParam = Pellarex.UIParameters.Parameters;
 namespace Pellarex.Vendite
 {
 	public partial class DocumentoVenditaManager : DocumentoOperativoManager

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Acquisti;
 using Pellarex.Common;
 using Pellarex.Operativi;

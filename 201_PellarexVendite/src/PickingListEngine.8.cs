@@ -1,14 +1,12 @@
 using System;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using o = Pellarex.CoreFramework.CommonHelper.RelationTriple<Pellarex.Operativi.DocumentiCollegati, Pellarex.Agenti.RigaDettaglioAgenti>;
 using System.Collections.Generic;
 using Pellarex.Operativi;
 using System.Data;
 using Pellarex.Enum;
 using System.Linq;
 using Pellarex.EstroAF.Factories;
-using n = Pellarex.CoreFramework.CommonHelper.SpecialTriple<Pellarex.Enum.TipologiaDocumento, int, int>;
 using Pellarex.Agenti;
 using System.Text;
 
@@ -99,7 +97,7 @@ namespace Pellarex.Vendite
                 foreach (RigaDettaglioAgenti dettaglioAgenti in entityDestinazione.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>().Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga).ToList()
      .GroupBy(a => a.DocumentoDestinazione).ToList()
      .Select(documentiCollegati => new DocumentiCollegati(documentiCollegati.Key.ToTipologiaDocumento(), documentiCollegati.Key.IdDocumento, documentiCollegati.Key.IdRiga)).ToList()
-     .Join(entityDestinazione.DettaglioAgentiEDI.Cast<RigaDettaglioAgenti>(), documentiCollegati => documentiCollegati.IdDocumento, dettaglio => dettaglio.IdDocumento, (documentiCollegati, dettaglio) => new o(documentiCollegati, dettaglio))
+     .Join(entityDestinazione.DettaglioAgentiEDI.Cast<RigaDettaglioAgenti>(), documentiCollegati => documentiCollegati.IdDocumento, dettaglio => dettaglio.IdDocumento, (documentiCollegati, dettaglio) => new { First = documentiCollegati, Second = dettaglio })
      .Where(o => o.Second.IdRiga == o.First.IdRiga)
      .Select(o => o.Second))
                 {
