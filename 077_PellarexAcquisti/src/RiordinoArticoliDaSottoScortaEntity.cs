@@ -7,7 +7,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 
 using System.ComponentModel;
-using static Pellarex.Utility.MelreroUtility;
 
 namespace Pellarex.Acquisti
 {
