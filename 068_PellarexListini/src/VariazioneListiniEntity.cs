@@ -14,6 +14,18 @@ namespace Pellarex.Listini
 	public class VariazioneListiniEntity : AbstractWizardEntity
 	{
 		/// <summary>
+		/// Nomi degli stati del wizard, come li elenca GetEntityStates.
+		/// </summary>
+		public static class StateMethod
+		{
+			public const string Filtri = "Filtri";
+			public const string Impostazioni = "Impostazioni";
+			public const string Selezione = "Selezione";
+			public const string Simulazione = "Simulazione";
+			public const string ListaControllo = "ListaControllo";
+		}
+
+		/// <summary>
 		/// Tipi di operazione
 		/// </summary>
 		public enum TipoOperazione

@@ -14,6 +14,18 @@ namespace Pellarex.Acquisti
     public class RiordinoArticoliDaSottoScortaEntity : CategorieArticoliWizardEntity
     {
         /// <summary>
+        /// Names of the wizard steps, as GetEntityStates lists them.
+        /// </summary>
+        public static class Stati
+        {
+            public const string Impostazioni = "Impostazioni";
+            public const string Selezione = "Selezione";
+            public const string Simulazione = "Simulazione";
+            public const string ListaControllo = "ListaControllo";
+            public const string Esito = "Esito";
+        }
+
+        /// <summary>
         /// Lists the wizard steps by name. OnIsValid compares CurrentState against these exact
         /// strings, so renaming a step here also needs the same change in OnIsValid.
         /// </summary>

@@ -133,7 +133,7 @@ namespace Pellarex.Listini
 
             // Forzo il codice articolo sulla tabella delle quantità.
             ListinoDataLayer dl = CreateDataLayer<ListinoDataLayer>("ListinoDataLayer");
-            db.ExecuteCommand(dl.GetSqlStringCommand(SqlCommand.MODIFICA_QUANTITA_LISTINO, Entity.QuantitaTableName, string.Empty, string.Empty));
+            db.ExecuteCommand(dl.GetSqlStringCommand(SqlCommand.UpdateIdRigaQtaModale, Entity.QuantitaTableName, string.Empty, string.Empty));
         }
 
 		protected override void Update(DataDB db)
@@ -328,7 +328,7 @@ namespace Pellarex.Listini
             dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             ListinoDataLayer dataLayer = CreateDataLayer<ListinoDataLayer>("ListinoDataLayer");
             // The query text comes from ListinoDataLayer and is built on the price-row temp table.
-            db.ExecuteRead(dataTable, dataLayer.GetSqlStringCommand(SqlCommand.CHECK_UNITA_MISURA_LISTINI_SENZA_UNMIS, Entity.ListiniTableName, string.Empty, string.Empty), dataParameters);
+            db.ExecuteRead(dataTable, dataLayer.GetSqlStringCommand(SqlCommand.CheckUnitaMisura, Entity.ListiniTableName, string.Empty, string.Empty), dataParameters);
 			if (dataTable.Rows.Count > 0)
 			{
 				for (int i = 0; i < dataTable.Rows.Count; i++)
@@ -346,7 +346,7 @@ namespace Pellarex.Listini
             dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             ListinoDataLayer dataLayer = CreateDataLayer<ListinoDataLayer>("ListinoDataLayer");
             // The query text comes from ListinoDataLayer and is built on the price-row temp table.
-            db.ExecuteRead(dataTable, dataLayer.GetSqlStringCommand(SqlCommand.CHECK_PRODOTTI_SENZA_ALMENO_UN_PREZZO, Entity.ListiniTableName, string.Empty, string.Empty), dataParameters);
+            db.ExecuteRead(dataTable, dataLayer.GetSqlStringCommand(SqlCommand.CheckArticoli3, Entity.ListiniTableName, string.Empty, string.Empty), dataParameters);
             if (dataTable.Rows.Count > 0)
             {
                 for (int i = 0; i < dataTable.Rows.Count; i++)
