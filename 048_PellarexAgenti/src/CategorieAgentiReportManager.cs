@@ -29,7 +29,7 @@ namespace Pellarex.Agenti
         public override void OnInit()
         {
             mServerCommand = this.CreateCommand<ReportCommand>();
-            Codici.ViewName = CategorieAgentiEntity.EntityName;
+            Codici.ViewName = "CategorieAgenti";
         }
 
         protected override void OnDataLoaded()

@@ -30,7 +30,7 @@ namespace Pellarex.Agenti
         public override void OnInit()
         {
             mServerCommand = this.CreateCommand<ReportCommand>();
-            Codici.ViewName = CategorieProvvArticoloEntity.EntityName;
+            Codici.ViewName = "CategorieProvvArticolo";
         }
 
         protected override void OnDataLoaded()

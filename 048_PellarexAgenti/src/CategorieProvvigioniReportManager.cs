@@ -30,7 +30,7 @@ namespace Pellarex.Agenti
         public override void OnInit()
         {
             mServerCommand = this.CreateCommand<ReportCommand>();
-            Categoria.ViewName = CategorieProvvigioniEntity.EntityName;
+            Categoria.ViewName = "CategorieProvvigioni";
         }
 
         protected override void OnDataLoaded()

@@ -35,7 +35,7 @@ namespace Pellarex.Agenti
 
             // The row grid opens a DistinteEnasarcoQuote detail. The handlers below supply its
             // entity, take back its result and clean up after a row is deleted.
-            RigheDistinteEnasarco.DetailItemName = DistinteEnasarcoQuoteEntity.EntityName;
+            RigheDistinteEnasarco.DetailItemName = "DistinteEnasarcoQuote";
             RigheDistinteEnasarco.OnDetailGetEntity = RigheDistintaEnasarco_OnDetailGetEntity;
             RigheDistinteEnasarco.OnDetailClose = RigheDistintaEnasarco_OnDetailClose;
             RigheDistinteEnasarco.AfterDelete = RigheDistintaEnasarco_AfterDelete;
@@ -62,7 +62,7 @@ namespace Pellarex.Agenti
             parameters.IdDoc = this.Entity.IdDoc;
             parameters.IdRiga = riga.IdRiga;
 
-            var uiEntity = this.mServerCommand.GetEntity<DistinteEnasarcoQuoteEntity>(DistinteEnasarcoQuoteEntity.EntityName, parameters);
+            var uiEntity = this.mServerCommand.GetEntity<DistinteEnasarcoQuoteEntity>("DistinteEnasarcoQuote", parameters);
             arg.InputEntity = uiEntity;
         }
 

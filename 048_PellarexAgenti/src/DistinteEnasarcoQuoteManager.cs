@@ -40,7 +40,7 @@ namespace Pellarex.Agenti
             this.RigheDettagliQuoteEnasarco.AllowDelete = false;
 
             // Quote Mandati
-            this.RigaQuoteMandati_Agente.ViewName = AnagraficaAgentiEntity.EntityName;
+            this.RigaQuoteMandati_Agente.ViewName = "AnagraficaAgenti";
         }
 
         protected override void OnDataLoaded()

@@ -32,7 +32,7 @@ namespace Pellarex.Agenti
             base.OnInit();
             mServerCommand = this.CreateCommand<CardCommand>();
 
-            this.RigheDocumentiFirr.DetailItemName = DettaglioFirrEntity.EntityName;
+            this.RigheDocumentiFirr.DetailItemName = "DettaglioFirr";
             this.RigheDocumentiFirr.OnDetailGetEntity = RigheDocumentiFirr_OnDetailGetEntity;
         }
 
@@ -62,7 +62,7 @@ namespace Pellarex.Agenti
             parameters.IdDocumento = this.Entity.IdDocumento;
             parameters.IdRiga = riga.IdRiga;
 
-            var uiEntity = this.mServerCommand.GetEntity<DettaglioFirrEntity>(DettaglioFirrEntity.EntityName, parameters);
+            var uiEntity = this.mServerCommand.GetEntity<DettaglioFirrEntity>("DettaglioFirr", parameters);
             arg.InputEntity = uiEntity;
         }
     }

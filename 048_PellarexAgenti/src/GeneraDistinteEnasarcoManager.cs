@@ -48,9 +48,9 @@ namespace Pellarex.Agenti
         {
             base.OnInit();
             mServerCommand = this.CreateCommand<WizardCommand>();
-            this.Agenti.ViewName = AnagraficaAgentiEntity.EntityName;
+            this.Agenti.ViewName = "AnagraficaAgenti";
             this.Agenti.BrowserStart = UIUtility.BrowserStartAnagrafiche;
-            this.CategoriaAgente.ViewName = CategorieAgentiEntity.EntityName;
+            this.CategoriaAgente.ViewName = "CategorieAgenti";
             // The competence date is derived from year and period in OnDataChanged, so the user
             // cannot type it.
             this.DataCompetenza.IsReadOnly = true;

@@ -44,8 +44,8 @@ namespace Pellarex.Agenti
         {
             base.OnInit();
             mServerCommand = this.CreateCommand<WizardCommand>();
-            this.Agenti.ViewName = AnagraficaAgentiEntity.EntityName;
-            this.CategoriaAgente.ViewName = CategorieAgentiEntity.EntityName;
+            this.Agenti.ViewName = "AnagraficaAgenti";
+            this.CategoriaAgente.ViewName = "CategorieAgenti";
 
             // The competence date is shown but cannot be typed in this wizard.
             this.DataCompetenza.IsReadOnly = true;

@@ -34,10 +34,10 @@ namespace Pellarex.Agenti
         public override void OnInit()
         {
             mServerCommand = this.CreateCommand<ReportCommand>();
-            CodCatAgente.ViewName = CategorieAgentiEntity.EntityName;
-            CodCatCliente.ViewName = CategorieClientiEntity.EntityName;
-            CodCatProvvArt.ViewName = CategorieProvvArticoloEntity.EntityName;
-            CodCatProvv.ViewName = CategorieProvvigioniEntity.EntityName;
+            CodCatAgente.ViewName = "CategorieAgenti";
+            CodCatCliente.ViewName = "CategorieClienti";
+            CodCatProvvArt.ViewName = "CategorieProvvArticolo";
+            CodCatProvv.ViewName = "CategorieProvvigioni";
         }
 
     }

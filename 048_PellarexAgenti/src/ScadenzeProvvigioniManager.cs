@@ -38,8 +38,8 @@ namespace Pellarex.Agenti
             mServerCommand = this.CreateCommand<ModalCommand>();
             // Rows are display-only, so the grid never writes back to the due dates.
             RigheDescriptor.IsReadOnly = true;
-            RigheDescriptor_DescrizioneBancaDitta.ViewName = BancheDittaLinkedEntity.EntityName;
-            RigheDescriptor_DescrizionePagamento.ViewName = TipologiePagamentoGrigliaEntity.EntityName;
+            RigheDescriptor_DescrizioneBancaDitta.ViewName = "BancheDittaLinked";
+            RigheDescriptor_DescrizionePagamento.ViewName = "TipologiePagamentoGriglia";
         }
 
         protected override void OnDataLoaded()
@@ -47,7 +47,7 @@ namespace Pellarex.Agenti
             // The customer-bank lookup is assigned on every load, not once at init like the
             // company-bank and payment lookups.
             this.RigheDescriptor_DescrizioneBancaCliente
-                .ViewName = BancheClientiLinkedEntity.EntityName;
+                .ViewName = "BancheClientiLinked";
 
             VisualizzaCampiPercipienti();
         }

@@ -15,6 +15,18 @@ namespace Pellarex.Vendite
     [DataContract(Namespace = "http://www.gestionale.example/entity")]
     public class GenerazioneOrdiniFatturazioneEntity : AbstractWizardEntity
     {
+        #region Nomi delle proprieta'
+        // Nomi delle proprietà che il manager confronta con la proprietà cambiata.
+        public const string PropCommessa = "Commessa";
+        public const string PropGeneraDocumento = "GeneraDocumento";
+        public const string PropNumeraDocumento = "NumeraDocumento";
+        public const string PropProprietaDestinazione = "ProprietaDestinazione";
+        public const string PropProprietaInput = "ProprietaInput";
+        public const string PropProprietaOrigine = "ProprietaOrigine";
+        public const string PropRegistraDocumento = "RegistraDocumento";
+        public const string PropStampaDocumento = "StampaDocumento";
+        #endregion
+
         /// <summary>
         /// DataRegistrazioneA and DataRegistrazioneDa fields are declared in reverse order compared
         /// with the other From/To pairs. Declaration order has no effect, since each property reads

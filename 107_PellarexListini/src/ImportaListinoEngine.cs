@@ -269,7 +269,7 @@ namespace Pellarex.Listini
             parameters.Add(new DataParameter("@IdListino", DataType.Int, 0));
             parameters.Add(new DataParameter("@IdValidita", DataType.Int, 0));
 
-            TempTable tableRigheArticoliLetti = CreateTempTable<RigaArticoloImportatoListini>("RigheArticoliLetti", dl.GetSqlStringCommand(ListinoDataLayer.SQL_LETTURA_RIGHE_SIMULAZIONE_IMPORTAZIONE_LISTINI, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
+            TempTable tableRigheArticoliLetti = CreateTempTable<RigaArticoloImportatoListini>("RigheArticoliLetti", dl.GetSqlStringCommand(SqlCommand.ReadArticoliImportazione, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
             result.Data.Add(tableRigheArticoliLetti);
             
             string campoUnitaMisura = string.Empty;
@@ -443,7 +443,7 @@ namespace Pellarex.Listini
             parameters.Add(new DataParameter("@IdValidita", DataType.Int, Entity.IdValidita));
 
             //Copio il controlli importazione in una tabella temp
-            TempTable tableRigheSimulazione = CreateTempTable<RigaSimulazioneImportazione>("RigheSimulazione", dl.GetSqlStringCommand(ListinoDataLayer.SQL_LETTURA_RIGHE_SIMULAZIONE_IMPORTAZIONE_LISTINI, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
+            TempTable tableRigheSimulazione = CreateTempTable<RigaSimulazioneImportazione>("RigheSimulazione", dl.GetSqlStringCommand(SqlCommand.ReadArticoliImportazione, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
 
             sql.Clear();
             // Adds to the simulation each read row whose code is not already in it, so a code

@@ -183,24 +183,24 @@ namespace Pellarex.Acquisti
 			this.StatoOrdine.IsReadOnly = true;
 
 			// nameof yields only the member name, so these lines never read the entity's values.
-			this.OperazioniDocumento.HiddenValues.Add(nameof(this.Entity.EmessoRegistrato_Testata.Registrato));
-			this.OperazioniDocumento.HiddenValues.Add(nameof(this.Entity.EmessoRegistrato_Testata.Emesso));
+			this.OperazioniDocumento.HiddenValues.Add(nameof(this.Entity.Registrato));
+			this.OperazioniDocumento.HiddenValues.Add(nameof(this.Entity.Emesso));
 
 			// Accounting, due-date, Intrastat and reverse-charge options are not offered on this
 			// note.
-			this.OpzioniContabili.HiddenValues.Add(nameof(this.Entity.Opzioni_Contabili.SegueFattura));
-			this.OpzioniContabili.HiddenValues.Add(nameof(this.Entity.Opzioni_Contabili.Accompagnatoria));
+			this.OpzioniContabili.HiddenValues.Add(nameof(this.Entity.SegueFattura));
+			this.OpzioniContabili.HiddenValues.Add(nameof(this.Entity.Accompagnatoria));
 
-			this.OpzioniScadenze.HiddenValues.Add(nameof(this.Entity.Opzioni_Scadenze.ScadenzeManuali));
-			this.OpzioniScadenze.HiddenValues.Add(nameof(this.Entity.Opzioni_Scadenze.ScadenzeModificate));
+			this.OpzioniScadenze.HiddenValues.Add(nameof(this.Entity.ScadenzeManuali));
+			this.OpzioniScadenze.HiddenValues.Add(nameof(this.Entity.ScadenzeModificate));
 
-			this.OpzioniIntrastat.HiddenValues.Add(nameof(this.Entity.Opzioni_Intrastat.Intrastat));
-			this.OpzioniIntrastat.HiddenValues.Add(nameof(this.Entity.Opzioni_Intrastat.NoIntraBis));
-			this.OpzioniIntrastat.HiddenValues.Add(nameof(this.Entity.Opzioni_Intrastat.NoIntraQuater));
+			this.OpzioniIntrastat.HiddenValues.Add(nameof(this.Entity.Intrastat));
+			this.OpzioniIntrastat.HiddenValues.Add(nameof(this.Entity.NoIntraBis));
+			this.OpzioniIntrastat.HiddenValues.Add(nameof(this.Entity.NoIntraQuater));
 
-			this.OpzioniContabili.HiddenValues.Add(nameof(Entity.Opzioni_Contabili.ReverseCharge));
-			this.OpzioniContabili.HiddenValues.Add(nameof(Entity.Opzioni_Contabili.IvaEsigibilitaDifferita));
-			this.OpzioniContabili.HiddenValues.Add(nameof(Entity.Opzioni_Contabili.GeneraAutofattura));
+			this.OpzioniContabili.HiddenValues.Add(nameof(Entity.ReverseCharge));
+			this.OpzioniContabili.HiddenValues.Add(nameof(Entity.IvaEsigibilitaDifferita));
+			this.OpzioniContabili.HiddenValues.Add(nameof(Entity.GeneraAutofattura));
 
 			// The Intra reason, both banks and the invoice address are read-only.
 			this.CodCausaleIntra.IsReadOnly = true;

@@ -349,8 +349,8 @@ namespace Pellarex.Acquisti
 			this.StatoOrdine.IsReadOnly = true;
 			// nameof takes only the member name, so no entity value is read. Only the Emesso flag
 			// and the Accompagnatoria option are hidden on this note.
-			this.OperazioniDocumento.HiddenValues.Add(nameof(this.Entity.EmessoRegistrato_Testata.Emesso));
-			this.OpzioniContabili.HiddenValues.Add(nameof(this.Entity.Opzioni_Contabili.Accompagnatoria));
+			this.OperazioniDocumento.HiddenValues.Add(nameof(this.Entity.Emesso));
+			this.OpzioniContabili.HiddenValues.Add(nameof(this.Entity.Accompagnatoria));
 		}
 	}
 }

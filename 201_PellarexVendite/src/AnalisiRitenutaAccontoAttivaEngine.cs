@@ -96,17 +96,17 @@ namespace Pellarex.Vendite
                 dateTimes.Clear();
                 dateTimes.Add(Entity.DataDocumentoDa);
                 dateTimes.Add(Entity.DataDocumentoA);
-                ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.Between, dateTimes));
+                ret.Add(new DataParameter("DataDocumento", "DataDocumento", "ATTDocTeste", DataType.Date, Operator.Between, dateTimes));
             }
             else
             {
                 if (!DBHelper.IsNullDate(Entity.DataDocumentoDa))
                 {
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoDa), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoDa));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoDa), "DataDocumento", "ATTDocTeste", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoDa));
                 }
                 if (!DBHelper.IsNullDate(Entity.DataDocumentoA))
                 {
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoA), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.LessEqual, Entity.DataDocumentoA));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoA), "DataDocumento", "ATTDocTeste", DataType.Date, Operator.LessEqual, Entity.DataDocumentoA));
                 }
             }
             return ret;
@@ -133,13 +133,13 @@ namespace Pellarex.Vendite
             switch (Entity.TipoStampaRate)
             {
                 case TipoStampaRate.Tutte:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "T"));
+                    ret.Add(new DataParameter("StatoRate", DataType.String, "T"));
                     break;
                 case TipoStampaRate.Aperte:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "A"));
+                    ret.Add(new DataParameter("StatoRate", DataType.String, "A"));
                     break;
                 case TipoStampaRate.Chiuse:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "C"));
+                    ret.Add(new DataParameter("StatoRate", DataType.String, "C"));
                     break;
             }
             return ret;
