@@ -182,7 +182,7 @@ namespace Pellarex.Vendite
 		/// <summary>Abilito la combo dei riferimenti PA solo se ho un Riferimento Tipo Documento</summary>
 		private void AbilitaRiferimentiPA()
 		{
-			if (Entity.CodaPA.RiferimentoTipoDocumento != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA.IsReadOnly = false;
 			}
@@ -191,7 +191,7 @@ namespace Pellarex.Vendite
 				RiferimentiPA.IsReadOnly = true;
 			}
 
-			if (Entity.CodaPA.RiferimentoTipoDocumento2 != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento2 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA2.IsReadOnly = false;
 			}
@@ -200,7 +200,7 @@ namespace Pellarex.Vendite
 				RiferimentiPA2.IsReadOnly = true;
 			}
 
-			if (Entity.CodaPA.RiferimentoTipoDocumento3 != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento3 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA3.IsReadOnly = false;
 			}
@@ -209,7 +209,7 @@ namespace Pellarex.Vendite
 				RiferimentiPA3.IsReadOnly = true;
 			}
 
-			if (Entity.CodaPA.RiferimentoTipoDocumento4 != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento4 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA4.IsReadOnly = false;
 			}

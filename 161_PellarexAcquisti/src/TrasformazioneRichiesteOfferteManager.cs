@@ -32,7 +32,7 @@ namespace Pellarex.Acquisti
         {
             base.CriterioTrasformazione_BrowserFilter(arg);
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND OrdineFornitore)";
-            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", SQLBuilder.STDCriteriTrasformazioneTeste, DataType.Int, Operator.Equal, (int)TipologiaDocumento.OrdineAFornitore));
+            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, (int)TipologiaDocumento.OrdineAFornitore));
         }
     }
 }

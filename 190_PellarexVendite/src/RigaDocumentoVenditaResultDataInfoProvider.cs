@@ -456,7 +456,7 @@ namespace Pellarex.Vendite
 			string text = string.Empty;
 			if (this.mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito)
 			{
-				if (this.mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == DisponibilitaMagazzino.PrelevatiUtilizzabili)
+				if (this.mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Negativo)
 				{
 					text = this.EntityInstanceVendite.Deposito1;
 				}

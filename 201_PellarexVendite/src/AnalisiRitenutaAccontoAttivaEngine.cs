@@ -34,51 +34,51 @@ namespace Pellarex.Vendite
             FormatInfo format = CurrentUserContext.Data(UserContext.Current);
             if (Entity.IdAnagrafica != 0)
             {
-                ret.Add(new TextItem("Cliente: {0}", TextItemCategory.Default, Entity.RagioneSociale));
+                ret.Add(new TextItem("Cliente: {0}", -1, Entity.RagioneSociale));
             }
             // For each range, the three checks below produce at most one line. A range with no
             // dates adds nothing.
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa) && !DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
-                ret.Add(new TextItem("Documenti Dal {0} Al {1}", TextItemCategory.Default, Entity.DataDocumentoDa.ToString(format), Entity.DataDocumentoA.ToString(format)));
+                ret.Add(new TextItem("Documenti Dal {0} Al {1}", -1, Entity.DataDocumentoDa.ToString(format), Entity.DataDocumentoA.ToString(format)));
             }
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa) && DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
-                ret.Add(new TextItem("Documenti Dal {0}", TextItemCategory.Default, Entity.DataDocumentoDa.ToString(format)));
+                ret.Add(new TextItem("Documenti Dal {0}", -1, Entity.DataDocumentoDa.ToString(format)));
 
             }
             if (DBHelper.IsNullDate(Entity.DataDocumentoDa) && !DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
                 // The "Fino Al" text is the same for document and payment dates, so a header can
                 // hold two such lines that differ only in their position.
-                ret.Add(new TextItem("Fino Al {0}", TextItemCategory.Default, Entity.DataDocumentoA.ToString(format)));
+                ret.Add(new TextItem("Fino Al {0}", -1, Entity.DataDocumentoA.ToString(format)));
 
             }
             if (!DBHelper.IsNullDate(Entity.DataPagamentoDa) && !DBHelper.IsNullDate(Entity.DataPagamentoA))
             {
-                ret.Add(new TextItem("Dal {0} Al {1}", TextItemCategory.Default, Entity.DataPagamentoDa.ToString(format), Entity.DataPagamentoA.ToString(format)));
+                ret.Add(new TextItem("Dal {0} Al {1}", -1, Entity.DataPagamentoDa.ToString(format), Entity.DataPagamentoA.ToString(format)));
             }
             if (!DBHelper.IsNullDate(Entity.DataPagamentoDa) && DBHelper.IsNullDate(Entity.DataPagamentoA))
             {
-                ret.Add(new TextItem("Dal {0}", TextItemCategory.Default, Entity.DataPagamentoDa.ToString(format)));
+                ret.Add(new TextItem("Dal {0}", -1, Entity.DataPagamentoDa.ToString(format)));
 
             }
             if (DBHelper.IsNullDate(Entity.DataPagamentoDa) && !DBHelper.IsNullDate(Entity.DataPagamentoA))
             {
-                ret.Add(new TextItem("Fino Al {0}", TextItemCategory.Default, Entity.DataPagamentoA.ToString(format)));
+                ret.Add(new TextItem("Fino Al {0}", -1, Entity.DataPagamentoA.ToString(format)));
 
             }
             // Values not listed here add no header line.
             switch (Entity.TipoStampaRate)
             {
                 case TipoStampaRate.Tutte:
-                    ret.Add(new TextItem("Tutte le Rate", TextItemCategory.Default));
+                    ret.Add(new TextItem("Tutte le Rate", -1));
                     break;
                 case TipoStampaRate.Aperte:
-                    ret.Add(new TextItem("Solo Rate Aperte", TextItemCategory.Default));
+                    ret.Add(new TextItem("Solo Rate Aperte", -1));
                     break;
                 case TipoStampaRate.Chiuse:
-                    ret.Add(new TextItem("Solo Rate Chiuse", TextItemCategory.Default));
+                    ret.Add(new TextItem("Solo Rate Chiuse", -1));
                     break;
             }
 

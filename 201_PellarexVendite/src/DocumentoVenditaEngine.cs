@@ -970,7 +970,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
             {
-                if (Entity.CodaPA.RiferimentoTipoDocumento == RiferimentoTipoDocumento.Nessuno)
+                if (Entity.CodaPA.RiferimentoTipoDocumento == TipoDocumentoPARiferimentoNormativo.Nessuno)
                 {
                     // A CIG or CUP code with no reference document type gives only a warning. The
                     // save still goes ahead.

@@ -57,7 +57,7 @@ namespace Pellarex.Vendite
       if (Entity.SoloDocumentiAperti)
       {
         param.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName,
-          DataType.Int, Operator.NotEqual, (int)WorkPhaseCloseDocType.Closed));
+          DataType.Int, Operator.NotEqual, (int)StatoChiusuraDocumento.Chiuso));
 
         param.Add(new DataParameter("SegueFattura", "SegueFattura", Entity.TableName, DataType.Boolean, Operator.Equal,
           true));

@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
       if (Entity.SoloDocumentiAperti)
       {
         param.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName,
-          DataType.Int, Operator.NotEqual, (int)OffertaChiusura.Chiuso));
+          DataType.Int, Operator.NotEqual, (int)StatoChiusuraDocumento.Chiuso));
       }
 
       return param;

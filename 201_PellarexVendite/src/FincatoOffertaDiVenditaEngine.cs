@@ -60,7 +60,7 @@ namespace Pellarex.Vendite
 			// has that id; otherwise the type from the base read stays.
 			if (Entity.IdAnagrafica != 0)
 			{
-				AnagraficaLeadEntity anagLead = AlbeTorCommon.GetAnagraficaLeads(AlbeTor, Entity.IdAnagrafica);
+				AnagraficaLeads anagLead = AlbeTorCommon.GetAnagraficaLeads(AlbeTor, Entity.IdAnagrafica);
 				if (anagLead.IsValid)
 				{
 					Entity.TipologiaAnagrafica = TipoAnagrafica.Lead;

@@ -51,29 +51,29 @@ namespace Pellarex.Vendite
             switch (Entity.StatoRigaOrdine)
             {
                 case ((int)eStatoEvasione.Tutti):
-                    ret.Add(new TextItem("Stato RigaOrdine: Tutti", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato RigaOrdine: Tutti", -1));
                     break;
                 case ((int)eStatoEvasione.DaEvadere):
-                    ret.Add(new TextItem("Stato RigaOrdine: solo le righe completamente da evadere", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato RigaOrdine: solo le righe completamente da evadere", -1));
                     break;
                 case ((int)eStatoEvasione.Parziali):
-                    ret.Add(new TextItem("Stato RigaOrdine: solo le righe parzialmente evase", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato RigaOrdine: solo le righe parzialmente evase", -1));
                     break;
                 case ((int)eStatoEvasione.Evase):
-                    ret.Add(new TextItem("Stato RigaOrdine: solo le righe da evadere", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato RigaOrdine: solo le righe da evadere", -1));
                     break;
             }
 
             switch (Entity.StatoDocumento)
             {
                 case ((int)eStatoDocumento.Aperti):
-                    ret.Add(new TextItem("Stato Documento: Aperti", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato Documento: Aperti", -1));
                     break;
                 case ((int)eStatoDocumento.Chiusi):
-                    ret.Add(new TextItem("Stato Documento: Chiusi", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato Documento: Chiusi", -1));
                     break;
                 case ((int)eStatoDocumento.Tutti):
-                    ret.Add(new TextItem("Stato Documento: Tutti", TextItemCategory.Default));
+                    ret.Add(new TextItem("Stato Documento: Tutti", -1));
                     break;
             }
             return ret;

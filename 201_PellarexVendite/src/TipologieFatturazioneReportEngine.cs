@@ -30,7 +30,7 @@ namespace Pellarex.Vendite
             UtilityGestionaleDataLayer utilityDL = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
             // The codes are collected from STDTipologieFatturazione by CodTipologia between the
             // two bounds.
-            List<string> valList = utilityDL.CodBetween(Entity.DalCodice, Entity.AlCodice, EntityHelper.GetStringLenFromAttribute(Entity, nameof(UtilityStdDepBancaHeaderEntity.DalCodice)), false, "STDTipologieFatturazione", "CodTipologia");
+            List<string> valList = utilityDL.CodBetween(Entity.DalCodice, Entity.AlCodice, EntityHelper.GetStringLenFromAttribute(Entity, nameof(TipologieFatturazioneReportEntity.DalCodice)), false, "STDTipologieFatturazione", "CodTipologia");
             // An empty list adds no filter, so every billing type is printed.
             if (valList.Count > 0)
             {
@@ -45,11 +45,11 @@ namespace Pellarex.Vendite
             var ret = new List<TextItem>();
             if (!String.IsNullOrWhiteSpace(Entity.DalCodice))
             { 
-                ret.Add(new TextItem("Dal Codice: {0}", TextItemCategory.Default, Entity.DalCodice));
+                ret.Add(new TextItem("Dal Codice: {0}", -1, Entity.DalCodice));
             }   
             if (!String.IsNullOrWhiteSpace(Entity.AlCodice)) 
             {
-                ret.Add(new TextItem("Al Codice: {0}", TextItemCategory.Default, Entity.AlCodice));
+                ret.Add(new TextItem("Al Codice: {0}", -1, Entity.AlCodice));
             }
             return ret;
         }

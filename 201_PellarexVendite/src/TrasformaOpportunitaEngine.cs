@@ -224,7 +224,7 @@ namespace Pellarex.Vendite
                 nameof(RigaOpportunita.IdOpportunita),
                 nameof(RigaOpportunita.IdRiga),
                 nameof(RigaOpportunita.NumeroRiga),
-                nameof(CRMBusinessEntity.State)
+                nameof(RigaOpportunita.State)
             };
         }
 
