@@ -349,8 +349,8 @@ namespace Pellarex.Vendite
                         if (Entity.DettaglioAgentiEDI.Count > 0)
                         {
                             var lst = new MessageList();
-                            lst.Add(new MessageItem("L'agente è stato modificato, occorre controllare il dettaglio Agenti", MessageIcons.Information, nameof(Entity.Agente)));
-                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageIcons.Information), lst);
+                            lst.Add(new MessageItem("L'agente è stato modificato, occorre controllare il dettaglio Agenti", -1, nameof(Entity.Agente)));
+                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), lst);
                         }
                     }
                     break;
@@ -364,8 +364,8 @@ namespace Pellarex.Vendite
                         if (Entity.DettaglioAgentiEDI.Count > 0)
                         {
                             var lst = new MessageList();
-                            lst.Add(new MessageItem("Il secondo agente è stato modificato, occorre controllare il dettaglio Agenti", MessageIcons.Information, nameof(Entity.Agente2)));
-                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageIcons.Information), lst);
+                            lst.Add(new MessageItem("Il secondo agente è stato modificato, occorre controllare il dettaglio Agenti", -1, nameof(Entity.Agente2)));
+                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), lst);
                         }
                     }
                     break;
@@ -376,8 +376,8 @@ namespace Pellarex.Vendite
                         if (Entity.DettaglioAgentiEDI.Count > 0)
                         {
                             var lst = new MessageList();
-                            lst.Add(new MessageItem("Il capo area agente è stato modificato, occorre controllare il dettaglio Agenti", MessageIcons.Information, nameof(Entity.CapoArea1)));
-                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageIcons.Information), lst);
+                            lst.Add(new MessageItem("Il capo area agente è stato modificato, occorre controllare il dettaglio Agenti", -1, nameof(Entity.CapoArea1)));
+                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), lst);
                         }
                     }
                     break;
@@ -388,8 +388,8 @@ namespace Pellarex.Vendite
                         if (Entity.DettaglioAgentiEDI.Count > 0)
                         {
                             var lst = new MessageList();
-                            lst.Add(new MessageItem("Il capo area secondo agente è stato modificato, occorre controllare il dettaglio Agenti", MessageIcons.Information, nameof(Entity.CapoArea2)));
-                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageIcons.Information), lst);
+                            lst.Add(new MessageItem("Il capo area secondo agente è stato modificato, occorre controllare il dettaglio Agenti", -1, nameof(Entity.CapoArea2)));
+                            ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), lst);
                         }
                     }
                     break;

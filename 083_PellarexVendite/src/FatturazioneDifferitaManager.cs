@@ -169,7 +169,7 @@ namespace Pellarex.Vendite
 
                     // For any criterion other than a single invoice, the prepaid document type
                     // becomes editable. Two document types stay out of its choices.
-                    if (Entity.CriterioTrasformazione != TipoCriterioTrasformazione.FatturaUnica)
+                    if (Entity.CriterioTrasformazione != CriteriTrasformazioneEnum.Nessuno)
                     {
                         TipoDocumentoPrepagati.IsReadOnly = false;
                         TipoDocumentoPrepagati.HiddenValues.Add((int)TipologiaDocumento.FatturaPerAccontoAutofattura);

@@ -288,7 +288,7 @@ namespace Pellarex.Vendite
             // register, are not value-only movements, have a non-zero FlagQtaDisponibile and are
             // not deposit-to-deposit.
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, (short)TipoControparte.Cliente));
-            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, (short)IncBollettario.Documento_Trasporto));
+            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, (short)Enum.TipoIncrementoBollettario.Vendite));
             arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));

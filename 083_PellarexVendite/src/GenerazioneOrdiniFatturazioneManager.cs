@@ -239,7 +239,7 @@ namespace Pellarex.Vendite
         {
             // The jump to the last phase is always refused, so the wizard can only be advanced one
             // phase at a time.
-            if (action == FormActions.LastPhase)
+            if (action == ActionCommands.LastPhase)
                 return false;
             else
                 return base.OnAllowAction(action);
@@ -253,7 +253,7 @@ namespace Pellarex.Vendite
         {
             base.OnAfterAction(action);
 
-            if (action == FormActions.NextPhase)
+            if (action == ActionCommands.NextPhase)
             {
                 switch (Entity.CurrentState)
                 {

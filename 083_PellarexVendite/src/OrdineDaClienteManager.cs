@@ -496,7 +496,7 @@ namespace Pellarex.Vendite
         private decimal CalcoloMultiplo(string articolo, int idAnagrafica, decimal qtaInserita)
         {
             decimal multiploA = 1;
-            ProdottoClienteFornitoreEntity pc = Pellarex.Common.AlbeTorCommon.GetProdottiClientiFornitori(this.mServerCommand.AlbeTor, articolo, idAnagrafica, Enum.TipoAnagrafica.Cliente);
+            ProdottiClientiFornitori pc = Pellarex.Common.AlbeTorCommon.GetProdottiClientiFornitori(this.mServerCommand.AlbeTor, articolo, idAnagrafica, Enum.TipoAnagrafica.Cliente);
             // The starting value of 1 is always replaced by the value read for this article and
             // customer.
             multiploA = pc.QuantitaMinimaOrdinabile;

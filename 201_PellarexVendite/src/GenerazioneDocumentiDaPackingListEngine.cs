@@ -117,7 +117,7 @@ namespace Pellarex.Vendite
 			Entity.GeneraDocumento = true;
 
 			// With NoRaggruppa, no transformation criteria are loaded from the template.
-			if (Entity.CriterioTrasformazione != TipoRagrupamentoPacking.NoRaggruppa)
+			if (Entity.CriterioTrasformazione != CriteriTrasformazioneEnum.Nessuno)
 			{
 				var cit = AlbeTorCommon.GetCriteriTrasformazione(AlbeTor, Entity.CriterioTrasformazione);
 
