@@ -30,7 +30,7 @@ namespace Pellarex.Acquisti
                 // as they are.
                 if (dataParameter.TableName == "")
                 {
-                    dataParameter.TableName = nameof(DbTables.PASDocTeste);
+                    dataParameter.TableName = "PASDocTeste";
                 }
             }
 

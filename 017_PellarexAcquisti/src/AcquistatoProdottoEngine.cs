@@ -30,7 +30,7 @@ namespace Pellarex.Acquisti
                 // Only empty table names are filled. Parameters that already name a table keep it.
                 if (dataParameter.TableName == "")
                 {
-                    dataParameter.TableName = nameof(DbTables.PASDocTeste);
+                    dataParameter.TableName = "PASDocTeste";
                 }
             }
 

@@ -27,7 +27,7 @@ namespace Pellarex.Acquisti
             // Zero means any status, so no condition is added.
             if (Entity.StatoOfferta != 0)
             {
-                condizioni.Add(new DataParameter("IdStatoOfferta", "IdStatoOfferta", nameof(DbTables.PASDocOfferte), DataType.Int, Operator.Equal, Entity.StatoOfferta));
+                condizioni.Add(new DataParameter("IdStatoOfferta", "IdStatoOfferta", "PASDocOfferte", DataType.Int, Operator.Equal, Entity.StatoOfferta));
             }
             // Table names are resolved after the status condition is added, so that condition goes
             // through the same pass.

@@ -25,12 +25,12 @@ namespace Pellarex.Acquisti
             // CodBetween takes the Da/A bounds and the declared string length of
             // NumeroDocumentoDa. The codes it returns are matched against
             // PASDocTeste.NumeroDocumento with an In condition.
-            List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>(nameof(UtilityGestionaleDataLayer)).CodBetween(Entity.NumeroDocumentoDa, Entity.NumeroDocumentoA, Entity.GetStringLenFromAttribute(nameof(Entity.NumeroDocumentoDa)), false, nameof(DbTables.PASDocTeste), nameof(DbTables.PASDocTeste.NumeroDocumento));
+            List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>(nameof(UtilityGestionaleDataLayer)).CodBetween(Entity.NumeroDocumentoDa, Entity.NumeroDocumentoA, Entity.GetStringLenFromAttribute(nameof(Entity.NumeroDocumentoDa)), false, "PASDocTeste", "NumeroDocumento");
             // When no codes come back, no condition is added and document numbers are not
             // restricted.
             if (codici.Count > 0)
             {
-                selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.NumeroDocumento), nameof(DbTables.PASDocTeste.NumeroDocumento), nameof(DbTables.PASDocTeste), DataType.String, Operator.In, codici));
+                selezioni.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "PASDocTeste", DataType.String, Operator.In, codici));
             }
 
             return selezioni;

@@ -38,23 +38,23 @@ namespace Pellarex.Acquisti
         {
             var selezioni = base.GetRecordSelections();
             // Rows whose TipoRiga equals Entity.TipoRiga are excluded, not selected.
-            selezioni.Add(new DataParameter(nameof(DbTables.PASDocRighe.TipoRiga), nameof(DbTables.PASDocRighe.TipoRiga), nameof(DbTables.PASDocRighe), DataType.Int, Operator.NotEqual, Entity.TipoRiga));
+            selezioni.Add(new DataParameter("TipoRiga", "TipoRiga", "PASDocRighe", DataType.Int, Operator.NotEqual, Entity.TipoRiga));
             // Only these two items read a document status. The casts assume mItemName matches the
             // entity type; any other pairing throws InvalidCastException.
             switch (mItemName)
             {
-                case nameof(RptItems.RptOrdiniFornitore):
-                case nameof(RptItems.RptAnaDataConsConfPerFor):
-                    int stato = (mItemName == nameof(RptItems.RptOrdiniFornitore) ? ((StampeOrdiniFornitoriSituazioneOrdiniEntity)Entity).StatoDocumento : ((StampeOrdiniFornitoriAnalisiDataConsegnaEntity)Entity).StatoDocumento);
+                case "RptOrdiniFornitore":
+                case "RptAnaDataConsConfPerFor":
+                    int stato = (mItemName == "RptOrdiniFornitore" ? ((StampeOrdiniFornitoriSituazioneOrdiniEntity)Entity).StatoDocumento : ((StampeOrdiniFornitoriAnalisiDataConsegnaEntity)Entity).StatoDocumento);
                     // 0 keeps open documents (StatoChiusura below Evaso) and 1 keeps only those
                     // equal to Evaso. Any other value, such as 2 for all, adds no condition.
                     switch (stato)
                     {
                         case 0:
-                            selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste), DataType.Int, Operator.Less, (int)StatoDocumento.Evaso));
+                            selezioni.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Less, (int)StatoDocumento.Evaso));
                             break;
                         case 1:
-                            selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste), DataType.Int, Operator.Equal, (int)StatoDocumento.Evaso));
+                            selezioni.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Equal, (int)StatoDocumento.Evaso));
                             break;
                     }
                     break;
@@ -63,10 +63,10 @@ namespace Pellarex.Acquisti
             // The article range is resolved against MAGAnagraficaArticoli.CodArt using the
             // declared length of ArticoloDa. An empty result adds no condition, so articles are
             // not restricted.
-            List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>(nameof(UtilityGestionaleDataLayer)).CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute(nameof(Entity.ArticoloDa)), false, nameof(DbTables.MAGAnagraficaArticoli), nameof(DbTables.MAGAnagraficaArticoli.CodArt));
+            List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>(nameof(UtilityGestionaleDataLayer)).CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute(nameof(Entity.ArticoloDa)), false, "MAGAnagraficaArticoli", "CodArt");
             if (codici.Count > 0)
             {
-                selezioni.Add(new DataParameter(nameof(DbTables.MAGAnagraficaArticoli.CodArt), nameof(DbTables.MAGAnagraficaArticoli.CodArt), nameof(DbTables.MAGAnagraficaArticoli), DataType.String, Operator.In, codici));
+                selezioni.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, codici));
             }
 
             return selezioni;

@@ -81,8 +81,8 @@ namespace Pellarex.Acquisti
             List<string> result = base.CampiEsclusiTesta();
             // The accounting entry and due-date links belong to the invoice and are not carried
             // onto the credit note.
-            result.Add(nameof(DocumentoAcquistoBase.IdPrimaNota));
-            result.Add(nameof(DocumentoAcquistoBase.IdScadenza));
+            result.Add(nameof(DocumentoAcquistoEntity.IdPrimaNota));
+            result.Add(nameof(DocumentoAcquistoEntity.IdScadenza));
             return result;
         }
 

@@ -394,28 +394,28 @@ namespace Pellarex.Agenti
 		private void SetPeriodo()
 		{
 			Periodo.HiddenValues.Clear();
-			Periodo.HiddenValues.Add((int)TipoPeriodoDaAccorpare.Default);
+			Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.NonValido);
 			switch (Entity.Periodicita)
 			{
 				case TipoPeriodicitaBlackList.Mensile:
-					Periodo.HiddenValues.Add((int)TipoTrimestriPeriodo.Trimestre1);
-					Periodo.HiddenValues.Add((int)TipoTrimestriPeriodo.Trimestre2);
-					Periodo.HiddenValues.Add((int)TipoTrimestriPeriodo.Trimestre3);
-					Periodo.HiddenValues.Add((int)TipoTrimestriPeriodo.Trimestre4);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.PrimoTrimestre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.SecondoTrimestre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.TerzoTrimestre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.QuartoTrimestre);
 					break;
 				case TipoPeriodicitaBlackList.Trimestrale:
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Gennaio);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Febbraio);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Marzo);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Aprile);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Maggio);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Giugno);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Luglio);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Agosto);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Settembre);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Ottobre);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Novembre);
-					Periodo.HiddenValues.Add((int)TipoMesiPeriodo.Dicembre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Gennaio);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Febbraio);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Marzo);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Aprile);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Maggio);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Giugno);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Luglio);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Agosto);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Settembre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Ottobre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Novembre);
+					Periodo.HiddenValues.Add((int)TipoDecodificaPeriodo.Dicembre);
 					break;
 			}
 		}
