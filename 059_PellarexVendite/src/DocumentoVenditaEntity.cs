@@ -918,25 +918,25 @@ namespace Pellarex.Vendite
 
 				// Each of the four e-invoice references needs a number when its type is set. Type
 				// ND means the reference is unused.
-				if (this.CodaPA.RiferimentoTipoDocumento != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento))
 						messageList.Add(new MessageItem("Inserire il Primo Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento", MessageType.Error));
 				}
 
-				if (this.CodaPA.RiferimentoTipoDocumento2 != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento2 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento2))
 						messageList.Add(new MessageItem("Inserire il Secondo Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento2", MessageType.Error));
 				}
 
-				if (this.CodaPA.RiferimentoTipoDocumento3 != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento3 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento3))
 						messageList.Add(new MessageItem("Inserire il Terzo Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento3", MessageType.Error));
 				}
 
-				if (this.CodaPA.RiferimentoTipoDocumento4 != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento4 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento4))
 						messageList.Add(new MessageItem("Inserire il Quarto Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento4", MessageType.Error));

@@ -234,6 +234,28 @@ namespace Pellarex.Listini
         /// </summary>
         UpdateColumnStateImportAdded,
         UpdateColumnStateImportModified,
+        /// <summary>
+        /// Statement della scheda listini dell'articolo (ArticoloListiniEngine), che ne compone
+        /// il testo SQL.
+        /// </summary>
+        GET_RIGHE_LISTINO,
+        GET_RIGHE_QUANTITA_LISTINO,
+        GET_LISTINI_DUPLICATI,
+        CHECK_LISTINI_SENZA_VALIDITA,
+        SET_MAX_ID_RIGA,
+        GET_RIGHE_LISTINO_AGGIUNTE,
+        GET_RIGHE_QUANTITA_LISTINO_CANCELLATE,
+        INSERT_RIGHE_LISTINO,
+        DELETE_RIGHE_LISTINO,
+        DELETE_RIGHE_QUANTITA_LISTINO,
+        IMPOSTA_STATO_IN_AGGIUNTA_MODIFICATE,
+        IMPOSTA_IDLISTINO_IDVALIDITA_QUANTITA,
+        GET_GRIGLIE_CON_LISTINO,
+        UPDATE_RIGHE_QUANTITA_LISTINO,
+        CHECK_VALORI_QUANTITA,
+        CHECK_QUANTITA_INIZIALE_MAGGIORE_QUANTITA_FINALE,
+        CHECK_QUANTITA_FINALE_MAGGIORE_QUANTITA_INIZIALE_PROSSIMA,
+        GET_GRIGLIE_CON_LISTINO_DELETED,
     }
     /// <summary>
     /// Enumerazione per le stored procedure del layer PromozioneDataLayer 
@@ -285,27 +307,5 @@ namespace Pellarex.Listini
         /// Lettura della tabella delle promozioni
         /// </summary>
         ReadPromozioniRigaDettaglio,
-        /// <summary>
-        /// Statement della scheda listini dell'articolo (ArticoloListiniEngine), che ne compone
-        /// il testo SQL.
-        /// </summary>
-        GET_RIGHE_LISTINO,
-        GET_RIGHE_QUANTITA_LISTINO,
-        GET_LISTINI_DUPLICATI,
-        CHECK_LISTINI_SENZA_VALIDITA,
-        SET_MAX_ID_RIGA,
-        GET_RIGHE_LISTINO_AGGIUNTE,
-        GET_RIGHE_QUANTITA_LISTINO_CANCELLATE,
-        INSERT_RIGHE_LISTINO,
-        DELETE_RIGHE_LISTINO,
-        DELETE_RIGHE_QUANTITA_LISTINO,
-        IMPOSTA_STATO_IN_AGGIUNTA_MODIFICATE,
-        IMPOSTA_IDLISTINO_IDVALIDITA_QUANTITA,
-        GET_GRIGLIE_CON_LISTINO,
-        UPDATE_RIGHE_QUANTITA_LISTINO,
-        CHECK_VALORI_QUANTITA,
-        CHECK_QUANTITA_INIZIALE_MAGGIORE_QUANTITA_FINALE,
-        CHECK_QUANTITA_FINALE_MAGGIORE_QUANTITA_INIZIALE_PROSSIMA,
-        GET_GRIGLIE_CON_LISTINO_DELETED,
     }
 }

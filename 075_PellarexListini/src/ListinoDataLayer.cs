@@ -103,7 +103,7 @@ namespace Pellarex.Listini
                 }
             }
             dt = new DataTable();
-            db.ExecuteRead(dt, GetSqlStringCommand(fromImportazione ? SqlCommand.CheckUnitaMisuraImport : SqlCommand.CheckUnitaMisura, righeProdotti, string.Empty, string.Empty), pars);
+            db.ExecuteRead(dt, GetSqlStringCommand(fromImportazione ? SqlCommand.SelectForUpdateCodUnMisImportazione : SqlCommand.CheckUnitaMisura, righeProdotti, string.Empty, string.Empty), pars);
             if (dt.Rows.Count > 0)
             {
                 for (int r = 0; r < dt.Rows.Count; r++)

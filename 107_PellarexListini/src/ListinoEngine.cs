@@ -118,13 +118,13 @@ namespace Pellarex.Listini
             //temp table collection per validità e figlio
             Entity.RigheListinoMS = CreaTempTable1NListino(
                 "RigheListinoMS",
-                mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheValiditaTemp, TempTablePlaceHolder, string.Empty, string.Empty),
+                mListinoDAL.GetSqlStringCommand(SqlCommand.ReadValidita, TempTablePlaceHolder, string.Empty, string.Empty),
                 parametriWhere,
-                mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheProdottiTemp, TempTablePlaceHolder, string.Empty, string.Empty),
+                mListinoDAL.GetSqlStringCommand(SqlCommand.ReadArticoli, TempTablePlaceHolder, string.Empty, string.Empty),
                 parametriWhere,
                 new PropertyRelation("IdValidita", "IdValidita", DataType.Int));
 
-            Entity.RigheQuantita = CreaTempTableListinoQuantita("RigheQuantita", mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheScalaQuantitaTemp, TempTablePlaceHolder, string.Empty, string.Empty), parametriWhere);
+            Entity.RigheQuantita = CreaTempTableListinoQuantita("RigheQuantita", mListinoDAL.GetSqlStringCommand(SqlCommand.ReadQuantita, TempTablePlaceHolder, string.Empty, string.Empty), parametriWhere);
 
             // Company stock parameters and currency are loaded on every read, new or existing, so
             // the entity never lacks them.
@@ -172,15 +172,15 @@ namespace Pellarex.Listini
                 // there until the save.
                 Entity.RigheListinoMS = CreaTempTable1NListino(
                     "RigheListinoMS",
-                    mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheValiditaTemp, TempTablePlaceHolder, string.Empty, string.Empty),
+                    mListinoDAL.GetSqlStringCommand(SqlCommand.ReadValidita, TempTablePlaceHolder, string.Empty, string.Empty),
                     whereMaster,
-                    mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheProdottiTemp, TempTablePlaceHolder, string.Empty, string.Empty),
+                    mListinoDAL.GetSqlStringCommand(SqlCommand.ReadArticoli, TempTablePlaceHolder, string.Empty, string.Empty),
                     whereMaster,
                     rel);
             }
 
             // The quantity scale is always copied into a temp table, even while browsing.
-            Entity.RigheQuantita = CreaTempTableListinoQuantita("RigheQuantita", mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheScalaQuantitaTemp, TempTablePlaceHolder, string.Empty, string.Empty), whereMaster);
+            Entity.RigheQuantita = CreaTempTableListinoQuantita("RigheQuantita", mListinoDAL.GetSqlStringCommand(SqlCommand.ReadQuantita, TempTablePlaceHolder, string.Empty, string.Empty), whereMaster);
 
             ReadParametriAggiuntivi();
 

@@ -54,7 +54,7 @@ namespace Pellarex.Listini
                 // TipoAnagrafica.
                 if ((bool)param.Parameters["FromWidget"].Value)
                 {
-                    righeListinoTemp = CreateTempTable1N<RigaListinoDettaglio, RigaSconti>("RigheListinoDettaglio", dataLayer.GetSqlStringCommand(SqlCommand.ListinoPermanenteGestione, String.Empty, String.Empty, String.Empty), queryParameters, dataLayer.GetSqlStringCommand(SqlCommand.ListinoRigheScontiRead, String.Empty, String.Empty, String.Empty), queryParameters2, new PropertyRelation("CodListino", "CodListino", DataType.String));
+                    righeListinoTemp = CreateTempTable1N<RigaListinoDettaglio, RigaSconti>("RigheListinoDettaglio", dataLayer.GetSqlStringCommand(SqlCommand.ReadListinoRigaDettaglioMaster, String.Empty, String.Empty, String.Empty), queryParameters, dataLayer.GetSqlStringCommand(SqlCommand.ReadListinoRigaDettaglioSlave, String.Empty, String.Empty, String.Empty), queryParameters2, new PropertyRelation("CodListino", "CodListino", DataType.String));
                 }
                 else
                 {
@@ -66,7 +66,7 @@ namespace Pellarex.Listini
 
                     righeListinoTemp = CreateTempTable1N<RigaListinoDettaglio, RigaSconti>("RigheListinoDettaglio",
                                                                                            dataLayer.GetSqlStringCommand(tipoAnag == TipoAnagrafica.Customer ? SqlCommand.ListinoPermanenteGestioneCliente : SqlCommand.ListinoPermanenteGestioneFornitore, String.Empty, String.Empty, String.Empty),
-                                                                                            queryParameters, dataLayer.GetSqlStringCommand(SqlCommand.ListinoRigheScontiRead, String.Empty, String.Empty, String.Empty),
+                                                                                            queryParameters, dataLayer.GetSqlStringCommand(SqlCommand.ReadListinoRigaDettaglioSlave, String.Empty, String.Empty, String.Empty),
                                                                                             queryParameters2, new PropertyRelation("CodListino", "CodListino", DataType.String));
                 }
 
@@ -76,7 +76,7 @@ namespace Pellarex.Listini
                 PromozioneDataLayer promozioneDataLayer = CreateDataLayer<PromozioneDataLayer>("PromozioneDataLayer");
                 DataParameters queryParametersPromozione = new DataParameters();
                 queryParametersPromozione.Add(new DataParameter("@idPromozione", DataType.Int, (int)param.Parameters["idPromozione"].Value));
-                TempTable righePromozioniTemp = CreateTempTable<RigaPromozioneDettaglio>("RighePromozioneDettaglio", promozioneDataLayer.GetSqlStringCommandNew(SqlCommandPromozioni.READ_righePromozione, string.Empty), queryParametersPromozione);
+                TempTable righePromozioniTemp = CreateTempTable<RigaPromozioneDettaglio>("RighePromozioneDettaglio", promozioneDataLayer.GetSqlStringCommandNew(SqlCommandPromozioni.ReadPromozioniRigaDettaglio, string.Empty), queryParametersPromozione);
 
                 Entity.RighePromozioneDettaglio = righePromozioniTemp;
                 Entity.Prodotto = (string)param.Parameters["prodotto"].Value;

@@ -43,7 +43,7 @@ namespace Pellarex.Listini
             // 0.
             parameters.Add(new DataParameter("IdPromozione", DataType.Int, 0));
 
-            this.Entity.RighePromozione = base.CreateTempTable<RigaPromozione>("RighePromozione", promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadRighe, base.TempTablePlaceHolder), parameters);
+            this.Entity.RighePromozione = base.CreateTempTable<RigaPromozione>("RighePromozione", promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadPromozioni, base.TempTablePlaceHolder), parameters);
 
             this.ReadParametriAggiuntivi();
 
@@ -61,7 +61,7 @@ namespace Pellarex.Listini
 
             // Carico solo se in modifica o inserimento
             if (!onlyBrowsing)            
-                this.Entity.RighePromozione = base.CreateTempTable<RigaPromozione>("RighePromozione", promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadRighe, base.TempTablePlaceHolder), parameters);
+                this.Entity.RighePromozione = base.CreateTempTable<RigaPromozione>("RighePromozione", promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadPromozioni, base.TempTablePlaceHolder), parameters);
             else
                 this.Entity.RighePromozione = base.CreatePagedData<RigaPromozione>("RighePromozione", parameters);
 
@@ -88,7 +88,7 @@ namespace Pellarex.Listini
             loadParameters.Add(new DataParameter("@DataFineValidita", DataType.Date, this.Entity.DataFineValidita));
             loadParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
                                     
-            mDb.ExecuteRead(conflitti, this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadPromozioneConflittiDate, Entity.RighePromozioniTableName), loadParameters);
+            mDb.ExecuteRead(conflitti, this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.CheckDateValiditaAltrePromozioni, Entity.RighePromozioniTableName), loadParameters);
 
             if (conflitti.Rows.Count > 0)
             {
@@ -117,10 +117,10 @@ namespace Pellarex.Listini
                 DataParameters updateParameters = new DataParameters();
                 updateParameters.Add(new DataParameter("IdPromozione", DataType.Int, this.Entity.IdPromozione));
                 // Rimuovo riferimento prodotto/categoria se il dato è diverso dal tipo
-                mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.PulisciRiferimentoProdottoEsclusione, Entity.RighePromozioniTableName));
+                mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.UpdateIdListinoRighePromozioni, Entity.RighePromozioniTableName));
                 // These commands run through mDb on the temp rows, before Update copies them.
-                mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.EliminaSconti, Entity.RighePromozioniTableName), updateParameters);
-                mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.SettaIdRiferimento, Entity.RighePromozioniTableName));                
+                mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.UpdateRighePromozioni, Entity.RighePromozioniTableName), updateParameters);
+                mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.UpdateIdRigaPromozione, Entity.RighePromozioniTableName));                
             }
         }
         protected override void Update(DataDB db)
@@ -137,7 +137,7 @@ namespace Pellarex.Listini
                     break;
 
                 case CardEntityState.Deleted:
-                    db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.DeletePromozione, string.Empty), updateParameters);
+                    db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.DeleteRighePromozioni, string.Empty), updateParameters);
                     break;
 
                 case CardEntityState.Added:
@@ -147,11 +147,11 @@ namespace Pellarex.Listini
                     // The save replaces the rows. The stored ones are deleted first, then the temp
                     // rows are copied, with the deleted state passed so CopyRighe can tell removed
                     // rows apart.
-                    db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.DeletePromozione, string.Empty), updateParameters);
+                    db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.DeleteRighePromozioni, string.Empty), updateParameters);
 
                     updateParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
 
-                    db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.CopyRighe, Entity.RighePromozioniTableName), updateParameters);
+                    db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.InsertRighePromozioni, Entity.RighePromozioniTableName), updateParameters);
 
                     break;
             }

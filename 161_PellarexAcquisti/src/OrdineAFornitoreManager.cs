@@ -295,7 +295,7 @@ namespace Pellarex.Acquisti
 			{
 				var ms = new MessageList();
 				ms.Add(new MessageItem("E' stato selezionato un percipiente avendo attiva la chiusura a valore. Non sarà possibile compilare i Dati Parcella."));
-				ClientCommand.ShowUserMessage(new TextItem("Attenzione", TextCase.UpperFirst), ms);
+				ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), ms);
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace Pellarex.Acquisti
 			{
 				var mess = new MessageList();
                 mess.Add(new MessageItem("Non è possibile modificare la Chiusura A Valore in quanto sono già state inserite delle righe documento"));
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione", TextCase.UpperFirst), mess);
+                ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), mess);
 				// Puts the old flag back, since value-only closing cannot change once rows exist.
 				Entity.ChiusuraAValore = (bool)e.OldValue;
 				isOK = false;
