@@ -157,14 +157,14 @@ namespace Pellarex.Listini
         /// </summary>
         private void ImpostaUnitaMisura(RigaListino riga)
         {
-            if (riga.TipoListino == TipoListino.Vendite || riga.TipoListino == TipoListino.Contratto)
+            if (riga.TipoListino == TipoListino.AziendaleCliente || riga.TipoListino == TipoListino.AnagraficoCliente)
             {
                 if (string.IsNullOrWhiteSpace(Entity.UnitaMisuraVendite))
                     riga.UnitaDiMisura = Entity.UnitaMisuraBase;
                 else
                     riga.UnitaDiMisura = Entity.UnitaMisuraVendite;
             }
-            if (riga.TipoListino == TipoListino.Acquisti || riga.TipoListino == TipoListino.Credito)
+            if (riga.TipoListino == TipoListino.AziendaleFornitore || riga.TipoListino == TipoListino.AnagraficoFornitore)
             {
                 if (string.IsNullOrWhiteSpace(Entity.UnitaMisuraAcquisti))
                     riga.UnitaDiMisura = Entity.UnitaMisuraBase;

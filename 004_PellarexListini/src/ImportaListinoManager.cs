@@ -274,16 +274,16 @@ namespace Pellarex.Listini
                 case TipoListino.Tutti:
                     this.Listino.ViewName = "ListinoGriglia";
                     break;
-                case TipoListino.ListinoAziendaleCliente:
+                case TipoListino.AziendaleCliente:
                     this.Listino.ViewName = "ListinoAziendaleCliente";
                     break;
-                case TipoListino.ListinoAziendaleFornitore:
+                case TipoListino.AziendaleFornitore:
                     this.Listino.ViewName = "ListinoAziendaleFornitore";
                     break;
-                case TipoListino.ListinoAnagraficoCliente:
+                case TipoListino.AnagraficoCliente:
                     this.Listino.ViewName = "ListinoAnagraficoCliente";
                     break;
-                case TipoListino.ListinoAnagraficoFornitore:
+                case TipoListino.AnagraficoFornitore:
                     this.Listino.ViewName = "ListinoAnagraficoFornitore";
                     break;
             }

@@ -86,21 +86,21 @@ namespace Pellarex.Listini {
 			base.OnDataLoaded();
 
 			switch (this.Entity.TipoListino) {
-				case TipoListino.ListinoClienti:
+				case TipoListino.AnagraficoCliente:
 				this.Anagrafica.ViewName = "AnagraficaClienti";
 				this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.Added;
 				break;
 
-				case TipoListino.ListinoFornitori:
+				case TipoListino.AnagraficoFornitore:
 				// Supplier and bill-of-materials lists have no conversion, markup, Provvigione or
 				// Commissione. Their registry stays editable only on a new supplier list.
-				case TipoListino.ListinoDistintaBase:
+				case TipoListino.AziendaleFornitore:
 				this.Anagrafica.ViewName = "AnagraficaFornitori";
 				this.ConvertiInDivisaDocumento.IsReadOnly = true;
 				this.MaggiorazioneConversioneInValuta.IsReadOnly = true;
 				this.Ricarico.IsReadOnly = true;
 
-				if (this.Entity.TipoListino != TipoListino.ListinoDistintaBase) {
+				if (this.Entity.TipoListino != TipoListino.AziendaleFornitore) {
 					this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.Added;
 				}
 
@@ -109,7 +109,7 @@ namespace Pellarex.Listini {
 
 				break;
 
-				case TipoListino.ListinoGenerale:
+				case TipoListino.AziendaleCliente:
 				break;
 			}
 
@@ -170,7 +170,7 @@ namespace Pellarex.Listini {
 					this.Ricarico.IsReadOnly = false;
 				}
 
-				if (this.Entity.TipoListino == TipoListino.ListinoFornitori || this.Entity.TipoListino == TipoListino.ListinoDistintaBase) {
+				if (this.Entity.TipoListino == TipoListino.AnagraficoFornitore || this.Entity.TipoListino == TipoListino.AziendaleFornitore) {
 					this.Ricarico.IsReadOnly = true;
 				}
 				else {
@@ -183,7 +183,7 @@ namespace Pellarex.Listini {
 
 				case "TipoListino":
 
-				if (this.Entity.TipoListino == TipoListino.ListinoFornitori || this.Entity.TipoListino == TipoListino.ListinoClienti) {
+				if (this.Entity.TipoListino == TipoListino.AnagraficoFornitore || this.Entity.TipoListino == TipoListino.AnagraficoCliente) {
 					this.Ricarico.IsReadOnly = true;
 				}
 				else {
@@ -375,7 +375,7 @@ namespace Pellarex.Listini {
 
 				// Client and general lists use the sales discount count. Supplier and
 				// bill-of-materials lists use the purchase count.
-				if (this.Entity.TipoListino == TipoListino.ListinoClienti || this.Entity.TipoListino == TipoListino.ListinoGenerale) {
+				if (this.Entity.TipoListino == TipoListino.AnagraficoCliente || this.Entity.TipoListino == TipoListino.AziendaleCliente) {
 					param.NumeroSconti = (Int32)this.Entity.NumeroScontiVendite;
 				}
 				else {
@@ -385,19 +385,19 @@ namespace Pellarex.Listini {
 				string viewName = String.Empty;
 
 				switch (this.Entity.TipoListino) {
-					case TipoListino.ListinoGenerale:
+					case TipoListino.AziendaleCliente:
 					viewName = "ListinoQuantitaAziendaleCliente";
 					break;
 
-					case TipoListino.ListinoDistintaBase:
+					case TipoListino.AziendaleFornitore:
 					viewName = "ListinoQuantitaAziendaleFornitore";
 					break;
 
-					case TipoListino.ListinoClienti:
+					case TipoListino.AnagraficoCliente:
 					viewName = "ListinoQuantitaAnagraficoCliente";
 					break;
 
-					case TipoListino.ListinoFornitori:
+					case TipoListino.AnagraficoFornitore:
 					viewName = "ListinoQuantitaAnagraficoFornitore";
 					break;
 				}
@@ -544,7 +544,7 @@ namespace Pellarex.Listini {
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
 
-			if (arg.CurrentKey == (Int32)TipoListino.ListinoClienti || arg.CurrentKey == (Int32)TipoListino.ListinoFornitori) {
+			if (arg.CurrentKey == (Int32)TipoListino.AnagraficoCliente || arg.CurrentKey == (Int32)TipoListino.AnagraficoFornitore) {
 				if (this.Entity.AbilitaGestioneDateValidita) {
 					// The registry clause is appended to the pattern only when the date part was
 					// started above.
@@ -608,7 +608,7 @@ namespace Pellarex.Listini {
 					this.RigheProdotti.HiddenColumns.Add("Sconto" + i);
 				}
 
-				if (this.Entity.TipoListino == TipoListino.ListinoClienti || this.Entity.TipoListino == TipoListino.ListinoGenerale) {
+				if (this.Entity.TipoListino == TipoListino.AnagraficoCliente || this.Entity.TipoListino == TipoListino.AziendaleCliente) {
 					numeroSconti = this.Entity.NumeroScontiVendite;
 				}
 				else {

@@ -120,13 +120,13 @@ namespace Pellarex.Listini
                             this.Entity.IdAnagrafica = 0;
                             this.Anagrafica.IsReadOnly = true;
                             break;
-                        case TipoListino.ListinoAziendaleCliente:
-                        case TipoListino.ListinoAnagraficoCliente:
+                        case TipoListino.AziendaleCliente:
+                        case TipoListino.AnagraficoCliente:
                             this.Anagrafica.IsReadOnly = false;
                             this.Anagrafica.ViewName = "AnagraficaClienti";
                             break;
-                        case TipoListino.ListinoAziendaleFornitore:
-                        case TipoListino.ListinoAnagraficoFornitore:
+                        case TipoListino.AziendaleFornitore:
+                        case TipoListino.AnagraficoFornitore:
                             this.Anagrafica.IsReadOnly = false;
                             this.Anagrafica.ViewName = "AnagraficaFornitori";
                             break;

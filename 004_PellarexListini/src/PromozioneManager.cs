@@ -100,8 +100,8 @@ namespace Pellarex.Listini
                         break;
                     }
 
-                    if ((Riga.TipoListino == TipoListino.ListinoAnagraficoCliente)
-                        || (Riga.TipoListino == TipoListino.ListinoAziendaleCliente))
+                    if ((Riga.TipoListino == TipoListino.AnagraficoCliente)
+                        || (Riga.TipoListino == TipoListino.AziendaleCliente))
                     {
                         arg.CancelMessage = new EstroAF.TextItem("Tipo listino non corretto");
                         break;
@@ -117,7 +117,7 @@ namespace Pellarex.Listini
                         break;
                     }
 
-                    if ((Riga.TipoListino == TipoListino.ListinoAnagraficoFornitore) || (Riga.TipoListino == TipoListino.ListinoAziendaleFornitore))
+                    if ((Riga.TipoListino == TipoListino.AnagraficoFornitore) || (Riga.TipoListino == TipoListino.AziendaleFornitore))
                     {
                         arg.CancelMessage = new EstroAF.TextItem("Tipo listino non corretto");
                         break;
@@ -304,19 +304,19 @@ namespace Pellarex.Listini
                     RighePromozioni_ListinoCliente.IsReadOnly = true;
                     RighePromozioni_ListinoFornitore.IsReadOnly = true;
                     break;
-                case TipoListino.ListinoAziendaleCliente:
+                case TipoListino.AziendaleCliente:
                     RighePromozioni_ListinoCliente.IsReadOnly = false;
                     RighePromozioni_ListinoFornitore.IsReadOnly = true;
                     break;
-                case TipoListino.ListinoAziendaleFornitore:
+                case TipoListino.AziendaleFornitore:
                     RighePromozioni_ListinoCliente.IsReadOnly = true;
                     RighePromozioni_ListinoFornitore.IsReadOnly = false;
                     break;
-                case TipoListino.ListinoAnagraficoCliente:
+                case TipoListino.AnagraficoCliente:
                     RighePromozioni_ListinoCliente.IsReadOnly = false;
                     RighePromozioni_ListinoFornitore.IsReadOnly = true;
                     break;
-                case TipoListino.ListinoAnagraficoFornitore:
+                case TipoListino.AnagraficoFornitore:
                     RighePromozioni_ListinoCliente.IsReadOnly = true;
                     RighePromozioni_ListinoFornitore.IsReadOnly = false;
                     break;
@@ -431,17 +431,17 @@ namespace Pellarex.Listini
             switch (tipoAnagrafica)
             {
                 case TipoAnagrafica.Cliente:
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAziendaleFornitore);
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAnagraficoFornitore);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AziendaleFornitore);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AnagraficoFornitore);
                     break;
                 case TipoAnagrafica.Fornitore:
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAziendaleCliente);
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAnagraficoCliente);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AziendaleCliente);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AnagraficoCliente);
                     break;
                 case TipoAnagrafica.Lead:
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAziendaleFornitore);
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAnagraficoCliente);
-                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.ListinoAnagraficoFornitore);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AziendaleFornitore);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AnagraficoCliente);
+                    RighePromozioni_TipoListino.HiddenValues.Add((int)TipoListino.AnagraficoFornitore);
                     break;
                 default:
                     break;
@@ -461,10 +461,10 @@ namespace Pellarex.Listini
             {
                 switch (riga.TipoListino)
                 {
-                    case TipoListino.ListinoAziendaleCliente:
+                    case TipoListino.AziendaleCliente:
                         RighePromozioni_ListinoCliente.ViewName = "ListinoAziendaleCliente";
                         break;
-                    case TipoListino.ListinoAnagraficoCliente:
+                    case TipoListino.AnagraficoCliente:
                         RighePromozioni_ListinoCliente.ViewName = "ListinoAnagraficoCliente";
                         break;
                     default:
@@ -488,10 +488,10 @@ namespace Pellarex.Listini
             {
                 switch (riga.TipoListino)
                 {
-                    case TipoListino.ListinoAziendaleFornitore:
+                    case TipoListino.AziendaleFornitore:
                         RighePromozioni_ListinoFornitore.ViewName = "ListinoAziendaleFornitore";
                         break;
-                    case TipoListino.ListinoAnagraficoFornitore:
+                    case TipoListino.AnagraficoFornitore:
                         RighePromozioni_ListinoFornitore.ViewName = "ListinoAnagraficoFornitore";
                         break;
                     default:

@@ -434,16 +434,16 @@ namespace Pellarex.Listini
             // unchecked.
             switch (TipoListino)
             {
-                case Pellarex.Enum.TipoListino.Cliente:
-                case Pellarex.Enum.TipoListino.Fornitore:
+                case Pellarex.Enum.TipoListino.AziendaleCliente:
+                case Pellarex.Enum.TipoListino.AziendaleFornitore:
                     if (String.IsNullOrWhiteSpace(DescrizioneListino))
                     {
                         messageList.Add(new MessageItem("Impostare la Descrizione del Listino", -1, MessageType.Error, new string[] { "Descrizione" }));
                     }
                     break;
 
-                case Pellarex.Enum.TipoListino.AcquistoFattura:
-                case Pellarex.Enum.TipoListino.VenditaFattura:
+                case Pellarex.Enum.TipoListino.AnagraficoFornitore:
+                case Pellarex.Enum.TipoListino.AnagraficoCliente:
                     if (IdAnagrafica == 0)
                     {
                         messageList.Add(new MessageItem("Impostare una anagrafica per identificare il listino", -1, MessageType.Error, new string[] { "IdAnagrafica" }));
@@ -455,7 +455,7 @@ namespace Pellarex.Listini
 
             // Purchase lists (AcquistoFattura, Fornitore) must use a fixed price and keep all four
             // markups at zero, whatever TipologiaPrezzo says.
-            if (this.TipoListino == Pellarex.Enum.TipoListino.AcquistoFattura || this.TipoListino == Pellarex.Enum.TipoListino.Fornitore)
+            if (this.TipoListino == Pellarex.Enum.TipoListino.AnagraficoFornitore || this.TipoListino == Pellarex.Enum.TipoListino.AziendaleFornitore)
             {
                 if (TipologiaPrezzo != Pellarex.Enum.TipoPrezzoListino.Fisso)
                 {
@@ -504,11 +504,11 @@ namespace Pellarex.Listini
         {
             rigaArticolo.Descrizione = articolo.Descrizione;
 
-            if (TipoListino == Pellarex.Enum.TipoListino.VenditaFattura || TipoListino == Pellarex.Enum.TipoListino.Cliente)
+            if (TipoListino == Pellarex.Enum.TipoListino.AnagraficoCliente || TipoListino == Pellarex.Enum.TipoListino.AziendaleCliente)
             {
                 rigaArticolo.UnitaMisura = articolo.UnitaMisuraVendita;
             }
-            if (TipoListino == Pellarex.Enum.TipoListino.AcquistoFattura || TipoListino == Pellarex.Enum.TipoListino.Fornitore)
+            if (TipoListino == Pellarex.Enum.TipoListino.AnagraficoFornitore || TipoListino == Pellarex.Enum.TipoListino.AziendaleFornitore)
             {
                 rigaArticolo.UnitaMisura = articolo.UnitaMisuraAcquisto;
             }

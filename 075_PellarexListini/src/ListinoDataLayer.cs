@@ -290,7 +290,7 @@ namespace Pellarex.Listini
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@TipoListino", DataType.Int, listinoEntity.TipoListino));
             pars.Add(new DataParameter("@IdListino", DataType.Int, listinoEntity.IdListino));
-            if (listinoEntity.TipoListino == TipoListino.Cliente || listinoEntity.TipoListino == TipoListino.Fornitore)
+            if (listinoEntity.TipoListino == TipoListino.AnagraficoCliente || listinoEntity.TipoListino == TipoListino.AnagraficoFornitore)
             {
                 pars.Add(new DataParameter("@IdAnagrafica", DataType.Int, listinoEntity.IdAnagrafica));
                 db.ExecuteRead(dt, GetSqlStringCommand(SqlCommand.CheckEsistenzaListinoAnagrafico, string.Empty, string.Empty, string.Empty), pars);
@@ -304,9 +304,9 @@ namespace Pellarex.Listini
             {
                 for (int r = 0; r < dt.Rows.Count; r++)
                 {
-                    if (listinoEntity.TipoListino == TipoListino.Cliente || listinoEntity.TipoListino == TipoListino.Fornitore)
+                    if (listinoEntity.TipoListino == TipoListino.AnagraficoCliente || listinoEntity.TipoListino == TipoListino.AnagraficoFornitore)
                     {
-                        messageList.Add(new MessageItem("Il listino per il {0} {1} è già presente", -1, MessageType.Error, new string[] { listinoEntity.TipoListino == TipoListino.Cliente ? "cliente" : "fornitore", dt.Rows[r].Field<string>("RagioneSociale") }));
+                        messageList.Add(new MessageItem("Il listino per il {0} {1} è già presente", -1, MessageType.Error, new string[] { listinoEntity.TipoListino == TipoListino.AnagraficoCliente ? "cliente" : "fornitore", dt.Rows[r].Field<string>("RagioneSociale") }));
                     }
                     else
                     {

@@ -165,11 +165,11 @@ namespace Pellarex.Vendite
             }
             switch (rigaclientevendita.TipoListinoAcquisto)
             {
-                case Pellarex.Enum.TipoListino.Aziendale:
+                case Pellarex.Enum.TipoListino.AziendaleFornitore:
                     RigheDocumento_ListinoAcquisto.ViewName = "ListinoAziendaleFornitore";
                     break;
 
-                case Pellarex.Enum.TipoListino.Anagrafico:
+                case Pellarex.Enum.TipoListino.AnagraficoFornitore:
                     RigheDocumento_ListinoAcquisto.ViewName = "ListinoAnagraficoFornitore";
                     break;
 

@@ -274,7 +274,7 @@ namespace Pellarex.Listini
             
             string campoUnitaMisura = string.Empty;
 
-            if (Entity.TipoListino == TipoListino.Vendita || Entity.TipoListino == TipoListino.Cliente)
+            if (Entity.TipoListino == TipoListino.AziendaleCliente || Entity.TipoListino == TipoListino.AnagraficoCliente)
             {
                 campoUnitaMisura = "CodUnMisVend";
             }
@@ -653,7 +653,7 @@ namespace Pellarex.Listini
                 {
                     AnagraficaProdottiOperativiEntity anagraficaArticolo = CreateEngine<AnagraficaProdottiOperativiEngine>("AnagraficaArticoli").ExecuteReadFromTemplate<AnagraficaProdottiOperativiEntity>(Entity.TemplateNameArticolo);
                     DataParameter parameter;
-                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.Cliente || Entity.TipoListino == Pellarex.Enum.TipoListino.Vendita)
+                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.AnagraficoCliente || Entity.TipoListino == Pellarex.Enum.TipoListino.AziendaleCliente)
                     {
                         parameter = new DataParameter("UnitaMisuraArticolo", DataType.String, anagraficaArticolo.UnitaMisuraVendite);
                         StringBuilder sqlcmd = new StringBuilder();
@@ -679,7 +679,7 @@ namespace Pellarex.Listini
                 {
                     AnagraficaProdottiOperativiEntity anagraficaArticolo = CreateEngine<AnagraficaProdottiOperativiEngine>("AnagraficaServizi").ExecuteReadFromTemplate<AnagraficaProdottiOperativiEntity>(Entity.TemplateNameServizio);
                     DataParameter parameter;
-                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.Cliente || Entity.TipoListino == Pellarex.Enum.TipoListino.Vendita)
+                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.AnagraficoCliente || Entity.TipoListino == Pellarex.Enum.TipoListino.AziendaleCliente)
                     {
                         parameter = new DataParameter("UnitaMisuraServizio", DataType.String, anagraficaArticolo.UnitaMisuraVendite);
                         StringBuilder sqlcmd = new StringBuilder();

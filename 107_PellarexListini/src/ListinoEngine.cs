@@ -95,16 +95,16 @@ namespace Pellarex.Listini
             switch (mItemName)
             {
                 case "ListinoAnagraficoCliente":
-                    Entity.TipoListino = TipoListino.ListinoAnagraficoCliente;
+                    Entity.TipoListino = TipoListino.AnagraficoCliente;
                     break;
                 case "ListinoAziendaleCliente":
-                    Entity.TipoListino = TipoListino.ListinoAziendaleCliente;
+                    Entity.TipoListino = TipoListino.AziendaleCliente;
                     break;
                 case "ListinoAnagraficoFornitore":
-                    Entity.TipoListino = TipoListino.ListinoAnagraficoFornitore;
+                    Entity.TipoListino = TipoListino.AnagraficoFornitore;
                     break;
                 case "ListinoAziendaleFornitore":
-                    Entity.TipoListino = TipoListino.ListinoAziendaleFornitore;
+                    Entity.TipoListino = TipoListino.AziendaleFornitore;
                     break;
             }
 
@@ -209,7 +209,7 @@ namespace Pellarex.Listini
 
                 // Only party-specific lists (customer or supplier) need a valid party.
                 // Company-wide lists skip this check.
-                if (Entity.TipoListino == TipoListino.ListinoAnagraficoCliente || Entity.TipoListino == TipoListino.ListinoAnagraficoFornitore)
+                if (Entity.TipoListino == TipoListino.AnagraficoCliente || Entity.TipoListino == TipoListino.AnagraficoFornitore)
                 {
                     Anagrafica anagraficaListino = AlbeTorCommon.GetAnagrafica(AlbeTor, Entity.IdAnagrafica);
                     if (!anagraficaListino.IsValid)
@@ -260,17 +260,17 @@ namespace Pellarex.Listini
                 // For party-specific lists the description is rebuilt from the party's
                 // RagioneSociale on every save, replacing the user's text. If the party is not
                 // valid, the current description is kept.
-                if (Entity.TipoListino == TipoListino.ListinoAnagraficoCliente || Entity.TipoListino == TipoListino.ListinoAnagraficoFornitore)
+                if (Entity.TipoListino == TipoListino.AnagraficoCliente || Entity.TipoListino == TipoListino.AnagraficoFornitore)
                 {
                     Anagrafica anagraficaListino = AlbeTorCommon.GetAnagrafica(AlbeTor, Entity.IdAnagrafica);
                     if (anagraficaListino.IsValid)
                     {
                         switch (Entity.TipoListino)
                         {
-                            case TipoListino.ListinoAnagraficoCliente:
+                            case TipoListino.AnagraficoCliente:
                                 Entity.DescrizioneListino = new TextItem("Listino Cliente {0} ", -1, anagraficaListino.RagioneSociale).ToString();
                                 break;
-                            case TipoListino.ListinoAnagraficoFornitore:
+                            case TipoListino.AnagraficoFornitore:
                                 Entity.DescrizioneListino = new TextItem("Listino Fornitore {0} ", -1, anagraficaListino.RagioneSociale).ToString();
                                 break;
                         }
@@ -378,7 +378,7 @@ namespace Pellarex.Listini
 
                 // Supplier lists write purchase cost and purchase discounts. Customer lists write
                 // sale price and sale discounts from the same source columns.
-                if (Entity.TipoListino == TipoListino.ListinoAnagraficoFornitore || Entity.TipoListino == TipoListino.ListinoAziendaleFornitore)
+                if (Entity.TipoListino == TipoListino.AnagraficoFornitore || Entity.TipoListino == TipoListino.AziendaleFornitore)
                 {
                     sql += @"CostoAcquisto = source.ValoreUnitario,
                              PercSconto1Acq = source.PercentualeSconto1,
@@ -419,7 +419,7 @@ namespace Pellarex.Listini
 
             if (Entity.SchemaImportazione.AggiornaPrezziSconti)
             {
-                if (Entity.TipoListino == TipoListino.ListinoAnagraficoFornitore || Entity.TipoListino == TipoListino.ListinoAziendaleFornitore)
+                if (Entity.TipoListino == TipoListino.AnagraficoFornitore || Entity.TipoListino == TipoListino.AziendaleFornitore)
                 {
                     sql += @",CostoAcquisto
                              ,PercSconto1Acq

@@ -62,7 +62,7 @@ namespace Pellarex.Listini
             }
 
             // The Empty values of the list and price types mean "no filter".
-            if (Entity.TipoListino != TipoListino.Empty)
+            if (Entity.TipoListino != TipoListino.Nessuno)
             {
                 conditions.Add(new DataParameter("TipoListino", "TipoListino", "STDListinoTesta", DataType.Int, Operator.Equal, Entity.TipoListino));
             }
@@ -126,11 +126,11 @@ namespace Pellarex.Listini
 
                 // Purchasing list types label the party as supplier and selling types as customer.
                 // Other list types print no party line.
-                if (Entity.TipoListino == TipoListino.Purchasing || Entity.TipoListino == TipoListino.TemporaryPurchasing)
+                if (Entity.TipoListino == TipoListino.AziendaleFornitore || Entity.TipoListino == TipoListino.AnagraficoFornitore)
                 {
                     listHeaderSelection.Add(new TextItem("Fornitore: {0}", -1, anagrafica.RagioneSociale));
                 }
-                if (Entity.TipoListino == TipoListino.Selling || Entity.TipoListino == TipoListino.TemporarySelling)
+                if (Entity.TipoListino == TipoListino.AziendaleCliente || Entity.TipoListino == TipoListino.AnagraficoCliente)
                 {
                     listHeaderSelection.Add(new TextItem("Cliente: {0}", -1, anagrafica.RagioneSociale));
                 }

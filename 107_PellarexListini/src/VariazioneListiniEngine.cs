@@ -91,7 +91,7 @@ namespace Pellarex.Listini
 					{
 						// A selection list and validity are only required when a selection type is
 						// chosen.
-						if (Entity.TipoSelezioneDati != TipoListino.Undefined)
+						if (Entity.TipoSelezioneDati != TipoListino.Nessuno)
 						{
 							if (Entity.ListinoSelezione == 0)
 							{
@@ -136,7 +136,7 @@ namespace Pellarex.Listini
 				case VariazioneListiniEntity.StateMethod.Impostazioni:
 					if (operation == WizardOperation.SaveState)
 					{
-						if (Entity.TipoListinoSalvataggio == TipoListino.Undefined)
+						if (Entity.TipoListinoSalvataggio == TipoListino.Nessuno)
 						{
 							messageList.Add(new MessageItem("Impostare Tipo di Listino per il salvataggio", -1, "TipoListinoSalvataggio", MessageType.Error));
 						}
@@ -207,7 +207,7 @@ namespace Pellarex.Listini
 							messageList.Add(new MessageItem("Inserire la data di validità del listino", -1, "Descrizione", MessageType.Error));
 						}
 
-						if (Entity.TipoListinoSalvataggio == TipoListino.Undefined)
+						if (Entity.TipoListinoSalvataggio == TipoListino.Nessuno)
 						{
 							messageList.Add(new MessageItem("Inserire il tipo del listino", -1, "TipoListino", MessageType.Error));
 						}

@@ -185,7 +185,7 @@ namespace Pellarex.Acquisti
 
                         // The price list is cleared before repricing, so the new prices are not
                         // tied to a list chosen for the previous article.
-                        riga.TipoListino = Enum.TipoListino.NessunListino;
+                        riga.TipoListino = Enum.TipoListino.Nessuno;
                         riga.IdListino = 0;
 
                         // An article change uses the request-specific price lookup; a supplier
@@ -203,7 +203,7 @@ namespace Pellarex.Acquisti
                         // A new supplier triggers repricing against that supplier.
                         if (riga.IdAnagraficaFornitore != 0)
                         {
-                            riga.TipoListino = Enum.TipoListino.NessunListino;
+                            riga.TipoListino = Enum.TipoListino.Nessuno;
                             riga.IdListino = 0;
 
                             var prezziSconti1 = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento(this.mServerCommand.AlbeTor, this.Entity, riga, riga.IdAnagraficaFornitore, Enum.TipoAnagrafica.Fornitore);
@@ -212,11 +212,11 @@ namespace Pellarex.Acquisti
                             this.Entity.CalcolaTotaliRiga(riga, this.Entity.CambioDocumentoEDI, this.Entity.Impostazioni.NoScontoSuOmaggio, this.Entity.TipoDocumento, this.Entity.CastellettoIvaEDI.LeggiAliquotaIva(riga.Iva), this.Entity.ValoreUnitarioIvato, this.Entity.QuadraImpostaInValuta, this.Entity.DettaglioAgentiEDI, this.Entity.Impostazioni.TipoScontoListino, this.Entity.Impostazioni.ScontoAValoreUnitario);
                             this.Entity.CalcolaTotali(false);
                         }
-                        else if (riga.TipoListino != Enum.TipoListino.NessunListino)
+                        else if (riga.TipoListino != Enum.TipoListino.Nessuno)
                         {
                             // In questo caso gli prezzi sono stati calcolati in base al listino impostato quindi vanno ricalcolati
                             // e va resettato il listino.
-                            riga.TipoListino = Enum.TipoListino.NessunListino;
+                            riga.TipoListino = Enum.TipoListino.Nessuno;
                             riga.IdListino = 0;
                             riga.ValoreUnitario = 0;
 
