@@ -15,6 +15,8 @@ namespace Pellarex.Vendite
     /// </summary>
     public class PickingListManager : DocumentMorphingManager
     {
+        private const string COLON = ":";
+
         #region Controls
 
         public CodeControlDescriptor IndirizzoSpedizione { get; protected set; }

@@ -1,0 +1,10 @@
+namespace Pellarex.Vendite
+{
+    /// <summary>
+    /// Columns of STDCriteriTrasformazioneTeste.
+    /// </summary>
+    public static class CampiSTDCriteriTrasformazioneTeste
+    {
+        public const string TIPO_DOCUMENTO_DESTINAZIONE = "TipoDocumentoDestinazione";
+    }
+}
