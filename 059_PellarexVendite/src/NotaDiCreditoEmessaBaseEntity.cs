@@ -74,12 +74,12 @@ namespace Pellarex.Vendite
         {
             // At least one of NoIntraBis and NoIntraQuater must be false. For example, (true,
             // false) generates, while (true, true) does not. External documents never generate.
-            get { return this.Intrastat && (!this.NoIntraBis || !this.NoIntraQuater) && this.TipoRegistro != TipoRegistroFatturazione.DocumentoEsterno; }
+            get { return this.Intrastat && (!this.NoIntraBis || !this.NoIntraQuater) && this.TipoRegistro != TipoRegistro.Nessuno; }
         }
 
         public override bool GeneraFiscalitaAgevolata
         {
-            get { return this.FiscalitaAgevolata && this.TipoRegistro != TipoRegistroFatturazione.DocumentoEsterno; }
+            get { return this.FiscalitaAgevolata && this.TipoRegistro != TipoRegistro.Nessuno; }
         }
 
         protected override void OnIsValid(MessageList messageList)

@@ -160,7 +160,7 @@ namespace Pellarex.Acquisti
             {
                 // Example: Intrastat true, NoIntraBis true, NoIntraQuater false and a defined
                 // register gives true. With both NoIntra flags true it gives false.
-                return ((Intrastat == true) && ((NoIntraBis == false) || (NoIntraQuater == false)) && (TipoRegistro != TipoRegistroDocumento.NonDefinito));
+                return ((Intrastat == true) && ((NoIntraBis == false) || (NoIntraQuater == false)) && (TipoRegistro != TipoRegistro.Nessuno));
             }
         }
 
@@ -173,7 +173,7 @@ namespace Pellarex.Acquisti
             {
                 // A register type of NonDefinito disables this even when FiscalitaAgevolata is
                 // set.
-                return ((FiscalitaAgevolata == true) && (TipoRegistro != TipoRegistroDocumento.NonDefinito));
+                return ((FiscalitaAgevolata == true) && (TipoRegistro != TipoRegistro.Nessuno));
             }
         }
 

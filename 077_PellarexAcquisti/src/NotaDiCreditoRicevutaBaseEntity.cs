@@ -130,7 +130,7 @@ namespace Pellarex.Acquisti
             {
                 // Example: Intrastat true with both NoIntraBis and NoIntraQuater true gives false.
                 // A NonDefinito register also gives false.
-                return ((Intrastat == true) && ((NoIntraBis == false) || (NoIntraQuater == false)) && (TipoRegistro != TipoRegistroDocumento.NonDefinito));
+                return ((Intrastat == true) && ((NoIntraBis == false) || (NoIntraQuater == false)) && (TipoRegistro != TipoRegistro.Nessuno));
             }
         }
 
@@ -142,7 +142,7 @@ namespace Pellarex.Acquisti
             get
             {
                 // This requires FiscalitaAgevolata to be true and a defined register type.
-                return ((FiscalitaAgevolata == true) && (TipoRegistro != TipoRegistroDocumento.NonDefinito));
+                return ((FiscalitaAgevolata == true) && (TipoRegistro != TipoRegistro.Nessuno));
             }
         }
 

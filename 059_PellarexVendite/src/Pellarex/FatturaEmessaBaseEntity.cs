@@ -82,7 +82,7 @@ namespace Pellarex
 					// True only when Intrastat is set, the document has a VAT register, and at
 					// least one of NoIntraBis or NoIntraQuater is false. With NoIntraBis true and
 					// NoIntraQuater false it is true; with both true it is false.
-					if (Intrastat && (!NoIntraBis || !NoIntraQuater) && TipoRegistro != Enum.TipoRegistroIva.NessunRegistro) {
+					if (Intrastat && (!NoIntraBis || !NoIntraQuater) && TipoRegistro != Enum.TipoRegistro.Nessuno) {
 						return true;
 					}
 					return false;
@@ -96,7 +96,7 @@ namespace Pellarex
 				get {
 					// Documents with no VAT register never report reduced taxation, even when
 					// FiscalitaAgevolata is set.
-					return FiscalitaAgevolata && TipoRegistro != Enum.TipoRegistroIva.NessunRegistro;
+					return FiscalitaAgevolata && TipoRegistro != Enum.TipoRegistro.Nessuno;
 				}
 			}
 
