@@ -587,7 +587,7 @@ namespace Pellarex.Contabilita
                 rigaSimulazione.Descrizione = rigaBilancio.Descrizione;
                 rigaSimulazione.Sezione = SetSezione(rigaBilancio.Sezione); /* PASSIVITA', ATTIVITA', COSTI, RICAVI DI ESERCIZIO */
 
-                rigaSimulazione.Visualizza = TipoBilancioRiclassificatoVisualizza.SempreVisualizza;
+                rigaSimulazione.Visualizza = TipoBilancioRiclassificatoVisualizza.Tutti;
 
                 rigaSimulazione.SommaConti = TipoBilancioRiclassificatoSommaConto.Dare;
                 rigaSimulazione.TipoOperazione = Segno.Positivo;
@@ -706,19 +706,19 @@ namespace Pellarex.Contabilita
 
             if (Regex.IsMatch(sezioneUpper, "ATTIVITA|COSTI|DARE") && Regex.IsMatch(sezioneUpper, "PASSIVITA|RICAVI|AVERE"))
             {
-                return SezioneBilancio.Misto;
+                return SezioneBilancio.Ambo;
             }
             else if (Regex.IsMatch(sezioneUpper, "ATTIVITA|COSTI|DARE"))
             {
-                return SezioneBilancio.Attiva;
+                return SezioneBilancio.Attivo;
             }
             else if (Regex.IsMatch(sezioneUpper, "PASSIVITA|RICAVI|AVERE"))
             {
-                return SezioneBilancio.Passiva;
+                return SezioneBilancio.Passivo;
             }
             else
             {
-                return SezioneBilancio.Misto;
+                return SezioneBilancio.Ambo;
             }
         }
 
@@ -731,8 +731,8 @@ namespace Pellarex.Contabilita
             rigaTitolo.IdRiga = 1;
             rigaTitolo.CodConto = string.Empty;
             rigaTitolo.Descrizione = Entity.TitoloBilancio;
-            rigaTitolo.Sezione = SezioneBilancio.Misto;
-            rigaTitolo.Visualizza = TipoBilancioRiclassificatoVisualizza.SempreVisualizza;
+            rigaTitolo.Sezione = SezioneBilancio.Ambo;
+            rigaTitolo.Visualizza = TipoBilancioRiclassificatoVisualizza.Tutti;
             rigaTitolo.SommaConti = TipoBilancioRiclassificatoSommaConto.Dare;
             rigaTitolo.TipoOperazione = Segno.Positivo;
             rigaTitolo.IdRigaPadre = 0;

@@ -16,7 +16,7 @@ namespace Pellarex.Contabilita
         private void CheckUpdatePrimaNota_AnaliticaCDC(MessageList messageList)
         {
             string tmpMethodName = this.mItemName;
-            long tickCount = Common.UtilityGestionale.Logger.StartTime(null, tmpMethodName);
+            long tickCount = Common.Logger.StartTime(null, tmpMethodName);
 
             // Nothing is checked without the licence or when the entry generates no cost-centre
             // movement. Timing is still logged.
@@ -92,8 +92,8 @@ namespace Pellarex.Contabilita
                         if (Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaCredito_Ricavo &&
                             Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaCredito_Ricavo_TitoliPassivi)
                         {
-                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => (t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Ricavo ||
-                                                                                t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.CostoRicavo) &&
+                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => (t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Ricavi ||
+                                                                                t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Ambo) &&
                                                                                 t.TipoRipartizione == TipoRipartoAnalitico.Costo).Count() > 0)
                             {
                                 messageList.Add(new MessageItem("Esistono conti contabili di Costo ripartiti come Ricavi"));
@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
                         if (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto_Costo &&
                             Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto_Costo_TitoliPassivi)
                         {
-                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Costo &&
+                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Costi &&
                                                                         t.TipoRipartizione == TipoRipartoAnalitico.Ricavo).Count() > 0)
                             {
                                 messageList.Add(new MessageItem("Esistono conti contabili di Ricavo ripartiti come Costi"));
@@ -161,7 +161,7 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            Common.UtilityGestionale.Logger.StopTime(tickCount);
+            Common.Logger.StopTime(tickCount);
         }
         private void CheckUpdatePrimaNota_ClasseMovimentiCDC(MessageList messageList)
         {
@@ -206,7 +206,7 @@ namespace Pellarex.Contabilita
         {
             // The check is skipped when warnings are switched off. A BancaCliente of 0 counts as
             // no customer bank.
-            if (!this.EntityBase.WarningOff && Entity.TipoRegistro == TipoRegistro.VenditeCorrispettivi && Entity.CausaleEDI.SegnoIVA == Segno.Dare && Entity.ScadenzeApertura.Count > 0)
+            if (!this.EntityBase.WarningOff && Entity.TipoRegistro == TipoRegistro.VenditeCorrispettivi && Entity.CausaleEDI.SegnoIVA == Segno.Positivo && Entity.ScadenzeApertura.Count > 0)
             {
                 if (Entity.ScadenzeApertura.Where(a => a.TipoRata == TipoRata.Cliente && a.Effetto && a.BancaCliente == 0).Count() > 0)
                 {

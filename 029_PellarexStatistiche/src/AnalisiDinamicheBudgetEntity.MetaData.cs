@@ -10,7 +10,7 @@ namespace Pellarex.Statistiche
     /// Settings for the budget-versus-actual analysis. The chart list and pivot table are filled
     /// locally and are not part of the data contract.
     /// </summary>
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnalisiDinamicheBudgetEntity : AbstractDataViewEntity
     {
         private bool mIncludiFattureNumerata;
@@ -223,12 +223,12 @@ namespace Pellarex.Statistiche
                 messageList.Add(new MessageItem("Indicare l'anno di inizio analisi.", -1, "Anno", MessageType.Warning));
             }
 
-            if (MeseDa == RicorrenzaAnnualeMese.None)
+            if (MeseDa == RicorrenzaAnnualeMese.Nessuno)
             {
                 messageList.Add(new MessageItem("Indicare il mese di inizio analisi.", -1, "MeseDa", MessageType.Warning));
             }
 
-            if (MeseA == RicorrenzaAnnualeMese.None)
+            if (MeseA == RicorrenzaAnnualeMese.Nessuno)
             {
                 messageList.Add(new MessageItem("Indicare il mese di fine analisi.", -1, "MeseA", MessageType.Warning));
             }
@@ -251,7 +251,7 @@ namespace Pellarex.Statistiche
     /// <summary>
     /// One chart point: argument, value and series are left as object so any type can be bound.
     /// </summary>
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DatiGraficoAnalisiDinamicheBudget : AbstractBindableEntity
     {
         private object mArgument;

@@ -57,10 +57,10 @@ namespace Pellarex.Widgets
 			string scheda = string.Empty;
 			switch (GetTipoAnagraficaOperativa())
 			{
-				case TipoAnagraficaOperativa.Clienti:
+				case TipoAnagraficaOperativa.Cliente:
 					scheda = "AnagraficaClienti";
 					break;
-				case TipoAnagraficaOperativa.Fornitori:
+				case TipoAnagraficaOperativa.Fornitore:
 					scheda = "AnagraficaFornitori";
 					break;
 				case TipoAnagraficaOperativa.Leads:
@@ -77,16 +77,16 @@ namespace Pellarex.Widgets
 		private TipoAnagraficaOperativa GetTipoAnagraficaOperativa()
 		{
 			// Any TipoAnagrafica other than the three mapped below gives NotDefined.
-			var result = TipoAnagraficaOperativa.NotDefined;
+			var result = TipoAnagraficaOperativa.Nessuna;
 			switch (this.Entity.TipoAnagrafica)
 			{
-				case TipoAnagrafica.Clienti:
-					result = TipoAnagraficaOperativa.Clienti;
+				case TipoAnagrafica.Cliente:
+					result = TipoAnagraficaOperativa.Cliente;
 					break;
-				case TipoAnagrafica.Fornitori:
-					result = TipoAnagraficaOperativa.Fornitori;
+				case TipoAnagrafica.Fornitore:
+					result = TipoAnagraficaOperativa.Fornitore;
 					break;
-				case TipoAnagrafica.Leads:
+				case TipoAnagrafica.Lead:
 					result = TipoAnagraficaOperativa.Leads;
 					break;
 			}

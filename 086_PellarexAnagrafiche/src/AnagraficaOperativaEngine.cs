@@ -73,8 +73,8 @@ namespace Pellarex.Anagrafiche
                     {
                         mPianoDeiContiEntity.Conto = Entity.AltriDati.Conto;
                         mPianoDeiContiEntity.Descrizione = Entity.RagioneSociale;
-                        mPianoDeiContiEntity.TipoConto = TipoConto.CONTO;
-                        mPianoDeiContiEntity.TipoAnagrafica = Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE ? TipoAnagraficaOperativa.CLIENTE : TipoAnagraficaOperativa.FORNITORE;
+                        mPianoDeiContiEntity.TipoConto = TipoConto.Normale;
+                        mPianoDeiContiEntity.TipoAnagrafica = Entity.TipoAnagrafica == TipoAnagrafica.Cliente ? TipoAnagraficaOperativa.Cliente : TipoAnagraficaOperativa.Fornitore;
                         mPianoDeiContiEntity.FineValidita = Entity.AltriDati.FineValidita;
                         mPianoDeiContiEntity.MovimentaContabilita = true;
                         mPianoDeiContiEntity.SetPianoDeiContiSemplificato(AlbeTorCommon.GetPianoDeiContiSemplificato(base.AlbeTor, Entity.AltriDati.Conto), false);
@@ -95,7 +95,7 @@ namespace Pellarex.Anagrafiche
             // A freshly read or templated record gets a new Id. A record read by key keeps its
             // stored one.
             Entity.Id = Guid.NewGuid().ToString();
-            Entity.AltriDati.PosizioneNote = PosizioneNote.DOCUMENTO;
+            Entity.AltriDati.PosizioneNote = TipoPosizioneNote.Documento;
 
             ImpostaParametriAnticipay();
 
@@ -103,12 +103,12 @@ namespace Pellarex.Anagrafiche
             // cost brackets. Otherwise charges are proportional and brackets are used.
             if (LicenseHelper.IsEnabled(ModuliGestionali.GESTIONE_TRASPORTI_LITE))
             {
-                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.NESSUNO;
+                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.No;
                 Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.No;
             }
             else
             {
-                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.PROPORZIONALE;
+                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.Si;
                 Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.Si;
             }
 
@@ -324,7 +324,7 @@ namespace Pellarex.Anagrafiche
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE || Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE)
+            if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente || Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 Common.PianoDeiConti detailPianoDeiConti = AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Contropartita);
                 // This check is limited to customers and suppliers. An account with no currency is
@@ -458,15 +458,15 @@ namespace Pellarex.Anagrafiche
                         var pianoDeiConti = Common.AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Conto);
                         if (pianoDeiConti.IsValid)
                         {
-                            if (pianoDeiConti.TipoContoContabile == TipoConto.MASTRO)
+                            if (pianoDeiConti.TipoContoContabile == TipoConto.Mastro)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che sia di tipo Mastro.", -1, MessageType.Error));
                             }
-                            if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.CLIENTE)
+                            if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.Cliente)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Cliente un conto che non sia dello stesso tipo.", -1, MessageType.Error));
                             }
-                            if (Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.FORNITORE)
+                            if (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.Fornitore)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Fornitore un conto che non sia dello stesso tipo.", -1, MessageType.Error));
                             }
@@ -479,7 +479,7 @@ namespace Pellarex.Anagrafiche
 
                     //Controllo sul Conto Contropartita
                     var detailPianoDeiContiContropartita = Common.AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Contropartita);
-                    if (detailPianoDeiContiContropartita.IsValid && detailPianoDeiContiContropartita.TipoAnagrafica != TipoAnagraficaOperativa.ALTRO)
+                    if (detailPianoDeiContiContropartita.IsValid && detailPianoDeiContiContropartita.TipoAnagrafica != TipoAnagraficaOperativa.Altro)
                     {
                         messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che non sia di tipo Altro.", -1, MessageType.Error));
                     }

@@ -1,3 +1,4 @@
+using System;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 
@@ -129,7 +130,7 @@ namespace Pellarex.Contabilita
         private void Causali_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals whose operation is Emissione can be chosen.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Normale));
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace Pellarex.Importatore
 
             buffWhere = this.ComponiSQLTeste(tempTableRigheDocumento, ref dataParameters);
 
-            buffWhere[2].Append("AND StatoChiusura <> " + (short)Enum.StatoChiusuraDocumento.CHIUSO + " ");
+            buffWhere[2].Append("AND StatoChiusura <> " + (short)Enum.StatoChiusuraDocumento.Chiuso + " ");
             buffWhere[2].Append("AND Emesso = 1 ");
 
             // The authorization filter applies only when the order approval module is licensed;
@@ -44,9 +44,9 @@ namespace Pellarex.Importatore
             // are confirmed, awaiting and partially confirmed.
             if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ACQUISTI_APPROVAZIONE_ORDINI))
             {
-                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.CONFERMATO + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.IN_ATTESA + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.PARZIALMENTE_CONFERMATO + ") ");
+                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoAutorizzazione.Autorizzato + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.DaAutorizzare + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.AutorizzatoParziale + ") ");
             }
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
@@ -94,7 +94,7 @@ namespace Pellarex.Importatore
             buffWhere = this.ComponiSQLRighe(tempTableRigheDocumento, ref dataParameters);
 
             //mostro solo le righe che non sono complete
-            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Int, Enum.StatoChiusuraDocumento.CHIUSO));
+            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             buffWhere[2].Append("AND StatoChiusura <> @StatoChiusura ");
             // TipoRiga 2 lines are kept only when TIPORIGAPARCELLA is not 4 or 5; other row types
             // always pass. A TipoRiga 2 line with a null TIPORIGAPARCELLA makes NOT IN unknown, so
@@ -109,9 +109,9 @@ namespace Pellarex.Importatore
             // headers are filtered alike.
             if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ACQUISTI_APPROVAZIONE_ORDINI))
             {
-                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.CONFERMATO + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.IN_ATTESA + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.PARZIALMENTE_CONFERMATO + ") ");
+                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoAutorizzazione.Autorizzato + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.DaAutorizzare + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.AutorizzatoParziale + ") ");
             }
 
             // The effective date is the line's DataPresConsegna, or else its

@@ -364,7 +364,7 @@ namespace Pellarex.Acquisti
                 {
                     // From DaGenerare or NonGenerato the only accepted value is Escluso.
                     case StatoDocumentoPAEnum.DaGenerare:
-                    case StatoDocumentoPAEnum.NonGenerato:
+                    case StatoDocumentoPAEnum.DaRigenerare:
                         if (Entity.StatoDocumentoPA != StatoDocumentoPAEnum.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocumentoPA"));
@@ -374,7 +374,7 @@ namespace Pellarex.Acquisti
                         break;
                     // From Generato any value is accepted except DaGenerare and NonGenerato.
                     case StatoDocumentoPAEnum.Generato:
-                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.NonGenerato)
+                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaRigenerare)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);
@@ -383,8 +383,8 @@ namespace Pellarex.Acquisti
                         break;
                     // From Esitato the code rejects DaGenerare, NonGenerato, Generato and Escluso
                     // and accepts everything else.
-                    case StatoDocumentoPAEnum.Esitato:
-                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.NonGenerato || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Generato || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Escluso)
+                    case StatoDocumentoPAEnum.Scartato:
+                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaRigenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Generato || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);

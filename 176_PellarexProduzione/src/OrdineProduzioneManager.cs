@@ -1133,15 +1133,15 @@ namespace Pellarex.Produzione
                     // Da_Avviare. It becomes In_Corso when some but not all of the new quantity
                     // has been worked, and Non_Programmata when nothing has been worked. A phase
                     // whose worked quantity already reaches the new quantity stays Da_Avviare.
-                    riga.StatoFase = StatoFaseProduzione.Da_Avviare;
+                    riga.StatoFase = StatoFaseProduzione.Chiusa;
 
                     if (riga.QuantitaLavorata > decimal.Zero && riga.QuantitaLavorata < riga.QuantitaDaLavorare)
                     {
-                        riga.StatoFase = StatoFaseProduzione.In_Corso;
+                        riga.StatoFase = StatoFaseProduzione.Avviata;
                     }
                     if (riga.QuantitaLavorata == decimal.Zero)
                     {
-                        riga.StatoFase = StatoFaseProduzione.Non_Programmata;
+                        riga.StatoFase = StatoFaseProduzione.NonIniziata;
                     }
                 }
 
@@ -1410,8 +1410,8 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Remove((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoLavorazioni);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
                     this.RigheLegami_TipoProvenienza.HiddenValues.Clear();
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazione.Carico);
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazione.Scarico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazioneSemilavorati.Carico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazioneSemilavorati.Scarico);
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
                     break;
 
@@ -1432,10 +1432,10 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Add((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoLavorazioni);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazione.Carico);
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazione.Scarico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Scarico);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoMovimentazione.Carico);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
 
@@ -2529,7 +2529,7 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticolo";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
-                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloMagazzino.Lavorazione));
+                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticolo.Lavorazione));
             }
         }
 

@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
 
             // A copy always starts with the e-invoicing state Invio. OldStatoDocumentoPA is set to
             // the same value further down, so the copy shows no state change.
-            this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.Invio;
+            this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.Nessuno;
             // An offer is always an OffertaDiVenditaEntity, so the cast does not produce null.
             if (this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
@@ -136,7 +136,7 @@ namespace Pellarex.Vendite
             // A copy is never treated as having been split payment, so the warning about the
             // linked giroconto does not apply to it.
             this.Entity.OldIsSplitPayment = false;
-            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Invio;
+            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
 
             Pellarex.Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             this.Entity.CodaDocumento.GenerazioneArticoliSeparatore1 = parametriAziendaMagazzino.GenerazioneArticoliSeparatore1;
@@ -170,7 +170,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
-                if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     // A lead that no longer resolves is cleared. This keeps an offer from carrying
                     // an invalid lead id.
@@ -190,7 +190,7 @@ namespace Pellarex.Vendite
             }
 
             this.Entity.OldIsSplitPayment = false;
-            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Invio;
+            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
 
             Pellarex.Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             this.Entity.CodaDocumento.GenerazioneArticoliSeparatore1 = parametriAziendaMagazzino.GenerazioneArticoliSeparatore1;
@@ -246,7 +246,7 @@ namespace Pellarex.Vendite
 
         protected override void Update(Pellarex.EstroAF.DataDB db)
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.Update(db);
 
@@ -337,7 +337,7 @@ namespace Pellarex.Vendite
                     }
                 }
             }
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace Pellarex.Vendite
 
         private void GenerateLinkedEntity_CommesseMovimentoAcquisto(List<CardEngineBase> list)
         {
-            Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.MovimentiAnaliticiCommesseExtracontabili) && this.GeneraMovimentoCostoAcquisto())
             {
@@ -478,7 +478,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override void PrepareUpdate()
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.PrepareUpdate();
 
@@ -519,9 +519,9 @@ namespace Pellarex.Vendite
 
             // A document still in state Nuovo is moved to DaInviare when saved. Other e-invoicing
             // states are kept.
-            if (this.Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Nuovo)
+            if (this.Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Nessuno)
             {
-                this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaInviare;
+                this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaGenerare;
             }
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
@@ -537,7 +537,7 @@ namespace Pellarex.Vendite
             }
 
             this.PrepareUpdate_MargineGlobale();
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         protected override void LeggiParametriAzienda()
@@ -732,7 +732,7 @@ namespace Pellarex.Vendite
         /// <param name="messageList"></param>
         protected override void CheckUpdateMaster(Pellarex.EstroAF.MessageList messageList)
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.CheckUpdateMaster(messageList);
 
@@ -799,7 +799,7 @@ namespace Pellarex.Vendite
                    this.Entity.TipoDocumento == TipologiaDocumento.CorrispettiviRiepilogativiCip)
                 {
                     CausaliContabili causale = AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.ProprietaEDI.CausaleContabile);
-                    if (causale.IsValid && causale.TipoAnagrafica == TipoAnagraficaOperativa.Generico)
+                    if (causale.IsValid && causale.TipoAnagrafica == TipoAnagraficaOperativa.Generica)
                     {
                         checkSezionale = false;
                     }
@@ -942,7 +942,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.Impostazioni.AbilitaGestioneDestini)
             {
-                if (this.Entity.TipoDocumento != TipologiaDocumento.ScontrinoAccompagnatorio && this.Entity.TipologiaAnagrafica != TipoAnagrafica.Leads)
+                if (this.Entity.TipoDocumento != TipologiaDocumento.ScontrinoAccompagnatorio && this.Entity.TipologiaAnagrafica != TipoAnagrafica.Lead)
                 {
                     if (Entity.CodaDocumento.IdAnagraficaRiferimento == 0)
                         messageList.Add(new MessageItem("Non è possibile inserire il documento senza indicare il cliente di fatturazione.", -1, "Entity.CodaDocumento.IdAnagraficaRiferimento", MessageType.Error));
@@ -983,7 +983,7 @@ namespace Pellarex.Vendite
 
             }
 
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         private void CheckIvaScorporo(MessageList messageList)
@@ -1156,7 +1156,7 @@ namespace Pellarex.Vendite
         /// <param name="messageList"></param>
         protected override void CheckUpdateSlaves(Pellarex.EstroAF.MessageList messageList)
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.CheckUpdateSlaves(messageList);
 
@@ -1200,7 +1200,7 @@ namespace Pellarex.Vendite
                 Entity.GetRigheDocumento<RigaDocumentoVendita>().CheckValidationRules(rules, messageList);
             }
 
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         protected override void CheckConti(MessageList messageList)

@@ -118,7 +118,7 @@ namespace Pellarex.Servizi
 
             // Inizializzo la scheda contabile
             schedaContabile.InizializzaFiltri(false, false, false, string.Empty, false, false, true, true, false, true, banca.CodiceContoContabile, banca.CodiceContoContabile, string.Empty, CurrentUserContext.DivisaBase(UserContext.Current), string.Empty, 
-                TipoAnagraficaOperativa.C, 0, DBHelper.NullDateValue, DBHelper.NullDateValue, dallaData.AddDays(-giorniTolleranza), allaData.AddDays(giorniTolleranza), false, true, TipoBilancio.ConsuntivoDinamico, true);
+                TipoAnagraficaOperativa.Cliente, 0, DBHelper.NullDateValue, DBHelper.NullDateValue, dallaData.AddDays(-giorniTolleranza), allaData.AddDays(giorniTolleranza), false, true, TipoBilancio.ConsuntivoDinamico, true);
 
             // Eseguo preparazione dati scheda contabile
             schedaContabile.EseguiPreparazioneDati();
@@ -272,14 +272,14 @@ namespace Pellarex.Servizi
                             break;
 
                         // Aggiorno lo Stato
-                        rigaSchedaContabileBanca.Stato = StatoRigaEstratto.Riconciliato;
+                        rigaSchedaContabileBanca.Stato = StatoRigaEstratto.RiconciliataTotalmente;
                         // This overwrites the link list with a single "NrRiga;" entry.
                         // SalvaRiconciliazioneBanca later parses this same format.
                         rigaSchedaContabileBanca.RigheEstrattoCollegate = rigaEstratto.NrRiga.ToString() + ";";
                         rigaSchedaContabileBanca.IsSelected = TempTableColumnIsSelected.Selected;
                         rigaSchedaContabileBanca.ImportoDaRiconciliareVideo = 0;
 
-                        rigaEstratto.Stato = StatoRigaEstratto.Riconciliato;
+                        rigaEstratto.Stato = StatoRigaEstratto.RiconciliataTotalmente;
                         rigaEstratto.IsSelected = TempTableColumnIsSelected.Selected;
                         rigaEstratto.ImportoDaRiconciliareVideo = 0;
 
@@ -298,7 +298,7 @@ namespace Pellarex.Servizi
         public void SalvaRiconciliazioneBanca(ObservableList<RigaSchedaContabileBanca> righeSchedaContabileBanca, ObservableList<RigaEstrattoContoBanca> righeEstrattoContoBanca)
         {
             // ciclo tutte le righe SchedaContabiileBanca
-            foreach (RigaSchedaContabileBanca rigaSC in righeSchedaContabileBanca.Where(r => r.Stato == StatoRigaEstratto.Effetto || r.Stato == StatoRigaEstratto.Riconciliato))
+            foreach (RigaSchedaContabileBanca rigaSC in righeSchedaContabileBanca.Where(r => r.Stato == StatoRigaEstratto.Effetto || r.Stato == StatoRigaEstratto.RiconciliataTotalmente))
             {
                 List<int> nrRight = new List<int>();
                 // The trailing ';' leaves an empty token, and TryParse skips it. Example: "12;15;"
