@@ -335,32 +335,32 @@ namespace Pellarex.Agenti
 			StringBuilder sb = new StringBuilder();
 			string message = "Impostare il tipo riga {0}";
 			if(arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto1) &&
-				row.TipoRiga1 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga1 == TipoRigaParcella.Nessuno)
             {
 				sb.AppendFormat(message, 1);
             }
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto2) &&
-				row.TipoRiga2 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga2 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 2);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto3) &&
-				row.TipoRiga3 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga3 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 3);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto4) &&
-				row.TipoRiga4 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga4 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 4);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto5) &&
-				row.TipoRiga5 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga5 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 5);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto6) &&
-				row.TipoRiga6 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga6 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 6);
 			}

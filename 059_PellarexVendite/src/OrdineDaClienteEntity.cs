@@ -74,9 +74,9 @@ namespace Pellarex.Vendite
         /// Both flags require advance payment and the EstroAzienda licence. Without either one, no
         /// due dates and no prima nota are generated.
         /// </summary>
-        public override bool GeneraScadenze => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.Anticipato && LicenseHelper.IsEnabled(ModuliGestionali.EstroAzienda);
+        public override bool GeneraScadenze => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato && LicenseHelper.IsEnabled(ModuliGestionali.EstroAzienda);
 
-        public override bool GeneraPrimaNota => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.Anticipato && LicenseHelper.IsEnabled(ModuliGestionali.EstroAzienda);
+        public override bool GeneraPrimaNota => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato && LicenseHelper.IsEnabled(ModuliGestionali.EstroAzienda);
 
         [System.Runtime.Serialization.DataMemberAttribute]
         public bool FromGenerazioneOrdiniFatturazione { get; set; }
@@ -94,11 +94,11 @@ namespace Pellarex.Vendite
                 {
                     switch (this.SituazionePagamentoOrdine)
                     {
-                        case TipoSituazionePagamentoOrdini.Anticipato:
+                        case TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato:
                             return TipologiaDocumento.PrimaNotaGenerataDaOrdineCliente;
                         case TipoSituazionePagamentoOrdini.Differito:
                             return TipologiaDocumento.PrimaNotaGenerataDaOrdineClienteDifferito;
-                        case TipoSituazionePagamentoOrdini.Nessuno:
+                        case TipoSituazionePagamentoOrdini.Ordinario:
                             return this.TipoDocumento;
                         default:
                             return this.TipoDocumento;
@@ -116,7 +116,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                if (this.GeneraPrimaNota && this.IdPrimaNota != 0 && this.SituazionePagamentoOrdine != TipoSituazionePagamentoOrdini.Nessuno)
+                if (this.GeneraPrimaNota && this.IdPrimaNota != 0 && this.SituazionePagamentoOrdine != TipoSituazionePagamentoOrdini.Ordinario)
                 {
                     return this.IdPrimaNota;
                 }
@@ -225,7 +225,7 @@ namespace Pellarex.Vendite
             {
                 if (condizioniPagamento.PagamentoAnticipato)
                 {
-                    this.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Anticipato;
+                    this.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato;
                 }
                 else
                 {
@@ -233,9 +233,9 @@ namespace Pellarex.Vendite
                     // as the one to delete. Only Anticipato falls back to Nessuno; Differito is
                     // kept.
                     this.IdPNContabileProvvDaCancellare = this.IdPrimaNota;
-                    if (this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.Anticipato)
+                    if (this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato)
                     {
-                        this.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Nessuno;
+                        this.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Ordinario;
                     }
                 }
             }
@@ -257,7 +257,7 @@ namespace Pellarex.Vendite
                         messageList.Add(new MessageItem("Impostare la Classe Ordine"
                             , -1, nameof(ClasseOrdine), MessageType.Error));
                     }
-                    if (this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.Anticipato)
+                    if (this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato)
                     {
                         if (string.IsNullOrEmpty(Impostazioni.ContoPagamentoAnticipato))
                         {

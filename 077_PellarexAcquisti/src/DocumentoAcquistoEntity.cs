@@ -398,7 +398,7 @@ namespace Pellarex.Acquisti
             if (proprietaDocumento.CausaleContabileEDI != null && DocumentoContabile)
                 SetTipoRegistro(proprietaDocumento.CausaleContabileEDI.TipoRegistro, applicaDefault);
             else
-                SetTipoRegistro(TipoRegistro.IVA, applicaDefault);
+                SetTipoRegistro(TipoRegistro.Acquisti, applicaDefault);
         }
 
         /// <summary>
@@ -901,7 +901,7 @@ namespace Pellarex.Acquisti
             if (TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO)
                 parametriDatiParcelle.PrimaNotaIva = TipoRegistroIva != TipoRegistro.Nessuno;
             else
-                parametriDatiParcelle.PrimaNotaIva = TipoRegistro == TipoRegistro.IVA;
+                parametriDatiParcelle.PrimaNotaIva = TipoRegistro == TipoRegistro.Acquisti;
             parametriDatiParcelle.CambioEDI = this.CambioDocumentoEDI;
             if (TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO ||
                 TipoDocumento == TipologiaDocumento.BOLLA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.NOTA_CREDITO_DI_ACQUISTO ||

@@ -185,8 +185,8 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         if ((Righe.CurrentItem as ProprietaAnomaliaTrasportiEntityRighe_Riga).TipoDocumento != (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
         {
             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
-            arg.Filters.Add(new DataParameter("TipoRegIvaAcquisti", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.AcquistoRegistroIVA));
-            arg.Filters.Add(new DataParameter("TipoRegIvaVendite", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.VenditaRegistroIva));
+            arg.Filters.Add(new DataParameter("TipoRegIvaAcquisti", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.Acquisti));
+            arg.Filters.Add(new DataParameter("TipoRegIvaVendite", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.Vendite));
             // This filters to sections of that year whose register is either purchase or sales
             // VAT.
             arg.Filters.ForceWherePattern = "Anno AND (TipoRegIvaAcquisti OR TipoRegIvaVendite)";

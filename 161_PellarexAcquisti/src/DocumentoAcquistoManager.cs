@@ -1191,7 +1191,7 @@ namespace Pellarex.Acquisti
 
                 param.RegistrazioniGenerate = AggiuntaSpeseDiCoda(ref progressivoRigaPN, param.RegistrazioniGenerate);
             }
-            param.TipoRegistroIva = TipoRegistro.RegistroAcquisti;
+            param.TipoRegistroIva = TipoRegistro.Acquisti;
             param.Manuali = Entity.RegIvaMargineGlobaleManuali;
             param.RegistrazioniModificate = Entity.RegistrazioniModificate;
             param.DataCompetenzaIva = Entity.DataIva;
@@ -1309,7 +1309,7 @@ namespace Pellarex.Acquisti
                         // Accounting documents with a VAT register and a linked prima nota are
                         // searched by prima nota and register. All others are searched by document
                         // type, family and document date.
-                        if (Entity.DocumentoContabile && Entity.TipoRegistro != TipoRegistro.NoRegistro && Entity.IdPrimaNota != 0)
+                        if (Entity.DocumentoContabile && Entity.TipoRegistro != TipoRegistro.Nessuno && Entity.IdPrimaNota != 0)
                         {
                             result = AlbeTorCommon.GetDuplicatoDocumento(this.mServerCommand.AlbeTor, Entity.TipoDocumentoEntitaCollegate, Entity.IdPrimaNota, Entity.IdAnagrafica, Entity.DataRegistrazione, Entity.TipoRegistro, Entity.CodiceNumerazione, Entity.NumeroDocumento);
                         }
@@ -1806,7 +1806,7 @@ namespace Pellarex.Acquisti
 		{
 			if (Entity.Impostazioni.ChiusuraAutomaticaScadenze && Entity.ScadenzeManuali == false)
 			{
-				if (Entity.TipoRegistro != TipoRegistro.RegistroCorrispettivi || Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
+				if (Entity.TipoRegistro != TipoRegistro.Corrispettivi || Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
 				{
                     CodPagamento.IsReadOnly = false;
                     return;
@@ -1836,7 +1836,7 @@ namespace Pellarex.Acquisti
 			{
 				if (Entity.Impostazioni.ChiusuraAutomaticaScadenze && Entity.ScadenzeManuali == false)
 				{
-					if (Entity.TipoRegistro != TipoRegistro.RegistroCorrispettivi || Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
+					if (Entity.TipoRegistro != TipoRegistro.Corrispettivi || Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
 					{
                         IdAnagrafica.IsReadOnly = false;
                     }

@@ -268,9 +268,9 @@ namespace Pellarex.Acquisti
 			if (Entity.TipoDocumento != TipologiaDocumento.RichiestaDiOfferta)
 			{
 				TipoFornitoreAcquistoCD.IsReadOnly = true;
-				Entity.TipoFornitore1 = TipoFornitoreAcquisto.NessunValore;
-				Entity.TipoFornitore2 = TipoFornitoreAcquisto.NessunValore;
-				Entity.TipoFornitore3 = TipoFornitoreAcquisto.NessunValore;
+				Entity.TipoFornitore1 = TipoFornitoreAcquisto.Nessuno;
+				Entity.TipoFornitore2 = TipoFornitoreAcquisto.Nessuno;
+				Entity.TipoFornitore3 = TipoFornitoreAcquisto.Nessuno;
 				TipoPrezzoProdotto.HiddenValues.Remove(ComboItem.LiquidazioneCoefficienteComponenti);
 
 			}

@@ -1002,9 +1002,9 @@ namespace Pellarex.Acquisti
             // all three supplier priorities are cleared.
             TipoFornitoreAcquisto.IsReadOnly = true;
             Entity.ConsideraFornitoreRigaOrdine = false;
-            Entity.TipoFornitore1 = Pellarex.Enum.TipoFornitoreAcquisto.None;
-            Entity.TipoFornitore2 = Pellarex.Enum.TipoFornitoreAcquisto.None;
-            Entity.TipoFornitore3 = Pellarex.Enum.TipoFornitoreAcquisto.None;
+            Entity.TipoFornitore1 = Pellarex.Enum.TipoFornitoreAcquisto.Nessuno;
+            Entity.TipoFornitore2 = Pellarex.Enum.TipoFornitoreAcquisto.Nessuno;
+            Entity.TipoFornitore3 = Pellarex.Enum.TipoFornitoreAcquisto.Nessuno;
         }
 
         private void LeggiDatiTrasporto(int index)

@@ -263,7 +263,7 @@ namespace Pellarex.Acquisti
 					Entity.DaRicalcolare = true;
 					// With no supplier step defined, a single supplier filter has nothing to act
 					// on, so it is cleared and locked.
-					if(Entity.TipoFornitore1 == TipoFornitoreAcquisto.Nulla && Entity.TipoFornitore2 == TipoFornitoreAcquisto.Nulla && Entity.TipoFornitore3 == TipoFornitoreAcquisto.Nulla)
+					if(Entity.TipoFornitore1 == TipoFornitoreAcquisto.Nessuno && Entity.TipoFornitore2 == TipoFornitoreAcquisto.Nessuno && Entity.TipoFornitore3 == TipoFornitoreAcquisto.Nessuno)
 					{
 						Entity.IdAnagrafica = 0;
 						this.Fornitore.IsReadOnly = true;	
@@ -546,7 +546,7 @@ namespace Pellarex.Acquisti
 							}
 							
 							// With no supplier step defined the user must confirm before going on.
-							if(Entity.TipoFornitore1 == TipoFornitoreAcquisto.Nulla && Entity.TipoFornitore2 == TipoFornitoreAcquisto.Nulla && Entity.TipoFornitore3 == TipoFornitoreAcquisto.Nulla)
+							if(Entity.TipoFornitore1 == TipoFornitoreAcquisto.Nessuno && Entity.TipoFornitore2 == TipoFornitoreAcquisto.Nessuno && Entity.TipoFornitore3 == TipoFornitoreAcquisto.Nessuno)
 							{
 								TextItem answer = new TextItem("Non è stata definita alcuna la scalata per la selezione dei fornitori.\nSi desidera continuare?");
 								UserMessageResult res = ClientCommand.ShowUserMessage(answer, UserMessageButton.YesNo);
@@ -646,9 +646,9 @@ namespace Pellarex.Acquisti
 		
 		private void AzzeraTipoFornitore()
 		{
-			Entity.TipoFornitore1 = TipoFornitoreAcquisto.Nulla;
-			Entity.TipoFornitore2 = TipoFornitoreAcquisto.Nulla;
-			Entity.TipoFornitore3 = TipoFornitoreAcquisto.Nulla;
+			Entity.TipoFornitore1 = TipoFornitoreAcquisto.Nessuno;
+			Entity.TipoFornitore2 = TipoFornitoreAcquisto.Nessuno;
+			Entity.TipoFornitore3 = TipoFornitoreAcquisto.Nessuno;
 		} // AzzeraTipoFornitore
 		
 		

@@ -520,7 +520,7 @@ namespace Pellarex.Vendite
 			case TipoFornitoreAcquisto.Ultimo:
 				this.LeggeFornitoreUltimo();
 				break;
-			case TipoFornitoreAcquisto.MinimoCosto:
+			case TipoFornitoreAcquisto.MinorPrezzo:
 				this.LeggeFornitoreMinorPrezzo();
 				break;
 			}
@@ -561,7 +561,7 @@ namespace Pellarex.Vendite
 			{
 				this.EntityInstanceVendite.IdFornitoreAcquisto = dataRow.GetField<int>("IdAnagrafica");
 				this.EntityInstanceVendite.RagioneSocialeFornitoreAcquisto = dataRow.GetField<string>("RagioneSociale");
-				this.mTipoFornitoreAcquistoSelezionato = TipoFornitoreAcquisto.MinimoCosto;
+				this.mTipoFornitoreAcquistoSelezionato = TipoFornitoreAcquisto.MinorPrezzo;
 			}
 		}
 	}

@@ -70,7 +70,7 @@ namespace Pellarex.Vendite
                                                    Pellarex.Enum.TipologiaDocumento.DocumentoVendita,
                                                    UserContext.Current.DataApplicazione,
                                                    Pellarex.Enum.TipoFamigliaDocumento.Vendite,
-                                                   Pellarex.Enum.TipoRegistro.RegistroIva,
+                                                   Pellarex.Enum.TipoRegistro.Vendite,
                                                    sezionaleIva).IsValid)
       {
         Entity.SezionaleIva = sezionaleIva;
@@ -122,7 +122,7 @@ namespace Pellarex.Vendite
                                                                                       Pellarex.Enum.TipologiaDocumento.Ordine,
                                                                                       fatturaEntity.DataRegistrazione,
                                                                                       Pellarex.Enum.TipoFamigliaDocumento.Vendite,
-                                                                                      Pellarex.Enum.TipoRegistro.RegistroIva,
+                                                                                      Pellarex.Enum.TipoRegistro.Vendite,
                                                                                       fatturaEntity.SezionaleIva), true, false);
 
       fatturaEntity.OpzioniDocumento.NumeraDocumento = Entity.NumeraDocumento;

@@ -838,7 +838,7 @@ namespace Pellarex.Vendite
                 {
                     // An order that has to be paid on the order itself is refused when it is also
                     // split payment or uses deferred VAT.
-                    if (this.Entity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaPagareSuOrdine)
+                    if (this.Entity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato)
                     {
                         if (this.IsPrimaNotaSplitPayment(sezionale))
                         {
@@ -1524,12 +1524,12 @@ namespace Pellarex.Vendite
                 Common.CondizionePagamento condPag = AlbeTorCommon.GetCondizionePagamento(AlbeTor, Entity.CondizionePagamento);
                 if (condPag.IsValid)
                 {
-                    Entity.SituazionePagamentoOrdine = condPag.PagamentoAnticipato ? TipoSituazionePagamentoOrdini.DaPagareSuOrdine : TipoSituazionePagamentoOrdini.Pagato;
+                    Entity.SituazionePagamentoOrdine = condPag.PagamentoAnticipato ? TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato : TipoSituazionePagamentoOrdini.Ordinario;
 
                 }
                 else
                 {
-                    Entity.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Pagato;
+                    Entity.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Ordinario;
                 }
                 Entity.DataPagamentoOrdine = DBHelper.NullDateValue;
             }

@@ -299,7 +299,7 @@ namespace Pellarex.Vendite
             if (entityDestinazione.TipoDocumento != TipologiaDocumento.DDTEmesso && !string.IsNullOrWhiteSpace(((FatturaEmessaEntity)entityDestinazione).SezionaleIva))
             {
                 // The VAT register is looked up for the registration year, not the document year.
-                var sezIva = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, TipoRegistro.VenditeFatturazione, (short)entityDestinazione.DataRegistrazione.Year, ((FatturaEmessaEntity)entityDestinazione).SezionaleIva);
+                var sezIva = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, TipoRegistro.Vendite, (short)entityDestinazione.DataRegistrazione.Year, ((FatturaEmessaEntity)entityDestinazione).SezionaleIva);
                 ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.SetSezionaleIva(sezIva);
             }
             #endregion

@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
 
             // The section is looked up for the destination's registration year. The cast assumes a
             // NotaDiCreditoEmessaEntity, the destination type passed to GeneraDocumento.
-            SezionaliIVA sezionale = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, TipoRegistro.Contabile, (short)this.mEntityDestinazione.DataRegistrazione.Year, (this.mEntityDestinazione as NotaDiCreditoEmessaEntity).SezionaleIva);
+            SezionaliIVA sezionale = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, TipoRegistro.Vendite, (short)this.mEntityDestinazione.DataRegistrazione.Year, (this.mEntityDestinazione as NotaDiCreditoEmessaEntity).SezionaleIva);
             (this.mEntityDestinazione as NotaDiCreditoEmessaEntity).Impostazioni.SetSezionaleIva(sezionale);
 
             // Numbering is requested with the destination entity, so it comes after the VAT
