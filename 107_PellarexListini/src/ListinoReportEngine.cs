@@ -67,7 +67,7 @@ namespace Pellarex.Listini
                 conditions.Add(new DataParameter("TipoListino", "TipoListino", "STDListinoTesta", DataType.Int, Operator.Equal, Entity.TipoListino));
             }
 
-            if (Entity.TipoPrezzoListino != TipoPrezzoListino.Empty)
+            if (Entity.TipoPrezzoListino != TipoPrezzoListino.Nessuno)
             {
                 conditions.Add(new DataParameter("TipoPrezzo", "TipoPrezzo", "STDListinoTesta", DataType.Int, Operator.Equal, Entity.TipoPrezzoListino));
             }
