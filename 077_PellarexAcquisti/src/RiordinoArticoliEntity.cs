@@ -82,9 +82,9 @@ namespace Pellarex.Acquisti
         public string DatiCreazioneDocumentoRiordino { get; set; }
 
         /// <summary>
-        /// DataPresuntaConsegnaDa and DataPresuntaConsegnaA both default to DynamicDateValues.Min.
+        /// DataPresuntaConsegnaDa and DataPresuntaConsegnaA both default to DynamicDateValues.MinDate.
         /// </summary>
-        [DynamicDate(DefaultValue=DynamicDateValues.Min), DataParameter(Group="Impostazioni", Name=""), DataMember]
+        [DynamicDate(DefaultValue=DynamicDateValues.MinDate), DataParameter(Group="Impostazioni", Name=""), DataMember]
         public System.DateTime DataPresuntaConsegnaDa
         {
             get => 
@@ -100,7 +100,7 @@ namespace Pellarex.Acquisti
             }
         }
 
-        [DataParameter(Group="Impostazioni", Name=""), DataMember, DynamicDate(DefaultValue=DynamicDateValues.Min)]
+        [DataParameter(Group="Impostazioni", Name=""), DataMember, DynamicDate(DefaultValue=DynamicDateValues.MinDate)]
         public System.DateTime DataPresuntaConsegnaA
         {
             get => 

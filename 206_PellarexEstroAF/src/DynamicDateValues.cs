@@ -57,6 +57,16 @@ namespace Pellarex.EstroAF
         /// Data di applicazione più un mese
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        NextMonth = 10
+        NextMonth = 10,
+        /// <summary>
+        /// Data minima che il database accetta (inizio di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MinDate = 11,
+        /// <summary>
+        /// Data massima che il database accetta (fine di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 12
     }
 }

@@ -397,6 +397,10 @@ namespace Pellarex.EstroAF
                     return DataApplicazione.AddDays(7);
                 case DynamicDateValues.NextMonth:
                     return DataApplicazione.AddMonths(1);
+                case DynamicDateValues.MinDate:
+                    return DBHelper.MinValidDate;
+                case DynamicDateValues.MaxDate:
+                    return System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
             }
             return DBHelper.NullDateValue;
         }
