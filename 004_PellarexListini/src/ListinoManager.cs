@@ -114,9 +114,9 @@ namespace Pellarex.Listini {
 			}
 
 			// None is never offered as a price type, whatever the list type.
-			this.TipologiaPrezzoListino.HiddenValues.Add(TipoPrezzoListino.None);
+			this.TipologiaPrezzoListino.HiddenValues.Add(TipoPrezzoListino.Nessuno);
 
-			if (this.Entity.TipologiaPrezzo == TipoPrezzoListino.Specifico) {
+			if (this.Entity.TipologiaPrezzo == TipoPrezzoListino.PrezzoDefinito) {
 				this.Ricarico.IsReadOnly = true;
 			}
 
@@ -159,7 +159,7 @@ namespace Pellarex.Listini {
 				case "TipologiaPrezzo":
 
 				// A Specifico price type carries no markups, so all four are cleared and locked.
-				if (this.Entity.TipologiaPrezzo == TipoPrezzoListino.Specifico) {
+				if (this.Entity.TipologiaPrezzo == TipoPrezzoListino.PrezzoDefinito) {
 					this.Ricarico.IsReadOnly = true;
 					this.Entity.Ricarico1 = 0;
 					this.Entity.Ricarico2 = 0;
@@ -174,7 +174,7 @@ namespace Pellarex.Listini {
 					this.Ricarico.IsReadOnly = true;
 				}
 				else {
-					this.Ricarico.IsReadOnly = this.Entity.TipologiaPrezzo == TipoPrezzoListino.Specifico ? true : false;
+					this.Ricarico.IsReadOnly = this.Entity.TipologiaPrezzo == TipoPrezzoListino.PrezzoDefinito ? true : false;
 				}
 
 				this.GestisciColonneGrid();

@@ -429,8 +429,8 @@ namespace Pellarex.Listini
         /// </summary>
         protected override void OnIsValid(MessageList messageList)
         {
-            // The description is required only for Cliente and Fornitore. A non-zero IdAnagrafica
-            // is required only for the two invoice types. Other list types pass this switch
+            // The description is required only for the company lists. A non-zero IdAnagrafica
+            // is required only for the registry lists. Other list types pass this switch
             // unchecked.
             switch (TipoListino)
             {
@@ -453,11 +453,11 @@ namespace Pellarex.Listini
             }
 
 
-            // Purchase lists (AcquistoFattura, Fornitore) must use a fixed price and keep all four
+            // Purchase lists (AnagraficoFornitore, AziendaleFornitore) must use a fixed price and keep all four
             // markups at zero, whatever TipologiaPrezzo says.
             if (this.TipoListino == Pellarex.Enum.TipoListino.AnagraficoFornitore || this.TipoListino == Pellarex.Enum.TipoListino.AziendaleFornitore)
             {
-                if (TipologiaPrezzo != Pellarex.Enum.TipoPrezzoListino.Fisso)
+                if (TipologiaPrezzo != Pellarex.Enum.TipoPrezzoListino.PrezzoDefinito)
                 {
                     messageList.Add(new MessageItem("Per il tipo corrente di Listino non è possibile impostare un tipo prezzo a ricarico", -1, "TipologiaPrezzo", MessageType.Error));
                 }
@@ -469,14 +469,14 @@ namespace Pellarex.Listini
             }
 
             // None is rejected for every list type, including those the switch above ignores.
-            if (TipologiaPrezzo == Pellarex.Enum.TipoPrezzoListino.None)
+            if (TipologiaPrezzo == Pellarex.Enum.TipoPrezzoListino.Nessuno)
             {
                 messageList.Add(new MessageItem("E' necessario impostare una Tipologia di calcolo per il Prezzo degli articoli", -1, "TipologiaPrezzo", MessageType.Error));
             }
 
             // A markup-based price needs at least one markup other than zero. A negative value
             // also satisfies this check.
-            if (TipologiaPrezzo == Pellarex.Enum.TipoPrezzoListino.Ricarico || TipologiaPrezzo == Pellarex.Enum.TipoPrezzoListino.RicaricoMargine)
+            if (TipologiaPrezzo == Pellarex.Enum.TipoPrezzoListino.RicaricoLordo || TipologiaPrezzo == Pellarex.Enum.TipoPrezzoListino.RicaricoNetto)
             {
                 if (Ricarico1 == 0 && Ricarico2 == 0 && Ricarico3 == 0 && Ricarico4 == 0)
                 {

@@ -2307,7 +2307,7 @@ namespace Pellarex.Listini
 			this.Divisa = listino.CodDivisa;
 			// Both PrezzoARicarico and Misto count as markup lists, and any other TipoPrezzo gives
 			// false.
-			this.ListinoARicarico = listino.TipoPrezzo == TipoPrezzoListino.PrezzoARicarico || listino.TipoPrezzo == TipoPrezzoListino.Misto;
+			this.ListinoARicarico = listino.TipoPrezzo == TipoPrezzoListino.RicaricoLordo || listino.TipoPrezzo == TipoPrezzoListino.RicaricoNetto;
 		}
 
 		/// <summary>

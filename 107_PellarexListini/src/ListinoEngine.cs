@@ -109,7 +109,7 @@ namespace Pellarex.Listini
             }
 
             // A new list always starts with unit-value prices.
-            Entity.TipologiaPrezzo = TipoPrezzoListino.ValoreUnitario;
+            Entity.TipologiaPrezzo = TipoPrezzoListino.PrezzoDefinito;
 
             DataParameters parametriWhere = new DataParameters();
             // A new list has no key yet, so 0 is passed to build the temp tables for the new card.
