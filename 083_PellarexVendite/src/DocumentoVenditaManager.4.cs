@@ -265,7 +265,7 @@ namespace Pellarex.Vendite
                     arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoServizioPrepagato.PrepagatoInEntrata));
                     arg.Filters.Add(new Pellarex.EstroAF.DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.String, Operator.Equal, this.Entity.Divisa));
                 }
-                else if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno
+                else if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario
                     || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConsultivoRicorrenti)
                 {
                     if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))

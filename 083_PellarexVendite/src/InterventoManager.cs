@@ -90,7 +90,7 @@ namespace Pellarex.Vendite
 			CodClasse.IsReadOnly = Entity.NumerazioneGiaAssegnata;
 
 			// ServizioPrepagato is shown only for types other than Prepagati and Nessuno.
-			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario)
 			{
 				RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
 			}
@@ -243,7 +243,7 @@ namespace Pellarex.Vendite
 
 						// Same column rule as on load; row types and product lookups are then
 						// reset for the new type.
-						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario)
 						{
 							RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
 						}
@@ -573,7 +573,7 @@ namespace Pellarex.Vendite
 					// Gift rows are allowed only in edit and only without a prepaid type.
 					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
-						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario)
 						{
 							return (true);
 						}
@@ -650,7 +650,7 @@ namespace Pellarex.Vendite
 
 			// Same column rule after a property change, then row types and product lookups are
 			// reset.
-			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario)
 			{
 				RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
 			}

@@ -160,7 +160,7 @@ namespace Pellarex.Vendite
             // ServizioPrepagato is shown only for application types other than NoPrepagati and
             // PrepagatiOrdinarioSenzaProvvigioni. The same rule is applied again when the property
             // code changes.
-            if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.NoPrepagati || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.PrepagatiOrdinarioSenzaProvvigioni)
+            if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.Ordinario || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.PrepagatiOrdinarioSenzaProvvigioni)
                 this.RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
             else if (this.RigheDocumento.HiddenColumns.Contains("ServizioPrepagato"))
                 this.RigheDocumento.HiddenColumns.Remove("ServizioPrepagato");
@@ -366,7 +366,7 @@ namespace Pellarex.Vendite
                     if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
                     {
                         //Consenta di inserire le righe Omaggi solo nei documenti con Applicazione = Ordinario e Prepagati
-                        if (this.Entity.TipoDocumentoPrepagati == (Enum.TipoOrdinePrepagati)Enum.TipoOrdinePrepagati.NoPrepagati)
+                        if (this.Entity.TipoDocumentoPrepagati == (Enum.TipoOrdinePrepagati)Enum.TipoOrdinePrepagati.Ordinario)
                         {
                             return true;
                         }
@@ -451,7 +451,7 @@ namespace Pellarex.Vendite
             base.OnDataChanged_CodProprieta(e);
 
             // This is the same visibility rule as in OnDataLoaded, and both must stay in step.
-            if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.NoPrepagati || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.PrepagatiOrdinarioSenzaProvvigioni)
+            if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.Ordinario || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.PrepagatiOrdinarioSenzaProvvigioni)
                 this.RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
             else if (this.RigheDocumento.HiddenColumns.Contains("ServizioPrepagato"))
                 this.RigheDocumento.HiddenColumns.Remove("ServizioPrepagato");

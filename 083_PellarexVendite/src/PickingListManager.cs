@@ -443,7 +443,7 @@ namespace Pellarex.Vendite
                     }
                     else
                     {
-                        Entity.TipoDocumentoPrepagati = TipoOrdinePrepagati.NONDEFINITO;
+                        Entity.TipoDocumentoPrepagati = TipoOrdinePrepagati.Ordinario;
                         TipoDocumentoPrepagati.IsReadOnly = true;
                     }
                     break;

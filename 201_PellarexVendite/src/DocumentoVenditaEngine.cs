@@ -226,7 +226,7 @@ namespace Pellarex.Vendite
             // The prepaid rows of an invoice or credit note are deleted here on every save. Update
             // inserts them again only when the document is registered, so an unregistered save
             // leaves none in ATTDocAnticipi.
-            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Nessuno)
+            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                 {
@@ -279,7 +279,7 @@ namespace Pellarex.Vendite
 
                     // The prepaid detail is written back only for a registered document. It pairs
                     // with the unconditional delete in DeletePreviousData.
-                    if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Nessuno && this.Entity.Registrato)
+                    if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario && this.Entity.Registrato)
                     {
                         if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                         {
@@ -509,7 +509,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Nessuno)
+            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                 {
