@@ -14,6 +14,18 @@ namespace Pellarex.Listini
 	public class VariazioneListiniEntity : AbstractWizardEntity
 	{
 		/// <summary>
+		/// Nomi degli stati del wizard, come li elenca GetEntityStates.
+		/// </summary>
+		public static class StateMethod
+		{
+			public const string Filtri = "Filtri";
+			public const string Impostazioni = "Impostazioni";
+			public const string Selezione = "Selezione";
+			public const string Simulazione = "Simulazione";
+			public const string ListaControllo = "ListaControllo";
+		}
+
+		/// <summary>
 		/// Tipi di operazione
 		/// </summary>
 		public enum TipoOperazione
@@ -2295,7 +2307,7 @@ namespace Pellarex.Listini
 			this.Divisa = listino.CodDivisa;
 			// Both PrezzoARicarico and Misto count as markup lists, and any other TipoPrezzo gives
 			// false.
-			this.ListinoARicarico = listino.TipoPrezzo == TipoPrezzoListino.PrezzoARicarico || listino.TipoPrezzo == TipoPrezzoListino.Misto;
+			this.ListinoARicarico = listino.TipoPrezzo == TipoPrezzoListino.RicaricoLordo || listino.TipoPrezzo == TipoPrezzoListino.RicaricoNetto;
 		}
 
 		/// <summary>

@@ -15,6 +15,8 @@ namespace Pellarex.Vendite
     /// </summary>
     public class PickingListManager : DocumentMorphingManager
     {
+        private const string COLON = ":";
+
         #region Controls
 
         public CodeControlDescriptor IndirizzoSpedizione { get; protected set; }
@@ -441,7 +443,7 @@ namespace Pellarex.Vendite
                     }
                     else
                     {
-                        Entity.TipoDocumentoPrepagati = TipoOrdinePrepagati.NONDEFINITO;
+                        Entity.TipoDocumentoPrepagati = TipoOrdinePrepagati.Ordinario;
                         TipoDocumentoPrepagati.IsReadOnly = true;
                     }
                     break;

@@ -226,7 +226,7 @@ namespace Pellarex.Vendite
             // The prepaid rows of an invoice or credit note are deleted here on every save. Update
             // inserts them again only when the document is registered, so an unregistered save
             // leaves none in ATTDocAnticipi.
-            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Nessuno)
+            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                 {
@@ -279,7 +279,7 @@ namespace Pellarex.Vendite
 
                     // The prepaid detail is written back only for a registered document. It pairs
                     // with the unconditional delete in DeletePreviousData.
-                    if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Nessuno && this.Entity.Registrato)
+                    if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario && this.Entity.Registrato)
                     {
                         if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                         {
@@ -509,7 +509,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Nessuno)
+            if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                 {
@@ -838,7 +838,7 @@ namespace Pellarex.Vendite
                 {
                     // An order that has to be paid on the order itself is refused when it is also
                     // split payment or uses deferred VAT.
-                    if (this.Entity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaPagareSuOrdine)
+                    if (this.Entity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato)
                     {
                         if (this.IsPrimaNotaSplitPayment(sezionale))
                         {
@@ -970,7 +970,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
             {
-                if (Entity.CodaPA.RiferimentoTipoDocumento == RiferimentoTipoDocumento.Nessuno)
+                if (Entity.CodaPA.RiferimentoTipoDocumento == TipoDocumentoPARiferimentoNormativo.Nessuno)
                 {
                     // A CIG or CUP code with no reference document type gives only a warning. The
                     // save still goes ahead.
@@ -1524,12 +1524,12 @@ namespace Pellarex.Vendite
                 Common.CondizionePagamento condPag = AlbeTorCommon.GetCondizionePagamento(AlbeTor, Entity.CondizionePagamento);
                 if (condPag.IsValid)
                 {
-                    Entity.SituazionePagamentoOrdine = condPag.PagamentoAnticipato ? TipoSituazionePagamentoOrdini.DaPagareSuOrdine : TipoSituazionePagamentoOrdini.Pagato;
+                    Entity.SituazionePagamentoOrdine = condPag.PagamentoAnticipato ? TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato : TipoSituazionePagamentoOrdini.Ordinario;
 
                 }
                 else
                 {
-                    Entity.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Pagato;
+                    Entity.SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.Ordinario;
                 }
                 Entity.DataPagamentoOrdine = DBHelper.NullDateValue;
             }

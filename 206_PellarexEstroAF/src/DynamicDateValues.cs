@@ -47,6 +47,26 @@ namespace Pellarex.EstroAF
         /// Data di applicazione (MachineState: App.Date)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        AppDate = 7
+        AppDate = 7,
+        /// <summary>
+        /// Data di applicazione più una settimana
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextWeek = 9,
+        /// <summary>
+        /// Data di applicazione più un mese
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextMonth = 10,
+        /// <summary>
+        /// Data minima che il database accetta (inizio di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MinDate = 11,
+        /// <summary>
+        /// Data massima che il database accetta (fine di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 12
     }
 }

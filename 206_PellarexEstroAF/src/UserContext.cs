@@ -393,6 +393,14 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.NextWeek:
+                    return DataApplicazione.AddDays(7);
+                case DynamicDateValues.NextMonth:
+                    return DataApplicazione.AddMonths(1);
+                case DynamicDateValues.MinDate:
+                    return DBHelper.MinValidDate;
+                case DynamicDateValues.MaxDate:
+                    return System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
             }
             return DBHelper.NullDateValue;
         }
