@@ -1466,7 +1466,7 @@ namespace Pellarex.Magazzino
         /// <summary>
         /// Document totals are recomputed once after the rows are imported.
         /// </summary>
-        protected override void ImportaRigheDaFileAsync(List<RigaMovimentoResult> righeResult, TipoImportazione tipoImportazione = TipoImportazione.Generica)
+        protected override void ImportaRigheDaFileAsync(List<RigaMovimentoResult> righeResult, TipoImportazione tipoImportazione = TipoImportazione.ImportazioneDaFile)
         {
             base.ImportaRigheDaFileAsync(righeResult, tipoImportazione);
             Entity.CalcolaTotali();

@@ -17,6 +17,8 @@ namespace Pellarex.Enum
 
         CopiaIncolla = 5,
 
-        InserimentoMultiploProdotti = 6
+        InserimentoMultiploProdotti = 6,
+
+        ImportaOrdineCliente = 7
     }
 }

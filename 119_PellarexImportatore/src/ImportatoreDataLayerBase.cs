@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Enum;
-using Globals=Pellarex.EstroAF.Globals;
 using DBHelper=Pellarex.EstroAF.DBHelper;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

@@ -3,6 +3,7 @@ using Pellarex.Common;
 using Pellarex.DistintaBase;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using System;

@@ -116,7 +116,7 @@ namespace Pellarex.Importatore
             if (this.Entity.TipoFornitore != TipoFornitore.Nessuno)
             {
                 parametriWhere.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, this.Entity.FornitorePreferenziale));
-                if (this.Entity.TipoFornitore == TipoFornitore.Abituale)
+                if (this.Entity.TipoFornitore == TipoFornitore.Preferenziale)
                 {
                     whereClause.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
                 }
@@ -196,7 +196,7 @@ namespace Pellarex.Importatore
             if (this.Entity.TipoFornitore != TipoFornitore.Nessuno)
             {
                 parametriWhere.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, this.Entity.FornitorePreferenziale));
-                if (this.Entity.TipoFornitore == TipoFornitore.Abituale)
+                if (this.Entity.TipoFornitore == TipoFornitore.Preferenziale)
                 {
                     whereClause.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
                 }
@@ -280,7 +280,7 @@ namespace Pellarex.Importatore
             if (this.Entity.TipoFornitore != TipoFornitore.Nessuno)
             {
                 parametriWhere.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, this.Entity.FornitorePreferenziale));
-                if (this.Entity.TipoFornitore == TipoFornitore.Abituale)
+                if (this.Entity.TipoFornitore == TipoFornitore.Preferenziale)
                 {
                     whereClause.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
                 }

@@ -115,7 +115,7 @@ namespace Pellarex.Importatore
                 // article's IdFornitore, and any other value matches IdUltFornitore, both against
                 // FornitorePreferenziale.
                 parametriValoriWhere.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, Entity.FornitorePreferenziale));
-                if (Entity.TipoFornitore == TipoFornitore.Principale)
+                if (Entity.TipoFornitore == TipoFornitore.Preferenziale)
                     rsqlWhere.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
                 else
                     rsqlWhere.Append("AND MagAnagraficaArticoli.IdUltFornitore = @FornitorePreferenziale ");
@@ -189,7 +189,7 @@ namespace Pellarex.Importatore
             // Fornitore Preferenziale
             if (Entity.TipoFornitore != TipoFornitore.Nessuno) {
                 parametriValoriWhere.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, Entity.FornitorePreferenziale));
-                if (Entity.TipoFornitore == TipoFornitore.Principale)
+                if (Entity.TipoFornitore == TipoFornitore.Preferenziale)
                     rsqlWhere.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
                 else
                     rsqlWhere.Append("AND MagAnagraficaArticoli.IdUltFornitore = @FornitorePreferenziale ");
@@ -271,7 +271,7 @@ namespace Pellarex.Importatore
             // Fornitore Preferenziale
             if (Entity.TipoFornitore != TipoFornitore.Nessuno) {
                 parametriValoriWhere.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, Entity.FornitorePreferenziale));
-                if (Entity.TipoFornitore == TipoFornitore.Principale)
+                if (Entity.TipoFornitore == TipoFornitore.Preferenziale)
                     rsqlWhere.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
                 else
                     rsqlWhere.Append("AND MagAnagraficaArticoli.IdUltFornitore = @FornitorePreferenziale ");

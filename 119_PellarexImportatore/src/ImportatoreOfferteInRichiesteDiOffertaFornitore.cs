@@ -84,10 +84,10 @@ namespace Pellarex.Importatore
 			// ProFormaTutti adds no supplier filter. ProFormaPrimo matches the article's
 			// IdFornitore, and any other value matches IdUltFornitore. The parameter is added only
 			// when a clause uses it.
-			if(Entity.TipoFornitore != TipoFornitore.ProFormaTutti)
+			if(Entity.TipoFornitore != TipoFornitore.Nessuno)
 			{
 				parameters.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, Entity.FornitorePreferenziale));
-				if(Entity.TipoFornitore == TipoFornitore.ProFormaPrimo)
+				if(Entity.TipoFornitore == TipoFornitore.Preferenziale)
 				{
 					mainSqlStringBuilder.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
 				}
@@ -137,10 +137,10 @@ namespace Pellarex.Importatore
 			parameters.Add(new DataParameter("@Priorita", DataType.Int, Entity.Priorita));
 			sqlQuery.Append("AND ISNULL(T.Priorita,0) >= @Priorita ");
 
-			if(Entity.TipoFornitore != TipoFornitore.ProFormaTutti)
+			if(Entity.TipoFornitore != TipoFornitore.Nessuno)
 			{
 				parameters.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, Entity.FornitorePreferenziale));
-				if(Entity.TipoFornitore == TipoFornitore.ProFormaPrimo)
+				if(Entity.TipoFornitore == TipoFornitore.Preferenziale)
 				{
 					sqlQuery.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
 				}
@@ -192,10 +192,10 @@ namespace Pellarex.Importatore
 				mainSqlStringBuilder.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
 				mainSqlStringBuilder.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
 			}
-			if(Entity.TipoFornitore != TipoFornitore.ProFormaTutti)
+			if(Entity.TipoFornitore != TipoFornitore.Nessuno)
 			{
 				parameters.Add(new DataParameter("@FornitorePreferenziale", DataType.Int, Entity.FornitorePreferenziale));
-				if(Entity.TipoFornitore == TipoFornitore.ProFormaPrimo)
+				if(Entity.TipoFornitore == TipoFornitore.Preferenziale)
 				{
 					mainSqlStringBuilder.Append("AND MagAnagraficaArticoli.IdFornitore = @FornitorePreferenziale ");
 				}

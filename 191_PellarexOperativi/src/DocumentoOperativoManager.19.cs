@@ -108,16 +108,16 @@ namespace Pellarex.Operativi
                 // Ritorno eventuali errori contenuti nella lista passata come parametro di input
                 switch (tipoImportazione)
                 {
-                    case TipoImportazione.ImportaFile:
+                    case TipoImportazione.ImportazioneDaFile:
                         ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di importazione del file", -1), itemsError);
                         break;
-                    case TipoImportazione.EsplodiDistintaBase:
+                    case TipoImportazione.EsplosioneDistintaBase:
                         ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione distinta base", -1), itemsError);
                         break;
-                    case TipoImportazione.EsplodiKit:
+                    case TipoImportazione.EsplosioneKit:
                         ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione kit", -1), itemsError);
                         break;
-                    case TipoImportazione.EsplodiBundle:
+                    case TipoImportazione.EsplosioneBundle:
                         ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione bundle", -1), itemsError);
                         break;
                     // Errors from other import types, such as ImportaOrdineCliente, are collected

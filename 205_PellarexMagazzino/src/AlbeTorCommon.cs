@@ -156,11 +156,11 @@ namespace Pellarex.Magazzino
         #region Edi Result
 
         /// <summary>
-        /// Same as the overload below, with the import type fixed to TipoImportazione.bild.
+        /// Same as the overload below, with the import type fixed to TipoImportazione.ImportazioneDaFile.
         /// </summary>
         public static List<RigaMovimentoResult> GetRigaMovimentoResultArray(this EDIAbstractFactoryBase instance, MovimentiMagazzinoEntity documentoEntity, int idRiga, string schemaImportazione, string file)
         {
-            return GetRigaMovimentoResultArray(instance, documentoEntity, idRiga, schemaImportazione, file, TipoImportazione.bild);
+            return GetRigaMovimentoResultArray(instance, documentoEntity, idRiga, schemaImportazione, file, TipoImportazione.ImportazioneDaFile);
         }
 
         /// <summary>

@@ -108,11 +108,11 @@ namespace Pellarex.Magazzino
 
         /// <summary>
         /// Published to the report as "DataCalcolo", not under its property name. It defaults to
-        /// the dynamic FirstDay value, while the valuation entity's DataCalcolo defaults to End.
+        /// the first day of the fiscal year, while the valuation entity's DataCalcolo defaults to its last day.
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataCalcolo")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfFiscalYear)]
         public DateTime DataRegistrazioneMovimentiDal
         {
             get

@@ -110,7 +110,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.OdierniInv)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataCalcolo
         {
             get { return mDataCalcolo; }

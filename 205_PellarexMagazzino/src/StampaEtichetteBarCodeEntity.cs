@@ -258,7 +258,7 @@ namespace Pellarex.Magazzino
 		DateTime mDataProduzioneLottoDa;
 		[DataMember]
 		[DataParameter(Group = "Refresh", Name = "DataProduzioneLottoDa")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Azero)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataProduzioneLottoDa
 		{
 			get
@@ -279,7 +279,7 @@ namespace Pellarex.Magazzino
 		DateTime mDataProduzioneLottoA;
 		[DataMember]
 		[DataParameter(Group = "Refresh", Name = "DataProduzioneLottoA")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Azero)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataProduzioneLottoA
 		{
 			get
@@ -300,7 +300,7 @@ namespace Pellarex.Magazzino
 		DateTime mDataScadenzaLottoDa;
 		[DataMember]
 		[DataParameter(Group = "Refresh", Name = "DataScadenzaLottoDa")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Azero)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataScadenzaLottoDa
 		{
 			get
@@ -321,7 +321,7 @@ namespace Pellarex.Magazzino
 		DateTime mDataScadenzaLottoA;
 		[DataMember]
 		[DataParameter(Group = "Refresh", Name = "DataScadenzaLottoA")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Azero)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataScadenzaLottoA
 		{
 			get

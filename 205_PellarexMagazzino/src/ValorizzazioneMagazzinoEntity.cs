@@ -163,12 +163,12 @@ namespace Pellarex.Magazzino
         }
 
         /// <summary>
-        /// Defaults to the dynamic End value. SetEsercizio overwrites it with the year's end date
+        /// Defaults to the last day of the fiscal year. SetEsercizio overwrites it with the year's end date
         /// when the warehouse is closed. DataIncongruente is not computed from it here.
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters")]
-        [DynamicDate(DefaultValue = DynamicDateValues.End)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
         public DateTime DataCalcolo
         {
             get

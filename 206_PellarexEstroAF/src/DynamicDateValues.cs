@@ -47,6 +47,36 @@ namespace Pellarex.EstroAF
         /// Data di applicazione (MachineState: App.Date)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        AppDate = 7
+        AppDate = 7,
+        /// <summary>
+        /// Primo giorno del mese successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        StartDateOfNextMonth = 9,
+        /// <summary>
+        /// Data di applicazione più un mese
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        TodayPlusMonth = 10,
+        /// <summary>
+        /// Data minima gestita dal database
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MinDate = 11,
+        /// <summary>
+        /// Data massima gestita dal database
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 12,
+        /// <summary>
+        /// Giorno precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Yesterday = 13,
+        /// <summary>
+        /// Giorno successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Tomorrow = 14
     }
 }

@@ -393,6 +393,18 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.StartDateOfNextMonth:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(1);
+                case DynamicDateValues.TodayPlusMonth:
+                    return DataApplicazione.AddMonths(1);
+                case DynamicDateValues.MinDate:
+                    return DBHelper.MinValidDate;
+                case DynamicDateValues.MaxDate:
+                    return System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
+                case DynamicDateValues.Yesterday:
+                    return DataApplicazione.AddDays(-1);
+                case DynamicDateValues.Tomorrow:
+                    return DataApplicazione.AddDays(1);
             }
             return DBHelper.NullDateValue;
         }

@@ -132,7 +132,7 @@ namespace Pellarex.Operativi
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
       , Name = "DataRegistrazioneDA", TableName = "TESTA", FieldName = "DataRegistrazione",
        Operator = Operator.Greater, IgnoreIfDefault = true)]
-    [DynamicDate(DefaultValue = DynamicDateValues.Min)]
+    [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
     public DateTime DaDataRegistrazione
     {
       get => mDaDataRegistrazione;
@@ -150,7 +150,7 @@ namespace Pellarex.Operativi
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
       , Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione"
       , Operator = Operator.Less, IgnoreIfDefault = true)]
-    [DynamicDate(DefaultValue = DynamicDateValues.Max)]
+    [DynamicDate(DefaultValue = DynamicDateValues.MaxDate)]
     public DateTime ADataRegistrazione
     {
       get => mADataRegistrazione;

@@ -165,7 +165,7 @@ namespace Pellarex.Operativi
       }
     }
     [DataMember]
-    [DynamicDate(DefaultValue = DynamicDateValues.Min)]
+    [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
     public DateTime DaDataRegistrazione
     {
       get => mDaDataRegistrazione;
@@ -180,7 +180,7 @@ namespace Pellarex.Operativi
       }
     }
     [DataMember]
-    [DynamicDate(DefaultValue = DynamicDateValues.Max)]
+    [DynamicDate(DefaultValue = DynamicDateValues.MaxDate)]
     public DateTime ADataRegistrazione
     {
       get => mADataRegistrazione;

@@ -111,7 +111,7 @@ namespace Pellarex.Operativi
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "RecordSelections", Name = "DaDataDocumento", TableName = "TESTA", FieldName = "DataDocumento", Operator = Pellarex.EstroAF.Operator.GreatEqual, IgnoreIfDefault = true)]
-		[DynamicDate(DefaultValue = DynamicDateValues.DataApplicazionePrecedente)]
+		[DynamicDate(DefaultValue = DynamicDateValues.Yesterday)]
 		public DateTime DaDataDocumento
 		{
 			get
@@ -134,7 +134,7 @@ namespace Pellarex.Operativi
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "RecordSelections", Name = "ADataDocumento", TableName = "TESTA", FieldName = "DataDocumento", Operator = Pellarex.EstroAF.Operator.LessEqual, IgnoreIfDefault = true)]
-		[DynamicDate(DefaultValue = DynamicDateValues.DataApplicazioneSuccessiva)]
+		[DynamicDate(DefaultValue = DynamicDateValues.Tomorrow)]
 		public DateTime ADataDocumento
 		{
 			get

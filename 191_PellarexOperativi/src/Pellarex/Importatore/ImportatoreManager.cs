@@ -1178,11 +1178,11 @@ namespace Pellarex.Importatore
             }
             else if (Entity.UltimoFornitore)
             {
-                Entity.TipoFornitore = TipoFornitore.UltimoFornitore;
+                Entity.TipoFornitore = TipoFornitore.Ultimo;
             }
             else
             {
-                Entity.TipoFornitore = TipoFornitore.None;
+                Entity.TipoFornitore = TipoFornitore.Nessuno;
             }
 
             ResultEntity result = mServerCommand.ExecuteAction(action, Entity);
