@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using static Pellarex.EstroAF.GenericExtensions;
 using Pellarex.Acquisti;
 using static Pellarex.Common.UtilityGestionale.GestioneLottiDataLayer;
 using static Pellarex.Common.ProdottiArticoli;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using System.Data.SqlClient;
 
 namespace Pellarex.Magazzino

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 
 using Pellarex.Common;
 

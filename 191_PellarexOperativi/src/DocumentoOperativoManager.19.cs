@@ -146,9 +146,9 @@ namespace Pellarex.Operativi
         /// </summary>
         /// <param name="rigaDocumento"></param>
         /// <param name="oldValue"></param>
-        protected override void OnDataSlaveChanged_Qta(RigaDocumentoBase rigaDocumento, Decimal oldValue)
+        protected void OnDataSlaveChanged_Qta(RigaDocumentoBase rigaDocumento, Decimal oldValue)
         {
-            base.OnDataSlaveChanged_Qta(rigaDocumento, oldValue);
+            OnDataSlaveChanged_Qta((RigaDocumentoOperativo)rigaDocumento, oldValue);
 
             // Ridimensiono in proporzione le quantità delle righe collegate alla distinta base o al bundle
             RigaDocumentoOperativo rigaCorrente = rigaDocumento as RigaDocumentoOperativo;

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using System.Linq;
 using System;
 using Pellarex.Analitica;
-using RigaSchedaRichieste = Pellarex.Scadenziario.RigaSchedaRichieste;
 using Pellarex.Tabelle;
 
 

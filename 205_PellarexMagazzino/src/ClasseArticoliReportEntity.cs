@@ -60,7 +60,7 @@ namespace Pellarex.Magazzino
         /// set. Unlike the range codes, it has no input mapping.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "MAGClasseArticoli", FieldName = "CodFamiglia", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGClasseArticoli", FieldName = "CodFamiglia", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [StringLen(50)]
         public string CodiceFamiglia
         {

@@ -64,7 +64,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", TableName = "MAGArticoliInventari", FieldName = "CodDep", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGArticoliInventari", FieldName = "CodDep", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Deposito
         {
             get { return mDeposito; }

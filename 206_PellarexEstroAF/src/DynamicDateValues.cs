@@ -49,34 +49,34 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         AppDate = 7,
         /// <summary>
-        /// Primo giorno del mese successivo alla data di applicazione
-        /// </summary>
-        [System.Runtime.Serialization.EnumMember]
-        StartDateOfNextMonth = 9,
-        /// <summary>
         /// Data di applicazione più un mese
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        TodayPlusMonth = 10,
+        NextMonth = 10,
+        /// <summary>
+        /// Primo giorno del mese successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        StartDateOfNextMonth = 11,
         /// <summary>
         /// Data minima gestita dal database
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        MinDate = 11,
+        MinDate = 12,
         /// <summary>
         /// Data massima gestita dal database
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        MaxDate = 12,
+        MaxDate = 13,
         /// <summary>
         /// Giorno precedente la data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Yesterday = 13,
+        Yesterday = 14,
         /// <summary>
         /// Giorno successivo alla data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Tomorrow = 14
+        Tomorrow = 15
     }
 }

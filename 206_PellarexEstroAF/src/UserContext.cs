@@ -393,10 +393,10 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.NextMonth:
+                    return DataApplicazione.AddMonths(1);
                 case DynamicDateValues.StartDateOfNextMonth:
                     return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(1);
-                case DynamicDateValues.TodayPlusMonth:
-                    return DataApplicazione.AddMonths(1);
                 case DynamicDateValues.MinDate:
                     return DBHelper.MinValidDate;
                 case DynamicDateValues.MaxDate:

@@ -13,7 +13,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using Pellarex.Acquisti;
 using Pellarex.Entity;
-using IFactoryAnaOperativo = Pellarex.Anagrafiche.IFactoryAnaOperativo;
 using Pellarex.Servizi;
 
 namespace Pellarex.Operativi

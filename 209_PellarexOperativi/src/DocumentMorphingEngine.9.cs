@@ -27,8 +27,8 @@ namespace Pellarex.Operativi
         /// the destination documents. On return it points one past the last one written.
         /// </summary>
         private void InserisciRigheSlave<I, R>(Pellarex.EstroAF.TempTable tmpIdDoc, DataTable dtIdDoc, Pellarex.EstroAF.TempTable LinkEvasioneDocumenti, ref int idRottura, TipologiaDocumento tipoDocumentoDestinazione)
-            where I : Pellarex.Common.Impostazioni, new()
-            where R : Pellarex.Common.RigaDocumentoOperativo, new()
+            where I : Pellarex.Operativi.Impostazioni, new()
+            where R : Pellarex.Operativi.RigaDocumentoOperativo, new()
         {
             // This one connection is passed to every line and link insert in this method.
             DataDB dbConn = DataDBFactory.DBCreate();

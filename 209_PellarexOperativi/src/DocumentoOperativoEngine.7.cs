@@ -11,7 +11,6 @@ using Pellarex.Servizi;
 using Pellarex.Tabelle;
 using Pellarex.Trasporti;
 using Pellarex.Vendite;
-using LCode = Pellarex.Contabilita.LCode;
 using System;
 using System.Data;
 using System.Linq;

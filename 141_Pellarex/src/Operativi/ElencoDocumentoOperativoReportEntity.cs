@@ -55,7 +55,7 @@ namespace Pellarex.Operativi
 
         [DataMember]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
-        [DynamicDate(DynamicDateValues.TodayPlusMonth)]
+        [DynamicDate(DynamicDateValues.NextMonth)]
         public DateTime DataRegistrazioneA
         {
             get { return mDataRegistrazioneA; }

@@ -109,7 +109,7 @@ namespace Pellarex.Operativi
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "ADataDocumento")]
         [MapInputProperty(SourcePropertyName = "DataDocumento")]
-        [DynamicDate(DynamicDateValues.TodayPlusMonth)]
+        [DynamicDate(DynamicDateValues.NextMonth)]
         public DateTime ADataDocumento
         {
             get { return mADataDocumento; }
