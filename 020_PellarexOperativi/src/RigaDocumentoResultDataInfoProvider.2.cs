@@ -10,6 +10,7 @@ using Pellarex.Vendite;
 using Pellarex.Acquisti;
 using Pellarex.CRM;
 using Pellarex.Magazzino;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -12,6 +12,7 @@ using System.Text;
 using Pellarex.Acquisti;
 using static Pellarex.Common.UtilityGestionale.GestioneLottiDataLayer;
 using static Pellarex.Common.ProdottiArticoli;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

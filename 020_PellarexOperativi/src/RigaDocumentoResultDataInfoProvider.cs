@@ -6,6 +6,7 @@ using Pellarex.Magazzino;
 using Pellarex.Enum;
 using Pellarex.Qualita;
 using Pellarex.EstroAF.Factories;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

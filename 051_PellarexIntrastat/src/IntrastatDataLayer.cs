@@ -12,6 +12,7 @@ using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Intrastat
 {

@@ -19,6 +19,7 @@ using Pellarex.Qualita;
 using Pellarex.DistintaBase;
 using Pellarex.Fido;
 using Pellarex.Magazzino;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Importatore
 {

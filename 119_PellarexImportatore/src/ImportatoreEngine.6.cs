@@ -16,6 +16,7 @@ using Pellarex.Qualita;
 using Pellarex.Terzisti;
 using Pellarex.Vendite;
 using Pellarex.Acquisti;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Importatore
 {

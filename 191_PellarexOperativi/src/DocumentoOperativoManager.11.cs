@@ -12,6 +12,7 @@ using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.Produzione;
 using Pellarex.Terzisti;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

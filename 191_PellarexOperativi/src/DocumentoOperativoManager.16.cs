@@ -13,6 +13,7 @@ using System.Linq;
 using System.Net.Mime;
 using System.Windows;
 using EnumCore = Pellarex.Enum;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -21,6 +21,7 @@ using System.Reflection.Emit;
 using Pellarex.Vendite;
 using Pellarex.Analitica;
 using System.Xml.Linq;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

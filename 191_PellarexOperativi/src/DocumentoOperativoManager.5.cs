@@ -9,6 +9,7 @@ using Pellarex.EstroAF.Factories;
 using Pellarex.Listini;
 using Pellarex.Magazzino;
 using Pellarex.Scadenziario;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -21,6 +21,7 @@ using Pellarex.Qualita;
 using System.Diagnostics.Contracts;
 using Pellarex.Trasporti;
 using Pellarex.CRM;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -6,6 +6,7 @@ using Pellarex.Enum;
 using Pellarex.Contabilita;
 using Pellarex.Trasporti;
 using Pellarex.Magazzino;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

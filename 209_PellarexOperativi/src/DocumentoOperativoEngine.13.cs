@@ -13,6 +13,7 @@ using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;
 
 using Pellarex.Servizi;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

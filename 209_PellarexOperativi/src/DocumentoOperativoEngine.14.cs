@@ -12,6 +12,7 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Magazzino;
 using Pellarex.Tabelle;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -13,6 +13,7 @@ using Pellarex.Magazzino;
 using Pellarex.Scadenziario;
 using Pellarex.Tabelle;
 using Pellarex.Vendite;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -16,6 +16,7 @@ using Pellarex.Scadenziario;
 using Pellarex.Trasporti;
 using Pellarex.Intrastat;
 using Pellarex.Vendite;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 
 namespace Pellarex.Operativi {

@@ -13,6 +13,7 @@ using System.Data;
 using System;
 using Pellarex.Vendite;
 using Pellarex.Enum;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {

@@ -11,6 +11,7 @@ using Pellarex.Vendite;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Importatore
 {
