@@ -555,7 +555,7 @@ namespace Pellarex.Listini {
 					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, this.Entity.IdAnagrafica));
 				}
 				else {
-					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.None));
+					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.Nessuno));
 				}
 			}
 		}

@@ -1,5 +1,6 @@
 using System;
 using Pellarex.Enum;
+using SezioneBilancioEnum = Pellarex.Enum.SezioneBilancio;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -110,7 +111,7 @@ namespace Pellarex.Tabelle
             NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.RettificheDiCompilazione) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
             // Editable only for a Normale account of nature Attivita with no TipoAnagrafica, and
             // only with the TabelleAnalisi licence.
-            CassaAnalisi.IsReadOnly = Entity.TipoConto != TipoConto.Normale || Entity.Natura != NaturaConto.Attivita || (Entity.Natura == NaturaConto.Attivita && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
+            CassaAnalisi.IsReadOnly = Entity.TipoConto != TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
 
         }
 
@@ -229,7 +230,7 @@ namespace Pellarex.Tabelle
             // first so a Mastro account has none locked.
             if (Entity.TipoConto != TipoConto.Mastro)
             {
-                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.NoBilancio);
+                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Nessuno);
                 SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Patrimoniale);
                 SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Economico);
 
@@ -730,7 +731,7 @@ namespace Pellarex.Tabelle
             // limited to centres with TipoRiparto Nessuno.
             switch (Entity.Natura)
             {
-                case NaturaConto.Attivita:
+                case NaturaConto.Patrimoniale:
                     arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
                     break;
                 case NaturaConto.Economico:

@@ -293,7 +293,7 @@ namespace Pellarex.Operativi
                             // On a deposit-to-deposit causale, whichever leg increments stock
                             // links to its own movement number. The second leg below applies the
                             // same test to Causale2.
-                            if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                                 dettagliMovimentazioneRiga.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                             // In the per-unit branch, lot and variants are copied as given. The
                             // lot class and lot registry lookups of the single-detail branch are
@@ -320,7 +320,7 @@ namespace Pellarex.Operativi
                             // generation each unit draws its own code. Otherwise the placeholder
                             // marks the serial as still to be assigned. In every other case
                             // Matricola stays unset.
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 if (prodottiArticoliResult.MatricoleAutomatiche)
                                 {
@@ -345,7 +345,7 @@ namespace Pellarex.Operativi
                             // decrements stock. An incrementing first leg gets its location
                             // cleared to zero and empty rather than inheriting the one from the
                             // file.
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.DECREMENTA))
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.Negativo))
                             {
                                 dettagliMovimentazioneRiga.IdCoordinataX = rigaImportata.IdCoordinataX;
                                 dettagliMovimentazioneRiga.CoordinataX = rigaImportata.CoordinataX;
@@ -387,7 +387,7 @@ namespace Pellarex.Operativi
                                     // Causale2, not Causale1.
                                     dettagliMovimentazioneRiga2.NrDettaglio = 2;
                                     dettagliMovimentazioneRiga2.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
-                                    if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.INCREMENTA)
+                                    if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.Positivo)
                                         dettagliMovimentazioneRiga2.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                                     dettagliMovimentazioneRiga2.NrRigaDettaglioFiltrato = 1;
                                     dettagliMovimentazioneRiga2.IdLotto = dettagliMovimentazioneRiga.IdLotto;
@@ -412,7 +412,7 @@ namespace Pellarex.Operativi
                                     // the same rule as for the first leg. So on a transfer the
                                     // location in the file always lands on the leg that takes
                                     // stock out.
-                                    if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.DECREMENTA)
+                                    if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.Negativo)
                                     {
                                         dettagliMovimentazioneRiga2.IdCoordinataX = rigaImportata.IdCoordinataX;
                                         dettagliMovimentazioneRiga2.CoordinataX = rigaImportata.CoordinataX;
@@ -456,7 +456,7 @@ namespace Pellarex.Operativi
                         dettagliMovimentazioneRiga.NrDettaglio = 1;
                         dettagliMovimentazioneRiga.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
                         // Same link rule as in the per-unit branch.
-                        if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                        if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             dettagliMovimentazioneRiga.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                         dettagliMovimentazioneRiga.FlagQtaDisponibile = mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile;
                         dettagliMovimentazioneRiga.DataCarico = mRigaDocumentoOperativoParamEntity.DataDocumento.IsNullDate() ? mRigaDocumentoOperativoParamEntity.DataRegistrazione : mRigaDocumentoOperativoParamEntity.DataDocumento;
@@ -482,7 +482,7 @@ namespace Pellarex.Operativi
                         }
                         else
                         {
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 if (prodottiArticoliResult.LottiAutomatici)
                                 {
@@ -524,7 +524,7 @@ namespace Pellarex.Operativi
                         }
                         else
                         {
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 if (prodottiArticoliResult.MatricoleAutomatiche)
                                 {
@@ -562,7 +562,7 @@ namespace Pellarex.Operativi
                         }
                         // Same location rule as in the per-unit branch: file coordinates only when
                         // there is no transfer, or when this first leg decrements.
-                        if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.DECREMENTA))
+                        if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.Negativo))
                         {
                             dettagliMovimentazioneRiga.IdCoordinataX = rigaImportata.IdCoordinataX;
                             dettagliMovimentazioneRiga.CoordinataX = rigaImportata.CoordinataX;
@@ -599,7 +599,7 @@ namespace Pellarex.Operativi
                                 dettagliMovimentazioneRiga2.FattoreConversione = dettagliMovimentazioneRiga.FattoreConversione;
                                 dettagliMovimentazioneRiga2.NrDettaglio = 2;
                                 dettagliMovimentazioneRiga2.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
-                                if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.INCREMENTA)
+                                if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.Positivo)
                                     dettagliMovimentazioneRiga2.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                                 dettagliMovimentazioneRiga2.NrRigaDettaglioFiltrato = 1;
                                 dettagliMovimentazioneRiga2.FlagQtaDisponibile = causaliMagazzinoResult.FlagQtaDisponibile;
@@ -622,7 +622,7 @@ namespace Pellarex.Operativi
                                 dettagliMovimentazioneRiga2.Variante5 = dettagliMovimentazioneRiga.Variante5;
                                 // A decrementing second leg takes the file location; an
                                 // incrementing one is left without a location.
-                                if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.DECREMENTA)
+                                if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.Negativo)
                                 {
                                     dettagliMovimentazioneRiga2.IdCoordinataX = rigaImportata.IdCoordinataX;
                                     dettagliMovimentazioneRiga2.CoordinataX = rigaImportata.CoordinataX;

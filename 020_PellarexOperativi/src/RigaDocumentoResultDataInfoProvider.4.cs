@@ -59,7 +59,7 @@ namespace Pellarex.Operativi
 
                     case TipoRigaDocumento.Costo:
                         edizCosto = AlbeTorCommon.GetProdottiCosti(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
-                        if (!edizCosto.IsValid || edizCosto.TipoProdotto != TipoArticolo.Costi)
+                        if (!edizCosto.IsValid || edizCosto.TipoProdotto != TipoArticolo.Costo)
                         {
                             mEntityInstance.IsValid = false;
                         }
@@ -70,7 +70,7 @@ namespace Pellarex.Operativi
                         if (!string.IsNullOrWhiteSpace(mRigaDocumentoOperativoParamEntity.Articolo))
                         {
                             edizServizi = AlbeTorCommon.GetProdottiServizi(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
-                            if (!edizServizi.IsValid || edizServizi.TipoProdotto != TipoArticolo.Servizi)
+                            if (!edizServizi.IsValid || edizServizi.TipoProdotto != TipoArticolo.Servizio)
                             {
                                 mEntityInstance.IsValid = false;
                             }
@@ -79,7 +79,7 @@ namespace Pellarex.Operativi
 
                     case TipoRigaDocumento.Lavorazione:
                         edizLavorazioni = AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
-                        if (!edizLavorazioni.IsValid || edizLavorazioni.TipoProdotto != TipoArticolo.Lavorazioni)
+                        if (!edizLavorazioni.IsValid || edizLavorazioni.TipoProdotto != TipoArticolo.Lavorazione)
                         {
                             mEntityInstance.IsValid = false;
                         }
@@ -154,9 +154,9 @@ namespace Pellarex.Operativi
 
                 //Tipo Anagrafica
                 anagraficaType = TipoAnagraficaOperativa.Cliente;
-                if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Potenziale)
+                if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Lead)
                 {
-                    anagraficaType = TipoAnagraficaOperativa.Potenziale;
+                    anagraficaType = TipoAnagraficaOperativa.Leads;
                 }
                 if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {
@@ -304,7 +304,7 @@ namespace Pellarex.Operativi
                         if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite)
                         {
                             if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Cliente ||
-                                mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Potenziale)
+                                mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Lead)
                             {
                                 mEntityInstance.UnitaMisura = ((ProdottiOperativi)mProdottiOperativi).UnitaMisuraVendita;
                             }
@@ -514,7 +514,7 @@ namespace Pellarex.Operativi
                                     // restored.
                                     if (mEntityInstance.IdClasseCollaudo != 0)
                                     {
-                                        if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Carico &&
+                                        if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo &&
                                             !mEntityInstance.Causale1_IgnoraQualita)
                                         {
                                             mEntityInstance.DepositoDefault = mEntityInstance.Deposito1;
@@ -670,7 +670,7 @@ namespace Pellarex.Operativi
                                 if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
                                     LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
                                 {
-                                    if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Carico &&
+                                    if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo &&
                                         !mEntityInstance.Causale1_IgnoraQualita &&
                                         !mEntityInstance.Causale1_IgnoraQualita)
                                     {
@@ -685,7 +685,7 @@ namespace Pellarex.Operativi
                                             Logger.StopTime(startClClasseCollaudo);
                                             if (classeCollaudo.IsValid)
                                             {
-                                                if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Carico)
+                                                if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo)
                                                 {
                                                     if (classeCollaudo.RigheCicliCollaudo.Any(a => a.ControlloIngresso))
                                                     {
@@ -788,7 +788,7 @@ namespace Pellarex.Operativi
                                 {
                                     // Se è un movimento che carica in qualità e il deposito di prelievo è normale se un qualsiasi
                                     // deposito impostato, se il deposito di prelievo non è normale solo deposito di qualità
-                                    if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Carico)
+                                    if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                                     {
                                         if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale)
                                         {

@@ -1148,19 +1148,19 @@ namespace Pellarex.Anagrafiche
         private void CausaleCaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
         }
 
         private void CausaleScaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
         }
 
         private void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
         }
 
         /// <summary>
@@ -1169,7 +1169,7 @@ namespace Pellarex.Anagrafiche
         private void CausaleScaricoChiusuraSaldo_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
@@ -1195,37 +1195,37 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleUscitaMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleEntrataMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleCaricoProdottoFinito_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleScaricoMateriePrimeTerzisti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleCaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleScaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
@@ -1234,13 +1234,13 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleCaricoProdottiFinitiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
         private void CausaleScaricoMaterialiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
@@ -1312,10 +1312,10 @@ namespace Pellarex.Anagrafiche
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND Natura";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, (object)null));
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.ContoEconomico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.Economico));
             }
             else
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.ContoEconomico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.Economico));
         }
 
         /// <summary>
@@ -1337,7 +1337,7 @@ namespace Pellarex.Anagrafiche
 
         private void CausaleUtilizzoMaterialiPrelievo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 

@@ -323,7 +323,7 @@ namespace Pellarex.Anagrafiche
                     // value is never replaced. The value is the host name returned for
                     // "LocalHost", so it records the computer on which the till was set up.
                     // Dns.GetHostEntry throws if that lookup fails.
-                    if (string.IsNullOrWhiteSpace(riga.Workstation) && riga.ModelloCassa != ModelloCassa.Standard)
+                    if (string.IsNullOrWhiteSpace(riga.Workstation) && riga.ModelloCassa != ModelloCassa.Nessuno)
                     {
                         var hostname = Dns.GetHostEntry("LocalHost");
 
@@ -393,7 +393,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Diminuisci));
+                Segno.Negativo));
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Diminuisci));
+                Segno.Negativo));
         }
 
         /// <summary>
@@ -437,7 +437,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Aumenta));
+                Segno.Positivo));
         }
 
         private void CodCausaleStorno_BrowserFilter(BrowserFilterArg arg)
@@ -448,7 +448,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Aumenta));
+                Segno.Positivo));
         }
 
         /// <summary>
@@ -471,7 +471,7 @@ namespace Pellarex.Anagrafiche
                 "COGViewCausaliContabili",
                 DataType.Int,
                 Operator.Equal,
-                Segno.Aumenta));
+                Segno.Positivo));
 
             filter.Filters.Add(new DataParameter(
                 "Operazione",
@@ -498,7 +498,7 @@ namespace Pellarex.Anagrafiche
                 "COGViewCausaliContabili",
                 DataType.Int,
                 Operator.Equal,
-                Segno.Diminuisci));
+                Segno.Negativo));
 
             filter.Filters.Add(new DataParameter(
                 "Operazione",
@@ -506,7 +506,7 @@ namespace Pellarex.Anagrafiche
                 "COGViewCausaliContabili",
                 DataType.Int,
                 Operator.Equal,
-                OperazioneContabile.GirocontoContabile));
+                OperazioneContabile.NonAggiornaIva));
         }
 
         /// <summary>

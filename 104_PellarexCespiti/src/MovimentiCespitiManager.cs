@@ -269,7 +269,7 @@ namespace Pellarex.Cespiti
             base.OnDataLoaded();
             // With no counterparty type the lookup is locked; the view name is restored from the
             // saved type.
-            this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuno;
+            this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuna;
 
             this.ImpostaViewNameControparte();
         }
@@ -289,7 +289,7 @@ namespace Pellarex.Cespiti
 
                     // The previous id belongs to the other registry, so it is reset to 0 whenever
                     // the counterparty type changes.
-                    this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuno;
+                    this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuna;
                     this.Entity.IdAnagrafica = 0;
                     this.ImpostaViewNameControparte();
                     break;
@@ -339,7 +339,7 @@ namespace Pellarex.Cespiti
                     // to the fiscal one; an invalid causale leaves it as it is.
                     var causale = AlbeTorCommon.GetCausaleCespite(mServerCommand.AlbeTor, currRiga.Causale);
 
-                    if (causale.IsValid && causale.AzioneQuotaPersa != Segno.Piu)
+                    if (causale.IsValid && causale.AzioneQuotaPersa != Segno.Positivo)
                     {
                         currRiga.ValoreCivilistico = currRiga.ValoreFiscale;
                         break;
@@ -353,8 +353,8 @@ namespace Pellarex.Cespiti
 
                     // A row is a disposal or purchase row when the causale's sign for that
                     // quantity is Piu; the edit rules and the serial action read these flags.
-                    currRiga.RigaDismissione = causaleC.AzioneQuotaDismessa== Segno.Piu;
-                    currRiga.RigaAcquisto = causaleC.AzioneQtaAcquisto == Segno.Piu;                   
+                    currRiga.RigaDismissione = causaleC.AzioneQuotaDismessa== Segno.Positivo;
+                    currRiga.RigaAcquisto = causaleC.AzioneQtaAcquisto == Segno.Positivo;                   
                     currRiga.DescrizioneCausale = causaleC.Descrizione;
 
                     break;
@@ -439,7 +439,7 @@ namespace Pellarex.Cespiti
         #region Methods
 
         /// <summary>
-        /// For TipoAnagraficaOperativa.Nessuno the view name is left unchanged, since the field is
+        /// For TipoAnagraficaOperativa.Nessuna the view name is left unchanged, since the field is
         /// read-only then.
         /// </summary>
         private void ImpostaViewNameControparte()

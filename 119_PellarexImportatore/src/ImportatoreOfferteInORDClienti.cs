@@ -42,12 +42,12 @@ namespace Pellarex.Importatore
             {
                 where.Append($"AND (StatoAutorizzazione = {(short)StatoAutorizzazione.Bozza} ");
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.Autorizzato} ");
-                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.AttesaAutorizzazione}) ");
+                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.DaAutorizzare}) ");
             }
 
             // Only the forced plafond closure is left out here. Quotes in any other closure state
             // still appear.
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ChiusuraForzataPlafond));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             where.Append("AND StatoChiusura <> @StatoChiusura ");
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
@@ -128,10 +128,10 @@ namespace Pellarex.Importatore
             {
                 where.Append($"AND (StatoAutorizzazione = {(short)StatoAutorizzazione.Bozza} ");
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.Autorizzato} ");
-                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.AttesaAutorizzazione}) ");
+                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.DaAutorizzare}) ");
             }
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ChiusuraForzataPlafond));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             where.Append("AND StatoChiusura <> @StatoChiusura ");
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))

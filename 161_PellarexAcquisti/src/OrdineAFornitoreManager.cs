@@ -121,12 +121,12 @@ namespace Pellarex.Acquisti
                     // manually closed, already numbered, and no row in transformation. With the
                     // planner module it also needs authorization granted or not requested.
                     if( Entity.EntityState != CardEntityState.None ||
-                        Entity.StatoChiusura != StatoChiusuraDocumento.NonChiusoManualmente ||
+                        Entity.StatoChiusura != StatoChiusuraDocumento.Aperto ||
                         !Entity.NumerazioneGiaAssegnata ||
                         Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0 ||
                         ( LicenseHelper.IsEnabled(ModuliGestionali.GestionePianificatore) && 
-                            Entity.StatoAutorizzazione != StatoAutorizzazione.Concessa && 
-                            Entity.StatoAutorizzazione != StatoAutorizzazione.NonRichiesta) ) return false;
+                            Entity.StatoAutorizzazione != StatoAutorizzazione.Autorizzato && 
+                            Entity.StatoAutorizzazione != StatoAutorizzazione.NonAutorizzato) ) return false;
                     // Once these checks pass the action is allowed, and base.OnAllowAction is not
                     // consulted for these two actions.
                     break;

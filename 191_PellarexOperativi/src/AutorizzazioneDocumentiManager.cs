@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
             /// This tracks which registry the LeadsCliente action shows next. It starts at
             /// EntrambeLeParti, so the first toggle moves to clients.
             /// </summary>
-            private TipoAnagrafica mTipoAngrafica = TipoAnagrafica.EntrambeLeParti;
+            private TipoAnagrafica mTipoAngrafica = TipoAnagrafica.ClientiEFornitori;
             private int mNumeroDocSelezionati;
         #endregion
 
@@ -82,7 +82,7 @@ namespace Pellarex.Operativi
                 Documenti.UserSelect = this.Documenti_UserSelect;
                 // These three states are hidden from the row status combo, so they cannot be
                 // picked there.
-                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Incompleto);
+                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.AutorizzatoParziale);
                 Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Autorizzato);
                 Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Rifiutato);
 
@@ -224,15 +224,15 @@ namespace Pellarex.Operativi
                             // This toggles only for OffertaDaCliente. From EntrambeLeParti it
                             // switches to the client registry; from Clienti it switches back to
                             // leads and resets the state.
-                            if (mTipoAngrafica == TipoAnagrafica.EntrambeLeParti)
+                            if (mTipoAngrafica == TipoAnagrafica.ClientiEFornitori)
                             {
                                 Controparte.ViewName = "AnagraficaClienti";
-                                mTipoAngrafica = TipoAnagrafica.Clienti;
+                                mTipoAngrafica = TipoAnagrafica.Cliente;
                             }
                             else
                             {
                                 Controparte.ViewName = "AnagraficaLeads";
-                                mTipoAngrafica = TipoAnagrafica.EntrambeLeParti;
+                                mTipoAngrafica = TipoAnagrafica.ClientiEFornitori;
                             }
                         }
                         break;
@@ -392,8 +392,8 @@ namespace Pellarex.Operativi
             private void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
             {
                 List<int> famiglieDocumenti = new List<int>();
-                famiglieDocumenti.Add((int)Pellarex.Enum.FamigliaDocumento.Vendite);
-                famiglieDocumenti.Add((int)Pellarex.Enum.FamigliaDocumento.Acquisti);
+                famiglieDocumenti.Add((int)Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo);
+                famiglieDocumenti.Add((int)Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo);
                 // The type lookup lists only the sales and purchase families, which match the
                 // families mapped in OnDataChanged.
                 arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.In, famiglieDocumenti.ToArray()));

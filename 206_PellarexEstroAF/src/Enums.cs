@@ -309,10 +309,6 @@ namespace Pellarex.EstroAF
         Nothing,
         Release,
         Fix,
-        Con_Database_superiore,
-        Less,
-        Greater,
-        Invalid,
         NotUpgradable,
     }
 

@@ -139,7 +139,7 @@ namespace Pellarex.Importatore
                 AssegnaValoriEntity();
                 if (mDocumentoOperativo.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                 {
-                    Entity.Leads = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Leads;
+                    Entity.Leads = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Lead;
                 }
                 else
                 {
@@ -311,7 +311,7 @@ namespace Pellarex.Importatore
                     AbilitaQtaDaImportare();
                     break;
                 case "Controparte":
-                    var tipoAnagOperativa = TipoAnagraficaOperativa.None;
+                    var tipoAnagOperativa = TipoAnagraficaOperativa.Nessuna;
                     switch (Entity.Source)
                     {
                         case TipologiaDocumento.OffertaDiVendita:
@@ -343,7 +343,7 @@ namespace Pellarex.Importatore
                     // to end of document when there is no counterpart or no registry. Sources
                     // outside both lists leave the type as None, and supplier order targets keep
                     // the end position fixed in ImpostaForm.
-                    if (tipoAnagOperativa != TipoAnagraficaOperativa.None && Entity.Destination != TipologiaDocumento.OrdineAFornitore)
+                    if (tipoAnagOperativa != TipoAnagraficaOperativa.Nessuna && Entity.Destination != TipologiaDocumento.OrdineAFornitore)
                     {
                         if (Entity.Controparte > 0) {
                             // se è stata selezionata una controparte
@@ -733,7 +733,7 @@ namespace Pellarex.Importatore
                 Entity.Destination != TipologiaDocumento.PackingList)
             {
                 // For a leads target the notes position is not changed here.
-                if (mDocumentoOperativo.TipologiaAnagrafica != TipoAnagrafica.Leads)
+                if (mDocumentoOperativo.TipologiaAnagrafica != TipoAnagrafica.Lead)
                 {
                     // Cross-side flows always put notes at the end of the document. Other flows
                     // follow the target document's importer settings.
@@ -859,7 +859,7 @@ namespace Pellarex.Importatore
                         }
                         // The counterpart browser follows the target offer's registry type: leads
                         // or customers.
-                        Controparte.ViewName = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Leads ? "AnagraficaLeads" : "AnagraficaClienti";
+                        Controparte.ViewName = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Lead ? "AnagraficaLeads" : "AnagraficaClienti";
                     }
                     Numerazione.ViewName = "CodClasseOfferteVendita";
 
