@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
                 // discount-on-free-goods and zero-quantity flags are read only on this first load.
                 if (mParametriAziendaConti == null)
                 {
-                    if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         mParametriAziendaConti = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 
@@ -236,8 +236,8 @@ namespace Pellarex.Operativi
                         else
                         {
                             if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoVendite ||
-                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineVendita ||
-                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                                 mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoAcquisto)
                             {
                                 Logger.StartTime("*** Quantità Minima ***");
@@ -252,8 +252,8 @@ namespace Pellarex.Operativi
 
                     //GESTISCI MULTIPLI
                     if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoVendite ||
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineVendita ||
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                         mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoAcquisto)
                     {
                         if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
@@ -446,7 +446,7 @@ namespace Pellarex.Operativi
                         case TipoRigaDocumento.Bundle:
                         case TipoRigaDocumento.Rimanenza:
                         case TipoRigaDocumento.Produzione:
-                            if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                            if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                                ((ParametriAziendaAcquisti)mParametriAziendaConti).ConsideraDepositoTerzista)
                             {
                                 if (!string.IsNullOrWhiteSpace(((ProdottiArticoli)mProdottiOperativi).DepositoTerzista))
@@ -676,7 +676,7 @@ namespace Pellarex.Operativi
                                     {
                                         mEntityInstance.DepositoDefault = mEntityInstance.Deposito1;
 
-                                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineVendita &&
+                                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente &&
                                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                                         {
                                             long startClClasseCollaudo = Logger.StartTime("*** GetClasseCollaudo ***");
@@ -1189,7 +1189,7 @@ namespace Pellarex.Operativi
                     if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
                         mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RientroConto &&
                         mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RichiestaOffertaAcquisto &&
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAcquisto)
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore)
                     {
                         //RISCONTI
                         ImpostaRisconti();

@@ -48,9 +48,9 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.RicevutaFiscale:
-                case TipologiaDocumento.ScontrinoFiscale:
+                case TipologiaDocumento.Scontrini:
                 case TipologiaDocumento.FatturaDiVendita:
-                case TipologiaDocumento.FatturaDiAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.PrefatturaDiVendita:

@@ -57,11 +57,11 @@ namespace Pellarex.Operativi
             // company default.
             if (mProdottiOperativi.IvaAlMargine && (!string.IsNullOrWhiteSpace(mProdottiOperativi.CodIvaAlMargineAcq) || !string.IsNullOrWhiteSpace(mProdottiOperativi.CodIvaAlMargineVen)))
             {
-                if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto ||
+                if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoAllegata ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoAcquisto ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoAcquistoAllegata ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.CorrispettiviAcquisto ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BollaAcquisto)
                 {
@@ -187,9 +187,9 @@ namespace Pellarex.Operativi
                         // The sales account is used for sales documents other than orders, for
                         // purchase B2C credit notes and for treasury. Every other case takes the
                         // purchase account.
-                        if ((mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite
-                            && mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineVendita) ||
-                            (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti
+                        if ((mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo
+                            && mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente) ||
+                            (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo
                             && mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.B2CNoteCredito) ||
                             mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Tesoreria)
                         {

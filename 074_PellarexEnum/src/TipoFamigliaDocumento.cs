@@ -21,6 +21,8 @@ namespace Pellarex.Enum
 
         TimeSheet = 7,
 
-        CRM = 10
+        CRM = 10,
+
+        Offerta = 11
     }
 }

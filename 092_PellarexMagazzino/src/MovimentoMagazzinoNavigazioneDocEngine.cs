@@ -153,7 +153,7 @@ namespace Pellarex.Magazzino
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoEmessaProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquisto
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquistoProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevuta
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevutaProvvisoria).ToList())
@@ -191,7 +191,7 @@ namespace Pellarex.Magazzino
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoEmessaProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquisto
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquistoProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevuta
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevutaProvvisoria
@@ -219,7 +219,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual List<RecordNavigazioneDocumenti> LeggiDocumentiSuccessivi(int idDoc, TipologiaDocumento tipoDocumento, ref List<RecordNavigazioneDocumenti> documentiSuccessivi, int livelloLink)
         {
-            if (Common.UtilityGestionale.TipoFamiglia(tipoDocumento) != TipoFamigliaDocumento.NulloOIndefinito)
+            if (Common.UtilityGestionale.TipoFamiglia(tipoDocumento) != TipoFamigliaDocumento.Nessuno)
             {
                 string xComm = @"SELECT DISTINCT t.IdDoc As IdDocLink, t.TipoDocumento As TipoDocumentoLink, t.NumeroDocumento, DataDocumento = t.{DataDoc}, td.Colore, td.Descrizione, @Livello As LivelloLink,
                             ItemName =  CASE td.TipoDocumento 
@@ -269,7 +269,7 @@ namespace Pellarex.Magazzino
                         xComm = xComm.Replace("{DE}", "ATTDocDettaglioEvasione");
                         xComm = xComm.Replace("{DataDoc}", "DataDocumento");
                         break;
-                    case TipoFamigliaDocumento.DocumentoAcquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         xComm = xComm.Replace("{T}", "PASDocTeste");
                         xComm = xComm.Replace("{R}", "PASDocRighe");
                         xComm = xComm.Replace("{DE}", "PASDocDettaglioEvasione");
@@ -409,7 +409,7 @@ namespace Pellarex.Magazzino
                             xComm = xComm.Replace("{DE}", "ATTDocDettaglioEvasione");
                             xComm = xComm.Replace("{DataDoc}", "DataDocumento");
                             break;
-                        case TipoFamigliaDocumento.DocumentoAcquisto:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             xComm = xComm.Replace("{T}", "PASDocTeste");
                             xComm = xComm.Replace("{R}", "PASDocRighe");
                             xComm = xComm.Replace("{DE}", "PASDocDettaglioEvasione");

@@ -260,13 +260,13 @@ namespace Pellarex.Magazzino
             // from DataRegistrazione.
             switch (UtilityGestionale.TipoFamiglia(tipoDocumento))
             {
-                case TipoFamigliaDocumento.DocumentoAcquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     sql = sql.Replace("{T}", "ATTDocTeste");
                     sql = sql.Replace("{R}", "ATTDocRighe");
                     sql = sql.Replace("{DE}", "ATTDocDettaglioEvasione");
                     sql = sql.Replace("{DataDoc}", "DataDocumento");
                     break;
-                case TipoFamigliaDocumento.DocumentoVendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     sql = sql.Replace("{T}", "PASDocTeste");
                     sql = sql.Replace("{R}", "PASDocRighe");
                     sql = sql.Replace("{DE}", "PASDocDettaglioEvasione");

@@ -60,7 +60,7 @@ namespace Pellarex.Trasporti
             Entity.CausaleRitiro = importatoreRitiriParamEntity.CausaleRitiro;
             // Destination family is fixed to Movimenti and source family to Commerciale, so with
             // these defaults the tail copy in Save is skipped.
-            Entity.TipoFamiglia = Enum.TipoFamigliaDocumento.Movimenti;
+            Entity.TipoFamiglia = Enum.TipoFamigliaDocumento.Magazzino;
             Entity.TipoFamigliaSource = Enum.TipoFamigliaDocumento.Commerciale;
 
             // Only transport documents and filature emission programmes get a source property

@@ -47,7 +47,7 @@ namespace Pellarex.Importatore
             SbOut.Append("SUM(DE.QtaDettaglioBase - DE.QtaBase) AS QtaDaEvadereBase, ");
             SbOut.Append("SUM(DE.QtaCrossAreaBase) as QtaCrossAreaBase, ");
             SbOut.Append("SUM(DE.QtaCrossArea) AS QtaCrossArea, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 SbOut.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
                 SbOut.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
@@ -107,14 +107,14 @@ namespace Pellarex.Importatore
             // Placeholders are replaced after the whole text is built, and Replace substitutes
             // every occurrence. {RLAV} only appears when DDTProvenienteTerzista is set, so it is
             // replaced only then.
-            SbOut.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocTeste" : "PASDocTeste");
-            SbOut.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocRighe" : "PASDocRighe");
-            SbOut.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            SbOut.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            SbOut.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            SbOut.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocTeste" : "PASDocTeste");
+            SbOut.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            SbOut.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            SbOut.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            SbOut.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             // Subcontracting orders going into a return delivery note without product entry read
             // detail number 2. Every other case reads detail 1.
-            if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTRientroTerzista && !Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione && Entity.Destination == TipologiaDocumento.DDTRientroTerzista && !Entity.EntrataProdottiTerzista)
             {
                 SbOut.Replace("{NrDett}", "2");
             }
@@ -134,15 +134,15 @@ namespace Pellarex.Importatore
                 SbOut.AppendFormat("INSERT INTO {0} ( ", mTempSoloRighe.TableName);
                 SbOut.Append("TipoRiga, NrRiga, Priorita, DataPresConsegna, CodiceCIG, CodiceCUP, R.CodArt, R.Descrizione, ArticoloControparte, ");
                 SbOut.Append("CodUnMis, Qta, IdDoc, IdRiga, ");
-                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
-                else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+                else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
-                else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
@@ -154,7 +154,7 @@ namespace Pellarex.Importatore
                 SbOut.Append(") ");
             }
             SbOut.Append("SELECT R.TipoRiga, R.NrRiga, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 SbOut.Append("ISNULL(R.Priorita,0) AS Priorita, ");
             }
@@ -164,7 +164,7 @@ namespace Pellarex.Importatore
             }
             SbOut.Append("ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) as DataPresConsegna, CodiceCIG, CodiceCUP, ");
             SbOut.Append("R.CodArt, R.Descrizione, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 SbOut.Append("AC.ArtCliente AS ArticoloControparte, ");
             }
@@ -188,11 +188,11 @@ namespace Pellarex.Importatore
                 {
                     SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
                 }
-                else if(Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineCliente)
+                else if(Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                 {
                     SbOut.Append("ROUND(IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasaBase,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) As QtaDaEvadere, ");
                 }
-                else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                 {
                     SbOut.Append("ROUND((IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasaBase,0) - IsNull(DE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 }
@@ -202,7 +202,7 @@ namespace Pellarex.Importatore
                 }
                 SbOut.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+            else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
                 if (Entity.Destination == TipologiaDocumento.DDTRientroTerzista)
                 {
@@ -229,7 +229,7 @@ namespace Pellarex.Importatore
                 }
                 SbOut.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+            else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
             {
                 SbOut.Append("QtaDaEvadere = CASE WHEN T.ChiusuraAValore = 0 THEN ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) ");
                 SbOut.Append("ELSE IsNull(R.Qta,0) END, ");
@@ -239,7 +239,7 @@ namespace Pellarex.Importatore
                 SbOut.Append("ValoreEvaso = CASE WHEN T.ChiusuraAValore = 1 THEN ROUND((IsNull(R.Totale,0) - IsNull(DE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso,0)),6) ");
                 SbOut.Append("ELSE CAST(0 AS money) END, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.DDTCliente)
+            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTCliente)
             {
                 SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(DE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, " +
                 "0 AS TotaleDaEvadere, ");
@@ -298,9 +298,9 @@ namespace Pellarex.Importatore
                 SbOut2.Append("INNER JOIN MAGArticoliProduzione ON R.CodArt = MAGArticoliProduzione.CodArt ");
                 SbOut2.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
             }
-            if (Entity.Source == TipologiaDocumento.OrdineCliente && (Entity.Destination == TipologiaDocumento.FatturaImmediata ||
+            if (Entity.Source == TipologiaDocumento.OrdineDaCliente && (Entity.Destination == TipologiaDocumento.FatturaImmediata ||
                 Entity.Destination == TipologiaDocumento.FatturaDifferita || Entity.Destination == TipologiaDocumento.SchedaLavoroPreview)
-                || (Entity.Source == TipologiaDocumento.Preventivo && Entity.Destination == TipologiaDocumento.OrdineCliente))
+                || (Entity.Source == TipologiaDocumento.Preventivo && Entity.Destination == TipologiaDocumento.OrdineDaCliente))
             {
                 SbOut2.Append("LEFT JOIN STDTipologieFatturazione TF on  T.CodTipologiaFat = TF.CodTipologia ");
             }
@@ -308,11 +308,11 @@ namespace Pellarex.Importatore
             // they are not offered twice. ISNULL turns rows with no link into zero.
             SbOut2.Append("LEFT JOIN " + tempTableRigheDocumento.TableName + " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND " +
             "R.IdRiga = TmpTableLink.IdRigaLink ");
-            if (Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineCliente)
+            if (Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
                 SbOut2.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
             }
-            if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineCliente)
+            if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
                 SbOut2.Append("INNER JOIN ATTProprieta ON T.CodProprieta = ATTProprieta.CodProprieta ");
             }
@@ -320,13 +320,13 @@ namespace Pellarex.Importatore
             // defaulting to the row unit itself. OUTER APPLY keeps the row even when the function
             // returns nothing.
             SbOut2.Append("OUTER APPLY dbo.FUNFattoreConversione(R.CodArt,R.CodUnMis,ISNULL(TmpTableLink.UnitaMisura,R.CodUnMis),0) FC ");
-            SbOut2.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocTeste" : "PASDocTeste");
-            SbOut2.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocRighe" : "PASDocRighe");
-            SbOut2.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocCoda" : "PASDocCoda");
-            SbOut2.Replace("{O}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocOfferte" : "PASDocOfferte");
+            SbOut2.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocTeste" : "PASDocTeste");
+            SbOut2.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            SbOut2.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
+            SbOut2.Replace("{O}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
             // Leads read their names from the CRM anagrafiche instead of the standard ones.
             SbOut2.Replace("{A}", (Entity.Leads == false) ? "STDAnagrafiche" : "CRMAnagrafiche");
-            SbOut2.Replace("{AC}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "MAGArticoliClienti" : "MAGArticoliFornitori");
+            SbOut2.Replace("{AC}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "MAGArticoliClienti" : "MAGArticoliFornitori");
             sbReturn.Add(SbOut2);
             // The WHERE part also fills parWhere, which is why it is passed by reference.
             sbReturn.Add(ComponiSQLWhere(ref parWhere));

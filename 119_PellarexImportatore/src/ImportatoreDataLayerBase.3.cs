@@ -46,7 +46,7 @@ namespace Pellarex.Importatore
             // Produced quantities exist only for Attivo sources. Subcontractor, worked,
             // evaded-value and ChiusuraAValore columns exist only for the other family, so later
             // CTE.* references must respect the same split.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 select.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
                 select.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
@@ -83,22 +83,22 @@ namespace Pellarex.Importatore
 
             // This must stay in step with the ChiusuraAValore column added for non-Attivo sources,
             // or the CTE fails to group.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Passivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
                 select.Append(", T.ChiusuraAValore ");
 
             select.Append(") ");
 
             select.Replace("{T}", mSoloStruttura
-                ? (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste")
+                ? (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste")
                 : tempTableTeste.TableName);
-            select.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocRighe" : "PASDocRighe");
-            select.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            select.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            select.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            select.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            select.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            select.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            select.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
             // A subcontractor order turned into a purchase DDT without product entry reads detail
             // level 2. Every other case reads level 1, so only one detail level enters the sums.
-            if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTAcquisto && !Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione && Entity.Destination == TipologiaDocumento.DDTAcquisto && !Entity.EntrataProdottiTerzista)
                 select.Replace("{NrDett}", "2");
             else
                 select.Replace("{NrDett}", "1");
@@ -110,11 +110,11 @@ namespace Pellarex.Importatore
             {
                 select.AppendFormat("INSERT INTO {0} (TipoRiga, NrRiga, DataPresConsegna, CodArt, Descrizione, ArticoloControparte, CodUnMis, Qta, IdDoc, IdRiga, ", mTempTesteRighe.Slave.TableName);
 
-                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
-                else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+                else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
-                else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
                 else
                     select.Append("QtaDaEvadere, TotaleDaEvadere, ");
@@ -128,14 +128,14 @@ namespace Pellarex.Importatore
             select.Append("ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) as DataPresConsegna, ");
             select.Append("R.CodArt, R.Descrizione, ");
 
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                 select.Append("AC.ArtCliente AS ArticoloControparte, ");
             else
                 select.Append("AC.ArtFornitore AS ArticoloControparte, ");
 
             select.Append("R.CodUnMis, R.Qta, R.IdDoc, R.IdRiga, ");
 
-            if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+            if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
             {
                 // Rounding to 6 decimals keeps tiny arithmetic residues from passing the "> 0"
                 // filters. The linked quantity is multiplied by the conversion factor before it is
@@ -145,16 +145,16 @@ namespace Pellarex.Importatore
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 else if (Entity.Destination == TipologiaDocumento.RichiestaOfferta || Entity.Destination == TipologiaDocumento.DDTResoFornitore || Entity.Destination == TipologiaDocumento.ImpegnoProduzione)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
-                else if (Entity.Source == TipologiaDocumento.ContrattoCliente && Entity.Destination == TipologiaDocumento.OrdineCliente)
+                else if (Entity.Source == TipologiaDocumento.ContrattoCliente && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                     select.Append("ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) As QtaDaEvadere, ");
-                else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 else
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
 
                 select.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+            else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
                 if (Entity.Destination == TipologiaDocumento.DDTAcquisto)
                 {
@@ -168,14 +168,14 @@ namespace Pellarex.Importatore
                     else
                         select.Append("QtaDaEvadere = ROUND(IsNull(CTE.QtaCrossArea,0) - IsNull(CTE.QtaLavorata,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6),  ");
                 }
-                else if (Entity.Destination == TipologiaDocumento.FatturaAcquisto)
+                else if (Entity.Destination == TipologiaDocumento.FatturaRicevuta)
                     select.Append("QtaDaEvadere = ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa, 0) - IsNull(TmpTableLink.QtaDettaglio,0),6), ");
                 else
                     select.Append("QtaDaEvadere = ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaCrossArea, 0) - IsNull(CTE.QtaTerzista,0) - IsNull(TmpTableLink.QtaDettaglio,0),6), ");
 
                 select.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+            else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
             {
                 // Value-closed supplier orders show the full row quantity and track the remaining
                 // value instead. Example: Totale 1000, evaded 600, linked 150 gives 250.
@@ -185,7 +185,7 @@ namespace Pellarex.Importatore
                 select.Append("ValoreEvaso = CASE WHEN CTE.ChiusuraAValore = 1 THEN ROUND((IsNull(R.Totale,0) - IsNull(CTE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso,0)),6) ");
                 select.Append("ELSE CAST(0 AS money) END, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
+            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
                 select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, 0 AS TotaleDaEvadere, ");
             else
                 select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, 0 AS TotaleDaEvadere, ");
@@ -224,9 +224,9 @@ namespace Pellarex.Importatore
                 from.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
             }
 
-            from.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocRighe" : "PASDocRighe");
-            from.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocOfferte" : "PASDocOfferte");
-            from.Replace("{AC}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "MAGArticoliClienti" : "MAGArticoliFornitori");
+            from.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            from.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocOfferte" : "PASDocOfferte");
+            from.Replace("{AC}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "MAGArticoliClienti" : "MAGArticoliFornitori");
             parti.Add(from);
 
             var where = new StringBuilder();
@@ -242,18 +242,18 @@ namespace Pellarex.Importatore
                     where.Append("AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null) ");
                 else
                 {
-                    if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+                    if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
                     {
                         if (Entity.Destination == TipologiaDocumento.OrdineProduzione)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
-                        else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineFornitore)
+                        else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
 
                         where.Append("AND CTE.Chiusa = 0) ");
                     }
-                    else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+                    else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         if (Entity.Destination == TipologiaDocumento.DDTAcquisto)
                         {
@@ -265,19 +265,19 @@ namespace Pellarex.Importatore
                             else
                                 where.Append("AND ((ROUND(IsNull(CTE.QtaCrossArea,0) - IsNull(CTE.QtaLavorata,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 AND CTE.Chiusa = 0) ");
                         }
-                        else if (Entity.Destination == TipologiaDocumento.FatturaAcquisto)
+                        else if (Entity.Destination == TipologiaDocumento.FatturaRicevuta)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa, 0) - IsNull(TmpTableLink.QtaDettaglio,0),6) > 0 AND DaFatturare <> 0 AND CTE.Chiusa = 0) ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(CTE.QtaTerzista,0) - IsNull(TmpTableLink.QtaDettaglio,0),6) > 0 AND TipoRiga = 1 AND CTE.Chiusa = 0) ");
                     }
                     else
                     {
-                        if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+                        if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                         {
                             where.Append("AND (((CTE.ChiusuraAValore = 1 AND ROUND(IsNull(R.Totale,0) - IsNull(CTE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso, 0),6) > 0) ");
                             where.Append("OR (CTE.ChiusuraAValore = 0 AND ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0) ");
                         }
-                        else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
+                        else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
                             where.Append("AND ((ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) > 0 ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 ");
@@ -324,7 +324,7 @@ namespace Pellarex.Importatore
             sql.Append("MovANACdcDettagliManuale = CDC.MovimentoManuale ");
 
             // Attivo headers get a GeneraAutofattura column fixed to false.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                 sql.Append(", CONVERT(bit, 0) AS GeneraAutofattura ");
 
             sql.Append("FROM {T} T ");
@@ -337,7 +337,7 @@ namespace Pellarex.Importatore
             // or a selected non-note row with a positive remainder.
             sql.Append("AND ((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0))");
 
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 sql.Replace("{T}", "ATTDocTeste");
                 sql.Replace("{R}", "ATTDocRighe");

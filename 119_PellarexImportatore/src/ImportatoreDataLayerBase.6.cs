@@ -46,7 +46,7 @@ namespace Pellarex.Importatore
                         sql.Append("LEFT JOIN PRDDistintaTesta ON R.CodArt = PRDDistintaTesta.CodDistinta ");
                         sql.Append("WHERE R.IdDoc = @IdDoc AND R.IdRiga = @RigaCollegata ");
                         // Only the source family decides which row table is read.
-                        sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
+                        sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
 
                         DataParameters paramters = new DataParameters();
                         paramters.Add(new DataParameter("@IdDoc", DataType.Int, dr.GetField<int>("IdDoc")));
@@ -155,7 +155,7 @@ namespace Pellarex.Importatore
             sql.Append("INNER JOIN {R} R ON DR.IdDoc = R.IdDoc AND DR.IdRiga = R.IdRiga ");
             sql.Append("INNER JOIN {DE} DE ON DM.IdDoc = DE.IdDoc AND DM.IdRiga = DE.IdRiga AND DM.NrDettaglio = DE.NrDettaglio ");
             sql.Append("AND DM.NrDettaglioMov = DE.NrDettaglioMov ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 // Components come along with their selected parent: a row matches when its own
@@ -189,7 +189,7 @@ namespace Pellarex.Importatore
 
             // Only open fulfilment details are read.
             sql.Append("AND DE.Chiusa = 0 ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta)
             {
                 // A quality-control document going to a purchase invoice leaves out TipoRiga 8 and
                 // rows whose DaFatturare is nonzero. The fulfilment query applies the same filter.
@@ -204,7 +204,7 @@ namespace Pellarex.Importatore
             }
             if (Entity.Source == TipologiaDocumento.ControlloQualita)
             {
-                if (Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
                     sql.Append("AND C.FlagQtaDisponibile = 1 ");
                 // Only detail 1 is carried when a quality-control document goes to a Ddt.
                 if (Entity.Destination == TipologiaDocumento.Ddt)
@@ -213,14 +213,14 @@ namespace Pellarex.Importatore
             // Placeholders are swapped only after the whole text is built, including the
             // conditional parts. "{R}" is not a substring of "{DR}", so the order of these Replace
             // calls does not matter.
-            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
-            sql.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            sql.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            sql.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sql.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
             DataTable dtRigheDettaglioMovimentazione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioMovimentazione, sql.ToString());
 
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 // Only the in-memory rows change. Components pulled in through LinkCodArtPadre all
                 // end up under detail 1, in line with the NrDettaglio = 1 filter on the fulfilment
@@ -243,7 +243,7 @@ namespace Pellarex.Importatore
             sql.Append("FROM {DE} DE ");
             sql.Append("INNER JOIN {R} R ON DE.IdDoc = r.IdDoc AND ");
             sql.Append("DE.IdRiga = r.IdRiga ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 sql.Append("AND (R.IdRiga = TempTableRighe.IdRiga OR R.LinkCodArtPadre = TempTableRighe.IdRiga) ");
@@ -260,7 +260,7 @@ namespace Pellarex.Importatore
 
             sql.Append("AND DE.Chiusa = 0 ");
 
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta)
             {
                 sql.Append("AND R.TipoRiga <> 8 AND R.DaFatturare = 0 ");
             }
@@ -275,11 +275,11 @@ namespace Pellarex.Importatore
                 // && binds tighter than ||, so this reads as (FatturaDiAcquisto and terzista) or
                 // Ddt. In the terzista case the movement query keeps every detail and sets
                 // NrDettaglio to 1 in memory instead.
-                if (Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
                     sql.Append("AND DE.NrDettaglio = 1 ");
             }
-            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
-            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             //Carica i dettagli Evasione
             DataTable dtRigheDettaglioEvasione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioEvasione, sql.ToString());
@@ -309,7 +309,7 @@ namespace Pellarex.Importatore
 
                 case TipologiaDocumento.FatturaDiVendita:
                 case TipologiaDocumento.NotaDiCredito:
-                case TipologiaDocumento.FatturaDiAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.Bolla:
                     CampoCodiceNumerazione = "CodBollettario";
                     break;
@@ -347,7 +347,7 @@ namespace Pellarex.Importatore
 
             DataTable dtTestaCode = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocCoda" : "PASDocCoda");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
             db.ExecuteRead(dtTestaCode, sql.ToString());
             return dtTestaCode;
         }
@@ -365,7 +365,7 @@ namespace Pellarex.Importatore
 
             DataTable dtTestaCode = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocOfferte" : "PASDocOfferte");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
             db.ExecuteRead(dtTestaCode, sql.ToString());
             return dtTestaCode;
         }
@@ -417,7 +417,7 @@ namespace Pellarex.Importatore
 
             DataTable dtRigheServiziTrasportoTesteConEstensioneIntestatario = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
             db.ExecuteRead(dtRigheServiziTrasportoTesteConEstensioneIntestatario, sql.ToString());
             return dtRigheServiziTrasportoTesteConEstensioneIntestatario;
         }

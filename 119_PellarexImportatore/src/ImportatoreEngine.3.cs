@@ -53,7 +53,7 @@ namespace Pellarex.Importatore
             CondizionePagamento condizionePagamento;
             SezionaliIVA sezionaliIVA;
 
-            if (documentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (documentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {               
                     // Credit-limit data is loaded and passed only when the document settings
                     // enable it.
@@ -155,12 +155,12 @@ namespace Pellarex.Importatore
             // SetDefaultPagamento has just computed default due dates. When due dates were marked
             // as modified, the stored ones are read here and replace those defaults, so this must
             // stay after it.
-            if (Entity.Destination != TipologiaDocumento.ContrattoCommessaPadre && Entity.Destination != TipologiaDocumento.RichiestaAcquisto && Entity.Destination != TipologiaDocumento.NoteDiProgrammazioneAssemblaggio && Entity.Destination != TipologiaDocumento.PianoDiLavorazioneTerzista && documentoOperativoEntity.GeneraScadenze && documentoOperativoEntity.ScadenzeModificate)
+            if (Entity.Destination != TipologiaDocumento.ContrattoCommessaPadre && Entity.Destination != TipologiaDocumento.RichiestaDiAcquisto && Entity.Destination != TipologiaDocumento.NoteDiProgrammazioneAssemblaggio && Entity.Destination != TipologiaDocumento.PianoDiLavorazioneTerzista && documentoOperativoEntity.GeneraScadenze && documentoOperativoEntity.ScadenzeModificate)
             {
                 Scadenze scadenze = this.CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").Read(documentoOperativoEntity.TipoDocumento, documentoOperativoEntity.IdDocumento);
                 documentoOperativoEntity.SetScadenze(scadenze);
             }
-            if ((Entity.Source == TipologiaDocumento.FatturaImmediataVendita && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaAcquisto))
+            if ((Entity.Source == TipologiaDocumento.FatturaImmediataVendita && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaDiAcquisto))
             {
                 if (documentoOperativoEntity.Intrastat && !string.IsNullOrWhiteSpace(documentoOperativoEntity.CausaleIntrastat))
                 {
@@ -174,7 +174,7 @@ namespace Pellarex.Importatore
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 mIdDocToParcelle = new Dictionary<int, DatiParcellaResult>();
                 foreach (DataRow row in dataTable.Rows)
@@ -209,7 +209,7 @@ namespace Pellarex.Importatore
             // Numbering is recomputed only for these destinations. When it has to be set but the
             // VAT section is empty, numbering is left untouched. When it does not have to be set,
             // it is cleared.
-            if (mDestination == TipologiaDocumento.FatturaImmediataVendita || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
+            if (mDestination == TipologiaDocumento.FatturaImmediataVendita || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaDiAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
             {
                 if (Entity.NumerazioneDaImpostare)
                 {

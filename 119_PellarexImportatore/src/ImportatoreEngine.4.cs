@@ -185,11 +185,11 @@ namespace Pellarex.Importatore
                     ImpostaVolumeArticoloDaImportazione(r, geometry);
                 }
                 // Packaging fees apply only to sales documents and never to comment lines.
-                if (mFamiglia == TipoFamigliaDocumento.Vendite && geometry.TipoRiga != TipoRigaDocumento.Commento)
+                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && geometry.TipoRiga != TipoRigaDocumento.Commento)
                 {
                     ImpostaCONAI(geometry, r);
                 }
-                if ((mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.OrdineFornitore) || (mSource == TipologiaDocumento.Quotazione && mDestination == TipologiaDocumento.OrdiniConfermaPresaPerCassa))
+                if ((mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.OrdineAFornitore) || (mSource == TipologiaDocumento.Quotazione && mDestination == TipologiaDocumento.OrdiniConfermaPresaPerCassa))
                 {
                     ImpostaRigaOrdineCliente(geometry, r);
                 }
@@ -205,13 +205,13 @@ namespace Pellarex.Importatore
                 {
                     ImpostaRigaDDTRicevutoDaCliente(geometry, r);
                 }
-                if ((mSource == TipologiaDocumento.OrdineFornitore && mDestination == TipologiaDocumento.DDTFornitori) || (mSource == TipologiaDocumento.OrdineFornitore && mDestination == TipologiaDocumento.Fattura))
+                if ((mSource == TipologiaDocumento.OrdineAFornitore && mDestination == TipologiaDocumento.DDTFornitori) || (mSource == TipologiaDocumento.OrdineAFornitore && mDestination == TipologiaDocumento.Fattura))
                 {
                     ImpostaRigaOrdineFornitore(geometry, r);
                 }
                 // Professional-fee details exist only for purchases. The cast below relies on this
                 // family check.
-                if (mFamiglia == TipoFamigliaDocumento.Acquisti && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
+                if (mFamiglia == TipoFamigliaDocumento.CicloPassivo && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
                 {
                     // At most one fee row is taken per source row: the first whose LinkIdRiga
                     // matches IdRiga.

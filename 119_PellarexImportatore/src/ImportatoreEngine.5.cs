@@ -246,7 +246,7 @@ namespace Pellarex.Importatore
 
             // Phase rows and rows marked DaFatturare are dropped only when an OrdineTerzista
             // becomes a ConfermaOrdineDaFornitore with final-cost valuation.
-            if (Entity.Source == TipologiaDocumento.OrdineTerzista &&
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                 Entity.Destination == TipologiaDocumento.ConfermaOrdineDaFornitore
                 && parametriAziendaTerzisti.ValorizzaAConsuntivo)
             {

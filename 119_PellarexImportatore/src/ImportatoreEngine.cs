@@ -210,7 +210,7 @@ namespace Pellarex.Importatore
                                 // Quantity-based preselection applies only in rows-only mode, only
                                 // for sales order to outgoing DDT or work order to incoming DDT,
                                 // and only when QuantitaDaImportare is positive.
-                                if ((this.Entity.Source == TipologiaDocumento.OrdineVendita && this.Entity.Destination == TipologiaDocumento.DocumentoTrasportoUscita) || (this.Entity.Source == TipologiaDocumento.OrdineLavorazione && this.Entity.Destination == TipologiaDocumento.DocumentoTrasportoEntrata))
+                                if ((this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DocumentoTrasportoUscita) || (this.Entity.Source == TipologiaDocumento.OrdineLavorazione && this.Entity.Destination == TipologiaDocumento.DocumentoTrasportoEntrata))
                                 {
                                     if (this.Entity.QuantitaDaImportare > 0m)
                                     {
@@ -340,11 +340,11 @@ namespace Pellarex.Importatore
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.OrdineVendita)
+                                            else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.OrdineDaCliente)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.OrdineVendita && this.mDestination == TipologiaDocumento.OrdineFornitore)
+                                            else if (this.mSource == TipologiaDocumento.OrdineDaCliente && this.mDestination == TipologiaDocumento.OrdineAFornitore)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
@@ -365,7 +365,7 @@ namespace Pellarex.Importatore
                                         }
                                         // Between two sales documents the PA trailer comes from
                                         // the first row of Tables[7].
-                                        if (this.mFamiglia == TipoFamigliaDocumento.Vendite && this.mFamigliaSource == TipoFamigliaDocumento.Vendite)
+                                        if (this.mFamiglia == TipoFamigliaDocumento.CicloAttivo && this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                                         {
                                             ((DocumentoVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaPA.FillEntityFromDataRow(this.Tables[7].Rows[0], 1, this.mProprietaEscluse);
                                         }
@@ -378,7 +378,7 @@ namespace Pellarex.Importatore
                                     // When an order to a supplier becomes a draft order, its
                                     // coordinates are removed from the movement details before
                                     // they are handed to the entity.
-                                    if (this.mSource == TipologiaDocumento.OrdineFornitore && this.mDestination == TipologiaDocumento.BozzaOrdineFornitore)
+                                    if (this.mSource == TipologiaDocumento.OrdineAFornitore && this.mDestination == TipologiaDocumento.BozzaOrdineFornitore)
                                     {
                                         this.EliminaCoordinateOrdineFornitore(list2);
                                     }
@@ -436,7 +436,7 @@ namespace Pellarex.Importatore
                                     // Agents are copied only between two sales documents, and this
                                     // holds in rows-only mode too. CodaPA, by contrast, is copied
                                     // only when headers are imported.
-                                    if (this.mFamigliaSource == TipoFamigliaDocumento.Vendite && this.mFamiglia == TipoFamigliaDocumento.Vendite)
+                                    if (this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.mFamiglia == TipoFamigliaDocumento.CicloAttivo)
                                     {
                                         List<RigaDettaglioAgenti> list4 = new List<RigaDettaglioAgenti>();
                                         foreach (DataRow dataRow9 in this.Tables[4].Rows)
@@ -468,7 +468,7 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void LeggiContoAnagraficaRiferimento(DocumentoOperativoEntity documentoOperativoEntity)
         {
-            if (this.Entity.Source == TipologiaDocumento.OrdineVendita || this.Entity.Source == TipologiaDocumento.DocumentoTrasportoUscita)
+            if (this.Entity.Source == TipologiaDocumento.OrdineDaCliente || this.Entity.Source == TipologiaDocumento.DocumentoTrasportoUscita)
             {
                 // Because of the && order, the casts to DocumentoVenditaEntity are evaluated only
                 // after the destination is an invoice and destinations are enabled.

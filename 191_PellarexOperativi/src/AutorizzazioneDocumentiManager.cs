@@ -305,7 +305,7 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.DDTRicevutoDaClienteViaggiante:
                             case TipologiaDocumento.FatturaDaEmettereProvv:
                             case TipologiaDocumento.NotaCreditoDaEmettereProvv:
-                                Entity.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+                                Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                                 break;
                             case TipologiaDocumento.OrdineAFornitore:
                             case TipologiaDocumento.DDTRicevuto:
@@ -314,10 +314,10 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.DDTRicevutoDaCliente:
                             case TipologiaDocumento.RichAcquisto:
                             case TipologiaDocumento.OrdineLavorazioneTerzisti:
-                            case TipologiaDocumento.RichiestaOffertaAFornitore:
+                            case TipologiaDocumento.RichiestaDiOffertaFornitore:
                             case TipologiaDocumento.FatturaRicevutaProvv:
                             case TipologiaDocumento.NotaCreditoRicevutaProvv:
-                                Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+                                Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
                                 break;
                             default:
                                 break;
@@ -325,7 +325,7 @@ namespace Pellarex.Operativi
                         #endregion
                         switch (Entity.TipoFamiglia)
                         {
-                            case TipoFamigliaDocumento.Vendite:
+                            case TipoFamigliaDocumento.CicloAttivo:
                                 // Two types cross families. DDTRicevutoDaClienteViaggiante is a
                                 // sales document whose counterpart is a supplier, and
                                 // DDTRicevutoDaCliente is a purchase document whose counterpart is
@@ -337,7 +337,7 @@ namespace Pellarex.Operativi
                                 else
                                     Controparte.ViewName = "AnagraficaClienti";
                                 break;
-                            case TipoFamigliaDocumento.Acquisti:
+                            case TipoFamigliaDocumento.CicloPassivo:
                                 if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                                     Controparte.ViewName = "AnagraficaClienti";
                                 else
@@ -430,7 +430,7 @@ namespace Pellarex.Operativi
                             //nessun filtro aggiuntivo
                             break;
                         case TipologiaDocumento.OffertaDaCliente:
-                        case TipologiaDocumento.RichiestaOffertaAFornitore:
+                        case TipologiaDocumento.RichiestaDiOffertaFornitore:
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         case TipologiaDocumento.OrdineDaCliente:
@@ -530,7 +530,7 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         Documenti.HiddenColumns.Add("Bollettario");
                         break;
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                         Numerazione.ViewName = "CodClasseRichOfferteForn";                    
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
@@ -611,7 +611,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.RichAcquisto:
                         ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                         break;
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                         ProprietaDocumento.ViewName = "ProprietaRichOffertaAFornitore";
                         break;
                     default:

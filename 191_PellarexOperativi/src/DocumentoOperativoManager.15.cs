@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
             
             // For purchase invoices the report uses deleted journal entries; for every other type
             // it uses open ones.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquisto || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoSemplificata)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoSemplificata)
             {
                 vEntity.TipoPrimeNote = TipoPrimaNota.PrimeNoteEliminate;
             }
@@ -217,7 +217,7 @@ namespace Pellarex.Operativi
             vOpenParams.Etichetta = Entity.Impostazioni.EtichettaDefaultAttivitaDocumento;
             vOpenParams.LabelID = CRM.AlbeTorCRM.GetEtichettaAttivita(mServerCommand.AlbeTor, vOpenParams.Etichetta).LabelID;
             
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Only sales-family documents carry an agent; the cast through object is needed
                 // because Entity is typed as the generic operational document.

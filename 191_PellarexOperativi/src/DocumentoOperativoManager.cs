@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
 
             // The Production row type can be picked only on production documents; for every other
             // document type the value is hidden from the combo.
-            if (Entity.TipoDocumento != TipologiaDocumento.Produzione)
+            if (Entity.TipoDocumento != TipologiaDocumento.OrdineProduzione)
                 this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaMovimentazione.Produzione);
 
             AbilitaIvaEsigibiltaDifferita();

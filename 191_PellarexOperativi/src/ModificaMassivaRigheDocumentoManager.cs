@@ -114,7 +114,7 @@ namespace Pellarex.Operativi
 
       // Purchase invoices offer only non-deductible VAT rates. The header and row lookups get the
       // same view so they offer the same codes.
-      if(UtilityGestionale.TipoFamiglia(Entity.TipologiaDocumento) == TipoFamigliaDocumento.FatturaAcquisto)
+      if(UtilityGestionale.TipoFamiglia(Entity.TipologiaDocumento) == TipoFamigliaDocumento.CicloPassivo)
       {
         RigheDocumento_Iva.ViewName = "AliquoteIvaNonIndetraibili";
         Iva.ViewName = "AliquoteIvaNonIndetraibili";

@@ -271,9 +271,9 @@ namespace Pellarex.Operativi
         protected virtual void AbilitaChiusuraDocumento()
         {
             // abilitazione anche per le richieste di offerta a fornitore e per gli ordini passivi
-            if ((Entity.TipoDocumento == TipologiaDocumento.Offerta) 
+            if ((Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita) 
                 || (Entity.TipoDocumento == TipologiaDocumento.Ordine) 
-                || (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaAFornitore)
+                || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore))
             {
                 // Closing is offered only when none of the three operations is selected. Selecting
@@ -298,7 +298,7 @@ namespace Pellarex.Operativi
         {
             // Purchase requests have no counterparty, which matches the RagioneSociale column
             // being hidden for them in ImpostaViewNameNumerazione.
-            Controparte.IsReadOnly = ((Entity.TipoDocumento == TipologiaDocumento.Nessuno) || (Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto));
+            Controparte.IsReadOnly = ((Entity.TipoDocumento == TipologiaDocumento.Nessuno) || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto));
 
             ProprietaDocumento.IsReadOnly = (Entity.TipoDocumento == TipologiaDocumento.Nessuno);
 
@@ -336,7 +336,7 @@ namespace Pellarex.Operativi
             // view name in place.
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
                 case TipologiaDocumento.Ordine:
@@ -387,10 +387,10 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.NotaDiCreditoRicevutaProForma:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicProvv";
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                     break;
-                case TipologiaDocumento.RichiestaOffertaAFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     ProprietaDocumento.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
                 default:
@@ -409,7 +409,7 @@ namespace Pellarex.Operativi
             Esito.NegativeControlDescriptor.HiddenColumns.Clear();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     Numerazione.ViewName = "CodClasseOfferteVendita";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -517,7 +517,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     Numerazione.ViewName = "CodClasseRichiesteDiAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("RagioneSociale");
@@ -575,7 +575,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
 
-                case TipologiaDocumento.RichiestaOffertaAFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Numerazione.ViewName = "CodClasseRichOfferteForn";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -628,8 +628,8 @@ namespace Pellarex.Operativi
             {
                 List<int> listFamiglia = new List<int>()
                 {
-                    (int) TipoFamigliaDocumento.Vendita,
-                    (int) TipoFamigliaDocumento.Acquisti
+                    (int) TipoFamigliaDocumento.CicloAttivo,
+                    (int) TipoFamigliaDocumento.CicloPassivo
                 };
 
                 arg.Filters.Add(
@@ -656,7 +656,7 @@ namespace Pellarex.Operativi
                 );
 
                 // Purchase requests are excluded from the purchase family list.
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     arg.Filters.Add(
                     new DataParameter(
@@ -665,7 +665,7 @@ namespace Pellarex.Operativi
                         tableName: "STDTipologieDocumento",
                         type: DataType.Int,
                         op: Operator.NotEqual,
-                        value: TipologiaDocumento.RichiestaAcquisto)
+                        value: TipologiaDocumento.RichiestaDiAcquisto)
                     );
                 }
             }
@@ -730,9 +730,9 @@ namespace Pellarex.Operativi
                 switch (Entity.TipoDocumento)
                 {
                     // Requests and offers are filtered by year only.
-                    case TipologiaDocumento.RichiestaAcquisto:
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
-                    case TipologiaDocumento.Offerta:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                    case TipologiaDocumento.OffertaDiVendita:
                         {
                             arg.Filters.Add(
                                 new DataParameter(

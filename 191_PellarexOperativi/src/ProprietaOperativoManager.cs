@@ -81,7 +81,7 @@ namespace Pellarex.Operativi
             : base()
         {
             // Starts as Sconosciuto so that the first load of any real type counts as a change.
-            this.mTipoDocumentoPrecedente = TipologiaDocumento.Sconosciuto;
+            this.mTipoDocumentoPrecedente = TipologiaDocumento.Nessuno;
         }
         public override void OnInit()
         {
@@ -155,7 +155,7 @@ namespace Pellarex.Operativi
 
             // The default panels are restored only when something is hidden and the type has
             // changed or is unknown.
-            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 if (this.DynamicContainers.HiddenContainers.Count > 0)
                 {
@@ -168,7 +168,7 @@ namespace Pellarex.Operativi
             // after the per-type panels have been set.
             this.mTipoDocumentoPrecedente = this.Entity.TipoDocumento;
 
-            ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.Produzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
+            ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
             // Null marks a load rather than a user edit. Stored values are not reset by
             // ImpostaControlli(true), and the Produzione defaults for ConsideraLivelli and Livello
             // are not forced.
@@ -182,7 +182,7 @@ namespace Pellarex.Operativi
             this.ImpostaViewNameSezionale();
             // Sales and WMS documents cannot use the overall price and discount options for
             // processing, and the third processing slots are locked. Other families get them back.
-            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
+            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
             {   
                 this.ValoreUnitarioLavorazioni.HiddenValues.Add((int)Pellarex.Enum.TipoPrezzoProdotto.ValoreUnitarioComplessivo);
                 this.ScontoLavorazioni.HiddenValues.Add((int)TipoScontoProdotto.ScontoComplessivo);
@@ -202,12 +202,12 @@ namespace Pellarex.Operativi
             // Contratto_fornitore hides both Fornitore and Cliente. Other types leave the hidden
             // set as it was.
             this.TipoOrdine.IsReadOnly = true;
-            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
+            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
             {
                 this.TipoOrdine.IsReadOnly = false;
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.Ordine_cliente:
+                    case TipologiaDocumento.OrdineDaCliente:
                     case TipologiaDocumento.Intervento:
                         this.TipoOrdine.HiddenValues.Add((int)TipoControparte.Fornitore);
                         break;
@@ -239,7 +239,7 @@ namespace Pellarex.Operativi
                 case "CausaleMagazzino":
                     // Produzione keeps the deposit editable but clears it whenever the causale
                     // changes.
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Produzione)
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione)
                     {
                         this.CodDep.IsReadOnly = false;
                         this.Entity.Deposito = String.Empty;
@@ -351,14 +351,14 @@ namespace Pellarex.Operativi
                     case "ValorizzaProdottoFinito":
                         // Editable for Produzione, or when the finished-product valuation flag is
                         // already set.
-                        this.ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.Produzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
+                        this.ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
                         break;
 
                     case "ConsideraLivelli":
                         // The level is locked when levels are off, and always for Produzione.
                         // Turning levels on sets Livello to 1, overwriting any earlier value;
                         // turning them off sets it to 0.
-                        this.LivelloEsplosione.IsReadOnly = !Entity.CodaParametriEsplosioneDB.ConsideraLivelli || Entity.TipoDocumento == TipologiaDocumento.Produzione;
+                        this.LivelloEsplosione.IsReadOnly = !Entity.CodaParametriEsplosioneDB.ConsideraLivelli || Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione;
                         if (!Entity.CodaParametriEsplosioneDB.ConsideraLivelli)
                         {
                             Entity.CodaParametriEsplosioneDB.Livello = 0;
@@ -420,7 +420,7 @@ namespace Pellarex.Operativi
             // On a user change this is true whenever the type differs from the last one seen. On
             // the load path OnDataLoaded has already updated the tracker, so only Sconosciuto gets
             // here.
-            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 this.DynamicContainers.ShowDefault();
             }
@@ -455,11 +455,11 @@ namespace Pellarex.Operativi
                     // Afterwards causale and sezionale follow ProprietaPN.
                     this.AbilitaControlliPrimaNota();
                     break;
-                case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.Ordine_cliente:
-                case TipologiaDocumento.Ordine_fornitore:
+                case TipologiaDocumento.OffertaDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.Proposte_di_acquisto:
-                case TipologiaDocumento.Richiesta_offerta_fornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     this.CodCausaleCont.IsReadOnly = false;
                     this.SezionaleIva.IsReadOnly = false;
                     // Purchase proposals are valued at standard cost and cannot use file import.
@@ -472,7 +472,7 @@ namespace Pellarex.Operativi
                     }      
                     this.AbilitaCausaleMagazzino();
                     break;
-                case TipologiaDocumento.Produzione:
+                case TipologiaDocumento.OrdineProduzione:
                     // Produzione always considers levels. On a user change the settings are forced
                     // to ConsideraLivelli on with level 1, while a loaded record keeps its stored
                     // level.
@@ -511,7 +511,7 @@ namespace Pellarex.Operativi
             }
             // Undoes the Produzione locks, including the one on ConsideraPromozioni, for every
             // other type.
-            if (this.Entity.TipoDocumento != TipologiaDocumento.Produzione)
+            if (this.Entity.TipoDocumento != TipologiaDocumento.OrdineProduzione)
             {
                 this.LivelloEsplosione.IsReadOnly = !this.Entity.CodaParametriEsplosioneDB.ConsideraLivelli;
                 this.ConsideraLivelli.IsReadOnly = false;
@@ -560,7 +560,7 @@ namespace Pellarex.Operativi
                 this.Entity.Sconto6 = TipoScontoProdotto.Nessuno;
             }
             else
-                    if (Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+                    if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 this.TipoPrezzoProdotto.IsReadOnly = true;
                 this.TipoSconto.IsReadOnly = true;
@@ -602,7 +602,7 @@ namespace Pellarex.Operativi
 
 
             // Produzione always allows a deposit; other types only with a warehouse causale.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Produzione)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione)
             {
                 this.CodDep.IsReadOnly = false;
             }
@@ -635,7 +635,7 @@ namespace Pellarex.Operativi
             }
             // Locked only for a saved (Coherent) supplier-order property that is already in use.
             // Every other case leaves it editable.
-            this.ChiusuraAValore.IsReadOnly = this.Entity.State == EntityState.Unchanged && this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore && this.Entity.ProprietaUtilizzata;
+            this.ChiusuraAValore.IsReadOnly = this.Entity.State == EntityState.Unchanged && this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && this.Entity.ProprietaUtilizzata;
         }
 
         /// <summary>
@@ -664,12 +664,12 @@ namespace Pellarex.Operativi
         {
             if (this.Entity.TipoDocumento == TipologiaDocumento.Scarico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Resa ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Ordine_cliente ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Offerta ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore ||
+                this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita ||
+                this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore ||
+                this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto)
             {
                 this.CodCausaleMag.IsReadOnly = false;
@@ -712,7 +712,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void CodCausaleMag_BrowserFilter(BrowserFilterArg arg)
         {
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita || this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Resa)
                 {
@@ -736,7 +736,7 @@ namespace Pellarex.Operativi
                     arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
                     if (this.Entity.Accompagnatoria && (this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_costo))
                     {
-                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Acquisto));
+                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloPassivo));
                     }
                 }
             }
@@ -751,7 +751,7 @@ namespace Pellarex.Operativi
                 {
                     if (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita)
                     {
-                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
+                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloAttivo));
                     }
                 }
             }
@@ -765,7 +765,7 @@ namespace Pellarex.Operativi
                 // family.
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
                 {
-                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
+                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloAttivo));
                 }
                 else
                 {
@@ -782,12 +782,12 @@ namespace Pellarex.Operativi
         {
             // The sales family uses sales schemes; every other family, WMS included, uses purchase
             // schemes. This lookup excludes Excel files, which have their own lookup below.
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
             filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.EXCEL));
         }
         private void SchemaImportazioneXls_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
             filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.EXCEL));
         }
 
@@ -800,13 +800,13 @@ namespace Pellarex.Operativi
         {
 
             filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
-            if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Acquisto)
+            if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.CicloPassivo)
             {
                 filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
             }
             else
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
                     filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Int, Operator.Equal, TipoControparte.Cliente));
                 }
@@ -831,16 +831,16 @@ namespace Pellarex.Operativi
             filter.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia));
             if (this.Entity.EntityState == CardEntityState.Added && this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
             {
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiVendita))
                     {
                         // Each exclusion uses its own parameter name on the same TipoDocumento
                         // column.
-                        filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Offerta));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.OffertaDiVendita));
                     }
                 }
-                else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiAcquisto))
                     {
@@ -849,12 +849,12 @@ namespace Pellarex.Operativi
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.ReportisticaOperativa))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Richiesta_offerta_fornitore));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     }
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneClientiFornitoriTerzisti))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Produzione));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.OrdineProduzione));
                     }
                 }
                 else
@@ -1010,7 +1010,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita:
                     this.SezionaleIva.ViewName = "SezionaliContabiliProvv";
                     break;
-                case TipologiaDocumento.Ordine_cliente:
+                case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.Intervento:
                     this.SezionaleIva.ViewName = "SezionaliIvaAttivi";
                     break;
@@ -1041,12 +1041,12 @@ namespace Pellarex.Operativi
                         // Assigned in sequence: Vendita and Acquisto override the general view,
                         // and any other family, WMS included, keeps SezionaliContabili.
                         this.SezionaleIva.ViewName = "SezionaliContabili";
-                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             this.SezionaleIva.ViewName = "SezionaliIvaAttivi";
                         }
 
-                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
                             this.SezionaleIva.ViewName = "SezionaliIvaPassivi";
                         }
@@ -1062,7 +1062,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void DisabilitaControlli()
         {
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Ordine_cliente || this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 this.CodBollettario.IsReadOnly = true;
             }
@@ -1095,7 +1095,7 @@ namespace Pellarex.Operativi
             // Uses the family derived from the type, not Entity.TipoFamiglia. Purchase or unknown
             // families hide Acquisto and show Contropartita, Analitica and
             // ParametriEsplosioneDistintaBase.
-            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Sconosciuto)
+            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Nessuno)
             {
                 this.DynamicContainers.HiddenContainers.Add("Acquisto");
                 this.DynamicContainers.HiddenContainers.Remove("Contropartita");
@@ -1119,9 +1119,9 @@ namespace Pellarex.Operativi
             this.DynamicContainers.HiddenContainers.Remove("PrezziSconti");
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Sconosciuto:
+                case TipologiaDocumento.Nessuno:
                     break;
-                case TipologiaDocumento.Ordine_fornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdFor");
                     this.DynamicContainers.HiddenContainers.Remove("DefaultPercipienti");
                     break;
@@ -1151,16 +1151,16 @@ namespace Pellarex.Operativi
                     this.DynamicContainers.HiddenContainers.Add("Contropartita");
                     this.DynamicContainers.HiddenContainers.Add("ParametriEsplosioneDistintaBase");
                     break;
-                case TipologiaDocumento.Produzione:
+                case TipologiaDocumento.OrdineProduzione:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdineLavorazione");
                     break;
-                case TipologiaDocumento.Richiesta_offerta_fornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_RichiestaOffertaFornitore");
                     break;
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OffVen");
                     break;
-                case TipologiaDocumento.Ordine_cliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdCli");
                     this.DynamicContainers.HiddenContainers.Remove("Doc_Cont");
                     break;
@@ -1232,8 +1232,8 @@ namespace Pellarex.Operativi
             if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Carico || this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
+                    this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto ||
+                    this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
                 {
                     this.DynamicContainers.HiddenContainers.Add("Lavorazioni");
                 }
@@ -1243,7 +1243,7 @@ namespace Pellarex.Operativi
                 }
 
                 // Purchase values are shown only for sales documents other than Resa.
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita && this.Entity.TipoDocumento != TipologiaDocumento.Resa)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoDocumento != TipologiaDocumento.Resa)
                 {
                     this.DynamicContainers.HiddenContainers.Remove("ValoriAcquisto");
                 }
@@ -1273,7 +1273,7 @@ namespace Pellarex.Operativi
             //Imposto l'abilitazione a seconda del tipo documento scelto
             switch (this.Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Sconosciuto:
+                case TipologiaDocumento.Nessuno:
                     this.Entity.DettagliMovimentazioneObbligatori = false;
                     this.DettagliMovimentazioneObbligatori.IsReadOnly = false;
                     this.CaricaDettagliAutomatici.IsReadOnly = true;
@@ -1303,12 +1303,12 @@ namespace Pellarex.Operativi
                         this.DettagliMovimentazioneObbligatori.IsReadOnly = true;
                     }
                     break;
-                case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.Ordine_cliente:
-                case TipologiaDocumento.Ordine_fornitore:
+                case TipologiaDocumento.OffertaDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.Proposte_di_acquisto:
-                case TipologiaDocumento.Produzione:
-                case TipologiaDocumento.Richiesta_offerta_fornitore:
+                case TipologiaDocumento.OrdineProduzione:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     if (this.Entity.EntityState == CardEntityState.Added)
                     {
                         this.Entity.DettagliMovimentazioneObbligatori = false;
@@ -1321,7 +1321,7 @@ namespace Pellarex.Operativi
                     }
                     break;
                 default:
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.Nessuno)
                     {
                         this.Entity.DettagliMovimentazioneObbligatori = false;
                         this.DettagliMovimentazioneObbligatori.IsReadOnly = false;

@@ -53,7 +53,7 @@ namespace Pellarex.Operativi
             dp.Add(new DataParameter("@Anno", DataType.Int, anno));
             // The family is always Vendite, so only sales order classes and sales delivery note
             // books are found.
-            dp.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.Vendite));
+            dp.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.CicloAttivo));
             DataTable dtRiferimento = new DataTable();
             db.ExecuteRead(dtRiferimento, sbQuery.ToString(), dp);
 

@@ -73,7 +73,7 @@ namespace Pellarex.Operativi
 
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.Reso:
                     tipoDocumentoBase = "ATTDocTeste";
                     tipoRighe = "ATTDocRighe";
@@ -81,7 +81,7 @@ namespace Pellarex.Operativi
                     tipoMovimentoDettagli = "ATTDocDettaglioMovimentazione";
                     break;
 
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     tipoDocumentoBase = "PASDocTeste";
                     tipoRighe = "PASDocRighe";
                     tipoDettagliRighe = "PASDocDettaglioRighe";

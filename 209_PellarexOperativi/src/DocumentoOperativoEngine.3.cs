@@ -111,7 +111,7 @@ namespace Pellarex.Operativi {
             if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
                 // Active invoices and receipts keep their rows in ATTDocRighe, and every other
                 // family uses PASDocRighe.
-                var lTableNameRighe = Entity.TipoFamiglia == TipoFamigliaDocumento.FATTURA_ATTIVA || Entity.TipoFamiglia == TipoFamigliaDocumento.CORRISPETTIVO ? "ATTDocRighe" : "PASDocRighe";
+                var lTableNameRighe = Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.CORRISPETTIVO ? "ATTDocRighe" : "PASDocRighe";
                 StringBuilder sbDelete = new StringBuilder();
                 sbDelete.Append("DELETE TMovCdc FROM ANAMovCdcTesta TMovCdc ");
                 // The NOT EXISTS checks cover every row of the table, not just this document's

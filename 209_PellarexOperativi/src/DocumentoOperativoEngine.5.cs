@@ -87,7 +87,7 @@ namespace Pellarex.Operativi
 				{
 					if(Entity.TipoDocumento != TipologiaDocumento.DocumentoProvvisorioDiVendita &&
 						Entity.TipoDocumento != TipologiaDocumento.DocumentoProvvisorioDiAcquisto &&
-						Entity.TipoDocumento != TipologiaDocumento.Offerta &&
+						Entity.TipoDocumento != TipologiaDocumento.OffertaDiVendita &&
 						Entity.TipoDocumento != TipologiaDocumento.ListinoClienti)
 					{
 						this.mMovimentoMagazzinoEngine = CreateEngine<MovimentiMagazzinoEngine>("MovimentiMagazzino");
@@ -578,7 +578,7 @@ namespace Pellarex.Operativi
 			// Active-family documents use the active-cycle copy/paste schema; every other family
 			// uses the passive one.
 			Entity.SchemaImportazioneCopiaIncolla =
-				AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ?
+				AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ?
 					"CicloAttCopiaInc" : "CicloPasCopiaInc");
 			Entity.CheckAbilitazioneQuantitaNonFatturata();
 

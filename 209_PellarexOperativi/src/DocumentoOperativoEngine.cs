@@ -222,7 +222,7 @@ namespace Pellarex.Operativi {
 			dp.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
 			// Active documents and active credit notes are read from ATTDocTeste, every other
 			// family from PASDocTeste.
-			sql.AppendFormat("SELECT * FROM {0} WHERE IdDoc = @IdDoc ", ((Entity.TipoFamiglia == TipoFamigliaDocumento.DocumentoAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.NotaCreditoAttivo) ? "ATTDocTeste" : "PASDocTeste"));
+			sql.AppendFormat("SELECT * FROM {0} WHERE IdDoc = @IdDoc ", ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.NotaCreditoAttivo) ? "ATTDocTeste" : "PASDocTeste"));
 			db.ExecuteRead(this.Entity, sql.ToString(), dp);
 			// The options mirror the stored flags so that regenerating repeats exactly the steps
 			// already done: registration, stock movement, numbering.

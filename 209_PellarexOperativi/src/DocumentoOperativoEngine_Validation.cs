@@ -89,13 +89,13 @@ namespace Pellarex.Operativi
                     // The cast relies on every purchase-family document being a
                     // DocumentoAcquistoEntity. Percipiente purchases are exempt from the
                     // unit-of-measure warning.
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
                         && !((DocumentoAcquistoEntity)Entity).Impostazioni.IsPercipiente)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                     }
 
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     {
                         // Applies only when the accounting document's total is non-zero. With
                         // PromozioniScontoMerce on, a row with Sconto1 of 100 is free goods and is
@@ -126,7 +126,7 @@ namespace Pellarex.Operativi
 
                     // Kit and bundle warnings apply only to these document types. Some of them
                     // qualify only when a warehouse reason is set.
-                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineCliente ||
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
                         Entity.TipoDocumento == TipologiaDocumento.DocTrasportoCliente ||
                         Entity.TipoDocumento == TipologiaDocumento.DocumentoDiRivalsa ||
                         Entity.TipoDocumento == TipologiaDocumento.VariazioneMerceClienti ||

@@ -81,7 +81,7 @@ namespace Pellarex.Operativi
 
 				// A customer is named only for active documents other than credit notes, and a
 				// supplier only for DocPS. Other families show no name even when an id is set.
-				if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.DocAttivo && 
+				if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo && 
                     Entity.TipoDocumento != Enum.TipologiaDocumento.NotaDiCredito &&
                     anagrafica.IsValid)
 				{

@@ -210,7 +210,7 @@ namespace Pellarex.Operativi
 
             // Active and free-form documents are checked in ATTDocTeste. Every other family is
             // checked in PASDocTeste.
-            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.DocAttivo ||
+            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo ||
                 Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.GestioneLibera)
             {
                 table = "ATTDocTeste";

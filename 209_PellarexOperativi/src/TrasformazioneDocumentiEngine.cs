@@ -373,7 +373,7 @@ namespace Pellarex.Operativi
 
             //Imposta anche la data del documento
 
-            if (UtilityGestionale.TipoFamiglia(this.mEntityDestinazione.TipoDocumento) == TipoFamigliaDocumento.FamigliaAcquisti)
+            if (UtilityGestionale.TipoFamiglia(this.mEntityDestinazione.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
                 this.mEntityDestinazione.DataDocumento = this.mEntityDestinazione.DataRegistrazione;
 
             // Competence and VAT dates are left out of the header copy. They are filled from
@@ -405,7 +405,7 @@ namespace Pellarex.Operativi
             if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTacquisto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria && this.mEntityDestinazione.Accompagnatoria))
             {
                 // ... e neppure un passaggio da Ordine di acquisto a DDT, caso per cui ho già impostato comunque il deposito nella destinazione
-                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.OrdineAcquisto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTfornitore))
+                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTfornitore))
                 {
                     // Deposit and warehouse reason are not inherited from a purchase DDT into an
                     // accompanying invoice, or from a purchase order into a supplier DDT. The VAT
@@ -553,7 +553,7 @@ namespace Pellarex.Operativi
             // The automatic comment setting comes from the company parameters of the destination's
             // family, sales or purchases.
             bool commento = false;
-            if (this.mEntityDestinazione.TipoFamiglia == TipoFamigliaDocumento.FamigliaVendite)
+            if (this.mEntityDestinazione.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 commento = AlbeTorCommon.GetParametriAziendaVendite(this.AlbeTor).GeneraCommentoAutomatico;
             }

@@ -381,7 +381,7 @@ namespace Pellarex.Operativi
                 // Quotes are always priced at the registration date, even when a document date is
                 // present. Other types use the document date and fall back to the registration
                 // date only when it is null.
-                parametri.DataListino = entity.TipoDocumento == TipologiaDocumento.Offerta ? entity.DataRegistrazione : dataRiferitmento;
+                parametri.DataListino = entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita ? entity.DataRegistrazione : dataRiferitmento;
             }
 
             parametri.Deposito = riga.Deposito1;
@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
                                                        ? entity.DataDocumento
                                                        : entity.DataRegistrazione;
 
-                parametri.DataListino = entity.TipoDocumento == TipologiaDocumento.Offerta ? entity.DataRegistrazione : dataRiferitmento;
+                parametri.DataListino = entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita ? entity.DataRegistrazione : dataRiferitmento;
             }
 
             parametri.Deposito = riga.Deposito1;
@@ -526,7 +526,7 @@ namespace Pellarex.Operativi
                                                        ? entity.DataDocumento
                                                        : entity.DataRegistrazione;
 
-                parametri.DataListino = entity.TipoDocumento == TipologiaDocumento.Offerta ? entity.DataRegistrazione : dataRiferitmento;
+                parametri.DataListino = entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita ? entity.DataRegistrazione : dataRiferitmento;
             }
 
             parametri.Deposito = riga.Deposito1;

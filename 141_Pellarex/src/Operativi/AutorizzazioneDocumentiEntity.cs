@@ -303,15 +303,15 @@ namespace Pellarex.Operativi
         {
             switch (this.TipoFamiglia)
             {
-                case Pellarex.Enum.TipoFamigliaDocumento.NotSelected:
+                case Pellarex.Enum.TipoFamigliaDocumento.Nessuno:
                     {
                         return null;
                     }
-                case Pellarex.Enum.TipoFamigliaDocumento.Attivo:
+                case Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo:
                     {
                         return "ATTDocTeste";
                     }
-                case Pellarex.Enum.TipoFamigliaDocumento.Passivo:
+                case Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo:
                     {
                         return "PASDocTeste";
                     }

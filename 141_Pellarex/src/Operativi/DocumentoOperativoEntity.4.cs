@@ -378,7 +378,7 @@ namespace Pellarex.Operativi
         /// </summary>
         public bool GeneraMovAnaCdcSpese()
         {
-            if ((TipoFamiglia == TipoFamigliaDocumento.Vendita || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
+            if ((TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
                 Impostazioni.ParametriAziendaAnaliticaEDI.SpeseVENInAnaCdc
                 : Impostazioni.ParametriAziendaAnaliticaEDI.SpeseACQInAnaCdc)
                 && GetRigheDocumento<RigaDocumentoOperativo>().Count() > 0)
@@ -402,7 +402,7 @@ namespace Pellarex.Operativi
             // say.
             if (!string.IsNullOrWhiteSpace(CodCausaleCommessa))
             {
-                if ((TipoFamiglia == TipoFamigliaDocumento.Vendita || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
+                if ((TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
                     Impostazioni.ParametriAziendaAnaliticaEDI.SpeseVENInAnaCom
                     : Impostazioni.ParametriAziendaAnaliticaEDI.SpeseACQInAnaCom)
                     && GetRigheDocumento<RigaDocumentoOperativo>().Count() > 0)

@@ -71,7 +71,7 @@ namespace Pellarex.Operativi
             parametriScadenze.AggiornaBancaScadenzeDitta = AggiornaBancaScadenzeDitta;
             // Purchases with Intrastat take the totals from the amount to pay and pass zero tax.
             // Every other document uses the VAT summary totals and tax.
-            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.Acquisto && Intrastat)
+            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo && Intrastat)
             {
                 parametriScadenze.Totale = TotaleDaPagare;
                 parametriScadenze.TotaleVB = TotaleDaPagareVB;
@@ -152,7 +152,7 @@ namespace Pellarex.Operativi
         private TipoSezioneContabile GetSezioneContabile()
         {
             TipoSezioneContabile sezioneContabile = TipoSezioneContabile.DareAvere;
-            if (this.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (this.TipoDocumento == TipologiaDocumento.NotaDiAccredito || this.TipoDocumento == TipologiaDocumento.NotaDiAccreditoPC)
                 {
@@ -223,7 +223,7 @@ namespace Pellarex.Operativi
             // Sales always take the year of the registration date. Purchases take it from the
             // registration or the document date depending on
             // CompetenzaIntrastatDaDataRegistrazione.
-            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.Vendita)
+            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 parametriIntrastat.Anno = DataRegistrazione.Year;
             }

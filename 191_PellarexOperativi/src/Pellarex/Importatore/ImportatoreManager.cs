@@ -271,7 +271,7 @@ namespace Pellarex.Importatore
                 // and the source is not a work order. They are cleared on every change of the
                 // selection.
                 case "IdIndirizzoSpedizioneMerce":
-                    if (Entity.Source != TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Source != TipologiaDocumento.OrdineLavorazione)
                     {
                         if (Entity.IdIndirizzoSpedizioneMerce != 0)
                         {
@@ -331,8 +331,8 @@ namespace Pellarex.Importatore
                         case TipologiaDocumento.DDTRicevuto:
                         case TipologiaDocumento.FatturaRicevuta:
                         case TipologiaDocumento.NotaDiCreditoRicevuta:
-                        case TipologiaDocumento.OrdineDiLavorazione:
-                        case TipologiaDocumento.RichiestaDOffertaFornitore:
+                        case TipologiaDocumento.OrdineLavorazione:
+                        case TipologiaDocumento.RichiestaDiOffertaFornitore:
                         case TipologiaDocumento.FatturaRicevutaProvvisoria:
                         case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                             tipoAnagOperativa = TipoAnagraficaOperativa.Fornitore;
@@ -490,7 +490,7 @@ namespace Pellarex.Importatore
         private void Controparte_BrowserFilter(BrowserFilterArg arg)
         {
             // Work orders list only subcontracting suppliers.
-            if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
                 arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, true));
             }
@@ -531,7 +531,7 @@ namespace Pellarex.Importatore
                 {
                     arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
                     arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Entity.Destination));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.None));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Nessuno));
                 }
             }
 
@@ -662,7 +662,7 @@ namespace Pellarex.Importatore
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                   Entity.Destination == TipologiaDocumento.OrdineAFornitore) &&
                 !(Entity.Source == TipologiaDocumento.OffertaDiVendita &&
-                  Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) &&
+                  Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                   Entity.Destination == TipologiaDocumento.Mps) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
@@ -713,7 +713,7 @@ namespace Pellarex.Importatore
             Entity.SoloRigheDaEvadere = true;
             // Work order to received DDT starts with the integrity check off. The check stays
             // locked unless subcontractor product entry is enabled.
-            if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione &&
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                 Entity.Destination == TipologiaDocumento.DDTRicevuto)
             {
                 Entity.ControlloIntegrita = false;
@@ -740,7 +740,7 @@ namespace Pellarex.Importatore
                     if ((Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                      Entity.Destination == TipologiaDocumento.OrdineAFornitore) ||
                     (Entity.Source == TipologiaDocumento.OffertaDiVendita &&
-                     Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) ||
+                     Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                      Entity.Destination == TipologiaDocumento.Mps) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
@@ -810,8 +810,8 @@ namespace Pellarex.Importatore
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NCPEmessa:
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                case TipologiaDocumento.OrdineDiLavorazione:
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.OrdineLavorazione:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                 case TipologiaDocumento.FatturaRicevutaProvvisoria:
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     IdIndirizzoSpedMerce.ViewName = "IndirizziSpedizioneAzienda";
@@ -851,7 +851,7 @@ namespace Pellarex.Importatore
                     }
                     else
                     {
-                        if (Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore)
+                        if (Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore)
                         {
                             FornitorePreferenziale.ViewName = "AnagraficaFornitori";
                             PosRiferimenti.IsReadOnly = true;
@@ -932,7 +932,7 @@ namespace Pellarex.Importatore
                     Controparte.ViewName = "AnagraficaClienti";
                     break;
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                    if (Entity.Destination == TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Destination == TipologiaDocumento.OrdineLavorazione)
                     {
                         Controparte.ViewName = "AnagraficaTerzisti";
                     }
@@ -951,7 +951,7 @@ namespace Pellarex.Importatore
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "CodBollettariAcquisto";
                     break;
-                case TipologiaDocumento.OrdineDiLavorazione:
+                case TipologiaDocumento.OrdineLavorazione:
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
                     NoCauDepRiga.IsReadOnly = true;
@@ -977,7 +977,7 @@ namespace Pellarex.Importatore
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "SezionaliContabiliProvv";
                     break;
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "CodClasseRichOfferteForn";
                     break;
@@ -1069,7 +1069,7 @@ namespace Pellarex.Importatore
                     break;
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Teste.HiddenColumns.Add("Contatto");
                     Teste.HiddenColumns.Add("Priorita");
                     SoloRighe.HiddenColumns.Add("Priorita");
@@ -1107,14 +1107,14 @@ namespace Pellarex.Importatore
         {
             if ((Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                 Entity.Destination == TipologiaDocumento.DDTEmesso) ||
-                (Entity.Source == TipologiaDocumento.OrdineDiLavorazione &&
+                (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                 Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore))
             {
                 if (Entity.SoloRighe)
                 {
                     QtaDaImportare.IsReadOnly = true;
 
-                    if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione &&
+                    if (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                            Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore)
                     {
                         SelezionaQta.IsReadOnly = false;
@@ -1385,7 +1385,7 @@ namespace Pellarex.Importatore
 
             // Fee rows are added after conversion so they sit on the converted document, and
             // totals below are computed after them so the rivalsa and cassa amounts are included.
-            if (resultEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (resultEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 if ((resultEntity as DocumentoAcquistoEntity).GetDatiParcelle() != null)
                 {
@@ -1641,7 +1641,7 @@ namespace Pellarex.Importatore
                     entity = ((ConverterRicevutaFiscaleProvvisoria)converter).Convert(converterParameter);
                     break;
                 case TipologiaDocumento.DDTRicevuto:
-                    if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         converter = new ConverterDDTRicevuto((OrdineDiLavorazioneEntity)entity, (DDTRicevutoEntity)mDocumentoOperativo);
                     }
@@ -1660,7 +1660,7 @@ namespace Pellarex.Importatore
                     {
                         converter = new ConverterFatturaRicevuta((FatturaRicevutaProvvisoriaEntity)entity, (FatturaRicevutaEntity)mDocumentoOperativo);
                     }
-                    else if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+                    else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         converter = new ConverterFatturaRicevuta((OrdineDiLavorazioneEntity)entity, (FatturaRicevutaEntity)mDocumentoOperativo);
                     }
@@ -1686,7 +1686,7 @@ namespace Pellarex.Importatore
                     {
                         converter = new ConverterORDFornitore((OrdineDaClienteEntity)entity, (OrdineAFornitoreEntity)mDocumentoOperativo);
                     }
-                    else if (Entity.Source == TipologiaDocumento.RichiestaDOffertaFornitore)
+                    else if (Entity.Source == TipologiaDocumento.RichiestaDiOffertaFornitore)
                     {
                         converter = new ConverterORDFornitore((RichiestaDiOffertaFornitoreEntity)entity, (OrdineAFornitoreEntity)mDocumentoOperativo);
                     }
@@ -1712,7 +1712,7 @@ namespace Pellarex.Importatore
                     entity = ((ConverterNotaDiCreditoRicevutaProvvisoria)converter).Convert(converterParameter); ;
                     break;
                 case TipologiaDocumento.DDTEmessoAFornitore:
-                    if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         converter = new ConverterDDTEmessoAFornitore((OrdineDiLavorazioneEntity)entity, (DDTEmessoAFornitoreEntity)mDocumentoOperativo);
                     }
@@ -1722,7 +1722,7 @@ namespace Pellarex.Importatore
                     }
                     entity = ((ConverterDDTEmessoAFornitore)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     if (Entity.Source == TipologiaDocumento.OffertaDiVendita)
                     {
                         converter = new ConverterRichiestaDiOffertaFornitore((OffertaDiVenditaEntity)entity, (RichiestaDiOffertaFornitoreEntity)mDocumentoOperativo);
@@ -1733,7 +1733,7 @@ namespace Pellarex.Importatore
                     }
                     entity = ((ConverterRichiestaDiOffertaFornitore)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.OrdineDiLavorazione:
+                case TipologiaDocumento.OrdineLavorazione:
                     converter = new ConverterORDLavorazione((RichiestaDiAcquistoEntity)entity, (OrdineDiLavorazioneEntity)mDocumentoOperativo);
                     entity = ((ConverterORDLavorazione)converter).Convert(converterParameter);
                     break;
@@ -1847,7 +1847,7 @@ namespace Pellarex.Importatore
                 if (!(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                       Entity.Destination == TipologiaDocumento.OrdineAFornitore) &&
                     !(Entity.Source == TipologiaDocumento.OffertaDiVendita &&
-                      Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) &&
+                      Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore) &&
                     Entity.Source != TipologiaDocumento.RichiestaDiAcquisto &&
                     !(Entity.Source == TipologiaDocumento.NCPEmessa &&
                       Entity.Destination == TipologiaDocumento.OrdineDaCliente) &&
@@ -1905,7 +1905,7 @@ namespace Pellarex.Importatore
             Entity.Categoria = mDocumentoOperativo.Impostazioni.Categoria;
             Entity.CausaleAnalitica = mDocumentoOperativo.CodCausaleCommessa;
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 var documentoVendita = mDocumentoOperativo as DocumentoVenditaEntity;
                 Entity.Agente = documentoVendita.Agente;
@@ -1914,7 +1914,7 @@ namespace Pellarex.Importatore
                 Entity.TipoDocumentoPrepagati = documentoVendita.TipoDocumentoPrepagati;
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 var documentoAcquisto = mDocumentoOperativo as DocumentoAcquistoEntity;
                 Entity.ReverseCharge = documentoAcquisto.ReverseCharge;
@@ -1929,7 +1929,7 @@ namespace Pellarex.Importatore
             Entity.Deposito1 = mDocumentoOperativo.Deposito;
             Entity.CausaleMagazzino1 = mDocumentoOperativo.CausaleMagazzino;
 
-            if (Entity.Source != TipologiaDocumento.OffertaDiVendita && Entity.Source != TipologiaDocumento.RichiestaDOffertaFornitore)
+            if (Entity.Source != TipologiaDocumento.OffertaDiVendita && Entity.Source != TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 Entity.CodiceCIG = mDocumentoOperativo.CodiceCIG;
                 Entity.CodiceCUP = mDocumentoOperativo.CodiceCUP;
