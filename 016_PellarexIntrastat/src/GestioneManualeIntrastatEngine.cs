@@ -383,10 +383,10 @@ namespace Pellarex.Intrastat
                 int segno = 0;
                 switch (testa.Value.Elenco)
                 {
-                    case TipoElencoIntrastat.ListaVendite:
+                    case TipoElencoIntrastat.Cessioni:
                         segno = 1;
                         break;
-                    case TipoElencoIntrastat.ListaAcquisti:
+                    case TipoElencoIntrastat.Acquisti:
                         segno = 1;
                         break;
                 }

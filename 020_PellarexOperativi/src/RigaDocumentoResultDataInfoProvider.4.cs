@@ -194,7 +194,7 @@ namespace Pellarex.Operativi
                         long startDettaglioDistinta = Logger.StartTime("*** DAL DistintaBase ***");
                         DistintaBaseDataLayer dal = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
                         bool distintaBase = false;
-                        TipoDistintaBase tipoDistinta = TipoDistintaBase.None;
+                        TipoDistintaBase tipoDistinta = TipoDistintaBase.Nessuno;
                         dal.IsDistintaBase(mRigaDocumentoOperativoParamEntity.Articolo, ref distintaBase, ref tipoDistinta);
                         mEntityInstance.IsDistinaBase = distintaBase;
                         mEntityInstance.TipoDistinta = tipoDistinta;
@@ -729,7 +729,7 @@ namespace Pellarex.Operativi
                                 {
                                     if (((ProdottiArticoli)mProdottiOperativi).TipoArticoloProduzione == TipoArticoloProduzione.Produzione)
                                     {
-                                        if (mEntityInstance.TipoDistinta == TipoDistintaBase.None ||
+                                        if (mEntityInstance.TipoDistinta == TipoDistintaBase.Nessuno ||
                                             mEntityInstance.TipoDistinta == TipoDistintaBase.TRev ||
                                             mEntityInstance.TipoDistinta == TipoDistintaBase.PrevisioniVendita)
                                         {

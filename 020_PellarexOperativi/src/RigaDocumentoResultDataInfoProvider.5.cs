@@ -72,7 +72,7 @@ namespace Pellarex.Operativi
             // Only normal lines of a promotion qualify, and only when the quantity reaches at
             // least one full promotion block.
             if (mEntityInstance.PrezziProdotto.Dettaglio.TipoPromozione == TipoPromozione.Promozione
-                && mEntityInstance.TipoRiga == TipoRigaDocumento.Normale
+                && mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo
                 && mEntityInstance.Quantita >= mEntityInstance.PrezziProdotto.Dettaglio.PromozioneQuantitaTotale
                 )
             {
@@ -131,7 +131,7 @@ namespace Pellarex.Operativi
                 // mNoScontoSuOmaggio is set.
                 if (mParametriAziendaConti != null && mParametriAziendaConti.PromozioniScontoMerce)
                 {
-                    entityPromozione.TipoRiga = TipoRigaDocumento.Normale;
+                    entityPromozione.TipoRiga = TipoRigaDocumento.Articolo;
                     entityPromozione.PrezziProdotto.Sconto1 = 100;
                     entityPromozione.PrezziProdotto.Sconto2 = decimal.Zero;
                     entityPromozione.PrezziProdotto.Sconto3 = decimal.Zero;

@@ -77,7 +77,7 @@ namespace Pellarex.Operativi
             long prodottiStartTime = Common.UtilityGestionale.Logger.StartTime("*** Edi Prodotti ***");
             switch (mRigaDocumentoOperativoParamEntity.TipoRiga)
             {
-                case TipoRigaDocumento.Merce:
+                case TipoRigaDocumento.Articolo:
                 case TipoRigaDocumento.Kit:
                 case TipoRigaDocumento.SM_Varianti_Prodotti:
                 case TipoRigaDocumento.Varianti:

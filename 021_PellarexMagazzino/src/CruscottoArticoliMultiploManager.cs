@@ -369,11 +369,11 @@ namespace Pellarex.Magazzino
             Entity.AttributoNum5Par1 = 0;
             Entity.AttributoNum5Par2 = 0;
 
-            Entity.TipoOperatoreNum1 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreNum2 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreNum3 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreNum4 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreNum5 = TipoOperatoreFiltro.NonImpostato;
+            Entity.TipoOperatoreNum1 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum2 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum3 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum4 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum5 = TipoOperatoreFiltro.Nessuno;
 
             Entity.AttributoDate1Par1 = DBHelper.NullDateValue;
             Entity.AttributoDate1Par2 = DBHelper.NullDateValue;
@@ -386,11 +386,11 @@ namespace Pellarex.Magazzino
             Entity.AttributoDate5Par1 = DBHelper.NullDateValue;
             Entity.AttributoDate5Par2 = DBHelper.NullDateValue;
 
-            Entity.TipoOperatoreDate1 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreDate2 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreDate3 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreDate4 = TipoOperatoreFiltro.NonImpostato;
-            Entity.TipoOperatoreDate5 = TipoOperatoreFiltro.NonImpostato;
+            Entity.TipoOperatoreDate1 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate2 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate3 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate4 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate5 = TipoOperatoreFiltro.Nessuno;
 
             Entity.AttributoBool1 = ThreeStateBoolValue.Unchecked;
             Entity.AttributoBool2 = ThreeStateBoolValue.Unchecked;
@@ -398,16 +398,16 @@ namespace Pellarex.Magazzino
             Entity.AttributoBool4 = ThreeStateBoolValue.Unchecked;
             Entity.AttributoBool5 = ThreeStateBoolValue.Unchecked;
 
-            Entity.TipoOperatoreText1 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText2 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText3 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText4 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText5 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText6 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText7 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText8 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText9 = TipoOperatoreFiltroTesto.NonImpostato;
-            Entity.TipoOperatoreText10 = TipoOperatoreFiltroTesto.NonImpostato;
+            Entity.TipoOperatoreText1 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText2 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText3 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText4 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText5 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText6 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText7 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText8 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText9 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText10 = TipoOperatoreFiltroTesto.Nessuno;
         }
 
         /// <summary>
@@ -487,14 +487,14 @@ namespace Pellarex.Magazzino
             {
                 case "TipoOperatoreNum1":
                     {
-                        if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoNum1Par1 = 0;
                             Entity.AttributoNum1Par2 = 0;
                             AttributoNum1Par1.IsReadOnly = true;
                             AttributoNum1Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoNum1Par1.IsReadOnly = false;
                             AttributoNum1Par2.IsReadOnly = false;
@@ -508,14 +508,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreNum2":
                     {
-                        if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoNum2Par1 = 0;
                             Entity.AttributoNum2Par2 = 0;
                             AttributoNum2Par1.IsReadOnly = true;
                             AttributoNum2Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoNum2Par1.IsReadOnly = false;
                             AttributoNum2Par2.IsReadOnly = false;
@@ -529,14 +529,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreNum3":
                     {
-                        if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoNum3Par1 = 0;
                             Entity.AttributoNum3Par2 = 0;
                             AttributoNum3Par1.IsReadOnly = true;
                             AttributoNum3Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoNum3Par1.IsReadOnly = false;
                             AttributoNum3Par2.IsReadOnly = false;
@@ -550,14 +550,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreNum4":
                     {
-                        if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoNum4Par1 = 0;
                             Entity.AttributoNum4Par2 = 0;
                             AttributoNum4Par1.IsReadOnly = true;
                             AttributoNum4Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoNum4Par1.IsReadOnly = false;
                             AttributoNum4Par2.IsReadOnly = false;
@@ -571,14 +571,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreNum5":
                     {
-                        if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoNum5Par1 = 0;
                             Entity.AttributoNum5Par2 = 0;
                             AttributoNum5Par1.IsReadOnly = true;
                             AttributoNum5Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoNum5Par1.IsReadOnly = false;
                             AttributoNum5Par2.IsReadOnly = false;
@@ -592,14 +592,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreDate1":
                     {
-                        if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoDate1Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate1Par2 = DBHelper.NullDateValue;
                             AttributoDate1Par1.IsReadOnly = true;
                             AttributoDate1Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoDate1Par1.IsReadOnly = false;
                             AttributoDate1Par2.IsReadOnly = false;
@@ -613,14 +613,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreDate2":
                     {
-                        if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoDate2Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate2Par2 = DBHelper.NullDateValue;
                             AttributoDate2Par1.IsReadOnly = true;
                             AttributoDate2Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoDate2Par1.IsReadOnly = false;
                             AttributoDate2Par2.IsReadOnly = false;
@@ -634,14 +634,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreDate3":
                     {
-                        if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoDate3Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate3Par2 = DBHelper.NullDateValue;
                             AttributoDate3Par1.IsReadOnly = true;
                             AttributoDate3Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoDate3Par1.IsReadOnly = false;
                             AttributoDate3Par2.IsReadOnly = false;
@@ -655,14 +655,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreDate4":
                     {
-                        if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoDate4Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate4Par2 = DBHelper.NullDateValue;
                             AttributoDate4Par1.IsReadOnly = true;
                             AttributoDate4Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoDate4Par1.IsReadOnly = false;
                             AttributoDate4Par2.IsReadOnly = false;
@@ -676,14 +676,14 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreDate5":
                     {
-                        if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.NonImpostato)
+                        if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Nessuno)
                         {
                             Entity.AttributoDate5Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate5Par2 = DBHelper.NullDateValue;
                             AttributoDate5Par1.IsReadOnly = true;
                             AttributoDate5Par2.IsReadOnly = true;
                         }
-                        else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.FraIntervallo)
+                        else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Compreso)
                         {
                             AttributoDate5Par1.IsReadOnly = false;
                             AttributoDate5Par2.IsReadOnly = false;
@@ -697,7 +697,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText1":
                     {
-                        if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText1 = "";
                             AttributoText1.IsReadOnly = true;
@@ -710,7 +710,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText2":
                     {
-                        if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText2 = "";
                             AttributoText2.IsReadOnly = true;
@@ -723,7 +723,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText3":
                     {
-                        if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText3 = "";
                             AttributoText3.IsReadOnly = true;
@@ -736,7 +736,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText4":
                     {
-                        if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText4 = "";
                             AttributoText4.IsReadOnly = true;
@@ -749,7 +749,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText5":
                     {
-                        if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText5 = "";
                             AttributoText5.IsReadOnly = true;
@@ -762,7 +762,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText6":
                     {
-                        if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText6 = "";
                             AttributoText6.IsReadOnly = true;
@@ -775,7 +775,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText7":
                     {
-                        if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText7 = "";
                             AttributoText7.IsReadOnly = true;
@@ -788,7 +788,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText8":
                     {
-                        if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText8 = "";
                             AttributoText8.IsReadOnly = true;
@@ -801,7 +801,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText9":
                     {
-                        if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText9 = "";
                             AttributoText9.IsReadOnly = true;
@@ -814,7 +814,7 @@ namespace Pellarex.Magazzino
                     break;
                 case "TipoOperatoreText10":
                     {
-                        if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.NonImpostato)
+                        if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.Nessuno)
                         {
                             Entity.AttributoText10 = "";
                             AttributoText10.IsReadOnly = true;
@@ -837,14 +837,14 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void InizializzaFiltriTipoOperatore()
         {
-            if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoNum1Par1 = 0;
                 Entity.AttributoNum1Par2 = 0;
                 AttributoNum1Par1.IsReadOnly = true;
                 AttributoNum1Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoNum1Par1.IsReadOnly = false;
                 AttributoNum1Par2.IsReadOnly = false;
@@ -855,14 +855,14 @@ namespace Pellarex.Magazzino
                 AttributoNum1Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoNum2Par1 = 0;
                 Entity.AttributoNum2Par2 = 0;
                 AttributoNum2Par1.IsReadOnly = true;
                 AttributoNum2Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoNum2Par1.IsReadOnly = false;
                 AttributoNum2Par2.IsReadOnly = false;
@@ -873,14 +873,14 @@ namespace Pellarex.Magazzino
                 AttributoNum2Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoNum3Par1 = 0;
                 Entity.AttributoNum3Par2 = 0;
                 AttributoNum3Par1.IsReadOnly = true;
                 AttributoNum3Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoNum3Par1.IsReadOnly = false;
                 AttributoNum3Par2.IsReadOnly = false;
@@ -891,14 +891,14 @@ namespace Pellarex.Magazzino
                 AttributoNum3Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoNum4Par1 = 0;
                 Entity.AttributoNum4Par2 = 0;
                 AttributoNum4Par1.IsReadOnly = true;
                 AttributoNum4Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoNum4Par1.IsReadOnly = false;
                 AttributoNum4Par2.IsReadOnly = false;
@@ -909,14 +909,14 @@ namespace Pellarex.Magazzino
                 AttributoNum4Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoNum5Par1 = 0;
                 Entity.AttributoNum5Par2 = 0;
                 AttributoNum5Par1.IsReadOnly = true;
                 AttributoNum5Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoNum5Par1.IsReadOnly = false;
                 AttributoNum5Par2.IsReadOnly = false;
@@ -927,14 +927,14 @@ namespace Pellarex.Magazzino
                 AttributoNum5Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoDate1Par1 = DBHelper.NullDateValue;
                 Entity.AttributoDate1Par2 = DBHelper.NullDateValue;
                 AttributoDate1Par1.IsReadOnly = true;
                 AttributoDate1Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoDate1Par1.IsReadOnly = false;
                 AttributoDate1Par2.IsReadOnly = false;
@@ -945,14 +945,14 @@ namespace Pellarex.Magazzino
                 AttributoDate1Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoDate2Par1 = DBHelper.NullDateValue;
                 Entity.AttributoDate2Par2 = DBHelper.NullDateValue;
                 AttributoDate2Par1.IsReadOnly = true;
                 AttributoDate2Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoDate2Par1.IsReadOnly = false;
                 AttributoDate2Par2.IsReadOnly = false;
@@ -963,14 +963,14 @@ namespace Pellarex.Magazzino
                 AttributoDate2Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoDate3Par1 = DBHelper.NullDateValue;
                 Entity.AttributoDate3Par2 = DBHelper.NullDateValue;
                 AttributoDate3Par1.IsReadOnly = true;
                 AttributoDate3Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoDate3Par1.IsReadOnly = false;
                 AttributoDate3Par2.IsReadOnly = false;
@@ -981,14 +981,14 @@ namespace Pellarex.Magazzino
                 AttributoDate3Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoDate4Par1 = DBHelper.NullDateValue;
                 Entity.AttributoDate4Par2 = DBHelper.NullDateValue;
                 AttributoDate4Par1.IsReadOnly = true;
                 AttributoDate4Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoDate4Par1.IsReadOnly = false;
                 AttributoDate4Par2.IsReadOnly = false;
@@ -999,14 +999,14 @@ namespace Pellarex.Magazzino
                 AttributoDate4Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.NonImpostato)
+            if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.AttributoDate5Par1 = DBHelper.NullDateValue;
                 Entity.AttributoDate5Par2 = DBHelper.NullDateValue;
                 AttributoDate5Par1.IsReadOnly = true;
                 AttributoDate5Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.FraIntervallo)
+            else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Compreso)
             {
                 AttributoDate5Par1.IsReadOnly = false;
                 AttributoDate5Par2.IsReadOnly = false;
@@ -1017,7 +1017,7 @@ namespace Pellarex.Magazzino
                 AttributoDate5Par2.IsReadOnly = true;
             }
 
-            if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText1 = "";
                 AttributoText1.IsReadOnly = true;
@@ -1027,7 +1027,7 @@ namespace Pellarex.Magazzino
                 AttributoText1.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText2 = "";
                 AttributoText2.IsReadOnly = true;
@@ -1037,7 +1037,7 @@ namespace Pellarex.Magazzino
                 AttributoText2.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText3 = "";
                 AttributoText3.IsReadOnly = true;
@@ -1047,7 +1047,7 @@ namespace Pellarex.Magazzino
                 AttributoText3.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText4 = "";
                 AttributoText4.IsReadOnly = true;
@@ -1057,7 +1057,7 @@ namespace Pellarex.Magazzino
                 AttributoText4.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText5 = "";
                 AttributoText5.IsReadOnly = true;
@@ -1067,7 +1067,7 @@ namespace Pellarex.Magazzino
                 AttributoText5.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText6 = "";
                 AttributoText6.IsReadOnly = true;
@@ -1077,7 +1077,7 @@ namespace Pellarex.Magazzino
                 AttributoText6.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText7 = "";
                 AttributoText7.IsReadOnly = true;
@@ -1087,7 +1087,7 @@ namespace Pellarex.Magazzino
                 AttributoText7.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText8 = "";
                 AttributoText8.IsReadOnly = true;
@@ -1097,7 +1097,7 @@ namespace Pellarex.Magazzino
                 AttributoText8.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText9 = "";
                 AttributoText9.IsReadOnly = true;
@@ -1107,7 +1107,7 @@ namespace Pellarex.Magazzino
                 AttributoText9.IsReadOnly = false;
             }
 
-            if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.NonImpostato)
+            if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.AttributoText10 = "";
                 AttributoText10.IsReadOnly = true;
@@ -1655,7 +1655,7 @@ namespace Pellarex.Magazzino
                     break;
             }
 
-            return TipoOperatoreFiltro.NonImpostato;
+            return TipoOperatoreFiltro.Nessuno;
         }
 
         /// <summary>
@@ -1690,7 +1690,7 @@ namespace Pellarex.Magazzino
                     break;
             }
 
-            return TipoOperatoreFiltroTesto.NonImpostato;
+            return TipoOperatoreFiltroTesto.Nessuno;
         }
 
         /// <summary>

@@ -171,10 +171,10 @@ namespace Pellarex.Magazzino
                             string tipoDistinta = "Distinta Base";
                             switch (riga.TipoDistinta)
                             {
-                                case TipoDistintaBase.Kit:
+                                case TipoDistintaBase.DistintaBaseKit:
                                     tipoDistinta = "Kit";
                                     break;
-                                case TipoDistintaBase.Bundle:
+                                case TipoDistintaBase.DistintaBaseBundle:
                                     tipoDistinta = "Bundle";
                                     break;
                             }

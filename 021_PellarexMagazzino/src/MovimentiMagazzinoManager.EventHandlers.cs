@@ -1513,7 +1513,7 @@ namespace Pellarex.Magazzino
             paramEntity.TipoDocumento = Entity.TipoDocumento;
             paramEntity.DataElaborazione = !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : !DBHelper.IsNullDate(Entity.DataRegistrazione) ? Entity.DataRegistrazione : UserContext.Current.DataApplicazione;
             paramEntity.ProdottoFinito = riga.Articolo;
-            paramEntity.TipoDistintaBase = TipoDistintaBase.Operativa;
+            paramEntity.TipoDistintaBase = TipoDistintaBase.DistintaBase;
             paramEntity.Quantita = riga.Quantita;
             paramEntity.UnitaMisura = riga.UnitaMisura;
             paramEntity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.CostoStandard;
@@ -1561,28 +1561,28 @@ namespace Pellarex.Magazzino
         {
             switch (tipoDistinta)
             {
-                case TipoDistintaBase.Operativa:
+                case TipoDistintaBase.DistintaBase:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if(distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBase, distintaBaseInfo.IdDistinta);
                         break;
                     }
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if (distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseKit, distintaBaseInfo.IdDistinta);
                         break;
                     }
-                case TipoDistintaBase.Bundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if (distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseBundle, distintaBaseInfo.IdDistinta);
                         break;
                     }
-                case TipoDistintaBase.Neutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     {
                         ParametriAzienda parametriAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(mServerCommand.AlbeTor);
 
@@ -1614,7 +1614,7 @@ namespace Pellarex.Magazzino
                 List<RigaDocumento> listRigheCollegate = Entity.GetRigheDocumento<RigaDocumento>().Where(a => a.RigaCollegata == riga.IdRiga).ToList<RigaDocumento>();
                 return LicenseHelper.IsEnabled(ModuliGestionali.DistinteBase) &&
                     (!string.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase &&
-                    ((riga.TipoDistinta == TipoDistintaBase.Operativa || riga.TipoDistinta == TipoDistintaBase.Neutra) && listRigheCollegate.Count == 0)
+                    ((riga.TipoDistinta == TipoDistintaBase.DistintaBase || riga.TipoDistinta == TipoDistintaBase.DistintaBaseNeutra) && listRigheCollegate.Count == 0)
                     || string.IsNullOrWhiteSpace(riga.Articolo));
             }
             else return false;
@@ -1631,7 +1631,7 @@ namespace Pellarex.Magazzino
                 return false;
 
             return riga != null && (riga.IsDistintaBase &&
-                    (riga.TipoDistinta == TipoDistintaBase.Operativa || riga.TipoDistinta == TipoDistintaBase.Neutra));
+                    (riga.TipoDistinta == TipoDistintaBase.DistintaBase || riga.TipoDistinta == TipoDistintaBase.DistintaBaseNeutra));
         }
 
         private void VisualizzaDocumento(TipologiaDocumento tipoDocumento, int idDocumento)

@@ -1430,84 +1430,84 @@ namespace Pellarex.Magazzino
 
                 // Each payment value is hidden when the cash register marks its type NonAbilitato
                 // and shown otherwise. Without a cash register neither list is changed.
-                if (Entity.Impostazioni.Cassa.TipoPagamentoContanti == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoContanti == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento.HiddenValues.Add(0);
                 }
                 else
                     this.TipologiaPagamento.HiddenValues.Remove(0);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoCartaCredito == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoCartaCredito == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento.HiddenValues.Add(1);
                 }
                 else
                     this.TipologiaPagamento.HiddenValues.Remove(1);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoAssegno == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoAssegno == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento.HiddenValues.Add(2);
                 }
                 else
                     this.TipologiaPagamento.HiddenValues.Remove(2);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoPOS == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoPOS == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento.HiddenValues.Add(3);
                 }
                 else
                     this.TipologiaPagamento.HiddenValues.Remove(3);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoNonRiscosso == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoNonRiscosso == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento.HiddenValues.Add(4);
                 }
                 else
                     this.TipologiaPagamento.HiddenValues.Remove(4);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoBuonoPasto == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoBuonoPasto == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento.HiddenValues.Add(5);
                 }
                 else
                     this.TipologiaPagamento.HiddenValues.Remove(5);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoContanti == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoContanti == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento2.HiddenValues.Add(0);
                 }
                 else
                     this.TipologiaPagamento2.HiddenValues.Remove(0);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoCartaCredito == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoCartaCredito == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento2.HiddenValues.Add(1);
                 }
                 else
                     this.TipologiaPagamento2.HiddenValues.Remove(1);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoAssegno == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoAssegno == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento2.HiddenValues.Add(2);
                 }
                 else
                     this.TipologiaPagamento2.HiddenValues.Remove(2);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoPOS == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoPOS == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento2.HiddenValues.Add(3);
                 }
                 else
                     this.TipologiaPagamento2.HiddenValues.Remove(3);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoNonRiscosso == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoNonRiscosso == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento2.HiddenValues.Add(4);
                 }
                 else
                     this.TipologiaPagamento2.HiddenValues.Remove(4);
 
-                if (Entity.Impostazioni.Cassa.TipoPagamentoBuonoPasto == TipoPagamentoCassa.NonAbilitato)
+                if (Entity.Impostazioni.Cassa.TipoPagamentoBuonoPasto == TipoPagamentoCassa.Nessuno)
                 {
                     this.TipologiaPagamento2.HiddenValues.Add(5);
                 }

@@ -526,11 +526,11 @@ namespace Pellarex.Magazzino
             Entity.AttributoNum5Par1 = 0;
             Entity.AttributoNum5Par2 = 0;
 
-            Entity.TipoOperatoreNum1 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreNum2 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreNum3 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreNum4 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreNum5 = TipoOperatoreFiltro.Nullo;
+            Entity.TipoOperatoreNum1 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum2 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum3 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum4 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum5 = TipoOperatoreFiltro.Nessuno;
 
             // Dates are reset to DBHelper.NullDateValue, not to a CLR default, so they match the
             // Nullo case elsewhere.
@@ -545,11 +545,11 @@ namespace Pellarex.Magazzino
             Entity.AttributoDate5Par1 = DBHelper.NullDateValue;
             Entity.AttributoDate5Par2 = DBHelper.NullDateValue;
 
-            Entity.TipoOperatoreDate1 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreDate2 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreDate3 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreDate4 = TipoOperatoreFiltro.Nullo;
-            Entity.TipoOperatoreDate5 = TipoOperatoreFiltro.Nullo;
+            Entity.TipoOperatoreDate1 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate2 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate3 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate4 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate5 = TipoOperatoreFiltro.Nessuno;
 
             Entity.AttributoBool1 = ThreeStateBoolValue.None;
             Entity.AttributoBool2 = ThreeStateBoolValue.None;
@@ -557,16 +557,16 @@ namespace Pellarex.Magazzino
             Entity.AttributoBool4 = ThreeStateBoolValue.None;
             Entity.AttributoBool5 = ThreeStateBoolValue.None;
 
-            Entity.TipoOperatoreText1 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText2 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText3 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText4 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText5 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText6 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText7 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText8 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText9 = TipoOperatoreFiltroTesto.Nullo;
-            Entity.TipoOperatoreText10 = TipoOperatoreFiltroTesto.Nullo;
+            Entity.TipoOperatoreText1 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText2 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText3 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText4 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText5 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText6 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText7 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText8 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText9 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText10 = TipoOperatoreFiltroTesto.Nessuno;
         }
 
         /// <summary>
@@ -645,13 +645,13 @@ namespace Pellarex.Magazzino
                     {
                         // The values are cleared along with the lock, so a hidden leftover value
                         // cannot reach FiltriAttributi.
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoNum1Par1 = Decimal.Zero;
                             Entity.AttributoNum1Par2 = Decimal.Zero;
                             AttributoNum1Par1.IsReadOnly = true;
                             AttributoNum1Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoNum1Par1.IsReadOnly = false;
                             AttributoNum1Par2.IsReadOnly = false;
                             break;
@@ -664,13 +664,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreNum2":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum2)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoNum2Par1 = Decimal.Zero;
                             Entity.AttributoNum2Par2 = Decimal.Zero;
                             AttributoNum2Par1.IsReadOnly = true;
                             AttributoNum2Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoNum2Par1.IsReadOnly = false;
                             AttributoNum2Par2.IsReadOnly = false;
                             break;
@@ -683,13 +683,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreNum3":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum3)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoNum3Par1 = Decimal.Zero;
                             Entity.AttributoNum3Par2 = Decimal.Zero;
                             AttributoNum3Par1.IsReadOnly = true;
                             AttributoNum3Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoNum3Par1.IsReadOnly = false;
                             AttributoNum3Par2.IsReadOnly = false;
                             break;
@@ -702,13 +702,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreNum4":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum4)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoNum4Par1 = Decimal.Zero;
                             Entity.AttributoNum4Par2 = Decimal.Zero;
                             AttributoNum4Par1.IsReadOnly = true;
                             AttributoNum4Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoNum4Par1.IsReadOnly = false;
                             AttributoNum4Par2.IsReadOnly = false;
                             break;
@@ -721,13 +721,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreNum5":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum5)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoNum5Par1 = Decimal.Zero;
                             Entity.AttributoNum5Par2 = Decimal.Zero;
                             AttributoNum5Par1.IsReadOnly = true;
                             AttributoNum5Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoNum5Par1.IsReadOnly = false;
                             AttributoNum5Par2.IsReadOnly = false;
                             break;
@@ -740,13 +740,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreDate1":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate1)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoDate1Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate1Par2 = DBHelper.NullDateValue;
                             AttributoDate1Par1.IsReadOnly = true;
                             AttributoDate1Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoDate1Par1.IsReadOnly = false;
                             AttributoDate1Par2.IsReadOnly = false;
                             break;
@@ -759,13 +759,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreDate2":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate2)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoDate2Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate2Par2 = DBHelper.NullDateValue;
                             AttributoDate2Par1.IsReadOnly = true;
                             AttributoDate2Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoDate2Par1.IsReadOnly = false;
                             AttributoDate2Par2.IsReadOnly = false;
                             break;
@@ -778,13 +778,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreDate3":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate3)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoDate3Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate3Par2 = DBHelper.NullDateValue;
                             AttributoDate3Par1.IsReadOnly = true;
                             AttributoDate3Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoDate3Par1.IsReadOnly = false;
                             AttributoDate3Par2.IsReadOnly = false;
                             break;
@@ -797,13 +797,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreDate4":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate4)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoDate4Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate4Par2 = DBHelper.NullDateValue;
                             AttributoDate4Par1.IsReadOnly = true;
                             AttributoDate4Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoDate4Par1.IsReadOnly = false;
                             AttributoDate4Par2.IsReadOnly = false;
                             break;
@@ -816,13 +816,13 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreDate5":
                     switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate5)
                     {
-                        case TipoOperatoreFiltro.Nullo:
+                        case TipoOperatoreFiltro.Nessuno:
                             Entity.AttributoDate5Par1 = DBHelper.NullDateValue;
                             Entity.AttributoDate5Par2 = DBHelper.NullDateValue;
                             AttributoDate5Par1.IsReadOnly = true;
                             AttributoDate5Par2.IsReadOnly = true;
                             break;
-                        case TipoOperatoreFiltro.CompreseTra:
+                        case TipoOperatoreFiltro.Compreso:
                             AttributoDate5Par1.IsReadOnly = false;
                             AttributoDate5Par2.IsReadOnly = false;
                             break;
@@ -837,7 +837,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText1":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText1)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText1 = string.Empty;
                             AttributoText1.IsReadOnly = true;
                             break;
@@ -849,7 +849,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText2":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText2)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText2 = string.Empty;
                             AttributoText2.IsReadOnly = true;
                             break;
@@ -861,7 +861,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText3":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText3)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText3 = string.Empty;
                             AttributoText3.IsReadOnly = true;
                             break;
@@ -873,7 +873,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText4":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText4)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText4 = string.Empty;
                             AttributoText4.IsReadOnly = true;
                             break;
@@ -885,7 +885,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText5":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText5)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText5 = string.Empty;
                             AttributoText5.IsReadOnly = true;
                             break;
@@ -897,7 +897,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText6":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText6)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText6 = string.Empty;
                             AttributoText6.IsReadOnly = true;
                             break;
@@ -909,7 +909,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText7":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText7)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText7 = string.Empty;
                             AttributoText7.IsReadOnly = true;
                             break;
@@ -921,7 +921,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText8":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText8)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText8 = string.Empty;
                             AttributoText8.IsReadOnly = true;
                             break;
@@ -933,7 +933,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText9":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText9)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText9 = string.Empty;
                             AttributoText9.IsReadOnly = true;
                             break;
@@ -945,7 +945,7 @@ namespace Pellarex.Magazzino
                 case "TipoOperatoreText10":
                     switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText10)
                     {
-                        case TipoOperatoreFiltroTesto.Nullo:
+                        case TipoOperatoreFiltroTesto.Nessuno:
                             Entity.AttributoText10 = string.Empty;
                             AttributoText10.IsReadOnly = true;
                             break;
@@ -965,13 +965,13 @@ namespace Pellarex.Magazzino
         {
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum1)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoNum1Par1 = Decimal.Zero;
                     Entity.AttributoNum1Par2 = Decimal.Zero;
                     AttributoNum1Par1.IsReadOnly = true;
                     AttributoNum1Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoNum1Par1.IsReadOnly = false;
                     AttributoNum1Par2.IsReadOnly = false;
                     break;
@@ -983,13 +983,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum2)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoNum2Par1 = Decimal.Zero;
                     Entity.AttributoNum2Par2 = Decimal.Zero;
                     AttributoNum2Par1.IsReadOnly = true;
                     AttributoNum2Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoNum2Par1.IsReadOnly = false;
                     AttributoNum2Par2.IsReadOnly = false;
                     break;
@@ -1001,13 +1001,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum3)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoNum3Par1 = Decimal.Zero;
                     Entity.AttributoNum3Par2 = Decimal.Zero;
                     AttributoNum3Par1.IsReadOnly = true;
                     AttributoNum3Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoNum3Par1.IsReadOnly = false;
                     AttributoNum3Par2.IsReadOnly = false;
                     break;
@@ -1019,13 +1019,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum4)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoNum4Par1 = Decimal.Zero;
                     Entity.AttributoNum4Par2 = Decimal.Zero;
                     AttributoNum4Par1.IsReadOnly = true;
                     AttributoNum4Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoNum4Par1.IsReadOnly = false;
                     AttributoNum4Par2.IsReadOnly = false;
                     break;
@@ -1037,13 +1037,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreNum5)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoNum5Par1 = Decimal.Zero;
                     Entity.AttributoNum5Par2 = Decimal.Zero;
                     AttributoNum5Par1.IsReadOnly = true;
                     AttributoNum5Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoNum5Par1.IsReadOnly = false;
                     AttributoNum5Par2.IsReadOnly = false;
                     break;
@@ -1055,13 +1055,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate1)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoDate1Par1 = DBHelper.NullDateValue;
                     Entity.AttributoDate1Par2 = DBHelper.NullDateValue;
                     AttributoDate1Par1.IsReadOnly = true;
                     AttributoDate1Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoDate1Par1.IsReadOnly = false;
                     AttributoDate1Par2.IsReadOnly = false;
                     break;
@@ -1073,13 +1073,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate2)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoDate2Par1 = DBHelper.NullDateValue;
                     Entity.AttributoDate2Par2 = DBHelper.NullDateValue;
                     AttributoDate2Par1.IsReadOnly = true;
                     AttributoDate2Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoDate2Par1.IsReadOnly = false;
                     AttributoDate2Par2.IsReadOnly = false;
                     break;
@@ -1091,13 +1091,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate3)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoDate3Par1 = DBHelper.NullDateValue;
                     Entity.AttributoDate3Par2 = DBHelper.NullDateValue;
                     AttributoDate3Par1.IsReadOnly = true;
                     AttributoDate3Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoDate3Par1.IsReadOnly = false;
                     AttributoDate3Par2.IsReadOnly = false;
                     break;
@@ -1109,13 +1109,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate4)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoDate4Par1 = DBHelper.NullDateValue;
                     Entity.AttributoDate4Par2 = DBHelper.NullDateValue;
                     AttributoDate4Par1.IsReadOnly = true;
                     AttributoDate4Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoDate4Par1.IsReadOnly = false;
                     AttributoDate4Par2.IsReadOnly = false;
                     break;
@@ -1127,13 +1127,13 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltro)Entity.TipoOperatoreDate5)
             {
-                case TipoOperatoreFiltro.Nullo:
+                case TipoOperatoreFiltro.Nessuno:
                     Entity.AttributoDate5Par1 = DBHelper.NullDateValue;
                     Entity.AttributoDate5Par2 = DBHelper.NullDateValue;
                     AttributoDate5Par1.IsReadOnly = true;
                     AttributoDate5Par2.IsReadOnly = true;
                     break;
-                case TipoOperatoreFiltro.CompreseTra:
+                case TipoOperatoreFiltro.Compreso:
                     AttributoDate5Par1.IsReadOnly = false;
                     AttributoDate5Par2.IsReadOnly = false;
                     break;
@@ -1145,7 +1145,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText1)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText1 = string.Empty;
                     AttributoText1.IsReadOnly = true;
                     break;
@@ -1156,7 +1156,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText2)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText2 = string.Empty;
                     AttributoText2.IsReadOnly = true;
                     break;
@@ -1167,7 +1167,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText3)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText3 = string.Empty;
                     AttributoText3.IsReadOnly = true;
                     break;
@@ -1178,7 +1178,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText4)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText4 = string.Empty;
                     AttributoText4.IsReadOnly = true;
                     break;
@@ -1189,7 +1189,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText5)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText5 = string.Empty;
                     AttributoText5.IsReadOnly = true;
                     break;
@@ -1200,7 +1200,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText6)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText6 = string.Empty;
                     AttributoText6.IsReadOnly = true;
                     break;
@@ -1211,7 +1211,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText7)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText7 = string.Empty;
                     AttributoText7.IsReadOnly = true;
                     break;
@@ -1222,7 +1222,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText8)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText8 = string.Empty;
                     AttributoText8.IsReadOnly = true;
                     break;
@@ -1233,7 +1233,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText9)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText9 = string.Empty;
                     AttributoText9.IsReadOnly = true;
                     break;
@@ -1244,7 +1244,7 @@ namespace Pellarex.Magazzino
 
             switch ((TipoOperatoreFiltroTesto)Entity.TipoOperatoreText10)
             {
-                case TipoOperatoreFiltroTesto.Nullo:
+                case TipoOperatoreFiltroTesto.Nessuno:
                     Entity.AttributoText10 = string.Empty;
                     AttributoText10.IsReadOnly = true;
                     break;
@@ -1609,7 +1609,7 @@ namespace Pellarex.Magazzino
                     }
                     break;
             }
-            return TipoOperatoreFiltro.Nullo;
+            return TipoOperatoreFiltro.Nessuno;
         }
 
         /// <summary>
@@ -1641,7 +1641,7 @@ namespace Pellarex.Magazzino
                 case 10:
                     return Entity.TipoOperatoreText10;
             }
-            return TipoOperatoreFiltroTesto.Nullo;
+            return TipoOperatoreFiltroTesto.Nessuno;
         }
         #region BrowserFilter
         private void Dettaglio_BrowserFilter(BrowserFilterArg arg)

@@ -138,7 +138,7 @@ namespace Pellarex.Intrastat
 		{
 			// Any value other than Acquisizioni uses customers; the previous counterparty is
 			// cleared because its ID belongs to the other registry.
-			if(Entity.Elenco == TipoElencoIntrastat.Acquisizioni)
+			if(Entity.Elenco == TipoElencoIntrastat.Acquisti)
 			{
 				Entity.IdAnagrafica = 0;
 				Controparte.ViewName = "AnagraficaFornitori";

@@ -67,7 +67,7 @@ namespace Pellarex.Intrastat
 
 				// For purchase headers linked to a document, currency, state and euro flag are
 				// read again from the supplier. The stored values are replaced.
-				if ((TipoElencoIntrastat)testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && testaIntrastat.IdDocumento != 0)
+				if ((TipoElencoIntrastat)testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && testaIntrastat.IdDocumento != 0)
 				{
 					ReadValutaFornitore(testaIntrastat);					
 				}				
@@ -89,7 +89,7 @@ namespace Pellarex.Intrastat
 				// The parameter set already holds @idIntrastat, so it is reused for the rows.
 				ReadRighe(db, testaIntrastat, parameters);
 
-				if ((TipoElencoIntrastat)testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && testaIntrastat.IdDocumento != 0)
+				if ((TipoElencoIntrastat)testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && testaIntrastat.IdDocumento != 0)
 				{
 					ReadValutaFornitore(testaIntrastat);
 				}
@@ -186,9 +186,9 @@ namespace Pellarex.Intrastat
 			testaIntrastat.IdDocumento = parametriGenerazione.IdDocumento;
 			testaIntrastat.IdIntrastat = parametriGenerazione.IdIntrastat;
 			if ((TipoRegistro)parametriGenerazione.TipoRegistro == TipoRegistro.Acquisti)
-				testaIntrastat.Elenco = TipoElencoIntrastat.ElencoAcquisti;
+				testaIntrastat.Elenco = TipoElencoIntrastat.Acquisti;
 			else
-				testaIntrastat.Elenco = TipoElencoIntrastat.ElencoCessioni;
+				testaIntrastat.Elenco = TipoElencoIntrastat.Cessioni;
 			testaIntrastat.DataDocumento = parametriGenerazione.DataDocumento;
 			testaIntrastat.NumeroDocumento = parametriGenerazione.NumeroDocumento;
 
@@ -376,10 +376,10 @@ namespace Pellarex.Intrastat
 			// Purchases check the purchase register and every other list checks the summary
 			// register. A file already produced gives only a warning, so the action is not
 			// blocked.
-			var registriBollati = AlbeTorContabilita.GetRegistriBollati(AlbeTor, anno, periodo, tipoElenco == TipoElencoIntrastat.ElencoAcquisti ? TipoRegistro.Acquisti : TipoRegistro.Riepilogativo, string.Empty, false);
+			var registriBollati = AlbeTorContabilita.GetRegistriBollati(AlbeTor, anno, periodo, tipoElenco == TipoElencoIntrastat.Acquisti ? TipoRegistro.Acquisti : TipoRegistro.Riepilogativo, string.Empty, false);
 			if (registriBollati != null)
 			{
-				if ((tipoElenco == TipoElencoIntrastat.ElencoAcquisti && registriBollati.IntrastatAcquistiStampato) || (tipoElenco == TipoElencoIntrastat.ElencoCessioni && registriBollati.IntrastatCessioniStampato))
+				if ((tipoElenco == TipoElencoIntrastat.Acquisti && registriBollati.IntrastatAcquistiStampato) || (tipoElenco == TipoElencoIntrastat.Cessioni && registriBollati.IntrastatCessioniStampato))
 					messageList.Add(new Pellarex.EstroAF.MessageItem("Il file Intrastat del periodo selezionato è già stato generato in definitivo", -1, MessageType.Warning));
 			}
 		}
@@ -593,7 +593,7 @@ namespace Pellarex.Intrastat
 					rigaIntrastat.Natura = causale.Natura;
 					// NaturaB is filled only when statistical values are enabled for this list.
 					// Otherwise it is cleared.
-					if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni && parametriIntrastat.Cessioni_ValoriStatistici || testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && parametriIntrastat.Acquisti_ValoriStatistici)
+					if (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni && parametriIntrastat.Cessioni_ValoriStatistici || testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && parametriIntrastat.Acquisti_ValoriStatistici)
 					{
 						rigaIntrastat.NaturaB = causale.NaturaB;
 					}
@@ -656,7 +656,7 @@ namespace Pellarex.Intrastat
 						// Sales take the destination country from the customer and the origin
 						// province from the article. Purchases take the provenance country from
 						// the supplier and the destination province from the company.
-						if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni)
+						if (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni)
 						{
 							rigaIntrastat.PaeseDestinazione = nazione.ISO;
 							rigaIntrastat.ProvinciaOrigine = articolo.ProvinciaOrigine;
@@ -702,7 +702,7 @@ namespace Pellarex.Intrastat
 			var capoziceIntra = false;
 			// Here & binds tighter than |. The test therefore reads as (purchases and purchase
 			// statistics enabled) or (sales and sales statistics enabled).
-			if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti & parametriIntrastat.Acquisti_ValoriStatistici | testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni & parametriIntrastat.Cessioni_ValoriStatistici)
+			if (testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti & parametriIntrastat.Acquisti_ValoriStatistici | testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni & parametriIntrastat.Cessioni_ValoriStatistici)
 			{
 				capoziceIntra = true;
 			}
@@ -755,7 +755,7 @@ namespace Pellarex.Intrastat
 					decimal importoValuta = decimal.Zero;
 					// A currency amount is computed only for purchases from a non-euro country
 					// whose intra currency is set and differs from the base currency.
-					if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && !nazione.MonetaEuro && divisaIntrastat != CurrentUserContext.DivisaBase(UserContext.Current) && !string.IsNullOrWhiteSpace(divisaIntrastat))
+					if (testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && !nazione.MonetaEuro && divisaIntrastat != CurrentUserContext.DivisaBase(UserContext.Current) && !string.IsNullOrWhiteSpace(divisaIntrastat))
 					{
 						// The line amount in document currency is converted to base currency at
 						// the document's rate. It is then converted to the intra currency at the
@@ -849,7 +849,7 @@ namespace Pellarex.Intrastat
 								rigaIntrastat.PaesePagamento = rigaIntrastatServiziCollegata.PaesePagamento;								
 								rigaIntrastat.Importo = rigaIntrastatServiziCollegata.Importo;
 								// Only purchases take a currency amount on service rows.
-								if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti)
+								if (testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti)
 								{
 									rigaIntrastat.ImportoValuta = importoValuta;
 								}
@@ -871,7 +871,7 @@ namespace Pellarex.Intrastat
 					rigaIntrastat.ModalitaErogazione = causale.ModalitaErogazione;
 					rigaIntrastat.ModalitaIncasso = causale.ModalitaIncasso;
 
-					if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni)
+					if (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni)
 					{
 						// Sales rows use the company's country as the payment country.
 						rigaIntrastat.PaesePagamento = isoAzienda;
@@ -939,7 +939,7 @@ namespace Pellarex.Intrastat
 				// A zero amount is an error only for lists other than purchases.
 				if (testaIntrastat.Beni.Where(a => a.Importo == decimal.Zero).Count() > 0)
 				{
-					if (testaIntrastat.Elenco != TipoElencoIntrastat.ElencoAcquisti)
+					if (testaIntrastat.Elenco != TipoElencoIntrastat.Acquisti)
 					{
 						messageList.Add(new MessageItem("Intrastat: Non è stato impostato l'importo in valuta base", -1, MessageType.Error));
 					}
@@ -970,10 +970,10 @@ namespace Pellarex.Intrastat
 						{
 							messageList.Add(new MessageItem("Intrastat: E' necessario impostare l'unità supplementare", -1, MessageType.Error));
 						}
-						if ((testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni && parametriIntrastat.Cessioni_ValoriStatistici &&
+						if ((testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni && parametriIntrastat.Cessioni_ValoriStatistici &&
 							testaIntrastat.Beni.Where(a => string.IsNullOrWhiteSpace(a.NaturaB)).Count() > 0)
 							||
-							(testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && parametriIntrastat.Acquisti_ValoriStatistici &&
+							(testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && parametriIntrastat.Acquisti_ValoriStatistici &&
 							testaIntrastat.Beni.Where(a => string.IsNullOrWhiteSpace(a.NaturaB)).Count() > 0)
 							)
 						{
@@ -997,7 +997,7 @@ namespace Pellarex.Intrastat
 							messageList.Add(new MessageItem("Intrastat: Non è stato impostato il paese di origine", -1, MessageType.Error));
 						}
 
-						if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni)
+						if (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni)
 						{
 							if (testaIntrastat.Beni.Where(a => string.IsNullOrWhiteSpace(a.PaeseDestinazione)).Count() > 0)
 							{
@@ -1024,7 +1024,7 @@ namespace Pellarex.Intrastat
 
 							if (parametriIntrastat.IsValid)
 							{
-								if ((testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && parametriIntrastat.Acquisti_ValoriStatistici) || (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni && parametriIntrastat.Cessioni_ValoriStatistici))
+								if ((testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && parametriIntrastat.Acquisti_ValoriStatistici) || (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni && parametriIntrastat.Cessioni_ValoriStatistici))
 								{
 									if (testaIntrastat.Beni.Where(a => a.CondizioneConsegna == 0).Count() > 0)
 									{
@@ -1037,7 +1037,7 @@ namespace Pellarex.Intrastat
 									}
 								}
 
-								if ((testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && parametriIntrastat.Acquisti_ControlloValoriStatistici) || (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni && parametriIntrastat.Cessioni_ControlloValoriStatistici))
+								if ((testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && parametriIntrastat.Acquisti_ControlloValoriStatistici) || (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni && parametriIntrastat.Cessioni_ControlloValoriStatistici))
 								{
 									if (testaIntrastat.Beni.Where(a => a.ImportoStatistico == decimal.Zero).Count() > 0)
 									{
@@ -1096,7 +1096,7 @@ namespace Pellarex.Intrastat
 					messageList.Add(new MessageItem("Intrastat: L'importo in EURO dei servizi non può essere negativo", -1, MessageType.Error));
 				}
 
-				if (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti)
+				if (testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti)
 				{
 					// A negative currency amount is rejected only for non-euro countries.
 					if (testaIntrastat.Servizi.Where(a => a.ImportoValuta < decimal.Zero).Count() > 0 && !testaIntrastat.MonetaEuro)
@@ -1147,10 +1147,10 @@ namespace Pellarex.Intrastat
 				return;
 			}
 
-			var registroBollatoRiepilogativo = AlbeTorContabilita.GetRegistriBollati(AlbeTor, testaIntrastat.Anno, testaIntrastat.Mese, testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti ? TipoRegistro.Acquisti : TipoRegistro.Riepilogativo, string.Empty, false);
+			var registroBollatoRiepilogativo = AlbeTorContabilita.GetRegistriBollati(AlbeTor, testaIntrastat.Anno, testaIntrastat.Mese, testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti ? TipoRegistro.Acquisti : TipoRegistro.Riepilogativo, string.Empty, false);
 			if (registroBollatoRiepilogativo != null)
 			{
-				if ((testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && registroBollatoRiepilogativo.IntrastatAcquistiStampato) || (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoCessioni && registroBollatoRiepilogativo.IntrastatCessioniStampato))
+				if ((testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && registroBollatoRiepilogativo.IntrastatAcquistiStampato) || (testaIntrastat.Elenco == TipoElencoIntrastat.Cessioni && registroBollatoRiepilogativo.IntrastatCessioniStampato))
 				{
 					messageList.Add(new MessageItem("Il file Intrastat del periodo selezionato è già stato generato in definitivo", -1, MessageType.Warning));
 				}
@@ -1160,11 +1160,11 @@ namespace Pellarex.Intrastat
 			{
 				// Stato is required for every list except purchases. For purchases it is required
 				// only when the header has services and no goods.
-				if (testaIntrastat.Elenco != TipoElencoIntrastat.ElencoAcquisti || (testaIntrastat.Elenco == TipoElencoIntrastat.ElencoAcquisti && testaIntrastat.Servizi.Count() != 0 && testaIntrastat.Beni.Count() == 0))
+				if (testaIntrastat.Elenco != TipoElencoIntrastat.Acquisti || (testaIntrastat.Elenco == TipoElencoIntrastat.Acquisti && testaIntrastat.Servizi.Count() != 0 && testaIntrastat.Beni.Count() == 0))
 					messageList.Add(new MessageItem("Intrastat: Non è stato impostato lo stato", -1, MessageType.Error));
 			}
 
-			if (testaIntrastat.Elenco != TipoElencoIntrastat.ElencoAcquisti)
+			if (testaIntrastat.Elenco != TipoElencoIntrastat.Acquisti)
 			{
 				// Only lists other than purchases need a VAT code, and only when they have rows.
 				if ((testaIntrastat.Beni.Count() != 0 || testaIntrastat.Servizi.Count() != 0) && (string.IsNullOrWhiteSpace(testaIntrastat.CodiceIva)))

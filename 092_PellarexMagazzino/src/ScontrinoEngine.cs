@@ -381,7 +381,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 				//Prendo le righe da verificare
 				var righeDocumentoVerif = Entity.GetRigheDocumento<RigaDocumentoScontrino>()
 				                                .Cast<RigaDocumentoScontrino>()
-				                                .Where(righeDocumento => righeDocumento.TipoRiga == TipoRigaDocumento.Normale &&
+				                                .Where(righeDocumento => righeDocumento.TipoRiga == TipoRigaDocumento.Articolo &&
 				                                                         righeDocumento.TipoDistinta != TipoDistintaBase.Padre &&
 				                                                         righeDocumento.TipoDistinta != TipoDistintaBase.Variante &&
 				                                                         (righeDocumento.State != EntityState.Unchanged ||

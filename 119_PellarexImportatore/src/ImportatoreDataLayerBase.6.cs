@@ -62,10 +62,10 @@ namespace Pellarex.Importatore
                             Tipo = dtRigaPadre.Rows[0].GetField<TipoDistintaBase>("TipoDistinta");
                             switch (dtRigaPadre.Rows[0].GetField<TipoDistintaBase>("TipoDistinta"))
                             {
-                                case TipoDistintaBase.Kit:
+                                case TipoDistintaBase.DistintaBaseKit:
                                     dr["ElementoDiKit"] = true;
                                     break;
-                                case TipoDistintaBase.Bundle:
+                                case TipoDistintaBase.DistintaBaseBundle:
                                     dr["ElementoDiBundle"] = true;
                                     break;
                             }
@@ -77,10 +77,10 @@ namespace Pellarex.Importatore
                     {
                         switch (Tipo)
                         {
-                            case TipoDistintaBase.Kit:
+                            case TipoDistintaBase.DistintaBaseKit:
                                 dr["ElementoDiKit"] = true;
                                 break;
-                            case TipoDistintaBase.Bundle:
+                            case TipoDistintaBase.DistintaBaseBundle:
                                 dr["ElementoDiBundle"] = true;
                                 break;
                         }

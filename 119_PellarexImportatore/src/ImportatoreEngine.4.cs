@@ -164,7 +164,7 @@ namespace Pellarex.Importatore
                     // no description or ids.
                     foreach (DataRow dataRow in dt.Rows)
                     {
-                        geometry.TipoRiga = TipoRigaDocumento.Commento;
+                        geometry.TipoRiga = TipoRigaDocumento.Nota;
                         // The date is written day first as dd/MM/yyyy.
                         geometry.Descrizione = "Rif. PF " + DataTableHelper.GetField<string>(r, "CodArt") + " del DDT " + DataTableHelper.GetField<string>(dataRow, "NumeroDocumento") + " del " + DataTableHelper.GetField<DateTime>(dataRow, "DataDocumento").ToString("dd/MM/yyyy");
                         geometry.IdDocumento = DataTableHelper.GetField<int>(r, "IdDoc");
@@ -185,7 +185,7 @@ namespace Pellarex.Importatore
                     ImpostaVolumeArticoloDaImportazione(r, geometry);
                 }
                 // Packaging fees apply only to sales documents and never to comment lines.
-                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && geometry.TipoRiga != TipoRigaDocumento.Commento)
+                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && geometry.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     ImpostaCONAI(geometry, r);
                 }

@@ -68,7 +68,7 @@ namespace Pellarex.Importatore
         private void ImpostaVolumeArticoloDaImportazione(DataRow r, RigaDocumentoOperativo riga)
         {
             // Comment, time-log, fixed-value and Intrastat rows get no volume.
-            if (riga.TipoRiga != TipoRigaDocumento.Commento
+            if (riga.TipoRiga != TipoRigaDocumento.Nota
                 && riga.TipoRiga != TipoRigaDocumento.RilieviTemporali
                 && riga.TipoRiga != TipoRigaDocumento.ValoreFisso
                 && riga.TipoRiga != TipoRigaDocumento.Intrastat)
@@ -151,7 +151,7 @@ namespace Pellarex.Importatore
             {
                 switch (riga.TipoRiga)
                 {
-                    case TipoRigaDocumento.Normale:
+                    case TipoRigaDocumento.Articolo:
                         if (parametriAziendaTerzisti.ValorizzaAConsuntivo)
                         {
                             // PrezzoOrdine valuation reads the current ValoreUnitario, so this
@@ -212,7 +212,7 @@ namespace Pellarex.Importatore
                     case TipoRigaDocumento.MaterialeDelCommittente:
                         // The type is changed to Normale only after this case has been chosen, so
                         // this row never runs the Normale branch in this pass.
-                        riga.TipoRiga = TipoRigaDocumento.Normale;
+                        riga.TipoRiga = TipoRigaDocumento.Articolo;
                         oQuantitaOrdineMateriaPrima = riga.Quantita;
                         oQuantitaOrdineProdottoFinitoTotaleDaEvadere = riga.QuantitaDaEvadere;
                         oIdRigaProdottoFinito = riga.IdRiga;

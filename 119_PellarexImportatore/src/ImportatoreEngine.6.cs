@@ -178,14 +178,14 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void ImpostaRigaDDTRicevutoDaCliente(RigaDocumentoOperativo riga, DataRow r)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 decimal fatKgUnMis;
                 ProdottiOperativi prodotto = Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
                 // SemiLavoratoStessaCodificaPF becomes a normal line before quantities are set.
                 if (riga.TipoRiga == TipoRigaDocumento.SemiLavoratoStessaCodificaPF)
                 {
-                    riga.TipoRiga = TipoRigaDocumento.RigaNormale;
+                    riga.TipoRiga = TipoRigaDocumento.Articolo;
                 }
                 if (prodotto.IsValid)
                 {
@@ -311,7 +311,7 @@ namespace Pellarex.Importatore
 
         protected virtual void ImpostaRigaOrdineCliente(RigaDocumentoOperativo riga, DataRow r)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 decimal fatKgUnMis;
                 ProdottiOperativi prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
@@ -397,7 +397,7 @@ namespace Pellarex.Importatore
                 // Finished-product lines become normal lines in the target document.
                 if (riga.TipoRiga == TipoRigaDocumento.ProdottoFinito)
                 {
-                    riga.TipoRiga = TipoRigaDocumento.RigaNormale;
+                    riga.TipoRiga = TipoRigaDocumento.Articolo;
                 }
                 // VAT, account, analytics and price lists are set after the line type and deposit
                 // are final.
@@ -410,12 +410,12 @@ namespace Pellarex.Importatore
 
         protected virtual void ImpostaRigaRichiestaDiAcquisto(RigaDocumentoOperativo riga, DataRow r)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 ProdottiOperativi prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
                 // For finished-product work orders, normal lines become semi-finished items with
                 // the same code as the finished product.
-                if (Entity.Destination == TipologiaDocumento.OrdineDiLavorazionePF && riga.TipoRiga == TipoRigaDocumento.RigaNormale)
+                if (Entity.Destination == TipologiaDocumento.OrdineDiLavorazionePF && riga.TipoRiga == TipoRigaDocumento.Articolo)
                 {
                     riga.TipoRiga = TipoRigaDocumento.SemiLavoratoStessaCodificaPF;
                 }

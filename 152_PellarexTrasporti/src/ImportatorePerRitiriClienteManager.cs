@@ -727,7 +727,7 @@ namespace Pellarex.Trasporti
         
         protected void CalcolaTotaliRigaAccise(RigaDocumentoResoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Normale)
+            if (riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
                 // For normal rows Imponibile is overwritten with ImponibileVB, so any change to
                 // ImponibileVB made in this step feeds the tax calculation.

@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
       bool flag = true;
       // Comment rows do not count. The property can change only while the document has no other
       // rows; otherwise the old value is restored and false is returned.
-      if (this.Entity.CodiceProprieta != this.mOldProprieta && this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>((Func<RigaDocumentoOperativo, bool>) (a => a.TipoRiga != TipoRigaDocumento.Commento)).Count<RigaDocumentoOperativo>() > 0)
+      if (this.Entity.CodiceProprieta != this.mOldProprieta && this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>((Func<RigaDocumentoOperativo, bool>) (a => a.TipoRiga != TipoRigaDocumento.Nota)).Count<RigaDocumentoOperativo>() > 0)
       {
         MessageList messageList = new MessageList();
         messageList.Add(new MessageItem("Non è possibile modificare la proprietà in quanto sono già state inserite delle righe documento", -1));
@@ -315,7 +315,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
       this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
       this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
-      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.Kit;
+      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseKit;
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
@@ -335,7 +335,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
       this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
       this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
-      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.Bundle;
+      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseBundle;
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;

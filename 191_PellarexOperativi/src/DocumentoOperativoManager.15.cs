@@ -253,7 +253,7 @@ namespace Pellarex.Operativi
             Entity.ImplodiDistintaBase(riga.IdRiga);
             
             // After implosion, kit and configurable rows count as stock rows.
-            if (riga.TipoDistinta == TipoDistintaBase.Kit || riga.TipoDistinta == TipoDistintaBase.Configurabile)
+            if (riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit || riga.TipoDistinta == TipoDistintaBase.Configurabile)
             {
                 riga.IsRigaDiMagazzino = true;
             }
@@ -270,13 +270,13 @@ namespace Pellarex.Operativi
                 case TipoDistintaBase.Base:
                     ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     ClientCommand.ShowCard("GestioneDistintaBaseKit", idDistinta);
                     break;
                 case TipoDistintaBase.Configurabile:
                     ClientCommand.ShowCard("GestioneDistintaBaseBundle", idDistinta);
                     break;
-                case TipoDistintaBase.Neutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     ClientCommand.ShowCard("GestioneDistintaBaseNeutra", idDistinta);
                     break;
             }
@@ -296,7 +296,7 @@ namespace Pellarex.Operativi
                         ClientCommand.ShowCard("GestioneDistintaBase", vInfoDistintaBase.IdDistinta);
                     }
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     DistintaBaseInfo vInfoDistintaBaseKit = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                     if (vInfoDistintaBaseKit.IsValid == true)
                     {
@@ -310,7 +310,7 @@ namespace Pellarex.Operativi
                         ClientCommand.ShowCard("GestioneDistintaBaseBundle", vInfoDistintaBaseConfigurabile.IdDistinta);
                     }
                     break;
-                case TipoDistintaBase.Neutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     ParametriAzienda vParamAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(mServerCommand.AlbeTor);
                     // The base code is everything before the first GenerazioneArticoliSeparatore1
                     // in the article code, so with "-" as separator, "MAGLIA-ROSSA-XL" opens the

@@ -230,7 +230,7 @@ namespace Pellarex.Operativi
                 // The causal is always resolved as an internal bill with a normal row, whatever
                 // the document type.
                 CausaleManager._GetParam param = new CausaleManager._GetParam(ConfigHelper, Entity.EDIEnvironment,
-                    Entity.DataDocumento, TipoRigaDocumento.Normale, TipologiaDocumento.BollaInterna, rigaCorrente.Causale1, true, rigaCorrente.Articolo, rigaCorrente.VariantiAttributi.ToVariantiAttributi());
+                    Entity.DataDocumento, TipoRigaDocumento.Articolo, TipologiaDocumento.BollaInterna, rigaCorrente.Causale1, true, rigaCorrente.Articolo, rigaCorrente.VariantiAttributi.ToVariantiAttributi());
                 param.UsaDateContabili = ConfigHelper.AttivaDateContabiliCausali;
                 CausaleCommand cmd = CommandHelper.CreateCommand(param, caumng);
                 List<RigaDocumentoOperativo> lstRigaSostituites = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == rigaCorrente.IdRiga && a.TipoRiga != TipoRigaDocumento.Footnote).ToList();

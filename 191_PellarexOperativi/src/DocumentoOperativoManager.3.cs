@@ -117,7 +117,7 @@ namespace Pellarex.Operativi
                     TextItem oMessaggioGenerico = new TextItem("Campo non editabile");
 
                     //Righe sconto merce: non possiamo modificare nulla in quanto sono legate alla riga sconto merce sempre
-                    if( eTipoRiga == TipoRigaDocumento.ScontoMerce || (eTipoRiga == TipoRigaDocumento.Normale && oRiga.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce) )
+                    if( eTipoRiga == TipoRigaDocumento.ScontoMerce || (eTipoRiga == TipoRigaDocumento.Articolo && oRiga.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce) )
                     {
                         if (oRiga.RigaCollegata != 0)
                         {
@@ -296,7 +296,7 @@ namespace Pellarex.Operativi
                         case TipoRigaDocumento.ClienteContoLavoro:
                         case TipoRigaDocumento.FornitoreContoLavoro:
                             break;
-                        case TipoRigaDocumento.Normale:
+                        case TipoRigaDocumento.Articolo:
                         case TipoRigaDocumento.RicaricoDazio:
                         case TipoRigaDocumento.ScontoMerce:
                             //factor non editabile

@@ -55,10 +55,10 @@ namespace Pellarex.Operativi
                                 // label.
                                 switch (xRigaDocumento.TipoDistinta)
                                 {
-                                    case TipoDistintaBase.Kit:
+                                    case TipoDistintaBase.DistintaBaseKit:
                                         xMsg = "Kit";
                                         break;
-                                    case TipoDistintaBase.Bundle:
+                                    case TipoDistintaBase.DistintaBaseBundle:
                                         xMsg = "Bundle";
                                         break;
                                 }                                
@@ -231,7 +231,7 @@ namespace Pellarex.Operativi
 
                         case "Descrizione":
                             // Only comment rows without an article react to a description change.
-                            if (xRigaDocumento.TipoRiga == TipoRigaDocumento.Commento && string.IsNullOrWhiteSpace(xRigaDocumento.Articolo))
+                            if (xRigaDocumento.TipoRiga == TipoRigaDocumento.Nota && string.IsNullOrWhiteSpace(xRigaDocumento.Articolo))
                                 OnDataSlaveChanged_Descrizione(e);
                             break;
 

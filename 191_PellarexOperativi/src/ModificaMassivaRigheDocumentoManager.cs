@@ -355,7 +355,7 @@ namespace Pellarex.Operativi
         case TipoRigaDocumento.Servizio:
           RigheDocumento_Articolo.ViewName = "AnagraficaServizi";
           break;
-        case TipoRigaDocumento.Merce:
+        case TipoRigaDocumento.Articolo:
         case TipoRigaDocumento.NotaAccredito:
           RigheDocumento_Articolo.ViewName = "AnagraficaArticoli";
           break;

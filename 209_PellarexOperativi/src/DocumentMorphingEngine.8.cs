@@ -205,7 +205,7 @@ namespace Pellarex.Operativi
             dpNote.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@idRottura", DataType.Int, idRottura));
-            dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Note));
+            dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             dpNote.Add(new DataParameter("@descrizione", DataType.String, noteRiga));
 
             DataDB db = DataDBFactory.DBCreate();

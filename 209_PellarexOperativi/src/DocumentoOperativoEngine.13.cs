@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
         private bool RigheMovimentoMagazzino()
         {
             if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a =>
-            (a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Merce || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
+            (a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
                 && a.IsRigaDiMagazzino) > 0)
             {
                 return true;
@@ -179,7 +179,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void ImpostaElementoDiKit()
         {
-            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.Kit))
+            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.DistintaBaseKit))
             {
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga).ToList().ForEach(a => a.ElementoDiKit = true);
             }
@@ -191,9 +191,9 @@ namespace Pellarex.Operativi
         /// </summary>
         private bool KitNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Merce)
+            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
-                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Kit && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
+                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
                     return true;
                 }
@@ -207,7 +207,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void ImpostaElementoDiBundle()
         {
-            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.Bundle))
+            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.DistintaBaseBundle))
             {
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga).ToList().ForEach(a => a.ElementoDiBundle = true);
             }
@@ -215,9 +215,9 @@ namespace Pellarex.Operativi
 
         private bool BundleNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Merce)
+            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
-                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Bundle && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
+                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseBundle && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
                     return true;
                 }

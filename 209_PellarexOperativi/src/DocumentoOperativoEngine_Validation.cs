@@ -80,7 +80,7 @@ namespace Pellarex.Operativi
             // Gift and note rows are left out of the per-row checks and the quantity-detail check.
             var righe = Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                 .Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != TipoRigaDocumento.Omaggio &&
-                   !(righeDocumento.TipoRiga == TipoRigaDocumento.Note));
+                   !(righeDocumento.TipoRiga == TipoRigaDocumento.Nota));
 
             foreach (RigaDocumentoOperativo riga in righe)
             {

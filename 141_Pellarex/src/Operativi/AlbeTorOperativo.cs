@@ -278,7 +278,7 @@ namespace Pellarex.Operativi
             // is left out even if it is flagged.
             var righeSoggetteASpeseTrasporto = entity.GetRigheDocumento().Cast<RigaDocumentoOperativo>().Where(righeDocumento =>
                                                                                         
-                                                                                        ((righeDocumento.TipoRiga == TipoRigaDocumento.Merce || righeDocumento.TipoRiga == TipoRigaDocumento.Omaggio) && righeDocumento.SoggettoRAEE)
+                                                                                        ((righeDocumento.TipoRiga == TipoRigaDocumento.Articolo || righeDocumento.TipoRiga == TipoRigaDocumento.Omaggio) && righeDocumento.SoggettoRAEE)
                                                                                         );
             int i = 0;
             foreach(var r in righeSoggetteASpeseTrasporto)

@@ -449,7 +449,7 @@ namespace Pellarex.Operativi
                              || righeDocumento.TipoRiga == TipoRigaDocumento.Reso)
                             && righeDocumento.IsRigaDiMagazzino
                             && (!righeDocumento.IsDistintaBase
-                                || (righeDocumento.TipoDistinta != TipoDistintaBase.Kit && righeDocumento.TipoDistinta != TipoDistintaBase.Virtuale)))
+                                || (righeDocumento.TipoDistinta != TipoDistintaBase.DistintaBaseKit && righeDocumento.TipoDistinta != TipoDistintaBase.Virtuale)))
                         .Count();
                     return righeMagazzino > 0;
                 }

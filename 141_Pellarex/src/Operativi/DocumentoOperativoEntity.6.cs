@@ -91,7 +91,7 @@ namespace Pellarex.Operativi
             {
                 if (!DBHelper.IsNullDate(dataPresuntaConsegna))
                 {
-                    foreach (RigaDocumentoOperativo rigaDocumentoOperativo in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Descrizione || a.TipoRiga == Enum.TipoRigaDocumento.Normale))
+                    foreach (RigaDocumentoOperativo rigaDocumentoOperativo in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Descrizione || a.TipoRiga == Enum.TipoRigaDocumento.Articolo))
                     {
                         if (isConsegnaRichiesta)
                             rigaDocumentoOperativo.DataPresConsegnaRichiesta = dataPresuntaConsegna;
@@ -383,7 +383,7 @@ namespace Pellarex.Operativi
                 // Refreshed after each row, so it reflects the rows added so far.
                 AliquoteSuperate = mCastellettoIvaInternal.AliquoteSuperate;
 
-                if (righeDocumento.TipoRiga == Enum.TipoRigaDocumento.Normale)
+                if (righeDocumento.TipoRiga == Enum.TipoRigaDocumento.Articolo)
                 {
                     totaleMerce += Convert.ToDecimal(righeDocumento.Imponibile);
                 }

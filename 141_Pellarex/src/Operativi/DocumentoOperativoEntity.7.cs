@@ -275,7 +275,7 @@ namespace Pellarex.Operativi
             Pellarex.Intrastat.ParametriGenerazioneIntrastatRiga riga;
 
             var righeDocumentoIntrastat = GetRigheDocumento<RigaDocumentoOperativo>().
-                Where(r => r.TipoRiga != TipoRigaDocumento.NonDefinito && r.TipoRiga != TipoRigaDocumento.Note);
+                Where(r => r.TipoRiga != TipoRigaDocumento.NonDefinito && r.TipoRiga != TipoRigaDocumento.Nota);
 
             foreach (RigaDocumentoOperativo rigaDoc in righeDocumentoIntrastat)
             {
@@ -418,7 +418,7 @@ namespace Pellarex.Operativi
             ObservableList<RigaDocumentoModifica> result = new ObservableList<RigaDocumentoModifica>();
             // Note rows are left out of the edit list, and each remaining row is mapped into a new
             // RigaDocumentoModifica.
-            foreach (RigaDocumentoOperativo t in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Note))
+            foreach (RigaDocumentoOperativo t in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Nota))
             {
                 RigaDocumentoModifica row = new RigaDocumentoModifica();
                 EntityMapper.Copy(t, row);
@@ -454,7 +454,7 @@ namespace Pellarex.Operativi
                     GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, numeroRigaCorrente = numeroRigaCorrente + 1);
                 }
 
-                riga.TipoRiga = TipoRigaDocumento.Note;
+                riga.TipoRiga = TipoRigaDocumento.Nota;
                 riga.Descrizione = note[i].Descrizione;
                 riga.RigaChiusa = false;
                 riga.RigaChiusaManuale = false;
@@ -503,7 +503,7 @@ namespace Pellarex.Operativi
                     GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, numeroRigaCorrente++);
                 }
 
-                riga.TipoRiga = TipoRigaDocumento.Note;
+                riga.TipoRiga = TipoRigaDocumento.Nota;
                 riga.Descrizione = testorecord;
                 riga.RigaChiusa = false;
                 riga.RigaChiusaManuale = false;

@@ -247,7 +247,7 @@ namespace Pellarex.Operativi
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnalitiaGestionale))
             {
-                if (riga.TipoRiga == TipoRigaDocumento.RigaArticolo ||
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo ||
                     riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaProduzione ||
                     riga.TipoRiga == TipoRigaDocumento.Descrizione ||
                     riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaImpegnoProduzione ||
@@ -464,7 +464,7 @@ namespace Pellarex.Operativi
             #region [==================== Inserimento Note esplose ====================]
             // Notes are inserted first, then electronic-waste contributions, then promotions. Each
             // step continues from the row number the previous one returns.
-            if (riga.TipoRiga == TipoRigaDocumento.RigaArticolo ||
+            if (riga.TipoRiga == TipoRigaDocumento.Articolo ||
                 riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaProduzione ||
                 riga.TipoRiga == TipoRigaDocumento.Descrizione ||
                 riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaImpegnoProduzione ||
@@ -539,7 +539,7 @@ namespace Pellarex.Operativi
                 {
                     righeCancellare.Add(righeDocumento);
                 }
-                else if (righeDocumento.TipoRiga == TipoRigaDocumento.RigaArticolo)
+                else if (righeDocumento.TipoRiga == TipoRigaDocumento.Articolo)
                 {
                     break;
                 }
