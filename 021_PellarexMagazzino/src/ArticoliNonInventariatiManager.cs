@@ -55,7 +55,7 @@ namespace Pellarex.Magazzino
             // of that date.
             if (e.Property == "DataCalcolo")
             {
-                var esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCalcolo);
+                var esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCalcolo);
                 Entity.SetEsercizio(esercizio);
 
                 CheckMagazzinoDaAggiornare();

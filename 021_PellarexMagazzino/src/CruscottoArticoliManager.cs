@@ -131,7 +131,7 @@ namespace Pellarex.Magazzino
             switch (e.Property)
             {
                 case "Articolo":
-                    ProdottiArticoli prodotto = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, Entity.Articolo);
+                    ProdottiArticoli prodotto = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, Entity.Articolo);
                     // The base unit always follows the item, because its field is kept read-only.
                     Entity.UnitaMisuraBase = prodotto.UnitaMisuraBase;
                     break;
@@ -140,7 +140,7 @@ namespace Pellarex.Magazzino
                     // months later. AddMonths clamps to the month end, so the 31st of August gives
                     // the last day of February.
                     Entity.DataPresuntaConsegna = Entity.DataCalcolo.AddMonths(6);
-                    Esercizio esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCalcolo);
+                    Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCalcolo);
                     Entity.SetEsercizio(esercizio);
 
                     // The warning is shown again each time the date, and so the fiscal year,

@@ -286,7 +286,7 @@ namespace Pellarex.Magazzino
                         Entity.DataPresuntaConsegna = Entity.DataCalcolo.AddMonths(6);
                         // The fiscal year is looked up again for the new date, then the
                         // stock-update warning is shown again if it still applies.
-                        Esercizio esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCalcolo);
+                        Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCalcolo);
                         Entity.SetEsercizio(esercizio);
 
                         CheckMagazzinoDaAggiornare();
@@ -1335,7 +1335,7 @@ namespace Pellarex.Magazzino
                 // The family is reloaded from the code before the filter list and the category
                 // codes are rebuilt, because both are derived from its attribute list.
                 Entity.FamigliaAttributi =
-                    AlbeTorCommon.GetFamigliaAttributi(mServerCommand.AlbeTor,
+                    Pellarex.Common.AlbeTorCommon.GetFamigliaAttributi(mServerCommand.AlbeTor,
                                                           Entity.CodiceFamigliaAttributi);
                 Entity.FiltriAttributi.Clear();
                 mCodiciCategorieAttributiESCode.Clear();

@@ -58,7 +58,7 @@ namespace Pellarex.Magazzino
                 case "DataRegistrazione":
                     // The fiscal year follows the registration date and is set before the warning
                     // is checked.
-                    esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazione);
+                    esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazione);
                     Entity.SetEsercizio(esercizio);
                     CheckMagazzinoDaAggiornare();
                     break;

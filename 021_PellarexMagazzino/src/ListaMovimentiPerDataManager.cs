@@ -44,7 +44,7 @@ namespace Pellarex.Magazzino
                     // A blank reason resets the party type to Nessuna, which locks the lookup.
                     if(!String.IsNullOrWhiteSpace(Entity.Causale))
                     {
-                        CausaliMagazzino causaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.Causale);
+                        CausaliMagazzino causaleMagazzino = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.Causale);
                         Entity.TipoAnagrafica = causaleMagazzino.TipoControparte;
                     }
                     else

@@ -78,7 +78,7 @@ namespace Pellarex.Magazzino
 				case "DataRegistrazione":
 					// The fiscal year is reloaded from the new date before the stock update flag
 					// is checked again.
-					Esercizio lEsercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazione);
+					Esercizio lEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazione);
 					Entity.SetEsercizio(lEsercizio);
 					CheckMagazzinoDaAggiornare();
 					break;

@@ -205,7 +205,7 @@ namespace Pellarex.Magazzino
                         {
                             break;
                         }
-                        Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
+                        Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
                         // There are three cases, judged on the row's location flag before
                         // SetDeposito1 runs. If both the old and the new depot manage locations,
                         // the new depot is applied and stored coordinates are cleared. If the old
@@ -246,7 +246,7 @@ namespace Pellarex.Magazzino
                             break;
                         }
                        
-                        Deposito deposito2 = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito2);
+                        Deposito deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito2);
                         // Captured before SetDeposito2, so the test below compares the row's
                         // previous depot with the new one. Coordinates are cleared only when both
                         // manage locations.
@@ -541,7 +541,7 @@ namespace Pellarex.Magazzino
                         p.Deposito = riga.Deposito1;
                         p.DataCalcolo = this.Entity.DeterminaDataCalcolo(this.Entity.DataDocumento, this.Entity.DataRegistrazione);
                         CruscottoArticoliEntity e = this.mServerCommand.GetEntity<CruscottoArticoliEntity>("MonitorArticoli", p);
-                        Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
+                        Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
                         this.ClientCommand.ShowDataView("MonitorArticoli", e, null);
                     }
                     break;
@@ -1334,7 +1334,7 @@ namespace Pellarex.Magazzino
             {
                 this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = TipoFamigliaSchemaImportazioneFile.Documento;
             }
-                Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, this.Entity.Deposito);
+                Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, this.Entity.Deposito);
             // Location settings are passed only when the header depot is valid.
             if (deposito.IsValid)
             {

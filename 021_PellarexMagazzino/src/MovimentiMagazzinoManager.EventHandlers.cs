@@ -101,7 +101,7 @@ namespace Pellarex.Magazzino
                     {
                         if(!String.IsNullOrWhiteSpace(Entity.CausaleMagazzino2))
                         {
-                            CausaliMagazzino causaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.CausaleMagazzino2);
+                            CausaliMagazzino causaleMagazzino = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.CausaleMagazzino2);
                             Entity.SetCausaleMagazzino2Testa(causaleMagazzino, true);
                         }
                         break;
@@ -498,7 +498,7 @@ namespace Pellarex.Magazzino
                                 string sciv = dato.Value<string>();
                                 if (!string.IsNullOrWhiteSpace(sciv))
                                 {
-                                    CausaliMagazzino tempCausale = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, sciv);
+                                    CausaliMagazzino tempCausale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, sciv);
 
                                     bool CausaleRigaIsDeposito2Depositi = tempCausale.MovimentoDaDepositoADeposito;
                                     Segno CausaleRigaSegnoCausaleTesta = tempCausale.SegnoCausale;
@@ -614,7 +614,7 @@ namespace Pellarex.Magazzino
                                 base.ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messageList);
                             }
 
-                            FattoreConversioneResult fatt = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, riga.Articolo, riga.UnitaMisura);
+                            FattoreConversioneResult fatt = Pellarex.Common.AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, riga.Articolo, riga.UnitaMisura);
                             riga.FattoreConversione = fatt.FattoreConversione;
                             // Base quantity is quantity times factor, rounded. For example, 3
                             // boxes with factor 12 gives 36.
@@ -825,7 +825,7 @@ namespace Pellarex.Magazzino
         private void ImpostaContoAnalitico(RigaDocumento riga, CausaleMovimentoAnalitico causaleRiga)
         {
             CategoriaMerceologica categoriaMerceologica = new CategoriaMerceologica();
-            ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo, (Entity.DataDocumento > DateTime.MinValue) ? Entity.DataDocumento : Entity.DataRegistrazione);
+            ProdottiArticoli prodottiArticoli = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo, (Entity.DataDocumento > DateTime.MinValue) ? Entity.DataDocumento : Entity.DataRegistrazione);
 
             if (causaleRiga.IsValid)
             {
@@ -1779,10 +1779,10 @@ namespace Pellarex.Magazzino
                 switch (tipoIncrementoBollettario)
                 {
                     case TipoIncrementoBollettario.Vendite:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                     case TipoIncrementoBollettario.Acquisti:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                 }
 
@@ -2146,7 +2146,7 @@ namespace Pellarex.Magazzino
             MessageList receiverMessageList = new MessageList();
             /// Controlli
 
-            ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, rigaDocumento.Articolo);
+            ProdottiArticoli prodottiArticoli = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, rigaDocumento.Articolo);
             if (prodottiArticoli.IsValid)
             {
                 if (prodottiArticoli.NoMagazzino)

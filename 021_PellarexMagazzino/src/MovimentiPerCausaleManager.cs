@@ -59,7 +59,7 @@ namespace Pellarex.Magazzino
 					// TipoControparte from the reason record.
 					if (!string.IsNullOrWhiteSpace(Entity.Causale))
 					{
-						CausaliMagazzino c = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.Causale);
+						CausaliMagazzino c = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.Causale);
 						Entity.TipoAnagrafica = c.TipoControparte;
 					}
 					else
@@ -78,8 +78,8 @@ namespace Pellarex.Magazzino
 
 					// Either bound reloads both fiscal years, so the warning always reflects the
 					// current pair of dates.
-					Esercizio lDa = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneDa);
-					Esercizio lA = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneA);
+					Esercizio lDa = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneDa);
+					Esercizio lA = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneA);
 					Entity.SetEsercizio(lDa, lA);
 					CheckDateCavalloEsercizio();
 					break;

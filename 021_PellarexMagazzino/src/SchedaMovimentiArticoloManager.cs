@@ -55,7 +55,7 @@ namespace Pellarex.Magazzino
             {
                 DateTime dataApplicazione = DBHelper.IsNullDate(Entity.DataRegistrazioneDa) ? UserContext.Current.DataApplicazione : Entity.DataRegistrazioneDa.AddDays(-1);
 
-                Esercizio esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, dataApplicazione);
+                Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, dataApplicazione);
 
                 Entity.SetEsercizio(esercizio);
 

@@ -44,8 +44,8 @@ namespace Pellarex.Magazzino
 
                     // A change to either end recomputes both fiscal years. Both warnings can then
                     // appear one after the other.
-                    esercizioDa = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneDa);
-                    esercizioA = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneA);
+                    esercizioDa = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneDa);
+                    esercizioA = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazioneA);
                     Entity.SetEsercizio(esercizioDa, esercizioA);
                     CheckMagazzinoDaAggiornare();
                     CheckDateCavalloEsercizio();

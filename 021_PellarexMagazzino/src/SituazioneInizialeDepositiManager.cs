@@ -44,7 +44,7 @@ namespace Pellarex.Magazzino
             // before the warning check so that the check sees the new year.
             if (e.Property == "Esercizio")
             {
-                Esercizio esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.Esercizio);
+                Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.Esercizio);
 
                 Entity.SetEsercizio(esercizio);
 

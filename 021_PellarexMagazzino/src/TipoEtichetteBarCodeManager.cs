@@ -81,7 +81,7 @@ namespace Pellarex.Magazzino
                     if (!string.IsNullOrWhiteSpace(Entity.SchemaImportazioneBarCode))
                     {
                         // Uses the command created in OnInit.
-                        SchemaImportazioneFile sc = AlbeTorCommon.GetSchemaImportazioneFile(mServerCommand.AlbeTor, Entity.SchemaImportazioneBarCode);
+                        SchemaImportazioneFile sc = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(mServerCommand.AlbeTor, Entity.SchemaImportazioneBarCode);
                         Entity.SchemaBarCodeSoloDocumenti = sc.SchemaBarCodeSoloDocumenti;
                     }
                     else

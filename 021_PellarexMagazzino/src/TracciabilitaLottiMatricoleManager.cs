@@ -1319,7 +1319,7 @@ namespace Pellarex.Magazzino
                 PulisciAttributi();
                 // The family is reloaded from the database on every call. Everything below reads
                 // this fresh copy, not the previous family.
-                Entity.FamigliaAttributi = AlbeTorCommon.GetFamigliaAttributi(mServerCommand.AlbeTor, Entity.CodiceFamigliaAttributi);
+                Entity.FamigliaAttributi = Pellarex.Common.AlbeTorCommon.GetFamigliaAttributi(mServerCommand.AlbeTor, Entity.CodiceFamigliaAttributi);
                 // Stale filters from the previous family are dropped here. They are rebuilt only
                 // in AssegnaFiltriAttributi, before the next action.
                 Entity.FiltriAttributi.Clear();

@@ -107,7 +107,7 @@ namespace Pellarex.Magazzino
 
         private void ImpostaDatiAnagraficiMatricola()
         {
-            AnagraficaMatricola anagraficaMatricola = AlbeTorCommon.GetAnagraficaMatricola(mServerCommand.AlbeTor, Entity.IdMatricola);
+            AnagraficaMatricola anagraficaMatricola = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(mServerCommand.AlbeTor, Entity.IdMatricola);
 
             // IdMatricolaEsterna mirrors IdMatricola only when the record carries an external
             // serial; otherwise it is set to 0.

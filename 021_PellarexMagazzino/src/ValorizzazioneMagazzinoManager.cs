@@ -153,7 +153,7 @@ namespace Pellarex.Magazzino
                         // Changing the year resolves the Esercizio again, warns if needed, flags a
                         // DataCalcolo outside the new year, and locks the date when
                         // MagazzinoChiuso is set.
-                        Esercizio esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.CodiceEsercizio);
+                        Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.CodiceEsercizio);
                         Entity.SetEsercizio(esercizio);
 
                         CheckMagazzinoDaAggiornare();
@@ -174,14 +174,14 @@ namespace Pellarex.Magazzino
                     {
                         // The date is only flagged through DataIncongruente, never corrected. The
                         // year is read again from CodiceEsercizio on every edit.
-                        Esercizio esercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.CodiceEsercizio);
+                        Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.CodiceEsercizio);
                         CheckDataCalcolo(esercizio);
                         break;
                     }
                 case "Magazzino":
                     {
                         //MAG-2091
-                        List<Deposito> deposito = AlbeTorCommon.GetDepositoArray(mServerCommand.AlbeTor, Entity.Magazzino);
+                        List<Deposito> deposito = Pellarex.Common.AlbeTorCommon.GetDepositoArray(mServerCommand.AlbeTor, Entity.Magazzino);
 
                         Entity.SetMagazzino(deposito);
                         break;

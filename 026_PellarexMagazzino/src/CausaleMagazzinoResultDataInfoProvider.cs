@@ -62,7 +62,7 @@ namespace Pellarex.Magazzino
         {
 
             //Recupero le informazioni sulla causale magazzino utilizzando un EDI dedicato
-            this.mEntity.CausaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, this.mCausaleMagazzino);
+            this.mEntity.CausaleMagazzino = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, this.mCausaleMagazzino);
             // The steps below still run when the reason is invalid, reading from whatever object
             // the lookup returned.
             this.mEntity.IsValid = this.mEntity.CausaleMagazzino.IsValid;
@@ -80,11 +80,11 @@ namespace Pellarex.Magazzino
                 // Deposito di default per le righe del movimento
                 if (!string.IsNullOrWhiteSpace(this.mEntity.CausaleMagazzino.Deposito1))
                 {
-                    this.mEntity.Deposito1 = AlbeTorCommon.GetDeposito(this.AlbeTor, this.mEntity.CausaleMagazzino.Deposito1);
+                    this.mEntity.Deposito1 = Pellarex.Common.AlbeTorCommon.GetDeposito(this.AlbeTor, this.mEntity.CausaleMagazzino.Deposito1);
                 }
                 if (!string.IsNullOrWhiteSpace(this.mEntity.CausaleMagazzino.Deposito2))
                 {
-                    this.mEntity.Deposito2 = AlbeTorCommon.GetDeposito(this.AlbeTor, this.mEntity.CausaleMagazzino.Deposito2);
+                    this.mEntity.Deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(this.AlbeTor, this.mEntity.CausaleMagazzino.Deposito2);
                 }
             }
             this.mEntity.TipoRipartizioneAnalitica = this.mEntity.CausaleMagazzino.TipoRipartizioneAnalitica;
@@ -92,7 +92,7 @@ namespace Pellarex.Magazzino
             // Recupero i dati prodotto-articolo-chiave
             if (!string.IsNullOrWhiteSpace(mProdotto))
             {
-                ProdottiArticoli info = AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, mProdotto);
+                ProdottiArticoli info = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, mProdotto);
 
                 //Qualita dell'articolo, intesa come IdClasseCollaudo
                 if (info.IsValid && !this.mEntity.CausaleMagazzino.IgnoraQualita)
@@ -115,10 +115,10 @@ namespace Pellarex.Magazzino
                     // Bolla numbers as a customer sales dispatch note, and Buono as a supplier
                     // purchase receipt, both on the reason's bollettario.
                     case TipoIncrementoBollettario.Bolla:
-                        lNumDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BollaScarico, this.mDataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, this.mEntity.CausaleMagazzino.Bollettario);
+                        lNumDocumento = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BollaScarico, this.mDataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, this.mEntity.CausaleMagazzino.Bollettario);
                         break;
                     case TipoIncrementoBollettario.Buono:
-                        lNumDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BuonoCarico, this.mDataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, this.mEntity.CausaleMagazzino.Bollettario);
+                        lNumDocumento = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BuonoCarico, this.mDataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, this.mEntity.CausaleMagazzino.Bollettario);
                         break;
                 }
                 return lNumDocumento;
@@ -134,10 +134,10 @@ namespace Pellarex.Magazzino
             switch (this.mEntity.CausaleMagazzino.TipoControparte)
             {
                 case TipoAnagraficaOperativa.Cliente:
-                    numeroSconti = AlbeTorCommon.GetParametriAziendaVendite(this.AlbeTor).NumeroScontiVendita;
+                    numeroSconti = Pellarex.Common.AlbeTorCommon.GetParametriAziendaVendite(this.AlbeTor).NumeroScontiVendita;
                     break;
                 case TipoAnagraficaOperativa.Fornitore:
-                    numeroSconti = AlbeTorCommon.GetParametriAziendaAcquisti(this.AlbeTor).NumeroScontiAcquisto;
+                    numeroSconti = Pellarex.Common.AlbeTorCommon.GetParametriAziendaAcquisti(this.AlbeTor).NumeroScontiAcquisto;
                     break;
                 case TipoAnagraficaOperativa.Nessuna:
                     numeroSconti = 4;

@@ -44,7 +44,7 @@ namespace Pellarex.Magazzino
             //Se esiste una seconda causale magazzino ne recupero le info da mettere a disposizione dell'entità
             if (lCausaleMagazzino.IsValid && lCausaleMagazzino.MovimentoDaDepositoADeposito && !String.IsNullOrWhiteSpace(lCausaleMagazzino.Causale2))
             {
-                CausaliMagazzino lSecondaCausale = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, lCausaleMagazzino.Causale2);
+                CausaliMagazzino lSecondaCausale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, lCausaleMagazzino.Causale2);
                 if (lSecondaCausale.IsValid)
                 {
                     lCausaleMagazzino.CausaleMagazzino2 = lSecondaCausale;

@@ -53,7 +53,7 @@ namespace Pellarex.Magazzino
             switch (this.mTipoControparte)
             {
                 case TipoControparte.Cliente:
-                    AnagraficaCliente info = AlbeTorCommon.GetAnagraficaCliente(AlbeTor, mIdAnagrafica);
+                    AnagraficaCliente info = Pellarex.Common.AlbeTorCommon.GetAnagraficaCliente(AlbeTor, mIdAnagrafica);
 
                     if (info.IsValid)
                     {
@@ -62,7 +62,7 @@ namespace Pellarex.Magazzino
 
                         // The business unit is copied only when the Analitica module is licensed
                         // and the company parameters enable business units.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).GestisciUnitaBusiness == true)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Pellarex.Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).GestisciUnitaBusiness == true)
                         {
                             this.mEntityInstance.UnitaBusiness = info.CodUnitaBusiness;
                         }
@@ -78,7 +78,7 @@ namespace Pellarex.Magazzino
                     }
                     break;
                 case TipoControparte.Fornitore:
-                    AnagraficaFornitore infoFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, mIdAnagrafica);
+                    AnagraficaFornitore infoFornitore = Pellarex.Common.AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, mIdAnagrafica);
                     if (infoFornitore.IsValid)
                     {
                         // Suppliers get only the category. Payment condition and business unit are

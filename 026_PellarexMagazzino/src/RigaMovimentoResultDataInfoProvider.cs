@@ -57,7 +57,7 @@ namespace Pellarex.Magazzino
         {
             mEntityInstance = CreateEntityInstance();
             mParametriRigaMovimento = (RigaMovimentoParamEntity)EDIParam;
-            mProdottoArticolo = AlbeTorCommon.GetProdottiArticoli(AlbeTor, mParametriRigaMovimento.Articolo, mParametriRigaMovimento.DataDocumento > DateTime.MinValue ? mParametriRigaMovimento.DataDocumento : mParametriRigaMovimento.DataRegistrazione);
+            mProdottoArticolo = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, mParametriRigaMovimento.Articolo, mParametriRigaMovimento.DataDocumento > DateTime.MinValue ? mParametriRigaMovimento.DataDocumento : mParametriRigaMovimento.DataRegistrazione);
             FillRigaMovimentoResult();
             return mEntityInstance;
         }
@@ -90,7 +90,7 @@ namespace Pellarex.Magazzino
             if (mParametriRigaMovimento.TipoControparte == TipoAnagraficaOperativa.Fornitore)
                 tipoAnagrafica = TipoAnagrafica.Fornitore;
 
-            SchemaImportazioneFile schemaImportazioneFile = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, mParametriRigaMovimento.SchemaImportazione);
+            SchemaImportazioneFile schemaImportazioneFile = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, mParametriRigaMovimento.SchemaImportazione);
             ImportaFileDataLayer mImportaFileDataLayer = CreateDataLayer<ImportaFileDataLayer>("ImportaFileDataLayer");
             mImportaFileDataLayer.Init(mItemName, mParametriRigaMovimento.File, schemaImportazioneFile, tipoAnagrafica, mParametriRigaMovimento.IdAnagrafica, mParametriRigaMovimento.TipoImportazione, mParametriRigaMovimento.DataRegistrazione);
             FileDaImportareResult fileDaImportareResult = null;
@@ -244,7 +244,7 @@ namespace Pellarex.Magazzino
                 // Conversion factors for the details are read through this data layer. It is
                 // created again for every output row.
                 ArticoloMagazzinoDataLayer mArticoloDAL = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
-                ProdottiArticoli articoloAnagrafica = AlbeTorCommon.GetProdottiArticoli(AlbeTor, item.Codice);
+                ProdottiArticoli articoloAnagrafica = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, item.Codice);
                 // The year for lot and serial registry lookups is taken from the document date, or
                 // from the registration date when the document date is empty.
                 int anno = (DBHelper.IsNullDate(mParametriRigaMovimento.DataDocumento)) ? mParametriRigaMovimento.DataRegistrazione.Year : mParametriRigaMovimento.DataDocumento.Year;
@@ -310,7 +310,7 @@ namespace Pellarex.Magazzino
                             // Dates from the file win over the serial registry. The registry fills
                             // only dates that are missing in the file. The quality state comes
                             // only from the registry.
-                            AnagraficaMatricola matricolaAnagrafica = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, riga.Codice, riga.Matricola, anno);
+                            AnagraficaMatricola matricolaAnagrafica = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, riga.Codice, riga.Matricola, anno);
                             // Same rule as for serials below: the file's date first, then the
                             // registry's.
                             if (!DBHelper.IsNullDate(riga.DataScadenzaMatricola))
@@ -353,7 +353,7 @@ namespace Pellarex.Magazzino
                             // while the first detail's sign comes from Causale1.
                             if (mParametriRigaMovimento.Causale1_MovimentoDaDepositoADeposito && !string.IsNullOrEmpty(mParametriRigaMovimento.Causale2))
                             {
-                                CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mParametriRigaMovimento.Causale2);
+                                CausaliMagazzino causale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mParametriRigaMovimento.Causale2);
                                 if (causale.IsValid)
                                 {
                                     RigaDettaglioMovimentazioneBase mRigaDettaglioMovimentazione2 = new RigaDettaglioMovimentazioneBase();
@@ -441,7 +441,7 @@ namespace Pellarex.Magazzino
                             ClasseNumerazioneLotti classeNumerazioneLotti = AlbeTorDettagliMovimentazione.GetClasseNumerazioneLotti(AlbeTor, articoloAnagrafica.ClasseNumerazioneLotti);
                             if (classeNumerazioneLotti.IsValid)
                                 mRigaDettaglioMovimentazione.CriterioScarico = classeNumerazioneLotti.CriterioScarico;
-                            AnagraficaLotto lottoAnagrafica = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, riga.Codice, riga.Lotto, anno);
+                            AnagraficaLotto lottoAnagrafica = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, riga.Codice, riga.Lotto, anno);
                             if (!DBHelper.IsNullDate(riga.DataScadenzaLotto))
                                 mRigaDettaglioMovimentazione.DataScadenza = riga.DataScadenzaLotto;
                             else if (lottoAnagrafica.IsValid)
@@ -483,7 +483,7 @@ namespace Pellarex.Magazzino
                             ClasseNumerazioneMatricole classeNumerazioneMatricola = AlbeTorDettagliMovimentazione.GetClasseNumerazioneMatricole(AlbeTor, articoloAnagrafica.ClasseNumerazioneMatricole);
                             if (classeNumerazioneMatricola.IsValid)
                                 mRigaDettaglioMovimentazione.CriterioScarico = classeNumerazioneMatricola.CriterioScarico;
-                            AnagraficaMatricola matricolaAnagrafica = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, riga.Codice, riga.Matricola, anno);
+                            AnagraficaMatricola matricolaAnagrafica = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, riga.Codice, riga.Matricola, anno);
                             if (!DBHelper.IsNullDate(riga.DataScadenzaMatricola))
                                 mRigaDettaglioMovimentazione.DataScadenza = riga.DataScadenzaMatricola;
                             else if (matricolaAnagrafica.IsValid)
@@ -552,7 +552,7 @@ namespace Pellarex.Magazzino
                         listaDettagliRiga.Add(mRigaDettaglioMovimentazione);
                         if (mParametriRigaMovimento.Causale1_MovimentoDaDepositoADeposito && !string.IsNullOrEmpty(mParametriRigaMovimento.Causale2))
                         {
-                            CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mParametriRigaMovimento.Causale2);
+                            CausaliMagazzino causale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mParametriRigaMovimento.Causale2);
                             if (causale.IsValid)
                             {
                                 RigaDettaglioMovimentazioneBase mRigaDettaglioMovimentazione2 = new RigaDettaglioMovimentazioneBase();
@@ -629,7 +629,7 @@ namespace Pellarex.Magazzino
                 {
                     if (newRigaMovimento.Deposito1 != item.Deposito1 && !string.IsNullOrWhiteSpace(item.Deposito1))
                     {
-                        Deposito deposito = AlbeTorCommon.GetDeposito(AlbeTor, item.Deposito1);
+                        Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, item.Deposito1);
                         newRigaMovimento.Deposito1 = item.Deposito1;
                         newRigaMovimento.Deposito1_GestisceUbicazioni = deposito.GestisceUbicazioni;
                         newRigaMovimento.Deposito1_NumeroCoordinate = deposito.NumeroCoordinate;
@@ -638,7 +638,7 @@ namespace Pellarex.Magazzino
                     }
                     if (newRigaMovimento.Deposito2 != item.Deposito2 && !string.IsNullOrWhiteSpace(item.Deposito2))
                     {
-                        Deposito deposito = AlbeTorCommon.GetDeposito(AlbeTor, item.Deposito2);
+                        Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, item.Deposito2);
                         newRigaMovimento.Deposito2 = item.Deposito2;
                         newRigaMovimento.Deposito2_GestisceUbicazioni = deposito.GestisceUbicazioni;
                         newRigaMovimento.Deposito2_NumeroCoordinate = deposito.NumeroCoordinate;
@@ -686,7 +686,7 @@ namespace Pellarex.Magazzino
                 // of the import.
                 if (mParametriAziendaMagazzino == null)
                 {
-                    mParametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+                    mParametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
                 }
                 mNuovaRigaAZero = mParametriAziendaMagazzino.NuovaRigaQtaZeroMagazzino;
 
@@ -708,7 +708,7 @@ namespace Pellarex.Magazzino
                 if (!string.IsNullOrWhiteSpace(mParametriRigaMovimento.Causale1))
                 {
                     mEntityInstance.Causale1 = mParametriRigaMovimento.Causale1;
-                    CausaliMagazzino causale1 = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mEntityInstance.Causale1);
+                    CausaliMagazzino causale1 = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mEntityInstance.Causale1);
                     mEntityInstance.Causale1_FlagQtaDisponibile = causale1.SegnoCausale;
                     mEntityInstance.Causale1_MovimentoDaDepositoADeposito = causale1.MovimentoDaDepositoADeposito;
                     mEntityInstance.Causale1_MovimentoAValore = causale1.MovimentoAValore;
@@ -717,7 +717,7 @@ namespace Pellarex.Magazzino
                 if (!string.IsNullOrWhiteSpace(mParametriRigaMovimento.Causale2))
                 {
                     mEntityInstance.Causale2 = mParametriRigaMovimento.Causale2;
-                    CausaliMagazzino causale2 = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mEntityInstance.Causale2);
+                    CausaliMagazzino causale2 = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, mEntityInstance.Causale2);
                     mEntityInstance.Causale2_FlagQtaDisponibile = causale2.SegnoCausale;
                     mEntityInstance.Causale2_MovimentoDaDepositoADeposito = causale2.MovimentoDaDepositoADeposito;
                 }
@@ -759,7 +759,7 @@ namespace Pellarex.Magazzino
 
                 // The depot flags are read after the possible acceptance swap, so they describe
                 // the depot that is actually used.
-                Deposito deposito = AlbeTorCommon.GetDeposito(AlbeTor, mEntityInstance.Deposito1);
+                Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, mEntityInstance.Deposito1);
                 mEntityInstance.Deposito1_GestisceUbicazioni = deposito.GestisceUbicazioni;
                 mEntityInstance.Deposito1_NumeroCoordinate = deposito.NumeroCoordinate;
                 mEntityInstance.Deposito1_UbicazioniFacoltative = deposito.UbicazioniFacoltative;
@@ -771,7 +771,7 @@ namespace Pellarex.Magazzino
                 // above.
                 if (mParametriRigaMovimento.Causale1_MovimentoDaDepositoADeposito && string.IsNullOrWhiteSpace(mEntityInstance.Deposito2))
                 {
-                    Deposito deposito2 = AlbeTorCommon.GetDeposito(AlbeTor, mParametriRigaMovimento.Deposito2);
+                    Deposito deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, mParametriRigaMovimento.Deposito2);
 
                     if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAccettazionePezzi)) // ControlloLicenze
                     {
@@ -895,7 +895,7 @@ namespace Pellarex.Magazzino
                 {
                     categoriaMerceologica = AlbeTorCommon.GetCategoriaMerceologica(AlbeTor, mEntityInstance.CategoriaMerceologica);
                 }
-                if (AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).GestisciLineaProdotto)
+                if (Pellarex.Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).GestisciLineaProdotto)
                     mEntityInstance.LineaProdotto = mProdottoArticolo.LineaProdotto;
 
                 Famiglia famiglia = null;
@@ -1010,12 +1010,12 @@ namespace Pellarex.Magazzino
             // The counterpart is loaded once per provider instance and reused for every later row.
             if (mAnagrafica == null)
             {
-                mAnagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, mParametriRigaMovimento.TipoControparte, mParametriRigaMovimento.IdAnagrafica);
+                mAnagrafica = Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, mParametriRigaMovimento.TipoControparte, mParametriRigaMovimento.IdAnagrafica);
             }
             PrezziScontiProdottoRigaDocumento prezziScontiProdotto;
             if (mParametriRigaMovimento.ValoreUnitario == 0m || mParametriRigaMovimento.Sconto1 == 0m)
             {
-                Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor);
+                Cambio cambio = Pellarex.Common.AlbeTorCommon.GetCambio(AlbeTor);
                 prezziScontiProdotto = AlbeTorCommon.GetPrezziScontiProdottoRigaDocumento(AlbeTor, mParametriRigaMovimento, mEntityInstance, cambio);
                 // The looked-up prices are marked valid in every case, so the promotion step runs
                 // whenever the row itself is valid.

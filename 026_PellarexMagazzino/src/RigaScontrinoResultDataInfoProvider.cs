@@ -217,7 +217,7 @@ namespace Pellarex.Magazzino
                 }
                 else
                 {
-                    serviziProdotto = AlbeTorCommon.GetProdottiServizi(this.AlbeTor, riga.Articolo, riga.DataDocumento);
+                    serviziProdotto = Pellarex.Common.AlbeTorCommon.GetProdottiServizi(this.AlbeTor, riga.Articolo, riga.DataDocumento);
                 }
                 if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrino_fiscale)
                 {
@@ -333,7 +333,7 @@ namespace Pellarex.Magazzino
                 mArticoloMagazzinoDAL = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
             }
 
-            ParametriScontrini parametriScontrini = AlbeTorCommon.GetParametriScontrini(this.AlbeTor);
+            ParametriScontrini parametriScontrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(this.AlbeTor);
             string codiceMagazzino = DeterminaMagazzino();
             EntityInstanceScontrino.ValoreAcquisto = mArticoloMagazzinoDAL.ImpostaValoreAcquistoScontrino(parametriScontrini,
                 rigaScontrinoParamEntity.DataDocumento,
@@ -357,7 +357,7 @@ namespace Pellarex.Magazzino
             if (this.mAnagrafica == null)
             {
                 //Carico l'anagrafica
-                mAnagrafica = AlbeTorCommon.GetAnagraficaOperativa(this.AlbeTor, mParametriRigaMovimento.TipoControparte, mParametriRigaMovimento.IdAnagrafica);
+                mAnagrafica = Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(this.AlbeTor, mParametriRigaMovimento.TipoControparte, mParametriRigaMovimento.IdAnagrafica);
             }
 
             PrezziScontiProdottoRigaDocumento prezziProdotto;
@@ -366,12 +366,12 @@ namespace Pellarex.Magazzino
             {
 
                 //impostazioni prezzo per il dettaglio movimentazione
-                Cambio cambio = AlbeTorCommon.GetCambio(this.AlbeTor);
+                Cambio cambio = Pellarex.Common.AlbeTorCommon.GetCambio(this.AlbeTor);
                 // The VAT rate is read only when none is cached and the row has a code. With no
                 // rate available, 0 is passed to the price lookup.
                 if (this.mAliquotaIva == null && !string.IsNullOrWhiteSpace(EntityInstanceScontrino.Iva))
                 {
-                    mAliquotaIva = AlbeTorCommon.GetAliquotaIva(this.AlbeTor, EntityInstanceScontrino.Iva);
+                    mAliquotaIva = Pellarex.Common.AlbeTorCommon.GetAliquotaIva(this.AlbeTor, EntityInstanceScontrino.Iva);
                 }
                 prezziProdotto = AlbeTorCommon.GetPrezziScontiProdottoRigaDocumentoScontrino(this.AlbeTor, this.mParametriRigaMovimento, this.mEntityInstance, cambio, mAliquotaIva != null ? mAliquotaIva.Aliquota : 0M);
                 // Nonzero caller values then overwrite the looked-up ones. Zero counts as "not
@@ -422,7 +422,7 @@ namespace Pellarex.Magazzino
         {
             if (this.mParametriAziendaMagazzino == null)
             {
-                mParametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
+                mParametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
             }
 
             string returnValue = mParametriAziendaMagazzino.MagazzinoDefault;
@@ -447,7 +447,7 @@ namespace Pellarex.Magazzino
 
             if (!string.IsNullOrWhiteSpace(deposito))
             {
-                Deposito depositoEntity = AlbeTorCommon.GetDeposito(this.AlbeTor, deposito);
+                Deposito depositoEntity = Pellarex.Common.AlbeTorCommon.GetDeposito(this.AlbeTor, deposito);
                 if (depositoEntity != null && !string.IsNullOrWhiteSpace(depositoEntity.Magazzino))
                 {
                     returnValue = depositoEntity.Magazzino;
@@ -494,7 +494,7 @@ namespace Pellarex.Magazzino
             {
                 if (!string.IsNullOrWhiteSpace(returnValue))
                 {
-                    mAliquotaIva = AlbeTorCommon.GetAliquotaIva(this.AlbeTor, returnValue);
+                    mAliquotaIva = Pellarex.Common.AlbeTorCommon.GetAliquotaIva(this.AlbeTor, returnValue);
                 }
                 else
                 {
@@ -503,7 +503,7 @@ namespace Pellarex.Magazzino
             }
             else if (returnValue != mAliquotaIva.Iva)
             {
-                mAliquotaIva = AlbeTorCommon.GetAliquotaIva(this.AlbeTor, returnValue);
+                mAliquotaIva = Pellarex.Common.AlbeTorCommon.GetAliquotaIva(this.AlbeTor, returnValue);
             }
             // IvaDefault is applied after the rate cache, so the cached rate is not loaded for the
             // default code.

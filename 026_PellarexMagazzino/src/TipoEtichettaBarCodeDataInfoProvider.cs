@@ -43,7 +43,7 @@ namespace Pellarex.Magazzino
             // The import schema is loaded only when one is named.
             if (!string.IsNullOrWhiteSpace(local.SchemaImportazioneBarCode))
             {
-                local.schemaImportazioneEDI = AlbeTorCommon.GetSchemaImportazioneFile(this.AlbeTor, local.SchemaImportazioneBarCode);
+                local.schemaImportazioneEDI = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(this.AlbeTor, local.SchemaImportazioneBarCode);
             }
             
 			return local;

@@ -33,7 +33,7 @@ namespace Pellarex.Magazzino
         {
             var p = base.GetFormulas();
 
-            var pam = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var pam = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             // The extra decimals formula is added only when warehouse precision is greater. For
             // example, warehouse 3 and general 2 adds QuantitaDecimaliVenMag = 3, while equal
@@ -79,7 +79,7 @@ namespace Pellarex.Magazzino
             var selections = new List<TextItem>();
             // Fetched even when IdAnagrafica is not positive, but read only inside the
             // IdAnagrafica > 0 branch below.
-            var anag = AlbeTorCommon.GetAnagrafica(AlbeTor, Entity.IdAnagrafica);
+            var anag = Pellarex.Common.AlbeTorCommon.GetAnagrafica(AlbeTor, Entity.IdAnagrafica);
             string testo;
             // The label comes from the item name, while the filter above is chosen by
             // TipoControparte.

@@ -21,13 +21,13 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            var pam = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var pam = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             // Replaces any deposit left by the base read with the company's default warehouse
             // deposit.
             Entity.Deposito = pam.DepositoDefault;
             // Must run after base.Read, because the fiscal year is looked up from
             // Entity.DataCalcolo.
-            var esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
+            var esercizioCorrente = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
             Entity.SetEsercizio(esercizioCorrente);
 
             return mEntity;
@@ -37,7 +37,7 @@ namespace Pellarex.Magazzino
         {
             // A template load skips base.Read and does not reset the deposit. Only the fiscal year
             // is recomputed from DataCalcolo.
-            var esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
+            var esercizioCorrente = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
             Entity.SetEsercizio(esercizioCorrente);
 
             return mEntity;

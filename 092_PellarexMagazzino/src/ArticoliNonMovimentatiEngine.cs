@@ -23,7 +23,7 @@ namespace Pellarex.Magazzino
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            var azdMag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var azdMag = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Deposito = azdMag.DepositoDefault;
             Entity.ConsideraDateValidita = azdMag.AbilitaGestioneDateValidita;
             return mEntity;

@@ -41,7 +41,7 @@ namespace Pellarex.Magazzino
             // If the current year is not valid, Esercizio keeps whatever value it already had.
             this.ImpostaEsercizioCorrente();
 
-            ParametriAziendaMagazzino parametriAzienda = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino parametriAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Magazzino = parametriAzienda.MagazzinoDefault;
 
             return Entity;
@@ -67,7 +67,7 @@ namespace Pellarex.Magazzino
 
         private void ImpostaEsercizioCorrente()
         {
-            Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor);
+            Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor);
             if (esercizio.IsValid)
                 Entity.Esercizio = esercizio.CodiceEsercizio;
         }
@@ -76,7 +76,7 @@ namespace Pellarex.Magazzino
         {
             // The previous year is looked up from Entity.Esercizio, so this depends on Read having
             // set the current year.
-            Esercizio esercizioPrecedente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio).EsercizioPrecedente;
+            Esercizio esercizioPrecedente = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio).EsercizioPrecedente;
             if (esercizioPrecedente.IsValid)
             {
                 Entity.EsercizioPrecedente = esercizioPrecedente.CodiceEsercizio;
@@ -310,7 +310,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             // Availability is taken at the last day of the previous year.
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, Entity.DataFineEsercizioPrecedente));
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, 0));
             dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, 0));
             dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));

@@ -97,7 +97,7 @@ namespace Pellarex.Magazzino
             if (Entity.MovimentoDaDepositoADeposito
                 && !String.IsNullOrWhiteSpace(Entity.Causale2))
             {
-                var Causale2 = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.Causale2);
+                var Causale2 = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.Causale2);
 
                 // The second code must move availability the other way from the first. An equal
                 // effect, or no effect (Nulla), is rejected.

@@ -159,7 +159,7 @@ namespace Pellarex.Magazzino
 
             if (!string.IsNullOrWhiteSpace(mParamEntity.Deposito))
             {
-                Deposito deposito = AlbeTorCommon.GetDeposito(AlbeTor, mParamEntity.Deposito);
+                Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, mParamEntity.Deposito);
                 Entity.NrCoordinate = (int)deposito.NumeroCoordinate;
             }
 
@@ -389,7 +389,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void AssegnaProprietaArticolo()
         {            
-            ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(AlbeTor, mParamEntity.Articolo);
+            ProdottiArticoli prodottiArticoli = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, mParamEntity.Articolo);
 
             Entity.GestitoLotti = prodottiArticoli.GestitoLotti;
             Entity.GestitoMatricole = prodottiArticoli.GestitoMatricole;
@@ -444,7 +444,7 @@ namespace Pellarex.Magazzino
                 codFamigliaAttributi = DataTableHelper.GetField<string>(risultatoQuery.Rows[0], "CodFamigliaAttributo");
             }
 
-            Entity.CodiciCategorieVarianti.FamigliaAttributi = AlbeTorCommon.GetFamigliaAttributi(AlbeTor, codFamigliaAttributi);
+            Entity.CodiciCategorieVarianti.FamigliaAttributi = Pellarex.Common.AlbeTorCommon.GetFamigliaAttributi(AlbeTor, codFamigliaAttributi);
         }
     }    
 }

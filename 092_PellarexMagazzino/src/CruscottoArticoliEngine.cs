@@ -46,7 +46,7 @@ namespace Pellarex.Magazzino
                 {
                     // The base unit of measure is copied only for a valid article. An unknown code
                     // leaves it unchanged.
-                    ProdottiArticoli _articolo = AlbeTorCommon.GetProdottiArticoli(AlbeTor, Entity.Articolo);
+                    ProdottiArticoli _articolo = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, Entity.Articolo);
                     if (_articolo.IsValid)
                     {
                         Entity.UnitaMisuraBase = _articolo.UnitaMisuraBase;
@@ -54,7 +54,7 @@ namespace Pellarex.Magazzino
                 }
             }
 
-            var param_azd = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var param_azd = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.CalcolaPresunto = param_azd.CalcolaPresuntoDisponibile;
             Entity.Magazzino = param_azd.MagazzinoDefault;
             Entity.ConsideraRDA = param_azd.ConsideraRDA;
@@ -70,7 +70,7 @@ namespace Pellarex.Magazzino
             // month's end, so 31 Aug gives 28 Feb, or 29 Feb in a leap year.
             Entity.DataPresuntaConsegna = Entity.DataCalcolo.AddMonths(6);
 
-            var esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
+            var esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
 
             // The fiscal year follows the calculation date, so changing that date can change the
             // year.
@@ -82,7 +82,7 @@ namespace Pellarex.Magazzino
         {
             base.ReadFromTemplate(templateName);
 
-            var esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
+            var esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);
 
             Entity.SetEsercizio(esercizio);
             return Entity;
@@ -119,7 +119,7 @@ namespace Pellarex.Magazzino
                     result.Data.Add("Grafico", dbLocal.ExecuteRead<List<DatiGrafico>>("SELECT * FROM " + tempTables[1].TableName));
                 }
 
-                var articolo = AlbeTorCommon.GetProdottiArticoli(AlbeTor, Entity.Articolo);
+                var articolo = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, Entity.Articolo);
                 result.Data.Add("GestitoLotti", articolo.GestitoLotti);
                 result.Data.Add("GestitoMatricole", articolo.GestitoMatricole);
                 result.Data.Add("MatricolaEsterna", articolo.MatricolaEsterna);

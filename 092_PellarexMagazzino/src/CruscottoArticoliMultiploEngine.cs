@@ -30,7 +30,7 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            var paramAzienda = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var paramAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             // The expected-availability flag follows the warehouse setting and is passed twice to
             // the availability query below.
@@ -41,7 +41,7 @@ namespace Pellarex.Magazzino
             Entity.AbilitaGestioneAttributiDettagli = paramAzienda.AbilitaGestioneAttributiDettagli;
 
             // The fiscal year is taken at the calculation date, not at today's date.
-            var currentEsercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo); //Recupero esercizio alla data
+            var currentEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo); //Recupero esercizio alla data
             Entity.SetEsercizio(currentEsercizio);
 
             return Entity;
@@ -93,7 +93,7 @@ namespace Pellarex.Magazzino
 
             Entity.CaricaFiltriAttributiFromTemplate = true;
 
-            var currentEsercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo); //Recupero esercizio alla data
+            var currentEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo); //Recupero esercizio alla data
             Entity.SetEsercizio(currentEsercizio);
 
             return Entity;

@@ -44,13 +44,13 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            ParametriAziendaMagazzino magazzinoParameters = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino magazzinoParameters = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Deposito = magazzinoParameters.DepositoDefault;
             Entity.ConsideraDateValidita = magazzinoParameters.AbilitaGestioneDateValidita;
             Entity.RaggruppaPerDeposito = false;
             Entity.EscludiDisponibilitaPresunta = Enum.TipoDisponibile.NA;
 
-            Esercizio source = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+            Esercizio source = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
             Entity.SetEsercizio(source);
             // IsXRPT is set only on a fresh read, by an ordinal, case-sensitive search for
             // "\xRpt\" in the selected report's path. ReadFromTemplate does not recompute it.
@@ -62,7 +62,7 @@ namespace Pellarex.Magazzino
         {
             base.ReadFromTemplate(templateName);
 
-            Esercizio sourceEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazione);
+            Esercizio sourceEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazione);
             Entity.SetEsercizio(sourceEsercizio);
 
             return mEntity;

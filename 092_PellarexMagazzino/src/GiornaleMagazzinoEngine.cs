@@ -175,7 +175,7 @@ namespace Pellarex.Magazzino
 
         private void InizializzaValori()
         {
-            Entity.SettaParametriAzienda(AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor));
+            Entity.SettaParametriAzienda(Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor));
             Entity.SetRegistriBollati(AlbeTorContabilita.GetRegistriBollatiGiornaleMagazzino(AlbeTor, Entity.Anno, Entity.Periodo, true));
         }
 

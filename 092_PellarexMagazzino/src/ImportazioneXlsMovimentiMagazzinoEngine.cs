@@ -157,7 +157,7 @@ namespace Pellarex.Magazzino
         // registry when the id resolves.
         if (rigaDettaglioMovimentazione.IdLotto != 0)
         {
-          anagraficaLotto = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, rigaDettaglioMovimentazione.IdLotto);
+          anagraficaLotto = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, rigaDettaglioMovimentazione.IdLotto);
           if (anagraficaLotto.IsValid)
           {
             rigaDettaglioMovimentazione.Lotto = anagraficaLotto.Lotto;
@@ -169,7 +169,7 @@ namespace Pellarex.Magazzino
           // Lookup by code needs the article, the lot code and a non-zero year all at once.
           if (!String.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Lotto) && rigaDettaglioMovimentazione.Anno != 0)
           {
-            anagraficaLotto = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, rigaDocumento.Articolo, rigaDettaglioMovimentazione.Lotto, rigaDettaglioMovimentazione.Anno);
+            anagraficaLotto = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, rigaDocumento.Articolo, rigaDettaglioMovimentazione.Lotto, rigaDettaglioMovimentazione.Anno);
             if (anagraficaLotto.IsValid)
             {
               rigaDettaglioMovimentazione.IdLotto = anagraficaLotto.IdLotto;
@@ -202,7 +202,7 @@ namespace Pellarex.Magazzino
         // Same precedence as lots: the serial id wins over the serial code.
         if (rigaDettaglioMovimentazione.IdMatricola != 0)
         {
-          anagraficaMatricola = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, rigaDettaglioMovimentazione.IdMatricola);
+          anagraficaMatricola = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, rigaDettaglioMovimentazione.IdMatricola);
           if (anagraficaMatricola.IsValid)
           {
             rigaDettaglioMovimentazione.Matricola = anagraficaMatricola.Matricola;
@@ -211,7 +211,7 @@ namespace Pellarex.Magazzino
         }
         else if (!String.IsNullOrWhiteSpace(rigaDocumento.Articolo) && !String.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Matricola) && rigaDettaglioMovimentazione.Anno != 0)
         {
-          anagraficaMatricola = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, rigaDocumento.Articolo, rigaDettaglioMovimentazione.Matricola, rigaDettaglioMovimentazione.Anno);
+          anagraficaMatricola = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, rigaDocumento.Articolo, rigaDettaglioMovimentazione.Matricola, rigaDettaglioMovimentazione.Anno);
           if (anagraficaMatricola.IsValid)
           {
             rigaDettaglioMovimentazione.IdMatricola = anagraficaMatricola.IdMatricola;
@@ -428,7 +428,7 @@ namespace Pellarex.Magazzino
                 break;
               case "Deposito1":
                 // An unknown depot code is skipped the same way, leaving the copied value.
-                var deposito1 = AlbeTorCommon.GetDeposito(this.AlbeTor, (String)valoreProperty);
+                var deposito1 = Pellarex.Common.AlbeTorCommon.GetDeposito(this.AlbeTor, (String)valoreProperty);
                 if (!deposito1.IsValid)
                 {
                   continue;
@@ -436,7 +436,7 @@ namespace Pellarex.Magazzino
                 CardEntity.SetDeposito1((RigaDocumentoBase)destination, deposito1);
                 break;
               case "Deposito2":
-                var deposito2 = AlbeTorCommon.GetDeposito(this.AlbeTor, (String)valoreProperty);
+                var deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(this.AlbeTor, (String)valoreProperty);
                 if (!deposito2.IsValid)
                 {
                   continue;
@@ -449,7 +449,7 @@ namespace Pellarex.Magazzino
                 // rounding.
                 if (((RigaDocumento)destination).FattoreConversione == 0)
                 {
-                  var fattoreConversioneResult = AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, ((RigaDocumento)destination).Articolo, ((RigaDocumento)destination).UnitaMisura);
+                  var fattoreConversioneResult = Pellarex.Common.AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, ((RigaDocumento)destination).Articolo, ((RigaDocumento)destination).UnitaMisura);
                   if (fattoreConversioneResult.IsValid)
                   {
                     ((RigaDocumento)destination).FattoreConversione = fattoreConversioneResult.FattoreConversione;
@@ -466,7 +466,7 @@ namespace Pellarex.Magazzino
               case "FattoreConversione":
                 if (((RigaDocumento)destination).FattoreConversione == 0)
                 {
-                  var fattoreConversioneResult = AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, ((RigaDocumento)destination).Articolo, ((RigaDocumento)destination).UnitaMisura);
+                  var fattoreConversioneResult = Pellarex.Common.AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, ((RigaDocumento)destination).Articolo, ((RigaDocumento)destination).UnitaMisura);
                   if (fattoreConversioneResult.IsValid)
                   {
                     ((RigaDocumento)destination).FattoreConversione = fattoreConversioneResult.FattoreConversione;
@@ -481,7 +481,7 @@ namespace Pellarex.Magazzino
               case "Quantita":
                 if (((RigaDocumento)destination).FattoreConversione == 0)
                 {
-                  var fattoreConversioneResult = AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, ((RigaDocumento)destination).Articolo, ((RigaDocumento)destination).UnitaMisura);
+                  var fattoreConversioneResult = Pellarex.Common.AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, ((RigaDocumento)destination).Articolo, ((RigaDocumento)destination).UnitaMisura);
                   if (fattoreConversioneResult.IsValid)
                   {
                     ((RigaDocumento)destination).FattoreConversione = fattoreConversioneResult.FattoreConversione;

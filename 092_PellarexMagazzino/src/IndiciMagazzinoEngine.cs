@@ -43,12 +43,12 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            ParametriAziendaMagazzino magazzinoParameters = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino magazzinoParameters = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Deposito = magazzinoParameters.DepositoDefault;
             Entity.ConsideraDateValidita = magazzinoParameters.AbilitaGestioneDateValidita;
             Entity.RaggruppaPerDeposito = false;
 
-            Esercizio sourceEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazione);
+            Esercizio sourceEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazione);
             Entity.SetEsercizio(sourceEsercizio);
 
             return mEntity;
@@ -62,7 +62,7 @@ namespace Pellarex.Magazzino
         {
             base.ReadFromTemplate(templateName);
 
-            Esercizio sourceEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazione);
+            Esercizio sourceEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazione);
             Entity.SetEsercizio(sourceEsercizio);
 
             return mEntity;
@@ -98,7 +98,7 @@ namespace Pellarex.Magazzino
             // DataRegistrazione. For example, a year starting 1 January with a date of 31 March
             // gives 89 in a non-leap year. TimeSpan.Days drops any partial day, and the value is
             // negative if the date precedes the year start.
-            DateTime primoGiornoEsercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione).DataInizio;
+            DateTime primoGiornoEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione).DataInizio;
 
             int deltaTempo = (Entity.DataRegistrazione - primoGiornoEsercizio).Days;
             formulas.Add(new DataParameter("DeltaTempo", DataType.Int, deltaTempo));

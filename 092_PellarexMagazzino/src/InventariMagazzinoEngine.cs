@@ -21,7 +21,7 @@ namespace Pellarex.Magazzino
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            ParametriAziendaMagazzino parametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
+            ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
             // The deposit defaults to the company's warehouse setting. The dates default to the
             // first and last day of the application date's month.
             Entity.Deposito = parametriAziendaMagazzino.DepositoDefault;

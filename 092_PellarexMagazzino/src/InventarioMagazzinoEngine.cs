@@ -48,7 +48,7 @@ namespace Pellarex.Magazzino
         {
             base.Read();
 
-            ParametriAziendaMagazzino par = AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
+            ParametriAziendaMagazzino par = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
 
             if (!Entity.FromTemplate)
             {
@@ -63,7 +63,7 @@ namespace Pellarex.Magazzino
                 // movement.
                 Entity.WarningBloccanti = true;
             }
-            Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataCalcolo);
+            Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataCalcolo);
             Entity.SetEsercizio(esercizio);
 
             return Entity;
@@ -73,7 +73,7 @@ namespace Pellarex.Magazzino
         {
             base.ReadFromTemplate(templateName);
 
-            Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataCalcolo);
+            Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataCalcolo);
             Entity.SetEsercizio(esercizio);
 
             return Entity;
@@ -549,9 +549,9 @@ namespace Pellarex.Magazzino
 
                 RiempiTestaMovimento();
 
-                CausaliMagazzino causaliMagazzinoCarico = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, Entity.CausaleCaricoRigheMovimentoInventario);
-                CausaliMagazzino causaliMagazzinoScarico = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, Entity.CausaleScaricoRigheMovimentoInventario);
-                Deposito deposito = AlbeTorCommon.GetDeposito(this.AlbeTor, Entity.Deposito);
+                CausaliMagazzino causaliMagazzinoCarico = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, Entity.CausaleCaricoRigheMovimentoInventario);
+                CausaliMagazzino causaliMagazzinoScarico = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, Entity.CausaleScaricoRigheMovimentoInventario);
+                Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.AlbeTor, Entity.Deposito);
 
 
                 RigaDocumento rigaMovimento;
@@ -735,7 +735,7 @@ namespace Pellarex.Magazzino
             mMovimentiMagazzinoEntity.DataRegistrazione = Entity.DataRegistrazione;
 
             mMovimentiMagazzinoEntity.CausaleMagazzino = Entity.CausaleTestaMovimentoInventario;
-            mMovimentiMagazzinoEntity.SetCausaleMagazzinoTesta(AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, mMovimentiMagazzinoEntity.CausaleMagazzino), true);
+            mMovimentiMagazzinoEntity.SetCausaleMagazzinoTesta(Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, mMovimentiMagazzinoEntity.CausaleMagazzino), true);
             mMovimentiMagazzinoEntity.Deposito = Entity.DepositoDocumento;
 
             mMovimentiMagazzinoEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.InventarioMagazzino;

@@ -29,7 +29,7 @@ namespace Pellarex.Magazzino
             // The base read fills mEntity before the warehouse company parameters are loaded, and
             // that entity is returned.
             base.Read(param);
-            AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor); 
+            Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor); 
             return mEntity;
         }
 

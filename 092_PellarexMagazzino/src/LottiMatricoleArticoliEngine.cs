@@ -67,14 +67,14 @@ namespace Pellarex.Magazzino
       // IdFornitore entry is passed to the stored procedure as well.
       if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
-        var lottoDa = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
-        var lottoA = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
+        var lottoDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
+        var lottoA = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
         codDettagli = UtilityGestionale.CodiciDaA(lottoDa.Lotto, lottoA.Lotto, 50, true);
       }
       else
       {
-        var matricolaDa = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
-        var matricolaA = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
+        var matricolaDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
+        var matricolaA = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
         codDettagli = UtilityGestionale.CodiciDaA(matricolaDa.Matricola, matricolaA.Matricola, 50, true);
       }
 
@@ -109,15 +109,15 @@ namespace Pellarex.Magazzino
       // header line.
       if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
-        var daLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
-        var aLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
+        var daLL = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
+        var aLL = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
         daLottoMatricola = daLL.Lotto;
         aLottoMatricola = aLL.Lotto;
       }
       else
       {
-        var daMM = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
-        var aMM = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
+        var daMM = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
+        var aMM = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
         daLottoMatricola = daMM.Matricola;
         aLottoMatricola = aMM.Matricola;
       }
@@ -126,7 +126,7 @@ namespace Pellarex.Magazzino
       // the lookup has run before RagioneSociale is read.
       if (Entity.IdAnagrafica != 0)
       {
-        fornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
+        fornitore = Pellarex.Common.AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
       }
 
       if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa)) selections.Add(new TextItem("Dall'Articolo:{0}", -1, Entity.ArticoloDa));

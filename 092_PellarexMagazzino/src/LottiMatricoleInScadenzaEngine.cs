@@ -28,7 +28,7 @@ namespace Pellarex.Magazzino
 			if (mItemName == "RptMatricoleInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricole;
 
 			//Impostazione campi di inizializzazione da parametri di azienda magazzino (da quanto è stata fatta la stampa)
-			var parametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+			var parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 			// Deposit and date are overwritten with the warehouse default deposit and the
 			// application date, whatever base.Read loaded.
 			Entity.Deposito = parametriAziendaMagazzino.DepositoDefault;
@@ -36,7 +36,7 @@ namespace Pellarex.Magazzino
 
 			// The esercizio follows DataRegistrazione, so it is looked up only after the date is
 			// set.
-			var esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+			var esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
 			this.Entity.SetEsercizio(esercizio);
 
 			return mEntity;
@@ -48,7 +48,7 @@ namespace Pellarex.Magazzino
 
 			// A template can bring its own DataRegistrazione, so the esercizio is looked up again
 			// once the template is loaded.
-			var esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+			var esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
 			this.Entity.SetEsercizio(esercizio);
 
 			return Entity;
@@ -69,7 +69,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArticoli[0]));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArticoli[1]));
 			//Parametri per consentire il blocco dell'inserimento con lo stesso sistema utilizzato per le richieste di evasione
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 
 			//------------ Inizio lato " Matricola/Lotto Inizio"-------------------------
 			parameters.Remove(parameters["IdFornitore"]);
@@ -79,14 +79,14 @@ namespace Pellarex.Magazzino
 			// @DettaglioDa and @DettaglioA.
 			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
-				var lottoDa = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
-				var lottoA = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
+				var lottoDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
+				var lottoA = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
 				codDettagli = UtilityGestionale.CodiciDaA(lottoDa.Lotto, lottoA.Lotto, 50, true);
 			}
 			else
 			{
-				var matricolaDa = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
-				var matricolaA = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
+				var matricolaDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
+				var matricolaA = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
 				codDettagli = UtilityGestionale.CodiciDaA(matricolaDa.Matricola, matricolaA.Matricola, 50, true);
 			}
 
@@ -118,15 +118,15 @@ namespace Pellarex.Magazzino
 			// empty code leaves out its line.
 			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
-				var daLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
-				var aLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
+				var daLL = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
+				var aLL = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
 				daLottoMatricola = daLL.Lotto;
 				aLottoMatricola = aLL.Lotto;
 			}
 			else
 			{
-				var daMM = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
-				var aMM = AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
+				var daMM = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioDa);
+				var aMM = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(AlbeTor, Entity.IdDettaglioA);
 				daLottoMatricola = daMM.Matricola;
 				aLottoMatricola = aMM.Matricola;
 			}

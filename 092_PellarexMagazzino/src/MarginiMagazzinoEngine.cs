@@ -29,7 +29,7 @@ namespace Pellarex.Magazzino
 		protected override AbstractReportEntity Read(GenericParamEntity param)
 		{
 			base.Read(param);
-			var parametriAzienda = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+			var parametriAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 			Entity.Deposito = parametriAzienda.DepositoDefault;
 			return mEntity;
 		}
@@ -132,7 +132,7 @@ namespace Pellarex.Magazzino
 		protected override DataParameters GetFormulas()
 		{
 			var formulas = base.GetFormulas();
-			AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+			Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 			
 			return formulas;
 		}
@@ -143,8 +143,8 @@ namespace Pellarex.Magazzino
 		/// </summary>
 		protected override void CheckEntity(AbstractReportEntity entity, MessageList messageList)
 		{
-			var esercizioDa = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneDa);
-			var esercizioA = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneA);
+			var esercizioDa = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneDa);
+			var esercizioA = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneA);
 
 			if (esercizioDa.CodiceEsercizio != esercizioA.CodiceEsercizio)
 				messageList.Add(new MessageItem("Le Date Registrazione impostate non appartengono allo stesso esercizio"));

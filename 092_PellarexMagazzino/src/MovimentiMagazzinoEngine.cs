@@ -197,7 +197,7 @@ namespace Pellarex.Magazzino
             pars.Add(new DataParameter("@IdMovMag", DataType.Int, Entity.IdDocumento));
             db.ExecuteRead(Entity, "SELECT * FROM MAGMovTeste WHERE IdMovMag = @IdMovMag", pars);
 
-            CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
+            CausaliMagazzino causale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
             Entity.SetCausaleMagazzinoTesta(causale, false);
 
             return Entity;
@@ -218,7 +218,7 @@ namespace Pellarex.Magazzino
                     CheckGiornaleMagazzinoInNuovo(messageList);
                 }
 
-                Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+                Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
                 if (esercizio.MagazzinoChiuso)
                 {
                     messageList.Add(new MessageItem("Impossibile registrare il movimento di magazzino in quanto l'esercizio della data di registrazione ha il magazzino chiuso.", -1));
@@ -468,7 +468,7 @@ namespace Pellarex.Magazzino
                     }
                 }
 
-                if (AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).CalcolaImpegnatoProduzioneDaRapportoFabbisogno)
+                if (Pellarex.Common.AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).CalcolaImpegnatoProduzioneDaRapportoFabbisogno)
                 {
                     // Production order evasion is taken back only when a movement linked to a
                     // warehouse movement is deleted and its causale does not move stock between
@@ -563,7 +563,7 @@ namespace Pellarex.Magazzino
             // every save applies them exactly once.
             AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.DataRegistrazione, Entity.IdDocumento);
 
-            if (AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).CalcolaImpegnatoProduzioneDaRapportoFabbisogno)
+            if (Pellarex.Common.AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).CalcolaImpegnatoProduzioneDaRapportoFabbisogno)
             {
                 // Production order evasion is booked only when a finished-product load is
                 // inserted.
@@ -613,7 +613,7 @@ namespace Pellarex.Magazzino
             Entity.Impostazioni.CaricaDettagliAutomatici = true;
             Entity.Impostazioni.ScaricaDettagliAutomatici = true;
 
-            Entity.SchemaImportazioneCopiaIncolla = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, "MagazzinoCopiaInc");
+            Entity.SchemaImportazioneCopiaIncolla = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, "MagazzinoCopiaInc");
         }
 
         /// <summary>
@@ -626,12 +626,12 @@ namespace Pellarex.Magazzino
 
             LeggiParametri();
 
-            CausaliMagazzino causaleMagazzinoEDI = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
+            CausaliMagazzino causaleMagazzinoEDI = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
             Entity.SetCausaleMagazzinoTesta(causaleMagazzinoEDI, false);
 
             if (!string.IsNullOrWhiteSpace(Entity.CausaleMagazzino2))
             {
-                CausaliMagazzino causaleMagazzinoEDI2 = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino2);
+                CausaliMagazzino causaleMagazzinoEDI2 = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino2);
                 Entity.SetCausaleMagazzino2Testa(causaleMagazzinoEDI2, false);
             }
 
@@ -658,11 +658,11 @@ namespace Pellarex.Magazzino
                     Entity.Impostazioni.NumeroSconti = 4;
                     break;
                 case TipoAnagraficaOperativa.Cliente:
-                    parametriAzienda = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
+                    parametriAzienda = (ParametriAziendaConti)Pellarex.Common.AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
                     Entity.Impostazioni.NumeroSconti = ((ParametriAziendaVendite)parametriAzienda).NumeroScontiVendita;
                     break;
                 case TipoAnagraficaOperativa.Fornitore:
-                    parametriAzienda = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
+                    parametriAzienda = (ParametriAziendaConti)Pellarex.Common.AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
                     Entity.Impostazioni.NumeroSconti = ((ParametriAziendaAcquisti)parametriAzienda).NumeroScontiAcquisto;
                     break;
                 default:
@@ -683,7 +683,7 @@ namespace Pellarex.Magazzino
 
             Entity.Impostazioni.CaricaDettagliAutomatici = true;
             Entity.Impostazioni.ScaricaDettagliAutomatici = true;
-            Entity.SchemaImportazioneCopiaIncolla = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, "MagazzinoCopiaInc");
+            Entity.SchemaImportazioneCopiaIncolla = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, "MagazzinoCopiaInc");
         }
 
         /// <summary>
@@ -1337,7 +1337,7 @@ namespace Pellarex.Magazzino
                         break;
                 }
 
-                if (!(AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagraficaConto, Entity.IdAnagrafica) as AnagraficaOperativaBase).IsValid)
+                if (!(Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagraficaConto, Entity.IdAnagrafica) as AnagraficaOperativaBase).IsValid)
                 {
                     messageList.Add(new MessageItem("Impossibile salvare il Movimento, è stata impostata una anagrafica incongruente con la Causale di Magazzino: {0}.", -1, MessageType.Error, Entity.CausaleMagazzino));
                 }
@@ -1353,7 +1353,7 @@ namespace Pellarex.Magazzino
                     //Duplicato
                     if (checkDuplicatoDoc && incremBoll == TipoIncrementoBollettario.Acquisti)
                     {
-                        DocumentoGenerico documenti = AlbeTorCommon.GetDuplicatoDocumento(AlbeTor,
+                        DocumentoGenerico documenti = Pellarex.Common.AlbeTorCommon.GetDuplicatoDocumento(AlbeTor,
                             Entity.TipoDocumento, Entity.IdDocumento, Entity.TipoFamiglia, Entity.IdAnagrafica, Entity.DataDocumento, Entity.NumeroDocumento, Entity.TipoRegistro, Entity.CodiceNumerazione);
                         if (documenti.IsValid)
                         {
@@ -1374,7 +1374,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void CheckDataRegistrazione(MessageList messageList)
         {
-            Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+            Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
 
             if (!esercizio.IsValid)
             {
@@ -1391,7 +1391,7 @@ namespace Pellarex.Magazzino
             ArticoloMagazzinoDataLayer dl = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
             dl.DeterminaDataCalcolo(Entity.DataDocumento, Entity.DataRegistrazione);
 
-            ParametriAziendaMagazzino parMag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino parMag = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             bool checkDisponibiliDone = false;
             if (!LinkedEngine)
@@ -1612,10 +1612,10 @@ namespace Pellarex.Magazzino
             switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
             {
                 case TipoIncrementoBollettario.Vendite:
-                    return AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                    return Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
 
                 case TipoIncrementoBollettario.Acquisti:
-                    return AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                    return Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
 
                 default:
                     return null;
@@ -1630,7 +1630,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void UpdateMagazzinoDaAggiornareEsercizioSuccessivo(DataDB db)
         {
-            Pellarex.Common.Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+            Pellarex.Common.Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
             Pellarex.Common.Esercizio esercizioSuccessivo = esercizio.EsercizioSuccessivo;
 
             if (esercizioSuccessivo != null)
@@ -1663,11 +1663,11 @@ namespace Pellarex.Magazzino
                     switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
                     {
                         case TipoIncrementoBollettario.Vendite:
-                            numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                            numerazioneDocumento = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                             break;
 
                         case TipoIncrementoBollettario.Acquisti:
-                            numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                            numerazioneDocumento = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                             break;
 
                         default:
@@ -1688,17 +1688,17 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void LeggiParametri()
         {
-            ParametriAziendaMagazzino parAzienda = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino parAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             Entity.Impostazioni.SetParametriMagazzino(parAzienda);
             Entity.Impostazioni.SetParametriDisponibileDettagli(parAzienda);
 
             Entity.TipoControlloDisponibilita = TipoControlloDisponibilita.Conferma;
-            Entity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
+            Entity.SetCambioDocumento(Pellarex.Common.AlbeTorCommon.GetCambio(AlbeTor));
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
             {
-                ParametriAziendaAnalitica parAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
+                ParametriAziendaAnalitica parAnalitica = Pellarex.Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
                 Entity.QuadraturaCommesseBloccante = parAnalitica.QuadraturaCommesseBloccante;
 
                 if (Entity.EntityState == CardEntityState.Added)
@@ -1740,7 +1740,7 @@ namespace Pellarex.Magazzino
                 }
             }
 
-            ParametriAzienda parAziendaConti = AlbeTorCommon.GetParametriAzienda(AlbeTor);
+            ParametriAzienda parAziendaConti = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(AlbeTor);
             Entity.Impostazioni.SetParametriScontoAValore(parAziendaConti);
         }
 
@@ -1796,7 +1796,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual void PropagaCommessaSuDettagliMovimentazione()
         {
-            if (AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).PropagaCommessaRigaDocumentoInDettagli)
+            if (Pellarex.Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).PropagaCommessaRigaDocumentoInDettagli)
             {
                 foreach (RigaDocumento rigaDocumento in Entity.GetRigheDocumento<RigaDocumento>())
                 {
@@ -1874,7 +1874,7 @@ namespace Pellarex.Magazzino
             DataParameter parsDettaglioOrdine = new DataParameter("IdDoc", DataType.Int, Entity.IdDocumentoCollegato);
             var righeEvasioneI = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(sqlRigaI, parsDettaglioOrdine);
 
-            ParametriAziendaMagazzino parMag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino parMag = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("PrecisioneQuantitaMagazzino", DataType.Int, parMag.PrecisioneQuantitaMagazzino));

@@ -24,12 +24,12 @@ namespace Pellarex.Magazzino
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            var parametriAzienda = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var parametriAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Deposito = parametriAzienda.DepositoDefault;
             Entity.AbilitaGestioneDateValidita = parametriAzienda.AbilitaGestioneDateValidita;
             // Computed after base.Read, so the esercizi match the dates that were just read.
-            var esercizioDa = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneDa);
-            var esercizioA = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneA);
+            var esercizioDa = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneDa);
+            var esercizioA = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazioneA);
             Entity.SetEsercizio(esercizioDa, esercizioA);
             return mEntity;
         }
@@ -67,7 +67,7 @@ namespace Pellarex.Magazzino
         {
             // Looked up even when IdAnagrafica is not positive. The result is read only inside the
             // IdAnagrafica > 0 branch.
-            var anagrafica = AlbeTorCommon.GetAnagrafica(AlbeTor, Entity.IdAnagrafica);
+            var anagrafica = Pellarex.Common.AlbeTorCommon.GetAnagrafica(AlbeTor, Entity.IdAnagrafica);
             var list = new List<TextItem>();
 
             if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa))

@@ -35,7 +35,7 @@ namespace Pellarex.Magazzino
             base.Read(param);
 
             Entity.Categorie = this.LeggiCategorieMerceologiche();
-            var parametriAziendaEDIResult = AlbeTorCommon.GetParametriAzienda(AlbeTor);
+            var parametriAziendaEDIResult = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(AlbeTor);
             Entity.AbilitaGestioneDateValidita = parametriAziendaEDIResult.AbilitaGestioneDateValidita;
             if (Entity.Categorie != null && Entity.Categorie.Count > 0 && !string.IsNullOrWhiteSpace(Entity.Categorie[0].Categoria))
             {
@@ -57,7 +57,7 @@ namespace Pellarex.Magazzino
             Entity.NumeroArticoli = "0";
             Entity.TipoPagamento2 = TipoPagamento.Nessuno;
 
-            var parametriScontrini = AlbeTorCommon.GetParametriScontrini(AlbeTor);
+            var parametriScontrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(AlbeTor);
             Entity.VisualizzaCategorieInPuntoVendita = parametriScontrini.VisualizzaCategorieInPuntoVendita;
             Entity.ConsentiMultilineaInCassaTouch = parametriScontrini.ConsentiMultilineaInCassaTouch;
             Entity.Cassa = parametriScontrini.RigheCassa.Where(a => a.Workstation == UserContext.Current.Client).FirstOrDefault();
@@ -269,7 +269,7 @@ namespace Pellarex.Magazzino
                 riga.UnitaMisura = Entity.UnitaMisuraModificata;
                 scontrinoEntity.CancellaDettagliMovimentazione(riga);
 
-                var fattoreConversione = AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, riga.Articolo, riga.UnitaMisura);
+                var fattoreConversione = Pellarex.Common.AlbeTorCommon.GetFattoreConversioneResult(AlbeTor, riga.Articolo, riga.UnitaMisura);
                 bool fattoreConversioneCambia = riga.FattoreConversione != fattoreConversione.FattoreConversione;
                 riga.FattoreConversione = fattoreConversione.FattoreConversione;
                 riga.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.Quantita * fattoreConversione.FattoreConversione);
@@ -807,7 +807,7 @@ namespace Pellarex.Magazzino
 
             if (Entity.IsReso)
             {
-                var causaleResoResult = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, scontrinoEntity.Impostazioni.CodCausaleReso);
+                var causaleResoResult = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, scontrinoEntity.Impostazioni.CodCausaleReso);
                 if (causaleResoResult.IsValid)
                 {
                     scontrinoEntity.SetCausale1Magazzino(riga, causaleResoResult);
@@ -825,7 +825,7 @@ namespace Pellarex.Magazzino
 
                 if (!string.IsNullOrWhiteSpace(codDepositoReso))
                 {
-                    var depositoResult = AlbeTorCommon.GetDeposito(AlbeTor, codDepositoReso);
+                    var depositoResult = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, codDepositoReso);
                     if (depositoResult.IsValid)
                     {
                         riga.Deposito1 = depositoResult.CodiceDeposito;
@@ -836,7 +836,7 @@ namespace Pellarex.Magazzino
 
             if (Entity.IsStorno)
             {
-                var causaleStornoResult = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, scontrinoEntity.Impostazioni.CodCausaleStorno);
+                var causaleStornoResult = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, scontrinoEntity.Impostazioni.CodCausaleStorno);
                 if (causaleStornoResult.IsValid)
                 {
                     scontrinoEntity.SetCausale1Magazzino(riga, causaleStornoResult);
@@ -853,7 +853,7 @@ namespace Pellarex.Magazzino
 
             if (gestioneBarcodeVariante)
             {
-                var barCodeVarianteResult = AlbeTorCommon.GetBarCodeVarianteResult(AlbeTor, riga.Articolo, Entity.CodiceSelezionato);
+                var barCodeVarianteResult = Pellarex.Common.AlbeTorCommon.GetBarCodeVarianteResult(AlbeTor, riga.Articolo, Entity.CodiceSelezionato);
                 if (barCodeVarianteResult.IsValid)
                 {
                     var dettaglio = scontrinoEntity.DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga).FirstOrDefault();
@@ -1194,7 +1194,7 @@ namespace Pellarex.Magazzino
         {
             if (scontrinoEntity.IdAnagrafica == 0)
             {
-                var parametriScontrini = AlbeTorCommon.GetParametriScontrini(this.AlbeTor);
+                var parametriScontrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(this.AlbeTor);
                 parametriResultRighe.IdListino = parametriScontrini.ListinoDefault;
                 ((RigaScontrinoParamEntity)parametriResultRighe).Iva = parametriScontrini.CodIva;
             }

@@ -67,7 +67,7 @@ namespace Pellarex.Magazzino
             card.AltriDati.CodiceDestinatario = Entity.CodiceDestinatario;
 
             // The receipt parameters' cash payment code becomes the customer's payment condition.
-            var paramsContrini = AlbeTorCommon.GetParametriScontrini(AlbeTor);
+            var paramsContrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(AlbeTor);
             card.AltriDati.CondizionePagamento = paramsContrini.CodPagamentoContanti;
 
             //Listino cliente

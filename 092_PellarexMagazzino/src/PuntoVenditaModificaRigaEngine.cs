@@ -28,16 +28,16 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            var paramAzienda = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
+            var paramAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             // The number of discount fields follows the company sales setting.
             Entity.NumeroSconti = paramAzienda.NumeroScontiVendita;
 
-            var paramScontrini = AlbeTorCommon.GetParametriScontrini(AlbeTor);
+            var paramScontrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(AlbeTor);
             // Whether receipt prices include VAT comes from the receipt price-list setting.
             Entity.ScontrinoIvato = paramScontrini.ListinoIvato;
 
             // The document exchange rate is fetched again on every read.
-            Entity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
+            Entity.SetCambioDocumento(Pellarex.Common.AlbeTorCommon.GetCambio(AlbeTor));
 
             return Entity;
         }

@@ -54,7 +54,7 @@ namespace Pellarex.Magazzino
             var selectTestata = new StringBuilder();
             var parameters = new DataParameters();
             var db = DataDBFactory.DBCreate();
-            var paramAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
+            var paramAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(AlbeTor);
             ResultEntity result = new ResultEntity();
 
             selectTestata.Append("SELECT CodArt, Descrizione ");

@@ -64,7 +64,7 @@ namespace Pellarex.Magazzino
         {
             var result = new ResultEntity();
 
-            var bcVarResult = AlbeTorCommon.GetBarCodeVarianteResult(AlbeTor, Entity.Articolo, Entity.BarCodeVariante);
+            var bcVarResult = Pellarex.Common.AlbeTorCommon.GetBarCodeVarianteResult(AlbeTor, Entity.Articolo, Entity.BarCodeVariante);
 
             if (bcVarResult.IsValid)
             {

@@ -25,7 +25,7 @@ namespace Pellarex.Magazzino
 
             // Taken from the company parameters on every read, so the form follows the current
             // setting. The keyed overload below does the same.
-            Entity.AbilitaDataFineValidita = AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
+            Entity.AbilitaDataFineValidita = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
 
             return Entity;
         }
@@ -34,7 +34,7 @@ namespace Pellarex.Magazzino
         {
             base.Read(pkValue, onlyBrowsing);
 
-            Entity.AbilitaDataFineValidita = AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
+            Entity.AbilitaDataFineValidita = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
 
             return Entity;
         }

@@ -34,7 +34,7 @@ namespace Pellarex.Magazzino
 		{
 			base.Read(param);
 
-			ParametriAziendaMagazzino parametri = AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
+			ParametriAziendaMagazzino parametri = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
 			this.Entity.Deposito = parametri.DepositoDefault;
 
 			DateTime data;
@@ -42,7 +42,7 @@ namespace Pellarex.Magazzino
 				data = UserContext.Current.DataApplicazione;
 			else data = this.Entity.DataRegistrazioneDa;
 
-			Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, data);
+			Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, data);
 			this.Entity.SetEsercizio(esercizio);
 
 			return this.mEntity;
@@ -61,7 +61,7 @@ namespace Pellarex.Magazzino
 				data = UserContext.Current.DataApplicazione;
 			else data = this.Entity.DataRegistrazioneDa;
 
-			Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, data);
+			Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, data);
 			this.Entity.SetEsercizio(esercizio);
 
 			return this.mEntity;

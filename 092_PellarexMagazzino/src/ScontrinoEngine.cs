@@ -110,7 +110,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		{
 			base.CheckUpdate(messageList);
 
-			EsercizioResult esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+			EsercizioResult esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
 			// A closed warehouse year blocks saving. The other checks still run, so all messages
 			// are collected together.
 			if (esercizio.MagazzinoChiuso == true)
@@ -313,7 +313,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 					break;
 			}
 
-			AnagraficaOperativaResult res = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagrafica, Entity.IdAnagrafica);
+			AnagraficaOperativaResult res = Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagrafica, Entity.IdAnagrafica);
 			if (!res.IsValid)
 			{
 				messageList.Add(new MessageItem("Impossibile salvare lo scontrino, è stata impostata una anagrafica incongruente con la Causale di Magazzino: {0}.", -1, MessageType.Warning, new string[] { Entity.CausaleMagazzino }));
@@ -366,7 +366,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		ArticoloMagazzinoDataLayer articoloMagDL = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
 		articoloMagDL.DeterminaDataCalcolo(Entity.DataDocumento, Entity.DataRegistrazione);
 
-		ParametriAziendaMagazzino parAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+		ParametriAziendaMagazzino parAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
 		//flag per indicare che quanto sotto è gia stato controllato
 		bool isVerificaConferma = false;
@@ -460,7 +460,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 		magazzinoEntity.DataRegistrazione = documentoSorgenteEntity.DataRegistrazione;
 
-		magazzinoEntity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
+		magazzinoEntity.SetCambioDocumento(Pellarex.Common.AlbeTorCommon.GetCambio(AlbeTor));
 
 		//magazzino
 		magazzinoEntity.Deposito = documentoSorgenteEntity.Deposito;
@@ -568,7 +568,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 					documentoSorgenteEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario),
 					documentoSorgenteEntity.CastellettoIvaEDI.LeggiAliquota(riga.Iva));
 
-				AliquotaIva aliquota = AlbeTorCommon.GetAliquotaIva(AlbeTor, riga.Iva);
+				AliquotaIva aliquota = Pellarex.Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, riga.Iva);
 				if (aliquota.IsValid)
 				{
 					decimal impostaIndetraibile = decimal.Zero;
@@ -836,7 +836,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		Entity.SetCastellettoIva(CreaCastellettoIva());
 		Entity.CalcolaTotali();
 
-		ParametriAziendaVendite parDM = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
+		ParametriAziendaVendite parDM = Pellarex.Common.AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 		Entity.Impostazioni.NumeroSconti = parDM.NumeroScontiVendita;
 		Entity.Impostazioni.CaricaDettagliAutomatici = true;
 		Entity.Impostazioni.ScaricaDettagliAutomatici = true;
@@ -886,11 +886,11 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		}
 
 		//causale
-		CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
+		CausaliMagazzino causale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
 		Entity.SetCausaleMagazzinoTesta(causale, false);
 
 		//numerazione
-		ParametriAziendaVendite parAziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
+		ParametriAziendaVendite parAziendaVendite = Pellarex.Common.AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 		Entity.Impostazioni.NumeroSconti = parAziendaVendite.NumeroScontiVendita;
 
 		NumerazioneDocumento numerazione = GetNumerazioneDocumento();
@@ -915,7 +915,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 	private void ImpostaParametri()
 	{
-		ParametriAziendaMagazzino parMag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+		ParametriAziendaMagazzino parMag = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
 		Entity.AbilitaGestioneDateValidita = parMag.AbilitaGestioneDateValidita;
 	}
@@ -995,7 +995,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 	private CastellettoIva CreaCastellettoIva()
 	{
-		CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.CicloAttivo, Entity.CambioDocumentoEDI, AlbeTorCommon.GetAliquotaIvaArray(AlbeTor));
+		CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.CicloAttivo, Entity.CambioDocumentoEDI, Pellarex.Common.AlbeTorCommon.GetAliquotaIvaArray(AlbeTor));
 		return castelletto;
 	}
 
@@ -1016,17 +1016,17 @@ public class ScontrinoEngine : DocumentoCommonEngine
 	/// </summary>
 	private void LeggiParametri(Boolean applicaDefault)
 	{
-		ParametriAziendaMagazzino parMagaz = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+		ParametriAziendaMagazzino parMagaz = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 		Entity.Impostazioni.SetParametriMagazzino(parMagaz);
 		Entity.Impostazioni.SetParametriDisponibileDettagli(parMagaz);
 
-		Entity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
+		Entity.SetCambioDocumento(Pellarex.Common.AlbeTorCommon.GetCambio(AlbeTor));
 		Entity.TipoControlloDisponibilita = TipoControlloDisponibilita.DaArticoli;
 
-		ParametriAzienda parAz = AlbeTorCommon.GetParametriAzienda(AlbeTor);
+		ParametriAzienda parAz = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(AlbeTor);
 		Entity.Impostazioni.SetParametriScontoAValore(parAz);
 
-		ParametriScontrini parScontrini = AlbeTorCommon.GetParametriScontrini(AlbeTor);
+		ParametriScontrini parScontrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(AlbeTor);
 		// Cash settings are taken for the current workstation only. If no row matches, null is
 		// passed.
 		Entity.Impostazioni.SetImpostazioniCassa(parScontrini.RigheCassa.Where(a => a.Workstation == UserContext.Current.Client).FirstOrDefault());

@@ -152,7 +152,7 @@ namespace Pellarex.Magazzino
             string strSql = string.Empty;
             DataDB dataDb = DataDBFactory.DBCreate();
             DataTable dtResult = new DataTable();
-            SchemaImportazioneFile entityDataInfo = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.SchemaImportazione);
+            SchemaImportazioneFile entityDataInfo = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.SchemaImportazione);
             if (entityDataInfo.IsValid)
             {
                 #region Lotti
@@ -247,7 +247,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual string GetSqlSelectDaSchemaImportazione(bool alwaysFalse)
         {
-            SchemaImportazioneFile entityDataInfo = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.SchemaImportazione);
+            SchemaImportazioneFile entityDataInfo = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.SchemaImportazione);
 
             #region Select
             StringBuilder sbColonne = new StringBuilder();

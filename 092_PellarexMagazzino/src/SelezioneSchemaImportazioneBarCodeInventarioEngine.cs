@@ -33,7 +33,7 @@ namespace Pellarex.Magazzino
             this.mEntity = base.Read(param);
 
             //Recupero i parametri di Azienda
-            ParametriAziendaMagazzino parMgz = AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
+            ParametriAziendaMagazzino parMgz = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
             Entity.PrecisioneQuantitaMagazzino = (int)parMgz.PrecisioneQuantitaMagazzino;
             Entity.Quantita = 1;
 
@@ -175,7 +175,7 @@ namespace Pellarex.Magazzino
                 int annataLotto = 0;
 
                 //Calcolo l'Annata Richiesta
-                ProdottiArticoli articoloEDI = AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, codiceArticolo);
+                ProdottiArticoli articoloEDI = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, codiceArticolo);
 
                 if (!string.IsNullOrWhiteSpace(articoloEDI.ClasseNumerazioneLotti))
                 {
@@ -212,7 +212,7 @@ namespace Pellarex.Magazzino
                 else
                     annataLotto = DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione.Year : Entity.DataDocumento.Year;
 
-                AnagraficaLotto anagraficaLotto = AlbeTorCommon.GetAnagraficaLotto(this.AlbeTor, codiceArticolo, codiceLotto, annataLotto);
+                AnagraficaLotto anagraficaLotto = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(this.AlbeTor, codiceArticolo, codiceLotto, annataLotto);
 
                 // On a negative movement the lot must already exist. Otherwise an error is added
                 // and the result's lot fields are left unset.
@@ -259,7 +259,7 @@ namespace Pellarex.Magazzino
 
 
                 //Calcolo l'Annata Richiesta
-                ProdottiArticoli articoloEDI = AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, codiceArticolo);
+                ProdottiArticoli articoloEDI = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, codiceArticolo);
 
                 if (!string.IsNullOrWhiteSpace(articoloEDI.ClasseNumerazioneMatricole))
                 {
@@ -294,7 +294,7 @@ namespace Pellarex.Magazzino
                     annataMatricola = DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione.Year : Entity.DataDocumento.Year;
 
 
-                AnagraficaMatricola anagraficaMatricola = AlbeTorCommon.GetAnagraficaMatricola(this.AlbeTor, codiceArticolo, CodiceMatricola, annataMatricola);
+                AnagraficaMatricola anagraficaMatricola = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(this.AlbeTor, codiceArticolo, CodiceMatricola, annataMatricola);
 
                 // On a negative movement the serial must already exist. Otherwise an error is
                 // added and no serial fields are set.
@@ -330,7 +330,7 @@ namespace Pellarex.Magazzino
         {
             BarCodeRigaResult result = new BarCodeRigaResult();
 
-            SchemaImportazioneFile schemaFile = AlbeTorCommon.GetSchemaImportazioneFile(this.AlbeTor, Entity.SchemaImportazioneBarCode);
+            SchemaImportazioneFile schemaFile = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(this.AlbeTor, Entity.SchemaImportazioneBarCode);
 
             //Carica File
             ImportaFileDataLayer dl;
@@ -369,7 +369,7 @@ namespace Pellarex.Magazzino
                 // The product is taken from the first imported row only; the barcode steps below
                 // act on that single article.
                 if (dt.Rows.Count > 0)
-                    articoloEDI = AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, dt.Rows[0].GetField<string>("CodArt"));
+                    articoloEDI = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, dt.Rows[0].GetField<string>("CodArt"));
 
                 this.AggiornaArticoliDettagliInventario(importaFileResult.DettagliImportatiTable, db, articoloEDI);
 

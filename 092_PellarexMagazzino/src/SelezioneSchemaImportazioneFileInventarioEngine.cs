@@ -84,7 +84,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void ControllaDati(MessageList messageList)
         {
-            SchemaImportazioneFile schemaImportazione = AlbeTorCommon.GetSchemaImportazioneFile(base.AlbeTor, Entity.SchemaImportazione);
+            SchemaImportazioneFile schemaImportazione = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(base.AlbeTor, Entity.SchemaImportazione);
 
             if (schemaImportazione.IsValid)
             {
@@ -117,7 +117,7 @@ namespace Pellarex.Magazzino
         {
             ResultEntity result = new ResultEntity();
 
-            SchemaImportazioneFile schemaImportazione = AlbeTorCommon.GetSchemaImportazioneFile(base.AlbeTor, Entity.SchemaImportazione);
+            SchemaImportazioneFile schemaImportazione = Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(base.AlbeTor, Entity.SchemaImportazione);
 
             ImportaFileDataLayer dal = CreateDataLayer<ImportaFileDataLayer>("ImportaFileDataLayer");
            
@@ -354,7 +354,7 @@ namespace Pellarex.Magazzino
 
                 // Only when the schema maps a ValoreUnitario column. The highest file value per
                 // article then overwrites the value set by the import or by the valuation above.
-                if ((from r in AlbeTorCommon.GetSchemaImportazioneFile(base.AlbeTor, Entity.SchemaImportazione).Righe where r.Codice == "ValoreUnitario" select r).Count() > 0)
+                if ((from r in Pellarex.Common.AlbeTorCommon.GetSchemaImportazioneFile(base.AlbeTor, Entity.SchemaImportazione).Righe where r.Codice == "ValoreUnitario" select r).Count() > 0)
                 {
                     sb.Clear();
                     sb.AppendFormat("UPDATE {0} ", Entity.RigheArticoli.Master.TableName);

@@ -41,10 +41,10 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            ParametriAziendaMagazzino magazzinoParameters = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            ParametriAziendaMagazzino magazzinoParameters = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Deposito = magazzinoParameters.DepositoDefault;
-            Esercizio sourceEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneDa);
-            Esercizio targetEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneA);
+            Esercizio sourceEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneDa);
+            Esercizio targetEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneA);
             Entity.SetEsercizio(sourceEsercizio, targetEsercizio);
 
             return mEntity;
@@ -58,8 +58,8 @@ namespace Pellarex.Magazzino
         {
             base.ReadFromTemplate(templateName);
 
-            Esercizio sourceEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneDa);
-            Esercizio targetEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneA);
+            Esercizio sourceEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneDa);
+            Esercizio targetEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, Entity.DataRegistrazioneA);
             Entity.SetEsercizio(sourceEsercizio, targetEsercizio);
             return mEntity;
         }

@@ -33,9 +33,9 @@ namespace Pellarex.Magazzino
 		{
 			base.Read(param);
 
-			ParametriAziendaMagazzino parametri = AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
+			ParametriAziendaMagazzino parametri = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
 			this.Entity.Deposito = parametri.DepositoDefault;
-			Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor);
+			Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor);
 			this.Entity.SetEsercizio(esercizio);
 
 			return this.mEntity;
@@ -49,7 +49,7 @@ namespace Pellarex.Magazzino
 		{
 			base.ReadFromTemplate(templateName);
 
-			Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, this.Entity.CodiceEsercizio);
+			Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(this.AlbeTor, this.Entity.CodiceEsercizio);
 			this.Entity.SetEsercizio(esercizio);
 
 			return this.mEntity;

@@ -71,7 +71,7 @@ namespace Pellarex.Magazzino
             }
 
             //inialiizzo il magazzino
-            ParametriAziendaMagazzino p = AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
+            ParametriAziendaMagazzino p = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
             // The deposit defaults to the company warehouse parameter, not to anything the user
             // chose earlier.
             Entity.Deposito = p.DepositoDefault;
@@ -80,7 +80,7 @@ namespace Pellarex.Magazzino
             Entity.DataRegistrazione = UserContext.Current.DataApplicazione;
 
             //inializzo l'esercizio
-            Esercizio esercizio = AlbeTorCommon.GetEsercizio(base.AlbeTor, Entity.DataRegistrazione);
+            Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(base.AlbeTor, Entity.DataRegistrazione);
             // The esercizio is looked up from DataRegistrazione, so this must stay after the date
             // is set. Otherwise it would follow the old date.
             Entity.SetEsercizio(esercizio);
@@ -98,7 +98,7 @@ namespace Pellarex.Magazzino
             base.ReadFromTemplate(templateName);
 
             //inializzo l'esercizio
-            Esercizio esercizio = AlbeTorCommon.GetEsercizio(base.AlbeTor, Entity.DataRegistrazione);
+            Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(base.AlbeTor, Entity.DataRegistrazione);
             // A template brings its own DataRegistrazione, so the esercizio is recomputed from
             // that date rather than from the application date.
             Entity.SetEsercizio(esercizio);
@@ -130,7 +130,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.String, articoli[1]));
 
             //setto il consider date validita
-            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
 
             //inizializzo il dettaglio
             List<String> dettagli = null;
@@ -138,8 +138,8 @@ namespace Pellarex.Magazzino
             // unset one.
             if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
-                AnagraficaLotto entityDa = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaLotto entityA = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaLotto entityDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaLotto entityA = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
 
                 // The range is built from the lot codes, not the stored ids. GetHeaderSelection
                 // repeats these same lookups, so the printed bounds match the filtered ones only
@@ -148,8 +148,8 @@ namespace Pellarex.Magazzino
             }
             else
             {
-                AnagraficaMatricola entityDa = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaMatricola entityA = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaMatricola entityDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaMatricola entityA = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
 
                 // Same call shape as the lot branch, applied to serial-number codes.
                 dettagli = UtilityGestionale.CodiciDaA(entityDa.Matricola, entityA.Matricola, 50, true);
@@ -193,16 +193,16 @@ namespace Pellarex.Magazzino
             {
                 // The header shows the lot codes resolved from the ids, matching the values sent
                 // as @DettaglioDa/@DettaglioA.
-                AnagraficaLotto entityDa = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaLotto entityA = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaLotto entityDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaLotto entityA = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
 
                 valoreDettaglioDa = entityDa.Lotto;
                 valoreDettaglioA = entityA.Lotto;
             }
             else
             {
-                AnagraficaMatricola entityDa = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaMatricola entityA = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaMatricola entityDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaMatricola entityA = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
 
                 valoreDettaglioDa = entityDa.Matricola;
                 valoreDettaglioA = entityA.Matricola;

@@ -54,7 +54,7 @@ namespace Pellarex.Magazzino
             base.Read(param);
 
             //inialiizzo il magazzino
-            ParametriAziendaMagazzino p = AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
+            ParametriAziendaMagazzino p = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
             // The deposit defaults to the company warehouse parameter.
             Entity.Deposito = p.DepositoDefault;
 
@@ -88,7 +88,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.String, articoli[1]));
 
             //setto il consider date validita
-            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
 
             //Aggiungo i dati di report
             locations.Add(new Location

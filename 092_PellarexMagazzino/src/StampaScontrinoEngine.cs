@@ -46,7 +46,7 @@ namespace Pellarex.Magazzino
             base.Read(param);
 
             // Loaded on every read, so the entity always carries the current receipt parameters.
-            Entity.ParametriScontrini = AlbeTorCommon.GetParametriScontrini(AlbeTor);
+            Entity.ParametriScontrini = Pellarex.Common.AlbeTorCommon.GetParametriScontrini(AlbeTor);
 
             //Read del modulo
             return Entity;

@@ -39,7 +39,7 @@ namespace Pellarex.Magazzino
 
             // The default warehouse and the attribute flag come from the company parameters and
             // replace whatever base.Read put there.
-            var parametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
+            var parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor);
             Entity.Deposito = parametriAziendaMagazzino.DepositoDefault;
             Entity.AbilitaGestioneAttributiDettagli = parametriAziendaMagazzino.AbilitaGestioneAttributiDettagli;
             return mEntity;
@@ -69,8 +69,8 @@ namespace Pellarex.Magazzino
             // codes and not on ids.
             if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
-                AnagraficaLotto idDa = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaLotto idA = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaLotto idDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaLotto idA = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
                 // When the returned list is empty, no lot filter is added.
                 codLottiMatricole = UtilityGestionale.CodiciDaA(idDa.Lotto, idA.Lotto, 50, false);
                 if (codLottiMatricole.Count > 0)
@@ -81,8 +81,8 @@ namespace Pellarex.Magazzino
             // matricole
             else
             {
-                AnagraficaMatricola idDa = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaMatricola idA = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaMatricola idDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaMatricola idA = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
                 codLottiMatricole = UtilityGestionale.CodiciDaA(idDa.Matricola, idA.Matricola, 50, false);
                 if (codLottiMatricole.Count > 0)
                 {
@@ -123,7 +123,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void RiempiTemporaneoDettagli(string tempTable, DataParameters parameters)
         {
-            ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(base.AlbeTor);
+            ParametriAzienda parametriAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(base.AlbeTor);
             StringBuilder sql = new StringBuilder();
             ArticoloMagazzinoDataLayer articoloMagazzinoDL = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
             string tableAnagrafica = "";
@@ -174,15 +174,15 @@ namespace Pellarex.Magazzino
             string numA = "";
             if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
-                AnagraficaLotto lotDa = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaLotto lotA = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaLotto lotDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaLotto lotA = Pellarex.Common.AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
                 numDa = lotDa.Lotto;
                 numA = lotA.Lotto;
             }
             else
             {
-                AnagraficaMatricola matDa = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
-                AnagraficaMatricola matA = AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
+                AnagraficaMatricola matDa = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioDa);
+                AnagraficaMatricola matA = Pellarex.Common.AlbeTorCommon.GetAnagraficaMatricola(base.AlbeTor, Entity.IdDettaglioA);
                 numDa = matDa.Matricola;
                 numA = matA.Matricola;
             }

@@ -37,13 +37,13 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            var esercizio = AlbeTorCommon.GetEsercizio(AlbeTor);
+            var esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor);
 
-            var paramAcquisti = AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
+            var paramAcquisti = Pellarex.Common.AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
             // Purchase and sales discount counts are kept separately.
             Entity.NumeroScontiAcquisti = paramAcquisti.NumeroScontiAcquisto;
 
-            var paramVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
+            var paramVendite = Pellarex.Common.AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             Entity.NumeroScontiVendite = paramVendite.NumeroScontiVendita;
 
             return Entity;

@@ -25,7 +25,7 @@ namespace Pellarex.Magazzino
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(base.AlbeTor);
+            Esercizio esercizioCorrente = Pellarex.Common.AlbeTorCommon.GetEsercizio(base.AlbeTor);
             Entity.MagazzinoDaAggiornare = esercizioCorrente.MagazzinoDaAggiornare;
             return mEntity;
         }
@@ -35,7 +35,7 @@ namespace Pellarex.Magazzino
             // The base call comes first, so the current year's MagazzinoDaAggiornare replaces any
             // value loaded from the template.
             base.ReadFromTemplate(templateName);
-            Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(base.AlbeTor);
+            Esercizio esercizioCorrente = Pellarex.Common.AlbeTorCommon.GetEsercizio(base.AlbeTor);
             Entity.MagazzinoDaAggiornare = esercizioCorrente.MagazzinoDaAggiornare;
             return mEntity;
         }

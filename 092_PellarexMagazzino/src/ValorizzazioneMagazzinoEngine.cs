@@ -46,16 +46,16 @@ namespace Pellarex.Magazzino
             ImpostaCriterioDefault();
 
             // Leggo impostazioni Valorizzazione dall'esercizio dalla data di partenza
-            var parEs = AlbeTorCommon.GetEsercizio(AlbeTor);
+            var parEs = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor);
             // Taken from the current fiscal year, not from the one later chosen in the entity.
             Entity.MagazzinoDaAggiornare = parEs.MagazzinoDaAggiornare;
 
             // Leggo il magazzino di default dai parametri di magazzino
-            var parMag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var parMag = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             Entity.Magazzino = parMag.MagazzinoDefault;
 
             // Predispongo il magazzino nelle RigheDepositi
-            var MagazzinoList = AlbeTorCommon.GetDepositoArray(AlbeTor, Entity.Magazzino);
+            var MagazzinoList = Pellarex.Common.AlbeTorCommon.GetDepositoArray(AlbeTor, Entity.Magazzino);
             // Fills RigheDepositi with the default warehouse's deposits. CheckEntity and
             // LeggiDepositi later read only the selected ones.
             Entity.SetMagazzino(MagazzinoList);
@@ -69,7 +69,7 @@ namespace Pellarex.Magazzino
 
             // A template stores only the fiscal year code, so the fiscal year is reloaded by that
             // code.
-            var curEsercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.CodiceEsercizio);
+            var curEsercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.CodiceEsercizio);
             Entity.SetEsercizio(curEsercizio);
 
             return mEntity;
@@ -81,7 +81,7 @@ namespace Pellarex.Magazzino
 
         protected override void CheckEntity(AbstractReportEntity entity, MessageList messageList)
         {
-            var p = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.CodiceEsercizio);
+            var p = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.CodiceEsercizio);
             // Both bounds are inclusive, so a calculation date equal to DataInizio or DataFine is
             // accepted.
             if (Entity.DataCalcolo < p.DataInizio || Entity.DataCalcolo > p.DataFine)
@@ -190,7 +190,7 @@ namespace Pellarex.Magazzino
 
         protected override DataParameters GetFormulas()
         {
-            var paramAzChiusura = AlbeTorCommon.GetParametriAziendaChiusuraApertura(AlbeTor);
+            var paramAzChiusura = Pellarex.Common.AlbeTorCommon.GetParametriAziendaChiusuraApertura(AlbeTor);
 
             var dataParameters = base.GetFormulas();
 
@@ -313,7 +313,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void ImpostaCriterioDefault()
         {
-            var p = AlbeTorCommon.GetParametriAziendaChiusuraApertura(AlbeTor);
+            var p = Pellarex.Common.AlbeTorCommon.GetParametriAziendaChiusuraApertura(AlbeTor);
 
             // se usa per categorie nn mi interessa nient'altro
             Entity.PerCategoria = p.UtilizzaCategoriaValorizzazione;

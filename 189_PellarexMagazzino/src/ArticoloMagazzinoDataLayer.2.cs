@@ -49,7 +49,7 @@ namespace Pellarex.Magazzino
             // The validity-date switch is read from the company warehouse parameters on every
             // call, so a change to that setting applies to the next read without reloading this
             // object.
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
             dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -97,7 +97,7 @@ namespace Pellarex.Magazzino
             DataParameters dataParameters = new DataParameters();
 
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDisponibile", DataType.Int, TipoControlloDisponibilita.ConfermatoONonConfermato));
             // The procedure gets the temp table's name, not its rows. So the table must still
             // exist, under this exact name, when the procedure is called.
@@ -147,7 +147,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -205,7 +205,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -271,7 +271,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
             dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             // The current user and the document type together scope this call's rows inside the

@@ -45,7 +45,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			// The company warehouse setting is read again on every call, so a change to it applies
 			// to the next calculation.
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDisponibile", DataType.Int, TipoControlloDisponibilita.PresuntoDisponibile));
 			// The procedure receives the table name as a string and reads its input from that
 			// table, so the name must still refer to the table filled above.
@@ -80,7 +80,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -125,7 +125,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -152,7 +152,7 @@ namespace Pellarex.Magazzino
 			db.ExecuteUpdate(articoli, String.Format("SELECT * FROM {0}", righeTemp.TableName));
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDisponibile", DataType.Int, TipoControlloDisponibilita.Vendibile));
 			parameters.Add(new DataParameter("@ArticoliInput", DataType.String, righeTemp.TableName));
 			TempTable righeDisponibilita = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("PresuntoDisponibileListaArticoli", "MAGQtaPresuntoDisponibileListaArticoli", parameters);
@@ -235,7 +235,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -294,7 +294,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));

@@ -65,7 +65,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch is read from the company warehouse parameters on every
             // call. This class does not keep its value between calls.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             // The document type is sent as the integer value of the enum. Renumbering
             // TipologiaDocumento members changes what the procedure receives.
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
@@ -150,7 +150,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The company setting is fetched per call, as in the other quantity methods.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -230,7 +230,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch comes from the company warehouse parameters at call time.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -309,7 +309,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // This value is read from the company warehouse parameters on every call.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -386,7 +386,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The company setting is read fresh on each call.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));

@@ -220,7 +220,7 @@ namespace Pellarex.Magazzino
                 indiciMagazzino = new IndiciMagazzino();
 
 
-            ProdottiArticoli art = AlbeTorCommon.GetProdottiArticoli(AlbeTor, articolo);
+            ProdottiArticoli art = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, articolo);
             // Controllo disponibilita'
             if (!string.IsNullOrWhiteSpace(deposito))
                 {

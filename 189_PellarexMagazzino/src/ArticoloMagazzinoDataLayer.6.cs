@@ -111,7 +111,7 @@ namespace Pellarex.Magazzino
 			CausaliMagazzino cm1 = null, cm2 = null;
 			string res = string.Empty;
 
-			cm1 = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, causale1);
+			cm1 = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, causale1);
 
 			// i depositi di una riga gestita a matricole devono essere calcolati diversamente
 			if (cm1.MovimentoDaDepositoADeposito && articoloGestitoMatricole)
@@ -120,7 +120,7 @@ namespace Pellarex.Magazzino
 			// The second causale is loaded only when one is given. A blank code leaves cm2 null,
 			// so depot 2 is never chosen.
 			if (!string.IsNullOrWhiteSpace(causale2))
-				cm2 = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, causale2);
+				cm2 = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(AlbeTor, causale2);
 
 			// An invalid first causale always yields an empty depot.
 			if (cm1.IsValid)
@@ -145,7 +145,7 @@ namespace Pellarex.Magazzino
 		public DateTime DeterminaDataCalcolo(DateTime dataDocumento, DateTime dataRegistrazione)
 		{
 			var dataRif = UserContext.Current.DataApplicazione;
-			switch (AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).TipoDataCalcoloIndiciMagazzino)
+			switch (Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).TipoDataCalcoloIndiciMagazzino)
 			{
 				// A null document date falls back to the registration date.
 				case TipoDataCalcoloIndiciMagazzino.DataDocumento: dataRif = DBHelper.IsNullDate(dataDocumento) ? dataRegistrazione : dataDocumento; break;

@@ -146,7 +146,7 @@ namespace Pellarex.Magazzino
 
             // The product is loaded for every check kind, but only the actual availability check
             // reads it.
-            ProdottiArticoli prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, rigaDettaglio.Articolo);
+            ProdottiArticoli prodotto = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, rigaDettaglio.Articolo);
 
             switch (tipoControlloDisponibilita)
             {

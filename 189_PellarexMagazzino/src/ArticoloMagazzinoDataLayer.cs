@@ -163,7 +163,7 @@ namespace Pellarex.Magazzino
 			objDBParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
 			// The validity-date setting is read from the company warehouse parameters on every
 			// call, not cached here.
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@InternalCall", DataType.Int,0));
 			// @TTDisponibile is sent empty. The stock value is then read from the result set
 			// returned into dt.
@@ -245,7 +245,7 @@ namespace Pellarex.Magazzino
 			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, reparto));
 			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, categoriaValorizzazione));
 
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
 			objDBParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
 			objDBParameters.Add(new DataParameter("@TipoDocumento",	DataType.Int, 0)); // Per compatibilità con il disponibile del documento, se lo zero lo considera come Nessuno.
@@ -386,7 +386,7 @@ namespace Pellarex.Magazzino
 			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@TipoDocumento",	DataType.Int, (int)tipoDocumento));
 			objDBParameters.Add(new DataParameter("@IdDocumento",	DataType.Int, idDocumento));
 			objDBParameters.Add(new DataParameter("@InternalCall",	DataType.Int, 0));
@@ -434,7 +434,7 @@ namespace Pellarex.Magazzino
 			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@TipoDocumento",	DataType.Int, tipoDocumento));
 			objDBParameters.Add(new DataParameter("@IdDocumento",	DataType.Int, idDocumento));
 			objDBParameters.Add(new DataParameter("@InternalCall",	DataType.Int, 0));
