@@ -790,9 +790,9 @@ namespace Pellarex.Operativi
                                     // deposito impostato, se il deposito di prelievo non è normale solo deposito di qualità
                                     if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                                     {
-                                        if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale)
+                                        if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                         {
-                                            if (edizDeposito.TipologiaDepositoQualita != TipoDepositoQualita.Normale)
+                                            if (edizDeposito.TipologiaDepositoQualita != TipoDepositoQualita.Operativo)
                                                 mEntityInstance.Deposito2 = mRigaDocumentoOperativoParamEntity.Deposito2;
                                         }
                                         else
@@ -1101,7 +1101,7 @@ namespace Pellarex.Operativi
                                      mRigaDocumentoOperativoParamEntity.TipoFamiglia,
                                      mRigaDocumentoOperativoParamEntity.Proprieta);
 
-                                TipoRegistro registro = TipoRegistro.None;
+                                TipoRegistro registro = TipoRegistro.Nessuno;
                                 // If the analytic causal is not found, the register type stays
                                 // None for the default-account lookups.
                                 CausaleMovimentoAnalitico caMa = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mRigaDocumentoOperativoParamEntity.CausaleAnalitica);

@@ -233,7 +233,7 @@ namespace Pellarex.Magazzino
                         // Under the quality module, a depot-to-depot row leaving a non-normal
                         // depot towards a normal one does not keep its destination: the second
                         // depot is cleared.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.Causale1_MovimentoDaDepositoADeposito && riga.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale && riga.Deposito2_TipoDepositoQualita == TipoDepositoQualita.Normale)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.Causale1_MovimentoDaDepositoADeposito && riga.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo && riga.Deposito2_TipoDepositoQualita == TipoDepositoQualita.Operativo)
                         {
                             riga.Deposito2 = String.Empty;
                             Entity.SetDeposito2(riga, new Deposito());

@@ -996,7 +996,7 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 //Entrata
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator
                             }
                             else
                             {
@@ -1009,9 +1009,9 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 // Entrata
-                                if (rigaDocumentoBase.Deposito2_TipoDepositoQualita != TipoDepositoQualita.Generico)
+                                if (rigaDocumentoBase.Deposito2_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator
                                 }
                             }
                             else
@@ -1023,7 +1023,7 @@ namespace Pellarex.Magazzino
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
                     }
                 }
             }
@@ -1050,12 +1050,12 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale2_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 //Entrata
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator                        
                             }
                             else
                             {
                                 //Uscita
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
                             }
                         }
                         else
@@ -1063,9 +1063,9 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale2_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 // Entrata
-                                if (rigaDocumentoBase.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Generico)
+                                if (rigaDocumentoBase.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator                        
                                 }
                             }
                             else
@@ -1077,7 +1077,7 @@ namespace Pellarex.Magazzino
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
                     }
                 }
             }
@@ -1747,7 +1747,7 @@ namespace Pellarex.Magazzino
 
             switch (tipoIncrementoBollettario)
             {
-                case TipoIncrementoBollettario.NoIncremento:
+                case TipoIncrementoBollettario.Nessuno:
                     {
                         Entity.Bollettario = string.Empty;
                         break;
@@ -1772,7 +1772,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual void ImpostaNumeroDocumentoCollegato()
         {
-            if (!string.IsNullOrWhiteSpace(Entity.Bollettario) && Entity.CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NoIncremento)
+            if (!string.IsNullOrWhiteSpace(Entity.Bollettario) && Entity.CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno)
             {
                 NumerazioneDocumento numerazione = null;
                 TipoIncrementoBollettario tipoIncrementoBollettario = Entity.CausaleMagazzinoEDI.IncrementaBollettario;

@@ -224,7 +224,7 @@ namespace Pellarex.Intrastat
 					testaIntrastat.Periodicita = parametriIntrastat.Periodicita(testaIntrastat.Elenco)[competenzaIntrastat.Month - 1];
 					testaIntrastat.Anno = (short)competenzaIntrastat.Year;
 
-					if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaMensile)
+					if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.Mensile)
 					{
 						testaIntrastat.Mese = (short)competenzaIntrastat.Month;
 						testaIntrastat.Trimestre = 0;
@@ -523,7 +523,7 @@ namespace Pellarex.Intrastat
 								if (testaIntrastat.Rettifica)
 								{
 									rigaIntrastat.AnnoRiferimento = datiIntrastatRiga.Testa.Anno;
-									if (datiIntrastatRiga.Testa.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaMensile)
+									if (datiIntrastatRiga.Testa.Periodicita == TipoPeriodicitaIntrastat.Mensile)
 									{
 										rigaIntrastat.MeseRiferimento = datiIntrastatRiga.Testa.Mese;
 									}
@@ -565,7 +565,7 @@ namespace Pellarex.Intrastat
 									rigaIntrastat.ProvinciaDestinazione = rigaIntrastatBeniCollegata.ProvinciaDestinazione;
 									rigaIntrastat.ProvinciaOrigine = rigaIntrastatBeniCollegata.ProvinciaOrigine;
 
-									if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaMensile)
+									if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.Mensile)
 									{
 										rigaIntrastat.UnitaSupplementare = rigaIntrastatBeniCollegata.UnitaSupplementare;
 										rigaIntrastat.MassaNetta = rigaIntrastatBeniCollegata.MassaNetta;
@@ -629,7 +629,7 @@ namespace Pellarex.Intrastat
 						}
 						rigaIntrastat.ModalitaTrasporto = causale.ModalitaTrasporto;
 						rigaIntrastat.CondizioneConsegna = causale.CondizioneConsegna;
-						if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaMensile)
+						if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.Mensile)
 						{
 							// The divisor is the article's weight-to-net-mass ratio. If that is
 							// zero, the yearly parameter's ratio is used, and if that is also
@@ -959,7 +959,7 @@ namespace Pellarex.Intrastat
 				// not a rettifica and whose Stato is not "SM".
 				if (testaIntrastat.Stato != "SM" && !testaIntrastat.Rettifica)
 				{
-					if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaMensile)
+					if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.Mensile)
 					{
 						if (testaIntrastat.Beni.Where(a => a.MassaNetta == 0).Count() > 0)
 						{
@@ -1136,12 +1136,12 @@ namespace Pellarex.Intrastat
 				messageList.Add(new MessageItem("Intrastat: Non è stato impostato l'anno", -1, MessageType.Warning));
 				return;
 			}
-			if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaMensile && testaIntrastat.Mese == 0)
+			if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.Mensile && testaIntrastat.Mese == 0)
 			{
 				messageList.Add(new MessageItem("Intrastat: Non è stato impostato il mese", -1, MessageType.Warning));
 				return;
 			}
-			if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.PeriodicitaTrimestrale && testaIntrastat.Trimestre == 0)
+			if (testaIntrastat.Periodicita == TipoPeriodicitaIntrastat.Trimestrale && testaIntrastat.Trimestre == 0)
 			{
 				messageList.Add(new MessageItem("Intrastat: Non è stato impostato il trimestre", -1, MessageType.Warning));
 				return;

@@ -33,7 +33,7 @@ namespace Pellarex.Importatore
             
             // Documents whose StatoChiusura is NonValido are excluded, and every other closing
             // state remains selectable.
-            parametri.Add(new DataParameter("@StatoChiusura", DataType.Numerator, StatoChiusuraDocumento.Chiuso));
+            parametri.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             sqlQueryRigheWhereClause.Append("AND StatoChiusura <> @StatoChiusura ");
 
             //Filtro solo elementi righe emesse
@@ -75,7 +75,7 @@ namespace Pellarex.Importatore
             {
                 if (Entity.Destination == TipologiaDocumento.Fattura && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
                 {
-                    parametri.Add(new DataParameter("@IdAnagraficaFatturazione", DataType.Numerator, Entity.IdAnagraficaFatturazione));
+                    parametri.Add(new DataParameter("@IdAnagraficaFatturazione", DataType.Int, Entity.IdAnagraficaFatturazione));
                     sqlQueryRigheWhereClause.Append("AND C.IdAnagraficaRiferimento = @IdAnagraficaFatturazione ");
                 }
             }
@@ -147,7 +147,7 @@ namespace Pellarex.Importatore
 
             // This is the same closing-state rule as the lines-only query, so heads and lines are
             // selected from the same documents.
-            parametri.Add(new DataParameter("@StatoChiusura", DataType.Numerator, StatoChiusuraDocumento.Chiuso));
+            parametri.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             sqlQueryTestaWhereClause.Append("AND StatoChiusura <> @StatoChiusura ");
 
             //Filtro solo elementi righe emesse
@@ -182,7 +182,7 @@ namespace Pellarex.Importatore
             {
                 if (Entity.Destination == TipologiaDocumento.Fattura && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
                 {
-                    parametri.Add(new DataParameter("@IdAnagraficaFatturazione", DataType.Numerator, Entity.IdAnagraficaFatturazione));
+                    parametri.Add(new DataParameter("@IdAnagraficaFatturazione", DataType.Int, Entity.IdAnagraficaFatturazione));
                     sqlQueryTestaWhereClause.Append("AND C.IdAnagraficaRiferimento = @IdAnagraficaFatturazione ");
                 }
             }

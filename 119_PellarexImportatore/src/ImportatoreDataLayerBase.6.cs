@@ -113,7 +113,7 @@ namespace Pellarex.Importatore
             // tempTableRighe is concatenated as a table name, so it must be a plain identifier.
             // Any IsSelected value other than No counts as selected.
             sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON ATTDocRighe.IdDoc = TempTableRighe.IdDoc AND ATTDocRighe.IdRiga = TempTableRighe.IdRiga ");
-            sql.Append("AND TempTableRighe.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("AND TempTableRighe.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
 
             sql.Append("WHERE ");
             sql.Append("((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0))");
@@ -162,12 +162,12 @@ namespace Pellarex.Importatore
                 // IdRiga or its LinkCodArtPadre is a selected temp row. If both are selected, the
                 // same movement matches twice, and the DISTINCT above collapses it.
                 sql.Append("AND (R.IdRiga = TempTableRighe.IdRiga OR R.LinkCodArtPadre = TempTableRighe.IdRiga) ");
-                sql.Append("AND TempTableRighe.IsSelected < > " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected < > " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
             else
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc AND R.IdRiga = TempTableRighe.IdRiga ");
-                sql.Append("AND TempTableRighe.IsSelected <> " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
             sql.Append("LEFT OUTER JOIN MAGAnagraficaLotti AL ON DM.IdLotto = AL.IdLotto ");
             sql.Append("LEFT OUTER JOIN MAGAnagraficaMatricole AM ON DM.IdMatricola = AM.IdMatricola ");
@@ -247,12 +247,12 @@ namespace Pellarex.Importatore
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 sql.Append("AND (R.IdRiga = TempTableRighe.IdRiga OR R.LinkCodArtPadre = TempTableRighe.IdRiga) ");
-                sql.Append("AND TempTableRighe.IsSelected < > " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected < > " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
             else
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON r.IdDoc = TempTableRighe.IdDoc AND r.IdRiga = TempTableRighe.IdRiga ");
-                sql.Append("AND TempTableRighe.IsSelected <> " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
 
             sql.Append("WHERE ");
@@ -342,7 +342,7 @@ namespace Pellarex.Importatore
             // document; without it the footer would repeat once per row.
             sql.Append("SELECT DISTINCT {C}.* FROM {C} ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON {C}.IdDoc = TempTable.IdDoc ");
-            sql.Append("WHERE TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
             DataTable dtTestaCode = new DataTable();
@@ -360,7 +360,7 @@ namespace Pellarex.Importatore
             // of its document.
             sql.Append("SELECT {C}.* FROM {C} ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON {C}.IdDoc = TempTable.IdDoc ");
-            sql.Append("WHERE TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
             DataTable dtTestaCode = new DataTable();
@@ -378,7 +378,7 @@ namespace Pellarex.Importatore
             // qualifying temp row, as there is no DISTINCT.
             sql.Append("SELECT ATTDocPA.* FROM ATTDocPA ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON ATTDocPA.IdDoc = TempTable.IdDoc ");
-            sql.Append("WHERE TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
 
@@ -399,7 +399,7 @@ namespace Pellarex.Importatore
             sql.Append("FROM {C} RT ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON RT.IdDoc = TempTable.IdDoc ");
             sql.Append("LEFT JOIN TRAServiziSpedizione ON RT.IdServizio = TRAServiziSpedizione.IdServizio ");
-            sql.Append("WHERE RT.Accorpabile = 0 AND TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE RT.Accorpabile = 0 AND TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0)) ");
             sql.Append("UNION ALL ");
             // Mergeable services are grouped across all selected documents. Two documents with the
@@ -409,7 +409,7 @@ namespace Pellarex.Importatore
             sql.Append("FROM {C} RT ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON RT.IdDoc = TempTable.IdDoc ");
             sql.Append("LEFT JOIN TRAServiziSpedizione ON RT.IdServizio = TRAServiziSpedizione.IdServizio ");
-            sql.Append("WHERE RT.Accorpabile = 1 AND TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE RT.Accorpabile = 1 AND TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0)) ");
             // The GROUP BY binds to the second SELECT only; UNION ALL keeps the first branch's
             // repeats.

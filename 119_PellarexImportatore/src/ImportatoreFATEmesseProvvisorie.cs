@@ -45,14 +45,14 @@ namespace Pellarex.Importatore
                 // lines for articles whose TipoServizioPrepagato is Prepagato.
                 if(Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)
                 {
-                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Numerator, TipoOrdinePrepagati.Iniziale));
-                    parametri.Add(new DataParameter("@TipoOrdineSaldo", DataType.Numerator, TipoOrdinePrepagati.Saldo));
-                    parametri.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Numerator, TipoOrdinePrepagati.Accorpato));
+                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Iniziale));
+                    parametri.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
+                    parametri.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
                     // ISNULL turns a missing TipoOrdine into 0, so such documents match only when
                     // one of the compared parameters has the value 0.
                     sqlQueryRigheWhereClause.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 
-                    parametri.Add(new DataParameter("@TipoServizioPrepagato", DataType.Numerator, TipoServizioPrepagato.Prepagato));
+                    parametri.Add(new DataParameter("@TipoServizioPrepagato", DataType.Int, TipoServizioPrepagato.Prepagato));
                     // ISNULL keeps articles with no TipoServizioPrepagato, because a NULL compared
                     // with != would drop the row. This text relies on the line query joining
                     // MAGAnagraficaArticoli under that exact name.
@@ -64,12 +64,12 @@ namespace Pellarex.Importatore
                     // value, it then requires TipoOrdine to equal it exactly.
                     if(Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo)
                     {
-                        parametri.Add(new DataParameter("@TipoServizioPrepagato", DataType.Numerator, TipoServizioPrepagato.Prepagato));
+                        parametri.Add(new DataParameter("@TipoServizioPrepagato", DataType.Int, TipoServizioPrepagato.Prepagato));
                         sqlQueryRigheWhereClause.Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
                     }
                     // @TipoServizioPrepagato is added in at most one branch per call, so no
                     // parameter name is ever registered twice.
-                    parametri.Add(new DataParameter("@TipoDocumentoPrepagati", DataType.Numerator, Entity.TipoDocumentoPrepagati));
+                    parametri.Add(new DataParameter("@TipoDocumentoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
                     sqlQueryRigheWhereClause.Append("AND ISNULL(T.TipoOrdine,0) = @TipoDocumentoPrepagati ");
                 }
             }
@@ -129,7 +129,7 @@ namespace Pellarex.Importatore
             if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo ||
                 Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)
             {
-                parametri.Add(new DataParameter("@TipoServizioPrepagato", DataType.Numerator, TipoServizioPrepagato.Prepagato));
+                parametri.Add(new DataParameter("@TipoServizioPrepagato", DataType.Int, TipoServizioPrepagato.Prepagato));
                 sqlQueryRigheWhereClause.Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
             }
 
@@ -173,14 +173,14 @@ namespace Pellarex.Importatore
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)
                 {
-                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Numerator, TipoOrdinePrepagati.Iniziale));
-                    parametri.Add(new DataParameter("@TipoOrdineSaldo", DataType.Numerator, TipoOrdinePrepagati.Saldo));
-                    parametri.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Numerator, TipoOrdinePrepagati.Accorpato));
+                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Iniziale));
+                    parametri.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
+                    parametri.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
                     sqlQueryTestaWhereClause.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
                 }
                 else
                 {
-                    parametri.Add(new DataParameter("@TipoDocumentoPrepagati", DataType.Numerator, Entity.TipoDocumentoPrepagati));
+                    parametri.Add(new DataParameter("@TipoDocumentoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
                     sqlQueryTestaWhereClause.Append("AND ISNULL(T.TipoOrdine,0) = @TipoDocumentoPrepagati ");
                 }
             }

@@ -189,12 +189,12 @@ namespace Pellarex.Trasporti
                             }
                             else
                             {
-                                Entity.PosizioneNote = TipoPosizioneNote.NESSUNAPARTE;
+                                Entity.PosizioneNote = TipoPosizioneNote.Nessuna;
                             }
                         }
                         else
                         {
-                            Entity.PosizioneNote = TipoPosizioneNote.NESSUNAPARTE;
+                            Entity.PosizioneNote = TipoPosizioneNote.Nessuna;
                         }
                     }
                     break;

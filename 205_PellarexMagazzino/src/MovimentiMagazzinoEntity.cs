@@ -665,13 +665,13 @@ namespace Pellarex.Magazzino
                 // Numbering and counterparty must go together: a causale that increments a
                 // bollettario needs a counterparty type, and one with a counterparty type needs
                 // numbering.
-                if ((CausaleMagazzinoEDI.IncrementaBollettario == TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna)
-                    || (CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuna))
+                if ((CausaleMagazzinoEDI.IncrementaBollettario == TipoIncrementoBollettario.Nessuno && CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna)
+                    || (CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno && CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuna))
                 {
                     messageList.Add(new MessageItem("Il Tipo di Bollettario non è congruente con il Tipo di Controparte", -1, "TipoControparte"));
                 }
 
-                if(CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento && string.IsNullOrWhiteSpace(NumeroDocumento))
+                if(CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno && string.IsNullOrWhiteSpace(NumeroDocumento))
                 {
                     messageList.Add(new MessageItem("Impostare il Numero Documento", -1, "NumeroDocumento"));
                 }
@@ -693,7 +693,7 @@ namespace Pellarex.Magazzino
             || (TipoDocumentoCollegato == TipologiaDocumento.Nessuno))
             {
 
-                if(CausaleMagazzinoEDI != null && CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento)
+                if(CausaleMagazzinoEDI != null && CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno)
                 {
                     if (string.IsNullOrWhiteSpace(Bollettario))
                     {
@@ -1372,7 +1372,7 @@ namespace Pellarex.Magazzino
                 Sottocommessa = SottoCommessa,
                 MovimentoAnaliticoCom = mMovimentoAnaliticoCom,                
                 TipoDocumentoCollegato = this.TipoDocumentoCollegato,
-                TipoRegistro = TipoRegistro == TipoRegistro.NonDefinito ? (this.TipoDocumentoCollegato == TipologiaDocumento.BollaTrasferimento ? TipoRegistro.Vendite : TipoRegistro.NonDefinito) : TipoRegistro,
+                TipoRegistro = TipoRegistro == TipoRegistro.Nessuno ? (this.TipoDocumentoCollegato == TipologiaDocumento.BollaTrasferimento ? TipoRegistro.Vendite : TipoRegistro.Nessuno) : TipoRegistro,
                 IdAnagrafica = this.IdAnagrafica,
                 TipoAnagrafica = this.TipologiaControparte,
                 CategoriaCliFor = this.Categoria,
@@ -1560,9 +1560,9 @@ namespace Pellarex.Magazzino
                     return TipoRegistro.Vendite;
                 case TipoIncrementoBollettario.Acquisti:
                     return TipoRegistro.Acquisti;
-                case TipoIncrementoBollettario.NessunoIncremento:
+                case TipoIncrementoBollettario.Nessuno:
                 default:
-                    return TipoRegistro.NonDefinito;
+                    return TipoRegistro.Nessuno;
             }
         }
 
@@ -1579,7 +1579,7 @@ namespace Pellarex.Magazzino
                         return TipoFamigliaDocumento.CicloAttivo;
                     case TipoIncrementoBollettario.Acquisti:
                         return TipoFamigliaDocumento.CicloPassivo;
-                    case TipoIncrementoBollettario.NessunoIncremento:                        
+                    case TipoIncrementoBollettario.Nessuno:                        
                     default:
                         return TipoFamigliaDocumento.Nessuno;
                 }

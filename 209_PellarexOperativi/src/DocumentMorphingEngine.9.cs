@@ -80,8 +80,8 @@ namespace Pellarex.Operativi
                 // first row does not add a note; the note for that document is written when the
                 // document closes. In the other modes they start at 0, so the first row adds its
                 // note.
-                int idDocNotaTestata = posizioneNote == TipoPosizioneNote.Testata ? DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdDoc") : 0;
-                int nrProgrRigaNotaTestata = posizioneNote == TipoPosizioneNote.Testata ? DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "NrProgressivoRiga") : 0;
+                int idDocNotaTestata = posizioneNote == TipoPosizioneNote.RigheInizio ? DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdDoc") : 0;
+                int nrProgrRigaNotaTestata = posizioneNote == TipoPosizioneNote.RigheInizio ? DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "NrProgressivoRiga") : 0;
 
                 ParametriAziendaConti oParametriAziendaConti = AlbeTorCommon.GetParametriAziendaConti(base.AlbeTor);
 
@@ -125,7 +125,7 @@ namespace Pellarex.Operativi
                         }
                         // The header note for the closing document uses the values saved from its
                         // last row.
-                        if (posizioneNote == TipoPosizioneNote.Testata)
+                        if (posizioneNote == TipoPosizioneNote.RigheInizio)
                         {
                             InserisciRigaNota(idDocNotaTestata, ref ordinamento, idRottura, noteTestata, dataDocNT, tmpIdDoc.TableName, this.Entity.TipoDocumentoOrigine, ClasseNumerazione, Entity.RiferimentoNumerazione,
                                                         oParametriAziendaConti);
@@ -173,7 +173,7 @@ namespace Pellarex.Operativi
                         {
                             switch (posizioneNote)
                             { //inserimento riga note per documento origine
-                                case TipoPosizioneNote.Testata:
+                                case TipoPosizioneNote.RigheInizio:
                                     // On the row that starts a new destination document,
                                     // ordinamentoRottura still holds the previous value, so this
                                     // is skipped. That document's header note was already written
@@ -207,7 +207,7 @@ namespace Pellarex.Operativi
                         {
                             switch (posizioneNote)
                             { //inserimento riga note per documento origine
-                                case TipoPosizioneNote.Testata:
+                                case TipoPosizioneNote.RigheInizio:
                                     if (DataTableHelper.GetField<int>(dw, "OrdinamentoRottura") == ordinamentoRottura)
                                         InserisciRigaNota(DataTableHelper.GetField<int>(dw, "IdDoc"), ref ordinamento, idRottura, noteTestata, dataDocNT, tmpIdDoc.TableName, this.Entity.TipoDocumentoOrigine, ClasseNumerazione, Entity.RiferimentoNumerazione,
                                                             oParametriAziendaConti);
@@ -371,7 +371,7 @@ namespace Pellarex.Operativi
                 // will close it.
                 switch (posizioneNote)
                 { //inserimento riga note per documenti origine in chiusura di documento
-                    case TipoPosizioneNote.Testata:
+                    case TipoPosizioneNote.RigheInizio:
                         InserisciRigaNota(idDocNotaTestata, ref ordinamento, idRottura, noteTestata, dataDocNT, tmpIdDoc.TableName, this.Entity.TipoDocumentoOrigine, ClasseNumerazione, Entity.RiferimentoNumerazione,
                                                     oParametriAziendaConti);
                         break;

@@ -54,7 +54,7 @@ namespace Pellarex.Operativi
                         case TipoIva.Imponibile:
                             messageList.Add(new MessageItem("L'aliquota iva {0} inserita sulla registrazione è imponibile, ma la proprietà indica di generare una prima nota contabile.", -1, MessageType.Warning, new[] { riga.Iva }));
                             break;
-                        case TipoIva.FuoriCampoIva:
+                        case TipoIva.Esclusa:
                             break;
                         default:
                             messageList.Add(new MessageItem("L'aliquota iva {0} inserita sulla registrazione non è fuori campo iva.", -1, MessageType.Warning, new[] { riga.Iva }));
@@ -79,42 +79,42 @@ namespace Pellarex.Operativi
                     // The rate is rejected if it carries any facilitated-tax regime or is not out
                     // of scope. The check only runs when the charge is non-zero and a rate is
                     // configured, so a blank setting is never checked.
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese di spedizione deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseImballo != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseImballo))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseImballo);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese di imballo deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseBolli != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseBolli))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseBolli);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese bolli deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseIncasso != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseIncasso))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseIncasso);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese di incasso deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseVarie != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseVarie))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseVarie);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese varie deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseAccessorie != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseAccessorie))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseAccessorie);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese accessorie deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
             }

@@ -31,7 +31,7 @@ namespace Pellarex.Operativi
             // null.
             List<AliquotaIva> aliquoteIva = null;
             if (Entity.TipoRegistro == TipoRegistro.Vendite)
-                aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.FuoriCampoIVA).ToList();
+                aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.Esclusa).ToList();
 
             if (!Entity.WarningOff)
             {

@@ -260,12 +260,12 @@ namespace Pellarex.Operativi
             // counterpart have already set.
             switch (this.LeggiPosizioneNote(this.mEntityDestinazione.TipologiaAnagrafica, this.mEntityDestinazione.IdAnagrafica))
             {
-                case TipoPosizioneNote.NonDefinita:
+                case TipoPosizioneNote.Nessuna:
                     // Genera le righe
                     this.InserisciRighe<R>();
                     break;
                 case TipoPosizioneNote.Sotto: // Nota descrittiva sotto le righe
-                case TipoPosizioneNote.AlFondo: // Nota descrittiva alla fine del documento
+                case TipoPosizioneNote.InFondo: // Nota descrittiva alla fine del documento
                     // Genera le righe
                     this.InserisciRighe<R>();
                     // Genera la riga nota
@@ -356,7 +356,7 @@ namespace Pellarex.Operativi
             if (anagraficaOperativa.IsValid)
                 return anagraficaOperativa.PosizioneNote;
             else
-                return TipoPosizioneNote.NonDefinita; //Messaggio.... Non ho trovato l'anagrafica in vendite
+                return TipoPosizioneNote.Nessuna; //Messaggio.... Non ho trovato l'anagrafica in vendite
         }
 
         /// <summary>

@@ -355,13 +355,13 @@ namespace Pellarex.Importatore
                             }
                             else
                             {
-                                Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                                Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                             }
                         }
                         else
                         {
                             // se non è stata selezionata una controparte imposto come default 'A Fine Documento'
-                            Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                            Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                         }
                     }
                     break;
@@ -747,7 +747,7 @@ namespace Pellarex.Importatore
                      Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore)
                     )
                     {
-                        Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                        Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                     }
                     else
                     {
@@ -757,7 +757,7 @@ namespace Pellarex.Importatore
             }
             else if (Entity.Destination == TipologiaDocumento.Scontrini || Entity.Destination == TipologiaDocumento.PackingList)
             {
-                Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                 PosRiferimenti.IsReadOnly = true;
                 Entity.RiassegnaLinkNote = false;
             }
@@ -855,7 +855,7 @@ namespace Pellarex.Importatore
                         {
                             FornitorePreferenziale.ViewName = "AnagraficaFornitori";
                             PosRiferimenti.IsReadOnly = true;
-                            Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                            Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                         }
                         // The counterpart browser follows the target offer's registry type: leads
                         // or customers.
@@ -892,7 +892,7 @@ namespace Pellarex.Importatore
                     {
                         FornitorePreferenziale.ViewName = "AnagraficaFornitori";
                         PosRiferimenti.IsReadOnly = true;
-                        Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                        Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                     }
                     if(Entity.Destination == TipologiaDocumento.DDTEmesso)
                     {
