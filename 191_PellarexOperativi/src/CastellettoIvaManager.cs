@@ -197,7 +197,7 @@ namespace Pellarex.Operativi
             var docClone = mDocumentoOperativoEntity.Clone() as DocumentoOperativoEntity;
             docClone.CastellettoIvaEDI.CastellettoManuale = false;
             docClone.CastellettoIvaEDI.SvuotaCastelletto();
-            docClone.CalcolaTotali();
+            docClone.CalcolaTotali(false);
             var righeCastelletto = new ObservableList<RigaCastelletto>(docClone.CastellettoIvaEDI.Castelletto);
             foreach (var riga in righeCastelletto)
             {

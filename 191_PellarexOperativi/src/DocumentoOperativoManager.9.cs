@@ -227,12 +227,12 @@ namespace Pellarex.Operativi
                     if (!Entity.AccontoInCassa)
                     {
                         Entity.Acconto = 0;
-                        CalcolaTotali();
+                        CalcolaTotali(false);
                     }
                     break;
                 case "Acconto":
                 case "Abbuono":
-                    CalcolaTotali();
+                    CalcolaTotali(false);
                     break;
                 case "Divisa":
                     OnDataChanged_CodDivisa(e);
@@ -255,7 +255,7 @@ namespace Pellarex.Operativi
                     Entity.AggiornaDateMovimentoAnalitico();
                     break;
                 case "EsenzioneSpeseCoda":
-                    CalcolaTotali();
+                    CalcolaTotali(false);
                     break;
                 case "Fixing":
                     // Assumes OldValue holds a boxed decimal; the fixing handler runs only on a
@@ -380,7 +380,7 @@ namespace Pellarex.Operativi
                     // document date.
                     SezionaliIVA sezionaleiva = AlbeTorCommon.GetSezionaleIva(mServerCommand.AlbeTor, Entity.TipoRegistro, (short)Entity.DataRegistrazione.Year, Entity.SezionaleIva);
                     Entity.SetSezionaleIva(sezionaleiva);
-                    CalcolaTotali();
+                    CalcolaTotali(false);
                     if (UtilityGestionale.DocumentoContabile(Entity.TipoDocumento))
                     {
                         // Accounting documents request their number again after the section
@@ -471,7 +471,7 @@ namespace Pellarex.Operativi
                         // The second declaration is editable only when a main one is set and its
                         // type is IVAEsigibilitàDifferita (&& binds before ||).
                         DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.IVAEsigibilitàDifferita);
-                        CalcolaTotali();
+                        CalcolaTotali(false);
                     }
                     break;
 
@@ -510,7 +510,7 @@ namespace Pellarex.Operativi
                 Entity.IdDichiarazione = 0;
                 Entity.IdDichiarazione2 = 0;
             }
-            CalcolaTotali();
+            CalcolaTotali(false);
         }
 
         protected virtual void OnDataChanged_DataDocumento()

@@ -192,7 +192,7 @@ namespace Pellarex.Operativi
                 // Totals are recalculated right after the costs are set, so the footer includes
                 // the new shipping amount.
                 Entity.SetSpeseTrasporto(speseTrasporto.SpeseTrasporto, speseTrasporto.ServiziValorizzati);
-                Entity.CalcolaTotali();
+                Entity.CalcolaTotali(false);
             }
         }
 

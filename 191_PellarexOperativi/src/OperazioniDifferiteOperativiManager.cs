@@ -616,7 +616,7 @@ namespace Pellarex.Operativi
             // but the field is read-only in that state anyway.
             if (!String.IsNullOrWhiteSpace(Entity.Commessa))
                 arg.Filters.Add(
-                    new DataParameter(datafield: "CodCommessa", fieldName: "CodCommessa", tableName: "ANAMatriceCommesse", type: DataType.String, op: Operator.Equal, value: Entity.Commessa)
+                    new DataParameter(parameterName: "CodCommessa", fieldName: "CodCommessa", tableName: "ANAMatriceCommesse", fieldType: DataType.String, opType: Operator.Equal, value: Entity.Commessa)
                     );
         }
 
@@ -634,11 +634,11 @@ namespace Pellarex.Operativi
 
                 arg.Filters.Add(
                     new DataParameter(
-                        datafield: "Famiglia",
+                        parameterName: "Famiglia",
                         fieldName: "Famiglia",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int,
-                        op: Operator.In,
+                        fieldType: DataType.Int,
+                        opType: Operator.In,
                         value: listFamiglia.ToArray()
                         )
                     );
@@ -647,11 +647,11 @@ namespace Pellarex.Operativi
             {
                 arg.Filters.Add(
                 new DataParameter(
-                    datafield: "Famiglia",
+                    parameterName: "Famiglia",
                     fieldName: "Famiglia",
                     tableName: "STDTipologieDocumento",
-                    type: DataType.Int,
-                    op: Operator.Equal,
+                    fieldType: DataType.Int,
+                    opType: Operator.Equal,
                     value: Entity.TipoFamiglia)
                 );
 
@@ -660,11 +660,11 @@ namespace Pellarex.Operativi
                 {
                     arg.Filters.Add(
                     new DataParameter(
-                        datafield: "TipoDocumento",
+                        parameterName: "TipoDocumento",
                         fieldName: "TipoDocumento",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int,
-                        op: Operator.NotEqual,
+                        fieldType: DataType.Int,
+                        opType: Operator.NotEqual,
                         value: TipologiaDocumento.RichiestaDiAcquisto)
                     );
                 }
@@ -736,10 +736,10 @@ namespace Pellarex.Operativi
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                    datafield: "Anno",
+                                    parameterName: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int,
-                                    op: Operator.Equal,
+                                    fieldType: DataType.Int,
+                                    opType: Operator.Equal,
                                     value: anno)
                                 );
                             break;
@@ -751,10 +751,10 @@ namespace Pellarex.Operativi
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                    datafield: "Anno",
+                                    parameterName: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int,
-                                    op: Operator.Equal,
+                                    fieldType: DataType.Int,
+                                    opType: Operator.Equal,
                                     value: anno)
                                 );
                             break;
@@ -767,10 +767,10 @@ namespace Pellarex.Operativi
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "Anno",
+                                            parameterName: "Anno",
                                             fieldName: "Anno",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             break;
@@ -789,10 +789,10 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
@@ -801,10 +801,10 @@ namespace Pellarex.Operativi
                                 // documents.
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "TipoRegistro",
+                                                parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: 2)
                                     );
                             }
@@ -812,10 +812,10 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "CodEsercizio",
+                                            parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             }
@@ -831,19 +831,19 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "TipoRegistro",
+                                                parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: 3)
                                     );
                             }
@@ -851,10 +851,10 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "CodEsercizio",
+                                            parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             }
@@ -872,19 +872,19 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
                                 arg.Filters.Add(
                                    new DataParameter(
-                                               datafield: "TipoRegistro",
+                                               parameterName: "TipoRegistro",
                                                fieldName: "TipoRegIva",
-                                               type: DataType.Int,
-                                               op: Operator.Equal,
+                                               fieldType: DataType.Int,
+                                               opType: Operator.Equal,
                                                value: 1)
                                    );                                
                             }
@@ -892,10 +892,10 @@ namespace Pellarex.Operativi
                             {
                             arg.Filters.Add(
                             new DataParameter(
-                                        datafield: "CodEsercizio",
+                                        parameterName: "CodEsercizio",
                                         fieldName: "CodEsercizio",
-                                        type: DataType.Int,
-                                        op: Operator.Equal,
+                                        fieldType: DataType.Int,
+                                        opType: Operator.Equal,
                                         value: (int)anno)
                             );
                             }

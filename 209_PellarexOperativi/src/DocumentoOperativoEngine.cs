@@ -288,7 +288,7 @@ namespace Pellarex.Operativi {
 						}
 					}
 
-					this.Entity.CalcolaTotali();
+					this.Entity.CalcolaTotali(false);
 
 					// A missing document date defaults to the registration date; this must happen
 					// before the due dates below, which copy DataDocumento.
