@@ -49,7 +49,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.Scontrini:
-                case TipologiaDocumento.FatturaDiVendita:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiDebito:

@@ -72,7 +72,7 @@ namespace Pellarex.Operativi
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVendita ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVenditaAllegato ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Preventivo ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTVendita ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Corrispettivi)
                 {
                     codiceIva = mProdottiOperativi.CodIvaAlMargineVen;

@@ -98,7 +98,7 @@ namespace Pellarex.Importatore
 
             // A subcontractor order turned into a purchase DDT without product entry reads detail
             // level 2. Every other case reads level 1, so only one detail level enters the sums.
-            if (Entity.Source == TipologiaDocumento.OrdineLavorazione && Entity.Destination == TipologiaDocumento.DDTAcquisto && !Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione && Entity.Destination == TipologiaDocumento.DDTRicevuto && !Entity.EntrataProdottiTerzista)
                 select.Replace("{NrDett}", "2");
             else
                 select.Replace("{NrDett}", "1");
@@ -156,7 +156,7 @@ namespace Pellarex.Importatore
             }
             else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
-                if (Entity.Destination == TipologiaDocumento.DDTAcquisto)
+                if (Entity.Destination == TipologiaDocumento.DDTRicevuto)
                 {
                     if (Entity.EntrataProdottiTerzista)
                     {
@@ -185,7 +185,7 @@ namespace Pellarex.Importatore
                 select.Append("ValoreEvaso = CASE WHEN CTE.ChiusuraAValore = 1 THEN ROUND((IsNull(R.Totale,0) - IsNull(CTE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso,0)),6) ");
                 select.Append("ELSE CAST(0 AS money) END, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
+            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTEmesso)
                 select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, 0 AS TotaleDaEvadere, ");
             else
                 select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, 0 AS TotaleDaEvadere, ");
@@ -238,7 +238,7 @@ namespace Pellarex.Importatore
             if (Entity.SoloRigheDaEvadere)
             {
                 // Offer to offer copies ignore quantities and hide only rows already linked.
-                if (Entity.Source == TipologiaDocumento.OffertaCliente && Entity.Destination == TipologiaDocumento.OffertaCliente)
+                if (Entity.Source == TipologiaDocumento.OffertaDiVendita && Entity.Destination == TipologiaDocumento.OffertaDiVendita)
                     where.Append("AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null) ");
                 else
                 {
@@ -255,7 +255,7 @@ namespace Pellarex.Importatore
                     }
                     else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
-                        if (Entity.Destination == TipologiaDocumento.DDTAcquisto)
+                        if (Entity.Destination == TipologiaDocumento.DDTRicevuto)
                         {
                             if (Entity.EntrataProdottiTerzista)
                             {
@@ -277,7 +277,7 @@ namespace Pellarex.Importatore
                             where.Append("AND (((CTE.ChiusuraAValore = 1 AND ROUND(IsNull(R.Totale,0) - IsNull(CTE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso, 0),6) > 0) ");
                             where.Append("OR (CTE.ChiusuraAValore = 0 AND ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0) ");
                         }
-                        else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
+                        else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTEmesso)
                             where.Append("AND ((ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) > 0 ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 ");

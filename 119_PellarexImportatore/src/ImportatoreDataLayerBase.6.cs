@@ -301,13 +301,13 @@ namespace Pellarex.Importatore
                     break;
 
                 case TipologiaDocumento.NotaDiDebito:
-                case TipologiaDocumento.OrdineDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineDiProduzione:
                 case TipologiaDocumento.ControlloQualita:
                     CampoCodiceNumerazione = "CodClasse";
                     break;
 
-                case TipologiaDocumento.FatturaDiVendita:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.Bolla:

@@ -36,7 +36,7 @@ namespace Pellarex.Importatore
             DataRow dataRow = dataTable.Rows[0];
             // An offer uses its own exclusion list even when it is provisional, because this check
             // comes first.
-            if (documentoOperativoEntity.TipoDocumento == TipologiaDocumento.OffertaVendita)
+            if (documentoOperativoEntity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
                 UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseOfferta);
             }

@@ -348,7 +348,7 @@ namespace Pellarex.Importatore
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.OffertaVendita && this.mDestination == TipologiaDocumento.OrdineProgramma)
+                                            else if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OrdineProgramma)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
@@ -359,7 +359,7 @@ namespace Pellarex.Importatore
                                         }
                                         // An offer copied to an offer also takes the offer
                                         // trailer, from the first row of Tables[3].
-                                        if (this.mSource == TipologiaDocumento.OffertaVendita && this.mDestination == TipologiaDocumento.OffertaVendita)
+                                        if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OffertaDiVendita)
                                         {
                                             ((OffertaDiVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaOfferta.FillEntityFromDataRow(this.Tables[3].Rows[0], 1, this.mProprietaEscluse);
                                         }

@@ -162,7 +162,7 @@ namespace Pellarex.Importatore
             sqlRighe.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
             //Se sto cercando righe da emissione diretta DDT o emissione diretta FT e non voglio che un ordine venga mescolato con
             //altri occorre rispettare la fatturazione per destinazioni.
-            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTUscita)
+            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTEmesso)
             {
                 // The billing registry restriction applies only to invoices, and only when
                 // destination handling is on and a billing registry is chosen. Receipts are never
@@ -376,7 +376,7 @@ namespace Pellarex.Importatore
             sqlRighe.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
             //Se sto cercando righe da emissione diretta DDT o emissione diretta FT e non voglio che un ordine venga mescolato con
             //altri occorre rispettare la fatturazione per destinazioni.
-            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTUscita)
+            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTEmesso)
             {
                 if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaEmissioneIndiretta && this.Entity.AbilitaGestioneDestini && this.Entity.IdAnagraficaFatturazione != 0)
                 {

@@ -36,7 +36,7 @@ namespace Pellarex.Importatore
 
             // Registered headers that are not already marked ImportatoTesta qualify. Only the work
             // order to packing list pair skips the invoicing flag.
-            if (this.Entity.Source == TipologiaDocumento.OrdineLavorazioneTerzista && this.Entity.Destination == TipologiaDocumento.PackingList)
+            if (this.Entity.Source == TipologiaDocumento.OrdineLavorazione && this.Entity.Destination == TipologiaDocumento.PackingList)
             {
                 whereClause.Append("AND Registrato = 1 AND StatoFatturazione <> @StatoFatturazione ");
             }
@@ -76,7 +76,7 @@ namespace Pellarex.Importatore
 
             // This condition is the negation of the one used for the headers, so exactly the same
             // pair skips the DaFatturare filter.
-            if (this.Entity.Source != TipologiaDocumento.OrdineLavorazioneTerzista || this.Entity.Destination != TipologiaDocumento.PackingList)
+            if (this.Entity.Source != TipologiaDocumento.OrdineLavorazione || this.Entity.Destination != TipologiaDocumento.PackingList)
             {
                 whereClause.Append("AND DaFatturare = @DaFatturare ");                
             }
@@ -107,7 +107,7 @@ namespace Pellarex.Importatore
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, true));
             parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, StatoChiusuraDocumento.ImportatoTesta));
 
-            if (this.Entity.Source == TipologiaDocumento.OrdineLavorazioneTerzista && this.Entity.Destination == TipologiaDocumento.PackingList)
+            if (this.Entity.Source == TipologiaDocumento.OrdineLavorazione && this.Entity.Destination == TipologiaDocumento.PackingList)
             {
                 whereClause.Append("AND Registrato = 1 AND StatoFatturazione <> @StatoFatturazione ");
             }

@@ -169,7 +169,7 @@ namespace Pellarex.Trasporti
                     TipoAnagraficaOperativa tipoControparte = TipoAnagraficaOperativa.Fornitore;
                     switch (Entity.Source)
                     {
-                        case TipologiaDocumento.ORDFOR:
+                        case TipologiaDocumento.OrdineAFornitore:
                         case TipologiaDocumento.DICCLI:
                         case TipologiaDocumento.IMPEGNATO:
                             break;
@@ -177,7 +177,7 @@ namespace Pellarex.Trasporti
                             break;
                     }
 
-                    if (tipoControparte != TipoAnagraficaOperativa.Fornitore && Entity.Destination != TipologiaDocumento.ORDFOR)
+                    if (tipoControparte != TipoAnagraficaOperativa.Fornitore && Entity.Destination != TipologiaDocumento.OrdineAFornitore)
                     {
                         if (Entity.Controparte > 0)
                         {
@@ -307,7 +307,7 @@ namespace Pellarex.Trasporti
                 CodDivisa.IsReadOnly = true;
             }
             // Only source ORDFOR switches the counterparty lookup to the supplier registry.
-            if (Entity.Source == TipologiaDocumento.ORDFOR)
+            if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
             {
                 Controparte.ViewName = "AnagraficaFornitori";
             }

@@ -303,20 +303,20 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.NotaCreditoDaEmettere:
                             case TipologiaDocumento.RicevutaFiscale:
                             case TipologiaDocumento.DDTRicevutoDaClienteViaggiante:
-                            case TipologiaDocumento.FatturaDaEmettereProvv:
-                            case TipologiaDocumento.NotaCreditoDaEmettereProvv:
+                            case TipologiaDocumento.FatturaEmessaProvvisoria:
+                            case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                                 Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                                 break;
                             case TipologiaDocumento.OrdineAFornitore:
                             case TipologiaDocumento.DDTRicevuto:
                             case TipologiaDocumento.FatturaRicevuta:
-                            case TipologiaDocumento.NotaCreditoRicevuta:
+                            case TipologiaDocumento.NotaDiCreditoRicevuta:
                             case TipologiaDocumento.DDTRicevutoDaCliente:
-                            case TipologiaDocumento.RichAcquisto:
-                            case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                            case TipologiaDocumento.RichiestaDiAcquisto:
+                            case TipologiaDocumento.OrdineLavorazione:
                             case TipologiaDocumento.RichiestaDiOffertaFornitore:
-                            case TipologiaDocumento.FatturaRicevutaProvv:
-                            case TipologiaDocumento.NotaCreditoRicevutaProvv:
+                            case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                            case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                                 Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
                                 break;
                             default:
@@ -426,7 +426,7 @@ namespace Pellarex.Operativi
                         // Nessuno and RichAcquisto get no year filter, so every numbering is
                         // listed for them.
                         case TipologiaDocumento.Nessuno:
-                        case TipologiaDocumento.RichAcquisto:
+                        case TipologiaDocumento.RichiestaDiAcquisto:
                             //nessun filtro aggiuntivo
                             break;
                         case TipologiaDocumento.OffertaDaCliente:
@@ -435,7 +435,7 @@ namespace Pellarex.Operativi
                             break;
                         case TipologiaDocumento.OrdineDaCliente:
                         case TipologiaDocumento.OrdineAFornitore:
-                        case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                        case TipologiaDocumento.OrdineLavorazione:
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         case TipologiaDocumento.DDTEmesso:
@@ -448,7 +448,7 @@ namespace Pellarex.Operativi
                         case TipologiaDocumento.NotaCreditoDaEmettere:
                         case TipologiaDocumento.RicevutaFiscale:
                         case TipologiaDocumento.FatturaRicevuta:
-                        case TipologiaDocumento.NotaCreditoRicevuta:
+                        case TipologiaDocumento.NotaDiCreditoRicevuta:
                             // For these invoice types the year filter column depends on the
                             // numbering view in use. Accounting sections are filtered by
                             // CodEsercizio, and the other views by Anno.
@@ -460,11 +460,11 @@ namespace Pellarex.Operativi
                             break;
                         // Provisional documents always use accounting sections, so they are
                         // filtered by CodEsercizio.
-                        case TipologiaDocumento.FatturaDaEmettereProvv:
-                        case TipologiaDocumento.NotaCreditoDaEmettereProvv:
-                        case TipologiaDocumento.RicevutaFiscaleProvv:
-                        case TipologiaDocumento.FatturaRicevutaProvv:
-                        case TipologiaDocumento.NotaCreditoRicevutaProvv:
+                        case TipologiaDocumento.FatturaEmessaProvvisoria:
+                        case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                        case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                        case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                        case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                             arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, anno));
                             break;
                         default:
@@ -520,12 +520,12 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
                     case TipologiaDocumento.FatturaRicevuta:
-                    case TipologiaDocumento.NotaCreditoRicevuta:                   
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:                   
                         Numerazione.ViewName = "SezionaliIvaPassivi";
                         Documenti.HiddenColumns.Add("Classe");
                         Documenti.HiddenColumns.Add("Bollettario");
                         break;
-                    case TipologiaDocumento.RichAcquisto:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
                         Numerazione.ViewName = "CodClasseRichiesteDiAcquisto";
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         Documenti.HiddenColumns.Add("Bollettario");
@@ -535,16 +535,16 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
-                    case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                    case TipologiaDocumento.OrdineLavorazione:
                         Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
-                    case TipologiaDocumento.FatturaDaEmettereProvv:
-                    case TipologiaDocumento.FatturaRicevutaProvv:
-                    case TipologiaDocumento.NotaCreditoDaEmettereProvv:
-                    case TipologiaDocumento.NotaCreditoRicevutaProvv:
-                    case TipologiaDocumento.RicevutaFiscaleProvv:
+                    case TipologiaDocumento.FatturaEmessaProvvisoria:
+                    case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                    case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                    case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
+                    case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                         Numerazione.ViewName = "SezionaliContabiliProvv";
                         Documenti.HiddenColumns.Add("Classe");
                         Documenti.HiddenColumns.Add("Bollettario");
@@ -578,13 +578,13 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FatturaDaEmettere:
                         ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                         break;
-                    case TipologiaDocumento.FatturaDaEmettereProvv:
+                    case TipologiaDocumento.FatturaEmessaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
                         break;
-                    case TipologiaDocumento.NotaCreditoDaEmettereProvv:
+                    case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmeProvv";
                         break;
-                    case TipologiaDocumento.RicevutaFiscaleProvv:
+                    case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaRicevuteFiscaliProvv";
                         break;
                     case TipologiaDocumento.OrdineAFornitore:
@@ -599,16 +599,16 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FatturaRicevuta:
                         ProprietaDocumento.ViewName = "ProprietaFattureRicevute";
                         break;
-                    case TipologiaDocumento.FatturaRicevutaProvv:
+                    case TipologiaDocumento.FatturaRicevutaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaFattureRicevuteProvv";
                         break;
-                    case TipologiaDocumento.NotaCreditoRicevuta:
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicevute";
                         break;
-                    case TipologiaDocumento.NotaCreditoRicevutaProvv:
+                    case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicProvv";
                         break;
-                    case TipologiaDocumento.RichAcquisto:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
                         ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                         break;
                     case TipologiaDocumento.RichiestaDiOffertaFornitore:
@@ -623,7 +623,7 @@ namespace Pellarex.Operativi
                 // The counterpart is also locked for RichAcquisto, which has no counterpart
                 // filter. The remaining fields are locked only when no type is chosen.
                 Controparte.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno ||
-                                         Entity.TipoDocumento == TipologiaDocumento.RichAcquisto;
+                                         Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto;
                 ProprietaDocumento.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno;
                 Numerazione.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno;
                 Documenti.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno;

@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
                     // The counterparty is cleared because a code from one registry does not belong
                     // to the other.
                     Entity.Controparte = 0;
-                    if (Entity.TipoDocumento == TipologiaDocumento.Offerte)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                     {
                         // Switches the counterparty lookup between leads and clients, but only for
                         // Offerte. mTipoAngrafica records which registry the last switch selected.
@@ -131,7 +131,7 @@ namespace Pellarex.Operativi
                         {
                             Controparte.ViewName = "AnagraficaFornitori";
                         }
-                        else if (Entity.TipoDocumento == TipologiaDocumento.Offerte)
+                        else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                         {
                             Controparte.ViewName = "AnagraficaLeads";
                         }
@@ -210,14 +210,14 @@ namespace Pellarex.Operativi
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.Offerte:
+                    case TipologiaDocumento.OffertaDiVendita:
                     case TipologiaDocumento.OrdineDaCliente:
                     case TipologiaDocumento.BXU:
                     case TipologiaDocumento.RichiestaOppoFornitore:
-                    case TipologiaDocumento.OrdiniFornitore:
+                    case TipologiaDocumento.OrdineAFornitore:
                     case TipologiaDocumento.OrdiniLavoroTerzisti:
                     case TipologiaDocumento.DDT:
-                    case TipologiaDocumento.DDTEntrata:
+                    case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.FDTPassiva:
                         {
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
@@ -226,7 +226,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FattImm:
                     case TipologiaDocumento.FatturaAssimilata:
                     case TipologiaDocumento.NotaCr:
-                    case TipologiaDocumento.FattureRic:
+                    case TipologiaDocumento.FatturaRicevuta:
                     case TipologiaDocumento.NotaCrRic:
                         {
                             // The year column depends on the view currently bound to Numerazione.
@@ -265,7 +265,7 @@ namespace Pellarex.Operativi
             Documenti.HiddenColumns.Clear();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerte:
+                case TipologiaDocumento.OffertaDiVendita:
                     Numerazione.ViewName = "CodClasseOfferteVendita";
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
@@ -288,18 +288,18 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.OrdiniFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     Numerazione.ViewName = "CodClasseOrdiniPassivi";
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.DDTEntrata:
+                case TipologiaDocumento.DDTRicevuto:
                 case TipologiaDocumento.FDTPassiva:
                     Numerazione.ViewName = "CodBollettariAcquisto";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.FattureRic:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaCrRic:
                     Numerazione.ViewName = "SezionaliIvaPassivi";
                     Documenti.HiddenColumns.Add("Classe");
@@ -333,7 +333,7 @@ namespace Pellarex.Operativi
             // Types with no case here keep the previous property view.
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerte:
+                case TipologiaDocumento.OffertaDiVendita:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
                 case TipologiaDocumento.OrdineDaCliente:
@@ -345,10 +345,10 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.BXU:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
-                case TipologiaDocumento.OrdiniFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.DDTEntrata:
+                case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
                 case TipologiaDocumento.FDTPassiva:
@@ -366,7 +366,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.RiepilogoFattureRicevute:
                     ProprietaDocumento.ViewName = "ProprietaRicevuteFiscaliProvv";
                     break;
-                case TipologiaDocumento.FattureRic:
+                case TipologiaDocumento.FatturaRicevuta:
                     ProprietaDocumento.ViewName = "ProprietaFattureRicevute";
                     break;
                 case TipologiaDocumento.FattureRicConPrv:

@@ -345,7 +345,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDT:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
-                case TipologiaDocumento.DDTAFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
                 case TipologiaDocumento.Fattura:
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
-                case TipologiaDocumento.DDTDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
@@ -436,7 +436,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDT:
-                case TipologiaDocumento.DDTAFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -490,7 +490,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDTRicevuto:
-                case TipologiaDocumento.DDTDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     Numerazione.ViewName = "CodBollettariAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -533,7 +533,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                case TipologiaDocumento.OrdineLavorazione:
                     Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -746,7 +746,7 @@ namespace Pellarex.Operativi
                         }
                     // Orders are filtered by year only.
                     case TipologiaDocumento.Ordine:
-                    case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                    case TipologiaDocumento.OrdineLavorazione:
                     case TipologiaDocumento.OrdineAFornitore:
                         {
                             arg.Filters.Add(
@@ -761,8 +761,8 @@ namespace Pellarex.Operativi
                         }
                     // Delivery notes are filtered by year only.
                     case TipologiaDocumento.DDT:
-                    case TipologiaDocumento.DDTAFornitore:
-                    case TipologiaDocumento.DDTDaCliente:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
+                    case TipologiaDocumento.DDTRicevutoDaCliente:
                     case TipologiaDocumento.DDTRicevuto:
                         {
                             arg.Filters.Add(

@@ -132,7 +132,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
 
             // Report di Collaudo
-            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DdtRicevutoCliente || Entity.TipoDocumento == TipologiaDocumento.FattureRicevute)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DdtRicevutoCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
                 if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked)
                 {

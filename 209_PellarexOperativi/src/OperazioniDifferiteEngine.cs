@@ -175,7 +175,7 @@ namespace Pellarex.Operativi
         {
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.OffertaCliente:
+                case TipologiaDocumento.OffertaDiVendita:
                     if (Entity.TipoAnagrafica == TipoAnagrafica.Lead)
                     {
                         TabellaAnagrafiche = "CRMAnagraficaClienti";

@@ -73,7 +73,7 @@ namespace Pellarex.Operativi
                 AbilitaEditingQuantitaNonFatturata = true;
                 return true;
             }
-            else if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaVendita ||
+            else if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa ||
                      TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaVenditaAllegato ||
                      TipoDocumento == Pellarex.Enum.TipologiaDocumento.RifDocVendAllegatoSenzaValori ||
                      TipoDocumento == Pellarex.Enum.TipologiaDocumento.RifDocVenditaAllegato ||
