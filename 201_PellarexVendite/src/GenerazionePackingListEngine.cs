@@ -816,11 +816,11 @@ namespace Pellarex.Vendite
 				testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(aNuovaRiga);
 
 				// The third argument is the 1-based position of the line in the query result.
-				UtilityGestionale.FillEntityFromDataRow(aNuovaRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(aNuovaRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
 
 				var aDestinazioneRiga = new RigaDocumentoGenerazionePackingList();
 				
-				UtilityGestionale.FillEntityFromDataRow(aDestinazioneRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(aDestinazioneRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
 				aRigheDestinazioneAdd.Add(aDestinazioneRiga);
 			}
 
@@ -2512,7 +2512,7 @@ namespace Pellarex.Vendite
 				int aRotturaArticolo = dtIdDoc.Rows[0].GetField<int>("RotturaArticolo");
 				int aRotturaDocumento = dtIdDoc.Rows[0].GetField<int>("OrdinamentoRottura");
 
-				long aTimer = UtilityGestionale.Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
+				long aTimer = Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
 
 				foreach (DataRow aRow in dtIdDoc.Rows)
 				{
@@ -2521,8 +2521,8 @@ namespace Pellarex.Vendite
 						// The first row opens the current document without moving the id.
 						if (!aPrimaRiga)
 						{
-							UtilityGestionale.Logger.StopTime(aTimer);
-							aTimer = UtilityGestionale.Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
+							Logger.StopTime(aTimer);
+							aTimer = Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
 							aPrimaRiga = true;
 							aNrRiga = 1;
 							idRottura = idRottura + 1;
@@ -2640,7 +2640,7 @@ namespace Pellarex.Vendite
 					aPrimaRiga = false;
 				}
 				idRottura = idRottura + 1;
-				UtilityGestionale.Logger.StopTime(aTimer);
+				Logger.StopTime(aTimer);
 			}
 		}
 
