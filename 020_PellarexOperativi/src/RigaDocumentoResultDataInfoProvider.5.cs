@@ -10,7 +10,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Pellarex.Acquisti;
-using static Pellarex.Common.UtilityGestionale.GestioneLottiDataLayer;
 using static Pellarex.Common.ProdottiArticoli;
 using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
