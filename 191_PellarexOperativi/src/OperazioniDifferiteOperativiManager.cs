@@ -738,6 +738,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                     parameterName: "Anno",
                                     fieldName: "Anno",
+                                    tableName: null,
                                     fieldType: DataType.Int,
                                     opType: Operator.Equal,
                                     value: anno)
@@ -753,6 +754,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                     parameterName: "Anno",
                                     fieldName: "Anno",
+                                    tableName: null,
                                     fieldType: DataType.Int,
                                     opType: Operator.Equal,
                                     value: anno)
@@ -769,6 +771,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                             parameterName: "Anno",
                                             fieldName: "Anno",
+                                            tableName: null,
                                             fieldType: DataType.Int,
                                             opType: Operator.Equal,
                                             value: anno)
@@ -791,6 +794,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 parameterName: "Anno",
                                                 fieldName: "Anno",
+                                                tableName: null,
                                                 fieldType: DataType.Int,
                                                 opType: Operator.Equal,
                                                 value: anno)
@@ -803,6 +807,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
+                                                tableName: null,
                                                 fieldType: DataType.Int,
                                                 opType: Operator.Equal,
                                                 value: 2)
@@ -814,6 +819,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                             parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
+                                            tableName: null,
                                             fieldType: DataType.Int,
                                             opType: Operator.Equal,
                                             value: anno)
@@ -833,6 +839,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 parameterName: "Anno",
                                                 fieldName: "Anno",
+                                                tableName: null,
                                                 fieldType: DataType.Int,
                                                 opType: Operator.Equal,
                                                 value: anno)
@@ -842,6 +849,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
+                                                tableName: null,
                                                 fieldType: DataType.Int,
                                                 opType: Operator.Equal,
                                                 value: 3)
@@ -853,6 +861,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                             parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
+                                            tableName: null,
                                             fieldType: DataType.Int,
                                             opType: Operator.Equal,
                                             value: anno)
@@ -874,6 +883,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 parameterName: "Anno",
                                                 fieldName: "Anno",
+                                                tableName: null,
                                                 fieldType: DataType.Int,
                                                 opType: Operator.Equal,
                                                 value: anno)
@@ -883,6 +893,7 @@ namespace Pellarex.Operativi
                                    new DataParameter(
                                                parameterName: "TipoRegistro",
                                                fieldName: "TipoRegIva",
+                                               tableName: null,
                                                fieldType: DataType.Int,
                                                opType: Operator.Equal,
                                                value: 1)
@@ -894,6 +905,7 @@ namespace Pellarex.Operativi
                             new DataParameter(
                                         parameterName: "CodEsercizio",
                                         fieldName: "CodEsercizio",
+                                        tableName: null,
                                         fieldType: DataType.Int,
                                         opType: Operator.Equal,
                                         value: (int)anno)

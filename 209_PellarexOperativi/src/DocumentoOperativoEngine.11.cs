@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
                         // Raised as a warning only, so zero rows never block saving by themselves.
                         if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.CostoVB == 0 && r.RicavoVB == 0).Count() > 0)
                         {
-                            messageList.Add(new MessageItem("Il Movimento analitico per centro di costo a dettagli collegato presenta righe a zero", mType: MessageType.Warning));
+                            messageList.Add(new MessageItem("Il Movimento analitico per centro di costo a dettagli collegato presenta righe a zero", -1, MessageType.Warning));
                         }
 
                         List<TipoRipartoAnalitico> ripartizioni = new List<TipoRipartoAnalitico>();
@@ -97,14 +97,14 @@ namespace Pellarex.Operativi
                                         // Severity follows QuadraturaCdcBloccante: Error when set,
                                         // Warning otherwise. The message carries the document row
                                         // number.
-                                        messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning, mParameters: new string[] { rigaDocumento.NumeroRiga.ToString() }));
+                                        messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning, new string[] { rigaDocumento.NumeroRiga.ToString() }));
                                     }
                                 }
 
                             }
                             else if (Math.Abs(rigaDocumento.ImportoNettoRigaVB + rigaDocumento.IndetraibileVB + rigaDocumento.IndetraibileCostoVB - rigaDocumento.ImportoConaiVB) != Math.Abs(Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
                             {
-                                messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning, mParameters: new string[] { rigaDocumento.NumeroRiga.ToString() }));
+                                messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning, new string[] { rigaDocumento.NumeroRiga.ToString() }));
                             }
                         }
 
@@ -116,7 +116,7 @@ namespace Pellarex.Operativi
                             // company setting makes it generate analytic rows.
                             if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseAccessorie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
                             {
-                                messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                                messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
                         }
 
@@ -124,7 +124,7 @@ namespace Pellarex.Operativi
                         {
                             if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseBolli).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
                             {
-                                messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                                messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
                         }
 
@@ -132,7 +132,7 @@ namespace Pellarex.Operativi
                         {
                             if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseImballo).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
                             {
-                                messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                                messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
                         }
 
@@ -140,7 +140,7 @@ namespace Pellarex.Operativi
                         {
                             if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseIncasso).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
                             {
-                                messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                                messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
                         }
 
@@ -148,7 +148,7 @@ namespace Pellarex.Operativi
                         {
                             if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseSpedizione).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
                             {
-                                messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                                messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
                         }
 
@@ -156,7 +156,7 @@ namespace Pellarex.Operativi
                         {
                             if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseVarie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
                             {
-                                messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                                messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
                         }
                     }
@@ -167,7 +167,7 @@ namespace Pellarex.Operativi
                     // part of the first case only.
                     if ((Entity.GeneraMovimentoCentroDiCosto && Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Scegli_riga && Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Da_Ricavi_CDC && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) || (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Da_Costi_CDC && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                     {
-                        messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e il Centro di Costo indicato", mType: MessageType.Warning));
+                        messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e il Centro di Costo indicato", -1, MessageType.Warning));
                     }
                 }
                 else
