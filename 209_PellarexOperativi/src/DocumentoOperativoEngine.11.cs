@@ -235,7 +235,7 @@ namespace Pellarex.Operativi
 
                         if (totaleRigheDoc != totaleMovimentiAnalitiCDC)
                         {
-                            messageList.Add(new MessageItem(quadraturaRigheMessage, mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                            messageList.Add(new MessageItem(quadraturaRigheMessage, -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
 
@@ -299,7 +299,7 @@ namespace Pellarex.Operativi
                         // the expense movements.
                         if (Math.Abs(totaleCosti) != Math.Abs(Entity.GetMovimentiAnaliticiCDCSpese().UnfilteredSlave.Where(r => r.State != EntityState.Deleted).Sum(r => r.CostoVB + r.RicavoVB)))
                         {
-                            messageList.Add(new MessageItem(quadraturaSpeseMessage, mType: Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
+                            messageList.Add(new MessageItem(quadraturaSpeseMessage, -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                 }
