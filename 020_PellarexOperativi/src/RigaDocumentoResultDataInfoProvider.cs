@@ -6,6 +6,7 @@ using Pellarex.Magazzino;
 using Pellarex.Enum;
 using Pellarex.Qualita;
 using Pellarex.EstroAF.Factories;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -76,7 +77,7 @@ namespace Pellarex.Operativi
             long prodottiStartTime = Common.Logger.StartTime("*** Edi Prodotti ***");
             switch (mRigaDocumentoOperativoParamEntity.TipoRiga)
             {
-                case TipoRigaDocumento.Merce:
+                case TipoRigaDocumento.Articolo:
                 case TipoRigaDocumento.Kit:
                 case TipoRigaDocumento.SM_Varianti_Prodotti:
                 case TipoRigaDocumento.Varianti:

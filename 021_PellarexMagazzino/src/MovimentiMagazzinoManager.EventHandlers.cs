@@ -101,7 +101,7 @@ namespace Pellarex.Magazzino
                     {
                         if(!String.IsNullOrWhiteSpace(Entity.CausaleMagazzino2))
                         {
-                            CausaliMagazzino causaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.CausaleMagazzino2);
+                            CausaliMagazzino causaleMagazzino = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, Entity.CausaleMagazzino2);
                             Entity.SetCausaleMagazzino2Testa(causaleMagazzino, true);
                         }
                         break;
@@ -273,10 +273,10 @@ namespace Pellarex.Magazzino
                 // purchase document with a nonzero id.
                 case DefaultActions.DocumentoOrigine:
                     return Entity.EntityState != CardEntityState.Added &&
-                           Entity.TipoDocumentoCollegato != TipologiaDocumento.None &&
+                           Entity.TipoDocumentoCollegato != TipologiaDocumento.Nessuno &&
                            Entity.IdDocumentoCollegato != 0 &&
-                           (Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Vendita ||
-                            Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Acquisto);
+                           (Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.CicloAttivo ||
+                            Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.CicloPassivo);
                 case CustomActions.MovimentoAnaliticoCom:
                     return OnAllowAction_MovimentoAnaliticoCom();
                 // Excel import is allowed only while inserting or editing.
@@ -498,7 +498,7 @@ namespace Pellarex.Magazzino
                                 string sciv = dato.Value<string>();
                                 if (!string.IsNullOrWhiteSpace(sciv))
                                 {
-                                    CausaliMagazzino tempCausale = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, sciv);
+                                    CausaliMagazzino tempCausale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, sciv);
 
                                     bool CausaleRigaIsDeposito2Depositi = tempCausale.MovimentoDaDepositoADeposito;
                                     Segno CausaleRigaSegnoCausaleTesta = tempCausale.SegnoCausale;
@@ -614,7 +614,7 @@ namespace Pellarex.Magazzino
                                 base.ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messageList);
                             }
 
-                            FattoreConversioneResult fatt = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, riga.Articolo, riga.UnitaMisura);
+                            FattoreConversioneResult fatt = Pellarex.Common.AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, riga.Articolo, riga.UnitaMisura);
                             riga.FattoreConversione = fatt.FattoreConversione;
                             // Base quantity is quantity times factor, rounded. For example, 3
                             // boxes with factor 12 gives 36.
@@ -825,7 +825,7 @@ namespace Pellarex.Magazzino
         private void ImpostaContoAnalitico(RigaDocumento riga, CausaleMovimentoAnalitico causaleRiga)
         {
             CategoriaMerceologica categoriaMerceologica = new CategoriaMerceologica();
-            ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo, (Entity.DataDocumento > DateTime.MinValue) ? Entity.DataDocumento : Entity.DataRegistrazione);
+            ProdottiArticoli prodottiArticoli = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo, (Entity.DataDocumento > DateTime.MinValue) ? Entity.DataDocumento : Entity.DataRegistrazione);
 
             if (causaleRiga.IsValid)
             {
@@ -996,7 +996,7 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 //Entrata
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator
                             }
                             else
                             {
@@ -1009,9 +1009,9 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 // Entrata
-                                if (rigaDocumentoBase.Deposito2_TipoDepositoQualita != TipoDepositoQualita.Generico)
+                                if (rigaDocumentoBase.Deposito2_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator
                                 }
                             }
                             else
@@ -1023,7 +1023,7 @@ namespace Pellarex.Magazzino
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
                     }
                 }
             }
@@ -1050,12 +1050,12 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale2_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 //Entrata
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator                        
                             }
                             else
                             {
                                 //Uscita
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
                             }
                         }
                         else
@@ -1063,9 +1063,9 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale2_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 // Entrata
-                                if (rigaDocumentoBase.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Generico)
+                                if (rigaDocumentoBase.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));//No operator                        
                                 }
                             }
                             else
@@ -1077,7 +1077,7 @@ namespace Pellarex.Magazzino
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
                     }
                 }
             }
@@ -1466,7 +1466,7 @@ namespace Pellarex.Magazzino
         /// <summary>
         /// Document totals are recomputed once after the rows are imported.
         /// </summary>
-        protected override void ImportaRigheDaFileAsync(List<RigaMovimentoResult> righeResult, TipoImportazione tipoImportazione = TipoImportazione.Generica)
+        protected override void ImportaRigheDaFileAsync(List<RigaMovimentoResult> righeResult, TipoImportazione tipoImportazione = TipoImportazione.ImportazioneDaFile)
         {
             base.ImportaRigheDaFileAsync(righeResult, tipoImportazione);
             Entity.CalcolaTotali();
@@ -1513,7 +1513,7 @@ namespace Pellarex.Magazzino
             paramEntity.TipoDocumento = Entity.TipoDocumento;
             paramEntity.DataElaborazione = !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : !DBHelper.IsNullDate(Entity.DataRegistrazione) ? Entity.DataRegistrazione : UserContext.Current.DataApplicazione;
             paramEntity.ProdottoFinito = riga.Articolo;
-            paramEntity.TipoDistintaBase = TipoDistintaBase.Operativa;
+            paramEntity.TipoDistintaBase = TipoDistintaBase.DistintaBase;
             paramEntity.Quantita = riga.Quantita;
             paramEntity.UnitaMisura = riga.UnitaMisura;
             paramEntity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.CostoStandard;
@@ -1561,28 +1561,28 @@ namespace Pellarex.Magazzino
         {
             switch (tipoDistinta)
             {
-                case TipoDistintaBase.Operativa:
+                case TipoDistintaBase.DistintaBase:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if(distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBase, distintaBaseInfo.IdDistinta);
                         break;
                     }
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if (distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseKit, distintaBaseInfo.IdDistinta);
                         break;
                     }
-                case TipoDistintaBase.Bundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if (distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseBundle, distintaBaseInfo.IdDistinta);
                         break;
                     }
-                case TipoDistintaBase.Neutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     {
                         ParametriAzienda parametriAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(mServerCommand.AlbeTor);
 
@@ -1614,7 +1614,7 @@ namespace Pellarex.Magazzino
                 List<RigaDocumento> listRigheCollegate = Entity.GetRigheDocumento<RigaDocumento>().Where(a => a.RigaCollegata == riga.IdRiga).ToList<RigaDocumento>();
                 return LicenseHelper.IsEnabled(ModuliGestionali.DistinteBase) &&
                     (!string.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase &&
-                    ((riga.TipoDistinta == TipoDistintaBase.Operativa || riga.TipoDistinta == TipoDistintaBase.Neutra) && listRigheCollegate.Count == 0)
+                    ((riga.TipoDistinta == TipoDistintaBase.DistintaBase || riga.TipoDistinta == TipoDistintaBase.DistintaBaseNeutra) && listRigheCollegate.Count == 0)
                     || string.IsNullOrWhiteSpace(riga.Articolo));
             }
             else return false;
@@ -1631,7 +1631,7 @@ namespace Pellarex.Magazzino
                 return false;
 
             return riga != null && (riga.IsDistintaBase &&
-                    (riga.TipoDistinta == TipoDistintaBase.Operativa || riga.TipoDistinta == TipoDistintaBase.Neutra));
+                    (riga.TipoDistinta == TipoDistintaBase.DistintaBase || riga.TipoDistinta == TipoDistintaBase.DistintaBaseNeutra));
         }
 
         private void VisualizzaDocumento(TipologiaDocumento tipoDocumento, int idDocumento)
@@ -1747,7 +1747,7 @@ namespace Pellarex.Magazzino
 
             switch (tipoIncrementoBollettario)
             {
-                case TipoIncrementoBollettario.NoIncremento:
+                case TipoIncrementoBollettario.Nessuno:
                     {
                         Entity.Bollettario = string.Empty;
                         break;
@@ -1772,17 +1772,17 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual void ImpostaNumeroDocumentoCollegato()
         {
-            if (!string.IsNullOrWhiteSpace(Entity.Bollettario) && Entity.CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NoIncremento)
+            if (!string.IsNullOrWhiteSpace(Entity.Bollettario) && Entity.CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno)
             {
                 NumerazioneDocumento numerazione = null;
                 TipoIncrementoBollettario tipoIncrementoBollettario = Entity.CausaleMagazzinoEDI.IncrementaBollettario;
                 switch (tipoIncrementoBollettario)
                 {
                     case TipoIncrementoBollettario.Vendite:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.Vendita, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                     case TipoIncrementoBollettario.Acquisti:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.Acquisto, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                 }
 
@@ -1826,7 +1826,7 @@ namespace Pellarex.Magazzino
             Protocollo.IsReadOnly = (Entity.EntityState != CardEntityState.Modified || Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna);
 
             IdAnagrafica.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna;
-            CodBollettario.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna || ((Entity.EntityState == CardEntityState.Modified) && (Entity.TipoDocumento != TipologiaDocumento.None && Entity.TipoDocumento != TipologiaDocumento.BolleScaricoMateriali && Entity.TipoDocumento != TipologiaDocumento.DocTrasportoFornitore && Entity.TipoDocumento != TipologiaDocumento.BollaConsegna && Entity.TipoDocumento != TipologiaDocumento.BollaCommissionistaVendita && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitore) || Entity.NumerazioneGiaAssegnata);
+            CodBollettario.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna || ((Entity.EntityState == CardEntityState.Modified) && (Entity.TipoDocumento != TipologiaDocumento.Nessuno && Entity.TipoDocumento != TipologiaDocumento.BolleScaricoMateriali && Entity.TipoDocumento != TipologiaDocumento.DocTrasportoFornitore && Entity.TipoDocumento != TipologiaDocumento.BollaConsegna && Entity.TipoDocumento != TipologiaDocumento.BollaCommissionistaVendita && Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore) || Entity.NumerazioneGiaAssegnata);
 
             Totale.IsReadOnly = true;
         }
@@ -2146,7 +2146,7 @@ namespace Pellarex.Magazzino
             MessageList receiverMessageList = new MessageList();
             /// Controlli
 
-            ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, rigaDocumento.Articolo);
+            ProdottiArticoli prodottiArticoli = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, rigaDocumento.Articolo);
             if (prodottiArticoli.IsValid)
             {
                 if (prodottiArticoli.NoMagazzino)

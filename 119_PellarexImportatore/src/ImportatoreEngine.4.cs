@@ -3,6 +3,7 @@ using Pellarex.Common;
 using Pellarex.DistintaBase;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using System;
@@ -52,7 +53,7 @@ namespace Pellarex.Importatore
                             // non-zero; otherwise revenue is. If both are set, only the cost
                             // changes sign. Example: CostoVB 0 and RicavoVB 150 give RicavoVB
                             // -150.
-                            if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                            if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
                             {
                                 if (t.CostoVB != 0m)
                                 {
@@ -115,7 +116,7 @@ namespace Pellarex.Importatore
                     {
                         RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
                         EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
-                        if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                        if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
                         {
                             if (t2.CostoVB != 0m)
                             {
@@ -163,7 +164,7 @@ namespace Pellarex.Importatore
                     // no description or ids.
                     foreach (DataRow dataRow in dt.Rows)
                     {
-                        geometry.TipoRiga = TipoRigaDocumento.Commento;
+                        geometry.TipoRiga = TipoRigaDocumento.Nota;
                         // The date is written day first as dd/MM/yyyy.
                         geometry.Descrizione = "Rif. PF " + DataTableHelper.GetField<string>(r, "CodArt") + " del DDT " + DataTableHelper.GetField<string>(dataRow, "NumeroDocumento") + " del " + DataTableHelper.GetField<DateTime>(dataRow, "DataDocumento").ToString("dd/MM/yyyy");
                         geometry.IdDocumento = DataTableHelper.GetField<int>(r, "IdDoc");
@@ -184,11 +185,11 @@ namespace Pellarex.Importatore
                     ImpostaVolumeArticoloDaImportazione(r, geometry);
                 }
                 // Packaging fees apply only to sales documents and never to comment lines.
-                if (mFamiglia == TipoFamigliaDocumento.Vendite && geometry.TipoRiga != TipoRigaDocumento.Commento)
+                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && geometry.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     ImpostaCONAI(geometry, r);
                 }
-                if ((mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.OrdineFornitore) || (mSource == TipologiaDocumento.Quotazione && mDestination == TipologiaDocumento.OrdiniConfermaPresaPerCassa))
+                if ((mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.OrdineAFornitore) || (mSource == TipologiaDocumento.Quotazione && mDestination == TipologiaDocumento.OrdiniConfermaPresaPerCassa))
                 {
                     ImpostaRigaOrdineCliente(geometry, r);
                 }
@@ -204,13 +205,13 @@ namespace Pellarex.Importatore
                 {
                     ImpostaRigaDDTRicevutoDaCliente(geometry, r);
                 }
-                if ((mSource == TipologiaDocumento.OrdineFornitore && mDestination == TipologiaDocumento.DDTFornitori) || (mSource == TipologiaDocumento.OrdineFornitore && mDestination == TipologiaDocumento.Fattura))
+                if ((mSource == TipologiaDocumento.OrdineAFornitore && mDestination == TipologiaDocumento.DDTFornitori) || (mSource == TipologiaDocumento.OrdineAFornitore && mDestination == TipologiaDocumento.Fattura))
                 {
                     ImpostaRigaOrdineFornitore(geometry, r);
                 }
                 // Professional-fee details exist only for purchases. The cast below relies on this
                 // family check.
-                if (mFamiglia == TipoFamigliaDocumento.Acquisti && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
+                if (mFamiglia == TipoFamigliaDocumento.CicloPassivo && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
                 {
                     // At most one fee row is taken per source row: the first whose LinkIdRiga
                     // matches IdRiga.
@@ -247,7 +248,7 @@ namespace Pellarex.Importatore
                             {
                                 RigaMovimentoAnaliticoCdcCollegatoEntity t = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
                                 EntityMapper.Copy(item, t, propertiesIgnoredCdcDettagli);
-                                if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                                if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
                                 {
                                     // A non-zero cost is reversed; otherwise revenue is. Example:
                                     // CostoVB -80 becomes 80, and RicavoVB is left unchanged.
@@ -305,7 +306,7 @@ namespace Pellarex.Importatore
                         {
                             RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
                             EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
-                            if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                            if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
                             {
                                 if (t2.CostoVB != 0m)
                                 {

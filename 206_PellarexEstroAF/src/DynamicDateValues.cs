@@ -67,6 +67,21 @@ namespace Pellarex.EstroAF
         /// Data massima che il database accetta (fine di un intervallo aperto)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        MaxDate = 12
+        MaxDate = 12,
+        /// <summary>
+        /// Primo giorno del mese successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        StartDateOfNextMonth = 13,
+        /// <summary>
+        /// Giorno precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Yesterday = 14,
+        /// <summary>
+        /// Giorno successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Tomorrow = 15
     }
 }

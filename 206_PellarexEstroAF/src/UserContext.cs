@@ -397,10 +397,16 @@ namespace Pellarex.EstroAF
                     return DataApplicazione.AddDays(7);
                 case DynamicDateValues.NextMonth:
                     return DataApplicazione.AddMonths(1);
+                case DynamicDateValues.StartDateOfNextMonth:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(1);
                 case DynamicDateValues.MinDate:
                     return DBHelper.MinValidDate;
                 case DynamicDateValues.MaxDate:
                     return System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
+                case DynamicDateValues.Yesterday:
+                    return DataApplicazione.AddDays(-1);
+                case DynamicDateValues.Tomorrow:
+                    return DataApplicazione.AddDays(1);
             }
             return DBHelper.NullDateValue;
         }

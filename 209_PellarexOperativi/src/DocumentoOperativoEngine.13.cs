@@ -13,6 +13,7 @@ using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;
 
 using Pellarex.Servizi;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -72,7 +73,7 @@ namespace Pellarex.Operativi
 
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.Reso:
                     tipoDocumentoBase = "ATTDocTeste";
                     tipoRighe = "ATTDocRighe";
@@ -80,7 +81,7 @@ namespace Pellarex.Operativi
                     tipoMovimentoDettagli = "ATTDocDettaglioMovimentazione";
                     break;
 
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     tipoDocumentoBase = "PASDocTeste";
                     tipoRighe = "PASDocRighe";
                     tipoDettagliRighe = "PASDocDettaglioRighe";
@@ -163,7 +164,7 @@ namespace Pellarex.Operativi
         private bool RigheMovimentoMagazzino()
         {
             if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a =>
-            (a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Merce || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
+            (a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
                 && a.IsRigaDiMagazzino) > 0)
             {
                 return true;
@@ -178,7 +179,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void ImpostaElementoDiKit()
         {
-            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.Kit))
+            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.DistintaBaseKit))
             {
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga).ToList().ForEach(a => a.ElementoDiKit = true);
             }
@@ -190,9 +191,9 @@ namespace Pellarex.Operativi
         /// </summary>
         private bool KitNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Merce)
+            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
-                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Kit && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
+                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
                     return true;
                 }
@@ -206,7 +207,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void ImpostaElementoDiBundle()
         {
-            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.Bundle))
+            foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoDistinta == TipoDistintaBase.DistintaBaseBundle))
             {
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga).ToList().ForEach(a => a.ElementoDiBundle = true);
             }
@@ -214,9 +215,9 @@ namespace Pellarex.Operativi
 
         private bool BundleNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Merce)
+            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
-                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Bundle && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
+                if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseBundle && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
                     return true;
                 }

@@ -16,6 +16,7 @@ using Pellarex.Scadenziario;
 using Pellarex.Trasporti;
 using Pellarex.Intrastat;
 using Pellarex.Vendite;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 
 namespace Pellarex.Operativi {
@@ -221,7 +222,7 @@ namespace Pellarex.Operativi {
 			dp.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
 			// Active documents and active credit notes are read from ATTDocTeste, every other
 			// family from PASDocTeste.
-			sql.AppendFormat("SELECT * FROM {0} WHERE IdDoc = @IdDoc ", ((Entity.TipoFamiglia == TipoFamigliaDocumento.DocumentoAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.NotaCreditoAttivo) ? "ATTDocTeste" : "PASDocTeste"));
+			sql.AppendFormat("SELECT * FROM {0} WHERE IdDoc = @IdDoc ", ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.NotaCreditoAttivo) ? "ATTDocTeste" : "PASDocTeste"));
 			db.ExecuteRead(this.Entity, sql.ToString(), dp);
 			// The options mirror the stored flags so that regenerating repeats exactly the steps
 			// already done: registration, stock movement, numbering.
@@ -287,7 +288,7 @@ namespace Pellarex.Operativi {
 						}
 					}
 
-					this.Entity.CalcolaTotali();
+					this.Entity.CalcolaTotali(false);
 
 					// A missing document date defaults to the registration date; this must happen
 					// before the due dates below, which copy DataDocumento.
