@@ -488,5 +488,15 @@ namespace Pellarex.Common
 
         [DataMember]
         public Dictionary<string, int> Modelli { get; set; }
+
+        /// <summary>
+        /// Item name of the report mailed for each document; the engine creates the report engine
+        /// under it and the templates are looked up by it. Empty here: the entities of the modules
+        /// name their report, and without one only the "Root" template applies.
+        /// </summary>
+        public virtual string ItemNameReport()
+        {
+            return string.Empty;
+        }
     }
 }

@@ -694,6 +694,15 @@ namespace Pellarex.Common
 		}
 
 		/// <summary>
+		/// Name of the wizard, used as the title of the control-list message and at the start of
+		/// the description of a saved state. Wizards with their own name override it.
+		/// </summary>
+		protected virtual string ComponiDescrizione()
+		{
+			return "Trasformazione Documenti";
+		}
+
+		/// <summary>
 		/// Checks the filtri.
 		/// </summary>
 		/// <returns>bool</returns>

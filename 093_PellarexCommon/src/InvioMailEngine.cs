@@ -16,7 +16,7 @@ using System.Drawing.Imaging;
 
 namespace Pellarex.Common
 {
-    public partial class InvioMailEngine : WizardEngineBase
+    public abstract partial class InvioMailEngine : WizardEngineBase
     {
         #region Dichiarazioni
 
@@ -254,6 +254,18 @@ namespace Pellarex.Common
             return sb.ToString();
         }
 
+        /// <summary>
+        /// FROM, joins and WHERE of the documents to mail, after an INTO of the temp table. Each
+        /// module reads its own tables.
+        /// </summary>
+        protected abstract string Filtri();
+
+        /// <summary>
+        /// Query of the documents of each counterpart, the slave of the selection. It ends with
+        /// Filtri().
+        /// </summary>
+        protected abstract string SqlSlave();
+
         protected virtual string SqlSelectSelezioni()
         {
             StringBuilder sb = new StringBuilder();
@@ -357,6 +369,18 @@ namespace Pellarex.Common
 
             return mResult;
         }
+
+        /// <summary>
+        /// Checks (esito false) or sends (esito true) the simulated mails through
+        /// ControlloInvioEmail with the module's report engine, report entity and row types.
+        /// </summary>
+        protected abstract ResultEntity EseguiControlloInvioEMail(bool esito);
+
+        /// <summary>
+        /// Marks the document of a mail sent without errors as sent, on the caller's connection.
+        /// The table is the module's own.
+        /// </summary>
+        protected abstract void AggiornaDocumento(InvioMailSimulazione mail, DataDB db);
 
         /// <summary>
         /// With esito false this is the check run: each mail is validated and only listed, never

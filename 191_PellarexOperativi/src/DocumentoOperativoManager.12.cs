@@ -174,7 +174,7 @@ namespace Pellarex.Operativi
             ent.TotaleImponibileDocumento = impNeg;
             // A new document takes the rounding setting from the summary, while a saved one takes
             // it from the document.
-            if (this.ClientEntity.EntityState == CardEntityState.Added)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 ent.QuadraImpostaInValuta = Entity.CastellettoIvaEDI.QuadraImpostaInValuta;
             }
@@ -186,7 +186,7 @@ namespace Pellarex.Operativi
             // 16/03/2022: imposto gli sta tati delle aliquote in modo da poter mostrare gli stati del corrispettivo
             ent.AliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva;
             // The form opens read-only-flagged when the document is already persisted.
-            CastellettoIvaEntity castelletto = ClientCommand.ShowModal<CastellettoIvaEntity>("CastellettoIva", ent, Entity, null, this.ClientEntity.EntityState == CardEntityState.None);
+            CastellettoIvaEntity castelletto = ClientCommand.ShowModal<CastellettoIvaEntity>("CastellettoIva", ent, Entity, null, this.Entity.EntityState == CardEntityState.None);
 
             // A null result means the form was cancelled, and the document is left unchanged.
             // Otherwise the summary is rebuilt from the form's rows and totals follow.

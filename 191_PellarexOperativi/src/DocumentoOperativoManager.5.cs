@@ -15,6 +15,35 @@ namespace Pellarex.Operativi
 {
 	public partial class DocumentoOperativoManager : UIManagerBase
 	{
+		/// <summary>
+		/// Fills the row for the article just set: the module reads the row defaults and prices
+		/// from its own rules, applies them and then runs OnDataSlaveChanged_Articolo_Comune.
+		/// </summary>
+		protected abstract void OnDataSlaveChanged_Articolo(RigaDocumentoOperativo riga);
+
+		/// <summary>
+		/// Adds the row chosen from the price history: like an article change, but the prices of
+		/// the chosen row are kept.
+		/// </summary>
+		protected abstract void InserimentoRigaStoricoPrezzi(RigaDocumentoOperativo riga);
+
+		/// <summary>
+		/// Reads the row defaults again after the description of a comment row changes.
+		/// </summary>
+		protected abstract void OnDataSlaveChanged_Descrizione(DataSlaveChangedEventArgs e);
+
+		/// <summary>
+		/// Brings the row back to the values of a new row of the module, keeping its document,
+		/// id, number, type and state. Runs when the row type changes.
+		/// </summary>
+		protected abstract void SvuotaRigaDocumento(RigaDocumentoOperativo riga);
+
+		/// <summary>
+		/// False when the document has rows imported from other documents, which the
+		/// counterpart may then not change. Each module names the links that do not count.
+		/// </summary>
+		protected abstract bool ControlloRigheImportate();
+
 		protected virtual void OnDataSlaveChanged_Articolo_Comune(RigaDocumentoOperativo riga, RigaDocumentoOperativoResult rigaDocumentoResult)
 		{
 			var messageList = new MessageList();

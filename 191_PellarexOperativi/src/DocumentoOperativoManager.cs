@@ -11,7 +11,7 @@ namespace Pellarex.Operativi
     using Pellarex.Entity;
     using Pellarex.Produzione;
 
-    public partial class DocumentoOperativoManager : UIManagerBase
+    public abstract partial class DocumentoOperativoManager : UIManagerBase
     {
         protected CardCommand mServerCommand;
         protected ControparteResult mControparteResult;

@@ -192,6 +192,37 @@ namespace Pellarex.Operativi
         }
 
         /// <summary>
+        /// Gives each new destination document its own copy of the model read by
+        /// GeneraEntitaDestinazione. If the clone is not a T, the "as" cast yields null.
+        /// </summary>
+        protected virtual DocumentoOperativoEntity ClonaEntitaDestinazione<T>(TipologiaDocumento tipoDocumentoDestinazione, DocumentoOperativoEntity entityDestinazioneMaster) where T : DocumentoOperativoEntity, new()
+        {
+            return entityDestinazioneMaster.Clone() as T;
+        }
+
+        /// <summary>
+        /// Builds the destination lines of one document from the simulation rows of
+        /// idDocRelationInfo and returns the processing-row ids it consolidated. Each engine reads
+        /// its own simulation layout, so every engine supplies it.
+        /// </summary>
+        protected abstract List<int> CompilaRigheDestinazione<R>(DocumentMorphingEntity documentMorphingEntity, DocumentoOperativoEntity entityDestinazione, DocumentoOperativoEntity testaSorgenteEntity, int idDocRelationInfo, CriterioTrasformazioneInfo criterioTrasformazione) where R : RigaDocumentoOperativo, new();
+
+        /// <summary>
+        /// Removes the consolidated rows from the engine's selection tables once the documents are
+        /// generated, and returns the refreshed tables. The tables differ per engine, so every
+        /// engine supplies it.
+        /// </summary>
+        protected abstract void CancellaRefresh(DocumentMorphingEntity documentMorphingEntity, ResultEntity resultEntity, List<int> righeConsolidate);
+
+        /// <summary>
+        /// Removes from a newly created document the links to the documents it came from. Does
+        /// nothing here: engines whose documents must not keep those links override it.
+        /// </summary>
+        protected virtual void CancellaLinkDocumenti(DocumentoOperativoEntity entityDestinazione)
+        {
+        }
+
+        /// <summary>
         /// Saves one destination document in its own transaction. It then records it as created,
         /// queues it for printing if requested, and drops its simulation rows.
         /// </summary>

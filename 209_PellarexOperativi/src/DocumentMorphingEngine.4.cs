@@ -78,6 +78,15 @@ namespace Pellarex.Operativi
             }
         }
 
+        /// <summary>
+        /// Passes the transport data of the source footer on to the transport sheet of the
+        /// destination. Does nothing here: only engines whose documents have a transport sheet
+        /// override it.
+        /// </summary>
+        protected virtual void CompilaCodaSchedaTrasporto(Pellarex.Operativi.DocumentoOperativoEntity entityDestinazione, CodaDocumentoOperativo codaSorgenteEntity)
+        {
+        }
+
         protected virtual void CompilaCodaDestinazione(Pellarex.Operativi.DocumentoOperativoEntity entityDestinazione, CodaDocumentoOperativo codaSorgenteEntity, DataRow rigaSimulazione)
         {
             var stringBuilder = new StringBuilder();

@@ -10,7 +10,7 @@ using Pellarex.Common;
 
 namespace Pellarex.Operativi
 {
-	public partial class DocumentMorphingEngine : CategorieArticoliWizardEngine
+	public abstract partial class DocumentMorphingEngine : CategorieArticoliWizardEngine
 	{
 		protected List<RigaDettaglioMovimentazioneBase> mDettaglioMovimentazione = new List<RigaDettaglioMovimentazioneBase>();
 		protected List<RigaDettaglioEvasioneCommon> mDettaglioEvasione = new List<RigaDettaglioEvasioneCommon>();
@@ -443,6 +443,16 @@ namespace Pellarex.Operativi
 			// from DataDisponibile.
 			mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, Entity.DataDisponibile));
 			return mResult;
+		}
+
+		/// <summary>
+		/// Reloads the saved run idTrasformazioneDocumenti into the entity. Here the entity is
+		/// returned as it is; engines that keep their selections and simulation in a saved state
+		/// override it and read them through the generic overloads below.
+		/// </summary>
+		protected virtual DocumentMorphingEntity EseguiOpenState(DocumentMorphingEntity documentMorphingEntity, int idTrasformazioneDocumenti)
+		{
+			return documentMorphingEntity;
 		}
 
 		/// <summary>
