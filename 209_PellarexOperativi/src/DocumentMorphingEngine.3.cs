@@ -186,6 +186,126 @@ namespace Pellarex.Operativi
             }
         }
 
+        /// <summary>
+        /// Generates the destination documents of the simulation, one per IdDocRelationInfo,
+        /// criterion by criterion: header, footer and lines are compiled from the source
+        /// documents, then ElaboraDocumento checks and saves each one. At the end the outcome is
+        /// returned and the consolidated rows leave the selections.
+        /// </summary>
+        /// <typeparam name="O">entity of the source documents</typeparam>
+        /// <typeparam name="T">entity of the destination documents</typeparam>
+        /// <typeparam name="R">line of the destination documents</typeparam>
+        /// <typeparam name="C">footer of the documents</typeparam>
+        /// <typeparam name="E">engine of the destination documents</typeparam>
+        protected void GeneraDocumenti<O, T, R, C, E>(DocumentMorphingEntity documentMorphingEntity, ResultEntity resultEntity, List<CriterioTrasformazioneInfo> criteriTrasformazione)
+            where O : DocumentoOperativoEntity, new()
+            where T : DocumentoOperativoEntity, new()
+            where R : RigaDocumentoOperativo, new()
+            where C : CodaDocumentoOperativo, new()
+            where E : DocumentoOperativoEngine
+        {
+            DocumentoOperativoEngine engineDocDestinazione = null; //engine documento destinazione
+            DocumentoOperativoEntity testaDestinazioneEntity = null; //entity documento destinazione
+            DocumentoOperativoEntity testaDestinazioneModello = null; //entity documento destinazione di partenza
+            DocumentoOperativoEntity testaSorgenteEntityCloned = null; //entity documento sorgente clonata
+            DocumentoOperativoEntity testaSorgenteEntity = null; //entity documento sorgente
+
+            List<int> righeConsolidate = new List<int>(); //righe elaborate dei documenti salvati
+
+            // The analytic dictionaries and data layers are created only under the
+            // ControllingCommesse licence; without it they are not initialised here.
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingCommesse))
+            {
+                mIdDocToMovCdc = new Dictionary<int, ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>>();
+                mMovimentiAnaliticiCDCDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
+                mIdDocToMovCom = new Dictionary<int, MovimentoAnaliticoCom>();
+                mMovimentiAnaliticiComDataLayer = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
+                mRigheSpeseCommessa = new Dictionary<int, List<RigaMovimentoAnaliticoComCollegatoEntity>>();
+                mIdDocToMovCdcDettagli = new Dictionary<int, MovimentoAnaliticoCdc>();
+                mMovimentiAnaliticiCdcDettagliDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
+                mRigheSpeseCdcDettagli = new Dictionary<int, List<RigaMovimentoAnaliticoCdcCollegatoEntity>>();
+            }
+
+            foreach (CriterioTrasformazioneInfo crit in criteriTrasformazione)
+            {
+                DataDB dtb = DataDBFactory.DBCreate();
+                DataTable dt = new DataTable();
+                StringBuilder sb = new StringBuilder();
+                // The master row gives IdDocRelationInfo, ClasseNumerazione, IdAnagraficaInput,
+                // DataDocumentoInput and the counterpart name, which CreaStrutturaMaster calls
+                // RagioneSociale or, for some origins, RagioneSocialeFornitore.
+                sb.AppendFormat("SELECT {0}.IdDoc, {1}.* ", documentMorphingEntity.Simulazione.Slave.TableName, documentMorphingEntity.Simulazione.Master.TableName);
+                sb.AppendFormat("FROM {0} ", documentMorphingEntity.Simulazione.Slave.TableName);
+                sb.AppendFormat("INNER JOIN {0} ON {1}.IdDocRelationInfo = {0}.IdDocRelationInfo ", documentMorphingEntity.Simulazione.Master.TableName, documentMorphingEntity.Simulazione.Slave.TableName);
+                // Only simulated documents whose destination type matches this criterion are read.
+                sb.AppendFormat("WHERE {0}.TipoDocumento = @TipoDocumento ", documentMorphingEntity.Simulazione.Master.TableName);
+                sb.AppendFormat("ORDER BY {0}.IdDocRelationInfo ", documentMorphingEntity.Simulazione.Master.TableName);
+
+                dtb.ExecuteRead(dt, sb.ToString(), new DataParameter("@TipoDocumento", DataType.Int, (int)crit.TipoDocumentoDestinazione));
+
+                // Engines and entities are created only when this criterion has rows to generate.
+                if (dt.Rows.Count > 0)
+                {
+                    engineDocDestinazione = CreateEngine<E>(Pellarex.Common.ItemName.GetItemName(crit.TipoDocumentoDestinazione));
+                    var engineSorgente = CreateEngine<DocumentoOperativoEngine>(Pellarex.Common.ItemName.GetItemName(documentMorphingEntity.TipoDocumentoOrigine));
+
+                    int iddocCurr = 0;     //iddoc di raggruppamento attuale
+                    string colonnaRagioneSociale = dt.Columns.Contains("RagioneSociale") ? "RagioneSociale" : "RagioneSocialeFornitore";
+
+                    // The source entity is read once; CompilaTestaDestinazione fills each clone
+                    // from the source document of its group.
+                    testaSorgenteEntity = engineSorgente.ExecuteRead<O>();
+
+                    // devo istanziare il documento destinazione
+                    testaDestinazioneModello = GeneraEntitaDestinazione<T>(crit.TipoDocumentoDestinazione, engineDocDestinazione);
+
+                    foreach (DataRow r in dt.Rows)
+                    {
+                        int idDocRelationInfo = DataTableHelper.GetField<int>(r, "IdDocRelationInfo");
+
+                        // A new destination document starts only when IdDocRelationInfo changes,
+                        // which the ORDER BY above guarantees; later rows of the same group are
+                        // skipped.
+                        if (iddocCurr != idDocRelationInfo)
+                        {
+                            // Each group gets a fresh clone of the source and of the destination
+                            // model, so values set for one document do not carry into the next.
+                            testaSorgenteEntityCloned = (testaSorgenteEntity.Clone() as O);
+                            testaDestinazioneEntity = ClonaEntitaDestinazione<T>(crit.TipoDocumentoDestinazione, testaDestinazioneModello);
+
+                            engineDocDestinazione.SetBusinessEntity(testaDestinazioneEntity);
+                            CompilaTestaDestinazione(testaDestinazioneEntity, testaSorgenteEntityCloned, documentMorphingEntity, r, crit);
+                            CompilaCodaDestinazione(testaDestinazioneEntity, testaSorgenteEntityCloned.CodaDocumento, r);
+
+                            List<int> righeConsolidateDocumento = CompilaRigheDestinazione<R>(documentMorphingEntity, testaDestinazioneEntity, testaSorgenteEntityCloned, idDocRelationInfo, crit);
+
+                            // Transport service rows are carried over only under the licence, and
+                            // never for purchase request or packing list origins.
+                            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTrasportoConsegna)
+                                && documentMorphingEntity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto
+                                && documentMorphingEntity.TipoDocumentoOrigine != TipologiaDocumento.PackingList)
+                            {
+                                CompilaRigheServiziTrasporto(documentMorphingEntity, testaDestinazioneEntity, testaSorgenteEntityCloned, idDocRelationInfo);
+                            }
+
+                            iddocCurr = idDocRelationInfo;
+                            MessageList validationResult;
+                            string ragSoc = DataTableHelper.GetField<string>(r, colonnaRagioneSociale);
+
+                            ElaboraDocumento(engineDocDestinazione, testaDestinazioneEntity, idDocRelationInfo, righeConsolidate, ragSoc, righeConsolidateDocumento, documentMorphingEntity, resultEntity, out validationResult, testaSorgenteEntityCloned.TipologiaAnagrafica, crit);
+                        }
+                    }
+                }
+            }
+
+            // The outcome is built before CancellaRefresh removes the rows of the saved documents
+            // from the selections.
+            GeneraEsito(documentMorphingEntity, resultEntity);
+            CancellaRefresh(documentMorphingEntity, resultEntity, righeConsolidate);
+            resultEntity.Data.Add("ElencoIdDocGenerati", SerializeHelper.DataContractSerialize(mElencoIdDocGenerati, false));
+            resultEntity.Data.Add(documentMorphingEntity.Simulazione);
+        }
+
         protected virtual DocumentoOperativoEntity GeneraEntitaDestinazione<T>(TipologiaDocumento tipoDocumentoDestinazione, DocumentoOperativoEngine documentoOperativoEngine) where T : DocumentoOperativoEntity, new()
         {
             return (DocumentoOperativoEntity)documentoOperativoEngine.ExecuteRead<T>();
