@@ -154,12 +154,12 @@ namespace Pellarex.Tabelle
                         // rows by hand.
                         if ((UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione))
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineLavorazione
-                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento
-                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente
+                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento
+                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicevutoDaCliente
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingList
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList
-                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Intervento
+                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportoIntervento
                             )
                         {
                             // The branches are checked in order and only the first match runs.
@@ -185,7 +185,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("CodDivisa");
                                 AggiungiRigaNumerazione("Fixing");
                             }
-                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento)
+                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                                 AggiungiRigaNumerazione("CodPagamento");
@@ -193,7 +193,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("Fixing");
                                 AggiungiRigaNumerazione("SezionaleIva");
                             }
-                            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Intervento)
+                            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportoIntervento)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                                 AggiungiRigaNumerazione("CodPagamento");
@@ -203,7 +203,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("CodCausale");
                                 AggiungiRigaNumerazione("CodDep");
                             }
-                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente)
+                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicevutoDaCliente)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                             }
@@ -232,7 +232,7 @@ namespace Pellarex.Tabelle
 
                                 RigaTrasformazione row = null;
 
-                                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFornitore)
+                                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore)
                                 {
                                     // These three are looked up in the Produzione family, not the
                                     // origin's own family, through the overload that takes the
@@ -458,7 +458,7 @@ namespace Pellarex.Tabelle
                 AlbeTorTabelle
                 .GetCampiDefaultCriteriTrasformazione(
                 mServerCommand.AlbeTor, 
-                Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList ? TipologiaDocumento.OrdineCliente: Entity.TipoDocumentoOrigine, 
+                Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList ? TipologiaDocumento.OrdineDaCliente: Entity.TipoDocumentoOrigine, 
                 Entity.TipoDocumentoDestinazione
                 );
             Entity.SetCampiDefault(campiDefault);
@@ -611,11 +611,11 @@ namespace Pellarex.Tabelle
         {
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.RichiesteOfferte:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     return "ProprietaRichOffertaAFornitore";
-                case TipologiaDocumento.OfferteCliente:
+                case TipologiaDocumento.OffertaDiVendita:
                     return "ProprietaOfferteDiVendita";
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     return "ProprietaOrdineDaCliente";
                 case TipologiaDocumento.DDTEmesso:
                     return "ProprietaDdtEmessi";
@@ -633,7 +633,7 @@ namespace Pellarex.Tabelle
                     return "ProprietaNoteDiCreditoEmesse";
                 case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     return "ProprietaNoteDiCreditoEmeProvv";
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     return "ProprietaOrdiniAFornitore";
                 case TipologiaDocumento.DDTRicevuto:
                     return "ProprietaDdtRicevuti";
@@ -645,11 +645,11 @@ namespace Pellarex.Tabelle
                     return "ProprietaNoteDiCreditoRicevute";
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     return "ProprietaNoteDiCreditoRicProvv";
-                case TipologiaDocumento.DDTRicDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     return "ProprietaDdtRicevutiDaCliente";
                 case TipologiaDocumento.OrdineLavorazione:
                     return "ProprietaOrdiniDiLavorazione";
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     return "ProprietaInterventi";
                 case TipologiaDocumento.RichiesteAcquisto:
                     return "ProprietaRichDiAcquisto";
@@ -718,7 +718,7 @@ namespace Pellarex.Tabelle
             if (Entity.ProprietaDocumentoDestinazioneEDI != null)
             {
                 operazioniDocParam.Accompagnatoria = Entity.ProprietaDocumentoDestinazioneEDI.Accompagnatoria;
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente)
                 {
                     // The cast assumes the destination property of an OrdineCliente is a
                     // ProprietaDocumentoVendita. Any other type makes it throw
@@ -755,24 +755,24 @@ namespace Pellarex.Tabelle
             // ForceWherePattern refers to DataParameter names, not enum names. Every name in the
             // pattern must match a parameter added below, and the reverse.
             arg.Filters.ForceWherePattern = ("(OrdineCliente OR DDTEmesso OR FatturaEmessa OR FatturaEmessaProvvisoria OR OrdineFornitore OR DDTRicevuto OR DDTRicDaCliente OR FatturaRicevuta OR FatturaRicevutaProvvisoria OR NotaDiCreditoEmessaProvvisoria OR NotaDiCreditoRicevutaProvvisoria OR RicevutaFiscaleProvvisoria OR OrdineLavorazione OR OfferteCliente OR RichiesteOfferte OR Intervento OR RichiesteAcquisto OR PackingList OR NotaDiCreditoEmessa)");
-            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
             arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
             arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
             arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
             arg.Filters.Add(new DataParameter("NotaDiCreditoEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessa));
             arg.Filters.Add(new DataParameter("NotaDiCreditoEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessaProvvisoria));
             arg.Filters.Add(new DataParameter("RicevutaFiscaleProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscaleProvvisoria));
-            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
+            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
             arg.Filters.Add(new DataParameter("DDTRicevuto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicevuto));
-            arg.Filters.Add(new DataParameter("DDTRicDaCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicDaCliente));
+            arg.Filters.Add(new DataParameter("DDTRicDaCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicevutoDaCliente));
             arg.Filters.Add(new DataParameter("FatturaRicevuta", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaRicevuta));
             arg.Filters.Add(new DataParameter("FatturaRicevutaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaRicevutaProvvisoria));
             arg.Filters.Add(new DataParameter("NotaDiCreditoRicevutaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria));
             arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
-            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OfferteCliente));
-            arg.Filters.Add(new DataParameter("RichiesteOfferte", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
+            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaDiVendita));
+            arg.Filters.Add(new DataParameter("RichiesteOfferte", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
             arg.Filters.Add(new DataParameter("RichiesteAcquisto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteAcquisto));
-            arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
+            arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
             arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
         }
         protected virtual void TipoDocumentoDestinazione_BrowserFilter(BrowserFilterArg arg)
@@ -782,38 +782,38 @@ namespace Pellarex.Tabelle
             // ForceWherePattern.
             switch (Entity.TipoDocumentoOrigine)
             {
-                case TipologiaDocumento.RichiesteOfferte:
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                     break;
-                case TipologiaDocumento.OfferteCliente:
+                case TipologiaDocumento.OffertaDiVendita:
                     arg.Filters.ForceWherePattern = ("OrdineCliente OR OfferteCliente OR RichiestaDiOffertaFornitore");
-                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
-                    arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OfferteCliente));
-                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
+                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
+                    arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaDiVendita));
+                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     break;
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     // The parameter names are aliases. For example, DDTEmessoForn stands for
                     // TipologiaDocumento.DDTEmessoAFornitore, and RichiestaDiOffertaFornitore
                     // stands for RichiesteOfferte elsewhere in this switch.
                     arg.Filters.ForceWherePattern = ("OrdineCliente OR DDTEmesso OR FatturaEmessa OR FatturaEmessaProvvisoria OR OrdineFornitore OR RicevutaFiscale OR RicevutaFiscaleProvvisoria OR MPS OR Scontrino OR PackingList OR Intervento OR DDTEmessoForn");
-                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
                     arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     arg.Filters.Add(new DataParameter("RicevutaFiscaleProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscaleProvvisoria));
                     arg.Filters.Add(new DataParameter("MPS", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Mps));
                     arg.Filters.Add(new DataParameter("Scontrino", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Scontrini));
                     arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
-                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
+                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
                     arg.Filters.Add(new DataParameter("DDTEmessoForn", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmessoAFornitore));
                     break;
                 case TipologiaDocumento.DDTEmesso:
                     arg.Filters.ForceWherePattern = ("FatturaEmessa OR FatturaEmessaProvvisoria OR Intervento");
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
-                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
+                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
                     break;
                 case TipologiaDocumento.FatturaEmessa:
                     arg.Filters.ForceWherePattern = ("NotaDiCreditoEmessa OR NotaDiCreditoEmessaProvvisoria");
@@ -832,7 +832,7 @@ namespace Pellarex.Tabelle
                 case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     break;
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     arg.Filters.ForceWherePattern = ("DDTRicevuto OR FatturaRicevuta OR FatturaRicevutaProvvisoria");
                     arg.Filters.Add(new DataParameter("DDTRicevuto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicevuto));
                     arg.Filters.Add(new DataParameter("FatturaRicevuta", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaRicevuta));
@@ -854,11 +854,11 @@ namespace Pellarex.Tabelle
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     arg.Filters.Add(new DataParameter("NotaDiCreditoRicevuta", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoRicevuta));
                     break;
-                case TipologiaDocumento.DDTRicDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     arg.Filters.ForceWherePattern = ("DDTEmesso OR NotaDiCreditoEmessa OR OrdineCliente");
                     arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("NotaDiCreditoEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessa));
-                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
                     break;
                 case TipologiaDocumento.OrdineLavorazione:
                     arg.Filters.ForceWherePattern = ("DDTRicevuto OR FatturaRicevuta OR DDTEmessoAFornitore OR PackingList");
@@ -873,15 +873,15 @@ namespace Pellarex.Tabelle
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("DDTEmessoFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmessoAFornitore));
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     arg.Filters.ForceWherePattern = ("FatturaEmessa OR RicevutaFiscale");
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     break;
                 case TipologiaDocumento.RichiesteAcquisto:
                     arg.Filters.ForceWherePattern = ("OrdineFornitore OR RichiestaDiOffertaFornitore OR OrdineLavorazione");
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
-                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
+                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
                     break;
             }
@@ -893,7 +893,7 @@ namespace Pellarex.Tabelle
             // DDTRicDaCliente to OrdineCliente pair. Every other passive pair excludes them.
             if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloPassivo)
             {
-                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente)
+                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicevutoDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente)
                 {
                     arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, true));
                 }
@@ -905,7 +905,7 @@ namespace Pellarex.Tabelle
 
             // Blanket-order properties can be a source only when the target is also an
             // OrdineCliente.
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineCliente && Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineCliente)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineDaCliente)
             {
                 arg.Filters.Add(new DataParameter("OrdineQuadro", "OrdineQuadro", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
             }

@@ -456,7 +456,7 @@ namespace Pellarex.Contabilita
 
                 // Final numbering: the protocol is the numbering's UltimoNumero, and the reference
                 // is always replaced.
-                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNota, riga.DataRegistrazione, TipoFamigliaDocumento.Contabilita, riga.TipoRegIva, riga.SezionaleIva, primaNota.NumeroDocumento, riga.Protocollo, false);
+                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, riga.DataRegistrazione, TipoFamigliaDocumento.Contabilita, riga.TipoRegIva, riga.SezionaleIva, primaNota.NumeroDocumento, riga.Protocollo, false);
                 primaNota.SetNumerazioneDocumento(numerazione);
                 primaNota.Protocollo = numerazione.UltimoNumero;
                 primaNota.Riferimento = numerazione.Riferimento;
@@ -500,12 +500,12 @@ namespace Pellarex.Contabilita
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && primaNota.GetMovimentiAnaliticiCDC() != null)
                 {
                     foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in (Collection<TestaMovimentoAnaliticoCdcCollegatoEntity>)primaNota.GetMovimentiAnaliticiCDC().Master)
-                        testa.TipoDocumento = TipologiaDocumento.PrimaNota;
+                        testa.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
 
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && primaNota.GetMovimentoAnaliticoCom() != null)
                 {
-                    primaNota.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNota;
+                    primaNota.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
 
                 // DataBlocco is refreshed from the chart of accounts for every line.

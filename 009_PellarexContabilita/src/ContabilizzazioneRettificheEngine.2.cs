@@ -127,7 +127,7 @@ namespace Pellarex.Contabilita
 				this.mEntityApertura.Divisa = CurrentUserContext.DivisaBase(mCurrentUserContext);
 				this.mEntityApertura.Commento = this.Entity.CommentoApertura;
 
-				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNota,
+				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 					this.Entity.DataRegistrazioneApertura,
 					TipoFamigliaDocumento.Contabilita,
 					TipoRegistro.Vendite,
@@ -197,7 +197,7 @@ namespace Pellarex.Contabilita
 				}
 				else
 				{
-					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNota,
+					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 						this.Entity.DataRegistrazioneChiusura,
 						TipoFamigliaDocumento.Contabilita,
 						TipoRegistro.Vendite,

@@ -718,7 +718,7 @@ namespace Pellarex.Contabilita
             ScadenzeDataLayer scadenzeDataLayer = CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer");
             // Openings are read as PrimaNotaDefinitiva only when the row has that type. Every
             // other type is read as PrimaNota.
-            TipologiaDocumento tipoAperture = rigaCruscotto.TipoDoc == TipologiaDocumento.PrimaNotaDefinitiva ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNota;
+            TipologiaDocumento tipoAperture = rigaCruscotto.TipoDoc == TipologiaDocumento.PrimaNotaDefinitiva ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNotaDefinitiva;
             //Leggo le aperture
             var aperture = scadenzeDataLayer.ReadAperture(tipoAperture, idPrimaNota).Aperture;
             Decimal StoreImpScadenza = impScadenza;
@@ -755,7 +755,7 @@ namespace Pellarex.Contabilita
                 rigaScad.IdDocumento = 0;
                 rigaScad.IdRiga = rigaPN.IdRiga;
                 rigaScad.DataScadenza = Entity.DataRegistrazione;
-                rigaScad.TipoDocumento = TipologiaDocumento.PrimaNota;
+                rigaScad.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 rigaScad.Divisa = Entity.Divisa;
                 rigaScad.DataModificata = true;
                 rigaScad.ImportoModificato = true;

@@ -236,7 +236,7 @@ namespace Pellarex.Contabilita
             // The protocol and reference come from the prima nota numbering of the registration
             // date, so the date must be set before this call.
             NumerazioneDocumento numerazioneRow = this.AlbeTor.GetNumerazioneDocumento(
-                TipologiaDocumento.PrimaNota,
+                TipologiaDocumento.PrimaNotaDefinitiva,
                 primaNotaContabileDefEntity.DataRegistrazione,
                 TipoFamigliaDocumento.Contabile,
                 TipoRegistro.PrimaNota,

@@ -101,7 +101,7 @@ namespace Pellarex.Contabilita
                         }
 
                         // Cost purchase invoices are exempt from this check.
-                        if (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto_Costo &&
+                        if (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaRicevuta &&
                             Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto_Costo_TitoliPassivi)
                         {
                             if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Costi &&

@@ -233,7 +233,7 @@ namespace Pellarex.Contabilita
 
             // Defaults the linked document type to the entry's own type before the steps that
             // follow run.
-            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.NonSpecificato)
+            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno)
             {
                 Entity.TipoDocumentoCollegato = Entity.TipoDocumento;
             }

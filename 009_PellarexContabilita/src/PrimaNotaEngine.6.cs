@@ -220,7 +220,7 @@ namespace Pellarex.Contabilita
 
                     // The originating document is not touched on DuplicateNumber. It is also left
                     // alone for purchase invoices when LinkedEngine is true.
-                    if (Entity.EntityState != CardEntityState.DuplicateNumber && (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto || (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquisto && !LinkedEngine)))
+                    if (Entity.EntityState != CardEntityState.DuplicateNumber && (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaRicevuta || (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta && !LinkedEngine)))
                     {
                         AggiornaDocumentoOriginario(db);
                     }
@@ -382,9 +382,9 @@ namespace Pellarex.Contabilita
             var sbSql = new StringBuilder();
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineCliente:
-                case TipologiaDocumento.DDTVendita:
-                case TipologiaDocumento.FatturaVendita:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.ReturnOrderAccount:
                 case TipologiaDocumento.ReturnNoteAccount:
                 case TipologiaDocumento.ReturnInvoiceAccount:

@@ -135,7 +135,7 @@ namespace Pellarex.Contabilita
             // True when at least one closing schedule has a private ledger entry as its original
             // type and a document entry as its old type.
             dataBag.Add("EsistonoScadenzeDaOrdine", Entity.ScadenzeChiusura.Where(r => r.TipoDocumentoOriginale == TipologiaDocumento.PrimaNotaContabilePrivata &&
-                                                                                       r.OldTipoDocumento == TipologiaDocumento.PrimaNotaDocumenti).Count() != 0);
+                                                                                       r.OldTipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva).Count() != 0);
         }
 
         protected override void Delete(DataDB db)
@@ -149,11 +149,11 @@ namespace Pellarex.Contabilita
                 if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.ProvvisorioPerContabilizzazione)
                 {
                     //DA MANTENERE
-                    if ((Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaCreditoFiscale && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDocumenti)
-                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.XInvoice && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDocumenti)
-                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaElettronicaPA && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDocumenti)
-                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.XCreditNote && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDocumenti)
-                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaAccreditoElettronicaPA && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDocumenti))
+                    if ((Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaCreditoFiscale && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva)
+                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.XInvoice && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva)
+                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaElettronicaPA && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva)
+                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.XCreditNote && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva)
+                     || (Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaAccreditoElettronicaPA && Entity.OldTipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva))
                     {
                         base.Delete(db);
                     }

@@ -44,7 +44,7 @@ namespace Pellarex.Contabilita
                 // to trace from it directly.
                 if (DataTableHelper.GetField<int>(table.Rows[0], "IdDoc") == 0)
                 {
-                    if (DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabile || DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabileProvvisoria)
+                    if (DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDefinitiva || DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaProvvisoria)
                     {
                         // Still runs with the original parameters, so @IdDoc holds this entry's
                         // id. Only the first matching row is used.
@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
             query = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
-            foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaContabile || a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaContabileProvvisoria).ToList())
+            foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaDefinitiva || a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaProvvisoria).ToList())
             {
                 DataParameters parameters = new DataParameters();
 

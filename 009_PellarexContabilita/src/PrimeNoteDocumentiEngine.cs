@@ -197,7 +197,7 @@ namespace Pellarex.Contabilita
             base.CheckPlafond(messageList, ref erroriBloccanti);
             if ((Entity.TipoRegistro != TipoRegistro.Acquisti) ||
                 ((Entity.TipoDocumento == TipologiaDocumento.AnalogaRicevuta) && ((Contabilita.PrimaNotaEntity)Entity).Impostazioni.PlafondSuPNProvvisorie == false) ||
-                ((Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) || Entity.RigheIva.Count() == 0))
+                ((Entity.TipoDocumento == TipologiaDocumento.Scontrini) || Entity.RigheIva.Count() == 0))
             {
                 return;
             }
@@ -2414,7 +2414,7 @@ namespace Pellarex.Contabilita
         {
             base.CheckBollatiStampati(result, ref erroriBloccanti);
 
-            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscale && Entity.TipoRegistroIva != TipoRegistro.NonRegistrato)
+            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.Scontrini && Entity.TipoRegistroIva != TipoRegistro.NonRegistrato)
             {
                 RegistriBollati rb = AlbeTorContabilita.GetRegistriBollati(this.AlbeTor, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Year, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Month, Entity.TipoRegistroIva, Entity.SezionaleIva, Entity.TipoPrimaNotaContDoc);
                 if (rb.RegistriIvaPeriodoStampati)

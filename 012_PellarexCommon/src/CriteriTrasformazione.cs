@@ -103,7 +103,7 @@ namespace Pellarex.Common
             // FatturaVendita. Because && binds tighter than ||, that last case needs both types to
             // match. For example, with no rows and both types in the same family, the criterion is
             // invalid unless the origin is Ordine or the pair is DDT_Cliente to FatturaVendita.
-            base.IsValid = righe.Count != 0 || UtilityGestionale.TipoFamiglia(TipoDocumentoOrigine) != UtilityGestionale.TipoFamiglia(TipoDocumentoDestinazione) || TipoDocumentoOrigine == TipologiaDocumento.Ordine || TipoDocumentoOrigine == TipologiaDocumento.DDT_Cliente && TipoDocumentoDestinazione == TipologiaDocumento.FatturaVendita;
+            base.IsValid = righe.Count != 0 || UtilityGestionale.TipoFamiglia(TipoDocumentoOrigine) != UtilityGestionale.TipoFamiglia(TipoDocumentoDestinazione) || TipoDocumentoOrigine == TipologiaDocumento.Ordine || TipoDocumentoOrigine == TipologiaDocumento.DDTEmesso && TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa;
         }
 
         #endregion

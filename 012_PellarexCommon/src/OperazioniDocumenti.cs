@@ -107,7 +107,7 @@ namespace Pellarex.Common
 		{
 			// An Undefined document type leaves the instance untouched. Neither list is cleared
 			// here, so entries from earlier calls stay until a rule removes them.
-			if (paramEntity.TipoDocumento != TipologiaDocumento.Undefined)
+			if (paramEntity.TipoDocumento != TipologiaDocumento.Nessuno)
 			{
 				// The license state is read again on every call, so a change in enabled modules
 				// takes effect on the next evaluation.
@@ -158,7 +158,7 @@ namespace Pellarex.Common
 		/// <param name="paramEntity">Contiene le proprietà da impostare</param>
 		public virtual void SetDefaultOperazioni(OperazioniDocumentiParamEntity paramEntity)
 		{
-			if (paramEntity.TipoDocumento == TipologiaDocumento.Undefined)
+			if (paramEntity.TipoDocumento == TipologiaDocumento.Nessuno)
 				return;
 			ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Amministrazione);
 			ModuloMagazzinoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino);
@@ -240,7 +240,7 @@ namespace Pellarex.Common
 					ReadOnlyValues.Remove("NumeraDocumento");
 				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
 					ReadOnlyValues.AddItem("StampaSchedaTrasporto");
-				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
 				{
 					// With OrdineQuadro set, an Ordine keeps RegistraDocumento locked; every other
 					// type in this group gets it unlocked.
@@ -257,7 +257,7 @@ namespace Pellarex.Common
 						ReadOnlyValues.Remove("StampaSchedaTrasporto");
 					else
 						ReadOnlyValues.AddItem("StampaSchedaTrasporto");
-					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
 						ReadOnlyValues.AddItem("RegistraMagazzino");
 				}
 				else
@@ -292,7 +292,7 @@ namespace Pellarex.Common
 			if (paramEntity.FromOperazioniDifferite && UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
 				switch (paramEntity.TipoDocumento)
 				{
-					case TipologiaDocumento.OrdineAcquisto:
+					case TipologiaDocumento.OrdineAFornitore:
 					case TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti:
 						ReadOnlyValues.Remove("NumeraDocumento");
 						ReadOnlyValues.AddItem("RegistraMagazzino");
@@ -381,7 +381,7 @@ namespace Pellarex.Common
 					else
 						ReadOnlyValues.AddItem("RegistraDocumento");
 					break;
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
@@ -471,7 +471,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.BollaUscitaConsumoInterno:
 				case TipologiaDocumento.BollaUscitaAutomezzo:
 				case TipologiaDocumento.BollaUscitaReso:
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
@@ -637,7 +637,7 @@ namespace Pellarex.Common
 					HiddenValues.AddItem("RegistraMagazzino");
 					HiddenValues.AddItem("AggiornaValoriMagazzino");
 					break;
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.OrdineImportazione:
 					HiddenValues.AddItem("RegistraMagazzino");
 					HiddenValues.AddItem("AggiornaValoriMagazzino");

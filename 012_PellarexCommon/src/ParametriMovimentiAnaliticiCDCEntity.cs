@@ -47,7 +47,7 @@ namespace Pellarex.Common
         /// True for the three journal-entry document types. The same test is repeated inline
         /// throughout the class.
         /// </summary>
-        public bool ModaleDaPrimaNota { get { return TipoDocumento == TipologiaDocumento.PrimaNota || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa 
+        public bool ModaleDaPrimaNota { get { return TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa 
                 || TipoDocumento == TipologiaDocumento.PrimaNotaVendite; } }
 
         [DataMember(Name = "PCdc06")]
@@ -215,7 +215,7 @@ namespace Pellarex.Common
                     // Rows marked Deleted are left out, so they are not carried into the rebuilt
                     // list.
                     righeEsistenti = MovimentiAnaliticiCDC.UnfilteredSlave.Where(r => r.State != EntityState.Deleted).ToList();
-                    if (TipoDocumento != TipologiaDocumento.PrimaNota && TipoDocumento != TipologiaDocumento.PrimaNotaSpesa && TipoDocumento != TipologiaDocumento.PrimaNotaVendite)
+                    if (TipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva && TipoDocumento != TipologiaDocumento.PrimaNotaSpesa && TipoDocumento != TipologiaDocumento.PrimaNotaVendite)
                     {
                         foreach (var testa in testeEsistenti)
                         {
@@ -241,7 +241,7 @@ namespace Pellarex.Common
                         }
                     }
                 }
-                if (TipoDocumento == TipologiaDocumento.PrimaNota || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
+                if (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
                     lista = GetRigheDaAggiungere();
                 else
                     lista = GetRigheMovimentiAutomatici();
@@ -259,7 +259,7 @@ namespace Pellarex.Common
                 testa.IdRelation = countRelation++;
                 testa.IdMovCDC = rigaDefault.IdMovCDC;
                 testa.IdDoc = IdDocumento;
-                if (TipoDocumento == TipologiaDocumento.PrimaNota || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
+                if (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
                 {
                     testa.IdRigaContabile = rigaDefault.IdRiga;
                     testa.NrRigaContabile = rigaDefault.NrRiga;
@@ -273,7 +273,7 @@ namespace Pellarex.Common
                 testa.SezioneBilancio = rigaDefault.SezioneBilancio;
                 testa.TotaleImportoVB = rigaDefault.Importo;
                 testa.TipoRipartizione = TipoRipartoAnalitico.Nessuno;
-                if (testa.TipoDocumento != TipologiaDocumento.PrimaNota && testa.TipoDocumento != TipologiaDocumento.PrimaNotaSpesa && TipoDocumento != TipologiaDocumento.PrimaNotaVendite)
+                if (testa.TipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva && testa.TipoDocumento != TipologiaDocumento.PrimaNotaSpesa && TipoDocumento != TipologiaDocumento.PrimaNotaVendite)
                     testa.IdRigheDoc = rigaDefault.IdRigheDoc;
                 if (!string.IsNullOrWhiteSpace(rigaDefault.ModelloRiparto))
                 {
@@ -357,7 +357,7 @@ namespace Pellarex.Common
                 riga.IdMovCDC = movimentoAnaliticoCdcDettagli.Testa.IdMovCDC;
                 riga.DataCompetenza = rigaDefault.DataCompetenza;
                 riga.SegnoCausaleAnaliticaRigaOriginale = rigaDefault.SegnoCausaleAnaliticaRiga;
-                if (TipoDocumento == TipologiaDocumento.PrimaNota || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
+                if (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
                 {
                     pianoDeiContiEDI = ContiInformazioni[rigaDefault.CodConto];
                     riga.LinkIdRigaPrimaNota = rigaDefault.IdRiga;
@@ -849,7 +849,7 @@ namespace Pellarex.Common
             {
                 // Journal-entry defaults count as present when a row links their IdRiga through
                 // LinkIdRigaPrimaNota.
-                if (TipoDocumento == TipologiaDocumento.PrimaNota || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
+                if (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaSpesa || TipoDocumento == TipologiaDocumento.PrimaNotaVendite)
                     return DefaultRighe.Where((r) => !MovimentoAnaliticoDettagliatoCDC.Righe.Any(t =>
                         t.LinkIdRigaPrimaNota == r.IdRiga));
                 else

@@ -28,7 +28,7 @@ namespace Pellarex.Common
         /// These are the same three journal types that choose the journal-row linking in
         /// GeneraMovimentoAnalitico and GetRigheDaAggiungere.
         /// </summary>
-        public bool ModaleDaPrimaNota { get { return (TipoDocumento == TipologiaDocumento.PrimaNota || TipoDocumento == TipologiaDocumento.PrimaNotaFisco || TipoDocumento == TipologiaDocumento.CassaECassaFiscale); } }
+        public bool ModaleDaPrimaNota { get { return (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaFisco || TipoDocumento == TipologiaDocumento.CassaECassaFiscale); } }
         [DataMember(Name = "PCom03")]
         public TipoContoAnalitico TipoPianoContiAnalitica { get; set; }
         [DataMember(Name = "PCom04")]
@@ -126,7 +126,7 @@ namespace Pellarex.Common
                 righeDaAggiungere = GetRigheDaAggiungere();
                 // For an Intra document linked to anything other than a fiscal journal entry, no
                 // detail rows are added. The total is taken from the head further down.
-                if(TipoDocumentoCollegato != TipologiaDocumento.NONDEFINITO && TipoDocumentoCollegato != TipologiaDocumento.PrimaNotaFisco && TipoDocumento == TipologiaDocumento.Intra) {
+                if(TipoDocumentoCollegato != TipologiaDocumento.Nessuno && TipoDocumentoCollegato != TipologiaDocumento.PrimaNotaFisco && TipoDocumento == TipologiaDocumento.Intra) {
                     righeDaAggiungere = new List<ParametriDefaultRigaPerCom>();
                 }
                 if(ConsideraSpese) {
@@ -153,7 +153,7 @@ namespace Pellarex.Common
                 rigaMovimentoAnalitico.DescrizioneContoAnalitico = riga.DescrizioneContoAnalitico;
                 rigaMovimentoAnalitico.SegnoCausaleAnaliticaRigaOriginale = riga.SegnoCausaleAnaliticaRiga;
                 switch (TipoDocumento) {
-                    case TipologiaDocumento.PrimaNota:
+                    case TipologiaDocumento.PrimaNotaDefinitiva:
                     case TipologiaDocumento.PrimaNotaFisco:
                     case TipologiaDocumento.CassaECassaFiscale:
                         // The indexer throws KeyNotFoundException if ContiInformazioni has no
@@ -244,7 +244,7 @@ namespace Pellarex.Common
                     totaleMovimentoAffluitoSuAnalitica += importo;
                 }
             }
-            else if (TipoDocumentoCollegato != TipologiaDocumento.NONDEFINITO && TipoDocumentoCollegato != TipologiaDocumento.PrimaNotaFisco
+            else if (TipoDocumentoCollegato != TipologiaDocumento.Nessuno && TipoDocumentoCollegato != TipologiaDocumento.PrimaNotaFisco
                     && TipoDocumento == TipologiaDocumento.Intra) {
                 // An Intra document with a linked document adds no rows, so its current head total
                 // is kept as the base.
@@ -317,7 +317,7 @@ namespace Pellarex.Common
             switch (tipoArticolo) {
                 case TipoArticolo.Prodotto:
                 case TipoArticolo.Servizio:
-                    if (TipoDocumento == TipologiaDocumento.Fattura || TipoDocumento == TipologiaDocumento.FatturaAcquisto) {
+                    if (TipoDocumento == TipologiaDocumento.Fattura || TipoDocumento == TipologiaDocumento.FatturaRicevuta) {
                         return TipoMovimentoAnalitico.ContabileDifferito;
                     }
                     switch (UtilityGestionale.TipoFamiglia(TipoDocumento)) {
@@ -419,7 +419,7 @@ namespace Pellarex.Common
         public IEnumerable<ParametriDefaultRigaPerCom> GetRigheDaAggiungere() {
             if(SituazioneCorrenteDefinita) {
                 switch (TipoDocumento) {
-                    case TipologiaDocumento.PrimaNota:
+                    case TipologiaDocumento.PrimaNotaDefinitiva:
                     case TipologiaDocumento.PrimaNotaFisco:
                     case TipologiaDocumento.CassaECassaFiscale:                        
                         return DefaultRighe.Where(r => !MovimentoAnaliticoCom.Righe.Any(t => t.LinkIdRigaPrimaNota == r.IdRiga));                    

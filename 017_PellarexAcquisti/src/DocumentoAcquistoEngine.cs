@@ -91,7 +91,7 @@ namespace Pellarex.Acquisti
 
             // A new supplier quote request takes its offer status from the issue default of the
             // document properties, not from the source.
-            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 ((RichiestaDiOffertaFornitoreEntity)Entity).CodaOfferta.IdStatoOfferta = ((RichiestaDiOffertaFornitoreEntity)Entity).ProprietaEDI.StatoOffertaEmissione;
 
             // Fixed-asset codes are cleared on every row, so the copy does not refer to the
@@ -108,7 +108,7 @@ namespace Pellarex.Acquisti
         {
             base.ReadFromTemplate(templateName);
 
-            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore)
             {
                 // Only the "Base" template reloads the document properties. Only quote requests
                 // and supplier orders among these types also reload numbering.
@@ -117,7 +117,7 @@ namespace Pellarex.Acquisti
                     ProprietaDocumentoOperativo p = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, Entity.TipoFamiglia, Entity.CodiceProprieta);
                     Entity.SetProprieta(p, true);
 
-                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                     {
                         NumerazioneDocumento n = GetNumerazioneDocumento();
                         Entity.SetNumerazioneDocumento(n, true, true);
@@ -504,7 +504,7 @@ namespace Pellarex.Acquisti
                     messageList.Add(new MessageItem("Esiste un altro Documento registrato in data {0} con il Numero Documento {1} e Data Documento {2}", -1, "NumeroDocumento", MessageType.Error, duplicatoDocumento.DataRegistrazione.ToString(formatInfo), duplicatoDocumento.NumeroDocumento, duplicatoDocumento.DataDocumento.ToString(formatInfo)));
                 }
             }
-            else if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+            else if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 // Orders and quote requests are checked only when a number is set and warnings are
                 // on.
@@ -522,7 +522,7 @@ namespace Pellarex.Acquisti
             bool controlloScadenze = true;
 
             // Supplier e-credit notes and purchase requests are exempt from the due-date checks.
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
             {
                 controlloScadenze = false;
             }
@@ -546,7 +546,7 @@ namespace Pellarex.Acquisti
 
             // Controlli relativi alla lettera di intenti
             if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
-                Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore ||
+                Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                 Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica ||
                 Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica ||
                 Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 ||
@@ -699,7 +699,7 @@ namespace Pellarex.Acquisti
 
             bool dataPrevDefinita = false;
 
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore && Entity.ProprietaEDI.ControlloDataConsegna)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && Entity.ProprietaEDI.ControlloDataConsegna)
             {
                 RowValidations validationRules = new RowValidations();
 
@@ -987,14 +987,14 @@ namespace Pellarex.Acquisti
 
                 if (classeQualificazioneFornitore.IsValid)
                 {
-                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                     {
                         if (!classeQualificazioneFornitore.AmmetteOrdini)
                         {
                             messageList.Add(new MessageItem("Il fornitore ha una classe di qualificazione che non permette l'emissione di un ordine.", -1, MessageType.Warning));
                         }
                     }
-                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                     {
                         if (!classeQualificazioneFornitore.AmmetteRDO)
                         {
@@ -1009,7 +1009,7 @@ namespace Pellarex.Acquisti
         protected virtual void CheckRigheClasseQualificazione(MessageList messageList)
         {
             // Richiesta di acquisto
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita) && Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita) && Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
             {
                 // Purchase requests check the supplier set on each row.
                 foreach (RigaDocumentoRichiestaDiAcquisto rigaDocumento in Entity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>())
@@ -1033,7 +1033,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
                     Common.AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                     if (!string.IsNullOrWhiteSpace(anagraficaFornitore.CodClasseQualificazione))
@@ -1059,7 +1059,7 @@ namespace Pellarex.Acquisti
 
                                 if (classeQualificazioneFornitore.IsValid)
                                 {
-                                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+                                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                                     {
                                         if (!classeQualificazioneFornitore.AmmetteRDO)
                                         {
@@ -1067,7 +1067,7 @@ namespace Pellarex.Acquisti
                                         }
                                     }
 
-                                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                                     {
                                         if (!classeQualificazioneFornitore.AmmetteOrdini)
                                         {
@@ -1083,7 +1083,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria))
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria))
                 {
                     Common.AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                     foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo))
@@ -1167,7 +1167,7 @@ namespace Pellarex.Acquisti
 
             // Runs only for a supplier e-invoice whose first fictitious row links to a supplier
             // order. The type of that first row decides for the whole document.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronicaFornitore && tipoDocumentoCollegato == TipologiaDocumento.OrdineFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronicaFornitore && tipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore)
             {
                 StringBuilder sql = new StringBuilder();
 
@@ -1650,7 +1650,7 @@ namespace Pellarex.Acquisti
             // brackets in a different place changes which document pairs get redistributed.
             if ((Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
                (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria)) &&
-               rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.OrdineFornitore ||
+               rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore ||
                Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && !Entity.Accompagnatoria && rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto)
             {
                 DataParameters pars = new DataParameters();
@@ -1866,7 +1866,7 @@ namespace Pellarex.Acquisti
 
             // Orders and received DDTs have no accounting causal, so their amount always counts as
             // positive. For the other types a missing causal skips the whole check silently.
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
             {
                 SegnoIVA = Pellarex.Enum.Segno.Positivo;
             }
@@ -2002,7 +2002,7 @@ namespace Pellarex.Acquisti
             if (!Entity.WarningOff && Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore && Entity.Impostazioni.IsPercipiente)
             {
                 //Controlli sulla prima nota
-                if ((Entity.DocumentoContabile && Entity.TipoScadenzaCollegata == Enum.TipoRata.RateDominante) || (!Entity.DocumentoContabile && Entity.TipoDocumento != TipologiaDocumento.RichiestaOffertaFornitore))
+                if ((Entity.DocumentoContabile && Entity.TipoScadenzaCollegata == Enum.TipoRata.RateDominante) || (!Entity.DocumentoContabile && Entity.TipoDocumento != TipologiaDocumento.RichiestaDiOffertaFornitore))
                 {
                     // With no loaded parcel and no parcel id, compilation is required. With only
                     // an id, the parcel is loaded before comparing totals.

@@ -82,7 +82,7 @@ namespace Pellarex.Acquisti
 
 			// ToList takes a snapshot, so the loop does not enumerate the caller's list while the
 			// database work runs.
-			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineAcquistoAFornitore).ToList())
+			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineAFornitore).ToList())
 			{
 				DataParameters Parameters = new DataParameters();
 				Parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
@@ -133,7 +133,7 @@ namespace Pellarex.Acquisti
 			strSql = "CREATE TABLE ##DocumentiContabili (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
 			db.ExecuteCommand(strSql);		
 			
-			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.Fattura || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecFattura || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaAccredito || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecNotaAccredito).ToList())
+			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecFattura || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecNotaAccredito).ToList())
 			{
 				DataParameters Parameters = new DataParameters();
 				Parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
@@ -164,7 +164,7 @@ namespace Pellarex.Acquisti
 			strSql = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
 			db.ExecuteCommand(strSql);		
 			
-			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.Fattura || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecFattura || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaAccredito || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecNotaAccredito || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaCredito).ToList())
+			foreach(RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecFattura || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta || a.TipoDocumentoLink == (int)TipologiaDocumento.PrecNotaAccredito || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta).ToList())
 			{
 				DataParameters Parameters = new DataParameters();
 				Parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));

@@ -83,7 +83,7 @@ namespace Pellarex.Acquisti
             defaultParam.NumeraDocumento = false;
             defaultParam.RegistraDocumento = false;
             defaultParam.StampaDocumento = false;
-            defaultParam.TipoDocumento = Enum.TipologiaDocumento.Ordine;
+            defaultParam.TipoDocumento = Enum.TipologiaDocumento.OrdineAFornitore;
 
             var defaultDoc = new OperazioniDocumenti();
             defaultDoc.SetDefaultOperazioni(defaultParam);

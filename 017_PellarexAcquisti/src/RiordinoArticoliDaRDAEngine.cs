@@ -414,7 +414,7 @@ namespace Pellarex.Acquisti
 
 			// For subcontracting order destinations, normal rows become rows whose description
 			// comes from the product. All other cases keep the source row type.
-			if (criterioTrasformazione.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione
+			if (criterioTrasformazione.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione
 				&& riga.TipoRiga == TipoRigaDocumento.Normale)
 			{
 				rigaNew.TipoRiga = TipoRigaDocumento.Normale_DescrizioneDaProdotto;
@@ -584,7 +584,7 @@ namespace Pellarex.Acquisti
 				entityDestinazione = new OrdineAFornitoreEntity();
 				rigaSimulazione = new RigaDocumentoOrdineAFornitore();
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				entityDestinazione = new Terzisti.OrdineDiLavorazioneEntity();
 				rigaSimulazione = new Terzisti.RigaDocumentoOrdineDiLavorazione();
@@ -1052,7 +1052,7 @@ namespace Pellarex.Acquisti
 			{
 				return documentoOperativoEngine.ExecuteRead<OrdineAFornitoreEntity>();
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				return documentoOperativoEngine.ExecuteRead<Terzisti.OrdineDiLavorazioneEntity>();
 			}
@@ -1073,7 +1073,7 @@ namespace Pellarex.Acquisti
 			{
 				return entityDestinazioneMaster.Clone() as OrdineAFornitoreEntity;
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				return entityDestinazioneMaster.Clone() as Terzisti.OrdineDiLavorazioneEntity;
 			}
@@ -1274,7 +1274,7 @@ namespace Pellarex.Acquisti
 			{
 				entityDestinazione = documentoAcquistoEngine.ExecuteRead<OrdineAFornitoreEntity>();
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				entityDestinazione = documentoAcquistoEngine.ExecuteRead<Terzisti.OrdineDiLavorazioneEntity>();
 			}

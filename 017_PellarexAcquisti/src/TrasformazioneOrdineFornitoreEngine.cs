@@ -50,7 +50,7 @@ namespace Pellarex.Acquisti
             else
                 Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTRicevuto;
 
-            Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineFornitore;
+            Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineAFornitore;
         }
 
         protected override void CompilaTestaDestinazione()

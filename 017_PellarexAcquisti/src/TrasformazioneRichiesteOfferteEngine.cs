@@ -119,8 +119,8 @@ namespace Pellarex.Acquisti
             mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraMateriePrimeDisponibiliTerzista", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ReperisciFornitoriDaProdottiFornitori", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.Indefinito));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.Indefinito));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.Nessuno));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.Nessuno));
             mParameters.Add(new DataParameter("@RepartoRDA", DataType.String, String.Empty));
             mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
@@ -685,7 +685,7 @@ namespace Pellarex.Acquisti
 		{
 			foreach (var dettaglioEvasione in entityDestinazione.DettaglioEvasione)
 			{
-				dettaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.Indefinito;
+				dettaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
 				dettaglioEvasione.IdDocumentoCollegato = 0;
                 dettaglioEvasione.IdRigaDocumentoCollegato = 0;
                 dettaglioEvasione.NrDettaglioDocumentoCollegato = 0;

@@ -91,7 +91,7 @@ namespace Pellarex.Common
 
 			// Stock movements show only the warehouse part and return here, so the cost-centre
 			// locking below never applies to them.
-			if (Entity.TipoDocumento == TipologiaDocumento.MovimentoMagazzino)
+			if (Entity.TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino)
 			{
 				DynamicContainers.HiddenContainers.Add("Documenti");
 				return;
@@ -240,7 +240,7 @@ namespace Pellarex.Common
 				// other type the current value is kept.
 				if (lTipoDocumento == TipologiaDocumento.FattImmediata ||
 					lTipoDocumento == TipologiaDocumento.NotaCredito ||
-					lTipoDocumento == TipologiaDocumento.NotaCreditoAlCliente ||
+					lTipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
 					lTipoDocumento == TipologiaDocumento.ProformaDaCommessa ||
 					lTipoDocumento == TipologiaDocumento.Commessa ||
 					lTipoDocumento == TipologiaDocumento.ScontrinoCorrispondente ||

@@ -686,7 +686,7 @@ namespace Pellarex.Common
 			mProprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.Passiva, proprieta);
 			string result = string.Empty;
 
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
 			{
 				result = mProprietaDocumento.ClasseOrdine;
 			}
@@ -751,7 +751,7 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "SezionaliContabiliProvv";
 					ProprietaDestinazione.ViewName = "ProprietaFattureEmesseProvv";
 					break;
-				case TipologiaDocumento.OrdineFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
 					ClasseNumerazione.ViewName = "CodClasseOrdiniPassivi";
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniPassivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdiniAFornitore";
@@ -771,7 +771,7 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "SezionaliIvaAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaRicevuteFiscali";
 					break;
-				case TipologiaDocumento.RichiestaOffertaAFornitore:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					ClasseNumerazione.ViewName = "CodClasseRichOfferteForn";
 					ClasseNumerazioneDefault.ViewName = "CodClasseRichOfferteForn";
 					ProprietaDestinazione.ViewName = "ProprietaRichOffertaAFornitore";
@@ -785,10 +785,10 @@ namespace Pellarex.Common
 		{
 			switch (Entity.TipoDocumentoOrigine)
 			{
-				case TipologiaDocumento.RichiestaOffertaAFornitore:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					ProprietaOrigine.ViewName = "ProprietaRichOffertaAFornitore";
 					break;
-				case TipologiaDocumento.OffertaVendita:
+				case TipologiaDocumento.OffertaDiVendita:
 					ProprietaOrigine.ViewName = "ProprietaOfferteDiVendita";
 					break;
 				case TipologiaDocumento.Ordine:
@@ -806,7 +806,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.OrdineLavoro:
 					ProprietaOrigine.ViewName = "ProprietaOrdiniDiLavorazione";
 					break;
-				case TipologiaDocumento.Intervento:
+				case TipologiaDocumento.RapportoIntervento:
 					ProprietaOrigine.ViewName = "ProprietaInterventi";
 					break;
 				case TipologiaDocumento.RichiedoDiAcquisto:
@@ -873,10 +873,10 @@ namespace Pellarex.Common
 				case TipologiaDocumento.Ordine:
 					rptName = "RptStampaOrdiniCliente";
 					break;
-				case TipologiaDocumento.OrdineFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
 					rptName = "RptStampaOrdiniFornitore";
 					break;
-				case TipologiaDocumento.RichiestaOffertaAFornitore:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					rptName = "RptStampaRichOffertaFornitore";
 					break;
 				case TipologiaDocumento.OrdineLavoro:
@@ -1023,7 +1023,7 @@ namespace Pellarex.Common
 			}
 
 			// Customer and supplier orders also exclude classes with manual numbering.
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Ordine || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Ordine || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
 			{
 				filters.Filters.Add(new DataParameter("NumerazioneManuale", "NumerazioneManuale", null, DataType.Boolean, Operator.Equal, false));
 			}
@@ -1103,7 +1103,7 @@ namespace Pellarex.Common
 				// Price type and taxable-base filters are skipped when the destination is a
 				// supplier order or the origin is a purchase request. Otherwise the destination
 				// must match the origin on both.
-				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
+				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
 				{
 					arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
 					arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));
@@ -1118,7 +1118,7 @@ namespace Pellarex.Common
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
 				}
-				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento)
+				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento)
 				{
 					if (mProprietaDocumentoDestinazione != null)
 						arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumentoDestinazione.Accompagnatoria));
@@ -1134,7 +1134,7 @@ namespace Pellarex.Common
 		{
 			var riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 			// Direct billing means the criterion turns a customer order into a supplier order.
-			bool fatturazioneDiretta = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore;
+			bool fatturazioneDiretta = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore;
 			arg.CancelMessage = GetMessaggioAbilitazioneDettagli(riga);
 
 			if (arg.CancelMessage != null)

@@ -103,8 +103,8 @@ namespace Pellarex.Common
                             // altrimenti metto sempre 1
                             else if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.OcCliente ||
                                 this.Entity.TipoDocumento == Enum.TipologiaDocumento.Carrello ||
-                                this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaClienti ||
-                                this.Entity.TipoDocumento == Enum.TipologiaDocumento.DocumentoTrasportoClienti)
+                                this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa ||
+                                this.Entity.TipoDocumento == Enum.TipologiaDocumento.DDTEmesso)
                             {
                                 // For these four document types, the minimum orderable quantity is
                                 // used, or 1 when it is 0. For example, a minimum of 6 gives 6.

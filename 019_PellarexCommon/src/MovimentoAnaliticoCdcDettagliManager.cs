@@ -151,9 +151,9 @@ namespace Pellarex.Common
                         if (currentRiga != null && Entity.ParametriAziendaAnaliticaEDI.RecuperaAnaCdcAperture)
                             switch (Entity.Parametri.TipoDocumento)
                             {
-                                case TipologiaDocumento.FatturaPassiva:
-                                case TipologiaDocumento.FatturaAttiva:
-                                case TipologiaDocumento.NotaDiCreditoPassiva:
+                                case TipologiaDocumento.FatturaRicevuta:
+                                case TipologiaDocumento.FatturaEmessa:
+                                case TipologiaDocumento.NotaDiCreditoRicevuta:
                                     return !Entity.Parametri.DefaultRighe.Where(r => r.IdRiga == currentRiga.LinkIdRigaPrimaNota).FirstOrDefault().GeneraScadenze;
                                 default:
                                     // Any other case requires at least one row.
@@ -169,9 +169,9 @@ namespace Pellarex.Common
                         if (currentRiga != null)
                             switch (Entity.Parametri.TipoDocumento)
                             {
-                                case TipologiaDocumento.FatturaPassiva:
-                                case TipologiaDocumento.FatturaAttiva:
-                                case TipologiaDocumento.NotaDiCreditoPassiva:
+                                case TipologiaDocumento.FatturaRicevuta:
+                                case TipologiaDocumento.FatturaEmessa:
+                                case TipologiaDocumento.NotaDiCreditoRicevuta:
                                     if (Entity.ParametriAziendaAnaliticaEDI.RecuperaAnaCdcAperture)
                                         return !Entity.Parametri.DefaultRighe.Where(r => r.IdRiga == currentRiga.LinkIdRigaPrimaNota).FirstOrDefault().GeneraScadenze;
 
@@ -570,9 +570,9 @@ namespace Pellarex.Common
             // its description. Other documents hide both link numbers.
             switch (Entity.Parametri.TipoDocumento)
             {
-                case TipologiaDocumento.FatturaPassiva:
-                case TipologiaDocumento.FatturaAttiva:
-                case TipologiaDocumento.NotaDiCreditoPassiva:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
 
                     RigheMovimentoAnaliticoCdc.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoCdcCollegatoEntity.LinkNrRiga));
                     RigheMovimentoAnaliticoCdc.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoCdcCollegatoEntity.DescrizioneLinkIdRiga));

@@ -235,9 +235,9 @@ namespace Pellarex.Operativi
                         }
                         else
                         {
-                            if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoVendite ||
-                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineVendita ||
-                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                            if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Preventivo ||
+                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                                 mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoAcquisto)
                             {
                                 Logger.StartTime("*** Quantità Minima ***");
@@ -251,9 +251,9 @@ namespace Pellarex.Operativi
                     }
 
                     //GESTISCI MULTIPLI
-                    if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoVendite ||
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineVendita ||
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                    if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Preventivo ||
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                         mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoAcquisto)
                     {
                         if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
@@ -676,7 +676,7 @@ namespace Pellarex.Operativi
                                     {
                                         mEntityInstance.DepositoDefault = mEntityInstance.Deposito1;
 
-                                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineVendita &&
+                                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente &&
                                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                                         {
                                             long startClClasseCollaudo = Logger.StartTime("*** GetClasseCollaudo ***");
@@ -1188,8 +1188,8 @@ namespace Pellarex.Operativi
                     // the totals-only pass.
                     if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
                         mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RientroConto &&
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RichiestaOffertaAcquisto &&
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAcquisto)
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RichiestaDiOffertaFornitore &&
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore)
                     {
                         //RISCONTI
                         ImpostaRisconti();

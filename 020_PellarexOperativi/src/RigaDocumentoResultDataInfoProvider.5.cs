@@ -30,7 +30,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Preventivo:
                 case TipologiaDocumento.PreventivoAcquisto:
                 case TipologiaDocumento.Ordine:
-                case TipologiaDocumento.OrdineDiAcquisto:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.OrdineAFornitoreInterno:
                 case TipologiaDocumento.OrdineInterno:
                 case TipologiaDocumento.ChiusuraAttivitaOrdini:
@@ -48,14 +48,14 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.RicevutaFiscale:
-                case TipologiaDocumento.ScontrinoFiscale:
-                case TipologiaDocumento.FatturaDiVendita:
-                case TipologiaDocumento.FatturaDiAcquisto:
+                case TipologiaDocumento.Scontrini:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.PrefatturaDiVendita:
                 case TipologiaDocumento.PrefatturaDiAcquisto:
-                case TipologiaDocumento.NotaDiAccreditoFornitore:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NotaDiAddebitoFornitore:
                 case TipologiaDocumento.FatturaPrenotata:
                 case TipologiaDocumento.ChiusuraAttivitaBolle:
@@ -440,7 +440,7 @@ namespace Pellarex.Operativi
                         // On purchase orders and purchase quotes no price lookup is done,
                         // prezziScontiProdotto stays null and the line keeps the prices it already
                         // had.
-                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDiAcquisto &&
+                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                         {
                             if (mAliquotaIva == null && !string.IsNullOrWhiteSpace(mEntityInstance.Iva))

@@ -57,22 +57,22 @@ namespace Pellarex.Operativi
             // company default.
             if (mProdottiOperativi.IvaAlMargine && (!string.IsNullOrWhiteSpace(mProdottiOperativi.CodIvaAlMargineAcq) || !string.IsNullOrWhiteSpace(mProdottiOperativi.CodIvaAlMargineVen)))
             {
-                if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto ||
+                if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoAllegata ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoAcquisto ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoAcquistoAllegata ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.CorrispettiviAcquisto ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BollaAcquisto)
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
                 {
                     codiceIva = mProdottiOperativi.CodIvaAlMargineAcq;
                 }
                 if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaImmediata ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaImmediataAllegato ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVendita ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVenditaAllegato ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Preventivo ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTVendita ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Corrispettivi)
                 {
                     codiceIva = mProdottiOperativi.CodIvaAlMargineVen;
@@ -188,7 +188,7 @@ namespace Pellarex.Operativi
                         // purchase B2C credit notes and for treasury. Every other case takes the
                         // purchase account.
                         if ((mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite
-                            && mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineVendita) ||
+                            && mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente) ||
                             (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti
                             && mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.B2CNoteCredito) ||
                             mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Tesoreria)

@@ -282,7 +282,7 @@ namespace Pellarex.Magazzino
                         // Fiscal receipts take the sign from SegnoCausale, every other document
                         // type from FlagQtaDisponibile. The same rule is repeated wherever this
                         // class derives a sign.
-                        Segno segno = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? causale1.CausaleMagazzino.SegnoCausale : causale1.CausaleMagazzino.FlagQtaDisponibile;
+                        Segno segno = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? causale1.CausaleMagazzino.SegnoCausale : causale1.CausaleMagazzino.FlagQtaDisponibile;
                         // A change of direction (load versus unload) or of the depot-to-depot flag
                         // invalidates the row's movement details and any links to origin
                         // documents. They are all deleted and the user is told.
@@ -356,7 +356,7 @@ namespace Pellarex.Magazzino
                         CausaleMagazzinoResult causale2 = AlbeTorCommon.GetCausaleMagazzinoResult(this.mServerCommand.AlbeTor, riga.Causale2, Entity.DataRegistrazione, false);
                         var oldSegno2 = riga.Causale2_FlagQtaDisponibile;
                         Entity.SetCausale2DepositoRiga(riga, causale2);
-                        Segno segno2 = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? causale2.CausaleMagazzino.SegnoCausale : causale2.CausaleMagazzino.FlagQtaDisponibile;
+                        Segno segno2 = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? causale2.CausaleMagazzino.SegnoCausale : causale2.CausaleMagazzino.FlagQtaDisponibile;
                         // Unlike Causale1, only the sign is compared here. A change of the
                         // depot-to-depot flag alone keeps the existing details.
                         if (oldSegno2 !=  segno2)
@@ -511,7 +511,7 @@ namespace Pellarex.Magazzino
                          result.Add(new MessageItem("E' necessario impostare il deposito", -1, MessageType.Info));
                      }
                  }
-                 Segno segno = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? this.Entity.CausaleMagazzinoEDI.SegnoCausale : this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
+                 Segno segno = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? this.Entity.CausaleMagazzinoEDI.SegnoCausale : this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
                  if (this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito == true)
                  {
 
@@ -630,7 +630,7 @@ namespace Pellarex.Magazzino
             {
                 arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, (int)this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile * -1));
             }
-            else if (Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscale)
+            else if (Entity.TipoDocumento != TipologiaDocumento.Scontrini)
             {
                 arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             }
@@ -692,7 +692,7 @@ namespace Pellarex.Magazzino
             {
                 arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, (int)rigaCurrent.Causale1_FlagQtaDisponibile * -1));
             }
-            else if (Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscale)
+            else if (Entity.TipoDocumento != TipologiaDocumento.Scontrini)
             {
                 arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             }
@@ -1451,7 +1451,7 @@ namespace Pellarex.Magazzino
             param.Parameters.Add(new DataParameter("Deposito1", DataType.String, this.Entity.Deposito));
             param.Parameters.Add(new DataParameter("Causale1", DataType.String, this.Entity.CausaleMagazzino));
             param.Parameters.Add(new DataParameter("Causale1_MovimentoDaDepositoADeposito", DataType.Boolean, Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito));
-            Segno segno = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
+            Segno segno = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
             param.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Int, segno));
 
             // When the header has no second depot, the reason's default second depot is sent.
@@ -1472,7 +1472,7 @@ namespace Pellarex.Magazzino
                 param.Parameters.Add(new DataParameter("Causale2", DataType.String, this.Entity.CausaleMagazzino2));
                 param.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (this.Entity.CausaleMagazzino2EDI != null) && (this.Entity.CausaleMagazzino2EDI.MovimentoDaDepositoADeposito == true)));
                 Segno segno2 = Segno.Nessuno;
-                if(this.Entity.CausaleMagazzino2EDI != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale ? this.Entity.CausaleMagazzino2EDI.SegnoCausale : this.Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
+                if(this.Entity.CausaleMagazzino2EDI != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.Scontrini ? this.Entity.CausaleMagazzino2EDI.SegnoCausale : this.Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
                 param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int, segno2));
             }
             else
@@ -1480,7 +1480,7 @@ namespace Pellarex.Magazzino
                 param.Parameters.Add(new DataParameter("Causale2", DataType.String, (this.Entity.CausaleMagazzinoEDI != null) ? this.Entity.CausaleMagazzinoEDI.Causale2 : null));
                 param.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (this.Entity.CausaleMagazzinoEDI != null) && (this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) && (this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.MovimentoDaDepositoADeposito == true)));
                 Segno segno2 = Segno.Nessuno;
-                if(this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale ? this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.SegnoCausale : this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile;
+                if(this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.Scontrini ? this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.SegnoCausale : this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile;
                 param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int, segno2));
             }
 
@@ -1537,7 +1537,7 @@ namespace Pellarex.Magazzino
             InserimentoMultiploProdottiParamEntity param = new InserimentoMultiploProdottiParamEntity();
             param.DataDocumento = this.Entity.DataDocumento;
             param.DataRegistrazione = this.Entity.DataRegistrazione;
-            Segno segno = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
+            Segno segno = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
 
             // Products are picked against the unloading side. The first reason and depot
             // (NrDettaglio 1) are used for ordinary movements or unloading depot-to-depot ones.
@@ -1551,7 +1551,7 @@ namespace Pellarex.Magazzino
             }
             else
             {
-                var segno2 = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? Entity.CausaleMagazzino2EDI.SegnoCausale  : Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
+                var segno2 = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? Entity.CausaleMagazzino2EDI.SegnoCausale  : Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
                 if (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito &&segno2 ==Segno.Negativo)
                 {
                     param.Causale = this.Entity.CausaleMagazzino2;
@@ -1569,7 +1569,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.CausaleMagazzinoEDI != null)
             {
                 param.Causale1_MovimentoDaDepositoADeposito = Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito;
-                param.Causale1_FlagQtaDisponibile = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
+                param.Causale1_FlagQtaDisponibile = (Entity.TipoDocumento == TipologiaDocumento.Scontrini) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
             }
             else
             {

@@ -273,7 +273,7 @@ namespace Pellarex.Magazzino
                 // purchase document with a nonzero id.
                 case DefaultActions.DocumentoOrigine:
                     return Entity.EntityState != CardEntityState.Added &&
-                           Entity.TipoDocumentoCollegato != TipologiaDocumento.None &&
+                           Entity.TipoDocumentoCollegato != TipologiaDocumento.Nessuno &&
                            Entity.IdDocumentoCollegato != 0 &&
                            (Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Vendita ||
                             Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Acquisto);
@@ -1782,7 +1782,7 @@ namespace Pellarex.Magazzino
                         numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.Vendita, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                     case TipoIncrementoBollettario.Acquisti:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.Acquisto, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DDTRicevuto, Entity.DataRegistrazione, TipoFamigliaDocumento.Acquisto, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                 }
 
@@ -1826,7 +1826,7 @@ namespace Pellarex.Magazzino
             Protocollo.IsReadOnly = (Entity.EntityState != CardEntityState.Modified || Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna);
 
             IdAnagrafica.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna;
-            CodBollettario.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna || ((Entity.EntityState == CardEntityState.Modified) && (Entity.TipoDocumento != TipologiaDocumento.None && Entity.TipoDocumento != TipologiaDocumento.BolleScaricoMateriali && Entity.TipoDocumento != TipologiaDocumento.DocTrasportoFornitore && Entity.TipoDocumento != TipologiaDocumento.BollaConsegna && Entity.TipoDocumento != TipologiaDocumento.BollaCommissionistaVendita && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitore) || Entity.NumerazioneGiaAssegnata);
+            CodBollettario.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna || ((Entity.EntityState == CardEntityState.Modified) && (Entity.TipoDocumento != TipologiaDocumento.Nessuno && Entity.TipoDocumento != TipologiaDocumento.BolleScaricoMateriali && Entity.TipoDocumento != TipologiaDocumento.DDTRicevuto && Entity.TipoDocumento != TipologiaDocumento.BollaConsegna && Entity.TipoDocumento != TipologiaDocumento.BollaCommissionistaVendita && Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore) || Entity.NumerazioneGiaAssegnata);
 
             Totale.IsReadOnly = true;
         }

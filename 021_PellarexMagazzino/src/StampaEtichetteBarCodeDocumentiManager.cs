@@ -228,9 +228,9 @@ namespace Pellarex.Magazzino
 
 				case TipologiaDocumento.OrdineDaCliente:
 				case TipologiaDocumento.DDTEmesso:
-				case TipologiaDocumento.FattureEmesse:
-				case TipologiaDocumento.NoteDiCreditoEmesse:
-				case TipologiaDocumento.RicevuteFiscali:
+				case TipologiaDocumento.FatturaEmessa:
+				case TipologiaDocumento.NotaDiCreditoEmessa:
+				case TipologiaDocumento.RicevutaFiscale:
 				case TipologiaDocumento.Corrispettivi:
 					this.TipoAnagrafica.IsReadOnly = true;
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
@@ -258,7 +258,7 @@ namespace Pellarex.Magazzino
 					this.TipoColloPackingList.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.DDTEmessiAFornitore:
+				case TipologiaDocumento.DDTEmessoAFornitore:
 					this.TipoAnagrafica.IsReadOnly = true;
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
@@ -359,9 +359,9 @@ namespace Pellarex.Magazzino
 					this.TipoColloPackingList.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.FattureRicevute:
-				case TipologiaDocumento.NoteDiCreditoRicevute:
-				case TipologiaDocumento.OrdiniAFornitore:
+				case TipologiaDocumento.FatturaRicevuta:
+				case TipologiaDocumento.NotaDiCreditoRicevuta:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.DDTRicevuto:
 					this.TipoAnagrafica.IsReadOnly = true;
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
@@ -519,19 +519,19 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.DDTEmessiAFornitore:
+				case TipologiaDocumento.DDTEmessoAFornitore:
 					this.ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 					
-				case TipologiaDocumento.FattureEmesse:
+				case TipologiaDocumento.FatturaEmessa:
 					this.ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.FattureEmesseProvvisorie:
+				case TipologiaDocumento.FatturaEmessaProvvisoria:
 					this.ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -544,7 +544,7 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 				
-				case TipologiaDocumento.NoteDiCreditoEmesse:
+				case TipologiaDocumento.NotaDiCreditoEmessa:
 					this.ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmesse";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -556,19 +556,19 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.RicevuteFiscali:
+				case TipologiaDocumento.RicevutaFiscale:
 					this.ProprietaDocumento.ViewName = "ProprietaRicevuteFiscali";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.RicevuteFiscaliProvvisorie:
+				case TipologiaDocumento.RicevutaFiscaleProvvisoria:
 					this.ProprietaDocumento.ViewName = "ProprietaRicevuteFiscaliProvv";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.OrdiniAFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
 					this.ProprietaDocumento.ViewName = "ProprietaOrdiniAFornitore";
 					this.ClasseOrdine.ViewName = "CodClasseOrdiniPassivi";
 					this.StatoOrdine.ViewName = "StatoOrdinePAS";
@@ -582,13 +582,13 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.FattureRicevute:
+				case TipologiaDocumento.FatturaRicevuta:
 					this.ProprietaDocumento.ViewName = "ProprietaFattureRicevute";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.NoteDiCreditoRicevute:
+				case TipologiaDocumento.NotaDiCreditoRicevuta:
 					this.ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicevute";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -635,19 +635,19 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("DdtEmessi", rigaEtichetteBarCode.IdDocumento);
 						break;
 						
-					case TipologiaDocumento.DDTEmessiAFornitore:
+					case TipologiaDocumento.DDTEmessoAFornitore:
 						this.ClientCommand.ShowCard("DdtEmessiAFornitore", rigaEtichetteBarCode.IdDocumento);
 						break;
 					
-					case TipologiaDocumento.FattureEmesse:
+					case TipologiaDocumento.FatturaEmessa:
 						this.ClientCommand.ShowCard("FattureEmesse", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.FattureEmesseProvvisorie:
+					case TipologiaDocumento.FatturaEmessaProvvisoria:
 						this.ClientCommand.ShowCard("FattureEmesseProvvisorie", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.NoteDiCreditoEmesse:
+					case TipologiaDocumento.NotaDiCreditoEmessa:
 						this.ClientCommand.ShowCard("NoteAccreditoEmesse", rigaEtichetteBarCode.IdDocumento);
 						break;
 
@@ -655,15 +655,15 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("NoteAccreditoEmesseProvvisorie", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.RicevuteFiscali:
+					case TipologiaDocumento.RicevutaFiscale:
 						this.ClientCommand.ShowCard("RicevuteFiscali", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.RicevuteFiscaliProvvisorie:
+					case TipologiaDocumento.RicevutaFiscaleProvvisoria:
 						this.ClientCommand.ShowCard("RicevuteFiscaliProvvisorie", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.OrdiniAFornitore:
+					case TipologiaDocumento.OrdineAFornitore:
 						this.ClientCommand.ShowCard("OrdiniFornitore", rigaEtichetteBarCode.IdDocumento);
 						break;
 
@@ -671,11 +671,11 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("DdtRicevuti", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.FattureRicevute:
+					case TipologiaDocumento.FatturaRicevuta:
 						this.ClientCommand.ShowCard("FattureRicevute", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.NoteDiCreditoRicevute:
+					case TipologiaDocumento.NotaDiCreditoRicevuta:
 						this.ClientCommand.ShowCard("NoteAccreditoRicevute", rigaEtichetteBarCode.IdDocumento);
 						break;
 					

@@ -68,7 +68,7 @@ namespace Pellarex.Magazzino
         protected override EntityDataInfoBase[] CreateEDIArray(string entityName)
         {
             mParametriRigaMovimento = EDIParam as RigaMovimentoParamEntity;
-            return CreateEDIArrayPrivate(entityName, mParametriRigaMovimento, TipologiaDocumento.MovimentoMagazzino);
+            return CreateEDIArrayPrivate(entityName, mParametriRigaMovimento, TipologiaDocumento.MovimentoDiMagazzino);
         }
 
         /// <summary>

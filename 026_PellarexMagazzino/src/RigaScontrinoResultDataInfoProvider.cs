@@ -47,7 +47,7 @@ namespace Pellarex.Magazzino
         protected override EntityDataInfoBase[] CreateEDIArray(string entityName)
         {
             RigaScontrinoParamEntity paramt = this.EDIParam as RigaScontrinoParamEntity;
-            EntityDataInfoBase[] returnValue = (from e in CreateEDIArrayPrivate(entityName, paramt, TipologiaDocumento.Scontrino_fiscale)
+            EntityDataInfoBase[] returnValue = (from e in CreateEDIArrayPrivate(entityName, paramt, TipologiaDocumento.Scontrini)
                                                 select e).Cast<RigaScontrinoResult>().ToArray();
             return returnValue;
         }
@@ -92,7 +92,7 @@ namespace Pellarex.Magazzino
             if (EntityInstanceScontrino.TipoRiga == TipoRigaDocumento.Prodotto) 
             {
                 #region TipoRigaDocumento.Prodotto
-                if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrino_fiscale) 
+                if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrini) 
                 {
                     EntityInstanceScontrino.Reparto = this.mProdottoArticolo.Reparto;
                     if (!string.IsNullOrEmpty(riga.Iva))
@@ -112,7 +112,7 @@ namespace Pellarex.Magazzino
                 if (mProdottoArticolo.NoMagazzino)// se noMagazzino non vado a determinare la quantità nel deposito
                 {
                     EntityInstanceScontrino.Articolo = this.mParametriRigaMovimento.Articolo;
-                    if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrino_fiscale)
+                    if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrini)
                     {
                         if (!string.IsNullOrEmpty(riga.Iva))
                         {
@@ -219,7 +219,7 @@ namespace Pellarex.Magazzino
                 {
                     serviziProdotto = AlbeTorCommon.GetProdottiServizi(this.AlbeTor, riga.Articolo, riga.DataDocumento);
                 }
-                if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrino_fiscale)
+                if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrini)
                 {
                     EntityInstanceScontrino.Reparto = serviziProdotto.Reparto;
                     if (!string.IsNullOrEmpty(riga.Iva))

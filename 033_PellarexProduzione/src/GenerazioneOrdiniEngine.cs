@@ -448,7 +448,7 @@ namespace Pellarex.Produzione
                 }
 
                 // Movement and evasion details are loaded only for rows tied to a source document.
-                if (rigaMaster.TipoDocumento != TipologiaDocumento.NONE)
+                if (rigaMaster.TipoDocumento != TipologiaDocumento.Nessuno)
                 {
                     CompilaDettaglioMovimentazioneMaster(rigaMaster.TipoDocumento, rigaMaster.IdDocumento, dettagliMovimentazioneMaster);
 

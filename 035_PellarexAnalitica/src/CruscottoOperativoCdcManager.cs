@@ -189,8 +189,8 @@ namespace Pellarex.Analitica
 					base.ClientCommand.ShowCard("MovCdc", riga.IdMovimento); // swith al movimento relativo al CDC
 
 					break;
-				case TipologiaDocumento.Fattura_Vendita:
-				case TipologiaDocumento.Fattura_Acquisto:
+				case TipologiaDocumento.FatturaEmessa:
+				case TipologiaDocumento.FatturaRicevuta:
 					// Invoices need the VAT register type to pick the card, and open by
 					// IdDocumento; other types open by IdDocReale.
 					base.ClientCommand.ShowCard(ItemName.GetItemName(riga.TipoDocumentoReale, riga.TipoRegistroIva), riga.IdDocumento);

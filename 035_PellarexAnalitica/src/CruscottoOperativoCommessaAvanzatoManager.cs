@@ -525,7 +525,7 @@ namespace Pellarex.Analitica
 			{
 				switch (riga.TipoDocumento)
 				{
-					case TipologiaDocumento.PreventivoCliente:
+					case TipologiaDocumento.Preventivo:
 						ClientCommand.ShowCard("PreventiviPerCommessa", riga.IdDoc);
 						break;
 					case TipologiaDocumento.PNProvvisoria:
@@ -576,7 +576,7 @@ namespace Pellarex.Analitica
 				// Rows with a real source document, other than client quotes, open the linked
 				// movements card; rows without a document and quotes open the plain movements
 				// card. Both use the analytic movement id, not the document id.
-				if (riga.TipoDocumento != TipologiaDocumento.Nessuno && riga.TipoDocumento != TipologiaDocumento.PreventivoCliente)
+				if (riga.TipoDocumento != TipologiaDocumento.Nessuno && riga.TipoDocumento != TipologiaDocumento.Preventivo)
 				{
 					ClientCommand.ShowCard("MovCommesseCollegati", riga.IdMovCommessa);
 				}

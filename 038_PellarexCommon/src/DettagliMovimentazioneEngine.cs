@@ -213,7 +213,7 @@ namespace Pellarex.Common
                             RigaDettaglioEvasioneCommon rigaDettaglioEvasione = Entity.ParametriDettagli.DettagliEvasione.Where(
                                 a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio == riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazione).FirstOrDefault();
 
-                            if (rigaDettaglioEvasione != null && rigaDettaglioEvasione.TipoDocumentoCollegato != TipologiaDocumento.NonDefinito)
+                            if (rigaDettaglioEvasione != null && rigaDettaglioEvasione.TipoDocumentoCollegato != TipologiaDocumento.Nessuno)
                             {
                                 if (!riga.Importato)
                                 {
@@ -310,7 +310,7 @@ namespace Pellarex.Common
             // When the linked document is one of these orders, fictitious rows are never
             // precompiled, so their split must be entered.
             if (Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineAccettatoCliente
-                || Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineCliente
+                || Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente
                 || Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineProduzione
                 || Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.RemotoScontrinoEmesso
                 || Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineEmessoSoloErp
@@ -560,7 +560,7 @@ namespace Pellarex.Common
 
         private void LeggiQtaDettagliCollegati()
         {
-            if (Entity.ParametriDettagli.TipoDocumentoCollegato != TipologiaDocumento.NonDefinito)
+            if (Entity.ParametriDettagli.TipoDocumentoCollegato != TipologiaDocumento.Nessuno)
             {
                 DataParameters paras = new DataParameters();
 

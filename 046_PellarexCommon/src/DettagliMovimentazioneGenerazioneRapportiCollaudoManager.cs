@@ -25,7 +25,7 @@ namespace Pellarex.Common
                     // Only these three document types open a card. Other types do nothing.
                     switch (riga.TipoDocumento)
                     {
-                        case TipologiaDocumento.OrdineCliente:
+                        case TipologiaDocumento.OrdineDaCliente:
                             this.ClientCommand.ShowCard("OrdiniCliente", riga.IdDocumento);
                             break;
                         case TipologiaDocumento.Mps:

@@ -381,12 +381,12 @@ namespace Pellarex.Common
             {
                 this.RigheDettagliPresso.HiddenColumns.Add("DettaglioSostituzione");
             }
-            if (((this.Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.Nulla) 
+            if (((this.Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.Nessuno) 
                         && (this.Entity.ParametriDettagli.FromMorphing == false)))
             {
                 this.RigheDettagliPresso.HiddenColumns.Add("DettaglioSostituzione");
             }
-            if (((this.Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.Nulla) 
+            if (((this.Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.Nessuno) 
                         && (this.Entity.ParametriDettagli.FromMorphingGenerazioneOrdini == true)))
             {
                 this.RigheDettagliPresso.HiddenColumns.Add("DettaglioSostituzione");

@@ -319,7 +319,7 @@ namespace Pellarex.Common
             switch (tipoRiga)
             {
                 case TipoRigaDettaglioCruscotto.Ddt:
-                    ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.DdtVendita), idDocumento);
+                    ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.DDTEmesso), idDocumento);
                     break;
                     
                 case TipoRigaDettaglioCruscotto.DocDoganaVenAgg:

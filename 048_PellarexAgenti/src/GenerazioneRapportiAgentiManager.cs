@@ -174,7 +174,7 @@ namespace Pellarex.Agenti
                     // NoteAccreditoEmesse.
                     if (rigaDettaglioDocumento != null)
                         this.ClientCommand.ShowCard((rigaDettaglioDocumento.TipoDocumento ==
-                            TipologiaDocumento.FatturaVendita ? "FattureEmesse" : "NoteAccreditoEmesse"),
+                            TipologiaDocumento.FatturaEmessa ? "FattureEmesse" : "NoteAccreditoEmesse"),
                             rigaDettaglioDocumento.IdDoc);                    
                     break;
                 case "CMVisualizzaPN":

@@ -41,7 +41,7 @@ namespace Pellarex.Qualita
             // date and the class code.
             var strutturaDocumento = new StrutturaDocumento();
             strutturaDocumento.TipoFamiglia = Enum.TipoFamigliaDocumento.Generico;
-            strutturaDocumento.TipoDocumento = Enum.TipologiaDocumento.RapportoDiCollaudo;
+            strutturaDocumento.TipoDocumento = Enum.TipologiaDocumento.RapportoCollaudo;
             // The report date selects the fiscal year, and with it the class row whose counter is
             // used.
             strutturaDocumento.DataRegistrazione = rapportoCollaudoEntity.DataRapporto;

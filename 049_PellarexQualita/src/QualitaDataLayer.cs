@@ -219,7 +219,7 @@ namespace Pellarex.Qualita
             // the report class as numbering code and the report date choosing the fiscal year.
             StrutturaDocumento strutturaDocumento = new StrutturaDocumento();
             strutturaDocumento.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo;
-            strutturaDocumento.TipoDocumento = Pellarex.Enum.TipologiaDocumento.QLTRAPPORTOCOLLAUDO;
+            strutturaDocumento.TipoDocumento = Pellarex.Enum.TipologiaDocumento.RapportoCollaudo;
             strutturaDocumento.DataRegistrazione = rapportoCollaudoEntity.DataRapporto;
             strutturaDocumento.CodiceNumerazione = rapportoCollaudoEntity.CodClasse;
 

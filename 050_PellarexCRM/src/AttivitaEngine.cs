@@ -416,7 +416,7 @@ namespace Pellarex.CRM
 
 			// Without a registry, except for expense notes, the registry type is cleared to
 			// Nothing.
-			if (Entity.IdAnagrafica == 0 && Entity.TipoDocumento != TipologiaDocumento.NoteSpese)
+			if (Entity.IdAnagrafica == 0 && Entity.TipoDocumento != TipologiaDocumento.NotaSpese)
 			{
 				Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Nessuno;
 			}

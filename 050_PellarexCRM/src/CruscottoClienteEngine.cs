@@ -87,16 +87,16 @@ namespace Pellarex.CRM
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.FatturaEmessa));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioNoteCreditoEmesse":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NotaDiCreditoEmessa));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioRicevuteFiscali":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevuteFiscali));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevutaFiscale));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioOfferteVendita":
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OffertaDiVendita));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioOrdiniCliente":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OrdineDiVendita));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OrdineDaCliente));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioSolleciti":
                     return CreatePagedData1N<TestaSollecitiCruscottoCliente, RigaScadenzeSollecitiCruscottoCliente>(name, "TesteSolleciti", param, "RigheScadenzeSolleciti", param, new PropertyRelation("IdSollecito", "IdSollecito", DataType.Int));
@@ -138,16 +138,16 @@ namespace Pellarex.CRM
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OffertaDiVendita));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioOrdiniClienteRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OrdineDiVendita));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OrdineDaCliente));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioFattureEmesseRighe":
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.FatturaEmessa));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioRicevuteFiscaliRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevuteFiscali));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevutaFiscale));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioNoteCreditoEmesseRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NotaDiCreditoEmessa));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioDDTRicevutiClienteRighe":
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DDTRicevuto));

@@ -92,7 +92,7 @@ namespace Pellarex.CRM
             {
                 case "DettaglioDDTRicevuti":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DdtAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDTRicevuto));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -114,7 +114,7 @@ namespace Pellarex.CRM
                     }
                 case "DettaglioNoteCreditoRicevute":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoRicevuta));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoRicevuta));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -136,7 +136,7 @@ namespace Pellarex.CRM
                     }
                 case "DettaglioOrdiniFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAFornitore));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -160,7 +160,7 @@ namespace Pellarex.CRM
                 // supplier document uses the passive-cycle ones.
                 case "DettaglioDDTEmessiFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDT));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDTRicevuto));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -220,7 +220,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioOrdiniFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAFornitore));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioOrdiniFornitoreRighe",
@@ -229,7 +229,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioDDTRicevutiRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DdtAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDTRicevuto));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioDDTRicevutiRighe",
@@ -247,7 +247,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioNoteCreditoRicevuteRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoRicevuta));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoRicevuta));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioNoteCreditoRicevuteRighe",
@@ -256,7 +256,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioDDTEmessiFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDT));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDTRicevuto));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioDDTEmessiFornitoreRighe",

@@ -121,7 +121,7 @@ namespace Pellarex.CRM
             // Only issued and supplier delivery notes, invoices, credit notes and receipts carry
             // stock movements; provisional documents are left out. ToList takes a snapshot before
             // inserting.
-            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ddt || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.DdtFornitore ||
+            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ddt || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.DDTRicevuto ||
                                                                                                 a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Fattura || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito ||
                                                                                                 a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta).ToList())
             {

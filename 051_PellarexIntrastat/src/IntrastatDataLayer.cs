@@ -504,7 +504,7 @@ namespace Pellarex.Intrastat
 					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaPro_Forma ||
-						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaVendita
+						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa
 						)
 					{
 						var idIntrastat = RecuperaIdIntrastat(rigaDocumento.TipoDocumentoCollegato, rigaDocumento.IdDocumentoCollegato);
@@ -823,7 +823,7 @@ namespace Pellarex.Intrastat
 					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaPro_Forma ||
-						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaVendita
+						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa
 						)
 					{
 						var idIntrastat = RecuperaIdIntrastat(rigaDocumento.TipoDocumentoCollegato, rigaDocumento.IdDocumentoCollegato);

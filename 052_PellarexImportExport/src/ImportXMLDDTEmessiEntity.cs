@@ -16,7 +16,7 @@ namespace Pellarex.ImportExport
         public ImportXMLDDTEmessiEntity() : base()
         {
 
-            TipoDocumento = TipologiaDocumento.BollaCliente;
+            TipoDocumento = TipologiaDocumento.DDTEmesso;
             SchemaXSD = "DDTEmessiCliente";
         }
 

@@ -16,7 +16,7 @@ namespace Pellarex.ImportExport
         /// </summary>
         public ImportXMLDDTRicevutiEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.BollaFornitore;
+            TipoDocumento = TipologiaDocumento.DDTRicevuto;
             SchemaXSD = "DDTRicevutiFornitore";
         }
 

@@ -18,7 +18,7 @@ namespace Pellarex.ImportExport
         public ImportXMLFattureEmesseEntity() : base()
         {
 
-            TipoDocumento = TipologiaDocumento.FatturaCliente;
+            TipoDocumento = TipologiaDocumento.FatturaEmessa;
             SchemaXSD = "FattureEmesse";
         }
 

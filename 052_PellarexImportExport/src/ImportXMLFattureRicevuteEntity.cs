@@ -17,7 +17,7 @@ namespace Pellarex.ImportExport
         public ImportXMLFattureRicevuteEntity() : base()
         {
 
-            TipoDocumento = TipologiaDocumento.FatturaFornitore;
+            TipoDocumento = TipologiaDocumento.FatturaRicevuta;
             SchemaXSD = "FattureRicevute";
         }
 

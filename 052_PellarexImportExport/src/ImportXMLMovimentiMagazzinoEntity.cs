@@ -16,7 +16,7 @@ namespace Pellarex.ImportExport
         /// </summary>
         public ImportXMLMovimentiMagazzinoEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.MovimentoMagazzino;
+            TipoDocumento = TipologiaDocumento.MovimentoDiMagazzino;
             SchemaXSD = "MovimentiMagazzino";
         }
 

@@ -15,7 +15,7 @@ namespace Pellarex.ImportExport
         public ImportXMLNoteAccreditoEmesseEntity() : base()
         {
 
-            TipoDocumento = TipologiaDocumento.NotaAccreditoCliente;
+            TipoDocumento = TipologiaDocumento.NotaDiCreditoEmessa;
             SchemaXSD = "NoteAccreditoEmesse";
         }
 

@@ -16,7 +16,7 @@ namespace Pellarex.ImportExport
         /// </summary>
         public ImportXMLNoteAccreditoRicevuteEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.NotaAccreditoFornitore;
+            TipoDocumento = TipologiaDocumento.NotaDiCreditoRicevuta;
             SchemaXSD = "NoteAccreditoRicevute";
         }
 

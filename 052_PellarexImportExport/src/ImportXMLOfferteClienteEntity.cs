@@ -14,7 +14,7 @@ namespace Pellarex.ImportExport
         /// </summary>
         public ImportXMLOfferteClienteEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.Offerta;
+            TipoDocumento = TipologiaDocumento.OffertaDiVendita;
             SchemaXSD = "OfferteVendita";
         }
 

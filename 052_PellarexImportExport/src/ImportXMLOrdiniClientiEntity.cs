@@ -17,7 +17,7 @@ namespace Pellarex.ImportExport
         public ImportXMLOrdiniClientiEntity() : base()
         {
 
-            TipoDocumento = TipologiaDocumento.OrdineCliente;
+            TipoDocumento = TipologiaDocumento.OrdineDaCliente;
             SchemaXSD = "OrdiniCliente";
         }
 

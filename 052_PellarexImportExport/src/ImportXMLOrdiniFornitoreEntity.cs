@@ -16,7 +16,7 @@ namespace Pellarex.ImportExport
         /// </summary>
         public ImportXMLOrdiniFornitoreEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.OrdineFornitore;
+            TipoDocumento = TipologiaDocumento.OrdineAFornitore;
             SchemaXSD = "OrdiniFornitore";
 
         }

@@ -14,7 +14,7 @@ namespace Pellarex.ImportExport
         /// </summary>
         public ImportXMLRichiesteDiOfferteFornitoreEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.RichiestaOfferta;
+            TipoDocumento = TipologiaDocumento.RichiestaDiOffertaFornitore;
             SchemaXSD = "RichiesteDiOffertaFornitore";
         }
 

@@ -138,7 +138,7 @@ namespace Pellarex.Agenti
             // NessunDocumento means nothing was saved before, so nothing is deleted. Otherwise the
             // old rows, matched on the new id and the old type, are removed before the insert so a
             // second save does not duplicate them.
-            if (oldTipoDocumento != TipologiaDocumento.NessunDocumento)
+            if (oldTipoDocumento != TipologiaDocumento.Nessuno)
             {
                 DataParameters dataParameters = new DataParameters();
                 dataParameters.Add(new DataParameter("@idDoc", DataType.Int, idDocumento));

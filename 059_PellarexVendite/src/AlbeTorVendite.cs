@@ -245,7 +245,7 @@ namespace Pellarex.Vendite
             {
                 // Without the delivery-date option, invoices take their price list from the
                 // registration date and every other document type from the document date.
-                paramEntity.DataListino = documentoEntity.TipoDocumento == TipologiaDocumento.Fattura ? documentoEntity.DataRegistrazione : documentoEntity.DataDocumento;
+                paramEntity.DataListino = documentoEntity.TipoDocumento == TipologiaDocumento.FatturaEmessa ? documentoEntity.DataRegistrazione : documentoEntity.DataDocumento;
             }
 
             paramEntity.GestisciDescrizioniAggiuntive = documentoEntity.ProprietaEDI.GestisciDescrizioniAggiuntive;

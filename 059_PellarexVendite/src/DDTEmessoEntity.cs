@@ -44,7 +44,7 @@ namespace Pellarex.Vendite
         [Column(Name = "TipoDocumento")]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.DDT; }
+            get { return TipologiaDocumento.DDTEmesso; }
         }
 
 

@@ -15,7 +15,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                return TipologiaDocumento.DdtEmessoFornitore;
+                return TipologiaDocumento.DDTEmessoAFornitore;
             }
         }
     }

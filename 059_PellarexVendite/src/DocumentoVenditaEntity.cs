@@ -810,13 +810,13 @@ namespace Pellarex.Vendite
 					return "POFV";
 				case Enum.TipologiaDocumento.OrdineImpegnativo:
 					return "PORD";
-				case Enum.TipologiaDocumento.Ddt:
+				case Enum.TipologiaDocumento.DDTEmesso:
 					return "PDDT";
 				case Enum.TipologiaDocumento.Distinta:
 					return "PDTF";
-				case Enum.TipologiaDocumento.Fattura:
+				case Enum.TipologiaDocumento.FatturaEmessa:
 					return "PFEM";
-				case Enum.TipologiaDocumento.NotaDiCredito:
+				case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
 					return "PNCE";
 				case Enum.TipologiaDocumento.RicevutaFiscale:
 					return "PRCF";
@@ -1200,7 +1200,7 @@ namespace Pellarex.Vendite
 					   on rigaDoc.IdRiga equals evasione.IdRiga
 					   where evasione.IdRigaDocumentoCollegato != 0 &&
 						((evasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.OrdineImpegnativo && fidoCliente.IncludiOrdiniDaEvadere) ||
-						(evasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.Ddt && fidoCliente.IncludiDDTDaFatturare))
+						(evasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.DDTEmesso && fidoCliente.IncludiDDTDaFatturare))
 					   select new
 					   {
 						   riga = rigaDoc,
@@ -1910,9 +1910,9 @@ namespace Pellarex.Vendite
 
 						// Invoices and credit notes reference the customer itself. Warehouse
 						// documents reference the linked billing record.
-						if (this.TipoDocumento == Enum.TipologiaDocumento.Fattura ||
+						if (this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa ||
 							this.TipoDocumento == Enum.TipologiaDocumento.FatturaPerPrepagati ||
-							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito ||
+							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati)
 						{
 							// Documenti di fatturazione
@@ -2024,7 +2024,7 @@ namespace Pellarex.Vendite
 			if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.IVAAlMargine) &&
 				(!GestioneAttivitaSeparate))
 			{
-				if ((this.TipoDocumento == Enum.TipologiaDocumento.Fattura || this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito))
+				if ((this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa))
 				{
 					this.SezionaleAlMargine = sezionale.RegIvaMargineGlobale;
 				}
@@ -2037,7 +2037,7 @@ namespace Pellarex.Vendite
 			base.SetCausaleMagazzinoTesta(causaleMagazzino, applicaDefault);
 
 			// A DDT takes SegueFattura from the warehouse cause only when defaults are applied.
-			if (this.TipoDocumento == Enum.TipologiaDocumento.Ddt && applicaDefault)
+			if (this.TipoDocumento == Enum.TipologiaDocumento.DDTEmesso && applicaDefault)
 				this.SegueFattura = this.CausaleMagazzinoEDI.SegueFattura;
 		}
 

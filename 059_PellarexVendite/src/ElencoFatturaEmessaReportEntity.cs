@@ -23,7 +23,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public ElencoFatturaEmessaReportEntity()
         {
-            TipoDocumento = TipologiaDocumento.Fattura;
+            TipoDocumento = TipologiaDocumento.FatturaEmessa;
         }
         #endregion
 

@@ -23,7 +23,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public ElencoNotaDiCreditoEmessaReportEntity()
         {
-            TipoDocumento = TipologiaDocumento.NotaCredito;
+            TipoDocumento = TipologiaDocumento.NotaDiCreditoEmessa;
 
         }
         #endregion

@@ -36,7 +36,7 @@ namespace Pellarex.Vendite
 
 		public ElencoOffertaDiVenditaReportEntity()
 		{
-			base.TipoDocumento = TipologiaDocumento.OfferteDiVendita;
+			base.TipoDocumento = TipologiaDocumento.OffertaDiVendita;
 		}
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace Pellarex.Vendite
 
 		public ElencoOrdineDaClienteReportEntity()
 		{
-			base.TipoDocumento = TipologiaDocumento.OrdiniDaClienti;
+			base.TipoDocumento = TipologiaDocumento.OrdineDaCliente;
 		}
 
 		[DataMember]

@@ -79,7 +79,7 @@ namespace Pellarex.Vendite
         [DataParameter(Group = Name_GroupFilters, Name = Name_FieldTipoDocumento)]
         public override TipologiaDocumento TipoDocumentoOrigine
         {
-            get { return TipologiaDocumento.DDT; }
+            get { return TipologiaDocumento.DDTEmesso; }
             set { }
         }
 

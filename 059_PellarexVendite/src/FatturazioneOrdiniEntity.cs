@@ -40,7 +40,7 @@ namespace Pellarex.Vendite
             // discarded.
             get
             {
-                return TipologiaDocumento.OrdineCliente;
+                return TipologiaDocumento.OrdineDaCliente;
             }
             set
             {
@@ -57,7 +57,7 @@ namespace Pellarex.Vendite
             // The getter always returns Fattura. Any value assigned through the setter is ignored.
             get
             {
-                return TipologiaDocumento.Fattura;
+                return TipologiaDocumento.FatturaEmessa;
             }
             set
             {

@@ -30,7 +30,7 @@ namespace Pellarex.Vendite
         {
             StatoMagazzino = 2;
             StatoDocumento = StatoDocumentoDDT.Tutti;
-            TipoDocumento = TipologiaDocumento.DocumentoTrasporto;
+            TipoDocumento = TipologiaDocumento.DDTEmesso;
             Accompagnatoria = true;
         }
         #endregion

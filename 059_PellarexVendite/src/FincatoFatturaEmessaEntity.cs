@@ -14,7 +14,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public FincatoFatturaEmessaEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.FatturaVendita;
+            TipoDocumento = TipologiaDocumento.FatturaEmessa;
         }
         #region Public Methods
         /// <summary>

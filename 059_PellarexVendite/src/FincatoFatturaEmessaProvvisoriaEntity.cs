@@ -10,7 +10,7 @@ namespace Pellarex.Vendite
 	{
 		public FincatoFatturaEmessaProvvisoriaEntity() : base()
 		{
-			base.TipoDocumento = TipologiaDocumento.FatturaProvvisoria;
+			base.TipoDocumento = TipologiaDocumento.FatturaEmessaProvvisoria;
 		}
 
 		/// <summary>

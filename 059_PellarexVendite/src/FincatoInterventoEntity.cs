@@ -19,7 +19,7 @@ namespace Pellarex.Vendite
 		public FincatoInterventoEntity()
 			: base()
 		{
-			base.TipoDocumento = TipologiaDocumento.Interventi;
+			base.TipoDocumento = TipologiaDocumento.RapportoIntervento;
 			this.StatoMagazzino = 2;
 			StatoDocumento = StatoDocumentoDDT.Documento;
 		}

@@ -14,7 +14,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public FincatoNotaDiCreditoEmessaEntity() : base()
         {
-            TipoDocumento = TipologiaDocumento.NotaAccredito;
+            TipoDocumento = TipologiaDocumento.NotaDiCreditoEmessa;
         }
         #region Public Methods
         /// <summary>

@@ -10,7 +10,7 @@ namespace Pellarex.Vendite
 	{
 		public FincatoNotaDiCreditoEmessaProvvisoriaEntity() : base()
 		{
-			base.TipoDocumento = TipologiaDocumento.NotaAccreditoEmessaProvvisoria;
+			base.TipoDocumento = TipologiaDocumento.NotaDiCreditoEmessaProvvisoria;
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Pellarex.Vendite
         public FincatoOffertaDiVenditaEntity()
             : base()
         {
-            TipoDocumento = TipologiaDocumento.DocOfferta;
+            TipoDocumento = TipologiaDocumento.OffertaDiVendita;
             StatoDocumento = 2;
             StatoEmissione = 2;
         }

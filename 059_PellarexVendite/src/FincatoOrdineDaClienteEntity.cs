@@ -24,7 +24,7 @@ namespace Pellarex.Vendite
         #region Constructor
         public FincatoOrdineDaClienteEntity()
         {
-            TipoDocumento = TipologiaDocumento.OrdineCliente;
+            TipoDocumento = TipologiaDocumento.OrdineDaCliente;
         }
         #endregion
 

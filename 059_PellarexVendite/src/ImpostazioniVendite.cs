@@ -159,7 +159,7 @@ namespace Pellarex.Vendite
             // SchedaVendita and PreventivoVendita never enable the credit-limit check, whatever
             // the licence says; other types follow the Fido module licence.
             if ((tipoDocumento == Pellarex.Enum.TipologiaDocumento.SchedaVendita) ||
-                (tipoDocumento == Pellarex.Enum.TipologiaDocumento.PreventivoVendita))
+                (tipoDocumento == Pellarex.Enum.TipologiaDocumento.Preventivo))
                 FidoAbilitato = false;
             else
                 FidoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Fido);

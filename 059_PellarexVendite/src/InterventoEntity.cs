@@ -28,7 +28,7 @@ namespace Pellarex.Vendite
         [Column(Name = "TipoDocumento")]
         public override Enum.TipologiaDocumento TipoDocumento
         {
-            get { return Enum.TipologiaDocumento.Intervento; }
+            get { return Enum.TipologiaDocumento.RapportoIntervento; }
         }
         public override TipoFamigliaDocumento TipoFamiglia
         {

@@ -15,7 +15,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                return Pellarex.Enum.TipologiaDocumento.Intervento;
+                return Pellarex.Enum.TipologiaDocumento.RapportoIntervento;
             }
         }
     }

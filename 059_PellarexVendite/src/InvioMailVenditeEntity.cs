@@ -23,25 +23,25 @@ namespace Pellarex.Vendite
 			{
 				case TipologiaDocumento.OffertaDiVendita:
 					return "RptStampaOfferteDiVendita";
-				case TipologiaDocumento.OrdineCliente:
+				case TipologiaDocumento.OrdineDaCliente:
 					return "RptStampaOrdiniCliente";
-				case TipologiaDocumento.DDT:
+				case TipologiaDocumento.DDTEmesso:
 					return "RptStampaDDTEmessi";
 				case TipologiaDocumento.FatturaEmessa:
 					return "RptStampaFattureEmesse";
 				case TipologiaDocumento.FatturaEmessaProvvisoria:
 					return "RptStampaFattureEmesseProvvisorie";
-				case TipologiaDocumento.NotaAccredito:
+				case TipologiaDocumento.NotaDiCreditoEmessa:
 					return "RptStampaNoteAccredito";
-				case TipologiaDocumento.NotaAccreditoProvvisoria:
+				case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
 					return "RptStampaNoteAccreditoProvvisorie";
 				case TipologiaDocumento.RicevutaFiscale:
 					return "RptStampaRicevuteFiscali";
 				case TipologiaDocumento.RicevutaFiscaleProvvisoria:
 					return "RptStampaRicevuteFiscaliProvvisorie";
-				case TipologiaDocumento.DDTFornitore:
+				case TipologiaDocumento.DDTEmessoAFornitore:
 					return "RptStampaDdtEmessiaFornitore";
-				case TipologiaDocumento.Intervento:
+				case TipologiaDocumento.RapportoIntervento:
 					return "RptStampaInterventi";
 				// Every other document type yields String.Empty, so callers must handle an empty
 				// name.

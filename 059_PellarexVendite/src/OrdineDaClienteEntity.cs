@@ -58,7 +58,7 @@ namespace Pellarex.Vendite
         }
 
         [ColumnAttribute(Name = "TipoDocumento")]
-        public override TipologiaDocumento TipoDocumento => TipologiaDocumento.OrdineCliente;
+        public override TipologiaDocumento TipoDocumento => TipologiaDocumento.OrdineDaCliente;
 
         public override string CodiceNumerazione => this.ClasseOrdine;
 

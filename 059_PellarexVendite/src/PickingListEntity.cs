@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
         {
             // The origin is fixed. The getter always returns Offerta and the setter discards its
             // value, so neither assignments nor deserialized values change it.
-            get { return TipologiaDocumento.Offerta; }
+            get { return TipologiaDocumento.OffertaDiVendita; }
             set
             {
             }

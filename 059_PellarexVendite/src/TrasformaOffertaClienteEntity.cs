@@ -15,8 +15,8 @@ namespace Pellarex.Vendite
         /// </summary>
         public TrasformaOffertaClienteEntity()
         {
-            TipoDocumentoPartenza = TipologiaDocumento.OffertaCliente;
-            TipoDocumentoDestinazione = TipologiaDocumento.OrdineCliente;
+            TipoDocumentoPartenza = TipologiaDocumento.OffertaDiVendita;
+            TipoDocumentoDestinazione = TipologiaDocumento.OrdineDaCliente;
         }
 
         /// <summary>

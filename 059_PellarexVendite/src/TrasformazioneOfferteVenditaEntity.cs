@@ -92,7 +92,7 @@ namespace Pellarex.Vendite
             // The getter always returns Offerta. The setter ignores any value assigned to it.
             get
             {
-                return TipologiaDocumento.Offerta;
+                return TipologiaDocumento.OffertaDiVendita;
             }
             set
             {
@@ -107,7 +107,7 @@ namespace Pellarex.Vendite
             // it.
             get
             {
-                return TipologiaDocumento.OrdineCliente;
+                return TipologiaDocumento.OrdineDaCliente;
             }
             set
             {

@@ -1262,13 +1262,13 @@ namespace Pellarex.ProduzioneAvanzata
 			{
 				switch (rigaEsitoPositivoMRP.TipoDocumento)
 				{
-					case TipologiaDocumento.OrdiniAFornitore:
+					case TipologiaDocumento.OrdineAFornitore:
 						ClientCommand.ShowCard("OrdiniFornitore", rigaEsitoPositivoMRP.IdDocumento);
 						break;
 					case TipologiaDocumento.PFOrdProd:
 						ClientCommand.ShowCard("OrdineProduzione", rigaEsitoPositivoMRP.IdDocumento);
 						break;
-					case TipologiaDocumento.OrdiniLavorazione:
+					case TipologiaDocumento.OrdineLavorazione:
 						ClientCommand.ShowCard("OrdineLavorazione", rigaEsitoPositivoMRP.IdDocumento);
 						break;
 					case TipologiaDocumento.RichiestaDiAcquisto:

@@ -633,7 +633,7 @@ namespace Pellarex.Distinte
 				mPrimaNotaEngine = this.CreateEngine<PrimaNotaEngine>(
 					ItemName.GetItemName(
 					(riga.TipoDocumento == TipologiaDocumento.Prima_Nota_Iva ? TipologiaDocumento.Prima_Nota_Iva
-						: TipologiaDocumento.Prima_Nota_Contabile), TipoRegistro.No));
+						: TipologiaDocumento.PrimaNotaDefinitiva), TipoRegistro.No));
 
 				mPrimaNotaEntity = mPrimaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(riga.IdPrimaNota, false);
 

@@ -448,7 +448,7 @@ namespace Pellarex.Acquisti
             base.SetCausaleMagazzinoTesta(causaleMagazzinoResult, applicaDefault);
             // SegueFattura follows the causal only for purchase delivery notes, and only when
             // defaults are applied.
-            if (TipoDocumento == TipologiaDocumento.BOLLA_DI_ACQUISTO && applicaDefault)
+            if (TipoDocumento == TipologiaDocumento.DDTRicevuto && applicaDefault)
                 SegueFattura = CausaleMagazzinoEDI.SegueFattura;
         }
         /// <summary>
@@ -497,8 +497,8 @@ namespace Pellarex.Acquisti
             // only to invoices and credit notes.
             if (LicenseHelper.IsEnabled(ModuliGestionali.MARGINE_DI_VENDITA) && !GestioneAttivitaSeparate)
             {
-                if (TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO ||
-                    TipoDocumento == TipologiaDocumento.NOTA_CREDITO_DI_ACQUISTO)
+                if (TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
+                    TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                     SezionaleAlMargine = sezionale.RegIvaMargineGlobale;
             }
         }
@@ -783,13 +783,13 @@ namespace Pellarex.Acquisti
                     return "PORD";
                 case TipologiaDocumento.BOLLA_LAVORAZIONE_ESTERNA:
                     return "POLV";
-                case TipologiaDocumento.BOLLA_DI_ACQUISTO:
+                case TipologiaDocumento.DDTRicevuto:
                     return "PDDT";
                 case TipologiaDocumento.BOLLA_DI_ACQUISTO_DA_CORRISPETTIVO:
                     return "PDTC";
-                case TipologiaDocumento.FATTURA_DI_ACQUISTO:
+                case TipologiaDocumento.FatturaRicevuta:
                     return "PFRC";
-                case TipologiaDocumento.NOTA_CREDITO_DI_ACQUISTO:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     return "PNCR";
                 case TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO:
                     return "PFRCPR";
@@ -898,13 +898,13 @@ namespace Pellarex.Acquisti
             parametriDatiParcelle.TipoDocumento = this.TipoDocumento;
             parametriDatiParcelle.IdDocumento = this.IdDocumento;
             parametriDatiParcelle.IdAnagrafica = this.IdAnagrafica;
-            if (TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO)
+            if (TipoDocumento == TipologiaDocumento.FatturaRicevuta || TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO)
                 parametriDatiParcelle.PrimaNotaIva = TipoRegistroIva != TipoRegistro.Nessuno;
             else
                 parametriDatiParcelle.PrimaNotaIva = TipoRegistro == TipoRegistro.Acquisti;
             parametriDatiParcelle.CambioEDI = this.CambioDocumentoEDI;
-            if (TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO ||
-                TipoDocumento == TipologiaDocumento.BOLLA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.NOTA_CREDITO_DI_ACQUISTO ||
+            if (TipoDocumento == TipologiaDocumento.FatturaRicevuta || TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_FATTURA_DI_ACQUISTO ||
+                TipoDocumento == TipologiaDocumento.DDTRicevuto || TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
                 TipoDocumento == TipologiaDocumento.RIPARTO_IMPEGNO_NOTA_CREDITO_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.ORDINE_DI_ACQUISTO)
             {
                 parametriDatiParcelle.TipoContropartitaPercipiente = this.ProprietaAcquistoEDI.PrimoDefaultContropartitaPercipiente;
@@ -1307,7 +1307,7 @@ namespace Pellarex.Acquisti
         protected override void OnIsValid(MessageList messageList)
         {
             base.OnIsValid(messageList);
-            if (TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO || TipoDocumento == TipologiaDocumento.NOTA_CREDITO_DI_ACQUISTO)
+            if (TipoDocumento == TipologiaDocumento.FatturaRicevuta || TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 if (TipoDocumentoPA == "TD28" && GeneraAutofattura)
                     messageList.Add(new MessageItem("Il Tipo Documento Fatturazione Elettronica è TD28 ed è attivo il flag Genera Autofattura", -1, MessageType.Error));

@@ -17,7 +17,7 @@ namespace Pellarex.Acquisti
 
         public ElencoRichiestaDiOffertaFornitoreReportEntity()
         {
-            base.TipoDocumento = TipologiaDocumento.RichiestaOffertaFornitore;
+            base.TipoDocumento = TipologiaDocumento.RichiestaDiOffertaFornitore;
             StatoDocumento = 2;
         }
 

@@ -17,7 +17,7 @@ namespace Pellarex.Acquisti
         {
             // Runs after the FincatoDDTRicevutoEntity constructor, so the received-note states are
             // kept and only the type changes. Accompagnatoria is set to true again here.
-            this.TipoDocumento = TipologiaDocumento.DDTRicevutoCliente;
+            this.TipoDocumento = TipologiaDocumento.DDTRicevutoDaCliente;
             this.Accompagnatoria = true;
         }
 

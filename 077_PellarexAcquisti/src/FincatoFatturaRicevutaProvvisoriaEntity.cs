@@ -14,7 +14,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		public FincatoFatturaRicevutaProvvisoriaEntity() : base()
 		{
-			TipoDocumento = TipologiaDocumento.FattureRicevuteProvvisorie;
+			TipoDocumento = TipologiaDocumento.FatturaRicevutaProvvisoria;
 		}
 		#endregion
 

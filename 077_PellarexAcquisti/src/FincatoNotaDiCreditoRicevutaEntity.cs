@@ -17,7 +17,7 @@ namespace Pellarex.Acquisti
         {
             // Replaces the Nessuno type left by FincatoDocumentiRicevutiEntity; both states keep
             // their confirmed starting value.
-            this.TipoDocumento = TipologiaDocumento.NotaCreditoRicevuta;
+            this.TipoDocumento = TipologiaDocumento.NotaDiCreditoRicevuta;
         }
 
         ///<summary>

@@ -14,7 +14,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		public FincatoNotaDiCreditoRicevutaProvvisoriaEntity() : base()
 		{
-            TipoDocumento = TipologiaDocumento.NoteCreditoRicevuteProvvisorie;
+            TipoDocumento = TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria;
 		}
 		#endregion
 

@@ -24,7 +24,7 @@ namespace Pellarex.Acquisti
             // Runs after FincatoDocumentiRicevutiEntity, so StatoRegistrazione and StatoMagazzino
             // stay confirmed while StatoDocumento and StatoEmissione start as Inviato.
             // FincatoOrdineDiLavorazioneEntity inherits these values and changes only the type.
-            this.TipoDocumento = TipologiaDocumento.Ordine;
+            this.TipoDocumento = TipologiaDocumento.OrdineAFornitore;
             this.StatoDocumento = (Int32)StatoDocumentoOperativo.Inviato;
             this.StatoEmissione = (Int32)StatoDocumentoOperativo.Inviato;
         }

@@ -23,7 +23,7 @@ namespace Pellarex.Acquisti
             // This runs after the base constructors, so these values override any they set.
             // StatoDocumento and StatoEmissione both start at StatoDocumentoOperativo.Inviato,
             // stored as Int32.
-            this.TipoDocumento = TipologiaDocumento.RichiestaOfferta;
+            this.TipoDocumento = TipologiaDocumento.RichiestaDiOffertaFornitore;
             this.StatoDocumento = (Int32)StatoDocumentoOperativo.Inviato;
             this.StatoEmissione = (Int32)StatoDocumentoOperativo.Inviato;
         }

@@ -51,15 +51,15 @@ namespace Pellarex.Acquisti
 		{
 			switch(TipoDocumento)
 			{
-				case TipologiaDocumento.AcquistoRichiestaOfferta:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					return "RptStampaRichOffertaFornitore";
-				case TipologiaDocumento.AcquistoOrdineFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
 					return "RptStampaOrdiniFornitore";
-				case TipologiaDocumento.AcquistoDocumentoTrasportoFornitore:
+				case TipologiaDocumento.DDTRicevuto:
 					return "RptStampaDDTRicevuti";
-				case TipologiaDocumento.AcquistoFatturaFornitore:
+				case TipologiaDocumento.FatturaRicevuta:
 					return "RptStampaFattureRicevute";
-				case TipologiaDocumento.AcquistoFatturaFornitoreProvvisoria:
+				case TipologiaDocumento.FatturaRicevutaProvvisoria:
 					return "RptStampaFattureRicevuteProvvisorie";
 				// DocInterno, like any type not listed, falls through to String.Empty.
 				case TipologiaDocumento.DocInterno:

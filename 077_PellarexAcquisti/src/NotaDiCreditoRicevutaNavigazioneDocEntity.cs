@@ -15,7 +15,7 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                return  Pellarex.Enum.TipologiaDocumento.NotaCreditoRicevuta;
+                return  Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevuta;
             }
         }
     }

@@ -15,7 +15,7 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                return Pellarex.Enum.TipologiaDocumento.NotaCreditoRicevutaProvvisoria;
+                return Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria;
             }
         }
     }

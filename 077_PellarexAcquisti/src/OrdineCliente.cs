@@ -43,7 +43,7 @@ namespace Pellarex.Acquisti
             // here.
             GetCommonDocumentParam(null,null);
             // The copy document type passed here is the supplier order type.
-            list.AddRange(GetCommonDocumentValidateFilterParameters(List.Of(DataParameter.CreateIntegerQueryParameter("TipoDocumentoCopia", (int)TipologiaDocumento.OrdineFornitore))));
+            list.AddRange(GetCommonDocumentValidateFilterParameters(List.Of(DataParameter.CreateIntegerQueryParameter("TipoDocumentoCopia", (int)TipologiaDocumento.OrdineAFornitore))));
             list.Add(DataParameter.CreateBooleanQueryParameter("ReportRiepilogo", base.ReportRiepilogo));
             list.Add(DataParameter.CreateStringQueryParameter("Articolo", Articolo, false));
             list.Add(DataParameter.CreateIntegerQueryParameter("InAttesaConfermaFornitore", InAttesaConfermaFornitore ? 1 : 0));

@@ -72,7 +72,7 @@ namespace Pellarex.Acquisti
         public override Pellarex.Enum.TipologiaDocumento TipoDocumentoDestinazione
         {
             get => 
-                Pellarex.Enum.TipologiaDocumento.OrdineFornitore;
+                Pellarex.Enum.TipologiaDocumento.OrdineAFornitore;
             set
             {
             }

@@ -15,7 +15,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public TrasformaRichiestaOffertaFornitoreEntity()
         {
-            TipoDocumentoPartenza = Enum.TipologiaDocumento.RichiestaOffertaFornitore;
+            TipoDocumentoPartenza = Enum.TipologiaDocumento.RichiestaDiOffertaFornitore;
             TipoDocumentoDestinazione = Enum.TipologiaDocumento.OrdineAFornitore;
         }
 

@@ -85,7 +85,7 @@ namespace Pellarex.Acquisti
     [Pellarex.EstroAF.DataParameterAttribute(Group = "Filtri", Name = "TipoDocumentoDestinazione")]
     public override Pellarex.Enum.TipologiaDocumento TipoDocumentoDestinazione
     {
-      get { return Pellarex.Enum.TipologiaDocumento.OrdineAcquisto; }
+      get { return Pellarex.Enum.TipologiaDocumento.OrdineAFornitore; }
       set { }
     }
 

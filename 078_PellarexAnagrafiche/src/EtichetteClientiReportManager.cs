@@ -71,11 +71,11 @@ namespace Pellarex.Anagrafiche
         private void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
         {
             int[] vals = new int[]{
-                    (int)TipologiaDocumento.OrdineCliente,
+                    (int)TipologiaDocumento.OrdineDaCliente,
                     (int)TipologiaDocumento.RiconsegnaMateriale,
                     (int)TipologiaDocumento.AccettazioneOrdineCliente,
-                    (int)TipologiaDocumento.DocumentoDiTrasporto,
-                    (int)TipologiaDocumento.Fattura,
+                    (int)TipologiaDocumento.DDTEmesso,
+                    (int)TipologiaDocumento.FatturaEmessa,
                     (int)TipologiaDocumento.MovimentoInterno,
                     (int)TipologiaDocumento.OrdineCicloClienti,
             };

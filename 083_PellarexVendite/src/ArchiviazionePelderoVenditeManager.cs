@@ -97,7 +97,7 @@ namespace Pellarex.Vendite
 
             // Attaching the PDF is only offered for invoices and credit notes. The same rule is
             // repeated in OnDataChanged.
-            this.AllegaPDFInDocumento.IsReadOnly = Entity.TipoDocumento != TipologiaDocumento.Fattura && Entity.TipoDocumento != TipologiaDocumento.NotaDiCredito;
+            this.AllegaPDFInDocumento.IsReadOnly = Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa && Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa;
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace Pellarex.Vendite
                     this.ImpostaViewNameNumerazione();
                     this.ImpostaDynamicContainer();
                     this.ImpostaValorCombo();
-                    this.AllegaPDFInDocumento.IsReadOnly = Entity.TipoDocumento != TipologiaDocumento.Fattura && Entity.TipoDocumento != TipologiaDocumento.NotaDiCredito;
+                    this.AllegaPDFInDocumento.IsReadOnly = Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa && Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa;
                     break;
                 // The property matters for the counterparty only with RicevutaFiscale, where its
                 // accounting cause picks cash registers or customers.
@@ -202,15 +202,15 @@ namespace Pellarex.Vendite
                     Proprieta.ViewName = "ProprietaOfferteDiVendita";
                     break;
 
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     Proprieta.ViewName = "ProprietaOrdineDaCliente";
                     break;
 
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     Proprieta.ViewName = "ProprietaDdtEmessi";
                     break;
 
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     Proprieta.ViewName = "ProprietaFattureEmesse";
                     break;
 
@@ -218,11 +218,11 @@ namespace Pellarex.Vendite
                     Proprieta.ViewName = "ProprietaFattureEmesseProvv";
                     break;
 
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoEmesse";
                     break;
 
-                case TipologiaDocumento.NotaDiCreditoProvv:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoEmeProvv";
                     break;
 
@@ -235,7 +235,7 @@ namespace Pellarex.Vendite
 
                     break;
 
-                case TipologiaDocumento.DDTFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     Proprieta.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
 
@@ -250,18 +250,18 @@ namespace Pellarex.Vendite
         {
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.Preventivo:
-                case TipologiaDocumento.DDT:
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.FatturaProvvigioni:
-                case TipologiaDocumento.NotaDiCreditoProvv:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     Entity.TipologiaControparte = TipoAnagraficaOperativa.Cliente;
                     this.IdAnagrafica.ViewName = "AnagraficaClienti";
                     break;
 
-                case TipologiaDocumento.DDTFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     Entity.TipologiaControparte = TipoAnagraficaOperativa.Fornitore;
                     this.IdAnagrafica.ViewName = "AnagraficaFornitori";
                     break;
@@ -314,25 +314,25 @@ namespace Pellarex.Vendite
                     Numerazione.ViewName = "CodClasseOfferteVendita";
                     break;
 
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     Numerazione.ViewName = "CodClasseOrdiniAttivi";
                     break;
 
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     Numerazione.ViewName = "CodBollettariVendita";
                     break;
 
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     break;
 
                 case TipologiaDocumento.FatturaProvvigioni:
-                case TipologiaDocumento.NotaDiCreditoProvv:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                 case TipologiaDocumento.RicevutaFiscaleProvvigioni:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
                     break;
 
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     break;
 
@@ -340,7 +340,7 @@ namespace Pellarex.Vendite
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     break;
 
-                case TipologiaDocumento.DDTFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
 
                     break;
@@ -359,7 +359,7 @@ namespace Pellarex.Vendite
         {
             this.TipoDocumento.HiddenValues.Clear();
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.DocumentoGenericoReso);
-            this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MovimentoMagazzino);
+            this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MovimentoDiMagazzino);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MovimentoCespite);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.DocumentoRiepilogoVendita);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.ControOrdine);
@@ -403,8 +403,8 @@ namespace Pellarex.Vendite
             this.DynamicContainers.HiddenContainers.Clear();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.DDTFornitore:
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmessoAFornitore:
+                case TipologiaDocumento.DDTEmesso:
                     this.DynamicContainers.HiddenContainers.Add("FincatoDocumentiEmessiAvanzate");
                     this.DynamicContainers.HiddenContainers.Add("FincatoOffertaDiVenditaAvanzate");
                     this.DynamicContainers.HiddenContainers.Add("FincatoOrdineDaClienteAvanzate");
@@ -418,14 +418,14 @@ namespace Pellarex.Vendite
                     this.DynamicContainers.HiddenContainers.Add("FincatoOrdineDaClienteAvanzate");
                     this.DynamicContainers.HiddenContainers.Remove("FincatoOffertaDiVenditaAvanzate");
                     break;
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     this.DynamicContainers.HiddenContainers.Add("FincatoDDTEmessoAvanzate");
                     this.DynamicContainers.HiddenContainers.Add("FincatoDocumentiEmessiAvanzate");
                     this.DynamicContainers.HiddenContainers.Add("FincatoOffertaDiVenditaAvanzate");
                     this.DynamicContainers.HiddenContainers.Remove("FincatoOrdineDaClienteAvanzate");
                     break;
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.RicevutaFiscale:
                     this.DynamicContainers.HiddenContainers.Add("FincatoDDTEmessoAvanzate");
                     this.DynamicContainers.HiddenContainers.Add("FincatoOffertaDiVenditaAvanzate");

@@ -78,7 +78,7 @@ namespace Pellarex.Vendite
             ImpostaValorCombo();
             // PDF attachment stays editable only for definitive invoices and credit notes. Their
             // provisional variants are read-only as well.
-            AllegaPDFInDocumento.IsReadOnly = ((Entity.TipoDocumento != Enum.TipologiaDocumento.Fattura) && (Entity.TipoDocumento != Enum.TipologiaDocumento.NotaCreditoEmessa));
+            AllegaPDFInDocumento.IsReadOnly = ((Entity.TipoDocumento != Enum.TipologiaDocumento.FatturaEmessa) && (Entity.TipoDocumento != Enum.TipologiaDocumento.NotaDiCreditoEmessa));
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Pellarex.Vendite
                     ImpostaViewNameNumerazione();
                     ImpostaDynamicContainer();
                     ImpostaValorCombo();
-                    AllegaPDFInDocumento.IsReadOnly = ((Entity.TipoDocumento != Enum.TipologiaDocumento.Fattura) && (Entity.TipoDocumento != Enum.TipologiaDocumento.NotaCreditoEmessa));
+                    AllegaPDFInDocumento.IsReadOnly = ((Entity.TipoDocumento != Enum.TipologiaDocumento.FatturaEmessa) && (Entity.TipoDocumento != Enum.TipologiaDocumento.NotaDiCreditoEmessa));
                     break;
                 // Only receipts derive the counterpart from the property, so a property change
                 // just re-evaluates the counterpart view.
@@ -215,16 +215,16 @@ namespace Pellarex.Vendite
                 case Enum.TipologiaDocumento.DDTEmesso:
                     Proprieta.ViewName = "ProprietaDdtEmessi";
                     break;
-                case Enum.TipologiaDocumento.Fattura:
+                case Enum.TipologiaDocumento.FatturaEmessa:
                     Proprieta.ViewName = "ProprietaFattureEmesse";
                     break;
-                case Enum.TipologiaDocumento.FatturaProvvisoria:
+                case Enum.TipologiaDocumento.FatturaEmessaProvvisoria:
                     Proprieta.ViewName = "ProprietaFattureEmesseProvv";
                     break;
-                case Enum.TipologiaDocumento.NotaCreditoEmessa:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoEmesse";
                     break;
-                case Enum.TipologiaDocumento.NotaCreditoEmessaProvvisoria:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoEmeProvv";
                     break;
                 case Enum.TipologiaDocumento.RicevutaFiscale:
@@ -251,10 +251,10 @@ namespace Pellarex.Vendite
                 case Enum.TipologiaDocumento.OffertaDiVendita:
                 case Enum.TipologiaDocumento.OrdineDaCliente:
                 case Enum.TipologiaDocumento.DDTEmesso:
-                case Enum.TipologiaDocumento.Fattura:
-                case Enum.TipologiaDocumento.NotaCreditoEmessa:
-                case Enum.TipologiaDocumento.FatturaProvvisoria:
-                case Enum.TipologiaDocumento.NotaCreditoEmessaProvvisoria:
+                case Enum.TipologiaDocumento.FatturaEmessa:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
+                case Enum.TipologiaDocumento.FatturaEmessaProvvisoria:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                 // Every type not handled by another case gets the customer registry.
                 default:
                     Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Cliente;
@@ -308,10 +308,10 @@ namespace Pellarex.Vendite
                 case Enum.TipologiaDocumento.DDTEmesso:
                     Numerazione.ViewName = "CodBollettariVendita";
                     break;
-                case Enum.TipologiaDocumento.Fattura:
+                case Enum.TipologiaDocumento.FatturaEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     break;
-                case Enum.TipologiaDocumento.NotaCreditoEmessa:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     break;
                 case Enum.TipologiaDocumento.RicevutaFiscale:
@@ -320,8 +320,8 @@ namespace Pellarex.Vendite
                 case Enum.TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
                     break;
-                case Enum.TipologiaDocumento.FatturaProvvisoria:
-                case Enum.TipologiaDocumento.NotaCreditoEmessaProvvisoria:
+                case Enum.TipologiaDocumento.FatturaEmessaProvvisoria:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                 case Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria:
                     // All provisional types share provisional accounting sections. For this view
                     // the browser filter uses CodEsercizio instead of Anno.
@@ -380,7 +380,7 @@ namespace Pellarex.Vendite
             switch (Entity.TipoDocumento)
             {
                 // With no type chosen, all four advanced panels are hidden.
-                case Enum.TipologiaDocumento.None:
+                case Enum.TipologiaDocumento.Nessuno:
                     AccordionControlDescriptor.HiddenContainers.Add("FincatoDocumentiEmessiAvanzate");
                     AccordionControlDescriptor.HiddenContainers.Add("FincatoOffertaDiVenditaAvanzate");
                     AccordionControlDescriptor.HiddenContainers.Add("FincatoOrdineDaClienteAvanzate");
@@ -408,11 +408,11 @@ namespace Pellarex.Vendite
                     AccordionControlDescriptor.HiddenContainers.Add("FincatoOrdineDaClienteAvanzate");
                     AccordionControlDescriptor.HiddenContainers.Remove("FincatoDDTEmessoAvanzate");
                     break;
-                case Enum.TipologiaDocumento.Fattura:
-                case Enum.TipologiaDocumento.NotaCreditoEmessa:
+                case Enum.TipologiaDocumento.FatturaEmessa:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
                 case Enum.TipologiaDocumento.RicevutaFiscale:
-                case Enum.TipologiaDocumento.FatturaProvvisoria:
-                case Enum.TipologiaDocumento.NotaCreditoEmessaProvvisoria:
+                case Enum.TipologiaDocumento.FatturaEmessaProvvisoria:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                 case Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria:
                 // Invoices, credit notes, receipts and any unlisted type show the issued-documents
                 // panel.

@@ -154,7 +154,7 @@ namespace Pellarex.Vendite
                     ApriImportatore("ImportatoreOrdLavorazioneDDTEmessoAFornitore", TipologiaDocumento.OrdineTerzista, false);
                     break;
                 case "ImportatoreOrdClienteDDTEmessoAFornitore":
-                    base.ApriImportatore("ImportatoreOrdiniClienteDDTEmessoAFornitore", TipologiaDocumento.OrdineCliente, false);
+                    base.ApriImportatore("ImportatoreOrdiniClienteDDTEmessoAFornitore", TipologiaDocumento.OrdineDaCliente, false);
                     break;
             }
         }

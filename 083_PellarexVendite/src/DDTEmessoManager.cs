@@ -131,7 +131,7 @@ namespace Pellarex.Vendite
             switch (action)
             {
                 case "ImportatoreOrdiniDaCliente":
-                    ApriImportatore("ImportatoreOrdiniDaCliente", TipologiaDocumento.OrdineCliente, false);
+                    ApriImportatore("ImportatoreOrdiniDaCliente", TipologiaDocumento.OrdineDaCliente, false);
                     break;
                 case "ImportatoreDDTRicevutiDaCliente":
                     ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutoDaCliente, false);

@@ -165,7 +165,7 @@ namespace Pellarex.Vendite
 		{
 			// Pasting rows is blocked on delivery notes whose prepaid type is ConfermaTotale. The
 			// return comes before the base call, so nothing from the paste is processed.
-			if (Entity.TipoDocumento == TipologiaDocumento.BollaCliente
+			if (Entity.TipoDocumento == TipologiaDocumento.DDTEmesso
 				|| Entity.TipoDocumento == TipologiaDocumento.BollaClienteNonPrezzata)
 			{
 				if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConfermaTotale)
@@ -293,7 +293,7 @@ namespace Pellarex.Vendite
 					// listed sales document types.
 					return rigaCorrente != null &&
 						(
-							(Entity.TipoDocumento == TipologiaDocumento.BollaCliente || Entity.TipoDocumento == TipologiaDocumento.OrdineClienteInAccettazione || Entity.TipoDocumento == TipologiaDocumento.OrdineCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDebitoEmessa) &&
+							(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineClienteInAccettazione || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDebitoEmessa) &&
 							(rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo || rigaCorrente.TipoRiga == TipoRigaDocumento.Casella)
 						);
 
@@ -373,7 +373,7 @@ namespace Pellarex.Vendite
 
 					if (action == "ImportatoreDDTEmessi")
 					{
-						if (Entity.TipoDocumento == TipologiaDocumento.BollaCliente || Entity.TipoDocumento == TipologiaDocumento.BollaClienteNonPrezzata)
+						if (Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.BollaClienteNonPrezzata)
 						{
 							// Delivery notes filled from issued delivery notes let the user edit
 							// the quantity not yet invoiced.
@@ -407,7 +407,7 @@ namespace Pellarex.Vendite
 					// duplication, so the user is told.
 					if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConfermaParziale || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConfermaParzialeSenzaRicalco)
 					{
-						if (Entity.TipoDocumento == TipologiaDocumento.BollaCliente
+						if (Entity.TipoDocumento == TipologiaDocumento.DDTEmesso
 						|| Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita
 						|| Entity.TipoDocumento == TipologiaDocumento.BollaClienteNonPrezzata
 						|| Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaNonPrezzata)

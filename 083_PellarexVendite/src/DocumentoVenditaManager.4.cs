@@ -240,7 +240,7 @@ namespace Pellarex.Vendite
             var riga = this.RigheDocumento.CurrentItem;
             // Only these document types narrow the article lookup; any other type keeps the base
             // filter unchanged.
-            if(Entity.TipoDocumento == TipologiaDocumento.DDT ||
+            if(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaDDT ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto ||
                     Entity.TipoDocumento == TipologiaDocumento.NonFiscale ||

@@ -99,7 +99,7 @@ namespace Pellarex.Vendite
 		{
 			if (!Entity.GestioneAttivitaSeparate)
 			{
-				if (Entity.TipoDocumento == TipologiaDocumento.Fattura || Entity.TipoDocumento == TipologiaDocumento.Ddt)
+				if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
 				{
 					// The exclusion can be chosen only on a margin-scheme register. Otherwise the
 					// flag is cleared and the exported goods cost is zeroed.
@@ -245,7 +245,7 @@ namespace Pellarex.Vendite
 			// type, the value is kept and only locked.
 			if (Entity.IdAnagrafica != 0)
 			{
-				if (Entity.TipoDocumento == TipologiaDocumento.Ordine || Entity.TipoDocumento == TipologiaDocumento.Preventivo)
+				if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.Preventivo)
 				{
 					Opportunita.IsReadOnly = false;
 				}

@@ -168,8 +168,8 @@ namespace Pellarex.Vendite
 
             // Credit-limit warnings are never shown for delivery notes or offers. For other
             // document types, ClienteResult must not be null, because it is read here.
-            if (Entity.TipoDocumento != TipologiaDocumento.Ddt && 
-                Entity.TipoDocumento != TipologiaDocumento.Offerta
+            if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso && 
+                Entity.TipoDocumento != TipologiaDocumento.OffertaDiVendita
                 && this.ClienteResult.ErroriFido != null)
             {
                 if( this.ClienteResult.ErroriFido.Count > 0)
@@ -325,8 +325,8 @@ namespace Pellarex.Vendite
             // customer orders and delivery notes, and only when the company itself is subject to
             // it.
             if (this.Entity.TipoDocumento != TipologiaDocumento.DichiarazioneIVA &&
-                    this.Entity.TipoDocumento != TipologiaDocumento.OrdineCliente &&
-                    this.Entity.TipoDocumento != TipologiaDocumento.Ddt &&
+                    this.Entity.TipoDocumento != TipologiaDocumento.OrdineDaCliente &&
+                    this.Entity.TipoDocumento != TipologiaDocumento.DDTEmesso &&
                     this.Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente &&
                     this.Entity.CodaDocumento.AziendaSoggettoRitenutaAccontoAttiva)
             {

@@ -265,7 +265,7 @@ namespace Pellarex.Vendite
         private void CompilaDataOraTrasporto()
         {
             if (Entity.TipoDocumento == TipologiaDocumento.DDTCarico || Entity.TipoDocumento == TipologiaDocumento.DDTConto
-                || (Entity.TipoDocumento == TipologiaDocumento.DDTVendita && Entity.Accompagnatoria) || (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataAccompagnatoria && Entity.Accompagnatoria))
+                || (Entity.TipoDocumento == TipologiaDocumento.DDTEmesso && Entity.Accompagnatoria) || (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataAccompagnatoria && Entity.Accompagnatoria))
             {
                 if (Entity.Impostazioni.PrecompilaDataTrasporto)
                 {

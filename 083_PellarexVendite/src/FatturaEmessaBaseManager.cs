@@ -69,11 +69,11 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
                 break;
 
             case "ImportatoreOrdiniDaCliente":
-                ApriImportatore("ImportatoreOrdiniDaCliente", TipologiaDocumento.Ordine, false);
+                ApriImportatore("ImportatoreOrdiniDaCliente", TipologiaDocumento.OrdineDaCliente, false);
                 break;
 
             case "ImportatoreDDTEmessi":
-                ApriImportatore("ImportatoreDDTEmessi", TipologiaDocumento.DDTVendita, false);
+                ApriImportatore("ImportatoreDDTEmessi", TipologiaDocumento.DDTEmesso, false);
                 break;
 
 
@@ -82,7 +82,7 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
                 break;
 
             case "ImportatoreNoteCreditoEmesse":
-                ApriImportatore("ImportatoreNoteCreditoEmesse", TipologiaDocumento.NotaCreditoEmessa, false);
+                ApriImportatore("ImportatoreNoteCreditoEmesse", TipologiaDocumento.NotaDiCreditoEmessa, false);
                 break;
 
             case "Intrastat":
@@ -101,7 +101,7 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
         {
             if (Entity.TestaImportata)
             {
-                if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.DDTVendita).Count() > 0)
+                if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.DDTEmesso).Count() > 0)
                 {
                     OpzioniContabili.ReadonlyValues.Add("Accompagnatoria");
                 }

@@ -192,7 +192,7 @@ namespace Pellarex.Vendite
                     if (Entity.CriterioTrasformazione != CriteriTrasformazioneEnum.Nessuno)
                     {
                         TipoDocumentoPrepagati.IsReadOnly = false;
-                        TipoDocumentoPrepagati.HiddenValues.Add(Enum.TipologiaDocumento.OrdineCliente);
+                        TipoDocumentoPrepagati.HiddenValues.Add(Enum.TipologiaDocumento.OrdineDaCliente);
                         TipoDocumentoPrepagati.HiddenValues.Add(Enum.TipologiaDocumento.PackingList);
                     }
                     // On a reopened state, the transport inputs are reloaded only when a

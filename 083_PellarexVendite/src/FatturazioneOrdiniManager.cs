@@ -457,7 +457,7 @@ namespace Pellarex.Vendite
             // document type.
             arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
             arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaDocumento.FatturaEmessa));
-            arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaDocumento.BollaCliente));
+            arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaDocumento.DDTEmesso));
         }
         #endregion
 

@@ -15,7 +15,7 @@ namespace Pellarex.Vendite
         protected override string mViewAnagrafica
         { get
             {
-                if (Entity.TipoDocumento != TipologiaDocumento.DdtCliente)
+                if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso)
                     return ViewNames.AnagraficaFornitori;
                 else
                     return ViewNames.AnagraficaClienti;
@@ -29,7 +29,7 @@ namespace Pellarex.Vendite
         protected override string mViewProprieta
         { get
             {
-                if (Entity.TipoDocumento != TipologiaDocumento.DdtCliente)
+                if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso)
                     return ViewNames.ProprietaDdtEmessiAFornitore;
                 else
                     return ViewNames.ProprietaDdtEmessi;

@@ -22,9 +22,9 @@ namespace Pellarex.Vendite
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.NotaCreditoCliente:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                         return ViewNames.ProprietaNoteDiCreditoEmesse;
-                    case TipologiaDocumento.ScontrinoFiscale:
+                    case TipologiaDocumento.Scontrini:
                         return ViewNames.ProprietaRicevuteFiscali;
 
                     case TipologiaDocumento.FatturaAccompagnatoriaContabilita:
@@ -50,8 +50,8 @@ namespace Pellarex.Vendite
                 switch (Entity.TipoDocumento)
                 {
                     case TipologiaDocumento.FatturaClienteDifferita:
-                    case TipologiaDocumento.NotaCreditoCliente:
-                    case TipologiaDocumento.ScontrinoFiscale:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
+                    case TipologiaDocumento.Scontrini:
                         return ViewNames.SezionaliIva;
                        
                     case TipologiaDocumento.FatturaAccompagnatoriaContabilita:
@@ -72,8 +72,8 @@ namespace Pellarex.Vendite
                 switch (Entity.TipoDocumento)
                 {
                     case TipologiaDocumento.FatturaClienteDifferita:
-                    case TipologiaDocumento.NotaCreditoCliente:
-                    case TipologiaDocumento.ScontrinoFiscale:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
+                    case TipologiaDocumento.Scontrini:
                         return DatabaseTableName.COGNumerazioniIva;
 
                     case TipologiaDocumento.FatturaAccompagnatoriaContabilita:

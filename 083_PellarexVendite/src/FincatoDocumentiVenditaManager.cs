@@ -54,7 +54,7 @@ namespace Pellarex.Vendite
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.FatturaClienteImmediata ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaContabilita ||
-                    Entity.TipoDocumento == TipologiaDocumento.DdtCliente ||
+                    Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscaleIVA)
                 {
                     if (Entity.OrigineDocumenti != TipoOrigineStampaDocumenti.Fincatura)
@@ -103,7 +103,7 @@ namespace Pellarex.Vendite
             // gestione scheda di trasporto
             if (Entity.TipoDocumento == TipologiaDocumento.FatturaClienteImmediata && Entity.Accompagnatoria ||
                 Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaContabilita && Entity.Accompagnatoria ||
-                Entity.TipoDocumento == TipologiaDocumento.DdtCliente ||
+                Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                 Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscaleIVA)
             {
                 // Transport sheet rule: invoices allow it only when Accompagnatoria is set.
@@ -114,7 +114,7 @@ namespace Pellarex.Vendite
             {
                 SchedaTrasporto.IsReadOnly = true;
             }
-            if (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale)
+            if (Entity.TipoDocumento == TipologiaDocumento.Scontrini)
             {
                 // For cash receipts the counterparty lookup switches to the cash-register list
                 // when the counterparty type is CasseCorrispettivi.
@@ -175,7 +175,7 @@ namespace Pellarex.Vendite
             base.OnDataChanged(e);
 
             //modifica intestazione in base a documento di emissione base
-            if (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale && e.Property == "Proprieta")
+            if (Entity.TipoDocumento == TipologiaDocumento.Scontrini && e.Property == "Proprieta")
             {
                 // The counterparty type comes from the accounting cause of the chosen properties.
                 // A blank properties code leaves the lookup view unchanged.

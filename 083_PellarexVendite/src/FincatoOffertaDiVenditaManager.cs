@@ -108,7 +108,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected void CambiaLeadsCliente()
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.OfferteAClienti)
+            if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
 
                 Entity.IdAnagrafica = 0;

@@ -55,15 +55,15 @@ namespace Pellarex.Vendite
                 switch (Entity.TipoDocumento)
                 {
 
-                    case TipologiaDocumento.DDTEmessoCliente:
+                    case TipologiaDocumento.DDTEmesso:
                         {
                             return "STDBollettari";
                         }
-                    case TipologiaDocumento.DDTEmessoFornitore:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
                         {
                             return "STDBollettari";
                         }
-                    case TipologiaDocumento.FatturaEmessaCliente:
+                    case TipologiaDocumento.FatturaEmessa:
                         {
                             return "COGNumerazioniIva";
                         }
@@ -92,15 +92,15 @@ namespace Pellarex.Vendite
                 switch (Entity.TipoDocumento)
                 {
 
-                    case TipologiaDocumento.DDTEmessoCliente:
+                    case TipologiaDocumento.DDTEmesso:
                         {
                             return "CodBollettariVendita";
                         }
-                    case TipologiaDocumento.DDTEmessoFornitore:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
                         {
                             return "CodBollettariVendita";
                         }
-                    case TipologiaDocumento.FatturaEmessaCliente:
+                    case TipologiaDocumento.FatturaEmessa:
                         {
                             return "SezionaliIvaAttivi";
                         }
@@ -128,15 +128,15 @@ namespace Pellarex.Vendite
                 switch (Entity.TipoDocumento)
                 {
 
-                    case TipologiaDocumento.DDTEmessoCliente:
+                    case TipologiaDocumento.DDTEmesso:
                         {
                             return "ProprietaDdtEmessi";
                         }
-                    case TipologiaDocumento.DDTEmessoFornitore:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
                         {
                             return "ProprietaDdtEmessiAFornitore";
                         }
-                    case TipologiaDocumento.FatturaEmessaCliente:
+                    case TipologiaDocumento.FatturaEmessa:
                         {
                             return "ProprietaFattureEmesse";
                         }
@@ -163,15 +163,15 @@ namespace Pellarex.Vendite
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.DDTEmessoCliente:
+                    case TipologiaDocumento.DDTEmesso:
                         {
                             return "AnagraficaClienti";
                         }
-                    case TipologiaDocumento.DDTEmessoFornitore:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
                         {
                             return "AnagraficaFornitori";
                         }
-                    case TipologiaDocumento.FatturaEmessaCliente:
+                    case TipologiaDocumento.FatturaEmessa:
                         {
                             return "AnagraficaClienti";
                         }
@@ -279,7 +279,7 @@ namespace Pellarex.Vendite
                         StatoStampa.IsReadOnly = flag;
                         break;
                     }
-                case TipologiaDocumento.DDTEmessoCliente:
+                case TipologiaDocumento.DDTEmesso:
                     {
                         DaDataDocumento.IsReadOnly = flag;
                         ADataDocumento.IsReadOnly = flag;
@@ -293,7 +293,7 @@ namespace Pellarex.Vendite
                         StatoStampa.IsReadOnly = flag;
                         break;
                     }
-                case TipologiaDocumento.DDTEmessoFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     {
                         DaDataDocumento.IsReadOnly = flag;
                         ADataDocumento.IsReadOnly = flag;
@@ -308,7 +308,7 @@ namespace Pellarex.Vendite
                         StatoStampa.IsReadOnly = flag;
                         break;
                     }
-                case TipologiaDocumento.FatturaEmessaCliente:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.FatturaEmessaProvvigioni:
                     {
                         DaDataDocumento.IsReadOnly = flag;
@@ -327,7 +327,7 @@ namespace Pellarex.Vendite
                     }
                 // Offers change nothing, so the fields keep whatever read-only state they had
                 // before.
-                case TipologiaDocumento.OfferteAClienti:
+                case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.OfferteDaFornitore:
                     {
                         break;

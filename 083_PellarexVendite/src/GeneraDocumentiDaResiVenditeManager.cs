@@ -187,13 +187,13 @@ namespace Pellarex.Vendite
             // Document types not listed here open no card.
             switch (selectedItem.TipoDocumentoEnum)
             {
-                case Enum.TipologiaDocumento.Nota_di_accredito_emessa:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
                     ClientCommand.ShowCard("NoteAccreditoEmesse", selectedItem.IdDoc);
                     break;
-                case Enum.TipologiaDocumento.Nota_Accredito_Provvisoria:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     ClientCommand.ShowCard("NoteAccreditoEmesseProvvisorie", selectedItem.IdDoc);
                     break;
-                case Enum.TipologiaDocumento.Ordine_Cliente:
+                case Enum.TipologiaDocumento.OrdineDaCliente:
                     ClientCommand.ShowCard("OrdiniCliente", selectedItem.IdDoc);
                     break;
                 case Enum.TipologiaDocumento.DDTRicevutoDaCliente:

@@ -127,7 +127,7 @@ namespace Pellarex.Vendite
 
                     // Any type other than an offer is handled as an order; the type browser offers
                     // only these two.
-                    if (Entity.TipoDocumento == TipologiaDocumento.OffertaCliente)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                     {
                         CodiceProprieta.ViewName = "ProprietaOfferteDiVendita";
                         Classe.ViewName = "CodClasseOfferteVendita";
@@ -234,7 +234,7 @@ namespace Pellarex.Vendite
 			// documents; otherwise Entity.Classe is cleared.
 			var classeNumerazione = string.Empty;
 
-			if (Entity.TipoDocumento == TipologiaDocumento.OffertaCliente)
+			if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
 			{
 				classeNumerazione = proprietaDocumento.ClasseOfferta;
 			}
@@ -264,7 +264,7 @@ namespace Pellarex.Vendite
 			// movement details, the same rule CodiceProprieta_BrowserFilter uses. Otherwise
 			// CodiceProprieta stays as the caller cleared it.
 			ProprietaDocumentoVendita proprieta = null;
-			if (Entity.TipoDocumento == TipologiaDocumento.OffertaCliente)
+			if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
 			{
 				proprieta = AlbeTorCommon.GetProprietaDocumentoVendita(mServerCommand.AlbeTor, "POFV");
 			}
@@ -307,7 +307,7 @@ namespace Pellarex.Vendite
                     break;
 
                 // Undefined shares the contract search with Preventivo.
-                case TipologiaDocumento.Undefined:
+                case TipologiaDocumento.Nessuno:
                 case TipologiaDocumento.Preventivo:
                     CodiceRicerca.IsReadOnly = false;
                     CodiceRicerca.ViewName = "ContrattiTicketIntervento";
@@ -343,7 +343,7 @@ namespace Pellarex.Vendite
 
         private void CodiceRicerca_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoDocumentoSelezione == TipologiaDocumento.Preventivo || Entity.TipoDocumentoSelezione == TipologiaDocumento.Undefined)
+            if (Entity.TipoDocumentoSelezione == TipologiaDocumento.Preventivo || Entity.TipoDocumentoSelezione == TipologiaDocumento.Nessuno)
             {
                 // With a customer set, only contracts whose header or rows belong to that customer
                 // and whose Disattivo is null or 0. With IdAnagrafica 0 no filter is added.
@@ -390,8 +390,8 @@ namespace Pellarex.Vendite
             // are listed.
             arg.Filters.ForceWherePattern = "(OrdineCliente OR OfferteCliente)";
 
-            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
-            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaCliente));
+            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
+            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaDiVendita));
         }
         
         private void CodiceProprieta_BrowserFilter(BrowserFilterArg filters)

@@ -211,7 +211,7 @@ namespace Pellarex.Vendite
 
 				if (testaPreventivo != null)
 				{
-					VisualizzaDocumento(testaPreventivo.IdPreventivo, TipologiaDocumento.PreventivoVendita);
+					VisualizzaDocumento(testaPreventivo.IdPreventivo, TipologiaDocumento.Preventivo);
 				}
 			}
 		}

@@ -329,7 +329,7 @@ namespace Pellarex.Vendite
                         // The date check is skipped only for the PrelDepositoCliente to
                         // DdtVenditaAlCliente pair.
                         if (Entity.TipoDocumentoOrigine != TipologiaDocumento.PrelDepositoCliente ||
-                            Entity.TipoDocumentoDestinazione != TipologiaDocumento.DdtVenditaAlCliente)
+                            Entity.TipoDocumentoDestinazione != TipologiaDocumento.DDTEmesso)
                         {
                             if (Entity.DataDisponibile != Entity.DataDocumento)
                             {
@@ -440,7 +440,7 @@ namespace Pellarex.Vendite
 
                     }
                     else
-                        Entity.TipoDocumentoDestinazione = TipologiaDocumento.NonIndicato;
+                        Entity.TipoDocumentoDestinazione = TipologiaDocumento.Nessuno;
 
                     Entity.DaRicalcolare = true;
                     break;
@@ -667,12 +667,12 @@ namespace Pellarex.Vendite
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.PrelDepositoCliente)
             {
                 arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.PrelDepositoCliente));
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.NonIndicato));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Nessuno));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.DdtVenditaAlCliente));
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.NonIndicato));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Nessuno));
             }
         }
 

@@ -555,7 +555,7 @@ namespace Pellarex.Vendite
 					SelezioneProdotti();
 					break;
 				case "ImportatoreOrdiniDaCliente":
-					ApriImportatore("ImportatoreOrdiniDaCliente", TipologiaDocumento.OrdineCliente, false);
+					ApriImportatore("ImportatoreOrdiniDaCliente", TipologiaDocumento.OrdineDaCliente, false);
 					break;
 				case "ImportatoreDDTEmessi":
 					ApriImportatore("ImportatoreDDTEmessi", TipologiaDocumento.DDTEmesso, false);

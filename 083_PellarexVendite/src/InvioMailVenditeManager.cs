@@ -93,7 +93,7 @@ namespace Pellarex.Vendite
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     Numerazione.ViewName = "CodClasseOrdiniAttivi";
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
@@ -103,12 +103,12 @@ namespace Pellarex.Vendite
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -132,7 +132,7 @@ namespace Pellarex.Vendite
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     Numerazione.ViewName = "CodClasseInterventi";
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
@@ -194,19 +194,19 @@ namespace Pellarex.Vendite
                 case TipologiaDocumento.Preventivo:
                     Proprieta.ViewName = "ProprietaOfferteDiVendita";
                     break;
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     Proprieta.ViewName = "ProprietaOrdineDaCliente";
                     break;
                 case TipologiaDocumento.DocumentoEmesso:
                     Proprieta.ViewName = "ProprietaDdtEmessi";
                     break;
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     Proprieta.ViewName = "ProprietaFattureEmesse";
                     break;
                 case TipologiaDocumento.FatturaProvvigione:
                     Proprieta.ViewName = "ProprietaFattureEmesseProvv";
                     break;
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoEmesse";
                     break;
                 case TipologiaDocumento.NotaDiCreditoProvvigione:
@@ -221,7 +221,7 @@ namespace Pellarex.Vendite
                 case TipologiaDocumento.DocumentoEntrata:
                     Proprieta.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     Proprieta.ViewName = "ProprietaInterventi";
                     break;
                 // Unlisted types, NessunoDocumento included, fall back to the customer-order
@@ -252,20 +252,20 @@ namespace Pellarex.Vendite
                                                     null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         break;
-                    case TipologiaDocumento.OrdineCliente:                    
+                    case TipologiaDocumento.OrdineDaCliente:                    
                         arg.Filters.Add(new DataParameter("Anno", "Anno",
                                                     null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         break;
                     case TipologiaDocumento.DocumentoEmesso:                    
                     case TipologiaDocumento.DocumentoEntrata:                    
-                    case TipologiaDocumento.Intervento:                    
+                    case TipologiaDocumento.RapportoIntervento:                    
                         arg.Filters.Add(new DataParameter("Anno", "Anno",
                                                     null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         break;
-                    case TipologiaDocumento.Fattura:                    
-                    case TipologiaDocumento.NotaDiCredito:                    
+                    case TipologiaDocumento.FatturaEmessa:                    
+                    case TipologiaDocumento.NotaDiCreditoEmessa:                    
                     case TipologiaDocumento.RicevutaFiscale:                    
                     case TipologiaDocumento.FatturaProvvigione:
                     case TipologiaDocumento.NotaDiCreditoProvvigione:

@@ -275,7 +275,7 @@ namespace Pellarex.Vendite
                     break;
 
                 case "ImportatoreOfferteDiVendita":
-                    ApriImportatore("ImportatoreOfferteDiVendita", TipologiaDocumento.Offerta, false);
+                    ApriImportatore("ImportatoreOfferteDiVendita", TipologiaDocumento.OffertaDiVendita, false);
                     break;
 
                 case "TrasformaOfferta":

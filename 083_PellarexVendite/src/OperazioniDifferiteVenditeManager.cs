@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
                         ImpostaReadOnlyValue();
                         // For customer orders, turning numbering off also clears
                         // EscludiGiaRegistrati.
-                        if (Entity.TipoDocumento == TipologiaDocumento.OrdineCliente && !Entity.NumerazioneDocumento)
+                        if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && !Entity.NumerazioneDocumento)
                         {
                             Entity.EscludiGiaRegistrati = false;
                         }

@@ -281,7 +281,7 @@ namespace Pellarex.Vendite
             switch (action)
             {
                 case "ImportatoreOfferteInOrdiniClienti":
-                    this.ApriImportatore("ImportatoreOfferteInOrdiniClienti", TipologiaDocumento.OffertaDaCliente);
+                    this.ApriImportatore("ImportatoreOfferteInOrdiniClienti", TipologiaDocumento.OffertaDiVendita);
                     break;
                 case "ImportatoreOrdiniInOrdiniClienti":
                     this.ApriImportatore("ImportatoreOrdiniInOrdiniClienti", TipologiaDocumento.OrdineDaCliente);

@@ -294,7 +294,7 @@ namespace Pellarex.Vendite
             {
                 case "ImportatoreOrdiniDaCliente":
                     {
-                        paramEntity.Source = TipologiaDocumento.OrdineCliente;
+                        paramEntity.Source = TipologiaDocumento.OrdineDaCliente;
                         paramEntity.Destination = Entity.TipoDocumento;
                         paramEntity.ProprietaDestinazione = Entity.CodiceProprieta;
                         paramEntity.EntrataProdottiTerzista = false;

@@ -115,7 +115,7 @@ namespace Pellarex.Vendite
         {
             switch (Entity.TipoDocumentoDestinazione)
             {
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     ClasseNumerazione.ViewName = StdViewNameConst.CodBollettariVendita;
                     ClasseNumerazioneDefault.ViewName = StdViewNameConst.CodBollettariVendita;
                     ProprietaDestinazione.ViewName = StdViewNameConst.ProprietaDdtEmessi;
@@ -192,7 +192,7 @@ namespace Pellarex.Vendite
                     TipoDocumentoPrepagati.IsReadOnly = false;
                     // For a DDT destination the DAFORNITORE and ASISTEMA prepaid types are hidden.
                     // For other destinations they are offered again.
-                    if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+                    if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                     {
                         TipoDocumentoPrepagati.HiddenValues.Add((int)TipoOrdinePrepagati.DAFORNITORE);
                         TipoDocumentoPrepagati.HiddenValues.Add((int)TipoOrdinePrepagati.ASISTEMA);
@@ -430,7 +430,7 @@ namespace Pellarex.Vendite
                         }
                         Entity.TipologiaFatturazione = string.Empty;
                         TipoDocumentoPrepagati.IsReadOnly = false;
-                        if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+                        if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                         {
                             TipoDocumentoPrepagati.HiddenValues.Add((int)TipoOrdinePrepagati.DAFORNITORE);
                             TipoDocumentoPrepagati.HiddenValues.Add((int)TipoOrdinePrepagati.ASISTEMA);
@@ -718,7 +718,7 @@ namespace Pellarex.Vendite
             // This goes through base, so the override above does not run in list printing.
             // StampaSchedaTrasporto is therefore not copied here. Accompagnatoria is set below
             // only for immediate invoices.
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                 tempEntity = base.SetFincatoSpecializzatoElenco<FincatoDDTEmessoEntity>(elencoIdDocGenerati) as FincatoDDTEmessoEntity;
             else
                 tempEntity = base.SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
@@ -751,7 +751,7 @@ namespace Pellarex.Vendite
 
             // This goes through this class's override, so the invoice form also gets
             // StampaSchedaTrasporto.
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                 tempEntity = this.SetFincatoSpecializzato<FincatoDDTEmessoEntity>(idDocumento, numeroDocumento, dataDocumento);
             else
                 tempEntity = this.SetFincatoSpecializzato<FincatoFatturaEmessaEntity>(idDocumento, numeroDocumento, dataDocumento);
@@ -811,7 +811,7 @@ namespace Pellarex.Vendite
             // Only criteria from this origin document type are offered, and only those whose
             // destination is a DDT or an accompanying invoice.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (DDTEmesso OR (FatturaEmessa AND Accompagnatoria)))";
-            arg.Filters.Add(new DataParameter(BANDDTEmesso.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.DDT));
+            arg.Filters.Add(new DataParameter(BANDDTEmesso.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
             arg.Filters.Add(new DataParameter(BANFatturaEmessa.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaImmediata));
             arg.Filters.Add(new DataParameter(BANFatturaEmessa.CONDITION_ACCOMPAGNATORIA, CampiSTDNotaResi.ACCOMPAGNATORIA, "ATTProprieta", DataType.Boolean, Operator.Equal, true));
 
@@ -838,8 +838,8 @@ namespace Pellarex.Vendite
                     arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Bolletta));
                     break;
 
-                case TipologiaDocumento.DDT:
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.DDT));
+                case TipologiaDocumento.DDTEmesso:
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Bolletta));
                     break;
 

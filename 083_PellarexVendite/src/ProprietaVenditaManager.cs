@@ -140,7 +140,7 @@ namespace Pellarex.Vendite
 
             // For invoices booked as corrispettivo, numberings whose ventilation type is Vendita
             // are excluded. This is added on top of the base filters.
-            if (Entity.TipoDocumento == TipologiaDocumento.Fattura && Entity.TipoPrimaNota == TipoPrimaNotaContabileDoc.Corrispettivo)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa && Entity.TipoPrimaNota == TipoPrimaNotaContabileDoc.Corrispettivo)
             {
                 filter.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Vendita));
             }
@@ -225,7 +225,7 @@ namespace Pellarex.Vendite
 					// read-only control.
 					if (this.Entity.TipoCommittente == TipoAnagraficaSchedaTrasporto.Cliente)
 					{
-						if (Entity.TipoDocumento != TipologiaDocumento.DDT)
+						if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso)
 							this.CopiaCommittente.IsReadOnly = false;
 						else
 						{
@@ -235,7 +235,7 @@ namespace Pellarex.Vendite
 					}
 					else
 					{
-						if (Entity.TipoDocumento != TipologiaDocumento.DDT)
+						if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso)
 						{
 							this.CopiaCommittente.IsReadOnly = true;
 							this.Entity.CopiaCommittente = false;
@@ -257,7 +257,7 @@ namespace Pellarex.Vendite
 				case "TipoProprietarioMerce":
 					if (this.Entity.TipoProprietarioMerce == TipoAnagraficaSchedaTrasporto.Cliente)
 					{
-						if (Entity.TipoDocumento != TipologiaDocumento.DDT)
+						if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso)
 							this.CopiaProprietarioMerce.IsReadOnly = false;
 						else
 						{
@@ -267,7 +267,7 @@ namespace Pellarex.Vendite
 					}
 					else
 					{
-						if (Entity.TipoDocumento != TipologiaDocumento.DDT)
+						if (Entity.TipoDocumento != TipologiaDocumento.DDTEmesso)
 						{
 							this.CopiaProprietarioMerce.IsReadOnly = true;
 							this.Entity.CopiaProprietarioMerce = false;
@@ -376,15 +376,15 @@ namespace Pellarex.Vendite
 
             switch (Entity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
-				case TipologiaDocumento.Offerta:
+				case TipologiaDocumento.OrdineDaCliente:
+				case TipologiaDocumento.OffertaDiVendita:
 					Opzioni.ReadonlyValues.Remove("ControllaCodiceIvaConto"); 
 
 					this.CalcoliSuImponibile.IsReadOnly = false;
 					Opzioni.HiddenValues.Add("Accompagnatoria");
 					Opzioni.HiddenValues.Add("PermettiImportazioneDDTInFatturaAccompagnatoria");
 					this.DettagliMovimentazioneObbligatori.IsReadOnly = false;
-					if (Entity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 					{
 						Opzioni.HiddenValues.Add("DataListinoDaDataConsegna");
 					}
@@ -393,7 +393,7 @@ namespace Pellarex.Vendite
 					this.ClasseDefaultMovimentiCOM.IsReadOnly = false;
 					break;
 
-				case TipologiaDocumento.OrdineFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
                     Opzioni.HiddenValues.Add("Accompagnatoria"); 
 					Opzioni.HiddenValues.Add("PermettiImportazioneDDTInFatturaAccompagnatoria");
 					Opzioni.HiddenValues.Remove("DataListinoDaDataConsegna");
@@ -404,7 +404,7 @@ namespace Pellarex.Vendite
 					this.ClasseDefaultMovimentiCOM.IsReadOnly = false;
 					break;
 
-				case TipologiaDocumento.DDT:
+				case TipologiaDocumento.DDTEmesso:
 				case TipologiaDocumento.FatturaAccompagnatoria:
 					Opzioni.ReadonlyValues.Remove("ControllaCodiceIvaConto"); 
 
@@ -423,7 +423,7 @@ namespace Pellarex.Vendite
 
 				case TipologiaDocumento.FatturaElettronica:
 				case TipologiaDocumento.FatturaDescrittiva:
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 				case TipologiaDocumento.Corrispettivo:
 				case TipologiaDocumento.RicevutaContabileFiscale:
 				case TipologiaDocumento.VentilazioneSezionaleIVA:
@@ -483,7 +483,7 @@ namespace Pellarex.Vendite
 			
 			// This runs for every type after the switch. Offer-quantity fulfilment is meaningful
 			// only for offers, and any other type has it cleared each time the controls are set.
-			if (Entity.TipoDocumento != TipologiaDocumento.Offerta)
+			if (Entity.TipoDocumento != TipologiaDocumento.OffertaDiVendita)
 			{
 				Entity.EvasioneQuantitaOfferta = false;
 			}
@@ -495,7 +495,7 @@ namespace Pellarex.Vendite
 
 			// DDT, Preventivo and NotaConsegna lock the purchase-supplier combos and zero all
 			// three supplier types. Ordine locks them but keeps the stored values.
-			if (this.Entity.TipoDocumento == TipologiaDocumento.DDT || this.Entity.TipoDocumento == TipologiaDocumento.Preventivo || this.Entity.TipoDocumento == TipologiaDocumento.NotaConsegna)
+			if (this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || this.Entity.TipoDocumento == TipologiaDocumento.Preventivo || this.Entity.TipoDocumento == TipologiaDocumento.NotaConsegna)
 			{
 				this.TipoFornitoreAcquistoCD.IsReadOnly = true;
 				this.TipoValoreAcquisto.IsReadOnly = true;
@@ -503,7 +503,7 @@ namespace Pellarex.Vendite
 				this.Entity.TipoFornitore2 = 0;
 				this.Entity.TipoFornitore3 = 0;
 			}
-			else if (this.Entity.TipoDocumento == TipologiaDocumento.Ordine)
+			else if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 			{
 				TipoFornitoreAcquistoCD.IsReadOnly = true;
 				TipoValoreAcquisto.IsReadOnly = true;

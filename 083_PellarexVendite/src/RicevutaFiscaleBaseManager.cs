@@ -110,7 +110,7 @@ namespace Pellarex.Vendite
                     break;
 
                 case "ImportatoreOrdiniDaCliente":
-                    ApriImportatore(action, TipologiaDocumento.Ordine, false);
+                    ApriImportatore(action, TipologiaDocumento.OrdineDaCliente, false);
                     break;
 
                 case "ImportatoreRicevuteFiscaliProvvisorie":

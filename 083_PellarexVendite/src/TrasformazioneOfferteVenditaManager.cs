@@ -426,7 +426,7 @@ namespace Pellarex.Vendite
 			// The forced pattern combines both named parameters, so only criteria that turn a
 			// source document into a customer order are offered.
 			arg.Filters.ForceWherePattern = "(DocumentoOrigine AND OrdineCliente)";
-			arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumentoDestinazione", SQLBuilder.STDCriteriTrasformazioneTeste, DataType.Int, Operator.Equal, (int)TipologiaDocumento.OrdineCliente));
+			arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumentoDestinazione", SQLBuilder.STDCriteriTrasformazioneTeste, DataType.Int, Operator.Equal, (int)TipologiaDocumento.OrdineDaCliente));
 		}
 
 		protected override void TesteSimulazione_CurrentPositionChanged(CurrentPositionArg arg)

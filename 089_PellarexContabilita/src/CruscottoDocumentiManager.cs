@@ -242,16 +242,16 @@ namespace Pellarex.Contabilita
                     // Any other document type leaves the widget name empty.
                     switch (riga.TipoDoc)
                     {
-                        case TipologiaDocumento.FatturaVendita:
+                        case TipologiaDocumento.FatturaEmessa:
                             widget = "FattureEmesse";
                             break;
-                        case TipologiaDocumento.NotaAccreditoVendita:
+                        case TipologiaDocumento.NotaDiCreditoEmessa:
                             widget = "NoteAccreditoEmesse";
                             break;
-                        case TipologiaDocumento.FatturaAcquisto:
+                        case TipologiaDocumento.FatturaRicevuta:
                             widget = "FattureRicevute";
                             break;
-                        case TipologiaDocumento.NotaAccreditoAcquisto:
+                        case TipologiaDocumento.NotaDiCreditoRicevuta:
                             widget = "NoteAccreditoRicevute";
                             break;
                     }
@@ -478,7 +478,7 @@ namespace Pellarex.Contabilita
             }
 
             var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor,
-                TipologiaDocumento.PrimaNotaContabile, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita,
+                TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita,
                 TipoRegistro.Nessuno, Entity.SezionaleContabile);
 
             // This is only a warning; the section and date are not reverted.

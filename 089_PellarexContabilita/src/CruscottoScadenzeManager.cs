@@ -416,13 +416,13 @@ namespace Pellarex.Contabilita
 				case E.TipologiaDocumento.FatturaEmessa:
 					itemName = "FattureEmesse";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoEmessa:
+				case E.TipologiaDocumento.NotaDiCreditoEmessa:
 					itemName = "NoteAccreditoEmesse";
 					break;
 				case E.TipologiaDocumento.FatturaRicevuta:
 					itemName = "FattureRicevute";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoRicevuta:
+				case E.TipologiaDocumento.NotaDiCreditoRicevuta:
 					itemName = "NoteAccreditoRicevute";
 					break;
 				case E.TipologiaDocumento.PrimaNotaNoDoc:
@@ -448,13 +448,13 @@ namespace Pellarex.Contabilita
 				case E.TipologiaDocumento.FatturaEmessa:
 					itemName = "FattureEmesse";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoEmessa:
+				case E.TipologiaDocumento.NotaDiCreditoEmessa:
 					itemName = "NoteAccreditoEmesse";
 					break;
 				case E.TipologiaDocumento.FatturaRicevuta:
 					itemName = "FattureRicevute";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoRicevuta:
+				case E.TipologiaDocumento.NotaDiCreditoRicevuta:
 					itemName = "NoteAccreditoRicevute";
 					break;
 				case E.TipologiaDocumento.PrimaNotaNoDoc:

@@ -213,7 +213,7 @@ namespace Pellarex.Contabilita
                     this.BancaDitta.IsReadOnly = this.Entity.RigheDistintaAnticipi.Count != 0;
                     break;
                 case DistinteAnticipiActionTypes.ApriPrimaNota:
-                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PN_Contabile, TipoRegistro.VenditeNC), Entity.IdPrimaNota);
+                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.VenditeNC), Entity.IdPrimaNota);
                     break;
                 case DistinteAnticipiActionTypes.ApriRptListaAnticipi:
                     ListaDistinteAnticipiEntity Param = mServerCommand.GetEntity<ListaDistinteAnticipiEntity>(ReportsNames.RptListaDistinteAnticipi);

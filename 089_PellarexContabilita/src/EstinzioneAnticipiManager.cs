@@ -248,7 +248,7 @@ namespace Pellarex.Contabilita
             // user; the section is kept.
             if (string.IsNullOrWhiteSpace(this.Entity.SezionaleContabile)) return;
 
-            if (!AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.PrimaNotaContabile, this.Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.IVA, this.Entity.SezionaleContabile).IsValid)
+            if (!AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, this.Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.IVA, this.Entity.SezionaleContabile).IsValid)
             {
                 var messages = new MessageList();
                 messages.Add(new MessageItem("Sezionale non presente", -1, "SezionaleContabile"));
@@ -269,22 +269,22 @@ namespace Pellarex.Contabilita
                 case TipologiaDocumento.FatturaEmessa:
                     itemName = "FattureEmesse";
                     break;
-                case TipologiaDocumento.NotaAccreditoEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     itemName = "NoteAccreditoEmesse";
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
                     itemName = "FattureRicevute";
                     break;
-                case TipologiaDocumento.NotaAccreditoRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     itemName = "NoteAccreditoRicevute";
                     break;
-                case TipologiaDocumento.PrimaNotaContabile:
+                case TipologiaDocumento.PrimaNotaDefinitiva:
                     itemName = "PrimeNoteDocumenti";
                     break;
-                case TipologiaDocumento.PrimaNotaContabileProvvisoria:
+                case TipologiaDocumento.PrimaNotaProvvisoria:
                     itemName = "PrimeNoteDocumentiProvv";
                     break;
-                case TipologiaDocumento.PrimaNotaContabileRettifica:
+                case TipologiaDocumento.PrimaNotaRettifica:
                     itemName = "PrimeNoteContabiliRett";
                     break;
             }

@@ -366,7 +366,7 @@ namespace Pellarex.Magazzino
       // By operator precedence Bollettario is dropped for an occasional counterparty, when
       // numbering is already assigned, or in edit view with a document type outside the six
       // listed.
-      if (CardEntity.TipologiaControparte == TipoAnagraficaOperativa.AnagraficaOccasionale || (CardEntity.EntityState == CardEntityState.Modified && CardEntity.TipoDocumento != TipologiaDocumento.NonDefinito && CardEntity.TipoDocumento != TipologiaDocumento.ProformaPreContabilizzata && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioVendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioReso && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoDiExtravendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoIntracee || CardEntity.NumerazioneGiaAssegnata))
+      if (CardEntity.TipologiaControparte == TipoAnagraficaOperativa.AnagraficaOccasionale || (CardEntity.EntityState == CardEntityState.Modified && CardEntity.TipoDocumento != TipologiaDocumento.Nessuno && CardEntity.TipoDocumento != TipologiaDocumento.ProformaPreContabilizzata && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioVendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioReso && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoDiExtravendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoIntracee || CardEntity.NumerazioneGiaAssegnata))
       {
         mProprietaValorizzateExcel["Testa"].Remove("Bollettario");
       }

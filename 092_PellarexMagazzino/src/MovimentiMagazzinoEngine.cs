@@ -250,7 +250,7 @@ namespace Pellarex.Magazzino
                     // With no linked document or a warehouse-movement link the "MovCommesse"
                     // engine is used; any other link uses "MovCommesseCollegati". The same rule is
                     // repeated below and must stay in step.
-                    string tipoMov = Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.Nessuno || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoMagazzino ? "MovCommesse" : "MovCommesseCollegati";
+                    string tipoMov = Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.Nessuno || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoDiMagazzino ? "MovCommesse" : "MovCommesseCollegati";
                     MovimentiCommesseEngine engineAnaliticaCommessa = CreateEngine<MovimentiCommesseEngine>(tipoMov);
                     engineAnaliticaCommessa.SetBusinessEntity(mMovimentoCommessaEntity);
                     mMovimentoCommessaEntity.EntityState = CardEntityState.Generate;
@@ -261,7 +261,7 @@ namespace Pellarex.Magazzino
                 {
                     //Se il tipo di documento collegato è ordine di produzione, se il documento movimento 
                     //magazzino non è di carico movimenti analitici per commesse non viene generato
-                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo)
+                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo)
                     {
                         // For a Dare movement linked to a warehouse movement, both flags come from
                         // the production order header read through IdDocumentoCollegato. They
@@ -285,7 +285,7 @@ namespace Pellarex.Magazzino
                     }
 
                     bool generaVersamento = true;
-                    if (Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoMagazzino)
+                    if (Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoDiMagazzino)
                     {
                         // For a warehouse-movement link, generation also needs at least one
                         // qualifying row on the production order. CheckUpdate_AnaliticaCom warns
@@ -300,7 +300,7 @@ namespace Pellarex.Magazzino
                         //Genero solo se ho delle righe di movimento
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted).Count() > 0)
                         {
-                            string tipoMov = Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.Nessuno || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoMagazzino ? "MovCommesse" : "MovCommesseCollegati";
+                            string tipoMov = Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.Nessuno || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoDiMagazzino ? "MovCommesse" : "MovCommesseCollegati";
 
                             MovimentiCommesseEngine engineAnaliticaCommessaTestata = CreateEngine<MovimentiCommesseEngine>(tipoMov);
                             engineAnaliticaCommessaTestata.LinkedEngineName = "Movimento Analitico per Commessa";
@@ -473,7 +473,7 @@ namespace Pellarex.Magazzino
                     // Production order evasion is taken back only when a movement linked to a
                     // warehouse movement is deleted and its causale does not move stock between
                     // depots.
-                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && 
+                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino && 
                         !Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito &&
                         Entity.EntityState == CardEntityState.Deleted)
 
@@ -1039,7 +1039,7 @@ namespace Pellarex.Magazzino
                     // For a warehouse-movement link that is being modified, where the row's first
                     // causale moves stock between depots, the picked quantity of each new evasion
                     // row is set to its detail quantity.
-                    if (rigaDettaglioEvasione != null && tipoDocCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.EntityState != CardEntityState.Added &&
+                    if (rigaDettaglioEvasione != null && tipoDocCollegato == TipologiaDocumento.MovimentoDiMagazzino && Entity.EntityState != CardEntityState.Added &&
                         Entity.GetRigheDocumento<RigaDocumentoBase>().Where(a => a.IdRiga == riga.IdRiga).FirstOrDefault().Causale1_MovimentoDaDepositoADeposito)
                     {
                         StringBuilder sbUpdate = new StringBuilder();
@@ -1288,7 +1288,7 @@ namespace Pellarex.Magazzino
                     StringBuilder cmd = new StringBuilder();
                     switch (Entity.TipoDocumentoCollegato)
                     {
-                        case Enum.TipologiaDocumento.OrdineCliente:
+                        case Enum.TipologiaDocumento.OrdineDaCliente:
                         case Enum.TipologiaDocumento.Ddt:
                         case Enum.TipologiaDocumento.Fattura:
                         case Enum.TipologiaDocumento.FatturaAccompagnatoria:
@@ -1575,7 +1575,7 @@ namespace Pellarex.Magazzino
                         {
                             // Same test GenerateLinkedEntity uses before generating for a
                             // warehouse-movement link.
-                            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && !GeneraMovimentoAnaliticoVersamento(Entity.IdDocumentoCollegato))
+                            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino && !GeneraMovimentoAnaliticoVersamento(Entity.IdDocumentoCollegato))
                             {
                                 messageList.Add(new MessageItem("Il movimento analitico per commessa non verrà generato, tutti i legami sull'ordine di produzione hanno Provenienza Magazzino", -1, MessageType.Warning));
                             }

@@ -149,14 +149,14 @@ namespace Pellarex.Magazzino
             // runs.
             foreach (var xDoc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoEmessa
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoEmessaProvvisoria
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquisto
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquistoProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevuta
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevutaProvvisoria).ToList())
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevutaProvvisoria
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria).ToList())
             {
                 // Vado a creare una tabellina temporanea per filtrare poi sui records
                 DataParameters xPar = new DataParameters();
@@ -187,14 +187,14 @@ namespace Pellarex.Magazzino
             // Same document types as for the accounting entries, plus IncassoDiRi and IncassoDiRd.
             foreach (var xDoc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoEmessa
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoEmessaProvvisoria
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquisto
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaDiAcquistoProvvisoria
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevuta
-                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiAccreditoRicevutaProvvisoria
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevutaProvvisoria
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta
+                                                        || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.IncassoDiRi
                                                         || a.TipoDocumentoLink == (int)TipologiaDocumento.IncassoDiRd).ToList())
             {
@@ -330,7 +330,7 @@ namespace Pellarex.Magazzino
             {
                 // NonDefinito means no generating document, and inspection reports have their own
                 // reader. Neither goes through the backward walk.
-                if ((TipologiaDocumento)xTb.Rows[0].GetField<TipologiaDocumento>("TipoDocumento") != TipologiaDocumento.NonDefinito && (TipologiaDocumento)xTb.Rows[0].GetField<TipologiaDocumento>("TipoDocumento") != TipologiaDocumento.RapportoCollaudo)
+                if ((TipologiaDocumento)xTb.Rows[0].GetField<TipologiaDocumento>("TipoDocumento") != TipologiaDocumento.Nessuno && (TipologiaDocumento)xTb.Rows[0].GetField<TipologiaDocumento>("TipoDocumento") != TipologiaDocumento.RapportoCollaudo)
                 {
                     // Walks back from the movement. The anchor gives the generating document at
                     // level -1, once for each distinct movement row link. Each recursive step

@@ -134,7 +134,7 @@ namespace Pellarex.Magazzino
             else
             {
                 dal.Init(mItemName, Entity.TestoFile, schemaImportazione, TipoAnagrafica.Deposito, 0, TipoImportazione.Importazione, this.Entity.DataCalcolo);
-                fileDaImportare = dal.FillFile<RigaArticoloImportatoMagazzino>(TipologiaDocumento.PrimaNota);
+                fileDaImportare = dal.FillFile<RigaArticoloImportatoMagazzino>(TipologiaDocumento.PrimaNotaDefinitiva);
             }
             dal.CheckCongruenzaDettagli(this.Entity.Deposito);
             // When parsing reported errors nothing is written, but the grid is still refreshed and

@@ -28,7 +28,7 @@ namespace Pellarex.Magazzino
 
             // Document labels start with no document type selected.
             Entity.TipoStampaEtichetteBarCode = Enum.TipoStampaEtichetteBarCode.DOC;
-            Entity.TipologiaDocumento = Enum.TipologiaDocumento.NonSpecificato;
+            Entity.TipologiaDocumento = Enum.TipologiaDocumento.Nessuno;
             Entity.StatoDocumento = 4;
             Entity.StatoPackingList = -1;
 

@@ -46,8 +46,8 @@ namespace Pellarex.Common
 
 			// When the fulfilment record has no linked type, the type carried on the fictitious
 			// row picks both tables.
-			string nmTabellaMovimentazione = GetTabellaMovimentazione(tipoDocCollegato == TipologiaDocumento.NON_DEFINITA ? riga.TipoDocumentoCollegato : tipoDocCollegato, riga.IdRiga);
-			string nmTabellaEvasione = GetTabellaEvasione(tipoDocCollegato == TipologiaDocumento.NON_DEFINITA ? riga.TipoDocumentoCollegato : tipoDocCollegato, riga.IdRiga);
+			string nmTabellaMovimentazione = GetTabellaMovimentazione(tipoDocCollegato == TipologiaDocumento.Nessuno ? riga.TipoDocumentoCollegato : tipoDocCollegato, riga.IdRiga);
+			string nmTabellaEvasione = GetTabellaEvasione(tipoDocCollegato == TipologiaDocumento.Nessuno ? riga.TipoDocumentoCollegato : tipoDocCollegato, riga.IdRiga);
 
 			DataParameters param = new DataParameters();
 			param.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocumentoCollegato));

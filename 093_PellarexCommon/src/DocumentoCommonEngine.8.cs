@@ -196,7 +196,7 @@ namespace Pellarex.Common
         {
             // On an imported normal line of a supplier DDT with a positive detail quantity, the
             // detail keeps its own quantity instead of taking the line's.
-            if (Entity.TipoDocumento == TipologiaDocumento.DDT_Fornitore
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto
                 && riga.RigaImportata
                 && riga.TipoRiga == TipoRigaDocumento.Normale
                 && rigaDettaglio.QtaDettaglio > 0)

@@ -122,7 +122,7 @@ namespace Pellarex.Common
                 // The row is treated as a two-leg transfer in three cases: its first reason is a
                 // depot-to-depot move, a purchase order is replacing rows of a deferred purchase
                 // invoice, or the override reports a deposit with pick.
-                bool depADep = r.Causale1_MovimentoDaDepositoADeposito || (this.Entity.TipoDocumento == TipologiaDocumento.OrdineAcquisto && riga.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquistoDifferita) || IsVersamentoConPrelievo();
+                bool depADep = r.Causale1_MovimentoDaDepositoADeposito || (this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && riga.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquistoDifferita) || IsVersamentoConPrelievo();
                 var flagQtaDisponibile = GetFlagQtaDisponibileCausaleDocumentoCollegato(db, pars, nrDettaglio, tipoDocumentoCollegato);
                 // When the reason's available-quantity sign is positive, the row links to its own
                 // movement number. The second leg links to this same number.
@@ -209,7 +209,7 @@ namespace Pellarex.Common
                     // rows in the loop are not processed, and neither is the renumbering below for
                     // this row.
                     if (tipoDocumentoCollegato == TipologiaDocumento.FatturaAcquistoDifferita 
-                        && Entity.TipoDocumento == TipologiaDocumento.OrdineAcquisto 
+                        && Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore 
                         && IsRigaDaDepADep(db, pars, tipoDocumentoCollegato) == false)
                     {
                         return;

@@ -185,7 +185,7 @@ namespace Pellarex.Common
             cmd = @"CREATE TABLE ##PackingList (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
             
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente 
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso 
                                                                             || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa 
                                                                             || a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore).ToList()){
                 DataParameters par = new DataParameters();
@@ -482,9 +482,9 @@ namespace Pellarex.Common
             cmd = @"CREATE TABLE ##DDTRicevutiClienteCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente 
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso 
             || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria 
-            || a.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente).ToList()){
+            || a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente).ToList()){
             // A record is followed only when its parent TipoDocumento is DDT_Ricevuto_da_Cliente.
             // The link type alone is not enough.
             if(record.TipoDocumento == (int)TipologiaDocumento.DDTRicevutoDaCliente){
@@ -545,7 +545,7 @@ namespace Pellarex.Common
             cmd = @"CREATE TABLE ##OrdiniCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Fornitore).ToList()){
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineAFornitore).ToList()){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -638,7 +638,7 @@ namespace Pellarex.Common
             cmd = @"CREATE TABLE ##OffertaCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.RFQ_Fornitore).ToList()){
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.RichiestaDiOffertaFornitore).ToList()){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -703,7 +703,7 @@ namespace Pellarex.Common
 
             // Types 1 and 16 ('OfferteVendita' and 'RichiesteAcquisto' in the ItemName maps) and
             // supplier RFQs are left out of the cost-centre movement lookup.
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink != 1 && a.TipoDocumentoLink != 16 && a.TipoDocumentoLink != (int)TipologiaDocumento.RFQ_Fornitore).ToList()){
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink != 1 && a.TipoDocumentoLink != 16 && a.TipoDocumentoLink != (int)TipologiaDocumento.RichiestaDiOffertaFornitore).ToList()){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -735,7 +735,7 @@ namespace Pellarex.Common
             db.ExecuteCommand(cmd);
 
             // The same exclusions as for cost-centre movements: types 1 and 16 and supplier RFQs.
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink != 1 && a.TipoDocumentoLink != 16 && a.TipoDocumentoLink != (int)TipologiaDocumento.RFQ_Fornitore).ToList()){
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink != 1 && a.TipoDocumentoLink != 16 && a.TipoDocumentoLink != (int)TipologiaDocumento.RichiestaDiOffertaFornitore).ToList()){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -894,13 +894,13 @@ namespace Pellarex.Common
         /// </summary>
         protected virtual bool FiltraTipoDocumento(RecordNavigazioneDocumenti record)
         {
-            return record.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore
+            return record.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa || record.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevuto 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevutoDaCliente || record.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevuto || record.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta 
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DatiMovimentoProduzione || record.TipoDocumentoLink == (int)TipologiaDocumento.ScontrinoFiscale 
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.Interventi;
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DatiMovimentoProduzione || record.TipoDocumentoLink == (int)TipologiaDocumento.Scontrini 
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.RapportoIntervento;
         }
 
         /// <summary>
@@ -1327,7 +1327,7 @@ namespace Pellarex.Common
                     // Three kinds of stock documents: receipts (MAGScontriniTeste, total in base
                     // currency), packing lists (ATTPackingTeste) and all other stock movements
                     // (MAGMovTeste, keyed by IdMovMag).
-                    if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.ScontrinoFiscale){
+                    if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.Scontrini){
                         cmd = @"SELECT DataRegistrazione, t.IdAnagrafica, RagioneSociale, TotDocumentoVB
                                     FROM MAGScontriniTeste t
                                     LEFT JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
@@ -1769,7 +1769,7 @@ namespace Pellarex.Common
             string cmd = string.Empty;
 
             switch ((TipologiaDocumento)doc.TipoDocumentoLink){
-                case TipologiaDocumento.MovimentiMagazzino:
+                case TipologiaDocumento.MovimentoDiMagazzino:
                     // A stock movement's parent is the document in the head's IdDoc and
                     // TipoDocumento. Movements with IdDoc 0 return nothing.
                     cmd = @"SELECT DISTINCT CAST(t.TipoDocumento AS int) AS TipoDocumentoLink, t.IdDoc As IdDocLink
@@ -1781,7 +1781,7 @@ namespace Pellarex.Common
                                         AND r.IdRiga = @IdRiga
                                         AND t.IdDoc <> 0";
                     break;
-                case TipologiaDocumento.ScontrinoFiscale:
+                case TipologiaDocumento.Scontrini:
                     cmd = @"SELECT DISTINCT TipoDocumentoLink, IdDocumentoLink As IdDocLink
                                 FROM {T} t
                                 INNER JOIN {R} r ON T.IdDoc = R.IdDoc
@@ -1910,10 +1910,10 @@ namespace Pellarex.Common
                             // 98, from CRMContratti), and for invoices and DDTs also the receipt
                             // (type 32, from MAGScontriniTeste). Because only the first row is
                             // kept, these compete with the row-level links.
-                            if (doc.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente 
+                            if (doc.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente 
                                 || doc.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa 
-                                || doc.TipoDocumentoLink == (int)TipologiaDocumento.Interventi
-                                || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente)
+                                || doc.TipoDocumentoLink == (int)TipologiaDocumento.RapportoIntervento
+                                || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso)
                             {
                                 cmd += Environment.NewLine + @" UNION ALL
                                                                         SELECT 98, C.IdDoc
@@ -1921,7 +1921,7 @@ namespace Pellarex.Common
                                                                         INNER JOIN ATTDocTeste t ON C.IdDoc = T.IdDocContratto AND T.IdDocContratto > 0
                                                                         WHERE t.IdDoc = @IdDoc";
 
-                                if(doc.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente){
+                                if(doc.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso){
                                     cmd += Environment.NewLine + @" UNION ALL
                                                                         SELECT 32, S.IdDoc
                                                                         FROM MAGScontriniTeste S
@@ -1931,7 +1931,7 @@ namespace Pellarex.Common
                             }
                             // Sales offers also report their CRM opportunity as a link of type
                             // 600, through ATTDocTeste.IdOpportunita.
-                            if (doc.TipoDocumentoLink == (int)TipologiaDocumento.Offerta_Vendita)
+                            if (doc.TipoDocumentoLink == (int)TipologiaDocumento.OffertaDiVendita)
                             {
                                 cmd += Environment.NewLine + @" UNION ALL
                                                                         SELECT 600, C.IdOpportunita
@@ -1958,7 +1958,7 @@ namespace Pellarex.Common
                     cmd = cmd.Replace("{DE}", "PASDocDettaglioEvasione");
                     break;
                 case TipoFamigliaDocumento.Magazzino:
-                    if (doc.TipoDocumentoLink == (int)TipologiaDocumento.ScontrinoFiscale){
+                    if (doc.TipoDocumentoLink == (int)TipologiaDocumento.Scontrini){
                         cmd = cmd.Replace("{T}", "MAGScontriniTeste");
                         cmd = cmd.Replace("{R}", "MAGScontriniRighe");
                         cmd = cmd.Replace("{DE}", "MAGScontriniDettaglioEvasione");

@@ -364,11 +364,11 @@ namespace Pellarex.Common
             else
             {
                 // Per i documenti di vendita non occorre causale
-                if (tipoDocumento == Enum.TipologiaDocumento.DDTVendita ||
+                if (tipoDocumento == Enum.TipologiaDocumento.DDTEmesso ||
                     tipoDocumento == Enum.TipologiaDocumento.Fattura ||
-                    tipoDocumento == Enum.TipologiaDocumento.OrdineCliente ||
+                    tipoDocumento == Enum.TipologiaDocumento.OrdineDaCliente ||
                     tipoDocumento == Enum.TipologiaDocumento.NotaPerCliente ||
-                    tipoDocumento == Enum.TipologiaDocumento.PreventivoVendita ||
+                    tipoDocumento == Enum.TipologiaDocumento.Preventivo ||
                     tipoDocumento == Enum.TipologiaDocumento.Consegna)
                 {
                     depositoCalcolo = deposito;

@@ -33,19 +33,19 @@ namespace Pellarex.Common
             if ((Entity.Parametri.TipoDocumento == TipologiaDocumento.RitiroMerci 
                 || Entity.Parametri.TipoDocumento == TipologiaDocumento.ScaricoProduzione
                 || Entity.Parametri.TipoDocumento == TipologiaDocumento.CaricoDaProduzione
-                || (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoMagazzino && Entity.Parametri.TipoDocumentoCollegato == TipologiaDocumento.ScaricoDaProduzione)) && Entity.Parametri.MovimentoAnaliticoCom != null && Entity.Parametri.OnlyBrowsing)
+                || (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino && Entity.Parametri.TipoDocumentoCollegato == TipologiaDocumento.ScaricoDaProduzione)) && Entity.Parametri.MovimentoAnaliticoCom != null && Entity.Parametri.OnlyBrowsing)
             {
                 Entity.MovimentoAnaliticoCollegato = Entity.Parametri.MovimentoAnaliticoCom;
                 Entity.MovimentoAnaliticoCollegato.CalcoloTotaleMovimento();
             }
-            else if (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoMagazzino && Entity.Parametri.TipoDocumentoCollegato == TipologiaDocumento.ScaricoDaProduzione && Entity.Parametri.MovimentoAnaliticoCom != null && Entity.Parametri.MovimentoAnaliticoCom.Testa.MovimentoManuale)
+            else if (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino && Entity.Parametri.TipoDocumentoCollegato == TipologiaDocumento.ScaricoDaProduzione && Entity.Parametri.MovimentoAnaliticoCom != null && Entity.Parametri.MovimentoAnaliticoCom.Testa.MovimentoManuale)
             {
                 // A manual movement linked to a production unload is kept even when not browsing,
                 // so it is never regenerated.
                 Entity.MovimentoAnaliticoCollegato = Entity.Parametri.MovimentoAnaliticoCom;
                 Entity.MovimentoAnaliticoCollegato.CalcoloTotaleMovimento();
             }
-            else if (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoMagazzino && Entity.Parametri.OnlyBrowsing)
+            else if (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino && Entity.Parametri.OnlyBrowsing)
             {
                 // Earlier branches already take stock movements linked to a production unload that
                 // come with a movement, so this one sees the other stock movements.

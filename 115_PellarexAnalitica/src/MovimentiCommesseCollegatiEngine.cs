@@ -53,8 +53,8 @@ namespace Pellarex.Analitica
         private void CheckUpdate_Quadratura(MessageList messageList)
         {
             // Controllo quadratura in funzione dei tipi documenti
-            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquisto || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaVendita ||
-                (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovMagazzino && Entity.MovMagScollegato))
+            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa ||
+                (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino && Entity.MovMagScollegato))
             {
                 // Any non-zero deviation fails, even 0.01. QuadraturaCommesseBloccante decides
                 // whether it blocks the save or only raises an error.

@@ -273,7 +273,7 @@ namespace Pellarex.Analitica
             {
                 // Any origin that is not a journal entry is walked through the document evasion
                 // chain. The movement's own rows are then added at level 0.
-                if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaContabile && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaContabileProvvisoria && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaDocumentoRettificativa)
+                if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaDefinitiva && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaProvvisoria && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaDocumentoRettificativa)
                 {
                     var documentiPrecedenti = this.LeggiDocumentiPrecedentiDaCicloAttivoPassivoMagazzino(p, db, dt);
                     documentiPrecedenti.AddRange(this.LeggiLinkDocumentoCorrente(this.Entity.IdDoc));
@@ -284,7 +284,7 @@ namespace Pellarex.Analitica
                     return documentiPrecedenti;
                 }
 
-                else if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabile || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabileProvvisoria || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDocumentoRettificativa)
+                else if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDefinitiva || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaProvvisoria || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDocumentoRettificativa)
                 {
                     p = new DataParameters();
                     p.Add(new DataParameter("IdDoc", DataType.Int, DataTableHelper.GetField<int>(dt.Rows[0], "IdDoc")));

@@ -42,7 +42,7 @@ namespace Pellarex.Importatore
             // A DDT destination takes only notes with SegueFattura 0, and any other destination
             // takes only notes with a non-zero SegueFattura. A NULL SegueFattura matches neither
             // branch.
-            if (Entity.Destination == TipologiaDocumento.DDT)
+            if (Entity.Destination == TipologiaDocumento.DDTEmesso)
             {
                 sqlQueryRigheWhereClause.Append("AND T.SegueFattura = 0 ");
             }
@@ -71,9 +71,9 @@ namespace Pellarex.Importatore
             // FatturaPasiva, the destination is Fattura, destination management is enabled, and
             // IdAnagraficaFatturazione is non-zero. A zero value means no filter. The text relies
             // on alias C being present in the query.
-            if (Entity.Source == TipologiaDocumento.DDTFornitore || Entity.Source == TipologiaDocumento.FatturaPasiva)
+            if (Entity.Source == TipologiaDocumento.DDTEmessoAFornitore || Entity.Source == TipologiaDocumento.FatturaPasiva)
             {
-                if (Entity.Destination == TipologiaDocumento.Fattura && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
+                if (Entity.Destination == TipologiaDocumento.FatturaEmessa && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
                 {
                     parametri.Add(new DataParameter("@IdAnagraficaFatturazione", DataType.Numerator, Entity.IdAnagraficaFatturazione));
                     sqlQueryRigheWhereClause.Append("AND C.IdAnagraficaRiferimento = @IdAnagraficaFatturazione ");
@@ -155,7 +155,7 @@ namespace Pellarex.Importatore
 
             // This keeps the same SegueFattura split as the lines-only query so heads and lines
             // agree for each destination.
-            if (Entity.Destination == TipologiaDocumento.DDT)
+            if (Entity.Destination == TipologiaDocumento.DDTEmesso)
             {
                 sqlQueryTestaWhereClause.Append("AND T.SegueFattura = 0 ");
             }
@@ -178,9 +178,9 @@ namespace Pellarex.Importatore
 
             // This is the same billing-party rule as the lines-only query, and it likewise depends
             // on alias C.
-            if (Entity.Source == TipologiaDocumento.DDTFornitore || Entity.Source == TipologiaDocumento.FatturaPasiva)
+            if (Entity.Source == TipologiaDocumento.DDTEmessoAFornitore || Entity.Source == TipologiaDocumento.FatturaPasiva)
             {
-                if (Entity.Destination == TipologiaDocumento.Fattura && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
+                if (Entity.Destination == TipologiaDocumento.FatturaEmessa && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
                 {
                     parametri.Add(new DataParameter("@IdAnagraficaFatturazione", DataType.Numerator, Entity.IdAnagraficaFatturazione));
                     sqlQueryTestaWhereClause.Append("AND C.IdAnagraficaRiferimento = @IdAnagraficaFatturazione ");

@@ -142,7 +142,7 @@ namespace Pellarex.Importatore
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
-                else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
@@ -180,19 +180,19 @@ namespace Pellarex.Importatore
             // 100 - 24 = 76.
             if (Entity.TipoFamigliaSource != Entity.TipoFamiglia)
             {
-                if (Entity.Destination == TipologiaDocumento.ODL)
+                if (Entity.Destination == TipologiaDocumento.OrdineLavorazione)
                 {
                     SbOut.Append("ROUND((IsNull(R.QtaBase,0) - IsNull(DE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 }
-                else if (Entity.Destination == TipologiaDocumento.NotaCreditoCliente || Entity.Destination == TipologiaDocumento.FatturaScorta || Entity.Destination == TipologiaDocumento.FatturaDiretta)
+                else if (Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa || Entity.Destination == TipologiaDocumento.FatturaScorta || Entity.Destination == TipologiaDocumento.FatturaDiretta)
                 {
                     SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
                 }
-                else if(Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineCliente)
+                else if(Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                 {
                     SbOut.Append("ROUND(IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasaBase,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) As QtaDaEvadere, ");
                 }
-                else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                 {
                     SbOut.Append("ROUND((IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasaBase,0) - IsNull(DE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 }
@@ -229,7 +229,7 @@ namespace Pellarex.Importatore
                 }
                 SbOut.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+            else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
             {
                 SbOut.Append("QtaDaEvadere = CASE WHEN T.ChiusuraAValore = 0 THEN ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) ");
                 SbOut.Append("ELSE IsNull(R.Qta,0) END, ");
@@ -239,7 +239,7 @@ namespace Pellarex.Importatore
                 SbOut.Append("ValoreEvaso = CASE WHEN T.ChiusuraAValore = 1 THEN ROUND((IsNull(R.Totale,0) - IsNull(DE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso,0)),6) ");
                 SbOut.Append("ELSE CAST(0 AS money) END, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.DDTCliente)
+            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTEmesso)
             {
                 SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(DE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, " +
                 "0 AS TotaleDaEvadere, ");
@@ -287,7 +287,7 @@ namespace Pellarex.Importatore
             SbOut2.Append("R.CodArt = AC.CodArt ");
             // For ODL, the inner joins require the article to have production data and a bill of
             // materials for the row revision. Other destinations keep rows that lack them.
-            if (Entity.Destination != TipologiaDocumento.ODL)
+            if (Entity.Destination != TipologiaDocumento.OrdineLavorazione)
             {
                 SbOut2.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
                 SbOut2.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
@@ -298,9 +298,9 @@ namespace Pellarex.Importatore
                 SbOut2.Append("INNER JOIN MAGArticoliProduzione ON R.CodArt = MAGArticoliProduzione.CodArt ");
                 SbOut2.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
             }
-            if (Entity.Source == TipologiaDocumento.OrdineCliente && (Entity.Destination == TipologiaDocumento.FatturaImmediata ||
+            if (Entity.Source == TipologiaDocumento.OrdineDaCliente && (Entity.Destination == TipologiaDocumento.FatturaImmediata ||
                 Entity.Destination == TipologiaDocumento.FatturaDifferita || Entity.Destination == TipologiaDocumento.SchedaLavoroPreview)
-                || (Entity.Source == TipologiaDocumento.Preventivo && Entity.Destination == TipologiaDocumento.OrdineCliente))
+                || (Entity.Source == TipologiaDocumento.Preventivo && Entity.Destination == TipologiaDocumento.OrdineDaCliente))
             {
                 SbOut2.Append("LEFT JOIN STDTipologieFatturazione TF on  T.CodTipologiaFat = TF.CodTipologia ");
             }
@@ -308,11 +308,11 @@ namespace Pellarex.Importatore
             // they are not offered twice. ISNULL turns rows with no link into zero.
             SbOut2.Append("LEFT JOIN " + tempTableRigheDocumento.TableName + " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND " +
             "R.IdRiga = TmpTableLink.IdRigaLink ");
-            if (Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineCliente)
+            if (Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
                 SbOut2.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
             }
-            if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineCliente)
+            if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
                 SbOut2.Append("INNER JOIN ATTProprieta ON T.CodProprieta = ATTProprieta.CodProprieta ");
             }

@@ -98,7 +98,7 @@ namespace Pellarex.Importatore
 
             // A subcontractor order turned into a purchase DDT without product entry reads detail
             // level 2. Every other case reads level 1, so only one detail level enters the sums.
-            if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTAcquisto && !Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTRicevuto && !Entity.EntrataProdottiTerzista)
                 select.Replace("{NrDett}", "2");
             else
                 select.Replace("{NrDett}", "1");
@@ -114,7 +114,7 @@ namespace Pellarex.Importatore
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
                 else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
-                else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
                 else
                     select.Append("QtaDaEvadere, TotaleDaEvadere, ");
@@ -143,11 +143,11 @@ namespace Pellarex.Importatore
                 // 30 - 24 = 46.
                 if (Entity.Destination == TipologiaDocumento.OrdineProduzione)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
-                else if (Entity.Destination == TipologiaDocumento.RichiestaOfferta || Entity.Destination == TipologiaDocumento.DDTResoFornitore || Entity.Destination == TipologiaDocumento.ImpegnoProduzione)
+                else if (Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.Destination == TipologiaDocumento.DDTResoFornitore || Entity.Destination == TipologiaDocumento.ImpegnoProduzione)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
-                else if (Entity.Source == TipologiaDocumento.ContrattoCliente && Entity.Destination == TipologiaDocumento.OrdineCliente)
+                else if (Entity.Source == TipologiaDocumento.ContrattoCliente && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                     select.Append("ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) As QtaDaEvadere, ");
-                else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineFornitore)
+                else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 else
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
@@ -156,7 +156,7 @@ namespace Pellarex.Importatore
             }
             else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
             {
-                if (Entity.Destination == TipologiaDocumento.DDTAcquisto)
+                if (Entity.Destination == TipologiaDocumento.DDTRicevuto)
                 {
                     if (Entity.EntrataProdottiTerzista)
                     {
@@ -168,14 +168,14 @@ namespace Pellarex.Importatore
                     else
                         select.Append("QtaDaEvadere = ROUND(IsNull(CTE.QtaCrossArea,0) - IsNull(CTE.QtaLavorata,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6),  ");
                 }
-                else if (Entity.Destination == TipologiaDocumento.FatturaAcquisto)
+                else if (Entity.Destination == TipologiaDocumento.FatturaRicevuta)
                     select.Append("QtaDaEvadere = ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa, 0) - IsNull(TmpTableLink.QtaDettaglio,0),6), ");
                 else
                     select.Append("QtaDaEvadere = ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaCrossArea, 0) - IsNull(CTE.QtaTerzista,0) - IsNull(TmpTableLink.QtaDettaglio,0),6), ");
 
                 select.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+            else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
             {
                 // Value-closed supplier orders show the full row quantity and track the remaining
                 // value instead. Example: Totale 1000, evaded 600, linked 150 gives 250.
@@ -185,7 +185,7 @@ namespace Pellarex.Importatore
                 select.Append("ValoreEvaso = CASE WHEN CTE.ChiusuraAValore = 1 THEN ROUND((IsNull(R.Totale,0) - IsNull(CTE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso,0)),6) ");
                 select.Append("ELSE CAST(0 AS money) END, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
+            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTEmesso)
                 select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, 0 AS TotaleDaEvadere, ");
             else
                 select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, 0 AS TotaleDaEvadere, ");
@@ -238,7 +238,7 @@ namespace Pellarex.Importatore
             if (Entity.SoloRigheDaEvadere)
             {
                 // Offer to offer copies ignore quantities and hide only rows already linked.
-                if (Entity.Source == TipologiaDocumento.OffertaCliente && Entity.Destination == TipologiaDocumento.OffertaCliente)
+                if (Entity.Source == TipologiaDocumento.OffertaDiVendita && Entity.Destination == TipologiaDocumento.OffertaDiVendita)
                     where.Append("AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null) ");
                 else
                 {
@@ -246,7 +246,7 @@ namespace Pellarex.Importatore
                     {
                         if (Entity.Destination == TipologiaDocumento.OrdineProduzione)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
-                        else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.OrdineFornitore)
+                        else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
@@ -255,7 +255,7 @@ namespace Pellarex.Importatore
                     }
                     else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
                     {
-                        if (Entity.Destination == TipologiaDocumento.DDTAcquisto)
+                        if (Entity.Destination == TipologiaDocumento.DDTRicevuto)
                         {
                             if (Entity.EntrataProdottiTerzista)
                             {
@@ -265,19 +265,19 @@ namespace Pellarex.Importatore
                             else
                                 where.Append("AND ((ROUND(IsNull(CTE.QtaCrossArea,0) - IsNull(CTE.QtaLavorata,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 AND CTE.Chiusa = 0) ");
                         }
-                        else if (Entity.Destination == TipologiaDocumento.FatturaAcquisto)
+                        else if (Entity.Destination == TipologiaDocumento.FatturaRicevuta)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa, 0) - IsNull(TmpTableLink.QtaDettaglio,0),6) > 0 AND DaFatturare <> 0 AND CTE.Chiusa = 0) ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(CTE.QtaTerzista,0) - IsNull(TmpTableLink.QtaDettaglio,0),6) > 0 AND TipoRiga = 1 AND CTE.Chiusa = 0) ");
                     }
                     else
                     {
-                        if (Entity.Source == TipologiaDocumento.OrdineFornitore)
+                        if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                         {
                             where.Append("AND (((CTE.ChiusuraAValore = 1 AND ROUND(IsNull(R.Totale,0) - IsNull(CTE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso, 0),6) > 0) ");
                             where.Append("OR (CTE.ChiusuraAValore = 0 AND ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0) ");
                         }
-                        else if (Entity.Source == TipologiaDocumento.OrdineCliente && Entity.Destination == TipologiaDocumento.DDTVendita)
+                        else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTEmesso)
                             where.Append("AND ((ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) > 0 ");
                         else
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 ");

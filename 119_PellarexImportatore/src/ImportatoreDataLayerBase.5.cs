@@ -156,7 +156,7 @@ namespace Pellarex.Importatore
 					select.Append("convert(decimal(19,8), 0) AS ImportatoreVolume, convert(varchar(10), '') AS ImportatoreConfezione, convert(varchar(80), '') AS ImportatoreRagioneSociale, ");
 				}
 			}
-			if (Entity.Source == TipologiaDocumento.DDT_CLIENTE)
+			if (Entity.Source == TipologiaDocumento.DDTEmesso)
 			{
 				select.Append("TempTableRighe.ValoreEvaso , ");
 				select.Append("PercentualeAliquota = STDIva.PercIva, ");
@@ -243,7 +243,7 @@ namespace Pellarex.Importatore
 			{
 				select.Append(", STDAnagrafiche.RagioneSociale as RagioneSociale, DescrizioneListinoAcquisto = LF.DescrizioneListino, TipoListinoAcquisto = ISNULL(LF.TipoListino,0) ");
 				select.Append(", IsServizioDetratto = CONVERT(BIT,CASE WHEN ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) <> 2 THEN 0 ELSE 1 END) ");
-				if (Entity.Source == TipologiaDocumento.ODP_LAVORAZIONE || Entity.Source == TipologiaDocumento.FATTURA_DI_ACQUISTO)
+				if (Entity.Source == TipologiaDocumento.ODP_LAVORAZIONE || Entity.Source == TipologiaDocumento.FatturaRicevuta)
 				{
 					if (Entity.Source == TipologiaDocumento.ODP_LAVORAZIONE)
 					{
@@ -255,7 +255,7 @@ namespace Pellarex.Importatore
 			}
 			// Supplier-side multiples for these sources; the client-side GestisciMultipli above is
 			// added only for other sources, so the column appears at most once.
-			if (Entity.Source == TipologiaDocumento.DDT_CLIENTE || Entity.Source == TipologiaDocumento.ORDINE_CLIENTE)
+			if (Entity.Source == TipologiaDocumento.DDTEmesso || Entity.Source == TipologiaDocumento.OrdineDaCliente)
 			{
 				select.Append(", ISNULL(MAGArticoliFornitori.GestisciMultipli,0) as GestisciMultipli ");
 			}
@@ -264,7 +264,7 @@ namespace Pellarex.Importatore
 			// (NULL from the left join) is turned into it and gives 0, a matched code gives 1.
 			select.Append(", IsDistintaBase = CONVERT(BIT, CASE ISNULL(PRDDistintaTesta.CodDistinta,'''') WHEN '''' THEN 0 ELSE 1 END) ");
 			select.Append(", TipoDistinta = ISNULL(PRDDistintaTesta.TipoDistinta,0) ");
-			if (Entity.Source == TipologiaDocumento.FATTURA_DI_VENDITA)
+			if (Entity.Source == TipologiaDocumento.FatturaEmessa)
 			{
 				// For sales invoices the causale alone decides, whatever the account says.
 				select.Append(", GeneraMovCdc = ANACausaliMovimenti.GeneraMovCdc ");
@@ -301,7 +301,7 @@ namespace Pellarex.Importatore
 			select.Append(", CodRipartoAna = STDPianoDeiConti.CodRipartoAna, CategoriaMerceologica = MAGAnagraficaArticoli.CodMerc ");
 			// Placeholders, filled in after the read.
 			select.Append(", ElementoDiKit = CAST(0 AS BIT), ElementoDiBundle = CAST(0 AS BIT) ");
-			if (Entity.Source == TipologiaDocumento.FATTURA_DI_VENDITA)
+			if (Entity.Source == TipologiaDocumento.FatturaEmessa)
 			{
 				select.Append(", ISNULL(STDAnagrafiche.RagioneSociale,'') as RagioneSociale ");
 			}
@@ -335,7 +335,7 @@ namespace Pellarex.Importatore
 				// instead.
 				select.Append("INNER JOIN STDAnagraficaClienti ON DE.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
 			}
-			if ((this.Entity.Source == TipologiaDocumento.TERZISTA_CARICO) && (this.Entity.Destination == TipologiaDocumento.DDT_FORNITORE) && (this.Entity.EntrataProdottiTerzista))
+			if ((this.Entity.Source == TipologiaDocumento.TERZISTA_CARICO) && (this.Entity.Destination == TipologiaDocumento.DDTRicevuto) && (this.Entity.EntrataProdottiTerzista))
 			{
 				select.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
 				// With product entry from a subcontractor, selecting a row also brings every row
@@ -379,7 +379,7 @@ namespace Pellarex.Importatore
 			{
 				select.Append("LEFT JOIN ANACommesse ON R.CodCommessa = ANACommesse.CodCommessa ");
 				select.Append("LEFT JOIN STDAnagraficaClienti ON ANACommesse.IdCliente = STDAnagraficaClienti.IdAnagrafica ");
-				if (this.Entity.Source == TipologiaDocumento.FATTURA_DI_VENDITA)
+				if (this.Entity.Source == TipologiaDocumento.FatturaEmessa)
 				{
 					select.Append("LEFT JOIN STDAnagrafiche ON R.IdAnagraficaFornitore = STDAnagrafiche.IdAnagrafica ");
 				}
@@ -392,11 +392,11 @@ namespace Pellarex.Importatore
 			// IdRevisioneSL gets no bill data and IsDistintaBase 0.
 			select.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
 			select.Append("LEFT JOIN STDIva ON R.CodIva = STDIva.CodIva ");
-			if (Entity.Source == TipologiaDocumento.ODP_LAVORAZIONE || Entity.Source == TipologiaDocumento.FATTURA_DI_ACQUISTO)
+			if (Entity.Source == TipologiaDocumento.ODP_LAVORAZIONE || Entity.Source == TipologiaDocumento.FatturaRicevuta)
 			{
 				select.Append("LEFT JOIN MAGArticoliClienti ON MAGAnagraficaArticoli.CodArt = MAGArticoliClienti.CodArt AND DE.IdAnagrafica = MAGArticoliClienti.IdAnagrafica ");
 			}
-			if (Entity.Source == TipologiaDocumento.DDT_CLIENTE || Entity.Source == TipologiaDocumento.ORDINE_CLIENTE)
+			if (Entity.Source == TipologiaDocumento.DDTEmesso || Entity.Source == TipologiaDocumento.OrdineDaCliente)
 			{
 				select.Append("LEFT JOIN MAGArticoliFornitori ON MAGAnagraficaArticoli.CodArt = MAGArticoliFornitori.CodArt AND DE.IdAnagrafica = MAGArticoliFornitori.IdAnagrafica ");
 			}
@@ -405,7 +405,7 @@ namespace Pellarex.Importatore
 			// The two conditions need different sources, so at most one WHERE is emitted; a
 			// further filter added here must combine with them. The company parameter is read only
 			// once source and destination already match.
-			if (Entity.Source == TipologiaDocumento.TERZISTA_CARICO && Entity.Destination == TipologiaDocumento.DDT_FORNITORE && !AlbeTorCommon.GetParametriAziendaTerzisti(AlbeTor).ValorizzaAConsuntivo)
+			if (Entity.Source == TipologiaDocumento.TERZISTA_CARICO && Entity.Destination == TipologiaDocumento.DDTRicevuto && !AlbeTorCommon.GetParametriAziendaTerzisti(AlbeTor).ValorizzaAConsuntivo)
 			{
 				select.Append("WHERE R.TipoRiga <> 8 AND R.DaFatturare = 0 ");
 			}
@@ -421,7 +421,7 @@ namespace Pellarex.Importatore
 			{
 				switch (Entity.Source)
 				{
-					case TipologiaDocumento.FATTURA_DI_ACQUISTO:
+					case TipologiaDocumento.FatturaRicevuta:
 					case TipologiaDocumento.Preventivo:
 					case TipologiaDocumento.OFFERTA:
 					case TipologiaDocumento.FT_ACCOMPAGNATORIA:
@@ -431,19 +431,19 @@ namespace Pellarex.Importatore
 						select.Append("DE.NumeroDocumento ASC, R.NrRiga ");
 						break;
 					case TipologiaDocumento.TERZISTA_CARICO:
-						if (Entity.Destination == TipologiaDocumento.ORDINE_FORNITORE)
+						if (Entity.Destination == TipologiaDocumento.OrdineAFornitore)
 						{
 							select.Append("R.DataPresConsegna ASC, DE.NumeroDocumento, R.NrRiga ASC ");
 						}
-						if (Entity.Destination == TipologiaDocumento.DDT_FORNITORE || Entity.Destination == TipologiaDocumento.DDT_DI_RESO || Entity.Destination == TipologiaDocumento.TERZISTA_SCARICO || Entity.Destination == TipologiaDocumento.CODA_DI_LAVORO)
+						if (Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.DDT_DI_RESO || Entity.Destination == TipologiaDocumento.TERZISTA_SCARICO || Entity.Destination == TipologiaDocumento.CODA_DI_LAVORO)
 						{
 							select.Append("DE.NumeroDocumento ASC, R.NrRiga ASC");
 						}
 						break;
-					case TipologiaDocumento.DDT_FORNITORE:
+					case TipologiaDocumento.DDTRicevuto:
 					case TipologiaDocumento.DDT_DI_RESO:
-					case TipologiaDocumento.FATTURA_DI_VENDITA:
-					case TipologiaDocumento.ORDINE_CLIENTE:
+					case TipologiaDocumento.FatturaEmessa:
+					case TipologiaDocumento.OrdineDaCliente:
 					case TipologiaDocumento.TERZISTA_SCARICO:
 					case TipologiaDocumento.FLUSSO_TERZISTA_VENDITA:
 						select.Append("DE.NumeroDocumento ASC, R.NrRiga ");
@@ -453,7 +453,7 @@ namespace Pellarex.Importatore
 						select.Append("R.Priorita DESC,  ");
 						select.Append("R.DataPresConsegna ASC, DE.NumeroDocumento ASC, R.NrRiga ASC ");
 						break;
-					case TipologiaDocumento.DDT_CLIENTE:
+					case TipologiaDocumento.DDTEmesso:
 						select.Append("R.DataPresConsegna ASC, DE.NumeroDocumento ASC, R.NrRiga ASC ");
 						break;
 					case TipologiaDocumento.COMPONENTI_KIT:

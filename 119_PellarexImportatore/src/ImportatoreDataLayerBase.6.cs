@@ -155,7 +155,7 @@ namespace Pellarex.Importatore
             sql.Append("INNER JOIN {R} R ON DR.IdDoc = R.IdDoc AND DR.IdRiga = R.IdRiga ");
             sql.Append("INNER JOIN {DE} DE ON DM.IdDoc = DE.IdDoc AND DM.IdRiga = DE.IdRiga AND DM.NrDettaglio = DE.NrDettaglio ");
             sql.Append("AND DM.NrDettaglioMov = DE.NrDettaglioMov ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 // Components come along with their selected parent: a row matches when its own
@@ -189,7 +189,7 @@ namespace Pellarex.Importatore
 
             // Only open fulfilment details are read.
             sql.Append("AND DE.Chiusa = 0 ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta)
             {
                 // A quality-control document going to a purchase invoice leaves out TipoRiga 8 and
                 // rows whose DaFatturare is nonzero. The fulfilment query applies the same filter.
@@ -204,7 +204,7 @@ namespace Pellarex.Importatore
             }
             if (Entity.Source == TipologiaDocumento.ControlloQualita)
             {
-                if (Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
                     sql.Append("AND C.FlagQtaDisponibile = 1 ");
                 // Only detail 1 is carried when a quality-control document goes to a Ddt.
                 if (Entity.Destination == TipologiaDocumento.Ddt)
@@ -220,7 +220,7 @@ namespace Pellarex.Importatore
             DataTable dtRigheDettaglioMovimentazione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioMovimentazione, sql.ToString());
 
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 // Only the in-memory rows change. Components pulled in through LinkCodArtPadre all
                 // end up under detail 1, in line with the NrDettaglio = 1 filter on the fulfilment
@@ -243,7 +243,7 @@ namespace Pellarex.Importatore
             sql.Append("FROM {DE} DE ");
             sql.Append("INNER JOIN {R} R ON DE.IdDoc = r.IdDoc AND ");
             sql.Append("DE.IdRiga = r.IdRiga ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 sql.Append("AND (R.IdRiga = TempTableRighe.IdRiga OR R.LinkCodArtPadre = TempTableRighe.IdRiga) ");
@@ -260,7 +260,7 @@ namespace Pellarex.Importatore
 
             sql.Append("AND DE.Chiusa = 0 ");
 
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta)
             {
                 sql.Append("AND R.TipoRiga <> 8 AND R.DaFatturare = 0 ");
             }
@@ -275,7 +275,7 @@ namespace Pellarex.Importatore
                 // && binds tighter than ||, so this reads as (FatturaDiAcquisto and terzista) or
                 // Ddt. In the terzista case the movement query keeps every detail and sets
                 // NrDettaglio to 1 in memory instead.
-                if (Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
                     sql.Append("AND DE.NrDettaglio = 1 ");
             }
             sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
@@ -301,15 +301,15 @@ namespace Pellarex.Importatore
                     break;
 
                 case TipologiaDocumento.NotaDiDebito:
-                case TipologiaDocumento.OrdineDiVendita:
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineProduzione:
                 case TipologiaDocumento.ControlloQualita:
                     CampoCodiceNumerazione = "CodClasse";
                     break;
 
-                case TipologiaDocumento.FatturaDiVendita:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.NotaDiCredito:
-                case TipologiaDocumento.FatturaDiAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.Bolla:
                     CampoCodiceNumerazione = "CodBollettario";
                     break;

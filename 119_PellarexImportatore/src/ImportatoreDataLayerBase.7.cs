@@ -286,7 +286,7 @@ namespace Pellarex.Importatore
                                             // purchase invoice destinations. The outcome is a
                                             // question, not an error.
                                             if (DifferenzaMesi(dtFT, DataTableHelper.GetField<DateTime>(dt.Rows[i], campo.NomeCampo)) > 1 &&
-                                                (this.Entity.Destination == TipologiaDocumento.FatturaAcquisto || this.Entity.Destination == TipologiaDocumento.FatturaParcellaAcquisto))
+                                                (this.Entity.Destination == TipologiaDocumento.FatturaRicevuta || this.Entity.Destination == TipologiaDocumento.FatturaParcellaAcquisto))
                                             {
                                                 result.Add(new MessageItem("La data di un documento che si sta importando ha data documento inferiore di un mese rispetto alla data fattura.", -1, MessageType.Question));
                                             }
@@ -500,7 +500,7 @@ namespace Pellarex.Importatore
                     // This is summed in memory over every head row, without the row filter used
                     // for the other totals. The column must hold no DBNull, or Field<decimal>
                     // throws.
-                    if (noteDataTable.Rows.Count > 0 && this.Entity.Source == TipologiaDocumento.FatturaAcquisto)
+                    if (noteDataTable.Rows.Count > 0 && this.Entity.Source == TipologiaDocumento.FatturaRicevuta)
                     {
                         noteDataTable.Rows[0]["CostoBeneEsportato"] = noteDataTable.AsEnumerable().Sum(x => x.Field<decimal>("CostoBeneEsportato"));
                     }
@@ -628,11 +628,11 @@ namespace Pellarex.Importatore
                         servTraspDataTable = GetRigheServiziTrasportoTesteSelezionate(righe.TableName);
                     }
                 }
-                else if ((this.Entity.Source == TipologiaDocumento.OrdineFornitore && this.Entity.Destination == TipologiaDocumento.CarichiMagazzino) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineFornitore && this.Entity.Destination == TipologiaDocumento.DdT) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineFornitore && this.Entity.Destination == TipologiaDocumento.OrdineCliente) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineCliente && this.Entity.Destination == TipologiaDocumento.DdTConto) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineCliente && this.Entity.Destination == TipologiaDocumento.FaxOrdineClienti) ||
+                else if ((this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.CarichiMagazzino) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.DdT) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.OrdineDaCliente) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DdTConto) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.FaxOrdineClienti) ||
                          (this.Entity.Source == TipologiaDocumento.Prodotto && this.Entity.Destination == TipologiaDocumento.PrelievoMagazzino))
                 {
                     //Esegue il fix su note coda ed abbuoni nel caso in cui ci siano solo note coda diverse tra loro, in questo caso viene eseguito il merge delle note coda

@@ -84,14 +84,14 @@ namespace Pellarex.Importatore
 
                 // For these four source/destination pairs, the taxable-basis and VAT-inclusive
                 // flags are not required to match.
-                if (!((Entity.Source == Enum.TipologiaDocumento.OrdineAcquisto &&
+                if (!((Entity.Source == Enum.TipologiaDocumento.OrdineAFornitore &&
                        Entity.Destination == Enum.TipologiaDocumento.DDTDiSolaMerceAcquisto) ||
-                      (Entity.Source == Enum.TipologiaDocumento.OrdineAcquisto &&
-                       Entity.Destination == Enum.TipologiaDocumento.FatturaAcquisto) ||
+                      (Entity.Source == Enum.TipologiaDocumento.OrdineAFornitore &&
+                       Entity.Destination == Enum.TipologiaDocumento.FatturaRicevuta) ||
                       (Entity.Source == Enum.TipologiaDocumento.CommessaDiLavorazione &&
-                       Entity.Destination == Enum.TipologiaDocumento.FatturaAcquisto) ||
-                      (Entity.Source == Enum.TipologiaDocumento.PreventivoDiVendita &&
-                       Entity.Destination == Enum.TipologiaDocumento.OrdineAcquisto)))
+                       Entity.Destination == Enum.TipologiaDocumento.FatturaRicevuta) ||
+                      (Entity.Source == Enum.TipologiaDocumento.Preventivo &&
+                       Entity.Destination == Enum.TipologiaDocumento.OrdineAFornitore)))
                 {
                     // LavorazioneEsterna sources and LavorazioneInterna or DocumentoDiTrasporto
                     // destinations also skip both flag filters.
@@ -123,8 +123,8 @@ namespace Pellarex.Importatore
                 // 4 and QtaDettaglio 6 give 0, so the row is excluded.
                 if (Entity.SoloRigheDaEvadere)
                 {
-                    if (Entity.Source == TipologiaDocumento.OrdineCliente &&
-                        Entity.Destination == TipologiaDocumento.OrdineCliente)
+                    if (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
+                        Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                     {
                         // From an order to the same order type, only rows not yet linked in the
                         // tmp table are listed, with no quantity check.
@@ -151,13 +151,13 @@ namespace Pellarex.Importatore
                                 sqlWhere.Append(
                                     "AND ((ROUND(IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 ");
                             }
-                            else if (Entity.Source == Enum.TipologiaDocumento.PreventivoDiVendita &&
-                                     Entity.Destination == Enum.TipologiaDocumento.OrdineAcquisto)
+                            else if (Entity.Source == Enum.TipologiaDocumento.Preventivo &&
+                                     Entity.Destination == Enum.TipologiaDocumento.OrdineAFornitore)
                             {
                                 sqlWhere.Append(
                                     "AND ((ROUND(IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 ");
                             }
-                            else if (Entity.Source == Enum.TipologiaDocumento.OrdineAcquisto &&
+                            else if (Entity.Source == Enum.TipologiaDocumento.OrdineAFornitore &&
                                      Entity.Destination == Enum.TipologiaDocumento.DDTDiSolaMerceAcquisto)
                             {
                                 sqlWhere.Append(
@@ -217,8 +217,8 @@ namespace Pellarex.Importatore
                                 sqlWhere.Append(
                                     "OR (T.ChiusuraAValore = 0 AND ROUND(IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0) ");
                             }
-                            else if (Entity.Source == Enum.TipologiaDocumento.OrdineAcquisto &&
-                                     Entity.Destination == Enum.TipologiaDocumento.FatturaAcquisto)
+                            else if (Entity.Source == Enum.TipologiaDocumento.OrdineAFornitore &&
+                                     Entity.Destination == Enum.TipologiaDocumento.FatturaRicevuta)
                             {
                                 sqlWhere.Append(
                                     "AND ((ROUND(IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(DE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0),6) > 0 ");

@@ -35,7 +35,7 @@ namespace Pellarex.Importatore
             DataRow dataRow = dataTable.Rows[0];
             // An offer uses its own exclusion list even when it is provisional, because this check
             // comes first.
-            if (documentoOperativoEntity.TipoDocumento == TipologiaDocumento.OffertaVendita)
+            if (documentoOperativoEntity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
                 Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseOfferta);
             }
@@ -154,12 +154,12 @@ namespace Pellarex.Importatore
             // SetDefaultPagamento has just computed default due dates. When due dates were marked
             // as modified, the stored ones are read here and replace those defaults, so this must
             // stay after it.
-            if (Entity.Destination != TipologiaDocumento.ContrattoCommessaPadre && Entity.Destination != TipologiaDocumento.RichiestaAcquisto && Entity.Destination != TipologiaDocumento.NoteDiProgrammazioneAssemblaggio && Entity.Destination != TipologiaDocumento.PianoDiLavorazioneTerzista && documentoOperativoEntity.GeneraScadenze && documentoOperativoEntity.ScadenzeModificate)
+            if (Entity.Destination != TipologiaDocumento.ContrattoCommessaPadre && Entity.Destination != TipologiaDocumento.RichiestaDiAcquisto && Entity.Destination != TipologiaDocumento.NoteDiProgrammazioneAssemblaggio && Entity.Destination != TipologiaDocumento.PianoDiLavorazioneTerzista && documentoOperativoEntity.GeneraScadenze && documentoOperativoEntity.ScadenzeModificate)
             {
                 Scadenze scadenze = this.CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").Read(documentoOperativoEntity.TipoDocumento, documentoOperativoEntity.IdDocumento);
                 documentoOperativoEntity.SetScadenze(scadenze);
             }
-            if ((Entity.Source == TipologiaDocumento.FatturaImmediataVendita && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaAcquisto))
+            if ((Entity.Source == TipologiaDocumento.FatturaImmediataVendita && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaDiAcquisto))
             {
                 if (documentoOperativoEntity.Intrastat && !string.IsNullOrWhiteSpace(documentoOperativoEntity.CausaleIntrastat))
                 {
@@ -208,7 +208,7 @@ namespace Pellarex.Importatore
             // Numbering is recomputed only for these destinations. When it has to be set but the
             // VAT section is empty, numbering is left untouched. When it does not have to be set,
             // it is cleared.
-            if (mDestination == TipologiaDocumento.FatturaImmediataVendita || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
+            if (mDestination == TipologiaDocumento.FatturaImmediataVendita || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaDiAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
             {
                 if (Entity.NumerazioneDaImpostare)
                 {

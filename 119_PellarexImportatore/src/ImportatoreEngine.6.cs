@@ -364,7 +364,7 @@ namespace Pellarex.Importatore
 
                 // Only a customer order turned into a supplier order can be redirected to the
                 // acceptance deposit. On that path the header deposit is never applied.
-                if (mSource == TipologiaDocumento.OrdineCliente && mDestination == TipologiaDocumento.OrdineAFornitore)
+                if (mSource == TipologiaDocumento.OrdineDaCliente && mDestination == TipologiaDocumento.OrdineAFornitore)
                 {
                     // The inspection class is read from the source row, not from the line.
                     if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && DataTableHelper.GetField<int>(r, "IdClasseCollaudo") != 0)

@@ -46,7 +46,7 @@ namespace Pellarex.Importatore
             DocumentoAcquistoEntity DocumentoAcquistoEntity = null;
             switch (mDestination)
             {
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     DocumentoAcquistoEntity = DocumentoAcquistoEngine
                         .ExecuteRead<OrdineAFornitoreEntity>();
                     break;
@@ -54,7 +54,7 @@ namespace Pellarex.Importatore
                     DocumentoAcquistoEntity = DocumentoAcquistoEngine
                         .ExecuteRead<OrdineDiLavorazioneEntity>();
                     break;
-                case TipologiaDocumento.RichiestaOfferta:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     DocumentoAcquistoEntity = DocumentoAcquistoEngine
                         .ExecuteRead<RichiestaDiOffertaFornitoreEntity>();
                     break;
@@ -149,7 +149,7 @@ namespace Pellarex.Importatore
                 codiceIva = AlbeTorCommon.GetParametriAziendaConti(AlbeTor).IvaEsente;
             }
 
-            if (string.IsNullOrWhiteSpace(codiceIva) && mDestination == TipologiaDocumento.OrdineFornitore)
+            if (string.IsNullOrWhiteSpace(codiceIva) && mDestination == TipologiaDocumento.OrdineAFornitore)
             {
                 var dichiarazioneIntento =
                     AlbeTorCommon.GetDichiarazioneIntento(AlbeTor, TipoAnagrafica.Fornitore,

@@ -92,7 +92,7 @@ namespace Pellarex.Importatore
 					newRow = (RigaDocumentoNotaDiCreditoRicevutaProvvisoria)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoRicevutaProvvisoria>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoRicevutaProvvisoria>(), newRow);
 					break;
-				case TipologiaDocumento.OrdineDiLavorazione:
+				case TipologiaDocumento.OrdineLavorazione:
 					newRow = (RigaDocumentoOrdineDiLavorazione)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>(), newRow);
 					break;
@@ -287,7 +287,7 @@ namespace Pellarex.Importatore
 					itemNoteDiCreditoRicProv.Init(entity);
 					return itemNoteDiCreditoRicProv;
 
-				case TipologiaDocumento.OrdineDiLavorazione:
+				case TipologiaDocumento.OrdineLavorazione:
 
 					mDocumentoOperativoEntity = mDocumentoOperativoEngine.ExecuteRead<OrdineDiLavorazioneEntity>();
 
@@ -371,7 +371,7 @@ namespace Pellarex.Importatore
 				Entity.Source == TipologiaDocumento.FatturaRicevutaProvvisoria && (Entity.Destination == TipologiaDocumento.FatturaRicevuta || Entity.Destination == TipologiaDocumento.FatturaRicevutaProvvisoria) ||
 				Entity.Source == TipologiaDocumento.FatturaRicevuta && Entity.Destination == TipologiaDocumento.NotaDiCreditoRicevuta ||
 				Entity.Source == TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria && (Entity.Destination == TipologiaDocumento.NotaDiCreditoRicevuta || Entity.Destination == TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria) ||
-				Entity.Source == TipologiaDocumento.OrdineDiLavorazione && (Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.FatturaRicevuta))
+				Entity.Source == TipologiaDocumento.OrdineLavorazione && (Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.FatturaRicevuta))
 			{
 				return true;
 			}

@@ -123,7 +123,7 @@ namespace Pellarex.Importatore
                 // PackingListNoAnagrafica is set only for outgoing packing lists whose criteria
                 // have rows. It is true when no criteria row targets IdAnagrafica. With invalid or
                 // empty criteria the flag keeps whatever value base.Read left.
-                if (this.Entity.Destination == TipologiaDocumento.PackingListUscita && criteriTrasformazione.Righe.Count > 0)
+                if (this.Entity.Destination == TipologiaDocumento.PackingList && criteriTrasformazione.Righe.Count > 0)
                 {
                     if (criteriTrasformazione.Righe.Where(a => a.NomeCampo == "IdAnagrafica").Count() == 0)
                     {
@@ -210,7 +210,7 @@ namespace Pellarex.Importatore
                                 // Quantity-based preselection applies only in rows-only mode, only
                                 // for sales order to outgoing DDT or work order to incoming DDT,
                                 // and only when QuantitaDaImportare is positive.
-                                if ((this.Entity.Source == TipologiaDocumento.OrdineVendita && this.Entity.Destination == TipologiaDocumento.DocumentoTrasportoUscita) || (this.Entity.Source == TipologiaDocumento.OrdineLavorazione && this.Entity.Destination == TipologiaDocumento.DocumentoTrasportoEntrata))
+                                if ((this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DDTEmesso) || (this.Entity.Source == TipologiaDocumento.OrdineLavorazione && this.Entity.Destination == TipologiaDocumento.DDTRicevuto))
                                 {
                                     if (this.Entity.QuantitaDaImportare > 0m)
                                     {
@@ -328,27 +328,27 @@ namespace Pellarex.Importatore
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mDestination == TipologiaDocumento.PackingListUscita || this.mDestination == TipologiaDocumento.DocumentoTrasportoTerzista)
+                                            else if (this.mDestination == TipologiaDocumento.PackingList || this.mDestination == TipologiaDocumento.DocumentoTrasportoTerzista)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.OrdineLavorazione && this.mDestination == TipologiaDocumento.DocumentoTrasportoEntrata)
+                                            else if (this.mSource == TipologiaDocumento.OrdineLavorazione && this.mDestination == TipologiaDocumento.DDTRicevuto)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.DocumentoTrasportoUscita)
+                                            else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.DDTEmesso)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.OrdineVendita)
+                                            else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.OrdineDaCliente)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.OrdineVendita && this.mDestination == TipologiaDocumento.OrdineFornitore)
+                                            else if (this.mSource == TipologiaDocumento.OrdineDaCliente && this.mDestination == TipologiaDocumento.OrdineAFornitore)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
-                                            else if (this.mSource == TipologiaDocumento.OffertaVendita && this.mDestination == TipologiaDocumento.OrdineProgramma)
+                                            else if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OrdineProgramma)
                                             {
                                                 this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
@@ -359,7 +359,7 @@ namespace Pellarex.Importatore
                                         }
                                         // An offer copied to an offer also takes the offer
                                         // trailer, from the first row of Tables[3].
-                                        if (this.mSource == TipologiaDocumento.OffertaVendita && this.mDestination == TipologiaDocumento.OffertaVendita)
+                                        if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OffertaDiVendita)
                                         {
                                             ((OffertaDiVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaOfferta.FillEntityFromDataRow(this.Tables[3].Rows[0], 1, this.mProprietaEscluse);
                                         }
@@ -378,7 +378,7 @@ namespace Pellarex.Importatore
                                     // When an order to a supplier becomes a draft order, its
                                     // coordinates are removed from the movement details before
                                     // they are handed to the entity.
-                                    if (this.mSource == TipologiaDocumento.OrdineFornitore && this.mDestination == TipologiaDocumento.BozzaOrdineFornitore)
+                                    if (this.mSource == TipologiaDocumento.OrdineAFornitore && this.mDestination == TipologiaDocumento.BozzaOrdineFornitore)
                                     {
                                         this.EliminaCoordinateOrdineFornitore(list2);
                                     }
@@ -468,7 +468,7 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void LeggiContoAnagraficaRiferimento(DocumentoOperativoEntity documentoOperativoEntity)
         {
-            if (this.Entity.Source == TipologiaDocumento.OrdineVendita || this.Entity.Source == TipologiaDocumento.DocumentoTrasportoUscita)
+            if (this.Entity.Source == TipologiaDocumento.OrdineDaCliente || this.Entity.Source == TipologiaDocumento.DDTEmesso)
             {
                 // Because of the && order, the casts to DocumentoVenditaEntity are evaluated only
                 // after the destination is an invoice and destinations are enabled.

@@ -37,7 +37,7 @@ namespace Pellarex.Importatore
 
             // Prepaid order-type filters apply only when the destination is a sales invoice, a
             // credit note or an accompanying invoice. Other destinations see every TipoOrdine.
-            if (Entity.Destination == TipologiaDocumento.FatturaVendita || Entity.Destination == TipologiaDocumento.NotaCredito || Entity.Destination == TipologiaDocumento.FatturaAccompagnatoria)
+            if (Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa || Entity.Destination == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 switch (Entity.TipoDocumentoPrepagati)
                 {
@@ -158,7 +158,7 @@ namespace Pellarex.Importatore
 
                 where.Append("AND T.SezionaleIva = @SezionaleIva ");
             }
-            if (Entity.Destination == TipologiaDocumento.FatturaVendita || Entity.Destination == TipologiaDocumento.NotaCredito || Entity.Destination == TipologiaDocumento.FatturaAccompagnatoria)
+            if (Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa || Entity.Destination == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 switch (Entity.TipoDocumentoPrepagati)
                 {

@@ -37,8 +37,8 @@ namespace Pellarex.Importatore
 
             // Prepaid-order filters apply only when the destination is Fattura, NotaAccredito or
             // NotaAccreditoGeometra. Any other destination gets no TipoOrdine filter at all.
-            if(Entity.Destination == TipologiaDocumento.Fattura ||
-                Entity.Destination == TipologiaDocumento.NotaAccredito ||
+            if(Entity.Destination == TipologiaDocumento.FatturaEmessa ||
+                Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa ||
                 Entity.Destination == TipologiaDocumento.NotaAccreditoGeometra)
             {
                 // Accorpato accepts orders of type Iniziale, Saldo or Accorpato. It also drops
@@ -167,8 +167,8 @@ namespace Pellarex.Importatore
 
             // Heads get the same TipoOrdine rule as the lines-only query, but the article
             // exclusion is never applied to heads.
-            if (Entity.Destination == TipologiaDocumento.Fattura ||
-                Entity.Destination == TipologiaDocumento.NotaAccredito ||
+            if (Entity.Destination == TipologiaDocumento.FatturaEmessa ||
+                Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa ||
                 Entity.Destination == TipologiaDocumento.NotaAccreditoGeometra)
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)

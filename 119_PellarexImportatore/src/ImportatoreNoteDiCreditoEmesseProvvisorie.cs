@@ -29,7 +29,7 @@ namespace Pellarex.Importatore
 			StringBuilder sqlQuery = queries[2];
 			// Only issued documents are listed.
 			sqlQuery.Append("AND T.Emesso = 1 ");
-			if(Entity.Destination == TipologiaDocumento.OffertaFornitore || Entity.Destination == TipologiaDocumento.OrdineFornitore || Entity.Destination == TipologiaDocumento.OrdineProvvisorioFornitore)
+			if(Entity.Destination == TipologiaDocumento.OffertaFornitore || Entity.Destination == TipologiaDocumento.OrdineAFornitore || Entity.Destination == TipologiaDocumento.OrdineProvvisorioFornitore)
 			{
 				// PrimaRataSaldo accepts three stored order types: first instalment, balance and
 				// combined. A null TipoOrdine is compared as 0.
@@ -125,7 +125,7 @@ namespace Pellarex.Importatore
 				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				mainSqlStringBuilder.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
-			if(Entity.Destination == TipologiaDocumento.OffertaFornitore || Entity.Destination == TipologiaDocumento.OrdineFornitore || Entity.Destination == TipologiaDocumento.OrdineProvvisorioFornitore)
+			if(Entity.Destination == TipologiaDocumento.OffertaFornitore || Entity.Destination == TipologiaDocumento.OrdineAFornitore || Entity.Destination == TipologiaDocumento.OrdineProvvisorioFornitore)
 			{
 				// Three order types are accepted, with a null TipoOrdine compared as 0.
 				if(Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrimaRataSaldo)

@@ -49,7 +49,7 @@ namespace Pellarex.Importatore
             sqlRighe.Append("AND Emesso = 1 ");
             // Copying an order into another order also accepts framework orders that are not
             // registered. Every other source/destination pair requires Registrato = 1.
-            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineCliente && this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineCliente)
+            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente)
             {
                 sqlRighe.Append("AND ((ATTProprieta.OrdineQuadro = 1 AND Registrato = 0) OR Registrato = 1) ");
             }
@@ -122,7 +122,7 @@ namespace Pellarex.Importatore
                 sqlRighe.Append("AND T.SegueFattura <> 0 ");
             }
 
-            if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineFornitore || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineFornitoreDiretto)
+            if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineAFornitore || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineFornitoreDiretto)
             {
                 // Suspended orders are left out when building supplier orders; null counts as not
                 // suspended.
@@ -162,7 +162,7 @@ namespace Pellarex.Importatore
             sqlRighe.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
             //Se sto cercando righe da emissione diretta DDT o emissione diretta FT e non voglio che un ordine venga mescolato con
             //altri occorre rispettare la fatturazione per destinazioni.
-            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTUscita)
+            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTEmesso)
             {
                 // The billing registry restriction applies only to invoices, and only when
                 // destination handling is on and a billing registry is chosen. Receipts are never
@@ -290,7 +290,7 @@ namespace Pellarex.Importatore
             parametriWhere.Add(new DataParameter("@StatoChiusura", Pellarex.EstroAF.DataType.Int, Pellarex.Enum.StatoChiusuraDocumento.Chiuso));
             sqlRighe.Append("AND StatoChiusura <> @StatoChiusura "); //Stato Chiusura.
             sqlRighe.Append("AND Emesso = 1 ");
-            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineCliente && this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineCliente)
+            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente)
             {
                 sqlRighe.Append("AND ((ATTProprieta.OrdineQuadro = 1 AND Registrato = 0) OR Registrato = 1) ");
             }
@@ -345,7 +345,7 @@ namespace Pellarex.Importatore
                 sqlRighe.Append("AND PRDDistintaTesta.Provenienza <> " + ((short)Pellarex.Enum.ProvenienzaProduttiva.Distinta).ToString() + " ");
             }
 
-            if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineFornitore || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineFornitoreDiretto)
+            if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineAFornitore || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.OrdineFornitoreDiretto)
             {
                 sqlRighe.Append("AND ISNULL(InSospensione,0) = 0 ");
             }
@@ -376,7 +376,7 @@ namespace Pellarex.Importatore
             sqlRighe.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
             //Se sto cercando righe da emissione diretta DDT o emissione diretta FT e non voglio che un ordine venga mescolato con
             //altri occorre rispettare la fatturazione per destinazioni.
-            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTUscita)
+            if (this.Entity.Source == Pellarex.Enum.TipologiaDocumento.OrdineDaCliente || this.Entity.Source == Pellarex.Enum.TipologiaDocumento.DDTEmesso)
             {
                 if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaEmissioneIndiretta && this.Entity.AbilitaGestioneDestini && this.Entity.IdAnagraficaFatturazione != 0)
                 {

@@ -1557,13 +1557,13 @@ namespace Pellarex.Servizi
             // Purchase invoices become FatturaRicevuta and purchase credit notes become
             // AltroDocumentoCicloPassivo. Every other type is classed by family: Vendite gives
             // AltroDocumentoCicloAttivo, anything else gives AltroDocumentoCicloPassivo.
-            if (rigaCS.TipoDocumento != TipologiaDocumento.FatturaAcquisto && rigaCS.TipoDocumento != TipologiaDocumento.NotaCreditoAcquisto)
+            if (rigaCS.TipoDocumento != TipologiaDocumento.FatturaRicevuta && rigaCS.TipoDocumento != TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento) == TipoFamigliaDocumento.Vendite ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
             }
             else
             {
-                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", rigaCS.TipoDocumento == TipologiaDocumento.FatturaAcquisto ? "FatturaRicevuta" : "AltroDocumentoCicloPassivo");
+                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", rigaCS.TipoDocumento == TipologiaDocumento.FatturaRicevuta ? "FatturaRicevuta" : "AltroDocumentoCicloPassivo");
             }
 
             xDoc.XPathSetValue("//*[@name='CODFISCAZI']", mCodiceFiscaleAzienda);
@@ -1639,10 +1639,10 @@ namespace Pellarex.Servizi
             // "ND".
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineCliente: return "ORDCLI";
+                case TipologiaDocumento.OrdineDaCliente: return "ORDCLI";
                 case TipologiaDocumento.NotaCreditoVentita: return "NCCLI";
-                case TipologiaDocumento.OrdineFornitore: return "ORDFOR";
-                case TipologiaDocumento.NotaCreditoAcquisto: return "NCFOR";
+                case TipologiaDocumento.OrdineAFornitore: return "ORDFOR";
+                case TipologiaDocumento.NotaDiCreditoRicevuta: return "NCFOR";
                 case TipologiaDocumento.LibroContabile: return "LIBCON";
                 case TipologiaDocumento.Contratto: return "CONTR";
                 case TipologiaDocumento.Preventivo: return "PREV";

@@ -507,7 +507,7 @@ namespace Pellarex.Produzione
 			parametriDettagli.NumeroVarianti = rigaSelezione.NumeroVarianti;
 			// No linked document, so the linked type is NessunaSelezione and the linked ids keep
 			// their defaults.
-			parametriDettagli.TipoDocumentoCollegato = TipologiaDocumento.NessunaSelezione;
+			parametriDettagli.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
 			parametriDettagli.DettagliConfermati = dettagliConfermati;
 			return parametriDettagli;
 		}

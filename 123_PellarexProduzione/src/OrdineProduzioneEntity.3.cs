@@ -49,7 +49,7 @@ namespace Pellarex.Produzione
 				// This is a read-only constant with no backing field. Every instance reports
 				// itself as a production order, and no value read from the mapped column can
 				// change that.
-				return TipologiaDocumento.OrdineDiProduzione;
+				return TipologiaDocumento.OrdineProduzione;
 			}
 		}
         

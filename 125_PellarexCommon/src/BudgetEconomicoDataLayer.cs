@@ -1390,12 +1390,12 @@ namespace Pellarex.Common
             DateTime dataCompetenza = DBHelper.NullDateValue;
             switch (documentoEntityBase.TipoDocumento)
             {
-                case TipologiaDocumento.OrdineCliente:
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.OrdineInterno:
                     dataCompetenza = ((DocumentoOperativoEntity)documentoEntityBase).DataCompetenza;
                     break;
-                case TipologiaDocumento.PrimaNota:
+                case TipologiaDocumento.PrimaNotaDefinitiva:
                 case TipologiaDocumento.PagamentiPlafond:
                     dataCompetenza = ((PrimaNotaEntity)documentoEntityBase).DataCompetenzaContabile;
                     break;

@@ -116,7 +116,7 @@ namespace Pellarex.Common
         {
             if (datiFiscalita == null) return;
 
-            TipologiaDocumento tipoDocumentoApp = TipologiaDocumento.NonDefinito;
+            TipologiaDocumento tipoDocumentoApp = TipologiaDocumento.Nessuno;
             Int32 idDocumentoApp = 0;
 
             idDocumentoApp = datiFiscalita.IdDocumento;

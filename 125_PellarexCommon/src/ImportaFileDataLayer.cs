@@ -354,7 +354,7 @@ namespace Pellarex.Common
 
         public FileDaImportareResult FillFileListino(TipoListino tipoListino)
         {
-            return FillFile<RigaArticoloImportatoListini>(TipologiaDocumento.NessunDocumento);
+            return FillFile<RigaArticoloImportatoListini>(TipologiaDocumento.Nessuno);
         }
 
         public FileDaImportareResult FillFileBudget(string CampoPrimoLivello, string DescrizionePrimoLivello, string CampoSecondoLivello, string DescrizioneSecondoLivello, int PartenzaRiga)

@@ -40,7 +40,7 @@ namespace Pellarex.Common
             // written under ScontroDiretto and the caller saves it as PrimaNota, the old row is
             // removed under its own type.
             if (riferimentoLinkMovSpeseCdcEntity.TipoDocumento == TipologiaDocumento.ScontroDiretto &&
-                tipoDocumento == TipologiaDocumento.PrimaNota)
+                tipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)
             {
                 DeleteRiferimentiSpese(idDocumento, riferimentoLinkMovSpeseCdcEntity.TipoDocumento, db);
             }
@@ -188,12 +188,12 @@ namespace Pellarex.Common
                 // negation. Every other type moves to the next head with the sign as read.
                 switch (tipoDocumento)
                 {
-                    case TipologiaDocumento.FatturaVendita:
+                    case TipologiaDocumento.FatturaEmessa:
                     case TipologiaDocumento.FatturaImmediata:
                         break;
                     default:
-                        if (tipoDocumento != TipologiaDocumento.DDTAcquisto
-                            && tipoDocumento != TipologiaDocumento.FatturaAcquisto)
+                        if (tipoDocumento != TipologiaDocumento.DDTRicevuto
+                            && tipoDocumento != TipologiaDocumento.FatturaRicevuta)
                             continue;
                         break;
                 }
@@ -248,8 +248,8 @@ namespace Pellarex.Common
                     // for them the amount is subtracted; other documents add it.
                     switch(tipoDocumento)
                     {
-                        case TipologiaDocumento.DDTAcquisto:
-                        case TipologiaDocumento.FatturaAcquisto:
+                        case TipologiaDocumento.DDTRicevuto:
+                        case TipologiaDocumento.FatturaRicevuta:
                             testaIndetraibile.TotaleImportoVB = importoAnalitiche - importoIndetraibile;
                             break;
                         default:
@@ -278,12 +278,12 @@ namespace Pellarex.Common
             {
                 switch (tipoDocumento)
                 {
-                    case TipologiaDocumento.FatturaVendita:
+                    case TipologiaDocumento.FatturaEmessa:
                     case TipologiaDocumento.FatturaImmediata:
                         break;
                     default:
-                        if (tipoDocumento != TipologiaDocumento.DDTAcquisto
-                            && tipoDocumento != TipologiaDocumento.FatturaAcquisto)
+                        if (tipoDocumento != TipologiaDocumento.DDTRicevuto
+                            && tipoDocumento != TipologiaDocumento.FatturaRicevuta)
                             continue;
                         break;
                 }
@@ -416,7 +416,7 @@ namespace Pellarex.Common
                 // documents have every automatic row regenerated.
                 if
                 (
-                    parametri.TipoDocumento == TipologiaDocumento.PrimaNota ||
+                    parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva ||
                     parametri.TipoDocumento == TipologiaDocumento.ScontroDiretto ||
                     parametri.TipoDocumento == TipologiaDocumento.CostiCapitalizzati
                 )
@@ -1111,7 +1111,7 @@ namespace Pellarex.Common
             movimentoCentroDiCostoCollegatoEntity.IdDocumento = testaMovimentoAnaliticoCdcCollegato.IdMovCDC;
             movimentoCentroDiCostoCollegatoEntity.IdDocCollegato = idDoc;
             movimentoCentroDiCostoCollegatoEntity.IdRigaContabile =
-                (tipoDocumento == TipologiaDocumento.PrimaNota || tipoDocumento == TipologiaDocumento.ScontroDiretto || tipoDocumento == TipologiaDocumento.CostiCapitalizzati)
+                (tipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || tipoDocumento == TipologiaDocumento.ScontroDiretto || tipoDocumento == TipologiaDocumento.CostiCapitalizzati)
                     ? testaMovimentoAnaliticoCdcCollegato.IdRigaContabile
                     : -1;
             movimentoCentroDiCostoCollegatoEntity.CodContoContabile = testaMovimentoAnaliticoCdcCollegato.CodContoContabile;

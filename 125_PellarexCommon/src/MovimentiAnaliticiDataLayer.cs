@@ -355,7 +355,7 @@ namespace Pellarex.Common
                 // Journal entries (PrimaNota) always generate both cost-centre and job movements.
                 // Other documents need the account's flag, ANDed with the causale's flag when the
                 // causale code resolves to a valid causale.
-                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNota)
+                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNotaDefinitiva)
                 {
                     analiticaCdcComDefault.GeneraMovimentoAnaliticoCDC = pianodeiContiEDI.GeneraMovimentoAnaliticoCDC && causaleAnalitica.GeneraMovimentoCentroDiCosto;
                 }
@@ -364,7 +364,7 @@ namespace Pellarex.Common
                     analiticaCdcComDefault.GeneraMovimentoAnaliticoCDC = true;
                 }
 
-                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNota)
+                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNotaDefinitiva)
                 {
                     analiticaCdcComDefault.GeneraMovimentoAnaliticoCom = pianodeiContiEDI.GeneraMovimentoAnaliticoCom && causaleAnalitica.GeneraMovimentoCommessa;
                 }
@@ -375,7 +375,7 @@ namespace Pellarex.Common
             }
             else
             {
-                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNota)
+                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNotaDefinitiva)
                 {
                     analiticaCdcComDefault.GeneraMovimentoAnaliticoCDC = pianodeiContiEDI.GeneraMovimentoAnaliticoCDC;
                 }
@@ -384,7 +384,7 @@ namespace Pellarex.Common
                     analiticaCdcComDefault.GeneraMovimentoAnaliticoCDC = true;
                 }
 
-                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNota)
+                if (parametriDefaultAnaliticaEntity.TipoDocumento != Enum.TipologiaDocumento.PrimaNotaDefinitiva)
                 {
                     analiticaCdcComDefault.GeneraMovimentoAnaliticoCom = pianodeiContiEDI.GeneraMovimentoAnaliticoCom;
                 }

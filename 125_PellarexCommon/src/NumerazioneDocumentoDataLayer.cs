@@ -277,7 +277,7 @@ namespace Pellarex.Common
         // here, and the purchase-family rule is unchanged.
         if (((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.Contabile) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &&
-          (strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNota)) ||
+          (strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)) ||
           ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiAcquisto) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Autofattura) ||
@@ -486,7 +486,7 @@ namespace Pellarex.Common
           case TipologiaDocumento.ReverseFattura:
           case TipologiaDocumento.Autofattura:
           case TipologiaDocumento.ReverseAutofattura:
-          case TipologiaDocumento.PrimaNota:
+          case TipologiaDocumento.PrimaNotaDefinitiva:
           case TipologiaDocumento.Proforma:
           case TipologiaDocumento.ReverseProforma:
           case TipologiaDocumento.Easybox:
@@ -553,7 +553,7 @@ namespace Pellarex.Common
       DataParameters par = new DataParameters();
       // & binds tighter than |, so this reads as (PrimaNota on NESSUNO) OR any listed type. Those
       // use the fiscal year code; all others use the calendar year of the registration date.
-      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNota) &
+      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva) &
         (strutturaDocumento.TipoRegistro == TipoRegistro.Nessuno) |
         ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma) |
@@ -580,7 +580,7 @@ namespace Pellarex.Common
         case TipologiaDocumento.ReverseFattura:
         case TipologiaDocumento.Autofattura:
         case TipologiaDocumento.ReverseAutofattura:
-        case TipologiaDocumento.PrimaNota:
+        case TipologiaDocumento.PrimaNotaDefinitiva:
         case TipologiaDocumento.Easybox:
         case TipologiaDocumento.IntrastatAcquisti:
         case TipologiaDocumento.ReverseFatturaEasyBox:
@@ -604,7 +604,7 @@ namespace Pellarex.Common
         case TipologiaDocumento.ReverseFattura:
         case TipologiaDocumento.Autofattura:
         case TipologiaDocumento.ReverseAutofattura:
-        case TipologiaDocumento.PrimaNota:
+        case TipologiaDocumento.PrimaNotaDefinitiva:
           // Accounting documents with no register are numbered by sectional in
           // COGNumerazioniContabili. With a register they use COGNumerazioniIva, keyed by year,
           // register and sectional.
@@ -649,7 +649,7 @@ namespace Pellarex.Common
           else
             q.Append("TipoOrdine = 2");
           break;
-        case TipologiaDocumento.Intervento:
+        case TipologiaDocumento.RapportoIntervento:
           q.Append("SELECT * FROM CRMClassiInterventi " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione ");
           break;        

@@ -80,7 +80,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.DocumentoAttivo:
                     // Among sales documents, only customer credit and debit notes are checked for
                     // duplicates. Other sales types build no query text.
-                    if (parametri.TipoDocumento == TipologiaDocumento.NoteAccreditoCliente || parametri.TipoDocumento == TipologiaDocumento.NoteDebitoCliente)
+                    if (parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || parametri.TipoDocumento == TipologiaDocumento.NoteDebitoCliente)
                     {
                         sb.Append("SELECT TipoDocumento, IdDocumento = T.IdDoc, NumeroDocumento, DataDocumento, DataRegistrazione, T.IdAnagrafica, A.RagioneSociale, ");
                         sb.Append(" C.idIndirizzoFattura, C.IdIndirizzoMerce ");
@@ -181,7 +181,7 @@ namespace Pellarex.Common
                     // class-based check. Self-invoices and supplier invoices are handled by the
                     // branches below.
                     if (parametri.TipoDocumento == TipologiaDocumento.AcquistoRitenuta || parametri.TipoDocumento == TipologiaDocumento.AcquistoRitenutaPerCassa ||
-                        parametri.TipoDocumento == TipologiaDocumento.OrdineFornitori || parametri.TipoDocumento == TipologiaDocumento.OfferteFornitore)
+                        parametri.TipoDocumento == TipologiaDocumento.OrdineAFornitore || parametri.TipoDocumento == TipologiaDocumento.OfferteFornitore)
                     {
                         sb.Append("SELECT TipoDocumento, IdDocumento = T.IdDoc, NumeroDocumento, DataDocumento, DataRegistrazione, T.IdAnagrafica, A.RagioneSociale, ");
                         sb.Append(" C.idIndirizzoFattura, C.IdIndirizzoMerce ");
@@ -246,8 +246,8 @@ namespace Pellarex.Common
 
 
                     }
-                    else if (parametri.TipoDocumento == TipologiaDocumento.FatturaFornitore || parametri.TipoDocumento == TipologiaDocumento.FatturaFornitorePerCassa ||
-                                parametri.TipoDocumento == TipologiaDocumento.NoteAccreditoFornitore || parametri.TipoDocumento == TipologiaDocumento.NoteAccreditoFornitorePerCassa)
+                    else if (parametri.TipoDocumento == TipologiaDocumento.FatturaRicevuta || parametri.TipoDocumento == TipologiaDocumento.FatturaFornitorePerCassa ||
+                                parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || parametri.TipoDocumento == TipologiaDocumento.NoteAccreditoFornitorePerCassa)
                     {
                         sb.Append("SELECT TipoDocumento, IdDocumento = T.IdDoc, NumeroDocumento, DataDocumento, DataRegistrazione, T.IdAnagrafica, A.RagioneSociale, ");
                         sb.Append(" C.idIndirizzoFattura, C.IdIndirizzoMerce ");
@@ -329,13 +329,13 @@ namespace Pellarex.Common
             switch (parametri.TipoDocumento)
             {
                 //Attivo
-                case TipologiaDocumento.FatturaCliente:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.FatturaElettronicaCliente:
                 case TipologiaDocumento.PromemoriaCliente:
                 case TipologiaDocumento.NotaConsegnaCliente:
-                case TipologiaDocumento.OfferteCliente:
-                case TipologiaDocumento.OrdineCliente:
-                case TipologiaDocumento.NoteAccreditoCliente:
+                case TipologiaDocumento.OffertaDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.NoteDebitoCliente:
                 case TipologiaDocumento.ConfermaOrdineCliente:
                 case TipologiaDocumento.DDTInterniCarico:
@@ -365,10 +365,10 @@ namespace Pellarex.Common
 
                 //Passivo
                 case TipologiaDocumento.OfferteFornitore:
-                case TipologiaDocumento.OrdineFornitori:
-                case TipologiaDocumento.NoteAccreditoFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NoteAccreditoFornitorePerCassa:
-                case TipologiaDocumento.FatturaFornitore:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.FatturaFornitorePerCassa:
                 case TipologiaDocumento.AutofatturaAcquisto:
                 case TipologiaDocumento.AutofatturaPerCassa:
@@ -393,7 +393,7 @@ namespace Pellarex.Common
                     break;
 
                 //Magazzino
-                case TipologiaDocumento.MovimentoMagazzino:
+                case TipologiaDocumento.MovimentoDiMagazzino:
                     sb.Append("SELECT TipoDocumento = TipoDocumentoMagazzino, IdMovMag As IdDocumento, NumDoc AS NumeroDocumento, DataDoc AS DataDocumento, DataReg AS DataRegistrazione, T.IdAnagrafica, A.RagioneSociale, Commento ");
                     sb.Append("FROM MAGMovTeste T ");
                     sb.Append(" LEFT JOIN STDAnagrafiche A ON T.IdAnagrafica = A.IdAnagrafica ");

@@ -103,19 +103,19 @@ namespace Pellarex.Common
     {
       // Every type listed here has a case in NomeCampo. A type added here without one there would
       // get its notes unfiltered by document.
-      return tipoDocumento == TipologiaDocumento.OffertaVendita ||
-        tipoDocumento == TipologiaDocumento.OrdineCliente ||
+      return tipoDocumento == TipologiaDocumento.OffertaDiVendita ||
+        tipoDocumento == TipologiaDocumento.OrdineDaCliente ||
         tipoDocumento == TipologiaDocumento.DDT ||
         tipoDocumento == TipologiaDocumento.DDTCollegatiOrdCli ||
-        tipoDocumento == TipologiaDocumento.FatturaVendita ||
-        tipoDocumento == TipologiaDocumento.NotaAccreditoVendita ||
+        tipoDocumento == TipologiaDocumento.FatturaEmessa ||
+        tipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
         tipoDocumento == TipologiaDocumento.RicevutaFiscale || 
         tipoDocumento == TipologiaDocumento.FatturaImmediataVendita ||
         tipoDocumento == TipologiaDocumento.NotaAccreditoImmediataVendita ||
         tipoDocumento == TipologiaDocumento.RicevutaFiscaleOpNoAcc ||
-        tipoDocumento == TipologiaDocumento.OrdineFornitore ||
+        tipoDocumento == TipologiaDocumento.OrdineAFornitore ||
         tipoDocumento == TipologiaDocumento.OrdineTerzista ||
-        tipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore ||
+        tipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore ||
         tipoDocumento == TipologiaDocumento.OrdineProduzione;
     }
 
@@ -127,9 +127,9 @@ namespace Pellarex.Common
     {
       switch (tipoDocumento)
       {
-        case TipologiaDocumento.OffertaVendita:
+        case TipologiaDocumento.OffertaDiVendita:
           return "AND Offerte = 1";
-        case TipologiaDocumento.OrdineCliente:
+        case TipologiaDocumento.OrdineDaCliente:
           return "AND OrdiniCliente = 1";
         case TipologiaDocumento.DDT:
           return "AND Ddt = 1";
@@ -147,20 +147,20 @@ namespace Pellarex.Common
           }
         // Paired document types share one flag column: both invoice kinds use Fattura, and the
         // pairs below share NotaAcc and RicFisc in the same way.
-        case TipologiaDocumento.FatturaVendita:
+        case TipologiaDocumento.FatturaEmessa:
         case TipologiaDocumento.FatturaImmediataVendita:
           return "AND Fattura = 1";
-        case TipologiaDocumento.NotaAccreditoVendita:
+        case TipologiaDocumento.NotaDiCreditoEmessa:
         case TipologiaDocumento.NotaAccreditoImmediataVendita:
           return "AND NotaAcc = 1";
         case TipologiaDocumento.RicevutaFiscale:
         case TipologiaDocumento.RicevutaFiscaleOpNoAcc:
           return "AND RicFisc = 1";
-        case TipologiaDocumento.OrdineFornitore:
+        case TipologiaDocumento.OrdineAFornitore:
           return "AND OrdFor = 1";
         case TipologiaDocumento.OrdineTerzista:
           return "AND OrdTer = 1";
-        case TipologiaDocumento.RichiestaOffertaFornitore:
+        case TipologiaDocumento.RichiestaDiOffertaFornitore:
           return "AND RichOffForn = 1";
         case TipologiaDocumento.OrdineProduzione:
           return "AND OrdProd = 1";

@@ -141,7 +141,7 @@ namespace Pellarex.Common
             // A production order is read from its header table, not from a rows table. The result
             // is a single line-shaped row with IdRiga, TipoRiga and Sequenza fixed to 1, so
             // callers handle it like any other document line.
-            if (tipoFamiglia == TipoFamigliaDocumento.Produzione && tipoDocumento == TipologiaDocumento.ODL)
+            if (tipoFamiglia == TipoFamigliaDocumento.Produzione && tipoDocumento == TipologiaDocumento.OrdineLavorazione)
             {
                 #region SELECT ODL
                 // DISTINCT removes identical rows that the lookup joins could repeat, so a single
@@ -221,7 +221,7 @@ namespace Pellarex.Common
                 }
 
                 sb.Append("Causale1.MovDaDepADep AS Causale1_MovDaDepADep, Causale1.MovimentoAValore AS Causale1_MovimentoAValore, Causale1.FlagQtaDisponibile AS Causale1_FlagQtaDisponibile, Causale2.FlagQtaDisponibile AS Causale2_FlagQtaDisponibile, ");
-                if (tipoDocumento == TipologiaDocumento.ODL)
+                if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     // For ODL, the PrelievoWIP flag picks which detail feeds the columns suffixed
                     // 1: detail 1 when it is 0, detail 2 otherwise. The columns suffixed 2 are
@@ -241,7 +241,7 @@ namespace Pellarex.Common
                     sb.Append("Causale2.MovDaDepADep AS Causale2_MovDaDepADep, Dettaglio1.CodCausale AS CodCausale1, Dettaglio1.CodDep AS CodDep1, Dettaglio2.CodCausale AS CodCausale2, Dettaglio2.CodDep AS CodDep2, ");
                 }
                 sb.Append("IsRigaDiMagazzino = CASE MAGAnagraficaArticoli.NoMagazzino WHEN 0 THEN 1 WHEN 1 THEN 0 ELSE 0 END, ");
-                if (tipoDocumento == TipologiaDocumento.ODL)
+                if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     // The depot location settings follow the same PrelievoWIP choice as the
                     // causale above, so the causale and the depot always come from the same
@@ -369,7 +369,7 @@ namespace Pellarex.Common
 
             if (result.Count == 0)
             {
-                if (tipoFamiglia == TipoFamigliaDocumento.Produzione && tipoDocumento == TipologiaDocumento.ODL)
+                if (tipoFamiglia == TipoFamigliaDocumento.Produzione && tipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     #region SQL x ODL
                     sb.Clear();
@@ -432,7 +432,7 @@ namespace Pellarex.Common
                     #region SQL x Altro
                     sb.Clear();
                     sb.AppendFormat("SELECT TipoDocumento = @TipoDocumento, DM.IdDoc, DM.IdRiga, DR.NrDettaglio, DM.NrDettaglioMov, ");
-                    if (tipoDocumento == TipologiaDocumento.ODL)
+                    if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
                     {
                         // ODL details use the full movement quantity here too, in the same way as
                         // the ODL query above.
@@ -472,7 +472,7 @@ namespace Pellarex.Common
                     sb.Append("LEFT OUTER JOIN MAGVariantiRighe V5 ON DM.IdVariante5 = V5.IdVariante ");
                     sb.Append("LEFT OUTER JOIN MAGCausaliMagazzino C ON DR.Codcausale = C.Codcausale ");
                     sb.Append("WHERE DM.IdDoc = @IdDocumento AND DM.IdRiga = @IdRiga AND DE.Chiusa = 0 AND ");
-                    if (tipoDocumento == TipologiaDocumento.ODL)
+                    if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
                     {
                         sb.Append("DM.QtaDettaglio > 0 ");
                     }
@@ -482,7 +482,7 @@ namespace Pellarex.Common
                         // only movements with a positive remaining quantity are read.
                         sb.AppendFormat("DM.QtaDettaglio - DE.{0} > 0 ", colonnaQta);
                     }
-                    if (tipoDocumento == TipologiaDocumento.ODL)
+                    if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
                     {
                         sb.Append(@"AND 1 = CASE WHEN T.PrelievoWIP = 0 
                                               THEN CASE WHEN DR.NrDettaglio = 1 

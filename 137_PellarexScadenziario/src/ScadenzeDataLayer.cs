@@ -1033,7 +1033,7 @@ namespace Pellarex.Scadenziario
                 var NuoveAperture = aperture.Where(a => a.IdScadenza < 0);
                 foreach (RigaScadenza riga in NuoveAperture)
                 {
-                    if (riga.TipoDocumento != TipologiaDocumento.NessunDocumento)
+                    if (riga.TipoDocumento != TipologiaDocumento.Nessuno)
                     {
                         // If the user changed the document number but not the annotation, the text
                         // is rebuilt now. An annotation equal to the automatic text is reset to
@@ -2269,7 +2269,7 @@ namespace Pellarex.Scadenziario
 
         List<RigaScadenza> ReadScadenze(int idScadenza, short idRigaScadenza, TipoInterrogazioneScadenzari tipoInterrogazione)
         {
-            return ReadScadenze(TipologiaDocumento.NessunDocumento, 0, tipoInterrogazione, TipoAnagraficaOperativa.Nessuna, 0, idScadenza, idRigaScadenza, string.Empty);
+            return ReadScadenze(TipologiaDocumento.Nessuno, 0, tipoInterrogazione, TipoAnagraficaOperativa.Nessuna, 0, idScadenza, idRigaScadenza, string.Empty);
         }
 
         /// <summary>

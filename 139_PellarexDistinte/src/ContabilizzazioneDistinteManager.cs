@@ -119,7 +119,7 @@ namespace Pellarex.Distinte
                 return;
 
             // The card type follows the entry kind chosen for posting: definitive or provisional.
-            TipologiaDocumento tipoDocumento = Entity.TipoPrimaNota == TipoPrimaNota.PrimeNote ? TipologiaDocumento.PrimeNote : TipologiaDocumento.PrimeNoteProvvisorie;
+            TipologiaDocumento tipoDocumento = Entity.TipoPrimaNota == TipoPrimaNota.PrimeNote ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNotaProvvisoria;
             ClientCommand.ShowCard(ItemName.GetItemName(tipoDocumento, default(TipoRegistro)), f.IdPrimaNota);
         }
 
@@ -142,7 +142,7 @@ namespace Pellarex.Distinte
         {
             TipologiaDocumento tipoDocumento;
             if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
-                tipoDocumento = TipologiaDocumento.DistinteIncasso;
+                tipoDocumento = TipologiaDocumento.DistintaIncassi;
             else
                 tipoDocumento = TipologiaDocumento.DistinteBonificoRibaRid;
 

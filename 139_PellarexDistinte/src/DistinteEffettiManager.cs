@@ -115,7 +115,7 @@ namespace Pellarex.Distinte
                     ClientCommand.ShowModal("PortafoglioBanche");
                     break;
                 case "ApriPrimaNota":
-                    ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.primaNotaContabilita
+                    ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva
                                            , TipoRegistro.prestazione), Entity.IdPrimaNota);
                     break;
                 case "AnnullaPresentazione":

@@ -1017,7 +1017,7 @@ namespace Pellarex.Agenti
             primaNotaDocumentoEntity.GestisciSezionaleIva(sezIva);
 
             primaNotaDocumentoEntity.NumeroDocumento = rigaSelezioneProformaAgentiDatiParcella.NumeroDocumento;
-            var numDoc = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDocumenti, primaNotaDocumentoEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaDocumenti, causale.TipoRegistro, primaNotaDocumentoEntity.SezionaleIva);
+            var numDoc = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, primaNotaDocumentoEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaDocumenti, causale.TipoRegistro, primaNotaDocumentoEntity.SezionaleIva);
             // A row without a document number takes the latest number from the numbering. It is
             // written back to the row and to the proforma table so later steps show the same
             // number.

@@ -173,7 +173,7 @@ namespace Pellarex.Trasporti
                         }
                         else
                         {
-                            if (this.Entity.Source == TipologiaDocumento.OrdineDiVendita || this.Entity.Source == TipologiaDocumento.RifiutoDaCliente
+                            if (this.Entity.Source == TipologiaDocumento.OrdineDaCliente || this.Entity.Source == TipologiaDocumento.RifiutoDaCliente
                                 || this.Entity.Source == TipologiaDocumento.DDTComeGERitiro)
                             {
                                 anagraficaOperativa = TipoAnagraficaOperativa.Cliente;
@@ -317,7 +317,7 @@ namespace Pellarex.Trasporti
                     this.IdIndirizzoSpedMerce.ViewName = "AnagraficaIndirizziClienti";
                     break;
 
-                case TipologiaDocumento.OrdineDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
                     this.IdIndirizzoSpedMerce.ViewName = "IndirizziSpedizioneAzienda";
                     break;
 
@@ -355,7 +355,7 @@ namespace Pellarex.Trasporti
                     this.Controparte.ViewName = "AnagraficaClienti";
                     break;
 
-                case TipologiaDocumento.OrdineDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
                     this.Controparte.ViewName = "AnagraficaFornitori";
                     break;
 

@@ -989,7 +989,7 @@ namespace Pellarex.Servizi
                 CambioEDI = AlbeTorCommon.GetCambio(mServerCommand.AlbeTor),
 
                 IdRiga = riga.IdRiga,
-                TipoDocumento = TipologiaDocumento.PrimaNotaContabile,
+                TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva,
                 IdDocumento = riga.IdPrimaNota,
                 IdScadenza = riga.IdScadenza,
                 TotaleDaPagare = riga.ImportoDareVB - riga.ImportoAvereVB,
@@ -1498,7 +1498,7 @@ namespace Pellarex.Servizi
             RigaSchedaContabileBanca rigaSchedaContabileBanca = this.RigheSchedaContabileBanca.CurrentItem as RigaSchedaContabileBanca;
             if (rigaSchedaContabileBanca != null)
             {
-                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaContabile, rigaSchedaContabileBanca.TipoRegistro), rigaSchedaContabileBanca.IdPrimaNota);
+                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, rigaSchedaContabileBanca.TipoRegistro), rigaSchedaContabileBanca.IdPrimaNota);
             }
         }
 

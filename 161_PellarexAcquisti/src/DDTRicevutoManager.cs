@@ -83,7 +83,7 @@ namespace Pellarex.Acquisti
 				switch (action)
 				{
 					case "ImportatoreOrdiniAFornitore":
-						this.ApriImportatore(action, TipologiaDocumento.OrdineFornitore, false);
+						this.ApriImportatore(action, TipologiaDocumento.OrdineAFornitore, false);
 						break;
 
 					case "ImportatoreOrdLavorazioneDDTRicevuto":

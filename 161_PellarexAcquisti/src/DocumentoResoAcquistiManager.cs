@@ -23,7 +23,7 @@ namespace Pellarex.Acquisti
 
 			// The action name and the importer opened have different names.
 			if (action == "ImportatoreOrdiniFornitori")
-				ApriImportatore("ImportatorePerRitiriFornitore", TipologiaDocumento.OrdineFornitore, null);
+				ApriImportatore("ImportatorePerRitiriFornitore", TipologiaDocumento.OrdineAFornitore, null);
 		}
 
 		protected override bool OnAllowAction(string action)

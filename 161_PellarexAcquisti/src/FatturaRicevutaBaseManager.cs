@@ -120,7 +120,7 @@ namespace Pellarex.Acquisti
                     ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto);
                     break;
                 case "ImportatoreFattureRicevuteProvvisorie":
-                    ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FattureRicevuteProvvisorie);
+                    ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FatturaRicevutaProvvisoria);
                     break;
                 case "ImportatoreOrdLavorazioneFATRicevute":
                     ApriImportatore("ImportatoreOrdLavorazioneFATRicevute", TipologiaDocumento.OrdLavLavorFATRicevute);

@@ -50,7 +50,7 @@ namespace Pellarex.Acquisti
             Documenti.HiddenColumns.Add("CondizioneGeneraleFornitura");
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.RichiestaOfferta:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Numerazione.ViewName = "CodClasseRichOfferteForn";
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -60,12 +60,12 @@ namespace Pellarex.Acquisti
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.DdTRicevutoFornitore:
+                case TipologiaDocumento.DDTRicevuto:
                     Numerazione.ViewName = "CodBollettariAcquisto";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.FatturaRicevutaFornitore:
+                case TipologiaDocumento.FatturaRicevuta:
                     Numerazione.ViewName = "SezionaliIvaPassivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -75,23 +75,23 @@ namespace Pellarex.Acquisti
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.DdTRicevutoCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     Numerazione.ViewName = "CodBollettariAcquisto";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
                 //AGGIUNTA CONTABILITA' PROVVISORIA
-                case TipologiaDocumento.FatturaRicevutaFornitoreProvv:
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.NotaDiCreditoRicevutaFornitoreProvv:
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.OrdineDiLavorazione:
+                case TipologiaDocumento.OrdineLavorazione:
                     Numerazione.ViewName = "NumerazioneOrdiniLavorazione";
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -110,7 +110,7 @@ namespace Pellarex.Acquisti
             // DdTRicevutoCliente is the only type whose counterpart is a customer. This must stay
             // consistent with ImpostaViewNameCategoriaAnagrafica and with the counterpart choice
             // in OperazioniDifferiteAcquistiManager.
-            if (Entity.TipoDocumento == TipologiaDocumento.DdTRicevutoCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
             {
                 IdAnagrafica.ViewName = "AnagraficaClienti";
                 Entity.TipoAnagrafica = TipoAnagrafica.Cliente;
@@ -125,7 +125,7 @@ namespace Pellarex.Acquisti
         protected override void ImpostaViewNameCategoriaAnagrafica()
         {
             base.ImpostaViewNameCategoriaAnagrafica();
-            if (Entity.TipoDocumento == TipologiaDocumento.DdTRicevutoCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
             {
                 CategoriaControparte.ViewName = "CategorieClienti";
             }
@@ -140,32 +140,32 @@ namespace Pellarex.Acquisti
             base.ImpostaViewNameProprieta();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.RichiestaOfferta:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Proprieta.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
                 case TipologiaDocumento.OrdineAFornitore:
                     Proprieta.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.DdTRicevutoFornitore:
+                case TipologiaDocumento.DDTRicevuto:
                     Proprieta.ViewName = "ProprietaDdtRicevuti";
                     break;
-                case TipologiaDocumento.FatturaRicevutaFornitore:
+                case TipologiaDocumento.FatturaRicevuta:
                     Proprieta.ViewName = "ProprietaFattureRicevute";
                     break;
                 case TipologiaDocumento.NotaDiCopertura:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoRicevute";
                     break;
-                case TipologiaDocumento.DdTRicevutoCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     Proprieta.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
                 //AGGIUNTA CONTABILITA' PROVVISORIA
-                case TipologiaDocumento.FatturaRicevutaFornitoreProvv:
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
                     Proprieta.ViewName = "ProprietaFattureRicevuteProvv";
                     break;
-                case TipologiaDocumento.NotaDiCreditoRicevutaFornitoreProvv:
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     Proprieta.ViewName = "ProprietaNoteDiCreditoRicProvv";
                     break;
-                case TipologiaDocumento.OrdineDiLavorazione:
+                case TipologiaDocumento.OrdineLavorazione:
                     Proprieta.ViewName = "ProprietaOrdiniDiLavorazione";
                     break;
                 // Types without a dedicated properties view use the supplier order properties.
@@ -183,16 +183,16 @@ namespace Pellarex.Acquisti
             if (anno != 0)
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.RichiestaOfferta:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     case TipologiaDocumento.OrdineAFornitore:
                         arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Decimal, Operator.Equal, anno));
                         break;
-                    case TipologiaDocumento.DdTRicevutoFornitore:
-                    case TipologiaDocumento.DdTRicevutoCliente:
+                    case TipologiaDocumento.DDTRicevuto:
+                    case TipologiaDocumento.DDTRicevutoDaCliente:
                         arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Decimal, Operator.Equal, anno));
 
                         break;
-                    case TipologiaDocumento.FatturaRicevutaFornitore:
+                    case TipologiaDocumento.FatturaRicevuta:
                     case TipologiaDocumento.NotaDiCopertura:
                         // Which column holds the year depends on the view in Numerazione:
                         // accounting-section views filter on CodEsercizio, all others on Anno.
@@ -205,8 +205,8 @@ namespace Pellarex.Acquisti
                             arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Decimal, Operator.Equal, anno));
                         break;
                     //AGGIUNTA CONTABILITA' PROVVISORIA
-                    case TipologiaDocumento.FatturaRicevutaFornitoreProvv:
-                    case TipologiaDocumento.NotaDiCreditoRicevutaFornitoreProvv:
+                    case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                    case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                         arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Decimal, Operator.Equal, anno));
                         break;
                 }

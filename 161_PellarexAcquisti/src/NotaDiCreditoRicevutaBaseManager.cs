@@ -79,7 +79,7 @@ namespace Pellarex.Acquisti
                     ApriImportatore("ImportatoreFattureRicevute", TipologiaDocumento.FatturaRicevuta);
                     break;
                 case "ImportatoreNoteCreditoRicevuteProvv":
-                    ApriImportatore("ImportatoreNoteCreditoRicevuteProvv", TipologiaDocumento.NotaCreditoRicevutaProvvisoria);
+                    ApriImportatore("ImportatoreNoteCreditoRicevuteProvv", TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria);
                     break;
                 case "Intrastat":
                     ApriIntrastat();
@@ -188,7 +188,7 @@ namespace Pellarex.Acquisti
         {
             if (this.Entity.GetRigheDocumento().Count != 0)
             {
-                if (this.Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta || a.TipoDocumentoCollegato == TipologiaDocumento.FattureRicevuteProvvisorie).Count() > 0)
+                if (this.Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta || a.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevutaProvvisoria).Count() > 0)
                 {
                     return true;
                 }

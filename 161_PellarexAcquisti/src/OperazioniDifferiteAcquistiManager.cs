@@ -95,7 +95,7 @@ namespace Pellarex.Acquisti
             // uses customers and every other type uses suppliers.
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.DdTRicevutoCliente)
+                if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                 {
                     Controparte.ViewName = "AnagraficaClienti";
                     Entity.TipoAnagrafica = TipoAnagrafica.Cliente;
@@ -108,7 +108,7 @@ namespace Pellarex.Acquisti
             }
             base.TipoDocumento_DataChanged();
             // Unset while no type is chosen (the enum default) or for offer requests.
-            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOfferta 
+            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore 
                 || Entity.TipoDocumento == default(TipologiaDocumento))
                 EscludiGiaRegistrati.IsReadOnly = true;
             else

@@ -146,10 +146,10 @@ namespace Pellarex.Acquisti
 					ApriImportatore("ImportatoreRichiesteDiAcquisto", TipologiaDocumento.RichiestaDiAcquisto, false);
 					break;
 				case "ImportatoreOrdiniClienteInOrdiniAFornitore":
-					ApriImportatore("ImportatoreOrdiniClienteInOrdiniAFornitore", TipologiaDocumento.OrdineCliente, false);
+					ApriImportatore("ImportatoreOrdiniClienteInOrdiniAFornitore", TipologiaDocumento.OrdineDaCliente, false);
 					break;
 				case "ImportatoreRichiesteDiOffertaFornitore":
-					ApriImportatore("ImportatoreRichiesteDiOffertaFornitore", TipologiaDocumento.RichiestaOffertaForn, false);
+					ApriImportatore("ImportatoreRichiesteDiOffertaFornitore", TipologiaDocumento.RichiestaDiOffertaFornitore, false);
 					break;
 				case "CMDettaglioCespiti":
 
@@ -379,7 +379,7 @@ namespace Pellarex.Acquisti
 				// Value 8 is shown only when the POS or BarCode module is licensed and the
 				// document is a supplier order or a supplier return order.
 				if ((!LicenseHelper.IsEnabled(ModuliGestionali.GestionePOS) && !LicenseHelper.IsEnabled(ModuliGestionali.GestioneBarCode)) ||
-					(Entity.TipoDocumento != TipologiaDocumento.OrdineFornitore && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitoreReso)) RigheDocumento_TipoRiga.HiddenValues.Add(8);
+					(Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitoreReso)) RigheDocumento_TipoRiga.HiddenValues.Add(8);
 			}
 		}
 

@@ -119,7 +119,7 @@ namespace Pellarex.Acquisti
 						ClasseDefaultMovimentiCOM.IsReadOnly = false;
 						break;
 					}
-				case TipologiaDocumento.FatturaAcquisto:
+				case TipologiaDocumento.FatturaRicevuta:
 					{
 						Opzioni.ReadonlyValues.Remove(CheckItem.ControllaCodiceIvaConto);
 						CalcoliSuImponibile.IsReadOnly = false;
@@ -144,7 +144,7 @@ namespace Pellarex.Acquisti
 					}
 				// Quote requests lock the price, VAT, intrastat and counter-entry fields. They
 				// also lock every fiscal, deadline, accrual, fee and analytic duplication choice.
-				case TipologiaDocumento.RichiestaDiOfferta:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					{
 						CodClasse.ViewName = "CodClasseRichiesteDiAcquisto";
 						CalcoliSuImponibile.IsReadOnly = true;
@@ -255,7 +255,7 @@ namespace Pellarex.Acquisti
 		protected override void ClasseAutorizzazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			base.ClasseAutorizzazione_BrowserFilter(arg);
-			if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOfferta)
+			if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
 				arg.Filters.Add(new DataParameter("SogliasuImponibile", "SogliasuImponibile", null, DataType.Boolean, Operator.Equal, false));
 		}
 		/// <summary>
@@ -265,7 +265,7 @@ namespace Pellarex.Acquisti
 		protected override void ImpostaEsCombo()
 		{
 			base.ImpostaEsCombo();
-			if (Entity.TipoDocumento != TipologiaDocumento.RichiestaDiOfferta)
+			if (Entity.TipoDocumento != TipologiaDocumento.RichiestaDiOffertaFornitore)
 			{
 				TipoFornitoreAcquistoCD.IsReadOnly = true;
 				Entity.TipoFornitore1 = TipoFornitoreAcquisto.Nessuno;
@@ -274,7 +274,7 @@ namespace Pellarex.Acquisti
 				TipoPrezzoProdotto.HiddenValues.Remove(ComboItem.LiquidazioneCoefficienteComponenti);
 
 			}
-			else if (Entity.TipoDocumento == TipologiaDocumento.NessunValore)
+			else if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
 			{
 				TipoFornitoreAcquistoCD.IsReadOnly = true;
 			}
@@ -299,7 +299,7 @@ namespace Pellarex.Acquisti
 			if (Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)
 				AggUltCostoLavTerzista.IsReadOnly = true;
 
-			if (Entity.TipoDocumento == TipologiaDocumento.NessunValore)
+			if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
 				DynamicContainers.HiddenContainers.Add("Terzisti");
 		}
 

@@ -137,10 +137,10 @@ namespace Pellarex.Acquisti
             switch (action)
             {
                 case "ImportatoreRichiesteDiAcquisto":
-                    this.ApriImportatore("ImportatoreRichiesteDiAcquisto", TipologiaDocumento.RichiestaOffertaAForn, false);
+                    this.ApriImportatore("ImportatoreRichiesteDiAcquisto", TipologiaDocumento.RichiestaDiOffertaFornitore, false);
                     break;
                 case "ImportatoreOfferteDiVenditaInRichiesteDiOffertaFornitore":
-                    this.ApriImportatore("ImportatoreOfferteDiVenditaInRichiesteDiOffertaFornitore", TipologiaDocumento.OffertaCliente, false);
+                    this.ApriImportatore("ImportatoreOfferteDiVenditaInRichiesteDiOffertaFornitore", TipologiaDocumento.OffertaDiVendita, false);
                     break;
                 case "TrasformaOfferta":
                     GenericParamEntity param = new GenericParamEntity();

@@ -508,7 +508,7 @@ namespace Pellarex.Acquisti
             if (riga != null)
             {
                 // RICHIESTA_OFFERTA rows never accept details. A null row returns null.
-                if ((riga as RigaDocumentoRiordinoArticoliDaRDASimulazione).TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
+                if ((riga as RigaDocumentoRiordinoArticoliDaRDASimulazione).TipoDocumentoDestinazione == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
                     messaggio = new MessageItem("Non è possibile inserire i dettagli per una Richiesta di Offerta a Fornitore.");
                 }
@@ -550,7 +550,7 @@ namespace Pellarex.Acquisti
             // DataParameter added below. Only the three document types this wizard creates can be
             // chosen.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineFornitore OR OrdineLavorazione))";
-            arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+            arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
             arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
             arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
         }
@@ -560,7 +560,7 @@ namespace Pellarex.Acquisti
             // Step 2 may pick only a type other than the first step's type. If the first step is
             // none of the three, only the base filter applies.
             base.CriterioTrasformazione_BrowserFilter(arg);
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (OrdineFornitore OR OrdineLavorazione))";
                 arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
@@ -569,13 +569,13 @@ namespace Pellarex.Acquisti
             else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineLavorazione))";
-                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                 arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
             }
             else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineFornitore))";
-                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                 arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
             }
         }
@@ -585,7 +585,7 @@ namespace Pellarex.Acquisti
             // Step 3 gets the one type left over by steps 1 and 2. For example, RICHIESTA_OFFERTA
             // then ORDINE_LAVORAZIONE leaves ORDINE_A_FORNITORE.
             base.CriterioTrasformazione_BrowserFilter(arg);
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.OrdineLavorazione)
                 {
@@ -600,7 +600,7 @@ namespace Pellarex.Acquisti
             {
                 if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.OrdineLavorazione)
                 {
-                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                 }
                 else
                 {
@@ -611,7 +611,7 @@ namespace Pellarex.Acquisti
             {
                 if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.OrdineAFornitore)
                 {
-                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                 }
                 else
                 {
@@ -640,7 +640,7 @@ namespace Pellarex.Acquisti
 
             RigaDocumentoRiordinoArticoliDaRDASimulazione riga = RigheSelezione.CurrentItem as RigaDocumentoRiordinoArticoliDaRDASimulazione;
             // A RICHIESTA_OFFERTA row keeps its quantity unchanged.
-            if (arg.Property == nameof(RigaDocumentoRiordinoArticoliDaRDASimulazione.QuantitaEvadibile) && riga.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
+            if (arg.Property == nameof(RigaDocumentoRiordinoArticoliDaRDASimulazione.QuantitaEvadibile) && riga.TipoDocumentoDestinazione == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 arg.CancelMessage = new TextItem("Campo non editabile");
         }
 
@@ -685,7 +685,7 @@ namespace Pellarex.Acquisti
             {
                 fincatoEntity = mServerCommand.GetEntity<FincatoOrdineAFornitoreEntity>(GetRptName(tipoDocumento));
             }
-            else if (tipoDocumento == TipologiaDocumento.RICHIESTA_OFFERTA)
+            else if (tipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 fincatoEntity = mServerCommand.GetEntity<FincatoRichiestaDiOffertaEntity>(GetRptName(tipoDocumento));
             }
@@ -713,9 +713,9 @@ namespace Pellarex.Acquisti
                         ClientCommand.ShowReport(GetRptName(criterio.TipoDocumentoDestinazione), fincatoEntity, null, null, PrintAction.Preview);
                     }
                 }
-                else if (criterio.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
+                else if (criterio.TipoDocumentoDestinazione == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
-                    List<ElencoDocumentiDaStampare> listaDocumenti = Entity.ElencoIdDocDaStampare.Where(a => a.TipoDocumento == TipologiaDocumento.RICHIESTA_OFFERTA).ToList();
+                    List<ElencoDocumentiDaStampare> listaDocumenti = Entity.ElencoIdDocDaStampare.Where(a => a.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore).ToList();
                     if (listaDocumenti != null && listaDocumenti.Count > 0)
                     {
                         FincatoRichiestaDiOffertaEntity fincatoEntity = SetFincatoSpecializzatoElenco(Entity.GeneraElencoIdDocDaStampare(listaDocumenti), criterio.TipoDocumentoDestinazione) as FincatoRichiestaDiOffertaEntity;
@@ -741,7 +741,7 @@ namespace Pellarex.Acquisti
             {
                 fincatoEntity = this.SetFincatoSpecializzato<FincatoOrdineAFornitoreEntity>(idDocumento, numeroDocumento, dataDocumento);
             }
-            else if (tipoDocumento == TipologiaDocumento.RICHIESTA_OFFERTA)
+            else if (tipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 fincatoEntity = this.SetFincatoSpecializzato<FincatoRichiestaDiOffertaEntity>(idDocumento, numeroDocumento, dataDocumento);
             }
@@ -761,7 +761,7 @@ namespace Pellarex.Acquisti
                     ClasseNumerazioneInput.ViewName = "CodClasseOrdiniPassivi";
                     ProprietaDestinazioneInput.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.RICHIESTA_OFFERTA:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     ClasseNumerazioneInput.ViewName = "CodClasseRichOfferteForn";
                     ProprietaDestinazioneInput.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
@@ -799,8 +799,8 @@ namespace Pellarex.Acquisti
                         // three steps creates that type. For example, if the steps create only
                         // ORDINE_A_FORNITORE, then RICHIESTA_OFFERTA is hidden too.
                         RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.OrdineLavorazione);
-                        if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.RICHIESTA_OFFERTA && Entity.TipoDocumentoDestinazione2 != TipologiaDocumento.RICHIESTA_OFFERTA && Entity.TipoDocumentoDestinazione3 != TipologiaDocumento.RICHIESTA_OFFERTA)
-                            RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.RICHIESTA_OFFERTA);
+                        if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.RichiestaDiOffertaFornitore && Entity.TipoDocumentoDestinazione2 != TipologiaDocumento.RichiestaDiOffertaFornitore && Entity.TipoDocumentoDestinazione3 != TipologiaDocumento.RichiestaDiOffertaFornitore)
+                            RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.RichiestaDiOffertaFornitore);
                         if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione2 != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione3 != TipologiaDocumento.OrdineAFornitore)
                             RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.OrdineAFornitore);
                         break;
@@ -809,7 +809,7 @@ namespace Pellarex.Acquisti
                         // Lavorazione and CatalogoTerzista rows can only become
                         // ORDINE_LAVORAZIONE.
                         RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.OrdineAFornitore);
-                        RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.RICHIESTA_OFFERTA);
+                        RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.RichiestaDiOffertaFornitore);
                         break;
                 }
             }
@@ -952,7 +952,7 @@ namespace Pellarex.Acquisti
                     ClasseNumerazioneDefault2.ViewName = "CodClasseOrdiniPassivi";
                     ProprietaDestinazione2.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.RICHIESTA_OFFERTA:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     ClasseNumerazione2.ViewName = "CodClasseRichOfferteForn";
                     ClasseNumerazioneDefault2.ViewName = "CodClasseRichOfferteForn";
                     ProprietaDestinazione2.ViewName = "ProprietaRichOffertaAFornitore";
@@ -978,7 +978,7 @@ namespace Pellarex.Acquisti
                     ClasseNumerazioneDefault3.ViewName = "CodClasseOrdiniPassivi";
                     ProprietaDestinazione3.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.RICHIESTA_OFFERTA:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     ClasseNumerazione3.ViewName = "CodClasseRichOfferteForn";
                     ClasseNumerazioneDefault3.ViewName = "CodClasseRichOfferteForn";
                     ProprietaDestinazione3.ViewName = "ProprietaRichOffertaAFornitore";

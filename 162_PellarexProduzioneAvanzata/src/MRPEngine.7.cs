@@ -105,7 +105,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                 // An existing production order at level 0 takes its start from the order. Its
                 // delivery date is not recomputed here.
-                if (livello == 0 && rigaFabbisogno.TipoDocumento == TipologiaDocumento.ODL)
+                if (livello == 0 && rigaFabbisogno.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     rigaFabbisogno.DataInizioApprovvigionamento = GetDataPresuntoInizioOrdineProduzione(rigaFabbisogno.IdDocumento);
                     rigaFabbisogno.InRitardo = dataPresuntaConsegnaProdottoFinito < rigaFabbisogno.DataPresuntaConsegna;

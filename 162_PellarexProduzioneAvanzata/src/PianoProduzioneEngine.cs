@@ -51,8 +51,8 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     // Customer orders and offers get only the requested delivery date, on the
                     // linked row.
-                    case Enum.TipologiaDocumento.ORDINE_CLIENTE:
-                    case Enum.TipologiaDocumento.OFFERTA_CLIENTE:
+                    case Enum.TipologiaDocumento.OrdineDaCliente:
+                    case Enum.TipologiaDocumento.OffertaDiVendita:
                         pars.Add(new DataParameter("@IdRiga", DataType.Int, rigaOutput.IdRigaLink));
                         pars.Add(new DataParameter("@DataPresConsegna", DataType.Date, rigaOutput.DataPresuntaConsegna));
                         sbUpdate.Clear();
@@ -62,7 +62,7 @@ namespace Pellarex.ProduzioneAvanzata
                         break;
                     // Supplier orders also take the presumed start as the raw-material dispatch
                     // date.
-                    case Enum.TipologiaDocumento.ORDINE_FORNITORE:
+                    case Enum.TipologiaDocumento.OrdineAFornitore:
                         pars.Add(new DataParameter("@IdRiga", DataType.Int, rigaOutput.IdRigaLink));
                         pars.Add(new DataParameter("@DataInvioMatPrime", DataType.Date, rigaOutput.DataPresuntoInizio));
                         pars.Add(new DataParameter("@DataPresConsegna", DataType.Date, rigaOutput.DataPresuntaConsegna));

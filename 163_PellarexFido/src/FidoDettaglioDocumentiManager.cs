@@ -47,15 +47,15 @@ namespace Pellarex.Fido
                 Pellarex.Enum.TipologiaDocumento tipoDocumento = rigaDettaglioDocumento.TipoDocumento;
 
 				// Document types not tested below open nothing when selected.
-				if(	tipoDocumento == Pellarex.Enum.TipologiaDocumento.BollaEntrata)
+				if(	tipoDocumento == Pellarex.Enum.TipologiaDocumento.DDTRicevuto)
 				{
 					ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(rigaDettaglioDocumento.TipoDocumento), rigaDettaglioDocumento.IdDoc);
 				}
 				else
-				if(	tipoDocumento ==  Pellarex.Enum.TipologiaDocumento.BollaUscita ||
+				if(	tipoDocumento ==  Pellarex.Enum.TipologiaDocumento.DDTEmesso ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnatoria ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaImmediata ||
-					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaCreditoCliente ||
+					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDebitoCliente
 					)
 				{

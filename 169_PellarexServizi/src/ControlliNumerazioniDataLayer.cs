@@ -82,7 +82,7 @@ namespace Pellarex.Servizi
             {
                 if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
                     stbQuery.Append("AND Magazzino = 1 ");
-                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery.Append("AND Registrato = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.OrdineMerceRicevuto || entityBase.TipoDocumento == TipologiaDocumento.OrdineInLavorazione)
                     stbQuery.Append("AND Emesso = 1 ");
@@ -109,7 +109,7 @@ namespace Pellarex.Servizi
             {
                 if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
                     stbQuery2.Append("AND Magazzino = 1 ");
-                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery2.Append("AND Registrato = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.OrdineMerceRicevuto || entityBase.TipoDocumento == TipologiaDocumento.OrdineInLavorazione)
                     stbQuery2.Append("AND Emesso = 1 ");
@@ -286,7 +286,7 @@ namespace Pellarex.Servizi
                         messageList.Add(new MessageItem("Esiste un'altra prima nota in data {0} con il numero protocollo {1}", -1, MessageType.Warning, new string[] { dataReg.ToString(data), nProtocollo.ToString() }));
                     }
                     break;
-                case TipologiaDocumento.MovimentoMagazzino:
+                case TipologiaDocumento.MovimentoDiMagazzino:
                     stbQuery = new StringBuilder();
                     stbQuery.Append("SELECT TOP 1 T.Protocollo, T.DataReg as DataRegistrazione, C.IncDDT, T.CodBollettario ");
                     stbQuery.Append("FROM MAGMovTeste T ");
@@ -511,7 +511,7 @@ namespace Pellarex.Servizi
             stbQuery.Append("AND I.CodClasse = @CodClasse ");
             stbQuery.Append("AND TipoDocumento = @TipoDocumento");
            
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Intervento));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.RapportoIntervento));
             
             parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
             parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseIntervento));
@@ -777,7 +777,7 @@ namespace Pellarex.Servizi
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.PreventivoEmesso:
+                case TipologiaDocumento.Preventivo:
                     infoTable[0] = "STDClassiOfferte"; infoTable[1] = "Anno"; infoTable[2] = "CodClasseOfferta"; infoTable[3] = "TipoOfferta";
                     break;
                 case TipologiaDocumento.OrdineEmesso:
@@ -791,10 +791,10 @@ namespace Pellarex.Servizi
                     infoTable[0] = "STDBollettari"; infoTable[1] = "Anno"; infoTable[2] = "CodBollettario"; infoTable[3] = "Vendite";
                     break;
                 case TipologiaDocumento.FatturaEmessa:
-                case TipologiaDocumento.NotaCreditoEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaCreditoRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     infoTable[0] = "COGNumerazioniIva"; infoTable[1] = "Anno"; infoTable[2] = "SezionaleIva"; infoTable[3] = "TiporegIva";
                     break;
                 case TipologiaDocumento.FatturaEsteraEmessa:
@@ -806,13 +806,13 @@ namespace Pellarex.Servizi
                     // have no type column.
                     infoTable[0] = "COGNumerazioniExtra"; infoTable[1] = "CodEsercizio"; infoTable[2] = "SezionaleIva"; infoTable[3] = string.Empty;
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     infoTable[0] = "STDClassiRichiesteAcquisto"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
                 case TipologiaDocumento.OrdineInLavorazione:
                     infoTable[0] = "STDClassiOrdiniLavorazione"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     infoTable[0] = "CRMClassiInterventi"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
             }

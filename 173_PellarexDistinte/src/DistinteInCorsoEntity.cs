@@ -165,7 +165,7 @@ namespace Pellarex.Distinte
         [DataParameter(Group = "RecordSelections", FieldName = "TipoDocumento", TableName = "COGDistinte", Operator = Operator.Equal)]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.FatturaCliente; }
+            get { return TipologiaDocumento.FatturaEmessa; }
         }
     }
 
@@ -188,7 +188,7 @@ namespace Pellarex.Distinte
         [DataParameter(Group = "RecordSelections", FieldName = "TipoDocumento", TableName = "COGDistinte", Operator = Operator.Equal)]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.FatturaFornitore; }
+            get { return TipologiaDocumento.FatturaRicevuta; }
         }
 
     }

@@ -302,11 +302,11 @@ namespace Pellarex.Distinte
                         NumerazioneAutomatica = aziendaContabili.NumerazioneDistinteIncassiAutomatico;
                         SezionaleDefault = aziendaContabili.SezionaleDefaultDistinteIncassi;
                         break;
-                    case Enum.TipologiaDocumento.DistintePagamenti:
+                    case Enum.TipologiaDocumento.DistintaPagamenti:
                         NumerazioneAutomatica = aziendaContabili.NumerazioneDistintePagamentiAutomatico;
                         SezionaleDefault = aziendaContabili.SezionaleDefaultDistintePagamenti;
                         break;
-                    case Enum.TipologiaDocumento.DistinteEffetti:
+                    case Enum.TipologiaDocumento.DistintaEffetti:
                         NumerazioneAutomatica = aziendaContabili.NumerazioneDistinteEffettiAutomatico;
                         SezionaleDefault = aziendaContabili.SezionaleDefaultDistinteEffetti;
                         break;

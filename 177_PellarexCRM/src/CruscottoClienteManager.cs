@@ -284,9 +284,9 @@ namespace Pellarex.CRM
       var m = this.DettaglioEffettiInsoluti.CurrentItem as TestaEffettiInsolutiCruscottoCliente;
       if (m != null)
       {
-        if (m.TipoDocumento == TipologiaDocumento.DistinteIncasso)
+        if (m.TipoDocumento == TipologiaDocumento.DistintaIncassi)
         {
-          this.ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistinteIncasso), m.IdDocumento);
+          this.ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistintaIncassi), m.IdDocumento);
         }
         else if (m.TipoDocumento == TipologiaDocumento.PagheFD)
         {

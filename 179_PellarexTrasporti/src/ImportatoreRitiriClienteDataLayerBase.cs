@@ -513,19 +513,19 @@ namespace Pellarex.Trasporti
 
             switch (Entity.Source)
             {
-                case TipologiaDocumento.FatturaAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.FatturaAcquistoDifferita:
                 case TipologiaDocumento.FatturaVenditaDifferita:
                 case TipologiaDocumento.NotaCreditoAcquistoDifferita:
                     sqlName = "CodBollettario";
                     break;
-                case TipologiaDocumento.NotaCreditoAcquisto:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NotaCreditoVenditaDifferita:
                     sqlName = "SezionaleIva";
                     break;
                 case TipologiaDocumento.OrdineAcquistoKIT:
                 case TipologiaDocumento.OrdineTrasferimento:
-                case TipologiaDocumento.OrdineVendita:
+                case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineVenditaKIT:
                     sqlName = "CodClasse";
                     break;

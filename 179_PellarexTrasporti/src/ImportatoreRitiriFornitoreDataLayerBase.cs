@@ -399,7 +399,7 @@ namespace Pellarex.Trasporti
 
             // When ProvvisorioFatturazioneIn is imported into BollaAcquisto, type 8 rows are left
             // out.
-            if (this.Entity.Source == TipologiaDocumento.ProvvisorioFatturazioneIn && this.Entity.Destination == TipologiaDocumento.BollaAcquisto)
+            if (this.Entity.Source == TipologiaDocumento.ProvvisorioFatturazioneIn && this.Entity.Destination == TipologiaDocumento.DDTRicevuto)
                 sb.Append("AND R.TipoRiga <> 8 ");
 
             sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
@@ -449,17 +449,17 @@ namespace Pellarex.Trasporti
             {
                 case TipologiaDocumento.PrevisioneFatturazioneIn:
                 case TipologiaDocumento.PrevisioneFatturazioneOut:
-                case TipologiaDocumento.NotaCreditoCliente:
-                case TipologiaDocumento.BollaAcquisto:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
+                case TipologiaDocumento.DDTRicevuto:
                     campoCodiceNumerazione = "CodBollettario";
                     break;
                 case TipologiaDocumento.BollettaVendita:
                 case TipologiaDocumento.DDTNotaCreditoAcquisto:
                     campoCodiceNumerazione = "SezionaleIva";
                     break;
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.ProvvisorioFatturazioneIn:
-                case TipologiaDocumento.FatturaAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.BollaRendimento:
                     campoCodiceNumerazione = "CodClasse";
                     break;

@@ -64,7 +64,7 @@ namespace Pellarex.Common
             {
                 // The references fill only blank destination fields and are never set on a sales
                 // quote or a customer variation note.
-                if (mEntityDestinazione.TipoDocumento != TipologiaDocumento.PreventivoVendita && mEntityDestinazione.TipoDocumento != TipologiaDocumento.NotaDiVariazioneVersoCliente)
+                if (mEntityDestinazione.TipoDocumento != TipologiaDocumento.Preventivo && mEntityDestinazione.TipoDocumento != TipologiaDocumento.NotaDiVariazioneVersoCliente)
                 {
                     if (string.IsNullOrWhiteSpace(mEntityDestinazione.NostroRiferimento))
                     {
@@ -87,7 +87,7 @@ namespace Pellarex.Common
                         {
                             mEntityDestinazione.SezionaleIva = mEntitySorgente.SezionaleIva;
                             mEntityDestinazioneVendita.Impostazioni.IsSezionaleIvaSplitPayment = mEntitySorgenteVendita.Impostazioni.IsSezionaleIvaSplitPayment;
-                            if (mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura || mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
+                            if (mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa || mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
                             {
                                 // For invoices and deferred invoices, the numbering follows the
                                 // source's EDI numbering when one is set.
@@ -147,8 +147,8 @@ namespace Pellarex.Common
                     // When an order becomes an invoice with destination management enabled, the
                     // invoice is addressed to the order's reference party, provided that party is
                     // set and differs from the current one. The inner if belongs to the outer one.
-                    if (mEntitySorgenteVendita.TipoDocumento == TipologiaDocumento.Ordine || mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OrdinePrelievoEdi)
-                        if (mEntityDestinazioneVendita.TipoDocumento == TipologiaDocumento.Fattura && mAbilitaGestioneDestini && (mEntityDestinazioneVendita.IdAnagrafica != mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento) && mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento != 0)
+                    if (mEntitySorgenteVendita.TipoDocumento == TipologiaDocumento.OrdineDaCliente || mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OrdinePrelievoEdi)
+                        if (mEntityDestinazioneVendita.TipoDocumento == TipologiaDocumento.FatturaEmessa && mAbilitaGestioneDestini && (mEntityDestinazioneVendita.IdAnagrafica != mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento) && mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento != 0)
                             mEntityDestinazioneVendita.IdAnagrafica = mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento;
                     
                     mEntityDestinazioneVendita.SoggettoSuperBonus = mEntitySorgenteVendita.SoggettoSuperBonus;
@@ -175,8 +175,8 @@ namespace Pellarex.Common
         /// <summary>Converte la Coda della PA.</summary>
         private void ConvertCodaPA()
         {
-            if (this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura && this.mEntityDestinazioneVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita
-                || this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita && this.mEntityDestinazioneVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura)
+            if (this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa && this.mEntityDestinazioneVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita
+                || this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita && this.mEntityDestinazioneVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa)
             {
                 this.mEntityDestinazioneVendita.CodaPA.CodiceDestinatario = this.mEntitySorgenteVendita.CodaPA.CodiceDestinatario;
             }
@@ -204,8 +204,8 @@ namespace Pellarex.Common
             // Between an invoice and a deferred invoice, in either direction, the destination
             // keeps its own PA document type. All other PA reference fields are overwritten,
             // blanks included.
-            if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
-                && !(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura))
+            if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
+                && !(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa))
             {
                 this.mEntityDestinazioneVendita.CodaPA.TipoDocumentoPA = this.mEntitySorgenteVendita.CodaPA.TipoDocumentoPA;
             }
@@ -280,7 +280,7 @@ namespace Pellarex.Common
                 
                 // Copying one sales quote to another carries the reference and shipping parties
                 // only for destinations that are not natural persons, and only when they are set.
-                if (this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PreventivoVendita && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PreventivoVendita)
+                if (this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Preventivo && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Preventivo)
                 {
                     if (this.mEntityDestinazione.TipologiaAnagrafica != TipoAnagrafica.Persona)
                     {
@@ -447,7 +447,7 @@ namespace Pellarex.Common
                                                    equals
                                                      new { IdDocumento = dettaglioEvasioneSorgente.IdDocumentoCollegato, IdRiga = dettaglioEvasioneSorgente.IdRigaDocumentoCollegato, TipoDocumentoCollegato = dettaglioEvasioneSorgente.TipoDocumentoCollegato }
                                                  select new { evasione = DettaglioEvasione, evasioneSorgente = dettaglioEvasioneSorgente }
-                                                ).Where(a => a.evasione.IdRiga == riga.IdRiga && a.evasione.TipoDocumentoCollegato != TipologiaDocumento.NotDefined).GroupBy(a => new { TipoDocumentoCollegato = a.evasioneSorgente.TipoDocumentoCollegato, IdDocumento = a.evasioneSorgente.IdDocumento, IdRiga = a.evasioneSorgente.IdRiga }).Select(c => new DocumentiCollegati()
+                                                ).Where(a => a.evasione.IdRiga == riga.IdRiga && a.evasione.TipoDocumentoCollegato != TipologiaDocumento.Nessuno).GroupBy(a => new { TipoDocumentoCollegato = a.evasioneSorgente.TipoDocumentoCollegato, IdDocumento = a.evasioneSorgente.IdDocumento, IdRiga = a.evasioneSorgente.IdRiga }).Select(c => new DocumentiCollegati()
                                                 {
                                                     TipoDocumentoCollegato = c.Key.TipoDocumentoCollegato,
                                                     IdDocumentoCollegato = c.Key.IdDocumento,
@@ -484,7 +484,7 @@ namespace Pellarex.Common
                         // evades rows 3 and 5 of document 120, then details with IdDocumento 120
                         // and IdRiga 3 or 5 take this row's IdDocumento, IdRiga and NumeroRiga.
                         // Rows whose linked type is NotDefined are left out.
-                        foreach (var rigaDettaglioAgenti in (from rigaEvasa in mEntityDestinazioneVendita.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>().Where(a => a.IdRiga == riga.IdRiga && a.TipoDocumentoCollegato != TipologiaDocumento.NotDefined).GroupBy(a => new { TipoDocumentoCollegato = a.TipoDocumentoCollegato, IdDocumentoCollegato = a.IdDocumentoCollegato, IdRigaDocumentoCollegato = a.IdRigaDocumentoCollegato }).Select(c => new DocumentiCollegati()
+                        foreach (var rigaDettaglioAgenti in (from rigaEvasa in mEntityDestinazioneVendita.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>().Where(a => a.IdRiga == riga.IdRiga && a.TipoDocumentoCollegato != TipologiaDocumento.Nessuno).GroupBy(a => new { TipoDocumentoCollegato = a.TipoDocumentoCollegato, IdDocumentoCollegato = a.IdDocumentoCollegato, IdRigaDocumentoCollegato = a.IdRigaDocumentoCollegato }).Select(c => new DocumentiCollegati()
                             {
                                 TipoDocumentoCollegato = c.Key.TipoDocumentoCollegato,
                                 IdDocumentoCollegato = c.Key.IdDocumentoCollegato,

@@ -86,8 +86,8 @@ namespace Pellarex.Common
 					this.mEntityDestinazione.Deposito = mEntitySorgente.Deposito;
 				}
 
-				if (this.mEntitySorgente.TipoDocumento == TipologiaDocumento.OrdineCliente &&
-					((DocumentoVenditaEntity)this.mEntityDestinazione).TipoDocumento == TipologiaDocumento.NotaCreditoEmessa)
+				if (this.mEntitySorgente.TipoDocumento == TipologiaDocumento.OrdineDaCliente &&
+					((DocumentoVenditaEntity)this.mEntityDestinazione).TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
 				{
 					((FatturaEmessaEntity)this.mEntityDestinazione).IdDocScontrino = ((DDTEmessoEntity)this.mEntitySorgente).IdDocScontrino;
 				}

@@ -89,7 +89,7 @@ namespace Pellarex.Common
             if (importaDatiTestaCodaDocumento)
             {
                 // Se fattura accompagnatoria imposto soggetto di origine
-                if (mEntitySorgente.TipoDocumento == TipologiaDocumento.DocTrasporto && mEntityDestinazione.Accompagnatoria)
+                if (mEntitySorgente.TipoDocumento == TipologiaDocumento.DDTEmesso && mEntityDestinazione.Accompagnatoria)
                 {
                     // An accompanying invoice made from a delivery note keeps that note's
                     // warehouse causal and depot. CausaleMagazzino is set before

@@ -152,7 +152,7 @@ namespace Pellarex.Common
                 if (riga.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     CopiaRigaEntity(newRow, riga);
-                    if (this.mEntitySorgente.TipoDocumento == TipologiaDocumento.DDT_Cliente)
+                    if (this.mEntitySorgente.TipoDocumento == TipologiaDocumento.DDTEmesso)
                     {
                         newRow.IsRigaDiMagazzino = false;
                     }

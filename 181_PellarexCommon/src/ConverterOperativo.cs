@@ -102,13 +102,13 @@ namespace Pellarex.Common
 
                 // An Intervento destination skips area, banks, deadlines, VAT, Intrastat and
                 // advance fields.
-                if (mEntityDestinazione.TipoDocumento != Enum.TipologiaDocumento.Intervento)
+                if (mEntityDestinazione.TipoDocumento != Enum.TipologiaDocumento.RapportoIntervento)
                 {
                     mEntityDestinazione.Area = mEntitySorgente.Area;
 
                     // Between two sales offers the registry type is carried over. The company bank
                     // is then copied only for non-anonymous registries.
-                    if (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OfferteDiVendita && mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.OfferteDiVendita)
+                    if (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OffertaDiVendita && mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.OffertaDiVendita)
                     {
                         mEntityDestinazione.TipologiaAnagrafica = mEntitySorgente.TipologiaAnagrafica;
 
@@ -219,7 +219,7 @@ namespace Pellarex.Common
                     }
                 }
 
-                if (mEntityDestinazione.TipoDocumento != Enum.TipologiaDocumento.Intervento)
+                if (mEntityDestinazione.TipoDocumento != Enum.TipologiaDocumento.RapportoIntervento)
                 {
                     mEntityDestinazione.FiscalitaAgevolata = mEntitySorgente.FiscalitaAgevolata;
                     mEntityDestinazione.SoggettoDichiarazioneIntento = mEntitySorgente.SoggettoDichiarazioneIntento;
@@ -303,7 +303,7 @@ namespace Pellarex.Common
                     // A work-order source transfers cost-centre and job data only to the four
                     // listed targets. It also requires GeneraAnaliticaComTerz and a job causal.
                     // Any other source needs only the causal.
-                    if (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineDiLavorazione)
+                    if (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineLavorazione)
                     {
                         if ((mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.DDTEmessoAFornitore || mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.DDTRicevuto
                             || mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.FatturaRicevuta || mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.FatturaRicevutaProvvisoria)
@@ -406,7 +406,7 @@ namespace Pellarex.Common
             {
                 // Every pair except work order to received DDT copies the expense settings and
                 // amounts.
-                if (mEntitySorgente.TipoDocumento != Enum.TipologiaDocumento.OrdineDiLavorazione || mEntityDestinazione.TipoDocumento != Enum.TipologiaDocumento.DDTRicevuto)
+                if (mEntitySorgente.TipoDocumento != Enum.TipologiaDocumento.OrdineLavorazione || mEntityDestinazione.TipoDocumento != Enum.TipologiaDocumento.DDTRicevuto)
                 {
                     mEntityDestinazione.CodaDocumento.AddebitaSpeseIncasso = mEntitySorgente.CodaDocumento.AddebitaSpeseIncasso;
                     mEntityDestinazione.CodaDocumento.SpeseIncasso = mEntitySorgente.CodaDocumento.SpeseIncasso;
@@ -454,11 +454,11 @@ namespace Pellarex.Common
                 // it is copied only into a DDT issued to a supplier.
                 if (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineDaCliente
                     || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineAFornitore
-                    || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OfferteDiVendita
-                    || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.RichiestaDiOfferta
+                    || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OffertaDiVendita
+                    || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.RichiestaDiOffertaFornitore
                     || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.DDTEmesso
                     || mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.DDTRicevuto
-                    || (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineDiLavorazione
+                    || (mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineLavorazione
                         && mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.DDTEmessoAFornitore))
                 {
                     mEntityDestinazione.CodaDocumento.RagioneSocialeSpedizione = mEntitySorgente.CodaDocumento.RagioneSocialeSpedizione;
@@ -1005,7 +1005,7 @@ namespace Pellarex.Common
 
             switch (mEntityDestinazione.TipoDocumento)
             {
-                case Enum.TipologiaDocumento.OfferteDiVendita:
+                case Enum.TipologiaDocumento.OffertaDiVendita:
                     nuovaRiga = (RigaDocumentoOfferteDiVendita)mEntityDestinazione.GetRigheDocumento<RigaDocumentoOfferteDiVendita>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoOfferteDiVendita>().Add(nuovaRiga);
                     break;
@@ -1033,7 +1033,7 @@ namespace Pellarex.Common
                     nuovaRiga = (RigaDocumentoNotaDiCreditoEmessaProvvisoria)mEntityDestinazione.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessaProvvisoria>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessaProvvisoria>().Add(nuovaRiga);
                     break;
-                case Enum.TipologiaDocumento.ScontrinoFiscale:
+                case Enum.TipologiaDocumento.Scontrini:
                     nuovaRiga = (RigaDocumentoRicevutaFiscale)mEntityDestinazione.GetRigheDocumento<RigaDocumentoRicevutaFiscale>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoRicevutaFiscale>().Add(nuovaRiga);
                     break;
@@ -1069,15 +1069,15 @@ namespace Pellarex.Common
                     nuovaRiga = (RigaDocumentoDDTEmessoAFornitore)mEntityDestinazione.GetRigheDocumento<RigaDocumentoDDTEmessoAFornitore>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoDDTEmessoAFornitore>().Add(nuovaRiga);
                     break;
-                case Enum.TipologiaDocumento.RichiestaDiOfferta:
+                case Enum.TipologiaDocumento.RichiestaDiOffertaFornitore:
                     nuovaRiga = (RigaDocumentoRichiestaDiOffertaFornitore)mEntityDestinazione.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>().Add(nuovaRiga);
                     break;
-                case Enum.TipologiaDocumento.OrdineDiLavorazione:
+                case Enum.TipologiaDocumento.OrdineLavorazione:
                     nuovaRiga = (RigaDocumentoOrdineDiLavorazione)mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Add(nuovaRiga);
                     break;
-                case Enum.TipologiaDocumento.Intervento:
+                case Enum.TipologiaDocumento.RapportoIntervento:
                     nuovaRiga = (RigaDocumentoIntervento)mEntityDestinazione.GetRigheDocumento<RigaDocumentoIntervento>().CreateRow();
                     mEntityDestinazione.GetRigheDocumento<RigaDocumentoIntervento>().Add(nuovaRiga);
                     break;

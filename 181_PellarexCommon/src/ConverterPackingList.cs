@@ -223,7 +223,7 @@ namespace Pellarex.Common
 
                     // The double cast through object picks the concrete row type from the document
                     // type. Rows that do not match TipoDocumento throw InvalidCastException.
-                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineDiLavorazione)
+                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineLavorazione)
                     {
                         newRiga.IdAnagrafica = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreIdAnagrafica;
                         newRiga.RagioneSociale = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreRagioneSociale;
@@ -255,7 +255,7 @@ namespace Pellarex.Common
                     // source link.
                     newRiga.RigaCollegata = rigaOrdCli.RigaCollegata;
 
-                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineDiLavorazione)
+                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineLavorazione)
                     {
                         newRiga.IdAnagrafica = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreIdAnagrafica;
                         newRiga.RagioneSociale = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreRagioneSociale;

@@ -180,7 +180,7 @@ namespace Pellarex.Acquisti
 			
 			// Credit notes use the dedicated payment term, falling back to the general one when it
 			// is blank.
-			if ((controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoFornitore) || (controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoFornitoreProformaSolareAvvedimenentoPattizio))
+			if ((controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta) || (controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoFornitoreProformaSolareAvvedimenentoPattizio))
 			{
 				if (string.IsNullOrWhiteSpace(forCliDefault.CondizionePagamentoNoteCredito))
 				{
@@ -233,7 +233,7 @@ namespace Pellarex.Acquisti
 				if (controparteParamEntity.SezionaleIva != forCliDefault.SezionaleIva)
 				{
 					if ((controparteParamEntity.TipoDocumento == TipologiaDocumento.DocumentoRappresentativoDiTrasferimentoMerci) || (controparteParamEntity.TipoDocumento == TipologiaDocumento.DocumentoRappresentativoTrasfrimentoProformaSolareAvvedimenentoPattizio) ||
-						(controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoFornitore) || (controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoFornitoreProformaSolareAvvedimenentoPattizio))
+						(controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta) || (controparteParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoFornitoreProformaSolareAvvedimenentoPattizio))
 					{
 						// The numbering is keyed on the registration date, not the document date.
 						NumerazioneDocumento numerazioneDocumentoDefault = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, controparteParamEntity.TipoDocumento, controparteParamEntity.DataRegistrazione, controparteParamEntity.TipoFamiglia, controparteParamEntity.TipoRegistro, forCliDefault.SezionaleIva);
@@ -281,7 +281,7 @@ namespace Pellarex.Acquisti
 			fornitoreResult.PosizioneNoteImportatore = forCliDefault.PosizioneNote;
 
 			//Scheda Di trasporto
-			if (controparteParamEntity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
+			if (controparteParamEntity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
 			{
 				// The transport sheet is filled only for transport documents, and only when it is
 				// enabled in the parameters.

@@ -158,7 +158,7 @@ namespace Pellarex.Acquisti
 						}
 					}
 				}
-				else if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BolleAcquisto)
+				else if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
 				{
 					if (mRigaDocumentoOperativoParamEntity.IdAnagrafica == 0)
 					{

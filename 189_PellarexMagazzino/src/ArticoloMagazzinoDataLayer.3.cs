@@ -198,13 +198,13 @@ namespace Pellarex.Magazzino
 			// The calculation date is the application date from the user context, not the system
 			// clock.
 			DateTime dataCalcolo = UserContext.Current.DataApplicazione;
-			// Passes no document: TipologiaDocumento.None, id -1 and the null date value.
-			return GetImpegnatoCliente(codArt, codDep, dataCalcolo, TipologiaDocumento.None, -1, DBHelper.NullDateValue);
+			// Passes no document: TipologiaDocumento.Nessuno, id -1 and the null date value.
+			return GetImpegnatoCliente(codArt, codDep, dataCalcolo, TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
 			}
 
 		public decimal GetImpegnatoCliente(string codArt, string codDep, DateTime dataCalcolo)
 			{
-			return GetImpegnatoCliente(codArt, codDep, dataCalcolo, TipologiaDocumento.None, -1, DBHelper.NullDateValue);
+			return GetImpegnatoCliente(codArt, codDep, dataCalcolo, TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
 			}
 
 		/// <summary>
@@ -258,12 +258,12 @@ namespace Pellarex.Magazzino
 		public decimal GetImpegnatoTerzista(string codArt, string codDep)
 			{
 			DateTime dataCalcolo = UserContext.Current.DataApplicazione;
-			return GetImpegnatoTerzista(codArt, codDep, dataCalcolo, TipologiaDocumento.None, -1, DBHelper.NullDateValue);
+			return GetImpegnatoTerzista(codArt, codDep, dataCalcolo, TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
 			}
 
 		public decimal GetImpegnatoTerzista(string codArt, string codDep, DateTime dataCalcolo)
 			{
-			return GetImpegnatoTerzista(codArt, codDep, dataCalcolo, TipologiaDocumento.None, -1, DBHelper.NullDateValue);
+			return GetImpegnatoTerzista(codArt, codDep, dataCalcolo, TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
 			}
 
 		/// <summary>
@@ -315,12 +315,12 @@ namespace Pellarex.Magazzino
 			// The calculation date is the application date from the user context. No document is
 			// passed.
 			DateTime dataCalcolo = UserContext.Current.DataApplicazione;
-			return GetImpegnatoProduzione(codArt, codDep, dataCalcolo, TipologiaDocumento.None, -1, DBHelper.NullDateValue);
+			return GetImpegnatoProduzione(codArt, codDep, dataCalcolo, TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
 			}
 
 		public decimal GetImpegnatoProduzione(string codArt, string codDep, DateTime dataCalcolo)
 			{
-			return GetImpegnatoProduzione(codArt, codDep, dataCalcolo, TipologiaDocumento.None, -1, DBHelper.NullDateValue);
+			return GetImpegnatoProduzione(codArt, codDep, dataCalcolo, TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
 			}
 
 

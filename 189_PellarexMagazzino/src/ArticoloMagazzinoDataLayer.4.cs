@@ -98,7 +98,7 @@ namespace Pellarex.Magazzino
 
             // Sconosciuto, -1 and NullDateValue are what these short overloads always pass when
             // the caller names no document and no expected delivery date.
-            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -108,7 +108,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetImpegnatoPressoTerzista(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -179,7 +179,7 @@ namespace Pellarex.Magazzino
             DateTime dataCalcolo = UserContext.Current.DataApplicazione;
 
             // These are the fixed "no document" values that the short overloads share.
-            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -189,7 +189,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetImpegnatoPressoProduzione(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -258,7 +258,7 @@ namespace Pellarex.Magazzino
 
             // The unknown document type, id -1 and NullDateValue stand for "no document" in every
             // short overload of this class.
-            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -268,7 +268,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetOrdinatoFornitore(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -336,7 +336,7 @@ namespace Pellarex.Magazzino
             DateTime dataCalcolo = UserContext.Current.DataApplicazione;
 
             // These are the same no-document defaults used by every other short overload.
-            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -345,7 +345,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetOrdinatoProduzione(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -415,7 +415,7 @@ namespace Pellarex.Magazzino
 
             // Sconosciuto, -1 and NullDateValue are the no-document defaults shared by all short
             // overloads.
-            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -425,7 +425,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetOrdinatoTerzista(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 

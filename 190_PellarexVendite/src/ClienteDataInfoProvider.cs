@@ -162,7 +162,7 @@ namespace Pellarex.Vendite
 
 				// Packing lists skip the declaration of intent, banks, numbering, invoice due
 				// dates, credit checks and the transport sheet.
-				if (parametri.TipoDocumento != TipologiaDocumento.Documento_Packing_List)
+				if (parametri.TipoDocumento != TipologiaDocumento.PackingList)
 				{
 					DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(AlbeTor, TipoAnagrafica.Cliente, idAnagraficaDichiarazioneIntento, parametri.DataDocumento);
 					if (dichiarazioneIntento.IsValid)
@@ -228,7 +228,7 @@ namespace Pellarex.Vendite
 				clienteResult.IvaEsigibilitaDifferita = anagraficaCliente.IvaEsigibilitaDifferita;
 				// Accompanying invoices and credit notes prefer the credit-note payment term and
 				// fall back to the normal one when it is blank.
-				if (parametri.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || parametri.TipoDocumento == TipologiaDocumento.NotaCredito)
+				if (parametri.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
 				{
 					if (string.IsNullOrWhiteSpace(anagraficaCliente.CondizionePagamentoNoteCredito))
 					{
@@ -267,7 +267,7 @@ namespace Pellarex.Vendite
 
 				// Besides repeating the collection, bank, stamp and VAT fields, this sets
 				// IdBancaDitta and SezionaleIva, which only non-packing-list documents receive.
-				if (parametri.TipoDocumento != TipologiaDocumento.Documento_Packing_List)
+				if (parametri.TipoDocumento != TipologiaDocumento.PackingList)
 				{
 					clienteResult.AddebitaSpeseIncasso = anagraficaCliente.AddebitaSpeseIncasso;
 					clienteResult.IdBancaCliente = anagraficaCliente.IdBancaCliente;
@@ -280,7 +280,7 @@ namespace Pellarex.Vendite
 					// numbering leaves NumerazioneDocumentoEDI unchanged.
 					if (parametri.SezionaleIva != anagraficaCliente.SezionaleIva)
 					{
-						if (parametri.TipoDocumento == TipologiaDocumento.Fattura || parametri.TipoDocumento == TipologiaDocumento.FatturaDifferita || parametri.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria  || parametri.TipoDocumento == TipologiaDocumento.NCor_DocumentoPerSfrido || parametri.TipoDocumento == TipologiaDocumento.NotaCreditoCollegataADestinazioneMerce || parametri.TipoDocumento == TipologiaDocumento.NotaCredito)
+						if (parametri.TipoDocumento == TipologiaDocumento.FatturaEmessa || parametri.TipoDocumento == TipologiaDocumento.FatturaDifferita || parametri.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria  || parametri.TipoDocumento == TipologiaDocumento.NCor_DocumentoPerSfrido || parametri.TipoDocumento == TipologiaDocumento.NotaCreditoCollegataADestinazioneMerce || parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
 						{
 							NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, parametri.TipoDocumento, parametri.DataRegistrazione, parametri.TipoFamiglia, parametri.TipoRegistro, anagraficaCliente.SezionaleIva);
 							if (numerazioneDocumento.IsValid)
@@ -327,7 +327,7 @@ namespace Pellarex.Vendite
 					clienteResult.IdAgente2 = anagraficaCliente.IdAgente2;
 				}
 
-				if (parametri.TipoDocumento != TipologiaDocumento.Documento_Packing_List)
+				if (parametri.TipoDocumento != TipologiaDocumento.PackingList)
 				{
 					clienteResult.ScadenzeInFattura = anagraficaCliente.ScadenzeInFattura;
 				}
@@ -335,7 +335,7 @@ namespace Pellarex.Vendite
 				{
 					clienteResult.Priorita = anagraficaCliente.Priorita;
 				}
-				if (parametri.TipoDocumento == TipologiaDocumento.FatturaInAccompagnamento ||  parametri.TipoDocumento == TipologiaDocumento.OrdineCliente || parametri.TipoDocumento == TipologiaDocumento.DDT)
+				if (parametri.TipoDocumento == TipologiaDocumento.FatturaInAccompagnamento ||  parametri.TipoDocumento == TipologiaDocumento.OrdineDaCliente || parametri.TipoDocumento == TipologiaDocumento.DDTEmesso)
 				{
 					clienteResult.TipologiaFatturazione = anagraficaCliente.TipologiaFatturazione;
 				}
@@ -350,7 +350,7 @@ namespace Pellarex.Vendite
 					clienteResult.Note = AlbeTorCommon.GetNotaArray(AlbeTor, TipoNote.Cliente, parametri.TipoDocumento, parametri.Anagrafica);
 					clienteResult.EsplodiNoteInAutomatico = anagraficaCliente.EsplodiNoteInAutomatico;
 				}
-				if (parametri.TipoDocumento != TipologiaDocumento.Documento_Packing_List && parametri.ParametriSchedaDiTrasporto.AbilitaSchedaDiTrasporto)
+				if (parametri.TipoDocumento != TipologiaDocumento.PackingList && parametri.ParametriSchedaDiTrasporto.AbilitaSchedaDiTrasporto)
 				{
 					// Must run after IdIndirizzoMerce and IdVettore1 are set, because the
 					// transport sheet reads both. parametri.Leads is false on this path, so
@@ -359,7 +359,7 @@ namespace Pellarex.Vendite
 				}
 				// Credit is never checked for DDT or packing lists. FidoGestito is set whenever a
 				// credit record exists, even if the check itself is disabled.
-				if (parametri.TipoDocumento != TipologiaDocumento.DDT && parametri.TipoDocumento != TipologiaDocumento.Documento_Packing_List)
+				if (parametri.TipoDocumento != TipologiaDocumento.DDTEmesso && parametri.TipoDocumento != TipologiaDocumento.PackingList)
 				{
 					Fido.FidoCliente fido = Fido.AlbeTorFido.GetFido(AlbeTor, parametri.Anagrafica);
 					clienteResult.FidoGestito = fido.IsValid;

@@ -378,7 +378,7 @@ namespace Pellarex.Vendite
 				return new RigaDocumentoNotaDiCreditoEmessaProvvisoria();
 			case TipologiaDocumento.RicevutaFiscaleProvvisoria:
 				return new RigaDocumentoRicevutaFiscaleProvvisoria();
-			case TipologiaDocumento.Intervento:
+			case TipologiaDocumento.RapportoIntervento:
 				return new RigaDocumentoIntervento();
 			}
 			return null;

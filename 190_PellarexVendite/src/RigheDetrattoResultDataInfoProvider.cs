@@ -88,7 +88,7 @@ namespace Pellarex.Vendite
             anticipiSelect.Append("SELECT ServizioPrepagato, IdAnagrafica, CodDivisa, ");
             // For credit notes the absolute values are summed, so the deducted total is positive
             // whatever the stored sign: rows of -30 and -20 give 50.
-            if (generaRigheDetrattoParamEntity.TipoDocumento == TipologiaDocumento.Nota_Credito)
+            if (generaRigheDetrattoParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
             {
                 anticipiSelect.Append("Sum(Abs(Importo)) AS Importo ");
             }
@@ -171,7 +171,7 @@ namespace Pellarex.Vendite
                             // For documents other than credit notes, the merged amount of the same
                             // service is added to what was already deducted; for credit notes it
                             // is subtracted.
-                            if (generaRigheDetrattoParamEntity.TipoDocumento != TipologiaDocumento.Nota_Credito)
+                            if (generaRigheDetrattoParamEntity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa)
                             {
                                 anticipiScalati += rigaDaScalare.Importo;
                             }
@@ -182,7 +182,7 @@ namespace Pellarex.Vendite
                         }
                     }
 
-                    if (generaRigheDetrattoParamEntity.TipoDocumento == TipologiaDocumento.Nota_Credito &&
+                    if (generaRigheDetrattoParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa &&
                         generaRigheDetrattoParamEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConfermaRicevuta)
                     {
                         // Quando il documento generato è una nota di credito e si sta detraendo solo la riga dei prepagati

@@ -219,7 +219,7 @@ namespace Pellarex.Operativi
                         // The counterpart is cleared before the lookup list is switched, so that a
                         // code picked from the previous list is not kept.
                         Entity.Controparte = 0;
-                        if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OffertaDaCliente)
+                        if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OffertaDiVendita)
                         {
                             // This toggles only for OffertaDaCliente. From EntrambeLeParti it
                             // switches to the client registry; from Clienti it switches back to
@@ -296,7 +296,7 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.Nessuno:
                                 Entity.TipoFamiglia = TipoFamigliaDocumento.Nessuno;
                                 break;
-                            case TipologiaDocumento.OffertaDaCliente:
+                            case TipologiaDocumento.OffertaDiVendita:
                             case TipologiaDocumento.OrdineDaCliente:
                             case TipologiaDocumento.DDTEmesso:
                             case TipologiaDocumento.FatturaDaEmettere:
@@ -310,13 +310,13 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.OrdineAFornitore:
                             case TipologiaDocumento.DDTRicevuto:
                             case TipologiaDocumento.FatturaRicevuta:
-                            case TipologiaDocumento.NotaCreditoRicevuta:
+                            case TipologiaDocumento.NotaDiCreditoRicevuta:
                             case TipologiaDocumento.DDTRicevutoDaCliente:
                             case TipologiaDocumento.RichAcquisto:
                             case TipologiaDocumento.OrdineLavorazioneTerzisti:
-                            case TipologiaDocumento.RichiestaOffertaAFornitore:
-                            case TipologiaDocumento.FatturaRicevutaProvv:
-                            case TipologiaDocumento.NotaCreditoRicevutaProvv:
+                            case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                            case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                            case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                                 Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
                                 break;
                             default:
@@ -332,7 +332,7 @@ namespace Pellarex.Operativi
                                 // a client.
                                 if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaClienteViaggiante)
                                     Controparte.ViewName = "AnagraficaFornitori";
-                                else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDaCliente)
+                                else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                                     Controparte.ViewName = "AnagraficaLeads";
                                 else
                                     Controparte.ViewName = "AnagraficaClienti";
@@ -429,8 +429,8 @@ namespace Pellarex.Operativi
                         case TipologiaDocumento.RichAcquisto:
                             //nessun filtro aggiuntivo
                             break;
-                        case TipologiaDocumento.OffertaDaCliente:
-                        case TipologiaDocumento.RichiestaOffertaAFornitore:
+                        case TipologiaDocumento.OffertaDiVendita:
+                        case TipologiaDocumento.RichiestaDiOffertaFornitore:
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         case TipologiaDocumento.OrdineDaCliente:
@@ -448,7 +448,7 @@ namespace Pellarex.Operativi
                         case TipologiaDocumento.NotaCreditoDaEmettere:
                         case TipologiaDocumento.RicevutaFiscale:
                         case TipologiaDocumento.FatturaRicevuta:
-                        case TipologiaDocumento.NotaCreditoRicevuta:
+                        case TipologiaDocumento.NotaDiCreditoRicevuta:
                             // For these invoice types the year filter column depends on the
                             // numbering view in use. Accounting sections are filtered by
                             // CodEsercizio, and the other views by Anno.
@@ -462,9 +462,9 @@ namespace Pellarex.Operativi
                         // filtered by CodEsercizio.
                         case TipologiaDocumento.FatturaDaEmettereProvv:
                         case TipologiaDocumento.NotaCreditoDaEmettereProvv:
-                        case TipologiaDocumento.RicevutaFiscaleProvv:
-                        case TipologiaDocumento.FatturaRicevutaProvv:
-                        case TipologiaDocumento.NotaCreditoRicevutaProvv:
+                        case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                        case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                        case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                             arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, anno));
                             break;
                         default:
@@ -485,7 +485,7 @@ namespace Pellarex.Operativi
                 switch (Entity.TipoDocumento)
                 {
                 
-                    case TipologiaDocumento.OffertaDaCliente:
+                    case TipologiaDocumento.OffertaDiVendita:
                         Numerazione.ViewName = "CodClasseOfferteVendita";
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
@@ -520,7 +520,7 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
                     case TipologiaDocumento.FatturaRicevuta:
-                    case TipologiaDocumento.NotaCreditoRicevuta:                   
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:                   
                         Numerazione.ViewName = "SezionaliIvaPassivi";
                         Documenti.HiddenColumns.Add("Classe");
                         Documenti.HiddenColumns.Add("Bollettario");
@@ -530,7 +530,7 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         Documenti.HiddenColumns.Add("Bollettario");
                         break;
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                         Numerazione.ViewName = "CodClasseRichOfferteForn";                    
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
@@ -541,10 +541,10 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
                     case TipologiaDocumento.FatturaDaEmettereProvv:
-                    case TipologiaDocumento.FatturaRicevutaProvv:
+                    case TipologiaDocumento.FatturaRicevutaProvvisoria:
                     case TipologiaDocumento.NotaCreditoDaEmettereProvv:
-                    case TipologiaDocumento.NotaCreditoRicevutaProvv:
-                    case TipologiaDocumento.RicevutaFiscaleProvv:
+                    case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
+                    case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                         Numerazione.ViewName = "SezionaliContabiliProvv";
                         Documenti.HiddenColumns.Add("Classe");
                         Documenti.HiddenColumns.Add("Bollettario");
@@ -563,7 +563,7 @@ namespace Pellarex.Operativi
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.OffertaDaCliente:
+                    case TipologiaDocumento.OffertaDiVendita:
                         ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                         break;
                     case TipologiaDocumento.OrdineDaCliente:
@@ -584,7 +584,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.NotaCreditoDaEmettereProvv:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmeProvv";
                         break;
-                    case TipologiaDocumento.RicevutaFiscaleProvv:
+                    case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaRicevuteFiscaliProvv";
                         break;
                     case TipologiaDocumento.OrdineAFornitore:
@@ -599,19 +599,19 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FatturaRicevuta:
                         ProprietaDocumento.ViewName = "ProprietaFattureRicevute";
                         break;
-                    case TipologiaDocumento.FatturaRicevutaProvv:
+                    case TipologiaDocumento.FatturaRicevutaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaFattureRicevuteProvv";
                         break;
-                    case TipologiaDocumento.NotaCreditoRicevuta:
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicevute";
                         break;
-                    case TipologiaDocumento.NotaCreditoRicevutaProvv:
+                    case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicProvv";
                         break;
                     case TipologiaDocumento.RichAcquisto:
                         ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                         break;
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                         ProprietaDocumento.ViewName = "ProprietaRichOffertaAFornitore";
                         break;
                     default:

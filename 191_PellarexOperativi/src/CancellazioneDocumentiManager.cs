@@ -211,13 +211,13 @@ namespace Pellarex.Operativi
                 switch (Entity.TipoDocumento)
                 {
                     case TipologiaDocumento.Offerte:
-                    case TipologiaDocumento.OrdiniCliente:
+                    case TipologiaDocumento.OrdineDaCliente:
                     case TipologiaDocumento.BXU:
                     case TipologiaDocumento.RichiestaOppoFornitore:
-                    case TipologiaDocumento.OrdiniFornitore:
+                    case TipologiaDocumento.OrdineAFornitore:
                     case TipologiaDocumento.OrdiniLavoroTerzisti:
                     case TipologiaDocumento.DDT:
-                    case TipologiaDocumento.DDTEntrata:
+                    case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.FDTPassiva:
                         {
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
@@ -226,8 +226,8 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FattImm:
                     case TipologiaDocumento.FatturaAssimilata:
                     case TipologiaDocumento.NotaCr:
-                    case TipologiaDocumento.FattureRic:
-                    case TipologiaDocumento.NotaCrRic:
+                    case TipologiaDocumento.FatturaRicevuta:
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:
                         {
                             // The year column depends on the view currently bound to Numerazione.
                             // The accounting views filter on CodEsercizio and the VAT views filter
@@ -270,7 +270,7 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.OrdiniCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     Numerazione.ViewName = "CodClasseOrdiniAttivi";
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
@@ -288,19 +288,19 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.OrdiniFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     Numerazione.ViewName = "CodClasseOrdiniPassivi";
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.DDTEntrata:
+                case TipologiaDocumento.DDTRicevuto:
                 case TipologiaDocumento.FDTPassiva:
                     Numerazione.ViewName = "CodBollettariAcquisto";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.FattureRic:
-                case TipologiaDocumento.NotaCrRic:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     Numerazione.ViewName = "SezionaliIvaPassivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -336,7 +336,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Offerte:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
-                case TipologiaDocumento.OrdiniCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaOrdineDaCliente";
                     break;
                 case TipologiaDocumento.DDT:
@@ -345,10 +345,10 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.BXU:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
-                case TipologiaDocumento.OrdiniFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.DDTEntrata:
+                case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
                 case TipologiaDocumento.FDTPassiva:
@@ -366,13 +366,13 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.RiepilogoFattureRicevute:
                     ProprietaDocumento.ViewName = "ProprietaRicevuteFiscaliProvv";
                     break;
-                case TipologiaDocumento.FattureRic:
+                case TipologiaDocumento.FatturaRicevuta:
                     ProprietaDocumento.ViewName = "ProprietaFattureRicevute";
                     break;
                 case TipologiaDocumento.FattureRicConPrv:
                     ProprietaDocumento.ViewName = "ProprietaFattureRicevuteProvv";
                     break;
-                case TipologiaDocumento.NotaCrRic:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicevute";
                     break;
                 case TipologiaDocumento.NotaCrConPrv:

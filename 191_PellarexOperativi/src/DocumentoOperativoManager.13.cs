@@ -297,7 +297,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
-      if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineDiLavorazione)
+      if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
         this.mParametriDistinta.TipoValorizzazione = (TipoValorizzazioneProdottoFinitoSemilavoratiReport) ((RigaDocumentoOrdineDiLavorazione) ((object) riga)).TipoValorizzazioneCosto;
       else
         this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ValorizzazioneDisattivata;

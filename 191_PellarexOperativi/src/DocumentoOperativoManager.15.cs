@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
             
             // For purchase invoices the report uses deleted journal entries; for every other type
             // it uses open ones.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquisto || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoSemplificata)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoSemplificata)
             {
                 vEntity.TipoPrimeNote = TipoPrimaNota.PrimeNoteEliminate;
             }
@@ -198,7 +198,7 @@ namespace Pellarex.Operativi
         {
             // Sales quotes always list activities against a lead. The last argument is true only
             // for a document that is already saved and has operator activity management enabled.
-            AttivitaCollegateParamEntity vEntityToPass = new AttivitaCollegateParamEntity((Entity.TipoDocumento == TipologiaDocumento.PreventivoVendita ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica), Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento, (Entity.EntityState != CardEntityState.Added && Entity.Impostazioni.GestioneAttivitaOperatore));
+            AttivitaCollegateParamEntity vEntityToPass = new AttivitaCollegateParamEntity((Entity.TipoDocumento == TipologiaDocumento.Preventivo ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica), Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento, (Entity.EntityState != CardEntityState.Added && Entity.Impostazioni.GestioneAttivitaOperatore));
             ClientCommand.ShowModal("AttivitaCollegate", null, null, vEntityToPass);
         }
         
@@ -208,7 +208,7 @@ namespace Pellarex.Operativi
             vOpenParams.IdAnagrafica = Entity.IdAnagrafica;
             // Sales quotes link the activity to a lead; other documents cast TipologiaAnagrafica
             // to the CRM counterparty type.
-            vOpenParams.TipoAnagrafica = (Entity.TipoDocumento == TipologiaDocumento.PreventivoVendita ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica);
+            vOpenParams.TipoAnagrafica = (Entity.TipoDocumento == TipologiaDocumento.Preventivo ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica);
             vOpenParams.TipoDocumento = Entity.TipoDocumento;
             vOpenParams.IdDocumento = Entity.IdDocumento;
             // Gives a subject such as "<description> N.15 del <short date>".

@@ -255,7 +255,7 @@ namespace Pellarex.Operativi
             var parametriAziendaContabili = Pellarex.Common.AlbeTorCommon.GetParametriAziendaContabili(mServerCommand.AlbeTor);
 
             //se ddt-vendita o ddt acquisto o ddt conferma o ddt rientro o rettifiche fiscali della parte valori allora partita e riferimento rimangono quelli originali
-            if (Entity.TipoDocumento == EnumCore.TipologiaDocumento.DDT_Vendita || Entity.TipoDocumento == EnumCore.TipologiaDocumento.DDT_Acquisto || Entity.TipoDocumento == EnumCore.TipologiaDocumento.DDT_Conferma ||
+            if (Entity.TipoDocumento == EnumCore.TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == EnumCore.TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == EnumCore.TipologiaDocumento.DDT_Conferma ||
                 Entity.TipoDocumento == EnumCore.TipologiaDocumento.RDDT_Conferma || Entity.TipoDocumento == EnumCore.TipologiaDocumento.RDDT_Vendita ||
                 Entity.TipoDocumento == EnumCore.TipologiaDocumento.RettificaFatturaValoriAcquisto || Entity.TipoDocumento == EnumCore.TipologiaDocumento.RettificaFatturaValoriVendita ||
                 Entity.TipoDocumento == EnumCore.TipologiaDocumento.RettificaFatturaValoriConferma ||

@@ -626,7 +626,7 @@ namespace Pellarex.Operativi
                 // date. The discount lookup repeats this same date logic, so change both together.
                 DateTime oDataListino = !Entity.DataDocumento.IsNullDate() ? Entity.DataDocumento : Entity.DataRegistrazione;
 
-                oParam.DataListino = Entity.TipoDocumento == TipologiaDocumento.ClientiBolle ? Entity.DataRegistrazione : oDataListino;
+                oParam.DataListino = Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ? Entity.DataRegistrazione : oDataListino;
             }
 
 
@@ -730,7 +730,7 @@ namespace Pellarex.Operativi
             {
                 DateTime oDataListino = !Entity.DataDocumento.IsNullDate() ? Entity.DataDocumento : Entity.DataRegistrazione;
 
-                oParam.DataListino = Entity.TipoDocumento == TipologiaDocumento.ClientiBolle ? Entity.DataRegistrazione : oDataListino;
+                oParam.DataListino = Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ? Entity.DataRegistrazione : oDataListino;
             }
 
             oParam.Prodotto = oRigaDoc.Articolo;

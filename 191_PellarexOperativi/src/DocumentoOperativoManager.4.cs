@@ -21,7 +21,7 @@ namespace Pellarex.Operativi
 
             // documento di reso/nota di credito
             if (arg.CurrentKey == (int)TipologiaDocumento.ResoFornitore
-                || arg.CurrentKey == (int)TipologiaDocumento.NotaCreditoFornitore)
+                || arg.CurrentKey == (int)TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 // filtro fornitore selezionato
                 if (Entity.IdAnagrafica != 0)

@@ -291,7 +291,7 @@ namespace Pellarex.Operativi
 					// Only new documents of the Documento family or customer orders store the
 					// computed number. The other branches still call GetNumeroDocumento but keep
 					// the current number.
-					if (Entity.TipoFamiglia == TipoFamigliaDocumento.Documento || (Entity.TipoFamiglia == TipoFamigliaDocumento.Ordine && Entity.TipoDocumento == TipologiaDocumento.OrdineClienti))
+					if (Entity.TipoFamiglia == TipoFamigliaDocumento.Documento || (Entity.TipoFamiglia == TipoFamigliaDocumento.Ordine && Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente))
 					{
 						Entity.NumeroDocumento = GetNumeroDocumento();
 					}

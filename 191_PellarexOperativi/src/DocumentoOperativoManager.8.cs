@@ -226,7 +226,7 @@ namespace Pellarex.Operativi
                 // movements.
                 if (Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore
                     && Entity.TipoDocumento != TipologiaDocumento.OrdineDaCliente
-                    && Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
+                    && Entity.TipoDocumento != TipologiaDocumento.Preventivo)
                 {
                     foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                     {
@@ -284,7 +284,7 @@ namespace Pellarex.Operativi
             if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 // Accruals are not set for supplier orders or customer quotes.
-                if(this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
+                if(this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.Preventivo)
                     this.Entity.ImpostaRateiRisconti(riga, pianoDeiConti);
             }
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))

@@ -52,7 +52,7 @@ namespace Pellarex.Operativi
             ImpostaViewNameStatoOrdine();
 
             // Supplier orders offer no default layout choice.
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 FincatoDefault.IsReadOnly = true;
             }
@@ -74,7 +74,7 @@ namespace Pellarex.Operativi
                 // Switching to a supplier order empties the default layout. Any other type takes
                 // the first layout description returned for its family and type. If none comes
                 // back, the previous value stays.
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                 {
                     FincatoDefault.IsReadOnly = true;
                     Entity.FincatoDefault = "";
@@ -98,7 +98,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void ImpostaViewNameStatoOrdine()
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdineCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
                 StatoOrdine.ViewName = "StatoOrdineATT";
                 StatoOrdine.IsReadOnly = false;
@@ -146,8 +146,8 @@ namespace Pellarex.Operativi
 
             // Properties and numbering are read-only exactly when the document type is a supplier
             // order.
-            Proprieta.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore;
-            Numerazione.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore;
+            Proprieta.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore;
+            Numerazione.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore;
            
         }
 

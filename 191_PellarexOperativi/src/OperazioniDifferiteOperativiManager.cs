@@ -273,7 +273,7 @@ namespace Pellarex.Operativi
             // abilitazione anche per le richieste di offerta a fornitore e per gli ordini passivi
             if ((Entity.TipoDocumento == TipologiaDocumento.Offerta) 
                 || (Entity.TipoDocumento == TipologiaDocumento.Ordine) 
-                || (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaAFornitore)
+                || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore))
             {
                 // Closing is offered only when none of the three operations is selected. Selecting
@@ -298,7 +298,7 @@ namespace Pellarex.Operativi
         {
             // Purchase requests have no counterparty, which matches the RagioneSociale column
             // being hidden for them in ImpostaViewNameNumerazione.
-            Controparte.IsReadOnly = ((Entity.TipoDocumento == TipologiaDocumento.Nessuno) || (Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto));
+            Controparte.IsReadOnly = ((Entity.TipoDocumento == TipologiaDocumento.Nessuno) || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto));
 
             ProprietaDocumento.IsReadOnly = (Entity.TipoDocumento == TipologiaDocumento.Nessuno);
 
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
-                case TipologiaDocumento.DDTDaCliente:
+                case TipologiaDocumento.DDTEmesso:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
@@ -387,10 +387,10 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.NotaDiCreditoRicevutaProForma:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicProvv";
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                     break;
-                case TipologiaDocumento.RichiestaOffertaAFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     ProprietaDocumento.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
                 default:
@@ -490,7 +490,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDTRicevuto:
-                case TipologiaDocumento.DDTDaCliente:
+                case TipologiaDocumento.DDTEmesso:
                     Numerazione.ViewName = "CodBollettariAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -517,7 +517,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     Numerazione.ViewName = "CodClasseRichiesteDiAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("RagioneSociale");
@@ -575,7 +575,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
 
-                case TipologiaDocumento.RichiestaOffertaAFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Numerazione.ViewName = "CodClasseRichOfferteForn";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -665,7 +665,7 @@ namespace Pellarex.Operativi
                         tableName: "STDTipologieDocumento",
                         type: DataType.Int,
                         op: Operator.NotEqual,
-                        value: TipologiaDocumento.RichiestaAcquisto)
+                        value: TipologiaDocumento.RichiestaDiAcquisto)
                     );
                 }
             }
@@ -730,8 +730,8 @@ namespace Pellarex.Operativi
                 switch (Entity.TipoDocumento)
                 {
                     // Requests and offers are filtered by year only.
-                    case TipologiaDocumento.RichiestaAcquisto:
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     case TipologiaDocumento.Offerta:
                         {
                             arg.Filters.Add(
@@ -762,7 +762,7 @@ namespace Pellarex.Operativi
                     // Delivery notes are filtered by year only.
                     case TipologiaDocumento.DDT:
                     case TipologiaDocumento.DDTAFornitore:
-                    case TipologiaDocumento.DDTDaCliente:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.DDTRicevuto:
                         {
                             arg.Filters.Add(

@@ -81,7 +81,7 @@ namespace Pellarex.Operativi
             : base()
         {
             // Starts as Sconosciuto so that the first load of any real type counts as a change.
-            this.mTipoDocumentoPrecedente = TipologiaDocumento.Sconosciuto;
+            this.mTipoDocumentoPrecedente = TipologiaDocumento.Nessuno;
         }
         public override void OnInit()
         {
@@ -155,7 +155,7 @@ namespace Pellarex.Operativi
 
             // The default panels are restored only when something is hidden and the type has
             // changed or is unknown.
-            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 if (this.DynamicContainers.HiddenContainers.Count > 0)
                 {
@@ -207,8 +207,8 @@ namespace Pellarex.Operativi
                 this.TipoOrdine.IsReadOnly = false;
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.Ordine_cliente:
-                    case TipologiaDocumento.Intervento:
+                    case TipologiaDocumento.OrdineDaCliente:
+                    case TipologiaDocumento.RapportoIntervento:
                         this.TipoOrdine.HiddenValues.Add((int)TipoControparte.Fornitore);
                         break;
                     case TipologiaDocumento.Fattura:
@@ -420,7 +420,7 @@ namespace Pellarex.Operativi
             // On a user change this is true whenever the type differs from the last one seen. On
             // the load path OnDataLoaded has already updated the tracker, so only Sconosciuto gets
             // here.
-            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+            if (this.mTipoDocumentoPrecedente != this.Entity.TipoDocumento || this.Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 this.DynamicContainers.ShowDefault();
             }
@@ -456,10 +456,10 @@ namespace Pellarex.Operativi
                     this.AbilitaControlliPrimaNota();
                     break;
                 case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.Ordine_cliente:
-                case TipologiaDocumento.Ordine_fornitore:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.Proposte_di_acquisto:
-                case TipologiaDocumento.Richiesta_offerta_fornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     this.CodCausaleCont.IsReadOnly = false;
                     this.SezionaleIva.IsReadOnly = false;
                     // Purchase proposals are valued at standard cost and cannot use file import.
@@ -487,7 +487,7 @@ namespace Pellarex.Operativi
                         Entity.CodaParametriEsplosioneDB.Livello = 1;
                     }
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     this.SchemaImportazione.IsReadOnly = true;
                     this.SchemaImportazioneXls.IsReadOnly = true;
                     this.RicalcolaImportazione.IsReadOnly = true;
@@ -560,7 +560,7 @@ namespace Pellarex.Operativi
                 this.Entity.Sconto6 = TipoScontoProdotto.Nessuno;
             }
             else
-                    if (Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+                    if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 this.TipoPrezzoProdotto.IsReadOnly = true;
                 this.TipoSconto.IsReadOnly = true;
@@ -635,7 +635,7 @@ namespace Pellarex.Operativi
             }
             // Locked only for a saved (Coherent) supplier-order property that is already in use.
             // Every other case leaves it editable.
-            this.ChiusuraAValore.IsReadOnly = this.Entity.State == EntityState.Unchanged && this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore && this.Entity.ProprietaUtilizzata;
+            this.ChiusuraAValore.IsReadOnly = this.Entity.State == EntityState.Unchanged && this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && this.Entity.ProprietaUtilizzata;
         }
 
         /// <summary>
@@ -664,12 +664,12 @@ namespace Pellarex.Operativi
         {
             if (this.Entity.TipoDocumento == TipologiaDocumento.Scarico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Resa ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Ordine_cliente ||
+                this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Offerta ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore ||
+                this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore ||
+                this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto)
             {
                 this.CodCausaleMag.IsReadOnly = false;
@@ -806,7 +806,7 @@ namespace Pellarex.Operativi
             }
             else
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
                     filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Int, Operator.Equal, TipoControparte.Cliente));
                 }
@@ -849,7 +849,7 @@ namespace Pellarex.Operativi
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.ReportisticaOperativa))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Richiesta_offerta_fornitore));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     }
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneClientiFornitoriTerzisti))
@@ -1010,8 +1010,8 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita:
                     this.SezionaleIva.ViewName = "SezionaliContabiliProvv";
                     break;
-                case TipologiaDocumento.Ordine_cliente:
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.RapportoIntervento:
                     this.SezionaleIva.ViewName = "SezionaliIvaAttivi";
                     break;
 
@@ -1062,7 +1062,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void DisabilitaControlli()
         {
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Ordine_cliente || this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 this.CodBollettario.IsReadOnly = true;
             }
@@ -1119,9 +1119,9 @@ namespace Pellarex.Operativi
             this.DynamicContainers.HiddenContainers.Remove("PrezziSconti");
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Sconosciuto:
+                case TipologiaDocumento.Nessuno:
                     break;
-                case TipologiaDocumento.Ordine_fornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdFor");
                     this.DynamicContainers.HiddenContainers.Remove("DefaultPercipienti");
                     break;
@@ -1154,13 +1154,13 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Produzione:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdineLavorazione");
                     break;
-                case TipologiaDocumento.Richiesta_offerta_fornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_RichiestaOffertaFornitore");
                     break;
                 case TipologiaDocumento.Offerta:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OffVen");
                     break;
-                case TipologiaDocumento.Ordine_cliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdCli");
                     this.DynamicContainers.HiddenContainers.Remove("Doc_Cont");
                     break;
@@ -1182,7 +1182,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Resa:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_DdtEmessoFornitore");
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     this.DynamicContainers.HiddenContainers.Add("Lavorazioni");
                     this.DynamicContainers.HiddenContainers.Add("Agenti");
                     this.DynamicContainers.HiddenContainers.Add("SchedaTrasporto");
@@ -1232,8 +1232,8 @@ namespace Pellarex.Operativi
             if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Carico || this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
+                    this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto ||
+                    this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
                 {
                     this.DynamicContainers.HiddenContainers.Add("Lavorazioni");
                 }
@@ -1273,7 +1273,7 @@ namespace Pellarex.Operativi
             //Imposto l'abilitazione a seconda del tipo documento scelto
             switch (this.Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Sconosciuto:
+                case TipologiaDocumento.Nessuno:
                     this.Entity.DettagliMovimentazioneObbligatori = false;
                     this.DettagliMovimentazioneObbligatori.IsReadOnly = false;
                     this.CaricaDettagliAutomatici.IsReadOnly = true;
@@ -1304,11 +1304,11 @@ namespace Pellarex.Operativi
                     }
                     break;
                 case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.Ordine_cliente:
-                case TipologiaDocumento.Ordine_fornitore:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.Proposte_di_acquisto:
                 case TipologiaDocumento.Produzione:
-                case TipologiaDocumento.Richiesta_offerta_fornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     if (this.Entity.EntityState == CardEntityState.Added)
                     {
                         this.Entity.DettagliMovimentazioneObbligatori = false;
@@ -1321,7 +1321,7 @@ namespace Pellarex.Operativi
                     }
                     break;
                 default:
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Sconosciuto)
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.Nessuno)
                     {
                         this.Entity.DettagliMovimentazioneObbligatori = false;
                         this.DettagliMovimentazioneObbligatori.IsReadOnly = false;

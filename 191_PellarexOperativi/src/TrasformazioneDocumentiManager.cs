@@ -50,9 +50,9 @@ namespace Pellarex.Operativi
             {
                 // Only customer credit notes, debit notes and invoices can get a manual number.
                 // Every other source type keeps the field locked.
-                if (Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaAccreditoCliente
+                if (Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaDiCreditoEmessa
                     || Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaAddebitoCliente
-                    || Entity.TipoDocumentoPartenza == TipologiaDocumento.FatturaCliente)
+                    || Entity.TipoDocumentoPartenza == TipologiaDocumento.FatturaEmessa)
                 {
                     if (Entity.CriterioTrasfomazioneEDI != null)
                     {
@@ -108,9 +108,9 @@ namespace Pellarex.Operativi
                 {
                     Entity.CriterioTrasfomazioneEDI = crt;
 
-                    if (Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaAccreditoCliente
+                    if (Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaDiCreditoEmessa
                         || Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaAddebitoCliente
-                        || Entity.TipoDocumentoPartenza == TipologiaDocumento.FatturaCliente)
+                        || Entity.TipoDocumentoPartenza == TipologiaDocumento.FatturaEmessa)
                     {
                         if (Entity.CriterioTrasfomazioneEDI != null)
                         {

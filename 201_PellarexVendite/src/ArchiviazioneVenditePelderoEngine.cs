@@ -31,7 +31,7 @@ namespace Pellarex.Vendite
         {
             if (operation == WizardOperation.SaveState || operation == WizardOperation.Automatic)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.None)
+                if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
                 {
                     messageList.Add(new MessageItem("Selezionare un Tipo Documento.", -1, MessageType.Error));
                 }

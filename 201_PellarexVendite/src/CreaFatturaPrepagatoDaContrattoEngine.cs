@@ -119,7 +119,7 @@ namespace Pellarex.Vendite
 
       // Numbering reads the SezionaleIva assigned just above, so that assignment must come first.
       fatturaEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,
-                                                                                      Pellarex.Enum.TipologiaDocumento.Ordine,
+                                                                                      Pellarex.Enum.TipologiaDocumento.OrdineDaCliente,
                                                                                       fatturaEntity.DataRegistrazione,
                                                                                       Pellarex.Enum.TipoFamigliaDocumento.Vendite,
                                                                                       Pellarex.Enum.TipoRegistro.Vendite,

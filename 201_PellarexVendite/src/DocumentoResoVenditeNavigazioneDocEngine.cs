@@ -132,7 +132,7 @@ namespace Pellarex.Vendite
             if (!(filtro.IsChecked))
             {
                 // elimino la fatture emessa dall'elenco
-                items.RemoveAll((RecordNavigazioneDocumenti a) => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaVendita);
+                items.RemoveAll((RecordNavigazioneDocumenti a) => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa);
             }
 
             // Aggiungo il documento in archivio per la navigazione

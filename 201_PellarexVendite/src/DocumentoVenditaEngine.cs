@@ -127,7 +127,7 @@ namespace Pellarex.Vendite
             // On a copied balance invoice, credit note or receipt, the detracted rows are dropped.
             if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatiSaldo)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
                 {
                     this.Entity.EliminaRigheDetratto();
                 }
@@ -150,10 +150,10 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita ||
                 this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
-                this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Fattura ||
+                this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
+                this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
                 this.Entity.TipoDocumento == TipologiaDocumento.CorrispettiviRiepilogativi ||
-                this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito ||
+                this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
                 this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoAccompagnatorio)
             {
                 // Properties and numbering are applied again only for the "Base" template and the
@@ -183,7 +183,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatiSaldo)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
                 {
                     this.Entity.EliminaRigheDetratto();
                 }
@@ -228,13 +228,13 @@ namespace Pellarex.Vendite
             // leaves none in ATTDocAnticipi.
             if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     this.DeletePrepagati(db);
                 }
             }
 
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
             {
                 if (this.Entity.IdDocScontrino > 0)
                 {
@@ -281,13 +281,13 @@ namespace Pellarex.Vendite
                     // with the unconditional delete in DeletePreviousData.
                     if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario && this.Entity.Registrato)
                     {
-                        if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+                        if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                         {
                             db.ExecuteUpdate(this.Entity.DettaglioPrepagatiEDI, "SELECT * FROM ATTDocAnticipi ");
                         }
                     }
 
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
                     {
                         if (this.Entity.IdDocScontrino > 0 || this.Entity.DettaglioLinkRigheScontrini.Count > 0)
                         {
@@ -322,7 +322,7 @@ namespace Pellarex.Vendite
             // the PrimaNotaVendite key instead.
             if (!this.Entity.EscludiRegistroIvaAlMargine && !this.Entity.GestioneAttivitaSeparate)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     if (this.Entity.SezionaleAlMargine)
                     {
@@ -446,7 +446,7 @@ namespace Pellarex.Vendite
         {
             if (this.Entity.GeneraMovimentoCommessa && this.Entity.ProprietaVenditaEDI.GeneraMovimentoCostoAcquisto)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     // At least one row must request the analytic movement and have a non-zero
                     // purchase value. Both flags on the document and on its properties must also
@@ -511,7 +511,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     this.CreaRigheGestionePrepagati();
                 }
@@ -524,7 +524,7 @@ namespace Pellarex.Vendite
                 this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaGenerare;
             }
 
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
             {
                 if (this.Entity.DettaglioLinkRigheScontrini.Count > 0)
                 {
@@ -597,8 +597,8 @@ namespace Pellarex.Vendite
             }
 
             // Dati di trasporto
-            if (this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto || this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoAccompagnatorio ||
-                (this.Entity.TipoDocumento == TipologiaDocumento.Fattura && this.Entity.Accompagnatoria) ||
+            if (this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoAccompagnatorio ||
+                (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa && this.Entity.Accompagnatoria) ||
                 (this.Entity.TipoDocumento == TipologiaDocumento.Scontrini && this.Entity.Accompagnatoria))
             {
                 // The transport date is prefilled with the registration date and the current time
@@ -614,7 +614,7 @@ namespace Pellarex.Vendite
             {
                 // Only a transport note with defaults applied takes SegueFattura from its
                 // warehouse causale.
-                if (this.Entity.CausaleMagazzinoEDI != null && applicaDefault && this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
+                if (this.Entity.CausaleMagazzinoEDI != null && applicaDefault && this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
                 {
                     this.Entity.SegueFattura = this.Entity.CausaleMagazzinoEDI.SegueFattura;
                 }
@@ -680,7 +680,7 @@ namespace Pellarex.Vendite
 
             // Link rows are loaded only when a receipt is linked. Otherwise the list keeps its
             // current contents.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
             {
                 if (this.Entity.IdDocScontrino > 0)
                 {
@@ -887,8 +887,8 @@ namespace Pellarex.Vendite
             {
                 // A new invoice skips the prepaid balance check. A credit note is always checked,
                 // because it can drive the credit below zero.
-                if ((this.Entity.TipoDocumento == TipologiaDocumento.Fattura && this.Entity.EntityState == CardEntityState.Modified) ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+                if ((this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa && this.Entity.EntityState == CardEntityState.Modified) ||
+                    this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     this.ControlloRighePrepagati(messageList);
                 }
@@ -909,7 +909,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
             {
                 var entity = this.Entity as FatturaEmessaEntity;
 
@@ -933,7 +933,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            if (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito && !String.IsNullOrWhiteSpace(this.Entity.CodaPA.TipoDocumentoPA) && this.Entity.CodaPA.TipoDocumentoPA != "TD04")
+            if (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa && !String.IsNullOrWhiteSpace(this.Entity.CodaPA.TipoDocumentoPA) && this.Entity.CodaPA.TipoDocumentoPA != "TD04")
             {
                 messageList.Add(new MessageItem("E' stato indicato un tipo documento fatturazione elettronica diverso da TD04", -1, "Entity.CodaDocumento.TipoDocumentoPA", MessageType.Warning));
             }
@@ -949,15 +949,15 @@ namespace Pellarex.Vendite
                 }
                 // When destinations are managed, an invoice must be made out to its billing
                 // customer itself.
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
                 {
                     if (this.Entity.IdAnagrafica != Entity.CodaDocumento.IdAnagraficaRiferimento)
                     {
                         messageList.Add(new MessageItem("Non è possibile inserire la fattura. Il cliente ed il cliente di fatturazone non coincidono.", -1, MessageType.Error));
                     }
                 }
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
+                    this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
 
                 {
                     if (Entity.IsAnagraficaDestino)
@@ -968,7 +968,7 @@ namespace Pellarex.Vendite
             }
 
 
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
             {
                 if (Entity.CodaPA.RiferimentoTipoDocumento == TipoDocumentoPARiferimentoNormativo.Nessuno)
                 {
@@ -1241,14 +1241,14 @@ namespace Pellarex.Vendite
             DataParameters parameters = new DataParameters();
 
             // Every type other than an invoice is sent as a credit note.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Fattura));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaEmessa));
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, this.Entity.IdDocumento));
             }
             else
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCredito));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoEmessa));
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, this.Entity.IdDocumento));
             }
 
@@ -1497,7 +1497,7 @@ namespace Pellarex.Vendite
 
         private bool IsPrimaNotaSplitPayment(Common.SezionaliIVA sezionale)
         {
-            if (this.Entity.TipoDocumento != TipologiaDocumento.Fattura && this.Entity.TipoDocumento != TipologiaDocumento.NotaDiCredito) { return false; }
+            if (this.Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa && this.Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa) { return false; }
             if (this.Entity.Intrastat) { return false; }
             // A document with zero total tax is never split payment, whatever its sezionale or
             // customer. Intrastat documents and any type other than invoice or credit note are
@@ -1625,7 +1625,7 @@ namespace Pellarex.Vendite
             // covers transport notes. An invoice sets FatturaGenerata, and also
             // MagazzinoAggiornato when it is an accompanying invoice. A transport note sets only
             // MagazzinoAggiornato.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
             {
                 query.Append("UPDATE MAGScontriniTeste SET FatturaGenerata = @FatturaGenerata ");
                 parameters.Add(new DataParameter("@FatturaGenerata", DataType.Boolean, segno == 1));
@@ -1688,7 +1688,7 @@ namespace Pellarex.Vendite
         {
             // An invoice adds to the prepaid credit and a credit note removes from it. For
             // example, an imponibile of 100 gives +100 on an invoice and -100 on a credit note.
-            Int32 segno = this.Entity.TipoDocumento == TipologiaDocumento.Fattura ? 1 : -1;
+            Int32 segno = this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ? 1 : -1;
 
             foreach (RigaDocumentoVendita riga in rigaDocumento)
             {

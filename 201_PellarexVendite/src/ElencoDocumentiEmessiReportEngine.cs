@@ -95,7 +95,7 @@ namespace Pellarex.Vendite
       {
         // A purchase invoice is filtered by supplier category; every other type is filtered by
         // customer category. This must match the column chosen in GetRecordSelections.
-        if (Entity.TipoDocumento == TipologiaDocumento.AcquistoFattura)
+        if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
         {
           lTextItemCollection.Add(new TextItem("Cat. Fornitore: {0}", -1, Entity.Categoria));
         }
@@ -177,7 +177,7 @@ namespace Pellarex.Vendite
 
       if (!string.IsNullOrWhiteSpace(Entity.Categoria))
       {
-        if (Entity.TipoDocumento == TipologiaDocumento.AcquistoFattura)
+        if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
         {
           // The category is filtered on the registry table, not the document table.
           param.Add(new DataParameter("CodCatFornitore", "CodCatFornitore", Entity.AnagraficaTableName,

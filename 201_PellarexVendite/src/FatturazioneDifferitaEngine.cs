@@ -1074,7 +1074,7 @@ namespace Pellarex.Vendite
 			{
 				foreach (RigaDettaglioEvasioneCommon dr in ((DocumentoCommonEntity)entityDestinazione).DettaglioEvasione.Where(a => a.IdRiga == rigaDocumento.IdRiga))
 				{
-					dr.TipoDocumentoCollegato = TipologiaDocumento.NonDefinito;
+					dr.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
 					dr.IdDocumentoCollegato = 0;
 					dr.IdRigaDocumentoCollegato = 0;
 					dr.NrDettaglioDocumentoCollegato = 0;

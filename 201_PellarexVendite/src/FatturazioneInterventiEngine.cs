@@ -440,7 +440,7 @@ namespace Pellarex.Vendite
 
 			// The transport sheet is carried over only to sales documents that are not customer
 			// credit notes.
-			if (Common.UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.DocumentiVendita && Entity.TipoDocumentoDestinazione != TipologiaDocumento.NotaAccreditoClienti)
+			if (Common.UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.DocumentiVendita && Entity.TipoDocumentoDestinazione != TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				CompilaCodaSchedaTrasporto(entityDestinazione, codaSorgenteEntity);
 			}

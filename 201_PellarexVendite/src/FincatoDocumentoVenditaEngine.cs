@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
 			li_Result.Add(new DataParameter("PercorsoLogo", DataType.String, System.IO.Path.Combine(ServerSettings.LogoPath)));
 			// Supplier orders return early, so they get the company city but no CastellettoIva
 			// formula.
-			if (Entity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore)
+			if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
 			{
 				ParametriAzienda lpa_Parametri = AlbeTorCommon.GetParametriAzienda(AlbeTor);
 				li_Result.Add(new DataParameter("CittaDitta", DataType.String, lpa_Parametri.Citta));

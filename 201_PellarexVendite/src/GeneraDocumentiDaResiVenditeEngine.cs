@@ -359,18 +359,18 @@ namespace Pellarex.Vendite
                 // without any outcome row.
                 switch (documentoDaGenerare.TipoDocumento)
                 {
-                    case TipologiaDocumento.DDTRicevutoClienteA:
+                    case TipologiaDocumento.DDTRicevutoDaCliente:
                         // Each generator receives only the selected slave rows of its own return.
                         // It then narrows them further to the rows that request its document type.
                         GeneraDDTRicevutoDaCliente(documentoDaGenerare, righeResiPerGenerazione.Where(a => a.IdDocReso == documentoDaGenerare.IdDocReso).ToList(), listaControllo);
                         break;
-                    case TipologiaDocumento.OrdineClienteA:
+                    case TipologiaDocumento.OrdineDaCliente:
                         GeneraOrdineSostituzione(documentoDaGenerare, righeResiPerGenerazione.Where(a => a.IdDocReso == documentoDaGenerare.IdDocReso).ToList(), listaControllo);
                         break;
-                    case TipologiaDocumento.NotaDiCreditoEmessaA:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                         GeneraNotaDiCredito(documentoDaGenerare, righeResiPerGenerazione.Where(a => a.IdDocReso == documentoDaGenerare.IdDocReso).ToList(), false, listaControllo);
                         break;
-                    case TipologiaDocumento.NCProvvisoriaEmessaA:
+                    case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                         GeneraNotaDiCredito(documentoDaGenerare, righeResiPerGenerazione.Where(a => a.IdDocReso == documentoDaGenerare.IdDocReso).ToList(), true, listaControllo);
                         break;
                 }
@@ -588,7 +588,7 @@ namespace Pellarex.Vendite
                         // The row flags are written inside the same transaction as the document.
                         // They are therefore set only when the document commits, and a rollback
                         // leaves them unchanged for a later run.
-                        AggiornaStatoRigheDocumentoReso(righeDocumentoResoPerGenerazione.Where(a => a.GeneraDDTRicevutoCliente == true).ToList(), TipologiaDocumento.DDTRicevutoClienteA, db);
+                        AggiornaStatoRigheDocumentoReso(righeDocumentoResoPerGenerazione.Where(a => a.GeneraDDTRicevutoCliente == true).ToList(), TipologiaDocumento.DDTRicevutoDaCliente, db);
 
                         db.CommitTransaction();
                         // The outcome row is written after the commit, on a connection of its own.
@@ -800,7 +800,7 @@ namespace Pellarex.Vendite
                         db.BeginTransaction();
 
                         engine.ExecuteUpdate(db);
-                        AggiornaStatoRigheDocumentoReso(righeDocumentoResoPerGenerazione.Where(a => a.GeneraOrdineSostituzione == true).ToList(), TipologiaDocumento.OrdineClienteA, db);
+                        AggiornaStatoRigheDocumentoReso(righeDocumentoResoPerGenerazione.Where(a => a.GeneraOrdineSostituzione == true).ToList(), TipologiaDocumento.OrdineDaCliente, db);
                         db.CommitTransaction();
                         AggiornaEsitoPositivo(Entity.EsitoPositivo.TableName, documentoDaGenerare.TipoDocumentoDescrizione, documentoDaGenerare.TipoDocumento, doc.IdAnagrafica, documentoDaGenerare.RagioneSociale, documentoDaGenerare.IdDocReso, doc.IdDocumento, doc.DataRegistrazione, doc.NumeroDocumento);
                     }
@@ -849,7 +849,7 @@ namespace Pellarex.Vendite
 
             // The anomaly lookup is keyed by the same document type code that the switch in
             // CreaDocumenti dispatches on.
-            var anomaliaTesta = AlbeTorTrasporti.GetProprietaAnomaliaMerceRighe(AlbeTor, documentoDaGenerare.CodProprietaAnomalia, (provvisoria ? (int)TipologiaDocumento.NCProvvisoriaEmessaA : (int)TipologiaDocumento.NotaDiCreditoEmessaA));
+            var anomaliaTesta = AlbeTorTrasporti.GetProprietaAnomaliaMerceRighe(AlbeTor, documentoDaGenerare.CodProprietaAnomalia, (provvisoria ? (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria : (int)TipologiaDocumento.NotaDiCreditoEmessa));
             if (anomaliaTesta.IsValid)
             {
                 doc.CodiceProprieta = anomaliaTesta.CodProprietaDoc;
@@ -990,7 +990,7 @@ namespace Pellarex.Vendite
                         engine.ExecuteUpdate(db);
                         // The generated flag written matches the kind of note, so both kinds are
                         // tracked separately on the return rows.
-                        AggiornaStatoRigheDocumentoReso(righeDocumentoResoPerGenerazione.Where(a => (provvisoria ? a.GeneraNCProvvisoria : a.GeneraNC) == true).ToList(), (provvisoria ? TipologiaDocumento.NCProvvisoriaEmessaA : TipologiaDocumento.NotaDiCreditoEmessaA), db);
+                        AggiornaStatoRigheDocumentoReso(righeDocumentoResoPerGenerazione.Where(a => (provvisoria ? a.GeneraNCProvvisoria : a.GeneraNC) == true).ToList(), (provvisoria ? TipologiaDocumento.NotaDiCreditoEmessaProvvisoria : TipologiaDocumento.NotaDiCreditoEmessa), db);
                         db.CommitTransaction();
                         AggiornaEsitoPositivo(Entity.EsitoPositivo.TableName, documentoDaGenerare.TipoDocumentoDescrizione, documentoDaGenerare.TipoDocumento, doc.IdAnagrafica, documentoDaGenerare.RagioneSociale, documentoDaGenerare.IdDocReso, doc.IdDocumento, doc.DataRegistrazione, doc.NumeroDocumento);
                     }
@@ -1053,16 +1053,16 @@ namespace Pellarex.Vendite
             String campo = "";
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.DDTRicevutoClienteA:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     campo = "DDTRicevutoClienteGenerato";
                     break;
-                case TipologiaDocumento.OrdineClienteA:
+                case TipologiaDocumento.OrdineDaCliente:
                     campo = "OrdineSostituzioneGenerato";
                     break;
-                case TipologiaDocumento.NotaDiCreditoEmessaA:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     campo = "NCGenerata";
                     break;
-                case TipologiaDocumento.NCProvvisoriaEmessaA:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     campo = "NCProvvisoriaGenerata";
                     break;
             }

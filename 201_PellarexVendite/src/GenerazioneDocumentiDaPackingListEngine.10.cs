@@ -93,7 +93,7 @@ namespace Pellarex.Vendite
                     if (dr.GetField<int>("OrdinamentoRottura") != ordinamentoRottura && !primoElemento)
                     {
                         //Rottura numeratore
-                        if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
+                        if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
                         {
                             if (drArticoloO != null)
                             {
@@ -120,11 +120,11 @@ namespace Pellarex.Vendite
                         //Elaborazione righe note a fine documento
                         if (tpn == TipoPosizioneNote.UltimoDocumento)
                         {
-                            this.InserisciRigaNota(idDocO, ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                            this.InserisciRigaNota(idDocO, ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                         }
                         else if (tpn == TipoPosizioneNote.DaAnalizzare)
                         {
-                            InserisciRigaNota(documenti, nrRiga, tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                            InserisciRigaNota(documenti, nrRiga, tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                             // A fresh dictionary keeps the closed document's source documents out
                             // of the next one's notes.
                             documenti = new Dictionary<int, RigaNota>();
@@ -174,7 +174,7 @@ namespace Pellarex.Vendite
                                         // note.
                                         if (dr.GetField<int>("OrdinamentoRottura") == ordinamentoRottura)
                                         {
-                                            this.InserisciRigaNota(dr.GetField<int>("IdDoc"), ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                                            this.InserisciRigaNota(dr.GetField<int>("IdDoc"), ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                                         }
                                         break;
                                     }
@@ -190,7 +190,7 @@ namespace Pellarex.Vendite
                                     }
                                 case TipoPosizioneNote.UltimaRiga:
                                     {
-                                        this.InserisciRigaNota(dr.GetField<int>("IdDoc"), ref nrRiga, idRottura, dr.GetField<string>("NumeroDocumento"), dr.GetField<DateTime>("DataDocumento"), tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                                        this.InserisciRigaNota(dr.GetField<int>("IdDoc"), ref nrRiga, idRottura, dr.GetField<string>("NumeroDocumento"), dr.GetField<DateTime>("DataDocumento"), tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                                         break;
                                     }
                             }
@@ -200,7 +200,7 @@ namespace Pellarex.Vendite
                         // Outside invoices, and for invoice rows with RotturaArticolo 0, every
                         // packing row becomes its own line. Any group still pending is written
                         // first, so line numbers follow the row order.
-                        if ((Entity.TipoDocumentoDestinazione != TipologiaDocumento.Fattura && Entity.TipoDocumentoDestinazione != TipologiaDocumento.FatturaAccompagnatoria) || dr.GetField<int>("RotturaArticolo") == 0)
+                        if ((Entity.TipoDocumentoDestinazione != TipologiaDocumento.FatturaEmessa && Entity.TipoDocumentoDestinazione != TipologiaDocumento.FatturaAccompagnatoria) || dr.GetField<int>("RotturaArticolo") == 0)
                         {
                                 //inserimento riga corrente
                                 if (drArticoloO != null)
@@ -307,7 +307,7 @@ namespace Pellarex.Vendite
                             drArticoloO = dr;
                         }
 
-                        if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
+                        if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
                         {
                             if (dr.GetField<int>("RotturaArticolo") != 0)
                             {
@@ -329,7 +329,7 @@ namespace Pellarex.Vendite
                 }
 
                 // The last invoice group is still pending after the loop and is written here.
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
                 {
                     //Dopo l'ultimo elemento devo inserire l'ultimo articolo 
                     if (drArticoloO != null)
@@ -346,7 +346,7 @@ namespace Pellarex.Vendite
                 //qui sappiamo che si è all'ultimo elemento
                 if (tpn == TipoPosizioneNote.UltimoDocumento)
                 {
-                    this.InserisciRigaNota(idDocO, ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                    this.InserisciRigaNota(idDocO, ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                 }
                 else if (tpn == TipoPosizioneNote.DaAnalizzare)
                 {
@@ -354,11 +354,11 @@ namespace Pellarex.Vendite
                     // document is written instead.
                     if (documenti.Count > 0)
                     {
-                        InserisciRigaNota(documenti, nrRiga, tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                        InserisciRigaNota(documenti, nrRiga, tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                     }
                     else
                     {
-                        this.InserisciRigaNota(idDocO, ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
+                        this.InserisciRigaNota(idDocO, ref nrRiga, idRottura, numeroDocumentoO, dataDocumentoO, tmpIdDoc.TableName, TipologiaDocumento.OrdineDaCliente, nomeTabellaOrigine, Entity.RiferimentoNumerazione, parametriAzienda, false);
                     }
 
                 }
@@ -430,7 +430,7 @@ namespace Pellarex.Vendite
                 DocumentoVenditaEntity testata = null;
                 // The header is read as a delivery-note entity for DDT and as an invoice entity
                 // for every other destination type.
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                 {
                     testata = engine.ExecuteRead<DDTEmessoEntity>();
                 }

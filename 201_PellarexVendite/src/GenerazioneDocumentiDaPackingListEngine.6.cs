@@ -195,7 +195,7 @@ namespace Pellarex.Vendite
 
             // Movimentazioni di codice gia impostato nelle testate di origine
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analytics) &&
-                entityDestinazione.TipoDocumento != TipologiaDocumento.DDTAcquisto) // Per questi doc non è visibile il CDC nella mov
+                entityDestinazione.TipoDocumento != TipologiaDocumento.DDTRicevuto) // Per questi doc non è visibile il CDC nella mov
             {
                 entityDestinazione.CentroDiCosto = testaSorgenteEntity.CentroDiCosto;
                 entityDestinazione.SottocentroDiCosto = testaSorgenteEntity.SottocentroDiCosto;
@@ -305,7 +305,7 @@ namespace Pellarex.Vendite
             #endregion
 
             // EXP-3562 Impegni su ordini
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaSaldare)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaSaldare)
             {
                 entityDestinazione.SituazionePagamentoOrdine = testaSorgenteEntity.SituazionePagamentoOrdine;
                 entityDestinazione.DataPagamentoOrdine = testaSorgenteEntity.DataPagamentoOrdine;

@@ -183,7 +183,7 @@ namespace Pellarex.Vendite
                 // Invoices and receipts are numbered by VAT register, all other documents by
                 // delivery book. clsNumerazione is reset here on every pass, so one customer's
                 // register never carries over to the next document.
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini)
                 {
                     clsNumerazione = propDoc.SezionaleIva;
                 }
@@ -203,7 +203,7 @@ namespace Pellarex.Vendite
                     // For invoices and receipts the order of precedence is: row register, then
                     // customer register, then document property. Empty or whitespace values fall
                     // through to the next one.
-                    if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini)
+                    if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini)
                     {
                         AnagraficaOperativa anagrafica = AlbeTorCommon.GetAnagraficaOperativa(base.AlbeTor, TipoAnagraficaOperativa.Cliente, datiSingoloTrasporto.IdAnagrafica);
                         if (anagrafica.IsValid)
@@ -386,7 +386,7 @@ namespace Pellarex.Vendite
             insertInto.Append("SELECT CAST(0 As Int) As IdRigaElaborazione, R.IdDoc, R.IdRiga, NrRiga, CAST(0 As Int) As IdDocRelationInfo, TipoRiga, R.CodArt, R.Descrizione, CodDep As Deposito, CodCausale ");
             // The slave schema depends on the destination type: only delivery notes get the
             // Deposito2 and CodCausale2 columns.
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                 insertInto.Append(", CodDep As Deposito2, CodCausale AS  CodCausale2 ");
             insertInto.Append(",CodUnMis, Qta, ValoreUnitario,");
 

@@ -256,7 +256,7 @@ namespace Pellarex.Vendite
             DocumentoVenditaEntity documentoMorfing = null;
             // The entity is built only to run the totals calculation for the destination type.
             // Every destination other than DDT is computed as an invoice.
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
             {
                 documentoMorfing = new DDTEmessoEntity();
             }
@@ -353,7 +353,7 @@ namespace Pellarex.Vendite
             sql.Append("FROM ");
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     sql.Append("STDClassiOrdini ");
                     sql.Append("WHERE CodClasse = @ClasseNumerazione ");
                     sql.Append(" AND TipoOrdine = @TipoFamiglia ");
@@ -447,7 +447,7 @@ namespace Pellarex.Vendite
             // later. The totals columns start at zero.
             sql.Append(" CAST('' As varchar(10)) As ClasseNumerazione, CAST('01/01/1900' As datetime) As DataDocumentoInput, ");
             sql.Append("CAST(0 As int) As TotaleNrColli, CAST(0 As decimal(19,8)) As TotalePesoNetto, CAST(0 As decimal(19,8)) As TotalePesoLordo, CAST(0 As decimal(19,8)) As TotaleCubaggio ");
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaNC)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaNC)
             { 
 				// For invoices and credit notes, each source IdDoc becomes its own break key when
 				// the customer does not take summarised invoices. Customers with
@@ -456,7 +456,7 @@ namespace Pellarex.Vendite
             }
             sql.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             sql.Append("FROM " + Entity.TabellaSelezioni + " TS ");
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaNC)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaNC)
             {
                 // The CASE above reads STDAnagraficaClienti, so this join must stay under the same
                 // condition as that column. LEFT JOIN keeps selection rows with no customer

@@ -77,7 +77,7 @@ namespace Pellarex.Vendite
 						
 			// RotturaDocumento is written only for invoices and credit notes. In that case a
 			// customer without summarized invoices gets one document per source IdDoc.
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				querySelect.Append(", RotturaDocumento ");
 			}
@@ -104,7 +104,7 @@ namespace Pellarex.Vendite
 			querySelect.Append(" CAST('' As varchar(10)) As ClasseNumerazione, CAST('01/01/1900' As datetime) As DataDocumentoInput, ");
 			querySelect.Append("SUM(IsNull(NrColli, 0)) As TotaleNrColli, SUM(IsNull(PesoNetto, 0)) As TotalePesoNetto, SUM(IsNull(PesoLordo, 0)) As TotalePesoLordo, SUM(IsNull(Cubaggio, 0)) As TotaleCubaggio ");
 			
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				// Because of the LEFT JOIN, a customer with no STDAnagraficaClienti row has a NULL
 				// FattureRiepilogate. CASE NULL WHEN 0 does not match, so the ELSE branch gives 0
@@ -114,7 +114,7 @@ namespace Pellarex.Vendite
 
 			querySelect.Append("FROM " + Entity.TabellaSelezioni + " TS ");
 		
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				querySelect.AppendFormat("LEFT JOIN STDAnagraficaClienti ON TS.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
 			}
@@ -150,7 +150,7 @@ namespace Pellarex.Vendite
 			querySelect.Append(criteriRotturaGroupBy);
 			
 			//Se flaggaato fatture riepilogate flag si comporta come se ci fosse uno documento per riga
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				// This expression must stay identical to the RotturaDocumento column in the
 				// SELECT, or SQL Server rejects the ungrouped column.
@@ -211,7 +211,7 @@ namespace Pellarex.Vendite
 			selectSql.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
 			
 			//Se flaggaato fatture riepilogate flag si comporta come se ci fosse uno documento per riga
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				selectSql.Append(", CASE A.FattureRiepilogate WHEN 0 THEN IdDoc ELSE 0 END ");
 			}
@@ -243,7 +243,7 @@ namespace Pellarex.Vendite
 
 			selectSql.Append(", ImportoScontoRiga ");
 
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				selectSql.Append(",NrGiorniRateiRisconti, DataInizioRateiRisconti, DataFineRateiRisconti ");
 			}
@@ -252,7 +252,7 @@ namespace Pellarex.Vendite
 			selectSql.Append(", QtaNonFatturata, TS.IdDocPacking, TS.IdRigaPacking ");
 			selectSql.AppendFormat("FROM {0} TS ", Entity.TabellaSelezioni);
 
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				selectSql.Append("LEFT JOIN STDAnagraficaClienti A ON TS.IdAnagrafica = A.IdAnagrafica ");
 			}
@@ -276,7 +276,7 @@ namespace Pellarex.Vendite
 			selectSql.AppendFormat(criteriRotturaGroupBy);
 		
 			//Se flaggaato fatture riepilogate flag si comporta come se ci fosse uno documento per riga
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				selectSql.Append(", CASE A.FattureRiepilogate WHEN 0 THEN IdDoc ELSE 0 END ");
 			}
@@ -288,7 +288,7 @@ namespace Pellarex.Vendite
 				selectSql.AppendFormat(", TS.PercEsenzConai, ImportoContributoConaiTONEURO ");
 			}
 			
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDiVendita || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiAccreditoDiVendita)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				selectSql.AppendFormat(", A.AccorpaArticoli, A.AccorpaServizi, TS.RigheAgenti, TS.IdMovCdcManuale, TS.IdMovComManuale, TS.IdMovCdcDettagliManuale, TS.DettagliManuali, TS.CodConto, CodIva, TS.PercEsenzConai, ImportoContributoConaiTONEURO, TS.IdListino, TS.IdListinoAcquisto, TS.IdAnagraficaFornitore ");
 				selectSql.Append(",NrGiorniRateiRisconti, DataInizioRateiRisconti, DataFineRateiRisconti, TS.TipoOrdine, CodCommessa, CodSottocommessa, TS.CodCDC, TS.CodSottoCDC, TS.SoggettoARitenutaAccontoAttivaRighe, TS.ServizioPrepagato ");

@@ -338,7 +338,7 @@ namespace Pellarex.Vendite
 
 			// BollaEmessa simulates delivery note rows; every other destination simulates invoice
 			// rows.
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaEmessa)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
 			{
 				this.EseguiSimulazione<TestaSimulazioneDocumentoPicking
 					, RigaSimulazioneDocumentoDaPackingList
@@ -375,7 +375,7 @@ namespace Pellarex.Vendite
 
 			// The same split as in the simulation applies: BollaEmessa generates delivery notes
 			// and any other destination generates invoices.
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaEmessa)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
 			{
 				this.GeneraDocumenti<OrdineDaClienteEntity
 				   , DDTEmessoEntity
@@ -440,8 +440,8 @@ namespace Pellarex.Vendite
 				sb.AppendFormat("SELECT {0}.IdDoc, {0}.IdDocRelationInfo, ClasseNumerazione, ", Entity.Simulazione.Slave.TableName + " ");
 				// Supplier origins select IdAnagraficaInput and RagioneSocialeFornitore in place
 				// of RagioneSociale.
-				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaRicevuta)
-					|| Entity.TipoDocumentoOrigine == TipologiaDocumento.RDAFornitore)
+				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaRicevuta)
+					|| Entity.TipoDocumentoOrigine == TipologiaDocumento.RichiestaDiAcquisto)
 				{
 					sb.Append("IdAnagraficaInput, RagioneSocialeFornitore, ");
 				}
@@ -461,7 +461,7 @@ namespace Pellarex.Vendite
 				if (dt.Rows.Count > 0)
 				{
 					engineDocDestinazione = CreateEngine<E>(Pellarex.Common.ItemName.GetItemName(crit.TipoDocumentoDestinazione));
-					var engine = CreateEngine<DocumentoVenditaEngine>(Pellarex.Common.ItemName.GetItemName(TipologiaDocumento.OrdineDaFornitore));
+					var engine = CreateEngine<DocumentoVenditaEngine>(Pellarex.Common.ItemName.GetItemName(TipologiaDocumento.OrdineAFornitore));
 
 					int iddocCurr = 0;     //iddoc di raggruppamento attuale
 
@@ -495,7 +495,7 @@ namespace Pellarex.Vendite
 							// Transport service rows are carried over only under the licence, and
 							// never for RDA, packing list or job order origins.
 							if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTrasportoConsegna) 
-								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.RDAFornitore
+								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto
 								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.PackingList
 								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.JobOrder
 							)

@@ -131,7 +131,7 @@ namespace Pellarex.Vendite
             switch (Entity.TipoDocumentoSelezione)
             {
                 case TipologiaDocumento.IndefinitoODocOriginale:
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                 case TipologiaDocumento.Contratto:
                     return Entity.CodiceRicerca != 0 ? true : false;
                 case TipologiaDocumento.Distinta:
@@ -175,7 +175,7 @@ namespace Pellarex.Vendite
             // below resolves to the grid table. For an unlisted type, sql stays empty.
             switch (Entity.TipoDocumentoSelezione)
             {
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     // Only row types 2 and 3 of the production document are read. The row
                     // description wins over the article master one when present.
                     sql = String.Format(@"SELECT DISTINCT R.CodArt, ISNULL(R.Descrizione, AA.Descrizione) AS Descrizione INTO {0} 

@@ -272,7 +272,7 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@numeroDocumento", DataType.String, entityOrdineFatturazione.NumeroDocumento));
             parameters.Add(new DataParameter("@dataDocumento", DataType.Date, entityOrdineFatturazione.DataDocumento));
             parameters.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityOrdineFatturazione.TotaleDocumento));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineDaCliente));
 
 
             DataDB db = DataDBFactory.DBCreate();
@@ -294,7 +294,7 @@ namespace Pellarex.Vendite
             DataParameters par = new DataParameters();
             par.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
             par.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
-            par.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
+            par.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineDaCliente));
             string sqlCampi = "@idDocRelationInfo, @ragioneSociale, @tipoDocumento";
             string sql = string.Empty;
             string sqlRighe = string.Empty;
@@ -501,7 +501,7 @@ namespace Pellarex.Vendite
                 {
                     this.elencoIdDocGenerati = new List<ElencoDocumentiDaStampare>();
                 }
-                this.elencoIdDocGenerati.Add(new ElencoDocumentiDaStampare(entityOrdineFatturazione.IdDocumento, TipologiaDocumento.OrdineCliente));
+                this.elencoIdDocGenerati.Add(new ElencoDocumentiDaStampare(entityOrdineFatturazione.IdDocumento, TipologiaDocumento.OrdineDaCliente));
             }
         }
 
@@ -1525,7 +1525,7 @@ namespace Pellarex.Vendite
         private MessageItem CheckCongruenzaProprietà(string proprietaOrigine, string proprietaDestinazione)
         {
             ProprietaDocumentoOperativo proprietàOrigine = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, Common.UtilityGestionale.TipoFamiglia(TipologiaDocumento.Contratto), proprietaOrigine);
-            ProprietaDocumentoOperativo proprietàDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, Common.UtilityGestionale.TipoFamiglia(TipologiaDocumento.OrdineCliente), proprietaDestinazione);
+            ProprietaDocumentoOperativo proprietàDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, Common.UtilityGestionale.TipoFamiglia(TipologiaDocumento.OrdineDaCliente), proprietaDestinazione);
             if (proprietàOrigine.IsValid && proprietàDestinazione.IsValid)
             {
                 if (proprietàOrigine.TipoValoreUnitario != proprietàDestinazione.TipoValoreUnitario)

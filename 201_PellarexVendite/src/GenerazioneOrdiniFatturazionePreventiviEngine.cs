@@ -107,7 +107,7 @@ namespace Pellarex.Vendite
             opzioniParam.NumeraDocumento = false;
             opzioniParam.RegistraDocumento = false;
             opzioniParam.StampaDocumento = false;
-            opzioniParam.TipoDocumento = TipologiaDocumento.Undefined;
+            opzioniParam.TipoDocumento = TipologiaDocumento.Nessuno;
 
             OperazioniDocumenti operazioniDocumenti = new OperazioniDocumenti();
             operazioniDocumenti.SetDefaultOperazioni(opzioniParam);
@@ -295,7 +295,7 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@numeroDocumento", DataType.String, entityOrdineFatturazione.NumeroDocumento));
             parameters.Add(new DataParameter("@dataDocumento", DataType.Date, entityOrdineFatturazione.DataDocumento));
             parameters.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityOrdineFatturazione.TotaleDocumento));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineDaCliente));
 
             DataDB db = DataDBFactory.DBCreate();
 
@@ -317,7 +317,7 @@ namespace Pellarex.Vendite
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
             parameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineDaCliente));
 
             string table = string.Empty;
             string tableMsgs = string.Empty;
@@ -491,7 +491,7 @@ namespace Pellarex.Vendite
                     elencoIdDocGenerati = new List<ElencoDocumentiDaStampare>();
                 }
 
-                elencoIdDocGenerati.Add(new ElencoDocumentiDaStampare(entityOrdineFatturazione.IdDocumento, TipologiaDocumento.OrdineCliente));
+                elencoIdDocGenerati.Add(new ElencoDocumentiDaStampare(entityOrdineFatturazione.IdDocumento, TipologiaDocumento.OrdineDaCliente));
             }
         }
 

@@ -2537,7 +2537,7 @@ namespace Pellarex.Vendite
 						}
 					}
 
-					if (Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaVendita || aRow.GetField<int>("RotturaArticolo") == 0)
+					if (Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaEmessa || aRow.GetField<int>("RotturaArticolo") == 0)
 					{
 						if (aRigaSimulazione != null)
 						{
@@ -2627,7 +2627,7 @@ namespace Pellarex.Vendite
 					}
 
 					if (Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.BollaUscitaMagazzino
-					   || ((Entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.DDTConto_Lavorazione_Fornitore && Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaVendita) || Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.PackingList))
+					   || ((Entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.DDTConto_Lavorazione_Fornitore && Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaEmessa) || Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.PackingList))
 					{
 						if (aRow.GetField<int>("RotturaArticolo") != 0)
 						{

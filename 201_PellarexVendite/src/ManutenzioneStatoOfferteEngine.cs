@@ -196,7 +196,7 @@ namespace Pellarex.Vendite
             // A LEFT JOIN keeps offers whose status has no row in STDStatoOfferta. For those, the
             // description and status id come back null.
             query.AppendFormat("LEFT JOIN STDStatoOfferta ON ATTDocOfferte.IdStatoOfferta = STDStatoOfferta.IdStatoOfferta ");
-            query.AppendFormat("WHERE TipoDocumento = {0} ", (Int32)Enum.TipologiaDocumento.Offerta);
+            query.AppendFormat("WHERE TipoDocumento = {0} ", (Int32)Enum.TipologiaDocumento.OffertaDiVendita);
             // A null date, a zero id or status, or an empty class code turns off the matching
             // filter.
             query.AppendFormat("AND	(	@DallaDataDocumento	IS NULL ");

@@ -93,8 +93,8 @@ namespace Pellarex.Vendite
             // types are left out.
             foreach (var doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria ||
-                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaAccreditoEmessa ||
-                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaAccreditoEmessaProvvisoria ||
+                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa ||
+                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria ||
                                                      a.TipoDocumentoLink == 21 ||
@@ -132,8 +132,8 @@ namespace Pellarex.Vendite
             edp.ExecuteCommand(query);
             foreach (var doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria ||
-                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaAccreditoEmessa ||
-                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaAccreditoEmessaProvvisoria ||
+                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa ||
+                                                     a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale ||
                                                      a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria).ToList())
             {

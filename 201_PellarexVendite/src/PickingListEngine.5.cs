@@ -65,7 +65,7 @@ namespace Pellarex.Vendite
             // type: one for DDT, another for every other type.
             if(string.IsNullOrWhiteSpace(codTipoDocumento))
             {
-                if (tipoDocumentoDestinazione == TipologiaDocumento.DDT)
+                if (tipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                     codTipoDocumento = "PDDT";
                 else
                     codTipoDocumento = "PFEM";
@@ -75,7 +75,7 @@ namespace Pellarex.Vendite
 
             // The default numbering class comes from Bollettario for a DDT and from SezionaleIva
             // for any other destination.
-            if (tipoDocumentoDestinazione == TipologiaDocumento.DDT)
+            if (tipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                 mResult.Data.Add("ClasseNumerazioneDefault", proprieta.Bollettario);
             else
                 mResult.Data.Add("ClasseNumerazioneDefault", proprieta.SezionaleIva);
@@ -291,7 +291,7 @@ namespace Pellarex.Vendite
 
                 // SegueFattura is copied only for a DDT destination, and only when the source has
                 // a warehouse reason.
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDT)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
                 {
                     entityDestinazione.SegueFattura = testaSorgenteEntity.SegueFattura;
                 }
@@ -347,7 +347,7 @@ namespace Pellarex.Vendite
 
             // The edited numbering class goes to Bollettario for a DDT. Any other destination is
             // cast to FatturaEmessaEntity, so it must be one.
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.DDT)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.DDTEmesso)
             {
                 ((DDTEmessoEntity)entityDestinazione).Bollettario = pickingListEntity.DatiModificabili[idxRow].ClasseNumerazione;
             }
@@ -356,7 +356,7 @@ namespace Pellarex.Vendite
                 ((FatturaEmessaEntity)entityDestinazione).SezionaleIva = pickingListEntity.DatiModificabili[idxRow].ClasseNumerazione;
             }
 
-            if (entityDestinazione.TipoDocumento != TipologiaDocumento.DDT)
+            if (entityDestinazione.TipoDocumento != TipologiaDocumento.DDTEmesso)
             {
                 if (!string.IsNullOrWhiteSpace(((FatturaEmessaEntity)entityDestinazione).SezionaleIva))
                 {

@@ -18,7 +18,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override void CompilaCodaSchedaTrasporto(DocumentoOperativoEntity entityDestinazione, CodaDocumentoOperativo codaSorgenteEntity)
         {
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.DocumentoTrasporto)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.DDTEmesso)
                 CompilaSchedaTrasportoDocumento<DDTEmessoEntity>(entityDestinazione, codaSorgenteEntity);
             else
                 CompilaSchedaTrasportoDocumento<FatturaEmessaEntity>(entityDestinazione, codaSorgenteEntity);

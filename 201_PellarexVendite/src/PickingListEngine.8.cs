@@ -251,8 +251,8 @@ namespace Pellarex.Vendite
                 // The default series is recomputed for every row, so a customer's or row's series
                 // never carries over to the next row. Invoices and credit notes default to the VAT
                 // register; every other type uses the delivery-note book.
-                if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaVendita ||
-                    pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaCreditoVendita)
+                if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
+                    pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     classeNumerazione = proprietaEntity.SezionaleIva;
                 }
@@ -272,8 +272,8 @@ namespace Pellarex.Vendite
                 }
                 else
                 {
-                    if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaVendita ||
-                        pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaCreditoVendita)
+                    if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
+                        pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
                     {
                         var anagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, TipoAnagraficaOperativa.Cliente, datiTrasporto.IdAnagrafica);
 

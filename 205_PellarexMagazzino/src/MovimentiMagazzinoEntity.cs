@@ -680,10 +680,10 @@ namespace Pellarex.Magazzino
             // Movements linked to customer, supplier, purchase or production orders, or to their
             // drafts, skip the bollettario and date checks. A movement with no linked document
             // always gets these checks.
-            if((TipoDocumentoCollegato != TipologiaDocumento.OrdineCliente 
+            if((TipoDocumentoCollegato != TipologiaDocumento.OrdineDaCliente 
             && TipoDocumentoCollegato != TipologiaDocumento.BozzaOrdineCliente
             && TipoDocumentoCollegato != TipologiaDocumento.BozzaOrdineCliente2
-            && TipoDocumentoCollegato != TipologiaDocumento.OrdineFornitore
+            && TipoDocumentoCollegato != TipologiaDocumento.OrdineAFornitore
             && TipoDocumentoCollegato != TipologiaDocumento.BozzaOrdineFornitore
             && TipoDocumentoCollegato != TipologiaDocumento.BozzaOrdineFornitore2
             && TipoDocumentoCollegato != TipologiaDocumento.OrdineAcquistoCliente
@@ -851,7 +851,7 @@ namespace Pellarex.Magazzino
         [IgnorePropertyInXML]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.MovimentoMagazzino; }
+            get { return TipologiaDocumento.MovimentoDiMagazzino; }
         }
 
         public override string CodiceNumerazione

@@ -8,7 +8,7 @@ namespace Pellarex.Magazzino
 	/// <summary>
 	/// Navigation entity for stock movements. It points the shared navigation logic at the MAGMov
 	/// header, row and fulfilment-detail tables and tags them as
-	/// TipologiaDocumento.MovimentoMagazzino.
+	/// TipologiaDocumento.MovimentoDiMagazzino.
 	/// </summary>
 	[DataContract(Namespace = "http://www.pellarex.it/entity")]
 	public class MovimentoMagazzinoNavigazioneDocEntity : DocumentoCommonNavigazioneDocEntity
@@ -30,7 +30,7 @@ namespace Pellarex.Magazzino
 		}
 		public override TipologiaDocumento TipoDocumento { 
 			get {
-				return TipologiaDocumento.MovimentoMagazzino;
+				return TipologiaDocumento.MovimentoDiMagazzino;
 			}
 		}
 		public MovimentoMagazzinoNavigazioneDocEntity() : base()

@@ -200,7 +200,7 @@ namespace Pellarex.Operativi
                             // registration options.
                             if (!tutteAutorizzate)
                             {
-                                if (docOperativo.TipoDocumento == TipologiaDocumento.Ordine_Cliente)
+                                if (docOperativo.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
                                 {
                                     docOperativo.Emesso = false;
                                 }
@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
                         }
                         if (tutteAutorizzate)
                         {
-                            if (docOperativo.TipoDocumento == TipologiaDocumento.Ordine_Cliente)
+                            if (docOperativo.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
                             {
                                 docOperativo.Emesso = true;
                             }
@@ -332,7 +332,7 @@ namespace Pellarex.Operativi
                         {
                             docOperativo.Registrato = true;
                             docOperativo.Magazzino = true;
-                            if (docOperativo.TipoDocumento == TipologiaDocumento.Ordine_Cliente)
+                            if (docOperativo.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
                             {
                                 docOperativo.Emesso = true;
                             }

@@ -56,7 +56,7 @@ namespace Pellarex.Operativi
 
             // By operator precedence, a work order to customers as origin adds the job columns for
             // any destination. The other two cases depend on the destination type.
-            if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente) ||
+            if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente) ||
                 (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDiLavoroAClienti || (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDiLavoroAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingList)))
             {
                 sqlSlave.Append(", CodCommessa, CodSottocommessa ");

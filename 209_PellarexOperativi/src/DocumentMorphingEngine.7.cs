@@ -221,9 +221,9 @@ namespace Pellarex.Operativi
 
             mesColsValueTable.Append("CodUnMis, Qta, ValoreUnitario, PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore, Imponibile, Imposta, Totale, NrColli, PesoNetto, PesoLordo, Cubaggio, DataPresuntaConsegna, IdRigaLinkDoc, RigaAccorpata, ImportoSconto, IdMovCdcManuale, IdMovComManuale, IdMovCdcDettagliManuale, ChiudiRigaLinkDoc ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdiniAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
-                || Entity.TipoDocumentoOrigine == TipologiaDocumento.PreventiviAClienti && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
+                || Entity.TipoDocumentoOrigine == TipologiaDocumento.Preventivo && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
 
             {
 
@@ -250,7 +250,7 @@ namespace Pellarex.Operativi
 
                 + idRottura.ToString() + " , ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdiniAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura)
 
             {
 
@@ -286,7 +286,7 @@ namespace Pellarex.Operativi
             // computed by CreaRigaDocumentoSimulazione. Otherwise they are copied from the
             // selection table, and only the quantity is overridden. The parameter block at 341
             // must use the same condition.
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdiniAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
                 || Entity.TipoDocumentoOrigine == TipologiaDocumento.UscitaTerzistaProvvisoria)
 
@@ -321,9 +321,9 @@ namespace Pellarex.Operativi
             // ForzaChiusuraRiga of the selection fills ChiudiRigaLinkDoc of the simulation.
             mesColsValueTable.Append(" , IdMovCdcManuale, IdMovComManuale, IdMovCdcDettagliManuale, ForzaChiusuraRiga ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdiniAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
-                || Entity.TipoDocumentoOrigine == TipologiaDocumento.PreventiviAClienti && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
+                || Entity.TipoDocumentoOrigine == TipologiaDocumento.Preventivo && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
 
             {
 
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
 
 
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdiniAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
                 || Entity.TipoDocumentoOrigine == TipologiaDocumento.UscitaTerzistaProvvisoria)
 
@@ -417,7 +417,7 @@ namespace Pellarex.Operativi
             // The flag is true only when RotturaArticolo is 2 or more; 0 or 1 leaves it false.
             dataParameters.Add(new DataParameter("@RigaAccorpata", DataType.Boolean, DataTableHelper.GetField<int>(dr, "RotturaArticolo") > 1));
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdiniAFornitori && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
                 || Entity.TipoDocumentoOrigine == TipologiaDocumento.UscitaTerzistaProvvisoria)
 
@@ -1081,7 +1081,7 @@ namespace Pellarex.Operativi
 
             {
 
-                case TipologiaDocumento.OrdiniAFornitori:
+                case TipologiaDocumento.OrdineAFornitore:
 
                 case TipologiaDocumento.UscitaTerzistaProvvisoria:
 
@@ -1089,7 +1089,7 @@ namespace Pellarex.Operativi
 
                     break;
 
-                case TipologiaDocumento.RichiesteOfferta:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
 
                     value = DataTableHelper.GetField<string>(dr, "CodBollettario");
 

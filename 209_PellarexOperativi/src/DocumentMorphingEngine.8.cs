@@ -41,7 +41,7 @@ namespace Pellarex.Operativi
                     break;
                 // Service interventions have no family column, so @TipoFamiglia is not used in
                 // this case even though it is still passed.
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     sbQuery.Append("CRMClassiInterventi ");
                     sbQuery.Append("WHERE CodClasse = @ClasseNumerazione ");
                     break;

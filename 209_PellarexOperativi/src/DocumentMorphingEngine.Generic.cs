@@ -28,7 +28,7 @@ namespace Pellarex.Operativi
                 sb.Append(", ");
             }
 
-            if (entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.OrdineAcquisto && entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.Nota)
+            if (entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.OrdineAFornitore && entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.Nota)
             {
                 // Style 112 reads the literal as yyyymmdd, so both delivery dates come back as 1
                 // January 1900.
@@ -49,7 +49,7 @@ namespace Pellarex.Operativi
 
             // The ORDER BY sets the order of the returned list. Purchase proposals, and purchase
             // orders turned into notes, sort by supplier name within each IdDocRelationInfo.
-            if ((entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.OrdineAcquisto && entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.Nota)
+            if ((entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.OrdineAFornitore && entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.Nota)
                 || entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.PropostaAcquisto)
 
                 sb.Append("ORDER BY IdDocRelationInfo, RagioneSocialeFornitore");

@@ -219,7 +219,7 @@ namespace Pellarex.Operativi
 			opDocParamEntity.NumeraDocumento = false;
 			opDocParamEntity.RegistraDocumento = false;
 			opDocParamEntity.StampaDocumento = false;
-			opDocParamEntity.TipoDocumento = TipologiaDocumento.NessunValore;
+			opDocParamEntity.TipoDocumento = TipologiaDocumento.Nessuno;
 			var opDoc = new OperazioniDocumenti();
 			opDoc.SetDefaultOperazioni(opDocParamEntity);
 			Entity.OperazioniDocumenti = opDoc;

@@ -140,7 +140,7 @@ namespace Pellarex.Operativi
                             if ((Entity.TipoDocumento == TipologiaDocumento.Fattura && !parAzienda.NoCtrlPlafondOrdCli) ||
                                 Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && !parAzienda.NoCtrlPlafondOrdFor
                                 || (Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto && !parAzienda.NoCtrlPlafondDdtEmessi && parAzienda.NoCtrlPlafondOrdCli
-                                || Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasportoRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && parAzienda.NoCtrlPlafondOrdFor))
+                                || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && parAzienda.NoCtrlPlafondOrdFor))
                             {
                                 // TotaleNonImponibile is added back only when SegueFattura is set.
                                 // Example: 12500 - 3000 + 0 = 9500.
@@ -155,7 +155,7 @@ namespace Pellarex.Operativi
                             }
 
                             if (Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto && !parAzienda.NoCtrlPlafondDdtEmessi && !parAzienda.NoCtrlPlafondOrdCli
-                                || Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasportoRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && !parAzienda.NoCtrlPlafondOrdFor)
+                                || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && !parAzienda.NoCtrlPlafondOrdFor)
                             {
                                 decimal TotRigheOrdinateEvase = 0;
                                 // totaleImponibile is declared outside the row loop, so its value

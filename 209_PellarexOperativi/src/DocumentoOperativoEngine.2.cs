@@ -148,10 +148,10 @@ namespace Pellarex.Operativi
                     {
                         // A DDT fulfilling at least one customer quote line passes true, every
                         // other document passes false.
-                        if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.ClientePreventivo).Count() > 0) { AggiornaRigheDocLink(db, Segno.Positivo, true, Entity.IdDocumento); } else { AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.IdDocumento); }
+                        if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.Preventivo).Count() > 0) { AggiornaRigheDocLink(db, Segno.Positivo, true, Entity.IdDocumento); } else { AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.IdDocumento); }
                     }
                     else { AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.IdDocumento); }
-                    if (Entity.TipoDocumento == TipologiaDocumento.ClienteOrdine)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
                     {
                         AggiornaStatoChiusuraRigheKit(db);
                     }
@@ -280,7 +280,7 @@ namespace Pellarex.Operativi
             {
                 Entity.Registrato = false;
                 Entity.Magazzino = false;
-                if (Entity.TipoDocumento == TipologiaDocumento.ClienteRicevutaFiscale)
+                if (Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale)
                 {
                     Entity.Emesso = false;
                 }

@@ -130,7 +130,7 @@ namespace Pellarex.Operativi
 				// class fills one engine per movement.
 				if(Entity.OpzioniDocumento.AggiornaValoriMagazzino)
 				{
-					if(Entity.TipoDocumento == TipologiaDocumento.FattureAcquisto ||
+					if(Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
 						Entity.TipoDocumento == TipologiaDocumento.AggiornamentoListinoAcquisto)
 					{
 						var aggiornavaloriEngine = CreateDataLayer<AggiornaValoriMagazzinoPrepare>("AggiornaValoriMagazzinoPrepare");
@@ -176,10 +176,10 @@ namespace Pellarex.Operativi
 					if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAutorizzazioneDocumenti))
 					{
 						#region aggiornamento dei documenti in base all'importo dell'autorizzazione
-						if(Entity.TipoDocumento == TipologiaDocumento.BolleVendita ||
-							Entity.TipoDocumento == TipologiaDocumento.BolleAcquisto ||
-							Entity.TipoDocumento == TipologiaDocumento.FattureVendita ||
-							Entity.TipoDocumento == TipologiaDocumento.FattureAcquisto ||
+						if(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
+							Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
+							Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
+							Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
 							Entity.TipoDocumento == TipologiaDocumento.Ddt)
 						{
 							// The check uses the class code in ProprietaEDI, but the threshold is

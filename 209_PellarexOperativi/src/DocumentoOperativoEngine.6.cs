@@ -274,7 +274,7 @@ namespace Pellarex.Operativi
 			// its own linked-entity type.
 			if (Entity.GeneraMagazzino && Entity.IdMovimentoMagazzino > 0)
 			{
-				return TipologiaDocumento.MovimentoMagazzino;
+				return TipologiaDocumento.MovimentoDiMagazzino;
 			}
 			else
 			{

@@ -256,7 +256,7 @@ namespace Pellarex.Operativi
                 // Zero totals on purchase orders are a Warning when closed by value and an Alert
                 // otherwise. Preventivo and DOCUMENTO_CONSEGNA may legitimately total zero and get
                 // no message.
-                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAcquisto)
+                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                 {
                     // The cast goes through object because Entity's static type does not convert
                     // to DocumentoAcquistoEntity directly. At run time it throws unless every
@@ -274,7 +274,7 @@ namespace Pellarex.Operativi
             {
                 // With WarningOff, a zero-total purchase order closed by value still gets its
                 // Warning. Every other zero-total message is suppressed.
-                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAcquisto && ((DocumentoAcquistoEntity)(object)Entity).ChiusuraAValore)
+                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && ((DocumentoAcquistoEntity)(object)Entity).ChiusuraAValore)
                     messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Warning));
             }
 

@@ -328,7 +328,7 @@ namespace Pellarex.Operativi {
 							}
 							else {
 								// altrimenti cerco le scadenze della prima nota
-								s = scadenzeDAL.Read(TipologiaDocumento.PrimaNota, Entity.IdPrimaNota);
+								s = scadenzeDAL.Read(TipologiaDocumento.PrimaNotaDefinitiva, Entity.IdPrimaNota);
 							}
 							// Due dates are regenerated only when not manual, not edited and not
 							// yet matched by closures; otherwise the stored ones are kept as they
@@ -470,7 +470,7 @@ namespace Pellarex.Operativi {
 		private void PrepareUpdate_Analitica() {
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica) && !string.IsNullOrWhiteSpace(this.Entity.CodCausaleCommessa)) //SOLO SE È STATA INSERITA UNA COMMESSA
 			{
-				if (this.Entity.TipoDocumento != TipologiaDocumento.OrdineAlFornitore && this.Entity.TipoDocumento != TipologiaDocumento.OrdineAperto) {
+				if (this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.OrdineAperto) {
 					// nessuna riga con causale analitica: la commessa di testata non è più valida
 					if (this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => !string.IsNullOrEmpty(a.CausaleAnalitica)).Count() == 0) {
 						this.Entity.CodCausaleCommessa = String.Empty;

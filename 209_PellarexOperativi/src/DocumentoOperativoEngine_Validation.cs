@@ -125,13 +125,13 @@ namespace Pellarex.Operativi
 
                     // Kit and bundle warnings apply only to these document types. Some of them
                     // qualify only when a warehouse reason is set.
-                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineCliente ||
-                        Entity.TipoDocumento == TipologiaDocumento.DocTrasportoCliente ||
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                        Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                         Entity.TipoDocumento == TipologiaDocumento.DocumentoDiRivalsa ||
                         Entity.TipoDocumento == TipologiaDocumento.VariazioneMerceClienti ||
                         (Entity.TipoDocumento == TipologiaDocumento.MagazzinoAllAccompagnatorie && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
                         (Entity.TipoDocumento == TipologiaDocumento.ProdottoInLavorazione && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
-                        (Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasportoFornitore && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
+                        (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
                         (Entity.TipoDocumento == TipologiaDocumento.DocTrasportoClienteSpedito && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)))
                     {
                         if (this.KitNonEsploso(riga))
@@ -155,7 +155,7 @@ namespace Pellarex.Operativi
                         }
                     }
 
-                    if(Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasportoFornitore ||
+                    if(Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
                         Entity.TipoDocumento == TipologiaDocumento.RichiestaOrdineACliente)
                     {
                         PianoDeiConti pianoDeiConti = AlbeTorCommon.GetPianoDeiConti(this.AlbeTor, riga.ContoContabile);

@@ -55,7 +55,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             // Receipts are looked for only on the sales side (issued invoices, issued delivery
             // notes, customer orders and customer offers).
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdiniCliente || Entity.TipoDocumento == TipologiaDocumento.OfferteCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
                 // Filters are matched by their display text. A filter with exactly this text must
                 // exist in Entity.Filtri, because FirstOrDefault returns null when none matches
@@ -121,7 +121,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             }
 
             // Ordini di Produzione
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdiniCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
                 // Production orders are always linked to the current customer order itself, not to
                 // documents found along the chain.
@@ -132,7 +132,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
 
             // Report di Collaudo
-            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DdtRicevutoCliente || Entity.TipoDocumento == TipologiaDocumento.FattureRicevute)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
                 if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked)
                 {
@@ -368,7 +368,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             // Only customer orders are loaded into the temporary table, each with the level it has
             // in the tree.
-            foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdiniCliente).ToList())
+            foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente).ToList())
             {
                 DataParameters parms = new DataParameters();
                 parms.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
@@ -610,7 +610,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             query = "CREATE TABLE ##Scontrini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
-            foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdiniCliente).ToList())
+            foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente).ToList())
             {
                 DataParameters parms = new DataParameters();
                 parms.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));

@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
 		{
 			DataParameters sp = base.GetRecordSelections();
 
-			if (Entity.TipoDocumento != Enum.TipologiaDocumento.Nullo)
+			if (Entity.TipoDocumento != Enum.TipologiaDocumento.Nessuno)
 			{
 				sp.Add(new DataParameter("TipoDocumento", "TipoDocumento", Entity.TableName, DataType.Int,
 												 Operator.Equal, Entity.TipoDocumento));

@@ -175,7 +175,7 @@ namespace Pellarex.Operativi
         {
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.OffertaCliente:
+                case TipologiaDocumento.OffertaDiVendita:
                     if (Entity.TipoAnagrafica == TipoAnagrafica.Lead)
                     {
                         TabellaAnagrafiche = "CRMAnagraficaClienti";
@@ -197,10 +197,10 @@ namespace Pellarex.Operativi
                     TabellaAnagrafiche = "STDAnagraficaClienti";
                     break;
                 case TipologiaDocumento.BollaDifferita:
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.BolloAcquisto:
-                case TipologiaDocumento.FatturaAcquisto:
-                case TipologiaDocumento.NotaCreditoAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.OrdiniPOSTicket:
                 case TipologiaDocumento.ImpegnoFornitore:
                 case TipologiaDocumento.OffertaFornitore:

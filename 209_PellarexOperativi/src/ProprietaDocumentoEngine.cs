@@ -45,7 +45,7 @@ namespace Pellarex.Operativi
 
 			if (mItemName == "ProprietaInterventi")
 			{
-				Entity.TipoDocumento = Enum.TipologiaDocumento.Intervento;
+				Entity.TipoDocumento = Enum.TipologiaDocumento.RapportoIntervento;
 				Entity.GestioneAnaliticaInterventi = LeggiGestioneAnaliticaInterventi();
 
 				if (Entity.GestioneAnaliticaInterventi)
@@ -127,8 +127,8 @@ namespace Pellarex.Operativi
 			{
 				if (!String.IsNullOrWhiteSpace(Entity.CausaleContabile))
 				{
-					if (Entity.TipoDocumento == Enum.TipologiaDocumento.FattureDiAcquisto ||
-						Entity.TipoDocumento == Enum.TipologiaDocumento.NoteDiCreditoFornitore)
+					if (Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaRicevuta ||
+						Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoRicevuta)
 					{
 						CausaliContabili causale = AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile);
 						if (causale.IsValid && causale.Operazione == Enum.OperazioneContabile.NonAggiornaIva)

@@ -405,7 +405,7 @@ namespace Pellarex.Operativi
             if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTacquisto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria && this.mEntityDestinazione.Accompagnatoria))
             {
                 // ... e neppure un passaggio da Ordine di acquisto a DDT, caso per cui ho già impostato comunque il deposito nella destinazione
-                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.OrdineAcquisto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTfornitore))
+                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTfornitore))
                 {
                     // Deposit and warehouse reason are not inherited from a purchase DDT into an
                     // accompanying invoice, or from a purchase order into a supplier DDT. The VAT

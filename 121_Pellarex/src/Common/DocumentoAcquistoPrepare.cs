@@ -620,11 +620,11 @@ namespace Pellarex.Common
                     sbNota.Append("Impegno Cliente ");
 
                     break;
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     sbNota.Append("Piano MPS ");
 
                     break;
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     sbNota.Append("Ordine Produzione ");
 
                     break;
@@ -677,12 +677,12 @@ namespace Pellarex.Common
                                     "INNER JOIN ATTDocRighe R ON T.IdDoc = R.IdDoc WHERE T.TipoDocumento = @TipoDocumento " +
                                     "AND T.IdDoc = @IdDoc AND R.IdRiga = @IdRiga ");
                     break;
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     sbSelect.Append("SELECT NumeroDocumento = T.NumeroMPS, DataDocumento =T.DataRegistrazione, R.NrRiga FROM PRDMPSTeste T " +
                                      "INNER JOIN PRDMPSRighe R ON T.IdMPS = R.IdMPS WHERE T.IdMPS = @IdDoc " +
                                      "AND R.IdRiga = @IdRiga ");
                     break;
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     sbSelect.Append("SELECT T.NumeroDocumento, DataDocumento = T.DataRegistrazione, NrRiga = R.Sequenza FROM PRDDocTeste T " +
                                     "INNER JOIN PRDDocRighe R ON T.IdDoc = R.IdDoc WHERE T.IdDoc = @IdDoc " +
                                     "AND R.IdRiga = @IdRiga ");

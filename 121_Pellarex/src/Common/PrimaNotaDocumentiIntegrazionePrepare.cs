@@ -108,7 +108,7 @@ namespace Pellarex.Common
                 ? true
                 : false;
 
-            mPrimaNotaDocumentoVenditeEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.PrimaNota;
+            mPrimaNotaDocumentoVenditeEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
             mPrimaNotaDocumentoVenditeEntity.IdDocumentoCollegato = 0;
             // The chosen numbering also fixes the IVA register code on the next line.
             mPrimaNotaDocumentoVenditeEntity.SetNumerazioneDocumento(GetSezionaleIntegrazione(mPrimaNotaDocumentoAcquistiEntity.NumerazioneDocumentoEDI, oParametriAzienda.SezionaleIvaVenditePerIntegrazione));
@@ -467,7 +467,7 @@ namespace Pellarex.Common
                     // the example above, 1000 is closed against an opening of 1220. Closure only
                     // happens if an opening item already exists, so the customer row must be added
                     // before the offset row.
-                    ChiudiScadenza(mPrimaNotaDocumentoVenditeEntity.ScadenzeChiusura, rigaScadenza, oldImporto, oldImportoVB, Enum.TipologiaDocumento.PrimaNota, -1, rigaContabileIntegrazione.IdRiga, tipoAnagrafica, rigaContabileIntegrazione.IdAnagrafica, mPrimaNotaDocumentoVenditeEntity.DataDocumento, mPrimaNotaDocumentoVenditeEntity.Divisa, mPrimaNotaDocumentoVenditeEntity.CambioEDI, "Autofattura Extra Cee");
+                    ChiudiScadenza(mPrimaNotaDocumentoVenditeEntity.ScadenzeChiusura, rigaScadenza, oldImporto, oldImportoVB, Enum.TipologiaDocumento.PrimaNotaDefinitiva, -1, rigaContabileIntegrazione.IdRiga, tipoAnagrafica, rigaContabileIntegrazione.IdAnagrafica, mPrimaNotaDocumentoVenditeEntity.DataDocumento, mPrimaNotaDocumentoVenditeEntity.Divisa, mPrimaNotaDocumentoVenditeEntity.CambioEDI, "Autofattura Extra Cee");
                 }
             }
         }
@@ -482,7 +482,7 @@ namespace Pellarex.Common
             scadenza.State = EntityState.Added;
             scadenza.TipoRata = Enum.TipoRata.Normale;
             scadenza.IdDocumento = mPrimaNotaDocumentoVenditeEntity.IdPrimaNota;
-            scadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNota;
+            scadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
             scadenza.IdScadenza = -1;
             scadenza.IdRiga = 1;
             scadenza.NumeroRata = 1;

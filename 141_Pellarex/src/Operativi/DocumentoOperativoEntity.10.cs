@@ -427,7 +427,7 @@ namespace Pellarex.Operativi
       // Orders take the first date that is not null in this order: confirmed delivery, requested
       // delivery, document competence date, registration date. Other document types skip the two
       // delivery dates.
-      if (this.TipoDocumento == TipologiaDocumento.OrdineVendita || this.TipoDocumento == TipologiaDocumento.OrdineAcquisto)
+      if (this.TipoDocumento == TipologiaDocumento.OrdineDaCliente || this.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
       {
         if (!DBHelper.IsNullDate(dataPresConsegnaConfermata))
           return dataPresConsegnaConfermata;

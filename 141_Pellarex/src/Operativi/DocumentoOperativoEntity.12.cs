@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
         {
             // On delivery-note and transit documents the not-invoiced quantity is always editable,
             // whatever the linked document is.
-            if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.BollaVendita ||
+            if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.DDTEmesso ||
                 TipoDocumento == Pellarex.Enum.TipologiaDocumento.BollaReso ||
                 TipoDocumento == Pellarex.Enum.TipologiaDocumento.DDT ||
                 TipoDocumento == Pellarex.Enum.TipologiaDocumento.TransitoVendita
@@ -73,7 +73,7 @@ namespace Pellarex.Operativi
                 AbilitaEditingQuantitaNonFatturata = true;
                 return true;
             }
-            else if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaVendita ||
+            else if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa ||
                      TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaVenditaAllegato ||
                      TipoDocumento == Pellarex.Enum.TipologiaDocumento.RifDocVendAllegatoSenzaValori ||
                      TipoDocumento == Pellarex.Enum.TipologiaDocumento.RifDocVenditaAllegato ||
@@ -84,7 +84,7 @@ namespace Pellarex.Operativi
             {
                 // Only BollaVendita and BollaReso as linked type always enable editing on an
                 // invoice.
-                if (TipoDocumentoCollegato == Pellarex.Enum.TipologiaDocumento.BollaVendita || TipoDocumentoCollegato == Pellarex.Enum.TipologiaDocumento.BollaReso)
+                if (TipoDocumentoCollegato == Pellarex.Enum.TipologiaDocumento.DDTEmesso || TipoDocumentoCollegato == Pellarex.Enum.TipologiaDocumento.BollaReso)
                 {
                     //se è stata fatturata una bolla (non accompagnatoria) abilita la colonna della quantita non fatturata
                     AbilitaEditingQuantitaNonFatturata = true;

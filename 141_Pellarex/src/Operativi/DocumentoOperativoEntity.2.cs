@@ -327,7 +327,7 @@ namespace Pellarex.Operativi
                     // A purchase order that is awaiting authorisation or already authorised counts
                     // as numbered as soon as it has a non-empty number, even if it has not been
                     // issued yet.
-                    case TipologiaDocumento.AcquistoOrdine:
+                    case TipologiaDocumento.OrdineAFornitore:
                         if ((StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
                             && !string.IsNullOrEmpty(NumeroDocumento))
                         {
@@ -367,7 +367,7 @@ namespace Pellarex.Operativi
                         return !Registrato && OpzioniDocumento.RegistraDocumento;
                     // Mirrors the authorisation rule in NumerazioneGiaAssegnata: an order in the
                     // authorisation flow that already has a number never gets a new one.
-                    case TipologiaDocumento.AcquistoOrdine:
+                    case TipologiaDocumento.OrdineAFornitore:
                         if ((StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
                             && !string.IsNullOrEmpty(NumeroDocumento))
                         {
@@ -474,7 +474,7 @@ namespace Pellarex.Operativi
             {
                 if (GeneraPrimaNota && IdPrimaNota != 0)
                 {
-                    if (this.TipoDocumento == TipologiaDocumento.AcquistoFattura || this.TipoDocumento == TipologiaDocumento.AcquistoNotaCredito
+                    if (this.TipoDocumento == TipologiaDocumento.FatturaRicevuta || this.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta
                         || this.TipoDocumento == TipologiaDocumento.AcquisitoFatturaAccompagnatoria || this.TipoDocumento == TipologiaDocumento.AcquistoBollaEstera
                         || this.TipoDocumento == TipologiaDocumento.AcquistoTrasferimentoCostiInterni)
                         return TipologiaDocumento.AcquistoFatturaPrimaNota;
@@ -501,7 +501,7 @@ namespace Pellarex.Operativi
             {
                 if (GeneraPrimaNota && IdPrimaNota != 0)
                 {
-                    if (this.TipoDocumento == TipologiaDocumento.AcquistoFattura || this.TipoDocumento == TipologiaDocumento.AcquistoNotaCredito
+                    if (this.TipoDocumento == TipologiaDocumento.FatturaRicevuta || this.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta
                         || this.TipoDocumento == TipologiaDocumento.AcquisitoFatturaAccompagnatoria || this.TipoDocumento == TipologiaDocumento.AcquistoBollaEstera
                         || this.TipoDocumento == TipologiaDocumento.AcquistoTrasferimentoCostiInterni || this.TipoDocumento == TipologiaDocumento.RegolazioneFTT || this.TipoDocumento == TipologiaDocumento.CaricoIniziale
                         || this.TipoDocumento == TipologiaDocumento.ProtoDocumento || this.TipoDocumento == TipologiaDocumento.RegolazioneVendita || this.TipoDocumento == TipologiaDocumento.InvenCarico)

@@ -86,7 +86,7 @@ namespace Pellarex.Operativi
 
             if (TipoDocumento == TipologiaDocumento.Fattura ||
                 TipoDocumento == TipologiaDocumento.Fattura_Reso ||
-                TipoDocumento == TipologiaDocumento.Fattura_Vendita ||
+                TipoDocumento == TipologiaDocumento.FatturaEmessa ||
                 TipoDocumento == TipologiaDocumento.Fattura_Vendita_Reso)
             {
                 if (Accompagnatoria)
@@ -179,7 +179,7 @@ namespace Pellarex.Operativi
                 {
                     if (TipoDocumento == TipologiaDocumento.Fattura ||
                     TipoDocumento == TipologiaDocumento.Fattura_Reso ||
-                    TipoDocumento == TipologiaDocumento.Fattura_Vendita ||
+                    TipoDocumento == TipologiaDocumento.FatturaEmessa ||
                     TipoDocumento == TipologiaDocumento.Fattura_Vendita_Reso)
                     {
                         if (string.IsNullOrWhiteSpace(CausaleIntrastat))
@@ -292,7 +292,7 @@ namespace Pellarex.Operativi
             {
                 // Order types skip the main reason and starting store checks. They still get the
                 // transfer and availability rules that follow.
-                if (TipoDocumento != TipologiaDocumento.Ordine && TipoDocumento != TipologiaDocumento.OrdineFornitore &&
+                if (TipoDocumento != TipologiaDocumento.Ordine && TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
                     TipoDocumento != TipologiaDocumento.OrdinePublicoCliente && TipoDocumento != TipologiaDocumento.OrdinePublicoFornitore && 
                     TipoDocumento != TipologiaDocumento.OrdineAvanzato)
                 {
@@ -490,7 +490,7 @@ namespace Pellarex.Operativi
                     TipoDocumento != TipologiaDocumento.Fattura_Reso &&
                     TipoDocumento != TipologiaDocumento.Fattura_Reso_Import &&
                     TipoDocumento != TipologiaDocumento.FatturaDifferita &&
-                    TipoDocumento != TipologiaDocumento.Fattura_Vendita &&
+                    TipoDocumento != TipologiaDocumento.FatturaEmessa &&
                     TipoDocumento != TipologiaDocumento.Fattura_Vendita_Import &&
                     TipoDocumento != TipologiaDocumento.Fattura_Vendita_Reso &&
                     TipoDocumento != TipologiaDocumento.Fattura_Vendita_Reso_Import ||

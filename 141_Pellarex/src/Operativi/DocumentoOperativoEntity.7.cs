@@ -307,7 +307,7 @@ namespace Pellarex.Operativi
             parametriBlackList.DataRegistrazione = DataRegistrazione;
             parametriBlackList.SegnoIVA = Segno.Positivo;
             parametriBlackList.TipoDocumento = Registrato ?
-                (Provvisoria ? TipologiaDocumento.PrimaNotaProvvisoria : TipologiaDocumento.PrimaNota) :
+                (Provvisoria ? TipologiaDocumento.PrimaNotaProvvisoria : TipologiaDocumento.PrimaNotaDefinitiva) :
                 TipoDocumento;
             parametriBlackList.TipoRegistro = TipoRegistro;
             parametriBlackList.CodCausale = ProprietaCYTENIA.CausaleContabile;

@@ -230,7 +230,7 @@ namespace Pellarex.Operativi
                 riga.GeneraRateiRisconti = rigaDocumentoResult.GeneraRateiRisconti;
                 // Orders never get accrual settings. For other documents a row that does not
                 // generate accruals gets zero days.
-                if (TipoDocumento != TipologiaDocumento.OrdineFornitore && TipoDocumento != TipologiaDocumento.OrdineCliente)
+                if (TipoDocumento != TipologiaDocumento.OrdineAFornitore && TipoDocumento != TipologiaDocumento.OrdineDaCliente)
                 {
                     if (riga.GeneraRateiRisconti)
                     {

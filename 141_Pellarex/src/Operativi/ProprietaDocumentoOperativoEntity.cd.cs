@@ -198,7 +198,7 @@ namespace Pellarex.Operativi
             // true. If a type is added to this list, every existing record of that type must
             // already have both fields.
             if (TipoDocumento == TipologiaDocumento.DocumentoDiMagazzino || (TipoDocumento == TipologiaDocumento.OrdinobreRae && DettagliMovimentazioneObbligatori) ||
-                    TipoDocumento == TipologiaDocumento.BolleDiVendita || TipoDocumento == TipologiaDocumento.BolleDiAcquisto ||
+                    TipoDocumento == TipologiaDocumento.DDTEmesso || TipoDocumento == TipologiaDocumento.DDTRicevuto ||
                         TipoDocumento == TipologiaDocumento.DDT || TipoDocumento == TipologiaDocumento.FatturaTelematica ||
                             TipoDocumento == TipologiaDocumento.CorrispettivoProvvigionale)
 			{

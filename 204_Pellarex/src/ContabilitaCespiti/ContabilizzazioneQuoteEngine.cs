@@ -1195,7 +1195,7 @@ namespace Pellarex.ContabilitaCespiti
                 primaNotaEntity.Rettifica = true;
                 primaNotaEntity.Automatica = true;
                 primaNotaEntity.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Provvisoria;
-                protocollo = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaContabile, Entity.DataRegistrazione, TipoFamigliaDocumento.NonDefinito, TipoRegistro.IVAAcquisti, Entity.SezionaleContabile);
+                protocollo = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, TipoFamigliaDocumento.NonDefinito, TipoRegistro.IVAAcquisti, Entity.SezionaleContabile);
             }
             else
             {

@@ -270,7 +270,7 @@ namespace Pellarex.Importatore
                 // and the source is not a work order. They are cleared on every change of the
                 // selection.
                 case "IdIndirizzoSpedizioneMerce":
-                    if (Entity.Source != TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Source != TipologiaDocumento.OrdineLavorazione)
                     {
                         if (Entity.IdIndirizzoSpedizioneMerce != 0)
                         {
@@ -330,8 +330,8 @@ namespace Pellarex.Importatore
                         case TipologiaDocumento.DDTRicevuto:
                         case TipologiaDocumento.FatturaRicevuta:
                         case TipologiaDocumento.NotaDiCreditoRicevuta:
-                        case TipologiaDocumento.OrdineDiLavorazione:
-                        case TipologiaDocumento.RichiestaDOffertaFornitore:
+                        case TipologiaDocumento.OrdineLavorazione:
+                        case TipologiaDocumento.RichiestaDiOffertaFornitore:
                         case TipologiaDocumento.FatturaRicevutaProvvisoria:
                         case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                             tipoAnagOperativa = TipoAnagraficaOperativa.Fornitore;
@@ -489,7 +489,7 @@ namespace Pellarex.Importatore
         private void Controparte_BrowserFilter(BrowserFilterArg arg)
         {
             // Work orders list only subcontracting suppliers.
-            if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
                 arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, true));
             }
@@ -530,7 +530,7 @@ namespace Pellarex.Importatore
                 {
                     arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
                     arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Entity.Destination));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.None));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Nessuno));
                 }
             }
 
@@ -661,7 +661,7 @@ namespace Pellarex.Importatore
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                   Entity.Destination == TipologiaDocumento.OrdineAFornitore) &&
                 !(Entity.Source == TipologiaDocumento.OffertaDiVendita &&
-                  Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) &&
+                  Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                   Entity.Destination == TipologiaDocumento.Mps) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
@@ -712,7 +712,7 @@ namespace Pellarex.Importatore
             Entity.SoloRigheDaEvadere = true;
             // Work order to received DDT starts with the integrity check off. The check stays
             // locked unless subcontractor product entry is enabled.
-            if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione &&
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                 Entity.Destination == TipologiaDocumento.DDTRicevuto)
             {
                 Entity.ControlloIntegrita = false;
@@ -739,7 +739,7 @@ namespace Pellarex.Importatore
                     if ((Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                      Entity.Destination == TipologiaDocumento.OrdineAFornitore) ||
                     (Entity.Source == TipologiaDocumento.OffertaDiVendita &&
-                     Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) ||
+                     Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                      Entity.Destination == TipologiaDocumento.Mps) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
@@ -809,8 +809,8 @@ namespace Pellarex.Importatore
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NCPEmessa:
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                case TipologiaDocumento.OrdineDiLavorazione:
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.OrdineLavorazione:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                 case TipologiaDocumento.FatturaRicevutaProvvisoria:
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     IdIndirizzoSpedMerce.ViewName = "IndirizziSpedizioneAzienda";
@@ -850,7 +850,7 @@ namespace Pellarex.Importatore
                     }
                     else
                     {
-                        if (Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore)
+                        if (Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore)
                         {
                             FornitorePreferenziale.ViewName = "AnagraficaFornitori";
                             PosRiferimenti.IsReadOnly = true;
@@ -931,7 +931,7 @@ namespace Pellarex.Importatore
                     Controparte.ViewName = "AnagraficaClienti";
                     break;
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                    if (Entity.Destination == TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Destination == TipologiaDocumento.OrdineLavorazione)
                     {
                         Controparte.ViewName = "AnagraficaTerzisti";
                     }
@@ -950,7 +950,7 @@ namespace Pellarex.Importatore
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "CodBollettariAcquisto";
                     break;
-                case TipologiaDocumento.OrdineDiLavorazione:
+                case TipologiaDocumento.OrdineLavorazione:
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
                     NoCauDepRiga.IsReadOnly = true;
@@ -976,7 +976,7 @@ namespace Pellarex.Importatore
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "SezionaliContabiliProvv";
                     break;
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Controparte.ViewName = "AnagraficaFornitori";
                     Numerazione.ViewName = "CodClasseRichOfferteForn";
                     break;
@@ -1068,7 +1068,7 @@ namespace Pellarex.Importatore
                     break;
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Teste.HiddenColumns.Add("Contatto");
                     Teste.HiddenColumns.Add("Priorita");
                     SoloRighe.HiddenColumns.Add("Priorita");
@@ -1106,14 +1106,14 @@ namespace Pellarex.Importatore
         {
             if ((Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                 Entity.Destination == TipologiaDocumento.DDTEmesso) ||
-                (Entity.Source == TipologiaDocumento.OrdineDiLavorazione &&
+                (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                 Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore))
             {
                 if (Entity.SoloRighe)
                 {
                     QtaDaImportare.IsReadOnly = true;
 
-                    if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione &&
+                    if (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
                            Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore)
                     {
                         SelezionaQta.IsReadOnly = false;
@@ -1640,7 +1640,7 @@ namespace Pellarex.Importatore
                     entity = ((ConverterRicevutaFiscaleProvvisoria)converter).Convert(converterParameter);
                     break;
                 case TipologiaDocumento.DDTRicevuto:
-                    if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         converter = new ConverterDDTRicevuto((OrdineDiLavorazioneEntity)entity, (DDTRicevutoEntity)mDocumentoOperativo);
                     }
@@ -1659,7 +1659,7 @@ namespace Pellarex.Importatore
                     {
                         converter = new ConverterFatturaRicevuta((FatturaRicevutaProvvisoriaEntity)entity, (FatturaRicevutaEntity)mDocumentoOperativo);
                     }
-                    else if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+                    else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         converter = new ConverterFatturaRicevuta((OrdineDiLavorazioneEntity)entity, (FatturaRicevutaEntity)mDocumentoOperativo);
                     }
@@ -1685,7 +1685,7 @@ namespace Pellarex.Importatore
                     {
                         converter = new ConverterORDFornitore((OrdineDaClienteEntity)entity, (OrdineAFornitoreEntity)mDocumentoOperativo);
                     }
-                    else if (Entity.Source == TipologiaDocumento.RichiestaDOffertaFornitore)
+                    else if (Entity.Source == TipologiaDocumento.RichiestaDiOffertaFornitore)
                     {
                         converter = new ConverterORDFornitore((RichiestaDiOffertaFornitoreEntity)entity, (OrdineAFornitoreEntity)mDocumentoOperativo);
                     }
@@ -1711,7 +1711,7 @@ namespace Pellarex.Importatore
                     entity = ((ConverterNotaDiCreditoRicevutaProvvisoria)converter).Convert(converterParameter); ;
                     break;
                 case TipologiaDocumento.DDTEmessoAFornitore:
-                    if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
+                    if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         converter = new ConverterDDTEmessoAFornitore((OrdineDiLavorazioneEntity)entity, (DDTEmessoAFornitoreEntity)mDocumentoOperativo);
                     }
@@ -1721,7 +1721,7 @@ namespace Pellarex.Importatore
                     }
                     entity = ((ConverterDDTEmessoAFornitore)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.RichiestaDOffertaFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     if (Entity.Source == TipologiaDocumento.OffertaDiVendita)
                     {
                         converter = new ConverterRichiestaDiOffertaFornitore((OffertaDiVenditaEntity)entity, (RichiestaDiOffertaFornitoreEntity)mDocumentoOperativo);
@@ -1732,7 +1732,7 @@ namespace Pellarex.Importatore
                     }
                     entity = ((ConverterRichiestaDiOffertaFornitore)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.OrdineDiLavorazione:
+                case TipologiaDocumento.OrdineLavorazione:
                     converter = new ConverterORDLavorazione((RichiestaDiAcquistoEntity)entity, (OrdineDiLavorazioneEntity)mDocumentoOperativo);
                     entity = ((ConverterORDLavorazione)converter).Convert(converterParameter);
                     break;
@@ -1755,7 +1755,7 @@ namespace Pellarex.Importatore
                     }
                     entity = ((ConverterPackingList)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     if (Entity.Source == TipologiaDocumento.OrdineDaCliente)
                     {
                         converter = new ConverterIntervento((OrdineDaClienteEntity)entity, (InterventoEntity)mDocumentoOperativo);
@@ -1846,7 +1846,7 @@ namespace Pellarex.Importatore
                 if (!(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                       Entity.Destination == TipologiaDocumento.OrdineAFornitore) &&
                     !(Entity.Source == TipologiaDocumento.OffertaDiVendita &&
-                      Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) &&
+                      Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore) &&
                     Entity.Source != TipologiaDocumento.RichiestaDiAcquisto &&
                     !(Entity.Source == TipologiaDocumento.NCPEmessa &&
                       Entity.Destination == TipologiaDocumento.OrdineDaCliente) &&
@@ -1928,7 +1928,7 @@ namespace Pellarex.Importatore
             Entity.Deposito1 = mDocumentoOperativo.Deposito;
             Entity.CausaleMagazzino1 = mDocumentoOperativo.CausaleMagazzino;
 
-            if (Entity.Source != TipologiaDocumento.OffertaDiVendita && Entity.Source != TipologiaDocumento.RichiestaDOffertaFornitore)
+            if (Entity.Source != TipologiaDocumento.OffertaDiVendita && Entity.Source != TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 Entity.CodiceCIG = mDocumentoOperativo.CodiceCIG;
                 Entity.CodiceCUP = mDocumentoOperativo.CodiceCUP;
