@@ -1762,7 +1762,7 @@ namespace  Pellarex.Contabilita
 
             // Proforma documents, and records that are neither new nor being edited, keep their
             // withholding settings.
-            if ((EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified) && TipoDocumento != TipologiaDocumento.Proforma)
+            if ((EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified) && TipoDocumento != TipologiaDocumento.FatturaProforma)
             {
                 SoggettoARitenutaAccontoAttiva = controparteResult.SoggettoARitenutaAccontoAttiva;
 
@@ -2421,7 +2421,7 @@ namespace  Pellarex.Contabilita
                 Ritenuta = 0;
                 RitenutaVB = 0;
 
-                if (TipoDocumento != TipologiaDocumento.Proforma && SoggettoARitenutaAccontoAttiva)
+                if (TipoDocumento != TipologiaDocumento.FatturaProforma && SoggettoARitenutaAccontoAttiva)
                 {
                     foreach (PrimaNotaRigaIva rigaIva in RigheIva)
                     {

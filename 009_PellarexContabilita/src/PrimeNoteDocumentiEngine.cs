@@ -179,7 +179,7 @@ namespace Pellarex.Contabilita
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaDiCreditoEmessa ||
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaNDIExtraComunitariaEmessa ||
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaNDIExtraComunitariaRicevuta ||
-                    (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferitaEmessa ||
+                    (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.AnalogaRicevuta) && Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                     segno = -1;
 
@@ -731,7 +731,7 @@ namespace Pellarex.Contabilita
         protected override void UpdateLinkedId()
         {
             base.UpdateLinkedId();
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita)
             {
                 // For deferred invoices the link id points to the integration document. With
                 // self-invoicing, an accounting integration entry takes precedence.
@@ -739,7 +739,7 @@ namespace Pellarex.Contabilita
                     if (this.mPrimaNotaIntegrazioneEntity != null)
                         Entity.DocumentoCollegato = mPrimaNotaIntegrazioneEntity.IdDocumento;
             }
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa && Entity.GeneraAutofattura)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita && Entity.GeneraAutofattura)
             {
                 if (this.mPrimaNotaContabileIntegrazioneEntity != null)
                     Entity.DocumentoCollegato = mPrimaNotaContabileIntegrazioneEntity.IdDocumento;
@@ -1404,7 +1404,7 @@ namespace Pellarex.Contabilita
                                     // && binds tighter than ||. The warning is silenced for
                                     // deferred invoices only in linked engines, but for analogous
                                     // receipts always.
-                                    if (this.LinkedEngine && Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferitaEmessa
+                                    if (this.LinkedEngine && Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita
                                         || Entity.TipoDocumentoCollegato == TipologiaDocumento.AnalogaRicevuta)
                                         stampaMessaggio = false;
                                     if (stampaMessaggio)
@@ -1746,7 +1746,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_PrimaNotaDocIntegrazioneExtraCee(List<CardEngineBase> linkedEntities)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita)
             {
                 mPrimaNotaIntegrazioneEngine = CreateEngine<Contabilita.PrimaNotaEngine>(ItemName.GetItemName(Entity.TipoDocumento, Pellarex.Enum.TipoRegistro.Vendite));
                 mPrimaNotaIntegrazioneEngine.LinkedEngineName = "Documento di Integrazione (Autofattura) del Documento Corrente ";
@@ -1782,7 +1782,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_PrimaNotaContIntegrazioneExtraCee(List<CardEngineBase> linkedEntities)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Cliente && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Cliente && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita)
             {
                 if (Entity.EntityState != CardEntityState.Deleted)
                 {
@@ -2036,7 +2036,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.EntityState == CardEntityState.Deleted)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa ||
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita ||
                     Entity.TipoDocumento == TipologiaDocumento.AnalogaRicevuta)
                 {
                     StringBuilder sql = new StringBuilder();
@@ -2372,7 +2372,7 @@ namespace Pellarex.Contabilita
         protected override void CheckParametriIva(MessageList result, ref bool erroriBloccanti)
         {
             base.CheckParametriIva(result, ref erroriBloccanti);
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita)
             {
                 if (!Entity.InSospensione && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.PrimaNotaContabile)
                 {
@@ -2507,7 +2507,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckUpdatePrimaNota_ExtraCee(MessageList messageList)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita)
             {
                 Common.ParametriAziendaContabili par = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
                 if (par.ClienteIntegrazione == 0)
@@ -2690,7 +2690,7 @@ namespace Pellarex.Contabilita
             var pars = new DataParameters();
             pars.Add(new DataParameter("@TipoDoc", DataType.Int, Entity.TipoDocumentoCollegato));
             pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumentoCollegato));
-            pars.Add(new DataParameter("@TipoPN", DataType.Int, TipologiaDocumento.FatturaDifferitaEmessa));
+            pars.Add(new DataParameter("@TipoPN", DataType.Int, TipologiaDocumento.FatturaDifferita));
             pars.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
             // Rows are matched both by the linked source document and by this entry's id as a
             // deferred invoice.
@@ -2984,7 +2984,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void CheckDuplicatiNumerazioni(MessageList result)
         {
-            if (!Entity.WarningOff && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (!Entity.WarningOff && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita)
             {
                 if (AlbeTorCommon.GetDuplicatoDocumento(this.AlbeTor, Entity.TipoDocumento, Entity.IdPrimaNota, Entity.IdAnagrafica, Entity.DataRegistrazione, Entity.TipoRegistro, Entity.SezionaleIva, Entity.NumeroDocumento).IsValid)
                 {

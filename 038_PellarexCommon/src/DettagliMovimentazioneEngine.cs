@@ -405,7 +405,7 @@ namespace Pellarex.Common
                 case TipologiaDocumento.OrdineAccettatoFornitoreSoloErp:
                 case TipologiaDocumento.OrdineAccettatoFornitore:
                 case TipologiaDocumento.OrdineFornitoreAutomatico:
-                case TipologiaDocumento.NotaDebito:
+                case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.DocumentoArrivoProduzione:
                     Entity.AbilitaGestioneQuantitaNonFatturata = famigliaArticolo.AbilitaGestioneQuantitaNonFatturata;
                     Entity.AbilitaEditingQuantitaNonFatturata = true;

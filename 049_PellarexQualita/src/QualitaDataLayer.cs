@@ -417,8 +417,8 @@ namespace Pellarex.Qualita
             if (dt.Rows.Count > 0 &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.EVASIONEORDINIVENDITA &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.CONFERMAORDINIVENDITA &&
-                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FATTURAIMMEDIATA &&
-                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FATTURADIFFERITA &&
+                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaImmediata &&
+                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaDifferita &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.NOTACREDITOIMMEDIATA &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.GENERAZIONEDATIEINTRASTATVENDITA &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.ORDINEPOS &&

@@ -503,7 +503,7 @@ namespace Pellarex.Intrastat
 					// se DDT o Fattura preleva dati da intrastat collegato
 					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
-						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaPro_Forma ||
+						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa
 						)
 					{
@@ -822,7 +822,7 @@ namespace Pellarex.Intrastat
 					// se DDT o Fattura preleva dati da intrastat collegato
 					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
-						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaPro_Forma ||
+						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa
 						)
 					{

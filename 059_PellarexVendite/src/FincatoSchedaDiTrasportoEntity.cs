@@ -34,7 +34,7 @@ namespace Pellarex.Vendite
             {
                 messageList.Add(new MessageItem("Impostare un Tipo Documento", -1, MessageType.Error));
             }
-            if (TipoDocumento != TipologiaDocumento.DDTEmesso && TipoDocumento != TipologiaDocumento.DocFatturaAccompagnatoria && TipoDocumento != TipologiaDocumento.DocDDTContoLavoro
+            if (TipoDocumento != TipologiaDocumento.DDTEmesso && TipoDocumento != TipologiaDocumento.FatturaAccompagnatoria && TipoDocumento != TipologiaDocumento.DocDDTContoLavoro
              && TipoDocumento != TipologiaDocumento.DocDDTReso)
             {
                 messageList.Add(new MessageItem("Non è possibile effettuare la stampa per il Tipo Documento specificato", -1, MessageType.Error));

@@ -92,5 +92,16 @@ namespace Pellarex.Enum
         ExtensionDocument8 = 1007,
         ExtensionDocument9 = 1008,
         ExtensionDocument10 = 1009,
+
+        /// <summary>
+        /// Invoice and note kinds that callers tell apart from FatturaEmessa and from each other; no
+        /// stored number names them, so they follow the highest built-in value.
+        /// </summary>
+        FatturaAccompagnatoria = 104,
+        FatturaImmediata = 105,
+        FatturaDifferita = 106,
+        FatturaProforma = 107,
+        NotaDiDebito = 108,
+        Autofattura = 109,
     }
 }

@@ -52,7 +52,7 @@ namespace Pellarex.Vendite
             // when the sheet was requested and the origin is not Fincatura.
             if (action == "Preview" || action == "PreviewNew")
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaClienteImmediata ||
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaContabilita ||
                     Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscaleIVA)
@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
 
             // Only immediate invoices and accompanying accounting invoices can be flagged as
             // accompanying.
-            if(Entity.TipoDocumento==TipologiaDocumento.FatturaClienteImmediata||Entity.TipoDocumento==TipologiaDocumento.FatturaAccompagnatoriaContabilita)
+            if(Entity.TipoDocumento==TipologiaDocumento.FatturaImmediata||Entity.TipoDocumento==TipologiaDocumento.FatturaAccompagnatoriaContabilita)
             {
                 Accompagnatoria.IsReadOnly = false;
             }
@@ -101,7 +101,7 @@ namespace Pellarex.Vendite
             }
             
             // gestione scheda di trasporto
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaClienteImmediata && Entity.Accompagnatoria ||
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata && Entity.Accompagnatoria ||
                 Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaContabilita && Entity.Accompagnatoria ||
                 Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                 Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscaleIVA)

@@ -703,7 +703,7 @@ namespace Pellarex.Common
 
                     // Only one of the two address blocks can apply for a given type, since their
                     // type lists do not overlap.
-                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria_Cliente)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria)
                     {
                         if (doc.IdIndirizzoSpedizione != 0)
                         {
@@ -718,7 +718,7 @@ namespace Pellarex.Common
                         }
                     }
                     if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiAddebito_Cliente ||
-                        Entity.TipoDocumento == TipologiaDocumento.Fattura_Immediata_Cliente || Entity.TipoDocumento == TipologiaDocumento.NotaDiAccredito_Immediata_Cliente || Entity.TipoDocumento == TipologiaDocumento.NotaDiAddebito_Immediata_Cliente)
+                        Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiAccredito_Immediata_Cliente || Entity.TipoDocumento == TipologiaDocumento.NotaDiAddebito_Immediata_Cliente)
                     {
                         if (doc.IdIndirizzoFatturazione != 0)
                         {

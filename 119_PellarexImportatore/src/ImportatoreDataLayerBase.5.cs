@@ -424,7 +424,7 @@ namespace Pellarex.Importatore
 					case TipologiaDocumento.FatturaRicevuta:
 					case TipologiaDocumento.Preventivo:
 					case TipologiaDocumento.OFFERTA:
-					case TipologiaDocumento.FT_ACCOMPAGNATORIA:
+					case TipologiaDocumento.FatturaAccompagnatoria:
 					case TipologiaDocumento.OFFERTA_FORNITORE:
 					case TipologiaDocumento.OFFERTA_PROSPECT:
 					case TipologiaDocumento.OFFERTA_INTERNO:

@@ -159,7 +159,7 @@ namespace Pellarex.Importatore
                 Scadenze scadenze = this.CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").Read(documentoOperativoEntity.TipoDocumento, documentoOperativoEntity.IdDocumento);
                 documentoOperativoEntity.SetScadenze(scadenze);
             }
-            if ((Entity.Source == TipologiaDocumento.FatturaImmediataVendita && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaDiAcquisto))
+            if ((Entity.Source == TipologiaDocumento.FatturaImmediata && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaDiAcquisto))
             {
                 if (documentoOperativoEntity.Intrastat && !string.IsNullOrWhiteSpace(documentoOperativoEntity.CausaleIntrastat))
                 {
@@ -208,7 +208,7 @@ namespace Pellarex.Importatore
             // Numbering is recomputed only for these destinations. When it has to be set but the
             // VAT section is empty, numbering is left untouched. When it does not have to be set,
             // it is cleared.
-            if (mDestination == TipologiaDocumento.FatturaImmediataVendita || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaDiAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
+            if (mDestination == TipologiaDocumento.FatturaImmediata || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaDiAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
             {
                 if (Entity.NumerazioneDaImpostare)
                 {
@@ -396,7 +396,7 @@ namespace Pellarex.Importatore
                     }
                 }
             }
-            if (Entity.Source == TipologiaDocumento.FatturaImmediataVendita || Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto)
+            if (Entity.Source == TipologiaDocumento.FatturaImmediata || Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto)
             {
                 // Gets the global margin-scheme flag of the VAT section for the parent
                 // registration year and register type.

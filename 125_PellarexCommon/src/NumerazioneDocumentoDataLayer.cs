@@ -197,7 +197,7 @@ namespace Pellarex.Common
         // Autofattura and ReverseAutofattura.
         if (((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.Contabile) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
-          (strutturaDocumento.TipoDocumento != TipologiaDocumento.Proforma)) ||
+          (strutturaDocumento.TipoDocumento != TipologiaDocumento.FatturaProforma)) ||
           ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiAcquisto) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Autofattura) ||
@@ -487,7 +487,7 @@ namespace Pellarex.Common
           case TipologiaDocumento.Autofattura:
           case TipologiaDocumento.ReverseAutofattura:
           case TipologiaDocumento.PrimaNotaDefinitiva:
-          case TipologiaDocumento.Proforma:
+          case TipologiaDocumento.FatturaProforma:
           case TipologiaDocumento.ReverseProforma:
           case TipologiaDocumento.Easybox:
           case TipologiaDocumento.IntrastatAcquisti:
@@ -555,7 +555,7 @@ namespace Pellarex.Common
       // use the fiscal year code; all others use the calendar year of the registration date.
       if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva) &
         (strutturaDocumento.TipoRegistro == TipoRegistro.Nessuno) |
-        ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) |
+        ((strutturaDocumento.TipoDocumento == TipologiaDocumento.FatturaProforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.StampaMovimentiMagazzino) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.StampaMovimentiCosteggiati) |
@@ -615,7 +615,7 @@ namespace Pellarex.Common
             q.Append("SELECT * FROM COGNumerazioniIva " +
               "WHERE Anno = @annoEsercizio AND TipoRegIva = @tipoRegistroIva AND SezionaleIVA = @codiceNumerazione");
           break;
-        case TipologiaDocumento.Proforma:
+        case TipologiaDocumento.FatturaProforma:
         case TipologiaDocumento.ReverseProforma:
         case TipologiaDocumento.Easybox:
         case TipologiaDocumento.IntrastatAcquisti:
@@ -789,7 +789,7 @@ namespace Pellarex.Common
       StringBuilder sb = new StringBuilder();
       sb.Append(Convert.ToString(strutturaDocumento.DataRegistrazione.Year));
       sb.Append("/");
-      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) ||
+      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.FatturaProforma) ||
          (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma))
         sb.Append("E");
       else
@@ -816,7 +816,7 @@ namespace Pellarex.Common
       // Proformas and every register except V and C use prefix + 7-digit padded UltimoNumero +
       // suffix. Register A, code "01", 42 with no prefix or suffix gives "<year>/A01/0000042". V
       // and C use NumeroCompleto.
-      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) ||
+      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.FatturaProforma) ||
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma) ||
         ((strutturaDocumento.TipoRegistro != TipoRegistro.VENDITESIMPLEAVVISO) &&
         (strutturaDocumento.TipoRegistro != TipoRegistro.ACQUISTICORRISPETTIVI)))

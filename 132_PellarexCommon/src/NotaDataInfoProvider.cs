@@ -110,7 +110,7 @@ namespace Pellarex.Common
         tipoDocumento == TipologiaDocumento.FatturaEmessa ||
         tipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
         tipoDocumento == TipologiaDocumento.RicevutaFiscale || 
-        tipoDocumento == TipologiaDocumento.FatturaImmediataVendita ||
+        tipoDocumento == TipologiaDocumento.FatturaImmediata ||
         tipoDocumento == TipologiaDocumento.NotaAccreditoImmediataVendita ||
         tipoDocumento == TipologiaDocumento.RicevutaFiscaleOpNoAcc ||
         tipoDocumento == TipologiaDocumento.OrdineAFornitore ||
@@ -148,7 +148,7 @@ namespace Pellarex.Common
         // Paired document types share one flag column: both invoice kinds use Fattura, and the
         // pairs below share NotaAcc and RicFisc in the same way.
         case TipologiaDocumento.FatturaEmessa:
-        case TipologiaDocumento.FatturaImmediataVendita:
+        case TipologiaDocumento.FatturaImmediata:
           return "AND Fattura = 1";
         case TipologiaDocumento.NotaDiCreditoEmessa:
         case TipologiaDocumento.NotaAccreditoImmediataVendita:

@@ -1056,7 +1056,7 @@ namespace Pellarex.CRM
             arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.Vendite : TipoFamigliaDocumento.Acquisti));
             if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente)
             {
-                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.FatturaImmediataVendite));
+                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.FatturaImmediata));
             }
             else if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
             {

@@ -462,7 +462,7 @@ namespace Pellarex.Trasporti
             sqlDettaglio.Append("((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0)) ");
             // For kit sales orders imported into deferred invoices, details of type 8 lines are
             // left out.
-            if (this.Entity.Source == TipologiaDocumento.OrdineVenditaKIT && this.Entity.Destination == TipologiaDocumento.FatturaVenditaDifferita)
+            if (this.Entity.Source == TipologiaDocumento.OrdineVenditaKIT && this.Entity.Destination == TipologiaDocumento.FatturaDifferita)
                 sqlDettaglio.Append("AND R.TipoRiga <> 8 ");
             
         
@@ -515,7 +515,7 @@ namespace Pellarex.Trasporti
             {
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.FatturaAcquistoDifferita:
-                case TipologiaDocumento.FatturaVenditaDifferita:
+                case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaCreditoAcquistoDifferita:
                     sqlName = "CodBollettario";
                     break;

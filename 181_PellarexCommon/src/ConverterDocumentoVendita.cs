@@ -254,7 +254,7 @@ namespace Pellarex.Common
                 if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnataDifferita && this.mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotadiCreditoverso_clienti)
                     && !(this.mEntitySorgente.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria && this.mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnataDifferita))
                 {
-                    if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Proforma && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita))
+                    if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaProforma && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita))
                     {
                         this.mEntityDestinazioneVendita.CodaDocumento.SoggettoARitenutaAccontoAttiva = this.mEntitySorgenteVendita.CodaDocumento.SoggettoARitenutaAccontoAttiva;
                         // A zero percentage in the source leaves the destination's own percentage
@@ -290,7 +290,7 @@ namespace Pellarex.Common
                         { this.mEntityDestinazioneVendita.CodaDocumento.IdAnagraficaSpedizione = this.mEntitySorgenteVendita.CodaDocumento.IdAnagraficaSpedizione; }
                     }
                 }
-                else if ((this.mEntitySorgente.TipoDocumento != Pellarex.Enum.TipologiaDocumento.Proforma && this.mEntityDestinazione.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
+                else if ((this.mEntitySorgente.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaProforma && this.mEntityDestinazione.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
                     && (mEntitySorgente.TipoDocumento != TipologiaDocumento.FatturaAccompagnatoria && mEntityDestinazione.TipoDocumento != TipologiaDocumento.FatturaAccompagnataDifferita))
                 {
                     if (this.mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento > 0)

@@ -223,7 +223,7 @@ namespace Pellarex.Operativi
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         }
-                    case TipologiaDocumento.FattImm:
+                    case TipologiaDocumento.FatturaImmediata:
                     case TipologiaDocumento.FatturaAssimilata:
                     case TipologiaDocumento.NotaCr:
                     case TipologiaDocumento.FatturaRicevuta:
@@ -281,7 +281,7 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.FattImm:
+                case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAssimilata:
                 case TipologiaDocumento.NotaCr:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
@@ -354,7 +354,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FDTPassiva:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
-                case TipologiaDocumento.FattImm:
+                case TipologiaDocumento.FatturaImmediata:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                     break;
                 case TipologiaDocumento.RiepilogoFatture:

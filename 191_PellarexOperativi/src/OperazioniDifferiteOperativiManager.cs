@@ -351,7 +351,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Fattura:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                     break;
-                case TipologiaDocumento.FatturaProForma:
+                case TipologiaDocumento.FatturaProforma:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
                     break;
                 case TipologiaDocumento.NotaDiCredito:
@@ -546,7 +546,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.FatturaProForma:
+                case TipologiaDocumento.FatturaProforma:
                 case TipologiaDocumento.NotaDiCreditoProForma:
                 case TipologiaDocumento.RicevutaFiscaleProforma:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
@@ -777,7 +777,7 @@ namespace Pellarex.Operativi
                         }
                     case TipologiaDocumento.Fattura:
                     case TipologiaDocumento.NotaDiCredito:
-                    case TipologiaDocumento.FatturaProForma:
+                    case TipologiaDocumento.FatturaProforma:
                     case TipologiaDocumento.NotaDiCreditoProForma:
                         {
                             // The branch depends on the view name set by

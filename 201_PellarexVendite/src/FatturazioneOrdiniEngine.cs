@@ -107,7 +107,7 @@ namespace Pellarex.Vendite
             // generates nothing.
             switch (fatturazioneOrdiniEntity.TipoDocumentoDestinazione)
             {
-                case TipologiaDocumento.FatturaAccompagnatoriaEmessa:
+                case TipologiaDocumento.FatturaAccompagnatoria:
                     {
                         GeneraDocumenti<OrdineDaClienteEntity, FatturaEmessaEntity, RigaDocumentoFatturaEmessa, CodaDocumentoVendita, DocumentoVenditaEngine>(fatturazioneOrdiniEntity, mResult, Entity.CriteriTrasformazioneInfoList);
                         break;
@@ -431,7 +431,7 @@ namespace Pellarex.Vendite
 
             // Payment status and date carry over only to final invoices, and only when payment was
             // recorded on the order.
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaEmessa && ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagamentoRilevatoDocumento)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria && ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagamentoRilevatoDocumento)
             {
                 ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine;
                 ((DocumentoVenditaEntity)entityDestinazione).DataPagamentoOrdine = ((DocumentoVenditaEntity)testaSorgenteEntity).DataPagamentoOrdine;
@@ -668,7 +668,7 @@ namespace Pellarex.Vendite
 
             if (((RigaDocumentoFatturazioneOrdini)rigaSimulazione).RigaAccorpata)
             {
-                if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaEmessa || entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaEmessa)
+                if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria)
                 {
                     mRigheAccorpate = true;
                 }
@@ -951,7 +951,7 @@ namespace Pellarex.Vendite
             // provisional invoices.
             if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordine_Deduzioni || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ServizioDetratto)
             {
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
                 {
                     InserisciRigheDetratto(entityDestinazione);
                 }
@@ -1249,7 +1249,7 @@ namespace Pellarex.Vendite
             {
                 // The numbering class is rebuilt on each pass, so one customer's sezionale never
                 // carries over to the next group.
-                if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessa || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
+                if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
                 {
                     classeNumerazione = proprietaDestinazione.SezionaleIva;
                 }
@@ -1269,7 +1269,7 @@ namespace Pellarex.Vendite
                 }
                 else
                 {
-                    if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessa || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
+                    if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
                     {
                         // The customer of each group is read separately, so customers with their
                         // own sezionale get it.

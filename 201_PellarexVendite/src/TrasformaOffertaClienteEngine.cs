@@ -157,7 +157,7 @@ namespace Pellarex.Vendite
                 }
                 // Proforma orders paid in advance start with the advance-payment situation. Other
                 // documents keep the copied value.
-                if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.Proforma)
+                if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma)
                 {
                     var cond = AlbeTorCommon.GetCondizionePagamento(AlbeTor, mOffertaEntity.CondizionePagamento);
                     if (cond.PagamentoAnticipato)

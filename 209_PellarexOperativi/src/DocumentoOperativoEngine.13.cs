@@ -239,7 +239,7 @@ namespace Pellarex.Operativi
             if (Entity.TipoDocumento != TipologiaDocumento.Ordine &&
                 Entity.TipoDocumento != TipologiaDocumento.Preventivo &&
                 Entity.TipoDocumento != TipologiaDocumento.DocumentoGenericoPassivo &&
-                Entity.TipoDocumento != TipologiaDocumento.Proforma &&
+                Entity.TipoDocumento != TipologiaDocumento.FatturaProforma &&
                 Entity.TipoDocumento != TipologiaDocumento.OrdinePassivo &&
                 Entity.TipoDocumento != TipologiaDocumento.PreventivoPassivo &&
                 Entity.TipoDocumento != TipologiaDocumento.DDT)

@@ -192,7 +192,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.NotaCredito:
                 case TipologiaDocumento.BollaLavorazione:
                 case TipologiaDocumento.FatturaAcconto:
-                case TipologiaDocumento.NotaDebito:
+                case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.Autofattura:
                     TabellaAnagrafiche = "STDAnagraficaClienti";
                     break;
