@@ -240,11 +240,11 @@ namespace Pellarex.Common
 					ReadOnlyValues.Remove("NumeraDocumento");
 				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
 					ReadOnlyValues.AddItem("StampaSchedaTrasporto");
-				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 				{
 					// With OrdineQuadro set, an Ordine keeps RegistraDocumento locked; every other
 					// type in this group gets it unlocked.
-					if (paramEntity.TipoDocumento != TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else if (paramEntity.OrdineQuadro)
 						ReadOnlyValues.Add("RegistraDocumento");
@@ -257,7 +257,7 @@ namespace Pellarex.Common
 						ReadOnlyValues.Remove("StampaSchedaTrasporto");
 					else
 						ReadOnlyValues.AddItem("StampaSchedaTrasporto");
-					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 						ReadOnlyValues.AddItem("RegistraMagazzino");
 				}
 				else
@@ -322,7 +322,7 @@ namespace Pellarex.Common
 			{
 				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Vendita)
 				{
-					if (paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 					{
 						ReadOnlyValues.AddItem("RegistraMagazzino");
 						if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
@@ -375,7 +375,7 @@ namespace Pellarex.Common
 			}
 			switch (paramEntity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
@@ -467,7 +467,7 @@ namespace Pellarex.Common
 			}
 			switch (paramEntity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 				case TipologiaDocumento.BollaUscitaConsumoInterno:
 				case TipologiaDocumento.BollaUscitaAutomezzo:
 				case TipologiaDocumento.BollaUscitaReso:
@@ -629,7 +629,7 @@ namespace Pellarex.Common
 					HiddenValues.AddItem("RegistraMagazzino");
 					HiddenValues.AddItem("AggiornaValoriMagazzino");
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					// With OrdineQuadro set, RegistraDocumento is hidden, matching the locks
 					// ImpostaFlag and ImpostaNumeraDocumento set for the same case.
 					if (paramEntity.OrdineQuadro)

@@ -317,7 +317,7 @@ namespace Pellarex.Common
             switch (tipoArticolo) {
                 case TipoArticolo.Prodotto:
                 case TipoArticolo.Servizio:
-                    if (TipoDocumento == TipologiaDocumento.Fattura || TipoDocumento == TipologiaDocumento.FatturaRicevuta) {
+                    if (TipoDocumento == TipologiaDocumento.FatturaEmessa || TipoDocumento == TipologiaDocumento.FatturaRicevuta) {
                         return TipoMovimentoAnalitico.ContabileDifferito;
                     }
                     switch (UtilityGestionale.TipoFamiglia(TipoDocumento)) {

@@ -639,7 +639,7 @@ namespace Pellarex.Common
 
 			switch (Entity.TipoDocumentoDestinazione)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					result = mProprietaDocumento.ClasseOrdine;
 					break;
 				case TipologiaDocumento.BollaConsegna:
@@ -664,7 +664,7 @@ namespace Pellarex.Common
 
 			switch (Entity.TipoDocumentoDestinazione)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					result = proprieta.ClasseOrdine;
 					break;
 				case TipologiaDocumento.BollaConsegna:
@@ -731,7 +731,7 @@ namespace Pellarex.Common
 			// An unlisted type leaves the previous view names in place.
 			switch (tipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					ClasseNumerazione.ViewName = "CodClasseOrdiniAttivi";
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdineDaCliente";
@@ -791,7 +791,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.OffertaDiVendita:
 					ProprietaOrigine.ViewName = "ProprietaOfferteDiVendita";
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					ProprietaOrigine.ViewName = "ProprietaOrdineDaCliente";
 					break;
 				case TipologiaDocumento.BollaConsegna:
@@ -870,7 +870,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.FatturaProforma:
 					rptName = "RptStampaFattureEmesseProvvisorie";
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					rptName = "RptStampaOrdiniCliente";
 					break;
 				case TipologiaDocumento.OrdineAFornitore:
@@ -1023,7 +1023,7 @@ namespace Pellarex.Common
 			}
 
 			// Customer and supplier orders also exclude classes with manual numbering.
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Ordine || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
 			{
 				filters.Filters.Add(new DataParameter("NumerazioneManuale", "NumerazioneManuale", null, DataType.Boolean, Operator.Equal, false));
 			}
@@ -1114,7 +1114,7 @@ namespace Pellarex.Common
 				// loaded. Ordine to Fattura outside billing lists only accompanying ones. Any
 				// other pair gets no such filter.
 				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.BollaConsegna && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
-					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione))
+					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione))
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
 				}
@@ -1123,7 +1123,7 @@ namespace Pellarex.Common
 					if (mProprietaDocumentoDestinazione != null)
 						arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumentoDestinazione.Accompagnatoria));
 				}
-				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione == false)
+				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione == false)
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, true));
 				}
@@ -1134,7 +1134,7 @@ namespace Pellarex.Common
 		{
 			var riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 			// Direct billing means the criterion turns a customer order into a supplier order.
-			bool fatturazioneDiretta = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore;
+			bool fatturazioneDiretta = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore;
 			arg.CancelMessage = GetMessaggioAbilitazioneDettagli(riga);
 
 			if (arg.CancelMessage != null)

@@ -29,7 +29,7 @@ namespace Pellarex.Operativi
             {
                 case TipologiaDocumento.Preventivo:
                 case TipologiaDocumento.PreventivoAcquisto:
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.OrdineAFornitoreInterno:
                 case TipologiaDocumento.OrdineInterno:
@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Scontrini:
                 case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.PrefatturaDiVendita:
                 case TipologiaDocumento.PrefatturaDiAcquisto:

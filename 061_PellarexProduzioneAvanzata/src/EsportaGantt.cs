@@ -312,7 +312,7 @@ namespace Pellarex.ProduzioneAvanzata
             var cliFor = string.Empty;
             switch (rigaFabbisogni.TipoDocumento)
             {
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     tipoMovimenoInput = "Ordine da Cliente ";
                     cliFor = "Cliente: ";
                     break;

@@ -52,7 +52,7 @@ namespace Pellarex.Importatore
                             // non-zero; otherwise revenue is. If both are set, only the cost
                             // changes sign. Example: CostoVB 0 and RicavoVB 150 give RicavoVB
                             // -150.
-                            if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
+                            if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                             {
                                 if (t.CostoVB != 0m)
                                 {
@@ -115,7 +115,7 @@ namespace Pellarex.Importatore
                     {
                         RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
                         EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
-                        if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
+                        if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                         {
                             if (t2.CostoVB != 0m)
                             {
@@ -247,7 +247,7 @@ namespace Pellarex.Importatore
                             {
                                 RigaMovimentoAnaliticoCdcCollegatoEntity t = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
                                 EntityMapper.Copy(item, t, propertiesIgnoredCdcDettagli);
-                                if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
+                                if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                                 {
                                     // A non-zero cost is reversed; otherwise revenue is. Example:
                                     // CostoVB -80 becomes 80, and RicavoVB is left unchanged.
@@ -305,7 +305,7 @@ namespace Pellarex.Importatore
                         {
                             RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
                             EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
-                            if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
+                            if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                             {
                                 if (t2.CostoVB != 0m)
                                 {

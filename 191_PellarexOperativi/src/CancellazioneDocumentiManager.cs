@@ -216,7 +216,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.RichiestaOppoFornitore:
                     case TipologiaDocumento.OrdineAFornitore:
                     case TipologiaDocumento.OrdiniLavoroTerzisti:
-                    case TipologiaDocumento.DDT:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.FDTPassiva:
                         {
@@ -225,7 +225,7 @@ namespace Pellarex.Operativi
                         }
                     case TipologiaDocumento.FatturaImmediata:
                     case TipologiaDocumento.FatturaAssimilata:
-                    case TipologiaDocumento.NotaCr:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                     case TipologiaDocumento.FatturaRicevuta:
                     case TipologiaDocumento.NotaDiCreditoRicevuta:
                         {
@@ -275,7 +275,7 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                 case TipologiaDocumento.BXU:
                     Numerazione.ViewName = "CodBollettariVendita";
                     Documenti.HiddenColumns.Add("Classe");
@@ -283,7 +283,7 @@ namespace Pellarex.Operativi
                     break;
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAssimilata:
-                case TipologiaDocumento.NotaCr:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -339,7 +339,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OrdineDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaOrdineDaCliente";
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
                 case TipologiaDocumento.BXU:

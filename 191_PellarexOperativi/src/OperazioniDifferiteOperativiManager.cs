@@ -272,7 +272,7 @@ namespace Pellarex.Operativi
         {
             // abilitazione anche per le richieste di offerta a fornitore e per gli ordini passivi
             if ((Entity.TipoDocumento == TipologiaDocumento.Offerta) 
-                || (Entity.TipoDocumento == TipologiaDocumento.Ordine) 
+                || (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente) 
                 || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore))
             {
@@ -339,7 +339,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Offerta:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaOrdineDaCliente";
                     break;
                 case TipologiaDocumento.DDT:
@@ -348,13 +348,13 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDTAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                     break;
                 case TipologiaDocumento.FatturaProforma:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
                     break;
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmesse";
                     break;
                 case TipologiaDocumento.NotaDiCreditoProForma:
@@ -422,7 +422,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     Numerazione.ViewName = "CodClasseOrdiniAttivi";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -449,8 +449,8 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -745,7 +745,7 @@ namespace Pellarex.Operativi
                             break;
                         }
                     // Orders are filtered by year only.
-                    case TipologiaDocumento.Ordine:
+                    case TipologiaDocumento.OrdineDaCliente:
                     case TipologiaDocumento.OrdineLavorazioneTerzisti:
                     case TipologiaDocumento.OrdineAFornitore:
                         {
@@ -775,8 +775,8 @@ namespace Pellarex.Operativi
                                 );
                             break;
                         }
-                    case TipologiaDocumento.Fattura:
-                    case TipologiaDocumento.NotaDiCredito:
+                    case TipologiaDocumento.FatturaEmessa:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                     case TipologiaDocumento.FatturaProforma:
                     case TipologiaDocumento.NotaDiCreditoProForma:
                         {

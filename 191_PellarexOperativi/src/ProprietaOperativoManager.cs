@@ -211,8 +211,8 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.RapportoIntervento:
                         this.TipoOrdine.HiddenValues.Add((int)TipoControparte.Fornitore);
                         break;
-                    case TipologiaDocumento.Fattura:
-                    case TipologiaDocumento.Nota_di_credito:
+                    case TipologiaDocumento.FatturaEmessa:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                         this.TipoOrdine.HiddenValues.Remove((int)TipoControparte.Fornitore);
                         break;
                     case TipologiaDocumento.Contratto_fornitore:
@@ -277,8 +277,8 @@ namespace Pellarex.Operativi
                 case "Accompagnatoria":
                     // Only invoice, receipt and credit-note types react; for any other type the
                     // flag changes nothing here.
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura ||
-                        this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito ||
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
+                        this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
                         this.Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale ||
                         this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                         this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
@@ -301,7 +301,7 @@ namespace Pellarex.Operativi
                         {
                             // Non-accompanying Fattura and Fattura_ricevuta force the flag off and
                             // lock it. The other types keep their value and leave it editable.
-                            if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura ||
+                            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
                                 this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                             {
                                 this.Entity.DettagliMovimentazioneObbligatori = false;
@@ -428,8 +428,8 @@ namespace Pellarex.Operativi
 
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.Nota_di_credito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCreditoRicevuta:
@@ -734,7 +734,7 @@ namespace Pellarex.Operativi
                 else
                 {
                     arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
-                    if (this.Entity.Accompagnatoria && (this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_costo))
+                    if (this.Entity.Accompagnatoria && (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_costo))
                     {
                         arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Acquisto));
                     }
@@ -758,7 +758,7 @@ namespace Pellarex.Operativi
 
             if (this.Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoRicevuta &&
                 this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita &&
-                this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito &&
+                this.Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa &&
                 this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito_costo)
             {
                 // WMS documents and extra-accounting movements always use the Vendita numbering
@@ -906,7 +906,7 @@ namespace Pellarex.Operativi
                 // their base type.
                 switch (this.Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.Fattura:
+                    case TipologiaDocumento.FatturaEmessa:
                         sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Normale;
@@ -916,7 +916,7 @@ namespace Pellarex.Operativi
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Normale;
                         break;
-                    case TipologiaDocumento.Nota_di_credito:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                         sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Storno;
@@ -1167,11 +1167,11 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Scarico:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_DdtEmesso");
                     break;
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.Fattura_di_costo:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_FattEmesse");
                     break;
-                case TipologiaDocumento.Nota_di_credito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.Nota_di_credito_costo:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_NoteCredEmesse");
                     break;
@@ -1279,8 +1279,8 @@ namespace Pellarex.Operativi
                     this.CaricaDettagliAutomatici.IsReadOnly = true;
                     this.ScaricaDettagliAutomatici.IsReadOnly = true;
                     break;
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.Nota_di_credito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCreditoRicevuta:

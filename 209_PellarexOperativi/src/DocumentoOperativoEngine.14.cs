@@ -56,7 +56,7 @@ namespace Pellarex.Operativi
                     // same type already references Entity.IdDichiarazione.
                     if (dichiarazioneIntento.TipoDichiarazione == TipoDichiarazioneIntento.Secondaria)
                     {
-                        if (Entity.TipoDocumento == TipologiaDocumento.Fattura || Entity.TipoDocumento == TipologiaDocumento.NotadiCredito ||
+                        if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
                             Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                         {
                             dpar.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
@@ -66,7 +66,7 @@ namespace Pellarex.Operativi
                             quer.Clear();
                             // Issued invoices and credit notes are looked up in ATTDOCTESTE,
                             // received ones in PASDOCTESTE.
-                            if (Entity.TipoDocumento == TipologiaDocumento.Fattura || Entity.TipoDocumento == TipologiaDocumento.NotadiCredito)
+                            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                             {
                                 quer.Append("SELECT TOP 1 * FROM ATTDOCTESTE ");
                                 quer.Append("WHERE Tipodocumento =  @TipoDocumento ");
@@ -93,7 +93,7 @@ namespace Pellarex.Operativi
 
                     decimal residuoTotale = 0;
 
-                    if (Entity.TipoDocumento == TipologiaDocumento.NotadiCredito || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
+                    if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                     {
                         // Credit notes get this check only without the Contabilita module and only
                         // for a principal declaration.
@@ -137,9 +137,9 @@ namespace Pellarex.Operativi
                             // switched off. When both the DDT check and the order check are on,
                             // the branch further down handles it. The two DDT branches are
                             // therefore mutually exclusive.
-                            if ((Entity.TipoDocumento == TipologiaDocumento.Fattura && !parAzienda.NoCtrlPlafondOrdCli) ||
+                            if ((Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa && !parAzienda.NoCtrlPlafondOrdCli) ||
                                 Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && !parAzienda.NoCtrlPlafondOrdFor
-                                || (Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto && !parAzienda.NoCtrlPlafondDdtEmessi && parAzienda.NoCtrlPlafondOrdCli
+                                || (Entity.TipoDocumento == TipologiaDocumento.DDTEmesso && !parAzienda.NoCtrlPlafondDdtEmessi && parAzienda.NoCtrlPlafondOrdCli
                                 || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && parAzienda.NoCtrlPlafondOrdFor))
                             {
                                 // TotaleNonImponibile is added back only when SegueFattura is set.
@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
 
                             }
 
-                            if (Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto && !parAzienda.NoCtrlPlafondDdtEmessi && !parAzienda.NoCtrlPlafondOrdCli
+                            if (Entity.TipoDocumento == TipologiaDocumento.DDTEmesso && !parAzienda.NoCtrlPlafondDdtEmessi && !parAzienda.NoCtrlPlafondOrdCli
                                 || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && !parAzienda.NoCtrlPlafondOrdFor)
                             {
                                 decimal TotRigheOrdinateEvase = 0;

@@ -189,7 +189,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.BollaImmediata:
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaDifferita:
-                case TipologiaDocumento.NotaCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.BollaLavorazione:
                 case TipologiaDocumento.FatturaAcconto:
                 case TipologiaDocumento.NotaDiDebito:

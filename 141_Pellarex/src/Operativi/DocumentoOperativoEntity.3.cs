@@ -292,7 +292,7 @@ namespace Pellarex.Operativi
             {
                 // Order types skip the main reason and starting store checks. They still get the
                 // transfer and availability rules that follow.
-                if (TipoDocumento != TipologiaDocumento.Ordine && TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
+                if (TipoDocumento != TipologiaDocumento.OrdineDaCliente && TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
                     TipoDocumento != TipologiaDocumento.OrdinePublicoCliente && TipoDocumento != TipologiaDocumento.OrdinePublicoFornitore && 
                     TipoDocumento != TipologiaDocumento.OrdineAvanzato)
                 {

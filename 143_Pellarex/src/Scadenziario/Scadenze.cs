@@ -142,15 +142,15 @@ namespace Pellarex.Scadenziario {
                     return "Ordine da Cliente";
                 case TipologiaDocumento.DDTEmesso:
                     return "Ddt Emesso";
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     return "Fattura Emessa";
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     return "Nota di Credito Emessa";
                 case TipologiaDocumento.RicevutaFiscale:
                     return "Ricevuta Fiscale";
-                case TipologiaDocumento.FatturaProvv:
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
                     return "Fattura Emessa Provvisoria";
-                case TipologiaDocumento.NotaDiCreditoProvv:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     return "Nota di Credito Emessa Provvisoria";
                 case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                     return "Ricevuta Fiscale Provvisoria";
@@ -198,16 +198,16 @@ namespace Pellarex.Scadenziario {
                 // Accounting-document types show the causale code rather than a fixed description.
                 // For example, causale "FV" and number "12" give "FV n.12 del " followed by the
                 // date.
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.DocumentoAcquisto:
                 case TipologiaDocumento.DocumentoVendita:
                 case TipologiaDocumento.DocumentoContabile:
-                case TipologiaDocumento.FatturaProvv:
-                case TipologiaDocumento.NotaDiCreditoProvv:
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                 case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                 case TipologiaDocumento.FatturaRicevutaProvvisoria:
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
