@@ -103,5 +103,16 @@ namespace Pellarex.Enum
         FatturaProforma = 107,
         NotaDiDebito = 108,
         Autofattura = 109,
+
+        /// <summary>
+        /// Received receipts and the purchase and cost documents that the purchase and operative
+        /// managers list beside FatturaRicevuta, NotaDiCreditoRicevuta and OrdineAFornitore.
+        /// </summary>
+        RicevutaFiscaleRicevuta = 110,
+        ORDINE_DI_ACQUISTO = 111,
+        Fattura_di_costo = 112,
+        Nota_di_credito_costo = 113,
+        Fattura_ricevuta_di_vendita = 114,
+        Nota_di_credito_ricevuta_di_vendita = 115,
     }
 }
