@@ -92,7 +92,7 @@ namespace Pellarex.Contabilita
          if (Periodo == 0)
             messageList.Add(new MessageItem("Impostare il periodo di elaborazione.", -1, "Periodo", MessageType.Error));
          // Sconosciuto counts as unset, so the register must be chosen explicitly.
-         if (TipoRegistroIva == TipoRegistro.Sconosciuto)
+         if (TipoRegistroIva == TipoRegistro.Nessuno)
             messageList.Add(new MessageItem("Impostare il Registro Iva.", -1, "TipoREgistroIva", MessageType.Error));
       }
    }

@@ -282,7 +282,7 @@ namespace Pellarex.Contabilita
         {
             get
             {
-                return TipoFamigliaDocumento.Contabilita;
+                return TipoFamigliaDocumento.Contabile;
             }
         }
 

@@ -348,7 +348,7 @@ namespace Pellarex.Contabilita
             // OperazionePassiva is not set here.
             if (TipoRegistro != TipoRegistro.Documentale)
             {
-                parametri.OperazionePassiva = TipoRegistro == TipoRegistro.AcquistiIva;
+                parametri.OperazionePassiva = TipoRegistro == TipoRegistro.Acquisti;
                 if (!parametri.OperazionePassiva)
                 {
                     parametri.ImponibileRigheBeniEscluse = CalcolaImportoRigheBLEscluse(true);

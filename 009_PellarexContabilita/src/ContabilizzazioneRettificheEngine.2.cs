@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
 
 				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 					this.Entity.DataRegistrazioneApertura,
-					TipoFamigliaDocumento.Contabilita,
+					TipoFamigliaDocumento.Contabile,
 					TipoRegistro.Vendite,
 					this.Entity.SezionaleApertura);
 
@@ -191,7 +191,7 @@ namespace Pellarex.Contabilita
 
 					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.Rettifica,
 						this.Entity.DataRegistrazioneChiusura,
-						TipoFamigliaDocumento.Contabilita,
+						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,
 						this.Entity.SezionaleChiusura);
 				}
@@ -199,7 +199,7 @@ namespace Pellarex.Contabilita
 				{
 					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 						this.Entity.DataRegistrazioneChiusura,
-						TipoFamigliaDocumento.Contabilita,
+						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,
 						this.Entity.SezionaleChiusura);
 				}

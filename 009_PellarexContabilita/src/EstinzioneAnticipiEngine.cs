@@ -117,7 +117,7 @@ namespace Pellarex.Contabilita
         {
             // The numbering is looked up for ScadenzeRibaAnticipo on the registration date and
             // sezionale. When none is found, the error is tied to the SezionaleContabile field.
-            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.ScadenzeRibaAnticipo, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.Esterno, Entity.SezionaleContabile);
+            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.ScadenzeRibaAnticipo, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Esterno, Entity.SezionaleContabile);
 
             if (!numerazioneDocumento.IsValid)
             {

@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
             Entity.OldTipoDocumento = Entity.TipoDocumento;
             Entity.SetCausale(AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile), false);
             // Causale, numbering and fiscal year are looked up from the header fields just read.
-            Entity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataRegistrazione, TipoFamigliaDocumento.DOCUMENTO_CONTABILE, Entity.TipoRegistro, Entity.SezionaleIva));
+            Entity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile, Entity.TipoRegistro, Entity.SezionaleIva));
             Entity.SetEsercizioContabile(AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenzaContabile));
 
             // This runs last, after the causale, numbering and fiscal year have been set on the

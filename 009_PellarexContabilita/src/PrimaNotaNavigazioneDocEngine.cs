@@ -83,7 +83,7 @@ namespace Pellarex.Contabilita
 
                     // Types in the accounting family have no document tables to walk, so result
                     // stays empty until the linked and current records are added.
-                    if (UtilityGestionale.TipoFamiglia(tipoDocCollegato) != TipoFamigliaDocumento.DocumentoContabile)
+                    if (UtilityGestionale.TipoFamiglia(tipoDocCollegato) != TipoFamigliaDocumento.Contabile)
                     {
                         // The anchor is the document that produced the entry, with IdRigaLink 0
                         // standing for all of its rows. Entries without rows give nothing, because

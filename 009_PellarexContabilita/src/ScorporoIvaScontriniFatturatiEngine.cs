@@ -435,7 +435,7 @@ namespace Pellarex.Contabilita
             else
                 primaNotaContabileDefEntity.Commento = commento;
 
-            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaCorrispettivi, primaNotaContabileDefEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaContabile, TipoRegistro.RegistroNessuno, primaNotaContabileDefEntity.CodiceNumerazione);
+            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaCorrispettivi, primaNotaContabileDefEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaContabile, TipoRegistro.Nessuno, primaNotaContabileDefEntity.CodiceNumerazione);
             // Protocol and reference come from the PrimaNotaCorrispettivi numbering for the
             // registration date.
             primaNotaContabileDefEntity.Protocollo = numerazioneDocumento.UltimoNumero;

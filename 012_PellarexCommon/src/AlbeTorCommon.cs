@@ -931,7 +931,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("codProprieta", DataType.String, proprieta));
-            if (tipoFamiglia == TipoFamigliaDocumento.Vendite || tipoFamiglia == TipoFamigliaDocumento.Leasing)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.Leasing)
             {
                 return instance.GetEntityDataInfo<ProprietaDocumentoOperativo>("ProprietaDocumentoVendita", parameters);
             }
@@ -1254,7 +1254,7 @@ namespace Pellarex.Common
             parameters.TipoDocumento = tipoDocumento;
             parameters.IdDocumento = idDocumento;
             parameters.Duplicati = true;
-            parameters.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            parameters.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             parameters.NumeroDocumento = numeroDocumento;
             parameters.IdAnagrafica = idAnagrafica;
             parameters.Data = dataRegistrazione;
@@ -2037,7 +2037,7 @@ namespace Pellarex.Common
             parameters.Proprieta = string.Empty;
             parameters.Quantita = quantita;
             parameters.TipoAnagrafica = TipoAnagrafica.Fornitore;
-            parameters.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            parameters.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             parameters.FattoreConversione = fattoreConversione;
             parameters.UnitaMisura = unitaMisura;
             parameters.ValoreUnitarioIvato = false;
@@ -2076,7 +2076,7 @@ namespace Pellarex.Common
             parameters.Proprieta = string.Empty;
             parameters.Quantita = quantita;
             parameters.TipoAnagrafica = TipoAnagrafica.Fornitore;
-            parameters.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            parameters.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             parameters.FattoreConversione = fattoreConversione;
             parameters.UnitaMisura = unitaMisura;
             parameters.ValoreUnitarioIvato = valoreUnitarioIvato;
@@ -2216,7 +2216,7 @@ namespace Pellarex.Common
             parameters.Proprieta = string.Empty;
             parameters.Quantita = quantita;
             parameters.TipoAnagrafica = tipoAnagrafica;
-            parameters.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            parameters.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             parameters.FattoreConversione = fattoreConversione;
             parameters.UnitaMisura = unitaMisura;
             parameters.ValoreUnitarioIvato = valoreUnitarioIvato;
@@ -2264,7 +2264,7 @@ namespace Pellarex.Common
             parameters.Proprieta = string.Empty;
             parameters.Quantita = quantita;
             parameters.TipoAnagrafica = tipoAnagrafica;
-            parameters.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            parameters.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             parameters.FattoreConversione = fattoreConversione;
             parameters.UnitaMisura = unitaMisura;
             parameters.ValoreUnitarioIvato = false;

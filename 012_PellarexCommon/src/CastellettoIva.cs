@@ -510,14 +510,14 @@ namespace Pellarex.Common
               riga.ImponibileVB = riga.TotaleVB - riga.ImpostaVB;
             }
 
-            if (mTipoFamiglia == TipoFamigliaDocumento.Acquisto && !QuadraImpostaInValuta)
+            if (mTipoFamiglia == TipoFamigliaDocumento.CicloPassivo && !QuadraImpostaInValuta)
             {
               riga.IndetraibileVB = mCambioDocumento.ValutaBase.CalcolaImposta(riga.ImpostaVB, riga.AliquotaIndetraibile);
               riga.Indetraibile = mCambioDocumento.Controvalore(riga.IndetraibileVB);
             }
           }
 
-          if (mTipoFamiglia == TipoFamigliaDocumento.Acquisto && !QuadraImpostaInValuta)
+          if (mTipoFamiglia == TipoFamigliaDocumento.CicloPassivo && !QuadraImpostaInValuta)
           {
             riga.ImpostaACostoVB = mCambioDocumento.ValutaBase.CalcolaImposta(riga.ImpostaVB, riga.AliquotaIvaACosto);
             riga.ImpostaACosto = mCambioDocumento.Controvalore(riga.ImpostaACostoVB);          
@@ -594,7 +594,7 @@ namespace Pellarex.Common
             // With QuadraImpostaInValuta, non-deductible tax and tax booked as cost for purchases
             // are worked out here from the document-currency tax. Otherwise
             // CalcolaCastellettoInValutaBase works them out from the base-currency tax.
-            if (mTipoFamiglia == TipoFamigliaDocumento.Acquisto && QuadraImpostaInValuta)
+            if (mTipoFamiglia == TipoFamigliaDocumento.CicloPassivo && QuadraImpostaInValuta)
             {
               riga.Indetraibile = mCambioDocumento.ValutaDocumento.CalcolaImposta(riga.Imposta, riga.AliquotaIndetraibile);
               riga.IndetraibileVB = mCambioDocumento.ControvaloreVB(riga.Indetraibile);
@@ -603,7 +603,7 @@ namespace Pellarex.Common
 
           // This step sits outside the manual-mode check, so tax booked as cost is recomputed even
           // when the summary is manual.
-          if (mTipoFamiglia == TipoFamigliaDocumento.Acquisto && QuadraImpostaInValuta)
+          if (mTipoFamiglia == TipoFamigliaDocumento.CicloPassivo && QuadraImpostaInValuta)
           {
             riga.ImpostaACosto = mCambioDocumento.ValutaDocumento.CalcolaImposta(riga.Imposta, riga.AliquotaIvaACosto);
             riga.ImpostaACostoVB = mCambioDocumento.ControvaloreVB(riga.ImpostaACosto);

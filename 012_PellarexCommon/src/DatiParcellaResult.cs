@@ -16,7 +16,7 @@ namespace Pellarex.Common
 			DatiParcella = new DatiParcelle(); 
 			ImpostazioniPercipienti = new ImpostazioniPercipienti(); 
 			// The empty VAT summary is built for a sales document with an empty rate list.
-			CastellettoIva = new CastellettoIva(TipoFamigliaDocumento.Vendite, null, new List<AliquotaIva>()); 
+			CastellettoIva = new CastellettoIva(TipoFamigliaDocumento.CicloAttivo, null, new List<AliquotaIva>()); 
 			RigheAcquisto = new List<RigaDocumentoOperativoResult>(); 
 		}
 		/// <summary>

@@ -210,7 +210,7 @@ namespace Pellarex.Common
             {
                 switch (TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "PASDocRighe";
                     case TipoFamigliaDocumento.Magazzino:
                         if (TipoDocumento == TipologiaDocumento.Scontrini)
@@ -250,7 +250,7 @@ namespace Pellarex.Common
             {
                 switch (TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "PASDocDettaglioRighe";
                     case TipoFamigliaDocumento.Magazzino:
                         if (TipoDocumento == TipologiaDocumento.Scontrini)
@@ -290,7 +290,7 @@ namespace Pellarex.Common
             {
                 switch (TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "PASDocDettaglioMovimentazione";
                     case TipoFamigliaDocumento.Magazzino:
                         if (TipoDocumento == TipologiaDocumento.Scontrini)
@@ -352,7 +352,7 @@ namespace Pellarex.Common
                         {
                             return "IdDoc";
                         }
-                    case TipoFamigliaDocumento.Acquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                     case TipoFamigliaDocumento.Attivita:
                     case TipoFamigliaDocumento.Amministrativi:
                         return "IdDoc";
@@ -907,7 +907,7 @@ namespace Pellarex.Common
 
             rigaBase.IsRigaDiMagazzino = rigaDocumentoBaseResult.IsRigaDiMagazzino;
 
-            if (rigaBase.TipoRiga != TipoRigaDocumento.Descrittiva && CausaleMagazzinoEDI != null)
+            if (rigaBase.TipoRiga != TipoRigaDocumento.Nota && CausaleMagazzinoEDI != null)
             {
                 // Runs before the deposit assignment below, so the result's Deposito1 replaces any
                 // deposit the causale filled in.
@@ -1440,7 +1440,7 @@ namespace Pellarex.Common
         /// <param name="riga"></param>
         public virtual void AggiungiDettagli(RigaDocumentoBase riga)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 if (riga.GestitoMatricole)
                 {

@@ -238,7 +238,7 @@ namespace Pellarex.Common
 					ReadOnlyValues.AddItem("NumeraDocumento");
 				else
 					ReadOnlyValues.Remove("NumeraDocumento");
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
 					ReadOnlyValues.AddItem("StampaSchedaTrasporto");
 				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 				{
@@ -289,7 +289,7 @@ namespace Pellarex.Common
 			// This switch runs after the posted-state rules and overrides them. For example, a
 			// RicevutaIngresso already posted to accounts still gets RegistraDocumento unlocked
 			// when it comes from deferred operations. Only purchase-family documents reach it.
-			if (paramEntity.FromOperazioniDifferite && UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+			if (paramEntity.FromOperazioniDifferite && UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				switch (paramEntity.TipoDocumento)
 				{
 					case TipologiaDocumento.OrdineAFornitore:
@@ -320,7 +320,7 @@ namespace Pellarex.Common
 			// switch only touches RegistraDocumento.
 			if (paramEntity.FromOperazioniDifferite)
 			{
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Vendita)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo)
 				{
 					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 					{
@@ -419,7 +419,7 @@ namespace Pellarex.Common
 			EntityMapper.Copy(paramEntity, this);
 			if (paramEntity.FromPickingFatturazione)
 			{
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				{
 					// For purchases, accounting posting forces numbering on and locks it, while
 					// warehouse posting alone only locks it.
@@ -523,7 +523,7 @@ namespace Pellarex.Common
 			}
 			if (paramEntity.FromOperazioniDifferite)
 			{
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				{
 					if (!paramEntity.NumeraDocumento && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoTerzisti && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoDaTerzisti && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoTerzistiRicevibile && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoDaTerzistiRicevibile && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngresso && paramEntity.TipoDocumento != TipologiaDocumento.DDTRicevutaIngresso)
 						RegistraDocumento = false;

@@ -345,7 +345,7 @@ namespace Pellarex.Common
             {
                 // Acquisti uses the PAS table, while DocumentiTrading and Vendite share the same
                 // ATT table.
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocDettaglioMovimentazione";
                 case TipoFamigliaDocumento.DocumentiTrading:
                     return "ATTDocDettaglioMovimentazione";
@@ -366,7 +366,7 @@ namespace Pellarex.Common
                         return "PRDDocTesteDettaglioMovimentazione";
                     else
                         return "PRDDocDettaglioMovimentazione";
-                case TipoFamigliaDocumento.Vendite:
+                case TipoFamigliaDocumento.CicloAttivo:
                     return "ATTDocDettaglioMovimentazione";
             }
 
@@ -384,7 +384,7 @@ namespace Pellarex.Common
             {
                 switch (this.TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return "IdDoc";
                     // Magazzino with Scontrini gives IdDoc; any other Magazzino type, AttPacking
                     // included, gives IdMovMag.
@@ -395,7 +395,7 @@ namespace Pellarex.Common
                             return "IdMovMag";
                     case TipoFamigliaDocumento.Produzione:
                         return "IdDoc";
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         return "IdDoc";
                 }
 

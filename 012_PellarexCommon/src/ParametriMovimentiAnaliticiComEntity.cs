@@ -301,7 +301,7 @@ namespace Pellarex.Common
         /// other case is immediate.
         /// </summary>
         private TipoMovimentoAnalitico GetTipologiaMovimento(TipoRegistro tipoRegistro) {
-            if (tipoRegistro == TipoRegistro.Acquisti || tipoRegistro == TipoRegistro.NONDEFINITO) {
+            if (tipoRegistro == TipoRegistro.Acquisti || tipoRegistro == TipoRegistro.Nessuno) {
                 if (TipoRipartizione == TipoRipartoAnalitico.Costo) {
                     return TipoMovimentoAnalitico.ContabileDifferito;
                 }
@@ -321,12 +321,12 @@ namespace Pellarex.Common
                         return TipoMovimentoAnalitico.ContabileDifferito;
                     }
                     switch (UtilityGestionale.TipoFamiglia(TipoDocumento)) {
-                        case TipoFamigliaDocumento.Vendita:
+                        case TipoFamigliaDocumento.CicloAttivo:
                             if (TipoRegistro == TipoRegistro.Vendite) {
                                 return TipoMovimentoAnalitico.ContabileDifferito;
                             }
                             return TipoMovimentoAnalitico.ContabileImmediato;
-                        case TipoFamigliaDocumento.Acquisto:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             return TipoMovimentoAnalitico.ContabileImmediato;
                         default:
                             return TipoMovimentoAnalitico.ContabileImmediato;

@@ -305,7 +305,7 @@ namespace Pellarex.Intrastat
                 {
                     if (!messageList.HasErrors)
                     {
-                        LeggiRegistroBollati(messageList, Entity.Anno, periodo, TipoRegistro.RegAcquisti);
+                        LeggiRegistroBollati(messageList, Entity.Anno, periodo, TipoRegistro.Acquisti);
                     }
                 }
             }
@@ -315,7 +315,7 @@ namespace Pellarex.Intrastat
                 {
                     if (!messageList.HasErrors)
                     {                    
-                        LeggiRegistroBollati(messageList, Entity.Anno, periodo, TipoRegistro.RegVendite);
+                        LeggiRegistroBollati(messageList, Entity.Anno, periodo, TipoRegistro.Vendite);
                     } 
                 }
             }
@@ -330,11 +330,11 @@ namespace Pellarex.Intrastat
             RegistriBollati regBollati = AlbeTorContabilita.GetRegistriBollati(AlbeTor, anno, periodo, tipoRegistro, string.Empty, false);
             if (regBollati != null)
             {
-                if ((regBollati.IntrastatAcquistiStampato && tipoRegistro == TipoRegistro.RegAcquisti) || (regBollati.IntrastatCessioniStampato && tipoRegistro == TipoRegistro.RegVendite))
+                if ((regBollati.IntrastatAcquistiStampato && tipoRegistro == TipoRegistro.Acquisti) || (regBollati.IntrastatCessioniStampato && tipoRegistro == TipoRegistro.Vendite))
                 {
                     messageList.Add(new MessageItem("L'elenco Intrastat del periodo selezionato è già stato stampato in definitivo." + 
                                                     "\nOccorre sbloccare il periodo dallo Stato Stampe Intrastat " + 
-                                                    (tipoRegistro == TipoRegistro.RegAcquisti ? "Acquisti" : "Vendite") + 
+                                                    (tipoRegistro == TipoRegistro.Acquisti ? "Acquisti" : "Vendite") + 
                                                     "Acquisti ed eventualmente, modificare il numero dell'ultimo disco emesso nei Parametri Iva.", -1, MessageType.Error));
                 }
             }

@@ -28,7 +28,7 @@ namespace Pellarex.Acquisti
             base.Read(param);
             // Set after base.Read so the purchases family is applied to the entity that base.Read
             // has just loaded.
-            Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             return Entity;
 
         }

@@ -412,7 +412,7 @@ namespace Pellarex.Acquisti
             // Rows whose VAT rate has a non-deductible percentage get both the non-deductible and
             // the cost part recomputed, in document and base currency. The next loop recomputes
             // only the cost part for the other rows.
-            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Commento
+            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Nota
                                                                 && a.righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno
                                                                 && a.aliquota.AliquotaIndetraibile != 0).Select(a => a.righeDocumento))
             {
@@ -427,7 +427,7 @@ namespace Pellarex.Acquisti
 
             // Rows with no match in the rate list are skipped by the join and keep their stored
             // values.
-            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Commento
+            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Nota
                                                                 && a.righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno
                                                                 && a.aliquota.AliquotaIndetraibile == 0).Select(a => a.righeDocumento))
             {
@@ -559,7 +559,7 @@ namespace Pellarex.Acquisti
                 }
             }
 
-            if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(r => r.TipoRiga == TipoRigaDocumento.ArticoloOmaggio).Count() > 0 && !Entity.Impostazioni.AddebitaIvaSuOmaggi && Entity.IsDocumentoSplitPayment)
+            if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(r => r.TipoRiga == TipoRigaDocumento.Omaggio).Count() > 0 && !Entity.Impostazioni.AddebitaIvaSuOmaggi && Entity.IsDocumentoSplitPayment)
             {
                 messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment contenente righe di omaggio ma senza addebito IVA su omaggi", -1, MessageType.Warning));
             }
@@ -584,7 +584,7 @@ namespace Pellarex.Acquisti
 
             if (Entity.GeneraAutofattura)
             {
-                if (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().ToList().Exists(r => r.TipoRiga == TipoRigaDocumento.Articolo || r.TipoRiga == TipoRigaDocumento.MaterialeCollegato || r.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || r.TipoRiga == TipoRigaDocumento.QtaDocumento))
+                if (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().ToList().Exists(r => r.TipoRiga == TipoRigaDocumento.Articolo || r.TipoRiga == TipoRigaDocumento.MaterialeCollegato || r.TipoRiga == TipoRigaDocumento.Omaggio || r.TipoRiga == TipoRigaDocumento.QtaDocumento))
                 {
                     messageList.Add(new MessageItem("Il documento genererà autofattura ma esistono righe di tipo beni", -1, MessageType.Error));
                 }
@@ -705,9 +705,9 @@ namespace Pellarex.Acquisti
 
                 // For supplier orders with delivery-date checking, goods and service rows need a
                 // requested delivery date.
-                validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaRichiesta), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna Richiesta non è stata valorizzata.", -1, MessageType.Error, pos) });
+                validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaRichiesta), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna Richiesta non è stata valorizzata.", -1, MessageType.Error, pos) });
                 if (!DBHelper.IsNullDate(Entity.DataPresConsConfermata) & dataPrevDefinita)
-                    validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna non è stata valorizzata.", -1, MessageType.Error, pos) });
+                    validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna non è stata valorizzata.", -1, MessageType.Error, pos) });
 
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().CheckValidationRules(validationRules, messageList);
 
@@ -912,7 +912,7 @@ namespace Pellarex.Acquisti
             {
                 // Only imported comment rows of a purchase invoice that evade a received DDT with
                 // a positive quantity move the linked closed quantities.
-                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Commento && a.RigaImportata))
+                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.RigaImportata))
                 {
                     Pellarex.Common.RigaDettaglioEvasioneCommon rigaDettaglioEvasioneDocCollegato = Entity.DettaglioEvasione.Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga)
                                                                                                                               .FirstOrDefault();
@@ -1889,7 +1889,7 @@ namespace Pellarex.Acquisti
             // list drop out of the join.
             totalePlafond = (from righeDocumento in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>()
                              join aliquota in Entity.CastellettoIvaEDI.GetAliquoteIva.Cast<AliquotaIva>() on righeDocumento.Iva equals aliquota.Iva
-                             where righeDocumento.TipoRiga != TipoRigaDocumento.Commento
+                             where righeDocumento.TipoRiga != TipoRigaDocumento.Nota
                                 && righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno
                                 && aliquota.PlafondSuAcquisti
                              select righeDocumento.Imponibile).Sum() * (decimal)SegnoIVA;
@@ -2539,7 +2539,7 @@ namespace Pellarex.Acquisti
                             Entity.RegistrazioniModificate.Clear();
 
                             // Ciclo sulle righe del documento di tipo articolo
-                            foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio))
+                            foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.Omaggio))
                             {
                                 RegistrazioniMargineGlobale rigaRegistrazione = new RegistrazioniMargineGlobale();
 

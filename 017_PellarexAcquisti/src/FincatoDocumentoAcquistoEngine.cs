@@ -57,7 +57,7 @@ namespace Pellarex.Acquisti
             ((FincatoDocumentoOperativoEntity)Entity).StatoStampa = 2;
 			// Every purchase document printed through this engine is marked with the Acquisto
 			// family.
-			Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisto;
+			Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 
 			// save
 

@@ -43,7 +43,7 @@ namespace Pellarex.Acquisti
             this.mEntity = base.Read();
             // The family is set after the base read, so it overrides whatever the base read
             // assigned.
-            this.Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             return this.Entity;
         }
 

@@ -652,7 +652,7 @@ namespace Pellarex.Acquisti
 			var propDocDestinazione = Entity.CriteriTrasformazioneInfoList.Where(a => a.TipoDocumentoDestinazione == tipoDocumentoDestinazione ).
 				FirstOrDefault().ProprietaDocumentoDestinazione;
 
-			var propDocDestinazioneOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto,
+			var propDocDestinazioneOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo,
 				propDocDestinazione);
 
 			entityDestinazione.CalcolaTotaliRiga(rigaSimulazione, cambioDocumento, impostazioni.NoScontoSuOmaggio,
@@ -776,7 +776,7 @@ namespace Pellarex.Acquisti
 			// PORD.
 			classeNumerazione = "PORD";
 
-			var propDocTraformazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto,
+			var propDocTraformazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo,
 				classeNumerazione);
 			mResult.Data.Add("ClasseNumerazioneDefault", propDocTraformazione.ClasseOrdine);
 
@@ -1383,7 +1383,7 @@ namespace Pellarex.Acquisti
 					FirstOrDefault().ProprietaDocumentoDestinazione;
 
 				string sezionaleIva =
-					 AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).SezionaleIva;
+					 AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).SezionaleIva;
 
 				datiTrasporto.Proprieta = propDocDestinazione;
 
@@ -1402,14 +1402,14 @@ namespace Pellarex.Acquisti
 				if (datiTrasporto.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
 				{
 					datiTrasporto.ClasseNumerazione =
-						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOfferta) ?
-							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOfferta : String.Empty;
+						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOfferta) ?
+							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOfferta : String.Empty;
 				}
 				else
 				{
 					datiTrasporto.ClasseNumerazione =
-						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOrdine) ?
-							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOrdine : String.Empty;
+						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOrdine) ?
+							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOrdine : String.Empty;
 				}
 				// A VAT section already on the record wins over the registry and property values.
 				datiTrasporto.SezionaleIva =

@@ -328,7 +328,7 @@ namespace Pellarex.Acquisti
             mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineAFornitore>().Add(rigaNota);
             // PendingUpdate marks the new row to be saved with the order.
             rigaNota.State = EntityState.Modified;
-            rigaNota.TipoRiga = TipoRigaDocumento.Descrittiva;
+            rigaNota.TipoRiga = TipoRigaDocumento.Nota;
             rigaNota.Descrizione = new TextItem("Rif. Rich. Off. Forn. " + mOffertaEntity.NumeroDocumento
                                                                 + " del " + mOffertaEntity.DataDocumento.ToString(CurrentUserContext.Data(UserContext.Current)), -1).Text;
 
@@ -355,7 +355,7 @@ namespace Pellarex.Acquisti
                 // Header values are used only where the row field is blank, and only for
                 // non-descriptive rows with the module licensed. The row's Sottocentro takes the
                 // header's SottocentroDiCosto.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàGestionale) && rigaDA.TipoRiga != TipoRigaDocumento.Descrittiva)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàGestionale) && rigaDA.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     // -- Gestione Centro Di Costo Commessa --
                     if(string.IsNullOrWhiteSpace(rigaDA.Commessa))

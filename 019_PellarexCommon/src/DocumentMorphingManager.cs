@@ -683,7 +683,7 @@ namespace Pellarex.Common
 			// Same side effect as the accompanying overload: mProprietaDocumento is replaced, here
 			// with passive-family properties. Only an OrdineFornitore destination yields a value;
 			// every other type gets an empty string.
-			mProprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.Passiva, proprieta);
+			mProprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloPassivo, proprieta);
 			string result = string.Empty;
 
 			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)

@@ -225,7 +225,7 @@ namespace Pellarex.Common
 									Entity.BarCode = string.Empty;
 
 									// Leggo i parametri di aziende per la nuova riga qta a 0
-									if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Vendite)
+									if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo)
 									{
 										// The company parameter is read again on every scan. For a
 										// family not listed here, mNuovaRigaQtaZero keeps its last
@@ -233,7 +233,7 @@ namespace Pellarex.Common
 										mParametriAziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(mServerCommand.AlbeTor);
 										mNuovaRigaQtaZero = mParametriAziendaVendite.NuovaRigaQtaZeroVendite;
 									}
-									else if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisti)
+									else if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
 									{
 										mParametriAziendaAcquisti = AlbeTorCommon.GetParametriAziendaAcquisti(mServerCommand.AlbeTor);
 										mNuovaRigaQtaZero = mParametriAziendaAcquisti.NuovaRigaQtaZeroAcquisti;

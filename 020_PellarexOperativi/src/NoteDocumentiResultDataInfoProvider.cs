@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
             DataParameters parmaters = new DataParameters();
 
             sql.Append($"SELECT NoteTesta, NoteCoda ");
-            sql.Append($"FROM {(tipoFamiglia == TipoFamigliaDocumento.Attiva ? "ATTDocCoda" : "PASDocCoda")} ");
+            sql.Append($"FROM {(tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda")} ");
             sql.Append($"WHERE IdDoc = @IdDoc ");
 
             parmaters.Add(new DataParameter("@IdDoc", DataType.Int, idDocumento));

@@ -35,7 +35,7 @@ namespace Pellarex.Operativi
             pDoc.Add(new DataParameter("@IdRiga", DataType.Int, (int)parameters["IdRiga"].Value));
 
             // The family chooses which cycle's evasion tables are searched first.
-            var entity = db.ExecuteRead<CancellaRigaDocumentoCheck>(tipoFamiglia == TipoFamigliaDocumento.Attiva ? LeggiRigheDocumentoCicloAttivo() : LeggiRigheDocumentoCicloPassivo(), pDoc);
+            var entity = db.ExecuteRead<CancellaRigaDocumentoCheck>(tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? LeggiRigheDocumentoCicloAttivo() : LeggiRigheDocumentoCicloPassivo(), pDoc);
 
             // For orders, when the first read gives an invalid entity, the passive-cycle tables
             // are searched as well.

@@ -65,7 +65,7 @@ namespace Pellarex.Operativi
                         }
                         break;
 
-                    case TipoRigaDocumento.Servizi:
+                    case TipoRigaDocumento.Servizio:
                         // A service row with a blank code skips the type check and stays valid.
                         if (!string.IsNullOrWhiteSpace(mRigaDocumentoOperativoParamEntity.Articolo))
                         {
@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
                 // discount-on-free-goods and zero-quantity flags are read only on this first load.
                 if (mParametriAziendaConti == null)
                 {
-                    if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         mParametriAziendaConti = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 
@@ -189,7 +189,7 @@ namespace Pellarex.Operativi
                     // stays false, which the revision logic below reads.
                     if (LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase) && (mEntityInstance.TipoRiga == TipoRigaDocumento.Produzione || mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo
                         || mEntityInstance.TipoRiga == TipoRigaDocumento.Rimanenza || mEntityInstance.TipoRiga == TipoRigaDocumento.Bundle ||
-                        mEntityInstance.TipoRiga == TipoRigaDocumento.Servizi))
+                        mEntityInstance.TipoRiga == TipoRigaDocumento.Servizio))
                     {
                         long startDettaglioDistinta = Logger.StartTime("*** DAL DistintaBase ***");
                         DistintaBaseDataLayer dal = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
@@ -265,10 +265,10 @@ namespace Pellarex.Operativi
                     }
 
                     //DESCRIZIONE
-                    if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizi && ((ProdottiServizi)mProdottiOperativi).ServizioNonCensito)
+                    if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio && ((ProdottiServizi)mProdottiOperativi).ServizioNonCensito)
                     {
                         mEntityInstance.Descrizione = mRigaDocumentoOperativoParamEntity.Descrizione;
-                        mEntityInstance.TipoRiga = TipoRigaDocumento.Servizi;
+                        mEntityInstance.TipoRiga = TipoRigaDocumento.Servizio;
                     }
                     else
                     {
@@ -367,7 +367,7 @@ namespace Pellarex.Operativi
 
                     //DESCRIZIONI AGGIUNTIVE DA RIGA ANAGRAFICA
                     if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Articolo ||
-                        mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizi ||
+                        mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Produzione ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Lavorazione ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Rimanenza)
@@ -446,7 +446,7 @@ namespace Pellarex.Operativi
                         case TipoRigaDocumento.Bundle:
                         case TipoRigaDocumento.Rimanenza:
                         case TipoRigaDocumento.Produzione:
-                            if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                            if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                                ((ParametriAziendaAcquisti)mParametriAziendaConti).ConsideraDepositoTerzista)
                             {
                                 if (!string.IsNullOrWhiteSpace(((ProdottiArticoli)mProdottiOperativi).DepositoTerzista))
@@ -967,7 +967,7 @@ namespace Pellarex.Operativi
                             }
                             break;
 
-                        case TipoRigaDocumento.Servizi:
+                        case TipoRigaDocumento.Servizio:
                             mEntityInstance.IsContributoRAEE = ((ProdottiServizi)mProdottiOperativi).IsContributoRAEE;
 
                             if (this.mCondizioneGeneraleFornitura == null)
@@ -1039,7 +1039,7 @@ namespace Pellarex.Operativi
                     {
                         if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Articolo ||
                             mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Bundle ||
-                            mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizi ||
+                            mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio ||
                             mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Lavorazione ||
                             mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Produzione ||
                             mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Rimanenza)
@@ -1059,7 +1059,7 @@ namespace Pellarex.Operativi
                     // set just above, so this block must stay after it.
                     if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Articolo ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Bundle ||
-                        mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizi ||
+                        mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Lavorazione ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Produzione ||
                         mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Rimanenza ||
@@ -1101,7 +1101,7 @@ namespace Pellarex.Operativi
                                      mRigaDocumentoOperativoParamEntity.TipoFamiglia,
                                      mRigaDocumentoOperativoParamEntity.Proprieta);
 
-                                TipoRegistro registro = TipoRegistro.None;
+                                TipoRegistro registro = TipoRegistro.Nessuno;
                                 // If the analytic causal is not found, the register type stays
                                 // None for the default-account lookups.
                                 CausaleMovimentoAnalitico caMa = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mRigaDocumentoOperativoParamEntity.CausaleAnalitica);
@@ -1224,7 +1224,7 @@ namespace Pellarex.Operativi
                     mEntityInstance.DataPresConsegnaRichiesta = mRigaDocumentoOperativoParamEntity.DataPresConsegnaRichiesta;
                     mEntityInstance.DataPresConsegnaConfermata = mRigaDocumentoOperativoParamEntity.DataPresConsegnaConfermata;
                 }
-                else if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizi)
+                else if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio)
                 {
                     if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.ChiusuraVendite)
                     {
@@ -1237,9 +1237,9 @@ namespace Pellarex.Operativi
                 mEntityInstance.RigaChiusa = mRigaDocumentoOperativoParamEntity.RigaChiusa;
                 mEntityInstance.RigaChiusaManuale = mRigaDocumentoOperativoParamEntity.RigaChiusaManuale;
             }
-            else if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Descrittiva)
+            else if (mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Nota)
             {
-                mEntityInstance.TipoRiga = TipoRigaDocumento.Descrittiva;
+                mEntityInstance.TipoRiga = TipoRigaDocumento.Nota;
                 mEntityInstance.Descrizione = mRigaDocumentoOperativoParamEntity.Descrizione;
                 mEntityInstance.RigaChiusa = mRigaDocumentoOperativoParamEntity.RigaChiusa;
                 mEntityInstance.RigaChiusaManuale = mRigaDocumentoOperativoParamEntity.RigaChiusaManuale;

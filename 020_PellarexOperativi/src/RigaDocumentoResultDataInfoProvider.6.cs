@@ -187,9 +187,9 @@ namespace Pellarex.Operativi
                         // The sales account is used for sales documents other than orders, for
                         // purchase B2C credit notes and for treasury. Every other case takes the
                         // purchase account.
-                        if ((mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite
+                        if ((mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo
                             && mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente) ||
-                            (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti
+                            (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo
                             && mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.B2CNoteCredito) ||
                             mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Tesoreria)
                         {
@@ -246,9 +246,9 @@ namespace Pellarex.Operativi
                 switch (dt.Rows[0].GetField<Pellarex.Enum.TipoArticolo>("TipoArticolo"))
                 {
                     case TipoArticolo.Semplice:
-                        return TipoRigaDocumento.RigaArticoli;
+                        return TipoRigaDocumento.Articolo;
                     case TipoArticolo.Kit:
-                        return TipoRigaDocumento.RigaServizi;
+                        return TipoRigaDocumento.Servizio;
                     case TipoArticolo.KitPadre:
                         return TipoRigaDocumento.RigaKitVendita;
                     case TipoArticolo.Variante:
@@ -257,7 +257,7 @@ namespace Pellarex.Operativi
                         return TipoRigaDocumento.RigaArticoliVariantePadre;
                 }
             }
-            return TipoRigaDocumento.NonDefinito;
+            return TipoRigaDocumento.Nessuno;
         }
 
         private bool IsStessaCategoriaMerceologica(CondizioneGeneraleFornituraRigheArticoli condizione)

@@ -82,7 +82,7 @@ namespace Pellarex.Operativi
                 case TipoRigaDocumento.Varianti:
                     mProdottiOperativi = AlbeTorCommon.GetProdottiArticoli(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo, mRigaDocumentoOperativoParamEntity.DataDocumento);
                     break;
-                case TipoRigaDocumento.Servizi:
+                case TipoRigaDocumento.Servizio:
                     if (string.IsNullOrWhiteSpace(mRigaDocumentoOperativoParamEntity.Articolo))
                     {
                         // A service line with no item code gets service data built directly,
@@ -113,8 +113,8 @@ namespace Pellarex.Operativi
                 // && binds tighter than ||, so this rejects only when the product resolves to a
                 // service and the given line type is something else: Kit is caught by the second
                 // clause, and any other mismatch by the first.
-                if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Automatico && mProdottiOperativi.ToTipoRigaDocumento() != mRigaDocumentoOperativoParamEntity.TipoRiga && mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Kit && mProdottiOperativi.ToTipoRigaDocumento() == TipoRigaDocumento.Servizi ||
-                   mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Kit && mProdottiOperativi.ToTipoRigaDocumento() == TipoRigaDocumento.Servizi)
+                if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Automatico && mProdottiOperativi.ToTipoRigaDocumento() != mRigaDocumentoOperativoParamEntity.TipoRiga && mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Kit && mProdottiOperativi.ToTipoRigaDocumento() == TipoRigaDocumento.Servizio ||
+                   mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Kit && mProdottiOperativi.ToTipoRigaDocumento() == TipoRigaDocumento.Servizio)
                 {
                     mEntityInstance.IsValid = false;
                     mEntityInstance.MessaggiErroreImportazione.Add(new EstroAF.MessageItem("Per il prodotto {0} il tipo riga fornito è non compatibile con il tipo prodotto", -1, MessageType.Error, mRigaDocumentoOperativoParamEntity.Articolo));

@@ -249,7 +249,7 @@ namespace Pellarex.Magazzino
             {
                 comando.Clear();
 
-                if (rigaScontrino.TipoRiga == TipoRigaDocumento.Note)
+                if (rigaScontrino.TipoRiga == TipoRigaDocumento.Nota)
                 {
                     // CRLF is normalised to LF so that a note splits into the same lines either
                     // way; this rewrites Descrizione on the caller's row object.

@@ -1574,11 +1574,11 @@ namespace Pellarex.Magazzino
             else
             {
                 param.Causale1_MovimentoDaDepositoADeposito = false;
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     param.Causale1_FlagQtaDisponibile = Segno.Negativo;
                 }
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto )
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo )
                 {
                     param.Causale1_FlagQtaDisponibile = Segno.Positivo;
                 }

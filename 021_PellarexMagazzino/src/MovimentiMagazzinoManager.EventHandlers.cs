@@ -275,8 +275,8 @@ namespace Pellarex.Magazzino
                     return Entity.EntityState != CardEntityState.Added &&
                            Entity.TipoDocumentoCollegato != TipologiaDocumento.Nessuno &&
                            Entity.IdDocumentoCollegato != 0 &&
-                           (Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Vendita ||
-                            Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Acquisto);
+                           (Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.CicloAttivo ||
+                            Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.CicloPassivo);
                 case CustomActions.MovimentoAnaliticoCom:
                     return OnAllowAction_MovimentoAnaliticoCom();
                 // Excel import is allowed only while inserting or editing.
@@ -1779,10 +1779,10 @@ namespace Pellarex.Magazzino
                 switch (tipoIncrementoBollettario)
                 {
                     case TipoIncrementoBollettario.Vendite:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.Vendita, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                     case TipoIncrementoBollettario.Acquisti:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DDTRicevuto, Entity.DataRegistrazione, TipoFamigliaDocumento.Acquisto, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DDTRicevuto, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                 }
 

@@ -207,7 +207,7 @@ namespace Pellarex.Magazzino
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
-					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Vendita;
+					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 
 					this.NumeroRegistrazione.IsReadOnly = true;
 					this.CopiePerColli.IsReadOnly = false;
@@ -239,7 +239,7 @@ namespace Pellarex.Magazzino
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
-					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Vendita;
+					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 
 					this.NumeroRegistrazione.IsReadOnly = true;
 					this.CopiePerColli.IsReadOnly = false;
@@ -266,7 +266,7 @@ namespace Pellarex.Magazzino
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
-					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 
 					this.NumeroRegistrazione.IsReadOnly = true;
 					this.CopiePerColli.IsReadOnly = false;
@@ -305,7 +305,7 @@ namespace Pellarex.Magazzino
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
-					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Vendita;
+					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 
 					this.NumeroRegistrazione.IsReadOnly = true;
 					this.CopiePerColli.IsReadOnly = true;
@@ -370,7 +370,7 @@ namespace Pellarex.Magazzino
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
-					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 
 					this.NumeroRegistrazione.IsReadOnly = true;
 					this.CopiePerColli.IsReadOnly = false;

@@ -115,10 +115,10 @@ namespace Pellarex.Magazzino
                     // Bolla numbers as a customer sales dispatch note, and Buono as a supplier
                     // purchase receipt, both on the reason's bollettario.
                     case TipoIncrementoBollettario.Bolla:
-                        lNumDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BollaScarico, this.mDataRegistrazione, TipoFamigliaDocumento.Cliente, TipoRegistro.Vendite, this.mEntity.CausaleMagazzino.Bollettario);
+                        lNumDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BollaScarico, this.mDataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, this.mEntity.CausaleMagazzino.Bollettario);
                         break;
                     case TipoIncrementoBollettario.Buono:
-                        lNumDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BuonoCarico, this.mDataRegistrazione, TipoFamigliaDocumento.Fornitore, TipoRegistro.Acquisti, this.mEntity.CausaleMagazzino.Bollettario);
+                        lNumDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.BuonoCarico, this.mDataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, this.mEntity.CausaleMagazzino.Bollettario);
                         break;
                 }
                 return lNumDocumento;

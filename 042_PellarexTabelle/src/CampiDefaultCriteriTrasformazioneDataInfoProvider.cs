@@ -43,7 +43,7 @@ namespace Pellarex.Tabelle
 
             // Third-party (ContoTerzi) documents use the defaults of the customer family. Every
             // other family is used as it is.
-            Pellarex.Enum.TipoFamigliaDocumento famigliaDocumentoOrigine = UtilityGestionale.TipoFamiglia(TipoDocumentoOrigine) == Pellarex.Enum.TipoFamigliaDocumento.ContoTerzi ? Pellarex.Enum.TipoFamigliaDocumento.Cliente : UtilityGestionale.TipoFamiglia(TipoDocumentoOrigine);
+            Pellarex.Enum.TipoFamigliaDocumento famigliaDocumentoOrigine = UtilityGestionale.TipoFamiglia(TipoDocumentoOrigine) == Pellarex.Enum.TipoFamigliaDocumento.ContoTerzi ? Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo : UtilityGestionale.TipoFamiglia(TipoDocumentoOrigine);
 
             DataParameters dataPars = new DataParameters();
             // IsDefault is always true here, so non-default rows are never returned.

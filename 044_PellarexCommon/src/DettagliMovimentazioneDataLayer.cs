@@ -110,7 +110,7 @@ namespace Pellarex.Common
             nuovaRigaDettagliMovimentazione.FattoreConversione = parametriDettagli.FattoreConversione;
             nuovaRigaDettagliMovimentazione.FlagQtaDisponibile = Segno.Negativo;
             // On Passivo documents the document's party becomes the lot or serial supplier.
-            if (parametriDettagli.TipoFamiglia == TipoFamigliaDocumento.Passivo)
+            if (parametriDettagli.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 nuovaRigaDettagliMovimentazione.IdFornitoreLottoMatricola = parametriDettagli.IdAnagrafica;
             disponibilitaDettagliMaster.Add(nuovaRigaDettagliMovimentazione);
 

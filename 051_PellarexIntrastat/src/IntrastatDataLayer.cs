@@ -682,7 +682,7 @@ namespace Pellarex.Intrastat
 			// The header table is chosen by document family. The intrastat is found through the
 			// accounting entry joined on TipoDocumento 21, the same link ModificaIntrastat
 			// rewrites.
-			cmdText.AppendFormat("SELECT IdIntra from {0} D INNER JOIN COGPrimeNoteTeste P", UtilityGestionale.TipoFamiglia(tipoDocumento) == TipoFamigliaDocumento.Passivo ? "PASDocTeste" : "ATTDocTeste");
+			cmdText.AppendFormat("SELECT IdIntra from {0} D INNER JOIN COGPrimeNoteTeste P", UtilityGestionale.TipoFamiglia(tipoDocumento) == TipoFamigliaDocumento.CicloPassivo ? "PASDocTeste" : "ATTDocTeste");
 			cmdText.Append(" ON D.TipoDocumento = P.TipoDocumento AND D.IdDoc = P.IdDoc");
 			cmdText.Append(" INNER JOIN COGIntrastat I ON P.IdPrimaNota = I.IdDoc AND I.TipoDocumento = 21");
 			cmdText.Append(" WHERE D.TipoDocumento = @tipoDocumento AND D.IdDoc = @idDocumento");

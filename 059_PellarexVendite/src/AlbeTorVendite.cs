@@ -29,7 +29,7 @@ namespace Pellarex.Vendite
             parametriRiga.TipoDocumentoPrepagati = documentoEntity.TipoDocumentoPrepagati;
             // Description rows never get the withholding-tax flag. They are also the only rows for
             // which CodaDocumento is not read here.
-            if (riga.TipoRiga != TipoRigaDocumento.Descrizione)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 parametriRiga.SoggettoARitenutaAccontoAttiva = documentoEntity.CodaDocumento.SoggettoARitenutaAccontoAttiva;
             }
@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
         {
             var parametriRiga = documentoEntity.GeneraParametriRigaVenditeResultList(riga);
             parametriRiga.TipoDocumentoPrepagati = documentoEntity.TipoDocumentoPrepagati;
-            if (riga.TipoRiga != TipoRigaDocumento.Descrizione)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 parametriRiga.SoggettoARitenutaAccontoAttiva = documentoEntity.CodaDocumento.SoggettoARitenutaAccontoAttiva;
             }

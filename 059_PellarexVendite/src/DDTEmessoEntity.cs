@@ -57,7 +57,7 @@ namespace Pellarex.Vendite
 
         public override TipoFamigliaDocumento TipoFamiglia
         {
-            get { return TipoFamigliaDocumento.Vendite; }
+            get { return TipoFamigliaDocumento.CicloAttivo; }
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                return TipoFamigliaDocumento.Vendite;
+                return TipoFamigliaDocumento.CicloAttivo;
             }
         }
 

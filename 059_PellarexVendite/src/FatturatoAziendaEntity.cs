@@ -16,7 +16,7 @@ namespace Pellarex.Vendite
     {
         public FatturatoAziendaEntity()
         {
-            TipoFamiglia = TipoFamigliaDocumento.Vendita;
+            TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
         }
 
         public override string TabellaTeste

@@ -16,7 +16,7 @@ namespace Pellarex.Vendite
     {
         public FatturatoProdottoEntity()
         {
-            TipoFamiglia = TipoFamigliaDocumento.Vendita;
+            TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
         }
 
         public override string TabellaTeste

@@ -202,7 +202,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public void SetStatoOffertaRighe(string descrizioneStatoOfferta)
         {
-            foreach (RigaDocumentoOfferteDiVendita rigaDoc in this.RigheDocumento.Where(a => a.IdStatoOfferta == 0 && a.TipoRiga != TipoRigaDocumento.Descrittiva))
+            foreach (RigaDocumentoOfferteDiVendita rigaDoc in this.RigheDocumento.Where(a => a.IdStatoOfferta == 0 && a.TipoRiga != TipoRigaDocumento.Nota))
             {
                 rigaDoc.IdStatoOfferta = this.CodaOfferta.IdStatoOfferta;
                 rigaDoc.StatoOfferta = descrizioneStatoOfferta;

@@ -12,7 +12,7 @@ namespace Pellarex.Vendite
 		{
 			// DataContractSerializer does not run constructors, so deserialized instances skip
 			// this assignment.
-			TipoFamiglia = TipoFamigliaDocumento.Vendite;
+			TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 		}
 	}
 }

@@ -286,7 +286,7 @@ namespace Pellarex.Vendite
             get
             {
                 // Packing lists always belong to the sales family.
-                return TipoFamigliaDocumento.Vendita;
+                return TipoFamigliaDocumento.CicloAttivo;
             }
         }
 
@@ -1650,13 +1650,13 @@ namespace Pellarex.Vendite
                     // Spese, Collo, Descrizione or Prestazioni rows.
                     righeValidations.Add(new RowValidation<RigaDocumentoPackingList>
                     {
-                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Descrizione && a.TipoRiga != TipoRigaDocumento.Prestazioni && string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
+                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la causale principale", -1, MessageType.Error, new string[] { pos })
                     });
 
                     righeValidations.Add(new RowValidation<RigaDocumentoPackingList>
                     {
-                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Descrizione && a.TipoRiga != TipoRigaDocumento.Prestazioni && string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
+                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il deposito di partenza", -1, MessageType.Error, new string[] { pos })
                     });
 

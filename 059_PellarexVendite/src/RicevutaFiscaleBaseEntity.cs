@@ -51,7 +51,7 @@ namespace Pellarex.Vendite
 
         public override TipoFamigliaDocumento TipoFamiglia
         {
-            get { return TipoFamigliaDocumento.Vendita; }
+            get { return TipoFamigliaDocumento.CicloAttivo; }
         }
 
         [Column(Name = "TipoAnagrafica")]

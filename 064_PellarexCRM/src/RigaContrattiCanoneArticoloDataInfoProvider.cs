@@ -79,7 +79,7 @@ namespace Pellarex.CRM
             if (mEntityInstance.IsValid)
             {
                 // Reperimento o controllo sul Tipo di riga
-                if (mRigaContrattiCanoneArticoloParamEntity.TipoRiga == TipoRigaDocumento.NonSpecificato)
+                if (mRigaContrattiCanoneArticoloParamEntity.TipoRiga == TipoRigaDocumento.Nessuno)
                 {
                     // Takes the type from the item master table. It stays NonSpecificato when the
                     // item is not found or its type has no mapping, and the switch below then
@@ -149,7 +149,7 @@ namespace Pellarex.CRM
                     mEntityInstance.Descrizione = mProdottiOperativi.Descrizione;
 
                     // **TIPO E ARTICOLO
-                    if (mRigaContrattiCanoneArticoloParamEntity.TipoRiga != TipoRigaDocumento.NonSpecificato)
+                    if (mRigaContrattiCanoneArticoloParamEntity.TipoRiga != TipoRigaDocumento.Nessuno)
                     {
                         mEntityInstance.TipoRiga = mRigaContrattiCanoneArticoloParamEntity.TipoRiga;
                     }
@@ -337,7 +337,7 @@ namespace Pellarex.CRM
             if (!servizioNonCensito)
             {
                 ps = Common.AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, mRigaContrattiCanoneArticoloParamEntity.DataContratto, mRigaContrattiCanoneArticoloParamEntity.CodiceProprieta, mEntityInstance.Articolo, mEntityInstance.Quantita,
-                    mEntityInstance.UnitaMisura, mRigaContrattiCanoneArticoloParamEntity.Divisa, mRigaContrattiCanoneArticoloParamEntity.TipoAnagrafica, mRigaContrattiCanoneArticoloParamEntity.IdAnagrafica, TipoFamigliaDocumento.Vendite,
+                    mEntityInstance.UnitaMisura, mRigaContrattiCanoneArticoloParamEntity.Divisa, mRigaContrattiCanoneArticoloParamEntity.TipoAnagrafica, mRigaContrattiCanoneArticoloParamEntity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo,
                     mEntityInstance.FattoreConversione, mRigaContrattiCanoneArticoloParamEntity.ValoreUnitarioIvato);
 
                 // Forced valid so the caller always copies the promotion from this price set.
@@ -432,7 +432,7 @@ namespace Pellarex.CRM
             }
 
 
-            return TipoRigaDocumento.NonSpecificato;
+            return TipoRigaDocumento.Nessuno;
         }
 
         /// <summary>

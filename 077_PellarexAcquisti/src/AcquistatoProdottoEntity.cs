@@ -24,7 +24,7 @@ namespace Pellarex.Acquisti
         {
             // The family is fixed here and has no setter in this class, so every instance starts
             // as a purchase entity before any filter is set.
-            TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+            TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
         }
         #endregion Costruttori
 

@@ -161,7 +161,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public override TipoFamigliaDocumento TipoFamiglia
         {
-            get { return TipoFamigliaDocumento.Acquisti; }
+            get { return TipoFamigliaDocumento.CicloPassivo; }
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Pellarex.Acquisti
         {
             // The constructor is the only place this family is set. Instances that are
             // deserialized without running it do not get it from here.
-            FamigliaDocumento = TipoFamigliaDocumento.Acquisti;
+            FamigliaDocumento = TipoFamigliaDocumento.CicloPassivo;
         }
 
         #endregion

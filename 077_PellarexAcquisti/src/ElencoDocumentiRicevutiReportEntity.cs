@@ -155,7 +155,7 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                return Pellarex.Enum.TipoFamigliaDocumento.Acquisto;
+                return Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo;
             }
         }
         #endregion

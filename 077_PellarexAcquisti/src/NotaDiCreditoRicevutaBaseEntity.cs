@@ -76,7 +76,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public override TipoFamigliaDocumento TipoFamiglia
         {
-            get { return TipoFamigliaDocumento.Acquisti; }
+            get { return TipoFamigliaDocumento.CicloPassivo; }
         }
 
 

@@ -39,7 +39,7 @@ namespace Pellarex.Acquisti
 
         public override Pellarex.Enum.TipoFamigliaDocumento TipoFamiglia
         {
-            get { return Pellarex.Enum.TipoFamigliaDocumento.Acquisto; }
+            get { return Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo; }
         }
 
         #region Proprietà

@@ -146,7 +146,7 @@ namespace Pellarex.Acquisti
             IEnumerable<RigaDocumentoRichiestaDiAcquisto> righeDocumentoCollection =
                 this.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>()
                     .Cast<RigaDocumentoRichiestaDiAcquisto>()
-                    .Where(righeDocumento => righeDocumento.TipoRiga != TipoRigaDocumento.RigaCommento && righeDocumento.TipoRiga != TipoRigaDocumento.RigaCommmentoAPaginaIntera);
+                    .Where(righeDocumento => righeDocumento.TipoRiga != TipoRigaDocumento.Nota && righeDocumento.TipoRiga != TipoRigaDocumento.RigaCommmentoAPaginaIntera);
 
             decimal totaleImponibile;
             totaleImponibile = default(decimal);

@@ -954,7 +954,7 @@ namespace Pellarex.Acquisti
             parametriDettagli.VisualizzaDettagliArticolo = VisualizzaDettagliArticolo;
             parametriDettagli.DettagliDisponibili = DettagliDisponibili;
 
-            parametriDettagli.TipoFamiglia = TipoFamigliaDocumento.Acquisto;
+            parametriDettagli.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
             parametriDettagli.TipoDocumento = TipologiaDocumento.RiordinoSottoScorta;
             // IdDocumento is 0. IdRiga identifies the wizard row these details belong to.
             parametriDettagli.IdDocumento = 0;

@@ -85,7 +85,7 @@ namespace Pellarex.Vendite
             AbilitaArticolo();
             // The customer is locked only when the dialog comes from a sales document, because the
             // document already decides the customer.
-            IdAnagrafica.IsReadOnly = Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita;
+            IdAnagrafica.IsReadOnly = Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo;
             if (ClientParam != null)
 			{
 				configuratoreProdottoParamEntity = ClientParam as ConfiguratoreProdottoParamEntity;
@@ -422,7 +422,7 @@ namespace Pellarex.Vendite
                 // When the dialog was opened from a sales document, prices come from that
                 // document's context. This path requires that ClientParam was a
                 // ConfiguratoreProdottoParamEntity with DocumentoEntity and RigaDocumento set.
-                if (Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     // If the document row already carries this same article, the price of that
                     // existing row is used.
@@ -456,7 +456,7 @@ namespace Pellarex.Vendite
                     // Outside a document, the price is looked up for the customer at the
                     // application date. It uses quantity 1 in the article's base unit of measure
                     // and the base currency.
-                    var pr = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, UserContext.Current.DataApplicazione, "PORD", Entity.Articolo, 1, prodottoArticolo.UnitaMisuraBase, Pellarex.Common.CurrentUserContext.DivisaBase(UserContext.Current), TipoAnagrafica.Cliente, Entity.IdAnagrafica, TipoFamigliaDocumento.Vendita, 1, false);
+                    var pr = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, UserContext.Current.DataApplicazione, "PORD", Entity.Articolo, 1, prodottoArticolo.UnitaMisuraBase, Pellarex.Common.CurrentUserContext.DivisaBase(UserContext.Current), TipoAnagrafica.Cliente, Entity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo, 1, false);
                     Entity.PrezzoVendita = pr.ValoreUnitario;
                 }
 

@@ -243,14 +243,14 @@ namespace Pellarex.Vendite
                         // The quantity to resend can be edited only when a replacement order is
                         // generated and the row is not a text row. Otherwise a cancel message is
                         // set.
-                        if (!(riga.GeneraOrdineSostituzione && riga.TipoRiga != TipoRigaDocumento.Testo))
+                        if (!(riga.GeneraOrdineSostituzione && riga.TipoRiga != TipoRigaDocumento.Nota))
                         {
                             args.CancelMessage = testMessage;
                         }
                         break;
                     case "QtaNC":
                         // Either a definitive or a provisional credit note makes QtaNC editable.
-                        if (!((riga.GeneraNC || riga.GeneraNCProvvisoria) && riga.TipoRiga != TipoRigaDocumento.Testo))
+                        if (!((riga.GeneraNC || riga.GeneraNCProvvisoria) && riga.TipoRiga != TipoRigaDocumento.Nota))
                         {
                             args.CancelMessage = testMessage;
                         }
@@ -258,7 +258,7 @@ namespace Pellarex.Vendite
                     case "QtaReso":
                         // QtaReso follows GeneraDDTRicevutoCliente, which is the same flag that
                         // zeroes it in ImpostaFlagGenerazioneDocumenti.
-                        if (!(riga.GeneraDDTRicevutoCliente && riga.TipoRiga != TipoRigaDocumento.Testo))
+                        if (!(riga.GeneraDDTRicevutoCliente && riga.TipoRiga != TipoRigaDocumento.Nota))
                         {
                             args.CancelMessage = testMessage;
                         }

@@ -253,10 +253,10 @@ namespace Pellarex.Vendite
 					// Agent details are available for article, memo or expense rows that have an
 					// article code, and also for memo rows that only have a description.
 					if (((rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo
-						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Memo
+						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Nota
 						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Spesa)
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Articolo))
-						|| (rigaCorrente.TipoRiga == TipoRigaDocumento.Memo
+						|| (rigaCorrente.TipoRiga == TipoRigaDocumento.Nota
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Descrizione)))
 					{
 						return true;
@@ -275,7 +275,7 @@ namespace Pellarex.Vendite
 						&& Entity.TipoDocumento != TipologiaDocumento.OrdineClienteInAccettazione
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Articolo)
 						&& (rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo
-						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Memo))
+						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Nota))
 					{
 						if (Entity.Impostazioni.ClienteSoggettoConai)
 						{

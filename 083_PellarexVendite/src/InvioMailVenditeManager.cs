@@ -64,7 +64,7 @@ namespace Pellarex.Vendite
             base.OnDataLoaded();
             // In the sales family the area-manager agent is always read-only. The default template
             // is read only once a real document type is chosen; NessunoDocumento skips it.
-            if (Entity.TipoFamiglia == (TipoFamigliaDocumento.Vendita))
+            if (Entity.TipoFamiglia == (TipoFamigliaDocumento.CicloAttivo))
             {
                 IdAgenteCapoArea.IsReadOnly = true;
                 if(Entity.TipoDocumento != TipologiaDocumento.NessunoDocumento)

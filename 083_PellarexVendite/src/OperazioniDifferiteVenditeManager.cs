@@ -138,7 +138,7 @@ namespace Pellarex.Vendite
             ImpostaCombo();
             // The counterpart is only forced for the sales family. DocumentoEntrata switches to
             // suppliers and everything else to customers.
-            if(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.DocumentoEntrata)
                 {

@@ -585,7 +585,7 @@ namespace Pellarex.Vendite
             {
                 // These are rows linked to this one, with descriptive rows excluded. Any such row
                 // disables generation.
-                List<RigaDocumentoOperativo> igd = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != Enum.TipoRigaDocumento.Descrittiva).ToList();
+                List<RigaDocumentoOperativo> igd = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != Enum.TipoRigaDocumento.Nota).ToList();
                 if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Produzione) && !string.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase == true)
                 {
                     // Only work-order and prototype bills of materials qualify.

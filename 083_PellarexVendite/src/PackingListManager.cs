@@ -821,7 +821,7 @@ namespace Pellarex.Vendite
             RigaDocumentoPackingList riga = ((Slave1NArgBase)arg).CurrentItem as RigaDocumentoPackingList;
 
             // Deletion is refused when the row is linked to a row of another document.
-            CancellaRigaDocumentoCheck checkCollegamenti = AlbeTorOperativo.GetCancellaRigaDocumentoCheck(this.mServerCommand.AlbeTor, TipoFamigliaDocumento.Vendita, Entity.TipoDocumento, Entity.IdDocumento, riga.IdRiga);
+            CancellaRigaDocumentoCheck checkCollegamenti = AlbeTorOperativo.GetCancellaRigaDocumentoCheck(this.mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.TipoDocumento, Entity.IdDocumento, riga.IdRiga);
 
             if (checkCollegamenti.IsValid)
             {
@@ -858,7 +858,7 @@ namespace Pellarex.Vendite
             {
                 RigaDocumentoPackingList riga = arg.CurrentItem as RigaDocumentoPackingList;
 
-                Entity.EliminaRigheCollegate(riga.IdRiga, TipoRigaDocumento.None);
+                Entity.EliminaRigheCollegate(riga.IdRiga, TipoRigaDocumento.Nessuno);
 
                 Entity.CancellaDettagliMovimentazione(riga);
 
@@ -976,7 +976,7 @@ namespace Pellarex.Vendite
 
             // The property code can change only while there are no rows with a TipoRiga other than
             // None. Otherwise it is put back to the snapshot kept in mOldProprieta.
-            if (Entity.CodiceProprieta != mOldProprieta && Entity.GetRigheDocumento<RigaDocumentoPackingList>().Where(a => a.TipoRiga != TipoRigaDocumento.None).Count() > 0)
+            if (Entity.CodiceProprieta != mOldProprieta && Entity.GetRigheDocumento<RigaDocumentoPackingList>().Where(a => a.TipoRiga != TipoRigaDocumento.Nessuno).Count() > 0)
             {
                 MessageList messageInformazione = new MessageList();
                 messageInformazione.Add(new MessageItem("Non è possibile modificare la proprietà in quanto sono già state inserite delle righe documento", -1));

@@ -478,7 +478,7 @@ namespace Pellarex.Contabilita
             }
 
             var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor,
-                TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita,
+                TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile,
                 TipoRegistro.Nessuno, Entity.SezionaleContabile);
 
             // This is only a warning; the section and date are not reverted.

@@ -248,7 +248,7 @@ namespace Pellarex.Contabilita
             // user; the section is kept.
             if (string.IsNullOrWhiteSpace(this.Entity.SezionaleContabile)) return;
 
-            if (!AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, this.Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.IVA, this.Entity.SezionaleContabile).IsValid)
+            if (!AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, this.Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.IVA, this.Entity.SezionaleContabile).IsValid)
             {
                 var messages = new MessageList();
                 messages.Add(new MessageItem("Sezionale non presente", -1, "SezionaleContabile"));

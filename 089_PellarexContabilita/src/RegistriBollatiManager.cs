@@ -353,8 +353,8 @@ namespace Pellarex.Contabilita
 			switch(Entity.TipoRegistroDaStampare)
 			{
 				// Other register types keep the view set in OnInit.
-				case TipoRegistro.RegistroAcquisti : Sezionale.ViewName = "SezionaliIvaPassivi"; break;
-				case TipoRegistro.RegistroVendite : Sezionale.ViewName = "SezionaliIvaAttivi"; break;
+				case TipoRegistro.Acquisti : Sezionale.ViewName = "SezionaliIvaPassivi"; break;
+				case TipoRegistro.Vendite : Sezionale.ViewName = "SezionaliIvaAttivi"; break;
 				case TipoRegistro.Corrispettivi : Sezionale.ViewName = "SezionaliIvaCorrispettivi"; break;
 			}
 		}

@@ -198,7 +198,7 @@ namespace Pellarex.Contabilita
             TipoReg.HiddenValues.Add(TipoRegistro.RegConIvaMist);
             TipoReg.HiddenValues.Add(TipoRegistro.RegPerSlavi);
             TipoReg.HiddenValues.Add(TipoRegistro.CorrispettiviRegGiorn);
-            TipoReg.HiddenValues.Add(TipoRegistro.IvaAlMargine);
+            TipoReg.HiddenValues.Add(TipoRegistro.RegIvaAlMargine);
             TipoReg.HiddenValues.Add(TipoRegistro.CorrispettiviRegGiornSplit);
         }
 

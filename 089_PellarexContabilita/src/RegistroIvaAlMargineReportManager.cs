@@ -206,7 +206,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.Periodo != 0)
             {
-                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.IvaAlMargine);
+                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.RegIvaAlMargine);
                 Entity.SetRegistriBollati(registriBollati);
                 Entity.AbilitaStampaDefinitiva = registriBollati.AbilitaStampaDefinitiva;
                 return true;

@@ -512,10 +512,10 @@ namespace Pellarex.Magazzino
                         switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
                         {
                             case TipoIncrementoBollettario.Vendite:
-                                numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.Ddt, TipoFamigliaDocumento.Attivo, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento);
+                                numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.Ddt, TipoFamigliaDocumento.CicloAttivo, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento);
                                 break;
                             case TipoIncrementoBollettario.Acquisti:
-                                numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.BollaCarico, TipoFamigliaDocumento.Passivo, Entity.DataRegistrazione, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento);
+                                numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.BollaCarico, TipoFamigliaDocumento.CicloPassivo, Entity.DataRegistrazione, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento);
                                 break;
                             default:
                                 break;
@@ -1612,10 +1612,10 @@ namespace Pellarex.Magazzino
             switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
             {
                 case TipoIncrementoBollettario.Vendite:
-                    return AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.Attivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                    return AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
 
                 case TipoIncrementoBollettario.Acquisti:
-                    return AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.Passivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                    return AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
 
                 default:
                     return null;
@@ -1663,11 +1663,11 @@ namespace Pellarex.Magazzino
                     switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
                     {
                         case TipoIncrementoBollettario.Vendite:
-                            numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.Attivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                            numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                             break;
 
                         case TipoIncrementoBollettario.Acquisti:
-                            numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.Passivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                            numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                             break;
 
                         default:

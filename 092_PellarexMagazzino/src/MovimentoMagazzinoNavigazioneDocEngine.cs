@@ -219,7 +219,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual List<RecordNavigazioneDocumenti> LeggiDocumentiSuccessivi(int idDoc, TipologiaDocumento tipoDocumento, ref List<RecordNavigazioneDocumenti> documentiSuccessivi, int livelloLink)
         {
-            if (Common.UtilityGestionale.TipoFamiglia(tipoDocumento) != TipoFamigliaDocumento.NulloOIndefinito)
+            if (Common.UtilityGestionale.TipoFamiglia(tipoDocumento) != TipoFamigliaDocumento.Nessuno)
             {
                 string xComm = @"SELECT DISTINCT t.IdDoc As IdDocLink, t.TipoDocumento As TipoDocumentoLink, t.NumeroDocumento, DataDocumento = t.{DataDoc}, td.Colore, td.Descrizione, @Livello As LivelloLink,
                             ItemName =  CASE td.TipoDocumento 
@@ -275,7 +275,7 @@ namespace Pellarex.Magazzino
                         xComm = xComm.Replace("{DE}", "PASDocDettaglioEvasione");
                         xComm = xComm.Replace("{DataDoc}", "DataDocumento");
                         break;
-                    case TipoFamigliaDocumento.DocumentoProduzione:
+                    case TipoFamigliaDocumento.Produzione:
                         xComm = xComm.Replace("{T}", "PRDDocTeste");
                         xComm = xComm.Replace("{R}", "PRDDocRighe");
                         xComm = xComm.Replace("{DE}", "PRDDocDettaglioEvasione");
@@ -415,7 +415,7 @@ namespace Pellarex.Magazzino
                             xComm = xComm.Replace("{DE}", "PASDocDettaglioEvasione");
                             xComm = xComm.Replace("{DataDoc}", "DataDocumento");
                             break;
-                        case TipoFamigliaDocumento.DocumentoProduzione:
+                        case TipoFamigliaDocumento.Produzione:
                             xComm = xComm.Replace("{T}", "PRDDocTeste");
                             xComm = xComm.Replace("{R}", "PRDDocRighe");
                             xComm = xComm.Replace("{DE}", "PRDDocDettaglioEvasione");

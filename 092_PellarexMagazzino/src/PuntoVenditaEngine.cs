@@ -165,7 +165,7 @@ namespace Pellarex.Magazzino
                     riga.ImportoSconto = Entity.RigaScontrinoModificata.ImportoSconto;
                     riga.ScontoAValore = Entity.RigaScontrinoModificata.ScontoAValore;
 
-                    if (Entity.RigaScontrinoModificata.TipoRiga == TipoRigaDocumento.Testo)
+                    if (Entity.RigaScontrinoModificata.TipoRiga == TipoRigaDocumento.Nota)
                     {
                         riga.Descrizione = Entity.RigaScontrinoModificata.Descrizione;
                     }
@@ -238,7 +238,7 @@ namespace Pellarex.Magazzino
                             segno = -1;
 
                         rigaScontrino.PrezzoFinale = (riga.Totale * segno);
-                        if (rigaScontrino.TipoRiga != TipoRigaDocumento.Testo)
+                        if (rigaScontrino.TipoRiga != TipoRigaDocumento.Nota)
                         {
                             rigaScontrino.PrezzoFinaleFormattato = (riga.Totale * segno).ToFormattedString(UserContext.Current.FormatInfoList["ValutaBase"]);
                         }
@@ -334,7 +334,7 @@ namespace Pellarex.Magazzino
                         segno = -1;
 
                     rigaScontrino.PrezzoFinale = (riga.Totale * segno);
-                    if (rigaScontrino.TipoRiga != TipoRigaDocumento.Testo)
+                    if (rigaScontrino.TipoRiga != TipoRigaDocumento.Nota)
                     {
                         rigaScontrino.PrezzoFinaleFormattato = ((riga.Totale * segno)).ToFormattedString(UserContext.Current.FormatInfoList["ValutaBase"]);
                     }
@@ -934,7 +934,7 @@ namespace Pellarex.Magazzino
             var riga = scontrinoEntity.RigheDocumento.CreateRow();
             scontrinoEntity.RigheDocumento.Add(riga);
             int numeroRiga = riga.NumeroRiga;
-            riga.TipoRiga = TipoRigaDocumento.Testo;
+            riga.TipoRiga = TipoRigaDocumento.Nota;
             riga.Descrizione = Entity.DescrizioneNota;
 
             scontrinoEntity.CalcolaTotali();
@@ -1022,7 +1022,7 @@ namespace Pellarex.Magazzino
                 segno = -1;
 
             rigaPV.PrezzoFinale = (riga.Totale * segno);
-            if (riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 if (riga.Sconto1 == 100)
                 {

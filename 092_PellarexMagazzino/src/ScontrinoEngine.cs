@@ -995,7 +995,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 	private CastellettoIva CreaCastellettoIva()
 	{
-		CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.Vendite, Entity.CambioDocumentoEDI, AlbeTorCommon.GetAliquotaIvaArray(AlbeTor));
+		CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.CicloAttivo, Entity.CambioDocumentoEDI, AlbeTorCommon.GetAliquotaIvaArray(AlbeTor));
 		return castelletto;
 	}
 

@@ -43,14 +43,14 @@ namespace Pellarex.Magazzino
             // If the family matches none of these cases, tableName stays empty.
             switch (Entity.TipoFamiglia)
             {
-                case Enum.TipoFamigliaDocumento.Acquisto:
+                case Enum.TipoFamigliaDocumento.CicloPassivo:
                     // Purchase packing lists have their own header table.
                     if (Entity.TipologiaDocumento != Enum.TipologiaDocumento.PackingList)
                         tableName = "ATTDocTeste";
                     else
                         tableName = "ATTPackingTeste";
                     break;
-                case Enum.TipoFamigliaDocumento.Vendita:
+                case Enum.TipoFamigliaDocumento.CicloAttivo:
                     tableName = "PASDocTeste";
                     break;
                 case Enum.TipoFamigliaDocumento.Magazzino:

@@ -224,7 +224,7 @@ namespace Pellarex.Common
                 TipoFamigliaDocumento tipoFamiglia = UtilityGestionale.GetTipoFamigliaDocumento(UtilityGestionale.GetTipoDocumentoFromItemName(itemName));
                 switch (tipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Attivo:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         // For Attivo and Passivo items the key must be an integer. A non-numeric
                         // pk makes int.Parse throw FormatException.
                         idAnagrafica = this.GetIdAnagraficaDocumento(int.Parse(pk), tipoFamiglia);
@@ -273,7 +273,7 @@ namespace Pellarex.Common
                         Entity.InviaMailFirmaSignBook = classeDocumentale.InviaMailFirmaSignBook;
 
                         break;
-                    case TipoFamigliaDocumento.Passivo:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         idAnagrafica = this.GetIdAnagraficaDocumento(int.Parse(pk), tipoFamiglia);
 
                         //d'default impostiamo il primo e il secondo firmatario del documento
@@ -526,10 +526,10 @@ namespace Pellarex.Common
             // families before calling this, so it never builds a query without a table.
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.OrdineDiVendita_Archiviati:
                     return "ATTDocTeste";
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocTeste";
                 case TipoFamigliaDocumento.Magazzino:
                     return "MAGMovTeste";
@@ -551,9 +551,9 @@ namespace Pellarex.Common
 
             switch (UtilityGestionale.GetTipoFamigliaDocumento(UtilityGestionale.GetTipoDocumentoFromItemName(itemName)))
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.OrdineDiVendita_Archiviati:
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                 case TipoFamigliaDocumento.ProduzioneDocumenti:
                     break;
                 default:
@@ -1294,14 +1294,14 @@ namespace Pellarex.Common
             // Only issued and received documents have an IdAnagrafica. Other families, and
             // documents with no header row, return 0, which callers treat as "no customer or
             // supplier".
-            if (tipoFamiglia != TipoFamigliaDocumento.Attivo && tipoFamiglia != TipoFamigliaDocumento.Passivo)
+            if (tipoFamiglia != TipoFamigliaDocumento.CicloAttivo && tipoFamiglia != TipoFamigliaDocumento.CicloPassivo)
                 return 0;
 
             string tabellaDocumento = "";
-            if (tipoFamiglia == TipoFamigliaDocumento.Attivo)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 tabellaDocumento = "ATTDocTeste";
 
-            if (tipoFamiglia == TipoFamigliaDocumento.Passivo)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 tabellaDocumento = "PASDocTeste";
 
             DataTable tempTable = new DataTable();
@@ -1615,13 +1615,13 @@ namespace Pellarex.Common
 
             // Only issued and received documents have authorisation tables. Any other family
             // yields an empty list.
-            if (famigliaDoc != TipoFamigliaDocumento.Attivo && famigliaDoc != TipoFamigliaDocumento.Passivo)
+            if (famigliaDoc != TipoFamigliaDocumento.CicloAttivo && famigliaDoc != TipoFamigliaDocumento.CicloPassivo)
                 return listUtenti;
 
-            if (famigliaDoc == TipoFamigliaDocumento.Attivo)
+            if (famigliaDoc == TipoFamigliaDocumento.CicloAttivo)
                 query += "ATTDocAutorizzazioni ";
 
-            if (famigliaDoc == TipoFamigliaDocumento.Passivo)
+            if (famigliaDoc == TipoFamigliaDocumento.CicloPassivo)
                 query += "PASDocAutorizzazioni ";
 
             query += "WHERE Iddoc = @Iddoc ";

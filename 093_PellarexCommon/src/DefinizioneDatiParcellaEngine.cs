@@ -177,7 +177,7 @@ namespace Pellarex.Common
                     var tipoFamiglia = UtilityGestionale.TipoFamiglia(Entity.Parametri.TipoDocumento);
                     switch (tipoFamiglia)
                     {
-                        case TipoFamigliaDocumento.Acquisto:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             return GeneraRigheAcquisto();
                     }
                     break;
@@ -225,7 +225,7 @@ namespace Pellarex.Common
             datiParcella.IdAnagrafica = Entity.Parametri.IdAnagrafica;
             impostazioni = datiParcelle.SetImpostazioni(datiParcella);
             CastellettoIvaBaseDataLayer castelletto = this.CreateDataLayer<CastellettoIvaBaseDataLayer>("CastellettoIvaBaseDataLayer");
-            CastellettoIva castellettoIva = castelletto.Read(TipoFamigliaDocumento.Acquisto, Entity.Parametri.CambioEDI);
+            CastellettoIva castellettoIva = castelletto.Read(TipoFamigliaDocumento.CicloPassivo, Entity.Parametri.CambioEDI);
             castellettoIva.QuadraImpostaInValuta = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).QuadraImpostaInValuta;
             impostazioni.CausalePercipientiEDI = AlbeTorCommon.GetCausaliPercipienti(this.AlbeTor, datiParcella.Causale);
             // Settings are placed on the entity before the default row is built, because that row
@@ -511,7 +511,7 @@ namespace Pellarex.Common
                 RecuperaPercEnasarcoPerProforma(Entity.Parametri, idAgenteCollegato, impostazioni);
             }
 
-            CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.Acquisto, Entity.Parametri.CambioEDI, AlbeTorCommon.GetAliquotaIvaArray(this.AlbeTor));
+            CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.CicloPassivo, Entity.Parametri.CambioEDI, AlbeTorCommon.GetAliquotaIvaArray(this.AlbeTor));
             castelletto.QuadraImpostaInValuta = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).QuadraImpostaInValuta;
             Entity.SetImpostazioni(impostazioni);
             Entity.SetCausalePercipienti(impostazioni.CausalePercipientiEDI);

@@ -17,7 +17,7 @@ namespace Pellarex.Common
             // && binds tighter than ||, so every sales document qualifies, while a warehouse
             // document qualifies only if it is not a stock correction and its reason is an
             // incoming load. CausaleMagazzinoEDI is read only on the warehouse branch.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite || Entity.TipoFamiglia == TipoFamigliaDocumento.Magazzino && Entity.TipoDocumento != TipologiaDocumento.CorrettivoGiacenze && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Magazzino && Entity.TipoDocumento != TipologiaDocumento.CorrettivoGiacenze && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo)
             {
                 List<RigaNumerazioniLottiMatricole> listaNum = new List<RigaNumerazioniLottiMatricole>();
                 // Only rows whose lots or serials are loaded automatically are checked. Rows

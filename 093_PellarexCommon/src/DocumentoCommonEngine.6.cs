@@ -263,7 +263,7 @@ namespace Pellarex.Common
 
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     dataParameters.Add(new DataParameter("rda", DataType.Boolean, rda));
                     dataParameters.Add(new DataParameter("dataConsegna", DataType.Time, dataConsegna));
                     
@@ -327,7 +327,7 @@ namespace Pellarex.Common
             TipoFamigliaDocumento tipoFamigliaDocCollegato = UtilityGestionale.TipoFamiglia(tipoDocumentoCollegato);
             switch (tipoFamigliaDocCollegato)
             {
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocDettaglioMovimentazione";
                 case TipoFamigliaDocumento.Magazzino:
                     if(tipoDocumentoCollegato==TipologiaDocumento.DocPackings)
@@ -375,7 +375,7 @@ namespace Pellarex.Common
             TipoFamigliaDocumento tipoFamigliaDocCollegato = UtilityGestionale.TipoFamiglia(tipoDocumentoCollegato);
             switch (tipoFamigliaDocCollegato)
             {
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocDettaglioEvasione";
                 case TipoFamigliaDocumento.Magazzino:
                     if (tipoDocumentoCollegato == TipologiaDocumento.Scontrini)
@@ -428,7 +428,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.Attivita:
                 case TipoFamigliaDocumento.DocumentiInterni:
                     return "ATTDocRighe";
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocRighe";
                 case TipoFamigliaDocumento.Produzione:
                     if (tipoDocumentoCollegato == TipologiaDocumento.RisorsaLavorMPS)
@@ -461,7 +461,7 @@ namespace Pellarex.Common
 
             switch (tipoFamigliaDocCollegato)
             {
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocDettaglioRighe";
                 case TipoFamigliaDocumento.Magazzino:
                     if (tipoDocumentoCollegato == TipologiaDocumento.Scontrini)

@@ -28,9 +28,9 @@ namespace Pellarex.Common
             // Families not listed, OFFERTE included, return an empty table name.
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.VENDITE:
+                case TipoFamigliaDocumento.CicloAttivo:
                     return "ATTDocTeste";
-                case TipoFamigliaDocumento.ACQUISTI:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocTeste";
                 case TipoFamigliaDocumento.Magazzino:
                     return "MAGMovTeste"; ;
@@ -56,8 +56,8 @@ namespace Pellarex.Common
         {
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.VENDITE:
-                case TipoFamigliaDocumento.ACQUISTI:
+                case TipoFamigliaDocumento.CicloAttivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "NumeroDocumento";
                 case TipoFamigliaDocumento.Magazzino:
                     return "NumDoc"; ;
@@ -84,8 +84,8 @@ namespace Pellarex.Common
             // type uses DataRegistrazione.
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.VENDITE:
-                case TipoFamigliaDocumento.ACQUISTI:
+                case TipoFamigliaDocumento.CicloAttivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "DataDocumento";
                 case TipoFamigliaDocumento.Magazzino:
                     return "DataReg"; ;
@@ -331,11 +331,11 @@ namespace Pellarex.Common
             // empty.
             switch (Entity.TipoFamiglia)
             {                
-                case TipoFamigliaDocumento.VENDITE:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.OFFERTE:
                     sb.Append("SELECT * FROM ATTDocDettaglioEvasione WHERE IdDoc = @IdDocumento ");
                     break;
-                case TipoFamigliaDocumento.ACQUISTI:
+                case TipoFamigliaDocumento.CicloPassivo:
                     sb.Append("SELECT * FROM PASDocDettaglioEvasione WHERE IdDoc = @IdDocumento ");
                     break;
                 case TipoFamigliaDocumento.Magazzino:

@@ -387,8 +387,8 @@ namespace Pellarex.Common
                                 // is a closed empty description line whose sales or purchases
                                 // family has note-line closing disabled. Only then is the manual
                                 // closing flag copied.
-                                if ((rigaDoc != null) && (!rigaDoc.RigaChiusa) || (rigaDoc.RigaChiusa && rigaDoc.TipoRiga == TipoRigaDocumento.DescrittivaVuota && (((Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita) && !parsAz.AbilitaChiusuraRigheNotaVendite) ||
-                                   ((Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti) && !parsAz.AbilitaChiusuraRigheNotaAcquisti))))
+                                if ((rigaDoc != null) && (!rigaDoc.RigaChiusa) || (rigaDoc.RigaChiusa && rigaDoc.TipoRiga == TipoRigaDocumento.DescrittivaVuota && (((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) && !parsAz.AbilitaChiusuraRigheNotaVendite) ||
+                                   ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo) && !parsAz.AbilitaChiusuraRigheNotaAcquisti))))
                                 {
                                     rigaDettaglioAggiunta.Chiusa = rigaDoc.RigaChiusaManuale;
                                 }

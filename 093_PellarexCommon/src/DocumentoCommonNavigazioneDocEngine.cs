@@ -1146,7 +1146,7 @@ namespace Pellarex.Common
                                     INNER JOIN STDViewAnagraficheClientiFornitoriLeads a ON t.IdAnagrafica = a.IdAnagrafica AND t.TipoAnagrafica = a.TipoAnagrafica 
                                     WHERE t.IdPreventivo = @IdDoc";
 
-                        cmd = cmd.Replace("{T}", UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink) == TipoFamigliaDocumento.Attiva ? "ATTDocTeste" : "PASDocTeste");
+                        cmd = cmd.Replace("{T}", UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink) == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
 
                         par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
@@ -1240,8 +1240,8 @@ namespace Pellarex.Common
                     }
 
                     break;
-                case TipoFamigliaDocumento.Attiva:
-                case TipoFamigliaDocumento.Passiva:
+                case TipoFamigliaDocumento.CicloAttivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     // Active and passive documents share one query, with {T} resolved to
                     // ATTDocTeste or PASDocTeste. The INNER JOIN on the anagrafica view requires a
                     // match on both IdAnagrafica and TipoAnagrafica; without one, only the IdDoc
@@ -1251,7 +1251,7 @@ namespace Pellarex.Common
                                     INNER JOIN STDViewAnagraficheClientiFornitoriLeads a ON t.IdAnagrafica = a.IdAnagrafica AND t.TipoAnagrafica = a.TipoAnagrafica 
                                     WHERE t.IdDoc = @IdDoc";
 
-                    cmd = cmd.Replace("{T}", UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink) == TipoFamigliaDocumento.Attiva ? "ATTDocTeste" : "PASDocTeste");
+                    cmd = cmd.Replace("{T}", UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink) == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
 
                     par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                     db.ExecuteRead(risultato, cmd, par);
@@ -1947,12 +1947,12 @@ namespace Pellarex.Common
             // Prima_Nota has no {DE} because its queries do not use one. Queries with fixed table
             // names are unaffected by the replacements.
             switch (UtilityGestionale.TipoFamiglia((TipologiaDocumento)doc.TipoDocumentoLink)){
-                case TipoFamigliaDocumento.Attiva:
+                case TipoFamigliaDocumento.CicloAttivo:
                     cmd = cmd.Replace("{T}", "ATTDocTeste");
                     cmd = cmd.Replace("{R}", "ATTDocRighe");
                     cmd = cmd.Replace("{DE}", "ATTDocDettaglioEvasione");
                     break;
-                case TipoFamigliaDocumento.Passiva:
+                case TipoFamigliaDocumento.CicloPassivo:
                     cmd = cmd.Replace("{T}", "PASDocTeste");
                     cmd = cmd.Replace("{R}", "PASDocRighe");
                     cmd = cmd.Replace("{DE}", "PASDocDettaglioEvasione");

@@ -110,7 +110,7 @@ namespace Pellarex.Common
                 // Purchase documents take visibility from company settings and ignore the caller's
                 // flags. Other families use the caller's flags. Both are still gated by the
                 // company enable flag.
-                if (Param.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                if (Param.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                 {
                     Entity.VisualizzaDisponibile = parametriAziendaMagazzino.VisualizzaDisponibile && parametriAziendaMagazzino.AbilitaCalcoloIndiciInserimentoMultiploProdotti;
                     Entity.VisualizzaPresuntoDisponibile = parametriAziendaMagazzino.VisualizzaPresuntoDisponibile && parametriAziendaMagazzino.AbilitaCalcoloIndiciInserimentoMultiploProdotti;
@@ -145,12 +145,12 @@ namespace Pellarex.Common
             Entity.NrDettaglio = Param.NrDettaglio;
 
             // For any other family, NuovaRigaQtaZero keeps the value it already has on the entity.
-            if (Param.TipoFamiglia == Enum.TipoFamigliaDocumento.Vendite)
+            if (Param.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 ParametriAziendaVendite parametriAziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(this.AlbeTor);
                 Entity.NuovaRigaQtaZero = parametriAziendaVendite.NuovaRigaQtaZeroVendite;
             }
-            else if (Param.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+            else if (Param.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
             {
                 ParametriAziendaAcquisti parametriAziendaAcquisti = AlbeTorCommon.GetParametriAziendaAcquisti(this.AlbeTor);
                 Entity.NuovaRigaQtaZero = parametriAziendaAcquisti.NuovaRigaQtaZeroAcquisti;

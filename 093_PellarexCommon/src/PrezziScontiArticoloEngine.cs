@@ -140,7 +140,7 @@ namespace Pellarex.Common
                 sql.Append("SELECT PercSconto" + numeroSconto.ToString() + " As Valore, TipoRiga AS TipoValore ");
                 sql.Append("INTO {0} ");
 
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     sql.Append("FROM PASDocRighe ");
                 }
@@ -157,7 +157,7 @@ namespace Pellarex.Common
                 sql.Append("SELECT  ScontoAValore As Valore, TipoRiga AS TipoValore ");
                 sql.Append("INTO {0} ");
 
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     sql.Append("FROM PASDocRighe ");
                 }
@@ -387,7 +387,7 @@ namespace Pellarex.Common
             sql.Append("SELECT ValoreUnitario As Valore, TipoRiga AS TipoValore, DataConsegna AS DataUltimoPrezzo ");
             sql.Append("INTO {0} ");
 
-            if (tipoFamiglia == TipoFamigliaDocumento.Acquisti)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 sql.Append("FROM PASDocRighe ");
             }
@@ -468,7 +468,7 @@ namespace Pellarex.Common
 
                 // Only purchase documents use the product purchase price. Sales documents and
                 // ScaricoProduzione logistics documents use the sales price.
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     prmValore.Value = prezzi.ProdottoAcquistoImporto;
                 }

@@ -63,11 +63,11 @@ namespace Pellarex.Common
             bool flag = false;
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Vendite:
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloAttivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     // Agent and customer-category fields are read only for sales, and the
                     // zero-quantity setting comes from the sales or purchase company parameters.
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         Entity.CategoriaCliFor = (string)param.Parameters["CategoriaCliFor"].Value;
                         Entity.IdAgente = (int)param.Parameters["IdAgente"].Value;
@@ -131,13 +131,13 @@ namespace Pellarex.Common
                 // casts by the same family and document type, so both switches must stay in step.
                 switch (Entity.TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         parametriResultRighe = new RigaDocumentoVenditeParamEntity();
                         FillParametriResultRighe((RigaDocumentoCommonParamEntity)parametriResultRighe);
                         righeDocumento = ((IEnumerable<RigaDocumentoCommonResult>)AlbeTorVendite.GetRigaDocumentoVenditaResultArray((EDIAbstractFactoryBase)base.AlbeTor, (RigaDocumentoVenditeParamEntity)parametriResultRighe)).ToList<RigaDocumentoCommonResult>();
                         result = new BarCodeRigaDocumentoVenditeResult();
                         break;
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         parametriResultRighe = new Pellarex.Acquisti.RigaDocumentoAcquistiParamEntity();
                         FillParametriResultRighe((RigaDocumentoCommonParamEntity)parametriResultRighe);
                         righeDocumento = ((IEnumerable<RigaDocumentoCommonResult>)Pellarex.Acquisti.AlbeTorAcquisti.GetRigaDocumentoAcquistoResultArray((EDIAbstractFactoryBase)base.AlbeTor, (Pellarex.Acquisti.RigaDocumentoAcquistiParamEntity)parametriResultRighe)).ToList<RigaDocumentoCommonResult>();
@@ -316,11 +316,11 @@ namespace Pellarex.Common
         {
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Vendite:
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloAttivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     // Agent fields exist only on the sales parameter type. The remaining fields
                     // are shared by sales and purchases.
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         ((RigaDocumentoVenditeParamEntity)parametriResultRighe).IdAgente = Entity.IdAgente;
                         ((RigaDocumentoVenditeParamEntity)parametriResultRighe).TipoProvvigioneAgente1 = Entity.TipoProvvigioneAgente1;

@@ -278,7 +278,7 @@ namespace Pellarex.Statistiche
                     pivotGridControl1.Fields["RagioneSociale"].Area = DevExpress.Xpf.PivotGrid.FieldArea.RowArea;
                     // In sales, only Cliente gets the "Cliente" caption and any other criterion is
                     // labelled "Agente". Outside sales, the caption is always "Fornitore".
-                    if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Vendite)
+                    if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo)
                     {
                         if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Cliente)
                             pivotGridControl1.Fields["RagioneSociale"].Caption = "Cliente";

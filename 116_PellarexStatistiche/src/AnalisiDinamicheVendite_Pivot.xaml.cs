@@ -239,7 +239,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         private void ImpostaFields()
         {
-            if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Clienti)
+            if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.CicloAttivo)
             {
                 if (this.pivotGridControl1.Fields.Where(a => a.FieldName == "RagioneSocialeRiferimento").Count() > 0)
                 {
@@ -255,7 +255,7 @@ namespace Pellarex.Statistiche
                         currentField.Visible = false;
                 }
             }
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Fornitori)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 pivotGridControl1.Fields["MargineNetto"].Visible = false;
                 pivotGridControl1.Fields["MargineLordo"].Visible = false;

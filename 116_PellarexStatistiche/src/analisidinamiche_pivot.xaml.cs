@@ -247,7 +247,7 @@ namespace Pellarex.Statistiche
         {
             // The agent, reference and shipping party fields are hidden for every document family
             // except sales.
-            if (Entity.TipoFamiglia != TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia != TipoFamigliaDocumento.CicloAttivo)
             {
                 if (this.pivotGridControl1.Fields.Where(a => a.FieldName == "RagioneSocialeAgente").Count() > 0)
                 {
@@ -278,7 +278,7 @@ namespace Pellarex.Statistiche
             }
 
             // Margins are hidden only for purchases.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 this.pivotGridControl1.Fields["MargineNetto"].Visible = false;
                 this.pivotGridControl1.Fields["MargineLordo"].Visible = false;

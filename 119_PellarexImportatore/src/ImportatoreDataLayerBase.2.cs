@@ -47,7 +47,7 @@ namespace Pellarex.Importatore
             SbOut.Append("SUM(DE.QtaDettaglioBase - DE.QtaBase) AS QtaDaEvadereBase, ");
             SbOut.Append("SUM(DE.QtaCrossAreaBase) as QtaCrossAreaBase, ");
             SbOut.Append("SUM(DE.QtaCrossArea) AS QtaCrossArea, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 SbOut.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
                 SbOut.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
@@ -107,11 +107,11 @@ namespace Pellarex.Importatore
             // Placeholders are replaced after the whole text is built, and Replace substitutes
             // every occurrence. {RLAV} only appears when DDTProvenienteTerzista is set, so it is
             // replaced only then.
-            SbOut.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocTeste" : "PASDocTeste");
-            SbOut.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocRighe" : "PASDocRighe");
-            SbOut.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            SbOut.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            SbOut.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            SbOut.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocTeste" : "PASDocTeste");
+            SbOut.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            SbOut.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            SbOut.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            SbOut.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             // Subcontracting orders going into a return delivery note without product entry read
             // detail number 2. Every other case reads detail 1.
             if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTRientroTerzista && !Entity.EntrataProdottiTerzista)
@@ -154,7 +154,7 @@ namespace Pellarex.Importatore
                 SbOut.Append(") ");
             }
             SbOut.Append("SELECT R.TipoRiga, R.NrRiga, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 SbOut.Append("ISNULL(R.Priorita,0) AS Priorita, ");
             }
@@ -164,7 +164,7 @@ namespace Pellarex.Importatore
             }
             SbOut.Append("ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) as DataPresConsegna, CodiceCIG, CodiceCUP, ");
             SbOut.Append("R.CodArt, R.Descrizione, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 SbOut.Append("AC.ArtCliente AS ArticoloControparte, ");
             }
@@ -320,13 +320,13 @@ namespace Pellarex.Importatore
             // defaulting to the row unit itself. OUTER APPLY keeps the row even when the function
             // returns nothing.
             SbOut2.Append("OUTER APPLY dbo.FUNFattoreConversione(R.CodArt,R.CodUnMis,ISNULL(TmpTableLink.UnitaMisura,R.CodUnMis),0) FC ");
-            SbOut2.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocTeste" : "PASDocTeste");
-            SbOut2.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocRighe" : "PASDocRighe");
-            SbOut2.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocCoda" : "PASDocCoda");
-            SbOut2.Replace("{O}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "ATTDocOfferte" : "PASDocOfferte");
+            SbOut2.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocTeste" : "PASDocTeste");
+            SbOut2.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            SbOut2.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
+            SbOut2.Replace("{O}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
             // Leads read their names from the CRM anagrafiche instead of the standard ones.
             SbOut2.Replace("{A}", (Entity.Leads == false) ? "STDAnagrafiche" : "CRMAnagrafiche");
-            SbOut2.Replace("{AC}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita) ? "MAGArticoliClienti" : "MAGArticoliFornitori");
+            SbOut2.Replace("{AC}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "MAGArticoliClienti" : "MAGArticoliFornitori");
             sbReturn.Add(SbOut2);
             // The WHERE part also fills parWhere, which is why it is passed by reference.
             sbReturn.Add(ComponiSQLWhere(ref parWhere));

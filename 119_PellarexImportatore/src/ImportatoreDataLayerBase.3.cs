@@ -46,7 +46,7 @@ namespace Pellarex.Importatore
             // Produced quantities exist only for Attivo sources. Subcontractor, worked,
             // evaded-value and ChiusuraAValore columns exist only for the other family, so later
             // CTE.* references must respect the same split.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 select.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
                 select.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
@@ -83,18 +83,18 @@ namespace Pellarex.Importatore
 
             // This must stay in step with the ChiusuraAValore column added for non-Attivo sources,
             // or the CTE fails to group.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Passivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
                 select.Append(", T.ChiusuraAValore ");
 
             select.Append(") ");
 
             select.Replace("{T}", mSoloStruttura
-                ? (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste")
+                ? (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste")
                 : tempTableTeste.TableName);
-            select.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocRighe" : "PASDocRighe");
-            select.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            select.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            select.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            select.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            select.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            select.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            select.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
             // A subcontractor order turned into a purchase DDT without product entry reads detail
             // level 2. Every other case reads level 1, so only one detail level enters the sums.
@@ -128,7 +128,7 @@ namespace Pellarex.Importatore
             select.Append("ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) as DataPresConsegna, ");
             select.Append("R.CodArt, R.Descrizione, ");
 
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                 select.Append("AC.ArtCliente AS ArticoloControparte, ");
             else
                 select.Append("AC.ArtFornitore AS ArticoloControparte, ");
@@ -224,9 +224,9 @@ namespace Pellarex.Importatore
                 from.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
             }
 
-            from.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocRighe" : "PASDocRighe");
-            from.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocOfferte" : "PASDocOfferte");
-            from.Replace("{AC}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "MAGArticoliClienti" : "MAGArticoliFornitori");
+            from.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            from.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocOfferte" : "PASDocOfferte");
+            from.Replace("{AC}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "MAGArticoliClienti" : "MAGArticoliFornitori");
             parti.Add(from);
 
             var where = new StringBuilder();
@@ -324,7 +324,7 @@ namespace Pellarex.Importatore
             sql.Append("MovANACdcDettagliManuale = CDC.MovimentoManuale ");
 
             // Attivo headers get a GeneraAutofattura column fixed to false.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                 sql.Append(", CONVERT(bit, 0) AS GeneraAutofattura ");
 
             sql.Append("FROM {T} T ");
@@ -337,7 +337,7 @@ namespace Pellarex.Importatore
             // or a selected non-note row with a positive remainder.
             sql.Append("AND ((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0))");
 
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 sql.Replace("{T}", "ATTDocTeste");
                 sql.Replace("{R}", "ATTDocRighe");

@@ -58,7 +58,7 @@ namespace Pellarex.Importatore
 
 			// Active sources carry produced quantities; passive ones carry subcontractor, worked
 			// and value-closure data, which the GROUP BY below matches.
-			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO)
+			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
 			{
 				select.Append(	"SUM(DE.QtaProdotta) AS QtaProdotta, ");
 				select.Append(	"SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
@@ -113,7 +113,7 @@ namespace Pellarex.Importatore
 			{
 				select.Append(", C.IdIndirizzoMerce ");
 			}
-			if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.PASSIVO)
+			if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
 			{
 				select.Append(", T.ChiusuraAValore ");
 			}
@@ -123,11 +123,11 @@ namespace Pellarex.Importatore
 			}
 			select.Append(") ");
 
-			select.Replace("{T}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocTeste" : "PASDocTeste");
-			select.Replace("{R}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocRighe" : "PASDocRighe");
-			select.Replace("{DR}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-			select.Replace("{DM}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-			select.Replace("{DE}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+			select.Replace("{T}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+			select.Replace("{R}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+			select.Replace("{DR}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+			select.Replace("{DM}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+			select.Replace("{DE}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
 
 
@@ -211,7 +211,7 @@ namespace Pellarex.Importatore
 			select.Append("ISNULL(MAGContributiCONAI.ImportoContributoConaiTONEURO,0) As MAGImportoContributoConaiTONEURO ,");
 			select.Append("ISNULL(MAGArticoliDatiIntra.NonGenerareDatiIntrastat,0) as NonGenerareDatiIntrastat, ");
 			select.Append("ISNULL(MAGAnagraficaArticoli.CodLineaProdotto,'') as CodLineaProdotto, ");
-			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO && !this.Entity.Leads)
+			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && !this.Entity.Leads)
 			{
 				select.Append("ISNULL(STDAnagraficaClienti.PercEsenzConai,0) AS PercEsenzConai, ISNULL(STDAnagraficaClienti.FlagSoggettoConai,0) As FlagSoggettoConaiAnagrafico, ");
 				select.Append("ISNULL(STDAnagraficaClienti.CodUnitaBusiness,'') as CodUnitaBusiness, ");
@@ -228,7 +228,7 @@ namespace Pellarex.Importatore
 			select.Append("Causale2.MovDaDepADep As Causale2_MovDaDepADep, Causale2.FlagQtaDisponibile As Causale2_FlagQtaDisponibile, ");
 			select.Append("Dettaglio1.CodCausale AS CodCausale1, Dettaglio1.CodDep AS CodDep1, ");
 			select.Append("Dettaglio2.CodCausale AS CodCausale2, Dettaglio2.CodDep AS CodDep2, ");
-			if (Entity.TipoFamiglia == TipoFamigliaDocumento.ATTIVO && Entity.TipoFamigliaSource == TipoFamigliaDocumento.PASSIVO)
+			if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
 			{
 				select.Append("Convert(money,0) as percEsenzConai, Convert(money,0) as ImportoContributoConaiTONEURO, ");
 				select.Append("Convert(money,0) as ImportoConai, Convert(money,0) as ImportoConaiVB, Convert(decimal(19,8),0) as QtaConai, ");
@@ -239,7 +239,7 @@ namespace Pellarex.Importatore
 			// NoMagazzino 0 gives 1; 1 or NULL, including a row with no matching article, gives 0.
 			select.Append("IsRigaDiMagazzino = CONVERT(BIT,CASE MAGAnagraficaArticoli.NoMagazzino WHEN 0 THEN 1 WHEN 1 THEN 0 ELSE 0 END), ");
 			select.Append("Listino.DescrizioneListino, TipoPrezzoListino= ISNULL(Listino.TipoPrezzo,0),  TipoListino = ISNULL(Listino.TipoListino,0) ");
-			if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO)
+			if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
 			{
 				select.Append(", STDAnagrafiche.RagioneSociale as RagioneSociale, DescrizioneListinoAcquisto = LF.DescrizioneListino, TipoListinoAcquisto = ISNULL(LF.TipoListino,0) ");
 				select.Append(", IsServizioDetratto = CONVERT(BIT,CASE WHEN ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) <> 2 THEN 0 ELSE 1 END) ");
@@ -328,7 +328,7 @@ namespace Pellarex.Importatore
 			select.Append("LEFT JOIN {D} As Dettaglio2 ON R.IdDoc = Dettaglio2.IdDoc AND R.IdRiga = Dettaglio2.IdRiga AND Dettaglio2.NrDettaglio = 2 ");
 			select.Append("LEFT JOIN MAGCausaliMagazzino As Causale2 ON Dettaglio2.CodCausale = Causale2.CodCausale ");
 			select.Append("LEFT JOIN MAGDepositi As Deposito2 ON Dettaglio2.CodDep = Deposito2.CodDep ");
-			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO && !this.Entity.Leads)
+			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && !this.Entity.Leads)
 			{
 				// Inner join: for active documents not from leads, rows whose party has no client
 				// record are dropped. Leads skip it and get the zero defaults in the select list
@@ -370,7 +370,7 @@ namespace Pellarex.Importatore
 			select.Append("LEFT JOIN MAGContributiCONAI ON MAGAnagraficaArticoli.CodMaterialeConai = MAGContributiCONAI.CodMateriale ");
 			select.Append("LEFT JOIN STDPianoDeiConti on R.CodConto = STDPianoDeiConti.CodConto ");
 			select.Append("LEFT JOIN STDListinoTesta Listino ON R.IdListino = Listino.IdListino ");
-			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO)
+			if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
 			{
 				select.Append("LEFT JOIN STDAnagrafiche ON R.IdAnagraficaFornitore = STDAnagrafiche.IdAnagrafica ");
 				select.Append("LEFT JOIN STDListinoTesta LF ON R.IdListinoAcquisto = LF.IdListino ");
@@ -469,9 +469,9 @@ namespace Pellarex.Importatore
 			}
 			// Resolves the placeholders of the main query; {D} is the same detail-row table as
 			// {DR}.
-			select.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocRighe" : "PASDocRighe");
-			select.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocTeste" : "PASDocTeste");
-			select.Replace("{D}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+			select.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+			select.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+			select.Replace("{D}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
 
 			DataTable dt = new DataTable();
 			db.ExecuteRead(dt, select.ToString());

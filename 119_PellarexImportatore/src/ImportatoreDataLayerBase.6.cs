@@ -46,7 +46,7 @@ namespace Pellarex.Importatore
                         sql.Append("LEFT JOIN PRDDistintaTesta ON R.CodArt = PRDDistintaTesta.CodDistinta ");
                         sql.Append("WHERE R.IdDoc = @IdDoc AND R.IdRiga = @RigaCollegata ");
                         // Only the source family decides which row table is read.
-                        sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
+                        sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
 
                         DataParameters paramters = new DataParameters();
                         paramters.Add(new DataParameter("@IdDoc", DataType.Int, dr.GetField<int>("IdDoc")));
@@ -213,10 +213,10 @@ namespace Pellarex.Importatore
             // Placeholders are swapped only after the whole text is built, including the
             // conditional parts. "{R}" is not a substring of "{DR}", so the order of these Replace
             // calls does not matter.
-            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
-            sql.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            sql.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            sql.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sql.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
             DataTable dtRigheDettaglioMovimentazione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioMovimentazione, sql.ToString());
 
@@ -278,8 +278,8 @@ namespace Pellarex.Importatore
                 if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
                     sql.Append("AND DE.NrDettaglio = 1 ");
             }
-            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
-            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             //Carica i dettagli Evasione
             DataTable dtRigheDettaglioEvasione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioEvasione, sql.ToString());
@@ -347,7 +347,7 @@ namespace Pellarex.Importatore
 
             DataTable dtTestaCode = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocCoda" : "PASDocCoda");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
             db.ExecuteRead(dtTestaCode, sql.ToString());
             return dtTestaCode;
         }
@@ -365,7 +365,7 @@ namespace Pellarex.Importatore
 
             DataTable dtTestaCode = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocOfferte" : "PASDocOfferte");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
             db.ExecuteRead(dtTestaCode, sql.ToString());
             return dtTestaCode;
         }
@@ -417,7 +417,7 @@ namespace Pellarex.Importatore
 
             DataTable dtRigheServiziTrasportoTesteConEstensioneIntestatario = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
             db.ExecuteRead(dtRigheServiziTrasportoTesteConEstensioneIntestatario, sql.ToString());
             return dtRigheServiziTrasportoTesteConEstensioneIntestatario;
         }

@@ -83,7 +83,7 @@ namespace Pellarex.Importatore
                 sqlString.Append(sqlGroupBy);
                 // The placeholder is resolved last. Every family other than Attivo, Parcella
                 // included, reads PASDocTeste.
-                sqlString.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
+                sqlString.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
 
                 //Esegue la read
                 edi.ExecuteRead(dt, sqlString.ToString());
@@ -356,7 +356,7 @@ namespace Pellarex.Importatore
 
                 // Agents are loaded only for active to active transfers other than
                 // FaxOrdineClienti; otherwise the agent slot stays null.
-                if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
+                if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
                 {
                     agentiDataTable = GetRigheAgentiSelezionate(righe.TableName, righePregresso.TableName);
                 }
@@ -439,7 +439,7 @@ namespace Pellarex.Importatore
             CheckRighe(righe, messages);
             CheckCoda(righe, messages);
 
-            if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
+            if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
             {
                 CheckCodaPA(righeSlave, messages);
             }
@@ -449,7 +449,7 @@ namespace Pellarex.Importatore
                 noteDataTable = GetTesteSelezionate(righe.TableName);
                 righeDataTable = GetRigheTesteSelezionate(teste.TableName, righe.TableName, righePregresso.TableName);
 
-                if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
+                if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
                 {
                     agentiDataTable = GetRigheAgentiSelezionate(righe.TableName, righePregresso.TableName);
                 }
@@ -477,7 +477,7 @@ namespace Pellarex.Importatore
                         sqlString.Append("FROM (");
                         sqlString.Append("SELECT Acconto = MAX(T.Acconto), Abbuono = MAX(T.Abbuono), Contrassegno = MAX(T.Contrassegno) ");
                         sqlString.Append("FROM " + righe.TableName + " L ");
-                        sqlString.AppendFormat("INNER JOIN {0} T ON L.IdDoc = T.IdDoc ", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
+                        sqlString.AppendFormat("INNER JOIN {0} T ON L.IdDoc = T.IdDoc ", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
                         sqlString.Append("WHERE L.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
                         // Only rows that would be carried over count: rows of TipoRiga 3 when
                         // QtaDaEvadere is 0, and any other row when QtaDaEvadere is above 0. A
@@ -575,7 +575,7 @@ namespace Pellarex.Importatore
                         sqlString.Append(", TotNumColli = MAX(C.TotNumColli), TotPesoNetto = MAX(C.TotPesoNetto), TotPesoLordo = MAX(C.TotPesoLordo),  TotCubaggio = MAX(C.TotCubaggio) ");
                         sqlString.Append(", TotImpSconto = MAX(C.ImportoSconto), TotImpoMagg = MAX(C.ImportoMagg) ");
                         sqlString.Append("FROM " + righe.TableName + " L ");
-                        sqlString.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocCoda" : "PASDocCoda");
+                        sqlString.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda");
                         sqlString.Append("WHERE L.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
                         sqlString.Append("AND ((L.QtaDaEvadere = 0 AND L.TipoRiga = 3) OR (L.TipoRiga <> 3 AND L.QtaDaEvadere > 0))");
                         sqlString.Append("GROUP BY L.IdDoc) TMP");
@@ -668,7 +668,7 @@ namespace Pellarex.Importatore
                     codaOffertaDataTable = GetCodaOffertaTesteSelezionate(righe.TableName);
                 }
 
-                if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
+                if (this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoDocumento != TipologiaDocumento.FaxOrdineClienti)
                 {
                     // Same active to active condition as the agents, so this slot is null for
                     // every other transfer.

@@ -497,7 +497,7 @@ namespace Pellarex.Importatore
                     // would also become the table name. Families other than ATTIVO read
                     // PASDocCoda.
                     query.Replace("{0}",
-                        Entity.TipoFamigliaSource == TipoFamigliaDocumento.ATTIVO
+                        Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo
                             ? "ATTDocCoda"
                             : "PASDocCoda");
 

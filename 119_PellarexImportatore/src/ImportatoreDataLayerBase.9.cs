@@ -257,7 +257,7 @@ namespace Pellarex.Importatore
 			parameters.Add(new DataParameter("@NrDettaglioEvasione", DataType.Int, nrDettaglioEvasione));
 			sql.Append("SELECT QtaDettaglio,CodUnMis, Totale ");
 
-			if (famigliaDocumentoDestination == TipoFamigliaDocumento.Vendite)
+			if (famigliaDocumentoDestination == TipoFamigliaDocumento.CicloAttivo)
 			{
 				sql.Append(" FROM ATTDocRighe R ");
 				sql.Append(" INNER JOIN ATTDocDettaglioEvasione E ON R.IdDoc = E.IdDoc AND R.IdRiga = E.IdRiga ");

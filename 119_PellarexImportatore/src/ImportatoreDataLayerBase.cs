@@ -65,7 +65,7 @@ namespace Pellarex.Importatore
             query3.Append("SUM(DE.QtaDettaglioBase - DE.QtaBase) AS QtaDaEvadereBase, ");
             query3.Append("SUM(DE.QtaCrossAreaBase) as QtaCrossAreaBase, ");
             query3.Append("SUM(DE.QtaCrossArea) AS QtaCrossArea, ");
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 query3.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
                 query3.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
@@ -117,11 +117,11 @@ namespace Pellarex.Importatore
             // rows, one open and one closed.
             query3.Append("GROUP BY R.IdDoc, R.IdRiga, R.TipoRiga, CASE WHEN R.TipoRiga = 3 THEN DE.Chiusa ELSE CONVERT(bit, 0) END) ");
 
-            query3.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita ? "ATTDocTeste" : "PASDocTeste");
-            query3.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita ? "ATTDocRighe" : "PASDocRighe");
-            query3.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            query3.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita?"ATTDocDettaglioMovimentazione":"PASDocDettaglioMovimentazione");
-            query3.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita?"ATTDocDettaglioEvasione":"PASDocDettaglioEvasione");
+            query3.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            query3.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            query3.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            query3.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocDettaglioMovimentazione":"PASDocDettaglioMovimentazione");
+            query3.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocDettaglioEvasione":"PASDocDettaglioEvasione");
 
             // Conto lavoro sent to a DDT without products coming back from the subcontractor reads
             // detail number 2. Every other case reads detail 1.
@@ -161,7 +161,7 @@ namespace Pellarex.Importatore
                 query3.Append(") ");
             }
             // DISTINCT folds the one-row-per-line join down to one row per document header.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 query3.Append("SELECT DISTINCT ISNULL(T.Priorita,0) AS Priorita, CAST(0 AS BIT) AS ChiusuraAValore, ");
             } else
@@ -252,10 +252,10 @@ namespace Pellarex.Importatore
                         "LEFT JOIN STDTipologieFatturazione TF on  T.CodTipologiaFat = TF.CodTipologia ");
                 }
             }
-            query4.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita ? "ATTDocTeste" : "PASDocTeste");
-            query4.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita ? "ATTDocRighe" : "PASDocRighe");
-            query4.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita?"ATTDocCoda":"PASDocCoda");
-            query4.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Vendita?"ATTDocOfferte":"PASDocOfferte");
+            query4.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            query4.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            query4.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocCoda":"PASDocCoda");
+            query4.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocOfferte":"PASDocOfferte");
             query4.Replace("{A}", Entity.Leads?"CRMAnagrafiche":"STDAnagrafiche");
 
             listaQuery.Add(query4);

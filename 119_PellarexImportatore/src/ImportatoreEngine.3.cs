@@ -52,7 +52,7 @@ namespace Pellarex.Importatore
             CondizionePagamento condizionePagamento;
             SezionaliIVA sezionaliIVA;
 
-            if (documentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (documentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {               
                     // Credit-limit data is loaded and passed only when the document settings
                     // enable it.
@@ -173,7 +173,7 @@ namespace Pellarex.Importatore
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 mIdDocToParcelle = new Dictionary<int, DatiParcellaResult>();
                 foreach (DataRow row in dataTable.Rows)

@@ -163,7 +163,7 @@ namespace Pellarex.Importatore
                     // no description or ids.
                     foreach (DataRow dataRow in dt.Rows)
                     {
-                        geometry.TipoRiga = TipoRigaDocumento.Commento;
+                        geometry.TipoRiga = TipoRigaDocumento.Nota;
                         // The date is written day first as dd/MM/yyyy.
                         geometry.Descrizione = "Rif. PF " + DataTableHelper.GetField<string>(r, "CodArt") + " del DDT " + DataTableHelper.GetField<string>(dataRow, "NumeroDocumento") + " del " + DataTableHelper.GetField<DateTime>(dataRow, "DataDocumento").ToString("dd/MM/yyyy");
                         geometry.IdDocumento = DataTableHelper.GetField<int>(r, "IdDoc");
@@ -184,7 +184,7 @@ namespace Pellarex.Importatore
                     ImpostaVolumeArticoloDaImportazione(r, geometry);
                 }
                 // Packaging fees apply only to sales documents and never to comment lines.
-                if (mFamiglia == TipoFamigliaDocumento.Vendite && geometry.TipoRiga != TipoRigaDocumento.Commento)
+                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && geometry.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     ImpostaCONAI(geometry, r);
                 }
@@ -210,7 +210,7 @@ namespace Pellarex.Importatore
                 }
                 // Professional-fee details exist only for purchases. The cast below relies on this
                 // family check.
-                if (mFamiglia == TipoFamigliaDocumento.Acquisti && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
+                if (mFamiglia == TipoFamigliaDocumento.CicloPassivo && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
                 {
                     // At most one fee row is taken per source row: the first whose LinkIdRiga
                     // matches IdRiga.

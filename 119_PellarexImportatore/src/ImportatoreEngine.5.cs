@@ -68,7 +68,7 @@ namespace Pellarex.Importatore
         private void ImpostaVolumeArticoloDaImportazione(DataRow r, RigaDocumentoOperativo riga)
         {
             // Comment, time-log, fixed-value and Intrastat rows get no volume.
-            if (riga.TipoRiga != TipoRigaDocumento.Commento
+            if (riga.TipoRiga != TipoRigaDocumento.Nota
                 && riga.TipoRiga != TipoRigaDocumento.RilieviTemporali
                 && riga.TipoRiga != TipoRigaDocumento.ValoreFisso
                 && riga.TipoRiga != TipoRigaDocumento.Intrastat)

@@ -177,7 +177,7 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void ImpostaRigaDDTRicevutoDaCliente(RigaDocumentoOperativo riga, DataRow r)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 decimal fatKgUnMis;
                 ProdottiOperativi prodotto = Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
@@ -310,7 +310,7 @@ namespace Pellarex.Importatore
 
         protected virtual void ImpostaRigaOrdineCliente(RigaDocumentoOperativo riga, DataRow r)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 decimal fatKgUnMis;
                 ProdottiOperativi prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
@@ -409,7 +409,7 @@ namespace Pellarex.Importatore
 
         protected virtual void ImpostaRigaRichiestaDiAcquisto(RigaDocumentoOperativo riga, DataRow r)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Testo)
+            if (riga.TipoRiga != TipoRigaDocumento.RigaNonMiaAbilitata && riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 ProdottiOperativi prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
                 // For finished-product work orders, normal lines become semi-finished items with

@@ -364,7 +364,7 @@ namespace Pellarex.Importatore
         {
             // Descriptive, DDT-block, unassigned and directional rows get no weights, volume or
             // packages.
-            if (riga.TipoRiga != TipoRigaDocumento.Descrittiva && riga.TipoRiga != TipoRigaDocumento.BloccoDDT &&
+            if (riga.TipoRiga != TipoRigaDocumento.Nota && riga.TipoRiga != TipoRigaDocumento.BloccoDDT &&
                 riga.TipoRiga != TipoRigaDocumento.NonAssegnato &&
                 riga.TipoRiga != TipoRigaDocumento.Direzionale)
             {

@@ -365,7 +365,7 @@ namespace Pellarex.Importatore
                                         }
                                         // Between two sales documents the PA trailer comes from
                                         // the first row of Tables[7].
-                                        if (this.mFamiglia == TipoFamigliaDocumento.Vendite && this.mFamigliaSource == TipoFamigliaDocumento.Vendite)
+                                        if (this.mFamiglia == TipoFamigliaDocumento.CicloAttivo && this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                                         {
                                             ((DocumentoVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaPA.FillEntityFromDataRow(this.Tables[7].Rows[0], 1, this.mProprietaEscluse);
                                         }
@@ -436,7 +436,7 @@ namespace Pellarex.Importatore
                                     // Agents are copied only between two sales documents, and this
                                     // holds in rows-only mode too. CodaPA, by contrast, is copied
                                     // only when headers are imported.
-                                    if (this.mFamigliaSource == TipoFamigliaDocumento.Vendite && this.mFamiglia == TipoFamigliaDocumento.Vendite)
+                                    if (this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.mFamiglia == TipoFamigliaDocumento.CicloAttivo)
                                     {
                                         List<RigaDettaglioAgenti> list4 = new List<RigaDettaglioAgenti>();
                                         foreach (DataRow dataRow9 in this.Tables[4].Rows)

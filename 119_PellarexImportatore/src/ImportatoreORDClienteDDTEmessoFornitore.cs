@@ -42,7 +42,7 @@ namespace Pellarex.Importatore
             // StringBuilder.Replace swaps every {0} at once, so all references point to the same
             // header table. The active family uses ATTDocTeste and every other family uses
             // PASDocTeste.
-            sb.Replace("{0}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
+            sb.Replace("{0}", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
 
             dataDb.ExecuteRead(dt, sb.ToString());
 

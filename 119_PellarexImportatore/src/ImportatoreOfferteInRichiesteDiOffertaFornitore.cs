@@ -35,7 +35,7 @@ namespace Pellarex.Importatore
 			strSql.Append("INNER JOIN " + tableNameSlave + " As TempTable ON {0}.IdDoc = TempTable.IdDoc ");
 			strSql.Append("WHERE TempTable.IsSelected <> 0 ");
 			strSql.Append("GROUP BY {0}.CodDivisa ");
-			strSql.Replace("{0}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste"));
+			strSql.Replace("{0}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste"));
 			dbPacker.ExecuteRead(dt, strSql.ToString());
 			if(dt.Rows.Count >= 1)
 			{

@@ -1485,15 +1485,15 @@ namespace Pellarex.Servizi
                 // Sales and purchase documents share one template. Accounting documents use the
                 // LibroContabile template, and every other family uses AltroDocumento.
                 TipoFamigliaDocumento ciclo = UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento);
-                if (ciclo == TipoFamigliaDocumento.Vendite)
+                if (ciclo == TipoFamigliaDocumento.CicloAttivo)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateAltroDocumentoCicloAttivoPassivo.xml";
                 }
-                else if (ciclo == TipoFamigliaDocumento.Acquisti)
+                else if (ciclo == TipoFamigliaDocumento.CicloPassivo)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateAltroDocumentoCicloAttivoPassivo.xml";
                 }
-                else if (ciclo == TipoFamigliaDocumento.Contabilita)
+                else if (ciclo == TipoFamigliaDocumento.Contabile)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateLibroContabile.xml";
                 }
@@ -1559,7 +1559,7 @@ namespace Pellarex.Servizi
             // AltroDocumentoCicloAttivo, anything else gives AltroDocumentoCicloPassivo.
             if (rigaCS.TipoDocumento != TipologiaDocumento.FatturaRicevuta && rigaCS.TipoDocumento != TipologiaDocumento.NotaDiCreditoRicevuta)
             {
-                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento) == TipoFamigliaDocumento.Vendite ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
+                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
             }
             else
             {

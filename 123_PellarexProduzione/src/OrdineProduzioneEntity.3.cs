@@ -298,7 +298,7 @@ namespace Pellarex.Produzione
             get
             {
                 // No register applies to production orders, so callers always get None.
-                return TipoRegistro.None;
+                return TipoRegistro.Nessuno;
             }
         }
 

@@ -225,7 +225,7 @@ namespace Pellarex.Common
             }
 
             //Sui documenti passivi gestisco il totale indetraibile sull'ultimo conto indetraibile
-            if (tipoFamiglia == TipoFamigliaDocumento.Passivo && onlyBrowsing)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo && onlyBrowsing)
             {
                 decimal totIndetraibileDoc = GetTotaleIndetraibileDocumento(idDocumento);
                 decimal totIndetraibileRighe = GetTotaleIndetraibileRighe(idDocumento);
@@ -296,7 +296,7 @@ namespace Pellarex.Common
 
         /// <summary>
         /// First throws when no head has this idRelation. Rows already in Deleted state are left
-        /// out. With TipoFamigliaDocumento.Indefinito a blank accounting-property class stays
+        /// out. With TipoFamigliaDocumento.Nessuno a blank accounting-property class stays
         /// blank, and Prepare_Testa then falls back to the company default.
         /// </summary>
         public virtual void Prepare_PrimaNota
@@ -311,7 +311,7 @@ namespace Pellarex.Common
             IEnumerable<RigaMovimentoAnaliticoCdcCollegatoEntity> righeMovimentoAnaliticoCdcCollegato =
                 primaNotaEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Where(t => t.IdRelation == idRelation && t.State != EntityState.Deleted);
 
-            Prepare_Testa(movimentoCentroDiCostoCollegatoEntity, testaMovimentoAnaliticoCdcCollegato, primaNotaEntity.IdPrimaNota, primaNotaEntity.DataRegistrazione, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.TipoDocumento, this.GetClasseDefaultMovimentoCdc(TipoFamigliaDocumento.Indefinito, primaNotaEntity.Proprieta));
+            Prepare_Testa(movimentoCentroDiCostoCollegatoEntity, testaMovimentoAnaliticoCdcCollegato, primaNotaEntity.IdPrimaNota, primaNotaEntity.DataRegistrazione, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.TipoDocumento, this.GetClasseDefaultMovimentoCdc(TipoFamigliaDocumento.Nessuno, primaNotaEntity.Proprieta));
             Prepare_Righe(movimentoCentroDiCostoCollegatoEntity, righeMovimentoAnaliticoCdcCollegato);
         }
 
@@ -597,7 +597,7 @@ namespace Pellarex.Common
 
             // Sui documenti passivi con indetraibile la differenza viene piazzata
             // sull'ultima riga indetraibile in ordine di conto
-            if (parametri.TipoFamiglia == TipoFamigliaDocumento.Passivo)
+            if (parametri.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 // The document non-deductible total minus the row total passed by the caller:
                 // 44.00 against 43.99 gives 0.01, which is added to the matching row.
@@ -658,7 +658,7 @@ namespace Pellarex.Common
         private void CompletaParametriSpese(ParametriMovimentiAnaliticiCDCEntity parametri)
         {
             //Se non ho spese da mostrare allora non devo considerare le spese
-            parametri.ConsideraSpese = parametri.DefaultRigheSpese.Count() > 0 && ((parametri.TipoFamiglia == TipoFamigliaDocumento.Attivo || parametri.TipoFamiglia == TipoFamigliaDocumento.DocInterno) ? ParametriAziendaAnalitica.SpeseVENInAnaCdc : ParametriAziendaAnalitica.SpeseACQInAnaCdc);
+            parametri.ConsideraSpese = parametri.DefaultRigheSpese.Count() > 0 && ((parametri.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || parametri.TipoFamiglia == TipoFamigliaDocumento.DocInterno) ? ParametriAziendaAnalitica.SpeseVENInAnaCdc : ParametriAziendaAnalitica.SpeseACQInAnaCdc);
 
             foreach (ParametriDefaultRigaPerCDC d in parametri.DefaultRigheSpese)
             {
@@ -776,13 +776,13 @@ namespace Pellarex.Common
         protected virtual List<TestaMovimentoAnaliticoCdcCollegatoEntity> Read_Documento_Teste(int idDocumento, TipoFamigliaDocumento tipoFamiglia, bool onlyBrowsing)
         {
             var dataParameters = new DataParameter("@idDoc", DataType.Int, idDocumento);
-            var detailTable = (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocRighe" : "PASDocRighe";
+            var detailTable = (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocRighe" : "PASDocRighe";
             var sb = new StringBuilder();
 
             sb.Append("SELECT TMovCdc.IdMovCdc, TMovCdc.TipoRipartizione, TMovCdc.DataComp, TMovCdc.DataReg, TMovCdc.NrReg, TMovCdc.CodRiparto, TMovCdc.Commento, ");
             sb.Append("TMovCdc.TipoDocumento, TMovcdc.IdDoc, TMovCdc.CODConto, PDC.Descrizione, SezioneBilancio = IsNull(PDC.SezioneBilancio, 2), TMovCdc.Classe, ");
 
-            if (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno)
             {
                 sb.AppendFormat("TotaleImportoVB = (SELECT SUM(IsNull(ImportoNettoRigaVB,0))- SUM(ISNULL(ImportoConaiVB,0)) FROM {0} WHERE IdDoc = @idDoc AND LinkMovimentoANACdc = TMovCdc.IdMovCdc) * ", detailTable);
                 // For sales the total is negated when TipoRipartizione is 0; purchases use the
@@ -895,14 +895,14 @@ namespace Pellarex.Common
             dataParameters.Add(new DataParameter(sqlLinkMovimento, DataType.Int, linkMovimento));
             dataParameters.Add(new DataParameter(sqlTipoSpesa, DataType.Int, tipoSpesa));
 
-            string cda = tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno ? "ATTDocCoda" : "PASDocCoda";
+            string cda = tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno ? "ATTDocCoda" : "PASDocCoda";
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT TMovCdc.IdMovCdc, TMovCdc.TipoRipartizione, TMovCdc.DataComp, TMovCdc.DataReg, TMovCdc.NrReg, TMovCdc.CodRiparto, TMovCdc.Commento, ");
             sb.Append("TMovCdc.TipoDocumento, TMovcdc.IdDoc, TMovCdc.CODConto, PDC.Descrizione, SezioneBilancio = IsNull(PDC.SezioneBilancio, 2), TMovCdc.Classe, ");
             sb.AppendFormat("TipoSpesa = {0}, ", sqlTipoSpesa);
             sb.AppendFormat("TotaleImportoVB = (SELECT IsNull({0},0) FROM {1} WHERE IdDoc = @idDocumento) * ", sqlValoriRiga, cda);
 
-            if (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno)
             {
                 sb.Append("CASE WHEN TMovCdc.TipoRipartizione = 0 THEN -1 ELSE 1 END, ");
             }
@@ -929,7 +929,7 @@ namespace Pellarex.Common
         protected virtual List<RigaMovimentoAnaliticoCdcCollegatoEntity> Read_Documento_Righe(int idDocumento, TipoFamigliaDocumento tipoFamiglia, bool onlyBrowsing)
         {
             var dataParameters = new DataParameter("@idDoc", DataType.Int, idDocumento);
-            var detailTable = (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocRighe" : "PASDocRighe";
+            var detailTable = (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocRighe" : "PASDocRighe";
             var sb = new StringBuilder();
 
             sb.Append("SELECT RMovCdc.IdMovCdc, RMovCdc.IdRiga, RMovCdc.NrRiga, RMovcdc.CodCdc, RMovCdc.CodSottoCdc, RMovCdc.CodContoAnalitico, PDCA.Descrizione,  ");
@@ -1407,10 +1407,10 @@ namespace Pellarex.Common
             {
                 switch (tipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Attivo:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         return ((ProprietaDocumentoOperativo)AlbeTorCommon.GetProprietaDocumentoVendita(this.AlbeTor, proprieta)).ClasseDefaultMovimentiCDC;
 
-                    case TipoFamigliaDocumento.Passivo:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return ((ProprietaDocumentoOperativo)AlbeTorCommon.GetProprietaDocumentoAcquisto(this.AlbeTor, proprieta)).ClasseDefaultMovimentiCDC;
 
                     case TipoFamigliaDocumento.DocInterno:
@@ -1438,7 +1438,7 @@ namespace Pellarex.Common
             sb.AppendFormat(@"SELECT LinkMovimentoANACdc, IdRiga 
                                  FROM {0} 
                                  WHERE IdDoc = @idDoc AND LinkMovimentoANACdc <> 0",
-                                 (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocRighe" : "PASDocRighe");
+                                 (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocRighe" : "PASDocRighe");
             return DataDBFactory.DBCreate().ExecuteRead<List<IdMovCdcToIdRiga>>(sb.ToString(), dataParameters);
         }
 
@@ -1456,7 +1456,7 @@ namespace Pellarex.Common
             sb.AppendFormat(@"SELECT TipoDocumento 
                                  FROM {0} 
                                  WHERE IdDoc = @idDoc",
-                                 (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocTeste" : "PASDocTeste");
+                                 (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.DocInterno) ? "ATTDocTeste" : "PASDocTeste");
 
             DataDBFactory.DBCreate().ExecuteRead(dt, sb.ToString(), dataParameters);
 
@@ -1538,7 +1538,7 @@ namespace Pellarex.Common
                            FROM {R} R LEFT JOIN STDPianoDeiConti P ON R.CodConto = P.CodConto
                            WHERE IdDoc = @idDoc 
                            ORDER BY R.CodConto DESC ");
-                sb.Replace("{R}", tipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocRighe" : "PASDocRighe");
+                sb.Replace("{R}", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
 
                 return DataDBFactory.DBCreate().ExecuteScalar<bool>(sb.ToString(), dataParameters);
             }
@@ -1572,7 +1572,7 @@ namespace Pellarex.Common
             sb.Append(@"SELECT IsNull(TotImponibileVB,0) + IsNull(TotNonImpVB,0) - IsNull(TotImpSpeseCodaVB,0)
                                  FROM {T} 
                                  WHERE IdDoc = @idDoc ");
-            sb.Replace("{T}", tipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
+            sb.Replace("{T}", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
 
             return DataDBFactory.DBCreate().ExecuteScalar<decimal>(sb.ToString(), dataParameters);
         }
@@ -1590,13 +1590,13 @@ namespace Pellarex.Common
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     sb.Append(@"SELECT SUM(IsNull(ImportoNettoRigaVB,0))  - SUM(IsNull(ImportoConaiVB,0)) 
                                    FROM ATTDocRighe  
                                    WHERE IdDoc = @idDoc ");
                     break;
 
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     sb.Append(@"SELECT SUM(IsNull(ImportoNettoRigaVB,0))
                                    FROM PASDocRighe  
                                    WHERE IdDoc = @idDoc ");

@@ -764,7 +764,7 @@ namespace Pellarex.Common
             // With no register given, the warehouse causale supplies it. Purchase progressives map
             // to Acquisto and sales progressives to Vendita. Any other split type leaves None, so
             // no query runs and the base result is returned.
-            if (tipoRegistro == TipoRegistro.None)
+            if (tipoRegistro == TipoRegistro.Nessuno)
             {
                 // Needed only when the register is None. Otherwise the causale is not read.
                 CausaleMagazzinoEntity causaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, codCausale);
@@ -848,7 +848,7 @@ namespace Pellarex.Common
 
 			// The None check comes after the SELECT and FROM parts are appended, but returning
 			// here discards them. With no register, the base result is returned without querying.
-			if (tipoRegistro == TipoRegistro.None)
+			if (tipoRegistro == TipoRegistro.Nessuno)
 			{
 				return contoAnalitico;
 			}

@@ -458,7 +458,7 @@ RMovCdc.Ore, RMovCdc.CodMerc, RMovCdc.DataCompetenza, RMovCdc.CodCausaleAnalitic
             var sqlBuilder = new StringBuilder();
 
             //Aggiunto anche le righe di spese degli acquisti e delle vendite
-            if (tipoFamiglia == TipoFamigliaDocumento.Attivo || tipoFamiglia == TipoFamigliaDocumento.Passivo || tipoFamiglia == TipoFamigliaDocumento.Business)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.CicloPassivo || tipoFamiglia == TipoFamigliaDocumento.Business)
             {
                 sqlBuilder.Append(GetSql(tipoFamiglia, false));
                 sqlBuilder.Append("UNION ");
@@ -503,7 +503,7 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.Business:
                     if (spese)
                     {
@@ -518,7 +518,7 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
                         sqlBuilder.Append(", DescrizioneLinkIdRiga = 'Riga Nr. ' + CAST(R.NrRiga as varchar(3)) ");
                     }
                     break;
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     if (spese)
                     {
                         sqlBuilder.Append(@", DescrizioneLinkIdRiga = CASE LinkIdRiga WHEN -1 THEN 'Spese Bolli' WHEN -2" +
@@ -543,7 +543,7 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
             // movement row is matched to a document row through LinkIdRiga.
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.Business:
                     //vendite
                     if (!spese)
@@ -552,7 +552,7 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
                         sqlBuilder.Append("INNER JOIN ATTDocRighe R ON (T.IdDoc = R.IdDoc  AND RMovCdc.LinkIdRiga = R.IdRiga) ");
                     }
                     break;
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     //acquisti
                     if (!spese)
                     {
@@ -897,10 +897,10 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
             {
                 switch (tipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Attivo:
+                    case TipoFamigliaDocumento.CicloAttivo:
                     case TipoFamigliaDocumento.Business:
                         return AlbeTorCommon.GetProprietaDocumentoVendita(AlbeTor, proprieta).ClasseDefaultMovimentiCDC;
-                    case TipoFamigliaDocumento.Passivo:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         return AlbeTorCommon.GetProprietaDocumentoAcquisto(AlbeTor, proprieta).ClasseDefaultMovimentiCDC;
                     default: //gestione contabile
                         return AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, proprieta).ClasseDefaultMovimentiCDC;

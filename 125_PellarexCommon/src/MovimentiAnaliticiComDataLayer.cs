@@ -675,7 +675,7 @@ namespace Pellarex.Common
             // Sales, purchases and fees read line-linked rows and expense rows with two queries
             // joined by UNION, which also drops duplicate result rows. Other families use one
             // query with no document join.
-            if (tipoFamiglia == TipoFamigliaDocumento.Vendite || tipoFamiglia == TipoFamigliaDocumento.Acquisti || tipoFamiglia == TipoFamigliaDocumento.Parcelle)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.CicloPassivo || tipoFamiglia == TipoFamigliaDocumento.Parcelle)
             {
                 sqlString.Append(GetSql(tipoFamiglia, false, idMovCommessa));
                 sqlString.Append("UNION ");
@@ -710,7 +710,7 @@ namespace Pellarex.Common
             sqlString.Append("RMovCom.CodOperaio, RMovCom.CodRuolo, RMovCom.CodMacchina, RMovCom.CodLavInterna, RMovCom.CodLavEsterna, RMovCom.CostoUnitario, ");
             sqlString.Append("RMovCom.Ore, RMovCom.CodMerc, RMovCom.DataCompetenza, RMovCom.CodCausaleAnalitica, SegnoCausaleAnaliticaRigaOriginale = CM.SegnoPrecompilazione, RMovCom.TipoMovimento ");
 
-            if (tipoFamiglia == TipoFamigliaDocumento.Vendite || tipoFamiglia == TipoFamigliaDocumento.Acquisti || tipoFamiglia == TipoFamigliaDocumento.Parcelle)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo || tipoFamiglia == TipoFamigliaDocumento.CicloPassivo || tipoFamiglia == TipoFamigliaDocumento.Parcelle)
             {
                 if (spese)
                 {
@@ -730,7 +730,7 @@ namespace Pellarex.Common
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Vendite:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.Parcelle:
                     // Fees are read from the same document tables as sales. The inner joins keep
                     // only rows whose LinkIdRiga matches a line of a document that points back to
@@ -742,7 +742,7 @@ namespace Pellarex.Common
                     }
                     break;
 
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     if (!spese)
                     {
                         sqlString.Append("INNER JOIN PASDocTeste T ON (TMovCom.IdMovCommessa = T.LinkMovimentoANACommesse) ");
@@ -2017,11 +2017,11 @@ namespace Pellarex.Common
 
                 switch (tipoFamiglia)
                 {
-                    case Enum.TipoFamigliaDocumento.Vendite:
+                    case Enum.TipoFamigliaDocumento.CicloAttivo:
                     case Enum.TipoFamigliaDocumento.Parcelle:
                         return AlbeTorCommon.GetProprietaDocumentoVendita(base.AlbeTor, proprieta).ClasseDefaultMovimentiCom;
 
-                    case Enum.TipoFamigliaDocumento.Acquisti:
+                    case Enum.TipoFamigliaDocumento.CicloPassivo:
                         return AlbeTorCommon.GetProprietaDocumentoAcquisto(base.AlbeTor, proprieta).ClasseDefaultMovimentiCom;
 
                     case Enum.TipoFamigliaDocumento.Magazzino:
@@ -2029,10 +2029,10 @@ namespace Pellarex.Common
                         {
                             switch (tipoFamigliaDocumentoCollegato)
                             {
-                                case Enum.TipoFamigliaDocumento.Vendite:
+                                case Enum.TipoFamigliaDocumento.CicloAttivo:
                                 case Enum.TipoFamigliaDocumento.Parcelle:
                                     return AlbeTorCommon.GetProprietaDocumentoVendita(base.AlbeTor, proprieta).ClasseDefaultMovimentiCom;
-                                case Enum.TipoFamigliaDocumento.Acquisti:
+                                case Enum.TipoFamigliaDocumento.CicloPassivo:
                                     AlbeTorCommon.GetProprietaDocumentoAcquisto(base.AlbeTor, proprieta);
 
                                     return AlbeTorCommon.GetProprietaDocumentoAcquisto(base.AlbeTor, proprieta).ClasseDefaultMovimentiCom;

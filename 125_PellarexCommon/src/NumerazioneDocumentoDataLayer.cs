@@ -198,7 +198,7 @@ namespace Pellarex.Common
         if (((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.Contabile) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.FatturaProforma)) ||
-          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiAcquisto) &
+          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Autofattura) ||
           (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseAutofattura))))
@@ -278,7 +278,7 @@ namespace Pellarex.Common
         if (((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.Contabile) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &&
           (strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)) ||
-          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiAcquisto) &
+          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Autofattura) ||
           (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseAutofattura))))
@@ -634,7 +634,7 @@ namespace Pellarex.Common
             "AND ");
           // Only the DiVendita family selects the sales rows. Every other family gets the
           // non-sales rows, and orders and offers below follow the same rule.
-          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiVendita)
+          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             q.Append("Vendite = 1");
           else
             q.Append("Vendite = 0");
@@ -644,7 +644,7 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM STDClassiOrdini " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione " +
             "AND ");
-          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiVendita)
+          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             q.Append("TipoOrdine = 1");
           else
             q.Append("TipoOrdine = 2");
@@ -678,7 +678,7 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM STDClassiofferte " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione " +
             "AND ");
-          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiVendita)
+          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             q.Append("TipoOfferta = 1");
           else
             q.Append("TipoOfferta = 2");

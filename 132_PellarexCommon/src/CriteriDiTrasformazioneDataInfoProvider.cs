@@ -51,10 +51,10 @@ namespace Pellarex.Common
                 // The automatic-comment flag comes from the company sales or purchase parameters,
                 // chosen by the family of the destination document type. Other families keep the
                 // value read from the table.
-                if (UtilityGestionale.TipoFamiglia(crit.TipoDocumentoDestinazione) == TipoFamigliaDocumento.Vendite)
+                if (UtilityGestionale.TipoFamiglia(crit.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloAttivo)
                     crit.GeneraCommentoAutomatico = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor).GeneraCommentoAutomatico;
 
-                if (UtilityGestionale.TipoFamiglia(crit.TipoDocumentoDestinazione) == TipoFamigliaDocumento.Acquisti)
+                if (UtilityGestionale.TipoFamiglia(crit.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloPassivo)
                     crit.GeneraCommentoAutomatico = AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor).GeneraCommentoAutomatico;
 
                 // pars must hold IsDefault with a bool value; a null value makes this cast throw.

@@ -113,7 +113,7 @@ namespace Pellarex.Common
                         parameters.Add(new DataParameter("Classe", DataType.String, parametri.CodiceNumerazione));
                     }
                     break;
-                case TipoFamigliaDocumento.DocumentoContabile:
+                case TipoFamigliaDocumento.Contabile:
                     // The three bank list types all read COGDistinte. The constant 0 and the empty
                     // RagioneSociale keep the result columns aligned with the other queries.
                     if (parametri.TipoDocumento == TipologiaDocumento.DistintaBancariaOutput ||
@@ -156,7 +156,7 @@ namespace Pellarex.Common
                         }
 
                         // An Undefined register builds no query text.
-                        if (parametri.TipoRegistro != TipoRegistro.VenditaPerCassa && parametri.TipoRegistro != TipoRegistro.Undefined)
+                        if (parametri.TipoRegistro != TipoRegistro.VenditaPerCassa && parametri.TipoRegistro != TipoRegistro.Nessuno)
                         {
                             //Selezioniamo il tipo documento dalla prima nota e non dall'enum. Altrimenti passando i Corrispettivi ad Acquisti la stampa diceva Autofattura 
                             sb.Append("SELECT TipoDocumentoPrimaNota AS TipoDocumento, IdDocumento = IdPrimanota, NumeroDocumento, DataDocumento, DataRegistrazione, T.IdAnagrafica, A.RagioneSociale ");

@@ -121,13 +121,13 @@ namespace Pellarex.Common
             {
                 switch (mParametri.TipoRiga)
                 {
-                    case TipoRigaDocumento.NoteGenerali:
+                    case TipoRigaDocumento.Nota:
                     case TipoRigaDocumento.NoteMagazzino:
                     case TipoRigaDocumento.MerceSospesa:
                     case TipoRigaDocumento.RigaSpeseAccessorie:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiArticoli(AlbeTor, mParametri.Prodotto);
                         break;
-                    case TipoRigaDocumento.Servizi:
+                    case TipoRigaDocumento.Servizio:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiServizi(AlbeTor, mParametri.Prodotto);
                         break;
                     case TipoRigaDocumento.Cespite:
@@ -294,7 +294,7 @@ namespace Pellarex.Common
             if (mProdottiOperativi.IsValid)
             {
                 if ((mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
-                     && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
+                     && (mParametri.TipoRiga != TipoRigaDocumento.Nota
                          || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                     || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
                         && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
@@ -384,7 +384,7 @@ namespace Pellarex.Common
                 if (mParametri.TipoRiga != TipoRigaDocumento.Cespite)
                 {
                     if ((mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione
-                         && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
+                         && (mParametri.TipoRiga != TipoRigaDocumento.Nota
                              || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                         || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
                             && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
@@ -944,7 +944,7 @@ namespace Pellarex.Common
                     mApplicaPromozioni = proprietaDocumento.ConsideraPromozioni;
                     // Supplier order for markup lists applies only to sales documents, whose
                     // properties are ProprietaDocumentoVendita.
-                    if (mParametri.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (mParametri.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         mTipoFornitoreAcquisto1 = ((ProprietaDocumentoVendita) proprietaDocumento).TipoFornitoreAcquisto1;
                         mTipoFornitoreAcquisto2 = ((ProprietaDocumentoVendita) proprietaDocumento).TipoFornitoreAcquisto2;

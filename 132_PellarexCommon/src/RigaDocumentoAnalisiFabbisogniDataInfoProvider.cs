@@ -106,12 +106,12 @@ namespace Pellarex.Common
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     tabellaTeste = "ATTDocTeste";
                     tabellaRighe = "ATTDocRighe";
                     tabellaDettaglio = "ATTDocDettaglioRighe";
                     break;
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     tabellaTeste = "PASDocTeste";
                     tabellaRighe = "PASDocRighe";
                     tabellaDettaglio = "PASDocDettaglioRighe";
@@ -333,7 +333,7 @@ namespace Pellarex.Common
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     tabellaTeste = "ATTDocTeste";
                     tabellaRighe = "ATTDocRighe";
                     tabellaDettaglio = "ATTDocDettaglioRighe";

@@ -511,7 +511,7 @@ namespace Pellarex.Distinte
 
                         // Any document type other than PrimaNota opens the provisional journal
                         // card.
-                        cc.ShowCard(ItemName.GetItemName(primanotaSelezionata.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva ? Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva : Pellarex.Enum.TipologiaDocumento.PrimaNotaProvvisoria, TipoRegistro.None), primanotaSelezionata.IdPrimaNota);
+                        cc.ShowCard(ItemName.GetItemName(primanotaSelezionata.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva ? Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva : Pellarex.Enum.TipologiaDocumento.PrimaNotaProvvisoria, TipoRegistro.Nessuno), primanotaSelezionata.IdPrimaNota);
                     }
                     break;
                 case "ImpostaInfoDivisa":

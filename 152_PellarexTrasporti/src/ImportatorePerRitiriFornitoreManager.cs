@@ -268,7 +268,7 @@ namespace Pellarex.Trasporti
             RigaImportatoreFornitore currentRow = arg.CurrentItem as RigaImportatoreFornitore;
             // Comment rows carry no quantity, so editing QtaDaEvadere on them is cancelled with a
             // message.
-            if (currentRow.Field<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.COMMENTO &&
+            if (currentRow.Field<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Nota &&
             arg.Property == "QtaDaEvadere")
             {
                 TextItem message = new TextItem("Campo non editabile");
@@ -503,7 +503,7 @@ namespace Pellarex.Trasporti
                 righeCount.RigaLinkDoc = rigaDettaglioEvasione.First().IdRiga;
                 // Comment rows get no packages, weights or amounts here. Whatever CreateRow gave
                 // them is what gets added to the totals below.
-                if (righeCount.TipoRiga != TipoRigaDocumento.COMMENTO)
+                if (righeCount.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     righeCount.NrColli = riga.NumeroColli;
                     righeCount.PesoNetto = riga.PesoNetto;

@@ -47,13 +47,13 @@ namespace Pellarex.Operativi
             if (!string.IsNullOrWhiteSpace(codaDocumento.CodiceIva1))
             {
                 //Solo per documenti acquisto
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge1;
 
                 // Only purchase footers supply the non-deductible amounts. The cast through object
                 // throws InvalidCastException if a purchase-family document comes with a footer
                 // that is not CodaDocumentoAcquisto.
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     this.AggiungiRigaCoda(
                         castelletto,
@@ -94,10 +94,10 @@ namespace Pellarex.Operativi
             if (!string.IsNullOrWhiteSpace(codaDocumento.CodiceIva2))
             {
                 //Solo per documenti acquisto
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge2;
 
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     this.AggiungiRigaCoda(
                         castelletto,
@@ -135,10 +135,10 @@ namespace Pellarex.Operativi
             if (!string.IsNullOrWhiteSpace(codaDocumento.CodiceIva3))
             {
                 //Solo per documenti acquisto
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge3;
 
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     this.AggiungiRigaCoda(
                         castelletto,
@@ -175,10 +175,10 @@ namespace Pellarex.Operativi
             if (!string.IsNullOrWhiteSpace(codaDocumento.CodiceIva4))
             {
                 //Solo per documenti acquisto
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge4;
 
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     this.AggiungiRigaCoda(
                         castelletto,
@@ -217,10 +217,10 @@ namespace Pellarex.Operativi
             if (!string.IsNullOrWhiteSpace(codaDocumento.CodiceIva5))
             {
                 //Solo per documenti acquisto
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge5;
 
-                if (tipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     this.AggiungiRigaCoda(
                         castelletto,

@@ -140,7 +140,7 @@ namespace Pellarex.Acquisti
 			{
 				// Conto lavoro note: only raw-material, product and processing rows can be chosen.
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Articolo);
-				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Prestazione);
+				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Servizio);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Spese);
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.MateriaPrimaContoLavoro);
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.ProdottoContoLavoro);
@@ -151,7 +151,7 @@ namespace Pellarex.Acquisti
 				// Ordinary note: article and service rows are shown and the conto lavoro row types
 				// are hidden.
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Articolo);
-				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Prestazione);
+				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Servizio);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Spese);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.MateriaPrimaContoLavoro);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.ProdottoContoLavoro);

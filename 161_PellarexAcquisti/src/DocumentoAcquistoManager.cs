@@ -1035,7 +1035,7 @@ namespace Pellarex.Acquisti
                             args.CancelMessage = text;
                             return;
                         }
-                        else if (args.Property == nameof(RigaDocumentoAcquisto.Descrizione) && riga.TipoRiga != TipoRigaDocumento.Descrizione)
+                        else if (args.Property == nameof(RigaDocumentoAcquisto.Descrizione) && riga.TipoRiga != TipoRigaDocumento.Nota)
                         {
                             args.CancelMessage = text;
                             return;
@@ -1073,7 +1073,7 @@ namespace Pellarex.Acquisti
             {
                 var riga = arg.CurrentItem as RigaDocumentoAcquisto;
 
-                if (riga.TipoRiga != TipoRigaDocumento.Descrizione)
+                if (riga.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     if (Entity.Impostazioni.IsPercipiente)
                     {

@@ -154,7 +154,7 @@ namespace Pellarex.Acquisti
 				case "CMDettaglioCespiti":
 
 					RigaDocumentoAcquisto riga = RigheDocumento.CurrentItem as RigaDocumentoAcquisto;
-					if (riga.TipoRiga == TipoRigaDocumento.RigaCespite)
+					if (riga.TipoRiga == TipoRigaDocumento.Cespite)
 					{
 						VisualizzaDettaglioCespiti(riga);
 					}

@@ -679,7 +679,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		private string GetNumerazioneDaProprieta(string proprieta)
 		{
-            Entity.ProprietaDocumentoAcquistoEDI = (ProprietaDocumentoAcquisto)Pellarex.Common.AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.Acquisto, proprieta);
+            Entity.ProprietaDocumentoAcquistoEDI = (ProprietaDocumentoAcquisto)Pellarex.Common.AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloPassivo, proprieta);
             return Entity.ProprietaDocumentoAcquistoEDI.ClasseOrdine;
 		}
 

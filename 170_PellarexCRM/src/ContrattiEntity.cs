@@ -437,20 +437,20 @@ namespace Pellarex.CRM
 						RowValidations rows = new();
 
 						rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => String.IsNullOrWhiteSpace(a.Canone), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Canone.", -1, MessageType.Error, pos) });
-						rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga == TipoRigaDocumento.None, Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Tipo Riga", -1, MessageType.Error, pos) });
+						rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga == TipoRigaDocumento.Nessuno, Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Tipo Riga", -1, MessageType.Error, pos) });
 						rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga == TipoRigaDocumento.Articolo && String.IsNullOrWhiteSpace(a.Articolo), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Servizio di Fatturazione.", -1, MessageType.Error, pos) });
 
 						// ProprietaVenditaEDI is read without a null check, so SetProprieta must
 						// have been called before validating a fee contract.
 						if (ProprietaVenditaEDI.CheckCodiceIvaConto)
 						{
-							rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Commento && String.IsNullOrWhiteSpace(a.Iva), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Codice Iva.", -1, MessageType.Error, pos) });
+							rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && String.IsNullOrWhiteSpace(a.Iva), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Codice Iva.", -1, MessageType.Error, pos) });
 
 							// The contra account is required only when the VAT accounting module
 							// is licensed.
 							if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaIva))
 							{
-								rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Commento && String.IsNullOrWhiteSpace(a.ContoContabile), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la Contropartita", -1, MessageType.Error, pos) });
+								rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && String.IsNullOrWhiteSpace(a.ContoContabile), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la Contropartita", -1, MessageType.Error, pos) });
 							}
 						}
 

@@ -1053,7 +1053,7 @@ namespace Pellarex.CRM
             // Cliente and Lead browse sales documents; every other type browses purchase
             // documents. A type filter then narrows the list per registry type. For the remaining
             // types, two In parameters both target the TipoDocumento field under different names.
-            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.Vendite : TipoFamigliaDocumento.Acquisti));
+            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.CicloAttivo : TipoFamigliaDocumento.CicloPassivo));
             if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente)
             {
                 arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.FatturaImmediata));

@@ -93,8 +93,8 @@ namespace Pellarex.Trasporti
                     sqlTesta.Append("AND T.DataDocumento >= @DataDocumento ");
             }
             sqlTesta.Append(") ");
-            sqlTesta.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocTeste" : "PASDocTeste");
-            sqlTesta.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocRighe" : "PASDocRighe");
+            sqlTesta.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocTeste" : "PASDocTeste");
+            sqlTesta.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocRighe" : "PASDocRighe");
 
             if (mSoloStruttura == false)
             {
@@ -111,7 +111,7 @@ namespace Pellarex.Trasporti
             // Priorita with ChiusuraAValore false; other families take Priorita 0 with their own
             // ChiusuraAValore. Joining the lines yields one row per line, and DISTINCT folds them
             // back to one per document.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
                 sqlTesta.Append("SELECT DISTINCT ISNULL(T.Priorita,0) AS Priorita, CAST(0 AS BIT) AS ChiusuraAValore, ");
             else
                 sqlTesta.Append("SELECT DISTINCT 0 AS Priorita, ChiusuraAValore, ");
@@ -157,9 +157,9 @@ namespace Pellarex.Trasporti
                            ") AS RigheRitiri ON R.IdDoc = RigheRitiri.TestaLinkDoc AND R.IdRiga = RigheRitiri.RigaLinkDoc  ");
             sqlFrom.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
 
-            sqlFrom.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocTeste" : "PASDocTeste");
-            sqlFrom.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocRighe" : "PASDocRighe");
-            sqlFrom.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocCoda" : "PASDocCoda");
+            sqlFrom.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocTeste" : "PASDocTeste");
+            sqlFrom.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocRighe" : "PASDocRighe");
+            sqlFrom.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocCoda" : "PASDocCoda");
             // With Leads the counterpart comes from CRMAnagrafiche. The inner join drops headers
             // whose IdAnagrafica is missing from the chosen registry.
             sqlFrom.Replace("{A}", Entity.Leads == false ? "STDAnagrafiche" : "CRMAnagrafiche");
@@ -204,8 +204,8 @@ namespace Pellarex.Trasporti
             sqlRighe.Append(") ");
             // Only the data pass reads tempTableTeste. It is null in the structure pass, and the
             // nested ternary never evaluates it there.
-            sqlRighe.Replace("{T}", mSoloStruttura == true ? Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocTeste" : "PASDocTeste" : tempTableTeste.TableName);
-            sqlRighe.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocRighe" : "PASDocRighe");
+            sqlRighe.Replace("{T}", mSoloStruttura == true ? Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocTeste" : "PASDocTeste" : tempTableTeste.TableName);
+            sqlRighe.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocRighe" : "PASDocRighe");
 
 
             if (mSoloStruttura == false)
@@ -251,7 +251,7 @@ namespace Pellarex.Trasporti
                 ") AS RigheRitiri ON R.IdDoc = RigheRitiri.TestaLinkDoc AND R.IdRiga = RigheRitiri.RigaLinkDoc  ");
             sqlFromSoloStruttura.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
 
-            sqlFromSoloStruttura.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocRighe" : "PASDocRighe");
+            sqlFromSoloStruttura.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocRighe" : "PASDocRighe");
 
             sqlQueryList.Add(sqlFromSoloStruttura);
 
@@ -269,14 +269,14 @@ namespace Pellarex.Trasporti
 
             // A description row passes without any quantity only while no line of the current
             // document links to it.
-            sqlWhereSoloStruttura.Append("OR ((R.TipoRiga = " + (short)TipoRigaDocumento.Descrizione + " ) " +
+            sqlWhereSoloStruttura.Append("OR ((R.TipoRiga = " + (short)TipoRigaDocumento.Nota + " ) " +
                 "AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null))) ");
 
 
             //NON CONSIDERA LE NOTE
             if (Entity.ConsideraNote == false)
             {
-                parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, (short)TipoRigaDocumento.Descrizione));
+                parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, (short)TipoRigaDocumento.Nota));
                 sqlWhereSoloStruttura.Append("AND R.TipoRiga <> @TipoRigaNota ");
             }
 
@@ -307,7 +307,7 @@ namespace Pellarex.Trasporti
             // returns it once however many lines qualify.
             sqlSelect.Append("AND ((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0))");
 
-            if (Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti)
+            if (Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo)
             {
                 sqlSelect.Replace("{T}", "ATTDocTeste");
                 sqlSelect.Replace("{R}", "ATTDocRighe");
@@ -337,8 +337,8 @@ namespace Pellarex.Trasporti
             param.Add(new DataParameter("DataCalcolo", DataType.Date, UserContext.Current.DataApplicazione));
             param.Add(new DataParameter("Magazzino", DataType.String, parametriMagazzino.MagazzinoDefault));
 
-            string TempTableName = Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocTeste" : "PASDocTeste" ;
-            string TempTableNameSlave = Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ?"ATTDocRighe" : "PASDocRighe" ;
+            string TempTableName = Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocTeste" : "PASDocTeste" ;
+            string TempTableNameSlave = Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ?"ATTDocRighe" : "PASDocRighe" ;
 
 
             // The whole text runs as one batch. Both # tables exist before MAGCostoMedioVal is
@@ -403,7 +403,7 @@ namespace Pellarex.Trasporti
                             "AND TempTableRighe.IsSelected <> {7} \r\n" +
                             "LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt \r\n" +
                             "LEFT JOIN #MAGCostoMedio ON R.CodArt = #MAGCostoMedio.CodArt\r\n" +
-                            "ORDER BY R.IdDoc ASC, R.NrRiga ASC  ", tempTableRighe, CampoCodiceNumerazione(), TempTableName, TempTableNameSlave, TempTableNameSlave, (Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti) && (Entity.Leads == false) ?
+                            "ORDER BY R.IdDoc ASC, R.NrRiga ASC  ", tempTableRighe, CampoCodiceNumerazione(), TempTableName, TempTableNameSlave, TempTableNameSlave, (Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo) && (Entity.Leads == false) ?
                             "INNER JOIN STDAnagraficaClienti ON DE.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica" : "",tempTableRighe,(short)0));
 
             DataTable dt = new DataTable();
@@ -466,10 +466,10 @@ namespace Pellarex.Trasporti
                 sqlDettaglio.Append("AND R.TipoRiga <> 8 ");
             
         
-            sqlDettaglio.Replace("{R}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocRighe" : "PASDocRighe");
-            sqlDettaglio.Replace("{DR}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sqlDettaglio.Replace("{DE}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            sqlDettaglio.Replace("{DM}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sqlDettaglio.Replace("{R}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocRighe" : "PASDocRighe");
+            sqlDettaglio.Replace("{DR}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sqlDettaglio.Replace("{DE}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sqlDettaglio.Replace("{DM}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
 
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sqlDettaglio.ToString());
@@ -494,8 +494,8 @@ namespace Pellarex.Trasporti
             sqlDettaglio.Append("WHERE ");
             sqlDettaglio.Append("((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0)) ");
             
-            sqlDettaglio.Replace("{R}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocRighe" : "PASDocRighe");
-            sqlDettaglio.Replace("{DE}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sqlDettaglio.Replace("{R}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocRighe" : "PASDocRighe");
+            sqlDettaglio.Replace("{DE}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sqlDettaglio.ToString());
@@ -550,7 +550,7 @@ namespace Pellarex.Trasporti
 
             DataTable dt = new DataTable();
 
-            sqlSelect.Replace("{C}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocCoda" : "PASDocCoda");
+            sqlSelect.Replace("{C}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocCoda" : "PASDocCoda");
    
             db.ExecuteRead(dt, sqlSelect.ToString());
 
@@ -690,7 +690,7 @@ namespace Pellarex.Trasporti
                 //NON CONSIDERA LE NOTE
                 if (Entity.ConsideraNote == false)
                 {
-                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Descrizione));
+                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
                     sqlWhere.Append("AND R.TipoRiga <> @TipoRigaNota ");
                 }
 
@@ -753,7 +753,7 @@ namespace Pellarex.Trasporti
                     sqlSelect.Append("WHERE TempTable.IsSelected <> " + (short)0 + " ");
                     sqlSelect.Append("GROUP BY ");
                     sqlSelect.Append(sqlSelectCampiGroupBy.ToString());
-                    sqlSelect.Replace("{0}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.Acquisti ? "ATTDocCoda" : "PASDocCoda");
+                    sqlSelect.Replace("{0}", Entity.TipoFamigliaSource == Enum.TipoFamigliaDocumento.CicloPassivo ? "ATTDocCoda" : "PASDocCoda");
                     
                     db.ExecuteRead(dt, sqlSelect.ToString());
 
@@ -1018,7 +1018,7 @@ namespace Pellarex.Trasporti
                     {
                         // Description lines link with quantity 0. They mark the source line as
                         // linked without consuming its quantity.
-                        if (rigaDocumentoCliente.TipoRiga == TipoRigaDocumento.Descrizione)
+                        if (rigaDocumentoCliente.TipoRiga == TipoRigaDocumento.Nota)
                         {
                             qtaDettaglio = 0;
                         }

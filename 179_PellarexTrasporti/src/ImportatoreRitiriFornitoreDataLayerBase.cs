@@ -94,11 +94,11 @@ namespace Pellarex.Trasporti
             // The CASE expression is grouped on so that the type 3 flag can be selected without an
             // aggregate.
             sbSelectCTE.Append(" GROUP BY R.IdDoc, R.IdRiga, R.TipoRiga, CASE WHEN R.TipoRiga = 3 THEN DE.Chiusa ELSE CONVERT(bit, 0) END) ");
-            sbSelectCTE.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocTeste" : "PASDocTeste");
-            sbSelectCTE.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
-            sbSelectCTE.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sbSelectCTE.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            sbSelectCTE.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sbSelectCTE.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            sbSelectCTE.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sbSelectCTE.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sbSelectCTE.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sbSelectCTE.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
             // The INSERT column list must match the order of the SELECT list below it.
             if (!mSoloStruttura)
@@ -114,7 +114,7 @@ namespace Pellarex.Trasporti
             // Client documents keep their Priorita (NULL becomes 0) and never close by value.
             // Other documents have priority 0 and read ChiusuraAValore from the joined tables.
             // DISTINCT collapses the per-row join back to one line per head.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                 sbSelectCTE.Append("SELECT DISTINCT ISNULL(T.Priorita,0) AS Priorita, CAST(0 AS BIT) AS ChiusuraAValore, ");
             else
                 sbSelectCTE.Append("SELECT DISTINCT 0 AS Priorita, ChiusuraAValore, ");
@@ -149,9 +149,9 @@ namespace Pellarex.Trasporti
             sbResult.Append("LEFT JOIN (select TipoLinkDoc, TestaLinkDoc, RigaLinkDoc, TipoRiga, CodArt, SUM(QtaDaRitirare) as Qta FROM TRARitiroMerciFornitoriRighe ");
             sbResult.Append(" where  IdDocReso <> " + Entity.IdDocumento.ToString() + " and TipoRiga<> 3 Group By TipoLinkDoc,TestaLinkDoc,RigaLinkDoc,TipoRiga,CodArt ) AS RigheRitiri ON R.IdDoc = RigheRitiri.TestaLinkDoc AND R.IdRiga = RigheRitiri.RigaLinkDoc  ");
             sbResult.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
-            sbResult.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocTeste" : "PASDocTeste");
-            sbResult.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
-            sbResult.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocCoda" : "PASDocCoda");
+            sbResult.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            sbResult.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sbResult.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda");
             // Leads switches the party registry to the CRM table.
             sbResult.Replace("{A}", Entity.Leads ? "CRMAnagrafiche" : "STDAnagrafiche");
 
@@ -195,11 +195,11 @@ namespace Pellarex.Trasporti
             // In structure mode the heads temp table does not exist yet, so the real heads table
             // is used. Otherwise reading the heads temp table limits rows to the heads already
             // listed.
-            sbSelectCTE.Replace("{T}", mSoloStruttura ? (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocTeste" : "PASDocTeste") : tempTableTeste.TableName);
-            sbSelectCTE.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
-            sbSelectCTE.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sbSelectCTE.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            sbSelectCTE.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sbSelectCTE.Replace("{T}", mSoloStruttura ? (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste") : tempTableTeste.TableName);
+            sbSelectCTE.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sbSelectCTE.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sbSelectCTE.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sbSelectCTE.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
             if (!mSoloStruttura)
             {
@@ -230,7 +230,7 @@ namespace Pellarex.Trasporti
             sbResult.Append("LEFT JOIN (select TipoLinkDoc, TestaLinkDoc, RigaLinkDoc, TipoRiga, CodArt, SUM(QtaDaRitirare) as Qta FROM TRARitiroMerciFornitoriRighe ");
             sbResult.Append(" where IdDocReso <> " + Entity.IdDocumento.ToString() + " and TipoRiga<> 3 Group By TipoLinkDoc,TestaLinkDoc,RigaLinkDoc,TipoRiga,CodArt ) AS RigheRitiri ON R.IdDoc = RigheRitiri.TestaLinkDoc AND R.IdRiga = RigheRitiri.RigaLinkDoc  ");
             sbResult.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
-            sbResult.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
+            sbResult.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
 
             returnValue.Add(sbResult);
 
@@ -271,7 +271,7 @@ namespace Pellarex.Trasporti
             sb.Append("WHERE TempTableRighe.IsSelected <> " + (short)0 + " ");
             sb.Append("AND ((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0))");
 
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
                 sb.Replace("{T}", "ATTDocTeste");
                 sb.Replace("{R}", "ATTDocRighe");
@@ -313,8 +313,8 @@ namespace Pellarex.Trasporti
             sb.Append("INNER JOIN {R} AS R ON T.IdDoc = R.IdDoc ");
             sb.Append(") ");
 
-            sb.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocTeste" : "PASDocTeste");
-            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
+            sb.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
 
             // GET
             sb.Append("SELECT DISTINCT R.*, ");
@@ -329,7 +329,7 @@ namespace Pellarex.Trasporti
             sb.Append("INNER JOIN {R} R ON DE.IdDoc = R.IdDoc AND DE.IdRiga = R.IdRiga ");
             // For client documents not from leads, only rows whose party exists in the client
             // registry are returned.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente && Entity.Leads == false)
+            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo && Entity.Leads == false)
                 sb.Append("INNER JOIN STDAnagraficaClienti ON DE.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
             sb.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc AND R.IdRiga = TempTableRighe.IdRiga ");
             sb.Append("AND TempTableRighe.IsSelected < > " + (short)0 + " ");
@@ -337,8 +337,8 @@ namespace Pellarex.Trasporti
             sb.Append("ORDER BY ");
             sb.Append("R.IdDoc ASC, R.NrRiga ASC ");
 
-            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
-            sb.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocTeste" : "PASDocTeste");
+            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sb.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
 
             DataTable result = new DataTable();
             dataDB.ExecuteRead(result, sb.ToString());
@@ -402,10 +402,10 @@ namespace Pellarex.Trasporti
             if (this.Entity.Source == TipologiaDocumento.ProvvisorioFatturazioneIn && this.Entity.Destination == TipologiaDocumento.DDTRicevuto)
                 sb.Append("AND R.TipoRiga <> 8 ");
 
-            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
-            sb.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sb.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            sb.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sb.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sb.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sb.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
 
             DataTable result = new DataTable();
             dataDB.ExecuteRead(result, sb.ToString());
@@ -428,8 +428,8 @@ namespace Pellarex.Trasporti
             sb.Append("WHERE ");
             sb.Append("((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0)) ");
 
-            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocRighe" : "PASDocRighe");
-            sb.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sb.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
 
             DataTable result = new DataTable();
             dataDB.ExecuteRead(result, sb.ToString());
@@ -481,7 +481,7 @@ namespace Pellarex.Trasporti
             sb.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
             DataTable result = new DataTable();
-            sb.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocCoda" : "PASDocCoda");
+            sb.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda");
             dataDB.ExecuteRead(result, sb.ToString());
             return result;
         }
@@ -627,7 +627,7 @@ namespace Pellarex.Trasporti
                     sb.Append("GROUP BY ");
                     sb.Append(group);
 
-                    sb.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.Cliente ? "ATTDocCoda" : "PASDocCoda");
+                    sb.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda");
 
                     dataDB.ExecuteRead(dt, sb.ToString());
 

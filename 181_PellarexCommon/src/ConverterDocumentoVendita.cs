@@ -50,7 +50,7 @@ namespace Pellarex.Common
 
             // The customer flags for public administration, B2B, split payment and CONAI are
             // copied only from a sales source.
-            if (mEntitySorgente.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.Vendita)
+            if (mEntitySorgente.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 this.mEntityDestinazioneVendita.Impostazioni.IsClientePA = this.mEntitySorgenteVendita.Impostazioni.IsClientePA;
                 this.mEntityDestinazioneVendita.Impostazioni.IsEntePubblico = this.mEntitySorgenteVendita.Impostazioni.IsEntePubblico;
@@ -316,7 +316,7 @@ namespace Pellarex.Common
                 // enables the sheet. Each field moves only when the source holds a value (a
                 // positive id, a type other than NotDefined, non-blank text or a non-zero amount),
                 // so blank source fields never erase destination values.
-                if (UtilityGestionale.TipoFamiglia(mEntitySorgente.TipoDocumento) == TipoFamigliaDocumento.Vendita && mEntityDestinazioneVendita.CodaDocumento.AbilitaSchedaDiTrasporto)
+                if (UtilityGestionale.TipoFamiglia(mEntitySorgente.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo && mEntityDestinazioneVendita.CodaDocumento.AbilitaSchedaDiTrasporto)
                 {
                     if (mEntitySorgenteVendita.CodaDocumento.VettoreSchedaTrasporto > 0)
                         mEntityDestinazioneVendita.CodaDocumento.VettoreSchedaTrasporto = mEntitySorgenteVendita.CodaDocumento.VettoreSchedaTrasporto;

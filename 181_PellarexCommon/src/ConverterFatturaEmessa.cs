@@ -183,7 +183,7 @@ namespace Pellarex.Common
 				// copy della riga
 				if (!this.crossArea)
 				{
-					if (rigaPartenza.TipoRiga != TipoRigaDocumento.RigaNota)
+					if (rigaPartenza.TipoRiga != TipoRigaDocumento.Nota)
 						CopiaRigaEntity(rigaDestinazione, rigaPartenza);
 					else
 						CopiaRigaNota(rigaDestinazione, rigaPartenza);

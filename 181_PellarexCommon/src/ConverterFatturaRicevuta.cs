@@ -167,7 +167,7 @@ namespace Pellarex.Common
 				}
 
 				// copy della riga
-				if (rigaPartenza.TipoRiga != TipoRigaDocumento.RigaNota)
+				if (rigaPartenza.TipoRiga != TipoRigaDocumento.Nota)
 					CopiaRigaEntity(rigaDestinazione, rigaPartenza);
 				else
 					CopiaRigaNota(rigaDestinazione, rigaPartenza);

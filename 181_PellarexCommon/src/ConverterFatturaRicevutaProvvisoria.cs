@@ -144,7 +144,7 @@ namespace Pellarex.Common
                 // There is no crossArea branch here, so each row is copied by its own type.
                 switch (rigaSor.TipoRiga)
                 {
-                    case TipoRigaDocumento.Note:
+                    case TipoRigaDocumento.Nota:
                         base.CopiaRigaNota(rigaDoc, rigaSor);
                         break;
                     default:

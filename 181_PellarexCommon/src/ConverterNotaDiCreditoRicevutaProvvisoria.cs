@@ -123,7 +123,7 @@ namespace Pellarex.Common
                 {
                     switch (rigaSor.TipoRiga)
                     {
-                        case TipoRigaDocumento.Note:
+                        case TipoRigaDocumento.Nota:
                             base.CopiaRigaNota(rigaDoc, rigaSor);
                             break;
                         default:

@@ -167,7 +167,7 @@ namespace Pellarex.Common
 
                 if (!this.crossArea)
                 {
-                    if (row.TipoRiga != TipoRigaDocumento.RigaNota)
+                    if (row.TipoRiga != TipoRigaDocumento.Nota)
                     {
                         this.CopiaRigaEntity(newRow, row);
                     }
@@ -176,7 +176,7 @@ namespace Pellarex.Common
                         this.CopiaRigaNota(newRow, row);
                     }
                 }
-                else if (row.TipoRiga == TipoRigaDocumento.RigaNota)
+                else if (row.TipoRiga == TipoRigaDocumento.Nota)
                 {
                     this.CopiaRigaNota(newRow, row);
                 }

@@ -228,7 +228,7 @@ namespace Pellarex.Common
 
                         // Verifico se è da confermare
                         if (nuovaRiga.TipoRiga != TipoRigaDocumento.Spesa &&
-                            nuovaRiga.TipoRiga != TipoRigaDocumento.Descrittiva &&
+                            nuovaRiga.TipoRiga != TipoRigaDocumento.Nota &&
                             nuovaRiga.TipoRiga != TipoRigaDocumento.Bene)
                         {
                             // Rows other than expense, descriptive and goods rows take the

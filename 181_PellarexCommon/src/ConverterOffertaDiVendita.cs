@@ -119,7 +119,7 @@ namespace Pellarex.Common
 
                 if (!this.crossArea)
                 {
-                    if (row.TipoRiga != TipoRigaDocumento.RigaNota)
+                    if (row.TipoRiga != TipoRigaDocumento.Nota)
                     {
                         this.CopiaRigaEntity(newRow, row);
                     }

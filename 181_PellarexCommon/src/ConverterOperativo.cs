@@ -667,7 +667,7 @@ namespace Pellarex.Common
 
             // Non-comment rows take the quantity still to be fulfilled. The exception is customer
             // order to supplier order, which keeps the quantity copied with the row.
-            if (riga.TipoRiga != Enum.TipoRigaDocumento.Commento)
+            if (riga.TipoRiga != Enum.TipoRigaDocumento.Nota)
             {
                 if (!(mEntitySorgente.TipoDocumento == Enum.TipologiaDocumento.OrdineDaCliente && mEntityDestinazione.TipoDocumento == Enum.TipologiaDocumento.OrdineAFornitore))
                 {
@@ -681,7 +681,7 @@ namespace Pellarex.Common
 
             // Warehouse causals and deposits are adjusted only for rows that are neither products
             // nor comments.
-            if (riga.TipoRiga != Enum.TipoRigaDocumento.Prodotto && riga.TipoRiga != Enum.TipoRigaDocumento.Commento)
+            if (riga.TipoRiga != Enum.TipoRigaDocumento.Prodotto && riga.TipoRiga != Enum.TipoRigaDocumento.Nota)
             {
                 // With NoCauDepRiga set, the row takes the header causal and deposit, together
                 // with the flags read from the header causal.
@@ -749,7 +749,7 @@ namespace Pellarex.Common
 
             // Totals are recomputed only when the exchange and VAT summary are both available.
             // Comment rows have no amounts and are skipped.
-            if (rigaDest.TipoRiga != Enum.TipoRigaDocumento.Commento && mEntityDestinazione.CambioDocumentoEDI != null && mEntityDestinazione.CastellettoIvaEDI != null)
+            if (rigaDest.TipoRiga != Enum.TipoRigaDocumento.Nota && mEntityDestinazione.CambioDocumentoEDI != null && mEntityDestinazione.CastellettoIvaEDI != null)
             {
                 mEntityDestinazione.CalcolaTotaliRiga(rigaDest, mEntityDestinazione.CambioDocumentoEDI, mEntityDestinazione.Impostazioni.NoScontoSuOmaggio, mEntityDestinazione.TipoDocumento,
                                                             mEntityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDest.Iva), mEntityDestinazione.ValoreUnitarioIvato,
@@ -776,7 +776,7 @@ namespace Pellarex.Common
                 // CreaRigaEntity returns null for destination types it does not list, and the next
                 // line would then throw.
                 RigaDocumentoOperativo nuovaRigaDocumentoOperativo = CreaRigaEntity();
-                nuovaRigaDocumentoOperativo.TipoRiga = Enum.TipoRigaDocumento.Commento;
+                nuovaRigaDocumentoOperativo.TipoRiga = Enum.TipoRigaDocumento.Nota;
                 nuovaRigaDocumentoOperativo.NonStampa = false;
                 nuovaRigaDocumentoOperativo.RigaChiusa = false;
                 nuovaRigaDocumentoOperativo.RigaChiusaManuale = false;
@@ -800,7 +800,7 @@ namespace Pellarex.Common
             if (!mEntitySorgente.Provvisoria)
             {
                 RigaDocumentoOperativo nuovaRigaDocumentoOperativo = CreaRigaEntity();
-                nuovaRigaDocumentoOperativo.TipoRiga = Enum.TipoRigaDocumento.Commento;
+                nuovaRigaDocumentoOperativo.TipoRiga = Enum.TipoRigaDocumento.Nota;
                 nuovaRigaDocumentoOperativo.NonStampa = false;
                 nuovaRigaDocumentoOperativo.RigaChiusa = false;
                 nuovaRigaDocumentoOperativo.RigaChiusaManuale = false;

@@ -173,7 +173,7 @@ namespace Pellarex.Common
                 // Non-descriptive rows carry the article, quantities, stock causali, deposits and
                 // lot and serial settings. Descriptive rows carry only text, counterparty and
                 // document references.
-                if (rigaOrdCli.TipoRiga != TipoRigaDocumento.Descrittiva)
+                if (rigaOrdCli.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     newRiga.TipoRiga = rigaOrdCli.TipoRiga;
                     newRiga.Articolo = rigaOrdCli.Articolo;
@@ -305,7 +305,7 @@ namespace Pellarex.Common
         /// </summary>
         protected void RicalcoliRiga(RigaDocumentoPackingList rigaDest, RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 rigaDest.Quantita = riga.QuantitaDaEvadere;
                 rigaDest.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaDaEvadere * riga.FattoreConversione);

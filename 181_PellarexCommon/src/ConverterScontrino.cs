@@ -148,14 +148,14 @@ namespace Pellarex.Common
             {
                 rigaDest.ImportoSconto = 0;
             }
-            if (riga.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 rigaDest.Quantita = riga.QuantitaDaEvadere;
                 rigaDest.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaDaEvadere * riga.FattoreConversione);
             }
 
             // Dato and descriptive rows get no stock causale or deposit.
-            if (riga.TipoRiga != TipoRigaDocumento.Dato && riga.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (riga.TipoRiga != TipoRigaDocumento.Dato && riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 // The receipt header's causale and deposit replace those copied from the order.
                 rigaDest.Causale1 = this.mEntityDestinazione.CausaleMagazzino;
@@ -197,7 +197,7 @@ namespace Pellarex.Common
             // Totals are recalculated for every non-descriptive row, including Dato rows. They use
             // the VAT rate read for the row's Iva code and the receipt's ValoreUnitarioIvato
             // setting.
-            if (rigaDest.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (rigaDest.TipoRiga != TipoRigaDocumento.Nota)
             {
                 this.mEntityDestinazione.CalcolaTotaliRiga(rigaDest, this.mEntityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDest.Iva), this.mEntityDestinazione.ValoreUnitarioIvato);
             }

@@ -87,7 +87,7 @@ namespace Pellarex.Acquisti
 
 				if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
 				{
-					if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Commento)
+					if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Nota)
 					{
 						EntityInstanceAcquisti.DaFatturare = true;
 					}

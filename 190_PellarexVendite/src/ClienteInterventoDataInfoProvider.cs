@@ -65,14 +65,14 @@ namespace Pellarex.Vendite
                             rigaDirittoChiamataParam.Articolo = parametriCRM.ServizioDirittoChiamata;
                             // Both lines are free text with quantity 1. The item code only selects
                             // the price.
-                            rigaDirittoChiamataParam.TipoRiga = TipoRigaDocumento.TestoLibero;
+                            rigaDirittoChiamataParam.TipoRiga = TipoRigaDocumento.Nota;
                             rigaDirittoChiamataParam.Quantita = 1.0M;
                             rigaDirittoChiamataParam.IdAnagrafica = this.anagraficaCliente.IdAnagrafica;
                             rigaDirittoChiamataParam.DataRegistrazione = parametri.DataRegistrazione;
                             rigaDirittoChiamataParam.DataDocumento = parametri.DataDocumento;
                             rigaDirittoChiamataParam.TipoDocumento = parametri.TipoDocumento;
                             rigaDirittoChiamataParam.Proprieta = parametri.Proprieta;
-                            rigaDirittoChiamataParam.TipoFamiglia = Enum.TipoFamigliaDocumento.Vendite;
+                            rigaDirittoChiamataParam.TipoFamiglia = Enum.TipoFamigliaDocumento.CicloAttivo;
                             rigaDirittoChiamataParam.TipoAnagrafica = Enum.TipoAnagrafica.Cliente;
                             rigaDirittoChiamataParam.CambioDocumentoEDI = parametri.CambioDocumentoEDI;
                             // Prices are looked up at the document date, not the registration
@@ -96,14 +96,14 @@ namespace Pellarex.Vendite
                         {
                             RigaDocumentoVenditeParamEntity rigaInterventoParam = new RigaDocumentoVenditeParamEntity();
                             rigaInterventoParam.Articolo = parametriCRM.ServizioIntervento;
-                            rigaInterventoParam.TipoRiga = TipoRigaDocumento.TestoLibero;
+                            rigaInterventoParam.TipoRiga = TipoRigaDocumento.Nota;
                             rigaInterventoParam.Quantita = 1.0M;
                             rigaInterventoParam.IdAnagrafica = this.anagraficaCliente.IdAnagrafica;
                             rigaInterventoParam.DataRegistrazione = parametri.DataRegistrazione;
                             rigaInterventoParam.DataDocumento = parametri.DataDocumento;
                             rigaInterventoParam.TipoDocumento = parametri.TipoDocumento;
                             rigaInterventoParam.Proprieta = parametri.Proprieta;
-                            rigaInterventoParam.TipoFamiglia = Enum.TipoFamigliaDocumento.Vendite;
+                            rigaInterventoParam.TipoFamiglia = Enum.TipoFamigliaDocumento.CicloAttivo;
                             rigaInterventoParam.TipoAnagrafica = Enum.TipoAnagrafica.Cliente;
                             rigaInterventoParam.CambioDocumentoEDI = parametri.CambioDocumentoEDI;
                             rigaInterventoParam.DataListino = parametri.DataDocumento;

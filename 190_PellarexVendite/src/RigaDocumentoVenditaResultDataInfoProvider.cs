@@ -106,7 +106,7 @@ namespace Pellarex.Vendite
 					// Intestazione and Servizi lines.
 					if (LicenseHelper.IsEnabled(ModuliGestionali.ValoreAcquistoOfferte))
 					{
-						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizi)
+						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 						{
 							if (this.mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
 							{
@@ -172,7 +172,7 @@ namespace Pellarex.Vendite
 		protected override string ImpostaContropartita()
 		{
 			long num = Logger.StartTime("*** Contropartita Vendite ***");
-			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizi && !string.IsNullOrWhiteSpace(this.mRigaDocumentoOperativoParamEntity.Articolo))
+			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio && !string.IsNullOrWhiteSpace(this.mRigaDocumentoOperativoParamEntity.Articolo))
 			{
 				TipoOrdinePrepagati tipoDocumentoPrepagati = ((RigaDocumentoVenditeParamEntity)this.mRigaDocumentoOperativoParamEntity).TipoDocumentoPrepagati;
 				if (tipoDocumentoPrepagati == TipoOrdinePrepagati.ApriNuovoServizioPrepagato || tipoDocumentoPrepagati == TipoOrdinePrepagati.UsaServizioPrepagato)
@@ -221,7 +221,7 @@ namespace Pellarex.Vendite
 			{
 				if (parametriDiRiga.IdAgente != 0)
 				{
-					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizi)
+					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 					{
 						long num = Logger.StartTime("*** ProvvigioneAgente ***");
 						// The agents data layer is created once and reused for later lines.
@@ -242,7 +242,7 @@ namespace Pellarex.Vendite
 						rigaDocumentoVendita.QuantitaBase = this.EntityInstanceVendite.QuantitaBase;
 						rigaDocumentoVendita.FattoreConversione = this.EntityInstanceVendite.FattoreConversione;
 						// Service lines without an article do not copy the description.
-						if (rigaDocumentoVendita.TipoRiga != TipoRigaDocumento.Servizi || !string.IsNullOrWhiteSpace(rigaDocumentoVendita.Articolo))
+						if (rigaDocumentoVendita.TipoRiga != TipoRigaDocumento.Servizio || !string.IsNullOrWhiteSpace(rigaDocumentoVendita.Articolo))
 						{
 							rigaDocumentoVendita.Descrizione = this.EntityInstanceVendite.Descrizione;
 						}
@@ -530,7 +530,7 @@ namespace Pellarex.Vendite
 		{
 			// Comment lines never get a supplier, and a supplier id of 0 means the product has
 			// none.
-			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Commento && ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitorePreferenziale != 0)
+			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Nota && ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitorePreferenziale != 0)
 			{
 				this.EntityInstanceVendite.IdFornitoreAcquisto = ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitorePreferenziale;
 				this.EntityInstanceVendite.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(this.AlbeTor, this.EntityInstanceVendite.IdFornitoreAcquisto).RagioneSociale;
@@ -540,7 +540,7 @@ namespace Pellarex.Vendite
 
 		private void LeggeFornitoreUltimo()
 		{
-			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Commento && ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitoreUltimo != 0)
+			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Nota && ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitoreUltimo != 0)
 			{
 				this.EntityInstanceVendite.IdFornitoreAcquisto = ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitoreUltimo;
 				this.EntityInstanceVendite.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(this.AlbeTor, this.EntityInstanceVendite.IdFornitoreAcquisto).RagioneSociale;

@@ -109,7 +109,7 @@ public class AssegnaContropartiteFattElManager : UIManagerBase
     private void SelezionaCausale_BrowserFilter(BrowserFilterArg obj)
     {
         // Causali are limited to the sales register type and to the entity's SegnoCausale.
-        obj.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", "COGViewCausaliContabili", DataType.String, Operator.Equal, TipoRegistro.RegistroVendite));
+        obj.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", "COGViewCausaliContabili", DataType.String, Operator.Equal, TipoRegistro.Vendite));
         obj.Filters.Add(new DataParameter("SegnoIva", "SegnoIva", "COGViewCausaliContabili", DataType.String, Operator.Equal, Entity.SegnoCausale));
     }
     

@@ -34,7 +34,7 @@ namespace Pellarex.Operativi
                 case TipoRigaDocumento.RigaImballo:
                     Prodotto.ViewName = "AnagraficaArticoli";
                     break;
-                case TipoRigaDocumento.RigaServizio:
+                case TipoRigaDocumento.Servizio:
                     Prodotto.ViewName = "AnagraficaServizi";
                     break;
                 case TipoRigaDocumento.RigaFase:

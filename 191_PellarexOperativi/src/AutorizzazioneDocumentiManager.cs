@@ -305,7 +305,7 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.DDTRicevutoDaClienteViaggiante:
                             case TipologiaDocumento.FatturaDaEmettereProvv:
                             case TipologiaDocumento.NotaCreditoDaEmettereProvv:
-                                Entity.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+                                Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                                 break;
                             case TipologiaDocumento.OrdineAFornitore:
                             case TipologiaDocumento.DDTRicevuto:
@@ -317,7 +317,7 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.RichiestaDiOffertaFornitore:
                             case TipologiaDocumento.FatturaRicevutaProvvisoria:
                             case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
-                                Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+                                Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
                                 break;
                             default:
                                 break;
@@ -325,7 +325,7 @@ namespace Pellarex.Operativi
                         #endregion
                         switch (Entity.TipoFamiglia)
                         {
-                            case TipoFamigliaDocumento.Vendite:
+                            case TipoFamigliaDocumento.CicloAttivo:
                                 // Two types cross families. DDTRicevutoDaClienteViaggiante is a
                                 // sales document whose counterpart is a supplier, and
                                 // DDTRicevutoDaCliente is a purchase document whose counterpart is
@@ -337,7 +337,7 @@ namespace Pellarex.Operativi
                                 else
                                     Controparte.ViewName = "AnagraficaClienti";
                                 break;
-                            case TipoFamigliaDocumento.Acquisti:
+                            case TipoFamigliaDocumento.CicloPassivo:
                                 if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                                     Controparte.ViewName = "AnagraficaClienti";
                                 else

@@ -124,7 +124,7 @@ namespace Pellarex.Operativi
                 // before, which at first is "Anagrafiche".
                 switch (Entity.TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         // BXU sales documents take their counterparty from suppliers. Offerte take
                         // it from leads.
                         if (Entity.TipoDocumento == TipologiaDocumento.BXU)
@@ -140,7 +140,7 @@ namespace Pellarex.Operativi
                             Controparte.ViewName = "AnagraficaClienti";
                         }
                         break;
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         // FDTPassiva purchase documents take their counterparty from clients.
                         if (Entity.TipoDocumento == TipologiaDocumento.FDTPassiva)
                         {
@@ -175,8 +175,8 @@ namespace Pellarex.Operativi
             {
                 List<int> tipoFunzioni = new List<int>();
 
-                tipoFunzioni.Add((int)TipoFamigliaDocumento.Vendite);
-                tipoFunzioni.Add((int)TipoFamigliaDocumento.Acquisti);
+                tipoFunzioni.Add((int)TipoFamigliaDocumento.CicloAttivo);
+                tipoFunzioni.Add((int)TipoFamigliaDocumento.CicloPassivo);
 
                 arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.In, tipoFunzioni.ToArray()));
             }

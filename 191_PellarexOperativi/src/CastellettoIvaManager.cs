@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
 
             // Sales documents do not show the non-deductible VAT columns or the purchase-total
             // share column.
-            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 GridCastellettoIva.HiddenColumns.Add("Indetraibile");
                 GridCastellettoIva.HiddenColumns.Add("IndetraibileVB");
@@ -247,7 +247,7 @@ namespace Pellarex.Operativi
                 decimal indetraibileVBMemo = 0m;
                 // Non-deductible VAT is tracked only for purchases. For other document types it
                 // stays 0 and is never written to the row.
-                if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                 {
                     indetraibileMemo = riga.Indetraibile;
                     indetraibileVBMemo = Entity.CambioDocumento.ControvaloreVB(riga.Indetraibile);
@@ -264,7 +264,7 @@ namespace Pellarex.Operativi
                         {
                             DefImpostaValuta(imponibileMemo, ref impostaMemo, ref indetraibileMemo, aliquotaIvaCorrente, true);
                             impostaVBMemo = Entity.CambioDocumento.ControvaloreVB(impostaMemo);
-                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                             {
                                 indetraibileVBMemo = Entity.CambioDocumento.ControvaloreVB(indetraibileMemo);
                             }
@@ -273,7 +273,7 @@ namespace Pellarex.Operativi
                         {
                             DefImposta(imponibileVBMemo, ref impostaVBMemo, ref indetraibileVBMemo, aliquotaIvaCorrente, true);
                             impostaMemo = Entity.CambioDocumento.Controvalore(impostaVBMemo);
-                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                             {
                                 indetraibileMemo = Entity.CambioDocumento.Controvalore(indetraibileVBMemo);
                             }
@@ -291,7 +291,7 @@ namespace Pellarex.Operativi
                         {
                             riga.TotaleVB = impostaVBMemo + imponibileVBMemo;
                         }
-                        if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                        if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                         {
                             riga.Indetraibile = indetraibileMemo;
                             riga.IndetraibileVB = indetraibileVBMemo;
@@ -304,7 +304,7 @@ namespace Pellarex.Operativi
                         {
                             DefImpostaValuta(imponibileMemo, ref impostaMemo, ref indetraibileMemo, aliquotaIvaCorrente, false);
                             impostaVBMemo = Entity.CambioDocumento.ControvaloreVB(impostaMemo);
-                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                             {
                                 indetraibileVBMemo = Entity.CambioDocumento.ControvaloreVB(indetraibileMemo);
                             }
@@ -313,7 +313,7 @@ namespace Pellarex.Operativi
                         {
                             DefImposta(imponibileVBMemo, ref impostaVBMemo, ref indetraibileVBMemo, aliquotaIvaCorrente, false);
                             impostaMemo = Entity.CambioDocumento.Controvalore(impostaVBMemo);
-                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                             {
                                 indetraibileMemo = Entity.CambioDocumento.Controvalore(indetraibileVBMemo);
                             }
@@ -329,7 +329,7 @@ namespace Pellarex.Operativi
                         {
                             riga.TotaleVB = impostaVBMemo + imponibileVBMemo;
                         }
-                        if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                        if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                         {
                             riga.Indetraibile = indetraibileMemo;
                             riga.IndetraibileVB = indetraibileVBMemo;
@@ -357,7 +357,7 @@ namespace Pellarex.Operativi
                             DefImpostaValuta(imponibileMemo, ref impostaMemo, ref indetraibileMemo, aliquotaIvaCorrente, false);
                             impostaVBMemo = Entity.CambioDocumento.ControvaloreVB(impostaMemo);
                             imponibileVBMemo = Entity.CambioDocumento.ControvaloreVB(imponibileMemo);
-                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                             {
                                 indetraibileVBMemo = Entity.CambioDocumento.ControvaloreVB(indetraibileMemo);
                             }
@@ -369,7 +369,7 @@ namespace Pellarex.Operativi
                             DefImposta(imponibileVBMemo, ref impostaVBMemo, ref indetraibileVBMemo, aliquotaIvaCorrente, false);
                             impostaMemo = Entity.CambioDocumento.Controvalore(impostaVBMemo);
                             imponibileMemo = Entity.CambioDocumento.Controvalore(imponibileVBMemo);
-                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                             {
                                 indetraibileMemo = Entity.CambioDocumento.Controvalore(indetraibileVBMemo);
                             }
@@ -381,7 +381,7 @@ namespace Pellarex.Operativi
                         riga.ImponibileVB = imponibileVBMemo;
                         riga.ImpostaVB = impostaVBMemo;
                         riga.TotaleVB = impostaVBMemo + imponibileVBMemo;
-                        if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                        if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                         {
                             riga.Indetraibile = indetraibileMemo;
                             riga.IndetraibileVB = indetraibileVBMemo;

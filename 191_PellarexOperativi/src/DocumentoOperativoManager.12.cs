@@ -256,9 +256,9 @@ namespace Pellarex.Operativi
                     {
                         RigaDocumentoOperativo riga = (RigaDocumentoOperativo)Entity.GetRigheDocumento()[i];
 
-                        if (righeResult[i].TipoRiga == TipoRigaDocumento.Descrittiva)
+                        if (righeResult[i].TipoRiga == TipoRigaDocumento.Nota)
                         {
-                            riga.TipoRiga = TipoRigaDocumento.Descrittiva;
+                            riga.TipoRiga = TipoRigaDocumento.Nota;
                             riga.Descrizione = righeResult[i].Descrizione;
                         }
                         else
@@ -301,7 +301,7 @@ namespace Pellarex.Operativi
                     {
                         RigaDocumentoOperativo riga = (RigaDocumentoOperativo)Entity.GetRigheDocumento()[i];
 
-                        if (righeResult[i].TipoRiga != TipoRigaDocumento.Descrittiva)
+                        if (righeResult[i].TipoRiga != TipoRigaDocumento.Nota)
                         {
                             Entity.SetRigaProvvigioni(riga, righeResult[i]);
                         }

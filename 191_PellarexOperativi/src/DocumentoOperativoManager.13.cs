@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
       bool flag = true;
       // Comment rows do not count. The property can change only while the document has no other
       // rows; otherwise the old value is restored and false is returned.
-      if (this.Entity.CodiceProprieta != this.mOldProprieta && this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>((Func<RigaDocumentoOperativo, bool>) (a => a.TipoRiga != TipoRigaDocumento.Commento)).Count<RigaDocumentoOperativo>() > 0)
+      if (this.Entity.CodiceProprieta != this.mOldProprieta && this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>((Func<RigaDocumentoOperativo, bool>) (a => a.TipoRiga != TipoRigaDocumento.Nota)).Count<RigaDocumentoOperativo>() > 0)
       {
         MessageList messageList = new MessageList();
         messageList.Add(new MessageItem("Non è possibile modificare la proprietà in quanto sono già state inserite delle righe documento", -1));
@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
       string testoClipboard = string.Empty;
       this.mImportaArticoli = true;
       this.mSelezioneSchemaImportazioneFileEntity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneFileEntity>("SelezioneSchemaImportazioneFile");
-      this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti;
+      this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti;
       Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, this.Entity.Deposito);
       if (((EntityDataInfoBase) deposito).IsValid)
       {
@@ -355,7 +355,7 @@ namespace Pellarex.Operativi
     private void VisualizzaInserimentoMultiploProdotti()
     {
       // Multiple product insertion is available only for sales and purchase documents.
-      if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Vendite && this.Entity.TipoFamiglia != TipoFamigliaDocumento.Acquisti)
+      if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoFamiglia != TipoFamigliaDocumento.CicloPassivo)
         return;
       // riga is null when the current item is not a RigaDocumentoOperativo.
       RigaDocumentoOperativo riga = this.RigheDocumento.CurrentItem as RigaDocumentoOperativo;
@@ -389,9 +389,9 @@ namespace Pellarex.Operativi
       else
       {
         paramEntity.Causale1_MovimentoDaDepositoADeposito = false;
-        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
           paramEntity.Causale1_FlagQtaDisponibile = Segno.Negativo;
-        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
           paramEntity.Causale1_FlagQtaDisponibile = Segno.Positivo;
       }
       paramEntity.VisualizzaDisponibile = this.Entity.ProprietaEDI.VisualizzaDisponibile;

@@ -96,7 +96,7 @@ namespace Pellarex.Operativi
                     // Text rows are left out of the count because note rows are linked to their
                     // parent through the same RigaCollegata field. Attached notes therefore do not
                     // make a kit look already exploded.
-                    List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Testo).ToList();
+                    List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Nota).ToList();
                     // Explosion is also allowed on a row with no item, as it is when no row is
                     // selected.
                     return (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Kit && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo);
@@ -119,7 +119,7 @@ namespace Pellarex.Operativi
                 {
                     // Text rows are left out for the same reason as in the kit check, so notes do
                     // not count as exploded children.
-                    List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Testo).ToList();
+                    List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Nota).ToList();
                     return (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Bundle && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo);
 
                 }
@@ -140,7 +140,7 @@ namespace Pellarex.Operativi
             {
                 if (riga != null && !string.IsNullOrWhiteSpace(riga.Articolo))
                 {
-                    List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Testo).ToList();
+                    List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Nota).ToList();
                     if ((riga.IsDistintaBase && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo))
                     {
                         if (riga.IsDistintaBase)
@@ -301,10 +301,10 @@ namespace Pellarex.Operativi
             // Both queries are deferred and are evaluated each time they are enumerated. When the
             // loop below runs after the modal, it still finds the notes linked to the current row
             // at that moment.
-            var listaRigheNote = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == rigaCorrente.IdRiga && a.TipoRiga == TipoRigaDocumento.Testo);
+            var listaRigheNote = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == rigaCorrente.IdRiga && a.TipoRiga == TipoRigaDocumento.Nota);
             // These are text rows not yet linked to any row. They are offered unselected, next to
             // the notes already linked.
-            var listaRigheArticoli = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga == TipoRigaDocumento.Testo && a.RigaCollegata == 0);
+            var listaRigheArticoli = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.RigaCollegata == 0);
             ObservableList<RigaAssociazioneNote> righeAssociazioneElementi = new ObservableList<RigaAssociazioneNote>();
             foreach (var item in listaRigheNote)
             {

@@ -217,7 +217,7 @@ namespace Pellarex.Operativi
             vOpenParams.Etichetta = Entity.Impostazioni.EtichettaDefaultAttivitaDocumento;
             vOpenParams.LabelID = CRM.AlbeTorCRM.GetEtichettaAttivita(mServerCommand.AlbeTor, vOpenParams.Etichetta).LabelID;
             
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Only sales-family documents carry an agent; the cast through object is needed
                 // because Entity is typed as the generic operational document.

@@ -63,9 +63,9 @@ namespace Pellarex.Operativi
                         }
                     }
 
-                    if (rigaResult.TipoRiga == Enum.TipoRigaDocumento.Commento)
+                    if (rigaResult.TipoRiga == Enum.TipoRigaDocumento.Nota)
                     {
-                        newRiga.TipoRiga = Enum.TipoRigaDocumento.Commento;
+                        newRiga.TipoRiga = Enum.TipoRigaDocumento.Nota;
                         newRiga.Descrizione = rigaResult.Descrizione;
                     }
                     else

@@ -132,7 +132,7 @@ namespace Pellarex.Operativi
                     // While the row has no type, only the type, the article or the fee type can be
                     // set. Everything else waits until one of them gives the row a type.
                     if (args.Property != "TipoRiga" && args.Property != "Articolo" && args.Property != "TipoRigaParcella" &&
-                        eTipoRiga == TipoRigaDocumento.Null)
+                        eTipoRiga == TipoRigaDocumento.Nessuno)
                     {
                         args.CancelMessage = new TextItem("Impostare il Tipo Riga o il Prodotto");
                         return;
@@ -220,7 +220,7 @@ namespace Pellarex.Operativi
 
                     // The type of a row can change only while both description and article are
                     // blank. Whitespace-only text counts as blank.
-                    if (args.Property == "TipoRiga" && eTipoRiga != TipoRigaDocumento.Null)
+                    if (args.Property == "TipoRiga" && eTipoRiga != TipoRigaDocumento.Nessuno)
                     {
                         if( !string.IsNullOrWhiteSpace(oRiga.Descrizione) ||
                             !string.IsNullOrWhiteSpace(oRiga.Articolo) )
@@ -516,7 +516,7 @@ namespace Pellarex.Operativi
             {
                 RigaDocumentoOperativo oRiga = arg.CurrentItem as RigaDocumentoOperativo;
                
-                Entity.EliminaRigheCollegate(oRiga.IdRiga, TipoRigaDocumento.Null);
+                Entity.EliminaRigheCollegate(oRiga.IdRiga, TipoRigaDocumento.Nessuno);
                 Entity.CancellaDettagliMovimentazione(oRiga);
 
                 MessageList oMessaggi = new MessageList();

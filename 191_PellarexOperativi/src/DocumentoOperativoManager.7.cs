@@ -231,7 +231,7 @@ namespace Pellarex.Operativi
 
                         case "Descrizione":
                             // Only comment rows without an article react to a description change.
-                            if (xRigaDocumento.TipoRiga == TipoRigaDocumento.Commento && string.IsNullOrWhiteSpace(xRigaDocumento.Articolo))
+                            if (xRigaDocumento.TipoRiga == TipoRigaDocumento.Nota && string.IsNullOrWhiteSpace(xRigaDocumento.Articolo))
                                 OnDataSlaveChanged_Descrizione(e);
                             break;
 

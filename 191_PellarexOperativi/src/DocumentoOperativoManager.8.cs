@@ -137,7 +137,7 @@ namespace Pellarex.Operativi
             // Weights and packages are skipped when the change comes from a total recalculation.
             if (Entity.RestSource != "calcolatotali")
             {
-                if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.OmaggioMerce ||
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Omaggio ||
                     riga.TipoRiga == TipoRigaDocumento.Kit || riga.TipoRiga == TipoRigaDocumento.Variante)
                 {
                     if (!String.IsNullOrWhiteSpace(riga.Articolo))
@@ -340,7 +340,7 @@ namespace Pellarex.Operativi
             // Finds the first gift row linked to this one. Without PromozioniScontoMerce it is an
             // OmaggioMerce row; with it, it is an Articolo row with Sconto1 at 100. Only that
             // first match gets the parent's account.
-            RigaDocumentoOperativo rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoOperativo>().FirstOrDefault((a => a.RigaCollegata == riga.IdRiga && ((a.TipoRiga == TipoRigaDocumento.OmaggioMerce && !this.Entity.Impostazioni.PromozioniScontoMerce) ||
+            RigaDocumentoOperativo rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoOperativo>().FirstOrDefault((a => a.RigaCollegata == riga.IdRiga && ((a.TipoRiga == TipoRigaDocumento.Omaggio && !this.Entity.Impostazioni.PromozioniScontoMerce) ||
             ((a.TipoRiga == TipoRigaDocumento.Articolo) && a.Sconto1 == 100 && this.Entity.Impostazioni.PromozioniScontoMerce))));
             if (rigaOmaggioFiglia != null)
             {

@@ -214,7 +214,7 @@ namespace Pellarex.Operativi
             var righe = Entity.GetRigheDocumento<RigaDocumentoOperativo>();
             if (righe.Count() > 0)
             {
-                var psjsa = Entity.DettaglioEvasione.Join(righe.Where(a => a.TipoRiga != TipoRigaDocumento.Commento), a => 
+                var psjsa = Entity.DettaglioEvasione.Join(righe.Where(a => a.TipoRiga != TipoRigaDocumento.Nota), a => 
                     new { a.IdDocumento, a.IdRiga }, b => new { b.IdDocumento, b.IdRiga }, (c, d) => c);
 
                 if (psjsa is object)

@@ -83,7 +83,7 @@ namespace Pellarex.Operativi
 
                     case "CodCausaleRitiro":
                         // Comment rows have no pickup reason.
-                        if (tipoRiga == TipoRigaDocumento.Commento)
+                        if (tipoRiga == TipoRigaDocumento.Nota)
                         {
                             args.CancelMessage = messaggio;
                         }
@@ -298,7 +298,7 @@ namespace Pellarex.Operativi
                     case "PercSconto4":
                     case "CodIva":
                         // Structural and comment rows carry no amounts, weights or totals.
-                        if (riga.TipoRiga != TipoRigaDocumento.Strutturale && riga.TipoRiga != TipoRigaDocumento.Commento)
+                        if (riga.TipoRiga != TipoRigaDocumento.Strutturale && riga.TipoRiga != TipoRigaDocumento.Nota)
                         {
                             // Weights and parcels are updated before the totals are recomputed, so
                             // the totals see the new values.
@@ -316,7 +316,7 @@ namespace Pellarex.Operativi
                     case "Cubaggio":
                         // Parcels and volume leave the row amount unchanged, so only the document
                         // totals are recalculated.
-                        if (riga.TipoRiga != TipoRigaDocumento.Strutturale && riga.TipoRiga != TipoRigaDocumento.Commento)
+                        if (riga.TipoRiga != TipoRigaDocumento.Strutturale && riga.TipoRiga != TipoRigaDocumento.Nota)
                         {
                             Entity.CalcolaTotali();
                         }

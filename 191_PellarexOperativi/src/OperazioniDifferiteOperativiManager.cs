@@ -628,8 +628,8 @@ namespace Pellarex.Operativi
             {
                 List<int> listFamiglia = new List<int>()
                 {
-                    (int) TipoFamigliaDocumento.Vendita,
-                    (int) TipoFamigliaDocumento.Acquisti
+                    (int) TipoFamigliaDocumento.CicloAttivo,
+                    (int) TipoFamigliaDocumento.CicloPassivo
                 };
 
                 arg.Filters.Add(
@@ -656,7 +656,7 @@ namespace Pellarex.Operativi
                 );
 
                 // Purchase requests are excluded from the purchase family list.
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     arg.Filters.Add(
                     new DataParameter(

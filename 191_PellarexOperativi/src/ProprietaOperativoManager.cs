@@ -182,7 +182,7 @@ namespace Pellarex.Operativi
             this.ImpostaViewNameSezionale();
             // Sales and WMS documents cannot use the overall price and discount options for
             // processing, and the third processing slots are locked. Other families get them back.
-            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
+            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
             {   
                 this.ValoreUnitarioLavorazioni.HiddenValues.Add((int)Pellarex.Enum.TipoPrezzoProdotto.ValoreUnitarioComplessivo);
                 this.ScontoLavorazioni.HiddenValues.Add((int)TipoScontoProdotto.ScontoComplessivo);
@@ -202,7 +202,7 @@ namespace Pellarex.Operativi
             // Contratto_fornitore hides both Fornitore and Cliente. Other types leave the hidden
             // set as it was.
             this.TipoOrdine.IsReadOnly = true;
-            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
+            if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) || (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS))
             {
                 this.TipoOrdine.IsReadOnly = false;
                 switch (Entity.TipoDocumento)
@@ -712,7 +712,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void CodCausaleMag_BrowserFilter(BrowserFilterArg arg)
         {
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita || this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Resa)
                 {
@@ -736,7 +736,7 @@ namespace Pellarex.Operativi
                     arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
                     if (this.Entity.Accompagnatoria && (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_costo))
                     {
-                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Acquisto));
+                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloPassivo));
                     }
                 }
             }
@@ -751,7 +751,7 @@ namespace Pellarex.Operativi
                 {
                     if (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita)
                     {
-                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
+                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloAttivo));
                     }
                 }
             }
@@ -765,7 +765,7 @@ namespace Pellarex.Operativi
                 // family.
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
                 {
-                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
+                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloAttivo));
                 }
                 else
                 {
@@ -782,12 +782,12 @@ namespace Pellarex.Operativi
         {
             // The sales family uses sales schemes; every other family, WMS included, uses purchase
             // schemes. This lookup excludes Excel files, which have their own lookup below.
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
             filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.EXCEL));
         }
         private void SchemaImportazioneXls_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
             filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.EXCEL));
         }
 
@@ -800,7 +800,7 @@ namespace Pellarex.Operativi
         {
 
             filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
-            if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Acquisto)
+            if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.CicloPassivo)
             {
                 filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
             }
@@ -831,7 +831,7 @@ namespace Pellarex.Operativi
             filter.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia));
             if (this.Entity.EntityState == CardEntityState.Added && this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
             {
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiVendita))
                     {
@@ -840,7 +840,7 @@ namespace Pellarex.Operativi
                         filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Offerta));
                     }
                 }
-                else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiAcquisto))
                     {
@@ -1041,12 +1041,12 @@ namespace Pellarex.Operativi
                         // Assigned in sequence: Vendita and Acquisto override the general view,
                         // and any other family, WMS included, keeps SezionaliContabili.
                         this.SezionaleIva.ViewName = "SezionaliContabili";
-                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             this.SezionaleIva.ViewName = "SezionaliIvaAttivi";
                         }
 
-                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
                             this.SezionaleIva.ViewName = "SezionaliIvaPassivi";
                         }
@@ -1095,7 +1095,7 @@ namespace Pellarex.Operativi
             // Uses the family derived from the type, not Entity.TipoFamiglia. Purchase or unknown
             // families hide Acquisto and show Contropartita, Analitica and
             // ParametriEsplosioneDistintaBase.
-            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Sconosciuto)
+            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Nessuno)
             {
                 this.DynamicContainers.HiddenContainers.Add("Acquisto");
                 this.DynamicContainers.HiddenContainers.Remove("Contropartita");
@@ -1243,7 +1243,7 @@ namespace Pellarex.Operativi
                 }
 
                 // Purchase values are shown only for sales documents other than Resa.
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita && this.Entity.TipoDocumento != TipologiaDocumento.Resa)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.TipoDocumento != TipologiaDocumento.Resa)
                 {
                     this.DynamicContainers.HiddenContainers.Remove("ValoriAcquisto");
                 }

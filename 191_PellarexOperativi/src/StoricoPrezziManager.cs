@@ -89,7 +89,7 @@ namespace Pellarex.Operativi
                 RigheOrdini.HiddenColumns.Remove("Sconto" + Sconto);
 
             // The purchase value column is shown only for purchase-family documents.
-            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
                 RigheOrdini.HiddenColumns.Remove("ValoreAcquistoVB");
             else
                 RigheOrdini.HiddenColumns.Add("ValoreAcquistoVB");

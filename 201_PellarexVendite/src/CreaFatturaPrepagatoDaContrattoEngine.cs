@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
       if (AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,
                                                    Pellarex.Enum.TipologiaDocumento.DocumentoVendita,
                                                    UserContext.Current.DataApplicazione,
-                                                   Pellarex.Enum.TipoFamigliaDocumento.Vendite,
+                                                   Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo,
                                                    Pellarex.Enum.TipoRegistro.Vendite,
                                                    sezionaleIva).IsValid)
       {
@@ -107,7 +107,7 @@ namespace Pellarex.Vendite
       fatturaEntity.SetControparte(AlbeTorVendite.GetControparteResult(this.AlbeTor, fatturaEntity), true);
 
       fatturaEntity.CodiceProprieta = Entity.Proprieta;
-      fatturaEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, Pellarex.Enum.TipoFamigliaDocumento.Vendite, fatturaEntity.CodiceProprieta), true);
+      fatturaEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo, fatturaEntity.CodiceProprieta), true);
 
       fatturaEntity.Divisa = ContrattoEntity.Divisa;
       // The rate depends on the currency and the invoice registration date, so the currency has to
@@ -121,7 +121,7 @@ namespace Pellarex.Vendite
       fatturaEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,
                                                                                       Pellarex.Enum.TipologiaDocumento.OrdineDaCliente,
                                                                                       fatturaEntity.DataRegistrazione,
-                                                                                      Pellarex.Enum.TipoFamigliaDocumento.Vendite,
+                                                                                      Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo,
                                                                                       Pellarex.Enum.TipoRegistro.Vendite,
                                                                                       fatturaEntity.SezionaleIva), true, false);
 

@@ -128,7 +128,7 @@ namespace Pellarex.Vendite
 
 			// Default sezionale for the invoice, taken from the properties of a fixed numbering
 			// class.
-			ProprietaDocumentoOperativo proprietaDocumentoOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.Vendita, classeNumerazione);
+			ProprietaDocumentoOperativo proprietaDocumentoOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.CicloAttivo, classeNumerazione);
 			mResult.Data.Add("ClasseNumerazioneDefault", proprietaDocumentoOperativo.SezionaleIva);
 
 			// The query passes the whole parameter set, so filters this wizard doesn't use get
@@ -558,7 +558,7 @@ namespace Pellarex.Vendite
 				// all of its rows.
 				if (!mIdDocToMovCom.ContainsKey(riga.IdDocumento))
 				{
-					mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.Vendita));
+					mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.CicloAttivo));
 				}
 
 				if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
@@ -598,7 +598,7 @@ namespace Pellarex.Vendite
 					{
 						if (!mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
 						{
-							mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.Vendita));
+							mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.CicloAttivo));
 						}
 
 						if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
@@ -639,7 +639,7 @@ namespace Pellarex.Vendite
 						{
 							// The non-detailed movements are read by source IdDoc and cached. The
 							// manual id is used below to pick the matching head.
-							mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.Vendita, false));
+							mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.CicloAttivo, false));
 						}
 
 						ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> movimentiAnaliticiCDC = entityDestinazione.GetMovimentiAnaliticiCDC();
@@ -1236,7 +1236,7 @@ namespace Pellarex.Vendite
 
 			string classeNumerazione = string.Empty;
 
-			ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.Vendita, fatturazioneDifferitaEntity.ProprietaDestinazione);
+			ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.CicloAttivo, fatturazioneDifferitaEntity.ProprietaDestinazione);
 			foreach (DocumentMorphingDatiModificabili documentMorphingDatiModifiable in documentMorphingDatiModificabili)
 			{
 				// Reset for every customer, so a sezionale chosen for one customer doesn't carry

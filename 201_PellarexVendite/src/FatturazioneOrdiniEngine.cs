@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
             #region ProprietaDocumento
 
             proprieta = "PFEM";
-            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, proprieta);
+            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, proprieta);
             mResult.Data.Add("ClasseNumerazioneDefault", proprietaDocumento.SezionaleIva);
 
             mResult.Data.Add("ScaricaDettagliAutomatici", proprietaDocumento.ScaricaDettagliAutomatici);
@@ -653,7 +653,7 @@ namespace Pellarex.Vendite
                 rigaDoc.RigaCollegata = -1;
             }
 
-            if (riga.TipoRiga == TipoRigaDocumento.RigaMateriale || riga.TipoRiga == TipoRigaDocumento.RigaDescrittiva)
+            if (riga.TipoRiga == TipoRigaDocumento.RigaMateriale || riga.TipoRiga == TipoRigaDocumento.Nota)
             {
                 rigaDoc.FattoreConversione = riga.FattoreConversione;
                 // The base quantity is the invoiced quantity times the conversion factor, then
@@ -698,7 +698,7 @@ namespace Pellarex.Vendite
                     // Later rows of the same order reuse the cached movement.
                     if (!mIdDocToMovCom.ContainsKey(riga.IdDocumento))
                     {
-                        mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.Vendita));
+                        mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.CicloAttivo));
                     }
 
                     if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
@@ -747,7 +747,7 @@ namespace Pellarex.Vendite
                     {
                         if (!mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
-                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.Vendita));
+                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.CicloAttivo));
                         }
 
                         if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
@@ -784,7 +784,7 @@ namespace Pellarex.Vendite
                     {
                         if (!mIdDocToMovCdc.ContainsKey(riga.IdDocumento))
                         {
-                            mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.Vendita, false));
+                            mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.CicloAttivo, false));
                         }
 
                         ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> movimentiCdc = entityDestinazione.GetMovimentiAnaliticiCDC();
@@ -1243,7 +1243,7 @@ namespace Pellarex.Vendite
 
             ParametriAziendaVendite parametriVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             string classeNumerazione = string.Empty;
-            ProprietaDocumentoOperativo proprietaDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, fatturazioneOrdiniEntity.ProprietaDestinazione);
+            ProprietaDocumentoOperativo proprietaDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, fatturazioneOrdiniEntity.ProprietaDestinazione);
 
             foreach (FatturazioneOrdiniDatiModificabili dati in datiTrasporto)
             {
@@ -1332,7 +1332,7 @@ namespace Pellarex.Vendite
                         sb.AppendFormat("FROM {0} L ", fatturazioneOrdiniEntity.TabelleLinkEvasioneDocumenti.TableName);
                         // Sales and customer-order origins read their totals from ATTDocCoda.
                         // Every other origin family reads from PASDocCoda.
-                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineDaCliente ? "ATTDocCoda" : "PASDocCoda");
+                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineDaCliente ? "ATTDocCoda" : "PASDocCoda");
                         sb.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append("GROUP BY L.IdDoc) TMP");
 

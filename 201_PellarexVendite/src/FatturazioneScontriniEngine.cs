@@ -877,7 +877,7 @@ namespace Pellarex.Vendite
 			entityFattura.GetRigheDocumento<RigaDocumentoVendita>().Add(nuovaRiga);
 			nuovaRiga.State = EntityState.Added;
 
-			nuovaRiga.TipoRiga = TipoRigaDocumento.Commento;
+			nuovaRiga.TipoRiga = TipoRigaDocumento.Nota;
 			// The note row is a comment with link -1. Dates are printed as dd/MM/yyyy.
 			nuovaRiga.RigaCollegata = -1;
 			string testo = new TextItem("Rif. Scontrino Cliente " + ragioneSociale + " dal " + Entity.DataRegistrazioneDa.ToString("dd/MM/yyyy") + " al " + Entity.DataRegistrazioneA.ToString("dd/MM/yyyy"), -1).Text;

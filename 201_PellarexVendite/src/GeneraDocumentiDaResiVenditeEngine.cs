@@ -164,7 +164,7 @@ namespace Pellarex.Vendite
             var newRow = (R)entity.GetRigheDocumento<R>().CreateRow();
             entity.GetRigheDocumento< R>().Add(newRow);
             newRow.State = EntityState.Added;
-            newRow.TipoRiga = TipoRigaDocumento.Commento;
+            newRow.TipoRiga = TipoRigaDocumento.Nota;
             newRow.RigaCollegata = -1;
             // The note text is the return number followed by its date in dd/MM/yyyy format.
             var stringDesc = "Rif. Documento di Reso " + reso.NumeroRitiro + " del " + reso.DataRitiro.ToString("dd/MM/yyyy");

@@ -109,7 +109,7 @@ namespace Pellarex.Vendite
                         builder.AppendFormat("FROM {0} L ", Entity.TabelleLinkEvasioneDocumenti.TableName);
                         // Coda table chosen by the origin family: Vendita or Arrivo read
                         // ATTDocCoda, every other family reads PASDocCoda.
-                        builder.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Arrivo ? "ATTDocCoda" : "PASDocCoda");
+                        builder.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Arrivo ? "ATTDocCoda" : "PASDocCoda");
                         builder.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         var parameterDocDettaglio = new DataParameters();
                         parameterDocDettaglio.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));

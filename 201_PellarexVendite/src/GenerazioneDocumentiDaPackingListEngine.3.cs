@@ -202,7 +202,7 @@ namespace Pellarex.Vendite
 
                     rigaDestinazioneCollo.TipoRiga = rigaCollo.TipoRiga;
                     // Comment rows skip validation, totals and movement details.
-                    if (rigaCollo.TipoRiga != TipoRigaDocumento.Commento)
+                    if (rigaCollo.TipoRiga != TipoRigaDocumento.Nota)
                     {
                         rigaDestinazioneCollo.Articolo = rigaCollo.Articolo;
                         rigaDestinazioneCollo.Descrizione = rigaCollo.Descrizione;

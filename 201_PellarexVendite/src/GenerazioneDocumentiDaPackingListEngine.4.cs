@@ -134,7 +134,7 @@ namespace Pellarex.Vendite
                         // This is cached per source document and read with the first line's
                         // IdMovComManuale. Later lines of the same document reuse it even if their
                         // id differs.
-                        mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(rigaTemp.IdMovComManuale, TipoFamigliaDocumento.Cliente));
+                        mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(rigaTemp.IdMovComManuale, TipoFamigliaDocumento.CicloAttivo));
                     }
                     if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
                         mRigheSpeseCommessa.Add(riga.IdDocumento, mIdDocToMovCom[riga.IdDocumento].Righe.Where(rigaMov => rigaMov.LinkIdRiga < 0).ToList());
@@ -172,7 +172,7 @@ namespace Pellarex.Vendite
                     {
                         if (!mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
-                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(rigaTemp.IdMovCdcDettagliManuale, TipoFamigliaDocumento.Cliente));
+                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(rigaTemp.IdMovCdcDettagliManuale, TipoFamigliaDocumento.CicloAttivo));
                         }
                         if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
                             mRigheSpeseCdcDettagli.Add(riga.IdDocumento, mIdDocToMovCdcDettagli[riga.IdDocumento].Righe.Where(rigaMov => rigaMov.LinkIdRiga < 0).ToList());
@@ -208,7 +208,7 @@ namespace Pellarex.Vendite
                             // is cached per source document, so later lines of that document reuse
                             // the first read. It may be null, which is checked below.
                             mIdDocToMovCdc.Add(riga.IdDocumento,
-                                mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.Cliente, false));
+                                mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.CicloAttivo, false));
                         }
                         mMovimentiAnaliticiCDC = entityDestinazione.GetMovimentiAnaliticiCDC();
                         if (mMovimentiAnaliticiCDC == null)

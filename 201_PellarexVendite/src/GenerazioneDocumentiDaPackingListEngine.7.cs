@@ -177,7 +177,7 @@ namespace Pellarex.Vendite
 
             var pars = AlbeTorCommon.GetParametriAziendaVendite(base.AlbeTor);
             string clsNumerazione = String.Empty;
-            ProprietaDocumentoOperativo propDoc = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.Vendite, Entity.ProprietaDestinazione);
+            ProprietaDocumentoOperativo propDoc = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
             foreach (var datiSingoloTrasporto in datiTrasporto)
             {
                 // Invoices and receipts are numbered by VAT register, all other documents by

@@ -95,7 +95,7 @@ namespace Pellarex.Vendite
             {
                 Entity.CodiceProprieta = proprieta.CodiceProprieta;
                 string classe = proprieta.ClasseOfferta;
-                if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.OffertaDiVendita, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.Vendita, TipoRegistro.Vendite, classe).IsValid)
+                if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.OffertaDiVendita, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, classe).IsValid)
                 {
                     Entity.Classe = classe;
                 }
@@ -287,7 +287,7 @@ namespace Pellarex.Vendite
             mEntity.CodiceProprieta = Entity.CodiceProprieta;
             // The header (property, counterparty, class, numbering) is filled before any row,
             // because row data is derived from the document as filled so far.
-            mEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, Entity.CodiceProprieta), true);
+            mEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.CodiceProprieta), true);
 
             // Controparte
             mEntity.TipologiaAnagrafica = TipoAnagrafica.Cliente;
@@ -301,7 +301,7 @@ namespace Pellarex.Vendite
 
             // Numbering uses the document's own registration date, not the application date used
             // in Read to validate the class.
-            mEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, mEntity.DataRegistrazione, TipoFamigliaDocumento.Vendita, TipoRegistro.Vendite, Entity.Classe), true, false);
+            mEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, mEntity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Classe), true, false);
 
             // Recupero opzioni
             mEntity.OpzioniDocumento.NumeraDocumento = Entity.NumeraDocumento;

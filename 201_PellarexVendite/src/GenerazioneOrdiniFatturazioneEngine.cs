@@ -519,7 +519,7 @@ namespace Pellarex.Vendite
                 // SetRigaDocumento and CalcolaTotaliRiga run.
                 entityOrdineFatturazione.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(rigaDocumento);
                 rigaDocumento.TipoRiga = rigaOrdine.TipoRiga;
-                if (rigaOrdine.TipoRiga != TipoRigaDocumento.Descrittiva)
+                if (rigaOrdine.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     rigaDocumento.Articolo = rigaOrdine.Articolo;
                     rigaDocumento.Descrizione = rigaOrdine.Descrizione;
@@ -1239,7 +1239,7 @@ namespace Pellarex.Vendite
             par.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
             par.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
-            par.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Descrittiva));
+            par.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             par.Add(new DataParameter("@descrizione", DataType.String, riferimentoDocumento));
 
             DataDB db = DataDBFactory.DBCreate();
@@ -1269,7 +1269,7 @@ namespace Pellarex.Vendite
             par.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
             par.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
-            par.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Descrittiva));
+            par.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             par.Add(new DataParameter("@descrizione", DataType.String, descrizione));
             par.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
 
@@ -1294,7 +1294,7 @@ namespace Pellarex.Vendite
             sql.Append("AND Anno = @Anno ");
             par.Add(new DataParameter("@ClasseNumerazione", DataType.String, classeNumerazione));
             par.Add(new DataParameter("@Anno", DataType.Int, anno));
-            par.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.Vendite));
+            par.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.CicloAttivo));
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sql.ToString(), par);
             string descrizione = string.Empty;

@@ -509,7 +509,7 @@ namespace Pellarex.Vendite
 
                 rigaDocumento.TipoRiga = rigaOrdine.TipoRiga;
 
-                if (rigaOrdine.TipoRiga != TipoRigaDocumento.NotaDescrittiva)
+                if (rigaOrdine.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     rigaDocumento.Articolo = rigaOrdine.Articolo;
                     rigaDocumento.Descrizione = rigaOrdine.Descrizione;
@@ -564,7 +564,7 @@ namespace Pellarex.Vendite
                     rigaDocumento.Descrizione = rigaOrdine.Descrizione;
                 }
 
-                if (rigaDocumento.TipoRiga != TipoRigaDocumento.NotaDescrittiva)
+                if (rigaDocumento.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     this.CompilaDettaglioMovimentazione(rigaDocumento, rigaOrdine, entityOrdineFatturazione);
                 }
@@ -1007,7 +1007,7 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@idRiga", DataType.Int, idRiga));
             parameters.Add(new DataParameter("@nrRiga", DataType.Int, idRiga));
             parameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
-            parameters.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.NotaDescrittiva));
+            parameters.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             parameters.Add(new DataParameter("@descrizione", DataType.String, DataTableHelper.GetField<string>(dr, "DescrizioneSAL")));
 
             DataDB db = DataDBFactory.DBCreate();
@@ -1093,7 +1093,7 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
             parameters.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             parameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
-            parameters.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.NotaDescrittiva));
+            parameters.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             parameters.Add(new DataParameter("@descrizione", DataType.String, riferimento));
 
             DataDB db = DataDBFactory.DBCreate();

@@ -48,7 +48,7 @@ namespace Pellarex.Vendite
 				}
 			}
 			else
-                this.Entity.TipoFamiglia = Enum.TipoFamigliaDocumento.Vendite;
+                this.Entity.TipoFamiglia = Enum.TipoFamigliaDocumento.CicloAttivo;
 
             return Entity;
 		}

@@ -71,7 +71,7 @@ namespace Pellarex.Vendite
                     codTipoDocumento = "PFEM";
             }
 
-            var proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, codTipoDocumento);
+            var proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, codTipoDocumento);
 
             // The default numbering class comes from Bollettario for a DDT and from SezionaleIva
             // for any other destination.

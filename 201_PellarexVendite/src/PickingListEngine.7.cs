@@ -35,7 +35,7 @@ namespace Pellarex.Vendite
                 rigaDestinazione.RigaCollegata = -1;
             // Description and expense rows take the conversion factor from the source. The base
             // quantity is the rounded product, for example 3 × 2.5 = 7.5.
-            if (riga.TipoRiga == TipoRigaDocumento.Descrizione || riga.TipoRiga == TipoRigaDocumento.Spesa)
+            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Spesa)
             {
                 rigaDestinazione.FattoreConversione = riga.FattoreConversione;
                 rigaDestinazione.QuantitaBase = ProdottiBase.ArrotondaQuantita(rigaDestinazione.Quantita * riga.FattoreConversione);
@@ -68,7 +68,7 @@ namespace Pellarex.Vendite
                 // and are kept apart in their own cache.
                 if (!mIdDocToMovCom.ContainsKey(riga.IdDocumento))
                 {
-                    mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoPicking)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.VENDITE));
+                    mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoPicking)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.CicloAttivo));
                 }
                 if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
                 {
@@ -109,7 +109,7 @@ namespace Pellarex.Vendite
                     {
                         if (!mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
-                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoPicking)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.VENDITE));
+                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoPicking)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.CicloAttivo));
                         }
                         if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
@@ -143,7 +143,7 @@ namespace Pellarex.Vendite
                         {
                             // Unlike the other two movement types, this one is read by source
                             // document id, and the cached value may be null.
-                            mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.VENDITE, false));
+                            mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.CicloAttivo, false));
                         }
 
                         var movCdc = entityDestinazione.GetMovimentiAnaliticiCDC();

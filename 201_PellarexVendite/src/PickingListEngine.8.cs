@@ -244,7 +244,7 @@ namespace Pellarex.Vendite
             var listaDatiTrasporto = LeggiDatiModificabili<PickingListDatiModificabili>(tempTable, pickingListEntity);
             var aziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             string classeNumerazione = string.Empty;
-            var proprietaEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Attiva, pickingListEntity.ProprietaDestinazione);
+            var proprietaEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, pickingListEntity.ProprietaDestinazione);
 
             foreach (var datiTrasporto in listaDatiTrasporto)
             {
@@ -326,7 +326,7 @@ namespace Pellarex.Vendite
                         sb.Append($"FROM {pickingListEntity.TabelleLinkEvasioneDocumenti.TableName} L ");
                         // Footers come from ATTDocCoda when the origin family is Attiva or
                         // BeniInConto, and from PASDocCoda otherwise.
-                        sb.Append($"INNER JOIN {((pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.Attiva || pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.BeniInConto) ? "ATTDocCoda" : "PASDocCoda")} C ON L.IdDoc = C.IdDoc ");
+                        sb.Append($"INNER JOIN {((pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.CicloAttivo || pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.BeniInConto) ? "ATTDocCoda" : "PASDocCoda")} C ON L.IdDoc = C.IdDoc ");
                         sb.Append($"WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append($"GROUP BY L.IdDoc) TMP");
 

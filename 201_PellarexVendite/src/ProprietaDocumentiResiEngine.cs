@@ -54,7 +54,7 @@ namespace Pellarex.Vendite
 				DataParameters pars = new DataParameters();
 				// Only the sales family maps to the sales register; every other family uses the
 				// purchases register. The extra-numbering query ignores this parameter.
-				pars.Add(new DataParameter("TipoRegistro", DataType.Int, (famiglia == TipoFamigliaDocumento.Vendite ? TipoRegistro.Vendite : TipoRegistro.Acquisti)));
+				pars.Add(new DataParameter("TipoRegistro", DataType.Int, (famiglia == TipoFamigliaDocumento.CicloAttivo ? TipoRegistro.Vendite : TipoRegistro.Acquisti)));
 			
 				// The year comes from the application date, not the document date.
 				pars.Add(new DataParameter("Anno", DataType.Int, UserContext.Current.DataApplicazione.Year));

@@ -53,7 +53,7 @@ namespace Pellarex.Vendite
 
             if (string.IsNullOrEmpty(Entity.ClasseOrdine))
             {
-                ProprietaDocumentoOperativo pro = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.Vendite, Entity.CriterioTrasfomazioneEDI.ProprietaDestinazione);
+                ProprietaDocumentoOperativo pro = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.CriterioTrasfomazioneEDI.ProprietaDestinazione);
                 // When the destination property is not valid, the manual numbering flag is left as
                 // it was.
                 if (pro.IsValid)

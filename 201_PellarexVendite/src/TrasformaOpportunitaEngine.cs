@@ -72,7 +72,7 @@ namespace Pellarex.Vendite
             string classeOfferta = AlbeTorCommon.GetProprietaDocumentoVendita(AlbeTor, pParam.CodiceProprieta).ClasseOfferta;
             // The class is kept only if it has valid numbering at the application date; otherwise
             // ClasseOfferta stays as read.
-            if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Documento, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.VenditaAttiva, TipoRegistro.Vendite, classeOfferta).IsValid)
+            if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Documento, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, classeOfferta).IsValid)
                 Entity.ClasseOfferta = classeOfferta;
 
             Entity.RigheErrore = new ObservableList<RigaErrore>();
@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
 
             offertaEntity.IdOpportunita = opportunitaEntity.IdOpportunita;
             offertaEntity.CodiceProprieta = opportunitaEntity.CodiceProprieta;
-            offertaEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.VenditaAttiva, offertaEntity.CodiceProprieta), true);
+            offertaEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, offertaEntity.CodiceProprieta), true);
 
             offertaEntity.TipologiaAnagrafica = opportunitaEntity.TipoAnagrafica;
             offertaEntity.IdAnagrafica = opportunitaEntity.IdAnagrafica;
@@ -104,7 +104,7 @@ namespace Pellarex.Vendite
             offertaEntity.ClasseOfferta = Entity.ClasseOfferta;
             // Numbering here uses the quote's registration date, which may differ from the
             // application date checked when reading.
-            offertaEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Documento, offertaEntity.DataRegistrazione, TipoFamigliaDocumento.VenditaAttiva, TipoRegistro.Vendite, offertaEntity.ClasseOfferta), true, false);
+            offertaEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Documento, offertaEntity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, offertaEntity.ClasseOfferta), true, false);
             offertaEntity.OpzioniDocumento.NumeraDocumento = Entity.NumeraDocumento;
 
             offertaEntity.CodaDocumento.NoteTesta = opportunitaEntity.Note;

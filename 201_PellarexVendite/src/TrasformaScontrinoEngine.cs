@@ -103,14 +103,14 @@ namespace Pellarex.Vendite {
 
 				// ClasseNumerazione is set only when a numbering exists for that class at the
 				// application date. Otherwise it keeps whatever base.Read left.
-				if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.FatturaFiscale, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.Vendite, TipoRegistro.Vendite, sezionale).IsValid)
+				if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.FatturaFiscale, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, sezionale).IsValid)
 					Entity.ClasseNumerazione = sezionale;
 			}
 			else {
 				Entity.ProprietaDocumento = parametriScontrini.CodProprietaDDTEmesso;
 				proprietaDoc = AlbeTorCommon.GetProprietaDocumentoVendita(AlbeTor, Entity.ProprietaDocumento); ;
 
-				if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaFiscale, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.Vendite, TipoRegistro.Vendite, proprietaDoc.Bollettario).IsValid)
+				if (AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaFiscale, UserContext.Current.DataApplicazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, proprietaDoc.Bollettario).IsValid)
 					Entity.ClasseNumerazione = proprietaDoc.Bollettario;
 			}
 
@@ -166,7 +166,7 @@ namespace Pellarex.Vendite {
 			documentoEntity.CodiceProprieta = Entity.ProprietaDocumento;
 			// The property code is assigned before SetProprieta, and the property is applied
 			// before the VAT table, counterpart, payment and numbering, which follow it.
-			documentoEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, Entity.ProprietaDocumento), true);
+			documentoEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDocumento), true);
 
 			var castellettoIva = CreateDataLayer<CastellettoIvaDataLayer>("CastellettoIvaDataLayer").Read(documentoEntity.TipoFamiglia, documentoEntity.CambioDocumentoEDI);
 			documentoEntity.SetCastellettoIva(castellettoIva);
@@ -225,11 +225,11 @@ namespace Pellarex.Vendite {
 			// application date.
 			if (Entity.IsFattura) {
 				documentoEntity.SezionaleIva = Entity.ClasseNumerazione;
-				documentoEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.FatturaFiscale, documentoEntity.DataRegistrazione, TipoFamigliaDocumento.Vendite, TipoRegistro.Vendite, documentoEntity.SezionaleIva), true, false);
+				documentoEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.FatturaFiscale, documentoEntity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, documentoEntity.SezionaleIva), true, false);
 			}
 			else {
 				(documentoEntity as DDTEmessoEntity).Bollettario = Entity.ClasseNumerazione;
-				documentoEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaFiscale, documentoEntity.DataRegistrazione, TipoFamigliaDocumento.Vendite, TipoRegistro.Vendite, (documentoEntity as DDTEmessoEntity).Bollettario), true, false);
+				documentoEntity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaFiscale, documentoEntity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, (documentoEntity as DDTEmessoEntity).Bollettario), true, false);
 				// SegueFattura is copied only for "other" payments and forced false for every
 				// other payment type.
 				if (scontrinoEntity.TipologiaPagamento == TipoPagamento.AltroPagamento) {

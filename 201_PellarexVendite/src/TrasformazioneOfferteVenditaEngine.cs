@@ -101,7 +101,7 @@ namespace Pellarex.Vendite
             // This property code serves only to pick the order numbering class returned as
             // ClasseNumerazioneDefault.
             string proprietaDefault = "PORD";
-            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, proprietaDefault);
+            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, proprietaDefault);
             mResult.Data.Add("ClasseNumerazioneDefault", proprietaDocumento.ClasseOrdine);
 
             // CodBetween yields the from/to article codes. When it returns anything, entries 0 and
@@ -761,7 +761,7 @@ namespace Pellarex.Vendite
             ((RigaDocumentoVendita)rigaDocumento).PercentualeEsenzioneConai = DataTableHelper.GetField<decimal>(dr, "PercEsenzConai");
             ((RigaDocumentoVendita)rigaDocumento).ImportoContributoConaiTONEURO = DataTableHelper.GetField<decimal>(dr, "ImportoContributoConaiTONEURO");
 
-            AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.Vendite, Entity.ProprietaDestinazione);
+            AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
 
             ((DocumentoOperativoEntity)ordineDaClienteEntity).CalcolaTotaliRiga(rigaDocumento, cambioDocumento, impostazioni.NoScontoSuOmaggio, Entity.TipoDocumentoDestinazione, aliquotaIva, DataTableHelper.GetField<bool>(dr, "ValoreUnitarioIvato"), quadraImpostaInValuta, null, impostazioni.TipoScontoListino, impostazioni.ScontoAValoreUnitario);
 
@@ -1014,7 +1014,7 @@ namespace Pellarex.Vendite
         private void ImpostaDatiTrasporto(string tableSimulazione, ResultEntity resultEntity, TrasformazioneOfferteVenditaEntity trasformazioneOfferteVenditaEntity)
         {
             List<DocumentMorphingDatiModificabili> righeModificabili = LeggiDatiModificabili<DocumentMorphingDatiModificabili>(tableSimulazione, trasformazioneOfferteVenditaEntity);
-            ProprietaDocumentoOperativo proprietaDocumentoEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, trasformazioneOfferteVenditaEntity.ProprietaDestinazione);
+            ProprietaDocumentoOperativo proprietaDocumentoEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, trasformazioneOfferteVenditaEntity.ProprietaDestinazione);
 
             foreach (DocumentMorphingDatiModificabili rigaModificabile in righeModificabili)
             {

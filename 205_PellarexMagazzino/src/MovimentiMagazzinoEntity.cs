@@ -1372,7 +1372,7 @@ namespace Pellarex.Magazzino
                 Sottocommessa = SottoCommessa,
                 MovimentoAnaliticoCom = mMovimentoAnaliticoCom,                
                 TipoDocumentoCollegato = this.TipoDocumentoCollegato,
-                TipoRegistro = TipoRegistro == TipoRegistro.NonDefinito ? (this.TipoDocumentoCollegato == TipologiaDocumento.BollaTrasferimento ? TipoRegistro.Vendite : TipoRegistro.NonDefinito) : TipoRegistro,
+                TipoRegistro = TipoRegistro == TipoRegistro.Nessuno ? (this.TipoDocumentoCollegato == TipologiaDocumento.BollaTrasferimento ? TipoRegistro.Vendite : TipoRegistro.Nessuno) : TipoRegistro,
                 IdAnagrafica = this.IdAnagrafica,
                 TipoAnagrafica = this.TipologiaControparte,
                 CategoriaCliFor = this.Categoria,
@@ -1562,7 +1562,7 @@ namespace Pellarex.Magazzino
                     return TipoRegistro.Acquisti;
                 case TipoIncrementoBollettario.NessunoIncremento:
                 default:
-                    return TipoRegistro.NonDefinito;
+                    return TipoRegistro.Nessuno;
             }
         }
 
@@ -1576,17 +1576,17 @@ namespace Pellarex.Magazzino
                 switch (CausaleMagazzinoEDI.IncrementaBollettario)
                 {
                     case TipoIncrementoBollettario.Vendite:
-                        return TipoFamigliaDocumento.Vendite;
+                        return TipoFamigliaDocumento.CicloAttivo;
                     case TipoIncrementoBollettario.Acquisti:
-                        return TipoFamigliaDocumento.Acquisti;
+                        return TipoFamigliaDocumento.CicloPassivo;
                     case TipoIncrementoBollettario.NessunoIncremento:                        
                     default:
-                        return TipoFamigliaDocumento.NessunaFamiglia;
+                        return TipoFamigliaDocumento.Nessuno;
                 }
             }
             else
             {
-                return TipoFamigliaDocumento.NessunaFamiglia;
+                return TipoFamigliaDocumento.Nessuno;
             }
         }
 

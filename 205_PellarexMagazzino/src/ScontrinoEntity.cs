@@ -1205,7 +1205,7 @@ namespace Pellarex.Magazzino
                         ++numeroRigaCorrente);
                 }
                 // The row is filled in after it has been added to the collection.
-                rigaDocumentoScontrino.TipoRiga = TipoRigaDocumento.NotaDescrittiva;
+                rigaDocumentoScontrino.TipoRiga = TipoRigaDocumento.Nota;
                 rigaDocumentoScontrino.Descrizione = s;
                 rigaDocumentoScontrino.RigaChiusa = false;
                 rigaDocumentoScontrino.RigaChiusaManuale = false;
@@ -1400,7 +1400,7 @@ namespace Pellarex.Magazzino
         {
             decimal numeroRighe = 0;
 
-            if (GetRigheDocumento<RigaDocumentoScontrino>().Where(a => !(a.TipoRiga == TipoRigaDocumento.NotaDescrittiva)).Count() > 0)
+            if (GetRigheDocumento<RigaDocumentoScontrino>().Where(a => !(a.TipoRiga == TipoRigaDocumento.Nota)).Count() > 0)
             {
                 numeroRighe = GetRigheDocumento<RigaDocumentoScontrino>().Where(a => !a.Reso && !a.Storno).Sum(a => a.Quantita);
                 numeroRighe -= GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Sum(a => a.Quantita);
@@ -1911,7 +1911,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual void SommaRighe()
         {
-            foreach (RigaDocumentoScontrino riga in GetRigheDocumento<RigaDocumentoScontrino>().Cast<RigaDocumentoScontrino>().Where(righeDocumento => (righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno) && !(righeDocumento.TipoRiga == TipoRigaDocumento.NotaDescrittiva)).ToList())
+            foreach (RigaDocumentoScontrino riga in GetRigheDocumento<RigaDocumentoScontrino>().Cast<RigaDocumentoScontrino>().Where(righeDocumento => (righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno) && !(righeDocumento.TipoRiga == TipoRigaDocumento.Nota)).ToList())
             {
                 AggiungiRigaCastelletto(riga);
                 AliquoteSuperate = CastellettoIvaEDI.AliquoteSuperate;
@@ -2115,7 +2115,7 @@ namespace Pellarex.Magazzino
                     }
                     if (GetRigheDocumento().Count == 0 ||
                         GetRigheDocumento<RigaDocumentoScontrino>().Where(
-                            a => a.TipoRiga != TipoRigaDocumento.NotaDescrittiva && a.TipoRiga != TipoRigaDocumento.Nessuno).Count() == 0)
+                            a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Nessuno).Count() == 0)
                     {
                         messageList.Add(new MessageItem("Non è possibile salvare lo scontrino in quanto non sono presenti righe",
                             -1));
@@ -2224,7 +2224,7 @@ namespace Pellarex.Magazzino
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => a.TipoRiga == TipoRigaDocumento.RigaServizio && string.IsNullOrWhiteSpace(a.Articolo) && string.IsNullOrWhiteSpace(a.Descrizione),
+                        Predicate = (a) => a.TipoRiga == TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Articolo) && string.IsNullOrWhiteSpace(a.Descrizione),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice o la descrizione del servizio.", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
@@ -2234,17 +2234,17 @@ namespace Pellarex.Magazzino
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Normale || a.TipoRiga == TipoRigaDocumento.RigaServizio) && a.Quantita <= 0,
+                        Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Normale || a.TipoRiga == TipoRigaDocumento.Servizio) && a.Quantita <= 0,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare una quantità maggiore di zero.", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => string.IsNullOrWhiteSpace(a.Iva) && !(a.TipoRiga == TipoRigaDocumento.NotaDescrittiva),
+                        Predicate = (a) => string.IsNullOrWhiteSpace(a.Iva) && !(a.TipoRiga == TipoRigaDocumento.Nota),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice iva.", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => a.ValoreUnitario <= 0 && !(a.TipoRiga == TipoRigaDocumento.NotaDescrittiva),
+                        Predicate = (a) => a.ValoreUnitario <= 0 && !(a.TipoRiga == TipoRigaDocumento.Nota),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Il valore unitario è minore o uguale a zero, impostare un valore valido.", -1, MessageType.Error, pos)
                     });
 
@@ -2253,12 +2253,12 @@ namespace Pellarex.Magazzino
                     {
                         righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                         {
-                            Predicate = (a) => a.TipoRiga != TipoRigaDocumento.NotaDescrittiva && a.TipoRiga != TipoRigaDocumento.RigaServizio && a.TipoRiga != TipoRigaDocumento.RigaArticoloTemporaneo && a.TipoRiga != TipoRigaDocumento.RigaDistintaBase && string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
+                            Predicate = (a) => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && a.TipoRiga != TipoRigaDocumento.RigaArticoloTemporaneo && a.TipoRiga != TipoRigaDocumento.RigaDistintaBase && string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
                             Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la causale principale", -1, MessageType.Error, pos)
                         });
                         righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                         {
-                            Predicate = (a) => a.TipoRiga != TipoRigaDocumento.NotaDescrittiva && a.TipoRiga != TipoRigaDocumento.RigaServizio && a.TipoRiga != TipoRigaDocumento.RigaArticoloTemporaneo && a.TipoRiga != TipoRigaDocumento.RigaDistintaBase && string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
+                            Predicate = (a) => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && a.TipoRiga != TipoRigaDocumento.RigaArticoloTemporaneo && a.TipoRiga != TipoRigaDocumento.RigaDistintaBase && string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
                             Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il deposito di partenza", -1, MessageType.Error, pos)
                         });
                         // The first causale must add to or subtract from the available stock. For
@@ -2275,7 +2275,7 @@ namespace Pellarex.Magazzino
 
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => string.IsNullOrWhiteSpace(a.Reparto) && !(a.TipoRiga == TipoRigaDocumento.NotaDescrittiva),
+                        Predicate = (a) => string.IsNullOrWhiteSpace(a.Reparto) && !(a.TipoRiga == TipoRigaDocumento.Nota),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il reparto.", -1, MessageType.Error, pos)
                     });
 

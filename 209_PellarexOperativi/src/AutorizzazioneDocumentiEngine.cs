@@ -408,7 +408,7 @@ namespace Pellarex.Operativi
             StringBuilder sb = new StringBuilder();
             // The header table is chosen by family, and the address is that of the user who
             // inserted the document.
-            sb.AppendFormat("SELECT UtenteInserimento FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
+            sb.AppendFormat("SELECT UtenteInserimento FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
             sb.Append("WHERE iddoc = @IdDoc");
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sb.ToString(), pams);
@@ -447,7 +447,7 @@ namespace Pellarex.Operativi
                     // A plain approve or revoke resets AutorizzatoDaResponsabile to false, even on
                     // a row that was approved on someone's behalf.
                     riga.AutorizzatoDaResponsabile = actionname == "Autorizzazionepercontodi";
-                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         // The SELECT tells ExecuteUpdate which table the row is written to. It
                         // matches the family used when the rows were read.
@@ -479,7 +479,7 @@ namespace Pellarex.Operativi
         protected virtual List<RigaAutorizzazione> RigheAutorizzazioneDoc(DataDB db, RigaDocumentoDaAutorizzare rigaDaAutorizzare)
         {
             StringBuilder sb = new StringBuilder();
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sb.Append("SELECT * FROM ATTDOCAutorizzazioni ");
             }
@@ -511,10 +511,10 @@ namespace Pellarex.Operativi
             TempTable tempTable = null;
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     tempTable = CreateTempTableSP<RigaDocumentoDaAutorizzare>("Documenti", "ATTReadAutorizzazioneDocumenti", pams, "DataDocumento, NumeroDocumento");
                     break;
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     tempTable = CreateTempTableSP<RigaDocumentoDaAutorizzare>("Documenti", "PASReadAutorizzazioneDocumenti", pams, "DataDocumento, NumeroDocumento");
                     break;
             }
@@ -559,7 +559,7 @@ namespace Pellarex.Operativi
             int idriga = 0;
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
+            sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
             sb.AppendFormat("WHERE iddoc = {0} ", rigaDaAutorizzare.IdDoc);
             sb.Append("ORDER BY idriga ");
             DataTable dtAut = new DataTable();
@@ -579,7 +579,7 @@ namespace Pellarex.Operativi
             if (Autorizzato)
             {
                 sb.Clear();
-                sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
+                sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
                 sb.AppendFormat("WHERE iddoc = {0} ", rigaDaAutorizzare.IdDoc);
                 sb.AppendFormat("AND idriga < {0} ", idriga);
                 sb.Append("AND StatoAutorizzazione = 0 ");
@@ -605,7 +605,7 @@ namespace Pellarex.Operativi
             int idriga = 0;
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
+            sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
             sb.AppendFormat("WHERE iddoc = {0} ", rigaDaAutorizzare.IdDoc);
             sb.Append("ORDER BY idriga ");
             DataTable dtAut = new DataTable();
@@ -626,7 +626,7 @@ namespace Pellarex.Operativi
             if (Autorizzato)
             {
                 sb.Clear();
-                sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
+                sb.AppendFormat("SELECT * FROM {0} ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
                 sb.AppendFormat("WHERE iddoc = {0} ", rigaDaAutorizzare.IdDoc);
                 sb.AppendFormat("AND idriga > {0} ", idriga);
                 sb.Append("AND StatoAutorizzazione = 3 ");

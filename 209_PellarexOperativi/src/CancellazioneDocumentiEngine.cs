@@ -122,12 +122,12 @@ namespace Pellarex.Operativi
             TempTable temp = null;
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     // Active and passive documents share the row type but are read by different
                     // stored procedures. Rows are ordered by date, then number.
                     temp = CreateTempTableSP<RigaDocumentoDaCancellare>("Documenti", "ATTReadCancellazioneDocumenti", parameters, "DataDocumento, NumeroDocumento");
                     break;
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     temp = CreateTempTableSP<RigaDocumentoDaCancellare>("Documenti", "PASReadCancellazioneDocumenti", parameters, "DataDocumento, NumeroDocumento");
                     break;
             }

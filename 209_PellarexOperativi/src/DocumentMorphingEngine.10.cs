@@ -186,7 +186,7 @@ namespace Pellarex.Operativi
 
             // Conai columns exist only for Attivo/AttivoNC origins; the GROUP BY adds them under
             // the same test.
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo ||
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo ||
                 UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.AttivoNC)
             {
                 sb.Append(", TS.PercEsenzConai, ImportoContributoConaiTONEURO ");
@@ -302,7 +302,7 @@ namespace Pellarex.Operativi
                 sb.Append(", TS.Deposito ");
             }
 
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo ||
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo ||
                 UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.AttivoNC)
             {
                 sb.AppendFormat(", TS.PercEsenzConai, ImportoContributoConaiTONEURO ");
@@ -350,7 +350,7 @@ namespace Pellarex.Operativi
 
             // Resolves {A}: the customer register for Attivo/AttivoNC origins, the supplier
             // register otherwise. Nothing changes when no join was added.
-            sb.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo ||
+            sb.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo ||
             UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.AttivoNC ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
 
             DataTable dtResult = new DataTable();

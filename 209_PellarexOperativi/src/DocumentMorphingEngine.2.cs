@@ -79,7 +79,7 @@ namespace Pellarex.Operativi
             // The sales and order columns are appended only when the source document family is
             // Attivo or OrdVendita. The same test is repeated four times here and four times in
             // the SELECT list, and each pair must stay identical.
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", CodCommessa, CodSottocommessa, TipoOrdine, RiferimentoTipoDocumento, RiferimentoNumeroDocumento, RiferimentoDataDocumento, RiferimentoCommessaConvenzione ");
                 sb.Append(", RiferimentoTipoDocumento2, RiferimentoNumeroDocumento2, RiferimentoDataDocumento2, RiferimentoCommessaConvenzione2, RiferimentoTipoDocumento3, RiferimentoNumeroDocumento3 ");
@@ -87,13 +87,13 @@ namespace Pellarex.Operativi
                 sb.Append(", CodiceDestinatario");
             }
             sb.Append(", IdDichiarazione, IdDichiarazione2 ");
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", SoggettoARitenutaAccontoAttiva, PercentualeRitenutaAccontoAttiva, RitenutaAccontoManuale, SoggettoARitenutaAccontoAttivaRighe, ForzaChiusuraRiga, CodCDC, CodSottoCDC, IdAnagraficaRiferimento, IdAnagraficaSpedizione, NumeroOrdineCliente, DataNumeroOrdineCliente, Qta, ServizioPrepagato, SoggettoSuperBonus ");
             }
             sb.Append(", NrProgressivoRiga, IdAgente2, IdCapoArea1, IdCapoArea2, GestioneAgentiinTesta ");
             sb.Append(", AddebitaSpeseSpedizione, UsaCategorieCostoTrasporto, CodTipoTariffario, CodNetwork ");
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", DataConsegnaVettore, OraConsegnaVettore, CodTipoConsegna ");
             }
@@ -140,7 +140,7 @@ namespace Pellarex.Operativi
             sb.Append(" GestitoDettagliOrUbicazioni, ISNULL(GestitoVarianti,0), ISNULL(NrVarianti,0), DettagliManuali, CodCausaleAnaCom, ISNULL(IdMovCdcDettagliManuale,0), ANADettaglio, CodConto, ScontoAValore ");
             // This condition must match its counterpart in the INSERT column list, or the two
             // lists end up with different column counts or shifted columns.
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", CodCommessa, CodSottocommessa, TipoOrdine, RiferimentoTipoDocumento, RiferimentoNumeroDocumento, RiferimentoDataDocumento, RiferimentoCommessaConvenzione ");
                 sb.Append(", RiferimentoTipoDocumento2, RiferimentoNumeroDocumento2, RiferimentoDataDocumento2, RiferimentoCommessaConvenzione2, RiferimentoTipoDocumento3, RiferimentoNumeroDocumento3 ");
@@ -148,13 +148,13 @@ namespace Pellarex.Operativi
                 sb.Append(", CodiceDestinatario");
             }
             sb.Append(", IdDichiarazione, IdDichiarazione2 ");
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", SoggettoARitenutaAccontoAttiva, PercentualeRitenutaAccontoAttiva, RitenutaAccontoManuale, SoggettoARitenutaAccontoAttivaRighe, ForzaChiusuraRiga, CodCDC, CodSottoCDC, IdAnagraficaRiferimento, IdAnagraficaSpedizione, NumeroOrdineCliente, DataNumeroOrdineCliente, Qta, ServizioPrepagato, SoggettoSuperBonus  ");
             }
             sb.Append(", NrProgressivoRiga, IdAgente2, IdCapoArea1, IdCapoArea2, GestioneAgentiinTesta ");
             sb.Append(", AddebitaSpeseSpedizione, UsaCategorieCostoTrasporto, CodTipoTariffario, CodNetwork ");
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", DataConsegnaVettore, OraConsegnaVettore, CodTipoConsegna ");
             }
@@ -207,7 +207,7 @@ namespace Pellarex.Operativi
             sb.Append("IdRigaLinkDoc, RigaAccorpata, ImportoSconto, IdMovCdcManuale, IdMovComManuale, IdMovCdcDettagliManuale, QtaNonFatturata ");
             // ChiudiRigaLinkDoc is copied only for the Attivo and OrdVendita families. This
             // condition must match the one in the SELECT list below.
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", ChiudiRigaLinkDoc ");
             }
@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
             sb.Append(" SELECT IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti, IdDocRelationInfo, IdRigaElaborazione, IdDoc, IdRiga, NrRiga,  TipoRiga, CodArt, Descrizione, ");
             sb.Append(" Deposito, CodCausale, CodUnMis, Qta, ValoreUnitario, PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore, Imponibile, Imposta, Totale, NrColli, PesoNetto, PesoLordo, Cubaggio, ");
             sb.Append(" DataPresuntaConsegna, IdRigaLinkDoc, RigaAccorpata, ImportoSconto, IdMovCdcManuale, IdMovComManuale, IdMovCdcDettagliManuale, QtaNonFatturata ");
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdVendita)
             {
                 sb.Append(", ChiudiRigaLinkDoc ");
             }

@@ -44,7 +44,7 @@ namespace Pellarex.Operativi
 
             // {C} is replaced only after both halves are appended, so both read the same table.
             // Only the Attivo family reads the ATT table; every other family reads PAS.
-            stringBuilder.Replace("{C}", Common.UtilityGestionale.TipoFamiglia(documentMorphingEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
+            stringBuilder.Replace("{C}", Common.UtilityGestionale.TipoFamiglia(documentMorphingEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
 
             DataTable righeServizieTrasporto = new DataTable();
             db.ExecuteRead(righeServizieTrasporto, stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
@@ -86,7 +86,7 @@ namespace Pellarex.Operativi
             //Carica i dati presenti nella coda documento del documento sorgente
             stringBuilder.Append("SELECT * FROM {C} ");
             stringBuilder.Append("WHERE IdDoc = @IdDoc");
-            stringBuilder.Replace("{C}", Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo
+            stringBuilder.Replace("{C}", Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo
                                             || Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.PuntoCassa
                     ? "ATTDocCoda"
                     : "PASDocCoda");
@@ -138,7 +138,7 @@ namespace Pellarex.Operativi
 
                 stringBuilder.AppendFormat("FROM {0} L ", ((AbstractPagedData)Entity.TabelleLinkEvasioneDocumenti).TableName);
                 stringBuilder.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ",
-                    Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo
+                    Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo
                                             || Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.PuntoCassa
                             ? "ATTDocCoda"
                             : "PASDocCoda");
@@ -168,7 +168,7 @@ namespace Pellarex.Operativi
                         stringBuilder.Append("SELECT PercSconto, PercMagg ");
                         stringBuilder.AppendFormat("FROM {0} L ", ((AbstractPagedData)Entity.TabelleLinkEvasioneDocumenti).TableName);
                         stringBuilder.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ",
-                                                            Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo
+                                                            Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo
                                                             || Common.UtilityGestionale.TipoFamiglia(((Pellarex.Common.DocumentMorphingEntity)this.Entity).TipoDocumentoOrigine) == TipoFamigliaDocumento.PuntoCassa
                                             ? "ATTDocCoda"
                                             : "PASDocCoda");
@@ -270,7 +270,7 @@ namespace Pellarex.Operativi
 
             // i dati del trasporto vengono passati alla scheda trasporto solo per i documenti attivi
             // ma non per le note di credito
-            if (Common.UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.Attivo
+            if (Common.UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloAttivo
                 && this.Entity.TipoDocumentoDestinazione != TipologiaDocumento.A07_NotaDiCredito)
             {
                 this.CompilaCodaSchedaTrasporto(entityDestinazione, codaSorgenteEntity);

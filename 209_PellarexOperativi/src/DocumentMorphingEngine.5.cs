@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
       }
       // Sales and point-of-sale documents use the ATT tables, and every other family uses the PAS
       // tables.
-      bool flag1 = UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendite;
+      bool flag1 = UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo;
       bool flag2 = UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.PuntoVendita;
       // Replace swaps every occurrence, so it has to run after both branches are fully built.
       cSqlText1.Replace("{R}", flag1 || flag2 ? "ATTDocRighe" : "PASDocRighe");

@@ -348,7 +348,7 @@ namespace Pellarex.Operativi
                 TipoFamigliaDocumento famiglia;
                 if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.ConsegnaInvio)
                 {
-                    famiglia = TipoFamigliaDocumento.Vendita;
+                    famiglia = TipoFamigliaDocumento.CicloAttivo;
                 }
                 else
                 {

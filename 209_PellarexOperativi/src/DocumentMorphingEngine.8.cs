@@ -53,7 +53,7 @@ namespace Pellarex.Operativi
             dp.Add(new DataParameter("@Anno", DataType.Int, anno));
             // The family is always Vendite, so only sales order classes and sales delivery note
             // books are found.
-            dp.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.Vendite));
+            dp.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.CicloAttivo));
             DataTable dtRiferimento = new DataTable();
             db.ExecuteRead(dtRiferimento, sbQuery.ToString(), dp);
 
@@ -205,7 +205,7 @@ namespace Pellarex.Operativi
             dpNote.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@idRottura", DataType.Int, idRottura));
-            dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Note));
+            dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             dpNote.Add(new DataParameter("@descrizione", DataType.String, noteRiga));
 
             DataDB db = DataDBFactory.DBCreate();

@@ -171,7 +171,7 @@ namespace Pellarex.Operativi
             gv_sql.AppendFormat("INNER JOIN {0} AS Simulazione ON D.IdDoc = Simulazione.IdDoc AND D.IdRiga = Simulazione.IdRiga ", documentMorphingEntity.TabelleLinkEvasioneDocumenti.TableName);
             gv_sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
 
-            gv_sql.Replace("{D}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Vendite || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Service ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            gv_sql.Replace("{D}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Service ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             this.mDettaglioEvasione = df.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(gv_sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
         }
 

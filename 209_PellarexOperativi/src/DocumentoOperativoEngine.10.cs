@@ -27,11 +27,11 @@ namespace Pellarex.Operativi
                 if ((this.Entity.EntityState == CardEntityState.Modified) || (this.Entity.EntityState == CardEntityState.Deleted))
                 {
                     bool flag = false;
-                    if (this.Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Vendita)
+                    if (this.Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo)
                     {
                         flag = true;
                     }
-                    if (this.Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Acquisto)
+                    if (this.Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloPassivo)
                     {
                         // Purchase documents are processed only when the company's account
                         // parameters do not mark it as exempt. Any family other than sales or

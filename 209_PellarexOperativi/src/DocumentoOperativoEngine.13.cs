@@ -72,7 +72,7 @@ namespace Pellarex.Operativi
 
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.Reso:
                     tipoDocumentoBase = "ATTDocTeste";
                     tipoRighe = "ATTDocRighe";
@@ -80,7 +80,7 @@ namespace Pellarex.Operativi
                     tipoMovimentoDettagli = "ATTDocDettaglioMovimentazione";
                     break;
 
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     tipoDocumentoBase = "PASDocTeste";
                     tipoRighe = "PASDocRighe";
                     tipoDettagliRighe = "PASDocDettaglioRighe";
@@ -163,7 +163,7 @@ namespace Pellarex.Operativi
         private bool RigheMovimentoMagazzino()
         {
             if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a =>
-            (a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Merce || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
+            (a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Merce || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
                 && a.IsRigaDiMagazzino) > 0)
             {
                 return true;
@@ -190,7 +190,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private bool KitNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Merce)
+            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Merce)
             {
                 if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Kit && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
@@ -214,7 +214,7 @@ namespace Pellarex.Operativi
 
         private bool BundleNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Merce)
+            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Merce)
             {
                 if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Bundle && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {

@@ -160,8 +160,8 @@ namespace Pellarex.Operativi
                         // Supplier documents update counterpart products only once registered,
                         // customer documents only once issued. These flags may already have been
                         // cleared by the approval step.
-                        if ((Entity.TipoFamiglia == TipoFamigliaDocumento.Fornitore && Entity.Registrato)
-                            || (Entity.TipoFamiglia == TipoFamigliaDocumento.Cliente && Entity.Emesso))
+                        if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo && Entity.Registrato)
+                            || (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && Entity.Emesso))
                         {
                             UpdateProdottiClienteFornitore(db, Segno.Positivo);
                         }
@@ -302,11 +302,11 @@ namespace Pellarex.Operativi
                 command.Clear();
                 // Customer documents use ATTDocAutorizzazioni. On insert, every other family goes
                 // to PASDocAutorizzazioni.
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Cliente)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     command.Append("DELETE FROM ATTDocAutorizzazioni ");
                 }
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Fornitore)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     command.Append("DELETE FROM PASDocAutorizzazioni ");
                 }
@@ -318,7 +318,7 @@ namespace Pellarex.Operativi
                     rigaAut.State = EntityState.Added;
                 }
 
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Cliente)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     db.ExecuteUpdate(Entity.RigheAutorizzazione, "Select * from ATTDocAutorizzazioni");
                     return;
@@ -335,11 +335,11 @@ namespace Pellarex.Operativi
             if (Entity.IdDichiarazione != 0 && !Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.DichiarazioniIntentoINPS))
             {
                 bool fattura = false;
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Cliente)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     fattura = true;
                 }
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Fornitore)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     // Supplier documents consume allowance only when the company is not flagged as
                     // exempt. Customer documents always do.

@@ -577,7 +577,7 @@ namespace Pellarex.Operativi
 			// Active-family documents use the active-cycle copy/paste schema; every other family
 			// uses the passive one.
 			Entity.SchemaImportazioneCopiaIncolla =
-				AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ?
+				AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ?
 					"CicloAttCopiaInc" : "CicloPasCopiaInc");
 			Entity.CheckAbilitazioneQuantitaNonFatturata();
 

@@ -39,7 +39,7 @@ namespace Pellarex.Operativi
 			ProprietaDocumentoOperativo proprieta;
 			// Customer orders share the sales properties with the Attivo family; every other
 			// family reads purchase properties.
-			if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.OrdineCliente)
+			if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.OrdineCliente)
 			{
 				proprieta = AlbeTorCommon.GetProprietaDocumentoVendita(AlbeTor, Entity.CodiceProprieta);
 			}
@@ -50,7 +50,7 @@ namespace Pellarex.Operativi
 			Entity.SetProprieta(proprieta, false);
 
 			// Needs a non-blank section. The section is keyed by the registration year.
-			if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo && !string.IsNullOrWhiteSpace(Entity.SezionaleIva))
+			if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && !string.IsNullOrWhiteSpace(Entity.SezionaleIva))
 			{
 				var sezionaleIva = AlbeTorCommon.GetSezionaleIva(AlbeTor, Entity.TipoRegistro, (short)Entity.DataRegistrazione.Year, Entity.SezionaleIva);
 				Entity.SetSezionaleIva(sezionaleIva);
@@ -211,7 +211,7 @@ namespace Pellarex.Operativi
 
 			// Only the Attivo family gets the active-cycle paste schema; all others get the
 			// passive one.
-			Entity.SchemaImportazioneCopiaIncolla = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "CicloAttCopiaInc" : "CicloPasCopiaInc");
+			Entity.SchemaImportazioneCopiaIncolla = AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "CicloAttCopiaInc" : "CicloPasCopiaInc");
 
 			Entity.CheckAbilitazioneQuantitaNonFatturata();
 
@@ -236,7 +236,7 @@ namespace Pellarex.Operativi
 
 			// Only the Attivo family reads ATTDocAutorizzazioni; all other families, customer
 			// orders included, read PASDocAutorizzazioni.
-			if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+			if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
 			{
 				builder.Append("FROM ATTDocAutorizzazioni ");
 			}

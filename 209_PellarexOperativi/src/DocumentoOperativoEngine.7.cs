@@ -43,7 +43,7 @@ namespace Pellarex.Operativi
             {
                 foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                 {
-                    if (riga.TipoRiga == TipoRigaDocumento.Commento)
+                    if (riga.TipoRiga == TipoRigaDocumento.Nota)
                         continue;
                     var tipoiva = Entity.CastellettoIvaEDI.LeggiTipoIva(riga.Iva);
 
@@ -142,7 +142,7 @@ namespace Pellarex.Operativi
                 var idin = CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 // Goods value for Intrastat leaves out comment and agricultural-deduction rows.
                 // Shipping is passed separately, not added to the sum.
-                var importoMerce = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(riga => (riga.TipoRiga != TipoRigaDocumento.Commento && riga.TipoRiga != TipoRigaDocumento.DetrazioneAgricola)).Sum(a => a.ImportoNettoRigaVB);
+                var importoMerce = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(riga => (riga.TipoRiga != TipoRigaDocumento.Nota && riga.TipoRiga != TipoRigaDocumento.DetrazioneAgricola)).Sum(a => a.ImportoNettoRigaVB);
                 idin.CheckUpdate(messageList, importoMerce, Entity.CodaDocumento.SpeseSpedizioneVB, Entity.DataRegistrazione.Year, Entity.TestaIntrastat, Entity.CausaleIntrastat);
             }
             if (Entity.GeneraScadenze)

@@ -31,7 +31,7 @@ namespace Pellarex.Operativi
 
             // VenditeDiretto counts as a sale. Every other family, including any added later, gets
             // the purchases wording.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite || Entity.TipoFamiglia == TipoFamigliaDocumento.VenditeDiretto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.VenditeDiretto)
             {
                 tipoDocString = new TextItem("le Vendite", -1).ToString();
             }

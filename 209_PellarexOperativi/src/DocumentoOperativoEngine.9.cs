@@ -24,7 +24,7 @@ namespace Pellarex.Operativi
             DataTable result = new DataTable();
             // Purchase-family documents use the PAS function and table. Every other family uses
             // ATT.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 db.ExecuteRead(result, "SELECT StatoChiusura = [dbo].PASGetStatoChiusuraDocumento(@TipoDocumento, @IdDocumento)", parametri);
             }
@@ -42,7 +42,7 @@ namespace Pellarex.Operativi
                 parametri.Add(new DataParameter("@StatoChiusura", DataType.Int, Entity.StatoChiusura));
 
                 StringBuilder sql = new StringBuilder();
-                sql.AppendFormat("UPDATE {0} SET StatoChiusura = @StatoChiusura ", Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto ? "PASDocTeste" : "ATTDocTeste");
+                sql.AppendFormat("UPDATE {0} SET StatoChiusura = @StatoChiusura ", Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo ? "PASDocTeste" : "ATTDocTeste");
                 sql.Append("WHERE IdDoc = @IdDocumento AND TipoDocumento = @TipoDocumento ");
 
                 db.ExecuteCommand(sql.ToString(), parametri);

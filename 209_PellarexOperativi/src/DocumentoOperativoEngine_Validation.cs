@@ -79,7 +79,7 @@ namespace Pellarex.Operativi
             // Gift and note rows are left out of the per-row checks and the quantity-detail check.
             var righe = Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                 .Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != TipoRigaDocumento.Omaggio &&
-                   !(righeDocumento.TipoRiga == TipoRigaDocumento.Note));
+                   !(righeDocumento.TipoRiga == TipoRigaDocumento.Nota));
 
             foreach (RigaDocumentoOperativo riga in righe)
             {
@@ -88,13 +88,13 @@ namespace Pellarex.Operativi
                     // The cast relies on every purchase-family document being a
                     // DocumentoAcquistoEntity. Percipiente purchases are exempt from the
                     // unit-of-measure warning.
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
                         && !((DocumentoAcquistoEntity)Entity).Impostazioni.IsPercipiente)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                     }
 
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     {
                         // Applies only when the accounting document's total is non-zero. With
                         // PromozioniScontoMerce on, a row with Sconto1 of 100 is free goods and is

@@ -96,7 +96,7 @@ namespace Pellarex.Operativi
         {
             DataParameters param = base.GetRecordSelections();
             // For sales, only issued documents are counted.
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Uses the real header table directly rather than the "TESTA" placeholder, so the
                 // translation pass leaves this one alone.
@@ -111,7 +111,7 @@ namespace Pellarex.Operativi
 
             // For purchases, only registered documents are counted unless IncludiFattureNumerata
             // is set. Other document families get neither filter.
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti && !this.Entity.IncludiFattureNumerata)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo && !this.Entity.IncludiFattureNumerata)
             {
                 param.Add(new DataParameter(
                     "Registrato",

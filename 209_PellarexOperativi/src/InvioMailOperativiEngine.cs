@@ -141,8 +141,8 @@ namespace Pellarex.Operativi
             // Offers are stored in the active tables, so Attivo and Offerta both read ATT tables.
             // Every other family reads PAS tables. AggiornaDocumento and LeggiInfoDocumento must
             // use the same choice.
-            sb.AppendFormat("FROM {0} T ", (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste");
-            sb.AppendFormat("INNER JOIN {0} PROP ", (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTProprieta" : "PASProprieta");
+            sb.AppendFormat("FROM {0} T ", (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste");
+            sb.AppendFormat("INNER JOIN {0} PROP ", (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTProprieta" : "PASProprieta");
             sb.Append("ON T.CodProprieta = PROP.CodProprieta ");
 
             // The join is aliased C because SqlSlave and FiltriPerTipoDocumento use C.CodClasse
@@ -218,7 +218,7 @@ namespace Pellarex.Operativi
             var sb = new StringBuilder();
             var param = new DataParameter("@IdDoc", DataType.Int, mail.IdDocumento);
 
-            sb.Append(string.Format("UPDATE {0} SET Inviato = 1 ", (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste"));
+            sb.Append(string.Format("UPDATE {0} SET Inviato = 1 ", (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste"));
             sb.Append("WHERE IdDoc = @IdDoc ");
 
             // The update runs on the connection passed in by the caller, not on a new one.
@@ -234,9 +234,9 @@ namespace Pellarex.Operativi
             // Offerta has no case here, so it gets an empty name, the same as Tutto.
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Attivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     return "ATTDocTeste";
-                case TipoFamigliaDocumento.Passivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocTeste";
                 case TipoFamigliaDocumento.Contabile:
                     return "COGPrimeNoteTeste";
@@ -259,7 +259,7 @@ namespace Pellarex.Operativi
             var param = new DataParameter("@IdDoc", DataType.Int, ((FincatoDocumentoOperativoEntity)reportEntity).IdDocumento);
 
             SqlText.Append("SELECT NumeroDocumento, DataDocumento, Accompagnatoria ");
-            SqlText.AppendFormat("FROM {0} ", (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste");
+            SqlText.AppendFormat("FROM {0} ", (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste");
             SqlText.Append("WHERE IdDoc = @IdDoc ");
 
             DataTable dt = new DataTable();
@@ -279,7 +279,7 @@ namespace Pellarex.Operativi
         {
             StringBuilder sb = new StringBuilder();
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sb.Append("(@TipoDocumento = 2 AND ( Len(ISNULL(@Numerazione,'')) = 0 ");
                 sb.Append(    "OR T.CodClasse = @Numerazione) ");
@@ -292,7 +292,7 @@ namespace Pellarex.Operativi
                 sb.Append(    "OR T.SezionaleIva = @Numerazione)	) ");
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Passivo)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 sb.Append("(@TipoDocumento IN (11,17) AND ( Len(ISNULL(@Numerazione,'')) = 0 ");
                 sb.Append(	"OR T.CodClasse = @Numerazione) ");

@@ -220,7 +220,7 @@ namespace Pellarex.Operativi
         {
             DataDB db = EstroAF.DataDBFactory.DBCreate();
             StringBuilder sql = new StringBuilder();
-            sql.AppendFormat("SELECT * FROM {0} ", Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
+            sql.AppendFormat("SELECT * FROM {0} ", Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
             sql.AppendFormat("WHERE iddoc = {0} ", Entity.RigaDocdaAutorizzare.IdDoc);
 
             DataTable tabella = new DataTable();
@@ -345,7 +345,7 @@ namespace Pellarex.Operativi
                 
             DataDB db = EstroAF.DataDBFactory.DBCreate();
             StringBuilder sql = new StringBuilder();
-            sql.AppendFormat("SELECT * FROM {0} ", Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
+            sql.AppendFormat("SELECT * FROM {0} ", Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocAutorizzazioni" : "PASDocAutorizzazioni");
             sql.AppendFormat("WHERE iddoc = {0} ", Entity.IdDoc);
 
 

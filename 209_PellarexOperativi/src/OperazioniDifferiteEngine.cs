@@ -241,7 +241,7 @@ namespace Pellarex.Operativi
 
             string numeroMin = string.Empty;
             
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 numeroMin = "ATTDocTeste";
             }
@@ -465,11 +465,11 @@ namespace Pellarex.Operativi
                             documento.OpzioniDocumento.RegistraMagazzino = Entity.RegistrazioneMagazzino;
                         }
 
-                        if (documento.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+                        if (documento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             ((ImpostazioniVendite)documento.Impostazioni).IncludiClientiFidoBloccante = Entity.IncludiClientiFidoBloccante;
                         }
-                        if (documento.TipoFamiglia == TipoFamigliaDocumento.Passivo)
+                        if (documento.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
                             // The passive family expects the wizard entity to be an
                             // OperazioniDifferiteAcquistiEntity. Any other type throws
@@ -694,7 +694,7 @@ namespace Pellarex.Operativi
 
             // Active documents are listed by date and number. Passive ones are listed by date and
             // IdDoc.
-            if (tipoFamiglia == TipoFamigliaDocumento.Attivo)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sql.Append("ORDER BY DataDocumento, NumeroDocumento ");
             }
@@ -868,7 +868,7 @@ namespace Pellarex.Operativi
         {
             StringBuilder sql = new StringBuilder();
             // Filtri per gli attivi; 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Questi tipi usano il codice classe come codice di numerazione
                 sql.Append("(@TipoDocumento = 2 AND ( Len(ISNULL(@Numerazione,'')) = 0 ");
@@ -884,7 +884,7 @@ namespace Pellarex.Operativi
                 sql.Append("OR TESTE.SezionaleIva = @Numerazione)	) ");
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Passivo)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 // Questi tipi usano il codice classe come codice di numerazione
                 sql.Append("(@TipoDocumento IN (11,16,17) AND ( Len(ISNULL(@Numerazione,'')) = 0 ");
@@ -1014,12 +1014,12 @@ namespace Pellarex.Operativi
             // @TipoFamiglia is not passed to the stored procedure.
             if (this.mItemName == "OperazioniDifferite")
             {
-                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.Attivo));
+                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.CicloAttivo));
             }
 
             if (this.mItemName == "OperazioniDifferitePAS")
             {
-                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.Passivo));
+                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.CicloPassivo));
             }
 
             db.ExecuteStoredProc("SSTCancellaStatoOperazioniDifferite", param);
@@ -1090,12 +1090,12 @@ namespace Pellarex.Operativi
             // query.
             if (this.mItemName == "OperazioniDifferite")
             {
-                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.Attivo));
+                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.CicloAttivo));
             }
 
             if (this.mItemName == "OperazioniDifferitePAS")
             {
-                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.Passivo));
+                param.Add(new DataParameter("@TipoFamiglia", DataType.String, TipoFamigliaDocumento.CicloPassivo));
             }
             sql.Append("SELECT Entita FROM SSTOperazioniDifferite WHERE IdOperazioniDifferite = @IdOperazioniDifferite AND TipoFamiglia = @TipoFamiglia ");
 

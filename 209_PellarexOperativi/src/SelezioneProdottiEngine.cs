@@ -126,7 +126,7 @@ namespace Pellarex.Operativi
 
             #region Riga Intervento
             rowParam.Articolo = this.Entity.ServizioManutenzione;
-            rowParam.TipoRiga = Pellarex.Enum.TipoRigaDocumento.RigaDiServizio;
+            rowParam.TipoRiga = Pellarex.Enum.TipoRigaDocumento.Servizio;
             rowParam.IdAnagrafica = this.Entity.IdAnagrafica;
             rowParam.DataRegistrazione = this.Entity.DataRegistrazione;
             rowParam.DataDocumento = this.Entity.DataDocumento;

@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
             sb.Append("R.CodArt = @Articolo AND T.DataDocumento BETWEEN @DataDocumentoDa AND @DataDocumentoA AND ");
             // The document family picks which document types count and whether each must be
             // registered or emitted.
-            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo)
+            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 sb.Append("((T.TipoDocumento = 2 AND T.Registrato = 1) OR (T.TipoDocumento = 3 AND T.Emesso = 1) ");
                 sb.Append("OR (T.TipoDocumento = 1 AND T.Emesso = 1) OR (T.TipoDocumento IN (4,6) AND T.Registrato = 1)) ");
@@ -169,12 +169,12 @@ namespace Pellarex.Operativi
             sb.Append("GROUP BY R.IdDoc, R.IdRiga, R.TipoRiga, CASE WHEN R.TipoRiga = 3 THEN DE.Chiusa ELSE CONVERT(bit, 0) END) ");
             // Placeholders are replaced once the CTE text is complete and before the outer SELECT
             // is added, which names its tables directly.
-            sb.Replace("{T}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
-            sb.Replace("{R}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo ? "ATTDocRighe" : "PASDocRighe");
-            sb.Replace("{DR}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sb.Replace("{DM}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
-            sb.Replace("{DE}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.Attivo)
+            sb.Replace("{T}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            sb.Replace("{R}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            sb.Replace("{DR}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sb.Replace("{DM}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sb.Replace("{DE}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            if (UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumento) == Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 sb.Append("SELECT TipoDocumento, NumeroDocumento, DataDocumento, ValoreUnitario, Divisa = ATTDocTeste.CodDivisa, PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore, UnitaMisura = CodUnMis, ");
                 sb.Append("ValoreAcquistoVB, A.IdAnagrafica, A.RagioneSociale, Qta, CP.CodPagamento, DescrizionePagamento = CP.Descrizione ");

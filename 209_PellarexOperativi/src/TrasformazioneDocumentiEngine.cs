@@ -373,7 +373,7 @@ namespace Pellarex.Operativi
 
             //Imposta anche la data del documento
 
-            if (UtilityGestionale.TipoFamiglia(this.mEntityDestinazione.TipoDocumento) == TipoFamigliaDocumento.FamigliaAcquisti)
+            if (UtilityGestionale.TipoFamiglia(this.mEntityDestinazione.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
                 this.mEntityDestinazione.DataDocumento = this.mEntityDestinazione.DataRegistrazione;
 
             // Competence and VAT dates are left out of the header copy. They are filled from
@@ -553,7 +553,7 @@ namespace Pellarex.Operativi
             // The automatic comment setting comes from the company parameters of the destination's
             // family, sales or purchases.
             bool commento = false;
-            if (this.mEntityDestinazione.TipoFamiglia == TipoFamigliaDocumento.FamigliaVendite)
+            if (this.mEntityDestinazione.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 commento = AlbeTorCommon.GetParametriAziendaVendite(this.AlbeTor).GeneraCommentoAutomatico;
             }

@@ -37,7 +37,7 @@ namespace Pellarex
 			{
 				// The family is set after the base constructor, so this value always wins over any
 				// set there.
-				FamigliaDocumento = Enum.TipoFamigliaDocumento.Vendite;
+				FamigliaDocumento = Enum.TipoFamigliaDocumento.CicloAttivo;
 			}
 
 			protected override void OnIsValid(EstroAF.MessageList messageList)

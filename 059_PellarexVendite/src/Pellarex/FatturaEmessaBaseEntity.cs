@@ -34,7 +34,7 @@ namespace Pellarex
 			/// Restituisce il tipo di famiglia di documenti di questa entità.
 			/// </summary>
 			public override Enum.TipoFamigliaDocumento TipoFamiglia {
-				get { return Enum.TipoFamigliaDocumento.Vendite; }
+				get { return Enum.TipoFamigliaDocumento.CicloAttivo; }
 			}
 
 			/// <summary>

@@ -539,7 +539,7 @@ namespace Pellarex.Common
             foreach (var righeMaterialiDettagliNota in righeMaterialiDettagliGroupedNota)
             {
                 RigaDocumentoBase rigaDocumentoBase = (RigaDocumentoBase)this.AggiungiRigaDocumento(documentoEntity);
-                rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Descrittiva;
+                rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Nota;
                 rigaDocumentoBase.Descrizione = DeterminaNotaRiferimento(righeMaterialiDettagliNota);
                 
             }
@@ -560,7 +560,7 @@ namespace Pellarex.Common
                     // A note whose text already appears on any descriptive row of the document is
                     // skipped. The same note linked from several proposals is therefore written
                     // once.
-                    if (documentoEntity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Descrittiva && a.Descrizione == nota).Count() == 0)
+                    if (documentoEntity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.Descrizione == nota).Count() == 0)
                     {
                         // Both maxima are taken over the rows present before the new row is added.
                         // Example: if the highest NumeroRiga is 30 and the highest IdRiga is 45,
@@ -575,7 +575,7 @@ namespace Pellarex.Common
                         RigaDocumentoBase rigaDocumentoBase = (RigaDocumentoBase)this.AggiungiRigaDocumento(documentoEntity);
                         rigaDocumentoBase.NumeroRiga = maxNumeroRiga + 1;
                         rigaDocumentoBase.IdRiga = maxIdRiga + 1;
-                        rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Descrittiva;
+                        rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Nota;
                         rigaDocumentoBase.Descrizione = nota;
                     }
                 }

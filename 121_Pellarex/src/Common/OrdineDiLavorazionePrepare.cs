@@ -278,9 +278,9 @@ namespace  Pellarex.Common
                     }
                     // Descriptive rows copy only the description. Other rows take job and sub-job
                     // from the current row, which must be an order row for work.
-                    if (righeResult[i].TipoRiga == TipoRigaDocumento.DESCRITTIVA)
+                    if (righeResult[i].TipoRiga == TipoRigaDocumento.Nota)
                     {
-                        rigaOp.TipoRiga = TipoRigaDocumento.DESCRITTIVA;
+                        rigaOp.TipoRiga = TipoRigaDocumento.Nota;
                         rigaOp.Descrizione = righeResult[i].Descrizione;
                     }
                     else

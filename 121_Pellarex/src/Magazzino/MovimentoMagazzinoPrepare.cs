@@ -1321,7 +1321,7 @@ namespace Pellarex.Magazzino
             {
                 // Normal and descriptive rows become movement rows. Any other row type only adds
                 // to totaleAnalitico, and it needs rigaPadre already set.
-                if (riga.TipoRiga == TipoRigaDocumento.Normale || riga.TipoRiga == TipoRigaDocumento.Descrittiva)
+                if (riga.TipoRiga == TipoRigaDocumento.Normale || riga.TipoRiga == TipoRigaDocumento.Nota)
                 {
                     newRowDoc = (RigaDocumento)mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().CreateRow();
                     mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().Add(newRowDoc);

@@ -159,7 +159,7 @@ namespace Pellarex.Magazzino
                     }
                     else
                     {
-                        rigaScontrino.TipoRiga = Enum.TipoRigaDocumento.Descrittivo;
+                        rigaScontrino.TipoRiga = Enum.TipoRigaDocumento.Nota;
                         rigaScontrino.Descrizione = righeScontrino.name;
                     }
                     // Refunds come with negative values and are stored as positive with Reso set.

@@ -307,11 +307,11 @@ namespace Pellarex.Operativi
                     {
                         return null;
                     }
-                case Pellarex.Enum.TipoFamigliaDocumento.Attivo:
+                case Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo:
                     {
                         return "ATTDocTeste";
                     }
-                case Pellarex.Enum.TipoFamigliaDocumento.Passivo:
+                case Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo:
                     {
                         return "PASDocTeste";
                     }

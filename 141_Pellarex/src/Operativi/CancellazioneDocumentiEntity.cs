@@ -268,17 +268,17 @@ namespace Pellarex.Operativi
         {
             switch (mTipoFamiglia)
             {
-                case TipoFamigliaDocumento.NONE:
+                case TipoFamigliaDocumento.Nessuno:
                     {
                         return null;
                     }
 
-                case TipoFamigliaDocumento.ATTIVO:
+                case TipoFamigliaDocumento.CicloAttivo:
                     {
                         return "ATTDocTeste";
                     }
 
-                case TipoFamigliaDocumento.PASSIVO:
+                case TipoFamigliaDocumento.CicloPassivo:
                     {
                         return "PASDocTeste";
                     }

@@ -56,7 +56,7 @@ namespace Pellarex.Operativi
                     // all others SpesaVendita.
                     if (r.TipoRiga == TipoRigaDocumento.Spesa)
                     {
-                        if (TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+                        if (TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
                             tipoArticolo = TipoArticolo.SpesaAcquisto;
                         }

@@ -133,7 +133,7 @@ namespace Pellarex.Operativi
             {
                 // A document whose rows are all notes or Nessuno counts as having no rows.
                 // Example: two note rows still produce this error.
-                if (GetRigheDocumento().Count == 0 || this.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.TipoRiga != TipoRigaDocumento.RigaNota && a.TipoRiga != TipoRigaDocumento.Nessuno) == 0)
+                if (GetRigheDocumento().Count == 0 || this.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Nessuno) == 0)
                 {
                     messageList.Add(new MessageItem("Non è possibile numerare il documento in quanto non sono presenti righe. Salvare il documento senza numerarlo o aggiungere almeno una riga che non sia una nota.", -1, MessageType.Error));
                 }
@@ -224,7 +224,7 @@ namespace Pellarex.Operativi
             rule.Add(
                 new RowValidation<RigaDocumentoOperativo>()
                 {
-                    Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio || a.TipoRiga == TipoRigaDocumento.RigaRitenutaAcconto) && string.IsNullOrWhiteSpace(a.Articolo),
+                    Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.RigaRitenutaAcconto) && string.IsNullOrWhiteSpace(a.Articolo),
                     Message = (row, pos) => new MessageItem("Riga: {0} - Impostare codice articolo.", -1, MessageType.Error, pos)
                 }
             );
@@ -239,7 +239,7 @@ namespace Pellarex.Operativi
             rule.Add(
                 new RowValidation<RigaDocumentoOperativo>()
                 {
-                    Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio) && string.IsNullOrWhiteSpace(a.UnitaMisura),
+                    Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio) && string.IsNullOrWhiteSpace(a.UnitaMisura),
                     Message = (row, pos) => new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Error, pos)
                 }
             );
@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
             rule.Add(
                 new RowValidation<RigaDocumentoOperativo>()
                 {
-                    Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.RigaRitenutaAcconto || a.TipoRiga == TipoRigaDocumento.Bollo) && a.Quantita <= 0,
+                    Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.RigaRitenutaAcconto || a.TipoRiga == TipoRigaDocumento.Bollo) && a.Quantita <= 0,
                     Message = (row, pos) => new MessageItem("Riga: {0} - Impostare una quantità maggiore di zero.", -1, MessageType.Error, pos)
                 }
             );
@@ -259,7 +259,7 @@ namespace Pellarex.Operativi
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()
                     {
-                        Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio) && a.ValoreUnitario < 0,
+                        Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio) && a.ValoreUnitario < 0,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Il valore unitario è minore di zero, impostare un valore valido.", -1, MessageType.Error, pos)
                     }
                 );
@@ -271,7 +271,7 @@ namespace Pellarex.Operativi
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()
                     {
-                        Predicate = a => a.TipoRiga != TipoRigaDocumento.RigaNota && string.IsNullOrWhiteSpace(a.Iva),
+                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && string.IsNullOrWhiteSpace(a.Iva),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice iva.", -1, MessageType.Error, pos)
                     }
                 );
@@ -280,7 +280,7 @@ namespace Pellarex.Operativi
                     rule.Add(
                         new RowValidation<RigaDocumentoOperativo>()
                         {
-                            Predicate = a => a.TipoRiga != TipoRigaDocumento.RigaNota && string.IsNullOrWhiteSpace(a.ContoContabile),
+                            Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && string.IsNullOrWhiteSpace(a.ContoContabile),
                             Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la contropartita", -1, MessageType.Error, pos)
                         }
                     );
@@ -299,7 +299,7 @@ namespace Pellarex.Operativi
                     rule.Add(
                         new RowValidation<RigaDocumentoOperativo>()
                         {
-                            Predicate = a => a.TipoRiga != TipoRigaDocumento.RigaNota && a.TipoRiga != TipoRigaDocumento.Servizio && a.TipoRiga != TipoRigaDocumento.RigaRitenutaAcconto && a.TipoRiga != TipoRigaDocumento.Bollo &&
+                            Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && a.TipoRiga != TipoRigaDocumento.RigaRitenutaAcconto && a.TipoRiga != TipoRigaDocumento.Bollo &&
                                 string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
                             Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la causale principale", -1, MessageType.Error, pos)
                         }
@@ -307,7 +307,7 @@ namespace Pellarex.Operativi
                     rule.Add(
                         new RowValidation<RigaDocumentoOperativo>()
                         {
-                            Predicate = a => a.TipoRiga != TipoRigaDocumento.RigaNota && a.TipoRiga != TipoRigaDocumento.Servizio && a.TipoRiga != TipoRigaDocumento.RigaRitenutaAcconto && a.TipoRiga != TipoRigaDocumento.Bollo &&
+                            Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && a.TipoRiga != TipoRigaDocumento.RigaRitenutaAcconto && a.TipoRiga != TipoRigaDocumento.Bollo &&
                                 string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
                             Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il deposito di partenza", -1, MessageType.Error, pos)
                         }
@@ -320,7 +320,7 @@ namespace Pellarex.Operativi
                     {
                         Predicate = a =>
                             {
-                                if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
+                                if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
                                 {
                                     if (a.Causale1_MovimentoDaDepositoADeposito)
                                     {
@@ -337,7 +337,7 @@ namespace Pellarex.Operativi
                     {
                         Predicate = a =>
                             {
-                                if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
+                                if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
                                 {
                                     if (a.Causale1_MovimentoDaDepositoADeposito)
                                     {
@@ -356,7 +356,7 @@ namespace Pellarex.Operativi
                     {
                         Predicate = a =>
                         {
-                            if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
+                            if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
                             {
                                 if (a.Causale2_MovimentoDaDepositoADeposito)
                                 {
@@ -376,7 +376,7 @@ namespace Pellarex.Operativi
                     {
                         Predicate = a =>
                         {
-                            if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.RigaOmaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
+                            if (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Collegato)
                             {
                                 if (a.Causale1_MovimentoDaDepositoADeposito)
                                 {
@@ -432,7 +432,7 @@ namespace Pellarex.Operativi
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()
                     {
-                        Predicate = a => a.TipoRiga == TipoRigaDocumento.RigaOmaggio,
+                        Predicate = a => a.TipoRiga == TipoRigaDocumento.Omaggio,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Non è possibile inserire delle righe omaggio in un documento con scadenze manuali o chiusure", -1, MessageType.Error, pos)
                     }
                 );
@@ -443,7 +443,7 @@ namespace Pellarex.Operativi
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()
                     {
-                        Predicate = a => a.TipoRiga != TipoRigaDocumento.RigaNota && a.TipoRiga != TipoRigaDocumento.Bollo && a.FattoreConversione <= 0,
+                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Bollo && a.FattoreConversione <= 0,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il fattore di conversione", -1, MessageType.Error, pos)
                     }
                 );

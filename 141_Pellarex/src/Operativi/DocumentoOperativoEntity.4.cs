@@ -159,7 +159,7 @@ namespace Pellarex.Operativi
 
             // Text and comment lines, and lines without a VAT code, take no share. Ordering by
             // IdRiga fixes which line receives the leftover.
-            List<RigaDocumentoOperativo> LstRighe = this.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.TestoLibero && a.TipoRiga != TipoRigaDocumento.Commento && !String.IsNullOrWhiteSpace(a.Iva))
+            List<RigaDocumentoOperativo> LstRighe = this.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Nota && !String.IsNullOrWhiteSpace(a.Iva))
                                                                                         .OrderBy(a => a.IdRiga).ToList();
 
             // Shipping and collection charges count only when they are marked to be charged.
@@ -378,7 +378,7 @@ namespace Pellarex.Operativi
         /// </summary>
         public bool GeneraMovAnaCdcSpese()
         {
-            if ((TipoFamiglia == TipoFamigliaDocumento.Vendita || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
+            if ((TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
                 Impostazioni.ParametriAziendaAnaliticaEDI.SpeseVENInAnaCdc
                 : Impostazioni.ParametriAziendaAnaliticaEDI.SpeseACQInAnaCdc)
                 && GetRigheDocumento<RigaDocumentoOperativo>().Count() > 0)
@@ -402,7 +402,7 @@ namespace Pellarex.Operativi
             // say.
             if (!string.IsNullOrWhiteSpace(CodCausaleCommessa))
             {
-                if ((TipoFamiglia == TipoFamigliaDocumento.Vendita || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
+                if ((TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || TipoFamiglia == TipoFamigliaDocumento.VenditaManutenzioni ?
                     Impostazioni.ParametriAziendaAnaliticaEDI.SpeseVENInAnaCom
                     : Impostazioni.ParametriAziendaAnaliticaEDI.SpeseACQInAnaCom)
                     && GetRigheDocumento<RigaDocumentoOperativo>().Count() > 0)

@@ -44,8 +44,8 @@ namespace Pellarex.Operativi
             analiticaCDC.ForzaContoAnaliticoSeNonValorizzatoCdc = this.Impostazioni.ParametriAziendaAnaliticaEDI.ForzaContoAnaliticoSeNonValorizzatoCdc;
             // Sales and GestIncassi documents use the sales charge settings; all other families
             // use the purchase ones.
-            analiticaCDC.TipoContoSpesa = this.TipoFamiglia == TipoFamigliaDocumento.Vendita || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ?this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaCdcVen : this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaCdcAcq;
-            analiticaCDC.ContoSpeseSpecifico = this.TipoFamiglia == TipoFamigliaDocumento.Vendita || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ? this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaCdcSpeseVEN : this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaCdcSpeseACQ;
+            analiticaCDC.TipoContoSpesa = this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ?this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaCdcVen : this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaCdcAcq;
+            analiticaCDC.ContoSpeseSpecifico = this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ? this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaCdcSpeseVEN : this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaCdcSpeseACQ;
             analiticaCDC.MovimentiAnaliticiCDCSpese = this.mMovimentiAnaliticiCDCSpese;
             analiticaCDC.MovimentoAnaliticoDettagliatoCDC = this.mMovimentoAnaliticoCdcDettagli;
             analiticaCDC.CausaleAnalitica = this.CodCausaleCommessa;
@@ -116,8 +116,8 @@ namespace Pellarex.Operativi
             parametri.ForzaContoAnaliticoSeNonValorizzatoCom = this.Impostazioni.ParametriAziendaAnaliticaEDI.ForzaContoAnaliticoSeNonValorizzatoCom;
             // Sales and GestIncassi documents take the sales charge settings; all other families
             // take the purchase ones.
-            parametri.TipoContoSpesa = this.TipoFamiglia == TipoFamigliaDocumento.Vendita || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ? this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaComVen : this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaComAcq;
-            parametri.ContoSpeseSpecifico = this.TipoFamiglia == TipoFamigliaDocumento.Vendita || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ? this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaComSpeseVEN : this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaComSpeseACQ;
+            parametri.TipoContoSpesa = this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ? this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaComVen : this.Impostazioni.ParametriAziendaAnaliticaEDI.TipoContoSpeseAnaComAcq;
+            parametri.ContoSpeseSpecifico = this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || this.TipoFamiglia == TipoFamigliaDocumento.GestIncassi ? this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaComSpeseVEN : this.Impostazioni.ParametriAziendaAnaliticaEDI.CodContoAnaComSpeseACQ;
             // Only rows flagged to generate job-order postings become default rows.
             parametri.DefaultRighe = this.CreateDefaultRighePerCom(from r in this.GetRigheDocumento<RigaDocumentoOperativo>() where r.GeneraMovimentoAnaliticoCom select r);
             parametri.DefaultRigheSpese = this.CreateDefaultRigheSpesePerCom();

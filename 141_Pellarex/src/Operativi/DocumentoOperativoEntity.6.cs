@@ -91,7 +91,7 @@ namespace Pellarex.Operativi
             {
                 if (!DBHelper.IsNullDate(dataPresuntaConsegna))
                 {
-                    foreach (RigaDocumentoOperativo rigaDocumentoOperativo in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Descrizione || a.TipoRiga == Enum.TipoRigaDocumento.Normale))
+                    foreach (RigaDocumentoOperativo rigaDocumentoOperativo in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Nota || a.TipoRiga == Enum.TipoRigaDocumento.Normale))
                     {
                         if (isConsegnaRichiesta)
                             rigaDocumentoOperativo.DataPresConsegnaRichiesta = dataPresuntaConsegna;
@@ -143,7 +143,7 @@ namespace Pellarex.Operativi
 
             // When only gift rows carry amounts, the gift totals are re-read from the calculated
             // summary, after footer discounts.
-            if (GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != Enum.TipoRigaDocumento.Descrizione && a.TipoRiga != Enum.TipoRigaDocumento.RigaStampa && a.TipoRiga != Enum.TipoRigaDocumento.Omaggio).Count() == 0)
+            if (GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != Enum.TipoRigaDocumento.Nota && a.TipoRiga != Enum.TipoRigaDocumento.RigaStampa && a.TipoRiga != Enum.TipoRigaDocumento.Omaggio).Count() == 0)
             {
                 mCastellettoIvaInternal.Calcola();
                 TotaleImponibileOmaggi = mCastellettoIvaInternal.TotaleImponibile + mCastellettoIvaInternal.TotaleNonImponibile;
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
         protected virtual void SommaRighe()
         {
             // Description and print rows carry no amounts and are skipped.
-            var righeDocumenti = GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != Enum.TipoRigaDocumento.Descrizione && righeDocumento.TipoRiga != Enum.TipoRigaDocumento.RigaStampa);
+            var righeDocumenti = GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != Enum.TipoRigaDocumento.Nota && righeDocumento.TipoRiga != Enum.TipoRigaDocumento.RigaStampa);
 
             decimal totaleMerce = 0;
             decimal totaleImponibileOmaggi = 0;
@@ -472,7 +472,7 @@ namespace Pellarex.Operativi
             decimal totalePesoLordo = 0;
             decimal totaleCubaggio = 0;
 
-            var righeDocumenti = GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != Enum.TipoRigaDocumento.Descrizione && righeDocumento.TipoRiga != Enum.TipoRigaDocumento.RigaStampa);
+            var righeDocumenti = GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != Enum.TipoRigaDocumento.Nota && righeDocumento.TipoRiga != Enum.TipoRigaDocumento.RigaStampa);
             foreach (RigaDocumentoOperativo riga in righeDocumenti)
             {
                 totaleColli = riga.NumeroColli;

@@ -71,7 +71,7 @@ namespace Pellarex.Operativi
             parametriScadenze.AggiornaBancaScadenzeDitta = AggiornaBancaScadenzeDitta;
             // Purchases with Intrastat take the totals from the amount to pay and pass zero tax.
             // Every other document uses the VAT summary totals and tax.
-            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.Acquisto && Intrastat)
+            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo && Intrastat)
             {
                 parametriScadenze.Totale = TotaleDaPagare;
                 parametriScadenze.TotaleVB = TotaleDaPagareVB;
@@ -152,7 +152,7 @@ namespace Pellarex.Operativi
         private TipoSezioneContabile GetSezioneContabile()
         {
             TipoSezioneContabile sezioneContabile = TipoSezioneContabile.DareAvere;
-            if (this.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (this.TipoDocumento == TipologiaDocumento.NotaDiAccredito || this.TipoDocumento == TipologiaDocumento.NotaDiAccreditoPC)
                 {
@@ -223,7 +223,7 @@ namespace Pellarex.Operativi
             // Sales always take the year of the registration date. Purchases take it from the
             // registration or the document date depending on
             // CompetenzaIntrastatDaDataRegistrazione.
-            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.Vendita)
+            if (this.TipoFamiglia == Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo)
             {
                 parametriIntrastat.Anno = DataRegistrazione.Year;
             }
@@ -275,7 +275,7 @@ namespace Pellarex.Operativi
             Pellarex.Intrastat.ParametriGenerazioneIntrastatRiga riga;
 
             var righeDocumentoIntrastat = GetRigheDocumento<RigaDocumentoOperativo>().
-                Where(r => r.TipoRiga != TipoRigaDocumento.NonDefinito && r.TipoRiga != TipoRigaDocumento.Note);
+                Where(r => r.TipoRiga != TipoRigaDocumento.Nessuno && r.TipoRiga != TipoRigaDocumento.Nota);
 
             foreach (RigaDocumentoOperativo rigaDoc in righeDocumentoIntrastat)
             {
@@ -363,7 +363,7 @@ namespace Pellarex.Operativi
                             }
                             ;
                         })).
-                       Where(a => a.riga.TipoRiga == TipoRigaDocumento.Servizio || a.riga.TipoRiga == TipoRigaDocumento.Servizi).
+                       Where(a => a.riga.TipoRiga == TipoRigaDocumento.Servizio || a.riga.TipoRiga == TipoRigaDocumento.Servizio).
                        Select(a => a.riga);
                 parametriBlackList.ImponibileRigheServiziEscluse = righeServiziEscluse.ToList().Sum(a => a.ImponibileVB); ;
             }
@@ -418,7 +418,7 @@ namespace Pellarex.Operativi
             ObservableList<RigaDocumentoModifica> result = new ObservableList<RigaDocumentoModifica>();
             // Note rows are left out of the edit list, and each remaining row is mapped into a new
             // RigaDocumentoModifica.
-            foreach (RigaDocumentoOperativo t in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Note))
+            foreach (RigaDocumentoOperativo t in GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Nota))
             {
                 RigaDocumentoModifica row = new RigaDocumentoModifica();
                 EntityMapper.Copy(t, row);
@@ -454,7 +454,7 @@ namespace Pellarex.Operativi
                     GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, numeroRigaCorrente = numeroRigaCorrente + 1);
                 }
 
-                riga.TipoRiga = TipoRigaDocumento.Note;
+                riga.TipoRiga = TipoRigaDocumento.Nota;
                 riga.Descrizione = note[i].Descrizione;
                 riga.RigaChiusa = false;
                 riga.RigaChiusaManuale = false;
@@ -503,7 +503,7 @@ namespace Pellarex.Operativi
                     GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, numeroRigaCorrente++);
                 }
 
-                riga.TipoRiga = TipoRigaDocumento.Note;
+                riga.TipoRiga = TipoRigaDocumento.Nota;
                 riga.Descrizione = testorecord;
                 riga.RigaChiusa = false;
                 riga.RigaChiusaManuale = false;

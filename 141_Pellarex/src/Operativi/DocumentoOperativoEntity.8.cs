@@ -113,7 +113,7 @@ namespace Pellarex.Operativi
                     ignoraPropieta.Add("ImportoSconto");
                     // On sales documents the agent discount and commission amounts are not carried
                     // onto the free row either.
-                    if (TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         ignoraPropieta.Add("ImportoScontoAgenti");
                         ignoraPropieta.Add("ImportoProvvigioneAgenti");
@@ -283,7 +283,7 @@ namespace Pellarex.Operativi
         {
             // New item rows start at quantity 1 unless the settings ask for zero. Notes and
             // undefined rows always start at 0.
-            if (riga.TipoRiga != TipoRigaDocumento.Nota &&riga.TipoRiga != TipoRigaDocumento.NonDefinito 
+            if (riga.TipoRiga != TipoRigaDocumento.Nota &&riga.TipoRiga != TipoRigaDocumento.Nessuno 
                 && !Impostazioni.NuovaRigaQtaZero)
                 riga.Quantita = 1;
             else
@@ -578,7 +578,7 @@ namespace Pellarex.Operativi
                 // current value.
                 if(SoggettoDichiarazioneIntento || 
                     (controparteResult.TipoNazioneControparte == TipoNazione.Estero)
-                    || (controparteResult.TipoNazioneControparte ==TipoNazione.UE && TipoFamiglia == TipoFamigliaDocumento.Vendite))
+                    || (controparteResult.TipoNazioneControparte ==TipoNazione.UE && TipoFamiglia == TipoFamigliaDocumento.CicloAttivo))
                     EsenzioneSpeseCoda = true;
 
                 IdDichiarazione = controparteResult.IdDichiarazione;

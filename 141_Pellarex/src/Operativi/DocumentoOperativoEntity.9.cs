@@ -220,7 +220,7 @@ namespace Pellarex.Operativi
 
             // A description row without an article keeps its current text when the result carries
             // no description.
-            if (riga.TipoRiga != TipoRigaDocumento.Descrizione || (!String.IsNullOrWhiteSpace(riga.Articolo)) || riga.TipoRiga == TipoRigaDocumento.Descrizione && rigaDocumentoResult.Descrizione != null)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota || (!String.IsNullOrWhiteSpace(riga.Articolo)) || riga.TipoRiga == TipoRigaDocumento.Nota && rigaDocumentoResult.Descrizione != null)
                 riga.Descrizione = rigaDocumentoResult.Descrizione;
 
             riga.ContoContabile = rigaDocumentoResult.ContoContabile;
@@ -247,9 +247,9 @@ namespace Pellarex.Operativi
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnalitiaGestionale))
             {
-                if (riga.TipoRiga == TipoRigaDocumento.RigaArticolo ||
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo ||
                     riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaProduzione ||
-                    riga.TipoRiga == TipoRigaDocumento.Descrizione ||
+                    riga.TipoRiga == TipoRigaDocumento.Nota ||
                     riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaImpegnoProduzione ||
                     riga.TipoRiga == TipoRigaDocumento.Distinta)
                 {
@@ -464,9 +464,9 @@ namespace Pellarex.Operativi
             #region [==================== Inserimento Note esplose ====================]
             // Notes are inserted first, then electronic-waste contributions, then promotions. Each
             // step continues from the row number the previous one returns.
-            if (riga.TipoRiga == TipoRigaDocumento.RigaArticolo ||
+            if (riga.TipoRiga == TipoRigaDocumento.Articolo ||
                 riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaProduzione ||
-                riga.TipoRiga == TipoRigaDocumento.Descrizione ||
+                riga.TipoRiga == TipoRigaDocumento.Nota ||
                 riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaImpegnoProduzione ||
                 riga.TipoRiga == TipoRigaDocumento.ComponenteAggiuntivoServizio)
             {
@@ -511,7 +511,7 @@ namespace Pellarex.Operativi
         {
             // The query is copied with ToList before the loop so that removing rows does not
             // change the sequence being enumerated.
-            foreach (RigaDocumentoOperativo righeCancellare in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga == TipoRigaDocumento.Descrizione && righeDocumento.IsContributoRAEE == true).ToList())
+            foreach (RigaDocumentoOperativo righeCancellare in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga == TipoRigaDocumento.Nota && righeDocumento.IsContributoRAEE == true).ToList())
             {
                 GetRigheDocumento<RigaDocumentoOperativo>().Remove(righeCancellare);
 
@@ -535,11 +535,11 @@ namespace Pellarex.Operativi
             // 6 and another contribution at 7, only rows 4 and 5 are removed.
             foreach (RigaDocumentoOperativo righeDocumento in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(a => a.NumeroRiga > rigaSelezionata.NumeroRiga).OrderBy(a => a.NumeroRiga))
             {
-                if (righeDocumento.TipoRiga == TipoRigaDocumento.Descrizione && righeDocumento.IsContributoRAEE == true)
+                if (righeDocumento.TipoRiga == TipoRigaDocumento.Nota && righeDocumento.IsContributoRAEE == true)
                 {
                     righeCancellare.Add(righeDocumento);
                 }
-                else if (righeDocumento.TipoRiga == TipoRigaDocumento.RigaArticolo)
+                else if (righeDocumento.TipoRiga == TipoRigaDocumento.Articolo)
                 {
                     break;
                 }

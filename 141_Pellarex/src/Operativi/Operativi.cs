@@ -797,7 +797,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected virtual void CalcolaTotaliRigaAccise(global::RigaDocumentoResoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.RigaArticolo)
+            if (riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
                 // l'imponibile viene valorizzato inizialmente con l'ammontare delle accise
                 riga.Imponibile = riga.ImponibileVB;

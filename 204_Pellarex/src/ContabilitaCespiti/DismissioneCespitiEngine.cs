@@ -835,7 +835,7 @@ namespace Pellarex.ContabilitaCespiti
             primaNotaEntity.Commento = Entity.CommentoPrimaNota;
             primaNotaEntity.TotaleDocumento = importo;
             primaNotaEntity.TotaleDocumentoVB = importo;
-            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Enum.TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, Enum.TipoFamigliaDocumento.ContabilitaGenerale, Enum.TipoRegistro.Chiuso, Entity.SezionaleContabile);
+            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Enum.TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, Enum.TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Chiuso, Entity.SezionaleContabile);
             primaNotaEntity.Protocollo = numerazione.UltimoNumero;
             primaNotaEntity.Riferimento = numerazione.Riferimento;
             primaNotaEntity.Impostazioni.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));

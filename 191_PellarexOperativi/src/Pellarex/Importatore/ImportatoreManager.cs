@@ -1384,7 +1384,7 @@ namespace Pellarex.Importatore
 
             // Fee rows are added after conversion so they sit on the converted document, and
             // totals below are computed after them so the rivalsa and cassa amounts are included.
-            if (resultEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (resultEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 if ((resultEntity as DocumentoAcquistoEntity).GetDatiParcelle() != null)
                 {
@@ -1904,7 +1904,7 @@ namespace Pellarex.Importatore
             Entity.Categoria = mDocumentoOperativo.Impostazioni.Categoria;
             Entity.CausaleAnalitica = mDocumentoOperativo.CodCausaleCommessa;
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 var documentoVendita = mDocumentoOperativo as DocumentoVenditaEntity;
                 Entity.Agente = documentoVendita.Agente;
@@ -1913,7 +1913,7 @@ namespace Pellarex.Importatore
                 Entity.TipoDocumentoPrepagati = documentoVendita.TipoDocumentoPrepagati;
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 var documentoAcquisto = mDocumentoOperativo as DocumentoAcquistoEntity;
                 Entity.ReverseCharge = documentoAcquisto.ReverseCharge;
