@@ -194,7 +194,7 @@ namespace Pellarex.Operativi
                         long startDettaglioDistinta = Logger.StartTime("*** DAL DistintaBase ***");
                         DistintaBaseDataLayer dal = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
                         bool distintaBase = false;
-                        TipoDistintaBase tipoDistinta = TipoDistintaBase.None;
+                        TipoDistintaBase tipoDistinta = TipoDistintaBase.Nessuno;
                         dal.IsDistintaBase(mRigaDocumentoOperativoParamEntity.Articolo, ref distintaBase, ref tipoDistinta);
                         mEntityInstance.IsDistinaBase = distintaBase;
                         mEntityInstance.TipoDistinta = tipoDistinta;
@@ -729,7 +729,7 @@ namespace Pellarex.Operativi
                                 {
                                     if (((ProdottiArticoli)mProdottiOperativi).TipoArticoloProduzione == TipoArticoloProduzione.Produzione)
                                     {
-                                        if (mEntityInstance.TipoDistinta == TipoDistintaBase.None ||
+                                        if (mEntityInstance.TipoDistinta == TipoDistintaBase.Nessuno ||
                                             mEntityInstance.TipoDistinta == TipoDistintaBase.TRev ||
                                             mEntityInstance.TipoDistinta == TipoDistintaBase.PrevisioniVendita)
                                         {
@@ -790,9 +790,9 @@ namespace Pellarex.Operativi
                                     // deposito impostato, se il deposito di prelievo non è normale solo deposito di qualità
                                     if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                                     {
-                                        if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale)
+                                        if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                         {
-                                            if (edizDeposito.TipologiaDepositoQualita != TipoDepositoQualita.Normale)
+                                            if (edizDeposito.TipologiaDepositoQualita != TipoDepositoQualita.Operativo)
                                                 mEntityInstance.Deposito2 = mRigaDocumentoOperativoParamEntity.Deposito2;
                                         }
                                         else

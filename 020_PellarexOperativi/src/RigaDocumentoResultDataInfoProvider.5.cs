@@ -9,10 +9,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using static Pellarex.EstroAF.GenericExtensions;
 using Pellarex.Acquisti;
-using static Pellarex.Common.UtilityGestionale.GestioneLottiDataLayer;
 using static Pellarex.Common.ProdottiArticoli;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -72,7 +71,7 @@ namespace Pellarex.Operativi
             // Only normal lines of a promotion qualify, and only when the quantity reaches at
             // least one full promotion block.
             if (mEntityInstance.PrezziProdotto.Dettaglio.TipoPromozione == TipoPromozione.Promozione
-                && mEntityInstance.TipoRiga == TipoRigaDocumento.Normale
+                && mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo
                 && mEntityInstance.Quantita >= mEntityInstance.PrezziProdotto.Dettaglio.PromozioneQuantitaTotale
                 )
             {
@@ -131,7 +130,7 @@ namespace Pellarex.Operativi
                 // mNoScontoSuOmaggio is set.
                 if (mParametriAziendaConti != null && mParametriAziendaConti.PromozioniScontoMerce)
                 {
-                    entityPromozione.TipoRiga = TipoRigaDocumento.Normale;
+                    entityPromozione.TipoRiga = TipoRigaDocumento.Articolo;
                     entityPromozione.PrezziProdotto.Sconto1 = 100;
                     entityPromozione.PrezziProdotto.Sconto2 = decimal.Zero;
                     entityPromozione.PrezziProdotto.Sconto3 = decimal.Zero;

@@ -171,10 +171,10 @@ namespace Pellarex.Magazzino
                             string tipoDistinta = "Distinta Base";
                             switch (riga.TipoDistinta)
                             {
-                                case TipoDistintaBase.Kit:
+                                case TipoDistintaBase.DistintaBaseKit:
                                     tipoDistinta = "Kit";
                                     break;
-                                case TipoDistintaBase.Bundle:
+                                case TipoDistintaBase.DistintaBaseBundle:
                                     tipoDistinta = "Bundle";
                                     break;
                             }
@@ -205,7 +205,7 @@ namespace Pellarex.Magazzino
                         {
                             break;
                         }
-                        Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
+                        Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
                         // There are three cases, judged on the row's location flag before
                         // SetDeposito1 runs. If both the old and the new depot manage locations,
                         // the new depot is applied and stored coordinates are cleared. If the old
@@ -233,7 +233,7 @@ namespace Pellarex.Magazzino
                         // Under the quality module, a depot-to-depot row leaving a non-normal
                         // depot towards a normal one does not keep its destination: the second
                         // depot is cleared.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.Causale1_MovimentoDaDepositoADeposito && riga.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale && riga.Deposito2_TipoDepositoQualita == TipoDepositoQualita.Normale)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.Causale1_MovimentoDaDepositoADeposito && riga.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo && riga.Deposito2_TipoDepositoQualita == TipoDepositoQualita.Operativo)
                         {
                             riga.Deposito2 = String.Empty;
                             Entity.SetDeposito2(riga, new Deposito());
@@ -246,7 +246,7 @@ namespace Pellarex.Magazzino
                             break;
                         }
                        
-                        Deposito deposito2 = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito2);
+                        Deposito deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito2);
                         // Captured before SetDeposito2, so the test below compares the row's
                         // previous depot with the new one. Coordinates are cleared only when both
                         // manage locations.
@@ -541,7 +541,7 @@ namespace Pellarex.Magazzino
                         p.Deposito = riga.Deposito1;
                         p.DataCalcolo = this.Entity.DeterminaDataCalcolo(this.Entity.DataDocumento, this.Entity.DataRegistrazione);
                         CruscottoArticoliEntity e = this.mServerCommand.GetEntity<CruscottoArticoliEntity>("MonitorArticoli", p);
-                        Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
+                        Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, riga.Deposito1);
                         this.ClientCommand.ShowDataView("MonitorArticoli", e, null);
                     }
                     break;
@@ -1334,7 +1334,7 @@ namespace Pellarex.Magazzino
             {
                 this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = TipoFamigliaSchemaImportazioneFile.Documento;
             }
-                Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, this.Entity.Deposito);
+                Deposito deposito = Pellarex.Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, this.Entity.Deposito);
             // Location settings are passed only when the header depot is valid.
             if (deposito.IsValid)
             {

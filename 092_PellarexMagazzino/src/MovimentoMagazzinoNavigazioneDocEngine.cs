@@ -269,7 +269,7 @@ namespace Pellarex.Magazzino
                         xComm = xComm.Replace("{DE}", "ATTDocDettaglioEvasione");
                         xComm = xComm.Replace("{DataDoc}", "DataDocumento");
                         break;
-                    case TipoFamigliaDocumento.DocumentoAcquisto:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         xComm = xComm.Replace("{T}", "PASDocTeste");
                         xComm = xComm.Replace("{R}", "PASDocRighe");
                         xComm = xComm.Replace("{DE}", "PASDocDettaglioEvasione");
@@ -409,7 +409,7 @@ namespace Pellarex.Magazzino
                             xComm = xComm.Replace("{DE}", "ATTDocDettaglioEvasione");
                             xComm = xComm.Replace("{DataDoc}", "DataDocumento");
                             break;
-                        case TipoFamigliaDocumento.DocumentoAcquisto:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             xComm = xComm.Replace("{T}", "PASDocTeste");
                             xComm = xComm.Replace("{R}", "PASDocRighe");
                             xComm = xComm.Replace("{DE}", "PASDocDettaglioEvasione");

@@ -114,7 +114,7 @@ namespace Pellarex.Importatore
             SbOut.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             // Subcontracting orders going into a return delivery note without product entry read
             // detail number 2. Every other case reads detail 1.
-            if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTRientroTerzista && !Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione && Entity.Destination == TipologiaDocumento.DDTRientroTerzista && !Entity.EntrataProdottiTerzista)
             {
                 SbOut.Replace("{NrDett}", "2");
             }
@@ -134,11 +134,11 @@ namespace Pellarex.Importatore
                 SbOut.AppendFormat("INSERT INTO {0} ( ", mTempSoloRighe.TableName);
                 SbOut.Append("TipoRiga, NrRiga, Priorita, DataPresConsegna, CodiceCIG, CodiceCUP, R.CodArt, R.Descrizione, ArticoloControparte, ");
                 SbOut.Append("CodUnMis, Qta, IdDoc, IdRiga, ");
-                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
-                else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+                else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                 {
                     SbOut.Append("QtaDaEvadere, ValoreEvaso, ");
                 }
@@ -202,7 +202,7 @@ namespace Pellarex.Importatore
                 }
                 SbOut.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+            else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
                 if (Entity.Destination == TipologiaDocumento.DDTRientroTerzista)
                 {

@@ -98,7 +98,7 @@ namespace Pellarex.Importatore
 
             // A subcontractor order turned into a purchase DDT without product entry reads detail
             // level 2. Every other case reads level 1, so only one detail level enters the sums.
-            if (Entity.Source == TipologiaDocumento.OrdineTerzista && Entity.Destination == TipologiaDocumento.DDTRicevuto && !Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.OrdineLavorazione && Entity.Destination == TipologiaDocumento.DDTRicevuto && !Entity.EntrataProdottiTerzista)
                 select.Replace("{NrDett}", "2");
             else
                 select.Replace("{NrDett}", "1");
@@ -110,9 +110,9 @@ namespace Pellarex.Importatore
             {
                 select.AppendFormat("INSERT INTO {0} (TipoRiga, NrRiga, DataPresConsegna, CodArt, Descrizione, ArticoloControparte, CodUnMis, Qta, IdDoc, IdRiga, ", mTempTesteRighe.Slave.TableName);
 
-                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+                if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
-                else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+                else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
                 else if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
                     select.Append("QtaDaEvadere, ValoreEvaso, ");
@@ -135,7 +135,7 @@ namespace Pellarex.Importatore
 
             select.Append("R.CodUnMis, R.Qta, R.IdDoc, R.IdRiga, ");
 
-            if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+            if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
             {
                 // Rounding to 6 decimals keeps tiny arithmetic residues from passing the "> 0"
                 // filters. The linked quantity is multiplied by the conversion factor before it is
@@ -154,7 +154,7 @@ namespace Pellarex.Importatore
 
                 select.Append("CAST(0 AS money) AS ValoreEvaso, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+            else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
             {
                 if (Entity.Destination == TipologiaDocumento.DDTRicevuto)
                 {
@@ -242,7 +242,7 @@ namespace Pellarex.Importatore
                     where.Append("AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null) ");
                 else
                 {
-                    if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineTerzista)
+                    if (Entity.TipoFamigliaSource != Entity.TipoFamiglia && Entity.Source != TipologiaDocumento.OrdineLavorazione)
                     {
                         if (Entity.Destination == TipologiaDocumento.OrdineProduzione)
                             where.Append("AND ((ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
@@ -253,7 +253,7 @@ namespace Pellarex.Importatore
 
                         where.Append("AND CTE.Chiusa = 0) ");
                     }
-                    else if (Entity.Source == TipologiaDocumento.OrdineTerzista)
+                    else if (Entity.Source == TipologiaDocumento.OrdineLavorazione)
                     {
                         if (Entity.Destination == TipologiaDocumento.DDTRicevuto)
                         {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Enum;
-using Globals=Pellarex.EstroAF.Globals;
 using DBHelper=Pellarex.EstroAF.DBHelper;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
@@ -211,7 +210,7 @@ namespace Pellarex.Importatore
             // The CTE is aliased DE here, so lines with no evasion details drop out of the result.
             query4.Append("INNER JOIN CTE DE ON R.IdDoc = DE.IdDoc AND R.IdRiga = DE.IdRiga ");
             query4.Append("INNER JOIN {C} C ON T.IdDoc = C.IdDoc ");
-            if (Entity.Source == TipologiaDocumento.Offerta || Entity.Source == TipologiaDocumento.Ordine)
+            if (Entity.Source == TipologiaDocumento.OffertaDiVendita || Entity.Source == TipologiaDocumento.Ordine)
             {
                 query4.Append("INNER JOIN {O} O ON T.IdDoc = o.IdDoc ");
             }

@@ -16,6 +16,7 @@ using Pellarex.Qualita;
 using Pellarex.Terzisti;
 using Pellarex.Vendite;
 using Pellarex.Acquisti;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Importatore
 {
@@ -184,7 +185,7 @@ namespace Pellarex.Importatore
                 // SemiLavoratoStessaCodificaPF becomes a normal line before quantities are set.
                 if (riga.TipoRiga == TipoRigaDocumento.SemiLavoratoStessaCodificaPF)
                 {
-                    riga.TipoRiga = TipoRigaDocumento.RigaNormale;
+                    riga.TipoRiga = TipoRigaDocumento.Articolo;
                 }
                 if (prodotto.IsValid)
                 {
@@ -396,7 +397,7 @@ namespace Pellarex.Importatore
                 // Finished-product lines become normal lines in the target document.
                 if (riga.TipoRiga == TipoRigaDocumento.ProdottoFinito)
                 {
-                    riga.TipoRiga = TipoRigaDocumento.RigaNormale;
+                    riga.TipoRiga = TipoRigaDocumento.Articolo;
                 }
                 // VAT, account, analytics and price lists are set after the line type and deposit
                 // are final.
@@ -414,7 +415,7 @@ namespace Pellarex.Importatore
                 ProdottiOperativi prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
                 // For finished-product work orders, normal lines become semi-finished items with
                 // the same code as the finished product.
-                if (Entity.Destination == TipologiaDocumento.OrdineDiLavorazionePF && riga.TipoRiga == TipoRigaDocumento.RigaNormale)
+                if (Entity.Destination == TipologiaDocumento.OrdineDiLavorazionePF && riga.TipoRiga == TipoRigaDocumento.Articolo)
                 {
                     riga.TipoRiga = TipoRigaDocumento.SemiLavoratoStessaCodificaPF;
                 }

@@ -303,8 +303,8 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.NotaCreditoDaEmettere:
                             case TipologiaDocumento.RicevutaFiscale:
                             case TipologiaDocumento.DDTRicevutoDaClienteViaggiante:
-                            case TipologiaDocumento.FatturaDaEmettereProvv:
-                            case TipologiaDocumento.NotaCreditoDaEmettereProvv:
+                            case TipologiaDocumento.FatturaEmessaProvvisoria:
+                            case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                                 Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                                 break;
                             case TipologiaDocumento.OrdineAFornitore:
@@ -312,8 +312,8 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.FatturaRicevuta:
                             case TipologiaDocumento.NotaDiCreditoRicevuta:
                             case TipologiaDocumento.DDTRicevutoDaCliente:
-                            case TipologiaDocumento.RichAcquisto:
-                            case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                            case TipologiaDocumento.RichiestaDiAcquisto:
+                            case TipologiaDocumento.OrdineLavorazione:
                             case TipologiaDocumento.RichiestaDiOffertaFornitore:
                             case TipologiaDocumento.FatturaRicevutaProvvisoria:
                             case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
@@ -426,7 +426,7 @@ namespace Pellarex.Operativi
                         // Nessuno and RichAcquisto get no year filter, so every numbering is
                         // listed for them.
                         case TipologiaDocumento.Nessuno:
-                        case TipologiaDocumento.RichAcquisto:
+                        case TipologiaDocumento.RichiestaDiAcquisto:
                             //nessun filtro aggiuntivo
                             break;
                         case TipologiaDocumento.OffertaDiVendita:
@@ -435,7 +435,7 @@ namespace Pellarex.Operativi
                             break;
                         case TipologiaDocumento.OrdineDaCliente:
                         case TipologiaDocumento.OrdineAFornitore:
-                        case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                        case TipologiaDocumento.OrdineLavorazione:
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         case TipologiaDocumento.DDTEmesso:
@@ -460,8 +460,8 @@ namespace Pellarex.Operativi
                             break;
                         // Provisional documents always use accounting sections, so they are
                         // filtered by CodEsercizio.
-                        case TipologiaDocumento.FatturaDaEmettereProvv:
-                        case TipologiaDocumento.NotaCreditoDaEmettereProvv:
+                        case TipologiaDocumento.FatturaEmessaProvvisoria:
+                        case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                         case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                         case TipologiaDocumento.FatturaRicevutaProvvisoria:
                         case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
@@ -525,7 +525,7 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("Classe");
                         Documenti.HiddenColumns.Add("Bollettario");
                         break;
-                    case TipologiaDocumento.RichAcquisto:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
                         Numerazione.ViewName = "CodClasseRichiesteDiAcquisto";
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         Documenti.HiddenColumns.Add("Bollettario");
@@ -535,14 +535,14 @@ namespace Pellarex.Operativi
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
-                    case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                    case TipologiaDocumento.OrdineLavorazione:
                         Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
                         break;
-                    case TipologiaDocumento.FatturaDaEmettereProvv:
+                    case TipologiaDocumento.FatturaEmessaProvvisoria:
                     case TipologiaDocumento.FatturaRicevutaProvvisoria:
-                    case TipologiaDocumento.NotaCreditoDaEmettereProvv:
+                    case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                         Numerazione.ViewName = "SezionaliContabiliProvv";
@@ -578,10 +578,10 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FatturaDaEmettere:
                         ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                         break;
-                    case TipologiaDocumento.FatturaDaEmettereProvv:
+                    case TipologiaDocumento.FatturaEmessaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
                         break;
-                    case TipologiaDocumento.NotaCreditoDaEmettereProvv:
+                    case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmeProvv";
                         break;
                     case TipologiaDocumento.RicevutaFiscaleProvvisoria:
@@ -608,7 +608,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                         ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicProvv";
                         break;
-                    case TipologiaDocumento.RichAcquisto:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
                         ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                         break;
                     case TipologiaDocumento.RichiestaDiOffertaFornitore:
@@ -623,7 +623,7 @@ namespace Pellarex.Operativi
                 // The counterpart is also locked for RichAcquisto, which has no counterpart
                 // filter. The remaining fields are locked only when no type is chosen.
                 Controparte.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno ||
-                                         Entity.TipoDocumento == TipologiaDocumento.RichAcquisto;
+                                         Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto;
                 ProprietaDocumento.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno;
                 Numerazione.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno;
                 Documenti.IsReadOnly = Entity.TipoDocumento == TipologiaDocumento.Nessuno;

@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
                     // The counterparty is cleared because a code from one registry does not belong
                     // to the other.
                     Entity.Controparte = 0;
-                    if (Entity.TipoDocumento == TipologiaDocumento.Offerte)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                     {
                         // Switches the counterparty lookup between leads and clients, but only for
                         // Offerte. mTipoAngrafica records which registry the last switch selected.
@@ -131,7 +131,7 @@ namespace Pellarex.Operativi
                         {
                             Controparte.ViewName = "AnagraficaFornitori";
                         }
-                        else if (Entity.TipoDocumento == TipologiaDocumento.Offerte)
+                        else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                         {
                             Controparte.ViewName = "AnagraficaLeads";
                         }
@@ -210,7 +210,7 @@ namespace Pellarex.Operativi
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.Offerte:
+                    case TipologiaDocumento.OffertaDiVendita:
                     case TipologiaDocumento.OrdineDaCliente:
                     case TipologiaDocumento.BXU:
                     case TipologiaDocumento.RichiestaOppoFornitore:
@@ -265,7 +265,7 @@ namespace Pellarex.Operativi
             Documenti.HiddenColumns.Clear();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerte:
+                case TipologiaDocumento.OffertaDiVendita:
                     Numerazione.ViewName = "CodClasseOfferteVendita";
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
@@ -333,7 +333,7 @@ namespace Pellarex.Operativi
             // Types with no case here keep the previous property view.
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerte:
+                case TipologiaDocumento.OffertaDiVendita:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
                 case TipologiaDocumento.OrdineDaCliente:

@@ -315,7 +315,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
       this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
       this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
-      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.Kit;
+      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseKit;
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
@@ -335,7 +335,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
       this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
       this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
-      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.Bundle;
+      this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseBundle;
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;

@@ -99,7 +99,7 @@ namespace Pellarex.Operativi
                     List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Nota).ToList();
                     // Explosion is also allowed on a row with no item, as it is when no row is
                     // selected.
-                    return (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Kit && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo);
+                    return (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo);
                 }
                 else
                 {
@@ -120,7 +120,7 @@ namespace Pellarex.Operativi
                     // Text rows are left out for the same reason as in the kit check, so notes do
                     // not count as exploded children.
                     List<RigaDocumentoOperativo> listaFigliEspansi = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga != TipoRigaDocumento.Nota).ToList();
-                    return (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Bundle && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo);
+                    return (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseBundle && listaFigliEspansi.Count == 0) || string.IsNullOrWhiteSpace(riga.Articolo);
 
                 }
                 else
@@ -145,7 +145,7 @@ namespace Pellarex.Operativi
                     {
                         if (riga.IsDistintaBase)
                         {
-                            if (riga.TipoDistinta == TipoDistintaBase.Kit || riga.TipoDistinta == TipoDistintaBase.Bundle)
+                            if (riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit || riga.TipoDistinta == TipoDistintaBase.DistintaBaseBundle)
                             {
                                 // Kit and bundle BOMs cannot be exploded this way on Os documents.
                                 // Every other BOM type can.

@@ -55,10 +55,10 @@ namespace Pellarex.Operativi
                                 // label.
                                 switch (xRigaDocumento.TipoDistinta)
                                 {
-                                    case TipoDistintaBase.Kit:
+                                    case TipoDistintaBase.DistintaBaseKit:
                                         xMsg = "Kit";
                                         break;
-                                    case TipoDistintaBase.Bundle:
+                                    case TipoDistintaBase.DistintaBaseBundle:
                                         xMsg = "Bundle";
                                         break;
                                 }                                

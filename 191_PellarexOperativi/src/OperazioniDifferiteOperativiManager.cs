@@ -271,7 +271,7 @@ namespace Pellarex.Operativi
         protected virtual void AbilitaChiusuraDocumento()
         {
             // abilitazione anche per le richieste di offerta a fornitore e per gli ordini passivi
-            if ((Entity.TipoDocumento == TipologiaDocumento.Offerta) 
+            if ((Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita) 
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente) 
                 || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore))
@@ -336,7 +336,7 @@ namespace Pellarex.Operativi
             // view name in place.
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
                 case TipologiaDocumento.OrdineDaCliente:
@@ -345,7 +345,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDT:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
-                case TipologiaDocumento.DDTAFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
                 case TipologiaDocumento.FatturaEmessa:
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
-                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
@@ -409,7 +409,7 @@ namespace Pellarex.Operativi
             Esito.NegativeControlDescriptor.HiddenColumns.Clear();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     Numerazione.ViewName = "CodClasseOfferteVendita";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -436,7 +436,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDT:
-                case TipologiaDocumento.DDTAFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -490,7 +490,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDTRicevuto:
-                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     Numerazione.ViewName = "CodBollettariAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -533,7 +533,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                case TipologiaDocumento.OrdineLavorazione:
                     Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -616,7 +616,7 @@ namespace Pellarex.Operativi
             // but the field is read-only in that state anyway.
             if (!String.IsNullOrWhiteSpace(Entity.Commessa))
                 arg.Filters.Add(
-                    new DataParameter(datafield: "CodCommessa", fieldName: "CodCommessa", tableName: "ANAMatriceCommesse", type: DataType.String, op: Operator.Equal, value: Entity.Commessa)
+                    new DataParameter(parameterName: "CodCommessa", fieldName: "CodCommessa", tableName: "ANAMatriceCommesse", fieldType: DataType.String, opType: Operator.Equal, value: Entity.Commessa)
                     );
         }
 
@@ -634,11 +634,11 @@ namespace Pellarex.Operativi
 
                 arg.Filters.Add(
                     new DataParameter(
-                        datafield: "Famiglia",
+                        parameterName: "Famiglia",
                         fieldName: "Famiglia",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int,
-                        op: Operator.In,
+                        fieldType: DataType.Int,
+                        opType: Operator.In,
                         value: listFamiglia.ToArray()
                         )
                     );
@@ -647,11 +647,11 @@ namespace Pellarex.Operativi
             {
                 arg.Filters.Add(
                 new DataParameter(
-                    datafield: "Famiglia",
+                    parameterName: "Famiglia",
                     fieldName: "Famiglia",
                     tableName: "STDTipologieDocumento",
-                    type: DataType.Int,
-                    op: Operator.Equal,
+                    fieldType: DataType.Int,
+                    opType: Operator.Equal,
                     value: Entity.TipoFamiglia)
                 );
 
@@ -660,11 +660,11 @@ namespace Pellarex.Operativi
                 {
                     arg.Filters.Add(
                     new DataParameter(
-                        datafield: "TipoDocumento",
+                        parameterName: "TipoDocumento",
                         fieldName: "TipoDocumento",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int,
-                        op: Operator.NotEqual,
+                        fieldType: DataType.Int,
+                        opType: Operator.NotEqual,
                         value: TipologiaDocumento.RichiestaDiAcquisto)
                     );
                 }
@@ -732,45 +732,48 @@ namespace Pellarex.Operativi
                     // Requests and offers are filtered by year only.
                     case TipologiaDocumento.RichiestaDiAcquisto:
                     case TipologiaDocumento.RichiestaDiOffertaFornitore:
-                    case TipologiaDocumento.Offerta:
+                    case TipologiaDocumento.OffertaDiVendita:
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                    datafield: "Anno",
+                                    parameterName: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int,
-                                    op: Operator.Equal,
+                                    tableName: null,
+                                    fieldType: DataType.Int,
+                                    opType: Operator.Equal,
                                     value: anno)
                                 );
                             break;
                         }
                     // Orders are filtered by year only.
                     case TipologiaDocumento.OrdineDaCliente:
-                    case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                    case TipologiaDocumento.OrdineLavorazione:
                     case TipologiaDocumento.OrdineAFornitore:
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                    datafield: "Anno",
+                                    parameterName: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int,
-                                    op: Operator.Equal,
+                                    tableName: null,
+                                    fieldType: DataType.Int,
+                                    opType: Operator.Equal,
                                     value: anno)
                                 );
                             break;
                         }
                     // Delivery notes are filtered by year only.
                     case TipologiaDocumento.DDT:
-                    case TipologiaDocumento.DDTAFornitore:
-                    case TipologiaDocumento.DDTEmesso:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
+                    case TipologiaDocumento.DDTRicevutoDaCliente:
                     case TipologiaDocumento.DDTRicevuto:
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "Anno",
+                                            parameterName: "Anno",
                                             fieldName: "Anno",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            tableName: null,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             break;
@@ -789,10 +792,11 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
@@ -801,10 +805,11 @@ namespace Pellarex.Operativi
                                 // documents.
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "TipoRegistro",
+                                                parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: 2)
                                     );
                             }
@@ -812,10 +817,11 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "CodEsercizio",
+                                            parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            tableName: null,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             }
@@ -831,19 +837,21 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "TipoRegistro",
+                                                parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: 3)
                                     );
                             }
@@ -851,10 +859,11 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "CodEsercizio",
+                                            parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            tableName: null,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             }
@@ -872,19 +881,21 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
                                 arg.Filters.Add(
                                    new DataParameter(
-                                               datafield: "TipoRegistro",
+                                               parameterName: "TipoRegistro",
                                                fieldName: "TipoRegIva",
-                                               type: DataType.Int,
-                                               op: Operator.Equal,
+                                               tableName: null,
+                                               fieldType: DataType.Int,
+                                               opType: Operator.Equal,
                                                value: 1)
                                    );                                
                             }
@@ -892,10 +903,11 @@ namespace Pellarex.Operativi
                             {
                             arg.Filters.Add(
                             new DataParameter(
-                                        datafield: "CodEsercizio",
+                                        parameterName: "CodEsercizio",
                                         fieldName: "CodEsercizio",
-                                        type: DataType.Int,
-                                        op: Operator.Equal,
+                                        tableName: null,
+                                        fieldType: DataType.Int,
+                                        opType: Operator.Equal,
                                         value: (int)anno)
                             );
                             }

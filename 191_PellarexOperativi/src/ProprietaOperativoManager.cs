@@ -168,7 +168,7 @@ namespace Pellarex.Operativi
             // after the per-type panels have been set.
             this.mTipoDocumentoPrecedente = this.Entity.TipoDocumento;
 
-            ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.Produzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
+            ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
             // Null marks a load rather than a user edit. Stored values are not reset by
             // ImpostaControlli(true), and the Produzione defaults for ConsideraLivelli and Livello
             // are not forced.
@@ -239,7 +239,7 @@ namespace Pellarex.Operativi
                 case "CausaleMagazzino":
                     // Produzione keeps the deposit editable but clears it whenever the causale
                     // changes.
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Produzione)
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione)
                     {
                         this.CodDep.IsReadOnly = false;
                         this.Entity.Deposito = String.Empty;
@@ -351,14 +351,14 @@ namespace Pellarex.Operativi
                     case "ValorizzaProdottoFinito":
                         // Editable for Produzione, or when the finished-product valuation flag is
                         // already set.
-                        this.ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.Produzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
+                        this.ValorizzaPF.IsReadOnly = !(Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione || Entity.CodaParametriEsplosioneDB.ValorizzaProdottoFinito);
                         break;
 
                     case "ConsideraLivelli":
                         // The level is locked when levels are off, and always for Produzione.
                         // Turning levels on sets Livello to 1, overwriting any earlier value;
                         // turning them off sets it to 0.
-                        this.LivelloEsplosione.IsReadOnly = !Entity.CodaParametriEsplosioneDB.ConsideraLivelli || Entity.TipoDocumento == TipologiaDocumento.Produzione;
+                        this.LivelloEsplosione.IsReadOnly = !Entity.CodaParametriEsplosioneDB.ConsideraLivelli || Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione;
                         if (!Entity.CodaParametriEsplosioneDB.ConsideraLivelli)
                         {
                             Entity.CodaParametriEsplosioneDB.Livello = 0;
@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
                     // Afterwards causale and sezionale follow ProprietaPN.
                     this.AbilitaControlliPrimaNota();
                     break;
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.Proposte_di_acquisto:
@@ -472,7 +472,7 @@ namespace Pellarex.Operativi
                     }      
                     this.AbilitaCausaleMagazzino();
                     break;
-                case TipologiaDocumento.Produzione:
+                case TipologiaDocumento.OrdineProduzione:
                     // Produzione always considers levels. On a user change the settings are forced
                     // to ConsideraLivelli on with level 1, while a loaded record keeps its stored
                     // level.
@@ -511,7 +511,7 @@ namespace Pellarex.Operativi
             }
             // Undoes the Produzione locks, including the one on ConsideraPromozioni, for every
             // other type.
-            if (this.Entity.TipoDocumento != TipologiaDocumento.Produzione)
+            if (this.Entity.TipoDocumento != TipologiaDocumento.OrdineProduzione)
             {
                 this.LivelloEsplosione.IsReadOnly = !this.Entity.CodaParametriEsplosioneDB.ConsideraLivelli;
                 this.ConsideraLivelli.IsReadOnly = false;
@@ -602,7 +602,7 @@ namespace Pellarex.Operativi
 
 
             // Produzione always allows a deposit; other types only with a warehouse causale.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Produzione)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineProduzione)
             {
                 this.CodDep.IsReadOnly = false;
             }
@@ -665,7 +665,7 @@ namespace Pellarex.Operativi
             if (this.Entity.TipoDocumento == TipologiaDocumento.Scarico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Resa ||
                 this.Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Offerta ||
+                this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita ||
                 this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
@@ -837,7 +837,7 @@ namespace Pellarex.Operativi
                     {
                         // Each exclusion uses its own parameter name on the same TipoDocumento
                         // column.
-                        filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Offerta));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.OffertaDiVendita));
                     }
                 }
                 else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
@@ -854,7 +854,7 @@ namespace Pellarex.Operativi
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneClientiFornitoriTerzisti))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Produzione));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.OrdineProduzione));
                     }
                 }
                 else
@@ -1151,13 +1151,13 @@ namespace Pellarex.Operativi
                     this.DynamicContainers.HiddenContainers.Add("Contropartita");
                     this.DynamicContainers.HiddenContainers.Add("ParametriEsplosioneDistintaBase");
                     break;
-                case TipologiaDocumento.Produzione:
+                case TipologiaDocumento.OrdineProduzione:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OrdineLavorazione");
                     break;
                 case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_RichiestaOffertaFornitore");
                     break;
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_OffVen");
                     break;
                 case TipologiaDocumento.OrdineDaCliente:
@@ -1303,11 +1303,11 @@ namespace Pellarex.Operativi
                         this.DettagliMovimentazioneObbligatori.IsReadOnly = true;
                     }
                     break;
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.Proposte_di_acquisto:
-                case TipologiaDocumento.Produzione:
+                case TipologiaDocumento.OrdineProduzione:
                 case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     if (this.Entity.EntityState == CardEntityState.Added)
                     {

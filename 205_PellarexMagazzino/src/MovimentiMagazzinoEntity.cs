@@ -665,13 +665,13 @@ namespace Pellarex.Magazzino
                 // Numbering and counterparty must go together: a causale that increments a
                 // bollettario needs a counterparty type, and one with a counterparty type needs
                 // numbering.
-                if ((CausaleMagazzinoEDI.IncrementaBollettario == TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna)
-                    || (CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuna))
+                if ((CausaleMagazzinoEDI.IncrementaBollettario == TipoIncrementoBollettario.Nessuno && CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna)
+                    || (CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno && CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuna))
                 {
                     messageList.Add(new MessageItem("Il Tipo di Bollettario non è congruente con il Tipo di Controparte", -1, "TipoControparte"));
                 }
 
-                if(CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento && string.IsNullOrWhiteSpace(NumeroDocumento))
+                if(CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno && string.IsNullOrWhiteSpace(NumeroDocumento))
                 {
                     messageList.Add(new MessageItem("Impostare il Numero Documento", -1, "NumeroDocumento"));
                 }
@@ -693,7 +693,7 @@ namespace Pellarex.Magazzino
             || (TipoDocumentoCollegato == TipologiaDocumento.Nessuno))
             {
 
-                if(CausaleMagazzinoEDI != null && CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento)
+                if(CausaleMagazzinoEDI != null && CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.Nessuno)
                 {
                     if (string.IsNullOrWhiteSpace(Bollettario))
                     {
@@ -866,7 +866,7 @@ namespace Pellarex.Magazzino
 
         public override TipoFamigliaDocumento TipoFamiglia
         {
-            get { return TipoFamigliaDocumento.MovimentoMagazzino; }
+            get { return TipoFamigliaDocumento.Magazzino; }
         }
 
         /// <summary>
@@ -1560,7 +1560,7 @@ namespace Pellarex.Magazzino
                     return TipoRegistro.Vendite;
                 case TipoIncrementoBollettario.Acquisti:
                     return TipoRegistro.Acquisti;
-                case TipoIncrementoBollettario.NessunoIncremento:
+                case TipoIncrementoBollettario.Nessuno:
                 default:
                     return TipoRegistro.Nessuno;
             }
@@ -1579,7 +1579,7 @@ namespace Pellarex.Magazzino
                         return TipoFamigliaDocumento.CicloAttivo;
                     case TipoIncrementoBollettario.Acquisti:
                         return TipoFamigliaDocumento.CicloPassivo;
-                    case TipoIncrementoBollettario.NessunoIncremento:                        
+                    case TipoIncrementoBollettario.Nessuno:                        
                     default:
                         return TipoFamigliaDocumento.Nessuno;
                 }

@@ -825,7 +825,7 @@ namespace Pellarex.Magazzino
                     {
                         if (GetRigheDocumento<RigaDocumentoScontrino>().Cast<RigaDocumentoScontrino>().Where(
                                 righeDocumento =>
-                                    righeDocumento.TipoRiga == TipoRigaDocumento.Normale && righeDocumento.IsRigaDiMagazzino).
+                                    righeDocumento.TipoRiga == TipoRigaDocumento.Articolo && righeDocumento.IsRigaDiMagazzino).
                                 Count() > 0)
                         {
                             return true;
@@ -2045,7 +2045,7 @@ namespace Pellarex.Magazzino
 
                 EntityMapper.Copy(riga, rigaOmaggio, excludeFileds);
 
-                rigaOmaggio.TipoRiga = TipoRigaDocumento.Normale;
+                rigaOmaggio.TipoRiga = TipoRigaDocumento.Articolo;
                 rigaOmaggio.Sconto1 = 100;
             }
 
@@ -2214,12 +2214,12 @@ namespace Pellarex.Magazzino
                     RowValidations righeValidations = new RowValidations();
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => a.TipoRiga < TipoRigaDocumento.Normale || a.TipoRiga > TipoRigaDocumento.RigaDistintaBase,
+                        Predicate = (a) => a.TipoRiga < TipoRigaDocumento.Articolo || a.TipoRiga > TipoRigaDocumento.RigaDistintaBase,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il tipo riga", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => a.TipoRiga == TipoRigaDocumento.Normale && string.IsNullOrWhiteSpace(a.Articolo),
+                        Predicate = (a) => a.TipoRiga == TipoRigaDocumento.Articolo && string.IsNullOrWhiteSpace(a.Articolo),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare codice articolo.", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
@@ -2229,12 +2229,12 @@ namespace Pellarex.Magazzino
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => a.TipoRiga == TipoRigaDocumento.Normale && string.IsNullOrWhiteSpace(a.UnitaMisura),
+                        Predicate = (a) => a.TipoRiga == TipoRigaDocumento.Articolo && string.IsNullOrWhiteSpace(a.UnitaMisura),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                     {
-                        Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Normale || a.TipoRiga == TipoRigaDocumento.Servizio) && a.Quantita <= 0,
+                        Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio) && a.Quantita <= 0,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare una quantità maggiore di zero.", -1, MessageType.Error, pos)
                     });
                     righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
@@ -2266,7 +2266,7 @@ namespace Pellarex.Magazzino
                         // second causale.
                         righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                         {
-                            Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Normale || a.TipoRiga == TipoRigaDocumento.Promo || a.TipoRiga == TipoRigaDocumento.RigaComponente) && !string.IsNullOrWhiteSpace(a.Causale1) &&
+                            Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Promo || a.TipoRiga == TipoRigaDocumento.RigaComponente) && !string.IsNullOrWhiteSpace(a.Causale1) &&
                                 ((!a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile == Segno.Nessuno) ||
                                  (a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale1_FlagQtaDisponibile == Segno.Nessuno)),
                             Message = (row, pos) => new MessageItem("Riga: {0} - L'azione sul Disponibile della Prima Causale di Magazzino deve sommare o sottrarre", -1, MessageType.Error, pos)

@@ -8,6 +8,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Pellarex.Vendite;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -30,7 +31,7 @@ namespace Pellarex.Operativi
             // null.
             List<AliquotaIva> aliquoteIva = null;
             if (Entity.TipoRegistro == TipoRegistro.Vendite)
-                aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.FuoriCampoIVA).ToList();
+                aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.Esclusa).ToList();
 
             if (!Entity.WarningOff)
             {

@@ -303,7 +303,7 @@ namespace Pellarex.Operativi
         {
             switch (this.TipoFamiglia)
             {
-                case Pellarex.Enum.TipoFamigliaDocumento.NotSelected:
+                case Pellarex.Enum.TipoFamigliaDocumento.Nessuno:
                     {
                         return null;
                     }

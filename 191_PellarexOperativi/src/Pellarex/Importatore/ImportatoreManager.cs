@@ -11,6 +11,7 @@ using Pellarex.Vendite;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Importatore
 {
@@ -354,13 +355,13 @@ namespace Pellarex.Importatore
                             }
                             else
                             {
-                                Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                                Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                             }
                         }
                         else
                         {
                             // se non è stata selezionata una controparte imposto come default 'A Fine Documento'
-                            Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                            Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                         }
                     }
                     break;
@@ -746,7 +747,7 @@ namespace Pellarex.Importatore
                      Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore)
                     )
                     {
-                        Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                        Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                     }
                     else
                     {
@@ -756,7 +757,7 @@ namespace Pellarex.Importatore
             }
             else if (Entity.Destination == TipologiaDocumento.Scontrini || Entity.Destination == TipologiaDocumento.PackingList)
             {
-                Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                 PosRiferimenti.IsReadOnly = true;
                 Entity.RiassegnaLinkNote = false;
             }
@@ -854,7 +855,7 @@ namespace Pellarex.Importatore
                         {
                             FornitorePreferenziale.ViewName = "AnagraficaFornitori";
                             PosRiferimenti.IsReadOnly = true;
-                            Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                            Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                         }
                         // The counterpart browser follows the target offer's registry type: leads
                         // or customers.
@@ -891,7 +892,7 @@ namespace Pellarex.Importatore
                     {
                         FornitorePreferenziale.ViewName = "AnagraficaFornitori";
                         PosRiferimenti.IsReadOnly = true;
-                        Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
+                        Entity.PosizioneNote = TipoPosizioneNote.InFondo;
                     }
                     if(Entity.Destination == TipologiaDocumento.DDTEmesso)
                     {
@@ -1178,11 +1179,11 @@ namespace Pellarex.Importatore
             }
             else if (Entity.UltimoFornitore)
             {
-                Entity.TipoFornitore = TipoFornitore.UltimoFornitore;
+                Entity.TipoFornitore = TipoFornitore.Ultimo;
             }
             else
             {
-                Entity.TipoFornitore = TipoFornitore.None;
+                Entity.TipoFornitore = TipoFornitore.Nessuno;
             }
 
             ResultEntity result = mServerCommand.ExecuteAction(action, Entity);
