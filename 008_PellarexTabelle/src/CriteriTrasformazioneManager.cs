@@ -224,7 +224,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("NazioneSped");
                                 AggiungiRigaNumerazione("ImballaggioAutomatico", true);
                             }
-                            else if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiesteAcquisto)
+                            else if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto)
                             {
                                 // Abilitazione dei campi default solo se accorpo le tipologie documento ed escludo la richiesta di acquisto
 
@@ -651,7 +651,7 @@ namespace Pellarex.Tabelle
                     return "ProprietaOrdiniDiLavorazione";
                 case TipologiaDocumento.RapportoIntervento:
                     return "ProprietaInterventi";
-                case TipologiaDocumento.RichiesteAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     return "ProprietaRichDiAcquisto";
                 case TipologiaDocumento.PackingList:
                     return "ProprietaPackingList";
@@ -771,7 +771,7 @@ namespace Pellarex.Tabelle
             arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
             arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaDiVendita));
             arg.Filters.Add(new DataParameter("RichiesteOfferte", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
-            arg.Filters.Add(new DataParameter("RichiesteAcquisto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteAcquisto));
+            arg.Filters.Add(new DataParameter("RichiesteAcquisto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiAcquisto));
             arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
             arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
         }
@@ -878,7 +878,7 @@ namespace Pellarex.Tabelle
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     break;
-                case TipologiaDocumento.RichiesteAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     arg.Filters.ForceWherePattern = ("OrdineFornitore OR RichiestaDiOffertaFornitore OR OrdineLavorazione");
                     arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                     arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
@@ -942,7 +942,7 @@ namespace Pellarex.Tabelle
                 else
                 {
                     // A RichiesteAcquisto origin is never held to the origin's value settings.
-                    if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiesteAcquisto)
+                    if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto)
                     {
                         if (!(UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloAttivo && UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloPassivo)
                             && !(UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo && UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloPassivo)

@@ -194,7 +194,7 @@ namespace Pellarex.Acquisti
             if (LicenseHelper.IsEnabled(ModuliGestionali.AvanzamentoFasiProduzione) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
             {
                 // Controlla se contiene righe che generano avanzamento di lavorazione
-                if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.OrdineFornitoreLavorazione).Count() > 0)
+                if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione).Count() > 0)
                 {
                     // Progress entries are produced only when both production progress and
                     // subcontracting modules are licensed, the document is a received DDT, and it
@@ -353,7 +353,7 @@ namespace Pellarex.Acquisti
             // the document is created.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreLavorazione)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     LeggiImpostazioniMateriePrime();
                 }
@@ -388,7 +388,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreLavorazione)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     LeggiImpostazioniMateriePrime();
                 }
@@ -547,8 +547,8 @@ namespace Pellarex.Acquisti
             // Controlli relativi alla lettera di intenti
             if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
                 Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
-                Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica ||
-                Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica ||
+                Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
+                Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
                 Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 ||
                 Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA11)
             {
@@ -628,7 +628,7 @@ namespace Pellarex.Acquisti
                 CheckCompilazioneParcella(messageList);
             }
 
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 CheckFatturazioneElettronica(messageList);
             }
@@ -727,14 +727,14 @@ namespace Pellarex.Acquisti
                 // zero-cost, missing-percentage and civil-depreciation checks are always errors.
                 MessageType messageType = MessageType.Error;
 
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                 {
                     messageType = MessageType.Warning;
                 }
 
                 // On e-credit notes asset movements are not generated, so the user is told to post
                 // them manually.
-                if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && costiAccessoriCespiti.Count() > 0)
+                if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && costiAccessoriCespiti.Count() > 0)
                 {
                     messageList.Add(new MessageItem("Attenzione: sono presenti righe con indicato un cespite. La movimentazione cespite per tali righe andrà effettuata manualmente. ", -1, messageType));
                 }
@@ -859,7 +859,7 @@ namespace Pellarex.Acquisti
             // e-invoices and e-credit notes.
             if (Entity.GestioneAttivitaSeparate == false)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                 {
                     //Controllo Iva al margine metodo globale
                     if (Entity.SezionaleAlMargine)
@@ -908,7 +908,7 @@ namespace Pellarex.Acquisti
 
         protected virtual void AggiornaRighePF(Enum.Segno segno, DataDB db)
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
                 // Only imported comment rows of a purchase invoice that evade a received DDT with
                 // a positive quantity move the linked closed quantities.
@@ -1083,7 +1083,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria))
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && Entity.Accompagnatoria))
                 {
                     Common.AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                     foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo))
@@ -1503,7 +1503,7 @@ namespace Pellarex.Acquisti
 
             // The link number and filtered-detail row are set only for a received DDT evading a
             // subcontracting order whose material causal loads stock.
-            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && tipoDocumentoCollegato == TipologiaDocumento.OrdineFornitoreLavorazione && GetFlagQtaDisponibileCausaleMaterialeOrdineLavorazioneCollegato(db, pars, nrDettaglio) == Enum.Segno.Positivo)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && tipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione && GetFlagQtaDisponibileCausaleMaterialeOrdineLavorazioneCollegato(db, pars, nrDettaglio) == Enum.Segno.Positivo)
             {
                 rigaClone.NrDettaglioMovimentazioneLink = rigaClone.NrDettaglioMovimentazione;
                 rigaClone.NrRigaDettaglioFiltrato = 1;
@@ -1649,9 +1649,9 @@ namespace Pellarex.Acquisti
             // supplier order) OR (non-accompanying invoice evading a received DDT). Adding
             // brackets in a different place changes which document pairs get redistributed.
             if ((Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
-               (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria)) &&
+               (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && Entity.Accompagnatoria)) &&
                rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore ||
-               Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && !Entity.Accompagnatoria && rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto)
+               Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && !Entity.Accompagnatoria && rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto)
             {
                 DataParameters pars = new DataParameters();
                 pars.Add(new DataParameter("IdDocLink", DataType.Int, rigaDettEvasioneOriginale.IdDocumentoCollegato));
@@ -1925,7 +1925,7 @@ namespace Pellarex.Acquisti
 
             // Only accounting types report missing VAT parameters. For orders and DDTs, missing
             // parameters or zero availability silently zero the amount and end the check.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA11)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA11)
             {
                 if (!parametriIvaAttivitaPlafond.IsValid)
                 {
@@ -2031,7 +2031,7 @@ namespace Pellarex.Acquisti
         private void CheckFatturazioneElettronica(MessageList messageList)
         {
             //Controlli Attivi Solo su fatture non da registrare pagamenti
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 // For this e-invoice document type, the supplier's ISO code must be "SM".
                 if (Entity.TipoDocumentoPA == "TD28")
@@ -2071,12 +2071,12 @@ namespace Pellarex.Acquisti
 
             // Credit notes with a negative XML total are not checked, and neither are zero-total
             // ones with a negative payment line.
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml < 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml < 0)
             {
                 return;
             }
 
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml == 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml == 0)
             {
                 if (Entity.RighePagamentoXML.FirstOrDefault(a => a.ImportoPagamento < 0) != null)
                 {
@@ -2128,12 +2128,12 @@ namespace Pellarex.Acquisti
             }
 
 
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml < 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml < 0)
             {
                 return;
             }
 
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml == 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml == 0)
             {
                 if (Entity.RigheIvaXML.FirstOrDefault(a => a.ImponibileImporto < 0) != null)
                 {
@@ -2212,7 +2212,7 @@ namespace Pellarex.Acquisti
 
         private void CheckQuadraturaTotaleDocumentoXml(MessageList messageList)
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml < 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml < 0)
             {
                 return;
             }
@@ -2228,7 +2228,7 @@ namespace Pellarex.Acquisti
         {
             // Causal 1 is the raw-material exit and causal 2 is the entry at the subcontractor.
             // Each causal's flags are copied only when the causal is valid.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreLavorazione)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
             {
                 ParametriAziendaTerzisti parametriAziendaTerzisti = AlbeTorCommon.GetParametriAziendaTerzisti(AlbeTor);
                 ImpostazioniMateriePrime impostazioneMaterieprime = new ImpostazioniMateriePrime();
@@ -2349,7 +2349,7 @@ namespace Pellarex.Acquisti
                     // the received invoice or credit note card.
                     if (!Entity.Registrato)
                     {
-                        if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+                        if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                         {
                             dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), fileName, filebytes, false, FeAttachmentType.Xml, false);
                         }
@@ -2375,7 +2375,7 @@ namespace Pellarex.Acquisti
             byte[] fileByte = Encoding.UTF8.GetBytes(contenuto);
             if (!Entity.Registrato)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                 {
                     dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.File, false);
                 }
@@ -2419,7 +2419,7 @@ namespace Pellarex.Acquisti
             // details is handled once, not once per detail. Only detail 1 and subcontracting-order
             // links are considered.
             return (from a in Entity.DettaglioEvasione.OfType<RigaDettaglioEvasioneCommon>()
-                    where a.IdDocumento == rigaDocumentoDDTRicevuto.IdDocumento && a.IdRiga == rigaDocumentoDDTRicevuto.IdRiga && a.NrDettaglio == 1 && a.TipoDocumentoCollegato == TipologiaDocumento.OrdineFornitoreLavorazione
+                    where a.IdDocumento == rigaDocumentoDDTRicevuto.IdDocumento && a.IdRiga == rigaDocumentoDDTRicevuto.IdRiga && a.NrDettaglio == 1 && a.TipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione
                     group a by new { a.TipoDocumentoCollegato, a.IdDocumentoCollegato, a.IdRigaDocumentoCollegato } into b
                     select new RigaDettaglioEvasioneCommon
                     {
@@ -2484,14 +2484,14 @@ namespace Pellarex.Acquisti
         {
             DataParameters retPars = new DataParameters();
             // Any type other than FatturaElettronica is keyed as NotaCreditoElettronica.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
-                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaElettronica));
+                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaRicevuta));
                 retPars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             }
             else
             {
-                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoElettronica));
+                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoRicevuta));
                 retPars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             }
 

@@ -151,7 +151,7 @@ namespace Pellarex.Vendite
                 case "ImportatoreOrdLavorazioneDDTEmessoAFornitore":
                     // This class does not override ApriImportatore, so this call and the base call
                     // below both reach the date checks in DocumentoVenditaManager.
-                    ApriImportatore("ImportatoreOrdLavorazioneDDTEmessoAFornitore", TipologiaDocumento.OrdineTerzista, false);
+                    ApriImportatore("ImportatoreOrdLavorazioneDDTEmessoAFornitore", TipologiaDocumento.OrdineLavorazione, false);
                     break;
                 case "ImportatoreOrdClienteDDTEmessoAFornitore":
                     base.ApriImportatore("ImportatoreOrdiniClienteDDTEmessoAFornitore", TipologiaDocumento.OrdineDaCliente, false);
@@ -195,7 +195,7 @@ namespace Pellarex.Vendite
                 case "MovimentoAnaliticoCom":
                     // Analytic movements are refused once any fulfilment row links to a
                     // subcontractor order.
-                    return base.OnAllowAction(action) && Entity.DettaglioEvasione.Where(r => r.TipoDocumentoCollegato == TipologiaDocumento.OrdineTerzista).Count() == 0;
+                    return base.OnAllowAction(action) && Entity.DettaglioEvasione.Where(r => r.TipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione).Count() == 0;
                 default:
                     return base.OnAllowAction(action);
             }

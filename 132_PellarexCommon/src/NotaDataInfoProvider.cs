@@ -114,7 +114,7 @@ namespace Pellarex.Common
         tipoDocumento == TipologiaDocumento.NotaAccreditoImmediataVendita ||
         tipoDocumento == TipologiaDocumento.RicevutaFiscaleOpNoAcc ||
         tipoDocumento == TipologiaDocumento.OrdineAFornitore ||
-        tipoDocumento == TipologiaDocumento.OrdineTerzista ||
+        tipoDocumento == TipologiaDocumento.OrdineLavorazione ||
         tipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore ||
         tipoDocumento == TipologiaDocumento.OrdineProduzione;
     }
@@ -158,7 +158,7 @@ namespace Pellarex.Common
           return "AND RicFisc = 1";
         case TipologiaDocumento.OrdineAFornitore:
           return "AND OrdFor = 1";
-        case TipologiaDocumento.OrdineTerzista:
+        case TipologiaDocumento.OrdineLavorazione:
           return "AND OrdTer = 1";
         case TipologiaDocumento.RichiestaDiOffertaFornitore:
           return "AND RichOffForn = 1";

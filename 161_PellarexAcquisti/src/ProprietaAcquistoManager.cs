@@ -182,7 +182,7 @@ namespace Pellarex.Acquisti
 					}
 				// Subcontractor orders carry no intrastat reason. The field is locked and the
 				// stored value cleared, so a value picked under another type does not remain.
-				case TipologiaDocumento.OrdineLavTerzisti:
+				case TipologiaDocumento.OrdineLavorazione:
 					{
 						Opzioni.ReadonlyValues.Add("ControllaCodiceIvaConto");
 						CalcoliSuImponibile.IsReadOnly = true;
@@ -293,7 +293,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		private void AbilitaTerzisti()
 		{
-			if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavTerzisti || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataDiAcquisto || Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NcRicevutaNonContabile || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)
+			if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataDiAcquisto || Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NcRicevutaNonContabile || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)
                 DynamicContainers.HiddenContainers.Remove("Terzisti");
 
 			if (Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)

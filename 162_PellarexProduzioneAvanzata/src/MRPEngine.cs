@@ -350,7 +350,7 @@ namespace Pellarex.ProduzioneAvanzata
                         }
                         break;
                     case TipoProvenienza.Testa_Proposta_Terzista:
-                        rigaOutputPianoProduzione.TipoDocumentoLink = TipologiaDocumento.OrdineLavorazioneTerzista;
+                        rigaOutputPianoProduzione.TipoDocumentoLink = TipologiaDocumento.OrdineLavorazione;
 
                         break;
                 }

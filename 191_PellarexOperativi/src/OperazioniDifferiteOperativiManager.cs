@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OrdineDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaOrdineDaCliente";
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
                 case TipologiaDocumento.DDTEmessoAFornitore:
@@ -435,7 +435,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                 case TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
 
@@ -762,7 +762,7 @@ namespace Pellarex.Operativi
                             break;
                         }
                     // Delivery notes are filtered by year only.
-                    case TipologiaDocumento.DDT:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.DDTEmessoAFornitore:
                     case TipologiaDocumento.DDTRicevutoDaCliente:
                     case TipologiaDocumento.DDTRicevuto:
