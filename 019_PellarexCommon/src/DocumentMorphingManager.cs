@@ -351,7 +351,7 @@ namespace Pellarex.Common
 				// The date check is skipped only for the BollaConsegna to Fattura pair. Both
 				// questions can be asked in one step; a No to the first doesn't suppress the
 				// second, and each No adds its own warning.
-				if ((Entity.TipoDocumentoOrigine != TipologiaDocumento.BollaConsegna || Entity.TipoDocumentoDestinazione != TipologiaDocumento.Fattura)
+				if ((Entity.TipoDocumentoOrigine != TipologiaDocumento.DDTEmesso || Entity.TipoDocumentoDestinazione != TipologiaDocumento.FatturaEmessa)
 					&& Entity.DataDisponibile != Entity.DataDocumento
 					&& ClientCommand.ShowUserMessage(new MessageItem("La data calcolo disponibile differisce dalla data documento", -1, MessageType.Question), UserMessageButton.YesNo) == UserMessageResult.No)
 				{
@@ -486,8 +486,8 @@ namespace Pellarex.Common
 							// Registration is locked when the destination is a delivery note or
 							// the criterion produces an invoice, and editable otherwise. With no
 							// criterion loaded it keeps its current state.
-							if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaConsegna
-							|| Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
+							if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso
+							|| Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
 							{
 								RegistraDocumento.IsReadOnly = true;
 							}
@@ -642,10 +642,10 @@ namespace Pellarex.Common
 				case TipologiaDocumento.OrdineDaCliente:
 					result = mProprietaDocumento.ClasseOrdine;
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					result = mProprietaDocumento.Bollettario;
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 				case TipologiaDocumento.FatturaProforma:
 					result = mProprietaDocumento.SezionaleIva;
 					break;
@@ -667,10 +667,10 @@ namespace Pellarex.Common
 				case TipologiaDocumento.OrdineDaCliente:
 					result = proprieta.ClasseOrdine;
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					result = proprieta.Bollettario;
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 				case TipologiaDocumento.FatturaProforma:
 					result = proprieta.SezionaleIva;
 					break;
@@ -736,12 +736,12 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdineDaCliente";
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					ClasseNumerazione.ViewName = "CodBollettariVendita";
 					ClasseNumerazioneDefault.ViewName = "CodBollettariVendita";
 					ProprietaDestinazione.ViewName = "ProprietaDdtEmessi";
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 					ClasseNumerazione.ViewName = "SezionaliIvaAttivi";
 					ClasseNumerazioneDefault.ViewName = "SezionaliIvaAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaFattureEmesse";
@@ -794,10 +794,10 @@ namespace Pellarex.Common
 				case TipologiaDocumento.OrdineDaCliente:
 					ProprietaOrigine.ViewName = "ProprietaOrdineDaCliente";
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					ProprietaOrigine.ViewName = "ProprietaDdtEmessi";
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 					ProprietaOrigine.ViewName = "ProprietaFattureEmesse";
 					break;
 				case TipologiaDocumento.FatturaProforma:
@@ -861,10 +861,10 @@ namespace Pellarex.Common
 			// Types not listed here, such as FatturaDiCortesia, give an empty report name.
 			switch (tipoDocumento)
 			{
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					rptName = "RptStampaDDTEmessi";
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 					rptName = "RptStampaFattureEmesse";
 					break;
 				case TipologiaDocumento.FatturaProforma:
@@ -916,7 +916,7 @@ namespace Pellarex.Common
 			// Without the customer accounting licence an invoice destination can't be registered:
 			// the option is locked and its value cleared.
 			if (Entity.CriteriTrasformazioneEDI != null
-				&& Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.Fattura
+				&& Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa
 				&& !LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaClienti))
 			{
 				RegistraDocumento.IsReadOnly = true;
@@ -1113,8 +1113,8 @@ namespace Pellarex.Common
 				// An Intervento origin matches the destination properties' own flag when they are
 				// loaded. Ordine to Fattura outside billing lists only accompanying ones. Any
 				// other pair gets no such filter.
-				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.BollaConsegna && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
-					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione))
+				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTEmesso && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
+					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa && Entity.IsFatturazione))
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
 				}
@@ -1123,7 +1123,7 @@ namespace Pellarex.Common
 					if (mProprietaDocumentoDestinazione != null)
 						arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumentoDestinazione.Accompagnatoria));
 				}
-				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione == false)
+				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa && Entity.IsFatturazione == false)
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, true));
 				}

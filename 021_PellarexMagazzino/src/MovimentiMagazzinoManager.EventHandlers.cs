@@ -1779,7 +1779,7 @@ namespace Pellarex.Magazzino
                 switch (tipoIncrementoBollettario)
                 {
                     case TipoIncrementoBollettario.Vendite:
-                        numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                        numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DDTEmesso, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                     case TipoIncrementoBollettario.Acquisti:
                         numerazione = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DDTRicevuto, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
@@ -1826,7 +1826,7 @@ namespace Pellarex.Magazzino
             Protocollo.IsReadOnly = (Entity.EntityState != CardEntityState.Modified || Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna);
 
             IdAnagrafica.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna;
-            CodBollettario.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna || ((Entity.EntityState == CardEntityState.Modified) && (Entity.TipoDocumento != TipologiaDocumento.Nessuno && Entity.TipoDocumento != TipologiaDocumento.BolleScaricoMateriali && Entity.TipoDocumento != TipologiaDocumento.DDTRicevuto && Entity.TipoDocumento != TipologiaDocumento.BollaConsegna && Entity.TipoDocumento != TipologiaDocumento.BollaCommissionistaVendita && Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore) || Entity.NumerazioneGiaAssegnata);
+            CodBollettario.IsReadOnly = Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna || ((Entity.EntityState == CardEntityState.Modified) && (Entity.TipoDocumento != TipologiaDocumento.Nessuno && Entity.TipoDocumento != TipologiaDocumento.BolleScaricoMateriali && Entity.TipoDocumento != TipologiaDocumento.DDTRicevuto && Entity.TipoDocumento != TipologiaDocumento.DDTEmesso && Entity.TipoDocumento != TipologiaDocumento.BollaCommissionistaVendita && Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore) || Entity.NumerazioneGiaAssegnata);
 
             Totale.IsReadOnly = true;
         }

@@ -36,7 +36,7 @@ namespace Pellarex.Vendite
 			// from a serialized copy.
 			get
 			{
-                return TipologiaDocumento.BollaConsegna;
+                return TipologiaDocumento.DDTEmesso;
 			}
 			// The setter is left empty so the member stays writable for serialization and binding.
 			// Any value assigned is dropped.
@@ -1801,7 +1801,7 @@ namespace Pellarex.Vendite
 
 			// per il caso di bolla di consegna a ddt, forzo il valore a deposito singolo.
 			// ne sono obbligatori due.
-            if (TipoDocumentoOrigine == TipologiaDocumento.BollaConsegna &&
+            if (TipoDocumentoOrigine == TipologiaDocumento.DDTEmesso &&
                 TipoDocumentoDestinazione == TipologiaDocumento.DocumentoDiTrasportoDDT)
 			{
 				aParametriDettagli.Causale1_MovimentoDaDepositoADeposito = false;

@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
             sb.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
 
             // Se la destinazione è fattura devo verificare se il parametro fatture riepilogate è attivo
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                         Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
             sb.AppendFormat(criteriRotturaGroupBy);
 
             // Se la destinazione è fattura devo verificare se il parametro fatture riepilogate è attivo
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                         Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
             sb.Append(")As INT), ");
 
             // Se la destinazione è fattura devo verificare se il parametro fatture riepilogate è attivo
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 // A line can be merged only if its type is enabled on the party (AccorpaArticoli
@@ -199,7 +199,7 @@ namespace Pellarex.Operativi
                 sb.Append(", IdAnagraficaFornitore ");
             }
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 sb.Append(",NrGiorniRateiRisconti, DataInizioRateiRisconti, DataFineRateiRisconti ");
@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
             // TabellaSelezioni is inserted as plain text into the statement.
             sb.AppendFormat("FROM {0} TS ", Entity.TabellaSelezioni);
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 // This is Append, not AppendFormat, so the {A} placeholder survives until the
@@ -276,7 +276,7 @@ namespace Pellarex.Operativi
             }
             sb.AppendFormat(criteriRotturaGroupBy);
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
@@ -308,7 +308,7 @@ namespace Pellarex.Operativi
                 sb.AppendFormat(", TS.PercEsenzConai, ImportoContributoConaiTONEURO ");
             }
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 sb.AppendFormat(", A.AccorpaArticoli, A.AccorpaServizi, TS.RigheAgenti, TS.IdMovCdcManuale, TS.IdMovComManuale, TS.IdMovCdcDettagliManuale, TS.DettagliManuali, TS.CodConto, CodIva, TS.PercEsenzConai, ImportoContributoConaiTONEURO, TS.IdListino, TS.IdListinoAcquisto, TS.IdAnagraficaFornitore ");
