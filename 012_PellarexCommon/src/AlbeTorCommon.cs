@@ -2184,7 +2184,7 @@ namespace Pellarex.Common
             parameters.Proprieta = proprieta;
             parameters.Quantita = quantita;
             parameters.TipoAnagrafica = TipoAnagrafica.Fornitore;
-            parameters.TipoFamiglia = TipoFamigliaDocumento.Prima_Nota;
+            parameters.TipoFamiglia = TipoFamigliaDocumento.Contabile;
             parameters.FattoreConversione = 1;
             parameters.UnitaMisura = unitaMisura;
             parameters.ValoreUnitarioIvato = false;

@@ -670,7 +670,7 @@ namespace Pellarex.Acquisti
             RigaDocumentoOperativo riga = base.CreaRigaDocumentoSimulazione<R>(dr, cambioDocumento, impostazioni, qtaEvadibile, importoScontoTotale, quadraImpostaInValuta, tipoDocumentoDestinazione, qtaNonFatturata);
 
             AliquotaIva aliquotaIva = AlbeTorCommon.GetAliquotaIva(AlbeTor, dr.GetField<String>("CodIva"));
-            AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoVendita, Entity.ProprietaDestinazione);
+            AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
 
             destEntity.CalcolaTotaliRiga(riga, cambioDocumento, impostazioni.NoScontoSuOmaggio, Entity.TipoDocumentoDestinazione, aliquotaIva, dr.GetField<Boolean>("ValoreUnitarioIvato"), quadraImpostaInValuta, null, impostazioni.TipoScontoListino, impostazioni.ScontoAValoreUnitario);
 
@@ -764,7 +764,7 @@ namespace Pellarex.Acquisti
         private void ImpostaDatiTrasporto(String tempTable, ResultEntity resultEntity, TrasformazioneRichiesteOfferteEntity trasformazioneRichiesteOfferteEntity)
         {
             List<DocumentMorphingDatiModificabili> datiModificabili = LeggiDatiModificabili<DocumentMorphingDatiModificabili>(tempTable, trasformazioneRichiesteOfferteEntity);
-            var proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoAcquisto, trasformazioneRichiesteOfferteEntity.ProprietaDestinazione);
+            var proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, trasformazioneRichiesteOfferteEntity.ProprietaDestinazione);
             var classeOrdine = proprieta.ClasseOrdine;
 
             // Every document gets the same property, numbering class and dates taken from the

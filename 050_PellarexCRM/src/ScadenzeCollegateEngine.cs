@@ -71,7 +71,7 @@ namespace Pellarex.CRM
           ctlText = "ScadenzeCollegateCicloPassivo";
           break;
 
-        case TipoFamigliaDocumento.PrimaNota:
+        case TipoFamigliaDocumento.Contabile:
           ctlText = "ScadenzeCollegatePN";
           break;
       }

@@ -83,7 +83,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public override string CodiceNumerazione => ClasseOfferta;
 
-        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.DocumentoVendita;
+        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.CicloAttivo;
 
         [ColumnAttribute(Name = "TipoAnagrafica")]
         [System.Runtime.Serialization.DataMemberAttribute(Name = "TOF1")]

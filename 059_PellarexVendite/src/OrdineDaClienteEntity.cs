@@ -62,7 +62,7 @@ namespace Pellarex.Vendite
 
         public override string CodiceNumerazione => this.ClasseOrdine;
 
-        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.DocumentoVendita;
+        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.CicloAttivo;
 
         /// <summary>
         /// Fixed to Cliente, which is why SetControparte can read the counterpart as ClienteResult.

@@ -93,7 +93,7 @@ namespace Pellarex.Distinte
                     AlbeTor,
                     TipologiaDocumento.DistinteDiPagamento,
                     Entity.DataOperativa,
-                    TipoFamigliaDocumento.PrimaNota,
+                    TipoFamigliaDocumento.Contabile,
                     TipoRegistro.Nessuno,
                     Entity.ClasseNumerazionePagamenti);
 

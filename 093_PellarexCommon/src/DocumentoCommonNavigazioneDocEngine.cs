@@ -806,7 +806,7 @@ namespace Pellarex.Common
             // other than 0). With no level-0 record, only the first hop is returned.
             RecordNavigazioneDocumenti recordResult = documenti.FirstOrDefault(a => a.LivelloLink == 0);
             if (recordResult != null){
-                if (UtilityGestionale.TipoFamiglia((TipologiaDocumento)recordResult.TipoDocumentoLink) != TipoFamigliaDocumento.Prima_Nota || (UtilityGestionale.TipoFamiglia((TipologiaDocumento)recordResult.TipoDocumentoLink) == TipoFamigliaDocumento.Prima_Nota && recordResult.TipoDocumento != 0)){
+                if (UtilityGestionale.TipoFamiglia((TipologiaDocumento)recordResult.TipoDocumentoLink) != TipoFamigliaDocumento.Contabile || (UtilityGestionale.TipoFamiglia((TipologiaDocumento)recordResult.TipoDocumentoLink) == TipoFamigliaDocumento.Contabile && recordResult.TipoDocumento != 0)){
                     db.Open();
                     // Recreates the same ## table name on a new session. This only succeeds if the
                     // first table disappeared when Close ended the session that created it.
@@ -1286,7 +1286,7 @@ namespace Pellarex.Common
                     }
 
                     break;
-                case TipoFamigliaDocumento.Prima_Nota:
+                case TipoFamigliaDocumento.Contabile:
                     // The LEFT JOIN keeps prime note that have no anagrafica.
                     cmd = @"SELECT DataRegistrazione, t.IdAnagrafica, RagioneSociale, Commento, TotDocumento, t.CodDivisa
                                     FROM COGPrimeNoteTeste t
@@ -1988,7 +1988,7 @@ namespace Pellarex.Common
                     cmd = cmd.Replace("{R}", "ATTDocRighe");
                     cmd = cmd.Replace("{DE}", "ATTDocDettaglioEvasione");
                     break;
-                case TipoFamigliaDocumento.Prima_Nota:
+                case TipoFamigliaDocumento.Contabile:
                     cmd = cmd.Replace("{T}", "COGPrimeNoteTeste");
                     cmd = cmd.Replace("{R}", "COGPrimeNoteRCont");
                     break;

@@ -43,7 +43,7 @@ namespace Pellarex.Common
         public virtual void Prepare_PrimaNota(PrimaNotaEntity primaNotaEntity, MovimentiCentriDiCostoCollegatiEntity movimentoCdcCollegatoEntity)
         {
             Prepare_Testa(movimentoCdcCollegatoEntity, primaNotaEntity.GetMovimentoAnaliticoCdc().Testa, primaNotaEntity.IdPrimaNota, primaNotaEntity.DataRegistrazione, primaNotaEntity.DataCompetenzaContabile,
-                primaNotaEntity.TipoDocumento, this.GetClasseDefaultMovimentoCdc(TipoFamigliaDocumento.PrimaNota, primaNotaEntity.Proprieta));
+                primaNotaEntity.TipoDocumento, this.GetClasseDefaultMovimentoCdc(TipoFamigliaDocumento.Contabile, primaNotaEntity.Proprieta));
 
             Prepare_Righe(movimentoCdcCollegatoEntity, primaNotaEntity.GetMovimentoAnaliticoCdc().Righe);
         }

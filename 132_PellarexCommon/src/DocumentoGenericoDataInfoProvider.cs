@@ -271,7 +271,7 @@ namespace Pellarex.Common
                     }
                     break;
 
-                case TipoFamigliaDocumento.DocumentoMagazzino:
+                case TipoFamigliaDocumento.Magazzino:
                     sb.Append("SELECT TipoDocumentoMagazzino AS TipoDocumento, IdMovMag As IdDocumento, NumDoc AS NumeroDocumento, DataDoc AS DataDocumento, DataReg AS DataRegistrazione, T.IdAnagrafica, A.RagioneSociale ");
                     sb.Append("FROM MAGMovTeste T ");
                     sb.Append(" INNER JOIN STDAnagrafiche A ON T.IdAnagrafica = A.IdAnagrafica ");

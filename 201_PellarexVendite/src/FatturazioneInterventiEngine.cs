@@ -170,7 +170,7 @@ namespace Pellarex.Vendite
 			// Property PFEM supplies the default numbering class shown to the user.
 			codiceProprieta = "PFEM";
 
-			ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.DocumentiVendita, codiceProprieta);
+			ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.CicloAttivo, codiceProprieta);
 
 			mResult.Data.Add("ClasseNumerazioneDefault", proprieta.SezionaleIva);
 			mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, Entity.RegistraMagazzino));
@@ -366,7 +366,7 @@ namespace Pellarex.Vendite
 			sb.Append("WHERE IdDoc = @IdDoc");
 			// Sales and estimate origins read footers from ATTDocCoda, and every other family
 			// reads from PASDocCoda. The same rule is repeated in the totals join below.
-			sb.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.DocumentiVendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.DocumentiSpesometroStimato) ? "ATTDocCoda" : "PASDocCoda");
+			sb.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.DocumentiSpesometroStimato) ? "ATTDocCoda" : "PASDocCoda");
 			DataParameters prms = new DataParameters();
 			prms.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
 			db.ExecuteRead(codaSorgenteEntity, sb.ToString(), prms);
@@ -386,7 +386,7 @@ namespace Pellarex.Vendite
 				sb.Append(", TotNumColli = MAX(C.TotNumColli), TotPesoNetto = MAX(C.TotPesoNetto), TotPesoLordo = MAX(C.TotPesoLordo),  TotCubaggio = MAX(C.TotCubaggio) ");
 				sb.Append(", TotImpSconto = MAX(C.ImportoSconto), TotImpoMagg = MAX(C.ImportoMagg), TotPercSconto =  MAX(C.PercSconto), TotPercMagg = MAX(C.PercMagg) ");
 				sb.AppendFormat("FROM {0} L ", Entity.TabelleLinkEvasioneDocumenti.TableName);
-				sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.DocumentiVendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.DocumentiSpesometroStimato) ? "ATTDocCoda" : "PASDocCoda");
+				sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.DocumentiSpesometroStimato) ? "ATTDocCoda" : "PASDocCoda");
 				sb.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
 				sb.Append("GROUP BY L.IdDoc) TMP");
 
@@ -440,7 +440,7 @@ namespace Pellarex.Vendite
 
 			// The transport sheet is carried over only to sales documents that are not customer
 			// credit notes.
-			if (Common.UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.DocumentiVendita && Entity.TipoDocumentoDestinazione != TipologiaDocumento.NotaDiCreditoEmessa)
+			if (Common.UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloAttivo && Entity.TipoDocumentoDestinazione != TipologiaDocumento.NotaDiCreditoEmessa)
 			{
 				CompilaCodaSchedaTrasporto(entityDestinazione, codaSorgenteEntity);
 			}
@@ -743,7 +743,7 @@ namespace Pellarex.Vendite
 					{
 						if (!mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
 						{
-							mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.DocumentiVendita));
+							mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.CicloAttivo));
 						}
 						if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
 						{
@@ -778,7 +778,7 @@ namespace Pellarex.Vendite
 					{
 						if (!mIdDocToMovCdc.ContainsKey(riga.IdDocumento))
 						{
-							mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.DocumentiVendita, false));
+							mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.CicloAttivo, false));
 						}
 						ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> mov = entityDestinazione.GetMovimentiAnaliticiCDC();
 						if (mov == null)
@@ -1308,7 +1308,7 @@ namespace Pellarex.Vendite
 		private void ImpostaDatiTrasporto(string tempTable, ResultEntity resultEntity, FatturazioneInterventiEntity fatturazioneInterventiEntity)
 		{
 			List<DocumentMorphingDatiModificabili> listDatiModificabili = base.LeggiDatiModificabili<DocumentMorphingDatiModificabili>(tempTable, fatturazioneInterventiEntity);
-			ProprietaDocumentoOperativo infoProprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor,  TipoFamigliaDocumento.DocumentiVendita, fatturazioneInterventiEntity.ProprietaDestinazione);
+			ProprietaDocumentoOperativo infoProprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor,  TipoFamigliaDocumento.CicloAttivo, fatturazioneInterventiEntity.ProprietaDestinazione);
 
 			foreach (DocumentMorphingDatiModificabili datiModificabiliModel in listDatiModificabili)
 			{

@@ -418,7 +418,7 @@ namespace Pellarex.Vendite
                 doc.CodiceProprieta = Entity.ProprietaDDTRicevutodaCliente;
             }
             // Assegna la proprieta
-            doc.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoAcquisto, doc.CodiceProprieta), true);
+            doc.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, doc.CodiceProprieta), true);
 
             //// Assgna i dati testata
             var numerazione = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").GetNumerazioneDocumento(doc);
@@ -651,7 +651,7 @@ namespace Pellarex.Vendite
                 doc.CodiceProprieta = Entity.ProprietaOrdineSostituzione;
             }
             // Assegna la proprieta
-            doc.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoVendita, doc.CodiceProprieta), true);
+            doc.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, doc.CodiceProprieta), true);
 
             //// Assgna i dati testata
             var numerazione = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").GetNumerazioneDocumento(doc);
@@ -859,7 +859,7 @@ namespace Pellarex.Vendite
                 doc.CodiceProprieta = (provvisoria ? Entity.ProprietaNCProvv : Entity.ProprietaNC);
             }
             // Assegna la proprieta
-            doc.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoVendita, doc.CodiceProprieta), true);
+            doc.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, doc.CodiceProprieta), true);
 
             //// Assgna i dati testata
             var numerazione = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").GetNumerazioneDocumento(doc);
@@ -1121,7 +1121,7 @@ namespace Pellarex.Vendite
         private PrezziScontiProdottoRigaDocumento RicavaPrezzoArticolo(ProdottiArticoli articolo, int IdAnagrafica, global::RigaDocumentoReso riga)
         {
             var cambio = AlbeTorCommon.GetCambio(AlbeTor);
-            return AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, Entity.DataDocumento, "PORD", riga.CodArt, 1, articolo.UnitaMisuraVendita, cambio.ValutaBase.Divisa, TipoAnagrafica.Cliente, IdAnagrafica, TipoFamigliaDocumento.DocumentoVendita, 1, false);
+            return AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, Entity.DataDocumento, "PORD", riga.CodArt, 1, articolo.UnitaMisuraVendita, cambio.ValutaBase.Divisa, TipoAnagrafica.Cliente, IdAnagrafica, TipoFamigliaDocumento.CicloAttivo, 1, false);
         }
 
         private void AzzeraTemporanei(ResultEntity result)

@@ -56,7 +56,7 @@ namespace Pellarex.Common
             var numerazioneRegistroBase = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,
                                                     TipologiaDocumento.PrimaNotaEDI,
                                                     primaNotaContabileEntity.DataRegistrazione,
-                                                    TipoFamigliaDocumento.PrimaNota,
+                                                    TipoFamigliaDocumento.Contabile,
                                                     TipoRegistro.Nessuno,
                                                     primaNotaContabileEntity.CodiceNumerazione);
             

@@ -239,7 +239,7 @@ namespace Pellarex.Magazzino
                 // Unit values and discounts are copied only for stock documents, or when the
                 // option to update stock values is on. Otherwise they keep the defaults of the new
                 // row.
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.DocumentoMagazzino || mDocumentoOperativoEntity.OpzioniDocumento.AggiornaValoriMagazzino)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Magazzino || mDocumentoOperativoEntity.OpzioniDocumento.AggiornaValoriMagazzino)
                 {
                     // Reset for every row so that tax from a previous row never carries over.
                     importoImposta = 0;
@@ -311,7 +311,7 @@ namespace Pellarex.Magazzino
                 {
                     newRowDoc.IdListino = riga.IdListino;
                     
-                    if(mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.DocumentoMagazzino)
+                    if(mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Magazzino)
                     {
                         // For stock documents the source rows are cast to RigaDocumentoVendita.
                         // Any other row type throws InvalidCastException.
