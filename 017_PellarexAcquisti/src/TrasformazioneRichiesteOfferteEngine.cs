@@ -119,8 +119,8 @@ namespace Pellarex.Acquisti
             mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraMateriePrimeDisponibiliTerzista", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ReperisciFornitoriDaProdottiFornitori", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.Indefinito));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.Indefinito));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.Nessuno));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.Nessuno));
             mParameters.Add(new DataParameter("@RepartoRDA", DataType.String, String.Empty));
             mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
@@ -503,7 +503,7 @@ namespace Pellarex.Acquisti
             #region Esegui su PASDocRighe assegnazione Azienda,Commessa e Sottocommessa
             // Cost centre, job and business unit are copied from the header only when the CoGe
             // module is licensed, and never onto Testo lines.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CoGe) && riga.TipoRiga != TipoRigaDocumento.Testo) // verifica abilitazione COGE              
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CoGe) && riga.TipoRiga != TipoRigaDocumento.Nota) // verifica abilitazione COGE              
             {
                 righeBase.CentroDiCosto = entityDestinazione.CentroDiCosto;
                 righeBase.Sottocentro = entityDestinazione.SottocentroDiCosto;
@@ -670,7 +670,7 @@ namespace Pellarex.Acquisti
             RigaDocumentoOperativo riga = base.CreaRigaDocumentoSimulazione<R>(dr, cambioDocumento, impostazioni, qtaEvadibile, importoScontoTotale, quadraImpostaInValuta, tipoDocumentoDestinazione, qtaNonFatturata);
 
             AliquotaIva aliquotaIva = AlbeTorCommon.GetAliquotaIva(AlbeTor, dr.GetField<String>("CodIva"));
-            AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoVendita, Entity.ProprietaDestinazione);
+            AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
 
             destEntity.CalcolaTotaliRiga(riga, cambioDocumento, impostazioni.NoScontoSuOmaggio, Entity.TipoDocumentoDestinazione, aliquotaIva, dr.GetField<Boolean>("ValoreUnitarioIvato"), quadraImpostaInValuta, null, impostazioni.TipoScontoListino, impostazioni.ScontoAValoreUnitario);
 
@@ -685,7 +685,7 @@ namespace Pellarex.Acquisti
 		{
 			foreach (var dettaglioEvasione in entityDestinazione.DettaglioEvasione)
 			{
-				dettaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.Indefinito;
+				dettaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
 				dettaglioEvasione.IdDocumentoCollegato = 0;
                 dettaglioEvasione.IdRigaDocumentoCollegato = 0;
                 dettaglioEvasione.NrDettaglioDocumentoCollegato = 0;
@@ -764,7 +764,7 @@ namespace Pellarex.Acquisti
         private void ImpostaDatiTrasporto(String tempTable, ResultEntity resultEntity, TrasformazioneRichiesteOfferteEntity trasformazioneRichiesteOfferteEntity)
         {
             List<DocumentMorphingDatiModificabili> datiModificabili = LeggiDatiModificabili<DocumentMorphingDatiModificabili>(tempTable, trasformazioneRichiesteOfferteEntity);
-            var proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.DocumentoAcquisto, trasformazioneRichiesteOfferteEntity.ProprietaDestinazione);
+            var proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, trasformazioneRichiesteOfferteEntity.ProprietaDestinazione);
             var classeOrdine = proprieta.ClasseOrdine;
 
             // Every document gets the same property, numbering class and dates taken from the

@@ -28,8 +28,8 @@ namespace Pellarex.Operativi
             {
                 case TipologiaDocumento.Preventivo:
                 case TipologiaDocumento.PreventivoAcquisto:
-                case TipologiaDocumento.Ordine:
-                case TipologiaDocumento.OrdineDiAcquisto:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.OrdineAFornitoreInterno:
                 case TipologiaDocumento.OrdineInterno:
                 case TipologiaDocumento.ChiusuraAttivitaOrdini:
@@ -50,11 +50,11 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Scontrini:
                 case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.PrefatturaDiVendita:
                 case TipologiaDocumento.PrefatturaDiAcquisto:
-                case TipologiaDocumento.NotaDiAccreditoFornitore:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NotaDiAddebitoFornitore:
                 case TipologiaDocumento.FatturaPrenotata:
                 case TipologiaDocumento.ChiusuraAttivitaBolle:
@@ -439,7 +439,7 @@ namespace Pellarex.Operativi
                         // On purchase orders and purchase quotes no price lookup is done,
                         // prezziScontiProdotto stays null and the line keeps the prices it already
                         // had.
-                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDiAcquisto &&
+                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                         {
                             if (mAliquotaIva == null && !string.IsNullOrWhiteSpace(mEntityInstance.Iva))

@@ -59,17 +59,17 @@ namespace Pellarex.Operativi
             {
                 if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoAllegata ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoAcquisto ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoAcquistoAllegata ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.CorrispettiviAcquisto ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BollaAcquisto)
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
                 {
                     codiceIva = mProdottiOperativi.CodIvaAlMargineAcq;
                 }
                 if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaImmediata ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.FatturaImmediataAllegato ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVendita ||
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVenditaAllegato ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Preventivo ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
@@ -246,9 +246,9 @@ namespace Pellarex.Operativi
                 switch (dt.Rows[0].GetField<Pellarex.Enum.TipoArticolo>("TipoArticolo"))
                 {
                     case TipoArticolo.Semplice:
-                        return TipoRigaDocumento.RigaArticoli;
+                        return TipoRigaDocumento.Articolo;
                     case TipoArticolo.Kit:
-                        return TipoRigaDocumento.RigaServizi;
+                        return TipoRigaDocumento.Servizio;
                     case TipoArticolo.KitPadre:
                         return TipoRigaDocumento.RigaKitVendita;
                     case TipoArticolo.Variante:
@@ -257,7 +257,7 @@ namespace Pellarex.Operativi
                         return TipoRigaDocumento.RigaArticoliVariantePadre;
                 }
             }
-            return TipoRigaDocumento.NonDefinito;
+            return TipoRigaDocumento.Nessuno;
         }
 
         private bool IsStessaCategoriaMerceologica(CondizioneGeneraleFornituraRigheArticoli condizione)

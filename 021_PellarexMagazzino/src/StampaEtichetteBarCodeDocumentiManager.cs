@@ -531,7 +531,7 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.FattureEmesseProvvisorie:
+				case TipologiaDocumento.FatturaEmessaProvvisoria:
 					this.ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -562,7 +562,7 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 
-				case TipologiaDocumento.RicevuteFiscaliProvvisorie:
+				case TipologiaDocumento.RicevutaFiscaleProvvisoria:
 					this.ProprietaDocumento.ViewName = "ProprietaRicevuteFiscaliProvv";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -643,7 +643,7 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("FattureEmesse", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.FattureEmesseProvvisorie:
+					case TipologiaDocumento.FatturaEmessaProvvisoria:
 						this.ClientCommand.ShowCard("FattureEmesseProvvisorie", rigaEtichetteBarCode.IdDocumento);
 						break;
 
@@ -659,7 +659,7 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("RicevuteFiscali", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.RicevuteFiscaliProvvisorie:
+					case TipologiaDocumento.RicevutaFiscaleProvvisoria:
 						this.ClientCommand.ShowCard("RicevuteFiscaliProvvisorie", rigaEtichetteBarCode.IdDocumento);
 						break;
 

@@ -58,11 +58,11 @@ namespace Pellarex.Vendite
         }
 
         [ColumnAttribute(Name = "TipoDocumento")]
-        public override TipologiaDocumento TipoDocumento => TipologiaDocumento.OrdineCliente;
+        public override TipologiaDocumento TipoDocumento => TipologiaDocumento.OrdineDaCliente;
 
         public override string CodiceNumerazione => this.ClasseOrdine;
 
-        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.DocumentoVendita;
+        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.CicloAttivo;
 
         /// <summary>
         /// Fixed to Cliente, which is why SetControparte can read the counterpart as ClienteResult.

@@ -92,5 +92,27 @@ namespace Pellarex.Enum
         ExtensionDocument8 = 1007,
         ExtensionDocument9 = 1008,
         ExtensionDocument10 = 1009,
+
+        /// <summary>
+        /// Invoice and note kinds that callers tell apart from FatturaEmessa and from each other; no
+        /// stored number names them, so they follow the highest built-in value.
+        /// </summary>
+        FatturaAccompagnatoria = 104,
+        FatturaImmediata = 105,
+        FatturaDifferita = 106,
+        FatturaProforma = 107,
+        NotaDiDebito = 108,
+        Autofattura = 109,
+
+        /// <summary>
+        /// Received receipts and the purchase and cost documents that the purchase and operative
+        /// managers list beside FatturaRicevuta, NotaDiCreditoRicevuta and OrdineAFornitore.
+        /// </summary>
+        RicevutaFiscaleRicevuta = 110,
+        ORDINE_DI_ACQUISTO = 111,
+        Fattura_di_costo = 112,
+        Nota_di_credito_costo = 113,
+        Fattura_ricevuta_di_vendita = 114,
+        Nota_di_credito_ricevuta_di_vendita = 115,
     }
 }

@@ -424,14 +424,14 @@ namespace Pellarex.Importatore
 					case TipologiaDocumento.FatturaRicevuta:
 					case TipologiaDocumento.Preventivo:
 					case TipologiaDocumento.OFFERTA:
-					case TipologiaDocumento.FT_ACCOMPAGNATORIA:
+					case TipologiaDocumento.FatturaAccompagnatoria:
 					case TipologiaDocumento.OFFERTA_FORNITORE:
 					case TipologiaDocumento.OFFERTA_PROSPECT:
 					case TipologiaDocumento.OFFERTA_INTERNO:
 						select.Append("DE.NumeroDocumento ASC, R.NrRiga ");
 						break;
 					case TipologiaDocumento.TERZISTA_CARICO:
-						if (Entity.Destination == TipologiaDocumento.ORDINE_FORNITORE)
+						if (Entity.Destination == TipologiaDocumento.OrdineAFornitore)
 						{
 							select.Append("R.DataPresConsegna ASC, DE.NumeroDocumento, R.NrRiga ASC ");
 						}

@@ -58,7 +58,7 @@ namespace Pellarex.Servizi
             // Sales families read the active document headers, and every other family reads the
             // passive ones. The second query below repeats this choice, so the two queries must
             // stay in step.
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM ATTDocTeste ");
             else
                 stbQuery.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM PASDocTeste ");
@@ -76,13 +76,13 @@ namespace Pellarex.Servizi
             stbQuery.AppendFormat("AND {0} = @CodiceNumerazione ", infoTable[2]);
             // Sales families count only issued documents. Purchase-side types apply their own
             // status flag below, and purchase types not listed below get no status filter at all.
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery.Append("AND Emesso = 1 ");
             else
             {
                 if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
                     stbQuery.Append("AND Magazzino = 1 ");
-                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery.Append("AND Registrato = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.OrdineMerceRicevuto || entityBase.TipoDocumento == TipologiaDocumento.OrdineInLavorazione)
                     stbQuery.Append("AND Emesso = 1 ");
@@ -92,7 +92,7 @@ namespace Pellarex.Servizi
             // Second query, built the same way as the first except for the date direction and the
             // sort order. Any change to the filters above must be made here too.
             StringBuilder stbQuery2 = new StringBuilder();
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery2.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM ATTDocTeste ");
             else
                 stbQuery2.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM PASDocTeste ");
@@ -103,13 +103,13 @@ namespace Pellarex.Servizi
             stbQuery2.Append("AND DataRegistrazione > @DataRegistrazione ");
             stbQuery2.Append("AND TipoDocumento = @TipoDocumento ");
             stbQuery2.AppendFormat("AND {0} = @CodiceNumerazione ", infoTable[2]);
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery2.Append("AND Emesso = 1 ");
             else
             {
                 if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
                     stbQuery2.Append("AND Magazzino = 1 ");
-                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery2.Append("AND Registrato = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.OrdineMerceRicevuto || entityBase.TipoDocumento == TipologiaDocumento.OrdineInLavorazione)
                     stbQuery2.Append("AND Emesso = 1 ");
@@ -286,7 +286,7 @@ namespace Pellarex.Servizi
                         messageList.Add(new MessageItem("Esiste un'altra prima nota in data {0} con il numero protocollo {1}", -1, MessageType.Warning, new string[] { dataReg.ToString(data), nProtocollo.ToString() }));
                     }
                     break;
-                case TipologiaDocumento.MovimentoMagazzino:
+                case TipologiaDocumento.MovimentoDiMagazzino:
                     stbQuery = new StringBuilder();
                     stbQuery.Append("SELECT TOP 1 T.Protocollo, T.DataReg as DataRegistrazione, C.IncDDT, T.CodBollettario ");
                     stbQuery.Append("FROM MAGMovTeste T ");
@@ -511,7 +511,7 @@ namespace Pellarex.Servizi
             stbQuery.Append("AND I.CodClasse = @CodClasse ");
             stbQuery.Append("AND TipoDocumento = @TipoDocumento");
            
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Intervento));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.RapportoIntervento));
             
             parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
             parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseIntervento));
@@ -777,7 +777,7 @@ namespace Pellarex.Servizi
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.PreventivoEmesso:
+                case TipologiaDocumento.Preventivo:
                     infoTable[0] = "STDClassiOfferte"; infoTable[1] = "Anno"; infoTable[2] = "CodClasseOfferta"; infoTable[3] = "TipoOfferta";
                     break;
                 case TipologiaDocumento.OrdineEmesso:
@@ -791,10 +791,10 @@ namespace Pellarex.Servizi
                     infoTable[0] = "STDBollettari"; infoTable[1] = "Anno"; infoTable[2] = "CodBollettario"; infoTable[3] = "Vendite";
                     break;
                 case TipologiaDocumento.FatturaEmessa:
-                case TipologiaDocumento.NotaCreditoEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaCreditoRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     infoTable[0] = "COGNumerazioniIva"; infoTable[1] = "Anno"; infoTable[2] = "SezionaleIva"; infoTable[3] = "TiporegIva";
                     break;
                 case TipologiaDocumento.FatturaEsteraEmessa:
@@ -806,13 +806,13 @@ namespace Pellarex.Servizi
                     // have no type column.
                     infoTable[0] = "COGNumerazioniExtra"; infoTable[1] = "CodEsercizio"; infoTable[2] = "SezionaleIva"; infoTable[3] = string.Empty;
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     infoTable[0] = "STDClassiRichiesteAcquisto"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
                 case TipologiaDocumento.OrdineInLavorazione:
                     infoTable[0] = "STDClassiOrdiniLavorazione"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     infoTable[0] = "CRMClassiInterventi"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
             }

@@ -173,7 +173,7 @@ namespace Pellarex.Common
                 // Non-descriptive rows carry the article, quantities, stock causali, deposits and
                 // lot and serial settings. Descriptive rows carry only text, counterparty and
                 // document references.
-                if (rigaOrdCli.TipoRiga != TipoRigaDocumento.Descrittiva)
+                if (rigaOrdCli.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     newRiga.TipoRiga = rigaOrdCli.TipoRiga;
                     newRiga.Articolo = rigaOrdCli.Articolo;
@@ -223,7 +223,7 @@ namespace Pellarex.Common
 
                     // The double cast through object picks the concrete row type from the document
                     // type. Rows that do not match TipoDocumento throw InvalidCastException.
-                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineDiLavorazione)
+                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineLavorazione)
                     {
                         newRiga.IdAnagrafica = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreIdAnagrafica;
                         newRiga.RagioneSociale = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreRagioneSociale;
@@ -255,7 +255,7 @@ namespace Pellarex.Common
                     // source link.
                     newRiga.RigaCollegata = rigaOrdCli.RigaCollegata;
 
-                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineDiLavorazione)
+                    if (this.mEntitySorgenteBase.TipoDocumento == Enum.TipologiaDocumento.OrdineLavorazione)
                     {
                         newRiga.IdAnagrafica = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreIdAnagrafica;
                         newRiga.RagioneSociale = ((Terzisti.RigaDocumentoOrdineDiLavorazione)(object)rigaOrdCli).ImportatoreRagioneSociale;
@@ -305,7 +305,7 @@ namespace Pellarex.Common
         /// </summary>
         protected void RicalcoliRiga(RigaDocumentoPackingList rigaDest, RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 rigaDest.Quantita = riga.QuantitaDaEvadere;
                 rigaDest.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaDaEvadere * riga.FattoreConversione);

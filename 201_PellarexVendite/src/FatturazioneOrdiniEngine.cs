@@ -107,7 +107,7 @@ namespace Pellarex.Vendite
             // generates nothing.
             switch (fatturazioneOrdiniEntity.TipoDocumentoDestinazione)
             {
-                case TipologiaDocumento.FatturaAccompagnatoriaEmessa:
+                case TipologiaDocumento.FatturaAccompagnatoria:
                     {
                         GeneraDocumenti<OrdineDaClienteEntity, FatturaEmessaEntity, RigaDocumentoFatturaEmessa, CodaDocumentoVendita, DocumentoVenditaEngine>(fatturazioneOrdiniEntity, mResult, Entity.CriteriTrasformazioneInfoList);
                         break;
@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
             #region ProprietaDocumento
 
             proprieta = "PFEM";
-            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, proprieta);
+            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, proprieta);
             mResult.Data.Add("ClasseNumerazioneDefault", proprietaDocumento.SezionaleIva);
 
             mResult.Data.Add("ScaricaDettagliAutomatici", proprietaDocumento.ScaricaDettagliAutomatici);
@@ -431,7 +431,7 @@ namespace Pellarex.Vendite
 
             // Payment status and date carry over only to final invoices, and only when payment was
             // recorded on the order.
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaEmessa && ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagamentoRilevatoDocumento)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria && ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagamentoRilevatoDocumento)
             {
                 ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine;
                 ((DocumentoVenditaEntity)entityDestinazione).DataPagamentoOrdine = ((DocumentoVenditaEntity)testaSorgenteEntity).DataPagamentoOrdine;
@@ -653,7 +653,7 @@ namespace Pellarex.Vendite
                 rigaDoc.RigaCollegata = -1;
             }
 
-            if (riga.TipoRiga == TipoRigaDocumento.RigaMateriale || riga.TipoRiga == TipoRigaDocumento.RigaDescrittiva)
+            if (riga.TipoRiga == TipoRigaDocumento.RigaMateriale || riga.TipoRiga == TipoRigaDocumento.Nota)
             {
                 rigaDoc.FattoreConversione = riga.FattoreConversione;
                 // The base quantity is the invoiced quantity times the conversion factor, then
@@ -668,7 +668,7 @@ namespace Pellarex.Vendite
 
             if (((RigaDocumentoFatturazioneOrdini)rigaSimulazione).RigaAccorpata)
             {
-                if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaEmessa || entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaEmessa)
+                if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria)
                 {
                     mRigheAccorpate = true;
                 }
@@ -698,7 +698,7 @@ namespace Pellarex.Vendite
                     // Later rows of the same order reuse the cached movement.
                     if (!mIdDocToMovCom.ContainsKey(riga.IdDocumento))
                     {
-                        mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.Vendita));
+                        mIdDocToMovCom.Add(riga.IdDocumento, mMovimentiAnaliticiComDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovComManuale, TipoFamigliaDocumento.CicloAttivo));
                     }
 
                     if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
@@ -747,7 +747,7 @@ namespace Pellarex.Vendite
                     {
                         if (!mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
-                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.Vendita));
+                            mIdDocToMovCdcDettagli.Add(riga.IdDocumento, mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovCdcDettagliManuale, TipoFamigliaDocumento.CicloAttivo));
                         }
 
                         if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
@@ -784,7 +784,7 @@ namespace Pellarex.Vendite
                     {
                         if (!mIdDocToMovCdc.ContainsKey(riga.IdDocumento))
                         {
-                            mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.Vendita, false));
+                            mIdDocToMovCdc.Add(riga.IdDocumento, mMovimentiAnaliticiCDCDataLayer.Read_Documento(riga.IdDocumento, TipoFamigliaDocumento.CicloAttivo, false));
                         }
 
                         ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> movimentiCdc = entityDestinazione.GetMovimentiAnaliticiCDC();
@@ -951,7 +951,7 @@ namespace Pellarex.Vendite
             // provisional invoices.
             if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordine_Deduzioni || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ServizioDetratto)
             {
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
                 {
                     InserisciRigheDetratto(entityDestinazione);
                 }
@@ -1243,13 +1243,13 @@ namespace Pellarex.Vendite
 
             ParametriAziendaVendite parametriVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             string classeNumerazione = string.Empty;
-            ProprietaDocumentoOperativo proprietaDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, fatturazioneOrdiniEntity.ProprietaDestinazione);
+            ProprietaDocumentoOperativo proprietaDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, fatturazioneOrdiniEntity.ProprietaDestinazione);
 
             foreach (FatturazioneOrdiniDatiModificabili dati in datiTrasporto)
             {
                 // The numbering class is rebuilt on each pass, so one customer's sezionale never
                 // carries over to the next group.
-                if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessa || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
+                if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
                 {
                     classeNumerazione = proprietaDestinazione.SezionaleIva;
                 }
@@ -1269,7 +1269,7 @@ namespace Pellarex.Vendite
                 }
                 else
                 {
-                    if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessa || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
+                    if (fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria || fatturazioneOrdiniEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoriaEmessaProvvisoria)
                     {
                         // The customer of each group is read separately, so customers with their
                         // own sezionale get it.
@@ -1332,7 +1332,7 @@ namespace Pellarex.Vendite
                         sb.AppendFormat("FROM {0} L ", fatturazioneOrdiniEntity.TabelleLinkEvasioneDocumenti.TableName);
                         // Sales and customer-order origins read their totals from ATTDocCoda.
                         // Every other origin family reads from PASDocCoda.
-                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineDaCliente ? "ATTDocCoda" : "PASDocCoda");
+                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineDaCliente ? "ATTDocCoda" : "PASDocCoda");
                         sb.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append("GROUP BY L.IdDoc) TMP");
 

@@ -53,7 +53,7 @@ namespace Pellarex.Vendite
 
             if (string.IsNullOrEmpty(Entity.ClasseOrdine))
             {
-                ProprietaDocumentoOperativo pro = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.Vendite, Entity.CriterioTrasfomazioneEDI.ProprietaDestinazione);
+                ProprietaDocumentoOperativo pro = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.CriterioTrasfomazioneEDI.ProprietaDestinazione);
                 // When the destination property is not valid, the manual numbering flag is left as
                 // it was.
                 if (pro.IsValid)
@@ -157,7 +157,7 @@ namespace Pellarex.Vendite
                 }
                 // Proforma orders paid in advance start with the advance-payment situation. Other
                 // documents keep the copied value.
-                if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.Proforma)
+                if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma)
                 {
                     var cond = AlbeTorCommon.GetCondizionePagamento(AlbeTor, mOffertaEntity.CondizionePagamento);
                     if (cond.PagamentoAnticipato)

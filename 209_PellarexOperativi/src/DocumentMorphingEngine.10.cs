@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
             sb.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
 
             // Se la destinazione è fattura devo verificare se il parametro fatture riepilogate è attivo
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                         Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
             sb.AppendFormat(criteriRotturaGroupBy);
 
             // Se la destinazione è fattura devo verificare se il parametro fatture riepilogate è attivo
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                         Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
             sb.Append(")As INT), ");
 
             // Se la destinazione è fattura devo verificare se il parametro fatture riepilogate è attivo
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 // A line can be merged only if its type is enabled on the party (AccorpaArticoli
@@ -199,7 +199,7 @@ namespace Pellarex.Operativi
                 sb.Append(", IdAnagraficaFornitore ");
             }
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 sb.Append(",NrGiorniRateiRisconti, DataInizioRateiRisconti, DataFineRateiRisconti ");
@@ -207,7 +207,7 @@ namespace Pellarex.Operativi
 
             sb.Append(", QtaNonFatturata ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaUscita)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
             {
                 sb.Append(", CodCommessa, CodSottocommessa ");
             }
@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
             // TabellaSelezioni is inserted as plain text into the statement.
             sb.AppendFormat("FROM {0} TS ", Entity.TabellaSelezioni);
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 // This is Append, not AppendFormat, so the {A} placeholder survives until the
@@ -276,7 +276,7 @@ namespace Pellarex.Operativi
             }
             sb.AppendFormat(criteriRotturaGroupBy);
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
@@ -287,7 +287,7 @@ namespace Pellarex.Operativi
 
             sb.AppendFormat(", NumeroDocumento, DataDocumento, NrColli, PesoNetto, PesoLordo, Cubaggio, ImballaggioAutomatico, CodClasse, CodBollettario, TS.IdAnagrafica, QtaEvadibile, Qta, TipoRiga, TS.CodDivisa, Fixing, CodArt, ValoreUnitario ");
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaUscita)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
             {
                 sb.Append(", TS.Deposito, TS.DepositoTerzista ");
             }
@@ -308,7 +308,7 @@ namespace Pellarex.Operativi
                 sb.AppendFormat(", TS.PercEsenzConai, ImportoContributoConaiTONEURO ");
             }
 
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura ||
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
                 Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria)
             {
                 sb.AppendFormat(", A.AccorpaArticoli, A.AccorpaServizi, TS.RigheAgenti, TS.IdMovCdcManuale, TS.IdMovComManuale, TS.IdMovCdcDettagliManuale, TS.DettagliManuali, TS.CodConto, CodIva, TS.PercEsenzConai, ImportoContributoConaiTONEURO, TS.IdListino, TS.IdListinoAcquisto, TS.IdAnagraficaFornitore ");
@@ -318,7 +318,7 @@ namespace Pellarex.Operativi
 
             sb.AppendFormat(",TS.PercSconto1, TS.PercSconto2, TS.PercSconto3, TS.PercSconto4, TS.ScontoAValore, ImportoScontoRiga, CodUnMis , CodIva, ValoreUnitarioIvato, QtaNonFatturata ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaUscita)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
             {
                 sb.Append(", CodCommessa, CodSottocommessa ");
             }

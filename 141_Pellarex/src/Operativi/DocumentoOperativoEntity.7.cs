@@ -275,7 +275,7 @@ namespace Pellarex.Operativi
             Pellarex.Intrastat.ParametriGenerazioneIntrastatRiga riga;
 
             var righeDocumentoIntrastat = GetRigheDocumento<RigaDocumentoOperativo>().
-                Where(r => r.TipoRiga != TipoRigaDocumento.NonDefinito && r.TipoRiga != TipoRigaDocumento.Nota);
+                Where(r => r.TipoRiga != TipoRigaDocumento.Nessuno && r.TipoRiga != TipoRigaDocumento.Nota);
 
             foreach (RigaDocumentoOperativo rigaDoc in righeDocumentoIntrastat)
             {
@@ -307,7 +307,7 @@ namespace Pellarex.Operativi
             parametriBlackList.DataRegistrazione = DataRegistrazione;
             parametriBlackList.SegnoIVA = Segno.Positivo;
             parametriBlackList.TipoDocumento = Registrato ?
-                (Provvisoria ? TipologiaDocumento.PrimaNotaProvvisoria : TipologiaDocumento.PrimaNota) :
+                (Provvisoria ? TipologiaDocumento.PrimaNotaProvvisoria : TipologiaDocumento.PrimaNotaDefinitiva) :
                 TipoDocumento;
             parametriBlackList.TipoRegistro = TipoRegistro;
             parametriBlackList.CodCausale = ProprietaCYTENIA.CausaleContabile;
@@ -363,7 +363,7 @@ namespace Pellarex.Operativi
                             }
                             ;
                         })).
-                       Where(a => a.riga.TipoRiga == TipoRigaDocumento.Servizio || a.riga.TipoRiga == TipoRigaDocumento.Servizi).
+                       Where(a => a.riga.TipoRiga == TipoRigaDocumento.Servizio || a.riga.TipoRiga == TipoRigaDocumento.Servizio).
                        Select(a => a.riga);
                 parametriBlackList.ImponibileRigheServiziEscluse = righeServiziEscluse.ToList().Sum(a => a.ImponibileVB); ;
             }

@@ -283,7 +283,7 @@ namespace Pellarex.Operativi
         {
             // New item rows start at quantity 1 unless the settings ask for zero. Notes and
             // undefined rows always start at 0.
-            if (riga.TipoRiga != TipoRigaDocumento.Nota &&riga.TipoRiga != TipoRigaDocumento.NonDefinito 
+            if (riga.TipoRiga != TipoRigaDocumento.Nota &&riga.TipoRiga != TipoRigaDocumento.Nessuno 
                 && !Impostazioni.NuovaRigaQtaZero)
                 riga.Quantita = 1;
             else
@@ -373,7 +373,7 @@ namespace Pellarex.Operativi
                 // SegueFattura is taken from the reason only for these document types.
                 if (TipoDocumento == TipologiaDocumento.Fattura || TipoDocumento == TipologiaDocumento.MovimentizzataInDDT 
                     || TipoDocumento == TipologiaDocumento.NotaCredito || TipoDocumento == TipologiaDocumento.DDT 
-                    || TipoDocumento == TipologiaDocumento.Preventivo || TipoDocumento == TipologiaDocumento.NotaDebito
+                    || TipoDocumento == TipologiaDocumento.Preventivo || TipoDocumento == TipologiaDocumento.NotaDiDebito
                     || TipoDocumento == TipologiaDocumento.OrdinatoFornitore || TipoDocumento == TipologiaDocumento.LottoProduzioneCarico)
                     SegueFattura = CausaleMagazzinoEDI.SegueFattura;
 
