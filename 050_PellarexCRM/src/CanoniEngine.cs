@@ -50,7 +50,7 @@ namespace Pellarex.CRM
             sql.Append("FROM CRMContrattiCanoni ");
             sql.Append("WHERE CodCanone = @CodCanone ");
 
-            DataDB.DataDB db = DataDBFactory.DBCreate();
+            DataDB db = DataDBFactory.DBCreate();
 
             System.Data.DataTable dtTmp = new System.Data.DataTable();
 
@@ -86,7 +86,7 @@ namespace Pellarex.CRM
             base.PrepareUpdate();
         }
         
-        protected override void Update(DataDB.DataDB db)
+        protected override void Update(DataDB db)
         {
             base.Update(db);
         }

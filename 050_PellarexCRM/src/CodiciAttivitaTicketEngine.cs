@@ -63,7 +63,7 @@ namespace Pellarex.CRM
         {
             // Cleared first, so a lookup that finds nothing leaves false.
             Entity.TemplateFound = false;
-            DataDB.DataDB db = DataDBFactory.DBCreate();
+            DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
 
             string sql;

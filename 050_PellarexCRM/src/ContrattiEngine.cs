@@ -233,7 +233,7 @@ namespace Pellarex.CRM
         /// The next number is reserved only for new contracts, on the same db handed to the save
         /// and before the base writes the record. Edits keep their number.
         /// </summary>
-        protected override void Update(DataDB.DataDB db)
+        protected override void Update(DataDB db)
         {
             switch (Entity.EntityState)
             {
@@ -256,7 +256,7 @@ namespace Pellarex.CRM
             base.UpdateDataBag(dataBag);
         }
 
-        private NumerazioneDocumento SetProssimoNumero(DataDB.DataDB db)
+        private NumerazioneDocumento SetProssimoNumero(DataDB db)
         { 
 		    return this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").SetProssimoNumero(db, TipologiaDocumento.Contratto, TipoFamigliaDocumento.ContrattoDiVendita, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.ClasseContratto, Entity.NumeroDocumento);
         }
@@ -435,7 +435,7 @@ namespace Pellarex.CRM
 
             StringBuilder sqlb = new StringBuilder();
             DataParameters dp = new DataParameters();
-            DataDB.DataDB db = DataDBFactory.DBCreate();
+            DataDB db = DataDBFactory.DBCreate();
 
             System.Data.DataTable dt = new System.Data.DataTable();
 

@@ -50,7 +50,7 @@ namespace Pellarex.CRM
             base.PrepareUpdate();
         }
         
-        protected override void Update(DataDB.DataDB db)
+        protected override void Update(DataDB db)
         {
             base.Update(db);
         }

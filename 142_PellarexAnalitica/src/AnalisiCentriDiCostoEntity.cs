@@ -38,7 +38,7 @@ namespace Pellarex.Analitica
         /// month here with end of month on the other bound.
         /// </summary>
         [DynamicDate(DefaultValue= DynamicDateValues.FirstDayOfMonth)]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public override DateTime DallaDataRegistrazione
         {
             get
@@ -62,7 +62,7 @@ namespace Pellarex.Analitica
         }
         
         [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
+        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public override DateTime AllaDataRegistrazione
         {
             get
@@ -86,7 +86,7 @@ namespace Pellarex.Analitica
         /// reads the header table ANAMovCdcTesta. The two ranges therefore filter different tables.
         /// </summary>
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza ", TableName = "ANAMovCdcRighe", 
-            Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+            Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public override DateTime DallaDataCompetenza
         {
             get
@@ -106,7 +106,7 @@ namespace Pellarex.Analitica
         }
         
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza ", TableName = "ANAMovCdcRighe", 
-            Operator = Operator.Range_End, IgnoreIfDefault = true)]
+            Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public override DateTime AllaDataCompetenza
         {
             get
@@ -130,7 +130,7 @@ namespace Pellarex.Analitica
         /// DalContoAnalitico is the start and AlContoAnalitico the end.
         /// </summary>
         [DataParameter(Group = nameof(RecordSelections), FieldName = "CodContoAnalitico", TableName = "ANAMovCdcRighe", 
-        Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+        Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public override String DalContoAnalitico
         {
             get
@@ -152,7 +152,7 @@ namespace Pellarex.Analitica
         }
 
         [DataParameter(Group = nameof(RecordSelections), FieldName = "CodContoAnalitico", TableName = "ANAMovCdcRighe", 
-            Operator = Operator.Range_End, IgnoreIfDefault = true)]
+            Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public override String AlContoAnalitico
         {
             get
@@ -247,7 +247,7 @@ namespace Pellarex.Analitica
         /// analytic-account range reads the rows.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public String DalContoContabile
         {
             get
@@ -267,7 +267,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
+        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public String AlContoContabile
         {
             get

@@ -34,7 +34,7 @@ namespace Pellarex.Analitica
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", 
-            TableName = "ANAMovCommessaTeste", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+            TableName = "ANAMovCommessaTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DallaDataRegistrazione
         {
             get
@@ -58,7 +58,7 @@ namespace Pellarex.Analitica
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", 
-            TableName = "ANAMovCommessaTeste", Operator = Operator.Range_End, IgnoreIfDefault = true)]
+            TableName = "ANAMovCommessaTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime AllaDataRegistrazione
         {
             get
@@ -83,7 +83,7 @@ namespace Pellarex.Analitica
         /// </summary>
         [DataMember]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza", 
-            TableName = "ANAMovCommessaRighe", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+            TableName = "ANAMovCommessaRighe", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DallaDataCompetenza
         {
             get
@@ -104,7 +104,7 @@ namespace Pellarex.Analitica
         
         [DataMember]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza", 
-            TableName = "ANAMovCommessaRighe", Operator = Operator.Range_End, IgnoreIfDefault = true)]
+            TableName = "ANAMovCommessaRighe", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime AllaDataCompetenza
         {
             get

@@ -8,7 +8,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Info Anagrafica.
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class AnagraficaInfoEntity : AbstractWidgetEntity
     {
         #region Attributi

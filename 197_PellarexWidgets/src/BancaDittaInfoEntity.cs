@@ -6,7 +6,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Info Banca della ditta
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class BancaDittaInfoEntity : AbstractWidgetEntity
     {
         #region Attributi

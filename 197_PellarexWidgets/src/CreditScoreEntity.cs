@@ -9,7 +9,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Credit score.
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class CreditScoreEntity : AbstractWidgetEntity
     {
         #region Attributi

@@ -6,7 +6,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Entità che espone il credito Iva utilizzato in un periodo per un determinato Anno
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class CreditoIvaUtilizzatoEntity : AbstractWidgetEntity
     {
         #region Attributi

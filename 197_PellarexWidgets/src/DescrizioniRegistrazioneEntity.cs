@@ -6,7 +6,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Descrizioni delle registrazioni
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class DescrizioniRegistrazioneEntity : AbstractWidgetEntity
     {
 

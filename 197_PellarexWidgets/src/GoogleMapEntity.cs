@@ -7,7 +7,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Info geografiche dell'azienda.
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class GoogleMapEntity : AbstractWidgetEntity
     {
         #region Attributi

@@ -8,7 +8,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Note anagrafe.
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class NoteAnagraficheEntity : AbstractWidgetEntity
     {
         #region Attributi

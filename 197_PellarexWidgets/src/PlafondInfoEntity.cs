@@ -7,7 +7,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Widget informazioni per il plafond utilizzato
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class PlafondInfoEntity : AbstractWidgetEntity
     {
         #region Attributi

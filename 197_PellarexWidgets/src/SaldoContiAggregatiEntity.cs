@@ -7,7 +7,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Entità che espone i saldi aggregati per il widget Saldo Conti
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class SaldoContiAggregatiEntity : AbstractWidgetEntity
     {
         #region Attributi

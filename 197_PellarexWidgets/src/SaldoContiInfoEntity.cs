@@ -9,7 +9,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Informazioni sul profilo Saldo conti
     /// </summary>
-    [DataContractAttribute(Namespace = WCFConstants.NAMESPACE_ENTITIES)]
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class SaldoContiInfoEntity : AbstractWidgetEntity
     {
         #region Attributi

@@ -95,7 +95,7 @@ namespace Pellarex.Widgets
         public string ContoDal
         {
             // The class attribute sets no Namespace, so this contract uses the default namespace
-            // built from Pellarex.Widgets, not WCFConstants.NAMESPACE_ENTITIES. Changing that
+            // built from Pellarex.Widgets, not EntityHelper.NAMESPACE. Changing that
             // changes the wire contract on both ends.
             get { return this.mContoDal; }
             set

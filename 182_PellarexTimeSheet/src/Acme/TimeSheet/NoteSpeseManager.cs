@@ -1,7 +1,12 @@
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.Analitica;
 using System.Linq;
 using System;
+using Pellarex.Anagrafiche;
+using Pellarex.Enum;
 
-namespace Acme.TimeSheet
+namespace Pellarex.TimeSheet
 {
     /// <summary>
     /// Screen manager for a staff expense report. It sets up lookups and filters, validates each
@@ -72,7 +77,7 @@ namespace Acme.TimeSheet
 
             // Analytic lookups are configured only when the analytic module is licensed. Without
             // it these fields get no view or filter.
-            if (LicenseHelper.IsEnabled(Acme.Enum.ModuliGestionali.EstroAnalitica_Base))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EstroAnalitica_Base))
             {
                 CodCausaleAnalitica.ViewName = "CausaliAnaMovCommesse";
                 CodCausaleAnalitica.BrowserFilter = CodCausaleAnalitica_BrowserFilter;
@@ -498,8 +503,8 @@ namespace Acme.TimeSheet
                 FattoreConversioneResult fattoreConversioneResult = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, drArticolo.CodiceProdotto, drArticolo.UnitaMisuraAcquisto);
 
                 PrezziScontiProdottoRigaDocumento prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, string.Empty, Entity.DataDocumento, drArticolo.CodiceProdotto,
-                                                            1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Acme.Enum.TipologiaDocumento.NotaSpese,
-                                                            Acme.Enum.TipoArticolo.Servizio, Acme.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Acme.Enum.TipoPrezzoLavorazione.Nessuno, 0,
+                                                            1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Pellarex.Enum.TipologiaDocumento.NotaSpese,
+                                                            Pellarex.Enum.TipoArticolo.Servizio, Pellarex.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Pellarex.Enum.TipoPrezzoLavorazione.Nessuno, 0,
                                                             AlbeTorCommon.GetCambio(mServerCommand.AlbeTor));
 
                 rigaNotaSpesa.ImportoVB = prezziScontiProdottoRigaDocumento.ValoreUnitario;
