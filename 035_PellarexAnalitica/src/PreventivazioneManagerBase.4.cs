@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Log;
 
 namespace Pellarex.Analitica
 {

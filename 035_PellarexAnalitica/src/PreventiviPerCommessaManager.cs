@@ -1,16 +1,13 @@
 using Pellarex.EstroAF;
-using Entities = Pellarex.Analitica.PreventivoEntity.PreventiviPerCommessaEntity;
+using Entities = Pellarex.Analitica.PreventiviPerCommessaEntity;
 using System;
 using Pellarex.Entity;
 using Pellarex.Enum;
 using System.Linq;
-using RA = Pellarex.Analitica.Righe;
-using BL = Pellarex.Analitica.BusinessException;
-using AnagraficaEntity = Pellarex.Anagrafiche.AnagraficaPreventivoEntity.AnagraficaPreventivo;
 
 namespace Pellarex.Analitica
 {
-    public partial class PreventiviPerCommessaManager : Preventivazione.PreventivazioneManagerBase
+    public partial class PreventiviPerCommessaManager : PreventivazioneManagerBase
     {
         #region Constructors
 

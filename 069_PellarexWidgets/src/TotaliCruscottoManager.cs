@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex;
-using CIS = Pellarex.ClientCommandInfoService;
 
 namespace Pellarex.Widgets
 {

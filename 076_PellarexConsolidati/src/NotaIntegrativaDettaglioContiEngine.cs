@@ -1,6 +1,7 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using System.Linq;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -4,6 +4,7 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -2,6 +2,7 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati;
 

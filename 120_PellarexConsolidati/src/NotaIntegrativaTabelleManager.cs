@@ -4,6 +4,7 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -5,7 +5,6 @@ using Pellarex.Anagrafiche;
 using Pellarex.Consolidati;
 
 
-using Operator = Pellarex.EstroAF.ConditionItem.OperatorType;
 
 
 namespace Pellarex.Consolidati

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

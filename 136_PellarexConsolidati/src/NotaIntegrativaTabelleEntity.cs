@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Consolidati;
 using Pellarex.EstroAF;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

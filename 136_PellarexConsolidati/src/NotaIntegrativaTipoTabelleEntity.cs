@@ -1,6 +1,7 @@
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

@@ -1,6 +1,7 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using System.Collections.Generic;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {

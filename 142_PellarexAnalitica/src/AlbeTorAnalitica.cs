@@ -8,7 +8,7 @@ using Pellarex.Enum;
 namespace Pellarex.Analitica
 {
     /// <summary>
-    /// These are lookup extensions on CYTENIAAbstractFactoryBase. Each passes an entity key string
+    /// These are lookup extensions on EDIAbstractFactoryBase. Each passes an entity key string
     /// and named parameters to GetEntityDataInfo or GetEntityDataInfoArray. Parameter names are
     /// passed as written, some with "@" and some without, so keep each one exactly as it is.
     /// </summary>
@@ -22,7 +22,7 @@ namespace Pellarex.Analitica
         /// <param name="instance"></param>
         /// <param name="centroDiCosto"></param>
         /// <returns></returns>
-        public static CentroDiCosto GetCentroDiCosto(this CYTENIAAbstractFactoryBase instance, string centroDiCosto)
+        public static CentroDiCosto GetCentroDiCosto(this EDIAbstractFactoryBase instance, string centroDiCosto)
         {
             // The single-DataParameter overload is used here. Lookups with more than one key build
             // a DataParameters list instead.
@@ -39,7 +39,7 @@ namespace Pellarex.Analitica
         /// <param name="instance"></param>
         /// <param name="sottoCentroDiCosto"></param>
         /// <returns></returns>
-        public static SottoCentroDiCosto GetSottoCentroDiCosto(this CYTENIAAbstractFactoryBase instance, string sottoCentroDiCosto)
+        public static SottoCentroDiCosto GetSottoCentroDiCosto(this EDIAbstractFactoryBase instance, string sottoCentroDiCosto)
         {
             return instance.GetEntityDataInfo<SottoCentroDiCosto>("SottoCentroDiCosto", new DataParameter("CodSottoCdc", DataType.String, sottoCentroDiCosto));
         }
@@ -50,7 +50,7 @@ namespace Pellarex.Analitica
         /// The entity key is "ContiModelliDiRiparto", which is not the class name
         /// ContiModelloDiRiparto.
         /// </summary>
-        public static List<ContiModelloDiRiparto> GetContiModelloRiparto(this CYTENIAAbstractFactoryBase instance, string modelloDiRiparto)
+        public static List<ContiModelloDiRiparto> GetContiModelloRiparto(this EDIAbstractFactoryBase instance, string modelloDiRiparto)
         {
             DataParameters parameters = new DataParameters();    
             parameters.Add(new DataParameter("ModelloDiRiparto", DataType.String, modelloDiRiparto));
@@ -68,7 +68,7 @@ namespace Pellarex.Analitica
         /// </summary>
         /// <param name="codCausale"></param>
         /// <returns></returns>
-        public static CausaleMovimentoAnalitico GetCausaleMovimentoAnalitico(this CYTENIAAbstractFactoryBase instance, string codCausale)
+        public static CausaleMovimentoAnalitico GetCausaleMovimentoAnalitico(this EDIAbstractFactoryBase instance, string codCausale)
         {
             DataParameter par = new DataParameter("@CodCausale", DataType.String, codCausale);
             return instance.GetEntityDataInfo<CausaleMovimentoAnalitico>("CausaleMovimentoAnalitico", par);
@@ -84,7 +84,7 @@ namespace Pellarex.Analitica
         /// <param name="instance"></param>
         /// <param name="commessa"></param>
         /// <returns></returns>
-        public static Commessa GetCommessa(this CYTENIAAbstractFactoryBase instance, string commessa)
+        public static Commessa GetCommessa(this EDIAbstractFactoryBase instance, string commessa)
         {
             return instance.GetEntityDataInfo<Commessa>("Commessa", new DataParameter("CodCommessa", DataType.String, commessa));
         }
@@ -99,7 +99,7 @@ namespace Pellarex.Analitica
         /// <param name="instance"></param>
         /// <param name="sottoCommessa"></param>
         /// <returns></returns>
-        public static SottoCommessa GetSottoCommessa(this CYTENIAAbstractFactoryBase instance, string sottoCommessa)
+        public static SottoCommessa GetSottoCommessa(this EDIAbstractFactoryBase instance, string sottoCommessa)
         {
             return instance.GetEntityDataInfo<SottoCommessa>("SottoCommessa", new DataParameter("CodSottoCommessa", DataType.String, sottoCommessa));
         }
@@ -111,7 +111,7 @@ namespace Pellarex.Analitica
         /// Numbering is keyed by class code and year. The short year is sent with DataType.Int,
         /// while NumerazioneCommesse.Anno is Int16.
         /// </summary>
-        public static NumerazioneCommesse GetNumerazioneCommessa(this CYTENIAAbstractFactoryBase instance, string classe, short anno)
+        public static NumerazioneCommesse GetNumerazioneCommessa(this EDIAbstractFactoryBase instance, string classe, short anno)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodClasse", DataType.String, classe));
@@ -126,7 +126,7 @@ namespace Pellarex.Analitica
         /// This lookup uses the parameter names "Classe" and "Esercizio", not the "CodClasse" and
         /// "Anno" used for commessa numbering.
         /// </summary>
-        public static NumerazioneMovimentiCommesse GetNumerazioneMovimentiCommesse(this CYTENIAAbstractFactoryBase instance, string classe, int esercizio)
+        public static NumerazioneMovimentiCommesse GetNumerazioneMovimentiCommesse(this EDIAbstractFactoryBase instance, string classe, int esercizio)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("Classe", DataType.String, classe));
@@ -145,7 +145,7 @@ namespace Pellarex.Analitica
         /// <param name="classe"></param>
         /// <param name="esercizio"></param>
         /// <returns></returns>
-        public static NumerazioneMovimentiCDC GetNumerazioneMovimentiCDC(this CYTENIAAbstractFactoryBase instance, string classe, int esercizio)
+        public static NumerazioneMovimentiCDC GetNumerazioneMovimentiCDC(this EDIAbstractFactoryBase instance, string classe, int esercizio)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("Classe", DataType.String, classe));
@@ -158,7 +158,7 @@ namespace Pellarex.Analitica
         #region Lavorazioni
 
 
-        public static LavorazioniAnalitiche GetLavorazioniAnalitiche(this CYTENIAAbstractFactoryBase instance, string lavorazione, TipoArticolo tipoLavorazione)
+        public static LavorazioniAnalitiche GetLavorazioniAnalitiche(this EDIAbstractFactoryBase instance, string lavorazione, TipoArticolo tipoLavorazione)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodArt", DataType.String, lavorazione));
@@ -176,7 +176,7 @@ namespace Pellarex.Analitica
         /// </summary>
         /// <param name="codPiano"></param>
         /// <returns></returns>
-        public static PianiRibaltamento GetPianoRibaltamento(this CYTENIAAbstractFactoryBase instance, string codPiano)
+        public static PianiRibaltamento GetPianoRibaltamento(this EDIAbstractFactoryBase instance, string codPiano)
         {
             DataParameter par = new DataParameter("@CodPiano", DataType.String, codPiano);
             return instance.GetEntityDataInfo<PianiRibaltamento>("PianiRibaltamento", par);
@@ -188,7 +188,7 @@ namespace Pellarex.Analitica
         /// <param name="instance"></param>
         /// <param name="codPiano"></param>
         /// <returns></returns>
-        public static List<RigaRibaltamento> GetRighePianoRibaltamento(this CYTENIAAbstractFactoryBase instance, string codPiano)
+        public static List<RigaRibaltamento> GetRighePianoRibaltamento(this EDIAbstractFactoryBase instance, string codPiano)
         {
             // The collection initializer calls Add, which is the same as the explicit Add used in
             // the other helpers.
@@ -204,14 +204,14 @@ namespace Pellarex.Analitica
         /// This overload and the next query the same entity key. One filters by integer id, the
         /// other by code, and the parameter name is what tells them apart.
         /// </summary>
-        public static TipologiaPreventivoResult GetTipologiaPreventivoResult(this CYTENIAAbstractFactoryBase instance, int tipologiaPreventivo)
+        public static TipologiaPreventivoResult GetTipologiaPreventivoResult(this EDIAbstractFactoryBase instance, int tipologiaPreventivo)
         {
             DataParameters parameters = new DataParameters() { new DataParameter("TipologiaPreventivo", DataType.Int, tipologiaPreventivo) };
 
             return instance.GetEntityDataInfo<TipologiaPreventivoResult>("TipologiaPreventivoResult", parameters);
         }
 
-        public static TipologiaPreventivoResult GetTipologiaPreventivoResult(this CYTENIAAbstractFactoryBase instance, string codTipologiaPreventivo)
+        public static TipologiaPreventivoResult GetTipologiaPreventivoResult(this EDIAbstractFactoryBase instance, string codTipologiaPreventivo)
         {
             DataParameters parameters = new DataParameters() { new DataParameter("CodTipologiaPreventivo", DataType.String, codTipologiaPreventivo) };
 
@@ -222,7 +222,7 @@ namespace Pellarex.Analitica
 
         #region Preventivo
 
-        public static Preventivo GetPreventivo(this CYTENIAAbstractFactoryBase instance, int preventivo)
+        public static Preventivo GetPreventivo(this EDIAbstractFactoryBase instance, int preventivo)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdPreventivo", DataType.Int, preventivo));
@@ -232,7 +232,7 @@ namespace Pellarex.Analitica
         #endregion
 
         #region BudgetCdc
-        public static BudgetCdc GetBudgetCdc(this CYTENIAAbstractFactoryBase instance, string codBudget)
+        public static BudgetCdc GetBudgetCdc(this EDIAbstractFactoryBase instance, string codBudget)
         {
             return instance.GetEntityDataInfo<BudgetCdc>("BudgetCdc", new DataParameter("CodBudget", DataType.String, codBudget));
         }

@@ -381,7 +381,7 @@ namespace Pellarex.Analitica
     /// DataMember names CMR1 to CMR3 form the wire contract.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.example/entity")]      
-    [CYTENIACachable(CardItemNames = new string[1] { "PianoDeiConti" })]
+    [EDICachable(CardItemNames = new string[1] { "PianoDeiConti" })]
     public class ContiModelloDiRiparto: EntityDataInfoBase 
     {
         #region Constructors

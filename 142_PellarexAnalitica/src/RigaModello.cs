@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using UT = Pellarex.Utility;
 using ES = Pellarex.Enum;
 using EE = Pellarex.EstroAF;
-using CM = Pellarex.EstroEntity.Common.Entity;
 
 namespace Pellarex.Analitica
 {

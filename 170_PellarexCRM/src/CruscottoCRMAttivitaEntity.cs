@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using static Pellarex.Enums.Generated;
 
 namespace Pellarex.CRM
 {

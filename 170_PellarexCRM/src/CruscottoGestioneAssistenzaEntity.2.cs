@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using static Pellarex.Enums.Generated;
 
 namespace Pellarex.CRM
 {

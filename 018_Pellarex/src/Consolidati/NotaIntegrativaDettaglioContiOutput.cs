@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Pellarex.Entity;
 
 namespace Pellarex.Consolidati
 {
