@@ -109,11 +109,11 @@ namespace Pellarex.Widgets
             {
                 sbSql.AppendFormat(@" , DettaglioEvasione.QtaPrelevata, DettaglioEvasione.QtaProduzione ");
             }
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 sbSql.AppendFormat(@" , DettaglioEvasione.QtaTerzista, DettaglioEvasione.QtaLavorata, DettaglioEvasione.QtaCrossArea ");
             }
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sbSql.AppendFormat(@" , DettaglioEvasione.QtaCrossArea, DettaglioEvasione.QtaProdotta ");
             }
@@ -183,11 +183,11 @@ namespace Pellarex.Widgets
             {
                 sbSql.AppendFormat(@" , DettaglioEvasione.QtaPrelevata, DettaglioEvasione.QtaProduzione ");
             }
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 sbSql.AppendFormat(@" , DettaglioEvasione.QtaTerzista, DettaglioEvasione.QtaLavorata, DettaglioEvasione.QtaCrossArea ");
             }
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sbSql.AppendFormat(@" , DettaglioEvasione.QtaCrossArea, DettaglioEvasione.QtaProdotta ");
             }
@@ -230,7 +230,7 @@ namespace Pellarex.Widgets
             // sits on the header.
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Vendite:
+                case TipoFamigliaDocumento.CicloAttivo:
                     {
                         Entity.TabellaTeste = "ATTDocTeste";
                         Entity.TabellaRighe = "ATTDocRighe";
@@ -240,7 +240,7 @@ namespace Pellarex.Widgets
                         Entity.TesteRighe = "Righe";
                         break;
                     }
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     {
                         Entity.TabellaTeste = "PASDocTeste";
                         Entity.TabellaRighe = "PASDocRighe";

@@ -110,7 +110,7 @@ namespace Pellarex.Widgets
 						return " OrdiniCliente = @documentoSelezionato";
 					case TipologiaDocumento.Ddt:
 						return " Ddt = @documentoSelezionato";
-					case TipologiaDocumento.Fattura:
+					case TipologiaDocumento.FatturaEmessa:
 						return " Fattura = @documentoSelezionato";
 					case TipologiaDocumento.NotaDiAccredito:
 						return " NotaAcc = @documentoSelezionato";

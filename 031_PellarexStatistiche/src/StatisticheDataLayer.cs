@@ -60,7 +60,7 @@ namespace Pellarex.Statistiche
             selectStatement.Append("QtaBudget = SUM(QtaBudget), ");
             selectStatement.Append("Qta = SUM(Qta), ");
             selectStatement.Append("QtaOmaggi = SUM(QtaOmaggi), ");
-            if (tipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 selectStatement.Append("MargineNetto = SUM(ImportoNettoRiga) - SUM(ValoreBudget), MargineLordo = SUM(FatturatoLordo) - SUM(ValoreBudget), ");
                 // Percentages are fractions of the budget. They are 0 when the budget total is
@@ -104,12 +104,12 @@ namespace Pellarex.Statistiche
             selectStatement.Append("QtaOmaggi = CASE WHEN R.TipoRiga = 4 THEN CASE WHEN(T.TipoDocumento = 5 OR T.TipoDocumento = 14) THEN - 1 * R.Qta ELSE R.Qta END ELSE 0 END ");
             // The four document tables and the registry subtype all switch on the same
             // tipoFamiglia, so sales and purchase tables are never mixed in one query.
-            selectStatement.AppendFormat("FROM {0} R ", tipoFamiglia == TipoFamigliaDocumento.Vendita ? "ATTDocRighe" : "PASDocRighe");
-            selectStatement.AppendFormat("INNER JOIN {0} T on R.IDDoc = T.IDDoc ", tipoFamiglia == TipoFamigliaDocumento.Vendita ? "ATTDocTeste" : "PASDocTeste");
-            selectStatement.AppendFormat("INNER JOIN {0} P on T.CodProprieta = P.CodProprieta ", tipoFamiglia == TipoFamigliaDocumento.Vendita ? "ATTProprieta" : "PASProprieta");
-            selectStatement.AppendFormat("INNER JOIN {0} C on T.IDDoc = C.IDDoc ", tipoFamiglia == TipoFamigliaDocumento.Vendita ? "ATTDocCoda" : "PASDocCoda");
+            selectStatement.AppendFormat("FROM {0} R ", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            selectStatement.AppendFormat("INNER JOIN {0} T on R.IDDoc = T.IDDoc ", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            selectStatement.AppendFormat("INNER JOIN {0} P on T.CodProprieta = P.CodProprieta ", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTProprieta" : "PASProprieta");
+            selectStatement.AppendFormat("INNER JOIN {0} C on T.IDDoc = C.IDDoc ", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda");
             selectStatement.Append("INNER JOIN STDAnagrafiche on T.IDAnagrafica = STDAnagrafiche.IdAnagrafica ");
-            selectStatement.AppendFormat("INNER JOIN {0} AC on STDAnagrafiche.IDAnagrafica = AC.IdAnagrafica ", tipoFamiglia == TipoFamigliaDocumento.Vendita ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
+            selectStatement.AppendFormat("INNER JOIN {0} AC on STDAnagrafiche.IDAnagrafica = AC.IdAnagrafica ", tipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
             // LEFT JOIN keeps rows whose code has no article record. Their article-based levels
             // become 'Altro'.
             selectStatement.Append("LEFT JOIN MAGAnagraficaArticoli on R.CodArt = MAGAnagraficaArticoli.CodArt ");
@@ -119,7 +119,7 @@ namespace Pellarex.Statistiche
             // documents nor budget rows match and the table comes back empty.
             selectStatement.Append("AND MONTH(DataRegistrazione) >= @MeseDa ");
             selectStatement.Append("AND MONTH(DataRegistrazione) <= @MeseA ");
-            if (tipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 selectStatement.Append("AND T.TipoDocumento IN (4,5,6) ");
             }
@@ -133,14 +133,14 @@ namespace Pellarex.Statistiche
             // status filter at all.
             if (includiFattureNumerata)
             {
-                if (tipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     selectStatement.Append("AND T.Emesso = 1 ");
                 }
             }
             else
             {
-                if (tipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (tipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     selectStatement.Append("AND T.Emesso = 1 ");
                 }

@@ -335,7 +335,7 @@ namespace Pellarex.Analitica
 				// reaches here because of the check above.
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal,
 					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.SottoCommessa));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 
@@ -371,7 +371,7 @@ namespace Pellarex.Analitica
 					Entity.TipoRipartoCausaleAnalitica = movimentoCausaleAnalitico.TipoRipartizione;
 				}
 				// Controllo che siano coerenti il gestito della commessa con quello della causale
-				if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti) // controllo solo se il gestito è diverso da tutti
+				if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) // controllo solo se il gestito è diverso da tutti
 				{
 					// A commessa survives only when both sides are Commessa or both are
 					// SottoCommessa. Unlike the Commessa handler, this check does not skip a
@@ -421,7 +421,7 @@ namespace Pellarex.Analitica
 
 					// Controllo che siano coerenti il gestito della commessa con quello della causale
 					if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno
-						&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti) // controllo solo se il gestito è diverso da tutti
+						&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) // controllo solo se il gestito è diverso da tutti
 					{
 						// Same rule as in the Causale handler, but skipped while no causale
 						// ripartizione is known (Nessuno), so a commessa can be picked before the
@@ -528,7 +528,7 @@ namespace Pellarex.Analitica
 					case TipologiaDocumento.PreventivoCliente:
 						ClientCommand.ShowCard("PreventiviPerCommessa", riga.IdDoc);
 						break;
-					case TipologiaDocumento.PNProvvisoria:
+					case TipologiaDocumento.PrimaNotaProvvisoria:
 						// A provisional prima nota on a NoIVA register opens the accounting entry
 						// card; any other register opens the document entry card.
 						if (riga.TipoRegIva == TipoRegistro.NoIVA)

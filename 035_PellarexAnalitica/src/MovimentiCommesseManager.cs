@@ -288,7 +288,7 @@ namespace Pellarex.Analitica
 				// Costo maps to Costi and every other split type to Ricavi. Commesse marked Tutti
 				// match either way.
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 				if (Entity.EntityState != CardEntityState.NotExisting)
 				{
 					if (this.Entity.AbilitaGestioneDateValidita)
@@ -402,7 +402,7 @@ namespace Pellarex.Analitica
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 
 			// Validity and closed-status filters apply even when no split type is set, but not

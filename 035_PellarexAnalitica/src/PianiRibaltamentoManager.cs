@@ -307,7 +307,7 @@ namespace Pellarex.Analitica
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
                 arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Cdc ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.Commessa));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 

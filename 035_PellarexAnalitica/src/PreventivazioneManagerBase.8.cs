@@ -24,7 +24,7 @@ namespace Pellarex.Analitica
         {
             //Recupero il valore unitario dal prezzo sconto prodotto tenendo conto delle specifiche impostazioni.
             PrezziScontiProdottoRigaDocumento psp = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, categoriaMerceologica, dataRegistrazione, codiceProdotto, quantita, unitaMisura, fattoreConversione
-                , TipologiaDocumento.NonDefinito, tipoArticolo, (TipoPrezzoProdotto)(tipoArticolo == TipoArticolo.Articolo || tipoArticolo == TipoArticolo.ParteRicambio ? criterioValorizzazione : 0), (TipoPrezzoLavorazione)(tipoArticolo == TipoArticolo.Lavorazione || tipoArticolo == TipoArticolo.Recupero ? criterioValorizzazione : 0)
+                , TipologiaDocumento.Nessuno, tipoArticolo, (TipoPrezzoProdotto)(tipoArticolo == TipoArticolo.Articolo || tipoArticolo == TipoArticolo.ParteRicambio ? criterioValorizzazione : 0), (TipoPrezzoLavorazione)(tipoArticolo == TipoArticolo.Lavorazione || tipoArticolo == TipoArticolo.Recupero ? criterioValorizzazione : 0)
                 , idAnagraficaFornitore, cambio);
             // An invalid lookup yields 0, so callers see no difference between a missing price and
             // a zero price.
@@ -43,7 +43,7 @@ namespace Pellarex.Analitica
         {
             //Recupero il valore unitario dal prezzo sconto prodotto tenendo conto delle specifiche impostazioni.
             PrezziScontiProdottoRigaDocumento psp = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, categoriaMerceologica, dataRegistrazione, codiceProdotto, quantita, unitaMisura, fattoreConversione
-                , TipologiaDocumento.NonDefinito, tipoArticolo, (TipoPrezzoProdotto)(tipoArticolo == TipoArticolo.Articolo || tipoArticolo == TipoArticolo.ParteRicambio ? criterioValorizzazione : 0), (TipoPrezzoLavorazione)(tipoArticolo == TipoArticolo.Lavorazione || tipoArticolo == TipoArticolo.Recupero ? criterioValorizzazione : 0)
+                , TipologiaDocumento.Nessuno, tipoArticolo, (TipoPrezzoProdotto)(tipoArticolo == TipoArticolo.Articolo || tipoArticolo == TipoArticolo.ParteRicambio ? criterioValorizzazione : 0), (TipoPrezzoLavorazione)(tipoArticolo == TipoArticolo.Lavorazione || tipoArticolo == TipoArticolo.Recupero ? criterioValorizzazione : 0)
                 , TipoAnagrafica.Cliente, idAnagrafica, false, cambio);
             decimal prezzo = psp.IsValid ? psp.ValoreUnitario : 0;
             // ApplicaImposta always runs, even when the lookup failed and the price is 0.

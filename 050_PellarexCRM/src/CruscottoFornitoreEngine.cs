@@ -114,7 +114,7 @@ namespace Pellarex.CRM
                     }
                 case "DettaglioNoteCreditoRicevute":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoRicevuta));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoRicevuta));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -136,7 +136,7 @@ namespace Pellarex.CRM
                     }
                 case "DettaglioOrdiniFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAFornitore));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -220,7 +220,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioOrdiniFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAFornitore));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioOrdiniFornitoreRighe",
@@ -247,7 +247,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioNoteCreditoRicevuteRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoRicevuta));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoRicevuta));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioNoteCreditoRicevuteRighe",

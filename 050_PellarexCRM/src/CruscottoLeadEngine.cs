@@ -42,7 +42,7 @@ namespace Pellarex.CRM
 
             if (name == "DettaglioOfferteVendita")
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Offerta));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaDiVendita));
 
                 return CreatePagedData1N
                             <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -66,7 +66,7 @@ namespace Pellarex.CRM
 
             if (name == "DettaglioOfferteVenditaRighe")
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Offerta));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaDiVendita));
 
                 return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                             "DettaglioOfferteVenditaRighe",

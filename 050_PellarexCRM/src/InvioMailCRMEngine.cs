@@ -163,7 +163,7 @@ namespace Pellarex.CRM
                         if (Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.None)
                         {
                             if (Entity.Ricerca1 == TipoRicercaCRM.None
-                                || Entity.TipoDocumento1 == Pellarex.Enum.TipologiaDocumento.None)
+                                || Entity.TipoDocumento1 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 1", -1, MessageType.Error));
                             }
@@ -171,7 +171,7 @@ namespace Pellarex.CRM
                         if (Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.None)
                         {
                             if (Entity.Ricerca2 == TipoRicercaCRM.None
-                                || Entity.TipoDocumento2 == Pellarex.Enum.TipologiaDocumento.None)
+                                || Entity.TipoDocumento2 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 2", -2, MessageType.Error));
                             }
@@ -179,7 +179,7 @@ namespace Pellarex.CRM
                         if (Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.None)
                         {
                             if (Entity.Ricerca3 == TipoRicercaCRM.None
-                                || Entity.TipoDocumento3 == Pellarex.Enum.TipologiaDocumento.None)
+                                || Entity.TipoDocumento3 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 3", -3, MessageType.Error));
                             }
@@ -187,7 +187,7 @@ namespace Pellarex.CRM
                         if (Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.None)
                         {
                             if (Entity.Ricerca4 == TipoRicercaCRM.None
-                                || Entity.TipoDocumento4 == Pellarex.Enum.TipologiaDocumento.None)
+                                || Entity.TipoDocumento4 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 4", -4, MessageType.Error));
                             }
@@ -195,7 +195,7 @@ namespace Pellarex.CRM
                         if (Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.None)
                         {
                             if (Entity.Ricerca5 == TipoRicercaCRM.None
-                                || Entity.TipoDocumento5 == Pellarex.Enum.TipologiaDocumento.None)
+                                || Entity.TipoDocumento5 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 5", -5, MessageType.Error));
                             }
@@ -203,7 +203,7 @@ namespace Pellarex.CRM
                         if (Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.None)
                         {
                             if (Entity.Ricerca6 == TipoRicercaCRM.None
-                                || Entity.TipoDocumento6 == Pellarex.Enum.TipologiaDocumento.None)
+                                || Entity.TipoDocumento6 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 6", -6, MessageType.Error));
                             }
@@ -1032,7 +1032,7 @@ namespace Pellarex.CRM
                 case 6:
                     return this.Entity.TipoDocumento6;
                 default:
-                    return TipologiaDocumento.None;
+                    return TipologiaDocumento.Nessuno;
             }
         }
 
@@ -1177,7 +1177,7 @@ namespace Pellarex.CRM
 
             sqlFiltro1.Append(this.ComponiWhereFiltriDocumentiBase(parameters));
 
-            if (this.GetTipoDocumento(index) != TipologiaDocumento.None)
+            if (this.GetTipoDocumento(index) != TipologiaDocumento.Nessuno)
             {
                 // Parameters get the row number as a suffix, as in @TipoDocumento3, so up to six
                 // rows can coexist in one query.

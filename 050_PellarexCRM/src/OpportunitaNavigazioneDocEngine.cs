@@ -122,7 +122,7 @@ namespace Pellarex.CRM
             // stock movements; provisional documents are left out. ToList takes a snapshot before
             // inserting.
             foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ddt || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.DdtFornitore ||
-                                                                                                a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Fattura || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito ||
+                                                                                                a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito ||
                                                                                                 a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta).ToList())
             {
                 DataParameters dps = new DataParameters();
@@ -148,7 +148,7 @@ namespace Pellarex.CRM
 
             // Unlike accounting entries, due dates also come from Flusso and RienteContabile
             // documents.
-            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Fattura || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaProv ||
+            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaProv ||
                                                                             a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCreditoProv ||
                                                                             a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaProv ||
                                                                             a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Flusso || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RienteContabile).ToList())
@@ -176,7 +176,7 @@ namespace Pellarex.CRM
 
             // Provisional invoices, credit notes and receipts are included here, but stock
             // movements leave them out.
-            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Fattura || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaProv ||
+            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaProv ||
                                                                             a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCreditoProv ||
                                                                             a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaProv).ToList())
             {

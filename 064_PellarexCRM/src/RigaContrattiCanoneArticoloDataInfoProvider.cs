@@ -337,7 +337,7 @@ namespace Pellarex.CRM
             if (!servizioNonCensito)
             {
                 ps = Common.AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, mRigaContrattiCanoneArticoloParamEntity.DataContratto, mRigaContrattiCanoneArticoloParamEntity.CodiceProprieta, mEntityInstance.Articolo, mEntityInstance.Quantita,
-                    mEntityInstance.UnitaMisura, mRigaContrattiCanoneArticoloParamEntity.Divisa, mRigaContrattiCanoneArticoloParamEntity.TipoAnagrafica, mRigaContrattiCanoneArticoloParamEntity.IdAnagrafica, TipoFamigliaDocumento.Vendite,
+                    mEntityInstance.UnitaMisura, mRigaContrattiCanoneArticoloParamEntity.Divisa, mRigaContrattiCanoneArticoloParamEntity.TipoAnagrafica, mRigaContrattiCanoneArticoloParamEntity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo,
                     mEntityInstance.FattoreConversione, mRigaContrattiCanoneArticoloParamEntity.ValoreUnitarioIvato);
 
                 // Forced valid so the caller always copies the promotion from this price set.

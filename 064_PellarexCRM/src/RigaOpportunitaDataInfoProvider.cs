@@ -226,7 +226,7 @@ namespace Pellarex.CRM
 						break;
 				}
 
-				prezzi = AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, mRigaOpportunitaParamEntity.DataOpportunita, mRigaOpportunitaParamEntity.CodiceProprieta, mEntityInstance.Articolo, mEntityInstance.Quantita, mEntityInstance.UnitaMisura, mRigaOpportunitaParamEntity.Divisa, tipoAnag, mRigaOpportunitaParamEntity.IdAnagrafica, TipoFamigliaDocumento.Vendite, mEntityInstance.FattoreConversione, mRigaOpportunitaParamEntity.ValoreUnitarioIvato, mRigaOpportunitaParamEntity.Categoria);
+				prezzi = AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, mRigaOpportunitaParamEntity.DataOpportunita, mRigaOpportunitaParamEntity.CodiceProprieta, mEntityInstance.Articolo, mEntityInstance.Quantita, mEntityInstance.UnitaMisura, mRigaOpportunitaParamEntity.Divisa, tipoAnag, mRigaOpportunitaParamEntity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo, mEntityInstance.FattoreConversione, mRigaOpportunitaParamEntity.ValoreUnitarioIvato, mRigaOpportunitaParamEntity.Categoria);
 
 				// Marked valid so that CreateEDI goes on to the promotion step.
 				prezzi.IsValid = true;

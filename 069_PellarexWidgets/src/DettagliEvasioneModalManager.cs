@@ -67,14 +67,14 @@ namespace Pellarex.Widgets
             // QtaProduzione. Every other combination keeps all six hidden.
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.Cliente:
-                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata)
+                case TipoFamigliaDocumento.CicloAttivo:
+                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
                     {
                         EvasioneArticoliDettagli.HiddenColumns.Remove(nameof(LottiDettagliEntity.RigaDettaglioEvasione.QtaCrossArea));
                         EvasioneArticoliDettagli.HiddenColumns.Remove(nameof(LottiDettagliEntity.RigaDettaglioEvasione.QtaProdotta));
                     }
                     break;
-                case TipoFamigliaDocumento.Fornitore:
+                case TipoFamigliaDocumento.CicloPassivo:
                     if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreTerzistaPresso)
                     {
                         EvasioneArticoliDettagli.HiddenColumns.Remove(nameof(LottiDettagliEntity.RigaDettaglioEvasione.QtaLavorata));

@@ -432,7 +432,7 @@ namespace Pellarex.Widgets
 
             // The record filter is applied only when there is no document type. Otherwise the
             // ledger shows the account for every record.
-            if (Entity.TipoDocumento == TipologiaDocumento.NessunDocumento)
+            if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 schedaConto.TipoAnagrafica = Entity.TipoAnagrafica;
                 schedaConto.IdAnagrafica = Entity.IdAnagrafica;

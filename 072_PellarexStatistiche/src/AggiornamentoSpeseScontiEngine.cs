@@ -25,11 +25,11 @@ namespace Pellarex.Statistiche
             switch (this.mItemName)
             {
                 case "AggiornamentoSpeseScontiAcquisti":
-                    this.Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisto;
+                    this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
                     break;
 
                 case "AggiornamentoSpeseScontiVendite":
-                    this.Entity.TipoFamiglia = TipoFamigliaDocumento.Vendita;
+                    this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                     break;
 
                 case "AggiornamentoSpeseScontiScontrini":
@@ -146,13 +146,13 @@ namespace Pellarex.Statistiche
             {
                 SQL.Append("SELECT DISTINCT SpeseSped, SpeseImballo, SpeseVarie, SpeseAcc, AddebitaSpeseIncasso, SpeseIncasso, C.ImportoSconto, ImportoMagg, CalcoliSuImponibile, ");
                 SQL.Append("DataDocumento, DataRegistrazione, CodDivisa, TotImponibile, TotNonImp, TotOmaggi, TotDocumento, T.IdDoc, CodProprieta, T.NumeroDocumento ");
-                if(this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if(this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     SQL.Append(", TotImportoCONAI ");
                 }
-                SQL.AppendFormat("FROM {0} C ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "ATTDocCoda" : "PASDocCoda");
-                SQL.AppendFormat("INNER JOIN {0} T ON C.IdDoc = T.IdDoc ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ?  "ATTDocTeste" : "PASDocTeste");
-                SQL.AppendFormat("INNER JOIN {0} R ON T.IdDoc = R.IdDoc ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ?  "ATTDocRighe" : "PASDocRighe");
+                SQL.AppendFormat("FROM {0} C ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda");
+                SQL.AppendFormat("INNER JOIN {0} T ON C.IdDoc = T.IdDoc ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ?  "ATTDocTeste" : "PASDocTeste");
+                SQL.AppendFormat("INNER JOIN {0} R ON T.IdDoc = R.IdDoc ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ?  "ATTDocRighe" : "PASDocRighe");
             }
 
             SQL.Append(this.ComponiWhere(ref pars));
@@ -175,7 +175,7 @@ namespace Pellarex.Statistiche
                 // lists.
                 SQL.Append("GROUP BY SpeseSped, SpeseImballo, SpeseVarie, SpeseAcc, AddebitaSpeseIncasso, SpeseIncasso, C.ImportoSconto, ImportoMagg, CalcoliSuImponibile, DataDocumento, ");
                 SQL.Append("DataRegistrazione, CodDivisa, TotImponibile, TotNonImp, TotOmaggi, TotDocumento, T.IdDoc, CodProprieta, T.NumeroDocumento ");
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     SQL.Append(", TotImportoCONAI ");
                 }
@@ -189,12 +189,12 @@ namespace Pellarex.Statistiche
                     SQL.Append("HAVING ((C.ImportoSconto <> 0 OR ImportoMagg <> 0) AND SUM(MaggiorazioniScontiRipartitiVB) = 0) ");
                     SQL.Append("OR ((SpeseSped <> 0 OR SpeseImballo <> 0 OR SpeseVarie <> 0 OR SpeseAcc <> 0 OR SpeseIncasso <> 0) AND SUM(SpeseRipartiteVB) = 0) ");
 
-                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita && this.Entity.AggiornaValoreAcquistoVB && !this.Entity.ForzaRicalcoloValoreAcquistoVB)
+                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.AggiornaValoreAcquistoVB && !this.Entity.ForzaRicalcoloValoreAcquistoVB)
                     {
                         SQL.Append(" OR SUM(ValoreAcquistoVB) = 0 ");
                     }
                 }
-                else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita && this.Entity.AggiornaValoreAcquistoVB && !this.Entity.ForzaRicalcoloValoreAcquistoVB)
+                else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && this.Entity.AggiornaValoreAcquistoVB && !this.Entity.ForzaRicalcoloValoreAcquistoVB)
                 {
                     SQL.Append(" HAVING SUM(ValoreAcquistoVB) = 0 ");
                 }
@@ -206,7 +206,7 @@ namespace Pellarex.Statistiche
                 // noScontoSuOmaggio comes from the sales parameters for sales and from the
                 // purchase parameters for every other family.
                 bool noScontoSuOmaggio = false;
-                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     noScontoSuOmaggio = AlbeTorCommon.GetParametriAziendaVendite(this.AlbeTor).NoScontoSuOmaggio;
                 }
@@ -284,12 +284,12 @@ namespace Pellarex.Statistiche
 
                         SQLRighe.Append("SELECT DISTINCT MZ.IdDoc, MZ.IdRiga, CodArt, TipoRiga, Imponibile, MaggiorazioniScontiRipartitiVB, ImportoNettoRiga, ImportoNettoRigaVB, ");
                         SQLRighe.Append("SpeseRipartiteVB, CodUnMis, FattoreConversione ");
-                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             SQLRighe.Append(", ValoreAcquistoVB, MagazzinoScarico = CASE WHEN (Causale1.FlagQtaDisponibile = -1) THEN ISNULL(Magazzino1.CodMag, '') ELSE ISNULL(Magazzino2.CodMag, '') END ");
                         }
-                        SQLRighe.AppendFormat("FROM {0} MZ ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "ATTDocRighe" : "PASDocRighe");
-                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                        SQLRighe.AppendFormat("FROM {0} MZ ", this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+                        if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             SQLRighe.Append("INNER JOIN ATTDocDettaglioRighe Dettaglio1 ");
                             SQLRighe.Append("ON MZ.IdDoc = Dettaglio1.IdDoc ");
@@ -326,7 +326,7 @@ namespace Pellarex.Statistiche
                         // Purchase values are set only with the MAGG module licensed and only for
                         // sales, since only the sales line query selects ValoreAcquistoVB and
                         // MagazzinoScarico.
-                        if (this.Entity.AggiornaValoreAcquistoVB && LicenseHelper.IsEnabled(ModuliGestionali.MAGG) && this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                        if (this.Entity.AggiornaValoreAcquistoVB && LicenseHelper.IsEnabled(ModuliGestionali.MAGG) && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             this.ImpostaValoreAcquisto(ref dtRighe, dr, aziendaMag);
                         }
@@ -712,7 +712,7 @@ namespace Pellarex.Statistiche
                 }
             }
 
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 return importo - DataTableHelper.GetField<decimal>(drTestaCoda, "TotImportoCONAI");
             }
@@ -731,11 +731,11 @@ namespace Pellarex.Statistiche
 
             sqlWhere.Append("WHERE ");
 
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sqlWhere.Append("TipoDocumento IN (4,5,6) ");
             }
-            else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 sqlWhere.Append("TipoDocumento IN (13,14) ");
             }

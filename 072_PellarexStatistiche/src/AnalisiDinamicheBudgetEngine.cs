@@ -42,10 +42,10 @@ namespace Pellarex.Statistiche
             switch (mItemName)
             {
                 case "AnalisiDinamicheBudgetAcquisti":
-                    Entity.TipoFamiglia = TipoFamigliaDocumento.Passivi;
+                    Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
                     break;
                 case "AnalisiDinamicheBudgetVendite":
-                    Entity.TipoFamiglia = TipoFamigliaDocumento.Attivi;
+                    Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                     break;
 
             }
@@ -92,7 +92,7 @@ namespace Pellarex.Statistiche
             sb.Append(" WHERE ");
             // Anything other than Attivi, including an unset family, reads the passive document
             // tables.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivi)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 sb.Append("(T.NAME = 'ATTDocTeste' OR T.NAME = 'ATTDocCoda' OR T.NAME = 'ATTDocRighe') ");
             }

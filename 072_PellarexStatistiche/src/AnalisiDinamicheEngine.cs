@@ -55,11 +55,11 @@ namespace Pellarex.Statistiche
             switch (mItemName)
             {
                 case "AnalisiDinamicheAcquisti":
-                    Entity.TipoFamiglia = TipoFamigliaDocumento.Acquisti;
+                    Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
                     break;
 
                 case "AnalisiDinamicheVendite":
-                    Entity.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+                    Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
                     break;
             }
 
@@ -145,7 +145,7 @@ namespace Pellarex.Statistiche
             cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
             cmd.Append("WHERE ");
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 cmd.Append("(T.NAME = 'ATTDocTeste' OR T.NAME = 'ATTDocCoda' OR T.NAME = 'ATTDocRighe') ");
             else
                 cmd.Append("(T.NAME = 'PASDocTeste' OR T.NAME = 'PASDocCoda' OR T.NAME = 'PASDocRighe') ");
@@ -484,7 +484,7 @@ namespace Pellarex.Statistiche
                 "                            0 \r\n" +
                 "                    END AS ImportoNettoRiga, ";
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 textCommand = textCommand + "R.ImportoCONAI AS ImportoCONAI,";
             }
@@ -559,7 +559,7 @@ namespace Pellarex.Statistiche
                 "                     ISNULL(MAGAnagraficaArticoli.CodNatura,'') + '-' + ISNULL(n.Descrizione, '') AS CodNatura, (ISNULL(MAGAnagraficaArticoli.CodFamiglia,'') + '-' + ISNULL(d.Descrizione, '')) AS CodFamiglia, \r\n" +
                 "                     ISNULL(T.CodArea, '') + '-' + ISNULL(a.Descrizione, '') AS CodArea, " + stringaCampiNCPPivot;
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Margin is the net amount minus ValoreAcquistoVB times QtaBase, and MargineLordo
                 // also adds the distributed expenses. For example, a net of 100, spese of 10 and 4
@@ -589,12 +589,12 @@ namespace Pellarex.Statistiche
             // Predispongo variabili da utilizzare per le ATT o PAS
             string projectionRighe, projectionTeste, projectionProprieta, projectionCode, projectionAnagraficaCF, projectionDocumentiDettagliMovimentiCarico;
 
-            projectionRighe = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "ATTDocRighe" : "PASDocRighe";
-            projectionTeste = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "ATTDocTeste" : "PASDocTeste";
-            projectionProprieta = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "ATTProprieta" : "PASProprieta";
-            projectionCode = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "ATTDocCoda" : "PASDocCoda";
-            projectionAnagraficaCF = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "STDAnagraficaClienti" : "STDAnagraficaFornitori";
-            projectionDocumentiDettagliMovimentiCarico = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione";
+            projectionRighe = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe";
+            projectionTeste = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste";
+            projectionProprieta = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTProprieta" : "PASProprieta";
+            projectionCode = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocCoda" : "PASDocCoda";
+            projectionAnagraficaCF = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "STDAnagraficaClienti" : "STDAnagraficaFornitori";
+            projectionDocumentiDettagliMovimentiCarico = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione";
 
             textCommand = textCommand + "FROM " + projectionRighe + " R ";
             if (Entity.ConsideraVarianti)
@@ -624,7 +624,7 @@ namespace Pellarex.Statistiche
                     "                       INNER JOIN " + projectionAnagraficaCF + " AC on STDAnagrafiche.IDAnagrafica = AC.IdAnagrafica \r\n" +
                     "                       LEFT JOIN MAGAnagraficaArticoli on R.CodArt = MAGAnagraficaArticoli.CodArt ";
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 textCommand = textCommand +
                     "LEFT JOIN STDAnagrafiche Rif on C.IdAnagraficaRiferimento = Rif.IdAnagrafica \r\n" +
@@ -644,8 +644,8 @@ namespace Pellarex.Statistiche
             // preparo variabili da utilizzare per le ATT o PAS
             string projectionCategorieCF, tabellaCategorie;
 
-            projectionCategorieCF = Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "STDCategorieClienti " : "STDCategorieFornitori ";
-            tabellaCategorie = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "CodCatCliente " : "CodCatFornitore";
+            projectionCategorieCF = Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "STDCategorieClienti " : "STDCategorieFornitori ";
+            tabellaCategorie = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "CodCatCliente " : "CodCatFornitore";
 
             // Only documents whose property has ConsideraInStatistiche = 1 and lines whose
             // TipoRiga is in the listed set are read.
@@ -660,7 +660,7 @@ namespace Pellarex.Statistiche
             {
                 if (Entity.IncludiFattureNumerata)
                 {
-                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         textCommand = textCommand + "AND ((T.TipoDocumento = 3 AND T.SegueFattura = 1 AND T.StatoChiusura = 0) OR T.TipoDocumento IN (4,5,6)) ";
                     }
@@ -671,7 +671,7 @@ namespace Pellarex.Statistiche
                 }
                 else
                 {
-                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         textCommand = textCommand + "AND ((T.TipoDocumento = 3 AND T.SegueFattura = 1 AND T.StatoChiusura = 0) OR (T.TipoDocumento IN (4,5,6) AND T.Registrato = 1)) ";
                     else
                         textCommand = textCommand + "AND ((T.TipoDocumento = 12 AND T.SegueFattura = 1 AND T.StatoChiusura = 0) OR (T.TipoDocumento IN (13,14) AND T.Registrato = 1)) AND R.TipoRiga <> 5 ";
@@ -681,14 +681,14 @@ namespace Pellarex.Statistiche
             {
                 if (this.Entity.IncludiFattureNumerata)
                 {
-                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         textCommand = textCommand + "AND T.TipoDocumento IN (4,5,6) ";
                     else
                         textCommand = textCommand + "AND T.TipoDocumento IN (13,14) AND R.TipoRiga <> 5 ";
                 }
                 else
                 {
-                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         textCommand = textCommand + "AND T.TipoDocumento IN (4,5,6) AND T.Registrato = 1 ";
                     else
                         textCommand = textCommand + "AND T.TipoDocumento IN (13,14) AND T.Registrato = 1 AND R.TipoRiga <> 5 ";
@@ -696,7 +696,7 @@ namespace Pellarex.Statistiche
             }
 
             // Sales documents are read only when Emesso = 1.
-            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 textCommand = textCommand + "AND T.Emesso = 1 ";
 
             #region Filtri
@@ -909,8 +909,8 @@ namespace Pellarex.Statistiche
                             "                     LEFT JOIN MAGNaturaArticoli n ON MAGAnagraficaArticoli.CodNatura = n.CodNatura \r\n" +
                             "                     LEFT JOIN MAGCategorieStatistiche f ON MAGAnagraficaArticoli.CodStat = f.CodCatStat ";
 
-            string projectionCategorieCF = Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "STDCategorieClienti " : "STDCategorieFornitori ";
-            string tabellaCategorie = this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "CodCatCliente " : "CodCatFornitore";
+            string projectionCategorieCF = Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "STDCategorieClienti " : "STDCategorieFornitori ";
+            string tabellaCategorie = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "CodCatCliente " : "CodCatFornitore";
 
             // Receipt lines use the same TipoRiga set as documents, and receipts with
             // TipoPagamento 4 are left out.

@@ -191,7 +191,7 @@ namespace Pellarex.Analitica
         {
             // Only purchase and sales invoices are checked. Unlike job-order entries, stock
             // movements are not.
-            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquisto || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaVendita)
+            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa)
             {
                 // Any non-zero deviation fails; QuadraturaCdcBloccante chooses Blocking or Error.
                 if (Entity.Scostamento != decimal.Zero)

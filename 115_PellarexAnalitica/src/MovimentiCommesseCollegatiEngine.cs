@@ -53,7 +53,7 @@ namespace Pellarex.Analitica
         private void CheckUpdate_Quadratura(MessageList messageList)
         {
             // Controllo quadratura in funzione dei tipi documenti
-            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquisto || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaVendita ||
+            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa ||
                 (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovMagazzino && Entity.MovMagScollegato))
             {
                 // Any non-zero deviation fails, even 0.01. QuadraturaCommesseBloccante decides

@@ -206,7 +206,7 @@ namespace Pellarex.Analitica
             // Only the sales, purchase and production families have tables mapped here.
             switch (UtilityGestionale.TipoFamiglia(tipoDocumento))
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     {
                         t = t.Replace("{T}", "ATTDocTeste");
                         t = t.Replace("{R}", "ATTDocRighe");
@@ -214,7 +214,7 @@ namespace Pellarex.Analitica
                         break;
                     }
 
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     {
                         t = t.Replace("{T}", "PASDocTeste");
                         t = t.Replace("{R}", "PASDocRighe");
@@ -273,7 +273,7 @@ namespace Pellarex.Analitica
             {
                 // Any origin that is not a journal entry is walked through the document evasion
                 // chain. The movement's own rows are then added at level 0.
-                if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaContabile && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaContabileProvvisoria && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaDocumentoRettificativa)
+                if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaDefinitiva && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaProvvisoria && DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") != TipologiaDocumento.PrimaNotaDocumentoRettificativa)
                 {
                     var documentiPrecedenti = this.LeggiDocumentiPrecedentiDaCicloAttivoPassivoMagazzino(p, db, dt);
                     documentiPrecedenti.AddRange(this.LeggiLinkDocumentoCorrente(this.Entity.IdDoc));
@@ -284,7 +284,7 @@ namespace Pellarex.Analitica
                     return documentiPrecedenti;
                 }
 
-                else if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabile || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabileProvvisoria || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDocumentoRettificativa)
+                else if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDefinitiva || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaProvvisoria || DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDocumentoRettificativa)
                 {
                     p = new DataParameters();
                     p.Add(new DataParameter("IdDoc", DataType.Int, DataTableHelper.GetField<int>(dt.Rows[0], "IdDoc")));
@@ -309,7 +309,7 @@ namespace Pellarex.Analitica
                             // An entry whose source type belongs to the accounting family has no
                             // document chain behind it. Only the movement rows and the entry
                             // itself are returned.
-                            if (UtilityGestionale.TipoFamiglia(DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento")) != TipoFamigliaDocumento.Contabilita)
+                            if (UtilityGestionale.TipoFamiglia(DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento")) != TipoFamigliaDocumento.Contabile)
                             {
                                 documentiPrecedenti.AddRange(this.LeggiDocumentiPrecedentiDaPN(p, db, dt));
                             }
@@ -479,7 +479,7 @@ namespace Pellarex.Analitica
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     {
                         t = t.Replace("{T}", "ATTDocTeste");
                         t = t.Replace("{R}", "ATTDocRighe");
@@ -488,7 +488,7 @@ namespace Pellarex.Analitica
                         break;
                     }
 
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     {
                         t = t.Replace("{T}", "PASDocTeste");
                         t = t.Replace("{R}", "PASDocRighe");
@@ -591,7 +591,7 @@ namespace Pellarex.Analitica
 
             switch (UtilityGestionale.TipoFamiglia(DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento")))
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     {
                         t = t.Replace("{T}", "ATTDocTeste");
                         t = t.Replace("{R}", "ATTDocRighe");
@@ -599,7 +599,7 @@ namespace Pellarex.Analitica
                         break;
                     }
 
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     {
                         t = t.Replace("{T}", "PASDocTeste");
                         t = t.Replace("{R}", "PASDocRighe");

@@ -645,7 +645,7 @@ namespace Pellarex.Analitica
             movimentoComEntity.CodCausale = causaleAnalitica;
             movimentoComEntity.TipoRipartizione = tipoRiparto;
             movimentoComEntity.Commento = Entity.Commento;
-            movimentoComEntity.TipoDocumentoCollegato = TipologiaDocumento.Sconosciuto;
+            movimentoComEntity.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
             movimentoComEntity.IdDocCollegato = -1;
             movimentoComEntity.TipologiaMovimento = TipoMovimentoAnalitico.RibaltamentoAutomaticoCom;
             movimentoComEntity.Classe = Entity.ClasseNumerazione;
@@ -761,7 +761,7 @@ namespace Pellarex.Analitica
             movimentoCdcEntity.DataCompetenza = Entity.DataCompetenzaDestinazione;
             movimentoCdcEntity.TipoRipartizione = tipoRipartizione;
             movimentoCdcEntity.Commento = Entity.Commento;
-            movimentoCdcEntity.TipoDocumentoCollegato = TipologiaDocumento.Sconosciuto;
+            movimentoCdcEntity.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
             movimentoCdcEntity.IdDocCollegato = -1;
             movimentoCdcEntity.Classe = Entity.ClasseNumerazione;
 

@@ -71,7 +71,7 @@ public class SelezioneBilancioConsolidatiManager : UIManagerBase
 	    {
 	        case "Ok":
                 // Checks on the path run only for file types other than text.
-                if (Entity.TipoFile != TipoEstensioneFileImportazione.Testo)
+                if (Entity.TipoFile != TipoEstensioneFileImportazione.Txt)
                 {
                     m.Add(ControlliOk());
                 }
@@ -130,7 +130,7 @@ public class SelezioneBilancioConsolidatiManager : UIManagerBase
     {
 	    // Only schemas of the Scritture family with text file type are offered.
 	    arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.Scritture));
-	    arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Testo));
+	    arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Txt));
     }
     protected virtual bool IsFileinUse(string path)
     {

@@ -50,7 +50,7 @@ namespace Pellarex.Statistiche
 
             // The purchase-value option is editable only for Vendite and
             // Acquisto_SoloPerPepesatura. Every other family locks it.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite || Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto_SoloPerPepesatura)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto_SoloPerPepesatura)
             {
                 AggiornaValoreAcquistoVB.IsReadOnly = false;
             }

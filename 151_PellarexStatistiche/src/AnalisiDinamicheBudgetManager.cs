@@ -133,13 +133,13 @@ namespace Pellarex.Statistiche
                     param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Excel, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
                     // The selection dialog depends on the family. A null or blank result means
                     // nothing was chosen and leaves PercorsoFile untouched.
-                    result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
+                    result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
                     ControlloFile(result);
                     break;
 
                 case "ExportPDF":
                     param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
-                    result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
+                    result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
                     ControlloFile(result);
                     break;
 
@@ -153,7 +153,7 @@ namespace Pellarex.Statistiche
 
                 case "LoadLayoutFile":
                     param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Layout, TipoOperazioneEsportazioneAnalisiDinamiche.OpenFile);
-                    result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
+                    result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
 
                     if (result != null)
                     {
@@ -206,7 +206,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         private string GetItemName()
         {
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 return "AnalisiDinamicheBudgetAcquisti";
             }
@@ -271,7 +271,7 @@ namespace Pellarex.Statistiche
                 arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Int, Operator.Equal, Entity.Anno));
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, true));
             }

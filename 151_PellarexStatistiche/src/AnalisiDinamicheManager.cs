@@ -159,14 +159,14 @@ namespace Pellarex.Statistiche
                         par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Esportazione, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                         // Vendite opens the sales file dialog. Every other family opens the
                         // purchases one.
-                        output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
+                        output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
                         ControlloFile(output);
                         break;
                     }
                 case "ExportPDF":
                     {
                         par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.ExportPDF, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
-                        output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
+                        output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
                         ControlloFile(output);
                         break;
                     }
@@ -179,7 +179,7 @@ namespace Pellarex.Statistiche
                 case "LoadLayoutFile":
                     {
                         par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.LayoutXML, TipoOperazioneEsportazioneAnalisiDinamiche.Caricamento);
-                        output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
+                        output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
                         // Unlike the exports, a layout file gets no lock check. A blank result
                         // leaves PercorsoFile unchanged.
                         if (output is string fileName)
@@ -218,7 +218,7 @@ namespace Pellarex.Statistiche
         {
             // Any family other than Acquisto uses the sales item name. Layouts are saved and
             // looked up by this name.
-            if (Entity.TipoFamiglia != TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia != TipoFamigliaDocumento.CicloPassivo)
                 return "AnalisiDinamicheVendite";
             else
                 return "AnalisiDinamicheAcquisti";
@@ -301,7 +301,7 @@ namespace Pellarex.Statistiche
         private void ImpostaViewNameAnagrafica()
         {
             // Only Vendite browses customers. Every other family browses suppliers.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 IdAnagrafica.ViewName = "AnagraficaClienti";
             }

@@ -90,14 +90,14 @@ namespace Pellarex.Statistiche
             // in the save dialog. For a purchases generation NomeFile keeps its current value.
             if (Entity.TipoMenu == TipoMenuBudget.GenerazioneBudget)
             {
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     Entity.NomeFile = EstroHelper.GetRepositoryExcelPath() + @"\";
                 }
             }
             else
             {
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     // Anno is appended with no padding. For example, Anno 0 gives
                     // "BudgetVendite0.xlsx" in the Excel repository folder.
@@ -212,7 +212,7 @@ namespace Pellarex.Statistiche
                     // The budget browser filters on Anno, so a budget chosen for the old year is
                     // dropped.
                     Entity.IdBudget = 0;
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         Entity.NomeFile = EstroHelper.GetRepositoryExcelPath() + @"\BudgetVendite" + Entity.Anno.ToString() + ".xlsx";
                     }
@@ -361,7 +361,7 @@ namespace Pellarex.Statistiche
                 arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Int, Operator.Equal, Entity.Anno));
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, true));
             }
@@ -373,19 +373,19 @@ namespace Pellarex.Statistiche
 
         private void Criteri_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // The pattern joins the "Famiglia" parameter with TipoFamiglia = 0, so criteria
                 // with family 0 are listed for both sales and purchases. A family that is neither
                 // adds no filter.
                 arg.Filters.ForceWherePattern = "(Famiglia OR TipoFamiglia = 0)";
-                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Int, Operator.Equal, (int)TipoFamigliaDocumento.Vendita));
+                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Int, Operator.Equal, (int)TipoFamigliaDocumento.CicloAttivo));
             }
 
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 arg.Filters.ForceWherePattern = "(Famiglia OR TipoFamiglia = 0)";
-                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Int, Operator.Equal, (int)TipoFamigliaDocumento.Acquisto));
+                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Int, Operator.Equal, (int)TipoFamigliaDocumento.CicloPassivo));
             }
         }
 

@@ -444,13 +444,13 @@ namespace Pellarex.CRM
 						// have been called before validating a fee contract.
 						if (ProprietaVenditaEDI.CheckCodiceIvaConto)
 						{
-							rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Commento && String.IsNullOrWhiteSpace(a.Iva), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Codice Iva.", -1, MessageType.Error, pos) });
+							rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && String.IsNullOrWhiteSpace(a.Iva), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Codice Iva.", -1, MessageType.Error, pos) });
 
 							// The contra account is required only when the VAT accounting module
 							// is licensed.
 							if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaIva))
 							{
-								rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Commento && String.IsNullOrWhiteSpace(a.ContoContabile), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la Contropartita", -1, MessageType.Error, pos) });
+								rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && String.IsNullOrWhiteSpace(a.ContoContabile), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la Contropartita", -1, MessageType.Error, pos) });
 							}
 						}
 

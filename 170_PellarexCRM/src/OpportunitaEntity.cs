@@ -482,7 +482,7 @@ namespace Pellarex.CRM
 
                 // A free-goods row under NoScontoSuOmaggio takes the price and price list but has
                 // every discount reset to zero.
-                if (riga.TipoRiga == TipoRigaDocumento.RigaOmaggio && NoScontoSuOmaggio)
+                if (riga.TipoRiga == TipoRigaDocumento.Omaggio && NoScontoSuOmaggio)
                 {
                     riga.Sconto1 = 0;
                     riga.Sconto2 = 0;
@@ -554,7 +554,7 @@ namespace Pellarex.CRM
             // These two are set after the copy, because the copy would otherwise leave the
             // parent's TipoRiga on the free row. RigaCollegata ties the free row to the parent, so
             // EliminaRigheCollegate on the parent removes it.
-            rigaOmaggio.TipoRiga = TipoRigaDocumento.RigaOmaggio;
+            rigaOmaggio.TipoRiga = TipoRigaDocumento.Omaggio;
             rigaOmaggio.RigaCollegata = riga.IdRiga;
 
             ImpostaValoriRighePromozione(riga, rigaOmaggio);
@@ -665,7 +665,7 @@ namespace Pellarex.CRM
 
             if (calcolaSconti)
             {
-                if (riga.TipoRiga != TipoRigaDocumento.RigaOmaggio || (riga.TipoRiga == TipoRigaDocumento.RigaOmaggio && !noScontoSuOmaggio))
+                if (riga.TipoRiga != TipoRigaDocumento.Omaggio || (riga.TipoRiga == TipoRigaDocumento.Omaggio && !noScontoSuOmaggio))
                 {
                     decimal imponibile = riga.Quantita * riga.ValoreUnitario;
                     decimal importoSconto1 = 0;

@@ -305,7 +305,7 @@ namespace Pellarex.CRM
     /// </summary>
     private void DettaglioTesteDocumentiConScadenze_OnDetailGetEntity(OpenDetailArg arg)
     {
-      var param = new ScadenzeCollegateParamEntity((this.DettaglioTesteDocumentiConScadenze.CurrentItem as TestaDocumentoCommonCruscottoControparte).IdDocumento, TipoFamigliaDocumento.Acquisti);
+      var param = new ScadenzeCollegateParamEntity((this.DettaglioTesteDocumentiConScadenze.CurrentItem as TestaDocumentoCommonCruscottoControparte).IdDocumento, TipoFamigliaDocumento.CicloPassivo);
       var entity = this.mServerCommand.GetEntity<ScadenzeCollegateEntity>("ScadenzeCollegate", param);
       arg.InputEntity = entity;
     }

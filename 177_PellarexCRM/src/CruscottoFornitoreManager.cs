@@ -188,7 +188,7 @@ namespace Pellarex.CRM
             row = this.DettaglioTesteDocumentiConScadenze.CurrentItem as TestaDocumentoCommonCruscottoControparte;
 
             // Supplier documents always belong to the purchase family.
-            parametriRichiesta = new ScadenzeCollegateParamEntity(row.IdDocumento, TipoFamigliaDocumento.Acquisti);
+            parametriRichiesta = new ScadenzeCollegateParamEntity(row.IdDocumento, TipoFamigliaDocumento.CicloPassivo);
             entity = mServerCommand.GetEntity<ScadenzeCollegateEntity>("ScadenzeCollegate", parametriRichiesta);
 
             arg.InputEntity = entity;

@@ -1053,14 +1053,14 @@ namespace Pellarex.CRM
             // Cliente and Lead browse sales documents; every other type browses purchase
             // documents. A type filter then narrows the list per registry type. For the remaining
             // types, two In parameters both target the TipoDocumento field under different names.
-            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.Vendite : TipoFamigliaDocumento.Acquisti));
+            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.CicloAttivo : TipoFamigliaDocumento.CicloPassivo));
             if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente)
             {
                 arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.FatturaImmediataVendite));
             }
             else if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
             {
-                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.Equal, TipologiaDocumento.OrdineVendita));
+                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
             }
             else
             {
@@ -1130,7 +1130,7 @@ namespace Pellarex.CRM
             if (!abilita)
             {
                 Entity.Ricerca1 = TipoRicercaCRM.NONE;
-                Entity.TipoDocumento1 = TipologiaDocumento.NonDefinito;
+                Entity.TipoDocumento1 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto1 = String.Empty;
                 Entity.CategoriaMerceologica1 = String.Empty;
                 Entity.CategoriaStatistica1 = String.Empty;
@@ -1158,7 +1158,7 @@ namespace Pellarex.CRM
             if (!abilita)
             {
                 Entity.Ricerca2 = TipoRicercaCRM.NONE;
-                Entity.TipoDocumento2 = TipologiaDocumento.NonDefinito;
+                Entity.TipoDocumento2 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto2 = String.Empty;
                 Entity.CategoriaMerceologica2 = String.Empty;
                 Entity.CategoriaStatistica2 = String.Empty;
@@ -1184,7 +1184,7 @@ namespace Pellarex.CRM
             if (!abilita)
             {
                 Entity.Ricerca3 = TipoRicercaCRM.NONE;
-                Entity.TipoDocumento3 = TipologiaDocumento.NonDefinito;
+                Entity.TipoDocumento3 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto3 = String.Empty;
                 Entity.CategoriaMerceologica3 = String.Empty;
                 Entity.CategoriaStatistica3 = String.Empty;
@@ -1210,7 +1210,7 @@ namespace Pellarex.CRM
             if (!abilita)
             {
                 Entity.Ricerca4 = TipoRicercaCRM.NONE;
-                Entity.TipoDocumento4 = TipologiaDocumento.NonDefinito;
+                Entity.TipoDocumento4 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto4 = String.Empty;
                 Entity.CategoriaMerceologica4 = String.Empty;
                 Entity.CategoriaStatistica4 = String.Empty;
@@ -1236,7 +1236,7 @@ namespace Pellarex.CRM
             if (!abilita)
             {
                 Entity.Ricerca5 = TipoRicercaCRM.NONE;
-                Entity.TipoDocumento5 = TipologiaDocumento.NonDefinito;
+                Entity.TipoDocumento5 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto5 = String.Empty;
                 Entity.CategoriaMerceologica5 = String.Empty;
                 Entity.CategoriaStatistica5 = String.Empty;
@@ -1262,7 +1262,7 @@ namespace Pellarex.CRM
             if (!abilita)
             {
                 Entity.Ricerca6 = TipoRicercaCRM.NONE;
-                Entity.TipoDocumento6 = TipologiaDocumento.NonDefinito;
+                Entity.TipoDocumento6 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto6 = String.Empty;
                 Entity.CategoriaMerceologica6 = String.Empty;
                 Entity.CategoriaStatistica6 = String.Empty;

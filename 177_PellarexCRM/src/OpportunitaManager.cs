@@ -266,7 +266,7 @@ namespace Pellarex.CRM
                     {
                         // The property's unit value type decides whether row prices are entered
                         // VAT-included.
-                        ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.Vendite, this.Entity.CodiceProprieta);
+                        ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloAttivo, this.Entity.CodiceProprieta);
                         Entity.ValoreUnitarioIvato = (proprieta.TipoValoreUnitario == TipoValoreUnitario.ValoreUnitarioIvato);
                     }
                     break;
@@ -870,7 +870,7 @@ namespace Pellarex.CRM
             param.Divisa = this.Entity.Divisa;
             param.TipoAnagrafica = ConvertiTipoAnagrafica();
             param.IdAnagrafica = Entity.IdAnagrafica;
-            param.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+            param.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
             param.Quantita = currentRiga.Quantita;
             param.TipoRiga = currentRiga.TipoRiga;
             param.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;
@@ -935,7 +935,7 @@ namespace Pellarex.CRM
             param.TipoAnagrafica = ConvertiTipoAnagrafica();
             param.IdAnagrafica = Entity.IdAnagrafica;
             param.Categoria = Entity.Categoria;
-            param.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+            param.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
             param.Quantita = currentRiga.Quantita;
             param.TipoRiga = currentRiga.TipoRiga;
             param.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;
@@ -1016,7 +1016,7 @@ namespace Pellarex.CRM
                 // the unit price.
                 if (riga.IdListino != 0)
                 {
-                    PrezziScontiProdottoRigaDocumento codicePrezzoSconto = AlbeTorCommon.GetPrezziScontiProdotto(this.mServerCommand.AlbeTor, this.Entity.DataInizio, this.Entity.CodiceProprieta, riga.Articolo, riga.Quantita, riga.UnitaMisura, this.Entity.Divisa, this.ConvertiTipoAnagrafica(), this.Entity.IdAnagrafica, TipoFamigliaDocumento.Vendite, riga.FattoreConversione, this.Entity.ValoreUnitarioIvato);
+                    PrezziScontiProdottoRigaDocumento codicePrezzoSconto = AlbeTorCommon.GetPrezziScontiProdotto(this.mServerCommand.AlbeTor, this.Entity.DataInizio, this.Entity.CodiceProprieta, riga.Articolo, riga.Quantita, riga.UnitaMisura, this.Entity.Divisa, this.ConvertiTipoAnagrafica(), this.Entity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo, riga.FattoreConversione, this.Entity.ValoreUnitarioIvato);
 
                     if (codicePrezzoSconto.UsaScalaQuantita || codicePrezzoSconto.UsaScalaQuantitaAcquisto)
                     {

@@ -235,7 +235,7 @@ namespace Pellarex.Common
 
             // The numbering is looked up by DataRegistrazione, so it must run after the
             // registration date is set above.
-            var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimeNoteContabiliManuali, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.ContabilitaGenerale, TipoRegistro.Vendite, primaNotaContabileEntity.CodiceNumerazione);
+            var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimeNoteContabiliManuali, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Vendite, primaNotaContabileEntity.CodiceNumerazione);
 
             // Only an entry not yet loaded takes the last number as protocol, so an existing entry
             // keeps its own. Riferimento is overwritten in both cases.

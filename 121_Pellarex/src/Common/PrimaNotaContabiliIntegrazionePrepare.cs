@@ -45,7 +45,7 @@ namespace Pellarex.Common
             primaNotaContabileEntity.Commento = new TextItem("Iva Autof. Doc.{0} del {1}", ID_SCADENZA_DA_IMPOSTARE, primaNotaDocumentoEntity.NumeroDocumento, primaNotaDocumentoEntity.DataDocumento.ToString(UserContext.Current.Data())).ToString();
             primaNotaContabileEntity.Proprieta = "DFPN";
 
-            var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(base.AlbeTor, TipologiaDocumento.ExtraCee, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.NonDefinito, primaNotaContabileEntity.CodiceNumerazione);
+            var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(base.AlbeTor, TipologiaDocumento.ExtraCee, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Nessuno, primaNotaContabileEntity.CodiceNumerazione);
             // An edited entry keeps the protocol it already has. Only new entries take the last
             // number from the numbering. Riferimento is refreshed in every case.
             if (primaNotaContabileEntity.EntityState != CardEntityState.Modified)

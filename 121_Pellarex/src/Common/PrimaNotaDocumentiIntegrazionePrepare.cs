@@ -108,7 +108,7 @@ namespace Pellarex.Common
                 ? true
                 : false;
 
-            mPrimaNotaDocumentoVenditeEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.PrimaNota;
+            mPrimaNotaDocumentoVenditeEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
             mPrimaNotaDocumentoVenditeEntity.IdDocumentoCollegato = 0;
             // The chosen numbering also fixes the IVA register code on the next line.
             mPrimaNotaDocumentoVenditeEntity.SetNumerazioneDocumento(GetSezionaleIntegrazione(mPrimaNotaDocumentoAcquistiEntity.NumerazioneDocumentoEDI, oParametriAzienda.SezionaleIvaVenditePerIntegrazione));
@@ -319,7 +319,7 @@ namespace Pellarex.Common
         {
             // Only the first customer/supplier row of the source is mirrored. With none, no
             // customer row or due item is created.
-            var rigaClienteFornitore = mPrimaNotaDocumentoAcquistiEntity.GetRigheContabili().Where(a => a.TipoRiga == Enum.TipoRigaPrimaNota.ClienteFornitore).FirstOrDefault();
+            var rigaClienteFornitore = mPrimaNotaDocumentoAcquistiEntity.GetRigheContabili().Where(a => a.TipoRiga == Enum.TipoRigaPrimaNota.CliFor).FirstOrDefault();
 
             if (rigaClienteFornitore != null)
             {
@@ -335,14 +335,14 @@ namespace Pellarex.Common
                     // customer row in Dare, and the reverse in the else branch. The side is picked
                     // by the non-zero VB amount. Example: supplier Avere 1220 gives customer Dare
                     // 1220.
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.ClienteFornitore, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, importoValuta, contovaloreValuta, 0, 0);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.CliFor, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, importoValuta, contovaloreValuta, 0, 0);
                 }
                 else
                 {
                     importoValuta = rigaClienteFornitore.ImportoDare;
                     contovaloreValuta = rigaClienteFornitore.ImportoDareVB;
                     
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.ClienteFornitore, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, 0, 0, importoValuta, contovaloreValuta);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.CliFor, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, 0, 0, importoValuta, contovaloreValuta);
                 }
             }
 
@@ -420,7 +420,7 @@ namespace Pellarex.Common
             rigaContabileIntegrazione.IdPrimaNota = mPrimaNotaDocumentoVenditeEntity.IdPrimaNota;
 
             // A customer row opens a due item with exactly the row's amounts.
-            if (tipoRiga == Enum.TipoRigaPrimaNota.ClienteFornitore)
+            if (tipoRiga == Enum.TipoRigaPrimaNota.CliFor)
             {
                 CreaScadenzaCliente(importoDare, importoDareVB, importoAvere, importoAvereVB);
             }
@@ -467,7 +467,7 @@ namespace Pellarex.Common
                     // the example above, 1000 is closed against an opening of 1220. Closure only
                     // happens if an opening item already exists, so the customer row must be added
                     // before the offset row.
-                    ChiudiScadenza(mPrimaNotaDocumentoVenditeEntity.ScadenzeChiusura, rigaScadenza, oldImporto, oldImportoVB, Enum.TipologiaDocumento.PrimaNota, -1, rigaContabileIntegrazione.IdRiga, tipoAnagrafica, rigaContabileIntegrazione.IdAnagrafica, mPrimaNotaDocumentoVenditeEntity.DataDocumento, mPrimaNotaDocumentoVenditeEntity.Divisa, mPrimaNotaDocumentoVenditeEntity.CambioEDI, "Autofattura Extra Cee");
+                    ChiudiScadenza(mPrimaNotaDocumentoVenditeEntity.ScadenzeChiusura, rigaScadenza, oldImporto, oldImportoVB, Enum.TipologiaDocumento.PrimaNotaDefinitiva, -1, rigaContabileIntegrazione.IdRiga, tipoAnagrafica, rigaContabileIntegrazione.IdAnagrafica, mPrimaNotaDocumentoVenditeEntity.DataDocumento, mPrimaNotaDocumentoVenditeEntity.Divisa, mPrimaNotaDocumentoVenditeEntity.CambioEDI, "Autofattura Extra Cee");
                 }
             }
         }
@@ -482,7 +482,7 @@ namespace Pellarex.Common
             scadenza.State = EntityState.Added;
             scadenza.TipoRata = Enum.TipoRata.Normale;
             scadenza.IdDocumento = mPrimaNotaDocumentoVenditeEntity.IdPrimaNota;
-            scadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNota;
+            scadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
             scadenza.IdScadenza = -1;
             scadenza.IdRiga = 1;
             scadenza.NumeroRata = 1;

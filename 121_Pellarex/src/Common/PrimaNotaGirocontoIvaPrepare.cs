@@ -60,7 +60,7 @@ namespace Pellarex.Common
 
 			primaNotaContabileEntity.Divisa =  CurrentUserContext.DivisaBase(UserContext.Current);
 
-			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.RegistroIvaRegistrazione, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.RegistroIVAVendite, primaNotaContabileEntity.CodiceNumerazione);
+			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.RegistroIvaRegistrazione, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Vendite, primaNotaContabileEntity.CodiceNumerazione);
 
 			// The protocol number is taken from the numbering only when the entity state is not
 			// RowInserted.
@@ -299,7 +299,7 @@ namespace Pellarex.Common
 			primaNotaContabile.Commento = versamentiIva.CommentoRegAutomatica;
 			primaNotaContabile.SezionaleIva = versamentiIva.SezionaleRegistrazioni;
 
-			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.RegistroIvaRegistrazione, primaNotaContabile.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.RegistroIVAVendite, primaNotaContabile.CodiceNumerazione);
+			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.RegistroIvaRegistrazione, primaNotaContabile.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Vendite, primaNotaContabile.CodiceNumerazione);
 			// The protocol number is taken from the numbering only when the entity state is not
 			// RowInserted.
 			if (primaNotaContabile.EntityState != EstroAF.CardEntityState.Added)

@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
         {
 
             mDocumentoOperativoEntity = documentoSorgenteEntity;
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 mDocumentoVenditaEntity = mDocumentoOperativoEntity as DocumentoVenditaEntity;
 
@@ -91,7 +91,7 @@ namespace Pellarex.Contabilita
             // Sales credit notes and purchase invoices put the counterpart in Avere and the rows
             // in Dare. Every other type does the reverse.
             if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCredito_Vendita ||
-                                mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto ||
+                                mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                                 mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCreditoDifferita ||
                                 mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita
                             )
@@ -114,7 +114,7 @@ namespace Pellarex.Contabilita
             PreparaTestaPrimaNota();
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.ElvoVelPremi) &&
-               mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+               mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 // Parcel data must be on the entry before any row is added, because contra rows
                 // and header rows read GetDatiParcelle.
@@ -204,7 +204,7 @@ namespace Pellarex.Contabilita
             if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && mDocumentoOperativoEntity.FiscalitaAgevolata)
                 mPrimaNotaEntity.SetFiscalitaAgevolata(mDocumentoOperativoEntity.DatiFiscalitaAgevolata);
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite && LicenseHelper.IsEnabled(ModuliGestionali.AgentiEDI) && ((DocumentoOperativoEntity)mDocumentoVenditaEntity).DettaglioAgentiEDI.Count != 0)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && LicenseHelper.IsEnabled(ModuliGestionali.AgentiEDI) && ((DocumentoOperativoEntity)mDocumentoVenditaEntity).DettaglioAgentiEDI.Count != 0)
                 mPrimaNotaEntity.SetScadenzeProvvigioni(mDocumentoVenditaEntity.ScadenzaProvvigioniEDI);
 
 
@@ -643,7 +643,7 @@ namespace Pellarex.Contabilita
         private void AggiungiRigaGirocontoPercipienti()
         {
             // "Giroconto Enasarco
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                         mDocumentoAcquistoEntity.Impostazioni.IsPercipiente && mDocumentoAcquistoEntity.GetDatiParcelle() != null && mDocumentoAcquistoEntity.ImpostazioniPercipienti.EnasarcoFattura &&
                         mDocumentoAcquistoEntity.GetDatiParcelle().ContributoEnasarcoTotale != decimal.Zero)
             {
@@ -691,7 +691,7 @@ namespace Pellarex.Contabilita
             // Cash account choice for sales with CassaRegChiusuraFatture: use the cash point's
             // account when IdCassaCorrispettivo is set, otherwise ContoChiusuraAutomaticaScadenze.
             // Any empty result falls back to ContoCassa below.
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite &&
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo &&
                     AlbeTorCommon.GetParametriScontrini(AlbeTor).CassaRegChiusuraFatture)
             {
                 if (((DocumentoVenditaEntity)mDocumentoOperativoEntity).IdCassaCorrispettivo == 0)
@@ -726,7 +726,7 @@ namespace Pellarex.Contabilita
                 commento.Append("");
             }
             else if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCredito_Vendita ||
-                    mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto ||
+                    mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCreditoDifferita ||
                     mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita)
             {
@@ -747,8 +747,8 @@ namespace Pellarex.Contabilita
             importoSommatoriaVB = 0;
             idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile,
                 mDocumentoOperativoEntity.TipologiaControparte, mDocumentoOperativoEntity.ContoClienteFornitore, commento.ToString(), this.mSegnoGirocontiCliFor,
-                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite) ? mDocumentoVenditaEntity.TotaleDaPagare : mDocumentoAcquistoEntity.TotaleDaPagare,
-                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite) ? mDocumentoVenditaEntity.TotaleDaPagareVB : mDocumentoAcquistoEntity.TotaleDaPagareVB, TipoRata.Apertura, -1);
+                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) ? mDocumentoVenditaEntity.TotaleDaPagare : mDocumentoAcquistoEntity.TotaleDaPagare,
+                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) ? mDocumentoVenditaEntity.TotaleDaPagareVB : mDocumentoAcquistoEntity.TotaleDaPagareVB, TipoRata.Apertura, -1);
 
             // NumeroRata 0 is excluded because AggiungiRigheGiroconti closes that installment.
             // Only installments of this document's own IdScadenza are closed.
@@ -782,7 +782,7 @@ namespace Pellarex.Contabilita
             }
 
             //Aggiungo le ritenute per la contabilizzazione della riga di girocontro
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                   mDocumentoAcquistoEntity.Impostazioni.IsPercipiente && mDocumentoAcquistoEntity.GetDatiParcelle() != null)
             {
                 // Both checks test only the VB amount, but the currency and VB amounts are both
@@ -884,7 +884,7 @@ namespace Pellarex.Contabilita
                     mPrimaNotaDocumentoEntity.InSospensione = mDocumentoOperativoEntity.IvaEsigibilitaDifferita;
                 }
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     // Purchase plafond date: DataIva when set, otherwise document or registration
                     // date according to CompetenzaIvaDaDataDocumento. Sales always get a null
@@ -977,7 +977,7 @@ namespace Pellarex.Contabilita
                 // True for purchases when at least one castelletto row takes part in the purchase
                 // total.
                 mPrimaNotaDocumentoEntity.MonteAcquisti =
-                    mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                    mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                     mDocumentoOperativoEntity.CastellettoIvaEDI.Castelletto.Count(a => a.PartecipaAlMonteAcquisti == true) >= 1;
 
             }
@@ -1001,18 +1001,18 @@ namespace Pellarex.Contabilita
                 mPrimaNotaDocumentoEntity.Intracomunitario = mDocumentoOperativoEntity.Intrastat;
                 mPrimaNotaDocumentoEntity.NoIntraBis = mDocumentoOperativoEntity.NoIntraBis;
                 mPrimaNotaDocumentoEntity.NoIntraQuater = mDocumentoOperativoEntity.NoIntraQuater;
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     mPrimaNotaDocumentoEntity.ReverseCharge = mDocumentoAcquistoEntity.ReverseCharge;
                 }
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     mPrimaNotaDocumentoEntity.IsEntePubblico = mDocumentoVenditaEntity.Impostazioni.IsEntePubblico;
                     mPrimaNotaDocumentoEntity.IsSoggettoSplitPayment = mDocumentoVenditaEntity.Impostazioni.IsClienteSplitPayment;
                     mPrimaNotaDocumentoEntity.OldIsSplitPayment = mDocumentoVenditaEntity.OldIsSplitPayment;
                     mPrimaNotaDocumentoEntity.IsSezionaleIvaSplitPayment = mDocumentoVenditaEntity.Impostazioni.IsSezionaleIvaSplitPayment;
                 }
-                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     mPrimaNotaDocumentoEntity.OldIsSplitPayment = mDocumentoAcquistoEntity.OldIsSplitPayment;
                     mPrimaNotaDocumentoEntity.IsSoggettoSplitPayment = mDocumentoAcquistoEntity.Impostazioni.IsSoggettoSplitPayment;
@@ -1031,11 +1031,11 @@ namespace Pellarex.Contabilita
                 mPrimaNotaDocumentoEntity.CodiceCUP = mDocumentoOperativoEntity.CodiceCUP;                
                 mPrimaNotaDocumentoEntity.EscludiDaElenco = mDocumentoOperativoEntity.EscludiDaElenco;
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     mPrimaNotaDocumentoEntity.TipoDocumentoPA = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaPA.TipoDocumentoPA;
                 }
-                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     mPrimaNotaDocumentoEntity.TipoDocumentoPA = ((DocumentoAcquistoEntity)mDocumentoOperativoEntity).TipoDocumentoPA;
                 }
@@ -1088,7 +1088,7 @@ namespace Pellarex.Contabilita
                 string contoGiroconto = String.Empty;
                 contoGiroconto = mDocumentoOperativoEntity.Impostazioni.ContoCassa;
                 //Se il documento è di tipo vendita e è prevista una chiusura automatica su dei conti diversi da quello di cassa allora devo utilizzarli nei giroconti
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite &&
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo &&
                     !string.IsNullOrWhiteSpace(((Pellarex.Operativi.Impostazioni)mDocumentoVenditaEntity.Impostazioni).ContoChiusuraAutomaticaScadenze))
                 {
                     contoGiroconto = ((Pellarex.Operativi.Impostazioni)mDocumentoVenditaEntity.Impostazioni).ContoChiusuraAutomaticaScadenze;
@@ -1097,7 +1097,7 @@ namespace Pellarex.Contabilita
             }
             #endregion
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (mDocumentoVenditaEntity.CodaDocumento.SoggettoARitenutaAccontoAttiva && mDocumentoVenditaEntity.CodaDocumento.Ritenuta > decimal.Zero)
                 {
@@ -1142,7 +1142,7 @@ namespace Pellarex.Contabilita
 
                 // SO - Aggiunto controllo su tipo di documento, perchè l'importo degli omaggi non deve essere suddiviso tra imp e iva per quei documenti
                 // che non generanovendite. In questo modo rilevo sul documento la somma.
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     imponibileOmaggio = mDocumentoOperativoEntity.TotaleImponibileOmaggi;
                     ivaOmaggio = mDocumentoOperativoEntity.TotaleOmaggi - mDocumentoOperativoEntity.TotaleImponibileOmaggi;
@@ -1174,7 +1174,7 @@ namespace Pellarex.Contabilita
                 decimal importoTotaleVB = mDocumentoOperativoEntity.CambioDocumentoEDI.ControvaloreVB(importoTotale);
                 int newId = 0;
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     // For a bank counterpart, the account comes from the bank registry. Bank
                     // counterparts get no description and close no installment.
@@ -1205,7 +1205,7 @@ namespace Pellarex.Contabilita
 
                     //se c'è la ritenuta su durc allora ci metto la dicitura ritenuta nel corpo del movimento
                     //va fatto solo per le fatture
-                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite &&
+                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo &&
                          mDocumentoVenditaEntity.CodaDocumento.SoggettoARitenutaAccontoAttiva && mDocumentoVenditaEntity.CodaDocumento.Ritenuta > decimal.Zero)
                     {
                         commento += new TextItem("Ritenuta ").ToString();
@@ -1266,7 +1266,7 @@ namespace Pellarex.Contabilita
 
                 aliquotaIva = mPrimaNotaDocumentoEntity.AliquoteIvaEDI.Where(a => a.Iva == rigaCastelletto.Iva).FirstOrDefault();
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     // Purchase-only VAT flags. Plafond comes from the matching rate and is left
                     // unset when no rate matches.
@@ -1306,7 +1306,7 @@ namespace Pellarex.Contabilita
             string contoIndetrabileACosto = string.Empty;
             string contoImportoMerceACosto = string.Empty;
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 importoConai = mDocumentoVenditaEntity.TotaleImportoCONAI;
                 importoConaiVB = mDocumentoVenditaEntity.TotaleImportoCONAIVB;
@@ -1316,7 +1316,7 @@ namespace Pellarex.Contabilita
 
             List<RigaContropartita> righeContropartita;
             decimal residuoImporto, residuoImportoVB;
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Sales rows are grouped by account, and CONAI is taken out of each net amount
                 // because it gets its own row after the loop. Expense rows are left out because
@@ -1412,7 +1412,7 @@ namespace Pellarex.Contabilita
                     decimal importoVB = rigaContropartitaRaggruppata.ImponibileVB;
                     importoTotalePrimaNota += rigaContropartitaRaggruppata.Imponibile;
                     importoTotalePrimaNotaVB += rigaContropartitaRaggruppata.ImponibileVB;
-                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     {
                         indetraibile = rigaContropartitaRaggruppata.Indetraibile;
                         indetraibileVB = rigaContropartitaRaggruppata.IndetraibileVB;
@@ -1459,7 +1459,7 @@ namespace Pellarex.Contabilita
                         else
                             importoVB = mDocumentoOperativoEntity.CambioDocumentoEDI.ControvaloreVB(importo);
 
-                        if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                        if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
                             // When contoIndetraibile is empty, non-deductible VAT goes to cost on
                             // the contra rows. Any gap between the castelletto total and the row
@@ -1500,7 +1500,7 @@ namespace Pellarex.Contabilita
                     // the chart of accounts instead of Contabile, so subject accounts get their
                     // IdAnagrafica set.
                     if (LicenseHelper.IsEnabled(ModuliGestionali.Percipienti) &&
-                        mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                        mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                         mPrimaNotaEntity.GetDatiParcelle() != null)
                     {
                         PianoDeiContiSemplificato conto = AlbeTorCommon.GetPianoDeiContiSemplificato(AlbeTor, rigaContropartitaRaggruppata.ContoContabile);
@@ -1514,7 +1514,7 @@ namespace Pellarex.Contabilita
                     indiceRiga++;
                 }
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     if (importoConaiVB != decimal.Zero || importoConai != decimal.Zero)
                     {
@@ -1527,7 +1527,7 @@ namespace Pellarex.Contabilita
                 }
                 // The adjustments run after all contra rows exist, since they edit a row already
                 // added.
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     if (importoIndetraibileACosto != 0 || importoIndetraibileACostoVB != 0)
                         ImpostaScostamentoIvaIndetraibileACosto(importoIndetraibileACosto, importoIndetraibileACostoVB, contoIndetrabileACosto);
@@ -1652,7 +1652,7 @@ namespace Pellarex.Contabilita
 
             rigaContabile.TipoAnagrafica = tipoAnagrafica;
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // For prepaid sales, a revenue account whose registry type is Cliente is posted as
                 // a customer row, so it gets an IdAnagrafica and can be linked to scadenze.
@@ -1727,7 +1727,7 @@ namespace Pellarex.Contabilita
             // entry. In other prepaid states the link fields keep their defaults. Note that &&
             // binds tighter than ||, so the last clause means PrepagatoRimanente with a negative
             // amount.
-            if (mDocumentoOperativoEntity.TipoFamiglia != TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia != TipoFamigliaDocumento.CicloAttivo)
             {
                 rigaContabile.TipoScadenzaCollegata = tipoScadenzaCollegata;
                 rigaContabile.IdScadenza = idScadenza;
@@ -1865,7 +1865,7 @@ namespace Pellarex.Contabilita
             // document row id.
             if (idRiga != 0)
             {
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto || mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita)
                 {
                     RigaDocumentoAcquisto rigaDocumento = mDocumentoAcquistoEntity.GetRigheDocumento<RigaDocumentoAcquisto>().FirstOrDefault(a => a.IdRiga == idRiga);
                     if (rigaDocumento != null)
@@ -1951,7 +1951,7 @@ namespace Pellarex.Contabilita
 
             // DataBlocco is copied from the account only when the entry itself is of type
             // PrimaNota.
-            if (mPrimaNotaEntity.TipoDocumento == TipologiaDocumento.PrimaNota)
+            if (mPrimaNotaEntity.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)
             {
                 rigaContabile.DataBlocco = AlbeTorCommon.GetPianoDeiConti(AlbeTor, contoContabile).DataBlocco;
             }

@@ -1321,7 +1321,7 @@ namespace Pellarex.Magazzino
             {
                 // Normal and descriptive rows become movement rows. Any other row type only adds
                 // to totaleAnalitico, and it needs rigaPadre already set.
-                if (riga.TipoRiga == TipoRigaDocumento.Normale || riga.TipoRiga == TipoRigaDocumento.Descrittiva)
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Descrittiva)
                 {
                     newRowDoc = (RigaDocumento)mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().CreateRow();
                     mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().Add(newRowDoc);
@@ -1358,7 +1358,7 @@ namespace Pellarex.Magazzino
                     // Linked normal rows are components, and their value per parent unit is
                     // accumulated as in the production case. The parent (RigaCollegata 0) must
                     // therefore come first and have a nonzero quantity.
-                    if (riga.TipoRiga == TipoRigaDocumento.Normale && riga.RigaCollegata != 0)
+                    if (riga.TipoRiga == TipoRigaDocumento.Articolo && riga.RigaCollegata != 0)
                     {
                         totale = totale + (riga.ValoreUnitario * (riga.Quantita / rigaPadre.Quantita));
                     }
@@ -1505,7 +1505,7 @@ namespace Pellarex.Magazzino
                     mMovimentoMagazzinoEntity.DettaglioEvasione.ForEach((a) => a.State = EntityState.Added);
 
                     // The parent is the normal row with no linked row.
-                    if (riga.TipoRiga == TipoRigaDocumento.Normale && riga.RigaCollegata == 0)
+                    if (riga.TipoRiga == TipoRigaDocumento.Articolo && riga.RigaCollegata == 0)
                         rigaPadre = riga;
                     idRigaProdotto = idRigaProdotto + 1;
                 }
@@ -1518,7 +1518,7 @@ namespace Pellarex.Magazzino
             RigaDocumento newRowDocVersato;
             // The finished row is the normal row with RigaCollegata 0. First() throws when no such
             // row exists.
-            newRowDocVersato = mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().Where(a => a.TipoRiga == TipoRigaDocumento.Normale && a.RigaCollegata == 0).First();
+            newRowDocVersato = mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo && a.RigaCollegata == 0).First();
             if (newRowDocVersato != null)
             {
                 mMovimentoMagazzinoEntity.CalcolaTotaliRiga(newRowDocVersato);

@@ -918,7 +918,7 @@ namespace Pellarex.Produzione
         /// </summary>
         private void InserisciNoteCollegateArticoli(List<RigaPropostaAnalisiFabbisogniDettaglio> dettagliMovimentazioneTesta)
         {
-            if (dettagliMovimentazioneTesta[0].TipoDocumentoCollegato == TipologiaDocumento.OrdineCliente && mOrdineProduzioneEntity.RigheDocumento.Count > 0)
+            if (dettagliMovimentazioneTesta[0].TipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente && mOrdineProduzioneEntity.RigheDocumento.Count > 0)
             {
                 int idDocLink = dettagliMovimentazioneTesta[0].IdDocumentoCollegato;
                 int idRigaLink = dettagliMovimentazioneTesta[0].IdRigaDocumentoCollegata;
@@ -951,7 +951,7 @@ namespace Pellarex.Produzione
         /// </summary>
         private void InserisciNoteCollegateArticoli(List<RigaDettaglioMovimentazioneBase> dettagliMovimentazioneTesta)
         {
-            if (dettagliMovimentazioneTesta[0].TipoDocumentoCollegato == TipologiaDocumento.OrdineCliente && mOrdineProduzioneEntity.RigheDocumento.Count > 0)
+            if (dettagliMovimentazioneTesta[0].TipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente && mOrdineProduzioneEntity.RigheDocumento.Count > 0)
             {
                 int idDocLink = dettagliMovimentazioneTesta[0].IdDocumentoCollegato;
                 int idRigaLink = dettagliMovimentazioneTesta[0].IdRigaDocumentoCollegata;
@@ -1015,7 +1015,7 @@ namespace Pellarex.Produzione
             notaRif.Append("Rif. ");
             switch (dettagliMovimentazioneTesta[0].TipoDocumentoCollegato)
             {
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     notaRif.Append("Impegno Cliente ");
                     break;
 
@@ -1053,7 +1053,7 @@ namespace Pellarex.Produzione
             notaRif.Append("Rif. ");
             switch (dettagliMovimentazioneTesta[0].TipoDocumentoCollegato)
             {
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     notaRif.Append("Impegno Cliente ");
                     break;
 
@@ -1098,7 +1098,7 @@ namespace Pellarex.Produzione
             sql.Clear();
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     sql.Append("SELECT T.NumeroDocumento, T.DataDocumento, R.NrRiga FROM ATTDocTeste T INNER JOIN ATTDocRighe R ON T.IdDoc = R.IdDoc WHERE T.TipoDocumento = @TipoDocumento AND T.IdDoc = @IdDoc AND R.IdRiga = @IdRiga ");
                     break;
                 case TipologiaDocumento.Pianificazione:

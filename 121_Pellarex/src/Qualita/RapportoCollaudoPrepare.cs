@@ -56,7 +56,7 @@ namespace Pellarex.Qualita
 
                     // Any linked document other than a warehouse movement or a received invoice is
                     // reported as a received delivery note.
-                    if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino)
+                    if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino)
                     {
                         riferimentoDoc += "Movimento di Magazzino";
                     }
@@ -92,7 +92,7 @@ namespace Pellarex.Qualita
                 // These are separate ifs, not else-if. Each compares the same field with a
                 // different value, and the two ArrivoAProduzione cases differ on TipoOrigine, so
                 // at most one applies. If none match, the text stays "Generato da ".
-                if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino)
+                if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino)
                 {
                     rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Collaudo;
                     rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Validi;

@@ -306,7 +306,7 @@ namespace Pellarex.TimeSheet
                 // type except Tutti maps to Ricavi. With Tutti, no filter is added.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -339,7 +339,7 @@ namespace Pellarex.TimeSheet
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Entrambi));
             }
         }
 
