@@ -281,7 +281,7 @@ namespace Pellarex.Statistiche
                     }
                     break;
 
-                case TipoMenuBudget.Import:
+                case TipoMenuBudget.Importazione:
                     // Importing into a new budget needs the same header fields as creating one,
                     // plus a description.
                     if (TipoOperazioneImport == 0)
@@ -327,7 +327,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 // Export only needs the budget id.
-                case TipoMenuBudget.Export:
+                case TipoMenuBudget.Esportazione:
                     if (IdBudget == 0)
                     {
                         messageList.Add(new MessageItem("Impostare il budget da cancellare", -1, "IdBudget"));

@@ -215,7 +215,7 @@ namespace Pellarex.Analitica
 				case "LoadLayoutFile":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PIVOTGRID, TipoOperazioneEsportazioneAnalisiDinamiche.Carica);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PIVOTGRID, TipoOperazioneEsportazioneAnalisiDinamiche.Caricamento);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);

@@ -118,14 +118,14 @@ namespace Pellarex.Analitica {
             // see jobs set to Commessa or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Commessa));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Tutto));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         private void RigheMovimentoAnaliticoRicavo_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg) {
             // Revenue rows see jobs set to Ricavo or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Ricavi));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Tutto));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         protected virtual void RigheMovimentoAnaliticoGenericoCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {

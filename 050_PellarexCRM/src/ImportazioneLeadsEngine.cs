@@ -556,7 +556,7 @@ namespace Pellarex.CRM
 				{
 					// The contact search runs only when at least one identifier is configured;
 					// otherwise every row stays not found.
-					if (Entity.Identificativo1 != Enum.TipoIdentificativoAnagrafica.NonSpecificato || Entity.Identificativo2 != Enum.TipoIdentificativoAnagrafica.NonSpecificato || Entity.Identificativo3 != Enum.TipoIdentificativoAnagrafica.NonSpecificato)
+					if (Entity.Identificativo1 != Enum.TipoIdentificativoAnagrafica.Nessuno || Entity.Identificativo2 != Enum.TipoIdentificativoAnagrafica.Nessuno || Entity.Identificativo3 != Enum.TipoIdentificativoAnagrafica.Nessuno)
 					{
 						List<RigaLeadImportatoBase> query = righeImportate.RigheImportate.Cast<RigaLeadImportatoBase>().ToList();
 						foreach (RigaLeadImportatoBase item in query)
@@ -793,11 +793,11 @@ namespace Pellarex.CRM
 			parita3 = Entity.Parita3.ToString();
 			// A null or blank field leaves the value empty, and that identifier then takes no part
 			// in the search.
-			if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato)
+			if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno)
 				valore1 = item.Fields[campo1] != null ? item.Fields[campo1].ToString() : string.Empty;
-			if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato)
+			if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno)
 				valore2 = item.Fields[campo2] != null ? item.Fields[campo2].ToString() : string.Empty;
-			if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato)
+			if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno)
 				valore3 = item.Fields[campo3] != null ? item.Fields[campo3].ToString() : string.Empty;
 
 			commandText.Clear();
@@ -806,14 +806,14 @@ namespace Pellarex.CRM
 			commandText.Append("SELECT Rank = 1000, A.IdAnagrafica, RagioneSociale, RagioneSociale2, PartitaIva, CodiceFiscale, VecchioCodice ");
 
 			parameters = new DataParameters();
-			if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore1))
+			if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore1))
 			{
 				if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
 					parameters.Add(new DataParameter("@ValoreCampo1", DataType.String, "%" + valore1 + "%"));
 				else
 					parameters.Add(new DataParameter("@ValoreCampo1", DataType.String, valore1));
 			}
-			if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore2))
+			if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore2))
 			{
 				if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
 					parameters.Add(new DataParameter("@ValoreCampo2", DataType.String, "%" + valore2 + "%"));
@@ -821,7 +821,7 @@ namespace Pellarex.CRM
 					parameters.Add(new DataParameter("@ValoreCampo2", DataType.String, valore2));
 			}
 
-			if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore3))
+			if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore3))
 			{
 				if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
 					parameters.Add(new DataParameter("@ValoreCampo3", DataType.String, "%" + valore3 + "%"));
@@ -838,20 +838,20 @@ namespace Pellarex.CRM
 			commandText.Append(" WHERE ");
 			if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
 			{
-				if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore1))
+				if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore1))
 					commandJoins.AppendFormat("{0} like @ValoreCampo1 ", campo1);
-				if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore2))
+				if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore2))
 					commandJoins.AppendFormat("OR {0} like @ValoreCampo2 ", campo2);
-				if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore3))
+				if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore3))
 					commandJoins.AppendFormat("OR {0} like @ValoreCampo3 ", campo3);
 			}
 			else
 			{
-				if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore1))
+				if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore1))
 					commandJoins.AppendFormat("{0} = @ValoreCampo1 ", campo1);
-				if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore2))
+				if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore2))
 					commandJoins.AppendFormat("OR {0} = @ValoreCampo2 ", campo2);
-				if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore3))
+				if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno && !String.IsNullOrWhiteSpace(valore3))
 					commandJoins.AppendFormat("OR {0} = @ValoreCampo3 ", campo3);
 			}
 

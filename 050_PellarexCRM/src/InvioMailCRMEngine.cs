@@ -160,49 +160,49 @@ namespace Pellarex.CRM
                     {
                         // A document row with an operator also needs a search type and a document
                         // type. The message code (-1 to -6) identifies the row.
-                        if (Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.None)
+                        if (Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.Nessuno)
                         {
-                            if (Entity.Ricerca1 == TipoRicercaCRM.None
+                            if (Entity.Ricerca1 == TipoRicercaCRM.Nessuno
                                 || Entity.TipoDocumento1 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 1", -1, MessageType.Error));
                             }
                         }
-                        if (Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.None)
+                        if (Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.Nessuno)
                         {
-                            if (Entity.Ricerca2 == TipoRicercaCRM.None
+                            if (Entity.Ricerca2 == TipoRicercaCRM.Nessuno
                                 || Entity.TipoDocumento2 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 2", -2, MessageType.Error));
                             }
                         }
-                        if (Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.None)
+                        if (Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.Nessuno)
                         {
-                            if (Entity.Ricerca3 == TipoRicercaCRM.None
+                            if (Entity.Ricerca3 == TipoRicercaCRM.Nessuno
                                 || Entity.TipoDocumento3 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 3", -3, MessageType.Error));
                             }
                         }
-                        if (Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.None)
+                        if (Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.Nessuno)
                         {
-                            if (Entity.Ricerca4 == TipoRicercaCRM.None
+                            if (Entity.Ricerca4 == TipoRicercaCRM.Nessuno
                                 || Entity.TipoDocumento4 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 4", -4, MessageType.Error));
                             }
                         }
-                        if (Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.None)
+                        if (Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.Nessuno)
                         {
-                            if (Entity.Ricerca5 == TipoRicercaCRM.None
+                            if (Entity.Ricerca5 == TipoRicercaCRM.Nessuno
                                 || Entity.TipoDocumento5 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 5", -5, MessageType.Error));
                             }
                         }
-                        if (Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.None)
+                        if (Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.Nessuno)
                         {
-                            if (Entity.Ricerca6 == TipoRicercaCRM.None
+                            if (Entity.Ricerca6 == TipoRicercaCRM.Nessuno
                                 || Entity.TipoDocumento6 == Pellarex.Enum.TipologiaDocumento.Nessuno)
                             {
                                 messageList.Add(new MessageItem("Completare l'inserimento dei filtri documento alla riga 6", -6, MessageType.Error));
@@ -805,12 +805,12 @@ namespace Pellarex.CRM
             {
                 if (this.Entity.UtilizzaFiltriDocumenti)
                 {
-                    if ((this.Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.None && this.Entity.Ricerca1 != TipoRicercaCRM.None) ||
-                        (this.Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.None && this.Entity.Ricerca2 != TipoRicercaCRM.None) ||
-                        (this.Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.None && this.Entity.Ricerca3 != TipoRicercaCRM.None) ||
-                        (this.Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.None && this.Entity.Ricerca4 != TipoRicercaCRM.None) ||
-                        (this.Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.None && this.Entity.Ricerca5 != TipoRicercaCRM.None) ||
-                        (this.Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.None && this.Entity.Ricerca6 != TipoRicercaCRM.None))
+                    if ((this.Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.Nessuno && this.Entity.Ricerca1 != TipoRicercaCRM.Nessuno) ||
+                        (this.Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.Nessuno && this.Entity.Ricerca2 != TipoRicercaCRM.Nessuno) ||
+                        (this.Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.Nessuno && this.Entity.Ricerca3 != TipoRicercaCRM.Nessuno) ||
+                        (this.Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.Nessuno && this.Entity.Ricerca4 != TipoRicercaCRM.Nessuno) ||
+                        (this.Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.Nessuno && this.Entity.Ricerca5 != TipoRicercaCRM.Nessuno) ||
+                        (this.Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.Nessuno && this.Entity.Ricerca6 != TipoRicercaCRM.Nessuno))
                     {
                         StringBuilder sql = new StringBuilder();
 
@@ -862,8 +862,8 @@ namespace Pellarex.CRM
                 // skipped without a trace.
                 for (int i = 1; i <= 6; i++)
                 {
-                    if (this.GetTipoOperatoreRicercaCRM(i) != TipoOperatoreRicercaCRM.None &&
-                        this.GetTipoRicercaCRM(i) != TipoRicercaCRM.None)
+                    if (this.GetTipoOperatoreRicercaCRM(i) != TipoOperatoreRicercaCRM.Nessuno &&
+                        this.GetTipoRicercaCRM(i) != TipoRicercaCRM.Nessuno)
                     {                        
                         // The first active row opens the bracketed group. Its own AND/OR joins the
                         // group to the dynamic filters, not to another row. Without dynamic
@@ -990,7 +990,7 @@ namespace Pellarex.CRM
                 default:
                     // An index outside 1 to 6 returns the unset value, which every caller treats
                     // as an inactive row. The sibling getters follow the same rule.
-                    return TipoOperatoreRicercaCRM.None;
+                    return TipoOperatoreRicercaCRM.Nessuno;
             }           
         }
 
@@ -1011,7 +1011,7 @@ namespace Pellarex.CRM
                 case 6:
                     return this.Entity.Ricerca6;
                 default:
-                    return TipoRicercaCRM.None;
+                    return TipoRicercaCRM.Nessuno;
             }
         }
 
@@ -1137,7 +1137,7 @@ namespace Pellarex.CRM
                 case 6:
                     return this.Entity.OperatoreFiltro6;
                 default:
-                    return TipoRicercaDocumentoCRM.None;
+                    return TipoRicercaDocumentoCRM.Nessuno;
             }
         }
 
@@ -1166,7 +1166,7 @@ namespace Pellarex.CRM
         {
             // Contiene becomes EXISTS. Any other search type becomes NOT EXISTS, which also
             // negates the amount test: registries whose documents meet it are excluded.
-            if (this.GetTipoRicercaCRM(index) == TipoRicercaCRM.Contiene)
+            if (this.GetTipoRicercaCRM(index) == TipoRicercaCRM.Con)
             {
                 sqlFiltro1.Append("EXISTS (");
             }
@@ -1215,7 +1215,7 @@ namespace Pellarex.CRM
             sqlFiltro1.Append("GROUP BY TDOC.IdAnagrafica ");
 
             // The amount test is added only when an amount operator is chosen for the row.
-            if (this.GetTipoRicercaDocumentoCRM(index) != TipoRicercaDocumentoCRM.None)
+            if (this.GetTipoRicercaDocumentoCRM(index) != TipoRicercaDocumentoCRM.Nessuno)
             {
                 parameters.Add(new DataParameter("@ImportoDocumento" + index.ToString(), DataType.Decimal, this.GetImportoDocumento(index)));
                 // Joining the document rows repeats the document total on every line, so DISTINCT
@@ -1232,21 +1232,21 @@ namespace Pellarex.CRM
         {
             switch (operatoreFiltro)
             {
-                case TipoRicercaDocumentoCRM.None:
+                case TipoRicercaDocumentoCRM.Nessuno:
                     // None and unknown values give an empty operator. Callers guard against None
                     // first.
                     return string.Empty;
-                case TipoRicercaDocumentoCRM.Equal:
+                case TipoRicercaDocumentoCRM.Uguale:
                     return "=";
-                case TipoRicercaDocumentoCRM.NotEqual:
+                case TipoRicercaDocumentoCRM.Diverso:
                     return "<>";
-                case TipoRicercaDocumentoCRM.GreaterThan:
+                case TipoRicercaDocumentoCRM.Maggiore:
                     return ">";
-                case TipoRicercaDocumentoCRM.GreaterThanEqual:
+                case TipoRicercaDocumentoCRM.MaggioreUguale:
                     return ">=";
-                case TipoRicercaDocumentoCRM.LesserThan:
+                case TipoRicercaDocumentoCRM.Minore:
                     return "<";
-                case TipoRicercaDocumentoCRM.LesserThanEqual:
+                case TipoRicercaDocumentoCRM.MinoreUguale:
                     return "<=";
                 default:
                     return string.Empty;
@@ -1295,7 +1295,7 @@ namespace Pellarex.CRM
                 {
                     switch (filtroRicerca.TipoDato)
                     {
-                        case TipoDatoFiltroRicerca.Text:
+                        case TipoDatoFiltroRicerca.String:
                             ParCount = "Text";
                             TextCount++;
                             ParametroFiltroCount = TextCount;
@@ -1315,9 +1315,9 @@ namespace Pellarex.CRM
                                 continue;
                             }
                             break;
-                        case TipoDatoFiltroRicerca.Number:
+                        case TipoDatoFiltroRicerca.Numerico:
                         case TipoDatoFiltroRicerca.Decimal:
-                        case TipoDatoFiltroRicerca.Integer:
+                        case TipoDatoFiltroRicerca.Int:
                             ParCount = "Num";
                             NumberCount++;
                             ParametroFiltroCount = NumberCount;
@@ -1361,7 +1361,7 @@ namespace Pellarex.CRM
                             sql.Append(string.Format("({0}.{1} = @Filtro{2}{3}Par1) ", filtroRicerca.TableName, filtroRicerca.FieldName, ParCount, ParametroFiltroCount));
                         }
                     }
-                    else if (filtroRicerca.TipoDato == TipoDatoFiltroRicerca.Text)
+                    else if (filtroRicerca.TipoDato == TipoDatoFiltroRicerca.String)
                     {
                         string operatore = "";
                         switch (filtroRicerca.TipoOperatoreTesto)
@@ -1369,11 +1369,11 @@ namespace Pellarex.CRM
                             case TipoOperatoreFiltroTesto.Uguale:
                                 operatore = " = ";
                                 break;
-                            case TipoOperatoreFiltroTesto.InizioTestoContenuto:
+                            case TipoOperatoreFiltroTesto.IniziaCon:
                             case TipoOperatoreFiltroTesto.Contiene:
                                 operatore = " LIKE ";
                                 break;
-                            case TipoOperatoreFiltroTesto.InizioTestoNonContenuto:
+                            case TipoOperatoreFiltroTesto.NonIniziaCon:
                             case TipoOperatoreFiltroTesto.NonContiene:
                                 operatore = " NOT LIKE ";
                                 break;
@@ -1395,13 +1395,13 @@ namespace Pellarex.CRM
                             case TipoOperatoreFiltro.Uguale:
                                 operatore = " = ";
                                 break;
-                            case TipoOperatoreFiltro.Diverso:
+                            case TipoOperatoreFiltro.NonUguale:
                                 operatore = " <> ";
                                 break;
-                            case TipoOperatoreFiltro.MaggioreUguale:
+                            case TipoOperatoreFiltro.Maggiore:
                                 operatore = " >= ";
                                 break;
-                            case TipoOperatoreFiltro.MinoreUguale:
+                            case TipoOperatoreFiltro.Minore:
                                 operatore = " <= ";
                                 break;
                             default:
@@ -1438,7 +1438,7 @@ namespace Pellarex.CRM
                 {
                     switch (filtroRicerca.TipoDato)
                     {
-                        case TipoDatoFiltroRicerca.Text:
+                        case TipoDatoFiltroRicerca.String:
                             TextCount++;
                             if (filtroRicerca.Valore1 != null &&
                                 !string.IsNullOrWhiteSpace((string)filtroRicerca.Valore1))
@@ -1451,8 +1451,8 @@ namespace Pellarex.CRM
                                 {
                                     switch (filtroRicerca.TipoOperatoreTesto)
                                     {
-                                        case TipoOperatoreFiltroTesto.InizioTestoContenuto:
-                                        case TipoOperatoreFiltroTesto.InizioTestoNonContenuto:
+                                        case TipoOperatoreFiltroTesto.IniziaCon:
+                                        case TipoOperatoreFiltroTesto.NonIniziaCon:
                                             // Wildcards are added here, not in the SQL.
                                             // InizioTesto gives "Ros%" and Contiene gives "%Ros%",
                                             // and each is paired with the LIKE or NOT LIKE written
@@ -1495,7 +1495,7 @@ namespace Pellarex.CRM
                                 pars.Add(new DataParameter(string.Format("@FiltroBool{0}Par1", BoolCount), DataType.Boolean, boolValue));
                             }
                             break;
-                        case TipoDatoFiltroRicerca.Number:
+                        case TipoDatoFiltroRicerca.Numerico:
                         case TipoDatoFiltroRicerca.Decimal:                        
                             NumberCount++;
                             if (filtroRicerca.Valore1 != null &&
@@ -1508,7 +1508,7 @@ namespace Pellarex.CRM
                                 }
                             }
                             break;
-                        case TipoDatoFiltroRicerca.Integer:                        
+                        case TipoDatoFiltroRicerca.Int:                        
                             NumberCount++;
                             if (filtroRicerca.Valore1 != null &&
                                  Convert.ToDecimal(filtroRicerca.Valore1) != decimal.Zero)

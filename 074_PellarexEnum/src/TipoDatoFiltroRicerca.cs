@@ -18,5 +18,7 @@ namespace Pellarex.Enum
         Percent = 5,
 
         Int = 6,
+
+        Numerico = 7
     }
 }

@@ -24,7 +24,7 @@ namespace Pellarex.Consolidati
             mEntity = base.Read(param);
             var db = DataDBFactory.DBCreate();
             var sqlAziende = new StringBuilder();
-            if (Entity.TipoBilancioConsolidato == TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany)
+            if (Entity.TipoBilancioConsolidato == TipologiaBilancioConsolidato.QuadraturaIntercompany)
             {
                 sqlAziende.Append("SELECT  CodiceStringa = CNSPerimetroConsolidamento.CodAzienda, CNSPerimetroConsolidamento.Descrizione FROM CNSPerimetroConsolidamento");
                 sqlAziende.Append(" ORDER BY  Descrizione");
@@ -43,11 +43,11 @@ namespace Pellarex.Consolidati
             var modello = db.ExecuteRead<List<RigaLista>>("SELECT CodiceNumerico = IdSchema, Descrizione FROM CNSSchemiExcel WHERE Tipo = @Tipo",
                 new DataParameter("@Tipo", DataType.Int, Entity.TipoBilancioConsolidato));
             Entity.ListaModelli = new ObservableList<RigaLista>(modello);
-            if (Entity.TipoBilancioConsolidato != TipologiaBilancioConsolidato.BilancioConsolidato && Entity.TipoBilancioConsolidato != TipologiaBilancioConsolidato.BilancioNotaIntegrativa)
+            if (Entity.TipoBilancioConsolidato != TipologiaBilancioConsolidato.BilancioConsolidato && Entity.TipoBilancioConsolidato != TipologiaBilancioConsolidato.NotaIntegrativa)
             {
                 var sql = @"SELECT CodiceStringa = CodPeriodo, Descrizione FROM CNSPeriodi";
                 var periodi = db.ExecuteRead<List<RigaLista>>(sql);
-                if (Entity.TipoBilancioConsolidato == TipologiaBilancioConsolidato.BilancioVerificaPreliminare)
+                if (Entity.TipoBilancioConsolidato == TipologiaBilancioConsolidato.BilancioVerifica)
                     ((BilancioVerificaEntity)Entity).ListaPeriodi = new ObservableList<RigaLista>(periodi);
                 else
                     ((BilancioQuadraturaIntercompanyEntity)Entity).ListaPeriodi = new ObservableList<RigaLista>(periodi);
@@ -61,11 +61,11 @@ namespace Pellarex.Consolidati
             switch (Entity.TipoBilancioConsolidato)
             {
                 case TipologiaBilancioConsolidato.BilancioConsolidato:
-                case TipologiaBilancioConsolidato.BilancioVerificaPreliminare:
+                case TipologiaBilancioConsolidato.BilancioVerifica:
                     return "CNSElaboraBilanci";
-                case TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany:
+                case TipologiaBilancioConsolidato.QuadraturaIntercompany:
                     return "CNSQuadraturaBilancio";
-                case TipologiaBilancioConsolidato.BilancioNotaIntegrativa:
+                case TipologiaBilancioConsolidato.NotaIntegrativa:
                     return "CNSNotaIntegrativa";
             }
 
@@ -89,14 +89,14 @@ namespace Pellarex.Consolidati
                         periodi = ((BilancioConsolidatoEntity)Entity).Periodo;
                         parametri.Add(new DataParameter("@Verifica",DataType.Boolean, false));
                         break;
-                    case TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany:
+                    case TipologiaBilancioConsolidato.QuadraturaIntercompany:
                         periodi = EstraiCodici((((BilancioQuadraturaIntercompanyEntity)Entity).ListaPeriodi).ToList(), true);
                         break;
-                    case TipologiaBilancioConsolidato.BilancioVerificaPreliminare:
+                    case TipologiaBilancioConsolidato.BilancioVerifica:
                         periodi = EstraiCodici((((BilancioVerificaEntity)Entity).ListaPeriodi).ToList(), true);
                         parametri.Add(new DataParameter("@Verifica", DataType.Boolean, true));
                         break;
-                    case TipologiaBilancioConsolidato.BilancioNotaIntegrativa:
+                    case TipologiaBilancioConsolidato.NotaIntegrativa:
                         periodi = ((BilancioNotaIntegrativaEntity)Entity).Periodo;
                         break;
                 }

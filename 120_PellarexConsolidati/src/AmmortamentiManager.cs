@@ -171,7 +171,7 @@ namespace Pellarex.Consolidati
         {
             // Only single accounts with the fixed-asset characteristic. ForceWherePattern joins
             // the two filters by parameter name with AND.
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.SingoloConto));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.Conto));
             arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.CaratteristicheContoAggregato.Immobilizzazione));
             arg.Filters.ForceWherePattern = "TipoConto AND CaratteristicheConto";
         }
@@ -179,7 +179,7 @@ namespace Pellarex.Consolidati
         {
             // Only single accounts of income-statement nature. The pattern names the parameter
             // NaturaConto, not the Natura field.
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.SingoloConto));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.Conto));
             arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.NaturaContoAggregato.Economico));
             arg.Filters.ForceWherePattern = "TipoConto AND NaturaConto";
         }

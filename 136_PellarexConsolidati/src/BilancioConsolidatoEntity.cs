@@ -22,7 +22,7 @@ namespace Pellarex.Consolidati
       : base()
     {
       // The type is fixed here; the public setter still allows it to be changed later.
-      TipoBilancioConsolidato = TipologiaBilancioConsolidato.Consolidato;
+      TipoBilancioConsolidato = TipologiaBilancioConsolidato.BilancioConsolidato;
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ namespace Pellarex.Consolidati
     {
       // The type is fixed here, but the property stays settable, so it can still be changed after
       // construction.
-      TipoBilancioConsolidato = TipologiaBilancioConsolidato.Intercompany;
+      TipoBilancioConsolidato = TipologiaBilancioConsolidato.QuadraturaIntercompany;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ namespace Pellarex.Consolidati
       : base()
     {
       // The type is fixed here; the property remains publicly settable afterwards.
-      TipoBilancioConsolidato = TipologiaBilancioConsolidato.Verifica;
+      TipoBilancioConsolidato = TipologiaBilancioConsolidato.BilancioVerifica;
     }
 
     /// <summary>

@@ -70,14 +70,14 @@ namespace Pellarex.Statistiche
                     SelezioneFile.DialogType = DialogType.SaveFile;
                     break;
 
-                case TipoMenuBudget.ImportBudget:
+                case TipoMenuBudget.Importazione:
                     DynamicContainers.HiddenContainers.Add("ImportBudget");
                     DynamicContainers.HiddenContainers.Add("ConsultazioneBudget");
                     DynamicContainers.HiddenContainers.Add("CancellazioneBudget");
                     SelezioneFile.DialogType = DialogType.OpenFile;
                     break;
 
-                case TipoMenuBudget.CancellazioneBudget:
+                case TipoMenuBudget.Cancellazione:
                     DynamicContainers.HiddenContainers.Add("ExportBudget");
                     DynamicContainers.HiddenContainers.Add("ImportBudget");
                     DynamicContainers.HiddenContainers.Add("ConsultazioneBudget");
@@ -190,10 +190,10 @@ namespace Pellarex.Statistiche
 
                     // Cancellation skips the save and only reports completion. Import also opens
                     // the saved file in the program associated with .xlsx.
-                    if (Entity.TipoMenu == TipoMenuBudget.ImportBudget || Entity.TipoMenu == TipoMenuBudget.ConsultazioneBudget)
+                    if (Entity.TipoMenu == TipoMenuBudget.Importazione || Entity.TipoMenu == TipoMenuBudget.Consultazione)
                     {
                         EseguiSalvataggio();
-                        if (Entity.TipoMenu == TipoMenuBudget.ImportBudget)
+                        if (Entity.TipoMenu == TipoMenuBudget.Importazione)
                             Process.Start(Entity.NomeFile);
                     }
 

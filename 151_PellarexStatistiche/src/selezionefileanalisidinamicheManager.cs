@@ -50,7 +50,7 @@ namespace Pellarex.Statistiche
       }
 
       // Salva uses a plain save dialog. Every other operation uses NewFileSave.
-      if (Entity.TipoOperazione == Pellarex.Enum.TipoOperazioneEsportazioneAnalisiDinamiche.Salva)
+      if (Entity.TipoOperazione == Pellarex.Enum.TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio)
         this.SelezioneFile.DialogType = Pellarex.EstroAF.DialogType.SaveFile;
       else
         this.SelezioneFile.DialogType = Pellarex.EstroAF.DialogType.SaveFile;

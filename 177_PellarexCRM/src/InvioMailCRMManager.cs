@@ -618,22 +618,22 @@ namespace Pellarex.CRM
                     // locks every later row. Example: with rows 1 to 3 in use, setting
                     // OperatoreRicerca2 to NONE empties rows 2 and 3 and locks operators 3 to 6.
                     // Row 1 stays as it was, and operator 2 stays editable.
-                    AbilitaRigaFiltroDocumento1(Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.NONE);
-                    if (Entity.OperatoreRicerca1 == TipoOperatoreRicercaCRM.NONE)
+                    AbilitaRigaFiltroDocumento1(Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.Nessuno);
+                    if (Entity.OperatoreRicerca1 == TipoOperatoreRicercaCRM.Nessuno)
                     {
-                        Entity.OperatoreRicerca2 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca2 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento2(false);
                         OperatoreRicerca2.IsReadOnly = true;
-                        Entity.OperatoreRicerca3 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca3 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento3(false);
                         OperatoreRicerca3.IsReadOnly = true;
-                        Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento4(false);
                         OperatoreRicerca4.IsReadOnly = true;
-                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento5(false);
                         OperatoreRicerca5.IsReadOnly = true;
-                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento6(false);
                         OperatoreRicerca6.IsReadOnly = true;
                     }
@@ -643,19 +643,19 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "OperatoreRicerca2":
-                    AbilitaRigaFiltroDocumento2(Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.NONE);
-                    if (Entity.OperatoreRicerca2 == TipoOperatoreRicercaCRM.NONE)
+                    AbilitaRigaFiltroDocumento2(Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.Nessuno);
+                    if (Entity.OperatoreRicerca2 == TipoOperatoreRicercaCRM.Nessuno)
                     {
-                        Entity.OperatoreRicerca3 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca3 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento3(false);
                         OperatoreRicerca3.IsReadOnly = true;
-                        Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento4(false);
                         OperatoreRicerca4.IsReadOnly = true;
-                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento5(false);
                         OperatoreRicerca5.IsReadOnly = true;
-                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento6(false);
                         OperatoreRicerca6.IsReadOnly = true;
                     }
@@ -665,16 +665,16 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "OperatoreRicerca3":
-                    AbilitaRigaFiltroDocumento3(Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.NONE);
-                    if (Entity.OperatoreRicerca3 == TipoOperatoreRicercaCRM.NONE)
+                    AbilitaRigaFiltroDocumento3(Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.Nessuno);
+                    if (Entity.OperatoreRicerca3 == TipoOperatoreRicercaCRM.Nessuno)
                     {
-                        Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento4(false);
                         OperatoreRicerca4.IsReadOnly = true;
-                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento5(false);
                         OperatoreRicerca5.IsReadOnly = true;
-                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento6(false);
                         OperatoreRicerca6.IsReadOnly = true;
                     }
@@ -684,13 +684,13 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "OperatoreRicerca4":
-                    AbilitaRigaFiltroDocumento4(Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.NONE);
-                    if (Entity.OperatoreRicerca4 == TipoOperatoreRicercaCRM.NONE)
+                    AbilitaRigaFiltroDocumento4(Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.Nessuno);
+                    if (Entity.OperatoreRicerca4 == TipoOperatoreRicercaCRM.Nessuno)
                     {
-                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento5(false);
                         OperatoreRicerca5.IsReadOnly = true;
-                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento6(false);
                         OperatoreRicerca6.IsReadOnly = true;
                     }
@@ -700,10 +700,10 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "OperatoreRicerca5":
-                    AbilitaRigaFiltroDocumento5(Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.NONE);
-                    if (Entity.OperatoreRicerca5 == TipoOperatoreRicercaCRM.NONE)
+                    AbilitaRigaFiltroDocumento5(Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.Nessuno);
+                    if (Entity.OperatoreRicerca5 == TipoOperatoreRicercaCRM.Nessuno)
                     {
-                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.NONE;
+                        Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.Nessuno;
                         AbilitaRigaFiltroDocumento6(false);
                         OperatoreRicerca6.IsReadOnly = true;
                     }
@@ -714,7 +714,7 @@ namespace Pellarex.CRM
                     break;
                 case "OperatoreRicerca6":
                     // Last link of the chain, so there is no further operator to unlock.
-                    AbilitaRigaFiltroDocumento6(Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.NONE);
+                    AbilitaRigaFiltroDocumento6(Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.Nessuno);
                     break;
                 case "CategoriaMerceologica1":
                 case "CategoriaStatistica1":
@@ -1083,40 +1083,40 @@ namespace Pellarex.CRM
             {
                 DataRegistrazione.IsReadOnly = false;
                 OperatoreRicerca1.IsReadOnly = false;
-                OperatoreRicerca2.IsReadOnly = (Entity.OperatoreRicerca2 == TipoOperatoreRicercaCRM.NONE);
-                OperatoreRicerca3.IsReadOnly = (Entity.OperatoreRicerca3 == TipoOperatoreRicercaCRM.NONE);
-                OperatoreRicerca4.IsReadOnly = (Entity.OperatoreRicerca4 == TipoOperatoreRicercaCRM.NONE);
-                OperatoreRicerca5.IsReadOnly = (Entity.OperatoreRicerca5 == TipoOperatoreRicercaCRM.NONE);
-                OperatoreRicerca6.IsReadOnly = (Entity.OperatoreRicerca6 == TipoOperatoreRicercaCRM.NONE);
+                OperatoreRicerca2.IsReadOnly = (Entity.OperatoreRicerca2 == TipoOperatoreRicercaCRM.Nessuno);
+                OperatoreRicerca3.IsReadOnly = (Entity.OperatoreRicerca3 == TipoOperatoreRicercaCRM.Nessuno);
+                OperatoreRicerca4.IsReadOnly = (Entity.OperatoreRicerca4 == TipoOperatoreRicercaCRM.Nessuno);
+                OperatoreRicerca5.IsReadOnly = (Entity.OperatoreRicerca5 == TipoOperatoreRicercaCRM.Nessuno);
+                OperatoreRicerca6.IsReadOnly = (Entity.OperatoreRicerca6 == TipoOperatoreRicercaCRM.Nessuno);
             }
             else
             {
                 // Disabling resets every operator to NONE. The row values are cleared only by the
                 // refresh below, so on load they stay as stored.
                 DataRegistrazione.IsReadOnly = true;
-                Entity.OperatoreRicerca1 = TipoOperatoreRicercaCRM.NONE;
+                Entity.OperatoreRicerca1 = TipoOperatoreRicercaCRM.Nessuno;
                 OperatoreRicerca1.IsReadOnly = true;
-                Entity.OperatoreRicerca2 = TipoOperatoreRicercaCRM.NONE;
+                Entity.OperatoreRicerca2 = TipoOperatoreRicercaCRM.Nessuno;
                 OperatoreRicerca2.IsReadOnly = true;
-                Entity.OperatoreRicerca3 = TipoOperatoreRicercaCRM.NONE;
+                Entity.OperatoreRicerca3 = TipoOperatoreRicercaCRM.Nessuno;
                 OperatoreRicerca3.IsReadOnly = true;
-                Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.NONE;
+                Entity.OperatoreRicerca4 = TipoOperatoreRicercaCRM.Nessuno;
                 OperatoreRicerca4.IsReadOnly = true;
-                Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.NONE;
+                Entity.OperatoreRicerca5 = TipoOperatoreRicercaCRM.Nessuno;
                 OperatoreRicerca5.IsReadOnly = true;
-                Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.NONE;
+                Entity.OperatoreRicerca6 = TipoOperatoreRicercaCRM.Nessuno;
                 OperatoreRicerca6.IsReadOnly = true;
             }
             // AbilitaRigaFiltroDocumento with false wipes a row's values. Skipping it on load
             // keeps the stored rows intact, and their read-only flags are not set here.
             if (!fromOnDataLoaded)
             {
-                AbilitaRigaFiltroDocumento1(Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.NONE);
-                AbilitaRigaFiltroDocumento2(Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.NONE);
-                AbilitaRigaFiltroDocumento3(Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.NONE);
-                AbilitaRigaFiltroDocumento4(Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.NONE);
-                AbilitaRigaFiltroDocumento5(Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.NONE);
-                AbilitaRigaFiltroDocumento6(Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.NONE);
+                AbilitaRigaFiltroDocumento1(Entity.OperatoreRicerca1 != TipoOperatoreRicercaCRM.Nessuno);
+                AbilitaRigaFiltroDocumento2(Entity.OperatoreRicerca2 != TipoOperatoreRicercaCRM.Nessuno);
+                AbilitaRigaFiltroDocumento3(Entity.OperatoreRicerca3 != TipoOperatoreRicercaCRM.Nessuno);
+                AbilitaRigaFiltroDocumento4(Entity.OperatoreRicerca4 != TipoOperatoreRicercaCRM.Nessuno);
+                AbilitaRigaFiltroDocumento5(Entity.OperatoreRicerca5 != TipoOperatoreRicercaCRM.Nessuno);
+                AbilitaRigaFiltroDocumento6(Entity.OperatoreRicerca6 != TipoOperatoreRicercaCRM.Nessuno);
             }
         }
 
@@ -1129,13 +1129,13 @@ namespace Pellarex.CRM
         {
             if (!abilita)
             {
-                Entity.Ricerca1 = TipoRicercaCRM.NONE;
+                Entity.Ricerca1 = TipoRicercaCRM.Nessuno;
                 Entity.TipoDocumento1 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto1 = String.Empty;
                 Entity.CategoriaMerceologica1 = String.Empty;
                 Entity.CategoriaStatistica1 = String.Empty;
                 Entity.CondizionePagamento1 = String.Empty;
-                Entity.OperatoreFiltro1 = TipoRicercaDocumentoCRM.NONE;
+                Entity.OperatoreFiltro1 = TipoRicercaDocumentoCRM.Nessuno;
                 Entity.ImportoDocumento1 = 0;
             }
             Ricerca1.IsReadOnly = !abilita;
@@ -1157,13 +1157,13 @@ namespace Pellarex.CRM
         {
             if (!abilita)
             {
-                Entity.Ricerca2 = TipoRicercaCRM.NONE;
+                Entity.Ricerca2 = TipoRicercaCRM.Nessuno;
                 Entity.TipoDocumento2 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto2 = String.Empty;
                 Entity.CategoriaMerceologica2 = String.Empty;
                 Entity.CategoriaStatistica2 = String.Empty;
                 Entity.CondizionePagamento2 = String.Empty;
-                Entity.OperatoreFiltro2 = TipoRicercaDocumentoCRM.NONE;
+                Entity.OperatoreFiltro2 = TipoRicercaDocumentoCRM.Nessuno;
                 Entity.ImportoDocumento2 = 0;
             }
             Ricerca2.IsReadOnly = !abilita;
@@ -1183,13 +1183,13 @@ namespace Pellarex.CRM
         {
             if (!abilita)
             {
-                Entity.Ricerca3 = TipoRicercaCRM.NONE;
+                Entity.Ricerca3 = TipoRicercaCRM.Nessuno;
                 Entity.TipoDocumento3 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto3 = String.Empty;
                 Entity.CategoriaMerceologica3 = String.Empty;
                 Entity.CategoriaStatistica3 = String.Empty;
                 Entity.CondizionePagamento3 = String.Empty;
-                Entity.OperatoreFiltro3 = TipoRicercaDocumentoCRM.NONE;
+                Entity.OperatoreFiltro3 = TipoRicercaDocumentoCRM.Nessuno;
                 Entity.ImportoDocumento3 = 0;
             }
             Ricerca3.IsReadOnly = !abilita;
@@ -1209,13 +1209,13 @@ namespace Pellarex.CRM
         {
             if (!abilita)
             {
-                Entity.Ricerca4 = TipoRicercaCRM.NONE;
+                Entity.Ricerca4 = TipoRicercaCRM.Nessuno;
                 Entity.TipoDocumento4 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto4 = String.Empty;
                 Entity.CategoriaMerceologica4 = String.Empty;
                 Entity.CategoriaStatistica4 = String.Empty;
                 Entity.CondizionePagamento4 = String.Empty;
-                Entity.OperatoreFiltro4 = TipoRicercaDocumentoCRM.NONE;
+                Entity.OperatoreFiltro4 = TipoRicercaDocumentoCRM.Nessuno;
                 Entity.ImportoDocumento4 = 0;
             }
             Ricerca4.IsReadOnly = !abilita;
@@ -1235,13 +1235,13 @@ namespace Pellarex.CRM
         {
             if (!abilita)
             {
-                Entity.Ricerca5 = TipoRicercaCRM.NONE;
+                Entity.Ricerca5 = TipoRicercaCRM.Nessuno;
                 Entity.TipoDocumento5 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto5 = String.Empty;
                 Entity.CategoriaMerceologica5 = String.Empty;
                 Entity.CategoriaStatistica5 = String.Empty;
                 Entity.CondizionePagamento5 = String.Empty;
-                Entity.OperatoreFiltro5 = TipoRicercaDocumentoCRM.NONE;
+                Entity.OperatoreFiltro5 = TipoRicercaDocumentoCRM.Nessuno;
                 Entity.ImportoDocumento5 = 0;
             }
             Ricerca5.IsReadOnly = !abilita;
@@ -1261,13 +1261,13 @@ namespace Pellarex.CRM
         {
             if (!abilita)
             {
-                Entity.Ricerca6 = TipoRicercaCRM.NONE;
+                Entity.Ricerca6 = TipoRicercaCRM.Nessuno;
                 Entity.TipoDocumento6 = TipologiaDocumento.Nessuno;
                 Entity.Prodotto6 = String.Empty;
                 Entity.CategoriaMerceologica6 = String.Empty;
                 Entity.CategoriaStatistica6 = String.Empty;
                 Entity.CondizionePagamento6 = String.Empty;
-                Entity.OperatoreFiltro6 = TipoRicercaDocumentoCRM.NONE;
+                Entity.OperatoreFiltro6 = TipoRicercaDocumentoCRM.Nessuno;
                 Entity.ImportoDocumento6 = 0;
             }
             Ricerca6.IsReadOnly = !abilita;
@@ -1529,16 +1529,16 @@ namespace Pellarex.CRM
             Entity.FiltroNum9Par2 = 0;
             Entity.FiltroNum10Par1 = 0;
             Entity.FiltroNum10Par2 = 0;
-            Entity.TipoOperatoreNum1 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum2 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum3 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum4 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum5 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum6 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum7 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum8 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum9 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreNum10 = TipoOperatoreFiltro.NONE;
+            Entity.TipoOperatoreNum1 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum2 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum3 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum4 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum5 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum6 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum7 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum8 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum9 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreNum10 = TipoOperatoreFiltro.Nessuno;
             Entity.FiltroDate1Par1 = DBHelper.NullDateValue;
             Entity.FiltroDate1Par2 = DBHelper.NullDateValue;
             Entity.FiltroDate2Par1 = DBHelper.NullDateValue;
@@ -1559,16 +1559,16 @@ namespace Pellarex.CRM
             Entity.FiltroDate9Par2 = DBHelper.NullDateValue;
             Entity.FiltroDate10Par1 = DBHelper.NullDateValue;
             Entity.FiltroDate10Par2 = DBHelper.NullDateValue;
-            Entity.TipoOperatoreDate1 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate2 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate3 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate4 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate5 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate6 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate7 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate8 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate9 = TipoOperatoreFiltro.NONE;
-            Entity.TipoOperatoreDate10 = TipoOperatoreFiltro.NONE;
+            Entity.TipoOperatoreDate1 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate2 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate3 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate4 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate5 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate6 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate7 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate8 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate9 = TipoOperatoreFiltro.Nessuno;
+            Entity.TipoOperatoreDate10 = TipoOperatoreFiltro.Nessuno;
             Entity.FiltroBool1 = ThreeStateBoolValue.None;
             Entity.FiltroBool2 = ThreeStateBoolValue.None;
             Entity.FiltroBool3 = ThreeStateBoolValue.None;
@@ -1579,16 +1579,16 @@ namespace Pellarex.CRM
             Entity.FiltroBool8 = ThreeStateBoolValue.None;
             Entity.FiltroBool9 = ThreeStateBoolValue.None;
             Entity.FiltroBool10 = ThreeStateBoolValue.None;
-            Entity.TipoOperatoreText1 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText2 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText3 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText4 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText5 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText6 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText7 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText8 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText9 = TipoOperatoreFiltroTesto.NONE;
-            Entity.TipoOperatoreText10 = TipoOperatoreFiltroTesto.NONE;
+            Entity.TipoOperatoreText1 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText2 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText3 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText4 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText5 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText6 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText7 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText8 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText9 = TipoOperatoreFiltroTesto.Nessuno;
+            Entity.TipoOperatoreText10 = TipoOperatoreFiltroTesto.Nessuno;
         }
 
         /// <summary>
@@ -1604,14 +1604,14 @@ namespace Pellarex.CRM
             switch (property)
             {
                 case "TipoOperatoreNum1":
-                    if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum1Par1 = 0;
                         Entity.FiltroNum1Par2 = 0;
                         FiltroNum1Par1.IsReadOnly = true;
                         FiltroNum1Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum1Par1.IsReadOnly = false;
                         FiltroNum1Par2.IsReadOnly = false;
@@ -1623,14 +1623,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum2":
-                    if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum2Par1 = 0;
                         Entity.FiltroNum2Par2 = 0;
                         FiltroNum2Par1.IsReadOnly = true;
                         FiltroNum2Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum2Par1.IsReadOnly = false;
                         FiltroNum2Par2.IsReadOnly = false;
@@ -1642,14 +1642,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum3":
-                    if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum3Par1 = 0;
                         Entity.FiltroNum3Par2 = 0;
                         FiltroNum3Par1.IsReadOnly = true;
                         FiltroNum3Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum3Par1.IsReadOnly = false;
                         FiltroNum3Par2.IsReadOnly = false;
@@ -1661,14 +1661,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum4":
-                    if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum4Par1 = 0;
                         Entity.FiltroNum4Par2 = 0;
                         FiltroNum4Par1.IsReadOnly = true;
                         FiltroNum4Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum4Par1.IsReadOnly = false;
                         FiltroNum4Par2.IsReadOnly = false;
@@ -1680,14 +1680,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum5":
-                    if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum5Par1 = 0;
                         Entity.FiltroNum5Par2 = 0;
                         FiltroNum5Par1.IsReadOnly = true;
                         FiltroNum5Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum5Par1.IsReadOnly = false;
                         FiltroNum5Par2.IsReadOnly = false;
@@ -1699,14 +1699,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum6":
-                    if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum6Par1 = 0;
                         Entity.FiltroNum6Par2 = 0;
                         FiltroNum6Par1.IsReadOnly = true;
                         FiltroNum6Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum6Par1.IsReadOnly = false;
                         FiltroNum6Par2.IsReadOnly = false;
@@ -1718,14 +1718,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum7":
-                    if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum7Par1 = 0;
                         Entity.FiltroNum7Par2 = 0;
                         FiltroNum7Par1.IsReadOnly = true;
                         FiltroNum7Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum7Par1.IsReadOnly = false;
                         FiltroNum7Par2.IsReadOnly = false;
@@ -1737,14 +1737,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum8":
-                    if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum8Par1 = 0;
                         Entity.FiltroNum8Par2 = 0;
                         FiltroNum8Par1.IsReadOnly = true;
                         FiltroNum8Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum8Par1.IsReadOnly = false;
                         FiltroNum8Par2.IsReadOnly = false;
@@ -1756,14 +1756,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum9":
-                    if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum9Par1 = 0;
                         Entity.FiltroNum9Par2 = 0;
                         FiltroNum9Par1.IsReadOnly = true;
                         FiltroNum9Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum9Par1.IsReadOnly = false;
                         FiltroNum9Par2.IsReadOnly = false;
@@ -1775,14 +1775,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreNum10":
-                    if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroNum10Par1 = 0;
                         Entity.FiltroNum10Par2 = 0;
                         FiltroNum10Par1.IsReadOnly = true;
                         FiltroNum10Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroNum10Par1.IsReadOnly = false;
                         FiltroNum10Par2.IsReadOnly = false;
@@ -1796,14 +1796,14 @@ namespace Pellarex.CRM
                 // Date slots follow the numeric rules, with DBHelper.NullDateValue as the cleared
                 // value.
                 case "TipoOperatoreDate1":
-                    if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate1Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate1Par2 = DBHelper.NullDateValue;
                         FiltroDate1Par1.IsReadOnly = true;
                         FiltroDate1Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate1Par1.IsReadOnly = false;
                         FiltroDate1Par2.IsReadOnly = false;
@@ -1815,14 +1815,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate2":
-                    if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate2Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate2Par2 = DBHelper.NullDateValue;
                         FiltroDate2Par1.IsReadOnly = true;
                         FiltroDate2Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate2Par1.IsReadOnly = false;
                         FiltroDate2Par2.IsReadOnly = false;
@@ -1834,14 +1834,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate3":
-                    if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate3Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate3Par2 = DBHelper.NullDateValue;
                         FiltroDate3Par1.IsReadOnly = true;
                         FiltroDate3Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate3Par1.IsReadOnly = false;
                         FiltroDate3Par2.IsReadOnly = false;
@@ -1853,14 +1853,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate4":
-                    if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate4Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate4Par2 = DBHelper.NullDateValue;
                         FiltroDate4Par1.IsReadOnly = true;
                         FiltroDate4Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate4Par1.IsReadOnly = false;
                         FiltroDate4Par2.IsReadOnly = false;
@@ -1872,14 +1872,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate5":
-                    if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate5Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate5Par2 = DBHelper.NullDateValue;
                         FiltroDate5Par1.IsReadOnly = true;
                         FiltroDate5Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate5Par1.IsReadOnly = false;
                         FiltroDate5Par2.IsReadOnly = false;
@@ -1891,14 +1891,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate6":
-                    if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate6Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate6Par2 = DBHelper.NullDateValue;
                         FiltroDate6Par1.IsReadOnly = true;
                         FiltroDate6Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate6Par1.IsReadOnly = false;
                         FiltroDate6Par2.IsReadOnly = false;
@@ -1910,14 +1910,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate7":
-                    if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate7Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate7Par2 = DBHelper.NullDateValue;
                         FiltroDate7Par1.IsReadOnly = true;
                         FiltroDate7Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate7Par1.IsReadOnly = false;
                         FiltroDate7Par2.IsReadOnly = false;
@@ -1929,14 +1929,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate8":
-                    if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate8Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate8Par2 = DBHelper.NullDateValue;
                         FiltroDate8Par1.IsReadOnly = true;
                         FiltroDate8Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate8Par1.IsReadOnly = false;
                         FiltroDate8Par2.IsReadOnly = false;
@@ -1948,14 +1948,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate9":
-                    if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate9Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate9Par2 = DBHelper.NullDateValue;
                         FiltroDate9Par1.IsReadOnly = true;
                         FiltroDate9Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate9Par1.IsReadOnly = false;
                         FiltroDate9Par2.IsReadOnly = false;
@@ -1967,14 +1967,14 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreDate10":
-                    if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.NONE)
+                    if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.Nessuno)
                     {
                         Entity.FiltroDate10Par1 = DBHelper.NullDateValue;
                         Entity.FiltroDate10Par2 = DBHelper.NullDateValue;
                         FiltroDate10Par1.IsReadOnly = true;
                         FiltroDate10Par2.IsReadOnly = true;
                     }
-                    else if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.BETWEEN)
+                    else if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.Compreso)
                     {
                         FiltroDate10Par1.IsReadOnly = false;
                         FiltroDate10Par2.IsReadOnly = false;
@@ -1988,7 +1988,7 @@ namespace Pellarex.CRM
                 // Text filters have a single value. NONE clears and locks it, and any other
                 // operator opens it.
                 case "TipoOperatoreText1":
-                    if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText1 = "";
                         FiltroText1.IsReadOnly = true;
@@ -1999,7 +1999,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText2":
-                    if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText2 = "";
                         FiltroText2.IsReadOnly = true;
@@ -2010,7 +2010,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText3":
-                    if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText3 = "";
                         FiltroText3.IsReadOnly = true;
@@ -2021,7 +2021,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText4":
-                    if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText4 = "";
                         FiltroText4.IsReadOnly = true;
@@ -2032,7 +2032,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText5":
-                    if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText5 = "";
                         FiltroText5.IsReadOnly = true;
@@ -2043,7 +2043,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText6":
-                    if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText6 = "";
                         FiltroText6.IsReadOnly = true;
@@ -2054,7 +2054,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText7":
-                    if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText7 = "";
                         FiltroText7.IsReadOnly = true;
@@ -2065,7 +2065,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText8":
-                    if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText8 = "";
                         FiltroText8.IsReadOnly = true;
@@ -2076,7 +2076,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText9":
-                    if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText9 = "";
                         FiltroText9.IsReadOnly = true;
@@ -2087,7 +2087,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 case "TipoOperatoreText10":
-                    if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.NONE)
+                    if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.Nessuno)
                     {
                         Entity.FiltroText10 = "";
                         FiltroText10.IsReadOnly = true;
@@ -2107,14 +2107,14 @@ namespace Pellarex.CRM
         {
             // Applies the same per-slot rules as AbilitaFiltriTipoOperatore to all thirty slots at
             // once (ten numeric, ten date, ten text). It is used after the configuration changes.
-            if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum1Par1 = 0;
                 Entity.FiltroNum1Par2 = 0;
                 FiltroNum1Par1.IsReadOnly = true;
                 FiltroNum1Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum1 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum1Par1.IsReadOnly = false;
                 FiltroNum1Par2.IsReadOnly = false;
@@ -2124,14 +2124,14 @@ namespace Pellarex.CRM
                 FiltroNum1Par1.IsReadOnly = false;
                 FiltroNum1Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum2Par1 = 0;
                 Entity.FiltroNum2Par2 = 0;
                 FiltroNum2Par1.IsReadOnly = true;
                 FiltroNum2Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum2 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum2Par1.IsReadOnly = false;
                 FiltroNum2Par2.IsReadOnly = false;
@@ -2141,14 +2141,14 @@ namespace Pellarex.CRM
                 FiltroNum2Par1.IsReadOnly = false;
                 FiltroNum2Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum3Par1 = 0;
                 Entity.FiltroNum3Par2 = 0;
                 FiltroNum3Par1.IsReadOnly = true;
                 FiltroNum3Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum3 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum3Par1.IsReadOnly = false;
                 FiltroNum3Par2.IsReadOnly = false;
@@ -2158,14 +2158,14 @@ namespace Pellarex.CRM
                 FiltroNum3Par1.IsReadOnly = false;
                 FiltroNum3Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum4Par1 = 0;
                 Entity.FiltroNum4Par2 = 0;
                 FiltroNum4Par1.IsReadOnly = true;
                 FiltroNum4Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum4 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum4Par1.IsReadOnly = false;
                 FiltroNum4Par2.IsReadOnly = false;
@@ -2175,14 +2175,14 @@ namespace Pellarex.CRM
                 FiltroNum4Par1.IsReadOnly = false;
                 FiltroNum4Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum5Par1 = 0;
                 Entity.FiltroNum5Par2 = 0;
                 FiltroNum5Par1.IsReadOnly = true;
                 FiltroNum5Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum5 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum5Par1.IsReadOnly = false;
                 FiltroNum5Par2.IsReadOnly = false;
@@ -2192,14 +2192,14 @@ namespace Pellarex.CRM
                 FiltroNum5Par1.IsReadOnly = false;
                 FiltroNum5Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum6Par1 = 0;
                 Entity.FiltroNum6Par2 = 0;
                 FiltroNum6Par1.IsReadOnly = true;
                 FiltroNum6Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum6 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum6Par1.IsReadOnly = false;
                 FiltroNum6Par2.IsReadOnly = false;
@@ -2209,14 +2209,14 @@ namespace Pellarex.CRM
                 FiltroNum6Par1.IsReadOnly = false;
                 FiltroNum6Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum7Par1 = 0;
                 Entity.FiltroNum7Par2 = 0;
                 FiltroNum7Par1.IsReadOnly = true;
                 FiltroNum7Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum7 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum7Par1.IsReadOnly = false;
                 FiltroNum7Par2.IsReadOnly = false;
@@ -2226,14 +2226,14 @@ namespace Pellarex.CRM
                 FiltroNum7Par1.IsReadOnly = false;
                 FiltroNum7Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum8Par1 = 0;
                 Entity.FiltroNum8Par2 = 0;
                 FiltroNum8Par1.IsReadOnly = true;
                 FiltroNum8Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum8 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum8Par1.IsReadOnly = false;
                 FiltroNum8Par2.IsReadOnly = false;
@@ -2243,14 +2243,14 @@ namespace Pellarex.CRM
                 FiltroNum8Par1.IsReadOnly = false;
                 FiltroNum8Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum9Par1 = 0;
                 Entity.FiltroNum9Par2 = 0;
                 FiltroNum9Par1.IsReadOnly = true;
                 FiltroNum9Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum9 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum9Par1.IsReadOnly = false;
                 FiltroNum9Par2.IsReadOnly = false;
@@ -2260,14 +2260,14 @@ namespace Pellarex.CRM
                 FiltroNum9Par1.IsReadOnly = false;
                 FiltroNum9Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroNum10Par1 = 0;
                 Entity.FiltroNum10Par2 = 0;
                 FiltroNum10Par1.IsReadOnly = true;
                 FiltroNum10Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreNum10 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroNum10Par1.IsReadOnly = false;
                 FiltroNum10Par2.IsReadOnly = false;
@@ -2278,14 +2278,14 @@ namespace Pellarex.CRM
                 FiltroNum10Par2.IsReadOnly = true;
             }
             // Date slots, same rules as the numeric ones, cleared to DBHelper.NullDateValue.
-            if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate1Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate1Par2 = DBHelper.NullDateValue;
                 FiltroDate1Par1.IsReadOnly = true;
                 FiltroDate1Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate1 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate1Par1.IsReadOnly = false;
                 FiltroDate1Par2.IsReadOnly = false;
@@ -2295,14 +2295,14 @@ namespace Pellarex.CRM
                 FiltroDate1Par1.IsReadOnly = false;
                 FiltroDate1Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate2Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate2Par2 = DBHelper.NullDateValue;
                 FiltroDate2Par1.IsReadOnly = true;
                 FiltroDate2Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate2 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate2Par1.IsReadOnly = false;
                 FiltroDate2Par2.IsReadOnly = false;
@@ -2312,14 +2312,14 @@ namespace Pellarex.CRM
                 FiltroDate2Par1.IsReadOnly = false;
                 FiltroDate2Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate3Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate3Par2 = DBHelper.NullDateValue;
                 FiltroDate3Par1.IsReadOnly = true;
                 FiltroDate3Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate3 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate3Par1.IsReadOnly = false;
                 FiltroDate3Par2.IsReadOnly = false;
@@ -2329,14 +2329,14 @@ namespace Pellarex.CRM
                 FiltroDate3Par1.IsReadOnly = false;
                 FiltroDate3Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate4Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate4Par2 = DBHelper.NullDateValue;
                 FiltroDate4Par1.IsReadOnly = true;
                 FiltroDate4Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate4 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate4Par1.IsReadOnly = false;
                 FiltroDate4Par2.IsReadOnly = false;
@@ -2346,14 +2346,14 @@ namespace Pellarex.CRM
                 FiltroDate4Par1.IsReadOnly = false;
                 FiltroDate4Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate5Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate5Par2 = DBHelper.NullDateValue;
                 FiltroDate5Par1.IsReadOnly = true;
                 FiltroDate5Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate5 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate5Par1.IsReadOnly = false;
                 FiltroDate5Par2.IsReadOnly = false;
@@ -2363,14 +2363,14 @@ namespace Pellarex.CRM
                 FiltroDate5Par1.IsReadOnly = false;
                 FiltroDate5Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate6Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate6Par2 = DBHelper.NullDateValue;
                 FiltroDate6Par1.IsReadOnly = true;
                 FiltroDate6Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate6 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate6Par1.IsReadOnly = false;
                 FiltroDate6Par2.IsReadOnly = false;
@@ -2380,14 +2380,14 @@ namespace Pellarex.CRM
                 FiltroDate6Par1.IsReadOnly = false;
                 FiltroDate6Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate7Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate7Par2 = DBHelper.NullDateValue;
                 FiltroDate7Par1.IsReadOnly = true;
                 FiltroDate7Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate7 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate7Par1.IsReadOnly = false;
                 FiltroDate7Par2.IsReadOnly = false;
@@ -2397,14 +2397,14 @@ namespace Pellarex.CRM
                 FiltroDate7Par1.IsReadOnly = false;
                 FiltroDate7Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate8Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate8Par2 = DBHelper.NullDateValue;
                 FiltroDate8Par1.IsReadOnly = true;
                 FiltroDate8Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate8 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate8Par1.IsReadOnly = false;
                 FiltroDate8Par2.IsReadOnly = false;
@@ -2414,14 +2414,14 @@ namespace Pellarex.CRM
                 FiltroDate8Par1.IsReadOnly = false;
                 FiltroDate8Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate9Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate9Par2 = DBHelper.NullDateValue;
                 FiltroDate9Par1.IsReadOnly = true;
                 FiltroDate9Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate9 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate9Par1.IsReadOnly = false;
                 FiltroDate9Par2.IsReadOnly = false;
@@ -2431,14 +2431,14 @@ namespace Pellarex.CRM
                 FiltroDate9Par1.IsReadOnly = false;
                 FiltroDate9Par2.IsReadOnly = true;
             }
-            if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.NONE)
+            if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.Nessuno)
             {
                 Entity.FiltroDate10Par1 = DBHelper.NullDateValue;
                 Entity.FiltroDate10Par2 = DBHelper.NullDateValue;
                 FiltroDate10Par1.IsReadOnly = true;
                 FiltroDate10Par2.IsReadOnly = true;
             }
-            else if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.BETWEEN)
+            else if (Entity.TipoOperatoreDate10 == TipoOperatoreFiltro.Compreso)
             {
                 FiltroDate10Par1.IsReadOnly = false;
                 FiltroDate10Par2.IsReadOnly = false;
@@ -2449,7 +2449,7 @@ namespace Pellarex.CRM
                 FiltroDate10Par2.IsReadOnly = true;
             }
             // Text slots: NONE clears and locks the value, any operator opens it.
-            if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText1 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText1 = "";
                 FiltroText1.IsReadOnly = true;
@@ -2458,7 +2458,7 @@ namespace Pellarex.CRM
             {
                 FiltroText1.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText2 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText2 = "";
                 FiltroText2.IsReadOnly = true;
@@ -2467,7 +2467,7 @@ namespace Pellarex.CRM
             {
                 FiltroText2.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText3 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText3 = "";
                 FiltroText3.IsReadOnly = true;
@@ -2476,7 +2476,7 @@ namespace Pellarex.CRM
             {
                 FiltroText3.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText4 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText4 = "";
                 FiltroText4.IsReadOnly = true;
@@ -2485,7 +2485,7 @@ namespace Pellarex.CRM
             {
                 FiltroText4.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText5 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText5 = "";
                 FiltroText5.IsReadOnly = true;
@@ -2494,7 +2494,7 @@ namespace Pellarex.CRM
             {
                 FiltroText5.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText6 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText6 = "";
                 FiltroText6.IsReadOnly = true;
@@ -2503,7 +2503,7 @@ namespace Pellarex.CRM
             {
                 FiltroText6.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText7 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText7 = "";
                 FiltroText7.IsReadOnly = true;
@@ -2512,7 +2512,7 @@ namespace Pellarex.CRM
             {
                 FiltroText7.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText8 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText8 = "";
                 FiltroText8.IsReadOnly = true;
@@ -2521,7 +2521,7 @@ namespace Pellarex.CRM
             {
                 FiltroText8.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText9 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText9 = "";
                 FiltroText9.IsReadOnly = true;
@@ -2530,7 +2530,7 @@ namespace Pellarex.CRM
             {
                 FiltroText9.IsReadOnly = false;
             }
-            if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.NONE)
+            if (Entity.TipoOperatoreText10 == TipoOperatoreFiltroTesto.Nessuno)
             {
                 Entity.FiltroText10 = "";
                 FiltroText10.IsReadOnly = true;
@@ -2707,12 +2707,12 @@ namespace Pellarex.CRM
                                 // counting String fields only.
                                 Entity.FiltriRicerca.Add(new FiltroRicercaCRM()
                                 {
-                                    TipoDato = TipoDatoFiltroRicerca.Testo,
-                                    Valore1 = GetValoreAttributo(TipoDatoFiltroRicerca.Testo, cntText),
+                                    TipoDato = TipoDatoFiltroRicerca.String,
+                                    Valore1 = GetValoreAttributo(TipoDatoFiltroRicerca.String, cntText),
                                     ViewName = campoConfigurazione.NomeVista,
                                     FieldName = campoConfigurazione.NomeCampo,
                                     TableName = campoConfigurazione.NomeTabella,
-                                    TipoOperatoreTesto = String.IsNullOrWhiteSpace(campoConfigurazione.NomeVista) ? GetTipoOperatoreTesto(cntText) : TipoOperatoreFiltroTesto.NONE
+                                    TipoOperatoreTesto = String.IsNullOrWhiteSpace(campoConfigurazione.NomeVista) ? GetTipoOperatoreTesto(cntText) : TipoOperatoreFiltroTesto.Nessuno
                                 });
                                 cntText++;
                                 break;
@@ -2734,12 +2734,12 @@ namespace Pellarex.CRM
                                 // FiltroDateNPar2 or FiltroNumNPar2 currently contains.
                                 Entity.FiltriRicerca.Add(new FiltroRicercaCRM()
                                 {
-                                    TipoDato = TipoDatoFiltroRicerca.Data,
+                                    TipoDato = TipoDatoFiltroRicerca.Date,
                                     FieldName = campoConfigurazione.NomeCampo,
                                     TableName = campoConfigurazione.NomeTabella,
-                                    Valore1 = GetValoreAttributo(TipoDatoFiltroRicerca.Data, cntDate, 1),
-                                    Valore2 = GetValoreAttributo(TipoDatoFiltroRicerca.Data, cntDate, 2),
-                                    TipoOperatore = GetTipoOperatore(TipoDatoFiltroRicerca.Data, cntDate)
+                                    Valore1 = GetValoreAttributo(TipoDatoFiltroRicerca.Date, cntDate, 1),
+                                    Valore2 = GetValoreAttributo(TipoDatoFiltroRicerca.Date, cntDate, 2),
+                                    TipoOperatore = GetTipoOperatore(TipoDatoFiltroRicerca.Date, cntDate)
                                 });
                                 cntDate++;
                                 break;
@@ -2771,7 +2771,7 @@ namespace Pellarex.CRM
                                         ViewName = campoConfigurazione.NomeVista,
                                         FieldName = campoConfigurazione.NomeCampo,
                                         TableName = campoConfigurazione.NomeTabella,
-                                        TipoOperatoreTesto = String.IsNullOrWhiteSpace(campoConfigurazione.NomeVista) ? GetTipoOperatoreTesto(cntNum) : TipoOperatoreFiltroTesto.NONE
+                                        TipoOperatoreTesto = String.IsNullOrWhiteSpace(campoConfigurazione.NomeVista) ? GetTipoOperatoreTesto(cntNum) : TipoOperatoreFiltroTesto.Nessuno
                                     });
                                 }
                                 else
@@ -2803,7 +2803,7 @@ namespace Pellarex.CRM
         {
             switch (tipoDato)
             {
-                case TipoDatoFiltroRicerca.Testo:
+                case TipoDatoFiltroRicerca.String:
                     switch (index)
                     {
                         case 1: return Entity.FiltroText1;
@@ -2833,7 +2833,7 @@ namespace Pellarex.CRM
                         case 10: return Entity.FiltroBool10;
                     }
                     break;
-                case TipoDatoFiltroRicerca.Data:
+                case TipoDatoFiltroRicerca.Date:
                     {
                         switch (index)
                         {
@@ -2851,7 +2851,7 @@ namespace Pellarex.CRM
                         break;
                     }
                 case TipoDatoFiltroRicerca.Numerico:
-                case TipoDatoFiltroRicerca.Intero:
+                case TipoDatoFiltroRicerca.Int:
                 case TipoDatoFiltroRicerca.StringaRicerca:
                     {
                         switch (index)
@@ -2877,7 +2877,7 @@ namespace Pellarex.CRM
         {
             // Dates read the TipoOperatoreDate slots, and the numeric kinds read the
             // TipoOperatoreNum slots. Other kinds, and slots outside 1 to 10, give NONE.
-            if (tipoDato == TipoDatoFiltroRicerca.Data)
+            if (tipoDato == TipoDatoFiltroRicerca.Date)
             {
                 switch (index)
                 {
@@ -2893,7 +2893,7 @@ namespace Pellarex.CRM
                     case 10: return Entity.TipoOperatoreDate10;
                 }
             }
-            else if (tipoDato == TipoDatoFiltroRicerca.Intero || tipoDato == TipoDatoFiltroRicerca.Numerico || tipoDato == TipoDatoFiltroRicerca.StringaRicerca)
+            else if (tipoDato == TipoDatoFiltroRicerca.Int || tipoDato == TipoDatoFiltroRicerca.Numerico || tipoDato == TipoDatoFiltroRicerca.StringaRicerca)
             {
                 switch (index)
                 {
@@ -2909,7 +2909,7 @@ namespace Pellarex.CRM
                     case 10: return Entity.TipoOperatoreNum10;
                 }
             }
-            return TipoOperatoreFiltro.NONE;
+            return TipoOperatoreFiltro.Nessuno;
         }
 
         private TipoOperatoreFiltroTesto GetTipoOperatoreTesto(int index)
@@ -2927,7 +2927,7 @@ namespace Pellarex.CRM
                 case 8: return Entity.TipoOperatoreText8;
                 case 9: return Entity.TipoOperatoreText9;
                 case 10: return Entity.TipoOperatoreText10;
-                default: return TipoOperatoreFiltroTesto.NONE;
+                default: return TipoOperatoreFiltroTesto.Nessuno;
             }
         }
         #endregion

@@ -526,7 +526,7 @@ namespace Pellarex.TimeSheet
         arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo
                                                                                           ? TipoRipartoCdcCom.Ricavi
                                                                                           : TipoRipartoCdcCom.Costi));
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
       }
     }
 
@@ -556,7 +556,7 @@ namespace Pellarex.TimeSheet
         arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo
                                                                                           ? TipoRipartoCdcCom.Ricavi
                                                                                           : TipoRipartoCdcCom.Costi));
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
       }
     }
 
