@@ -104,7 +104,7 @@ namespace Pellarex.Analitica
 
         private void Responabili_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equals, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
         }
 
         private void UpdateCodCommessa()
@@ -124,7 +124,7 @@ namespace Pellarex.Analitica
             // year. Existing cards see every class.
             if (Entity.EntityState == CardEntityState.Added)
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", "ANAProgressivoCommessa", DataType.Int, Operator.Equals, (short)UserContext.Current.DataApplicazione.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", "ANAProgressivoCommessa", DataType.Int, Operator.Equal, (short)UserContext.Current.DataApplicazione.Year));
             }
         }
 

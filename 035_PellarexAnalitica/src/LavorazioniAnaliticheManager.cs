@@ -119,7 +119,7 @@ namespace Pellarex.Analitica
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -127,7 +127,7 @@ namespace Pellarex.Analitica
         {
             // Sub-centres are limited to those of the chosen cost centre. With none chosen the
             // field is read-only.
-            arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equals, Entity.CentroDiCostoLavEst));
+            arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCostoLavEst));
         }
 
         private void OnDataChanged_CentroDiCostoLavEst()

@@ -165,7 +165,7 @@ namespace Pellarex.Analitica
         {
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -178,16 +178,16 @@ namespace Pellarex.Analitica
         {
             if (!string.IsNullOrWhiteSpace(Entity.CodCausaleCommessaCosto))
             {
-                arg.Filters.Add(new DataParameter("CodCausaleCosto", "CodCausaleCosto", "ANATipologiePreventivi", DataType.String, Operator.Equals, Entity.CodCausaleCommessaCosto));
+                arg.Filters.Add(new DataParameter("CodCausaleCosto", "CodCausaleCosto", "ANATipologiePreventivi", DataType.String, Operator.Equal, Entity.CodCausaleCommessaCosto));
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.CodCausaleCommessaRicavo))
             {
-                arg.Filters.Add(new DataParameter("CodCausaleRicavo", "CodCausaleRicavo", "ANATipologiePreventivi", DataType.String, Operator.Equals, Entity.CodCausaleCommessaRicavo));
+                arg.Filters.Add(new DataParameter("CodCausaleRicavo", "CodCausaleRicavo", "ANATipologiePreventivi", DataType.String, Operator.Equal, Entity.CodCausaleCommessaRicavo));
             }
 
-            arg.Filters.Add(new DataParameter("GeneraAnalitica", "GeneraAnalitica", "ANATipologiePreventivi", DataType.Boolean, Operator.Equals, Entity.GeneraAnalitica));
-            arg.Filters.Add(new DataParameter("GestioneDettagliataRicavi", "GestioneDettagliataRicavi", "ANATipologiePreventivi", DataType.Boolean, Operator.Equals, Entity.GestioneDettagliataRicavi));
+            arg.Filters.Add(new DataParameter("GeneraAnalitica", "GeneraAnalitica", "ANATipologiePreventivi", DataType.Boolean, Operator.Equal, Entity.GeneraAnalitica));
+            arg.Filters.Add(new DataParameter("GestioneDettagliataRicavi", "GestioneDettagliataRicavi", "ANATipologiePreventivi", DataType.Boolean, Operator.Equal, Entity.GestioneDettagliataRicavi));
         }
 
         /// <summary>
@@ -203,11 +203,11 @@ namespace Pellarex.Analitica
                 // it has no end date, or when its end date is on or after the application date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND BaseVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
             // These two conditions are added whether or not validity dates are managed.
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equals, TipoArticoloProduzione.Prodotto));
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, false));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.Prodotto));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
         }
 
@@ -219,7 +219,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoGenericoCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoGenericoCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -228,7 +228,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoGenericoRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoGenericoRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -237,7 +237,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodopera.CurrentItem as RigaMovimentoAnaliticoPreventivoManodopera;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -246,7 +246,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodoperaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoManodoperaRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -255,7 +255,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodoperaEsterna.CurrentItem as RigaMovimentoAnaliticoPreventivoManodoperaEsterna;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -264,7 +264,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodoperaEsternaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoManodoperaEsternaRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -273,7 +273,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoMaterialiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -282,7 +282,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoMaterialiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -292,7 +292,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRilevatoCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -301,7 +301,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRilevatoRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -310,7 +310,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoServiziRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoServizioRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -319,7 +319,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoServiziCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoServizioCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -328,7 +328,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneInternaCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -337,7 +337,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneInternaRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -346,7 +346,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneEsternaCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -355,7 +355,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneEsternaRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 

@@ -294,7 +294,7 @@ namespace Pellarex.TimeSheet
 
         private void CodCausaleAnalitica_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new EstroAF.DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costo));
         }
 
         private void RigheNoteSpese_Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -305,8 +305,8 @@ namespace Pellarex.TimeSheet
                 // type matches the causal's type or is Tutti. Costi maps to Costi, and any other
                 // type except Tutti maps to Ricavi. With Tutti, no filter is added.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Entrambi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -316,7 +316,7 @@ namespace Pellarex.TimeSheet
 
             if (!string.IsNullOrWhiteSpace(rigaNotaSpesa.Commessa))
             {
-                arg.Filters.Add(new EstroAF.DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", EstroAF.DataType.String, EstroAF.Operator.Equals, rigaNotaSpesa.Commessa));
+                arg.Filters.Add(new EstroAF.DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", EstroAF.DataType.String, EstroAF.Operator.Equal, rigaNotaSpesa.Commessa));
             }
         }
 
@@ -328,7 +328,7 @@ namespace Pellarex.TimeSheet
                 // end date. The filter applies only when validity dates are enabled.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -338,8 +338,8 @@ namespace Pellarex.TimeSheet
             {
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Entrambi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -347,7 +347,7 @@ namespace Pellarex.TimeSheet
         {
             RigaNotaSpesa rigaNotaSpesa = RigheNoteSpese.CurrentItem as RigaNotaSpesa;
 
-            arg.Filters.Add(new EstroAF.DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", EstroAF.DataType.String, EstroAF.Operator.Equals, rigaNotaSpesa.CentroDiCosto));
+            arg.Filters.Add(new EstroAF.DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", EstroAF.DataType.String, EstroAF.Operator.Equal, rigaNotaSpesa.CentroDiCosto));
         }
 
         private void RigheNoteSpese_IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
@@ -357,27 +357,27 @@ namespace Pellarex.TimeSheet
                 // Customers are listed when still valid on the document date or with no end date.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
             }
         }
 
         private void RigheNoteSpese_Servizio_BrowserFilter(BrowserFilterArg arg)
         {
             // Only articles flagged as travel services can be picked as the service.
-            arg.Filters.Add(new DataParameter("ServizioTrasferta", "ServizioTrasferta", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, true));
+            arg.Filters.Add(new DataParameter("ServizioTrasferta", "ServizioTrasferta", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, true));
 
             if (Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern += "ServizioTrasferta AND (DataFineValidita OR FineValiditaNulla) ";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
         }
 
         private void CodOperaio_BrowserFilter(BrowserFilterArg arg)
         {
             // Deactivated workers are never offered.
-            arg.Filters.Add(new EstroAF.DataParameter("NotDisattivo", "Disattivo", "PRDOperai", EstroAF.DataType.Boolean, EstroAF.Operator.Equals, false));
+            arg.Filters.Add(new EstroAF.DataParameter("NotDisattivo", "Disattivo", "PRDOperai", EstroAF.DataType.Boolean, EstroAF.Operator.Equal, false));
         }
 
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
@@ -385,7 +385,7 @@ namespace Pellarex.TimeSheet
             if (Entity != null)
             {
                 // Series are limited to the year of the document date.
-                arg.Filters.Add(new EstroAF.DataParameter("Anno", "Anno", null, EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.DataDocumento.Year));
+                arg.Filters.Add(new EstroAF.DataParameter("Anno", "Anno", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.DataDocumento.Year));
             }
         }
         #endregion FIlter
@@ -454,7 +454,7 @@ namespace Pellarex.TimeSheet
             // restricted.
             if (!string.IsNullOrEmpty(Entity.Operaio))
             {
-                arg.Filters.Add(new DataParameter("Operaio", "CodOperaio", "TSHTrasferteRighe", DataType.String, Operator.Equals, Entity.Operaio));
+                arg.Filters.Add(new DataParameter("Operaio", "CodOperaio", "TSHTrasferteRighe", DataType.String, Operator.Equal, Entity.Operaio));
 
                 // A dated row lists trips covering that day. An undated row lists only trips that
                 // cover the whole report period: starting on or before its start and ending on or
