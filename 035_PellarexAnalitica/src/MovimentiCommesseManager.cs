@@ -106,7 +106,7 @@ namespace Pellarex.Analitica
 				currentRiga.CodCausaleAnalitica = this.Entity.CodCausale;
 			}
 
-			if (this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None)
+			if (this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito)
 			{
 				currentRiga.TipoMovimento = this.Entity.TipologiaMovimento;
 			}
@@ -141,7 +141,7 @@ namespace Pellarex.Analitica
 
 		protected virtual void OnDataSlaveChanged_TipoMovimento(RigaMovimentoAnaliticoCommessa currentRow)
 		{
-			if (currentRow.TipoMovimento == TipoMovimentoAnalitico.None)
+			if (currentRow.TipoMovimento == TipoMovimentoAnalitico.NonDefinito)
 			{
 				currentRow.TipoMovimento = this.Entity.TipologiaMovimento;
 			}
@@ -169,7 +169,7 @@ namespace Pellarex.Analitica
 			// Defaults fill only new rows under a header with a movement type. They are skipped
 			// while the user edits comment, commessa, sottocommessa or business unit, so those
 			// entries are not overwritten.
-			if (currentRow != null && currentRow.State == EntityState.Added && this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None && property != "Commento" && property != "CodCommessa" && property != "CodSottocommessa" && property != "CodUnitaBusiness")
+			if (currentRow != null && currentRow.State == EntityState.Added && this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito && property != "Commento" && property != "CodCommessa" && property != "CodSottocommessa" && property != "CodUnitaBusiness")
 			{
 				var riga = currentRow as RigaMovimentoAnaliticoCommessa;
 				// An empty row commessa inherits the header one. The sottocommessa and split type
@@ -261,7 +261,7 @@ namespace Pellarex.Analitica
 
 			// A row with no type inherits the header type when it becomes current, before the
 			// lookup views are switched.
-			if ((this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None) && (currentRiga.TipoMovimento == TipoMovimentoAnalitico.None))
+			if ((this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito) && (currentRiga.TipoMovimento == TipoMovimentoAnalitico.NonDefinito))
 			{
 				currentRiga.TipoMovimento = Entity.TipologiaMovimento;
 			}

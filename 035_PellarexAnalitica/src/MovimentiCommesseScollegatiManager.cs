@@ -103,7 +103,7 @@ namespace Pellarex.Analitica
                 case TipoMovimentoAnalitico.RimodulazioneLavorazione:
                     lavorazione = currentRow.LavorazioneInterna;
                     break;
-                case TipoMovimentoAnalitico.LavorazioniEsterne:
+                case TipoMovimentoAnalitico.LavorazioneEsterna:
                     lavorazione = currentRow.LavorazioneEsterna;
                     break;
             }

@@ -186,7 +186,7 @@ namespace Pellarex.Analitica
                     // If either type is Nessuno, the header fields are emptied and every row is
                     // removed. Otherwise the rows are kept and only the fields that do not fit the
                     // destination are cleared.
-                    if (Entity.TipoOrigine == TipologiaRibaltamento.Nessuno || Entity.TipoDestinazione == TipologiaRibaltamento.Nessuno)
+                    if (Entity.TipoOrigine == TipologiaRibaltamento.NonDefinito || Entity.TipoDestinazione == TipologiaRibaltamento.NonDefinito)
                     {
                         SvuotaControlli();
                     }
@@ -355,14 +355,14 @@ namespace Pellarex.Analitica
             // destination.
             if (!LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
-                TipologiaOrigine.HiddenValues.Add((int)TipologiaRibaltamento.CentroDiCosto);
-                TipologiaDestinazione.HiddenValues.Add((int)TipologiaRibaltamento.CentroDiCosto);
+                TipologiaOrigine.HiddenValues.Add((int)TipologiaRibaltamento.MovimentoCDC);
+                TipologiaDestinazione.HiddenValues.Add((int)TipologiaRibaltamento.MovimentoCDC);
             }
 
             if (!LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
-                TipologiaOrigine.HiddenValues.Add((int)TipologiaRibaltamento.Commessa);
-                TipologiaDestinazione.HiddenValues.Add((int)TipologiaRibaltamento.Commessa);
+                TipologiaOrigine.HiddenValues.Add((int)TipologiaRibaltamento.MovimentoCom);
+                TipologiaDestinazione.HiddenValues.Add((int)TipologiaRibaltamento.MovimentoCom);
             }
         }
 
@@ -510,7 +510,7 @@ namespace Pellarex.Analitica
             if (Entity.AbilitaControlli)
             {                
                 // Abilitazione dei controlli per la gestione di sinistra
-                if (Entity.TipoOrigine == TipologiaRibaltamento.CentroDiCosto)
+                if (Entity.TipoOrigine == TipologiaRibaltamento.MovimentoCDC)
                 {
                     Entity.ContoContabile = String.Empty;
                     CodConto.IsReadOnly = true;
@@ -533,7 +533,7 @@ namespace Pellarex.Analitica
                     SottocentroDiCosto.IsReadOnly = true;
                 }
 
-                if (Entity.TipoOrigine == TipologiaRibaltamento.Commessa)
+                if (Entity.TipoOrigine == TipologiaRibaltamento.MovimentoCom)
                 {
                     Entity.ContoContabile = String.Empty;
                     CodConto.IsReadOnly = true;
@@ -574,7 +574,7 @@ namespace Pellarex.Analitica
                 }
 
                 // Abilitazione dei controlli per la gestione di destra
-                if (Entity.TipoDestinazione == TipologiaRibaltamento.CentroDiCosto)
+                if (Entity.TipoDestinazione == TipologiaRibaltamento.MovimentoCDC)
                 {
                     TipoRipartizione.IsReadOnly = false;
 
@@ -610,7 +610,7 @@ namespace Pellarex.Analitica
                     SottoCDCDest.IsReadOnly = true;
                 }
 
-                if (Entity.TipoDestinazione == TipologiaRibaltamento.Commessa)
+                if (Entity.TipoDestinazione == TipologiaRibaltamento.MovimentoCom)
                 {
                     CausaleAnalitica.IsReadOnly = false;
                     StatoCommessa.IsReadOnly = false;
@@ -698,14 +698,14 @@ namespace Pellarex.Analitica
                 // Gestione campi Storna
                 if (Entity.StornaDaOrigine)
                 {
-                    if (Entity.TipoOrigine == TipologiaRibaltamento.CentroDiCosto)
+                    if (Entity.TipoOrigine == TipologiaRibaltamento.MovimentoCDC)
                     {
                         CausaleStorno.IsReadOnly = true;
                         Entity.CausaleStorno = string.Empty;
 
                         TipoRipartizioneStorno.IsReadOnly = false;
                     }
-                    else if (Entity.TipoOrigine == TipologiaRibaltamento.Commessa)
+                    else if (Entity.TipoOrigine == TipologiaRibaltamento.MovimentoCom)
                     {
                         CausaleStorno.IsReadOnly = false;
 
@@ -750,7 +750,7 @@ namespace Pellarex.Analitica
         private void PulisciCampiRighe()
         {
             // Only the fields that the destination hides are cleared, and each row is kept.
-            if (Entity.TipoDestinazione == TipologiaRibaltamento.CentroDiCosto)
+            if (Entity.TipoDestinazione == TipologiaRibaltamento.MovimentoCDC)
             {
                 foreach (var riga in Entity.RighePianoRibaltamento)
                 {
@@ -759,7 +759,7 @@ namespace Pellarex.Analitica
                 }
             }
 
-            if (Entity.TipoDestinazione == TipologiaRibaltamento.Commessa)
+            if (Entity.TipoDestinazione == TipologiaRibaltamento.MovimentoCom)
             {
                 foreach (var riga in Entity.RighePianoRibaltamento)
                 {
@@ -778,20 +778,20 @@ namespace Pellarex.Analitica
             // name in place.
             switch (Entity.TipoOrigine)
             {
-                case TipologiaRibaltamento.CentroDiCosto:
+                case TipologiaRibaltamento.MovimentoCDC:
                     CodContoAnalitico.ViewName = "PianoContiAnaliticoSottCDC";
                     break;
-                case TipologiaRibaltamento.Commessa:
+                case TipologiaRibaltamento.MovimentoCom:
                     CodContoAnalitico.ViewName = "PianoContiAnaliticoSottCom";
                     break;
             }
 
             switch (Entity.TipoDestinazione)
             {
-                case TipologiaRibaltamento.CentroDiCosto:
+                case TipologiaRibaltamento.MovimentoCDC:
                     CodContoAnaliticoDestinazione.ViewName = "PianoContiAnaliticoSottCDC";
                     break;
-                case TipologiaRibaltamento.Commessa:
+                case TipologiaRibaltamento.MovimentoCom:
                     CodContoAnaliticoDestinazione.ViewName = "PianoContiAnaliticoSottCom";
                     break;
             }

@@ -266,7 +266,7 @@ namespace Pellarex.Analitica
                             // The product source depends on the row's own TipologiaMovimento, not
                             // on the grid. Service rows are read from services, and every other
                             // row type is read from articles.
-                            if (rigaMovimentoAnaliticoCorrente.TipologiaMovimento == TipoMovimentoAnalitico.Servizi)
+                            if (rigaMovimentoAnaliticoCorrente.TipologiaMovimento == TipoMovimentoAnalitico.Servizio)
                             {
                                 prodottiOperativiLavEst = AlbeTorCommon.GetProdottiServizi(mServerCommand.AlbeTor,
                                     rigaMovimentoAnaliticoCorrente.Articolo);

@@ -287,8 +287,8 @@ namespace Pellarex.Analitica {
             DefaultContoAnalitico def = null;
             switch (currentRow.TipologiaMovimento) {
                 case TipoMovimentoAnalitico.Materiale:
-                case TipoMovimentoAnalitico.Servizi:
-                case TipoMovimentoAnalitico.MaterialiRilevati:
+                case TipoMovimentoAnalitico.Servizio:
+                case TipoMovimentoAnalitico.MaterialiRilevatiCommessa:
                     // Item-based lookup. The register is AcquistiContoTerzi for cost rows and
                     // Vendite for revenue rows. A null tipoArticolo becomes the enum's default
                     // value.

@@ -240,7 +240,7 @@ namespace Pellarex.Analitica
 
             // A cost-centre destination takes the company's default class for cost-centre entries.
             // Every other destination type takes the class for job entries.
-            if (Entity.PianiRibaltamentoEDI.TipoDestinazione == TipologiaRibaltamento.CentroCosto)
+            if (Entity.PianiRibaltamentoEDI.TipoDestinazione == TipologiaRibaltamento.MovimentoCDC)
             {
                 Entity.ClasseNumerazione = mServerCommand.AlbeTor.GetParametriAziendaAnalitica().ClasseDefaultMovimentiCDC;
             }
@@ -271,7 +271,7 @@ namespace Pellarex.Analitica
                     // edited only when the source is an analytic account.
                     switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                     {
-                        case TipologiaRibaltamento.CentroCosto:
+                        case TipologiaRibaltamento.MovimentoCDC:
                             CentroDiCosto.IsReadOnly = false;
                             Sottocentro.IsReadOnly = false;
                             Commessa.IsReadOnly = true;
@@ -280,7 +280,7 @@ namespace Pellarex.Analitica
                             Infrannuale.IsReadOnly = true;
                             DataInizio.IsReadOnly = false;
                             break;
-                        case TipologiaRibaltamento.Commessa:
+                        case TipologiaRibaltamento.MovimentoCom:
                             Commessa.IsReadOnly = false;
                             Sottocommessa.IsReadOnly = false;
                             CentroDiCosto.IsReadOnly = true;
@@ -306,10 +306,10 @@ namespace Pellarex.Analitica
                     // keeps the view that was set before.
                     switch (Entity.PianiRibaltamentoEDI.TipoDestinazione)
                     {
-                        case TipologiaRibaltamento.CentroCosto:
+                        case TipologiaRibaltamento.MovimentoCDC:
                             CodClasse.ViewName = "NumMovCentriCosto";
                             break;
-                        case TipologiaRibaltamento.Commessa:
+                        case TipologiaRibaltamento.MovimentoCom:
                             CodClasse.ViewName = "NumMovCommesse";
                             break;
                         default:
@@ -329,11 +329,11 @@ namespace Pellarex.Analitica
 
             switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
             {
-                case TipologiaRibaltamento.CentroCosto:
+                case TipologiaRibaltamento.MovimentoCDC:
                     RigheRisultati.HiddenColumns.Add("Commessa");
                     RigheRisultati.HiddenColumns.Add("Sottocommessa");
                     break;
-                case TipologiaRibaltamento.Commessa:
+                case TipologiaRibaltamento.MovimentoCom:
                     RigheRisultati.HiddenColumns.Add("CentroDiCosto");
                     RigheRisultati.HiddenColumns.Add("Sottocentro");
                     RigheRisultati.HiddenColumns.Add("ContoContabile");
@@ -351,11 +351,11 @@ namespace Pellarex.Analitica
 
             switch (Entity.PianiRibaltamentoEDI.TipoDestinazione)
             {
-                case TipologiaRibaltamento.CentroCosto:
+                case TipologiaRibaltamento.MovimentoCDC:
                     RigheRisultati.HiddenColumns.Add("CommessaDiRibaltamento");
                     RigheRisultati.HiddenColumns.Add("SottocommessaDiRibaltmento");
                     break;
-                case TipologiaRibaltamento.Commessa:
+                case TipologiaRibaltamento.MovimentoCom:
                     RigheRisultati.HiddenColumns.Add("CDCDiRibaltamento");
                     RigheRisultati.HiddenColumns.Add("SottoCDCDiRibaltamento");
                     RigheRisultati.HiddenColumns.Add("ContoContabile");

@@ -413,7 +413,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Servizi));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Servizio));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Serv.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -434,7 +434,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Servizi));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Servizio));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Serv.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");

@@ -785,17 +785,17 @@ namespace Pellarex.Analitica
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
                             // The Materiali collections map to
-                            // TipoMovimentoAnalitico.MateriaPrima. The pairing between each
+                            // TipoMovimentoAnalitico.Materiale. The pairing between each
                             // collection and its enum value must stay the same in the create,
                             // regenerate and delete tests, or earlier movements are no longer
                             // found and get duplicated.
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -812,9 +812,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -829,13 +829,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Materiali Acquistati Ricavo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -852,9 +852,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MateriaPrima && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Materiale && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -869,13 +869,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Materiali Rilevati Costo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -892,9 +892,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -909,13 +909,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Materiali Rilevati Ricavo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -932,9 +932,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevati && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiRilevatiCommessa && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -949,15 +949,15 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Servizi Costo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            // The Servizi collections map to TipoMovimentoAnalitico.AltriServizi.
+                            // The Servizi collections map to TipoMovimentoAnalitico.Servizio.
                             // Keep this pairing identical in all three tests of the block.
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -974,9 +974,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -991,13 +991,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Servizi Ricavo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -1014,9 +1014,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.AltriServizi && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.Servizio && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -1031,13 +1031,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Lav. Interne Costo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -1054,9 +1054,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -1071,13 +1071,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Lav. Interne Ricavo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -1094,9 +1094,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniInterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -1111,13 +1111,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Lav. Esterne Costo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -1134,9 +1134,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Costo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }
@@ -1151,13 +1151,13 @@ namespace Pellarex.Analitica
                             movimentoCommessaEngine.LinkedEngineName = "Movimento Analitico per Commessa Lav. Esterne Ricavo";
 
                             MovimentoCommessaScollegatoEntity movimentoCommessaEntity = null;
-                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
+                            if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() == 0)
                             {
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             }
                             else
                             {
-                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
+                                var id = this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).FirstOrDefault().IdMovimentoAnalitico;
 
                                 movimentoCommessaEntity = movimentoCommessaEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(id);
                                 dataRegistrazione = movimentoCommessaEntity.DataRegistrazione;
@@ -1174,9 +1174,9 @@ namespace Pellarex.Analitica
                                 this.Entity.Commessa);
                             list.Add(movimentoCommessaEngine);
                         }
-                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
+                        else if (this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).Count() > 0)
                         {
-                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioniEsterne && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
+                            foreach (var ma in this.Entity.ElencoMovimentiAnaliticiGenerati.Where(a => a.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna && a.TipoRipartizione == TipoRipartoAnalitico.Ricavo && a.IdSAL == rigaSAL.IdRiga).ToList())
                             {
                                 this.GenerateLinkedEntity_Commesse_DeleteMovimento(list, ma.IdMovimentoAnalitico);
                             }

@@ -156,7 +156,7 @@ namespace Pellarex.Analitica
             MovimentoCommessaScollegatoEntity movStornoCom = null;
 
             // Any destination type other than CentroDiCosto is handled as a project movement.
-            if (Entity.PianiRibaltamentoEDI.TipoDestinazione == TipologiaRibaltamento.CentroDiCosto)
+            if (Entity.PianiRibaltamentoEDI.TipoDestinazione == TipologiaRibaltamento.MovimentoCDC)
             {
                 MovimentiCentriDiCostoScollegatiEngine movCdcDestEngine = CreateEngine<MovimentiCentriDiCostoScollegatiEngine>("MovCdc");
                 MovimentiCentriDiCostoScollegatiEntity movCdcEntity = movCdcDestEngine.ExecuteRead<MovimentiCentriDiCostoScollegatiEntity>();
@@ -201,13 +201,13 @@ namespace Pellarex.Analitica
                     // nothing is saved or logged as an error.
                     switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                     {
-                        case TipologiaRibaltamento.CentroDiCosto:
+                        case TipologiaRibaltamento.MovimentoCDC:
                             movCdcEngine = CreateEngine<MovimentiCentriDiCostoScollegatiEngine>("MovCdc");
                             movStornoCdc = movCdcEngine.ExecuteRead<MovimentiCentriDiCostoScollegatiEntity>();
                             CreaMovimentoAnaliticoStornoCDC(movStornoCdc, cambio);
                             break;
 
-                        case TipologiaRibaltamento.Commessa:
+                        case TipologiaRibaltamento.MovimentoCom:
                             movCommesseEngine = CreateEngine<MovimentiCommesseScollegatiEngine>("MovCommesse");
                             movStornoCom = movCommesseEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             CreaMovimentoAnaliticoStornoCom(movStornoCom, cambio);
@@ -237,7 +237,7 @@ namespace Pellarex.Analitica
                         MessageList computedMessageList = new MessageList();
                         switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                         {
-                            case TipologiaRibaltamento.CentroDiCosto:
+                            case TipologiaRibaltamento.MovimentoCDC:
                                 computedMessageList = movCdcEngine.ExecuteCheckEntity();
                                 if (movStornoCdc.IsValidated)
                                 {
@@ -263,7 +263,7 @@ namespace Pellarex.Analitica
                                 }
 
                                 break;
-                            case TipologiaRibaltamento.Commessa:
+                            case TipologiaRibaltamento.MovimentoCom:
                                 computedMessageList = movCommesseEngine.ExecuteCheckEntity();
                                 if (movStornoCom.IsValidated)
                                 {
@@ -312,10 +312,10 @@ namespace Pellarex.Analitica
                             {
                                 switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                                 {
-                                    case TipologiaRibaltamento.CentroDiCosto:
+                                    case TipologiaRibaltamento.MovimentoCDC:
                                         movCdcEngine.ExecuteUpdate(dataDb);
                                         break;
-                                    case TipologiaRibaltamento.Commessa:
+                                    case TipologiaRibaltamento.MovimentoCom:
                                         movCommesseEngine.ExecuteUpdate(dataDb);
                                         break;
                                 }
@@ -361,13 +361,13 @@ namespace Pellarex.Analitica
                 {
                     switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                     {
-                        case TipologiaRibaltamento.CentroDiCosto:
+                        case TipologiaRibaltamento.MovimentoCDC:
                             movCdcEngine = CreateEngine<MovimentiCentriDiCostoScollegatiEngine>("MovCdc");
                             movStornoCdc = movCdcEngine.ExecuteRead<MovimentiCentriDiCostoScollegatiEntity>();
                             CreaMovimentoAnaliticoStornoCDC(movStornoCdc, cambio);
                             break;
 
-                        case TipologiaRibaltamento.Commessa:
+                        case TipologiaRibaltamento.MovimentoCom:
                             movCommesseEngine = CreateEngine<MovimentiCommesseScollegatiEngine>("MovCommesse");
                             movStornoCom = movCommesseEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             CreaMovimentoAnaliticoStornoCom(movStornoCom, cambio);
@@ -393,7 +393,7 @@ namespace Pellarex.Analitica
                         MessageList computedMessageList = new MessageList();
                         switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                         {
-                            case TipologiaRibaltamento.CentroDiCosto:
+                            case TipologiaRibaltamento.MovimentoCDC:
                                 computedMessageList = movCdcEngine.ExecuteCheckEntity();
                                 if (movStornoCdc.IsValidated)
                                 {
@@ -417,7 +417,7 @@ namespace Pellarex.Analitica
                                 }
 
                                 break;
-                            case TipologiaRibaltamento.Commessa:
+                            case TipologiaRibaltamento.MovimentoCom:
                                 computedMessageList = movCommesseEngine.ExecuteCheckEntity();
                                 if (movStornoCom.IsValidated)
                                 {
@@ -459,10 +459,10 @@ namespace Pellarex.Analitica
                             {
                                 switch (Entity.PianiRibaltamentoEDI.TipoOrigine)
                                 {
-                                    case TipologiaRibaltamento.CentroDiCosto:
+                                    case TipologiaRibaltamento.MovimentoCDC:
                                         movCdcEngine.ExecuteUpdate(dataDb);
                                         break;
-                                    case TipologiaRibaltamento.Commessa:
+                                    case TipologiaRibaltamento.MovimentoCom:
                                         movCommesseEngine.ExecuteUpdate(dataDb);
                                         break;
                                 }

@@ -32,14 +32,14 @@ namespace Pellarex.Analitica
         /// </summary>
         protected override void OnIsValid(MessageList messageList)
         {
-            if (this.TipoOrigine == TipologiaRibaltamento.ND)
+            if (this.TipoOrigine == TipologiaRibaltamento.NonDefinito)
             {
                 messageList.Add(new MessageItem("Inserire la Tipologia di Origine", -1, MessageType.Error, new[] { "TipoOrigine" }));
             }
 
             // When the destination type is ND, neither the cost-centre nor the job row rules are
             // added below. Only the total and per-row percentage checks then run on the rows.
-            if (this.TipoDestinazione == TipologiaRibaltamento.ND)
+            if (this.TipoDestinazione == TipologiaRibaltamento.NonDefinito)
             {
                 messageList.Add(new MessageItem("Inserire la Tipologia di Destinazione", -1, MessageType.Error, new[] { "TipoDestinazione" }));
             }
@@ -53,12 +53,12 @@ namespace Pellarex.Analitica
                 messageList.Add(new MessageItem("Inserire il Conto Contabile", -1, MessageType.Error, new[] { "ContoContabile" }));
             }
 
-            if (this.TipoOrigine == TipologiaRibaltamento.CentroDiCosto && string.IsNullOrWhiteSpace(this.CentroDiCosto))
+            if (this.TipoOrigine == TipologiaRibaltamento.MovimentoCDC && string.IsNullOrWhiteSpace(this.CentroDiCosto))
             {
                 messageList.Add(new MessageItem("Inserire il Centro di Costo", -1, MessageType.Error, new[] { "CentroDiCosto" }));
             }
 
-            if (this.TipoOrigine == TipologiaRibaltamento.Commessa && string.IsNullOrWhiteSpace(this.Commessa))
+            if (this.TipoOrigine == TipologiaRibaltamento.MovimentoCom && string.IsNullOrWhiteSpace(this.Commessa))
             {
                 messageList.Add(new MessageItem("Inserire la Commessa", -1, MessageType.Error, new[] { "Commessa" }));
             }
@@ -70,7 +70,7 @@ namespace Pellarex.Analitica
 
             // A causale is required only when costs go to a job. For any other destination type it
             // may stay empty.
-            if (TipoDestinazione == TipologiaRibaltamento.Commessa)
+            if (TipoDestinazione == TipologiaRibaltamento.MovimentoCom)
             {
                 if (string.IsNullOrEmpty(CausaleAnalitica))
                 {
@@ -103,7 +103,7 @@ namespace Pellarex.Analitica
             // Rules are only collected here. The call at the end applies them to every row.
             var rowValidations = new RowValidations();
 
-            if (this.TipoDestinazione == TipologiaRibaltamento.CentroDiCosto)
+            if (this.TipoDestinazione == TipologiaRibaltamento.MovimentoCDC)
             {
                 // With a cost-centre destination, every row must name a centre.
                 rowValidations.Add(new RowValidation<RigaPianoRibaltamento> { Predicate = a => string.IsNullOrWhiteSpace(a.CentroDiCosto), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il centro di costo", -1, MessageType.Error, new[] { pos }) });
@@ -119,7 +119,7 @@ namespace Pellarex.Analitica
                 }
             }
 
-            if (this.TipoDestinazione == TipologiaRibaltamento.Commessa)
+            if (this.TipoDestinazione == TipologiaRibaltamento.MovimentoCom)
             {
                 // With a job destination, every row must name a job.
                 rowValidations.Add(new RowValidation<RigaPianoRibaltamento> { Predicate = a => string.IsNullOrWhiteSpace(a.Commessa), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la commessa", -1, MessageType.Error, new[] { pos }) });
@@ -748,6 +748,6 @@ namespace Pellarex.Analitica
         /// <summary>
         /// Abilita i controlli
         /// </summary>
-        public bool AbilitaControlli => this.TipoOrigine != TipologiaRibaltamento.ND && this.TipoDestinazione != TipologiaRibaltamento.ND;
+        public bool AbilitaControlli => this.TipoOrigine != TipologiaRibaltamento.NonDefinito && this.TipoDestinazione != TipologiaRibaltamento.NonDefinito;
     }
 }

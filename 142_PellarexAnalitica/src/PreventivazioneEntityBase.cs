@@ -261,22 +261,22 @@ namespace Pellarex.Analitica
         }
         public virtual void SetRighePreventivoMaterialiRilevatiCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiali_Rilevati;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.MaterialiRilevatiCommessa;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRighePreventivoMaterialiRilevatiRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiali_Rilevati;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.MaterialiRilevatiCommessa;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRighePreventivoServiziCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Servizi;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Servizio;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRighePreventivoServiziRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Servizi;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Servizio;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRigheRighePreventivoLavIntCosto(RigaMovimentoAnaliticoPreventivo currentRow)

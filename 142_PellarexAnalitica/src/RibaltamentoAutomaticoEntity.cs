@@ -431,14 +431,14 @@ namespace Pellarex.Analitica
             // required.
             switch (PianiRibaltamentoEDI.TipoOrigine)
             {
-                case TipologiaRibaltamento.CentroDiCosto:
+                case TipologiaRibaltamento.MovimentoCDC:
                     // IsNullOrWhiteSpace treats null, empty and blank codes the same way, so a
                     // code of spaces counts as missing.
                     if (string.IsNullOrWhiteSpace(CentriDiCosto))
                         messageList.Add(new MessageItem("Inserire il Centro di Costo", -1, MessageType.Error, "CentriDiCosto"));
                     break;
 
-                case TipologiaRibaltamento.Commessa:
+                case TipologiaRibaltamento.MovimentoCom:
                     if (string.IsNullOrWhiteSpace(Commesse))
                         messageList.Add(new MessageItem("Inserire la Commessa", -1, MessageType.Error, "Commesse"));
                     break;

@@ -289,7 +289,7 @@ namespace Pellarex.Contabilita
             if (mPrimaNotaEntity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile)
                 ControllaScostamento(TipoRigaPrimaNota.RigaDocumentoContabile);
             else
-                ControllaScostamento(TipoRigaPrimaNota.RigaContropartita);
+                ControllaScostamento(TipoRigaPrimaNota.Contropartita);
             if (mDocumentoAcquistoEntity != null && mDocumentoAcquistoEntity.CausaleDatiCespiti != null)
             {
                 // Purchase documents only, and only when they carry asset causale data.
@@ -1509,7 +1509,7 @@ namespace Pellarex.Contabilita
                             tipoAnaOpe = conto.TipoAnagrafica;
                         }
                     }
-                    this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, tipoAnaOpe, rigaContropartitaRaggruppata.ContoContabile,
+                    this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, tipoAnaOpe, rigaContropartitaRaggruppata.ContoContabile,
                                         this.mSegnoRighe, importo, importoVB, rigaContropartitaRaggruppata.IdRiga, rigaContropartitaRaggruppata.TotaleAnaliticaRigaCom, rigaContropartitaRaggruppata.TotaleAnaliticaRigaCdc);
                     indiceRiga++;
                 }
@@ -1521,7 +1521,7 @@ namespace Pellarex.Contabilita
                         // CONAI removed from the grouped sales rows is posted here as one contra
                         // row.
                         string contoConai = mDocumentoVenditaEntity.Impostazioni.ContoConai;
-                        this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna, contoConai,
+                        this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna, contoConai,
                             this.mSegnoRighe, importoConai, importoConaiVB);
                     }
                 }
@@ -1902,7 +1902,7 @@ namespace Pellarex.Contabilita
             // Analytic rows of every document row on the same account are pointed at this
             // accounting row. If several contra rows share an account, the last one added keeps
             // the link.
-            if (rigaContabile.TipoRiga == TipoRigaPrimaNota.RigaContropartita || (mPrimaNotaEntity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && rigaContabile.TipoRiga == TipoRigaPrimaNota.RigaDocumentoContabile))
+            if (rigaContabile.TipoRiga == TipoRigaPrimaNota.Contropartita || (mPrimaNotaEntity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && rigaContabile.TipoRiga == TipoRigaPrimaNota.RigaDocumentoContabile))
             {
                 if (mPrimaNotaEntity.DettagliCdc)
                 {
@@ -2022,7 +2022,7 @@ namespace Pellarex.Contabilita
                 TipoRigaPrimaNota tipoRiga;
                 if (mDocumentoOperativoEntity.CodaDocumento.AddebitaBolli)
                 {
-                    tipoRiga = TipoRigaPrimaNota.RigaContropartita;
+                    tipoRiga = TipoRigaPrimaNota.Contropartita;
                 }
                 else
                 {
@@ -2041,7 +2041,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseIncasso > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                     mDocumentoOperativoEntity.Impostazioni.ContoSpeseIncasso, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncasso,
                     mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, true);
 
@@ -2050,7 +2050,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseSpedizione > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseSpedizione, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizione,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, true);
                 AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseDiSpedizioneIncasso, idRigaDocumentoContabile);
@@ -2058,7 +2058,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseImballo > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                      mDocumentoOperativoEntity.Impostazioni.ContoSpeseImballo, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballo,
                      mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballoVB, true);
 
@@ -2067,7 +2067,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseAccessorie > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseAccessorie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB, true);
 
@@ -2076,7 +2076,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseVarie > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseVarie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarieVB, true);
 
