@@ -103,12 +103,12 @@ namespace Pellarex.Analitica
             dt.ExecuteCommand(sql);
 
             //Inserisco le Fatture e le NC nella tabella temporanea
-            foreach (var r in documenti.Where(a => a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.FatturaEmessa
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.FatturaEmessaProvv
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.NotaAccreditoEmessa
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.NotaAccreditoEmessaProvv
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RicevutaFiscale
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RicevutaFiscaleProvvisoria))
+            foreach (var r in documenti.Where(a => a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaEmessa
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaEmessaProvvisoria
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscale
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria))
             {
 
                 DataParameters par = new DataParameters();
@@ -141,16 +141,16 @@ namespace Pellarex.Analitica
             dt.ExecuteCommand(sql);
 
             //Inserisco le Fatture e le NC nella tabella temporanea
-            foreach (var r in documenti.Where(a => a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.FatturaEmessa
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.FatturaEmessaProvv
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.NotaAccreditoEmessa
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.NotaAccreditoEmessaProvv
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RicevutaFiscale
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RicevutaFiscaleProvvisoria
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.FatturaAcquisto
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.FatturaAcquistoProvv
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.NotaAccreditoAcquisto
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.NotaAccreditoAcquistoProvv
+            foreach (var r in documenti.Where(a => a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaEmessa
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaEmessaProvvisoria
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscale
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaRicevuta
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaRicevutaProvvisoria
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevuta
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria
                                                 || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RiceveFiscaliPassive
                                                 || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RiceveFiscaliPassiveProvisorie))
             {
@@ -183,7 +183,7 @@ namespace Pellarex.Analitica
             dt.ExecuteCommand(sql);
 
             //Inserisco i documenti del modulo estrazioni
-            foreach (var r in documenti.Where(a => a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.MovimentoAnaliticoCommessa))
+            foreach (var r in documenti.Where(a => a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.MovimentoCommessa))
             {
 
                 DataParameters par = new DataParameters();
@@ -214,7 +214,7 @@ namespace Pellarex.Analitica
             dt.ExecuteCommand(sql);
             
             //Inserisco tutti i documenti che potrebbero aver generato movimenti analitici
-            foreach (var r in documenti.Where(a => a.TipoDocumentoLink != (int)StdTipoDocumentoEntity.Estrazione.MovimentoAnaliticoCommessa))
+            foreach (var r in documenti.Where(a => a.TipoDocumentoLink != (int)Pellarex.Enum.TipologiaDocumento.MovimentoCommessa))
             {
 
                 DataParameters par = new DataParameters();
