@@ -101,7 +101,7 @@ namespace Pellarex.TimeSheet
         {
             // DataContractSerializer does not run constructors, so a deserialized instance takes
             // this value from the serialized data instead.
-            this.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.NessunaRipartizione;
+            this.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
         }
 
         #region + VARIABILI PUBBLICHE +

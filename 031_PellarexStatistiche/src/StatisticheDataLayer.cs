@@ -168,7 +168,7 @@ namespace Pellarex.Statistiche
             // A1 and A2 exist only when these joins are appended, and CostruisciQuerySelectUnion
             // refers to them for exactly these three classifications. The three type lists here,
             // in GROUP BY, in ORDER BY and in that switch must stay identical.
-            if (idCampoPrimoLivello == TipoValoreCriterioBudget.IdCliente || idCampoPrimoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoPrimoLivello == TipoValoreCriterioBudget.IdResponsabileVendite)
+            if (idCampoPrimoLivello == TipoValoreCriterioBudget.IdCliente || idCampoPrimoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoPrimoLivello == TipoValoreCriterioBudget.IdAgente)
             {
                 selectStatement.Append("LEFT JOIN STDAnagrafiche A1 ");
                 // This CASE yields INT, so the text 'Altro' would fail the conversion and is
@@ -176,7 +176,7 @@ namespace Pellarex.Statistiche
                 // numeric text for the cast to succeed.
                 selectStatement.Append("ON CAST(CASE WHEN AnalisiDinamicaBudget.ValorePrimoLivello <> 'Altro' THEN AnalisiDinamicaBudget.ValorePrimoLivello ELSE 0 END AS INT) = A1.IdAnagrafica ");
             }
-            if (idCampoSecondoLivello == TipoValoreCriterioBudget.IdCliente || idCampoSecondoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoSecondoLivello == TipoValoreCriterioBudget.IdResponsabileVendite)
+            if (idCampoSecondoLivello == TipoValoreCriterioBudget.IdCliente || idCampoSecondoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoSecondoLivello == TipoValoreCriterioBudget.IdAgente)
             {
                 selectStatement.Append("LEFT JOIN STDAnagrafiche A2 ");
                 selectStatement.Append("ON CAST(CASE WHEN AnalisiDinamicaBudget.ValoreSecondoLivello <> 'Altro' THEN AnalisiDinamicaBudget.ValoreSecondoLivello ELSE 0 END AS INT) = A2.IdAnagrafica ");
@@ -185,12 +185,12 @@ namespace Pellarex.Statistiche
             // The name columns are grouped along with the values because the outer SELECT returns
             // them unaggregated.
             selectStatement.Append("GROUP BY ValorePrimoLivello, ");
-            if (idCampoPrimoLivello == TipoValoreCriterioBudget.IdCliente || idCampoPrimoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoPrimoLivello == TipoValoreCriterioBudget.IdResponsabileVendite)
+            if (idCampoPrimoLivello == TipoValoreCriterioBudget.IdCliente || idCampoPrimoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoPrimoLivello == TipoValoreCriterioBudget.IdAgente)
             {
                 selectStatement.Append("A1.RagioneSociale, ");
             }
             selectStatement.Append("ValoreSecondoLivello, ");
-            if (idCampoSecondoLivello == TipoValoreCriterioBudget.IdCliente || idCampoSecondoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoSecondoLivello == TipoValoreCriterioBudget.IdResponsabileVendite)
+            if (idCampoSecondoLivello == TipoValoreCriterioBudget.IdCliente || idCampoSecondoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoSecondoLivello == TipoValoreCriterioBudget.IdAgente)
             {
                 selectStatement.Append("A2.RagioneSociale, ");
             }
@@ -198,12 +198,12 @@ namespace Pellarex.Statistiche
             // Registry levels are sorted by name first and then by id. Months are ordered by
             // IdMese rather than by their label.
             selectStatement.Append("ORDER BY ");
-            if (idCampoPrimoLivello == TipoValoreCriterioBudget.IdCliente || idCampoPrimoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoPrimoLivello == TipoValoreCriterioBudget.IdResponsabileVendite)
+            if (idCampoPrimoLivello == TipoValoreCriterioBudget.IdCliente || idCampoPrimoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoPrimoLivello == TipoValoreCriterioBudget.IdAgente)
             {
                 selectStatement.Append("A1.RagioneSociale, ");
             }
             selectStatement.Append("ValorePrimoLivello, ");
-            if (idCampoSecondoLivello == TipoValoreCriterioBudget.IdCliente || idCampoSecondoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoSecondoLivello == TipoValoreCriterioBudget.IdResponsabileVendite)
+            if (idCampoSecondoLivello == TipoValoreCriterioBudget.IdCliente || idCampoSecondoLivello == TipoValoreCriterioBudget.IdFornitore || idCampoSecondoLivello == TipoValoreCriterioBudget.IdAgente)
             {
                 selectStatement.Append("A2.RagioneSociale, ");
             }
@@ -241,13 +241,13 @@ namespace Pellarex.Statistiche
             // which needs A1 or A2 to be joined. Unlisted types return the raw level column.
             switch (idCampoPrimoLivello)
             {
-                case TipoValoreCriterioBudget.IdArea:
+                case TipoValoreCriterioBudget.CodArea:
                     selectStatement.Append("Area = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatCliente:
+                case TipoValoreCriterioBudget.CodCatCliente:
                     selectStatement.Append("Categoria = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatFornitore:
+                case TipoValoreCriterioBudget.CodCatFornitore:
                     selectStatement.Append("Categoria = ValorePrimoLivello, ");
                     break;
                 case TipoValoreCriterioBudget.IdCliente:
@@ -258,32 +258,32 @@ namespace Pellarex.Statistiche
                     selectStatement.Append("IdAnagrafica = ValorePrimoLivello, ");
                     selectStatement.Append("RagioneSociale = A1.RagioneSociale + ' (Id. ' + CAST(ValorePrimoLivello AS VARCHAR(10)) + ')', ");
                     break;
-                case TipoValoreCriterioBudget.IdResponsabileVendite:
+                case TipoValoreCriterioBudget.IdAgente:
                     selectStatement.Append("IdAnagrafica = ValorePrimoLivello, ");
                     selectStatement.Append("RagioneSociale = A1.RagioneSociale + ' (Id. ' + CAST(ValorePrimoLivello AS VARCHAR(10)) + ')', ");
                     break;
-                case TipoValoreCriterioBudget.IdMerceologica:
+                case TipoValoreCriterioBudget.CodCatMerc:
                     selectStatement.Append("CodMerc = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Statistica:
+                case TipoValoreCriterioBudget.CodCatStat:
                     selectStatement.Append("CodStat = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Famiglia:
+                case TipoValoreCriterioBudget.CodFamiglia:
                     selectStatement.Append("CodFamiglia = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Classe:
+                case TipoValoreCriterioBudget.CodClasse:
                     selectStatement.Append("CodClasse = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Articolo:
+                case TipoValoreCriterioBudget.CodArt:
                     selectStatement.Append("CodArt = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Marca:
+                case TipoValoreCriterioBudget.CodMarca:
                     selectStatement.Append("CodMarca = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Modello:
+                case TipoValoreCriterioBudget.CodModello:
                     selectStatement.Append("CodModello = ValorePrimoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Natura:
+                case TipoValoreCriterioBudget.CodNatura:
                     selectStatement.Append("CodNatura = ValorePrimoLivello, ");
                     break;
                 default:
@@ -293,13 +293,13 @@ namespace Pellarex.Statistiche
 
             switch (idCampoSecondoLivello)
             {
-                case TipoValoreCriterioBudget.IdArea:
+                case TipoValoreCriterioBudget.CodArea:
                     selectStatement.Append("Area = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatCliente:
+                case TipoValoreCriterioBudget.CodCatCliente:
                     selectStatement.Append("Categoria = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatFornitore:
+                case TipoValoreCriterioBudget.CodCatFornitore:
                     selectStatement.Append("Categoria = ValoreSecondoLivello, ");
                     break;
                 case TipoValoreCriterioBudget.IdCliente:
@@ -310,32 +310,32 @@ namespace Pellarex.Statistiche
                     selectStatement.Append("IdAnagrafica = ValoreSecondoLivello, ");
                     selectStatement.Append("RagioneSociale = A2.RagioneSociale + ' (Id. ' + CAST(ValoreSecondoLivello AS VARCHAR(10)) + ')', ");
                     break;
-                case TipoValoreCriterioBudget.IdResponsabileVendite:
+                case TipoValoreCriterioBudget.IdAgente:
                     selectStatement.Append("IdAnagrafica = ValoreSecondoLivello, ");
                     selectStatement.Append("RagioneSociale = A2.RagioneSociale + ' (Id. ' + CAST(ValoreSecondoLivello AS VARCHAR(10)) + ')', ");
                     break;
-                case TipoValoreCriterioBudget.IdMerceologica:
+                case TipoValoreCriterioBudget.CodCatMerc:
                     selectStatement.Append("CodMerc = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Statistica:
+                case TipoValoreCriterioBudget.CodCatStat:
                     selectStatement.Append("CodStat = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Famiglia:
+                case TipoValoreCriterioBudget.CodFamiglia:
                     selectStatement.Append("CodFamiglia = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Classe:
+                case TipoValoreCriterioBudget.CodClasse:
                     selectStatement.Append("CodClasse = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Articolo:
+                case TipoValoreCriterioBudget.CodArt:
                     selectStatement.Append("CodArt = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Marca:
+                case TipoValoreCriterioBudget.CodMarca:
                     selectStatement.Append("CodMarca = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Modello:
+                case TipoValoreCriterioBudget.CodModello:
                     selectStatement.Append("CodModello = ValoreSecondoLivello, ");
                     break;
-                case TipoValoreCriterioBudget.Natura:
+                case TipoValoreCriterioBudget.CodNatura:
                     selectStatement.Append("CodNatura = ValoreSecondoLivello, ");
                     break;
                 default:
@@ -363,16 +363,16 @@ namespace Pellarex.Statistiche
             // caller appends further columns right after it.
             switch (idCampoPrimoLivello)
             {
-                case TipoValoreCriterioBudget.IdArea:
+                case TipoValoreCriterioBudget.CodArea:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(T.CodArea, '') <> '' THEN ISNULL(T.CodArea, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatCliente:
+                case TipoValoreCriterioBudget.CodCatCliente:
                     // AC is the customer table for sales and the supplier table for purchases, as
                     // chosen in the join, so this column is read from whichever of the two was
                     // joined.
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(AC.CodCatCliente, '') <> '' THEN ISNULL(AC.CodCatCliente, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatFornitore:
+                case TipoValoreCriterioBudget.CodCatFornitore:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(AC.CodCatFornitore, '') <> '' THEN ISNULL(AC.CodCatFornitore, '') ELSE 'Altro' END, ");
                     break;
                 case TipoValoreCriterioBudget.IdCliente:
@@ -384,31 +384,31 @@ namespace Pellarex.Statistiche
                 case TipoValoreCriterioBudget.IdFornitore:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdResponsabileVendite:
+                case TipoValoreCriterioBudget.IdAgente:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdMerceologica:
+                case TipoValoreCriterioBudget.CodCatMerc:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Statistica:
+                case TipoValoreCriterioBudget.CodCatStat:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodStat, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodStat, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Famiglia:
+                case TipoValoreCriterioBudget.CodFamiglia:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodFamiglia, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodFamiglia, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Classe:
+                case TipoValoreCriterioBudget.CodClasse:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodClasse, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodClasse, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Articolo:
+                case TipoValoreCriterioBudget.CodArt:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodArt, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodArt, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Marca:
+                case TipoValoreCriterioBudget.CodMarca:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodMarca, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodMarca, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Modello:
+                case TipoValoreCriterioBudget.CodModello:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodModello, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodModello, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Natura:
+                case TipoValoreCriterioBudget.CodNatura:
                     selectStatement.Append("ValorePrimoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodNatura, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodNatura, '') ELSE 'Altro' END, ");
                     break;
                 // With no classification every document row gets '', so budget rows merge with
@@ -420,13 +420,13 @@ namespace Pellarex.Statistiche
 
             switch (idCampoSecondoLivello)
             {
-                case TipoValoreCriterioBudget.IdArea:
+                case TipoValoreCriterioBudget.CodArea:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(T.CodArea, '') <> '' THEN ISNULL(T.CodArea, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatCliente:
+                case TipoValoreCriterioBudget.CodCatCliente:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(AC.CodCatCliente, '') <> '' THEN ISNULL(AC.CodCatCliente, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdCatFornitore:
+                case TipoValoreCriterioBudget.CodCatFornitore:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(AC.CodCatFornitore, '') <> '' THEN ISNULL(AC.CodCatFornitore, '') ELSE 'Altro' END, ");
                     break;
                 case TipoValoreCriterioBudget.IdCliente:
@@ -435,31 +435,31 @@ namespace Pellarex.Statistiche
                 case TipoValoreCriterioBudget.IdFornitore:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdResponsabileVendite:
+                case TipoValoreCriterioBudget.IdAgente:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(STDAnagrafiche.IdAnagrafica, 0) <> 0 THEN CAST(STDAnagrafiche.IdAnagrafica AS VARCHAR(15)) ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.IdMerceologica:
+                case TipoValoreCriterioBudget.CodCatMerc:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodMerc, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Statistica:
+                case TipoValoreCriterioBudget.CodCatStat:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodStat, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodStat, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Famiglia:
+                case TipoValoreCriterioBudget.CodFamiglia:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodFamiglia, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodFamiglia, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Classe:
+                case TipoValoreCriterioBudget.CodClasse:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodClasse, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodClasse, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Articolo:
+                case TipoValoreCriterioBudget.CodArt:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodArt, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodArt, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Marca:
+                case TipoValoreCriterioBudget.CodMarca:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodMarca, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodMarca, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Modello:
+                case TipoValoreCriterioBudget.CodModello:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodModello, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodModello, '') ELSE 'Altro' END, ");
                     break;
-                case TipoValoreCriterioBudget.Natura:
+                case TipoValoreCriterioBudget.CodNatura:
                     selectStatement.Append("ValoreSecondoLivello = CASE WHEN ISNULL(MAGAnagraficaArticoli.CodNatura, '') <> '' THEN ISNULL(MAGAnagraficaArticoli.CodNatura, '') ELSE 'Altro' END, ");
                     break;
                 default:

@@ -604,7 +604,7 @@ namespace Pellarex.Analitica
                     TipoRipartizione.IsReadOnly = true;
 
                     TipoSottoCDC.IsReadOnly = true;
-                    Entity.TipoSottoCDCDestinzione = TipoDesinazioneRibaltamento.Nessun;
+                    Entity.TipoSottoCDCDestinzione = TipoDesinazioneRibaltamento.NonDefinito;
 
                     Entity.SottoCDCDestinazione = String.Empty;
                     SottoCDCDest.IsReadOnly = true;
@@ -644,7 +644,7 @@ namespace Pellarex.Analitica
                     Entity.StatoCommessa = String.Empty;
                     StatoCommessa.IsReadOnly = true;
 
-                    Entity.TipoSottoCommessaDestinazione = TipoDesinazioneRibaltamento.Nessun;
+                    Entity.TipoSottoCommessaDestinazione = TipoDesinazioneRibaltamento.NonDefinito;
                     TipoSottoCommessa.IsReadOnly = true;
 
                     Entity.SottoCommessaDestinazione = String.Empty;

@@ -409,7 +409,7 @@ namespace Pellarex.Analitica
 		{
 			base.SetRigaRicavoGenerico(currentRow, personale);
 			
-			if (currentRow.TipoRipartizione == Enum.TipoRipartoAnalitico.NessunRiparto)
+			if (currentRow.TipoRipartizione == Enum.TipoRipartoAnalitico.Nessuno)
 			{
 				RunWithoutNotification(()=> Entity.SetRigaRicavoGenerico(currentRow, personale));
 			}

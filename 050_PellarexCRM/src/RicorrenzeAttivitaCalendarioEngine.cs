@@ -272,14 +272,14 @@ namespace Pellarex.CRM
       switch (evento.RecurrenceInfo.Range)
       {
         case RecurrenceRange.EndByDate:
-          Entity.TipoFineRicorrenza = TipoFineRicorrenza.Fine;
+          Entity.TipoFineRicorrenza = TipoFineRicorrenza.Giorno;
           Entity.GiornoFine = evento.RecurrenceInfo.End;
           break;
         case RecurrenceRange.NoEndDate:
-          Entity.TipoFineRicorrenza = TipoFineRicorrenza.NessunaFine;
+          Entity.TipoFineRicorrenza = TipoFineRicorrenza.Nessuna;
           break;
         case RecurrenceRange.OccurrenceCount:
-          Entity.TipoFineRicorrenza = TipoFineRicorrenza.NumeroRicorrenzeFine;
+          Entity.TipoFineRicorrenza = TipoFineRicorrenza.NumeroRicorrenze;
           Entity.NumeroRicorrenzeFine = evento.RecurrenceInfo.OccurrenceCount;
           break;
       }
@@ -471,17 +471,17 @@ namespace Pellarex.CRM
 
       switch (Entity.TipoFineRicorrenza)
       {
-        case TipoFineRicorrenza.NessunaFine:
+        case TipoFineRicorrenza.Nessuna:
           // A fixed far-off End is still written here. Range stays NoEndDate, and LeggiRicorrenza
           // reads End only for EndByDate, so this value never reaches the form.
           evento.RecurrenceInfo.Range = RecurrenceRange.NoEndDate;            
           evento.RecurrenceInfo.End = new DateTime(2099, 12, 31);
           break;
-        case TipoFineRicorrenza.NumeroRicorrenzeFine:
+        case TipoFineRicorrenza.NumeroRicorrenze:
           evento.RecurrenceInfo.Range = RecurrenceRange.OccurrenceCount;
           evento.RecurrenceInfo.OccurrenceCount = Entity.NumeroRicorrenzeFine;
           break;
-        case TipoFineRicorrenza.Fine:
+        case TipoFineRicorrenza.Giorno:
           evento.RecurrenceInfo.Range = RecurrenceRange.EndByDate;
           evento.RecurrenceInfo.End = Entity.GiornoFine;
           break;

@@ -63,7 +63,7 @@ namespace Pellarex.Analitica
                 messageList.Add(new MessageItem("Inserire la Commessa", -1, MessageType.Error, new[] { "Commessa" }));
             }
 
-            if (this.TipoContoAnaliticoDestinazione == TipoDesinazioneRibaltamento.ND)
+            if (this.TipoContoAnaliticoDestinazione == TipoDesinazioneRibaltamento.NonDefinito)
             {
                 messageList.Add(new MessageItem("Inserire il Tipo Conto Analitico di Destinazione", -1, MessageType.Error, new[] { "TipoContoAnaliticoDestinazione" }));
             }

@@ -122,15 +122,15 @@ namespace Pellarex.CRM
 		{
 			switch (Entity.TipoFineRicorrenza)
 			{
-				case TipoFineRicorrenza.Mai:
+				case TipoFineRicorrenza.Nessuna:
 					this.GiornoFine.IsReadOnly = true;
 					this.DopoFine.IsReadOnly = true;
 					break;
-				case TipoFineRicorrenza.Ripetizione:
+				case TipoFineRicorrenza.NumeroRicorrenze:
 					this.GiornoFine.IsReadOnly = true;
 					this.DopoFine.IsReadOnly = false;
 					break;
-				case TipoFineRicorrenza.Scadenza:
+				case TipoFineRicorrenza.Giorno:
 					this.GiornoFine.IsReadOnly = false;
 					this.DopoFine.IsReadOnly = true;
 					break;

@@ -57,7 +57,7 @@ namespace Pellarex.Common
                                                     TipologiaDocumento.PrimaNotaEDI,
                                                     primaNotaContabileEntity.DataRegistrazione,
                                                     TipoFamigliaDocumento.PrimaNota,
-                                                    TipoRegistro.Null,
+                                                    TipoRegistro.Nessuno,
                                                     primaNotaContabileEntity.CodiceNumerazione);
             
             // The protocol number is taken from the numbering only when the entry is not fully

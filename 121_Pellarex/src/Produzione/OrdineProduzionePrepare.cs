@@ -668,16 +668,16 @@ namespace Pellarex.Produzione
                 {
                     // External phases carry only unit of measure and unit cost. Work centre,
                     // machine, staff, times and labour or machining costs stay empty.
-                    case TipoFaseProduzione.LavorazioneEsterna:
+                    case TipoFaseProduzione.Esterna:
                         rigaFase.UnitaMisura = riga.UnitaMisura;
                         rigaFase.CostoUnitario = riga.CostoUnitario;
                         break;
-                    case TipoFaseProduzione.LavorazioneInterna:
+                    case TipoFaseProduzione.Interna:
                     case TipoFaseProduzione.Attrezzaggio:
                         rigaFase.CentroLavoro = riga.CentroLavoro;
                         rigaFase.Macchina = riga.Macchina;
                         rigaFase.Personale = riga.Personale;
-                        if (riga.TipoRiga == TipoFaseProduzione.LavorazioneInterna)
+                        if (riga.TipoRiga == TipoFaseProduzione.Interna)
                         {
                             // Internal phase times are per unit. They are multiplied by the order
                             // quantity and rounded half away from zero to an integer, for example
@@ -701,7 +701,7 @@ namespace Pellarex.Produzione
                             rigaFase.CostoManodoperaPreventivo = riga.CostoManodoperaPreventivo * mOrdineProduzioneEntity.QuantitaDaProdurre;
                             rigaFase.CostoLavorazionePreventivo = riga.CostoLavorazionePreventivo * mOrdineProduzioneEntity.QuantitaDaProdurre;
                         }
-                        else if (riga.TipoRiga == TipoFaseProduzione.LavorazioneInterna)
+                        else if (riga.TipoRiga == TipoFaseProduzione.Interna)
                         {
                             rigaFase.CostoManodoperaPreventivo = riga.CostoManodoperaPreventivo * mOrdineProduzioneEntity.QuantitaDaProdurre;
                             rigaFase.CostoLavorazionePreventivo = riga.CostoLavorazionePreventivo * mOrdineProduzioneEntity.QuantitaDaProdurre;
@@ -716,7 +716,7 @@ namespace Pellarex.Produzione
 
                 switch (riga.TipoRiga)
                 {
-                    case TipoFaseProduzione.LavorazioneEsterna:
+                    case TipoFaseProduzione.Esterna:
                         // The external quantity is stated per QuantitaRapportoDistinta units of
                         // product. For example, 2 per 10 units with 30 to produce gives 2 × 30 /
                         // 10 = 6. A ratio of zero makes decimal division throw
@@ -725,7 +725,7 @@ namespace Pellarex.Produzione
                         rigaFase.QuantitaDaLavorare = riga.QuantitaDaLavorare * mOrdineProduzioneEntity.QuantitaDaProdurre / mOrdineProduzioneEntity.QuantitaRapportoDistinta;
                         break;
 
-                    case TipoFaseProduzione.LavorazioneInterna:
+                    case TipoFaseProduzione.Interna:
                         // The internal quantity is per single unit and is not divided by the bill
                         // ratio. For example, 1.5 × 30 = 45.
                         rigaFase.QuantitaDaLavorare = riga.QuantitaDaLavorare * mOrdineProduzioneEntity.QuantitaDaProdurre;
@@ -849,7 +849,7 @@ namespace Pellarex.Produzione
 
             DataParameters parSelectFase = new DataParameters();
             parSelectFase.Add(new DataParameter("CodFase", DataType.String, codiceFase));
-            if (tipoFase == TipoFaseProduzione.LavorazioneInterna)
+            if (tipoFase == TipoFaseProduzione.Interna)
             {
                 sql.Clear();
                 sql.Append("SELECT CostiOrari FROM PRDFasi WHERE CodFase = @CodFase");
