@@ -270,7 +270,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoMaterialiCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeCosto;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -279,7 +279,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoMaterialiRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -289,7 +289,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoMaterialiRilevatiCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRilevatoCosto;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiRilevatiCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -298,7 +298,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoMaterialiRilevatiRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRilevatoRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiRilevatiRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -307,7 +307,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoServiziRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoServiziRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoServizioRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoServiziRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoServiziRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -316,7 +316,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoServiziCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoServiziCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoServizioCosto;
+            var currentItem = this.RigheMovimentoAnaliticoServiziCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoServiziCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -325,7 +325,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoLavIntCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneInternaCosto;
+            var currentItem = this.RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavInterneCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -334,7 +334,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoLavIntRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneInternaRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavInterneRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -343,7 +343,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoLavEstCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneEsternaCosto;
+            var currentItem = this.RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavEsterneCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
@@ -352,7 +352,7 @@ namespace Pellarex.Analitica
 
         protected override void RigheMovimentoAnaliticoLavEstRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneEsternaRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavEsterneRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
                 arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));

@@ -107,97 +107,97 @@ namespace Pellarex.Analitica
             base.ImpostaVisibilitaColonne();
 
             #region IdSAL
-            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenerico.IdSAL));
+            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoCosto.IdSAL));
             RigheMovimentoAnaliticoGenericoRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoRicavo.IdSAL));
             RigheMovimentoAnaliticoManodopera.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodopera.IdSAL));
             RigheMovimentoAnaliticoManodoperaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaRicavo.IdSAL));
             RigheMovimentoAnaliticoManodoperaEsterna.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsterna.IdSAL));
             RigheMovimentoAnaliticoManodoperaEsternaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsternaRicavo.IdSAL));
-            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.IdSAL));
+            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.IdSAL));
             RigheMovimentoAnaliticoMaterialiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.IdSAL));
-            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevati.IdSAL));
+            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiCosto.IdSAL));
             RigheMovimentoAnaliticoMaterialiRilevatiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiRicavo.IdSAL));
-            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterne.IdSAL));
+            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneCosto.IdSAL));
             RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneRicavo.IdSAL));
-            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterne.IdSAL));
+            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneCosto.IdSAL));
             RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneRicavo.IdSAL));
-            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.IdSAL));// Considero i materiali anche per servizi e materiali esterni
+            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.IdSAL));// Considero i materiali anche per servizi e materiali esterni
             RigheMovimentoAnaliticoServiziRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.IdSAL));// Considero i materiali anche per servizi e materiali esterni
             #endregion
 
             #region DescrizioneSAL
-            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenerico.DescrizioneSAL));
+            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoCosto.DescrizioneSAL));
             RigheMovimentoAnaliticoGenericoRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoRicavo.DescrizioneSAL));
             RigheMovimentoAnaliticoManodopera.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodopera.DescrizioneSAL));
             RigheMovimentoAnaliticoManodoperaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaRicavo.DescrizioneSAL));
             RigheMovimentoAnaliticoManodoperaEsterna.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsterna.DescrizioneSAL));
             RigheMovimentoAnaliticoManodoperaEsternaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsternaRicavo.DescrizioneSAL));
-            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.DescrizioneSAL));
+            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.DescrizioneSAL));
             RigheMovimentoAnaliticoMaterialiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.DescrizioneSAL));
-            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevati.DescrizioneSAL));
+            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiCosto.DescrizioneSAL));
             RigheMovimentoAnaliticoMaterialiRilevatiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiRicavo.DescrizioneSAL));
-            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.DescrizioneSAL));// Considero i materiali anche per servizi e materiali esterni
+            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.DescrizioneSAL));// Considero i materiali anche per servizi e materiali esterni
             RigheMovimentoAnaliticoServiziRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.DescrizioneSAL));// Considero i materiali anche per servizi e materiali esterni
-            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterne.DescrizioneSAL));
+            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneCosto.DescrizioneSAL));
             RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneRicavo.DescrizioneSAL));
-            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterne.DescrizioneSAL));
+            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneCosto.DescrizioneSAL));
             RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneRicavo.DescrizioneSAL));
             #endregion
 
             #region CodCommessa
-            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenerico.CodCommessa));
+            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoCosto.CodCommessa));
             RigheMovimentoAnaliticoGenericoRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoRicavo.CodCommessa));
             RigheMovimentoAnaliticoManodopera.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodopera.CodCommessa));
             RigheMovimentoAnaliticoManodoperaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaRicavo.CodCommessa));
             RigheMovimentoAnaliticoManodoperaEsterna.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsterna.CodCommessa));
             RigheMovimentoAnaliticoManodoperaEsternaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsternaRicavo.CodCommessa));
-            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.CodCommessa));
+            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.CodCommessa));
             RigheMovimentoAnaliticoMaterialiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.CodCommessa));
-            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevati.CodCommessa));
+            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiCosto.CodCommessa));
             RigheMovimentoAnaliticoMaterialiRilevatiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiRicavo.CodCommessa));
-            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.CodCommessa));// Considero i materiali anche per servizi e materiali esterni
+            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.CodCommessa));// Considero i materiali anche per servizi e materiali esterni
             RigheMovimentoAnaliticoServiziRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.CodCommessa));// Considero i materiali anche per servizi e materiali esterni
-            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterne.CodCommessa));
+            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneCosto.CodCommessa));
             RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneRicavo.CodCommessa));
-            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterne.CodCommessa));
+            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneCosto.CodCommessa));
             RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneRicavo.CodCommessa));
             #endregion
 
             #region CodSottocommessa
-            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenerico.CodSottocommessa));
+            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoCosto.CodSottocommessa));
             RigheMovimentoAnaliticoGenericoRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoRicavo.CodSottocommessa));
             RigheMovimentoAnaliticoManodopera.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodopera.CodSottocommessa));
             RigheMovimentoAnaliticoManodoperaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaRicavo.CodSottocommessa));
             RigheMovimentoAnaliticoManodoperaEsterna.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsterna.CodSottocommessa));
             RigheMovimentoAnaliticoManodoperaEsternaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsternaRicavo.CodSottocommessa));
-            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.CodSottocommessa));
+            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.CodSottocommessa));
             RigheMovimentoAnaliticoMaterialiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.CodCommessa));
-            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevati.CodSottocommessa));
+            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiCosto.CodSottocommessa));
             RigheMovimentoAnaliticoMaterialiRilevatiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiRicavo.CodCommessa));
-            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.CodSottocommessa));// Considero i materiali anche per servizi e materiali esterni
+            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.CodSottocommessa));// Considero i materiali anche per servizi e materiali esterni
             RigheMovimentoAnaliticoServiziRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.CodCommessa));// Considero i materiali anche per servizi e materiali esterni
-            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterne.CodSottocommessa));
+            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneCosto.CodSottocommessa));
             RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneRicavo.CodSottocommessa));
-            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterne.CodSottocommessa));
+            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneCosto.CodSottocommessa));
             RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneRicavo.CodSottocommessa));
             #endregion
 
             #region RigaRettifica
-            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenerico.RigaRettifica));
+            RigheMovimentoAnaliticoGenericoCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoCosto.RigaRettifica));
             RigheMovimentoAnaliticoGenericoRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoGenericoRicavo.RigaRettifica));
             RigheMovimentoAnaliticoManodopera.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodopera.RigaRettifica));
             RigheMovimentoAnaliticoManodoperaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaRicavo.RigaRettifica));
             RigheMovimentoAnaliticoManodoperaEsterna.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsterna.RigaRettifica));
             RigheMovimentoAnaliticoManodoperaEsternaRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoManodoperaEsternaRicavo.RigaRettifica));
-            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.RigaRettifica));
+            RigheMovimentoAnaliticoMaterialiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.RigaRettifica));
             RigheMovimentoAnaliticoMaterialiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.RigaRettifica));
-            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevati.RigaRettifica));
+            RigheMovimentoAnaliticoMaterialiRilevatiCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiCosto.RigaRettifica));
             RigheMovimentoAnaliticoMaterialiRilevatiRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRilevatiRicavo.RigaRettifica));
             RigheMovimentoAnaliticoServiziRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiRicavo.RigaRettifica));// Considero i materiali anche per servizi e materiali esterni
-            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMateriali.RigaRettifica));// Considero i materiali anche per servizi e materiali esterni
-            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterne.RigaRettifica));
+            RigheMovimentoAnaliticoServiziCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoMaterialiCosto.RigaRettifica));// Considero i materiali anche per servizi e materiali esterni
+            RigheMovimentoAnaliticoLavIntCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneCosto.RigaRettifica));
             RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavInterneRicavo.RigaRettifica));
-            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterne.RigaRettifica));
+            RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneCosto.RigaRettifica));
             RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoTipologiaPreventivoLavEsterneRicavo.RigaRettifica));
             #endregion
         }
