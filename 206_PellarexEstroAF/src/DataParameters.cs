@@ -151,6 +151,11 @@ namespace Pellarex.EstroAF
 
         public Operator Operator { get; set; }
 
+        /// <summary>
+        /// Whether the parameter's column takes part in a DISTINCT selection of the rows (as Column.Distinct).
+        /// </summary>
+        public bool Distinct { get; set; }
+
 #endregion
 
     }
