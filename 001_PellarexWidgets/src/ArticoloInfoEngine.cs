@@ -7,6 +7,7 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Widgets
 {

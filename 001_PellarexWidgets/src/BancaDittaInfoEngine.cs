@@ -8,6 +8,7 @@ using Pellarex.Listini;
 using Pellarex.Magazzino;
 using Pellarex.Common;
 using Pellarex.Enum;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Widgets
 {

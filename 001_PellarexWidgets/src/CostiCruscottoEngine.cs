@@ -4,6 +4,7 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using System;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Widgets
 {

@@ -333,9 +333,9 @@ namespace Pellarex.Analitica
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				// Any ripartizione other than Commessa is mapped to SottoCommessa; Nessuno never
 				// reaches here because of the check above.
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal,
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
 					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.SottoCommessa));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal, TipoRipartoCdcCom.Entrambi));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 

@@ -7,6 +7,7 @@ using Pellarex.Enum;
 using Pellarex.Tabelle;
 using System.Linq;
 using Pellarex.Common;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Analitica
 {

@@ -8,6 +8,7 @@ using Pellarex.Tabelle;
 using System;
 using System.Linq;
 using Pellarex.Enum;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Analitica
 {

@@ -95,12 +95,12 @@ namespace Pellarex.Analitica {
             // Only causali that generate a job movement and split as cost are offered. The revenue
             // version below differs only in TipoRipartizione.
             arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.TipoRiparto, Operator.Equal, TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
         }
 
         private void CodCausaleRicavo_BrowserFilter(BrowserFilterArg arg) {
             arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.TipoRiparto, Operator.Equal, TipoRipartoAnalitico.Ricavo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Ricavo));
         }
 
         private void RigheMovimentoAnalitico_CodContoAnalitico_BrowserFilter(BrowserFilterArg arg) {
@@ -117,15 +117,15 @@ namespace Pellarex.Analitica {
             // The OR pattern lets both parameters share the FineValidita-style pairing. Cost rows
             // see jobs set to Commessa or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Commessa));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Entrambi));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Commessa));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         private void RigheMovimentoAnaliticoRicavo_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg) {
             // Revenue rows see jobs set to Ricavo or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Ricavi));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Entrambi));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ricavi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         protected virtual void RigheMovimentoAnaliticoGenericoCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {

@@ -8,6 +8,7 @@ using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using System.Collections.Generic;
 using Pellarex.Magazzino;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.CRM
 {

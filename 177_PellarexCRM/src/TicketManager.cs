@@ -8,6 +8,7 @@ using Pellarex.Vendite;
 using Pellarex.Operativi;
 using Pellarex.Magazzino;
 using Pellarex.CRM;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.CRM
 {
@@ -481,7 +482,7 @@ namespace Pellarex.CRM
                 case "Famiglia" : 
                     if(!string.IsNullOrWhiteSpace(Entity.Famiglia))
                     {
-                        Famiglia famiglia = AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, Entity.Famiglia);
+                        Famiglia famiglia = Pellarex.Magazzino.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, Entity.Famiglia);
                         if(famiglia.IsValid)
                         {
                             Entity.TipologiaProdotto = famiglia.TipologiaProdotto;
@@ -499,13 +500,13 @@ namespace Pellarex.CRM
                 case "ClasseArticolo":
                     if(!string.IsNullOrWhiteSpace(Entity.ClasseArticolo))
                     {
-                        ClasseArticolo classeArticolo = AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.ClasseArticolo);
+                        ClasseArticolo classeArticolo = Pellarex.Magazzino.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.ClasseArticolo);
                         if(classeArticolo.IsValid)
                         {
                             Entity.Famiglia = classeArticolo.Famiglia;
                             if(!string.IsNullOrWhiteSpace(Entity.Famiglia))
                             {
-                                Famiglia famiglia = AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, Entity.Famiglia);
+                                Famiglia famiglia = Pellarex.Magazzino.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, Entity.Famiglia);
                                 if(famiglia.IsValid)
                                 {
                                     Entity.TipologiaProdotto = famiglia.TipologiaProdotto;

@@ -9,6 +9,7 @@ using Pellarex.Magazzino;
 using Pellarex.Servizi;
 using Pellarex.TimeSheet;
 using System.Linq;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.TimeSheet
 {
