@@ -108,13 +108,13 @@ namespace Pellarex.Widgets
 						return " Offerte = @documentoSelezionato";
 					case TipologiaDocumento.ConfermaOrdine:
 						return " OrdiniCliente = @documentoSelezionato";
-					case TipologiaDocumento.Ddt:
+					case TipologiaDocumento.DDTEmesso:
 						return " Ddt = @documentoSelezionato";
 					case TipologiaDocumento.FatturaEmessa:
 						return " Fattura = @documentoSelezionato";
-					case TipologiaDocumento.NotaDiAccredito:
+					case TipologiaDocumento.NotaDiCreditoEmessa:
 						return " NotaAcc = @documentoSelezionato";
-					case TipologiaDocumento.RicFiscale:
+					case TipologiaDocumento.RicevutaFiscale:
 						return " RicFisc = @documentoSelezionato";
 					default:
 						return " 0 = 1";

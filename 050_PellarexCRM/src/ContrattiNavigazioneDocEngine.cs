@@ -184,10 +184,10 @@ namespace Pellarex.CRM
 
             //filtro i documenti di magazzino
             List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessiAFornitore ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.FattureEmesse ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NoteAccreditoEmesse ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevuteFiscali).ToList();
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale).ToList();
 
             // One insert per record. A document reached through several rows is inserted once per
             // record. With no matching documents the table stays empty and the reader still runs.
@@ -223,12 +223,12 @@ namespace Pellarex.CRM
             db.ExecuteCommand(query);
 
             //filtro i documenti contabili
-            List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FattureEmesse ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.FattureEmesseProvvisorie ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NoteAccreditoEmesse ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NoteAccreditoEmesseProvvisorie ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevuteFiscali ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevuteFiscaliProvvisorie ||
+            List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria ||
                                                                                   a.TipoDocumentoLink == (int)TipologiaDocumento.SchedaCommessaEmessa ||
                                                                                   a.TipoDocumentoLink == (int)TipologiaDocumento.SchedaCommessaRicevuta).ToList();
 
@@ -264,12 +264,12 @@ namespace Pellarex.CRM
             db.ExecuteCommand(query);
 
             //filtro i documenti contabili
-            List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FattureEmesse ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.FattureEmesseProvvisorie ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NoteAccreditoEmesse ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NoteAccreditoEmesseProvvisorie ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevuteFiscali ||
-                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevuteFiscaliProvvisorie).ToList();
+            List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessaProvvisoria ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale ||
+                                                                                  a.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscaleProvvisoria).ToList();
 
             foreach (RecordNavigazioneDocumenti doc in docMagazzino)
             {

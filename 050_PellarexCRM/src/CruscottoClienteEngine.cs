@@ -90,7 +90,7 @@ namespace Pellarex.CRM
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioRicevuteFiscali":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevuteFiscali));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevutaFiscale));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioOfferteVendita":
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OffertaDiVendita));
@@ -144,7 +144,7 @@ namespace Pellarex.CRM
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.FatturaEmessa));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioRicevuteFiscaliRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevuteFiscali));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevutaFiscale));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioNoteCreditoEmesseRighe":
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));

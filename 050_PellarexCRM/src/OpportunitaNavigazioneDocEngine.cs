@@ -121,9 +121,9 @@ namespace Pellarex.CRM
             // Only issued and supplier delivery notes, invoices, credit notes and receipts carry
             // stock movements; provisional documents are left out. ToList takes a snapshot before
             // inserting.
-            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ddt || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.DdtFornitore ||
-                                                                                                a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito ||
-                                                                                                a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta).ToList())
+            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.DDTEmesso || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.DDTEmessoAFornitore ||
+                                                                                                a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
+                                                                                                a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaFiscale).ToList())
             {
                 DataParameters dps = new DataParameters();
                 dps.Add(new DataParameter("@IdDoc", DataType.Int, r.IdDocLink));
@@ -148,9 +148,9 @@ namespace Pellarex.CRM
 
             // Unlike accounting entries, due dates also come from Flusso and RienteContabile
             // documents.
-            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaProv ||
-                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCreditoProv ||
-                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaProv ||
+            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessaProvvisoria ||
+                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NotaDiCreditoEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria ||
+                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaFiscale || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria ||
                                                                             a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Flusso || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RienteContabile).ToList())
             {
                 DataParameters dps = new DataParameters();
@@ -176,9 +176,9 @@ namespace Pellarex.CRM
 
             // Provisional invoices, credit notes and receipts are included here, but stock
             // movements leave them out.
-            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaProv ||
-                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCredito || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NoteCreditoProv ||
-                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.Ricevuta || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaProv).ToList())
+            foreach (RecordNavigazioneDocumenti r in documenti.Where(a => a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.FatturaEmessaProvvisoria ||
+                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NotaDiCreditoEmessa || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria ||
+                                                                            a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaFiscale || a.TipoDocumentoLink == (int)Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria).ToList())
             {
                 DataParameters dps = new DataParameters();
                 dps.Add(new DataParameter("@IdDoc", DataType.Int, r.IdDocLink));

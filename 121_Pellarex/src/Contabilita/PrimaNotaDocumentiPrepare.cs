@@ -157,7 +157,7 @@ namespace Pellarex.Contabilita
             else
             {
                 // Se è stato emesso un ordine di tipo prepagato non devo inserire la riga cliente, dovrò farlo quando verrà creata la fattura
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
                 {
                     // A fully paid order is posted as customer Dare against
                     // ContoPagamentoAnticipato Avere for the full total, so the two rows balance
@@ -210,7 +210,7 @@ namespace Pellarex.Contabilita
 
             // A fully paid customer order stops here. It gets no analytic movements, contra rows,
             // expenses, automatic closures, accruals or balance adjustment.
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
             {
                 AggiungiRigheGiroconti();
                 mPrimaNotaEntity.CalcolaTotali();
@@ -447,7 +447,7 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("@TipoDocumentoEffettivo", DataType.Int, tipoDocumentoCollegato));
             parameters.Add(new DataParameter("@PagatoAnticipato", DataType.Int, TipoSituazionePagamentoOrdini.PagatoAnticipato));
 
-            if (tipoDocumentoCollegato == TipologiaDocumento.Ordine_Cliente)
+            if (tipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente)
             {
                 // The alias IdDocumento gives both queries the same column name, which is read
                 // below.
@@ -836,7 +836,7 @@ namespace Pellarex.Contabilita
             mPrimaNotaEntity.CausaleContabile = mDocumentoOperativoEntity.ProprietaEDI.CausaleContabile;
             mPrimaNotaEntity.SetCausale(mDocumentoOperativoEntity.ProprietaEDI.CausaleContabileEDI, true);
 
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
             {
                 // For a prepaid order, these dates are written onto the source document, not the
                 // entry. The caller's document keeps the payment date afterwards, and the entry's
@@ -915,7 +915,7 @@ namespace Pellarex.Contabilita
             mPrimaNotaEntity.IdDocumentoCollegato = mDocumentoOperativoEntity.IdDocumento;
             // Customer orders use the provisional sezionale from the sales properties instead of
             // the document's own.
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
                 mPrimaNotaEntity.SezionaleIva = mDocumentoVenditaEntity.ProprietaVenditaEDI.SezionaleContabileProvvisorie;
             }
@@ -944,7 +944,7 @@ namespace Pellarex.Contabilita
             // Orders keep the provisional or definitive status they arrived with. mDocDefPNProv
             // must be computed before the status is overwritten, because it compares the old entry
             // state with the document.
-            if (mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.Ordine_Cliente)
+            if (mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente)
             {
                 if (!mDocumentoOperativoEntity.Provvisoria && mPrimaNotaEntity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Provvisoria)
                     mDocDefPNProv = true;
@@ -1781,7 +1781,7 @@ namespace Pellarex.Contabilita
                 // For a fully paid customer order, this is the same reference registry whose
                 // account FillPrimaNotaEntity picked for the customer row, so account and
                 // IdAnagrafica stay consistent.
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
                 {
                     rigaContabile.IdAnagrafica = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento;
                 }
