@@ -25,9 +25,9 @@ namespace Pellarex.DistintaBase
 
             switch (iEDIParam.TipoFamigliaDocumento)
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     return typeof(EsplosioneDistintaBaseEntityDataInfoVendita);
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return typeof(EsplosioneDistintaBaseEntityDataInfoAcquisto);
                 case TipoFamigliaDocumento.Magazzino:
                     return typeof(EsplosioneDistintaBaseEntityDataInfoMagazzino);
@@ -74,12 +74,12 @@ namespace Pellarex.DistintaBase
                     iResult = iEsplosioneDistintaBaseDataLayer.EsplodiDistintaBase(iParamEntity);
 
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
 
                     iResult = iEsplosioneDistintaBaseDataLayer.EsplodiDistintaBaseKit(iParamEntity);
 
                     break;
-                case TipoDistintaBase.Bundle:
+                case TipoDistintaBase.DistintaBaseBundle:
 
                     iResult = iEsplosioneDistintaBaseDataLayer.EsplodiDistintaBaseBundle(iParamEntity);
 
@@ -107,10 +107,10 @@ namespace Pellarex.DistintaBase
 
             switch (iParamEntity.TipoFamigliaDocumento)
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     iEDIInstance = new EsplosioneDistintaBaseEntityDataInfoVendita();
                     break;
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     iEDIInstance = new EsplosioneDistintaBaseEntityDataInfoAcquisto();
                     break;
                 case TipoFamigliaDocumento.Magazzino:

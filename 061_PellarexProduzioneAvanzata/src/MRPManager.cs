@@ -770,7 +770,7 @@ namespace Pellarex.ProduzioneAvanzata
 			switch (rigaProposta.TipoProvenienza)
 			{
 				case TipoProvenienza.OrdiniFornitoreDaFabbisogni:
-					tipoFamiglia = TipoFamigliaDocumento.DocumentiDiAcquisto;
+					tipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 					if (Entity.GeneraOrdiniFornitore)
 					{
 						codiceProprieta = Entity.CodiceProprieta_OF;
@@ -781,7 +781,7 @@ namespace Pellarex.ProduzioneAvanzata
 					}
 					break;
 				case TipoProvenienza.OrdiniLavorazioneDaFabbisogni:
-					tipoFamiglia = TipoFamigliaDocumento.DocumentiDiAcquisto;
+					tipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 					codiceProprieta = Entity.CodiceProprieta_OLT;
 					break;
 			}
@@ -1177,7 +1177,7 @@ namespace Pellarex.ProduzioneAvanzata
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_OP))
 			{
 				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_OP));
-				arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Distinta));
+				arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
 			}
 		}
 
@@ -1271,7 +1271,7 @@ namespace Pellarex.ProduzioneAvanzata
 					case TipologiaDocumento.OrdiniLavorazione:
 						ClientCommand.ShowCard("OrdineLavorazione", rigaEsitoPositivoMRP.IdDocumento);
 						break;
-					case TipologiaDocumento.RichiestaAcquisto:
+					case TipologiaDocumento.RichiestaDiAcquisto:
 						ClientCommand.ShowCard("RichiesteAcquisto", rigaEsitoPositivoMRP.IdDocumento);
 						break;
 				}

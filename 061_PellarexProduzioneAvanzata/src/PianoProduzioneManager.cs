@@ -80,9 +80,9 @@ namespace Pellarex.ProduzioneAvanzata
                         // Stock figures are computed at the application date of the current user
                         // context.
                         cruscottoParam.DataCalcolo = UserContext.Current.DataApplicazione;
-                        Magazzino.CruscottoArticoliEntity cruscottoEntity = this.mServerCommand.GetEntity<Magazzino.CruscottoArticoliEntity>(Common.ItemName.MonitorArticoli, cruscottoParam);
+                        Magazzino.CruscottoArticoliEntity cruscottoEntity = this.mServerCommand.GetEntity<Magazzino.CruscottoArticoliEntity>(Common.ItemName.CruscottoArticoli, cruscottoParam);
                         Deposito dep = Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, rigaOutput.Deposito);
-                        this.ClientCommand.ShowDataView(Common.ItemName.MonitorArticoli, cruscottoEntity);
+                        this.ClientCommand.ShowDataView(Common.ItemName.CruscottoArticoli, cruscottoEntity);
                     }
                     break;
             }
@@ -158,12 +158,12 @@ namespace Pellarex.ProduzioneAvanzata
                     ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.ConfermaOrdineCliente), idDocumento);
                     break;
 
-                case Pellarex.Enum.TipologiaDocumento.OrdineFornitore:
-                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineFornitore), idDocumento);
+                case Pellarex.Enum.TipologiaDocumento.OrdineAFornitore:
+                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineAFornitore), idDocumento);
                     break;
 
-                case Pellarex.Enum.TipologiaDocumento.RichiestaAcquisto:
-                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.RichiestaAcquisto), idDocumento);
+                case Pellarex.Enum.TipologiaDocumento.RichiestaDiAcquisto:
+                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.RichiestaDiAcquisto), idDocumento);
                     break;
 
                 case Pellarex.Enum.TipologiaDocumento.OrdineProduzione:
@@ -174,8 +174,8 @@ namespace Pellarex.ProduzioneAvanzata
                     ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.PropostaLanciata), idDocumento);
                     break;
 
-                case Pellarex.Enum.TipologiaDocumento.OrdineContoLavoro:
-                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineContoLavoro), idDocumento);
+                case Pellarex.Enum.TipologiaDocumento.OrdineLavorazione:
+                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineLavorazione), idDocumento);
                     break;
             }
         }

@@ -55,8 +55,8 @@ namespace Pellarex.Terzisti
         {
             base.ImpostaTipiDocumento();
 
-            Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTEmessiAFornitore;
-            Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineDiLavorazione;
+            Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTEmessoAFornitore;
+            Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineLavorazione;
         }
 
         protected override void CompilaTestaDestinazione()
@@ -111,7 +111,7 @@ namespace Pellarex.Terzisti
         {
             // Only Materia1 rows not flagged DaFatturare go on the delivery note. Finished
             // products and billable rows are left out.
-            foreach (var riga in mEntitySorgente.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materia1 && !a.DaFatturare))
+            foreach (var riga in mEntitySorgente.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.MateriaPrima && !a.DaFatturare))
             {
                 CreaRigaDocumento<R>(riga);
             }

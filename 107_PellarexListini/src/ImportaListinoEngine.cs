@@ -269,12 +269,12 @@ namespace Pellarex.Listini
             parameters.Add(new DataParameter("@IdListino", DataType.Int, 0));
             parameters.Add(new DataParameter("@IdValidita", DataType.Int, 0));
 
-            TempTable tableRigheArticoliLetti = CreateTempTable<RigaArticoloImportatoListini>("RigheArticoliLetti", dl.GetSqlStringCommand(ListinoDataLayer.SQL_LETTURA_RIGHE_SIMULAZIONE_IMPORTAZIONE_LISTINI, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
+            TempTable tableRigheArticoliLetti = CreateTempTable<RigaArticoloImportatoListini>("RigheArticoliLetti", dl.GetSqlStringCommand(SqlCommand.ReadArticoliImportazione, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
             result.Data.Add(tableRigheArticoliLetti);
             
             string campoUnitaMisura = string.Empty;
 
-            if (Entity.TipoListino == TipoListino.Vendita || Entity.TipoListino == TipoListino.Cliente)
+            if (Entity.TipoListino == TipoListino.AziendaleCliente || Entity.TipoListino == TipoListino.AnagraficoCliente)
             {
                 campoUnitaMisura = "CodUnMisVend";
             }
@@ -443,7 +443,7 @@ namespace Pellarex.Listini
             parameters.Add(new DataParameter("@IdValidita", DataType.Int, Entity.IdValidita));
 
             //Copio il controlli importazione in una tabella temp
-            TempTable tableRigheSimulazione = CreateTempTable<RigaSimulazioneImportazione>("RigheSimulazione", dl.GetSqlStringCommand(ListinoDataLayer.SQL_LETTURA_RIGHE_SIMULAZIONE_IMPORTAZIONE_LISTINI, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
+            TempTable tableRigheSimulazione = CreateTempTable<RigaSimulazioneImportazione>("RigheSimulazione", dl.GetSqlStringCommand(SqlCommand.ReadArticoliImportazione, TempTablePlaceHolder, string.Empty, string.Empty), parameters);
 
             sql.Clear();
             // Adds to the simulation each read row whose code is not already in it, so a code
@@ -653,7 +653,7 @@ namespace Pellarex.Listini
                 {
                     AnagraficaProdottiOperativiEntity anagraficaArticolo = CreateEngine<AnagraficaProdottiOperativiEngine>("AnagraficaArticoli").ExecuteReadFromTemplate<AnagraficaProdottiOperativiEntity>(Entity.TemplateNameArticolo);
                     DataParameter parameter;
-                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.Cliente || Entity.TipoListino == Pellarex.Enum.TipoListino.Vendita)
+                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.AnagraficoCliente || Entity.TipoListino == Pellarex.Enum.TipoListino.AziendaleCliente)
                     {
                         parameter = new DataParameter("UnitaMisuraArticolo", DataType.String, anagraficaArticolo.UnitaMisuraVendite);
                         StringBuilder sqlcmd = new StringBuilder();
@@ -679,7 +679,7 @@ namespace Pellarex.Listini
                 {
                     AnagraficaProdottiOperativiEntity anagraficaArticolo = CreateEngine<AnagraficaProdottiOperativiEngine>("AnagraficaServizi").ExecuteReadFromTemplate<AnagraficaProdottiOperativiEntity>(Entity.TemplateNameServizio);
                     DataParameter parameter;
-                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.Cliente || Entity.TipoListino == Pellarex.Enum.TipoListino.Vendita)
+                    if (Entity.TipoListino == Pellarex.Enum.TipoListino.AnagraficoCliente || Entity.TipoListino == Pellarex.Enum.TipoListino.AziendaleCliente)
                     {
                         parameter = new DataParameter("UnitaMisuraServizio", DataType.String, anagraficaArticolo.UnitaMisuraVendite);
                         StringBuilder sqlcmd = new StringBuilder();

@@ -38,7 +38,7 @@ namespace Pellarex.DistintaBase
                 {
                     // Only production and design bills have a revision and a valuation type to
                     // default from the bill.
-                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                     {
                         // A zero revision means none was chosen, so the revision found on the bill
                         // is used.
@@ -92,7 +92,7 @@ namespace Pellarex.DistintaBase
             // Scrap documents and supplier orders always carry values, because the explosion below
             // prices their component rows. This happens even when the explosion parameters say
             // otherwise.
-            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Sfrido || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Sfrido || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito = true;
             }
@@ -230,7 +230,7 @@ namespace Pellarex.DistintaBase
 
             // Phases are read only for production and design bills. For kits and bundles the list
             // stays empty, so no phase rows are produced.
-            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
             {
                 righeEsplosioneFasiDistintaBaseEntities = DataDBFactory.DBCreate().ExecuteRead<List<RigaEsplosioneFasiDistintaBaseEntity>>(string.Format("SELECT * FROM {0} Order By OrdId", esplosioneDistintaBaseParamEntity.FasiDistintaBase.TableName));
             }
@@ -244,14 +244,14 @@ namespace Pellarex.DistintaBase
 
             switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
             {
-                case (TipoFamigliaDocumento.Vendite):
+                case (TipoFamigliaDocumento.CicloAttivo):
                     // Every branch yields the same empty list of the base type, since the typed
                     // source list is empty. Only the result object differs by family. The code
                     // below relies on the family being one of these five.
                     righeResult = (List<RigaDocumentoBaseResult>)new List<RigaDocumentoVenditaResult>().Cast<RigaDocumentoBaseResult>().ToList();
                     result = new EsplosioneDistintaBaseResultVendite();
                     break;
-                case (TipoFamigliaDocumento.Acquisti):
+                case (TipoFamigliaDocumento.CicloPassivo):
                     righeResult = (List<RigaDocumentoBaseResult>)new List<RigaDocumentoAcquistoResult>().Cast<RigaDocumentoBaseResult>().ToList();
                     result = new EsplosioneDistintaBaseResultAcquisto();
                     break;
@@ -286,7 +286,7 @@ namespace Pellarex.DistintaBase
 
                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                 {
-                    case (TipoFamigliaDocumento.Vendite):
+                    case (TipoFamigliaDocumento.CicloAttivo):
 
                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
                         ((RigaDocumentoVenditeParamEntity)parameterResult).TipoDocumentoPrepagati = esplosioneDistintaBaseParamEntity.TipoDocumentoPrepagati;
@@ -295,11 +295,11 @@ namespace Pellarex.DistintaBase
                         // The finished product becomes a descriptive row when
                         // TrasformaProdottoFinitoComeNota is set. This applies to production,
                         // design and bundle bills, but not kits.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota)
                             {
-                                ((RigaDocumentoVenditaResult)rigaResult).TipoRiga = TipoRigaDocumento.Descrittiva;
+                                ((RigaDocumentoVenditaResult)rigaResult).TipoRiga = TipoRigaDocumento.Nota;
                             }
                         }
 
@@ -307,7 +307,7 @@ namespace Pellarex.DistintaBase
 
                         // Kit and bundle parents do not move stock; their components do. Other
                         // bill types keep the parent as a warehouse row.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoVenditaResult)rigaResult).IsRigaDiMagazzino = false;
                         }
@@ -318,7 +318,7 @@ namespace Pellarex.DistintaBase
 
                         // Only non-bundle parents are reopened here. A bundle parent keeps the
                         // closed flag it came with.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = false;
                         }
@@ -331,7 +331,7 @@ namespace Pellarex.DistintaBase
                         ((RigaDocumentoVenditaResult)rigaResult).CausaleAnalitica = esplosioneDistintaBaseParamEntity.CausaleAnalitica;
 
                         break;
-                    case (TipoFamigliaDocumento.Acquisti):
+                    case (TipoFamigliaDocumento.CicloPassivo):
 
                         // The purchase factory receives the bill code, revision and explosion flag
                         // before the row is built, so these must be set before the call.
@@ -341,17 +341,17 @@ namespace Pellarex.DistintaBase
                         ((RigaDocumentoAcquistiParamEntity)parameterResult).EsplosioneDistintaBase = true;
                         rigaResult = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(AlbeTor, (RigaDocumentoAcquistiParamEntity)parameterResult);
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota)
                             {
-                                ((RigaDocumentoAcquistoResult)rigaResult).TipoRiga = TipoRigaDocumento.Descrittiva;
+                                ((RigaDocumentoAcquistoResult)rigaResult).TipoRiga = TipoRigaDocumento.Nota;
                             }
                         }
 
                         ((RigaDocumentoAcquistoResult)rigaResult).IdRevisioneSemilavorato = esplosioneDistintaBaseParamEntity.IdRevisione;
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoAcquistoResult)rigaResult).IsRigaDiMagazzino = false;
                         }
@@ -360,7 +360,7 @@ namespace Pellarex.DistintaBase
                             ((RigaDocumentoAcquistoResult)rigaResult).IsRigaDiMagazzino = true;
                         }
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = false;
                         }
@@ -373,7 +373,7 @@ namespace Pellarex.DistintaBase
                         // A valued production or design bill sets the parent's unit value as the
                         // bill value per unit. For example, 150 over 3 gives 50. A zero quantity
                         // keeps the whole value to avoid dividing by zero.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
@@ -393,7 +393,7 @@ namespace Pellarex.DistintaBase
 
                         // The costing type is copied only when the finished product is valued.
                         // Otherwise the factory's value stays.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
@@ -419,7 +419,7 @@ namespace Pellarex.DistintaBase
                         ((RigaMovimentoResult)rigaResult).SottoCommessa = esplosioneDistintaBaseParamEntity.SottoCommessa;
                         ((RigaMovimentoResult)rigaResult).CausaleAnalitica = esplosioneDistintaBaseParamEntity.CausaleAnalitica;
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
@@ -516,7 +516,7 @@ namespace Pellarex.DistintaBase
 
                 // Value, costing type and revision are carried only for production and design
                 // bills. Kits and bundles leave them at their defaults.
-                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                 {
                     if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                     {
@@ -573,14 +573,14 @@ namespace Pellarex.DistintaBase
             // is applied to every component row below.
             switch (esplosioneDistintaBaseParamEntity.TipoDistintaBase)
             {
-                case TipoDistintaBase.Produzione:
-                case TipoDistintaBase.Progettazione:
+                case TipoDistintaBase.DistintaBase:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     esplosioneDistintaBaseParamEntity.NonStampa = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.NonStampaElementiDistintaBase;
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     esplosioneDistintaBaseParamEntity.NonStampa = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.NonStampaElementiKit;
                     break;
-                case TipoDistintaBase.Bundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     esplosioneDistintaBaseParamEntity.NonStampa = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.NonStampaElementiBundle;
                     break;
             }
@@ -593,7 +593,7 @@ namespace Pellarex.DistintaBase
             Deposito depositoC = new Deposito();
             // Purchase properties and the supplier record are loaded only for purchases. The casts
             // to ProprietaDocumentoAcquisto below are reached only in that family.
-            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.Acquisti)
+            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.CicloPassivo)
             {
                 proprieta = AlbeTorCommon.GetProprietaDocumentoAcquisto(AlbeTor, esplosioneDistintaBaseParamEntity.Proprieta);
                 // A zero IdAnagrafica skips the lookup, so the empty record stays invalid and no
@@ -624,7 +624,7 @@ namespace Pellarex.DistintaBase
                 {
                     switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                     {
-                        case (TipoFamigliaDocumento.Vendite):
+                        case (TipoFamigliaDocumento.CicloAttivo):
 
                             ((RigaDocumentoVenditeParamEntity)parameterResult).TipoRiga = righe.TipoRigaDocumento;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).TipoDocumentoPrepagati = esplosioneDistintaBaseParamEntity.TipoDocumentoPrepagati;
@@ -656,7 +656,7 @@ namespace Pellarex.DistintaBase
                             // Kit components carry no price or discount, so the kit's price stays
                             // on the parent row. In customer orders and quotes they are also
                             // closed manually, so that they are not processed on their own.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                             {
                                 ((RigaDocumentoVenditaResult)rigaResult).PrezziProdotto.ValoreUnitario = 0;
                                 ((RigaDocumentoVenditaResult)rigaResult).PrezziProdotto.Sconto1 = 0;
@@ -670,7 +670,7 @@ namespace Pellarex.DistintaBase
 
                                 // Only customer orders and quotes close kit rows. Other sales
                                 // documents leave them open.
-                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
+                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
                                 {
                                     ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = true;
                                 }
@@ -678,14 +678,14 @@ namespace Pellarex.DistintaBase
 
                             // Bundle components are only flagged here. Their prices are set by the
                             // split after the loop, when enabled.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                             {
                                 ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
                             }
 
                             ((RigaDocumentoVenditaResult)rigaResult).NonStampa = esplosioneDistintaBaseParamEntity.NonStampa;
                             break;
-                        case (TipoFamigliaDocumento.Acquisti):
+                        case (TipoFamigliaDocumento.CicloPassivo):
 
                             // In a conto lavoro progressive work order, a component from external
                             // provenance becomes a conto lavoro phase row instead of its own row
@@ -709,9 +709,9 @@ namespace Pellarex.DistintaBase
                             // Supplier orders of production or design bills carry the bill and
                             // revision references on each component. Valued bills also carry the
                             // link's unit value.
-                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                             {
-                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                 {
                                     ((RigaDocumentoAcquistiParamEntity)parameterResult).IdRevisioneDistintaBase = esplosioneDistintaBaseParamEntity.IdRevisione;
                                     ((RigaDocumentoAcquistiParamEntity)parameterResult).IdRevisioneSemilavorato = righe.IdRevisioneSemilavorato;
@@ -744,15 +744,15 @@ namespace Pellarex.DistintaBase
                             // For supplier orders, the link's costing type and unit value override
                             // what the factory computed. PreparaDefaultEsplosioneDistintaBase
                             // always values these documents.
-                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).TipoValorizzazioneCosto = righe.TipoValorizzazione;
                                 ((RigaDocumentoAcquistoResult)rigaResult).ValoreUnitario = righe.ValoreLegameUnitario;
                             }
 
-                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                             {
-                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                 {
                                     // Internally sourced components are marked for invoicing in
                                     // supplier orders of production or design bills.
@@ -775,17 +775,17 @@ namespace Pellarex.DistintaBase
 
                             // In supplier orders and order requests, kit components are closed
                             // manually. In other purchase documents they are only flagged.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).ElementoDiKit = true;
 
-                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
+                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
                                 {
                                     ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = true;
                                 }
                             }
 
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).ElementoDiBundle = true;
                             }
@@ -807,7 +807,7 @@ namespace Pellarex.DistintaBase
 
                             // Only valued production or design bills pass the link value to the
                             // movement.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                             {
                                 if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                                 {
@@ -937,7 +937,7 @@ namespace Pellarex.DistintaBase
                 // The split runs after every component row exists and before any phase row is
                 // added. Phase rows only exist for production or design bills, so they never take
                 // part in a bundle split.
-                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                 {
                     if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.RipartisciPrezzoProdottoFinito)
                     {
@@ -988,19 +988,19 @@ namespace Pellarex.DistintaBase
                         rigaResultBase.GeneraDettagli = righe.GeneraDettagli;
                         // External phases take their unit cost from the phase cost, replacing the
                         // general unit cost set above.
-                        if (righe.TipoFase == TipoFaseProduzione.FaseEsterna)
+                        if (righe.TipoFase == TipoFaseProduzione.Esterna)
                         {
                             rigaResultBase.CostoUnitario = righe.CostoFaseUnitario;
                         }
                         // Labour and machining costs always come from the row. The master-record
                         // costs are added only for internal phases without hourly costs, and for
                         // setup phases.
-                        if ((righe.TipoFase == TipoFaseProduzione.FaseInterna || righe.TipoFase == TipoFaseProduzione.Attrezzaggio) && righe.CostiOrari)
+                        if ((righe.TipoFase == TipoFaseProduzione.Interna || righe.TipoFase == TipoFaseProduzione.Attrezzaggio) && righe.CostiOrari)
                         {
                             rigaResultBase.CostoManodopera = righe.CostoManodopera;
                             rigaResultBase.CostoLavorazione = righe.CostoLavorazione;
                         }
-                        else if (righe.TipoFase == TipoFaseProduzione.FaseInterna)
+                        else if (righe.TipoFase == TipoFaseProduzione.Interna)
                         {
                             rigaResultBase.CostoManodoperaAnagrafico = anagFase.CostoManodopera;
                             rigaResultBase.CostoLavorazioneAnagrafico = anagFase.CostoLavoroMacchina;
@@ -1036,14 +1036,14 @@ namespace Pellarex.DistintaBase
 
                     // Only production and design bills add phase rows to sales and purchase
                     // documents. Warehouse movements never get them.
-                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                     {
                         if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento != TipoFamigliaDocumento.Magazzino)
                         {
                             // Conto lavoro comes from the purchase properties. For sales it stays
                             // false, so FiltraFasi lets no internal phase through in that family.
                             bool contolavoro = false;
-                            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.Acquisti)
+                            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.CicloPassivo)
                             {
                                 contolavoro = ((ProprietaDocumentoAcquisto)proprieta).ContoLavoro;
                             }
@@ -1066,10 +1066,10 @@ namespace Pellarex.DistintaBase
 
                                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                                 {
-                                    case (TipoFamigliaDocumento.Vendite):
+                                    case (TipoFamigliaDocumento.CicloAttivo):
                                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
 
-                                        ((RigaDocumentoVenditeParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Fase;
+                                        ((RigaDocumentoVenditeParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Lavorazione;
                                         parameterResult.Articolo = righe.CodiceFase;
                                         parameterResult.UnitaMisura = righe.UnitaMisura;
                                         parameterResult.Quantita = Decimal.Round(righe.Quantita, precisioneQ);
@@ -1077,20 +1077,20 @@ namespace Pellarex.DistintaBase
 
                                         rigaResult = AlbeTorVendite.GetRigaDocumentoVenditaResult(AlbeTor, (RigaDocumentoVenditeParamEntity)parameterResult);
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiKit = true;
 
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
                                             {
                                                 ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = true;
                                             }
                                         }
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
                                             {
                                                 ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = true;
                                             }
@@ -1098,10 +1098,10 @@ namespace Pellarex.DistintaBase
 
                                         ((RigaDocumentoVenditaResult)rigaResult).NonStampa = esplosioneDistintaBaseParamEntity.NonStampa;
                                         break;
-                                    case (TipoFamigliaDocumento.Acquisti):
+                                    case (TipoFamigliaDocumento.CicloPassivo):
                                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
 
-                                        ((RigaDocumentoAcquistiParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Fase;
+                                        ((RigaDocumentoAcquistiParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Lavorazione;
                                         parameterResult.Articolo = righe.CodiceFase;
                                         parameterResult.UnitaMisura = righe.UnitaMisura;
                                         parameterResult.Quantita = Decimal.Round(righe.Quantita, precisioneQ);
@@ -1109,7 +1109,7 @@ namespace Pellarex.DistintaBase
                                         // Phase rows in valued production or design purchases take
                                         // the phase unit cost. Otherwise the shared entity's value
                                         // is whatever was written to it last.
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                         {
                                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                                             {
@@ -1121,20 +1121,20 @@ namespace Pellarex.DistintaBase
 
                                         rigaResult = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(AlbeTor, (RigaDocumentoAcquistiParamEntity)parameterResult);
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiKit = true;
 
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
                                             {
                                                 ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = true;
                                             }
                                         }
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
                                             {
                                                 ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = true;
                                             }
@@ -1162,7 +1162,7 @@ namespace Pellarex.DistintaBase
 
                 // The result tells the caller whether to turn the finished product into a note.
                 // Kits never do.
-                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                 {
                     result.TrasformaArticoloInNota = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota;
                 }
@@ -1191,7 +1191,7 @@ namespace Pellarex.DistintaBase
             {
                 if (riga.TipoFase == TipoFaseProduzione.Nessuno)
                 {
-                    return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.FaseInterna) && contoLavoro;
+                    return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.Interna) && contoLavoro;
                 }
                 return true;
             }
@@ -1199,11 +1199,11 @@ namespace Pellarex.DistintaBase
             {
                 // External phases are kept whatever the document type, because they are what gets
                 // bought or billed.
-                if (riga.TipoFase == TipoFaseProduzione.FaseEsterna)
+                if (riga.TipoFase == TipoFaseProduzione.Esterna)
                 {
                     return true;
                 }
-                return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.FaseInterna) && contoLavoro;
+                return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.Interna) && contoLavoro;
             }
         }
 
@@ -1305,13 +1305,13 @@ namespace Pellarex.DistintaBase
 
             switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
             {
-                case TipoFamigliaDocumento.Vendite:
+                case TipoFamigliaDocumento.CicloAttivo:
                     // A row's weight is its unit price times its quantity per one parent unit. For
                     // example, with parent quantity 2, a row of 4 pieces at 10 gives 10 * (4 / 2)
                     // = 20, and a row of 2 pieces at 30 gives 30 * (2 / 2) = 30, so the sum is 50.
                     sommaPrezziTotali = righeResult.Sum(riga => ((RigaDocumentoVenditaResult)riga).PrezziProdotto.ValoreUnitario * (riga.Quantita / quantitaPadre));
                     break;
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     sommaPrezziTotali = righeResult.Sum(riga => ((RigaDocumentoAcquistoResult)riga).PrezziProdotto.ValoreUnitario * (riga.Quantita / quantitaPadre));
                     break;
 
@@ -1331,10 +1331,10 @@ namespace Pellarex.DistintaBase
 
                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                 {
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         sommaQuantitaTotali = righeResult.Sum(riga => riga.Quantita / quantitaPadre);
                         break;
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         sommaQuantitaTotali = righeResult.Sum(riga => riga.Quantita / quantitaPadre);
                         break;
                 }
@@ -1351,14 +1351,14 @@ namespace Pellarex.DistintaBase
                 {
                     switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                     {
-                        case TipoFamigliaDocumento.Vendite:
+                        case TipoFamigliaDocumento.CicloAttivo:
                             ((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreTemp);
                             // The running total adds the rounded line amount per parent unit, not
                             // the unrounded one. Any difference from rounding is left for the
                             // correction after the loop.
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
-                        case TipoFamigliaDocumento.Acquisti:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             ((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreTemp);
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
@@ -1377,14 +1377,14 @@ namespace Pellarex.DistintaBase
                 {
                     switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                     {
-                        case TipoFamigliaDocumento.Vendite:
+                        case TipoFamigliaDocumento.CicloAttivo:
                             ((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * valoreTemp);
                             // The new unit price is rounded with the document currency's rule
                             // before it is added up. The sum therefore reflects what the document
                             // will actually show.
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
-                        case TipoFamigliaDocumento.Acquisti:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             ((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * valoreTemp);
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
@@ -1405,10 +1405,10 @@ namespace Pellarex.DistintaBase
             {
                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                 {
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         ((RigaDocumentoVenditaResult)righeResult.FirstOrDefault()).PrezziProdotto.ValoreUnitario += cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreRestanteDaAggiungere / (((RigaDocumentoVenditaResult)righeResult.FirstOrDefault()).Quantita / quantitaPadre));
                         break;
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         ((RigaDocumentoAcquistoResult)righeResult.FirstOrDefault()).PrezziProdotto.ValoreUnitario += cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreRestanteDaAggiungere / (((RigaDocumentoAcquistoResult)righeResult.FirstOrDefault()).Quantita / quantitaPadre));
                         break;
                 }

@@ -46,7 +46,7 @@ namespace Pellarex.Importatore
                         sql.Append("LEFT JOIN PRDDistintaTesta ON R.CodArt = PRDDistintaTesta.CodDistinta ");
                         sql.Append("WHERE R.IdDoc = @IdDoc AND R.IdRiga = @RigaCollegata ");
                         // Only the source family decides which row table is read.
-                        sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
+                        sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
 
                         DataParameters paramters = new DataParameters();
                         paramters.Add(new DataParameter("@IdDoc", DataType.Int, dr.GetField<int>("IdDoc")));
@@ -62,10 +62,10 @@ namespace Pellarex.Importatore
                             Tipo = dtRigaPadre.Rows[0].GetField<TipoDistintaBase>("TipoDistinta");
                             switch (dtRigaPadre.Rows[0].GetField<TipoDistintaBase>("TipoDistinta"))
                             {
-                                case TipoDistintaBase.Kit:
+                                case TipoDistintaBase.DistintaBaseKit:
                                     dr["ElementoDiKit"] = true;
                                     break;
-                                case TipoDistintaBase.Bundle:
+                                case TipoDistintaBase.DistintaBaseBundle:
                                     dr["ElementoDiBundle"] = true;
                                     break;
                             }
@@ -77,10 +77,10 @@ namespace Pellarex.Importatore
                     {
                         switch (Tipo)
                         {
-                            case TipoDistintaBase.Kit:
+                            case TipoDistintaBase.DistintaBaseKit:
                                 dr["ElementoDiKit"] = true;
                                 break;
-                            case TipoDistintaBase.Bundle:
+                            case TipoDistintaBase.DistintaBaseBundle:
                                 dr["ElementoDiBundle"] = true;
                                 break;
                         }
@@ -113,7 +113,7 @@ namespace Pellarex.Importatore
             // tempTableRighe is concatenated as a table name, so it must be a plain identifier.
             // Any IsSelected value other than No counts as selected.
             sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON ATTDocRighe.IdDoc = TempTableRighe.IdDoc AND ATTDocRighe.IdRiga = TempTableRighe.IdRiga ");
-            sql.Append("AND TempTableRighe.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("AND TempTableRighe.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
 
             sql.Append("WHERE ");
             sql.Append("((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0))");
@@ -155,19 +155,19 @@ namespace Pellarex.Importatore
             sql.Append("INNER JOIN {R} R ON DR.IdDoc = R.IdDoc AND DR.IdRiga = R.IdRiga ");
             sql.Append("INNER JOIN {DE} DE ON DM.IdDoc = DE.IdDoc AND DM.IdRiga = DE.IdRiga AND DM.NrDettaglio = DE.NrDettaglio ");
             sql.Append("AND DM.NrDettaglioMov = DE.NrDettaglioMov ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 // Components come along with their selected parent: a row matches when its own
                 // IdRiga or its LinkCodArtPadre is a selected temp row. If both are selected, the
                 // same movement matches twice, and the DISTINCT above collapses it.
                 sql.Append("AND (R.IdRiga = TempTableRighe.IdRiga OR R.LinkCodArtPadre = TempTableRighe.IdRiga) ");
-                sql.Append("AND TempTableRighe.IsSelected < > " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected < > " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
             else
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc AND R.IdRiga = TempTableRighe.IdRiga ");
-                sql.Append("AND TempTableRighe.IsSelected <> " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
             sql.Append("LEFT OUTER JOIN MAGAnagraficaLotti AL ON DM.IdLotto = AL.IdLotto ");
             sql.Append("LEFT OUTER JOIN MAGAnagraficaMatricole AM ON DM.IdMatricola = AM.IdMatricola ");
@@ -189,7 +189,7 @@ namespace Pellarex.Importatore
 
             // Only open fulfilment details are read.
             sql.Append("AND DE.Chiusa = 0 ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta)
             {
                 // A quality-control document going to a purchase invoice leaves out TipoRiga 8 and
                 // rows whose DaFatturare is nonzero. The fulfilment query applies the same filter.
@@ -204,7 +204,7 @@ namespace Pellarex.Importatore
             }
             if (Entity.Source == TipologiaDocumento.ControlloQualita)
             {
-                if (Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
                     sql.Append("AND C.FlagQtaDisponibile = 1 ");
                 // Only detail 1 is carried when a quality-control document goes to a Ddt.
                 if (Entity.Destination == TipologiaDocumento.Ddt)
@@ -213,14 +213,14 @@ namespace Pellarex.Importatore
             // Placeholders are swapped only after the whole text is built, including the
             // conditional parts. "{R}" is not a substring of "{DR}", so the order of these Replace
             // calls does not matter.
-            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
-            sql.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            sql.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
+            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            sql.Replace("{DR}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sql.Replace("{DM}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioMovimentazione" : "PASDocDettaglioMovimentazione");
             DataTable dtRigheDettaglioMovimentazione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioMovimentazione, sql.ToString());
 
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 // Only the in-memory rows change. Components pulled in through LinkCodArtPadre all
                 // end up under detail 1, in line with the NrDettaglio = 1 filter on the fulfilment
@@ -243,16 +243,16 @@ namespace Pellarex.Importatore
             sql.Append("FROM {DE} DE ");
             sql.Append("INNER JOIN {R} R ON DE.IdDoc = r.IdDoc AND ");
             sql.Append("DE.IdRiga = r.IdRiga ");
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc ");
                 sql.Append("AND (R.IdRiga = TempTableRighe.IdRiga OR R.LinkCodArtPadre = TempTableRighe.IdRiga) ");
-                sql.Append("AND TempTableRighe.IsSelected < > " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected < > " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
             else
             {
                 sql.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON r.IdDoc = TempTableRighe.IdDoc AND r.IdRiga = TempTableRighe.IdRiga ");
-                sql.Append("AND TempTableRighe.IsSelected <> " + (short)IsSelected.No + " ");
+                sql.Append("AND TempTableRighe.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             }
 
             sql.Append("WHERE ");
@@ -260,7 +260,7 @@ namespace Pellarex.Importatore
 
             sql.Append("AND DE.Chiusa = 0 ");
 
-            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaDiAcquisto)
+            if (Entity.Source == TipologiaDocumento.ControlloQualita && Entity.Destination == TipologiaDocumento.FatturaRicevuta)
             {
                 sql.Append("AND R.TipoRiga <> 8 AND R.DaFatturare = 0 ");
             }
@@ -275,11 +275,11 @@ namespace Pellarex.Importatore
                 // && binds tighter than ||, so this reads as (FatturaDiAcquisto and terzista) or
                 // Ddt. In the terzista case the movement query keeps every detail and sets
                 // NrDettaglio to 1 in memory instead.
-                if (Entity.Destination == TipologiaDocumento.FatturaDiAcquisto && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
                     sql.Append("AND DE.NrDettaglio = 1 ");
             }
-            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRighe" : "PASDocRighe");
-            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            sql.Replace("{DE}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
             //Carica i dettagli Evasione
             DataTable dtRigheDettaglioEvasione = new DataTable();
             db.ExecuteRead(dtRigheDettaglioEvasione, sql.ToString());
@@ -301,15 +301,15 @@ namespace Pellarex.Importatore
                     break;
 
                 case TipologiaDocumento.NotaDiDebito:
-                case TipologiaDocumento.OrdineDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineDiProduzione:
                 case TipologiaDocumento.ControlloQualita:
                     CampoCodiceNumerazione = "CodClasse";
                     break;
 
-                case TipologiaDocumento.FatturaDiVendita:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.NotaDiCredito:
-                case TipologiaDocumento.FatturaDiAcquisto:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.Bolla:
                     CampoCodiceNumerazione = "CodBollettario";
                     break;
@@ -342,12 +342,12 @@ namespace Pellarex.Importatore
             // document; without it the footer would repeat once per row.
             sql.Append("SELECT DISTINCT {C}.* FROM {C} ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON {C}.IdDoc = TempTable.IdDoc ");
-            sql.Append("WHERE TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
             DataTable dtTestaCode = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocCoda" : "PASDocCoda");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
             db.ExecuteRead(dtTestaCode, sql.ToString());
             return dtTestaCode;
         }
@@ -360,12 +360,12 @@ namespace Pellarex.Importatore
             // of its document.
             sql.Append("SELECT {C}.* FROM {C} ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON {C}.IdDoc = TempTable.IdDoc ");
-            sql.Append("WHERE TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
             DataTable dtTestaCode = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocOfferte" : "PASDocOfferte");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
             db.ExecuteRead(dtTestaCode, sql.ToString());
             return dtTestaCode;
         }
@@ -378,7 +378,7 @@ namespace Pellarex.Importatore
             // qualifying temp row, as there is no DISTINCT.
             sql.Append("SELECT ATTDocPA.* FROM ATTDocPA ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON ATTDocPA.IdDoc = TempTable.IdDoc ");
-            sql.Append("WHERE TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0))");
 
 
@@ -399,7 +399,7 @@ namespace Pellarex.Importatore
             sql.Append("FROM {C} RT ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON RT.IdDoc = TempTable.IdDoc ");
             sql.Append("LEFT JOIN TRAServiziSpedizione ON RT.IdServizio = TRAServiziSpedizione.IdServizio ");
-            sql.Append("WHERE RT.Accorpabile = 0 AND TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE RT.Accorpabile = 0 AND TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0)) ");
             sql.Append("UNION ALL ");
             // Mergeable services are grouped across all selected documents. Two documents with the
@@ -409,7 +409,7 @@ namespace Pellarex.Importatore
             sql.Append("FROM {C} RT ");
             sql.Append("INNER JOIN " + tempTableRighe + " As TempTable ON RT.IdDoc = TempTable.IdDoc ");
             sql.Append("LEFT JOIN TRAServiziSpedizione ON RT.IdServizio = TRAServiziSpedizione.IdServizio ");
-            sql.Append("WHERE RT.Accorpabile = 1 AND TempTable.IsSelected <> " + (short)IsSelected.No + " ");
+            sql.Append("WHERE RT.Accorpabile = 1 AND TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
             sql.Append("AND ((TempTable.QtaDaEvadere = 0 AND TempTable.TipoRiga = 3) OR (TempTable.TipoRiga <> 3 AND TempTable.QtaDaEvadere > 0)) ");
             // The GROUP BY binds to the second SELECT only; UNION ALL keeps the first branch's
             // repeats.
@@ -417,7 +417,7 @@ namespace Pellarex.Importatore
 
             DataTable dtRigheServiziTrasportoTesteConEstensioneIntestatario = new DataTable();
 
-            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo) ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
+            sql.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
             db.ExecuteRead(dtRigheServiziTrasportoTesteConEstensioneIntestatario, sql.ToString());
             return dtRigheServiziTrasportoTesteConEstensioneIntestatario;
         }

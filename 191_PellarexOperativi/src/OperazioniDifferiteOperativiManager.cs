@@ -271,9 +271,9 @@ namespace Pellarex.Operativi
         protected virtual void AbilitaChiusuraDocumento()
         {
             // abilitazione anche per le richieste di offerta a fornitore e per gli ordini passivi
-            if ((Entity.TipoDocumento == TipologiaDocumento.Offerta) 
+            if ((Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita) 
                 || (Entity.TipoDocumento == TipologiaDocumento.Ordine) 
-                || (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaAFornitore)
+                || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore))
             {
                 // Closing is offered only when none of the three operations is selected. Selecting
@@ -298,7 +298,7 @@ namespace Pellarex.Operativi
         {
             // Purchase requests have no counterparty, which matches the RagioneSociale column
             // being hidden for them in ImpostaViewNameNumerazione.
-            Controparte.IsReadOnly = ((Entity.TipoDocumento == TipologiaDocumento.Nessuno) || (Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto));
+            Controparte.IsReadOnly = ((Entity.TipoDocumento == TipologiaDocumento.Nessuno) || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto));
 
             ProprietaDocumento.IsReadOnly = (Entity.TipoDocumento == TipologiaDocumento.Nessuno);
 
@@ -336,7 +336,7 @@ namespace Pellarex.Operativi
             // view name in place.
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
                 case TipologiaDocumento.Ordine:
@@ -345,7 +345,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDT:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
-                case TipologiaDocumento.DDTAFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
                 case TipologiaDocumento.Fattura:
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
-                case TipologiaDocumento.DDTDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
@@ -387,10 +387,10 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.NotaDiCreditoRicevutaProForma:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicProvv";
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     ProprietaDocumento.ViewName = "ProprietaRichDiAcquisto";
                     break;
-                case TipologiaDocumento.RichiestaOffertaAFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     ProprietaDocumento.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
                 default:
@@ -409,7 +409,7 @@ namespace Pellarex.Operativi
             Esito.NegativeControlDescriptor.HiddenColumns.Clear();
             switch (Entity.TipoDocumento)
             {
-                case TipologiaDocumento.Offerta:
+                case TipologiaDocumento.OffertaDiVendita:
                     Numerazione.ViewName = "CodClasseOfferteVendita";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -436,7 +436,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDT:
-                case TipologiaDocumento.DDTAFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -490,7 +490,7 @@ namespace Pellarex.Operativi
                     break;
                 
                 case TipologiaDocumento.DDTRicevuto:
-                case TipologiaDocumento.DDTDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     Numerazione.ViewName = "CodBollettariAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -517,7 +517,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     Numerazione.ViewName = "CodClasseRichiesteDiAcquisto";
 
                     RigheDocumenti.HiddenColumns.Add("RagioneSociale");
@@ -533,7 +533,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                case TipologiaDocumento.OrdineLavorazione:
                     Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -575,7 +575,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
 
-                case TipologiaDocumento.RichiestaOffertaAFornitore:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     Numerazione.ViewName = "CodClasseRichOfferteForn";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -616,7 +616,7 @@ namespace Pellarex.Operativi
             // but the field is read-only in that state anyway.
             if (!String.IsNullOrWhiteSpace(Entity.Commessa))
                 arg.Filters.Add(
-                    new DataParameter(datafield: "CodCommessa", fieldName: "CodCommessa", tableName: "ANAMatriceCommesse", type: DataType.String, op: Operator.Equal, value: Entity.Commessa)
+                    new DataParameter(parameterName: "CodCommessa", fieldName: "CodCommessa", tableName: "ANAMatriceCommesse", fieldType: DataType.String, opType: Operator.Equal, value: Entity.Commessa)
                     );
         }
 
@@ -628,17 +628,17 @@ namespace Pellarex.Operativi
             {
                 List<int> listFamiglia = new List<int>()
                 {
-                    (int) TipoFamigliaDocumento.Vendita,
-                    (int) TipoFamigliaDocumento.Acquisti
+                    (int) TipoFamigliaDocumento.CicloAttivo,
+                    (int) TipoFamigliaDocumento.CicloPassivo
                 };
 
                 arg.Filters.Add(
                     new DataParameter(
-                        datafield: "Famiglia",
+                        parameterName: "Famiglia",
                         fieldName: "Famiglia",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int,
-                        op: Operator.In,
+                        fieldType: DataType.Int,
+                        opType: Operator.In,
                         value: listFamiglia.ToArray()
                         )
                     );
@@ -647,25 +647,25 @@ namespace Pellarex.Operativi
             {
                 arg.Filters.Add(
                 new DataParameter(
-                    datafield: "Famiglia",
+                    parameterName: "Famiglia",
                     fieldName: "Famiglia",
                     tableName: "STDTipologieDocumento",
-                    type: DataType.Int,
-                    op: Operator.Equal,
+                    fieldType: DataType.Int,
+                    opType: Operator.Equal,
                     value: Entity.TipoFamiglia)
                 );
 
                 // Purchase requests are excluded from the purchase family list.
-                if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     arg.Filters.Add(
                     new DataParameter(
-                        datafield: "TipoDocumento",
+                        parameterName: "TipoDocumento",
                         fieldName: "TipoDocumento",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int,
-                        op: Operator.NotEqual,
-                        value: TipologiaDocumento.RichiestaAcquisto)
+                        fieldType: DataType.Int,
+                        opType: Operator.NotEqual,
+                        value: TipologiaDocumento.RichiestaDiAcquisto)
                     );
                 }
             }
@@ -730,47 +730,50 @@ namespace Pellarex.Operativi
                 switch (Entity.TipoDocumento)
                 {
                     // Requests and offers are filtered by year only.
-                    case TipologiaDocumento.RichiestaAcquisto:
-                    case TipologiaDocumento.RichiestaOffertaAFornitore:
-                    case TipologiaDocumento.Offerta:
+                    case TipologiaDocumento.RichiestaDiAcquisto:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                    case TipologiaDocumento.OffertaDiVendita:
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                    datafield: "Anno",
+                                    parameterName: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int,
-                                    op: Operator.Equal,
+                                    tableName: null,
+                                    fieldType: DataType.Int,
+                                    opType: Operator.Equal,
                                     value: anno)
                                 );
                             break;
                         }
                     // Orders are filtered by year only.
                     case TipologiaDocumento.Ordine:
-                    case TipologiaDocumento.OrdineLavorazioneTerzisti:
+                    case TipologiaDocumento.OrdineLavorazione:
                     case TipologiaDocumento.OrdineAFornitore:
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                    datafield: "Anno",
+                                    parameterName: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int,
-                                    op: Operator.Equal,
+                                    tableName: null,
+                                    fieldType: DataType.Int,
+                                    opType: Operator.Equal,
                                     value: anno)
                                 );
                             break;
                         }
                     // Delivery notes are filtered by year only.
                     case TipologiaDocumento.DDT:
-                    case TipologiaDocumento.DDTAFornitore:
-                    case TipologiaDocumento.DDTDaCliente:
+                    case TipologiaDocumento.DDTEmessoAFornitore:
+                    case TipologiaDocumento.DDTRicevutoDaCliente:
                     case TipologiaDocumento.DDTRicevuto:
                         {
                             arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "Anno",
+                                            parameterName: "Anno",
                                             fieldName: "Anno",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            tableName: null,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             break;
@@ -789,10 +792,11 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
@@ -801,10 +805,11 @@ namespace Pellarex.Operativi
                                 // documents.
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "TipoRegistro",
+                                                parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: 2)
                                     );
                             }
@@ -812,10 +817,11 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "CodEsercizio",
+                                            parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            tableName: null,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             }
@@ -831,19 +837,21 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "TipoRegistro",
+                                                parameterName: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: 3)
                                     );
                             }
@@ -851,10 +859,11 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                 new DataParameter(
-                                            datafield: "CodEsercizio",
+                                            parameterName: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int,
-                                            op: Operator.Equal,
+                                            tableName: null,
+                                            fieldType: DataType.Int,
+                                            opType: Operator.Equal,
                                             value: anno)
                                 );
                             }
@@ -872,19 +881,21 @@ namespace Pellarex.Operativi
                             {
                                 arg.Filters.Add(
                                     new DataParameter(
-                                                datafield: "Anno",
+                                                parameterName: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int,
-                                                op: Operator.Equal,
+                                                tableName: null,
+                                                fieldType: DataType.Int,
+                                                opType: Operator.Equal,
                                                 value: anno)
                                     );
 
                                 arg.Filters.Add(
                                    new DataParameter(
-                                               datafield: "TipoRegistro",
+                                               parameterName: "TipoRegistro",
                                                fieldName: "TipoRegIva",
-                                               type: DataType.Int,
-                                               op: Operator.Equal,
+                                               tableName: null,
+                                               fieldType: DataType.Int,
+                                               opType: Operator.Equal,
                                                value: 1)
                                    );                                
                             }
@@ -892,10 +903,11 @@ namespace Pellarex.Operativi
                             {
                             arg.Filters.Add(
                             new DataParameter(
-                                        datafield: "CodEsercizio",
+                                        parameterName: "CodEsercizio",
                                         fieldName: "CodEsercizio",
-                                        type: DataType.Int,
-                                        op: Operator.Equal,
+                                        tableName: null,
+                                        fieldType: DataType.Int,
+                                        opType: Operator.Equal,
                                         value: (int)anno)
                             );
                             }
