@@ -8,6 +8,7 @@ using Pellarex.Tabelle;
 using System;
 using System.Linq;
 using Pellarex.Enum;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Analitica
 {
@@ -103,7 +104,7 @@ namespace Pellarex.Analitica
                 case TipoMovimentoAnalitico.RimodulazioneLavorazione:
                     lavorazione = currentRow.LavorazioneInterna;
                     break;
-                case TipoMovimentoAnalitico.LavorazioniEsterne:
+                case TipoMovimentoAnalitico.LavorazioneEsterna:
                     lavorazione = currentRow.LavorazioneEsterna;
                     break;
             }
@@ -229,7 +230,7 @@ namespace Pellarex.Analitica
                 // when its allocation type matches the causale's (job or cost centre) or is Tutti;
                 // no type filter is added when the causale allows Tutti.
                 arg.Filters.Add(new DataParameter(nameof(ConnectionParameter.TipoRiparto), "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
 
             // Filtro su data documento

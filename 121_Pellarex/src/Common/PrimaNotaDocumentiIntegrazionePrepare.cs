@@ -319,7 +319,7 @@ namespace Pellarex.Common
         {
             // Only the first customer/supplier row of the source is mirrored. With none, no
             // customer row or due item is created.
-            var rigaClienteFornitore = mPrimaNotaDocumentoAcquistiEntity.GetRigheContabili().Where(a => a.TipoRiga == Enum.TipoRigaPrimaNota.ClienteFornitore).FirstOrDefault();
+            var rigaClienteFornitore = mPrimaNotaDocumentoAcquistiEntity.GetRigheContabili().Where(a => a.TipoRiga == Enum.TipoRigaPrimaNota.CliFor).FirstOrDefault();
 
             if (rigaClienteFornitore != null)
             {
@@ -335,14 +335,14 @@ namespace Pellarex.Common
                     // customer row in Dare, and the reverse in the else branch. The side is picked
                     // by the non-zero VB amount. Example: supplier Avere 1220 gives customer Dare
                     // 1220.
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.ClienteFornitore, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, importoValuta, contovaloreValuta, 0, 0);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.CliFor, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, importoValuta, contovaloreValuta, 0, 0);
                 }
                 else
                 {
                     importoValuta = rigaClienteFornitore.ImportoDare;
                     contovaloreValuta = rigaClienteFornitore.ImportoDareVB;
                     
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.ClienteFornitore, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, 0, 0, importoValuta, contovaloreValuta);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.CliFor, Enum.TipoAnagraficaOperativa.Cliente, mPrimaNotaDocumentoVenditeEntity.ContoClienteFornitore, 0, 0, importoValuta, contovaloreValuta);
                 }
             }
 
@@ -420,7 +420,7 @@ namespace Pellarex.Common
             rigaContabileIntegrazione.IdPrimaNota = mPrimaNotaDocumentoVenditeEntity.IdPrimaNota;
 
             // A customer row opens a due item with exactly the row's amounts.
-            if (tipoRiga == Enum.TipoRigaPrimaNota.ClienteFornitore)
+            if (tipoRiga == Enum.TipoRigaPrimaNota.CliFor)
             {
                 CreaScadenzaCliente(importoDare, importoDareVB, importoAvere, importoAvereVB);
             }
