@@ -165,7 +165,7 @@ namespace Pellarex.Analitica
         {
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -178,16 +178,16 @@ namespace Pellarex.Analitica
         {
             if (!string.IsNullOrWhiteSpace(Entity.CodCausaleCommessaCosto))
             {
-                arg.Filters.Add(new DataParameter("CodCausaleCosto", "CodCausaleCosto", "ANATipologiePreventivi", DataType.String, Operator.Equals, Entity.CodCausaleCommessaCosto));
+                arg.Filters.Add(new DataParameter("CodCausaleCosto", "CodCausaleCosto", "ANATipologiePreventivi", DataType.String, Operator.Equal, Entity.CodCausaleCommessaCosto));
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.CodCausaleCommessaRicavo))
             {
-                arg.Filters.Add(new DataParameter("CodCausaleRicavo", "CodCausaleRicavo", "ANATipologiePreventivi", DataType.String, Operator.Equals, Entity.CodCausaleCommessaRicavo));
+                arg.Filters.Add(new DataParameter("CodCausaleRicavo", "CodCausaleRicavo", "ANATipologiePreventivi", DataType.String, Operator.Equal, Entity.CodCausaleCommessaRicavo));
             }
 
-            arg.Filters.Add(new DataParameter("GeneraAnalitica", "GeneraAnalitica", "ANATipologiePreventivi", DataType.Boolean, Operator.Equals, Entity.GeneraAnalitica));
-            arg.Filters.Add(new DataParameter("GestioneDettagliataRicavi", "GestioneDettagliataRicavi", "ANATipologiePreventivi", DataType.Boolean, Operator.Equals, Entity.GestioneDettagliataRicavi));
+            arg.Filters.Add(new DataParameter("GeneraAnalitica", "GeneraAnalitica", "ANATipologiePreventivi", DataType.Boolean, Operator.Equal, Entity.GeneraAnalitica));
+            arg.Filters.Add(new DataParameter("GestioneDettagliataRicavi", "GestioneDettagliataRicavi", "ANATipologiePreventivi", DataType.Boolean, Operator.Equal, Entity.GestioneDettagliataRicavi));
         }
 
         /// <summary>
@@ -203,11 +203,11 @@ namespace Pellarex.Analitica
                 // it has no end date, or when its end date is on or after the application date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND BaseVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
             // These two conditions are added whether or not validity dates are managed.
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equals, TipoArticoloProduzione.Prodotto));
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, false));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.Prodotto));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
         }
 
@@ -219,7 +219,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoGenericoCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoGenericoCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -228,7 +228,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoGenericoRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoGenericoRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -237,7 +237,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodopera.CurrentItem as RigaMovimentoAnaliticoPreventivoManodopera;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -246,7 +246,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodoperaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoManodoperaRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -255,7 +255,7 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodoperaEsterna.CurrentItem as RigaMovimentoAnaliticoPreventivoManodoperaEsterna;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -264,98 +264,98 @@ namespace Pellarex.Analitica
             var currentItem = this.RigheMovimentoAnaliticoManodoperaEsternaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoManodoperaEsternaRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoMaterialiCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeCosto;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoMaterialiRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
 
         protected override void RigheMovimentoAnaliticoMaterialiRilevatiCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRilevatoCosto;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiRilevatiCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoMaterialiRilevatiRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialeRilevatoRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoMaterialiRilevatiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoMaterialiRilevatiRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoServiziRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoServiziRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoServizioRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoServiziRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoServiziRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoServiziCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoServiziCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoServizioCosto;
+            var currentItem = this.RigheMovimentoAnaliticoServiziCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoServiziCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoLavIntCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneInternaCosto;
+            var currentItem = this.RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavInterneCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoLavIntRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneInternaRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavInterneRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoLavEstCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneEsternaCosto;
+            var currentItem = this.RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivoLavEsterneCosto;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
         protected override void RigheMovimentoAnaliticoLavEstRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            var currentItem = this.RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavorazioneEsternaRicavo;
+            var currentItem = this.RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivoLavEsterneRicavo;
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equals, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
