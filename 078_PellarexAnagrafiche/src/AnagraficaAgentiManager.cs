@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using AddressBook2 = Pellarex.EstroAF.AddressBook2;
 using Pellarex.Common;
 using System.Net.Http;
 

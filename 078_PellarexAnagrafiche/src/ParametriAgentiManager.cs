@@ -593,7 +593,7 @@ namespace Pellarex.Anagrafiche
         {
             if (Entity.TipoRiga1 != TipoRigaParcella.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga1));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.NoOperator, Entity.TipoRiga1));
             }
         }
 
@@ -601,7 +601,7 @@ namespace Pellarex.Anagrafiche
         {
             if (Entity.TipoRiga2 != TipoRigaParcella.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga2));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.NoOperator, Entity.TipoRiga2));
             }
         }
 
@@ -609,7 +609,7 @@ namespace Pellarex.Anagrafiche
         {
             if (Entity.TipoRiga3 != TipoRigaParcella.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga3));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.NoOperator, Entity.TipoRiga3));
             }
         }
 
@@ -617,7 +617,7 @@ namespace Pellarex.Anagrafiche
         {
             if (Entity.TipoRiga4 != TipoRigaParcella.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga4));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.NoOperator, Entity.TipoRiga4));
             }
         }
 
@@ -625,7 +625,7 @@ namespace Pellarex.Anagrafiche
         {
             if (Entity.TipoRiga5 != TipoRigaParcella.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga5));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.NoOperator, Entity.TipoRiga5));
             }
         }
 
@@ -633,7 +633,7 @@ namespace Pellarex.Anagrafiche
         {
             if (Entity.TipoRiga6 != TipoRigaParcella.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga6));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.NoOperator, Entity.TipoRiga6));
             }
         }
 

@@ -22,12 +22,12 @@ namespace Pellarex.Tabelle
 
         /// <summary>
         /// Inclusive lower bound on DataFixing in STDFixing, using greater than or equal to. Its
-        /// DynamicDate default is DayStart.
+        /// DynamicDate default is AppDate.
         /// </summary>
         [DataMember]
 		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.GreatEqual,IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "DataFixing")]
-		[DynamicDate(DefaultValue=DynamicDateValues.DayStart)]
+		[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 		public DateTime DataDa 
 		{ 
 			get { return mDataDa; }
@@ -43,13 +43,13 @@ namespace Pellarex.Tabelle
 		}
 
 		/// <summary>
-		/// Inclusive upper bound on the same field, with DayEnd where the lower bound uses
-		/// DayStart. Equal bounds still match rows at that value.
+		/// Inclusive upper bound on the same field, with the same AppDate default as the lower
+		/// bound. Equal bounds still match rows at that value.
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.LessEqual,IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "DataFixing")]
-		[DynamicDate(DefaultValue=DynamicDateValues.DayEnd)]
+		[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 		public DateTime DataA 
 		{ 
 			get { return mDataA; }

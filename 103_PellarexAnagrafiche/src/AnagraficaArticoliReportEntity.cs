@@ -53,11 +53,11 @@ namespace Pellarex.Anagrafiche
         }
 
         /// <summary>
-        /// Uses Operator.Like instead of Operator.None, the only selection in this file matched
+        /// Uses Operator.Like instead of Operator.NoOperator, the only selection in this file matched
         /// that way.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = Tabelle.MAGAnagraficaArticoli, FieldName = AbstractAnagraficaArticolo.Descrizione, Operator = Operator.Like, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = AbstractAnagraficaArticolo.Descrizione, Operator = Operator.Like, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = nameof(AbstractAnagraficaArticolo.Descrizione))]
 		[StringLen(1024)]
 		public string Descrizione

@@ -18,7 +18,7 @@ namespace Pellarex.Anagrafiche
         /// Selects on CodCatFornitore in STDAnagraficaFornitori.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodCatFornitore", TableName = Tabelle.STDAnagraficaFornitori, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodCatFornitore", TableName = "STDAnagraficaFornitori", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [StringLen(10)]
         public string CategoriaCliente 
         {
@@ -40,7 +40,7 @@ namespace Pellarex.Anagrafiche
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodArea", TableName = Tabelle.STDAnagraficaFornitori, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodArea", TableName = "STDAnagraficaFornitori", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [StringLen(10)]
         public string Area 
         {
@@ -60,7 +60,7 @@ namespace Pellarex.Anagrafiche
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodPagamento", TableName = Tabelle.STDAnagraficaFornitori, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodPagamento", TableName = "STDAnagraficaFornitori", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [StringLen(10)]
         public string CondizionePagamento 
         {

@@ -22,7 +22,7 @@ namespace Pellarex.Anagrafiche
         /// "IdAnagrafica"; the two need not be equal.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = HeaderMovimentazione.IdAnagrafica, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = HeaderMovimentazione.IdAnagrafica, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(HeaderMovimentazione.IdAnagrafica))]
         public override int IdAnagrafica
         {
@@ -42,7 +42,7 @@ namespace Pellarex.Anagrafiche
 			}
         }
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Citta, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Citta, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(AbstractAnagrafica.Citta))]
         [StringLen(60)]
         public string Citta
@@ -63,7 +63,7 @@ namespace Pellarex.Anagrafiche
         }
         [DataMember]
         [StringLen(3)]
-        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Provincia, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Provincia, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(AbstractAnagrafica.Provincia))]
         public string Provincia
         {
@@ -86,7 +86,7 @@ namespace Pellarex.Anagrafiche
         /// RubricheReportEntity is "Cap", so the two contracts differ in case.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Cap, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Cap, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [StringLen(10)]
         [MapInputProperty(SourcePropertyName = nameof(AbstractAnagrafica.Cap))]
         public string CAP

@@ -23,7 +23,7 @@ namespace Pellarex.Anagrafiche
         /// An unset id stays 0, the int default.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = HeaderMovimentazione.IdAnagrafica, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = HeaderMovimentazione.IdAnagrafica, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(HeaderMovimentazione.IdAnagrafica))]
         public override int IdAnagrafica
         {
@@ -42,7 +42,7 @@ namespace Pellarex.Anagrafiche
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Citta, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Citta, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(AbstractAnagrafica.Citta))]
         [StringLen(60)]
         public string Citta
@@ -60,7 +60,7 @@ namespace Pellarex.Anagrafiche
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Cap, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Cap, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(AbstractAnagrafica.Cap))]
         [StringLen(10)]
         public string Cap
@@ -81,7 +81,7 @@ namespace Pellarex.Anagrafiche
         /// StringLen(3) caps the province code at three characters; Citta allows 60 and Cap 10.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Provincia, TableName = Tabelle.STDAnagrafiche, Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = AbstractAnagrafica.Provincia, TableName = "STDAnagrafiche", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = nameof(AbstractAnagrafica.Provincia))]
         [StringLen(3)]
         public string Provincia

@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for PRDReparti. It prints only department codes from DalCodice to AlCodice and
     /// shows both bounds in the header.
     /// </summary>
-    public class RepartiProduzioneReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.RepartiProduzioneReportEntity, Pellarex.Tabelle.RepartiProduzioneReportDataLayer>
+    public class RepartiProduzioneReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected RepartiProduzioneReportEngine(string itemName) : 
                 base(itemName)

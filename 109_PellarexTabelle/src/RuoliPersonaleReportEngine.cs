@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for ANARuoliAttivita. It limits roles to the DalCodice–AlCodice range and
     /// shows the bounds in the header as "Ruolo" lines.
     /// </summary>
-    public class RuoliPersonaleReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.RuoliPersonaleReportEntity, Pellarex.Tabelle.RuoliPersonaleReportDataLayer>
+    public class RuoliPersonaleReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected RuoliPersonaleReportEngine(string itemName) : 
                 base(itemName)

@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for STDServiziCPA. It limits CodServizioCPA to the DalCodice–AlCodice range
     /// and shows both bounds in the header.
     /// </summary>
-    public class ServiziCPAReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.ServiziCPAReportEntity, Pellarex.Tabelle.ServiziCPAReportDataLayer>
+    public class ServiziCPAReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected ServiziCPAReportEngine(string itemName) : 
                 base(itemName)

@@ -3,7 +3,7 @@ namespace Pellarex.Tabelle
     /// <summary>
     /// Report engine for STDStatoOrdine. It filters by an IdStato range and by TipoOrdine.
     /// </summary>
-    public class StatoOrdineReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.StatoOrdineReportEntity, Pellarex.Tabelle.StatoOrdineReportDataLayer>
+    public class StatoOrdineReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected StatoOrdineReportEngine(string itemName) : 
                 base(itemName)

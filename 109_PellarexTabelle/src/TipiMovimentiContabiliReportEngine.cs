@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for COGTipiMovimentiContabili, limited by an IdTipoMovimento range from
     /// DalTipo to AlTipo. There is no header override, so the base header is used.
     /// </summary>
-    public class TipiMovimentiContabiliReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.TipiMovimentiContabiliReportEntity, Pellarex.Tabelle.TipiMovimentiContabiliReportDataLayer>
+    public class TipiMovimentiContabiliReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected TipiMovimentiContabiliReportEngine(string itemName) : 
                 base(itemName)

@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for STDTipiRiferimenti. It limits TipoRiferimento to the DalCodice–AlCodice
     /// range and shows both bounds in the header.
     /// </summary>
-    public class TipiRiferimentiReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.TipiRiferimentiReportEntity, Pellarex.Tabelle.TipiRiferimentiReportDataLayer>
+    public class TipiRiferimentiReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected TipiRiferimentiReportEngine(string itemName) : 
                 base(itemName)

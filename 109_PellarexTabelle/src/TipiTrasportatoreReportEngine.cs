@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for STDTipoTrasportatore. It limits CodTrasporto to the DalCodice–AlCodice
     /// range.
     /// </summary>
-    public class TipiTrasportatoreReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.TipiTrasportatoreReportEntity, Pellarex.Tabelle.TipiTrasportatoreReportDataLayer>
+    public class TipiTrasportatoreReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected TipiTrasportatoreReportEngine(string itemName) : 
                 base(itemName)

@@ -3,7 +3,7 @@ namespace Pellarex.Tabelle
     /// <summary>
     /// Report engine for STDTipologieBlocco. It limits NumeroBlocco to the CodiceDa–CodiceA range.
     /// </summary>
-    public class TipologiaBloccoReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.TipologiaBloccoReportEntity, Pellarex.Tabelle.TipologiaBloccoReportDataLayer>
+    public class TipologiaBloccoReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected TipologiaBloccoReportEngine(string itemName) : 
                 base(itemName)

@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for STDTipologiePagamento. It limits IdTipologiaPagamento to the
     /// DalCodice–AlCodice range.
     /// </summary>
-    public class TipologiePagamentoReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.TipologiePagamentoReportEntity, Pellarex.Tabelle.TipologiePagamentoReportDataLayer>
+    public class TipologiePagamentoReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected TipologiePagamentoReportEngine(string itemName) : 
                 base(itemName)

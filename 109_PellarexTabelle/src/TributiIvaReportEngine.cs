@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for COGIvaVersamentiTributi. It limits CodTributo to the
     /// CodiceTributoDa–CodiceTributoA range and shows both bounds in the header.
     /// </summary>
-    public class TributiIvaReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.TributiIvaReportEntity, Pellarex.Tabelle.TributiIvaReportDataLayer>
+    public class TributiIvaReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected TributiIvaReportEngine(string itemName) : 
                 base(itemName)

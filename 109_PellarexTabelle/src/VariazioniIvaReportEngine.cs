@@ -4,7 +4,7 @@ namespace Pellarex.Tabelle
     /// Report engine for COGIvaTipologieVariazioni. It limits CodVariazione to the CodiceDa–CodiceA
     /// range and shows both bounds in the header.
     /// </summary>
-    public class VariazioniIvaReportEngine : Pellarex.Common.InvioMailBaseReportEngine<Pellarex.Tabelle.VariazioniIvaReportEntity, Pellarex.Tabelle.VariazioniIvaReportDataLayer>
+    public class VariazioniIvaReportEngine : Pellarex.Common.InvioMailBaseReportEngine
     {
         protected VariazioniIvaReportEngine(string itemName) : 
                 base(itemName)

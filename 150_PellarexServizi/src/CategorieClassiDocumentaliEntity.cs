@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using System.Linq.Dynamic;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Servizi

@@ -2,7 +2,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System;
 using System.Linq;
-using System.Linq.Dynamic;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Servizi

@@ -37,7 +37,7 @@ namespace Pellarex.Servizi
         private DateTime mDataEsecuzioneDa;
         [DataMember(Name = "F2")]
         [Column(Name = "DataEsecuzioneDa")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfLastMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfLastMonth)]
         public DateTime DataEsecuzioneDa
         {
             get { return mDataEsecuzioneDa; }
@@ -57,7 +57,7 @@ namespace Pellarex.Servizi
         private DateTime mDataEsecuzioneA;
         [DataMember(Name = "F3")]
         [Column(Name = "DataEsecuzioneA")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfLastMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfLastMonth)]
         public DateTime DataEsecuzioneA
         {
             get { return mDataEsecuzioneA; }

@@ -36,13 +36,13 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.IdDichiarazione), Operator = Operator.Equal,
+            FieldName = nameof(DBSTDDichiarazioniIntento.IdDichiarazione), Operator = Operator.Equal,
             IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "IdDichiarazione")]
         public Int32 IdDichiarazione
         {
-            // nameof ties the field name to the DichiarazioniIntento property, so renaming that
-            // property updates the filter at compile time. The table name is a plain string and
+            // nameof ties the field name to the DBSTDDichiarazioniIntento member, so renaming that
+            // member updates the filter at compile time. The table name is a plain string and
             // does not follow such a rename.
             get { return mIdDichiarazione; }
             set
@@ -61,7 +61,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.Anno), Operator = Operator.Equal, IgnoreIfDefault = true)]
+            FieldName = nameof(DBSTDDichiarazioniIntento.Anno), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Anno")]
         public Int16 Anno
         {
@@ -83,7 +83,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.CodIva), Operator = Operator.Equal, IgnoreIfDefault = true)]
+            FieldName = nameof(DBSTDDichiarazioniIntento.CodIva), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Iva")]
         public String Iva
         {
@@ -107,7 +107,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.TipoAnagrafica), Operator = Operator.Equal, IgnoreIfDefault = true)]
+            FieldName = nameof(DBSTDDichiarazioniIntento.TipoAnagrafica), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "TipoAnagrafica")]
         public TipoAnagrafica TipoAnagrafica
         {
@@ -130,7 +130,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.IdAnagrafica), Operator = Operator.Equal, IgnoreIfDefault = true)]
+            FieldName = nameof(DBSTDDichiarazioniIntento.IdAnagrafica), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "IdAnagrafica")]
         public override Int32 IdAnagrafica
         {
@@ -153,7 +153,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.DataDichiarazione), Operator = Operator.Equal, IgnoreIfDefault = true)]
+            FieldName = nameof(DBSTDDichiarazioniIntento.DataDichiarazione), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataDichiarazione")]
         public DateTime DataDichiarazione
         {
@@ -175,7 +175,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
-            FieldName = nameof(DichiarazioniIntento.TipoDichiarazione), Operator = Operator.Equal,
+            FieldName = nameof(DBSTDDichiarazioniIntento.TipoDichiarazione), Operator = Operator.Equal,
             IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "TipoDichiarazione")]
         public TipoDichiarazioneIntento TipoDichiarazione

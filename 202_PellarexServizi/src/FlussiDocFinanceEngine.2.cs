@@ -13,7 +13,6 @@ using Pellarex.Contabilita;
 using Pellarex.Servizi;
 using Pellarex.Scadenziario;
 using Pellarex.Distinte;
-using Button = Pellarex.EstroAF.Button;
 
 namespace Pellarex.Servizi
 {

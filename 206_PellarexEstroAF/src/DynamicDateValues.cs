@@ -47,6 +47,11 @@ namespace Pellarex.EstroAF
         /// Data di applicazione (MachineState: App.Date)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        AppDate = 7
+        AppDate = 7,
+        /// <summary>
+        /// Primo giorno del mese precedente a quello della data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        FirstDayOfLastMonth = 15
     }
 }

@@ -393,6 +393,8 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.FirstDayOfLastMonth:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(-1);
             }
             return DBHelper.NullDateValue;
         }
