@@ -180,7 +180,7 @@ namespace Pellarex.Contabilita
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaNDIExtraComunitariaEmessa ||
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaNDIExtraComunitariaRicevuta ||
                     (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferitaEmessa ||
-                    Entity.TipoDocumentoCollegato == TipologiaDocumento.AnalogaRicevuta) && Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                    Entity.TipoDocumentoCollegato == TipologiaDocumento.AnalogaRicevuta) && Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                     segno = -1;
 
                 if (Entity.TestaIntrastat != null)
@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
             Entity.ImportoPlafond = Entity.GetTotalePlafond();
             Entity.ImportoPlafondPrecedente = Entity.ImportoPlafond;
             Entity.DataPlafondPrecedente = Entity.DataPlafond;
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Clienti)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Cliente)
             {
                 AnagraficaCliente anag = AlbeTorCommon.GetAnagraficaCliente(base.AlbeTor, Entity.IdAnagrafica);
                 if (anag != null && anag.IsValid)
@@ -247,7 +247,7 @@ namespace Pellarex.Contabilita
                     Entity.IsSoggettoSplitPayment = anag.SoggettoSplitPayment;
                 }
             }
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore)
             {
                 AnagraficaFornitore anagFornitore = AlbeTorCommon.GetAnagraficaFornitore(base.AlbeTor, Entity.IdAnagrafica);
                 if (anagFornitore != null && anagFornitore.IsValid)
@@ -278,13 +278,13 @@ namespace Pellarex.Contabilita
             base.Read(pkValue, onlyBrowsing);
             ContabilitaDataLayer contabilitaDataLayer = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
             Entity.DocumentoChiusoForzatamente = contabilitaDataLayer.DocumentoChiusoForzatamente(Entity.IdPrimaNota);
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Clienti)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Cliente)
             {
                 AnagraficaCliente anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(AlbeTor, Entity.IdAnagrafica);
                 Entity.IsEntePubblico = anagraficaCliente.EntePubblico;
                 Entity.IsSoggettoSplitPayment = anagraficaCliente.SoggettoSplitPayment;
             }
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore)
             {
                 AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                 if (anagraficaFornitore != null && anagraficaFornitore.IsValid)
@@ -380,8 +380,8 @@ namespace Pellarex.Contabilita
         protected override AbstractCardEntity ReadFromTemplate(string templateName)
         {
             base.ReadFromTemplate(templateName);
-            Entity.OldStatoDocPACollegato = StatoDocumentoPA.N___definito;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.N___definito;
+            Entity.OldStatoDocPACollegato = StatoDocumentoPA.Nessuno;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
             return Entity;
         }
 
@@ -413,7 +413,7 @@ namespace Pellarex.Contabilita
             {
                 if (Entity.CausaleDatiCespiti != null)
                 {
-                    if (AlbeTorCommon.GetCausaleCespite(base.AlbeTor, Entity.CausaleDatiCespiti).AzioneCostoStoricoAcquisto != Segno.None)
+                    if (AlbeTorCommon.GetCausaleCespite(base.AlbeTor, Entity.CausaleDatiCespiti).AzioneCostoStoricoAcquisto != Segno.Nessuno)
                     {
                         this.GenerateLinkedEntity_CespiteInAmmortamento(linkedEntities);
                     }
@@ -437,7 +437,7 @@ namespace Pellarex.Contabilita
             string ultimaAnagraficaCespite = string.Empty;
             int contatoreCespite = 0;
 
-            List<PrimaNotaRigaDocumento> righeConCespiti = ((PrimaNotaEntity)Entity).GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti &&
+            List<PrimaNotaRigaDocumento> righeConCespiti = ((PrimaNotaEntity)Entity).GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni &&
                                                                                                                                              !string.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
                                                                                                                                 .OrderBy(a => a.DatiCespiti.AnagraficaCespite).ToList();
 
@@ -494,7 +494,7 @@ namespace Pellarex.Contabilita
         {
             // A movement is generated only if at least one asset row has either an asset code or a
             // registry code.
-            if (Entity.GetRigheContabili().Count(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti &&
+            if (Entity.GetRigheContabili().Count(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni &&
                                                       (!String.IsNullOrWhiteSpace(a.CodiceCespite) || !String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))) != 0)
             {
                 mMovimentoCespiteIntegrazioneEngine = CreateEngine<MovimentiCespitiEngine>("MovimentiCespiti");
@@ -866,7 +866,7 @@ namespace Pellarex.Contabilita
             if (Entity.IdDichiarazione != 0)
             {
                 Boolean isClienteFornitoreOperazioniAttive = false;
-                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti))
+                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente))
                 {
                     isClienteFornitoreOperazioniAttive = true;
                 }
@@ -882,12 +882,12 @@ namespace Pellarex.Contabilita
                         DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione, Entity.DataDocumento);
                         if (dichiarazioneIntento.IsValid && dichiarazioneIntento.IsValid)
                         {
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                             {
                                 this.AggiornaPlafondDichiarazioneIntenti(db, false, false);
                             }
 
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                             {
                                 this.AggiornaPlafondDichiarazioneIntenti(db, true, false);
                             }
@@ -899,12 +899,12 @@ namespace Pellarex.Contabilita
                         DichiarazioneIntento dichiarazioneIntento2 = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione2, Entity.DataDocumento);
                         if (dichiarazioneIntento1.IsValid && dichiarazioneIntento2.IsValid)
                         {
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                             {
                                 this.AggiornaPlafondDichiarazioni(db, true, false);
                             }
 
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                             {
                                 this.AggiornaPlafondDichiarazioni(db, false, false);
                             }
@@ -932,7 +932,7 @@ namespace Pellarex.Contabilita
             pars.Add(new DataParameter("@OldIdDichiarazione2", DataType.Int, Entity.OldIdDichiarazione2));
             pars.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
             pars.Add(new DataParameter("@IdDichiarazione2", DataType.Int, Entity.IdDichiarazione2));
-            pars.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Dare : Segno.Avere));
+            pars.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Positivo : Segno.Negativo));
             pars.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
 
             // When reversing an updated document, use the total captured at read time
@@ -1166,7 +1166,7 @@ namespace Pellarex.Contabilita
 
             pars.Add(new DataParameter("@Importo", DataType.Decimal, totaleDocumento));
             pars.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
-            pars.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Dare : Segno.Avere));
+            pars.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Positivo : Segno.Negativo));
             sql.Clear();
             // Reversal targets the old declaration id, so changing the declaration on an edited
             // document gives the amount back to the one it was booked on.
@@ -1249,8 +1249,8 @@ namespace Pellarex.Contabilita
                     Entity.IdDichiarazione = 0;
                 }
             }
-            Entity.OldStatoDocPACollegato = StatoDocumentoPA.N___definito;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.N___definito;
+            Entity.OldStatoDocPACollegato = StatoDocumentoPA.Nessuno;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
             Entity.OldIdDichiarazione = 0;
             Entity.OldIdDichiarazione2 = 0;
             return Entity;
@@ -1292,7 +1292,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckUpdatePrimaNota_NotaCreditoChiudeIvaPerCassa(MessageList messageList)
         {
-            if (Entity.ChiusuraRateInSospensione && Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+            if (Entity.ChiusuraRateInSospensione && Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
             {
                 messageList.Add(new Pellarex.EstroAF.MessageItem("Non è possibile registrare con una Prima Nota Documento l'incasso o il pagamento di un documento in sospensione", -1, MessageType.Error));
             }
@@ -1481,7 +1481,7 @@ namespace Pellarex.Contabilita
                 Entity.ImportoPlafondPrecedente = Entity.ImportoPlafond;
                 Entity.DataPlafondPrecedente = Entity.DataPlafond;
 
-                ((PrimaNotaEntity)Entity).GetRigheContabili().Where(rc => rc.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti)
+                ((PrimaNotaEntity)Entity).GetRigheContabili().Where(rc => rc.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni)
                                                             .ToList().ForEach(rc =>
                                                             {
                                                                 Decimal ValoreFiscale = AlbeTorCommon.GetMovimentiCespite(this.AlbeTor, Entity.IdPrimaNota, rc.CodiceCespite).ValoreFiscale;
@@ -1582,7 +1582,7 @@ namespace Pellarex.Contabilita
             {
                 DataParameters param = new DataParameters();
                 param.Add(new DataParameter("@IdMovCespite", DataType.Int, Entity.IdMovCespite));
-                param.Add(new DataParameter("@Segno", DataType.Int, Segno.Avere));
+                param.Add(new DataParameter("@Segno", DataType.Int, Segno.Negativo));
                 param.Add(new DataParameter("@SoloParteAnagrafica", DataType.Boolean, false));
                 db.ExecuteStoredProc("CSPAggiornaQuote", param);
             }
@@ -1746,7 +1746,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_PrimaNotaDocIntegrazioneExtraCee(List<CardEngineBase> linkedEntities)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
                 mPrimaNotaIntegrazioneEngine = CreateEngine<Contabilita.PrimaNotaEngine>(ItemName.GetItemName(Entity.TipoDocumento, Pellarex.Enum.TipoRegistro.Vendite));
                 mPrimaNotaIntegrazioneEngine.LinkedEngineName = "Documento di Integrazione (Autofattura) del Documento Corrente ";
@@ -1782,7 +1782,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_PrimaNotaContIntegrazioneExtraCee(List<CardEngineBase> linkedEntities)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Clienti && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Cliente && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
                 if (Entity.EntityState != CardEntityState.Deleted)
                 {
@@ -1915,7 +1915,7 @@ namespace Pellarex.Contabilita
 
                 if (Entity.OldIsSplitPayment && Entity.DocumentoCollegato != 0 && (!Entity.IsPrimaNotaSplitPayment(sezionaleIvaCorrente) || isModuloContabilitaDisattivato))
                 {
-                    this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Avere);
+                    this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Negativo);
 
                     DataParameter par = new DataParameter("@IdPrimaNota", DataType.Int, Entity.DocumentoCollegato);
                     db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @IdPrimaNota", par);
@@ -1963,7 +1963,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void EliminaPrimaNotaCollegata(DataDB db, DataParameter dataParameter)
         {
-            this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Avere);
+            this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Negativo);
 
             db.ExecuteCommand("DELETE COGPrimeNoteRIva WHERE IdPrimaNota = @IdPrimaNota", dataParameter);
             db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @IdPrimaNota", dataParameter);
@@ -1981,7 +1981,7 @@ namespace Pellarex.Contabilita
               Entity.EntityState == CardEntityState.Duplicate)
             {
                 Boolean isClienteFornitoreOperazioniAttive = false;
-                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti))
+                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente))
                 {
                     isClienteFornitoreOperazioniAttive = true;
                 }
@@ -1997,11 +1997,11 @@ namespace Pellarex.Contabilita
                         {
                             if (AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione, Entity.DataDocumento).IsValid)
                             {
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                                 {
                                     this.AggiornaPlafondDichiarazioneIntenti(db, true, true);
                                 }
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                                 {
                                     this.AggiornaPlafondDichiarazioneIntenti(db, false, true);
                                 }
@@ -2013,11 +2013,11 @@ namespace Pellarex.Contabilita
                             DichiarazioneIntento dichiarazioneIntento2 = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione2, Entity.DataDocumento);
                             if (dichiarazioneIntento1.IsValid && dichiarazioneIntento2.IsValid)
                             {
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                                 {
                                     this.AggiornaPlafondDichiarazioni(db, true, true);
                                 }
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                                 {
                                     this.AggiornaPlafondDichiarazioni(db, false, true);
                                 }
@@ -2076,12 +2076,12 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckQuadraturaScadenzeXml(MessageList messageList)
         {
-            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere && Entity.TotaleDocumentoXml < decimal.Zero)
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo && Entity.TotaleDocumentoXml < decimal.Zero)
             {
                 return;
             }
 
-            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere && Entity.TotaleDocumentoXml == decimal.Zero)
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo && Entity.TotaleDocumentoXml == decimal.Zero)
             {
                 if(Entity.RighePagamentoXml.FirstOrDefault(a => a.ImportoPagamento < decimal.Zero)!= null)
                 {
@@ -2136,7 +2136,7 @@ namespace Pellarex.Contabilita
 
         private void CheckQuadraturaTotaleDocumentoXml(MessageList messageList)
         {
-            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere && Entity.TotaleDocumentoXml < decimal.Zero)
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo && Entity.TotaleDocumentoXml < decimal.Zero)
             {
                 return;
             }
@@ -2193,7 +2193,7 @@ namespace Pellarex.Contabilita
 
                 if (Entity.WarningOff == false)
                 {
-                    if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                    if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                     {
                         totaleImponibileVB = Entity.DatiFiscalitaAgevolata.ImportoNoteVariazione;
                         totaleImpostaVB = Entity.DatiFiscalitaAgevolata.ImpostaNoteVariazione;
@@ -2340,10 +2340,10 @@ namespace Pellarex.Contabilita
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti) && !base.LinkedEngine && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva &&
                 Entity.TipoRegistroIva == TipoRegistro.Acquisti &&
-                Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
             {
                 int numeroCespitiMancanti = Entity.GetRigheContabili<PrimaNotaRigaDocumento>()
-                                            .Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti && String.IsNullOrWhiteSpace(a.CodiceCespite) && String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
+                                            .Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni && String.IsNullOrWhiteSpace(a.CodiceCespite) && String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
                                             .Count();
                 if (numeroCespitiMancanti != 0)
                 {
@@ -2354,7 +2354,7 @@ namespace Pellarex.Contabilita
                 // An asset row's Dare amount in base currency should equal the asset's historical
                 // cost.
                 int numeroCespitiDaVerificare = Entity.GetRigheContabili<PrimaNotaRigaDocumento>()
-                                                .Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti &&
+                                                .Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni &&
                                                             !String.IsNullOrWhiteSpace(a.CodiceCespite) && a.ImportoDareVB != a.DatiCespiti.CostoStoricoVB)
                                                 .Count();
                 if (numeroCespitiDaVerificare != 0)
@@ -2507,7 +2507,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckUpdatePrimaNota_ExtraCee(MessageList messageList)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
                 Common.ParametriAziendaContabili par = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
                 if (par.ClienteIntegrazione == 0)
@@ -2523,7 +2523,7 @@ namespace Pellarex.Contabilita
                     messageList.Add(new MessageItem("Impostare nei Parametri Azienda il sezionale iva da utilizzarsi per l'autofattura", -1));
                 }
 
-                if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                 {
                     if (String.IsNullOrEmpty(Entity.Impostazioni.CausaleNotaAutofatturaParametri) && String.IsNullOrEmpty(Entity.Impostazioni.CausaleNotaAutofatturaProprieta))
                     {
@@ -2574,9 +2574,9 @@ namespace Pellarex.Contabilita
                         messageList.Add(new MessageItem("Non è possibile salvare il documento. Si sta rimuovendo la dichiarazione d'intento2 su un documento già inserito. Si consiglia di cancellare il documento e reinserirlo.", -1, MessageType.Error));
                         return;
                     }
-                    if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Dare) ||
-                        (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Dare) ||
-                        (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti)) &&
+                    if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
+                        (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
+                        (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)) &&
                         dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Generica)
                     {
                         decimal importoDichiarazione2 = 0;
@@ -2927,7 +2927,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void PrepareUpdatePrimaNota_FiscalitaAgevolata()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && Entity.FiscalitaAgevolata && Entity.CausaleEDI.Operazione != OperazioneContabile.OperazioneLibera)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && Entity.FiscalitaAgevolata && Entity.CausaleEDI.Operazione != OperazioneContabile.NonAggiornaIva)
             {
                 CreaDatiFiscalitaAgevolata();
             }
@@ -3010,7 +3010,7 @@ namespace Pellarex.Contabilita
             {
                 if (Entity.GetRigheContabili().Count(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita) != 0)
                 {
-                    if (Entity.CausaleEDI.Operazione == Enum.OperazioneContabile.Acquisto)
+                    if (Entity.CausaleEDI.Operazione == Enum.OperazioneContabile.Storno)
                     {
                         totImporto = Entity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita).Sum(a => a.ImportoAvere);
                         totImportoVB = Entity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita).Sum(a => a.ImportoAvereVB);

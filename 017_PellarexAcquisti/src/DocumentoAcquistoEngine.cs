@@ -752,7 +752,7 @@ namespace Pellarex.Acquisti
                         messageList.Add(new MessageItem("Riga: {0} - il cespite ha costo storico zero.", -1, MessageType.Error, riga.NumeroRiga.ToString()));
                     }
 
-                    if (riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Ordinario && riga.PercentualeFiscaleCespite == 0)
+                    if (riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Fiscale && riga.PercentualeFiscaleCespite == 0)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - per il cespite non è stata indicata una percentuale di ammortamento.", -1, MessageType.Error, riga.NumeroRiga.ToString()));
                     }
@@ -810,7 +810,7 @@ namespace Pellarex.Acquisti
             PrepareUpdate_MargineGlobale();
 
             // A document marked to send is saved as sent.
-            if (Entity.StatoDocumentoPA == StatoDocumentoPA.DaInviare)
+            if (Entity.StatoDocumentoPA == StatoDocumentoPA.DaGenerare)
                 Entity.StatoDocumentoPA = StatoDocumentoPA.Inviato;
         }
 

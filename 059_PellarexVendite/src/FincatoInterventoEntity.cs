@@ -55,13 +55,13 @@ namespace Pellarex.Vendite
 
 				switch (this.StatoDocumento)
 				{
-					case StatoDocumentoDDT.Bozza:
+					case StatoDocumentoDDT.NonFatturato:
 						statoChiusuraArray.Add(StatoChiusuraDocumento.Aperto);
 						statoChiusuraArray.Add(StatoChiusuraDocumento.ChiusuraForzata);
 						break;
 
 					case StatoDocumentoDDT.Documento:
-						statoChiusuraArray.Add(StatoChiusuraDocumento.ChiusuraForzataTotale);
+						statoChiusuraArray.Add(StatoChiusuraDocumento.Chiuso);
 						break;
 				}
 

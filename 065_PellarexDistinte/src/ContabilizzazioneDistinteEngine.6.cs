@@ -192,7 +192,7 @@ namespace Pellarex.Distinte
 			// The job-order amount is negated when the line already carries base-currency money on
 			// the side that matches its balance section. For example, Avere 120 on an AvereStato
 			// line posts -120. The cost-centre call below gets the raw debit and credit instead.
-			if ((rigaContabile.SezioneBilancio == SezioneBilancio.DareStato && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.AvereStato && rigaContabile.ImportoAvereVB != decimal.Zero))
+			if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.Passivo && rigaContabile.ImportoAvereVB != decimal.Zero))
 			{
 				num *= -1;
 			}
@@ -255,7 +255,7 @@ namespace Pellarex.Distinte
 			if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeInValutaBase) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
 			{
 				return (from a in scadenzeDistinta.Chiusure
-				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Approvata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.NonApprovabile)
+				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Autorizzata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Nessuno)
 				select a).ToList();
 			}
 			return (from a in scadenzeDistinta.Chiusure

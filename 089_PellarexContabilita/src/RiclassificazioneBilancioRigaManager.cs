@@ -120,7 +120,7 @@ namespace Pellarex.Contabilita
                     //sul segno di lettura dopo aver assegnato gli highlighted e read only 
                     if(TipoOperazione.IsReadOnly)
                     {
-                        Entity.Riga.TipoOperazione = Enum.Segno.ContoSenzaSegno;
+                        Entity.Riga.TipoOperazione = Enum.Segno.Nessuno;
                     }
                     if (TassonomiaXBRL.IsReadOnly)
                     {
@@ -132,7 +132,7 @@ namespace Pellarex.Contabilita
                     {
                         Entity.Riga.CellaEsercizioCorrente = string.Empty;
                         Entity.Riga.CellaEsercizioPrecedente = string.Empty;
-                        Entity.Riga.SommaConti = Enum.TipoBilancioRiclassificatoSommaConto.SommaContiNormale;
+                        Entity.Riga.SommaConti = Enum.TipoBilancioRiclassificatoSommaConto.SommaConti;
                         Entity.Riga.Visualizza = Enum.TipoBilancioRiclassificatoVisualizza.VisualizzaFormulaMatematica;
                     }
                     break;

@@ -261,7 +261,7 @@ namespace Pellarex.Magazzino
                 {
                     //Se il tipo di documento collegato è ordine di produzione, se il documento movimento 
                     //magazzino non è di carico movimenti analitici per commesse non viene generato
-                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Dare)
+                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo)
                     {
                         // For a Dare movement linked to a warehouse movement, both flags come from
                         // the production order header read through IdDocumentoCollegato. They
@@ -454,7 +454,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected override void DeletePreviousData(DataDB db, object primaryKeyValue)
         {
-            AggiornaRigheDocLink(db, Segno.Avere, false, Entity.DataRegistrazione, Entity.IdDocumento);
+            AggiornaRigheDocLink(db, Segno.Negativo, false, Entity.DataRegistrazione, Entity.IdDocumento);
 
             if (Entity.CausaleMagazzinoEDI != null)
             {
@@ -464,7 +464,7 @@ namespace Pellarex.Magazzino
                 {
                     if (Entity.CausaleMagazzinoEDI.AggiornaDatiClienteFornitore)
                     {
-                        UpdateProdottiClienteFornitore(db, Segno.Avere);
+                        UpdateProdottiClienteFornitore(db, Segno.Negativo);
                     }
                 }
 
@@ -478,7 +478,7 @@ namespace Pellarex.Magazzino
                         Entity.EntityState == CardEntityState.Deleted)
 
                     {
-                        AggiornaEvasioneOPI(db, Segno.Avere);
+                        AggiornaEvasioneOPI(db, Segno.Negativo);
                     }
                 }
             }
@@ -561,15 +561,15 @@ namespace Pellarex.Magazzino
 
             // Applies with Dare the link effects that DeletePreviousData takes back with Avere, so
             // every save applies them exactly once.
-            AggiornaRigheDocLink(db, Segno.Dare, false, Entity.DataRegistrazione, Entity.IdDocumento);
+            AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.DataRegistrazione, Entity.IdDocumento);
 
             if (AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).CalcolaImpegnatoProduzioneDaRapportoFabbisogno)
             {
                 // Production order evasion is booked only when a finished-product load is
                 // inserted.
-                if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.EntityState == CardEntityState.Added)
+                if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.EntityState == CardEntityState.Added)
                 {
-                    AggiornaEvasioneOPI(db, Segno.Dare);
+                    AggiornaEvasioneOPI(db, Segno.Positivo);
                 }
             }
 
@@ -578,7 +578,7 @@ namespace Pellarex.Magazzino
             {
                 if (!LinkedEngine || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.ListaPrelievo)
                 {
-                    UpdateProdottiClienteFornitore(db, Segno.Dare);
+                    UpdateProdottiClienteFornitore(db, Segno.Positivo);
                 }
 
                 UpdateMagazzinoDaAggiornareEsercizioSuccessivo(db);
@@ -638,14 +638,14 @@ namespace Pellarex.Magazzino
             // ClientiFornitori and any other value map to Nessuna.
             switch (Entity.TipologiaControparte)
             {
-                case TipoAnagraficaOperativa.Clienti:
-                    Entity.TipologiaAnagrafica = TipoAnagrafica.Clienti;
+                case TipoAnagraficaOperativa.Cliente:
+                    Entity.TipologiaAnagrafica = TipoAnagrafica.Cliente;
                     break;
-                case TipoAnagraficaOperativa.Fornitori:
-                    Entity.TipologiaAnagrafica = TipoAnagrafica.Fornitori;
+                case TipoAnagraficaOperativa.Fornitore:
+                    Entity.TipologiaAnagrafica = TipoAnagrafica.Fornitore;
                     break;
                 default:
-                    Entity.TipologiaAnagrafica = TipoAnagrafica.Nessuna;
+                    Entity.TipologiaAnagrafica = TipoAnagrafica.Nessuno;
                     break;
             }
 
@@ -657,11 +657,11 @@ namespace Pellarex.Magazzino
                 case TipoAnagraficaOperativa.Nessuna:
                     Entity.Impostazioni.NumeroSconti = 4;
                     break;
-                case TipoAnagraficaOperativa.Clienti:
+                case TipoAnagraficaOperativa.Cliente:
                     parametriAzienda = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
                     Entity.Impostazioni.NumeroSconti = ((ParametriAziendaVendite)parametriAzienda).NumeroScontiVendita;
                     break;
-                case TipoAnagraficaOperativa.Fornitori:
+                case TipoAnagraficaOperativa.Fornitore:
                     parametriAzienda = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
                     Entity.Impostazioni.NumeroSconti = ((ParametriAziendaAcquisti)parametriAzienda).NumeroScontiAcquisto;
                     break;
@@ -781,7 +781,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected override void GestioneDettaglioFittizioDaImportazioneVersamento(DataDB db)
         {
-            if (Entity.TipoAvanzamento == Enum.TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo)
+            if (Entity.TipoAvanzamento == Enum.TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo)
             {
                 RigaDettaglioEvasioneCommon rigaDettaglioEvasione;
                 string nomeTabellaMovimentazione;
@@ -1140,8 +1140,8 @@ namespace Pellarex.Magazzino
 
         protected override void ImpostaNrDettaglioMovimentazioneLink(DataDB db, DataParameters pars, int nrDettaglio, RigaDettaglioMovimentazioneBase rigaClone)
         {
-            if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo
-                    && rigaClone.FlagQtaDisponibile == Convert.ToInt32(Segno.Avere) && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Dare)
+            if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo
+                    && rigaClone.FlagQtaDisponibile == Convert.ToInt32(Segno.Negativo) && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Positivo)
             {
                 rigaClone.NrDettaglioMovimentazioneLink = rigaClone.NrDettaglioMovimentazione;
                 rigaClone.NrRigaDettaglioFiltrato = 1;
@@ -1168,7 +1168,7 @@ namespace Pellarex.Magazzino
 
         protected override bool IsVersamentoConPrelievo()
         {
-            return  Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo;
+            return  Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo;
         }
 
         /// <summary>
@@ -1214,7 +1214,7 @@ namespace Pellarex.Magazzino
         protected override void AggiornaParametriDettagliVersamento(ParametriDettagli parametriDettagli)
         {
             base.AggiornaParametriDettagliVersamento(parametriDettagli);
-            parametriDettagli.FromVersamentoProduzione = Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito;
+            parametriDettagli.FromVersamentoProduzione = Entity.TipoAvanzamento == TipoAvanzamento.Versamento;
         }
 
         /// <summary>
@@ -1324,14 +1324,14 @@ namespace Pellarex.Magazzino
                 TipoAnagraficaOperativa tipoAnagraficaConto = TipoAnagraficaOperativa.Nessuna;
                 switch (Entity.CausaleMagazzinoEDI.TipoControparte)
                 {
-                    case TipoAnagraficaOperativa.Clienti:
-                        tipoAnagraficaConto = TipoAnagraficaOperativa.Clienti;
+                    case TipoAnagraficaOperativa.Cliente:
+                        tipoAnagraficaConto = TipoAnagraficaOperativa.Cliente;
                         break;
-                    case TipoAnagraficaOperativa.Fornitori:
-                        tipoAnagraficaConto = TipoAnagraficaOperativa.Fornitori;
+                    case TipoAnagraficaOperativa.Fornitore:
+                        tipoAnagraficaConto = TipoAnagraficaOperativa.Fornitore;
                         break;
-                    case TipoAnagraficaOperativa.ClientiFornitori:
-                        tipoAnagraficaConto = TipoAnagraficaOperativa.ClientiFornitori;
+                    case TipoAnagraficaOperativa.ClienteFornitore:
+                        tipoAnagraficaConto = TipoAnagraficaOperativa.ClienteFornitore;
                         break;
                     default:
                         break;
@@ -1448,7 +1448,7 @@ namespace Pellarex.Magazzino
                             (righeDettaglio, righeDocumento) => new { righeDettaglio, righeDocumento })
                         .Where(a => ((Entity.EntityState == CardEntityState.Added) || (Entity.EntityState == CardEntityState.Modified
                                     && (a.righeDocumento.State == EntityState.Added || a.righeDocumento.State == EntityState.Modified)))
-                            && a.righeDettaglio.StatoQualita != StatoQualita.Accettato && a.righeDettaglio.StatoQualita != StatoQualita.Da_Verificare)
+                            && a.righeDettaglio.StatoQualita != StatoQualita.Idoneo && a.righeDettaglio.StatoQualita != StatoQualita.DaVerificare)
                         .Select(a => a.righeDettaglio);
 
                     foreach (RigaDettaglioMovimentazioneBase dettaglioMov in righe)
@@ -1476,11 +1476,11 @@ namespace Pellarex.Magazzino
         {
             switch (statoQualita)
             {
-                case StatoQualita.In_Rilavorazione:
+                case StatoQualita.InRilavorazione:
                     return "in rilavorazione nel ciclo della qualità";
-                case StatoQualita.Scartato_Lotto:
+                case StatoQualita.Scartato:
                     return "scartato dalla procedura di verifica della qualità";
-                case StatoQualita.In_Collaudo:
+                case StatoQualita.InCollaudo:
                     return "in fase di collaudo nel ciclo della qualità";
                 default:
                     return "";
@@ -1880,7 +1880,7 @@ namespace Pellarex.Magazzino
             pars.Add(new DataParameter("PrecisioneQuantitaMagazzino", DataType.Int, parMag.PrecisioneQuantitaMagazzino));
             // @segno is always Dare here. Whether quantities are added or removed is decided by
             // the branch taken below, not by the SQL.
-            pars.Add(new DataParameter("segno", DataType.Int, Segno.Dare));
+            pars.Add(new DataParameter("segno", DataType.Int, Segno.Positivo));
             pars.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDocumentoCollegato));
             // Only row 1 of this movement supplies the load quantity; without a row 1, First
             // throws.
@@ -1897,7 +1897,7 @@ namespace Pellarex.Magazzino
             DataTable dtTotaleOPI = new DataTable();
             db.ExecuteRead(dtTotaleOPI, sqlTotaleOPI, pars);
                         
-            if (segno == Segno.Dare)
+            if (segno == Segno.Positivo)
             {
                 // Dare spreads each order row's quantity over its evasion rows in the order they
                 // were read and stops once the quantity is used up.

@@ -37,7 +37,7 @@ namespace Pellarex.Common
 		{
 			var DBOperator = DataDBFactory.DBCreate();
       // When the caller omits parameters, the type defaults to Ditta and both ids to 0.
-      TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Ditta;
+      TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Azienda;
 			int idAnagrafica = 0;
 			int idBanca = 0;
 			string commandText = string.Empty;
@@ -55,12 +55,12 @@ namespace Pellarex.Common
 			// commandText empty.
 			switch (tipoAnagrafica)
 			{
-				case TipoAnagrafica.Ditta:
+				case TipoAnagrafica.Azienda:
 					// Company banks are found by IdBanca alone. @idAnagrafica is still added
 					// below, but this query does not use it.
 					commandText = @"SELECT Abi, Cab, Descrizione FROM STDBancheDitta WHERE IdBanca = @idBanca AND IdBanca = @idBanca";
 					break;
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 
 					// With IdBanca 0, the first bank of the customer is returned. IdBanca is
 					// selected so the caller learns which bank that was.
@@ -75,7 +75,7 @@ namespace Pellarex.Common
                                 LEFT JOIN STDNazioni ON STDBancheClienti.CodNazione = STDNazioni.CodNazione 
                                 WHERE IdAnagrafica = @idAnagrafica";
 					break;
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 
 					// Suppliers follow the same rule as customers: an explicit IdBanca selects
 					// that bank, 0 takes the first one found.

@@ -525,8 +525,8 @@ namespace Pellarex.Operativi
                 case TipoAnagrafica.Agente:
                     pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Agente;
                     break;
-                case TipoAnagrafica.AnagraficaGenerica:
-                    pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.AnagraficaGenerica;
+                case TipoAnagrafica.Generica:
+                    pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Generica;
                     break;
             }
             pm.IdAnagrafica = Entity.IdAnagrafica;

@@ -937,7 +937,7 @@ namespace Pellarex.Servizi
             rigaScadenzaAperturaInsoluto.DataScadenza = rigaScadenzaAperturaInsoluto.DataScadenza;
             rigaScadenzaAperturaInsoluto.IdDistinta = 0;
             rigaScadenzaAperturaInsoluto.Partita = rigaScadenza.Partita;
-            rigaScadenzaAperturaInsoluto.StatoEffetto = StatoEffetto.Nessuno;
+            rigaScadenzaAperturaInsoluto.StatoEffetto = StatoEffetto.Da_Emettere;
 
             rigaScadenzaAperturaInsoluto.ImportoDare = rigaContabile.ImportoDare;
             rigaScadenzaAperturaInsoluto.ImportoDareVB = rigaContabile.ImportoDareVB;
@@ -975,8 +975,8 @@ namespace Pellarex.Servizi
             // income-statement row or a credit on a balance-sheet row. The cost-centre movement
             // gets both sides unsigned instead.
             decimal importo = rigaContabile.ImportoDareVB + rigaContabile.ImportoAvereVB;
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Conto_economico && rigaContabile.ImportoDareVB != 0)
-                || ((rigaContabile.SezioneBilancio == SezioneBilancio.Stato_patrimoniale && rigaContabile.ImportoAvereVB != 0)))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Economico && rigaContabile.ImportoDareVB != 0)
+                || ((rigaContabile.SezioneBilancio == SezioneBilancio.Patrimoniale && rigaContabile.ImportoAvereVB != 0)))
             {
                 importo = importo * -1;
             }
