@@ -60,9 +60,9 @@ namespace Pellarex.Servizi
             DataParameters pars = base.GetRecordSelections();
             // An empty list adds no filter for that field, so every year or book passes.
             List<int> Anni = UtilityGestionale.CodiciDaA(Entity.AnnoDa, Entity.AnnoA, false);
-            if (Anni.Count > 0) pars.Add(new DataParameter("Anno", "Anno", "STDBollettari", DataType.Int, MixedOperator.Between, Anni));
+            if (Anni.Count > 0) pars.Add(new DataParameter("Anno", "Anno", "STDBollettari", DataType.Int, Operator.Between, Anni));
             List<int> Bollettari = UtilityGestionale.CodiciDaA(Entity.BollettarioDa, Entity.BollettarioA, false);
-            if (Bollettari.Count > 0) pars.Add(new DataParameter("IdBollettario", "IdBollettario", "STDBollettari", DataType.Int, MixedOperator.Between, Bollettari));
+            if (Bollettari.Count > 0) pars.Add(new DataParameter("IdBollettario", "IdBollettario", "STDBollettari", DataType.Int, Operator.Between, Bollettari));
 
             // Tutti adds no Vendite filter. Acquisti maps to Vendite = 0, and any other type maps
             // to Vendite = 1.

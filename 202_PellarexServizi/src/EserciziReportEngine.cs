@@ -38,7 +38,7 @@ namespace Pellarex.Servizi
             // An empty list leaves every year in.
             List<short> codEsersizi = UtilityGestionale.CodiciDaA(Entity.EsercizioDa, Entity.EsercizioA, false);
             if (codEsersizi.Count > 0)
-                records.Add(new DataParameter("CodEsercizio", "CodEsercizio", "STDEsercizi", DataType.Int, MixedOperator.Between, codEsersizi));
+                records.Add(new DataParameter("CodEsercizio", "CodEsercizio", "STDEsercizi", DataType.Int, Operator.Between, codEsersizi));
 
             return records;
         }

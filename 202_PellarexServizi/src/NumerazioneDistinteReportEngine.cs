@@ -71,14 +71,14 @@ namespace Pellarex.Servizi
             DataParameters records = base.GetRecordSelections();
             List<short> codEsercizi = UtilityGestionale.CodiciDaA(Entity.EsercizioDa, Entity.EsercizioA, false);
             if (codEsercizi.Count > 0)
-                records.Add(new DataParameter("CodEsercizio", "CodEsercizio", "COGNumerazioniDistinte", DataType.Int, MixedOperator.Between, codEsercizi));
+                records.Add(new DataParameter("CodEsercizio", "CodEsercizio", "COGNumerazioniDistinte", DataType.Int, Operator.Between, codEsercizi));
 
             // The data layer reads the class codes between the bounds from
             // COGNumerazioniDistinte.ClasseNumerazione, using the length of the ClasseA field. An
             // empty list adds no filter.
             List<string> classi = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ClasseDa, Entity.ClasseA, Entity.GetStringLenFromAttribute("ClasseA"), false, "COGNumerazioniDistinte", "ClasseNumerazione");
             if (classi.Count > 0)
-                records.Add(new DataParameter("ClasseNumerazione", "ClasseNumerazione", "COGNumerazioniDistinte", DataType.String, MixedOperator.Between, classi));
+                records.Add(new DataParameter("ClasseNumerazione", "ClasseNumerazione", "COGNumerazioniDistinte", DataType.String, Operator.Between, classi));
 
             return records;
         }

@@ -57,9 +57,9 @@ namespace Pellarex.Servizi
             DataParameters pars = base.GetRecordSelections();
             // An empty list adds no filter for that field, so every year or class passes.
             List<int> Anni = UtilityGestionale.CodiciDaA(Entity.AnnoDa, Entity.AnnoA, false);
-            if (Anni.Count > 0) pars.Add(new DataParameter("Anno", "Anno", "STDClassiOrdini", DataType.Int, MixedOperator.Between, Anni));
+            if (Anni.Count > 0) pars.Add(new DataParameter("Anno", "Anno", "STDClassiOrdini", DataType.Int, Operator.Between, Anni));
             List<int> ClassiOrdine = UtilityGestionale.CodiciDaA(Entity.ClasseOrdineDa, Entity.ClasseOrdineA, false);
-            if (ClassiOrdine.Count > 0) pars.Add(new DataParameter("IdClasse", "IdClasse", "STDClassiOrdini", DataType.Int, MixedOperator.Between, ClassiOrdine));
+            if (ClassiOrdine.Count > 0) pars.Add(new DataParameter("IdClasse", "IdClasse", "STDClassiOrdini", DataType.Int, Operator.Between, ClassiOrdine));
 
             return pars;
 

@@ -81,13 +81,13 @@ namespace Pellarex.Servizi
             }
             List<short> codEsersizi = UtilityGestionale.CodiciDaA(Entity.EsercizioDa, Entity.EsercizioA, false);
             if (codEsersizi.Count > 0)
-                records.Add(new DataParameter("CodEsercizio", "CodEsercizio", anagFrom, DataType.Int, MixedOperator.Between, codEsersizi));
+                records.Add(new DataParameter("CodEsercizio", "CodEsercizio", anagFrom, DataType.Int, Operator.Between, codEsersizi));
 
             // Section codes are built from the bounds using the length of the SezionaleA field. An
             // empty list adds no filter.
             List<string> sezionaliIva = UtilityGestionale.CodiciDaA(Entity.SezionaleDa, Entity.SezionaleA, Entity.GetStringLenFromAttribute("SezionaleA"), false);
             if (sezionaliIva.Count > 0)
-                records.Add(new DataParameter("Sezionale", "Sezionale", anagFrom, DataType.String, MixedOperator.Between, sezionaliIva));
+                records.Add(new DataParameter("Sezionale", "Sezionale", anagFrom, DataType.String, Operator.Between, sezionaliIva));
             
             return records;
         }

@@ -38,13 +38,13 @@ namespace Pellarex.Servizi
             DataParameters records = base.GetRecordSelections();
             List<int> anni = UtilityGestionale.CodiciDaA(Entity.AnnoDa, Entity.AnnoA, false);
             if (anni.Count > 0)
-                records.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, MixedOperator.Between, anni));
+                records.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Between, anni));
 
             // The data layer reads the section codes in range from COGNumerazioniIva.SezionaleIva,
             // using the length of the SezionaleA field. An empty list adds no filter.
             List<string> sezionali = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.SezionaleDa, Entity.SezionaleA, Entity.GetStringLenFromAttribute("SezionaleA"), false, "COGNumerazioniIva", "SezionaleIva");
             if (sezionali.Count > 0)
-                records.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGNumerazioniIva", DataType.String, MixedOperator.Between, sezionali));
+                records.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGNumerazioniIva", DataType.String, Operator.Between, sezionali));
             return records;
         }
 

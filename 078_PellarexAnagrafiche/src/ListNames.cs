@@ -1,0 +1,29 @@
+namespace Pellarex.Anagrafiche
+{
+    /// <summary>
+    /// Names of the lists (cards and views) the article card's lookup fields open, as the other
+    /// managers' ViewName and the ManagerLocator name them.
+    /// </summary>
+    public static class ListNames
+    {
+        public const string Famiglie = "Famiglie";
+        public const string ClasseArticoli = "ClasseArticoli";
+        public const string NaturaArticoli = "NaturaArticoli";
+        public const string Marche = "Marche";
+        public const string Modelli = "Modelli";
+        public const string ContributiConai = "ContributiConai";
+        public const string TipologieConai = "TipologieConai";
+        public const string Nazioni = "Nazioni";
+        public const string NomenclatureIntra = "NomenclatureIntra";
+        public const string ParametriLotti = "ParametriLotti";
+        public const string ParametriMatricole = "ParametriMatricole";
+        public const string CategorieVarianti = "CategorieVarianti";
+        public const string CategorieLifo = "CategorieLifo";
+        public const string RevisioneDistintaBase = "RevisioneDistintaBase";
+        public const string CentriLavoro = "CentriLavoro";
+        public const string TipologieConfezioni = "TipologieConfezioni";
+        public const string Coordinate = "Coordinate";
+        public const string FamigliaAttributi = "FamigliaAttributi";
+        public const string AnagraficaVarianti = "AnagraficaVarianti";
+    }
+}
