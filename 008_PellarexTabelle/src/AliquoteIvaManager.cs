@@ -94,7 +94,7 @@ namespace Pellarex.Tabelle
         {
             // Stamp duty applies only to non-Normale types. Switching to Normale also clears the
             // flag.
-            if (Entity.TipoIVA == TipoIva.Normale)
+            if (Entity.TipoIVA == TipoIva.Imponibile)
             {
                 ApplicaBolli.IsReadOnly = true;
                 Entity.ApplicaBolli = false;
@@ -140,9 +140,9 @@ namespace Pellarex.Tabelle
         {
             // Percentages are editable only for Normale. Pro-rata and the concessional type each
             // unlock only for their own VAT type.
-            PercIndetraibile.IsReadOnly = Entity.TipoIVA != TipoIva.Normale;
-            PercIva.IsReadOnly = Entity.TipoIVA != TipoIva.Normale;
-            PercIvaACosto.IsReadOnly = Entity.TipoIVA != TipoIva.Normale;
+            PercIndetraibile.IsReadOnly = Entity.TipoIVA != TipoIva.Imponibile;
+            PercIva.IsReadOnly = Entity.TipoIVA != TipoIva.Imponibile;
+            PercIvaACosto.IsReadOnly = Entity.TipoIVA != TipoIva.Imponibile;
             ProRata.IsReadOnly = Entity.TipoIVA != TipoIva.ProRata;
             TipoAliquotaFiscalitaAgevolata.IsReadOnly = Entity.TipoIVA != TipoIva.FiscalitaAgevolata;
             // Once a Tilby id is assigned (non-zero), the flag can no longer change.

@@ -143,9 +143,9 @@ namespace Pellarex.Tabelle
 				TipoRegistrazioneIva.ReadonlyValues.Add("VariazioneSoloIva");
 				TipoRegistrazioneIva.ReadonlyValues.Add("DocumentoStorno");
 
-				RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.RegistroAcquisti);
-                RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.RegistroVendite);
-                RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.RegistroCorrispettivi);
+				RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Acquisti);
+                RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Vendite);
+                RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Corrispettivi);
                 RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.NessunRegistro);
 
                 TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CassaCorrispettivi);
@@ -167,7 +167,7 @@ namespace Pellarex.Tabelle
 
 							break;
 						}
-					case TipoRegistro.RegistroCorrispettivi:
+					case TipoRegistro.Corrispettivi:
 						{
                             // Free registration is locked under ventilation Si, because
                             // OnDataChanged then sets it.
@@ -208,8 +208,8 @@ namespace Pellarex.Tabelle
 							TipoVentilazione.IsReadOnly = true;
 							break;
 						}
-					case TipoRegistro.RegistroAcquisti:
-					case TipoRegistro.RegistroVendite:
+					case TipoRegistro.Acquisti:
+					case TipoRegistro.Vendite:
 						{
 							// Purchase and sales registers require a customer or a supplier, and
 							// ventilation stays locked.
@@ -219,7 +219,7 @@ namespace Pellarex.Tabelle
 							TipoVentilazione.IsReadOnly = true;
 							break;
 						}
-					case TipoRegistro.RegistroCorrispettivi:
+					case TipoRegistro.Corrispettivi:
 						{
 							// The corrispettivi register allows only customer or no subject.
 							// Ventilation is editable here, and the detail is locked when no

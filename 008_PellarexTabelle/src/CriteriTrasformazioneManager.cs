@@ -458,7 +458,7 @@ namespace Pellarex.Tabelle
                 AlbeTorTabelle
                 .GetCampiDefaultCriteriTrasformazione(
                 mServerCommand.AlbeTor, 
-                Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList ? TipologiaDocumento.OrdineCliente: Entity.TipoDocumentoOrigine, 
+                Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList ? TipologiaDocumento.OrdineDaCliente: Entity.TipoDocumentoOrigine, 
                 Entity.TipoDocumentoDestinazione
                 );
             Entity.SetCampiDefault(campiDefault);
@@ -615,7 +615,7 @@ namespace Pellarex.Tabelle
                     return "ProprietaRichOffertaAFornitore";
                 case TipologiaDocumento.OfferteCliente:
                     return "ProprietaOfferteDiVendita";
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     return "ProprietaOrdineDaCliente";
                 case TipologiaDocumento.DDTEmesso:
                     return "ProprietaDdtEmessi";
@@ -718,7 +718,7 @@ namespace Pellarex.Tabelle
             if (Entity.ProprietaDocumentoDestinazioneEDI != null)
             {
                 operazioniDocParam.Accompagnatoria = Entity.ProprietaDocumentoDestinazioneEDI.Accompagnatoria;
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente)
                 {
                     // The cast assumes the destination property of an OrdineCliente is a
                     // ProprietaDocumentoVendita. Any other type makes it throw
@@ -755,7 +755,7 @@ namespace Pellarex.Tabelle
             // ForceWherePattern refers to DataParameter names, not enum names. Every name in the
             // pattern must match a parameter added below, and the reverse.
             arg.Filters.ForceWherePattern = ("(OrdineCliente OR DDTEmesso OR FatturaEmessa OR FatturaEmessaProvvisoria OR OrdineFornitore OR DDTRicevuto OR DDTRicDaCliente OR FatturaRicevuta OR FatturaRicevutaProvvisoria OR NotaDiCreditoEmessaProvvisoria OR NotaDiCreditoRicevutaProvvisoria OR RicevutaFiscaleProvvisoria OR OrdineLavorazione OR OfferteCliente OR RichiesteOfferte OR Intervento OR RichiesteAcquisto OR PackingList OR NotaDiCreditoEmessa)");
-            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
             arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
             arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
             arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
@@ -787,16 +787,16 @@ namespace Pellarex.Tabelle
                     break;
                 case TipologiaDocumento.OfferteCliente:
                     arg.Filters.ForceWherePattern = ("OrdineCliente OR OfferteCliente OR RichiestaDiOffertaFornitore");
-                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
                     arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OfferteCliente));
                     arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
                     break;
-                case TipologiaDocumento.OrdineCliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     // The parameter names are aliases. For example, DDTEmessoForn stands for
                     // TipologiaDocumento.DDTEmessoAFornitore, and RichiestaDiOffertaFornitore
                     // stands for RichiesteOfferte elsewhere in this switch.
                     arg.Filters.ForceWherePattern = ("OrdineCliente OR DDTEmesso OR FatturaEmessa OR FatturaEmessaProvvisoria OR OrdineFornitore OR RicevutaFiscale OR RicevutaFiscaleProvvisoria OR MPS OR Scontrino OR PackingList OR Intervento OR DDTEmessoForn");
-                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
                     arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
@@ -858,7 +858,7 @@ namespace Pellarex.Tabelle
                     arg.Filters.ForceWherePattern = ("DDTEmesso OR NotaDiCreditoEmessa OR OrdineCliente");
                     arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("NotaDiCreditoEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessa));
-                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+                    arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
                     break;
                 case TipologiaDocumento.OrdineLavorazione:
                     arg.Filters.ForceWherePattern = ("DDTRicevuto OR FatturaRicevuta OR DDTEmessoAFornitore OR PackingList");
@@ -893,7 +893,7 @@ namespace Pellarex.Tabelle
             // DDTRicDaCliente to OrdineCliente pair. Every other passive pair excludes them.
             if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloPassivo)
             {
-                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente)
+                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente)
                 {
                     arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, true));
                 }
@@ -905,7 +905,7 @@ namespace Pellarex.Tabelle
 
             // Blanket-order properties can be a source only when the target is also an
             // OrdineCliente.
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineCliente && Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineCliente)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineDaCliente)
             {
                 arg.Filters.Add(new DataParameter("OrdineQuadro", "OrdineQuadro", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
             }

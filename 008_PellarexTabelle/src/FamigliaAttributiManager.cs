@@ -103,7 +103,7 @@ namespace Pellarex.Tabelle
 				case "Obbligatorio":
 					// Both checks run, so when the family is in use the second message replaces
 					// the first.
-					if (riga.TipoDato == TipoDatoAttributo.BooleanTrueFalse)
+					if (riga.TipoDato == TipoDatoAttributo.Boolean)
 						e.CancelMessage = new TextItem("Un attributo booleano non può essere obbligatorio");
 					if (Entity.FamigliaUtilizzata)
 						e.CancelMessage = new TextItem("Impossibile modificare, famiglia associata ad almeno un articolo");

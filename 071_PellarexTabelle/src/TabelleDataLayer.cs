@@ -186,15 +186,15 @@ namespace Pellarex.Tabelle
             // Any other enum value adds no filter, so any sub-account counts.
             switch (tipoMovimentazioneDaRicercare)
             {
-                case TipoMovContabileAnalitica.ContabilePura:
+                case TipoMovContabileAnalitica.SoloContabile:
                     cmdSql.Append("AND MovCont <> 0");
                     break;
 
-                case TipoMovContabileAnalitica.Analitica:
+                case TipoMovContabileAnalitica.SoloAnalitica:
                     cmdSql.Append("AND MovAnaCdc <> 0");
                     break;
 
-                case TipoMovContabileAnalitica.ContabileAnalitica:
+                case TipoMovContabileAnalitica.Entrambi:
                     cmdSql.Append("AND MovCont <> 0 AND MovAnaCdc <> 0");
                     break;
             }

@@ -55,7 +55,7 @@ namespace Pellarex.Anagrafiche
             {
                 switch (Entity.TipoOperazione)
                 {
-                    case TipoOperazioneAnticipay.CrediScore:
+                    case TipoOperazioneAnticipay.CreditScore:
                     case TipoOperazioneAnticipay.CreditReport:
                         CartellaSalvataggio.IsReadOnly = true;
                         break;
@@ -120,7 +120,7 @@ namespace Pellarex.Anagrafiche
             {
                 case ActionRuleConst.Ok:
                     // Any operation other than score or check falls through to credit report.
-                    if (Entity.TipoOperazione == TipoOperazioneAnticipay.CrediScore)
+                    if (Entity.TipoOperazione == TipoOperazioneAnticipay.CreditScore)
                         OnAction_CrediScore();
                     else if (Entity.TipoOperazione == TipoOperazioneAnticipay.CreditCheck)
                         OnAction_CreditCheck();

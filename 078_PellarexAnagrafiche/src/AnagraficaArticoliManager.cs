@@ -505,8 +505,8 @@ namespace Pellarex.Anagrafiche
 				arg.Filters.ForceWherePattern = "(CodDistinta OR CodDistintaNeutra) AND (TipoDistintaBase OR TipoDistintaBaseNeutra)";
 				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Articolo));
 				arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Articolo));
-				arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Effettiva));
-				arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Neutra));
+				arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
+				arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
 			}
 		}
 
@@ -523,28 +523,28 @@ namespace Pellarex.Anagrafiche
 		{
 			// An axis lookup offers coordinates defined for that axis plus those marked Tutte.
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.X));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataX));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataY_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Y));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataY));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Z));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataZ));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataW_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.W));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataW));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 

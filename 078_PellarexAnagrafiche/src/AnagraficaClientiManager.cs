@@ -236,7 +236,7 @@ namespace Pellarex.Anagrafiche
 					// customers are excluded from the global margin automatically. Any other
 					// nation turns the exclusion off.
 					if (LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobale) && !Entity.AltriDati.AttivitaSeparate)
-						Entity.AltriDati.EscludiMargineGlobale = (Entity.NazioneEDI.TipoNazione == TipoNazione.EsteraCee);
+						Entity.AltriDati.EscludiMargineGlobale = (Entity.NazioneEDI.TipoNazione == TipoNazione.Cee);
 					break;
 			}
 			

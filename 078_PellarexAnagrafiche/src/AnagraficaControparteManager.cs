@@ -555,13 +555,13 @@ namespace Pellarex.Anagrafiche
             arg.Filters.ForceWherePattern = "TipoListinoAziendale OR (TipoListinoAnagrafico AND IdAnagrafica )";
             if (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
-                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoAcq));
-                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleAcq));
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoFornitore));
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleFornitore));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoVen));
-                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleVen));
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoCliente));
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleCliente));
             }
 
             arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
@@ -991,16 +991,16 @@ namespace Pellarex.Anagrafiche
             {
                 switch (riga.TipoListino)
                 {
-                    case TipoListino.AnagraficoVen:
+                    case TipoListino.AnagraficoCliente:
                         RigheListino_Descrizione.ViewName = "ListinoAnagraficoCliente";
                         break;
-                    case TipoListino.AnagraficoAcq:
+                    case TipoListino.AnagraficoFornitore:
                         RigheListino_Descrizione.ViewName = "ListinoAnagraficoFornitore";
                         break;
-                    case TipoListino.AziendaleVen:
+                    case TipoListino.AziendaleCliente:
                         RigheListino_Descrizione.ViewName = "ListinoAziendaleCliente";
                         break;
-                    case TipoListino.AziendaleAcq:
+                    case TipoListino.AziendaleFornitore:
                         RigheListino_Descrizione.ViewName = "ListinoAziendaleFornitore";
                         break;
                     default:

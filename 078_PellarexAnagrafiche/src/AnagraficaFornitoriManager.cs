@@ -844,7 +844,7 @@ namespace Pellarex.Anagrafiche
             if (riga != null)
             {
                 DichiarazioneParamEntity parametri = new DichiarazioneParamEntity();
-                parametri.TipoDichiarazione = Pellarex.Enum.TipoDichiarazione.Fornitore;
+                parametri.TipoDichiarazione = Pellarex.Enum.TipoDichiarazione.Fornitura;
                 parametri.TipoChiamante = Enum.TipoChiamanteDichiarazione.Pianificazione;
                 parametri.IdChiamante = this.Entity.IdAnagrafica;
                 if (!string.IsNullOrWhiteSpace(this.Entity.AltriDati.ClasseQualificazione))

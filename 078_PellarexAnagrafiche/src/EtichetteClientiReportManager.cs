@@ -71,7 +71,7 @@ namespace Pellarex.Anagrafiche
         private void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
         {
             int[] vals = new int[]{
-                    (int)TipologiaDocumento.OrdineCliente,
+                    (int)TipologiaDocumento.OrdineDaCliente,
                     (int)TipologiaDocumento.RiconsegnaMateriale,
                     (int)TipologiaDocumento.AccettazioneOrdineCliente,
                     (int)TipologiaDocumento.DocumentoDiTrasporto,

@@ -1136,28 +1136,28 @@ namespace Pellarex.Anagrafiche
             // the same TipoCoordinata column.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataYTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataZTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataWTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         #region ControlliMagazzino

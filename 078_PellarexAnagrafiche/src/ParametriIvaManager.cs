@@ -283,7 +283,7 @@ namespace Pellarex.Anagrafiche
 			// The pro-rata is copied from the previous year's annual settlement, so year N reads
 			// year N-1. If that settlement is missing or not definitive, the percentage is left
 			// unchanged and the message names year N-1.
-			LiquidazioneIva liquidazioneAnnAnno = AlbeTorContabilita.GetLiquidazioneIva(this.mServerCommand.AlbeTor, (short)(this.Entity.Anno - 1), Pellarex.Enum.TipoLiquidazioneIva.LiquidazioneAnnuale, (short)14);
+			LiquidazioneIva liquidazioneAnnAnno = AlbeTorContabilita.GetLiquidazioneIva(this.mServerCommand.AlbeTor, (short)(this.Entity.Anno - 1), Pellarex.Enum.TipoLiquidazioneIva.Annuale, (short)14);
 			if (liquidazioneAnnAnno.IsValid && liquidazioneAnnAnno.ValoriDefinitivi)
 				this.Entity.PercentualeProrata = liquidazioneAnnAnno.PercentualeProrata;
 			else

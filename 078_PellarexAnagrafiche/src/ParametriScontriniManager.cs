@@ -385,7 +385,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                TipoControparte.ControparteNessuna));
+                TipoControparte.Nessuno));
 
             arg.Filters.Add(new DataParameter(
                 "FlagQtaDisponibile",
@@ -407,7 +407,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                TipoControparte.ControparteCliente));
+                TipoControparte.Cliente));
 
             arg.Filters.Add(new DataParameter(
                 "CodBollettario",

@@ -198,11 +198,11 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void CodDepTerzista_BrowserFilter(BrowserFilterArg filter)
 		{
-			filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Int, Operator.Equal, (int)TipoDeposito.TerzistaFornitore));
+			filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Int, Operator.Equal, (int)TipoDeposito.PressoTerzi));
 		}
 		private void CodDepAzienda_BrowserFilter(BrowserFilterArg filter)
 		{
-			filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Int, Operator.Equal, (int)TipoDeposito.TerzistaCliente));
+			filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Int, Operator.Equal, (int)TipoDeposito.ContoTerzi));
 		}
 
 		private void OnAction_RicercaPartitaIva()

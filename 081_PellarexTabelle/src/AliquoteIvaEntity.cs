@@ -86,7 +86,7 @@ public void SetTipoIva()
 
 	if (TipoIVA != TipoIva.Esclusa)
 	{
-		TipoAliquotaFiscalitaAgevolata = TipoFiscalitaAgevolata.Nessuno;
+		TipoAliquotaFiscalitaAgevolata = TipoFiscalitaAgevolata.NonPartecipa;
 	}
 }
 

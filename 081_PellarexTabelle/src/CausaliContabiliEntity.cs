@@ -78,7 +78,7 @@ namespace Pellarex.Tabelle
                 // Esigibilità and fail validation.
                 case TipoRegistro.NonAssociato:
                     TipoAnagrafica = TipoAnagraficaOperativa.Altro;
-                    TipoVentilazione = TipoCorrispettivo.Nessuno;
+                    TipoVentilazione = TipoCorrispettivo.NoCorrispettivo;
                     DettaglioContiAnagrafici = false;
                     break;
             }

@@ -103,7 +103,7 @@ namespace Pellarex.Tabelle
                         {
                             if (r.FirmaSignBook)
                             {
-                                if (r.TipoFirmatarioSignBook == Enum.TipoFirmatarioSignBook.NONE)
+                                if (r.TipoFirmatarioSignBook == Enum.TipoFirmatarioSignBook.Nessuno)
                                 {
                                     messageList.Add(new MessageItem("Inserire un tipo firmatario SignBook per l'utente {0}", -1, MessageType.Error, r.UtenteAutorizzazione));
                                     break;

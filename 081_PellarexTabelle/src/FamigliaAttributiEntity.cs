@@ -32,10 +32,10 @@ namespace Pellarex.Tabelle
             RigheFamigliaAttributi.CheckDuplicatedValueRule("CategoriaAttributo", new MessageItem("Attributo duplicato", -1), messageList);
 
             // Data types other than these five are not capped.
-            int iTesto = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.TESTO).Count();
-            int iNumerico = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.NUMERICO).Count();
-            int iPercentuale = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.PERCENTUALE).Count();
-            int iData = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.DATA).Count();
+            int iTesto = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.String).Count();
+            int iNumerico = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.Decimal).Count();
+            int iPercentuale = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.Percent).Count();
+            int iData = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.Date).Count();
             int iBooleano = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.Boolean).Count();
 
             if (iTesto > 10)

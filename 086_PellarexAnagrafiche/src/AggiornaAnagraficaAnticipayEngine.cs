@@ -50,10 +50,10 @@ namespace Pellarex.Anagrafiche
                 case TipoOperazioneAnticipay.AggiornaAnagrafica:
                     Entity.LabelAvvertimentoAnticipay = new TextItem("Premendo il tasto Conferma, i dati anagrafici contenuti nella scheda Dati Anticipay verranno aggiornati. ", -1);
                     break;
-                case TipoOperazioneAnticipay.RichiediCreditCheckPdf:
+                case TipoOperazioneAnticipay.CreditCheck:
                     Entity.LabelAvvertimentoAnticipay = new TextItem("Premendo il tasto Conferma, verrà effettuata la richiesta di Credit Check (servizio disponibile fino ad esaurimento dal pacchetto acquistato)", -1);
                     break;
-                case TipoOperazioneAnticipay.RichiediCreditReport:
+                case TipoOperazioneAnticipay.CreditReport:
                     Entity.LabelAvvertimentoAnticipay = new TextItem("Premendo il tasto Conferma, il Credit Report verrà inviato alla mail indicata non appena Anticipay avrà terminato l'elaborazione dei dati dell'azienda (servizio disponibile fino ad esaurimento dal pacchetto acquistato)", -1);
                     break;
             }
@@ -239,7 +239,7 @@ namespace Pellarex.Anagrafiche
                 CodiceFiscale = string.IsNullOrEmpty(paramAz.CodiceFiscale) ? paramAz.PartitaIva : paramAz.CodiceFiscale,
                 CodiceAutorizzazione = paramAz.TokenDH,
                 EmailInvioReport = Entity.EmailInvioCreditReport,
-                IsCreditReport = (Entity.TipoOperazione==TipoOperazioneAnticipay.RichiediCreditReport)
+                IsCreditReport = (Entity.TipoOperazione==TipoOperazioneAnticipay.CreditReport)
             };
 
             ParametriAnticipay param = AlbeTorCommon.GetParametriAnticipay(AlbeTor);

@@ -75,7 +75,7 @@ namespace Pellarex.Anagrafiche {
 				else {
 					// Format checks apply only to Italian nations, but the duplicate lookup below
 					// runs for every nation.
-					if(Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.NazioneItalia && !UtilityGestionale.IsPartitaIVAOk(Entity.PartitaIva)) {
+					if(Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.Italia && !UtilityGestionale.IsPartitaIVAOk(Entity.PartitaIva)) {
 						messageList.Add(new MessageItem("Partita I.V.A. non corretta", -1, "PartitaIva", MessageType.Error));
 					}
 
@@ -91,7 +91,7 @@ namespace Pellarex.Anagrafiche {
 					return;
 				}
 
-				if(Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.NazioneItalia && !UtilityGestionale.IsCodiceFiscaleOk(Entity.CodiceFiscale))
+				if(Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.Italia && !UtilityGestionale.IsCodiceFiscaleOk(Entity.CodiceFiscale))
 					messageList.Add(new MessageItem("Codice Fiscale non corretto", -1, "CodiceFiscale", Entity.ControlloCodiceFiscaleBloccante ? MessageType.Warning : MessageType.Error));
 
 				var nomeAnagCF = layer.EsisteAnagraficaCaricatore("CodiceFiscale", Entity.IdAnagrafica, Entity.CodiceFiscale);

@@ -87,7 +87,7 @@ namespace Pellarex.Anagrafiche
 
             ModificaDescrizioneDistintaBase(db);
             ModificaCostiDistintaBase(db, TipoFaseProduzione.Interna);
-            ModificaCostiDistintaBase(db, TipoFaseProduzione.Attezzaggio);
+            ModificaCostiDistintaBase(db, TipoFaseProduzione.Attrezzaggio);
         }
         private void ModificaDescrizioneDistintaBase(DataDB db)
         {           
@@ -327,7 +327,7 @@ namespace Pellarex.Anagrafiche
                     costomac = Entity.AnagraficaFasiInterne.CostoManodopera;
                     tempoman = Entity.AnagraficaFasiInterne.TempoManodopera;
                 }
-                else if (tipoFase == TipoFaseProduzione.Attezzaggio)
+                else if (tipoFase == TipoFaseProduzione.Attrezzaggio)
                 {
                     modificaTipoSel = (Entity.AnagraficaFasiAttrezzaggio.ConsideraCostiOrari != Entity.AnagraficaFasiAttrezzaggio.ConsideraCostiOrariOld) ? true : false;
                     modificaCostoManoSel = (Entity.AnagraficaFasiAttrezzaggio.CostoManodopera != Entity.AnagraficaFasiAttrezzaggio.CostoManodoperaOld) ? true : false;

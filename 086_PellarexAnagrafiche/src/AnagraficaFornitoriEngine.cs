@@ -130,7 +130,7 @@ namespace Pellarex.Anagrafiche
                             MessageType.Warning));
                     }
 
-                    if (((AnagraficaEntity)Entity).NazioneEDI.TipoNazione == Enum.TipoNazione.NazioneUE) 
+                    if (((AnagraficaEntity)Entity).NazioneEDI.TipoNazione == Enum.TipoNazione.Cee) 
                     {
                         if (Entity.AltriDati.ReverseCharge) 
                         {

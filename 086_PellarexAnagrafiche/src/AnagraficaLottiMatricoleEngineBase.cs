@@ -113,11 +113,11 @@ namespace Pellarex.Anagrafiche
             // Attributes map to slots by position within their type, in family order. Yes/no
             // attributes are skipped and take no slot. For example, Text A, Date B, Text C are
             // checked against Text1, Date1 and Text2.
-            foreach (Attributo attributo in Entity.FamigliaAttributi.Attributi.Where(a => a.TipoDato != TipoDatoAttributo.SiNo))
+            foreach (Attributo attributo in Entity.FamigliaAttributi.Attributi.Where(a => a.TipoDato != TipoDatoAttributo.Boolean))
             {
                 switch (attributo.TipoDato)
                 {
-                    case TipoDatoAttributo.Testin:
+                    case TipoDatoAttributo.String:
                         switch (countText)
                         {
                             case 1:
@@ -156,7 +156,7 @@ namespace Pellarex.Anagrafiche
                         countText++;
                         break;
 
-                    case TipoDatoAttributo.Data:
+                    case TipoDatoAttributo.Date:
                         switch (countDate)
                         {
                             case 1:

@@ -49,7 +49,7 @@ namespace Pellarex.Anagrafiche
 
             // TipoListino, EreditaPromozioni, ConsideraDateValidita and Separatore1 are set on
             // every Read, including when FromTemplate is true.
-            Entity.TipoListino = TipoListinoGenerazioneArticoli.Tutti;
+            Entity.TipoListino = TipoListinoGenerazioneArticoli.TuttiListini;
 
             Entity.EreditaPromozioni = true;
 
@@ -941,7 +941,7 @@ namespace Pellarex.Anagrafiche
             StringBuilder sqlStr = new StringBuilder();
             DataParameters pars = new DataParameters();
 
-            if (Entity.TipoListino != TipoListinoGenerazioneArticoli.NessunListino)
+            if (Entity.TipoListino != TipoListinoGenerazioneArticoli.Nessuno)
             {
                 pars.Add(new DataParameter("ArticoloBaseVariante", DataType.String, ArticoloBaseVariante));
                 pars.Add(new DataParameter("Articolo", DataType.String, Articolo));
@@ -978,13 +978,13 @@ namespace Pellarex.Anagrafiche
 
                 // With TipoListino Tutti neither type filter is added, so all list types are
                 // copied. NessunListino skips the whole method.
-                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Cliente)
+                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniCliente)
                 {
                     pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.Cliente));
                     pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Int, Enum.TipoListino.AnagraficoCliente));
                     sqlStr.Append("AND (T.TipoListino = @TipoListinoAziendaleCliente OR T.TipoListino = @TipoListinoAnagraficoCliente) ");
                 }
-                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Fornitore)
+                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniFornitore)
                 {
                     pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.Fornitore));
                     pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Int, Enum.TipoListino.AnagraficoFornitore));
@@ -1037,13 +1037,13 @@ namespace Pellarex.Anagrafiche
                 sqlStr.Append("    WHERE R.CodArt = @ArticoloBaseVariante ");
                 sqlStr.Append("        AND V.DataFineValidita >= @DataInizioValiditaListino ");
 
-                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Cliente)
+                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniCliente)
                 {
                     pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.Cliente));
                     pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Int, Enum.TipoListino.AnagraficoCliente));
                     sqlStr.Append("        AND (T.TipoListino = @TipoListinoAziendaleCliente OR T.TipoListino = @TipoListinoAnagraficoCliente) ");
                 }
-                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Fornitore)
+                if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniFornitore)
                 {
                     pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.Fornitore));
                     pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Int, Enum.TipoListino.AnagraficoFornitore));

@@ -16,7 +16,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		protected override void OnIsValid(MessageList messageList)
 		{
-			if(TipoDato == TipoDatoAttributo.Nullo)
+			if(TipoDato == TipoDatoAttributo.Nessuno)
 			{
 				messageList.Add(new MessageItem("Impostare il tipo di dato"));
 			}

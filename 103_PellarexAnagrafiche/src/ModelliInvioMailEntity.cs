@@ -587,7 +587,7 @@ namespace Pellarex.Anagrafiche
             // Zero main recipients is accepted; only a second row marked Principale is reported.
             // RigheInvioMail must already be assigned here, because the constructor creates only
             // the two attachment collections and this line enumerates it directly.
-            if (RigheInvioMail.Where(a => a.TipoIndirizzo == TipoIndirizzoMail.Principale).Count() > 1)
+            if (RigheInvioMail.Where(a => a.TipoIndirizzo == TipoIndirizzoMail.IndirizzoPrincipale).Count() > 1)
             {
                 messageList.Add(new MessageItem("Indirizzo Principale specificato più volte", -1, "TipoIndirizzo", MessageType.Error));
             }
@@ -597,7 +597,7 @@ namespace Pellarex.Anagrafiche
             // text so that each message names the row it concerns.
             rowValidations.Add(new RowValidation<RigaInvioMail>()
             {
-                Predicate = a => a.TipoIndirizzo == TipoIndirizzoMail.Undef,
+                Predicate = a => a.TipoIndirizzo == TipoIndirizzoMail.Nessuno,
                 Message = (row, pos) => { return new MessageItem("Riga: {0} - Impostare il Tipo Indirizzo", -1, MessageType.Error, pos); }
             });
 

@@ -4079,15 +4079,15 @@ namespace Pellarex.Anagrafiche
 
             switch (TipoGestioneMatricolaCespiti)
             {
-                case TipoGenerazioneMatricola.UnWord:
+                case TipoGenerazioneMatricola.Cespite:
                     strCodice = "Es: Cespite." + sigla;
                     break;
 
-                case TipoGenerazioneMatricola.DueWord:
+                case TipoGenerazioneMatricola.CespiteClasse:
                     strCodice = "Es: Cespite.Classe." + sigla;
                     break;
 
-                case TipoGenerazioneMatricola.TreeWord:
+                case TipoGenerazioneMatricola.CespiteClasseSottoClasse:
                     strCodice = "Es: Cespite.Classe.Sottoclasse." + sigla;
                     break;
 

@@ -146,12 +146,12 @@ namespace Pellarex.Tabelle
         /// <param name="messageList"></param>
         private void CheckDatiAnticipi(MessageList messageList, PianoDeiConti pdc)
         {
-            if (Entity.PercentualeAnticipo == decimal.Zero && Entity.TipoPresentazione == TipoPresentazioneAnticipi.MandatoIncasso)
+            if (Entity.PercentualeAnticipo == decimal.Zero && Entity.TipoPresentazione == TipoPresentazioneAnticipi.Incasso)
                 messageList.Add(new MessageItem("Il Tipo Presentazione è impostato su Mandato all'Incasso, ma la Percentuale Anticipo è pari a zero.", -1, MessageType.Warning));
 
             // pdc.IsValid is checked before TipoAnagrafica, so an invalid account never triggers
             // this warning.
-            if (Entity.TipoPresentazione == TipoPresentazioneAnticipi.MandatoIncasso && Entity.UsaContoTransitorio && pdc.IsValid &&(pdc.TipoAnagrafica == TipoAnagraficaOperativa.Cliente))
+            if (Entity.TipoPresentazione == TipoPresentazioneAnticipi.Incasso && Entity.UsaContoTransitorio && pdc.IsValid &&(pdc.TipoAnagrafica == TipoAnagraficaOperativa.Cliente))
                 messageList.Add(new MessageItem("La configurazione di Mandato all’Incasso, utilizzo di un Conto Transitorio e di un Conto Portafoglio gestito a Clienti in fase di estinzione della distinta non permette la chiusura delle scadenze aperte in presentazione.", -1, MessageType.Warning));
 
             CheckTipoPresentazioneAnticipi(messageList);

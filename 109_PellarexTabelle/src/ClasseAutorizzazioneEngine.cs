@@ -154,12 +154,12 @@ namespace Pellarex.Tabelle
 						messageList.Add(new MessageItem("Tipologia Utente SignBook errato per l'utente {0}", -1, MessageType.Error, new string[] { currentRow.UtenteAutorizzazione }));
 					}
 
-					if (currentRow.TipoFirmatarioSignBook == TipoFirmatarioSignBook.PrimoFirmatario)
+					if (currentRow.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Primo)
 					{
 						countFirmatario++;
 					}
 
-					if (currentRow.TipoFirmatarioSignBook == TipoFirmatarioSignBook.SecondoFirmatario)
+					if (currentRow.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Secondo)
 					{
 						countFirmatarioDelegato++;
 					}

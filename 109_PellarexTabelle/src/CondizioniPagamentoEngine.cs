@@ -70,7 +70,7 @@ namespace Pellarex.Tabelle
 
 			// This is only a warning and does not block saving. It fires only at exactly one
 			// instalment.
-			if (Entity.NumeroRate == 1 && Entity.TipoGestioneIva == TipoGestioneIva.SoloIvaPrimaRata)
+			if (Entity.NumeroRate == 1 && Entity.TipoGestioneIva == TipoGestioneIva.SoloIva)
 			{
 				messageList.Add(new MessageItem("Con la Gestione IVA \"Prima Rata solo IVA\" si consiglia di impostare più di una rata", -1, MessageType.Warning));
 			}

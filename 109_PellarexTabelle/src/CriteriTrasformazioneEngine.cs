@@ -133,7 +133,7 @@ namespace Pellarex.Tabelle
         {
             base.Update(db);
 
-            if(UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendite)
+            if(UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo)
             {
                 DataParameters dpr = new DataParameters();
                 db.ExecuteStoredProc("STDATTCampiNCP", dpr);
@@ -201,7 +201,7 @@ namespace Pellarex.Tabelle
                 // TipoFamiglia. The destination side below follows the same rule.
                 if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportiInterventi)
                 {
-                    proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, Entity.ProprietaOrigine);
+                    proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaOrigine);
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace Pellarex.Tabelle
                 ProprietaDocumentoOperativo proprieta = null;
                 if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportiInterventi)
                 {
-                    proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, Entity.ProprietaDestinazione);
+                    proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
                 }
                 else
                 {

@@ -58,7 +58,7 @@ namespace Pellarex.Tabelle
             Entity.AbilitaGestioneDateValidita = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).AbilitaGestioneDateValidita;
 
             Entity.MovimentiComGenerati = CheckMovimentiGenerati(TipoMovimentazioneAnalitica.Commessa);
-            Entity.MovimentiCDCGenerati = CheckMovimentiGenerati(TipoMovimentazioneAnalitica.CentroDiCosto);
+            Entity.MovimentiCDCGenerati = CheckMovimentiGenerati(TipoMovimentazioneAnalitica.CDC);
 
             var dd = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
             Entity.ContoMovimentato = dd.ContoMovimentato(Entity.Conto);

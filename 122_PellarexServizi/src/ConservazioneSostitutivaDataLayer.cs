@@ -1485,15 +1485,15 @@ namespace Pellarex.Servizi
                 // Sales and purchase documents share one template. Accounting documents use the
                 // LibroContabile template, and every other family uses AltroDocumento.
                 TipoFamigliaDocumento ciclo = UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento);
-                if (ciclo == TipoFamigliaDocumento.Vendite)
+                if (ciclo == TipoFamigliaDocumento.CicloAttivo)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateAltroDocumentoCicloAttivoPassivo.xml";
                 }
-                else if (ciclo == TipoFamigliaDocumento.Acquisti)
+                else if (ciclo == TipoFamigliaDocumento.CicloPassivo)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateAltroDocumentoCicloAttivoPassivo.xml";
                 }
-                else if (ciclo == TipoFamigliaDocumento.Contabilita)
+                else if (ciclo == TipoFamigliaDocumento.Contabile)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateLibroContabile.xml";
                 }
@@ -1557,13 +1557,13 @@ namespace Pellarex.Servizi
             // Purchase invoices become FatturaRicevuta and purchase credit notes become
             // AltroDocumentoCicloPassivo. Every other type is classed by family: Vendite gives
             // AltroDocumentoCicloAttivo, anything else gives AltroDocumentoCicloPassivo.
-            if (rigaCS.TipoDocumento != TipologiaDocumento.FatturaAcquisto && rigaCS.TipoDocumento != TipologiaDocumento.NotaCreditoAcquisto)
+            if (rigaCS.TipoDocumento != TipologiaDocumento.FatturaRicevuta && rigaCS.TipoDocumento != TipologiaDocumento.NotaDiCreditoRicevuta)
             {
-                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento) == TipoFamigliaDocumento.Vendite ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
+                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
             }
             else
             {
-                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", rigaCS.TipoDocumento == TipologiaDocumento.FatturaAcquisto ? "FatturaRicevuta" : "AltroDocumentoCicloPassivo");
+                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", rigaCS.TipoDocumento == TipologiaDocumento.FatturaRicevuta ? "FatturaRicevuta" : "AltroDocumentoCicloPassivo");
             }
 
             xDoc.XPathSetValue("//*[@name='CODFISCAZI']", mCodiceFiscaleAzienda);
@@ -1639,10 +1639,10 @@ namespace Pellarex.Servizi
             // "ND".
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineCliente: return "ORDCLI";
+                case TipologiaDocumento.OrdineDaCliente: return "ORDCLI";
                 case TipologiaDocumento.NotaCreditoVentita: return "NCCLI";
                 case TipologiaDocumento.OrdineFornitore: return "ORDFOR";
-                case TipologiaDocumento.NotaCreditoAcquisto: return "NCFOR";
+                case TipologiaDocumento.NotaDiCreditoRicevuta: return "NCFOR";
                 case TipologiaDocumento.LibroContabile: return "LIBCON";
                 case TipologiaDocumento.Contratto: return "CONTR";
                 case TipologiaDocumento.Preventivo: return "PREV";

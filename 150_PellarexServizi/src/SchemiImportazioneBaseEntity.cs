@@ -78,7 +78,7 @@ namespace Pellarex.Servizi
 
             // This applies to any family, including none: every field of a fixed-length text file
             // needs a length other than 0.
-            if( Estensione == TipoEstensioneFileImportazione.Testo && LunghezzaFissa )
+            if( Estensione == TipoEstensioneFileImportazione.Txt && LunghezzaFissa )
             {
                 var rows1 = new RowValidations();
                 rows1.Add( new RowValidation<RigaSchemaImportazione>

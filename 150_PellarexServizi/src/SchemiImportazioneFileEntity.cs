@@ -131,7 +131,7 @@ namespace Pellarex.Servizi
 		/// </summary>
 		protected override void OnIsValid(MessageList messageList)
 		{
-			if (Estensione == Pellarex.Enum.TipoEstensioneFileImportazione.Testo && !LunghezzaFissa && string.IsNullOrWhiteSpace(TipoSeparatore))
+			if (Estensione == Pellarex.Enum.TipoEstensioneFileImportazione.Txt && !LunghezzaFissa && string.IsNullOrWhiteSpace(TipoSeparatore))
 			{
 				messageList.Add(new MessageItem("Indicare un separatore.", -1));
 			}
@@ -159,7 +159,7 @@ namespace Pellarex.Servizi
 			}
 			// Only PrimaNota continues past this point. A check meant for every family must go
 			// above this return.
-			if (TipoFamiglia != TipoFamigliaSchemaImportazioneFile.PrimaNota)
+			if (TipoFamiglia != TipoFamigliaSchemaImportazioneFile.Contabile)
 			{
 				return;
 			}

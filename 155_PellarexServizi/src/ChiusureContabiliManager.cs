@@ -320,7 +320,7 @@ namespace Pellarex.Servizi
             {
                 return;
             }
-            this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNota, TipoRegistro.Chiusura), curr.IdPrimaNota);
+            this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Chiusura), curr.IdPrimaNota);
         }
         #endregion
     }

@@ -33,7 +33,7 @@ namespace Pellarex.Servizi {
                 arg.Filters.Add(new DataParameter("Anno", Entity.AnnoDa) { Operator = Operator.GreatEqual});
             }
             // NONE adds no type filter, so classes of every order type are listed.
-            if (Entity.TipoOrdine != TipoControparte.NONE) {
+            if (Entity.TipoOrdine != TipoControparte.Nessuno) {
                 arg.Filters.Add(new DataParameter("TipoOrdine", Entity.TipoOrdine));
             } 
         }

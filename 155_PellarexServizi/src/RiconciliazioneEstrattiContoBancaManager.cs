@@ -466,7 +466,7 @@ namespace Pellarex.Servizi
                             CheckEstrattoConto(messageList);
                             return messageList;
 
-                        case TipoOperazioneRiconciliazione.RiconciliazioneAutomatica:
+                        case TipoOperazioneRiconciliazione.RiconcAutomatica:
                             CheckRiconcAutomatica(messageList);
                             break;
                     }
@@ -565,7 +565,7 @@ namespace Pellarex.Servizi
                     break;
 
                 case "RiconciliaEffetti":
-                    this.Entity.TipoOperazione = TipoOperazioneRiconciliazione.RiconciliazioneEffetti;
+                    this.Entity.TipoOperazione = TipoOperazioneRiconciliazione.Effetti;
                     break;
 
                 case "EstrattoConto":
@@ -574,7 +574,7 @@ namespace Pellarex.Servizi
 
                 case "RiconciliaAutomaticamente":
                     // The mode is set before the server call because the entity is sent with it.
-                    this.Entity.TipoOperazione = TipoOperazioneRiconciliazione.RiconciliazioneAutomatica;
+                    this.Entity.TipoOperazione = TipoOperazioneRiconciliazione.RiconcAutomatica;
                     this.mServerCommand.ExecuteAction("RiconciliaAutomaticamente", this.Entity);
                     break;
 
@@ -989,7 +989,7 @@ namespace Pellarex.Servizi
                 CambioEDI = AlbeTorCommon.GetCambio(mServerCommand.AlbeTor),
 
                 IdRiga = riga.IdRiga,
-                TipoDocumento = TipologiaDocumento.PrimaNotaContabile,
+                TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva,
                 IdDocumento = riga.IdPrimaNota,
                 IdScadenza = riga.IdScadenza,
                 TotaleDaPagare = riga.ImportoDareVB - riga.ImportoAvereVB,
@@ -1387,7 +1387,7 @@ namespace Pellarex.Servizi
             {
                 case "IsSelected":
                     //Modifica sulla selezione di una riga estratto
-                    if (this.Entity.TipoOperazione == TipoOperazioneRiconciliazione.RiconciliazioneEffetti && rigaEstrattoConto != null && rigaEstrattoConto.IsSelected == TempTableColumnIsSelected.Unselected)
+                    if (this.Entity.TipoOperazione == TipoOperazioneRiconciliazione.Effetti && rigaEstrattoConto != null && rigaEstrattoConto.IsSelected == TempTableColumnIsSelected.Unselected)
                     {
                         // In bill mode, deselecting a statement line frees every bill linked to
                         // it: their selection is cleared and their link is reset to 0.
@@ -1498,7 +1498,7 @@ namespace Pellarex.Servizi
             RigaSchedaContabileBanca rigaSchedaContabileBanca = this.RigheSchedaContabileBanca.CurrentItem as RigaSchedaContabileBanca;
             if (rigaSchedaContabileBanca != null)
             {
-                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaContabile, rigaSchedaContabileBanca.TipoRegistro), rigaSchedaContabileBanca.IdPrimaNota);
+                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, rigaSchedaContabileBanca.TipoRegistro), rigaSchedaContabileBanca.IdPrimaNota);
             }
         }
 
@@ -1635,7 +1635,7 @@ namespace Pellarex.Servizi
                     this.OnAction_RefreshSchedaContabileBanca();
                     break;
 
-                case TipoOperazioneRiconciliazione.RiconciliazioneEffetti:
+                case TipoOperazioneRiconciliazione.Effetti:
                     this.OnAction_RefreshEffetti();
                     break;
             }
@@ -1697,11 +1697,11 @@ namespace Pellarex.Servizi
                     result = this.mServerCommand.ExecuteAction("SaveRiconciliaBanca", this.Entity);
                     break;
 
-                case TipoOperazioneRiconciliazione.RiconciliazioneEffetti:
+                case TipoOperazioneRiconciliazione.Effetti:
                     result = this.mServerCommand.ExecuteAction("SaveRiconciliaEffetti", this.Entity);
                     break;
 
-                case TipoOperazioneRiconciliazione.RiconciliazioneAutomatica:
+                case TipoOperazioneRiconciliazione.RiconcAutomatica:
                     result = this.mServerCommand.ExecuteAction("SaveRiconcAutomatica", this.Entity);
                     break;
             }

@@ -105,7 +105,7 @@ namespace Pellarex.Servizi
         /// </summary>
         private void ImpostaEstensione()
         {
-            if (this.Entity.Estensione == TipoEstensioneFileImportazione.Testo)
+            if (this.Entity.Estensione == TipoEstensioneFileImportazione.Txt)
             {
                 this.LunghezzaFissa.IsReadOnly = false;
                 this.TipoSeparatore.IsReadOnly = this.Entity.LunghezzaFissa;

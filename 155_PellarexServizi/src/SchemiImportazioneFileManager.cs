@@ -126,10 +126,10 @@ namespace Pellarex.Servizi
 			// Add-new-articles, update-description and update-prices flags are editable only for
 			// article files that are not Excel. The same rule is repeated in OnDataChanged and
 			// ImpostaEstensione, so change all three together.
-			this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
+			this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
 			this.AggiungiDettagliNuovi.IsReadOnly = !(this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli);
-			this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
-			this.AggiornaPrezziSconti.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
+			this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
+			this.AggiornaPrezziSconti.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
 
 			// Decoding does not apply to detail or accounting layouts. It is forced to Nessuna on
 			// the record itself, so loading such a layout overwrites any stored decoding value.
@@ -151,7 +151,7 @@ namespace Pellarex.Servizi
 
 			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerArticoli)
 			{
-				this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.FileXls);
+				this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.Xls);
 			}
 		}
 
@@ -242,10 +242,10 @@ namespace Pellarex.Servizi
 					this.ImpostaEstensione();
 					break;
 				case "TipoFamiglia":
-					this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
+					this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
 					this.AggiungiDettagliNuovi.IsReadOnly = !(this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli);
-					this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
-					this.AggiornaPrezziSconti.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;					
+					this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
+					this.AggiornaPrezziSconti.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;					
 					this.TipoDecodifica.IsReadOnly = this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile;
 					this.ImpostaVisibilitaColonne();
 					// Accounting families accept only Excel. Text and CSV are hidden and the
@@ -254,9 +254,9 @@ namespace Pellarex.Servizi
 						this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabileSintetico ||
 						this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
 					{
-						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.FileTxt);
+						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.Txt);
 						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.FileCSV);
-						this.Entity.Estensione = TipoEstensioneFileImportazione.FileXls;
+						this.Entity.Estensione = TipoEstensioneFileImportazione.Xls;
 
 						// The plain accounting schema also turns off fixed length and clears the
 						// separator.
@@ -271,11 +271,11 @@ namespace Pellarex.Servizi
 					}
 					else if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerArticoli)
 					{
-						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.FileXls);
+						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.Xls);
 
-						if (this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls)
+						if (this.Entity.Estensione == TipoEstensioneFileImportazione.Xls)
 						{
-							this.Entity.Estensione = TipoEstensioneFileImportazione.FileTxt;
+							this.Entity.Estensione = TipoEstensioneFileImportazione.Txt;
 						}
 					}
 					else
@@ -316,7 +316,7 @@ namespace Pellarex.Servizi
 			this.Righe.HiddenColumns.Clear();
 			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
 			{
-				if (this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls)
+				if (this.Entity.Estensione == TipoEstensioneFileImportazione.Xls)
 				{
 					this.Righe_DescrizioneXls.IsReadOnly = false;
 				}
@@ -338,15 +338,15 @@ namespace Pellarex.Servizi
 		/// </summary>
 		private void ImpostaEstensione()
 		{
-			this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
-			this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls;
+			this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
+			this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
 
 			this.ImpostaVisibilitaColonne();
 
 			// Text files allow fixed length. Ristampe and the analytic and synthetic accounting
 			// families are hidden, and a layout already in one of those falls back to article
 			// files.
-			if (this.Entity.Estensione == TipoEstensioneFileImportazione.FileTxt)
+			if (this.Entity.Estensione == TipoEstensioneFileImportazione.Txt)
 			{
 				this.LunghezzaFissa.IsReadOnly = false;
 				this.TipoSeparatore.IsReadOnly = this.Entity.LunghezzaFissa;
@@ -363,7 +363,7 @@ namespace Pellarex.Servizi
 
 			// CSV and Excel are always delimited by the format, so fixed length and the separator
 			// are cleared and locked.
-			if (this.Entity.Estensione == TipoEstensioneFileImportazione.FileCSV || this.Entity.Estensione == TipoEstensioneFileImportazione.FileXls)
+			if (this.Entity.Estensione == TipoEstensioneFileImportazione.FileCSV || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls)
 			{
 				this.LunghezzaFissa.IsReadOnly = true;
 				this.Entity.LunghezzaFissa = false;

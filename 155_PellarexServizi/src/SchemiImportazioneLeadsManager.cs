@@ -185,7 +185,7 @@ namespace Pellarex.Servizi
             {
                 this.RimuoviRigheSchema();
 
-                List<Pellarex.Common.CampoImportazioneLeads> campi = Common.AlbeTorCommon.GetCampoImportazioneLeadsArray(this.mServerCommand.AlbeTor, Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Leads);
+                List<Pellarex.Common.CampoImportazioneLeads> campi = Common.AlbeTorCommon.GetCampoImportazioneLeadsArray(this.mServerCommand.AlbeTor, Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.AnagraficaLead);
 
                 if (campi.Count > 0)
                 {

@@ -52,7 +52,7 @@ namespace Pellarex.Servizi
                     return;
                 }
                 // Rows exist but none is of type A. The user is warned, and the rows stay loaded.
-                if (Entity.Righe.Where(a => a.TipoIndirizzo == Enum.TipoInvioMail.A).FirstOrDefault() == null)
+                if (Entity.Righe.Where(a => a.TipoIndirizzo == Enum.TipoInvioMail.To).FirstOrDefault() == null)
                 {
                     ClientCommand.ShowUserMessage(new TextItem("Configurazione mail", -1), new MessageList(new MessageItem[] { new MessageItem("Nel campo A non sono presenti indirizzi e-mail", -1, MessageType.Warning) }));
                 }

@@ -59,8 +59,8 @@ namespace Pellarex.Servizi {
             // never on orders.
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Ordini) {
                 Flag.HiddenValues.Add("ProvvigioneFatturata");
-            } else if (Entity.TipoDocumento != TipologiaDocumento.FatturaVendita &&
-                Entity.TipoDocumento != TipologiaDocumento.FatturaAcquisto &&
+            } else if (Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa &&
+                Entity.TipoDocumento != TipologiaDocumento.FatturaRicevuta &&
                 Entity.TipoDocumento != TipologiaDocumento.FatturaVenditaPA &&
                 Entity.TipoDocumento != TipologiaDocumento.ParcellaVenditaPA
                 ) {

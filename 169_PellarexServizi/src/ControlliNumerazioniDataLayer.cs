@@ -58,7 +58,7 @@ namespace Pellarex.Servizi
             // Sales families read the active document headers, and every other family reads the
             // passive ones. The second query below repeats this choice, so the two queries must
             // stay in step.
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM ATTDocTeste ");
             else
                 stbQuery.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM PASDocTeste ");
@@ -76,7 +76,7 @@ namespace Pellarex.Servizi
             stbQuery.AppendFormat("AND {0} = @CodiceNumerazione ", infoTable[2]);
             // Sales families count only issued documents. Purchase-side types apply their own
             // status flag below, and purchase types not listed below get no status filter at all.
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery.Append("AND Emesso = 1 ");
             else
             {
@@ -92,7 +92,7 @@ namespace Pellarex.Servizi
             // Second query, built the same way as the first except for the date direction and the
             // sort order. Any change to the filters above must be made here too.
             StringBuilder stbQuery2 = new StringBuilder();
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery2.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM ATTDocTeste ");
             else
                 stbQuery2.Append("SELECT TOP 1 NumeroDocumento, DataRegistrazione, DataDocumento FROM PASDocTeste ");
@@ -103,7 +103,7 @@ namespace Pellarex.Servizi
             stbQuery2.Append("AND DataRegistrazione > @DataRegistrazione ");
             stbQuery2.Append("AND TipoDocumento = @TipoDocumento ");
             stbQuery2.AppendFormat("AND {0} = @CodiceNumerazione ", infoTable[2]);
-            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.Vendite || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
+            if (entityBase.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || entityBase.TipoFamiglia == TipoFamigliaDocumento.VenditeControparte)
                 stbQuery2.Append("AND Emesso = 1 ");
             else
             {

@@ -167,7 +167,7 @@ namespace Pellarex.Servizi
 			strSql.Append("AND COGRegistroIvaAlMargine.IdDoc Is Null AND COGRegistroIvaAlMargine.IdRiga Is Null) ");
 			// Purchases are purchase documents of type 13 for margin articles not flagged as
 			// costs.
-			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.AcquistoArticolo, estremiData);
+			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.Acquisto, estremiData);
 
 			//inserisco le note di credito ricevute
 			strSql.Clear();
@@ -182,7 +182,7 @@ namespace Pellarex.Servizi
 			strSql.Append("AND COGRegistroIvaAlMargine.IdDoc Is Null AND COGRegistroIvaAlMargine.IdRiga Is Null) ");
 			// Received credit notes are purchase documents of type 14 for margin articles that are
 			// not flagged as costs.
-			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.NotaCreditoRicevuta, estremiData);
+			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.NotaDiCreditoRicevuta, estremiData);
 
             //ho inserito gli acquisti fattura esteri con i gettoni
 			strSql.Clear();
@@ -197,7 +197,7 @@ namespace Pellarex.Servizi
 			strSql.Append("WHERE(PASDocTeste.TipoDocumento = 13 AND MAGAnagraficaArticoli.IvaAlMargine <> 0 AND MAGAnagraficaArticoli.SpesaIvaAlMargine <> 0 ");
 			strSql.Append("AND PASDocTeste.DataRegistrazione BETWEEN @dallaData AND @allaData ");
 			strSql.Append("AND COGRegistroIvaAlMargine.IdDoc Is Null AND COGRegistroIvaAlMargine.IdRiga Is Null) ");
-			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.SpesaAcquistoArticolo, estremiData);
+			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.Spesa, estremiData);
 
 			//ho inserito le note di credito ricevute con i gettoni
 			strSql.Clear();
@@ -210,7 +210,7 @@ namespace Pellarex.Servizi
 			strSql.Append("WHERE(PASDocTeste.TipoDocumento = 14 AND MAGAnagraficaArticoli.IvaAlMargine <> 0 AND MAGAnagraficaArticoli.SpesaIvaAlMargine <> 0 ");
 			strSql.Append("AND PASDocTeste.DataRegistrazione BETWEEN @dallaData AND @allaData ");
 			strSql.Append("AND COGRegistroIvaAlMargine.IdDoc Is Null AND COGRegistroIvaAlMargine.IdRiga Is Null) ");
-			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.SpesaNotaCreditoRicevuta, estremiData);
+			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.SpesaNotaDiCreditoRicevuta, estremiData);
 
             //inserisco le fatture emesse al margine
 			strSql.Clear();
@@ -226,7 +226,7 @@ namespace Pellarex.Servizi
 			strSql.Append("AND COGRegistroIvaAlMargine.IdDoc Is Null AND COGRegistroIvaAlMargine.IdRiga Is Null) ");
 			// Sales are invoices of type 4 for margin articles. The join to STDIva drops rows
 			// whose VAT code is not found there.
-			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.VenditaArticolo, estremiData);
+			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.Vendita, estremiData);
 
             //inserisco le note di credito emesse al margine
 			strSql.Clear();
@@ -242,7 +242,7 @@ namespace Pellarex.Servizi
 			strSql.Append("AND COGRegistroIvaAlMargine.IdDoc Is Null AND COGRegistroIvaAlMargine.IdRiga Is Null) ");
 			// Issued credit notes are documents of type 5, registered with their own operation so
 			// ScorporaImposta also computes their tax.
-			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.NotaCreditoEmessa, estremiData);
+			ScriviRigaRegistroIvaAlMargine(db, strSql.ToString(), TipoOperazioneMargine.NotaDiCreditoEmessa, estremiData);
         }
         
         private void ScriviRigaRegistroIvaAlMargine(DataDB db, String sql, TipoOperazioneMargine tipoOperazione, DataParameters estremiData)
@@ -254,7 +254,7 @@ namespace Pellarex.Servizi
 				// Sales and issued credit notes take the row's own VAT code when its TipoIva is 2
 				// and the article's code otherwise. Every other operation uses CodIvaRiga exactly
 				// as the query selected it.
-				if (tipoOperazione == TipoOperazioneMargine.NotaCreditoEmessa || tipoOperazione == TipoOperazioneMargine.VenditaArticolo)
+				if (tipoOperazione == TipoOperazioneMargine.NotaDiCreditoEmessa || tipoOperazione == TipoOperazioneMargine.Vendita)
 				{
 					if (rigaRegistro.TipoIva == 2)
 					{
@@ -283,27 +283,27 @@ namespace Pellarex.Servizi
 				parameters.Add(new DataParameter("@NumeroDocumento", DataType.String, rigaRegistro.NumeroDocumento));
 				parameters.Add(new DataParameter("@ImportoVB", DataType.Decimal, rigaRegistro.ImponibileVB));
 				parameters.Add(new DataParameter("@CodIvaScorporo", DataType.String, rigaRegistro.CodIvaScorporo));
-				if (tipoOperazione == TipoOperazioneMargine.AcquistoArticolo)
+				if (tipoOperazione == TipoOperazioneMargine.Acquisto)
 				{
 					commento = "Acquisto Articolo " + rigaRegistro.CodArt;
 				}
-				if (tipoOperazione == TipoOperazioneMargine.VenditaArticolo)
+				if (tipoOperazione == TipoOperazioneMargine.Vendita)
 				{
 					commento = "Vendita Articolo " + rigaRegistro.CodArt;
 				}
-				if (tipoOperazione == TipoOperazioneMargine.NotaCreditoEmessa)
+				if (tipoOperazione == TipoOperazioneMargine.NotaDiCreditoEmessa)
 				{
 					commento = "Nota Credito Em. Articolo " + rigaRegistro.CodArt;
 				}
-				if (tipoOperazione == TipoOperazioneMargine.NotaCreditoRicevuta)
+				if (tipoOperazione == TipoOperazioneMargine.NotaDiCreditoRicevuta)
 				{
 					commento = "Nota Credito Ric. Articolo " + rigaRegistro.CodArt;
 				}
-				if (tipoOperazione == TipoOperazioneMargine.SpesaAcquistoArticolo)
+				if (tipoOperazione == TipoOperazioneMargine.Spesa)
 				{
 					commento = "Spesa Articolo " + rigaRegistro.CodArt;
 				}
-				if (tipoOperazione == TipoOperazioneMargine.SpesaNotaCreditoRicevuta)
+				if (tipoOperazione == TipoOperazioneMargine.SpesaNotaDiCreditoRicevuta)
 				{
 					commento = "Spesa Nota Credito Ric. Articolo " + rigaRegistro.CodArt;
 				}
@@ -329,8 +329,8 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@dallaData", DataType.Date, dataDa));
             parameters.Add(new DataParameter("@allaData", DataType.Date, dataA));
-            parameters.Add(new DataParameter("@tipoOperazioneVendita", DataType.Int, TipoOperazioneMargine.VenditaArticolo));
-			parameters.Add(new DataParameter("@tipoOperazioneNotaEmessa", DataType.Int, TipoOperazioneMargine.NotaCreditoEmessa));
+            parameters.Add(new DataParameter("@tipoOperazioneVendita", DataType.Int, TipoOperazioneMargine.Vendita));
+			parameters.Add(new DataParameter("@tipoOperazioneNotaEmessa", DataType.Int, TipoOperazioneMargine.NotaDiCreditoEmessa));
             StringBuilder strSql = new StringBuilder();
             strSql.Clear();
 			// Only sale rows of the period get a margin here.
@@ -374,8 +374,8 @@ namespace Pellarex.Servizi
 			DataParameters parameters = new DataParameters();
 			// Sales and received credit notes are excluded here because the first is the amount
 			// being reduced and the second is added back separately.
-			parameters.Add(new DataParameter("@operazioneVendita", DataType.Int, TipoOperazioneMargine.VenditaArticolo));
-			parameters.Add(new DataParameter("@operazioneNCR", DataType.Int, TipoOperazioneMargine.NotaCreditoRicevuta));
+			parameters.Add(new DataParameter("@operazioneVendita", DataType.Int, TipoOperazioneMargine.Vendita));
+			parameters.Add(new DataParameter("@operazioneNCR", DataType.Int, TipoOperazioneMargine.NotaDiCreditoRicevuta));
 			return db.ExecuteRead<List<RigaAcquistiSpese>>(strSql.ToString(), parameters);
         }
 
@@ -391,7 +391,7 @@ namespace Pellarex.Servizi
 			// Only operation NotaCreditoRicevuta is summed, per article and over all dates, and
 			// CalcolaMargine adds these sums back to the margin.
 			strSql.Append("SELECT CodArt, SUM(ISNULL(ImportoVB,0)) AS Importo FROM COGRegistroIvaAlMargine WHERE(TipoOperazione = @operazioneNCR) group by CodArt ");
-			DataParameter par = new DataParameter("@operazioneNCR", DataType.Int, TipoOperazioneMargine.NotaCreditoRicevuta);
+			DataParameter par = new DataParameter("@operazioneNCR", DataType.Int, TipoOperazioneMargine.NotaDiCreditoRicevuta);
 			return db.ExecuteRead<List<RigaAcquistiSpese>>(strSql.ToString(), par);
 		}
 

@@ -86,7 +86,7 @@ namespace Pellarex.Servizi
                 txtTextBreakRecord.Add(new TextItem("Classe Ordine al: {0}", -1, Entity.ClasseOrdineA.ToString()));
 
             // Only Acquisti prints as purchases. Every other value prints the Vendite line.
-            if (Entity.TipoOrdine == TipoControparte.Acquisti)
+            if (Entity.TipoOrdine == TipoControparte.Fornitore)
                 txtTextBreakRecord.Add(new TextItem("Classe Ordine: Acquisti", -1));
             else
                 txtTextBreakRecord.Add(new TextItem("Classe Ordine: Vendite", -1));

@@ -37,7 +37,7 @@ namespace Pellarex.Servizi
             UserContext context = UserContext.Current;
             Entity.Anno = (short)context.DataApplicazione.Year;
             // New cards start with no corrispettivo type and are not marked as used.
-            Entity.TipoVentilazione = TipoCorrispettivo.NessunCorrispettivo;
+            Entity.TipoVentilazione = TipoCorrispettivo.NoCorrispettivo;
             Entity.SezionaleUtilizzato = false;
             this.InizializzaValori();
             return Entity;

@@ -176,10 +176,10 @@ namespace Pellarex.Servizi
                 case TipoFamigliaSchemaImportazioneFile.CicloPassivo:
                     values.Add(new TextItem("Famiglia Documenti: Ciclo Passivo", -1));
                     break;
-                case TipoFamigliaSchemaImportazioneFile.Magazzino:
+                case TipoFamigliaSchemaImportazioneFile.MovimentoDiMagazzino:
                     values.Add(new TextItem("Famiglia Documenti: Magazzino", -1));
                     break;
-                case TipoFamigliaSchemaImportazioneFile.InventarioMagazzino:
+                case TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino:
                     values.Add(new TextItem("Famiglia Documenti: Inventario Magazzino", -1));
                     break;
                 case TipoFamigliaSchemaImportazioneFile.Contabile:

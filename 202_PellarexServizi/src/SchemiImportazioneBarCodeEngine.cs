@@ -45,8 +45,8 @@ namespace Pellarex.Servizi
         protected override AbstractCardEntity Read()
         {
             base.Read();
-            Entity.TipoFamiglia = TipoFamigliaSchemaImportazioneFile.Quantita_Prezzi_CodiceBarre;
-            Entity.Estensione = TipoEstensioneFileImportazione.NessunaEstensione;
+            Entity.TipoFamiglia = TipoFamigliaSchemaImportazioneFile.BarCode;
+            Entity.Estensione = TipoEstensioneFileImportazione.Nessuno;
             return Entity;
         }
 

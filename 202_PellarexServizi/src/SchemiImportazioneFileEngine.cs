@@ -35,8 +35,8 @@ namespace Pellarex.Servizi
             // New schemes start with no decoding, family or extension; CheckUpdate refuses to save
             // until an extension is chosen.
             base.Entity.TipoDecodifica = Pellarex.Enum.TipoDecodificaProdottiFile.NessunaDecodifica;
-            base.Entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.NessunaSelezione;
-            base.Entity.Estensione = Pellarex.Enum.TipoEstensioneFileImportazione.NessunaSelezione;
+            base.Entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Nessuno;
+            base.Entity.Estensione = Pellarex.Enum.TipoEstensioneFileImportazione.Nessuno;
             return Entity;
         }
 
@@ -45,12 +45,12 @@ namespace Pellarex.Servizi
             base.Read(pkValue, onlyBrowsing);
             // Vendite and Prodotti take the company's sales discount count, Acquisti the purchase
             // count; any other family leaves NumeroSconti as read.
-            if (base.Entity.TipoFamiglia == Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Vendite || base.Entity.TipoFamiglia == Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Prodotti)
+            if (base.Entity.TipoFamiglia == Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.CicloAttivo || base.Entity.TipoFamiglia == Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Prodotti)
             {
                 ParametriAziendaVendite parametriVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
                 Entity.NumeroSconti = parametriVendite.NumeroScontiVendita;
             }
-            else if (base.Entity.TipoFamiglia == Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Acquisti)
+            else if (base.Entity.TipoFamiglia == Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.CicloPassivo)
             {
                 ParametriAziendaAcquisti parametriAcquisti = AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
                 Entity.NumeroSconti = parametriAcquisti.NumeroScontiAcquisto;
@@ -62,7 +62,7 @@ namespace Pellarex.Servizi
         {
             base.CheckUpdate(messageList);
             // This check runs for both insert and update.
-            if (base.Entity.Estensione == Pellarex.Enum.TipoEstensioneFileImportazione.NessunaSelezione)
+            if (base.Entity.Estensione == Pellarex.Enum.TipoEstensioneFileImportazione.Nessuno)
             {
                 messageList.Add(new MessageItem("Impostare un'estensione per il file", -1));
             }

@@ -12,8 +12,8 @@ namespace Pellarex.Servizi {
 			base.Read();
 			// Assigned after base.Read(), so the LEADS family and XLSX extension replace whatever
 			// was loaded.
-			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.LEADS;
-			Entity.Estensione = Enum.TipoEstensioneFileImportazione.XLSX;
+			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.AnagraficaLead;
+			Entity.Estensione = Enum.TipoEstensioneFileImportazione.Xls;
 			return Entity;
 		}
 		/// <summary>

@@ -14,7 +14,7 @@ namespace Pellarex.Servizi {
 		protected override Pellarex.EstroAF.AbstractCardEntity Read() {
 			base.Read();
 			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.Listino;
-			Entity.Estensione = Enum.TipoEstensioneFileImportazione.XLSX;
+			Entity.Estensione = Enum.TipoEstensioneFileImportazione.Xls;
 			// Always true for schemas read by this engine.
 			Entity.Listini = true;
 			return Entity;

@@ -15,8 +15,8 @@ namespace Pellarex.Servizi {
 			base.Read();
 			// Assigned after base.Read() so every schema read is forced to the reclassification
 			// family and XLSX extension.
-			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.RICLASSIFICAZIONE_BILANCIO;
-			Entity.Estensione = Enum.TipoEstensioneFileImportazione.XLSX;
+			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.SchemaBilancio;
+			Entity.Estensione = Enum.TipoEstensioneFileImportazione.Xls;
 			return Entity;
 		}
 		protected override void CheckUpdate(MessageList messageList) {

@@ -82,7 +82,7 @@ namespace Pellarex.Servizi
 
             // Pieces are split on ";" and empty ones dropped, without trimming. "a@x;;b@y; c@z"
             // gives "a@x", "b@y" and " c@z".
-            emailDaInviare.To.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(a => destinatari.Add(new SimulazioneInvioEmailRiga { TipoIndirizzo = TipoInvioMail.A, IndirizzoMail = a }));
+            emailDaInviare.To.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(a => destinatari.Add(new SimulazioneInvioEmailRiga { TipoIndirizzo = TipoInvioMail.To, IndirizzoMail = a }));
             if (!string.IsNullOrEmpty(emailDaInviare.Cc))
             {
                 emailDaInviare.Cc.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(a => destinatari.Add(new SimulazioneInvioEmailRiga { TipoIndirizzo = TipoInvioMail.Cc, IndirizzoMail = a }));

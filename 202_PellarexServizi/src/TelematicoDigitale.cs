@@ -698,7 +698,7 @@ namespace Pellarex.Servizi
                 }
                 else
                 {
-                    dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.Xml, false);
+                    dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.Xml, false);
 
                 }
                 
@@ -1174,7 +1174,7 @@ namespace Pellarex.Servizi
 
                     if (nid > 0)
                     {
-                        dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Ricevuta, false);
+                        dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Ricevuta, false);
                     }
                     else
                     {
@@ -1187,7 +1187,7 @@ namespace Pellarex.Servizi
                         this.CutFileName(ref nomeFileRicevuta2);
                         if (nid > 0)
                         {
-                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Ricevuta, false);
+                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Ricevuta, false);
                         }
                         else
                         {
