@@ -96,7 +96,7 @@ namespace Pellarex.Tabelle
             this.ContoEffetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.EffettiPromiscui);
             this.TipoDistinta.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.EffettiPromiscui);
             // An account that is itself a main bank cannot point to another main bank.
-            this.BancaPrincipale.IsReadOnly = this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.BancaPrincipale;
+            this.BancaPrincipale.IsReadOnly = this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.Principale;
             this.MaxCastelletto.IsReadOnly = !(Entity.LineaCreditoEDI.TipoRapporto == Pellarex.Enum.TipoRapporto.Promiscuo);
 
             // GestisciDivisaDistinta sets Symbol on this entry, so the entry must exist before
@@ -287,7 +287,7 @@ namespace Pellarex.Tabelle
         {
             switch (this.Entity.TipoRapporto)
             {
-                case Pellarex.Enum.TipoRapporto.AnticipoFattura:
+                case Pellarex.Enum.TipoRapporto.Anticipo:
                     this.Entity.TipoPresentazione = TipoPresentazioneAnticipi.AnticipoFattura;
                     break;
                 case Pellarex.Enum.TipoRapporto.AnticipoFatturaScontoPrivilegiato:
@@ -333,14 +333,14 @@ namespace Pellarex.Tabelle
 
             // This runs after the type may have been inherited. If that type is BancaPrincipale,
             // no main bank is copied from the line.
-            if (Entity.IdBancaPrincipale == 0 && Entity.TipoRapporto != Pellarex.Enum.TipoRapporto.BancaPrincipale)
+            if (Entity.IdBancaPrincipale == 0 && Entity.TipoRapporto != Pellarex.Enum.TipoRapporto.Principale)
             { Entity.IdBancaPrincipale = Entity.LineaCreditoEDI.IdBanca; }
         }
 
         private void AbilitaBancaPrincipale()
         {
             // A main bank has no main bank of its own, so the link is cleared and locked.
-            if(this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.BancaPrincipale)
+            if(this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.Principale)
             {
                 BancaPrincipale.IsReadOnly = true;
                 this.Entity.IdBancaPrincipale = 0;

@@ -154,12 +154,12 @@ namespace Pellarex.Tabelle
                         // rows by hand.
                         if ((UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione))
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineLavorazione
-                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento
-                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente
+                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento
+                            || Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicevutoDaCliente
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingList
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList
-                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Intervento
+                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportoIntervento
                             )
                         {
                             // The branches are checked in order and only the first match runs.
@@ -185,7 +185,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("CodDivisa");
                                 AggiungiRigaNumerazione("Fixing");
                             }
-                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento)
+                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                                 AggiungiRigaNumerazione("CodPagamento");
@@ -193,7 +193,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("Fixing");
                                 AggiungiRigaNumerazione("SezionaleIva");
                             }
-                            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Intervento)
+                            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportoIntervento)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                                 AggiungiRigaNumerazione("CodPagamento");
@@ -203,7 +203,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("CodCausale");
                                 AggiungiRigaNumerazione("CodDep");
                             }
-                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente)
+                            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicevutoDaCliente)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                             }
@@ -224,7 +224,7 @@ namespace Pellarex.Tabelle
                                 AggiungiRigaNumerazione("NazioneSped");
                                 AggiungiRigaNumerazione("ImballaggioAutomatico", true);
                             }
-                            else if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiesteAcquisto)
+                            else if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto)
                             {
                                 // Abilitazione dei campi default solo se accorpo le tipologie documento ed escludo la richiesta di acquisto
 
@@ -232,7 +232,7 @@ namespace Pellarex.Tabelle
 
                                 RigaTrasformazione row = null;
 
-                                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFornitore)
+                                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore)
                                 {
                                     // These three are looked up in the Produzione family, not the
                                     // origin's own family, through the overload that takes the
@@ -611,9 +611,9 @@ namespace Pellarex.Tabelle
         {
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.RichiesteOfferte:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     return "ProprietaRichOffertaAFornitore";
-                case TipologiaDocumento.OfferteCliente:
+                case TipologiaDocumento.OffertaDiVendita:
                     return "ProprietaOfferteDiVendita";
                 case TipologiaDocumento.OrdineDaCliente:
                     return "ProprietaOrdineDaCliente";
@@ -633,7 +633,7 @@ namespace Pellarex.Tabelle
                     return "ProprietaNoteDiCreditoEmesse";
                 case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     return "ProprietaNoteDiCreditoEmeProvv";
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     return "ProprietaOrdiniAFornitore";
                 case TipologiaDocumento.DDTRicevuto:
                     return "ProprietaDdtRicevuti";
@@ -645,13 +645,13 @@ namespace Pellarex.Tabelle
                     return "ProprietaNoteDiCreditoRicevute";
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     return "ProprietaNoteDiCreditoRicProvv";
-                case TipologiaDocumento.DDTRicDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     return "ProprietaDdtRicevutiDaCliente";
                 case TipologiaDocumento.OrdineLavorazione:
                     return "ProprietaOrdiniDiLavorazione";
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     return "ProprietaInterventi";
-                case TipologiaDocumento.RichiesteAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     return "ProprietaRichDiAcquisto";
                 case TipologiaDocumento.PackingList:
                     return "ProprietaPackingList";
@@ -762,17 +762,17 @@ namespace Pellarex.Tabelle
             arg.Filters.Add(new DataParameter("NotaDiCreditoEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessa));
             arg.Filters.Add(new DataParameter("NotaDiCreditoEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessaProvvisoria));
             arg.Filters.Add(new DataParameter("RicevutaFiscaleProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscaleProvvisoria));
-            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
+            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
             arg.Filters.Add(new DataParameter("DDTRicevuto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicevuto));
-            arg.Filters.Add(new DataParameter("DDTRicDaCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicDaCliente));
+            arg.Filters.Add(new DataParameter("DDTRicDaCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicevutoDaCliente));
             arg.Filters.Add(new DataParameter("FatturaRicevuta", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaRicevuta));
             arg.Filters.Add(new DataParameter("FatturaRicevutaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaRicevutaProvvisoria));
             arg.Filters.Add(new DataParameter("NotaDiCreditoRicevutaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria));
             arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
-            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OfferteCliente));
-            arg.Filters.Add(new DataParameter("RichiesteOfferte", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
-            arg.Filters.Add(new DataParameter("RichiesteAcquisto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteAcquisto));
-            arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
+            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaDiVendita));
+            arg.Filters.Add(new DataParameter("RichiesteOfferte", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
+            arg.Filters.Add(new DataParameter("RichiesteAcquisto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiAcquisto));
+            arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
             arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
         }
         protected virtual void TipoDocumentoDestinazione_BrowserFilter(BrowserFilterArg arg)
@@ -782,14 +782,14 @@ namespace Pellarex.Tabelle
             // ForceWherePattern.
             switch (Entity.TipoDocumentoOrigine)
             {
-                case TipologiaDocumento.RichiesteOfferte:
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                     break;
-                case TipologiaDocumento.OfferteCliente:
+                case TipologiaDocumento.OffertaDiVendita:
                     arg.Filters.ForceWherePattern = ("OrdineCliente OR OfferteCliente OR RichiestaDiOffertaFornitore");
                     arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineDaCliente));
-                    arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OfferteCliente));
-                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
+                    arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaDiVendita));
+                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     break;
                 case TipologiaDocumento.OrdineDaCliente:
                     // The parameter names are aliases. For example, DDTEmessoForn stands for
@@ -800,20 +800,20 @@ namespace Pellarex.Tabelle
                     arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     arg.Filters.Add(new DataParameter("RicevutaFiscaleProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscaleProvvisoria));
                     arg.Filters.Add(new DataParameter("MPS", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Mps));
                     arg.Filters.Add(new DataParameter("Scontrino", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Scontrini));
                     arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
-                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
+                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
                     arg.Filters.Add(new DataParameter("DDTEmessoForn", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmessoAFornitore));
                     break;
                 case TipologiaDocumento.DDTEmesso:
                     arg.Filters.ForceWherePattern = ("FatturaEmessa OR FatturaEmessaProvvisoria OR Intervento");
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("FatturaEmessaProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessaProvvisoria));
-                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
+                    arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RapportoIntervento));
                     break;
                 case TipologiaDocumento.FatturaEmessa:
                     arg.Filters.ForceWherePattern = ("NotaDiCreditoEmessa OR NotaDiCreditoEmessaProvvisoria");
@@ -832,7 +832,7 @@ namespace Pellarex.Tabelle
                 case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     break;
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     arg.Filters.ForceWherePattern = ("DDTRicevuto OR FatturaRicevuta OR FatturaRicevutaProvvisoria");
                     arg.Filters.Add(new DataParameter("DDTRicevuto", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTRicevuto));
                     arg.Filters.Add(new DataParameter("FatturaRicevuta", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaRicevuta));
@@ -854,7 +854,7 @@ namespace Pellarex.Tabelle
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     arg.Filters.Add(new DataParameter("NotaDiCreditoRicevuta", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoRicevuta));
                     break;
-                case TipologiaDocumento.DDTRicDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     arg.Filters.ForceWherePattern = ("DDTEmesso OR NotaDiCreditoEmessa OR OrdineCliente");
                     arg.Filters.Add(new DataParameter("DDTEmesso", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmesso));
                     arg.Filters.Add(new DataParameter("NotaDiCreditoEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.NotaDiCreditoEmessa));
@@ -873,15 +873,15 @@ namespace Pellarex.Tabelle
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("DDTEmessoFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmessoAFornitore));
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     arg.Filters.ForceWherePattern = ("FatturaEmessa OR RicevutaFiscale");
                     arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaEmessa));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     break;
-                case TipologiaDocumento.RichiesteAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     arg.Filters.ForceWherePattern = ("OrdineFornitore OR RichiestaDiOffertaFornitore OR OrdineLavorazione");
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
-                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiesteOfferte));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
+                    arg.Filters.Add(new DataParameter("RichiestaDiOffertaFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
                     break;
             }
@@ -893,7 +893,7 @@ namespace Pellarex.Tabelle
             // DDTRicDaCliente to OrdineCliente pair. Every other passive pair excludes them.
             if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloPassivo)
             {
-                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente)
+                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicevutoDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente)
                 {
                     arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, true));
                 }
@@ -942,7 +942,7 @@ namespace Pellarex.Tabelle
                 else
                 {
                     // A RichiesteAcquisto origin is never held to the origin's value settings.
-                    if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiesteAcquisto)
+                    if (Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto)
                     {
                         if (!(UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloAttivo && UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloPassivo)
                             && !(UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo && UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloPassivo)

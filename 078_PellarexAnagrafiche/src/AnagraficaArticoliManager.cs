@@ -719,7 +719,7 @@ namespace Pellarex.Anagrafiche
 				case "TipoArticoloProduzione":
 					//In funzione del TipoArticoloProduzione abilita/disabilita i campi collegati
 					AbilitaProvenienzaETipoValorizzazione();
-					Entity.DatiProduzione.Provenienza = TipoProvenienza.NonDefinito;
+					Entity.DatiProduzione.Provenienza = TipoProvenienza.Nessuno;
 					Entity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno;
 
 					if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito || Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.MateriaPrima)
@@ -1693,7 +1693,7 @@ namespace Pellarex.Anagrafiche
 						case "UnitaMisuraLeadTime":
 							// No lead-time unit means no lead time: the field is locked and
 							// zeroed. The correction factor follows the same rule below.
-							if (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.NonDefinita)
+							if (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.Nessuno)
 							{
 								LeadTimeProduzione.IsReadOnly = true;
 								Entity.DatiProduzione.LeadTimeProduzione = 0;
@@ -1704,7 +1704,7 @@ namespace Pellarex.Anagrafiche
 							}
 							break;
 						case "UnitaMisuraFattoreCorrezioneLeadTime":
-							if (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.NonDefinita)
+							if (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.Nessuno)
 							{
 								CorrezioneLeadTime.IsReadOnly = true;
 								Entity.DatiProduzione.CorrezioneLT = 0;
@@ -2030,8 +2030,8 @@ namespace Pellarex.Anagrafiche
 			// With no production data, every field is left editable.
 			if(Entity.DatiProduzione != null)
 			{
-				LeadTimeProduzione.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.NonDefinita);
-				CorrezioneLeadTime.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.NonDefinita);
+				LeadTimeProduzione.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.Nessuno);
+				CorrezioneLeadTime.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.Nessuno);
 				QuantitaLottoStandardAcquisto.IsReadOnly = (Entity.DatiProduzione.TipoFabbisognoAcquisto != TipoFabbisogno.LottoAReordinareFisso);
 				QuantitaLottoStandardProduzione.IsReadOnly = (Entity.DatiProduzione.TipoFabbisognoProduzione != TipoFabbisogno.LottoAReordinareFisso);
 				QuantitaLottoStandardTerzista.IsReadOnly = (Entity.DatiProduzione.TipoFabbisognoTerzista != TipoFabbisogno.LottoAReordinareFisso);

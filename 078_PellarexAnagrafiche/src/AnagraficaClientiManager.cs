@@ -527,7 +527,7 @@ namespace Pellarex.Anagrafiche
 			if (!Entity.AltriDati.AutorizzaRID)
 			{
 				Entity.AltriDati.TipoIncasso = TipoIncassoRID.Singolo;
-				Entity.AltriDati.TipoSequenza = TipoSequenzaIncasso.Singolo;
+				Entity.AltriDati.TipoSequenza = TipoSequenzaIncasso.OOFF;
 				Entity.AltriDati.DataSottoscrizione = DBHelper.NullDateValue;
 				Entity.AltriDati.ClienteDebitore = string.Empty;
 			}

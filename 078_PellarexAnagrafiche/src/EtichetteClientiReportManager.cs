@@ -74,8 +74,8 @@ namespace Pellarex.Anagrafiche
                     (int)TipologiaDocumento.OrdineDaCliente,
                     (int)TipologiaDocumento.RiconsegnaMateriale,
                     (int)TipologiaDocumento.AccettazioneOrdineCliente,
-                    (int)TipologiaDocumento.DocumentoDiTrasporto,
-                    (int)TipologiaDocumento.Fattura,
+                    (int)TipologiaDocumento.DDTEmesso,
+                    (int)TipologiaDocumento.FatturaEmessa,
                     (int)TipologiaDocumento.MovimentoInterno,
                     (int)TipologiaDocumento.OrdineCicloClienti,
             };

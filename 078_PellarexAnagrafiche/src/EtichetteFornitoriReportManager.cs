@@ -75,7 +75,7 @@ namespace Pellarex.Anagrafiche
         private void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
         {
             int[] vals = new int[]{
-                (int)TipologiaDocumento.OrdineFornitore,
+                (int)TipologiaDocumento.OrdineAFornitore,
                 (int)TipologiaDocumento.RiconsegnaMaterialeFornit,
                 (int)TipologiaDocumento.AccettazioneOrdineFornitore,
                 (int)TipologiaDocumento.BollettaDoganale,

@@ -887,7 +887,7 @@ namespace Pellarex.Anagrafiche
                                 this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = causaleMovimentoAnalitico.TipoRipartizione;
                                 break;
                             }
-                            this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Undefined;
+                            this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
                             break;
                         case "CDCDefault":
                             this.OnDataChanged_CentroDiCosto();
@@ -1070,7 +1070,7 @@ namespace Pellarex.Anagrafiche
         {
             // TipoRipartoCausaleAnalitica is set when CodCausaleComDefault changes. Undefined,
             // from no causale or an invalid one, leaves the centre list unfiltered.
-            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Undefined)
+            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Nessuno)
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             // Only Costo maps to CE; any other defined kind, Ricavo included, maps to CI. Centres
@@ -1085,7 +1085,7 @@ namespace Pellarex.Anagrafiche
         {
             // Same rule as the cost centre filter, applied to commesse: match the causale's kind,
             // CE for Costo and CI otherwise, or Undefined.
-            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Undefined)
+            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Nessuno)
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
@@ -1430,14 +1430,14 @@ namespace Pellarex.Anagrafiche
                 return;
             // The order property without VAT offers only properties whose unit value excludes VAT;
             // the VAT-inclusive one below offers only VAT-included ones.
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.IvaEscluso));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.NonIvato));
         }
 
         private void ProprietaOrdineIvato_BrowserFilter(BrowserFilterArg filters)
         {
             if (this.Entity == null)
                 return;
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.IvaInclusa));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.Ivato));
         }
 
         /// <summary>

@@ -271,7 +271,7 @@ namespace Pellarex.Anagrafiche
 		{
 			switch (Entity.TipoUtenteSignBook)
 			{
-				case TipoUtenteSignBook.NonAbilitato:
+				case TipoUtenteSignBook.Nessuno:
 					ControlloSignBook.IsReadOnly = true;
 					RagioneSocialeSignBook.IsReadOnly = true;
 					PartitaIvaSignBook.IsReadOnly = true;
@@ -348,7 +348,7 @@ namespace Pellarex.Anagrafiche
 		{
 			// With no allocation type, all contracts are listed. Otherwise only contracts for this
 			// staff code or with no staff code are listed.
-			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.NonPresente)
+			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = @"(CodOperaio OR CodOperaioNullo)";
 				arg.Filters.Add(new DataParameter("CodOperaio", "CodOperaio", "FLDContracts", DataType.String, Operator.Equal, Entity.CodicePersonale));
@@ -358,7 +358,7 @@ namespace Pellarex.Anagrafiche
 
 		private void RigheDefaultTimeSheet_Commessa_BrowserFilter(BrowserFilterArg arg)
 		{
-			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.NonPresente)
+			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.Nessuno)
 			{
 				// PerCentro maps to SoloCentri, and every other allocation type maps to
 				// SoloCommesse. Entries marked Tutti are always included.
@@ -381,7 +381,7 @@ namespace Pellarex.Anagrafiche
 
 		private void RigheDefaultTimeSheet_CentroDiCosto_BrowserFilter(BrowserFilterArg arg)
 		{
-			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.NonPresente)
+			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = @"(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.PerCentro ? TipoRipartoCdcCom.SoloCentri : TipoRipartoCdcCom.SoloCommesse));

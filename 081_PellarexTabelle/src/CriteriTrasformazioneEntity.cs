@@ -435,7 +435,7 @@ namespace Pellarex.Tabelle
 		{
 
 			// NoDocumento stands for "not chosen" on both sides.
-			if(TipoDocumentoOrigine == TipologiaDocumento.NoDocumento)
+			if(TipoDocumentoOrigine == TipologiaDocumento.Nessuno)
 			{
 
 				messageList.Add(new MessageItem("Impostare il documento di origine",
@@ -443,7 +443,7 @@ namespace Pellarex.Tabelle
 												"TipoDocumentoOrigine",
 												MessageType.Error));
 			}
-			if(this.TipoDocumentoDestinazione == TipologiaDocumento.NoDocumento)
+			if(this.TipoDocumentoDestinazione == TipologiaDocumento.Nessuno)
 			{
 
 				messageList.Add(new MessageItem("Impostare il documento di destinazione",

@@ -48,7 +48,7 @@ namespace Pellarex.Anagrafiche
             // Without a default analytic causale the type is forced to NonSpecificata, which makes
             // both coherence checks in CheckUpdate skip.
             if (string.IsNullOrWhiteSpace(Entity.ParametriAnalitica.CodCausaleComDefault))
-                Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.NonSpecificata;
+                Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
             else
             {
                 var causaleCom =
@@ -220,7 +220,7 @@ namespace Pellarex.Anagrafiche
                 // Altro needs a NonRipartibile causale; Trasferimento needs
                 // RipartibilePerTrasferimento. Example: Trasferimento with NonRipartibile warns;
                 // any other cost centre type never warns.
-                if ((Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonSpecificata)
+                if ((Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
                     && (Entity.ParametriAnalitica.TipoRipartoCdc !=
                         TipoRipartoCdcCom.NonSpecificata)
                     && ((Entity.ParametriAnalitica.TipoRipartoCdc == TipoRipartoCdcCom.Altro
@@ -236,7 +236,7 @@ namespace Pellarex.Anagrafiche
                 }
 
                 // testo coerenza tra ripartizione causale e ripartizione commessa
-                if ((Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonSpecificata)
+                if ((Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
                     && (Entity.ParametriAnalitica.TipoRipartoCommessa != TipoRipartoCdcCom.NonSpecificata)
                     && ((Entity.ParametriAnalitica.TipoRipartoCommessa == TipoRipartoCdcCom.Altro
                          && Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica !=

@@ -43,10 +43,10 @@ namespace Pellarex.Anagrafiche
 			// GetRecordSelections, which then adds no Interno filter.
 			switch (Entity.TipoPersonale)
 			{
-			case TipoPersonale.PersonaleEsterno:
+			case TipoPersonale.Esterno:
 				headerSelection.Add(new TextItem("Personale Esterno", -1));
 				break;
-			case TipoPersonale.PersonaleInterno:
+			case TipoPersonale.Interno:
 				headerSelection.Add(new TextItem("Personale Interno", -1));
 				break;
 			}
@@ -85,11 +85,11 @@ namespace Pellarex.Anagrafiche
 			// must match what that column stores.
 			switch (Entity.TipoPersonale)
 			{
-			case TipoPersonale.PersonaleInterno:
-				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int, Operator.Equal, TipoPersonale.PersonaleInterno));
+			case TipoPersonale.Interno:
+				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int, Operator.Equal, TipoPersonale.Interno));
 				break;
-			case TipoPersonale.PersonaleEsterno:
-				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int, Operator.Equal, TipoPersonale.PersonaleEsterno));
+			case TipoPersonale.Esterno:
+				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int, Operator.Equal, TipoPersonale.Esterno));
 				break;
 			}
 			return pars;

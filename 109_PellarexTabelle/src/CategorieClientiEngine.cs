@@ -35,7 +35,7 @@ namespace Pellarex.Tabelle
             base.Read();
             this.Entity.AbilitaGestioneDateValidita = AlbeTorCommon.GetParametriAzienda(this.AlbeTor).AbilitaGestioneDateValidita;
             Entity.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.No;
-            Entity.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.NonUtilizzati;
+            Entity.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.No;
             return this.Entity;
         }
 

@@ -113,7 +113,7 @@ namespace Pellarex.Tabelle
 
             // Commessa to RapportiInterventi needs at least one break row, so an empty
             // RigheTrasformazione is flagged.
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Commessa && (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportiInterventi))
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Commessa && (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportoIntervento))
             {
                 if (Entity.RigheTrasformazione.Count == 0)
                 {
@@ -199,7 +199,7 @@ namespace Pellarex.Tabelle
                 ProprietaDocumentoOperativo proprieta = null;
                 // RapportiInterventi is always looked up in the Vendite family instead of through
                 // TipoFamiglia. The destination side below follows the same rule.
-                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportiInterventi)
+                if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento)
                 {
                     proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaOrigine);
                 }
@@ -212,7 +212,7 @@ namespace Pellarex.Tabelle
             if (!string.IsNullOrWhiteSpace(Entity.ProprietaDestinazione))
             {
                 ProprietaDocumentoOperativo proprieta = null;
-                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportiInterventi)
+                if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RapportoIntervento)
                 {
                     proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
                 }

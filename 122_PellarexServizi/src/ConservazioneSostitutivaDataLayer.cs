@@ -1640,8 +1640,8 @@ namespace Pellarex.Servizi
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.OrdineDaCliente: return "ORDCLI";
-                case TipologiaDocumento.NotaCreditoVentita: return "NCCLI";
-                case TipologiaDocumento.OrdineFornitore: return "ORDFOR";
+                case TipologiaDocumento.NotaDiCreditoEmessa: return "NCCLI";
+                case TipologiaDocumento.OrdineAFornitore: return "ORDFOR";
                 case TipologiaDocumento.NotaDiCreditoRicevuta: return "NCFOR";
                 case TipologiaDocumento.LibroContabile: return "LIBCON";
                 case TipologiaDocumento.Contratto: return "CONTR";

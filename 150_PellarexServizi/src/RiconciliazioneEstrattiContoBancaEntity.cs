@@ -735,13 +735,13 @@ namespace Pellarex.Servizi
             decimal imposta = decimal.Zero;
             decimal totale = decimal.Zero;
             decimal totaleVB = decimal.Zero;
-            TipoSezioneContabile sezione = TipoSezioneContabile.NonValorizzato;
+            TipoSezioneContabile sezione = TipoSezioneContabile.Nessuna;
             // The section comes from the VB amounts only, and Dare wins when both are nonzero.
             // Dare 0 and Avere 120 give Avere with totals 120. Both zero give NonValorizzato with
             // totals 0.
             if (riga.ImportoDareVB == 0 && riga.ImportoAvereVB == 0)
             {
-                sezione = TipoSezioneContabile.NonValorizzato;
+                sezione = TipoSezioneContabile.Nessuna;
             }
             else if (riga.ImportoDareVB != 0)
             {
@@ -895,7 +895,7 @@ namespace Pellarex.Servizi
         {
             // A line with all four amounts zero is not created, unless it is an Imposta line.
             // Every caller in this class passes Partita, so zero totals never add a row here.
-            if (tipoRiga != TipoRigaPrimaNota.Imposta 
+            if (tipoRiga != TipoRigaPrimaNota.Iva 
                     &&
                     importoDare == decimal.Zero
                     && importoAvere == decimal.Zero

@@ -334,7 +334,7 @@ namespace Pellarex.Servizi
 				case ColumnModificheMassive.TipoArticoloProduzione:
 					// The provenance chosen earlier may not suit the new production type. It is
 					// reset, and the list of allowed values is rebuilt for the new type.
-					riga.Provenienza = TipoProvenienza.Sconosciuto;
+					riga.Provenienza = TipoProvenienza.Nessuno;
 					AbilitaProvenienzaETipoValorizzazione(riga.TipoArticoloProduzione);
 					break;
 				case ColumnModificheMassive.TipoFabbisognoAcquisto:

@@ -47,7 +47,7 @@ namespace Pellarex.Servizi
 
             // The last serial number is editable only for tangible assets without general serial
             // numbering. Any other asset type, or NumerazioneMatricoleGenerale set, locks it.
-            this.UltimoNumeroMatricola.IsReadOnly =  Entity.TipoCespite != TipologiaCespite.CespiteMateriale || Entity.NumerazioneMatricoleGenerale;
+            this.UltimoNumeroMatricola.IsReadOnly =  Entity.TipoCespite != TipologiaCespite.Materiale || Entity.NumerazioneMatricoleGenerale;
       }
 
 

@@ -80,9 +80,9 @@ namespace Pellarex.Servizi
                 stbQuery.Append("AND Emesso = 1 ");
             else
             {
-                if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.DDTRicevuto || entityBase.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                     stbQuery.Append("AND Magazzino = 1 ");
-                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery.Append("AND Registrato = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.OrdineMerceRicevuto || entityBase.TipoDocumento == TipologiaDocumento.OrdineInLavorazione)
                     stbQuery.Append("AND Emesso = 1 ");
@@ -107,9 +107,9 @@ namespace Pellarex.Servizi
                 stbQuery2.Append("AND Emesso = 1 ");
             else
             {
-                if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.DDTRicevuto || entityBase.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                     stbQuery2.Append("AND Magazzino = 1 ");
-                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery2.Append("AND Registrato = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.OrdineMerceRicevuto || entityBase.TipoDocumento == TipologiaDocumento.OrdineInLavorazione)
                     stbQuery2.Append("AND Emesso = 1 ");
@@ -286,7 +286,7 @@ namespace Pellarex.Servizi
                         messageList.Add(new MessageItem("Esiste un'altra prima nota in data {0} con il numero protocollo {1}", -1, MessageType.Warning, new string[] { dataReg.ToString(data), nProtocollo.ToString() }));
                     }
                     break;
-                case TipologiaDocumento.MovimentoMagazzino:
+                case TipologiaDocumento.MovimentoDiMagazzino:
                     stbQuery = new StringBuilder();
                     stbQuery.Append("SELECT TOP 1 T.Protocollo, T.DataReg as DataRegistrazione, C.IncDDT, T.CodBollettario ");
                     stbQuery.Append("FROM MAGMovTeste T ");
@@ -341,10 +341,10 @@ namespace Pellarex.Servizi
                     parameters.Add(new DataParameter("@TipoDdt", DataType.Int, (int)tipoDdt));
                     parameters.Add(new DataParameter("@CodBollettario", DataType.String, entityBase.CodiceNumerazione));
                     parameters.Add(new DataParameter("@Protocollo", DataType.Int, entityBase.Protocollo));
-                    parameters.Add(new DataParameter("@tpdDDTEmesso", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoEmesso));
-                    parameters.Add(new DataParameter("@tpdDDTEmessoAFornitore", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoEmessoAFornitore));
-                    parameters.Add(new DataParameter("@tpdDDTRicevuto", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoRicevuto));
-                    parameters.Add(new DataParameter("@tpdDDTRicevutoDaCliente", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoDaCliente));
+                    parameters.Add(new DataParameter("@tpdDDTEmesso", DataType.Int, (int)TipologiaDocumento.DDTEmesso));
+                    parameters.Add(new DataParameter("@tpdDDTEmessoAFornitore", DataType.Int, (int)TipologiaDocumento.DDTEmessoAFornitore));
+                    parameters.Add(new DataParameter("@tpdDDTRicevuto", DataType.Int, (int)TipologiaDocumento.DDTRicevuto));
+                    parameters.Add(new DataParameter("@tpdDDTRicevutoDaCliente", DataType.Int, (int)TipologiaDocumento.DDTRicevutoDaCliente));
                     db.ExecuteRead(dt, stbQuery.ToString(), parameters);
                     if (dt.Rows.Count > 0)
                     {                         
@@ -511,7 +511,7 @@ namespace Pellarex.Servizi
             stbQuery.Append("AND I.CodClasse = @CodClasse ");
             stbQuery.Append("AND TipoDocumento = @TipoDocumento");
            
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Intervento));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.RapportoIntervento));
             
             parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
             parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseIntervento));
@@ -777,24 +777,24 @@ namespace Pellarex.Servizi
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.Offerta:
-                case TipologiaDocumento.PreventivoEmesso:
+                case TipologiaDocumento.Preventivo:
                     infoTable[0] = "STDClassiOfferte"; infoTable[1] = "Anno"; infoTable[2] = "CodClasseOfferta"; infoTable[3] = "TipoOfferta";
                     break;
                 case TipologiaDocumento.OrdineEmesso:
                 case TipologiaDocumento.OrdineMerceRicevuto:
                     infoTable[0] = "STDClassiOrdini"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = "TipoOrdine";
                     break;
-                case TipologiaDocumento.MovimentoMagazzinoEmesso:
-                case TipologiaDocumento.MovimentoMagazzinoEmessoAFornitore:
-                case TipologiaDocumento.MovimentoMagazzinoRicevuto:
-                case TipologiaDocumento.MovimentoMagazzinoDaCliente:
+                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.DDTEmessoAFornitore:
+                case TipologiaDocumento.DDTRicevuto:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     infoTable[0] = "STDBollettari"; infoTable[1] = "Anno"; infoTable[2] = "CodBollettario"; infoTable[3] = "Vendite";
                     break;
                 case TipologiaDocumento.FatturaEmessa:
-                case TipologiaDocumento.NotaCreditoEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaCreditoRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     infoTable[0] = "COGNumerazioniIva"; infoTable[1] = "Anno"; infoTable[2] = "SezionaleIva"; infoTable[3] = "TiporegIva";
                     break;
                 case TipologiaDocumento.FatturaEsteraEmessa:
@@ -806,13 +806,13 @@ namespace Pellarex.Servizi
                     // have no type column.
                     infoTable[0] = "COGNumerazioniExtra"; infoTable[1] = "CodEsercizio"; infoTable[2] = "SezionaleIva"; infoTable[3] = string.Empty;
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     infoTable[0] = "STDClassiRichiesteAcquisto"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
                 case TipologiaDocumento.OrdineInLavorazione:
                     infoTable[0] = "STDClassiOrdiniLavorazione"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     infoTable[0] = "CRMClassiInterventi"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = string.Empty;
                     break;
             }

@@ -109,7 +109,7 @@ namespace Pellarex.Servizi
                             // the IdFluida values that GetCodLavorazioneInterna maps activities
                             // through. Moving a step later would delay the dependent records by
                             // one run.
-                            case TipoSincronizzazioneConnettoreFluida.Tutti:
+                            case TipoSincronizzazioneConnettoreFluida.Completa:
 
                                 Personale_Sincronizza(db, lastExecution);
                                 AnagraficheClienti_Sincronizza(db, lastExecution);
@@ -123,23 +123,23 @@ namespace Pellarex.Servizi
                                 Personale_Sincronizza(db, lastExecution);
 
                                 break;
-                            case TipoSincronizzazioneConnettoreFluida.ImportazioneClienti:
+                            case TipoSincronizzazioneConnettoreFluida.AnagraficheClienti:
 
                                 AnagraficheClienti_Sincronizza(db, lastExecution);
 
                                 break;
-                            case TipoSincronizzazioneConnettoreFluida.ImportazioneCommesse:
+                            case TipoSincronizzazioneConnettoreFluida.Commesse:
 
                                 Commesse_Sincronizza(db, lastExecution);
 
                                 break;
-                            case TipoSincronizzazioneConnettoreFluida.ImportazioneLavorazioniInterne:
+                            case TipoSincronizzazioneConnettoreFluida.LavorazionaInterna:
 
                                 LavorazioniInterne_Sincronizza(db, lastExecution);
 
                                 break;
 
-                            case TipoSincronizzazioneConnettoreFluida.ImportazioneTimeSheet:
+                            case TipoSincronizzazioneConnettoreFluida.Attivita:
 
                                 TimeSheet_Sincronizza(db, lastExecution);
 
@@ -305,7 +305,7 @@ namespace Pellarex.Servizi
 
                 // Flushing after every row keeps already-collected messages if a later row throws
                 // out of this method.
-                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.ImportazioneClienti);
+                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.AnagraficheClienti);
             }
 
             sbWhere.Clear();
@@ -352,7 +352,7 @@ namespace Pellarex.Servizi
                     AnagraficheClienti_GestioneResponse(db, row, result, TipoComandoREST.Post);
                 }
 
-                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.ImportazioneClienti);
+                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.AnagraficheClienti);
             }
         }
 
@@ -635,7 +635,7 @@ namespace Pellarex.Servizi
                     Commesse_GestioneResponse(db, row, result, TipoComandoREST.Post);
                 }
 
-                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.ImportazioneCommesse);
+                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.Commesse);
             }
         }
 
@@ -902,7 +902,7 @@ namespace Pellarex.Servizi
                     LavorazioniInterne_GestioneResponse(db, row, result, TipoComandoREST.Post);
                 }
 
-                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.ImportazioneLavorazioniInterne);
+                IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.LavorazionaInterna);
             }
         }
 
@@ -1088,7 +1088,7 @@ namespace Pellarex.Servizi
             {
                 Reparti_ToOndaVision(db, result);
             }
-            IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.ImportazioneReparti);
+            IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.Reparti);
         }
 
         protected virtual async Task<FluidaResult> Reparti_GetAll(DataDB db, DateTime lastExecution, string uri)
@@ -1554,7 +1554,7 @@ namespace Pellarex.Servizi
                     }
                 }
             }
-            IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.ImportazioneTimeSheet);
+            IserisciErroriConnettoreFluida(db, TipoSincronizzazioneConnettoreFluida.Attivita);
         }
 
         protected virtual List<Personale> GetPersonaleFluida(DataDB db)

@@ -456,13 +456,13 @@ namespace Pellarex.Servizi
                     case TipologiaDocumento.NoteInfoCorrenteFornitore:
                         sb.Append("BO");
                         break;
-                    case TipologiaDocumento.OrdineFornitore:
-                    case TipologiaDocumento.RichiestaPreventivoFornitore:
+                    case TipologiaDocumento.OrdineAFornitore:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     case TipologiaDocumento.DDTRientroFornitore:
                         sb.Append("OR");
                         break;
                     case TipologiaDocumento.FattureAccompagnatorieVendita:
-                    case TipologiaDocumento.FatturaDiVendita:
+                    case TipologiaDocumento.FatturaEmessa:
                     case TipologiaDocumento.FattureAccompagnatoriePrefatturazione:
                     case TipologiaDocumento.FatturaDaPrefatturazione:
                         sb.Append("FT");

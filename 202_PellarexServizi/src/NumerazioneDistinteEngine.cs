@@ -26,16 +26,16 @@ namespace Pellarex.Servizi
             {
                 
                 case "NumerazioneDistinteEffetti":
-                    this.mTipoDocumento = TipologiaDocumento.DistinteEffetti;
+                    this.mTipoDocumento = TipologiaDocumento.DistintaEffetti;
                     break;
                 case "NumerazioneDistintePagamenti":
-                    this.mTipoDocumento = TipologiaDocumento.DistintePagamenti;
+                    this.mTipoDocumento = TipologiaDocumento.DistintaPagamenti;
                     break;
                 case "NumerazioneDistinteIncassi":
-                    this.mTipoDocumento = TipologiaDocumento.DistinteIncassi;
+                    this.mTipoDocumento = TipologiaDocumento.DistintaIncassi;
                     break;
                 case "NumerazioneDistinteAnticipi":
-                    this.mTipoDocumento = TipologiaDocumento.Anticipo;
+                    this.mTipoDocumento = TipologiaDocumento.DistintaAnticipi;
                     break;
 
                 default:

@@ -404,7 +404,7 @@ namespace Pellarex.Servizi
             }
             else
             {
-                var itemName = tipoDocumento ==  TipologiaDocumento.OffertaVendita ? "RptStampaOfferteDiVendita" : "RptStampaOrdiniCliente";
+                var itemName = tipoDocumento ==  TipologiaDocumento.OffertaDiVendita ? "RptStampaOfferteDiVendita" : "RptStampaOrdiniCliente";
                 var nomeFile = ExecuteGetHeader(itemName);
                 var doc = docInfos.Where(a => a.Name == nomeFile).FirstOrDefault();
                 if (doc != null)
