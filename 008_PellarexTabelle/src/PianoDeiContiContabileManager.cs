@@ -100,7 +100,7 @@ namespace Pellarex.Tabelle
             // Editable only when BloccoCodConto is set, the account is Normale and it has no
             // TipoAnagrafica. Unlike GestisciDataBlocco, this does not clear the stored date on
             // load.
-            DataBlocco.IsReadOnly = !Entity.BloccoCodConto || this.Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != TipoConto.Normale;
+            DataBlocco.IsReadOnly = !Entity.BloccoCodConto || this.Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale;
 
             Natura.HiddenValues.Add(NaturaConto.Violati);
             // The sub-centre needs a cost centre first.
@@ -108,10 +108,10 @@ namespace Pellarex.Tabelle
 
             // Editable only when the account has a TipoAnagrafica other than Nessuna, is Normale,
             // and both RettificheDiCompilazione and TabelleAnalisi are licensed.
-            NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.RettificheDiCompilazione) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
+            NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.RettificheDiCompilazione) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
             // Editable only for a Normale account of nature Attivita with no TipoAnagrafica, and
             // only with the TabelleAnalisi licence.
-            CassaAnalisi.IsReadOnly = Entity.TipoConto != TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
+            CassaAnalisi.IsReadOnly = Entity.TipoConto != Enum.TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
 
         }
 
@@ -222,13 +222,13 @@ namespace Pellarex.Tabelle
             base.AbilitaControlli();
 
             //--------------------------------------------------
-            Natura.IsReadOnly = !(Entity.TipoConto == TipoConto.Mastro);
+            Natura.IsReadOnly = !(Entity.TipoConto == Enum.TipoConto.Mastro);
 
             //--------------------------------------------------
             SezioneBilancio.ReadonlyValues.Clear();
             // Non-Mastro accounts cannot choose any of the three sections. The list is cleared
             // first so a Mastro account has none locked.
-            if (Entity.TipoConto != TipoConto.Mastro)
+            if (Entity.TipoConto != Enum.TipoConto.Mastro)
             {
                 SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Nessuno);
                 SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Patrimoniale);
@@ -254,17 +254,17 @@ namespace Pellarex.Tabelle
             {
                 // Propagation to sub-accounts is asked only for non-Normale accounts. The flags
                 // set in OnDataChanged record which budget fields the user touched.
-                if (Entity.TipoAggregazioneModificato && Entity.TipoConto != TipoConto.Normale)
+                if (Entity.TipoAggregazioneModificato && Entity.TipoConto != Enum.TipoConto.Normale)
                 {
                     UserMessageResult result = ClientCommand.ShowUserMessage(new TextItem("E' stato modificato il tipo di Aggregazione del Budget Economico. Si vuole propagare ai sottoconti?"), UserMessageButton.YesNo);
                     Entity.PropagaTipoAggregazione = result == UserMessageResult.Yes;
                 }
-                if (Entity.EscludiDaBudgetEconomicoModificato && Entity.TipoConto != TipoConto.Normale)
+                if (Entity.EscludiDaBudgetEconomicoModificato && Entity.TipoConto != Enum.TipoConto.Normale)
                 {
                     UserMessageResult result = ClientCommand.ShowUserMessage(new TextItem("E' stata modificata l'esclusione dal Budget Economico. Si vuole propagare ai sottoconti?"), UserMessageButton.YesNo);
                     Entity.PropagaEscludiDaBudgetEconomico = result == UserMessageResult.Yes;
                 }
-                if (Entity.OperatoreBudgetEconomicoModificato && Entity.TipoConto != TipoConto.Normale)
+                if (Entity.OperatoreBudgetEconomicoModificato && Entity.TipoConto != Enum.TipoConto.Normale)
                 {
                     UserMessageResult result = ClientCommand.ShowUserMessage(new TextItem("E' stato modificato l'operatore deputato alla modifica del Budget Economico. Si vuole propagare ai sottoconti?"), UserMessageButton.YesNo);
                     Entity.PropagaOperatoreBudgetEconomico = result == UserMessageResult.Yes;
@@ -277,7 +277,7 @@ namespace Pellarex.Tabelle
         {
             //-----Visualizza il messaggio solo in caso di salvataggio in stato Insert
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)
-                && Entity.TipoConto == TipoConto.Normale && Entity.EntityState == CardEntityState.Added && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato && Entity.SoloContabile)
+                && Entity.TipoConto == Enum.TipoConto.Normale && Entity.EntityState == CardEntityState.Added && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato && Entity.SoloContabile)
             {
                 //-----In caso di parametro inibitorio di creazione conti analitici (per CDC o COMMESSA) inserimento non consentito
                 if (Entity.ParametriAziendaAnaliticaEDI.ForzaContoAnaliticoSeNonValorizzatoCdc || Entity.ParametriAziendaAnaliticaEDI.ForzaContoAnaliticoSeNonValorizzatoCom)
@@ -304,7 +304,7 @@ namespace Pellarex.Tabelle
             // && binds tighter than ||, so the last three tests form one group: the account has
             // been posted, has a currency, and that currency differs from the base currency. Any
             // single true condition returns true, which callers use as read-only.
-            return (Entity.Natura == NaturaConto.Economico || Entity.TipoConto != TipoConto.Normale || Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.ContoMovimentato && !string.IsNullOrEmpty(Entity.CodDivisa) && Entity.CodDivisa != CurrentUserContext.DivisaBase(UserContext.Current)) ? true : false;
+            return (Entity.Natura == NaturaConto.Economico || Entity.TipoConto != Enum.TipoConto.Normale || Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.ContoMovimentato && !string.IsNullOrEmpty(Entity.CodDivisa) && Entity.CodDivisa != CurrentUserContext.DivisaBase(UserContext.Current)) ? true : false;
         }
 
         //--------------------------------------------------
@@ -348,7 +348,7 @@ namespace Pellarex.Tabelle
 
         private void GestisciDataBlocco()
         {
-            if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna && Entity.TipoConto == TipoConto.Normale)
+            if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna && Entity.TipoConto == Enum.TipoConto.Normale)
             {
                 DataBlocco.IsReadOnly = !Entity.BloccoCodConto;
             }
@@ -432,7 +432,7 @@ namespace Pellarex.Tabelle
         {
             // A non-Normale account loses accruals, cost-centre movements, the allocation model
             // and deadlines.
-            if (Entity.TipoConto != TipoConto.Normale)
+            if (Entity.TipoConto != Enum.TipoConto.Normale)
             {
                 Entity.GeneraRateiRisconti = false;
                 Entity.GeneraMovimentoCentroDiCosto = false;
@@ -595,8 +595,8 @@ namespace Pellarex.Tabelle
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
-                AnaliticaCDC.IsReadOnly = this.Entity.TipoConto != TipoConto.Normale;
-                AnaliticaCommesse.IsReadOnly = this.Entity.TipoConto != TipoConto.Normale;
+                AnaliticaCDC.IsReadOnly = this.Entity.TipoConto != Enum.TipoConto.Normale;
+                AnaliticaCommesse.IsReadOnly = this.Entity.TipoConto != Enum.TipoConto.Normale;
                 ModelloRipartoAnalitico.IsReadOnly = !Entity.GeneraMovimentoCentroDiCosto;
                 ContoAnaliticoCDCDefault.IsReadOnly = !Entity.GeneraMovimentoCentroDiCosto;
                 ContoAnaliticoCommessaDefault.IsReadOnly = !Entity.GeneraMovimentoCommessa;
@@ -608,7 +608,7 @@ namespace Pellarex.Tabelle
         //--------------------------------------------------
         private void GestisciControlliRR()
         {
-            SottoContoEconomico.IsReadOnly = Entity.TipoConto != TipoConto.Normale || !(Entity.Natura == NaturaConto.Economico);
+            SottoContoEconomico.IsReadOnly = Entity.TipoConto != Enum.TipoConto.Normale || !(Entity.Natura == NaturaConto.Economico);
             // Depends on SottoContoEconomico being computed on the line above. Accruals stay
             // locked whenever it is locked or GeneraRateiRisconti is off.
             RateiRisconti.IsReadOnly = SottoContoEconomico.IsReadOnly || !Entity.GeneraRateiRisconti;
@@ -654,7 +654,7 @@ namespace Pellarex.Tabelle
         //[DF]
         private void GestisciCampiDF()
         {
-            if (Entity.TipoConto != TipoConto.Normale)
+            if (Entity.TipoConto != Enum.TipoConto.Normale)
             {
                 Entity.EscludiDF = false;
                 Entity.VoceFinanziariaDF = string.Empty;
@@ -669,7 +669,7 @@ namespace Pellarex.Tabelle
         {
             // The currency is locked for non-Normale, Economico, posted or typed accounts, and for
             // the result-of-year characteristic.
-            if (Entity.TipoConto != TipoConto.Normale || Entity.Natura == NaturaConto.Economico || Entity.ContoMovimentato || Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.CaratteristicheConto == CaratteristicheConto.RisultatoDiEsercizio)
+            if (Entity.TipoConto != Enum.TipoConto.Normale || Entity.Natura == NaturaConto.Economico || Entity.ContoMovimentato || Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.CaratteristicheConto == CaratteristicheConto.RisultatoDiEsercizio)
             {
                 Divisa.IsReadOnly = true;
             }
@@ -686,7 +686,7 @@ namespace Pellarex.Tabelle
             {
                 Entity.CodDivisa = string.Empty;
             }
-            if (Entity.TipoConto != TipoConto.Normale)
+            if (Entity.TipoConto != Enum.TipoConto.Normale)
             {
                 Entity.CodDivisa = string.Empty;
             }

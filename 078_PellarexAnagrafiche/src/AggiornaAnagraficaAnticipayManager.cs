@@ -81,7 +81,7 @@ namespace Pellarex.Anagrafiche
             // errors.
             var messageList = base.OnBeforeAction(action) ?? new MessageList();
 
-            if (action == ActionRuleConst.Ok)
+            if (action == UIActions.Command.Ok)
                 messageList = CheckCampiObbligatori(messageList);
 
             return messageList;
@@ -118,7 +118,7 @@ namespace Pellarex.Anagrafiche
 
             switch (action)
             {
-                case ActionRuleConst.Ok:
+                case UIActions.Command.Ok:
                     // Any operation other than score or check falls through to credit report.
                     if (Entity.TipoOperazione == TipoOperazioneAnticipay.CreditScore)
                         OnAction_CrediScore();
@@ -127,7 +127,7 @@ namespace Pellarex.Anagrafiche
                     else
                         OnAction_CreditReport();
                     break;
-                case ActionRuleConst.Cancel:
+                case UIActions.Command.Cancel:
                     // A null result tells the caller that nothing was done.
                     Entity.Result = null;
                     break;

@@ -11,7 +11,7 @@ namespace Pellarex.Anagrafiche
     /// Wizard controller that refreshes credit scores for customer, supplier or lead records. It
     /// opens the chosen record from either the row grid or the result grid.
     /// </summary>
-    public class AggiornaCreditScoreManager : UIManagerBase
+    public partial class AggiornaCreditScoreManager : UIManagerBase
     {
         private WizardCommand mServerCommand;
 
@@ -34,8 +34,8 @@ namespace Pellarex.Anagrafiche
 
             mServerCommand = CreateCommand<WizardCommand>();
 
-            CategoriaClienti.ViewName = MyCommand.CategorieClienti;
-            CategoriaFornitori.ViewName = MyCommand.CategorieFornitori;
+            CategoriaClienti.ViewName = ListNames.CategorieClienti;
+            CategoriaFornitori.ViewName = ListNames.CategorieFornitori;
 
             RigheAnagrafiche.AllowAddNew = false;
 
@@ -60,14 +60,14 @@ namespace Pellarex.Anagrafiche
         {
             switch (action)
             {
-                case Action.NextPhase:
-                case Action.LastPhase:
+                case UIActions.Command.NextPhase:
+                case UIActions.Command.LastPhase:
                 {
                     if(Entity.UtenteAnticipay.IsValid)
                         return Entity.UtenteAnticipay.AutorizzatoVisualizzazione;
                 }
                 break;
-                case Action.CMApriAnagrafica:
+                case UIActions.Command.CMApriAnagrafica:
                     return (RigheAnagrafiche.CurrentItem != null);
                 default:
                     return base.OnAllowAction(action);
@@ -82,7 +82,7 @@ namespace Pellarex.Anagrafiche
             // This runs only on arriving at the result page. The negative-result pane is shown
             // only when a negative result exists and its master is not empty; a null result hides
             // it.
-            if(action == Action.NextPhase && Entity.CurrentState == Page.Esito)
+            if(action == UIActions.Command.NextPhase && Entity.CurrentState == Page.Esito)
             {
                 if(Entity.EsitoPositivo != null)
                 {
@@ -114,7 +114,7 @@ namespace Pellarex.Anagrafiche
 
         protected override void OnAction(string action)
         {
-            if(action == Action.CMApriAnagrafica)
+            if(action == UIActions.Command.CMApriAnagrafica)
             {
                 var vRiga = RigheAnagrafiche.CurrentItem as RigaAnagraficaAnticipay;
                 OnAction_ApriAnagrafica(vRiga.TipoAnagrafica, vRiga.IdAnagrafica);

@@ -1839,7 +1839,7 @@ namespace Pellarex.Anagrafiche
 			base.OnAfterAction(action);
 			// After insert or modify, the CONAI, RAEE and Intrastat rules are applied again, which
 			// also clears their values where the flags are off.
-			if (action == InserimentoActions.Insert || action == ModificaActions.Modify)
+			if (action == UIActions.Command.Insert || action == UIActions.Command.Modify)
 			{
 				AbilitaConai();
 				AbilitaRaee();
@@ -1960,13 +1960,13 @@ namespace Pellarex.Anagrafiche
 		{
 			CaricamentoImmaginiArticoloParamEntity param = new CaricamentoImmaginiArticoloParamEntity();
 			param.Articolo = Entity.Articolo;
-			ClientCommand.ShowActionView(ActionViewNames.CaricamentoImmaginiArticoloSingolo, null, param);
+			ClientCommand.ShowActionView(ItemName.CaricamentoImmaginiArticoloSingolo, null, param);
 		}
 		void ApriCancellazioneImmagini()
 		{
 			CaricamentoImmaginiArticoloParamEntity param = new CaricamentoImmaginiArticoloParamEntity();
 			param.Articolo = Entity.Articolo;
-			ResultEntity result = ClientCommand.ShowModal<ResultEntity>(ModalNames.CancellazioneImmaginiArticolo, null, null, param);
+			ResultEntity result = ClientCommand.ShowModal<ResultEntity>(ItemName.CancellazioneImmaginiArticolo, null, null, param);
 			if (result != null && result.MessageList.HasInfos)
 			{
 				ClientCommand.ShowUserMessage("Operazione Terminata", result.MessageList);
@@ -2051,11 +2051,11 @@ namespace Pellarex.Anagrafiche
 		{
 			var param = new CruscottoArticoliParamEntity();
 			param.Articolo = Entity.Articolo;
-			CruscottoArticoliEntity entityInput = mServerCommand.GetEntity<CruscottoArticoliEntity>(ActionServerNames.MonitorArticoli, param);
+			CruscottoArticoliEntity entityInput = mServerCommand.GetEntity<CruscottoArticoliEntity>(ItemName.CruscottoArticoli, param);
 			// When no dashboard entity comes back, nothing is opened.
 			if (entityInput != null)
 			{
-				ClientCommand.ShowDataView(DataViewNames.MonitorArticoli, entityInput);
+				ClientCommand.ShowDataView(ItemName.CruscottoArticoli, entityInput);
 			}
 		}
 
@@ -2089,11 +2089,11 @@ namespace Pellarex.Anagrafiche
 
 		private void ApriStampaEtichetteBarCode()
 		{
-			StampaEtichetteBarCodeEntity input = mServerCommand.GetEntity<StampaEtichetteBarCodeEntity>(ActionServerNames.StampaEtichetteBarCode);
+			StampaEtichetteBarCodeEntity input = mServerCommand.GetEntity<StampaEtichetteBarCodeEntity>(ItemName.StampaEtichetteBarCode);
 			// Setting the same code as both range ends limits the labels to this article.
 			input.ArticoloDa = Entity.Articolo;
 			input.ArticoloA = Entity.Articolo;
-			ClientCommand.ShowActionView(ActionViewNames.StampaEtichetteBarCode, input);
+			ClientCommand.ShowActionView(ItemName.StampaEtichetteBarCode, input);
 		}
 
 		private void AbilitaProvenienzaETipoValorizzazione()

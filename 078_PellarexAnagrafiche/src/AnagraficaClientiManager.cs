@@ -428,7 +428,7 @@ namespace Pellarex.Anagrafiche
 		void CodDepContoTerzi_BrowserFilter(BrowserFilterArg filter)
 		{
 			// Only third-party deposits can be chosen.
-			filter.Filters.Add(new DataParameter("Tipologia", nameof(Depositi.Tipologia), null, DataType.Decimal, Operator.Equal, (int)DepositiTipologia.ContoTerzi));
+			filter.Filters.Add(new DataParameter("Tipologia", nameof(Depositi.Tipologia), null, DataType.Decimal, Operator.Equal, (int)TipoDeposito.ContoTerzi));
 		}
 
 		void CategoriaClassificazioniClientiMacro_BrowserFilter(BrowserFilterArg arg)

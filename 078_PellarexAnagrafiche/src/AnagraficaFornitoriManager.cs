@@ -469,7 +469,7 @@ namespace Pellarex.Anagrafiche
         {
             filter.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Int, Operator.Equal, 2));
 
-            PreferenzeGestione Impostazioni = this.Entity.Impostazioni;
+            ImpostazioniOperative Impostazioni = this.Entity.Impostazioni;
             if (Impostazioni.AbilitaGestioneDateValidita)
             {
                 // The pattern names must match the first argument of the parameters below. The

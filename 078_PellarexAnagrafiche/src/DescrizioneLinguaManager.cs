@@ -43,7 +43,7 @@ namespace Pellarex.Anagrafiche
 		{
 			base.OnAction(action);
 
-			if (action == ActionRuleConst.Ok)
+			if (action == UIActions.Command.Ok)
 				Entity.Result = Entity;
 		}
 	}

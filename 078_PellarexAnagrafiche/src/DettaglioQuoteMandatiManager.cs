@@ -53,7 +53,7 @@ namespace Pellarex.Anagrafiche
         {
             base.OnAction(action);
 
-            if (action == ActionRuleConst.Ok)
+            if (action == UIActions.Command.Ok)
             {
                 // Result is a new list holding the same row objects. Later changes to the entity's
                 // collection don't affect it, but the rows themselves are shared.

@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
     /// Wizard that generates item codes for variant items, through the phases Filtri, Selezione,
     /// Simulazione, ListaControllo and Esito.
     /// </summary>
-    public class GenerazioneCodiciArticoloManager : CategorieArticoliWizardManager
+    public partial class GenerazioneCodiciArticoloManager : CategorieArticoliWizardManager
     {
         private WizardCommand mServerCommand;
 
@@ -42,7 +42,7 @@ namespace Pellarex.Anagrafiche
             RigheSimulazioneGenerazioneCodiciArticolo.AllowAddNew = false;
             RigheSimulazioneGenerazioneCodiciArticolo.AllowDelete = false;
 
-            Articolo.ViewName = MyCommand.AnagraficaArticoli;
+            Articolo.ViewName = ItemName.AnagraficaArticoli;
             Articolo.BrowserFilter = Articolo_BrowserFilter;
 
             // Separator 1 is read-only whenever LicenseHelper reports module VAL3100 as enabled.
@@ -169,7 +169,7 @@ namespace Pellarex.Anagrafiche
             // row.
             arg.CloseWindow = false;
             var vRiga = arg.CurrentItem as RigaEsitoPositivo;
-            ClientCommand.ShowCard(MyCommand.AnagraficaArticoli, vRiga.ArticoloNuovo);
+            ClientCommand.ShowCard(ItemName.AnagraficaArticoli, vRiga.ArticoloNuovo);
         }
 
         /// <summary>

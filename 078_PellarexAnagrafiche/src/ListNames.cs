@@ -1,7 +1,7 @@
 namespace Pellarex.Anagrafiche
 {
     /// <summary>
-    /// Names of the lists (cards and views) the article card's lookup fields open, as the other
+    /// Names of the lists (cards and views) the registry managers' lookup fields open, as the other
     /// managers' ViewName and the ManagerLocator name them.
     /// </summary>
     public static class ListNames
@@ -25,5 +25,7 @@ namespace Pellarex.Anagrafiche
         public const string Coordinate = "Coordinate";
         public const string FamigliaAttributi = "FamigliaAttributi";
         public const string AnagraficaVarianti = "AnagraficaVarianti";
+        public const string CategorieClienti = "CategorieClienti";
+        public const string CategorieFornitori = "CategorieFornitori";
     }
 }

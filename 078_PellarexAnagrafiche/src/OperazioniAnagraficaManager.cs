@@ -63,7 +63,7 @@ namespace Pellarex.Anagrafiche
 
             // When the calling action is Save, the delete-account option is hidden from the
             // checklist.
-            if (Entity.Action == ActionRuleConst.Save)
+            if (Entity.Action == UIActions.Command.Save)
                 Flag.HiddenValues.Add("CancellaConto");
         }
 
@@ -73,11 +73,11 @@ namespace Pellarex.Anagrafiche
 
             switch (action)
             {
-                case ActionRuleConst.Ok:
+                case UIActions.Command.Ok:
                     EseguiChiusura();
                     break;
 
-                case ActionRuleConst.Cancel:
+                case UIActions.Command.Cancel:
                     Entity.Result = false;
                     break;
             }

@@ -153,7 +153,7 @@ namespace Pellarex.Anagrafiche
 				case "RicercaPartitaIVA":
 					OnAction_RicercaPartitaIva();
 					break;
-				case Pellarex.EstroAF.ActionCodes.Ok:
+				case UIActions.Command.Ok:
 					// If the server returns messages, the result is the response. Otherwise the
 					// new IdAnagrafica becomes the key and the name becomes both edit and label
 					// value.
@@ -182,7 +182,7 @@ namespace Pellarex.Anagrafiche
 				case "RicercaPartitaIVA":
 					// The lookup needs a VAT number and an editable entity.
 					return !string.IsNullOrEmpty(this.Entity.PartitaIva) && this.Entity.IsReadOnly == false;
-				case Pellarex.EstroAF.ActionCodes.Ok:
+				case UIActions.Command.Ok:
 					return this.Entity.IsReadOnly == false;
 				default:
 					return base.OnAllowAction(action);

@@ -36,7 +36,7 @@ namespace Pellarex.Anagrafiche
 		protected override void OnAction(string action)
 		{
 			base.OnAction(action);
-			if (action == Pellarex.EstroAF.ActionCodes.Ok)
+			if (action == UIActions.Command.Ok)
 			{
 				ResultEntity res = this.mServerCommand.ExecuteAction(action, Entity);
 
@@ -57,7 +57,7 @@ namespace Pellarex.Anagrafiche
 		protected override bool OnAllowAction(string action)
 		{
 			// Ok is allowed only while the entity is editable.
-			if (action == Pellarex.EstroAF.ActionCodes.Ok)
+			if (action == UIActions.Command.Ok)
 				return this.Entity.IsReadOnly == false;
 			else
 				return base.OnAllowAction(action);

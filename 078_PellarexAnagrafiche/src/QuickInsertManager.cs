@@ -92,25 +92,25 @@ namespace Pellarex.Anagrafiche
 					{
 						case "AnagraficaClienti":
 						case "AnagraficaClienti2":
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Cliente));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Cliente));
 							break;
 						case "AnagraficaLeads":
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Leads));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Lead));
 							break;
 						case "AnagraficaFornitori":
 						case "AnagraficaFornitori2":
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Fornitore));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Fornitore));
 							param.Parameters.Add(new DataParameter("Terzista", DataType.Boolean, false));							
 							break;
 						case "AnagraficaTerzisti":                           
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Fornitore));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Fornitore));
 							param.Parameters.Add(new DataParameter("Terzista", DataType.Boolean, true));
 							break;
                         case "AnagraficaAgenti":
-                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.GestioneAgente));
+                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Agente));
                             break;
                         case "AnagraficaVettori":
-                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.VettoreTrasportatore));
+                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Vettore));
                             break;
                     }
 
@@ -128,7 +128,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaTerzisti":					
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Fornitore));
+					param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)Enum.TipoAnagrafica.Fornitore));
 					param.Parameters.Add(new DataParameter("Terzista", DataType.Boolean, true));
 					var entityter = clientCommand.ShowModal<QuickInsertAnagraficaControparteEntity>("QuickInsertAnagraficaTerzista", null, null, param, false);
 					return new QuickInsertResult()
