@@ -301,20 +301,20 @@ namespace Pellarex.Anagrafiche
 				{
 					switch (e.Property)
 					{
-						case nameof(Entity.SoggettoConai):
+						case nameof(Entity.AltriDati.SoggettoConai):
 							ControllaConai();
 							break;
-						case nameof(Entity.PersonaFisica):
+						case nameof(Entity.AltriDati.PersonaFisica):
 							ChangePersonaFisica();
 							break;
-						case nameof(Entity.AutorizzaRID):
+						case nameof(Entity.AltriDati.AutorizzaRID):
 							OnDataSlaveChanged_AutorizzaRID();
 							break;
 						case nameof(Entity.TipoUltimoSollecito):
 							//Riempimento dei blocchi all'inserimento del tipo sollecito
 							RiempiBlocchiClienteDaSollecito(); 
 							break;
-					    case nameof(Entity.SoggettoARitenutaAccontoAttiva):
+					    case nameof(Entity.AltriDati.SoggettoARitenutaAccontoAttiva):
 						    if (Entity.AltriDati.SoggettoARitenutaAccontoAttiva) { RitenutaAccontoAttiva.IsReadOnly = false; }
 						    else
 						    {
@@ -324,11 +324,11 @@ namespace Pellarex.Anagrafiche
 							    Entity.AltriDati.PercentualeRitenutaAccontoAttiva = 0;
 						    }
 						    break;
-						case nameof(Entity.SoggettoSplitPayment):
+						case nameof(Entity.AltriDati.SoggettoSplitPayment):
 							if (Entity.EntityState == CardEntityState.Modified)
 								ClientCommand.ShowUserMessage(new TextItem("Attenzione! Se esistono già documenti sull'anagrafica, modificando il parametro potrebbero rilevarsi delle incongruenze"));
 							break;
-						case nameof(Entity.AnagraficaDestino):
+						case nameof(Entity.AltriDati.AnagraficaDestino):
 							AbilitaDestini();
 							break;
 						case nameof(Entity.IdAnagraficaDestino):
@@ -343,17 +343,17 @@ namespace Pellarex.Anagrafiche
 									riga.SincronizzaDestino = false;
 							} 
 							break;
-					    case nameof(Entity.EscludiDF):
+					    case nameof(Entity.AltriDati.EscludiDF):
 						    GestisciCampiDocFinance();
 						    break;
-					    case nameof(Entity.Agente):
+					    case nameof(Entity.AltriDati.Agente):
 						    IdAgente2.IsReadOnly = (Entity.AltriDati.Agente == 0 || !Entity.AltriDati.GestioneAgentiinTesta);
 						    // A second agent needs a first one, so clearing the first agent clears
 						    // the second as well.
 						    if(Entity.AltriDati.Agente == 0)
 							    Entity.AltriDati.Agente2 = 0;
 						    break;
-                        case nameof(Entity.CategoriaClassificazioniClientiMacro): //Primo livello
+                        case nameof(Entity.AltriDati.CategoriaClassificazioniClientiMacro): //Primo livello
                         {
                             // With the hierarchy on, changing the first level clears both lower
                             // levels so they cannot point to another macro category.
@@ -364,7 +364,7 @@ namespace Pellarex.Anagrafiche
                             }
                             break;
                         }
-                        case nameof(Entity.CategoriaClassificazioniClienti):
+                        case nameof(Entity.AltriDati.CategoriaClassificazioniClienti):
 						{
 							if (Entity.AltriDati.GerarchiaCategorieClassificazioniClienti)
 							{ 
@@ -381,7 +381,7 @@ namespace Pellarex.Anagrafiche
 							}
 							break;
 						}
-						case nameof(Entity.CategoriaClassificazioniClientiSotto):
+						case nameof(Entity.AltriDati.CategoriaClassificazioniClientiSotto):
 							// With the hierarchy on, picking a sub-category fills in both upper
 							// levels from its record. A blank sub-category leaves the upper levels
 							// unchanged.

@@ -235,7 +235,7 @@ namespace Pellarex.Anagrafiche
                 // Any nation change overwrites the user's choice: the flag becomes true for
                 // extra-EU nations and false for every other valid type. A blank or unrecognised
                 // nation leaves it untouched.
-                this.Entity.AltriDati.GeneraAutofattura = this.Entity.NazioneEDI.TipoNazione == Enum.TipoNazione.ExtraCee;
+                this.Entity.AltriDati.GeneraAutofattura = this.Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.ExtraCee;
             }
         }
 
@@ -425,7 +425,7 @@ namespace Pellarex.Anagrafiche
         {
             filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, this.Entity.AltriDati.TerzistaCaricoProdottoFinito));
             // Only the Sede addresses of the chosen subcontractor are offered.
-            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, Enum.TipoIndirizzo.Sede));
+            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, Pellarex.Enum.TipoIndirizzo.Sede));
         }
 
         private void IdIndirizzoCaricoPF_BrowserFilter(BrowserFilterArg filter)
@@ -573,7 +573,7 @@ namespace Pellarex.Anagrafiche
             {
                 switch (this.Entity.NazioneEDI.TipoNazione)
                 {
-                    case Enum.TipoNazione.ExtraCee:
+                    case Pellarex.Enum.TipoNazione.ExtraCee:
                         this.Opzioni.ReadonlyValues.Remove("AltriDati.GeneraAutofattura");
 
                         this.Opzioni.ReadonlyValues.Add("AltriDati.IsInSospensione");
@@ -581,7 +581,7 @@ namespace Pellarex.Anagrafiche
                         this.Opzioni.ReadonlyValues.Add("AltriDati.ReverseCharge");
                         break;
 
-                    case Enum.TipoNazione.UE:
+                    case Pellarex.Enum.TipoNazione.Cee:
                         this.Opzioni.ReadonlyValues.Add("AltriDati.GeneraAutofattura");
 
                         this.Opzioni.ReadonlyValues.Remove("AltriDati.IsInSospensione");
@@ -589,7 +589,7 @@ namespace Pellarex.Anagrafiche
                         this.Opzioni.ReadonlyValues.Remove("AltriDati.ReverseCharge");
                         break;
 
-                    case Enum.TipoNazione.Italia:
+                    case Pellarex.Enum.TipoNazione.Italia:
                         this.AbilitaGeneraAutofattura();
                         this.AbilitaInSospensione();
                         this.AbilitaReverseCharge();
@@ -611,7 +611,7 @@ namespace Pellarex.Anagrafiche
         {
             // The VAT lookup runs first and always. The license check is evaluated only when it
             // succeeds, and storicization is flagged only while editing an existing record.
-            if (this.OnAction_RicercaPartitaIVAStoricizzazione(Enum.TipoAnagrafica.Fornitore) && LicenseHelper.IsEnabled(ModuliGestionali.StoricizzazioneDati))
+            if (this.OnAction_RicercaPartitaIVAStoricizzazione(Pellarex.Enum.TipoAnagrafica.Fornitore) && LicenseHelper.IsEnabled(ModuliGestionali.StoricizzazioneDati))
             {
                 if (this.Entity.EntityState == CardEntityState.Modified)
                     this.Entity.StoricizzazioneDati = true;
@@ -708,7 +708,7 @@ namespace Pellarex.Anagrafiche
             {
                 if (!string.IsNullOrWhiteSpace(this.Entity.Nazione) && this.Entity.NazioneEDI.IsValid)
                 {
-                    if (!this.Entity.AltriDati.IsInSospensione && this.Entity.NazioneEDI.TipoNazione != Enum.TipoNazione.UE)
+                    if (!this.Entity.AltriDati.IsInSospensione && this.Entity.NazioneEDI.TipoNazione != Pellarex.Enum.TipoNazione.Cee)
                     {
                         this.Opzioni.ReadonlyValues.Remove("AltriDati.GeneraAutofattura");
                     }
@@ -766,7 +766,7 @@ namespace Pellarex.Anagrafiche
             {
                 if (!string.IsNullOrWhiteSpace(this.Entity.Nazione) && this.Entity.NazioneEDI.IsValid)
                 {
-                    if (!this.Entity.AltriDati.ReverseCharge && this.Entity.NazioneEDI.TipoNazione != Enum.TipoNazione.UE)
+                    if (!this.Entity.AltriDati.ReverseCharge && this.Entity.NazioneEDI.TipoNazione != Pellarex.Enum.TipoNazione.Cee)
                     {
                         this.Opzioni.ReadonlyValues.Remove("AltriDati.GeneraAutofattura");
                     }
@@ -833,7 +833,7 @@ namespace Pellarex.Anagrafiche
             // Every address type from 0 to 5 is hidden except Sede and ControparteFatturazione.
             for (int i = 0; i < 6; i++)
             {
-                if (i != (int)Enum.TipoIndirizzo.Sede && i != (int)Enum.TipoIndirizzo.ControparteFatturazione)
+                if (i != (int)Pellarex.Enum.TipoIndirizzo.Sede && i != (int)Pellarex.Enum.TipoIndirizzo.ControparteFatturazione)
                     this.Indirizzi_TipoIndirizzo.HiddenValues.Add(i);
             }
         }
@@ -845,7 +845,7 @@ namespace Pellarex.Anagrafiche
             {
                 DichiarazioneParamEntity parametri = new DichiarazioneParamEntity();
                 parametri.TipoDichiarazione = Pellarex.Enum.TipoDichiarazione.Fornitura;
-                parametri.TipoChiamante = Enum.TipoChiamanteDichiarazione.Pianificazione;
+                parametri.TipoChiamante = Pellarex.Enum.TipoChiamanteDichiarazione.Pianificazione;
                 parametri.IdChiamante = this.Entity.IdAnagrafica;
                 if (!string.IsNullOrWhiteSpace(this.Entity.AltriDati.ClasseQualificazione))
                 {

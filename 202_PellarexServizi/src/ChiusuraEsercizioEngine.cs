@@ -632,7 +632,7 @@ namespace Pellarex.Servizi
         {
             DataParameters par = new DataParameters();
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioApertura));
-            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoConto.Apertura));
+            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
 
             StringBuilder sb = new StringBuilder();
             if (infragruppo)
@@ -676,7 +676,7 @@ namespace Pellarex.Servizi
         {
             DataParameters par = new DataParameters();
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioApertura));
-            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoConto.Apertura));
+            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
 
             StringBuilder sb = new StringBuilder();
             if (infragruppo)
@@ -738,8 +738,8 @@ namespace Pellarex.Servizi
         private void QrySaldiCliFor(DataDB db, string tmpTableName, TipoAnagraficaOperativa tpCliFor, bool infragruppo)
         {
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoConto.Apertura));
-            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoConto.Corrente));
+            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
+            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoContabile.Attuale));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, (Int16)tpCliFor));
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioChiusura));
 
@@ -788,8 +788,8 @@ namespace Pellarex.Servizi
         private void QrySaldiCliForDivisa(DataDB db, string tmpTableNameDivisa, TipoAnagraficaOperativa tpCliFor, bool infragruppo)
         {
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoConto.Apertura));
-            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoConto.Corrente));
+            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
+            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoContabile.Attuale));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, (Int16)tpCliFor));
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioChiusura));
 
