@@ -146,7 +146,7 @@ namespace Pellarex.Tabelle
 				RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Acquisti);
                 RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Vendite);
                 RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Corrispettivi);
-                RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.NessunRegistro);
+                RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.Nessuno);
 
                 TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CassaCorrispettivi);
                 TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Cliente);
@@ -157,7 +157,7 @@ namespace Pellarex.Tabelle
 			{
 				switch (Entity.TipoRegistroIVA)
 				{
-					case TipoRegistro.NessunRegistro:
+					case TipoRegistro.Nessuno:
 						{
 							// Without a register, none of the three IVA registration options can
 							// be chosen.
@@ -198,7 +198,7 @@ namespace Pellarex.Tabelle
 
 				switch (Entity.TipoRegistroIVA)
 				{
-					case TipoRegistro.NessunRegistro:
+					case TipoRegistro.Nessuno:
 						{
 							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Cliente);
 							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Fornitore);

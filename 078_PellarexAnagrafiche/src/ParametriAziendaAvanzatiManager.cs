@@ -652,7 +652,7 @@ namespace Pellarex.Anagrafiche
                             // payment setting. The start date goes to DBHelper.NullDateValue
                             // rather than null, so no stale mode, date, account or causale
                             // survives.
-                            Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo = TipoGestioneSplitPayment.NonGestito;
+                            Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo = TipoGestioneSplitPayment.Nessuna;
                             Entity.AltriDatiParametriAzienda.DataInizioSplitPayment = DBHelper.NullDateValue;
                             Entity.AltriDatiParametriAzienda.ContoDebitoFornitoreSplitPayment = string.Empty;
                             Entity.AltriDatiParametriAzienda.CausaleContabileSplitPaymentPassivo = string.Empty;
@@ -1466,7 +1466,7 @@ namespace Pellarex.Anagrafiche
             {
                 // NonGestito clears both the account and the causale. TuttiGliAcquisti keeps the
                 // account but clears the causale, which is locked in that mode.
-                case TipoGestioneSplitPayment.NonGestito:
+                case TipoGestioneSplitPayment.Nessuna:
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.CodContoSplitPayment = string.Empty;
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.CausaleContabileSplitPayment = string.Empty;
                     break;
@@ -1488,7 +1488,7 @@ namespace Pellarex.Anagrafiche
             {
                 // NonGestito clears the passive account and causale. TuttiGliAcquisti keeps the
                 // account and clears only the causale.
-                case TipoGestioneSplitPayment.NonGestito:
+                case TipoGestioneSplitPayment.Nessuna:
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.ContoDebitoFornitoreSplitPayment = string.Empty;
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.CausaleContabileSplitPaymentPassivo = string.Empty;
                     break;
@@ -1524,7 +1524,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void AbilitaSplitPaymentAttivo()
         {
-            this.ContoCreditoClienteSplitPayment.IsReadOnly = ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.GestioneSplitPayment == TipoGestioneSplitPayment.NonGestito;
+            this.ContoCreditoClienteSplitPayment.IsReadOnly = ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.GestioneSplitPayment == TipoGestioneSplitPayment.Nessuna;
             this.CausaliContabiliSplitPayment.IsReadOnly = ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.GestioneSplitPayment != TipoGestioneSplitPayment.SoloGiroConto;
         }
 

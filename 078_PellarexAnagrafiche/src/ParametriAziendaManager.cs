@@ -731,7 +731,7 @@ namespace Pellarex.Anagrafiche
                     // The split payment change flag is raised only when the previously stored mode
                     // was not Off and the new mode differs from it. Switching on from Off is not
                     // flagged, and switching back to the stored mode clears the flag again.
-                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPayment != TipoGestioneSplitPayment.Off
+                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPayment != TipoGestioneSplitPayment.Nessuna
                         && Entity.AltriDatiParametriAzienda.GestioneSplitPayment != Entity.AltriDatiParametriAzienda.OldGestioneSplitPayment)
                     {
                         Entity.AltriDatiParametriAzienda.TipoSplitModificato = true;
@@ -745,7 +745,7 @@ namespace Pellarex.Anagrafiche
                 case (nameof(Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo)):
                     // Same rule as the active split payment above, applied to the passive mode and
                     // its own stored previous value.
-                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPaymentPAS != TipoGestioneSplitPayment.Off
+                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPaymentPAS != TipoGestioneSplitPayment.Nessuna
                         && Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo != Entity.AltriDatiParametriAzienda.OldGestioneSplitPaymentPAS)
                     {
                         Entity.AltriDatiParametriAzienda.TipoSplitPassivoModificato = true;

@@ -76,7 +76,7 @@ namespace Pellarex.Tabelle
                 // Nessuno must be set here. OnIsValid rejects NonAssociato together with
                 // Esigibilità, so a record switched from another register would otherwise keep
                 // Esigibilità and fail validation.
-                case TipoRegistro.NonAssociato:
+                case TipoRegistro.Nessuno:
                     TipoAnagrafica = TipoAnagraficaOperativa.Altro;
                     TipoVentilazione = TipoCorrispettivo.NoCorrispettivo;
                     DettaglioContiAnagrafici = false;
@@ -420,8 +420,8 @@ namespace Pellarex.Tabelle
         {
             // The placeholders {0} and {1} are filled with the enum names, so renaming those enum
             // members changes the message text.
-            if (TipoRegistroIVA == TipoRegistro.NonAssociato && TipoVentilazione == TipoCorrispettivo.Esigibilità)
-                messageList.Add(new MessageItem("Il tipo di corrispettivo non può essere {0} per il registro {1}.",-1 , MessageType.Error, TipoCorrispettivo.Esigibilità.ToString(), TipoRegistro.NonAssociato.ToString()));
+            if (TipoRegistroIVA == TipoRegistro.Nessuno && TipoVentilazione == TipoCorrispettivo.Esigibilità)
+                messageList.Add(new MessageItem("Il tipo di corrispettivo non può essere {0} per il registro {1}.",-1 , MessageType.Error, TipoCorrispettivo.Esigibilità.ToString(), TipoRegistro.Nessuno.ToString()));
 
             // A null or empty code skips the check. A whitespace-only code still requires a
             // TipoInvio other than Selezionare.

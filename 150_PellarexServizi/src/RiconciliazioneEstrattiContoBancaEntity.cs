@@ -459,7 +459,7 @@ namespace Pellarex.Servizi
                         }
                         else
                         {
-                            AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleChiusura.Totale, totaleChiusura.TotaleVB, TipoRigaPrimaNota.Partita, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita,
+                            AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleChiusura.Totale, totaleChiusura.TotaleVB, TipoRigaPrimaNota.CliFor, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita,
                                                               righe, testa.IdPrimaNota);
                         }
                     }
@@ -471,7 +471,7 @@ namespace Pellarex.Servizi
                         }
                         else
                         {
-                            AggiungiRigaContabilePercipienti(totaleChiusura.Totale, totaleChiusura.TotaleVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita, 
+                            AggiungiRigaContabilePercipienti(totaleChiusura.Totale, totaleChiusura.TotaleVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita, 
                                                               righe, testa.IdPrimaNota);
                         }
                     }
@@ -499,7 +499,7 @@ namespace Pellarex.Servizi
                     }
                     else
                     {
-                        AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleChiusureEnasarco[0].Totale, totaleChiusureEnasarco[0].TotaleVB, TipoRigaPrimaNota.Partita,
+                        AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleChiusureEnasarco[0].Totale, totaleChiusureEnasarco[0].TotaleVB, TipoRigaPrimaNota.CliFor,
                                                           totaleChiusureEnasarco[0].Conto, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota, idAnagrafica, totaleChiusureEnasarco[0].ContoEnasarco);
                     }
                     // A second ENASARCO entry is posted on the side opposite the first. Only
@@ -514,7 +514,7 @@ namespace Pellarex.Servizi
                         else
                         {
                             AggiungiRigaContabilePercipienti(totaleChiusureEnasarco[1].Totale,
-                                                                                             totaleChiusureEnasarco[1].TotaleVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita,
+                                                                                             totaleChiusureEnasarco[1].TotaleVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor,
                                                                                              totaleChiusureEnasarco[1].Conto, commento,
                                                                                             codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                         }
@@ -528,7 +528,7 @@ namespace Pellarex.Servizi
                     }
                     else
                     {
-                        AggiungiRigaContabilePercipienti(totaleChiusureEnasarco[0].Totale, totaleChiusureEnasarco[0].TotaleVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita,
+                        AggiungiRigaContabilePercipienti(totaleChiusureEnasarco[0].Totale, totaleChiusureEnasarco[0].TotaleVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor,
                                                           totaleChiusureEnasarco[0].Conto, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota, idAnagrafica, totaleChiusureEnasarco[0].ContoEnasarco);
                     }
                     if (totaleChiusureEnasarco.Count != 1)
@@ -541,7 +541,7 @@ namespace Pellarex.Servizi
                         else
                         {
                             AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleChiusureEnasarco[1].Totale,
-                                                                                             totaleChiusureEnasarco[1].TotaleVB, TipoRigaPrimaNota.Partita,
+                                                                                             totaleChiusureEnasarco[1].TotaleVB, TipoRigaPrimaNota.CliFor,
                                                                                              totaleChiusureEnasarco[1].Conto, commento,
                                                                                             codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                         }
@@ -567,7 +567,7 @@ namespace Pellarex.Servizi
                     }
                     else
                     {
-                        AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleInps, totaleInpsVB, TipoRigaPrimaNota.Partita,
+                        AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleInps, totaleInpsVB, TipoRigaPrimaNota.CliFor,
                                                           contoInps, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                     }
                     // The company INPS contribution line is written only when the total INPS
@@ -592,7 +592,7 @@ namespace Pellarex.Servizi
                         }
                         else
                         {
-                            AggiungiRigaContabilePercipienti(contributiInpsAzienda, contributiInpsAziendaVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita,
+                            AggiungiRigaContabilePercipienti(contributiInpsAzienda, contributiInpsAziendaVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor,
                                                               contoCostoInps, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                         }
                     }
@@ -605,7 +605,7 @@ namespace Pellarex.Servizi
                     }
                     else
                     {
-                        AggiungiRigaContabilePercipienti(totaleInps, totaleInpsVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita,
+                        AggiungiRigaContabilePercipienti(totaleInps, totaleInpsVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor,
                                                           contoInps, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                     }
                     if (totaleInps != contributiInpsAzienda)
@@ -625,7 +625,7 @@ namespace Pellarex.Servizi
                         }
                         else
                         {
-                            AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, contributiInpsAzienda, contributiInpsAziendaVB, TipoRigaPrimaNota.Partita,
+                            AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, contributiInpsAzienda, contributiInpsAziendaVB, TipoRigaPrimaNota.CliFor,
                                                               contoCostoInps, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                         }
                     }
@@ -650,7 +650,7 @@ namespace Pellarex.Servizi
                     }
                     else
                     {
-                        AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleInail, totaleInailVB, TipoRigaPrimaNota.Partita,
+                        AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, totaleInail, totaleInailVB, TipoRigaPrimaNota.CliFor,
                                                           contoInail, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                     }
                     // Same rule as INPS: the INAIL cost line is skipped when the total equals the
@@ -672,7 +672,7 @@ namespace Pellarex.Servizi
                         }
                         else
                         {
-                            AggiungiRigaContabilePercipienti(contributiInailAzienda, contributiInailAziendaVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita,
+                            AggiungiRigaContabilePercipienti(contributiInailAzienda, contributiInailAziendaVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor,
                                                               contoCostoInail, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                         }
                     }
@@ -685,7 +685,7 @@ namespace Pellarex.Servizi
                     }
                     else
                     {
-                        AggiungiRigaContabilePercipienti(totaleInail, totaleInailVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.Partita,
+                        AggiungiRigaContabilePercipienti(totaleInail, totaleInailVB, decimal.Zero, decimal.Zero, TipoRigaPrimaNota.CliFor,
                                                           contoInail, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                     }
                     if (totaleInail != contributiInailAzienda)
@@ -705,7 +705,7 @@ namespace Pellarex.Servizi
                         }
                         else
                         {
-                            AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, contributiInailAzienda, contributiInailAziendaVB, TipoRigaPrimaNota.Partita,
+                            AggiungiRigaContabilePercipienti(decimal.Zero, decimal.Zero, contributiInailAzienda, contributiInailAziendaVB, TipoRigaPrimaNota.CliFor,
                                                               contoCostoInail, commento, codiceDivisa, cambioEDI, partita, righe, testa.IdPrimaNota);
                         }
                     }

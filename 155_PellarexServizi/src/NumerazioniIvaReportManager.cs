@@ -23,7 +23,7 @@ namespace Pellarex.Servizi {
                 arg.Filters.Add(new DataParameter("Anno", Entity.AnnoDa));
             }
             // NONE adds no register-type filter, so registers of every type are listed.
-            if (Entity.TipoRegistroIva != TipoRegistro.NONE) {
+            if (Entity.TipoRegistroIva != TipoRegistro.Nessuno) {
                 arg.Filters.Add(new DataParameter("TipoRegIva", Entity.TipoRegistroIva));
             }
         }

@@ -1258,7 +1258,7 @@ namespace Pellarex.Servizi
             PrimaNotaRigaContabile rcNuovaRigaAvere = (PrimaNotaRigaContabile)pnEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             pnEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rcNuovaRigaAvere);
             rcNuovaRigaAvere.IdPrimaNota = pnEntity.IdPrimaNota;
-            rcNuovaRigaAvere.TipoRiga = TipoRigaPrimaNota.Normale;
+            rcNuovaRigaAvere.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rcNuovaRigaAvere.CodiceConto = codConto;
             rcNuovaRigaAvere.TipoAnagrafica = tpAna;
             rcNuovaRigaAvere.IdAnagrafica = idAna;

@@ -635,7 +635,7 @@ namespace Pellarex.Servizi
             // assessed account.
             PrimaNotaRigaContabile rigaRaDaAccertare = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaRaDaAccertare);
-            rigaRaDaAccertare.TipoRiga = TipoRigaPrimaNota.RigaNormale;
+            rigaRaDaAccertare.TipoRiga = TipoRigaPrimaNota.Contropartita;
 
             rigaRaDaAccertare.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaRaDaAccertare.IdAnagrafica = 0;
@@ -664,7 +664,7 @@ namespace Pellarex.Servizi
 
             PrimaNotaRigaContabile rigaRaAccertata = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaRaAccertata);
-            rigaRaAccertata.TipoRiga = TipoRigaPrimaNota.RigaNormale;
+            rigaRaAccertata.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaRaAccertata.CodiceConto = contoRARitenutaAccontoAccertata;
 
             rigaRaAccertata.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor,
@@ -884,7 +884,7 @@ namespace Pellarex.Servizi
 
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaNormale;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
 
             AnagraficaOperativa cliente = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, TipoAnagraficaOperativa.Cliente, rigaScadenza.IdAnagrafica);
             rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Cliente;
@@ -1196,7 +1196,7 @@ namespace Pellarex.Servizi
             PrimaNotaContabileEntity primaNota, PrimaNotaRigaContabile rigaContabile, bool daInsoluto)
         {
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaNormale;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.ImportoDare = 0;
             rigaContabile.ImportoDareVB = 0;
             rigaContabile.ImportoAvere = importo;
@@ -1231,7 +1231,7 @@ namespace Pellarex.Servizi
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaNormale;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             // Contropartita banca (conto contabile o portafoglio)
             if (rigaContoContabile)
             {
