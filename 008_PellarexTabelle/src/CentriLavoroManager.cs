@@ -207,7 +207,7 @@ namespace Pellarex.Tabelle
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse"
                 , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Commessa));
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse"
-                , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Tutti));
+                , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Entrambi));
         }
 
         private void SottoCommessa_BrowserFilter(BrowserFilterArg arg)

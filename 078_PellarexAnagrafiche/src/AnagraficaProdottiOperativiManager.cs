@@ -381,15 +381,15 @@ namespace Pellarex.Anagrafiche
 			// Offers centres of the product-cost type plus those marked for all types. The OR
 			// pattern is needed because both parameters test the same TipoRiparto column.
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.CentroDiCostoProdotto));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Costi));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Entrambi));
 		}
         
 		private void CentroDiCostoRicavi_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.CentroDiRicavoProdotto));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Ricavi));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Entrambi));
 		}
         
 		private void CodContoANACdcVen_BrowserFilter(BrowserFilterArg arg)

@@ -1077,8 +1077,8 @@ namespace Pellarex.Anagrafiche
             // with Undefined tipo riparto always match as well. ForceWherePattern joins the two
             // parameters with OR; without it they would combine with AND and the Undefined rows
             // would drop out.
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.Costi : (object)TipoRipartoCdcCom.Ricavi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Entrambi));
         }
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -1088,8 +1088,8 @@ namespace Pellarex.Anagrafiche
             if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Nessuno)
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.Costi : (object)TipoRipartoCdcCom.Ricavi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Entrambi));
         }
 
         /// <summary>

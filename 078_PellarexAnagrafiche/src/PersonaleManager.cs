@@ -364,7 +364,7 @@ namespace Pellarex.Anagrafiche
 				// SoloCommesse. Entries marked Tutti are always included.
 				arg.Filters.ForceWherePattern = @"(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.PerCentro ? TipoRipartoCdcCom.SoloCentri : TipoRipartoCdcCom.SoloCommesse));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 
@@ -385,7 +385,7 @@ namespace Pellarex.Anagrafiche
 			{
 				arg.Filters.ForceWherePattern = @"(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.PerCentro ? TipoRipartoCdcCom.SoloCentri : TipoRipartoCdcCom.SoloCommesse));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 

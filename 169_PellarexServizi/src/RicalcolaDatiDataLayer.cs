@@ -151,12 +151,12 @@ namespace Pellarex.Servizi
                     }
                 }
 
-                AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, false);
+                AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, false);
                 AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, false);
 
                 if (gestisciInfragruppo)
                 {
-                    AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, false);
+                    AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, false);
                     AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, false);
                 }
 
@@ -170,12 +170,12 @@ namespace Pellarex.Servizi
                     }
                 }
 
-                AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, false);
+                AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, false);
                 AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, false);
 
                 if (gestisciInfragruppo)
                 {
-                    AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, false);
+                    AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, false);
                     AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, false);
                 }
 
@@ -284,10 +284,10 @@ namespace Pellarex.Servizi
                     AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Apertura, esercizioCorrente, true);
                     AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Apertura, esercizioCorrente, true);
                 }
-                AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, true);
+                AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, true);
                 AggiornaSaldiContabili(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, true);
 
-                AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, true);
+                AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, true);
                 AggiornaSaldiContabiliInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, true);
 
                 if (cancellaSaldiApertura)
@@ -295,10 +295,10 @@ namespace Pellarex.Servizi
                     AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Apertura, esercizioCorrente, true);
                     AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Apertura, esercizioCorrente, true);
                 }
-                AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, true);
+                AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, true);
                 AggiornaSaldiClientiFornitori(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, true);
 
-                AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Intermedio, esercizioCorrente, true);
+                AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Attuale, esercizioCorrente, true);
                 AggiornaSaldiClientiFornitoriInfragruppo(db, esercizioRicalcoloSaldi, TipoSaldoContabile.Chiusura, esercizioCorrente, true);
 
                 db.CommitTransaction();
@@ -605,7 +605,7 @@ namespace Pellarex.Servizi
                 case TipoSaldoContabile.Apertura:
                     sb.Append("AND IdTipoMovimento = @TipoMovimentoApertura ");
                     break;
-                case TipoSaldoContabile.Intermedio:
+                case TipoSaldoContabile.Attuale:
                     sb.Append("AND IdTipoMovimento <> @TipoMovimentoApertura AND  IdTipoMovimento <> @TipoMovimentoChiusura ");
                     break;
                 case TipoSaldoContabile.Chiusura:
@@ -671,7 +671,7 @@ namespace Pellarex.Servizi
                 case TipoSaldoContabile.Apertura:
                     sb.Append("AND IdTipoMovimento = @TipoMovimentoApertura ");
                     break;
-                case TipoSaldoContabile.Intermedio:
+                case TipoSaldoContabile.Attuale:
                     sb.Append("AND IdTipoMovimento <> @TipoMovimentoApertura AND  IdTipoMovimento <> @TipoMovimentoChiusura ");
                     break;
                 case TipoSaldoContabile.Chiusura:
@@ -737,7 +737,7 @@ namespace Pellarex.Servizi
                 case TipoSaldoContabile.Apertura:
                     sb.Append("AND IdTipoMovimento = @TipoMovimentoApertura ");
                     break;
-                case TipoSaldoContabile.Intermedio:
+                case TipoSaldoContabile.Attuale:
                     sb.Append("AND IdTipoMovimento <> @TipoMovimentoApertura AND  IdTipoMovimento <> @TipoMovimentoChiusura ");
                     break;
                 case TipoSaldoContabile.Chiusura:
@@ -801,7 +801,7 @@ namespace Pellarex.Servizi
                 case TipoSaldoContabile.Apertura:
                     sb.Append("AND IdTipoMovimento = @TipoMovimentoApertura ");
                     break;
-                case TipoSaldoContabile.Intermedio:
+                case TipoSaldoContabile.Attuale:
                     sb.Append("AND IdTipoMovimento <> @TipoMovimentoApertura AND  IdTipoMovimento <> @TipoMovimentoChiusura ");
                     break;
                 case TipoSaldoContabile.Chiusura:
