@@ -64,7 +64,7 @@ namespace Pellarex.Anagrafiche
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 // GreaterThanEqual keeps accounts whose validity ends on the working date itself.
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Null, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
     }

@@ -247,7 +247,7 @@ namespace Pellarex.Anagrafiche
                 // date or have no end date.
                 filter.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
-                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.IsNull, null));
+                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -255,27 +255,27 @@ namespace Pellarex.Anagrafiche
         {
             // A lookup always filters on TipoCliFor. The validity-date condition is added only
             // when date validity management is on.
-            filter.Filters.Add(new DataParameter("TipoCliForNullo", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.IsNull, TipoAnagraficaOperativa.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoCliForNullo", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Nessuna));
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 // This appends to the existing pattern rather than replacing it, and it joins the
                 // date condition with TipoCliForNullo.
                 filter.Filters.ForceWherePattern += "(FineValidita OR FineValiditaNulla) AND TipoCliForNullo";
                 filter.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
-                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.IsNull, null));
+                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
 
         private void CodConto_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.IsNull, TipoAnagrafica.Cliente));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoAnagrafica.Cliente));
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 // The client/supplier condition must be repeated here because a forced pattern
                 // replaces the default combination of filters.
                 filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
                 filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
-                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.IsNull, null));
+                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -345,7 +345,7 @@ namespace Pellarex.Anagrafiche
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.IsNull, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -353,7 +353,7 @@ namespace Pellarex.Anagrafiche
         {
             // Only company price lists can be picked for a row.
             arg.Filters.ForceWherePattern = "TipoListinoAziendale";
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.IsNull, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAziendale));
         }
 
         #endregion

@@ -325,10 +325,10 @@ namespace Pellarex.Anagrafiche
 				// application date or it has none, it is fully deductible and it is margin-scheme.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND PercIndetraibile AND IvaAlMargine";
 				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equals, null));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 			}
-			arg.Filters.Add(new DataParameter("PercIndetraibile", "PercIndetraibile", "STDIva", DataType.Decimal, Operator.Equals, decimal.Zero));
-			arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "STDIva", DataType.Boolean, Operator.Equals, true));
+			arg.Filters.Add(new DataParameter("PercIndetraibile", "PercIndetraibile", "STDIva", DataType.Decimal, Operator.Equal, decimal.Zero));
+			arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "STDIva", DataType.Boolean, Operator.Equal, true));
 		}
         
 		private void CodIvaAlMargineAcq_BrowserFilter(BrowserFilterArg arg)
@@ -339,9 +339,9 @@ namespace Pellarex.Anagrafiche
 				// require PercIndetraibile to be zero.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND IvaAlMargine";
 				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equals, null));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 			}
-			arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "STDIva", DataType.Boolean, Operator.Equals, true));
+			arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "STDIva", DataType.Boolean, Operator.Equal, true));
 		}
         
 		private void CodContoANAAcqComDefault_BrowserFilter(BrowserFilterArg arg)
@@ -352,7 +352,7 @@ namespace Pellarex.Anagrafiche
 				// has no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
         
@@ -362,18 +362,18 @@ namespace Pellarex.Anagrafiche
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
         
 		private void CodSottoCDCVen_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", null, DataType.String, Operator.Equals, this.Entity.CentroCostoVendite));
+			arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", null, DataType.String, Operator.Equal, this.Entity.CentroCostoVendite));
 		}
         
 		private void CodSottoCDCAcq_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", null, DataType.String, Operator.Equals, this.Entity.CentroCostoAcquisti));
+			arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", null, DataType.String, Operator.Equal, this.Entity.CentroCostoAcquisti));
 		}
         
 		private void CentroDiCostoCosti_BrowserFilter(BrowserFilterArg arg)
@@ -381,25 +381,25 @@ namespace Pellarex.Anagrafiche
 			// Offers centres of the product-cost type plus those marked for all types. The OR
 			// pattern is needed because both parameters test the same TipoRiparto column.
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Costi));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Entrambi));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 		}
         
 		private void CentroDiCostoRicavi_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Ricavi));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Entrambi));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ricavi));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 		}
         
 		private void CodContoANACdcVen_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("MovAnaCdc", "MovAnaCdc", null, DataType.Boolean, Operator.Equals, true));
+			arg.Filters.Add(new DataParameter("MovAnaCdc", "MovAnaCdc", null, DataType.Boolean, Operator.Equal, true));
 		}
         
 		private void CodContoANACdcAcq_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("MovAnaCdc", "MovAnaCdc", null, DataType.Boolean, Operator.Equals, true));
+			arg.Filters.Add(new DataParameter("MovAnaCdc", "MovAnaCdc", null, DataType.Boolean, Operator.Equal, true));
 		}
         
 		private void CodContoPrepagati_BrowserFilter(BrowserFilterArg arg)
@@ -410,12 +410,12 @@ namespace Pellarex.Anagrafiche
 				// or it would not be applied. Without it, only the Natura filter is set.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND Natura";
 				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equals, null));
-				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equals, NaturaConto.OperativoAnalitico));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, NaturaConto.OperativoAnalitico));
 			}
 			else
 			{
-				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equals, NaturaConto.OperativoAnalitico));
+				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, NaturaConto.OperativoAnalitico));
 			}
 		}
         
@@ -426,10 +426,10 @@ namespace Pellarex.Anagrafiche
 			// currency. For other types the lookup is not filtered.
 			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.UtilizzoDaParteDelCliente)
 			{
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equals, (int)TipoServizioPrepagato.Emissione));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.Emissione));
 				if (!string.IsNullOrWhiteSpace(this.Entity.CodDivisa))
 				{
-					arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equals, this.Entity.CodDivisa));
+					arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equal, this.Entity.CodDivisa));
 				}
 			}
 		}
@@ -440,7 +440,7 @@ namespace Pellarex.Anagrafiche
 			// type. For other types the lookup is not filtered.
 			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.RinnovoAutomatico)
 			{
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equals, (int)TipoServizioPrepagato.UtilizzoDaParteDelCliente));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.UtilizzoDaParteDelCliente));
 			}
 		}
 		public override void OnInit()
@@ -517,7 +517,7 @@ namespace Pellarex.Anagrafiche
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equals, null));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 			}
 		}
 		protected override void OnDataLoaded()
