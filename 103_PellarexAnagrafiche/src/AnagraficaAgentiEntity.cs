@@ -56,21 +56,21 @@ namespace Pellarex.Anagrafiche
                         EntityMapper.Copy(anagraficaOperativaEntity.AltriDati, this.AltriDati);
                         // Marked Inserted so the copied block is saved as a new row for this
                         // agent, not as the source's row.
-                        this.AltriDati.State = EntityState.Added;
+                        this.AltriDati.State = EstroAF.EntityState.Added;
                     }
                     break;
                 case TipoAnagrafica.Lead:
                     if (anagraficaSelezionata is AnagraficaLeadsEntity anagraficaLeadsEntity)
                     {
                         EntityMapper.Copy(anagraficaLeadsEntity.AltriDati, this.AltriDati);
-                        this.AltriDati.State = EntityState.Added;
+                        this.AltriDati.State = EstroAF.EntityState.Added;
                     }
                     break;
                 case TipoAnagrafica.Vettore:
                     if (anagraficaSelezionata is AnagraficaVettoriEntity anagraficaVettoriEntity)
                     {
                         EntityMapper.Copy(anagraficaVettoriEntity.AltriDati, this.AltriDati);
-                        this.AltriDati.State = EntityState.Added;
+                        this.AltriDati.State = EstroAF.EntityState.Added;
                     }
                     break;
             }
@@ -102,7 +102,7 @@ namespace Pellarex.Anagrafiche
             var tmpLista = dettagliNuovi.Select(a => a.Clone() as RigaQuoteMandati).ToList();
             // Each clone is re-owned by this agent and marked Inserted, so the list is replaced
             // wholesale rather than merged.
-            tmpLista.ForEach(a => { a.State = EntityState.Added; a.IdAnagrafica = IdAnagrafica; });
+            tmpLista.ForEach(a => { a.State = EstroAF.EntityState.Added; a.IdAnagrafica = IdAnagrafica; });
             DettaglioQuoteMandati.Clear();
             DettaglioQuoteMandati.AddRange(tmpLista);
         }

@@ -47,7 +47,7 @@ namespace Pellarex.Anagrafiche
                         // AltriDati is kept as this lead's own instance and is filled field by
                         // field, then marked Modify so it is saved as an update.
                         EntityMapper.Copy(cli.AltriDati, AltriDati);
-                        AltriDati.State = EntityState.Modified;
+                        AltriDati.State = EstroAF.EntityState.Modified;
                         foreach (var riga in cli.RigheRiferimenti)
                         {
                             // Each contact is created by this collection, added, then filled.
@@ -56,7 +56,7 @@ namespace Pellarex.Anagrafiche
                             var riferimento = RigheRiferimenti.CreateRow();
                             RigheRiferimenti.Add(riferimento);
                             EntityMapper.Copy(riga, riferimento);
-                            riferimento.State = EntityState.Added;
+                            riferimento.State = EstroAF.EntityState.Added;
                         }
                     }
                     break;
@@ -65,13 +65,13 @@ namespace Pellarex.Anagrafiche
                     if (fornitore != null)
                     {
                         EntityMapper.Copy(fornitore.AltriDati, AltriDati);
-                        AltriDati.State = EntityState.Modified;
+                        AltriDati.State = EstroAF.EntityState.Modified;
                         foreach (var riga in fornitore.RigheRiferimenti)
                         {
                             var riferimento = RigheRiferimenti.CreateRow();
                             RigheRiferimenti.Add(riferimento);
                             EntityMapper.Copy(riga, riferimento);
-                            riferimento.State = EntityState.Added;
+                            riferimento.State = EstroAF.EntityState.Added;
                         }
                     };
                     break;
@@ -81,7 +81,7 @@ namespace Pellarex.Anagrafiche
                     if (agente != null)
                     {
                         EntityMapper.Copy(agente.AltriDati, AltriDati);
-                        AltriDati.State = EntityState.Modified;
+                        AltriDati.State = EstroAF.EntityState.Modified;
                     }
                     break;
                 case TipoAnagrafica.Vettore:
@@ -89,7 +89,7 @@ namespace Pellarex.Anagrafiche
                     if (vettore != null)
                     {
                         EntityMapper.Copy(vettore.AltriDati, AltriDati);
-                        AltriDati.State = EntityState.Added;
+                        AltriDati.State = EstroAF.EntityState.Added;
                     }
                     break;
             }

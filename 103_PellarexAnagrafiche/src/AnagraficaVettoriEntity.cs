@@ -51,21 +51,21 @@ namespace Pellarex.Anagrafiche
 						EntityMapper.Copy(operativa.AltriDati, AltriDati);
 						// State is set after the copy, so whatever state Copy left on AltriDati is
 						// replaced by New.
-						AltriDati.State = EntityState.Added;
+						AltriDati.State = EstroAF.EntityState.Added;
 					}
 					break;
 				case TipoAnagrafica.Lead:
 					if (anagraficaSelezionata is AnagraficaLeadsEntity leads)
 					{
 						EntityMapper.Copy(leads.AltriDati, AltriDati);
-						AltriDati.State = EntityState.Added;
+						AltriDati.State = EstroAF.EntityState.Added;
 					}
 					break;
 				case TipoAnagrafica.Agente:
 					if (anagraficaSelezionata is AnagraficaAgentiEntity agente)
 					{
 						EntityMapper.Copy(agente.AltriDati, AltriDati);
-						AltriDati.State = EntityState.Added;
+						AltriDati.State = EstroAF.EntityState.Added;
 					}
 					break;
 			}
@@ -82,7 +82,7 @@ namespace Pellarex.Anagrafiche
 			{
 				Predicate = a =>
 					string.IsNullOrWhiteSpace(a.CodServizio) &&
-					!(a.State == EntityState.Added && a.State == EntityState.Deleted),
+					!(a.State == EstroAF.EntityState.Added && a.State == EstroAF.EntityState.Deleted),
 				Message = (row, pos) => new MessageItem("Riga: {0} - inserire il servizio", -1, MessageType.Error, pos)
 			});
 

@@ -844,9 +844,9 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         public void PreparaListe()
         {
-            this.ATTAgentiMassimaliPrevidenzialiCompleto.ForEach(p => { p.IdParametri = IdParametri; p.State = EntityState.Added; });
-            this.ATTAgentiMinimaliPrevidenzialiCompleto.ForEach(p => { p.IdParametri = IdParametri; p.State = EntityState.Added; });
-            this.ATTAgentiAliquoteAssistenzialiScaglioniCompleto.ForEach(p => { p.IdParametri = IdParametri; p.State = EntityState.Added; });
+            this.ATTAgentiMassimaliPrevidenzialiCompleto.ForEach(p => { p.IdParametri = IdParametri; p.State = EstroAF.EntityState.Added; });
+            this.ATTAgentiMinimaliPrevidenzialiCompleto.ForEach(p => { p.IdParametri = IdParametri; p.State = EstroAF.EntityState.Added; });
+            this.ATTAgentiAliquoteAssistenzialiScaglioniCompleto.ForEach(p => { p.IdParametri = IdParametri; p.State = EstroAF.EntityState.Added; });
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Pellarex.Anagrafiche
 				}
 
 				// Deleted constraints are ignored. A live constraint needs both category codes.
-				if (riga.RigheVincoli.Master.Where(a => (a.State != EntityState.Deleted) && 
+				if (riga.RigheVincoli.Master.Where(a => (a.State != EstroAF.EntityState.Deleted) && 
 					((string.IsNullOrWhiteSpace(a.CodiceCategoriaVariante1)) ||
 					 (string.IsNullOrWhiteSpace(a.CodiceCategoriaVariante2)))).Count() > 0)
 				{
@@ -66,14 +66,14 @@ namespace Pellarex.Anagrafiche
 		
 				// Checks UnfilteredSlave rather than Slave, and treats a variant id of 0 as not
 				// chosen.
-				if (riga.RigheVincoli.UnfilteredSlave.Where(a => (a.State != EntityState.Deleted) && 
+				if (riga.RigheVincoli.UnfilteredSlave.Where(a => (a.State != EstroAF.EntityState.Deleted) && 
 					((a.IdVariante1 == 0) || (a.IdVariante2 == 0))).Count() > 0)
 				{
 					messageList.Add(new MessageItem("Impossibile salvare, ci sono valori dei vincoli di {0} non definiti correttamente.", -1, MessageType.Error, new string[] { riga.Codice }));
 				}
 
 				//Trovo doppioni dei vari vincoli
-				foreach (var g in riga.RigheVincoli.UnfilteredSlave.Where(a => a.State != EntityState.Deleted).GroupBy(a => a.IdVincolo.ToString() + a.IdVariante1.ToString() + a.IdVariante2.ToString()))
+				foreach (var g in riga.RigheVincoli.UnfilteredSlave.Where(a => a.State != EstroAF.EntityState.Deleted).GroupBy(a => a.IdVincolo.ToString() + a.IdVariante1.ToString() + a.IdVariante2.ToString()))
 				{
 					// The group key joins the three ids as decimal text with no separator. For
 					// example, IdVincolo 3 with variants 10 and 7 gives "3107". A group with two

@@ -393,6 +393,12 @@ namespace Pellarex.Servizi
         [DataMember()]
         public Boolean NoteSuCommentoDF { get; set; }
 
+        /// <summary>
+        /// Counter the export appends to the key of the cash-flow rows of one expiry (1, 2, ...);
+        /// the engine's working state only, so it is not a [DataMember].
+        /// </summary>
+        public Int32 NumeroRigaCF { get; set; }
+
         #endregion
 
     }

@@ -789,8 +789,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             List<FieldColumnInfo> definitions = new List<FieldColumnInfo>();
-            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.FatturaPADocumentoFatturaTesta :
-                TipoPersonalizzazioneFattElettronica.FatturaPAXMLEstTesta;
+            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.TestaPA :
+                TipoPersonalizzazioneFattElettronica.TestaB2B;
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdDocList", DataType.String, idDoclist));
 
@@ -813,8 +813,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             List<FieldColumnInfo> definitions = new List<FieldColumnInfo>();
-            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.FatturaPADocumentoFatturaRighe :
-                TipoPersonalizzazioneFattElettronica.FatturaPAXMLEstRighe;
+            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.RighePA :
+                TipoPersonalizzazioneFattElettronica.RigheB2B;
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdDocList", DataType.String, idDoclist));
