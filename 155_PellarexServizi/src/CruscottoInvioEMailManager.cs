@@ -68,7 +68,7 @@ namespace Pellarex.Servizi
 					{
 						// Resend is disabled while the mail is still waiting to be sent. With no
 						// selection the case breaks out and the method returns false.
-						return lRigaEMail.StatoEmail != StatoEmail.AttesaInvioEMail;
+						return lRigaEMail.StatoEmail != StatoEmail.InUscita;
 					}
 					break;
 				}
@@ -114,7 +114,7 @@ namespace Pellarex.Servizi
 				{
 					// On resend, the mail opens editable only in states SpedizioneInCorso and
 					// Inviata; every other state opens it read-only.
-					bool lIsReadOnly = lRigaEMail.StatoEmail != StatoEmail.SpedizioneInCorso && lRigaEMail.StatoEmail != StatoEmail.Inviata;
+					bool lIsReadOnly = lRigaEMail.StatoEmail != StatoEmail.InUscita && lRigaEMail.StatoEmail != StatoEmail.Inviata;
 					OpenComposeMail(lRigaEMail, lIsReadOnly);
 					break;
 				}
@@ -149,7 +149,7 @@ namespace Pellarex.Servizi
 			// that simply has no error.
 			if (String.IsNullOrEmpty(lRigaEMailCorrente.Errore))
 			{
-				if (lRigaEMailCorrente.StatoEmail == StatoEmail.AttesaInvioEMail)
+				if (lRigaEMailCorrente.StatoEmail == StatoEmail.InUscita)
 				{
 					arg.CancelMessage = new MessageItem("La mail non è ancora stata spedita", -1, MessageType.Warning);
 				}

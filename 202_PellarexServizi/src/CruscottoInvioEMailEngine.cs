@@ -232,17 +232,17 @@ namespace Pellarex.Servizi
             where.Add("[Subject] LIKE '%' + @Subject+ '%'");
          }
 
-         if (this.Entity.StatoEmail != StatoEmail.Tutti)
+         if (this.Entity.StatoEmail != StatoEmail.Nessuno)
          {
             switch (this.Entity.StatoEmail)
             {
-               case StatoEmail.InAttesa:
+               case StatoEmail.InUscita:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Waiting));
                   break;
                case StatoEmail.Inviata:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Sent));
                   break;
-               case StatoEmail.Scartate:
+               case StatoEmail.InvioFallito:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Error));
                   break;
                case StatoEmail.Cancellato:
