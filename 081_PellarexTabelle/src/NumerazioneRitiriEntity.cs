@@ -132,7 +132,7 @@ namespace Pellarex.Tabelle
         /// </summary>
         private TipoFamigliaDocumento mTipoFamiglia;
         /// <summary>
-        /// Leaving this at TipoFamigliaDocumento.Default fails validation, so a new record needs a
+        /// Leaving this at TipoFamigliaDocumento.Nessuno fails validation, so a new record needs a
         /// family chosen explicitly.
         /// </summary>
         [DataMember]
@@ -224,9 +224,9 @@ namespace Pellarex.Tabelle
         {
             if (Anno <= 0)
                 messageList.Add(new MessageItem("Inserire l'Anno", -1, "Anno", MessageType.CancelEdit));
-            // Default is treated as "not set" here, even though Required is also declared on the
+            // Nessuno is treated as "not set" here, even though Required is also declared on the
             // property.
-            if (TipoFamiglia == TipoFamigliaDocumento.Default)
+            if (TipoFamiglia == TipoFamigliaDocumento.Nessuno)
                 messageList.Add(new MessageItem("Impostare il Tipo Famiglia Documento", -1, "TipoFamiglia", MessageType.CancelEdit));
             if (String.IsNullOrWhiteSpace(Descrizione))
                 messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.CancelEdit));

@@ -59,7 +59,7 @@ namespace Pellarex.Servizi
 				{
 					TipoDocumento tipoDocumento = UtilityGestionale.GetTipoDocumentoFromItemName(classeDocumentale.ItemName);
 					TipoFamigliaDocumento tipoFamigliaDocumento = UtilityGestionale.GetTipoFamigliaDocumento(tipoDocumento);
-					if (tipoFamigliaDocumento == TipoFamigliaDocumento.VenditaEmesso)
+					if (tipoFamigliaDocumento == TipoFamigliaDocumento.CicloAttivo)
 					{
 						Entity.DisabilitaFirmatariSignBook = true;
 					}
