@@ -262,6 +262,17 @@ namespace Pellarex.Common
         }
 
         /// <summary>
+        /// A production time held as seconds as the production screens show it, hours not limited
+        /// to a day ("123:30:15", ConvertHelper's ProcessingTime); a negative time, such as a
+        /// difference, gets a leading '-'.
+        /// </summary>
+        public static string ConvertToTempoProduzioneFormat(int secondi)
+        {
+            string testo = Pellarex.EstroAF.Core.ConvertHelper.ToString(Math.Abs(secondi), TimeInputFormat.ProcessingTime);
+            return secondi < 0 ? "-" + testo : testo;
+        }
+
+        /// <summary>
         /// Whether two dates lie no more than the given number of days apart, either way.
         /// </summary>
         public static bool ConfrontaDate(DateTime data1, DateTime data2, int giorniTolleranza)
@@ -295,6 +306,19 @@ namespace Pellarex.Common
 
                 a.SetValue(target, da.GetValue(source, null), null);
             }
+        }
+
+        #endregion
+
+        #region Moduli
+
+        /// <summary>
+        /// Whether the document management module (ModuleType.DMS) is active for the current
+        /// user, as the licence says.
+        /// </summary>
+        public static bool DMSIsActive()
+        {
+            return Pellarex.EstroAF.Core.UserContextCore.Current.IsModuleActive(Pellarex.EstroAF.Core.ModuleType.DMS);
         }
 
         #endregion
@@ -505,6 +529,60 @@ namespace Pellarex.Common
 
             string codice = barCode.Trim();
             return codice.Length == cifre || codice[cifre] - '0' == check;
+        }
+
+        #endregion
+
+        #region Piano dei conti
+
+        /// <summary>
+        /// The ledger (mastro) of an account code: its first level, the text before the first
+        /// dot ("01.05.003" gives "01"); a code without a dot is its own ledger.
+        /// </summary>
+        public static string GetMastro(string conto)
+        {
+            if (string.IsNullOrEmpty(conto))
+            {
+                return conto;
+            }
+
+            int pos = conto.IndexOf('.');
+            return pos < 0 ? conto : conto.Substring(0, pos);
+        }
+
+        /// <summary>
+        /// The account one level up: the code without its last level ("01.05.003" gives
+        /// "01.05"); empty for a ledger, which has none above it.
+        /// </summary>
+        public static string GetLivelloSuperioreConto(string conto)
+        {
+            if (string.IsNullOrEmpty(conto))
+            {
+                return string.Empty;
+            }
+
+            int pos = conto.LastIndexOf('.');
+            return pos < 0 ? string.Empty : conto.Substring(0, pos);
+        }
+
+        /// <summary>
+        /// Level of an account code under the chart-of-accounts mask ("99.99.999"): a code
+        /// without a dot is a ledger (Mastro), a code as long as the mask is an account of the
+        /// lowest level (Normale), any other is a group (Gruppo).
+        /// </summary>
+        public static TipoConto CalcolaLivello(string conto, string mask)
+        {
+            if (string.IsNullOrWhiteSpace(conto) || conto.IndexOf('.') < 0)
+            {
+                return TipoConto.Mastro;
+            }
+
+            if (mask != null && conto.Length == mask.Length)
+            {
+                return TipoConto.Normale;
+            }
+
+            return TipoConto.Gruppo;
         }
 
         #endregion

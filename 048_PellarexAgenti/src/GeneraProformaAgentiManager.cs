@@ -297,12 +297,12 @@ namespace Pellarex.Agenti
 
 		private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", DataType.Int, Pellarex.EstroAF.Operator.Equals, (int)TipoRegistroIva.Iva));
+			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoRegistroIva.Iva));
 		}
 
 		private void Proprieta_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", DataType.Boolean, Pellarex.EstroAF.Operator.Equals, true));
+			arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
 		}
 
 		/// <summary>
@@ -315,13 +315,13 @@ namespace Pellarex.Agenti
 			{
 				var anno = !Entity.DataRegistrazione.IsNullDate() ? Entity.DataRegistrazione.Year :
 							Entity.DataRegistrazione.Year;
-				arg.Filters.Add(new DataParameter("Anno", "Anno", DataType.Int, Pellarex.EstroAF.Operator.Equals, anno));
+				arg.Filters.Add(new DataParameter("Anno", "Anno", DataType.Int, Pellarex.EstroAF.Operator.Equal, anno));
 			}
 			else
 			{
 				var anno = !Entity.DataRegistrazione.IsNullDate() ? Entity.DataRegistrazione.Year :
 							Entity.DataRegistrazione.Year;
-				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", DataType.Int, Pellarex.EstroAF.Operator.Equals, anno));
+				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", DataType.Int, Pellarex.EstroAF.Operator.Equal, anno));
 			}
 		}
 
@@ -335,32 +335,32 @@ namespace Pellarex.Agenti
 			StringBuilder sb = new StringBuilder();
 			string message = "Impostare il tipo riga {0}";
 			if(arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto1) &&
-				row.TipoRiga1 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga1 == TipoRigaParcella.Nessuno)
             {
 				sb.AppendFormat(message, 1);
             }
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto2) &&
-				row.TipoRiga2 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga2 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 2);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto3) &&
-				row.TipoRiga3 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga3 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 3);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto4) &&
-				row.TipoRiga4 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga4 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 4);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto5) &&
-				row.TipoRiga5 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga5 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 5);
 			}
 			if (arg.Property == nameof(RigaSelezioneProformaAgentiDatiParcella.CodConto6) &&
-				row.TipoRiga6 == TipoRigaParcella.NonDefinito)
+				row.TipoRiga6 == TipoRigaParcella.Nessuno)
 			{
 				sb.AppendFormat(message, 6);
 			}
@@ -379,11 +379,11 @@ namespace Pellarex.Agenti
             if (Entity.Periodicita == TipoPeriodicitaBlackList.Mensile)
                 arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.Periodicita), "Periodicita",
                     "STDAnagraficaAgenti",
-                    DataType.Int, Pellarex.EstroAF.Operator.Equals, (int)TipoPeriodicitaBlackList.Mensile));
+                    DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoPeriodicitaBlackList.Mensile));
             else
                 arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.Periodicita), "Periodicita",
     "STDAnagraficaAgenti",
-    DataType.Int, Pellarex.EstroAF.Operator.Equals, (int)TipoPeriodicitaBlackList.Trimestrale));
+    DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoPeriodicitaBlackList.Trimestrale));
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Context = Pellarex.Inizializzazioni.AppContextAF;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 
@@ -106,7 +105,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.DallaData)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataDocumentoDa
         {
             get
@@ -126,7 +125,7 @@ namespace Pellarex.Vendite
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.AllaData)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataDocumentoA
         {
             get

@@ -14,7 +14,7 @@ namespace Pellarex.Terzisti
     /// row.
     /// </summary>
     [DataContract(Namespace = EntityHelper.NAMESPACE)]
-    public class PrelievoMaterialiTerzistaEntity : DocumentMorphingEntity
+    public partial class PrelievoMaterialiTerzistaEntity : DocumentMorphingEntity
     {
         /// <summary>
         /// Every instance starts with IsFatturazione turned off. Nothing in this class turns it
@@ -43,7 +43,7 @@ namespace Pellarex.Terzisti
 
         /// <summary>
         /// The destination type is fixed in the same way. Assignments are discarded, and the getter
-        /// always returns DDT_USC_ALTROFORMATO.
+        /// always returns DDTEmessoAFornitore.
         /// </summary>
         [DataMember]
         [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = Fields.TipoDocumentoDestinazione)]
@@ -51,7 +51,7 @@ namespace Pellarex.Terzisti
         {
             get
             {
-                return TipologiaDocumento.DDT_USC_ALTROFORMATO;
+                return TipologiaDocumento.DDTEmessoAFornitore;
             }
             set {}
         }
@@ -111,7 +111,7 @@ namespace Pellarex.Terzisti
 
         [DataMember]
         [StringLen(1024)]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public string Descrizione
         {
             get { return mDescrizione; }
@@ -129,7 +129,7 @@ namespace Pellarex.Terzisti
         private bool mConsideraMateriePrimeDisponibiliTerzista;
 
         [DataMember]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public bool ConsideraMateriePrimeDisponibiliTerzista
         {
             get
@@ -150,7 +150,7 @@ namespace Pellarex.Terzisti
         private bool mConsideraImpegnatoPressoTerzista;
 
         [DataMember]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public bool ConsideraImpegnatoPressoTerzista
         {
             get
@@ -171,7 +171,7 @@ namespace Pellarex.Terzisti
         private bool mConsideraArticoliDisponibili;
 
         [DataMember]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public bool ConsideraArticoliDisponibili
         {
             get
@@ -193,7 +193,7 @@ namespace Pellarex.Terzisti
 
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public string ClasseOrdine
         {
             get { return mClasseOrdine; }

@@ -539,7 +539,7 @@ namespace Pellarex.Produzione
                         case nameof(RigaLegamiDocumentoOrdineProduzione.Articolo):
                             this.ImpostaRigaLegame(rigaLegame);
 
-                            if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime ||
+                            if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima ||
                                 rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
                                 rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.LavorazioneEsterna ||
                                 rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Costo)
@@ -679,7 +679,7 @@ namespace Pellarex.Produzione
                     messages = new MessageList();
                     switch (e.Property)
                     {
-                        case nameof(RigaFaseOrdineProduzione.TipoFase):
+                        case nameof(RigaFaseOrdineProduzione.TipoRiga):
                             this.ImpostaRigaFase(rigaFase);
                             break;
 
@@ -694,8 +694,8 @@ namespace Pellarex.Produzione
                             if (e.Property == nameof(RigaFaseOrdineProduzione.CodiceFase))
                             {
                                 if (rigaFase.TipoRiga == TipoFaseProduzione.Nessuno ||
-                                rigaFase.TipoRiga == TipoFaseProduzione.LavorazioneInterna ||
-                                rigaFase.TipoRiga == TipoFaseProduzione.LavoroEsterno ||
+                                rigaFase.TipoRiga == TipoFaseProduzione.Interna ||
+                                rigaFase.TipoRiga == TipoFaseProduzione.Esterna ||
                                 rigaFase.TipoRiga == TipoFaseProduzione.Controllo)
                                 {
                                     RigaFaseDistintaBaseResult result = AlbeTorProduzione.GetRigaFaseOrdineProduzioneResult(this.mServerCommand.AlbeTor, rigaFase.TipoRiga, rigaFase.CodiceFase);
@@ -797,7 +797,7 @@ namespace Pellarex.Produzione
                         return false;
                     }
                     else if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
-                             rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime ||
+                             rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima ||
                              rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Cliente)
                     {
                         return true;
@@ -1019,7 +1019,7 @@ namespace Pellarex.Produzione
                     this.RigheFasi_RelazioneFasi.IsReadOnly = true;
 
                     break;
-                case TipoFaseProduzione.LavorazioneInterna:
+                case TipoFaseProduzione.Interna:
                 case TipoFaseProduzione.Controllo:
                     this.RigheFasi_UnitaMisura.IsReadOnly = true;
                     this.RigheFasi_Quantita.IsReadOnly = true;
@@ -1039,7 +1039,7 @@ namespace Pellarex.Produzione
 
                     break;
 
-                case TipoFaseProduzione.LavoroEsterno:
+                case TipoFaseProduzione.Esterna:
                     this.RigheFasi_UnitaMisura.IsReadOnly = false;
                     this.RigheFasi_Quantita.IsReadOnly = false;
                     this.RigheFasi_CostoUnitario.IsReadOnly = false;
@@ -1184,7 +1184,7 @@ namespace Pellarex.Produzione
                 this.Entity.SetDefaultCausaleAnalitica(causaleMovimentoAnalitico);
 
                 // Se il riparto della commessa non è compatibile con quello della causale analitica svuoto le commesse/sottocommesse
-                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Tutti || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SoloRiparto && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione) ||
+                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SoloRiparto && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione) ||
                      (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Commesse && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse)))
                 {
                     this.Entity.Commessa = string.Empty;
@@ -1415,7 +1415,7 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
                     break;
 
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.LavorazioneEsterna:
                     //testata
                     this.RigheLegami_CodiceElemento.IsReadOnly = false;
@@ -1587,13 +1587,13 @@ namespace Pellarex.Produzione
                 case TipoDistintaBase.Prodotto:
                     this.ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
-                case TipoDistintaBase.ProdottoKit:
+                case TipoDistintaBase.DistintaBaseKit:
                     this.ClientCommand.ShowCard("GestioneDistintaBaseKit", idDistinta);
                     break;
-                case TipoDistintaBase.ProdottoBundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     this.ClientCommand.ShowCard("GestioneDistintaBaseBundle", idDistinta);
                     break;
-                case TipoDistintaBase.ProdottoNeutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     this.ClientCommand.ShowCard("GestioneDistintaBaseNeutra", idDistinta);
                     break;
             }
@@ -2037,7 +2037,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, this.Entity.ProdottoFinito));
                 arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, this.Entity.ProdottoFinitoNeutra));
                 arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Prodotto));
-                arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
+                arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
             }
         }
 
@@ -2204,7 +2204,7 @@ namespace Pellarex.Produzione
 
             switch (rigaLegame.TipoFiglio)
             {
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     if (arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.IdRevisioneSemilavorato) || arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.StopEsplosione))
                     {
                         arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", -1);
@@ -2327,11 +2327,11 @@ namespace Pellarex.Produzione
                         // Semi-finished components may come from a product or a neutral bill of
                         // materials.
                         arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Prodotto));
-                        arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
+                        arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
 
                         break;
                     }
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.LavorazioneEsterna:
                     {
                         // Raw materials and external work both browse raw-material articles that
@@ -2407,7 +2407,7 @@ namespace Pellarex.Produzione
             TipoFaseProduzione tipoFase = rigaFase.TipoRiga;
             switch (tipoFase)
             {
-                case TipoFaseProduzione.LavorazioneInterna:
+                case TipoFaseProduzione.Interna:
                 case TipoFaseProduzione.Controllo:
                     {
                         // Internal work and control phases take unit, quantity and unit cost from
@@ -2417,7 +2417,7 @@ namespace Pellarex.Produzione
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni interne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.Quantita))
+                        if (arg.Property == nameof(RigaFaseOrdineProduzione.QuantitaDaLavorare))
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni interne", -1);
                         }
@@ -2429,7 +2429,7 @@ namespace Pellarex.Produzione
 
                         break;
                     }
-                case TipoFaseProduzione.LavoroEsterno:
+                case TipoFaseProduzione.Esterna:
                     {
                         // External work has no machine, personnel, work centre, times or internal
                         // costs.
@@ -2458,12 +2458,12 @@ namespace Pellarex.Produzione
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoLavorazione))
+                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoLavorazionePreventivo))
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoManodopera))
+                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoManodoperaPreventivo))
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
@@ -2473,7 +2473,7 @@ namespace Pellarex.Produzione
             }
 
             // The phase type is fixed once the row has a code or a description.
-            if (arg.Property == nameof(RigaFaseOrdineProduzione.TipoFase))
+            if (arg.Property == nameof(RigaFaseOrdineProduzione.TipoRiga))
             {
                 if (!string.IsNullOrWhiteSpace(rigaFase.CodiceFase) || !string.IsNullOrWhiteSpace(rigaFase.Descrizione))
                 {
@@ -2545,14 +2545,14 @@ namespace Pellarex.Produzione
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NessunRiparto)
+            if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The job browser shows jobs whose allocation fits the cause: SoloRiparto for
                 // UnitaProduzione causes, Commesse otherwise. Jobs allocated as Tutti are always
                 // shown.
                 arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione ? TipoRipartoCdcCom.SoloRiparto : TipoRipartoCdcCom.Commesse));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 

@@ -49,9 +49,44 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         AppDate = 7,
         /// <summary>
+        /// Data di applicazione più una settimana
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextWeek = 9,
+        /// <summary>
+        /// Data di applicazione più un mese
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextMonth = 10,
+        /// <summary>
+        /// Data minima che il database accetta (inizio di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MinDate = 11,
+        /// <summary>
+        /// Data massima che il database accetta (fine di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 12,
+        /// <summary>
+        /// Primo giorno del mese successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        StartDateOfNextMonth = 13,
+        /// <summary>
+        /// Giorno precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Yesterday = 14,
+        /// <summary>
+        /// Giorno successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Tomorrow = 15,
+        /// <summary>
         /// Primo giorno del mese precedente a quello della data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        FirstDayOfLastMonth = 15
+        FirstDayOfLastMonth = 16
     }
 }
