@@ -731,7 +731,7 @@ namespace Pellarex.Anagrafiche
                     // The split payment change flag is raised only when the previously stored mode
                     // was not Off and the new mode differs from it. Switching on from Off is not
                     // flagged, and switching back to the stored mode clears the flag again.
-                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPayment != TipoGestioneSplitPayment.Off
+                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPayment != TipoGestioneSplitPayment.Nessuna
                         && Entity.AltriDatiParametriAzienda.GestioneSplitPayment != Entity.AltriDatiParametriAzienda.OldGestioneSplitPayment)
                     {
                         Entity.AltriDatiParametriAzienda.TipoSplitModificato = true;
@@ -745,7 +745,7 @@ namespace Pellarex.Anagrafiche
                 case (nameof(Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo)):
                     // Same rule as the active split payment above, applied to the passive mode and
                     // its own stored previous value.
-                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPaymentPAS != TipoGestioneSplitPayment.Off
+                    if (Entity.AltriDatiParametriAzienda.OldGestioneSplitPaymentPAS != TipoGestioneSplitPayment.Nessuna
                         && Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo != Entity.AltriDatiParametriAzienda.OldGestioneSplitPaymentPAS)
                     {
                         Entity.AltriDatiParametriAzienda.TipoSplitPassivoModificato = true;
@@ -1136,28 +1136,28 @@ namespace Pellarex.Anagrafiche
             // the same TipoCoordinata column.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataYTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataZTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataWTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         #region ControlliMagazzino

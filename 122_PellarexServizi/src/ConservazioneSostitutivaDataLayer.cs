@@ -1640,7 +1640,7 @@ namespace Pellarex.Servizi
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.OrdineDaCliente: return "ORDCLI";
-                case TipologiaDocumento.NotaCreditoVentita: return "NCCLI";
+                case TipologiaDocumento.NotaDiCreditoEmessa: return "NCCLI";
                 case TipologiaDocumento.OrdineAFornitore: return "ORDFOR";
                 case TipologiaDocumento.NotaDiCreditoRicevuta: return "NCFOR";
                 case TipologiaDocumento.LibroContabile: return "LIBCON";

@@ -204,11 +204,11 @@ namespace Pellarex.Servizi
             }
 
             this.AddFeedback("Recupero dati numerazione Chiusura ");
-            NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PNProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileChiusura);
+            NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileChiusura);
             // Both counters are reloaded from the numbering at every call of this method.
             this.mProtocolloProvvisiorioChiusura = numeraioneChiusura.UltimoNumero;
             this.AddFeedback("Recupero dati numerazione Apertura ");
-            NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PNProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileApertura);
+            NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileApertura);
             this.mProtocolloProvvisiorioApertura = numeraioneApertura.UltimoNumero;
 
             if (dtContiEco.Rows.Count > Decimal.Zero)
@@ -632,7 +632,7 @@ namespace Pellarex.Servizi
         {
             DataParameters par = new DataParameters();
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioApertura));
-            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoConto.Apertura));
+            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
 
             StringBuilder sb = new StringBuilder();
             if (infragruppo)
@@ -676,7 +676,7 @@ namespace Pellarex.Servizi
         {
             DataParameters par = new DataParameters();
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioApertura));
-            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoConto.Apertura));
+            par.Add(new DataParameter("@tipoSaldo", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
 
             StringBuilder sb = new StringBuilder();
             if (infragruppo)
@@ -738,8 +738,8 @@ namespace Pellarex.Servizi
         private void QrySaldiCliFor(DataDB db, string tmpTableName, TipoAnagraficaOperativa tpCliFor, bool infragruppo)
         {
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoConto.Apertura));
-            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoConto.Corrente));
+            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
+            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoContabile.Attuale));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, (Int16)tpCliFor));
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioChiusura));
 
@@ -788,8 +788,8 @@ namespace Pellarex.Servizi
         private void QrySaldiCliForDivisa(DataDB db, string tmpTableNameDivisa, TipoAnagraficaOperativa tpCliFor, bool infragruppo)
         {
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoConto.Apertura));
-            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoConto.Corrente));
+            par.Add(new DataParameter("@aperture", DataType.Int, (Int16)TipoSaldoContabile.Apertura));
+            par.Add(new DataParameter("@corrente", DataType.Int, (Int16)TipoSaldoContabile.Attuale));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, (Int16)tpCliFor));
             par.Add(new DataParameter("@codEsercizio", DataType.Int, this.Entity.EsercizioChiusura));
 
@@ -1258,7 +1258,7 @@ namespace Pellarex.Servizi
             PrimaNotaRigaContabile rcNuovaRigaAvere = (PrimaNotaRigaContabile)pnEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             pnEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rcNuovaRigaAvere);
             rcNuovaRigaAvere.IdPrimaNota = pnEntity.IdPrimaNota;
-            rcNuovaRigaAvere.TipoRiga = TipoRigaPrimaNota.Normale;
+            rcNuovaRigaAvere.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rcNuovaRigaAvere.CodiceConto = codConto;
             rcNuovaRigaAvere.TipoAnagrafica = tpAna;
             rcNuovaRigaAvere.IdAnagrafica = idAna;

@@ -57,9 +57,9 @@ namespace Pellarex.Servizi
             DataParameters pars = base.GetRecordSelections();
             // An empty list adds no filter for that field, so every year or class passes.
             List<int> Anni = UtilityGestionale.CodiciDaA(Entity.AnnoDa, Entity.AnnoA, false);
-            if (Anni.Count > 0) pars.Add(new DataParameter("Anno", "Anno", "STDClassiOrdini", DataType.Int, MixedOperator.Between, Anni));
+            if (Anni.Count > 0) pars.Add(new DataParameter("Anno", "Anno", "STDClassiOrdini", DataType.Int, Operator.Between, Anni));
             List<int> ClassiOrdine = UtilityGestionale.CodiciDaA(Entity.ClasseOrdineDa, Entity.ClasseOrdineA, false);
-            if (ClassiOrdine.Count > 0) pars.Add(new DataParameter("IdClasse", "IdClasse", "STDClassiOrdini", DataType.Int, MixedOperator.Between, ClassiOrdine));
+            if (ClassiOrdine.Count > 0) pars.Add(new DataParameter("IdClasse", "IdClasse", "STDClassiOrdini", DataType.Int, Operator.Between, ClassiOrdine));
 
             return pars;
 
@@ -86,7 +86,7 @@ namespace Pellarex.Servizi
                 txtTextBreakRecord.Add(new TextItem("Classe Ordine al: {0}", -1, Entity.ClasseOrdineA.ToString()));
 
             // Only Acquisti prints as purchases. Every other value prints the Vendite line.
-            if (Entity.TipoOrdine == TipoControparte.Acquisti)
+            if (Entity.TipoOrdine == TipoControparte.Fornitore)
                 txtTextBreakRecord.Add(new TextItem("Classe Ordine: Acquisti", -1));
             else
                 txtTextBreakRecord.Add(new TextItem("Classe Ordine: Vendite", -1));
