@@ -69,7 +69,7 @@ namespace Pellarex.Listini
         /// Ottiene o imposta l'identificativo listino.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "IdListino", TableName = "STDListinoTesta", FieldName = "IdListino", Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", Name = "IdListino", TableName = "STDListinoTesta", FieldName = "IdListino", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "IdListino")]
         public int IdListino
         {
@@ -143,7 +143,7 @@ namespace Pellarex.Listini
         /// Ottiene o imposta lo codice Valuta.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "CodDivisa", TableName = "STDListinoTesta", FieldName = "CodDivisa", Operator = Operator.None, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", Name = "CodDivisa", TableName = "STDListinoTesta", FieldName = "CodDivisa", Operator = Operator.NoOperator, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Divisa")]
         [StringLen(4)]
         public string Divisa
@@ -193,7 +193,7 @@ namespace Pellarex.Listini
         /// Ottiene o imposta il codice del listino ivato.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "Ivato", TableName = "STDListinoTesta", FieldName = "Ivato", Operator = Operator.None)]
+        [DataParameter(Group = "RecordSelections", Name = "Ivato", TableName = "STDListinoTesta", FieldName = "Ivato", Operator = Operator.NoOperator)]
         [MapInputProperty(SourcePropertyName = "Ivato")]
         public bool ListinoIvato
         {
@@ -295,7 +295,7 @@ namespace Pellarex.Listini
         public override int IdAnagrafica
         {
             // Overrides the base member. It is the only filter here that uses Operator.Equal
-            // instead of Operator.None.
+            // instead of Operator.NoOperator.
             get { return mIdAnagrafica; }
             set
             {
