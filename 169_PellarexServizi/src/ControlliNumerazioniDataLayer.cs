@@ -80,7 +80,7 @@ namespace Pellarex.Servizi
                 stbQuery.Append("AND Emesso = 1 ");
             else
             {
-                if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.DDTRicevuto || entityBase.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                     stbQuery.Append("AND Magazzino = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery.Append("AND Registrato = 1 ");
@@ -107,7 +107,7 @@ namespace Pellarex.Servizi
                 stbQuery2.Append("AND Emesso = 1 ");
             else
             {
-                if (entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoRicevuto || entityBase.TipoDocumento == TipologiaDocumento.MovimentoMagazzinoDaCliente)
+                if (entityBase.TipoDocumento == TipologiaDocumento.DDTRicevuto || entityBase.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                     stbQuery2.Append("AND Magazzino = 1 ");
                 if (entityBase.TipoDocumento == TipologiaDocumento.FatturaRicevuta || entityBase.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroAFornitore || entityBase.TipoDocumento == TipologiaDocumento.PrimaNotaEsteroDaCliente)
                     stbQuery2.Append("AND Registrato = 1 ");
@@ -341,10 +341,10 @@ namespace Pellarex.Servizi
                     parameters.Add(new DataParameter("@TipoDdt", DataType.Int, (int)tipoDdt));
                     parameters.Add(new DataParameter("@CodBollettario", DataType.String, entityBase.CodiceNumerazione));
                     parameters.Add(new DataParameter("@Protocollo", DataType.Int, entityBase.Protocollo));
-                    parameters.Add(new DataParameter("@tpdDDTEmesso", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoEmesso));
-                    parameters.Add(new DataParameter("@tpdDDTEmessoAFornitore", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoEmessoAFornitore));
-                    parameters.Add(new DataParameter("@tpdDDTRicevuto", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoRicevuto));
-                    parameters.Add(new DataParameter("@tpdDDTRicevutoDaCliente", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoDaCliente));
+                    parameters.Add(new DataParameter("@tpdDDTEmesso", DataType.Int, (int)TipologiaDocumento.DDTEmesso));
+                    parameters.Add(new DataParameter("@tpdDDTEmessoAFornitore", DataType.Int, (int)TipologiaDocumento.DDTEmessoAFornitore));
+                    parameters.Add(new DataParameter("@tpdDDTRicevuto", DataType.Int, (int)TipologiaDocumento.DDTRicevuto));
+                    parameters.Add(new DataParameter("@tpdDDTRicevutoDaCliente", DataType.Int, (int)TipologiaDocumento.DDTRicevutoDaCliente));
                     db.ExecuteRead(dt, stbQuery.ToString(), parameters);
                     if (dt.Rows.Count > 0)
                     {                         
@@ -784,10 +784,10 @@ namespace Pellarex.Servizi
                 case TipologiaDocumento.OrdineMerceRicevuto:
                     infoTable[0] = "STDClassiOrdini"; infoTable[1] = "Anno"; infoTable[2] = "CodClasse"; infoTable[3] = "TipoOrdine";
                     break;
-                case TipologiaDocumento.MovimentoMagazzinoEmesso:
-                case TipologiaDocumento.MovimentoMagazzinoEmessoAFornitore:
-                case TipologiaDocumento.MovimentoMagazzinoRicevuto:
-                case TipologiaDocumento.MovimentoMagazzinoDaCliente:
+                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.DDTEmessoAFornitore:
+                case TipologiaDocumento.DDTRicevuto:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     infoTable[0] = "STDBollettari"; infoTable[1] = "Anno"; infoTable[2] = "CodBollettario"; infoTable[3] = "Vendite";
                     break;
                 case TipologiaDocumento.FatturaEmessa:

@@ -457,7 +457,7 @@ namespace Pellarex.Servizi
                         sb.Append("BO");
                         break;
                     case TipologiaDocumento.OrdineAFornitore:
-                    case TipologiaDocumento.RichiestaPreventivoFornitore:
+                    case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     case TipologiaDocumento.DDTRientroFornitore:
                         sb.Append("OR");
                         break;

@@ -698,7 +698,7 @@ namespace Pellarex.Servizi
                 }
                 else
                 {
-                    dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.Xml, false);
+                    dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.Xml, false);
 
                 }
                 
@@ -789,8 +789,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             List<FieldColumnInfo> definitions = new List<FieldColumnInfo>();
-            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.FatturaPADocumentoFatturaTesta :
-                TipoPersonalizzazioneFattElettronica.FatturaPAXMLEstTesta;
+            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.TestaPA :
+                TipoPersonalizzazioneFattElettronica.TestaB2B;
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdDocList", DataType.String, idDoclist));
 
@@ -813,8 +813,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             List<FieldColumnInfo> definitions = new List<FieldColumnInfo>();
-            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.FatturaPADocumentoFatturaRighe :
-                TipoPersonalizzazioneFattElettronica.FatturaPAXMLEstRighe;
+            TipoPersonalizzazioneFattElettronica tip = tipoCliente == 1 ? TipoPersonalizzazioneFattElettronica.RighePA :
+                TipoPersonalizzazioneFattElettronica.RigheB2B;
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdDocList", DataType.String, idDoclist));
@@ -1174,7 +1174,7 @@ namespace Pellarex.Servizi
 
                     if (nid > 0)
                     {
-                        dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Ricevuta, false);
+                        dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Ricevuta, false);
                     }
                     else
                     {
@@ -1187,7 +1187,7 @@ namespace Pellarex.Servizi
                         this.CutFileName(ref nomeFileRicevuta2);
                         if (nid > 0)
                         {
-                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Ricevuta, false);
+                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Ricevuta, false);
                         }
                         else
                         {

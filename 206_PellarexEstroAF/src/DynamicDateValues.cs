@@ -82,6 +82,11 @@ namespace Pellarex.EstroAF
         /// Giorno successivo alla data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Tomorrow = 15
+        Tomorrow = 15,
+        /// <summary>
+        /// Primo giorno del mese precedente a quello della data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        FirstDayOfLastMonth = 16
     }
 }
