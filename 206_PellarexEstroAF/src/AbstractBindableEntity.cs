@@ -75,6 +75,27 @@ namespace Pellarex.EstroAF
             }
         }
 
+        #region Repository
+
+        /// <summary>
+        /// Reads the results of this entity from the repository. By default it runs the query with
+        /// the parameters exactly as given.
+        /// </summary>
+        protected virtual void OnGetResults(IRepository repository, System.Data.IDataParameter[] queryParameters)
+        {
+            Execute(repository, queryParameters);
+        }
+
+        /// <summary>
+        /// Runs this entity's query on the repository with the parameters exactly as given.
+        /// </summary>
+        protected void Execute(IRepository repository, System.Data.IDataParameter[] queryParameters)
+        {
+            repository.Execute(this, queryParameters);
+        }
+
+        #endregion
+
         #region IFieldAccessor Members
 
         Fields IFieldAccessor.Fields

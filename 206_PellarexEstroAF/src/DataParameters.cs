@@ -128,6 +128,11 @@ namespace Pellarex.EstroAF
         {
             this.Operator = Operator.Equal;
         }
+
+        public DataParameterAttribute(string name) : this()
+        {
+            this.Name = name;
+        }
 #endregion
 
 #region "definizione delle properties"
