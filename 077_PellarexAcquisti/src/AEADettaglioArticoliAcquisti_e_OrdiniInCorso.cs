@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
@@ -31,7 +32,7 @@ namespace Pellarex.Acquisti
         public AEADettaglioArticoliAcquisti_e_OrdiniInCorso()
         {
             Documenti = new List<DatiDocumentoResult>();
-            Articoli = new List<AEAResult>();
+            Articoli = new List<AEADettaglioArticoliAcquisti_e_OrdiniInCorsoResult>();
            
         }
 

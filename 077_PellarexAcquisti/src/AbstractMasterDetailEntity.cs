@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Data;
 using System.Runtime.Serialization;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
@@ -20,6 +22,100 @@ namespace Pellarex.Acquisti
         /// Null when the view has no default order.
         /// </summary>
         public virtual string DefaultOrderField => null;
+
+        #region Filtri
+
+        [DataMember]
+        public string Articolo { get; set; }
+
+        [DataMember]
+        public string Articolo1 { get; set; }
+
+        [DataMember]
+        public string RiferimentoOrdine { get; set; }
+
+        [DataMember]
+        public string RiferimentoInterno { get; set; }
+
+        [DataMember]
+        public string CasaMadre { get; set; }
+
+        [DataMember]
+        public string MarcaArticoloDa { get; set; }
+
+        [DataMember]
+        public string MarcaArticoloA { get; set; }
+
+        [DataMember]
+        public bool ElaboraDaCasaMadre { get; set; }
+
+        [DataMember]
+        public int TipoRiordino { get; set; }
+
+        [DataMember]
+        public int StatoRiordino { get; set; }
+
+        [DataMember]
+        public int IdStatoOrdine { get; set; }
+
+        [DataMember]
+        public int FiltroAnno { get; set; }
+
+        [DataMember]
+        public int GruppoArticoloDa { get; set; }
+
+        [DataMember]
+        public int GruppoArticoloA { get; set; }
+
+        [DataMember]
+        public int SottogruppoArticoloDa { get; set; }
+
+        [DataMember]
+        public int SottogruppoArticoloA { get; set; }
+
+        [DataMember]
+        public int FamigliaArticoloDa { get; set; }
+
+        [DataMember]
+        public int FamigliaArticoloA { get; set; }
+
+        [DataMember]
+        public TipologiaDocumento TipoDocumento { get; set; }
+
+        [DataMember]
+        public TipologiaDocumento TipoDocumentoDa { get; set; }
+
+        [DataMember]
+        public string ClassificazioneDa1 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneA1 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneDa2 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneA2 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneDa3 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneA3 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneDa4 { get; set; }
+
+        [DataMember]
+        public string ClassificazioneA4 { get; set; }
+
+        [DataMember]
+        public IList Documenti { get; set; }
+
+        [DataMember]
+        public IList Articoli { get; set; }
+
+        #endregion
 
         /// <summary>
         /// No filter unless a report adds its own.

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 

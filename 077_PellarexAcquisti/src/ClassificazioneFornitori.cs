@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -19,6 +20,60 @@ namespace Pellarex.Acquisti
         public override string DbView => "FornitoriPerClassificazione";
 
         public override string DefaultOrderField => DbFields.ProgrSconto.FieldName;
+
+        [DataMember]
+        public IList Anagrafici { get; set; }
+
+        [DataMember]
+        public CriterioClassificazioneFornitoriParamEntity CriterioClassificazioneFornitori { get; set; }
+
+        [DataMember]
+        public string AnagraficaDa { get; set; }
+
+        [DataMember]
+        public string AnagraficaA { get; set; }
+
+        [DataMember]
+        public string ZonaDa { get; set; }
+
+        [DataMember]
+        public string ZonaA { get; set; }
+
+        [DataMember]
+        public string ZonaGeograficaDa { get; set; }
+
+        [DataMember]
+        public string ZonaGeograficaA { get; set; }
+
+        [DataMember]
+        public string LinguaDa { get; set; }
+
+        [DataMember]
+        public string LinguaA { get; set; }
+
+        [DataMember]
+        public string NazioneDa { get; set; }
+
+        [DataMember]
+        public string NazioneA { get; set; }
+
+        [DataMember]
+        public string ValutaDa { get; set; }
+
+        [DataMember]
+        public string ValutaA { get; set; }
+
+        [DataMember]
+        public string ProvinciaDa { get; set; }
+
+        [DataMember]
+        public string ProvinciaA { get; set; }
+
+        [DataMember]
+        public string RegioneDa { get; set; }
+
+        [DataMember]
+        public string RegioneA { get; set; }
 
         /// <summary>
         /// The criterion entity is created here, so it exists before any query is built.

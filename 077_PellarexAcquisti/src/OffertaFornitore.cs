@@ -3,6 +3,7 @@ using System.Data;
 using System.Runtime.Serialization;
 using System.Linq;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
@@ -13,6 +14,24 @@ namespace Pellarex.Acquisti
         public override string SchemaName => "EDI";
 
         public override string DbView => "OffFornitore_Sel";
+
+        [DataMember]
+        public bool EsclusiPrezzi { get; set; }
+
+        [DataMember]
+        public bool ListinoMigliore { get; set; }
+
+        [DataMember]
+        public bool SoloDocumentiAperti { get; set; }
+
+        [DataMember]
+        public bool CollegaRisposteOffertaAOrdineFornitore { get; set; }
+
+        [DataMember]
+        public bool IsContatto { get; set; }
+
+        [DataMember]
+        public int StatoDocumento { get; set; }
 
         /// <summary>
         /// Defaults: prices excluded, only the best price list, and StatoDocumento set to 2.
@@ -33,7 +52,7 @@ namespace Pellarex.Acquisti
             // and the open-only switch as 1 or 0.
             list.AddRange(GetCommonDocumentValidateFilterParameters(List.Of(
                 DataParameter.CreateIntegerQueryParameter("TipoDocumentoCopia",
-                    (int)TipologiaDocumento.OffertaFornitore),
+                    (int)TipologiaDocumento.RichiestaDiOffertaFornitore),
                 DataParameter.CreateIntegerQueryParameter("SoloDocumentiAperti", SoloDocumentiAperti ? 1 : 0))));
             list.Add(DataParameter.CreateIntegerQueryParameter("CollegaRisposteOffertaAOrdineFornitore", CollegaRisposteOffertaAOrdineFornitore ? 1 : 0));
             // When prices are excluded, the four price and discount columns are sent as no-value

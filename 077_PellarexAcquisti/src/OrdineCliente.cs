@@ -18,6 +18,12 @@ namespace Pellarex.Acquisti
         public override string SchemaName => "EDI";
 
         public override string DbView => "OrdCli";
+
+        [DataMember]
+        public bool InAttesaConfermaFornitore { get; set; }
+
+        [DataMember]
+        public bool ConfermatoFornitore { get; set; }
         
         /// <summary>
         /// Nullable, so the filter can be left without a value.
@@ -43,7 +49,7 @@ namespace Pellarex.Acquisti
             // here.
             GetCommonDocumentParam(null,null);
             // The copy document type passed here is the supplier order type.
-            list.AddRange(GetCommonDocumentValidateFilterParameters(List.Of(DataParameter.CreateIntegerQueryParameter("TipoDocumentoCopia", (int)TipologiaDocumento.OrdineFornitore))));
+            list.AddRange(GetCommonDocumentValidateFilterParameters(List.Of(DataParameter.CreateIntegerQueryParameter("TipoDocumentoCopia", (int)TipologiaDocumento.OrdineAFornitore))));
             list.Add(DataParameter.CreateBooleanQueryParameter("ReportRiepilogo", base.ReportRiepilogo));
             list.Add(DataParameter.CreateStringQueryParameter("Articolo", Articolo, false));
             list.Add(DataParameter.CreateIntegerQueryParameter("InAttesaConfermaFornitore", InAttesaConfermaFornitore ? 1 : 0));

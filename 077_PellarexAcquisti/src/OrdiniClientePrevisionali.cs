@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -18,6 +19,24 @@ namespace Pellarex.Acquisti
         public override string DbView => "OrdCliPrev_Sel";
 
         public override string DefaultOrderField => DbFields.TipoOrdine.FieldName;
+
+        [DataMember]
+        public string TipoOrdineDa { get; set; }
+
+        [DataMember]
+        public string TipoOrdineA { get; set; }
+
+        [DataMember]
+        public bool ConsegnaSaturazione { get; set; }
+
+        [DataMember]
+        public bool ListinoSaturazione { get; set; }
+
+        [DataMember]
+        public int OrdinamentoRiferimenti { get; set; }
+
+        [DataMember]
+        public IList Classificazioni { get; set; }
 
         /// <summary>
         /// OrdinamentoRiferimenti starts at 1, and both result lists start empty.

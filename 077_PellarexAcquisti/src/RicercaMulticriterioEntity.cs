@@ -15,6 +15,12 @@ namespace Pellarex.Acquisti
         [DataMember]
         public virtual TipoRicarcaArticoli TipoRicercaArticoli { get; set; }
 
+        [DataMember]
+        public RicercaMulticriterioAdicionaliParamEntity Adicionali { get; set; }
+
+        [DataMember]
+        public RicercaMulticriterioDataParamEntity Dates { get; set; }
+
         /// <summary>
         /// No filter unless a search adds its own.
         /// </summary>

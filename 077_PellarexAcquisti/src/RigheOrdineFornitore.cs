@@ -17,6 +17,9 @@ namespace Pellarex.Acquisti
 
         public override string DbView => "OrdFor";
 
+        [DataMember]
+        public bool EscludiDaElaborazioni { get; set; }
+
         public RigheOrdineFornitore()
         {
             RowResults = new List<RigheOrdineFornitoreResult>();

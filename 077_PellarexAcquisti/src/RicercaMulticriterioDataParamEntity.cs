@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using Pellarex.EstroAF;
+
+namespace Pellarex.Acquisti
+{
+    /// <summary>
+    /// Date filters of the multi-criteria search.
+    /// </summary>
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
+    public class RicercaMulticriterioDataParamEntity : AbstractParamEntity
+    {
+    }
+}
