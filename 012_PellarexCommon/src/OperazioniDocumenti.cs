@@ -107,7 +107,7 @@ namespace Pellarex.Common
 		{
 			// An Undefined document type leaves the instance untouched. Neither list is cleared
 			// here, so entries from earlier calls stay until a rule removes them.
-			if (paramEntity.TipoDocumento != TipologiaDocumento.Undefined)
+			if (paramEntity.TipoDocumento != TipologiaDocumento.Nessuno)
 			{
 				// The license state is read again on every call, so a change in enabled modules
 				// takes effect on the next evaluation.
@@ -158,7 +158,7 @@ namespace Pellarex.Common
 		/// <param name="paramEntity">Contiene le proprietà da impostare</param>
 		public virtual void SetDefaultOperazioni(OperazioniDocumentiParamEntity paramEntity)
 		{
-			if (paramEntity.TipoDocumento == TipologiaDocumento.Undefined)
+			if (paramEntity.TipoDocumento == TipologiaDocumento.Nessuno)
 				return;
 			ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Amministrazione);
 			ModuloMagazzinoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino);
@@ -238,13 +238,13 @@ namespace Pellarex.Common
 					ReadOnlyValues.AddItem("NumeraDocumento");
 				else
 					ReadOnlyValues.Remove("NumeraDocumento");
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
 					ReadOnlyValues.AddItem("StampaSchedaTrasporto");
-				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 				{
 					// With OrdineQuadro set, an Ordine keeps RegistraDocumento locked; every other
 					// type in this group gets it unlocked.
-					if (paramEntity.TipoDocumento != TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else if (paramEntity.OrdineQuadro)
 						ReadOnlyValues.Add("RegistraDocumento");
@@ -257,7 +257,7 @@ namespace Pellarex.Common
 						ReadOnlyValues.Remove("StampaSchedaTrasporto");
 					else
 						ReadOnlyValues.AddItem("StampaSchedaTrasporto");
-					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 						ReadOnlyValues.AddItem("RegistraMagazzino");
 				}
 				else
@@ -289,10 +289,10 @@ namespace Pellarex.Common
 			// This switch runs after the posted-state rules and overrides them. For example, a
 			// RicevutaIngresso already posted to accounts still gets RegistraDocumento unlocked
 			// when it comes from deferred operations. Only purchase-family documents reach it.
-			if (paramEntity.FromOperazioniDifferite && UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+			if (paramEntity.FromOperazioniDifferite && UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				switch (paramEntity.TipoDocumento)
 				{
-					case TipologiaDocumento.OrdineAcquisto:
+					case TipologiaDocumento.OrdineAFornitore:
 					case TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti:
 						ReadOnlyValues.Remove("NumeraDocumento");
 						ReadOnlyValues.AddItem("RegistraMagazzino");
@@ -320,9 +320,9 @@ namespace Pellarex.Common
 			// switch only touches RegistraDocumento.
 			if (paramEntity.FromOperazioniDifferite)
 			{
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Vendita)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo)
 				{
-					if (paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 					{
 						ReadOnlyValues.AddItem("RegistraMagazzino");
 						if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
@@ -375,13 +375,13 @@ namespace Pellarex.Common
 			}
 			switch (paramEntity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
 						ReadOnlyValues.AddItem("RegistraDocumento");
 					break;
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
@@ -419,7 +419,7 @@ namespace Pellarex.Common
 			EntityMapper.Copy(paramEntity, this);
 			if (paramEntity.FromPickingFatturazione)
 			{
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				{
 					// For purchases, accounting posting forces numbering on and locks it, while
 					// warehouse posting alone only locks it.
@@ -467,11 +467,11 @@ namespace Pellarex.Common
 			}
 			switch (paramEntity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 				case TipologiaDocumento.BollaUscitaConsumoInterno:
 				case TipologiaDocumento.BollaUscitaAutomezzo:
 				case TipologiaDocumento.BollaUscitaReso:
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
@@ -523,7 +523,7 @@ namespace Pellarex.Common
 			}
 			if (paramEntity.FromOperazioniDifferite)
 			{
-				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.Acquisto)
+				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				{
 					if (!paramEntity.NumeraDocumento && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoTerzisti && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoDaTerzisti && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoTerzistiRicevibile && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngressoDaTerzistiRicevibile && paramEntity.TipoDocumento != TipologiaDocumento.RicevutaIngresso && paramEntity.TipoDocumento != TipologiaDocumento.DDTRicevutaIngresso)
 						RegistraDocumento = false;
@@ -629,7 +629,7 @@ namespace Pellarex.Common
 					HiddenValues.AddItem("RegistraMagazzino");
 					HiddenValues.AddItem("AggiornaValoriMagazzino");
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					// With OrdineQuadro set, RegistraDocumento is hidden, matching the locks
 					// ImpostaFlag and ImpostaNumeraDocumento set for the same case.
 					if (paramEntity.OrdineQuadro)
@@ -637,7 +637,7 @@ namespace Pellarex.Common
 					HiddenValues.AddItem("RegistraMagazzino");
 					HiddenValues.AddItem("AggiornaValoriMagazzino");
 					break;
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.OrdineImportazione:
 					HiddenValues.AddItem("RegistraMagazzino");
 					HiddenValues.AddItem("AggiornaValoriMagazzino");

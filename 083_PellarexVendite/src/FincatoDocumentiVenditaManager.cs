@@ -52,9 +52,9 @@ namespace Pellarex.Vendite
             // when the sheet was requested and the origin is not Fincatura.
             if (action == "Preview" || action == "PreviewNew")
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaClienteImmediata ||
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaContabilita ||
-                    Entity.TipoDocumento == TipologiaDocumento.DdtCliente ||
+                    Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscaleIVA)
                 {
                     if (Entity.OrigineDocumenti != TipoOrigineStampaDocumenti.Fincatura)
@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
 
             // Only immediate invoices and accompanying accounting invoices can be flagged as
             // accompanying.
-            if(Entity.TipoDocumento==TipologiaDocumento.FatturaClienteImmediata||Entity.TipoDocumento==TipologiaDocumento.FatturaAccompagnatoriaContabilita)
+            if(Entity.TipoDocumento==TipologiaDocumento.FatturaImmediata||Entity.TipoDocumento==TipologiaDocumento.FatturaAccompagnatoriaContabilita)
             {
                 Accompagnatoria.IsReadOnly = false;
             }
@@ -101,9 +101,9 @@ namespace Pellarex.Vendite
             }
             
             // gestione scheda di trasporto
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaClienteImmediata && Entity.Accompagnatoria ||
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata && Entity.Accompagnatoria ||
                 Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoriaContabilita && Entity.Accompagnatoria ||
-                Entity.TipoDocumento == TipologiaDocumento.DdtCliente ||
+                Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                 Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscaleIVA)
             {
                 // Transport sheet rule: invoices allow it only when Accompagnatoria is set.
@@ -114,7 +114,7 @@ namespace Pellarex.Vendite
             {
                 SchedaTrasporto.IsReadOnly = true;
             }
-            if (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale)
+            if (Entity.TipoDocumento == TipologiaDocumento.Scontrini)
             {
                 // For cash receipts the counterparty lookup switches to the cash-register list
                 // when the counterparty type is CasseCorrispettivi.
@@ -175,7 +175,7 @@ namespace Pellarex.Vendite
             base.OnDataChanged(e);
 
             //modifica intestazione in base a documento di emissione base
-            if (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale && e.Property == "Proprieta")
+            if (Entity.TipoDocumento == TipologiaDocumento.Scontrini && e.Property == "Proprieta")
             {
                 // The counterparty type comes from the accounting cause of the chosen properties.
                 // A blank properties code leaves the lookup view unchanged.

@@ -180,11 +180,11 @@ namespace Pellarex.Importatore
             // 100 - 24 = 76.
             if (Entity.TipoFamigliaSource != Entity.TipoFamiglia)
             {
-                if (Entity.Destination == TipologiaDocumento.ODL)
+                if (Entity.Destination == TipologiaDocumento.OrdineLavorazione)
                 {
                     SbOut.Append("ROUND((IsNull(R.QtaBase,0) - IsNull(DE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
                 }
-                else if (Entity.Destination == TipologiaDocumento.NotaCreditoCliente || Entity.Destination == TipologiaDocumento.FatturaScorta || Entity.Destination == TipologiaDocumento.FatturaDiretta)
+                else if (Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa || Entity.Destination == TipologiaDocumento.FatturaScorta || Entity.Destination == TipologiaDocumento.FatturaDiretta)
                 {
                     SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
                 }
@@ -239,7 +239,7 @@ namespace Pellarex.Importatore
                 SbOut.Append("ValoreEvaso = CASE WHEN T.ChiusuraAValore = 1 THEN ROUND((IsNull(R.Totale,0) - IsNull(DE.ValoreEvaso,0) - IsNull(TmpTableLink.ValoreEvaso,0)),6) ");
                 SbOut.Append("ELSE CAST(0 AS money) END, ");
             }
-            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTCliente)
+            else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.DDTEmesso)
             {
                 SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(DE.QtaCrossArea,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, " +
                 "0 AS TotaleDaEvadere, ");
@@ -287,7 +287,7 @@ namespace Pellarex.Importatore
             SbOut2.Append("R.CodArt = AC.CodArt ");
             // For ODL, the inner joins require the article to have production data and a bill of
             // materials for the row revision. Other destinations keep rows that lack them.
-            if (Entity.Destination != TipologiaDocumento.ODL)
+            if (Entity.Destination != TipologiaDocumento.OrdineLavorazione)
             {
                 SbOut2.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
                 SbOut2.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");

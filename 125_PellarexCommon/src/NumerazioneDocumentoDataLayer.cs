@@ -197,8 +197,8 @@ namespace Pellarex.Common
         // Autofattura and ReverseAutofattura.
         if (((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.Contabile) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
-          (strutturaDocumento.TipoDocumento != TipologiaDocumento.Proforma)) ||
-          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiAcquisto) &
+          (strutturaDocumento.TipoDocumento != TipologiaDocumento.FatturaProforma)) ||
+          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Autofattura) ||
           (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseAutofattura))))
@@ -277,8 +277,8 @@ namespace Pellarex.Common
         // here, and the purchase-family rule is unchanged.
         if (((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.Contabile) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &&
-          (strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNota)) ||
-          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiAcquisto) &
+          (strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)) ||
+          ((strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo) &
           (strutturaDocumento.TipoRegistro == TipoRegistro.ACQUISTISIMPLEAVVISO) &
           ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Autofattura) ||
           (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseAutofattura))))
@@ -486,8 +486,8 @@ namespace Pellarex.Common
           case TipologiaDocumento.ReverseFattura:
           case TipologiaDocumento.Autofattura:
           case TipologiaDocumento.ReverseAutofattura:
-          case TipologiaDocumento.PrimaNota:
-          case TipologiaDocumento.Proforma:
+          case TipologiaDocumento.PrimaNotaDefinitiva:
+          case TipologiaDocumento.FatturaProforma:
           case TipologiaDocumento.ReverseProforma:
           case TipologiaDocumento.Easybox:
           case TipologiaDocumento.IntrastatAcquisti:
@@ -553,9 +553,9 @@ namespace Pellarex.Common
       DataParameters par = new DataParameters();
       // & binds tighter than |, so this reads as (PrimaNota on NESSUNO) OR any listed type. Those
       // use the fiscal year code; all others use the calendar year of the registration date.
-      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNota) &
+      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva) &
         (strutturaDocumento.TipoRegistro == TipoRegistro.Nessuno) |
-        ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) |
+        ((strutturaDocumento.TipoDocumento == TipologiaDocumento.FatturaProforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.StampaMovimentiMagazzino) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.StampaMovimentiCosteggiati) |
@@ -580,7 +580,7 @@ namespace Pellarex.Common
         case TipologiaDocumento.ReverseFattura:
         case TipologiaDocumento.Autofattura:
         case TipologiaDocumento.ReverseAutofattura:
-        case TipologiaDocumento.PrimaNota:
+        case TipologiaDocumento.PrimaNotaDefinitiva:
         case TipologiaDocumento.Easybox:
         case TipologiaDocumento.IntrastatAcquisti:
         case TipologiaDocumento.ReverseFatturaEasyBox:
@@ -604,7 +604,7 @@ namespace Pellarex.Common
         case TipologiaDocumento.ReverseFattura:
         case TipologiaDocumento.Autofattura:
         case TipologiaDocumento.ReverseAutofattura:
-        case TipologiaDocumento.PrimaNota:
+        case TipologiaDocumento.PrimaNotaDefinitiva:
           // Accounting documents with no register are numbered by sectional in
           // COGNumerazioniContabili. With a register they use COGNumerazioniIva, keyed by year,
           // register and sectional.
@@ -615,7 +615,7 @@ namespace Pellarex.Common
             q.Append("SELECT * FROM COGNumerazioniIva " +
               "WHERE Anno = @annoEsercizio AND TipoRegIva = @tipoRegistroIva AND SezionaleIVA = @codiceNumerazione");
           break;
-        case TipologiaDocumento.Proforma:
+        case TipologiaDocumento.FatturaProforma:
         case TipologiaDocumento.ReverseProforma:
         case TipologiaDocumento.Easybox:
         case TipologiaDocumento.IntrastatAcquisti:
@@ -634,7 +634,7 @@ namespace Pellarex.Common
             "AND ");
           // Only the DiVendita family selects the sales rows. Every other family gets the
           // non-sales rows, and orders and offers below follow the same rule.
-          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiVendita)
+          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             q.Append("Vendite = 1");
           else
             q.Append("Vendite = 0");
@@ -644,12 +644,12 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM STDClassiOrdini " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione " +
             "AND ");
-          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiVendita)
+          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             q.Append("TipoOrdine = 1");
           else
             q.Append("TipoOrdine = 2");
           break;
-        case TipologiaDocumento.Intervento:
+        case TipologiaDocumento.RapportoIntervento:
           q.Append("SELECT * FROM CRMClassiInterventi " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione ");
           break;        
@@ -678,7 +678,7 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM STDClassiofferte " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione " +
             "AND ");
-          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.DiVendita)
+          if (strutturaDocumento.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             q.Append("TipoOfferta = 1");
           else
             q.Append("TipoOfferta = 2");
@@ -789,7 +789,7 @@ namespace Pellarex.Common
       StringBuilder sb = new StringBuilder();
       sb.Append(Convert.ToString(strutturaDocumento.DataRegistrazione.Year));
       sb.Append("/");
-      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) ||
+      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.FatturaProforma) ||
          (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma))
         sb.Append("E");
       else
@@ -816,7 +816,7 @@ namespace Pellarex.Common
       // Proformas and every register except V and C use prefix + 7-digit padded UltimoNumero +
       // suffix. Register A, code "01", 42 with no prefix or suffix gives "<year>/A01/0000042". V
       // and C use NumeroCompleto.
-      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) ||
+      if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.FatturaProforma) ||
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma) ||
         ((strutturaDocumento.TipoRegistro != TipoRegistro.VENDITESIMPLEAVVISO) &&
         (strutturaDocumento.TipoRegistro != TipoRegistro.ACQUISTICORRISPETTIVI)))

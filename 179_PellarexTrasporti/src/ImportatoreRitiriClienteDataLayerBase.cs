@@ -269,14 +269,14 @@ namespace Pellarex.Trasporti
 
             // A description row passes without any quantity only while no line of the current
             // document links to it.
-            sqlWhereSoloStruttura.Append("OR ((R.TipoRiga = " + (short)TipoRigaDocumento.Descrizione + " ) " +
+            sqlWhereSoloStruttura.Append("OR ((R.TipoRiga = " + (short)TipoRigaDocumento.Nota + " ) " +
                 "AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null))) ");
 
 
             //NON CONSIDERA LE NOTE
             if (Entity.ConsideraNote == false)
             {
-                parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, (short)TipoRigaDocumento.Descrizione));
+                parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, (short)TipoRigaDocumento.Nota));
                 sqlWhereSoloStruttura.Append("AND R.TipoRiga <> @TipoRigaNota ");
             }
 
@@ -462,7 +462,7 @@ namespace Pellarex.Trasporti
             sqlDettaglio.Append("((TempTableRighe.QtaDaEvadere = 0 AND TempTableRighe.TipoRiga = 3) OR (TempTableRighe.TipoRiga <> 3 AND TempTableRighe.QtaDaEvadere > 0)) ");
             // For kit sales orders imported into deferred invoices, details of type 8 lines are
             // left out.
-            if (this.Entity.Source == TipologiaDocumento.OrdineVenditaKIT && this.Entity.Destination == TipologiaDocumento.FatturaVenditaDifferita)
+            if (this.Entity.Source == TipologiaDocumento.OrdineVenditaKIT && this.Entity.Destination == TipologiaDocumento.FatturaDifferita)
                 sqlDettaglio.Append("AND R.TipoRiga <> 8 ");
             
         
@@ -515,11 +515,11 @@ namespace Pellarex.Trasporti
             {
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.FatturaAcquistoDifferita:
-                case TipologiaDocumento.FatturaVenditaDifferita:
+                case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaCreditoAcquistoDifferita:
                     sqlName = "CodBollettario";
                     break;
-                case TipologiaDocumento.NotaCreditoAcquisto:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NotaCreditoVenditaDifferita:
                     sqlName = "SezionaleIva";
                     break;
@@ -690,7 +690,7 @@ namespace Pellarex.Trasporti
                 //NON CONSIDERA LE NOTE
                 if (Entity.ConsideraNote == false)
                 {
-                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Descrizione));
+                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
                     sqlWhere.Append("AND R.TipoRiga <> @TipoRigaNota ");
                 }
 
@@ -1018,7 +1018,7 @@ namespace Pellarex.Trasporti
                     {
                         // Description lines link with quantity 0. They mark the source line as
                         // linked without consuming its quantity.
-                        if (rigaDocumentoCliente.TipoRiga == TipoRigaDocumento.Descrizione)
+                        if (rigaDocumentoCliente.TipoRiga == TipoRigaDocumento.Nota)
                         {
                             qtaDettaglio = 0;
                         }

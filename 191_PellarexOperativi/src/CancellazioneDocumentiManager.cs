@@ -216,18 +216,18 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.RichiestaOppoFornitore:
                     case TipologiaDocumento.OrdineAFornitore:
                     case TipologiaDocumento.OrdiniLavoroTerzisti:
-                    case TipologiaDocumento.DDT:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.FDTPassiva:
                         {
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         }
-                    case TipologiaDocumento.FattImm:
+                    case TipologiaDocumento.FatturaImmediata:
                     case TipologiaDocumento.FatturaAssimilata:
-                    case TipologiaDocumento.NotaCr:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
                     case TipologiaDocumento.FatturaRicevuta:
-                    case TipologiaDocumento.NotaCrRic:
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:
                         {
                             // The year column depends on the view currently bound to Numerazione.
                             // The accounting views filter on CodEsercizio and the VAT views filter
@@ -275,15 +275,15 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                 case TipologiaDocumento.BXU:
                     Numerazione.ViewName = "CodBollettariVendita";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
-                case TipologiaDocumento.FattImm:
+                case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAssimilata:
-                case TipologiaDocumento.NotaCr:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -300,7 +300,7 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("SezionaleIva");
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaCrRic:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     Numerazione.ViewName = "SezionaliIvaPassivi";
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
@@ -339,7 +339,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OrdineDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaOrdineDaCliente";
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
                 case TipologiaDocumento.BXU:
@@ -354,7 +354,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FDTPassiva:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevutiDaCliente";
                     break;
-                case TipologiaDocumento.FattImm:
+                case TipologiaDocumento.FatturaImmediata:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                     break;
                 case TipologiaDocumento.RiepilogoFatture:
@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FattureRicConPrv:
                     ProprietaDocumento.ViewName = "ProprietaFattureRicevuteProvv";
                     break;
-                case TipologiaDocumento.NotaCrRic:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoRicevute";
                     break;
                 case TipologiaDocumento.NotaCrConPrv:

@@ -138,7 +138,7 @@ namespace Pellarex.Operativi
             // Weights and packages are skipped when the change comes from a total recalculation.
             if (Entity.RestSource != "calcolatotali")
             {
-                if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.OmaggioMerce ||
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Omaggio ||
                     riga.TipoRiga == TipoRigaDocumento.Kit || riga.TipoRiga == TipoRigaDocumento.Variante)
                 {
                     if (!String.IsNullOrWhiteSpace(riga.Articolo))
@@ -227,7 +227,7 @@ namespace Pellarex.Operativi
                 // movements.
                 if (Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore
                     && Entity.TipoDocumento != TipologiaDocumento.OrdineDaCliente
-                    && Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
+                    && Entity.TipoDocumento != TipologiaDocumento.Preventivo)
                 {
                     foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                     {
@@ -285,7 +285,7 @@ namespace Pellarex.Operativi
             if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 // Accruals are not set for supplier orders or customer quotes.
-                if(this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
+                if(this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.Preventivo)
                     this.Entity.ImpostaRateiRisconti(riga, pianoDeiConti);
             }
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
@@ -341,7 +341,7 @@ namespace Pellarex.Operativi
             // Finds the first gift row linked to this one. Without PromozioniScontoMerce it is an
             // OmaggioMerce row; with it, it is an Articolo row with Sconto1 at 100. Only that
             // first match gets the parent's account.
-            RigaDocumentoOperativo rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoOperativo>().FirstOrDefault((a => a.RigaCollegata == riga.IdRiga && ((a.TipoRiga == TipoRigaDocumento.OmaggioMerce && !this.Entity.Impostazioni.PromozioniScontoMerce) ||
+            RigaDocumentoOperativo rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoOperativo>().FirstOrDefault((a => a.RigaCollegata == riga.IdRiga && ((a.TipoRiga == TipoRigaDocumento.Omaggio && !this.Entity.Impostazioni.PromozioniScontoMerce) ||
             ((a.TipoRiga == TipoRigaDocumento.Articolo) && a.Sconto1 == 100 && this.Entity.Impostazioni.PromozioniScontoMerce))));
             if (rigaOmaggioFiglia != null)
             {

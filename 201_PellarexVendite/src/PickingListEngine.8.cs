@@ -244,15 +244,15 @@ namespace Pellarex.Vendite
             var listaDatiTrasporto = LeggiDatiModificabili<PickingListDatiModificabili>(tempTable, pickingListEntity);
             var aziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             string classeNumerazione = string.Empty;
-            var proprietaEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Attiva, pickingListEntity.ProprietaDestinazione);
+            var proprietaEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, pickingListEntity.ProprietaDestinazione);
 
             foreach (var datiTrasporto in listaDatiTrasporto)
             {
                 // The default series is recomputed for every row, so a customer's or row's series
                 // never carries over to the next row. Invoices and credit notes default to the VAT
                 // register; every other type uses the delivery-note book.
-                if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaVendita ||
-                    pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaCreditoVendita)
+                if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
+                    pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
                 {
                     classeNumerazione = proprietaEntity.SezionaleIva;
                 }
@@ -272,8 +272,8 @@ namespace Pellarex.Vendite
                 }
                 else
                 {
-                    if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaVendita ||
-                        pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaCreditoVendita)
+                    if (pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa ||
+                        pickingListEntity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
                     {
                         var anagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, TipoAnagraficaOperativa.Cliente, datiTrasporto.IdAnagrafica);
 
@@ -326,7 +326,7 @@ namespace Pellarex.Vendite
                         sb.Append($"FROM {pickingListEntity.TabelleLinkEvasioneDocumenti.TableName} L ");
                         // Footers come from ATTDocCoda when the origin family is Attiva or
                         // BeniInConto, and from PASDocCoda otherwise.
-                        sb.Append($"INNER JOIN {((pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.Attiva || pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.BeniInConto) ? "ATTDocCoda" : "PASDocCoda")} C ON L.IdDoc = C.IdDoc ");
+                        sb.Append($"INNER JOIN {((pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.CicloAttivo || pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.BeniInConto) ? "ATTDocCoda" : "PASDocCoda")} C ON L.IdDoc = C.IdDoc ");
                         sb.Append($"WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append($"GROUP BY L.IdDoc) TMP");
 

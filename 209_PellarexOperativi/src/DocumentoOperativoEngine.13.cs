@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
         private bool RigheMovimentoMagazzino()
         {
             if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a =>
-            (a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
+            (a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.MessaSeparata)
                 && a.IsRigaDiMagazzino) > 0)
             {
                 return true;
@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private bool KitNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Articolo)
+            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
                 if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
 
         private bool BundleNonEsploso(RigaDocumentoOperativo riga)
         {
-            if (riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.Articolo)
+            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Articolo)
             {
                 if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseBundle && Entity.GetRigheDocumento<RigaDocumentoOperativo>().Count(a => a.RigaCollegata == riga.IdRiga) == 0)
                 {
@@ -240,7 +240,7 @@ namespace Pellarex.Operativi
             if (Entity.TipoDocumento != TipologiaDocumento.Ordine &&
                 Entity.TipoDocumento != TipologiaDocumento.Preventivo &&
                 Entity.TipoDocumento != TipologiaDocumento.DocumentoGenericoPassivo &&
-                Entity.TipoDocumento != TipologiaDocumento.Proforma &&
+                Entity.TipoDocumento != TipologiaDocumento.FatturaProforma &&
                 Entity.TipoDocumento != TipologiaDocumento.OrdinePassivo &&
                 Entity.TipoDocumento != TipologiaDocumento.PreventivoPassivo &&
                 Entity.TipoDocumento != TipologiaDocumento.DDT)

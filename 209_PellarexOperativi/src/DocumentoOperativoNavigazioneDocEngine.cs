@@ -55,7 +55,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             // Receipts are looked for only on the sales side (issued invoices, issued delivery
             // notes, customer orders and customer offers).
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.OfferteCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
                 // Filters are matched by their display text. A filter with exactly this text must
                 // exist in Entity.Filtri, because FirstOrDefault returns null when none matches
@@ -132,7 +132,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
 
             // Report di Collaudo
-            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DdtRicevutoCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
                 if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked)
                 {

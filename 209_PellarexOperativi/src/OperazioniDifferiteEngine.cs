@@ -189,10 +189,10 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.BollaImmediata:
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaDifferita:
-                case TipologiaDocumento.NotaCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.BollaLavorazione:
                 case TipologiaDocumento.FatturaAcconto:
-                case TipologiaDocumento.NotaDebito:
+                case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.Autofattura:
                     TabellaAnagrafiche = "STDAnagraficaClienti";
                     break;
@@ -200,7 +200,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.BolloAcquisto:
                 case TipologiaDocumento.FatturaRicevuta:
-                case TipologiaDocumento.NotaCreditoAcquisto:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.OrdiniPOSTicket:
                 case TipologiaDocumento.ImpegnoFornitore:
                 case TipologiaDocumento.OffertaFornitore:
