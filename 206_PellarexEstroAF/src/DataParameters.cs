@@ -85,6 +85,36 @@ namespace Pellarex.EstroAF
 
         #endregion
 
+        #region "parametri di query"
+
+        /// <summary>
+        /// Integer query parameter: an enum goes as its number, a null value as DBNull.
+        /// </summary>
+        public static IDataParameter CreateIntegerQueryParameter(string name, object value)
+        {
+            return CreateQueryParameter(name, SqlDbType.Int, value == null ? null : (object)Convert.ToInt32(value));
+        }
+
+        public static IDataParameter CreateBooleanQueryParameter(string name, bool value)
+        {
+            return CreateQueryParameter(name, SqlDbType.Bit, value);
+        }
+
+        /// <summary>
+        /// Query parameter that is only named: it carries no value.
+        /// </summary>
+        public static IDataParameter CreateNoValueQueryParameter(string name)
+        {
+            return CreateQueryParameter(name, SqlDbType.Variant, null);
+        }
+
+        private static IDataParameter CreateQueryParameter(string name, SqlDbType type, object value)
+        {
+            return new System.Data.SqlClient.SqlParameter(name, type) { Value = value ?? DBNull.Value };
+        }
+
+        #endregion
+
         #region "metodi privati"
 
         private void SetValues(string name, string tableName, string fieldName, DataType fieldType, Operator opType, object value)
