@@ -68,7 +68,7 @@ namespace Pellarex.Widgets
             switch (Entity.TipoFamiglia)
             {
                 case TipoFamigliaDocumento.CicloAttivo:
-                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata)
+                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
                     {
                         EvasioneArticoliDettagli.HiddenColumns.Remove(nameof(LottiDettagliEntity.RigaDettaglioEvasione.QtaCrossArea));
                         EvasioneArticoliDettagli.HiddenColumns.Remove(nameof(LottiDettagliEntity.RigaDettaglioEvasione.QtaProdotta));

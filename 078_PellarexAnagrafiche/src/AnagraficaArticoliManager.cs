@@ -505,8 +505,8 @@ namespace Pellarex.Anagrafiche
 				arg.Filters.ForceWherePattern = "(CodDistinta OR CodDistintaNeutra) AND (TipoDistintaBase OR TipoDistintaBaseNeutra)";
 				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Articolo));
 				arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Articolo));
-				arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Effettiva));
-				arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Neutra));
+				arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
+				arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
 			}
 		}
 
@@ -523,28 +523,28 @@ namespace Pellarex.Anagrafiche
 		{
 			// An axis lookup offers coordinates defined for that axis plus those marked Tutte.
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.X));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataX));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataY_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Y));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataY));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Z));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataZ));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataW_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.W));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataW));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
@@ -719,7 +719,7 @@ namespace Pellarex.Anagrafiche
 				case "TipoArticoloProduzione":
 					//In funzione del TipoArticoloProduzione abilita/disabilita i campi collegati
 					AbilitaProvenienzaETipoValorizzazione();
-					Entity.DatiProduzione.Provenienza = TipoProvenienza.NonDefinito;
+					Entity.DatiProduzione.Provenienza = TipoProvenienza.Nessuno;
 					Entity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno;
 
 					if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito || Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.MateriaPrima)
@@ -1693,7 +1693,7 @@ namespace Pellarex.Anagrafiche
 						case "UnitaMisuraLeadTime":
 							// No lead-time unit means no lead time: the field is locked and
 							// zeroed. The correction factor follows the same rule below.
-							if (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.NonDefinita)
+							if (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.Nessuno)
 							{
 								LeadTimeProduzione.IsReadOnly = true;
 								Entity.DatiProduzione.LeadTimeProduzione = 0;
@@ -1704,7 +1704,7 @@ namespace Pellarex.Anagrafiche
 							}
 							break;
 						case "UnitaMisuraFattoreCorrezioneLeadTime":
-							if (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.NonDefinita)
+							if (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.Nessuno)
 							{
 								CorrezioneLeadTime.IsReadOnly = true;
 								Entity.DatiProduzione.CorrezioneLT = 0;
@@ -1839,7 +1839,7 @@ namespace Pellarex.Anagrafiche
 			base.OnAfterAction(action);
 			// After insert or modify, the CONAI, RAEE and Intrastat rules are applied again, which
 			// also clears their values where the flags are off.
-			if (action == InserimentoActions.Insert || action == ModificaActions.Modify)
+			if (action == UIActions.Command.Insert || action == UIActions.Command.Modify)
 			{
 				AbilitaConai();
 				AbilitaRaee();
@@ -1960,13 +1960,13 @@ namespace Pellarex.Anagrafiche
 		{
 			CaricamentoImmaginiArticoloParamEntity param = new CaricamentoImmaginiArticoloParamEntity();
 			param.Articolo = Entity.Articolo;
-			ClientCommand.ShowActionView(ActionViewNames.CaricamentoImmaginiArticoloSingolo, null, param);
+			ClientCommand.ShowActionView(ItemName.CaricamentoImmaginiArticoloSingolo, null, param);
 		}
 		void ApriCancellazioneImmagini()
 		{
 			CaricamentoImmaginiArticoloParamEntity param = new CaricamentoImmaginiArticoloParamEntity();
 			param.Articolo = Entity.Articolo;
-			ResultEntity result = ClientCommand.ShowModal<ResultEntity>(ModalNames.CancellazioneImmaginiArticolo, null, null, param);
+			ResultEntity result = ClientCommand.ShowModal<ResultEntity>(ItemName.CancellazioneImmaginiArticolo, null, null, param);
 			if (result != null && result.MessageList.HasInfos)
 			{
 				ClientCommand.ShowUserMessage("Operazione Terminata", result.MessageList);
@@ -2030,8 +2030,8 @@ namespace Pellarex.Anagrafiche
 			// With no production data, every field is left editable.
 			if(Entity.DatiProduzione != null)
 			{
-				LeadTimeProduzione.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.NonDefinita);
-				CorrezioneLeadTime.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.NonDefinita);
+				LeadTimeProduzione.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraLeadTime == TipoUnitaMisuraLeadTime.Nessuno);
+				CorrezioneLeadTime.IsReadOnly = (Entity.DatiProduzione.UnitaMisuraFattoreCorrezioneLeadTime == TipoUnitaMisuraLeadTime.Nessuno);
 				QuantitaLottoStandardAcquisto.IsReadOnly = (Entity.DatiProduzione.TipoFabbisognoAcquisto != TipoFabbisogno.LottoAReordinareFisso);
 				QuantitaLottoStandardProduzione.IsReadOnly = (Entity.DatiProduzione.TipoFabbisognoProduzione != TipoFabbisogno.LottoAReordinareFisso);
 				QuantitaLottoStandardTerzista.IsReadOnly = (Entity.DatiProduzione.TipoFabbisognoTerzista != TipoFabbisogno.LottoAReordinareFisso);
@@ -2051,11 +2051,11 @@ namespace Pellarex.Anagrafiche
 		{
 			var param = new CruscottoArticoliParamEntity();
 			param.Articolo = Entity.Articolo;
-			CruscottoArticoliEntity entityInput = mServerCommand.GetEntity<CruscottoArticoliEntity>(ActionServerNames.MonitorArticoli, param);
+			CruscottoArticoliEntity entityInput = mServerCommand.GetEntity<CruscottoArticoliEntity>(ItemName.CruscottoArticoli, param);
 			// When no dashboard entity comes back, nothing is opened.
 			if (entityInput != null)
 			{
-				ClientCommand.ShowDataView(DataViewNames.MonitorArticoli, entityInput);
+				ClientCommand.ShowDataView(ItemName.CruscottoArticoli, entityInput);
 			}
 		}
 
@@ -2089,11 +2089,11 @@ namespace Pellarex.Anagrafiche
 
 		private void ApriStampaEtichetteBarCode()
 		{
-			StampaEtichetteBarCodeEntity input = mServerCommand.GetEntity<StampaEtichetteBarCodeEntity>(ActionServerNames.StampaEtichetteBarCode);
+			StampaEtichetteBarCodeEntity input = mServerCommand.GetEntity<StampaEtichetteBarCodeEntity>(ItemName.StampaEtichetteBarCode);
 			// Setting the same code as both range ends limits the labels to this article.
 			input.ArticoloDa = Entity.Articolo;
 			input.ArticoloA = Entity.Articolo;
-			ClientCommand.ShowActionView(ActionViewNames.StampaEtichetteBarCode, input);
+			ClientCommand.ShowActionView(ItemName.StampaEtichetteBarCode, input);
 		}
 
 		private void AbilitaProvenienzaETipoValorizzazione()

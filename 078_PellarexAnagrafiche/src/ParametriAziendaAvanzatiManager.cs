@@ -652,7 +652,7 @@ namespace Pellarex.Anagrafiche
                             // payment setting. The start date goes to DBHelper.NullDateValue
                             // rather than null, so no stale mode, date, account or causale
                             // survives.
-                            Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo = TipoGestioneSplitPayment.NonGestito;
+                            Entity.AltriDatiParametriAzienda.GestioneSplitPaymentPassivo = TipoGestioneSplitPayment.Nessuna;
                             Entity.AltriDatiParametriAzienda.DataInizioSplitPayment = DBHelper.NullDateValue;
                             Entity.AltriDatiParametriAzienda.ContoDebitoFornitoreSplitPayment = string.Empty;
                             Entity.AltriDatiParametriAzienda.CausaleContabileSplitPaymentPassivo = string.Empty;
@@ -887,7 +887,7 @@ namespace Pellarex.Anagrafiche
                                 this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = causaleMovimentoAnalitico.TipoRipartizione;
                                 break;
                             }
-                            this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Undefined;
+                            this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
                             break;
                         case "CDCDefault":
                             this.OnDataChanged_CentroDiCosto();
@@ -1070,26 +1070,26 @@ namespace Pellarex.Anagrafiche
         {
             // TipoRipartoCausaleAnalitica is set when CodCausaleComDefault changes. Undefined,
             // from no causale or an invalid one, leaves the centre list unfiltered.
-            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Undefined)
+            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Nessuno)
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             // Only Costo maps to CE; any other defined kind, Ricavo included, maps to CI. Centres
             // with Undefined tipo riparto always match as well. ForceWherePattern joins the two
             // parameters with OR; without it they would combine with AND and the Undefined rows
             // would drop out.
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.Costi : (object)TipoRipartoCdcCom.Ricavi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Entrambi));
         }
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
         {
             // Same rule as the cost centre filter, applied to commesse: match the causale's kind,
             // CE for Costo and CI otherwise, or Undefined.
-            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Undefined)
+            if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Nessuno)
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.Costi : (object)TipoRipartoCdcCom.Ricavi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Entrambi));
         }
 
         /// <summary>
@@ -1430,14 +1430,14 @@ namespace Pellarex.Anagrafiche
                 return;
             // The order property without VAT offers only properties whose unit value excludes VAT;
             // the VAT-inclusive one below offers only VAT-included ones.
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.IvaEscluso));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.NonIvato));
         }
 
         private void ProprietaOrdineIvato_BrowserFilter(BrowserFilterArg filters)
         {
             if (this.Entity == null)
                 return;
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.IvaInclusa));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.Ivato));
         }
 
         /// <summary>
@@ -1466,7 +1466,7 @@ namespace Pellarex.Anagrafiche
             {
                 // NonGestito clears both the account and the causale. TuttiGliAcquisti keeps the
                 // account but clears the causale, which is locked in that mode.
-                case TipoGestioneSplitPayment.NonGestito:
+                case TipoGestioneSplitPayment.Nessuna:
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.CodContoSplitPayment = string.Empty;
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.CausaleContabileSplitPayment = string.Empty;
                     break;
@@ -1488,7 +1488,7 @@ namespace Pellarex.Anagrafiche
             {
                 // NonGestito clears the passive account and causale. TuttiGliAcquisti keeps the
                 // account and clears only the causale.
-                case TipoGestioneSplitPayment.NonGestito:
+                case TipoGestioneSplitPayment.Nessuna:
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.ContoDebitoFornitoreSplitPayment = string.Empty;
                     ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.CausaleContabileSplitPaymentPassivo = string.Empty;
                     break;
@@ -1524,7 +1524,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void AbilitaSplitPaymentAttivo()
         {
-            this.ContoCreditoClienteSplitPayment.IsReadOnly = ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.GestioneSplitPayment == TipoGestioneSplitPayment.NonGestito;
+            this.ContoCreditoClienteSplitPayment.IsReadOnly = ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.GestioneSplitPayment == TipoGestioneSplitPayment.Nessuna;
             this.CausaliContabiliSplitPayment.IsReadOnly = ((ParametriAziendaEntity)this.Entity).AltriDatiParametriAzienda.GestioneSplitPayment != TipoGestioneSplitPayment.SoloGiroConto;
         }
 

@@ -334,7 +334,7 @@ namespace Pellarex.Servizi
 				case ColumnModificheMassive.TipoArticoloProduzione:
 					// The provenance chosen earlier may not suit the new production type. It is
 					// reset, and the list of allowed values is rebuilt for the new type.
-					riga.Provenienza = TipoProvenienza.Sconosciuto;
+					riga.Provenienza = TipoProvenienza.Nessuno;
 					AbilitaProvenienzaETipoValorizzazione(riga.TipoArticoloProduzione);
 					break;
 				case ColumnModificheMassive.TipoFabbisognoAcquisto:
@@ -613,14 +613,14 @@ namespace Pellarex.Servizi
 			// accepts revenue or all.
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 		}
 
 		private void Righe_CentroDiCostoRicavi_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ricavi));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 		}
 
 		private void Righe_CodSottoCDCAcq_BrowserFilter(BrowserFilterArg arg)

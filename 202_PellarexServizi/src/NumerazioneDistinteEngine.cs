@@ -35,7 +35,7 @@ namespace Pellarex.Servizi
                     this.mTipoDocumento = TipologiaDocumento.DistintaIncassi;
                     break;
                 case "NumerazioneDistinteAnticipi":
-                    this.mTipoDocumento = TipologiaDocumento.Anticipo;
+                    this.mTipoDocumento = TipologiaDocumento.DistintaAnticipi;
                     break;
 
                 default:

@@ -407,6 +407,8 @@ namespace Pellarex.EstroAF
                     return DataApplicazione.AddDays(-1);
                 case DynamicDateValues.Tomorrow:
                     return DataApplicazione.AddDays(1);
+                case DynamicDateValues.FirstDayOfLastMonth:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(-1);
             }
             return DBHelper.NullDateValue;
         }
