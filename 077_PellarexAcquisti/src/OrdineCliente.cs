@@ -18,6 +18,12 @@ namespace Pellarex.Acquisti
         public override string SchemaName => "EDI";
 
         public override string DbView => "OrdCli";
+
+        [DataMember]
+        public bool InAttesaConfermaFornitore { get; set; }
+
+        [DataMember]
+        public bool ConfermatoFornitore { get; set; }
         
         /// <summary>
         /// Nullable, so the filter can be left without a value.
