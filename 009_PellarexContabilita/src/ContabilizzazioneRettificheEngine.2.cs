@@ -127,9 +127,9 @@ namespace Pellarex.Contabilita
 				this.mEntityApertura.Divisa = CurrentUserContext.DivisaBase(mCurrentUserContext);
 				this.mEntityApertura.Commento = this.Entity.CommentoApertura;
 
-				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNota,
+				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 					this.Entity.DataRegistrazioneApertura,
-					TipoFamigliaDocumento.Contabilita,
+					TipoFamigliaDocumento.Contabile,
 					TipoRegistro.Vendite,
 					this.Entity.SezionaleApertura);
 
@@ -191,15 +191,15 @@ namespace Pellarex.Contabilita
 
 					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.Rettifica,
 						this.Entity.DataRegistrazioneChiusura,
-						TipoFamigliaDocumento.Contabilita,
+						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,
 						this.Entity.SezionaleChiusura);
 				}
 				else
 				{
-					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNota,
+					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 						this.Entity.DataRegistrazioneChiusura,
-						TipoFamigliaDocumento.Contabilita,
+						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,
 						this.Entity.SezionaleChiusura);
 				}

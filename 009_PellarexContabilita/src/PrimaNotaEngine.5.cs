@@ -168,7 +168,7 @@ namespace Pellarex.Contabilita
             sqlQuery.Append("UPDATE ");
             // Only active-family types go to ATTDocTeste. Every other family is routed to
             // PASDocTeste.
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoCollegato) == TipoFamigliaDocumento.Attivo)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoCollegato) == TipoFamigliaDocumento.CicloAttivo)
             {
                 sqlQuery.Append("ATTDocTeste ");
             }
@@ -233,7 +233,7 @@ namespace Pellarex.Contabilita
 
             // Defaults the linked document type to the entry's own type before the steps that
             // follow run.
-            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.NonSpecificato)
+            if (Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno)
             {
                 Entity.TipoDocumentoCollegato = Entity.TipoDocumento;
             }

@@ -907,7 +907,7 @@ namespace Pellarex.Common
 
             rigaBase.IsRigaDiMagazzino = rigaDocumentoBaseResult.IsRigaDiMagazzino;
 
-            if (rigaBase.TipoRiga != TipoRigaDocumento.Descrittiva && CausaleMagazzinoEDI != null)
+            if (rigaBase.TipoRiga != TipoRigaDocumento.Nota && CausaleMagazzinoEDI != null)
             {
                 // Runs before the deposit assignment below, so the result's Deposito1 replaces any
                 // deposit the causale filled in.
@@ -1440,7 +1440,7 @@ namespace Pellarex.Common
         /// <param name="riga"></param>
         public virtual void AggiungiDettagli(RigaDocumentoBase riga)
         {
-            if (riga.TipoRiga != TipoRigaDocumento.Descrittiva)
+            if (riga.TipoRiga != TipoRigaDocumento.Nota)
             {
                 if (riga.GestitoMatricole)
                 {

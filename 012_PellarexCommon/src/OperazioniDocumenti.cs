@@ -107,7 +107,7 @@ namespace Pellarex.Common
 		{
 			// An Undefined document type leaves the instance untouched. Neither list is cleared
 			// here, so entries from earlier calls stay until a rule removes them.
-			if (paramEntity.TipoDocumento != TipologiaDocumento.Undefined)
+			if (paramEntity.TipoDocumento != TipologiaDocumento.Nessuno)
 			{
 				// The license state is read again on every call, so a change in enabled modules
 				// takes effect on the next evaluation.
@@ -158,7 +158,7 @@ namespace Pellarex.Common
 		/// <param name="paramEntity">Contiene le proprietà da impostare</param>
 		public virtual void SetDefaultOperazioni(OperazioniDocumentiParamEntity paramEntity)
 		{
-			if (paramEntity.TipoDocumento == TipologiaDocumento.Undefined)
+			if (paramEntity.TipoDocumento == TipologiaDocumento.Nessuno)
 				return;
 			ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Amministrazione);
 			ModuloMagazzinoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino);
@@ -240,11 +240,11 @@ namespace Pellarex.Common
 					ReadOnlyValues.Remove("NumeraDocumento");
 				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo || paramEntity.TipoDocumento == TipologiaDocumento.FatturaAutomezzoMancante)
 					ReadOnlyValues.Add("StampaSchedaTrasporto");
-				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+				if (paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInterno || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaConsumoInternoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaReso || paramEntity.TipoDocumento == TipologiaDocumento.BollaUscitaResoTrasp || paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 				{
 					// With OrdineQuadro set, an Ordine keeps RegistraDocumento locked; every other
 					// type in this group gets it unlocked.
-					if (paramEntity.TipoDocumento != TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else if (paramEntity.OrdineQuadro)
 						ReadOnlyValues.Add("RegistraDocumento");
@@ -257,7 +257,7 @@ namespace Pellarex.Common
 						ReadOnlyValues.Remove("StampaSchedaTrasporto");
 					else
 						ReadOnlyValues.Add("StampaSchedaTrasporto");
-					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto || paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 						ReadOnlyValues.Add("RegistraMagazzino");
 				}
 				else
@@ -292,7 +292,7 @@ namespace Pellarex.Common
 			if (paramEntity.FromOperazioniDifferite && UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloPassivo)
 				switch (paramEntity.TipoDocumento)
 				{
-					case TipologiaDocumento.OrdineAcquisto:
+					case TipologiaDocumento.OrdineAFornitore:
 					case TipologiaDocumento.FatturaDaRicevereDaEEDaTerzisti:
 						ReadOnlyValues.Remove("NumeraDocumento");
 						ReadOnlyValues.Add("RegistraMagazzino");
@@ -322,7 +322,7 @@ namespace Pellarex.Common
 			{
 				if (UtilityGestionale.TipoFamiglia(paramEntity.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo)
 				{
-					if (paramEntity.TipoDocumento == TipologiaDocumento.Ordine)
+					if (paramEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
 					{
 						ReadOnlyValues.Add("RegistraMagazzino");
 						if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
@@ -375,13 +375,13 @@ namespace Pellarex.Common
 			}
 			switch (paramEntity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					if (paramEntity.NumeraDocumento && !paramEntity.OrdineQuadro)
 						ReadOnlyValues.Remove("RegistraDocumento");
 					else
 						ReadOnlyValues.Add("RegistraDocumento");
 					break;
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
@@ -467,11 +467,11 @@ namespace Pellarex.Common
 			}
 			switch (paramEntity.TipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 				case TipologiaDocumento.BollaUscitaConsumoInterno:
 				case TipologiaDocumento.BollaUscitaAutomezzo:
 				case TipologiaDocumento.BollaUscitaReso:
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.BollaUscitaConsumoInternoTrasp:
 				case TipologiaDocumento.BollaUscitaAutomezzoTrasp:
 				case TipologiaDocumento.BollaUscitaResoTrasp:
@@ -629,7 +629,7 @@ namespace Pellarex.Common
 					HiddenValues.Add("RegistraMagazzino");
 					HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					// With OrdineQuadro set, RegistraDocumento is hidden, matching the locks
 					// ImpostaFlag and ImpostaNumeraDocumento set for the same case.
 					if (paramEntity.OrdineQuadro)
@@ -637,7 +637,7 @@ namespace Pellarex.Common
 					HiddenValues.Add("RegistraMagazzino");
 					HiddenValues.Add("AggiornaValoriMagazzino");
 					break;
-				case TipologiaDocumento.OrdineAcquisto:
+				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.OrdineImportazione:
 					HiddenValues.Add("RegistraMagazzino");
 					HiddenValues.Add("AggiornaValoriMagazzino");

@@ -91,7 +91,7 @@ namespace Pellarex.Acquisti
 
             // A new supplier quote request takes its offer status from the issue default of the
             // document properties, not from the source.
-            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 ((RichiestaDiOffertaFornitoreEntity)Entity).CodaOfferta.IdStatoOfferta = ((RichiestaDiOffertaFornitoreEntity)Entity).ProprietaEDI.StatoOffertaEmissione;
 
             // Fixed-asset codes are cleared on every row, so the copy does not refer to the
@@ -108,7 +108,7 @@ namespace Pellarex.Acquisti
         {
             base.ReadFromTemplate(templateName);
 
-            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore)
             {
                 // Only the "Base" template reloads the document properties. Only quote requests
                 // and supplier orders among these types also reload numbering.
@@ -117,7 +117,7 @@ namespace Pellarex.Acquisti
                     ProprietaDocumentoOperativo p = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, Entity.TipoFamiglia, Entity.CodiceProprieta);
                     Entity.SetProprieta(p, true);
 
-                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                     {
                         NumerazioneDocumento n = GetNumerazioneDocumento();
                         Entity.SetNumerazioneDocumento(n, true, true);
@@ -194,7 +194,7 @@ namespace Pellarex.Acquisti
             if (LicenseHelper.IsEnabled(ModuliGestionali.AvanzamentoFasiProduzione) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
             {
                 // Controlla se contiene righe che generano avanzamento di lavorazione
-                if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.OrdineFornitoreLavorazione).Count() > 0)
+                if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione).Count() > 0)
                 {
                     // Progress entries are produced only when both production progress and
                     // subcontracting modules are licensed, the document is a received DDT, and it
@@ -353,7 +353,7 @@ namespace Pellarex.Acquisti
             // the document is created.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreLavorazione)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     LeggiImpostazioniMateriePrime();
                 }
@@ -388,7 +388,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreLavorazione)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
                 {
                     LeggiImpostazioniMateriePrime();
                 }
@@ -412,7 +412,7 @@ namespace Pellarex.Acquisti
             // Rows whose VAT rate has a non-deductible percentage get both the non-deductible and
             // the cost part recomputed, in document and base currency. The next loop recomputes
             // only the cost part for the other rows.
-            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Commento
+            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Nota
                                                                 && a.righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno
                                                                 && a.aliquota.AliquotaIndetraibile != 0).Select(a => a.righeDocumento))
             {
@@ -427,7 +427,7 @@ namespace Pellarex.Acquisti
 
             // Rows with no match in the rate list are skipped by the join and keep their stored
             // values.
-            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Commento
+            foreach (RigaDocumentoAcquisto riga in q.Where(a => a.righeDocumento.TipoRiga != TipoRigaDocumento.Nota
                                                                 && a.righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno
                                                                 && a.aliquota.AliquotaIndetraibile == 0).Select(a => a.righeDocumento))
             {
@@ -504,7 +504,7 @@ namespace Pellarex.Acquisti
                     messageList.Add(new MessageItem("Esiste un altro Documento registrato in data {0} con il Numero Documento {1} e Data Documento {2}", -1, "NumeroDocumento", MessageType.Error, duplicatoDocumento.DataRegistrazione.ToString(formatInfo), duplicatoDocumento.NumeroDocumento, duplicatoDocumento.DataDocumento.ToString(formatInfo)));
                 }
             }
-            else if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+            else if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
             {
                 // Orders and quote requests are checked only when a number is set and warnings are
                 // on.
@@ -522,7 +522,7 @@ namespace Pellarex.Acquisti
             bool controlloScadenze = true;
 
             // Supplier e-credit notes and purchase requests are exempt from the due-date checks.
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronicaFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
             {
                 controlloScadenze = false;
             }
@@ -546,9 +546,9 @@ namespace Pellarex.Acquisti
 
             // Controlli relativi alla lettera di intenti
             if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
-                Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore ||
-                Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica ||
-                Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica ||
+                Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
+                Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
+                Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
                 Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 ||
                 Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA11)
             {
@@ -559,7 +559,7 @@ namespace Pellarex.Acquisti
                 }
             }
 
-            if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(r => r.TipoRiga == TipoRigaDocumento.ArticoloOmaggio).Count() > 0 && !Entity.Impostazioni.AddebitaIvaSuOmaggi && Entity.IsDocumentoSplitPayment)
+            if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(r => r.TipoRiga == TipoRigaDocumento.Omaggio).Count() > 0 && !Entity.Impostazioni.AddebitaIvaSuOmaggi && Entity.IsDocumentoSplitPayment)
             {
                 messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment contenente righe di omaggio ma senza addebito IVA su omaggi", -1, MessageType.Warning));
             }
@@ -584,7 +584,7 @@ namespace Pellarex.Acquisti
 
             if (Entity.GeneraAutofattura)
             {
-                if (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().ToList().Exists(r => r.TipoRiga == TipoRigaDocumento.Articolo || r.TipoRiga == TipoRigaDocumento.MaterialeCollegato || r.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || r.TipoRiga == TipoRigaDocumento.QtaDocumento))
+                if (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().ToList().Exists(r => r.TipoRiga == TipoRigaDocumento.Articolo || r.TipoRiga == TipoRigaDocumento.MaterialeCollegato || r.TipoRiga == TipoRigaDocumento.Omaggio || r.TipoRiga == TipoRigaDocumento.QtaDocumento))
                 {
                     messageList.Add(new MessageItem("Il documento genererà autofattura ma esistono righe di tipo beni", -1, MessageType.Error));
                 }
@@ -628,7 +628,7 @@ namespace Pellarex.Acquisti
                 CheckCompilazioneParcella(messageList);
             }
 
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 CheckFatturazioneElettronica(messageList);
             }
@@ -699,15 +699,15 @@ namespace Pellarex.Acquisti
 
             bool dataPrevDefinita = false;
 
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore && Entity.ProprietaEDI.ControlloDataConsegna)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && Entity.ProprietaEDI.ControlloDataConsegna)
             {
                 RowValidations validationRules = new RowValidations();
 
                 // For supplier orders with delivery-date checking, goods and service rows need a
                 // requested delivery date.
-                validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaRichiesta), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna Richiesta non è stata valorizzata.", -1, MessageType.Error, pos) });
+                validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaRichiesta), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna Richiesta non è stata valorizzata.", -1, MessageType.Error, pos) });
                 if (!DBHelper.IsNullDate(Entity.DataPresConsConfermata) & dataPrevDefinita)
-                    validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna non è stata valorizzata.", -1, MessageType.Error, pos) });
+                    validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna non è stata valorizzata.", -1, MessageType.Error, pos) });
 
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().CheckValidationRules(validationRules, messageList);
 
@@ -727,14 +727,14 @@ namespace Pellarex.Acquisti
                 // zero-cost, missing-percentage and civil-depreciation checks are always errors.
                 MessageType messageType = MessageType.Error;
 
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                 {
                     messageType = MessageType.Warning;
                 }
 
                 // On e-credit notes asset movements are not generated, so the user is told to post
                 // them manually.
-                if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && costiAccessoriCespiti.Count() > 0)
+                if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && costiAccessoriCespiti.Count() > 0)
                 {
                     messageList.Add(new MessageItem("Attenzione: sono presenti righe con indicato un cespite. La movimentazione cespite per tali righe andrà effettuata manualmente. ", -1, messageType));
                 }
@@ -859,7 +859,7 @@ namespace Pellarex.Acquisti
             // e-invoices and e-credit notes.
             if (Entity.GestioneAttivitaSeparate == false)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                 {
                     //Controllo Iva al margine metodo globale
                     if (Entity.SezionaleAlMargine)
@@ -908,11 +908,11 @@ namespace Pellarex.Acquisti
 
         protected virtual void AggiornaRighePF(Enum.Segno segno, DataDB db)
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
                 // Only imported comment rows of a purchase invoice that evade a received DDT with
                 // a positive quantity move the linked closed quantities.
-                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Commento && a.RigaImportata))
+                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.RigaImportata))
                 {
                     Pellarex.Common.RigaDettaglioEvasioneCommon rigaDettaglioEvasioneDocCollegato = Entity.DettaglioEvasione.Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga)
                                                                                                                               .FirstOrDefault();
@@ -987,14 +987,14 @@ namespace Pellarex.Acquisti
 
                 if (classeQualificazioneFornitore.IsValid)
                 {
-                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                     {
                         if (!classeQualificazioneFornitore.AmmetteOrdini)
                         {
                             messageList.Add(new MessageItem("Il fornitore ha una classe di qualificazione che non permette l'emissione di un ordine.", -1, MessageType.Warning));
                         }
                     }
-                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                     {
                         if (!classeQualificazioneFornitore.AmmetteRDO)
                         {
@@ -1009,7 +1009,7 @@ namespace Pellarex.Acquisti
         protected virtual void CheckRigheClasseQualificazione(MessageList messageList)
         {
             // Richiesta di acquisto
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita) && Entity.TipoDocumento == TipologiaDocumento.RichiestaAcquisto)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita) && Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
             {
                 // Purchase requests check the supplier set on each row.
                 foreach (RigaDocumentoRichiestaDiAcquisto rigaDocumento in Entity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>())
@@ -1033,7 +1033,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
                     Common.AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                     if (!string.IsNullOrWhiteSpace(anagraficaFornitore.CodClasseQualificazione))
@@ -1059,7 +1059,7 @@ namespace Pellarex.Acquisti
 
                                 if (classeQualificazioneFornitore.IsValid)
                                 {
-                                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
+                                    if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                                     {
                                         if (!classeQualificazioneFornitore.AmmetteRDO)
                                         {
@@ -1067,7 +1067,7 @@ namespace Pellarex.Acquisti
                                         }
                                     }
 
-                                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                                     {
                                         if (!classeQualificazioneFornitore.AmmetteOrdini)
                                         {
@@ -1083,7 +1083,7 @@ namespace Pellarex.Acquisti
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria))
+                if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && Entity.Accompagnatoria))
                 {
                     Common.AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                     foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo))
@@ -1167,7 +1167,7 @@ namespace Pellarex.Acquisti
 
             // Runs only for a supplier e-invoice whose first fictitious row links to a supplier
             // order. The type of that first row decides for the whole document.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronicaFornitore && tipoDocumentoCollegato == TipologiaDocumento.OrdineFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronicaFornitore && tipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore)
             {
                 StringBuilder sql = new StringBuilder();
 
@@ -1503,7 +1503,7 @@ namespace Pellarex.Acquisti
 
             // The link number and filtered-detail row are set only for a received DDT evading a
             // subcontracting order whose material causal loads stock.
-            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && tipoDocumentoCollegato == TipologiaDocumento.OrdineFornitoreLavorazione && GetFlagQtaDisponibileCausaleMaterialeOrdineLavorazioneCollegato(db, pars, nrDettaglio) == Enum.Segno.Positivo)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && tipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione && GetFlagQtaDisponibileCausaleMaterialeOrdineLavorazioneCollegato(db, pars, nrDettaglio) == Enum.Segno.Positivo)
             {
                 rigaClone.NrDettaglioMovimentazioneLink = rigaClone.NrDettaglioMovimentazione;
                 rigaClone.NrRigaDettaglioFiltrato = 1;
@@ -1649,9 +1649,9 @@ namespace Pellarex.Acquisti
             // supplier order) OR (non-accompanying invoice evading a received DDT). Adding
             // brackets in a different place changes which document pairs get redistributed.
             if ((Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
-               (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && Entity.Accompagnatoria)) &&
-               rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.OrdineFornitore ||
-               Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && !Entity.Accompagnatoria && rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto)
+               (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && Entity.Accompagnatoria)) &&
+               rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore ||
+               Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && !Entity.Accompagnatoria && rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto)
             {
                 DataParameters pars = new DataParameters();
                 pars.Add(new DataParameter("IdDocLink", DataType.Int, rigaDettEvasioneOriginale.IdDocumentoCollegato));
@@ -1866,7 +1866,7 @@ namespace Pellarex.Acquisti
 
             // Orders and received DDTs have no accounting causal, so their amount always counts as
             // positive. For the other types a missing causal skips the whole check silently.
-            if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
+            if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
             {
                 SegnoIVA = Pellarex.Enum.Segno.Positivo;
             }
@@ -1889,7 +1889,7 @@ namespace Pellarex.Acquisti
             // list drop out of the join.
             totalePlafond = (from righeDocumento in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>()
                              join aliquota in Entity.CastellettoIvaEDI.GetAliquoteIva.Cast<AliquotaIva>() on righeDocumento.Iva equals aliquota.Iva
-                             where righeDocumento.TipoRiga != TipoRigaDocumento.Commento
+                             where righeDocumento.TipoRiga != TipoRigaDocumento.Nota
                                 && righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno
                                 && aliquota.PlafondSuAcquisti
                              select righeDocumento.Imponibile).Sum() * (decimal)SegnoIVA;
@@ -1925,7 +1925,7 @@ namespace Pellarex.Acquisti
 
             // Only accounting types report missing VAT parameters. For orders and DDTs, missing
             // parameters or zero availability silently zero the amount and end the check.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA11)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA10 || Entity.TipoDocumento == TipologiaDocumento.RegistrazioniA11)
             {
                 if (!parametriIvaAttivitaPlafond.IsValid)
                 {
@@ -2002,7 +2002,7 @@ namespace Pellarex.Acquisti
             if (!Entity.WarningOff && Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore && Entity.Impostazioni.IsPercipiente)
             {
                 //Controlli sulla prima nota
-                if ((Entity.DocumentoContabile && Entity.TipoScadenzaCollegata == Enum.TipoRata.RateDominante) || (!Entity.DocumentoContabile && Entity.TipoDocumento != TipologiaDocumento.RichiestaOffertaFornitore))
+                if ((Entity.DocumentoContabile && Entity.TipoScadenzaCollegata == Enum.TipoRata.RateDominante) || (!Entity.DocumentoContabile && Entity.TipoDocumento != TipologiaDocumento.RichiestaDiOffertaFornitore))
                 {
                     // With no loaded parcel and no parcel id, compilation is required. With only
                     // an id, the parcel is loaded before comparing totals.
@@ -2031,7 +2031,7 @@ namespace Pellarex.Acquisti
         private void CheckFatturazioneElettronica(MessageList messageList)
         {
             //Controlli Attivi Solo su fatture non da registrare pagamenti
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica || Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 // For this e-invoice document type, the supplier's ISO code must be "SM".
                 if (Entity.TipoDocumentoPA == "TD28")
@@ -2071,12 +2071,12 @@ namespace Pellarex.Acquisti
 
             // Credit notes with a negative XML total are not checked, and neither are zero-total
             // ones with a negative payment line.
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml < 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml < 0)
             {
                 return;
             }
 
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml == 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml == 0)
             {
                 if (Entity.RighePagamentoXML.FirstOrDefault(a => a.ImportoPagamento < 0) != null)
                 {
@@ -2128,12 +2128,12 @@ namespace Pellarex.Acquisti
             }
 
 
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml < 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml < 0)
             {
                 return;
             }
 
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml == 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml == 0)
             {
                 if (Entity.RigheIvaXML.FirstOrDefault(a => a.ImponibileImporto < 0) != null)
                 {
@@ -2212,7 +2212,7 @@ namespace Pellarex.Acquisti
 
         private void CheckQuadraturaTotaleDocumentoXml(MessageList messageList)
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaCreditoElettronica && Entity.TotaleDocumentoXml < 0)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta && Entity.TotaleDocumentoXml < 0)
             {
                 return;
             }
@@ -2228,7 +2228,7 @@ namespace Pellarex.Acquisti
         {
             // Causal 1 is the raw-material exit and causal 2 is the entry at the subcontractor.
             // Each causal's flags are copied only when the causal is valid.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.OrdineFornitoreLavorazione)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
             {
                 ParametriAziendaTerzisti parametriAziendaTerzisti = AlbeTorCommon.GetParametriAziendaTerzisti(AlbeTor);
                 ImpostazioniMateriePrime impostazioneMaterieprime = new ImpostazioniMateriePrime();
@@ -2349,7 +2349,7 @@ namespace Pellarex.Acquisti
                     // the received invoice or credit note card.
                     if (!Entity.Registrato)
                     {
-                        if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+                        if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                         {
                             dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), fileName, filebytes, false, FeAttachmentType.Xml, false);
                         }
@@ -2375,7 +2375,7 @@ namespace Pellarex.Acquisti
             byte[] fileByte = Encoding.UTF8.GetBytes(contenuto);
             if (!Entity.Registrato)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                 {
                     dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.File, false);
                 }
@@ -2419,7 +2419,7 @@ namespace Pellarex.Acquisti
             // details is handled once, not once per detail. Only detail 1 and subcontracting-order
             // links are considered.
             return (from a in Entity.DettaglioEvasione.OfType<RigaDettaglioEvasioneCommon>()
-                    where a.IdDocumento == rigaDocumentoDDTRicevuto.IdDocumento && a.IdRiga == rigaDocumentoDDTRicevuto.IdRiga && a.NrDettaglio == 1 && a.TipoDocumentoCollegato == TipologiaDocumento.OrdineFornitoreLavorazione
+                    where a.IdDocumento == rigaDocumentoDDTRicevuto.IdDocumento && a.IdRiga == rigaDocumentoDDTRicevuto.IdRiga && a.NrDettaglio == 1 && a.TipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione
                     group a by new { a.TipoDocumentoCollegato, a.IdDocumentoCollegato, a.IdRigaDocumentoCollegato } into b
                     select new RigaDettaglioEvasioneCommon
                     {
@@ -2484,14 +2484,14 @@ namespace Pellarex.Acquisti
         {
             DataParameters retPars = new DataParameters();
             // Any type other than FatturaElettronica is keyed as NotaCreditoElettronica.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
-                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaElettronica));
+                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaRicevuta));
                 retPars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             }
             else
             {
-                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoElettronica));
+                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaDiCreditoRicevuta));
                 retPars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             }
 
@@ -2539,7 +2539,7 @@ namespace Pellarex.Acquisti
                             Entity.RegistrazioniModificate.Clear();
 
                             // Ciclo sulle righe del documento di tipo articolo
-                            foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio))
+                            foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.Omaggio))
                             {
                                 RegistrazioniMargineGlobale rigaRegistrazione = new RegistrazioniMargineGlobale();
 

@@ -9,10 +9,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using static Pellarex.EstroAF.GenericExtensions;
 using Pellarex.Acquisti;
-using static Pellarex.Common.UtilityGestionale.GestioneLottiDataLayer;
 using static Pellarex.Common.ProdottiArticoli;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -29,8 +28,8 @@ namespace Pellarex.Operativi
             {
                 case TipologiaDocumento.Preventivo:
                 case TipologiaDocumento.PreventivoAcquisto:
-                case TipologiaDocumento.Ordine:
-                case TipologiaDocumento.OrdineDiAcquisto:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.OrdineAFornitoreInterno:
                 case TipologiaDocumento.OrdineInterno:
                 case TipologiaDocumento.ChiusuraAttivitaOrdini:
@@ -48,14 +47,14 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.RicevutaFiscale:
-                case TipologiaDocumento.ScontrinoFiscale:
-                case TipologiaDocumento.FatturaDiVendita:
-                case TipologiaDocumento.FatturaDiAcquisto:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.Scontrini:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.PrefatturaDiVendita:
                 case TipologiaDocumento.PrefatturaDiAcquisto:
-                case TipologiaDocumento.NotaDiAccreditoFornitore:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NotaDiAddebitoFornitore:
                 case TipologiaDocumento.FatturaPrenotata:
                 case TipologiaDocumento.ChiusuraAttivitaBolle:
@@ -72,7 +71,7 @@ namespace Pellarex.Operativi
             // Only normal lines of a promotion qualify, and only when the quantity reaches at
             // least one full promotion block.
             if (mEntityInstance.PrezziProdotto.Dettaglio.TipoPromozione == TipoPromozione.Promozione
-                && mEntityInstance.TipoRiga == TipoRigaDocumento.Normale
+                && mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo
                 && mEntityInstance.Quantita >= mEntityInstance.PrezziProdotto.Dettaglio.PromozioneQuantitaTotale
                 )
             {
@@ -131,7 +130,7 @@ namespace Pellarex.Operativi
                 // mNoScontoSuOmaggio is set.
                 if (mParametriAziendaConti != null && mParametriAziendaConti.PromozioniScontoMerce)
                 {
-                    entityPromozione.TipoRiga = TipoRigaDocumento.Normale;
+                    entityPromozione.TipoRiga = TipoRigaDocumento.Articolo;
                     entityPromozione.PrezziProdotto.Sconto1 = 100;
                     entityPromozione.PrezziProdotto.Sconto2 = decimal.Zero;
                     entityPromozione.PrezziProdotto.Sconto3 = decimal.Zero;
@@ -440,7 +439,7 @@ namespace Pellarex.Operativi
                         // On purchase orders and purchase quotes no price lookup is done,
                         // prezziScontiProdotto stays null and the line keeps the prices it already
                         // had.
-                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDiAcquisto &&
+                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                         {
                             if (mAliquotaIva == null && !string.IsNullOrWhiteSpace(mEntityInstance.Iva))

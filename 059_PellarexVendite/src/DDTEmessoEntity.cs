@@ -44,7 +44,7 @@ namespace Pellarex.Vendite
         [Column(Name = "TipoDocumento")]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.DDT; }
+            get { return TipologiaDocumento.DDTEmesso; }
         }
 
 
@@ -57,7 +57,7 @@ namespace Pellarex.Vendite
 
         public override TipoFamigliaDocumento TipoFamiglia
         {
-            get { return TipoFamigliaDocumento.Vendite; }
+            get { return TipoFamigliaDocumento.CicloAttivo; }
         }
 
         /// <summary>

@@ -810,13 +810,13 @@ namespace Pellarex.Vendite
 					return "POFV";
 				case Enum.TipologiaDocumento.OrdineImpegnativo:
 					return "PORD";
-				case Enum.TipologiaDocumento.Ddt:
+				case Enum.TipologiaDocumento.DDTEmesso:
 					return "PDDT";
 				case Enum.TipologiaDocumento.Distinta:
 					return "PDTF";
-				case Enum.TipologiaDocumento.Fattura:
+				case Enum.TipologiaDocumento.FatturaEmessa:
 					return "PFEM";
-				case Enum.TipologiaDocumento.NotaDiCredito:
+				case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
 					return "PNCE";
 				case Enum.TipologiaDocumento.RicevutaFiscale:
 					return "PRCF";
@@ -918,25 +918,25 @@ namespace Pellarex.Vendite
 
 				// Each of the four e-invoice references needs a number when its type is set. Type
 				// ND means the reference is unused.
-				if (this.CodaPA.RiferimentoTipoDocumento != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento))
 						messageList.Add(new MessageItem("Inserire il Primo Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento", MessageType.Error));
 				}
 
-				if (this.CodaPA.RiferimentoTipoDocumento2 != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento2 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento2))
 						messageList.Add(new MessageItem("Inserire il Secondo Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento2", MessageType.Error));
 				}
 
-				if (this.CodaPA.RiferimentoTipoDocumento3 != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento3 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento3))
 						messageList.Add(new MessageItem("Inserire il Terzo Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento3", MessageType.Error));
 				}
 
-				if (this.CodaPA.RiferimentoTipoDocumento4 != Enum.TipoRiferimentoFatturaElettronica.ND)
+				if (this.CodaPA.RiferimentoTipoDocumento4 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 				{
 					if (string.IsNullOrWhiteSpace(this.CodaPA.RiferimentoNumeroDocumento4))
 						messageList.Add(new MessageItem("Inserire il Quarto Numero Documento relativo ai Riferimenti Fatturazione Elettronica", -1, "RiferimentoNumeroDocumento4", MessageType.Error));
@@ -1200,7 +1200,7 @@ namespace Pellarex.Vendite
 					   on rigaDoc.IdRiga equals evasione.IdRiga
 					   where evasione.IdRigaDocumentoCollegato != 0 &&
 						((evasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.OrdineImpegnativo && fidoCliente.IncludiOrdiniDaEvadere) ||
-						(evasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.Ddt && fidoCliente.IncludiDDTDaFatturare))
+						(evasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.DDTEmesso && fidoCliente.IncludiDDTDaFatturare))
 					   select new
 					   {
 						   riga = rigaDoc,
@@ -1910,9 +1910,9 @@ namespace Pellarex.Vendite
 
 						// Invoices and credit notes reference the customer itself. Warehouse
 						// documents reference the linked billing record.
-						if (this.TipoDocumento == Enum.TipologiaDocumento.Fattura ||
+						if (this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa ||
 							this.TipoDocumento == Enum.TipologiaDocumento.FatturaPerPrepagati ||
-							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito ||
+							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati)
 						{
 							// Documenti di fatturazione
@@ -2024,7 +2024,7 @@ namespace Pellarex.Vendite
 			if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.IVAAlMargine) &&
 				(!GestioneAttivitaSeparate))
 			{
-				if ((this.TipoDocumento == Enum.TipologiaDocumento.Fattura || this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito))
+				if ((this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa))
 				{
 					this.SezionaleAlMargine = sezionale.RegIvaMargineGlobale;
 				}
@@ -2037,7 +2037,7 @@ namespace Pellarex.Vendite
 			base.SetCausaleMagazzinoTesta(causaleMagazzino, applicaDefault);
 
 			// A DDT takes SegueFattura from the warehouse cause only when defaults are applied.
-			if (this.TipoDocumento == Enum.TipologiaDocumento.Ddt && applicaDefault)
+			if (this.TipoDocumento == Enum.TipologiaDocumento.DDTEmesso && applicaDefault)
 				this.SegueFattura = this.CausaleMagazzinoEDI.SegueFattura;
 		}
 

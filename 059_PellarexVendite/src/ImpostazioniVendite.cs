@@ -17,7 +17,7 @@ namespace Pellarex.Vendite
     /// IV23 are the wire contract.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class ImpostazioniVendite : Impostazioni
+    public class ImpostazioniVendite : Pellarex.Operativi.Impostazioni
     {
         #region PROPERTY
 
@@ -159,7 +159,7 @@ namespace Pellarex.Vendite
             // SchedaVendita and PreventivoVendita never enable the credit-limit check, whatever
             // the licence says; other types follow the Fido module licence.
             if ((tipoDocumento == Pellarex.Enum.TipologiaDocumento.SchedaVendita) ||
-                (tipoDocumento == Pellarex.Enum.TipologiaDocumento.PreventivoVendita))
+                (tipoDocumento == Pellarex.Enum.TipologiaDocumento.Preventivo))
                 FidoAbilitato = false;
             else
                 FidoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Fido);

@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
         {
             // The origin is fixed. The getter always returns Offerta and the setter discards its
             // value, so neither assignments nor deserialized values change it.
-            get { return TipologiaDocumento.Offerta; }
+            get { return TipologiaDocumento.OffertaDiVendita; }
             set
             {
             }
@@ -103,7 +103,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.AnnoFatturaDa)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataPresuntaConsegnaDa
         {
             get { return mDataPresuntaConsegnaDa; }
@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
 
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.AnnoFatturaDa)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataPresuntaConsegnaA
         {
             get { return mDataPresuntaConsegnaA; }

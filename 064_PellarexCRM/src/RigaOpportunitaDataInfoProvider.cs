@@ -5,6 +5,7 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using System;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.CRM
 {
@@ -226,7 +227,7 @@ namespace Pellarex.CRM
 						break;
 				}
 
-				prezzi = AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, mRigaOpportunitaParamEntity.DataOpportunita, mRigaOpportunitaParamEntity.CodiceProprieta, mEntityInstance.Articolo, mEntityInstance.Quantita, mEntityInstance.UnitaMisura, mRigaOpportunitaParamEntity.Divisa, tipoAnag, mRigaOpportunitaParamEntity.IdAnagrafica, TipoFamigliaDocumento.Vendite, mEntityInstance.FattoreConversione, mRigaOpportunitaParamEntity.ValoreUnitarioIvato, mRigaOpportunitaParamEntity.Categoria);
+				prezzi = AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, mRigaOpportunitaParamEntity.DataOpportunita, mRigaOpportunitaParamEntity.CodiceProprieta, mEntityInstance.Articolo, mEntityInstance.Quantita, mEntityInstance.UnitaMisura, mRigaOpportunitaParamEntity.Divisa, tipoAnag, mRigaOpportunitaParamEntity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo, mEntityInstance.FattoreConversione, mRigaOpportunitaParamEntity.ValoreUnitarioIvato, mRigaOpportunitaParamEntity.Categoria);
 
 				// Marked valid so that CreateEDI goes on to the promotion step.
 				prezzi.IsValid = true;

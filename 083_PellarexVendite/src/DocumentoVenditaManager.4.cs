@@ -1,4 +1,3 @@
-using Validator = Pellarex.Common.Validator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -241,7 +240,7 @@ namespace Pellarex.Vendite
             var riga = this.RigheDocumento.CurrentItem;
             // Only these document types narrow the article lookup; any other type keeps the base
             // filter unchanged.
-            if(Entity.TipoDocumento == TipologiaDocumento.DDT ||
+            if(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaDDT ||
                     Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto ||
                     Entity.TipoDocumento == TipologiaDocumento.NonFiscale ||
@@ -266,7 +265,7 @@ namespace Pellarex.Vendite
                     arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoServizioPrepagato.PrepagatoInEntrata));
                     arg.Filters.Add(new Pellarex.EstroAF.DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.String, Operator.Equal, this.Entity.Divisa));
                 }
-                else if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno
+                else if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario
                     || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConsultivoRicorrenti)
                 {
                     if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))

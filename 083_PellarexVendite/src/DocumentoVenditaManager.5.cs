@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
 				paramEntity.RegistrazioniGenerate = new List<RigaRegistrazioneMargineGlobale>();
 				// Only normal, descriptive and note rows become margin entries. NumeroRiga counts
 				// the filtered rows from zero, not the row's own position in the document.
-				foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoVendita>().Where((a) => a.TipoRiga == TipoRigaDocumento.RigaNormale || a.TipoRiga == TipoRigaDocumento.RigaDescrittiva || a.TipoRiga == TipoRigaDocumento.RigaNota))
+				foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoVendita>().Where((a) => a.TipoRiga == TipoRigaDocumento.RigaNormale || a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Nota))
 				{
 					var item = new RigaRegistrazioneMargineGlobale();
 					item.Descrizione = riga.Descrizione;
@@ -99,7 +99,7 @@ namespace Pellarex.Vendite
 		{
 			if (!Entity.GestioneAttivitaSeparate)
 			{
-				if (Entity.TipoDocumento == TipologiaDocumento.Fattura || Entity.TipoDocumento == TipologiaDocumento.Ddt)
+				if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso)
 				{
 					// The exclusion can be chosen only on a margin-scheme register. Otherwise the
 					// flag is cleared and the exported goods cost is zeroed.
@@ -182,7 +182,7 @@ namespace Pellarex.Vendite
 		/// <summary>Abilito la combo dei riferimenti PA solo se ho un Riferimento Tipo Documento</summary>
 		private void AbilitaRiferimentiPA()
 		{
-			if (Entity.CodaPA.RiferimentoTipoDocumento != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA.IsReadOnly = false;
 			}
@@ -191,7 +191,7 @@ namespace Pellarex.Vendite
 				RiferimentiPA.IsReadOnly = true;
 			}
 
-			if (Entity.CodaPA.RiferimentoTipoDocumento2 != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento2 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA2.IsReadOnly = false;
 			}
@@ -200,7 +200,7 @@ namespace Pellarex.Vendite
 				RiferimentiPA2.IsReadOnly = true;
 			}
 
-			if (Entity.CodaPA.RiferimentoTipoDocumento3 != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento3 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA3.IsReadOnly = false;
 			}
@@ -209,7 +209,7 @@ namespace Pellarex.Vendite
 				RiferimentiPA3.IsReadOnly = true;
 			}
 
-			if (Entity.CodaPA.RiferimentoTipoDocumento4 != TipoDocumentoCodaPA.Nessuno)
+			if (Entity.CodaPA.RiferimentoTipoDocumento4 != TipoDocumentoPARiferimentoNormativo.Nessuno)
 			{
 				RiferimentiPA4.IsReadOnly = false;
 			}
@@ -245,7 +245,7 @@ namespace Pellarex.Vendite
 			// type, the value is kept and only locked.
 			if (Entity.IdAnagrafica != 0)
 			{
-				if (Entity.TipoDocumento == TipologiaDocumento.Ordine || Entity.TipoDocumento == TipologiaDocumento.Preventivo)
+				if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.Preventivo)
 				{
 					Opportunita.IsReadOnly = false;
 				}
@@ -283,7 +283,7 @@ namespace Pellarex.Vendite
 			// Needs both the Agents module licence and an agent on the document.
 			if (LicenseHelper.IsEnabled(ModuliGestionali.Agenti) && Entity.Agente != 0)
 			{
-				if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.RigaDescrittiva)
+				if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.Nota)
 
 				{
 					// Commissions are recalculated only when this row has no manually entered
@@ -326,7 +326,7 @@ namespace Pellarex.Vendite
 			param.RapportoPesoKG = Entity.Impostazioni.RapportoKGPeso;
 			if (Entity.Impostazioni.PercentualeEsenzioneConaiModificabile)
 			{
-				if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.RigaNota)
+				if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.Nota)
 				{
 					if (Entity.EntityState != CardEntityState.None)
 					{
@@ -352,7 +352,7 @@ namespace Pellarex.Vendite
 			DettaglioConaiEntity res;
 			// Same rule as the exemption percentage, but it does not depend on the
 			// PercentualeEsenzioneConaiModificabile setting.
-			if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.RigaNota)
+			if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.Nota)
 			{
 				if (Entity.EntityState != CardEntityState.None)
 				{

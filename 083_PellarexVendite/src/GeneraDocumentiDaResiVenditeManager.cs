@@ -187,13 +187,13 @@ namespace Pellarex.Vendite
             // Document types not listed here open no card.
             switch (selectedItem.TipoDocumentoEnum)
             {
-                case Enum.TipologiaDocumento.Nota_di_accredito_emessa:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessa:
                     ClientCommand.ShowCard("NoteAccreditoEmesse", selectedItem.IdDoc);
                     break;
-                case Enum.TipologiaDocumento.Nota_Accredito_Provvisoria:
+                case Enum.TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     ClientCommand.ShowCard("NoteAccreditoEmesseProvvisorie", selectedItem.IdDoc);
                     break;
-                case Enum.TipologiaDocumento.Ordine_Cliente:
+                case Enum.TipologiaDocumento.OrdineDaCliente:
                     ClientCommand.ShowCard("OrdiniCliente", selectedItem.IdDoc);
                     break;
                 case Enum.TipologiaDocumento.DDTRicevutoDaCliente:
@@ -288,7 +288,7 @@ namespace Pellarex.Vendite
             // register, are not value-only movements, have a non-zero FlagQtaDisponibile and are
             // not deposit-to-deposit.
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, (short)TipoControparte.Cliente));
-            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, (short)IncBollettario.Documento_Trasporto));
+            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, (short)Enum.TipoIncrementoBollettario.Vendite));
             arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));

@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
                         ImpostaReadOnlyValue();
                         // For customer orders, turning numbering off also clears
                         // EscludiGiaRegistrati.
-                        if (Entity.TipoDocumento == TipologiaDocumento.OrdineCliente && !Entity.NumerazioneDocumento)
+                        if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && !Entity.NumerazioneDocumento)
                         {
                             Entity.EscludiGiaRegistrati = false;
                         }
@@ -138,7 +138,7 @@ namespace Pellarex.Vendite
             ImpostaCombo();
             // The counterpart is only forced for the sales family. DocumentoEntrata switches to
             // suppliers and everything else to customers.
-            if(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.DocumentoEntrata)
                 {

@@ -121,13 +121,13 @@ namespace Pellarex.Common
             {
                 switch (mParametri.TipoRiga)
                 {
-                    case TipoRigaDocumento.NoteGenerali:
+                    case TipoRigaDocumento.Nota:
                     case TipoRigaDocumento.NoteMagazzino:
                     case TipoRigaDocumento.MerceSospesa:
                     case TipoRigaDocumento.RigaSpeseAccessorie:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiArticoli(AlbeTor, mParametri.Prodotto);
                         break;
-                    case TipoRigaDocumento.Servizi:
+                    case TipoRigaDocumento.Servizio:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiServizi(AlbeTor, mParametri.Prodotto);
                         break;
                     case TipoRigaDocumento.Cespite:
@@ -294,7 +294,7 @@ namespace Pellarex.Common
             if (mProdottiOperativi.IsValid)
             {
                 if ((mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno
-                     && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
+                     && (mParametri.TipoRiga != TipoRigaDocumento.Nota
                          || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                     || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.Nessuno
                         && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
@@ -384,7 +384,7 @@ namespace Pellarex.Common
                 if (mParametri.TipoRiga != TipoRigaDocumento.Cespite)
                 {
                     if ((mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno
-                         && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
+                         && (mParametri.TipoRiga != TipoRigaDocumento.Nota
                              || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                         || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
                             && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))

@@ -169,7 +169,7 @@ namespace Pellarex.Trasporti
                     TipoAnagraficaOperativa tipoControparte = TipoAnagraficaOperativa.Fornitore;
                     switch (Entity.Source)
                     {
-                        case TipologiaDocumento.ORDFOR:
+                        case TipologiaDocumento.OrdineAFornitore:
                         case TipologiaDocumento.DICCLI:
                         case TipologiaDocumento.IMPEGNATO:
                             break;
@@ -177,7 +177,7 @@ namespace Pellarex.Trasporti
                             break;
                     }
 
-                    if (tipoControparte != TipoAnagraficaOperativa.Fornitore && Entity.Destination != TipologiaDocumento.ORDFOR)
+                    if (tipoControparte != TipoAnagraficaOperativa.Fornitore && Entity.Destination != TipologiaDocumento.OrdineAFornitore)
                     {
                         if (Entity.Controparte > 0)
                         {
@@ -189,12 +189,12 @@ namespace Pellarex.Trasporti
                             }
                             else
                             {
-                                Entity.PosizioneNote = TipoPosizioneNote.NESSUNAPARTE;
+                                Entity.PosizioneNote = TipoPosizioneNote.Nessuna;
                             }
                         }
                         else
                         {
-                            Entity.PosizioneNote = TipoPosizioneNote.NESSUNAPARTE;
+                            Entity.PosizioneNote = TipoPosizioneNote.Nessuna;
                         }
                     }
                     break;
@@ -268,7 +268,7 @@ namespace Pellarex.Trasporti
             RigaImportatoreFornitore currentRow = arg.CurrentItem as RigaImportatoreFornitore;
             // Comment rows carry no quantity, so editing QtaDaEvadere on them is cancelled with a
             // message.
-            if (currentRow.Field<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.COMMENTO &&
+            if (currentRow.Field<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Nota &&
             arg.Property == "QtaDaEvadere")
             {
                 TextItem message = new TextItem("Campo non editabile");
@@ -307,7 +307,7 @@ namespace Pellarex.Trasporti
                 CodDivisa.IsReadOnly = true;
             }
             // Only source ORDFOR switches the counterparty lookup to the supplier registry.
-            if (Entity.Source == TipologiaDocumento.ORDFOR)
+            if (Entity.Source == TipologiaDocumento.OrdineAFornitore)
             {
                 Controparte.ViewName = "AnagraficaFornitori";
             }
@@ -503,7 +503,7 @@ namespace Pellarex.Trasporti
                 righeCount.RigaLinkDoc = rigaDettaglioEvasione.First().IdRiga;
                 // Comment rows get no packages, weights or amounts here. Whatever CreateRow gave
                 // them is what gets added to the totals below.
-                if (righeCount.TipoRiga != TipoRigaDocumento.COMMENTO)
+                if (righeCount.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     righeCount.NrColli = riga.NumeroColli;
                     righeCount.PesoNetto = riga.PesoNetto;

@@ -146,15 +146,15 @@ namespace Pellarex.Acquisti
 					ApriImportatore("ImportatoreRichiesteDiAcquisto", TipologiaDocumento.RichiestaDiAcquisto, false);
 					break;
 				case "ImportatoreOrdiniClienteInOrdiniAFornitore":
-					ApriImportatore("ImportatoreOrdiniClienteInOrdiniAFornitore", TipologiaDocumento.OrdineCliente, false);
+					ApriImportatore("ImportatoreOrdiniClienteInOrdiniAFornitore", TipologiaDocumento.OrdineDaCliente, false);
 					break;
 				case "ImportatoreRichiesteDiOffertaFornitore":
-					ApriImportatore("ImportatoreRichiesteDiOffertaFornitore", TipologiaDocumento.RichiestaOffertaForn, false);
+					ApriImportatore("ImportatoreRichiesteDiOffertaFornitore", TipologiaDocumento.RichiestaDiOffertaFornitore, false);
 					break;
 				case "CMDettaglioCespiti":
 
 					RigaDocumentoAcquisto riga = RigheDocumento.CurrentItem as RigaDocumentoAcquisto;
-					if (riga.TipoRiga == TipoRigaDocumento.RigaCespite)
+					if (riga.TipoRiga == TipoRigaDocumento.Cespite)
 					{
 						VisualizzaDettaglioCespiti(riga);
 					}
@@ -295,7 +295,7 @@ namespace Pellarex.Acquisti
 			{
 				var ms = new MessageList();
 				ms.Add(new MessageItem("E' stato selezionato un percipiente avendo attiva la chiusura a valore. Non sarà possibile compilare i Dati Parcella."));
-				ClientCommand.ShowUserMessage(new TextItem("Attenzione", TextCase.UpperFirst), ms);
+				ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), ms);
 			}
 		}
 
@@ -379,7 +379,7 @@ namespace Pellarex.Acquisti
 				// Value 8 is shown only when the POS or BarCode module is licensed and the
 				// document is a supplier order or a supplier return order.
 				if ((!LicenseHelper.IsEnabled(ModuliGestionali.GestionePOS) && !LicenseHelper.IsEnabled(ModuliGestionali.GestioneBarCode)) ||
-					(Entity.TipoDocumento != TipologiaDocumento.OrdineFornitore && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitoreReso)) RigheDocumento_TipoRiga.HiddenValues.Add(8);
+					(Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitoreReso)) RigheDocumento_TipoRiga.HiddenValues.Add(8);
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace Pellarex.Acquisti
 			{
 				var mess = new MessageList();
                 mess.Add(new MessageItem("Non è possibile modificare la Chiusura A Valore in quanto sono già state inserite delle righe documento"));
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione", TextCase.UpperFirst), mess);
+                ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), mess);
 				// Puts the old flag back, since value-only closing cannot change once rows exist.
 				Entity.ChiusuraAValore = (bool)e.OldValue;
 				isOK = false;

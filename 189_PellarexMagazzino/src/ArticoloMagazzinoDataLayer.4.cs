@@ -65,7 +65,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch is read from the company warehouse parameters on every
             // call. This class does not keep its value between calls.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             // The document type is sent as the integer value of the enum. Renumbering
             // TipologiaDocumento members changes what the procedure receives.
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
@@ -98,7 +98,7 @@ namespace Pellarex.Magazzino
 
             // Sconosciuto, -1 and NullDateValue are what these short overloads always pass when
             // the caller names no document and no expected delivery date.
-            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -108,7 +108,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetImpegnatoPressoTerzista(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -150,7 +150,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The company setting is fetched per call, as in the other quantity methods.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -179,7 +179,7 @@ namespace Pellarex.Magazzino
             DateTime dataCalcolo = UserContext.Current.DataApplicazione;
 
             // These are the fixed "no document" values that the short overloads share.
-            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -189,7 +189,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetImpegnatoPressoProduzione(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetImpegnatoPressoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -230,7 +230,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch comes from the company warehouse parameters at call time.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -258,7 +258,7 @@ namespace Pellarex.Magazzino
 
             // The unknown document type, id -1 and NullDateValue stand for "no document" in every
             // short overload of this class.
-            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -268,7 +268,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetOrdinatoFornitore(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoFornitore(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -309,7 +309,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // This value is read from the company warehouse parameters on every call.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -336,7 +336,7 @@ namespace Pellarex.Magazzino
             DateTime dataCalcolo = UserContext.Current.DataApplicazione;
 
             // These are the same no-document defaults used by every other short overload.
-            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -345,7 +345,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetOrdinatoProduzione(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoProduzione(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -386,7 +386,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The company setting is read fresh on each call.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
@@ -415,7 +415,7 @@ namespace Pellarex.Magazzino
 
             // Sconosciuto, -1 and NullDateValue are the no-document defaults shared by all short
             // overloads.
-            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 
@@ -425,7 +425,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public decimal GetOrdinatoTerzista(string codArt, string codDep, DateTime dataCalcolo)
         {
-            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Sconosciuto, -1, DBHelper.NullDateValue);
+            return this.GetOrdinatoTerzista(codArt, codDep, dataCalcolo, Enum.TipologiaDocumento.Nessuno, -1, DBHelper.NullDateValue);
         }
 
 

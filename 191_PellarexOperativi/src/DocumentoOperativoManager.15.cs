@@ -64,7 +64,7 @@ namespace Pellarex.Operativi
             
             // For purchase invoices the report uses deleted journal entries; for every other type
             // it uses open ones.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquisto || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoSemplificata)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoSemplificata)
             {
                 vEntity.TipoPrimeNote = TipoPrimaNota.PrimeNoteEliminate;
             }
@@ -198,7 +198,7 @@ namespace Pellarex.Operativi
         {
             // Sales quotes always list activities against a lead. The last argument is true only
             // for a document that is already saved and has operator activity management enabled.
-            AttivitaCollegateParamEntity vEntityToPass = new AttivitaCollegateParamEntity((Entity.TipoDocumento == TipologiaDocumento.PreventivoVendita ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica), Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento, (Entity.EntityState != CardEntityState.Added && Entity.Impostazioni.GestioneAttivitaOperatore));
+            AttivitaCollegateParamEntity vEntityToPass = new AttivitaCollegateParamEntity((Entity.TipoDocumento == TipologiaDocumento.Preventivo ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica), Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento, (Entity.EntityState != CardEntityState.Added && Entity.Impostazioni.GestioneAttivitaOperatore));
             ClientCommand.ShowModal("AttivitaCollegate", null, null, vEntityToPass);
         }
         
@@ -208,7 +208,7 @@ namespace Pellarex.Operativi
             vOpenParams.IdAnagrafica = Entity.IdAnagrafica;
             // Sales quotes link the activity to a lead; other documents cast TipologiaAnagrafica
             // to the CRM counterparty type.
-            vOpenParams.TipoAnagrafica = (Entity.TipoDocumento == TipologiaDocumento.PreventivoVendita ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica);
+            vOpenParams.TipoAnagrafica = (Entity.TipoDocumento == TipologiaDocumento.Preventivo ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica);
             vOpenParams.TipoDocumento = Entity.TipoDocumento;
             vOpenParams.IdDocumento = Entity.IdDocumento;
             // Gives a subject such as "<description> N.15 del <short date>".
@@ -217,7 +217,7 @@ namespace Pellarex.Operativi
             vOpenParams.Etichetta = Entity.Impostazioni.EtichettaDefaultAttivitaDocumento;
             vOpenParams.LabelID = CRM.AlbeTorCRM.GetEtichettaAttivita(mServerCommand.AlbeTor, vOpenParams.Etichetta).LabelID;
             
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Only sales-family documents carry an agent; the cast through object is needed
                 // because Entity is typed as the generic operational document.
@@ -253,7 +253,7 @@ namespace Pellarex.Operativi
             Entity.ImplodiDistintaBase(riga.IdRiga);
             
             // After implosion, kit and configurable rows count as stock rows.
-            if (riga.TipoDistinta == TipoDistintaBase.Kit || riga.TipoDistinta == TipoDistintaBase.Configurabile)
+            if (riga.TipoDistinta == TipoDistintaBase.DistintaBaseKit || riga.TipoDistinta == TipoDistintaBase.Configurabile)
             {
                 riga.IsRigaDiMagazzino = true;
             }
@@ -270,13 +270,13 @@ namespace Pellarex.Operativi
                 case TipoDistintaBase.Base:
                     ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     ClientCommand.ShowCard("GestioneDistintaBaseKit", idDistinta);
                     break;
                 case TipoDistintaBase.Configurabile:
                     ClientCommand.ShowCard("GestioneDistintaBaseBundle", idDistinta);
                     break;
-                case TipoDistintaBase.Neutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     ClientCommand.ShowCard("GestioneDistintaBaseNeutra", idDistinta);
                     break;
             }
@@ -296,7 +296,7 @@ namespace Pellarex.Operativi
                         ClientCommand.ShowCard("GestioneDistintaBase", vInfoDistintaBase.IdDistinta);
                     }
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     DistintaBaseInfo vInfoDistintaBaseKit = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                     if (vInfoDistintaBaseKit.IsValid == true)
                     {
@@ -310,7 +310,7 @@ namespace Pellarex.Operativi
                         ClientCommand.ShowCard("GestioneDistintaBaseBundle", vInfoDistintaBaseConfigurabile.IdDistinta);
                     }
                     break;
-                case TipoDistintaBase.Neutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     ParametriAzienda vParamAzienda = Pellarex.Common.AlbeTorCommon.GetParametriAzienda(mServerCommand.AlbeTor);
                     // The base code is everything before the first GenerazioneArticoliSeparatore1
                     // in the article code, so with "-" as separator, "MAGLIA-ROSSA-XL" opens the

@@ -34,51 +34,51 @@ namespace Pellarex.Vendite
             FormatInfo format = CurrentUserContext.Data(UserContext.Current);
             if (Entity.IdAnagrafica != 0)
             {
-                ret.Add(new TextItem("Cliente: {0}", TextItemCategory.Default, Entity.RagioneSociale));
+                ret.Add(new TextItem("Cliente: {0}", -1, Entity.RagioneSociale));
             }
             // For each range, the three checks below produce at most one line. A range with no
             // dates adds nothing.
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa) && !DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
-                ret.Add(new TextItem("Documenti Dal {0} Al {1}", TextItemCategory.Default, Entity.DataDocumentoDa.ToString(format), Entity.DataDocumentoA.ToString(format)));
+                ret.Add(new TextItem("Documenti Dal {0} Al {1}", -1, Entity.DataDocumentoDa.ToString(format), Entity.DataDocumentoA.ToString(format)));
             }
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa) && DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
-                ret.Add(new TextItem("Documenti Dal {0}", TextItemCategory.Default, Entity.DataDocumentoDa.ToString(format)));
+                ret.Add(new TextItem("Documenti Dal {0}", -1, Entity.DataDocumentoDa.ToString(format)));
 
             }
             if (DBHelper.IsNullDate(Entity.DataDocumentoDa) && !DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
                 // The "Fino Al" text is the same for document and payment dates, so a header can
                 // hold two such lines that differ only in their position.
-                ret.Add(new TextItem("Fino Al {0}", TextItemCategory.Default, Entity.DataDocumentoA.ToString(format)));
+                ret.Add(new TextItem("Fino Al {0}", -1, Entity.DataDocumentoA.ToString(format)));
 
             }
             if (!DBHelper.IsNullDate(Entity.DataPagamentoDa) && !DBHelper.IsNullDate(Entity.DataPagamentoA))
             {
-                ret.Add(new TextItem("Dal {0} Al {1}", TextItemCategory.Default, Entity.DataPagamentoDa.ToString(format), Entity.DataPagamentoA.ToString(format)));
+                ret.Add(new TextItem("Dal {0} Al {1}", -1, Entity.DataPagamentoDa.ToString(format), Entity.DataPagamentoA.ToString(format)));
             }
             if (!DBHelper.IsNullDate(Entity.DataPagamentoDa) && DBHelper.IsNullDate(Entity.DataPagamentoA))
             {
-                ret.Add(new TextItem("Dal {0}", TextItemCategory.Default, Entity.DataPagamentoDa.ToString(format)));
+                ret.Add(new TextItem("Dal {0}", -1, Entity.DataPagamentoDa.ToString(format)));
 
             }
             if (DBHelper.IsNullDate(Entity.DataPagamentoDa) && !DBHelper.IsNullDate(Entity.DataPagamentoA))
             {
-                ret.Add(new TextItem("Fino Al {0}", TextItemCategory.Default, Entity.DataPagamentoA.ToString(format)));
+                ret.Add(new TextItem("Fino Al {0}", -1, Entity.DataPagamentoA.ToString(format)));
 
             }
             // Values not listed here add no header line.
             switch (Entity.TipoStampaRate)
             {
                 case TipoStampaRate.Tutte:
-                    ret.Add(new TextItem("Tutte le Rate", TextItemCategory.Default));
+                    ret.Add(new TextItem("Tutte le Rate", -1));
                     break;
                 case TipoStampaRate.Aperte:
-                    ret.Add(new TextItem("Solo Rate Aperte", TextItemCategory.Default));
+                    ret.Add(new TextItem("Solo Rate Aperte", -1));
                     break;
                 case TipoStampaRate.Chiuse:
-                    ret.Add(new TextItem("Solo Rate Chiuse", TextItemCategory.Default));
+                    ret.Add(new TextItem("Solo Rate Chiuse", -1));
                     break;
             }
 
@@ -96,17 +96,17 @@ namespace Pellarex.Vendite
                 dateTimes.Clear();
                 dateTimes.Add(Entity.DataDocumentoDa);
                 dateTimes.Add(Entity.DataDocumentoA);
-                ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.Between, dateTimes));
+                ret.Add(new DataParameter("DataDocumento", "DataDocumento", "ATTDocTeste", DataType.Date, Operator.Between, dateTimes));
             }
             else
             {
                 if (!DBHelper.IsNullDate(Entity.DataDocumentoDa))
                 {
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoDa), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoDa));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoDa), "DataDocumento", "ATTDocTeste", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoDa));
                 }
                 if (!DBHelper.IsNullDate(Entity.DataDocumentoA))
                 {
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoA), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.LessEqual, Entity.DataDocumentoA));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoA), "DataDocumento", "ATTDocTeste", DataType.Date, Operator.LessEqual, Entity.DataDocumentoA));
                 }
             }
             return ret;
@@ -133,13 +133,13 @@ namespace Pellarex.Vendite
             switch (Entity.TipoStampaRate)
             {
                 case TipoStampaRate.Tutte:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "T"));
+                    ret.Add(new DataParameter("StatoRate", DataType.String, "T"));
                     break;
                 case TipoStampaRate.Aperte:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "A"));
+                    ret.Add(new DataParameter("StatoRate", DataType.String, "A"));
                     break;
                 case TipoStampaRate.Chiuse:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "C"));
+                    ret.Add(new DataParameter("StatoRate", DataType.String, "C"));
                     break;
             }
             return ret;

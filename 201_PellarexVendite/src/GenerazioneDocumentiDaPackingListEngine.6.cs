@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Acquisti;
 using Pellarex.Common;
 using Pellarex.Operativi;
@@ -194,7 +195,7 @@ namespace Pellarex.Vendite
 
             // Movimentazioni di codice gia impostato nelle testate di origine
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analytics) &&
-                entityDestinazione.TipoDocumento != TipologiaDocumento.DDTAcquisto) // Per questi doc non è visibile il CDC nella mov
+                entityDestinazione.TipoDocumento != TipologiaDocumento.DDTRicevuto) // Per questi doc non è visibile il CDC nella mov
             {
                 entityDestinazione.CentroDiCosto = testaSorgenteEntity.CentroDiCosto;
                 entityDestinazione.SottocentroDiCosto = testaSorgenteEntity.SottocentroDiCosto;
@@ -298,13 +299,13 @@ namespace Pellarex.Vendite
             if (entityDestinazione.TipoDocumento != TipologiaDocumento.DDTEmesso && !string.IsNullOrWhiteSpace(((FatturaEmessaEntity)entityDestinazione).SezionaleIva))
             {
                 // The VAT register is looked up for the registration year, not the document year.
-                var sezIva = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, TipoRegistro.VenditeFatturazione, (short)entityDestinazione.DataRegistrazione.Year, ((FatturaEmessaEntity)entityDestinazione).SezionaleIva);
+                var sezIva = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, TipoRegistro.Vendite, (short)entityDestinazione.DataRegistrazione.Year, ((FatturaEmessaEntity)entityDestinazione).SezionaleIva);
                 ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.SetSezionaleIva(sezIva);
             }
             #endregion
 
             // EXP-3562 Impegni su ordini
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaSaldare)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaSaldare)
             {
                 entityDestinazione.SituazionePagamentoOrdine = testaSorgenteEntity.SituazionePagamentoOrdine;
                 entityDestinazione.DataPagamentoOrdine = testaSorgenteEntity.DataPagamentoOrdine;

@@ -1389,7 +1389,7 @@ namespace Pellarex.Vendite
 
 			// Sales and logistics origins keep their footer in ATTDocCoda, all others in
 			// PASDocCoda.
-			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "ATTDocCoda" : "PASDocCoda"));
+			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "ATTDocCoda" : "PASDocCoda"));
 
 			aDataParameters = new DataParameters();
 			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
@@ -2455,7 +2455,7 @@ namespace Pellarex.Vendite
 			aRigheSQL.Append("ORDER BY RagioneSociale, ");
 			aRigheSQL.Append(" OrdinamentoRottura, RotturaArticolo, ");
 			aRigheSQL.Append("TS.IdDoc, TS.NrRiga, TS.IdRiga ");
-			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
+			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
 
 			aDatabase.ExecuteRead(aRigheTemp, aRigheSQL.ToString());
 
@@ -2537,7 +2537,7 @@ namespace Pellarex.Vendite
 						}
 					}
 
-					if (Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaVendita || aRow.GetField<int>("RotturaArticolo") == 0)
+					if (Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaEmessa || aRow.GetField<int>("RotturaArticolo") == 0)
 					{
 						if (aRigaSimulazione != null)
 						{
@@ -2627,7 +2627,7 @@ namespace Pellarex.Vendite
 					}
 
 					if (Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.BollaUscitaMagazzino
-					   || ((Entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.DDTConto_Lavorazione_Fornitore && Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaVendita) || Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.PackingList))
+					   || ((Entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.DDTConto_Lavorazione_Fornitore && Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.FatturaEmessa) || Entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.PackingList))
 					{
 						if (aRow.GetField<int>("RotturaArticolo") != 0)
 						{

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Common;
+using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;

@@ -101,7 +101,7 @@ namespace Pellarex.Vendite
             // This property code serves only to pick the order numbering class returned as
             // ClasseNumerazioneDefault.
             string proprietaDefault = "PORD";
-            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, proprietaDefault);
+            ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, proprietaDefault);
             mResult.Data.Add("ClasseNumerazioneDefault", proprietaDocumento.ClasseOrdine);
 
             // CodBetween yields the from/to article codes. When it returns anything, entries 0 and
@@ -728,7 +728,7 @@ namespace Pellarex.Vendite
         /// <param name="tipoDocumento"></param>
         /// <param name="dr"></param>
         /// <param name="quadraImpostaInValuta"></param>
-        protected override void CreaEdi(out Cambio cambioDocumento, Impostazioni impostazioniDocumento, TipologiaDocumento tipoDocumento, DataRow dr, bool quadraImpostaInValuta)
+        protected override void CreaEdi(out Cambio cambioDocumento, Pellarex.Operativi.Impostazioni impostazioniDocumento, TipologiaDocumento tipoDocumento, DataRow dr, bool quadraImpostaInValuta)
         {
             // The cast requires sales settings. The company's sales parameters for the destination
             // type are applied after the base setup.
@@ -749,7 +749,7 @@ namespace Pellarex.Vendite
         /// <param name="tipoDocumentoDestinazione"></param>
         /// <param name="qtaNonFatturata"></param>
         /// <returns></returns>
-        protected override RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata)
+        protected override RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Pellarex.Operativi.Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata)
         {
             // A scratch order entity, used only to compute the simulated line's totals; it does
             // not leave this method.
@@ -761,7 +761,7 @@ namespace Pellarex.Vendite
             ((RigaDocumentoVendita)rigaDocumento).PercentualeEsenzioneConai = DataTableHelper.GetField<decimal>(dr, "PercEsenzConai");
             ((RigaDocumentoVendita)rigaDocumento).ImportoContributoConaiTONEURO = DataTableHelper.GetField<decimal>(dr, "ImportoContributoConaiTONEURO");
 
-            AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.Vendite, Entity.ProprietaDestinazione);
+            AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
 
             ((DocumentoOperativoEntity)ordineDaClienteEntity).CalcolaTotaliRiga(rigaDocumento, cambioDocumento, impostazioni.NoScontoSuOmaggio, Entity.TipoDocumentoDestinazione, aliquotaIva, DataTableHelper.GetField<bool>(dr, "ValoreUnitarioIvato"), quadraImpostaInValuta, null, impostazioni.TipoScontoListino, impostazioni.ScontoAValoreUnitario);
 
@@ -1014,7 +1014,7 @@ namespace Pellarex.Vendite
         private void ImpostaDatiTrasporto(string tableSimulazione, ResultEntity resultEntity, TrasformazioneOfferteVenditaEntity trasformazioneOfferteVenditaEntity)
         {
             List<DocumentMorphingDatiModificabili> righeModificabili = LeggiDatiModificabili<DocumentMorphingDatiModificabili>(tableSimulazione, trasformazioneOfferteVenditaEntity);
-            ProprietaDocumentoOperativo proprietaDocumentoEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendite, trasformazioneOfferteVenditaEntity.ProprietaDestinazione);
+            ProprietaDocumentoOperativo proprietaDocumentoEntity = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, trasformazioneOfferteVenditaEntity.ProprietaDestinazione);
 
             foreach (DocumentMorphingDatiModificabili rigaModificabile in righeModificabili)
             {

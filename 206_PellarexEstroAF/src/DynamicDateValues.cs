@@ -49,49 +49,49 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         AppDate = 7,
         /// <summary>
+        /// Data di applicazione più una settimana
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextWeek = 9,
+        /// <summary>
+        /// Data di applicazione più un mese
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextMonth = 10,
+        /// <summary>
+        /// Data minima che il database accetta (inizio di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MinDate = 11,
+        /// <summary>
+        /// Data massima che il database accetta (fine di un intervallo aperto)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 12,
+        /// <summary>
+        /// Primo giorno del mese successivo alla data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        StartDateOfNextMonth = 13,
+        /// <summary>
         /// Giorno precedente la data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Yesterday = 8,
+        Yesterday = 14,
         /// <summary>
-        /// Giorno successivo la data di applicazione
+        /// Giorno successivo alla data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        Tomorrow = 9,
+        Tomorrow = 15,
         /// <summary>
-        /// Una settimana dopo la data di applicazione
+        /// Primo giorno del mese precedente a quello della data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        NextWeek = 10,
+        FirstDayOfLastMonth = 16,
         /// <summary>
-        /// Un mese dopo la data di applicazione
+        /// Ultimo giorno del periodo (mese) precedente a quello della data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        TodayPlusMonth = 11,
-        /// <summary>
-        /// Primo giorno del mese precedente la data di applicazione
-        /// </summary>
-        [System.Runtime.Serialization.EnumMember]
-        PreviousMonthStart = 12,
-        /// <summary>
-        /// Primo giorno del mese successivo la data di applicazione
-        /// </summary>
-        [System.Runtime.Serialization.EnumMember]
-        NextMonthStart = 13,
-        /// <summary>
-        /// Ultimo giorno del periodo (mese) precedente la data di applicazione
-        /// </summary>
-        [System.Runtime.Serialization.EnumMember]
-        LastDayOfPreviousPeriod = 14,
-        /// <summary>
-        /// Prima data valida per il database (DBHelper.MinValidDate)
-        /// </summary>
-        [System.Runtime.Serialization.EnumMember]
-        MinDate = 15,
-        /// <summary>
-        /// Ultima data valida per il database (31/12/9999)
-        /// </summary>
-        [System.Runtime.Serialization.EnumMember]
-        MaxDate = 16
+        LastDayOfPreviousPeriod = 17
     }
 }

@@ -41,7 +41,7 @@ namespace Pellarex.Operativi
                     break;
                 // Service interventions have no family column, so @TipoFamiglia is not used in
                 // this case even though it is still passed.
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     sbQuery.Append("CRMClassiInterventi ");
                     sbQuery.Append("WHERE CodClasse = @ClasseNumerazione ");
                     break;
@@ -53,7 +53,7 @@ namespace Pellarex.Operativi
             dp.Add(new DataParameter("@Anno", DataType.Int, anno));
             // The family is always Vendite, so only sales order classes and sales delivery note
             // books are found.
-            dp.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.Vendite));
+            dp.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.CicloAttivo));
             DataTable dtRiferimento = new DataTable();
             db.ExecuteRead(dtRiferimento, sbQuery.ToString(), dp);
 
@@ -205,7 +205,7 @@ namespace Pellarex.Operativi
             dpNote.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@idRottura", DataType.Int, idRottura));
-            dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Note));
+            dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             dpNote.Add(new DataParameter("@descrizione", DataType.String, noteRiga));
 
             DataDB db = DataDBFactory.DBCreate();
@@ -289,7 +289,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("CAST(0 As int) As TotaleNrColli, CAST(0 As decimal(19,8)) As TotalePesoNetto, CAST(0 As decimal(19,8)) As TotalePesoLordo, CAST(0 As decimal(19,8)) As TotaleCubaggio ");
 
             //Se il documento è di tipo Fattura o Proforma
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Proforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Proforma)
                 {
@@ -309,7 +309,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("FROM " + Entity.TabellaSelezioni + " TS ");
 
             //Se il documento è di tipo Fattura o Proforma
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Proforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 //Fa il join per capire se deve venire discriminato per Lotto Fatturazione
                 sqlInsert.AppendFormat("LEFT JOIN STDAnagraficaClienti ON TS.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("ClasseNumerazione, DataDocumentoInput, TotaleNrColli, TotalePesoNetto, TotalePesoLordo, TotaleCubaggio ");
 
             //Se il documento è di tipo Fattura o Proforma
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Proforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 sqlInsert.Append(", RotturaDocumento ");
             }
@@ -376,7 +376,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("SUM(IsNull(NrColli, 0)) As TotaleNrColli, SUM(IsNull(PesoNetto, 0)) As TotalePesoNetto, SUM(IsNull(PesoLordo, 0)) As TotalePesoLordo, SUM(IsNull(Cubaggio, 0)) As TotaleCubaggio ");
 
             //Se il documento è di tipo Fattura
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Proforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Proforma)
                 {
@@ -396,7 +396,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("FROM " + Entity.TabellaSelezioni + " TS ");
 
             //Se il documento è di tipo Fattura
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Proforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 //Fa il join per capire se deve venire discriminato per Lotto Fatturazione
                 sqlInsert.AppendFormat("LEFT JOIN STDAnagraficaClienti ON TS.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
@@ -451,7 +451,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append(criteriRotturaGroupBy);
 
             //Se il documento è di tipo Fattura o Proforma e l'anagrafica non è discriminata per lotto
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Proforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Proforma)
                 {

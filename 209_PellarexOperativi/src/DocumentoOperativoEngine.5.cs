@@ -9,6 +9,7 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using Pellarex.Vendite;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -86,7 +87,7 @@ namespace Pellarex.Operativi
 				{
 					if(Entity.TipoDocumento != TipologiaDocumento.DocumentoProvvisorioDiVendita &&
 						Entity.TipoDocumento != TipologiaDocumento.DocumentoProvvisorioDiAcquisto &&
-						Entity.TipoDocumento != TipologiaDocumento.Offerta &&
+						Entity.TipoDocumento != TipologiaDocumento.OffertaDiVendita &&
 						Entity.TipoDocumento != TipologiaDocumento.ListinoClienti)
 					{
 						this.mMovimentoMagazzinoEngine = CreateEngine<MovimentiMagazzinoEngine>("MovimentiMagazzino");
@@ -130,7 +131,7 @@ namespace Pellarex.Operativi
 				// class fills one engine per movement.
 				if(Entity.OpzioniDocumento.AggiornaValoriMagazzino)
 				{
-					if(Entity.TipoDocumento == TipologiaDocumento.FattureAcquisto ||
+					if(Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
 						Entity.TipoDocumento == TipologiaDocumento.AggiornamentoListinoAcquisto)
 					{
 						var aggiornavaloriEngine = CreateDataLayer<AggiornaValoriMagazzinoPrepare>("AggiornaValoriMagazzinoPrepare");
@@ -176,10 +177,10 @@ namespace Pellarex.Operativi
 					if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAutorizzazioneDocumenti))
 					{
 						#region aggiornamento dei documenti in base all'importo dell'autorizzazione
-						if(Entity.TipoDocumento == TipologiaDocumento.BolleVendita ||
-							Entity.TipoDocumento == TipologiaDocumento.BolleAcquisto ||
-							Entity.TipoDocumento == TipologiaDocumento.FattureVendita ||
-							Entity.TipoDocumento == TipologiaDocumento.FattureAcquisto ||
+						if(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
+							Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
+							Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
+							Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
 							Entity.TipoDocumento == TipologiaDocumento.Ddt)
 						{
 							// The check uses the class code in ProprietaEDI, but the threshold is
@@ -577,7 +578,7 @@ namespace Pellarex.Operativi
 			// Active-family documents use the active-cycle copy/paste schema; every other family
 			// uses the passive one.
 			Entity.SchemaImportazioneCopiaIncolla =
-				AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo ?
+				AlbeTorCommon.GetSchemaImportazioneFile(AlbeTor, Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ?
 					"CicloAttCopiaInc" : "CicloPasCopiaInc");
 			Entity.CheckAbilitazioneQuantitaNonFatturata();
 

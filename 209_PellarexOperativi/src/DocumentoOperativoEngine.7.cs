@@ -11,7 +11,6 @@ using Pellarex.Servizi;
 using Pellarex.Tabelle;
 using Pellarex.Trasporti;
 using Pellarex.Vendite;
-using LCode = Pellarex.Contabilita.LCode;
 using System;
 using System.Data;
 using System.Linq;
@@ -43,7 +42,7 @@ namespace Pellarex.Operativi
             {
                 foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                 {
-                    if (riga.TipoRiga == TipoRigaDocumento.Commento)
+                    if (riga.TipoRiga == TipoRigaDocumento.Nota)
                         continue;
                     var tipoiva = Entity.CastellettoIvaEDI.LeggiTipoIva(riga.Iva);
 
@@ -55,7 +54,7 @@ namespace Pellarex.Operativi
                         case TipoIva.Imponibile:
                             messageList.Add(new MessageItem("L'aliquota iva {0} inserita sulla registrazione è imponibile, ma la proprietà indica di generare una prima nota contabile.", -1, MessageType.Warning, new[] { riga.Iva }));
                             break;
-                        case TipoIva.FuoriCampoIva:
+                        case TipoIva.Esclusa:
                             break;
                         default:
                             messageList.Add(new MessageItem("L'aliquota iva {0} inserita sulla registrazione non è fuori campo iva.", -1, MessageType.Warning, new[] { riga.Iva }));
@@ -80,42 +79,42 @@ namespace Pellarex.Operativi
                     // The rate is rejected if it carries any facilitated-tax regime or is not out
                     // of scope. The check only runs when the charge is non-zero and a rate is
                     // configured, so a blank setting is never checked.
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese di spedizione deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseImballo != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseImballo))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseImballo);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese di imballo deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseBolli != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseBolli))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseBolli);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese bolli deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseIncasso != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseIncasso))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseIncasso);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese di incasso deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseVarie != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseVarie))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseVarie);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese varie deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
 
                 if (Entity.CodaDocumento.SpeseAccessorie != 0 && !string.IsNullOrWhiteSpace(Entity.Impostazioni.AliquotaIvaSpeseAccessorie))
                 {
                     var aliquotaIva = Common.AlbeTorCommon.GetAliquotaIva(AlbeTor, Entity.Impostazioni.AliquotaIvaSpeseAccessorie);
-                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.Vuoto || aliquotaIva.TipologiaIva != TipoIva.FuoriCampoIva)
+                    if (aliquotaIva.TipoAliquotaFiscalitaAgevolata != TipoFiscalitaAgevolata.NonPartecipa || aliquotaIva.TipologiaIva != TipoIva.Esclusa)
                         messageList.Add(new MessageItem("L'aliquota iva delle spese accessorie deve essere fuori campo iva.", -1, MessageType.Warning));
                 }
             }
@@ -142,7 +141,7 @@ namespace Pellarex.Operativi
                 var idin = CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 // Goods value for Intrastat leaves out comment and agricultural-deduction rows.
                 // Shipping is passed separately, not added to the sum.
-                var importoMerce = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(riga => (riga.TipoRiga != TipoRigaDocumento.Commento && riga.TipoRiga != TipoRigaDocumento.DetrazioneAgricola)).Sum(a => a.ImportoNettoRigaVB);
+                var importoMerce = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(riga => (riga.TipoRiga != TipoRigaDocumento.Nota && riga.TipoRiga != TipoRigaDocumento.DetrazioneAgricola)).Sum(a => a.ImportoNettoRigaVB);
                 idin.CheckUpdate(messageList, importoMerce, Entity.CodaDocumento.SpeseSpedizioneVB, Entity.DataRegistrazione.Year, Entity.TestaIntrastat, Entity.CausaleIntrastat);
             }
             if (Entity.GeneraScadenze)
@@ -256,7 +255,7 @@ namespace Pellarex.Operativi
                 // Zero totals on purchase orders are a Warning when closed by value and an Alert
                 // otherwise. Preventivo and DOCUMENTO_CONSEGNA may legitimately total zero and get
                 // no message.
-                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAcquisto)
+                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                 {
                     // The cast goes through object because Entity's static type does not convert
                     // to DocumentoAcquistoEntity directly. At run time it throws unless every
@@ -274,7 +273,7 @@ namespace Pellarex.Operativi
             {
                 // With WarningOff, a zero-total purchase order closed by value still gets its
                 // Warning. Every other zero-total message is suppressed.
-                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAcquisto && ((DocumentoAcquistoEntity)(object)Entity).ChiusuraAValore)
+                if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore && ((DocumentoAcquistoEntity)(object)Entity).ChiusuraAValore)
                     messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Warning));
             }
 

@@ -8,6 +8,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Pellarex.Vendite;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -30,7 +31,7 @@ namespace Pellarex.Operativi
             // null.
             List<AliquotaIva> aliquoteIva = null;
             if (Entity.TipoRegistro == TipoRegistro.Vendite)
-                aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.FuoriCampoIVA).ToList();
+                aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.Esclusa).ToList();
 
             if (!Entity.WarningOff)
             {
@@ -79,7 +80,7 @@ namespace Pellarex.Operativi
             // Gift and note rows are left out of the per-row checks and the quantity-detail check.
             var righe = Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                 .Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga != TipoRigaDocumento.Omaggio &&
-                   !(righeDocumento.TipoRiga == TipoRigaDocumento.Note));
+                   !(righeDocumento.TipoRiga == TipoRigaDocumento.Nota));
 
             foreach (RigaDocumentoOperativo riga in righe)
             {
@@ -88,13 +89,13 @@ namespace Pellarex.Operativi
                     // The cast relies on every purchase-family document being a
                     // DocumentoAcquistoEntity. Percipiente purchases are exempt from the
                     // unit-of-measure warning.
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
                         && !((DocumentoAcquistoEntity)Entity).Impostazioni.IsPercipiente)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                     }
 
-                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                    if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     {
                         // Applies only when the accounting document's total is non-zero. With
                         // PromozioniScontoMerce on, a row with Sconto1 of 100 is free goods and is
@@ -125,13 +126,13 @@ namespace Pellarex.Operativi
 
                     // Kit and bundle warnings apply only to these document types. Some of them
                     // qualify only when a warehouse reason is set.
-                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineCliente ||
-                        Entity.TipoDocumento == TipologiaDocumento.DocTrasportoCliente ||
+                    if (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                        Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
                         Entity.TipoDocumento == TipologiaDocumento.DocumentoDiRivalsa ||
                         Entity.TipoDocumento == TipologiaDocumento.VariazioneMerceClienti ||
                         (Entity.TipoDocumento == TipologiaDocumento.MagazzinoAllAccompagnatorie && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
                         (Entity.TipoDocumento == TipologiaDocumento.ProdottoInLavorazione && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
-                        (Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasportoFornitore && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
+                        (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)) ||
                         (Entity.TipoDocumento == TipologiaDocumento.DocTrasportoClienteSpedito && !string.IsNullOrWhiteSpace(Entity.CausaleMagazzino)))
                     {
                         if (this.KitNonEsploso(riga))
@@ -155,7 +156,7 @@ namespace Pellarex.Operativi
                         }
                     }
 
-                    if(Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasportoFornitore ||
+                    if(Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
                         Entity.TipoDocumento == TipologiaDocumento.RichiestaOrdineACliente)
                     {
                         PianoDeiConti pianoDeiConti = AlbeTorCommon.GetPianoDeiConti(this.AlbeTor, riga.ContoContabile);

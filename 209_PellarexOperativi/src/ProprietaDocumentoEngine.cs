@@ -45,7 +45,7 @@ namespace Pellarex.Operativi
 
 			if (mItemName == "ProprietaInterventi")
 			{
-				Entity.TipoDocumento = Enum.TipologiaDocumento.Intervento;
+				Entity.TipoDocumento = Enum.TipologiaDocumento.RapportoIntervento;
 				Entity.GestioneAnaliticaInterventi = LeggiGestioneAnaliticaInterventi();
 
 				if (Entity.GestioneAnaliticaInterventi)
@@ -127,8 +127,8 @@ namespace Pellarex.Operativi
 			{
 				if (!String.IsNullOrWhiteSpace(Entity.CausaleContabile))
 				{
-					if (Entity.TipoDocumento == Enum.TipologiaDocumento.FattureDiAcquisto ||
-						Entity.TipoDocumento == Enum.TipologiaDocumento.NoteDiCreditoFornitore)
+					if (Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaRicevuta ||
+						Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoRicevuta)
 					{
 						CausaliContabili causale = AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile);
 						if (causale.IsValid && causale.Operazione == Enum.OperazioneContabile.NonAggiornaIva)
@@ -210,7 +210,7 @@ namespace Pellarex.Operativi
 
             // Active and free-form documents are checked in ATTDocTeste. Every other family is
             // checked in PASDocTeste.
-            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.DocAttivo ||
+            if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo ||
                 Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.GestioneLibera)
             {
                 table = "ATTDocTeste";

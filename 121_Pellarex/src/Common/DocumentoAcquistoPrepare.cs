@@ -539,7 +539,7 @@ namespace Pellarex.Common
             foreach (var righeMaterialiDettagliNota in righeMaterialiDettagliGroupedNota)
             {
                 RigaDocumentoBase rigaDocumentoBase = (RigaDocumentoBase)this.AggiungiRigaDocumento(documentoEntity);
-                rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Descrittiva;
+                rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Nota;
                 rigaDocumentoBase.Descrizione = DeterminaNotaRiferimento(righeMaterialiDettagliNota);
                 
             }
@@ -560,7 +560,7 @@ namespace Pellarex.Common
                     // A note whose text already appears on any descriptive row of the document is
                     // skipped. The same note linked from several proposals is therefore written
                     // once.
-                    if (documentoEntity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Descrittiva && a.Descrizione == nota).Count() == 0)
+                    if (documentoEntity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.Descrizione == nota).Count() == 0)
                     {
                         // Both maxima are taken over the rows present before the new row is added.
                         // Example: if the highest NumeroRiga is 30 and the highest IdRiga is 45,
@@ -575,7 +575,7 @@ namespace Pellarex.Common
                         RigaDocumentoBase rigaDocumentoBase = (RigaDocumentoBase)this.AggiungiRigaDocumento(documentoEntity);
                         rigaDocumentoBase.NumeroRiga = maxNumeroRiga + 1;
                         rigaDocumentoBase.IdRiga = maxIdRiga + 1;
-                        rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Descrittiva;
+                        rigaDocumentoBase.TipoRiga = TipoRigaDocumento.Nota;
                         rigaDocumentoBase.Descrizione = nota;
                     }
                 }
@@ -620,11 +620,11 @@ namespace Pellarex.Common
                     sbNota.Append("Impegno Cliente ");
 
                     break;
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     sbNota.Append("Piano MPS ");
 
                     break;
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     sbNota.Append("Ordine Produzione ");
 
                     break;
@@ -677,12 +677,12 @@ namespace Pellarex.Common
                                     "INNER JOIN ATTDocRighe R ON T.IdDoc = R.IdDoc WHERE T.TipoDocumento = @TipoDocumento " +
                                     "AND T.IdDoc = @IdDoc AND R.IdRiga = @IdRiga ");
                     break;
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     sbSelect.Append("SELECT NumeroDocumento = T.NumeroMPS, DataDocumento =T.DataRegistrazione, R.NrRiga FROM PRDMPSTeste T " +
                                      "INNER JOIN PRDMPSRighe R ON T.IdMPS = R.IdMPS WHERE T.IdMPS = @IdDoc " +
                                      "AND R.IdRiga = @IdRiga ");
                     break;
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     sbSelect.Append("SELECT T.NumeroDocumento, DataDocumento = T.DataRegistrazione, NrRiga = R.Sequenza FROM PRDDocTeste T " +
                                     "INNER JOIN PRDDocRighe R ON T.IdDoc = R.IdDoc WHERE T.IdDoc = @IdDoc " +
                                     "AND R.IdRiga = @IdRiga ");

@@ -56,8 +56,8 @@ namespace Pellarex.Common
             var numerazioneRegistroBase = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,
                                                     TipologiaDocumento.PrimaNotaEDI,
                                                     primaNotaContabileEntity.DataRegistrazione,
-                                                    TipoFamigliaDocumento.PrimaNota,
-                                                    TipoRegistro.Null,
+                                                    TipoFamigliaDocumento.Contabile,
+                                                    TipoRegistro.Nessuno,
                                                     primaNotaContabileEntity.CodiceNumerazione);
             
             // The protocol number is taken from the numbering only when the entry is not fully

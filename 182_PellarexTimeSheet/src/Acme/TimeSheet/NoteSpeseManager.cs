@@ -1,7 +1,12 @@
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.Analitica;
 using System.Linq;
 using System;
+using Pellarex.Anagrafiche;
+using Pellarex.Enum;
 
-namespace Acme.TimeSheet
+namespace Pellarex.TimeSheet
 {
     /// <summary>
     /// Screen manager for a staff expense report. It sets up lookups and filters, validates each
@@ -72,7 +77,7 @@ namespace Acme.TimeSheet
 
             // Analytic lookups are configured only when the analytic module is licensed. Without
             // it these fields get no view or filter.
-            if (LicenseHelper.IsEnabled(Acme.Enum.ModuliGestionali.EstroAnalitica_Base))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EstroAnalitica_Base))
             {
                 CodCausaleAnalitica.ViewName = "CausaliAnaMovCommesse";
                 CodCausaleAnalitica.BrowserFilter = CodCausaleAnalitica_BrowserFilter;
@@ -301,7 +306,7 @@ namespace Acme.TimeSheet
                 // type except Tutti maps to Ricavi. With Tutti, no filter is added.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -334,7 +339,7 @@ namespace Acme.TimeSheet
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -498,8 +503,8 @@ namespace Acme.TimeSheet
                 FattoreConversioneResult fattoreConversioneResult = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, drArticolo.CodiceProdotto, drArticolo.UnitaMisuraAcquisto);
 
                 PrezziScontiProdottoRigaDocumento prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, string.Empty, Entity.DataDocumento, drArticolo.CodiceProdotto,
-                                                            1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Acme.Enum.TipologiaDocumento.NotaSpese,
-                                                            Acme.Enum.TipoArticolo.Servizio, Acme.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Acme.Enum.TipoPrezzoLavorazione.Nessuno, 0,
+                                                            1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Pellarex.Enum.TipologiaDocumento.NotaSpese,
+                                                            Pellarex.Enum.TipoArticolo.Servizio, Pellarex.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Pellarex.Enum.TipoPrezzoLavorazione.Nessuno, 0,
                                                             AlbeTorCommon.GetCambio(mServerCommand.AlbeTor));
 
                 rigaNotaSpesa.ImportoVB = prezziScontiProdottoRigaDocumento.ValoreUnitario;
