@@ -47,6 +47,14 @@ namespace Pellarex.EstroAF
         {}
 
         /// <summary>
+        /// Un testo passato dove si attende un TextItem è un messaggio senza id (-1).
+        /// </summary>
+        public static implicit operator TextItem(string message)
+        {
+            return new TextItem(message);
+        }
+
+        /// <summary>
         /// Messaggio senza id (-1) con argomenti
         /// </summary>
         public TextItem(string message, params string[] args) : this(message, -1, args)

@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.Engines
             return CreateTempTable<T>(name, sql, new DataParameters());
         }
 
-        protected TempTable CreateTempTableSP<T>(string name, string stored, DataParameters parameters, string orderby) where T : class, ITempTableItem, new()
+        protected TempTable CreateTempTableSP<T>(string name, string stored, DataParameters parameters, string orderby = null) where T : class, ITempTableItem, new()
         {
             var options = new CustomSpOptions()
             {
