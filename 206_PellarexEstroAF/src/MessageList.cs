@@ -43,6 +43,19 @@ namespace Pellarex.EstroAF
     {
       this.mList.AddRange(messageList);
     }
+
+    /// <summary>
+    /// A message without id; without a MessageType it is an Error, as MessageItem's constructors give.
+    /// </summary>
+    public void Add(string message)
+    {
+      this.mList.Add(new MessageItem(message));
+    }
+
+    public void Add(string message, MessageType messageType)
+    {
+      this.mList.Add(new MessageItem(message, messageType));
+    }
     #endregion
 
     #region Properties
