@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
         public short IdBilancioRiclassificato { get { return mIdBilancioRiclassificato; } set { if (mIdBilancioRiclassificato != value) { this.RaiseNotifyPropertyChanging("IdBilancioRiclassificato"); mIdBilancioRiclassificato = value; this.RaiseNotifyPropertyChanged("IdBilancioRiclassificato"); } } }
         private short mIdBilancioRiclassificato;
 
-        [DataMember, DataParameter(Name = "DataCompetenzaECDal", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.FirstDateCurrentPeriod), MapInputProperty(SourcePropertyName = "DataCompetenzaECDal")]
+        [DataMember, DataParameter(Name = "DataCompetenzaECDal", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.FirstDayOfFiscalYear), MapInputProperty(SourcePropertyName = "DataCompetenzaECDal")]
         public System.DateTime DataCompetenzaECDal
         {
             get { return mDataCompetenzaECDal; }
@@ -68,7 +68,7 @@ namespace Pellarex.Contabilita
         }
         private System.DateTime mDataCompetenzaECDal;
 
-        [DataMember, DataParameter(Name = "DataCompetenzaECAl", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.LastDateCurrentPeriod), MapInputProperty(SourcePropertyName = "DataCompetenzaECAl")]
+        [DataMember, DataParameter(Name = "DataCompetenzaECAl", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.LastDayOfFiscalYear), MapInputProperty(SourcePropertyName = "DataCompetenzaECAl")]
         public System.DateTime DataCompetenzaECAl
         {
             get { return mDataCompetenzaECAl; }

@@ -6,9 +6,9 @@ namespace Pellarex.Contabilita
 {
     /// <summary>
     /// One row of the failed-posting outcome: the IdPrimaNota it concerns, the message text and its
-    /// MessageType. It uses the same TempTable.NAMESPACE as the other row types.
+    /// MessageType. It uses the same EntityHelper.NAMESPACE as the other row types.
     /// </summary>
-    [DataContract(Namespace = TempTable.NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ContabilizzazioneBilanciaValutariaRigaEsitoNegativo : AbstractTempTableItem
     {
         private int mIdPrimaNota;

@@ -7,10 +7,10 @@ namespace Pellarex.Contabilita
 {
     /// <summary>
     /// One row of the successful-posting outcome: the entry identified by IdPrimaNota, with its
-    /// causale, dates and protocol number. It shares TempTable.NAMESPACE with the other row types,
-    /// so all of them serialize under the table's namespace.
+    /// causale, dates and protocol number. It shares EntityHelper.NAMESPACE with the other row types,
+    /// so all of them serialize under the entity namespace.
     /// </summary>
-    [DataContract(Namespace = TempTable.NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ContabilizzazioneBilanciaValutariaRigaEsitoPositivo : AbstractTempTableItem
     {
         private int mIdPrimaNota;

@@ -23,7 +23,7 @@ namespace Pellarex.Contabilita
         /// filter while Anno is 0.
         /// </summary>
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "Anno", TableName = "COGIvaLiquidazioniDDTEmessi", Operator = Operator.Equals, IgnoreIfDefault= true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "Anno", TableName = "COGIvaLiquidazioniDDTEmessi", Operator = Operator.Equal, IgnoreIfDefault= true)]
         public Int16 Anno
         {
             get { return mAnno; }

@@ -32,7 +32,7 @@ namespace Pellarex.Contabilita
 		/// attributes sit on this declaration.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "Anno", TableName = "COGIVALiquidazioni", Operator = Operator.NA, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "Anno", TableName = "COGIVALiquidazioni", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName="Anno")]
 		public virtual short	Anno
 		{

@@ -6,8 +6,6 @@ using System.Runtime.Serialization;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using IEntity = Pellarex.EstroAF.EntityDataInfoNET;
-using ParametriGestione = Pellarex.Contabilita.ParametriGestioneContabilita;
 using OriginaleEntityState = Pellarex.EstroAF.CardEntityState;
 using Pellarex.Enum;
 using Pellarex.Intrastat;

@@ -344,6 +344,11 @@ namespace Pellarex.Contabilita
         public bool ErroreTemplate { get; set; }
 
         /// <summary>
+        /// Tipo di registro della stampa: ogni registro bollato derivato indica il suo.
+        /// </summary>
+        public virtual Enum.TipoRegistro TipoRegistroDaStampare => Enum.TipoRegistro.Nessuno;
+
+        /// <summary>
         /// This appends to the list. The first register added becomes RegistriBollatiEDI.
         /// </summary>
         public virtual void SetRegistriBollati(RegistriBollati reg)

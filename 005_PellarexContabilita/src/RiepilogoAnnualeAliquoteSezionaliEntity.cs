@@ -20,7 +20,7 @@ namespace Pellarex.Contabilita {
         /// </summary>
         DateTime mDataDa;
         [DataMember]
-        [DynamicDate(DefaultValue=DynamicDateValues.First)]
+        [DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfYear)]
         public DateTime DataDa {
             get {
                 return mDataDa;
@@ -36,7 +36,7 @@ namespace Pellarex.Contabilita {
 
         DateTime mDataA;
         [DataMember]
-        [DynamicDate(DefaultValue=DynamicDateValues.First)]
+        [DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfYear)]
         public DateTime DataA {
             get {
                 return mDataA;

@@ -22,9 +22,9 @@ namespace Pellarex.Contabilita
         {
         }
 
-        public override Enum.TipoStampaIva TipoStampaIvaAnnuale
+        public override TipoStampaIva TipoStampaIvaAnnuale
         {
-            get { return Enum.TipoStampaIva.RiepilogoAnnualePerAliquota; }
+            get { return TipoStampaIva.RiepilogoAnnualePerAliquota; }
         }
 
         #region PROPERTIES

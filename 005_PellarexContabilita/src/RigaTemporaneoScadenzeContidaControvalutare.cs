@@ -7,10 +7,10 @@ namespace Pellarex.Contabilita
 {
     /// <summary>
     /// One row of the temp table of due items to revalue. The contract namespace comes from
-    /// TempTable.NAMESPACE, so rows serialize under the same namespace as the table that carries
-    /// them. Each Column attribute binds a property to a column of that table by name.
+    /// EntityHelper.NAMESPACE, so rows serialize under the entity namespace. Each Column
+    /// attribute binds a property to a column of the temp table by name.
     /// </summary>
-    [DataContract(Namespace = TempTable.NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaTemporaneoScadenzeContidaControvalutare : AbstractTempTableItem
     {
         private int mIdScadenza;

@@ -12,9 +12,9 @@ namespace Pellarex.Contabilita
     {
         public VersamentiEffettuatiEntity() : base() {}
 
-        public override Enum.TipoStampaIva TipoStampaIvaAnnuale
+        public override TipoStampaIva TipoStampaIvaAnnuale
         {
-            get { return Enum.TipoStampaIva.VersamentiEffettuati; }
+            get { return TipoStampaIva.VersamentiEffettuati; }
         }
     }
 }

@@ -134,7 +134,7 @@ namespace Pellarex.Cespiti
         /// Categoria, Classe and Sottoclasse each match a single value exactly, not a range.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodCategoria", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodCategoria", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Categoria
         {
             get
@@ -156,7 +156,7 @@ namespace Pellarex.Cespiti
 
         private string mClasse;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Classe
         {
             get
@@ -178,7 +178,7 @@ namespace Pellarex.Cespiti
 
         private string mSottoclasse;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equals, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Sottoclasse
         {
             get

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Contabilita;
 using Pellarex.Common;
 using Pellarex.Enum;

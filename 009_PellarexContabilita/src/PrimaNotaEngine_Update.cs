@@ -11,7 +11,6 @@ using System.Text;
 using Pellarex.Cespiti;
 using Pellarex.Intrastat;
 using Pellarex.Analitica;
-using EntityValidationHelper = Pellarex.EstroAF.EntityValidationHelper;
 using DBHelper = Pellarex.EstroAF.DBHelper;
 using Pellarex.Enum;
 

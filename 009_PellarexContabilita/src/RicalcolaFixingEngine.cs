@@ -1,4 +1,5 @@
 using Pellarex.Common;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

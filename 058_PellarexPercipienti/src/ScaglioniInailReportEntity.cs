@@ -11,7 +11,7 @@ namespace Pellarex.Percipienti
 
     /// <summary>
     /// Prints INAIL brackets between two codes. Both bounds take their input from
-    /// ScaglioneInail.Codice, and nameof means a rename of that property fails to compile instead
+    /// ScaglioniInailEntity.Codice, and nameof means a rename of that property fails to compile instead
     /// of breaking the mapping.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
@@ -27,7 +27,7 @@ namespace Pellarex.Percipienti
         #region [ Properties ]
 
         [DataMember]
-        [MapInputProperty(SourcePropertyName = nameof(ScaglioneInail.Codice))]
+        [MapInputProperty(SourcePropertyName = nameof(ScaglioniInailEntity.Codice))]
         [StringLen(10)]
         public string DalCodice
         {
@@ -46,7 +46,7 @@ namespace Pellarex.Percipienti
         }
 
         [DataMember]
-        [MapInputProperty(SourcePropertyName = nameof(ScaglioneInail.Codice))]
+        [MapInputProperty(SourcePropertyName = nameof(ScaglioniInailEntity.Codice))]
         [StringLen(10)]
         public string AlCodice
         {

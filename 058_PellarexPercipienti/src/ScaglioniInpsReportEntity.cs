@@ -10,7 +10,7 @@ namespace Pellarex.Percipienti
     #region [ Report ]
 
     /// <summary>
-    /// Same shape as the INAIL report, but both bounds map from ScaglioneInps.Scaglione rather than
+    /// Same shape as the INAIL report, but both bounds map from ScaglioniInpsEntity.Scaglione rather than
     /// from a Codice property. Thanks to nameof, a rename fails to compile instead of silently
     /// breaking the mapping.
     /// </summary>
@@ -27,7 +27,7 @@ namespace Pellarex.Percipienti
         #region [ Properties ]
 
         [DataMember]
-        [MapInputProperty(SourcePropertyName = nameof(ScaglioneInps.Scaglione))]
+        [MapInputProperty(SourcePropertyName = nameof(ScaglioniInpsEntity.Scaglione))]
         [StringLen(10)]
         public string DalCodice
         {
@@ -45,7 +45,7 @@ namespace Pellarex.Percipienti
         }
 
         [DataMember]
-        [MapInputProperty(SourcePropertyName = nameof(ScaglioneInps.Scaglione))]
+        [MapInputProperty(SourcePropertyName = nameof(ScaglioniInpsEntity.Scaglione))]
         [StringLen(10)]
         public string AlCodice
         {

@@ -68,7 +68,7 @@ namespace Pellarex.Percipienti
         /// </summary>
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(InfoScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(Scadenziario.RigaScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DataInizio
         {
             get { return mDataInizio; }
@@ -94,7 +94,7 @@ namespace Pellarex.Percipienti
         /// </summary>
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(InfoScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.Less, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(Scadenziario.RigaScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.Less, IgnoreIfDefault = true)]
         public DateTime DataFine
         {
             get { return mDataFine; }

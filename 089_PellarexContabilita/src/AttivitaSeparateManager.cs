@@ -1,3 +1,5 @@
+using Pellarex.EstroAF;
+using Pellarex.Common; using System;
 
 namespace Pellarex.Contabilita
 {

@@ -1,5 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
+using System;
 
 namespace Pellarex.Contabilita
 {

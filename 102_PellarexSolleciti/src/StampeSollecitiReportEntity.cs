@@ -36,7 +36,7 @@ namespace Pellarex.Solleciti
 			}
 		}
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfWorkingMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataDa
 		{
 			get

@@ -4,7 +4,6 @@ using System.Text;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Log;
 
 namespace Pellarex.Fido
 {

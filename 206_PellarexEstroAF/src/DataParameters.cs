@@ -22,6 +22,11 @@ namespace Pellarex.EstroAF
     [DataContract]
     public class DataParameter
     {
+        /// <summary>
+        /// Gruppo dei parametri che vanno alle formule del report.
+        /// </summary>
+        public const string FormulasGroup = "Formulas";
+
         #region "constructors"
 
         public DataParameter(string parameterName, DataType fieldType, object value)

@@ -47,6 +47,11 @@ namespace Pellarex.EstroAF
         /// Data di applicazione (MachineState: App.Date)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        AppDate = 7
+        AppDate = 7,
+        /// <summary>
+        /// Data di applicazione più un anno
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        TodayAddYear1 = 8
     }
 }

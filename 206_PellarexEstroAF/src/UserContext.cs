@@ -393,6 +393,8 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.TodayAddYear1:
+                    return DataApplicazione.AddYears(1);
             }
             return DBHelper.NullDateValue;
         }
