@@ -13,6 +13,12 @@ namespace Pellarex.Cespiti
     [DataContract(Namespace= "http://www.pellarex.it/entity")]
     public class PregressoCespitiEntity : AbstractActionViewEntity
     {
+        /// <summary>
+        /// Nomi delle proprietà, per i confronti sulla proprietà modificata e sulle colonne.
+        /// </summary>
+        public const string PropertyCespitiInferiori = nameof(CespitiInferiori);
+        public const string PropertyClasse = nameof(Classe);
+
         private const int LUNGHEZZA_CAMPO = 10;
         #region Variabili private
         string mDalCodice;

@@ -15,6 +15,16 @@ namespace Pellarex.Cespiti
     public class RigaPregressoCespiti : AbstractTempTableItem
     {
         /// <summary>
+        /// Nomi delle proprietà, per i confronti sulla proprietà modificata e sulle colonne.
+        /// </summary>
+        public const string PropertyAmmCivilisticoDiversoDaFiscale = nameof(AmmCivilisticoDiversoDaFiscale);
+        public const string PropertyAnagraficaCespite = nameof(AnagraficaCespite);
+        public const string PropertyCategoria = nameof(Categoria);
+        public const string PropertyDataAcquisto = nameof(DataAcquisto);
+        public const string PropertyQuotaAmmortamentoCivilistica = nameof(QuotaAmmortamentoCivilistica);
+        public const string PropertyQuotaAmmortamentoOrdinaria = nameof(QuotaAmmortamentoOrdinaria);
+
+        /// <summary>
         /// Until set, value fields hold their defaults: 0, false, DateTime.MinValue, and enum value
         /// 0.
         /// </summary>

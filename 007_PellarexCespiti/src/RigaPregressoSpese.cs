@@ -14,6 +14,20 @@ namespace Pellarex.Cespiti
     /// </summary>
     public class RigaPregressoSpese : AbstractTempTableItem
     {
+        /// <summary>
+        /// Nomi delle proprietà, per i confronti sulla proprietà modificata e sulle colonne.
+        /// </summary>
+        public const string ePropertyAmmCivilisticoDiversoDaFiscale = nameof(AmmCivilisticoDiversoDaFiscale);
+        public const string ePropertyDataFineVitaUtile = nameof(DataFineVitaUtile);
+        public const string ePropertyDataInizioVitaUtile = nameof(DataInizioVitaUtile);
+        public const string ePropertyDurataVitaUtile = nameof(DurataVitaUtile);
+        public const string ePropertyEsercizio = nameof(Esercizio);
+        public const string ePropertyNrGGEsercizio = nameof(NrGGEsercizio);
+        public const string ePropertyPercentualeCivilistica = nameof(PercentualeCivilistica);
+        public const string ePropertyPercentualeFiscale = nameof(PercentualeFiscale);
+        public const string ePropertyQuotaAmmortamentoCivilistica = nameof(QuotaAmmortamentoCivilistica);
+        public const string ePropertyQuotaAmmortamentoOrdinaria = nameof(QuotaAmmortamentoOrdinaria);
+
         private int mEsercizio;
         private short mNrEsercizi;
         private decimal mCostoStoricoAcquisto;

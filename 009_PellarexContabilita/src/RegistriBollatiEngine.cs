@@ -33,6 +33,15 @@ namespace Pellarex.Contabilita
             get { return this.mEntity as RegistriBollatiEntity; }
         }
 
+        /// <summary>
+        /// L'entity dei registri IVA, per i dati che solo questi hanno (sezionale, attività,
+        /// ventilazione); null per il libro giornale.
+        /// </summary>
+        protected RegistriBollatiIvaEntity EntityIva
+        {
+            get { return this.mEntity as RegistriBollatiIvaEntity; }
+        }
+
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             mEntity = base.Read(param);
@@ -81,15 +90,15 @@ namespace Pellarex.Contabilita
                 else
                 {
                     // Tutti i sezionali o attività variazionate
-                    if (Entity.StampaTuttiSezionali || string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
+                    if (Entity.StampaTuttiSezionali || string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                     {
-                        if (string.IsNullOrWhiteSpace(Entity.CodAttivita))
+                        if (string.IsNullOrWhiteSpace(EntityIva.CodAttivita))
                         {
                             // The ventilation type is relevant only for receipts. Other registers
                             // pass Giornaliero, and GetSezionali always filters on it, so only
                             // sectionals with that ventilation match.
                             DataTable tblSezionali = this.GetSezionali(Entity.Anno, Entity.TipoRegistroDaStampare
-                                , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? Entity.TipoVentilazione : TipoCorrispettivo.Giornaliero);
+                                , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero);
 
                             if (tblSezionali.Rows.Count > 0)
                             {
@@ -104,11 +113,11 @@ namespace Pellarex.Contabilita
                     }
 
                     // Sezionale specifico e attività variazionate
-                    if (!string.IsNullOrWhiteSpace(Entity.CodAttivita))
+                    if (!string.IsNullOrWhiteSpace(EntityIva.CodAttivita))
                     {
                         // Only the sectionals of the chosen activity with the printed register
                         // type get a record.
-                        var listSez = this.AlbeTor.GetSezionali(Entity.Anno).Where(a => a.CodAttivita == Entity.CodAttivita && a.TipoRegistroIva == (short)Entity.TipoRegistroDaStampare).ToList();
+                        var listSez = this.AlbeTor.GetSezionali(Entity.Anno).Where(a => a.CodAttivita == EntityIva.CodAttivita && a.TipoRegistroIva == (short)Entity.TipoRegistroDaStampare).ToList();
                         foreach (var item in listSez)
                         {
                             this.CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.TipoRegistroDaStampare, item.SezionaleIva);
@@ -116,7 +125,7 @@ namespace Pellarex.Contabilita
                     }
                     else
                     {
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.TipoRegistroDaStampare, Entity.SezionaleIvaDaUtilizzare);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.TipoRegistroDaStampare, EntityIva.SezionaleIvaDaUtilizzare);
                     }
                 }
             }
@@ -133,14 +142,14 @@ namespace Pellarex.Contabilita
             // separate activity management as well.
             if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
+                if (!string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                 {
-                    items.Add(new TextItem("Sezionale {0}: {1}", -1, Entity.SezionaleIvaDaUtilizzare, Entity.Descrizione));
+                    items.Add(new TextItem("Sezionale {0}: {1}", -1, EntityIva.SezionaleIvaDaUtilizzare, EntityIva.Descrizione));
                 }
 
-                if (!string.IsNullOrWhiteSpace(Entity.CodAttivita) && this.Entity.GestioneAttivitaSeparate)
+                if (!string.IsNullOrWhiteSpace(EntityIva.CodAttivita) && this.Entity.GestioneAttivitaSeparate)
                 {
-                    items.Add(new TextItem("Attivita: {0}", -1, Entity.DescrizioneAttivita));
+                    items.Add(new TextItem("Attivita: {0}", -1, EntityIva.DescrizioneAttivita));
                 }
             }
 
@@ -186,11 +195,11 @@ namespace Pellarex.Contabilita
                         numeroRighePeriodoPrecedente = Entity.RegistriBollatiEDI.NumeroRighePeriodoPrecedente;
                     }
 
-                    if (!string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
+                    if (!string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                     {
                         // Apostrophes are stripped because the same parameter carries formula text
                         // delimited by single quotes in the other branch.
-                        parameters.Add(new DataParameter("txtSezionale", DataType.String, Entity.SezionaleIvaDaUtilizzare + " " + Entity.Descrizione.Replace("'", "")));
+                        parameters.Add(new DataParameter("txtSezionale", DataType.String, EntityIva.SezionaleIvaDaUtilizzare + " " + EntityIva.Descrizione.Replace("'", "")));
                         // The previous line count is passed only for a single sectional.
                         parameters.Add(new DataParameter("NroRigaPrec", DataType.Int, numeroRighePeriodoPrecedente));
                     }
@@ -204,7 +213,7 @@ namespace Pellarex.Contabilita
                     }
 
                     // Sono nei casi di attività e sezionali non stampati
-                    if (Entity.GestioneAttivitaSeparate && string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
+                    if (Entity.GestioneAttivitaSeparate && string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                     {
                         parameters.Add(new DataParameter("@GestioneAttivitaSeparate", DataType.Boolean, Entity.GestioneAttivitaSeparate));
                     }
@@ -287,7 +296,7 @@ namespace Pellarex.Contabilita
                         // Definisco lo stato di stampa per correlazione ai sottoreport delle differite
                         if (LicenseHelper.IsEnabled(ModuliGestionali.BonariSuiteLight))
                         {
-                            parameters.Add(new DataParameter("@StampaDiff", DataType.Boolean, Entity.RiepilogoIvaDifferita));
+                            parameters.Add(new DataParameter("@StampaDiff", DataType.Boolean, EntityIva.RiepilogoIvaDifferita));
                         }
                         else
                         {
@@ -296,11 +305,11 @@ namespace Pellarex.Contabilita
                         break;
                     case TipoRegistro.IVACorrispettivi:
                         // Verifico se la stampa del registro riguarda un registro vendite a riparto
-                        if (Entity.TipoVentilazione == TipoCorrispettivo.Ripartito)
+                        if (EntityIva.TipoVentilazione == TipoCorrispettivo.Ripartito)
                         {
                             // FinePeriodo is computed in InizializzaValori from the settlement
                             // frequency.
-                            parameters.Add(new DataParameter("@StRiparto", DataType.Boolean, Entity.FinePeriodo));
+                            parameters.Add(new DataParameter("@StRiparto", DataType.Boolean, EntityIva.FinePeriodo));
                             parameters.Add(new DataParameter("@AnnoCorr", DataType.Int, Entity.Anno));
                             parameters.Add(new DataParameter("@MeseCorr", DataType.Int, Entity.Periodo));
                         }
@@ -323,16 +332,16 @@ namespace Pellarex.Contabilita
 
             if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale)
             {
-                if (string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
+                if (string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                 {
                     // The year filter on sectionals applies only when no specific sectional is
                     // chosen.
                     parameters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Equal, Entity.Anno));
                 }
 
-                if (!string.IsNullOrWhiteSpace(Entity.CodAttivita))
+                if (!string.IsNullOrWhiteSpace(EntityIva.CodAttivita))
                 {
-                    parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, Entity.CodAttivita));
+                    parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, EntityIva.CodAttivita));
                 }
             }
 
@@ -347,7 +356,7 @@ namespace Pellarex.Contabilita
             {
                 // The temporary table is filled when all sectionals, or none, are selected. This
                 // gives each sectional its own starting line number in one report.
-                if (string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare) || this.Entity.StampaTuttiSezionali)
+                if (string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare) || this.Entity.StampaTuttiSezionali)
                 {
                     locations.Add(new Location
                     {
@@ -404,9 +413,9 @@ namespace Pellarex.Contabilita
                 Entity.SetRegistriBollati(this.AlbeTor.GetRegistriBollatiArray(Entity.Anno
                     , Entity.Periodo
                     , Entity.TipoRegistroDaStampare
-                    , Entity.SezionaleIvaDaUtilizzare
+                    , EntityIva.SezionaleIvaDaUtilizzare
                     , Entity.StampaTuttiSezionali
-                    , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? Entity.TipoVentilazione : TipoCorrispettivo.Giornaliero));
+                    , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero));
             }
 
             // Se ho richiesto la stampa del registro bollato definitiva calcolo anche il tipo di periodo dello sezionale corrente tutti i registri variazionati
@@ -414,20 +423,20 @@ namespace Pellarex.Contabilita
             if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale && Entity.TipoRegistroDaStampare != TipoRegistro.BeniAmmortizzabili)
             {
                 RegistriBollati registriBollati = this.AlbeTor.GetRegistriBollati(Entity.Anno, Entity.Periodo, Entity.TipoRegistroDaStampare, null, true
-                    , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? Entity.TipoVentilazione : TipoCorrispettivo.Giornaliero);
+                    , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero);
                 // With no valid record, the all-sectionals period values keep their previous
                 // state.
                 if (registriBollati != null && registriBollati.IsValid)
                 {
                     // Per prendere la versione definitiva se ho fatto la pseudo collltiva prima
-                    Entity.PeriodoCorrenteDefinitivoTuttiSezionali = registriBollati.PeriodoCorrenteDefinitivo;
-                    Entity.PeriodoPrecedenteDefinitivoTuttiSezionali = registriBollati.PeriodoPrecedenteDefinitivo;
+                    EntityIva.PeriodoCorrenteDefinitivoTuttiSezionali = registriBollati.PeriodoCorrenteDefinitivo;
+                    EntityIva.PeriodoPrecedenteDefinitivoTuttiSezionali = registriBollati.PeriodoPrecedenteDefinitivo;
                 }
 
                 // CALCOLO FINE PERIODO PER I REGISTRI A RIPARTO   (E CONLEGATI DATA LAYER)
                 if (Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi)
                 {
-                    if (Entity.TipoVentilazione == TipoCorrispettivo.Ripartito)
+                    if (EntityIva.TipoVentilazione == TipoCorrispettivo.Ripartito)
                     {
                         // Verifico che il periodo non sia trimestrale
                         LiquidazioneIva liquidazioneIva = this.AlbeTor.GetLiquidazioneIva(Entity.Anno, Entity.Periodo, false);
@@ -439,11 +448,11 @@ namespace Pellarex.Contabilita
                             {
                                 // For quarterly settlements only months 3, 6, 9 and 12 close a
                                 // period. Monthly settlements close every month.
-                                Entity.FinePeriodo = Entity.Periodo % 3 == 0;
+                                EntityIva.FinePeriodo = Entity.Periodo % 3 == 0;
                             }
                             else
                             {
-                                Entity.FinePeriodo = true;
+                                EntityIva.FinePeriodo = true;
                             }
                         }
                     }

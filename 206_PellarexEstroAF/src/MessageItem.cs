@@ -10,6 +10,11 @@ namespace Pellarex.EstroAF
   [DataContract]
   public class MessageItem : TextItem
   {
+    /// <summary>
+    /// Id di un messaggio senza traduzione (-1).
+    /// </summary>
+    public const int NULL_ID = -1;
+
     #region Fields
     [DataMember]
     private string mBindingName;

@@ -21,6 +21,8 @@ namespace Pellarex.EstroAF
         protected int mIdMessage;
         [System.Runtime.Serialization.DataMember()]
         protected bool mTranslated;
+        [System.Runtime.Serialization.DataMember()]
+        protected TextItemStyle mStyle;
 
         /// <summary>
         /// Costruttore
@@ -45,6 +47,17 @@ namespace Pellarex.EstroAF
         /// </summary>
         public TextItem(string message) : this(message, -1)
         {}
+
+        /// <summary>
+        /// Messaggio senza id (-1) con lo stile con cui il testo va mostrato
+        /// </summary>
+        /// <param name="message">Messaggio</param>
+        /// <param name="style">Stile del testo</param>
+        /// <param name="args">Argomenti</param>
+        public TextItem(string message, TextItemStyle style, params string[] args) : this(message, -1, args)
+        {
+            this.mStyle = style;
+        }
 
         /// <summary>
         /// Costruttore

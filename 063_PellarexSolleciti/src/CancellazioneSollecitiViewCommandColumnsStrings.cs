@@ -1,0 +1,10 @@
+namespace Pellarex.Solleciti
+{
+    /// <summary>
+    /// Nomi di comandi, colonne, stati e sezioni delle videate dei solleciti.
+    /// </summary>
+    public static class CancellazioneSollecitiViewCommandColumnsStrings
+    {
+        public const string DataInvio = "DataInvio";
+    }
+}
