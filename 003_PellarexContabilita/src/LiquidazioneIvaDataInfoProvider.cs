@@ -153,7 +153,7 @@ namespace Pellarex.Contabilita
 				mLiquidazione.Ricalcolato = true;
 				mLiquidazione.IsValid = true;
 			}
-			else if (mTipoLiquidazione == TipoLiquidazioneIva.Normale || mTipoLiquidazione == TipoLiquidazioneIva.RettificaAnnuale)
+			else if (mTipoLiquidazione == TipoLiquidazioneIva.Periodica || mTipoLiquidazione == TipoLiquidazioneIva.RettificaAnnuale)
 			{
 				DateTime inizioPeriodo;
 				DateTime finePeriodo;

@@ -291,7 +291,7 @@ namespace Pellarex.Contabilita
             // The supplier's own VAT section takes precedence over the property default. The same
             // choice is repeated for SezionaleIva so the two stay consistent.
             this.mEntityInstance.NumerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.RegistrazioneAcquisti,
-                                                                                                    this.mEntityInstance.DataRegistrazione, TipoFamigliaDocumento.fDocumentoContabile,
+                                                                                                    this.mEntityInstance.DataRegistrazione, TipoFamigliaDocumento.Contabile,
                                                                                                     TipoRegistro.Acquisti,
                                                                                                     !string.IsNullOrWhiteSpace(this.mEntityInstance.ContropartePrimaNota.SezionaleIva) ?
                                                                                                         this.mEntityInstance.ContropartePrimaNota.SezionaleIva :

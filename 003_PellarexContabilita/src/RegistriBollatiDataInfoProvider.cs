@@ -17,7 +17,7 @@ namespace Pellarex.Contabilita
     /// </summary>
     public class RegistriBollatiDataInfoProvider : EntityDataInfoProviderBase
     {
-        private TipoPrimaNotaContabileDoc mTipoPrimaNotaProvenienza = TipoPrimaNotaContabileDoc.PrimaNotaContabile;
+        private TipoPrimaNotaContabileDoc mTipoPrimaNotaProvenienza = TipoPrimaNotaContabileDoc.Contabile;
         private TipoRegistro mTipoRegistroBollato;
         private string mSezionale = string.Empty;
         private string mCodAttivita = string.Empty;
@@ -97,18 +97,18 @@ namespace Pellarex.Contabilita
             {
                 switch (mTipoRegistroBollato)
                 {
-                    case TipoRegistro.RegistroIVAAcquisti:
-                    case TipoRegistro.RegistroIVAVendite:
-                    case TipoRegistro.RegistroIVACorrispettivi:
-                    case TipoRegistro.IVAMargineGlobAcq:
-                    case TipoRegistro.IVAMargineGlobVen:
+                    case TipoRegistro.Acquisti:
+                    case TipoRegistro.Vendite:
+                    case TipoRegistro.Corrispettivi:
+                    case TipoRegistro.RegIvaAlMargineGlobaleAcq:
+                    case TipoRegistro.RegIvaAlMargineGlobaleVen:
                         return new List<RegistriBollati>().ToArray();
-                    case TipoRegistro.LibroGiornale:
+                    case TipoRegistro.Giornale:
                         // The page count comes from numeroPagine. It keeps its previous value, 0
                         // on a new instance, when the parameter is not passed.
                         SalvaNumeroPagineLibroGiornale(mNrPagine);
                         return new List<RegistriBollati>().ToArray();
-                    case TipoRegistro.RiepilogoRegistriIva:
+                    case TipoRegistro.RiepilogoRegIva:
                         SalvaNumeroPagineRiepilogoRegistri(mNrPagine);
                         return new List<RegistriBollati>().ToArray();
                     default:
@@ -123,7 +123,7 @@ namespace Pellarex.Contabilita
             bool regIvaMargineGlobale;
             // Global margin registers have no numbering of their own. Their sections are looked up
             // in the purchase or sales numbering.
-            regIvaMargineGlobale = (mTipoRegistroBollato == TipoRegistro.IVAMargineGlobAcq || mTipoRegistroBollato == TipoRegistro.IVAMargineGlobVen) ? true : false;
+            regIvaMargineGlobale = (mTipoRegistroBollato == TipoRegistro.RegIvaAlMargineGlobaleAcq || mTipoRegistroBollato == TipoRegistro.RegIvaAlMargineGlobaleVen) ? true : false;
             // One register is built per section. The definitive flags are computed once afterwards
             // for the whole register and copied to each entry, so CreaRegistro is told not to
             // compute them per section.
@@ -189,7 +189,7 @@ namespace Pellarex.Contabilita
             }
             registroBollato.NumeroRighePeriodoPrecedente = RecuperaNumeroRigheUltimoPeriodoDefinitivo(true,registroBollato.SezionaleIVA);
             registroBollato.NumeroRighePeriodoAttuale = RecuperaNumeroRigheUltimoPeriodoDefinitivo(false);
-            if(mTipoRegistroBollato == TipoRegistro.LibroGiornale)
+            if(mTipoRegistroBollato == TipoRegistro.Giornale)
             {
                 registroBollato.PagineGiornalePeriodoPrec = PagineGiornalePeriodoPrecedente();
                 registroBollato.LibroGiornaleStampatoCorrente = LibroGiornaleStampato(TipoPeriodo.Corrente);
@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
                 registroBollato.ImportoDareVBPeriodoPrecedente = importoDare;
                 registroBollato.ImportoAvereVBPeriodoPrecedente = importoAvere;
             }
-            else if(mTipoRegistroBollato != TipoRegistro.RiepilogoRegistriIva && mTipoRegistroBollato != TipoRegistro.RiepilogoRegistroIvaAlMargine)
+            else if(mTipoRegistroBollato != TipoRegistro.RiepilogoRegIva && mTipoRegistroBollato != TipoRegistro.RiepilogoRegistroIvaAlMargine)
             {
                 registroBollato.PagineRegIVAPeriodoPrec = PagineRegistroIVAPeriodoPrecedente(sezionaleIva, mTipoRegistroBollato, false);
                 registroBollato.RegistriIvaPeriodoStampati = RegistriIvaStampati();
@@ -216,8 +216,8 @@ namespace Pellarex.Contabilita
                 if (parAzContabili.RiepilogoIvaInIvaVendite)
                 {
                     string sezionaleRiepilogoIva = parAzContabili.SezionaleIvaVenditePerRiepilogoIva;
-                    registroBollato.PagineRegIVAPeriodoPrec = PagineRegistroIVAPeriodoPrecedente(sezionaleRiepilogoIva, TipoRegistro.RegistroIVAVendite,true);
-                    registroBollato.RegistriIvaPeriodoStampati = RegistriIvaStampati(TipoRegistro.RegistroIVAVendite,sezionaleRiepilogoIva);
+                    registroBollato.PagineRegIVAPeriodoPrec = PagineRegistroIVAPeriodoPrecedente(sezionaleRiepilogoIva, TipoRegistro.Vendite,true);
+                    registroBollato.RegistriIvaPeriodoStampati = RegistriIvaStampati(TipoRegistro.Vendite,sezionaleRiepilogoIva);
                 }
                 else
                 {
@@ -277,17 +277,17 @@ namespace Pellarex.Contabilita
             {
                 switch ((TipoRegistro)Parameters["tipoRegistroBollato"].Value)
                 {
-                    case TipoRegistro.RegistroIVAAcquisti:
-                    case TipoRegistro.RegistroIVAVendite:
-                    case TipoRegistro.RegistroIVACorrispettivi:
-                    case TipoRegistro.IVAMargineGlobAcq:
-                    case TipoRegistro.IVAMargineGlobVen:
+                    case TipoRegistro.Acquisti:
+                    case TipoRegistro.Vendite:
+                    case TipoRegistro.Corrispettivi:
+                    case TipoRegistro.RegIvaAlMargineGlobaleAcq:
+                    case TipoRegistro.RegIvaAlMargineGlobaleVen:
                         SalvaNumeroPagineRegistroIVA();
                         return new RegistriBollati();
-                    case TipoRegistro.LibroGiornale:
+                    case TipoRegistro.Giornale:
                         SalvaNumeroPagineLibroGiornale((int)Parameters["numeroPagine"].Value);
                         return new RegistriBollati();
-                    case TipoRegistro.RiepilogoRegistriIva:
+                    case TipoRegistro.RiepilogoRegIva:
                         SalvaNumeroPagineRiepilogoRegistri((int)Parameters["numeroPagine"].Value);
                         return new RegistriBollati();
                     default:
@@ -295,7 +295,7 @@ namespace Pellarex.Contabilita
                 }
             }
             TipoRegistro tipoRegistro = (TipoRegistro)Parameters["tipoRegistroBollato"].Value;
-            if (tipoRegistro == TipoRegistro.IVAMargineGlobAcq || tipoRegistro == TipoRegistro.IVAMargineGlobVen)
+            if (tipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleAcq || tipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleVen)
             {
                 // codAttivita is empty here, so the section lists behind the definitive flags are
                 // not filtered by activity.
@@ -400,23 +400,23 @@ namespace Pellarex.Contabilita
                 string campoStampato = "";
                 switch (mTipoRegistroBollato)
                 {
-                    case TipoRegistro.RegistroIVAAcquisti:
+                    case TipoRegistro.Acquisti:
                         campoNrPagine = "AcqNrPagine";
                         campoStampato = "AcqStampati";
                         break;
-                    case TipoRegistro.RegistroIVAVendite:
+                    case TipoRegistro.Vendite:
                         campoNrPagine = "VenNrPagine";
                         campoStampato = "VenStampati";
                         break;
-                    case TipoRegistro.RegistroIVACorrispettivi:
+                    case TipoRegistro.Corrispettivi:
                         campoNrPagine = "CorrNrPagine";
                         campoStampato = "CorrStampati";
                         break;
-                    case TipoRegistro.IVAMargineGlobAcq:
+                    case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                         campoNrPagine = "IvaMargGlobAcqNrPagine";
                         campoStampato = "IvaMargGlobAcqStampato";
                         break;
-                    case TipoRegistro.IVAMargineGlobVen:
+                    case TipoRegistro.RegIvaAlMargineGlobaleVen:
                         campoNrPagine = "IvaMargGlobVenNrPagine";
                         campoStampato = "IvaMargGlobVenStampato";
                         break;
@@ -467,13 +467,13 @@ namespace Pellarex.Contabilita
             param.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
             if (margine)
             {
-                if (tipoRegistro == TipoRegistro.IVAMargineGlobAcq)
+                if (tipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleAcq)
                 {
-                    param.Add(new DataParameter("@tipoRegistro", DataType.Int, (int)TipoRegistro.RegistroIVAAcquisti));
+                    param.Add(new DataParameter("@tipoRegistro", DataType.Int, (int)TipoRegistro.Acquisti));
                 }
                 else
                 {
-                    param.Add(new DataParameter("@tipoRegistro", DataType.Int, (int)TipoRegistro.RegistroIVAVendite));
+                    param.Add(new DataParameter("@tipoRegistro", DataType.Int, (int)TipoRegistro.Vendite));
                 }
             }
             else
@@ -526,11 +526,11 @@ namespace Pellarex.Contabilita
             {
                 return true;
             }
-            else if(mTipoRegistroBollato == TipoRegistro.RiepilogoRegistriIva && !rdtPeriodoRegBollati.Rows[0].GetField<bool>("RiepilogoStampato"))
+            else if(mTipoRegistroBollato == TipoRegistro.RiepilogoRegIva && !rdtPeriodoRegBollati.Rows[0].GetField<bool>("RiepilogoStampato"))
             {
                 return true;
             }
-            else if(mTipoRegistroBollato == TipoRegistro.LibroGiornale)
+            else if(mTipoRegistroBollato == TipoRegistro.Giornale)
             {
                 // daGiornaleMag selects the warehouse journal flag instead of the accounting
                 // journal flag.
@@ -544,12 +544,12 @@ namespace Pellarex.Contabilita
                     return true;
                 }
             }
-            else if (mTipoRegistroBollato != TipoRegistro.RiepilogoRegistriIva && mTipoRegistroBollato != TipoRegistro.LibroGiornale && mTipoRegistroBollato != TipoRegistro.RiepilogoRegistroIvaAlMargine)
+            else if (mTipoRegistroBollato != TipoRegistro.RiepilogoRegIva && mTipoRegistroBollato != TipoRegistro.Giornale && mTipoRegistroBollato != TipoRegistro.RiepilogoRegistroIvaAlMargine)
             {
 
                 param.Add(new DataParameter("@sezionale", DataType.String, mSezionale));
                 param.Add(new DataParameter("@idBollato", DataType.Int, rdtPeriodoRegBollati.Rows[0].GetField<int>("IdBollato")));
-                param.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.RegistroIVACorrispettivi));
+                param.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.Corrispettivi));
                 param.Add(new DataParameter("@tipoVentilazione", DataType.Int, (int)mTipoVentilazione));
 
                 StringBuilder queryWhere = new StringBuilder();
@@ -575,19 +575,19 @@ namespace Pellarex.Contabilita
                 {
                     switch (mTipoRegistroBollato)
                     {
-                        case TipoRegistro.IVAMargineGlobAcq:
+                        case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                             queryWhere.Append(" AND BI.IvaMargGlobAcqStampato <> 0 ");
                             break;
-                        case TipoRegistro.IVAMargineGlobVen:
+                        case TipoRegistro.RegIvaAlMargineGlobaleVen:
                             queryWhere.Append(" AND BI.IvaMargGlobVenStampato <> 0 ");
                             break;
-                        case TipoRegistro.RegistroIVAAcquisti:
+                        case TipoRegistro.Acquisti:
                             queryWhere.Append(" AND BI.AcqStampati <> 0 ");
                             break;
-                        case TipoRegistro.RegistroIVAVendite:
+                        case TipoRegistro.Vendite:
                             queryWhere.Append(" AND BI.VenStampati <> 0 ");
                             break;
-                        case TipoRegistro.RegistroIVACorrispettivi:
+                        case TipoRegistro.Corrispettivi:
                             // For corrispettivi without a section, the joined numbering is also
                             // limited to the year, the ventilation type and the register type.
                             queryWhere.Append("AND N.Anno = @anno ");
@@ -605,23 +605,23 @@ namespace Pellarex.Contabilita
                 }
                 switch (mTipoRegistroBollato)
                 {
-                    case TipoRegistro.IVAMargineGlobAcq:
+                    case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                         if (!rdtPeriodoBollatiIva.Rows[0].GetField<bool>("IvaMargGlobAcqStampato")) 
                             return true;
                         break;
-                    case TipoRegistro.IVAMargineGlobVen:
+                    case TipoRegistro.RegIvaAlMargineGlobaleVen:
                         if (!rdtPeriodoBollatiIva.Rows[0].GetField<bool>("IvaMargGlobVenStampato"))
                             return true;
                         break;
-                    case TipoRegistro.RegistroIVAAcquisti:
+                    case TipoRegistro.Acquisti:
                         if (!rdtPeriodoBollatiIva.Rows[0].GetField<bool>("AcqStampati"))
                             return true;
                         break;
-                    case TipoRegistro.RegistroIVAVendite:
+                    case TipoRegistro.Vendite:
                         if (!rdtPeriodoBollatiIva.Rows[0].GetField<bool>("VenStampati"))
                             return true;
                         break;
-                    case TipoRegistro.RegistroIVACorrispettivi:
+                    case TipoRegistro.Corrispettivi:
                         if (!rdtPeriodoBollatiIva.Rows[0].GetField<bool>("CorrStampati"))
                             return true;
                         break;
@@ -648,7 +648,7 @@ namespace Pellarex.Contabilita
             // before the current period. Example: a fiscal year starting January 2024 with period
             // 5 gives months 1 to 4. A fiscal year starting July 2023 with period 2024/3 gives
             // 2023 from month 7 on, plus 2024 months 1 and 2.
-            if (mTipoRegistroBollato == TipoRegistro.LibroGiornale & precedente)
+            if (mTipoRegistroBollato == TipoRegistro.Giornale & precedente)
             {
                 Esercizio esercizioDaVerificare = AlbeTorCommon.GetEsercizio(AlbeTor, DateUtility.PrimoGiornoMese(mPeriodo, mAnno));
                 if (esercizioDaVerificare.DataInizio.Year == mAnno)
@@ -681,25 +681,25 @@ namespace Pellarex.Contabilita
                     query.Append("WHERE Anno = @anno AND Mese = @mese ");
                 }
             }
-            if (mTipoRegistroBollato != TipoRegistro.LibroGiornale)
+            if (mTipoRegistroBollato != TipoRegistro.Giornale)
             {
                 query.Append("AND SezionaleIVA = @sezionaleiva ");
             }
             switch (mTipoRegistroBollato)
             {
-                case TipoRegistro.RegistroIVAAcquisti:
+                case TipoRegistro.Acquisti:
                     query.Append("AND AcqStampati <> 0 ");
                     queryOrderBy.Append(", AcqStampati DESC ");
                     break;
-                case TipoRegistro.RegistroIVAVendite:
+                case TipoRegistro.Vendite:
                     query.Append("AND VenStampati <> 0 ");
                     queryOrderBy.Append(", VenStampati DESC ");
                     break;
-                case TipoRegistro.RegistroIVACorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     query.Append("AND CorrStampati <> 0 ");
                     queryOrderBy.Append(", CorrStampati DESC ");
                     break;
-                case TipoRegistro.LibroGiornale:
+                case TipoRegistro.Giornale:
                     query.Append("AND GiorContStampato <> 0 ");
                     queryOrderBy.Append(", GiorContStampato DESC ");
                     break;
@@ -717,13 +717,13 @@ namespace Pellarex.Contabilita
             }
             switch (mTipoRegistroBollato)
             {
-                case TipoRegistro.RegistroIVAAcquisti:
+                case TipoRegistro.Acquisti:
                     return rdtMalusMin.Rows[0].GetField<int>("AcqNrRighe");
-                case TipoRegistro.RegistroIVAVendite:
+                case TipoRegistro.Vendite:
                     return rdtMalusMin.Rows[0].GetField<int>("VenNrRighe");
-                case TipoRegistro.RegistroIVACorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     return rdtMalusMin.Rows[0].GetField<int>("CorrNrRighe");
-                case TipoRegistro.LibroGiornale:
+                case TipoRegistro.Giornale:
                     return rdtMalusMin.Rows[0].GetField<int>("GiorContNrRighe");
                 default:
                     return 0;
@@ -863,19 +863,19 @@ namespace Pellarex.Contabilita
             StringBuilder query = new StringBuilder();
             switch (tipoRegistroDaVerificare)
             {
-                case TipoRegistro.RegistroIVAAcquisti:
+                case TipoRegistro.Acquisti:
                     query.Append("SELECT AcqStampati as Stampato ");
                     break;
-                case TipoRegistro.RegistroIVAVendite:
+                case TipoRegistro.Vendite:
                     query.Append("SELECT VenStampati as Stampato ");
                     break;
-                case TipoRegistro.RegistroIVACorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     query.Append("SELECT CorrStampati as Stampato ");
                     break;
-                case TipoRegistro.IVAMargineGlobAcq:
+                case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                     query.Append("SELECT IvaMargGlobAcqStampato as Stampato ");
                     break;
-                case TipoRegistro.IVAMargineGlobVen:
+                case TipoRegistro.RegIvaAlMargineGlobaleVen:
                     query.Append("SELECT IvaMargGlobVenStampato as Stampato ");
                     break;
             }
@@ -963,19 +963,19 @@ namespace Pellarex.Contabilita
                 }
                 switch (tipoRegistroBollato)
                 {
-                    case TipoRegistro.RegistroIVAAcquisti:
+                    case TipoRegistro.Acquisti:
                         query.Append("AND BI.AcqStampati = 1 ");
                         break;
-                    case TipoRegistro.RegistroIVAVendite:
+                    case TipoRegistro.Vendite:
                         query.Append("AND BI.VenStampati = 1 ");
                         break;
-                    case TipoRegistro.RegistroIVACorrispettivi:
+                    case TipoRegistro.Corrispettivi:
                         query.Append("AND BI.CorrStampati = 1 AND N.TipoVentilazione = @tipoVentilazione ");
                         break;
-                    case TipoRegistro.IVAMargineGlobAcq:
+                    case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                         query.Append("AND BI.IvaMargGlobAcqStampato = 1 ");
                         break;
-                    case TipoRegistro.IVAMargineGlobVen:
+                    case TipoRegistro.RegIvaAlMargineGlobaleVen:
                         query.Append("AND BI.IvaMargGlobVenStampato = 1 ");
                         break;
                 }
@@ -984,19 +984,19 @@ namespace Pellarex.Contabilita
                 {
                     switch (tipoRegistroBollato)
                     {
-                        case TipoRegistro.RegistroIVAAcquisti:
+                        case TipoRegistro.Acquisti:
                             query.Append(", BI.AcqStampati DESC, BI.AcqNrPagine DESC");
                             break;
-                        case TipoRegistro.RegistroIVAVendite:
+                        case TipoRegistro.Vendite:
                             query.Append(", BI.VenStampati DESC, BI.VenNrPagine DESC");
                             break;
-                        case TipoRegistro.RegistroIVACorrispettivi:
+                        case TipoRegistro.Corrispettivi:
                             query.Append(", BI.CorrStampati DESC, BI.CorrNrPagine DESC");
                             break;
-                        case TipoRegistro.IVAMargineGlobAcq:
+                        case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                             query.Append(", BI.IvaMargGlobAcqStampato DESC, BI.IvaMargGlobAcqNrPagine DESC");
                             break;
-                        case TipoRegistro.IVAMargineGlobVen:
+                        case TipoRegistro.RegIvaAlMargineGlobaleVen:
                             query.Append(", BI.IvaMargGlobVenStampato DESC, BI.IvaMargGlobVenNrPagine DESC");
                             break;
                     }
@@ -1016,15 +1016,15 @@ namespace Pellarex.Contabilita
                 }
                 switch (tipoRegistroBollato)
                 {
-                    case TipoRegistro.RegistroIVAAcquisti:
+                    case TipoRegistro.Acquisti:
                         return rdtDatiBollati.Rows[0].GetField<int>("AcqNrPagine");
-                    case TipoRegistro.RegistroIVAVendite:
+                    case TipoRegistro.Vendite:
                         return rdtDatiBollati.Rows[0].GetField<int>("VenNrPagine");
-                    case TipoRegistro.RegistroIVACorrispettivi:
+                    case TipoRegistro.Corrispettivi:
                         return rdtDatiBollati.Rows[0].GetField<int>("CorrNrPagine");
-                    case TipoRegistro.IVAMargineGlobAcq:
+                    case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                         return rdtDatiBollati.Rows[0].GetField<int>("IvaMargGlobAcqNrPagine");
-                    case TipoRegistro.IVAMargineGlobVen:
+                    case TipoRegistro.RegIvaAlMargineGlobaleVen:
                         return rdtDatiBollati.Rows[0].GetField<int>("IvaMargGlobVenNrPagine");
                     default:
                         return 0;
@@ -1276,22 +1276,22 @@ namespace Pellarex.Contabilita
             }
             switch (mTipoRegistroBollato)
             {
-                case TipoRegistro.RegistroIVAAcquisti:
+                case TipoRegistro.Acquisti:
                     query.Append("AND COGBollatiIVA.AcqStampati <> 0 ");
                     break;
-                case TipoRegistro.RegistroIVAVendite:
+                case TipoRegistro.Vendite:
                     query.Append("AND COGBollatiIVA.VenStampati <> 0 ");
                     break;
-                case TipoRegistro.RegistroIVACorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     query.Append("AND COGBollatiIVA.CorrStampati <> 0 ");
                     break;
-                case TipoRegistro.LibroGiornale:
+                case TipoRegistro.Giornale:
                     query.Append("AND COGBollati.GiorContStampato <> 0 ");
                     break;
-                case TipoRegistro.IVAMargineGlobAcq:
+                case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                     query.Append("AND COGBollatiIVA.IvaMargGlobAcqStampato <> 0 ");
                     break;
-                case TipoRegistro.IVAMargineGlobVen:
+                case TipoRegistro.RegIvaAlMargineGlobaleVen:
                     query.Append("AND COGBollatiIVA.IvaMargGlobVenStampato <> 0 ");
                     break;
             }
@@ -1319,15 +1319,15 @@ namespace Pellarex.Contabilita
             query.Append("FROM COGNumerazioniIva ");
             switch (mTipoRegistroBollato)
             {
-                case TipoRegistro.RegistroIVAAcquisti:
-                case TipoRegistro.IVAMargineGlobAcq:
+                case TipoRegistro.Acquisti:
+                case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                     query.Append("WHERE TipoRegIva = 1 ");
                     break;
-                case TipoRegistro.RegistroIVAVendite:
-                case TipoRegistro.IVAMargineGlobVen:
+                case TipoRegistro.Vendite:
+                case TipoRegistro.RegIvaAlMargineGlobaleVen:
                     query.Append("WHERE TipoRegIva = 2 ");
                     break;
-                case TipoRegistro.RegistroIVACorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     query.Append("WHERE TipoRegIva = 3 ");
                     break;
             }

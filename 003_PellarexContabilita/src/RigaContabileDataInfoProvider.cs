@@ -68,7 +68,7 @@ namespace Pellarex.Contabilita
                 FileDaImportareResult fileImportato = null;
                 //Fill file
                 if (schemFile.TipoFile == TipoEstensioneFileImportazione.XLSX)
-                    fileImportato = importaFileDA.FillFileXLS<RigaPrimaNotaImportata>(TipologiaDocumento.None);
+                    fileImportato = importaFileDA.FillFileXLS<RigaPrimaNotaImportata>(TipologiaDocumento.Nessuno);
 
                 //Creo info righe lette
                 foreach (RigaPrimaNotaImportata rigaLetta in fileImportato.RigheImportate)

@@ -99,7 +99,7 @@ namespace Pellarex.Contabilita
 			// one goes to the overload that sends no such key, so the backend never receives
 			// forzaMensile = false from here. Both paths fix tipoLiquidazione to Mensile and
 			// calculation to EseguiCalcoli.
-			return forzaMensile ? instance.GetLiquidazioneIva(anno, TipoLiquidazioneIva.Mensile, periodo, forzaMensile, TipoCalcoloLiquidazione.EseguiCalcoli) : instance.GetLiquidazioneIva(anno, TipoLiquidazioneIva.Mensile, periodo, TipoCalcoloLiquidazione.EseguiCalcoli);
+			return forzaMensile ? instance.GetLiquidazioneIva(anno, TipoLiquidazioneIva.Periodica, periodo, forzaMensile, TipoCalcoloLiquidazione.EseguiCalcoli) : instance.GetLiquidazioneIva(anno, TipoLiquidazioneIva.Periodica, periodo, TipoCalcoloLiquidazione.EseguiCalcoli);
 		}
 
 		/// <summary>
@@ -207,7 +207,7 @@ namespace Pellarex.Contabilita
 		{
 			var dataParam = new DataParameters();
 			dataParam.Add(new DataParameter("anno", DataType.Int, anno));
-			dataParam.Add(new DataParameter("tipoLiquidazione", DataType.Int, TipoLiquidazioneIva.Mensile));
+			dataParam.Add(new DataParameter("tipoLiquidazione", DataType.Int, TipoLiquidazioneIva.Periodica));
 			// The cast keeps the boxed value a short, the same type the other overloads send for
 			// periodo. A bare 0 literal would box as an int.
 			dataParam.Add(new DataParameter("periodo", DataType.Int, (short)0));

@@ -584,8 +584,8 @@ namespace Pellarex.Contabilita
 		{
 			base.AggiornaLabelImporti();
 			// A zero balance is labelled Avere, the same as a credit.
-			this.TipoSaldoAcconto = this.SaldoMetodoStorico <= 0.0M ? TipoSaldo.Avere : TipoSaldo.Dare;
-			this.TipoSaldoAccontoAnalitico = this.SaldoAnalitico <= 0.00M ? TipoSaldo.Avere : TipoSaldo.Dare;
+			this.TipoSaldoAcconto = this.SaldoMetodoStorico <= 0.0M ? TipoSaldo.Credito : TipoSaldo.Debito;
+			this.TipoSaldoAccontoAnalitico = this.SaldoAnalitico <= 0.00M ? TipoSaldo.Credito : TipoSaldo.Debito;
 		}
 
 		#endregion SETTERS

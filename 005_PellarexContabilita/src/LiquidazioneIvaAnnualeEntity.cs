@@ -273,8 +273,8 @@ namespace Pellarex.Contabilita
         {
             base.AggiornaLabelImporti();
             // Strictly greater than zero, so a zero total is classified as Negativo.
-            TipoSaldoAnnuale = (TotaleParzialeAnnuale > 0 ? TipoSaldo.Positivo : TipoSaldo.Negativo);
-            TipoSaldoLiquidazioneAnnuale = (SaldoLiquidazioneAnnuale > 0 ? TipoSaldo.Positivo : TipoSaldo.Negativo);
+            TipoSaldoAnnuale = (TotaleParzialeAnnuale > 0 ? TipoSaldo.Debito : TipoSaldo.Credito);
+            TipoSaldoLiquidazioneAnnuale = (SaldoLiquidazioneAnnuale > 0 ? TipoSaldo.Debito : TipoSaldo.Credito);
         }
 
         private decimal GetTotaleParziale()

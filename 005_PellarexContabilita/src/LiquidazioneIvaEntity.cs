@@ -952,7 +952,7 @@ namespace Pellarex.Contabilita
         {
             // Only a strictly positive TotaleParziale is a debit. Zero and negative values are
             // shown as credit.
-            TipoSaldoTotaleParziale = TotaleParziale > 0 ? TipoSaldo.Addebito : TipoSaldo.Accredito;
+            TipoSaldoTotaleParziale = TotaleParziale > 0 ? TipoSaldo.Debito : TipoSaldo.Credito;
         }
 
         public virtual void SetLiquidazioneIva(LiquidazioneIva liquidazioneIva)

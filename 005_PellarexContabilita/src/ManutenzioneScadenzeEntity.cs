@@ -475,7 +475,7 @@ namespace Pellarex.Contabilita
             // Fields not assigned here keep their values across a reset: CodConto,
             // DaDataDocumento, ConsideraDateValidita, ConsideraProvvisorie, Scadenze,
             // TableNameScadenzeNuove and both counters.
-            TipoOperazione = TipoOperazioneManutenzioneScadenze.ModificaScadenze;
+            TipoOperazione = TipoOperazioneManutenzioneScadenze.ManutenzioneRate;
         } 
         #endregion
     }

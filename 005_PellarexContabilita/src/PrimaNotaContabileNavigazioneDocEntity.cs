@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
         {
             get
             {
-                return TipologiaDocumento.PrimaNotaContabile;
+                return TipologiaDocumento.PrimaNotaDefinitiva;
             }
         }
     }
@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
         {
             get
             {
-                return TipologiaDocumento.PrimaNotaContabile;
+                return TipologiaDocumento.PrimaNotaDefinitiva;
             }
         }
     }
@@ -92,7 +92,7 @@ namespace Pellarex.Contabilita
         {
             get
             {
-                return TipologiaDocumento.PrimaNotaContabile;
+                return TipologiaDocumento.PrimaNotaDefinitiva;
             }
         }
     }

@@ -79,15 +79,15 @@ namespace Pellarex.Contabilita
             // This applies with a counterpart row and a payment condition, or with manual due
             // dates. The counterpart row gets IdScadenza 0 if any row has zero debit and zero
             // credit, otherwise -1.
-            if ((RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.ControParte).FirstOrDefault() != null && !string.IsNullOrWhiteSpace(CondizionePagamento)) || ScadenzeManuali)
+            if ((RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault() != null && !string.IsNullOrWhiteSpace(CondizionePagamento)) || ScadenzeManuali)
             {
                 if (RigheContabili.Where(r => r.ImportoDare == 0 && r.ImportoAvere == 0).FirstOrDefault() != null)
-                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.ControParte).FirstOrDefault().IdScadenza = 0;
+                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault().IdScadenza = 0;
                 else
-                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.ControParte).FirstOrDefault().IdScadenza = -1;
+                    RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault().IdScadenza = -1;
             }
-            if (RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.ControParte).FirstOrDefault() != null)
-                RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.ControParte).FirstOrDefault().SetRigaContabileResult(edi.RigaFornitoreResult);
+            if (RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault() != null)
+                RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Contropartita).FirstOrDefault().SetRigaContabileResult(edi.RigaFornitoreResult);
             
             // The second call, flagged true, runs only for reverse charge or intra-community
             // invoices.
@@ -98,7 +98,7 @@ namespace Pellarex.Contabilita
 
             // Each VAT row gets the result whose account matches. Null is passed when none
             // matches.
-            foreach (var rigaIva in RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.ControgiroIva))
+            foreach (var rigaIva in RigheContabili.Where(r => r.TipoRiga == TipoRigaPrimaNota.Giroconto))
             {
                 rigaIva.SetRigaContabileResult(edi.RigheContabiliIvaResult.FirstOrDefault(a => a.CodiceConto == rigaIva.CodiceConto));
             }
@@ -127,7 +127,7 @@ namespace Pellarex.Contabilita
 
                 riga.IdAnagrafica = 0;
                 riga.TipoAnagrafica = TipoAnagraficaOperativa.None;
-                riga.TipoRiga = TipoRigaPrimaNota.ContoPrimaNota;
+                riga.TipoRiga = TipoRigaPrimaNota.Contropartita;
                 var importoRiga = edi.ContropartiteList.Where(a => a.CodConto == riga.CodiceConto).Sum(a => a.Importo);
                 // Only a lone account absorbs non-deductible VAT and VAT at cost, e.g. 100 + 10 +
                 // 0 = 110.
@@ -202,14 +202,14 @@ namespace Pellarex.Contabilita
                 // se trovo un indetraibile valorizzato inserisco la riga contabile
                 if (RigheIva.Any(a => a.Indetraibile != 0))
                 {
-                    PrimaNotaRigaContabileBase rigaIndetraibile = this.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.ControgiroIva && a.CodiceConto == Impostazioni.CodContoIndetraibile);
+                    PrimaNotaRigaContabileBase rigaIndetraibile = this.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.Giroconto && a.CodiceConto == Impostazioni.CodContoIndetraibile);
                     if (rigaIndetraibile == null)
                     {
                         rigaIndetraibile = (PrimaNotaRigaContabileBase)RigheContabiliExt.CreateRow(this.GetRigheContabili<PrimaNotaRigaDocumento>());
                         RigheContabiliExt.Add(this.GetRigheContabili<PrimaNotaRigaDocumento>(), rigaIndetraibile);
                     }
                     rigaIndetraibile.IdPrimaNota = IdPrimaNota;
-                    rigaIndetraibile.TipoRiga = TipoRigaPrimaNota.ControgiroIva;
+                    rigaIndetraibile.TipoRiga = TipoRigaPrimaNota.Giroconto;
                     rigaIndetraibile.IdAnagrafica = 0;
                     rigaIndetraibile.TipoAnagrafica = TipoAnagraficaOperativa.None;
                     rigaIndetraibile.CodiceDivisa = Divisa;
@@ -264,14 +264,14 @@ namespace Pellarex.Contabilita
                             break;
                     }
                 }
-                else if (this.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.ControgiroIva && a.CodiceConto == Impostazioni.CodContoIndetraibile) is PrimaNotaRigaContabileBase indetraibile)
+                else if (this.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.Giroconto && a.CodiceConto == Impostazioni.CodContoIndetraibile) is PrimaNotaRigaContabileBase indetraibile)
                 {
                     RigheContabiliExt.Remove(this.GetRigheContabili<PrimaNotaRigaDocumento>(), indetraibile);
                 }
             }
             else
             {
-                if (this.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.ControgiroIva && a.CodiceConto == Impostazioni.CodContoIndetraibile) is PrimaNotaRigaContabileBase indetraibile)
+                if (this.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.Giroconto && a.CodiceConto == Impostazioni.CodContoIndetraibile) is PrimaNotaRigaContabileBase indetraibile)
                 {
                     RigheContabiliExt.Remove(this.GetRigheContabili<PrimaNotaRigaDocumento>(), indetraibile);
                 }

@@ -1462,7 +1462,7 @@ namespace  Pellarex.Contabilita
             {
                 if (this.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0 ||
                      (this.GetRigheContabili<PrimaNotaRigaDocumento>().Count() != 0 &&
-                           this.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.ClienteFornitore).Count() != 0))
+                           this.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0))
                 {
                     GestisciRigheSezioneContabile(true, this.IsPrimaNotaSplitPayment());
                 }
@@ -1540,7 +1540,7 @@ namespace  Pellarex.Contabilita
         {
             base.CheckQuadraturaContabile(result);
 
-            decimal saldoDocumento = GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.ClienteFornitore).Sum(a => a.ImportoDare - a.ImportoAvere)
+            decimal saldoDocumento = GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Sum(a => a.ImportoDare - a.ImportoAvere)
                                    + GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.Iva).Sum(a => a.ImportoDare - a.ImportoAvere)
                                    + GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita).Sum(a => a.ImportoDare - a.ImportoAvere);
             if (saldoDocumento != 0)
@@ -1590,7 +1590,7 @@ namespace  Pellarex.Contabilita
         {
             ParametriScadenzeApertura parametri = base.GeneraParametriScadenzeApertura(riga);
 
-            if (riga.TipoRiga == TipoRigaPrimaNota.ClienteFornitore)
+            if (riga.TipoRiga == TipoRigaPrimaNota.CliFor)
             {
                 parametri.Imposta = TotaleImposta;
             }
@@ -2110,7 +2110,7 @@ namespace  Pellarex.Contabilita
         {
             // Only the first ClienteFornitore row is maintained. Its account, counterparty and
             // amounts are overwritten on every call.
-            PrimaNotaRigaContabileBase rigaCliFor = GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.ClienteFornitore);
+            PrimaNotaRigaContabileBase rigaCliFor = GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.CliFor);
             if (rigaCliFor == null)
             {
                 rigaCliFor = (PrimaNotaRigaContabileBase)GetRigheContabili<PrimaNotaRigaDocumento>().CreateRow();
@@ -2124,7 +2124,7 @@ namespace  Pellarex.Contabilita
                 }
 
                 rigaCliFor.IdPrimaNota = IdPrimaNota;
-                rigaCliFor.TipoRiga = TipoRigaPrimaNota.ClienteFornitore;
+                rigaCliFor.TipoRiga = TipoRigaPrimaNota.CliFor;
             }
 
             rigaCliFor.CodiceConto = ContoClienteFornitore;
@@ -2981,12 +2981,12 @@ namespace  Pellarex.Contabilita
                 PrimaNotaRigaContabileBase rigaAnagrafica;
                 if (CausaleEDI.SegnoIVA == Segno.Positivo)
                 {
-                    rigaAnagrafica = GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && a.IdAnagrafica == OldIdAnagrafica && a.ImportoAvere == OldRitenuta && a.TipoRiga != TipoRigaPrimaNota.ClienteFornitore);
+                    rigaAnagrafica = GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && a.IdAnagrafica == OldIdAnagrafica && a.ImportoAvere == OldRitenuta && a.TipoRiga != TipoRigaPrimaNota.CliFor);
 
                 }
                 else
                 {
-                    rigaAnagrafica = GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && a.IdAnagrafica == OldIdAnagrafica && a.ImportoDare == OldRitenuta && a.TipoRiga != TipoRigaPrimaNota.ClienteFornitore);
+                    rigaAnagrafica = GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && a.IdAnagrafica == OldIdAnagrafica && a.ImportoDare == OldRitenuta && a.TipoRiga != TipoRigaPrimaNota.CliFor);
                 }
 
                 if (rigaAnagrafica != null)

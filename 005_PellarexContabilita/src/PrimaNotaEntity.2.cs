@@ -282,7 +282,7 @@ namespace Pellarex.Contabilita
         {
             get
             {
-                return TipoFamigliaDocumento.Contabilita;
+                return TipoFamigliaDocumento.Contabile;
             }
         }
 
@@ -311,7 +311,7 @@ namespace Pellarex.Contabilita
                 {
                     if (Rettifica)
                     {
-                        return TipologiaDocumento.PrimaNotaDefinitivaRettifica;
+                        return TipologiaDocumento.PrimaNotaRettifica;
                     }
                     else
                     {
@@ -347,7 +347,7 @@ namespace Pellarex.Contabilita
                         TipoDocumentoCollegato == TipologiaDocumento.Nessuno ||
                         TipoDocumentoCollegato == TipologiaDocumento.PrimaNotaApertura ||
                         TipoDocumentoCollegato == TipologiaDocumento.PrimaNotaDefinitivaAutofattura ||
-                        TipoDocumentoCollegato == TipologiaDocumento.PrimaNotaDefinitivaRettifica)
+                        TipoDocumentoCollegato == TipologiaDocumento.PrimaNotaRettifica)
                     {
                         return true;
                     }
@@ -368,7 +368,7 @@ namespace Pellarex.Contabilita
                         return true;
 
                     //Se il documento definitivo cambia esercizio assegna un nuovo numero
-                    if (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaDefinitivaRettifica)
+                    if (TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || TipoDocumento == TipologiaDocumento.PrimaNotaRettifica)
                     {
                         //Se l' esercizio originale  è valorizzato, ha senso confrontare l' esercizio di registrazione con quello originale
                         if (ValoriOriginari.OldCodiceEsercizio != 0)

@@ -390,9 +390,9 @@ namespace Pellarex.Contabilita
             // Generation runs read-only when the document is only being browsed.
             passaggioParametri.OnlyBrowsing = this.EntityState == CardEntityState.None;
             // This is the number of the first customer/supplier row, or 0 when the entry has none.
-            if (GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.FisCliFor).FirstOrDefault() != null)
+            if (GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault() != null)
             {
-                passaggioParametri.NrRigaContabileCliFor = GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.FisCliFor).FirstOrDefault().NumeroRiga;
+                passaggioParametri.NrRigaContabileCliFor = GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault().NumeroRiga;
             }
             else
             {
@@ -449,9 +449,9 @@ namespace Pellarex.Contabilita
 
             // This uses the same rule as for job movements: the first customer/supplier row
             // number, otherwise 0.
-            if (GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.FisCliFor).FirstOrDefault() != null)
+            if (GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault() != null)
             {
-                passaggioParametri.NrRigaContabileCliFor = GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.FisCliFor).FirstOrDefault().NumeroRiga;
+                passaggioParametri.NrRigaContabileCliFor = GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.CliFor).FirstOrDefault().NumeroRiga;
             }
             else
             {

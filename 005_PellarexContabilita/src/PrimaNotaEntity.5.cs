@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
                     AggiornaRigaContabilePercipienti(0, 0, totaleInail, totaleInailVB, rigacontabile,
                         chiusuraFornitoreStessaRiga);
                 else
-                    AggiungiRigaContabilePercipienti(0, 0, totaleInail, totaleInailVB, TipoRigaPrimaNota.LibraryManaged,
+                    AggiungiRigaContabilePercipienti(0, 0, totaleInail, totaleInailVB, TipoRigaPrimaNota.Previdenziale,
                         Impostazioni.ContoInail, commento, codiceDivisa, cambioEDI, partita);
 
 
@@ -128,7 +128,7 @@ namespace Pellarex.Contabilita
                             rigacontabile, chiusuraFornitoreStessaRiga, true);
                     else
                         AggiungiRigaContabilePercipienti(contributiInailAzienda, contributiInailAziendaVB, 0,
-                            0, TipoRigaPrimaNota.LibraryManaged, Impostazioni.ContoCostoInail, commento, codiceDivisa, cambioEDI, partita);
+                            0, TipoRigaPrimaNota.Previdenziale, Impostazioni.ContoCostoInail, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
             else
@@ -138,7 +138,7 @@ namespace Pellarex.Contabilita
                 if (rigacontabile != null && aggiornaRigaDettagliata)
                     AggiornaRigaContabilePercipienti(totaleInail, totaleInailVB, 0, 0, rigacontabile, chiusuraFornitoreStessaRiga);
                 else
-                    AggiungiRigaContabilePercipienti(totaleInail, totaleInailVB, 0, 0, TipoRigaPrimaNota.LibraryManaged,
+                    AggiungiRigaContabilePercipienti(totaleInail, totaleInailVB, 0, 0, TipoRigaPrimaNota.Previdenziale,
                         Impostazioni.ContoInail, commento, codiceDivisa, cambioEDI, partita);
 
                 if (totaleInail != contributiInailAzienda)
@@ -156,7 +156,7 @@ namespace Pellarex.Contabilita
                     else
                         AggiungiRigaContabilePercipienti(0, 0, contributiInailAzienda,
                             contributiInailAziendaVB,
-                            TipoRigaPrimaNota.LibraryManaged, Impostazioni.ContoCostoInail, commento, codiceDivisa, cambioEDI, partita);
+                            TipoRigaPrimaNota.Previdenziale, Impostazioni.ContoCostoInail, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
         }
@@ -184,7 +184,7 @@ namespace Pellarex.Contabilita
                         chiusuraFornitoreStessaRiga);
                 else
                     AggiungiRigaContabilePercipienti(0, 0, totaleInps, totaleInpsVB,
-                        TipoRigaPrimaNota.LibraryManaged, Impostazioni.ContoInps, commento, codiceDivisa, cambioEDI, partita);
+                        TipoRigaPrimaNota.Previdenziale, Impostazioni.ContoInps, commento, codiceDivisa, cambioEDI, partita);
 
                 // Compares only transaction-currency values. A difference only in account currency
                 // posts no cost line.
@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
                             rigacontabile, chiusuraFornitoreStessaRiga, true);
                     else
                         AggiungiRigaContabilePercipienti(contributiInpsAzienda, contributiInpsAziendaVB, 0, 0,
-                            TipoRigaPrimaNota.LibraryManaged, Impostazioni.ContoCostoInps, commento, codiceDivisa, cambioEDI, partita);
+                            TipoRigaPrimaNota.Previdenziale, Impostazioni.ContoCostoInps, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
             else
@@ -211,7 +211,7 @@ namespace Pellarex.Contabilita
                 if (rigacontabile != null && aggiornaRigaDettagliata)
                     AggiornaRigaContabilePercipienti(totaleInps, totaleInpsVB, 0, 0, rigacontabile, chiusuraFornitoreStessaRiga);
                 else
-                    AggiungiRigaContabilePercipienti(totaleInps, totaleInpsVB, 0, 0, TipoRigaPrimaNota.LibraryManaged,
+                    AggiungiRigaContabilePercipienti(totaleInps, totaleInpsVB, 0, 0, TipoRigaPrimaNota.Previdenziale,
                         Impostazioni.ContoInps, commento, codiceDivisa, cambioEDI, partita);
 
                 if (totaleInps != contributiInpsAzienda)
@@ -228,7 +228,7 @@ namespace Pellarex.Contabilita
                             chiusuraFornitoreStessaRiga, true);
                     else
                         AggiungiRigaContabilePercipienti(0, 0, contributiInpsAzienda,
-                            contributiInpsAziendaVB, TipoRigaPrimaNota.LibraryManaged, Impostazioni.ContoCostoInps, commento, codiceDivisa, cambioEDI, partita);
+                            contributiInpsAziendaVB, TipoRigaPrimaNota.Previdenziale, Impostazioni.ContoCostoInps, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace Pellarex.Contabilita
                         totaleChiusureEnasarco[0].TotaleVB, rigacontabile, chiusuraFornitoreStessaRiga);
                 else
                     AggiungiRigaContabilePercipienti(0, 0, totaleChiusureEnasarco[0].Totale,
-                        totaleChiusureEnasarco[0].TotaleVB, TipoRigaPrimaNota.LibraryManaged,
+                        totaleChiusureEnasarco[0].TotaleVB, TipoRigaPrimaNota.Previdenziale,
                         totaleChiusureEnasarco[0].Conto, commento, codiceDivisa, cambioEDI, partita, idAnagrafica,
                         totaleChiusureEnasarco.First(r => r.ContoEnasarco != null).ContoEnasarco);
 
@@ -278,7 +278,7 @@ namespace Pellarex.Contabilita
                             totaleChiusureEnasarco[1].TotaleVB, 0, 0, rigacontabile, chiusuraFornitoreStessaRiga);
                     else
                         AggiungiRigaContabilePercipienti(totaleChiusureEnasarco[1].Totale,
-                            totaleChiusureEnasarco[1].TotaleVB, 0, 0, TipoRigaPrimaNota.LibraryManaged,
+                            totaleChiusureEnasarco[1].TotaleVB, 0, 0, TipoRigaPrimaNota.Previdenziale,
                             totaleChiusureEnasarco[1].Conto, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
                     AggiornaRigaContabilePercipienti(totaleChiusureEnasarco[0].Totale, totaleChiusureEnasarco[0].TotaleVB, 0, 0, rigacontabile, chiusuraFornitoreStessaRiga);
                 else
                     AggiungiRigaContabilePercipienti(totaleChiusureEnasarco[0].Totale,
-                        totaleChiusureEnasarco[0].TotaleVB, 0, 0, TipoRigaPrimaNota.LibraryManaged,
+                        totaleChiusureEnasarco[0].TotaleVB, 0, 0, TipoRigaPrimaNota.Previdenziale,
                         totaleChiusureEnasarco[0].Conto, commento, codiceDivisa, cambioEDI, partita, idAnagrafica,
                         totaleChiusureEnasarco.First(r => r.ContoEnasarco != null).ContoEnasarco);
 
@@ -301,7 +301,7 @@ namespace Pellarex.Contabilita
                             totaleChiusureEnasarco[1].TotaleVB, rigacontabile, chiusuraFornitoreStessaRiga);
                     else
                         AggiungiRigaContabilePercipienti(0, 0, totaleChiusureEnasarco[1].Totale,
-                            totaleChiusureEnasarco[1].TotaleVB, TipoRigaPrimaNota.LibraryManaged,
+                            totaleChiusureEnasarco[1].TotaleVB, TipoRigaPrimaNota.Previdenziale,
                             totaleChiusureEnasarco[1].Conto, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
@@ -335,7 +335,7 @@ namespace Pellarex.Contabilita
                             rigacontabile, chiusuraFornitoreStessaRiga);
                     else
                         AggiungiRigaContabilePercipienti(0, 0, totaleChiusura.Totale, totaleChiusura.TotaleVB,
-                            TipoRigaPrimaNota.LibraryManaged, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita);
+                            TipoRigaPrimaNota.Previdenziale, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita);
                 }
                 else
                 {
@@ -344,7 +344,7 @@ namespace Pellarex.Contabilita
                             rigacontabile, chiusuraFornitoreStessaRiga);
                     else
                         AggiungiRigaContabilePercipienti(totaleChiusura.Totale, totaleChiusura.TotaleVB, 0, 0,
-                            TipoRigaPrimaNota.LibraryManaged, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita);
+                            TipoRigaPrimaNota.Previdenziale, totaleChiusura.Conto, commento, codiceDivisa, cambioEDI, partita);
                 }
             }
         }

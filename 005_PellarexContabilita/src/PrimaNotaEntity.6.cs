@@ -38,11 +38,11 @@ namespace Pellarex.Contabilita
 
                     if (tipoSezioneContabile == TipoSezioneContabile.Dare)
                     {
-                        AggiungiRigaSplitPayment(totaleImposta, totaleImpostaVB, 0, 0, TipoRigaPrimaNota.Contabile, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", 0);
+                        AggiungiRigaSplitPayment(totaleImposta, totaleImpostaVB, 0, 0, TipoRigaPrimaNota.Contropartita, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", 0);
                     }
                     else
                     {
-                        AggiungiRigaSplitPayment(0, 0, totaleImposta, totaleImpostaVB, TipoRigaPrimaNota.Contabile, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", 0);
+                        AggiungiRigaSplitPayment(0, 0, totaleImposta, totaleImpostaVB, TipoRigaPrimaNota.Contropartita, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", 0);
                     }
                 }
             }
@@ -56,11 +56,11 @@ namespace Pellarex.Contabilita
 
                     if (tipoSezioneContabile == TipoSezioneContabile.Dare)
                     {
-                        AggiungiRigaSplitPayment(totaleImposta, totaleImpostaVB, 0, 0, TipoRigaPrimaNota.Contabile, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", idCliFor);
+                        AggiungiRigaSplitPayment(totaleImposta, totaleImpostaVB, 0, 0, TipoRigaPrimaNota.Contropartita, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", idCliFor);
                     }
                     else
                     {
-                        AggiungiRigaSplitPayment(0, 0, totaleImposta, totaleImpostaVB, TipoRigaPrimaNota.Contabile, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", idCliFor);
+                        AggiungiRigaSplitPayment(0, 0, totaleImposta, totaleImpostaVB, TipoRigaPrimaNota.Contropartita, codiceConto, $"{new TextItem("Giroconto automatico per Split Payment")}", idCliFor);
                     }
                 }
             }
@@ -79,7 +79,7 @@ namespace Pellarex.Contabilita
             // riga che movimenta il conto della ritenuta da accertare
             var rigaDaAccertare = (PrimaNotaRigaContabileBase)GetRigheContabili().CreateRow();
             rigaDaAccertare.IdPrimaNota = IdPrimaNota;
-            rigaDaAccertare.TipoRiga = TipoRigaPrimaNota.Contabile;
+            rigaDaAccertare.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaDaAccertare.CodiceConto = CodRitenutaDaAccertare;
             rigaDaAccertare.TipoAnagrafica = TipoAnagraficaOperativa.Tutte;
             rigaDaAccertare.IdAnagrafica = 0;
@@ -101,7 +101,7 @@ namespace Pellarex.Contabilita
             codRitenutaAccertata = Impostazioni.CodRitenutaAccontoAttivaAccertata;
 
             rigaAccertata.IdPrimaNota = IdPrimaNota;
-            rigaAccertata.TipoRiga = TipoRigaPrimaNota.Contabile;
+            rigaAccertata.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaAccertata.CodiceConto = codRitenutaAccertata;
             rigaAccertata.TipoAnagrafica = TipoAnagraficaOperativa.Tutte;
             rigaAccertata.IdAnagrafica = 0;
@@ -231,7 +231,7 @@ namespace Pellarex.Contabilita
         private void ImpostaCampiRitenutaAccontoAttiva(string conto, PrimaNotaRigaContabileBase rigaContabile)
         {
             rigaContabile.IdPrimaNota = IdPrimaNota;
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contabile;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceConto = conto;
             rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Tutte;
             rigaContabile.IdAnagrafica = 0;

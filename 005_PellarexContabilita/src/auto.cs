@@ -83,7 +83,10 @@ namespace Pellarex.Contabilita
         VersamentiEffettuati,
         LiquidazioniEffettuate,
         RiepilogoAnnualePerAliquota,
-        DatiDichiarazioneAnnuale
+        DatiDichiarazioneAnnuale,
+        Multi,
+        Ufficio,
+        Intermediario
     }
     public enum TipoRataChiusuraParziale
     {

@@ -62,7 +62,7 @@ namespace Pellarex.Cespiti
 					case TipoQuoteCespiti.Fiscali:
 						ReportSources.SelectedItem = ReportSources["SkAmmCespitiFisc"];
 						break;
-					case TipoQuoteCespiti.Civilistico:
+					case TipoQuoteCespiti.Civilistiche:
 						ReportSources.SelectedItem = ReportSources["SkAmmCespitiBil"];
 						break;
 					case TipoQuoteCespiti.Finanziarie:

@@ -199,7 +199,7 @@ namespace Pellarex.Cespiti
 			{
 				// Every TipoFiscalita other than Civilistico, including the default value, falls
 				// through to the fiscal layouts.
-				if (TipoFiscalita == TipoQuoteCespiti.Civilistico)
+				if (TipoFiscalita == TipoQuoteCespiti.Civilistiche)
 				{
 					// Every TipoStampa other than Dettagliata selects the summary layout.
 					if (TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)

@@ -276,7 +276,7 @@ namespace Pellarex.Cespiti
 		public override TipoRegistro TipoRegistro => TipoRegistro.NessunaOperazione;
 
 		[DataMember]
-		public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.NonDefinito;
+		public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.Nessuno;
 
 		/// <summary>
 		/// True only while EntityState is New, so a saved document never asks for a new number.

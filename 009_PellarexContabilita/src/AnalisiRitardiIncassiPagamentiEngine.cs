@@ -33,7 +33,7 @@ namespace Pellarex.Contabilita
             }
 
             Entity.DataCalcolo = UserContext.Current.DataApplicazione;
-            Entity.TipoAnalisiRitardo = TipoAnalisiRitardo.Incassi;
+            Entity.TipoAnalisiRitardo = TipoAnalisiRitardo.RitardoIncassi;
             Entity.EscludiApertureNoteCredito = true;
             Entity.SetParametriAziendaContabili(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));
 
@@ -311,11 +311,11 @@ namespace Pellarex.Contabilita
             AggiungiRateTotalmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, parameters);
             AggiungiRateScaduteNoEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters);
             AggiungiRateNonScaduteNoEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters);
-            AggiungiRateParzialmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, TipoRataChiusuraParziale.RataStessoMese, parameters);
-            AggiungiRateParzialmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, TipoRataChiusuraParziale.RataScaduta, parameters);
-            AggiungiRateParzialmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, TipoRataChiusuraParziale.RataNonScaduta, parameters);
+            AggiungiRateParzialmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, TipoRataChiusuraParziale.ParteChiusa, parameters);
+            AggiungiRateParzialmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, TipoRataChiusuraParziale.ParteScaduta, parameters);
+            AggiungiRateParzialmenteChiuseNoEffetto(tabellaScadenzeCerte, db, tabellaDati, TipoRataChiusuraParziale.ParteNonScaduta, parameters);
             
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 AggiungiRateEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters);
             }
@@ -327,7 +327,7 @@ namespace Pellarex.Contabilita
             var sql = new StringBuilder();
             SqlInsert(tabellaDati, sql);
             SqlSelectComune(sql, true);
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 // Collections read the opening as debit minus credit and closures as credit minus
                 // debit. The payments branch below swaps both, so amounts come out positive for
@@ -355,7 +355,7 @@ namespace Pellarex.Contabilita
                 "WHERE Aperture.TipoRata = 0 AND Chiusure.TipoRata = 1 ");
 
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 sql.Append("AND Aperture.TipoAnagrafica = 1  ");
                 // Non-bill collections. With no chosen types, bill types are excluded. Otherwise
@@ -389,7 +389,7 @@ namespace Pellarex.Contabilita
             FiltroPerConto(sql);
             SqlGroupBy(sql, true);
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 // Only groups whose closures alone equal the opening amount are kept as fully
                 // closed. Groups split by closing date that do not reach the total fail this test
@@ -411,7 +411,7 @@ namespace Pellarex.Contabilita
             SqlInsert(tabellaDati, sql);
             SqlSelectComune(sql, false);
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 // Still open and past due: the instalment is treated as paid on @DataRiferimento,
                 // so its actual days keep growing with the calculation date.
@@ -441,7 +441,7 @@ namespace Pellarex.Contabilita
             sql.Append(
                 "WHERE Aperture.TipoRata = 0 AND  Chiusure.IdScadenza is Null AND Aperture.DataScadenza < @DataRiferimento ");
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 sql.Append("AND Aperture.TipoAnagrafica = 1  ");
                 if (string.IsNullOrWhiteSpace(Entity.ListaTipologia))
@@ -483,7 +483,7 @@ namespace Pellarex.Contabilita
             SqlInsert(tabellaDati, sql);
             SqlSelectComune(sql, false);
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 // Not yet due: actual days equal agreed days, so the instalment adds no delay.
                 sql.Append("2 as Stato, Aperture.DataScadenza as DataPagInc, DateDiff(dd,Aperture.DataDoc,Aperture.DataScadenza) as GiorniEffettivi,  ");
@@ -511,7 +511,7 @@ namespace Pellarex.Contabilita
             sql.Append("WHERE Aperture.TipoRata = 0 AND  Chiusure.IdScadenza is Null AND "+
                                 " Aperture.DataScadenza >= @DataRiferimento ");
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 sql.Append("AND Aperture.TipoAnagrafica = 1  ");
                 if (string.IsNullOrWhiteSpace(Entity.ListaTipologia))
@@ -574,7 +574,7 @@ namespace Pellarex.Contabilita
                 "LEFT OUTER JOIN {0} as Chiusure ON Aperture.IdScadenza = Chiusure.LinkApertura AND Aperture.NrRata = Chiusure.RataApertura ", tabellaScadenzeCerte.TableName);
             // The counterparty master joined here follows the analysis type, but the shown filters
             // do not reference it.
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 sb.Append("LEFT OUTER JOIN STDAnagraficaClienti ON Aperture.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
             }
@@ -760,11 +760,11 @@ namespace Pellarex.Contabilita
         {
             var sql = new StringBuilder();
             SqlInsert(tabellaDati, sql);
-            SqlSelectComune(sql, tipoRataChiusura == TipoRataChiusuraParziale.RataStessoMese);
+            SqlSelectComune(sql, tipoRataChiusura == TipoRataChiusuraParziale.ParteChiusa);
             switch (tipoRataChiusura)
             {
-                case TipoRataChiusuraParziale.RataStessoMese:
-                    if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+                case TipoRataChiusuraParziale.ParteChiusa:
+                    if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
                     {
                         sql.Append("3 as Stato, Chiusure.DataScadenza as DataPagInc, DateDiff(dd,Aperture.DataDoc,Chiusure.DataScadenza) as GiorniEffettivi,  ");
                         // Amounts here are the closures themselves, not the opening. Each partial
@@ -785,8 +785,8 @@ namespace Pellarex.Contabilita
                             "((DateDiff(dd,Aperture.DataDoc,Chiusure.DataScadenza)) * (SUM(Chiusure.ImportoDareVB) - SUM(Chiusure.ImportoAvereVb))) AS GiorniImportiEffettivi  ");
                     }
                     break;
-                case TipoRataChiusuraParziale.RataScaduta:
-                    if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+                case TipoRataChiusuraParziale.ParteScaduta:
+                    if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
                     {
                         sql.Append("4 as Stato, @DataRiferimento as DataPagInc, DateDiff(dd,Aperture.DataDoc, @DataRiferimento) as GiorniEffettivi,  ");
                         // Opening minus closures gives the part still open. That open part is what
@@ -808,8 +808,8 @@ namespace Pellarex.Contabilita
                             "((DateDiff(dd,Aperture.DataDoc,@DataRiferimento)) * ((Aperture.ImportoAvereVb - Aperture.ImportoDareVB) - (SUM(Chiusure.ImportoDareVB)- SUM(Chiusure.ImportoAvereVb)))) AS GiorniImportiEffettivi  ");
                     }
                     break;
-                case TipoRataChiusuraParziale.RataNonScaduta:
-                    if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+                case TipoRataChiusuraParziale.ParteNonScaduta:
+                    if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
                     {
                         sql.Append("5 as Stato, Aperture.DataScadenza as DataPagInc, DateDiff(dd,Aperture.DataDoc,Aperture.DataScadenza) as GiorniEffettivi,  ");
                         sql.Append("(ISNULL(Aperture.ImportoDareVB - Aperture.ImportoAvereVB,0) - ISNULL(SUM(Chiusure.ImportoAvereVB)- SUM(Chiusure.ImportodareVb),0)) as ImportoApertura, (ISNULL(Aperture.ImportoDareVB - Aperture.ImportoAvereVB,0) - ISNULL(SUM(Chiusure.ImportoAvereVB)- SUM(Chiusure.ImportodareVb),0)) as ImportoChiusura, ");
@@ -839,16 +839,16 @@ namespace Pellarex.Contabilita
 
             switch (tipoRataChiusura)
             {
-                case TipoRataChiusuraParziale.RataScaduta:
+                case TipoRataChiusuraParziale.ParteScaduta:
                     sql.Append("AND Aperture.DataScadenza < @DataRiferimento ");
                     break;
 
-                case TipoRataChiusuraParziale.RataNonScaduta:
+                case TipoRataChiusuraParziale.ParteNonScaduta:
                         sql.Append("AND Aperture.DataScadenza >= @DataRiferimento ");
                     break;
             }
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 sql.Append("AND Aperture.TipoAnagrafica = 1  ");
                 if (string.IsNullOrWhiteSpace(Entity.ListaTipologia))
@@ -881,9 +881,9 @@ namespace Pellarex.Contabilita
 
             FiltroPerConto(sql);
                 
-            SqlGroupBy(sql, tipoRataChiusura == TipoRataChiusuraParziale.RataStessoMese);
+            SqlGroupBy(sql, tipoRataChiusura == TipoRataChiusuraParziale.ParteChiusa);
 
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
             {
                 // Keeps only instalments where opening minus closures is not zero. With the
                 // closing date in the grouping (RataStessoMese) this is per date; without it, it
@@ -904,7 +904,7 @@ namespace Pellarex.Contabilita
             // entry head, so the delay counts from the first document rather than from the
             // reissue. Rows without a link keep their values through the CASE. No parameters are
             // passed because the statement uses none.
-            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Incassi && tipoRataChiusura == TipoRataChiusuraParziale.RataStessoMese)
+            if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi && tipoRataChiusura == TipoRataChiusuraParziale.ParteChiusa)
             {
                 sql.Clear();
                 sql.AppendFormat(

@@ -517,7 +517,7 @@ namespace Pellarex.Contabilita
 			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
 			primaNotaRigaContabileBase.CodiceConto = riga.CodContoAnagrafico;
-			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.Conto;
+			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.Contropartita;
 			primaNotaRigaContabileBase.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 			primaNotaRigaContabileBase.IdAnagrafica = 0;
 			primaNotaRigaContabileBase.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, primaNotaRigaContabileBase.CodiceConto, primaNotaRigaContabileBase.TipoAnagrafica, primaNotaRigaContabileBase.IdAnagrafica, ((PrimaNotaEntity)primaNota).DataCompetenzaContabile, ((DocumentoEntityBase)primaNota).DataRegistrazione));
@@ -563,7 +563,7 @@ namespace Pellarex.Contabilita
 				IdScadenza = -rigaContabile.IdRiga,
 				IdRiga = rigaContabile.IdRiga,
 				NumeroRata = 1,
-				TipoDocumento = TipologiaDocumento.PrimaNota,
+				TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva,
 				IdDocumento = rigaContabile.IdPrimaNota,
 				NumeroDocumento = ((DocumentoEntityBase)primaNota).NumeroDocumento,
 				DataDocumento = ((DocumentoEntityBase)primaNota).DataDocumento,
@@ -605,7 +605,7 @@ namespace Pellarex.Contabilita
 		{
 			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
-			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.Conto;
+			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.Contropartita;
 			primaNotaRigaContabileBase.CodiceConto = riga.CodConto;
 			primaNotaRigaContabileBase.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 			primaNotaRigaContabileBase.IdAnagrafica = 0;
@@ -770,7 +770,7 @@ namespace Pellarex.Contabilita
 		{
 			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
-			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.ClienteFornitore;
+			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.CliFor;
 			AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, riga.TipoAnagrafica, riga.IdAnagrafica);
 			primaNotaRigaContabileBase.CodiceConto = anagraficaOperativa.Conto;
 			primaNotaRigaContabileBase.GeneraMovimentoAnaliticoCDC = anagraficaOperativa.GeneraAnaliticaCdc;
@@ -862,7 +862,7 @@ namespace Pellarex.Contabilita
 				IdScadenza = -rigaContabile.IdRiga,
 				IdRiga = rigaContabile.IdRiga,
 				NumeroRata = 1,
-				TipoDocumento = TipologiaDocumento.PrimaNota,
+				TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva,
 				IdDocumento = rigaContabile.IdPrimaNota,
 				NumeroDocumento = ((DocumentoEntityBase)primaNota).NumeroDocumento,
 				DataDocumento = ((DocumentoEntityBase)primaNota).DataDocumento,

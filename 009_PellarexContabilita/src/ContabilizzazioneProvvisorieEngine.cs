@@ -366,7 +366,7 @@ namespace Pellarex.Contabilita
             // This runs on the provisional numbering and on the registration date before it is
             // overwritten below. Its Riferimento is compared at the end to tell whether the row
             // still carries the automatic reference.
-            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaProvvisoria, row.DataRegistrazione, TipoFamigliaDocumento.Contabilita, row.TipoRegIva, row.SezionaleIva, row.NumeroDocumento, row.Protocollo, false);
+            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaProvvisoria, row.DataRegistrazione, TipoFamigliaDocumento.Contabile, row.TipoRegIva, row.SezionaleIva, row.NumeroDocumento, row.Protocollo, false);
 
             // The partita is always set to the placeholder here.
             row.Partita = "Da Assegnare";
@@ -456,7 +456,7 @@ namespace Pellarex.Contabilita
 
                 // Final numbering: the protocol is the numbering's UltimoNumero, and the reference
                 // is always replaced.
-                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNota, riga.DataRegistrazione, TipoFamigliaDocumento.Contabilita, riga.TipoRegIva, riga.SezionaleIva, primaNota.NumeroDocumento, riga.Protocollo, false);
+                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, riga.DataRegistrazione, TipoFamigliaDocumento.Contabile, riga.TipoRegIva, riga.SezionaleIva, primaNota.NumeroDocumento, riga.Protocollo, false);
                 primaNota.SetNumerazioneDocumento(numerazione);
                 primaNota.Protocollo = numerazione.UltimoNumero;
                 primaNota.Riferimento = numerazione.Riferimento;
@@ -500,12 +500,12 @@ namespace Pellarex.Contabilita
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && primaNota.GetMovimentiAnaliticiCDC() != null)
                 {
                     foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in (Collection<TestaMovimentoAnaliticoCdcCollegatoEntity>)primaNota.GetMovimentiAnaliticiCDC().Master)
-                        testa.TipoDocumento = TipologiaDocumento.PrimaNota;
+                        testa.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
 
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && primaNota.GetMovimentoAnaliticoCom() != null)
                 {
-                    primaNota.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNota;
+                    primaNota.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
 
                 // DataBlocco is refreshed from the chart of accounts for every line.

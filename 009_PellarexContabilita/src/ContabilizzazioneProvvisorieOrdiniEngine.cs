@@ -164,7 +164,7 @@ namespace Pellarex.Contabilita
             NumerazioneDocumentoDataLayer numeranteDataLayer = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
             // The next number comes from the number just saved, for this registration date, VAT
             // register and section.
-            numeranteDataLayer.SetProssimoNumero(db, TipologiaDocumento.PrimaNota, TipoFamigliaDocumento.PrimaNotaContabile, pnEntity.DataRegistrazione, pnEntity.TipoRegistroIva, pnEntity.SezionaleIva, pnEntity.NumeroDocumento);
+            numeranteDataLayer.SetProssimoNumero(db, TipologiaDocumento.PrimaNotaDefinitiva, TipoFamigliaDocumento.Contabile, pnEntity.DataRegistrazione, pnEntity.TipoRegistroIva, pnEntity.SezionaleIva, pnEntity.NumeroDocumento);
 
             // The registration date is recorded as the order's payment date.
             AggiornaDatiOrdine(db, pnEntity.DataRegistrazione, pnEntity.IdDocumentoCollegato);

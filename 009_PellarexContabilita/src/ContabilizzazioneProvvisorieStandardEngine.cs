@@ -250,7 +250,7 @@ namespace Pellarex.Contabilita
             NumerazioneDocumentoDataLayer ndDataLayer = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
             // Numbering moves forward to this entry's own number, keyed by registration date, VAT
             // register type and register. It only runs after the entry has been written.
-            ndDataLayer.SetProssimoNumero(db, TipologiaDocumento.DocumentoContabile, TipoFamigliaDocumento.Contabilita, pnEntity.DataRegistrazione, pnEntity.TipoRegistroIva, pnEntity.SezionaleIva, pnEntity.NumeroDocumento);
+            ndDataLayer.SetProssimoNumero(db, TipologiaDocumento.DocumentoContabile, TipoFamigliaDocumento.Contabile, pnEntity.DataRegistrazione, pnEntity.TipoRegistroIva, pnEntity.SezionaleIva, pnEntity.NumeroDocumento);
         }
 
     }

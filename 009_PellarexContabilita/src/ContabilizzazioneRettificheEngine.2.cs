@@ -127,9 +127,9 @@ namespace Pellarex.Contabilita
 				this.mEntityApertura.Divisa = CurrentUserContext.DivisaBase(mCurrentUserContext);
 				this.mEntityApertura.Commento = this.Entity.CommentoApertura;
 
-				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNota,
+				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 					this.Entity.DataRegistrazioneApertura,
-					TipoFamigliaDocumento.Contabilita,
+					TipoFamigliaDocumento.Contabile,
 					TipoRegistro.Vendite,
 					this.Entity.SezionaleApertura);
 
@@ -191,15 +191,15 @@ namespace Pellarex.Contabilita
 
 					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.Rettifica,
 						this.Entity.DataRegistrazioneChiusura,
-						TipoFamigliaDocumento.Contabilita,
+						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,
 						this.Entity.SezionaleChiusura);
 				}
 				else
 				{
-					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNota,
+					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 						this.Entity.DataRegistrazioneChiusura,
-						TipoFamigliaDocumento.Contabilita,
+						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,
 						this.Entity.SezionaleChiusura);
 				}
@@ -1362,7 +1362,7 @@ namespace Pellarex.Contabilita
 				// comments start with it; it also labels failures in the outcome.
 				switch (this.mTipoRateoRisconto)
 				{
-					case TipoRateoRisconto.RiscontoAttivo:
+					case TipoRateoRisconto.RiscontiAttivi:
 						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
 							mDescrizioneTipoRateoRisconto = "Risconti Attivi";
 						else
@@ -1370,21 +1370,21 @@ namespace Pellarex.Contabilita
 						// The first flag marks a risconto, the second an attivo.
 						this.CreaRigheContabili(true, true, this.Entity.Infrannuali);
 						break;
-					case TipoRateoRisconto.RiscontoPassivo:
+					case TipoRateoRisconto.RiscontiPassivi:
 						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
 							mDescrizioneTipoRateoRisconto = "Risconti Passivi";
 						else
 							mDescrizioneTipoRateoRisconto = "Anticipi su Ricavi";
 						this.CreaRigheContabili(true, false, this.Entity.Infrannuali);
 						break;
-					case TipoRateoRisconto.RateoAttivo:
+					case TipoRateoRisconto.RateiAttivi:
 						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
 							mDescrizioneTipoRateoRisconto = "Ratei Attivi";
 						else
 							mDescrizioneTipoRateoRisconto = "Posticipi su Ricavi";
 						this.CreaRigheContabili(false, true, this.Entity.Infrannuali);
 						break;
-					case TipoRateoRisconto.RateoPassivo:
+					case TipoRateoRisconto.RateiPassivi:
 						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
 							mDescrizioneTipoRateoRisconto = "Ratei Passivi";
 						else

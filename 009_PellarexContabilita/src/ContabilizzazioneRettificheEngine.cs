@@ -517,16 +517,16 @@ namespace Pellarex.Contabilita
 			// UpdateCOGRateiRiscontiContabilizzati read RigheRottura instead of the simulation.
 			// The ContabilizzaAccorpando path never raises it.
 			mNecessariaRottura = false;
-			Contabilizza(TipoRateoRisconto.RateoAttivo, righeSimulazione, listaControllo);
+			Contabilizza(TipoRateoRisconto.RateiAttivi, righeSimulazione, listaControllo);
 			AddFeedback("Contabilizzazione Ratei Passivi");
 			mNecessariaRottura = false;
-			Contabilizza(TipoRateoRisconto.RateoPassivo, righeSimulazione, listaControllo);
+			Contabilizza(TipoRateoRisconto.RateiPassivi, righeSimulazione, listaControllo);
 			AddFeedback("Contabilizzazione Risconti Attivi");
 			mNecessariaRottura = false;
-			Contabilizza(TipoRateoRisconto.RiscontoAttivo, righeSimulazione, listaControllo);
+			Contabilizza(TipoRateoRisconto.RiscontiAttivi, righeSimulazione, listaControllo);
 			AddFeedback("Contabilizzazione Risconti Passivi");
 			mNecessariaRottura = false;
-			Contabilizza(TipoRateoRisconto.RiscontoPassivo, righeSimulazione, listaControllo);
+			Contabilizza(TipoRateoRisconto.RiscontiPassivi, righeSimulazione, listaControllo);
 
 			UtilityGestionale.Logger.StopTime(startTime);
 		}
@@ -558,10 +558,10 @@ namespace Pellarex.Contabilita
 		private void CheckConti()
 		{
 			DataParameters parms = new DataParameters();
-			parms.Add(new DataParameter("@RiscontoAttivoAnticipiCosti", DataType.Int, TipoRateoRisconto.RiscontoAttivo));
-			parms.Add(new DataParameter("@RiscontoPassivoAnticipiRicavi", DataType.Int, TipoRateoRisconto.RiscontoPassivo));
-			parms.Add(new DataParameter("@RateoAttivoPosticipiRicavi", DataType.Int, TipoRateoRisconto.RateoAttivo));
-			parms.Add(new DataParameter("@RateoPassivoPosticipiCosti", DataType.Int, TipoRateoRisconto.RateoPassivo));
+			parms.Add(new DataParameter("@RiscontoAttivoAnticipiCosti", DataType.Int, TipoRateoRisconto.RiscontiAttivi));
+			parms.Add(new DataParameter("@RiscontoPassivoAnticipiRicavi", DataType.Int, TipoRateoRisconto.RiscontiPassivi));
+			parms.Add(new DataParameter("@RateoAttivoPosticipiRicavi", DataType.Int, TipoRateoRisconto.RateiAttivi));
+			parms.Add(new DataParameter("@RateoPassivoPosticipiCosti", DataType.Int, TipoRateoRisconto.RateiPassivi));
 			parms.Add(new DataParameter("@Errore", DataType.Int, MessageType.Error));
 
 			StringBuilder sqlCommand = new StringBuilder();

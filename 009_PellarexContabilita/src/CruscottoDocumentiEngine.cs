@@ -119,7 +119,7 @@ namespace Pellarex.Contabilita
         private void SetValoriIniziali()
         {
             Entity.TipoDocumentoCruscotto = TipoDocCruscottoDoc.Tutti;
-            Entity.TipoAnalisi = TipoAnalisiCruscottoDoc.RegistroIVAVendite;
+            Entity.TipoAnalisi = TipoAnalisiCruscottoDoc.Attiva;
             // The default range is the month of the application date.
             Entity.DaDataRegistrazione = DateHelper.FirstDayOfMonth(UserContext.Current.DataApplicazione);
             Entity.ADataRegistrazione = DateHelper.LastDayOfTheMonth(UserContext.Current.DataApplicazione); ;
@@ -138,7 +138,7 @@ namespace Pellarex.Contabilita
             Entity.StatoPagamentoDoc = StatoPagamentoCruscottoDoc.Tutti;
 
             // TipoAnalisi is set to sales just above, so this always picks "INC".
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.RegistroIVAVendite)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 Entity.CausaleContabile = "INC";
             }
@@ -520,13 +520,13 @@ namespace Pellarex.Contabilita
             {
                 // Contribution rows are posted for purchases only. Sales post only the IRPEF rows
                 // below.
-                if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.RegistroIVAAcquisti)
+                if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Passiva)
                 {
                     CreaRigheContributi(primaNota, ref importoTotaliDareContributi, ref importoTotaliAvereContributi);
                 }
             }
             //Creo le righe di Ritenuta d'Acconto
-            if (Entity.DatiPercipienti.TotaleIrpefVB != 0 && Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.RegistroIVAVendite)
+            if (Entity.DatiPercipienti.TotaleIrpefVB != 0 && Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 CreaRigheRitenutaAccontoAttiva(primaNota);
             }
@@ -565,13 +565,13 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
 
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceDivisa = primaNota.Divisa;
             rigaContabile.Fixing = primaNota.Fixing;
             ParametriAziendaConti paramConto = AlbeTorCommon.GetParametriAziendaConti(AlbeTor);
 
 
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.RegistroIVAVendite)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 if (arrotondamento > 0)
                 {
@@ -633,7 +633,7 @@ namespace Pellarex.Contabilita
         private void AggiungiRigaContropartita(PrimaNotaContabileDefEntity primaNota, Decimal importoScadenzeDare, Decimal importoScadenzeAvere, Decimal arrotondamento, Decimal importoContributo, Decimal importoSplitPayment)
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceDivisa = primaNota.Divisa;
             rigaContabile.Fixing = primaNota.Fixing;
 
@@ -718,7 +718,7 @@ namespace Pellarex.Contabilita
             ScadenzeDataLayer scadenzeDataLayer = CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer");
             // Openings are read as PrimaNotaDefinitiva only when the row has that type. Every
             // other type is read as PrimaNota.
-            TipologiaDocumento tipoAperture = rigaCruscotto.TipoDoc == TipologiaDocumento.PrimaNotaDefinitiva ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNota;
+            TipologiaDocumento tipoAperture = rigaCruscotto.TipoDoc == TipologiaDocumento.PrimaNotaDefinitiva ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNotaDefinitiva;
             //Leggo le aperture
             var aperture = scadenzeDataLayer.ReadAperture(tipoAperture, idPrimaNota).Aperture;
             Decimal StoreImpScadenza = impScadenza;
@@ -755,7 +755,7 @@ namespace Pellarex.Contabilita
                 rigaScad.IdDocumento = 0;
                 rigaScad.IdRiga = rigaPN.IdRiga;
                 rigaScad.DataScadenza = Entity.DataRegistrazione;
-                rigaScad.TipoDocumento = TipologiaDocumento.PrimaNota;
+                rigaScad.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 rigaScad.Divisa = Entity.Divisa;
                 rigaScad.DataModificata = true;
                 rigaScad.ImportoModificato = true;
@@ -776,7 +776,7 @@ namespace Pellarex.Contabilita
                 if (apertura.ImportoIrpef != 0 || apertura.ImportoIrpefVB!=0 || apertura.ImportoEnasarco!=0 || apertura.ImportoEnasarcoVB!=0 || apertura.ImportoInps!=0 
                     || apertura.ImportoInpsVB != 0 || apertura.ImportoInail != 0 || apertura.ImportoInailVB != 0)
                 {
-                    if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.RegistroIVAAcquisti)
+                    if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Passiva)
                     {
                         CausaliPercipienti causale = AlbeTorCommon.GetCausaliPercipienti(AlbeTor, apertura.IdScadenza);
                         if (causale.IsValid)
@@ -922,7 +922,7 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             // The row is added with no amounts. AggiungiScadenze fills them from the closures.
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             infoAnagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, riga.TipoAnagrafica, riga.IdAnagrafica);
             rigaContabile.SezioneBilancio = infoAnagrafica.SezioneBilancio;
             rigaContabile.CodModelloRiparto = infoAnagrafica.ModelloRiparto;
@@ -1049,15 +1049,15 @@ namespace Pellarex.Contabilita
                 TipoSezioneContabile tipoSezione;
                 if (totaleImpostaSP > 0)
                 {
-                    tipoSezione = TipoSezioneContabile.DareAvere;
+                    tipoSezione = TipoSezioneContabile.Dare;
                 }
                 else
                 {
-                    tipoSezione = TipoSezioneContabile.AvereDare;
+                    tipoSezione = TipoSezioneContabile.Avere;
                 }
                 totaleImpostaSP = Math.Abs(totaleImpostaSP);
 
-                if (tipoSezione == TipoSezioneContabile.DareAvere)
+                if (tipoSezione == TipoSezioneContabile.Dare)
                 {
                     //la riga del conto scadenze si crea dare
                     AggiungiRigaSplitPayment(totaleImpostaSP, 0, primaNota);
@@ -1078,7 +1078,7 @@ namespace Pellarex.Contabilita
         {
             String contoSplitPayment = String.Empty;
             ParametriAziendaContabili paramAziendaContabili = AlbeTorCommon.GetParametriAziendaContabili(AlbeTor);
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.RegistroIVAAcquisti)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Passiva)
             {
                 contoSplitPayment = (String.IsNullOrEmpty(paramAziendaContabili.ContoDebitoFornitoreSplitPayment)) ? paramAziendaContabili.ContoIvaCredito : paramAziendaContabili.ContoDebitoFornitoreSplitPayment;
             }
@@ -1088,7 +1088,7 @@ namespace Pellarex.Contabilita
             }
 
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.IdAnagrafica = 0;
             rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
             rigaContabile.CodiceConto = contoSplitPayment;
@@ -1160,7 +1160,7 @@ namespace Pellarex.Contabilita
 
         private void ImpostaDatiRigaRitenutaAccontoAttiva(PrimaNotaContabileEntity primaNota, String conto, PrimaNotaRigaContabile rigaContabile)
         {
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceConto = conto;
             rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
             rigaContabile.IdAnagrafica = 0;
@@ -1333,7 +1333,7 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabile riga = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(riga);
 
-            riga.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
+            riga.TipoRiga = TipoRigaPrimaNota.Contropartita;
             riga.CodiceConto = conto;
             riga.IdAnagrafica = idAnagraficaRiga;
             PianoDeiConti pian = AlbeTorCommon.GetPianoDeiConti(AlbeTor, riga.CodiceConto);

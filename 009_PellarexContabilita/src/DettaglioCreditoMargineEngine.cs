@@ -46,7 +46,7 @@ namespace Pellarex.Contabilita
             short annoPrec, periodoPrec;
 
             // Calcolo intervallo date selezionato
-            liquidazioneIvaDataLayer.InizializzaDateAnalisi(out dataInizio, out dataFine, TipoLiquidazioneIva.EspressioneMatematica, Entity.Anno, Entity.Periodo, parametri.IvaTrimestrale);
+            liquidazioneIvaDataLayer.InizializzaDateAnalisi(out dataInizio, out dataFine, TipoLiquidazioneIva.Periodica, Entity.Anno, Entity.Periodo, parametri.IvaTrimestrale);
             CalcolaPeriodoPrecedente(out annoPrec, out periodoPrec, parametri.IvaTrimestrale);
             #region PARAMETRI
             DataParameters parametersNetti = new DataParameters();

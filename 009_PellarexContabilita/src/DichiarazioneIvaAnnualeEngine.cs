@@ -86,7 +86,7 @@ namespace Pellarex.Contabilita
             // Periodo is set before the lookup because GetLiquidazioneIva receives it.
             Entity.Periodo = 14;
 
-            LiquidazioneIva liquidazioneIVA = AlbeTorContabilita.GetLiquidazioneIva(this.AlbeTor, Entity.Anno, TipoLiquidazioneIva.Mensile, Entity.Periodo);
+            LiquidazioneIva liquidazioneIVA = AlbeTorContabilita.GetLiquidazioneIva(this.AlbeTor, Entity.Anno, TipoLiquidazioneIva.Periodica, Entity.Periodo);
             Entity.SetLiquidazioneIva(liquidazioneIVA);
         }
     }

@@ -52,7 +52,7 @@ namespace Pellarex.Contabilita
 
                 if (!string.IsNullOrWhiteSpace(this.Entity.Classe))
                 {
-                    NumerazioneDocumento lNumerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.DistintaAnticipoFattura, this.Entity.DataDistinta, Enum.TipoFamigliaDocumento.Incassi, Enum.TipoRegistro.Nessuno, this.Entity.Classe);
+                    NumerazioneDocumento lNumerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.DistintaAnticipi, this.Entity.DataDistinta, Enum.TipoFamigliaDocumento.Incassi, Enum.TipoRegistro.Nessuno, this.Entity.Classe);
 
                     if (lNumerazioneDocumento.IsValid)
                     {
@@ -441,7 +441,7 @@ namespace Pellarex.Contabilita
                 var numerazioneDocumento = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer")
                     .SetProssimoNumero(
                         db,
-                        Enum.TipologiaDocumento.DistintaAnticipoFattura,
+                        Enum.TipologiaDocumento.DistintaAnticipi,
                         Enum.TipoFamigliaDocumento.Incassi,
                         this.Entity.DataDistinta,
                         Enum.TipoRegistro.Nessuno,

@@ -398,7 +398,7 @@ namespace Pellarex.Contabilita
             // belong to its transaction.
             pnEngine.ExecuteUpdate(db);
             NumerazioneDocumentoDataLayer numDAL = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
-            numDAL.SetProssimoNumero(db, TipologiaDocumento.PrimaNota, TipoFamigliaDocumento.TipoRegistroIVA, pnEntity.DataRegistrazione, TipoRegistro.Vendite, pnEntity.SezionaleIva, pnEntity.NumeroDocumento);
+            numDAL.SetProssimoNumero(db, TipologiaDocumento.PrimaNotaDefinitiva, TipoFamigliaDocumento.TipoRegistroIVA, pnEntity.DataRegistrazione, TipoRegistro.Vendite, pnEntity.SezionaleIva, pnEntity.NumeroDocumento);
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace Pellarex.Contabilita
             // The numbering is looked up on the order's registration date, in the sales VAT
             // register of the entry's sezionale. Protocollo and Riferimento are then taken from
             // that numbering.
-            NumerazioneDocumento num = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNota, row.DataRegOrdine, TipoFamigliaDocumento.TipoRegistroIVA, TipoRegistro.Vendite, pnEntityModificare.SezionaleIva, pnEntityModificare.NumeroDocumento, pnEntityModificare.Protocollo, false);
+            NumerazioneDocumento num = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, row.DataRegOrdine, TipoFamigliaDocumento.TipoRegistroIVA, TipoRegistro.Vendite, pnEntityModificare.SezionaleIva, pnEntityModificare.NumeroDocumento, pnEntityModificare.Protocollo, false);
             pnEntityModificare.SetNumerazioneDocumento(num);
             pnEntityModificare.Protocollo = num.UltimoNumero;
             pnEntityModificare.Riferimento = num.Riferimento;
@@ -441,12 +441,12 @@ namespace Pellarex.Contabilita
             {
                 foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testamov1 in pnEntityModificare.GetMovimentiAnaliticiCDC().Master)
                 {
-                    testamov1.TipoDocumento = TipologiaDocumento.PrimaNota;
+                    testamov1.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
             }
             if (LicenseHelper.IsEnabled(ModuliGestionali.MODULO_GESTIONALE_ANALITICA) && pnEntityModificare.GetMovimentoAnaliticoCom() != null)
             {
-                pnEntityModificare.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNota;
+                pnEntityModificare.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
             }
         }
 

@@ -117,7 +117,7 @@ namespace Pellarex.Contabilita
         {
             // The numbering is looked up for ScadenzeRibaAnticipo on the registration date and
             // sezionale. When none is found, the error is tied to the SezionaleContabile field.
-            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.ScadenzeRibaAnticipo, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.Esterno, Entity.SezionaleContabile);
+            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.ScadenzeRibaAnticipo, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Esterno, Entity.SezionaleContabile);
 
             if (!numerazioneDocumento.IsValid)
             {
@@ -583,7 +583,7 @@ namespace Pellarex.Contabilita
         {
             // The line is added to the entry before its fields are filled in.
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaPN);
-            rigaPN.TipoRiga = TipoRigaPrimaNota.RigaContabileSemplice;
+            rigaPN.TipoRiga = TipoRigaPrimaNota.Contropartita;
 
             rigaPN.ImportoDare = importoDaEstinguere;
             rigaPN.ImportoDareVB = importoDaEstinguere;
@@ -718,7 +718,7 @@ namespace Pellarex.Contabilita
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileSemplice;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.ImportoDare = 0;
             rigaContabile.ImportoDareVB = 0;
             // The bank credit is the selection total, matching the sum of the portfolio debits.
@@ -747,7 +747,7 @@ namespace Pellarex.Contabilita
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileSemplice;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             AnagraficaOperativa cliente = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, TipoAnagraficaOperativa.Cliente, riga.IdAnagrafica);
             rigaContabile.GeneraMovimentoAnaliticoCDC = cliente.GeneraAnaliticaCdc;
             rigaContabile.GeneraMovimentoAnaliticoCom = cliente.GeneraAnaliticaCom;

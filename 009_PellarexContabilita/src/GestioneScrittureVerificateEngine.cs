@@ -236,7 +236,7 @@ namespace Pellarex.Contabilita
             // The protocol and reference come from the prima nota numbering of the registration
             // date, so the date must be set before this call.
             NumerazioneDocumento numerazioneRow = this.AlbeTor.GetNumerazioneDocumento(
-                TipologiaDocumento.PrimaNota,
+                TipologiaDocumento.PrimaNotaDefinitiva,
                 primaNotaContabileDefEntity.DataRegistrazione,
                 TipoFamigliaDocumento.Contabile,
                 TipoRegistro.PrimaNota,
@@ -263,7 +263,7 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
 
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.Conto;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceConto = codiceConto;
             rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, rigaContabile.CodiceConto, TipoAnagraficaOperativa.Nessuna, 0, primaNotaContabileEntity.DataCompetenzaContabile, primaNotaContabileEntity.DataRegistrazione));
             rigaContabile.Fixing = 1;

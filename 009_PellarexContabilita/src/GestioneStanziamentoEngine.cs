@@ -90,7 +90,7 @@ namespace Pellarex.Contabilita
         private NumerazioneDocumento GetNumerazioneDocumento()
         {
             NumerazioneDocumentoDataLayer dataLayer = CreateDataLayer<NumerazioneDocumentoDataLayer>(nameof(NumerazioneDocumentoDataLayer));
-            NumerazioneDocumento numerazione = dataLayer.GetNumerazioneDocumento(TipologiaDocumento.CONT_GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
+            NumerazioneDocumento numerazione = dataLayer.GetNumerazioneDocumento(TipologiaDocumento.GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
                                                                                   UserContext.Current.DataApplicazione, Enum.TipoRegistro.Iva, Entity.CodClasse);
             return numerazione;
         }
@@ -100,7 +100,7 @@ namespace Pellarex.Contabilita
             NumerazioneDocumentoDataLayer dataLayer = CreateDataLayer<NumerazioneDocumentoDataLayer>(nameof(NumerazioneDocumentoDataLayer));
             // The entity's current NumeroDocumento is passed in, and the returned numbering is not
             // used by Update.
-            NumerazioneDocumento numerazione = dataLayer.SetProssimoNumero(db, TipologiaDocumento.CONT_GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
+            NumerazioneDocumento numerazione = dataLayer.SetProssimoNumero(db, TipologiaDocumento.GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
                                                                             UserContext.Current.DataApplicazione, Enum.TipoRegistro.Iva, Entity.CodClasse, Entity.NumeroDocumento);
             return numerazione;
         }

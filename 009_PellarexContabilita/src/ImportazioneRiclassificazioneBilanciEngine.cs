@@ -35,7 +35,7 @@ namespace Pellarex.Contabilita
         {
             base.Read();
             // Each wizard run starts as a new-layout import with non-blocking warnings.
-            Entity.TipoImportazione = TipoImportazioneBilancio.Nuovo;
+            Entity.TipoImportazione = TipoImportazioneBilancio.NuovoSchema;
             Entity.WarningBloccanti = false;
             return Entity;
         }
@@ -59,7 +59,7 @@ namespace Pellarex.Contabilita
                     }
 
                     // A description is required only when a new layout is created.
-                    if (Entity.TipoImportazione == TipoImportazioneBilancio.Nuovo && string.IsNullOrWhiteSpace(Entity.Descrizione))
+                    if (Entity.TipoImportazione == TipoImportazioneBilancio.NuovoSchema && string.IsNullOrWhiteSpace(Entity.Descrizione))
                     {
                         messageList.Add(new MessageItem("Indicare una Descrizione per il nuovo Schema di Bilancio", -1, MessageType.Error, new string[] { "Descrizione" }));
                     }
@@ -163,7 +163,7 @@ namespace Pellarex.Contabilita
             RiclassificazioneBilancioEngine engine = CreateEngine<RiclassificazioneBilancioEngine>("RiclassificazioneBilancio");
 
             RiclassificazioneBilancioEntity businessEntity = null;
-            if (Entity.TipoImportazione == TipoImportazioneBilancio.Nuovo)
+            if (Entity.TipoImportazione == TipoImportazioneBilancio.NuovoSchema)
             {
                 if (businessEntity == null)
                 {
@@ -187,7 +187,7 @@ namespace Pellarex.Contabilita
 
             List<RigaSimulazioneImportazioneBilancio> righeDaImportareSimulazione = new List<RigaSimulazioneImportazioneBilancio>();
 
-            if (Entity.TipoImportazione == TipoImportazioneBilancio.Sovrascrivi)
+            if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema)
             {
                 DataParameters parametriBilancio = new DataParameters
                 {
@@ -225,7 +225,7 @@ namespace Pellarex.Contabilita
 
                 businessEntity.RigheRiclassificazioneBilancio.Add(rigaRiclassificazioneBilancio);
 
-                if (Entity.TipoImportazione == TipoImportazioneBilancio.Sovrascrivi)
+                if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema)
                 {
                     // Only an overwrite ties the new rows to an existing layout id.
                     rigaRiclassificazioneBilancio.IdBilancio = Entity.IdBilancioRiclassificato;
@@ -510,7 +510,7 @@ namespace Pellarex.Contabilita
             List<RigaSimulazioneImportazioneBilancio> righeImportate = new List<RigaSimulazioneImportazioneBilancio>();
             List<RigaBilancioImportatoBase> righeBilancio = new List<RigaBilancioImportatoBase>();
 
-            if (Entity.TipoImportazione == TipoImportazioneBilancio.Sovrascrivi)
+            if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema)
             {
                 DataParameters parametriBilancio = new DataParameters
                 {
@@ -570,7 +570,7 @@ namespace Pellarex.Contabilita
             bool primaRiga = true;
             short maxIdRiga = 0;
 
-            if (Entity.TipoImportazione == TipoImportazioneBilancio.Sovrascrivi)
+            if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema)
             {
                 // Max on an empty sequence throws, so an overwrite needs a target layout with at
                 // least one row.
@@ -597,7 +597,7 @@ namespace Pellarex.Contabilita
                 // lands at top level (0).
                 rigaSimulazione.IdRigaPadre = GetRigaPadre(rigaBilancio.CodConto, righeImportate);
 
-                if (Entity.TipoImportazione == TipoImportazioneBilancio.Sovrascrivi)
+                if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema)
                 {
                     // New rows continue the numbering after the layout's highest IdRiga. The first
                     // one takes maxIdRiga + 1. Each later one takes the highest IdRiga already in

@@ -28,13 +28,13 @@ namespace Pellarex.Contabilita
 			List<TextItem> lines = base.GetHeaderSelection();
 			switch (Entity.TipoRegistroIva)
 			{			
-				case TipoRegistro.RegistroAcquisti:
+				case TipoRegistro.Acquisti:
 					lines.Add(new TextItem("Registro Acquisti", -1));
 					break;
-				case TipoRegistro.RegistroVendite:
+				case TipoRegistro.Vendite:
 					lines.Add(new TextItem("Registro Vendite", -1));
 					break;
-				case TipoRegistro.RegistroCorrispettivi:
+				case TipoRegistro.Corrispettivi:
 					lines.Add(new TextItem("Registro Corrispettivi", -1));
 					break;
 				// Any other register type returns null instead of the base header lines.
@@ -82,7 +82,7 @@ namespace Pellarex.Contabilita
 			// register.
 			Entity.Anno = (short)UserContext.Current.DataApplicazione.Year;
 			Entity.Periodo = (short)UserContext.Current.DataApplicazione.Month;
-			Entity.TipoRegistroIva = TipoRegistro.RegistroAcquisti;
+			Entity.TipoRegistroIva = TipoRegistro.Acquisti;
 			InizializzaValori();
 			return mEntity;
 		}

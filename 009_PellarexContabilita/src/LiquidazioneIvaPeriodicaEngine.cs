@@ -46,7 +46,7 @@ namespace Pellarex.Contabilita
 			base.Read(pkValue, onlyBrowsing);			
 			RiempiIvaTrimestrale();
 			//Imposta il periodo tabellato
-			if (this.Entity.TipoLiquidazioneIva == TipoLiquidazioneIva.Trimestrale)
+			if (this.Entity.TipoLiquidazioneIva == TipoLiquidazioneIva.Periodica)
 			{
 				this.Entity.PeriodoTabellato = Pellarex.Common.UtilityGestionale.DecodificaPeriodo(this.Entity.Trimestrale, this.Entity.Periodo);
 			}

@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
             switch (actionName)
             {
                 case "Refresh":
-                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.Manutenzione) 
+                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.ManutenzioneRate) 
                         LeggiScadenzeManutenzione();
                     else
                         LeggiScadenzeCompensazione();
@@ -47,7 +47,7 @@ namespace Pellarex.Contabilita
                     break;
 
                 case "Save":
-                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.Manutenzione)
+                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.ManutenzioneRate)
                         SalvaEsitoManutenzione();
                     else
                     {

@@ -218,9 +218,9 @@ namespace Pellarex.Contabilita
             ParametriAziendaAnalitica parametriAnalitica = Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
             // Analytics is required only for purchase-type invoices or when there is no linked
             // document.
-            Boolean analiticaObbligatoria = Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquisto
+            Boolean analiticaObbligatoria = Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta
                                          || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaContrattoAcquisto
-                                         || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaImmediataAcquisto
+                                         || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta
                                          || Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno;
 
             if (parametriAnalitica.VerificaEsistenzaAnalitica && analiticaObbligatoria)

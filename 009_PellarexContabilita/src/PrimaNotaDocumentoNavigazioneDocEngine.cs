@@ -142,12 +142,12 @@ namespace Pellarex.Contabilita
             // placeholders stay in the query text.
             switch (UtilityGestionale.TipoFamiglia(tipoDocumento))
             {
-                case TipoFamigliaDocumento.Attivi:
+                case TipoFamigliaDocumento.CicloAttivo:
                     query = query.Replace("{T}", "ATTDocTeste");
                     query = query.Replace("{R}", "ATTDocRighe");
                     query = query.Replace("{DE}", "ATTDocDettaglioEvasione");
                     break;
-                case TipoFamigliaDocumento.Passivi:
+                case TipoFamigliaDocumento.CicloPassivo:
                     query = query.Replace("{T}", "PASDocTeste");
                     query = query.Replace("{R}", "PASDocRighe");
                     query = query.Replace("{DE}", "PASDocDettaglioEvasione");

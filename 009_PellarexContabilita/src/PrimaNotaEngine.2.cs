@@ -223,7 +223,7 @@ namespace Pellarex.Contabilita
                 string update = null;
                 switch (Entity.TipoDocumentoCollegato)
                 {
-                    case TipologiaDocumento.DDTAttivo:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.NotaCreditoSconto:
                     case TipologiaDocumento.NotaCreditoSpese:
                     case TipologiaDocumento.NotaCreditoRitenuta:
@@ -234,10 +234,10 @@ namespace Pellarex.Contabilita
                     case TipologiaDocumento.NotaCreditoEsposizioneFinanziaria:
                         update = "UPDATE ATTDocRighe ";
                         break;
-                    case TipologiaDocumento.DDTPassivo:
+                    case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.NOTAC:
                     case TipologiaDocumento.FatturaAcconto:
-                    case TipologiaDocumento.FatturaDiAcquisto:
+                    case TipologiaDocumento.FatturaRicevuta:
                     case TipologiaDocumento.FatturaAccompagnatoria:
                     case TipologiaDocumento.FatturaRegolare:
                     case TipologiaDocumento.FatturaStraordinaria:
@@ -338,7 +338,7 @@ namespace Pellarex.Contabilita
 
                 switch (Entity.TipoDocumentoCollegato)
                 {
-                    case TipologiaDocumento.DDTAttivo:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.NotaCreditoSconto:
                     case TipologiaDocumento.NotaCreditoSpese:
                     case TipologiaDocumento.NotaCreditoRitenuta:
@@ -378,7 +378,7 @@ namespace Pellarex.Contabilita
 
                 switch (Entity.TipoDocumentoCollegato)
                 {
-                    case TipologiaDocumento.DDTAttivo:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.NotaCreditoSconto:
                     case TipologiaDocumento.NotaCreditoSpese:
                     case TipologiaDocumento.NotaCreditoRitenuta:

@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
             Entity.OldTipoDocumento = Entity.TipoDocumento;
             Entity.SetCausale(AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile), false);
             // Causale, numbering and fiscal year are looked up from the header fields just read.
-            Entity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataRegistrazione, TipoFamigliaDocumento.DOCUMENTO_CONTABILE, Entity.TipoRegistro, Entity.SezionaleIva));
+            Entity.SetNumerazioneDocumento(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile, Entity.TipoRegistro, Entity.SezionaleIva));
             Entity.SetEsercizioContabile(AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenzaContabile));
 
             // This runs last, after the causale, numbering and fiscal year have been set on the
@@ -201,7 +201,7 @@ namespace Pellarex.Contabilita
             // today.
             if (Entity.TipoRegistroIva == TipoRegistro.COMPLETO)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO_IMMEDIATA ||
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
                     Entity.TipoDocumento == TipologiaDocumento.CORRISPETTIVO ||
                     Entity.TipoDocumento == TipologiaDocumento.VENDITA_AL_PUBBLICO)
@@ -230,7 +230,7 @@ namespace Pellarex.Contabilita
 
             // For an entry of type PRIMA_NOTA_DOCUMENTO every row gets the placeholder match.
             // Otherwise only rows that generate schedules get it.
-            Entity.GetRigheContabili().Where(a => (a.GeneraScadenze || Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.PRIMA_NOTA_DOCUMENTO)).ToList().ForEach(a =>
+            Entity.GetRigheContabili().Where(a => (a.GeneraScadenze || Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)).ToList().ForEach(a =>
             {
                 a.Partita = "Da Assegnare";
             });
@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
             // kind.
             if (string.IsNullOrWhiteSpace(Entity.Proprieta))
             {
-                Entity.Proprieta = Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.PRIMA_NOTA_CONTABILE ? "DFPN" : "DFPI";
+                Entity.Proprieta = Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile ? "DFPN" : "DFPI";
             }
 
             // Verificara documenti duplicati

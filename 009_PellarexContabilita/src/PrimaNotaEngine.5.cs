@@ -168,7 +168,7 @@ namespace Pellarex.Contabilita
             sqlQuery.Append("UPDATE ");
             // Only active-family types go to ATTDocTeste. Every other family is routed to
             // PASDocTeste.
-            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoCollegato) == TipoFamigliaDocumento.Attivo)
+            if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoCollegato) == TipoFamigliaDocumento.CicloAttivo)
             {
                 sqlQuery.Append("ATTDocTeste ");
             }
@@ -226,7 +226,7 @@ namespace Pellarex.Contabilita
                 return;
             }
 
-            if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.CorrispettiviVentilati)
+            if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato)
             {
                 PrepareUpdatePrimaNota_CorrispettiviVentilati();
             }

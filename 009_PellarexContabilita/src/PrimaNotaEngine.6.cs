@@ -180,7 +180,7 @@ namespace Pellarex.Contabilita
                 {
                     scadenzaProvvigioneDAL = CreateDataLayer<ScadenzaProvvigioneDataLayer>("ScadenzaProvvigioneDataLayer");
                 }
-                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento)
+                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                 {
                     if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto || Entity.TipoDocumento == TipologiaDocumento.PrimaNotaPartitario)
                     {
@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
                     }
 
                     scadenzaDataLayer.ModificaScadenze(db, Entity.IdDocumento, Entity.TipoDocumentoCollegato, Entity.IdDocumentoCollegato);
-                    if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento)
+                    if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                     {
                         if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto)
                         {
@@ -220,7 +220,7 @@ namespace Pellarex.Contabilita
 
                     // The originating document is not touched on DuplicateNumber. It is also left
                     // alone for purchase invoices when LinkedEngine is true.
-                    if (Entity.EntityState != CardEntityState.DuplicateNumber && (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto || (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaAcquisto && !LinkedEngine)))
+                    if (Entity.EntityState != CardEntityState.DuplicateNumber && (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaRicevuta || (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta && !LinkedEngine)))
                     {
                         AggiornaDocumentoOriginario(db);
                     }
@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
                         }
                         scadenzaDataLayer.EliminaScadenze(db, Entity.TipoDocumento, Entity.IdDocumento);
 
-                        if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento)
+                        if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                         {
                             if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto || Entity.TipoDocumento == TipologiaDocumento.PrimaNotaPartitario)
                             {
@@ -382,9 +382,9 @@ namespace Pellarex.Contabilita
             var sbSql = new StringBuilder();
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineCliente:
-                case TipologiaDocumento.DDTVendita:
-                case TipologiaDocumento.FatturaVendita:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.ReturnOrderAccount:
                 case TipologiaDocumento.ReturnNoteAccount:
                 case TipologiaDocumento.ReturnInvoiceAccount:
@@ -449,7 +449,7 @@ namespace Pellarex.Contabilita
                     // For DaDocumento entries the cast throws unless Entity is a
                     // PrimaNotaDocumentoEntity.
                     if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile ||
-                        (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento && ((PrimaNotaDocumentoEntity)(object)Entity).FiscalitaAgevolata))
+                        (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento && ((PrimaNotaDocumentoEntity)(object)Entity).FiscalitaAgevolata))
                     {
                         var fiscalitaAgevolataDAL = CreateDataLayer<DatiFiscalitaAgevolataDataLayer>("DatiFiscalitaAgevolataDataLayer");
                         fiscalitaAgevolataDAL.Update(db, Entity.DatiFiscalitaAgevolata, Entity.TipoDocumento, Entity.IdDocumento);

@@ -44,7 +44,7 @@ namespace Pellarex.Contabilita
                 // to trace from it directly.
                 if (DataTableHelper.GetField<int>(table.Rows[0], "IdDoc") == 0)
                 {
-                    if (DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabile || DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaContabileProvvisoria)
+                    if (DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaDefinitiva || DataTableHelper.GetField<TipologiaDocumento>(table.Rows[0], "TipoDocumento") == TipologiaDocumento.PrimaNotaProvvisoria)
                     {
                         // Still runs with the original parameters, so @IdDoc holds this entry's
                         // id. Only the first matching row is used.
@@ -83,7 +83,7 @@ namespace Pellarex.Contabilita
 
                     // Types in the accounting family have no document tables to walk, so result
                     // stays empty until the linked and current records are added.
-                    if (UtilityGestionale.TipoFamiglia(tipoDocCollegato) != TipoFamigliaDocumento.DocumentoContabile)
+                    if (UtilityGestionale.TipoFamiglia(tipoDocCollegato) != TipoFamigliaDocumento.Contabile)
                     {
                         // The anchor is the document that produced the entry, with IdRigaLink 0
                         // standing for all of its rows. Entries without rows give nothing, because
@@ -151,13 +151,13 @@ namespace Pellarex.Contabilita
                         // three serve both the recursive step and the final join.
                         switch (UtilityGestionale.TipoFamiglia(tipoDocCollegato))
                         {
-                            case TipoFamigliaDocumento.DocumentoAttivo:
+                            case TipoFamigliaDocumento.CicloAttivo:
                                 query = query.Replace("{T}", "ATTDocTeste");
                                 query = query.Replace("{R}", "ATTDocRighe");
                                 query = query.Replace("{DE}", "ATTDocDettaglioEvasione");
                                 break;
 
-                            case TipoFamigliaDocumento.DocumentoPassivo:
+                            case TipoFamigliaDocumento.CicloPassivo:
                                 query = query.Replace("{T}", "PASDocTeste");
                                 query = query.Replace("{R}", "PASDocRighe");
                                 query = query.Replace("{DE}", "PASDocDettaglioEvasione");
@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
             query = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
-            foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaContabile || a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaContabileProvvisoria).ToList())
+            foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaDefinitiva || a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaProvvisoria).ToList())
             {
                 DataParameters parameters = new DataParameters();
 

@@ -197,7 +197,7 @@ namespace Pellarex.Contabilita
             base.CheckPlafond(messageList, ref erroriBloccanti);
             if ((Entity.TipoRegistro != TipoRegistro.Acquisti) ||
                 ((Entity.TipoDocumento == TipologiaDocumento.AnalogaRicevuta) && ((Contabilita.PrimaNotaEntity)Entity).Impostazioni.PlafondSuPNProvvisorie == false) ||
-                ((Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) || Entity.RigheIva.Count() == 0))
+                ((Entity.TipoDocumento == TipologiaDocumento.Scontrini) || Entity.RigheIva.Count() == 0))
             {
                 return;
             }
@@ -225,7 +225,7 @@ namespace Pellarex.Contabilita
             Common.ParametriIvaBase parIva = null;
             // With separate activities, definitive entries read the VAT parameters of the
             // sezionale's activity. Every other case uses the company-wide parameters.
-            if (((Common.ParametriAzienda)AlbeTorCommon.GetParametriAziendaContabili(factory)).AttivitaSeparate && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva)
+            if (((Common.ParametriAzienda)AlbeTorCommon.GetParametriAziendaContabili(factory)).AttivitaSeparate && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
                 parIva = AlbeTorCommon.GetParametriIvaAttivita(factory, Entity.DataPlafond, parametri.CodAttivita);
             else
                 parIva = AlbeTorCommon.GetParametriIva(factory, Entity.DataPlafond);
@@ -409,7 +409,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_Cespiti(List<CardEngineBase> linkedEntities)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti) && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti) && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
             {
                 if (Entity.CausaleDatiCespiti != null)
                 {
@@ -1455,7 +1455,7 @@ namespace Pellarex.Contabilita
         protected override void SetRegistroVentilato()
         {
             base.SetRegistroVentilato();
-            if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva)
+            if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
             {
                 Entity.SetRegistroVentilato(AlbeTorCommon.GetSezionaleIva(AlbeTor, Entity.TipoRegistro, (short)Entity.DataRegistrazione.Year, Entity.SezionaleIva));
             }
@@ -2233,7 +2233,7 @@ namespace Pellarex.Contabilita
                 {
                     CondizionePagamento condPaga = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, Entity.CondizionePagamento);
                     Boolean warningSplitBloccante = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).WarningSplitBloccante;
-                    if (Entity.TipoRegistro == TipoRegistro.Vendite && condPaga.TipoGestioneIva != TipoGestioneIva.GestioneIvasuPrimaRata)
+                    if (Entity.TipoRegistro == TipoRegistro.Vendite && condPaga.TipoGestioneIva != TipoGestioneIva.SullaPrima)
                     {
                         messageList.Add(new MessageItem("Il documento in Split Payment ha delle rate di tipo Effetto. Per poterle gestire nelle distinte effetti occorre utilizzare una forma di pagamento con la prima rata di sola iva",
                                                         -1, warningSplitBloccante ? MessageType.Error : MessageType.Warning));
@@ -2242,7 +2242,7 @@ namespace Pellarex.Contabilita
             }
             if (base.LinkedEngine == false)
             {
-                if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva)
+                if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
                 {
                     SezionaliIVA sezionaleValue = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, Entity.TipoRegistroIva, (short)Entity.DataRegistrazione.Year, Entity.SezionaleIva);
                     // A split payment sezionale with a non-split customer is an error, while the
@@ -2310,7 +2310,7 @@ namespace Pellarex.Contabilita
                 // activity as the document.
                 if (Entity.ReverseCharge || Entity.GeneraIntrastat || Entity.GeneraAutofattura)
                 {
-                    if (parametriAzienda.AttivitaSeparate && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva)
+                    if (parametriAzienda.AttivitaSeparate && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
                     {
                         String sezionaleAutofattura;
 
@@ -2338,7 +2338,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckUpdatePrimaNota_Cespiti(MessageList messageList)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti) && !base.LinkedEngine && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti) && !base.LinkedEngine && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva &&
                 Entity.TipoRegistroIva == TipoRegistro.Acquisti &&
                 Entity.CausaleEDI.SegnoIVA == Segno.Dare)
             {
@@ -2374,7 +2374,7 @@ namespace Pellarex.Contabilita
             base.CheckParametriIva(result, ref erroriBloccanti);
             if (Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
-                if (!Entity.InSospensione && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.PrimaNotaContabile)
+                if (!Entity.InSospensione && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile)
                 {
                     Common.ParametriIva par = AlbeTorCommon.GetParametriIva(this.AlbeTor, Entity.DataCompetenzaIva);
                     if (par.IsValid)
@@ -2414,7 +2414,7 @@ namespace Pellarex.Contabilita
         {
             base.CheckBollatiStampati(result, ref erroriBloccanti);
 
-            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscale && Entity.TipoRegistroIva != TipoRegistro.NonRegistrato)
+            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.Scontrini && Entity.TipoRegistroIva != TipoRegistro.NonRegistrato)
             {
                 RegistriBollati rb = AlbeTorContabilita.GetRegistriBollati(this.AlbeTor, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Year, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Month, Entity.TipoRegistroIva, Entity.SezionaleIva, Entity.TipoPrimaNotaContDoc);
                 if (rb.RegistriIvaPeriodoStampati)
@@ -2543,7 +2543,7 @@ namespace Pellarex.Contabilita
                     CondizionePagamento pagamenti = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, Entity.CondizionePagamento);
                     // With tax and split VAT over several instalments, the first instalment is
                     // closed for the tax amount.
-                    if (pagamenti.NumeroRate > 1 && pagamenti.TipoGestioneIva == TipoGestioneIva.IvaRipartita)
+                    if (pagamenti.NumeroRate > 1 && pagamenti.TipoGestioneIva == TipoGestioneIva.Ripartita)
                     {
                         messageList.Add(new MessageItem("La condizione di pagamento prevede più rate e il documento ha dell'imposta. La prima rata verrà chiusa per l'importo dell'imposta. Si consiglia l'utilizzo di una condizione di pagamento con prima rata solo iva o con l'iva sulla prima rata", -1, MessageType.Warning));
                     }
@@ -2913,7 +2913,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void PrepareUpdatePrimaNota_Intrastat()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat) && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.PrimaNotaContabile && Entity.GeneraIntrastat && !base.LinkedEngine)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat) && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.GeneraIntrastat && !base.LinkedEngine)
             {
                 IntrastatDataLayer intrastatDataLayer = this.CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 Entity.SetIntrastat(intrastatDataLayer.GeneraIntrastat(Entity.GeneraParametriIntrastat()));

@@ -447,7 +447,7 @@ namespace Pellarex.Contabilita
                                                                         AlbeTor,
                                                                         TipologiaDocumento.Magazzino,
                                                                         Entity.DataRegistrazione,
-                                                                        TipoFamigliaDocumento.Vendite,
+                                                                        TipoFamigliaDocumento.CicloAttivo,
                                                                         TipoRegistro.Fatture,
                                                                         magazzinoEntity.Bollettario,
                                                                         magazzinoEntity.NumeroDocumento,
@@ -990,7 +990,7 @@ namespace Pellarex.Contabilita
                                                                                         AlbeTor,
                                                                                         primaNotaDocumentoDefEntity.TipoDocumento,
                                                                                         primaNotaDocumentoDefEntity.DataRegistrazione,
-                                                                                        TipoFamigliaDocumento.Acquisti,
+                                                                                        TipoFamigliaDocumento.CicloPassivo,
                                                                                         primaNotaDocumentoDefEntity.TipoRegistro,
                                                                                         primaNotaDocumentoDefEntity.SezionaleIva),
                                                             false);

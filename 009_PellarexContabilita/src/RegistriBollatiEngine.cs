@@ -50,7 +50,7 @@ namespace Pellarex.Contabilita
             // sectionals. InizializzaValori must run afterwards, since it reads these values.
             Entity.Anno = (short)UserContext.Current.DataApplicazione.Year;
             Entity.Periodo = (short)UserContext.Current.DataApplicazione.Month;
-            Entity.TipoElaborazione = TipoElaborazioneBollati.Bozza;
+            Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
             Entity.StampaTuttiSezionali = true;
 
             InizializzaValori();
@@ -83,7 +83,7 @@ namespace Pellarex.Contabilita
             if (Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva)
             {
                 // Verifico se il registro selezionato e' Libro Giornale, non devo cliccare nulla
-                if (Entity.TipoRegistroDaStampare == TipoRegistro.IVAGiornale)
+                if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
                 {
                     this.CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.TipoRegistroDaStampare, string.Empty);
                 }
@@ -98,7 +98,7 @@ namespace Pellarex.Contabilita
                             // pass Giornaliero, and GetSezionali always filters on it, so only
                             // sectionals with that ventilation match.
                             DataTable tblSezionali = this.GetSezionali(Entity.Anno, Entity.TipoRegistroDaStampare
-                                , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero);
+                                , Entity.TipoRegistroDaStampare == TipoRegistro.Corrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero);
 
                             if (tblSezionali.Rows.Count > 0)
                             {
@@ -140,7 +140,7 @@ namespace Pellarex.Contabilita
 
             // Sectional and activity lines appear only for IVA registers. The activity line needs
             // separate activity management as well.
-            if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale)
+            if (Entity.TipoRegistroDaStampare != TipoRegistro.Giornale)
             {
                 if (!string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                 {
@@ -176,7 +176,7 @@ namespace Pellarex.Contabilita
 
             if (Entity.RegistriBollatiEDI != null)
             {
-                if (Entity.TipoRegistroDaStampare == TipoRegistro.IVAGiornale)
+                if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
                 {
                     // Journal numbering continues from earlier periods only when progressive
                     // numbering is on. Otherwise it starts from 0.
@@ -240,16 +240,16 @@ namespace Pellarex.Contabilita
                     var textItem = new TextItem(" ", -1);
                     switch (Entity.TipoRegistroDaStampare)
                     {
-                        case TipoRegistro.IVAAcquisti:
+                        case TipoRegistro.Acquisti:
                             textItem = new TextItem("Registro Iva Acquisti", -1);
                             break;
-                        case TipoRegistro.IVAVendite:
+                        case TipoRegistro.Vendite:
                             textItem = new TextItem("Registro Iva Vendite", -1);
                             break;
-                        case TipoRegistro.IVACorrispettivi:
+                        case TipoRegistro.Corrispettivi:
                             textItem = new TextItem("Registro Iva Corrispettivi", -1);
                             break;
-                        case TipoRegistro.IVAGiornale:
+                        case TipoRegistro.Giornale:
                             textItem = new TextItem("Libro Giornale", -1);
                             break;
                     }
@@ -291,8 +291,8 @@ namespace Pellarex.Contabilita
 
                 switch (Entity.TipoRegistroDaStampare)
                 {
-                    case TipoRegistro.IVAAcquisti:
-                    case TipoRegistro.IVAVendite:
+                    case TipoRegistro.Acquisti:
+                    case TipoRegistro.Vendite:
                         // Definisco lo stato di stampa per correlazione ai sottoreport delle differite
                         if (LicenseHelper.IsEnabled(ModuliGestionali.BonariSuiteLight))
                         {
@@ -303,7 +303,7 @@ namespace Pellarex.Contabilita
                             parameters.Add(new DataParameter("@StampaDiff", DataType.Boolean, false));
                         }
                         break;
-                    case TipoRegistro.IVACorrispettivi:
+                    case TipoRegistro.Corrispettivi:
                         // Verifico se la stampa del registro riguarda un registro vendite a riparto
                         if (EntityIva.TipoVentilazione == TipoCorrispettivo.Ripartito)
                         {
@@ -314,7 +314,7 @@ namespace Pellarex.Contabilita
                             parameters.Add(new DataParameter("@MeseCorr", DataType.Int, Entity.Periodo));
                         }
                         break;
-                    case TipoRegistro.IVAGiornale:
+                    case TipoRegistro.Giornale:
                         // The totals are scaled by 100 and formatted with no decimals, so 1234.56
                         // becomes "123456". The "#" format turns a zero total into an empty
                         // string.
@@ -330,7 +330,7 @@ namespace Pellarex.Contabilita
         {
             var parameters = base.GetRecordSelections();
 
-            if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale)
+            if (Entity.TipoRegistroDaStampare != TipoRegistro.Giornale)
             {
                 if (string.IsNullOrWhiteSpace(EntityIva.SezionaleIvaDaUtilizzare))
                 {
@@ -352,7 +352,7 @@ namespace Pellarex.Contabilita
         {
             var locations = base.GetLocations(parameters);
 
-            if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale)
+            if (Entity.TipoRegistroDaStampare != TipoRegistro.Giornale)
             {
                 // The temporary table is filled when all sectionals, or none, are selected. This
                 // gives each sectional its own starting line number in one report.
@@ -404,7 +404,7 @@ namespace Pellarex.Contabilita
             Entity.SettaParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));
 
             // Recupero il record bollati se è maggiore di zero ho dei record che mi serviranno per la stampa dell'intestazione
-            if (Entity.TipoRegistroDaStampare == TipoRegistro.IVAGiornale)
+            if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
             {
                 Entity.SetRegistriBollati(this.AlbeTor.GetRegistriBollatiLibroGiornale(Entity.Anno, Entity.Periodo));
             }
@@ -415,15 +415,15 @@ namespace Pellarex.Contabilita
                     , Entity.TipoRegistroDaStampare
                     , EntityIva.SezionaleIvaDaUtilizzare
                     , Entity.StampaTuttiSezionali
-                    , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero));
+                    , Entity.TipoRegistroDaStampare == TipoRegistro.Corrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero));
             }
 
             // Se ho richiesto la stampa del registro bollato definitiva calcolo anche il tipo di periodo dello sezionale corrente tutti i registri variazionati
             // e quello precedente in modo da poter dare la possibilità di stampare ANCHE periodi vecchi
-            if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale && Entity.TipoRegistroDaStampare != TipoRegistro.BeniAmmortizzabili)
+            if (Entity.TipoRegistroDaStampare != TipoRegistro.Giornale && Entity.TipoRegistroDaStampare != TipoRegistro.BeniAmmortizzabili)
             {
                 RegistriBollati registriBollati = this.AlbeTor.GetRegistriBollati(Entity.Anno, Entity.Periodo, Entity.TipoRegistroDaStampare, null, true
-                    , Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero);
+                    , Entity.TipoRegistroDaStampare == TipoRegistro.Corrispettivi ? EntityIva.TipoVentilazione : TipoCorrispettivo.Giornaliero);
                 // With no valid record, the all-sectionals period values keep their previous
                 // state.
                 if (registriBollati != null && registriBollati.IsValid)
@@ -434,7 +434,7 @@ namespace Pellarex.Contabilita
                 }
 
                 // CALCOLO FINE PERIODO PER I REGISTRI A RIPARTO   (E CONLEGATI DATA LAYER)
-                if (Entity.TipoRegistroDaStampare == TipoRegistro.IVACorrispettivi)
+                if (Entity.TipoRegistroDaStampare == TipoRegistro.Corrispettivi)
                 {
                     if (EntityIva.TipoVentilazione == TipoCorrispettivo.Ripartito)
                     {
@@ -508,7 +508,7 @@ namespace Pellarex.Contabilita
             dataDB.Open();
 
             DataParameters Parameters = new DataParameters();
-            if (Entity.TipoRegistroDaStampare == TipoRegistro.IVAGiornale)
+            if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
             {
                 dInizio = new DateTime(anno, mese, 1);
 
@@ -586,7 +586,7 @@ namespace Pellarex.Contabilita
                     // which needs it.
                     Parameters.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
 
-                    if (Entity.TipoRegistroDaStampare == TipoRegistro.IVAGiornale)
+                    if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
                     {
                         strSql.Clear();
                         // The journal branch also stores the running totals on the header.
@@ -605,7 +605,7 @@ namespace Pellarex.Contabilita
                 {
                     // Prendo l'id del bollato continuo l'incremento
                     idBollato = this.GetNextCounter("COGBollati");
-                    if (Entity.TipoRegistroDaStampare == TipoRegistro.IVAGiornale)
+                    if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
                     {
                         strSql.Clear();
                         strSql.Append(@"INSERT INTO COGBollati (Anno, Mese, IDBollato, GiorContStampato, GiorContTotaleDare, GiorContTotaleAvere, GiorContNrRighe, Utente, UltimaModifica, UtenteInserimento, DataInserimento) 
@@ -623,7 +623,7 @@ namespace Pellarex.Contabilita
 
                 strSql.Clear();
                 tbl.Clear();
-                if (Entity.TipoRegistroDaStampare != TipoRegistro.IVAGiornale)
+                if (Entity.TipoRegistroDaStampare != TipoRegistro.Giornale)
                 {
                     // Inserisco il record sui dettagli dei bollati, NON sul garbage del giornale
                     // RICAVO LE RIGHE ANCHE DEI SOTTOREPORT COLLEGATI IN DIFFERITA
@@ -652,15 +652,15 @@ namespace Pellarex.Contabilita
                         //aggiorno il numero di righe di stampa e imposto la colonna come stampata
                         switch (tipoRegistro)
                         {
-                            case TipoRegistro.IVAAcquisti:
+                            case TipoRegistro.Acquisti:
                                 strSql.Append("AcqStampati = 1, ");
                                 strSql.Append("AcqNrRighe = @numeroRighe ");
                                 break;
-                            case TipoRegistro.IVAVendite:
+                            case TipoRegistro.Vendite:
                                 strSql.Append("VenStampati = 1, ");
                                 strSql.AppendFormat("VenNrRighe = @numeroRighe ");
                                 break;
-                            case TipoRegistro.IVACorrispettivi:
+                            case TipoRegistro.Corrispettivi:
                                 strSql.Append("CorrStampati = 1, ");
                                 strSql.Append("CorrNrRighe = @numeroRighe ");
                                 break;
@@ -684,13 +684,13 @@ namespace Pellarex.Contabilita
                         // untouched.
                         switch (tipoRegistro)
                         {
-                            case TipoRegistro.IVAAcquisti:
+                            case TipoRegistro.Acquisti:
                                 strSql.Append("AcqStampati, AcqNrRighe ");
                                 break;
-                            case TipoRegistro.IVAVendite:
+                            case TipoRegistro.Vendite:
                                 strSql.Append("VenStampati, VenNrRighe ");
                                 break;
-                            case TipoRegistro.IVACorrispettivi:
+                            case TipoRegistro.Corrispettivi:
                                 strSql.Append("CorrStampati, CorrNrRighe ");
                                 break;
                         }
@@ -775,15 +775,15 @@ namespace Pellarex.Contabilita
 
             switch (tipoRegistro)
             {
-                case TipoRegistro.IVAAcquisti:
+                case TipoRegistro.Acquisti:
                     // Only months in which this register was actually printed count as the
                     // previous period.
                     strSql.Append("AND AcqStampati <> 0 ");
                     break;
-                case TipoRegistro.IVAVendite:
+                case TipoRegistro.Vendite:
                     strSql.Append("AND VenStampati <> 0 ");
                     break;
-                case TipoRegistro.IVACorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     strSql.Append("AND CorrStampati <> 0 ");
                     break;
             }
@@ -796,11 +796,11 @@ namespace Pellarex.Contabilita
             {
                 switch (tipoRegistro)
                 {
-                    case TipoRegistro.IVAAcquisti:
+                    case TipoRegistro.Acquisti:
                         return DataTableHelper.GetField<Int32>(tbl.Rows[0], "AcqNrRighe");
-                    case TipoRegistro.IVAVendite:
+                    case TipoRegistro.Vendite:
                         return DataTableHelper.GetField<Int32>(tbl.Rows[0], "VenNrRighe");
-                    case TipoRegistro.IVACorrispettivi:
+                    case TipoRegistro.Corrispettivi:
                         return DataTableHelper.GetField<Int32>(tbl.Rows[0], "CorrNrRighe");
                 }
             }

@@ -45,7 +45,7 @@ namespace Pellarex.Contabilita
             mEntity = base.Read(param);
             Entity.Anno = (short)UserContext.Current.DataApplicazione.Year;
             Entity.Periodo = (short)UserContext.Current.DataApplicazione.Month;
-            Entity.TipoRegistro = Pellarex.Enum.TipoRegistro.MargineGlobaleAcquisti;
+            Entity.TipoRegistro = Pellarex.Enum.TipoRegistro.RegIvaAlMargineGlobaleAcq;
             Entity.TuttiSezionali = true;
             // The year-to-quarterly map must be filled before InizializzaValori reads Trimestrale
             // to decode the period.
@@ -117,7 +117,7 @@ namespace Pellarex.Contabilita
                 selections.Add(new Pellarex.EstroAF.TextItem("{0} {1}", -1, DateUtility.NomeMeseLong((int)Entity.Periodo).ToUpper(), Entity.Anno.ToString()));
             }
             // Any register type other than MargineGlobaleAcquisti is labelled Vendite.
-            selections.Add(new Pellarex.EstroAF.TextItem("Tipo Registro: {0}", -1, Entity.TipoRegistro == TipoRegistro.MargineGlobaleAcquisti ? "Acquisti" : "Vendite"));
+            selections.Add(new Pellarex.EstroAF.TextItem("Tipo Registro: {0}", -1, Entity.TipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleAcq ? "Acquisti" : "Vendite"));
             if (!string.IsNullOrWhiteSpace(Entity.SezionaleIva))
             {
                 selections.Add(new Pellarex.EstroAF.TextItem("Sezionale: {0}", -1, Entity.SezionaleIva));
@@ -158,7 +158,7 @@ namespace Pellarex.Contabilita
             }
             // The margin register type is mapped to the plain Acquisti or Vendite kind stored on
             // the prime note.
-            if (Entity.TipoRegistro == TipoRegistro.MargineGlobaleAcquisti)
+            if (Entity.TipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleAcq)
             {
                 selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Acquisti));
             }
@@ -313,10 +313,10 @@ namespace Pellarex.Contabilita
                     // acquisti or vendite.
                     switch (tipoRegistro)
                     {
-                        case TipoRegistro.MargineGlobaleAcquisti:
+                        case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                             bld.Append("IvaMargGlobAcqStampato = 1 ");
                             break;
-                        case TipoRegistro.MargineGlobaleVendite:
+                        case TipoRegistro.RegIvaAlMargineGlobaleVen:
                             bld.Append("IvaMargGlobVenStampato = 1 ");
                             break;
                     }
@@ -334,10 +334,10 @@ namespace Pellarex.Contabilita
                     bld.Append("INSERT INTO COGBollatiIVA (IDBollato, SezionaleIVA, ");
                     switch (tipoRegistro)
                     {
-                        case TipoRegistro.MargineGlobaleAcquisti:
+                        case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                             bld.Append("IvaMargGlobAcqStampato ");
                             break;
-                        case TipoRegistro.MargineGlobaleVendite:
+                        case TipoRegistro.RegIvaAlMargineGlobaleVen:
                             bld.Append("IvaMargGlobVenStampato ");
                             break;
                     }
@@ -411,7 +411,7 @@ namespace Pellarex.Contabilita
             DataParameters param = new DataParameters();
 
             param.Add(new DataParameter("@anno", DataType.Int, anno));
-            param.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistro == TipoRegistro.MargineGlobaleAcquisti ? TipoRegistro.Acquisti : TipoRegistro.Vendite));
+            param.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleAcq ? TipoRegistro.Acquisti : TipoRegistro.Vendite));
 
             bld.Append("SELECT SezionaleIva FROM COGNumerazioniIva WHERE Anno = @anno AND TipoRegIva = @tipoRegistro AND RegIvaMargineGlobale = 1");
 

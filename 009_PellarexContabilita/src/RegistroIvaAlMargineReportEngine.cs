@@ -49,7 +49,7 @@ namespace Pellarex.Contabilita
             RiempiIvaTrimestrale();
             InizializzaValori();
 
-            entity.SetRegistriBollati(AlbeTorContabilita.GetRegistriBollati(this.AlbeTor, entity.Anno, entity.Periodo, Enum.TipoRegistro.RegistroIvaAlMargine));
+            entity.SetRegistriBollati(AlbeTorContabilita.GetRegistriBollati(this.AlbeTor, entity.Anno, entity.Periodo, Enum.TipoRegistro.RegIvaAlMargine));
             return entity;
         }
 
@@ -84,7 +84,7 @@ namespace Pellarex.Contabilita
 
             var entity = Entity;
 
-            if (entity.TipoElaborazione == TipoElaborazioneBollati.Stampa)
+            if (entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva)
             {
                 CreaRecordBollato(entity.Anno, entity.Periodo);
             }

@@ -413,7 +413,7 @@ namespace Pellarex.Contabilita
             SezionaliIVA sezionaleIVA = AlbeTorCommon.GetSezionaleIva(AlbeTor, causale.TipoRegistro, (short)primaNotaDocumentoDefEntity.DataRegistrazione.Year, primaNotaDocumentoDefEntity.SezionaleIva);
             primaNotaDocumentoDefEntity.GestisciSezionaleIva(sezionaleIVA);
 
-            primaNotaDocumentoDefEntity.AssegnaInformazioniNumerazione(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, primaNotaDocumentoDefEntity.TipoDocumento, primaNotaDocumentoDefEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaContabile, primaNotaDocumentoDefEntity.TipoRegistro, primaNotaDocumentoDefEntity.SezionaleIva), false);
+            primaNotaDocumentoDefEntity.AssegnaInformazioniNumerazione(AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, primaNotaDocumentoDefEntity.TipoDocumento, primaNotaDocumentoDefEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, primaNotaDocumentoDefEntity.TipoRegistro, primaNotaDocumentoDefEntity.SezionaleIva), false);
         }
 
         protected virtual void PreparaTestaPrimaNotaContabile(PrimaNotaContabileDefEntity primaNotaContabileDefEntity, ParametriAziendaContabili parCont)
@@ -435,7 +435,7 @@ namespace Pellarex.Contabilita
             else
                 primaNotaContabileDefEntity.Commento = commento;
 
-            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaCorrispettivi, primaNotaContabileDefEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaContabile, TipoRegistro.RegistroNessuno, primaNotaContabileDefEntity.CodiceNumerazione);
+            NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaCorrispettivi, primaNotaContabileDefEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Nessuno, primaNotaContabileDefEntity.CodiceNumerazione);
             // Protocol and reference come from the PrimaNotaCorrispettivi numbering for the
             // registration date.
             primaNotaContabileDefEntity.Protocollo = numerazioneDocumento.UltimoNumero;

@@ -67,9 +67,9 @@ namespace Pellarex.Contabilita
 			// Register types or print options not listed add no header line.
 			switch (Entity.TipoRegistroIva)
 			{
-				case TipoRegistro.RegistroAcquisti: retVal.Add(new TextItem("Acquisti")); break;
-				case TipoRegistro.RegistroVendite: retVal.Add(new TextItem("Vendite")); break;
-				case TipoRegistro.RegistroCorrispettivi: retVal.Add(new TextItem("Corrispettivi")); break;
+				case TipoRegistro.Acquisti: retVal.Add(new TextItem("Acquisti")); break;
+				case TipoRegistro.Vendite: retVal.Add(new TextItem("Vendite")); break;
+				case TipoRegistro.Corrispettivi: retVal.Add(new TextItem("Corrispettivi")); break;
 				case TipoRegistro.RegistroIvaMargineAcq: retVal.Add(new TextItem("Reg. Iva al Marg. metodo Globale - Acquisti")); break;
 				case TipoRegistro.RegistroIvaMargineVen: retVal.Add(new TextItem("Reg. Iva al Marg. metodo Globale - Vendite")); break;
 			}

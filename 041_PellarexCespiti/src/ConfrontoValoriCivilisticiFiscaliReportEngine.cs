@@ -30,14 +30,14 @@ namespace Pellarex.Cespiti
 
 			switch (Entity.TipoStampa)
 			{
-				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliCespite:
+				case TipoStampaCespiti.ConfrontoPerCespite:
 					((ConfrontoValoriCivFiscCespiteReportEntity)Entity).AbilitaAmmortamentoCivilistico = true;
 					break;
-				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliEsercizio:
+				case TipoStampaCespiti.ConfrontoPerEsercizio:
 					Entity.EsercizioDa = esercizio.CodiceEsercizio;
 					((ConfrontoValoriCivFiscEsercizioReportEntity)Entity).AbilitaAmmortamentoCivilistico = true;
 					break;
-				case TipoStampaCespiti.DeducibilitaQuoteAmmto:
+				case TipoStampaCespiti.DeducibilitaQuoteAmmortamento:
 					Entity.EsercizioDa = esercizio.CodiceEsercizio;
 					((DeducibilitaQuoteAmmtoReportEntity)Entity).Dettagliata = true;
 					break;
@@ -52,7 +52,7 @@ namespace Pellarex.Cespiti
 
 			switch (Entity.TipoStampa)
 			{
-				case TipoStampaCespiti.DeducibilitaQuoteAmmto:
+				case TipoStampaCespiti.DeducibilitaQuoteAmmortamento:
 					if (((DeducibilitaQuoteAmmtoReportEntity)Entity).SoloCespitiNonDeducibili)
 					{
 						lst.Add(new TextItem("Cespiti non interamente Indeducibili", TextItemStyle.Normal));
@@ -71,10 +71,10 @@ namespace Pellarex.Cespiti
 					// EsercizioDa for this report.
 					lst.Add(new TextItem("Esercizio: {0}", TextItemStyle.Normal, Entity.EsercizioDa.ToString()));
 					break;
-				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliEsercizio:
+				case TipoStampaCespiti.ConfrontoPerEsercizio:
 					lst.Add(new TextItem("Esercizio: {0}", TextItemStyle.Normal, Entity.EsercizioDa.ToString()));
 					break;
-				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliCespite:
+				case TipoStampaCespiti.ConfrontoPerCespite:
 					// Zero means no lower year bound, so the caption is left out. The same holds
 					// for EsercizioA below.
 					if (Entity.EsercizioDa != 0)
@@ -126,7 +126,7 @@ namespace Pellarex.Cespiti
 		{
 			DataParameters parameters = base.GetFormulas();
 
-			if (Entity.TipoStampa == TipoStampaCespiti.DeducibilitaQuoteAmmto)
+			if (Entity.TipoStampa == TipoStampaCespiti.DeducibilitaQuoteAmmortamento)
 			{
 				// The report gets only the negation of Dettagliata, so exactly one of detailed or
 				// summary layout applies.
@@ -188,7 +188,7 @@ namespace Pellarex.Cespiti
 
 			switch (Entity.TipoStampa)
 			{
-				case TipoStampaCespiti.DeducibilitaQuoteAmmto:
+				case TipoStampaCespiti.DeducibilitaQuoteAmmortamento:
 					// Keeps only assets whose deductible percentage is not exactly 100.
 					if (((DeducibilitaQuoteAmmtoReportEntity)Entity).SoloCespitiNonDeducibili)
 					{
@@ -199,7 +199,7 @@ namespace Pellarex.Cespiti
 							PERCENTUALE_TOTALMENTE_DEDUCIBILE));
 					}
 					break;
-				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliEsercizio:
+				case TipoStampaCespiti.ConfrontoPerEsercizio:
 					// Read sets this flag to true, so by default only assets with statutory
 					// depreciation enabled are listed.
 					if (((ConfrontoValoriCivFiscEsercizioReportEntity)Entity).AbilitaAmmortamentoCivilistico)
@@ -210,7 +210,7 @@ namespace Pellarex.Cespiti
 							DataType.Boolean, Operator.Equal, true));
 					}
 					break;
-				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliCespite:
+				case TipoStampaCespiti.ConfrontoPerCespite:
 					if (((ConfrontoValoriCivFiscCespiteReportEntity)Entity).AbilitaAmmortamentoCivilistico)
 					{
 						parameters.Add(new DataParameter("AbilitaAmmCivilistico",

@@ -106,7 +106,7 @@ namespace Pellarex.Cespiti
 								UpdateQuoteFiscali(db);
 							}
 							break;
-						case TipoQuoteCespiti.Civilistica:
+						case TipoQuoteCespiti.Civilistiche:
 							if (Entity.RigheQuoteCivilistiche != null) 
 							{
 								UpdateQuoteCivilistiche(db);
@@ -198,7 +198,7 @@ namespace Pellarex.Cespiti
 						}
 					}
 					break;
-				case TipoQuoteCespiti.Civilistica:
+				case TipoQuoteCespiti.Civilistiche:
 					if (Entity.RigheQuoteCivilistiche != null) {
 						foreach (RigaQuoteCivilistiche riga in Entity.RigheQuoteCivilistiche) {
 							if (riga.QuotaAmmortamentoCivilistica == 0 && !riga.AmmortamentoCivilisticoSospeso) {
@@ -254,7 +254,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteFiscali);
 					result.Data.Add("TotaleFiscale", CalcolaTotaliQuoteFiscali(db));
 					break;
-				case TipoQuoteCespiti.Civilistica:
+				case TipoQuoteCespiti.Civilistiche:
 					List<RigaQuoteCivilistiche> righeCivilistiche = db.ExecuteRead<List<RigaQuoteCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeCivilistiche.Count > 0) {
 						foreach (RigaQuoteCivilistiche rigaCiv in from a in righeCivilistiche where a.TipologiaAmmortamento != TipoAmmortamento.AmmortamentoSospeso select a) {
@@ -334,7 +334,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteFiscali);
 					result.Data.Add("TotaleFiscale", CalcolaTotaliQuoteFiscali(db));
 					break;
-				case TipoQuoteCespiti.Civilistica:
+				case TipoQuoteCespiti.Civilistiche:
 					List<RigaQuoteCivilistiche> righeCivilistiche = db.ExecuteRead<List<RigaQuoteCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeCivilistiche.Count > 0) 
 					{
@@ -526,7 +526,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteFiscali);
 					result.Data.Add("TotaleFiscale", CalcolaTotaliQuoteFiscali(db));
 					break;
-				case TipoQuoteCespiti.Civilistica:
+				case TipoQuoteCespiti.Civilistiche:
 					List<RigaQuoteCivilistiche> righeCivilistiche = db.ExecuteRead<List<RigaQuoteCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeCivilistiche.Count > 0) {
 						foreach (RigaQuoteCivilistiche rigaCivilistica in righeCivilistiche) {
@@ -711,7 +711,7 @@ namespace Pellarex.Cespiti
 						result.Data.Add("TotaleFiscale", totaleAmmortamento);
 					}
 					break;
-				case TipoQuoteCespiti.Civilistica:
+				case TipoQuoteCespiti.Civilistiche:
 					cespitiDaAmmtare = LeggiCespitiCivilisticiDaAmmortizzare(parameters, ref esauriti);
 					result.Data.Add(cespitiDaAmmtare);
 					result.Data.Add(esauriti);
@@ -817,7 +817,7 @@ namespace Pellarex.Cespiti
 						tableName = Entity.RigheQuoteFiscali.TableName;
 					}
 					break;
-				case TipoQuoteCespiti.Civilistica:
+				case TipoQuoteCespiti.Civilistiche:
 					if (Entity.RigheQuoteCivilistiche != null) {
 						tableName = Entity.RigheQuoteCivilistiche.TableName;
 					}

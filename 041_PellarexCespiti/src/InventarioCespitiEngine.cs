@@ -24,7 +24,7 @@ namespace Pellarex.Cespiti
 			// entity.
 			mEntity = base.Read(param);
 			Entity.TipoMatricole = TipoMatricole.Tutte;
-			Entity.Ordinamento = Ordinamento.Codice;
+			Entity.Ordinamento = Ordinamento.Cespite;
 			Entity.StampaDettaglio = true;
 			Entity.StampaRiepilogo = true;
 			Entity.TotaliCategoria = true;
@@ -39,7 +39,7 @@ namespace Pellarex.Cespiti
 			DataParameters parameters = base.GetFormulas();
 
 			// True only when the order is by asset code. Any other order sends false.
-			parameters.Add(new DataParameter("OrderCespite", DataType.Boolean, Entity.Ordinamento == Ordinamento.Codice));
+			parameters.Add(new DataParameter("OrderCespite", DataType.Boolean, Entity.Ordinamento == Ordinamento.Cespite));
 
 			return parameters;
 		}
@@ -99,7 +99,7 @@ namespace Pellarex.Cespiti
 					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, true));
 					break;
-				case TipoMatricole.InUso:
+				case TipoMatricole.NonDismesse:
 					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, false));
 					break;
@@ -121,7 +121,7 @@ namespace Pellarex.Cespiti
 					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, true));
 					break;
-				case TipoMatricole.InUso:
+				case TipoMatricole.NonDismesse:
 					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, false));
 					break;

@@ -472,7 +472,7 @@ namespace Pellarex.Cespiti
             {
                 return;
             }
-            var numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,Pellarex.Enum.TipologiaDocumento.MovimentiCespiti, Entity.DataRegistrazione, Entity.TipoFamiglia,
+            var numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor,Pellarex.Enum.TipologiaDocumento.MovimentoCespite, Entity.DataRegistrazione, Entity.TipoFamiglia,
                 Entity.TipoRegistro,Entity.CodiceNumerazione);
             if(numerazione.IsValid)
             {

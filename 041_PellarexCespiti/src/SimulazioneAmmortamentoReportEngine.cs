@@ -34,7 +34,7 @@ namespace Pellarex.Cespiti
             // fully depreciated assets excluded, and a cap of 20 years.
             base.Read(param);
             
-            Entity.TipoCalcolo = Enum.TipoQuoteCespiti.QuoteFiscali;
+            Entity.TipoCalcolo = Enum.TipoQuoteCespiti.Fiscali;
             Entity.TipologiaAmmortamento = Enum.TipoAmmortamento.FineVitaUtile;
             Entity.EscludiCespitiTotAmmortizzati = true;
             Entity.NrAnni = (short)20;
@@ -123,13 +123,13 @@ namespace Pellarex.Cespiti
         /// </summary>
         private TempTable CreaTabellaTemporaneo(DataParameters parameters)
         {
-            TempTable tblQuoteFiscali = CreateTempTable<RigaQuoteFiscali>("QuoteFiscali", GetSqlQuoteDaConsolidato(Enum.TipoQuoteCespiti.QuoteFiscali), parameters);
-            TempTable tblQuoteCivilistiche = CreateTempTable<RigaQuoteCivilistiche>("QuoteCivilistiche", GetSqlQuoteDaConsolidato(Enum.TipoQuoteCespiti.QuoteCivilistiche), parameters);
-            TempTable tblQuoteFinanziarie = CreateTempTable<RigaQuoteFinanziarie>("QuoteFinanziarie", GetSqlQuoteDaConsolidato(Enum.TipoQuoteCespiti.QuoteFinanziarie), parameters);
+            TempTable tblQuoteFiscali = CreateTempTable<RigaQuoteFiscali>("QuoteFiscali", GetSqlQuoteDaConsolidato(Enum.TipoQuoteCespiti.Fiscali), parameters);
+            TempTable tblQuoteCivilistiche = CreateTempTable<RigaQuoteCivilistiche>("QuoteCivilistiche", GetSqlQuoteDaConsolidato(Enum.TipoQuoteCespiti.Civilistiche), parameters);
+            TempTable tblQuoteFinanziarie = CreateTempTable<RigaQuoteFinanziarie>("QuoteFinanziarie", GetSqlQuoteDaConsolidato(Enum.TipoQuoteCespiti.Finanziarie), parameters);
 
-            AzzeraQuoteEsercizio(tblQuoteFiscali.TableName, Enum.TipoQuoteCespiti.QuoteFiscali, parameters);
-            AzzeraQuoteEsercizio(tblQuoteCivilistiche.TableName, Enum.TipoQuoteCespiti.QuoteCivilistiche, parameters);
-            AzzeraQuoteEsercizio(tblQuoteFinanziarie.TableName, Enum.TipoQuoteCespiti.QuoteFinanziarie, parameters);
+            AzzeraQuoteEsercizio(tblQuoteFiscali.TableName, Enum.TipoQuoteCespiti.Fiscali, parameters);
+            AzzeraQuoteEsercizio(tblQuoteCivilistiche.TableName, Enum.TipoQuoteCespiti.Civilistiche, parameters);
+            AzzeraQuoteEsercizio(tblQuoteFinanziarie.TableName, Enum.TipoQuoteCespiti.Finanziarie, parameters);
 
             // Must run before EliminaCespitiNonInferioriLimite, whose HAVING divides by the summed
             // quantity read from the fiscal table.
@@ -152,18 +152,18 @@ namespace Pellarex.Cespiti
 
             switch (Entity.TipoCalcolo)
             {
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     // The cast unboxes the parameter value, so it must hold a boxed short; a boxed
                     // int throws InvalidCastException. Only the table matching TipoCalcolo is
                     // simulated. All three still go to RiempiTemporaneo, where the civil case
                     // reads CostoStorico from the fiscal table.
-                    AggiungiDatiSimulazione(tblQuoteFiscali.TableName, Enum.TipoQuoteCespiti.QuoteFiscali, (short)parameters.FindByName("Esercizio").Value);
+                    AggiungiDatiSimulazione(tblQuoteFiscali.TableName, Enum.TipoQuoteCespiti.Fiscali, (short)parameters.FindByName("Esercizio").Value);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
-                    AggiungiDatiSimulazione(tblQuoteCivilistiche.TableName, Enum.TipoQuoteCespiti.QuoteCivilistiche, (short)parameters.FindByName("Esercizio").Value);
+                case Enum.TipoQuoteCespiti.Civilistiche:
+                    AggiungiDatiSimulazione(tblQuoteCivilistiche.TableName, Enum.TipoQuoteCespiti.Civilistiche, (short)parameters.FindByName("Esercizio").Value);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
-                    AggiungiDatiSimulazione(tblQuoteFinanziarie.TableName, Enum.TipoQuoteCespiti.QuoteFinanziarie, (short)parameters.FindByName("Esercizio").Value);
+                case Enum.TipoQuoteCespiti.Finanziarie:
+                    AggiungiDatiSimulazione(tblQuoteFinanziarie.TableName, Enum.TipoQuoteCespiti.Finanziarie, (short)parameters.FindByName("Esercizio").Value);
                     break;
             }
 
@@ -268,13 +268,13 @@ namespace Pellarex.Cespiti
 
             switch (tipoQuote)
             {
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     righeCivilistiche = dataDB.ExecuteRead<List<RigaQuoteCivilistiche>>("SELECT * FROM " + nomeTabella);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     righeFiscali = dataDB.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + nomeTabella);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     righeFinanziarie = dataDB.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + nomeTabella);
                     break;
             }
@@ -290,13 +290,13 @@ namespace Pellarex.Cespiti
                     CespitiInAmmortamento cespite = AlbeTorCespiti.GetCespitiInAmmortamento(AlbeTor, DataTableHelper.GetField<string>(riga, "CodCespite"));
                     switch (tipoQuote)
                     {
-                        case Enum.TipoQuoteCespiti.QuoteFiscali:
+                        case Enum.TipoQuoteCespiti.Fiscali:
                             CalcolaSimulazioneQuoteFiscali(esercizio, righeFiscali,cespite);
                             break;
-                        case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                        case Enum.TipoQuoteCespiti.Civilistiche:
                             CalcolaSimulazioneQuoteCivilistiche(esercizio, righeCivilistiche,cespite);
                             break;
-                        case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                        case Enum.TipoQuoteCespiti.Finanziarie:
                             CalcolaSimulazioneQuoteFinanziarie(esercizio, righeFinanziarie,cespite);
                             break;
                     }
@@ -306,13 +306,13 @@ namespace Pellarex.Cespiti
 
             switch (tipoQuote)
             {
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     dataDB.ExecuteUpdate(righeCivilistiche, "SELECT * FROM " + nomeTabella);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     dataDB.ExecuteUpdate(righeFiscali, "SELECT * FROM " + nomeTabella);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     dataDB.ExecuteUpdate(righeFinanziarie, "SELECT * FROM " + nomeTabella);
                     break;
             }
@@ -700,7 +700,7 @@ namespace Pellarex.Cespiti
                 DateInizioVitaUtile = cespiti.DataInizioVitaUtile,
                 DateFineVitaUtile = cespiti.DataFineVitaUtile,
                 DurataVitaUtile = cespiti.DurataVitaUtile,
-                AbilitaAmmtoCivilistico = (cespiti.AbilitaAmmortamentoCivilistico && Entity.TipoCalcolo == Enum.TipoQuoteCespiti.QuoteCivilistiche),
+                AbilitaAmmtoCivilistico = (cespiti.AbilitaAmmortamentoCivilistico && Entity.TipoCalcolo == Enum.TipoQuoteCespiti.Civilistiche),
                 PercentualeFiscale = cespiti.PercFiscale,
                 PercentualeCivilistica = cespiti.PercCivilistica,
                 quoteFiscali = null,
@@ -710,8 +710,8 @@ namespace Pellarex.Cespiti
                 PercentualePrimoEsercizioFiscale = cespiti.CategoriaEDI.PercentualePrimoEsercizio,
                 PercentualePrimoEsercizioCivilistico = cespiti.CategoriaEDI.PercentualePrimoEsercizioCivilistica,
                 DaDeterminazioneQuote = true,
-                AbilitaFiscale = Entity.TipoCalcolo == Enum.TipoQuoteCespiti.QuoteFiscali,
-                AbilitaFinanziario = Entity.TipoCalcolo == Enum.TipoQuoteCespiti.QuoteFinanziarie,
+                AbilitaFiscale = Entity.TipoCalcolo == Enum.TipoQuoteCespiti.Fiscali,
+                AbilitaFinanziario = Entity.TipoCalcolo == Enum.TipoQuoteCespiti.Finanziarie,
                 TipoAmmortamento = cespiti.TipoAmmortamento
             };
         }
@@ -735,13 +735,13 @@ namespace Pellarex.Cespiti
 
             switch (tipoQuote)
             {
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     campi += " ,NrGGEsercizio";
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     campi += " ,CSNonAmmortizzabile ";
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     campi += ", AmmFinanziario ";
                     break;
             }
@@ -751,7 +751,7 @@ namespace Pellarex.Cespiti
 
             switch (tipoQuote)
             {
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     // ProgressivoResiduo and CostoStorico come from the fiscal table by asset and
                     // year, because the civil temp table has no cost column. A missing fiscal row
                     // gives 0.
@@ -761,7 +761,7 @@ namespace Pellarex.Cespiti
                     sqlQuery.AppendFormat("ISNULL((SELECT ISNULL(CostoStorico,0) FROM {0} as QuotePrec WHERE QuotePrec.Esercizio = C.Esercizio AND QuotePrec.CodCespite = C.CodCespite),0)  as CostoStorico, ", nomeTabellaFiscali);
                     sqlQuery.Append("ISNULL(VariazioneFondoBil,0) as VariazioneFondo, ISNULL(NrGGEsercizio, 0) as NrGGEsercizio ");
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     // ProgressivoFondo starts as the negated disposed fund. ProgressivoResiduo
                     // starts as cost minus non-amortizable cost, e.g. 1000 − 200 = 800.
                     // CorreggiTabellaReport turns both into running totals.
@@ -769,7 +769,7 @@ namespace Pellarex.Cespiti
                     sqlQuery.Append("IsNull(CostoStorico,0) - IsNull(CSNonAmmortizzabile,0) as ProgressivoResiduo, 0 as Simulato, '' as AmmApplicato, ");
                     sqlQuery.Append("ISNULL(F.QuotaPersaPost2003, 0) as QuotaPersaPost2003, IsNull(CostoStorico,0) as CostoStorico, VariazioneFondo, IsNull(CSNonAmmortizzabile,0) as CSNonAmmortizzabile ");
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     sqlQuery.Append("cast (0 as MONEY) as AmmOrdinario, cast (0 as MONEY) as PercAmmOrdinario, -1 * IsNull(FondoDismesso,0) as ProgressivoFondo, ");
                     sqlQuery.Append("IsNull(CostoStorico,0) as ProgressivoResiduo, 0 as Simulato, '' as AmmApplicato, ");
                     sqlQuery.Append("cast (0 as MONEY) as QuotaPersaPost2003, IsNull(CostoStorico,0) as CostoStorico, VariazioneFondo, ");
@@ -779,13 +779,13 @@ namespace Pellarex.Cespiti
 
             switch (tipoQuote)
             {
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     sqlQuery.AppendFormat("FROM {0} C ", nomeTabellaCivilistici);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     sqlQuery.AppendFormat("FROM {0} F ", nomeTabellaFiscali);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     sqlQuery.AppendFormat("FROM {0} F ", nomeTabellaFinanziari);
                     break;
             }
@@ -943,13 +943,13 @@ namespace Pellarex.Cespiti
 
             switch (tipoQuote)
             {
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     sqlQuery.AppendFormat("UPDATE {0} SET QuotaAmmortamentoBil = 0, PercAmmtoBil = 0, NrGGEsercizio = 0 ", nomeTabella);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     sqlQuery.AppendFormat("UPDATE {0} SET QuotaAmmortamento = 0, PercAmmtoEs = 0, AmmortamentoSospeso = 0 ", nomeTabella);
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     sqlQuery.AppendFormat("UPDATE {0} SET QuotaAmmortamentoFin = 0, AmmortamentoSospeso = 0 ", nomeTabella);
                     break;
             }
@@ -966,20 +966,20 @@ namespace Pellarex.Cespiti
             {
                 // The civil select has no Qta or CostoStorico. That is why the quantity, limit and
                 // cost checks read the fiscal table or CSPCespitiQuote.
-                case Enum.TipoQuoteCespiti.QuoteCivilistiche:
+                case Enum.TipoQuoteCespiti.Civilistiche:
                     sqlSelect.Append("SELECT C.CodCespite, Descrizione, Esercizio, Cast(0 as Integer) as QtaCorrente, QuotaAmmortamentoBil, PercAmmtoBil, ");
                     sqlSelect.Append("DurataAmmtoBil, FondoDismessoBil, PlusvalenzaBil, MinusvalenzaBil, InsussistenzaBil, NrGGEsercizio, DataFineVitaUtileCorrente, ");
                     sqlSelect.Append("VariazioneFondoBil, TipoAmmortamento, Cast(0 as Money) as ValoreResiduoCivilistico, Cast(0 as Money) as CostoStoricoCivilistico, ");
                     sqlSelect.Append("Cast(0 as Money) as FondoBilPrec, Cast(0 as Money) as ResiduoBilAttuale, Cast(0 as Money) as QuotaPersaPost2003, 0 as DatiRicalcolati, TipoAcquisizione ");
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFiscali:
+                case Enum.TipoQuoteCespiti.Fiscali:
                     sqlSelect.Append("SELECT C.CodCespite, Descrizione, Esercizio, Qta, Cast(0 as Integer) as QtaCorrente, QuotaAmmortamento,  PercAmmtoEs, ");
                     sqlSelect.Append("Rivalutazioni, Svalutazioni, ManutenzioneStraordinaria, AmmodernamentoTrasformazione, FondoDismesso, ValoreDismesso, ");
                     sqlSelect.Append("Plusvalenza, Minusvalenza, Insussistenza, RicavoVendita, VariazioneFondo, TipoAmmortamento, Cast(0 as Money) as ValoreResiduoFiscale, ");
                     sqlSelect.Append("Cast(0 as Money) as FondoPrec, CostoStorico, AmmortamentoSospeso, QuotaPersaPost2003, CSNonAmmortizzabile, ");
                     sqlSelect.Append("Cast(0 as Money) as CostoStoricoVisualizzato, Cast(0 as Money) as ResiduoAttuale, 0 as DatiRicalcolati, TipoAcquisizione ");
                     break;
-                case Enum.TipoQuoteCespiti.QuoteFinanziarie:
+                case Enum.TipoQuoteCespiti.Finanziarie:
                     sqlSelect.Append("SELECT C.CodCespite, Descrizione, Esercizio, Qta, Cast(0 as Integer) as QtaCorrente, QuotaAmmortamentoFin,  ContributoConcedente, DurataConcessione, ");
                     sqlSelect.Append("Rivalutazioni, Svalutazioni, ManutenzioneStraordinaria, AmmodernamentoTrasformazione, FondoDismesso, ValoreDismesso, ");
                     sqlSelect.Append("Plusvalenza, Minusvalenza, Insussistenza, RicavoVendita, VariazioneFondo, TipoAmmortamento, Cast(0 as Money) as ValoreResiduoFinanziario, ");
@@ -990,7 +990,7 @@ namespace Pellarex.Cespiti
 
             }
             sqlSelect.AppendFormat("INTO {0} ", TempTablePlaceHolder);
-            if (tipoQuote == Enum.TipoQuoteCespiti.QuoteCivilistiche)
+            if (tipoQuote == Enum.TipoQuoteCespiti.Civilistiche)
             {
                 sqlSelect.Append("FROM CSPCespitiQuoteBil AS C ");
             }
@@ -1031,7 +1031,7 @@ namespace Pellarex.Cespiti
                 sqlSelect.Append("AND CSPCespitiInAmmortamento.CodSottoClasseCespite = @Sottoclasse ");
             }
 
-            if (tipoQuote == Enum.TipoQuoteCespiti.QuoteCivilistiche)
+            if (tipoQuote == Enum.TipoQuoteCespiti.Civilistiche)
 			{
                 // SoloCivilistico narrows only the civil quotes.
                 if (Entity.SoloCivilistico)

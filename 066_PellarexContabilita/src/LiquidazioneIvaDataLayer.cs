@@ -48,7 +48,7 @@ namespace Pellarex.Contabilita
             // Any type other than Provvisoria or Annuale returns 0.
             switch (tipoLiquidazione)
             {
-                case TipoLiquidazioneIva.Provvisoria:
+                case TipoLiquidazioneIva.Periodica:
                     percProrata = GetPercProRataProvvisoria(anno, codAttivita);
                     break;
                 case TipoLiquidazioneIva.Annuale:
@@ -113,8 +113,8 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, Common.DateUtility.PrimoGiornoMese(1, anno)));
             pars.Add(new DataParameter("@dataFine", DataType.Date, DateUtility.UltimoGiornoMese(12, anno)));
-            pars.Add(new DataParameter("@IVAVendite", DataType.Int, TipoRegistro.IVAVendite));
-            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int, TipoRegistro.IVACorrispettivi));
+            pars.Add(new DataParameter("@IVAVendite", DataType.Int, TipoRegistro.Vendite));
+            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int, TipoRegistro.Corrispettivi));
             pars.Add(new DataParameter("@Imponibile", DataType.Int, TipoIva.Imponibile));
             pars.Add(new DataParameter("@NonImponibile", DataType.Int, TipoIva.NonImponibile));
             pars.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
@@ -157,8 +157,8 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, Common.DateUtility.PrimoGiornoMese(1, anno)));
             pars.Add(new DataParameter("@dataFine", DataType.Date, DateUtility.UltimoGiornoMese(12, anno)));
-            pars.Add(new DataParameter("@IVAVendite", DataType.Int, TipoRegistro.IVAVendite));
-            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int, TipoRegistro.IVACorrispettivi));
+            pars.Add(new DataParameter("@IVAVendite", DataType.Int, TipoRegistro.Vendite));
+            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int, TipoRegistro.Corrispettivi));
             pars.Add(new DataParameter("@Esente", DataType.Int, TipoIva.Esente));
             pars.Add(new DataParameter("@tipologiaProrata", DataType.Int, tipologiaProrata));
             pars.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
@@ -202,7 +202,7 @@ namespace Pellarex.Contabilita
                         dataInizioAnalisi = Common.DateUtility.PrimoGiornoMese(1, anno);
                         dataFineAnalisi = Common.DateUtility.UltimoGiornoMese(12, anno);
                         break;
-                    case TipoLiquidazioneIva.DaIncrementoPerRecupero:
+                    case TipoLiquidazioneIva.Acconto:
                         dataInizioAnalisi = ivaTrimestrale ? Common.DateUtility.PrimoGiornoMese(10, anno) : Common.DateUtility.PrimoGiornoMese(12, anno);
 
                         // This range always ends on 20 December, and starts on 1 October for
@@ -244,7 +244,7 @@ namespace Pellarex.Contabilita
             Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor);
             // For the provisional settlement, the end of the range is the settled month. For any
             // other type it is December. The range always starts on 1 January.
-            short mese = tipoLiquidazioneIva == TipoLiquidazioneIva.Provvisoria ? periodoDaLiq : (short)12;
+            short mese = tipoLiquidazioneIva == TipoLiquidazioneIva.Periodica ? periodoDaLiq : (short)12;
 
 
             DataParameters parsQueryVentilazione = new DataParameters();
@@ -296,7 +296,7 @@ namespace Pellarex.Contabilita
             ParametriAziendaContabili parAzienda = AlbeTorCommon.GetParametriAziendaContabili(AlbeTor);
             // For a company not under split payment, split-payment purchases yield zero without
             // running a query.
-            if (tipoRegistro == TipoRegistro.IVAAcquisti && isSplitPayment && !parAzienda.AziendaSplitPayment)
+            if (tipoRegistro == TipoRegistro.Acquisti && isSplitPayment && !parAzienda.AziendaSplitPayment)
             {
                 return 0m;
             }
@@ -333,9 +333,9 @@ namespace Pellarex.Contabilita
             StringBuilder sqlRighe = new StringBuilder();
             switch (tipoRegistro)
             {
-                case TipoRegistro.REGMARGINEGLOBALE_ACQUISTI:
+                case TipoRegistro.RegIvaAlMargineGlobaleAcq:
                     ComponiSqlRegMargineGlobaleAcquisti(sqlRighe); break;
-                case TipoRegistro.REGMARGINEGLOBALE_VENDITA:
+                case TipoRegistro.RegIvaAlMargineGlobaleVen:
                     ComponiSqlRegMargineGlobaleVendite(sqlRighe); break;
                 default:
                     sqlRighe = ComponiSqlIvaPeriodo(tipoRegistro, isSplitPayment, dettaglioLiquidazione, parAzienda, true);
@@ -362,7 +362,7 @@ namespace Pellarex.Contabilita
 
             // Margin-scheme sale and credit-note rows are added only for the sales register, and
             // only when the module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobaleVenditeAgenzieViaggi) && tipoRegistro == TipoRegistro.IVAVendite)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobaleVenditeAgenzieViaggi) && tipoRegistro == TipoRegistro.Vendite)
             {
                 if (dettaglioLiquidazione == DettaglioLiquidazione.Nessuno || dettaglioLiquidazione == DettaglioLiquidazione.RegistroAlMargine)
                 {
@@ -432,7 +432,7 @@ namespace Pellarex.Contabilita
 
             if (!daStampa)
             {
-                if (tipoRegistro == TipoRegistro.IVAAcquisti)
+                if (tipoRegistro == TipoRegistro.Acquisti)
                 {
                     // Purchase VAT is summed net of its non-deductible part. Other registers sum
                     // the whole tax. SegnoIva turns causals with a negative sign into
@@ -456,7 +456,7 @@ namespace Pellarex.Contabilita
             selectIva.Append("INNER JOIN COGCausaliContabili ON COGCausaliContabili.CodCausale = COGPrimeNoteTeste.CodCausale ");
             // Sales and receipts need a numbering row (INNER JOIN). Purchases use a LEFT JOIN, so
             // purchase entries without one are still counted.
-            if (tipoRegistro == TipoRegistro.IVAVendite || tipoRegistro == TipoRegistro.IVACorrispettivi )
+            if (tipoRegistro == TipoRegistro.Vendite || tipoRegistro == TipoRegistro.Corrispettivi )
             {
                 selectIva.Append("INNER JOIN COGNumerazioniIva ON COGPrimeNoteTeste.TipoRegIva = COGNumerazioniIva.TiporegIva ");
                 selectIva.Append("AND COGPrimeNoteTeste.SezionaleIva = COGNumerazioniIva.SezionaleIva ");
@@ -470,7 +470,7 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            if (tipoRegistro == TipoRegistro.IVAAcquisti)
+            if (tipoRegistro == TipoRegistro.Acquisti)
             {
                 selectIva.Append(" LEFT JOIN COGNumerazioniIva ON COGPrimeNoteTeste.SezionaleIva = COGNumerazioniIva.SezionaleIva ");
                 selectIva.Append("AND COGNumerazioniIva.TiporegIva = COGPrimeNoteTeste.TipoRegIva ");
@@ -481,7 +481,7 @@ namespace Pellarex.Contabilita
             }
 
             selectIva.Append("WHERE COGPrimeNoteTeste.TipoRegIva = @tipoRegistro AND COGPrimeNoteTeste.Provvisoria = 0 ");
-            if (tipoRegistro == TipoRegistro.IVAVendite || tipoRegistro == TipoRegistro.IVACorrispettivi )
+            if (tipoRegistro == TipoRegistro.Vendite || tipoRegistro == TipoRegistro.Corrispettivi )
             {
                 selectIva.Append("AND COGNumerazioniIva.SplitPayment = @isSplitPayment ");
                 if (isSplitPayment)
@@ -501,14 +501,14 @@ namespace Pellarex.Contabilita
                     selectIva.Append("AND COGNumerazioniIva.RegIVaMargineGlobale = 0 ");
                 }
 
-                if(tipoRegistro == TipoRegistro.IVACorrispettivi)
+                if(tipoRegistro == TipoRegistro.Corrispettivi)
                 {
                     selectIva.Append("AND COGNumerazioniIva.TipoVentilazione <> 1 ");
                 }
 
 
             }
-            else if (tipoRegistro == TipoRegistro.IVAAcquisti)
+            else if (tipoRegistro == TipoRegistro.Acquisti)
             {
                 if (isSplitPayment)
                 {
@@ -778,7 +778,7 @@ namespace Pellarex.Contabilita
 
             // Non-deductible VAT is subtracted only for purchases, and only when some suspended
             // VAT was found. Sales return the gross suspended amount.
-            if (ivaInSospensione != 0 && tipoRegistro == TipoRegistro.IVAAcquisti)
+            if (ivaInSospensione != 0 && tipoRegistro == TipoRegistro.Acquisti)
             {
                 ivaIndetraibile = this.GetIvaIndetraibile(dataInizioAnalisi, dataFineAnalisi, codAttivita) + this.GetIvaIndetraibileCruscotto(dataInizioAnalisi, dataFineAnalisi, codAttivita);
             }
@@ -822,7 +822,7 @@ namespace Pellarex.Contabilita
             // Suspended VAT is dated by the payment reference's DataIva, not the invoice date, so
             // it falls in the period in which the payment is recorded.
             sqlInSospeso.Append("WHERE (COGPrimeNoteRiferimenti.DataIva BETWEEN @dataInizio AND @dataFine ");
-            if (tipoRegistro == TipoRegistro.IVAVendite)
+            if (tipoRegistro == TipoRegistro.Vendite)
             {
                 sqlInSospeso.Append("AND COGNumerazioniIva.SplitPayment = 0 ");
             }
@@ -901,7 +901,7 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.IVAAcquisti));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.Acquisti));
             pars.Add(new DataParameter("@CodAttivita", DataType.String, codAttivita));
 
 
@@ -945,7 +945,7 @@ namespace Pellarex.Contabilita
         {
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.IVAAcquisti));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.Acquisti));
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
             pars.Add(new DataParameter("@CodAttivita", DataType.String, codAttivita));

@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         Acconto = 1,
 
-        Annuale = 2
+        Annuale = 2,
+
+        RettificaAnnuale = 3
     }
 }

@@ -45,6 +45,16 @@ namespace Pellarex.Enum
         /// in automatico su "Giroconto"
         /// e colora la riga di colore verde scuro
         /// </summary>
-        Giroconto = 4
+        Giroconto = 4,
+
+        /// <summary>
+        /// Riga della ritenuta del percipiente, generata dalla parcella
+        /// </summary>
+        Percipiente = 5,
+
+        /// <summary>
+        /// Riga dei contributi previdenziali (INPS, INAIL, Enasarco), generata dalla parcella
+        /// </summary>
+        Previdenziale = 6
     }
 }

@@ -55,7 +55,7 @@ public class AnalisiRitardiDettaglioManager : UIManagerBase
     {
         // The delay-cost column is shown only for customer analysis and hidden for every other
         // type.
-        if (Entity.TipoAnalisi == TipoAnalisiRitardo.Clienti)
+        if (Entity.TipoAnalisi == TipoAnalisiRitardo.RitardoIncassi)
         {
             RigheDettaglio.HiddenColumns.Remove("CostiRitardo");
         }
@@ -67,14 +67,14 @@ public class AnalisiRitardiDettaglioManager : UIManagerBase
 
     private void AssegnaViewName()
     {
-        Anagrafica.ViewName = Entity.TipoAnalisi == TipoAnalisiRitardo.Clienti ? "AnagraficaClienti" : "AnagraficaFornitori";
+        Anagrafica.ViewName = Entity.TipoAnalisi == TipoAnalisiRitardo.RitardoIncassi ? "AnagraficaClienti" : "AnagraficaFornitori";
     }
 
     private void VisualizzaPrimaNota(RigaDettaglio riga)
     {
         // Accounting-register rows open the accounting journal-entry card; every other register
         // opens the document journal-entry card.
-        if (riga.TipoRegistro != TipoRegistro.Contabile)
+        if (riga.TipoRegistro != TipoRegistro.Nessuno)
         {
             ClientCommand.ShowCard("PrimeNoteDocumenti", riga.IdPrimaNota);
         }

@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
 				case nameof(Entity.TipoAnalisiRitardo):
 					// Supplier analysis has no cost filter. Both values are reset so a filter set
 					// while on Clienti does not still apply.
-					if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Fornitori)
+					if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoPagamenti)
 					{
 						Entity.ApplicaFiltroCosto = false;
 						Entity.CostoRitardo = decimal.Zero;
@@ -90,7 +90,7 @@ namespace Pellarex.Contabilita
 
 		private void AggiornaListaConti()
 		{
-			if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Clienti)
+			if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
 			{
 				// A new list is built on each switch. The supplier accounts also go into
 				// ContiClientiElenco.
@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
 				var cruscottoparams = mServerCommand.GetEntity<CruscottoScadenzeEntity>("CruscottoScadenze");
 				cruscottoparams.IdAnagrafica = riga.IdAnagrafica;
 				// Any type other than Clienti maps to Fornitore.
-				cruscottoparams.TipoAnagrafica = Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Clienti ? TipoAnagraficaCruscotto.Cliente : TipoAnagraficaCruscotto.Fornitore;
+				cruscottoparams.TipoAnagrafica = Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi ? TipoAnagraficaCruscotto.Cliente : TipoAnagraficaCruscotto.Fornitore;
 
 				cruscottoparams.DataDocumentoDal = Entity.DaDataDocumento;
 				cruscottoparams.DataDocumentoAl = Entity.ADataDocumento;
@@ -174,13 +174,13 @@ namespace Pellarex.Contabilita
 		private void AbilitaFiltriCosto()
 		{
 			// Suppliers get the cost options locked.
-			OpzioniCosto.IsReadOnly = (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Fornitori);
+			OpzioniCosto.IsReadOnly = (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoPagamenti);
 			VisualizzaCosto.IsReadOnly = !Entity.ApplicaFiltroCosto;
 		}
 
 		private void VisualizzazioneRighe()
 		{
-			if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Clienti)
+			if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
 			{
 				// The same column is shown or hidden in both grids so they stay consistent.
 				RigheRagioneSociale.HiddenColumns.Remove(nameof(RigaRisultatiAnalisi.CostiRitardo));
@@ -193,7 +193,7 @@ namespace Pellarex.Contabilita
 
 		private void AssegnaViewName()
 		{
-			if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Clienti)
+			if (Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.RitardoIncassi)
 			{
 				IdAnagrafica.ViewName = "AnagraficaClienti"; // assegna Filtro = ViewName
 				return;

@@ -283,7 +283,7 @@ namespace Pellarex.Contabilita
             {
                 return;
             }
-            ClientCommand.ShowCard(Common.ItemName.GetItemName(Enum.TipologiaDocumento.PrimaNotaContabile, Enum.TipoRegistro.Nessuno), rigaSelezionata.IdPrimaNota);
+            ClientCommand.ShowCard(Common.ItemName.GetItemName(Enum.TipologiaDocumento.PrimaNotaDefinitiva, Enum.TipoRegistro.Nessuno), rigaSelezionata.IdPrimaNota);
         }
 
         #endregion

@@ -111,7 +111,7 @@ namespace Pellarex.Contabilita
 		{
 			RigaTemporaneoProvvisorieDaContabilizzare currSlave1N = this.GridPNDaContabilizzare.CurrentItem as RigaTemporaneoProvvisorieDaContabilizzare;
 
-			if (currSlave1N.TipoRegIva == TipoRegistro.NessunaOmaggi)
+			if (currSlave1N.TipoRegIva == TipoRegistro.Nessuno)
 			{
 				if (currSlave1N.Esercizio != 0)
 				{

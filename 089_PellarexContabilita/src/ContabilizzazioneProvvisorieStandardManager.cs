@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
 				case "DataIva":
 					if (currSlave == null)
 						return;
-					if (currSlave.TipoRegIva == TipoRegistro.NessunaOmaggi)
+					if (currSlave.TipoRegIva == TipoRegistro.Nessuno)
 					{
 						arg.CancelMessage = new TextItem("Non è possibile modificare la data competenza iva sulle registrazioni il cui tipo registro Iva è nessuno", (int)EDIFeedbackLevel.Warning);
 						break;
@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
 
 			switch (currSlave.TipoRegIva)
 			{
-				case TipoRegistro.NessunaOmaggi:
+				case TipoRegistro.Nessuno:
 					GridPNDaContabilizzare_SezionaleIva.ViewName = "SezionaliContabili";
 					break;
 				case TipoRegistro.Acquisti:
@@ -128,10 +128,10 @@ namespace Pellarex.Contabilita
 			switch (Entity.TipoPrimaNota)
 			{
 				case TipoPrimaNotaContabileDoc.Contabile:
-					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.NessunaOmaggi));
+					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.Nessuno));
 					break;
-				case TipoPrimaNotaContabileDoc.Doc:
-					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.NotEqual, TipoRegistro.NessunaOmaggi));
+				case TipoPrimaNotaContabileDoc.Documento:
+					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.NotEqual, TipoRegistro.Nessuno));
 					break;
 			}
 		}

@@ -214,7 +214,7 @@ namespace Pellarex.Contabilita
 				return;
 
 			// Rows with no VAT register open the accounting card, the others the document card.
-			if (slave1N.TipoRegistroIva == TipoRegistro.NessunaOmaggi)
+			if (slave1N.TipoRegistroIva == TipoRegistro.Nessuno)
 				base.ClientCommand.ShowCard("PrimeNoteContabili", slave1N.IdDoc);
 			else
 				base.ClientCommand.ShowCard("PrimeNoteDocumenti", slave1N.IdDoc);

@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
             }
 
             // Needs an int column named IdPrimaNota. Field<int> throws if the value is DBNull.
-            ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNota, TipoRegistro.Documento), currentItem.Field<int>("IdPrimaNota"));
+            ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Documento), currentItem.Field<int>("IdPrimaNota"));
         }
         #endregion
 

@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
             base.OnDataLoaded();
 
             // NonDefinito is hidden on each data load, in addition to the types hidden at init.
-            TipoRegIva.HiddenValues.Add((int)Enum.TipoRegistro.NonDefinito);
+            TipoRegIva.HiddenValues.Add((int)Enum.TipoRegistro.Nessuno);
 
             ImpostaSezionaleIva();
         }

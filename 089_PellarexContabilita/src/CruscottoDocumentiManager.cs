@@ -242,16 +242,16 @@ namespace Pellarex.Contabilita
                     // Any other document type leaves the widget name empty.
                     switch (riga.TipoDoc)
                     {
-                        case TipologiaDocumento.FatturaVendita:
+                        case TipologiaDocumento.FatturaEmessa:
                             widget = "FattureEmesse";
                             break;
-                        case TipologiaDocumento.NotaAccreditoVendita:
+                        case TipologiaDocumento.NotaDiCreditoEmessa:
                             widget = "NoteAccreditoEmesse";
                             break;
-                        case TipologiaDocumento.FatturaAcquisto:
+                        case TipologiaDocumento.FatturaRicevuta:
                             widget = "FattureRicevute";
                             break;
-                        case TipologiaDocumento.NotaAccreditoAcquisto:
+                        case TipologiaDocumento.NotaDiCreditoRicevuta:
                             widget = "NoteAccreditoRicevute";
                             break;
                     }
@@ -381,10 +381,10 @@ namespace Pellarex.Contabilita
 
             switch (Entity.TipoAnalisi)
             {
-                case TipoAnalisiCruscottoDoc.DocumentiAcquisto:
+                case TipoAnalisiCruscottoDoc.Passiva:
                     Anagrafica.ViewName = "AnagraficaFornitori";
                     break;
-                case TipoAnalisiCruscottoDoc.DocumentiVendita:
+                case TipoAnalisiCruscottoDoc.Attiva:
                     Anagrafica.ViewName = "AnagraficaClienti";
                     break;
             }
@@ -417,10 +417,10 @@ namespace Pellarex.Contabilita
 
             switch (Entity.TipoAnalisi)
             {
-                case TipoAnalisiCruscottoDoc.DocumentiAcquisto:
+                case TipoAnalisiCruscottoDoc.Passiva:
                     SezionaleIva.ViewName = "SezionaliIvaPassivi";
                     break;
-                case TipoAnalisiCruscottoDoc.DocumentiVendita:
+                case TipoAnalisiCruscottoDoc.Attiva:
                     SezionaleIva.ViewName = "SezionaliIvaAttivi";
                     break;
             }
@@ -478,7 +478,7 @@ namespace Pellarex.Contabilita
             }
 
             var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor,
-                TipologiaDocumento.PrimaNotaContabile, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita,
+                TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile,
                 TipoRegistro.Nessuno, Entity.SezionaleContabile);
 
             // This is only a warning; the section and date are not reverted.
@@ -497,7 +497,7 @@ namespace Pellarex.Contabilita
 
             // Sales default to the collection reason and allow excluding bills. Purchases default
             // to the payment reason and force that exclusion off while making it read-only.
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.DocumentiVendita)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 Entity.CausaleContabile = "INC";
                 EscludiEffetti.IsReadOnly = false;
@@ -631,7 +631,7 @@ namespace Pellarex.Contabilita
 
         private void GestioneColonnaSaldoNetto()
         {
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.DocumentiVendita)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 // For sales the net balance column is hidden; for purchases it is shown again, and
                 // it is removed only if present.
@@ -690,7 +690,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CalcolaArrotondamento(RigaCruscottoDocumenti riga)
         {
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.DocumentiVendita)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 riga.Arrotondamento = riga.ImportoInChiusura - riga.Saldo;
             }
@@ -706,7 +706,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CalcolaImportoDaArrotondamento(RigaCruscottoDocumenti riga)
         {
-            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.DocumentiVendita)
+            if (Entity.TipoAnalisi == TipoAnalisiCruscottoDoc.Attiva)
             {
                 riga.ImportoInChiusura = riga.Saldo + riga.Arrotondamento;
             }

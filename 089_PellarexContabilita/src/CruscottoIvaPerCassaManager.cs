@@ -94,7 +94,7 @@ namespace Pellarex.Contabilita
             base.OnDataLoaded();
             GestisciVisualizzazioneColonne();
             // The NonGestito values are hidden, so the user cannot pick them in these combos.
-            TipoRegistroIva.HiddenValues.Add(Pellarex.Enum.TipoRegistro.NonGestito);
+            TipoRegistroIva.HiddenValues.Add(Pellarex.Enum.TipoRegistro.Nessuno);
             TipoOperazione.HiddenValues.Add(TipologiaOperazione.NonGestita);
         }
 

@@ -178,14 +178,14 @@ namespace Pellarex.Contabilita
 		{
 			if (rigaChiusura.TipoDocOriginale == E.TipologiaDocumento.PrimaNotaNoDoc)
 			{
-				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumenti", rigaChiusura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabili", rigaChiusura.IdPrimaNota);
 			}
 			else
 			{
-				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumentiProvv", rigaChiusura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabiliProvv", rigaChiusura.IdPrimaNota);
@@ -196,14 +196,14 @@ namespace Pellarex.Contabilita
 		{
 			if (rigaApertura.TipoDocOriginale == E.TipologiaDocumento.PrimaNotaNoDoc)
 			{
-				if (rigaApertura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaApertura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumenti", rigaApertura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabili", rigaApertura.IdPrimaNota);
 			}
 			else
 			{
-				if (rigaApertura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaApertura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumentiProvv", rigaApertura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabiliProvv", rigaApertura.IdPrimaNota);
@@ -416,13 +416,13 @@ namespace Pellarex.Contabilita
 				case E.TipologiaDocumento.FatturaEmessa:
 					itemName = "FattureEmesse";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoEmessa:
+				case E.TipologiaDocumento.NotaDiCreditoEmessa:
 					itemName = "NoteAccreditoEmesse";
 					break;
 				case E.TipologiaDocumento.FatturaRicevuta:
 					itemName = "FattureRicevute";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoRicevuta:
+				case E.TipologiaDocumento.NotaDiCreditoRicevuta:
 					itemName = "NoteAccreditoRicevute";
 					break;
 				case E.TipologiaDocumento.PrimaNotaNoDoc:
@@ -448,13 +448,13 @@ namespace Pellarex.Contabilita
 				case E.TipologiaDocumento.FatturaEmessa:
 					itemName = "FattureEmesse";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoEmessa:
+				case E.TipologiaDocumento.NotaDiCreditoEmessa:
 					itemName = "NoteAccreditoEmesse";
 					break;
 				case E.TipologiaDocumento.FatturaRicevuta:
 					itemName = "FattureRicevute";
 					break;
-				case E.TipologiaDocumento.NoteAccreditoRicevuta:
+				case E.TipologiaDocumento.NotaDiCreditoRicevuta:
 					itemName = "NoteAccreditoRicevute";
 					break;
 				case E.TipologiaDocumento.PrimaNotaNoDoc:

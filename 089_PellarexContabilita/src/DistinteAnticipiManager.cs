@@ -213,7 +213,7 @@ namespace Pellarex.Contabilita
                     this.BancaDitta.IsReadOnly = this.Entity.RigheDistintaAnticipi.Count != 0;
                     break;
                 case DistinteAnticipiActionTypes.ApriPrimaNota:
-                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PN_Contabile, TipoRegistro.VenditeNC), Entity.IdPrimaNota);
+                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PN_Contabile, TipoRegistro.Vendite), Entity.IdPrimaNota);
                     break;
                 case DistinteAnticipiActionTypes.ApriRptListaAnticipi:
                     ListaDistinteAnticipiEntity Param = mServerCommand.GetEntity<ListaDistinteAnticipiEntity>(ReportsNames.RptListaDistinteAnticipi);
@@ -277,7 +277,7 @@ namespace Pellarex.Contabilita
         {
             // Rows from the VenditeNC register open in the accounting journal form. Every other
             // register opens in the documents journal form.
-            if(riga.TipoRegistroIVA == TipoRegistro.VenditeNC)
+            if(riga.TipoRegistroIVA == TipoRegistro.Vendite)
             {
                 this.ClientCommand.ShowCard(FormNames.PrimeNoteContabili, riga.IdPrimaNota);
             }
@@ -329,7 +329,7 @@ namespace Pellarex.Contabilita
                     if (!string.IsNullOrEmpty(Entity.Classe))
                     {
                         NumerazioneDocumento nnt = AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.Citcoli, Entity.DataDistinta, TipoFamigliaDocumento.Anticipi,
-                            TipoRegistro.VenditeNC, Entity.Classe);
+                            TipoRegistro.Vendite, Entity.Classe);
                         if(nnt.IsValid)
                         {
                             Entity.NumeroDistinta = nnt.NumeroCompleto;
@@ -375,7 +375,7 @@ namespace Pellarex.Contabilita
                             if (Entity.EsercizioDistintaEDI.CodiceEsercizio != codEsercizioDistinta)
                             {
                                 NumerazioneDocumento NumDoc = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.Citcoli, Entity.DataDistinta,
-                                    TipoFamigliaDocumento.Anticipi, TipoRegistro.VenditeNC,
+                                    TipoFamigliaDocumento.Anticipi, TipoRegistro.Vendite,
                                     string.IsNullOrWhiteSpace(Entity.Classe) ? 0.ToString() : Entity.Classe);
 
                                 // A missing numbering only informs the user. The number is still
@@ -440,7 +440,7 @@ namespace Pellarex.Contabilita
         {
             // The first argument is the filter name that ForceWherePattern refers to. Several
             // filters can target the same column.
-            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.Int, Operator.Equal, TipoRapporto.AnticipoFatture));
+            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.Int, Operator.Equal, TipoRapporto.Anticipo));
             arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.Int, Operator.Equal, TipoRapporto.Factoring));
             arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.Int, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
             arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.Int, Operator.Equal, string.Empty));

@@ -58,7 +58,7 @@ namespace Pellarex.Contabilita
 		private void Sezionale_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only sales sections with the margin flag are offered.
-			arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.RegistroVendite));
+			arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.Vendite));
 			arg.Filters.Add(new DataParameter("SoloSezMargine", "RegIvaMargineGlobale", "COGNumerazioniIva", DataType.Boolean, Operator.Equal, true));
 		}
 

@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
 
             // The journal-entry card is opened through its item name, with register type
             // NonGestito.
-            ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNota, TipoRegistro.NonGestito), temp.IdPrimaNota);
+            ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Nessuno), temp.IdPrimaNota);
         }
 
         private void GridOrdini_UserSelect(UserSelectArg arg)

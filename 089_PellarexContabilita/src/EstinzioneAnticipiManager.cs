@@ -248,7 +248,7 @@ namespace Pellarex.Contabilita
             // user; the section is kept.
             if (string.IsNullOrWhiteSpace(this.Entity.SezionaleContabile)) return;
 
-            if (!AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.PrimaNotaContabile, this.Entity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.IVA, this.Entity.SezionaleContabile).IsValid)
+            if (!AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, this.Entity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.IVA, this.Entity.SezionaleContabile).IsValid)
             {
                 var messages = new MessageList();
                 messages.Add(new MessageItem("Sezionale non presente", -1, "SezionaleContabile"));
@@ -269,22 +269,22 @@ namespace Pellarex.Contabilita
                 case TipologiaDocumento.FatturaEmessa:
                     itemName = "FattureEmesse";
                     break;
-                case TipologiaDocumento.NotaAccreditoEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     itemName = "NoteAccreditoEmesse";
                     break;
                 case TipologiaDocumento.FatturaRicevuta:
                     itemName = "FattureRicevute";
                     break;
-                case TipologiaDocumento.NotaAccreditoRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                     itemName = "NoteAccreditoRicevute";
                     break;
-                case TipologiaDocumento.PrimaNotaContabile:
+                case TipologiaDocumento.PrimaNotaDefinitiva:
                     itemName = "PrimeNoteDocumenti";
                     break;
-                case TipologiaDocumento.PrimaNotaContabileProvvisoria:
+                case TipologiaDocumento.PrimaNotaProvvisoria:
                     itemName = "PrimeNoteDocumentiProvv";
                     break;
-                case TipologiaDocumento.PrimaNotaContabileRettifica:
+                case TipologiaDocumento.PrimaNotaRettifica:
                     itemName = "PrimeNoteContabiliRett";
                     break;
             }
@@ -336,8 +336,8 @@ namespace Pellarex.Contabilita
 
         private void Banca_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.RapportoAnticipi));
-            arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.RapportoFactoring));
+            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.Anticipo));
+            arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.Factoring));
             arg.Filters.Add(new DataParameter("TipoPresentazioneAnticipi", "TipoPresentazioneAnticipi", "STDBancheDitta", DataType.Int, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
 
             // The bank must be an advance or factoring relationship, and in both cases its

@@ -260,7 +260,7 @@ namespace Pellarex.Contabilita
                     {
                         // Rows from any register other than Contabile open the document entry
                         // card. Contabile rows open the accounting entry card.
-                        if (rigaContabile.TipoRegistro != TipoRegistro.Contabile)
+                        if (rigaContabile.TipoRegistro != TipoRegistro.Nessuno)
                         {
                             ClientCommand.ShowCard("PrimeNoteDocumenti", rigaContabile.IdPrimaNota);
                         }
@@ -371,7 +371,7 @@ namespace Pellarex.Contabilita
         private void CausaleContabileRegistrazione_BrowserFilter(BrowserFilterArg arg)
         {
             // filtra su stampa registro IVA corretta
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.String, Operator.Value, TipoRegistro.Contabile));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.String, Operator.Value, TipoRegistro.Nessuno));
         }
 
         /// <summary>

@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
         {
             // For NuovoBilancio, the user picks a schema and the description comes from that pick.
             // Otherwise the description is typed, the schema is locked, and its id is reset to 0.
-            if (Entity.TipoImportazione == TipoImportazioneBilancio.NuovoBilancio)
+            if (Entity.TipoImportazione == TipoImportazioneBilancio.NuovoSchema)
             {
                 Descrizione.IsReadOnly = true;
                 SchemaBilancio.IsReadOnly = false;

@@ -167,24 +167,24 @@ namespace Pellarex.Contabilita
             switch (action)
             {
                 case "AssegnaBancaDitta":
-                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneScadenze && (Entity.CountSelezione != 0);
+                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneRate && (Entity.CountSelezione != 0);
 
                 case "SvincolaScadenze":
                     // Releasing needs at least one selected instalment and no selected opening
                     // row. For example, 3 instalments plus 1 opening selected gives
                     // CountSelezioneAperture 1, so the action stays disabled.
-                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite && (Entity.CountSelezioneAperture == 0) && (Entity.CountSelezione != 0);
+                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate && (Entity.CountSelezioneAperture == 0) && (Entity.CountSelezione != 0);
 
                 case "ModificaScadenza":
-                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneScadenze;
+                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneRate;
 
                 case "AssegnaChiusure":
                     // Offsetting works on one current row. It must exist, must not be an opening
                     // row and must have a nonzero instalment number.
-                    return current != null && (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite && current.TipoRata != TipoRata.RigaAperturaPartita) && (current.NumeroRata != 0);
+                    return current != null && (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate && current.TipoRata != TipoRata.RigaAperturaPartita) && (current.NumeroRata != 0);
 
                 case "ApriDocumento":
-                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite;
+                    return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate;
 
                 default:
                     return true;
@@ -317,7 +317,7 @@ namespace Pellarex.Contabilita
             // register, and opened on IdDoc.
             if (current.Provvisoria)
             {
-                if (current.TipoRegIva == TipoRegistro.Contabile)
+                if (current.TipoRegIva == TipoRegistro.Nessuno)
                 {
                     ClientCommand.ShowCard("PrimeNoteContabiliProvv", current.IdDoc);
                 }
@@ -328,7 +328,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                if (current.TipoRegIva == TipoRegistro.Contabile)
+                if (current.TipoRegIva == TipoRegistro.Nessuno)
                 {
                     ClientCommand.ShowCard("PrimeNoteContabili", current.IdDoc);
                 }
@@ -361,7 +361,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void OnDataSlaveChanged_IsSelected(RigaTemporaneoScadenzeManutenzione riga)
         {
-            if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneScadenze)
+            if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneRate)
             {
                 if (riga.IsSelected == TempTableColumnIsSelected.Selected)
                     Entity.CountSelezione++;
@@ -389,17 +389,17 @@ namespace Pellarex.Contabilita
 
         private void OnDataChanged_TipoOperazione()
         {
-            if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite)
+            if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate)
                 SettaControlliCompensazioneRate();
             else
                 SettaControlliManutenzioneRate();
 
             // New rows can be added only in maintenance mode. In offset mode the maintenance
             // control columns and the payment type are read-only.
-            Scadenze.AllowAddNew = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneScadenze);
-            ControlliManutenzione.IsReadOnly = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite);
-            Scadenze_CtrlManutenzione.IsReadOnly = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite);
-            Scadenze_TipologiaPagamento.IsReadOnly = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite);
+            Scadenze.AllowAddNew = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneRate);
+            ControlliManutenzione.IsReadOnly = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate);
+            Scadenze_CtrlManutenzione.IsReadOnly = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate);
+            Scadenze_TipologiaPagamento.IsReadOnly = (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate);
         }
 
         private void SettaControlliManutenzioneRate()
@@ -562,7 +562,7 @@ namespace Pellarex.Contabilita
             }
 
             // Offset mode cannot run without a specific customer or supplier.
-            if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazionePartite && Entity.IdAnagrafica == 0)
+            if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate && Entity.IdAnagrafica == 0)
             {
                 msg.Add(new MessageItem("Impostare un cliente o un fornitore", MessageIcon.Warning));
             }
@@ -619,7 +619,7 @@ namespace Pellarex.Contabilita
                 Scadenze.HiddenColumns.Remove(nameof(RigaTemporaneoScadenzeManutenzione.AvereVB));
                 // SaldoVB comes back only in maintenance mode, because offset mode hides Saldo and
                 // SaldoVB regardless of currency.
-                if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneScadenze)
+                if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.ManutenzioneRate)
                     Scadenze.HiddenColumns.Remove(nameof(RigaTemporaneoScadenzeManutenzione.SaldoVB));
             }
         }

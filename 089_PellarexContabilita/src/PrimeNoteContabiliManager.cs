@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
         {
             base.OnDataLoaded();
             // Provisional purchase invoices and credit notes use the provisional sections view.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcquistoProvvisoria || this.Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevutaProvvisoria || this.Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
             {
                 Sezionale.ViewName = "SezionaliContabiliProvv";
             }
@@ -454,7 +454,7 @@ namespace Pellarex.Contabilita
                     {
                         if (!Entity.EsistonoScadenzeDaOrdine)
                         {
-                            return Entity.ScadenzeChiusura.Where(r => r.TipoDocumentoOriginale == TipologiaDocumento.FatturaDiAcquisto && r.OldTipoDocumento == TipologiaDocumento.FatturaDiAcquistoProvvisoria).Count() > 0;
+                            return Entity.ScadenzeChiusura.Where(r => r.TipoDocumentoOriginale == TipologiaDocumento.FatturaRicevuta && r.OldTipoDocumento == TipologiaDocumento.FatturaRicevutaProvvisoria).Count() > 0;
                         }
                         else
                         {

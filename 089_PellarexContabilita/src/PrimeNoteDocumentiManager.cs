@@ -171,7 +171,7 @@ namespace Pellarex.Contabilita
                     // Only sales and corrispettivi registers can be excluded from the margin
                     // scheme. For those the default exclusion comes from the customer record of
                     // IdAnagrafica.
-                    if (Entity.TipoRegistro == TipoRegistro.RegistroIvaVendite || Entity.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi)
+                    if (Entity.TipoRegistro == TipoRegistro.Vendite || Entity.TipoRegistro == TipoRegistro.Corrispettivi)
                     {
                         EscludiMargine.IsReadOnly = false;
 
@@ -210,19 +210,19 @@ namespace Pellarex.Contabilita
             // settings.
             switch (Entity.CausaleEDI.TipoRegistro)
             {
-                case TipoRegistro.RegistroIvaAcquisti:
+                case TipoRegistro.Acquisti:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCredito))
                     {
                         message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
                     }
                     break;
-                case TipoRegistro.RegistroIvaVendite:
+                case TipoRegistro.Vendite:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaDebito))
                     {
                         message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
                     }
                     break;
-                case TipoRegistro.RegistroIvaCorrispettivi:
+                case TipoRegistro.Corrispettivi:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCorrispettivi))
                     {
                         message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
@@ -275,7 +275,7 @@ namespace Pellarex.Contabilita
                 case PROPCONTO:
                 case PROPCONTOQA:
                     // Se la riga che si sta per modificare è di tipo iva, allora non concederlo
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaIVA)
+                    if (riga.TipoRiga == TipoRigaPrimaNota.Iva)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Iva");
                     }
@@ -283,7 +283,7 @@ namespace Pellarex.Contabilita
                     // Accounts on Cli/For rows can be changed under a free-registration causale,
                     // or with the ContabilitaAvanzata module when the causale allows party account
                     // detail.
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaCliFor && !Entity.CausaleEDI.RegistrazioneLibera &&
+                    if (riga.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera &&
                         !(LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAvanzata) && Entity.CausaleEDI.DettaglioContiAnagrafici))
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Cli/For");
@@ -296,7 +296,7 @@ namespace Pellarex.Contabilita
                 case "ImportoAvereVB":
                 case "RagioneSociale":
                 case "TipoRiga":
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaIVA)
+                    if (riga.TipoRiga == TipoRigaPrimaNota.Iva)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Iva");
                     }
@@ -304,7 +304,7 @@ namespace Pellarex.Contabilita
                     // Amounts and description of Cli/For rows are editable only under a
                     // free-registration causale. The advanced-module exception does not apply
                     // here.
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaCliFor && !Entity.CausaleEDI.RegistrazioneLibera)
+                    if (riga.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Cli/For");
                     }
@@ -367,7 +367,7 @@ namespace Pellarex.Contabilita
             }
 
             // Data competenza iva
-            if (DBHelper.IsNullDate(Entity.DataCompetenzaIva) || (DBHelper.IsNullDate(Entity.DataPlafond) && Entity.TipoRegistro == TipoRegistro.RegistroIvaAcquisti) ||
+            if (DBHelper.IsNullDate(Entity.DataCompetenzaIva) || (DBHelper.IsNullDate(Entity.DataPlafond) && Entity.TipoRegistro == TipoRegistro.Acquisti) ||
                 (Entity.Impostazioni.CompetenzaIvaDaDataDocumento && Entity.GestioneAutomaticaDate))
             {
                 ImpostaDateIva();
@@ -421,7 +421,7 @@ namespace Pellarex.Contabilita
             Entity.AssegnaDataCompetenzaIva();
             // This same InSospensione lock expression appears in ImpostaControlli, in the
             // GeneraAutofattura handler and after Modify. All four must change together.
-            InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
+            InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
             // The self-invoice flag depends on InSospensione, so its lock is recomputed last.
             GestisciAutofattura();
         }
@@ -445,7 +445,7 @@ namespace Pellarex.Contabilita
         {
             // Reverse charge can be edited only on the purchase register, and only when neither
             // intra-EU nor self-invoice is set.
-            if (Entity.Intracomunitario || Entity.GeneraAutofattura || Entity.TipoRegistro != TipoRegistro.RegistroIvaAcquisti)
+            if (Entity.Intracomunitario || Entity.GeneraAutofattura || Entity.TipoRegistro != TipoRegistro.Acquisti)
             {
                 ReverseCharge.IsReadOnly = true;
             }
@@ -459,7 +459,7 @@ namespace Pellarex.Contabilita
         {
             // Self-invoice can be edited only on a purchase causale, and not when intra-EU,
             // reverse charge or suspension is set.
-            if (Entity.Intracomunitario || Entity.ReverseCharge || Entity.CausaleEDI.TipoRegistro != TipoRegistro.RegistroIvaAcquisti || Entity.InSospensione)
+            if (Entity.Intracomunitario || Entity.ReverseCharge || Entity.CausaleEDI.TipoRegistro != TipoRegistro.Acquisti || Entity.InSospensione)
             {
                 GeneraAutofattura.IsReadOnly = true;
             }
@@ -507,7 +507,7 @@ namespace Pellarex.Contabilita
 
         private void TipoDocumentoPA_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRegistroIva == TipoRegistro.RegistroIvaVendite)
+            if (Entity.TipoRegistroIva == TipoRegistro.Vendite)
             {
                 // On the sales register, "TD28" is not offered as the document type.
                 arg.Filters.Add(new DataParameter("TD28", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD28"));
@@ -572,16 +572,16 @@ namespace Pellarex.Contabilita
                 if (Entity.CausaleEDI != null && Entity.CausaleEDI.IsValid)
                 {
                     arg.Filters.Add(new DataParameter("TiporegIva", "TiporegIva", null, DataType.Int, Operator.Equal, Entity.CausaleEDI.TipoRegistro));
-                    if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi)
+                    if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi)
                     {
                         // Corrispettivi ledgers are split by ventilation, to match the causale.
-                        if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione)
+                        if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato)
                         {
-                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Ventilazione));
+                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Ventilato));
                         }
                         else
                         {
-                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Ventilazione));
+                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Ventilato));
                         }
                     }
                 }
@@ -591,7 +591,7 @@ namespace Pellarex.Contabilita
         private void RigheIva_CodiceIva_BrowserFilter(BrowserFilterArg arg)
         {
             // Outside purchases, only rates with 0 non-deductible and 0 cost VAT are offered.
-            if (Entity.TipoRegistro != TipoRegistro.RegistroIvaAcquisti)
+            if (Entity.TipoRegistro != TipoRegistro.Acquisti)
             {
                 if (Entity.Impostazioni.AbilitaGestioneDateValidita)
                 {
@@ -831,7 +831,7 @@ namespace Pellarex.Contabilita
                 RigheIva.HiddenColumns.Add("IndetraibileVB");
                 RigheIva.HiddenColumns.Add("Indetraibile");
             }
-            else if (Entity.CausaleEDI != null && Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaAcquisti)
+            else if (Entity.CausaleEDI != null && Entity.CausaleEDI.TipoRegistro == TipoRegistro.Acquisti)
             {
                 RigheIva.HiddenColumns.Remove("IndetraibileVB");
                 RigheIva.HiddenColumns.Remove("Indetraibile");
@@ -887,8 +887,8 @@ namespace Pellarex.Contabilita
             // type choices, so those rows cannot be added by hand.
             GestisciRigheSezioneContabile(true);
             AggiornaInfoRigaContabile();
-            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaCliFor);
-            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaIVA);
+            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.CliFor);
+            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.Iva);
         }
 
         private void AggiornaInfoRigaContabile()
@@ -917,7 +917,7 @@ namespace Pellarex.Contabilita
                     }
                 }
                 // Cli/For rows take the document currency even when they have no account.
-                if (riga.TipoRiga == TipoRigaPrimaNota.RigaCliFor)
+                if (riga.TipoRiga == TipoRigaPrimaNota.CliFor)
                 {
                     riga.CodiceDivisa = Entity.Divisa;
                 }
@@ -942,7 +942,7 @@ namespace Pellarex.Contabilita
             // The margin flag follows the VAT ledger's global margin setting on the sales register
             // only. It is false on every other register or when the module or setting disallows
             // it.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CalcoloMarginePerAttivita) && !Entity.GestioneAttivitaSeparate && Entity.TipoRegistro == TipoRegistro.RegistroIvaVendite)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CalcoloMarginePerAttivita) && !Entity.GestioneAttivitaSeparate && Entity.TipoRegistro == TipoRegistro.Vendite)
             {
                 // Attiva se iva a vendita
                 Entity.PrimaNotaAlMargine = AlbeTorCommon.GetSezionaleIva(cz.AlbeTor, Entity.TipoRegistro, checked((short)Entity.DataRegistrazione.Year), Entity.SezionaleIva).RegIvaMargineGlobale;
@@ -993,8 +993,8 @@ namespace Pellarex.Contabilita
             // By precedence this reads: a Cli/For row exists, or the causale uses ventilation and
             // there are no journal rows yet. In any other case the journal rows are left
             // untouched.
-            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor).Count() != 0 ||
-                (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione) && Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0)
+            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0 ||
+                (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato) && Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0)
             {
                 // OldRitenuta is stored before rows are regenerated, so the withholding giroconto
                 // logic sees the value as it was before the change.
@@ -1005,8 +1005,8 @@ namespace Pellarex.Contabilita
 
             // The default VAT row is added on every register except corrispettivi with
             // ventilation.
-            if (Entity.TipoRegistroIva != Pellarex.Enum.TipoRegistro.RegistroIvaCorrispettivi ||
-                (Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.RegistroIvaCorrispettivi && Entity.CausaleEDI.TipoVentilazione != TipoCorrispettivo.Ventilazione))
+            if (Entity.TipoRegistroIva != Pellarex.Enum.TipoRegistro.Corrispettivi ||
+                (Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoVentilazione != TipoCorrispettivo.Ventilato))
             {
                 Entity.AggiungiRigaIvaAutomatica(controparte.AliquotaIvaEDIDefault);
             }
@@ -1108,7 +1108,7 @@ namespace Pellarex.Contabilita
 
             // DataPlafond is written only for the purchase register. It follows the same
             // document-date or registration-date setting as the VAT date.
-            if (Entity.CausaleEDI.TipoRegistro == Pellarex.Enum.TipoRegistro.RegistroIvaAcquisti)
+            if (Entity.CausaleEDI.TipoRegistro == Pellarex.Enum.TipoRegistro.Acquisti)
             {
                 if (Entity.Impostazioni.CompetenzaIvaDaDataDocumento)
                 {
@@ -1150,16 +1150,16 @@ namespace Pellarex.Contabilita
             NoCassaCorrispettivi.IsReadOnly = Corrispettivi;
             NoDatiIntrastat.IsReadOnly = !Entity.Intracomunitario;
             GestisciControlliAutofattura();
-            InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
-            DataPlafond.IsReadOnly = !(Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaAcquisti);
+            InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
+            DataPlafond.IsReadOnly = !(Entity.CausaleEDI.TipoRegistro == TipoRegistro.Acquisti);
             DataCompetenza.IsReadOnly = !Entity.CausaleEDI.DataCompetenzaAbilitata;
-            MonteAcquisti.IsReadOnly = !(Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaAcquisti);
-            EscludiDaElenco.IsReadOnly = (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi && Entity.TipoControparte == TipoAnagraficaOperativa.CasseCorrispettivi);
+            MonteAcquisti.IsReadOnly = !(Entity.CausaleEDI.TipoRegistro == TipoRegistro.Acquisti);
+            EscludiDaElenco.IsReadOnly = (Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi && Entity.TipoControparte == TipoAnagraficaOperativa.CasseCorrispettivi);
             SetColonneIvaNascoste();
             // The journal grid is locked when the causale has no accounting operation. The VAT
             // grid is locked under ventilation.
             RigheContabili.IsReadOnly = Entity.CausaleEDI.Operazione == OperazioneContabile.NessunaOperazione;
-            RigheIva.IsReadOnly = Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione;
+            RigheIva.IsReadOnly = Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato;
         }
 
         private void ImpostaDateAutomatiche()
@@ -1401,7 +1401,7 @@ namespace Pellarex.Contabilita
             {
                 return;
             }
-            if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaAcquisti)
+            if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.Acquisti)
             {
                 return;
             }
@@ -1542,8 +1542,8 @@ namespace Pellarex.Contabilita
 
             // The margin fields are locked on the purchase register, with separate activities, or
             // when the entry is not on margin.
-            EscludiMargine.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.RegistroIvaAcquisti;
-            CostoEsportato.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.RegistroIvaAcquisti;
+            EscludiMargine.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.Acquisti;
+            CostoEsportato.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.Acquisti;
 
             DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
             // A new document keeps the linked type locked.
@@ -1743,7 +1743,7 @@ namespace Pellarex.Contabilita
                     break;
                 case "GeneraAutofattura":
                     GestisciControlliAutofattura();
-                    InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
+                    InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
                     ImpostaTipoDocumentoCollegato(Entity.GeneraAutofattura || Entity.ReverseCharge || Entity.Intracomunitario);
                     AbilitaStatoDocumentoPA();
                     SetStatoDocumentoPA();
@@ -2154,11 +2154,11 @@ namespace Pellarex.Contabilita
             // direction. So the first read must stay above the call to GestisciSezionaleIva.
             if ((!splitPaymentEntity && Entity.IsPrimaNotaSplitPayment()) || (splitPaymentEntity && !Entity.IsPrimaNotaSplitPayment()))
             {
-                if (Entity.TipoRegistro == TipoRegistro.RegistroIvaVendite && !string.IsNullOrEmpty(Entity.Impostazioni.ContoIvaSplitPayment))
+                if (Entity.TipoRegistro == TipoRegistro.Vendite && !string.IsNullOrEmpty(Entity.Impostazioni.ContoIvaSplitPayment))
                 {
                     // The existing VAT journal row is removed before GestisciRigaIva creates the
                     // new one. Only the first RigaIVA row is removed.
-                    PrimaNotaRigaContabileBase rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaIVA);
+                    PrimaNotaRigaContabileBase rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.Iva);
                     if (rigaRemove != null)
                     {
                         Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Remove(rigaRemove);
@@ -2169,7 +2169,7 @@ namespace Pellarex.Contabilita
                     // The VAT row that GestisciRigaIva produced is looked up again. Its account
                     // data is resolved as a general-ledger row with party id 0, at the accounting
                     // and registration dates.
-                    rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaIVA);
+                    rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.Iva);
                     if (rigaRemove != null)
                     {
                         rigaRemove.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(cz.AlbeTor, rigaRemove.CodiceConto, Pellarex.Enum.TipoAnagraficaOperativa.ContabilitaGenerale, 0, Entity.DataCompetenzaContabile, Entity.DataRegistrazione));
@@ -2228,7 +2228,7 @@ namespace Pellarex.Contabilita
         {
             // The check is skipped for purchase registers, for AutofatturaDocPA, for manual
             // numbering and for an empty number. In those cases any text is accepted.
-            if (Entity.TipoRegistroIva != TipoRegistro.RegistroIvaAcquisti &&
+            if (Entity.TipoRegistroIva != TipoRegistro.Acquisti &&
                     Entity.TipoDocumento != TipologiaDocumento.AutofatturaDocPA && Entity.NumerazioneDocumentoEDI != null && !Entity.NumerazioneDocumentoEDI.NumerazioneManuale
                     && !string.IsNullOrWhiteSpace(Entity.NumeroDocumento))
             {
@@ -2280,7 +2280,7 @@ namespace Pellarex.Contabilita
             Entity.OldRitenuta = Entity.Ritenuta;
             Entity.OldIdAnagrafica = Entity.IdAnagrafica;
             // Rows are regenerated only when a Cli/For row already exists.
-            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor).Count() != 0)
+            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0)
             {
                 AggiungeRigheAutomatiche();
             }
@@ -2352,7 +2352,7 @@ namespace Pellarex.Contabilita
                             // rates; every other rate gets Non_Gestito.
                             if (Entity.FiscalitaAgevolata && Entity.CausaleEDI.SegnoIVA != SegnoIVA.Inverte)   //gestisce riga invertita
                             {
-                                if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaVendite || Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi)
+                                if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.Vendite || Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi)
                                 {
                                     var r = Entity.AliquoteIvaEDI.Where(a => a.Iva == riga.CodiceIva).FirstOrDefault();
                                     if (r.TipologiaIva == Pellarex.Enum.TipoIva.EsclusaOEsente)
@@ -2406,7 +2406,7 @@ namespace Pellarex.Contabilita
 
                         // Rows are regenerated when there are none, or when a Cli/For row exists.
                         // Rows built by hand without a Cli/For row are left alone.
-                        if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0 || ((Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() != 0) && (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor).Count() != 0)))
+                        if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0 || ((Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() != 0) && (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0)))
                         {
                             Entity.IsFromImportoIva = true;
                             AggiungeRigheAutomatiche();
@@ -2435,7 +2435,7 @@ namespace Pellarex.Contabilita
             if (action == "Save")
             {
                 // After save, the first Cli/For row with no comment takes the header comment.
-                PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor && string.IsNullOrWhiteSpace(a.Commento));
+                PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.CliFor && string.IsNullOrWhiteSpace(a.Commento));
 
                 if (riga != null)
                 {
@@ -2449,11 +2449,11 @@ namespace Pellarex.Contabilita
             }
             else if (action == "Modify")
             {
-                InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
+                InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
                 // After Modify, Cli/For and IVA row types are hidden again, as they are after
                 // automatic row generation.
-                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaCliFor);
-                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaIVA);
+                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.CliFor);
+                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.Iva);
             }
         }
 
@@ -2480,7 +2480,7 @@ namespace Pellarex.Contabilita
                 case "FiscalitaAgevolata":
                     if (CheckFiscalitaAgevolata())
                     {
-                        PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaCliFor).FirstOrDefault();
+                        PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.CliFor).FirstOrDefault();
                         ApriFiscalitaAgevolata(riga);
                     }
                     break;
@@ -2541,7 +2541,7 @@ namespace Pellarex.Contabilita
                     }
                     else
                     {
-                        if (riga.CaratteristicheConto == CaratteristicheConto.BeneCollegatoACespite && Entity.TipoRegistroIva == TipoRegistro.RegistroIvaAcquisti)
+                        if (riga.CaratteristicheConto == CaratteristicheConto.BeneCollegatoACespite && Entity.TipoRegistroIva == TipoRegistro.Acquisti)
                         {
                             return true;
                         }
@@ -2579,9 +2579,9 @@ namespace Pellarex.Contabilita
                     }
                     return false;
                 case "RegistroMovimentiIvaMargineGlobale":
-                    if (Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.RegistroIvaVendite ||
-                        Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.RegistroIvaAcquisti ||
-                        Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.RegistroIvaCorrispettivi)
+                    if (Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.Vendite ||
+                        Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.Acquisti ||
+                        Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.Corrispettivi)
                     {
                         // The margin register opens only for entries on margin and not excluded.
                         if (Entity.PrimaNotaAlMargine)

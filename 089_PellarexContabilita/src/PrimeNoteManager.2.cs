@@ -157,7 +157,7 @@ namespace Pellarex.Contabilita
 				{
 					// With a VAT register, the row is updated only for non-reverse-charge rows
 					// that have at least one closure. Without a register, it is always updated.
-					if (Entity.TipoRegistroIva != TipoRegistro.NonGestito)
+					if (Entity.TipoRegistroIva != TipoRegistro.Nessuno)
 					{
 						if (riga.TipoRiga != TipoRigaPrimaNota.ReverseCharge && oEDI.ScadenzeEDI.Chiusure.Count > 0)
 						{
@@ -368,7 +368,7 @@ namespace Pellarex.Contabilita
 							};
 							// The sign is adjusted for the balance section and the header's split
 							// type first, then multiplied by the header Segno.
-							importo = UtilityGestionale.AggiustaSegnoImporto(rigaContabile.SezioneBilancio, importo, importo, TipoRegistro.NonGestito, Segno.Positivo, Entity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione);
+							importo = UtilityGestionale.AggiustaSegnoImporto(rigaContabile.SezioneBilancio, importo, importo, TipoRegistro.Nessuno, Segno.Positivo, Entity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione);
 							if (Entity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								c.CostoVB = importo * ((decimal)Entity.GetMovimentoAnaliticoCom().Testa.Segno);
 							else

@@ -561,7 +561,7 @@ namespace Pellarex.Contabilita
         {
             // Analytic columns are shown only for these linked document types, and only when CDC
             // movements are generated and CDC details are requested.
-            bool tipologiaDocumenti = (Entity.TipoDocumentoCollegato == TipologiaDocumento.DDTAcquisto || Entity.TipoDocumentoCollegato == TipologiaDocumento.DDTVendita ||
+            bool tipologiaDocumenti = (Entity.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoCollegato == TipologiaDocumento.DDTEmesso ||
                  Entity.TipoDocumentoCollegato == TipologiaDocumento.Note || Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno);
 
             if (Entity.GeneraMovimentoCentroDiCosto && Entity.DettagliCdc && tipologiaDocumenti)

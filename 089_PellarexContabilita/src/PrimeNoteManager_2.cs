@@ -495,7 +495,7 @@ public partial class PrimeNoteManager : UIManagerBase
             }
             else
             {
-                rigaContabile.TipoRiga = TipoRigaPrimaNota.Conto;
+                rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             }
         }
 
@@ -589,7 +589,7 @@ public partial class PrimeNoteManager : UIManagerBase
                 // method. VAT/interest rows and customer/supplier rows (unless the causale allows
                 // free registration) never recompute totals on edit.
                 if (rigaContabile.TipoRiga == TipoRigaPrimaNota.IvaEntrateOInteressi ||
-                    rigaContabile.TipoRiga == TipoRigaPrimaNota.ClienteFornitore && !Entity.CausaleEDI.RegistrazioneLibera)
+                    rigaContabile.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera)
                 {
                     return;
                 }
@@ -641,7 +641,7 @@ public partial class PrimeNoteManager : UIManagerBase
                 break;
             case "ImportoAvere":
                 if (rigaContabile.TipoRiga == TipoRigaPrimaNota.IvaEntrateOInteressi ||
-                    rigaContabile.TipoRiga == TipoRigaPrimaNota.ClienteFornitore && !Entity.CausaleEDI.RegistrazioneLibera)
+                    rigaContabile.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera)
                 {
                     return;
                 }
@@ -690,7 +690,7 @@ public partial class PrimeNoteManager : UIManagerBase
             // is left as entered.
             case "ImportoDareVB":
                 if (rigaContabile.TipoRiga == TipoRigaPrimaNota.IvaEntrateOInteressi ||
-                    rigaContabile.TipoRiga == TipoRigaPrimaNota.ClienteFornitore && !Entity.CausaleEDI.RegistrazioneLibera)
+                    rigaContabile.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera)
                 {
                     return;
                 }

@@ -97,7 +97,7 @@ namespace Pellarex.Contabilita
                         if (Entity.IntestaBollato)
                         {
                             NumerazionePagina.IsReadOnly = false;
-                            if (Entity.TipoRegistroDaStampare == TipoRegistro.LibroGiornale)
+                            if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
                             {
                                 // Numbering continues from the previous period. For example, 120
                                 // pages printed earlier makes printing start at 121.
@@ -135,7 +135,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.IntestaBollato)
             {
-                if (Entity.TipoRegistroDaStampare == TipoRegistro.LibroGiornale)
+                if (Entity.TipoRegistroDaStampare == TipoRegistro.Giornale)
                 {
                     Entity.NumeroPaginaIniziale = Entity.RegistriBollatiEDI.PagineGiornalePeriodoPrec + 1;
                 }
@@ -196,7 +196,7 @@ namespace Pellarex.Contabilita
             else
             {
                 // preimposto la stampa in prova
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Provvisoria;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 // Locks the final option and clears header, numbering and archiving for this
                 // period.
                 Elaborazione.ReadonlyValues.Add((int)TipoElaborazioneBollati.Definitiva);

@@ -157,7 +157,7 @@ namespace Pellarex.Contabilita
 					AbilitazioneControlli(Entity.StampaTuttiSezionali);
 					DecidiAbilitazioneStampaDefinitiva(Entity.RegistriBollatiEDI.AbilitaStampaDefinitiva);
 
-					if (Entity.TipoElaborazione == TipoElaborazioneBollati.Anteprima)
+					if (Entity.TipoElaborazione == TipoElaborazioneBollati.Simulazione)
 						mAbilitaAnteprima = true;
 
 					if (string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
@@ -194,13 +194,13 @@ namespace Pellarex.Contabilita
 					ImpostaRegistriBollati();
 					DecidiAbilitazioneStampaDefinitiva(Entity.RegistriBollatiEDI.AbilitaStampaDefinitiva);
 
-					if (Entity.TipoElaborazione == TipoElaborazioneBollati.Anteprima)
+					if (Entity.TipoElaborazione == TipoElaborazioneBollati.Simulazione)
 						mAbilitaAnteprima = true;
 					break;
 
 				case "NumberOfPages":
 
-					if (Entity.TipoElaborazione == TipoElaborazioneBollati.Stampa
+					if (Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva
 						&& Entity.TipoRegistroDaStampare != TipoRegistro.LiquidazioneIva
 						&& Entity.TipoRegistroDaStampare != TipoRegistro.LiquidazioneIvaDefinitiva)
 					{
@@ -240,7 +240,7 @@ namespace Pellarex.Contabilita
 
 				case "Export":
 					// Export is offered only when not doing the final print.
-					return !(Entity.TipoElaborazione == TipoElaborazioneBollati.Stampa);
+					return !(Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva);
 
 				default:
 					return base.OnAllowAction(action);
@@ -353,8 +353,8 @@ namespace Pellarex.Contabilita
 			switch(Entity.TipoRegistroDaStampare)
 			{
 				// Other register types keep the view set in OnInit.
-				case TipoRegistro.RegistroAcquisti : Sezionale.ViewName = "SezionaliIvaPassivi"; break;
-				case TipoRegistro.RegistroVendite : Sezionale.ViewName = "SezionaliIvaAttivi"; break;
+				case TipoRegistro.Acquisti : Sezionale.ViewName = "SezionaliIvaPassivi"; break;
+				case TipoRegistro.Vendite : Sezionale.ViewName = "SezionaliIvaAttivi"; break;
 				case TipoRegistro.Corrispettivi : Sezionale.ViewName = "SezionaliIvaCorrispettivi"; break;
 			}
 		}
@@ -370,7 +370,7 @@ namespace Pellarex.Contabilita
 				return msgAnteprima;
 			}
 
-			if (Entity.TipoElaborazione == TipoElaborazioneBollati.Stampa)
+			if (Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva)
 			{
 				if (!string.IsNullOrWhiteSpace(Entity.SezionaleIvaDaUtilizzare))
 				{

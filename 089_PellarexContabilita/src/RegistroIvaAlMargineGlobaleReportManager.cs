@@ -152,7 +152,7 @@ namespace Pellarex.Contabilita
                     DecidiAbilitazioneStampaDefinitiva(Entity.RegistriBollatiEDI.AbilitaStampaDefinitiva);
                     // In final mode preview is left as it was, so a final run already confirmed by
                     // CheckDati stays blocked.
-                    if (Entity.TipoElaborazione == TipoElaborazioneBollati.Commerciale)
+                    if (Entity.TipoElaborazione == TipoElaborazioneBollati.Simulazione)
                     {
                         mAbilitaAnteprima = true;
                     }
@@ -198,7 +198,7 @@ namespace Pellarex.Contabilita
             TipoReg.HiddenValues.Add(TipoRegistro.RegConIvaMist);
             TipoReg.HiddenValues.Add(TipoRegistro.RegPerSlavi);
             TipoReg.HiddenValues.Add(TipoRegistro.CorrispettiviRegGiorn);
-            TipoReg.HiddenValues.Add(TipoRegistro.IvaAlMargine);
+            TipoReg.HiddenValues.Add(TipoRegistro.RegIvaAlMargine);
             TipoReg.HiddenValues.Add(TipoRegistro.CorrispettiviRegGiornSplit);
         }
 
@@ -296,7 +296,7 @@ namespace Pellarex.Contabilita
 
             if (!abilitaStampaDefinitiva)
             {
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Commerciale;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 Elaborazione.ReadonlyValues.Add(TipoElaborazioneBollati.Definitiva);
                 Entity.AbilitaConservazioneSostitutiva = false;
                 ConservazioneSostitutiva.IsReadOnly = true;

@@ -166,7 +166,7 @@ namespace Pellarex.Contabilita
 
             if (!periodoDefinitivo)
             {
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Commerciale;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 Elaborazione.ReadonlyValues.Add(TipoElaborazioneBollati.Definitiva);
                 Entity.AbilitaConservazioneSostitutiva = false;
                 ConservazioneSostitutiva.IsReadOnly = true;
@@ -206,7 +206,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.Periodo != 0)
             {
-                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.IvaAlMargine);
+                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.RegIvaAlMargine);
                 Entity.SetRegistriBollati(registriBollati);
                 Entity.AbilitaStampaDefinitiva = registriBollati.AbilitaStampaDefinitiva;
                 return true;

@@ -159,10 +159,10 @@ namespace Pellarex.Contabilita
                     // Document types not listed leave itemName empty.
                     switch (rigaCorrente.TipoDoc)
                     {
-                        case TipologiaDocumento.FatturaVendita: itemName = "FattureEmesse"; break;
-                        case TipologiaDocumento.NotaCreditoVendita: itemName = "NoteAccreditoEmesse"; break;
-                        case TipologiaDocumento.FatturaAcquisto: itemName = "FattureRicevute"; break;
-                        case TipologiaDocumento.NotaCreditoAcquisto: itemName = "NoteAccreditoRicevute"; break;
+                        case TipologiaDocumento.FatturaEmessa: itemName = "FattureEmesse"; break;
+                        case TipologiaDocumento.NotaDiCreditoEmessa: itemName = "NoteAccreditoEmesse"; break;
+                        case TipologiaDocumento.FatturaRicevuta: itemName = "FattureRicevute"; break;
+                        case TipologiaDocumento.NotaDiCreditoRicevuta: itemName = "NoteAccreditoRicevute"; break;
                     }
                     ClientCommand.ShowCard(itemName, rigaCorrente.IdDoc);
                     break;

@@ -82,7 +82,7 @@ namespace Pellarex.Contabilita
                     break;
 
                 case "CMVisualizzaFattura":
-                    VisualizzaDocumento(TipologiaDocumento.FatturaVendita);
+                    VisualizzaDocumento(TipologiaDocumento.FatturaEmessa);
                     break;
 
                 case "CMVisualizzaScontrino":
@@ -103,7 +103,7 @@ namespace Pellarex.Contabilita
             ScontrinoDaScorporare rigaScontrino = RigheScontrini.CurrentItem as ScontrinoDaScorporare;
             if (rigaScontrino != null)
             {
-                int idDocVis = tipologiaDocumento == TipologiaDocumento.FatturaVendita ? rigaScontrino.IdDoc : rigaScontrino.IdDocScontrino;
+                int idDocVis = tipologiaDocumento == TipologiaDocumento.FatturaEmessa ? rigaScontrino.IdDoc : rigaScontrino.IdDocScontrino;
                 ClientCommand.ShowCard(UtilityGestionale.GetItemNameFromTipoDocumento(tipologiaDocumento), idDocVis);
             }
         }

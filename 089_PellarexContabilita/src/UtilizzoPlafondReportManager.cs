@@ -70,11 +70,11 @@ namespace Pellarex.Contabilita
             Entity.ParametriIvaTrimestrali.TryGetValue(Entity.Anno, out lTrimestrale);
             if (lTrimestrale)
             {
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Decimal, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestre));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Decimal, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
             }
             else
             { //mensile
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Decimal, Operator.Equal, TipoPeriodoLiquidazioneIva.Mese));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Decimal, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
             }
         }
 

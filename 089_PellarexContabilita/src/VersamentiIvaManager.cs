@@ -159,17 +159,17 @@ namespace Pellarex.Contabilita
             arg.Filters.Add(new DataParameter("Attivo", "Disattivo", "COGIvaVersamentiTributi", DataType.Boolean, Operator.NotEqual, true));
             switch (Entity.TipoLiquidazioneIva)
             {
-                case TipoLiquidazioneIva.Mensile:
+                case TipoLiquidazioneIva.Periodica:
                     {
                         // The pattern combines the named parameters added below, so those names
                         // must match it. A usage value of 0 keeps codes that apply to every type.
                         arg.Filters.ForceWherePattern = "(UsoTributoPeriodica OR UsoTributoTutti) AND Attivo";
                         if (Entity.Trimestrale)
                             arg.Filters.Add(new DataParameter("UsoTributoPeriodica", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
-                                Operator.Equal, TipoUsoTributo.UsoPeriodicaTrimestrale));
+                                Operator.Equal, TipoUsoTributo.PeriodicitaTrimestrale));
                         else
                             arg.Filters.Add(new DataParameter("UsoTributoPeriodica", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
-                               Operator.Equal, TipoUsoTributo.UsoPeriodicaMensile));
+                               Operator.Equal, TipoUsoTributo.PeriodicitaMensile));
 
                         arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                               Operator.Equal, 0));
@@ -180,7 +180,7 @@ namespace Pellarex.Contabilita
                         arg.Filters.ForceWherePattern = "(UsoTributoAnnuale OR UsoTributoTutti) AND Attivo";
 
                         arg.Filters.Add(new DataParameter("UsoTributoAnnuale", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int, Operator.Equal,
-                                       TipoUsoTributo.UsoPeriodicaAnnuale));
+                                       TipoUsoTributo.Annuale));
                         arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                                Operator.Equal, 0));
                         break;
@@ -190,7 +190,7 @@ namespace Pellarex.Contabilita
                         arg.Filters.ForceWherePattern = "(UsoTributoAcconto OR UsoTributoTutti) AND Attivo";
 
                         arg.Filters.Add(new DataParameter("UsoTributoAcconto", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
-                            Operator.Equal, TipoUsoTributo.UsoPeriodicaAcconto));
+                            Operator.Equal, TipoUsoTributo.Acconto));
                         arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                                    Operator.Equal, 0));
 
@@ -258,7 +258,7 @@ namespace Pellarex.Contabilita
             // keep the raw tabulated value.
             Entity.Periodo = Entity.PeriodoTabellato;
             Entity.AggiornaTipoLiquidazione();
-            if (Entity.TipoLiquidazioneIva == TipoLiquidazioneIva.Mensile)
+            if (Entity.TipoLiquidazioneIva == TipoLiquidazioneIva.Periodica)
             {
                 Entity.Periodo = UtilityGestionale.DecodificaPeriodoTabellato(Entity.Trimestrale, Entity.PeriodoTabellato);
             }
@@ -342,7 +342,7 @@ namespace Pellarex.Contabilita
         {
             switch (Entity.TipoLiquidazioneIva)
             {
-                case TipoLiquidazioneIva.Mensile:
+                case TipoLiquidazioneIva.Periodica:
                     {
                         if (Entity.Trimestrale)
                         {

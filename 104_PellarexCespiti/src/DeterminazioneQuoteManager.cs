@@ -116,7 +116,7 @@ namespace Pellarex.Cespiti
                     return (Entity.RigheQuoteFiscali != null || Entity.RigheQuoteCivilistiche != null || Entity.RigheQuoteFinanziarie != null);
                 case ActionKey.Copia:
                     // Copying is offered only while the statutory type is selected.
-                    return (Entity.RigheQuoteFiscali != null || Entity.RigheQuoteCivilistiche != null || Entity.RigheQuoteFinanziarie != null) && Entity.TipoCalcolo == TipoQuoteCespiti.QuoteCivilistiche;
+                    return (Entity.RigheQuoteFiscali != null || Entity.RigheQuoteCivilistiche != null || Entity.RigheQuoteFinanziarie != null) && Entity.TipoCalcolo == TipoQuoteCespiti.Civilistiche;
                 case ActionKey.Sospendi:
                     // Suspension applies only to fiscal or financial rows.
                     return Entity.RigheQuoteFiscali != null || Entity.RigheQuoteFinanziarie != null;
@@ -230,17 +230,17 @@ namespace Pellarex.Cespiti
             // three, neither table name is set.
             switch (Entity.TipoCalcolo)
             {
-                case TipoQuoteCespiti.QuoteFiscali:
+                case TipoQuoteCespiti.Fiscali:
                     mServerCommand.Refresh(Entity.RigheQuoteFiscali);
                     rptEntity.TabellaQuoteCespitiTableName = Entity.RigheQuoteFiscali.TableName;
                     rptEntity.TabellaCespitiEsauritiTableName = Entity.RigheCespitiEsauriti.TableName;
                     break;
-                case TipoQuoteCespiti.QuoteCivilistiche:
+                case TipoQuoteCespiti.Civilistiche:
                     mServerCommand.Refresh(Entity.RigheQuoteCivilistiche);
                     rptEntity.TabellaQuoteCespitiTableName = Entity.RigheQuoteCivilistiche.TableName;
                     rptEntity.TabellaCespitiEsauritiTableName = Entity.RigheCespitiEsauriti.TableName;
                     break;
-                case TipoQuoteCespiti.QuoteFinanziarie:
+                case TipoQuoteCespiti.Finanziarie:
                     mServerCommand.Refresh(Entity.RigheQuoteFinanziarie);
                     rptEntity.TabellaQuoteCespitiTableName = Entity.RigheQuoteFinanziarie.TableName;
                     rptEntity.TabellaCespitiEsauritiTableName = Entity.RigheCespitiEsauriti.TableName;
@@ -315,16 +315,16 @@ namespace Pellarex.Cespiti
             AggiornaGrigliaRisultati(result);
             switch (Entity.TipoCalcolo)
             {
-                case TipoQuoteCespiti.QuoteFiscali:
+                case TipoQuoteCespiti.Fiscali:
                     // After a refresh, the year stays locked while the current type has rows, so
                     // the rows shown always match the year they were computed for. PulisciRighe is
                     // what unlocks it again.
                     Esercizio.IsReadOnly = !Entity.RigheQuoteFiscali.IsEmpty;
                     break;
-                case TipoQuoteCespiti.QuoteCivilistiche:
+                case TipoQuoteCespiti.Civilistiche:
                     Esercizio.IsReadOnly = !Entity.RigheQuoteCivilistiche.IsEmpty;
                     break;
-                case TipoQuoteCespiti.QuoteFinanziarie:
+                case TipoQuoteCespiti.Finanziarie:
                     Esercizio.IsReadOnly = !Entity.RigheQuoteFinanziarie.IsEmpty;
                     break;
             }
@@ -342,7 +342,7 @@ namespace Pellarex.Cespiti
         {
             switch (Entity.TipoCalcolo)
             {
-                case TipoQuoteCespiti.QuoteFiscali:
+                case TipoQuoteCespiti.Fiscali:
                     if (result.HasData)
                     {
                         Entity.TotaleAmmortamentoOrdinario = result.Data.Get<decimal>("TotaleFiscale");
@@ -352,7 +352,7 @@ namespace Pellarex.Cespiti
                         Entity.TotaleAmmortamentoOrdinario = 0;
                     }
                     break;
-                case TipoQuoteCespiti.QuoteCivilistiche:
+                case TipoQuoteCespiti.Civilistiche:
                     if (result.HasData)
                     {
                         Entity.TotaleAmmortamentoCivilistico = result.Data.Get<decimal>("TotaleCivilistiche");
@@ -362,7 +362,7 @@ namespace Pellarex.Cespiti
                         Entity.TotaleAmmortamentoCivilistico = 0;
                     }
                     break;
-                case TipoQuoteCespiti.QuoteFinanziarie:
+                case TipoQuoteCespiti.Finanziarie:
                     if (result.HasData)
                     {
                         Entity.TotaleAmmortamentoFinanziario = result.Data.Get<decimal>("TotaleFinanziario");
@@ -386,15 +386,15 @@ namespace Pellarex.Cespiti
             DynamicContainers.HiddenContainers.Clear();
             switch (Entity.TipoCalcolo)
             {
-                case TipoQuoteCespiti.QuoteFiscali:
+                case TipoQuoteCespiti.Fiscali:
                     DynamicContainers.HiddenContainers.Add("QuoteCivilistiche");
                     DynamicContainers.HiddenContainers.Add("QuoteFinanziarie");
                     break;
-                case TipoQuoteCespiti.QuoteCivilistiche:
+                case TipoQuoteCespiti.Civilistiche:
                     DynamicContainers.HiddenContainers.Add("QuoteFiscali");
                     DynamicContainers.HiddenContainers.Add("QuoteFinanziarie");
                     break;
-                case TipoQuoteCespiti.QuoteFinanziarie:
+                case TipoQuoteCespiti.Finanziarie:
                     DynamicContainers.HiddenContainers.Add("QuoteFiscali");
                     DynamicContainers.HiddenContainers.Add("QuoteCivilistiche");
                     break;

@@ -3261,7 +3261,7 @@ namespace Pellarex.Cespiti
             if (!string.IsNullOrWhiteSpace(movimentoCespite.Classe))
             {
                 // A protocol number is set only when a class is given and the numbering is found.
-                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.MovimentiCespiti, movimentoCespite.DataRegistrazione, TipoFamigliaDocumento.Nessuno, TipoRegistro.Nessuno, movimentoCespite.Classe);
+                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.MovimentoCespite, movimentoCespite.DataRegistrazione, TipoFamigliaDocumento.Nessuno, TipoRegistro.Nessuno, movimentoCespite.Classe);
                 if (numerazione.IsValid)
                 {
                     movimentoCespite.Protocollo = numerazione.UltimoNumero;

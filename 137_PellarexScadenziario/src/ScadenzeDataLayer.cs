@@ -1033,7 +1033,7 @@ namespace Pellarex.Scadenziario
                 var NuoveAperture = aperture.Where(a => a.IdScadenza < 0);
                 foreach (RigaScadenza riga in NuoveAperture)
                 {
-                    if (riga.TipoDocumento != TipologiaDocumento.NessunDocumento)
+                    if (riga.TipoDocumento != TipologiaDocumento.Nessuno)
                     {
                         // If the user changed the document number but not the annotation, the text
                         // is rebuilt now. An annotation equal to the automatic text is reset to
@@ -1872,7 +1872,7 @@ namespace Pellarex.Scadenziario
                                 // the base is spread over the remaining instalments. Example:
                                 // total 1000, VAT 200, 3 constant instalments give 200, 400 and a
                                 // remainder of 400.
-                                if (condizionePagamento.TipoGestioneIva == TipoGestioneIva.IvaInPrimaRata)
+                                if (condizionePagamento.TipoGestioneIva == TipoGestioneIva.SullaPrima)
                                 {
                                     impMedio = cambio.ValutaDocumento.Arrotonda(imponibile / (condizionePagamento.NumeroRate - 1));
                                     impValuta = imposta;
@@ -1928,7 +1928,7 @@ namespace Pellarex.Scadenziario
                         // A zero first instalment under IvaInPrimaRata, with no VAT, is dropped
                         // unless it is the only one. index still follows j, so later instalments
                         // keep their own condition rows.
-                        if (j != 1 || condizionePagamento.TipoGestioneIva != TipoGestioneIva.IvaInPrimaRata || imposta != Decimal.Zero || condizionePagamento.NumeroRate == 1)
+                        if (j != 1 || condizionePagamento.TipoGestioneIva != TipoGestioneIva.SullaPrima || imposta != Decimal.Zero || condizionePagamento.NumeroRate == 1)
                         {
                             rate.Add(infoRata);
                         }
@@ -2269,7 +2269,7 @@ namespace Pellarex.Scadenziario
 
         List<RigaScadenza> ReadScadenze(int idScadenza, short idRigaScadenza, TipoInterrogazioneScadenzari tipoInterrogazione)
         {
-            return ReadScadenze(TipologiaDocumento.NessunDocumento, 0, tipoInterrogazione, TipoAnagraficaOperativa.Nessuno, 0, idScadenza, idRigaScadenza, string.Empty);
+            return ReadScadenze(TipologiaDocumento.Nessuno, 0, tipoInterrogazione, TipoAnagraficaOperativa.Nessuno, 0, idScadenza, idRigaScadenza, string.Empty);
         }
 
         /// <summary>

@@ -254,27 +254,27 @@ namespace Pellarex.Scadenziario
 
             // Sales default to credit and purchases to debit. The two listed document types in
             // each family take the opposite section.
-            TipoSezioneContabile sezione = TipoSezioneContabile.Credito;
-            if (riga.Famiglia == TipoFamigliaDocumento.Vendita)
+            TipoSezioneContabile sezione = TipoSezioneContabile.Dare;
+            if (riga.Famiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (riga.TipoDocumento == TipologiaDocumento.RiparazioneNC || riga.TipoDocumento == TipologiaDocumento.ClientiChiusuraDAAcconto)
                 {
-                    sezione = TipoSezioneContabile.Debito;
+                    sezione = TipoSezioneContabile.Avere;
                 }
                 else
                 {
-                    sezione = TipoSezioneContabile.Credito;
+                    sezione = TipoSezioneContabile.Dare;
                 }
             }
             else
             {
                 if (riga.TipoDocumento == TipologiaDocumento.FornitoriNotaCreditoAutomatica || riga.TipoDocumento == TipologiaDocumento.FornitoriChiusuraDAAcconto)
                 {
-                    sezione = TipoSezioneContabile.Credito;
+                    sezione = TipoSezioneContabile.Dare;
                 }
                 else
                 {
-                    sezione = TipoSezioneContabile.Debito;
+                    sezione = TipoSezioneContabile.Avere;
                 }
             }
 
@@ -302,7 +302,7 @@ namespace Pellarex.Scadenziario
             // passed for both date arguments, so the registration-date fallback inside the check
             // never sees a different value.
             if (IsDocumentoSplitPaymment(riga.SezionaleSplitPayment, riga.Famiglia, riga.IdAnagrafica, riga.TipoAnagrafica, riga.DataDocumento, riga.DataDocumento, aziendaSplitPayment, dataInizioSplitPayment)
-                || (riga.Famiglia == TipoFamigliaDocumento.Acquisto && IsIntrastat(riga.IdAnagrafica)))
+                || (riga.Famiglia == TipoFamigliaDocumento.CicloPassivo && IsIntrastat(riga.IdAnagrafica)))
             {
                 result.Totale = riga.ImportoResiduo;
                 result.TotaleVB = riga.ImportoResiduoVB;
@@ -461,7 +461,7 @@ namespace Pellarex.Scadenziario
                 }
             }
 
-            if (famiglia == TipoFamigliaDocumento.Vendita)
+            if (famiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Sales documents ignore the company flag and the start date entirely.
                 return soggettoSplit && sezionaleSplit;

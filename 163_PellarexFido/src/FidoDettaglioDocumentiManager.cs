@@ -54,8 +54,8 @@ namespace Pellarex.Fido
 				else
 				if(	tipoDocumento ==  Pellarex.Enum.TipologiaDocumento.BollaUscita ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnatoria ||
-					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaImmediata ||
-					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaCreditoCliente ||
+					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa ||
+					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDebitoCliente
 					)
 				{

@@ -38,7 +38,7 @@ namespace Pellarex.Fido
                     {
                         messageType = MessageType.Error;
                     }
-                    if (tipoDocumento == TipologiaDocumento.Nota || tipoDocumento == TipologiaDocumento.NotaAccreditoFornitore)
+                    if (tipoDocumento == TipologiaDocumento.Nota || tipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                     {
                         numero = fidoCliente.TotaleImportoScoperto + precedenteTotaleDocumentoVB - totaleDocumentoVB - CalcolaTotaleRigheImportate(righe, fidoCliente, db);
                     }
@@ -84,7 +84,7 @@ namespace Pellarex.Fido
                     {
                         messageType = MessageType.Error;
                     }
-                    if (tipoDocumento == TipologiaDocumento.Nota || tipoDocumento == TipologiaDocumento.NotaAccreditoFornitore)
+                    if (tipoDocumento == TipologiaDocumento.Nota || tipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                     {
                         numero = fidoCliente.TotaleImportoScoperto + precedenteTotaleDocumentoVB - totaleDocumentoVB - CalcolaTotaleRigheImportate(righe, fidoCliente, db);
                     }

@@ -138,7 +138,7 @@ namespace Pellarex.Scadenziario {
             switch (tipoDocumento) {
                 case TipologiaDocumento.OffertaDiVendita:
                     return "Offerta di Vendita";
-                case TipologiaDocumento.OrdineVendita:
+                case TipologiaDocumento.OrdineDaCliente:
                     return "Ordine da Cliente";
                 case TipologiaDocumento.DDTEmesso:
                     return "Ddt Emesso";
@@ -148,15 +148,15 @@ namespace Pellarex.Scadenziario {
                     return "Nota di Credito Emessa";
                 case TipologiaDocumento.RicevutaFiscale:
                     return "Ricevuta Fiscale";
-                case TipologiaDocumento.FatturaProvv:
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
                     return "Fattura Emessa Provvisoria";
-                case TipologiaDocumento.NotaDiCreditoProvv:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
                     return "Nota di Credito Emessa Provvisoria";
-                case TipologiaDocumento.RicevutaFiscaleProvv:
+                case TipologiaDocumento.RicevutaFiscaleProvvisoria:
                     return "Ricevuta Fiscale Provvisoria";
-                case TipologiaDocumento.DdtEmessoFornitore:
+                case TipologiaDocumento.DDTEmessoAFornitore:
                     return "Ddt Emesso a Fornitore";
-                case TipologiaDocumento.OrdineAcquisto:
+                case TipologiaDocumento.OrdineAFornitore:
                     return "Ordine a Fornitore";
                 case TipologiaDocumento.DDTRicevuto:
                     return "Ddt Ricevuto";
@@ -164,9 +164,9 @@ namespace Pellarex.Scadenziario {
                     return "Fattura Ricevuta";
                 case TipologiaDocumento.NotaDiCreditoRicevuta:
                     return "Nota di Credito Ricevuta";
-                case TipologiaDocumento.FatturaDAcquistoProvv:
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
                     return "Fattura Ricevuta Provvisoria";
-                case TipologiaDocumento.NotaDiCreditoRicevutaProvv:
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     return "Nota di Credito Ricevuta Provvisoria";
                 case TipologiaDocumento.DDTRicevutoDaCliente:
                     return "Ddt Ricevuto da Cliente";
@@ -193,7 +193,7 @@ namespace Pellarex.Scadenziario {
 
             switch (tipoDocumento) {
                 // Returns empty even when a number and a date are given.
-                case TipologiaDocumento.NonDefinito:
+                case TipologiaDocumento.Nessuno:
                     return string.Empty;
                 // Accounting-document types show the causale code rather than a fixed description.
                 // For example, causale "FV" and number "12" give "FV n.12 del " followed by the
@@ -206,11 +206,11 @@ namespace Pellarex.Scadenziario {
                 case TipologiaDocumento.DocumentoAcquisto:
                 case TipologiaDocumento.DocumentoVendita:
                 case TipologiaDocumento.DocumentoContabile:
-                case TipologiaDocumento.FatturaProvv:
-                case TipologiaDocumento.NotaDiCreditoProvv:
-                case TipologiaDocumento.RicevutaFiscaleProvv:
-                case TipologiaDocumento.FatturaDAcquistoProvv:
-                case TipologiaDocumento.NotaDiCreditoRicevutaProvv:
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
                     annotazione.Append(CausaleContabile);
                     break;
                 default:

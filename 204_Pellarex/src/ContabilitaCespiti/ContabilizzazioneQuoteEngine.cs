@@ -834,7 +834,7 @@ namespace Pellarex.ContabilitaCespiti
         {
             PrimaNotaRigaContabileBase rigaContabile = (PrimaNotaRigaContabile)primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contabile;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceDivisa = CurrentUserContext.DivisaBase(UserContext.Current);
             rigaContabile.Fixing = 1;
             string commento;
@@ -973,7 +973,7 @@ namespace Pellarex.ContabilitaCespiti
             decimal importoMovimento = 0;
             // The sign is adjusted for the balance section, then multiplied by the cause's sign
             // taken as an integer.
-            importoMovimento = UtilityGestionale.AggiustaSegnoImporto(sezioneBilancio, quotaAmmortamento, quotaAmmortamento, TipoRegistro.IVAAcquisti, Segno.Dare, primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione);
+            importoMovimento = UtilityGestionale.AggiustaSegnoImporto(sezioneBilancio, quotaAmmortamento, quotaAmmortamento, TipoRegistro.Acquisti, Segno.Dare, primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione);
             if (primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
                 rigaMovimento.CostoVB = importoMovimento * (int)primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.Segno;
             else
@@ -1041,7 +1041,7 @@ namespace Pellarex.ContabilitaCespiti
             rigaMovimento.LinkIdRiga = idRiga;
             rigaMovimento.LinkIdRigaPrimaNota = idRiga;
             decimal importoMovimento = 0;
-            importoMovimento = UtilityGestionale.AggiustaSegnoImporto(sezioneBilancio, quotaAmmortamento, quotaAmmortamento, TipoRegistro.IVAAcquisti, Segno.Dare, primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione);
+            importoMovimento = UtilityGestionale.AggiustaSegnoImporto(sezioneBilancio, quotaAmmortamento, quotaAmmortamento, TipoRegistro.Acquisti, Segno.Dare, primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione);
             if (primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
                 rigaMovimento.CostoVB = importoMovimento * (int)primaNotaEntity.GetMovimentoAnaliticoCom().Testa.Segno;
             else
@@ -1195,11 +1195,11 @@ namespace Pellarex.ContabilitaCespiti
                 primaNotaEntity.Rettifica = true;
                 primaNotaEntity.Automatica = true;
                 primaNotaEntity.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Provvisoria;
-                protocollo = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaContabile, Entity.DataRegistrazione, TipoFamigliaDocumento.NonDefinito, TipoRegistro.IVAAcquisti, Entity.SezionaleContabile);
+                protocollo = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, TipoFamigliaDocumento.Nessuno, TipoRegistro.Acquisti, Entity.SezionaleContabile);
             }
             else
             {
-                protocollo = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaAmmortamento, Entity.DataRegistrazione, TipoFamigliaDocumento.NonDefinito, TipoRegistro.IVAAcquisti, Entity.SezionaleContabile);
+                protocollo = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaAmmortamento, Entity.DataRegistrazione, TipoFamigliaDocumento.Nessuno, TipoRegistro.Acquisti, Entity.SezionaleContabile);
             }
 
             //Analitica

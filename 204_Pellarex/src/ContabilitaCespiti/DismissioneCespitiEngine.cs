@@ -835,7 +835,7 @@ namespace Pellarex.ContabilitaCespiti
             primaNotaEntity.Commento = Entity.CommentoPrimaNota;
             primaNotaEntity.TotaleDocumento = importo;
             primaNotaEntity.TotaleDocumentoVB = importo;
-            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Enum.TipologiaDocumento.PrimaNota, Entity.DataRegistrazione, Enum.TipoFamigliaDocumento.ContabilitaGenerale, Enum.TipoRegistro.Chiuso, Entity.SezionaleContabile);
+            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Enum.TipologiaDocumento.PrimaNotaDefinitiva, Entity.DataRegistrazione, Enum.TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Chiuso, Entity.SezionaleContabile);
             primaNotaEntity.Protocollo = numerazione.UltimoNumero;
             primaNotaEntity.Riferimento = numerazione.Riferimento;
             primaNotaEntity.Impostazioni.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));
@@ -1003,7 +1003,7 @@ namespace Pellarex.ContabilitaCespiti
             var riga = primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow() as PrimaNotaRigaContabile;
             primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(riga);
 
-            riga.TipoRiga = TipoRigaPrimaNota.Contabile;
+            riga.TipoRiga = TipoRigaPrimaNota.Contropartita;
             riga.CodiceConto = codiceConto;
             riga.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, riga.CodiceConto, Enum.TipoAnagraficaOperativa.None, 0, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.DataRegistrazione));
             riga.CodiceDivisa = CurrentUserContext.DivisaBase(UserContext.Current);

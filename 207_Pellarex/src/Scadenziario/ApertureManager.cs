@@ -227,7 +227,7 @@ namespace Pellarex.Scadenziario
         {
             if (Entity.ParametriGenerazioneScadenze.IsDocumentoSPAttivo)
             {
-                if (Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscaleEmessa ||
+                if (Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscale ||
                     Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscaleRicevuta ||
                     Entity.ParametriGenerazioneScadenze.AccontoAbbuonoOmaggio)
                 {
@@ -245,7 +245,7 @@ namespace Pellarex.Scadenziario
             }
             else
             {
-                if (Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscaleEmessa ||
+                if (Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscale ||
                     Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscaleRicevuta)
                 {
                     return Math.Abs(Entity.RigheScadenze.Where(a => a.NumeroRata != 0).Sum(a => a.ImportoDare - a.ImportoAvere));
@@ -311,7 +311,7 @@ namespace Pellarex.Scadenziario
             // For receipts, rows numbered 0 are subtracted from the amount due, except for clients
             // with Irpef. A due amount of 1000 with a row 0 of 200 gives 800. Dare plus Avere is
             // used, since a row carries only one of the two.
-            if (Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscaleEmessa ||
+            if (Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscale ||
                     Entity.ParametriGenerazioneScadenze.DocumentoChiamante == TipologiaDocumento.RicevutaFiscaleRicevuta)
             {
                 if (Entity.ParametriGenerazioneScadenze.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && Entity.ParametriGenerazioneScadenze.ImportoIrpef != 0)
@@ -749,7 +749,7 @@ namespace Pellarex.Scadenziario
             {
                 // With a one-instalment-with-VAT condition and zero tax, one instalment fewer is
                 // expected. A 3-instalment condition then requires 2 rows with NumeroRata above 0.
-                if (Entity.CondizionePagamentoEDI.TipoGestioneIva == TipoGestioneIva.UnaRataConIva)
+                if (Entity.CondizionePagamentoEDI.TipoGestioneIva == TipoGestioneIva.SullaPrima)
                 {
                     if (Entity.ParametriGenerazioneScadenze.Imposta == 0)
                         rate_cond_pag--;

@@ -230,7 +230,7 @@ namespace Pellarex.Scadenziario
             // Prima Nota always shows provisional items; other documents follow the parameter. At
             // start, effetti are shown only for suppliers. Both flags must be set before
             // AggiornaGrigliaEstratto, which reads them.
-            mIncludiProvvisorie = Entity.Parametri.TipoDocumento == TipologiaDocumento.PrimaNota
+            mIncludiProvvisorie = Entity.Parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva
                 ? true
                 : Entity.Parametri.ConsideraProvvisorie;
             mIncludiEffetti = Entity.Parametri.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore;
@@ -352,13 +352,13 @@ namespace Pellarex.Scadenziario
                     if (mIncludiEffetti)
                     {
                         listaRigheEstratto = new ObservableList<RigaScadenza>(CloneList(Entity.RigheEstrattoCompleto
-                            .Where(a => a.TipoDocumento != TipologiaDocumento.PrimaNota)
+                            .Where(a => a.TipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva)
                             .ToList()));
                     }
                     else
                     {
                         listaRigheEstratto = new ObservableList<RigaScadenza>(CloneList(Entity.RigheEstrattoCompleto
-                            .Where(a => a.TipoDocumento != TipologiaDocumento.PrimaNota && !a.Effetto)
+                            .Where(a => a.TipoDocumento != TipologiaDocumento.PrimaNotaDefinitiva && !a.Effetto)
                             .ToList()));
                     }
 
