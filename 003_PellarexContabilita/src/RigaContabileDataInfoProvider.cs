@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
                 importaFileDA.Init(mItemName, this.mRigaContabileParamEntity.File, schemFile);
                 FileDaImportareResult fileImportato = null;
                 //Fill file
-                if (schemFile.TipoFile == TipoEstensioneFileImportazione.XLSX)
+                if (schemFile.TipoFile == TipoEstensioneFileImportazione.Xls)
                     fileImportato = importaFileDA.FillFileXLS<RigaPrimaNotaImportata>(TipologiaDocumento.Nessuno);
 
                 //Creo info righe lette

@@ -36,7 +36,7 @@ namespace Pellarex.Contabilita
         [DataParameter(Name = "PerCompetenza", Group = LocationParameters.Group)]
         public bool PerCompetenza
         {
-            get { return this.Ordinamento == TipoOrdinamento.Competenza; }
+            get { return this.Ordinamento == TipoOrdinamento.DataCompetenza; }
         }
 
         [DataMember]

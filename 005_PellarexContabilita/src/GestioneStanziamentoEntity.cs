@@ -86,25 +86,25 @@ namespace Pellarex.Contabilita
                     // STANDARD, and any value not listed below, requires no analytic code.
                     case TipoVisualizzazioneAnalitica.STANDARD:
                         break;
-                    case TipoVisualizzazioneAnalitica.CDC:
+                    case TipoVisualizzazioneAnalitica.SoloCdC:
                         if (string.IsNullOrEmpty(CodCdc))
                             messageList.Add(new MessageItem("Impostare il Centro di Costo", -1, nameof(CodCdc)));
                         break;
-                    case TipoVisualizzazioneAnalitica.CONTOANALITICO:
+                    case TipoVisualizzazioneAnalitica.SoloCA:
                         if (string.IsNullOrEmpty(CodContoAnalitico))
                             messageList.Add(new MessageItem("Impostare il Conto Analitico", -1, nameof(CodContoAnalitico)));
                         break;
-                    case TipoVisualizzazioneAnalitica.CONTOANALITICO_CDC:
+                    case TipoVisualizzazioneAnalitica.CdCPiuCA:
                         // In the combined modes, one message covers all required codes, so a
                         // single missing code and several missing codes produce the same error.
                         if (string.IsNullOrEmpty(CodContoAnalitico) || string.IsNullOrEmpty(CodCdc))
                             messageList.Add(new MessageItem("Conto Analitico e Centro di Costo Obbligatori", -1));
                         break;
-                    case TipoVisualizzazioneAnalitica.CDC_SOTTOCDC:
+                    case TipoVisualizzazioneAnalitica.CdCPiuSC:
                         if (string.IsNullOrEmpty(CodSottoCdc) || string.IsNullOrEmpty(CodCdc))
                             messageList.Add(new MessageItem("Centro e Sottocentro di Costo Obbligatori", -1));
                         break;
-                    case TipoVisualizzazioneAnalitica.CDC_SOTTOCDC_CONTOANALITICO:
+                    case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                         if (string.IsNullOrEmpty(CodSottoCdc) || string.IsNullOrEmpty(CodCdc) || string.IsNullOrEmpty(CodContoAnalitico))
                             messageList.Add(new MessageItem("Conto Analitico, Centro di Costo e Sottocentro di Costo Obbligatori", -1));
                         break;

@@ -792,7 +792,7 @@ namespace Pellarex.Contabilita
     /// </summary>
     public void ImpostaDate()
     {
-      if (Ordinamento == TipoOrdinamento.Registrazione)
+      if (Ordinamento == TipoOrdinamento.DataRegistrazione)
       {
         // Filled only when both ends are empty. A half-set range is left unchanged for OnIsValid
         // to report.

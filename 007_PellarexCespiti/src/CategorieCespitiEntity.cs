@@ -51,7 +51,7 @@ namespace Pellarex.Cespiti
         {
             // None counts as "not chosen", so a category never passes validation until a real
             // asset type is assigned.
-            if(TipoCespite == TipologiaCespite.None)
+            if(TipoCespite == TipologiaCespite.Nessuno)
             {
                 messageList.Add(new MessageItem("Impostare il Tipo Cespite", -1, "TipoCespite", MessageType.Error));
             }

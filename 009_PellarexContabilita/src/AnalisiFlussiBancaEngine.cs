@@ -275,87 +275,87 @@ namespace Pellarex.Contabilita
                   ScriviCella(ws, RIGA_SALDI_INIZ_BANCA, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EntrateConfermate:
+            case TipoScadenzaAnalisiFinanziaria.EntrateDaScadenzeDefinitive:
                ScriviCella(ws, ENTRATE_DEF, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EffettiDaEmettere:
+            case TipoScadenzaAnalisiFinanziaria.EntrateDaEffettiDaEmettere:
                ScriviCella(ws, ENTRATE_EFFETTI_DA_EMETTERE, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EffettiEmessi:
+            case TipoScadenzaAnalisiFinanziaria.EntrateDaEffettiEmessi:
                ScriviCella(ws, ENTRATE_EFFETTI_EMESSI, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EntrateProvvisorie:
+            case TipoScadenzaAnalisiFinanziaria.EntrateDaProvvisorie:
                ScriviCella(ws, ENTRATE_PROVV, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EntrateOrdini:
+            case TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniCliente:
                ScriviCella(ws, ENTRATE_ORDINI, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EntrateDDT:
+            case TipoScadenzaAnalisiFinanziaria.PrevisionaliDDtEmessi:
                ScriviCella(ws, ENTRATE_DDT, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.FattureEmesseNonRegistrate:
+            case TipoScadenzaAnalisiFinanziaria.FENonRegistrate:
                ScriviCella(ws, ENTRATE_FE_NON_REG, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.NoteEmesseNonRegistrate:
+            case TipoScadenzaAnalisiFinanziaria.NENonRegisrtate:
                ScriviCella(ws, ENTRATE_NE_NON_REG, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.RicevuteNonRegistrate:
+            case TipoScadenzaAnalisiFinanziaria.RICFNonRegistrate:
                ScriviCella(ws, ENTRATE_RIC_NON_REG, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EntrateExtraConfermate:
+            case TipoScadenzaAnalisiFinanziaria.EntrateExtraContabili:
                ScriviCella(ws, ENTRATE_EXTRACON, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.EntrateContiScadenzario:
+            case TipoScadenzaAnalisiFinanziaria.EntrateScadenzeContiPatrimoniali:
                ScriviCella(ws, ENTRATE_CONTI_SCADENZARIO, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.DistintaAnticipi:
+            case TipoScadenzaAnalisiFinanziaria.DistinteAnticipi:
                ScriviCella(ws, DISTINTE_ANTICIPI, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.ImportoAnticipato:
+            case TipoScadenzaAnalisiFinanziaria.ImportoAnticipatoDistinte:
                ScriviCella(ws, IMPORTO_ANTICIPATO, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.UsciteConfermate:
+            case TipoScadenzaAnalisiFinanziaria.UsciteDaScadenzeDefinitive:
                ScriviCella(ws, USCITE_DEF, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.UsciteProvvisorie:
+            case TipoScadenzaAnalisiFinanziaria.UsciteDaProvvisorie:
                ScriviCella(ws, USCITE_PROVV, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.UsciteOrdini:
+            case TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniFornitore:
                ScriviCella(ws, USCITE_ORDINI, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.UsciteDDT:
+            case TipoScadenzaAnalisiFinanziaria.PrevisionaliDDTRicevuti:
                ScriviCella(ws, USCITE_DDT, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.FattureRicevuteNonRegistrate:
+            case TipoScadenzaAnalisiFinanziaria.FRNonRegistrate:
                ScriviCella(ws, USCITE_FR_NON_REG, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.NoteRicevuteNonRegistrate:
+            case TipoScadenzaAnalisiFinanziaria.NRNonRegistrate:
                ScriviCella(ws, USCITE_NR_NON_REG, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.UsciteExtraConfermate:
+            case TipoScadenzaAnalisiFinanziaria.UsciteExtraContabili:
                ScriviCella(ws, USCITE_EXTRACON, riga.DataOperazione, riga.Importo, listaColonne);
                break;
 
-            case TipoScadenzaAnalisiFinanziaria.UsciteContiScadenzario:
+            case TipoScadenzaAnalisiFinanziaria.UsciteScadenzeContiPatrimoniali:
                ScriviCella(ws, USCITE_CONTI_SCADENZARIO, riga.DataOperazione, riga.Importo, listaColonne);
                break;
          }

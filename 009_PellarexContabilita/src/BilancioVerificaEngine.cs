@@ -28,7 +28,7 @@ namespace Pellarex.Contabilita
             this.Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             this.Entity.TipoConti = TipoBilancioConto.Generale;
             this.Entity.DataOraUtente = true;
-            this.Entity.Ordinamento = TipoOrdinamento.Competenza;
+            this.Entity.Ordinamento = TipoOrdinamento.DataCompetenza;
             this.Entity.LivelloDettaglio = (short)3;
 
             this.Entity.MaskConto = CurrentUserContext.MaskConto(UserContext.Current);
@@ -185,7 +185,7 @@ namespace Pellarex.Contabilita
 
             if (!DBHelper.IsNullDate(this.Entity.DataDal) && !DBHelper.IsNullDate(this.Entity.DataAl))
             {
-                if (Entity.Ordinamento == TipoOrdinamento.Competenza)
+                if (Entity.Ordinamento == TipoOrdinamento.DataCompetenza)
                 {
                     lTexts.Add(new TextItem("Competenza Dal: {0} Al: {1}", -1, this.Entity.DataDal.ToString(lFormats), this.Entity.DataAl.ToString(lFormats)));
                 }
@@ -376,7 +376,7 @@ namespace Pellarex.Contabilita
                 includiAperture = true;
             }
 
-            if (Entity.Ordinamento == TipoOrdinamento.Competenza)
+            if (Entity.Ordinamento == TipoOrdinamento.DataCompetenza)
             {
                 // Under competence ordering, a range that starts after the fiscal year's first
                 // day, or ends before it, includes openings. For example, a range starting on the

@@ -101,7 +101,7 @@ namespace Pellarex.Contabilita
                     {
                         switch (Entity.ParametriBDGEconomico.TipoVisualizzazioneAnalitica)
                         {
-                            case TipoVisualizzazioneAnalitica.Cdc:
+                            case TipoVisualizzazioneAnalitica.SoloCdC:
                                 if (string.IsNullOrEmpty(r.CodCdc))
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Impostare il Centro di Costo", -1, new string[] { r.CodConto, r.Descrizione }));
                                 break;

@@ -182,7 +182,7 @@ namespace Pellarex.Contabilita
            sqlUpdate.Append("WHERE IdDoc = @IdDocCollegato ");
 
            DataParameters sqlParams = new DataParameters();
-           sqlParams.Add(new DataParameter("@Pagato", DataType.Int, TipoSituazionePagamentoOrdini.Pagato));
+           sqlParams.Add(new DataParameter("@Pagato", DataType.Int, TipoSituazionePagamentoOrdini.PagatoAnticipato));
            sqlParams.Add(new DataParameter("@Dataincasso", DataType.Date, dataIncasso));  
            sqlParams.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocCollegato));
            db.ExecuteCommand(sqlUpdate.ToString(),sqlParams);

@@ -636,10 +636,10 @@ namespace Pellarex.Contabilita
 				{
 					switch (Entity.TipoRegistrazioniInfragruppo)
 					{
-						case TipoRegistrazioniInfragruppo.Infragruppo:
+						case TipoRegistrazioniInfragruppo.SoloInfragruppo:
 							sqlCommand.Append("AND Infragruppo = 1 ");
 							break;
-						case TipoRegistrazioniInfragruppo.NonInfragruppo:
+						case TipoRegistrazioniInfragruppo.NoInfragruppo:
 							sqlCommand.Append("AND Infragruppo = 0 ");
 							break;
 					}
@@ -681,10 +681,10 @@ namespace Pellarex.Contabilita
 				{
 					switch (Entity.TipoRegistrazioniInfragruppo)
 					{
-						case TipoRegistrazioniInfragruppo.Infragruppo:
+						case TipoRegistrazioniInfragruppo.SoloInfragruppo:
 							sqlCommand.Append("AND Infragruppo = 1 ");
 							break;
-						case TipoRegistrazioniInfragruppo.NonInfragruppo:
+						case TipoRegistrazioniInfragruppo.NoInfragruppo:
 							sqlCommand.Append("AND Infragruppo = 0 ");
 							break;
 					}

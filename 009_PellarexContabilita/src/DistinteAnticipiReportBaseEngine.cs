@@ -65,7 +65,7 @@ namespace Pellarex.Contabilita
                     selection.Add(new TextItem("Nessuno", -1));
                     break;
 
-                case Enum.TipoPresentazioneAnticipi.AllIncasso:
+                case Enum.TipoPresentazioneAnticipi.Incasso:
                     selection.Add(new TextItem("All'Incasso", -1));
                     break;
 

@@ -386,7 +386,7 @@ namespace Pellarex.Contabilita
             sql.Append("WHERE IdDoc = @IdDocCollegato ");
 
             DataParameters pp = new DataParameters();
-            pp.Add(new DataParameter("@InAttesa", DataType.Int, TipoSituazionePagamentoOrdini.InAttesa));
+            pp.Add(new DataParameter("@InAttesa", DataType.Int, TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato));
             pp.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocCollegato));
 
             db.ExecuteCommand(sql.ToString(), pp);

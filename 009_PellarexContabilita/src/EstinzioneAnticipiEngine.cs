@@ -107,7 +107,7 @@ namespace Pellarex.Contabilita
 
             // This is only a warning and does not stop the save. It fires for collection mandates
             // with a transitional account whose portfolio account generates open items.
-            if (bancaDitta.IsValid && bancaDitta.TipoPresentazione == TipoPresentazioneAnticipi.MandatoIncasso && bancaDitta.UsaContoTransitorio && bancaDitta.ContoPortafoglioGeneraScadenze)
+            if (bancaDitta.IsValid && bancaDitta.TipoPresentazione == TipoPresentazioneAnticipi.Incasso && bancaDitta.UsaContoTransitorio && bancaDitta.ContoPortafoglioGeneraScadenze)
             {
                 messageList.Add(new MessageItem("In caso di Mandato all'incasso con conto transitorio e conto portafoglio gestito a scadenze, le scadenze non potranno essere chiuse", -1, MessageType.Warning));
             }
@@ -176,7 +176,7 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@Partita", DataType.String, string.Empty));
             }
 
-            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.MandatoIncasso));
+            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.Incasso));
 
             StringBuilder sb = new StringBuilder();
 

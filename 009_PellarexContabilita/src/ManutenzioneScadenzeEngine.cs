@@ -391,7 +391,7 @@ namespace Pellarex.Contabilita
                 new DataParameter("DataDal", DataType.Date, Entity.DaDataScadenza),
                 new DataParameter("DataAl", DataType.Date, Entity.ADataScadenza),
                 new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica),
-                new DataParameter("TipoAnagrafica", DataType.Int, (short)(Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Vendite ? Enum.TipoAnagrafica.Cliente : (Enum.TipoAnagrafica)Entity.TipoControparte)),
+                new DataParameter("TipoAnagrafica", DataType.Int, (short)(Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Clienti ? Enum.TipoAnagrafica.Cliente : (Enum.TipoAnagrafica)Entity.TipoControparte)),
                 new DataParameter("DataDocFinoAl", DataType.Date, Entity.ADataDocumento),
                 new DataParameter("Partita", DataType.String, Entity.Partita),
                 new DataParameter("CodDivisa", DataType.String, Entity.Divisa),
@@ -595,7 +595,7 @@ namespace Pellarex.Contabilita
             }
 
             // For Acquisti with the licence on, rows whose state equals Autorizzata are left out.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Acquisti)
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Fornitori)
             {
                 pars.Add(new DataParameter("@soloAutorizzate", DataType.String, Enum.StatoAutorizzazioneScadenze.Autorizzata));
                 sql.Append("AND S.StatoAutorizzScad <> @soloAutorizzate ");

@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
                     }
                     else
                     {
-                        statoDistinta = TipoStatoDistinteIncassiPagamenti.Provvisoria;
+                        statoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria;
                     }
                 }
                 else if (numScadenzeInsoluteNoSosp > 0)
@@ -138,14 +138,14 @@ namespace Pellarex.Contabilita
                 }
                 else
                 {
-                    statoDistinta = TipoStatoDistinteIncassiPagamenti.Aperta;
+                    statoDistinta = TipoStatoDistinteIncassiPagamenti.Nuova;
                 }
             }
             else
             {
                 //le provvisorie non le devo passare in contabilità, quindi se sono presenti
                 //significa che la distina ha stato 'Provvisoria'
-                statoDistinta = numScadenze == numScadenzeGenerate ? TipoStatoDistinteIncassiPagamenti.Contabilizzata : TipoStatoDistinteIncassiPagamenti.Provvisoria;
+                statoDistinta = numScadenze == numScadenzeGenerate ? TipoStatoDistinteIncassiPagamenti.Contabilizzata : TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria;
             }
             // The status is added to the same collection only after the three counts have run.
             parameters.Add(new DataParameter("@statoDistinta", DataType.Int, statoDistinta));

@@ -69,7 +69,7 @@ namespace Pellarex.Contabilita
 
         private void SetValoriIniziali()
         {
-            Entity.TipoDocumento = TipoDocRiferimentiXML.Entrambe;
+            Entity.TipoDocumento = TipoDocRiferimentiXML.Tutti;
             Entity.TipoAnalisi = TipoAnalisiRiferimentiXML.Attiva;
             // The default document range runs from the first day of the previous month to the
             // application date. An application date in mid-month gives about six weeks.
@@ -109,7 +109,7 @@ namespace Pellarex.Contabilita
         private StringBuilder LeggiPassivo()
         {
             var tsql = new StringBuilder();
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Fattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Fattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 // With TipoDocSalvato 21, IdDocSalvato holds an IdPrimaNota, so the join is on
                 // IdPrimaNota and IdDoc is reported as 0. The sign of CC.SegnoIVA separates
@@ -159,11 +159,11 @@ namespace Pellarex.Contabilita
             }
             // UNION is appended only when every branch is built. With a single document type, one
             // SELECT is produced and needs no separator.
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 tsql.Append(" UNION ");
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.NotaCredito || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.NotaDiCredito || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 tsql.Append(@"SELECT 
                             NomeFile AS NomeFileXML,
@@ -210,7 +210,7 @@ namespace Pellarex.Contabilita
         private StringBuilder LeggiAttivo()
         {
             var tsql = new StringBuilder();
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Fattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Fattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 // The counterparty name comes from the history version whose validity range
                 // contains the registration date. Entries with no such version are left out. Both
@@ -237,11 +237,11 @@ namespace Pellarex.Contabilita
 							AND T.DataRegistrazione >= A.Datainizio AND T.DataRegistrazione <= A.DataFine ");
                 AggiungiFiltri(tsql);
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 tsql.Append(" UNION ");
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.NotaCredito || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.NotaDiCredito || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 // This matches the invoice branch, except that TipoDocumento 5 is required on both
                 // the document and the entry.
@@ -266,11 +266,11 @@ namespace Pellarex.Contabilita
 							AND T.DataRegistrazione >= A.Datainizio AND T.DataRegistrazione <= A.DataFine ");
                 AggiungiFiltri(tsql);
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 tsql.Append(" UNION ");
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Autofattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Autofattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 // T is the self-invoice entry and FR is the entry whose IdLink points to it. Only
                 // causals with TipoInvio 2 qualify here; the deferred branch below uses TipoInvio
@@ -300,11 +300,11 @@ namespace Pellarex.Contabilita
                 // T.IdAnagrafica.
                 AggiungiFiltriAutoFatture(tsql);
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 tsql.Append(" UNION ");
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.FatturaDifferita || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.FatturaDifferita || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 // Rows qualify either by the listed TipoDocumentoPA codes or by FR being reverse
                 // charge or intra. In both cases the causal must have TipoInvio 1.

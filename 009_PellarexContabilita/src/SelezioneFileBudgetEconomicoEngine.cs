@@ -82,7 +82,7 @@ namespace Pellarex.Contabilita
             ResultEntity result = new ResultEntity();
 
             // Every TipoOperazione other than EsportazioneXLS is treated as an import.
-            if (Entity.TipoOperazione == TipoOperazioneBudgetCdc.EsportazioneXLS)
+            if (Entity.TipoOperazione == TipoOperazioneBudgetCdc.Esportazione)
             {
                 result = EsportaBudget();
             }
@@ -136,26 +136,26 @@ namespace Pellarex.Contabilita
                     AddIntestazioneFornitore(ws, nrRiga, ref nrColonna);
                     AddIntestazioneMesi(ws, nrRiga, ref nrColonna);
                     break;
-                case TipoVisualizzazioneAnalitica.CdC:
+                case TipoVisualizzazioneAnalitica.SoloCdC:
                     AddIntestazioneCentroDiCosto(ws, nrRiga, ref nrColonna);
                     AddIntestazioneRettifiche(ws, nrRiga, ref nrColonna);
                     AddIntestazioneFornitore(ws, nrRiga, ref nrColonna);
                     AddIntestazioneMesi(ws, nrRiga, ref nrColonna);
                     break;
-                case TipoVisualizzazioneAnalitica.CA:
+                case TipoVisualizzazioneAnalitica.SoloCA:
                     AddIntestazioneContoAnalitico(ws, nrRiga, ref nrColonna);
                     AddIntestazioneRettifiche(ws, nrRiga, ref nrColonna);
                     AddIntestazioneFornitore(ws, nrRiga, ref nrColonna);
                     AddIntestazioneMesi(ws, nrRiga, ref nrColonna);
                     break;
-                case TipoVisualizzazioneAnalitica.CdCeCA:
+                case TipoVisualizzazioneAnalitica.CdCPiuCA:
                     AddIntestazioneContoAnalitico(ws, nrRiga, ref nrColonna);
                     AddIntestazioneCentroDiCosto(ws, nrRiga, ref nrColonna);
                     AddIntestazioneRettifiche(ws, nrRiga, ref nrColonna);
                     AddIntestazioneFornitore(ws, nrRiga, ref nrColonna);
                     AddIntestazioneMesi(ws, nrRiga, ref nrColonna);
                     break;
-                case TipoVisualizzazioneAnalitica.CdCeSC:
+                case TipoVisualizzazioneAnalitica.CdCPiuSC:
                     AddIntestazioneCentroDiCosto(ws, nrRiga, ref nrColonna);
                     AddIntestazioneSottocentroentroDiCosto(ws, nrRiga, ref nrColonna);
                     AddIntestazioneRettifiche(ws, nrRiga, ref nrColonna);
@@ -205,26 +205,26 @@ namespace Pellarex.Contabilita
                         SetFornitore(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetMesi(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         break;
-                    case TipoVisualizzazioneAnalitica.CdC:
+                    case TipoVisualizzazioneAnalitica.SoloCdC:
                         SetCentroDiCosto(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetRettifica(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetFornitore(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetMesi(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         break;
-                    case TipoVisualizzazioneAnalitica.CA:
+                    case TipoVisualizzazioneAnalitica.SoloCA:
                         SetContoAnalitico(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetRettifica(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetFornitore(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetMesi(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         break;
-                    case TipoVisualizzazioneAnalitica.CdCeCA:
+                    case TipoVisualizzazioneAnalitica.CdCPiuCA:
                         SetContoAnalitico(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetCentroDiCosto(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetRettifica(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetFornitore(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetMesi(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         break;
-                    case TipoVisualizzazioneAnalitica.CdCeSC:
+                    case TipoVisualizzazioneAnalitica.CdCPiuSC:
                         SetCentroDiCosto(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetSottocentroDiCosto(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetRettifica(ws, rigaCDCExp, nrRiga, ref nrColonna);
@@ -272,16 +272,16 @@ namespace Pellarex.Contabilita
                 case TipoVisualizzazioneAnalitica.Nessuno:
                     nomeSchema = "BudgetEcoNessuno";
                     break;
-                case TipoVisualizzazioneAnalitica.CdC:
+                case TipoVisualizzazioneAnalitica.SoloCdC:
                     nomeSchema = "BudgetEcoCdC";
                     break;
-                case TipoVisualizzazioneAnalitica.CA:
+                case TipoVisualizzazioneAnalitica.SoloCA:
                     nomeSchema = "BudgetEcoCA";
                     break;
-                case TipoVisualizzazioneAnalitica.CdCeCA:
+                case TipoVisualizzazioneAnalitica.CdCPiuCA:
                     nomeSchema = "BudgetEcoCdCCA";
                     break;
-                case TipoVisualizzazioneAnalitica.CdCeSC:
+                case TipoVisualizzazioneAnalitica.CdCPiuSC:
                     nomeSchema = "BudgetEcoCdCSC";
                     break;
                 case TipoVisualizzazioneAnalitica.Completo:

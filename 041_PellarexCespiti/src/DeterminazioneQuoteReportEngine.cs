@@ -305,7 +305,7 @@ namespace Pellarex.Cespiti
             {
                 items.Add(new TextItem(string.Format("Tipologia Ammortamento: {0}", Entity.TipoAmmtoSelezionato), -1));
             }
-            if (Entity.TipoCespite != TipologiaCespite.Vuoto)
+            if (Entity.TipoCespite != TipologiaCespite.Nessuno)
             {
                 items.Add(new TextItem(string.Format("Tipologia Cespiti: {0}", Entity.TipoCespite), -1));
             }

@@ -883,8 +883,8 @@ namespace Pellarex.Contabilita
             StringBuilder sbQuery = new StringBuilder();
             // DaDataUnAnnoPrima is used only by the PowerBI variant as the bank-validity cutoff
             // one year back.
-            DataParameters parameters = new DataParameters(new DataParameter("@EntrataScadenzeDefinitive", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrataScadenzeDefinitive),
-                                                           new DataParameter("@UscitaScadenzeDefinitive", DataType.Int, TipoScadenzaAnalisiFinanziaria.UscitaScadenzeDefinitive),
+            DataParameters parameters = new DataParameters(new DataParameter("@EntrataScadenzeDefinitive", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateDaScadenzeDefinitive),
+                                                           new DataParameter("@UscitaScadenzeDefinitive", DataType.Int, TipoScadenzaAnalisiFinanziaria.UsciteDaScadenzeDefinitive),
                                                            new DataParameter("@DaData", DataType.Date, daDataElaborazione),
                                                            new DataParameter("DaDataUnAnnoPrima", DataType.Date, daDataElaborazione.AddYears(-1)));
             if (includiDatiPowerBI)
@@ -953,8 +953,8 @@ namespace Pellarex.Contabilita
             else
             {
                 // These names are added to the shared parameter set only on this path.
-                parameters.Add(new DataParameter("@EffettiDaEmettere", DataType.Int, TipoScadenzaAnalisiFinanziaria.EffettiDaEmettere));
-                parameters.Add(new DataParameter("@EffettiEmessi", DataType.Int, TipoScadenzaAnalisiFinanziaria.EffettiEmessi));
+                parameters.Add(new DataParameter("@EffettiDaEmettere", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateDaEffettiDaEmettere));
+                parameters.Add(new DataParameter("@EffettiEmessi", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateDaEffettiEmessi));
 
                 // Only customer effects under TipoDocumento 21 due in the window; StatoEffetto 1
                 // marks them as issued.
@@ -983,8 +983,8 @@ namespace Pellarex.Contabilita
         private void AggiungiScadenzeProvvisorie(DataDB db, TempTable tabellaScadenze, TempTable tabellaAppoggio, DateTime daDataElaborazione)
         {
             StringBuilder sbQuery = new StringBuilder();
-            DataParameters parameters = new DataParameters(new DataParameter("@EntrataDaProvvisorie", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrataDaProvvisorie),
-                                                           new DataParameter("@UscitaDaProvvisorie", DataType.Int, TipoScadenzaAnalisiFinanziaria.UscitaDaProvvisorie),
+            DataParameters parameters = new DataParameters(new DataParameter("@EntrataDaProvvisorie", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateDaProvvisorie),
+                                                           new DataParameter("@UscitaDaProvvisorie", DataType.Int, TipoScadenzaAnalisiFinanziaria.UsciteDaProvvisorie),
                                                            new DataParameter("@DaData", DataType.Date, daDataElaborazione));
 
             // Provisional instalments have no date filter here; the window was applied when the
@@ -1053,8 +1053,8 @@ namespace Pellarex.Contabilita
         private void AggiungiScadenzeDistinteAnticipi(DataDB db, TempTable tabellaAppoggio, DataParameters parameters)
         {
             StringBuilder sbQuery = new StringBuilder();
-            parameters.Add(new DataParameter("@EntrateDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateDistinteAnticipi));
-            parameters.Add(new DataParameter("@ImportoAnticipatoDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.ImportoAnticipatoDistinteAnticipi));
+            parameters.Add(new DataParameter("@EntrateDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.DistinteAnticipi));
+            parameters.Add(new DataParameter("@ImportoAnticipatoDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.ImportoAnticipatoDistinte));
             // Only RiBa slips are read.
             parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.RiBa));
 

@@ -38,7 +38,7 @@ namespace Pellarex.Percipienti
 
       // After base.Read these defaults always replace the saved values: open installments, summary
       // print and no Partita filter.
-      Entity.TipologiaScadenze = TipoScadenze.RateAperte;
+      Entity.TipologiaScadenze = TipoScadenze.SoloAperte;
       Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
       Entity.Partita = string.Empty;
       // This company parameter decides whether provisional entries are included by default.
@@ -62,7 +62,7 @@ namespace Pellarex.Percipienti
         listaSelezioni.Add(new TextItem("Dettagliato"));
 
       // With all installments, the range line is added only when both dates are set.
-      if (Entity.TipologiaScadenze == TipoScadenze.RateAperte)
+      if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
         listaSelezioni.Add(new TextItem("Elaborazione per Rata, solo Rate Aperte. Situazione Al {0}", -1, Entity.RateAperteFinoAl.ToString(fi)));
       else
       {
@@ -98,7 +98,7 @@ namespace Pellarex.Percipienti
     {
       DataParameters parameters = base.GetFormulas();
 
-      parameters.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.RateAperte));
+      parameters.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.SoloAperte));
       parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
 
       return parameters;

@@ -475,7 +475,7 @@ namespace Pellarex.Contabilita
                 arg.CancelMessage = new MessageItem("Il conto non gestisce l'analitica");
                 return;
             }
-            if (Entity.ParametriBDGEconomico.TipoVisualizzazioneAnalitica == TipoVisualizzazioneAnalitica.NonGestita)
+            if (Entity.ParametriBDGEconomico.TipoVisualizzazioneAnalitica == TipoVisualizzazioneAnalitica.Nessuno)
             {
                 arg.CancelMessage = new MessageItem("Analitica non gestita per i Budget Economici");
                 return;
@@ -533,7 +533,7 @@ namespace Pellarex.Contabilita
             // display type set in the budget parameters. With NonGestita all three are hidden.
             switch (Entity.ParametriBDGEconomico.TipoVisualizzazioneAnalitica)
             {
-                case TipoVisualizzazioneAnalitica.NonGestita:
+                case TipoVisualizzazioneAnalitica.Nessuno:
                     RigheBudgetEconomico.HiddenColumns.Add("DescrizioneCdc");
                     RigheBudgetEconomico.HiddenColumns.Add("DescrizioneContoAnalitico");
                     RigheBudgetEconomico.HiddenColumns.Add("DescrizioneSottoCdc");

@@ -240,9 +240,9 @@ namespace Pellarex.Contabilita
 				entity.TipoAnalisi = ES.TipoAnalisiSituazione.GlobaleSoggetto;
 
 			if (!Entity.SoloScadenzeAperte)
-				entity.TipologiaScadenze = ES.TipoScadenze.TutteLeScadenze;
+				entity.TipologiaScadenze = ES.TipoScadenze.AncheChiuse;
 			else
-				entity.TipologiaScadenze = ES.TipoScadenze.SoloScadenzeAperte;
+				entity.TipologiaScadenze = ES.TipoScadenze.SoloAperte;
 
 			entity.TipoStampa = E.TipoStampaSinteticaDettagliata.Dettagliata;
 			entity.ConsideraEffetti = ES.ConsideraEffetti.Entrambi;
@@ -280,9 +280,9 @@ namespace Pellarex.Contabilita
 				entity.TipoAnalisi = ES.TipoAnalisiSituazione.GlobaleSoggetto;
 
 			if (!Entity.SoloScadenzeAperte)
-				entity.TipologiaScadenze = ES.TipoScadenze.TutteLeScadenze;
+				entity.TipologiaScadenze = ES.TipoScadenze.AncheChiuse;
 			else
-				entity.TipologiaScadenze = ES.TipoScadenze.SoloScadenzeAperte;
+				entity.TipologiaScadenze = ES.TipoScadenze.SoloAperte;
 
 			entity.TipoStampa = E.TipoStampaSinteticaDettagliata.Dettagliata;
 

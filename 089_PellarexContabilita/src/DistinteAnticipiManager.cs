@@ -482,7 +482,7 @@ namespace Pellarex.Contabilita
             {
                 case "ImportoAnticipato":
                     // The advanced amount is fixed on negative rows and on factoring slips.
-                    if (Riga.Segno == Segno.Negativo || Entity.TipoPresentazione == TipoPresentazioneAnticipi.Factoring)
+                    if (Riga.Segno == Segno.Negativo || Entity.TipoPresentazione == TipoPresentazioneAnticipi.CessioneCredito)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare l'importo anticipato", -1);
                     }

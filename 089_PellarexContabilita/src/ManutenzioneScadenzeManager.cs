@@ -181,7 +181,7 @@ namespace Pellarex.Contabilita
                 case "AssegnaChiusure":
                     // Offsetting works on one current row. It must exist, must not be an opening
                     // row and must have a nonzero instalment number.
-                    return current != null && (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate && current.TipoRata != TipoRata.RigaAperturaPartita) && (current.NumeroRata != 0);
+                    return current != null && (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate && current.TipoRata != TipoRata.Apertura) && (current.NumeroRata != 0);
 
                 case "ApriDocumento":
                     return Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate;
@@ -372,14 +372,14 @@ namespace Pellarex.Contabilita
             {
                 if (riga.IsSelected == TempTableColumnIsSelected.Selected)
                 {
-                    if (riga.TipoRata == TipoRata.RigaAperturaPartita)
+                    if (riga.TipoRata == TipoRata.Apertura)
                         Entity.CountSelezioneAperture++;
                     else
                         Entity.CountSelezione++;
                 }
                 else
                 {
-                    if (riga.TipoRata == TipoRata.RigaAperturaPartita)
+                    if (riga.TipoRata == TipoRata.Apertura)
                         Entity.CountSelezioneAperture--;
                     else
                         Entity.CountSelezione--;

@@ -2359,7 +2359,7 @@ namespace Pellarex.Contabilita
                                     {
                                         // A rate without its own type falls back to the type set
                                         // on the document property.
-                                        if (aliquota.TipoAliquotaFiscalitaAgevolata == TipoFiscalitaAgevolata.Non_Gestito)
+                                        if (aliquota.TipoAliquotaFiscalitaAgevolata == TipoFiscalitaAgevolata.NonPartecipa)
                                         {
                                             TipoFiscalitaAgevolata tipoFiscalta = AlbeTorCommon.GetProprietaDocumentoContabile(cz.AlbeTor,
                                                 Entity.Proprieta).TipoRigaAttivaEsclusa;
@@ -2372,7 +2372,7 @@ namespace Pellarex.Contabilita
                                     }
                                     else //uguali calcoli fisciali agevolati senza Esenti
                                     {
-                                        riga.TipoBlackList = TipoFiscalitaAgevolata.Non_Gestito;
+                                        riga.TipoBlackList = TipoFiscalitaAgevolata.NonPartecipa;
                                     }
                                 }
                             }

@@ -96,7 +96,7 @@ namespace Pellarex.Contabilita
                     // Changing the analysis type always resets the document type. With Fornitori,
                     // the sales and customer types become read-only.
                     Entity.TipoDocumento = TipoDocRiferimentiXML.Vuoto;
-                    if (Entity.TipoAnalisi == TipoAnalisiRiferimentiXML.Fornitori)
+                    if (Entity.TipoAnalisi == TipoAnalisiRiferimentiXML.Passiva)
                     {
                         TipoDoc.ReadonlyValues.Add((int)TipoDocRiferimentiXML.DocumentoVendita);
                         TipoDoc.ReadonlyValues.Add((int)TipoDocRiferimentiXML.DocumentoCliente);
@@ -218,7 +218,7 @@ namespace Pellarex.Contabilita
         {
             switch (Entity.TipoAnalisi)
             {
-                case TipoAnalisiRiferimentiXML.Fornitori:
+                case TipoAnalisiRiferimentiXML.Passiva:
                     Anagrafica.ViewName = "AnagraficaFornitori";
                     break;
 

@@ -437,7 +437,7 @@ namespace Pellarex.Contabilita
 			Ordinamento.IsReadOnly = Entity.Infrannuale;
 			if (Entity.Infrannuale)
 			{
-				Entity.Ordinamento = TipoOrdinamento.Competenza;
+				Entity.Ordinamento = TipoOrdinamento.DataCompetenza;
 				Entity.DataInizioEsercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataCompetenzaDal).DataInizio;
 				Entity.DataCompetenzaDal = Entity.DataInizioEsercizio;
 				Entity.DataCompetenzaAl = DateUtility.UltimoGiornoMese(Entity.DataCompetenzaAl);
@@ -489,7 +489,7 @@ namespace Pellarex.Contabilita
 			// every total.
 			if (Entity.SaldiScheda.IsValid)
 			{
-				if (Entity.Ordinamento == TipoOrdinamento.Competenza)
+				if (Entity.Ordinamento == TipoOrdinamento.DataCompetenza)
 				{
 					Entity.DarePrecedente = Entity.SaldiScheda.DareIniziale;
 					Entity.AverePrecedente = Entity.SaldiScheda.AvereIniziale;

@@ -63,7 +63,7 @@ namespace Pellarex.Percipienti
                 // With all installments the start date is cleared, leaving no lower bound.
                 // Otherwise an empty start date defaults to the first day of the application
                 // month; a date the user entered is kept. For example, 15 March gives 1 March.
-                if (Entity.TipologiaScadenze == TipoScadenze.TutteLeRate)
+                if (Entity.TipologiaScadenze == TipoScadenze.AncheChiuse)
                 {
                     Entity.RateAperteDal = DBHelper.NullDateValue;
                 }
@@ -105,7 +105,7 @@ namespace Pellarex.Percipienti
         {
             // Cleared on every call, so the list never keeps entries from an earlier choice.
             TipoStampa.ReadonlyValues.Clear();
-            if (Entity.TipologiaScadenze == TipoScadenze.TutteLeRate)
+            if (Entity.TipologiaScadenze == TipoScadenze.AncheChiuse)
             {
                 // With all installments, only the summary print is allowed. The value is forced to
                 // Sintetica so a previously chosen Dettagliata does not remain selected.

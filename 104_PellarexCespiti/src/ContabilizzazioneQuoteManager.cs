@@ -175,7 +175,7 @@ namespace Pellarex.Cespiti
             // for Costi and once for Tutti.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
         private void CentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {
@@ -183,7 +183,7 @@ namespace Pellarex.Cespiti
             // pattern.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
         private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {

@@ -65,7 +65,7 @@ namespace Pellarex.Scadenziari
             }
             else
             {
-                Entity.ConsideraEffetti = ConsideraEffetti.NonConsiderarli;
+                Entity.ConsideraEffetti = ConsideraEffetti.Mai;
                 Entity.ValutaRischio = false;
                 Entity.DataRischio = DBHelper.NullDateValue;
             }
@@ -210,7 +210,7 @@ namespace Pellarex.Scadenziari
             }
             else
             {
-                parametri.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NonConsiderarli));
+                parametri.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Mai));
             }
             parametri.Add(new DataParameter("ValutaRischio", DataType.Boolean, Entity.ValutaRischio));
             parametri.Add(new DataParameter("DataValutazioneRischio", DataType.Date, Entity.DataRischio));
@@ -237,7 +237,7 @@ namespace Pellarex.Scadenziari
         {
             switch(Entity.ConsideraEffetti)
             {
-                case ConsideraEffetti.NonConsiderarli:
+                case ConsideraEffetti.Mai:
                 case ConsideraEffetti.BuoniEInsoluti:
                 default:                    
                     return 0;

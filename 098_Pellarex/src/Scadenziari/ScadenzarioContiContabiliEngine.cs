@@ -65,7 +65,7 @@ namespace Pellarex.Scadenziari
 
 			FormatInfo format = CurrentUserContext.Data(UserContext.Current);
 
-			if (Entity.TipologiaScadenze == TipoScadenze.Aperte)
+			if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
 			{
 				list.Add(new TextItem("Solo Scadenze Aperte", -1));
 
@@ -159,7 +159,7 @@ namespace Pellarex.Scadenziari
 			DataParameters param = base.GetFormulas();
 
 			// SoloAperte is true only for Aperte; any other value means all due dates.
-			param.Add(new DataParameter("SoloAperte", DataType.Boolean, (Entity.TipologiaScadenze == TipoScadenze.Aperte)));
+			param.Add(new DataParameter("SoloAperte", DataType.Boolean, (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)));
 			param.Add(new DataParameter("NoSaldoProgressivo", DataType.Boolean, Entity.NoSaldoProgressivo));
 			param.Add(new DataParameter("Sintetica", DataType.Boolean, (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)));
 

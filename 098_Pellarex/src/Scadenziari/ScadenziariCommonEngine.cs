@@ -133,7 +133,7 @@ namespace Pellarex.Scadenziari
                 case ConsideraEffetti.Tutti:
                     statoEffetto = 0;
                     break;
-                case ConsideraEffetti.NoEffetti:
+                case ConsideraEffetti.Mai:
                     statoEffetto = 0;
                     break;
                 case ConsideraEffetti.SoloEffetti:

@@ -63,7 +63,7 @@ namespace Pellarex.Scadenziari
                 res.Add(new TextItem("Elaborazione per Rata", -1));
             }
 
-            if (Entity.TipologiaScadenze == TipoScadenze.AperteNonChiuse)
+            if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
             {
                 res.Add(new TextItem("Solo Scadenze Aperte", -1));
                 if (!Entity.RateAperteFinoAl.IsNullDate())
@@ -108,7 +108,7 @@ namespace Pellarex.Scadenziari
                 {
                     dati.Add(new DataParameter("NoRiepilogoEffetti", DataType.Boolean, true));
                 }
-                dati.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.AperteNonChiuse));
+                dati.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.SoloAperte));
                 dati.Add(new DataParameter("NoSaldoProgressivo", DataType.Boolean, Entity.NoSaldoProgressivo));
             }
 
@@ -162,7 +162,7 @@ namespace Pellarex.Scadenziari
 
             List<SubReportInfo> res = base.GetSubReportInfos();
 
-            if (Entity.TipologiaScadenze == TipoScadenze.AperteNonChiuse)
+            if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
             {
                 dictPar.Add(new DataParameter("SoloAperti", DataType.Boolean, true));
             }

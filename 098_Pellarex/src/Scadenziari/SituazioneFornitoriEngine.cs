@@ -62,7 +62,7 @@ namespace Pellarex.Scadenziari
 			// adds formulas.
 			if (DBHelper.IsNullDate(Entity.DataValutazioneImporti))
 			{
-				param.Add(new DataParameter("SoloAperte", DataType.Boolean, (Entity.TipologiaScadenze == TipoScadenze.Aperte)));
+				param.Add(new DataParameter("SoloAperte", DataType.Boolean, (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)));
 				param.Add(new DataParameter("NoSaldoProgressivo", DataType.Boolean, Entity.NoSaldoProgressivo));
 			}//if
 			return param;
@@ -92,7 +92,7 @@ namespace Pellarex.Scadenziari
 				list.Add(new TextItem("Elaborazione per Rata", -1));
 			}
 
-			if (Entity.TipologiaScadenze == TipoScadenze.Aperte)
+			if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
 			{
 				list.Add(new TextItem("Solo Scadenze Aperte", -1));
 

@@ -285,7 +285,7 @@ namespace Pellarex.ContabilitaCespiti
             {
                 messageList.Add(new MessageItem("Impostare nei Parametri Azienda Cespiti il Codice Conto relativo alla rilevazione delle Minusvalenze", -1, MessageType.Warning));
             }
-            if (righeDaDismettere.Any(r => r.TipoDifferenzaCivilistica == Enum.TipoRisultatoDismissione.Insussistenza) && string.IsNullOrWhiteSpace(Entity.ContoInsussistenze))
+            if (righeDaDismettere.Any(r => r.TipoDifferenzaCivilistica == Enum.TipoRisultatoDismissione.InsussistenzaPassiva) && string.IsNullOrWhiteSpace(Entity.ContoInsussistenze))
             {
                 messageList.Add(new MessageItem("Impostare nei Parametri Azienda Cespiti il Codice Conto relativo alla rilevazione delle Insussistenze Passive", -1, MessageType.Warning));
             }
@@ -582,7 +582,7 @@ namespace Pellarex.ContabilitaCespiti
                                 case Enum.TipoRisultatoDismissione.Minusvalenza:
                                     totaleMinus += riga.DifferenzaCivilistica;
                                     break;
-                                case Enum.TipoRisultatoDismissione.Insussistenza:
+                                case Enum.TipoRisultatoDismissione.InsussistenzaPassiva:
                                     totaleInsus += riga.DifferenzaCivilistica;
                                     break;
                                 default:
@@ -974,7 +974,7 @@ namespace Pellarex.ContabilitaCespiti
                         CreaRigaPrimaNota(primaNotaEntity, Entity.ContoMinusvalenze, (new TextItem("Minusvalenza {0}", -1, riga.CodCespite)).ToString(), riga.DifferenzaCivilistica, riga.DifferenzaCivilistica, 0, 0, Entity.ContoMinusvalenzeGeneraCdc, Entity.ContoMinusvalenzeGeneraCom, Entity.SezioneBilancioMinusvalenze, modelloRiparto, centroDiCosto, sottocentro, Entity.ContoANACdcMinusvalenze, commessa, sottocommessa, Entity.ContoANAComMinusvalenze);
                         result += riga.DifferenzaCivilistica;
                         break;
-                    case Enum.TipoRisultatoDismissione.Insussistenza:
+                    case Enum.TipoRisultatoDismissione.InsussistenzaPassiva:
                         CreaRigaPrimaNota(primaNotaEntity, Entity.ContoInsussistenze, (new TextItem("Insuss. Passiva {0}", -1, riga.CodCespite)).ToString(), riga.DifferenzaCivilistica, riga.DifferenzaCivilistica, 0, 0, Entity.ContoInsussistenzeGeneraCdc, Entity.ContoInsussistenzeGeneraCom, Entity.SezioneBilancioInsussistenze, modelloRiparto, centroDiCosto, sottocentro, Entity.ContoANACdcInsussistenze, commessa, sottocommessa, Entity.ContoANAComInsussistenze);
                         result += riga.DifferenzaCivilistica;
                         break;
@@ -1344,7 +1344,7 @@ namespace Pellarex.ContabilitaCespiti
                     case Enum.TipoRisultatoDismissione.Plusvalenza:
                         CreaRigaMovimentoCespite(movimentoCespiteEntity, riga.CodCespite, 0, riga.DifferenzaCivilistica, riga.DifferenzaCivilistica, "PLUS", (new TextItem("Plusvalenza")).ToString());
                         break;
-                    case Enum.TipoRisultatoDismissione.Insussistenza:
+                    case Enum.TipoRisultatoDismissione.InsussistenzaPassiva:
                         CreaRigaMovimentoCespite(movimentoCespiteEntity, riga.CodCespite, 0, riga.DifferenzaCivilistica, riga.DifferenzaCivilistica, "INSP", (new TextItem("Insussistenza Passiva")).ToString());
                         break;
                 }

@@ -269,7 +269,7 @@ namespace Pellarex.Scadenziari
                         }
                         else
                         {
-                            Entity.ConsideraEffetti = ConsideraEffetti.NonConsiderare;
+                            Entity.ConsideraEffetti = ConsideraEffetti.Mai;
                             Entity.ValutaRischio = false;
                             Entity.DataRischio = DBHelper.NullDateValue;
                         }
@@ -281,7 +281,7 @@ namespace Pellarex.Scadenziari
                     {
                         Entity.ValutaRischio = false;
                         Entity.DataRischio = DBHelper.NullDateValue;
-                        Entity.ConsideraEffetti = ConsideraEffetti.NonConsiderare;
+                        Entity.ConsideraEffetti = ConsideraEffetti.Mai;
 
 
                         this.Entity.TipoAnagrafica = TipoAnagraficaOperativa.Fornitori;

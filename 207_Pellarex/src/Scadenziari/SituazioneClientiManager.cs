@@ -190,7 +190,7 @@ namespace Pellarex.Scadenziari
                 case "TipologiaScadenze":
                     {
                         // Switching to open instalments moves the month defaults in ImpostaDate.
-                        if (this.Entity.TipologiaScadenze == TipoScadenze.Aperte)
+                        if (this.Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
                         {
                             ImpostaDate();
                         }
@@ -248,7 +248,7 @@ namespace Pellarex.Scadenziari
         {
             DateTime data = UserContext.Current.DataApplicazione;
 
-            if (this.Entity.TipologiaScadenze == TipoScadenze.Aperte)
+            if (this.Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
             {
                 if (this.Entity.RateAperteDal == DateUtility.PrimoGiornoMese(data.Month, data.Year))
                 {
@@ -296,9 +296,9 @@ namespace Pellarex.Scadenziari
                 // With a valuation date, the print shows open instalments in summary with no
                 // effects. The start is emptied, and both end dates equal the valuation date.
                 this.Entity.RateAperteDal = DBHelper.NullDateValue;
-                this.Entity.TipologiaScadenze = TipoScadenze.Aperte;
+                this.Entity.TipologiaScadenze = TipoScadenze.SoloAperte;
                 this.Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
-                this.Entity.ConsideraEffetti = ConsideraEffetti.None;
+                this.Entity.ConsideraEffetti = ConsideraEffetti.Mai;
                 this.Entity.RateChiuseAl = this.Entity.DataValutazioneImporti;
                 this.Entity.RateAperteFinoAl = this.Entity.DataValutazioneImporti;
             }

@@ -135,7 +135,7 @@ namespace Pellarex.Scadenziari
                     {
                         // Moving to open instalments narrows month-default ranges through
                         // ImpostaDate.
-                        if (this.Entity.TipologiaScadenze == TipoScadenze.Aperte)
+                        if (this.Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
                         {
                             ImpostaDate();
                         }
@@ -201,7 +201,7 @@ namespace Pellarex.Scadenziari
         {
             DateTime data = UserContext.Current.DataApplicazione;
 
-            if (this.Entity.TipologiaScadenze == TipoScadenze.Aperte)
+            if (this.Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
             {
                 if (this.Entity.RateAperteDal == DateUtility.PrimoGiornoMese(data.Month, data.Year))
                 {
@@ -249,7 +249,7 @@ namespace Pellarex.Scadenziari
                 // A valuation date forces open instalments in summary with the Ctab entry type.
                 // The start is emptied, and both end dates equal the valuation date.
                 this.Entity.RateAperteDal = DBHelper.NullDateValue;
-                this.Entity.TipologiaScadenze = TipoScadenze.Aperte;
+                this.Entity.TipologiaScadenze = TipoScadenze.SoloAperte;
                 this.Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
                 this.Entity.TipoPrimeNote = TipoPrimaNota.Ctab;
                 this.Entity.RateAperteFinoAl = this.Entity.DataValutazioneImporti;
