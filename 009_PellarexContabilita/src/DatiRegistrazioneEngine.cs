@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GetDatiPrimaNotaCollegata(DatiRegistrazioneParamEntity datiRegistrazionePE)
         {
-            var ContabilitaDL = CreateDataLayer<IContabilitaDataLayer>("ContabilitaDataLayer");
+            var ContabilitaDL = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
 
             DateTime dataReg = DBHelper.NullDateValue;
             DateTime dataCompetenza = DBHelper.NullDateValue;

@@ -215,7 +215,7 @@ namespace Pellarex.Contabilita
 
         private void AggiungiSaldoIniziale(DataDB db, DataParameters parameters)
         {
-            EsercizioEntity esercizioCorrente = this.AlbeTor.GetEsercizio();
+            Esercizio esercizioCorrente = this.AlbeTor.GetEsercizio();
             // When the processing start equals the start of the current fiscal year, the ledger
             // filter receives the following day instead of DaData itself.
             DateTime datacorrenteDa = esercizioCorrente.DataInizio == Entity.DaDataElaborazione ? Entity.DaDataElaborazione.AddDays(1) : Entity.DaDataElaborazione;

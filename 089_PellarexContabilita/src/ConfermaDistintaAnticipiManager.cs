@@ -56,14 +56,14 @@ namespace Pellarex.Contabilita
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
             // The browser offers only accounting reasons whose TipoRegIva is 0.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Int, Operator.Equals, 0));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Int, Operator.Equal, 0));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
             // The section browser is limited to the batch's fiscal year, so Entity must already be
             // loaded when the browser is opened.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", (string)null, DataType.Int, Operator.Equals, (int)Entity.CodiceEsercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", (string)null, DataType.Int, Operator.Equal, (int)Entity.CodiceEsercizio));
         }
 
         

@@ -49,13 +49,13 @@ namespace Pellarex.Contabilita
         private void CausaleRegAutomatica_BrowserFilter(BrowserFilterArg arg)
         {
             // Only accounting reasons with TipoRegIva 0 are offered.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Int, Operator.Equals, 0));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Int, Operator.Equal, 0));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
             // Sections are filtered by CodEsercizio, which follows the posting date.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", (string)null, DataType.Int, Operator.Equals, (int)Entity.CodEsercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", (string)null, DataType.Int, Operator.Equal, (int)Entity.CodEsercizio));
         }
 
 

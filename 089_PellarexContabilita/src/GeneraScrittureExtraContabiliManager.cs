@@ -125,7 +125,7 @@ namespace Pellarex.Contabilita
         private void BancaDitta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only company banks not excluded from cash flow are listed.
-            arg.Filters.Add(new DataParameter("NonConsiderareInCashFlow", "NonConsiderareInCashFlow", "STDBancheDitta", DataType.Boolean, Operator.Equals, (object)false));
+            arg.Filters.Add(new DataParameter("NonConsiderareInCashFlow", "NonConsiderareInCashFlow", "STDBancheDitta", DataType.Boolean, Operator.Equal, (object)false));
         }
 
         private void CodScritturaExtra_BrowserFilter(BrowserFilterArg arg)

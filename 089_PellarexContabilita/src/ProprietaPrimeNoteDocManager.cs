@@ -130,7 +130,7 @@ namespace Pellarex.Contabilita
         private void Causali_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals whose operation is Emissione can be chosen.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
+            arg.Filters.Add(new DataParameter(nameof(Tabelle.CausaliContabiliEntity.Operazione), nameof(Tabelle.CausaliContabiliEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
         {
             // nameof only yields the member name. The filter works on a column with this name in
             // the CausaliCespiti view.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.OpeDurataConcessioneIniz), nameof(ProprietaPrimeNoteEntity.OpeDurataConcessioneIniz), null, DataType.Int, EstroAF.Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter(nameof(Cespiti.CausaliCespitiEntity.OpeDurataConcessioneIniz), nameof(Cespiti.CausaliCespitiEntity.OpeDurataConcessioneIniz), null, DataType.Int, EstroAF.Operator.Equal, 1));
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CausaleContributoConcedente_BrowserFilter(BrowserFilterArg  arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.OpeContributoConcedenteIniz), nameof(ProprietaPrimeNoteEntity.OpeContributoConcedenteIniz), null, DataType.Int, EstroAF.Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter(nameof(Cespiti.CausaliCespitiEntity.OpeContributoConcedenteIniz), nameof(Cespiti.CausaliCespitiEntity.OpeContributoConcedenteIniz), null, DataType.Int, EstroAF.Operator.Equal, 1));
         }
 
         /// <summary>

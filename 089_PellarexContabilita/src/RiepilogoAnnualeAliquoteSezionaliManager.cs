@@ -35,8 +35,8 @@ namespace Pellarex.Contabilita
             // The register lookup only offers registers of the start date's year and of the chosen
             // register type. OnDataChanged clears the register when the two dates fall in
             // different years, so no register is kept across a multi-year range.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equals, Entity.DataDa.Year));
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equals, Entity.TipoRegIva));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataDa.Year));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, Entity.TipoRegIva));
         }
 
         protected override void OnDataLoaded()

@@ -64,8 +64,8 @@ namespace Pellarex.Contabilita
         private void SezionaleIva_BrowserFilter(BrowserFilterArg arg)
         {
             // The year comes from the end date.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Equals, Entity.DataA.Year));
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.Int, Operator.Equals, (int)Entity.TipoRegistroIva));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Equal, Entity.DataA.Year));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.Int, Operator.Equal, (int)Entity.TipoRegistroIva));
         }
     }//end of Task RiepilogoImmediateManager
 }

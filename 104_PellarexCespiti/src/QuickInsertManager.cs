@@ -18,7 +18,7 @@ namespace Pellarex.Cespiti
 				// The primary key serves as both the stored and the edit value.
 				return new QuickInsertResult() { PkValue = entity.PkValue , EditValue = entity.PkValue , LabelValue = entity.LabelValue };
 			}
-			throw new Exception( new TextItem( "Inserimento veloce per view {0} non gestito" , MessageNumbering.None , viewName ).Text );
+			throw new Exception( new TextItem( "Inserimento veloce per view {0} non gestito" , MessageItem.NULL_ID , viewName ).Text );
 		}
 	}
 }

@@ -192,7 +192,7 @@ namespace Pellarex.Cespiti
 						{
 							Entity.QuoteCivilistiche.NrGGEsercizio = ( short ) 366;
 							OnDataSlaveChanged_NrGGEsercizio( cambio );
-							ClientCommand.ShowUserMessage( new MessageItem( "Non è possibile specificare un valore civilistico che supera i 366 giorni dell'esercizio." , MessageNumbering.None ) );
+							ClientCommand.ShowUserMessage( new MessageItem( "Non è possibile specificare un valore civilistico che supera i 366 giorni dell'esercizio." , MessageItem.NULL_ID ) );
 						}
 
 					}
@@ -242,7 +242,7 @@ namespace Pellarex.Cespiti
 					{
 						if ( Entity.QuoteFiscali.QuotaAmmortamentoOrdinario > Entity.QuoteCivilistiche.QuotaAmmortamentoCivilistica )
 						{
-							if ( ClientCommand.ShowUserMessage( new TextItem( "L'ammortamento civilistico è inferiore a quello fiscale.\n La differenza non potrà essere detratta. Si vuole continuare?" , MessageNumbering.None ) , UserMessageButton.YesNo ) == UserMessageResult.No )
+							if ( ClientCommand.ShowUserMessage( new TextItem( "L'ammortamento civilistico è inferiore a quello fiscale.\n La differenza non potrà essere detratta. Si vuole continuare?" , MessageItem.NULL_ID ) , UserMessageButton.YesNo ) == UserMessageResult.No )
 								break;
 							Entity.Result = new QuoteAmmortamentoResult( Entity.QuoteFiscali , Entity.QuoteFinanziarie , Entity.QuoteCivilistiche , Entity.AmmortamentoDefinitivo );
 						}
