@@ -101,7 +101,7 @@ namespace Pellarex.Analitica
                 fattoreConversione,
                 TipologiaDocumento.OrdinePreventivo,
                 tipoArticolo,
-                (TipoPrezzoProdotto)(tipoArticolo == Pellarex.Enum.TipoArticolo.Merce || tipoArticolo == Pellarex.Enum.TipoArticolo.ProdottoFinito ? criterioValorizzazione : 0),
+                (TipoPrezzoProdotto)(tipoArticolo == Pellarex.Enum.TipoArticolo.Articolo || tipoArticolo == Pellarex.Enum.TipoArticolo.ProdottoFinito ? criterioValorizzazione : 0),
                 (TipoPrezzoLavorazione)(tipoArticolo == Pellarex.Enum.TipoArticolo.LavorazioneAcquisto || tipoArticolo == Pellarex.Enum.TipoArticolo.LavorazioneVendita ? criterioValorizzazione : 0),
                 idAnagraficaFornitore,
                 cambio,
@@ -131,7 +131,7 @@ namespace Pellarex.Analitica
                 fattoreConversione,
                 TipologiaDocumento.OrdinePreventivo,
                 tipoArticolo,
-                (TipoPrezzoProdotto)(tipoArticolo == Pellarex.Enum.TipoArticolo.Merce || tipoArticolo == Pellarex.Enum.TipoArticolo.ProdottoFinito ? criterioValorizzazione : 0),
+                (TipoPrezzoProdotto)(tipoArticolo == Pellarex.Enum.TipoArticolo.Articolo || tipoArticolo == Pellarex.Enum.TipoArticolo.ProdottoFinito ? criterioValorizzazione : 0),
                 (TipoPrezzoLavorazione)(tipoArticolo == Pellarex.Enum.TipoArticolo.LavorazioneAcquisto || tipoArticolo == Pellarex.Enum.TipoArticolo.LavorazioneVendita ? criterioValorizzazione : 0),
                 this.Entity.TipoAnagrafica,
                 this.Entity.IdAnagrafica,
@@ -292,7 +292,7 @@ namespace Pellarex.Analitica
                 string anagrafica = "STDAnagraficaClienti";
                 // CRM customers are filtered on their own table. Every other registry type uses
                 // the standard customer table.
-                if (Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.AnagraficaCRM)
+                if (Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.CRM)
                     anagrafica = "CRMAnagraficaClienti";
 
                 // This replaces any earlier where pattern. A customer is offered when its validity

@@ -94,7 +94,7 @@ namespace Pellarex.CRM
         {
             base.ReadFromTemplate(templateName);
             // Templates saved without a type default to activities, as in Read.
-            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.NonSpecificato)
+            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
             {
                 Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Attivita;
             }
@@ -110,7 +110,7 @@ namespace Pellarex.CRM
                     case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                         Entity.CodiceUnivoco = "F" + Entity.IdAnagrafica.ToString();
                         break;
-                    case TipoAnagraficaClienteFornitoreLeads.Leads:
+                    case TipoAnagraficaClienteFornitoreLeads.Lead:
                         Entity.CodiceUnivoco = "L" + Entity.IdAnagrafica.ToString();
                         break;
                     default:
@@ -289,7 +289,7 @@ namespace Pellarex.CRM
                     }
                     // The four date fields are copied when either a new start date or a period
                     // shift was requested, matching the two date branches in Simulazione.
-                    if (!DBHelper.IsNullDate(Entity.SpostaDataAttivita) || Entity.ModificaPeriodoAttivita != ReminderAttivita.NessunAllarme)
+                    if (!DBHelper.IsNullDate(Entity.SpostaDataAttivita) || Entity.ModificaPeriodoAttivita != ReminderAttivita.Nessuno)
                     {
                         attivitaEntity.StartDate = riga.StartDate;
                         attivitaEntity.StartHour = riga.StartHour;
@@ -470,7 +470,7 @@ namespace Pellarex.CRM
                         // March ends on 22 March.
                         riga.EndDate = riga.StartDate.AddDays((riga.EndDate - startDate).TotalDays);
                     }
-                    else if (Entity.ModificaPeriodoAttivita != ReminderAttivita.NessunAllarme)
+                    else if (Entity.ModificaPeriodoAttivita != ReminderAttivita.Nessuno)
                     {
                         switch (Entity.ModificaPeriodoAttivita)
                         {
@@ -550,7 +550,7 @@ namespace Pellarex.CRM
             DataParameters parameters = Entity.GetDataParameters(currentSate);
             // The procedure receives NonSpecificato in place of Attivita. Any other subject type
             // is passed as it is.
-            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Attivita ? TipoAnagraficaClienteFornitoreLeads.NonSpecificato : Entity.TipoAnagrafica)));
+            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Attivita ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica)));
             
             parameters.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
             
@@ -857,7 +857,7 @@ namespace Pellarex.CRM
 
             // A Modifica must set at least one value to change.
             if ( Entity.TipoOperazione == TipoOperazione.Modifica && Entity.IdNuovoStatoAttivita == 0 && DBHelper.IsNullDate(Entity.SpostaDataAttivita) 
-                && Entity.ModificaPeriodoAttivita == ReminderAttivita.NessunAllarme && Entity.NuovoScheduleID == 0 && Entity.NuovaLabelID == 0)
+                && Entity.ModificaPeriodoAttivita == ReminderAttivita.Nessuno && Entity.NuovoScheduleID == 0 && Entity.NuovaLabelID == 0)
             {
                 messageList.Add(new MessageItem("Impostare almeno un valore da modificare.", -1, MessageType.Error));
             }

@@ -12,7 +12,7 @@ namespace Pellarex.Vendite
     /// <summary>
     /// Print settings for customer orders.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FincatoOrdineDaClienteEntity : FincatoDocumentiVenditaEntity
     {
         #region Member Variables
@@ -65,7 +65,7 @@ namespace Pellarex.Vendite
                     statoChiusuraList.Add(StatoChiusuraDocumento.Chiuso);
                         break;
                     case StatoChiusuraDocumento.Chiuso:
-                        statoChiusuraList.Add(StatoChiusuraDocumento.Evaso);
+                        statoChiusuraList.Add(StatoChiusuraDocumento.Chiuso);
                         break ;
                 }
                 return statoChiusuraList.ToArray();

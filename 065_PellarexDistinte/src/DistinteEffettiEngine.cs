@@ -78,7 +78,7 @@ namespace Pellarex.Distinte
             Entity.RigheScadenzeMS = CreateTempTable1N<RigaScadenzaEffettiRaggruppata, RigaScadenzaEffettiDettagliata>("RigheScadenzeMS", GetSqlReadLetturaRaggruppate(),
                 dataParameters, GetSqlReadLetturaDettaglio(), dataParameters, new PropertyRelation("Ordinamento", "Ordinamento", DataType.String));
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
-            Entity.TipoPresentazione = TipoAccreditoEffetti.NonDefinito;
+            Entity.TipoPresentazione = TipoAccreditoEffetti.Nessuno;
             Entity.AbilitaGestioneDateValidita = AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
 
             return mBusinessEntity;
@@ -176,10 +176,10 @@ namespace Pellarex.Distinte
                 // whose opening item is marked paid.
                 commandBuilder.Append("DELETE Chiu FROM COGScadenze Chiu ");
                 commandBuilder.Append("INNER JOIN COGScadenze Ape ON Ape.IdScadenza = Chiu.LinkApertura AND Ape.NrRata = Chiu.RataApertura ");
-                commandBuilder.AppendFormat("WHERE Ape.StatoEffetto = {0} ", (short)StatoEffetto.Pagato);
+                commandBuilder.AppendFormat("WHERE Ape.StatoEffetto = {0} ", (short)StatoEffetto.Incassato);
                 commandBuilder.Append("AND Chiu.IdDistinta = @IdDistinta ");
                 commandBuilder.Append("AND Chiu.IdDoc = @IdDistinta ");
-                commandBuilder.AppendFormat("AND Chiu.StatoEffetto = {0}", (short)StatoEffetto.NonPagato);
+                commandBuilder.AppendFormat("AND Chiu.StatoEffetto = {0}", (short)StatoEffetto.Insoluto);
                 db.ExecuteCommand(commandBuilder.ToString(), dataParameter);
             }
 

@@ -391,15 +391,15 @@ namespace Pellarex.Contabilita
                 mListaOperazioni = bilancioVerificaEntity.TipiMovimenti.ToString();
             }
 
-            mTipoAnagrafica = TipoAnagraficaOperativa.NonSpecificato;
+            mTipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             mIdAnagrafica = 0;
 
             // TuttiEconomiciPatrimoniali turns on both account groups. Any other value turns on at
             // most one.
-            mEconomici = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.TuttiEconomiciPatrimoniali || 
-                bilancioVerificaEntity.TipoConti == TipoBilancioConto.Economici);
-            mPatrimoniali = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.Patrimoniali || 
-                bilancioVerificaEntity.TipoConti == TipoBilancioConto.TuttiEconomiciPatrimoniali);
+            mEconomici = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.Generale || 
+                bilancioVerificaEntity.TipoConti == TipoBilancioConto.Economico);
+            mPatrimoniali = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.Patrimoniale || 
+                bilancioVerificaEntity.TipoConti == TipoBilancioConto.Generale);
 
             mTipoBilancio = bilancioVerificaEntity.TipoBilancio;
             // SoloSaldiConti overrides the requested TipoBilancio.
@@ -461,7 +461,7 @@ namespace Pellarex.Contabilita
             mDivisa = string.Empty;
             mCausale = string.Empty;
             mListaOperazioni = string.Empty;
-            mTipoAnagrafica = TipoAnagraficaOperativa.NonSpecificato;
+            mTipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             mIdAnagrafica = 0;
             mEconomici = true;
             mPatrimoniali = true;
@@ -477,7 +477,7 @@ namespace Pellarex.Contabilita
             // Checked after SoloSaldiConti, so Contrapposto wins when both are true.
             if (libroInventariEntity.Contrapposto)
             {
-                mTipoBilancio = TipoBilancio.Contrapposto;
+                mTipoBilancio = TipoBilancio.BilancioVerificaContrapposto;
             }
 
             mIncludiAperture = includiAperture;

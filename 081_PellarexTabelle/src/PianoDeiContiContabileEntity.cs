@@ -560,7 +560,7 @@ namespace Pellarex.Tabelle
             VerificaTipoPadre(messageList, PianoDeiContiEDI.CodicePadre, PianoDeiContiEDI.TipoContoContabilePadre);
 
             // Unknown is the only rejected party type. Any other value passes.
-            if (TipoAnagrafica == TipoAnagraficaOperativa.Unknown)
+            if (TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 messageList.Add(new MessageItem("Il tipo di Anagrafica selezionato non è corretto", -1, "TipoAnagrafica"));
             }
@@ -570,7 +570,7 @@ namespace Pellarex.Tabelle
             if (LicenseHelper.IsEnabled(ModuliGestionali.G24))
             {
                 // A whitespace-only category counts as none.
-                if (CaratteristicheConto == CaratteristicheConto.Generale && !string.IsNullOrWhiteSpace(CategoriaCespite))
+                if (CaratteristicheConto == CaratteristicheConto.NonGestito && !string.IsNullOrWhiteSpace(CategoriaCespite))
                 {
                     messageList.Add(new MessageItem("Attenzione non è possibile indicare una categoria cespite in presenza di un conto di tipo Generale. Il conto deve essere di tipo Immobilizzazione.", -1));
                 }
@@ -629,7 +629,7 @@ namespace Pellarex.Tabelle
         public override void ApplicaDefaultNuovo()
         {
             base.ApplicaDefaultNuovo();
-            Natura = NaturaConto.Dare;
+            Natura = NaturaConto.Patrimoniale;
             SezioneBilancio = SezioneBilancio.Ambo;
             SoloContabile = true;
             MovimentaContabilita = true;
@@ -685,9 +685,9 @@ namespace Pellarex.Tabelle
             // The sign follows this account's own section, not the row's. Attivo gives Meno, and
             // every other section, including Ambo, gives Piu.
             if (SezioneBilancio == SezioneBilancio.Attivo)
-                riga.Segno = Segno.Meno;
+                riga.Segno = Segno.Negativo;
             else
-                riga.Segno = Segno.Piu;
+                riga.Segno = Segno.Positivo;
             // The row is numbered one past the line's highest number, for example MaxNrRiga 7
             // gives row 8.
             riga.NumeroRiga = (short)(riclassificazioneBilancioRiga.MaxNrRiga + 1);

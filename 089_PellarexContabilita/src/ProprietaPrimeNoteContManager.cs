@@ -1,6 +1,6 @@
+using System;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using System;
 
 namespace Pellarex.Contabilita
 {

@@ -1,6 +1,6 @@
+using System;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using System;
 
 namespace Pellarex.Contabilita
 {
@@ -130,7 +130,7 @@ namespace Pellarex.Contabilita
         private void Causali_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals whose operation is Emissione can be chosen.
-            arg.Filters.Add(new DataParameter(nameof(Tabelle.CausaliContabiliEntity.Operazione), nameof(Tabelle.CausaliContabiliEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
+            arg.Filters.Add(new DataParameter(nameof(Tabelle.CausaliContabiliEntity.Operazione), nameof(Tabelle.CausaliContabiliEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Normale));
         }
 
         /// <summary>

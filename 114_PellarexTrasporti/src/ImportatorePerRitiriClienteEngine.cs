@@ -188,7 +188,7 @@ namespace Pellarex.Trasporti
                         // families match. Read sets both families to Causale.
                         if (this.mFamiglia == this.mFamigliaSource)
                         {
-                            UtilityGestionale.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, lDataTables[2].Rows[0],1, this.mProprietaEscluse);
+                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, lDataTables[2].Rows[0],1, this.mProprietaEscluse);
                         }
 
                         List<RigaDettaglioMovimentazioneBase> dettaglioMovimentazione = new List<RigaDettaglioMovimentazioneBase>();
@@ -289,7 +289,7 @@ namespace Pellarex.Trasporti
             if ((this.mSource == TipologiaDocumento.DDTInterno && (this.mDestination == TipologiaDocumento.BollaUscitaInterna || this.mDestination == TipologiaDocumento.CaricoSuPostazioneInterna))
                 || (this.mSource == TipologiaDocumento.DDTEmesso && (this.mDestination == TipologiaDocumento.FatturaEmessa || this.mDestination == TipologiaDocumento.NDCliente)))
             {
-                lRigaDettaglioMovimentazioneEntity.FlagQtaDisponibile = Segno.Invariato;
+                lRigaDettaglioMovimentazioneEntity.FlagQtaDisponibile = Segno.Nessuno;
             }
             dettaglioMovimentazione.Add(lRigaDettaglioMovimentazioneEntity);
         }

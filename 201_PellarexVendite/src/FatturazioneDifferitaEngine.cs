@@ -310,7 +310,7 @@ namespace Pellarex.Vendite
 					((FatturaEmessaEntity)entityDestinazione).CodaDocumento.DatiVettore = ((CodaDocumentoVendita)codaSorgenteEntity).DatiVettore;
 				}
 
-				if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCommittente != TipoAnagraficaSchedaTrasporto.NonImpostato)
+				if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCommittente != TipoAnagraficaSchedaTrasporto.Nessuno)
 				{
 					((FatturaEmessaEntity)entityDestinazione).CodaDocumento.TipoCommittente = ((CodaDocumentoVendita)codaSorgenteEntity).TipoCommittente;
 				}
@@ -325,7 +325,7 @@ namespace Pellarex.Vendite
 					((FatturaEmessaEntity)entityDestinazione).CodaDocumento.DatiCommittente = ((CodaDocumentoVendita)codaSorgenteEntity).DatiCommittente;
 				}
 
-				if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCaricatore != TipoAnagraficaSchedaTrasporto.NonImpostato)
+				if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCaricatore != TipoAnagraficaSchedaTrasporto.Nessuno)
 				{
 					((FatturaEmessaEntity)entityDestinazione).CodaDocumento.TipoCaricatore = ((CodaDocumentoVendita)codaSorgenteEntity).TipoCaricatore;
 				}
@@ -340,7 +340,7 @@ namespace Pellarex.Vendite
 					((FatturaEmessaEntity)entityDestinazione).CodaDocumento.DatiCaricatore = ((CodaDocumentoVendita)codaSorgenteEntity).DatiCaricatore;
 				}
 
-				if (((CodaDocumentoVendita)codaSorgenteEntity).TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.NonImpostato)
+				if (((CodaDocumentoVendita)codaSorgenteEntity).TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.Nessuno)
 				{
 					((FatturaEmessaEntity)entityDestinazione).CodaDocumento.TipoProprietarioMerce = ((CodaDocumentoVendita)codaSorgenteEntity).TipoProprietarioMerce;
 				}
@@ -782,10 +782,10 @@ namespace Pellarex.Vendite
 				((DocumentoCommonEntity)testaSorgenteEntity).GetRigheDocumento<RigaDocumentoDDTEmesso>().Add(riga);
 				// Row numbers are 1-based positions in the result, the same for both objects built
 				// from this DataRow.
-				UtilityGestionale.FillEntityFromDataRow(riga, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(riga, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
 
 				RigaDocumentoFatturazioneDifferita righeFatturazioneDifferita = new RigaDocumentoFatturazioneDifferita();
-				UtilityGestionale.FillEntityFromDataRow(righeFatturazioneDifferita, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(righeFatturazioneDifferita, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
 
 				righeFatturazione.Add(righeFatturazioneDifferita);
 			}

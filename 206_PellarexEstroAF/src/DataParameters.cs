@@ -22,10 +22,24 @@ namespace Pellarex.EstroAF
     [DataContract]
     public class DataParameter
     {
+        #region "nomi dei gruppi"
+
         /// <summary>
-        /// Gruppo dei parametri che vanno alle formule del report.
+        /// Group of the parameters a report engine passes on as record selections (the SQL filter).
+        /// </summary>
+        public const string RecordSelectionsGroup = "RecordSelections";
+
+        /// <summary>
+        /// Group of the parameters a report engine passes on as report formulas.
         /// </summary>
         public const string FormulasGroup = "Formulas";
+
+        /// <summary>
+        /// Group of the parameters a report engine hands to its location builders.
+        /// </summary>
+        public const string LocationParametersGroup = "LocationParameters";
+
+        #endregion
 
         #region "constructors"
 

@@ -95,6 +95,8 @@ namespace Pellarex.EstroAF
         NotLike,
         [EnumMember]
         StartsWith,
+        [EnumMember]
+        NoOperator,
     }
 
     /// <summary>
@@ -307,10 +309,6 @@ namespace Pellarex.EstroAF
         Nothing,
         Release,
         Fix,
-        Con_Database_superiore,
-        Less,
-        Greater,
-        Invalid,
         NotUpgradable,
     }
 

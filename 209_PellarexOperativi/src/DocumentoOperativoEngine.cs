@@ -195,7 +195,7 @@ namespace Pellarex.Operativi {
 				dp.Add(new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
 				dp.Add(new DataParameter("DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
 
-				if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente || Entity.TipologiaControparte == TipoAnagraficaOperativa.ClienteCassa) {
+				if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente || Entity.TipologiaControparte == TipoAnagraficaOperativa.CassaCorrispettivi) {
 					tableAnagrafica = "STDAnagraficaClienti";
 				}
 				else if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore) {
@@ -240,7 +240,7 @@ namespace Pellarex.Operativi {
 		}
 
 		protected override void CheckUpdate(MessageList messageList) {
-			var time = UtilityGestionale.Logger.StartTime(null, this.mItemName);
+			var time = Logger.StartTime(null, this.mItemName);
 			base.CheckUpdate(messageList);
 			// Checks run only for new or modified documents; unchanged or deleted ones skip master
 			// and row validation.
@@ -251,13 +251,13 @@ namespace Pellarex.Operativi {
 					this.CheckUpdateSlaves(messageList);
 					break;
 			}
-			UtilityGestionale.Logger.StopTime(time);
+			Logger.StopTime(time);
 		}
 
 
 
 		protected override void PrepareUpdate() {
-			var time = UtilityGestionale.Logger.StartTime(null, this.mItemName);
+			var time = Logger.StartTime(null, this.mItemName);
 			base.PrepareUpdate();
 
 			switch (this.Entity.EntityState) {
@@ -458,7 +458,7 @@ namespace Pellarex.Operativi {
 					#endregion
 				break;
 			}
-			UtilityGestionale.Logger.StopTime(time);
+			Logger.StopTime(time);
 		}
 
 

@@ -331,14 +331,14 @@ namespace Pellarex.Operativi
           {
             // For a registry counterpart the business unit comes from the customer, not from the
             // line.
-            if (TipologiaControparte == TipoAnagraficaOperativa.Anagrafica)
+            if (TipologiaControparte == TipoAnagraficaOperativa.Nessuna)
               unitaBusiness = LineaBusinessDaCliente;
             else
               unitaBusiness = r.UnitaBusiness;
           }
           if (Impostazioni.ParametriAziendaAnaliticaEDI.GestisciLineaProdotto)
             lineaProdotto = r.LineaProdotto;
-          var tipoArticolo = TipoArticolo.Beni;
+          var tipoArticolo = TipoArticolo.Articolo;
           // Charge lines and descriptive lines map to their own article types. Everything else
           // counts as goods.
           if (r.TipoRiga == TipoRigaDocumento.Spese)
@@ -392,7 +392,7 @@ namespace Pellarex.Operativi
               string lp = null;
               if (Impostazioni.ParametriAziendaAnaliticaEDI.GestisciUnitaBusiness)
               {
-                if (TipologiaControparte == TipoAnagraficaOperativa.Anagrafica)
+                if (TipologiaControparte == TipoAnagraficaOperativa.Nessuna)
                   un = LineaBusinessDaCliente;
                 else
                   un = riga.UnitaBusiness;
