@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Refresh", Name = "DaDataScadenza")]
-        [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DaDataScadenza
         {
             get { return this.mDaDataScadenza; }

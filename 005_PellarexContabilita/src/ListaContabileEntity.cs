@@ -131,7 +131,7 @@ namespace Pellarex.Contabilita
         [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataCompetenzaContabile")]
-        [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataCompetenzaDa
         {
             get
@@ -152,7 +152,7 @@ namespace Pellarex.Contabilita
         [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataCompetenzaContabile")]
-        [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataCompetenzaA
         {
             get

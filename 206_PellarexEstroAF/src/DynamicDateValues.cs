@@ -52,6 +52,16 @@ namespace Pellarex.EstroAF
         /// Data di applicazione più un anno
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        TodayAddYear1 = 8
+        TodayAddYear1 = 8,
+        /// <summary>
+        /// Giorno precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Yesterday = 9,
+        /// <summary>
+        /// Data massima che il database può contenere
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 10
     }
 }

@@ -395,6 +395,10 @@ namespace Pellarex.EstroAF
                     return DataApplicazione;
                 case DynamicDateValues.TodayAddYear1:
                     return DataApplicazione.AddYears(1);
+                case DynamicDateValues.Yesterday:
+                    return DataApplicazione.AddDays(-1);
+                case DynamicDateValues.MaxDate:
+                    return System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
             }
             return DBHelper.NullDateValue;
         }

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using System;
-using static Pellarex.Gestionale.UtilityGestionale.UtilityDate;
 
 namespace Pellarex.Scadenziari
 {
