@@ -99,19 +99,19 @@ namespace Pellarex.Contabilita
 
             // Both bounds are inclusive and cover whole months, from the first day of PeriodoDa to
             // the last day of PeriodoA within Anno.
-            selections.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, DataCondition.EqualOrGreater, DateUtility.PrimoGiornoMese(Entity.PeriodoDa, (int)Entity.Anno)));
-            selections.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, DataCondition.EqualOrLess, DateUtility.UltimoGiornoMese(Entity.PeriodoA, (int)Entity.Anno)));
+            selections.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.GreatEqual, DateUtility.PrimoGiornoMese(Entity.PeriodoDa, (int)Entity.Anno)));
+            selections.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.LessEqual, DateUtility.UltimoGiornoMese(Entity.PeriodoA, (int)Entity.Anno)));
 
             // TuttiSezionali starts as true in Read, so the sezionale filter applies only after
             // the user turns it off.
             if (!Entity.TuttiSezionali)
             {
-                selections.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGPrimeNoteTeste", DataType.String, DataCondition.Equal, Entity.SezionaleIva));
+                selections.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGPrimeNoteTeste", DataType.String, Operator.Equal, Entity.SezionaleIva));
             }
             // Only sales-register entries count, and only those flagged to be excluded from the
             // margin register.
-            selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Vendite));
-            selections.Add(new DataParameter("EscludiRegIvaMargine", "EscludiRegIvaMargine", "COGPrimeNoteTeste", DataType.Boolean, DataCondition.Equal, true));
+            selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short)TipoRegistro.Vendite));
+            selections.Add(new DataParameter("EscludiRegIvaMargine", "EscludiRegIvaMargine", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, true));
 
 
             return selections;

@@ -51,32 +51,32 @@ namespace Pellarex.Contabilita
             // A null date leaves that side of the range open; both bounds are inclusive.
             if (!Entity.DataDistintaDa.IsNullDate())
             {
-                selections.Add(new DataParameter("DataDistintaDa", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, DataCondition.EqualOrGreater, Entity.DataDistintaDa));
+                selections.Add(new DataParameter("DataDistintaDa", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, Operator.GreatEqual, Entity.DataDistintaDa));
             }
             if (!Entity.DataDistintaA.IsNullDate())
             {
-                selections.Add(new DataParameter("DataDistintaA", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, DataCondition.EqualOrLess, Entity.DataDistintaA));
+                selections.Add(new DataParameter("DataDistintaA", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, Operator.LessEqual, Entity.DataDistintaA));
             }
 
             if (!Entity.DataPresentazioneDa.IsNullDate())
             {
-                selections.Add(new DataParameter("DataPresentazioneDa", "DataPresentazione", "COGDistinteAnticipiTeste", DataType.Date, DataCondition.EqualOrGreater, Entity.DataPresentazioneDa));
+                selections.Add(new DataParameter("DataPresentazioneDa", "DataPresentazione", "COGDistinteAnticipiTeste", DataType.Date, Operator.GreatEqual, Entity.DataPresentazioneDa));
             }
             if (!Entity.DataPresentazioneA.IsNullDate())
             {
-                selections.Add(new DataParameter("DataPresentazioneA", "DataPresentazione", "COGDistinteAnticipiTeste", DataType.Date, DataCondition.EqualOrLess, Entity.DataPresentazioneA));
+                selections.Add(new DataParameter("DataPresentazioneA", "DataPresentazione", "COGDistinteAnticipiTeste", DataType.Date, Operator.LessEqual, Entity.DataPresentazioneA));
             }
 
             // The Tutti state adds no filter, so slips in every state are listed.
             if (Entity.StatoDistinta != StatoDistinteAnticipi.Tutti)
             {
-                selections.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, Entity.StatoDistinta));
+                selections.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, Entity.StatoDistinta));
             }
 
             // Bank 0 means any bank.
             if (Entity.BancaPresentazione != 0)
             {
-                selections.Add(new DataParameter("BancaPresentazione", "IdBancaDitta", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, Entity.BancaPresentazione));
+                selections.Add(new DataParameter("BancaPresentazione", "IdBancaDitta", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, Entity.BancaPresentazione));
             }
 
             // Any presentation type other than SBF or RIBA adds no filter, so both types are
@@ -84,11 +84,11 @@ namespace Pellarex.Contabilita
             switch (Entity.TipoPresentazione)
             {
                 case TipoPresentazioneAnticipi.SBF:
-                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, TipoPresentazioneAnticipi.SBF));
+                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, TipoPresentazioneAnticipi.SBF));
                     break;
 
                 case TipoPresentazioneAnticipi.RIBA:
-                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, TipoPresentazioneAnticipi.RIBA));
+                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, TipoPresentazioneAnticipi.RIBA));
                     break;
             }
 
@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
             // When the helper returns no numbers, no number filter is added.
             if (quotedNumeroDistinta.Count > 0)
             {
-                selections.Add(new DataParameter("NumeroDistinta", "NumeroDistinta", "COGDistinteAnticipiTeste", DataType.String, DataCondition.In, quotedNumeroDistinta));
+                selections.Add(new DataParameter("NumeroDistinta", "NumeroDistinta", "COGDistinteAnticipiTeste", DataType.String, Operator.In, quotedNumeroDistinta));
             }
 
             return selections;

@@ -77,7 +77,7 @@ namespace Pellarex.Contabilita
             StringBuilder sql = new StringBuilder();
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Updated));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Modified));
 
             sql.AppendFormat(@"UPDATE S 
                             SET DataScadenza = {0}.DataScadenza, TipoRata = {0}.TipoRata, LinkApertura = {0}.LinkApertura, RataApertura = {0}.RataApertura
@@ -252,7 +252,7 @@ namespace Pellarex.Contabilita
         private void SalvaRateNuove()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Inserted));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Added));
 
             StringBuilder sql = new StringBuilder();
 
@@ -276,7 +276,7 @@ namespace Pellarex.Contabilita
         private void SalvaRateModificate()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Updated));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Modified));
 
             StringBuilder sql = new StringBuilder();
 
@@ -310,7 +310,7 @@ namespace Pellarex.Contabilita
         private void EliminaRate()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Deleted));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Deleted));
 
             StringBuilder sql = new StringBuilder();
 
@@ -350,8 +350,8 @@ namespace Pellarex.Contabilita
         private void AlzaFlagScadenzeManuali()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnStateAdd", DataType.Int, ColumnState.Inserted));
-            pars.Add(new DataParameter("ColumnStateDel", DataType.Int, ColumnState.Deleted));
+            pars.Add(new DataParameter("ColumnStateAdd", DataType.Int, TempTableColumnState.Added));
+            pars.Add(new DataParameter("ColumnStateDel", DataType.Int, TempTableColumnState.Deleted));
 
             StringBuilder sql = new StringBuilder();
 

@@ -149,22 +149,22 @@ namespace Pellarex.Contabilita
 
             // The date range is applied to COGRegistrazioniMargineGlobale, while the sezionale and
             // register type are applied to COGPrimeNoteTeste.
-            selections.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", "COGRegistrazioniMargineGlobale", DataType.Date, DataCondition.EqualOrGreater, DateUtility.PrimoGiornoMese(Entity.PeriodoDa, (int)Entity.Anno)));
-            selections.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", "COGRegistrazioniMargineGlobale", DataType.Date, DataCondition.EqualOrLess, DateUtility.UltimoGiornoMese(Entity.PeriodoA, (int)Entity.Anno)));
+            selections.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", "COGRegistrazioniMargineGlobale", DataType.Date, Operator.GreatEqual, DateUtility.PrimoGiornoMese(Entity.PeriodoDa, (int)Entity.Anno)));
+            selections.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", "COGRegistrazioniMargineGlobale", DataType.Date, Operator.LessEqual, DateUtility.UltimoGiornoMese(Entity.PeriodoA, (int)Entity.Anno)));
 
             if (!Entity.TuttiSezionali)
             {
-                selections.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGPrimeNoteTeste", DataType.String, DataCondition.Equal, Entity.SezionaleIva));
+                selections.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGPrimeNoteTeste", DataType.String, Operator.Equal, Entity.SezionaleIva));
             }
             // The margin register type is mapped to the plain Acquisti or Vendite kind stored on
             // the prime note.
             if (Entity.TipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleAcq)
             {
-                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Acquisti));
+                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short)TipoRegistro.Acquisti));
             }
             else
             {
-                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Vendite));
+                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short)TipoRegistro.Vendite));
             }
 
             return selections;
@@ -218,9 +218,9 @@ namespace Pellarex.Contabilita
 
             DataParameters subReportSelections = new DataParameters();
             // The summary covers Anno and the period range computed in GetRecordSelections.
-            subReportSelections.Add(new DataParameter("Anno", "Anno", "COGIvaMargineGlobale", DataType.Int, DataCondition.Equal, Entity.Anno));
-            subReportSelections.Add(new DataParameter("PeriodoDa", "Periodo", "COGIvaMargineGlobale", DataType.Int, DataCondition.EqualOrGreater, Entity.PeriodoDa));
-            subReportSelections.Add(new DataParameter("PeriodoA", "Periodo", "COGIvaMargineGlobale", DataType.Int, DataCondition.EqualOrLess, Entity.PeriodoA));
+            subReportSelections.Add(new DataParameter("Anno", "Anno", "COGIvaMargineGlobale", DataType.Int, Operator.Equal, Entity.Anno));
+            subReportSelections.Add(new DataParameter("PeriodoDa", "Periodo", "COGIvaMargineGlobale", DataType.Int, Operator.GreatEqual, Entity.PeriodoDa));
+            subReportSelections.Add(new DataParameter("PeriodoA", "Periodo", "COGIvaMargineGlobale", DataType.Int, Operator.LessEqual, Entity.PeriodoA));
             returnSubs.Add(new SubReportInfo
                                {
                                    Name = "RiepilogoIvaMargineGlobale",

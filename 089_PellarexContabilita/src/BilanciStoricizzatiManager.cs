@@ -65,8 +65,8 @@ namespace Pellarex.Contabilita
         {
             // Archived balance sheets can only be edited here. New rows cannot be inserted or
             // duplicated.
-            if (action == Pellarex.EstroAF.ActionCommand.Insert ||
-                action == Pellarex.EstroAF.ActionCommand.Duplicate)
+            if (action == ActionCommand.Insert ||
+                action == ActionCommand.Duplicate)
                 return false;
 
             return base.OnAllowAction(action);

@@ -233,7 +233,7 @@ namespace Pellarex.Contabilita
 			// subject is analysed.
 			if (!string.IsNullOrEmpty(rigaApertura.Partita))
 			{
-				entity.TipoAnalisi = ES.TipoAnalisiSituazione.PerPartita;
+				entity.TipoAnalisi = ES.TipoAnalisiSituazione.Partite;
 				entity.Partita = rigaApertura.Partita;
 			}
 			else
@@ -273,7 +273,7 @@ namespace Pellarex.Contabilita
 
 			if (!string.IsNullOrEmpty(rigaApertura.Partita))
 			{
-				entity.TipoAnalisi = ES.TipoAnalisiSituazione.PerPartita;
+				entity.TipoAnalisi = ES.TipoAnalisiSituazione.Partite;
 				entity.Partita = rigaApertura.Partita;
 			}
 			else

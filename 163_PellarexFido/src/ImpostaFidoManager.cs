@@ -32,13 +32,13 @@ namespace Pellarex.Fido
 			base.OnInit();
 			mServerCommand							= CreateCommand<ActionViewCommand>();
 
-			IdAnagrafica.ViewName					= EstroAF.ItemName.AnagraficaClienti;
+			IdAnagrafica.ViewName					= ItemName.AnagraficaClienti;
 			IdAnagrafica.BrowserStart				= Common.UIUtility.BrowserStartAnagrafiche;
 			IdAnagrafica.BrowserFilter				= IdAnagrafica_BrowserFilter;
 
 			GrigliaFido.UserSelect					= GrigliaFido_UserSelect;
 			
-			Categoria.ViewName						= EstroAF.ItemName.CategorieClienti;
+			Categoria.ViewName						= ItemName.CategorieClienti;
 		}
 
 		protected override void OnAction(string action)
@@ -147,12 +147,12 @@ namespace Pellarex.Fido
 
 		private void MostraAnagraficaClienteSelezionato(int idAnagrafica)
 		{
-			ClientCommand.ShowCard(EstroAF.ItemName.AnagraficaClienti, idAnagrafica);
+			ClientCommand.ShowCard(ItemName.AnagraficaClienti, idAnagrafica);
 		}
 
 		private void MostraFidoClienteSelezionato(int idAnagrafica)
 		{
-			ClientCommand.ShowCard(EstroAF.ItemName.FidoClienti, idAnagrafica);
+			ClientCommand.ShowCard(ItemName.FidoClienti, idAnagrafica);
 		}
 
 		private void GrigliaFido_UserSelect(UserSelectArg arg)

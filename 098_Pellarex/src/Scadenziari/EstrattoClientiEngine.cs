@@ -42,7 +42,7 @@ namespace Pellarex.Scadenziari
         {
             List<TextItem> localSelections = base.GetHeaderSelection();
            
-            if (Entity.TipoAnalisi == TipoAnalisiSituazione.SituazioneAlleScadenzePerPartita)
+            if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partite)
             {
                 localSelections.Add(new TextItem("Elaborazione per Partita", -1));
                 localSelections.Add(new TextItem("Situazione Al {0}", -1, Entity.RateAperteFinoAl.ToString(mFormatoData)));

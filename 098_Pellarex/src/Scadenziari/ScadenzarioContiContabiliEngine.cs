@@ -93,7 +93,7 @@ namespace Pellarex.Scadenziari
 			}
 
 			//tipo analisi
-			if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partita)
+			if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partite)
 			{
 				list.Add(new TextItem("Elaborazione per Partita", -1));
 			}

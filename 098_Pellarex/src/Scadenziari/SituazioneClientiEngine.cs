@@ -54,7 +54,7 @@ namespace Pellarex.Scadenziari
 
             FormatInfo datiFormato = CurrentUserContext.Data(UserContext.Current);
 
-            if (Entity.TipoAnalisi == TipoAnalisiSituazione.PerPartite)
+            if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partite)
             {
                 res.Add(new TextItem("Elaborazione per Partita", -1));
             }
@@ -116,7 +116,7 @@ namespace Pellarex.Scadenziari
             // or by partita.
             if (!Entity.DataValutazioneImporti.IsNullDate())
             {
-                if (Entity.TipoAnalisi == TipoAnalisiSituazione.PerDataScadenza)
+                if (Entity.TipoAnalisi == TipoAnalisiSituazione.Rate)
                 {
                     dati.Add(new DataParameter("ordinamento", DataType.Boolean, "{_RPTTMPEstratto.DataScadenza}"));
                 }

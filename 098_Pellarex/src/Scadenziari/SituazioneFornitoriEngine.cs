@@ -83,7 +83,7 @@ namespace Pellarex.Scadenziari
 			FormatInfo format = CurrentUserContext.Data(UserContext.Current);
 
 			//tipo analisi
-			if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partita)
+			if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partite)
 			{
 				list.Add(new TextItem("Elaborazione per Partita", -1));
 			}

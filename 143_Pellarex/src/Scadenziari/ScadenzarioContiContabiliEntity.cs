@@ -44,7 +44,7 @@ namespace Pellarex.Scadenziari
             {
                 // Only PerScadenza selects the per-deadline layout; every other TipoAnalisi value,
                 // including any new one, gets the partita layout.
-                if (TipoAnalisi == TipoAnalisiSituazione.PerScadenza)
+                if (TipoAnalisi == TipoAnalisiSituazione.Rate)
                 {
                     this.ReportSources.SelectedItem = this.ReportSources["ScadenzarioContiContabili"];
                     // Returning here stops the partita assignment below from overwriting the
