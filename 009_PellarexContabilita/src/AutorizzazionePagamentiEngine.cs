@@ -282,10 +282,10 @@ namespace Pellarex.Contabilita
             sql.Append("; WITH CTE_Chiusure AS( ");
             sql.Append("SELECT LinkApertura, RataApertura, ImportoChiusura = ABS(SUM(ImportoDare) - SUM(ImportoAvere)), ImportoChiusuraVB = ABS(SUM(ImportoDareVB) - SUM(ImportoAvereVB)) ");
             sql.Append("FROM COGScadenze AS Chiusure ");
-            sql.AppendFormat("WHERE Chiusure.TipoDocumento = {0} ", (short)EnumTipoDocumento.PagamentoFornitore);
+            sql.AppendFormat("WHERE Chiusure.TipoDocumento = {0} ", (short)TipologiaDocumento.PrimaNotaDefinitiva);
             // Provisional payments count as settlements only when ConsideraProvvisorie is set,
             // matching the filter on openings.
-            if (Entity.ConsideraProvvisorie) { sql.AppendFormat("OR Chiusure.TipoDocumento = {0} ", (short)EnumTipoDocumento.PagamentoFornitoreProvvisorio); }
+            if (Entity.ConsideraProvvisorie) { sql.AppendFormat("OR Chiusure.TipoDocumento = {0} ", (short)TipologiaDocumento.PrimaNotaProvvisoria); }
             sql.Append("GROUP BY LinkApertura, RataApertura ) ");
         }
 
@@ -335,9 +335,9 @@ namespace Pellarex.Contabilita
             sql.AppendFormat("AND Aperture.TipoAnagrafica = {0} ", (short)TipoAnagrafica.Fornitore);
             if (Entity.ConsideraProvvisorie) 
             { 
-                sql.AppendFormat("AND (Aperture.TipoDocumento = {0} OR Aperture.TipoDocumento = {1}) ", (short)EnumTipoDocumento.PagamentoFornitore, (short)EnumTipoDocumento.PagamentoFornitoreProvvisorio);
+                sql.AppendFormat("AND (Aperture.TipoDocumento = {0} OR Aperture.TipoDocumento = {1}) ", (short)TipologiaDocumento.PrimaNotaDefinitiva, (short)TipologiaDocumento.PrimaNotaProvvisoria);
             }
-            else { sql.AppendFormat("AND Aperture.TipoDocumento = {0} ", (short)EnumTipoDocumento.PagamentoFornitore); }
+            else { sql.AppendFormat("AND Aperture.TipoDocumento = {0} ", (short)TipologiaDocumento.PrimaNotaDefinitiva); }
             
             sql.Append("AND Aperture.TipoRata = 0 ");
             // A zero supplier or batch parameter disables that filter.

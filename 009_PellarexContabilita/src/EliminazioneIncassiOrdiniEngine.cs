@@ -122,7 +122,7 @@ namespace Pellarex.Contabilita
         private void ControllaSelezionati(MessageList messages)
         {
             DataDB db = DataDBFactory.DBCreate();
-            string sql = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1}", Entity.Incassi.Master.TableName, (int)SelectYesNoNull.No);
+            string sql = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1}", Entity.Incassi.Master.TableName, (int)TempTableColumnIsSelected.Unselected);
 
             int result = (int)db.ExecuteScalar(sql, (DataParameters)null);
             if (result == 0)
@@ -498,7 +498,7 @@ namespace Pellarex.Contabilita
             sql.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             sql.AppendFormat("FROM {0} M ", Entity.Incassi.Master.TableName);
             sql.AppendFormat("INNER JOIN {0} S ON  M.IdDoc = S.IdDoc ", Entity.Incassi.Slave.TableName);
-            sql.AppendFormat("WHERE M.IsSelected <> {0} ", (int)SelectYesNoNull.No);
+            sql.AppendFormat("WHERE M.IsSelected <> {0} ", (int)TempTableColumnIsSelected.Unselected);
 
             TempTable daEliminare = CreateTempTable<RigaTemporaneoDefinitiveDaEliminare>("DaEliminare", sql.ToString());
             List<RigaTemporaneoDefinitiveDaEliminare> test = db.ExecuteRead<List<RigaTemporaneoDefinitiveDaEliminare>>("SELECT * FROM " + daEliminare.TableName);

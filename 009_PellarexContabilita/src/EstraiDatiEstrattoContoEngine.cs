@@ -348,7 +348,7 @@ namespace Pellarex.Contabilita
                             SELECT B.IdBanca, TipoRapporto, B.IdBancaPrincipale
                             FROM STDBancheDitta B
                             WHERE TipoRapporto NOT IN({1},{2}) AND B.IdBancaPrincipale = 0
-                        END", (int)TipoRapportoBanca.RapportoDiCC, (int)TipoRapportoBanca.NonApplicabile, (int)TipoRapportoBanca.RapportoDiCC);
+                        END", (int)TipoRapporto.ContoCorrente, (int)TipoRapporto.Nessuno, (int)TipoRapporto.ContoCorrente);
             db.ExecuteRead(dtb, strSql);
 
             Entity.WarningBanchePrincipali = dtb.Rows.Count > 0 ? true : false;

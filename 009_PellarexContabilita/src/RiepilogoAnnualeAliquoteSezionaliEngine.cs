@@ -65,7 +65,7 @@ namespace Pellarex.Contabilita
             // A value outside these four cases adds no register line to the header.
             switch (this.Entity.TipoRegIva)
             {
-                case RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.TuttiIRegistri:
+                case RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.Tutti:
                     selection.Add(new TextItem("Tutti i Registri", -1));
                     break;
                 case RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.Acquisti:
@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
             }
 
             // TuttiIRegistri adds no filter, so every register type is included.
-            if (this.Entity.TipoRegIva != RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.TuttiIRegistri)
+            if (this.Entity.TipoRegIva != RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.Tutti)
             {
                 dp.Add("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.Int, Operator.NoOperator, this.Entity.TipoRegIva);
             }

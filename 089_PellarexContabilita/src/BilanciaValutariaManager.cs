@@ -227,20 +227,20 @@ namespace Pellarex.Contabilita
             ScadenzeConti.HiddenColumns.Clear();
             if (Entity.TipoElaborazione == Enum.TipologiaElaborazioneBilanciaValutaria.Previsionale)
             {
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.CodEsercizio));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.CodConto));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.CodEsercizio));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.CodConto));
             }
             else
             {
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.IdScadenza));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.DataScadenza));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.Partita));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.NumeroRata));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.DareAperturaVB));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.AvereAperturaVB));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.CodContoAnagrafico));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.RagioneSociale));
-                ScadenzeConti.HiddenColumns.Add(nameof(ScadenziarioContiView.DataDoc));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.IdScadenza));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.DataScadenza));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.Partita));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.NumeroRata));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.DareAperturaVB));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.AvereAperturaVB));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.CodContoAnagrafico));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.RagioneSociale));
+                ScadenzeConti.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeContidaControvalutare.DataDoc));
             }
         }
 

@@ -77,7 +77,7 @@ namespace Pellarex.Contabilita
                     }
                     break;
                 case "TipoRegIva":
-                    if (Entity.TipoRegIva == RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.Entrambi)
+                    if (Entity.TipoRegIva == RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.Tutti)
                     {
                         Sezionale.IsReadOnly = true;
                     }

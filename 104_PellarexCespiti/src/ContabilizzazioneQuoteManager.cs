@@ -102,15 +102,15 @@ namespace Pellarex.Cespiti
 
         private void CausaliCespiti_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamento", nameof(ViewCausaliCespiti.OpeQuotaAmmortamento), null, DataType.Int, Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamento", nameof(CausaliCespitiEntity.OpeQuotaAmmortamento), null, DataType.Int, Operator.Equal, 1));
         }
         private void CausaliCespitiFinanziari_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamentoFinanziario", nameof(ViewCausaliCespiti.OpeQuotaAmmortamentoFinanziario), null, DataType.Int, Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamentoFinanziario", nameof(CausaliCespitiEntity.OpeQuotaAmmortamentoFinanziario), null, DataType.Int, Operator.Equal, 1));
         }
         private void CausaleQuotaPersa_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("OpeQuotaPersaPost2003", nameof(ViewCausaliCespiti.OpeQuotaPersaPost2003), null, DataType.Int, Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter("OpeQuotaPersaPost2003", nameof(CausaliCespitiEntity.OpeQuotaPersaPost2003), null, DataType.Int, Operator.Equal, 1));
         }
 
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
@@ -135,14 +135,14 @@ namespace Pellarex.Cespiti
         }
         private void Esercizio_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", nameof(ViewEsercizi.AmmortamentoEffettuato), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
-            arg.Filters.Add(new DataParameter("EsercizioChiuso", nameof(ViewEsercizi.EsercizioChiuso), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
+            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", nameof(Common.Esercizio.AmmortamentoEffettuato), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
+            arg.Filters.Add(new DataParameter("EsercizioChiuso", nameof(Common.Esercizio.EsercizioChiuso), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
             // Temporary years are offered only for interim postings. A full-year posting is
             // limited to non-temporary years, and both modes require a year not yet depreciated
             // and not closed.
             if (Entity.Infrannuali == false)
             {
-                arg.Filters.Add(new DataParameter("EsercizioTemporaneo", nameof(ViewEsercizi.EsercizioTemporaneo), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
+                arg.Filters.Add(new DataParameter("EsercizioTemporaneo", nameof(Common.Esercizio.EsercizioTemporaneo), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
             }
         }
 
@@ -377,10 +377,10 @@ namespace Pellarex.Cespiti
             {
                 // Fiscal and statutory residuals, year day count and lost quota are hidden in
                 // interim mode.
-                RigheSimulazione.HiddenColumns.Add(nameof(QuoteAmmortamentoRetEntity.ResiduoFiscale));
-                RigheSimulazione.HiddenColumns.Add(nameof(QuoteAmmortamentoRetEntity.ResiduoCivilistico));
-                RigheSimulazione.HiddenColumns.Add(nameof(QuoteAmmortamentoRetEntity.NumeroGiorniEsercizio));
-                RigheSimulazione.HiddenColumns.Add(nameof(QuoteAmmortamentoRetEntity.QuotaPersa));
+                RigheSimulazione.HiddenColumns.Add(nameof(RigaQuoteContabilizzazione.ResiduoFiscale));
+                RigheSimulazione.HiddenColumns.Add(nameof(RigaQuoteContabilizzazione.ResiduoCivilistico));
+                RigheSimulazione.HiddenColumns.Add(nameof(RigaQuoteContabilizzazione.NumeroGiorniEsercizio));
+                RigheSimulazione.HiddenColumns.Add(nameof(RigaQuoteContabilizzazione.QuotaPersa));
             }
         }
 
