@@ -43,9 +43,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mMessaggio != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("Messaggio");
+					this.RaiseNotifyPropertyChanging("Messaggio");
 					mMessaggio = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("Messaggio");
+					this.RaiseNotifyPropertyChanged("Messaggio");
 				}
 			}
 		}
@@ -66,9 +66,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mTipoErrore != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("TipoErrore");
+					this.RaiseNotifyPropertyChanging("TipoErrore");
 					mTipoErrore = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("TipoErrore");
+					this.RaiseNotifyPropertyChanged("TipoErrore");
 				}
 			}
 		}

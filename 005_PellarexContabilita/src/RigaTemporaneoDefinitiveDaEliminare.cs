@@ -30,9 +30,9 @@ namespace Pellarex.Contabilita
 				// property name, so renaming the property means renaming it here too.
 				if (mCausaleContabile != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("CausaleContabile");
+					this.RaiseNotifyPropertyChanging("CausaleContabile");
 					mCausaleContabile = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("CausaleContabile");
+					this.RaiseNotifyPropertyChanged("CausaleContabile");
 				}
 			}
 		}
@@ -54,9 +54,9 @@ namespace Pellarex.Contabilita
 				// a different Kind raises no event and keeps the old Kind.
 				if (mDataRegistrazione != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataRegistrazione");
+					this.RaiseNotifyPropertyChanging("DataRegistrazione");
 					mDataRegistrazione = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataRegistrazione");
+					this.RaiseNotifyPropertyChanged("DataRegistrazione");
 				}
 			}
 		}
@@ -73,9 +73,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mRagioneSociale != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("RagioneSociale");
+					this.RaiseNotifyPropertyChanging("RagioneSociale");
 					mRagioneSociale = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("RagioneSociale");
+					this.RaiseNotifyPropertyChanged("RagioneSociale");
 				}
 			}
 		}
@@ -97,9 +97,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mNumeroDocumentoOrdine != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("NumeroDocumentoOrdine");
+					this.RaiseNotifyPropertyChanging("NumeroDocumentoOrdine");
 					mNumeroDocumentoOrdine = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("NumeroDocumentoOrdine");
+					this.RaiseNotifyPropertyChanged("NumeroDocumentoOrdine");
 				}
 			}
 		}
@@ -116,9 +116,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mDataDocumento != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataDocumento");
+					this.RaiseNotifyPropertyChanging("DataDocumento");
 					mDataDocumento = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataDocumento");
+					this.RaiseNotifyPropertyChanged("DataDocumento");
 				}
 			}
 		}
@@ -135,9 +135,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mDataCompOrdine != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataCompOrdine");
+					this.RaiseNotifyPropertyChanging("DataCompOrdine");
 					mDataCompOrdine = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataCompOrdine");
+					this.RaiseNotifyPropertyChanged("DataCompOrdine");
 				}
 			}
 		}
@@ -154,9 +154,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mDataDocOrdine != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataDocOrdine");
+					this.RaiseNotifyPropertyChanging("DataDocOrdine");
 					mDataDocOrdine = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataDocOrdine");
+					this.RaiseNotifyPropertyChanged("DataDocOrdine");
 				}
 			}
 		}
@@ -173,9 +173,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mDataRegOrdine != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataRegOrdine");
+					this.RaiseNotifyPropertyChanging("DataRegOrdine");
 					mDataRegOrdine = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataRegOrdine");
+					this.RaiseNotifyPropertyChanged("DataRegOrdine");
 				}
 			}
 		}
@@ -192,9 +192,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mRiferimento != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("Riferimento");
+					this.RaiseNotifyPropertyChanging("Riferimento");
 					mRiferimento = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("Riferimento");
+					this.RaiseNotifyPropertyChanged("Riferimento");
 				}
 			}
 		}
@@ -215,9 +215,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mTotDocumentoVB != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("TotDocumentoVB");
+					this.RaiseNotifyPropertyChanging("TotDocumentoVB");
 					mTotDocumentoVB = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("TotDocumentoVB");
+					this.RaiseNotifyPropertyChanged("TotDocumentoVB");
 				}
 			}
 		}
@@ -237,9 +237,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mIdDoc != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("IdDoc");
+					this.RaiseNotifyPropertyChanging("IdDoc");
 					mIdDoc = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("IdDoc");
+					this.RaiseNotifyPropertyChanged("IdDoc");
 				}
 			}
 		}
@@ -256,9 +256,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mIdPrimaNota != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("IdPrimaNota");
+					this.RaiseNotifyPropertyChanging("IdPrimaNota");
 					mIdPrimaNota = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("IdPrimaNota");
+					this.RaiseNotifyPropertyChanged("IdPrimaNota");
 				}
 			}
 		}
@@ -275,9 +275,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mCodDivisa != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("CodDivisa");
+					this.RaiseNotifyPropertyChanging("CodDivisa");
 					mCodDivisa = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("CodDivisa");
+					this.RaiseNotifyPropertyChanged("CodDivisa");
 				}
 			}
 		}
@@ -294,9 +294,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mCommento != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("Commento");
+					this.RaiseNotifyPropertyChanging("Commento");
 					mCommento = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("Commento");
+					this.RaiseNotifyPropertyChanged("Commento");
 				}
 			}
 		}

@@ -26,9 +26,9 @@ namespace Pellarex.Contabilita
 				// notified.
 				if (mDataRegistrazione != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataRegistrazione");
+					this.RaiseNotifyPropertyChanging("DataRegistrazione");
 					mDataRegistrazione = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataRegistrazione");
+					this.RaiseNotifyPropertyChanged("DataRegistrazione");
 				}
 			}
 		}
@@ -49,9 +49,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mNumeroDocumento != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("NumeroDocumento");
+					this.RaiseNotifyPropertyChanging("NumeroDocumento");
 					mNumeroDocumento = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("NumeroDocumento");
+					this.RaiseNotifyPropertyChanged("NumeroDocumento");
 				}
 			}
 		}
@@ -68,9 +68,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mDataDocumento != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataDocumento");
+					this.RaiseNotifyPropertyChanging("DataDocumento");
 					mDataDocumento = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataDocumento");
+					this.RaiseNotifyPropertyChanged("DataDocumento");
 				}
 			}
 		}
@@ -87,9 +87,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mDataCompetenza != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("DataCompetenza");
+					this.RaiseNotifyPropertyChanging("DataCompetenza");
 					mDataCompetenza = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("DataCompetenza");
+					this.RaiseNotifyPropertyChanged("DataCompetenza");
 				}
 			}
 		}
@@ -106,9 +106,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mCodClasse != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("CodClasse");
+					this.RaiseNotifyPropertyChanging("CodClasse");
 					mCodClasse = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("CodClasse");
+					this.RaiseNotifyPropertyChanged("CodClasse");
 				}
 			}
 		}
@@ -128,9 +128,9 @@ namespace Pellarex.Contabilita
 			{
 				if (mIdDoc != value)
 				{
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanging("IdDoc");
+					this.RaiseNotifyPropertyChanging("IdDoc");
 					mIdDoc = value;
-					((AbstractBindableEntity)this).RaiseNotifyPropertyChanged("IdDoc");
+					this.RaiseNotifyPropertyChanged("IdDoc");
 				}
 			}
 		}

@@ -172,6 +172,35 @@ namespace Pellarex.EstroAF
             if (this.PropertyChanging != null)
                 this.PropertyChanging(this, new PropertyChangingEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// Notifica la proprietà indicata con un'espressione (() => this.Proprieta) prima della modifica.
+        /// </summary>
+        protected void RaiseNotifyPropertyChanging<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            RaiseNotifyPropertyChanging(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Notifica la proprietà indicata con un'espressione (() => this.Proprieta) dopo la modifica.
+        /// </summary>
+        protected void RaiseNotifyPropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            RaiseNotifyPropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Assegna il valore al campo solo se diverso, notificando la proprietà prima e dopo.
+        /// </summary>
+        protected void Set<T>(ref T field, T value, string propertyName)
+        {
+            if (!EqualityComparer<T>.Default.Equals(field, value))
+            {
+                RaiseNotifyPropertyChanging(propertyName);
+                field = value;
+                RaiseNotifyPropertyChanged(propertyName);
+            }
+        }
         #endregion               
 
         #region ICustomTypeDescriptor
