@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Refresh", Name = "DaDataScadenza")]
-        [DynamicDate(DefaultValue = DynamicDateValues.None)]
+        [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
         public DateTime DaDataScadenza
         {
             get { return this.mDaDataScadenza; }

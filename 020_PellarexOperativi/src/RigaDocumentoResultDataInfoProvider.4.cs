@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
                 // discount-on-free-goods and zero-quantity flags are read only on this first load.
                 if (mParametriAziendaConti == null)
                 {
-                    if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                    if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                     {
                         mParametriAziendaConti = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 
@@ -194,7 +194,7 @@ namespace Pellarex.Operativi
                         long startDettaglioDistinta = Logger.StartTime("*** DAL DistintaBase ***");
                         DistintaBaseDataLayer dal = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
                         bool distintaBase = false;
-                        TipoDistintaBase tipoDistinta = TipoDistintaBase.None;
+                        TipoDistintaBase tipoDistinta = TipoDistintaBase.Nessuno;
                         dal.IsDistintaBase(mRigaDocumentoOperativoParamEntity.Articolo, ref distintaBase, ref tipoDistinta);
                         mEntityInstance.IsDistinaBase = distintaBase;
                         mEntityInstance.TipoDistinta = tipoDistinta;
@@ -236,8 +236,8 @@ namespace Pellarex.Operativi
                         else
                         {
                             if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoVendite ||
-                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineVendita ||
-                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                                mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                                 mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoAcquisto)
                             {
                                 Logger.StartTime("*** Quantità Minima ***");
@@ -252,8 +252,8 @@ namespace Pellarex.Operativi
 
                     //GESTISCI MULTIPLI
                     if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoVendite ||
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineVendita ||
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAcquisto ||
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore ||
                         mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.PreventivoAcquisto)
                     {
                         if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
@@ -446,7 +446,7 @@ namespace Pellarex.Operativi
                         case TipoRigaDocumento.Bundle:
                         case TipoRigaDocumento.Rimanenza:
                         case TipoRigaDocumento.Produzione:
-                            if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                            if (mRigaDocumentoOperativoParamEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                                ((ParametriAziendaAcquisti)mParametriAziendaConti).ConsideraDepositoTerzista)
                             {
                                 if (!string.IsNullOrWhiteSpace(((ProdottiArticoli)mProdottiOperativi).DepositoTerzista))
@@ -676,7 +676,7 @@ namespace Pellarex.Operativi
                                     {
                                         mEntityInstance.DepositoDefault = mEntityInstance.Deposito1;
 
-                                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineVendita &&
+                                        if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente &&
                                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                                         {
                                             long startClClasseCollaudo = Logger.StartTime("*** GetClasseCollaudo ***");
@@ -729,7 +729,7 @@ namespace Pellarex.Operativi
                                 {
                                     if (((ProdottiArticoli)mProdottiOperativi).TipoArticoloProduzione == TipoArticoloProduzione.Produzione)
                                     {
-                                        if (mEntityInstance.TipoDistinta == TipoDistintaBase.None ||
+                                        if (mEntityInstance.TipoDistinta == TipoDistintaBase.Nessuno ||
                                             mEntityInstance.TipoDistinta == TipoDistintaBase.TRev ||
                                             mEntityInstance.TipoDistinta == TipoDistintaBase.PrevisioniVendita)
                                         {
@@ -790,9 +790,9 @@ namespace Pellarex.Operativi
                                     // deposito impostato, se il deposito di prelievo non è normale solo deposito di qualità
                                     if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                                     {
-                                        if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale)
+                                        if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                                         {
-                                            if (edizDeposito.TipologiaDepositoQualita != TipoDepositoQualita.Normale)
+                                            if (edizDeposito.TipologiaDepositoQualita != TipoDepositoQualita.Operativo)
                                                 mEntityInstance.Deposito2 = mRigaDocumentoOperativoParamEntity.Deposito2;
                                         }
                                         else
@@ -1101,7 +1101,7 @@ namespace Pellarex.Operativi
                                      mRigaDocumentoOperativoParamEntity.TipoFamiglia,
                                      mRigaDocumentoOperativoParamEntity.Proprieta);
 
-                                TipoRegistro registro = TipoRegistro.None;
+                                TipoRegistro registro = TipoRegistro.Nessuno;
                                 // If the analytic causal is not found, the register type stays
                                 // None for the default-account lookups.
                                 CausaleMovimentoAnalitico caMa = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mRigaDocumentoOperativoParamEntity.CausaleAnalitica);
@@ -1189,7 +1189,7 @@ namespace Pellarex.Operativi
                     if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
                         mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RientroConto &&
                         mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.RichiestaOffertaAcquisto &&
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAcquisto)
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore)
                     {
                         //RISCONTI
                         ImpostaRisconti();

@@ -9,10 +9,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using static Pellarex.EstroAF.GenericExtensions;
 using Pellarex.Acquisti;
-using static Pellarex.Common.UtilityGestionale.GestioneLottiDataLayer;
 using static Pellarex.Common.ProdottiArticoli;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.Operativi
 {
@@ -48,9 +47,9 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.RicevutaFiscale:
-                case TipologiaDocumento.ScontrinoFiscale:
-                case TipologiaDocumento.FatturaDiVendita:
-                case TipologiaDocumento.FatturaDiAcquisto:
+                case TipologiaDocumento.Scontrini:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.PrefatturaDiVendita:
@@ -72,7 +71,7 @@ namespace Pellarex.Operativi
             // Only normal lines of a promotion qualify, and only when the quantity reaches at
             // least one full promotion block.
             if (mEntityInstance.PrezziProdotto.Dettaglio.TipoPromozione == TipoPromozione.Promozione
-                && mEntityInstance.TipoRiga == TipoRigaDocumento.Normale
+                && mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo
                 && mEntityInstance.Quantita >= mEntityInstance.PrezziProdotto.Dettaglio.PromozioneQuantitaTotale
                 )
             {
@@ -131,7 +130,7 @@ namespace Pellarex.Operativi
                 // mNoScontoSuOmaggio is set.
                 if (mParametriAziendaConti != null && mParametriAziendaConti.PromozioniScontoMerce)
                 {
-                    entityPromozione.TipoRiga = TipoRigaDocumento.Normale;
+                    entityPromozione.TipoRiga = TipoRigaDocumento.Articolo;
                     entityPromozione.PrezziProdotto.Sconto1 = 100;
                     entityPromozione.PrezziProdotto.Sconto2 = decimal.Zero;
                     entityPromozione.PrezziProdotto.Sconto3 = decimal.Zero;

@@ -281,7 +281,7 @@ namespace Pellarex.Produzione
                     OrdineProduzioneDocumentiLink ordineDocumentoLink = new OrdineProduzioneDocumentiLink();
                     ordineDocumentoLink.IdDocumentoLink = rigaPF.IdPreventivo;
                     ordineDocumentoLink.IdRigaLink = rigaPF.IdRiga;
-                    ordineDocumentoLink.TipoDocumentoLink = TipologiaDocumento.PreventivoCommessa;
+                    ordineDocumentoLink.TipoDocumentoLink = TipologiaDocumento.Preventivo;
                     ordineProduzioneEntity.DocumentiLink.Add(ordineDocumentoLink);
 
                     List<RigaDettaglioMovimentazioneBase> righeDettaglioMovimentazioneLista = new List<RigaDettaglioMovimentazioneBase>();
@@ -295,7 +295,7 @@ namespace Pellarex.Produzione
                     //Creo la testata del documento di origine, già presente a disposizione
                     RigaDocumentoSelezioniMaster rigaDocumento = new RigaDocumentoSelezioniMaster()
                     {
-                        TipoDocumento = TipologiaDocumento.PreventivoCommessa,
+                        TipoDocumento = TipologiaDocumento.Preventivo,
                         IdDocumento = rigaPF.IdRiga,
                         Articolo = rigaPF.Articolo,
                         Descrizione = rigaPF.Descrizione,
@@ -350,7 +350,7 @@ namespace Pellarex.Produzione
                         // Each material must be a raw material or an internal semi-finished item.
                         // Every other type adds one message, and any single message rejects the
                         // whole order.
-                        if (rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.MateriaPrima && rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.SemilavoratoInterno)
+                        if (rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.MateriaPrima && rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.Semilavorato)
                         {
                             messageList.Add(new MessageItem("L'articolo " + rigaDettaglioMov.Articolo + " impostato come materiale del preventivo " + rigaPF.NumeroPreventivo + " non è né una Materia Prima né un Semilavorato", -1));
                         }

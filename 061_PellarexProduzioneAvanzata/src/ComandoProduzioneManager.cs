@@ -110,7 +110,7 @@ namespace Pellarex.ProduzioneAvanzata
             Ordine.BrowserStart = Ordine_BrowserStart;
             Ordine.BrowserFilter = Ordine_BrowserFilter;
 
-            Fase.ViewName = Common.ItemName.FasiLavorazione;
+            Fase.ViewName = Common.ItemName.AnagraficaLavorazioni;
             Fase.BrowserFilter = Fase_BrowserFilter;
 
             CausaleAvanzamento.ViewName = Common.ItemName.CausaliAvanzamentoFasi;
@@ -288,7 +288,7 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     // An external phase takes no work centre, machine, staff or times. Only the
                     // processed quantity may be entered, and only if the reason uses it.
-                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.FaseEsterna)
+                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Esterna)
                     {
                         Centro.IsReadOnly = true;
                         Macchinario.IsReadOnly = true;

@@ -7,13 +7,24 @@ using Pellarex.Common;
 using Pellarex.Enum;
 
 using System.ComponentModel;
-using static Pellarex.Utility.MelreroUtility;
 
 namespace Pellarex.Acquisti
 {
     [DataContract(Namespace = "http://www.pellarex.example/entity")]
     public class RiordinoArticoliDaSottoScortaEntity : CategorieArticoliWizardEntity
     {
+        /// <summary>
+        /// Names of the wizard steps, as GetEntityStates lists them.
+        /// </summary>
+        public static class Stati
+        {
+            public const string Impostazioni = "Impostazioni";
+            public const string Selezione = "Selezione";
+            public const string Simulazione = "Simulazione";
+            public const string ListaControllo = "ListaControllo";
+            public const string Esito = "Esito";
+        }
+
         /// <summary>
         /// Lists the wizard steps by name. OnIsValid compares CurrentState against these exact
         /// strings, so renaming a step here also needs the same change in OnIsValid.

@@ -143,7 +143,7 @@ namespace Pellarex.Produzione
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
-             TipoDistintaBase.Produzione));
+             TipoDistintaBase.DistintaBase));
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodDistinta",
-                 nameof(DistintaBaseTestaEntity.CodDistinta),
+                 nameof(TestaDistintaBase.CodDistinta),
                  "PRDDistintaTesta",
                  DataType.String,
                  Operator.Equal,
@@ -168,7 +168,7 @@ namespace Pellarex.Produzione
                  "PRDDistintaTesta",
                  DataType.Int,
                  Operator.Equal,
-                 TipoDistintaBase.Produzione));
+                 TipoDistintaBase.DistintaBase));
             }
         }
 

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using System.Linq;
 using System;
 using Pellarex.Analitica;
-using RigaSchedaRichieste = Pellarex.Scadenziario.RigaSchedaRichieste;
 using Pellarex.Tabelle;
 
 
@@ -228,12 +227,12 @@ namespace Pellarex.Operativi
                     if (!Entity.AccontoInCassa)
                     {
                         Entity.Acconto = 0;
-                        CalcolaTotali();
+                        CalcolaTotali(false);
                     }
                     break;
                 case "Acconto":
                 case "Abbuono":
-                    CalcolaTotali();
+                    CalcolaTotali(false);
                     break;
                 case "Divisa":
                     OnDataChanged_CodDivisa(e);
@@ -256,7 +255,7 @@ namespace Pellarex.Operativi
                     Entity.AggiornaDateMovimentoAnalitico();
                     break;
                 case "EsenzioneSpeseCoda":
-                    CalcolaTotali();
+                    CalcolaTotali(false);
                     break;
                 case "Fixing":
                     // Assumes OldValue holds a boxed decimal; the fixing handler runs only on a
@@ -334,7 +333,7 @@ namespace Pellarex.Operativi
                                 var numerosolo = Entity.NumeroDocumento.Substring(Entity.NumerazioneDocumentoEDI.Prefisso.Length, Entity.NumeroDocumento.Length - Entity.NumerazioneDocumentoEDI.Prefisso.Length - Entity.NumerazioneDocumentoEDI.Suffisso.Length);
                                 // Purchase documents and sale self-invoices need a number that
                                 // parses as Int32.
-                                if (Entity.TipoFamiglia == TipoFamigliaDocumento.DocumentoAcquisto || Entity.TipoFamiglia == TipoFamigliaDocumento.AutofatturaVendita)
+                                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.AutofatturaVendita)
                                 {
                                     int check = 0;
                                     if (!Int32.TryParse(numerosolo, out check))
@@ -381,7 +380,7 @@ namespace Pellarex.Operativi
                     // document date.
                     SezionaliIVA sezionaleiva = AlbeTorCommon.GetSezionaleIva(mServerCommand.AlbeTor, Entity.TipoRegistro, (short)Entity.DataRegistrazione.Year, Entity.SezionaleIva);
                     Entity.SetSezionaleIva(sezionaleiva);
-                    CalcolaTotali();
+                    CalcolaTotali(false);
                     if (UtilityGestionale.DocumentoContabile(Entity.TipoDocumento))
                     {
                         // Accounting documents request their number again after the section
@@ -472,7 +471,7 @@ namespace Pellarex.Operativi
                         // The second declaration is editable only when a main one is set and its
                         // type is IVAEsigibilitàDifferita (&& binds before ||).
                         DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.IVAEsigibilitàDifferita);
-                        CalcolaTotali();
+                        CalcolaTotali(false);
                     }
                     break;
 
@@ -511,7 +510,7 @@ namespace Pellarex.Operativi
                 Entity.IdDichiarazione = 0;
                 Entity.IdDichiarazione2 = 0;
             }
-            CalcolaTotali();
+            CalcolaTotali(false);
         }
 
         protected virtual void OnDataChanged_DataDocumento()
