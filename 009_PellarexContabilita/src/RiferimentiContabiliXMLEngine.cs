@@ -304,7 +304,7 @@ namespace Pellarex.Contabilita
             {
                 tsql.Append(" UNION ");
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.FatturaDifferita || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Integrazione || Entity.TipoDocumento == TipoDocRiferimentiXML.Tutti)
             {
                 // Rows qualify either by the listed TipoDocumentoPA codes or by FR being reverse
                 // charge or intra. In both cases the causal must have TipoInvio 1.

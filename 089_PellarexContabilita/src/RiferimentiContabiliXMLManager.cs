@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
                 case "TipoAnalisi":
                     // Changing the analysis type always resets the document type. With Fornitori,
                     // the sales and customer types become read-only.
-                    Entity.TipoDocumento = TipoDocRiferimentiXML.Vuoto;
+                    Entity.TipoDocumento = TipoDocRiferimentiXML.Tutti;
                     if (Entity.TipoAnalisi == TipoAnalisiRiferimentiXML.Passiva)
                     {
                         TipoDoc.ReadonlyValues.Add((int)TipoDocRiferimentiXML.DocumentoVendita);
