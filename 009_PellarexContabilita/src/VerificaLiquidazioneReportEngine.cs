@@ -70,8 +70,8 @@ namespace Pellarex.Contabilita
 				case TipoRegistro.Acquisti: retVal.Add(new TextItem("Acquisti")); break;
 				case TipoRegistro.Vendite: retVal.Add(new TextItem("Vendite")); break;
 				case TipoRegistro.Corrispettivi: retVal.Add(new TextItem("Corrispettivi")); break;
-				case TipoRegistro.RegistroIvaMargineAcq: retVal.Add(new TextItem("Reg. Iva al Marg. metodo Globale - Acquisti")); break;
-				case TipoRegistro.RegistroIvaMargineVen: retVal.Add(new TextItem("Reg. Iva al Marg. metodo Globale - Vendite")); break;
+				case TipoRegistro.RegIvaAlMargineGlobaleAcq: retVal.Add(new TextItem("Reg. Iva al Marg. metodo Globale - Acquisti")); break;
+				case TipoRegistro.RegIvaAlMargineGlobaleVen: retVal.Add(new TextItem("Reg. Iva al Marg. metodo Globale - Vendite")); break;
 			}
 
 			switch (Entity.OpzioniDiStampa)

@@ -414,7 +414,7 @@ namespace Pellarex.Acquisti
 
 			// For subcontracting order destinations, normal rows become rows whose description
 			// comes from the product. All other cases keep the source row type.
-			if (criterioTrasformazione.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione
+			if (criterioTrasformazione.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione
 				&& riga.TipoRiga == TipoRigaDocumento.Normale)
 			{
 				rigaNew.TipoRiga = TipoRigaDocumento.Normale_DescrizioneDaProdotto;
@@ -584,7 +584,7 @@ namespace Pellarex.Acquisti
 				entityDestinazione = new OrdineAFornitoreEntity();
 				rigaSimulazione = new RigaDocumentoOrdineAFornitore();
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				entityDestinazione = new Terzisti.OrdineDiLavorazioneEntity();
 				rigaSimulazione = new Terzisti.RigaDocumentoOrdineDiLavorazione();
@@ -652,7 +652,7 @@ namespace Pellarex.Acquisti
 			var propDocDestinazione = Entity.CriteriTrasformazioneInfoList.Where(a => a.TipoDocumentoDestinazione == tipoDocumentoDestinazione ).
 				FirstOrDefault().ProprietaDocumentoDestinazione;
 
-			var propDocDestinazioneOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto,
+			var propDocDestinazioneOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo,
 				propDocDestinazione);
 
 			entityDestinazione.CalcolaTotaliRiga(rigaSimulazione, cambioDocumento, impostazioni.NoScontoSuOmaggio,
@@ -776,7 +776,7 @@ namespace Pellarex.Acquisti
 			// PORD.
 			classeNumerazione = "PORD";
 
-			var propDocTraformazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto,
+			var propDocTraformazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo,
 				classeNumerazione);
 			mResult.Data.Add("ClasseNumerazioneDefault", propDocTraformazione.ClasseOrdine);
 
@@ -1052,7 +1052,7 @@ namespace Pellarex.Acquisti
 			{
 				return documentoOperativoEngine.ExecuteRead<OrdineAFornitoreEntity>();
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				return documentoOperativoEngine.ExecuteRead<Terzisti.OrdineDiLavorazioneEntity>();
 			}
@@ -1073,7 +1073,7 @@ namespace Pellarex.Acquisti
 			{
 				return entityDestinazioneMaster.Clone() as OrdineAFornitoreEntity;
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				return entityDestinazioneMaster.Clone() as Terzisti.OrdineDiLavorazioneEntity;
 			}
@@ -1274,7 +1274,7 @@ namespace Pellarex.Acquisti
 			{
 				entityDestinazione = documentoAcquistoEngine.ExecuteRead<OrdineAFornitoreEntity>();
 			}
-			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineDiLavorazione)
+			else if (tipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
 			{
 				entityDestinazione = documentoAcquistoEngine.ExecuteRead<Terzisti.OrdineDiLavorazioneEntity>();
 			}
@@ -1383,7 +1383,7 @@ namespace Pellarex.Acquisti
 					FirstOrDefault().ProprietaDocumentoDestinazione;
 
 				string sezionaleIva =
-					 AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).SezionaleIva;
+					 AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).SezionaleIva;
 
 				datiTrasporto.Proprieta = propDocDestinazione;
 
@@ -1402,14 +1402,14 @@ namespace Pellarex.Acquisti
 				if (datiTrasporto.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
 				{
 					datiTrasporto.ClasseNumerazione =
-						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOfferta) ?
-							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOfferta : String.Empty;
+						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOfferta) ?
+							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOfferta : String.Empty;
 				}
 				else
 				{
 					datiTrasporto.ClasseNumerazione =
-						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOrdine) ?
-							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, propDocDestinazione).ClasseOrdine : String.Empty;
+						!string.IsNullOrWhiteSpace(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOrdine) ?
+							AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, propDocDestinazione).ClasseOrdine : String.Empty;
 				}
 				// A VAT section already on the record wins over the registry and property values.
 				datiTrasporto.SezionaleIva =

@@ -351,7 +351,7 @@ namespace Pellarex.Common
 				// The date check is skipped only for the BollaConsegna to Fattura pair. Both
 				// questions can be asked in one step; a No to the first doesn't suppress the
 				// second, and each No adds its own warning.
-				if ((Entity.TipoDocumentoOrigine != TipologiaDocumento.BollaConsegna || Entity.TipoDocumentoDestinazione != TipologiaDocumento.Fattura)
+				if ((Entity.TipoDocumentoOrigine != TipologiaDocumento.DDTEmesso || Entity.TipoDocumentoDestinazione != TipologiaDocumento.FatturaEmessa)
 					&& Entity.DataDisponibile != Entity.DataDocumento
 					&& ClientCommand.ShowUserMessage(new MessageItem("La data calcolo disponibile differisce dalla data documento", -1, MessageType.Question), UserMessageButton.YesNo) == UserMessageResult.No)
 				{
@@ -486,8 +486,8 @@ namespace Pellarex.Common
 							// Registration is locked when the destination is a delivery note or
 							// the criterion produces an invoice, and editable otherwise. With no
 							// criterion loaded it keeps its current state.
-							if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.BollaConsegna
-							|| Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
+							if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso
+							|| Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
 							{
 								RegistraDocumento.IsReadOnly = true;
 							}
@@ -639,13 +639,13 @@ namespace Pellarex.Common
 
 			switch (Entity.TipoDocumentoDestinazione)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					result = mProprietaDocumento.ClasseOrdine;
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					result = mProprietaDocumento.Bollettario;
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 				case TipologiaDocumento.FatturaProforma:
 					result = mProprietaDocumento.SezionaleIva;
 					break;
@@ -664,13 +664,13 @@ namespace Pellarex.Common
 
 			switch (Entity.TipoDocumentoDestinazione)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					result = proprieta.ClasseOrdine;
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					result = proprieta.Bollettario;
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 				case TipologiaDocumento.FatturaProforma:
 					result = proprieta.SezionaleIva;
 					break;
@@ -683,14 +683,23 @@ namespace Pellarex.Common
 			// Same side effect as the accompanying overload: mProprietaDocumento is replaced, here
 			// with passive-family properties. Only an OrdineFornitore destination yields a value;
 			// every other type gets an empty string.
-			mProprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.Passiva, proprieta);
+			mProprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloPassivo, proprieta);
 			string result = string.Empty;
 
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
 			{
 				result = mProprietaDocumento.ClasseOrdine;
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// Name of the wizard, used as the title of the control-list message and at the start of
+		/// the description of a saved state. Wizards with their own name override it.
+		/// </summary>
+		protected virtual string ComponiDescrizione()
+		{
+			return "Trasformazione Documenti";
 		}
 
 		/// <summary>
@@ -731,17 +740,17 @@ namespace Pellarex.Common
 			// An unlisted type leaves the previous view names in place.
 			switch (tipoDocumento)
 			{
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					ClasseNumerazione.ViewName = "CodClasseOrdiniAttivi";
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdineDaCliente";
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					ClasseNumerazione.ViewName = "CodBollettariVendita";
 					ClasseNumerazioneDefault.ViewName = "CodBollettariVendita";
 					ProprietaDestinazione.ViewName = "ProprietaDdtEmessi";
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 					ClasseNumerazione.ViewName = "SezionaliIvaAttivi";
 					ClasseNumerazioneDefault.ViewName = "SezionaliIvaAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaFattureEmesse";
@@ -751,7 +760,7 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "SezionaliContabiliProvv";
 					ProprietaDestinazione.ViewName = "ProprietaFattureEmesseProvv";
 					break;
-				case TipologiaDocumento.OrdineFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
 					ClasseNumerazione.ViewName = "CodClasseOrdiniPassivi";
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniPassivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdiniAFornitore";
@@ -771,7 +780,7 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "SezionaliIvaAttivi";
 					ProprietaDestinazione.ViewName = "ProprietaRicevuteFiscali";
 					break;
-				case TipologiaDocumento.RichiestaOffertaAFornitore:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					ClasseNumerazione.ViewName = "CodClasseRichOfferteForn";
 					ClasseNumerazioneDefault.ViewName = "CodClasseRichOfferteForn";
 					ProprietaDestinazione.ViewName = "ProprietaRichOffertaAFornitore";
@@ -785,19 +794,19 @@ namespace Pellarex.Common
 		{
 			switch (Entity.TipoDocumentoOrigine)
 			{
-				case TipologiaDocumento.RichiestaOffertaAFornitore:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					ProprietaOrigine.ViewName = "ProprietaRichOffertaAFornitore";
 					break;
-				case TipologiaDocumento.OffertaVendita:
+				case TipologiaDocumento.OffertaDiVendita:
 					ProprietaOrigine.ViewName = "ProprietaOfferteDiVendita";
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					ProprietaOrigine.ViewName = "ProprietaOrdineDaCliente";
 					break;
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					ProprietaOrigine.ViewName = "ProprietaDdtEmessi";
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 					ProprietaOrigine.ViewName = "ProprietaFattureEmesse";
 					break;
 				case TipologiaDocumento.FatturaProforma:
@@ -806,7 +815,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.OrdineLavoro:
 					ProprietaOrigine.ViewName = "ProprietaOrdiniDiLavorazione";
 					break;
-				case TipologiaDocumento.Intervento:
+				case TipologiaDocumento.RapportoIntervento:
 					ProprietaOrigine.ViewName = "ProprietaInterventi";
 					break;
 				case TipologiaDocumento.RichiedoDiAcquisto:
@@ -861,22 +870,22 @@ namespace Pellarex.Common
 			// Types not listed here, such as FatturaDiCortesia, give an empty report name.
 			switch (tipoDocumento)
 			{
-				case TipologiaDocumento.BollaConsegna:
+				case TipologiaDocumento.DDTEmesso:
 					rptName = "RptStampaDDTEmessi";
 					break;
-				case TipologiaDocumento.Fattura:
+				case TipologiaDocumento.FatturaEmessa:
 					rptName = "RptStampaFattureEmesse";
 					break;
 				case TipologiaDocumento.FatturaProforma:
 					rptName = "RptStampaFattureEmesseProvvisorie";
 					break;
-				case TipologiaDocumento.Ordine:
+				case TipologiaDocumento.OrdineDaCliente:
 					rptName = "RptStampaOrdiniCliente";
 					break;
-				case TipologiaDocumento.OrdineFornitore:
+				case TipologiaDocumento.OrdineAFornitore:
 					rptName = "RptStampaOrdiniFornitore";
 					break;
-				case TipologiaDocumento.RichiestaOffertaAFornitore:
+				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					rptName = "RptStampaRichOffertaFornitore";
 					break;
 				case TipologiaDocumento.OrdineLavoro:
@@ -916,7 +925,7 @@ namespace Pellarex.Common
 			// Without the customer accounting licence an invoice destination can't be registered:
 			// the option is locked and its value cleared.
 			if (Entity.CriteriTrasformazioneEDI != null
-				&& Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.Fattura
+				&& Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa
 				&& !LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaClienti))
 			{
 				RegistraDocumento.IsReadOnly = true;
@@ -1023,7 +1032,7 @@ namespace Pellarex.Common
 			}
 
 			// Customer and supplier orders also exclude classes with manual numbering.
-			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Ordine || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore)
+			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
 			{
 				filters.Filters.Add(new DataParameter("NumerazioneManuale", "NumerazioneManuale", null, DataType.Boolean, Operator.Equal, false));
 			}
@@ -1103,7 +1112,7 @@ namespace Pellarex.Common
 				// Price type and taxable-base filters are skipped when the destination is a
 				// supplier order or the origin is a purchase request. Otherwise the destination
 				// must match the origin on both.
-				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
+				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
 				{
 					arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
 					arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));
@@ -1113,17 +1122,17 @@ namespace Pellarex.Common
 				// An Intervento origin matches the destination properties' own flag when they are
 				// loaded. Ordine to Fattura outside billing lists only accompanying ones. Any
 				// other pair gets no such filter.
-				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.BollaConsegna && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
-					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione))
+				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTEmesso && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
+					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa && Entity.IsFatturazione))
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
 				}
-				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento)
+				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.RapportoIntervento)
 				{
 					if (mProprietaDocumentoDestinazione != null)
 						arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumentoDestinazione.Accompagnatoria));
 				}
-				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione == false)
+				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa && Entity.IsFatturazione == false)
 				{
 					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, true));
 				}
@@ -1134,7 +1143,7 @@ namespace Pellarex.Common
 		{
 			var riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 			// Direct billing means the criterion turns a customer order into a supplier order.
-			bool fatturazioneDiretta = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore;
+			bool fatturazioneDiretta = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore;
 			arg.CancelMessage = GetMessaggioAbilitazioneDettagli(riga);
 
 			if (arg.CancelMessage != null)

@@ -333,9 +333,9 @@ namespace Pellarex.Analitica
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				// Any ripartizione other than Commessa is mapped to SottoCommessa; Nessuno never
 				// reaches here because of the check above.
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal,
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
 					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.SottoCommessa));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Modale, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 
@@ -371,7 +371,7 @@ namespace Pellarex.Analitica
 					Entity.TipoRipartoCausaleAnalitica = movimentoCausaleAnalitico.TipoRipartizione;
 				}
 				// Controllo che siano coerenti il gestito della commessa con quello della causale
-				if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti) // controllo solo se il gestito è diverso da tutti
+				if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) // controllo solo se il gestito è diverso da tutti
 				{
 					// A commessa survives only when both sides are Commessa or both are
 					// SottoCommessa. Unlike the Commessa handler, this check does not skip a
@@ -421,7 +421,7 @@ namespace Pellarex.Analitica
 
 					// Controllo che siano coerenti il gestito della commessa con quello della causale
 					if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno
-						&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti) // controllo solo se il gestito è diverso da tutti
+						&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) // controllo solo se il gestito è diverso da tutti
 					{
 						// Same rule as in the Causale handler, but skipped while no causale
 						// ripartizione is known (Nessuno), so a commessa can be picked before the
@@ -525,10 +525,10 @@ namespace Pellarex.Analitica
 			{
 				switch (riga.TipoDocumento)
 				{
-					case TipologiaDocumento.PreventivoCliente:
+					case TipologiaDocumento.Preventivo:
 						ClientCommand.ShowCard("PreventiviPerCommessa", riga.IdDoc);
 						break;
-					case TipologiaDocumento.PNProvvisoria:
+					case TipologiaDocumento.PrimaNotaProvvisoria:
 						// A provisional prima nota on a NoIVA register opens the accounting entry
 						// card; any other register opens the document entry card.
 						if (riga.TipoRegIva == TipoRegistro.NoIVA)
@@ -576,7 +576,7 @@ namespace Pellarex.Analitica
 				// Rows with a real source document, other than client quotes, open the linked
 				// movements card; rows without a document and quotes open the plain movements
 				// card. Both use the analytic movement id, not the document id.
-				if (riga.TipoDocumento != TipologiaDocumento.Nessuno && riga.TipoDocumento != TipologiaDocumento.PreventivoCliente)
+				if (riga.TipoDocumento != TipologiaDocumento.Nessuno && riga.TipoDocumento != TipologiaDocumento.Preventivo)
 				{
 					ClientCommand.ShowCard("MovCommesseCollegati", riga.IdMovCommessa);
 				}

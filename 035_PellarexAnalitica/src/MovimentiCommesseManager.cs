@@ -106,7 +106,7 @@ namespace Pellarex.Analitica
 				currentRiga.CodCausaleAnalitica = this.Entity.CodCausale;
 			}
 
-			if (this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None)
+			if (this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito)
 			{
 				currentRiga.TipoMovimento = this.Entity.TipologiaMovimento;
 			}
@@ -141,7 +141,7 @@ namespace Pellarex.Analitica
 
 		protected virtual void OnDataSlaveChanged_TipoMovimento(RigaMovimentoAnaliticoCommessa currentRow)
 		{
-			if (currentRow.TipoMovimento == TipoMovimentoAnalitico.None)
+			if (currentRow.TipoMovimento == TipoMovimentoAnalitico.NonDefinito)
 			{
 				currentRow.TipoMovimento = this.Entity.TipologiaMovimento;
 			}
@@ -169,7 +169,7 @@ namespace Pellarex.Analitica
 			// Defaults fill only new rows under a header with a movement type. They are skipped
 			// while the user edits comment, commessa, sottocommessa or business unit, so those
 			// entries are not overwritten.
-			if (currentRow != null && currentRow.State == EntityState.Added && this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None && property != "Commento" && property != "CodCommessa" && property != "CodSottocommessa" && property != "CodUnitaBusiness")
+			if (currentRow != null && currentRow.State == EntityState.Added && this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito && property != "Commento" && property != "CodCommessa" && property != "CodSottocommessa" && property != "CodUnitaBusiness")
 			{
 				var riga = currentRow as RigaMovimentoAnaliticoCommessa;
 				// An empty row commessa inherits the header one. The sottocommessa and split type
@@ -261,7 +261,7 @@ namespace Pellarex.Analitica
 
 			// A row with no type inherits the header type when it becomes current, before the
 			// lookup views are switched.
-			if ((this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None) && (currentRiga.TipoMovimento == TipoMovimentoAnalitico.None))
+			if ((this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito) && (currentRiga.TipoMovimento == TipoMovimentoAnalitico.NonDefinito))
 			{
 				currentRiga.TipoMovimento = Entity.TipologiaMovimento;
 			}
@@ -288,7 +288,7 @@ namespace Pellarex.Analitica
 				// Costo maps to Costi and every other split type to Ricavi. Commesse marked Tutti
 				// match either way.
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 				if (Entity.EntityState != CardEntityState.NotExisting)
 				{
 					if (this.Entity.AbilitaGestioneDateValidita)
@@ -402,7 +402,7 @@ namespace Pellarex.Analitica
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 
 			// Validity and closed-status filters apply even when no split type is set, but not

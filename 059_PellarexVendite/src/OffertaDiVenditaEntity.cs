@@ -83,7 +83,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public override string CodiceNumerazione => ClasseOfferta;
 
-        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.DocumentoVendita;
+        public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.CicloAttivo;
 
         [ColumnAttribute(Name = "TipoAnagrafica")]
         [System.Runtime.Serialization.DataMemberAttribute(Name = "TOF1")]
@@ -202,7 +202,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public void SetStatoOffertaRighe(string descrizioneStatoOfferta)
         {
-            foreach (RigaDocumentoOfferteDiVendita rigaDoc in this.RigheDocumento.Where(a => a.IdStatoOfferta == 0 && a.TipoRiga != TipoRigaDocumento.Descrittiva))
+            foreach (RigaDocumentoOfferteDiVendita rigaDoc in this.RigheDocumento.Where(a => a.IdStatoOfferta == 0 && a.TipoRiga != TipoRigaDocumento.Nota))
             {
                 rigaDoc.IdStatoOfferta = this.CodaOfferta.IdStatoOfferta;
                 rigaDoc.StatoOfferta = descrizioneStatoOfferta;

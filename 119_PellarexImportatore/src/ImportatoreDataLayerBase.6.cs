@@ -302,7 +302,7 @@ namespace Pellarex.Importatore
 
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.OrdineDaCliente:
-                case TipologiaDocumento.OrdineDiProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                 case TipologiaDocumento.ControlloQualita:
                     CampoCodiceNumerazione = "CodClasse";
                     break;

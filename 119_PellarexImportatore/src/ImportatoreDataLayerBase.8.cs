@@ -90,7 +90,7 @@ namespace Pellarex.Importatore
                        Entity.Destination == Enum.TipologiaDocumento.FatturaRicevuta) ||
                       (Entity.Source == Enum.TipologiaDocumento.CommessaDiLavorazione &&
                        Entity.Destination == Enum.TipologiaDocumento.FatturaRicevuta) ||
-                      (Entity.Source == Enum.TipologiaDocumento.PreventivoDiVendita &&
+                      (Entity.Source == Enum.TipologiaDocumento.Preventivo &&
                        Entity.Destination == Enum.TipologiaDocumento.OrdineAFornitore)))
                 {
                     // LavorazioneEsterna sources and LavorazioneInterna or DocumentoDiTrasporto
@@ -151,7 +151,7 @@ namespace Pellarex.Importatore
                                 sqlWhere.Append(
                                     "AND ((ROUND(IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) > 0 ");
                             }
-                            else if (Entity.Source == Enum.TipologiaDocumento.PreventivoDiVendita &&
+                            else if (Entity.Source == Enum.TipologiaDocumento.Preventivo &&
                                      Entity.Destination == Enum.TipologiaDocumento.OrdineAFornitore)
                             {
                                 sqlWhere.Append(

@@ -47,12 +47,12 @@ namespace Pellarex.Fido
                 Pellarex.Enum.TipologiaDocumento tipoDocumento = rigaDettaglioDocumento.TipoDocumento;
 
 				// Document types not tested below open nothing when selected.
-				if(	tipoDocumento == Pellarex.Enum.TipologiaDocumento.BollaEntrata)
+				if(	tipoDocumento == Pellarex.Enum.TipologiaDocumento.DDTRicevuto)
 				{
 					ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(rigaDettaglioDocumento.TipoDocumento), rigaDettaglioDocumento.IdDoc);
 				}
 				else
-				if(	tipoDocumento ==  Pellarex.Enum.TipologiaDocumento.BollaUscita ||
+				if(	tipoDocumento ==  Pellarex.Enum.TipologiaDocumento.DDTEmesso ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnatoria ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa ||

@@ -284,9 +284,9 @@ namespace Pellarex.CRM
       var m = this.DettaglioEffettiInsoluti.CurrentItem as TestaEffettiInsolutiCruscottoCliente;
       if (m != null)
       {
-        if (m.TipoDocumento == TipologiaDocumento.DistinteIncasso)
+        if (m.TipoDocumento == TipologiaDocumento.DistintaIncassi)
         {
-          this.ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistinteIncasso), m.IdDocumento);
+          this.ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistintaIncassi), m.IdDocumento);
         }
         else if (m.TipoDocumento == TipologiaDocumento.PagheFD)
         {
@@ -305,7 +305,7 @@ namespace Pellarex.CRM
     /// </summary>
     private void DettaglioTesteDocumentiConScadenze_OnDetailGetEntity(OpenDetailArg arg)
     {
-      var param = new ScadenzeCollegateParamEntity((this.DettaglioTesteDocumentiConScadenze.CurrentItem as TestaDocumentoCommonCruscottoControparte).IdDocumento, TipoFamigliaDocumento.Acquisti);
+      var param = new ScadenzeCollegateParamEntity((this.DettaglioTesteDocumentiConScadenze.CurrentItem as TestaDocumentoCommonCruscottoControparte).IdDocumento, TipoFamigliaDocumento.CicloPassivo);
       var entity = this.mServerCommand.GetEntity<ScadenzeCollegateEntity>("ScadenzeCollegate", param);
       arg.InputEntity = entity;
     }

@@ -8,6 +8,7 @@ using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using System.Collections.Generic;
 using Pellarex.Magazzino;
+using AlbeTorCommon = Pellarex.Common.AlbeTorCommon;
 
 namespace Pellarex.CRM
 {
@@ -266,7 +267,7 @@ namespace Pellarex.CRM
                     {
                         // The property's unit value type decides whether row prices are entered
                         // VAT-included.
-                        ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.Vendite, this.Entity.CodiceProprieta);
+                        ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloAttivo, this.Entity.CodiceProprieta);
                         Entity.ValoreUnitarioIvato = (proprieta.TipoValoreUnitario == TipoValoreUnitario.ValoreUnitarioIvato);
                     }
                     break;
@@ -870,7 +871,7 @@ namespace Pellarex.CRM
             param.Divisa = this.Entity.Divisa;
             param.TipoAnagrafica = ConvertiTipoAnagrafica();
             param.IdAnagrafica = Entity.IdAnagrafica;
-            param.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+            param.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
             param.Quantita = currentRiga.Quantita;
             param.TipoRiga = currentRiga.TipoRiga;
             param.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;
@@ -935,7 +936,7 @@ namespace Pellarex.CRM
             param.TipoAnagrafica = ConvertiTipoAnagrafica();
             param.IdAnagrafica = Entity.IdAnagrafica;
             param.Categoria = Entity.Categoria;
-            param.TipoFamiglia = TipoFamigliaDocumento.Vendite;
+            param.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
             param.Quantita = currentRiga.Quantita;
             param.TipoRiga = currentRiga.TipoRiga;
             param.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;
@@ -1016,7 +1017,7 @@ namespace Pellarex.CRM
                 // the unit price.
                 if (riga.IdListino != 0)
                 {
-                    PrezziScontiProdottoRigaDocumento codicePrezzoSconto = AlbeTorCommon.GetPrezziScontiProdotto(this.mServerCommand.AlbeTor, this.Entity.DataInizio, this.Entity.CodiceProprieta, riga.Articolo, riga.Quantita, riga.UnitaMisura, this.Entity.Divisa, this.ConvertiTipoAnagrafica(), this.Entity.IdAnagrafica, TipoFamigliaDocumento.Vendite, riga.FattoreConversione, this.Entity.ValoreUnitarioIvato);
+                    PrezziScontiProdottoRigaDocumento codicePrezzoSconto = AlbeTorCommon.GetPrezziScontiProdotto(this.mServerCommand.AlbeTor, this.Entity.DataInizio, this.Entity.CodiceProprieta, riga.Articolo, riga.Quantita, riga.UnitaMisura, this.Entity.Divisa, this.ConvertiTipoAnagrafica(), this.Entity.IdAnagrafica, TipoFamigliaDocumento.CicloAttivo, riga.FattoreConversione, this.Entity.ValoreUnitarioIvato);
 
                     if (codicePrezzoSconto.UsaScalaQuantita || codicePrezzoSconto.UsaScalaQuantitaAcquisto)
                     {

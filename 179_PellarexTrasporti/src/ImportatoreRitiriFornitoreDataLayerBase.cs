@@ -399,7 +399,7 @@ namespace Pellarex.Trasporti
 
             // When ProvvisorioFatturazioneIn is imported into BollaAcquisto, type 8 rows are left
             // out.
-            if (this.Entity.Source == TipologiaDocumento.ProvvisorioFatturazioneIn && this.Entity.Destination == TipologiaDocumento.BollaAcquisto)
+            if (this.Entity.Source == TipologiaDocumento.ProvvisorioFatturazioneIn && this.Entity.Destination == TipologiaDocumento.DDTRicevuto)
                 sb.Append("AND R.TipoRiga <> 8 ");
 
             sb.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
@@ -449,8 +449,8 @@ namespace Pellarex.Trasporti
             {
                 case TipologiaDocumento.PrevisioneFatturazioneIn:
                 case TipologiaDocumento.PrevisioneFatturazioneOut:
-                case TipologiaDocumento.NotaCreditoCliente:
-                case TipologiaDocumento.BollaAcquisto:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
+                case TipologiaDocumento.DDTRicevuto:
                     campoCodiceNumerazione = "CodBollettario";
                     break;
                 case TipologiaDocumento.BollettaVendita:

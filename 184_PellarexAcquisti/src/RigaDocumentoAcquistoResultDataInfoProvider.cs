@@ -87,7 +87,7 @@ namespace Pellarex.Acquisti
 
 				if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
 				{
-					if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Commento)
+					if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Nota)
 					{
 						EntityInstanceAcquisti.DaFatturare = true;
 					}
@@ -158,7 +158,7 @@ namespace Pellarex.Acquisti
 						}
 					}
 				}
-				else if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BolleAcquisto)
+				else if (mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
 				{
 					if (mRigaDocumentoOperativoParamEntity.IdAnagrafica == 0)
 					{

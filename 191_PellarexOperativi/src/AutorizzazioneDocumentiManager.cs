@@ -219,7 +219,7 @@ namespace Pellarex.Operativi
                         // The counterpart is cleared before the lookup list is switched, so that a
                         // code picked from the previous list is not kept.
                         Entity.Controparte = 0;
-                        if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OffertaDaCliente)
+                        if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OffertaDiVendita)
                         {
                             // This toggles only for OffertaDaCliente. From EntrambeLeParti it
                             // switches to the client registry; from Clienti it switches back to
@@ -296,7 +296,7 @@ namespace Pellarex.Operativi
                             case TipologiaDocumento.Nessuno:
                                 Entity.TipoFamiglia = TipoFamigliaDocumento.Nessuno;
                                 break;
-                            case TipologiaDocumento.OffertaDaCliente:
+                            case TipologiaDocumento.OffertaDiVendita:
                             case TipologiaDocumento.OrdineDaCliente:
                             case TipologiaDocumento.DDTEmesso:
                             case TipologiaDocumento.FatturaDaEmettere:
@@ -332,7 +332,7 @@ namespace Pellarex.Operativi
                                 // a client.
                                 if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaClienteViaggiante)
                                     Controparte.ViewName = "AnagraficaFornitori";
-                                else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDaCliente)
+                                else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                                     Controparte.ViewName = "AnagraficaLeads";
                                 else
                                     Controparte.ViewName = "AnagraficaClienti";
@@ -429,7 +429,7 @@ namespace Pellarex.Operativi
                         case TipologiaDocumento.RichiestaDiAcquisto:
                             //nessun filtro aggiuntivo
                             break;
-                        case TipologiaDocumento.OffertaDaCliente:
+                        case TipologiaDocumento.OffertaDiVendita:
                         case TipologiaDocumento.RichiestaDiOffertaFornitore:
                             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
@@ -485,7 +485,7 @@ namespace Pellarex.Operativi
                 switch (Entity.TipoDocumento)
                 {
                 
-                    case TipologiaDocumento.OffertaDaCliente:
+                    case TipologiaDocumento.OffertaDiVendita:
                         Numerazione.ViewName = "CodClasseOfferteVendita";
                         Documenti.HiddenColumns.Add("Bollettario");
                         Documenti.HiddenColumns.Add("SezionaleIva");
@@ -563,7 +563,7 @@ namespace Pellarex.Operativi
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.OffertaDaCliente:
+                    case TipologiaDocumento.OffertaDiVendita:
                         ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                         break;
                     case TipologiaDocumento.OrdineDaCliente:

@@ -272,7 +272,7 @@ namespace Pellarex.Operativi
         {
             // abilitazione anche per le richieste di offerta a fornitore e per gli ordini passivi
             if ((Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita) 
-                || (Entity.TipoDocumento == TipologiaDocumento.Ordine) 
+                || (Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente) 
                 || (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 || (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore))
             {
@@ -339,22 +339,22 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OffertaDiVendita:
                     ProprietaDocumento.ViewName = "ProprietaOfferteDiVendita";
                     break;
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     ProprietaDocumento.ViewName = "ProprietaOrdineDaCliente";
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
                     break;
                 case TipologiaDocumento.DDTEmessoAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaDdtEmessiAFornitore";
                     break;
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesse";
                     break;
-                case TipologiaDocumento.FatturaProForma:
+                case TipologiaDocumento.FatturaProforma:
                     ProprietaDocumento.ViewName = "ProprietaFattureEmesseProvv";
                     break;
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmesse";
                     break;
                 case TipologiaDocumento.NotaDiCreditoProForma:
@@ -422,7 +422,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                     Numerazione.ViewName = "CodClasseOrdiniAttivi";
 
                     RigheDocumenti.HiddenColumns.Add("Bollettario");
@@ -435,7 +435,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                 case TipologiaDocumento.DDTEmessoAFornitore:
                     Numerazione.ViewName = "CodBollettariVendita";
 
@@ -449,8 +449,8 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     Numerazione.ViewName = "SezionaliIvaAttivi";
 
                     RigheDocumenti.HiddenColumns.Add("Classe");
@@ -546,7 +546,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("SezionaleIva");
                     break;
                 
-                case TipologiaDocumento.FatturaProForma:
+                case TipologiaDocumento.FatturaProforma:
                 case TipologiaDocumento.NotaDiCreditoProForma:
                 case TipologiaDocumento.RicevutaFiscaleProforma:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
@@ -746,7 +746,7 @@ namespace Pellarex.Operativi
                             break;
                         }
                     // Orders are filtered by year only.
-                    case TipologiaDocumento.Ordine:
+                    case TipologiaDocumento.OrdineDaCliente:
                     case TipologiaDocumento.OrdineLavorazione:
                     case TipologiaDocumento.OrdineAFornitore:
                         {
@@ -762,7 +762,7 @@ namespace Pellarex.Operativi
                             break;
                         }
                     // Delivery notes are filtered by year only.
-                    case TipologiaDocumento.DDT:
+                    case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.DDTEmessoAFornitore:
                     case TipologiaDocumento.DDTRicevutoDaCliente:
                     case TipologiaDocumento.DDTRicevuto:
@@ -778,9 +778,9 @@ namespace Pellarex.Operativi
                                 );
                             break;
                         }
-                    case TipologiaDocumento.Fattura:
-                    case TipologiaDocumento.NotaDiCredito:
-                    case TipologiaDocumento.FatturaProForma:
+                    case TipologiaDocumento.FatturaEmessa:
+                    case TipologiaDocumento.NotaDiCreditoEmessa:
+                    case TipologiaDocumento.FatturaProforma:
                     case TipologiaDocumento.NotaDiCreditoProForma:
                         {
                             // The branch depends on the view name set by

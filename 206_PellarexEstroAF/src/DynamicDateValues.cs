@@ -84,9 +84,14 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         Tomorrow = 15,
         /// <summary>
+        /// Primo giorno del mese precedente a quello della data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        FirstDayOfLastMonth = 16,
+        /// <summary>
         /// Data di applicazione più un anno
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        TodayAddYear1 = 16
+        TodayAddYear1 = 17
     }
 }

@@ -223,7 +223,7 @@ namespace Pellarex.Operativi
 
             if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
-                || Entity.TipoDocumentoOrigine == TipologiaDocumento.PreventiviAClienti && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
+                || Entity.TipoDocumentoOrigine == TipologiaDocumento.Preventivo && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
 
             {
 
@@ -323,7 +323,7 @@ namespace Pellarex.Operativi
 
             if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
-                || Entity.TipoDocumentoOrigine == TipologiaDocumento.PreventiviAClienti && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
+                || Entity.TipoDocumentoOrigine == TipologiaDocumento.Preventivo && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineConto)
 
             {
 
@@ -1089,7 +1089,7 @@ namespace Pellarex.Operativi
 
                     break;
 
-                case TipologiaDocumento.RichiesteOfferta:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
 
                     value = DataTableHelper.GetField<string>(dr, "CodBollettario");
 

@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
         {
 
             mDocumentoOperativoEntity = documentoSorgenteEntity;
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 mDocumentoVenditaEntity = mDocumentoOperativoEntity as DocumentoVenditaEntity;
 
@@ -90,8 +90,8 @@ namespace Pellarex.Contabilita
 
             // Sales credit notes and purchase invoices put the counterpart in Avere and the rows
             // in Dare. Every other type does the reverse.
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCredito_Vendita ||
-                                mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto ||
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
+                                mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                                 mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCreditoDifferita ||
                                 mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita
                             )
@@ -114,7 +114,7 @@ namespace Pellarex.Contabilita
             PreparaTestaPrimaNota();
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.ElvoVelPremi) &&
-               mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+               mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 // Parcel data must be on the entry before any row is added, because contra rows
                 // and header rows read GetDatiParcelle.
@@ -157,7 +157,7 @@ namespace Pellarex.Contabilita
             else
             {
                 // Se è stato emesso un ordine di tipo prepagato non devo inserire la riga cliente, dovrò farlo quando verrà creata la fattura
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
                 {
                     // A fully paid order is posted as customer Dare against
                     // ContoPagamentoAnticipato Avere for the full total, so the two rows balance
@@ -204,13 +204,13 @@ namespace Pellarex.Contabilita
             if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && mDocumentoOperativoEntity.FiscalitaAgevolata)
                 mPrimaNotaEntity.SetFiscalitaAgevolata(mDocumentoOperativoEntity.DatiFiscalitaAgevolata);
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite && LicenseHelper.IsEnabled(ModuliGestionali.AgentiEDI) && ((DocumentoOperativoEntity)mDocumentoVenditaEntity).DettaglioAgentiEDI.Count != 0)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && LicenseHelper.IsEnabled(ModuliGestionali.AgentiEDI) && ((DocumentoOperativoEntity)mDocumentoVenditaEntity).DettaglioAgentiEDI.Count != 0)
                 mPrimaNotaEntity.SetScadenzeProvvigioni(mDocumentoVenditaEntity.ScadenzaProvvigioniEDI);
 
 
             // A fully paid customer order stops here. It gets no analytic movements, contra rows,
             // expenses, automatic closures, accruals or balance adjustment.
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
             {
                 AggiungiRigheGiroconti();
                 mPrimaNotaEntity.CalcolaTotali();
@@ -289,7 +289,7 @@ namespace Pellarex.Contabilita
             if (mPrimaNotaEntity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile)
                 ControllaScostamento(TipoRigaPrimaNota.RigaDocumentoContabile);
             else
-                ControllaScostamento(TipoRigaPrimaNota.RigaContropartita);
+                ControllaScostamento(TipoRigaPrimaNota.Contropartita);
             if (mDocumentoAcquistoEntity != null && mDocumentoAcquistoEntity.CausaleDatiCespiti != null)
             {
                 // Purchase documents only, and only when they carry asset causale data.
@@ -447,7 +447,7 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("@TipoDocumentoEffettivo", DataType.Int, tipoDocumentoCollegato));
             parameters.Add(new DataParameter("@PagatoAnticipato", DataType.Int, TipoSituazionePagamentoOrdini.PagatoAnticipato));
 
-            if (tipoDocumentoCollegato == TipologiaDocumento.Ordine_Cliente)
+            if (tipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente)
             {
                 // The alias IdDocumento gives both queries the same column name, which is read
                 // below.
@@ -643,7 +643,7 @@ namespace Pellarex.Contabilita
         private void AggiungiRigaGirocontoPercipienti()
         {
             // "Giroconto Enasarco
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                         mDocumentoAcquistoEntity.Impostazioni.IsPercipiente && mDocumentoAcquistoEntity.GetDatiParcelle() != null && mDocumentoAcquistoEntity.ImpostazioniPercipienti.EnasarcoFattura &&
                         mDocumentoAcquistoEntity.GetDatiParcelle().ContributoEnasarcoTotale != decimal.Zero)
             {
@@ -691,7 +691,7 @@ namespace Pellarex.Contabilita
             // Cash account choice for sales with CassaRegChiusuraFatture: use the cash point's
             // account when IdCassaCorrispettivo is set, otherwise ContoChiusuraAutomaticaScadenze.
             // Any empty result falls back to ContoCassa below.
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite &&
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo &&
                     AlbeTorCommon.GetParametriScontrini(AlbeTor).CassaRegChiusuraFatture)
             {
                 if (((DocumentoVenditaEntity)mDocumentoOperativoEntity).IdCassaCorrispettivo == 0)
@@ -725,8 +725,8 @@ namespace Pellarex.Contabilita
             {
                 commento.Append("");
             }
-            else if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCredito_Vendita ||
-                    mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto ||
+            else if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
+                    mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCreditoDifferita ||
                     mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita)
             {
@@ -747,8 +747,8 @@ namespace Pellarex.Contabilita
             importoSommatoriaVB = 0;
             idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile,
                 mDocumentoOperativoEntity.TipologiaControparte, mDocumentoOperativoEntity.ContoClienteFornitore, commento.ToString(), this.mSegnoGirocontiCliFor,
-                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite) ? mDocumentoVenditaEntity.TotaleDaPagare : mDocumentoAcquistoEntity.TotaleDaPagare,
-                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite) ? mDocumentoVenditaEntity.TotaleDaPagareVB : mDocumentoAcquistoEntity.TotaleDaPagareVB, TipoRata.Apertura, -1);
+                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) ? mDocumentoVenditaEntity.TotaleDaPagare : mDocumentoAcquistoEntity.TotaleDaPagare,
+                (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo) ? mDocumentoVenditaEntity.TotaleDaPagareVB : mDocumentoAcquistoEntity.TotaleDaPagareVB, TipoRata.Apertura, -1);
 
             // NumeroRata 0 is excluded because AggiungiRigheGiroconti closes that installment.
             // Only installments of this document's own IdScadenza are closed.
@@ -782,7 +782,7 @@ namespace Pellarex.Contabilita
             }
 
             //Aggiungo le ritenute per la contabilizzazione della riga di girocontro
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                   mDocumentoAcquistoEntity.Impostazioni.IsPercipiente && mDocumentoAcquistoEntity.GetDatiParcelle() != null)
             {
                 // Both checks test only the VB amount, but the currency and VB amounts are both
@@ -836,7 +836,7 @@ namespace Pellarex.Contabilita
             mPrimaNotaEntity.CausaleContabile = mDocumentoOperativoEntity.ProprietaEDI.CausaleContabile;
             mPrimaNotaEntity.SetCausale(mDocumentoOperativoEntity.ProprietaEDI.CausaleContabileEDI, true);
 
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
             {
                 // For a prepaid order, these dates are written onto the source document, not the
                 // entry. The caller's document keeps the payment date afterwards, and the entry's
@@ -884,7 +884,7 @@ namespace Pellarex.Contabilita
                     mPrimaNotaDocumentoEntity.InSospensione = mDocumentoOperativoEntity.IvaEsigibilitaDifferita;
                 }
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     // Purchase plafond date: DataIva when set, otherwise document or registration
                     // date according to CompetenzaIvaDaDataDocumento. Sales always get a null
@@ -915,7 +915,7 @@ namespace Pellarex.Contabilita
             mPrimaNotaEntity.IdDocumentoCollegato = mDocumentoOperativoEntity.IdDocumento;
             // Customer orders use the provisional sezionale from the sales properties instead of
             // the document's own.
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
                 mPrimaNotaEntity.SezionaleIva = mDocumentoVenditaEntity.ProprietaVenditaEDI.SezionaleContabileProvvisorie;
             }
@@ -944,7 +944,7 @@ namespace Pellarex.Contabilita
             // Orders keep the provisional or definitive status they arrived with. mDocDefPNProv
             // must be computed before the status is overwritten, because it compares the old entry
             // state with the document.
-            if (mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.Ordine_Cliente)
+            if (mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.OrdineDaCliente)
             {
                 if (!mDocumentoOperativoEntity.Provvisoria && mPrimaNotaEntity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Provvisoria)
                     mDocDefPNProv = true;
@@ -977,7 +977,7 @@ namespace Pellarex.Contabilita
                 // True for purchases when at least one castelletto row takes part in the purchase
                 // total.
                 mPrimaNotaDocumentoEntity.MonteAcquisti =
-                    mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                    mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                     mDocumentoOperativoEntity.CastellettoIvaEDI.Castelletto.Count(a => a.PartecipaAlMonteAcquisti == true) >= 1;
 
             }
@@ -1001,18 +1001,18 @@ namespace Pellarex.Contabilita
                 mPrimaNotaDocumentoEntity.Intracomunitario = mDocumentoOperativoEntity.Intrastat;
                 mPrimaNotaDocumentoEntity.NoIntraBis = mDocumentoOperativoEntity.NoIntraBis;
                 mPrimaNotaDocumentoEntity.NoIntraQuater = mDocumentoOperativoEntity.NoIntraQuater;
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     mPrimaNotaDocumentoEntity.ReverseCharge = mDocumentoAcquistoEntity.ReverseCharge;
                 }
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     mPrimaNotaDocumentoEntity.IsEntePubblico = mDocumentoVenditaEntity.Impostazioni.IsEntePubblico;
                     mPrimaNotaDocumentoEntity.IsSoggettoSplitPayment = mDocumentoVenditaEntity.Impostazioni.IsClienteSplitPayment;
                     mPrimaNotaDocumentoEntity.OldIsSplitPayment = mDocumentoVenditaEntity.OldIsSplitPayment;
                     mPrimaNotaDocumentoEntity.IsSezionaleIvaSplitPayment = mDocumentoVenditaEntity.Impostazioni.IsSezionaleIvaSplitPayment;
                 }
-                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     mPrimaNotaDocumentoEntity.OldIsSplitPayment = mDocumentoAcquistoEntity.OldIsSplitPayment;
                     mPrimaNotaDocumentoEntity.IsSoggettoSplitPayment = mDocumentoAcquistoEntity.Impostazioni.IsSoggettoSplitPayment;
@@ -1031,11 +1031,11 @@ namespace Pellarex.Contabilita
                 mPrimaNotaDocumentoEntity.CodiceCUP = mDocumentoOperativoEntity.CodiceCUP;                
                 mPrimaNotaDocumentoEntity.EscludiDaElenco = mDocumentoOperativoEntity.EscludiDaElenco;
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     mPrimaNotaDocumentoEntity.TipoDocumentoPA = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaPA.TipoDocumentoPA;
                 }
-                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                else if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     mPrimaNotaDocumentoEntity.TipoDocumentoPA = ((DocumentoAcquistoEntity)mDocumentoOperativoEntity).TipoDocumentoPA;
                 }
@@ -1088,7 +1088,7 @@ namespace Pellarex.Contabilita
                 string contoGiroconto = String.Empty;
                 contoGiroconto = mDocumentoOperativoEntity.Impostazioni.ContoCassa;
                 //Se il documento è di tipo vendita e è prevista una chiusura automatica su dei conti diversi da quello di cassa allora devo utilizzarli nei giroconti
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite &&
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo &&
                     !string.IsNullOrWhiteSpace(((Pellarex.Operativi.Impostazioni)mDocumentoVenditaEntity.Impostazioni).ContoChiusuraAutomaticaScadenze))
                 {
                     contoGiroconto = ((Pellarex.Operativi.Impostazioni)mDocumentoVenditaEntity.Impostazioni).ContoChiusuraAutomaticaScadenze;
@@ -1097,7 +1097,7 @@ namespace Pellarex.Contabilita
             }
             #endregion
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (mDocumentoVenditaEntity.CodaDocumento.SoggettoARitenutaAccontoAttiva && mDocumentoVenditaEntity.CodaDocumento.Ritenuta > decimal.Zero)
                 {
@@ -1142,7 +1142,7 @@ namespace Pellarex.Contabilita
 
                 // SO - Aggiunto controllo su tipo di documento, perchè l'importo degli omaggi non deve essere suddiviso tra imp e iva per quei documenti
                 // che non generanovendite. In questo modo rilevo sul documento la somma.
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     imponibileOmaggio = mDocumentoOperativoEntity.TotaleImponibileOmaggi;
                     ivaOmaggio = mDocumentoOperativoEntity.TotaleOmaggi - mDocumentoOperativoEntity.TotaleImponibileOmaggi;
@@ -1174,7 +1174,7 @@ namespace Pellarex.Contabilita
                 decimal importoTotaleVB = mDocumentoOperativoEntity.CambioDocumentoEDI.ControvaloreVB(importoTotale);
                 int newId = 0;
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     // For a bank counterpart, the account comes from the bank registry. Bank
                     // counterparts get no description and close no installment.
@@ -1205,7 +1205,7 @@ namespace Pellarex.Contabilita
 
                     //se c'è la ritenuta su durc allora ci metto la dicitura ritenuta nel corpo del movimento
                     //va fatto solo per le fatture
-                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite &&
+                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo &&
                          mDocumentoVenditaEntity.CodaDocumento.SoggettoARitenutaAccontoAttiva && mDocumentoVenditaEntity.CodaDocumento.Ritenuta > decimal.Zero)
                     {
                         commento += new TextItem("Ritenuta ").ToString();
@@ -1266,7 +1266,7 @@ namespace Pellarex.Contabilita
 
                 aliquotaIva = mPrimaNotaDocumentoEntity.AliquoteIvaEDI.Where(a => a.Iva == rigaCastelletto.Iva).FirstOrDefault();
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     // Purchase-only VAT flags. Plafond comes from the matching rate and is left
                     // unset when no rate matches.
@@ -1306,7 +1306,7 @@ namespace Pellarex.Contabilita
             string contoIndetrabileACosto = string.Empty;
             string contoImportoMerceACosto = string.Empty;
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 importoConai = mDocumentoVenditaEntity.TotaleImportoCONAI;
                 importoConaiVB = mDocumentoVenditaEntity.TotaleImportoCONAIVB;
@@ -1316,7 +1316,7 @@ namespace Pellarex.Contabilita
 
             List<RigaContropartita> righeContropartita;
             decimal residuoImporto, residuoImportoVB;
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // Sales rows are grouped by account, and CONAI is taken out of each net amount
                 // because it gets its own row after the loop. Expense rows are left out because
@@ -1412,7 +1412,7 @@ namespace Pellarex.Contabilita
                     decimal importoVB = rigaContropartitaRaggruppata.ImponibileVB;
                     importoTotalePrimaNota += rigaContropartitaRaggruppata.Imponibile;
                     importoTotalePrimaNotaVB += rigaContropartitaRaggruppata.ImponibileVB;
-                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                    if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                     {
                         indetraibile = rigaContropartitaRaggruppata.Indetraibile;
                         indetraibileVB = rigaContropartitaRaggruppata.IndetraibileVB;
@@ -1459,7 +1459,7 @@ namespace Pellarex.Contabilita
                         else
                             importoVB = mDocumentoOperativoEntity.CambioDocumentoEDI.ControvaloreVB(importo);
 
-                        if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                        if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
                             // When contoIndetraibile is empty, non-deductible VAT goes to cost on
                             // the contra rows. Any gap between the castelletto total and the row
@@ -1500,7 +1500,7 @@ namespace Pellarex.Contabilita
                     // the chart of accounts instead of Contabile, so subject accounts get their
                     // IdAnagrafica set.
                     if (LicenseHelper.IsEnabled(ModuliGestionali.Percipienti) &&
-                        mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti &&
+                        mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo &&
                         mPrimaNotaEntity.GetDatiParcelle() != null)
                     {
                         PianoDeiContiSemplificato conto = AlbeTorCommon.GetPianoDeiContiSemplificato(AlbeTor, rigaContropartitaRaggruppata.ContoContabile);
@@ -1509,25 +1509,25 @@ namespace Pellarex.Contabilita
                             tipoAnaOpe = conto.TipoAnagrafica;
                         }
                     }
-                    this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, tipoAnaOpe, rigaContropartitaRaggruppata.ContoContabile,
+                    this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, tipoAnaOpe, rigaContropartitaRaggruppata.ContoContabile,
                                         this.mSegnoRighe, importo, importoVB, rigaContropartitaRaggruppata.IdRiga, rigaContropartitaRaggruppata.TotaleAnaliticaRigaCom, rigaContropartitaRaggruppata.TotaleAnaliticaRigaCdc);
                     indiceRiga++;
                 }
 
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
                     if (importoConaiVB != decimal.Zero || importoConai != decimal.Zero)
                     {
                         // CONAI removed from the grouped sales rows is posted here as one contra
                         // row.
                         string contoConai = mDocumentoVenditaEntity.Impostazioni.ContoConai;
-                        this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna, contoConai,
+                        this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna, contoConai,
                             this.mSegnoRighe, importoConai, importoConaiVB);
                     }
                 }
                 // The adjustments run after all contra rows exist, since they edit a row already
                 // added.
-                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
+                if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
                     if (importoIndetraibileACosto != 0 || importoIndetraibileACostoVB != 0)
                         ImpostaScostamentoIvaIndetraibileACosto(importoIndetraibileACosto, importoIndetraibileACostoVB, contoIndetrabileACosto);
@@ -1652,7 +1652,7 @@ namespace Pellarex.Contabilita
 
             rigaContabile.TipoAnagrafica = tipoAnagrafica;
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 // For prepaid sales, a revenue account whose registry type is Cliente is posted as
                 // a customer row, so it gets an IdAnagrafica and can be linked to scadenze.
@@ -1670,7 +1670,7 @@ namespace Pellarex.Contabilita
                 // amount is negative. Such a row closes the customer's open items for this account
                 // instead of opening a new one.
                 if (mDocumentoOperativoEntity.TipologiaAnagrafica == TipoAnagrafica.Cliente &&
-                    mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.NotaCredito_Vendita &&
+                    mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa &&
                     importo < decimal.Zero &&
                     mDocumentoVenditaEntity.TipoDocumentoPrepagati != TipoOrdinePrepagati.NonPrepagati)
                 {
@@ -1727,14 +1727,14 @@ namespace Pellarex.Contabilita
             // entry. In other prepaid states the link fields keep their defaults. Note that &&
             // binds tighter than ||, so the last clause means PrepagatoRimanente with a negative
             // amount.
-            if (mDocumentoOperativoEntity.TipoFamiglia != TipoFamigliaDocumento.Vendite)
+            if (mDocumentoOperativoEntity.TipoFamiglia != TipoFamigliaDocumento.CicloAttivo)
             {
                 rigaContabile.TipoScadenzaCollegata = tipoScadenzaCollegata;
                 rigaContabile.IdScadenza = idScadenza;
             }
             else if (mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.NonPrepagati ||
                      mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoTotale ||
-                    (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaCredito_Vendita &&
+                    (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa &&
                         (mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoParziale ||
                          mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoRimanente)) ||
                      mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoRimanente && importo < decimal.Zero)
@@ -1781,7 +1781,7 @@ namespace Pellarex.Contabilita
                 // For a fully paid customer order, this is the same reference registry whose
                 // account FillPrimaNotaEntity picked for the customer row, so account and
                 // IdAnagrafica stay consistent.
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.Ordine_Cliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
                 {
                     rigaContabile.IdAnagrafica = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento;
                 }
@@ -1865,7 +1865,7 @@ namespace Pellarex.Contabilita
             // document row id.
             if (idRiga != 0)
             {
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquisto || mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.FatturaAcquistoDifferita)
                 {
                     RigaDocumentoAcquisto rigaDocumento = mDocumentoAcquistoEntity.GetRigheDocumento<RigaDocumentoAcquisto>().FirstOrDefault(a => a.IdRiga == idRiga);
                     if (rigaDocumento != null)
@@ -1902,7 +1902,7 @@ namespace Pellarex.Contabilita
             // Analytic rows of every document row on the same account are pointed at this
             // accounting row. If several contra rows share an account, the last one added keeps
             // the link.
-            if (rigaContabile.TipoRiga == TipoRigaPrimaNota.RigaContropartita || (mPrimaNotaEntity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && rigaContabile.TipoRiga == TipoRigaPrimaNota.RigaDocumentoContabile))
+            if (rigaContabile.TipoRiga == TipoRigaPrimaNota.Contropartita || (mPrimaNotaEntity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && rigaContabile.TipoRiga == TipoRigaPrimaNota.RigaDocumentoContabile))
             {
                 if (mPrimaNotaEntity.DettagliCdc)
                 {
@@ -1951,7 +1951,7 @@ namespace Pellarex.Contabilita
 
             // DataBlocco is copied from the account only when the entry itself is of type
             // PrimaNota.
-            if (mPrimaNotaEntity.TipoDocumento == TipologiaDocumento.PrimaNota)
+            if (mPrimaNotaEntity.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)
             {
                 rigaContabile.DataBlocco = AlbeTorCommon.GetPianoDeiConti(AlbeTor, contoContabile).DataBlocco;
             }
@@ -2022,7 +2022,7 @@ namespace Pellarex.Contabilita
                 TipoRigaPrimaNota tipoRiga;
                 if (mDocumentoOperativoEntity.CodaDocumento.AddebitaBolli)
                 {
-                    tipoRiga = TipoRigaPrimaNota.RigaContropartita;
+                    tipoRiga = TipoRigaPrimaNota.Contropartita;
                 }
                 else
                 {
@@ -2041,7 +2041,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseIncasso > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                     mDocumentoOperativoEntity.Impostazioni.ContoSpeseIncasso, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncasso,
                     mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, true);
 
@@ -2050,7 +2050,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseSpedizione > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseSpedizione, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizione,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, true);
                 AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseDiSpedizioneIncasso, idRigaDocumentoContabile);
@@ -2058,7 +2058,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseImballo > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                      mDocumentoOperativoEntity.Impostazioni.ContoSpeseImballo, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballo,
                      mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballoVB, true);
 
@@ -2067,7 +2067,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseAccessorie > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseAccessorie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB, true);
 
@@ -2076,7 +2076,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseVarie > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseVarie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarieVB, true);
 

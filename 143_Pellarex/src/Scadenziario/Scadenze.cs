@@ -142,9 +142,9 @@ namespace Pellarex.Scadenziario {
                     return "Ordine da Cliente";
                 case TipologiaDocumento.DDTEmesso:
                     return "Ddt Emesso";
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                     return "Fattura Emessa";
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                     return "Nota di Credito Emessa";
                 case TipologiaDocumento.RicevutaFiscale:
                     return "Ricevuta Fiscale";
@@ -198,8 +198,8 @@ namespace Pellarex.Scadenziario {
                 // Accounting-document types show the causale code rather than a fixed description.
                 // For example, causale "FV" and number "12" give "FV n.12 del " followed by the
                 // date.
-                case TipologiaDocumento.Fattura:
-                case TipologiaDocumento.NotaDiCredito:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.NotaDiCreditoRicevuta:

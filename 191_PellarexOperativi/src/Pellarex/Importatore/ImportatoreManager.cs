@@ -1756,7 +1756,7 @@ namespace Pellarex.Importatore
                     }
                     entity = ((ConverterPackingList)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.Intervento:
+                case TipologiaDocumento.RapportoIntervento:
                     if (Entity.Source == TipologiaDocumento.OrdineDaCliente)
                     {
                         converter = new ConverterIntervento((OrdineDaClienteEntity)entity, (InterventoEntity)mDocumentoOperativo);
