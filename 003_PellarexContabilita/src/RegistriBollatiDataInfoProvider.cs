@@ -17,7 +17,7 @@ namespace Pellarex.Contabilita
     /// </summary>
     public class RegistriBollatiDataInfoProvider : EntityDataInfoProviderBase
     {
-        private TipoPrimaNotaContabileDoc mTipoPrimaNotaProvenienza = TipoPrimaNotaContabileDoc.PrimaNotaContabile;
+        private TipoPrimaNotaContabileDoc mTipoPrimaNotaProvenienza = TipoPrimaNotaContabileDoc.Contabile;
         private TipoRegistro mTipoRegistroBollato;
         private string mSezionale = string.Empty;
         private string mCodAttivita = string.Empty;

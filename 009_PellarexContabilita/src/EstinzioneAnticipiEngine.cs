@@ -107,7 +107,7 @@ namespace Pellarex.Contabilita
 
             // This is only a warning and does not stop the save. It fires for collection mandates
             // with a transitional account whose portfolio account generates open items.
-            if (bancaDitta.IsValid && bancaDitta.TipoPresentazione == TipoPresentazioneAnticipi.MandatoIncasso && bancaDitta.UsaContoTransitorio && bancaDitta.ContoPortafoglioGeneraScadenze)
+            if (bancaDitta.IsValid && bancaDitta.TipoPresentazione == TipoPresentazioneAnticipi.Incasso && bancaDitta.UsaContoTransitorio && bancaDitta.ContoPortafoglioGeneraScadenze)
             {
                 messageList.Add(new MessageItem("In caso di Mandato all'incasso con conto transitorio e conto portafoglio gestito a scadenze, le scadenze non potranno essere chiuse", -1, MessageType.Warning));
             }
@@ -176,7 +176,7 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@Partita", DataType.String, string.Empty));
             }
 
-            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.MandatoIncasso));
+            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.Incasso));
 
             StringBuilder sb = new StringBuilder();
 
@@ -583,7 +583,7 @@ namespace Pellarex.Contabilita
         {
             // The line is added to the entry before its fields are filled in.
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaPN);
-            rigaPN.TipoRiga = TipoRigaPrimaNota.RigaContabileSemplice;
+            rigaPN.TipoRiga = TipoRigaPrimaNota.Contropartita;
 
             rigaPN.ImportoDare = importoDaEstinguere;
             rigaPN.ImportoDareVB = importoDaEstinguere;
@@ -718,7 +718,7 @@ namespace Pellarex.Contabilita
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileSemplice;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.ImportoDare = 0;
             rigaContabile.ImportoDareVB = 0;
             // The bank credit is the selection total, matching the sum of the portfolio debits.
@@ -747,7 +747,7 @@ namespace Pellarex.Contabilita
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileSemplice;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             AnagraficaOperativa cliente = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, TipoAnagraficaOperativa.Cliente, riga.IdAnagrafica);
             rigaContabile.GeneraMovimentoAnaliticoCDC = cliente.GeneraAnaliticaCdc;
             rigaContabile.GeneraMovimentoAnaliticoCom = cliente.GeneraAnaliticaCom;

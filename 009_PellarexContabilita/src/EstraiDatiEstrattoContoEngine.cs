@@ -215,7 +215,7 @@ namespace Pellarex.Contabilita
 
         private void AggiungiSaldoIniziale(DataDB db, DataParameters parameters)
         {
-            EsercizioEntity esercizioCorrente = this.AlbeTor.GetEsercizio();
+            Esercizio esercizioCorrente = this.AlbeTor.GetEsercizio();
             // When the processing start equals the start of the current fiscal year, the ledger
             // filter receives the following day instead of DaData itself.
             DateTime datacorrenteDa = esercizioCorrente.DataInizio == Entity.DaDataElaborazione ? Entity.DaDataElaborazione.AddDays(1) : Entity.DaDataElaborazione;
@@ -348,7 +348,7 @@ namespace Pellarex.Contabilita
                             SELECT B.IdBanca, TipoRapporto, B.IdBancaPrincipale
                             FROM STDBancheDitta B
                             WHERE TipoRapporto NOT IN({1},{2}) AND B.IdBancaPrincipale = 0
-                        END", (int)TipoRapportoBanca.RapportoDiCC, (int)TipoRapportoBanca.NonApplicabile, (int)TipoRapportoBanca.RapportoDiCC);
+                        END", (int)TipoRapporto.ContoCorrente, (int)TipoRapporto.Nessuno, (int)TipoRapporto.ContoCorrente);
             db.ExecuteRead(dtb, strSql);
 
             Entity.WarningBanchePrincipali = dtb.Rows.Count > 0 ? true : false;

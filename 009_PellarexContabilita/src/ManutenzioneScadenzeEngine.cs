@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
             switch (actionName)
             {
                 case "Refresh":
-                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.Manutenzione) 
+                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.ManutenzioneRate) 
                         LeggiScadenzeManutenzione();
                     else
                         LeggiScadenzeCompensazione();
@@ -47,7 +47,7 @@ namespace Pellarex.Contabilita
                     break;
 
                 case "Save":
-                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.Manutenzione)
+                    if (Entity.TipoOperazione == Enum.TipoOperazioneManutenzioneScadenze.ManutenzioneRate)
                         SalvaEsitoManutenzione();
                     else
                     {
@@ -77,7 +77,7 @@ namespace Pellarex.Contabilita
             StringBuilder sql = new StringBuilder();
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Updated));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Modified));
 
             sql.AppendFormat(@"UPDATE S 
                             SET DataScadenza = {0}.DataScadenza, TipoRata = {0}.TipoRata, LinkApertura = {0}.LinkApertura, RataApertura = {0}.RataApertura
@@ -252,7 +252,7 @@ namespace Pellarex.Contabilita
         private void SalvaRateNuove()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Inserted));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Added));
 
             StringBuilder sql = new StringBuilder();
 
@@ -276,7 +276,7 @@ namespace Pellarex.Contabilita
         private void SalvaRateModificate()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Updated));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Modified));
 
             StringBuilder sql = new StringBuilder();
 
@@ -310,7 +310,7 @@ namespace Pellarex.Contabilita
         private void EliminaRate()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Deleted));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, TempTableColumnState.Deleted));
 
             StringBuilder sql = new StringBuilder();
 
@@ -350,8 +350,8 @@ namespace Pellarex.Contabilita
         private void AlzaFlagScadenzeManuali()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnStateAdd", DataType.Int, ColumnState.Inserted));
-            pars.Add(new DataParameter("ColumnStateDel", DataType.Int, ColumnState.Deleted));
+            pars.Add(new DataParameter("ColumnStateAdd", DataType.Int, TempTableColumnState.Added));
+            pars.Add(new DataParameter("ColumnStateDel", DataType.Int, TempTableColumnState.Deleted));
 
             StringBuilder sql = new StringBuilder();
 
@@ -391,7 +391,7 @@ namespace Pellarex.Contabilita
                 new DataParameter("DataDal", DataType.Date, Entity.DaDataScadenza),
                 new DataParameter("DataAl", DataType.Date, Entity.ADataScadenza),
                 new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica),
-                new DataParameter("TipoAnagrafica", DataType.Int, (short)(Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Vendite ? Enum.TipoAnagrafica.Cliente : (Enum.TipoAnagrafica)Entity.TipoControparte)),
+                new DataParameter("TipoAnagrafica", DataType.Int, (short)(Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Clienti ? Enum.TipoAnagrafica.Cliente : (Enum.TipoAnagrafica)Entity.TipoControparte)),
                 new DataParameter("DataDocFinoAl", DataType.Date, Entity.ADataDocumento),
                 new DataParameter("Partita", DataType.String, Entity.Partita),
                 new DataParameter("CodDivisa", DataType.String, Entity.Divisa),
@@ -595,7 +595,7 @@ namespace Pellarex.Contabilita
             }
 
             // For Acquisti with the licence on, rows whose state equals Autorizzata are left out.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Acquisti)
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Fornitori)
             {
                 pars.Add(new DataParameter("@soloAutorizzate", DataType.String, Enum.StatoAutorizzazioneScadenze.Autorizzata));
                 sql.Append("AND S.StatoAutorizzScad <> @soloAutorizzate ");

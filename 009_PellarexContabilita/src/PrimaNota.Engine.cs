@@ -220,7 +220,7 @@ namespace Pellarex.Contabilita
             // document.
             Boolean analiticaObbligatoria = Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta
                                          || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaContrattoAcquisto
-                                         || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaImmediataAcquisto
+                                         || Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaRicevuta
                                          || Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno;
 
             if (parametriAnalitica.VerificaEsistenzaAnalitica && analiticaObbligatoria)

@@ -226,7 +226,7 @@ namespace Pellarex.Contabilita
                 return;
             }
 
-            if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.CorrispettiviVentilati)
+            if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato)
             {
                 PrepareUpdatePrimaNota_CorrispettiviVentilati();
             }

@@ -180,7 +180,7 @@ namespace Pellarex.Contabilita
                 {
                     scadenzaProvvigioneDAL = CreateDataLayer<ScadenzaProvvigioneDataLayer>("ScadenzaProvvigioneDataLayer");
                 }
-                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento)
+                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                 {
                     if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto || Entity.TipoDocumento == TipologiaDocumento.PrimaNotaPartitario)
                     {
@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
                     }
 
                     scadenzaDataLayer.ModificaScadenze(db, Entity.IdDocumento, Entity.TipoDocumentoCollegato, Entity.IdDocumentoCollegato);
-                    if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento)
+                    if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                     {
                         if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto)
                         {
@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
                         }
                         scadenzaDataLayer.EliminaScadenze(db, Entity.TipoDocumento, Entity.IdDocumento);
 
-                        if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento)
+                        if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                         {
                             if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto || Entity.TipoDocumento == TipologiaDocumento.PrimaNotaPartitario)
                             {
@@ -449,7 +449,7 @@ namespace Pellarex.Contabilita
                     // For DaDocumento entries the cast throws unless Entity is a
                     // PrimaNotaDocumentoEntity.
                     if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile ||
-                        (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DaDocumento && ((PrimaNotaDocumentoEntity)(object)Entity).FiscalitaAgevolata))
+                        (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento && ((PrimaNotaDocumentoEntity)(object)Entity).FiscalitaAgevolata))
                     {
                         var fiscalitaAgevolataDAL = CreateDataLayer<DatiFiscalitaAgevolataDataLayer>("DatiFiscalitaAgevolataDataLayer");
                         fiscalitaAgevolataDAL.Update(db, Entity.DatiFiscalitaAgevolata, Entity.TipoDocumento, Entity.IdDocumento);

@@ -151,13 +151,13 @@ namespace Pellarex.Contabilita
                         // three serve both the recursive step and the final join.
                         switch (UtilityGestionale.TipoFamiglia(tipoDocCollegato))
                         {
-                            case TipoFamigliaDocumento.DocumentoAttivo:
+                            case TipoFamigliaDocumento.CicloAttivo:
                                 query = query.Replace("{T}", "ATTDocTeste");
                                 query = query.Replace("{R}", "ATTDocRighe");
                                 query = query.Replace("{DE}", "ATTDocDettaglioEvasione");
                                 break;
 
-                            case TipoFamigliaDocumento.DocumentoPassivo:
+                            case TipoFamigliaDocumento.CicloPassivo:
                                 query = query.Replace("{T}", "PASDocTeste");
                                 query = query.Replace("{R}", "PASDocRighe");
                                 query = query.Replace("{DE}", "PASDocDettaglioEvasione");

@@ -84,7 +84,7 @@ namespace Pellarex.Contabilita
 
             var entity = Entity;
 
-            if (entity.TipoElaborazione == TipoElaborazioneBollati.Stampa)
+            if (entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva)
             {
                 CreaRecordBollato(entity.Anno, entity.Periodo);
             }

@@ -48,7 +48,7 @@ namespace Pellarex.Contabilita
             // Any type other than Provvisoria or Annuale returns 0.
             switch (tipoLiquidazione)
             {
-                case TipoLiquidazioneIva.Provvisoria:
+                case TipoLiquidazioneIva.Periodica:
                     percProrata = GetPercProRataProvvisoria(anno, codAttivita);
                     break;
                 case TipoLiquidazioneIva.Annuale:
@@ -202,7 +202,7 @@ namespace Pellarex.Contabilita
                         dataInizioAnalisi = Common.DateUtility.PrimoGiornoMese(1, anno);
                         dataFineAnalisi = Common.DateUtility.UltimoGiornoMese(12, anno);
                         break;
-                    case TipoLiquidazioneIva.DaIncrementoPerRecupero:
+                    case TipoLiquidazioneIva.Acconto:
                         dataInizioAnalisi = ivaTrimestrale ? Common.DateUtility.PrimoGiornoMese(10, anno) : Common.DateUtility.PrimoGiornoMese(12, anno);
 
                         // This range always ends on 20 December, and starts on 1 October for
@@ -244,7 +244,7 @@ namespace Pellarex.Contabilita
             Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor);
             // For the provisional settlement, the end of the range is the settled month. For any
             // other type it is December. The range always starts on 1 January.
-            short mese = tipoLiquidazioneIva == TipoLiquidazioneIva.Provvisoria ? periodoDaLiq : (short)12;
+            short mese = tipoLiquidazioneIva == TipoLiquidazioneIva.Periodica ? periodoDaLiq : (short)12;
 
 
             DataParameters parsQueryVentilazione = new DataParameters();

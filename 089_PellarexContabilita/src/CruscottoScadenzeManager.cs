@@ -178,14 +178,14 @@ namespace Pellarex.Contabilita
 		{
 			if (rigaChiusura.TipoDocOriginale == E.TipologiaDocumento.PrimaNotaNoDoc)
 			{
-				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumenti", rigaChiusura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabili", rigaChiusura.IdPrimaNota);
 			}
 			else
 			{
-				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaChiusura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumentiProvv", rigaChiusura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabiliProvv", rigaChiusura.IdPrimaNota);
@@ -196,14 +196,14 @@ namespace Pellarex.Contabilita
 		{
 			if (rigaApertura.TipoDocOriginale == E.TipologiaDocumento.PrimaNotaNoDoc)
 			{
-				if (rigaApertura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaApertura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumenti", rigaApertura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabili", rigaApertura.IdPrimaNota);
 			}
 			else
 			{
-				if (rigaApertura.TipoRegistro != E.TipoRegistro.Contabile)
+				if (rigaApertura.TipoRegistro != E.TipoRegistro.Nessuno)
 					ClientCommand.ShowCard("PrimeNoteDocumentiProvv", rigaApertura.IdPrimaNota);
 				else
 					ClientCommand.ShowCard("PrimeNoteContabiliProvv", rigaApertura.IdPrimaNota);
@@ -233,16 +233,16 @@ namespace Pellarex.Contabilita
 			// subject is analysed.
 			if (!string.IsNullOrEmpty(rigaApertura.Partita))
 			{
-				entity.TipoAnalisi = ES.TipoAnalisiSituazione.PerPartita;
+				entity.TipoAnalisi = ES.TipoAnalisiSituazione.Partite;
 				entity.Partita = rigaApertura.Partita;
 			}
 			else
 				entity.TipoAnalisi = ES.TipoAnalisiSituazione.GlobaleSoggetto;
 
 			if (!Entity.SoloScadenzeAperte)
-				entity.TipologiaScadenze = ES.TipoScadenze.TutteLeScadenze;
+				entity.TipologiaScadenze = ES.TipoScadenze.AncheChiuse;
 			else
-				entity.TipologiaScadenze = ES.TipoScadenze.SoloScadenzeAperte;
+				entity.TipologiaScadenze = ES.TipoScadenze.SoloAperte;
 
 			entity.TipoStampa = E.TipoStampaSinteticaDettagliata.Dettagliata;
 			entity.ConsideraEffetti = ES.ConsideraEffetti.Entrambi;
@@ -273,16 +273,16 @@ namespace Pellarex.Contabilita
 
 			if (!string.IsNullOrEmpty(rigaApertura.Partita))
 			{
-				entity.TipoAnalisi = ES.TipoAnalisiSituazione.PerPartita;
+				entity.TipoAnalisi = ES.TipoAnalisiSituazione.Partite;
 				entity.Partita = rigaApertura.Partita;
 			}
 			else
 				entity.TipoAnalisi = ES.TipoAnalisiSituazione.GlobaleSoggetto;
 
 			if (!Entity.SoloScadenzeAperte)
-				entity.TipologiaScadenze = ES.TipoScadenze.TutteLeScadenze;
+				entity.TipologiaScadenze = ES.TipoScadenze.AncheChiuse;
 			else
-				entity.TipologiaScadenze = ES.TipoScadenze.SoloScadenzeAperte;
+				entity.TipologiaScadenze = ES.TipoScadenze.SoloAperte;
 
 			entity.TipoStampa = E.TipoStampaSinteticaDettagliata.Dettagliata;
 

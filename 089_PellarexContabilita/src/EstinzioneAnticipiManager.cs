@@ -336,8 +336,8 @@ namespace Pellarex.Contabilita
 
         private void Banca_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.RapportoAnticipi));
-            arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.RapportoFactoring));
+            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.Anticipo));
+            arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.Factoring));
             arg.Filters.Add(new DataParameter("TipoPresentazioneAnticipi", "TipoPresentazioneAnticipi", "STDBancheDitta", DataType.Int, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
 
             // The bank must be an advance or factoring relationship, and in both cases its

@@ -275,7 +275,7 @@ namespace Pellarex.Contabilita
                 case PROPCONTO:
                 case PROPCONTOQA:
                     // Se la riga che si sta per modificare è di tipo iva, allora non concederlo
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaIVA)
+                    if (riga.TipoRiga == TipoRigaPrimaNota.Iva)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Iva");
                     }
@@ -283,7 +283,7 @@ namespace Pellarex.Contabilita
                     // Accounts on Cli/For rows can be changed under a free-registration causale,
                     // or with the ContabilitaAvanzata module when the causale allows party account
                     // detail.
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaCliFor && !Entity.CausaleEDI.RegistrazioneLibera &&
+                    if (riga.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera &&
                         !(LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAvanzata) && Entity.CausaleEDI.DettaglioContiAnagrafici))
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Cli/For");
@@ -296,7 +296,7 @@ namespace Pellarex.Contabilita
                 case "ImportoAvereVB":
                 case "RagioneSociale":
                 case "TipoRiga":
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaIVA)
+                    if (riga.TipoRiga == TipoRigaPrimaNota.Iva)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Iva");
                     }
@@ -304,7 +304,7 @@ namespace Pellarex.Contabilita
                     // Amounts and description of Cli/For rows are editable only under a
                     // free-registration causale. The advanced-module exception does not apply
                     // here.
-                    if (riga.TipoRiga == TipoRigaPrimaNota.RigaCliFor && !Entity.CausaleEDI.RegistrazioneLibera)
+                    if (riga.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Cli/For");
                     }
@@ -575,13 +575,13 @@ namespace Pellarex.Contabilita
                     if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi)
                     {
                         // Corrispettivi ledgers are split by ventilation, to match the causale.
-                        if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione)
+                        if (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato)
                         {
-                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Ventilazione));
+                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Ventilato));
                         }
                         else
                         {
-                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Ventilazione));
+                            arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Ventilato));
                         }
                     }
                 }
@@ -887,8 +887,8 @@ namespace Pellarex.Contabilita
             // type choices, so those rows cannot be added by hand.
             GestisciRigheSezioneContabile(true);
             AggiornaInfoRigaContabile();
-            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaCliFor);
-            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaIVA);
+            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.CliFor);
+            this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.Iva);
         }
 
         private void AggiornaInfoRigaContabile()
@@ -917,7 +917,7 @@ namespace Pellarex.Contabilita
                     }
                 }
                 // Cli/For rows take the document currency even when they have no account.
-                if (riga.TipoRiga == TipoRigaPrimaNota.RigaCliFor)
+                if (riga.TipoRiga == TipoRigaPrimaNota.CliFor)
                 {
                     riga.CodiceDivisa = Entity.Divisa;
                 }
@@ -993,8 +993,8 @@ namespace Pellarex.Contabilita
             // By precedence this reads: a Cli/For row exists, or the causale uses ventilation and
             // there are no journal rows yet. In any other case the journal rows are left
             // untouched.
-            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor).Count() != 0 ||
-                (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione) && Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0)
+            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0 ||
+                (Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato) && Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0)
             {
                 // OldRitenuta is stored before rows are regenerated, so the withholding giroconto
                 // logic sees the value as it was before the change.
@@ -1006,7 +1006,7 @@ namespace Pellarex.Contabilita
             // The default VAT row is added on every register except corrispettivi with
             // ventilation.
             if (Entity.TipoRegistroIva != Pellarex.Enum.TipoRegistro.Corrispettivi ||
-                (Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoVentilazione != TipoCorrispettivo.Ventilazione))
+                (Entity.TipoRegistroIva == Pellarex.Enum.TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoVentilazione != TipoCorrispettivo.Ventilato))
             {
                 Entity.AggiungiRigaIvaAutomatica(controparte.AliquotaIvaEDIDefault);
             }
@@ -1159,7 +1159,7 @@ namespace Pellarex.Contabilita
             // The journal grid is locked when the causale has no accounting operation. The VAT
             // grid is locked under ventilation.
             RigheContabili.IsReadOnly = Entity.CausaleEDI.Operazione == OperazioneContabile.Nessuna;
-            RigheIva.IsReadOnly = Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione;
+            RigheIva.IsReadOnly = Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilato;
         }
 
         private void ImpostaDateAutomatiche()
@@ -2158,7 +2158,7 @@ namespace Pellarex.Contabilita
                 {
                     // The existing VAT journal row is removed before GestisciRigaIva creates the
                     // new one. Only the first RigaIVA row is removed.
-                    PrimaNotaRigaContabileBase rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaIVA);
+                    PrimaNotaRigaContabileBase rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.Iva);
                     if (rigaRemove != null)
                     {
                         Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Remove(rigaRemove);
@@ -2169,7 +2169,7 @@ namespace Pellarex.Contabilita
                     // The VAT row that GestisciRigaIva produced is looked up again. Its account
                     // data is resolved as a general-ledger row with party id 0, at the accounting
                     // and registration dates.
-                    rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaIVA);
+                    rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.Iva);
                     if (rigaRemove != null)
                     {
                         rigaRemove.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(cz.AlbeTor, rigaRemove.CodiceConto, Pellarex.Enum.TipoAnagraficaOperativa.Nessuna, 0, Entity.DataCompetenzaContabile, Entity.DataRegistrazione));
@@ -2280,7 +2280,7 @@ namespace Pellarex.Contabilita
             Entity.OldRitenuta = Entity.Ritenuta;
             Entity.OldIdAnagrafica = Entity.IdAnagrafica;
             // Rows are regenerated only when a Cli/For row already exists.
-            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor).Count() != 0)
+            if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0)
             {
                 AggiungeRigheAutomatiche();
             }
@@ -2359,7 +2359,7 @@ namespace Pellarex.Contabilita
                                     {
                                         // A rate without its own type falls back to the type set
                                         // on the document property.
-                                        if (aliquota.TipoAliquotaFiscalitaAgevolata == TipoFiscalitaAgevolata.Non_Gestito)
+                                        if (aliquota.TipoAliquotaFiscalitaAgevolata == TipoFiscalitaAgevolata.NonPartecipa)
                                         {
                                             TipoFiscalitaAgevolata tipoFiscalta = AlbeTorCommon.GetProprietaDocumentoContabile(cz.AlbeTor,
                                                 Entity.Proprieta).TipoRigaAttivaEsclusa;
@@ -2372,7 +2372,7 @@ namespace Pellarex.Contabilita
                                     }
                                     else //uguali calcoli fisciali agevolati senza Esenti
                                     {
-                                        riga.TipoBlackList = TipoFiscalitaAgevolata.Non_Gestito;
+                                        riga.TipoBlackList = TipoFiscalitaAgevolata.NonPartecipa;
                                     }
                                 }
                             }
@@ -2406,7 +2406,7 @@ namespace Pellarex.Contabilita
 
                         // Rows are regenerated when there are none, or when a Cli/For row exists.
                         // Rows built by hand without a Cli/For row are left alone.
-                        if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0 || ((Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() != 0) && (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor).Count() != 0)))
+                        if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0 || ((Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() != 0) && (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == TipoRigaPrimaNota.CliFor).Count() != 0)))
                         {
                             Entity.IsFromImportoIva = true;
                             AggiungeRigheAutomatiche();
@@ -2435,7 +2435,7 @@ namespace Pellarex.Contabilita
             if (action == "Save")
             {
                 // After save, the first Cli/For row with no comment takes the header comment.
-                PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.RigaCliFor && string.IsNullOrWhiteSpace(a.Commento));
+                PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == TipoRigaPrimaNota.CliFor && string.IsNullOrWhiteSpace(a.Commento));
 
                 if (riga != null)
                 {
@@ -2452,8 +2452,8 @@ namespace Pellarex.Contabilita
                 InSospensione.IsReadOnly = Entity.CausaleEDI.TipoRegistro == TipoRegistro.Corrispettivi || Entity.ChiusureCollegate || Entity.GeneraAutofattura;
                 // After Modify, Cli/For and IVA row types are hidden again, as they are after
                 // automatic row generation.
-                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaCliFor);
-                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.RigaIVA);
+                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.CliFor);
+                this.RigheContabili_TipoRiga.HiddenValues.Add((int)TipoRigaPrimaNota.Iva);
             }
         }
 
@@ -2480,7 +2480,7 @@ namespace Pellarex.Contabilita
                 case "FiscalitaAgevolata":
                     if (CheckFiscalitaAgevolata())
                     {
-                        PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaCliFor).FirstOrDefault();
+                        PrimaNotaRigaContabileBase riga = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.CliFor).FirstOrDefault();
                         ApriFiscalitaAgevolata(riga);
                     }
                     break;

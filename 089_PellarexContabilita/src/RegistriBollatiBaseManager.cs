@@ -196,7 +196,7 @@ namespace Pellarex.Contabilita
             else
             {
                 // preimposto la stampa in prova
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Provvisoria;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 // Locks the final option and clears header, numbering and archiving for this
                 // period.
                 Elaborazione.ReadonlyValues.Add((int)TipoElaborazioneBollati.Definitiva);

@@ -166,7 +166,7 @@ namespace Pellarex.Contabilita
 
             if (!periodoDefinitivo)
             {
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Commerciale;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 Elaborazione.ReadonlyValues.Add(TipoElaborazioneBollati.Definitiva);
                 Entity.AbilitaConservazioneSostitutiva = false;
                 ConservazioneSostitutiva.IsReadOnly = true;

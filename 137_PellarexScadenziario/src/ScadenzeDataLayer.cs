@@ -1872,7 +1872,7 @@ namespace Pellarex.Scadenziario
                                 // the base is spread over the remaining instalments. Example:
                                 // total 1000, VAT 200, 3 constant instalments give 200, 400 and a
                                 // remainder of 400.
-                                if (condizionePagamento.TipoGestioneIva == TipoGestioneIva.IvaInPrimaRata)
+                                if (condizionePagamento.TipoGestioneIva == TipoGestioneIva.SullaPrima)
                                 {
                                     impMedio = cambio.ValutaDocumento.Arrotonda(imponibile / (condizionePagamento.NumeroRate - 1));
                                     impValuta = imposta;
@@ -1928,7 +1928,7 @@ namespace Pellarex.Scadenziario
                         // A zero first instalment under IvaInPrimaRata, with no VAT, is dropped
                         // unless it is the only one. index still follows j, so later instalments
                         // keep their own condition rows.
-                        if (j != 1 || condizionePagamento.TipoGestioneIva != TipoGestioneIva.IvaInPrimaRata || imposta != Decimal.Zero || condizionePagamento.NumeroRate == 1)
+                        if (j != 1 || condizionePagamento.TipoGestioneIva != TipoGestioneIva.SullaPrima || imposta != Decimal.Zero || condizionePagamento.NumeroRate == 1)
                         {
                             rate.Add(infoRata);
                         }

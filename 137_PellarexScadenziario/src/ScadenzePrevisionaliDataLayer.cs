@@ -254,27 +254,27 @@ namespace Pellarex.Scadenziario
 
             // Sales default to credit and purchases to debit. The two listed document types in
             // each family take the opposite section.
-            TipoSezioneContabile sezione = TipoSezioneContabile.Credito;
+            TipoSezioneContabile sezione = TipoSezioneContabile.Dare;
             if (riga.Famiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 if (riga.TipoDocumento == TipologiaDocumento.RiparazioneNC || riga.TipoDocumento == TipologiaDocumento.ClientiChiusuraDAAcconto)
                 {
-                    sezione = TipoSezioneContabile.Debito;
+                    sezione = TipoSezioneContabile.Avere;
                 }
                 else
                 {
-                    sezione = TipoSezioneContabile.Credito;
+                    sezione = TipoSezioneContabile.Dare;
                 }
             }
             else
             {
                 if (riga.TipoDocumento == TipologiaDocumento.FornitoriNotaCreditoAutomatica || riga.TipoDocumento == TipologiaDocumento.FornitoriChiusuraDAAcconto)
                 {
-                    sezione = TipoSezioneContabile.Credito;
+                    sezione = TipoSezioneContabile.Dare;
                 }
                 else
                 {
-                    sezione = TipoSezioneContabile.Debito;
+                    sezione = TipoSezioneContabile.Avere;
                 }
             }
 

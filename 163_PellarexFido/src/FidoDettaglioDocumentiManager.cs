@@ -54,7 +54,7 @@ namespace Pellarex.Fido
 				else
 				if(	tipoDocumento ==  Pellarex.Enum.TipologiaDocumento.DDTEmesso ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnatoria ||
-					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaImmediata ||
+					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDebitoCliente
 					)

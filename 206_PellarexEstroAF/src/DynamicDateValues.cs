@@ -89,9 +89,14 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         FirstDayOfLastMonth = 16,
         /// <summary>
+        /// Data di applicazione più un anno
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        TodayAddYear1 = 17,
+        /// <summary>
         /// Ultimo giorno del periodo (mese) precedente a quello della data di applicazione
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        LastDayOfPreviousPeriod = 17
+        LastDayOfPreviousPeriod = 18
     }
 }

@@ -409,6 +409,8 @@ namespace Pellarex.EstroAF
                     return DataApplicazione.AddDays(1);
                 case DynamicDateValues.FirstDayOfLastMonth:
                     return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(-1);
+                case DynamicDateValues.TodayAddYear1:
+                    return DataApplicazione.AddYears(1);
                 case DynamicDateValues.LastDayOfPreviousPeriod:
                     return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddDays(-1);
             }

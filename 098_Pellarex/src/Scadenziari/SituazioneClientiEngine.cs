@@ -54,7 +54,7 @@ namespace Pellarex.Scadenziari
 
             FormatInfo datiFormato = CurrentUserContext.Data(UserContext.Current);
 
-            if (Entity.TipoAnalisi == TipoAnalisiSituazione.PerPartite)
+            if (Entity.TipoAnalisi == TipoAnalisiSituazione.Partite)
             {
                 res.Add(new TextItem("Elaborazione per Partita", -1));
             }
@@ -63,7 +63,7 @@ namespace Pellarex.Scadenziari
                 res.Add(new TextItem("Elaborazione per Rata", -1));
             }
 
-            if (Entity.TipologiaScadenze == TipoScadenze.AperteNonChiuse)
+            if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
             {
                 res.Add(new TextItem("Solo Scadenze Aperte", -1));
                 if (!Entity.RateAperteFinoAl.IsNullDate())
@@ -108,7 +108,7 @@ namespace Pellarex.Scadenziari
                 {
                     dati.Add(new DataParameter("NoRiepilogoEffetti", DataType.Boolean, true));
                 }
-                dati.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.AperteNonChiuse));
+                dati.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.SoloAperte));
                 dati.Add(new DataParameter("NoSaldoProgressivo", DataType.Boolean, Entity.NoSaldoProgressivo));
             }
 
@@ -116,7 +116,7 @@ namespace Pellarex.Scadenziari
             // or by partita.
             if (!Entity.DataValutazioneImporti.IsNullDate())
             {
-                if (Entity.TipoAnalisi == TipoAnalisiSituazione.PerDataScadenza)
+                if (Entity.TipoAnalisi == TipoAnalisiSituazione.Rate)
                 {
                     dati.Add(new DataParameter("ordinamento", DataType.Boolean, "{_RPTTMPEstratto.DataScadenza}"));
                 }
@@ -162,7 +162,7 @@ namespace Pellarex.Scadenziari
 
             List<SubReportInfo> res = base.GetSubReportInfos();
 
-            if (Entity.TipologiaScadenze == TipoScadenze.AperteNonChiuse)
+            if (Entity.TipologiaScadenze == TipoScadenze.SoloAperte)
             {
                 dictPar.Add(new DataParameter("SoloAperti", DataType.Boolean, true));
             }

@@ -834,7 +834,7 @@ namespace Pellarex.ContabilitaCespiti
         {
             PrimaNotaRigaContabileBase rigaContabile = (PrimaNotaRigaContabile)primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
-            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contabile;
+            rigaContabile.TipoRiga = TipoRigaPrimaNota.Contropartita;
             rigaContabile.CodiceDivisa = CurrentUserContext.DivisaBase(UserContext.Current);
             rigaContabile.Fixing = 1;
             string commento;

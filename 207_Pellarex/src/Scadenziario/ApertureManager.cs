@@ -749,7 +749,7 @@ namespace Pellarex.Scadenziario
             {
                 // With a one-instalment-with-VAT condition and zero tax, one instalment fewer is
                 // expected. A 3-instalment condition then requires 2 rows with NumeroRata above 0.
-                if (Entity.CondizionePagamentoEDI.TipoGestioneIva == TipoGestioneIva.UnaRataConIva)
+                if (Entity.CondizionePagamentoEDI.TipoGestioneIva == TipoGestioneIva.SullaPrima)
                 {
                     if (Entity.ParametriGenerazioneScadenze.Imposta == 0)
                         rate_cond_pag--;
