@@ -258,7 +258,7 @@ namespace Pellarex.Terzisti
         /// </summary>
         DateTime mDataDocumentoDa;
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [DataParameter(Group = "Filtri, Impostazioni", Name = ""), DynamicDate(DefaultValue = DynamicDateValues.UltimoGiornoPrecedenteMeseCorrente)]
+        [DataParameter(Group = "Filtri, Impostazioni", Name = ""), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfPreviousPeriod)]
         public virtual DateTime DataDocumentoDa
         {
             get { return mDataDocumentoDa; }
@@ -275,7 +275,7 @@ namespace Pellarex.Terzisti
 
         DateTime mDataDocumentoA;
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [DataParameter(Group = "Filtri, Impostazioni", Name = ""), DynamicDate(DefaultValue = DynamicDateValues.UltimoGiornoPrecedenteMeseCorrente)]
+        [DataParameter(Group = "Filtri, Impostazioni", Name = ""), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfPreviousPeriod)]
         public virtual DateTime DataDocumentoA
         {
             get { return mDataDocumentoA; }

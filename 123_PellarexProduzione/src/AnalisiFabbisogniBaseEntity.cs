@@ -1090,7 +1090,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.End)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
 		public DateTime DataRegistrazioneA_IC
 		{
 			get { return mDataRegistrazioneA_IC; }
@@ -1403,7 +1403,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.End)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
 		public DateTime DataRegistrazioneA_MPS
 		{
 			get { return mDataRegistrazioneA_MPS; }
@@ -1666,7 +1666,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.End)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
 		public DateTime DataRegistrazioneA_OP
 		{
 			get { return mDataRegistrazioneA_OP; }
@@ -2093,14 +2093,14 @@ namespace Pellarex.Produzione
 		}
 
 		/// <summary>
-		/// Required, with a default of DynamicDateValues.PeriodoCurrentEnd. It is the registration
+		/// Required, with a default of DynamicDateValues.LastDayOfFiscalYear. It is the registration
 		/// date in all three detail parameter builders and the lower bound checked for
 		/// DataPresuntoDisponileAl.
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
 		[DataParameter(Group = "Selezione")]
-		[DynamicDate(DefaultValue = DynamicDateValues.PeriodoCurrentEnd)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
 		[Required]
 		public DateTime DataCalcolo
 		{

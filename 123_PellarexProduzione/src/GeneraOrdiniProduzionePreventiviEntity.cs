@@ -210,7 +210,7 @@ namespace Pellarex.Produzione
         /// <value>DateTime con la data di registrazione</value>
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.PreviousMonthStart)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfLastMonth)]
         public System.DateTime DataRegistrazioneDa
         {
             get
@@ -242,7 +242,7 @@ namespace Pellarex.Produzione
         /// <value>DateTime con la data di registrazione</value>
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NextMonthStart)]
+        [DynamicDate(DefaultValue = DynamicDateValues.StartDateOfNextMonth)]
         public System.DateTime DataRegistrazioneA
         {
             get

@@ -296,7 +296,7 @@ namespace Pellarex.Produzione
 
         private DateTime mDataRegistrazioneDa;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeforeElaboration)]
+        [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
         [DataParameter(Group = "Filtri", Name = "")]
         public DateTime DataRegistrazioneDa
         {
@@ -314,7 +314,7 @@ namespace Pellarex.Produzione
 
         private DateTime mDataRegistrazioneA;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.AfterElaboration)]
+        [DynamicDate(DefaultValue = DynamicDateValues.MaxDate)]
         [DataParameter(Group = "Filtri", Name = "")]
         public DateTime DataRegistrazioneA
         {
