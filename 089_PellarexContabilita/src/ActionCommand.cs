@@ -21,5 +21,9 @@ namespace Pellarex.Contabilita
         public const string SaveTemplate = UIManagerBase.Action_SaveTemplate;
 
         public const string SelectTemplate = UIManagerBase.Action_SelectTemplate;
+
+        public const string CMApriPrimaNota = "CMApriPrimaNota";
+
+        public const string CMApriDocumento = "CMApriDocumento";
     }
 }

@@ -106,7 +106,7 @@ namespace Pellarex.Contabilita
         {
             MessageList result = new MessageList();
 
-            if (action == ActionTypes.Save)
+            if (action == ActionCommand.Save)
             {
                 // The portfolio account is checked before the modal opens, so the user is never
                 // asked for posting data the bank cannot use.
@@ -183,13 +183,13 @@ namespace Pellarex.Contabilita
 
             // On insert the bank stays editable. With automatic numbering only the class is
             // editable; with manual numbering only the number is.
-            if (action == ActionTypes.Insert)
+            if (action == ActionCommand.Insert)
             {
                 BancaDitta.IsReadOnly = false;
                 ClasseNumerazione.IsReadOnly = !Entity.NumerazioneAutomatica;
                 Numero.IsReadOnly = Entity.NumerazioneAutomatica;
             }
-            else if (action == ActionTypes.Modify)
+            else if (action == ActionCommand.Modify)
             {
                 // Once the slip exists, the bank, class and number are locked.
                 BancaDitta.IsReadOnly = true;
@@ -233,13 +233,13 @@ namespace Pellarex.Contabilita
                 case DistinteAnticipiActionTypes.Portafoglio:
                     this.ClientCommand.ShowModal(FormNames.PortafoglioBancheAnticipi);
                     break;
-                case ActionTypes.CMApriPrimaNota:
+                case ActionCommand.CMApriPrimaNota:
                     if (Riga != null)
                     {
                         ApriPrimaNota(Riga);
                     }
                     break;
-                case ActionTypes.CMApriDocumento:
+                case ActionCommand.CMApriDocumento:
                     if (Riga != null)
                     {
                         ApriDocumento(Riga);
@@ -299,16 +299,16 @@ namespace Pellarex.Contabilita
                     return Entity.IdPrimaNota != 0;
                 case DistinteAnticipiActionTypes.ApriRptListaAnticipi:
                     return Entity.IdDistinta != 0;
-                case ActionTypes.Modify:
+                case ActionCommand.Modify:
                     // Estinta and Insoluta slips can no longer be modified.
                     return (Entity.StatoDistinta != StatoDistinteAnticipi.Chiusa && Entity.StatoDistinta != StatoDistinteAnticipi.Insoluta);
-                case ActionTypes.Duplicate:
+                case ActionCommand.Duplicate:
                     return false;
                 case DistinteAnticipiActionTypes.AnnullaPresentazione:
                     // Cancelling a submission is offered only when the card state is Empty and the
                     // slip is Emessa or TransitorioEmessa.
                     return (this.Entity.EntityState == CardEntityState.None && (Entity.StatoDistinta == StatoDistinteAnticipi.Emessa || Entity.StatoDistinta == StatoDistinteAnticipi.Transitoria));
-                case ActionTypes.CMApriDocumento:
+                case ActionCommand.CMApriDocumento:
                     RigaDistintaAnticipi Riga = (RigheDistinta.CurrentItem as RigaDistintaAnticipi);
 
                     // The action stays enabled when no row is selected. With a selected row it
