@@ -1,3 +1,4 @@
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using System;

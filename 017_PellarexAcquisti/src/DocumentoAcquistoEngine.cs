@@ -1,5 +1,6 @@
 using Pellarex.Cespiti;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;

@@ -1,3 +1,4 @@
+using Pellarex.Enum;
 using Pellarex.Vendite;
 using System;
 using System.Collections.Generic;
