@@ -69,9 +69,9 @@ namespace Pellarex.Listini
             IdAnagrafica.BrowserFilter = IdAnagrafica_BrowserFilter;
 
             // These values are hidden so they cannot be chosen in the combo.
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Tutti);
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Generica);
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Lead);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Tutti);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Generica);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Lead);
 
             Simulazione.CurrentPositionChanged = Simulazione_CurrentPositionChanged;
             Simulazione.UserSelect = Simulazione_UserSelect;

@@ -78,7 +78,7 @@ namespace Pellarex.Listini {
 			// The Lavorazione type is hidden when neither the sales nor the purchase price list
 			// module is licensed.
 			if (LicenseHelper.IsEnabled(ModuliGestionali.ListiniVendita) == false && LicenseHelper.IsEnabled(ModuliGestionali.ListiniAcquisto) == false) {
-				this.TipoProdotto.HiddenValues.Add(TipoArticolo.Lavorazione);
+				this.TipoProdotto.HiddenValues.Add((int)TipoArticolo.Lavorazione);
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace Pellarex.Listini {
 			}
 
 			// None is never offered as a price type, whatever the list type.
-			this.TipologiaPrezzoListino.HiddenValues.Add(TipoPrezzoListino.Nessuno);
+			this.TipologiaPrezzoListino.HiddenValues.Add((int)TipoPrezzoListino.Nessuno);
 
 			if (this.Entity.TipologiaPrezzo == TipoPrezzoListino.PrezzoDefinito) {
 				this.Ricarico.IsReadOnly = true;
@@ -204,7 +204,7 @@ namespace Pellarex.Listini {
 				RigaValiditaListino riga = e.CurrentItem as RigaValiditaListino;
 				// On a new card IdListino is not known yet, so the row is only linked to its list
 				// once the card has been stored.
-				if (riga.IdListino == 0 && this.State != EntityState.Added) {
+				if (riga.IdListino == 0 && this.Entity.EntityState != CardEntityState.Added) {
 					riga.IdListino = this.Entity.IdListino;
 				}
 

@@ -613,7 +613,7 @@ namespace Pellarex.Acquisti
                 // Supplier, date, currency and property are set on the entity before any row is
                 // priced, because the pricing call below receives this entity.
                 var res = AlbeTorOperativo.GetControparteResult(this.AlbeTor, ordineAFornitoreEntity, true);
-                ordineAFornitoreEntity.SetControparte(res);
+                ordineAFornitoreEntity.SetControparte(res, true);
                 ordineAFornitoreEntity.Divisa = res.Divisa;
 
 
@@ -932,7 +932,7 @@ namespace Pellarex.Acquisti
             if (string.IsNullOrWhiteSpace(ordineAFornitoreEntity.Divisa))
             {
                 var cambio = AlbeTorCommon.GetCambio(AlbeTor);
-                ordineAFornitoreEntity.SetCambio(cambio);
+                ordineAFornitoreEntity.SetCambio(cambio, true);
             }
 
             ordineAFornitoreEntity.OpzioniDocumento.RegistraDocumento = Entity.RegistraDocumento;
@@ -973,7 +973,7 @@ namespace Pellarex.Acquisti
             }
 
             var numerazioneDocumento = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").GetNumerazioneDocumento(ordineAFornitoreEntity);
-            ordineAFornitoreEntity.SetNumerazioneDocumento(numerazioneDocumento, forceSerie: true, forceNumero: false);
+            ordineAFornitoreEntity.SetNumerazioneDocumento(numerazioneDocumento, true, false);
 
             if (!string.IsNullOrWhiteSpace(ordineAFornitoreEntity.ProprietaEDI.CausaleMagazzino1))
             {
@@ -985,7 +985,7 @@ namespace Pellarex.Acquisti
             ordineAFornitoreEntity.StatoChiusura = StatoChiusuraDocumento.Aperto;
             ordineAFornitoreEntity.CodaDocumento.ImballaggioAutomatico = true;
 
-            ordineAFornitoreEntity.IdAnagrafica = rigaSimulazioneMaster.IdAnagraficaInput;
+            ordineAFornitoreEntity.IdAnagrafica = rigaSimulazioneMaster.IdAnagrafica;
 
 
             // Warnings from the supplier lookup follow WarningBloccanti in reverse, as in Esito's

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using Pellarex.Tabelle;
@@ -46,15 +47,15 @@ namespace Pellarex.Acquisti
                 case "RptOrdiniFornitore":
                 case "RptAnaDataConsConfPerFor":
                     int stato = (mItemName == "RptOrdiniFornitore" ? ((StampeOrdiniFornitoriSituazioneOrdiniEntity)Entity).StatoDocumento : ((StampeOrdiniFornitoriAnalisiDataConsegnaEntity)Entity).StatoDocumento);
-                    // 0 keeps open documents (StatoChiusura below Evaso) and 1 keeps only those
-                    // equal to Evaso. Any other value, such as 2 for all, adds no condition.
+                    // 0 keeps open documents (StatoChiusura below Chiuso) and 1 keeps only those
+                    // equal to Chiuso. Any other value, such as 2 for all, adds no condition.
                     switch (stato)
                     {
                         case 0:
-                            selezioni.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Less, (int)StatoDocumento.Evaso));
+                            selezioni.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Less, (int)StatoChiusuraDocumento.Chiuso));
                             break;
                         case 1:
-                            selezioni.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Equal, (int)StatoDocumento.Evaso));
+                            selezioni.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Equal, (int)StatoChiusuraDocumento.Chiuso));
                             break;
                     }
                     break;

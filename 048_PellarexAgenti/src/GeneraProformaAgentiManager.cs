@@ -297,12 +297,12 @@ namespace Pellarex.Agenti
 
 		private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoRegistroIva.Iva));
+			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoRegistro.Acquisti));
 		}
 
 		private void Proprieta_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
+			arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", null, DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
 		}
 
 		/// <summary>
@@ -315,13 +315,13 @@ namespace Pellarex.Agenti
 			{
 				var anno = !Entity.DataRegistrazione.IsNullDate() ? Entity.DataRegistrazione.Year :
 							Entity.DataRegistrazione.Year;
-				arg.Filters.Add(new DataParameter("Anno", "Anno", DataType.Int, Pellarex.EstroAF.Operator.Equal, anno));
+				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, anno));
 			}
 			else
 			{
 				var anno = !Entity.DataRegistrazione.IsNullDate() ? Entity.DataRegistrazione.Year :
 							Entity.DataRegistrazione.Year;
-				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", DataType.Int, Pellarex.EstroAF.Operator.Equal, anno));
+				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, anno));
 			}
 		}
 
@@ -377,11 +377,11 @@ namespace Pellarex.Agenti
 		private void Agenti_BrowserFilter(BrowserFilterArg arg)
 		{
             if (Entity.Periodicita == TipoPeriodicitaBlackList.Mensile)
-                arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.Periodicita), "Periodicita",
+                arg.Filters.Add(new DataParameter("Periodicita", "Periodicita",
                     "STDAnagraficaAgenti",
                     DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoPeriodicitaBlackList.Mensile));
             else
-                arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.Periodicita), "Periodicita",
+                arg.Filters.Add(new DataParameter("Periodicita", "Periodicita",
     "STDAnagraficaAgenti",
     DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)TipoPeriodicitaBlackList.Trimestrale));
 		}

@@ -188,8 +188,8 @@ namespace Pellarex.Agenti
                     Anagrafica anagrafica = AlbeTorCommon.GetAnagrafica(this.mServerCommand.AlbeTor, rigaDettaglioDocumento.IdAnagrafica);
                     scEntity.RagioneSociale = anagrafica.RagioneSociale;
 
-                    scEntity.TipoAnalisi = TipoAnalisiSituazione.Partita;
-                    scEntity.TipologiaScadenze = TipoScadenze.Aperte;
+                    scEntity.TipoAnalisi = Pellarex.Scadenziari.TipoAnalisiSituazione.Partite;
+                    scEntity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.SoloAperte;
                     scEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
                     scEntity.RiepilogoEffetti = true;
                     scEntity.ConsideraEffetti = ConsideraEffetti.Tutti;

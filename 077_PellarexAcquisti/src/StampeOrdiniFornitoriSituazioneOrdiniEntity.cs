@@ -88,11 +88,9 @@ namespace Pellarex.Acquisti
             {
                 if (!(this.mStatoRigaOrdine == value))
                 {
-                    // The event name comes from Pellarex.Operativi.PropertyNames rather than a
-                    // literal. Listeners that match by name rely on it equalling StatoRigaOrdine.
-                    this.RaiseNotifyPropertyChanging(Pellarex.Operativi.PropertyNames.StatoRigaOrdine);
+                    this.RaiseNotifyPropertyChanging("StatoRigaOrdine");
                     this.mStatoRigaOrdine = value;
-                    this.RaiseNotifyPropertyChanged(Pellarex.Operativi.PropertyNames.StatoRigaOrdine);
+                    this.RaiseNotifyPropertyChanged("StatoRigaOrdine");
                 }
             }
         }

@@ -18,6 +18,12 @@ namespace Pellarex.Agenti
     public class GeneraDistinteEnasarcoEntity : AbstractWizardEntity
     {
         /// <summary>
+        /// Names of the properties whose change the manager answers (the names they raise).
+        /// </summary>
+        public const string propAnno = "Anno";
+        public const string propPeriodo = "Periodo";
+
+        /// <summary>
         /// Until set, numbers are 0, flags false, dates DateTime.MinValue and tables null. Periodo
         /// and Periodicita hold enum value 0.
         /// </summary>
