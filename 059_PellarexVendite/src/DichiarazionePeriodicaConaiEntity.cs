@@ -133,14 +133,14 @@ namespace Pellarex.Vendite
 			// A material code is required for every print type except the exemption.
 			if(string.IsNullOrWhiteSpace(CodiceMateriale) && TipoStampaDichiarazione != TipoStampaConai.Esenzione)
 			{
-				messageList.Add(new MessageItem("Inserire un Codice Materiale.", -1, MessageType.Error, GetPropertyName(() => CodiceMateriale)));
+				messageList.Add(new MessageItem("Inserire un Codice Materiale.", -1, nameof(CodiceMateriale), MessageType.Error));
 			}
 			// Monthly declarations only check Mese, which must be 1 to 12.
 			if(Periodicita == TipoPeriodicitaIntrastat.Mensile)
 			{
 				if (Mese < 1 || Mese > 12)
 				{
-					messageList.Add(new MessageItem("Il Periodo non è congruente con la scelta della Periodicità Mensile.", -1, MessageType.Error, GetPropertyName(() => Periodo)));
+					messageList.Add(new MessageItem("Il Periodo non è congruente con la scelta della Periodicità Mensile.", -1, nameof(Periodo), MessageType.Error));
 				}
 			}
 			// Quarterly declarations use Periodo as the quarter number, 1 to 4. Mese is not
@@ -149,14 +149,14 @@ namespace Pellarex.Vendite
 			{
 				if (Periodo < 1 || Periodo > 4)
 				{
-					messageList.Add(new MessageItem("Il Periodo non è congruente con la scelta della Periodicità Trimestrale.", -1, MessageType.Error, GetPropertyName(() => Periodo)));
+					messageList.Add(new MessageItem("Il Periodo non è congruente con la scelta della Periodicità Trimestrale.", -1, nameof(Periodo), MessageType.Error));
 
 				}
 			}
 			// Only zero is rejected. Any other year passes.
 			if (Anno == 0)
 			{
-				messageList.Add(new MessageItem("Impostare un Anno d'Esercizio.", -1, MessageType.Error, GetPropertyName(() => Anno)));
+				messageList.Add(new MessageItem("Impostare un Anno d'Esercizio.", -1, nameof(Anno), MessageType.Error));
 			}
 		}
 		#endregion

@@ -1392,7 +1392,7 @@ namespace Pellarex.Vendite
 
 			// Rows that carry a prepaid service and are not themselves deductions become deduction
 			// lines. Amounts include tax when unit values are VAT-inclusive.
-			foreach (var rigaDetratto in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Deleted && !string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto).ToList())
+			foreach (var rigaDetratto in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && !string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto).ToList())
 			{
 				RigaPrepagato rigaPrepagato = new RigaPrepagato();
 				if (this.ValoreUnitarioIvato)
@@ -1409,7 +1409,7 @@ namespace Pellarex.Vendite
 			// the article code as the service.
 			if (this.TipoDocumentoPrepagati == Enum.TipoOrdinePrepagati.TipoOrdinePrepagatiDistinta)
 			{
-				foreach (var rigaPrepagati in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Deleted && string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto && a.TipoRiga == Enum.TipoRigaDocumento.Articolo).ToList())
+				foreach (var rigaPrepagati in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto && a.TipoRiga == Enum.TipoRigaDocumento.Articolo).ToList())
 				{				
 						RigaPrepagato rigaPrepagato = new RigaPrepagato();
 					if (this.ValoreUnitarioIvato)
@@ -1458,13 +1458,13 @@ namespace Pellarex.Vendite
 													riga.Imponibile,
 													riga.ImponibileVB,
 													riga.ImportoConai,
-													riga.ImportoConaiVB);
+													riga.ImportoConaiVB, false);
 				else
 				{
 					decimal ImportoProvvigione = righeAgenti.Where(a => a.IdAnagrafica == rigaAgente.IdLinkAgente).FirstOrDefault().ImportoProvvigione;
 					decimal ImportoProvvigioneVB = righeAgenti.Where(a => a.IdAnagrafica == rigaAgente.IdLinkAgente).FirstOrDefault().ImportoProvvigioneVB;
 
-					rigaAgente.CalcolaProvvigione(cambioDocumentoEDI, ImportoProvvigione, ImportoProvvigioneVB, 0, 0);
+					rigaAgente.CalcolaProvvigione(cambioDocumentoEDI, ImportoProvvigione, ImportoProvvigioneVB, 0, 0, false);
 
 				}
 				importoProvvigioneAgenti += rigaAgente.ImportoProvvigione;

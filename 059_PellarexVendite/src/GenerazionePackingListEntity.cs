@@ -1121,6 +1121,28 @@ namespace Pellarex.Vendite
 		#region CapoArea
 
 		/// <summary>
+		/// Agente capo area (filtro delle righe d'ordine)
+		/// </summary>
+		[DataMember]
+		[DataParameter(Group = "Filtri", Name = "")]
+		public int IdAgenteCapoArea
+		{
+			get
+			{
+				return mIdAgenteCapoArea;
+			}
+			set
+			{
+				if (mIdAgenteCapoArea != value)
+				{
+					RaiseNotifyPropertyChanging("IdAgenteCapoArea");
+					mIdAgenteCapoArea = value;
+					RaiseNotifyPropertyChanged("IdAgenteCapoArea");
+				}
+			}
+		}
+
+		/// <summary>
 		/// Capo Area 1
 		/// </summary>
 		[DataMember]
@@ -1925,6 +1947,7 @@ namespace Pellarex.Vendite
 		private TempTable mTabelleLinkEvasioneDocumenti;
 		private int mAgente;
 		private int mAgente2;
+		private int mIdAgenteCapoArea;
 		private int mCapoArea1;
 		private int mCapoArea2;
 		private int mVettore;

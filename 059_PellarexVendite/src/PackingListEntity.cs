@@ -330,7 +330,7 @@ namespace Pellarex.Vendite
             get
             {
                 // Packing lists are always issued documents.
-                return TipoRegistro.Emesso;
+                return TipoRegistro.Vendite;
             }
         }
 

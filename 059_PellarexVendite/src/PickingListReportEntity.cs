@@ -38,9 +38,9 @@ namespace Pellarex.Vendite
             {
                 if (mMostraTotali != value)
                 {
-                    RaiseNotifyPropertyChanging(GetPropertyName(() => MostraTotali));
+                    RaiseNotifyPropertyChanging(nameof(MostraTotali));
                     mMostraTotali = value;
-                    RaiseNotifyPropertyChanged(GetPropertyName(() => MostraTotali));
+                    RaiseNotifyPropertyChanged(nameof(MostraTotali));
                 }
             }
         }
@@ -56,9 +56,9 @@ namespace Pellarex.Vendite
             {
                 if (mVisualizzaSoloSelezionati != value)
                 {
-                    RaiseNotifyPropertyChanging(GetPropertyName(() => VisualizzaSoloSelezionati));
+                    RaiseNotifyPropertyChanging(nameof(VisualizzaSoloSelezionati));
                     mVisualizzaSoloSelezionati = value;
-                    RaiseNotifyPropertyChanged(GetPropertyName(() => VisualizzaSoloSelezionati));
+                    RaiseNotifyPropertyChanged(nameof(VisualizzaSoloSelezionati));
                 }
             }
         }
@@ -75,9 +75,9 @@ namespace Pellarex.Vendite
             {
                 if (mRigheDocumenti != value)
                 {
-                    RaiseNotifyPropertyChanging(GetPropertyName(() => RigheDocumenti));
+                    RaiseNotifyPropertyChanging(nameof(RigheDocumenti));
                     mRigheDocumenti = value;
-                    RaiseNotifyPropertyChanged(GetPropertyName(() => RigheDocumenti));
+                    RaiseNotifyPropertyChanged(nameof(RigheDocumenti));
                 }
             }
         }
@@ -90,9 +90,9 @@ namespace Pellarex.Vendite
             {
                 if (mRigheDettagli != value)
                 {
-                    RaiseNotifyPropertyChanging(GetPropertyName(() => RigheDettagli));
+                    RaiseNotifyPropertyChanging(nameof(RigheDettagli));
                     mRigheDettagli = value;
-                    RaiseNotifyPropertyChanged(GetPropertyName(() => RigheDettagli));
+                    RaiseNotifyPropertyChanged(nameof(RigheDettagli));
                 }
             }
         }

@@ -105,7 +105,7 @@ namespace Pellarex.Vendite
 
                 if (string.IsNullOrWhiteSpace(SezionaleIva))
                 {
-                    messageList.Add(new MessageItem("Impostare il sezionale IVA", -1, GetPropertyName(() => SezionaleIva), MessageType.Error));
+                    messageList.Add(new MessageItem("Impostare il sezionale IVA", -1, nameof(SezionaleIva), MessageType.Error));
                 }
             }
         }

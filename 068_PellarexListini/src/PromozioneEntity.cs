@@ -289,7 +289,7 @@ namespace Pellarex.Listini
             // The order check sits in the else branch so it runs only when both dates are set. A
             // missing date yields one message covering both fields, not a second, misleading one
             // about the order.
-            if (IsNullDate(DataInizioValidita) || IsNullDate(DataFineValidita))
+            if (DataInizioValidita.IsNullDate() || DataFineValidita.IsNullDate())
             {
                 messageList.Add(new MessageItem("E' necessario impostare una Data di Inizio Validità ed una Data di Fine Validità", -1, MessageType.Error, new[] { nameof(DataInizioValidita), nameof(DataFineValidita) }));
             }

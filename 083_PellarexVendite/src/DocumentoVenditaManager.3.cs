@@ -233,61 +233,61 @@ namespace Pellarex.Vendite {
             // save.
             if (Entity.EntityState != CardEntityState.Added) {
                 switch (Entity.CodaPA.OldStatoDocumentoPA) {
-                    case StatoDocumentoPA.DaGenerare:
-                    case StatoDocumentoPA.DaRigenerare:
-                        if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Escluso) {
+                    case Pellarex.Enum.StatoDocumentoPA.DaGenerare:
+                    case Pellarex.Enum.StatoDocumentoPA.DaRigenerare:
+                        if (Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.Escluso) {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Generato:
-                        if (Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaRigenerare) {
+                    case Pellarex.Enum.StatoDocumentoPA.Generato:
+                        if (Entity.CodaPA.StatoDocumentoPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == Pellarex.Enum.StatoDocumentoPA.DaRigenerare) {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Scartato:
-                        if (Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaRigenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Generato || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Escluso) {
+                    case Pellarex.Enum.StatoDocumentoPA.Scartato:
+                        if (Entity.CodaPA.StatoDocumentoPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == Pellarex.Enum.StatoDocumentoPA.DaRigenerare || Entity.CodaPA.StatoDocumentoPA == Pellarex.Enum.StatoDocumentoPA.Generato || Entity.CodaPA.StatoDocumentoPA == Pellarex.Enum.StatoDocumentoPA.Escluso) {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Consegnato:
+                    case Pellarex.Enum.StatoDocumentoPA.Consegnato:
                         messageList.Add(new MessageItem("Attenzione, non è possibile modificare manualmente lo stato del documento", -1, "StatoDocumentoPA"));
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                         Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         break;
-                    case StatoDocumentoPA.MancataConsegna:
+                    case Pellarex.Enum.StatoDocumentoPA.MancataConsegna:
                         // For B2B customers NonConsegnabile can be changed to any status. Only
                         // other customers are limited to Consegnato or Rifiutato.
                         if (Entity.Impostazioni.IsClienteB2B == false) {
-                            if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Consegnato && Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Rifiutato) {
+                            if (Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.Rifiutato) {
                                 messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Rifiutato", -1, "StatoDocumentoPA"));
                                 ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                                 Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                             }
                         }
                         break;
-                    case StatoDocumentoPA.Inviato:
+                    case Pellarex.Enum.StatoDocumentoPA.Inviato:
                         // From NonRicevibile, only Consegnato or NonConsegnabile is accepted.
-                        if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Consegnato && Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.MancataConsegna) {
+                        if (Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.MancataConsegna) {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Rifiutato:
-                        if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Consegnato) {
+                    case Pellarex.Enum.StatoDocumentoPA.Rifiutato:
+                        if (Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.Consegnato) {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile manualmente è Consegnato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Escluso:
-                        if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.DaGenerare) {
+                    case Pellarex.Enum.StatoDocumentoPA.Escluso:
+                        if (Entity.CodaPA.StatoDocumentoPA != Pellarex.Enum.StatoDocumentoPA.DaGenerare) {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile manualmente è Da Generare", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
@@ -386,7 +386,7 @@ namespace Pellarex.Vendite {
                     if (Entity.TipoDocumento == TipologiaDocumento.ClienteFatturazioneDifferita
                         || Entity.TipoDocumento == TipologiaDocumento.ClienteProspettoDiCarico
                         || Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaDiCorrispettivi) {
-                        mControparteResult = mServerCommand.AlbeTor.GetControparteResult(Entity, AlbeTorFido.GetFido(mServerCommand.AlbeTor, Entity.IdAnagrafica));
+                        mControparteResult = mServerCommand.AlbeTor.GetControparteResult(Entity, false, AlbeTorFido.GetFido(mServerCommand.AlbeTor, Entity.IdAnagrafica));
                     } else {
                         mControparteResult = mServerCommand.AlbeTor.GetControparteResult(Entity);
                     }
@@ -417,7 +417,7 @@ namespace Pellarex.Vendite {
                             ControlloDSezionaleDocumentoRegistrato();
 
 
-                            Entity.SetControparte(mControparteResult);
+                            Entity.SetControparte(mControparteResult, true);
 
 
                             // An area manager is set only when the agent is non-zero and the

@@ -100,7 +100,7 @@ namespace Pellarex.Vendite
             {
                 //ordinecliente sostituito con dettaglioevasione
                 //codiceordinefornitore sostituisco con richieste di acquisto e riordino
-                if (Entity.DettaglioEvasione.Where(a=> a.TipoDocumentoCollegato != DocumentiCollegatiRigheDocumento.Esigenze).Count() > 0)
+                if (Entity.DettaglioEvasione.Where(a=> a.TipoDocumentoCollegato != TipologiaDocumento.MRP).Count() > 0)
                     return false;
 
                 return true;

@@ -408,7 +408,7 @@ namespace Pellarex.Vendite
 				Entity.RigeneraDettaglioAgenti(AgentiRigaDoc, riga);
 				// Totals are recalculated because the regenerated agent detail can change the
 				// amounts.
-				CalcolaTotali();
+				CalcolaTotali(false);
 			}
 		}
 

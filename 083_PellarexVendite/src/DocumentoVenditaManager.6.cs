@@ -453,6 +453,15 @@ namespace Pellarex.Vendite
         /// When daProprieta is true, the id comes from document defaults (first carrier, document
         /// customer, sales property loader) rather than from the transport-sheet fields.
         /// </summary>
+        /// <summary>
+        /// Data of the party the user picked on the transport sheet (not the company's); with
+        /// daProprieta the party comes from the document's properties.
+        /// </summary>
+        private void ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto tipoDato, Boolean daProprieta = false)
+        {
+            ImpostaDatiSchedaTrasporto(tipoDato, false, daProprieta);
+        }
+
         private void ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto tipoDato, Boolean azienda, Boolean daProprieta)
         {
             // Stays 0 when azienda is true or tipoDato matches no case.

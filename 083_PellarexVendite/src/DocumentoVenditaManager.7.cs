@@ -113,7 +113,7 @@ namespace Pellarex.Vendite
             rigaLocal.ValoreUnitario = 0m;
             rigaLocal.Quantita = 0m;
             rigaLocal.Iva = string.Empty;
-            var rigaDocumentoResult = AlbeTorVendite.GetRigaDocumentoVenditaResult(mServerCommand.AlbeTor, rigaLocal, Entity);
+            var rigaDocumentoResult = AlbeTorVendite.GetRigaDocumentoVenditaResult(mServerCommand.AlbeTor, rigaLocal, Entity, false);
 
             //in caso di un cambio di anagrafiche devo controllare se riga è soggetto RAEE
             if (rigaLocal.SoggettoRAEE)

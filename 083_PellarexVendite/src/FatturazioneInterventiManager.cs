@@ -192,8 +192,8 @@ namespace Pellarex.Vendite
                     if (Entity.CriterioTrasformazione != CriteriTrasformazioneEnum.Nessuno)
                     {
                         TipoDocumentoPrepagati.IsReadOnly = false;
-                        TipoDocumentoPrepagati.HiddenValues.Add(Enum.TipologiaDocumento.OrdineDaCliente);
-                        TipoDocumentoPrepagati.HiddenValues.Add(Enum.TipologiaDocumento.PackingList);
+                        TipoDocumentoPrepagati.HiddenValues.Add((int)Enum.TipologiaDocumento.OrdineDaCliente);
+                        TipoDocumentoPrepagati.HiddenValues.Add((int)Enum.TipologiaDocumento.PackingList);
                     }
                     // On a reopened state, the transport inputs are reloaded only when a
                     // simulation with a non-empty master exists.

@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
                     {
                         if (Entity.StampaSchedaTrasporto)
                         {
-                            FincatoSchedaDiTrasportoEntity SchedaTrasportoEntity = mServerCommand.GetEntity<FincatoSchedaDiTrasportoEntity>(ReportNames.RptStampaSchedaTrasporto, new GenericParamEntity());
+                            FincatoSchedaDiTrasportoEntity SchedaTrasportoEntity = mServerCommand.GetEntity<FincatoSchedaDiTrasportoEntity>(ItemName.FincatoSchedaDiTrasporto, new GenericParamEntity());
 
                             // ItemName is set after the copy, so the sheet always carries its own
                             // report name.
@@ -71,9 +71,9 @@ namespace Pellarex.Vendite
                             LProp.Add("StatoDocumento");
                             LProp.Add("ItemName");
                             EntityMapper.Copy(Entity, SchedaTrasportoEntity, LProp);
-                            SchedaTrasportoEntity.ItemName = ReportNames.RptStampaSchedaTrasporto;
+                            SchedaTrasportoEntity.ItemName = ItemName.FincatoSchedaDiTrasporto;
 
-                            ClientCommand.ShowReport(ReportNames.RptStampaSchedaTrasporto, SchedaTrasportoEntity, null, null, PrintAction.Preview);
+                            ClientCommand.ShowReport(ItemName.FincatoSchedaDiTrasporto, SchedaTrasportoEntity, null, null, PrintAction.Preview);
                         }
                     }
                 }

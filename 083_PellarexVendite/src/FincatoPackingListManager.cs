@@ -48,7 +48,7 @@ namespace Pellarex.Vendite
                            
                             // The counterpart type is kept equal to the registry type. The lookup
                             // view and label are then refreshed to match.
-                            Entity.TipologiaControparte = Entity.TipologiaAnagrafica;
+                            Entity.TipologiaControparte = (TipoAnagraficaOperativa)Entity.TipologiaAnagrafica;
                             ImpostaESCodeAnagrafica();
                         }
                         break;

@@ -547,12 +547,12 @@ namespace Pellarex.Vendite
 		{
 			// Numbering classes are limited to the registration year.
 			filters.Filters.Add(new EstroAF.DataParameter(
-				columnName: "Anno",
-				relativeName: "Anno",
-				relationTableCollection: null,
-				type: EstroAF.DataType.Int,
-				op: EstroAF.Operator.Equal,
-				value: Entity.DataRegistrazione.Year));
+				"Anno",
+				"Anno",
+				null,
+				EstroAF.DataType.Int,
+				EstroAF.Operator.Equal,
+				Entity.DataRegistrazione.Year));
 		}
 
 		protected void TesteSimulazione_CurrentPositionChanged(EstroAF.CurrentPositionArg arg)

@@ -614,9 +614,9 @@ namespace Pellarex.Vendite
             // Views other than SezionaliContabiliProvv filter on Anno; that view filters on
             // CodEsercizio. Both use the year of the application date.
             if (ClasseNumerazione.ViewName != "SezionaliContabiliProvv")
-                filters.Filters.Add(new DataParameter("Anno", DataType.Int, Operator.Equal, userContext.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, userContext.DataApplicazione.Year));
             else
-                filters.Filters.Add(new DataParameter("CodEsercizio", DataType.Int, Operator.Equal, userContext.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, userContext.DataApplicazione.Year));
         }
 
         private void CriterioTrasformazione_BrowserFilter(BrowserFilterArg arg)
@@ -707,7 +707,7 @@ namespace Pellarex.Vendite
             arg.Filters.Add(new DataParameter("TipoIndirizzo", DataType.Int, Operator.Equal, TipoIndirizzo.DestinazioneMerce));
             if (Entity.IdAnagraficaSimulazione != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
             }
         }
         private void ProprietaDestinazione_BrowserFilter(BrowserFilterArg arg)
@@ -808,7 +808,7 @@ namespace Pellarex.Vendite
                     // QuantitaEvadibile 4, and the non-fatturata quantities are left as they were.
                     if (mParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
                         //solo i dettagli su depositi presuntinon disponibili richiesti nella nella causale gestiscono la quantità
-                        riga.QuantitaEvadibile = dettagli.Where(a => a.FlagQtaDisponibile == FlagQtaDisponibile.FlagQtaPresuntoNonDisponibile).Sum(a => a.QtaDettaglio);
+                        riga.QuantitaEvadibile = dettagli.Where(a => a.FlagQtaDisponibile == Segno.FlagQtaPresuntoNonDisponibile).Sum(a => a.QtaDettaglio);
                     else
                     {
                         // Otherwise every quantity on the row is the sum over all details, e.g. 3

@@ -755,7 +755,7 @@ namespace Pellarex.Vendite
 				}
 			}
 
-			RigheAssociazioneTicketResult retResult = ClientCommand.ShowModal<RigheAssociazioneTicketResult>("AssociazioneTicket", parameters: lParame);
+			RigheAssociazioneTicketResult retResult = ClientCommand.ShowModal<RigheAssociazioneTicketResult>("AssociazioneTicket", serverParam: lParame);
 
 			if (retResult != null)
 			{
@@ -814,7 +814,7 @@ namespace Pellarex.Vendite
 			lParame.CodCausale = Entity.CausaleMagazzino;
 			lParame.CodDeposito = Entity.Deposito;
 			lParame.TipoCardChiamante = "I";
-			SelezioneProdottiVenditeResult retResult = ClientCommand.ShowModal<SelezioneProdottiVenditeResult>("SelezioneProdotti", parameters: lParame);
+			SelezioneProdottiVenditeResult retResult = ClientCommand.ShowModal<SelezioneProdottiVenditeResult>("SelezioneProdotti", serverParam: lParame);
 
 			if (retResult != null)
 			{
@@ -1162,7 +1162,7 @@ namespace Pellarex.Vendite
 			StatoDocumentoPA.IsReadOnly = true;
 
 			//Ripristino la visibbilità delle righe di tipo operative
-			RigheDocumento_TipoRiga.HiddenValues.Remove(TipoRigaOperativa.Operativa);
+			RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Operativa);
 
 			// The analytic section is shown whenever the setting is on. Otherwise it is hidden on
 			// new documents, and on existing ones it is shown only if they already carry a

@@ -294,7 +294,7 @@ namespace Pellarex.Vendite
                     {
                         // After a successful conversion, the quote is closed as fulfilled only
                         // when the property says converting fulfils the quoted quantities.
-                        if (this.Entity.ProprietaEDI.EvasioneQtaOfferta == true)
+                        if (this.Entity.ProprietaVenditaEDI.EvasioneQtaOfferta == true)
                             this.Entity.StatoChiusura = Enum.StatoChiusuraDocumento.Chiuso;
 
                         this.ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), trasformaResult.MessageList);

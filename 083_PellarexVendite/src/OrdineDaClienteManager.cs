@@ -282,14 +282,14 @@ namespace Pellarex.Vendite
             switch (action)
             {
                 case "ImportatoreOfferteInOrdiniClienti":
-                    this.ApriImportatore("ImportatoreOfferteInOrdiniClienti", TipologiaDocumento.OffertaDiVendita);
+                    this.ApriImportatore("ImportatoreOfferteInOrdiniClienti", TipologiaDocumento.OffertaDiVendita, false);
                     break;
                 case "ImportatoreOrdiniInOrdiniClienti":
-                    this.ApriImportatore("ImportatoreOrdiniInOrdiniClienti", TipologiaDocumento.OrdineDaCliente);
+                    this.ApriImportatore("ImportatoreOrdiniInOrdiniClienti", TipologiaDocumento.OrdineDaCliente, false);
                     break;
                 case "ImportatoreDDTRicevutiDaClienteInOrdiniClienti":
                     // The view name differs from the action name.
-                    this.ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutoDaCliente);
+                    this.ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutoDaCliente, false);
                     break;
                 case "TrasformazioneOrdineClienteinDdtEmesso":
                 case "TrasformazioneOrdineClienteinFatturaEmessa":

@@ -456,7 +456,7 @@ namespace Pellarex.Vendite
                                 Entity.TipologiaAnagrafica = TipoAnagrafica.Fornitore;
                             }
 
-                            Entity.TipologiaControparte = Entity.TipologiaAnagrafica;
+                            Entity.TipologiaControparte = (TipoAnagraficaOperativa)Entity.TipologiaAnagrafica;
 
                             ImpostaESCodeAnagrafica();
                         }

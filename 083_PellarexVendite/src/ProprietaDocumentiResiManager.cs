@@ -77,7 +77,7 @@ public class ProprietaDocumentiResiManager : UIManagerBase
             arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, riga.TipoDocumento));
             // Issued credit notes, whether sales or accounting, may only use properties that are
             // not flagged as Accompagnatoria.
-            if (riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoVenditaEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
+            if (riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso)
             {
                 arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
             }
@@ -92,7 +92,7 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         // than Nessuno is chosen, because the other lookups depend on it.
         if (riga != null && arg.Property != "TipoDocumento")
         {
-            if (riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.Nessuno)
+            if (riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.Nessuno)
             {
                 arg.CancelMessage = new TextItem("Impostare il Tipo Documento", -1);
                 return;
@@ -112,10 +112,10 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         // Issued types use the issued properties view. Accounting credit notes use provisional
         // accounting sections, other issued types use active VAT sections, and any other type uses
         // received properties with passive VAT sections.
-        if (riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.DocumentoVenditaEmesso || riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoVenditaEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
+        if (riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.FatturaEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso)
         {
             CodProprietaDoc.ViewName = "ProprietaDocEme";
-            if(riga.TipoDocumento != (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
+            if(riga.TipoDocumento != (int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso)
                 SezionaleIva.ViewName = "SezionaliIvaAttivi";
             else
                 SezionaleIva.ViewName = "SezionaliContabiliProvv";
@@ -130,10 +130,10 @@ public class ProprietaDocumentiResiManager : UIManagerBase
     void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
     {
         List<int> tipiFIltro = new List<int>();
-        tipiFIltro.Add((int)Pellarex.Enum.TipoDocumento.NotaCreditoAcquistoRicevuta);
-        tipiFIltro.Add((int)Pellarex.Enum.TipoDocumento.NotaCreditoVenditaEmessa);
-        tipiFIltro.Add((int)Pellarex.Enum.TipoDocumento.DocumentoVenditaEmesso);
-        tipiFIltro.Add((int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso);
+        tipiFIltro.Add((int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevuta);
+        tipiFIltro.Add((int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa);
+        tipiFIltro.Add((int)Pellarex.Enum.TipologiaDocumento.FatturaEmessa);
+        tipiFIltro.Add((int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso);
 
         // The pattern names only the IN parameter, so the type lookup is limited to exactly the
         // four types listed above.
@@ -157,10 +157,10 @@ public class ProprietaDocumentiResiManager : UIManagerBase
             var riga = e.CurrentItem as ProprietaAnomaliaTrasportiEntityRighe_Riga;
             if (riga!= null)
             {
-                if (riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.DocumentoVenditaEmesso || riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoVenditaEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
+                if (riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.FatturaEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso)
                 {
                     CodProprietaDoc.ViewName = "ProprietaDocEme";
-                    if (riga.TipoDocumento != (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
+                    if (riga.TipoDocumento != (int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso)
                         SezionaleIva.ViewName = "SezionaliIvaAttivi";
                     else
                         SezionaleIva.ViewName = "SezionaliContabiliProvv";
@@ -182,7 +182,7 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         var anno = UserContext.Current.DataApplicazione.Year;
 
         // se non NCC EMESSA
-        if ((Righe.CurrentItem as ProprietaAnomaliaTrasportiEntityRighe_Riga).TipoDocumento != (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
+        if ((Righe.CurrentItem as ProprietaAnomaliaTrasportiEntityRighe_Riga).TipoDocumento != (int)Pellarex.Enum.TipologiaDocumento.NotaCreditoContabileEmesso)
         {
             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
             arg.Filters.Add(new DataParameter("TipoRegIvaAcquisti", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.Acquisti));

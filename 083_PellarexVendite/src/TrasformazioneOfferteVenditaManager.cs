@@ -348,7 +348,7 @@ namespace Pellarex.Vendite
 		private void ImpostaTipoAnagrafica()
 		{
 			//Nascondo solamente il tipo fornitore per la trasformazione di offerte cliente.
-			ComboTipoAnagrafica.HiddenValues.Add((long)TipoAnagrafica.Fornitore);
+			ComboTipoAnagrafica.HiddenValues.Add((int)TipoAnagrafica.Fornitore);
 		}
 
 		private void ImpostaLeadsClienti()
@@ -395,7 +395,7 @@ namespace Pellarex.Vendite
 
 			ClientCommand.ShowReport(mReportView,
 				FincatoDoc,
-				null, null, Preview.OnTop);
+				null, null, PrintAction.Preview);
 		}
 
 		private void StampaDocumentoEsito(int idDocumento, string numeroDocumento, DateTime dataDocumento)
@@ -404,7 +404,7 @@ namespace Pellarex.Vendite
 
 			ClientCommand.ShowReport(mReportView,
 				FincatoDoc,
-				null, null, Preview.OnTop);
+				null, null, PrintAction.Preview);
 		}
 
 		private void LeggiDatiTrasporto(int index)

@@ -224,7 +224,7 @@ namespace Pellarex.Acquisti
 								}//end foreach righe materie prime....
 								// Totals are recalculated once, after all raw-material rows have
 								// been added.
-								this.CalcolaTotali();//ricalcolo i TOT. : Imponibile,iva, totale documento
+								this.CalcolaTotali(false);//ricalcolo i TOT. : Imponibile,iva, totale documento
 							}//fine if righe mp>0....
 						}
 						else if (res == UserMessageResult.No)

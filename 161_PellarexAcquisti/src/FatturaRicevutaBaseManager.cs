@@ -111,19 +111,19 @@ namespace Pellarex.Acquisti
                     ApriCastellettoIva();
                     break;
                 case "ImportatoreOrdiniAFornitore":
-                    ApriImportatore("ImportatoreOrdiniAFornitore", TipologiaDocumento.OrdineAFornitore);
+                    ApriImportatore("ImportatoreOrdiniAFornitore", TipologiaDocumento.OrdineAFornitore, false);
                     break;
                 case "ImportatoreDDTRicevuti":
-                    ApriImportatore("ImportatoreDDTRicevuti", TipologiaDocumento.DDTRicevuto);
+                    ApriImportatore("ImportatoreDDTRicevuti", TipologiaDocumento.DDTRicevuto, false);
                     break;
                 case "ImportatoreDDTRicevutidaOrdLav":           //#24697
-                    ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto);
+                    ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto, false);
                     break;
                 case "ImportatoreFattureRicevuteProvvisorie":
                     ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FatturaRicevutaProvvisoria);
                     break;
                 case "ImportatoreOrdLavorazioneFATRicevute":
-                    ApriImportatore("ImportatoreOrdLavorazioneFATRicevute", TipologiaDocumento.OrdLavLavorFATRicevute);
+                    ApriImportatore("ImportatoreOrdLavorazioneFATRicevute", TipologiaDocumento.OrdLavLavorFATRicevute, false);
                     break;
                 case "Intrastat":
                     ApriIntrastat();

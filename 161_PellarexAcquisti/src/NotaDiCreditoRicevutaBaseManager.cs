@@ -76,10 +76,10 @@ namespace Pellarex.Acquisti
                     ApriCastellettoIva();
                     break;
                 case "ImportatoreFattureRicevute":
-                    ApriImportatore("ImportatoreFattureRicevute", TipologiaDocumento.FatturaRicevuta);
+                    ApriImportatore("ImportatoreFattureRicevute", TipologiaDocumento.FatturaRicevuta, false);
                     break;
                 case "ImportatoreNoteCreditoRicevuteProvv":
-                    ApriImportatore("ImportatoreNoteCreditoRicevuteProvv", TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria);
+                    ApriImportatore("ImportatoreNoteCreditoRicevuteProvv", TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria, false);
                     break;
                 case "Intrastat":
                     ApriIntrastat();
