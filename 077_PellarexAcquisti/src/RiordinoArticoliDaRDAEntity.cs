@@ -53,6 +53,8 @@ namespace Pellarex.Acquisti
         private string mArticoloA;
         private string mDescrizione;
         private string mClasseOrdine;
+        private short mStatoOrdine;
+        private int mPriorita;
         private bool mConsideraFornitoreRigaOrdine;
 
         private List<RiordinoDatiModificabili> mDatiModificabili;
@@ -758,6 +760,44 @@ namespace Pellarex.Acquisti
                     this.RaiseNotifyPropertyChanging("ClasseOrdine");
                     this.mClasseOrdine = value;
                     this.RaiseNotifyPropertyChanged("ClasseOrdine");
+                }
+            }
+        }
+        [DataMember]
+        [DataParameter(Group = "Filtri", Name = "")]
+        public short StatoOrdine
+        {
+            get
+            {
+                return this.mStatoOrdine;
+            }
+
+            set
+            {
+                if (this.mStatoOrdine != value)
+                {
+                    this.RaiseNotifyPropertyChanging("StatoOrdine");
+                    this.mStatoOrdine = value;
+                    this.RaiseNotifyPropertyChanged("StatoOrdine");
+                }
+            }
+        }
+        [DataMember]
+        [DataParameter(Group = "Filtri", Name = "")]
+        public int Priorita
+        {
+            get
+            {
+                return this.mPriorita;
+            }
+
+            set
+            {
+                if (this.mPriorita != value)
+                {
+                    this.RaiseNotifyPropertyChanging("Priorita");
+                    this.mPriorita = value;
+                    this.RaiseNotifyPropertyChanged("Priorita");
                 }
             }
         }

@@ -128,8 +128,8 @@ namespace Pellarex.Listini
             db.ExecuteCommand(query.ToString(), queryParameters);
 
             //Aggiorno le tabelle Temp
-            Refresh(Entity.TabellaListino);
-            Refresh(Entity.TabellaQuantita);
+            Refresh((TempTable1N)Entity.TabellaListino);
+            Refresh((TempTable)Entity.TabellaQuantita);
             result.Data.Add(Entity.TabellaListino);
             result.Data.Add(Entity.TabellaQuantita);
 

@@ -207,7 +207,7 @@ namespace Pellarex.Listini
         protected virtual void FillInternalMailProvider(CommonMailProvider mailProvider)
         {
             mailProvider.IdAnagrafica = Entity.IdAnagrafica;
-            mailProvider.TipologiaAnagrafica = Entity.TipoAnagrafica;
+            mailProvider.TipologiaAnagrafica = (TipoAnagrafica)Entity.TipoAnagrafica;
             mailProvider.IndirizzoReplyTo = Entity.IndirizzoReplyTo;
             mailProvider.OraInvio = Entity.OraInvio;
 
@@ -436,7 +436,7 @@ namespace Pellarex.Listini
         protected virtual void CompilaReportEntity(ListinoXArticoloReportEntity reportEntity, InvioMailListiniRiga riga)
         {
             reportEntity.IdAnagrafica = riga.IdAnagrafica;
-            reportEntity.TipoAnagrafica = Entity.TipoAnagrafica;
+            reportEntity.TipoAnagrafica = (TipoAnagrafica)Entity.TipoAnagrafica;
             reportEntity.IndirizzoReplyTo = Entity.IndirizzoReplyTo;
             reportEntity.OraInvio = Entity.OraInvio;
             reportEntity.DataRiferimento = Entity.DataRiferimento;

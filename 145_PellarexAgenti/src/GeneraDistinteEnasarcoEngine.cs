@@ -233,7 +233,7 @@ namespace Pellarex.Agenti
             }
             else
             {
-                result.MessageList.Add(new MessageItem("Non ci sono distinte da Elaborare", type: MessageType.Warning));
+                result.MessageList.Add(new MessageItem("Non ci sono distinte da Elaborare", MessageType.Warning));
                 result.Data.Add("CurrentState", "Filtri");
             }
         }

@@ -18,9 +18,9 @@ namespace Pellarex.Agenti
         private TipoScalaProvvigione mTipoScalaProvvigione;
         public CategorieProvvigioniEntity()
         {
-            // Set through the property, so notifications fire only if Standard is not the enum's
+            // Set through the property, so notifications fire only if Costante is not the enum's
             // default value.
-            this.TipoScalaProvvigione = TipoScalaProvvigione.Standard;
+            this.TipoScalaProvvigione = TipoScalaProvvigione.Costante;
         }
         #region tags
         [DataMember]
@@ -120,9 +120,9 @@ namespace Pellarex.Agenti
 
             switch (this.TipoScalaProvvigione)
             {
-                case TipoScalaProvvigione.Standard:
+                case TipoScalaProvvigione.Costante:
                     break;
-                case TipoScalaProvvigione.ScalaSconti:
+                case TipoScalaProvvigione.PercentualeSconto:
                     // A scale and a fixed percentage exclude each other: any nonzero value is an
                     // error, negative ones included.
                     if (this.PercentualeProvvigione != 0)
@@ -143,7 +143,7 @@ namespace Pellarex.Agenti
                         percentualePrecedente = item.PercentualeScontoA;
                     }
                     break;
-                case TipoScalaProvvigione.ScalaValori:
+                case TipoScalaProvvigione.ValoreUnitario:
                     if (this.PercentualeProvvigione != 0)
                     {
                         messageList.Add(new MessageItem("Non è possibile impostare una percentuale fissa di provvigione", -1, "PercentualeProvvigione", MessageType.Error));

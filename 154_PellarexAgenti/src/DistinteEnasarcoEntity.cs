@@ -215,7 +215,7 @@ namespace Pellarex.Agenti
             {
                 // These are marked New whatever state the source item had. State and IdDoc are set
                 // on the Clone() results, and those results are what gets added.
-                a.State = EntityState.Added;
+                a.State = Pellarex.EstroAF.EntityState.Added;
                 // The header IdDoc is copied at call time. If it changes later, quotas already
                 // added keep the old value.
                 a.IdDoc = this.IdDoc;

@@ -861,7 +861,7 @@ namespace Pellarex.Acquisti
 
                 bool forzaAggiornamentoDaCliente = false;
                 bool anagraficaModificabile = false;
-                this.IdAnagraficaModificabile(e, ref forzaAggiornamentoDaCliente, ref anagraficaModificabile);
+                this.IdAnagraficaModificabile(e, out forzaAggiornamentoDaCliente, out anagraficaModificabile);
 
                 if (anagraficaModificabile)
                 {
@@ -1512,7 +1512,7 @@ namespace Pellarex.Acquisti
 
             if (Entity.TipoDocumento == TipologiaDocumento.DGestionaleL)
             {
-                itemCosto = ((RigaDocumentoOrdineDiLavorazione)riga).TipoValorizzazioneCosto;
+                itemCosto = (TipoValorizzazioneProdottoFinitoSemilavoratiReport)((RigaDocumentoOrdineDiLavorazione)riga).TipoValorizzazioneCosto;
             }
             else
             {

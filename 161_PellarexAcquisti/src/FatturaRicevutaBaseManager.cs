@@ -120,7 +120,7 @@ namespace Pellarex.Acquisti
                     ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto, false);
                     break;
                 case "ImportatoreFattureRicevuteProvvisorie":
-                    ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FatturaRicevutaProvvisoria);
+                    ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FatturaRicevutaProvvisoria, false);
                     break;
                 case "ImportatoreOrdLavorazioneFATRicevute":
                     ApriImportatore("ImportatoreOrdLavorazioneFATRicevute", TipologiaDocumento.OrdLavLavorFATRicevute, false);
@@ -178,7 +178,7 @@ namespace Pellarex.Acquisti
             {
                 var item = arg.CurrentItem as RigaDocumentoAcquisto;
                 //30510 - 30512
-                if (item.TipoRiga == TipoRigaDocumento.Cespite && this.EntityState == CardEntityState.Modified &&
+                if (item.TipoRiga == TipoRigaDocumento.Cespite && this.Entity.EntityState == CardEntityState.Modified &&
                     Entity.Registrato && this.Entity.Impostazioni.AmmortamentoEffettuato)
                 {
                     arg.CancelMessage = new TextItem("Impossibile cancellare, la riga {0} è relativa ad un cespite già ammortizzato", item.NumeroRiga.ToString());

@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
 				CaricaDettagliAutomatici.IsReadOnly = false;
 				// On a new card the flag is reset on any other change. A change to the flag itself
 				// is skipped, so the user's own tick is not undone at once.
-				if (EntityState == CardEntityState.Added && e.Property != "CaricaDettagliAutomatici")
+				if (Entity.EntityState == CardEntityState.Added && e.Property != "CaricaDettagliAutomatici")
 				{
 
 					Entity.CaricaDettagliAutomatici = false;
@@ -109,7 +109,7 @@ namespace Pellarex.Acquisti
 			{
 				case TipologiaDocumento.RigheOrdini:
 					{
-						Opzioni.ReadonlyValues.Remove(CheckItem.ControllaCodiceIvaConto);
+						Opzioni.ReadonlyValues.Remove("ControllaCodiceIvaConto");
 						CodClasse.ViewName = "CodClasseOrdiniPassivi";
 						CalcoliSuImponibile.IsReadOnly = false;
 						Opzioni.HiddenValues.Add("Accompagnatoria");
@@ -121,7 +121,7 @@ namespace Pellarex.Acquisti
 					}
 				case TipologiaDocumento.FatturaRicevuta:
 					{
-						Opzioni.ReadonlyValues.Remove(CheckItem.ControllaCodiceIvaConto);
+						Opzioni.ReadonlyValues.Remove("ControllaCodiceIvaConto");
 						CalcoliSuImponibile.IsReadOnly = false;
 						Opzioni.HiddenValues.Add("Accompagnatoria");
 						CausaleAnaliticaCommesseDefault.IsReadOnly = false;
@@ -132,10 +132,10 @@ namespace Pellarex.Acquisti
 					}
 				case TipologiaDocumento.DDTDiConsegnaRicevuto:
 					{
-						Opzioni.ReadonlyValues.Remove(CheckItem.ControllaCodiceIvaConto);
+						Opzioni.ReadonlyValues.Remove("ControllaCodiceIvaConto");
 						CalcoliSuImponibile.IsReadOnly = false;
 						Opzioni.HiddenValues.Add("Accompagnatoria");
-						Opzioni.HiddenValues.Remove(CheckItem.ContoLavoro);
+						Opzioni.HiddenValues.Remove("ContoLavoro");
 						Duplicazione.HiddenValues.Add("DuplicaParcelle");
 						CausaleAnaliticaCommesseDefault.IsReadOnly = false;
 						ClasseDefaultMovimentiCDC.IsReadOnly = false;
@@ -237,7 +237,7 @@ namespace Pellarex.Acquisti
 				case TipologiaDocumento.OrdineAFornitore:
 					{
 						Opzioni.HiddenValues.Remove("DataListinoDaDataConsegna");
-						Opzioni.ReadonlyValues.Remove(CheckItem.ControllaCodiceIvaConto);
+						Opzioni.ReadonlyValues.Remove("ControllaCodiceIvaConto");
 						CalcoliSuImponibile.IsReadOnly = false;
 						CodClasse.ViewName = "CodClasseOrdiniPassivi";
 						Opzioni.HiddenValues.Add("Accompagnatoria");
@@ -271,7 +271,7 @@ namespace Pellarex.Acquisti
 				Entity.TipoFornitore1 = TipoFornitoreAcquisto.Nessuno;
 				Entity.TipoFornitore2 = TipoFornitoreAcquisto.Nessuno;
 				Entity.TipoFornitore3 = TipoFornitoreAcquisto.Nessuno;
-				TipoPrezzoProdotto.HiddenValues.Remove(ComboItem.LiquidazioneCoefficienteComponenti);
+				TipoPrezzoProdotto.HiddenValues.Remove((int)Pellarex.Enum.TipoPrezzoProdotto.LiquidazioneCoefficienteComponenti);
 
 			}
 			else if (Entity.TipoDocumento == TipologiaDocumento.Nessuno)
@@ -281,7 +281,7 @@ namespace Pellarex.Acquisti
 			else
 			{
 				TipoFornitoreAcquistoCD.IsReadOnly = false;
-				TipoPrezzoProdotto.HiddenValues.Add(ComboItem.LiquidazioneCoefficienteComponenti);
+				TipoPrezzoProdotto.HiddenValues.Add((int)Pellarex.Enum.TipoPrezzoProdotto.LiquidazioneCoefficienteComponenti);
 			}
 			
 		}
@@ -316,15 +316,15 @@ namespace Pellarex.Acquisti
 			// locked.
 			if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataDiAcquisto || this.Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta)
 			{
-				this.CondizionePagamentoFE.ReadonlyValues.Remove(RadioItem.CPCalcoloAutomatico);
-				this.CondizionePagamentoFE.ReadonlyValues.Remove(RadioItem.CPValoreAnagrafica);
-				this.CondizionePagamentoFE.ReadonlyValues.Remove(RadioItem.CPValoreAnagraficaLocked);
+				this.CondizionePagamentoFE.ReadonlyValues.Remove((int)Pellarex.Enum.CondizionePagamentoFE.CPCalcoloAutomatico);
+				this.CondizionePagamentoFE.ReadonlyValues.Remove((int)Pellarex.Enum.CondizionePagamentoFE.CPValoreAnagrafica);
+				this.CondizionePagamentoFE.ReadonlyValues.Remove((int)Pellarex.Enum.CondizionePagamentoFE.CPValoreAnagraficaLocked);
 			}
 			else
 			{
-				this.CondizionePagamentoFE.ReadonlyValues.Add(RadioItem.CPCalcoloAutomatico);
-				this.CondizionePagamentoFE.ReadonlyValues.Add(RadioItem.CPValoreAnagrafica);
-				this.CondizionePagamentoFE.ReadonlyValues.Add(RadioItem.CPValoreAnagraficaLocked);
+				this.CondizionePagamentoFE.ReadonlyValues.Add((int)Pellarex.Enum.CondizionePagamentoFE.CPCalcoloAutomatico);
+				this.CondizionePagamentoFE.ReadonlyValues.Add((int)Pellarex.Enum.CondizionePagamentoFE.CPValoreAnagrafica);
+				this.CondizionePagamentoFE.ReadonlyValues.Add((int)Pellarex.Enum.CondizionePagamentoFE.CPValoreAnagraficaLocked);
 			}
 		}
 	}

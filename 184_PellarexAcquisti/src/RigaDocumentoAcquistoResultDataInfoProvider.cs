@@ -76,7 +76,7 @@ namespace Pellarex.Acquisti
 						// With no product code, the line type comes from the parameters instead of
 						// the product.
 						if (!string.IsNullOrEmpty(mProdottiOperativi.CodiceProdotto))
-							EntityInstanceAcquisti.TipoRigaParcella = mProdottiOperativi.TipoRigaParcella;
+							EntityInstanceAcquisti.TipoRigaParcella = ((ProdottiServizi)mProdottiOperativi).TipoRigaParcella;
 						else
 							EntityInstanceAcquisti.TipoRigaParcella = ((RigaDocumentoAcquistiParamEntity)mRigaDocumentoOperativoParamEntity).TipoRigaParcella;
 						break;
@@ -95,7 +95,7 @@ namespace Pellarex.Acquisti
 					{
 						// Only internally sourced, non-composite lines are forced to be invoiced.
 						// Other lines keep whatever DaFatturare already holds.
-						if (EntityInstanceAcquisti.TipoRiga != TipoRigaDocumento.ProdottoComposto && mProdottiOperativi.Provenienza == TipoProvenienza.Interno)
+						if (EntityInstanceAcquisti.TipoRiga != TipoRigaDocumento.ProdottoComposto && ((ProdottiArticoli)mProdottiOperativi).Provenienza == TipoProvenienza.Interno)
 							EntityInstanceAcquisti.DaFatturare = true;
 
 						// When the bill of materials is exploded, the revision ids come straight
@@ -129,13 +129,13 @@ namespace Pellarex.Acquisti
 									// above.
 									if (!infoDB.IsDistintaBase)
 									{
-										EntityInstanceAcquisti.TipoValorizzazioneCosto = mProdottiOperativi.TipoValorizzazione;
+										EntityInstanceAcquisti.TipoValorizzazioneCosto = ((ProdottiArticoli)mProdottiOperativi).TipoValorizzazione;
 									}
 								}
 							}
 							else
 							{
-								EntityInstanceAcquisti.TipoValorizzazioneCosto = mProdottiOperativi.TipoValorizzazione;
+								EntityInstanceAcquisti.TipoValorizzazioneCosto = ((ProdottiArticoli)mProdottiOperativi).TipoValorizzazione;
 							}
 						}
 						else
@@ -154,7 +154,7 @@ namespace Pellarex.Acquisti
 								EntityInstanceAcquisti.TipoValorizzazioneCosto = parametriAziendaTerzisti.TipoValorizzazioneProdottoFinito;
 
 							if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale)
-								EntityInstanceAcquisti.TipoValorizzazioneCosto = parametriAziendaTerzisti.TipoValorizzazioneMateriePrime;
+								EntityInstanceAcquisti.TipoValorizzazioneCosto = (TipoValorizzazioneProdottoFinitoSemilavorati)parametriAziendaTerzisti.TipoValorizzazioneMateriePrime;
 						}
 					}
 				}
@@ -187,7 +187,7 @@ namespace Pellarex.Acquisti
 			// with the converted type, and it runs even when the entity is not valid.
 			if (proprietaDocumentoAcquisto != null && mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BolleLavoro)
 			{
-				if (proprietaDocumentoAcquisto.ContoLavoro && EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale && mProdottiOperativi.Provenienza == TipoProvenienza.Cliente)
+				if (proprietaDocumentoAcquisto.ContoLavoro && EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale && ((ProdottiArticoli)mProdottiOperativi).Provenienza == TipoProvenienza.Cliente)
 				{
 					EntityInstanceAcquisti.TipoRiga = TipoRigaDocumento.MaterialeContoLavoro;
 				}
@@ -202,7 +202,7 @@ namespace Pellarex.Acquisti
 				{
 					if (mProdottiOperativi.IsValid)
 					{
-						EntityInstanceAcquisti.Provenienza = mProdottiOperativi.Provenienza;
+						EntityInstanceAcquisti.Provenienza = ((ProdottiArticoli)mProdottiOperativi).Provenienza;
 					}
 				}
 			}
@@ -309,9 +309,9 @@ namespace Pellarex.Acquisti
 		{
 			// Fixed-asset lines never get a preferred or last supplier. The lowest-price lookup
 			// has no such check.
-			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite && mProdottiOperativi.FornitorePreferenziale != 0)
+			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite && ((ProdottiOperativi)mProdottiOperativi).FornitorePreferenziale != 0)
 			{
-				EntityInstanceAcquisti.IdFornitoreAcquisto = mProdottiOperativi.FornitorePreferenziale;
+				EntityInstanceAcquisti.IdFornitoreAcquisto = ((ProdottiOperativi)mProdottiOperativi).FornitorePreferenziale;
 				EntityInstanceAcquisti.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(AlbeTor, EntityInstanceAcquisti.IdFornitoreAcquisto).RagioneSociale;
 
 				mTipoFornitoreAcquistoSelezionato = TipoFornitoreAcquisto.Preferenziale;
@@ -320,9 +320,9 @@ namespace Pellarex.Acquisti
 
 		private void LeggeFornitoreUltimo()
 		{
-			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite && mProdottiOperativi.FornitoreUltimo != 0)
+			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite && ((ProdottiOperativi)mProdottiOperativi).FornitoreUltimo != 0)
 			{
-				EntityInstanceAcquisti.IdFornitoreAcquisto = mProdottiOperativi.FornitoreUltimo;
+				EntityInstanceAcquisti.IdFornitoreAcquisto = ((ProdottiOperativi)mProdottiOperativi).FornitoreUltimo;
 				EntityInstanceAcquisti.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(AlbeTor, EntityInstanceAcquisti.IdFornitoreAcquisto).RagioneSociale;
 
 				mTipoFornitoreAcquistoSelezionato = TipoFornitoreAcquisto.Ultimo;

@@ -83,7 +83,7 @@ namespace Pellarex.Vendite
             }
 
             // Controllo Causale Magazzino.
-            if (causale.FlagQtaDisponibile == -1)
+            if (causale.FlagQtaDisponibile == Segno.Negativo)
             {
                 // Only a causale whose FlagQtaDisponibile is -1 yields a value; every other value
                 // falls through to an invalid result.

@@ -142,7 +142,7 @@ namespace Pellarex.EstroAF.Engines
             return TempTableEngine.CreateSP<T1, T2>(mItemName, options.StoredProcedure, names, options.Parameters, localOrderBy, false);
         }
 
-        protected TempTable[] CreateTempTableSP<T1, T2, T3>(string[] names, string stored, DataParameters parameters, string[] orderby)
+        protected TempTable[] CreateTempTableSP<T1, T2, T3>(string[] names, string stored, DataParameters parameters, string[] orderby = null)
             where T1 : class, ITempTableItem, new()
             where T2 : class, ITempTableItem, new()
             where T3 : class, ITempTableItem, new()
