@@ -423,9 +423,9 @@ namespace Pellarex.Vendite
             // Slashes and backslashes are path separators, so both become '-'. A number such as
             // 12/A gives "N.12-A". The date is written in the user's format, with '/' replaced the
             // same way.
-            string numeroDocumento = dr.GetField<string>(nameof(ATTDocTeste.NumeroDocumento)).Replace("/", "-");
+            string numeroDocumento = dr.GetField<string>("NumeroDocumento").Replace("/", "-");
             var formatInfo = CurrentUserContext.Data(UserContext.Current);
-            string fileName = UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true) + " N." + numeroDocumento.Replace("\\", "-") + " del " + dr.GetField<DateTime>(nameof(ATTDocTeste.DataDocumento)).ToString(formatInfo).Replace("/", "-") + ".pdf";
+            string fileName = UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true) + " N." + numeroDocumento.Replace("\\", "-") + " del " + dr.GetField<DateTime>("DataDocumento").ToString(formatInfo).Replace("/", "-") + ".pdf";
 
             return fileName;
         }

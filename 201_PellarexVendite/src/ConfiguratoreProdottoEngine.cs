@@ -92,7 +92,7 @@ namespace Pellarex.Vendite
                 if (Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti)
                 {
                     // This branch needs DocumentoEntity and RigaDocumento set in the parameter.
-                    var prezziScontiProdottoRigaDocumento = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento((EDIAbstractFactoryBase)AlbeTor, configuratoreProdottoParamEntity.DocumentoEntity, configuratoreProdottoParamEntity.RigaDocumento);
+                    var prezziScontiProdottoRigaDocumento = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento((EDIAbstractFactoryBase)AlbeTor, (DocumentoOperativoEntity)configuratoreProdottoParamEntity.DocumentoEntity, (RigaDocumentoOperativo)configuratoreProdottoParamEntity.RigaDocumento);
                     Entity.PrezzoVendita = prezziScontiProdottoRigaDocumento.ValoreUnitario;
                 }
                 else

@@ -395,9 +395,9 @@ namespace Pellarex.Vendite
                 // this document's id. It is not found through a link table.
                 string queryString = string.Format("SELECT IdMovCommessa FROM ANAMovCommessaTeste WHERE IdMovimentoCostoAcquisto = {0}", this.Entity.IdDocumento);
 
-                if (db.ExecuteScalar(queryString, null) != null)
+                if (db.ExecuteScalar(queryString, (DataParameters)null) != null)
                 {
-                    idMovimentoCommessa = (int)db.ExecuteScalar(queryString, null);
+                    idMovimentoCommessa = (int)db.ExecuteScalar(queryString, (DataParameters)null);
                 }
 
                 switch (this.Entity.EntityState)
@@ -646,13 +646,13 @@ namespace Pellarex.Vendite
                 if (this.Entity.Impostazioni.FidoAbilitato)
                 {
                     FidoCliente fido = AlbeTorFido.GetFido(AlbeTor, this.Entity.IdAnagrafica);
-                    this.Entity.Impostazioni.SetEsenzioneConaiCliente(this.mAnagrafica, fido.IsValid);
+                    this.Entity.Impostazioni.SetEsenzioneConaiCliente((AnagraficaCliente)this.mAnagrafica, fido.IsValid);
                     this.Entity.ClienteFidoGestito = fido.IsValid;
                     this.Entity.Impostazioni.IncludiClienteFidoBloccante(false);
                 }
                 else
                 {
-                    this.Entity.Impostazioni.SetEsenzioneConaiCliente(this.mAnagrafica, false);
+                    this.Entity.Impostazioni.SetEsenzioneConaiCliente((AnagraficaCliente)this.mAnagrafica, false);
                 }
             }
             else if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase))

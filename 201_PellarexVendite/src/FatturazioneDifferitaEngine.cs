@@ -1303,7 +1303,7 @@ namespace Pellarex.Vendite
 						((DocumentoCommonEntity)(DocumentoVenditaEntity)entityDestinazione).GetRigheDocumento<RigaDocumentoVendita>().Add(rigaDocumento, numeroRiga);
 						((DocumentoCommonEntity)(DocumentoVenditaEntity)entityDestinazione).SetRigaDocumento(rigaDocumento, result.RigheDetratto[i]);
 
-						((DocumentoCommonEntity)(DocumentoVenditaEntity)entityDestinazione).CalcolaTotaliRiga(rigaDocumento, entityDestinazione.CambioDocumentoEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.NoScontoSuOmaggio, entityDestinazione.TipoDocumento, entityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDocumento.Iva), entityDestinazione.ValoreUnitarioIvato, entityDestinazione.QuadraImpostaInValuta, entityDestinazione.DettaglioAgentiEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.TipoScontoListino, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.ScontoAValoreUnitario);
+						((DocumentoVenditaEntity)entityDestinazione).CalcolaTotaliRiga(rigaDocumento, entityDestinazione.CambioDocumentoEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.NoScontoSuOmaggio, entityDestinazione.TipoDocumento, entityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDocumento.Iva), entityDestinazione.ValoreUnitarioIvato, entityDestinazione.QuadraImpostaInValuta, entityDestinazione.DettaglioAgentiEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.TipoScontoListino, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.ScontoAValoreUnitario);
 					}
 
 					// The number advances for invalid results too, so gaps are left in their

@@ -60,7 +60,7 @@ namespace Pellarex.Vendite
 			// Tutti becomes Cliente and any specific type is kept. The counterparty type is copied
 			// after this line, so it never stays Tutti.
 			Entity.TipologiaAnagrafica = Entity.TipologiaAnagrafica == TipoAnagrafica.Tutti ? TipoAnagrafica.Cliente : Entity.TipologiaAnagrafica;
-			Entity.TipologiaControparte = Entity.TipologiaAnagrafica;
+			Entity.TipologiaControparte = (TipoAnagraficaOperativa)Entity.TipologiaAnagrafica;
 			Entity.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaVendite(AlbeTor));
 			return mEntity;
 		}

@@ -153,15 +153,15 @@ namespace Pellarex.Vendite
 			this.ImpostaListini( riga, DataTableHelper.GetField<Int32>( dr, "IdAnagrafica" ), Entity.TipoDocumentoDestinazione, entityDocumentoVendita );
 
 			// Agents are passed as null, so no agent data is used in these totals.
-			entityDocumentoVendita.CalcolaTotaliRiga( rigaDocumento: riga,
-			                                          cambio: cambioDocumento,
+			entityDocumentoVendita.CalcolaTotaliRiga( riga: riga,
+			                                          cambioDocumentoEDI: cambioDocumento,
 			                                          noScontoSuOmaggio: impostazioni.NoScontoSuOmaggio,
 			                                          tipoDocumento: Entity.TipoDocumentoDestinazione,
 			                                          aliquotaIva: aliquotaIva,
 			                                          valoreUnitarioIvato: DataTableHelper.GetField<Boolean>( dr, "ValoreUnitarioIvato" ),
 			                                          quadraImpostaInValuta: quadraImpostaInValuta,
-			                                          agenti: null,
-			                                          tipoScontoListino: impostazioni.TipoScontoListino,
+			                                          dettaglioAgenti: null,
+			                                          tipoSconto: impostazioni.TipoScontoListino,
 			                                          scontoAValoreUnitario: impostazioni.ScontoAValoreUnitario );
 			return riga;
 		}

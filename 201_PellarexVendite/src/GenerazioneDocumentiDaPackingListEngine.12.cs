@@ -356,15 +356,15 @@ namespace Pellarex.Vendite
             // lookups are skipped.
             if (entityDestinazione.DettaglioAgentiEDI.Count != 0)
             {
-                foreach (var item in entityDestinazione.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>().Where(a => a.IdDoc == riga.IdDocumento && a.IdRiga == riga.IdRiga)
-                            .GroupBy(a => new { TipoDocumento = a.TipoOrigine, IdDoc = a.IdDocOrigine, IdRiga = a.IdRigaOrigine })
-                            .Select(a => new DocumentiCollegati { IdDocOrigine = a.Key.IdDoc, IdRigaOrigine = a.Key.IdRiga, TipoDocumentoOrigine = a.Key.TipoDocumento }))
+                foreach (var item in entityDestinazione.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>().Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga)
+                            .GroupBy(a => new { TipoDocumento = a.TipoDocumentoCollegato, IdDoc = a.IdDocumentoCollegato, IdRiga = a.IdRigaDocumentoCollegato })
+                            .Select(a => new DocumentiCollegati { IdDocumentoCollegato = a.Key.IdDoc, IdRigaDocumentoCollegato = a.Key.IdRiga, TipoDocumentoCollegato = a.Key.TipoDocumento }))
                 {
-                    foreach (var dettaglioAgenti in mDettaglioEvasione.Where(a => a.IdDoc == item.IdDocOrigine && a.IdRiga == item.IdRigaOrigine)
-                        .GroupBy(a => new { a.TipoOrigine, a.IdDocOrigine, a.IdRigaOrigine })
-                        .Select(a => new DocumentiCollegati { IdDocOrigine = a.Key.IdDocOrigine, IdRigaOrigine = a.Key.IdRigaOrigine, TipoDocumentoOrigine = a.Key.TipoOrigine })
-                        .ToList().Join(entityDestinazione.DettaglioAgentiEDI.Cast<RigaDettaglioAgenti>(), a => a.IdDocOrigine, b => b.IdDocumento, (a, b) => new { A = a, B = b })
-                        .Where(a => a.A.IdRigaOrigine == a.B.IdRiga).Select(a => a.B))
+                    foreach (var dettaglioAgenti in mDettaglioEvasione.Where(a => a.IdDocumento == item.IdDocumentoCollegato && a.IdRiga == item.IdRigaDocumentoCollegato)
+                        .GroupBy(a => new { a.TipoDocumentoCollegato, a.IdDocumentoCollegato, a.IdRigaDocumentoCollegato })
+                        .Select(a => new DocumentiCollegati { IdDocumentoCollegato = a.Key.IdDocumentoCollegato, IdRigaDocumentoCollegato = a.Key.IdRigaDocumentoCollegato, TipoDocumentoCollegato = a.Key.TipoDocumentoCollegato })
+                        .ToList().Join(entityDestinazione.DettaglioAgentiEDI.Cast<RigaDettaglioAgenti>(), a => a.IdDocumentoCollegato, b => b.IdDocumento, (a, b) => new { A = a, B = b })
+                        .Where(a => a.A.IdRigaDocumentoCollegato == a.B.IdRiga).Select(a => a.B))
                     {
                         dettaglioAgenti.IdDocumento = riga.IdDocumento;
                         dettaglioAgenti.IdRiga = riga.IdRiga;

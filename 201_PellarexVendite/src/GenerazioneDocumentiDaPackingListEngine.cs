@@ -545,7 +545,7 @@ namespace Pellarex.Vendite
 			// they are. With one or no document, the notes are copied from the source coda.
 			if (IdDocList.Count > 1)
 			{
-				var result = AlbeTorOperativo.GetNoteDocumenti(AlbeTor, IdDocList, Pellarex.Enum.TipoFamigliaDocumento.DocumentiCommerciali);
+				var result = Pellarex.Operativi.AlbeTorOperativo.GetNoteDocumenti(AlbeTor, IdDocList, Pellarex.Enum.TipoFamigliaDocumento.DocumentiCommerciali);
 				if (result.IsValid)
 				{
 					entityDestinazione.CodaDocumento.NoteTesta = result.NoteTesta;

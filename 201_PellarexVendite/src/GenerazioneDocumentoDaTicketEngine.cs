@@ -355,7 +355,7 @@ namespace Pellarex.Vendite
 
         protected virtual void InserisciRigaNotaInDocumento(DocumentoVenditaEntity documentoEntity)
         {
-            var row = documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
+            var row = (RigaDocumentoVendita)documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
             documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().Add(row);
             row.State = EntityState.Added;
 

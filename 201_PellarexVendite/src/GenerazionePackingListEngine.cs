@@ -2046,12 +2046,12 @@ namespace Pellarex.Vendite
 			mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
 			mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
 			mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
-			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, TipoPrepagato.TuttiITipi));
+			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, TipoOrdinePrepagati.TuttiITipi));
 			mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
-			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, StatoOfferta.TuttiGliStati));
+			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
 			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
 			mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
@@ -2075,7 +2075,7 @@ namespace Pellarex.Vendite
 			// priority and delivery date first, and adds QtaRichiesta only when available details
 			// are not used.
 			string[] ordinamenti = null;
-			if (Entity.Ordinamento == Enum.Ordinamento.Articolo)
+			if (Entity.Ordinamento == OrdinamentoRicercaOrdini.PerArticolo)
 			{
 				if (Entity.DettagliDisponibili)
 				{

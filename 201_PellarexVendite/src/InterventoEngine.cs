@@ -114,7 +114,7 @@ namespace Pellarex.Vendite
             {
                 // GEAF-1867
                 var condizioneGeneraleFornitura = AlbeTorCommon.GetCondizioneGeneraleFornitura(AlbeTor, Entity.CodaIntervento.CondizioneGeneraleFornitura);
-                Entity.SetCondizioneGeneraleFornitura(condizioneGeneraleFornitura, forceDefaultValue: false);
+                Entity.SetCondizioneGeneraleFornitura(condizioneGeneraleFornitura, applicaDefault: false);
             }
 
             foreach (var riga in Entity.RigheDocumento)

@@ -197,21 +197,21 @@ namespace Pellarex.Vendite
                         a,
                         dettaglioEvasione
                     })
-                    .Where(a => a.a.a.righeDocumento.RigaImportata
-                        && (a.a.a.righeDocumento.GestitoDettagliOrUbicazioni || a.a.a.righeDocumento.GestitoVarianti)
-                        && a.a.dettaglioRighe.DettaglioSostituzione == 0
-                        && !a.a.dettaglioRighe.IsDettaglioFittizio)
+                    .Where(a => a.a.a.a.righeDocumento.RigaImportata
+                        && (a.a.a.a.righeDocumento.GestitoDettagliOrUbicazioni || a.a.a.a.righeDocumento.GestitoVarianti)
+                        && a.a.a.dettaglioRighe.DettaglioSostituzione == 0
+                        && !a.a.a.dettaglioRighe.IsDettaglioFittizio)
                     .Select(a => new RigheFittizie
                     {
-                        IdDocumento = a.a.a.righeDocumento.IdDocumento,
-                        IdRiga = a.a.a.righeDocumento.IdRiga,
-                        NrDettaglio = a.a.dettaglioRighe.NrDettaglio,
-                        GestitoMatricole = a.a.a.righeDocumento.GestitoMatricole,
-                        NrDettaglioMovimentazione = a.a.dettaglioRighe.NrDettaglioMovimentazione,
-                        IdDocumentoCollegato = a.dettaglioEvasione.IdDocumentoCollegato == 0 ? a.a.dettaglioRighe.IdDocumentoCollegato : a.dettaglioEvasione.IdDocumentoCollegato,
-                        IdRigaDocumentoCollegato = a.dettaglioEvasione.IdRigaDocumentoCollegato == 0 ? a.a.dettaglioRighe.IdRigaDocumentoCollegata : a.dettaglioEvasione.IdRigaDocumentoCollegato,
-                        TipoDocumentoCollegato = a.dettaglioEvasione.TipoDocumentoCollegato == 0 ? a.a.dettaglioRighe.TipoDocumentoCollegato : a.dettaglioEvasione.TipoDocumentoCollegato,
-                        State = a.a.a.righeDocumento.State
+                        IdDocumento = a.a.a.a.righeDocumento.IdDocumento,
+                        IdRiga = a.a.a.a.righeDocumento.IdRiga,
+                        NrDettaglio = a.a.a.dettaglioRighe.NrDettaglio,
+                        GestitoMatricole = a.a.a.a.righeDocumento.GestitoMatricole,
+                        NrDettaglioMovimentazione = a.a.a.dettaglioRighe.NrDettaglioMovimentazione,
+                        IdDocumentoCollegato = a.dettaglioEvasione.IdDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.IdDocumentoCollegato : a.dettaglioEvasione.IdDocumentoCollegato,
+                        IdRigaDocumentoCollegato = a.dettaglioEvasione.IdRigaDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.IdRigaDocumentoCollegata : a.dettaglioEvasione.IdRigaDocumentoCollegato,
+                        TipoDocumentoCollegato = a.dettaglioEvasione.TipoDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.TipoDocumentoCollegato : a.dettaglioEvasione.TipoDocumentoCollegato,
+                        State = a.a.a.a.righeDocumento.State
                     });
         }
 
@@ -291,7 +291,7 @@ namespace Pellarex.Vendite
             if (numerazioneAttuale != null)
                 Entity.SetNumerazioneDocumento(numerazioneAttuale, false);
 
-            Entity.TipologiaAnagrafica = Entity.TipologiaControparte;
+            Entity.TipologiaAnagrafica = (TipoAnagrafica)Entity.TipologiaControparte;
         }
 
         protected override void ImpostaDocumentoInNuovo(bool applicaDefault)

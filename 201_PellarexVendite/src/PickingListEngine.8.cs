@@ -95,10 +95,10 @@ namespace Pellarex.Vendite
                 // picked from. The evasion links are grouped by linked document and row, and agent
                 // lines are matched on both document id and row id.
                 foreach (RigaDettaglioAgenti dettaglioAgenti in entityDestinazione.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>().Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga).ToList()
-     .GroupBy(a => a.DocumentoDestinazione).ToList()
-     .Select(documentiCollegati => new DocumentiCollegati(documentiCollegati.Key.ToTipologiaDocumento(), documentiCollegati.Key.IdDocumento, documentiCollegati.Key.IdRiga)).ToList()
-     .Join(entityDestinazione.DettaglioAgentiEDI.Cast<RigaDettaglioAgenti>(), documentiCollegati => documentiCollegati.IdDocumento, dettaglio => dettaglio.IdDocumento, (documentiCollegati, dettaglio) => new { First = documentiCollegati, Second = dettaglio })
-     .Where(o => o.Second.IdRiga == o.First.IdRiga)
+     .GroupBy(a => new { a.TipoDocumentoCollegato, a.IdDocumentoCollegato, a.IdRigaDocumentoCollegato }).ToList()
+     .Select(documentiCollegati => new DocumentiCollegati { TipoDocumentoCollegato = documentiCollegati.Key.TipoDocumentoCollegato, IdDocumentoCollegato = documentiCollegati.Key.IdDocumentoCollegato, IdRigaDocumentoCollegato = documentiCollegati.Key.IdRigaDocumentoCollegato }).ToList()
+     .Join(entityDestinazione.DettaglioAgentiEDI.Cast<RigaDettaglioAgenti>(), documentiCollegati => documentiCollegati.IdDocumentoCollegato, dettaglio => dettaglio.IdDocumento, (documentiCollegati, dettaglio) => new { First = documentiCollegati, Second = dettaglio })
+     .Where(o => o.Second.IdRiga == o.First.IdRigaDocumentoCollegato)
      .Select(o => o.Second))
                 {
                     // Lines are rewritten in place. Once moved, they carry the destination ids and
@@ -138,7 +138,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private void CompilaSchedaTrasportoDocumento<T>(Operativi.DocumentoOperativoEntity entityDestinazione, Operativi.CodaDocumentoOperativo codaSorgenteEntity) where T : DocumentoVenditaEntity, new()
         {
-            if (((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.AbilitaSchedaDiTrasporto && codaSorgenteEntity.AbilitaSchedaDiTrasporto)
+            if (((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.AbilitaSchedaDiTrasporto && ((CodaDocumentoVendita)codaSorgenteEntity).AbilitaSchedaDiTrasporto)
             {
                 if (((CodaDocumentoVendita)codaSorgenteEntity).VettoreSchedaTrasporto > 0)
                 {
@@ -326,7 +326,7 @@ namespace Pellarex.Vendite
                         sb.Append($"FROM {pickingListEntity.TabelleLinkEvasioneDocumenti.TableName} L ");
                         // Footers come from ATTDocCoda when the origin family is Attiva or
                         // BeniInConto, and from PASDocCoda otherwise.
-                        sb.Append($"INNER JOIN {((pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.CicloAttivo || pickingListEntity.TipoDocumentoOrigine.TipoFamiglia() == TipoFamigliaDocumento.BeniInConto) ? "ATTDocCoda" : "PASDocCoda")} C ON L.IdDoc = C.IdDoc ");
+                        sb.Append($"INNER JOIN {((UtilityGestionale.TipoFamiglia(pickingListEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(pickingListEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.BeniInConto) ? "ATTDocCoda" : "PASDocCoda")} C ON L.IdDoc = C.IdDoc ");
                         sb.Append($"WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append($"GROUP BY L.IdDoc) TMP");
 

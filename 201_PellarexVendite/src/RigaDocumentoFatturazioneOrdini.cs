@@ -49,7 +49,7 @@ namespace Pellarex.Vendite
         [Column(Name = "RigaAccorpata")]
         public bool RigaAccorpata
         {
-            get { return this._RigaAccorpata.IsTrue(); }
+            get { return this._RigaAccorpata == true; }
             set { this._RigaAccorpata = value; }
         }
 
@@ -125,7 +125,7 @@ namespace Pellarex.Vendite
         [Column(Name = "FlagSoggettoConaiAnagrafico")]
         public bool FlagSoggettoConaiAnagrafico
         {
-            get { return this._FlagSoggettoConaiAnagrafico.IsTrue(); }
+            get { return this._FlagSoggettoConaiAnagrafico == true; }
             set { this._FlagSoggettoConaiAnagrafico = value; }
         }
 

@@ -52,7 +52,7 @@ namespace Pellarex.Vendite
             // Any action other than Ok returns this empty result unchanged.
             SpostamentoArticoloPackingListResult result = new SpostamentoArticoloPackingListResult();
 
-            if (actionName == ActionType.Ok)
+            if (actionName == "Ok")
             {
                 string message = string.Empty;
                 List<RigaConfezioneArticolo> datiConfezione = new List<RigaConfezioneArticolo>();

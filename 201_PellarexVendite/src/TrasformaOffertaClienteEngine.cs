@@ -226,10 +226,10 @@ namespace Pellarex.Vendite
                     {
                         // With CRM, empty reference and shipping parties default to the new
                         // customer.
-                        if (mEntityDestinazione.CodaDocumento.IdAnagraficaRiferimento == 0)
-                            mEntityDestinazione.CodaDocumento.IdAnagraficaRiferimento = mEntityDestinazione.IdAnagrafica;
-                        if (mEntityDestinazione.CodaDocumento.IdAnagraficaSpedizione == 0)
-                            mEntityDestinazione.CodaDocumento.IdAnagraficaSpedizione = mEntityDestinazione.IdAnagrafica;
+                        if (((CodaDocumentoVendita)mEntityDestinazione.CodaDocumento).IdAnagraficaRiferimento == 0)
+                            ((CodaDocumentoVendita)mEntityDestinazione.CodaDocumento).IdAnagraficaRiferimento = mEntityDestinazione.IdAnagrafica;
+                        if (((CodaDocumentoVendita)mEntityDestinazione.CodaDocumento).IdAnagraficaSpedizione == 0)
+                            ((CodaDocumentoVendita)mEntityDestinazione.CodaDocumento).IdAnagraficaSpedizione = mEntityDestinazione.IdAnagrafica;
                     }
                 }
 

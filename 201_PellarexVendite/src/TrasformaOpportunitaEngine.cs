@@ -93,7 +93,7 @@ namespace Pellarex.Vendite
             offertaEntity.CodiceProprieta = opportunitaEntity.CodiceProprieta;
             offertaEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, offertaEntity.CodiceProprieta), true);
 
-            offertaEntity.TipologiaAnagrafica = opportunitaEntity.TipoAnagrafica;
+            offertaEntity.TipologiaAnagrafica = (TipoAnagrafica)opportunitaEntity.TipoAnagrafica;
             offertaEntity.IdAnagrafica = opportunitaEntity.IdAnagrafica;
             offertaEntity.SetControparte(AlbeTorVendite.GetControparteResult(AlbeTor, offertaEntity), true);
             offertaEntity.Agente = opportunitaEntity.IdAgente;

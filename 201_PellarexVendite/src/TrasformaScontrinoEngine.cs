@@ -245,7 +245,7 @@ namespace Pellarex.Vendite {
 			InserisciRigaNotaInDocumento(documentoEntity, scontrinoEntity);
 
 			foreach (var riga in scontrinoEntity.RigheDocumento) {
-				var rigaDocumento = documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
+				var rigaDocumento = (RigaDocumentoVendita)documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
 				documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().Add(rigaDocumento);
 
 				rigaDocumento.TipoRiga = riga.TipoRiga;
@@ -613,7 +613,7 @@ namespace Pellarex.Vendite {
 		/// </summary>
 		private void InserisciRigaNotaInDocumento(DocumentoVenditaEntity documentoEntity, ScontrinoEntity scontrinoEntity) {
 
-			var rigaDocumento = documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
+			var rigaDocumento = (RigaDocumentoVendita)documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
 			documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().Add(rigaDocumento);
 			rigaDocumento.State = EntityState.Modified;
 
