@@ -346,7 +346,7 @@ namespace Pellarex.Vendite
             // leaves SituazionePagamentoOrdine untouched.
             if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
-                CondizioniPagamento condizioniPagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, testaSorgenteEntity.CondizionePagamento);
+                CondizionePagamento condizioniPagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, testaSorgenteEntity.CondizionePagamento);
                 if (condizioniPagamento.PagamentoAnticipato)
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.NonSaldato;
