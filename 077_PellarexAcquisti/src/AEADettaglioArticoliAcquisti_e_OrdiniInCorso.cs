@@ -54,12 +54,12 @@ namespace Pellarex.Acquisti
             // condition goes to the event's subscribers and is not added to the returned list.
             if (TipoDocumento != (TipologiaDocumento)4 && TipoDocumento != (TipologiaDocumento)5 && TipoDocumento != (TipologiaDocumento)6 && TipoDocumento != (TipologiaDocumento)3)
             {
-                EstroAF.OnEvent(EscludiAgentiDaQueryEvent, this, new LegacyParamEventArgs("Agente", "<>", " 'ZZZ' "));
+                EscludiAgentiDaQueryEvent?.Invoke(this, new LegacyParamEventArgs("Agente", "<>", " 'ZZZ' "));
             }
             // The two responsible exclusions are raised one at a time, one for each excluded code,
             // whatever the document type.
-            EstroAF.OnEvent(EscludiResponsabiliDaQueryEvent, this, new LegacyParamEventArgs("Responsabile", "<>", " 'ZZZ' "));
-            EstroAF.OnEvent(EscludiResponsabiliDaQueryEvent, this, new LegacyParamEventArgs("Responsabile", "<>", " 'ZZZZZ' "));
+            EscludiResponsabiliDaQueryEvent?.Invoke(this, new LegacyParamEventArgs("Responsabile", "<>", " 'ZZZ' "));
+            EscludiResponsabiliDaQueryEvent?.Invoke(this, new LegacyParamEventArgs("Responsabile", "<>", " 'ZZZZZ' "));
             list.Add(DataParameter.CreateCodiceProprietaQueryParameter());
             if (!string.IsNullOrWhiteSpace(base.RiferimentoOrdine))
             {

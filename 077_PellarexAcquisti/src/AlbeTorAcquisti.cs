@@ -283,7 +283,7 @@ namespace Pellarex.Acquisti
                 esplosioneParam.ValoreProdottoFinito = riga.ValoreUnitario;
             }
             esplosioneParam.ParametriResultProdottoFinito = parametriEsplosioneDistintaBase.ParametriResultProdottoFinito;
-            var distintaBaseResult = instance.GetEntityDataInfo<EsplosioneDistintaBaseEntityDataInfoAcquisto>(nameof(EsplosioneDistintaBase), esplosioneParam);
+            var distintaBaseResult = instance.GetEntityDataInfo<EsplosioneDistintaBaseEntityDataInfoAcquisto>("EsplosioneDistintaBase", esplosioneParam);
 
             return distintaBaseResult;
             
@@ -294,7 +294,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public static ChiusuraSaldoOLTResult GetChiusuraSaldoOLTResult(this EDIAbstractFactoryBase instance, ChiusuraSaldoOLTParamEntity paramEntity)
         {
-            return instance.GetEntityDataInfo<ChiusuraSaldoOLTResult>(nameof(ChiusuraSaldoOLT), paramEntity);
+            return instance.GetEntityDataInfo<ChiusuraSaldoOLTResult>("ChiusuraSaldoOLT", paramEntity);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Pellarex.Acquisti
             // subscribers through the event, not the returned list.
             if (TipoDocumento != (TipologiaDocumento)4 && TipoDocumento != (TipologiaDocumento)5 && TipoDocumento != (TipologiaDocumento)6 && TipoDocumento != (TipologiaDocumento)3)
             {
-                EstroAF.OnEvent(EscludiAgentiDaQueryEvent, this, new LegacyParamEventArgs("Agente", "<>", " 'ZZZ' "));
+                EscludiAgentiDaQueryEvent?.Invoke(this, new LegacyParamEventArgs("Agente", "<>", " 'ZZZ' "));
             }
             // The order and internal references become LIKE filters only when they are not blank.
             if (!string.IsNullOrWhiteSpace(base.RiferimentoOrdine))

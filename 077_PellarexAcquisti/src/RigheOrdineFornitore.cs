@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
+using Pellarex.EstroAF;
 using Pellarex.Operativi;
 
 namespace Pellarex.Acquisti
