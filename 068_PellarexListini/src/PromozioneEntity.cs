@@ -281,9 +281,9 @@ namespace Pellarex.Listini
         /// </summary>
         protected override void OnIsValid(MessageList messageList)
         {
-            // Scegli counts as "not chosen" and is reported as an error, even though the property
+            // Nessuno counts as "not chosen" and is reported as an error, even though the property
             // is also marked Required.
-            if (TipoPromozione == TipoPromozione.Scegli)
+            if (TipoPromozione == TipoPromozione.Nessuno)
                 messageList.Add(new MessageItem("Impostare un Tipo Promozione", -1, MessageType.Error, new[] { nameof(TipoPromozione) }));
 
             // The order check sits in the else branch so it runs only when both dates are set. A
