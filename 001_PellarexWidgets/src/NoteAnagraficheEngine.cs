@@ -126,7 +126,7 @@ namespace Pellarex.Widgets
 				{
 					case TipologiaDocumento.ConfermaOrdineFornitore:
 						return " OrdFor = @documentoSelezionato";
-					case TipologiaDocumento.RichOffertaFornitore:
+					case TipologiaDocumento.RichiestaDiOffertaFornitore:
 						return " RichOffForn = @documentoSelezionato";
 					default:
 						return " 0 = 1";

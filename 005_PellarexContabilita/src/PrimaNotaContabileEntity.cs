@@ -107,7 +107,7 @@ namespace Pellarex.Contabilita
         public override void SetSezionale()
         {
             // Both provisional document types use the provisional section.
-            if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaContabileProvvisoria || TipoDocumento == Pellarex.Enum.TipologiaDocumento.ScritturaRettificheProvv)
+            if (TipoDocumento == Pellarex.Enum.TipologiaDocumento.PrimaNotaProvvisoria || TipoDocumento == Pellarex.Enum.TipologiaDocumento.ScritturaRettificheProvv)
             {
                 // sezionale delle scritture di rettifica
                 SezionaleIva = Impostazioni.SezionaleContabileProvvisorio;

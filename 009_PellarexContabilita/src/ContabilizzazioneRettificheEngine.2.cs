@@ -189,7 +189,7 @@ namespace Pellarex.Contabilita
 					mEntityChiusura.Automatica = true;
 					mEntityChiusura.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Provvisoria;
 
-					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.Rettifica,
+					numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.PrimaNotaRettifica,
 						this.Entity.DataRegistrazioneChiusura,
 						TipoFamigliaDocumento.Contabile,
 						TipoRegistro.Vendite,

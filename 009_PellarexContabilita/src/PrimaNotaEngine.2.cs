@@ -235,7 +235,7 @@ namespace Pellarex.Contabilita
                         update = "UPDATE ATTDocRighe ";
                         break;
                     case TipologiaDocumento.DDTRicevuto:
-                    case TipologiaDocumento.NOTAC:
+                    case TipologiaDocumento.NotaDiCredito:
                     case TipologiaDocumento.FatturaAcconto:
                     case TipologiaDocumento.FatturaRicevuta:
                     case TipologiaDocumento.FatturaAccompagnatoria:

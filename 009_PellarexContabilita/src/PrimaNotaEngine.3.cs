@@ -219,7 +219,7 @@ namespace Pellarex.Contabilita
             }
 
             // For example, an application date of 14 March gives a competence date of 31 March.
-            if (Entity.TipoDocumento == TipologiaDocumento.PARCELLA) //Se parcella carico ultimo gg del mese
+            if (Entity.TipoDocumento == TipologiaDocumento.Parcella) //Se parcella carico ultimo gg del mese
             {
                 Entity.DataCompetenzaContabile =DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
             }

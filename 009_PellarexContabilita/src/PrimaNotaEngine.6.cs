@@ -391,8 +391,8 @@ namespace Pellarex.Contabilita
                     tabella = "UPDATE ATTDocRighe ";
                     break;
 
-                case TipologiaDocumento.OfferteinUscita:
-                case TipologiaDocumento.RichiestaOrdineAcquisto:
+                case TipologiaDocumento.OffertaDiVendita:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                 case TipologiaDocumento.ConfermaOrdineAcquisto:
                 case TipologiaDocumento.AccettazioneDocTraspAcquisto:
                     tabella = "UPDATE PASDocRighe ";

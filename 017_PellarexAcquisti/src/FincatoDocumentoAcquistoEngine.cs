@@ -26,7 +26,7 @@ namespace Pellarex.Acquisti
             DataParameters parameters = base.GetFormulas();
 
 			// check tipodoc
-            if (((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.OrdineAFornitore || ((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || ((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.OfferteDaFornitore || ((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
+            if (((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.OrdineAFornitore || ((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || ((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.OffertaFornitore || ((FincatoDocumentoOperativoEntity)Entity).TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
 			{
 				// Only these four document types get PercorsoLogo. Path.Combine with one argument
 				// returns that path unchanged.

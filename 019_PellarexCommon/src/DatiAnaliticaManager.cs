@@ -239,7 +239,7 @@ namespace Pellarex.Common
 				// Only for these document types is the business unit taken from the job; for any
 				// other type the current value is kept.
 				if (lTipoDocumento == TipologiaDocumento.FattImmediata ||
-					lTipoDocumento == TipologiaDocumento.NotaCredito ||
+					lTipoDocumento == TipologiaDocumento.NotaDiCredito ||
 					lTipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
 					lTipoDocumento == TipologiaDocumento.ProformaDaCommessa ||
 					lTipoDocumento == TipologiaDocumento.Commessa ||

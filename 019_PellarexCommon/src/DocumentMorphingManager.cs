@@ -765,7 +765,7 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniPassivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdiniAFornitore";
 					break;
-				case TipologiaDocumento.OrdineLavoro:
+				case TipologiaDocumento.OrdineLavorazione:
 					ClasseNumerazione.ViewName = "CodClasseOrdiniLavTerzisti";
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniLavTerzisti";
 					ProprietaDestinazione.ViewName = "ProprietaOrdiniDiLavorazione";
@@ -812,13 +812,13 @@ namespace Pellarex.Common
 				case TipologiaDocumento.FatturaProforma:
 					ProprietaOrigine.ViewName = "ProprietaFattureEmesseProvv";
 					break;
-				case TipologiaDocumento.OrdineLavoro:
+				case TipologiaDocumento.OrdineLavorazione:
 					ProprietaOrigine.ViewName = "ProprietaOrdiniDiLavorazione";
 					break;
 				case TipologiaDocumento.RapportoIntervento:
 					ProprietaOrigine.ViewName = "ProprietaInterventi";
 					break;
-				case TipologiaDocumento.RichiedoDiAcquisto:
+				case TipologiaDocumento.RichiestaDiAcquisto:
 					ProprietaOrigine.ViewName = "ProprietaRichDiAcquisto";
 					break;
 				// Unlisted origin types fall back to the customer-order view.
@@ -888,7 +888,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					rptName = "RptStampaRichOffertaFornitore";
 					break;
-				case TipologiaDocumento.OrdineLavoro:
+				case TipologiaDocumento.OrdineLavorazione:
 					rptName = "RptStampaOrdineLavorazione";
 					break;
 				case TipologiaDocumento.BollaReso:
@@ -1112,7 +1112,7 @@ namespace Pellarex.Common
 				// Price type and taxable-base filters are skipped when the destination is a
 				// supplier order or the origin is a purchase request. Otherwise the destination
 				// must match the origin on both.
-				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
+				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto)
 				{
 					arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
 					arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));

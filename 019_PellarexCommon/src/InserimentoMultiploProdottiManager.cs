@@ -101,7 +101,7 @@ namespace Pellarex.Common
                             }
                             // Se è un ordine cliente, o un carrello, o una fattura, o un ddt metto la quantità minima ordinabile del prodotto,
                             // altrimenti metto sempre 1
-                            else if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.OcCliente ||
+                            else if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.OrdineDaCliente ||
                                 this.Entity.TipoDocumento == Enum.TipologiaDocumento.Carrello ||
                                 this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa ||
                                 this.Entity.TipoDocumento == Enum.TipologiaDocumento.DDTEmesso)

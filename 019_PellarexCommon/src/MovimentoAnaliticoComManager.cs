@@ -114,7 +114,7 @@ namespace Pellarex.Common
 				if (currentRiga != default && Entity.ParametriAziendaAnaliticaEDI.RecuperaAnaComAperture)
 				{
 					Enum.TipologiaDocumento tipoDocumento = Entity.Parametri.TipoDocumento;
-					if (tipoDocumento == Enum.TipologiaDocumento.FatturaAccompagnatoria || tipoDocumento == Enum.TipologiaDocumento.FatturaImmediale || tipoDocumento == Enum.TipologiaDocumento.NotaCredito)
+					if (tipoDocumento == Enum.TipologiaDocumento.FatturaAccompagnatoria || tipoDocumento == Enum.TipologiaDocumento.FatturaImmediale || tipoDocumento == Enum.TipologiaDocumento.NotaDiCredito)
 						return Entity.Parametri.NrRigaContabileCliFor == currentRiga.LinkNrRigaPrimaNota;
 					else
 						return Entity.MovimentoAnaliticoCollegato.Righe.Count() > 0;

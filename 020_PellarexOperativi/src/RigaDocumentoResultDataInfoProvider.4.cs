@@ -110,7 +110,7 @@ namespace Pellarex.Operativi
                 {
                     long startCondizioneFornitura = Logger.StartTime("*** GetCondizioneGeneraleFornitura ***");
                     if (!string.IsNullOrWhiteSpace(mRigaDocumentoOperativoParamEntity.CodFornitura) &&
-                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.RapportoInterventoTecnico)
+                        mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.RapportoIntervento)
                     {
                         if (LicenseHelper.IsEnabled(ModuliGestionali.CRM))
                         {

@@ -55,7 +55,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.PrefatturaDiVendita:
                 case TipologiaDocumento.PrefatturaDiAcquisto:
                 case TipologiaDocumento.NotaDiCreditoRicevuta:
-                case TipologiaDocumento.NotaDiAddebitoFornitore:
+                case TipologiaDocumento.NotaDebitoAcquisto:
                 case TipologiaDocumento.FatturaPrenotata:
                 case TipologiaDocumento.ChiusuraAttivitaBolle:
                 case TipologiaDocumento.FatturaDiAnticipo:

@@ -550,7 +550,7 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = true;
 					break;
 					
-				case TipologiaDocumento.NoteDiCreditoEmeProvv:
+				case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
 					this.ProprietaDocumento.ViewName = "ProprietaNoteDiCreditoEmeProvv";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -651,7 +651,7 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("NoteAccreditoEmesse", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.NoteDiCreditoEmeProvv:
+					case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
 						this.ClientCommand.ShowCard("NoteAccreditoEmesseProvvisorie", rigaEtichetteBarCode.IdDocumento);
 						break;
 

@@ -667,7 +667,7 @@ namespace Pellarex.Intrastat
 			Entity.TestaIntrastat.ImportoTotaleValuta = Entity.RigheIntrastatBeni.Sum(a => a.ImportoValuta) + Entity.RigheIntrastatServizi.Sum(a => a.ImportoValuta);
 			// The header's Totale follows the computed amount only for untyped documents; for
 			// other types it is left as is.
-			if (Entity.TestaIntrastat.TipoDocumento == TipologiaDocumento.NonTipizzato)
+			if (Entity.TestaIntrastat.TipoDocumento == TipologiaDocumento.Nessuno)
 			{
 				Entity.TestaIntrastat.Totale = Entity.TestaIntrastat.ImportoTotale;
 			}
@@ -1039,7 +1039,7 @@ namespace Pellarex.Intrastat
 			Rettifica.IsReadOnly = true;
 			// The adjustment flag opens only when the generating document is an invoice or untyped
 			// and neither grid has any row. Otherwise it stays read-only.
-			if (mIntrastatParams.TipoDocumentoGenerante == TipologiaDocumento.Fattura || mIntrastatParams.TipoDocumentoGenerante == TipologiaDocumento.NonTipizzato)
+			if (mIntrastatParams.TipoDocumentoGenerante == TipologiaDocumento.Fattura || mIntrastatParams.TipoDocumentoGenerante == TipologiaDocumento.Nessuno)
 			{
 				if (Entity.RigheIntrastatBeni.Count() == 0 && Entity.RigheIntrastatServizi.Count() == 0)
 				{

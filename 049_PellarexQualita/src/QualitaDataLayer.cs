@@ -419,7 +419,7 @@ namespace Pellarex.Qualita
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.CONFERMAORDINIVENDITA &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaImmediata &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaDifferita &&
-                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.NOTACREDITOIMMEDIATA &&
+                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.NotaDiCreditoImmediata &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.GENERAZIONEDATIEINTRASTATVENDITA &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.ORDINEPOS &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.CORRISPETTIVOGIORNALIERO &&

@@ -125,7 +125,7 @@ namespace Pellarex.CRM
                     }
                 case "DettaglioRichiesteOffertaFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaFornitore));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
@@ -211,7 +211,7 @@ namespace Pellarex.CRM
                 {
                     case "DettaglioRichiesteOffertaFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaFornitore));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioRichiesteOffertaFornitoreRighe",

@@ -264,7 +264,7 @@ namespace Pellarex.Intrastat
 		private bool GetValoreRettificaDaCausale(ParametriGenerazioneIntrastat parametriIntrastat)
 		{
 			// If the reason cannot be found, the result is false.
-			if (parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.NotaCredito || parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.RimborsoSpese )
+			if (parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.NotaDiCredito || parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.RimborsoSpese )
 			{
 				var causaleIntrastat = AlbeTorIntrastat.GetCausaliIntrastat(AlbeTor, parametriIntrastat.CausaleIntrastat);
 				if (causaleIntrastat != null)

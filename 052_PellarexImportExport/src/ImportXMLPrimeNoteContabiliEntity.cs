@@ -9,13 +9,13 @@ namespace Pellarex.ImportExport
     public class ImportXMLPrimeNoteContabiliEntity : ImportXMLPrimeNoteEntity
     {
         /// <summary>
-        /// Shares TipologiaDocumento.NotaContabile with PrimeNoteDocumenti, so only SchemaXSD tells
+        /// Shares TipologiaDocumento.PrimaNotaDefinitiva with PrimeNoteDocumenti, so only SchemaXSD tells
         /// the two imports apart.
         /// </summary>
         public ImportXMLPrimeNoteContabiliEntity() : base()
         {
             SchemaXSD = "PrimeNoteContabili";
-            TipoDocumento = TipologiaDocumento.NotaContabile;
+            TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
         }
 
         protected override void OnIsValid(MessageList messageList)

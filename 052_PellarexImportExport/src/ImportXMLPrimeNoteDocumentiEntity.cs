@@ -15,7 +15,7 @@ namespace Pellarex.ImportExport
         public ImportXMLPrimeNoteDocumentiEntity() : base()
         {
             SchemaXSD = "PrimeNoteDocumenti";
-            TipoDocumento = TipologiaDocumento.NotaContabile;
+            TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
         }
 
         protected override void OnIsValid(MessageList messageList)

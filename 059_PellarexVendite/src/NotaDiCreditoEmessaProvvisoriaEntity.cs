@@ -11,7 +11,7 @@ namespace Pellarex.Vendite
     public class NotaDiCreditoEmessaProvvisoriaEntity : NotaDiCreditoEmessaBaseEntity
     {
         [Column(Name = "TipoDocumento")]
-        public override EnumTipologiaDocumento TipoDocumento => EnumTipologiaDocumento.NotaCreditoEmessaProvvisoria;
+        public override EnumTipologiaDocumento TipoDocumento => EnumTipologiaDocumento.NotaDiCreditoEmessaProvvisoria;
 
         /// <summary>
         /// Always false for this document, whatever the base class returns.

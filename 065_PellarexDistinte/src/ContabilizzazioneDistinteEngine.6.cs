@@ -109,7 +109,7 @@ namespace Pellarex.Distinte
 			Scadenze scadenze = new Scadenze();
 			// Closures are read by batch type (collection or payment). The tipoDocumento parameter
 			// is only stamped on each closure.
-			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi) ? TipologiaDocumento.Incasso : TipologiaDocumento.Pagamento;
+			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi) ? TipologiaDocumento.Incassi : TipologiaDocumento.Pagamenti;
 			switch (Entity.CriterioRigaAnagrafica)
 			{
 			case TipoCriterioGenerazioneRiga.UnaRigaPerCliente:
@@ -311,7 +311,7 @@ namespace Pellarex.Distinte
 				rigaScadenza.ImportoAvereVB = cambio.ControvaloreVB(rigaScadenza.ImportoAvere);
 			}
 			// Only collections record whether the payment type is an effect.
-			if (tipo == TipologiaDocumento.Incasso)
+			if (tipo == TipologiaDocumento.Incassi)
 			{
 				TipologiaPagamento tipologiaPagamento = AlbeTorCommon.GetTipologiaPagamento(base.AlbeTor, rigaScadenza.TipologiaPagamento);
 				rigaScadenza.ChiusuraTipologiaEffetto = tipologiaPagamento.Effetto;

@@ -131,7 +131,7 @@ namespace Pellarex.Distinte
 
             // Only RIBA slips need the customer bank. For slips from contabilizzazione, incasso
             // richiamo insoluto slips are exempt.
-            if (VerificaPresenzaRigheSenzaBancaCliente() && Entity.TipoDocumento == TipologiaDocumento.Riba)
+            if (VerificaPresenzaRigheSenzaBancaCliente() && Entity.TipoDocumento == TipologiaDocumento.RicevutaBancaria)
             {
                 if (Entity.IsFromContabilizzazione)
                 {

@@ -632,7 +632,7 @@ namespace Pellarex.Distinte
 				// a contabile entry.
 				mPrimaNotaEngine = this.CreateEngine<PrimaNotaEngine>(
 					ItemName.GetItemName(
-					(riga.TipoDocumento == TipologiaDocumento.Prima_Nota_Iva ? TipologiaDocumento.Prima_Nota_Iva
+					(riga.TipoDocumento == TipologiaDocumento.PrimaNotaIva ? TipologiaDocumento.PrimaNotaIva
 						: TipologiaDocumento.PrimaNotaDefinitiva), TipoRegistro.No));
 
 				mPrimaNotaEntity = mPrimaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(riga.IdPrimaNota, false);

@@ -28,7 +28,7 @@ namespace Pellarex.Distinte
 
 			// For RiBa documents no Intestazione formula is sent; every other document type gets
 			// the "Cliente" heading.
-			if (!Entity.TipoDocumento.Equals(TipologiaDocumento.RiBa))
+			if (!Entity.TipoDocumento.Equals(TipologiaDocumento.RicevutaBancaria))
 			{
 				dataParams.Add(new DataParameter("Intestazione", DataType.String, "Cliente"));
 			}

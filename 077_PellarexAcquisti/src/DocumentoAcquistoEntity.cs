@@ -775,7 +775,7 @@ namespace Pellarex.Acquisti
         {
             switch (TipoDocumento)
             {
-                case TipologiaDocumento.PREVENTIVO_DI_ACQUISTO:
+                case TipologiaDocumento.PreventivoAcquisto:
                     return "PRAC";
                 case TipologiaDocumento.OrdineAFornitore:
                     return "POFF";

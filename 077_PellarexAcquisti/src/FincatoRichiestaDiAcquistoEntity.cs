@@ -28,7 +28,7 @@ namespace Pellarex.Acquisti
 		public FincatoRichiestaDiAcquistoEntity()
 			: base()
 		{
-            TipoDocumento = TipologiaDocumento.RdA;
+            TipoDocumento = TipologiaDocumento.RichiestaDiAcquisto;
             StatoDocumento = (int)StatoDocumentoInfo.Stato.Trasferito;
             StatoEmissione = (int)StatoEmissioneRDAInfo.Stato.Confermata;
 		}

@@ -74,7 +74,7 @@ namespace Pellarex.Acquisti
     [Pellarex.EstroAF.DataParameterAttribute(Group = "Filtri", Name = "TipoDocumento")]
     public override Pellarex.Enum.TipologiaDocumento TipoDocumentoOrigine
     {
-      get { return Pellarex.Enum.TipologiaDocumento.OffertaAcquisto; }
+      get { return Pellarex.Enum.TipologiaDocumento.OffertaFornitore; }
       set { }
     }
 

@@ -746,7 +746,7 @@ namespace Pellarex.Qualita
 
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdRapporto));
-            parameters.Add(new DataParameter("@TipoDoc", DataType.Int, TipologiaDocumento.MovimentoDeposito));
+            parameters.Add(new DataParameter("@TipoDoc", DataType.Int, TipologiaDocumento.MovimentoDiMagazzino));
 
             sb.Append("SELECT IdMovMag ");
             sb.Append("FROM MAGMovTeste ");

@@ -230,7 +230,7 @@ namespace Pellarex.Vendite
                     Proprieta.ViewName = "ProprietaRicevuteFiscali";
                     break;
 
-                case TipologiaDocumento.RicevutaFiscaleProvvigioni:
+                case TipologiaDocumento.RicevutaFiscaleProvvigione:
                     Proprieta.ViewName = "ProprietaRicevuteFiscaliProvv";
 
                     break;
@@ -270,7 +270,7 @@ namespace Pellarex.Vendite
                 // RicevutaFiscaleProvvigioni the previous counterparty and view are left as they
                 // were.
                 case TipologiaDocumento.RicevutaFiscale:
-                case TipologiaDocumento.RicevutaFiscaleProvvigioni:
+                case TipologiaDocumento.RicevutaFiscaleProvvigione:
                     if (Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale)
                     {
                         if (!string.IsNullOrWhiteSpace(this.Entity.Proprieta))
@@ -328,7 +328,7 @@ namespace Pellarex.Vendite
 
                 case TipologiaDocumento.FatturaProvvigioni:
                 case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
-                case TipologiaDocumento.RicevutaFiscaleProvvigioni:
+                case TipologiaDocumento.RicevutaFiscaleProvvigione:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
                     break;
 

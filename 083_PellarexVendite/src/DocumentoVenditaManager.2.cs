@@ -293,7 +293,7 @@ namespace Pellarex.Vendite
 					// listed sales document types.
 					return rigaCorrente != null &&
 						(
-							(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineClienteInAccettazione || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDebitoEmessa) &&
+							(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineClienteInAccettazione || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiDebito) &&
 							(rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo || rigaCorrente.TipoRiga == TipoRigaDocumento.Casella)
 						);
 

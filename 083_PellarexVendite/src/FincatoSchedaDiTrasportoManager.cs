@@ -328,7 +328,7 @@ namespace Pellarex.Vendite
                 // Offers change nothing, so the fields keep whatever read-only state they had
                 // before.
                 case TipologiaDocumento.OffertaDiVendita:
-                case TipologiaDocumento.OfferteDaFornitore:
+                case TipologiaDocumento.OffertaFornitore:
                     {
                         break;
                     }

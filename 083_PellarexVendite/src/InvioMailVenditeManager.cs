@@ -67,7 +67,7 @@ namespace Pellarex.Vendite
             if (Entity.TipoFamiglia == (TipoFamigliaDocumento.CicloAttivo))
             {
                 IdAgenteCapoArea.IsReadOnly = true;
-                if(Entity.TipoDocumento != TipologiaDocumento.NessunoDocumento)
+                if(Entity.TipoDocumento != TipologiaDocumento.Nessuno)
                 {
                     LeggiModelloDefault();
                 }

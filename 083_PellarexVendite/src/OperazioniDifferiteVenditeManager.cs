@@ -154,7 +154,7 @@ namespace Pellarex.Vendite
             base.TipoDocumento_DataChanged();
             // EscludiGiaRegistrati is editable for every type except quotes and no type.
             if (Entity.TipoDocumento == TipologiaDocumento.Preventivo
-                || Entity.TipoDocumento == TipologiaDocumento.NessunoDocumento)
+                || Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 EscludiGiaRegistrati.IsReadOnly = true;
             }

@@ -475,7 +475,7 @@ namespace Pellarex.Vendite
                     TipoOrdine.HiddenValues.Add(1);
 					break;
 
-				case TipologiaDocumento.MovimentazioneCommesse:
+				case TipologiaDocumento.MovimentoCommessa:
 					this.ClasseDefaultMovimentiCDC.IsReadOnly = true;
 					this.ClasseDefaultMovimentiCOM.IsReadOnly = true;
 					break;

@@ -167,7 +167,7 @@ namespace Pellarex.Vendite
             // be chosen.
             if(Entity.TipoDocumento != TipologiaDocumento.AutofatturaTSE &&
                 Entity.TipoDocumento != TipologiaDocumento.RicevutaFiscaleProvvisoria &&
-                Entity.TipoDocumento != TipologiaDocumento.InvoiceForSales
+                Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa
                 )
                 arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Corrispettivi));
         }

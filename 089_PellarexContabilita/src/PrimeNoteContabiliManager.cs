@@ -91,7 +91,7 @@ namespace Pellarex.Contabilita
 
             // Credit notes also hide the TipoAnagrafica column, on top of the columns that are
             // always hidden.
-            if (Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
             {
                 RigheContabili.HiddenColumns.Add("TipoAnagrafica");
             }
@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
                     {
                         // Credit notes take the date that DateUtility.UltimoGiornoMese returns for
                         // the document date. Every other type takes the document date as is.
-                        if (Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+                        if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                         {
                             Entity.DataCompetenzaContabile = DateUtility.UltimoGiornoMese(this.Entity.DataDocumento);
                         }
@@ -130,7 +130,7 @@ namespace Pellarex.Contabilita
                         UserMessageResult res = this.ClientCommand.ShowUserMessage(new TextItem("La data documento è cambiata. Si desidera modificare la data competenza di conseguenza?", -1), UserMessageButton.YesNo);
                         if (res == UserMessageResult.Yes)
                         {
-                            if (Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+                            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                             {
                                 Entity.DataCompetenzaContabile = DateUtility.UltimoGiornoMese(this.Entity.DataDocumento);
                             }
@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
         {
             base.OnDataLoaded();
             // Provisional purchase invoices and credit notes use the provisional sections view.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevutaProvvisoria || this.Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevutaProvvisoria || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
             {
                 Sezionale.ViewName = "SezionaliContabiliProvv";
             }
@@ -238,7 +238,7 @@ namespace Pellarex.Contabilita
                         {
                             if (Entity.GestioneAutomaticaDate)
                             {
-                                if (Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+                                if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                                 {
                                     Entity.DataCompetenzaContabile = DateUtility.UltimoGiornoMese(this.Entity.DataRegistrazione);
                                 }
@@ -253,7 +253,7 @@ namespace Pellarex.Contabilita
                                 UserMessageResult res = this.ClientCommand.ShowUserMessage(new TextItem("La data registrazione è cambiata. Si desidera modificare la data competenza di conseguenza?", -1), UserMessageButton.YesNo);
                                 if (res == UserMessageResult.Yes)
                                 {
-                                    if (Entity.TipoDocumento == TipologiaDocumento.NotaAccredito)
+                                    if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                                     {
                                         Entity.DataCompetenzaContabile = DateUtility.UltimoGiornoMese(this.Entity.DataRegistrazione);
                                     }

@@ -386,10 +386,10 @@ namespace Pellarex.Contabilita
 			switch (action)
 			{
 					case "NuovaPNC":
-						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabile, TipoRegistro.Nessuno));
+						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Nessuno));
 						break;
 					case "NuovaPND":
-						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabile, TipoRegistro.Storno));
+						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Storno));
 						break;
 					case nameof(Refresh):
 						EseguiRicerca();
@@ -535,9 +535,9 @@ namespace Pellarex.Contabilita
 			// Provisional entries open the provisional journal card and the others open the normal
 			// one. Both use the row's register type and journal id.
 			if (rigaMovimentiSchACV.Provvisoria)
-				ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabileProvvisoria, rigaMovimentiSchACV.TipoRegistro), rigaMovimentiSchACV.IdPrimaNota);
+				ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaProvvisoria, rigaMovimentiSchACV.TipoRegistro), rigaMovimentiSchACV.IdPrimaNota);
 			else
-				ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabile, rigaMovimentiSchACV.TipoRegistro), rigaMovimentiSchACV.IdPrimaNota);
+				ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, rigaMovimentiSchACV.TipoRegistro), rigaMovimentiSchACV.IdPrimaNota);
 		}
 
 		private bool RigaSelezionata()

@@ -738,7 +738,7 @@ namespace Pellarex.Magazzino
             mMovimentiMagazzinoEntity.SetCausaleMagazzinoTesta(Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, mMovimentiMagazzinoEntity.CausaleMagazzino), true);
             mMovimentiMagazzinoEntity.Deposito = Entity.DepositoDocumento;
 
-            mMovimentiMagazzinoEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.InventarioMagazzino;
+            mMovimentiMagazzinoEntity.TipoDocumentoCollegato = Enum.TipologiaDocumento.InventarioDiMagazzino;
             mMovimentiMagazzinoEntity.IdDocumentoCollegato = Entity.IdDocumento;
 
             mMovimentiMagazzinoEntity.Commento = "Inventario Magazzino del " + Entity.DataRegistrazione.ToString(dataFormatInfo);

@@ -464,7 +464,7 @@ namespace Pellarex.Common
             TipoArticolo tipoArticolo = TipoArticolo.Prodotto;
             TipoRegistro tipoRegistro = TipoRegistro.Vendite;
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.Autofattura
-                && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiAccredito)
+                && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiCredito)
             {
                 tipoRegistro = TipoRegistro.Acquisti;
             }
@@ -885,7 +885,7 @@ namespace Pellarex.Common
         private void SetAnalitica(RigaParcellaEntity riga)
         {
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.Autofattura
-                        && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiAccredito)
+                        && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiCredito)
             {
                 riga.CodiceCommessa = Entity.Parametri.Commessa;
                 riga.Sottocommessa = Entity.Parametri.Sottocommessa;

@@ -741,7 +741,7 @@ namespace Pellarex.Common
                             }
                         }
                     }
-                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiAddebito_Cliente ||
+                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiDebito ||
                         Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiAccredito_Immediata_Cliente || Entity.TipoDocumento == TipologiaDocumento.NotaDiAddebito_Immediata_Cliente)
                     {
                         if (doc.IdIndirizzoFatturazione != 0)

@@ -30,7 +30,7 @@ namespace Pellarex.Common
             // Goods collection, production unload or load, or a stock movement linked to a
             // production unload: when browsing, a passed movement is shown as is, with totals
             // recomputed.
-            if ((Entity.Parametri.TipoDocumento == TipologiaDocumento.RitiroMerci 
+            if ((Entity.Parametri.TipoDocumento == TipologiaDocumento.RitiroMerce 
                 || Entity.Parametri.TipoDocumento == TipologiaDocumento.ScaricoProduzione
                 || Entity.Parametri.TipoDocumento == TipologiaDocumento.CaricoDaProduzione
                 || (Entity.Parametri.TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino && Entity.Parametri.TipoDocumentoCollegato == TipologiaDocumento.ScaricoDaProduzione)) && Entity.Parametri.MovimentoAnaliticoCom != null && Entity.Parametri.OnlyBrowsing)

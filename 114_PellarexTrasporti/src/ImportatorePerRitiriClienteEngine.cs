@@ -287,7 +287,7 @@ namespace Pellarex.Trasporti
             // leaves the available quantity unchanged. For every other pair the flag keeps the
             // value copied from the row.
             if ((this.mSource == TipologiaDocumento.DDTInterno && (this.mDestination == TipologiaDocumento.BollaUscitaInterna || this.mDestination == TipologiaDocumento.CaricoSuPostazioneInterna))
-                || (this.mSource == TipologiaDocumento.DDTEmesso && (this.mDestination == TipologiaDocumento.FatturaEmessa || this.mDestination == TipologiaDocumento.NDCliente)))
+                || (this.mSource == TipologiaDocumento.DDTEmesso && (this.mDestination == TipologiaDocumento.FatturaEmessa || this.mDestination == TipologiaDocumento.NotaDiDebito)))
             {
                 lRigaDettaglioMovimentazioneEntity.FlagQtaDisponibile = Segno.Nessuno;
             }

@@ -258,7 +258,7 @@ namespace Pellarex.Analitica
             // The head row gives the type and id of the document the movement is linked to.
             var t = "SELECT IdDoc, TipoDocumento FROM {T} WHERE {PK} = @IdDoc";
             t = t.Replace("{T}", this.Entity.TabellaTeste);
-            if (this.Entity.TipoDocumento == TipologiaDocumento.MovDiCommessa)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.MovimentoCommessa)
             {
                 t = t.Replace("{PK}", "IdMovCommessa");
             }
@@ -521,7 +521,7 @@ namespace Pellarex.Analitica
             // replacement order does not matter.
             t = t.Replace("{TA}", this.Entity.TabellaTeste);
             t = t.Replace("{RA}", this.Entity.TabellaRighe);
-            if (this.Entity.TipoDocumento == TipologiaDocumento.MovDiCommessa)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.MovimentoCommessa)
             {
                 t = t.Replace("{PK}", "IdMovCommessa");
             }
@@ -636,7 +636,7 @@ namespace Pellarex.Analitica
             p.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
             var t = string.Empty;
 
-            if (this.Entity.TipoDocumento == TipologiaDocumento.MovDiCommessa)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.MovimentoCommessa)
             {
                 // ItemName picks the view to open. Head types 0, 20 and 94 give MovCommesse, as
                 // does type 31 when a warehouse movement of type 0 or 93 points back to this
@@ -682,7 +682,7 @@ namespace Pellarex.Analitica
             // The entity's type is written into the SQL as an integer literal and reported as the
             // type of every row, whatever the head's own TipoDocumento is.
             t = t.Replace("{TD}", Convert.ToString((int)this.Entity.TipoDocumento));
-            if (this.Entity.TipoDocumento == TipologiaDocumento.MovDiCommessa)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.MovimentoCommessa)
             {
                 t = t.Replace("{PK}", "IdMovCommessa");
             }

@@ -269,7 +269,7 @@ namespace Pellarex.Importatore
             // evasion table.
             SbOut2.Append("INNER JOIN CTE DE ON R.IdDoc = DE.IdDoc AND R.IdRiga = DE.IdRiga ");
             SbOut2.Append("INNER JOIN {C} C ON R.IdDoc = C.IdDoc ");
-            if (Entity.Source == TipologiaDocumento.Preventivo || Entity.Source == TipologiaDocumento.PreventivoFornitore)
+            if (Entity.Source == TipologiaDocumento.Preventivo || Entity.Source == TipologiaDocumento.PreventivoAcquisto)
             {
                 SbOut2.Append("INNER JOIN {O} O ON T.IdDoc = o.IdDoc ");
             }

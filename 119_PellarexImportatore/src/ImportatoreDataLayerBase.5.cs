@@ -423,9 +423,9 @@ namespace Pellarex.Importatore
 				{
 					case TipologiaDocumento.FatturaRicevuta:
 					case TipologiaDocumento.Preventivo:
-					case TipologiaDocumento.OFFERTA:
+					case TipologiaDocumento.Offerta:
 					case TipologiaDocumento.FatturaAccompagnatoria:
-					case TipologiaDocumento.OFFERTA_FORNITORE:
+					case TipologiaDocumento.OffertaFornitore:
 					case TipologiaDocumento.OFFERTA_PROSPECT:
 					case TipologiaDocumento.OFFERTA_INTERNO:
 						select.Append("DE.NumeroDocumento ASC, R.NrRiga ");

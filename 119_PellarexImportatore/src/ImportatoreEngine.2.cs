@@ -162,7 +162,7 @@ namespace Pellarex.Importatore
                                 // Documents of the same family, and outgoing transport documents
                                 // or customer returns, deduct the plain fulfilled quantity; every
                                 // other destination deducts the cross-area quantity.
-                                if (this.mFamigliaSource == this.mFamiglia || this.Entity.Destination == TipologiaDocumento.DDTEmesso || this.Entity.Destination == TipologiaDocumento.ResoCliente)
+                                if (this.mFamigliaSource == this.mFamiglia || this.Entity.Destination == TipologiaDocumento.DDTEmesso || this.Entity.Destination == TipologiaDocumento.ResoVendite)
                                 {
                                     num1 = rigaEvasione.QtaEvasa;
                                     num2 = rigaEvasione.QtaEvasaBase;

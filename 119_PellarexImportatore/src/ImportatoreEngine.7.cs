@@ -50,7 +50,7 @@ namespace Pellarex.Importatore
                     DocumentoAcquistoEntity = DocumentoAcquistoEngine
                         .ExecuteRead<OrdineAFornitoreEntity>();
                     break;
-                case TipologiaDocumento.OrdineLavorzioneTerzisti:
+                case TipologiaDocumento.OrdineLavorazione:
                     DocumentoAcquistoEntity = DocumentoAcquistoEngine
                         .ExecuteRead<OrdineDiLavorazioneEntity>();
                     break;

@@ -34,7 +34,7 @@ namespace Pellarex.Importatore
             StringBuilder whereClause = listaQuery[2];
             whereClause.Append("AND T.Emesso = 1 ");
 
-            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPrepagata ||
+            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPerPrepagati ||
                 this.Entity.Destination == TipologiaDocumento.FatturaPrepagata ||
                 this.Entity.Destination == TipologiaDocumento.FatturaAccompagnataPrepagata)
             {
@@ -166,7 +166,7 @@ namespace Pellarex.Importatore
                 whereClause.Append("AND T.SezionaleIva = @SezionaleIva ");
             }
 
-            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPrepagata ||
+            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPerPrepagati ||
                 this.Entity.Destination == TipologiaDocumento.FatturaPrepagata ||
                 this.Entity.Destination == TipologiaDocumento.FatturaAccompagnataPrepagata)
             {

@@ -39,7 +39,7 @@ namespace Pellarex.Importatore
 
 			// Order-type filters apply only when the destination is one of the three prepaid
 			// document types. For any other destination, receipts of every order type are listed.
-			if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.ConsegnaBeniPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.RicevutaFiscalePrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaPrepagati)
+			if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.ConsegnaBeniPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.RicevutaFiscalePerPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaPrepagati)
 			{
 				//Tutti gli ordini
 				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
@@ -161,7 +161,7 @@ namespace Pellarex.Importatore
 				buffWhere[2].Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 
-			if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.ConsegnaBeniPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.RicevutaFiscalePrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaPrepagati)
+			if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.ConsegnaBeniPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.RicevutaFiscalePerPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaPrepagati)
 			{
 				//Tutti gli ordini
 				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)

@@ -221,7 +221,7 @@ namespace Pellarex.Produzione
         {
             get
             {
-                return TipologiaDocumento.PianoMPS;
+                return TipologiaDocumento.Mps;
             }
         }
 

@@ -39,7 +39,7 @@ namespace Pellarex.Common
             // Reference rows are keyed by IDDoc and TipoDocumento. When the stored reference was
             // written under ScontroDiretto and the caller saves it as PrimaNota, the old row is
             // removed under its own type.
-            if (riferimentoLinkMovSpeseCdcEntity.TipoDocumento == TipologiaDocumento.ScontroDiretto &&
+            if (riferimentoLinkMovSpeseCdcEntity.TipoDocumento == TipologiaDocumento.ScontrinoDiretto &&
                 tipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva)
             {
                 DeleteRiferimentiSpese(idDocumento, riferimentoLinkMovSpeseCdcEntity.TipoDocumento, db);
@@ -417,7 +417,7 @@ namespace Pellarex.Common
                 if
                 (
                     parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva ||
-                    parametri.TipoDocumento == TipologiaDocumento.ScontroDiretto ||
+                    parametri.TipoDocumento == TipologiaDocumento.ScontrinoDiretto ||
                     parametri.TipoDocumento == TipologiaDocumento.CostiCapitalizzati
                 )
                 {
@@ -1111,7 +1111,7 @@ namespace Pellarex.Common
             movimentoCentroDiCostoCollegatoEntity.IdDocumento = testaMovimentoAnaliticoCdcCollegato.IdMovCDC;
             movimentoCentroDiCostoCollegatoEntity.IdDocCollegato = idDoc;
             movimentoCentroDiCostoCollegatoEntity.IdRigaContabile =
-                (tipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || tipoDocumento == TipologiaDocumento.ScontroDiretto || tipoDocumento == TipologiaDocumento.CostiCapitalizzati)
+                (tipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || tipoDocumento == TipologiaDocumento.ScontrinoDiretto || tipoDocumento == TipologiaDocumento.CostiCapitalizzati)
                     ? testaMovimentoAnaliticoCdcCollegato.IdRigaContabile
                     : -1;
             movimentoCentroDiCostoCollegatoEntity.CodContoContabile = testaMovimentoAnaliticoCdcCollegato.CodContoContabile;

@@ -795,7 +795,7 @@ namespace Pellarex.Common
             // Accounting entries only need the chart-of-accounts record for each CodConto. It is
             // cached in ContiInformazioni, so each code is looked up once per parameter set. Other
             // documents get an analytic account and its description on every row.
-            if (parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaIVA || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaApertura)
+            if (parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaIva || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaApertura)
             {
                 foreach (ParametriDefaultRigaPerCom riga in righeDaAggiungere)
                 {
@@ -1532,7 +1532,7 @@ namespace Pellarex.Common
             // When testa belongs to an accounting entry and the document is a PFEBill, the link
             // stays on the accounting entry in testa. Otherwise it points to the given document,
             // or, for a costs movement, to the order in IdDocOrdineProduzione.
-            if (testa.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || testa.TipoDocumento == TipologiaDocumento.PrimaNotaIVA)
+            if (testa.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || testa.TipoDocumento == TipologiaDocumento.PrimaNotaIva)
             {
                 if (tipoDocumento == TipologiaDocumento.PFEBill)
                 {

@@ -413,7 +413,7 @@ namespace Pellarex.Common
           }
           else
             if ((tipoDocumento == TipologiaDocumento.OrdineProduzione) ||
-              (tipoDocumento == TipologiaDocumento.PianificazioneMPS) ||
+              (tipoDocumento == TipologiaDocumento.Mps) ||
               (tipoDocumento == TipologiaDocumento.Fattura) ||
               (tipoDocumento == TipologiaDocumento.Easybox) ||
               (tipoDocumento == TipologiaDocumento.Nota) ||
@@ -445,7 +445,7 @@ namespace Pellarex.Common
           else
             if ((tipoDocumento == TipologiaDocumento.OffertaWeb) ||
               (tipoDocumento == TipologiaDocumento.PropostaOrdineProduzione) ||
-              (tipoDocumento == TipologiaDocumento.PropostaAcquisto))
+              (tipoDocumento == TipologiaDocumento.PropostaDiAcquisto))
             retval = false;
           else
             retval = true;
@@ -661,11 +661,11 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM STDClassiOrdiniLavorazione " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione");
           break;
-        case TipologiaDocumento.PianificazioneMPS:
+        case TipologiaDocumento.Mps:
           q.Append("SELECT * FROM STDClassiPianiMPS " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione");
           break;
-        case TipologiaDocumento.PropostaAcquisto:
+        case TipologiaDocumento.PropostaDiAcquisto:
           q.Append("SELECT * FROM STDClassiRichiesteAcquisto " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione");
           break;

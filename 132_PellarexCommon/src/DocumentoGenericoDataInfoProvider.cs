@@ -80,7 +80,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.DocumentoAttivo:
                     // Among sales documents, only customer credit and debit notes are checked for
                     // duplicates. Other sales types build no query text.
-                    if (parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || parametri.TipoDocumento == TipologiaDocumento.NoteDebitoCliente)
+                    if (parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || parametri.TipoDocumento == TipologiaDocumento.NotaDiDebito)
                     {
                         sb.Append("SELECT TipoDocumento, IdDocumento = T.IdDoc, NumeroDocumento, DataDocumento, DataRegistrazione, T.IdAnagrafica, A.RagioneSociale, ");
                         sb.Append(" C.idIndirizzoFattura, C.IdIndirizzoMerce ");
@@ -97,7 +97,7 @@ namespace Pellarex.Common
                         sb.Append(" AND YEAR(DataDocumento) = YEAR(@Data) ");
 
                         //Per le fatture andiamo a guardare sul codice numerazione...per le offerte guardiamo alla classe
-                        if (parametri.TipoDocumento == TipologiaDocumento.NoteDebitoCliente)
+                        if (parametri.TipoDocumento == TipologiaDocumento.NotaDiDebito)
                         {
                             sb.Append("AND CodClasse = @Classe ");
                         }
@@ -181,13 +181,13 @@ namespace Pellarex.Common
                     // class-based check. Self-invoices and supplier invoices are handled by the
                     // branches below.
                     if (parametri.TipoDocumento == TipologiaDocumento.AcquistoRitenuta || parametri.TipoDocumento == TipologiaDocumento.AcquistoRitenutaPerCassa ||
-                        parametri.TipoDocumento == TipologiaDocumento.OrdineAFornitore || parametri.TipoDocumento == TipologiaDocumento.OfferteFornitore)
+                        parametri.TipoDocumento == TipologiaDocumento.OrdineAFornitore || parametri.TipoDocumento == TipologiaDocumento.OffertaFornitore)
                     {
                         sb.Append("SELECT TipoDocumento, IdDocumento = T.IdDoc, NumeroDocumento, DataDocumento, DataRegistrazione, T.IdAnagrafica, A.RagioneSociale, ");
                         sb.Append(" C.idIndirizzoFattura, C.IdIndirizzoMerce ");
                         sb.Append(" FROM PASDocTeste T ");
                         //se è offerta fornitori cerchiamo nelle anagrafiche testa, siccome le offerte possono anche arrivare da lead
-                        if (parametri.TipoDocumento == TipologiaDocumento.OfferteFornitore)
+                        if (parametri.TipoDocumento == TipologiaDocumento.OffertaFornitore)
                         {
                             sb.Append(" LEFT JOIN STDAnagrafiche A ON T.IdAnagrafica = A.IdAnagrafica ");
                         }
@@ -207,7 +207,7 @@ namespace Pellarex.Common
                         sb.Append(" AND YEAR(DataRegistrazione) = YEAR(@Data) ");
 
                         if (parametri.TipoDocumento == TipologiaDocumento.AcquistoRitenuta || parametri.TipoDocumento == TipologiaDocumento.AcquistoRitenutaPerCassa ||
-                            parametri.TipoDocumento == TipologiaDocumento.OfferteFornitore)
+                            parametri.TipoDocumento == TipologiaDocumento.OffertaFornitore)
                         {
                             sb.Append("AND CodClasse = @Classe ");
                         }
@@ -336,7 +336,7 @@ namespace Pellarex.Common
                 case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.NotaDiCreditoEmessa:
-                case TipologiaDocumento.NoteDebitoCliente:
+                case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.ConfermaOrdineCliente:
                 case TipologiaDocumento.DDTInterniCarico:
                 case TipologiaDocumento.DDTInterniScarico:
@@ -364,7 +364,7 @@ namespace Pellarex.Common
                     break;
 
                 //Passivo
-                case TipologiaDocumento.OfferteFornitore:
+                case TipologiaDocumento.OffertaFornitore:
                 case TipologiaDocumento.OrdineAFornitore:
                 case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.NoteAccreditoFornitorePerCassa:
@@ -378,7 +378,7 @@ namespace Pellarex.Common
                     sb.Append(" C.idIndirizzoFattura, C.IdIndirizzoMerce ");
                     sb.Append(" FROM PASDocTeste T ");
                     //se è offerta fornitori cerchiamo nelle anagrafiche testa, siccome le offerte possono anche arrivare da lead
-                    if (parametri.TipoDocumento == TipologiaDocumento.OfferteFornitore)
+                    if (parametri.TipoDocumento == TipologiaDocumento.OffertaFornitore)
                     {
                         sb.Append(" LEFT JOIN STDAnagrafiche A ON T.IdAnagrafica = A.IdAnagrafica ");
                     }
@@ -412,7 +412,7 @@ namespace Pellarex.Common
                     sb.Append(" AND TipoMovimentoCespite = @tipoDocumento ");
                     break;
 
-                case TipologiaDocumento.MovimentoCentroCosto:
+                case TipologiaDocumento.MovimentoCDC:
                     // Cost centre movements are found by id alone, and the document type is not
                     // checked.
                     sb.Append("SELECT T.TipoDocumento, IdDocumento = IdMovCDC, NumeroDocumento=CONVERT(VARCHAR(16),NrReg), DataDocumento=DataComp, DataRegistrazione=DataReg, T.Commento, T.TipoRipartizione, T.TipoMovimento ");

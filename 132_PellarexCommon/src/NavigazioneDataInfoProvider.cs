@@ -101,7 +101,7 @@ namespace Pellarex.Common
                         righeRitorno.Add(new RigaListaBase(new TextItem("Tipo Fase").Text, documento.TipoRiga.ToString()));
                         righeRitorno.Add(new RigaListaBase(new TextItem("Fase").Text, (string.IsNullOrWhiteSpace(documento.Descrizione) ? string.Empty : documento.Descrizione.ToString())));
                         break;
-                    case TipologiaDocumento.ORDINE:
+                    case TipologiaDocumento.Ordine:
                     case TipologiaDocumento.Preventivo:
                         righeRitorno.Add(new RigaListaBase(new TextItem("Data Registrazione").Text, (DBHelper.IsNullDate(documento.DataRegistrazione) ? string.Empty : documento.DataRegistrazione.ToString(infoFormato))));
                         righeRitorno.Add(new RigaListaBase(new TextItem("Numero Documento").Text, (string.IsNullOrWhiteSpace(documento.NumeroDocumento) ? string.Empty : documento.NumeroDocumento.ToString())));

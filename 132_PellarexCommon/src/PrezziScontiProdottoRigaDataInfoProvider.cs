@@ -671,7 +671,7 @@ namespace Pellarex.Common
             if (mParametri.Dettaglio)
             {
                 // For orders, detail mode shows only the product master price and costs.
-                if (mParametri.TipoDocumento == TipologiaDocumento.Ordini)
+                if (mParametri.TipoDocumento == TipologiaDocumento.Ordine)
                 {
                     LeggePrezzoAnagraficaProdottiLavorazioni();
                 }

@@ -322,7 +322,7 @@ namespace Pellarex.Distinte
                 case "ImportoIncassatoPagato":
                     // Rounding sign depends on slip type. Example: closing 100.00 and paid 99.98
                     // give -0.02 on Ricevuta_Bancaria and 0.02 otherwise.
-                    if (Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria)
+                    if (Entity.TipoDistinta == TipologiaDocumento.RicevutaBancaria)
                         rigaSelezionata.Arrotondamento = rigaSelezionata.ImportoIncassatoPagato - rigaSelezionata.ImportoChiusura;
                     else
                         rigaSelezionata.Arrotondamento = rigaSelezionata.ImportoChiusura - rigaSelezionata.ImportoIncassatoPagato;
@@ -335,7 +335,7 @@ namespace Pellarex.Distinte
                     // Inverse of the rounding rule above. Example: closing 100.00 and rounding
                     // -0.02 give paid 99.98 on Ricevuta_Bancaria. On other slips, closing 100.00
                     // and rounding 0.02 give 99.98.
-                    if (Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria)
+                    if (Entity.TipoDistinta == TipologiaDocumento.RicevutaBancaria)
                         rigaSelezionata.ImportoIncassatoPagato = rigaSelezionata.ImportoChiusura + rigaSelezionata.Arrotondamento;
                     else
                         rigaSelezionata.ImportoIncassatoPagato = rigaSelezionata.ImportoChiusura - rigaSelezionata.Arrotondamento;
@@ -359,7 +359,7 @@ namespace Pellarex.Distinte
             }
 
             TipologiaPagamento tp = AlbeTorCommon.GetTipologiaPagamento(mModalCommand.AlbeTor, (Int16)rigaSelezionata.TipologiaPagamento);
-            if (Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria && tp.Effetto)
+            if (Entity.TipoDistinta == TipologiaDocumento.RicevutaBancaria && tp.Effetto)
             {
                 messages.Add(new MessageItem("Chiudendo questa scadenza verrà modificata la tipologia di pagamento e non sarà più considerata di tipo Effetto, se è abilitato il flag Splitta Rate sui parametri e si chiude parzialmente la scadenza verrà creata una nuova scadenza con la rimanenza di  tipo effetto", -1, MessageType.Warning));
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messages);
@@ -368,7 +368,7 @@ namespace Pellarex.Distinte
             rigaSelezionata.InsolutoNoSospensione = false;
 
             // Shown as an error, but the row stays selected and its amount is still added below.
-            if (Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria && rigaSelezionata.IdDistintaAnticipi != 0 && rigaSelezionata.BancaDitta != Entity.BancaIncasso)
+            if (Entity.TipoDistinta == TipologiaDocumento.RicevutaBancaria && rigaSelezionata.IdDistintaAnticipi != 0 && rigaSelezionata.BancaDitta != Entity.BancaIncasso)
             {
                 messages.Add(new MessageItem("La scadenza del " + rigaSelezionata.DataScadenza.ToShortDateString() + " relativa a " + rigaSelezionata.RagioneSociale + " è presente su una distinta anticipi su una banca diversa da quella della distinta incassi.", -1, MessageType.Error));
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messages);
@@ -424,7 +424,7 @@ namespace Pellarex.Distinte
         private bool ControlloSovracchiusura(RigaScadenzaDistinteDettagliata rigaSelezionata, decimal oldValue)
         {
             bool sovracchiusura;
-            if (Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria)
+            if (Entity.TipoDistinta == TipologiaDocumento.RicevutaBancaria)
             {
                 if (rigaSelezionata.ImportoChiusura > 0.00M)
                 {
@@ -543,7 +543,7 @@ namespace Pellarex.Distinte
                 case "ImportoChiusura":
                 case "ImportoIncassatoPagato":
                 case "Arrotondamento":
-                    if ((Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria && riga.TipoAnagrafica != TipoAnagrafica.Cliente) ||
+                    if ((Entity.TipoDistinta == TipologiaDocumento.RicevutaBancaria && riga.TipoAnagrafica != TipoAnagrafica.Cliente) ||
                         (Entity.TipoDistinta == TipologiaDocumento.Bonifico && riga.TipoAnagrafica != TipoAnagrafica.Fornitore))
                         arg.CancelMessage = new TextItem("Impossibile modificare l'importo di chiusura per questa riga", -1);
 

@@ -100,7 +100,7 @@ namespace Pellarex.Distinte
             base.OnDataLoaded();
 
             // Se è un incasso carico i clienti
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Incasso)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.Incassi)
             {
                 this.IdAnagrafica.ViewName = "AnagraficaClienti";
             }

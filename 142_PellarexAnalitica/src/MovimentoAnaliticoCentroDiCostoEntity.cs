@@ -271,7 +271,7 @@ namespace Pellarex.Analitica
 
 		public override TipologiaDocumento TipoDocumento
 		{
-			get { return TipologiaDocumento.MovimentiAnaliticiCentriDiCosto; }
+			get { return TipologiaDocumento.MovimentoCDC; }
 		} 
 
 		/// <summary>

@@ -223,7 +223,7 @@ namespace Pellarex.Analitica
 		{
 			get
 			{
-				return TipologiaDocumento.MovimentoAnaliticoCommessa;
+				return TipologiaDocumento.MovimentoCommessa;
 			}
 		}
 		#endregion

@@ -430,7 +430,7 @@ namespace Pellarex.ProduzioneAvanzata
                     tabellaEvasione = "ATTDocDettaglioEvasione";
                     colonnaEvasione = "QtaProdotta";
                     break;
-                case TipologiaDocumento.OrdineAlTerzista:
+                case TipologiaDocumento.OrdineLavorazione:
                     tabellaEvasione = "PRDMPSDettaglioEvasione";
                     colonnaEvasione = "Qta";
                     break;

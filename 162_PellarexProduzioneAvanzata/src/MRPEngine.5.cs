@@ -218,7 +218,7 @@ namespace Pellarex.ProduzioneAvanzata
 
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineLavorazioneEsterna:
+                case TipologiaDocumento.OrdineLavorazione:
                     parameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Int, idAnagraficaFornitore));
                     // The provenance values here are literal codes rather than parameters. Only
                     // rows for this supplier receive the document id.

@@ -56,7 +56,7 @@ namespace Pellarex.Fido
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnatoria ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaEmessa ||
 					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
-					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDebitoCliente
+					tipoDocumento == Pellarex.Enum.TipologiaDocumento.NotaDiDebito
 					)
 				{
 					ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(rigaDettaglioDocumento.TipoDocumento), rigaDettaglioDocumento.IdDoc);

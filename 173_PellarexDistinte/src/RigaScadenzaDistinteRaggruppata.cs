@@ -405,7 +405,7 @@ namespace Pellarex.Distinte
             get { 
                     switch (TipoScadenzaContabilizzata)
                     {
-                        case TipologiaDocumento.RiBa:
+                        case TipologiaDocumento.RicevutaBancaria:
                         case TipologiaDocumento.RiBaSbf:
                             {
                                 return TipoStatoDistinteIncassiPagamenti.IncassatoCBI;

@@ -365,7 +365,7 @@ namespace Pellarex.Produzione
                 case "ImportatoreOrdiniDaClienteMPS":
                     // Imports customer orders into this plan. The final argument is false, so this
                     // is not a subcontractor receipt.
-                    ApriImportatore("ImportatoreOrdiniClienteInPianiMPS", TipologiaDocumento.Orders, false);
+                    ApriImportatore("ImportatoreOrdiniClienteInPianiMPS", TipologiaDocumento.OrdineDaCliente, false);
                     break;
                 case "CMAttribuzioneMatricole":
                     AttribuisciMatricole();

@@ -88,7 +88,7 @@ namespace Pellarex.Common
                      && !String.IsNullOrWhiteSpace(mEntitySorgente.SezionaleIva) && String.IsNullOrWhiteSpace(mEntityDestinazione.SezionaleIva))
                     {
                         mEntityDestinazione.SezionaleIva = mEntitySorgente.SezionaleIva;
-                        if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma || mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotaCreditoProForma)
+                        if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma || mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotaDiCreditoProForma)
                         {
                             if (mEntitySorgenteAcquisto.NumerazioneDocumentoEDI != null)
                                 mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgenteAcquisto.NumerazioneDocumentoEDI);

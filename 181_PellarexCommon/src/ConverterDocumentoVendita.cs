@@ -251,7 +251,7 @@ namespace Pellarex.Common
                 // Withholding and carrier delivery data are not carried from a deferred
                 // accompanying invoice to a credit note, from an accompanying invoice to a
                 // deferred one, or from a proforma to a deferred invoice.
-                if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnataDifferita && this.mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotadiCreditoverso_clienti)
+                if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnataDifferita && this.mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                     && !(this.mEntitySorgente.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria && this.mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnataDifferita))
                 {
                     if (!(this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaProforma && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita))

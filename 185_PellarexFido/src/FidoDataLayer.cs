@@ -29,7 +29,7 @@ namespace Pellarex.Fido
             {
                 // Orders and delivery notes count towards exposure only when the customer includes
                 // them and does not restrict them to the "segue fattura" case.
-                if (((tipoDocumento == TipologiaDocumento.Ordine && fidoCliente.IncludiOrdiniDaEvadere && !fidoCliente.IncludiOrdiniSoloSegueFattura) || (tipoDocumento == TipologiaDocumento.DDT && fidoCliente.IncludiDDTDaFatturare && !fidoCliente.IncludiDDTSoloSegueFattura)))
+                if (((tipoDocumento == TipologiaDocumento.OrdineDaCliente && fidoCliente.IncludiOrdiniDaEvadere && !fidoCliente.IncludiOrdiniSoloSegueFattura) || (tipoDocumento == TipologiaDocumento.DDT && fidoCliente.IncludiDDTDaFatturare && !fidoCliente.IncludiDDTSoloSegueFattura)))
                 {
                     // Blocking applies only to a customer marked Bloccante, a document not yet
                     // issued, and the IncludiClienteFidoBloccante setting off. Otherwise the
@@ -75,7 +75,7 @@ namespace Pellarex.Fido
             {
                 // Invoices count when the customer includes unregistered invoices and this one is
                 // unregistered, or always when the invoice is being registered.
-                if ((tipoDocumento == TipologiaDocumento.Ordine && fidoCliente.IncludiOrdiniDaEvadere)
+                if ((tipoDocumento == TipologiaDocumento.OrdineDaCliente && fidoCliente.IncludiOrdiniDaEvadere)
                     || (tipoDocumento == TipologiaDocumento.DDT && fidoCliente.IncludiOrdiniDaEvadere)
                     || ((tipoDocumento == TipologiaDocumento.Fattura && fidoCliente.IncludiFattureDaRegistrare && !docRegistrato)
                     | tipoDocumento == TipologiaDocumento.Fattura & docRegistrato))
@@ -160,7 +160,7 @@ namespace Pellarex.Fido
 
                     break;
                 }
-                case TipologiaDocumento.Ordine:
+                case TipologiaDocumento.OrdineDaCliente:
                 {
                     if (fidoCliente.ImportoMassimoOrdini != decimal.Zero && fidoCliente.ImportoMassimoOrdini < totaleDocumentoVB)
                     {

@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.BXU:
                     case TipologiaDocumento.RichiestaOppoFornitore:
                     case TipologiaDocumento.OrdineAFornitore:
-                    case TipologiaDocumento.OrdiniLavoroTerzisti:
+                    case TipologiaDocumento.OrdineLavorazione:
                     case TipologiaDocumento.DDTEmesso:
                     case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.FDTPassiva:
@@ -305,7 +305,7 @@ namespace Pellarex.Operativi
                     Documenti.HiddenColumns.Add("Classe");
                     Documenti.HiddenColumns.Add("Bollettario");
                     break;
-                case TipologiaDocumento.OrdiniLavoroTerzisti:
+                case TipologiaDocumento.OrdineLavorazione:
                     Numerazione.ViewName = "CodClasseOrdiniLavTerzisti";
                     Documenti.HiddenColumns.Add("Bollettario");
                     Documenti.HiddenColumns.Add("SezionaleIva");

@@ -385,7 +385,7 @@ namespace Pellarex.Operativi
                     }
 
                     // Innesco apertura card con Nota di Credito
-                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.NotaCredito), null, df);
+                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.NotaDiCredito), null, df);
                 }
                 else
                 {

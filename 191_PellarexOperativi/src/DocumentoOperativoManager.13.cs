@@ -98,7 +98,7 @@ namespace Pellarex.Operativi
           case TipologiaDocumento.RichiestaRifornimentoInterno:
           case TipologiaDocumento.OrdineInterno:
           case TipologiaDocumento.GiroVaglia:
-          case TipologiaDocumento.RichiestaMateriali:
+          case TipologiaDocumento.RichiestaMateriale:
             break;
           default:
             this.Entity.NumeroDocumento = (string) this.Entity.NumeroDocumentoProposto;

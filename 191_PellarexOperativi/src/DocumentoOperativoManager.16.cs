@@ -397,7 +397,7 @@ namespace Pellarex.Operativi
 
         private void VisualizzaPrimaNota()
         {
-            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.NotaContabile, Entity.TipoRegistro), Entity.IdPrimaNota);
+            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.PrimaNotaDefinitiva, Entity.TipoRegistro), Entity.IdPrimaNota);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Pellarex.Operativi
             arg.Filters.Add(new DataParameter(nameof(ArticoliEntity.BaseVariante), nameof(ArticoliEntity.BaseVariante), TablesName.MAGAnagraficaArticoli, DataType.Boolean, Operator.Equal, false));
 
             // documento di reso/nota di credito
-            if (arg.CurrentKey == (int)TipologiaDocumento.ResoFornitore
+            if (arg.CurrentKey == (int)TipologiaDocumento.ResoAcquisti
                 || arg.CurrentKey == (int)TipologiaDocumento.NotaDiCreditoRicevuta)
             {
                 // filtro fornitore selezionato
@@ -212,7 +212,7 @@ namespace Pellarex.Operativi
 
                     // Proforma documents never re-read prices. Their totals are recomputed from
                     // the values already on the row.
-                    if (Entity.TipoDocumento == TipologiaDocumento.ProformaVendita || Entity.TipoDocumento == TipologiaDocumento.ProformaAcquisto)
+                    if (Entity.TipoDocumento == TipologiaDocumento.FatturaProforma || Entity.TipoDocumento == TipologiaDocumento.ProformaAcquisto)
                     {
                         Entity.CalcolaTotaliRiga(
                             riga,

@@ -723,7 +723,7 @@ namespace Pellarex.Operativi
     {
       // The filters in these branches are added on top of the general ones below, which apply to
       // every document type.
-      if (Entity.TipologiaDocumento == TipologiaDocumento.RimanenzaIniziale ||
+      if (Entity.TipologiaDocumento == TipologiaDocumento.SituazioneInizialeDepositi ||
           Entity.TipologiaDocumento == TipologiaDocumento.RimanenzaInizialeFornitore)
       {
         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
@@ -735,7 +735,7 @@ namespace Pellarex.Operativi
         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
         arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.DDTAcquisto));
       }
-      else if (Entity.TipologiaDocumento == TipologiaDocumento.Inventario)
+      else if (Entity.TipologiaDocumento == TipologiaDocumento.InventarioDiMagazzino)
       {
         // Inventory shows only reasons with FlagQtaDisponibile NonAssegnato and a neutral
         // counterpart.

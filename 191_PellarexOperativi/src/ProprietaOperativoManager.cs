@@ -458,12 +458,12 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineAFornitore:
-                case TipologiaDocumento.Proposte_di_acquisto:
+                case TipologiaDocumento.PropostaDiAcquisto:
                 case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     this.CodCausaleCont.IsReadOnly = false;
                     this.SezionaleIva.IsReadOnly = false;
                     // Purchase proposals are valued at standard cost and cannot use file import.
-                    if (Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto)
+                    if (Entity.TipoDocumento == TipologiaDocumento.PropostaDiAcquisto)
                     {
                         Entity.TipoValoreUnitario = Pellarex.Enum.TipoValoreUnitario.Costo_standard;
                         SchemaImportazione.IsReadOnly = true;
@@ -540,10 +540,10 @@ namespace Pellarex.Operativi
         protected virtual void ImpostaEsCombo()
         {
             if (Entity.TipoDocumento == TipologiaDocumento.Resa ||
-                Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto ||
+                Entity.TipoDocumento == TipologiaDocumento.PropostaDiAcquisto ||
                 Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente)
             {
-                if (Entity.TipoDocumento != TipologiaDocumento.Proposte_di_acquisto)
+                if (Entity.TipoDocumento != TipologiaDocumento.PropostaDiAcquisto)
                 {
                     this.TipoPrezzoProdotto.IsReadOnly = true;
                     this.Entity.ValoreUnitario1 = Pellarex.Enum.TipoPrezzoProdotto.Nessuno;
@@ -670,7 +670,7 @@ namespace Pellarex.Operativi
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico ||
                 this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
                 this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore ||
-                this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto)
+                this.Entity.TipoDocumento == TipologiaDocumento.PropostaDiAcquisto)
             {
                 this.CodCausaleMag.IsReadOnly = false;
             }
@@ -844,7 +844,7 @@ namespace Pellarex.Operativi
                 {
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiAcquisto))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoRda", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Proposte_di_acquisto));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoRda", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.PropostaDiAcquisto));
                     }
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.ReportisticaOperativa))
@@ -1142,7 +1142,7 @@ namespace Pellarex.Operativi
                     this.DynamicContainers.HiddenContainers.Remove("Doc_NoteCredRicevute");
                     this.DynamicContainers.HiddenContainers.Remove("DefaultPercipienti");
                     break;
-                case TipologiaDocumento.Proposte_di_acquisto:
+                case TipologiaDocumento.PropostaDiAcquisto:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_RichiesteAcquisti");
                     // Shows Acquisto even though DisabilitaControlli has just hidden it for the
                     // purchase family.
@@ -1232,7 +1232,7 @@ namespace Pellarex.Operativi
             if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Carico || this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente ||
-                    this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || this.Entity.TipoDocumento == TipologiaDocumento.Proposte_di_acquisto ||
+                    this.Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore || this.Entity.TipoDocumento == TipologiaDocumento.PropostaDiAcquisto ||
                     this.Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
                 {
                     this.DynamicContainers.HiddenContainers.Add("Lavorazioni");
@@ -1306,7 +1306,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.OrdineDaCliente:
                 case TipologiaDocumento.OrdineAFornitore:
-                case TipologiaDocumento.Proposte_di_acquisto:
+                case TipologiaDocumento.PropostaDiAcquisto:
                 case TipologiaDocumento.OrdineProduzione:
                 case TipologiaDocumento.RichiestaDiOffertaFornitore:
                     if (this.Entity.EntityState == CardEntityState.Added)

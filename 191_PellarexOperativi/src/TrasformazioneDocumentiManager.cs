@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
                 // Only customer credit notes, debit notes and invoices can get a manual number.
                 // Every other source type keeps the field locked.
                 if (Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaDiCreditoEmessa
-                    || Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaAddebitoCliente
+                    || Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaDiDebito
                     || Entity.TipoDocumentoPartenza == TipologiaDocumento.FatturaEmessa)
                 {
                     if (Entity.CriterioTrasfomazioneEDI != null)
@@ -109,7 +109,7 @@ namespace Pellarex.Operativi
                     Entity.CriterioTrasfomazioneEDI = crt;
 
                     if (Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaDiCreditoEmessa
-                        || Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaAddebitoCliente
+                        || Entity.TipoDocumentoPartenza == TipologiaDocumento.NotaDiDebito
                         || Entity.TipoDocumentoPartenza == TipologiaDocumento.FatturaEmessa)
                     {
                         if (Entity.CriterioTrasfomazioneEDI != null)

@@ -1155,7 +1155,7 @@ namespace Pellarex.Vendite
 			{
 				foreach(RigaDettaglioEvasioneCommon det in entityDestinazione.DettaglioEvasione.Where(a => a.IdRiga == rigaDocumento.IdRiga))
 				{
-					det.TipoDocumentoCollegato = TipologiaDocumento.GenericoNessunDocumento;
+					det.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
 					det.IdDocumentoCollegato = 0;
 					det.IdRigaDocumentoCollegato = 0;
 					det.NrDettaglioDocumentoCollegato = 0;

@@ -294,7 +294,7 @@ namespace Pellarex.Vendite
                 case TipologiaDocumento.Arrivo:
                     classe = dr.GetField<string>("CodClasse");
                     break;
-                case TipologiaDocumento.Reso:
+                case TipologiaDocumento.ResoVendite:
                     classe = dr.GetField<string>("CodBollettario");
                     break;
             }

@@ -447,7 +447,7 @@ namespace Pellarex.Vendite
             // later. The totals columns start at zero.
             sql.Append(" CAST('' As varchar(10)) As ClasseNumerazione, CAST('01/01/1900' As datetime) As DataDocumentoInput, ");
             sql.Append("CAST(0 As int) As TotaleNrColli, CAST(0 As decimal(19,8)) As TotalePesoNetto, CAST(0 As decimal(19,8)) As TotalePesoLordo, CAST(0 As decimal(19,8)) As TotaleCubaggio ");
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaNC)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
             { 
 				// For invoices and credit notes, each source IdDoc becomes its own break key when
 				// the customer does not take summarised invoices. Customers with
@@ -456,7 +456,7 @@ namespace Pellarex.Vendite
             }
             sql.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             sql.Append("FROM " + Entity.TabellaSelezioni + " TS ");
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaNC)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.NotaDiCreditoEmessa)
             {
                 // The CASE above reads STDAnagraficaClienti, so this join must stay under the same
                 // condition as that column. LEFT JOIN keeps selection rows with no customer

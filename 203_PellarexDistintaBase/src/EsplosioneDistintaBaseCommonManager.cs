@@ -65,7 +65,7 @@ namespace Pellarex.DistintaBase
 
             // For these four document types phases are switched off: the flag is forced to false
             // and its container hidden. Any other type shows the container again.
-            if (Entity.TipoDocumento == TipologiaDocumento.SCONTRINODIRETTO
+            if (Entity.TipoDocumento == TipologiaDocumento.ScontrinoDiretto
                 || Entity.TipoDocumento == TipologiaDocumento.RIPARAZIONE
                 || Entity.TipoDocumento == TipologiaDocumento.ADERENZACONTOVIAGGIO
                 || Entity.TipoDocumento == TipologiaDocumento.DOCUMENTOTRANSAZIONE

@@ -40,7 +40,7 @@ namespace Pellarex.Operativi
             // && binds tighter than ||, so OrdineFrutta takes the supplier branch for any
             // destination, while PORD takes it only towards BollaEntrata. The same test is
             // repeated further down, and every copy must stay in step.
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 sb.Append("RagioneSocialeFornitore, NrProgressivoRiga ");
             }
@@ -53,7 +53,7 @@ namespace Pellarex.Operativi
                 sb.Append("NrProgressivoRiga, ");
             }
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 // This branch ends without a comma, so one is added only when criteria follow. The
                 // other branches end with a comma, so they need non-empty criteria or the invoice
@@ -84,7 +84,7 @@ namespace Pellarex.Operativi
             // IdAnagraficaFornitore, while the ranking uses RagioneSocialeFornitore.
             sb.Append("Rottura = CAST(ROW_NUMBER() OVER (PARTITION BY ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 sb.Append("IdAnagraficaFornitore, NrProgressivoRiga ");
             }
@@ -97,7 +97,7 @@ namespace Pellarex.Operativi
                 sb.Append("NrProgressivoRiga, ");
             }
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy)) { sb.Append(", "); }
             }
@@ -149,7 +149,7 @@ namespace Pellarex.Operativi
                 sb.Append(", CodArt, ValoreUnitario, TS.CodConto, CodIva, TS.PercEsenzConai, ImportoContributoConaiTONEURO, ");
                 sb.AppendFormat("TS.CodCausaleAnaCom, TS.PercSconto1, TS.PercSconto2, TS.PercSconto3, TS.PercSconto4, TS.ScontoAValore, TS.IdListino, TS.IdListinoAcquisto, TS.IdAnagraficaFornitore, NrGiorniRateiRisconti, DataInizioRateiRisconti, DataFineRateiRisconti, TipoRiga, TS.CodCommessa, TS.CodSottocommessa, TS.CodCDC, TS.CodSottoCDC, TS.SoggettoARitenutaAccontoAttivaRighe, TS.ServizioPrepagato ) As INT) ELSE 0 END,  ");
             }
-            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto)
+            else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto)
             {
                 // When set, every line gets 0 and no receipt lines are merged.
                 if (Entity.NoRotturaRiordinoArticoli)
@@ -194,7 +194,7 @@ namespace Pellarex.Operativi
 
             sb.Append(", ImportoScontoRiga ");
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 sb.Append(", IdAnagraficaFornitore ");
             }
@@ -252,7 +252,7 @@ namespace Pellarex.Operativi
                 sb.AppendFormat(" AND TS.TipoDocumentoDestinazione = {0} ", (int)tipoDocumentoDestinazione);
             }
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 // Every non-aggregated column used in the select list and in the window clauses
                 // must be listed here, or SQL Server rejects the query. Columns repeated by the
@@ -292,7 +292,7 @@ namespace Pellarex.Operativi
                 sb.Append(", TS.Deposito, TS.DepositoTerzista ");
             }
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto)
             {
                 sb.Append(", TS.Deposito, TS.CodCDC, TS.CodSottoCDC ");
             }
@@ -324,7 +324,7 @@ namespace Pellarex.Operativi
             }
 
             // Rows come back by party, then target document, then merge rank, then source order.
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.PORD && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
+            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
             {
                 sb.Append("ORDER BY RagioneSocialeFornitore, CodCommessa, CodSottocommessa, ");
             }

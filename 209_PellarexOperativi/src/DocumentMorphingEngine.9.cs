@@ -68,14 +68,14 @@ namespace Pellarex.Operativi
                 rotturaArticolo = DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "RotturaArticolo");
                 ordinamentoRottura = DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "OrdinamentoRottura");
                 int idFornitore = 0;
-                if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine)
+                if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore)
                 {
                     idFornitore = DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdAnagraficaFornitore");
                 }
 
                 // For orders the note position comes from the supplier account, otherwise from the
                 // customer account.
-                TipoPosizioneNote posizioneNote = LeggiPosizioneNote(this.Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine ? DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdAnagraficaFornitore") : DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdAnagrafica"));
+                TipoPosizioneNote posizioneNote = LeggiPosizioneNote(this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore ? DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdAnagraficaFornitore") : DataTableHelper.GetField<int>(dtIdDoc.Rows[0], "IdAnagrafica"));
                 // For header notes the markers start at the first row's document and line, so the
                 // first row does not add a note; the note for that document is written when the
                 // document closes. In the other modes they start at 0, so the first row adds its
@@ -105,7 +105,7 @@ namespace Pellarex.Operativi
 
                         // && binds tighter than ||, so grouping applies to invoices, to credit
                         // notes from sessions, and to asset depreciation documents.
-                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                         {
 
                             //Inserisco la riga articolo dopo che ho finito di fare i calcoli quantità totali per l'evasione
@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
 
                         // The new destination document may belong to a different account, so its
                         // note position is read again.
-                        posizioneNote = this.LeggiPosizioneNote(this.Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine ? DataTableHelper.GetField<int>(dw, "IdAnagraficaFornitore") : DataTableHelper.GetField<int>(dw, "IdAnagrafica"));
+                        posizioneNote = this.LeggiPosizioneNote(this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore ? DataTableHelper.GetField<int>(dw, "IdAnagraficaFornitore") : DataTableHelper.GetField<int>(dw, "IdAnagrafica"));
 
                         // Each destination document gets its own currency. This must happen before
                         // its format entry is added below.
@@ -203,7 +203,7 @@ namespace Pellarex.Operativi
                                     break;
                             }
                         }
-                        else if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && (idFornitore != DataTableHelper.GetField<int>(dw, "IdAnagraficaFornitore")))
+                        else if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && (idFornitore != DataTableHelper.GetField<int>(dw, "IdAnagraficaFornitore")))
                         {
                             switch (posizioneNote)
                             { //inserimento riga note per documento origine
@@ -237,7 +237,7 @@ namespace Pellarex.Operativi
 
                     // Rows are written one to one when the destination does not group, or when the
                     // row has no grouping key (RotturaArticolo 0).
-                    if (!(this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                    if (!(this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                         || DataTableHelper.GetField<int>(dw, "RotturaArticolo") == 0)
                     {
                         // A pending grouped line is written first, so line order follows the
@@ -329,7 +329,7 @@ namespace Pellarex.Operativi
 
                         // Every merged source row is linked to the destination document, even
                         // though only one line is written for the group.
-                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                         {
                             if (DataTableHelper.GetField<int>(dw, "RotturaArticolo") != 0)
                             {
@@ -348,7 +348,7 @@ namespace Pellarex.Operativi
                     dataDocNT = DataTableHelper.GetField<DateTime>(dw, "DataDocumento");
                     rotturaArticolo = DataTableHelper.GetField<int>(dw, "RotturaArticolo");
                     ordinamentoRottura = DataTableHelper.GetField<int>(dw, "OrdinamentoRottura");
-                    if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine)
+                    if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore)
                     {
                         idFornitore = DataTableHelper.GetField<int>(dw, "IdAnagraficaFornitore");
                     }
@@ -357,7 +357,7 @@ namespace Pellarex.Operativi
                 {
                     // Writes the last document's pending grouped line, which no later row will
                     // close.
-                    if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                    if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                     {
                         if (dwRigaPrecedente != null && (DataTableHelper.GetField<int>(dwRigaPrecedente, "RotturaArticolo") != 0))
                         {

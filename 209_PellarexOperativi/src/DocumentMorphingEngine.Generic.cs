@@ -50,7 +50,7 @@ namespace Pellarex.Operativi
             // The ORDER BY sets the order of the returned list. Purchase proposals, and purchase
             // orders turned into notes, sort by supplier name within each IdDocRelationInfo.
             if ((entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.OrdineAFornitore && entity.TipoDocumentoDestinazione == Enum.TipologiaDocumento.Nota)
-                || entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.PropostaAcquisto)
+                || entity.TipoDocumentoOrigine == Enum.TipologiaDocumento.PropostaDiAcquisto)
 
                 sb.Append("ORDER BY IdDocRelationInfo, RagioneSocialeFornitore");
             else if (entity.IsFatturazione && entity.AbilitaGestioneDestini)

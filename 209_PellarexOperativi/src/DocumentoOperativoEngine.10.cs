@@ -53,11 +53,11 @@ namespace Pellarex.Operativi
                                 // Sales invoices and credit notes pass true as the first flag,
                                 // purchase invoices and debit notes pass false. Any other document
                                 // type leaves the ceiling unchanged.
-                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.Note_di_accredito)
+                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito)
                                 {
                                     AggiornaPlafondDichiarazioneIntenti(db, true, true);
                                 }
-                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaRicevuta || this.Entity.TipoDocumento == Enum.TipologiaDocumento.Nota_di_Debito_di_Acquisto)
+                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaRicevuta || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDebitoAcquisto)
                                 {
                                     this.AggiornaPlafondDichiarazioneIntenti(db, false, true);
                                 }
@@ -71,11 +71,11 @@ namespace Pellarex.Operativi
                             // is not valid then, neither ceiling is updated.
                             if (dichiarazioneIntento.IsValid && dichiarazioneIntento2.IsValid)
                             {
-                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.Note_di_accredito)
+                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito)
                                 {
                                     AggiornaPlafondDichiarazioni(db, true, true);
                                 }
-                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.Note_di_accredito)
+                                if (this.Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa || this.Entity.TipoDocumento == Enum.TipologiaDocumento.NotaDiCredito)
                                 {
                                     this.AggiornaPlafondDichiarazioni(db, false, true);
                                 }

@@ -241,8 +241,8 @@ namespace Pellarex.Operativi
                 Entity.TipoDocumento != TipologiaDocumento.Preventivo &&
                 Entity.TipoDocumento != TipologiaDocumento.DocumentoGenericoPassivo &&
                 Entity.TipoDocumento != TipologiaDocumento.FatturaProforma &&
-                Entity.TipoDocumento != TipologiaDocumento.OrdinePassivo &&
-                Entity.TipoDocumento != TipologiaDocumento.PreventivoPassivo &&
+                Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
+                Entity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto &&
                 Entity.TipoDocumento != TipologiaDocumento.DDT)
             {
                 //è un nuovo documento o un documento in fase di numerazione

@@ -68,7 +68,7 @@ namespace Pellarex.Operativi {
             if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
                 // Links are set only when no prima nota is generated or the document is a credit
                 // note, which is the same as !GeneraPrimaNota || credit note.
-                if (!Entity.GeneraPrimaNota || (Entity.GeneraPrimaNota && Entity.TipoDocumento == TipologiaDocumento.NOTA_DI_CREDITO)) {
+                if (!Entity.GeneraPrimaNota || (Entity.GeneraPrimaNota && Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)) {
                     if (mMovimentiAnaliticiCdcCollegatiEntity != null) {
                         foreach (MovimentiCentriDiCostoCollegatiEntity lMovimentoCollegato in mMovimentiAnaliticiCdcCollegatiEntity)
                             foreach (int idRigaDocumento in lMovimentoCollegato.IdRigheDoc)
@@ -90,7 +90,7 @@ namespace Pellarex.Operativi {
         }
         private void AggiornaLinkMovANACom() {
             if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
-                if (!Entity.GeneraPrimaNota || (Entity.GeneraPrimaNota && Entity.TipoDocumento == TipologiaDocumento.NOTA_DI_CREDITO)) {
+                if (!Entity.GeneraPrimaNota || (Entity.GeneraPrimaNota && Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)) {
                     if (mMovimentoAnaliticoComCollegatoEntity != null) {
                         Entity.LinkMovimentoANACommesse = mMovimentoAnaliticoComCollegatoEntity.IdDocumento;
                     }
@@ -99,7 +99,7 @@ namespace Pellarex.Operativi {
         }
         private void AggiornaLinkAnaCdcDettagli() {
             if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
-                if (!this.Entity.GeneraPrimaNota || (this.Entity.GeneraPrimaNota && this.Entity.TipoDocumento == TipologiaDocumento.NOTA_DI_CREDITO)) {
+                if (!this.Entity.GeneraPrimaNota || (this.Entity.GeneraPrimaNota && this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)) {
                     if (mMovimentoAnaliticoCdcDettagliEntity != null) {
                         this.Entity.LinkMovimentoANACdcDettagli = mMovimentoAnaliticoCdcDettagliEntity.IdDocumento;
                     }

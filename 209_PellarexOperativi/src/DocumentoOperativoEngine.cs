@@ -125,7 +125,7 @@ namespace Pellarex.Operativi {
 					this.Entity.TipoDichiarazionePrincipale = dichiarazioneIntento.TipoDichiarazione;
 					// For these document types the declaration total is recomputed as the
 					// non-taxable total, even when the document is not registered.
-					if (this.Entity.TipoDocumento == TipologiaDocumento.DocumentoVenditaAccompagnatorio || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoVenditaDiffeferito || this.Entity.TipoDocumento == TipologiaDocumento.NotaAdebito || this.Entity.TipoDocumento == TipologiaDocumento.NotaAccreditoProvvigioni) {
+					if (this.Entity.TipoDocumento == TipologiaDocumento.DocumentoVenditaAccompagnatorio || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoVenditaDiffeferito || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiDebito || this.Entity.TipoDocumento == TipologiaDocumento.NotaAccreditoProvvigioni) {
 						this.Entity.TotaleDichiarazioneIntento = this.Entity.TotaleNonImponibile;
 					}
 					// The declaration's VAT code becomes the document's exemption, so rows use it

@@ -280,7 +280,7 @@ namespace Pellarex.Operativi
 			}
 			else
 			{
-				if (Entity.TipoDocumento == TipologiaDocumento.Vendite)
+				if (Entity.TipoDocumento == TipologiaDocumento.Vendita)
 				{
 					parameters.Add(new DataParameter("StatoMagazzino", DataType.Int, (int)StatoMagazzinoDocumento.DaNonScaricare));
 				}

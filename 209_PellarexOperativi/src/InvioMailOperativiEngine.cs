@@ -203,7 +203,7 @@ namespace Pellarex.Operativi
             // comes from.
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta)
                 sb.Append("C.CodClasse, C.CodFornitura, ");
-            else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita || Entity.TipoDocumento == TipologiaDocumento.OfferteAcquisto)
+            else if (Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita || Entity.TipoDocumento == TipologiaDocumento.OffertaFornitore)
                 sb.Append("T.CodClasseOfferta AS CodClasse, ");
             else 
                 sb.Append(  "T.CodClasse, ");

@@ -78,7 +78,7 @@ namespace Pellarex.Operativi
 
             // Sales documents always read back with the general document journal type, whatever
             // was stored.
-            if (Entity.TipoDocumento == Enum.TipologiaDocumento.Vendite)
+            if (Entity.TipoDocumento == Enum.TipologiaDocumento.Vendita)
             {
                 Entity.TipoPrimaNota = Enum.TipoPrimaNotaContabileDoc.PrimaNotaDocGenerale;
             }

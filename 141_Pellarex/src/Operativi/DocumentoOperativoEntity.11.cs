@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.NotaDiDebito:
-                case TipologiaDocumento.Ricevuta:
+                case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.FatturaTelematica:
                 case TipologiaDocumento.TSF:
                 case TipologiaDocumento.ScontriniTotalizzatore:

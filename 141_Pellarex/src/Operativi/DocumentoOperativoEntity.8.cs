@@ -372,7 +372,7 @@ namespace Pellarex.Operativi
 
                 // SegueFattura is taken from the reason only for these document types.
                 if (TipoDocumento == TipologiaDocumento.Fattura || TipoDocumento == TipologiaDocumento.MovimentizzataInDDT 
-                    || TipoDocumento == TipologiaDocumento.NotaCredito || TipoDocumento == TipologiaDocumento.DDT 
+                    || TipoDocumento == TipologiaDocumento.NotaDiCredito || TipoDocumento == TipologiaDocumento.DDT 
                     || TipoDocumento == TipologiaDocumento.Preventivo || TipoDocumento == TipologiaDocumento.NotaDiDebito
                     || TipoDocumento == TipologiaDocumento.OrdinatoFornitore || TipoDocumento == TipologiaDocumento.LottoProduzioneCarico)
                     SegueFattura = CausaleMagazzinoEDI.SegueFattura;

@@ -447,7 +447,7 @@ namespace Pellarex.Scadenziario
                         // credit note or with causale NR.
                         if (rigaEstratto.ImportoIrpefVB != 0m || rigaEstratto.ImportoInpsVB != 0m || rigaEstratto.ImportoInailVB != 0m || rigaEstratto.ImportoEnasarcoVB != 0m || rigaEstratto.EnasarcoPercipientiVB != 0m || rigaEstratto.EnasarcoAziendaVB != 0m)
                         {
-                            if (Entity.Parametri.TipoDocumento == TipologiaDocumento.NotaCredito || Entity.Parametri.Causale == "NR")
+                            if (Entity.Parametri.TipoDocumento == TipologiaDocumento.NotaDiCredito || Entity.Parametri.Causale == "NR")
                             {
                                 var messages = new MessageList();
                                 messages.Add(new MessageItem("In una Nota di Credito non è possibile chiudere una scadenza relativa ad un percipiente", -1, MessageType.Error));
