@@ -502,7 +502,7 @@ namespace Pellarex.Contabilita
             //Modulo M9
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)
                 && (((!Entity.CausaleEDI.IsValid) && Entity.Impostazioni.ApriPrimeNoteConDettaglioConti) || Entity.CausaleEDI.DettaglioContiAnagrafici)
-                && Entity.TipoDocumento != TipologiaDocumento.Note)
+                && Entity.TipoDocumento != TipologiaDocumento.Nota)
             {
                 RigheContabili.HiddenColumns.Add("InfoConto");
                 RigheContabili.HiddenColumns.Add("Descrizione");
@@ -562,7 +562,7 @@ namespace Pellarex.Contabilita
             // Analytic columns are shown only for these linked document types, and only when CDC
             // movements are generated and CDC details are requested.
             bool tipologiaDocumenti = (Entity.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoCollegato == TipologiaDocumento.DDTEmesso ||
-                 Entity.TipoDocumentoCollegato == TipologiaDocumento.Note || Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno);
+                 Entity.TipoDocumentoCollegato == TipologiaDocumento.Nota || Entity.TipoDocumentoCollegato == TipologiaDocumento.Nessuno);
 
             if (Entity.GeneraMovimentoCentroDiCosto && Entity.DettagliCdc && tipologiaDocumenti)
             {

@@ -52,7 +52,7 @@ namespace Pellarex.Analitica
 
             if (documentoPrecedente != null)
             {
-                if (documentoPrecedente.TipoDocumentoLink == (int)TipologiaDocumento.PreventiviPerCommessa)
+                if (documentoPrecedente.TipoDocumentoLink == (int)TipologiaDocumento.PreventivoCommessa)
                 {
                     // Direct successors of the quote get level 0. Each further step adds one, so
                     // quote, order and then invoice gives levels 0 and 1.
@@ -171,7 +171,7 @@ namespace Pellarex.Analitica
             if (dt.Rows.Count > 0)
             {
 
-                if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PreventiviPerCommessa)
+                if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PreventivoCommessa)
                 {
                     if (this.Entity.Filtri[2].IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ModuloOffertaPerCommessa))
                     {

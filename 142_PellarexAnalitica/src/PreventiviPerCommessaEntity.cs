@@ -131,7 +131,7 @@ namespace Pellarex.Analitica
         /// </summary>
         public TipologiaDocumento TipoDocumentoNavigazione
         {
-            get { return TipologiaDocumento.PreventiviPerCommessa; }
+            get { return TipologiaDocumento.PreventivoCommessa; }
         }
 
         [DataMember]
