@@ -70,11 +70,11 @@ namespace Pellarex.Widgets
                     this.AddRow(new TextItem("Giacenza"), DataTableHelper.GetField<decimal>(dt.Rows[0], "TotaleGiacenza"), quantityFormat.Name);
                     // Customer commitments need only the order management licence, not
                     // CalcolaPresunto.
-                    if (EstroAF.LicenseHelper.IsEnabled((Pellarex.Enum.ModuliGestionali)Enum.ModuliGestionali.OrderManagement))
+                    if (EstroAF.LicenseHelper.IsEnabled((Pellarex.Enum.ModuliGestionali)Enum.ModuliGestionali.OrdiniCliente))
                     {
                         this.AddRow(new TextItem("Imp. Clienti"), DataTableHelper.GetField<decimal>(dt.Rows[0], "TotaleImpegnatoCliente"), quantityFormat.Name);
                     }
-                    if (LicenseHelper.IsEnabled((Pellarex.Enum.ModuliGestionali)Enum.ModuliGestionali.DiBa))
+                    if (LicenseHelper.IsEnabled((Pellarex.Enum.ModuliGestionali)Enum.ModuliGestionali.DistintaBase))
                     {
                         if (Entity.CalcolaPresunto)
                         {
@@ -85,7 +85,7 @@ namespace Pellarex.Widgets
                             this.AddRow(new TextItem("Imp. P. Prod."), DataTableHelper.GetField<decimal>(dt.Rows[0], "TotaleImpegnatoPressoProduzione"), quantityFormat.Name);
                         }
                     }
-                    if (LicenseHelper.IsEnabled((Pellarex.Enum.ModuliGestionali)Enum.ModuliGestionali.OutWorkProcessing))
+                    if (LicenseHelper.IsEnabled((Pellarex.Enum.ModuliGestionali)Enum.ModuliGestionali.Terzisti))
                     {
                         if (Entity.CalcolaPresunto)
                         {
@@ -96,7 +96,7 @@ namespace Pellarex.Widgets
                             this.AddRow(new TextItem("Imp. P. Terz."), DataTableHelper.GetField<decimal>(dt.Rows[0], "TotaleImpegnatoPressoTerzista"), quantityFormat.Name);
                         }
                     }
-                    if (LicenseHelper.IsEnabled((Enum.ModuliGestionali)Enum.ModuliGestionali.ProcurementManagement))
+                    if (LicenseHelper.IsEnabled((Enum.ModuliGestionali)Enum.ModuliGestionali.Acquisti))
                     {
                         if (Entity.CalcolaPresunto)
                         {
@@ -111,11 +111,11 @@ namespace Pellarex.Widgets
                     }
                     // Kept after the procurement block so that these rows follow the supplier
                     // order rows.
-                    if (LicenseHelper.IsEnabled((Enum.ModuliGestionali)Enum.ModuliGestionali.OutWorkProcessing) && Entity.CalcolaPresunto)
+                    if (LicenseHelper.IsEnabled((Enum.ModuliGestionali)Enum.ModuliGestionali.Terzisti) && Entity.CalcolaPresunto)
                     {
                         this.AddRow(new TextItem("Ord. Terzista"), DataTableHelper.GetField<decimal>(dt.Rows[0], "TotaleOrdinatoTerzista"), quantityFormat.Name);
                     }
-                    if (LicenseHelper.IsEnabled((Enum.ModuliGestionali)Enum.ModuliGestionali.DiBa) && Entity.CalcolaPresunto)
+                    if (LicenseHelper.IsEnabled((Enum.ModuliGestionali)Enum.ModuliGestionali.DistintaBase) && Entity.CalcolaPresunto)
                     {
                         this.AddRow(new TextItem("Ord. Prod."), DataTableHelper.GetField<decimal>(dt.Rows[0], "TotaleOrdinatoProduzione"), quantityFormat.Name);
                     }

@@ -152,7 +152,7 @@ namespace Pellarex.Contabilita
                     mEntityInstance.PercentualeRitenutaAccontoAttiva = ((AnagraficaCliente)anag).PercentualeRitenutaAccontoAttiva;
                     // The business unit is copied only with an analytic or management-control
                     // licence and business units enabled in the company parameters.
-                    if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EstroContabilitaAnalitica) || LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EstroControlloGestione))
+                    if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica) || LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ControlloDiGestione))
                     {
                         if (AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor).GestisciUnitaBusiness)
                         {
@@ -164,7 +164,7 @@ namespace Pellarex.Contabilita
                 mEntityInstance.TipoNazione = anag.TipoNazione;
                 mEntityInstance.AliquotaIvaEDIDefault = GetCodiceIva(anag, false);
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.MODULO_PlusEconomato))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo))
                     this.mEntityInstance.CodiceAzienda = anag.CodAzienda;
 
 

@@ -470,7 +470,7 @@ namespace Pellarex.Contabilita
 			// Global margin VAT needs the licensed module and is skipped when activities are
 			// managed separately. The excluded amount comes back through ref and is stored as an
 			// absolute value.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneVenditeMargine) && !mGestioneAttivitaSeparate)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !mGestioneAttivitaSeparate)
 			{
 				ivaAMargineGlobaleDebito = mLiquidazioneIvaDAL.GetIvaMargineGlobalePeriodo(ref ivaAMargineGlobaleDebitoEscluso, dataInizio, dataFine, mAnno, mPeriodo, mAnnoPrecedente, mPeriodoPrecedente);
 			}
@@ -569,7 +569,7 @@ namespace Pellarex.Contabilita
 			mLiquidazione.PercentualeProrata = percentualeProrata;
 			mLiquidazione.IVAProrata = ivaProrata;
 			mLiquidazione.IvaAlMargineDebito = ivaAMargineDebito;
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneVenditeMargine) && !mGestioneAttivitaSeparate)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !mGestioneAttivitaSeparate)
 			{
 				mLiquidazione.IvaAlMargineGlobaleDebito = ivaAMargineGlobaleDebito;
 				mLiquidazione.CreditoMargine = Math.Abs(ivaAMargineGlobaleDebitoEscluso);

@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
             this.mEntityInstance.TipoDocumento = rigaFile.TipoDocumento;
             // Fee-invoice detection runs only with this module licensed. Without it Percipiente
             // stays as set before, and the warning is not shown.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ImportazioneTrentinoEdilizia))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Percipienti))
             {
                 if (!string.IsNullOrEmpty(this.mEntityInstance.XmlFatturazioneElettronica.TipoCassaPrevidenziale) || !string.IsNullOrEmpty(this.mEntityInstance.XmlFatturazioneElettronica.TipoRitenuta))
                 {

@@ -230,7 +230,7 @@ namespace Pellarex.Contabilita
             registroBollato.AbilitaStampaDefinitiva = AbilitazioneStampaDefinitiva();
 
             // Without the margin-register module these three flags keep their default values.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PMConosceRegIvaMargine))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine))
             {
                 registroBollato.RegIvaAlMargineStampatoCorrente = RegIvaAlMargineStampato(TipoPeriodo.Corrente);
                 registroBollato.RegIvaAlMargineStampatoPrecedente = RegIvaAlMargineStampato(TipoPeriodo.Precedente);

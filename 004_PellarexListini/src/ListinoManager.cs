@@ -77,7 +77,7 @@ namespace Pellarex.Listini {
 
 			// The Lavorazione type is hidden when neither the sales nor the purchase price list
 			// module is licensed.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ListiniVendita) == false && LicenseHelper.IsEnabled(ModuliGestionali.ListiniAcquisto) == false) {
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite) == false && LicenseHelper.IsEnabled(ModuliGestionali.Acquisti) == false) {
 				this.TipoProdotto.HiddenValues.Add(TipoArticolo.Lavorazione);
 			}
 		}

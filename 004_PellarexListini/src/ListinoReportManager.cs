@@ -61,8 +61,8 @@ namespace Pellarex.Listini
 
             // Raw-material and R_Lav product types are offered only when at least one of the two
             // order-check modules is licensed.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.PellarexAF_RiscontrOrdiniFornitore)
-                && !LicenseHelper.IsEnabled(ModuliGestionali.PellarexAF_RiscontrOrdiniCliente))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Acquisti)
+                && !LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente))
             {
                 this.TipoProdotto.HiddenValues.Add((int)TipoProdottoListiniReport.Materia);
                 this.TipoProdotto.HiddenValues.Add((int)TipoProdottoListiniReport.R_Lav);

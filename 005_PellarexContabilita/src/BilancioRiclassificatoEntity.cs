@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
             }
             // With the ParcellaPrimNote module licensed, either kind of prima nota is enough. The
             // message is added under both fields so both are flagged.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ParcellaPrimNote))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 if ((this.PrimeNoteProvvisorie==false) && (this.PrimeNoteDefinitive == false))
                 {

@@ -378,7 +378,7 @@ namespace Pellarex.Contabilita
             // With the NotePrecedenti module, provisional and definitive entries may both be
             // selected, but not both left off. The error is added for each field so both are
             // marked.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.NotePrecedenti))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.PrimeNoteProvvisorie))
             {                
                 //la prima nota provvisoria e definitiva possono coesistere
                 if (!this.PrimeNoteProvvisorie && !this.PrimeNoteDefinitive)

@@ -40,7 +40,7 @@ namespace Pellarex.Contabilita
     /// </summary>
     protected override void OnIsValid(MessageList messageList)
     {
-      if (LicenseHelper.IsEnabled(ModuliGestionali.InfoBusiness))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.CashFlow))
       {
         if (DBHelper.IsNullDate(this.DaDataElaborazione))
         {
@@ -91,7 +91,7 @@ namespace Pellarex.Contabilita
     /// </summary>
     public void InizializzaDefault(Boolean abilita)
     {
-      if (abilita && LicenseHelper.IsEnabled(ModuliGestionali.InfoBusiness))
+      if (abilita && LicenseHelper.IsEnabled(ModuliGestionali.CashFlow))
       {
         this.IncludiDistinteAnticipi = true;
       }

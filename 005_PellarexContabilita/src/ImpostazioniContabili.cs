@@ -401,7 +401,7 @@ namespace Pellarex.Contabilita
             // Without the ANAAnaliticaIntermedia module both causali keep their earlier values.
             // CodCausaleCommessa keeps what SetParametriAnalitica gave it, and
             // CodCausaleCommessaVend keeps whatever it held before.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ANAAnaliticaIntermedia))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 this.CodCausaleCommessa = proprieta.CausaleAnaliticaComDefault;
                 this.CodCausaleCommessaVend = proprieta.CausaleAnaliticaComDefaultVend;

@@ -539,7 +539,7 @@ namespace Pellarex.Contabilita
                 param.RigeneraRighe = true; //Default
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CarrettoEnasarco))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle))
             {
                 if (GetRigheContabili().Count() == 0)
                 {
@@ -643,7 +643,7 @@ namespace Pellarex.Contabilita
             // When the entity state is None, only closings are produced.
             param.SoloChiusure = (this.EntityState == CardEntityState.None);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.FatturazioneDifferita))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
             {
                 List<RigaScadenza> scadenzeApertura = new List<RigaScadenza>();
                 // Only opening schedules of rows with the same anagrafica type and id, the same

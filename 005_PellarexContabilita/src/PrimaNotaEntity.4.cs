@@ -248,7 +248,7 @@ namespace Pellarex.Contabilita
                 // customer/supplier, the row carries an anagrafica. In an IVA entry that is the
                 // document's IdAnagrafica. Otherwise it is the first row flagged Percipiente, or 0
                 // when there is none.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneFondiAziendali) && rigaDaGenerare.CodiceContoGestitoCliFor)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Percipienti) && rigaDaGenerare.CodiceContoGestitoCliFor)
                 {
                     int idAnagraficaRiga = 0;
                     if (this.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Iva)

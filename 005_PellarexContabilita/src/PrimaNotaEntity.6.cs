@@ -377,7 +377,7 @@ namespace Pellarex.Contabilita
         {
             // The license is tested first, so rows are scanned only when the module is active. The
             // flag is only ever set to true here and is never cleared.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GruppoCommerciale) &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) &&
                 Impostazioni.GestisciPrimeNoteInfragruppo && EsistonoRigheInfragruppo())
             {
                 Infragruppo = true;

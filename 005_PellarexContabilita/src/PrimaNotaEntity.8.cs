@@ -29,7 +29,7 @@ namespace Pellarex.Contabilita
 		{
 			// The check runs only when the accruals module is licensed and the entry type is
 			// ContabilitàPro.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRiscontiPratici)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti)
 				&& TipoPrimaNotaProvvDefinitiva == Tipi::TipoPrimaNota.ContabilitàPro)
 			{
 				// A row fails when its day count is negative, or when it is positive and a start

@@ -373,7 +373,7 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		protected override void OnIsValid(MessageList messageList)
 		{
-			if (EntityState == CardEntityState.Added && !LicenseHelper.IsEnabled(ModuliGestionali.Contabilita_BilanciRiclassificati))
+			if (EntityState == CardEntityState.Added && !LicenseHelper.IsEnabled(ModuliGestionali.BilanciRiclassificati))
 			{
 				//messaggio errore
 				messageList.Add(new MessageItem("La licenza non consente di creare nuove riclassificazioni", -1, nameof(Descrizione), MessageType.Error));

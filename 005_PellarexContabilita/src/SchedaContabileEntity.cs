@@ -749,7 +749,7 @@ namespace Pellarex.Contabilita
       // With the provisional journal module licensed, at least one of the two kinds must be
       // chosen, and the error is shown on both fields. Without the license, definitive entries are
       // required whatever the provisional flag says.
-      if (LicenseHelper.IsEnabled(ModuliGestionali.ProvvisorioPrimeNote))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
       {
         if (!PrimeNoteProvvisorie && !PrimeNoteDefinitive)
         {

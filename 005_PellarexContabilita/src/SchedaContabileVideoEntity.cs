@@ -826,7 +826,7 @@ namespace Pellarex.Contabilita
             // Which prime note types are acceptable depends on the licence. With the provisional
             // module enabled, at least one of the two types must be chosen. Without it, definitive
             // prime notes are mandatory.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaProvvisorio))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 if (PrimeNoteProvvisorie == false && PrimeNoteDefinitive == false)
                 {

@@ -616,7 +616,7 @@ namespace Pellarex.Terzisti
             // The invoicing licence matters only when the criterion produces an immediate sales
             // invoice. Without it, registering is switched off and locked.
             if (Entity.CriteriTrasformazioneEDI != null && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
-                if (!EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Fatturazione))
+                if (!EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                 {
                     RegistraDocumento.IsReadOnly = true;
                     Entity.RegistraDocumento = false;

@@ -519,7 +519,7 @@ namespace Pellarex.Terzisti
                 case "TrasformazioneOrdineDiLavorazione":
                     {
                         //solo in caso di lavorazione con numero documento assegnato e senza righe da evadere e con righe da fatturare evase
-                        if (Entity.EntityState != CardEntityState.None || Entity.StatoChiusura != StatoChiusuraDocumento.Emesso || !Entity.NumerazioneGiaAssegnata || Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materiale && !a.DaFatturare).Count() == 0 || (Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materiale && !a.DaFatturare && a.QuantitaInviata > 0).Count() > 0) || !LicenseHelper.IsEnabled(ModuliGestionali.SUO_TrasformazioneOrdineLavDaRMEU))//licenza trasformazione
+                        if (Entity.EntityState != CardEntityState.None || Entity.StatoChiusura != StatoChiusuraDocumento.Emesso || !Entity.NumerazioneGiaAssegnata || Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materiale && !a.DaFatturare).Count() == 0 || (Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materiale && !a.DaFatturare && a.QuantitaInviata > 0).Count() > 0) || !LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))//licenza trasformazione
                             return false;
                         return true;
                     }
@@ -702,7 +702,7 @@ namespace Pellarex.Terzisti
         {
             // Runs only with the purchasing analytics license and type SenzaCausale. Otherwise the
             // row's analytic fields are left as they are.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AcquistiConGestioneAnalitica) && Entity.TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.SenzaCausale)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.SenzaCausale)
             {
                 CausaleMovimentoAnalitico causale = new CausaleMovimentoAnalitico();
                 // Without a causal on the row, a new empty CausaleMovimentoAnalitico is used, so

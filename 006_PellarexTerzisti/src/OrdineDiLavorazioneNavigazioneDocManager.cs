@@ -44,15 +44,15 @@ namespace Pellarex.Terzisti
       base.OnDataLoaded();
 
       //Aggiungo il filtro per gli ordini di lavorazione
-      this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Ordini Produzione", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ModuliBase_ManagerLavorazioniConto) });
+      this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Ordini Produzione", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Produzione) });
     // Both production filters depend on the same licence module and always start unchecked;
     // unlicensed, they are shown but disabled.
-    this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Piani MPS", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ModuliBase_ManagerLavorazioniConto) });
+    this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Piani MPS", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Produzione) });
     // Packing List is added only when licensed, so the lookups below may find no such filter;
     // hence their null checks.
-    if (LicenseHelper.IsEnabled(ModuliGestionali.OrdCli_PackingList))
+    if (LicenseHelper.IsEnabled(ModuliGestionali.PackingList))
     {
-      this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Packing List", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdCli_PackingList) });
+      this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Packing List", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.PackingList) });
     }
   }
 

@@ -93,8 +93,8 @@ namespace Pellarex.Tabelle
             this.ContoEffetti.ViewName = "PianoDeiContiSoloSottoconti";
 
             //determino se deve essere possibile editare i campi il cui gestore è optional
-            this.ContoEffetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.EffettiPromiscui);
-            this.TipoDistinta.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.EffettiPromiscui);
+            this.ContoEffetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Effetti);
+            this.TipoDistinta.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Effetti);
             // An account that is itself a main bank cannot point to another main bank.
             this.BancaPrincipale.IsReadOnly = this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.Principale;
             this.MaxCastelletto.IsReadOnly = !(Entity.LineaCreditoEDI.TipoRapporto == Pellarex.Enum.TipoRapporto.Promiscuo);

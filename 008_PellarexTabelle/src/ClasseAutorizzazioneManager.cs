@@ -93,7 +93,7 @@ namespace Pellarex.Tabelle
             }
 
             // The signature columns appear only when the Firma module is licensed.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.Firma))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.SignBook))
             {
                 RigheUtenti.HiddenColumns.Add("FirmaSignBook");
                 RigheUtenti.HiddenColumns.Add("TipoFirmatarioSignBook");

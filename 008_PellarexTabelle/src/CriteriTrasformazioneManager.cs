@@ -323,7 +323,7 @@ namespace Pellarex.Tabelle
                             // is licensed.
                             if (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione)
                                 && UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo
-                                && LicenseHelper.IsEnabled(ModuliGestionali.PackingListRiferimento))
+                                && LicenseHelper.IsEnabled(ModuliGestionali.PackingList))
                             {
                                 AggiungiRigaNumerazione("IdAnagraficaRiferimento");
                             }

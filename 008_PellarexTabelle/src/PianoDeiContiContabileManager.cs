@@ -108,10 +108,10 @@ namespace Pellarex.Tabelle
 
             // Editable only when the account has a TipoAnagrafica other than Nessuna, is Normale,
             // and both RettificheDiCompilazione and TabelleAnalisi are licensed.
-            NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.RettificheDiCompilazione) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
+            NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow) || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow);
             // Editable only for a Normale account of nature Attivita with no TipoAnagrafica, and
             // only with the TabelleAnalisi licence.
-            CassaAnalisi.IsReadOnly = Entity.TipoConto != Enum.TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
+            CassaAnalisi.IsReadOnly = Entity.TipoConto != Enum.TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow);
 
         }
 
@@ -244,7 +244,7 @@ namespace Pellarex.Tabelle
             // The fixed-asset category is locked while the characteristic is NonGestito.
             CategorieCespiti.IsReadOnly = Entity.CaratteristicheConto == CaratteristicheConto.NonGestito;
             // Options need the PrimaNota licence and intercompany journal entries enabled.
-            Opzioni.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.PrimaNota) || !Entity.GestisciPrimeNoteInfragruppo;
+            Opzioni.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) || !Entity.GestisciPrimeNoteInfragruppo;
         }
 
         //--------------------------------------------------

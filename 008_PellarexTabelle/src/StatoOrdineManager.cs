@@ -37,7 +37,7 @@ namespace Pellarex.Tabelle
 
             // impedisco in qualsiasi caso di poter decidere il tipo ordine eccetto
             // se il modulo è abilitato (30 ordini fornitori) e l'ordine è pianificabile (41)
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.Ordini_Fornitori) || !LicenseHelper.IsEnabled(ModuliGestionali.Ordini_Pianificabili))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Acquisti) || !LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
                 // Both modules must be licensed for TipoOrdine to be editable. If either one is
                 // missing, it is locked.

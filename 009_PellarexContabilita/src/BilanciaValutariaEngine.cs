@@ -546,7 +546,7 @@ namespace Pellarex.Contabilita
 				primaNotaRigaContabileBase.ImportoAvereVB = num1;
 			}
 			CreaScadenzaChiusuraContoPatrimoniale(primaNota, riga, primaNotaRigaContabileBase, num1);
-			if (LicenseHelper.IsEnabled(ModuliGestionali.IntegrazioneCoaCoge))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				// This must run after the base-currency amounts are set, because the analytic
 				// movements are built from ImportoDareVB and ImportoAvereVB of this row.
@@ -810,7 +810,7 @@ namespace Pellarex.Contabilita
 				primaNotaRigaContabileBase.ImportoAvereVB = num1;
 			}
 			GeneraScadenzaChiusuraCliFor(primaNota, riga, primaNotaRigaContabileBase, num1);
-			if (LicenseHelper.IsEnabled(ModuliGestionali.IntegrazioneCoaCoge))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				// This runs after the amounts are set, since the analytic amounts are read back
 				// from the row.

@@ -81,7 +81,7 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("Definitive", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambi));
             // Without the Primanota module licensed, provisional entries are always excluded,
             // whatever TipoPrimeNote says.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Primanota))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambi));
             }

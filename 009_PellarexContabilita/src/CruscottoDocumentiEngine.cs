@@ -155,7 +155,7 @@ namespace Pellarex.Contabilita
             StringBuilder sqlBuilder = new StringBuilder();
             DataParameters parameters = new DataParameters();
             // This licence switches the Saldo and HAVING variants below.
-            var booleanModuloRitenuteAcconto = LicenseHelper.IsEnabled(ModuliGestionali.GestioneRitenuteEnasarco);
+            var booleanModuloRitenuteAcconto = LicenseHelper.IsEnabled(ModuliGestionali.Percipienti);
 
             //parametri
             parameters.Add(new DataParameter("@TipoAnalisi", DataType.Int, Entity.TipoAnalisi));
@@ -472,7 +472,7 @@ namespace Pellarex.Contabilita
             pn.Proprieta = Entity.Proprieta;
             pn.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(base.AlbeTor, Entity.Proprieta), true);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 pn.CodCausaleCommessa = pn.Impostazioni.CodCausaleCommessa;
                 pn.SetDatiDefaultAnalitica();
@@ -929,7 +929,7 @@ namespace Pellarex.Contabilita
 
             // With this licence the party account comes from the party row of the original entry
             // instead of the registry account.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDoppieMinimale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaPlus))
             {
                 rigaContabile.CodiceConto = GetCodiceContoAnagraficaDaRigaContabile(riga.IdPrimaNota, riga.TipoAnagrafica, riga.IdAnagrafica);
             }
@@ -968,7 +968,7 @@ namespace Pellarex.Contabilita
 
             // Runs after AggiungiScadenze because it reads the amounts the closures put on the
             // row.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 GeneraAnaliticaChiusuraCliFor(primaNota, rigaContabile, riga.TipoAnagrafica, riga.IdAnagrafica, riga.IdPrimaNota);
             }
@@ -1608,7 +1608,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private Boolean GestioneInfragruppo()
         {
-            return (LicenseHelper.IsEnabled(ModuliGestionali.PianoDeiContiInfragruppo)) && AlbeTorCommon.GetParametriAziendaContabili(AlbeTor).GestisciPrimeNoteInfragruppo;
+            return (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo)) && AlbeTorCommon.GetParametriAziendaContabili(AlbeTor).GestisciPrimeNoteInfragruppo;
         }
     }
         #endregion

@@ -437,14 +437,14 @@ namespace Pellarex.Contabilita
             }
 
             // Analytic movements are retyped only when the analytics module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MODULO_GESTIONALE_ANALITICA) && pnEntityModificare.GetMovimentiAnaliticiCDC() != null)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && pnEntityModificare.GetMovimentiAnaliticiCDC() != null)
             {
                 foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testamov1 in pnEntityModificare.GetMovimentiAnaliticiCDC().Master)
                 {
                     testamov1.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
             }
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MODULO_GESTIONALE_ANALITICA) && pnEntityModificare.GetMovimentoAnaliticoCom() != null)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && pnEntityModificare.GetMovimentoAnaliticoCom() != null)
             {
                 pnEntityModificare.GetMovimentoAnaliticoCom().Testa.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
             }

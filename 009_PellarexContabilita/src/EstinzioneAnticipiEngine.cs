@@ -434,7 +434,7 @@ namespace Pellarex.Contabilita
             pn.SetEsercizioContabile(AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenza));
             pn.Proprieta = Entity.Proprieta;
             pn.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, Entity.Proprieta), true);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 pn.CodCausaleCommessa = pn.Impostazioni.CodCausaleCommessa;
                 pn.SetDatiDefaultAnalitica();

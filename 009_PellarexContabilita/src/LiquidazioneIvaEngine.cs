@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
 			// Global margin VAT rows for the same year and period are removed only with the
 			// used-goods licence and without separate activities.
 			if (Entity.EntityState == CardEntityState.Deleted 
-				&& LicenseHelper.IsEnabled(ModuliGestionali.GestioneIVAPerBeniUsati)
+				&& LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine)
 				&& !Entity.GestioneAttivitaSeparate)
 			{
 				StringBuilder sb = new StringBuilder();

@@ -199,7 +199,7 @@ namespace Pellarex.Contabilita
 			query.Append("UPDATE COGParametriIva ");
 			query.Append("SET CreditoAnnoPrec = @CreditoPrec ");
 
-			if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AttivitaSeparate) 
+			if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.IvaMargine) 
                      && !this.Entity.GestioneAttivitaSeparate)
 			{
 				query.Append(", CreditoMargineBeniUsati = @CreditoMargineBeniUsati ");

@@ -512,7 +512,7 @@ namespace Pellarex.Contabilita
             // The CodConto column is added under the same licence check that adds the CodConto
             // filter in ApplicaFiltri. Both checks must stay in step, since the filter needs PNR
             // in the query.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ModuloAnalitica))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 sql.Append(", PNR.CodConto ");
             }
@@ -588,7 +588,7 @@ namespace Pellarex.Contabilita
             }
 
             // Applied whenever the licence is on, with whatever CodConto holds.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ModuloAnalitica))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 pars.Add(new DataParameter("@codConto", DataType.String, Entity.CodConto));
                 sql.Append("AND PNR.CodConto = @codConto ");

@@ -17,7 +17,7 @@ namespace Pellarex.Contabilita
         private void NuovoModelloDuplica_AnaliticaCDC(ProprietaDocumentoContabile proprietaEDI)
         {
             // Without the CDC license the duplicated entry keeps its analytic data untouched.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnaliticaCDC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 if (proprietaEDI.DuplicaMovimentiAnaliticiCdc)
                 {
@@ -154,7 +154,7 @@ namespace Pellarex.Contabilita
                 }
                 CheckDuplicatiNumerazioni(messageList);
                 CheckPresenzaRighe(messageList);
-                if (LicenseHelper.IsEnabled(ModuliGestionali.AgentiEPlanner))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni))
                 {
                     CreateDataLayer<ScadenzaProvvigioneDataLayer>("ScadenzaProvvigioneDataLayer").CheckUpdate(messageList, Entity.ScadenzaProvvigioniEDI, true);
                 }
@@ -166,7 +166,7 @@ namespace Pellarex.Contabilita
 
                 CheckUpdatePrimaNota_Infragruppo(messageList);
                 CheckUpdatePrimaNota_RateiRisconti(messageList);
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnaliticaCDC))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
                 {
                     VerificaEsistenzaAnalitica(messageList);
                 }
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
 
                 // parametriBDG decides whether a budget overrun blocks the save or is only
                 // reported.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ReportingBudget))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico))
                 {
                     if (Entity.CanCheckBudgetEconomici())
                     {
@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
 
         private void CheckUpdatePrimaNota_Infragruppo(MessageList messageList)
         {
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.BilancioConsolidato))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo))
             {
                 return;
             }

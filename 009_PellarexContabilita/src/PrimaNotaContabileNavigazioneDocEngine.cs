@@ -50,7 +50,7 @@ namespace Pellarex.Contabilita
 
             // The cost-allocation readers see the records collected so far, so their results
             // depend on the steps above.
-            if (this.Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.MovimentazioneAnalitici))
+            if (this.Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 newList.AddRange(this.LeggiMovimentiAnaliticiCommessa(newList));
                 newList.AddRange(this.LeggiMovimentiAnaliticiCdC(newList));

@@ -39,7 +39,7 @@ namespace Pellarex.Contabilita
             // The filter indexes do not follow call order. Filtri[1] (due dates) and Filtri[0]
             // (cost allocation) run last so they see every record added above. Keep this order
             // when adding groups.
-            if (this.Entity.Filtri[2].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoBase))
+            if (this.Entity.Filtri[2].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 documenti.AddRange(this.LeggiMovimentiMagazzino(documenti));
             }
@@ -49,23 +49,23 @@ namespace Pellarex.Contabilita
                 documenti.AddRange(this.LeggiContratti(documenti));
             }
 
-            if (this.Entity.Filtri[4].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.CrmOpportunity))
+            if (this.Entity.Filtri[4].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Opportunita))
             {
                 documenti.AddRange(this.LeggiOpportunita(documenti));
             }
 
-            if (this.Entity.Filtri[5].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniVendita))
+            if (this.Entity.Filtri[5].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente))
             {
                 // Sales orders and sales offers are both gated by the OrdiniVendita module.
                 documenti.AddRange(this.LeggiOrdiniClienteCrossArea(documenti));
             }
 
-            if (this.Entity.Filtri[6].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniVendita))
+            if (this.Entity.Filtri[6].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente))
             {
                 documenti.AddRange(this.LeggiOffertaVenditaCrossArea(documenti));
             }
 
-            if (this.Entity.Filtri[7].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniAcquisto))
+            if (this.Entity.Filtri[7].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 documenti.AddRange(this.LeggiDDTRicevutiClienteCrossArea(documenti));
             }
@@ -75,7 +75,7 @@ namespace Pellarex.Contabilita
                 documenti.AddRange(this.LeggiScadenze(documenti));
             }
 
-            if (this.Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.MovimentazioneAnalitici))
+            if (this.Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // LeggiMovimentiAnaliticiCdC receives the list with the project entries just
                 // added.
@@ -86,7 +86,7 @@ namespace Pellarex.Contabilita
             // This filter is found by its Text, not by position. An entry with Text "Scontrini"
             // must exist, because FirstOrDefault yields null otherwise and reading IsChecked then
             // throws.
-            if(this.Entity.Filtri.Where(a => a.Text == "Scontrini").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.VenditeImmediate))
+            if(this.Entity.Filtri.Where(a => a.Text == "Scontrini").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
             {
                 documenti.AddRange(this.LeggiScontriniDaFattura(documenti));
             }

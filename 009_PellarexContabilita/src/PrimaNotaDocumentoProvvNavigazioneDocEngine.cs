@@ -30,7 +30,7 @@ namespace Pellarex.Contabilita
         {
             List<RecordNavigazioneDocumenti> listaDocCollegati = base.EseguiLettura();
 
-            if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnaliticoLiv3))
+            if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // Each reader receives the growing list, so the CdC reader also sees the commessa
                 // rows just added.
@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
                 listaDocCollegati.AddRange(LeggiMovimentiAnaliticiCdC(listaDocCollegati));
             }
 
-            if (Entity.Filtri[1].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeLiv3))
+            if (Entity.Filtri[1].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
             {
                 listaDocCollegati.AddRange(LeggiScadenze(listaDocCollegati));
             }

@@ -20,7 +20,7 @@ namespace Pellarex.Contabilita
 
             // Nothing is checked without the licence or when the entry generates no cost-centre
             // movement. Timing is still logged.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ContabilitaGenerale) &&
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Contabilita) &&
                 Entity.GeneraMovimentoCentroDiCosto)
             {
                 bool quadraturaCdcBloccante = AlbeTorCommon.GetParametriAziendaAnalitica(this.AlbeTor).QuadraturaCdcBloccante;
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
         {
             // Only definitive entries with accrual or deferral rows are checked, and the three
             // checks always run in this order.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.RateiRiscontiContabili) &&
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti) &&
                 Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva && this.Entity.RigheDefinizioneRateiRisconti != null)
             {
                 this.CheckRigheRateiRisconti(messageList);

@@ -271,7 +271,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected void SetParametriAutorizzazioni()
         {
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Autorizzazioni))
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AutorizzazioneScadenze))
             {
                 // metto a true se ci sono scadenze PREGRESSE non autorizzate
                 Entity.IsScadenzePregresseAutorizzazioni = Entity.ScadenzeApertura != null
@@ -430,7 +430,7 @@ namespace Pellarex.Contabilita
            
             long percipienti = Logger.StartTime("Percipienti", mItemName);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.VenditaServizi))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
             {
                 DatiParcelleDataLayer parcelleDAL = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer");
                 Entity.SetDatiParcelle(parcelleDAL.Read(Entity.TipoDocumento, Entity.IdDocumento, false));

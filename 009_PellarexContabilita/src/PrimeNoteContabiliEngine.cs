@@ -120,7 +120,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
                 // links and reconciliation rows that pointed to this entry.
                 base.Update(db);
                 UpdateEstinzioniCollegate();
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CRUSCOTTO))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
                     this.UpdateScontriniCollegati(db);
                 // Riconciliata comes from the last read, so reconciliation rows are removed only
                 // if they existed then.

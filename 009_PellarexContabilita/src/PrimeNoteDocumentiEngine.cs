@@ -159,7 +159,7 @@ namespace Pellarex.Contabilita
         protected override void UpdateIntrastat(DataDB db)
         {
             base.UpdateIntrastat(db);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat) && Entity.GeneraIntrastat)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat) && Entity.GeneraIntrastat)
             {
                 string numeroDocumento = Entity.NumeroDocumento;
                 DateTime dataDocumento = Entity.DataDocumento;
@@ -353,7 +353,7 @@ namespace Pellarex.Contabilita
 
             // The margin register applies only with its module and without separate activities.
             // The sezionale decides whether the entry is on a global margin register.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNotaAlMargineUsato) && !Entity.GestioneAttivitaSeparate)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !Entity.GestioneAttivitaSeparate)
             {
                 Entity.PrimaNotaAlMargine = sezionaleIva.RegIvaMargineGlobale;
             }
@@ -631,7 +631,7 @@ namespace Pellarex.Contabilita
                     if (Entity.IdFileFattEl != 0)
                     {
                         AggiornaTabelleTelematico(db);
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Dms) && UserContext.Current.DatabaseInfo.DMSType != DMSType.None)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && UserContext.Current.DatabaseInfo.DMSType != DMSType.None)
                         {
                             SalvataggioAllegatoFatturazioneElettronica(db);
                         }
@@ -672,7 +672,7 @@ namespace Pellarex.Contabilita
                     base.Update(db);
                     AggiornaTabelleTelematicoDelete(db);
                     AggiornaRegistrazioniMargineGlobale(db, true);
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziOnline))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
                     {
                         UpdateScontriniCollegati(db);
                     }
@@ -1225,7 +1225,7 @@ namespace Pellarex.Contabilita
 
             SezionaliIVA sezionaleIva = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, this.Entity.TipoRegistroIva, (short)this.Entity.DataRegistrazione.Year, this.Entity.SezionaleIva);
             this.Entity.GestisciSezionaleIva(sezionaleIva);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNotaAlMargineUsato) && !this.Entity.GestioneAttivitaSeparate)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !this.Entity.GestioneAttivitaSeparate)
                 this.Entity.PrimaNotaAlMargine = sezionaleIva.RegIvaMargineGlobale;
             else
                 this.Entity.PrimaNotaAlMargine = false;
@@ -1445,7 +1445,7 @@ namespace Pellarex.Contabilita
         protected override void ModuloIntrastat()
         {
             base.ModuloIntrastat();
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
             {
                 IntrastatDataLayer intrastatDataLayer = this.CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 Entity.SetIntrastat(intrastatDataLayer.Read(Entity.TipoDocumento, Entity.IdDocumento));
@@ -2283,7 +2283,7 @@ namespace Pellarex.Contabilita
                     return;
                 }
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
                 {
                     if (Entity.GeneraIntrastat)
                     {
@@ -2913,7 +2913,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void PrepareUpdatePrimaNota_Intrastat()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat) && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.GeneraIntrastat && !base.LinkedEngine)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat) && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.GeneraIntrastat && !base.LinkedEngine)
             {
                 IntrastatDataLayer intrastatDataLayer = this.CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 Entity.SetIntrastat(intrastatDataLayer.GeneraIntrastat(Entity.GeneraParametriIntrastat()));

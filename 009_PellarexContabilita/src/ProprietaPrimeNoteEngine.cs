@@ -102,7 +102,7 @@ namespace Pellarex.Contabilita
         {
             // Either license enables the cost-analysis defaults. Without one, the fields stay
             // unchanged.
-            bool gestioneAnalitica = (LicenseHelper.IsEnabled(Enum.ModuliGestionali.LicenzaContabilita) || LicenseHelper.IsEnabled(Enum.ModuliGestionali.LicenzaClassico));
+            bool gestioneAnalitica = (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica) || LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica));
             if (gestioneAnalitica)
             {
                 ParametriAziendaAnalitica parametri = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);

@@ -294,7 +294,7 @@ namespace Pellarex.Contabilita
                     case TipoRegistro.Acquisti:
                     case TipoRegistro.Vendite:
                         // Definisco lo stato di stampa per correlazione ai sottoreport delle differite
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.BonariSuiteLight))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                         {
                             parameters.Add(new DataParameter("@StampaDiff", DataType.Boolean, EntityIva.RiepilogoIvaDifferita));
                         }

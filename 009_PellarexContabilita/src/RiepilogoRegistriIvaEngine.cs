@@ -437,7 +437,7 @@ namespace Pellarex.Contabilita
 
             // Provisional entries are excluded only when the module is licensed and the plafond is
             // not computed on provisional entries. Otherwise they are included.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaGeneralePiu) && Entity.PlafondSuProvvisorie == false)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie) && Entity.PlafondSuProvvisorie == false)
             {
                 parRecordSel.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, false));
                 parRecordSelPlafondA.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, false));
@@ -546,7 +546,7 @@ namespace Pellarex.Contabilita
             bool stampaRiepIvaMargineAnalitico = false;
             bool stampaRiepIvaMargineGlobale = false;
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaRegIVAMargine) && Entity.GestioneAttivitaSeparate == false)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && Entity.GestioneAttivitaSeparate == false)
             {
                 ParametriIva parametriIva = AlbeTorCommon.GetParametriIva(AlbeTor, Entity.Anno);
                 // No default branch: unmatched values leave both flags false.

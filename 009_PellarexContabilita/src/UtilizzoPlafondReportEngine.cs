@@ -191,7 +191,7 @@ namespace Pellarex.Contabilita
             Entity.GestioneAttivitaSeparate = parAz.AttivitaSeparate;
 
             // Without the LiquidazioneIVA module, Provvisorie keeps the value it already had.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.LiquidazioneIVA))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
                 Entity.Provvisorie = parAz.PlafondSuPNProvvisorie;
         }
         #endregion

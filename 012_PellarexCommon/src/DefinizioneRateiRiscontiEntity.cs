@@ -96,7 +96,7 @@ namespace Pellarex.Common
 		{
 			base.OnIsValid(messageList);
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNota))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
 			{
 				// These checks run only with the PrimaNota module licensed. A row is invalid with
 				// negative days, or with positive days and a missing start or end date. Zero days

@@ -111,7 +111,7 @@ namespace Pellarex.Common
 			{
 				// The license state is read again on every call, so a change in enabled modules
 				// takes effect on the next evaluation.
-				ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Amministrazione);
+				ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita);
 				ModuloMagazzinoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino);
 				TipoDocumento = paramEntity.TipoDocumento;
 				Accompagnatoria = paramEntity.Accompagnatoria;
@@ -160,7 +160,7 @@ namespace Pellarex.Common
 		{
 			if (paramEntity.TipoDocumento == TipologiaDocumento.Nessuno)
 				return;
-			ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Amministrazione);
+			ModuloAmministrazioneAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita);
 			ModuloMagazzinoAbilitato = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino);
 			TipoDocumento = paramEntity.TipoDocumento;
 			Accompagnatoria = paramEntity.Accompagnatoria;

@@ -27,7 +27,7 @@ namespace Pellarex.Acquisti
 
 			// Filters are found by their Text label, so renaming a label changes which block this
 			// checks.
-			if(Entity.Filtri.Where(a => a.Text == "Ordini Cliente").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.AccettaOrdiniCrossArea))
+			if(Entity.Filtri.Where(a => a.Text == "Ordini Cliente").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente))
 			{
 				result.AddRange(LeggiOrdiniClienteCrossArea(result));
 
@@ -39,19 +39,19 @@ namespace Pellarex.Acquisti
 				}
 			}
 
-			if(Entity.Filtri.Where(a => a.Text == "Offerta Vendita").FirstOrDefault().IsChecked  && LicenseHelper.IsEnabled(ModuliGestionali.AccettaOffertaCrossArea))
+			if(Entity.Filtri.Where(a => a.Text == "Offerta Vendita").FirstOrDefault().IsChecked  && LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
 			{
 				result.AddRange(LeggiOffertaVenditaCrossArea(result));
 			}
 
-			if(Entity.Filtri.Where(a => a.Text == "DDT Eme. Forn. Ciclo Incrociato").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.GestioneCicloIncrocianoEmessiFornitrore))
+			if(Entity.Filtri.Where(a => a.Text == "DDT Eme. Forn. Ciclo Incrociato").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
 			{
 				result.AddRange(LeggiDDTEmeFornitoreCrossArea(result));
 			}
 
             // This block picks the filter by position, not by label: it is the fourth entry of
             // Filtri.
-            if (Entity.Filtri[3].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.GestioneContabilitaAnalitica))
+            if (Entity.Filtri[3].IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 result.AddRange(this.LeggiMovimentiAnaliticiCommessa(result));
                 // Receives a list that already holds the Commessa movements added on the previous

@@ -214,7 +214,7 @@ namespace Pellarex.Acquisti
 			// Cost centres, job and analytic reason are copied from the source header only when
 			// analytic accounting is licensed. Without the licence they stay at the destination
 			// defaults.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.TenutaContabilitaAnalitica))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				entityDestinazione.CentroDiCosto = testaSorgenteEntity.CentroDiCosto;
 				entityDestinazione.SottocentroDiCosto = testaSorgenteEntity.SottocentroDiCosto;
@@ -495,7 +495,7 @@ namespace Pellarex.Acquisti
 				entityDestinazione.CalcolaTotali(false);
 
 				// Row cost centre and subcentre follow the destination header, not the source row.
-				if (LicenseHelper.IsEnabled(ModuliGestionali.TenutaContabilitaAnalitica))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 				{
 					rigaNew.CentroDiCosto = entityDestinazione.CentroDiCosto;
 					rigaNew.Sottocentro = entityDestinazione.SottocentroDiCosto;

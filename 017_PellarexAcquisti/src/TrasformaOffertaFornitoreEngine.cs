@@ -163,7 +163,7 @@ namespace Pellarex.Acquisti
                 }
 
                 //Gestione CDC --> Se attivo, prendo i dati dall'Offerta
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàGestionale))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                 {
                     // -- Gestione Centro Di Costo Commessa --
                     mEntityDestinazione.CentroDiCosto = mOffertaEntity.CentroDiCosto;
@@ -219,7 +219,7 @@ namespace Pellarex.Acquisti
                 EntityMapper.Copy(mOffertaEntity.CodaDocumento, mEntityDestinazione.CodaDocumento, CampiEsclusiCoda());
 
                 // Transport services are copied only when this module is licensed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ModuliPerLancio))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                 {
                     //Compila servizi di trasporto
                     CompilaRigheServiziTrasporto();
@@ -355,7 +355,7 @@ namespace Pellarex.Acquisti
                 // Header values are used only where the row field is blank, and only for
                 // non-descriptive rows with the module licensed. The row's Sottocentro takes the
                 // header's SottocentroDiCosto.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàGestionale) && rigaDA.TipoRiga != TipoRigaDocumento.Nota)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && rigaDA.TipoRiga != TipoRigaDocumento.Nota)
                 {
                     // -- Gestione Centro Di Costo Commessa --
                     if(string.IsNullOrWhiteSpace(rigaDA.Commessa))

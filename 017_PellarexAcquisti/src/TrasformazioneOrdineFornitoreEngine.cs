@@ -81,7 +81,7 @@ namespace Pellarex.Acquisti
         {
             R rigaDestinazione = base.CreaRigaDocumento<R>(rigaSorgente);
             RigaDocumentoAcquisto rigaDocumento = rigaDestinazione as RigaDocumentoAcquisto;
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.QualitaAvanzata)) {
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Qualita)) {
                 //Il tipo di Magazzino non viene calcolato
             } else if (rigaDocumento.IdClasseCollaudo == 0) {
                 //Il tipo di Magazzino non viene calcolato

@@ -503,7 +503,7 @@ namespace Pellarex.Acquisti
             #region Esegui su PASDocRighe assegnazione Azienda,Commessa e Sottocommessa
             // Cost centre, job and business unit are copied from the header only when the CoGe
             // module is licensed, and never onto Testo lines.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CoGe) && riga.TipoRiga != TipoRigaDocumento.Nota) // verifica abilitazione COGE              
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) && riga.TipoRiga != TipoRigaDocumento.Nota) // verifica abilitazione COGE              
             {
                 righeBase.CentroDiCosto = entityDestinazione.CentroDiCosto;
                 righeBase.Sottocentro = entityDestinazione.SottocentroDiCosto;

@@ -926,7 +926,7 @@ namespace Pellarex.Common
 			// the option is locked and its value cleared.
 			if (Entity.CriteriTrasformazioneEDI != null
 				&& Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa
-				&& !LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaClienti))
+				&& !LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 			{
 				RegistraDocumento.IsReadOnly = true;
 				Entity.RegistraDocumento = false;

@@ -53,7 +53,7 @@ namespace Pellarex.Common
             InvioRitardato.IsReadOnly = false;
             // Archive attachments are editable only when the electronic document archiving module
             // is licensed.
-            AllegatiDMS.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Archiviazione_Documenti_Elettronici);
+            AllegatiDMS.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale);
         }
         protected override void OnDataLoaded()
         {
@@ -213,7 +213,7 @@ namespace Pellarex.Common
                 // duplicate them.
                 if (!simulazione.Modificato)
                 {
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Archiviazione_Documenti_Elettronici) && !string.IsNullOrWhiteSpace(descrDataSet))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && !string.IsNullOrWhiteSpace(descrDataSet))
                     {
                         Allegati = AlbeTorCommon.GetAllegatiDocumento(mServerCommand.AlbeTor, simulazione.IdDocumento.ToString(), descrDataSet);
                     }

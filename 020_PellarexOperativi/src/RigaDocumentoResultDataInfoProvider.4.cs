@@ -466,7 +466,7 @@ namespace Pellarex.Operativi
                             {
                                 ParametriAziendaTerzisti edizParTerzisti = AlbeTorCommon.GetParametriAziendaTerzisti(AlbeTor);
                                 ClasseCollaudi classeCollaudo = null;
-                                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
+                                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                                 {
                                     classeCollaudo = AlbeTorGestioneQualita.GetClasseCollaudo(AlbeTor, ((ProdottiArticoli)mProdottiOperativi).IdClasseCollaudo);
                                     if (classeCollaudo.IsValid)
@@ -668,7 +668,7 @@ namespace Pellarex.Operativi
                                 // store when any cycle row of the item's inspection class has an
                                 // incoming check.
                                 if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
-                                    LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
+                                    LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                                 {
                                     if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo &&
                                         !mEntityInstance.Causale1_IgnoraQualita &&
@@ -784,7 +784,7 @@ namespace Pellarex.Operativi
                                 Deposito edizDeposito = AlbeTorCommon.GetDeposito(AlbeTor, mRigaDocumentoOperativoParamEntity.Deposito2);
                                 Logger.StopTime(startDepositi);
 
-                                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
+                                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                                 {
                                     // Se è un movimento che carica in qualità e il deposito di prelievo è normale se un qualsiasi
                                     // deposito impostato, se il deposito di prelievo non è normale solo deposito di qualità

@@ -47,7 +47,7 @@ namespace Pellarex.Magazzino
 			this.Magazzino.ViewName = "Magazzini";
             // Conservation is editable only with the RegistriBollatiRT licence.
             // DecidiAbilitazioneStampaDefinitiva applies the same rule again on every decision.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.RegistriBollatiRT);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
         }
 
 		protected override void OnDataLoaded()
@@ -206,7 +206,7 @@ namespace Pellarex.Magazzino
 
             // The licence rule is set again before the period check, so a definitive period gets
             // back the editability a non-definitive one removed.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.RegistriBollatiRT);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
             if (!periodoDefinitivo)
             {
                 // A period without final printing forces Prova, locks option 1 and switches

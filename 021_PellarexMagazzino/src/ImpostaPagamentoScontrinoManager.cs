@@ -51,7 +51,7 @@ namespace Pellarex.Magazzino
             }
             // SegueFattura is editable only for PaypalPrepaid payments, with the licensed module
             // enabled and a nonzero IdAnagrafica.
-            SegueFattura.IsReadOnly = (Entity.TipologiaPagamento != TipoPagamento.PaypalPrepaid) || !LicenseHelper.IsEnabled(ModuliGestionali.FormatoProFesionalVenditeStudio) || Entity.IdAnagrafica==0;
+            SegueFattura.IsReadOnly = (Entity.TipologiaPagamento != TipoPagamento.PaypalPrepaid) || !LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale) || Entity.IdAnagrafica==0;
 		}
 
 		protected override void OnAction(string action)

@@ -983,7 +983,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual void RigheDocumento_Deposito1_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoGestioniAvanzate))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 RigaDocumentoBase rigaDocumentoBase = RigheDocumento.CurrentItem as RigaDocumentoBase;
 
@@ -1037,7 +1037,7 @@ namespace Pellarex.Magazzino
         protected virtual void RigheDocumento_Deposito2_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
         {
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoGestioniAvanzate))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 RigaDocumentoBase rigaDocumentoBase = RigheDocumento.CurrentItem as RigaDocumentoBase;
 
@@ -1612,7 +1612,7 @@ namespace Pellarex.Magazzino
             if (riga != null)
             {
                 List<RigaDocumento> listRigheCollegate = Entity.GetRigheDocumento<RigaDocumento>().Where(a => a.RigaCollegata == riga.IdRiga).ToList<RigaDocumento>();
-                return LicenseHelper.IsEnabled(ModuliGestionali.DistinteBase) &&
+                return LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase) &&
                     (!string.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase &&
                     ((riga.TipoDistinta == TipoDistintaBase.DistintaBase || riga.TipoDistinta == TipoDistintaBase.DistintaBaseNeutra) && listRigheCollegate.Count == 0)
                     || string.IsNullOrWhiteSpace(riga.Articolo));

@@ -27,13 +27,13 @@ namespace Pellarex.Magazzino
 
             // All filters start unchecked. Each is enabled by its licence module, and the first
             // needs either Fatture or Scritture.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Fatture e Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Fatture) || LicenseHelper.IsEnabled(ModuliGestionali.Scritture) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.MovimentazioneAnalitica) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniRighe) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Fatture e Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite) || LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Analitica) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente) });
 
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerta Vendita Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniVenditaRighe) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Lavor. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniLavorazioneRighe) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Rapporti di Collaudo", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.RapportiCollaudo) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerta Vendita Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Lavor. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Rapporti di Collaudo", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo) });
 
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Packing List", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.PackingList) });
 

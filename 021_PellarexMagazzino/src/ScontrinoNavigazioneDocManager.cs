@@ -26,10 +26,10 @@ namespace Pellarex.Magazzino
             // Each filter is enabled only when its licence module is. Only warehouse movements
             // start checked. DDT uses the Fatture licence, and the last filter needs either
             // Fatture or Scritture.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimenti Magazzino", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoAdministration) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerte e Ordini Cliente", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniRighe) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Emessi", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Fatture) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Fatture e Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Fatture) || LicenseHelper.IsEnabled(ModuliGestionali.Scritture) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimenti Magazzino", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerte e Ordini Cliente", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Emessi", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Fatture e Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite) || LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)

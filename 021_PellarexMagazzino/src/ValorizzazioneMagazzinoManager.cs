@@ -59,7 +59,7 @@ namespace Pellarex.Magazzino
 
             // ConservazioneSostitutiva is editable only when the
             // BackupConSostituzioneConservazione module is licensed.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.BackupConSostituzioneConservazione);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
         }
 
         protected override void OnDataLoaded()

@@ -737,7 +737,7 @@ namespace Pellarex.Magazzino
                 // With the acceptance module, a loading causale on an article whose test class has
                 // an incoming check sends the goods to the acceptance depot, unless the causale
                 // ignores quality. The depot it replaces is kept in DepositoDefault.
-                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAccettazionePezzi)) //ControlloLicenze
+                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.RapportoDiCollaudo)) //ControlloLicenze
                 {
                     Qualita.ClasseCollaudi classeCollaudo = Qualita.AlbeTorGestioneQualita.GetClasseCollaudo(AlbeTor, mProdottoArticolo.IdClasseCollaudo);
                     if (classeCollaudo.IsValid)
@@ -773,7 +773,7 @@ namespace Pellarex.Magazzino
                 {
                     Deposito deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, mParametriRigaMovimento.Deposito2);
 
-                    if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAccettazionePezzi)) // ControlloLicenze
+                    if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.RapportoDiCollaudo)) // ControlloLicenze
                     {
                         // For a loading Causale2: if the first depot is a quality depot, the
                         // second is accepted only when it is a quality depot too; otherwise it is
@@ -922,7 +922,7 @@ namespace Pellarex.Magazzino
 
                 // Job-cost fields are copied only with the job-cost module. Without it they stay
                 // unset even when the file supplies them.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCommesse))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
                 {
                     mEntityInstance.Commessa = mParametriRigaMovimento.Commessa;
                     mEntityInstance.SottoCommessa = mParametriRigaMovimento.Sottocommessa;

@@ -198,7 +198,7 @@ namespace Pellarex.Magazzino
 
 				// A purchase value is set only when the DMSI_CSB module is licensed; otherwise
 				// ValoreAcquisto is not touched here.
-				if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.DMSI_CSB)) 
+				if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale)) 
 				{
 					this.ImpostaValoreAcquisto(riga, this.mProdottoArticolo); 
 				}
@@ -298,7 +298,7 @@ namespace Pellarex.Magazzino
                 {
                     ImpostaPrezzi();
 
-					if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.DMSI_CSB))
+					if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
 					{
 						this.ImpostaValoreAcquisto(riga, serviziProdotto);
 					}

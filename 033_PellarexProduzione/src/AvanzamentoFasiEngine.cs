@@ -222,7 +222,7 @@ namespace Pellarex.Produzione
             // Whether a quality report is due is worked out only with the quality module and when
             // warnings are not turned off. A rework causale looks up the rework phase instead of
             // the linked phase row.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaTotale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 if (!Entity.WarningOff)
                 {
@@ -263,7 +263,7 @@ namespace Pellarex.Produzione
                 messageList.Add(new MessageItem("Attenzione, non è possibile sovra lavorare la fase, la quantità lavorata è superiore alla quantità da lavorare.\nSi consiglia di inserire il flag Consenti Sovra Lavorazione sui Parametri Produzione se si vuole sovra lavorare le quantità.", MessageTarget.Generic, MessageType.Error));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaTotale) && !Entity.WarningOff)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && !Entity.WarningOff)
             {
                 // These warnings only say the report will not be generated. They do not stop the
                 // save.
@@ -321,7 +321,7 @@ namespace Pellarex.Produzione
             {
                 CalcolaConsuntivoAvanzamento();
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
                 {
                     // The ids of the movements created in GenerateLinkedEntity are copied back. On
                     // the next save GetAnaEngine can then reread and update those movements
@@ -334,7 +334,7 @@ namespace Pellarex.Produzione
                         Entity.IdMovCdcLavEsterna = mMovimentoCentriDiCostoLavEsterna.IdDocumento;
                 }
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
                 {
                     if (mMovimentoCommessaManodopera != null)
                         Entity.IdMovComManodopera = mMovimentoCommessaManodopera.IdDocumento;
@@ -803,7 +803,7 @@ namespace Pellarex.Produzione
             // this record. This avoids a duplicate report.
             if (Entity.EntityState == CardEntityState.Added || (Entity.EntityState == CardEntityState.Modified && !IsRapportoCollaudoPresente()))
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaTotale))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                 {
                     if (Entity.RapportoCollaudoDaGenerare && Entity.RapportoCollaudoDaGenerare)
                     {
@@ -987,7 +987,7 @@ namespace Pellarex.Produzione
 
         private void GenerateLinkedEntity_CentriDiCosto(List<CardEngineBase> list, RigaFaseOrdineProduzione rigaFase)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 string itemName = "MovCdc";
                 string linkedEngineName = "Centri di Costo";
@@ -1083,7 +1083,7 @@ namespace Pellarex.Produzione
 
         protected virtual void GenerateLinkedEntity_Commesse(List<CardEngineBase> list, RigaFaseOrdineProduzione rigaFase)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 string itemName = "MovCommesse";
                 string linkedEngineName = "Commesse";
@@ -1427,7 +1427,7 @@ namespace Pellarex.Produzione
 
         private void DeletePreviousData_CentriDiCosto(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 if (Entity.EntityState == CardEntityState.Deleted)
                 {
@@ -1439,7 +1439,7 @@ namespace Pellarex.Produzione
 
         private void DeletePreviousData_Commesse(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 if (Entity.EntityState == CardEntityState.Deleted)
                 {
@@ -1451,7 +1451,7 @@ namespace Pellarex.Produzione
 
         private void DeletePreviousData_RapportoCollaudo(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaTotale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 string sqlDeleteRapportoCollaudoLegato = string.Format(@"DELETE QLTRapportoCollaudoTesta
                                 WHERE TipoDocumentoLink = {0} AND IdDocLink = {1} AND IdRigaLink = 1 ", (int)TipologiaDocumento.AvanzamentoFasi, Entity.IdFeedback);

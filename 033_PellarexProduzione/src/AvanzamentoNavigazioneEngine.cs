@@ -98,7 +98,7 @@ namespace Pellarex.Produzione
             // Needs both the filter and the QualitaBase license; && skips the license check when
             // the filter is off.
             if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked && 
-                LicenseHelper.IsEnabled(ModuliGestionali.QualitaBase))
+                LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 // Rows from LeggiDocumentiPrecedenti are at -1. The first level 0 row is therefore
                 // the current record's whenever AggiungiDocumentoCorrente returned one, and its

@@ -22,8 +22,8 @@ namespace Pellarex.Analitica
             // The base runs first, so these entries follow the warehouse and due-date filters.
             base.OnDataLoaded();
 
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Preventivi per Commessa", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.PreventiviCLRenderizzati) });    
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Avanzamento Fasi/Ord. Prod.", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ProduzioneAvanzata) });      
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Preventivi per Commessa", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali) });    
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Avanzamento Fasi/Ord. Prod.", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Produzione) });      
         }
 
         #endregion

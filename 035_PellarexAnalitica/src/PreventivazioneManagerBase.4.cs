@@ -19,7 +19,7 @@ namespace Pellarex.Analitica
             // these columns hidden when the management reporting module is not licensed, and the
             // license is checked only when GeneraAnalitica is true. Each branch only edits the
             // HiddenColumns lists of the grids.
-            if (Entity.GeneraAnalitica && LicenseHelper.IsEnabled(ModuliGestionali.ReportisticaManageriale))
+            if (Entity.GeneraAnalitica && LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 #region Costi
                 // The generic, labour and external labour grids, cost and revenue alike, share

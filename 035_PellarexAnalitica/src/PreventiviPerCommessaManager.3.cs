@@ -45,7 +45,7 @@ namespace Pellarex.Analitica
             // This only runs when the SviluppoCommesse module is licensed and the estimate
             // generates revenue lines from labour. The automatic revenue line linked to this
             // labour line then follows it to the same stage, including a reverted one.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.SviluppoCommesse) && Entity.GeneraRigaRicavoAutoDaManodopera)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse) && Entity.GeneraRigaRicavoAutoDaManodopera)
             {
                 if (rigaManodopera != null)
                 {

@@ -430,7 +430,7 @@ namespace Pellarex.Analitica
             base.AbilitazioneCampiColonneGeneraAnalitica();
             // The sub-job-order column is shown only when the quote generates analytics and the
             // sub-job-order module is licensed.
-            if (Entity.GeneraAnalitica && LicenseHelper.IsEnabled(ModuliGestionali.GestioneSottocommessa))
+            if (Entity.GeneraAnalitica && LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 RigheSAL.HiddenColumns.Remove("CodSottocommessa");
             }
@@ -453,7 +453,7 @@ namespace Pellarex.Analitica
             CodCausaleRicavo.IsReadOnly = consuntivatoDefinitivo || !Entity.GeneraAnalitica;
             // The job order locks only in Definitivo, so it can still be set in Confermato. It
             // also needs analytics and the sub-job-order license.
-            CodCommessa.IsReadOnly = (Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Definitivo) || !Entity.GeneraAnalitica || !LicenseHelper.IsEnabled(ModuliGestionali.GestioneSottocommessa);
+            CodCommessa.IsReadOnly = (Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Definitivo) || !Entity.GeneraAnalitica || !LicenseHelper.IsEnabled(ModuliGestionali.Commesse);
             CodPagamento.IsReadOnly = consuntivatoDefinitivo;
             CodClasse.IsReadOnly = consuntivatoDefinitivo;
             DatePreventivo.IsReadOnly = consuntivatoDefinitivo;

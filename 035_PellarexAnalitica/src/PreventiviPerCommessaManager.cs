@@ -227,7 +227,7 @@ namespace Pellarex.Analitica
             AbilitazioneCampiColonneGeneraAnalitica();
             // Analytic generation stays locked on a closed estimate and also whenever the
             // PianiPerSAL licence module is not enabled, whatever the status.
-            GeneraAnalitica.IsReadOnly = Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso || !LicenseHelper.IsEnabled(ModuliGestionali.PianiPerSAL);
+            GeneraAnalitica.IsReadOnly = Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso || !LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali);
         }
 
         protected override bool OnAllowAction(string action)

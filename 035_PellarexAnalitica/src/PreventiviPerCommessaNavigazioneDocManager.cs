@@ -21,8 +21,8 @@ namespace Pellarex.Analitica
 
             // Both analytic movement options depend on the operational analytics licence. The
             // filters appear in the order they are added, and each starts unchecked.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica Extr", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaOperativa) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaOperativa) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica Extr", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Analitica) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Analitica) });
             // Journal entries and due dates are enabled only with the accounting module licensed.
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scadenze", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });

@@ -66,7 +66,7 @@ namespace Pellarex.Analitica
 
             // Without the RicavoPreventivo module, GeneraAnalitica stays read-only whatever the
             // record state.
-            this.GeneraAnalitica.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.RicavoPreventivo);
+            this.GeneraAnalitica.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali);
 
         }
 

@@ -215,7 +215,7 @@ namespace Pellarex.Agenti
                     }
 
                     // Ordering by account is set only when the accounting module is licensed.
-                    if (EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Contabilita_Gestionale))
+                    if (EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                         scEntity.OrdinaContoAnagrafico = true;
 
                     ClientCommand.ShowReport("RptSituazioneClienti", scEntity);

@@ -30,19 +30,19 @@ namespace Pellarex.CRM
         /// </summary>
         protected override ResultEntity LeggiDocumenti()
         {
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.VenditaDocumenti))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Vendite))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOfferteVendita"));
                 mResult.Data.Add(new LazyPagedData("DettaglioOfferteVenditaRighe"));
             }
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.VenditaOrdini))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.OrdiniCliente))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniCliente"));
                 mResult.Data.Add(new LazyPagedData("DettaglioOrdiniClienteRighe"));
             }
             // Item prices are registered under the active invoicing licence, so they appear only
             // with that module.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.FatturazioneAttiva))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Vendite))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTEmessi"));
                 mResult.Data.Add(new LazyPagedData("DettaglioDDTEmessiRighe"));
@@ -54,16 +54,16 @@ namespace Pellarex.CRM
                 mResult.Data.Add(new LazyPagedData("DettaglioRicevuteFiscaliRighe"));
                 mResult.Data.Add(new LazyPagedData("DettaglioPrezziArticoli"));
             }
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AcquistoDDT))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Acquisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTRicevutiCliente"));
                 mResult.Data.Add(new LazyPagedData("DettaglioDDTRicevutiClienteRighe"));
             }
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.TesoreriaClienti))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Effetti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioEffettiInsoluti"));
             }
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Cessionario))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Scadenze))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioSolleciti"));
             }

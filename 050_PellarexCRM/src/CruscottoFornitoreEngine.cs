@@ -33,19 +33,19 @@ namespace Pellarex.CRM
         /// </summary>
         protected override ResultEntity LeggiDocumenti()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_RichiestaOfferta))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioRichiesteOffertaFornitore"));
                 mResult.Data.Add(new LazyPagedData("DettaglioRichiesteOffertaFornitoreRighe"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_OrdineFornitore))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniFornitore"));
                 mResult.Data.Add(new LazyPagedData("DettaglioOrdiniFornitoreRighe"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_CarichiProduzioneEsterna))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniLavorazione"));
                 mResult.Data.Add(new LazyPagedData("DettaglioOrdiniLavorazioneRighe"));
@@ -53,7 +53,7 @@ namespace Pellarex.CRM
 
             // The received-DDT module also gates received invoices, credit notes and item prices,
             // so none of them appear without it.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_DDTFornitore))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTRicevuti"));
                 mResult.Data.Add(new LazyPagedData("DettaglioDDTRicevutiRighe"));
@@ -66,7 +66,7 @@ namespace Pellarex.CRM
                 mResult.Data.Add(new LazyPagedData("DettaglioPrezziArticoli"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Mdodulo_DDTEmessiAFornitori))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTEmessiFornitore"));
                 mResult.Data.Add(new LazyPagedData("DettaglioDDTEmessiFornitoreRighe"));
@@ -74,7 +74,7 @@ namespace Pellarex.CRM
 
             // Only a 1N entry here. Its rows are loaded inside the same 1N through IdDistinta, so
             // no separate rows list is registered.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_PagamentiInCorso))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Tesoreria))
                 mResult.Data.Add(new LazyPagedData1N("DettaglioPagamentiInCorso"));
 
             base.LeggiDocumenti();

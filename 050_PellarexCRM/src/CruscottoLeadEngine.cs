@@ -27,7 +27,7 @@ namespace Pellarex.CRM
         /// </summary>
         protected override ResultEntity LeggiDocumenti()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_OffertaCliente))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOfferteVendita"));
                 mResult.Data.Add(new LazyPagedData("DettaglioOfferteVenditaRighe"));

@@ -169,7 +169,7 @@ namespace Pellarex.DistintaBase
 
                 // With the Collaudo module enabled, the article's test class is copied. Otherwise,
                 // its origin deposit is copied.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Collaudo))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo))
                 {
                     iDistintaBaseInfo.IdClasseCollaudo = iProdottiArticoli.IdClasseCollaudo;
                 }

@@ -171,7 +171,7 @@ namespace Pellarex.Vendite
             PromozioniScontoMerce = aziendaVendite.PromozioniScontoMerce;
 
             // Read from the licence each time this runs, not from aziendaVendite.
-            AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.GestoreDestinatari);
+            AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini);
 
             NuovaRigaQtaZero = aziendaVendite.NuovaRigaQtaZeroVendite;
         }

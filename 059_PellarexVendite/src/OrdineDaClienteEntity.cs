@@ -74,9 +74,9 @@ namespace Pellarex.Vendite
         /// Both flags require advance payment and the EstroAzienda licence. Without either one, no
         /// due dates and no prima nota are generated.
         /// </summary>
-        public override bool GeneraScadenze => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato && LicenseHelper.IsEnabled(ModuliGestionali.EstroAzienda);
+        public override bool GeneraScadenze => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente);
 
-        public override bool GeneraPrimaNota => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato && LicenseHelper.IsEnabled(ModuliGestionali.EstroAzienda);
+        public override bool GeneraPrimaNota => this.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente);
 
         [System.Runtime.Serialization.DataMemberAttribute]
         public bool FromGenerazioneOrdiniFatturazione { get; set; }

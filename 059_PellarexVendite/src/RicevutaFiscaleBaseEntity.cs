@@ -65,7 +65,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public override bool GeneraPrimaNota
         {
-            get { return OpzioniDocumento.RegistraDocumento && LicenseHelper.IsEnabled(ModuliGestionali.PrimaNota); }
+            get { return OpzioniDocumento.RegistraDocumento && LicenseHelper.IsEnabled(ModuliGestionali.Contabilita); }
         }
 
         /// <summary>

@@ -191,7 +191,7 @@ namespace Pellarex.Distinte {
             // With the P02UNDB module enabled and an EstinzioneEffetti slip, only instalments
             // whose authorisation state matches the slip row and whose document type is
             // SpecialeRischioBancario are taken.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.P02UNDB) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
             {
                 builder.Append("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
                 builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipoDocContabiliScadenze.SpecialeRischioBancario);
@@ -240,7 +240,7 @@ namespace Pellarex.Distinte {
             // Effetto NULL.
             builder.Append("LEFT JOIN STDTipologiePagamento ON S.IdTipologiaPagamento = STDTipologiePagamento.IdTipologiaPagamento ");
             builder.Append("WHERE s.IdDistinta = @idDistinta AND SL.ISSelected <> @UnSelected  AND R.CodConto = SL.CodConto AND SL.CodDivisa = s.CodDivisa ");
-            if (LicenseHelper.IsEnabled(ModuliGestionali.P02UNDB) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
             {
                 builder.Append("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
                 builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipoDocContabiliScadenze.SpecialeRischioBancario);
@@ -295,7 +295,7 @@ namespace Pellarex.Distinte {
             builder.Append("inner join COGCausaliContabili cc on T.CodCausale = cc.CodCausale ");
             builder.AppendFormat("LEFT JOIN {0} SL ON s.iddistinta = SL.IdDistinta AND s.idanagrafica = SL.IdAnagrafica AND s.TipoDocumento = SL.TipoScadenzaContabilizzata ", Entity.DistinteDaContabilizzare.Slave.TableName);
             builder.Append("WHERE s.IdDistinta = @idDistinta AND SL.ISSelected <> @UnSelected  AND R.CodConto = SL.CodConto AND SL.CodDivisa = s.CodDivisa ");
-            if (LicenseHelper.IsEnabled(ModuliGestionali.P02UNDB) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
             {
                 builder.Append("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
                 builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipoDocContabiliScadenze.SpecialeRischioBancario);
@@ -340,7 +340,7 @@ namespace Pellarex.Distinte {
                     builder.Append("WHERE s.IdDistinta = @idDistinta AND SL.ISSelected <> @UnSelected ");
                     // Here the authorisation-state match is added whenever the P02UNDB module is
                     // enabled, whatever the slip type.
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.P02UNDB))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
                         builder.AppendFormat("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
                     // LinkApertura is grouped, so one customer yields a row for each opened item
                     // it closes rather than a single row.
@@ -356,7 +356,7 @@ namespace Pellarex.Distinte {
                     builder.Append("FROM CogScadenze s INNER JOIN COGPRIMENOTERCONT R ON s.TipoDocumento IN (24) AND s.linkApertura = r.IdScadenza  ");
                     builder.AppendFormat("LEFT JOIN {0} SL ON s.iddistinta = SL.IdDistinta AND s.idanagrafica = SL.IdAnagrafica ", Entity.DistinteDaContabilizzare.Slave.TableName);
                     builder.Append("WHERE s.IdDistinta = @idDistinta AND SL.ISSelected <> @UnSelected ");
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.P02UNDB))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
                         builder.AppendFormat("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
                     builder.Append("ORDER BY s.IdAnagrafica, R.CodDivisa");
                     break;
@@ -372,7 +372,7 @@ namespace Pellarex.Distinte {
                     builder.Append("FROM COGScadenze s INNER JOIN COGPRIMENOTERCONT R ON s.TipoDocumento IN (24) AND s.linkApertura = r.IdScadenza  ");
                     builder.AppendFormat("LEFT JOIN {0} SL ON s.iddistinta = SL.IdDistinta AND s.idanagrafica = SL.IdAnagrafica ", Entity.DistinteDaContabilizzare.Slave.TableName);
                     builder.Append("WHERE s.IdDistinta = @idDistinta AND SL.ISSelected <> @UnSelected ");
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.P02UNDB))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
                         builder.AppendFormat("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
                     builder.Append("GROUP BY s.NumeroDocumento, s.DataDoc, s.TipoAnagrafica, s.IdAnagrafica, s.Partita, s.LinkApertura, R.codconto, R.CodDivisa ORDER BY s.IdAnagrafica ");
                     break;

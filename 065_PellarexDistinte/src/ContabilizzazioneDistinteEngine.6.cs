@@ -136,7 +136,7 @@ namespace Pellarex.Distinte
 				};
 				CreaScadenzaUnaRigaPerRata(rigaScadenza, primaNota, cambio, row, primaNotaRigaContabile, tipologiaDocumento);
 				AggiornaImpostaSplitPayment(rigaScadenza, primaNota, row, ref totaleImpostaSP, ref totaleImpostaSPVB);
-				if (LicenseHelper.IsEnabled(ModuliGestionali.Analisi))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 				{
 					// Row amounts are in document currency and are converted to base currency
 					// here. The AddScadenza path passes amounts that are already in base currency.
@@ -173,7 +173,7 @@ namespace Pellarex.Distinte
 			rigaScadenza.TipoDocumento = tipoDocumento;
 			CreaScadenzaUnaRigaPerClienteOPartita(rigaScadenza, primaNota, cambio, rigaContabile, tipo);
 			AggiornaImpostaSplitPayment(rigaScadenza, primaNota, row, ref totaleImpostaSP, ref totaleImpostaSPVB);
-			if (LicenseHelper.IsEnabled(ModuliGestionali.Analisi))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				GeneraAnaliticaChiusuraCliFor(primaNota, rigaContabile, rigaScadenza, cliFor: true);
 			}
@@ -252,7 +252,7 @@ namespace Pellarex.Distinte
 
 		private List<RigaScadenza> GetScadenzeFiltrate(string codDivisa, Scadenze scadenzeDistinta)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeInValutaBase) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
 			{
 				return (from a in scadenzeDistinta.Chiusure
 				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Autorizzata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Nessuno)

@@ -219,7 +219,7 @@ namespace Pellarex.Distinte
 			{
 				if (Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.LiquidazioneEffetto)
 				{
-					if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaBa))
+					if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 					{
 						GeneraAnaliticaChiusuraCliFor(primaNota, rigaPrimaNotaCassaBanca, rigaPrimaNotaCassaBanca.ImportoDareVB, rigaPrimaNotaCassaBanca.ImportoAvereVB, linkApertura, rataApertura, false);
 					}
@@ -233,7 +233,7 @@ namespace Pellarex.Distinte
 						// cash line, and the other side is zero.
 						decimal importoDare = rigaPrimaNotaCassaBanca.ImportoDareVB > decimal.Zero ? scad.ImportoDareVB + scad.ImportoAvereVB : decimal.Zero;
 						decimal importoAvere = rigaPrimaNotaCassaBanca.ImportoAvereVB > decimal.Zero ? scad.ImportoDareVB + scad.ImportoAvereVB : decimal.Zero;
-						if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaBa))
+						if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 						{
 							GeneraAnaliticaChiusuraCliFor(primaNota, rigaPrimaNotaCassaBanca, importoDare, importoAvere, scad.LinkApertura, scad.RataApertura, false);
 						} 
@@ -287,7 +287,7 @@ namespace Pellarex.Distinte
 			primaNota.SetProprieta(proprieta, false);
 
 			//gestione analitiche
-			if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaBa))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				primaNota.CodCausaleCommessa = primaNota.Impostazioni.CodCausaleCommessa;
 				primaNota.SetDatiDefaultAnalitica();

@@ -122,7 +122,7 @@ namespace Pellarex.Distinte
 			parameters.Add(new DataParameter("@AlNumeroDistinta", DataType.String, numero[1]));
 			parameters.Add(new DataParameter("@Divisa", DataType.String, Entity.Divisa));
 			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
 			{
 				parameters.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, true));
 
@@ -270,7 +270,7 @@ namespace Pellarex.Distinte
 			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
 			{
 				query.Append("AND TipoDocumento = 24 ");
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
 				{
 					query.Append("AND R.StatoAutorizzScad = S.StatoAutorizzScad ");
 				}
@@ -279,7 +279,7 @@ namespace Pellarex.Distinte
 			{
 				query.Append("AND TipoDocumento = 23 ");
 			}
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa) && (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti))
 			{
 				query.Append("AND R.StatoAutorizzScad = S.StatoAutorizzScad ");
 				query.Append("AND TipoDocumento = 24 ");

@@ -308,7 +308,7 @@ namespace Pellarex.Distinte
             parameters.Add(new DataParameter("@UnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             var deleteSb = new StringBuilder();
-            if (LicenseHelper.IsEnabled(ModuliGestionali.COG))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
                 deleteSb.Append("DELETE COGScadenze FROM COGScadenze ");
                 deleteSb.Append("Inner Join COGScadenze APE ON COGScadenze.LinkApertura = APE.IdScadenza AND COGScadenze.RataApertura = Ape.NrRata ");
@@ -317,7 +317,7 @@ namespace Pellarex.Distinte
                 deleteSb.Append("WHERE COGScadenze.IdDoc = @idDoc AND COGScadenze.TipoDocumento = @tipoDocumento AND IsSelected <> @UnSelected ");
                 // With payment blocking, only due items whose authorization state equals the
                 // selected one are removed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.BLOCCOPAGAMENTI))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
                 {
                     deleteSb.AppendFormat("AND SL.StatoAutorizzScad = COGScadenze.StatoAutorizzScad ");
                 }
@@ -333,7 +333,7 @@ namespace Pellarex.Distinte
             {
                 deleteSb.Append("DELETE FROM COGScadenze WHERE IdDoc = @idDoc AND TipoDocumento = @tipoDocumento AND IdAnagrafica IN (");
                 deleteSb.AppendFormat("SELECT IdAnagrafica FROM {0} SL WHERE IdDistinta = @idDoc AND IsSelected <> @UnSelected ", Entity.DistinteDaContabilizzare.Slave.TableName);
-                if (LicenseHelper.IsEnabled(ModuliGestionali.BLOCCOPAGAMENTI))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
                 {
                     deleteSb.AppendFormat("AND SL.StatoAutorizzScad = COGScadenze.StatoAutorizzScad ");
                 }

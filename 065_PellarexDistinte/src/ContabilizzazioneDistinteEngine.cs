@@ -110,7 +110,7 @@ namespace Pellarex.Distinte
 
             // Without the percipient module the lists stay empty and are passed empty to
             // CreaRigheContributi.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AgentiPercipienti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Percipienti))
             {
                 this.AddFeedback("Calcolo totali Percipienti");
                 this.CalcolaTotaliPercipienti(totaleNetto 

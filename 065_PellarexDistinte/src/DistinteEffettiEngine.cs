@@ -92,7 +92,7 @@ namespace Pellarex.Distinte
 
             // Mixing is checked only with the module licensed, the company setting on and at least
             // one grouped row.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaImportazioneAutomatica) && Entity.Impostazioni.GestisciPrimeNoteInfragruppo && !Entity.RigheScadenzeMS.Master.IsEmpty)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && Entity.Impostazioni.GestisciPrimeNoteInfragruppo && !Entity.RigheScadenzeMS.Master.IsEmpty)
             {
                 int nrInfragruppo = GetNrRigheInfragruppo(true);
                 int noInfragruppo = GetNrRigheInfragruppo(false);

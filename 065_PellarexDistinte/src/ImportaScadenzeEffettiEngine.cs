@@ -497,7 +497,7 @@ namespace Pellarex.Distinte
                 query.Append("'' as CodConto, ");
             // The CASE reads columns that are not aggregated, so the GROUP BY below adds them
             // under the same condition.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloContabile)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo)
                  && Entity.GestisciPrimeNoteInfragruppo)
                 query.Append("CASE COGScadenzeAperture.TipoAnagrafica WHEN 2 THEN StdAnagraficaFornitori.Infragruppo ELSE STDAnagraficaClienti.Infragruppo END as SoggettoInfragruppo ");
             else
@@ -555,7 +555,7 @@ namespace Pellarex.Distinte
             query.Append("COGScadenzeAperture.IdDoc, T.TipoRegIva ");
             if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloTemplateContabile))
                 query.Append(", COGPrimeNoteRCont.CodConto ");
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloContabile) && Entity.GestisciPrimeNoteInfragruppo)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && Entity.GestisciPrimeNoteInfragruppo)
                 query.Append(", COGScadenzeAperture.TipoAnagrafica, STDAnagraficaClienti.Infragruppo, STDAnagraficaFornitori.Infragruppo ");
             // Keeps only instalments whose closing amounts total zero and whose opening balance is
             // positive. So every row listed by the refresh has SaldoVB equal to its opening Dare

@@ -362,7 +362,7 @@ namespace Pellarex.Contabilita
 
             // Margin-scheme sale and credit-note rows are added only for the sales register, and
             // only when the module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobaleVenditeAgenzieViaggi) && tipoRegistro == TipoRegistro.Vendite)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && tipoRegistro == TipoRegistro.Vendite)
             {
                 if (dettaglioLiquidazione == DettaglioLiquidazione.Nessuno || dettaglioLiquidazione == DettaglioLiquidazione.RegistroAlMargine)
                 {
@@ -496,7 +496,7 @@ namespace Pellarex.Contabilita
                     selectIva.Append("AND COGPrimeNoteTeste.DataIva BETWEEN @dataInizio AND @dataFine ");
                   
                 }
-                if (LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobaleVenditeAgenzieViaggi))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine))
                 {
                     selectIva.Append("AND COGNumerazioniIva.RegIVaMargineGlobale = 0 ");
                 }
@@ -838,7 +838,7 @@ namespace Pellarex.Contabilita
 
         public decimal GetIvaAlMargineDebito(DateTime dataInizioAnalisi, DateTime dataFineAnalisi)
         {
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobaleVenditeAgenzieViaggi))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine))
             {
                 return 0;
             }

@@ -593,7 +593,7 @@ namespace Pellarex.Contabilita
 
             // The delete with its joins runs only with the AnalisiFinanziaria module and when at
             // least one account is marked for exclusion.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnalisiFinanziaria) && EsistonoContiDaNonConsiderare(db))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CashFlow) && EsistonoContiDaNonConsiderare(db))
             {
                 // Runs after every insert so that rows from all sources are filtered.
                 EliminaScadenzeSuContiDaNonConsiderare(db, tabellaAppoggio);

@@ -350,7 +350,7 @@ namespace Pellarex.Contabilita
 
             // Provisional entries can be included only with this module licensed. TipoPrimeNote -1
             // means both kinds. Without the license, -1 selects neither kind.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.COGPrimeNoteProvvisorie))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 if ((int)bilancioVerificaEntity.TipoPrimeNote == -1)
                 {

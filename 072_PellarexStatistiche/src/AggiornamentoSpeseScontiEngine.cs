@@ -267,7 +267,7 @@ namespace Pellarex.Statistiche
 
                         // Receipts never get spread amounts, only purchase values, and only with
                         // the MAGG module licensed.
-                        if (this.Entity.AggiornaValoreAcquistoVB && LicenseHelper.IsEnabled(ModuliGestionali.MAGG))
+                        if (this.Entity.AggiornaValoreAcquistoVB && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
                         {
                             this.ImpostaValoreAcquistoScontrini(ref dtRighe, dr, aziendaMag);
                         }
@@ -327,7 +327,7 @@ namespace Pellarex.Statistiche
                         // Purchase values are set only with the MAGG module licensed and only for
                         // sales, since only the sales line query selects ValoreAcquistoVB and
                         // MagazzinoScarico.
-                        if (this.Entity.AggiornaValoreAcquistoVB && LicenseHelper.IsEnabled(ModuliGestionali.MAGG) && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
+                        if (this.Entity.AggiornaValoreAcquistoVB && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino) && this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                         {
                             this.ImpostaValoreAcquisto(ref dtRighe, dr, aziendaMag);
                         }

@@ -71,5 +71,14 @@ namespace Pellarex.Enum
         Fluida = 58,
         Cantieri = 59,
         Fido = 60,
+        /// <summary>
+        /// Gestione documentale: classi documentali, allegati DMS dei documenti e delle mail,
+        /// pratiche SignBook senza DMS embedded.
+        /// </summary>
+        GestioneDocumentale = 61,
+        /// <summary>
+        /// Bilanci riclassificati: nuove riclassificazioni e abbinamento dei conti alle righe di bilancio.
+        /// </summary>
+        BilanciRiclassificati = 62,
     }
 }

@@ -495,7 +495,7 @@ namespace Pellarex.Acquisti
         {
             // Applies only with the margin module licensed and without separate activities, and
             // only to invoices and credit notes.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MARGINE_DI_VENDITA) && !GestioneAttivitaSeparate)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !GestioneAttivitaSeparate)
             {
                 if (TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
@@ -1170,7 +1170,7 @@ namespace Pellarex.Acquisti
                 if (rigaDocumento != null)
                 {
                     SetRigaDocumento(rigaDocumento, rigaDocumentoAcquistoResult);
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.CONTABILITA_ANALITICA))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                         CancellaRigheAnaliticaCollegate(rigaDocumento);
                 }
 

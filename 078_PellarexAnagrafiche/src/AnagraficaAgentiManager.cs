@@ -76,7 +76,7 @@ namespace Pellarex.Anagrafiche
             Operatore.ViewName = "OperatoriCalendario";
             Operatore.BrowserFilter = Operatore_BrowserFilter;
             // The calendar operator can be edited only when the CRM activities module is licensed.
-            Operatore.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.CRMAttivita);
+            Operatore.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.CRM);
 
 
             InvioMailAttivita.ViewName = "ModelliInvioMail";

@@ -810,7 +810,7 @@ namespace Pellarex.Anagrafiche
 					// variant, variants managed, child articles present, ControlloPackingScenario
 					// licensed), or when the article derives from a base variant.
 					GridRigheVarianti.IsReadOnly = (Entity.BaseVariante && Entity.GestitoVarianti
-																				&& Entity.FigliBaseVariantePresenti && LicenseHelper.IsEnabled(ModuliGestionali.ControlloPackingScenario)
+																				&& Entity.FigliBaseVariantePresenti && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
                                             || !string.IsNullOrWhiteSpace(Entity.DefinizioneVariante.ArticoloBaseVariante));
 
 					// Abilitato solo sull'articolo base variante e se č presente almeno una categoria variante
@@ -1444,7 +1444,7 @@ namespace Pellarex.Anagrafiche
 				GestitoMatricole.IsReadOnly = Entity.GestitoLotti;
 				GestitoVarianti.IsReadOnly = (Entity.BaseVariante && Entity.GestitoVarianti) || !string.IsNullOrWhiteSpace(Entity.DefinizioneVariante.ArticoloBaseVariante);
 				GridRigheVarianti.IsReadOnly = (Entity.BaseVariante && Entity.GestitoVarianti
-																				&& Entity.FigliBaseVariantePresenti && LicenseHelper.IsEnabled(ModuliGestionali.ControlloPackingScenario)
+																				&& Entity.FigliBaseVariantePresenti && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
                                                 || !string.IsNullOrWhiteSpace(Entity.DefinizioneVariante.ArticoloBaseVariante));
 				//L'impostazione dell'articolo come Articolo base variante verrŕ valorizzata automatincamente al primo salvataggio sul database
 				GestioneCombinazioniArticoliDaGenerare.IsReadOnly = (!Entity.BaseVariante || !Entity.GestitoVarianti); 
@@ -1496,7 +1496,7 @@ namespace Pellarex.Anagrafiche
 			//In caso di articolo base variante č necessario bloccare la gestione delle varianti
 			if(!Entity.GestitoVarianti 
 				|| (Entity.BaseVariante && Entity.GestitoVarianti
-								&& Entity.FigliBaseVariantePresenti && LicenseHelper.IsEnabled(ModuliGestionali.ControlloPackingScenario)))
+								&& Entity.FigliBaseVariantePresenti && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)))
 					GridRigheVarianti.IsReadOnly = true;
 
 			if (!Entity.GestitoOpzioni)
@@ -2201,7 +2201,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		protected virtual void ImpostaAbilitazioneBarCodeVarianti()
 		{
-			GestioneBarCodeVarianti.IsReadOnly = (!Entity.GestitoVarianti && LicenseHelper.IsEnabled(ModuliGestionali.IMS_VE));
+			GestioneBarCodeVarianti.IsReadOnly = (!Entity.GestitoVarianti && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino));
 			// Barcode type and rows are editable only while GestioneBarCodeVarianti is set.
 			TipoBarCodeVarianti.IsReadOnly = !Entity.GestioneBarCodeVarianti;
 			RigheBarCodeVarianti.IsReadOnly = !Entity.GestioneBarCodeVarianti;

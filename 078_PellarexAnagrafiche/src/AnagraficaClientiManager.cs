@@ -115,7 +115,7 @@ namespace Pellarex.Anagrafiche
 				case          "RicercaBancheCitta"  : return (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !Entity.ClienteDestinoSincronizzato;
 				// Shipping services need both the base permission and the licence. If the base
 				// permission is refused, control falls through to return false.
-				case           "CMServiziSpedizione": if (base.OnAllowAction(action)) { return LicenseHelper.IsEnabled(ModuliGestionali.RicercaAnticipata); }  break;
+				case           "CMServiziSpedizione": if (base.OnAllowAction(action)) { return LicenseHelper.IsEnabled(ModuliGestionali.Trasporti); }  break;
 				default: return base.OnAllowAction(action);
 			}
 			return false;
@@ -179,7 +179,7 @@ namespace Pellarex.Anagrafiche
 			// This must run after AbilitaDestini, because it reads AutorizzaRID.IsReadOnly, which
 			// ControlliDestino sets from the sync flag.
 			AbilitaControlliRID();
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.RicercaAnticipata))
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
 				RigheServiziSpedizione.IsReadOnly = true;
 		}
 
@@ -235,7 +235,7 @@ namespace Pellarex.Anagrafiche
 					// With the global-margin module on and activities not separate, EU foreign
 					// customers are excluded from the global margin automatically. Any other
 					// nation turns the exclusion off.
-					if (LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobale) && !Entity.AltriDati.AttivitaSeparate)
+					if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !Entity.AltriDati.AttivitaSeparate)
 						Entity.AltriDati.EscludiMargineGlobale = (Entity.NazioneEDI.TipoNazione == TipoNazione.Cee);
 					break;
 			}
@@ -579,7 +579,7 @@ namespace Pellarex.Anagrafiche
 			// SituazioneContabile licence is on.
 			if (OnAction_RicercaPartitaIVAStoricizzazione(TipoAnagrafica.Cliente) == true)
 				// Gestione Storicizzazione Dati
-				if (LicenseHelper.IsEnabled(ModuliGestionali.SituazioneContabile) == true
+				if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) == true
 					&& Entity.EntityState == CardEntityState.Modified) // forzo la storicizazzione dei dati
 					Entity.StoricizzazioneDati = true;
 		}
@@ -660,7 +660,7 @@ namespace Pellarex.Anagrafiche
 		{
 			// Without the module, or with separate activities, the option is locked and forced to
 			// false. The key has the form "AltriDati.EscludiMargineGlobale".
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.MargineGlobale) || Entity.AltriDati.AttivitaSeparate)
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) || Entity.AltriDati.AttivitaSeparate)
 			{
 				this.Opzioni.ReadonlyValues.Add(nameof(Entity.AltriDati) + "." + nameof(Entity.AltriDati.EscludiMargineGlobale));
 				Entity.AltriDati.EscludiMargineGlobale = false;

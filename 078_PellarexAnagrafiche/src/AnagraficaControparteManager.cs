@@ -144,7 +144,7 @@ namespace Pellarex.Anagrafiche
             if (Entity.RigheListini.Count > 0) ImpostaViewNameListino(Entity.RigheListini[0] as RigaListinoAnagrafica);
 
             //Oggetto da nascondere se non ho il modulo del TMS
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.TMS))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 UsaScaglioni.IsVisible = false;
                 TipologiaTariffario.IsVisible = false;
@@ -293,7 +293,7 @@ namespace Pellarex.Anagrafiche
                 // The TMS controls are hidden again on this change, by the same rule as on load.
                 case "AddebitaSpeseTrasporto":
                     //Oggetto da nascondere se non ho il modulo del TMS
-                    if (!LicenseHelper.IsEnabled(ModuliGestionali.TMS))
+                    if (!LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                     {
                         UsaScaglioni.IsVisible = false;
                         TipologiaTariffario.IsVisible = false;

@@ -212,7 +212,7 @@ namespace Pellarex.Anagrafiche
                     // The product line is filled only when the analytic job module is licensed,
                     // the phase is internal and the company parameters say to manage product
                     // lines. Otherwise LineaProdotto is left as it is.
-                    if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAnaliticaCommessa))
+                    if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AnaliticaCommesse))
                     {
                         if (Entity.TipoFase == Enum.TipoFaseProduzione.Interna && Entity.ParametriAziendaAnaliticaEDI != null && Entity.ParametriAziendaAnaliticaEDI.GestisciLineaProdotto)
                         {

@@ -611,7 +611,7 @@ namespace Pellarex.Anagrafiche
         {
             // The VAT lookup runs first and always. The license check is evaluated only when it
             // succeeds, and storicization is flagged only while editing an existing record.
-            if (this.OnAction_RicercaPartitaIVAStoricizzazione(Pellarex.Enum.TipoAnagrafica.Fornitore) && LicenseHelper.IsEnabled(ModuliGestionali.StoricizzazioneDati))
+            if (this.OnAction_RicercaPartitaIVAStoricizzazione(Pellarex.Enum.TipoAnagrafica.Fornitore) && LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche))
             {
                 if (this.Entity.EntityState == CardEntityState.Modified)
                     this.Entity.StoricizzazioneDati = true;

@@ -106,7 +106,7 @@ namespace Pellarex.Anagrafiche
 
             // The tier option is hidden without the ManagerLeads licence. This is applied again
             // when AddebitaSpeseTrasporto changes.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ManagerLeads))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.CRM))
             {
                 UsaScaglioni.IsVisible = false;
             }
@@ -216,7 +216,7 @@ namespace Pellarex.Anagrafiche
             }
             else if (e.Property == "AddebitaSpeseTrasporto")
             {
-                if (!LicenseHelper.IsEnabled(ModuliGestionali.ManagerLeads))
+                if (!LicenseHelper.IsEnabled(ModuliGestionali.CRM))
                 {
                     UsaScaglioni.IsVisible = false;
                 }

@@ -576,7 +576,7 @@ namespace Pellarex.Anagrafiche
 
             // StatoQualita is editable only when the QUALITY module is licensed and the article is
             // quality-managed. Otherwise it is always read-only.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QUALITY))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 StatoQualita.IsReadOnly = !Entity.Articolo_GestitoQualita;
             }

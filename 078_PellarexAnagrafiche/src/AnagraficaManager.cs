@@ -440,7 +440,7 @@ namespace Pellarex.Anagrafiche
 
 		protected void ImpostaDatiAnticipay(UtenteAutorizzatoAnticipay utenteAnticipay, TextControlDescriptor cdPunteggioRischio, string punteggioRischio, ControlDescriptor cdDatiAnticipay, DateTime dataFineTryAndBuy)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ANTICIPAY))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Tesoreria))
 			{
 
                 cdPunteggioRischio.IsReadOnly = true;

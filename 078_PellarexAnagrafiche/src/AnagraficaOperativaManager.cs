@@ -62,7 +62,7 @@ namespace Pellarex.Anagrafiche
 
       // The fiscal code and signer-type columns of the references apply only to carriers with the
       // ShareBook module licensed.
-      if (this.Entity.TipoAnagrafica != TipoAnagrafica.Vettore || !LicenseHelper.IsEnabled(ModuliGestionali.ShareBook))
+      if (this.Entity.TipoAnagrafica != TipoAnagrafica.Vettore || !LicenseHelper.IsEnabled(ModuliGestionali.SignBook))
       {
         this.Riferimenti.HiddenColumns.Add("CodiceFiscale");
         this.Riferimenti.HiddenColumns.Add("TipoFirmatarioSignBook");
@@ -87,7 +87,7 @@ namespace Pellarex.Anagrafiche
       // The read-only list is rebuilt from empty on each load, so the previous record's state does
       // not carry over.
       this.Opzioni.ReadonlyValues.Clear();
-      if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteInfragruppo) && Entity.Impostazioni.GestisciPrimeNoteInfragruppo)
+      if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && Entity.Impostazioni.GestisciPrimeNoteInfragruppo)
       {
         this.Opzioni.ReadonlyValues.Remove("AltriDati.Infragruppo");
 
@@ -184,7 +184,7 @@ namespace Pellarex.Anagrafiche
 
     protected virtual void ImpostaCampiVettore()
     {
-      if (LicenseHelper.IsEnabled(ModuliGestionali.Transport))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
       {
         // Without a category the tariff type and network from the previous carrier no longer
         // apply, so they are emptied.
@@ -200,7 +200,7 @@ namespace Pellarex.Anagrafiche
     protected virtual void AbilitaCampiVettore()
     {
       // Without the Transport license the read-only state of these fields is never changed here.
-      if (LicenseHelper.IsEnabled(ModuliGestionali.Transport))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
       {
         if (this.Entity.IdCategoriaVettore > 0)
         {

@@ -594,7 +594,7 @@ namespace Pellarex.Anagrafiche
 			}
 			// Locking the margin-scheme fields on load depends on the module licence.
 			// OnDataChanged_IvaAlMargine applies its rule regardless.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ImprenditoriAgricoli))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine))
 			{
 				this.Spesa.IsReadOnly = !this.Entity.IvaAlMargine;
 				this.CodIvaAlMargineAcq.IsReadOnly = !this.Entity.IvaAlMargine;

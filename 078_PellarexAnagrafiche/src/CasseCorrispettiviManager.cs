@@ -63,7 +63,7 @@ namespace Pellarex.Anagrafiche
             IdAnagrafica.IsReadOnly = !Entity.IdAnagraficaManuale;
             // Editable only when the FlussiDocumentali module is licensed and intra-group first
             // notes are enabled. If either is missing, the field is locked.
-            Infragruppo.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.FlussiDocumentali) || !Entity.AltriDati.GestisciPrimeNoteInfragruppo;
+            Infragruppo.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) || !Entity.AltriDati.GestisciPrimeNoteInfragruppo;
 
         }
 

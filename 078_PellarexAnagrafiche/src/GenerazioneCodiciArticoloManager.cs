@@ -46,7 +46,7 @@ namespace Pellarex.Anagrafiche
             Articolo.BrowserFilter = Articolo_BrowserFilter;
 
             // Separator 1 is read-only whenever LicenseHelper reports module VAL3100 as enabled.
-            Separatore1.IsReadOnly = LicenseHelper.IsEnabled(ModuliGestionali.VAL3100);
+            Separatore1.IsReadOnly = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino);
 
             Esito.PositiveControlDescriptor.UserSelect = Esito_PositiveControlDescriptor_UserSelect;
         }

@@ -389,7 +389,7 @@ namespace Pellarex.Anagrafiche
             // Preventivi combos are read-only and only follow their mirrored twins, while the
             // estimate causali, GeneraAnalitica and the default analytic account become editable.
             // Without the module it is the other way round. Change both branches together.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PreventiviCommessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali))
             {
                 this.DefaultValoreUnitarioPreventivi.IsReadOnly = true;
                 this.DefaultValoreUnitarioLavorazioniPreventivi.IsReadOnly = true;

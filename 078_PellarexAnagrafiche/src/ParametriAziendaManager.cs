@@ -333,12 +333,12 @@ namespace Pellarex.Anagrafiche
 
             // Once history records exist and the historical data module is licensed, the history
             // option can no longer be changed.
-            if ((Entity.EsistonoStoricizzazioni) && (LicenseHelper.IsEnabled(Enum.ModuliGestionali.DatiStorici)))
+            if ((Entity.EsistonoStoricizzazioni) && (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ModuloStoricizzazioneAnagrafiche)))
                 StoricizzazioneAnagrafiche.IsReadOnly = true;
 
             // The separator locks only when all three hold: it is non-blank, it has already been
             // used, and item generation is licensed.
-            GenerazioneArticoliSeparatore1.IsReadOnly = (!string.IsNullOrWhiteSpace(Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1)) && (Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1Utilizzato) && (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GenerazioneArticoli));
+            GenerazioneArticoliSeparatore1.IsReadOnly = (!string.IsNullOrWhiteSpace(Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1)) && (Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1Utilizzato) && (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Magazzino));
             // Runs on load so the customer and supplier pickers follow the stored automatic
             // chart-of-accounts setting. This overrides the view names set in OnInit.
             ImpostaViewNameContiClientiFornitori();
@@ -369,7 +369,7 @@ namespace Pellarex.Anagrafiche
             // percipienti module is licensed they are shown read-only.
             Entity.ContoBolliAcquistiPercipienti = Entity.ContoBolliAcquisti;
             Entity.IvaBolliAcquistiPercipienti = Entity.IvaBolliAcquisti;
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.PrimaNotaPercipienti))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Percipienti))
             {
                 IvaBolliPercipienti.IsReadOnly = true;
                 PianoDeiContiBolliPercipienti.IsReadOnly = true;
@@ -390,7 +390,7 @@ namespace Pellarex.Anagrafiche
         {
             // Only locks the detailed reconciliation option when the module is unlicensed. It
             // never unlocks it.
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Riconcialiazione))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.RelazioniBancarie))
             {
                 RiconcDett.IsReadOnly = true;
             }

@@ -99,7 +99,7 @@ namespace Pellarex.Anagrafiche
 		protected virtual void CodDepOperativo_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
 		{
 			// Without the QualitaPlus module no filter is added, and every deposit is offered.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaPlus))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
 			{
 				// Excludes deposits whose typology is Operativo.
 				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, Pellarex.Enum.TipoDepositoQualita.Operativo));
@@ -108,7 +108,7 @@ namespace Pellarex.Anagrafiche
 
 		protected void CodDepRicondizionamento_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaPlus))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
 			{
 				// Excludes defect-typed deposits, so the reconditioning slot cannot take one of
 				// them when QualitaPlus is enabled.
@@ -118,7 +118,7 @@ namespace Pellarex.Anagrafiche
 
 		protected void CodDepDifettosita_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaPlus))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
 			{
 				// Offers only defect-typed deposits, and again applies no filter without
 				// QualitaPlus.

@@ -140,7 +140,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void CheckAbilitazioneIvaAlMargineGlobale()
 		{
-			if (EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.F) && this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.Globale && // Modulo F e regime iva margine "Globale"
+			if (EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.IvaMargine) && this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.Globale && // Modulo F e regime iva margine "Globale"
 				this.Entity.GestioneAttivitaSeparate == false)
 			{
 				if (this.Entity.LiquidazioneIvaEDI.PeriodoDefinitivo == true)

@@ -32,7 +32,7 @@ namespace Pellarex.Tabelle
         /// </summary>
         protected override void OnIsValid(MessageList messageList)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnticipoFatture))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Tesoreria))
             {
 
                 // IsNullOrWhiteSpace treats null, "" and a code made only of spaces alike, so all

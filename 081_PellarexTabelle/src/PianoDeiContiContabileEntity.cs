@@ -567,7 +567,7 @@ namespace Pellarex.Tabelle
 
             // The asset-category rule applies only when module G24 is licensed. Without it, a
             // Generale account may carry a category.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.G24))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti))
             {
                 // A whitespace-only category counts as none.
                 if (CaratteristicheConto == CaratteristicheConto.NonGestito && !string.IsNullOrWhiteSpace(CategoriaCespite))
@@ -579,7 +579,7 @@ namespace Pellarex.Tabelle
             // Reclassification rows are checked only when the reclassified balance-sheet module is
             // licensed. RigheRiclassificazione must then be non-null, because the constructor does
             // not create it.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.BILANCIO_RICLASSIFICATO))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.BilanciRiclassificati))
             {
                 RowValidations validazioni = new RowValidations();
                 // An IdBilancio of zero is treated as not chosen. The {0} in the message is filled

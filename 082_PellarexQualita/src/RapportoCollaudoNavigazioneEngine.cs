@@ -77,7 +77,7 @@ namespace Pellarex.Qualita
             // The filter is matched by its exact display text, so an entry with that text must be
             // present in Filtri. Movements are read only when the filter is ticked and the
             // warehouse module is licensed.
-            if (Entity.Filtri.Where(a => a.Text == "Movimenti Magazzino").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.MagazzinoEDSL))
+            if (Entity.Filtri.Where(a => a.Text == "Movimenti Magazzino").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Magazzino))
             {
                 listaPrecedenti.AddRange(LeggiMovimentiMagazzinoPrecedenti());
             }

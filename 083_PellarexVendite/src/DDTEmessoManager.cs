@@ -167,7 +167,7 @@ namespace Pellarex.Vendite
                 case "ImportatoreOrdiniDaCliente":
                     return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente);
                 case "ImportatoreDDTRicevutiDaCliente":
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.DDTRicevutiDaCliente);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Vendite);
                 case "TrasformazioneDdtEmesso":
                     // Transformation needs a saved note that is not being edited, still open,
                     // already numbered and marked SegueFattura, with no row already in

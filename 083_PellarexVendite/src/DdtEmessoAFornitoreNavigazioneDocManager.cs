@@ -31,7 +31,7 @@ namespace Pellarex.Vendite
             {
                 Text = "Ordini Lavor. Ciclo Incrociato",
                 IsChecked = false,
-                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ArrGLavoraz)
+                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Terzisti)
             });
 
             // Checks the first filter added by base.OnDataLoaded; indexing throws if the base
@@ -39,13 +39,13 @@ namespace Pellarex.Vendite
             this.Entity.Filtri[0].IsChecked = true;
 
             // Packing List is added only when licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.DocumentiMagazzino) == true)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PackingList) == true)
             {
                 this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity
                 {
                     Text = "Packing List",
                     IsChecked = false,
-                    IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DocumentiMagazzino)
+                    IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.PackingList)
                 });
             }
         }

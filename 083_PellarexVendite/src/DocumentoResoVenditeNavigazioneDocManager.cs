@@ -36,14 +36,14 @@ namespace Pellarex.Vendite
 			{
 				Text = "DDT Emessi",
 				IsChecked = true,
-				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DocumentiVendite)
+				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite)
 			});
 
 			Entity.Filtri.Add(new DocumentNavigatonFilterEntity
 			{
 				Text = "Fatture Emesse",
 				IsChecked = true,
-				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DocumentiVendite)
+				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite)
 			});
         }
 	}

@@ -91,7 +91,7 @@ namespace Pellarex.Vendite {
                                 if (Entity.ProprietaVenditaEDI.CopiaLuogoScarico) {
                                     ImpostaLuogoScaricoSchedaTrasporto();
                                 }
-                                if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziDiConsegna)) {
+                                if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti)) {
                                     List<ServizioSpedizioneAnagraficaCliente> lServizi = AlbeTorCommon.GetServiziSpedizioneAnagraficaClienteArray(
                                         mServerCommand.AlbeTor, Entity.IdAnagrafica, (int)Entity.CodaDocumento.IndirizzoMerce, Entity.DataDocumento,
                                         Entity.CondizionePagamento);
@@ -452,7 +452,7 @@ namespace Pellarex.Vendite {
                                 SezionaliIVA sezionaleIva = AlbeTorCommon.GetSezionaleIva(mServerCommand.AlbeTor, Entity.TipoRegistro, (short) Entity.DataRegistrazione.Year, Entity.SezionaleIva);
                                 Entity.SetSezionaleIva(sezionaleIva);
                             }
-                            if (LicenseHelper.IsEnabled(ModuliGestionali.RegistriGBMargine)) {
+                            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine)) {
                                 AnagraficaOperativa anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(mServerCommand.AlbeTor, Entity.IdAnagrafica);
                                 Entity.EscludiRegistroIvaMargineAnagrafica = anagraficaCliente.EscludiRegistroIvaAlMargine;
                                 SettaIvaMargineGlobale();
@@ -488,7 +488,7 @@ namespace Pellarex.Vendite {
 
             // The delivery services depend on the payment condition, so they are loaded again when
             // it changes.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziDiConsegna)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti)) {
                 List<ServizioSpedizioneAnagraficaCliente> lServizi = AlbeTorCommon.GetServiziSpedizioneAnagraficaClienteArray(mServerCommand.AlbeTor, Entity.IdAnagrafica, 
                     (int)Entity.CodaDocumento.IndirizzoMerce, Entity.DataDocumento, Entity.CondizionePagamento);
 

@@ -140,7 +140,7 @@ namespace Pellarex.Vendite
                 }
                 else
                 {
-                    if(!LicenseHelper.IsEnabled(ModuliGestionali.RemoveContoClienteFornitore))
+                    if(!LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                         this.ContoClienteFornitore.IsReadOnly = true;
                     else
                         this.ContoClienteFornitore.IsReadOnly = false;
@@ -335,7 +335,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override void AbilitaCampiVettore()
         {
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.Vettori))
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.Trasporti))
             {
                 base.AbilitaCampiVettore();
                 // Carrier fields are editable only with a positive carrier category. Without the
@@ -352,7 +352,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override void ImpostaCampiVettore()
         {
-            if (EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Vettori))
+            if (EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 base.ImpostaCampiVettore();
                 if (this.Entity.IdCategoriaVettore <= 0)
@@ -450,7 +450,7 @@ namespace Pellarex.Vendite
                 }
                 // The consultancy usage row is shown only when one of the two consultation modules
                 // is licensed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneConsultivo) || LicenseHelper.IsEnabled(ModuliGestionali.GestioneConsultivoFatturazioneEvreTec))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Servizi) || LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
                     this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)Enum.RigaDocumentoPrepagati.DettaglioUtilizzoConsulenza);
             }
             else
@@ -461,7 +461,7 @@ namespace Pellarex.Vendite
                 this.RigheDocumento_TipoRiga.HiddenValues.Add(9);
                 // Outside prepaid documents, the consultancy usage row stays hidden unless a
                 // consultation module is licensed.
-                if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneConsultivo) && !LicenseHelper.IsEnabled(ModuliGestionali.GestioneConsultivoFatturazioneEvreTec))
+                if (!LicenseHelper.IsEnabled(ModuliGestionali.Servizi) && !LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
                     this.RigheDocumento_TipoRiga.HiddenValues.Add((int)Enum.RigaDocumentoPrepagati.DettaglioUtilizzoConsulenza);
             }
         }

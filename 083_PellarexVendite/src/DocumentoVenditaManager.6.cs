@@ -197,7 +197,7 @@ namespace Pellarex.Vendite
         {
             // The packaging levy detail column is visible only when the module is licensed and the
             // customer is subject to the levy.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CONAIManager) && Entity.Impostazioni.ClienteSoggettoConai)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Conai) && Entity.Impostazioni.ClienteSoggettoConai)
             {
                 if (RigheDocumento.HiddenColumns.Contains("Action_CMDettaglioConai"))
                     RigheDocumento.HiddenColumns.Remove("Action_CMDettaglioConai");
@@ -215,7 +215,7 @@ namespace Pellarex.Vendite
         {
             // An agent value of 0 means the document has no agent, so the agent columns are
             // hidden.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AgentiManager) && Entity.Agente != 0)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Agenti) && Entity.Agente != 0)
             {
                 if (RigheDocumento.HiddenColumns.Contains("Action_CMDettaglioAgenti"))
                     RigheDocumento.HiddenColumns.Remove("Action_CMDettaglioAgenti");
@@ -302,7 +302,7 @@ namespace Pellarex.Vendite
         private void AbilitazioneAgentiInTesta()
         {
             // Without the agents module, these fields keep their current read-only state.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AgentiManager))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Agenti))
             {
                 IdAgente2.IsReadOnly = !Entity.GestioneAgentiinTesta;
                 IdCapoArea1.IsReadOnly = !this.Entity.GestioneAgentiinTesta;

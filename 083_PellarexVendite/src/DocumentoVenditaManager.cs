@@ -127,7 +127,7 @@ namespace Pellarex.Vendite
             // The read-only state of the account is touched only when the module is licensed;
             // otherwise it keeps whatever earlier code set. It is locked when either the
             // counterpart type or the registry type is advanced intercompany.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.IntercompanyAvanzato))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo))
             {
                 if (Entity.TipologiaControparte == TipoAnagraficaOperativa.IntercompanyAvanzata ||
                     Entity.TipologiaAnagrafica == TipoAnagrafica.IntercompanyAvanzata)

@@ -38,31 +38,31 @@ namespace Pellarex.Vendite
       {
         Text = "Opportunità",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OpportunitaEConnettoreOutlook)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Opportunita)
       });
       this.Entity.Filtri.Add(new Pellarex.EstroAF.DocumentNavigatonFilterEntity()
       {
         Text = "DDT Ric. Cliente Ciclo Incrociato",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.DdtCicloIncrociato)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Vendite)
       });
       this.Entity.Filtri.Add(new Pellarex.EstroAF.DocumentNavigatonFilterEntity()
       {
         Text = "Preventivi per Commessa",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.PreventiviPerCommessa)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CostiPrevisionali)
       });
       this.Entity.Filtri.Add(new Pellarex.EstroAF.DocumentNavigatonFilterEntity()
       {
         Text = "Ordini Fornitore",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OrdiniFornitore)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Acquisti)
       });
       this.Entity.Filtri.Add(new Pellarex.EstroAF.DocumentNavigatonFilterEntity()
       {
         Text = "Richiesta di Offerta a Fornitore",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.RichiestaOffertaFornitore)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Acquisti)
       });
     }
 

@@ -118,7 +118,7 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
                 return base.OnAllowAction(action) && !Entity.TestaImportata && !Entity.Provvisoria;
 
             case "ImportatoreOrdiniDaCliente":
-                return base.OnAllowAction(action) && EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ImportModelloOrdine);
+                return base.OnAllowAction(action) && EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.OrdiniCliente);
 
             case "ImportatoreDDTEmessi":
 
@@ -147,7 +147,7 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
                 return false;
 
             case "AllegaPDF":
-                return base.OnAllowAction(action) && EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.AllegaPDF);
+                return base.OnAllowAction(action) && EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneDocumentale);
 
             default:
                 return base.OnAllowAction(action);

@@ -29,7 +29,7 @@ namespace Pellarex.Vendite
       {
         Text = "Scontrini",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscaleTradizionale)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale)
       });
     }
 

@@ -34,7 +34,7 @@ namespace Pellarex.Vendite
                     {
                         // The switch works only when the FincatoSmartWorking module is licensed.
                         // Without it the action does nothing.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.FincatoSmartWorking))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.PackingList))
                         {
                             // Any type other than Fornitore becomes Fornitore.
                             if (Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
@@ -76,7 +76,7 @@ namespace Pellarex.Vendite
             if(Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
             {
                 // The CTRL-O hint appears on the customer label only when the switch is licensed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.FincatoSmartWorking))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.PackingList))
                 {
                     IdAnagrafica.Description = "Cliente (CTRL-O Terzista)";
                 }

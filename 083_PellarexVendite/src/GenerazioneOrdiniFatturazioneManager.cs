@@ -489,7 +489,7 @@ namespace Pellarex.Vendite
         private void OnInit_Commesse()
         {
             // The sub-job view and filter are configured only when this license module is enabled.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AttivitaStandardEDraroza))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 this.SottoCommessa.ViewName = "SottoCommesse";
                 this.SottoCommessa.BrowserFilter = this.Sottocommessa_BrowserFilter;

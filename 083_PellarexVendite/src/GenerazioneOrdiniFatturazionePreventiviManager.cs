@@ -383,7 +383,7 @@ namespace Pellarex.Vendite
         private void OnInit_Commesse()
         {
             // The sottocommessa browser is configured only when the analytics module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnaliticaSIC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 SottoCommessa.ViewName = "SottoCommesse";
                 SottoCommessa.BrowserFilter = Sottocommessa_BrowserFilter;

@@ -636,7 +636,7 @@ namespace Pellarex.Vendite
 					return (false);
 				case "ImportatoreOrdiniDaCliente":
 					// Also requires the CRM module licence.
-					return (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.ModuleCRM));
+					return (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.CRM));
 				case "ImportatoreDDTEmessi":
 					return (base.OnAllowAction(action));
 				default:

@@ -352,11 +352,11 @@ namespace Pellarex.Vendite
                 case "ImportatoreOfferteInOrdiniClienti":
                     // Offer import also needs the GestioneVentiInOrdiniFornitore module, and
                     // returned goods import needs GestioneReso.
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneVentiInOrdiniFornitore);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.Vendite);
                 case "ImportatoreOrdiniInOrdiniClienti":
                     return base.OnAllowAction(action);
                 case "ImportatoreDDTRicevutiDaClienteInOrdiniClienti":
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneReso);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.Vendite);
 
                 // Gift rows can be added only while inserting or editing an order whose
                 // TipoDocumentoPrepagati is NoPrepagati.

@@ -26,7 +26,7 @@ namespace Pellarex.Vendite
       {
         Text = "Ordini Produzione",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OrdiniProduzione)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Produzione)
       });
       // Stays last. Code that finds this filter by position must account for Ordini Produzione
       // coming just before it.
@@ -34,7 +34,7 @@ namespace Pellarex.Vendite
       {
         Text = "Scontrini",
         IsChecked = false,
-        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscaleTradizionale)
+        IsEnabled = Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale)
       });
     }
 

@@ -172,7 +172,7 @@ namespace Pellarex.Vendite
                     {
                         // Importing customer orders needs a New or Modnew card, the Distinta
                         // module and a customer counterparty.
-                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && LicenseHelper.IsEnabled(ModuliGestionali.Distinta) && Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente) && Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
                         {
                             return true;
                         }
@@ -182,7 +182,7 @@ namespace Pellarex.Vendite
                     {
                         // Importing work orders needs a New or Modnew card, the
                         // DistintaLavorazioneEsterna module and a supplier counterparty.
-                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && LicenseHelper.IsEnabled(ModuliGestionali.DistintaLavorazioneEsterna) && Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
                         {
                             return true;
                         }
@@ -445,7 +445,7 @@ namespace Pellarex.Vendite
                         // Without the GestioneTerzisti module the switch does nothing.
                         // TipologiaControparte is kept equal to TipologiaAnagrafica, and the
                         // lookup views and labels are set again.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTerzisti))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                         {
                             if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
                             {
@@ -532,7 +532,7 @@ namespace Pellarex.Vendite
                         // finally kept.
                         Entity.ImpostaDettagliObbligatori();
 
-                        if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneTerzisti))
+                        if (!LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                         {
                             IdAnagrafica.Description = "Cliente";
                         }
@@ -764,7 +764,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected virtual void RigheDocumento_Deposito1_BrowserFilter(BrowserFilterArg arg)
         {        
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaFornitori))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 RigaDocumentoPackingList rigaCorrente = this.RigheDocumento.CurrentItem as RigaDocumentoPackingList;
 
@@ -791,7 +791,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected virtual void RigheDocumento_Deposito2_BrowserFilter(BrowserFilterArg arg)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaFornitori))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 RigaDocumentoPackingList rigaCorrente = this.RigheDocumento.CurrentItem as RigaDocumentoPackingList;
 
@@ -912,7 +912,7 @@ namespace Pellarex.Vendite
             // The per-row address column is hidden for subcontractors.
             if (Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTerzisti))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                 {
                     IdAnagrafica.Description = "Cliente (CTRL-O Terzista)";
                 }
@@ -1001,7 +1001,7 @@ namespace Pellarex.Vendite
             RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Nota);
             RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Cespite);
 
-            if (!Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.DistintaLavorazioneEsterna) && !LicenseHelper.IsEnabled(ModuliGestionali.DistintaValorizzataConSconti))
+            if (!Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Terzisti) && !LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase))
             {
                 RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Fase);
             }

@@ -38,14 +38,14 @@ namespace Pellarex.Vendite
 			{
 				Text = "Prime Note",
 				IsChecked = false,
-				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ScadenzePagamenti)
+				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Scadenze)
 			});
 
 			Entity.Filtri.Add(new DocumentNavigatonFilterEntity
 			{
 				Text = "Scadenze",
 				IsChecked = false,
-				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ScadenzePagamenti)
+				IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Scadenze)
 			});
 		}
 

@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
 
 
                 case "ImportatoreOrdiniDaCliente":
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.Ordini);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.OrdiniCliente);
 
                 case "ImportatoreRicevuteFiscaliProvvisorie":
                     // Provisional receipts can be imported only into a receipt that is neither

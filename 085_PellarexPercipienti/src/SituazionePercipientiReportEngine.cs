@@ -132,7 +132,7 @@ namespace Pellarex.Percipienti
       parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
       // Without the GestioneProvvisorie module, provisional entries are excluded whatever type was
       // chosen.
-      if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneProvvisorie))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
         parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
       else
         parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));

@@ -295,7 +295,7 @@ namespace Pellarex.Anagrafiche {
                 Entity.NumeroOpzioni = (short)Entity.OpzioniConfigurazione.Count();
 
                 //Se non posseggo la licenza per articoli serializzati imposto anche quello di inv.
-                if (!LicenseHelper.IsEnabled(ModuliGestionali.MisurazioniVariabili) && Entity.UnitaMisuraBase != Entity.UnitaMisuraInventario) {                    
+                if (!LicenseHelper.IsEnabled(ModuliGestionali.Magazzino) && Entity.UnitaMisuraBase != Entity.UnitaMisuraInventario) {                    
                     // Without the MisurazioniVariabili module, the inventory unit is forced to the
                     // base unit.
                     Entity.UnitaMisuraInventario = Entity.UnitaMisuraBase;

@@ -45,7 +45,7 @@ namespace Pellarex.Anagrafiche
 
 			// The business unit is loaded only when either analytic module is licensed. Otherwise
 			// CodUnitaBusiness keeps the value left by base.Read.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica) || LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaIndustriale))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) || LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
 			{
 				var parAziendaAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
 				Entity.AltriDati.CodUnitaBusiness = parAziendaAnalitica.CodUnitaBusiness;
@@ -142,7 +142,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void GetAttivitaSeparate()
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.AttivitaSeparata))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine))
 			{
 				var parContabili = AlbeTorCommon.GetParametriAziendaContabili(AlbeTor);
 				Entity.AltriDati.AttivitaSeparate = parContabili.AttivitaSeparate;
@@ -442,7 +442,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void AssociaFidoCliente(DataDB db)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneFidoClienti) && AlbeTorCommon.GetParametriAziendaFido(AlbeTor).AssociaFidoCliente && !AlbeTorFido.GetFido(AlbeTor, Entity.IdAnagrafica).IsValid && Entity.EntityState == CardEntityState.Added)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Fido) && AlbeTorCommon.GetParametriAziendaFido(AlbeTor).AssociaFidoCliente && !AlbeTorFido.GetFido(AlbeTor, Entity.IdAnagrafica).IsValid && Entity.EntityState == CardEntityState.Added)
 			{
 				var parametersFido = new DataParameters();
 				parametersFido.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));

@@ -398,7 +398,7 @@ namespace Pellarex.Anagrafiche
 
         private void ImpostaParametriAnticipay()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Factoring))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Tesoreria))
             {
                 Entity.ParametriAnticipay = AlbeTorCommon.GetParametriAnticipay(base.AlbeTor);
                 Entity.UtenteAnticipay = AlbeTorCommon.GetUtenteAutorizzatoAnticipay(base.AlbeTor);

@@ -42,7 +42,7 @@ namespace Pellarex.Anagrafiche
 
             // Analytic accounting parameters are loaded only when that module is licensed, so they
             // stay unset otherwise.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.OPENAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                 Entity.ParametriAziendaAnaliticaEDI = Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
 
             return Entity;

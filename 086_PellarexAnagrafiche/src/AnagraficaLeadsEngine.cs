@@ -59,7 +59,7 @@ namespace Pellarex.Anagrafiche
             Entity.AltriDati.GestioneAgentiinTesta = parametriAgenti.GestioneAgentiinTesta;
             // With the base-price module licensed, transport is not charged and no cost brackets
             // apply. Otherwise transport is charged with brackets by amount.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloPrezzoBase))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.No;
                 Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.Nessuno;

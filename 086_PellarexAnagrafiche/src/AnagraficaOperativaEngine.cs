@@ -101,7 +101,7 @@ namespace Pellarex.Anagrafiche
 
             // With the lite transport module, new records default to no transport charges and no
             // cost brackets. Otherwise charges are proportional and brackets are used.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GESTIONE_TRASPORTI_LITE))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.No;
                 Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.No;
@@ -519,7 +519,7 @@ namespace Pellarex.Anagrafiche
         {
             // Without the Anticipay licence an empty parameters object is assigned, so
             // ParametriAnticipay is never left unset by this method.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ANTICIPAY))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Tesoreria))
             {
                 Entity.ParametriAnticipay = AlbeTorCommon.GetParametriAnticipay(base.AlbeTor);
                 Entity.UtenteAnticipay = AlbeTorCommon.GetUtenteAutorizzatoAnticipay(base.AlbeTor);

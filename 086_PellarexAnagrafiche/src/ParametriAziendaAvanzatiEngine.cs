@@ -87,7 +87,7 @@ namespace Pellarex.Anagrafiche
 
             // Without the IndustriaLight licence both deposit-to-deposit flags keep their loaded
             // values.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.IndustriaLight))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
                 // Leggo la causale di carico semilavorati
                 var causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor,
@@ -187,7 +187,7 @@ namespace Pellarex.Anagrafiche
 
             base.CheckUpdate(messageList);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.IndustriaLight))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
                 #region Distinta Base
 

@@ -461,7 +461,7 @@ namespace Pellarex.Anagrafiche
             // All four conditions must hold: a non-blank separator, different from the stored one,
             // already present in a variant code, with ArticoliComposti licensed. The string tests
             // come first, so an unchanged separator skips the variant query.
-            if (!string.IsNullOrWhiteSpace(Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1) && Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1 != GetOldGenerazioneArticoliSeparatore1() && GetGenerazioneArticoliSeparatore1Utilizzato() && LicenseHelper.IsEnabled(ModuliGestionali.ArticoliComposti))
+            if (!string.IsNullOrWhiteSpace(Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1) && Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1 != GetOldGenerazioneArticoliSeparatore1() && GetGenerazioneArticoliSeparatore1Utilizzato() && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
                 messageList.Add(new MessageItem("Impossibile salvare: Il Primo Separatore contiene un carattere già utilizzato almeno in un Codice Articolo.", -1, MessageType.Error));
 
         }

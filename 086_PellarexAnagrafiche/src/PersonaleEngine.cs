@@ -131,7 +131,7 @@ namespace Pellarex.Anagrafiche
             base.Update(db);
 
             // Contract linking runs only when the ServerPackage module is licensed.
-            if(LicenseHelper.IsEnabled(ModuliGestionali.ServerPackage))
+            if(LicenseHelper.IsEnabled(ModuliGestionali.Fluida))
                 AggiornaContractFluida();
 
             // Rate rows are written after the staff record itself.

@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
             TipoPrimeNote.HiddenValues.Clear();
             // The list is cleared first, so on every load provisional entries are hidden or shown
             // again according to the current license.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaProvisoria))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 TipoPrimeNote.HiddenValues.Add("PrimeNoteProvvisorie");
             }

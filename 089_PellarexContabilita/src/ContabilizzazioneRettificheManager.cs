@@ -109,7 +109,7 @@ namespace Pellarex.Contabilita
 
 			// Intercompany options need both the Bilancio license and the entity flag. The else
 			// branch re-shows the columns in case an earlier load hid them.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.Bilancio) == false || Entity.GestisciPrimeNoteInfragruppo == false)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) == false || Entity.GestisciPrimeNoteInfragruppo == false)
 			{
 				this.TipoContabilizzazioneInfragruppo.IsReadOnly = true;
 				this.Simulazione.HiddenColumns.Add("Infragruppo");

@@ -55,7 +55,7 @@ namespace Pellarex.Contabilita
 
             // Without the EstroBilanci module, the opening and closing entry types are not
             // offered.
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.EstroBilanci))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaPlus))
             {
                 this.TipologiaPrimaNota.HiddenValues.Add((int)Enum.TipologiaPrimaNota.AperturaContabile);
                 this.TipologiaPrimaNota.HiddenValues.Add((int)Enum.TipologiaPrimaNota.ChiusuraContabile);

@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
 
 			// Without the ContoAnagr licence OrdinaContoAnagrafico keeps the value GetEntity
 			// returned.
-			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.ContoAnagr))
+			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.Contabilita))
 				entity.OrdinaContoAnagrafico = true;
 
 			ClientCommand.ShowReport("RptSituazioneFornitori", entity);
@@ -297,7 +297,7 @@ namespace Pellarex.Contabilita
 			else
 				entity.RateAperteFinoAl = EA.DateHelper.LastDayOfTheYear(EA.UserContext.Current.DataApplicazione);
 
-			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.ContoAnagr))
+			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.Contabilita))
 				entity.OrdinaContoAnagrafico = true;
 
 			ClientCommand.ShowReport("RptSituazioneClienti", entity);

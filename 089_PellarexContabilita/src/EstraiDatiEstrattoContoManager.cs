@@ -37,7 +37,7 @@ namespace Pellarex.Contabilita
       base.OnDataLoaded();
       // With the adjustment module licensed, the processing date is fixed, and the user is warned
       // about banks lacking a linked main bank.
-      if(LicenseHelper.IsEnabled(ModuliGestionali.RettificaEstrattoContoModuleName))
+      if(LicenseHelper.IsEnabled(ModuliGestionali.CashFlow))
       {
         DataElaborazione.IsReadOnly = true;
         if(Entity.WarningBanchePrincipali)

@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
             base.OnDataLoaded();
 
             // The warning is shown on every load while the module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneFinanziariaEBanche))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Tesoreria))
             {
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione! E' attivo il modulo Gestione Finanziaria e banche. I dati potrebbero non essere aggiornati ", -1), UserMessageButton.OK);
             }

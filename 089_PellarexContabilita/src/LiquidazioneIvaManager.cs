@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
                 case "DettaglioCreditoMargine":
                     // Margin detail needs separate-activity management to be off on this
                     // settlement, the module to be licensed, and a non-zero EntityState.
-                    return !this.Entity.GestioneAttivitaSeparate && LicenseHelper.IsEnabled(ModuliGestionali.AttivitaSeparate) && this.Entity.EntityState != 0;
+                    return !this.Entity.GestioneAttivitaSeparate && LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && this.Entity.EntityState != 0;
                 default:
                     return base.OnAllowAction(action);
             }

@@ -71,7 +71,7 @@ namespace Pellarex.Contabilita
             // Otherwise the entries would pile up.
             TipologiaPrimaNota.HiddenValues.Clear();
             // Without the VenditeScadenze module, combo values -1 and 1 are hidden.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.VenditeScadenze))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 TipologiaPrimaNota.HiddenValues.Add(-1);
                 TipologiaPrimaNota.HiddenValues.Add(1);

@@ -536,7 +536,7 @@ namespace Pellarex.Contabilita
             entity.Parameters.Add(new DataParameter("Divisa", DataType.Int, scadenzaCorrente.DivisaApertura));
 
             // The authorisation threshold is sent only when the Fidi module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Fidi))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Fido))
                 entity.Parameters.Add(new DataParameter("SogliaAutorizzazione", DataType.Int, scadenzaCorrente.SogliaSingolaScadenza));
 
             ClientCommand.ShowModal<ResultEntity>("ModificaScadenze", null, null, entity);
@@ -599,7 +599,7 @@ namespace Pellarex.Contabilita
 
         private void OnDataSlaveChanged_StatoEffetto()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Distinte))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
             {
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione! La modifica dello stato effetto non comporta aggiornamenti di eventuali distinte collegate", MessageIcon.Warning));
             }

@@ -190,7 +190,7 @@ namespace Pellarex.Contabilita
                 current.RagioneSociale = prev.RagioneSociale;
                 current.IdDoc = prev.IdDoc;
                 current.TipoDocumento = prev.TipoDocumento;
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Collections))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
                 {
                     current.StatoAutorizzazioneScadenza = StatoAutorizzazioneScadenze.DaAutorizzare;
                 }
@@ -307,7 +307,7 @@ namespace Pellarex.Contabilita
             // Applies only with the Collections licence, on supplier rows, and when the status is
             // not NOT_AVAILABLE. Rows with only Avere compare AvereVB, all others compare DareVB.
             // With a threshold of 5000, 5000 or more enables the row and 4999 disables it.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Collections) && riga.StatoAutorizzazioneScadenza != StatoAutorizzazioneScadenze.Nessuno && riga.TipoAnagrafica == TipoAnagrafica.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && riga.StatoAutorizzazioneScadenza != StatoAutorizzazioneScadenze.Nessuno && riga.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 if (riga.AvereVB != decimal.Zero && riga.DareVB == decimal.Zero)
                     riga.StatoAutorizzazioneScadenza = (riga.AvereVB >= Entity.SogliaAutorizzazione) ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;

@@ -18,7 +18,7 @@ namespace Pellarex.Contabilita
             base.OnDataLoaded();
             
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity {
-                Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ANALISI)
+                Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Analitica)
             });
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity
             {
@@ -31,7 +31,7 @@ namespace Pellarex.Contabilita
             {
                 Text = "Ciclo Attivo/Passivo",
                 IsChecked = false,
-                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DOCUMENTI) || LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
+                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite) || LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
             });
         }
     }

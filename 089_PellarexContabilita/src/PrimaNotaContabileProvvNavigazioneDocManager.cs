@@ -21,7 +21,7 @@ namespace Pellarex.Contabilita
             {
                 Text = "Movimentazione Analitica",
                 IsChecked = false,
-                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ANALISI)
+                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Analitica)
             });
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity
             {
@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
             {
                 Text = "Ciclo Attivo/Passivo",
                 IsChecked = false,
-                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DOCUMENTI) || LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
+                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite) || LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
             });
         }
     }

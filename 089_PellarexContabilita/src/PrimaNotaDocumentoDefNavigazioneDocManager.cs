@@ -22,13 +22,13 @@ namespace Pellarex.Contabilita
         protected override void OnDataLoaded()
         {
             base.OnDataLoaded();
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.MovimentiMagazzino)});
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)});
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Contratti", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contratti)});
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Opportunità", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Opportunita) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Ordini Cliente Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniClienteCicloIncrociato)});
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Offerta Vendita Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OffertaVenditaCicloIncrociato)});
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "DDT Ric. Cliente Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.RicCliCicloIncrociato)});
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scontrini", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.POS) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Ordini Cliente Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente)});
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Offerta Vendita Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite)});
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "DDT Ric. Cliente Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Vendite)});
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scontrini", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale) });
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace Pellarex.Contabilita
             Entity.SetProprieta(info, true);
             // Instalment authorisation is recalculated only with the GestioneAutomaticaSolleciti
             // module. Without it, StatoAutorizzScad keeps whatever it had.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutomaticaSolleciti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
             {
                 DecidiAutorizzazioneScadenze(info);
             }
@@ -165,7 +165,7 @@ namespace Pellarex.Contabilita
             {
                 // When the license is off or activities are kept separate, the margin flags are
                 // left as they were.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CalcoloMarginePerAttivita) && !Entity.GestioneAttivitaSeparate)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !Entity.GestioneAttivitaSeparate)
                 {
                     Entity.PrimaNotaAlMargine = true;
                     // Only sales and corrispettivi registers can be excluded from the margin
@@ -284,7 +284,7 @@ namespace Pellarex.Contabilita
                     // or with the ContabilitaAvanzata module when the causale allows party account
                     // detail.
                     if (riga.TipoRiga == TipoRigaPrimaNota.CliFor && !Entity.CausaleEDI.RegistrazioneLibera &&
-                        !(LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAvanzata) && Entity.CausaleEDI.DettaglioContiAnagrafici))
+                        !(LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaPlus) && Entity.CausaleEDI.DettaglioContiAnagrafici))
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare una riga di tipo Cli/For");
                     }
@@ -712,7 +712,7 @@ namespace Pellarex.Contabilita
         #region Iva
         private void RigheIva_BeforeDelete(BeforeDeleteArg arg)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneRateiRisconti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 // Deleting a VAT row from a provisional entry removes its accrual rows only after
                 // the user agrees.
@@ -942,7 +942,7 @@ namespace Pellarex.Contabilita
             // The margin flag follows the VAT ledger's global margin setting on the sales register
             // only. It is false on every other register or when the module or setting disallows
             // it.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CalcoloMarginePerAttivita) && !Entity.GestioneAttivitaSeparate && Entity.TipoRegistro == TipoRegistro.Vendite)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !Entity.GestioneAttivitaSeparate && Entity.TipoRegistro == TipoRegistro.Vendite)
             {
                 // Attiva se iva a vendita
                 Entity.PrimaNotaAlMargine = AlbeTorCommon.GetSezionaleIva(cz.AlbeTor, Entity.TipoRegistro, checked((short)Entity.DataRegistrazione.Year), Entity.SezionaleIva).RegIvaMargineGlobale;
@@ -1427,7 +1427,7 @@ namespace Pellarex.Contabilita
         #region Commesse e CDC
         private void AggiornaMovimentoCOMCollegato()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingAziendale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 List<PrimaNotaRigaContabileBase> lstRigheAggiorna = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(r => r.GeneraMovimentoAnaliticoCom).ToList<PrimaNotaRigaContabileBase>();
                 foreach (PrimaNotaRigaContabileBase rigaPNCont in lstRigheAggiorna)
@@ -1439,7 +1439,7 @@ namespace Pellarex.Contabilita
 
         private void AggiornaMovimentoCDCDettagliCollegato()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingAziendale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 List<PrimaNotaRigaContabileBase> lstRigheAggiorna = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(r => r.GeneraMovimentoAnaliticoCDC).ToList<PrimaNotaRigaContabileBase>();
                 foreach (PrimaNotaRigaContabileBase rigaPNCont in lstRigheAggiorna)
@@ -1451,7 +1451,7 @@ namespace Pellarex.Contabilita
 
         private void AggiornaMovimentoCDCCollegato()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingAziendale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 List<PrimaNotaRigaContabileBase> lstRigheAggiorna = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Where(r => r.GeneraMovimentoAnaliticoCDC).ToList<PrimaNotaRigaContabileBase>();
                 foreach (PrimaNotaRigaContabileBase rigaPNCont in lstRigheAggiorna)
@@ -1651,7 +1651,7 @@ namespace Pellarex.Contabilita
                         Entity.EscludiRegIvaMargine = c_result.EscludiRegistroIvaAlMargine;
                         CostoEsportato.IsReadOnly = !Entity.EscludiRegIvaMargine;
                     }
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingAziendale))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
                     {
                         foreach (PrimaNotaRigaContabileBase riga in Entity.GetRigheContabili())
                         {
@@ -2299,7 +2299,7 @@ namespace Pellarex.Contabilita
             if (e.DataSlave == "RigheIva")
             {
                 PrimaNotaRigaIva riga = (PrimaNotaRigaIva)e.CurrentItem;
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneRateiRisconti))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
                 {
                     if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Provvisoria && Entity.RigheDefinizioneRateiRisconti != null && Entity.RigheDefinizioneRateiRisconti.Count > 0)
                     {
@@ -2550,9 +2550,9 @@ namespace Pellarex.Contabilita
                 case "CMIncollaRigheDaXls":
                     return false;
                 case "VisualizzaAttivita":
-                    return LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumenti) && Entity.Impostazioni.GestioneAttivitaDocumenti && (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Fornitore || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Cliente);
+                    return LicenseHelper.IsEnabled(ModuliGestionali.CRM) && Entity.Impostazioni.GestioneAttivitaDocumenti && (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Fornitore || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Cliente);
                 case "InserisciAttivita":
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumenti) && Entity.Impostazioni.GestioneAttivitaDocumenti)
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.CRM) && Entity.Impostazioni.GestioneAttivitaDocumenti)
                     {
                         if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.Modified || Entity.EntityState == Pellarex.EstroAF.CardEntityState.None)
                         {

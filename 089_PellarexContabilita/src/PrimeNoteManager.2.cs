@@ -169,7 +169,7 @@ namespace Pellarex.Contabilita
 						ChiudiScadenze_SetRiga(riga, oEDI);
 					}
 
-					if (LicenseHelper.IsEnabled(ModuliGestionali.ContoEconomicoEAnaliticaGenerale))
+					if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 					{
 						RecuperaInfoAnalitica(riga, oEDI.ScadenzeEDI.Chiusure, oChiusuracePrecedenti);
 					}

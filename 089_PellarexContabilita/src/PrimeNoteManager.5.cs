@@ -289,7 +289,7 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		private void RigheContabili_AfterDelete_RateiRisconti(PrimaNotaRigaContabileBase current, MessageList messageList)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.DefinizioneRateiRisconti))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
 			{
 				if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Provvisoria && current.GeneraRateiRisconti)
 				{

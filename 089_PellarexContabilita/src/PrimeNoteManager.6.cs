@@ -470,7 +470,7 @@ namespace Pellarex.Contabilita
                     }
                     // The list of cost-centre movements to delete is cleared only when the
                     // cost-centre analytic module is licensed.
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita_AnaliticaCentroDiCosto))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
                     {
                         Entity.MovimentiAnaliticiCDCDaCancellare.Clear();
                     }

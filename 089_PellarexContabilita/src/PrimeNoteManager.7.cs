@@ -38,7 +38,7 @@ public partial class PrimeNoteManager : UIManagerBase
     private void OnDataSlaveChanged_RigheContabili_CdcDettagli(DataSlaveChangedEventArgs e, MessageList messageList)
     {
         // Analytic sync runs only when the jobs and cost-centres module is licensed.
-        if (LicenseHelper.IsEnabled(ModuliGestionali.CntCommesseCdCStudio))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         {
             PrimaNotaRigaContabileBase primaNotaRigaContabileBase = e.CurrentItem as PrimaNotaRigaContabileBase;
             // Nothing to sync when no analytic row is linked to the edited ledger row.
@@ -67,7 +67,7 @@ public partial class PrimeNoteManager : UIManagerBase
 
     private void OnDataSlaveChanged_RigheContabili_Commesse(DataSlaveChangedEventArgs e, MessageList messageList)
     {
-        if (LicenseHelper.IsEnabled(ModuliGestionali.CntCommesseCdCStudio))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         {
             PrimaNotaRigaContabileBase primaNotaRigaContabileBase = e.CurrentItem as PrimaNotaRigaContabileBase;
             // Same rule as the cost-centre detail handler, applied to job movements.
@@ -169,7 +169,7 @@ public partial class PrimeNoteManager : UIManagerBase
 
     private void OnDataSlaveChanged_RigheContabili_CentriDiCosto(DataSlaveChangedEventArgs e, MessageList messageList)
     {
-        if (LicenseHelper.IsEnabled(ModuliGestionali.CntCommesseCdCStudio))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         {
             PrimaNotaRigaContabileBase primaNotaRigaContabileBase = e.CurrentItem as PrimaNotaRigaContabileBase;
             // Cost-centre heads are matched to the ledger row through IdRigaContabile.
@@ -247,7 +247,7 @@ public partial class PrimeNoteManager : UIManagerBase
 
     private void OnDataSlaveChanged_RigheContabili_RateiRisconti(DataSlaveChangedEventArgs e, MessageList messageList)
     {
-        if (LicenseHelper.IsEnabled(ModuliGestionali.CntRateiRisconti))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
         {
             switch (e.Property)
             {
@@ -288,7 +288,7 @@ public partial class PrimeNoteManager : UIManagerBase
         // Due dates are included up to one year past the end of the applicable financial year.
         DateTime rateAperteFinoAl = Entity.EsercizioDataApplicazioneEDI.DataFine.AddYears(1);
         entity.RateAperteFinoAl = rateAperteFinoAl;
-        if (LicenseHelper.IsEnabled(ModuliGestionali.ScaDistintaContoElemento))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
         {
             // Sorting by registry account is applied only when the distinta module is licensed.
             entity.OrdinaContoAnagrafico = true;
@@ -307,7 +307,7 @@ public partial class PrimeNoteManager : UIManagerBase
         DateTime rateAperteFinoAl = Entity.EsercizioDataApplicazioneEDI.DataFine.AddYears(1);
         entity.RateAperteFinoAl = rateAperteFinoAl;
         entity.TipoPrimeNote = ((Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva) ? TipoPrimaNota.Tutte : TipoPrimaNota.Provvisoria);
-        if (LicenseHelper.IsEnabled(ModuliGestionali.ScaDistintaContoElemento))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
         {
             entity.OrdinaContoAnagrafico = true;
         }

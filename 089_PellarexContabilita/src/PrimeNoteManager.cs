@@ -540,7 +540,7 @@ namespace Pellarex.Contabilita
             }
 
             //Modulo M15 (Code M15)
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Intercompany) && Entity.Infragruppo)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && Entity.Infragruppo)
             {
                 RigheContabili.HiddenColumns.Remove("CodAzienda");
             }

@@ -196,7 +196,7 @@ public partial class PrimeNoteManager : UIManagerBase
     /// </summary>
     private void OnDataChanged_CodCausaleCommessa(DataChangedEventArgs e)
     {
-        if (LicenseHelper.IsEnabled(ModuliGestionali.ACC))
+        if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
         {
             // The warning is only shown for entries generated from a linked document other than a
             // Prestazione, while the analytic movements are not yet fully generated. The change

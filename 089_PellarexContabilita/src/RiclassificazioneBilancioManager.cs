@@ -154,12 +154,12 @@ namespace Pellarex.Contabilita
                 case "SelectTemplate":
                 case "Insert":
                 case "Duplicate":
-                    return LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft);
+                    return LicenseHelper.IsEnabled(ModuliGestionali.BilanciRiclassificati);
                 case "Save":
                     // With the module licensed, saving is always allowed. Without it, saving is
                     // allowed only in Edit state, so existing statements can be changed but not
                     // created.
-                    return (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft) || (!LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft) && Entity.EntityState == CardEntityState.Modified));
+                    return (LicenseHelper.IsEnabled(ModuliGestionali.BilanciRiclassificati) || (!LicenseHelper.IsEnabled(ModuliGestionali.BilanciRiclassificati) && Entity.EntityState == CardEntityState.Modified));
                 case "EsportaExcel":
                     return (Entity.EntityState != CardEntityState.None);
             }

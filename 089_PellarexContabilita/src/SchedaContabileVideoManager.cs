@@ -476,7 +476,7 @@ namespace Pellarex.Contabilita
 			// The hidden list is rebuilt on every load, so it always matches the current license
 			// state.
 			TipiMovimenti.HiddenValues.Clear();
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.MovimentiProvvisori))
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
 			{
 				TipiMovimenti.HiddenValues.Add("PrimeNoteProvvisorie");
 			}

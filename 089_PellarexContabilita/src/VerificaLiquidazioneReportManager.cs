@@ -59,7 +59,7 @@ namespace Pellarex.Contabilita
 
             TipoRegIva.HiddenValues.Add(Enum.TipoRegistro.Nessuno);
 
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Ester_TesoreriaAdvanced))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Tesoreria))
             {
                 TipoRegIva.HiddenValues.Add(Enum.TipoRegistro.Riepilogativo);
             }

@@ -30,22 +30,22 @@ namespace UserContextGestionale
 			
 			// Each block runs only when its module is licensed. Unlicensed modules leave their
 			// context keys and tables untouched.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.AgentiEsterni))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Agenti))
 			{
 				InitAgenti(context);
 			}
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.CentriCosto) || LicenseHelper.IsEnabled(ModuliGestionali.CentriRicavo))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto) || LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
 			{
 				InitDaParametriAziendaAnalitica(context);
 			}
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.BilanciConsolidati))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.MultiAzienda))
 			{
 				InitDaParametriAziendaConsolidati(context);
 				InitSicurezzaConsolidati(context);
 			}
-			if (LicenseHelper.IsEnabled(ModuliGestionali.Combinazioni))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.TimeSheet))
 			{
 				InitSicurezzaTimeSheet(context);
 			}

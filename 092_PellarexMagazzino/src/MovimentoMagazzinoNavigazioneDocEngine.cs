@@ -65,7 +65,7 @@ namespace Pellarex.Magazzino
                     xRecords.AddRange(LeggiPrimeNoteAutoFattSplit(xRecords));
                     xRecords.AddRange(LeggiScadenze(xRecords));
                 }
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CrossConfezioni))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
                 {
                     //Aggiungo eventuali ddt ricevuti dal cliente
                     xRecords.AddRange(LeggiDDTRicevutiClienteCrossArea(xRecords));
@@ -75,7 +75,7 @@ namespace Pellarex.Magazzino
 
             if (Entity.Filtri[2].IsChecked)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CrossOrdiniCliente))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente))
                 {
                     //Aggiungo eventuali ordini di vendita
                     xRecords.AddRange(LeggiOrdiniClienteCrossArea(xRecords));
@@ -84,7 +84,7 @@ namespace Pellarex.Magazzino
 
             if (Entity.Filtri[3].IsChecked)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CrossOfferteVendita))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
                 {
                     //Aggiungo eventuali offerte di vendita
                     xRecords.AddRange(LeggiOffertaVenditaCrossArea(xRecords));
@@ -93,7 +93,7 @@ namespace Pellarex.Magazzino
 
             if (Entity.Filtri[4].IsChecked)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CrossOrdXTerzisti))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                 {
                     //Aggiungo eventuali ordini di lavorazione a terzisti
                     xRecords.AddRange(LeggiOrdineLavorazioneTerzistaCrossArea(xRecords));
@@ -113,7 +113,7 @@ namespace Pellarex.Magazzino
             // Aggiungo link ai rapporti di collaudo
             if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked)
             {
-                if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.GestioneRapportiCollaudo))
+                if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.RapportoDiCollaudo))
                 {
                     // The first level 0 record is the movement's own row from
                     // LeggiLinkDocumentoCorrente. It comes first because lResult holds only

@@ -45,13 +45,13 @@ namespace Pellarex.Magazzino
             {
                 // DDTs need VenditeDettaglio, while invoices below are shown when either
                 // VenditeDettaglio or ContabilitaMastro is licensed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.VenditeDettaglio))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
                 {
                     var documentiSuccessivi = LeggiPrimoCollegamento(Entity.IdDoc, 1, false);
 
                     returnedList.AddRange(documentiSuccessivi);
 
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaMastro))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                     {
                         // Gets the whole accumulated list, not only the DDTs just added; the
                         // method's own type filter decides which records it uses.
@@ -66,12 +66,12 @@ namespace Pellarex.Magazzino
             }
             if (Entity.Filtri.Where(a => a.Text == "Fatture e Prime Note").FirstOrDefault().IsChecked)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.VenditeDettaglio) || LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaMastro))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale) || LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                 {
                     var documentiSuccessivi = LeggiPrimoCollegamento(Entity.IdDoc, 1, true);
                     returnedList.AddRange(documentiSuccessivi);
 
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaMastro))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                     {
                         // returnedList may already hold the DDT results and their entries from the
                         // block above, so these reads see those records too.
@@ -311,7 +311,7 @@ namespace Pellarex.Magazzino
         {
             if (Entity.Filtri.Where(a => a.Text == "Offerte e Ordini Cliente").FirstOrDefault().IsChecked)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.VenditeCommercio))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
                 {
                     DataParameters parameters = new DataParameters();
 

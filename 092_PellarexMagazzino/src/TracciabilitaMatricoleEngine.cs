@@ -70,12 +70,12 @@ namespace Pellarex.Magazzino
         {
             // Each set is added only when its module is licensed. With neither licensed, Refresh
             // returns no data.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDatiExtraMagazzino))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 // Rows are fetched only when this named set is loaded through OnLoadLazyPagedData.
                 mResult.Data.Add(new LazyPagedData("TesteDocumentiTracciabilitaMatricoleMagazzino"));
             }
-            if (LicenseHelper.IsEnabled(ModuliGestionali.DocumentiOperativi) || LicenseHelper.IsEnabled(ModuliGestionali.AgentePortatile))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite) || LicenseHelper.IsEnabled(ModuliGestionali.Agenti))
             {
                 mResult.Data.Add(new LazyPagedData("TesteDocumentiTracciabilitaMatricoleOperativi"));
             }

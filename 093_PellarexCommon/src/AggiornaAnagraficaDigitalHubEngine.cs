@@ -192,7 +192,7 @@ namespace Pellarex.Common
             // suppliers, and only if CheckCampoCambiato reports a change. It runs after the
             // UPDATEs because it stores the Old values held in the entity, not the rows in the
             // table.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.EsaelMago))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche))
             {
                 if(Entity.TipoAnagrafica == TipoAnagrafica.Cliente || Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {

@@ -52,7 +52,7 @@ namespace Pellarex.Common
             }
 
             //verificare se DMS è embedded
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ArchiDoc) && UserContext.Current.DatabaseInfo.DMSType == DMSType.Embedded)
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && UserContext.Current.DatabaseInfo.DMSType == DMSType.Embedded)
             {
                 Entity.BloccaMascheraNoDMS = true;
                 return Entity;

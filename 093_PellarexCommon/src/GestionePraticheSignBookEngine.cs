@@ -50,7 +50,7 @@ namespace Pellarex.Common
             }
             // Blocks only when both are missing: either the attachment module licence or an
             // enabled DMS is enough.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.AttachmentDocumentManagement)
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale)
                 && UserContext.Current.DatabaseInfo.DMSType == DMSType.None)
             {
                 Entity.BloccaMascheraNoDMS = true;

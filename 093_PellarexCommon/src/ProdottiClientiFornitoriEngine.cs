@@ -147,7 +147,7 @@ namespace Pellarex.Common
             {
                 CheckProdottoClienteFornitoreDuplicato(messageList);
             }
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 CheckClasseQualificazione(messageList);
             }

@@ -50,7 +50,7 @@ namespace Pellarex.Percipienti
             Percipiente.BrowserFilter = Percipiente_BrowserFilter;
             // The archiving option can only be changed when the substitute-storage module is
             // licensed; otherwise it stays read-only.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(Enum.ModuliGestionali.MODULO_CONSERVAZIONESOSTITUTIVA);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(Enum.ModuliGestionali.ConservazioneSostitutiva);
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace Pellarex.Terzisti
         {
             // Returns an empty list rather than null when the module is not licensed or the filter
             // is off, so callers can append without a check.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ConMagazzini))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PackingList))
             {
                 //Leggo i Documenti precedenti quando presente il filtro corretto
                 if (Entity.Filtri.Where(a => a.Text == "Packing List").FirstOrDefault().IsChecked)

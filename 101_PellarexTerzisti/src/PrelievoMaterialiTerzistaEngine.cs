@@ -1163,7 +1163,7 @@ namespace Pellarex.Terzisti
             
             // Cost centre and job are copied onto the line only with the analytic quotas module
             // enabled.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloQuoteCostiRicaviAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 rigaDocumento.CentroDiCosto = entityDestinazione.CentroDiCosto;
                 rigaDocumento.Sottocentro = entityDestinazione.SottocentroDiCosto;

@@ -126,7 +126,7 @@ namespace Pellarex.Anagrafiche
 
             // The consolidation-agent and mandate-date checks run only when this licence module is
             // enabled.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnagraficaAgentiStoricacQuote))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni))
             {
                 if (IdAnagrafica == AltriDati.IdAgenteConsolidamento)
                     messageList.Add(new MessageItem("L'agente di Consolidamento deve essere diverso dall'agente attuale", -1));

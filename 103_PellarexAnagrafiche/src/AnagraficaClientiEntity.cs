@@ -211,7 +211,7 @@ namespace Pellarex.Anagrafiche
 
             // Signatory rules apply only when the module is licensed. Among the reference rows, a
             // second signatory then requires a first one.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ModuloSignBook))
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.SignBook))
             {
                 if (RigheRiferimenti.Any(a => a.TipoFirmatarioSignBook == Pellarex.Enum.TipoFirmatarioSignBook.Secondo))
                 {

@@ -34,7 +34,7 @@ namespace Pellarex.Anagrafiche
                 {
                     // The licence changes only the message wording; the condition checked is the
                     // same.
-                    if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.Confezionamento))
+                    if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.Magazzino))
                         messageList.Add(new MessageItem("E' necessario indicare il primo separatore dai parametri azienda magazzino"));
                     else
                         messageList.Add(new MessageItem("E' necessario indicare il primo separatore"));

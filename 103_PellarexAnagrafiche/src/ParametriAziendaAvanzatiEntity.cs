@@ -28,7 +28,7 @@ namespace Pellarex.Anagrafiche
 			//--validazioni specifiche modulo tempo e fabbisogni --
 
 			//--distinta base
-			if(LicenseHelper.IsEnabled(ModuliGestionali.OrdiniProduzioneFabbisogni))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
 			{
 				// An increment of 0 is an error only when automatic sequencing is on.
 				if (this.ParametriDistintaBase.IncrementoSeqAutomatico && this.ParametriDistintaBase.IncrementoSequenza == 0)
@@ -49,7 +49,7 @@ namespace Pellarex.Anagrafiche
 				}
 			}
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTerzisti))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
 			{
 				if (this.ParametriTerzisti.GeneraAnaliticaComTerz && this.ParametriTerzisti.TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuna)
 					messageList.Add(new MessageItem("Indicare il tipo di generazione del movimento analitico per commessa", -1, "TipoGenerazioneMovimentoAna", MessageType.Error));
@@ -60,7 +60,7 @@ namespace Pellarex.Anagrafiche
 				messageList.Add(new MessageItem("Impostare la Causale di Avanzamento Lavorazioni Esterne", -1, "CausaleAvanzamentoLavorazioneEsterna", MessageType.Error));
 
 			//--spese per analisi di redditività
-			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnalisiConti))
+			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica))
 			{
 				if (this.ParametriAnalitica.TipoContoSpeseAnaCdcVen == TipoContoSpeseAnalitica.ContoSpecifico && String.IsNullOrWhiteSpace(this.ParametriAnalitica.ContoAnaliticoCdcSpeseVendite))
 					messageList.Add(new MessageItem("Impostare il conto specifico per le spese da ciclo attivo in analitica per Centri di Costo", -1, "ContoAnaliticoCdcSpeseVendite", MessageType.Error));
@@ -71,7 +71,7 @@ namespace Pellarex.Anagrafiche
 
 			// Same license as the block above. This block covers the accounts for commesse, the
 			// one above those for cost centres.
-			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnalisiConti))
+			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica))
 			{
 				if (this.ParametriAnalitica.TipoContoSpeseAnaComVen == TipoContoSpeseAnalitica.ContoSpecifico && String.IsNullOrWhiteSpace(this.ParametriAnalitica.ContoAnaliticoComSpeseVendite))
 					messageList.Add(new MessageItem("Impostare il conto specifico per le spese da ciclo attivo in analitica per Commesse", -1, "ContoAnaliticoComSpeseVendite", MessageType.Error));

@@ -4124,7 +4124,7 @@ namespace Pellarex.Anagrafiche
             // This is enforced only while the ModuloAppaltoServizi module is licensed. Only an
             // exact zero fails (0m and 0.00m compare equal); any other value, including a negative
             // one, passes.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloAppaltoServizi) == true && RapportoPesoKG == 0)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Conai) == true && RapportoPesoKG == 0)
             {
                 messageList.Add(new Pellarex.EstroAF.MessageItem("Il rapporto di Peso del Conai non può essere a zero", -1, "RapportoPesoKG"));
             }

@@ -705,7 +705,7 @@ namespace Pellarex.Anagrafiche
             #region Controlli modalità Fluida
             // The Fluida fields are required only when the license enables this module. Without
             // it, the URL may stay empty and the activity type may stay Qualunque.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.SincronizzazioneFATE))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Fluida))
             {
                 // Uses IsNullOrWhiteSpace, so an address made only of spaces is rejected. Only
                 // presence is checked here, not whether the text is a well-formed address.

@@ -25,7 +25,7 @@ namespace Pellarex.Cespiti
             CodCespite.BrowserFilter = CodCespite_BrowserFilter;
             // Archival storage stays locked without the licence module; the check runs once, at
             // init.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.LibroCespitiConservazioneSostitutiva);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
         }
 
         protected override void OnDataLoaded()

@@ -25,7 +25,7 @@ namespace Pellarex.Tabelle
 			base.Read();
 			Entity.TipoMovimento = 1;
 			Entity.TipoVentilazione = TipoCorrispettivo.Lordo;
-			Entity.DettaglioContiAnagrafici = LicenseHelper.IsEnabled(ModuliGestionali.TotalFinance);
+			Entity.DettaglioContiAnagrafici = LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaPlus);
 			return Entity;
 		}
 

@@ -225,7 +225,7 @@ namespace Pellarex.Tabelle
         private void CheckUpdate_RateiRisconti(MessageList messageList)
         {
             // The accrual checks apply only when the RateiRiscontiAntPost module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRiscontiAntPost))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 // This is informational only. A save is not blocked by a "depends on balance"
                 // section on an accrual account.

@@ -25,11 +25,11 @@ namespace Pellarex.Tabelle
 
             // The checks run in this order, so when both modules are disabled TipoOrdine ends as
             // 0.
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.OrdiniProduzioneGestione))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Produzione))
             {
                 Entity.TipoOrdine = 1;
             }
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.AmbitoTessileAbbigliamento))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Acquisti))
             {
                 Entity.TipoOrdine = 0;
             }

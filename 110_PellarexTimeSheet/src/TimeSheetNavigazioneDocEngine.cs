@@ -43,7 +43,7 @@ namespace Pellarex.TimeSheet
          documenti.AddRange(precedenti);
 
          // Same rule as trips: first filter checked and advanced job-costing licensed.
-         if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnagraficaCommesseAdvance))
+         if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnaliticaCommesse))
          {
             documenti.AddRange(LeggiMovimentiAnaliticiCommessa(documenti));
             documenti.AddRange(LeggiMovimentiAnaliticiCdC(documenti));

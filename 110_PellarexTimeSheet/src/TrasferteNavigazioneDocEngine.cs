@@ -55,7 +55,7 @@ namespace Pellarex.TimeSheet
 
          // Analytic entries are read only when the first filter is checked and the advanced
          // job-costing module is licensed. Otherwise only documents are returned.
-         if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnagraficaCommesseAdvance))
+         if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnaliticaCommesse))
          {
             documenti.AddRange(LeggiMovimentiAnaliticiCommessa(documenti));
             documenti.AddRange(LeggiMovimentiAnaliticiCdC(documenti));

@@ -361,19 +361,19 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void Action_Refresh()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaGenerale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioPNDefinitive"));
                 mResult.Data.Add(new LazyPagedData1N("DettaglioPNProvvisorie"));
 
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.VenditeDocumentiClienti)) 
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite)) 
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniCliente"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.VenditeDocumentiFiscali))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTEmessi"));
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTEmessiFornitore"));
@@ -386,12 +386,12 @@ namespace Pellarex.Analitica
             }
 
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AcquistiDocumentiFornitori))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniFornitore"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AcquistiDocumentiFiscali))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTRicevuti"));
                 mResult.Data.Add(new LazyPagedData1N("DettaglioDDTRicevutiCliente"));
@@ -407,20 +407,20 @@ namespace Pellarex.Analitica
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniLavorazione"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneMagazzino))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioMovimentiMagazzinoMagazzino"));                
             }
 
             // The scheduler licence, not Produzione, governs both phase progress and production
             // orders. Produzione governs only work orders.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ProductionSchedulerIschedula))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
                 mResult.Data.Add(new LazyPagedData1N("TesteAvanzamentoFasiCruscottoOperativoCommessa"));
                 mResult.Data.Add(new LazyPagedData1N("DettaglioOrdiniProduzione"));
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PreventiviTestate))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioPreventiviCommessa"));
             }

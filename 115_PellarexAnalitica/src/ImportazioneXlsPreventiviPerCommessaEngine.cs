@@ -721,7 +721,7 @@ namespace Pellarex.Analitica
 
             // The linked automatic revenue row follows the labour row's stage only when the module
             // is licensed and the card generates revenue from labour.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneManodoperaDaPreventivoPerCommessa) && CardEntity.GeneraRigaRicavoAutoDaManodopera && rigamanodopera != null)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali) && CardEntity.GeneraRigaRicavoAutoDaManodopera && rigamanodopera != null)
             {
                 var riga_ricavo = CardEntity.RighePreventivoGenericoRicavo.FirstOrDefault(a => a.IdRigaManodoperaLink == currentRow.IdRiga && a.RigaAutomatica);
                 if (riga_ricavo != null)

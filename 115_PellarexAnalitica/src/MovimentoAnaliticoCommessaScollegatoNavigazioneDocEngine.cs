@@ -75,7 +75,7 @@ namespace Pellarex.Analitica
                     lst.AddRange(LeggiScadenze(lst));
             }
 
-            if (Entity.Filtri[0].IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ModuloMagazzino))
+            if (Entity.Filtri[0].IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 lst.AddRange(LeggiMovimentiMagazzino(lst));
             }
@@ -173,7 +173,7 @@ namespace Pellarex.Analitica
 
                 if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.PreventiviPerCommessa)
                 {
-                    if (this.Entity.Filtri[2].IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ModuloOffertaPerCommessa))
+                    if (this.Entity.Filtri[2].IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali))
                     {
                         dp = new DataParameters();
                         dp.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "IdDoc")));
@@ -209,7 +209,7 @@ namespace Pellarex.Analitica
                 {
                     // This filter is looked up by its displayed text, not by position, so renaming
                     // that text changes which filter is read.
-                    if (this.Entity.Filtri.Where(a => a.Text == "Avanzamento Fasi/Ord. Prod.").FirstOrDefault().IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ModuloProduzione))
+                    if (this.Entity.Filtri.Where(a => a.Text == "Avanzamento Fasi/Ord. Prod.").FirstOrDefault().IsChecked && Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
                     {
                         dp = new DataParameters();
                         dp.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "IdDoc")));

@@ -48,7 +48,7 @@ namespace Pellarex.Analitica
             //Recupero le prime note
             if (base.Entity.Filtri[2].IsChecked)
             {
-                if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Okkioweb_Contabilita))
+                if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Contabilita))
                 {
                     documenti.AddRange(LeggiPrimeNote(documenti));
                     // Runs after the previous AddRange, so this call also sees the prime note just
@@ -60,14 +60,14 @@ namespace Pellarex.Analitica
             //Recupero le scadenze
             if (base.Entity.Filtri[3].IsChecked)
             {
-                if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Okkioweb_Contabilita))
+                if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Contabilita))
                 {
                     documenti.AddRange(LeggiScadenze(documenti));
                 }
             }
 
             //Recupero i movimenti analitici                
-            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Okkioweb_Immobiliare))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AnaliticaCommesse))
             {
                 //Movimenti analitici di commessa extra-contabile
                 if (base.Entity.Filtri[0].IsChecked)

@@ -174,7 +174,7 @@ namespace Pellarex.Importatore
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 mIdDocToParcelle = new Dictionary<int, DatiParcellaResult>();
                 foreach (DataRow row in dataTable.Rows)

@@ -140,7 +140,7 @@ namespace Pellarex.Importatore
             this.Entity.SoloRighe = false;
             this.Entity.SoloRigheCombo = 0;
             this.Entity.RiassegnaLinkNote = true;
-            this.Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.GESTIONE_DESTINI);
+            this.Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini);
             return this.Entity;
         }
 
@@ -310,7 +310,7 @@ namespace Pellarex.Importatore
                                                 // Transport services and the carrier category are
                                                 // handled only when the transport module is
                                                 // licensed, and only on this same-family path.
-                                                if (LicenseHelper.IsEnabled(ModuliGestionali.GESTIONE_TRASPORTO))
+                                                if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                                                 {
                                                     if (this.Tables[11] != null)
                                                     {

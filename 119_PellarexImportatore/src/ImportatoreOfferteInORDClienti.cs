@@ -38,7 +38,7 @@ namespace Pellarex.Importatore
             // Only when the approval-rules module is licensed, a quote must be draft, authorised
             // or awaiting authorisation. Any other approval state is left out. Without the module,
             // approval state is ignored.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.TelremexGest_RegoleApprovazioneDoc))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
             {
                 where.Append($"AND (StatoAutorizzazione = {(short)StatoAutorizzazione.Bozza} ");
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.Autorizzato} ");
@@ -124,7 +124,7 @@ namespace Pellarex.Importatore
 
             where.Append("AND T.TipoAnagrafica = 1 ");
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.TelremexGest_RegoleApprovazioneDoc))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
             {
                 where.Append($"AND (StatoAutorizzazione = {(short)StatoAutorizzazione.Bozza} ");
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.Autorizzato} ");

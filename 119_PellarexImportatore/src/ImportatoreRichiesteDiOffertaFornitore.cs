@@ -42,7 +42,7 @@ namespace Pellarex.Importatore
             // The authorization filter applies only when the order approval module is licensed;
             // without it, every authorization state passes. When it applies, the allowed states
             // are confirmed, awaiting and partially confirmed.
-            if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ACQUISTI_APPROVAZIONE_ORDINI))
+            if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAutorizzazioni))
             {
                 buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoAutorizzazione.Autorizzato + " ");
                 buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.DaAutorizzare + " ");
@@ -107,7 +107,7 @@ namespace Pellarex.Importatore
 
             // This uses the same approval-module condition as the header query, so lines and
             // headers are filtered alike.
-            if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ACQUISTI_APPROVAZIONE_ORDINI))
+            if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAutorizzazioni))
             {
                 buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoAutorizzazione.Autorizzato + " ");
                 buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.DaAutorizzare + " ");

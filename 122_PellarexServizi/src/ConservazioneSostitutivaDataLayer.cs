@@ -139,7 +139,7 @@ namespace Pellarex.Servizi
         {
             // The license is checked before anything else, so nothing is read or changed without
             // the module.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.JoinConservazioneSostitutiva))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva))
             {
                 return "La funzionalità di Conservazione Sostitutiva non abilitata";
             }

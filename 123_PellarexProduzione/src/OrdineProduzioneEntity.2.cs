@@ -205,7 +205,7 @@ namespace Pellarex.Produzione
                                 Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice Fase", -1, MessageType.Error, pos)
                             });
                             //Priorità alla gestione CDL Parzializzati e Interni rispetto al dettaglio sulle fasi
-                            if (LicenseHelper.IsEnabled(ModuliGestionali.CDLParzializzati) && GetRigheFasi().Count > 0)
+                            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione) && GetRigheFasi().Count > 0)
                             {
                                 // With the CDLParzializzati module enabled, at most one phase may
                                 // generate movement details on progress. This check adds its

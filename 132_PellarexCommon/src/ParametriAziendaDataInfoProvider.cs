@@ -384,7 +384,7 @@ namespace Pellarex.Common
         {
             StringBuilder sb = new StringBuilder();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaContabile))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 
                 // Each column is 0 unless SpeseACQInAnaCdc is 1. It is then 1 when
@@ -426,7 +426,7 @@ namespace Pellarex.Common
 
             // Same module check as above, so the Cdc and Com columns are always added together or
             // not at all.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaContabile))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
 
                 // Same rules as the Cdc group, read from SpeseACQInAnaCom, TipoContoSpeseAnaComAcq
@@ -475,7 +475,7 @@ namespace Pellarex.Common
         {
             StringBuilder sb = new StringBuilder();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaContabile))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
 
                 // Stamp duty picks its account by UsaCassaValoriBollati: 1 uses
@@ -504,7 +504,7 @@ namespace Pellarex.Common
                     " ELSE 0 END FROM ANAParametriAnalitica) ");
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaContabile))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
 
                 // Same rules as the Cdc group, read from SpeseVENInAnaCom and the GeneraMovCom

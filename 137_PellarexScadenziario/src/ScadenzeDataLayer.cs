@@ -1805,7 +1805,7 @@ namespace Pellarex.Scadenziario
             // DaAutorizzare, unless scadenzePregresseAutorizz is set. Example with threshold 5000:
             // 5000.00 needs authorisation, while 4999.99 is Autorizzata. The Avere amount is
             // tested when only Avere is set, otherwise Dare.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenzario) && scadenzePregresseAutorizz == false && scadenza.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && scadenzePregresseAutorizz == false && scadenza.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
             {
                 if (scadenza.ImportoAvereVB != Decimal.Zero && scadenza.ImportoDareVB == Decimal.Zero)
                     scadenza.StatoAutorizzScad = scadenza.ImportoAvereVB >= sogliaAutorizzScad ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
@@ -2252,7 +2252,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         private static void AggiungiParametroDaAutorizzare(TipoAnagraficaOperativa tipoAnagrafica, DataParameters par)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenzario) && tipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && tipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
             {
                 par.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)StatoAutorizzazioneScadenze.DaAutorizzare));
             }

@@ -735,7 +735,7 @@ namespace Pellarex.Distinte
         {
             // The intragroup column is shown only when the module is licensed and the setting is
             // on.
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.PrimaNotaInfragruppo) || !Entity.Impostazioni.GestisciPrimeNoteInfragruppo)
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Infragruppo) || !Entity.Impostazioni.GestisciPrimeNoteInfragruppo)
             {
                 RigheRaggruppate.HiddenColumns.Add("SoggettoInfragruppo");
             }

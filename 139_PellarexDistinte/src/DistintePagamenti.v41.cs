@@ -118,7 +118,7 @@ namespace Pellarex.Distinte {
 			var allow = false;
 			// Without this license, Modify and Delete are always allowed. With it, they are
 			// allowed only in state Nessuno or Caricata.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioneScadenze)) {
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze)) {
 				if (Entity.StatoAutorizzazione == StatoAutorizzazioneScadenze.Nessuno || Entity.StatoAutorizzazione == StatoAutorizzazioneScadenze.Caricata) {
 					allow = true;
 				}

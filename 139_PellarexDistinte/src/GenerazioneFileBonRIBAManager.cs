@@ -23,7 +23,7 @@ namespace Pellarex.Distinte
             // Cleared first so that each load applies only the current licence check.
             TipoFileDaGenerare.ReadonlyValues.Clear();
 
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.E_PundM_Bonifici_RID))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.RelazioniBancarie))
             {
                 // Without the E_PundM_Bonifici_RID module, file type 1 cannot be chosen.
                 TipoFileDaGenerare.ReadonlyValues.Add(1);

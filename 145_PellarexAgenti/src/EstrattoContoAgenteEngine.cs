@@ -78,7 +78,7 @@ namespace Pellarex.Agenti
                     break;
             }
             // Without the post-dated bills module, NoEffetti is passed whatever option was chosen.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.EffettiPostdatati))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
             {
                 parameters.Add(new DataParameter("StatoEffetto", DataType.Int, statoValuta));
             }
@@ -91,7 +91,7 @@ namespace Pellarex.Agenti
             parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));
             // Provvisorie is true only with the module licensed and Provvisoria or
             // PrimaNotaQualsiasi chosen. Definitive is true for Definitiva or PrimaNotaQualsiasi.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ScrittureProvvisorie))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
             }

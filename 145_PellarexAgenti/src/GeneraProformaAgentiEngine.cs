@@ -950,7 +950,7 @@ namespace Pellarex.Agenti
 
             primaNotaDocumentoEntity.Proprieta = Entity.ProprietaPrimaNota;
             primaNotaDocumentoEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, Entity.ProprietaPrimaNota), true);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 primaNotaDocumentoEntity.CodCausaleCommessa = primaNotaDocumentoEntity.Impostazioni.CodCausaleCommessa;
                 primaNotaDocumentoEntity.SetDatiDefaultAnalitica();

@@ -102,7 +102,7 @@ namespace Pellarex.Agenti
             }
             // Without the post-dated bills module, the chosen option is ignored and NoEffetti is
             // passed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.EffettiPostdatati))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
             {
                 parameters.Add(new DataParameter("StatoEffetto", DataType.Int, statoValuta));
             }
@@ -115,7 +115,7 @@ namespace Pellarex.Agenti
             parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));
             // Provisional entries are requested only when that module is licensed. For example,
             // PrimaNotaQualsiasi sets both Provvisorie and Definitive to true.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ScrittureProvvisorie))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
             }

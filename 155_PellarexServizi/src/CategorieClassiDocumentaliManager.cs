@@ -21,7 +21,7 @@ namespace Pellarex.Servizi {
             base.OnInit();
             // Substitutive preservation can be edited only with its licence module. This is
             // checked once when the screen opens, not for each record.
-            this.AbilitaConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CDG_ConservazioneSostitutiva);
+            this.AbilitaConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ConservazioneSostitutiva);
         }
 
         protected override void OnDataLoaded() {

@@ -50,7 +50,7 @@ namespace Pellarex.Servizi {
             this.CheckLicenzaDocumentale();
             // This licence lock holds only until the first load. OnDataLoaded replaces it with the
             // entity's ConservazioneSostitutivaAbilitabile.
-            this.AbilitaConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CDG_ConservazioneSostitutiva);
+            this.AbilitaConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ConservazioneSostitutiva);
             this.CodFirmatarioSignBook.ViewName = "Operai";
             this.CodFirmatarioSignBook.BrowserFilter = this.CodFirmatarioSignBook_BrowserFilter;
         }
@@ -109,7 +109,7 @@ namespace Pellarex.Servizi {
                     if(this.Entity.EntityState == CardEntityState.Added) {
                         return true;
                     }
-                    if(LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase)) {
+                    if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale)) {
                         return true;
                     }
                     return false;
@@ -117,7 +117,7 @@ namespace Pellarex.Servizi {
                     if (this.Entity.EntityState == CardEntityState.Added) {
                         return true;
                     }
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase)) {
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale)) {
                         return true;
                     }
                     return false;
@@ -125,7 +125,7 @@ namespace Pellarex.Servizi {
                     if (this.Entity.EntityState == CardEntityState.Added) {
                         return true;
                     }
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase)) {
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale)) {
                         return true;
                     }
                     return false;
@@ -292,7 +292,7 @@ namespace Pellarex.Servizi {
         }
 
         private void CheckLicenzaDocumentale() {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase) == false) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) == false) {
                 MessageList m = new MessageList();
                 m.Add("Impossibile creare una nuova Classe Documentale senza il modulo Gestione Documentale", Pellarex.EstroAF.MessageType.Warning);
                 this.ClientCommand.ShowUserMessage("Attenzione:", m);

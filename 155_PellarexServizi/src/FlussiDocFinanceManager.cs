@@ -124,7 +124,7 @@ namespace Pellarex.Servizi
             Entity.ScadenzePrevisionali = (tipoOperazione == TipoOperazioneDocFinance.Esportazione);
             // Provisional maturities can be selected only when the DocumentiEcommerce module is
             // licensed. Without it the flag is always forced to false, whatever the operation.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.DocumentiEcommerce))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 Entity.ScadenzeProvvisorie = (tipoOperazione == TipoOperazioneDocFinance.Esportazione);
             }

@@ -172,7 +172,7 @@ namespace Pellarex.Servizi
                 Entity.ParametriIvaMargineGlobale = AlbeTorCommon.GetParametriIva(mServerCommand.AlbeTor, Entity.Anno).RegimeIvaMargine == RegimeIvaMargine.Globale;
             // Editable only with the Gestionale license, without separate activities, and when
             // that year's parameters use margin VAT articles.
-            IvaAlMargineGlobale.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Gestionale) || Entity.GestioneAttivitaSeparate || !Entity.ParametriIvaMargineGlobale;
+            IvaAlMargineGlobale.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) || Entity.GestioneAttivitaSeparate || !Entity.ParametriIvaMargineGlobale;
         }
 
         private void NascondiValoriTipoRegistro()

@@ -400,7 +400,7 @@ namespace Pellarex.Servizi
 
                 case "RiconciliaEffetti":
                     // Bill reconciliation also needs the DISTINTE_PORTAFOGLIO module license.
-                    return this.mAzioniConsentite && LicenseHelper.IsEnabled(ModuliGestionali.DISTINTE_PORTAFOGLIO);
+                    return this.mAzioniConsentite && LicenseHelper.IsEnabled(ModuliGestionali.Effetti);
 
                 case "RiconciliaAutomaticamente":
                     // Automatic reconciliation is enabled only by a Refresh in statement mode, and

@@ -392,7 +392,7 @@ namespace Pellarex.Servizi
 
 					if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerArticoli)
 					{
-						if (LicenseHelper.IsEnabled(ModuliGestionali.ImportazioneContabile))
+						if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 						{
 							this.Entity.TipoFamiglia = TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabileSintetico;
 						}

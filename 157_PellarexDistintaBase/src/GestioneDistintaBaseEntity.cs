@@ -72,7 +72,7 @@ namespace Pellarex.DistintaBase
                 });
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Avanzamento) && GetRigheFasi().Count > 0)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione) && GetRigheFasi().Count > 0)
             {
                 //se è gestita la modalità avanzamento nei cicli semplificati non è consentito mettere più di una fase interna con l'opzione Genera Dettagli attiva
                 if (GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.GeneraDettagli).Count() > 1)

@@ -244,14 +244,14 @@ namespace Pellarex.Acquisti
 			{
 				case "ImportatoreOrdiniAFornitore":
 					// The supplier-order import also needs the CicloPassivo licence.
-					return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.CicloPassivo);
+					return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Acquisti);
 
 				case "ImportatoreOrdLavorazioneDDTRicevuto":
 				case "ImportatoreOrdLavorazioneDDTRicevutoReso":
 					// Work-order imports need the OrdiniLavorazione licence. When a party is
 					// already chosen (IdAnagrafica != 0) it must be a Terzista; with none chosen,
 					// the import is allowed.
-					if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniLavorazione))
+					if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
 						if (this.Entity.IdAnagrafica != 0)
 							return this.Entity.Terzista;
 						else

@@ -39,8 +39,8 @@ namespace Pellarex.Acquisti
 
             // Filters are added even when their module is unlicensed, only disabled, so list
             // positions never depend on licensing.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Note Accr. Eme. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CicloCliForAccredito) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Emessi", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CicloCliForAccredito) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Note Accr. Eme. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Vendite) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Emessi", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Vendite) });
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Rapporti di Collaudo", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.RapportoDiCollaudo) });
 
             // This runs after every Add, so index 0 is the first filter the base chain built, not

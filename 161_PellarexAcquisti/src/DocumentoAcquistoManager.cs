@@ -243,12 +243,12 @@ namespace Pellarex.Acquisti
             // Together with the block above, FinitoTerzista stays visible only on R documents with
             // one of the two subcontracting licences. On D and C it is already hidden as a non-R
             // type.
-            if ((!LicenseHelper.IsEnabled(ModuliGestionali.ContoLavoroPerTerzisti) && !LicenseHelper.IsEnabled(ModuliGestionali.ControlloProduzionePerTerzisti)) || (Entity.TipoDocumento != TipologiaDocumento.DGestionaleD && Entity.TipoDocumento != TipologiaDocumento.DGestionaleC && Entity.TipoDocumento != TipologiaDocumento.DGestionaleR))
+            if ((!LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && !LicenseHelper.IsEnabled(ModuliGestionali.Produzione)) || (Entity.TipoDocumento != TipologiaDocumento.DGestionaleD && Entity.TipoDocumento != TipologiaDocumento.DGestionaleC && Entity.TipoDocumento != TipologiaDocumento.DGestionaleR))
             {
                 RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.FinitoTerzista);
             }
 
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.EstensioneAnagrafica1))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
                 ContoClienteFornitore.IsReadOnly = true;
             }
@@ -894,7 +894,7 @@ namespace Pellarex.Acquisti
                         SezionaliIVA sezionaliIva = AlbeTorCommon.GetSezionaleIva(this.mServerCommand.AlbeTor, Entity.TipoRegistro, (short)Entity.DataRegistrazione.Year, Entity.SezionaleIva);
                         Entity.SetSezionaleAlMargine(sezionaliIva);
 
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Report) && Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione) && Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente)
                         {
                             // The cast to ClienteResult is reached only when the counterpart is a
                             // customer.
@@ -931,7 +931,7 @@ namespace Pellarex.Acquisti
 
                 // Parcella data belongs only to supplier percipients. It is cleared for any other
                 // supplier when the Parcelle licence is on.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore && !Entity.Impostazioni.IsPercipiente)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle) && Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore && !Entity.Impostazioni.IsPercipiente)
                 {
                     Entity.SetDatiParcelle(null);
                 }
@@ -1779,7 +1779,7 @@ namespace Pellarex.Acquisti
         {
             // The fixed-asset details column is shown only with the CicloPassivo licence and at
             // least one fixed-asset row.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CicloPassivo))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
             {
                 if (Entity.GetRigheDocumento().Count > 0)
                 {

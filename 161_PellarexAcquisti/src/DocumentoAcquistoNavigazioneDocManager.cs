@@ -41,11 +41,11 @@ namespace Pellarex.Acquisti
 
             // These are appended after the base call and before any subclass's own filters, so
             // subclasses that index the list see them at fixed positions.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OrdineACliente) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OrdiniCliente) });
             // Each filter stays in the list when its module is unlicensed, only disabled, so
             // positions are the same on every installation.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerta Vendita", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OffertaAcliente) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Eme. Forn. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CicloCliForAccredito) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerta Vendita", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Vendite) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Eme. Forn. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Vendite) });
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)

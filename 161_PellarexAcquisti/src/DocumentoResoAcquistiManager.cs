@@ -33,7 +33,7 @@ namespace Pellarex.Acquisti
 				// Allowed only with the ResiFornitore module and while the document is in Insert
 				// or Edit state.
 				return base.OnAllowAction(action) && 
-					LicenseHelper.IsEnabled(ModuliGestionali.ResiFornitore) &&
+					LicenseHelper.IsEnabled(ModuliGestionali.Acquisti) &&
 					(Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified);
 			}
 			return base.OnAllowAction(action);

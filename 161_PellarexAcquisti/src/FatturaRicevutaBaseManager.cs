@@ -52,7 +52,7 @@ namespace Pellarex.Acquisti
                 case "ImportatoreOrdiniAFornitore":
                     if (base.OnAllowAction(action))
                     {
-                        return (LicenseHelper.IsEnabled(ModuliGestionali.AcquistiBase)); 
+                        return (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti)); 
                     }
                     return false;
 

@@ -94,9 +94,9 @@ namespace Pellarex.Acquisti
 			switch (action)
 			{
 				case "ImportatoreRichiesteDiOffertaFornitore":
-					return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.RichiesteOfferteFornitore);
+					return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Acquisti);
 				case "ImportatoreOrdiniDaCliente":
-					return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniPerCliente);
+					return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente);
 				case "SKIncollaRigheXLS":
 				case "SKTipoRigaOmaggio":
                 case "CMImportaProdotti":
@@ -124,7 +124,7 @@ namespace Pellarex.Acquisti
                         Entity.StatoChiusura != StatoChiusuraDocumento.Aperto ||
                         !Entity.NumerazioneGiaAssegnata ||
                         Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0 ||
-                        ( LicenseHelper.IsEnabled(ModuliGestionali.GestionePianificatore) && 
+                        ( LicenseHelper.IsEnabled(ModuliGestionali.Produzione) && 
                             Entity.StatoAutorizzazione != StatoAutorizzazione.Autorizzato && 
                             Entity.StatoAutorizzazione != StatoAutorizzazione.NonAutorizzato) ) return false;
                     // Once these checks pass the action is allowed, and base.OnAllowAction is not
@@ -337,7 +337,7 @@ namespace Pellarex.Acquisti
 		{
 			// The check runs only with the qualified suppliers module and a supplier set. If the
 			// supplier or class record is not valid, the check is skipped.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneFornitoriQualificati) &&
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) &&
 				Entity.IdAnagrafica > 0)
 			{
 				var anafor = AlbeTorCommon.GetAnagraficaFornitore(mServerCommand.AlbeTor, Entity.IdAnagrafica);
@@ -378,7 +378,7 @@ namespace Pellarex.Acquisti
 				RigheDocumento_TipoRiga.HiddenValues.Add(9);
 				// Value 8 is shown only when the POS or BarCode module is licensed and the
 				// document is a supplier order or a supplier return order.
-				if ((!LicenseHelper.IsEnabled(ModuliGestionali.GestionePOS) && !LicenseHelper.IsEnabled(ModuliGestionali.GestioneBarCode)) ||
+				if ((!LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale) && !LicenseHelper.IsEnabled(ModuliGestionali.Logistica)) ||
 					(Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumento != TipologiaDocumento.OrdineFornitoreReso)) RigheDocumento_TipoRiga.HiddenValues.Add(8);
 			}
 		}

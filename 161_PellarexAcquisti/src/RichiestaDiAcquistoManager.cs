@@ -321,7 +321,7 @@ namespace Pellarex.Acquisti
         {
             // The check only applies when the Quality module is licensed, and it is skipped when
             // the row has no supplier or either lookup is invalid.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Qualità))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Qualita))
             {
                 if (riga.IdAnagraficaFornitore > 0)
                 {

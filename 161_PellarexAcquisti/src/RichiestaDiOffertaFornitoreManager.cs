@@ -260,7 +260,7 @@ namespace Pellarex.Acquisti
             // The rating check runs only when the supplier-quality module is licensed and a
             // supplier is set. An unreadable supplier or class skips the check and leaves the
             // supplier accepted.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloQualitaFornitori) && this.Entity.IdAnagrafica > 0)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && this.Entity.IdAnagrafica > 0)
             {
                 AnagraficaFornitore anFornitore = AlbeTorCommon.GetAnagraficaFornitore(this.mServerCommand.AlbeTor, this.Entity.IdAnagrafica);
                 if (anFornitore.IsValid)

@@ -448,7 +448,7 @@ namespace Pellarex.CRM
 
 							// The contra account is required only when the VAT accounting module
 							// is licensed.
-							if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaIva))
+							if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 							{
 								rows.Add(new RowValidation<RigaContrattiCanoni> { Predicate = a => a.TipoRiga != TipoRigaDocumento.Nota && String.IsNullOrWhiteSpace(a.ContoContabile), Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la Contropartita", -1, MessageType.Error, pos) });
 							}
@@ -536,7 +536,7 @@ namespace Pellarex.CRM
 			ScontoAValoreUnitario = aziendaVendite.ScontoAValoreUnitario;
 			TipoScontoListino = aziendaVendite.TipoScontoListino;
 			NumeroSconti = aziendaVendite.NumeroScontiVendita;
-			AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.GestioneDestini);
+			AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini);
 		}
 
 		public void SetDatiDefaultAnalitica()

@@ -332,7 +332,7 @@ namespace Pellarex.Distinte
         /// </summary>
         public bool GestioneInfragruppo()
         {
-            return LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteInfragruppo) && this.ParametriAziendaEDI.GestisciPrimeNoteInfragruppo;
+            return LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && this.ParametriAziendaEDI.GestisciPrimeNoteInfragruppo;
         }
     }
 }

@@ -732,7 +732,7 @@ namespace Pellarex.Distinte
 	/// </summary>
 	public bool GestioneInfragruppo()
 	{
-	    return LicenseHelper.IsEnabled(ModuliGestionali.Gruppo) && ParametriAziendaEDI.GestisciPrimeNoteInfragruppo;
+	    return LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && ParametriAziendaEDI.GestisciPrimeNoteInfragruppo;
 	}
 
 	/// <summary>

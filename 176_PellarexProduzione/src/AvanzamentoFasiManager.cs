@@ -272,7 +272,7 @@ namespace Pellarex.Produzione
 
                         // The inspection report fields are handled only when the inbound/outbound
                         // quality module is licensed.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaEntrataUscita))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                         {
                             if (Entity.RapportoCollaudoDaGenerare)
                             {

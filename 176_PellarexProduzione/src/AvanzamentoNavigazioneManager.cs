@@ -28,9 +28,9 @@ namespace Pellarex.Produzione
             base.OnDataLoaded();
             // These filters are added on each load and start unchecked, so the related documents
             // show only on request.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Lavorazione", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.TEMPI_E_METODI) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimentazione Analitica Extr", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.GEST_ANALITICA) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Rapporti di Collaudo", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.PROVE_E_COLLAUDI_RAPPORTO_COLLAUDO) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Lavorazione", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Terzisti) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimentazione Analitica Extr", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Rapporti di Collaudo", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.RapportoDiCollaudo) });
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)

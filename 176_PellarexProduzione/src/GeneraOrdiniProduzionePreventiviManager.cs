@@ -361,7 +361,7 @@ namespace Pellarex.Produzione
 
             // The sub-job browser is set up only with the advanced job module enabled. Without it,
             // SottoCommessa has no view.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseAvanzato))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 this.SottoCommessa.ViewName = "SottoCommesse";
                 this.SottoCommessa.BrowserFilter = Sottocommessa_BrowserFilter;

@@ -27,8 +27,8 @@ namespace Pellarex.Produzione
         {
             base.OnDataLoaded();
             // Both filters are added on each load and start checked.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.PROVE_E_COLLAUDI_ORDINI_CLIENTE) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Produzione", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.ORDINI_PRODUZIONE) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.OrdiniCliente) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Produzione", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Produzione) });
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)

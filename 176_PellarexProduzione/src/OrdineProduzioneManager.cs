@@ -2508,7 +2508,7 @@ namespace Pellarex.Produzione
         protected virtual void RigheLegami_Deposito1_BrowserFilter(BrowserFilterArg arg)
         {
             // With the quality module licensed, quality depots are excluded from component depots.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaProduzione))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
             }
@@ -2516,7 +2516,7 @@ namespace Pellarex.Produzione
 
         protected virtual void RigheLegami_Deposito2_BrowserFilter(BrowserFilterArg arg)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaProduzione))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
             }

@@ -846,7 +846,7 @@ namespace Pellarex.Produzione
                 List<RigaDocumentoPianoMPS> righeArticolo = Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().Where(a => a.RigaCollegata == riga.IdRiga && 
                 a.TipoRiga != TipoRigaDocumento.Nota).ToList();
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica_CommesseInterne) &&
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) &&
                     !string.IsNullOrWhiteSpace(riga.Articolo) &&
                     riga.IsDistintaBase)
                 {

@@ -1200,7 +1200,7 @@ namespace Pellarex.CRM
 		{
 			// The job and cost-centre lookups are set up only when the analytics module is
 			// licensed.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.EDIAnalitica))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				CausaleCommessa.ViewName = "CausaliAnaMovCommesse";
 				Commessa.ViewName = "Commesse";
@@ -1211,7 +1211,7 @@ namespace Pellarex.CRM
 
 		private void OnInit_CentriDiCosto()
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.EDIAnalitica))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				CentroDiCosto.ViewName = "CentriCosto";
 				SottocentroDiCosto.ViewName = "SottoCentriDiCosto";
@@ -1361,7 +1361,7 @@ namespace Pellarex.CRM
 		private void OnDataChanged_CodCausaleCommessa(DataChangedEventArgs e)
 		{
 			//Gestione analitica delle commessa
-			if (LicenseHelper.IsEnabled(ModuliGestionali.EDIAnalitica))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				var c = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(mServerCommand.AlbeTor, Entity.CodCausaleCommessa);
 				// When generation is already on, a reason that does not generate movements

@@ -22,10 +22,10 @@ namespace Pellarex.CRM
 			// These are the same four filters as opportunity navigation, plus Interventi tied to
 			// the Servizi module. All start unchecked and are enabled only when their module is
 			// licensed.
-			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoFacile) });
+			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino) });
 			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
 			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scadenze", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
-			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica) });
+			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Analitica) });
 			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Interventi", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Servizi) });
 		}
 

@@ -294,7 +294,7 @@ namespace Pellarex.CRM
             CondizionePagamento6.ViewName = "CondizioniPagamento";
             // The licence is checked once, here. Without the DMS module the DMS list stays
             // read-only for the life of the manager.
-            AllegatiDMS.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.IntegrazioneDMS);
+            AllegatiDMS.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale);
         }
 
         /// <summary>

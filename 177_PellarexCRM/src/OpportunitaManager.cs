@@ -1132,7 +1132,7 @@ namespace Pellarex.CRM
             this.RigheOpportunita_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Lotto);
             this.RigheOpportunita_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.FasiStandard);
 
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.Commesse) && !LicenseHelper.IsEnabled(ModuliGestionali.CommesseBOM))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Commesse) && !LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase))
             {
                 this.RigheOpportunita_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Lavorazione);
             }

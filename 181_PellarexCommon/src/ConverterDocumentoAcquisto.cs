@@ -159,7 +159,7 @@ namespace Pellarex.Common
         {
             // The crossArea test comes first, so the purchase source cast is skipped for sales
             // sources. Fee rows are handled only when the module is licensed.
-            if (!crossArea && LicenseHelper.IsEnabled(ModuliGestionali.ImpegnatoAController) && mEntitySorgenteAcquisto.GetDatiParcelle() != null)
+            if (!crossArea && LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle) && mEntitySorgenteAcquisto.GetDatiParcelle() != null)
             {
                 // Source fee rows point to the source line by NumeroRiga and are re-pointed to the
                 // destination row's IdRiga.

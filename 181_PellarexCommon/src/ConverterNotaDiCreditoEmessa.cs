@@ -93,7 +93,7 @@ namespace Pellarex.Common
 					this.mEntityDestinazioneVendita.Impostazioni.IsSezionaleIvaSplitPayment = this.mEntitySorgenteVendita.Impostazioni.IsSezionaleIvaSplitPayment;
 				}
 			}
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AlMargine))
+			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.IvaMargine))
 			{
 				// For a deferred invoice on an AlMargine sezionale, the source sezionale overrides
 				// whatever the steps above left on the note.

@@ -69,7 +69,7 @@ namespace Pellarex.Common
 				this.mEntityDestinazione.SezionaleIva = this.mEntitySorgente.SezionaleIva;
 			}
 
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AlMargine))
+			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.IvaMargine))
 			{
 				// For a deferred received invoice on an AlMargine sezionale, the source sezionale
 				// overrides the note's value. SezionaleAlMargine is set only when the value

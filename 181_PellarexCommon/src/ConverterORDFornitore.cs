@@ -299,7 +299,7 @@ namespace Pellarex.Common
 
             // Rows-only mode never converts the header. With the single-job licence, the
             // cost-centre and job fields are therefore copied from the source header here.
-            if (this.soloRighe && LicenseHelper.IsEnabled(ModuliGestionali.CommessaUnicaGlobale))
+            if (this.soloRighe && LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 this.mEntityDestinazione.CentroDiCosto = this.mEntitySorgente.CentroDiCosto;
                 this.mEntityDestinazione.GeneraMovimentoCentroDiCosto = this.mEntitySorgente.GeneraMovimentoCentroDiCosto;

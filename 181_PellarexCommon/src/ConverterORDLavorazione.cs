@@ -170,7 +170,7 @@ namespace Pellarex.Common
 					break;
 			}
 
-			if (soloRighe && LicenseHelper.IsEnabled(ModuliGestionali.EstroOfficina))
+			if (soloRighe && LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
 			{
 				mEntityDestinazione.CentroDiCosto = mEntitySorgente.CentroDiCosto;
 				mEntityDestinazione.GeneraMovimentoCentroDiCosto = (mEntitySorgente as DocumentoEntityBase).GeneraMovimentoCentroDiCosto;

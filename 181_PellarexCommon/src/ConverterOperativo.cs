@@ -239,7 +239,7 @@ namespace Pellarex.Common
                     mEntityDestinazione.IdDichiarazione2 = mEntitySorgente.IdDichiarazione2;
                 }
 
-                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
                 {
                     if (mEntitySorgente.GetMovimentiAnaliticiCDC() != null)
                     {
@@ -298,7 +298,7 @@ namespace Pellarex.Common
                     }
                 }
 
-                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
                 {
                     // A work-order source transfers cost-centre and job data only to the four
                     // listed targets. It also requires GeneraAnaliticaComTerz and a job causal.
@@ -823,7 +823,7 @@ namespace Pellarex.Common
 
         protected void AggiornaLinkRigaMovimentoCommessaCollegato(RigaDocumentoOperativo rigaOrigine, RigaDocumentoOperativo rigaDestinazione)
         {
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 //Seleziono le righe del Movimento Analitico collegato alla Riga 'rigaOrigine' presente nella testata Col
                 if (mEntitySorgente.GetMovimentoAnaliticoCom() != null && mEntitySorgente.GetMovimentoAnaliticoCom().Testa.MovimentoManuale)
@@ -853,7 +853,7 @@ namespace Pellarex.Common
 
         protected void AggiornaLinkRigaMovimentoCdcDettagliCollegato(RigaDocumentoOperativo rigaOrigine, RigaDocumentoOperativo rigaDestinazione)
         {
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 //Seleziono le righe del Movimento Analitico collegato alla Riga 'rigaOrigine' presente nella testata Cdc
 
@@ -882,7 +882,7 @@ namespace Pellarex.Common
 
         protected void AggiornaLinkRigaMovimentoCdcCollegato(RigaDocumentoOperativo rigaOrigine, RigaDocumentoOperativo rigaDestinazione)
         {
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 //Seleziono le righe del Movimento Analitico collegato alla Riga 'rigaOrigine' presente nella testata Cdc
 
@@ -920,7 +920,7 @@ namespace Pellarex.Common
 
         protected void AggiungiRigheSpeseMovimentoCdcDettagliCollegato()
         {
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 //Seleziono le righe del Movimento Analitico collegato alla Riga 'rigaOrigine' presente nella testata Cdc
 
@@ -962,7 +962,7 @@ namespace Pellarex.Common
 
         protected void AggiungiRigheSpeseMovimentoCommessaCollegato()
         {
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.MovimentiAnalitici))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 if (mEntitySorgente.GetMovimentoAnaliticoCom() != null && mEntitySorgente.GetMovimentoAnaliticoCom().Testa.MovimentoManuale)
                 {

@@ -270,7 +270,7 @@ namespace Pellarex.Common
 			#region ConatoreModuli
 			// Only the purchase request constructor sets soloRighe. This block also copies
 			// TipoRipartoCausaleAnalitica.
-			if (soloRighe && LicenseHelper.IsEnabled(ModuliGestionali.EstroOfficina))
+			if (soloRighe && LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
 			{
 				mEntityDestinazione.CentroDiCosto = mEntitySorgente.CentroDiCosto;
 				mEntityDestinazione.GeneraMovimentoCentroDiCosto = (mEntitySorgente as DocumentoEntityBase).GeneraMovimentoCentroDiCosto;

@@ -43,7 +43,7 @@ namespace Pellarex.Produzione
 
             // The quality steps run only when the quality module is licensed. Otherwise the
             // inspection level and the test-report flag stay as read.
-            if (LicenseHelper.IsEnabled((ModuliGestionali.PELLAREX_Produzione_Qualita)))
+            if (LicenseHelper.IsEnabled((ModuliGestionali.Qualita)))
             {
                 // If neither the centre nor the department gives a level, the company quality
                 // parameters supply it. This has to happen before GeneraRapportoCollaudo, which

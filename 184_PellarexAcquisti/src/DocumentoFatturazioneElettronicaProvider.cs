@@ -53,7 +53,7 @@ namespace Pellarex.Acquisti
 
             // The fee warning appears only with this module licensed. Either a pension-fund type
             // or a withholding type is enough to flag it.
-            if(LicenseHelper.IsEnabled(ModuliGestionali.ParcelleTerzisti))
+            if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle))
             {
                 if (!String.IsNullOrEmpty(mEntityInstance.XmlFatturazioneElettronica.TipoCassaPrevidenziale) || !String.IsNullOrEmpty(mEntityInstance.XmlFatturazioneElettronica.TipoRitenuta))
                 {

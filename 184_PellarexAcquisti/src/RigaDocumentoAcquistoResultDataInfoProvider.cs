@@ -212,7 +212,7 @@ namespace Pellarex.Acquisti
 		{
 			// Without the fixed-asset module licence, the line's fixed-asset data is left
 			// unfilled.
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.SchedeCespiti))
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.Cespiti))
 			{
 				return;
 			}

@@ -124,7 +124,7 @@ FineValidita = isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquad
                 // Only with this licence module enabled are the hourly cost and revenue replaced
                 // by those of the default regime. A null regime leaves the values read earlier
                 // unchanged.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.UtilizzoRegimiOrariComparto ) )
+                if (LicenseHelper.IsEnabled(ModuliGestionali.TimeSheet ) )
                 {
                     var regimeOrario = ritorno.GetRegimeCostoOrario(ritorno.RegimeOrarioDefault);
                     if (regimeOrario != null)

@@ -142,7 +142,7 @@ namespace Pellarex.Vendite
 				// destination customer with a valid billing record. Otherwise it belongs to the
 				// customer itself.
 				int idAnagraficaDichiarazioneIntento = anagraficaCliente.IdAnagrafica;
-				if (LicenseHelper.IsEnabled(ModuliGestionali.FatturazioneIndipendente))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini))
 				{
 					clienteResult.IsAnagraficaDestino = anagraficaCliente.AnagraficaDestino;
 					if (anagraficaCliente.AnagraficaDestino)
@@ -218,7 +218,7 @@ namespace Pellarex.Vendite
 				{
 					clienteResult.UsaCategorieCostoTrasporto = anagraficaCliente.UsaScaglioniCostoTrasporto == UsaScaglioniCostoTrasporto.Si;
 				}
-				if (LicenseHelper.IsEnabled(ModuliGestionali.CalcoloTariffa))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
 				{
 					clienteResult.TipologiaTariffario = anagraficaCliente.TipologiaTariffario;
 					clienteResult.Network = anagraficaCliente.Network;
@@ -321,7 +321,7 @@ namespace Pellarex.Vendite
 				clienteResult.FiscalitaAgevolata = anagraficaCliente.SoggettoBlackList;
 				clienteResult.EscludiDaElenco = anagraficaCliente.EscludiDaElenco;
 
-				if (LicenseHelper.IsEnabled(ModuliGestionali.ProvvigioniAgenti))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni))
 				{
 					clienteResult.IdAgente = anagraficaCliente.IdAgente;
 					clienteResult.IdAgente2 = anagraficaCliente.IdAgente2;
@@ -388,13 +388,13 @@ namespace Pellarex.Vendite
 						clienteResult.IncludiClienteFidoBloccante = parametri.IncludiClienteFidoBloccante;
 					}
 				}
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneBusiness))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
 				{
 					clienteResult.LineaBusiness = anagraficaCliente.CodUnitaBusiness;
 				}
 
 				// Shipping services need a first carrier and the tariff module.
-				if (LicenseHelper.IsEnabled(ModuliGestionali.CalcoloTariffa) && clienteResult.IdVettore1 > 0)
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti) && clienteResult.IdVettore1 > 0)
 				{
 					clienteResult.ServiziSpedizione = AlbeTorCommon.GetServiziSpedizioneAnagraficaClienteArray(AlbeTor, anagraficaCliente.IdAnagrafica, (int)clienteResult.IdIndirizzoMerce, parametri.DataDocumento, clienteResult.CondizionePagamento);
 				}
@@ -452,7 +452,7 @@ namespace Pellarex.Vendite
 
 				leadsResult.Categoria = anagraficaLeads.Categoria;
 				leadsResult.Intrastat = anagraficaLeads.IsCliForCEE;
-				if (LicenseHelper.IsEnabled(ModuliGestionali.ProvvigioniAgenti))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni))
 				{
 					leadsResult.IdAgente = anagraficaLeads.IdAgente;
 					leadsResult.IdAgente2 = anagraficaLeads.IdAgente2;

@@ -104,7 +104,7 @@ namespace Pellarex.Vendite
 					}
 					// The purchase value needs its licence and applies only to Normale,
 					// Intestazione and Servizi lines.
-					if (LicenseHelper.IsEnabled(ModuliGestionali.ValoreAcquistoOfferte))
+					if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
 					{
 						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 						{
@@ -126,7 +126,7 @@ namespace Pellarex.Vendite
 				// valid products, and outside delivery notes issued to suppliers. It also needs a
 				// Normale or Intestazione line, a product subject to CONAI and a customer flagged
 				// for it.
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneConai) && mRigaDocumentoVenditeParamEntity.TipoAnagrafica != TipoAnagrafica.TrasportatoreCorriere && this.mProdottiOperativi.IsValid && this.mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.DDTEmessoAFornitore)
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Conai) && mRigaDocumentoVenditeParamEntity.TipoAnagrafica != TipoAnagrafica.TrasportatoreCorriere && this.mProdottiOperativi.IsValid && this.mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.DDTEmessoAFornitore)
 				{
 					if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Normale || this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Intestazione)
 					{
@@ -147,7 +147,7 @@ namespace Pellarex.Vendite
 				{
 					this.LeggeProvvigioneAgente(mRigaDocumentoVenditeParamEntity);
 				}
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneServiziPrepagati))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
 				{
 					if (this.mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
 					{
@@ -217,7 +217,7 @@ namespace Pellarex.Vendite
 		/// </summary>
 		private void LeggeProvvigioneAgente(RigaDocumentoVenditeParamEntity parametriDiRiga)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionePercentualiAgente))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni))
 			{
 				if (parametriDiRiga.IdAgente != 0)
 				{

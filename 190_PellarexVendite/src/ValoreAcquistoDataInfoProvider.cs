@@ -53,7 +53,7 @@ namespace Pellarex.Vendite
             CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, causaleMagazzino);
 
             // Se il modulo multi magazzino non è abilitato, il valore d'acquisto non viene calcolato.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneMultiMagazzino) == false)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino) == false)
             {
                 // IsValid false marks ValoreAcquisto as not computed; it keeps its default value.
                 vacquistoEDI.IsValid = false;

@@ -325,9 +325,9 @@ namespace Pellarex.Operativi
                     }
                     return false;
                 case "VisualizzaAttivita":
-                    return LicenseHelper.IsEnabled(ModuliGestionali.Attivita) && Entity.Impostazioni.GestioneAttivitaDocumenti;
+                    return LicenseHelper.IsEnabled(ModuliGestionali.CRM) && Entity.Impostazioni.GestioneAttivitaDocumenti;
                 case "InserisciAttivita":
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Attivita) && Entity.Impostazioni.GestioneAttivitaDocumenti)
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.CRM) && Entity.Impostazioni.GestioneAttivitaDocumenti)
                     {
                         // Activities can be inserted in Edit or Browse, never on a new document.
                         // The final decision rests with the operator setting.

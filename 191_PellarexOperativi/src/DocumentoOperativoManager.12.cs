@@ -114,7 +114,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected virtual void ImpostaCampiVettore()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoRilevaDati))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 if (Entity.IdCategoriaVettore <= 0)
                 {
@@ -128,7 +128,7 @@ namespace Pellarex.Operativi
 
         protected virtual void AbilitaCampiVettore()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoRilevaDati))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 if (Entity.IdCategoriaVettore > 0)
                 {

@@ -98,7 +98,7 @@ namespace Pellarex.Operativi
                 // bill-of-materials article of sales/delivery or assembly type is allowed only
                 // while it has no linked rows, so it cannot be exploded twice. Footnotes do not
                 // count as linked rows.
-                return LicenseHelper.IsEnabled(ModuliGestionali.IsGestioneDistintaBase) && ((!String.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase && (riga.TipoDistinta == TipoDistintaBase.VenditaConsegna || riga.TipoDistinta == TipoDistintaBase.Montaggio) && righeRelDistintaBase.Count == 0) || (String.IsNullOrWhiteSpace(riga.Articolo)));
+                return LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase) && ((!String.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase && (riga.TipoDistinta == TipoDistintaBase.VenditaConsegna || riga.TipoDistinta == TipoDistintaBase.Montaggio) && righeRelDistintaBase.Count == 0) || (String.IsNullOrWhiteSpace(riga.Articolo)));
 
             }
             // With no current row the action stays enabled.
@@ -234,7 +234,7 @@ namespace Pellarex.Operativi
                 param.UsaDateContabili = ConfigHelper.AttivaDateContabiliCausali;
                 CausaleCommand cmd = CommandHelper.CreateCommand(param, caumng);
                 List<RigaDocumentoOperativo> lstRigaSostituites = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == rigaCorrente.IdRiga && a.TipoRiga != TipoRigaDocumento.Footnote).ToList();
-                RigaCompDBList<RigaDocumentoOperativo> docDBlst = CommandHelper.GetDettagliOrdineManagement(rigaCorrente, EDIEnvironment.AutomaticoGestionale, cmd.CausaleReference, ConfigHelper, Entity.ValoriDefault, quantita, cmd.CausaleReference.GestConsegnaCliente, false, false, true, true, null, Entity.InformazioneProvvigioneParam, Entity.InformazioneScontistica, moduliGestionali: new ModuliGestionali[] { ModuliGestionali.IsGestioneDistintaBase });
+                RigaCompDBList<RigaDocumentoOperativo> docDBlst = CommandHelper.GetDettagliOrdineManagement(rigaCorrente, EDIEnvironment.AutomaticoGestionale, cmd.CausaleReference, ConfigHelper, Entity.ValoriDefault, quantita, cmd.CausaleReference.GestConsegnaCliente, false, false, true, true, null, Entity.InformazioneProvvigioneParam, Entity.InformazioneScontistica, moduliGestionali: new ModuliGestionali[] { ModuliGestionali.DistintaBase });
                 // Find the first position among the linked rows now, because DeleteRighe below
                 // removes them. The new component rows are inserted starting at that position.
                 RigaDocumentoOperativo primaRiga = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => lstRigaSostituites.Select(b => b.IdRiga).Contains(a.IdRiga)).OrderBy(b => b.Riga).FirstOrDefault();
@@ -299,7 +299,7 @@ namespace Pellarex.Operativi
 
         protected virtual void OnDataChanged_CodCausaleCommessa(DataChangedEventArgs e)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseDocumenti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 // An empty causal clears job, sub-job and cost centre fields. The branches below
                 // then see a causal that generates nothing.

@@ -552,7 +552,7 @@ namespace Pellarex.Operativi
             // This runs only when the EdiRtlCDC module is licensed and the row generates CDC
             // analytics. Lines are deleted only if the in-memory movement holds lines linked to
             // this row's IdRiga.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EdiRtlCDC) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCDC)
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCDC)
             {
                 if (Entity.GetMovimentoAnaliticoCdc() != null && Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == rigaDocumentoOperativo.IdRiga).Count() > 0)//Attenzione: deve leggere il Movimento non salvato
                 {
@@ -565,7 +565,7 @@ namespace Pellarex.Operativi
         {
             // The project cleanup is gated by the same EdiRtlCDC license as the CDC one, plus the
             // row's project-analytics flag.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EdiRtlCDC) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCom)
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCom)
             {
                 if (Entity.GetMovimentoAnaliticoCom() != null && Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == rigaDocumentoOperativo.IdRiga).Count() > 0)//Attenzione: deve leggere il Movimento non salvato
                 {

@@ -431,7 +431,7 @@ namespace Pellarex.Operativi
 
             // Warehouse causali are derived from the row type only when the MagazzinoPlus module
             // is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoPlus))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 Entity.SetCausaliDepositoDaTipoRiga(riga);
             }

@@ -63,7 +63,7 @@ namespace Pellarex.Operativi
                     Entity.CancellaDettagliMovimentazione(riga);
                     list.Add(new MessageItem("I precedenti dettagli di movimentazione ed evasione della riga {0} sono stati eliminati", -1, MessageType.Warning, riga.NumeroRiga.ToString()));
                 }
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualità))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                 {
                     if (riga.IdClasseCollaudo != 0)
                     {
@@ -138,7 +138,7 @@ namespace Pellarex.Operativi
 
             // Unlike the first reason, this quality check also runs for imported rows getting
             // their first value.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualità))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 if (riga.IdClasseCollaudo != 0)
                 {

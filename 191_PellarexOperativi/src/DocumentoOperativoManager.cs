@@ -401,7 +401,7 @@ namespace Pellarex.Operativi
             // The authorised users grid is always shown read-only on this screen.
             RigheUtentiAut.IsReadOnly = true;
             // The signature columns are shown only when the FirmaSignBook module is licensed.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.FirmaSignBook))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.SignBook))
             {
                 RigheUtentiAut.HiddenColumns.Add( "FirmaSignBook");
                 RigheUtentiAut.HiddenColumns.Add( "TipoFirmatarioSignBook");

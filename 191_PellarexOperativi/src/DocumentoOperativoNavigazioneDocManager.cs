@@ -21,11 +21,11 @@ namespace Pellarex.Operativi
 			base.OnDataLoaded();
 
             // Each load appends four entries, and the list is not cleared before.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked=false, IsEnabled= LicenseHelper.IsEnabled(Enum.ModuliGestionali.DocumentiDiTrasporto) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked=false, IsEnabled= LicenseHelper.IsEnabled(Enum.ModuliGestionali.Magazzino) });
             // Prime note and due-date entries both depend on the VAT accounting license.
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaIVA) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scadenze", IsChecked =false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaIVA) });
-            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked =false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaIvaAnalitica) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Contabilita) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scadenze", IsChecked =false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Contabilita) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked =false, IsEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica) });
         }
 
 		/// <summary>

@@ -239,7 +239,7 @@ namespace Pellarex.Operativi
                     return false;
 
                 case "ImportatoreDDTCliente":
-                    if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.AbilitazioneImportaRighe))
+                    if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Multiorder))
                     {
                         // Both importers need a document that is new or in draft, with a currency
                         // and a party set. ApriImportatore passes that currency on to the
@@ -252,7 +252,7 @@ namespace Pellarex.Operativi
                     return false;
 
                 case "ImportatoreFattureCliente":
-                    if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.AbilitazioneImportaRighe))
+                    if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Multiorder))
                     {
                         if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Draft) &&
                             !string.IsNullOrWhiteSpace(Entity.Divisa) &&

@@ -379,7 +379,7 @@ namespace Pellarex.Operativi
     protected void ImpostaVisibilitaColonneCDC()
     {
       // imposta la visibilita della colonna CDC
-      if (!LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaIndustriale))
+      if (!LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
         return;
 
       if (!Entity.DettagliCdc)
@@ -416,7 +416,7 @@ namespace Pellarex.Operativi
     protected void ImpostaVisibilitaColonneCommessa()
     {
       // imposta la visibilita della colonna COM
-      if (!LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaIndustriale))
+      if (!LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
         return;
 
       if (Entity.GeneraMovimentoCommessa)

@@ -833,7 +833,7 @@ namespace Pellarex.Operativi
             {
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                 {
-                    if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiVendita))
+                    if (!LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
                     {
                         // Each exclusion uses its own parameter name on the same TipoDocumento
                         // column.
@@ -842,17 +842,17 @@ namespace Pellarex.Operativi
                 }
                 else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
-                    if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiAcquisto))
+                    if (!LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
                     {
                         filter.Filters.Add(new DataParameter("TipoDocumentoRda", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Proposte_di_acquisto));
                     }
 
-                    if (!LicenseHelper.IsEnabled(ModuliGestionali.ReportisticaOperativa))
+                    if (!LicenseHelper.IsEnabled(ModuliGestionali.Acquisti))
                     {
                         filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.RichiestaDiOffertaFornitore));
                     }
 
-                    if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneClientiFornitoriTerzisti))
+                    if (!LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                     {
                         filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.OrdineProduzione));
                     }

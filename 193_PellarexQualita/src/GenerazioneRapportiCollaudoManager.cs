@@ -566,7 +566,7 @@ namespace Pellarex.Qualita
 		protected virtual void CodDepQualita_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Without the quality module licence, no depot type filter is applied.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
 			{
 				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.Quarantena));
 			}

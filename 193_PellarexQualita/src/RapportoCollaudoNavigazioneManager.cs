@@ -22,8 +22,8 @@ namespace Pellarex.Qualita
 
             // Both filters start checked. Each is enabled only if its module is licensed, and a
             // disabled filter still starts checked.
-            this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimenti Magazzino", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.MovimentiMagazzino) });
-            this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Produzione", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.OrdiniProduzione) });
+            this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Movimenti Magazzino", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Magazzino) });
+            this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Produzione", IsChecked = true, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Produzione) });
 
         }
 

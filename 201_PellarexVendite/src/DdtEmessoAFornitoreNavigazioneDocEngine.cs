@@ -47,7 +47,7 @@ namespace Pellarex.Vendite
             // in Filtri before IsChecked is read.
             var filtro = Entity.Filtri.Where(a => a.Text == "Ordini Lavor. Ciclo Incrociato").FirstOrDefault();
 
-            if (filtro.IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.LAVORAZIONIESTERNE))
+            if (filtro.IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
             {
                 // Aggiungo gli ordini di lavorazione terzista del ciclo incrociato
                 documenti.AddRange(LeggiOrdineLavorazioneTerzistaCrossArea(documenti));
@@ -58,7 +58,7 @@ namespace Pellarex.Vendite
         /// <inheritdoc/>
         protected override List<RecordNavigazioneDocumenti> LeggiPackingListDaDdtEmessoFatturaEFornitori(List<RecordNavigazioneDocumenti> documenti, bool fromMagazzino)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.IMBALLO))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PackingList))
             {
                 var filtro = Entity.Filtri.Where(a => a.Text == "Packing List").FirstOrDefault();
                 if (filtro.IsChecked)

@@ -133,7 +133,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("DaDataDocumento", DataType.Date, listaDate[0]));
                 parameters.Add(new DataParameter("ADataDocumento", DataType.Date, listaDate[1]));
                 // Tells the procedures whether the integrated accounting module is licensed.
-                parameters.Add(new DataParameter("Contabilita", DataType.Boolean, LicenseHelper.IsEnabled(ModuliGestionali.AmministrazioneIntegrata)));
+                parameters.Add(new DataParameter("Contabilita", DataType.Boolean, LicenseHelper.IsEnabled(ModuliGestionali.Contabilita)));
 
                 switch (Entity.TipoStampaDichiarazione)
                 {

@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
 
             // Both the user filter and the OFVENDITA module must be on; the filter entry with this
             // text must exist in Filtri.
-            if (filtro.IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.OFVENDITA))
+            if (filtro.IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
             {
                 // Finds customer-received delivery notes whose evasion detail points at idDoc of
                 // type tipoDocumento. It returns one row per matching line, all tagged with the

@@ -93,7 +93,7 @@ namespace Pellarex.Vendite
             // Here the margin sezionale and the customer's exclusion are loaded only under the
             // RegistroIvaMargine license. The parameterless Read applies the sezionale without
             // that license check.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.RegistroIvaMargine))
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.IvaMargine))
             {
                 if (!string.IsNullOrWhiteSpace(this.Entity.SezionaleIva))
                 {
@@ -387,7 +387,7 @@ namespace Pellarex.Vendite
         {
             Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.MovimentiAnaliticiCommesseExtracontabili) && this.GeneraMovimentoCostoAcquisto())
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) && this.GeneraMovimentoCostoAcquisto())
             {
                 int idMovimentoCommessa = 0;
                 DataDB db = DataDBFactory.DBCreate();
@@ -704,7 +704,7 @@ namespace Pellarex.Vendite
             // Resetto la chiavi primarie della distinta da template
             this.Entity.DettaglioAgentiEDI.ForEach(a => a.IdDocumento = 0);
 
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.CoaAnalyzer))
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 this.ImpostaValoreAcquisto();
             }

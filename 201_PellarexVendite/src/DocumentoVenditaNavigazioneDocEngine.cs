@@ -43,7 +43,7 @@ namespace Pellarex.Vendite
                 documenti.AddRange(LeggiOpportunita(documenti));
             if ((Entity.Filtri.Where(a => a.Text == "DDT Ric. Cliente Ciclo Incrociato").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente)))
                 documenti.AddRange(LeggiDDTRicevutiClienteCrossArea(documenti));
-            if ((Entity.Filtri.Where(a => a.Text == "Preventivi per Commessa").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.CommesseCosti)))
+            if ((Entity.Filtri.Where(a => a.Text == "Preventivi per Commessa").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali)))
                 documenti.AddRange(LeggiPreventivi(documenti));
             if ((Entity.Filtri.Where(a => a.Text == "Movimentazione Analitica").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)))
             {
@@ -52,9 +52,9 @@ namespace Pellarex.Vendite
                 documenti.AddRange(LeggiMovimentiAnaliticiCommessa(documenti));
                 documenti.AddRange(LeggiMovimentiAnaliticiCdC(documenti));
             }
-            if ((Entity.Filtri.Where(a => a.Text == "Ordini Fornitore").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.OrdiniFornitore)))
+            if ((Entity.Filtri.Where(a => a.Text == "Ordini Fornitore").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti)))
                 documenti.AddRange(LeggiOrdiniFornitoreCrossArea(documenti));
-            if ((Entity.Filtri.Where(a => a.Text == "Richiesta di Offerta a Fornitore").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.RichiesteOffertaFornitore)))
+            if ((Entity.Filtri.Where(a => a.Text == "Richiesta di Offerta a Fornitore").FirstOrDefault().IsChecked) && (LicenseHelper.IsEnabled(ModuliGestionali.Acquisti)))
                 documenti.AddRange(LeggiRichiesteOffertaFornitoreCrossArea(documenti));
             // Receipts are searched only when the sales document is a deferred or immediate
             // invoice, and only if the filter is checked and the sales module is licensed.

@@ -552,7 +552,7 @@ namespace Pellarex.Vendite
 
 			entityDestinazione.CalcolaTotaliRiga(rigaDocumento, entityDestinazione.CambioDocumentoEDI, entityDestinazione.Impostazioni.NoScontoSuOmaggio, entityDestinazione.TipoDocumento, entityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDocumento.Iva), entityDestinazione.ValoreUnitarioIvato, entityDestinazione.QuadraImpostaInValuta, entityDestinazione.DettaglioAgentiEDI, entityDestinazione.Impostazioni.TipoScontoListino, entityDestinazione.Impostazioni.ScontoAValoreUnitario);
 			((DocumentoVenditaEntity)entityDestinazione).CalcolaTotaliProvvigioniSconti(rigaDocumento, ((DocumentoVenditaEntity)entityDestinazione).DettaglioAgentiEDI);
-			if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoCE) && ((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovComManuale != 0)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && ((RigaDocumentoFatturazioneDifferita)rigaSimulazione).IdMovComManuale != 0)
 			{
 				// The job movement of each source document is read once and cached by IdDoc for
 				// all of its rows.
@@ -590,7 +590,7 @@ namespace Pellarex.Vendite
 				}
 			}
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoCE))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				if (entityDestinazione.DettagliCdc)
 				{

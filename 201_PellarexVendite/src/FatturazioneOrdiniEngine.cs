@@ -690,7 +690,7 @@ namespace Pellarex.Vendite
 
             #region Ricollegamento Movimenti Analitici
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.TrasformatoreOrdini))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 if (((RigaDocumentoFatturazioneOrdini)rigaSimulazione).IdMovComManuale != 0)
                 {
@@ -737,7 +737,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.TrasformatoreOrdini))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // Detailed cost-centre handling uses a single movement per document. Otherwise the
                 // document holds a list of movement heads with their rows.

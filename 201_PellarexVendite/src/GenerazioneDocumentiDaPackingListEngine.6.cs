@@ -194,7 +194,7 @@ namespace Pellarex.Vendite
             CompilaDettaglioEvasione(rigaSimulazione);
 
             // Movimentazioni di codice gia impostato nelle testate di origine
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analytics) &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) &&
                 entityDestinazione.TipoDocumento != TipologiaDocumento.DDTRicevuto) // Per questi doc non è visibile il CDC nella mov
             {
                 entityDestinazione.CentroDiCosto = testaSorgenteEntity.CentroDiCosto;

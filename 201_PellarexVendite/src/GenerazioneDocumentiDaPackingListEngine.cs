@@ -100,7 +100,7 @@ namespace Pellarex.Vendite
 			Entity.NumeroRigheOrdine = 4999;
 			var par = AlbeTorCommon.GetParametriAzienda(AlbeTor);
 			Entity.AbilitaGestioneDateValidita = par.AbilitaGestioneDateValidita;
-			Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.CentroOttimizzazioneSpedizioni);
+			Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini);
 			Entity.RiassegnaLinkNote = true;
 			return Entity;
 
@@ -421,7 +421,7 @@ namespace Pellarex.Vendite
 
 			// The analytic dictionaries and data layers are created only under the
 			// ControllingCommesse licence; without it they are not initialised here.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingCommesse))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
 			{
 				mIdDocToMovCdc = new Dictionary<int, ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>>();
 				mMovimentiAnaliticiCDCDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
@@ -494,7 +494,7 @@ namespace Pellarex.Vendite
 
 							// Transport service rows are carried over only under the licence, and
 							// never for RDA, packing list or job order origins.
-							if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTrasportoConsegna) 
+							if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti) 
 								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto
 								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.PackingList
 								&& Entity.TipoDocumentoOrigine != TipologiaDocumento.JobOrder

@@ -609,7 +609,7 @@ namespace Pellarex.Vendite
             entityOrdineFatturazione.IdDocContrattoCollegato = ordine.IdDocumento;
 
             // The analytic fields are copied only when the analytic accounting module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 entityOrdineFatturazione.CodCausaleCommessa = ordine.CodCausaleCommessa;
 

@@ -44,7 +44,7 @@ namespace Pellarex.Vendite
 
             // The filter is found by its display text, so renaming the entry turns this option
             // off. The user tick and the licence are both required.
-            if (this.Entity.Filtri.Where(a => a.Text == "Movimenti Magazzino").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.GestioneMagazzinoPotenziato))
+            if (this.Entity.Filtri.Where(a => a.Text == "Movimenti Magazzino").FirstOrDefault().IsChecked && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 documenti.AddRange(this.LeggiMovimentiMagazzino(documenti));
             }

@@ -35,7 +35,7 @@ namespace Pellarex.Vendite
             EntityMapper.Copy(((DocumentoVenditaEntity) mEntitySorgente).CodaPA, ((DocumentoVenditaEntity) mEntityDestinazione).CodaPA, CampiEsclusiCodaPA());
             // Only for immediate invoices, and only when this module is enabled, the destination's
             // registry id is replaced by the source's reference registry id.
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaImmediata && LicenseHelper.IsEnabled(ModuliGestionali.SpesometroIntrastatNoLicenza))
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaImmediata && LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
             {
                 mEntityDestinazione.IdAnagrafica = ((DocumentoVenditaEntity) mEntitySorgente).CodaDocumento.IdAnagraficaRiferimento;
             }

@@ -369,7 +369,7 @@ namespace Pellarex.Vendite
                 ((DocumentoOperativoEntity)entityDestinazione).ContoClienteFornitore = parametriAziendaConti.ContoClienti;
             }
             // CreaRigaDocumento reads this for every line of the document when
-            // ModuliGestionali.MODULO_GESTIONE_COMM is licensed.
+            // ModuliGestionali.Commesse is licensed.
             mLineaBusiness = anagraficaCliente.CodUnitaBusiness;
 
             ((DocumentoVenditaEntity)entityDestinazione).SoggettoSuperBonus = ((DocumentoVenditaEntity)testaSorgenteEntity).SoggettoSuperBonus;
@@ -577,7 +577,7 @@ namespace Pellarex.Vendite
 
             // With the module licensed, every line except DATIVARI takes cost centre, sub-centre,
             // job and sub-job from the header, and the business unit from mLineaBusiness.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MODULO_GESTIONE_COMM))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 if (riga.TipoRiga != TipoRigaDocumento.DATIVARI)
                 {

@@ -148,7 +148,7 @@ namespace Pellarex.Servizi
             // The infragroup pass runs first, and only with both the multi-company licence and the
             // parameter. Both passes append to the same lists, so their entries are validated and
             // saved together.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàPiùAziende) && infragruppo)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.MultiAzienda) && infragruppo)
             {
                 this.CreaPrimeNoteChiusura(engineList, entityList, db, true);
             }
@@ -867,7 +867,7 @@ namespace Pellarex.Servizi
                     idAnagrafica = DataTableHelper.GetField<int>(dr, "IdAnagrafica");
                     tpAnagrafica = DataTableHelper.GetField<TipoAnagraficaOperativa>(dr, "TipoAnagrafica");
 
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàPiùAziende))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.MultiAzienda))
                     {
                         PianoDeiContiSemplificato pdcTmp = AlbeTorCommon.GetPianoDeiContiSemplificato(this.AlbeTor, DataTableHelper.GetField<string>(dr, "CodiceConto"));
                         // With the multi-company licence, rows of customer or supplier accounts
@@ -1172,7 +1172,7 @@ namespace Pellarex.Servizi
             pnEntity.Proprieta = this.Entity.Proprieta;
             pnEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(this.AlbeTor, pnEntity.Proprieta), true);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàAnaliticaSemplificata))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 pnEntity.CodCausaleCommessa = pnEntity.Impostazioni.CodCausaleCommessa;
                 pnEntity.SetDatiDefaultAnalitica();

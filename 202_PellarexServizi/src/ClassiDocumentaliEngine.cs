@@ -52,7 +52,7 @@ namespace Pellarex.Servizi
 			// With digital signature licensed, classes whose item belongs to the issued-sales
 			// family get SignBook signers disabled. An invalid class or empty ItemName leaves the
 			// flag as read.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.DigitalSignature))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.SignBook))
 			{
 				ClasseDocumentale classeDocumentale = AlbeTorCommon.GetClasseDocumentale(AlbeTor, Entity.IdClasse);
 				if (classeDocumentale.IsValid && !string.IsNullOrWhiteSpace(classeDocumentale.ItemName))

@@ -305,14 +305,14 @@ namespace Pellarex.Servizi
       string numeratoreAnnoPrecedente = string.Empty;
 
       mPrimaNotaContabileEngine = CreateEngine<PrimeNoteContabiliEngine>("PrimeNoteContabili");
-      if (LicenseHelper.IsEnabled(ModuliGestionali.DistinteEffettiNC))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
       {
         mDistintaEngine = CreateEngine<DistinteEffettiEngine>("DistintaEffetti");
       }
 
       List<string> righeGiaLavorate = new List<string>();
 
-      if (LicenseHelper.IsEnabled(ModuliGestionali.PartiteAperteS4D))
+      if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
         RecuperaContiGestitiScadenze();
 
       // Consecutive lines with the same entry identifier form one journal entry. When the
@@ -458,7 +458,7 @@ namespace Pellarex.Servizi
     {
       // A new bills batch is read for each entry that presents bills, and only when the
       // bills-batch module is licensed.
-      if (LicenseHelper.IsEnabled(ModuliGestionali.DistinteEffettiNC) && IsPrimaNotaPresentazioneEffetti())
+      if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti) && IsPrimaNotaPresentazioneEffetti())
       {
         mDistintaEffetti = true;
         mDistintaEffettiEntity = (DistinteEffettiEntity)mDistintaEngine.ExecuteRead();

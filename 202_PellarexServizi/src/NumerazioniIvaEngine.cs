@@ -269,7 +269,7 @@ namespace Pellarex.Servizi
 
 
             //Inizializzo la proprietà sullo stato del tipo corrispettiva dell'Agenzia delle Entrate
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Registratore))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
             {
                 // Maps the stored three-character code to the displayed enum; an empty or unknown
                 // code shows NessunaStampa. PrepareUpdate does the reverse, so both switches must
@@ -311,7 +311,7 @@ namespace Pellarex.Servizi
         {
             base.PrepareUpdate();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Registratore))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
             {
                 // Writes back the code for the displayed choice; NessunaStampa stores an empty
                 // string, and an unlisted value leaves the stored code unchanged.

@@ -900,7 +900,7 @@ namespace Pellarex.Servizi
 
             // With the EngineParcella module and a supplier with IRPEF, the entry's rows are
             // rebuilt by the percipient payment helper.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.EngineParcella) && rigaApertura.ImportoIrpef != 0 && rigaApertura.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Percipienti) && rigaApertura.ImportoIrpef != 0 && rigaApertura.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
             {
                 EffettuaChiusuraScadenzePercipienti(rigaSimulazioneCBI, testa, scadenzaChiusura, righe);
             }
@@ -1278,7 +1278,7 @@ namespace Pellarex.Servizi
             RefreshNumerazioni(primaNota);
             primaNota.Impostazioni.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor));
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 primaNota.CodCausaleCommessa = primaNota.Impostazioni.CodCausaleCommessa;
                 primaNota.SetDatiDefaultAnalitica();

@@ -113,7 +113,7 @@ namespace Pellarex.Servizi
             int result = db.ExecuteScalar<int>(sql.ToString());
 
             parametri.EsistonoAliquoteEscluse = (result != 0);
-            parametri.IsModuleEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.Telematico);
+            parametri.IsModuleEnabled = LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneFascicoliDigitali);
             parametri.IsGenerali = IsGenerali(db);
 
             return new WSResult(JsonHelper.Serialize(parametri));

@@ -115,7 +115,7 @@ namespace Pellarex.DistintaBase
             arg.Filters.ForceWherePattern += "BaseVariante ";
             // With production planning licensed, only items whose base-variant code is empty or
             // null are listed. Both cases are needed because either value can be stored.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PIANIFICAZIONEPRODUZIONE))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione))
             {
                 if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {

@@ -214,7 +214,7 @@ namespace Pellarex.Operativi
 
             // The analytic dictionaries and data layers are created only under the
             // ControllingCommesse licence; without it they are not initialised here.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControllingCommesse))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 mIdDocToMovCdc = new Dictionary<int, ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>>();
                 mMovimentiAnaliticiCDCDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
@@ -281,7 +281,7 @@ namespace Pellarex.Operativi
 
                             // Transport service rows are carried over only under the licence, and
                             // never for purchase request or packing list origins.
-                            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTrasportoConsegna)
+                            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti)
                                 && documentMorphingEntity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto
                                 && documentMorphingEntity.TipoDocumentoOrigine != TipologiaDocumento.PackingList)
                             {

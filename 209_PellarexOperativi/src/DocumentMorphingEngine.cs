@@ -226,7 +226,7 @@ namespace Pellarex.Operativi
 			Entity.TabellaDettagliMovimentazione = null;
 			// Default for a new wizard. ReadFromTemplate keeps whatever value the template holds.
 			Entity.NumeroRigheOrdine = 4999;
-			Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.ComposizioneDescrizione);
+			Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini);
 			Entity.ModificaQtaRigaQtaDettagli = AlbeTorCommon.GetParametriAzienda(AlbeTor).ModificaQtaRigaQtaDettagli;
 
 			var parametriAgenti = AlbeTorCommon.GetParametriAgenti(AlbeTor);
@@ -257,7 +257,7 @@ namespace Pellarex.Operativi
 			// replaced the settings.
 			Entity.DaRicalcolare = true;
 			Entity.ModificaQtaRigaQtaDettagli = AlbeTorCommon.GetParametriAzienda(AlbeTor).ModificaQtaRigaQtaDettagli;
-			Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.ComposizioneDescrizione);
+			Entity.AbilitaGestioneDestini = LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini);
 			return Entity;
 		}
 

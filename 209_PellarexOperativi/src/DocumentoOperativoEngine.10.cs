@@ -20,7 +20,7 @@ namespace Pellarex.Operativi
         {
             // A zero IdDichiarazione means no declaration is linked. When the invoicing module is
             // licensed, this step is skipped entirely.
-            if ((this.Entity.IdDichiarazione != 0) && (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Fatturazione)))
+            if ((this.Entity.IdDichiarazione != 0) && (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Contabilita)))
             {
                 // Only edited or deleted documents are processed here; new documents skip this
                 // step.

@@ -28,7 +28,7 @@ namespace Pellarex.Operativi
 
             // The whole check runs only when the cost-centre analytic module is licensed.
             // Otherwise no messages are added.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCdC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
 
                 // With DettagliCdc set, one analytic movement is tied to document rows through

@@ -21,7 +21,7 @@ namespace Pellarex.Operativi
             long startTime = Logger.StartTime(mItemName: mItemName);
 
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MOVIMENTO_ANALITICO))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // Warns when header-only splitting is paired with a non-automatic causal on a
                 // document generating a job movement. It also warns when row-only splitting is
@@ -187,7 +187,7 @@ namespace Pellarex.Operativi
         {
             long startTime = Logger.StartTime(mItemName: mItemName);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MOVIMENTO_ANALITICO) &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) &&
                 !String.IsNullOrWhiteSpace(Entity.CodCausaleCommessa))
             {
                 // The company allows cost-centre entries only with accounting, and this document

@@ -65,7 +65,7 @@ namespace Pellarex.Operativi {
             }
         }
         private void AggiornaLinkMovANACdc() {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
                 // Links are set only when no prima nota is generated or the document is a credit
                 // note, which is the same as !GeneraPrimaNota || credit note.
                 if (!Entity.GeneraPrimaNota || (Entity.GeneraPrimaNota && Entity.TipoDocumento == TipologiaDocumento.NOTA_DI_CREDITO)) {
@@ -78,7 +78,7 @@ namespace Pellarex.Operativi {
             }
         }
         private void AggiornaLinkMovAnaCdcSpese(DataDB db) {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
                 // Unlike the other link methods, credit notes with prima nota are not exempt here:
                 // their expense references are deleted.
                 if (Entity.GeneraPrimaNota)
@@ -89,7 +89,7 @@ namespace Pellarex.Operativi {
             }
         }
         private void AggiornaLinkMovANACom() {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
                 if (!Entity.GeneraPrimaNota || (Entity.GeneraPrimaNota && Entity.TipoDocumento == TipologiaDocumento.NOTA_DI_CREDITO)) {
                     if (mMovimentoAnaliticoComCollegatoEntity != null) {
                         Entity.LinkMovimentoANACommesse = mMovimentoAnaliticoComCollegatoEntity.IdDocumento;
@@ -98,7 +98,7 @@ namespace Pellarex.Operativi {
             }
         }
         private void AggiornaLinkAnaCdcDettagli() {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
                 if (!this.Entity.GeneraPrimaNota || (this.Entity.GeneraPrimaNota && this.Entity.TipoDocumento == TipologiaDocumento.NOTA_DI_CREDITO)) {
                     if (mMovimentoAnaliticoCdcDettagliEntity != null) {
                         this.Entity.LinkMovimentoANACdcDettagli = mMovimentoAnaliticoCdcDettagliEntity.IdDocumento;
@@ -108,7 +108,7 @@ namespace Pellarex.Operativi {
         }
 
         private void DeleteMovimentiAnalitici(DataDB db) {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
                 // Active invoices and receipts keep their rows in ATTDocRighe, and every other
                 // family uses PASDocRighe.
                 var lTableNameRighe = Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo || Entity.TipoFamiglia == TipoFamigliaDocumento.CORRISPETTIVO ? "ATTDocRighe" : "PASDocRighe";

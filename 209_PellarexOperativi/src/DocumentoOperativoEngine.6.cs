@@ -124,7 +124,7 @@ namespace Pellarex.Operativi
 					Entity.SetFiscalitaAgevolata(dataLayer.Read(Entity.TipoDocumentoEntitaCollegate, Entity.IdDocumentoEntitaCollegate));
 				}
 
-				if (LicenseHelper.IsEnabled(ModuliGestionali.MovimentiAnaliticiCDC))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
 				{
 					var dalCdC = GetMovimentiAnaliticiCdcDAL();
 
@@ -176,7 +176,7 @@ namespace Pellarex.Operativi
 					}
 				}
 
-				if (LicenseHelper.IsEnabled(ModuliGestionali.EmissioneDocumentiEsterni))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 				{
 					Entity.OperatoreDaLogin = ImpostaOperatoredaLogin();
 
@@ -205,7 +205,7 @@ namespace Pellarex.Operativi
 			}
 
 			// Approval lines are loaded in browsing mode too.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.EmissioneDocumentiEsterni))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 			{
 				SetLineaAutorizzativa();
 			}
@@ -339,7 +339,7 @@ namespace Pellarex.Operativi
 			Entity.QuadraImpostaInValuta = parametriContabili.QuadraImpostaInValuta;
 			Entity.ConsideraProvvisorie = parametriContabili.ConsideraProvvisorie;
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAttività))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.CRM))
 			{
 				ParametriCRM parametriCRM = AlbeTorCommon.GetParametriCRM(AlbeTor);
 				Entity.Impostazioni.SetParametriCRM(parametriCRM);

@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
             var log_token_11 = Logger.StartTime(" * CheckUpdateMaster Base - 6 * ", mItemName);
             // The missing-account check needs the Scadenziario licence. It skips DST recipients,
             // documents with no registry type and delivery documents.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenziario) && string.IsNullOrEmpty(Entity.ContoClienteFornitore) && Entity.TipologiaControparte != TipoAnagraficaOperativa.DestinatarioDiversoDST && Entity.TipologiaAnagrafica != TipoAnagrafica.Nessuno && Entity.TipoDocumento != TipologiaDocumento.DOCUMENTO_CONSEGNA)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze) && string.IsNullOrEmpty(Entity.ContoClienteFornitore) && Entity.TipologiaControparte != TipoAnagraficaOperativa.DestinatarioDiversoDST && Entity.TipologiaAnagrafica != TipoAnagrafica.Nessuno && Entity.TipoDocumento != TipologiaDocumento.DOCUMENTO_CONSEGNA)
             {
                 messageList.Add(new MessageItem("Compilare il conto contabile relativo all'anagrafica", -1, "ContoClienteFornitore", MessageType.Warning));
             }
@@ -232,7 +232,7 @@ namespace Pellarex.Operativi
                 if (Entity.OpzioniDocumento.RegistraMagazzino || Entity.OpzioniDocumento.AggiornaValoriMagazzino)
                     messageList.Add(new MessageItem("Si sta cercando di creare o aggiornare un movimento di magazzino, ma non si disponde della licenza corretta per l'operazione", -1, MessageType.Warning));
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CrossMedia))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
             {
                 if (Entity.StatoAutorizzazione == StatoAutorizzazione.Vuoto && !string.IsNullOrEmpty(Entity.ProprietaEDI.ClasseAutorizzazione))
                 {
@@ -288,7 +288,7 @@ namespace Pellarex.Operativi
             if (Entity.IvaEsigibilitaDifferita && Entity.Acconto > 0)
                 messageList.Add(new MessageItem("E' stato impostato il flag di 'Iva ad Esigibilità Differita\\IVA per Cassa' ed è stato specificato un importo di acconto, in questa situazione la registrazione dell'incasso dell'Acconto non verrà effettuata. Sarà necessario registrarla manualmente.", -1, MessageType.Warning));
             CheckUpdate_IvaAlMargineMetodoGlobale(messageList);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaMovimentazione))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 CheckUpdate_Analitica(messageList);
             }

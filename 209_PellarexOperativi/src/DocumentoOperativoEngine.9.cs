@@ -312,7 +312,7 @@ namespace Pellarex.Operativi
             var time = Logger.StartTime(null, this.mItemName);          
             // Everything in this method, including deletion of a linked job-order movement,
             // requires the Controllo Integrale module.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 // genero il movimento analitico per commesse collegato al documento
                 // Se il movimento non fa parte della definitività del documento
@@ -388,7 +388,7 @@ namespace Pellarex.Operativi
         {
              // The same license and first-note conditions as the job-order movement apply. This
              // path does not check the warehouse flags.
-             if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
+             if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 // genero il movimento analitico per centro di costo a dettagli collegato al documento
                 // Se il movimento non fa parte della definitività del documento
@@ -444,7 +444,7 @@ namespace Pellarex.Operativi
         private void GenerateLinkedEntity_CentriDiCosto(List<CardEngineBase> list)
         {
             var time = Logger.StartTime(null, this.mItemName);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 // genero i movimenti analitici per centro di costo collegati al documento
                 // Se il movimento non fa parte della definitività del documento
@@ -524,7 +524,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void DeletePreviousData_CentriDiCosto(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 GetMovimentiAnaliticiCdcDAL().DeleteMovimentiAnaliticiCollegati(db, Entity.IdDocumento, Entity.TipoDocumento);
             }
@@ -536,7 +536,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void DeletePreviousData_Commesse(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 GetMovimentiAnaliticiComDAL().DeleteMovimentoAnaliticoCollegato(db, Entity.IdDocumento, Entity.TipoDocumento);
             }

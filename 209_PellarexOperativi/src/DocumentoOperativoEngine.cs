@@ -89,7 +89,7 @@ namespace Pellarex.Operativi {
 			// A fresh document starts in "new" state; without the analytics licence the analytic
 			// split type is forced to Nessuno so no analytic allocation is carried.
 			this.ImpostaDocumentoInNuovo(true);
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica)) {
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
 				this.Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
 			}
 
@@ -138,7 +138,7 @@ namespace Pellarex.Operativi {
 				}
 			}
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ApprovazioniAutorizzazioniOrdiniAcquisto)) {
+			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni)) {
 				this.ImpostazioniAutorizzazioni();
 			}
 			return this.Entity;
@@ -157,7 +157,7 @@ namespace Pellarex.Operativi {
 				this.Entity.AnagraficaScaduta = true;
 			}
 
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica)) {
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
 				this.Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
 			}
 
@@ -175,7 +175,7 @@ namespace Pellarex.Operativi {
 				this.Entity.AnagraficaScaduta = true;
 			}
 
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica)) {
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
 				this.Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
 			}
 
@@ -268,7 +268,7 @@ namespace Pellarex.Operativi {
 
 					#region Aggiornamento spese di trasporto
 					// elemento di gestione servizi di trasporto
-					if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTrasporto) && this.Entity.CodaDocumento.UsaCategorieCostoTrasporto && !this.Entity.CodaDocumento.SpeseSpedizioneManuali && this.Entity.StatoChiusura == StatoChiusuraDocumento.Aperto) {
+					if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti) && this.Entity.CodaDocumento.UsaCategorieCostoTrasporto && !this.Entity.CodaDocumento.SpeseSpedizioneManuali && this.Entity.StatoChiusura == StatoChiusuraDocumento.Aperto) {
 						List<RigaServizioTrasportoEdi> costiAtteserighe = new List<RigaServizioTrasportoEdi>();
 						// Expected costs are queried only when there are transport service rows;
 						// otherwise an empty list is passed.
@@ -431,7 +431,7 @@ namespace Pellarex.Operativi {
 					#endregion
 
 					#region PrepareUpdate_Commesse
-					if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica)) {
+					if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)) {
 						//Propago la commessa a tutte le righe del dettaglio di secondo livello (Lotti, Matricole, Serie, REE)
 						this.PropagaCommessaSuDettagliMovimentazione();
 					}
@@ -440,7 +440,7 @@ namespace Pellarex.Operativi {
 					#region PrepareUpdate_Autorizzazioni
 
 					// elemento di gestione autorizzazioni
-					if (LicenseHelper.IsEnabled(ModuliGestionali.ApprovazioniAutorizzazioniOrdiniAcquisto)) {
+					if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni)) {
 						this.ImpostazioneLineaAutorizzativa();
 					}
 
@@ -448,7 +448,7 @@ namespace Pellarex.Operativi {
 
 					#region PrepareUpdate_BudgetEconomico
 
-					if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloAvanzamentoBilancio)) {
+					if (LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico)) {
 						// Budget adjustments are prepared only with the licence and when the
 						// document allows the budget check.
 						if (Entity.CanCheckBudgetEconomici()) {
@@ -469,7 +469,7 @@ namespace Pellarex.Operativi {
 		/// open orders always keep their header job.
 		/// </summary>
 		private void PrepareUpdate_Analitica() {
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnalitica) && !string.IsNullOrWhiteSpace(this.Entity.CodCausaleCommessa)) //SOLO SE È STATA INSERITA UNA COMMESSA
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && !string.IsNullOrWhiteSpace(this.Entity.CodCausaleCommessa)) //SOLO SE È STATA INSERITA UNA COMMESSA
 			{
 				if (this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.OrdineAperto) {
 					// nessuna riga con causale analitica: la commessa di testata non è più valida

@@ -242,7 +242,7 @@ namespace Pellarex.Operativi
                 budgetEconomicoSql.CheckRettificheBDGEconomico(Entity.RettificheBDGEconomico, messageList, bdgEconomicoParams.ControlloBDGEconomicoBloccanteOrdini);
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Tracciabilita))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 // Detail rows are paired with document rows on document id and row id. A new
                 // document checks all details; an edited one checks only details of added or

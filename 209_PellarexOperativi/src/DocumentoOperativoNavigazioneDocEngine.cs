@@ -62,7 +62,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                 // and reading IsChecked on it throws.
                 if (Entity.Filtri.Where(a => a.Text == "Scontrini").FirstOrDefault().IsChecked)
                 {
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Costi_Ricavi_SchedeCR))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
                         result.AddRange(LeggiScontrini(result));
                 }
             }
@@ -137,7 +137,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                 if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked)
                 {
                     // Test reports hang off the stock-issue movements found at level 1 only.
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.QualidocTesnone))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                     {
                         // Leggo i dati successivi ai rapporti di collaudo
                         foreach (var rapporto in result.Where(a => a.LivelloLink == 1 && a.TipoDocumentoLink==(int)TipologiaDocumento.MovimentoScarico).ToList())

@@ -241,8 +241,8 @@ namespace Pellarex.Operativi
 		/// </summary>
 		private void ReadParametriAnalitica()
 		{
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaEnhance) ||
-				LicenseHelper.IsEnabled(Enum.ModuliGestionali.DirezionaleCRM))
+			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaPlus) ||
+				LicenseHelper.IsEnabled(Enum.ModuliGestionali.CRM))
 			{
 				ParametriAziendaAnalitica parametriAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
 				Entity.ClasseDefaultMovimentiCDC = parametriAnalitica.ClasseDefaultMovimentiCDC;

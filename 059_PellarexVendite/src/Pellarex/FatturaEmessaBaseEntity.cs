@@ -56,7 +56,7 @@ namespace Pellarex
                     // The licence is not checked when the option is off.
                     if (OpzioniDocumento.RegistraDocumento) {
                         return
-						    LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaAdvanced);
+						    LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaPlus);
 					}
 					else {
 						return false;

@@ -177,7 +177,7 @@ namespace Pellarex.Scadenziari
             || Entity.TipoPrimeNote == TipoPrimaNota.ToNulls)));
             // Without the provisional entries module, provisional entries are never requested,
             // whatever TipoPrimeNote says.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNotaProvvisoria))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 parametri.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.ToNulls 
                     || Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria)));

@@ -104,7 +104,7 @@ namespace Pellarex.Scadenziari
             }
             // Without the commercial bills module the chosen option is ignored and the "all"
             // option is passed.
-            if (LicenseHelper.IsEnabled(AFLicenseEnum.ModuliGestionali.GestioneEffettiCommerciali))
+            if (LicenseHelper.IsEnabled(AFLicenseEnum.ModuliGestionali.Effetti))
             {
                 parameters.Add(new DataParameter("StatoEffetto", DataType.Int, stato));
             }
@@ -132,7 +132,7 @@ namespace Pellarex.Scadenziari
             // Provisional ones also need the module licence, otherwise they are always excluded.
             parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.DefinitivaPerDefinitiva || Entity.TipoPrimeNote == TipoPrimaNota.Entrambe));
             parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, mAnalisiAttiva));
-            if (LicenseHelper.IsEnabled(AFLicenseEnum.ModuliGestionali.GestioneProvvisorieInRate))
+            if (LicenseHelper.IsEnabled(AFLicenseEnum.ModuliGestionali.PrimeNoteProvvisorie))
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.ProvvisoriaPerDefinitiva || Entity.TipoPrimeNote == TipoPrimaNota.Entrambe));
             }

@@ -130,7 +130,7 @@ namespace Pellarex.Scadenziari
 			parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
 
 			//LICENZE : questo parametro c'è anche a false se non ce l'ho nelle licenze
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionaleCOGContoCorrenti))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
 			{
 				parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisori) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
 			}

@@ -144,7 +144,7 @@ namespace Pellarex.Scadenziari
                     break;
             }
 
-            ModuliGestionali enableSuperiori = ModuliGestionali.DataReminder;
+            ModuliGestionali enableSuperiori = ModuliGestionali.Effetti;
             // Without the DataReminder module the user's choice is ignored and
             // ConsideraEffetti.Tutti is passed instead.
             if (LicenseHelper.IsEnabled(enableSuperiori))
@@ -163,7 +163,7 @@ namespace Pellarex.Scadenziari
             // SoloProvvisorie only Provvisorie.
             parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.SoloDefinitive));
             parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoClienteFornitore == 1));
-            ModuliGestionali enableProvisorie = ModuliGestionali.Provisorie;
+            ModuliGestionali enableProvisorie = ModuliGestionali.PrimeNoteProvvisorie;
             // Without the Provisorie module provisional entries are never requested, whatever
             // TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(enableProvisorie))

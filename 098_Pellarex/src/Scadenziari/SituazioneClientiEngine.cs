@@ -36,7 +36,7 @@ namespace Pellarex.Scadenziari
             Entity.DataRischio = Entity.RateAperteFinoAl;
             Entity.RateAperteFinoAl = DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
 
-            ModuliGestionali contoAnagraficoEnable = ModuliGestionali.ContoAnagrafico;
+            ModuliGestionali contoAnagraficoEnable = ModuliGestionali.Contabilita;
             // Without the ContoAnagrafico module OrdinaContoAnagrafico keeps the value from
             // base.Read.
             if (LicenseHelper.IsEnabled(contoAnagraficoEnable))

@@ -31,7 +31,7 @@ namespace Pellarex.Scadenziari
 			// gives 31 March.
 			Entity.RateAperteFinoAl = DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionaleGestioneDipendenti))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 			{
 				// Sorting by account holder is switched on only when this module is licensed;
 				// otherwise it keeps whatever base.Read set.

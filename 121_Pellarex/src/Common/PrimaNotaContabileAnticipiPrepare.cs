@@ -740,7 +740,7 @@ namespace Pellarex.Common
             primaNotaRiga.SezioneBilancio = anagraficaCliente.SezioneBilancio;
             primaNotaRiga.CodModelloRiparto = anagraficaCliente.ModelloRiparto;
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Professionisti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaPlus))
             {
                 // With the Professionisti module, the account is the first one used for this
                 // customer in the original entry. Otherwise it is the registry account.
@@ -1205,7 +1205,7 @@ namespace Pellarex.Common
         private bool GestioneInfragruppo()
         {
             // Both the module license and the company parameter must be on.
-            return LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheGalrorel) && AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).GestisciPrimeNoteInfragruppo;
+            return LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).GestisciPrimeNoteInfragruppo;
         }
         #endregion
     }

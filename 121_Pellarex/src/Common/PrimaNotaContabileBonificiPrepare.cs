@@ -188,7 +188,7 @@ namespace Pellarex.Common
             // the current user context.
             rigaScadenza.Annotazioni = $"{documentoSorgenteEntity.Causale} del {documentoSorgenteEntity.DataOperativa.ToString(userContext)}";
             // Without the authorisation module, StatoAutorizzScad is left unset here.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneConti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
             {
                 var classeAutorizzazione = AlbeTorTabelle.GetClasseAutorizzazione(AlbeTor, primaNotaContabileEntity.Impostazioni.ClasseAutorizzazione);
                 if (classeAutorizzazione.IsValid)
@@ -316,7 +316,7 @@ namespace Pellarex.Common
         {
             // The licence is checked first, so company parameters are fetched only when the
             // intercompany module is enabled.
-            return LicenseHelper.IsEnabled(ModuliGestionali.ModuloInfragruppo) && AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).GestisciPrimeNoteInfragruppo;
+            return LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).GestisciPrimeNoteInfragruppo;
         }
 
         #endregion

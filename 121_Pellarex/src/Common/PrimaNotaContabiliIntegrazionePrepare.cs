@@ -146,7 +146,7 @@ namespace Pellarex.Common
 
             // Analytic movements are written only when this licensed module is enabled. The due
             // closing below runs either way.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.IntraStatSiModuloAttivato))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
             {
                 GeneraAnaliticaChiusuraClienteFornitore(primaNotaDocumentoEntity, primaNotaContabileEntity, rigaAvere, rigaContabile);
             }

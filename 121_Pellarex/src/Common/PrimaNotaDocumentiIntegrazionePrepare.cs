@@ -53,7 +53,7 @@ namespace Pellarex.Common
             mPrimaNotaDocumentoVenditeEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, mPrimaNotaDocumentoVenditeEntity.Proprieta), true);
 
             /* BODY */
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.IntegrazioneContabileCentriCosti))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.CentriDiCosto))
             {
                 // The causale code must be set before the defaults and the causale lookup, which
                 // both use it.
@@ -439,7 +439,7 @@ namespace Pellarex.Common
                     oldImportoVB = rigaContabileIntegrazione.ImportoAvereVB;
                 }
 
-                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.IntegrazioneContabileCentriCosti))
+                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.CentriDiCosto))
                 {
                     var movimentiAnaliticiCDCDettagliDataLayer = this.CreateDataLayer<MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
                     MovimentoAnaliticoCdc primaNotaMovimentoAnaliticoCDC = movimentiAnaliticiCDCDettagliDataLayer.Read_PrimaNota(mPrimaNotaDocumentoVenditeEntity.IdPrimaNota);

@@ -243,7 +243,7 @@ namespace Pellarex.Common
 
             // Analytic movements are written only when the ControlloDiGestione_AnalisiUB module is
             // licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione_AnalisiUB))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 decimal importoRiga = rigaCosto.ImportoDareVB + rigaCosto.ImportoAvereVB;
 

@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
             // definitive status, DettagliCdc and VAT rates, which every later step reads.
             PreparaTestaPrimaNota();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ElvoVelPremi) &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle) &&
                mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 // Parcel data must be on the entry before any row is added, because contra rows
@@ -164,7 +164,7 @@ namespace Pellarex.Contabilita
                     // by construction. With the destination registry option, a valid reference
                     // registry supplies the customer account.
                     var cli = mDocumentoOperativoEntity.ContoClienteFornitore;
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).IsAnagraficaDestino)
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).IsAnagraficaDestino)
                     {
                         AnagraficaCliente anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(AlbeTor, ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento);
                         if (anagraficaCliente.IsValid)
@@ -204,7 +204,7 @@ namespace Pellarex.Contabilita
             if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && mDocumentoOperativoEntity.FiscalitaAgevolata)
                 mPrimaNotaEntity.SetFiscalitaAgevolata(mDocumentoOperativoEntity.DatiFiscalitaAgevolata);
 
-            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && LicenseHelper.IsEnabled(ModuliGestionali.AgentiEDI) && ((DocumentoOperativoEntity)mDocumentoVenditaEntity).DettaglioAgentiEDI.Count != 0)
+            if (mDocumentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni) && ((DocumentoOperativoEntity)mDocumentoVenditaEntity).DettaglioAgentiEDI.Count != 0)
                 mPrimaNotaEntity.SetScadenzeProvvigioni(mDocumentoVenditaEntity.ScadenzaProvvigioniEDI);
 
 
@@ -500,7 +500,7 @@ namespace Pellarex.Contabilita
 
         private void SetMovimentiAnaliticiCDC()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> mac = null;
                 List<TestaMovimentoAnaliticoCdcCollegatoEntity> teste = new List<TestaMovimentoAnaliticoCdcCollegatoEntity>();
@@ -597,7 +597,7 @@ namespace Pellarex.Contabilita
 
         private void SetMovimentoAnaliticoCdcDettagli()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 MovimentoAnaliticoCdc mac = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc();
                 // A document in edit with no movement in memory reloads its saved one, unless that
@@ -620,7 +620,7 @@ namespace Pellarex.Contabilita
 
         private void SetMovimentoAnaliticoCom()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 MovimentoAnaliticoCom mac = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom();
                 // A document in edit with no movement in memory reloads its saved one, unless that
@@ -666,7 +666,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void AggiungiRigheRateiRisconti(int idPrimaNota)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneRateiRisconti) && mPrimaNotaEntity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti) && mPrimaNotaEntity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
             {
                 DefinizioneRateiRiscontiDataLayer definizioneRateiRiscontiDataLayer = CreateDataLayer<DefinizioneRateiRiscontiDataLayer>("DefinizioneRateiRiscontiDataLayer");
                 IEnumerable<RigaDocumentoOperativo> righe = mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>();
@@ -1781,7 +1781,7 @@ namespace Pellarex.Contabilita
                 // For a fully paid customer order, this is the same reference registry whose
                 // account FillPrimaNotaEntity picked for the customer row, so account and
                 // IdAnagrafica stay consistent.
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && LicenseHelper.IsEnabled(ModuliGestionali.AnagraficheDestini) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
                 {
                     rigaContabile.IdAnagrafica = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento;
                 }
@@ -1812,7 +1812,7 @@ namespace Pellarex.Contabilita
 
             if (spesa)
             {
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                 {
                     if (mDocumentoOperativoEntity.GeneraMovAnaComSpese())
                     {

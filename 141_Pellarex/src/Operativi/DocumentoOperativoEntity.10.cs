@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
     public void AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica tipoSpesa, decimal importo)
     {
       // Without the analytic module licence the charge rows are not touched.
-      if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnaliticaModuleName))
+      if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         return;
       // Manual movements are never rewritten from document charges.
       if (GetMovimentoAnaliticoCdc() == null || GetMovimentoAnaliticoCdc().Testa.MovimentoManuale)
@@ -177,7 +177,7 @@ namespace Pellarex.Operativi
     /// </summary>
     public void AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica tipoSpesa, decimal importo)
     {
-      if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnaliticaModuleName))
+      if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         return;
       if (GetMovimentoAnaliticoCom() == null || GetMovimentoAnaliticoCom().Testa.MovimentoManuale)
         return;

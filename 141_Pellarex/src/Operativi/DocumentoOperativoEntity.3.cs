@@ -117,7 +117,7 @@ namespace Pellarex.Operativi
             }
 
             // The header reason and store are required only when the warehouse module is licensed.
-            if (OpzioniDocumento.RegistraMagazzino && LicenseHelper.IsEnabled(ModuliGestionali.ModuloMagazzino1))
+            if (OpzioniDocumento.RegistraMagazzino && LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
             {
                 if (string.IsNullOrWhiteSpace(CausaleMagazzino))
                 {
@@ -171,7 +171,7 @@ namespace Pellarex.Operativi
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloCheIncludeIntrastat))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
             {
                 // The Intrastat reason is required only for the four invoice types, with the flag
                 // on and NoIntraBis off.
@@ -275,7 +275,7 @@ namespace Pellarex.Operativi
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice iva.", -1, MessageType.Error, pos)
                     }
                 );
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloContabilitaGenerale))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                 {
                     rule.Add(
                         new RowValidation<RigaDocumentoOperativo>()
@@ -409,7 +409,7 @@ namespace Pellarex.Operativi
                 );
             }
             // Accrual dates must be given both or neither. One date without the other is reported.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloRateiRisconti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()

@@ -421,7 +421,7 @@ namespace Pellarex.Operativi
                 CalcoliSuImponibile = proprietaDocumento.CalcoliSuImponibile;
                 RicalcolaValoriRigheImportate = proprietaDocumento.RicalcolaValoriRighe;
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseLavorazioni) 
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse) 
                     && !string.IsNullOrWhiteSpace(proprietaDocumento.CodCausaleCommessa) & applicaDefault && string.IsNullOrWhiteSpace(CodCausaleCommessa))
                     CodCausaleCommessa = proprietaDocumento.CodCausaleCommessa;
 
@@ -508,7 +508,7 @@ namespace Pellarex.Operativi
                 if (!string.IsNullOrWhiteSpace(controparteResult.Area))
                     Area = controparteResult.Area;
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ElencoIntrastat))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
                 {
                     // Ordinato documents keep their own Intrastat flag.
                     if(TipoDocumento != TipologiaDocumento.Ordinato)
@@ -554,7 +554,7 @@ namespace Pellarex.Operativi
                     if((TipoDocumento != TipologiaDocumento.DDT &&
                         TipoDocumento != TipologiaDocumento.MovimentizzataInDDT) && controparteResult.IdBancaDitta != 0)
                         BancaDitta = controparteResult.IdBancaDitta;
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.TariffarioSpedizioni))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                     {
                         CodaDocumento.TipologiaTariffario = controparteResult.TipologiaTariffario;
                         CodaDocumento.Network = controparteResult.Network;

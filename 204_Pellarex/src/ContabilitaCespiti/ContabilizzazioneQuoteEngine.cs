@@ -883,7 +883,7 @@ namespace Pellarex.ContabilitaCespiti
 
         private void CreaAnaliticaRigaQuota(PrimaNotaContabileEntity primaNotaEntity, ParametriGenerazioneRegistrazioneContabile parametri, decimal quotaAmmortamento, PrimaNotaRigaContabileBase rigaContabile)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica) && parametri.GeneraMovimentoCdc)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && parametri.GeneraMovimentoCdc)
             {
                 if (Entity.DettagliCdc)
                     AddMovimentoAnaliticoCDCDettagli(primaNotaEntity, (rigaContabile.ImportoDareVB - rigaContabile.ImportoAvereVB), parametri.ContoQuota, parametri.CentroDiCosto, parametri.Sottocentro, parametri.ContoAnaliticoCdc, rigaContabile.IdRiga, parametri.SezioneContabile);
@@ -891,7 +891,7 @@ namespace Pellarex.ContabilitaCespiti
                     AddMovimentoAnaliticoCDC(primaNotaEntity, quotaAmmortamento, parametri.ContoQuota, parametri.ModelloRiparto, parametri.ContoAnaliticoCdc, rigaContabile.IdRiga, false);
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica) && parametri.GeneraMovimentoCom)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && parametri.GeneraMovimentoCom)
             {
                 AddMovimentoAnaliticoCom(primaNotaEntity, (rigaContabile.ImportoDareVB - rigaContabile.ImportoAvereVB), parametri.ContoQuota, parametri.Commessa, parametri.Sottocommessa, parametri.ContoAnaliticoCom, rigaContabile.IdRiga, parametri.SezioneContabile);
             }
@@ -900,7 +900,7 @@ namespace Pellarex.ContabilitaCespiti
 
         private void CreaAnaliticaRigaFondo(PrimaNotaContabileEntity primaNotaEntity, ParametriGenerazioneRegistrazioneContabile parametri, decimal quotaAmmortamento, PrimaNotaRigaContabileBase rigaContabile)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // Only one of Dare/Avere is non-zero, so their sum is the row amount. The sign is
                 // flipped for an Entrata row in Dare or an Uscita row in Avere. For example, a
@@ -1203,7 +1203,7 @@ namespace Pellarex.ContabilitaCespiti
             }
 
             //Analitica
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 primaNotaEntity.CodCausaleCommessa = Entity.CodCausaleAnaliticaCosti;
                 CausaleMovimentoAnalitico causaleAnalitica = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, Entity.CodCausaleAnaliticaCosti);

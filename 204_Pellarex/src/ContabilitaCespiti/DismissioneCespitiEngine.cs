@@ -841,7 +841,7 @@ namespace Pellarex.ContabilitaCespiti
             primaNotaEntity.Impostazioni.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));
             primaNotaEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, Entity.ProprietaPrimeNote), false);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaNew))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 primaNotaEntity.CodCausaleCommessa = primaNotaEntity.Impostazioni.CodCausaleCommessa;
                 primaNotaEntity.SetDatiDefaultAnalitica();
@@ -1019,7 +1019,7 @@ namespace Pellarex.ContabilitaCespiti
             // No analytic entry is created without the analytic module, whatever the account flags
             // say. With DettagliCdc the centre and sub-centre are written directly; otherwise the
             // amount is spread through the allocation model.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaNew) & generaMovimentoCdc)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) & generaMovimentoCdc)
             {
                 if (primaNotaEntity.DettagliCdc)
                 {
@@ -1031,7 +1031,7 @@ namespace Pellarex.ContabilitaCespiti
                 }
 
             }
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaNew) & generaMovimentoCom)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) & generaMovimentoCom)
             {
                 AddMovimentoAnaliticoCom(primaNotaEntity, riga.ImportoDareVB, riga.ImportoAvereVB, codiceConto, commessa, sottocommessa, contoAnaliticoCom, riga.IdRiga, sezioneContabile);
             }

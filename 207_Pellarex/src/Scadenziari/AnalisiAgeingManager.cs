@@ -261,7 +261,7 @@ namespace Pellarex.Scadenziari
 
                         // For receivables, the defaults for effects and risk depend on the
                         // Scadenziari module licence. Without it, both are switched off.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenziari))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
                         {
                             Entity.ConsideraEffetti = ConsideraEffetti.SoloNonBonificati;
                             Entity.ValutaRischio = true;

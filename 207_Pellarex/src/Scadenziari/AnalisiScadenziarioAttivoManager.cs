@@ -42,8 +42,8 @@ namespace Pellarex.Scadenziari
 			// licence the control stays locked.
 			Entity.ValutaRischio = true;
 
-			Effetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenziari);
-			ValutaRischio.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenziari);
+			Effetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
+			ValutaRischio.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
 
 			Entity.DataRischio = DateUtility.UltimoGiornoMese(Entity.Mese, Entity.Anno);
 

@@ -42,8 +42,8 @@ namespace Pellarex.Scadenziari
 			// Here the risk date follows RateAperteFinoAl instead of a month end.
 			Entity.DataRischio = Entity.RateAperteFinoAl;
 
-			Effetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenziari);
-			ValutaRischio.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenziari);
+			Effetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
+			ValutaRischio.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
 
 			Entity.ConsideraEffetti = ConsideraEffetti.SoloNonBonificati;
 		}

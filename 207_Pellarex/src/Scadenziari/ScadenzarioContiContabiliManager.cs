@@ -28,7 +28,7 @@ namespace Pellarex.Scadenziari
 			// Cleared first, so repeated loads do not add the same hidden values twice.
 			TipoPrimeNote.HiddenValues.Clear();
 
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.PartiteAperte))
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
 			{
 				// Without the PartiteAperte licence, values -1 and 1 are removed from the combo.
 				TipoPrimeNote.HiddenValues.Add(-1);

@@ -52,7 +52,7 @@ namespace Pellarex.Scadenziari
             ((EnumControlDescriptorBase<ComboItem>)this.TipoPrimeNote).HiddenValues.Clear();
             // The list is cleared just above, so each load starts from every value. Without this
             // module, the -1 and 1 entries are hidden again.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ImpegniSpeseRilevazioniTrasferte))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
                 ((EnumControlDescriptorBase<ComboItem>)this.TipoPrimeNote).HiddenValues.Add(-1);
                 ((EnumControlDescriptorBase<ComboItem>)this.TipoPrimeNote).HiddenValues.Add(1);

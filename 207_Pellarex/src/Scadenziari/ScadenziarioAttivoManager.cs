@@ -82,9 +82,9 @@ namespace Pellarex.Scadenziari
             this.Entity.DataRischio = this.Entity.RateAperteFinoAl;
             // The effects summary, the effects option and the risk checkbox stay locked unless the
             // ScadenzeCrediti module is licensed.
-            this.RiepilogoEffetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeCrediti);
-            this.Effetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeCrediti);
-            this.ValutaRischio.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeCrediti);
+            this.RiepilogoEffetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
+            this.Effetti.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
+            this.ValutaRischio.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
             this.Entity.ConsideraEffetti = ConsideraEffetti.InsolutiEriba;
         }
 

@@ -283,9 +283,9 @@ namespace Pellarex.Scadenziari
             this.DataFineChiusure.IsReadOnly = abilita;
             this.TipoPrimeNote.IsReadOnly = abilita;
             this.Aperte.IsReadOnly = abilita;
-            this.RiepilogoEffetti.IsReadOnly = abilita || !LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeCrediti);
-            this.ValutaRischio.IsReadOnly = abilita || !LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeCrediti);
-            this.Effetti.IsReadOnly = abilita || !LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeCrediti);
+            this.RiepilogoEffetti.IsReadOnly = abilita || !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
+            this.ValutaRischio.IsReadOnly = abilita || !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
+            this.Effetti.IsReadOnly = abilita || !LicenseHelper.IsEnabled(ModuliGestionali.Scadenze);
             // The blocked options are cleared first, so an unlock call leaves none blocked.
             this.Sintetica.ReadonlyValues.Clear();
             if (abilita)

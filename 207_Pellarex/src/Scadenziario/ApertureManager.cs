@@ -416,7 +416,7 @@ namespace Pellarex.Scadenziario
             }
 
             //Se il modulo AUTORIZZAZIONI RATE è attivo imposto lo stato in base alla soglia di autorizzazione impostata
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzRate) && riga.StatoAutorizzScad != StatoAutorizzazioneScadenze.Nessuno && riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && riga.StatoAutorizzScad != StatoAutorizzazioneScadenze.Nessuno && riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
             {
                 // A row moved only in Avere is judged on its Avere VB amount, and any other row on
                 // Dare VB. The threshold is inclusive: with 5000, an amount of 5000.00 becomes
@@ -542,7 +542,7 @@ namespace Pellarex.Scadenziario
 
             //Se il modulo AUTORIZZAZIONI RATE è attivo imposto lo stato a "Da autorizzare". 
             //QUESTO SOLO ALLA NUOVA AGGIUNTA, NON AD OGNI MODIFICA DELL'IMPORTO SIA IN PRIMA NOTA CHE IN AGENZIA
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzRate))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
             {
                 // Later amount edits on supplier rows re-evaluate this state against the threshold
                 // in OnDataChanged_Importo.
@@ -556,7 +556,7 @@ namespace Pellarex.Scadenziario
 
         private void OnDataChanged_StatoEffetto()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.InsolutiInterni))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
             {
                 base.ClientCommand.ShowUserMessage(new TextItem("Attenzione! La modifica dello stato effetto non comporta aggiornamenti di eventuali distinte collegate"));
             }

@@ -725,7 +725,7 @@ namespace Pellarex.Scadenziario
             var totaliChiusureEnasarco = new List<TotaliChiusuraPercipienti>();
             // Per-account withholding totals need the ScadenzeAvanzato module. Without it the
             // lists stay empty.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeAvanzato))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
             {
                 CalcolaTotaliPercipienti(chiusureEDI.Chiusure, totaliChiusureIrpef, totaliChiusureEnasarco);
             }

@@ -77,7 +77,7 @@ namespace Pellarex.TimeSheet
 
             // Analytic lookups are configured only when the analytic module is licensed. Without
             // it these fields get no view or filter.
-            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EstroAnalitica_Base))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica))
             {
                 CodCausaleAnalitica.ViewName = "CausaliAnaMovCommesse";
                 CodCausaleAnalitica.BrowserFilter = CodCausaleAnalitica_BrowserFilter;
