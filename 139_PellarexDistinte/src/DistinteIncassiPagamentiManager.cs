@@ -1025,7 +1025,7 @@ namespace Pellarex.Distinte
                     }
                     // Rows from customer orders are always refused. This message replaces the
                     // previous one when both apply.
-                    if (scadenzaDettDistp.TipoDocumentoOriginale == TipologiaDocumento.Ordine)
+                    if (scadenzaDettDistp.TipoDocumentoOriginale == TipologiaDocumento.OrdineDaCliente)
                     {
                         arg.CancelMessage = new TextItem("Impossibile effettuare chiusure parziali su scadenze relative a Ordini da Cliente", -1);
                     }

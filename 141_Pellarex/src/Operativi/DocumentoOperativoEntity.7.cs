@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
             TipoSezioneContabile sezioneContabile = TipoSezioneContabile.DareAvere;
             if (this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
-                if (this.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.TipoDocumento == TipologiaDocumento.NotaDiAccreditoPC)
+                if (this.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.TipoDocumento == TipologiaDocumento.NotaDiAccreditoPC)
                 {
                     sezioneContabile = TipoSezioneContabile.Avere;
                 }
