@@ -153,7 +153,7 @@ namespace Pellarex.Acquisti
             switch (action)
             {
                 case "ImportatoreOfferteDiVenditaInRichiesteDiOffertaFornitore":
-                    ApriImportatore("ImportatoreOfferteDiVenditaInRichiesteDiOffertaFornitore", Enum.TipologiaDocumento.Vendita);
+                    ApriImportatore("ImportatoreOfferteDiVenditaInRichiesteDiOffertaFornitore", Enum.TipologiaDocumento.OffertaDiVendita);
                     break;
             }
         }
