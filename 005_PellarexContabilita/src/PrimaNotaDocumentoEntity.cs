@@ -1133,7 +1133,7 @@ namespace  Pellarex.Contabilita
         {
             get
             {
-                return TipoRegistro == TipoRegistro.Acquisti && TipoDocumento == TipologiaDocumento.Fattura && (Intracomunitario || ReverseCharge);
+                return TipoRegistro == TipoRegistro.Acquisti && TipoDocumento == TipologiaDocumento.FatturaRicevuta && (Intracomunitario || ReverseCharge);
             }
         }
         /// <summary>
@@ -1274,7 +1274,7 @@ namespace  Pellarex.Contabilita
             #endregion
 
             // The plafond date is required only on purchase invoices.
-            if (TipoRegistro == TipoRegistro.Acquisti && DBHelper.IsNullDate(DataPlafond) && TipoDocumento == TipologiaDocumento.Fattura)
+            if (TipoRegistro == TipoRegistro.Acquisti && DBHelper.IsNullDate(DataPlafond) && TipoDocumento == TipologiaDocumento.FatturaRicevuta)
             {
                 messageList.Add(new Pellarex.EstroAF.MessageItem("Non è stata indicata la data plafond", -1, "DataPlafond", MessageType.Warning));
             }
@@ -2699,7 +2699,7 @@ namespace  Pellarex.Contabilita
         /// </summary>
         public decimal GetTotalePlafond()
         {
-            if (TipoDocumento == TipologiaDocumento.Fattura ||
+            if (TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                 (TipoDocumento == TipologiaDocumento.FatturaProforma && Impostazioni.PlafondSuPNProvvisorie))
             {
                 return RigheIva.Where(a => a.PlafondSuAcquisti).Sum(a => (Int32)CausaleEDI.SegnoIVA * a.ImponibileVB);

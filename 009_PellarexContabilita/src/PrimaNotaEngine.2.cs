@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
 
                     // Se documento di Effetto da distinta, aggiorno la distinta
                     if (Entity.OldTipoDocumento == TipologiaDocumento.DistintaEffetti &&
-                        Entity.TipoDocumento == TipologiaDocumento.Effetto &&
+                        Entity.TipoDocumento == TipologiaDocumento.Effetti &&
                         Entity.ScadenzeChiusura.Count() > 0)
                     {
                         // Runs only when an entry that was a DistintaEffetti is now an Effetto.
@@ -137,7 +137,7 @@ namespace Pellarex.Contabilita
 
                     //Aggiorna tabella parcella
                     if (Entity.GetDatiParcelle() != null)
-                        if (Entity.TipoDocumentoCollegato == TipologiaDocumento.FATTURA &&
+                        if (Entity.TipoDocumentoCollegato == TipologiaDocumento.Fattura &&
                             Entity.IdDocumentoCollegato != 0)
                         {
                             var param = new DataParameters();
@@ -192,7 +192,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void AggiornaLinkMovimentoANAComMagCollegato(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoDocumentoCollegato != TipologiaDocumento.DOCUMENTO
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoDocumentoCollegato != TipologiaDocumento.Documento
                 && Entity.IdDocumentoCollegato != 0 &&
                 mMovimentoAnaliticoComCollegatoEntity != null)
             {
@@ -236,7 +236,7 @@ namespace Pellarex.Contabilita
                         break;
                     case TipologiaDocumento.DDTRicevuto:
                     case TipologiaDocumento.NOTAC:
-                    case TipologiaDocumento.FatturaAcconto:
+                    case TipologiaDocumento.FatturaDiAcconto:
                     case TipologiaDocumento.FatturaRicevuta:
                     case TipologiaDocumento.FatturaAccompagnatoria:
                     case TipologiaDocumento.FatturaRegolare:
@@ -326,7 +326,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void AggiornaLinkMovimentoANAComDocCollegato(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoDocumentoCollegato != TipologiaDocumento.DOCUMENTO
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoDocumentoCollegato != TipologiaDocumento.Documento
                 && Entity.IdDocumentoCollegato != 0 &&
                 mMovimentoAnaliticoComCollegatoEntity != null)
             {
@@ -366,7 +366,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void AggiornaLinkMovimentoANACdcDettagliDocCollegato(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoDocumentoCollegato != TipologiaDocumento.DOCUMENTO
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) && Entity.TipoDocumentoCollegato != TipologiaDocumento.Documento
                 && Entity.IdDocumentoCollegato != 0 &&
                 mMovimentoAnaliticoCdcDettagliCollegatoEntity != null)
             {

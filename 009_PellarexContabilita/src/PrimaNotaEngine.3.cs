@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
-                    Entity.TipoDocumento == TipologiaDocumento.CORRISPETTIVO ||
+                    Entity.TipoDocumento == TipologiaDocumento.Corrispettivo ||
                     Entity.TipoDocumento == TipologiaDocumento.VENDITA_AL_PUBBLICO)
                 {
                     Entity.DataDocumento = UserContext.Current.DataApplicazione;

@@ -423,7 +423,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void PrepareUpdatePrimaNota_Scadenze()
         {
-            if (Entity.TipoDocumento == TipologiaDocumento.Anticipo)
+            if (Entity.TipoDocumento == TipologiaDocumento.Anticipi)
             {
                 return;
             }

@@ -393,7 +393,7 @@ namespace Pellarex.Contabilita
 
                 case TipologiaDocumento.OfferteinUscita:
                 case TipologiaDocumento.RichiestaOrdineAcquisto:
-                case TipologiaDocumento.ConfermaOrdineAcquisto:
+                case TipologiaDocumento.ConfermaOrdineFornitore:
                 case TipologiaDocumento.AccettazioneDocTraspAcquisto:
                     tabella = "UPDATE PASDocRighe ";
                     break;

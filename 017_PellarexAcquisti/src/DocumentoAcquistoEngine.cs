@@ -1167,7 +1167,7 @@ namespace Pellarex.Acquisti
 
             // Runs only for a supplier e-invoice whose first fictitious row links to a supplier
             // order. The type of that first row decides for the whole document.
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronicaFornitore && tipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronicaPassiva && tipoDocumentoCollegato == TipologiaDocumento.OrdineAFornitore)
             {
                 StringBuilder sql = new StringBuilder();
 

@@ -238,7 +238,7 @@ namespace Pellarex.Common
 
 				// Only for these document types is the business unit taken from the job; for any
 				// other type the current value is kept.
-				if (lTipoDocumento == TipologiaDocumento.FattImmediata ||
+				if (lTipoDocumento == TipologiaDocumento.FatturaImmediata ||
 					lTipoDocumento == TipologiaDocumento.NotaCredito ||
 					lTipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
 					lTipoDocumento == TipologiaDocumento.ProformaDaCommessa ||

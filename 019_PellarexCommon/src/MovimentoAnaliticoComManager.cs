@@ -114,7 +114,7 @@ namespace Pellarex.Common
 				if (currentRiga != default && Entity.ParametriAziendaAnaliticaEDI.RecuperaAnaComAperture)
 				{
 					Enum.TipologiaDocumento tipoDocumento = Entity.Parametri.TipoDocumento;
-					if (tipoDocumento == Enum.TipologiaDocumento.FatturaAccompagnatoria || tipoDocumento == Enum.TipologiaDocumento.FatturaImmediale || tipoDocumento == Enum.TipologiaDocumento.NotaCredito)
+					if (tipoDocumento == Enum.TipologiaDocumento.FatturaAccompagnatoria || tipoDocumento == Enum.TipologiaDocumento.FatturaImmediata || tipoDocumento == Enum.TipologiaDocumento.NotaCredito)
 						return Entity.Parametri.NrRigaContabileCliFor == currentRiga.LinkNrRigaPrimaNota;
 					else
 						return Entity.MovimentoAnaliticoCollegato.Righe.Count() > 0;
@@ -372,7 +372,7 @@ namespace Pellarex.Common
 				switch (this.Entity.Parametri.TipoDocumento)
 				{
 					case Enum.TipologiaDocumento.FatturaAccompagnatoria:
-					case Enum.TipologiaDocumento.FatturaImmediale:
+					case Enum.TipologiaDocumento.FatturaImmediata:
 						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoComCollegatoEntity.LinkNrRiga));
 						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoComCollegatoEntity.DescrizioneLinkIdRiga));
 						break;

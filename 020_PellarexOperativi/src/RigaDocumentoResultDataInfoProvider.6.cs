@@ -73,7 +73,7 @@ namespace Pellarex.Operativi
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.NotaAccreditoVenditaAllegato ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Preventivo ||
                     mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
-                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Corrispettivi)
+                    mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.Corrispettivo)
                 {
                     codiceIva = mProdottiOperativi.CodIvaAlMargineVen;
                 }

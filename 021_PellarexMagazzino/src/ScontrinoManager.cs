@@ -248,7 +248,7 @@ namespace Pellarex.Magazzino
                 case "ImportatoreOrdiniDaCliente":
 
                     Pellarex.Importatore.ImportatoreParamEntity param = new Pellarex.Importatore.ImportatoreParamEntity();
-                    param.Source = Pellarex.Enum.TipologiaDocumento.DocumentoVenditaCliente;
+                    param.Source = Pellarex.Enum.TipologiaDocumento.DocumentoVendita;
                     param.Destination = Entity.TipoDocumento;
                     param.ProprietaDestinazione = String.Empty;
                     param.EntrataProdottiTerzista = false;

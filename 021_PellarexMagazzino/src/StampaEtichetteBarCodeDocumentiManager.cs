@@ -231,7 +231,7 @@ namespace Pellarex.Magazzino
 				case TipologiaDocumento.FatturaEmessa:
 				case TipologiaDocumento.NotaDiCreditoEmessa:
 				case TipologiaDocumento.RicevutaFiscale:
-				case TipologiaDocumento.Corrispettivi:
+				case TipologiaDocumento.Corrispettivo:
 					this.TipoAnagrafica.IsReadOnly = true;
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);

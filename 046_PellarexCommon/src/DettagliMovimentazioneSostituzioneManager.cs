@@ -377,7 +377,7 @@ namespace Pellarex.Common
                 this.RigheDettagliPresso.HiddenColumns.Add("QtaDettaglioBase");
                 this.RigheDettagliPresso.HiddenColumns.Add("QtaGiacenzaBase");
             }
-            if ((this.Entity.ParametriDettagli.TipoDocumento == TipologiaDocumento.Ddt))
+            if ((this.Entity.ParametriDettagli.TipoDocumento == TipologiaDocumento.DDT))
             {
                 this.RigheDettagliPresso.HiddenColumns.Add("DettaglioSostituzione");
             }

@@ -416,7 +416,7 @@ namespace Pellarex.Qualita
             // is always read from the numbering row and passed through the year-tag expansion.
             if (dt.Rows.Count > 0 &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.EVASIONEORDINIVENDITA &&
-                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.CONFERMAORDINIVENDITA &&
+                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.ConfermaOrdineCliente &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaImmediata &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.FatturaDifferita &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.NOTACREDITOIMMEDIATA &&

@@ -237,7 +237,7 @@ namespace Pellarex.CRM
                 case "DettaglioMovimentiMagazzino":
                     // The document type is added only for warehouse movements. The same parameter
                     // object feeds both the head and the row procedure.
-                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DocumentoMagazzino));
+                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.MovimentoDiMagazzino));
 
                     // Rows are linked to their head through IdMovMag. Accounting entries use
                     // IdPrimaNota instead.

@@ -123,7 +123,7 @@ namespace Pellarex.CRM
                                             prodottoEntity.IdIndirizzoUbicazione = (int)anagCliente.IdIndirizzoUbicazioneProdotti;
                                     }
 
-                                    prodottoEntity.TipoDocumento = Entity.ImportatoreDaOpi ? TipologiaDocumento.OrdineProduzione : TipologiaDocumento.DocumentoDiTrasportoInUscita;
+                                    prodottoEntity.TipoDocumento = Entity.ImportatoreDaOpi ? TipologiaDocumento.OrdineProduzione : TipologiaDocumento.DDTEmesso;
                                     prodottoEntity.IdDoc = rigaSelezionata.IdDoc;
                                     prodottoEntity.IdRiga = rigaSelezionata.IdRiga;
 
@@ -138,7 +138,7 @@ namespace Pellarex.CRM
                                         riferimentoDoc = "Rif. Ordine di Produzione " + rigaSelezionata.NumeroDocumento + " del " + rigaSelezionata.DataDocumento.ToString(tmpFormat);
                                     }
                                     else
-                                        riferimentoDoc = UtilityGestionale.ComponiRiferimentoDocumento(TipologiaDocumento.DocumentoDiTrasportoInUscita, rigaSelezionata.NumeroDocumento, rigaSelezionata.DataDocumento,
+                                        riferimentoDoc = UtilityGestionale.ComponiRiferimentoDocumento(TipologiaDocumento.DDTEmesso, rigaSelezionata.NumeroDocumento, rigaSelezionata.DataDocumento,
                                                                                                                 rigaSelezionata.CodBollettario, Entity.CodiceNumerazioneInRiferimento, Entity.DataDocumentoInRiferimento);
 
                                     // The reference is capped at 100 characters. A 130-character

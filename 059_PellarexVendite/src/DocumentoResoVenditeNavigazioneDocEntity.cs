@@ -16,7 +16,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                return Pellarex.Enum.TipologiaDocumento.DocumentoResoVendite;
+                return Pellarex.Enum.TipologiaDocumento.ResoVendite;
             }
         }
     }

@@ -820,7 +820,7 @@ namespace Pellarex.Vendite
 					return "PNCE";
 				case Enum.TipologiaDocumento.RicevutaFiscale:
 					return "PRCF";
-				case Enum.TipologiaDocumento.FatturaPerPrepagati:
+				case Enum.TipologiaDocumento.FatturaPrepagati:
 					return "PFEMPR";
 				case Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati:
 					return "PNCEPR";
@@ -1911,7 +1911,7 @@ namespace Pellarex.Vendite
 						// Invoices and credit notes reference the customer itself. Warehouse
 						// documents reference the linked billing record.
 						if (this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa ||
-							this.TipoDocumento == Enum.TipologiaDocumento.FatturaPerPrepagati ||
+							this.TipoDocumento == Enum.TipologiaDocumento.FatturaPrepagati ||
 							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati)
 						{
@@ -2007,7 +2007,7 @@ namespace Pellarex.Vendite
 			this.SetSezionaleAlMargine(sezionale);
 			
 			// Prepaid document types do not pass the section to Impostazioni.
-			if (this.TipoDocumento != Enum.TipologiaDocumento.FatturaPerPrepagati && 
+			if (this.TipoDocumento != Enum.TipologiaDocumento.FatturaPrepagati && 
 				this.TipoDocumento != Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati && 
 				this.TipoDocumento != Enum.TipologiaDocumento.RicevutaFiscalePerPrepagati)
 			{

@@ -91,7 +91,7 @@ namespace Pellarex.Distinte
             {
                 NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(
                     AlbeTor,
-                    TipologiaDocumento.DistinteDiPagamento,
+                    TipologiaDocumento.DistintaPagamenti,
                     Entity.DataOperativa,
                     TipoFamigliaDocumento.Contabile,
                     TipoRegistro.Nessuno,

@@ -365,7 +365,7 @@ namespace Pellarex.Distinte
                         break;
 
                     case TipologiaDocumento.DistintaIncassi:
-                    case TipologiaDocumento.DistinteBonifici:
+                    case TipologiaDocumento.DistintaBonifici:
                         scad.IdScadenza = idNewScadenza;
                         scad.NumeroRata = ++nrRata;
                         scad.TipoDocumento = Entity.TipoDocumento;
@@ -688,7 +688,7 @@ namespace Pellarex.Distinte
 
             // Warns only for DistinteBonifici without a cash account.
             if (VerificaPresenzaRigheSenzaBancaCliente() && !Entity.UsaContoCassa
-                &&  Entity.TipoDocumento == TipologiaDocumento.DistinteBonifici)
+                &&  Entity.TipoDocumento == TipologiaDocumento.DistintaBonifici)
                 messageList.Add(new MessageItem("Ci sono delle righe senza la banca del fornitore. In questa condizione non sarà possibile procedere alla creazione del file Bonifico. Si consiglia di correggere le righe prima della contabilizzazione della distinta. Dopo la contabilizzazione la distinta non sarà più modificabile e la banca andrà inserita nella PRIMA NOTA DI CONTABILIZZAZIONE.", -1, MessageType.Warning));
 		}
 		#endregion

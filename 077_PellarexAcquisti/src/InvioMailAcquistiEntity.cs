@@ -64,13 +64,13 @@ namespace Pellarex.Acquisti
 				// DocInterno, like any type not listed, falls through to String.Empty.
 				case TipologiaDocumento.DocInterno:
 					break;
-				case Enum.TipologiaDocumento.AcquistoRichiestaInterna:
+				case Enum.TipologiaDocumento.RichiestaDiAcquisto:
 					return "RptStampaRichOffertaFornitore";
 				case Enum.TipologiaDocumento.AcquistoRichiestaInternaProvvisoria:
 					return "RptStampaRichOffertaFornitore";
 				case Enum.TipologiaDocumento.AcquistoRichiestaOffertaProvvisoria:
 					return "RptStampaRichOffertaFornitore";
-				case Enum.TipologiaDocumento.AcquistoOrdineLavorazione:
+				case Enum.TipologiaDocumento.OrdineLavorazione:
 					return "RptStampaOrdineLavorazione";
 			}
 			return String.Empty;

@@ -168,11 +168,11 @@ namespace Pellarex.Vendite
                 case "ImportatoreDDTCliente":
                     // Both importers open the same import view and differ only in document type.
                     // The header causale is passed along.
-                    ApriImportatore("ImportatorePerRitiriCliente", TipologiaDocumento.DDTIn, Entity.CodCausaleRitiro);
+                    ApriImportatore("ImportatorePerRitiriCliente", TipologiaDocumento.DDTRicevuto, Entity.CodCausaleRitiro);
                     break;
 
                 case "ImportatoreFattureCliente":
-                    ApriImportatore("ImportatorePerRitiriCliente", TipologiaDocumento.FatturaIn, Entity.CodCausaleRitiro);
+                    ApriImportatore("ImportatorePerRitiriCliente", TipologiaDocumento.FatturaRicevuta, Entity.CodCausaleRitiro);
                     break;
 
             }

@@ -49,7 +49,7 @@ namespace Pellarex.Vendite
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.FatturaClienteDifferita:
+                    case TipologiaDocumento.FatturaDifferita:
                     case TipologiaDocumento.NotaDiCreditoEmessa:
                     case TipologiaDocumento.Scontrini:
                         return ViewNames.SezionaliIva;
@@ -71,7 +71,7 @@ namespace Pellarex.Vendite
             {
                 switch (Entity.TipoDocumento)
                 {
-                    case TipologiaDocumento.FatturaClienteDifferita:
+                    case TipologiaDocumento.FatturaDifferita:
                     case TipologiaDocumento.NotaDiCreditoEmessa:
                     case TipologiaDocumento.Scontrini:
                         return DatabaseTableName.COGNumerazioniIva;

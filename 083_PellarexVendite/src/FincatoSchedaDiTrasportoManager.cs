@@ -67,7 +67,7 @@ namespace Pellarex.Vendite
                         {
                             return "COGNumerazioniIva";
                         }
-                    case TipologiaDocumento.FatturaEmessaProvvigioni:
+                    case TipologiaDocumento.FatturaProvvigioni:
                         {
                             return "COGNumerazioniExtra";
                         }
@@ -104,7 +104,7 @@ namespace Pellarex.Vendite
                         {
                             return "SezionaliIvaAttivi";
                         }
-                    case TipologiaDocumento.FatturaEmessaProvvigioni:
+                    case TipologiaDocumento.FatturaProvvigioni:
                         {
                             return "SezionaliContabiliProvv";
                         }
@@ -140,7 +140,7 @@ namespace Pellarex.Vendite
                         {
                             return "ProprietaFattureEmesse";
                         }
-                    case TipologiaDocumento.FatturaEmessaProvvigioni:
+                    case TipologiaDocumento.FatturaProvvigioni:
                         {
                             return "ProprietaFattureEmesseProvv";
                         }
@@ -175,7 +175,7 @@ namespace Pellarex.Vendite
                         {
                             return "AnagraficaClienti";
                         }
-                    case TipologiaDocumento.FatturaEmessaProvvigioni:
+                    case TipologiaDocumento.FatturaProvvigioni:
                         {
                             return "AnagraficaClienti";
                         }
@@ -309,7 +309,7 @@ namespace Pellarex.Vendite
                         break;
                     }
                 case TipologiaDocumento.FatturaEmessa:
-                case TipologiaDocumento.FatturaEmessaProvvigioni:
+                case TipologiaDocumento.FatturaProvvigioni:
                     {
                         DaDataDocumento.IsReadOnly = flag;
                         ADataDocumento.IsReadOnly = flag;

@@ -731,7 +731,7 @@ namespace Pellarex.Vendite
             var item = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
             // Automatic unloading is passed only when the criterion turns a
             // ConfermaOrdineDaCliente into a PackingList.
-            var gestioneScaricoAutomatico = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.ConfermaOrdineDaCliente
+            var gestioneScaricoAutomatico = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.ConfermaOrdineCliente
                 && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.PackingList;
             arg.CancelMessage = GetMessaggioAbilitazioneDettagli(item);
             // A null message means the row accepts details.

@@ -125,7 +125,7 @@ namespace Pellarex.Vendite
                     break;
                 // Commission documents use the accounting-section view. Numerazione_BrowserFilter
                 // filters that view on CodEsercizio instead of Anno.
-                case TipologiaDocumento.FatturaProvvigione:
+                case TipologiaDocumento.FatturaProvvigioni:
                 case TipologiaDocumento.NotaDiCreditoProvvigione:
                 case TipologiaDocumento.RicevutaFiscaleProvvigione:
                     Numerazione.ViewName = "SezionaliContabiliProvv";
@@ -203,7 +203,7 @@ namespace Pellarex.Vendite
                 case TipologiaDocumento.FatturaEmessa:
                     Proprieta.ViewName = "ProprietaFattureEmesse";
                     break;
-                case TipologiaDocumento.FatturaProvvigione:
+                case TipologiaDocumento.FatturaProvvigioni:
                     Proprieta.ViewName = "ProprietaFattureEmesseProvv";
                     break;
                 case TipologiaDocumento.NotaDiCreditoEmessa:
@@ -267,7 +267,7 @@ namespace Pellarex.Vendite
                     case TipologiaDocumento.FatturaEmessa:                    
                     case TipologiaDocumento.NotaDiCreditoEmessa:                    
                     case TipologiaDocumento.RicevutaFiscale:                    
-                    case TipologiaDocumento.FatturaProvvigione:
+                    case TipologiaDocumento.FatturaProvvigioni:
                     case TipologiaDocumento.NotaDiCreditoProvvigione:
                     case TipologiaDocumento.RicevutaFiscaleProvvigione:
                         // Accounting-section views compare the year against CodEsercizio. Every

@@ -200,7 +200,7 @@ namespace Pellarex.Vendite
                     else
                         mSezionaleVuoto = false;
 
-                    this.ApriImportatore("ImportatoreFattureEmesse", TipologiaDocumento.FatturaVenditaImmediata, false);
+                    this.ApriImportatore("ImportatoreFattureEmesse", TipologiaDocumento.FatturaImmediata, false);
                     break;
 
                 case "ImportatoreNoteCreditoEmesseProvvisorie":
@@ -330,7 +330,7 @@ namespace Pellarex.Vendite
                 // Only details linked to an immediate sales invoice or a customer proforma count
                 // as imported from an invoice.
                 if (Entity.DettaglioEvasione
-                                    .Where(dettaglio => dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaVenditaImmediata || dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaProformaCliente)
+                                    .Where(dettaglio => dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaImmediata || dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma)
                                     .Count() > 0)
                 {
                     return true;

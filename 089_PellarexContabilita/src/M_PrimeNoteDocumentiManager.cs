@@ -114,7 +114,7 @@ namespace Pellarex.Contabilita
             }
             DataCheck Check;
             if (!this.Entity.WarningOff && this.Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile &&
-                this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicezione &&
+                this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta &&
                 (Check = AlbeTorCommon.GetDuplicatoDocumento(this.mServerCommand.AlbeTor, this.Entity.TipoDocumento, this.Entity.IdPrimaNota, this.Entity.IdAnagrafica,
                         this.Entity.DataRegistrazione, this.Entity.TipoRegistro, this.Entity.SezionaleIva, this.Entity.NumeroDocumento)).IsValid)
             {

@@ -512,7 +512,7 @@ namespace Pellarex.Magazzino
                         switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
                         {
                             case TipoIncrementoBollettario.Vendite:
-                                numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.Ddt, TipoFamigliaDocumento.CicloAttivo, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento);
+                                numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.DDTEmesso, TipoFamigliaDocumento.CicloAttivo, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento);
                                 break;
                             case TipoIncrementoBollettario.Acquisti:
                                 numerazioneDocumentoBoll = SetProssimoNumero(db, TipologiaDocumento.BollaCarico, TipoFamigliaDocumento.CicloPassivo, Entity.DataRegistrazione, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento);
@@ -1289,8 +1289,8 @@ namespace Pellarex.Magazzino
                     switch (Entity.TipoDocumentoCollegato)
                     {
                         case Enum.TipologiaDocumento.OrdineDaCliente:
-                        case Enum.TipologiaDocumento.Ddt:
-                        case Enum.TipologiaDocumento.Fattura:
+                        case Enum.TipologiaDocumento.DDTEmesso:
+                        case Enum.TipologiaDocumento.FatturaEmessa:
                         case Enum.TipologiaDocumento.FatturaAccompagnatoria:
                         case Enum.TipologiaDocumento.Giustificativo:
                         case Enum.TipologiaDocumento.NotaDiCredito:
@@ -1612,7 +1612,7 @@ namespace Pellarex.Magazzino
             switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
             {
                 case TipoIncrementoBollettario.Vendite:
-                    return Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                    return Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.DDTEmesso, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
 
                 case TipoIncrementoBollettario.Acquisti:
                     return Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.BollaCarico, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
@@ -1663,7 +1663,7 @@ namespace Pellarex.Magazzino
                     switch (Entity.CausaleMagazzinoEDI.IncrementaBollettario)
                     {
                         case TipoIncrementoBollettario.Vendite:
-                            numerazioneDocumento = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.Ddt, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                            numerazioneDocumento = Pellarex.Common.AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.DDTEmesso, Entity.DataRegistrazione, TipoFamigliaDocumento.CicloAttivo, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                             break;
 
                         case TipoIncrementoBollettario.Acquisti:

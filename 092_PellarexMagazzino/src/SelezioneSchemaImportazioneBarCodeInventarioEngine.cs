@@ -347,7 +347,7 @@ namespace Pellarex.Magazzino
                 dl.Init(mItemName, Entity.TestoFile, schemaFile, TipoAnagrafica.Nessuno, 0, TipoImportazione.BuonoCarico, Entity.DataCalcolo);
             }
 
-            FileDaImportareResult importaFileResult = dl.FillFile<RigaArticoloImportatoMagazzino>( TipologiaDocumento.DocInventario);
+            FileDaImportareResult importaFileResult = dl.FillFile<RigaArticoloImportatoMagazzino>( TipologiaDocumento.InventarioDiMagazzino);
 
             dl.CheckCongruenzaDettagli(Entity.Deposito);
 

@@ -1015,7 +1015,7 @@ namespace Pellarex.Common
                                                             Valore = risultato.Rows[0].GetField<string>("Commento")});
                         }
 
-                    }else if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.CRMContratto){
+                    }else if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.Contratto){
                         cmd = @"SELECT DataRegistrazione, t.IdAnagrafica, RagioneSociale, Descrizione
                                         FROM CRMContratti t
                                         INNER JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica

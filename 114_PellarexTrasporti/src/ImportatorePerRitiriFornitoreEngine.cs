@@ -269,7 +269,7 @@ namespace Pellarex.Trasporti
 
             // Return and replacement notes from a transport document, and realisation or
             // consumption notes from an emission programme, get FlagQtaDisponibile set to Diverso.
-            if ((mSource == Enum.TipologiaDocumento.DDTRicevuto && (mDestination == Enum.TipologiaDocumento.BollaDiReso || mDestination == Enum.TipologiaDocumento.BollaDiSostituzione))
+            if ((mSource == Enum.TipologiaDocumento.DDTRicevuto && (mDestination == Enum.TipologiaDocumento.BollaReso || mDestination == Enum.TipologiaDocumento.BollaSostituzione))
                                                                 || (mSource == Enum.TipologiaDocumento.ProgrammaFilatureEmissione && (mDestination == Enum.TipologiaDocumento.BollaDiRealizzazione || mDestination == Enum.TipologiaDocumento.BollaDiConsumoRealizzazione)))
             {
                 rigaDettaglioMovimentazioneBase.FlagQtaDisponibile = Enum.Segno.Diverso;

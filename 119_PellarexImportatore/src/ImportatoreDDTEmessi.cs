@@ -71,7 +71,7 @@ namespace Pellarex.Importatore
             // FatturaPasiva, the destination is Fattura, destination management is enabled, and
             // IdAnagraficaFatturazione is non-zero. A zero value means no filter. The text relies
             // on alias C being present in the query.
-            if (Entity.Source == TipologiaDocumento.DDTEmessoAFornitore || Entity.Source == TipologiaDocumento.FatturaPasiva)
+            if (Entity.Source == TipologiaDocumento.DDTEmessoAFornitore || Entity.Source == TipologiaDocumento.FatturaRicevuta)
             {
                 if (Entity.Destination == TipologiaDocumento.FatturaEmessa && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
                 {
@@ -178,7 +178,7 @@ namespace Pellarex.Importatore
 
             // This is the same billing-party rule as the lines-only query, and it likewise depends
             // on alias C.
-            if (Entity.Source == TipologiaDocumento.DDTEmessoAFornitore || Entity.Source == TipologiaDocumento.FatturaPasiva)
+            if (Entity.Source == TipologiaDocumento.DDTEmessoAFornitore || Entity.Source == TipologiaDocumento.FatturaRicevuta)
             {
                 if (Entity.Destination == TipologiaDocumento.FatturaEmessa && Entity.AbilitaGestioneDestini && Entity.IdAnagraficaFatturazione != 0)
                 {

@@ -188,7 +188,7 @@ namespace Pellarex.Importatore
                 {
                     SbOut.Append("ROUND((IsNull(R.Qta,0) - IsNull(DE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
                 }
-                else if(Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
+                else if(Entity.Source == TipologiaDocumento.CaricoMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                 {
                     SbOut.Append("ROUND(IsNull(R.QtaBase,0) - IsNull(DE.QtaEvasaBase,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) As QtaDaEvadere, ");
                 }
@@ -308,7 +308,7 @@ namespace Pellarex.Importatore
             // they are not offered twice. ISNULL turns rows with no link into zero.
             SbOut2.Append("LEFT JOIN " + tempTableRigheDocumento.TableName + " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND " +
             "R.IdRiga = TmpTableLink.IdRigaLink ");
-            if (Entity.Source == TipologiaDocumento.CarichiMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
+            if (Entity.Source == TipologiaDocumento.CaricoMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
                 SbOut2.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
             }

@@ -143,9 +143,9 @@ namespace Pellarex.Importatore
                 // 30 - 24 = 46.
                 if (Entity.Destination == TipologiaDocumento.OrdineProduzione)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");
-                else if (Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.Destination == TipologiaDocumento.DDTResoFornitore || Entity.Destination == TipologiaDocumento.ImpegnoProduzione)
+                else if (Entity.Destination == TipologiaDocumento.RichiestaDiOffertaFornitore || Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore || Entity.Destination == TipologiaDocumento.ImpegnoProduzione)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio,0)),6) As QtaDaEvadere, ");
-                else if (Entity.Source == TipologiaDocumento.ContrattoCliente && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
+                else if (Entity.Source == TipologiaDocumento.Contratto && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
                     select.Append("ROUND(IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(TmpTableLink.QtaDettaglio, 0),6) As QtaDaEvadere, ");
                 else if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineAFornitore)
                     select.Append("ROUND((IsNull(R.Qta,0) - IsNull(CTE.QtaEvasa,0) - IsNull(CTE.QtaCrossAreaBase,0) - (IsNull(TmpTableLink.QtaDettaglio,0) * FC.FattoreConversione)),6) As QtaDaEvadere, ");

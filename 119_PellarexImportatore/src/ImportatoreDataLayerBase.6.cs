@@ -207,7 +207,7 @@ namespace Pellarex.Importatore
                 if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista)
                     sql.Append("AND C.FlagQtaDisponibile = 1 ");
                 // Only detail 1 is carried when a quality-control document goes to a Ddt.
-                if (Entity.Destination == TipologiaDocumento.Ddt)
+                if (Entity.Destination == TipologiaDocumento.DDT)
                     sql.Append("AND DM.NrDettaglio = 1 ");
             }
             // Placeholders are swapped only after the whole text is built, including the
@@ -275,7 +275,7 @@ namespace Pellarex.Importatore
                 // && binds tighter than ||, so this reads as (FatturaDiAcquisto and terzista) or
                 // Ddt. In the terzista case the movement query keeps every detail and sets
                 // NrDettaglio to 1 in memory instead.
-                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.Ddt)
+                if (Entity.Destination == TipologiaDocumento.FatturaRicevuta && Entity.EntrataProdottiTerzista || Entity.Destination == TipologiaDocumento.DDT)
                     sql.Append("AND DE.NrDettaglio = 1 ");
             }
             sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
@@ -316,7 +316,7 @@ namespace Pellarex.Importatore
 
                 case TipologiaDocumento.FatturaAcquistoUE:
                 case TipologiaDocumento.FatturaVenditaUE:
-                case TipologiaDocumento.Ddt:
+                case TipologiaDocumento.DDT:
                 case TipologiaDocumento.FatturaElettronicaAttiva:
                 case TipologiaDocumento.FatturaElettronicaPassiva:
                 case TipologiaDocumento.AnticipoFattureAttive:

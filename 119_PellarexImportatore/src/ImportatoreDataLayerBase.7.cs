@@ -628,10 +628,10 @@ namespace Pellarex.Importatore
                         servTraspDataTable = GetRigheServiziTrasportoTesteSelezionate(righe.TableName);
                     }
                 }
-                else if ((this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.CarichiMagazzino) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.DdT) ||
+                else if ((this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.CaricoMagazzino) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.DDT) ||
                          (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.OrdineDaCliente) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DdTConto) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DDTConto) ||
                          (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.FaxOrdineClienti) ||
                          (this.Entity.Source == TipologiaDocumento.Prodotto && this.Entity.Destination == TipologiaDocumento.PrelievoMagazzino))
                 {

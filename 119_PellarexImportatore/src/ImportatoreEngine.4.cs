@@ -180,7 +180,7 @@ namespace Pellarex.Importatore
                 Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluse);
                 ImpostaPesiColliArticoloDaImportazione(geometry, r);
                 // Volume is carried over only when the destination is DOC.
-                if (Entity.Destination == TipologiaDocumento.DOC)
+                if (Entity.Destination == TipologiaDocumento.Documento)
                 {
                     ImpostaVolumeArticoloDaImportazione(r, geometry);
                 }

@@ -131,7 +131,7 @@ namespace Pellarex.Importatore
             Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
             // For these source and destination pairs, the movement carries no sign on available
             // quantity.
-            if ((mSource == TipologiaDocumento.ConfermaOrdineDaFornitore && (mDestination == TipologiaDocumento.DocumentoReso || mDestination == TipologiaDocumento.DocumentoResoTerzista)) ||
+            if ((mSource == TipologiaDocumento.ConfermaOrdineFornitore && (mDestination == TipologiaDocumento.DocumentoReso || mDestination == TipologiaDocumento.DocumentoResoTerzista)) ||
                 (mSource == TipologiaDocumento.OrdineDaClienteFornitore && (mDestination == TipologiaDocumento.RigaDocumentoRicaricoCausaleSuRiga || mDestination == TipologiaDocumento.RigaDocumentoRicaricoCausaleCommessa)))
             {
                 oRiga.FlagQtaDisponibile = Segno.Nessuno;
@@ -159,7 +159,7 @@ namespace Pellarex.Importatore
                             riga.ValoreUnitario = CalcolaConsuntivoMP(riga);
                         }
                         // Solo se destinazione documento di carico
-                        if (Entity.Destination == TipologiaDocumento.ConfermaOrdineDaFornitore)
+                        if (Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitore)
                         {
                             if (Entity.EntrataProdottiTerzista)
                             {
@@ -247,7 +247,7 @@ namespace Pellarex.Importatore
             // Phase rows and rows marked DaFatturare are dropped only when an OrdineTerzista
             // becomes a ConfermaOrdineDaFornitore with final-cost valuation.
             if (Entity.Source == TipologiaDocumento.OrdineLavorazione &&
-                Entity.Destination == TipologiaDocumento.ConfermaOrdineDaFornitore
+                Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitore
                 && parametriAziendaTerzisti.ValorizzaAConsuntivo)
             {
                 // elimina le righe delle fasi

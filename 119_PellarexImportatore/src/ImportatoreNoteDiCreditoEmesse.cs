@@ -35,7 +35,7 @@ namespace Pellarex.Importatore
             whereClause.Append("AND T.Emesso = 1 ");
 
             if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPrepagata ||
-                this.Entity.Destination == TipologiaDocumento.FatturaPrepagata ||
+                this.Entity.Destination == TipologiaDocumento.FatturaPrepagati ||
                 this.Entity.Destination == TipologiaDocumento.FatturaAccompagnataPrepagata)
             {
                 // TuttiGliOrdini accepts the three types Prepagato, Saldo and Accorpati. ISNULL
@@ -167,7 +167,7 @@ namespace Pellarex.Importatore
             }
 
             if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPrepagata ||
-                this.Entity.Destination == TipologiaDocumento.FatturaPrepagata ||
+                this.Entity.Destination == TipologiaDocumento.FatturaPrepagati ||
                 this.Entity.Destination == TipologiaDocumento.FatturaAccompagnataPrepagata)
             {
                 if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.TuttiGliOrdini)

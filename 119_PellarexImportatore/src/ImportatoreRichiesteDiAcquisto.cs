@@ -74,7 +74,7 @@ namespace Pellarex.Importatore
 
             // Service rows are excluded when the target is a supplier order confirmation. The same
             // check is repeated in both line queries, so headers and lines agree.
-            if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
+            if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitore)
             {
                 dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.Servizio));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
@@ -147,7 +147,7 @@ namespace Pellarex.Importatore
                 buffWhere[2].Append("AND (R.IdAnagraficaFornitore = @IdAnagraficaFornitore OR ISNULL(R.IdAnagraficaFornitore,0) = 0) ");
             }
 
-            if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
+            if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitore)
             {
                 dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.Servizio));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
@@ -190,7 +190,7 @@ namespace Pellarex.Importatore
 
             buffWhere = this.ComponiSQLRighe(tempTableTeste, tempTableRigheDocumento, ref dataParameters);
 
-            if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
+            if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitore)
             {
                 dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.Servizio));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");

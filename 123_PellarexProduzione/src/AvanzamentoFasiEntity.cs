@@ -634,7 +634,7 @@ namespace Pellarex.Produzione
 
         public TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.AvanzamentoDiProduzione; }
+            get { return TipologiaDocumento.AvanzamentoFeedBack; }
         }
 
         public TipologiaDocumento TipoDocumentoNavigazione

@@ -38,7 +38,7 @@ namespace Pellarex.Produzione
         /// </summary>
         public override string TabellaRighe { get => ""; }
         public override string TabellaDettaglioEvasione { get => ""; }
-        public override TipologiaDocumento TipoDocumento { get => TipologiaDocumento.AvanzamentoDellaProduzione; }
+        public override TipologiaDocumento TipoDocumento { get => TipologiaDocumento.AvanzamentoFeedBack; }
     }
 
     /// <summary>

@@ -956,7 +956,7 @@ namespace Pellarex.Common
             movimentoCommessaScollegatoEntity.IdDocumento = idMovCom;
             movimentoCommessaScollegatoEntity.IdDocCollegato = idFeedBack;
             movimentoCommessaScollegatoEntity.CodCausale = codCausale;
-            movimentoCommessaScollegatoEntity.TipoDocumentoCollegato = TipologiaDocumento.FeedbackOrdineProduzione;
+            movimentoCommessaScollegatoEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
             movimentoCommessaScollegatoEntity.DataRegistrazione = data;
             movimentoCommessaScollegatoEntity.DataCompetenza = data;
             movimentoCommessaScollegatoEntity.TipoRipartizione = TipoRipartoAnalitico.Costo;

@@ -330,7 +330,7 @@ namespace Pellarex.Common
             {
                 //Attivo
                 case TipologiaDocumento.FatturaEmessa:
-                case TipologiaDocumento.FatturaElettronicaCliente:
+                case TipologiaDocumento.FatturaElettronicaAttiva:
                 case TipologiaDocumento.PromemoriaCliente:
                 case TipologiaDocumento.NotaConsegnaCliente:
                 case TipologiaDocumento.OffertaDiVendita:
@@ -451,7 +451,7 @@ namespace Pellarex.Common
                     sb.Append(" AND T.IdMPS = @IdDocumento ");
                     break;
                 //Produzione-Avanzamento
-                case TipologiaDocumento.AvanzamentoProduzione:
+                case TipologiaDocumento.AvanzamentoFeedBack:
                     // The same constant-type pattern applies here. This query selects no number or
                     // document date, only the registration date and the phase details.
                     sb.Append("SELECT TipoDocumento = 94, IdDocumento = AF.IdFeedback, DataRegistrazione = DataReg,  ");

@@ -136,7 +136,7 @@ namespace Pellarex.Common
                         righeRitorno.Add(new RigaListaBase(new TextItem("Numero Documento").Text, (string.IsNullOrWhiteSpace(documento.NumeroDocumento) ? string.Empty : documento.NumeroDocumento.ToString())));
 
                         break;
-                    case TipologiaDocumento.CONTRATTOSERVIZIO:
+                    case TipologiaDocumento.Contratto:
                         righeRitorno.Add(new RigaListaBase(new TextItem("Data Registrazione").Text, (DBHelper.IsNullDate(documento.DataRegistrazione) ? string.Empty : documento.DataRegistrazione.ToString(infoFormato))));
                         righeRitorno.Add(new RigaListaBase(new TextItem("Numero Contratto").Text, (string.IsNullOrWhiteSpace(documento.NumeroDocumento) ? string.Empty : documento.NumeroDocumento.ToString())));
                         // The registry id is shown as a plain number, with no blank check.

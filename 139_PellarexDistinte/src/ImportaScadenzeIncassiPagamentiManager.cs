@@ -54,7 +54,7 @@ namespace Pellarex.Distinte
             base.OnDataLoaded();
             // Effects are included by default only on Bonifico slips. The field and the entity
             // flag start out equal.
-            mIncludiEffetti = (Entity.TipoDistinta == TipologiaDocumento.Bonifico);
+            mIncludiEffetti = (Entity.TipoDistinta == TipologiaDocumento.Bonifici);
             Entity.IncludiEffetti = mIncludiEffetti;
             this.GestisciGrigliaScadenze();
 
@@ -290,7 +290,7 @@ namespace Pellarex.Distinte
                         Entity.NrScadenzeSelezioneDistinta++;
 
                         MessageList messageList = new MessageList();
-                        if (Entity.TipoDistinta == TipologiaDocumento.Bonifico)
+                        if (Entity.TipoDistinta == TipologiaDocumento.Bonifici)
                         {
                             // Only parcel rows in a currency other than the base currency are
                             // refused on payment slips.
@@ -351,7 +351,7 @@ namespace Pellarex.Distinte
             MessageList messages = new MessageList();
 
             // UsaContoCassa skips the missing-bank warning.
-            if (Entity.TipoDistinta == TipologiaDocumento.Bonifico && rigaSelezionata.BancaCliFor == 0 && !Entity.UsaContoCassa)
+            if (Entity.TipoDistinta == TipologiaDocumento.Bonifici && rigaSelezionata.BancaCliFor == 0 && !Entity.UsaContoCassa)
             {
                 // se sto tentando di chiudere una scadenza senza banca del fornitore si manda un messaggio di attenzione all'utente ma si lascia possibilità di continuare
                 messages.Add(new MessageItem("E' stata selezionata una scadenza senza la banca del fornitore", -1, MessageType.Warning));
@@ -544,7 +544,7 @@ namespace Pellarex.Distinte
                 case "ImportoIncassatoPagato":
                 case "Arrotondamento":
                     if ((Entity.TipoDistinta == TipologiaDocumento.Ricevuta_Bancaria && riga.TipoAnagrafica != TipoAnagrafica.Cliente) ||
-                        (Entity.TipoDistinta == TipologiaDocumento.Bonifico && riga.TipoAnagrafica != TipoAnagrafica.Fornitore))
+                        (Entity.TipoDistinta == TipologiaDocumento.Bonifici && riga.TipoAnagrafica != TipoAnagrafica.Fornitore))
                         arg.CancelMessage = new TextItem("Impossibile modificare l'importo di chiusura per questa riga", -1);
 
                     // Checked last, so its message replaces the one above when both apply.

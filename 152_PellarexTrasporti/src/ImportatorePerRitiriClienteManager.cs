@@ -166,7 +166,7 @@ namespace Pellarex.Trasporti
                     {
                         TipoAnagraficaOperativa anagraficaOperativa = TipoAnagraficaOperativa.Nessuna;
 
-                        if (this.Entity.Source == TipologiaDocumento.DocumentoDiAcquisto || this.Entity.Source == TipologiaDocumento.RifiutoDaFornitore
+                        if (this.Entity.Source == TipologiaDocumento.DocumentoAcquisto || this.Entity.Source == TipologiaDocumento.RifiutoDaFornitore
                             || this.Entity.Source == TipologiaDocumento.TrasportoCoincenteOrdine)
                         {
                             anagraficaOperativa = TipoAnagraficaOperativa.Fornitore;
@@ -205,7 +205,7 @@ namespace Pellarex.Trasporti
                 case "IdIndirizzoSpedizioneMerce":
                     // The address text fields are locked once a stored address is chosen. For a
                     // return-document source they are always locked.
-                    if (this.Entity.Source != TipologiaDocumento.DocumentoDiReso)
+                    if (this.Entity.Source != TipologiaDocumento.DocumentoReso)
                     {//Abilitazione campo IdIndirizzoSpedizioneMerce per l'utente
                         if (this.Entity.IdIndirizzoSpedizioneMerce != 0)
                             this.Indirizzi.IsReadOnly = true;
@@ -309,7 +309,7 @@ namespace Pellarex.Trasporti
             //SEZIONE: setta view in base alla sorgente
             switch (this.Entity.Source)
             {
-                case TipologiaDocumento.DocumentoDiAcquisto:
+                case TipologiaDocumento.DocumentoAcquisto:
                     this.IdIndirizzoSpedMerce.ViewName = "AnagraficaIndirizziClienti";
                     break;
 
@@ -331,7 +331,7 @@ namespace Pellarex.Trasporti
             }
 
             //SEZIONE: disabilita in base alla destinazione
-            if (Entity.Destination == TipologiaDocumento.DocumentoDiAcquisto || Entity.Destination == TipologiaDocumento.RifiutoDaCliente
+            if (Entity.Destination == TipologiaDocumento.DocumentoAcquisto || Entity.Destination == TipologiaDocumento.RifiutoDaCliente
                 || Entity.Destination == TipologiaDocumento.RitiroMerce)
             {
                 this.NoCauDepRiga.IsReadOnly = true;
@@ -346,7 +346,7 @@ namespace Pellarex.Trasporti
             //SEZIONE: disabilita in base alla Source
             switch (this.Entity.Source)
             {
-                case TipologiaDocumento.DocumentoDiAcquisto:
+                case TipologiaDocumento.DocumentoAcquisto:
                     this.Controparte.ViewName = "AnagraficaClienti";//Serve per questo particolare UIManager dove la controparte può avere dati figli sia in tAnagrafiche che in tForitori
                     this.DataCompetenzaIva.IsReadOnly = true;
                     break;

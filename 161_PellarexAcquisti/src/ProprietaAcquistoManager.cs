@@ -206,7 +206,7 @@ namespace Pellarex.Acquisti
 					}
                 // Four received-document types share this setup. The checks inside split them on
                 // statistics, the accompanying option and fee duplication.
-                case TipologiaDocumento.FatturaImmediataDiAcquisto:
+                case TipologiaDocumento.FatturaImmediataAcquisto:
                 case TipologiaDocumento.NotadiConsegnaRicevuta:
                 case TipologiaDocumento.NcRicevutaNonContabile:
                 case TipologiaDocumento.NCRicevutaFuoriBolla:
@@ -293,7 +293,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		private void AbilitaTerzisti()
 		{
-			if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataDiAcquisto || Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NcRicevutaNonContabile || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)
+			if (Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataAcquisto || Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NcRicevutaNonContabile || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)
                 DynamicContainers.HiddenContainers.Remove("Terzisti");
 
 			if (Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NCRicevutaFuoriBolla)
@@ -314,7 +314,7 @@ namespace Pellarex.Acquisti
 			// Only immediate invoices and received delivery notes may calculate the payment
 			// condition or take it from the master data. Every other type has these three choices
 			// locked.
-			if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataDiAcquisto || this.Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta)
+			if (this.Entity.TipoDocumento == TipologiaDocumento.FatturaImmediataAcquisto || this.Entity.TipoDocumento == TipologiaDocumento.NotadiConsegnaRicevuta)
 			{
 				this.CondizionePagamentoFE.ReadonlyValues.Remove(RadioItem.CPCalcoloAutomatico);
 				this.CondizionePagamentoFE.ReadonlyValues.Remove(RadioItem.CPValoreAnagrafica);

@@ -15,7 +15,7 @@ namespace Pellarex.Distinte
         [DataParameter(Group = "RecordSelections", FieldName = "TipoDocumento", TableName = "COGDistinte", Operator = Operator.Equal)]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.DistinteBonifici; }
+            get { return TipologiaDocumento.DistintaBonifici; }
         }
     }
 }

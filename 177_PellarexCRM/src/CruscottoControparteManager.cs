@@ -391,7 +391,7 @@ namespace Pellarex.CRM
                 // Reads the same list as VisualizzaDocumentoRighe. Only warehouse-type rows act
                 // here, and they always open the warehouse document card whatever the row's own
                 // type.
-                ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(TipologiaDocumento.DocumentoMagazzino), currentItem.IdDocumento);
+                ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(TipologiaDocumento.MovimentoDiMagazzino), currentItem.IdDocumento);
             }
         }
 

@@ -229,7 +229,7 @@ namespace Pellarex.Common
                                 }
                             }
                             // Modifica del TipoSegno di movimentazione.
-                            if (mEntitySorgenteBase.TipoFamiglia != mEntityDestinazioneBase.TipoFamiglia && mEntityDestinazioneBase.TipoDocumento != Enum.TipologiaDocumento.DDT_ResoDaCliente)
+                            if (mEntitySorgenteBase.TipoFamiglia != mEntityDestinazioneBase.TipoFamiglia && mEntityDestinazioneBase.TipoDocumento != Enum.TipologiaDocumento.DDTRicevutoDaCliente)
                             {
                                 // Transfer rows keep their signs. Otherwise Negativo becomes
                                 // Positivo and any other value becomes Negativo.

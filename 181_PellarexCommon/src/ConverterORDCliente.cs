@@ -90,7 +90,7 @@ namespace Pellarex.Common
             base.ConvertTesta();
             // The billing type is copied only when header data is imported and the source type is
             // Cliente.
-            if (this.importaDatiTestaCodaDocumento && this.mEntitySorgente.TipoDocumento == TipologiaDocumento.Cliente)
+            if (this.importaDatiTestaCodaDocumento && this.mEntitySorgente.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
                 this.mEntityDestinazioneVendita.TipologiaFatturazione = this.mEntitySorgenteVendita.TipologiaFatturazione;
             }

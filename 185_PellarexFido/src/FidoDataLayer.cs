@@ -29,7 +29,7 @@ namespace Pellarex.Fido
             {
                 // Orders and delivery notes count towards exposure only when the customer includes
                 // them and does not restrict them to the "segue fattura" case.
-                if (((tipoDocumento == TipologiaDocumento.Ordine && fidoCliente.IncludiOrdiniDaEvadere && !fidoCliente.IncludiOrdiniSoloSegueFattura) || (tipoDocumento == TipologiaDocumento.DDT && fidoCliente.IncludiDDTDaFatturare && !fidoCliente.IncludiDDTSoloSegueFattura)))
+                if (((tipoDocumento == TipologiaDocumento.Ordine && fidoCliente.IncludiOrdiniDaEvadere && !fidoCliente.IncludiOrdiniSoloSegueFattura) || (tipoDocumento == TipologiaDocumento.DDTEmesso && fidoCliente.IncludiDDTDaFatturare && !fidoCliente.IncludiDDTSoloSegueFattura)))
                 {
                     // Blocking applies only to a customer marked Bloccante, a document not yet
                     // issued, and the IncludiClienteFidoBloccante setting off. Otherwise the
@@ -76,9 +76,9 @@ namespace Pellarex.Fido
                 // Invoices count when the customer includes unregistered invoices and this one is
                 // unregistered, or always when the invoice is being registered.
                 if ((tipoDocumento == TipologiaDocumento.Ordine && fidoCliente.IncludiOrdiniDaEvadere)
-                    || (tipoDocumento == TipologiaDocumento.DDT && fidoCliente.IncludiOrdiniDaEvadere)
-                    || ((tipoDocumento == TipologiaDocumento.Fattura && fidoCliente.IncludiFattureDaRegistrare && !docRegistrato)
-                    | tipoDocumento == TipologiaDocumento.Fattura & docRegistrato))
+                    || (tipoDocumento == TipologiaDocumento.DDTEmesso && fidoCliente.IncludiOrdiniDaEvadere)
+                    || ((tipoDocumento == TipologiaDocumento.FatturaEmessa && fidoCliente.IncludiFattureDaRegistrare && !docRegistrato)
+                    | tipoDocumento == TipologiaDocumento.FatturaEmessa & docRegistrato))
                 {
                     if (fidoCliente.Bloccante && !emesso && !includiClienteFidoBloccante)
                     {
@@ -112,7 +112,7 @@ namespace Pellarex.Fido
         public virtual void CheckFido(MessageList messageList, DocumentoVenditaEntity entity, string ragioneSociale)
         {
             FidoCliente fidoCliente = AlbeTorFido.GetFido(AlbeTor, entity.IdAnagrafica);
-            if (entity.TipoDocumento == TipologiaDocumento.Fattura)
+            if (entity.TipoDocumento == TipologiaDocumento.FatturaEmessa)
             {
                 if (entity.OpzioniDocumento.RegistraDocumento)
                 {
@@ -150,7 +150,7 @@ namespace Pellarex.Fido
         {
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.Fattura:
+                case TipologiaDocumento.FatturaEmessa:
                 case TipologiaDocumento.NotaDiCredito:
                 {
                     if ((fidoCliente.ImportoMassimoFatture != decimal.Zero) && fidoCliente.ImportoMassimoFatture < totaleDocumentoVB)

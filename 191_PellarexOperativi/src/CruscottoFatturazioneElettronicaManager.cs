@@ -400,7 +400,7 @@ namespace Pellarex.Operativi
                     }
 
                     // Innesco apertura card con Fattura
-                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.Fatture), null, df);
+                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.Fattura), null, df);
                 }
 
             }

@@ -392,7 +392,7 @@ namespace Pellarex.Operativi
 
         private void VisualizzaMovimentoMagazzino()
         {
-            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.DocumentoDiMagazzino), Entity.IdMovimentoMagazzino);
+            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.MovimentoDiMagazzino), Entity.IdMovimentoMagazzino);
         }
 
         private void VisualizzaPrimaNota()

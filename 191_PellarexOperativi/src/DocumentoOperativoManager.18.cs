@@ -237,7 +237,7 @@ namespace Pellarex.Operativi
             // The accrual/deferral period column is shown only when the module is licensed, the
             // document is neither a delivery note nor a credit note on delivery notes, and at
             // least one line generates accruals.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CANT_SV_RIPARTO_COSTI) && Entity.TipoDocumento != TipologiaDocumento.Ddt && Entity.TipoDocumento != TipologiaDocumento.NCCommercialiDdt)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CANT_SV_RIPARTO_COSTI) && Entity.TipoDocumento != TipologiaDocumento.DDT && Entity.TipoDocumento != TipologiaDocumento.NCCommercialiDdt)
             {
                 if (Entity.GetRigheDocumento().Count > 0)
                 {

@@ -38,7 +38,7 @@ namespace Pellarex.Operativi
             // one cancelled on that same date is excluded.
             arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, dataValiditaComparata));
 
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto || Entity.TipoDocumento == TipologiaDocumento.Corrispettivi)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto || Entity.TipoDocumento == TipologiaDocumento.Corrispettivo)
             {
                 // Both bounds are inclusive. A declaration valid from 1 January to 31 December
                 // matches a document dated 31 December.
@@ -94,7 +94,7 @@ namespace Pellarex.Operativi
             arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, true));
             arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, dataValiditaComparata));
 
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto || Entity.TipoDocumento == TipologiaDocumento.Corrispettivi)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto || Entity.TipoDocumento == TipologiaDocumento.Corrispettivo)
             {
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, dataValiditaComparata));
                 arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, dataValiditaComparata));

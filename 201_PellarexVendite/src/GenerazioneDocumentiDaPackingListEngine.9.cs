@@ -53,7 +53,7 @@ namespace Pellarex.Vendite
 		{
 			StringBuilder querySelect = new StringBuilder();
 
-			if(Entity.TipoDocumentoOrigine == TipologiaDocumento.ConfermaOrdineDiVendita && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaDifferitaDiAcquisto 
+			if(Entity.TipoDocumentoOrigine == TipologiaDocumento.ConfermaOrdineCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAcquistoDifferita 
 				|| Entity.TipoDocumentoOrigine == TipologiaDocumento.ListaDelleCarrozzatureDiReso)
 			{
 				// The INSERT column list and the SELECT list are matched by position.

@@ -31,7 +31,7 @@ namespace Pellarex.Vendite
         {
             base.ImpostaTipiDocumento();
             Entity.TipoDocumentoDestinazione = TipologiaDocumento.FatturaImmediata; 
-            Entity.TipoDocumentoPartenza = TipologiaDocumento.BollaDiConsegna;
+            Entity.TipoDocumentoPartenza = TipologiaDocumento.DDTEmesso;
         }
 
         protected override void CompilaTestaDestinazione()

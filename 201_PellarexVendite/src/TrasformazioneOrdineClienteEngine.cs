@@ -48,7 +48,7 @@ namespace Pellarex.Vendite
             }
             else
             {
-                Entity.TipoDocumentoDestinazione = TipologiaDocumento.BollaDiConsegna;
+                Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTEmesso;
             }
             Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineDaCliente;
         }

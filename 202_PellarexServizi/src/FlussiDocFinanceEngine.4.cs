@@ -461,7 +461,7 @@ namespace Pellarex.Servizi
                     case TipologiaDocumento.DDTRientroFornitore:
                         sb.Append("OR");
                         break;
-                    case TipologiaDocumento.FattureAccompagnatorieVendita:
+                    case TipologiaDocumento.FatturaAccompagnatoria:
                     case TipologiaDocumento.FatturaEmessa:
                     case TipologiaDocumento.FattureAccompagnatoriePrefatturazione:
                     case TipologiaDocumento.FatturaDaPrefatturazione:

@@ -138,7 +138,7 @@ namespace Pellarex.Servizi
                         RigaArticoloDeposito articleDeposit = new RigaArticoloDeposito();
                         articleDeposit.Articolo = (string)parameters.FindByName("Articolo").Value;
                         articleDeposit.Deposito = dr.GetField<string>("CodDep");
-                        articleDeposit.TipoDocumento = TipologiaDocumento.FattimmCliente;
+                        articleDeposit.TipoDocumento = TipologiaDocumento.FatturaImmediata;
                         articleDeposit.State = EntityState.Unchanged;
                         deposits.Add(articleDeposit);
                     }

@@ -280,7 +280,7 @@ namespace Pellarex.Operativi
             // i dati del trasporto vengono passati alla scheda trasporto solo per i documenti attivi
             // ma non per le note di credito
             if (Common.UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoDestinazione) == TipoFamigliaDocumento.CicloAttivo
-                && this.Entity.TipoDocumentoDestinazione != TipologiaDocumento.A07_NotaDiCredito)
+                && this.Entity.TipoDocumentoDestinazione != TipologiaDocumento.NotaDiCreditoEmessa)
             {
                 this.CompilaCodaSchedaTrasporto(entityDestinazione, codaSorgenteEntity);
             }
@@ -495,7 +495,7 @@ namespace Pellarex.Operativi
             // returns no rows and the ungrouped one returns 0, and both lead to the same message.
             sqlCommand.Append("SELECT CAST(COUNT(IsSelected) As int) As TotSelect ");
 
-            if (!this.Entity.IsFatturazione || (this.Entity.IsFatturazione && this.Entity.TipoDocumentoOrigine == TipologiaDocumento.A02_Ordine && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.A04_Fattura))
+            if (!this.Entity.IsFatturazione || (this.Entity.IsFatturazione && this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa))
             {
                 //per PdC con escludi righe da evasione, così spunto tutte le righe 
                 sqlCommand.Append(", QtaEvadibile, TipoRiga ");
@@ -503,7 +503,7 @@ namespace Pellarex.Operativi
 
             sqlCommand.AppendFormat("FROM {0} WHERE IsSelected <> 0 ", this.Entity.TabellaSelezioni);
 
-            if (!this.Entity.IsFatturazione || (this.Entity.IsFatturazione && this.Entity.TipoDocumentoOrigine == TipologiaDocumento.A02_Ordine && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.A04_Fattura))
+            if (!this.Entity.IsFatturazione || (this.Entity.IsFatturazione && this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa))
             {
                 //per PdC con escludi righe da evasione, così spunto tutte le righe 
                 sqlCommand.Append("GROUP BY QtaEvadibile, TipoRiga ");
@@ -523,7 +523,7 @@ namespace Pellarex.Operativi
                     // DataTable.Select on a column missing from the result would throw.
                     if (this.Entity.IsFatturazione)
                     {
-                        if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.A02_Ordine && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.A04_Fattura)
+                        if (this.Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineDaCliente && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
                         {
                             // Flags selected rows with nothing left to evade, ignoring TipoRiga 3
                             // rows.

@@ -34,7 +34,7 @@ namespace Pellarex.Operativi
                     sbQuery.Append("WHERE CodClasse = @ClasseNumerazione ");
                     sbQuery.Append(" AND TipoOrdine = @TipoFamiglia ");
                     break;
-                case TipologiaDocumento.DDT:
+                case TipologiaDocumento.DDTEmesso:
                     sbQuery.Append("STDBollettari ");
                     sbQuery.Append("WHERE CodBollettario = @ClasseNumerazione ");
                     sbQuery.Append(" AND Vendite = @TipoFamiglia ");
@@ -289,7 +289,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("CAST(0 As int) As TotaleNrColli, CAST(0 As decimal(19,8)) As TotalePesoNetto, CAST(0 As decimal(19,8)) As TotalePesoLordo, CAST(0 As decimal(19,8)) As TotaleCubaggio ");
 
             //Se il documento è di tipo Fattura o Proforma
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Proforma)
                 {
@@ -309,7 +309,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("FROM " + Entity.TabellaSelezioni + " TS ");
 
             //Se il documento è di tipo Fattura o Proforma
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 //Fa il join per capire se deve venire discriminato per Lotto Fatturazione
                 sqlInsert.AppendFormat("LEFT JOIN STDAnagraficaClienti ON TS.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("ClasseNumerazione, DataDocumentoInput, TotaleNrColli, TotalePesoNetto, TotalePesoLordo, TotaleCubaggio ");
 
             //Se il documento è di tipo Fattura o Proforma
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 sqlInsert.Append(", RotturaDocumento ");
             }
@@ -376,7 +376,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("SUM(IsNull(NrColli, 0)) As TotaleNrColli, SUM(IsNull(PesoNetto, 0)) As TotalePesoNetto, SUM(IsNull(PesoLordo, 0)) As TotalePesoLordo, SUM(IsNull(Cubaggio, 0)) As TotaleCubaggio ");
 
             //Se il documento è di tipo Fattura
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Proforma)
                 {
@@ -396,7 +396,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append("FROM " + Entity.TabellaSelezioni + " TS ");
 
             //Se il documento è di tipo Fattura
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 //Fa il join per capire se deve venire discriminato per Lotto Fatturazione
                 sqlInsert.AppendFormat("LEFT JOIN STDAnagraficaClienti ON TS.IdAnagrafica = STDAnagraficaClienti.IdAnagrafica ");
@@ -451,7 +451,7 @@ namespace Pellarex.Operativi
             sqlInsert.Append(criteriRotturaGroupBy);
 
             //Se il documento è di tipo Fattura o Proforma e l'anagrafica non è discriminata per lotto
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma)
             {
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Proforma)
                 {

@@ -105,7 +105,7 @@ namespace Pellarex.Operativi
 
                         // && binds tighter than ||, so grouping applies to invoices, to credit
                         // notes from sessions, and to asset depreciation documents.
-                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.FatturaEmessa || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                         {
 
                             //Inserisco la riga articolo dopo che ho finito di fare i calcoli quantità totali per l'evasione
@@ -237,7 +237,7 @@ namespace Pellarex.Operativi
 
                     // Rows are written one to one when the destination does not group, or when the
                     // row has no grouping key (RotturaArticolo 0).
-                    if (!(this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                    if (!(this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.FatturaEmessa || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                         || DataTableHelper.GetField<int>(dw, "RotturaArticolo") == 0)
                     {
                         // A pending grouped line is written first, so line order follows the
@@ -329,7 +329,7 @@ namespace Pellarex.Operativi
 
                         // Every merged source row is linked to the destination document, even
                         // though only one line is written for the group.
-                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                        if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.FatturaEmessa || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                         {
                             if (DataTableHelper.GetField<int>(dw, "RotturaArticolo") != 0)
                             {
@@ -357,7 +357,7 @@ namespace Pellarex.Operativi
                 {
                     // Writes the last document's pending grouped line, which no later row will
                     // close.
-                    if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Fattura || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
+                    if (this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.FatturaEmessa || (this.Entity.TipoDocumentoOrigine == Pellarex.Enum.TipologiaDocumento.Sessione && this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Nota_Credito || this.Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.Ammortamento_Beni))
                     {
                         if (dwRigaPrecedente != null && (DataTableHelper.GetField<int>(dwRigaPrecedente, "RotturaArticolo") != 0))
                         {

@@ -114,7 +114,7 @@ namespace Pellarex.Operativi
                             int segnoIntra = 1;
                             // These four document types are recorded in Intrastat with sign -1,
                             // every other type with +1.
-                            if (Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaAccompagnatoria ||
+                            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria ||
                                 Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaDifferitaMagazzino ||
                                 Entity.TipoDocumento == TipologiaDocumento.MISCAutofatturaAcquisto ||
                                 Entity.TipoDocumento == TipologiaDocumento.MISCAutofatturaVendita)
@@ -362,7 +362,7 @@ namespace Pellarex.Operativi
                                 AggiornaPlafondDichiarazioneIntenti(db, true, false);
                             }
 
-                            if (Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaDifferitaMagazzino)
+                            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaDifferitaMagazzino)
                             {
                                 AggiornaPlafondDichiarazioneIntenti(db, false, false);
                             }
@@ -379,7 +379,7 @@ namespace Pellarex.Operativi
                                 AggiornaPlafondDichiarazioni(db, true, false);
                             }
 
-                            if (Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaDifferitaMagazzino)
+                            if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.ClienteFatturaDifferitaMagazzino)
                             {
                                 AggiornaPlafondDichiarazioni(db, false, false);
                             }

@@ -181,7 +181,7 @@ namespace Pellarex.Operativi
 							Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
 							Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
 							Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
-							Entity.TipoDocumento == TipologiaDocumento.Ddt)
+							Entity.TipoDocumento == TipologiaDocumento.DDT)
 						{
 							// The check uses the class code in ProprietaEDI, but the threshold is
 							// read from Entity.ClasseAutorizzazione.

@@ -317,7 +317,7 @@ namespace Pellarex.Operativi
 
 			IEnumerable<RigaDocumentoOperativo> righeRiferimento;
 
-			if (Entity.TipoDocumento == TipologiaDocumento.DDT || Entity.TipoDocumento == TipologiaDocumento.DdTTerzi || Entity.TipoDocumento == TipologiaDocumento.BolleTrasferimento || Entity.TipoDocumento == TipologiaDocumento.RichiestaDaCaricoScarico)
+			if (Entity.TipoDocumento == TipologiaDocumento.DDT || Entity.TipoDocumento == TipologiaDocumento.DdTTerzi || Entity.TipoDocumento == TipologiaDocumento.BollaTrasferimento || Entity.TipoDocumento == TipologiaDocumento.RichiestaDaCaricoScarico)
 			{
 				// Only these transport-type documents without the accompanying flag lose their
 				// warehouse reasons and deposits. All other documents keep the template's values.

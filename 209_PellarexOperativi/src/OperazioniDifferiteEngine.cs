@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.BollaLavorazione:
-                case TipologiaDocumento.FatturaAcconto:
+                case TipologiaDocumento.FatturaDiAcconto:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.Autofattura:
                     TabellaAnagrafiche = "STDAnagraficaClienti";

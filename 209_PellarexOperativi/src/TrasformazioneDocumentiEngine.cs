@@ -402,10 +402,10 @@ namespace Pellarex.Operativi
             this.mEntityDestinazione.SetProprieta(proprieta, true);
 
             // Eredita tutto dal documento di origine se non è un passaggio fra DDT in entrata e Fattura Accompagnatoria ...
-            if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTacquisto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria && this.mEntityDestinazione.Accompagnatoria))
+            if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTRicevuto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria && this.mEntityDestinazione.Accompagnatoria))
             {
                 // ... e neppure un passaggio da Ordine di acquisto a DDT, caso per cui ho già impostato comunque il deposito nella destinazione
-                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTfornitore))
+                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto))
                 {
                     // Deposit and warehouse reason are not inherited from a purchase DDT into an
                     // accompanying invoice, or from a purchase order into a supplier DDT. The VAT
@@ -420,10 +420,10 @@ namespace Pellarex.Operativi
             }
 
             // Eredita tutto dal documento di origine se non è un ...
-            if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTacquisto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria))
+            if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTRicevuto && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaAccompagnatoria))
             {
                 // ... se non è un passaggio da DDT Cliente a una Fattura Proforma    
-                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTvendita && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma))
+                if (!(this.Entity.TipoDocumentoPartenza == TipologiaDocumento.DDTEmesso && this.Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaProforma))
                 {
                     // solo se il sezionale del doc sorgente è diverso da null e diverso da stringa vuota
                     if (!String.IsNullOrWhiteSpace(this.mEntitySorgente.SezionaleIva))

@@ -549,7 +549,7 @@ namespace Pellarex.Common
             List<RigaPropostaAnalisiFabbisogniDettaglio> righeMaterialiDettagliGroupedNota = righeMaterialiDettagliTotali.Where(a => a.IdProposta == rigaMaterialiDocumento.IdProposta)
                 .GroupBy(a => new { a.TipoDocumento, a.IdDoc, a.IdRiga })
                 .Select(b => new RigaPropostaAnalisiFabbisogniDettaglio { TipoDocumentoCollegato = b.First().TipoDocumento, IdDocumentoCollegato = b.First().IdDoc, IdRigaDocumentoCollegata = b.First().IdRiga })
-                .Where(o => o.TipoDocumentoCollegato == TipologiaDocumento.Cliente)
+                .Where(o => o.TipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente)
                 .ToList();
 
             foreach (var righeMaterialiDettagliNota in righeMaterialiDettagliGroupedNota)
@@ -616,7 +616,7 @@ namespace Pellarex.Common
 
             switch (rigaDettagliMaterialiGrouped.TipoDocumentoCollegato)
             {
-                case TipologiaDocumento.Cliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     sbNota.Append("Impegno Cliente ");
 
                     break;
@@ -672,7 +672,7 @@ namespace Pellarex.Common
 
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.Cliente:
+                case TipologiaDocumento.OrdineDaCliente:
                     sbSelect.Append("SELECT T.NumeroDocumento, T.DataDocumento, R.NrRiga FROM ATTDocTeste T " +
                                     "INNER JOIN ATTDocRighe R ON T.IdDoc = R.IdDoc WHERE T.TipoDocumento = @TipoDocumento " +
                                     "AND T.IdDoc = @IdDoc AND R.IdRiga = @IdRiga ");

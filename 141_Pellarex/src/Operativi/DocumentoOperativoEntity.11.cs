@@ -187,7 +187,7 @@ namespace Pellarex.Operativi
             {
                 case TipologiaDocumento.DDT:
                 case TipologiaDocumento.DDTreso:
-                case TipologiaDocumento.BolLavorazione:
+                case TipologiaDocumento.BollaLavorazione:
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.NotaDiDebito:
@@ -196,7 +196,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.TSF:
                 case TipologiaDocumento.ScontriniTotalizzatore:
                     return SezioneBilancio.Ricavi;
-                case TipologiaDocumento.BollaDiCarico:
+                case TipologiaDocumento.BollaCarico:
                 case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiCreditoAccompagnatoria:
@@ -626,7 +626,7 @@ namespace Pellarex.Operativi
 
         protected virtual void CalcolaConai(RigaDocumentoOperativo riga, Cambio cambioDocumentoEDI, TipologiaDocumento tipoDocumento)
         {
-            if (tipoDocumento != TipologiaDocumento.BolLavorazione)
+            if (tipoDocumento != TipologiaDocumento.BollaLavorazione)
             {
                 // The charged weight is the net weight reduced by the exemption percentage. For
                 // example, PesoNetto 500 with 20% exemption gives 400. A negative contribution, or

@@ -44,7 +44,7 @@ namespace Pellarex.Operativi
             DateTime dataTemp = DBHelper.NullDateValue;
             dataTemp = DataManualeCalcoloScadenze;
 
-            if (this.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DdT ||
+            if (this.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DDT ||
             this.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DdTP
             )
             {

@@ -396,7 +396,7 @@ namespace Pellarex.Operativi
                 TipoDocumento == TipologiaDocumento.AcquistoTicket) ||
                 ((TipoDocumento == TipologiaDocumento.FatturaProgressivo ||
                 TipoDocumento == TipologiaDocumento.FatturaElettronica ||
-                TipoDocumento == TipologiaDocumento.DocTrasporto ||
+                TipoDocumento == TipologiaDocumento.DocumentoTrasporto ||
                 TipoDocumento == TipologiaDocumento.AcquistoReg) &&
                 Accompagnatoria == true))
             {

@@ -197,7 +197,7 @@ namespace Pellarex.Operativi
             // order (OrdinobreRae) needs them only when DettagliMovimentazioneObbligatori is
             // true. If a type is added to this list, every existing record of that type must
             // already have both fields.
-            if (TipoDocumento == TipologiaDocumento.DocumentoDiMagazzino || (TipoDocumento == TipologiaDocumento.OrdinobreRae && DettagliMovimentazioneObbligatori) ||
+            if (TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino || (TipoDocumento == TipologiaDocumento.OrdinobreRae && DettagliMovimentazioneObbligatori) ||
                     TipoDocumento == TipologiaDocumento.DDTEmesso || TipoDocumento == TipologiaDocumento.DDTRicevuto ||
                         TipoDocumento == TipologiaDocumento.DDT || TipoDocumento == TipologiaDocumento.FatturaTelematica ||
                             TipoDocumento == TipologiaDocumento.CorrispettivoProvvigionale)
