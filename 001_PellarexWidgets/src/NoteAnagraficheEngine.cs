@@ -106,7 +106,7 @@ namespace Pellarex.Widgets
 				{
 					case TipologiaDocumento.Preventivo:
 						return " Offerte = @documentoSelezionato";
-					case TipologiaDocumento.ConfermaOrdine:
+					case TipologiaDocumento.ConfermaOrdineCliente:
 						return " OrdiniCliente = @documentoSelezionato";
 					case TipologiaDocumento.DDTEmesso:
 						return " Ddt = @documentoSelezionato";

@@ -1727,7 +1727,7 @@ namespace  Pellarex.Contabilita
                     Intracomunitario = controparteResult.Intracomunitario;
                 }
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.UnitaBusiness) && TipoRegistro == TipoRegistro.Vendite)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione) && TipoRegistro == TipoRegistro.Vendite)
                 {
                     LineaBusiness = controparteResult.CodUnitaBusiness;
                 }

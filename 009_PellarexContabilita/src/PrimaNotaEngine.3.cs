@@ -441,7 +441,7 @@ namespace Pellarex.Contabilita
         {
             // Accruals and deferrals are handled only with this module and on definitive entries.
             // Provisional copies keep them unchanged.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CONTABILITA_ANALITICA_IMPRESA) &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) &&
                 Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
             {
                 // When copied, the rows keep their data but lose the id of the source accrual.

@@ -311,7 +311,7 @@ namespace Pellarex.Contabilita
         private void PrepareUpdatePrimaNota_AnaliticaCom()
         {
             Int64 st = Logger.StartTime(null, mItemName);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnalyticsCoS))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // The job movement is updated before its parameters are generated, so the
                 // parameters reflect the current lines.
@@ -327,7 +327,7 @@ namespace Pellarex.Contabilita
         private void PrepareUpdatePrimaNota_AnaliticaCDC()
         {
             Int64 st = Logger.StartTime(null, mItemName);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnalyticsCoS))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 // Detailed and summary cost-centre movements are alternatives. The same
                 // DettagliCdc flag picks both the update and the generator below.
@@ -372,7 +372,7 @@ namespace Pellarex.Contabilita
 
         private void PrepareUpdatePrimaNota_Percipienti()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.DatiParcellePercipienti) && Entity.GetDatiParcelle() != null)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneParcelle) && Entity.GetDatiParcelle() != null)
             {
                 DatiParcelleDataLayer dalParcella = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer");
 
@@ -400,7 +400,7 @@ namespace Pellarex.Contabilita
 
         protected virtual void PrepareUpdatePrimaNota_FiscalitaAgevolata()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitatAgevolata) && Entity.DatiFiscalitaAgevolata != null)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && Entity.DatiFiscalitaAgevolata != null)
             {
                 DatiFiscalitaAgevolataDataLayer dalFiscalitaAgevolata = CreateDataLayer<DatiFiscalitaAgevolataDataLayer>("DatiFiscalitaAgevolataDataLayer");
 
@@ -495,7 +495,7 @@ namespace Pellarex.Contabilita
                         // The line already has due dates. They are regenerated from the line only
                         // while untouched. Otherwise the rates are kept and only their document
                         // references are refreshed.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.GestSottocontoInSosp) && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze) && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
                         {
                             // When supplier rates are present, rates are also kept when they match
                             // the authorisation threshold test below, not only when edited or

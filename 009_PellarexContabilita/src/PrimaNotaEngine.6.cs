@@ -342,7 +342,7 @@ namespace Pellarex.Contabilita
 
         private void DeletePreviousData_Commessa(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.DgrCommesse))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 if (Entity.EntityState == CardEntityState.Modified)
                 {
@@ -353,7 +353,7 @@ namespace Pellarex.Contabilita
 
         private void DeletePreviousData_CentriDiCosto(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.DgrCommesse))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 if (Entity.EntityState == CardEntityState.Modified)
                 {
@@ -444,7 +444,7 @@ namespace Pellarex.Contabilita
 
                 UpdateIntrastat(db);
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Fiscalita) && Entity.DatiFiscalitaAgevolata != null)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && Entity.DatiFiscalitaAgevolata != null)
                 {
                     // For DaDocumento entries the cast throws unless Entity is a
                     // PrimaNotaDocumentoEntity.

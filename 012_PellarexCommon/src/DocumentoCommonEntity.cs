@@ -501,7 +501,7 @@ namespace Pellarex.Common
 
             // For these two types, lot or serial lines need causale 1, and causale 2 too when
             // causale 1 is a transfer.
-            if (TipoDocumento == TipologiaDocumento.BollaPrelievo || TipoDocumento == TipologiaDocumento.BollaSostituzione)
+            if (TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino || TipoDocumento == TipologiaDocumento.BollaSostituzione)
             {
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
@@ -1885,7 +1885,7 @@ namespace Pellarex.Common
             else
             {
                 rigaParamEntity.Causale1_MovimentoDaDepositoADeposito = CausaleMagazzinoEDI.MovimentoDaDepositoADeposito;
-                if (TipoDocumento == TipologiaDocumento.BollaPrelievo) // 31 non cambia mai il segno di riscontro del documento
+                if (TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino) // 31 non cambia mai il segno di riscontro del documento
                 {
                     rigaParamEntity.Causale1_FlagQtaDisponibile = CausaleMagazzinoEDI.FlagQtaDisponibile;
                 }

@@ -191,7 +191,7 @@ namespace Pellarex.Acquisti
             mListAvanzamentoFasiEngine = new List<Produzione.AvanzamentoFasiEngine>();
 
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AvanzamentoFasiProduzione) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Produzione) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto)
             {
                 // Controlla se contiene righe che generano avanzamento di lavorazione
                 if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.OrdineLavorazione).Count() > 0)
@@ -981,7 +981,7 @@ namespace Pellarex.Acquisti
         {
             // Supplier class checks run only with quality licensed and a class on the document. An
             // unknown class is not reported.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita) && !string.IsNullOrWhiteSpace(Entity.ClasseQualificazione))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && !string.IsNullOrWhiteSpace(Entity.ClasseQualificazione))
             {
                 var classeQualificazioneFornitore = AlbeTorGestioneQualita.GetClasseQualificazioneFornitore(AlbeTor, Entity.ClasseQualificazione);
 
@@ -1009,7 +1009,7 @@ namespace Pellarex.Acquisti
         protected virtual void CheckRigheClasseQualificazione(MessageList messageList)
         {
             // Richiesta di acquisto
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita) && Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && Entity.TipoDocumento == TipologiaDocumento.RichiestaDiAcquisto)
             {
                 // Purchase requests check the supplier set on each row.
                 foreach (RigaDocumentoRichiestaDiAcquisto rigaDocumento in Entity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>())
@@ -1031,7 +1031,7 @@ namespace Pellarex.Acquisti
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo))
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOffertaFornitore)
                 {
@@ -1081,7 +1081,7 @@ namespace Pellarex.Acquisti
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCollaudi))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo))
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta && Entity.Accompagnatoria))
                 {

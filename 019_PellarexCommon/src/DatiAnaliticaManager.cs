@@ -201,7 +201,7 @@ namespace Pellarex.Common
 		/// </summary>
 		private void OnInit_CentriDiCosto()
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.CostiRicavi))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				CentroDiCosto.ViewName = "CentriCosto";
 
@@ -212,7 +212,7 @@ namespace Pellarex.Common
 
 		private void OnInit_Commesse()
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.CostiRicavi))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				CodSottoCommessa.ViewName = "SottoCommesse";
 				CodSottoCommessa.BrowserFilter = CodSottoCommessa_BrowserFilter;

@@ -179,7 +179,7 @@ namespace Pellarex.Magazzino
                     // and only with the EDIxe module licensed.
                     if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                     {
-                        if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIxe))
+                        if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale))
                             return true;
                     }
                     return false;
@@ -189,7 +189,7 @@ namespace Pellarex.Magazzino
                     // moves stock (not SoloMagazzino). It also needs the license, no invoice
                     // generated yet, credit payment, SegueFattura set, and no return rows.
                     if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
-                        !Entity.SoloMagazzino && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIScontrino) &&
+                        !Entity.SoloMagazzino && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale) &&
                         !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.Credito && Entity.SegueFattura &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
                         return true;
@@ -200,7 +200,7 @@ namespace Pellarex.Magazzino
                     // stock not yet updated and does not look at payment type, SegueFattura or
                     // FatturaGenerata.
                     if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
-                        !Entity.SoloMagazzino && !Entity.MagazzinoAggiornato && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIScontrino) &&
+                        !Entity.SoloMagazzino && !Entity.MagazzinoAggiornato && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale) &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
                         return true;
                     return false;

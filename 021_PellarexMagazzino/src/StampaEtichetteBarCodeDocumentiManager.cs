@@ -291,7 +291,7 @@ namespace Pellarex.Magazzino
 					// With the subcontractor module licensed, Fornitore stays selectable and
 					// OnDataChanged_TipoAnagrafica then points the lookup at subcontractors
 					// instead of suppliers. Without it, only Cliente can be picked.
-					if(Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.ManagerTerstisti))
+					if(Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
 					{
 						this.TipoAnagrafica.IsReadOnly = false;
 					}

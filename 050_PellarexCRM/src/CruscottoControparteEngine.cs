@@ -100,7 +100,7 @@ namespace Pellarex.CRM
                 // Each name added here must match a case in OnLoadLazyPagedData or
                 // OnLoadLazyPagedData1N. LazyPagedData1N names go to the head-rows loader, and
                 // LazyPagedData names go to the flat loader.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Magazzino))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
                 {
                     //Lettura Cartelle documento
                     mResult.Data.Add(new LazyPagedData1N("DettaglioMovimentiMagazzino"));
@@ -109,7 +109,7 @@ namespace Pellarex.CRM
                     mResult.Data.Add(new LazyPagedData("DettaglioMovimentiMagazzinoRighe"));
                 }
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita_Generale))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                 {
                     //Lettura Cartelle documento
                     mResult.Data.Add(new LazyPagedData1N("DettaglioPNDocumentoFatture"));
@@ -122,7 +122,7 @@ namespace Pellarex.CRM
                     mResult.Data.Add(new LazyPagedData("DettaglioScadenze"));
 
                     //Lettura Cartelle provvisorie
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Provvisori))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
                     {
                         //Lettura Cartelle documento provvisorie
                         mResult.Data.Add(new LazyPagedData1N("DettaglioPNDocumentoFattureProvvisorie"));
@@ -359,13 +359,13 @@ namespace Pellarex.CRM
             parameters.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             //Controllo Licenza Scadenzario
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenzario))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
                 parameters.Add(new DataParameter("@CodiceConto", DataType.String, conto));
             else
                 parameters.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
 
             //Controllo Licenza Gestione Distinte Transfert
-            if ((LicenseHelper.IsEnabled(ModuliGestionali.Distinta_Transfert)) && (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore))
+            if ((LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze)) && (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore))
                 parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)1));
             else
                 parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)0));

@@ -502,7 +502,7 @@ namespace Pellarex.Intrastat
 				if (rigaDocumento.IdDocumentoCollegato != 0)
 				{
 					// se DDT o Fattura preleva dati da intrastat collegato
-					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
+					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DDT ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa
@@ -821,7 +821,7 @@ namespace Pellarex.Intrastat
 				if (rigaDocumento.IdDocumentoCollegato != 0)
 				{
 					// se DDT o Fattura preleva dati da intrastat collegato
-					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
+					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DDT ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa

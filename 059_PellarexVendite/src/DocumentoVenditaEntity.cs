@@ -1794,7 +1794,7 @@ namespace Pellarex.Vendite
                 }
 			}
 
-			if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneLineaBusiness) && this.TipologiaControparte == Enum.TipoAnagraficaOperativa.Cliente)
+			if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ControlloDiGestione) && this.TipologiaControparte == Enum.TipoAnagraficaOperativa.Cliente)
 			{
 				this.LineaBusinessDaCliente = clienteResult.LineaBusiness;
 			}
@@ -1930,7 +1930,7 @@ namespace Pellarex.Vendite
 					}
 				}
 
-				if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.SpeseSpedizione) &&
+				if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.Trasporti) &&
 					this.TipoDocumento != Enum.TipologiaDocumento.Distinta &&
 					!clienteResult.IsLeads &&
 					(clienteResult.ServiziSpedizione.Count() > 0) &&
@@ -2021,7 +2021,7 @@ namespace Pellarex.Vendite
 		{
 			// Only invoices and credit notes take the global margin register. This requires the
 			// margin VAT licence and no separate activity management.
-			if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.IVAAlMargine) &&
+			if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.IvaMargine) &&
 				(!GestioneAttivitaSeparate))
 			{
 				if ((this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa))

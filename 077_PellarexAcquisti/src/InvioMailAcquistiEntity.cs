@@ -62,7 +62,7 @@ namespace Pellarex.Acquisti
 				case TipologiaDocumento.FatturaRicevutaProvvisoria:
 					return "RptStampaFattureRicevuteProvvisorie";
 				// DocInterno, like any type not listed, falls through to String.Empty.
-				case TipologiaDocumento.DocInterno:
+				case TipologiaDocumento.DocumentoInterno:
 					break;
 				case Enum.TipologiaDocumento.RichiestaDiAcquisto:
 					return "RptStampaRichOffertaFornitore";

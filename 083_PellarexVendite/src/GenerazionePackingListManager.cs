@@ -632,7 +632,7 @@ namespace Pellarex.Vendite
             Sottocommessa.ViewName = "SottoCommesse";
             // The commessa filter on the sub-commessa browser is wired only when the
             // CommesseModulari module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseModulari))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 Sottocommessa.BrowserFilter = Sottocommessa_BrowserFilter;
             }

@@ -175,7 +175,7 @@ namespace Pellarex.Vendite
 
                 case "AllegaPDF":
                     // Attaching a PDF also needs the licensed attachments module.
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.AllegatiPDFDocumenti);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale);
 
                 default:
                     return base.OnAllowAction(action);

@@ -64,7 +64,7 @@ namespace Pellarex.Magazzino
 
             ImpostaTipoAvanzamento();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 MovimentiAnaliticiComDataLayer dal = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
 
@@ -241,7 +241,7 @@ namespace Pellarex.Magazzino
             int idMovCommessa;
             List<CardEngineBase> list = new List<CardEngineBase>();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 // The early return also skips the deletion of IdMovCommessaDaCancellare at the end
                 // of the method.
@@ -412,7 +412,7 @@ namespace Pellarex.Magazzino
             {
                 Entity.CalcolaTotali();
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
                 {
                     foreach (RigaDocumento riga in Entity.GetRigheDocumento<RigaDocumento>())
                     {
@@ -543,7 +543,7 @@ namespace Pellarex.Magazzino
             {
                 // LinkMovimentoAnaCommesse is set before base.Update so it is saved with the
                 // header. It only changes when GenerateLinkedEntity has stored a header entity.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa) && mMovimentoCommessaEntity != null)
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) && mMovimentoCommessaEntity != null)
                 {
                     Entity.LinkMovimentoAnaCommesse = mMovimentoCommessaEntity.IdDocumento;
                 }
@@ -552,7 +552,7 @@ namespace Pellarex.Magazzino
 
             // This runs before base.Update because it needs the stored rows' old IdRiga values to
             // remap quality-control reports onto the new rows.
-            if (LinkedEngine && Entity.EntityState == CardEntityState.Generate && LicenseHelper.IsEnabled(ModuliGestionali.GestionaleQualita))
+            if (LinkedEngine && Entity.EntityState == CardEntityState.Generate && LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 AggiornaLinkRapportiCollaudo();
             }
@@ -1253,7 +1253,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void DeletePreviousData_Commessa(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 if (Entity.EntityState == CardEntityState.Deleted)
                 {
@@ -1276,7 +1276,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void AggiornaLinkMovimentoANAComDocCollegato(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 if (Entity.IdDocumentoCollegato != 0 && mMovimentoCommessaEntity != null)
                 {
@@ -1436,7 +1436,7 @@ namespace Pellarex.Magazzino
                 }
 
                 //Gestione Collaudo
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestionaleQualita))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                 {
                     // New documents check every detail. Modified documents check only details of
                     // inserted or modified rows. Lots and serials are blocked unless their quality
@@ -1492,7 +1492,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void CheckUpdate_AnaliticaCom(MessageList messageList)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 //Controlli avvisi
                 if (!LinkedEngine)
@@ -1696,7 +1696,7 @@ namespace Pellarex.Magazzino
             Entity.TipoControlloDisponibilita = TipoControlloDisponibilita.Conferma;
             Entity.SetCambioDocumento(Pellarex.Common.AlbeTorCommon.GetCambio(AlbeTor));
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 ParametriAziendaAnalitica parAnalitica = Pellarex.Common.AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
                 Entity.QuadraturaCommesseBloccante = parAnalitica.QuadraturaCommesseBloccante;
@@ -1764,7 +1764,7 @@ namespace Pellarex.Magazzino
         //Comportamento prestabilito del duplica attivo
         private void NuovoModelloDuplica_AnaliticaCom()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
             {
                 //Per il duplica esiste prevsto il parametro Duplica Movimenti Analitici che quando è attivo utilizza un movimento arlterativo che andrà 
                 //inserito in automatico

@@ -159,7 +159,7 @@ namespace Pellarex.Common
 					// Unloading side of a transport document linked to a production report: the
 					// stock location becomes the subcontractor's. Only as many coordinate levels
 					// as the linked deposit uses are filled. Any other count leaves all four at 0.
-					if (Entity.TipoDocumento == TipologiaDocumento.DocumentoTrasporto && tipoDocCollegato == TipologiaDocumento.RAPP_PROD_DPRPI)
+					if (Entity.TipoDocumento == TipologiaDocumento.DDT && tipoDocCollegato == TipologiaDocumento.RAPP_PROD_DPRPI)
 					{
 						if ((from a in Entity.GetRigheDocumento<RigaDocumentoBase>() where a.IdRiga == riga.IdRiga && a.Causale1_FlagQtaDisponibile == Segno.Negativo select a).FirstOrDefault() != null)
 						{

@@ -97,7 +97,7 @@ namespace Pellarex.Importatore
                     // destinations also skip both flag filters.
                     if (Entity.Source != Enum.TipologiaDocumento.LavorazioneEsterna &&
                         Entity.Destination != Enum.TipologiaDocumento.LavorazioneInterna &&
-                        Entity.Destination != Enum.TipologiaDocumento.DocumentoTrasporto)
+                        Entity.Destination != Enum.TipologiaDocumento.DDT)
                     {
                         parWhere.Add(new DataParameter("@CalcoliSuImponibile", DataType.Boolean,
                             Entity.CalcoliSuImponibile));
@@ -111,7 +111,7 @@ namespace Pellarex.Importatore
                 // DocumentoDiTrasporto destinations are excluded from the block above, so
                 // @ValoreUnitarioIvato is added only once. If both blocks ran, the same parameter
                 // name would be added twice.
-                if (Entity.Destination == Enum.TipologiaDocumento.DocumentoTrasporto)
+                if (Entity.Destination == Enum.TipologiaDocumento.DDT)
                 {
                     parWhere.Add(new DataParameter("@ValoreUnitarioIvato", DataType.Boolean, Entity.ValoreUnitarioIvato));
                     sqlWhere.Append("AND T.ValoreUnitarioIvato = @ValoreUnitarioIvato ");
@@ -144,7 +144,7 @@ namespace Pellarex.Importatore
                                 sqlWhere.Append(
                                     "AND ((ROUND(IsNull(R.QtaBase,0) - IsNull(DE.QtaProdottaBase,0) - (IsNull(TmpTableLink.QtaDettaglio, 0) * FC.FattoreConversione),6) > 0 ");
                             }
-                            else if (Entity.Destination == Enum.TipologiaDocumento.DocumentoTrasporto ||
+                            else if (Entity.Destination == Enum.TipologiaDocumento.DDT ||
                                      Entity.Destination == Enum.TipologiaDocumento.FatturaImmediata ||
                                      Entity.Destination == Enum.TipologiaDocumento.FatturaAccompagnatoria)
                             {

@@ -26,7 +26,7 @@ namespace Pellarex.Importatore
             RigaDocumentoOperativo geometry = null;
             geometry = CreaRigaEntity();
             Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluseOrdLav);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 if (mDocumentoOperativoEntity.DettagliCdc)
                 {
@@ -233,7 +233,7 @@ namespace Pellarex.Importatore
                 // Analytic allocations follow the same rules as in SetRigheEntityLavorazioni. Rows
                 // linked to a line are copied per line. Unlinked rows are collected once per
                 // source document. Amounts are reversed for the two credit-note imports.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                 {
                     if (mDocumentoOperativoEntity.DettagliCdc)
                     {

@@ -113,7 +113,7 @@ namespace Pellarex.Distinte
             }
 
             // The intragroup column needs both the EdiMultiazienda licence and the entity flag.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.EdiMultiazienda) || !Entity.GestisciPrimeNoteInfragruppo)
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) || !Entity.GestisciPrimeNoteInfragruppo)
             {
                 RigheDescriptor.HiddenColumns.Add("SoggettoInfragruppo");
             }

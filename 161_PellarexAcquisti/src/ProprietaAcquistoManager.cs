@@ -130,7 +130,7 @@ namespace Pellarex.Acquisti
                         Opzioni.HiddenValues.Remove("ConsideraInStatistiche");
 						break;
 					}
-				case TipologiaDocumento.DDTDiConsegnaRicevuto:
+				case TipologiaDocumento.DDTRicevuto:
 					{
 						Opzioni.ReadonlyValues.Remove(CheckItem.ControllaCodiceIvaConto);
 						CalcoliSuImponibile.IsReadOnly = false;

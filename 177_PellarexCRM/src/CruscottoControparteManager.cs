@@ -431,7 +431,7 @@ namespace Pellarex.CRM
             entity.RateAperteFinoAl = this.Entity.DataFine.AddYears(1);
 
             // Ordering by ledger account is applied only when that module is licensed.
-            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ContiAnagrafici))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Contabilita))
                 entity.OrdinaContoAnagrafico = true;
 
             this.ClientCommand.ShowReport(
@@ -455,7 +455,7 @@ namespace Pellarex.CRM
             entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
             entity.RateAperteFinoAl = this.Entity.DataFine.AddYears(1);
 
-            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ContiAnagrafici))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Contabilita))
                 entity.OrdinaContoAnagrafico = true;
 
             this.ClientCommand.ShowReport(

@@ -174,7 +174,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void AbilitaControlliAnaliticaDopoImportazione()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloAnalitico))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 Commessa.IsReadOnly = !Entity.GeneraMovimentoCommessa;
                 Sottocommessa.IsReadOnly = string.IsNullOrWhiteSpace(Entity.Commessa);
@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void ImpostaVisibilitaColonneCDC()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloAnalitico))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 if (Entity.DettagliCdc)
                 {
@@ -237,7 +237,7 @@ namespace Pellarex.Operativi
             // The accrual/deferral period column is shown only when the module is licensed, the
             // document is neither a delivery note nor a credit note on delivery notes, and at
             // least one line generates accruals.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CANT_SV_RIPARTO_COSTI) && Entity.TipoDocumento != TipologiaDocumento.DDT && Entity.TipoDocumento != TipologiaDocumento.NCCommercialiDdt)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Cantieri) && Entity.TipoDocumento != TipologiaDocumento.DDT && Entity.TipoDocumento != TipologiaDocumento.NCCommercialiDdt)
             {
                 if (Entity.GetRigheDocumento().Count > 0)
                 {
@@ -263,7 +263,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected void ImpostaVisibilitaColonneCommessa()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloAnalitico))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 if (!RigheDocumento.HiddenColumns.Contains("UnitaBusiness"))
                 {

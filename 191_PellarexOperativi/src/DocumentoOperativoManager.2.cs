@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
         {
             // Without the CollaudiClasse module, or with no current row, no quality filter is
             // added and every deposit is offered.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CollaudiClasse))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo))
             {
                 RigaDocumentoOperativo currentRiga = RigheDocumento.CurrentItem as RigaDocumentoOperativo;
 
@@ -187,7 +187,7 @@ namespace Pellarex.Operativi
 
         protected virtual void RigheDocumento_Deposito2_BrowserFilter(BrowserFilterArg arg)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CollaudiClasse))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo))
             {
                 RigaDocumentoOperativo currentRiga = RigheDocumento.CurrentItem as RigaDocumentoOperativo;
 

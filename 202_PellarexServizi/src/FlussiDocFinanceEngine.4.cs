@@ -573,7 +573,7 @@ namespace Pellarex.Servizi
         private string GetTipologiaPagamento(ScadenzeDF scadenza)
         {
             //leggo il codice di uscita del tipo pagamento
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoAutRiordini) && scadenza.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare && scadenza.TipoAnagrafica == TipoAnagrafica.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && scadenza.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare && scadenza.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 return AlbeTorCommon.GetTipologiaPagamento(this.AlbeTor, scadenza.IdTipologiaPagamento).TipoPagamentoScadenzaDaAutorizzare;
             else
                 return AlbeTorCommon.GetTipologiaPagamento(this.AlbeTor, scadenza.IdTipologiaPagamento).TipoPagamentoDF;

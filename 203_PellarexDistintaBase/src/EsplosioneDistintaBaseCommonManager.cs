@@ -61,7 +61,7 @@ namespace Pellarex.DistintaBase
                 IdRevisione.IsReadOnly = true;
             }
             // Configuration is editable only on DOCUMENTOTRASPORTO documents that have a product.
-            IdConfigurazione.IsReadOnly = (Entity.TipoDocumento != TipologiaDocumento.DocumentoTrasporto || string.IsNullOrWhiteSpace(Entity.ProdottoFinito));
+            IdConfigurazione.IsReadOnly = (Entity.TipoDocumento != TipologiaDocumento.DDT || string.IsNullOrWhiteSpace(Entity.ProdottoFinito));
 
             // For these four document types phases are switched off: the flag is forced to false
             // and its container hidden. Any other type shows the container again.
@@ -120,7 +120,7 @@ namespace Pellarex.DistintaBase
                     {
                         IdRevisione.IsReadOnly = string.IsNullOrWhiteSpace(Entity.ProdottoFinito);
                     }
-                    IdConfigurazione.IsReadOnly = (Entity.TipoDocumento != TipologiaDocumento.DocumentoTrasporto || string.IsNullOrWhiteSpace(Entity.ProdottoFinito));
+                    IdConfigurazione.IsReadOnly = (Entity.TipoDocumento != TipologiaDocumento.DDT || string.IsNullOrWhiteSpace(Entity.ProdottoFinito));
                     break;
                 case "ConsideraLivelli":
                     LivelloDiEsplosione.IsReadOnly = !Entity.ConsideraLivelli;

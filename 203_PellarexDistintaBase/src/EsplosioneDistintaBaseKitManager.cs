@@ -38,7 +38,7 @@ namespace Pellarex.DistintaBase
             base.OnDataLoaded();
             // On DOCUMENTOTRASPORTO documents this only shows a warning; loading and the dialog go
             // on as usual.
-            if (Entity.TipoDocumento == TipologiaDocumento.DocumentoTrasporto)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDT)
             {
                 MessageList msgs = new MessageList();
                 msgs.Add(new MessageItem("L'Esplosione del Kit su questo documento non è conforme alla gestione del Kit, il Kit deve essere esploso sui DDT", -1, MessageType.Warning));

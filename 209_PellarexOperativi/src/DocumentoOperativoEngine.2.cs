@@ -65,7 +65,7 @@ namespace Pellarex.Operativi
                             Entity.CodaDocumento.SpeseSpedizioneManuali = true;
                         }
                     }
-                    if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AutorizzazioniDocumenti))
+                    if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.GestioneAutorizzazioni))
                     {
                         // Approval state is settled before base.Update so the saved document
                         // carries it. A document left DaAutorizzare with no approval lines is
@@ -168,7 +168,7 @@ namespace Pellarex.Operativi
                     }
                     
 
-                    if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AutorizzazioniDocumenti))
+                    if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.GestioneAutorizzazioni))
                     {
                         // Runs after base.Update so that a new document already has the
                         // IdDocumento its approval lines are keyed on.
@@ -332,7 +332,7 @@ namespace Pellarex.Operativi
         {
             // Allowances are handled here only while the INPS letter-of-intent module is disabled,
             // and only for documents carrying a declaration.
-            if (Entity.IdDichiarazione != 0 && !Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.DichiarazioniIntentoINPS))
+            if (Entity.IdDichiarazione != 0 && !Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
                 bool fattura = false;
                 if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)

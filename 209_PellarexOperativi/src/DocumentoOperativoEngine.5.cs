@@ -76,7 +76,7 @@ namespace Pellarex.Operativi
 			long currentMagazzino =
 				Logger.StartTime("Magazzino", this.mItemName);
 
-			if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneMagazzino))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
 			{
 				#region Creazione/Generazione Movimento di magazzino
 
@@ -171,10 +171,10 @@ namespace Pellarex.Operativi
 				long currentAmministrazione =
 					Logger.StartTime("Amministrazione", this.mItemName);
 
-				if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAmministrazioneParziale))
+				if(LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 				{
 					
-					if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAutorizzazioneDocumenti))
+					if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 					{
 						#region aggiornamento dei documenti in base all'importo dell'autorizzazione
 						if(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
@@ -352,7 +352,7 @@ namespace Pellarex.Operativi
 			#region Controllo budget
 			// The flag is set on the linked accounting entry, not on the document; without such an
 			// entry nothing changes.
-			if(LicenseHelper.IsEnabled(ModuliGestionali.ControlloBudgetEconomici) && Entity.CanCheckBudgetEconomici() && mPrimaNotaEntity != null)
+			if(LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico) && Entity.CanCheckBudgetEconomici() && mPrimaNotaEntity != null)
 			{
 				// Disabilito il controllo sul documento legato solo se movimento contabile legato a documento esiste.
 				mPrimaNotaEntity.DisabilitaControlloBDGEconomico = true;
@@ -499,7 +499,7 @@ namespace Pellarex.Operativi
 
 			long currentEntitySetDatiDefaultAnalitica =
 				Logger.StartTime("Entity.SetDatiDefaultAnalitica", mItemName);
-			if(applicaDefault && LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAnaliticaParziale))
+			if(applicaDefault && LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				Entity.SetDatiDefaultAnalitica();
 				ImpostaDefaultCausaleAnalitica(applicaDefault);
@@ -583,12 +583,12 @@ namespace Pellarex.Operativi
 			Entity.CheckAbilitazioneQuantitaNonFatturata();
 
 			//Import autorizzazioni di default dal parametro e creazione delle righe
-			if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAutorizzazioneDocumenti))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 			{
 				ImpostazioniAutorizzazioni();
 			}
 
-			if(LicenseHelper.IsEnabled(ModuliGestionali.ControlloBudgetEconomici))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico))
 			{
 				// New documents take the budget-check flag from the company budget parameters.
 				ParametriBDGEconomico parametri = AlbeTorCommon.GetParametriBDGEconomico(AlbeTor);

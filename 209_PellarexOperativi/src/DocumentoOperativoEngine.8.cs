@@ -394,7 +394,7 @@ namespace Pellarex.Operativi
 
 			// Applies only when the module is licensed and accruals are not duplicated. Only rows
 			// whose account generates accruals and deferrals are touched.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRiscontiAttivi) &&
+			if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti) &&
 				!Entity.ProprietaEDI.DuplicaRateiRisconti)
 			{
 				//Resetto i conti gestiti a Ratei Risconti
@@ -420,7 +420,7 @@ namespace Pellarex.Operativi
 			#region MOVIMENTO CDC E COMMESSE
 
 			//Se attive le Commesse o i Centro di Costo
-			if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesseBasic))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse))
 			{
 				//Caso in cui non voglio copiare i movimenti ANALITICI CDC
 				if (!Entity.ProprietaEDI.DuplicaMovimentiAnaliticiCdc)
@@ -623,7 +623,7 @@ namespace Pellarex.Operativi
 
 			#region Autorizzazioni
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.Autorizzazioni))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 			{
 				// Approval rows are cleared only when that module is licensed. Otherwise the
 				// copied list stays as it is.

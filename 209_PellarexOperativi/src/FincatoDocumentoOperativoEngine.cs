@@ -284,7 +284,7 @@ namespace Pellarex.Operativi
 				{
 					parameters.Add(new DataParameter("StatoMagazzino", DataType.Int, (int)StatoMagazzinoDocumento.DaNonScaricare));
 				}
-				if (Entity.TipoDocumento == TipologiaDocumento.DocumentoTrasporto)
+				if (Entity.TipoDocumento == TipologiaDocumento.DDT)
 				{
 
 					// Any earlier StatoRegistrazione is dropped so the delivery-note state alone

@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
 
 
                         // Analytic movements are reset only when the analytics module is licensed.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.AnalyticsControlling))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                         {
                             AggiornaMovimentiAnalitici(documento);
                         }

@@ -148,7 +148,7 @@ namespace Pellarex.Operativi
                 this.CompilaCodaDestinazione();
 
                 // Transport service rows are copied only when that module is licensed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziTrasporto))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                 {
                     this.CompilaRigheServiziTrasporto();
                 }

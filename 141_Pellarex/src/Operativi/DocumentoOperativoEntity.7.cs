@@ -134,7 +134,7 @@ namespace Pellarex.Operativi
             parametriScadenze.CausaleContabile = ProprietaCYTENIA.CausaleContabile;
             // Without the Autorizzazioni module these two fields keep the defaults of a new
             // ParametriScadenzeApertura.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Autorizzazioni))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
             {
                 parametriScadenze.SogliaAutorizzazioneSingolaRata = SogliaAutorizzazioneSingolaRata;
                 parametriScadenze.IsScadenzePregresseAutorizzazioni = IsScadenzePregresseAutorizzazioni;

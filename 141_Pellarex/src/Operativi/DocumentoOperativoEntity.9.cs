@@ -225,7 +225,7 @@ namespace Pellarex.Operativi
 
             riga.ContoContabile = rigaDocumentoResult.ContoContabile;
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRiscontiAttivi))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 riga.GeneraRateiRisconti = rigaDocumentoResult.GeneraRateiRisconti;
                 // Orders never get accrual settings. For other documents a row that does not
@@ -245,7 +245,7 @@ namespace Pellarex.Operativi
                 }
             }
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnalitiaGestionale))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 if (riga.TipoRiga == TipoRigaDocumento.Articolo ||
                     riga.TipoRiga == TipoRigaDocumento.RigaArticoloDaProduzione ||
@@ -396,7 +396,7 @@ namespace Pellarex.Operativi
                 TipoDocumento == TipologiaDocumento.AcquistoTicket) ||
                 ((TipoDocumento == TipologiaDocumento.FatturaProgressivo ||
                 TipoDocumento == TipologiaDocumento.FatturaElettronica ||
-                TipoDocumento == TipologiaDocumento.DocumentoTrasporto ||
+                TipoDocumento == TipologiaDocumento.DDT ||
                 TipoDocumento == TipologiaDocumento.AcquistoReg) &&
                 Accompagnatoria == true))
             {
