@@ -1126,7 +1126,7 @@ namespace Pellarex.Common
                 riga.Causale2 = causaleMagazzino2.Causale;
                 riga.Causale2_FlagQtaDisponibile = causaleMagazzino2.FlagQtaDisponibile;
                 riga.Causale2_MovimentoDaDepositoADeposito = false;
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Picking) == false && String.IsNullOrWhiteSpace(riga.Deposito2))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Logistica) == false && String.IsNullOrWhiteSpace(riga.Deposito2))
                 {
                     riga.Deposito2 = causaleMagazzino2.Deposito1;
                 }

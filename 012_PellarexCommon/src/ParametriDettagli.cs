@@ -355,7 +355,7 @@ namespace Pellarex.Common
                     // table.
                     if (this.TipoDocumento == TipologiaDocumento.Scontrini)
                         return "MAGScontriniDettaglioMovimentazione";
-                    else if (this.TipoDocumento == TipologiaDocumento.AttPacking)
+                    else if (this.TipoDocumento == TipologiaDocumento.PackingList)
                         return "ATTPackingDettaglioMovimentazione";
                     else
                         return "MAGMovDettaglioMovimentazione";

@@ -380,7 +380,7 @@ namespace Pellarex.Produzione
             strb.Append("SELECT NumeroRapporto FROM QLTRapportoCollaudoTesta ");
             strb.Append("WHERE TipoDocumentoLink = @TipoDocumentoLink AND IdDocLink = @IdDocLink ");
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("TipoDocumentoLink", DataType.Int, (int)TipologiaDocumento.AvanzamentoFasi));
+            prm.Add(new DataParameter("TipoDocumentoLink", DataType.Int, (int)TipologiaDocumento.AvanzamentoFeedBack));
             prm.Add(new DataParameter("IdDocLink", DataType.Int, Entity.IdFeedback));
 
             // The report number is read back after the save, by record type and IdFeedback.
@@ -857,7 +857,7 @@ namespace Pellarex.Produzione
             DataTable dt = new DataTable();
 
             string sqlSelectRapportoCollaudoLegato = string.Format(@"SELECT * FROM QLTRapportoCollaudoTesta
-                                WHERE TipoDocumentoLink = {0} AND IdDocLink = {1} AND IdRigaLink = 1 ", (int)TipologiaDocumento.AvanzamentoFasi, Entity.IdFeedback);
+                                WHERE TipoDocumentoLink = {0} AND IdDocLink = {1} AND IdRigaLink = 1 ", (int)TipologiaDocumento.AvanzamentoFeedBack, Entity.IdFeedback);
 
             db.ExecuteRead(dt, sqlSelectRapportoCollaudoLegato);
 
@@ -1454,7 +1454,7 @@ namespace Pellarex.Produzione
             if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaTotale))
             {
                 string sqlDeleteRapportoCollaudoLegato = string.Format(@"DELETE QLTRapportoCollaudoTesta
-                                WHERE TipoDocumentoLink = {0} AND IdDocLink = {1} AND IdRigaLink = 1 ", (int)TipologiaDocumento.AvanzamentoFasi, Entity.IdFeedback);
+                                WHERE TipoDocumentoLink = {0} AND IdDocLink = {1} AND IdRigaLink = 1 ", (int)TipologiaDocumento.AvanzamentoFeedBack, Entity.IdFeedback);
                 
                 db.ExecuteCommand(sqlDeleteRapportoCollaudoLegato);
             }

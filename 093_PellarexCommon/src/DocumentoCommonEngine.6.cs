@@ -278,7 +278,7 @@ namespace Pellarex.Common
                         dataParameters.Add(new DataParameter("dataConsegna", DataType.Time, dataConsegna));
                         db.ExecuteStoredProc("MAGAggiornaRigheDocLinkInATT", dataParameters);
                     }
-                    else if (Entity.TipoDocumento == TipologiaDocumento.DocPackings)
+                    else if (Entity.TipoDocumento == TipologiaDocumento.PackingList)
                     {
                         db.ExecuteStoredProc("ATTPackingAggiornaRigheDocLink", dataParameters);
                     }
@@ -330,7 +330,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.CicloPassivo:
                     return "PASDocDettaglioMovimentazione";
                 case TipoFamigliaDocumento.Magazzino:
-                    if(tipoDocumentoCollegato==TipologiaDocumento.DocPackings)
+                    if(tipoDocumentoCollegato==TipologiaDocumento.PackingList)
                     {
                         return "ATTPackingDettaglioMovimentazione";
                     }
@@ -380,7 +380,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.Magazzino:
                     if (tipoDocumentoCollegato == TipologiaDocumento.Scontrini)
                         return "MAGScontriniDettaglioEvasione";
-                    else if(tipoDocumentoCollegato == TipologiaDocumento.DocPackings)
+                    else if(tipoDocumentoCollegato == TipologiaDocumento.PackingList)
                         return "ATTPackingDettaglioEvasione";
                     else
                         return "MAGMovDettaglioEvasione";
@@ -466,7 +466,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.Magazzino:
                     if (tipoDocumentoCollegato == TipologiaDocumento.Scontrini)
                         return "MAGScontriniDettaglioRighe";
-                    else if (tipoDocumentoCollegato == TipologiaDocumento.DocPackings)
+                    else if (tipoDocumentoCollegato == TipologiaDocumento.PackingList)
                         return "ATTPackingDettaglioRighe";
                     else
                         return "MAGMovDettaglioRighe";

@@ -899,7 +899,7 @@ namespace Pellarex.Common
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevuto 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevutoDaCliente || record.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevuto || record.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta 
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DatiMovimentoProduzione || record.TipoDocumentoLink == (int)TipologiaDocumento.Scontrini 
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.OrdineProduzione || record.TipoDocumentoLink == (int)TipologiaDocumento.Scontrini 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.RapportoIntervento;
         }
 
@@ -1165,7 +1165,7 @@ namespace Pellarex.Common
                                                             Valore = risultato.Rows[0].GetField<decimal>("TotalePreventivo").ToString(UserContext.Current.FormatInfoList["ValutaBase"])});
                         }
 
-                    }else if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.AvanzamentoFasi){
+                    }else if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.AvanzamentoFeedBack){
                         cmd = @"SELECT DataReg, CodCausale, CodCentro, CodMacchina, CodOperaio
                                 FROM PRDDocAvanzamentoFasi
                                 WHERE IdFeedback = @IdDoc";
@@ -1192,7 +1192,7 @@ namespace Pellarex.Common
                     // FundCollaudo is tested on its own. Type, origin and state codes are turned
                     // into labels in SQL; codes outside the listed values fall to 'Nessuno' or,
                     // for the state, to NULL.
-                    if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.FundCollaudo){
+                    if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.RapportoCollaudo){
                         cmd = @"SELECT  DataRapporto, NumeroRapporto, Riferimento, CodArt, 
                                         TipoCollaudo = CASE 
 					                                     WHEN TipoCollaudo = 1 THEN 'Ingresso' 
@@ -1398,7 +1398,7 @@ namespace Pellarex.Common
                     }
                     break;
                 case TipoFamigliaDocumento.Produzione:
-                    if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.DatiMovimentoProduzione){
+                    if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.OrdineProduzione){
                         cmd = @"SELECT DataRegistrazione, DataPresConsegna, CodArt, QtaDaProdurre, QtaProdotta, Commento
                                 FROM PRDDocTeste
                                 WHERE IdDoc = @IdDoc";
@@ -1424,7 +1424,7 @@ namespace Pellarex.Common
                                                             Valore = risultato.Rows[0].GetField<string>("Commento")});
                         }
 
-                    }else if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.DatiMPS){
+                    }else if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.Mps){
                         cmd = @"SELECT DataRegistrazione, DataPresConsegna, Descrizione
                             FROM PRDMPSTeste
                             WHERE IdMPS = @IdDoc";
@@ -1841,7 +1841,7 @@ namespace Pellarex.Common
                                             AND (r.IdRiga = @IdRiga OR @IdRiga = 0)
                                             AND IdDocumentoLink <> 0";
                     break;
-                case TipologiaDocumento.AvanzamentoFasi:
+                case TipologiaDocumento.AvanzamentoFeedBack:
                     // Produzione feedback links are not stored in an evasion table: the linked
                     // document is IdDocDDTRicevutoLink, reported with fixed type 12.
                     cmd = @"SELECT 12 As TipoDocumentoLink, t.IdDocDDTRicevutoLink As IdDocLink
@@ -1973,7 +1973,7 @@ namespace Pellarex.Common
                     }
                     break;
                 case TipoFamigliaDocumento.Produzione:
-                    if (doc.TipoDocumentoLink == (int)TipologiaDocumento.DatiMovimentoProduzione){
+                    if (doc.TipoDocumentoLink == (int)TipologiaDocumento.OrdineProduzione){
                         cmd = cmd.Replace("{T}", "PRDDocTeste");
                         cmd = cmd.Replace("{R}", "PRDDocRighe");
                         cmd = cmd.Replace("{DE}", "PRDDocDettaglioEvasione");

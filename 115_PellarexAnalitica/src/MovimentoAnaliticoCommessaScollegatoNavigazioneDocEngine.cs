@@ -205,7 +205,7 @@ namespace Pellarex.Analitica
                         return docPrecedentiAddOn;
                     }
                 }
-                else if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.AvanzamentoFasi)
+                else if (DataTableHelper.GetField<TipologiaDocumento>(dt.Rows[0], "TipoDocumento") == TipologiaDocumento.AvanzamentoFeedBack)
                 {
                     // This filter is looked up by its displayed text, not by position, so renaming
                     // that text changes which filter is read.
@@ -253,7 +253,7 @@ namespace Pellarex.Analitica
 
                         // Progress report rows stay in the returned list, so EseguiLettura can
                         // find the level -1 origin, but they are not registered as links.
-                        foreach (RecordNavigazioneDocumenti dp1 in docPrecedentiAddOn.Where(a => a.TipoDocumentoLink != (int)TipologiaDocumento.AvanzamentoFasi))
+                        foreach (RecordNavigazioneDocumenti dp1 in docPrecedentiAddOn.Where(a => a.TipoDocumentoLink != (int)TipologiaDocumento.AvanzamentoFeedBack))
                         {
                             this.AggiungiLinkDocumenti(dp1);
                         }

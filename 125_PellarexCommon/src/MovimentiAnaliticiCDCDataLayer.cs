@@ -1195,7 +1195,7 @@ namespace Pellarex.Common
             movimentiCentriDiCostoScollegatiEntity.DataCompetenza = data;
             movimentiCentriDiCostoScollegatiEntity.TipoRipartizione = TipoRipartoAnalitico.CostoRitorno;
             movimentiCentriDiCostoScollegatiEntity.Commento = "Movimento Analitico da Avanzamento Fasi";
-            movimentiCentriDiCostoScollegatiEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFasi;
+            movimentiCentriDiCostoScollegatiEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
             movimentiCentriDiCostoScollegatiEntity.TipologiaMovimento = tipoMovimentoAnalitico;
 
             if (string.IsNullOrWhiteSpace(movimentiCentriDiCostoScollegatiEntity.Classe) && movimentiCentriDiCostoScollegatiEntity.NumerazioneDaAssegnare)

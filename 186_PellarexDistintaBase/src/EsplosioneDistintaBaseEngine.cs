@@ -66,7 +66,7 @@ namespace Pellarex.DistintaBase
             // ValorizzaProdottoFinito is read here only for DistintaMateriali. The write-back also
             // covers BollaCarico and OrdineFornitoreEntrante, which then send the entity's own
             // value.
-            if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DistintaMateriali)
+            if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DistintaBase)
             {
                 Entity.ValorizzaProdottoFinito = Entity.EsplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito;
             }
@@ -143,7 +143,7 @@ namespace Pellarex.DistintaBase
             Entity.EsplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.EsplodiFasiInterne = Entity.EsplodiFasiInterne;
             Entity.AggiornaParametriEsplosione(Entity.EsplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase);
             Entity.EsplosioneDistintaBaseParamEntity.TipoDocumento = Entity.TipoDocumento;
-            if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DistintaMateriali ||
+            if (Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DistintaBase ||
                 Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.BollaCarico ||
                 Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OrdineFornitoreEntrante)
             {

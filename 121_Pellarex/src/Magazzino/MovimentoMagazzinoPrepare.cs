@@ -467,7 +467,7 @@ namespace Pellarex.Magazzino
                 }
             }
 
-            mMovimentoMagazzinoEntity.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+            mMovimentoMagazzinoEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
             mMovimentoMagazzinoEntity.IdDocumentoCollegato = mMovimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento;
             mMovimentoMagazzinoEntity.DataDocumento = mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione;
             mMovimentoMagazzinoEntity.DataRegistrazione = mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione;
@@ -804,7 +804,7 @@ namespace Pellarex.Magazzino
                         newRowDetaglioDoc.Precompilato = !rowDettagliMovimentazione.IsDettaglioFittizio;
                         newRowDetaglioDoc.IdDocumentoCollegato = rowDettagliMovimentazione.IdDocumento;
                         newRowDetaglioDoc.IdRigaDocumentoCollegata = rowDettagliMovimentazione.IdRiga;
-                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
                         newRowDetaglioDoc.AttributoText1 = rowDettagliMovimentazione.AttributoText1;
                         newRowDetaglioDoc.AttributoText2 = rowDettagliMovimentazione.AttributoText2;
                         newRowDetaglioDoc.AttributoText3 = rowDettagliMovimentazione.AttributoText3;
@@ -869,7 +869,7 @@ namespace Pellarex.Magazzino
                             newRowDetaglioEvasione.NrDettaglio = rowDettagliMovimentazione.NrDettaglio;
                             newRowDetaglioEvasione.NrDettaglioMovimentazione = rowDettagliMovimentazione.NrDettaglioMovimentazione;
                             newRowDetaglioEvasione.NrDettaglioEvasione = i;
-                            newRowDetaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+                            newRowDetaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
                             newRowDetaglioEvasione.IdDocumentoCollegato = mMovimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento;
                             newRowDetaglioEvasione.IdRigaDocumentoCollegato = riga.IdRiga;
                             newRowDetaglioEvasione.NrDettaglioDocumentoCollegato = rowDettagliMovimentazione.NrDettaglio;
@@ -1440,7 +1440,7 @@ namespace Pellarex.Magazzino
                         newRowDetaglioDoc.Precompilato = !rowDettagliMovimentazione.IsDettaglioFittizio;
                         newRowDetaglioDoc.IdDocumentoCollegato = rowDettagliMovimentazione.IdDocumento;
                         newRowDetaglioDoc.IdRigaDocumentoCollegata = rowDettagliMovimentazione.IdRiga;
-                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
                         newRowDetaglioDoc.AttributoText1 = rowDettagliMovimentazione.AttributoText1;
                         newRowDetaglioDoc.AttributoText2 = rowDettagliMovimentazione.AttributoText2;
                         newRowDetaglioDoc.AttributoText3 = rowDettagliMovimentazione.AttributoText3;

@@ -119,7 +119,7 @@ namespace Pellarex.Qualita
                     riferimentoDoc += "Movimento di Magazzino";
                 }
 
-                if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.ArrivoAProduzione && rapportoCollaudoGenerazione.Riga.TipoOrigine == TipologiaDocumento.AvanzamentoFasi)
+                if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.ArrivoAProduzione && rapportoCollaudoGenerazione.Riga.TipoOrigine == TipologiaDocumento.AvanzamentoFeedBack)
                 {
                     rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.AvanzamentoInterno;
                     rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Validi;
