@@ -192,8 +192,8 @@ namespace Pellarex.Common
         }
         public void RicalcolaDatiIrpef()
         {
-            decimal imponibileSoggettoRitenuta,ritenuta,compensoLordoIRPEF = 0;
-            Parametri.CalcolaRitenuta(DatiParcella, Impostazioni, out imponibileSoggettoRitenuta, out ritenuta, out compensoLordoIRPEF);
+            decimal imponibileSoggettoRitenuta = 0, ritenuta = 0, compensoLordoIRPEF = 0;
+            Parametri.CalcolaRitenuta(DatiParcella, Impostazioni, ref imponibileSoggettoRitenuta, ref ritenuta, ref compensoLordoIRPEF);
 
             // Gross fee is the sum of taxable, advanced expenses, non-taxable, recharge, fund and
             // stamp duty amounts.
@@ -215,8 +215,8 @@ namespace Pellarex.Common
 
         public void RicalcolaDatiInps()
         {
-            decimal imponibileContributoInps,contributoInps = 0;
-            Parametri.CalcolaContributoInps(DatiParcella, Impostazioni, out imponibileContributoInps, out contributoInps);
+            decimal imponibileContributoInps = 0, contributoInps = 0;
+            Parametri.CalcolaContributoInps(DatiParcella, Impostazioni, ref imponibileContributoInps, ref contributoInps);
 
             DatiParcella.ImponibileContributo = imponibileContributoInps;
             DatiParcella.ContributoInps = contributoInps;
@@ -240,8 +240,8 @@ namespace Pellarex.Common
 
         public void RicalcolaDatiEnasarco()
         {
-            decimal imponibileContributoEnasarco, contributoEnasarco, compensoLordoEnasarco = 0;
-            Parametri.CalcolaEnasarco(DatiParcella, Impostazioni, out imponibileContributoEnasarco, out contributoEnasarco, out compensoLordoEnasarco);
+            decimal imponibileContributoEnasarco = 0, contributoEnasarco = 0, compensoLordoEnasarco = 0;
+            Parametri.CalcolaEnasarco(DatiParcella, Impostazioni, ref imponibileContributoEnasarco, ref contributoEnasarco, ref compensoLordoEnasarco);
 
             Impostazioni.CompensoLordoEnasarco = compensoLordoEnasarco;
             DatiParcella.CompensoSoggettoEnasarco = imponibileContributoEnasarco;
@@ -485,7 +485,7 @@ namespace Pellarex.Common
                         if (!DBHelper.IsNullDate(riga.DataInizioRateiRisconti) && riga.NrGiorniRateiRisconti != 0)
                             riga.DataFineRateiRisconti = riga.DataInizioRateiRisconti.AddDays(riga.NrGiorniRateiRisconti - 1);                                                   
                         else if (!DBHelper.IsNullDate(riga.DataInizioRateiRisconti) && !DBHelper.IsNullDate(riga.DataFineRateiRisconti))
-                            riga.NrGiorniRateiRisconti = (Int16) (riga.DataFineRateiRisconti - riga.DataInizioRateiRisconti).Days + 1;
+                            riga.NrGiorniRateiRisconti = (Int16) ((riga.DataFineRateiRisconti - riga.DataInizioRateiRisconti).Days + 1);
                         break;
                     }
                 case "DataFineRateiRisconti":

@@ -680,7 +680,7 @@ namespace Pellarex.Common
             var mList =
                     (
                         from a in righeDettagliate
-                        where checkOnIsValid == true && a.NrDettaglioMovimentazione != 0 && a.State != EntityState.Deleted &&
+                        where checkOnIsValid == true && a.NrDettaglioMovimentazione != 0 && a.State != EstroAF.EntityState.Deleted &&
                         (
                             (!Impostazioni.DettagliMovimentazioneObbligatori
                              && (a.GestitoDettagliOrUbicazioni || a.GestitoVarianti))
@@ -1285,7 +1285,7 @@ namespace Pellarex.Common
             if (dettagliNuovi.Slave != null)
             {
                 List<RigaDettaglioMovimentazioneBase> dettagliNuovoTotali = dettagliNuovi.UnfilteredSlave.ToList();
-                dettagliNuovoTotali.ForEach(a => { a.State = EntityState.Added; a.IdDocumento = IdDocumento; });
+                dettagliNuovoTotali.ForEach(a => { a.State = EstroAF.EntityState.Added; a.IdDocumento = IdDocumento; });
                 DettagliMovimentazione.AddRange(dettagliNuovoTotali);
             }
             return retVal;
@@ -1358,7 +1358,7 @@ namespace Pellarex.Common
 
             // Every kept detail is treated as new and bound to this document, whatever state it
             // had before.
-            dettagliNuoviToSave.ForEach(a => { a.State = EntityState.Added; a.IdDocumento = IdDocumento; });
+            dettagliNuoviToSave.ForEach(a => { a.State = EstroAF.EntityState.Added; a.IdDocumento = IdDocumento; });
 
 
             if (TipoDocumento == TipologiaDocumento.PackingList && originaliCachati != null)
@@ -1496,7 +1496,7 @@ namespace Pellarex.Common
 
                     // The filter does not depend on NrDettaglioMovimentazione, so changing that
                     // number inside the loop does not change which details are visited.
-                    foreach (var dettaglio in DettagliMovimentazione.Where(a => (a.IdDocumento == 0 || a.IdDocumento == riga.IdDocumento) && a.IdRiga == riga.IdRiga && a.NrDettaglio == nrDettaglioScarico && a.State != EntityState.Deleted))
+                    foreach (var dettaglio in DettagliMovimentazione.Where(a => (a.IdDocumento == 0 || a.IdDocumento == riga.IdDocumento) && a.IdRiga == riga.IdRiga && a.NrDettaglio == nrDettaglioScarico && a.State != EstroAF.EntityState.Deleted))
                     {
                         if (DettaglioEvasione != null)
                         {
@@ -1509,7 +1509,7 @@ namespace Pellarex.Common
                         {
                             // The linked loading detail is found by the old number, so this lookup
                             // must stay before the renumbering on the next line.
-                            RigaDettaglioMovimentazioneBase dettaglioLink = DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == nrDettaglioCarico && a.NrDettaglioMovimentazioneLink == dettaglio.NrDettaglioMovimentazione && a.State != EntityState.Deleted).FirstOrDefault();
+                            RigaDettaglioMovimentazioneBase dettaglioLink = DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == nrDettaglioCarico && a.NrDettaglioMovimentazioneLink == dettaglio.NrDettaglioMovimentazione && a.State != EstroAF.EntityState.Deleted).FirstOrDefault();
                             dettaglio.NrDettaglioMovimentazione = nrDettMovimentazione + 1;
                             if (dettaglioLink != null)
                             {
@@ -1623,7 +1623,7 @@ namespace Pellarex.Common
 
             RigaDettaglioEvasioneCommon dettaglioEvasione = new RigaDettaglioEvasioneCommon();
 
-            dettaglioEvasione.State = EntityState.Added;
+            dettaglioEvasione.State = EstroAF.EntityState.Added;
             dettaglioEvasione.IdDocumento = IdDocumento;
             dettaglioEvasione.IdRiga = rigaDettaglioMovimentazione.IdRiga;
             dettaglioEvasione.NrDettaglio = rigaDettaglioMovimentazione.NrDettaglio;
@@ -1710,7 +1710,7 @@ namespace Pellarex.Common
             if (riga.Causale1_MovimentoDaDepositoADeposito)
             {
                 newRigaDettagliMovimentazione = new RigaDettaglioMovimentazioneBase();
-                newRigaDettagliMovimentazione.State = EntityState.Added;
+                newRigaDettagliMovimentazione.State = EstroAF.EntityState.Added;
                 newRigaDettagliMovimentazione.IdDocumento = IdDocumento;
                 newRigaDettagliMovimentazione.IdRiga = riga.IdRiga;
                 newRigaDettagliMovimentazione.NrDettaglio = 2;
@@ -1803,7 +1803,7 @@ namespace Pellarex.Common
             RigaDettaglioMovimentazioneBase newRigaDettagliMovimentazione = null;
 
             newRigaDettagliMovimentazione = new RigaDettaglioMovimentazioneBase();
-            newRigaDettagliMovimentazione.State = EntityState.Added;
+            newRigaDettagliMovimentazione.State = EstroAF.EntityState.Added;
             newRigaDettagliMovimentazione.IdDocumento = IdDocumento;
             newRigaDettagliMovimentazione.IdRiga = riga.IdRiga;
             newRigaDettagliMovimentazione.NrDettaglio = 1;

@@ -23,7 +23,7 @@ namespace Pellarex.Common
     /// </summary>
     public ParametriDefaultRigaPerCDC()
     {
-      TipoSpesa = TipoSpesa.N;
+      TipoSpesa = TipoSpesa.Nessuna;
     }
 
     #region Campi

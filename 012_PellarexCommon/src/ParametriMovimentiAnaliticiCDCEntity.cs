@@ -298,7 +298,7 @@ namespace Pellarex.Common
             }
 
             return new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeEsistenti, righeEsistenti,
-                new PropertyRelation(nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.IdRelation), nameof(RigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation)));
+                new PropertyRelation(nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.IdRelation), nameof(RigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation), DataType.Int));
         }
 
         public IEnumerable<ParametriDefaultRigaPerCDC> GetRigheSpeseDaAggiungere()
@@ -774,7 +774,7 @@ namespace Pellarex.Common
             }
 
             return new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeEsistenti, righeEsistenti,
-                new PropertyRelation(nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.IdRelation), nameof(RigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation)));
+                new PropertyRelation(nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.IdRelation), nameof(RigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation), DataType.Int));
         }
 
         /// <summary>

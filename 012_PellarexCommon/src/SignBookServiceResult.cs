@@ -66,6 +66,11 @@ namespace Pellarex.Common
             public string ERRORDESC { get; set; }
 
             public string DESCSTATO { get; set; }
+
+            /// <summary>
+            /// Content of a document of the case, as base64 text.
+            /// </summary>
+            public string FILEB64 { get; set; }
         }
     }
 }

@@ -70,14 +70,14 @@ namespace Pellarex.Common
         {
             switch (e.Property)
             {
-                case nameof(FiscalitaAgevolataEntity.ImportoImpNonImpEsenti):
-                case nameof(FiscalitaAgevolataEntity.ImpostaImpNonImpEsenti):
-                case nameof(FiscalitaAgevolataEntity.ImportoBeniNonSoggettiIva):
-                case nameof(FiscalitaAgevolataEntity.ImportoComplessivoNonSoggettiIva):
-                case nameof(FiscalitaAgevolataEntity.ImportoNoteVariazione):
-                case nameof(FiscalitaAgevolataEntity.ImpostaNoteVariazione):
-                case nameof(FiscalitaAgevolataEntity.ImportoServiziNonSoggettiIva):
-                case nameof(FiscalitaAgevolataEntity.IdAnagrafica):
+                case nameof(DatiFiscalitaAgevolata.ImportoImpNonImpEsenti):
+                case nameof(DatiFiscalitaAgevolata.ImpostaImpNonImpEsenti):
+                case nameof(DatiFiscalitaAgevolata.ImportoBeniNonSoggettiIva):
+                case nameof(DatiFiscalitaAgevolata.ImportoComplessivoNonSoggettiIva):
+                case nameof(DatiFiscalitaAgevolata.ImportoNoteVariazione):
+                case nameof(DatiFiscalitaAgevolata.ImpostaNoteVariazione):
+                case nameof(DatiFiscalitaAgevolata.ImportoServiziNonSoggettiIva):
+                case nameof(DatiFiscalitaAgevolata.IdAnagrafica):
                     Entity.FiscalitaAgevolata.RigaModificata = true;
                     break;
             }

@@ -211,7 +211,7 @@ namespace Pellarex.Common
             string codIvaCassa = Entity.Parametri.GetCodIvaCassa(Entity.Impostazioni, Entity.DatiParcella);
             decimal aliquotaIvaCassa = default(decimal);
             string descrIvaCassa = string.Empty;
-            Entity.GetDatiAliquotaIva(codIvaCassa, out aliquotaIvaCassa, out descrIvaCassa);
+            Entity.GetDatiAliquotaIva(codIvaCassa, ref aliquotaIvaCassa, ref descrIvaCassa);
 
             if (aliquotaIvaCassa != Entity.Parametri.DatiParcellaDaXml.AliquotaIvaCassa)
                 msg.Add("- La percentuale dell'aliquota iva della cassa\\albo è diversa dalla percentuale indicata nel file");
@@ -673,7 +673,7 @@ namespace Pellarex.Common
 
         private void RigheParcella_CausaleAnalitica_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.Parametri.TipoRipartoCausaleAnalitica != TipoDettaglioDocumento.Nessuno)
+            if (Entity.Parametri.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.Parametri.TipoRipartoCausaleAnalitica));
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Magazzino;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
 using Pellarex.Analitica;
 using Pellarex.Operativi;
@@ -719,7 +720,7 @@ namespace Pellarex.Common
 			Entity.DataDocumentoA == DateTime.MinValue &&
 			string.IsNullOrWhiteSpace(Entity.Area) &&
 			string.IsNullOrWhiteSpace(Entity.CategoriaCliente) &&
-			Entity.StatoDocumento == StatoDocumenti.Inserito &&
+			Entity.StatoDocumento == (int)StatoDocumenti.Inserito &&
 			string.IsNullOrWhiteSpace(Entity.Deposito) &&
 			Entity.Agente == 0 &&
 			Entity.Agente2 == 0 &&
@@ -1240,7 +1241,7 @@ namespace Pellarex.Common
 					{
 						// Between depots only details flagged Magazzino count: 4 from stock plus 2
 						// with another flag gives an evadible quantity of 4.
-						riga.QuantitaEvadibile = rowsGestiti.Where(a => a.FlagQtaDisponibile == FlagQtaDisponibile.Magazzino).Sum(a => a.QtaDettaglio);
+						riga.QuantitaEvadibile = rowsGestiti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglio);
 					}
 					else
 					{

@@ -240,7 +240,7 @@ namespace Pellarex.Common
             var tipoRiparto = Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione;
 
             // Only causals whose allocation type matches the header's can be chosen.
-            obj.Filters.Add(new DataParameter(nameof(ANACausaliMovimentoEntity.TipoRipartizione), nameof(ANACausaliMovimentoEntity.TipoRipartizione), "ANACausaliMovimenti",
+            obj.Filters.Add(new DataParameter(nameof(CausaleMovimentoAnalitico.TipoRipartizione), nameof(CausaleMovimentoAnalitico.TipoRipartizione), "ANACausaliMovimenti",
                 DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
 
         }
@@ -248,7 +248,7 @@ namespace Pellarex.Common
         private void RigheMovimentoAnalitico_Operaio_BrowserFilter(BrowserFilterArg arg)
         {
             // Deactivated workers are excluded from the lookup.
-            arg.Filters.Add(new DataParameter("NotDisattivo", nameof(ANAOperaioEntity.Disattivo), "PRDOperai", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
             
         }
 
@@ -260,8 +260,8 @@ namespace Pellarex.Common
             // centre set, every sub-centre is listed.
             if (!string.IsNullOrWhiteSpace(currentRiga.CodiceCDC))
             {
-                arg.Filters.Add(new DataParameter(nameof(ANAMatriceCentriCostiEntity.CodCdc),
-                nameof(ANAMatriceCentriCostiEntity.CodCdc), "ANAMatriceCentriCosto",
+                arg.Filters.Add(new DataParameter("CodCdc",
+                "CodCdc", "ANAMatriceCentriCosto",
                        DataType.String, Operator.Equal, currentRiga.CodiceCDC));
             }
 
@@ -278,8 +278,8 @@ namespace Pellarex.Common
                 // date, are listed.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", nameof(ANAPianoContiBase.FineValidita), "ANAPianoConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(ANAPianoContiBase.FineValidita), "ANAPianoConti", DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", PdcaNames.FineValidita, "ANAPianoConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", PdcaNames.FineValidita, "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
 
 

@@ -51,8 +51,8 @@ namespace Pellarex.Common
 			this.RigaMovimentoAnaliticoComCollegato_CausaleAnalitica.ViewName = "CausaliAnaMovCommesse";
 			this.RigaMovimentoAnaliticoComCollegato_CausaleAnalitica.BrowserFilter = RigaMovimentoAnaliticoComCollegato_CausaleAnalitica_BrowserFilter;
 			// Document-total row types are kept out of the combo so they cannot be chosen by hand.
-			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)Enum.TipologiaRigaAnalitica.TotaleDocumento);
-			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)Enum.TipologiaRigaAnalitica.RigaTotaleDocumento);
+			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)Enum.TipoMovimentoAnalitico.TotaleDocumento);
+			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)Enum.TipoMovimentoAnalitico.RigaTotaleDocumento);
 		}
 		#endregion
 
@@ -131,13 +131,13 @@ namespace Pellarex.Common
 			base.OnAction(action);
 			switch (action)
 			{
-				case nameof(ActionConstants.Cancella):
+				case "Cancella":
 					OnAction_Cancella();
 					break;
-				case nameof(ActionConstants.CancellaRigenera):
+				case "CancellaRigenera":
 					OnAction_CancellaRigenera();
 					break;
-				case nameof(ActionConstants.Ok):
+				case "Ok":
 					OnAction_Ok();
 					break;
 				case "CMSplitRiga":
@@ -152,7 +152,7 @@ namespace Pellarex.Common
 		private void RigaMovimentoAnaliticoComCollegato_CausaleAnalitica_BrowserFilter(BrowserFilterArg obj)
 		{
 			// Only causali with the same split type as the header can be chosen.
-			obj.Filters.Add(new DataParameter(nameof(CausaleMovimentoAnaliticoEntity.TipoRipartizione), nameof(CausaleMovimentoAnaliticoEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
+			obj.Filters.Add(new DataParameter(nameof(CausaleMovimentoAnalitico.TipoRipartizione), nameof(CausaleMovimentoAnalitico.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
 		}
 		private void RigaMovimentoAnaliticoComCollegato_CodCommessa_BrowserFilter(BrowserFilterArg arg)
 		{
@@ -206,11 +206,11 @@ namespace Pellarex.Common
 			// sub-job is offered.
 			RigaMovimentoAnaliticoComCollegatoEntity currentRiga = RigheMovimentoAnaliticoCom.CurrentItem as RigaMovimentoAnaliticoComCollegatoEntity;
 			if (!string.IsNullOrWhiteSpace(currentRiga.CodCommessa))
-				arg.Filters.Add(new DataParameter(nameof(MatriceCommessa.CodCommessa), nameof(MatriceCommessa.CodCommessa), "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRiga.CodCommessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRiga.CodCommessa));
 		}
 		private void RigheMovimentoAnalitico_Operaio_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("NotDisattivo", nameof(ConfigurazioneOperaio.Disattivo), "PRDOperai", DataType.Boolean, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
 		}
 		private void RigaMovimentoAnaliticoComCollegato_ContoAnalitico_BrowserFilter(BrowserFilterArg arg)
 		{
@@ -384,7 +384,7 @@ namespace Pellarex.Common
 					default:
 						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoComCollegatoEntity.LinkNrRigaPrimaNota));
 						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoComCollegatoEntity.LinkNrRiga));
-						this.RigheMovimentoAnaliticoCom.HiddenColumns.Remove(nameof(this.Entity.MovimentoAnaliticoCollegato.Testa.TipoMovimento));
+						this.RigheMovimentoAnaliticoCom.HiddenColumns.Remove(nameof(RigaMovimentoAnaliticoComCollegatoEntity.TipoMovimento));
 						break;
 				}
 
@@ -400,7 +400,7 @@ namespace Pellarex.Common
 						break;
 					default:
 						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoComCollegatoEntity.RicavoVB));
-						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoRipartoBaseEntity.CostoVB));
+						this.RigheMovimentoAnaliticoCom.HiddenColumns.Add(nameof(RigaMovimentoAnaliticoComCollegatoEntity.CostoVB));
 						break;
 				}
 			}

@@ -21,7 +21,7 @@ namespace Pellarex.Common
 			List<RigaDettaglioMovimentazioneBase> listSlave = new List<RigaDettaglioMovimentazioneBase>();
 
 			DettagliMovimentazione = new ObservableList1N<RigaDettaglioMovimentazioneBase, RigaDettaglioMovimentazioneBase>(listMaster, listSlave,
-				new PropertyRelation("NrDettaglioMovimentazione", "NrDettaglioMovimentazioneLink"));
+				new PropertyRelation("NrDettaglioMovimentazione", "NrDettaglioMovimentazioneLink", DataType.Int));
 		}
 
 

@@ -82,7 +82,7 @@ namespace Pellarex.Analitica
 			{
 				case "CMAbbinaConti":
 					// Linking accounts is allowed in any state other than Browse.
-					return Entity.EntityState != Enum.EntityState.Unchanged;
+					return Entity.EntityState != CardEntityState.None;
 
 				case "CMApriContoContabile":
 					var currentRow = RigheConti.CurrentItem as RigaContiModello;

@@ -91,11 +91,11 @@ namespace Pellarex.Common
                 {
                     if (parametri.IdDocumento == 0)
                     {
-                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, parametri.IdRigaDocumentoCollegata, Enum.TipoAvanzamento.Prelievo)).DettagliMovimentazione;
+                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, parametri.IdRigaDocumentoCollegata, Enum.TipoAvanzamento.Prelievo, null)).DettagliMovimentazione;
                     }
                     else
                     {
-                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaMovimentoVersamentoResult(AlbeTor, parametri.IdDocumento, parametri.IdRiga, Enum.TipoAvanzamento.Prelievo)).DettagliMovimentazione;
+                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaMovimentoVersamentoResult(AlbeTor, parametri.IdDocumento, parametri.IdRiga, Enum.TipoAvanzamento.Prelievo, null)).DettagliMovimentazione;
                     }
                 }
                 else
@@ -107,16 +107,16 @@ namespace Pellarex.Common
                         {
                             // With a negative availability sign, the whole progress header is read
                             // instead of a single row. This covers the first unload of the phases.
-                            righeSostituzione = (AlbeTorProduzione.GetRigheDettagliTestaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato)).DettagliMovimentazione;
+                            righeSostituzione = (AlbeTorProduzione.GetRigheDettagliTestaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, null)).DettagliMovimentazione;
                         }
                         else
                         {
-                            righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, parametri.IdRigaDocumentoCollegata, Enum.TipoAvanzamento.Versamento)).DettagliMovimentazione;
+                            righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, parametri.IdRigaDocumentoCollegata, Enum.TipoAvanzamento.Versamento, null)).DettagliMovimentazione;
                         }
                     }
                     else
                     {
-                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaMovimentoVersamentoResult(AlbeTor, parametri.IdDocumento, parametri.IdRiga, Enum.TipoAvanzamento.Versamento)).DettagliMovimentazione;
+                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaMovimentoVersamentoResult(AlbeTor, parametri.IdDocumento, parametri.IdRiga, Enum.TipoAvanzamento.Versamento, null)).DettagliMovimentazione;
                     }
                 }
             }

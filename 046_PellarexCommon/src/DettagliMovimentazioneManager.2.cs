@@ -1876,7 +1876,7 @@ namespace Pellarex.Common
 		{
 			// The DDL family keeps the default quantity format.
 			if (Entity.ParametriDettagli.TipoFamiglia != TipoFamigliaDocumento.DDL)
-				FormatInfoList["QuantitaMagazzino"] = CurrentUserContext.Quantita();
+				FormatInfoList["QuantitaMagazzino"] = CurrentUserContext.Quantita(UserContext.Current);
 		}
 
 		#region AssegnazioneCodice

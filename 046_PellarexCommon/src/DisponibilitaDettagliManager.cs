@@ -122,7 +122,7 @@ namespace Pellarex.Common
 
             //il salvataggio è consentito se non è in modalità sola lettura
             if (action == "Ok")
-                res = !((ParametriDettagli)Entity.ParametriDettagli).SolaLettura;
+                res = !((ParametriDettagliDisponibiltaDettagliModal)Entity.ParametriDettagli).SolaLettura;
 
             return res;
         }

@@ -280,7 +280,7 @@ namespace UserContextGestionale
 					{
 						if (idUtenteAgente == 0)
 						{
-							idUtenteAgente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtenteAgente),0) + 1 FROM ATTUtentiAgentiTesta ", null);
+							idUtenteAgente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtenteAgente),0) + 1 FROM ATTUtentiAgentiTesta ", (DataParameters)null);
 							paramTesta.Add(new DataParameter("@IdUtenteAgente", DataType.Int, idUtenteAgente));
 							paramTesta.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
 							paramTesta.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
@@ -385,7 +385,7 @@ namespace UserContextGestionale
 					{
 						if (idUtente == 0)
 						{
-							idUtente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtente),0) + 1 FROM CNSUtentiTesta ", null);
+							idUtente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtente),0) + 1 FROM CNSUtentiTesta ", (DataParameters)null);
 							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int, idUtente));
 							paramTesta.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
 							paramTesta.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
@@ -490,7 +490,7 @@ namespace UserContextGestionale
 					{
 						if (idUtente == 0)
 						{
-							idUtente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtente),0) + 1 FROM TSHUtentiTesta ", null);
+							idUtente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtente),0) + 1 FROM TSHUtentiTesta ", (DataParameters)null);
 							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int, idUtente));
 							paramTesta.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
 							paramTesta.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));

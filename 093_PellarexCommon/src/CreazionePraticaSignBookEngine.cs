@@ -38,7 +38,7 @@ namespace Pellarex.Common
             base.Read(param);
 
             SignBookDataLayer datalayer = CreateDataLayer<SignBookDataLayer>("SignBookDataLayer");
-            ResultEntity result = datalayer.CheckConnessionePortale();
+            SignBookServiceResult result = datalayer.CheckConnessionePortale();
             if (result.HasErrors)
             {
                 Entity.BloccaMascheraCredenzialiErrate = true;

@@ -402,7 +402,7 @@ namespace Pellarex.Common
             natura = string.Empty;
             if (!string.IsNullOrEmpty(aliquota))
             {
-                Entity.GetDatiAliquotaIva(aliquota, out percentuale, out natura);
+                Entity.GetDatiAliquotaIva(aliquota, ref percentuale, ref natura);
             }
         }
 
@@ -413,7 +413,7 @@ namespace Pellarex.Common
             natura = string.Empty;
             if (!string.IsNullOrEmpty(aliquota))
             {
-                Entity.GetDatiAliquotaIva(aliquota, out percentuale, out natura);
+                Entity.GetDatiAliquotaIva(aliquota, ref percentuale, ref natura);
             }
         }
 

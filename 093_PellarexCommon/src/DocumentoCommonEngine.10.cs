@@ -269,7 +269,7 @@ namespace Pellarex.Common
             // is deferred and is re-evaluated each time it is enumerated below.
             var righeDettaglioMovimentazione = Entity.DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga && (a.IdLotto > 0 || a.IdMatricola > 0));
             RigaDettaglioMovimentazioneBase dettaglioLottoMatricola = righeDettaglioMovimentazione.FirstOrDefault();
-            RigaDettaglioMovimentazioneBase dettaglioLottoMatricolaDestinazione = righeDettaglioMovimentazione.Where(a => a.FlagQtaDisponibile == -1).FirstOrDefault();
+            RigaDettaglioMovimentazioneBase dettaglioLottoMatricolaDestinazione = righeDettaglioMovimentazione.Where(a => a.FlagQtaDisponibile == Segno.Negativo).FirstOrDefault();
 
             if (righeDettaglioMovimentazione != null && righeDettaglioMovimentazione.Count() > 0)
             {

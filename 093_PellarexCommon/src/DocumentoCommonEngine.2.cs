@@ -69,11 +69,11 @@ namespace Pellarex.Common
                 var dettagliEvasione = Entity.DettaglioEvasione.Where(a => a.IdRiga == riga.IdRiga).ToList();
                 var parametriDettagli = Entity.GeneraParametriDettagli(riga);
                 // FromImportazione is set on the parameters, while the serial call below passes
-                // forceFromImport false.
+                // scaricoAutomatico false.
                 parametriDettagli.FromImportazione = true;
                 if (riga.GestitoMatricole)
                 {
-                    dettaglioMovimentazioneLayer.RimuoviMatricoleNonRichieste(dettagliMovimentazione, dettagliEvasione, parametriDettagli, forceFromImport: false);
+                    dettaglioMovimentazioneLayer.RimuoviMatricoleNonRichieste(dettagliMovimentazione, dettagliEvasione, parametriDettagli, scaricoAutomatico: false);
                 }
                 else
                 {
@@ -93,7 +93,7 @@ namespace Pellarex.Common
         {
             var time = Logger.StartTime(itemName: mItemName);
             // Base checks are timed separately under the framework key.
-            var t = Logger.StartTime(parentKey: "framework", itemName: mItemName);
+            var t = Logger.StartTime(operation: "framework", itemName: mItemName);
             base.CheckUpdate(messageList);
             Logger.StopTime(t);
             var righe = Entity.GetRigheDocumento<RigaDocumentoBase>().ToList();
@@ -101,7 +101,7 @@ namespace Pellarex.Common
             // The detailed rows are read once and shared by all the following checks. Each check
             // adds to messageList rather than stopping at the first problem.
             var dettagli = Entity.GetRigheDettagliate();
-            Entity.CheckCongruenzaDettagli(dettagli, messageList);
+            Entity.CheckCongruenzaDettagli(dettagli, messageList, false);
             Entity.CheckDettagliFacoltativiIncompleti(messageList);
             CheckSysCountersDettagli(dettagli, messageList);
             CheckMatricolaEsternaObbligatoria(dettagli, messageList);

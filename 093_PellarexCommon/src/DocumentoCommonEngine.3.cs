@@ -112,7 +112,7 @@ namespace Pellarex.Common
                             r,
                             GestitoLotti,
                             GestitoMatricole, NumerazioneXAnno,
-                            out idLotto))
+                            ref idLotto))
                         {
                             r.IdLotto = idLotto;
                         }
@@ -328,7 +328,7 @@ namespace Pellarex.Common
                             GestitoLotti,
                             GestitoMatricole,
                             NumerazioneXAnno,
-                            out idMatricola))
+                            ref idMatricola))
                         {
                             r.IdMatricola = idMatricola;
                         }

@@ -109,7 +109,7 @@ namespace Pellarex.Common
                 // The rows checked are articles, services and the two comment types whose unit
                 // differs from the base unit. A variable factor already set to a value other than
                 // 0 or 1 is taken as valid and not checked.
-                var dlArticoloMagazzino = CreateDataLayer<ArticoloMagazzinoDataLayer>();                
+                var dlArticoloMagazzino = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");                
                 //righe articolo o servizio
                 foreach (var riga in righeDocumento.Where(a => ((a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.CommentoAggiornato || a.TipoRiga == TipoRigaDocumento.CommentoDescrittivo || a.TipoRiga == TipoRigaDocumento.Servizio) && a.UnitaMisura != a.UnitaMisuraBase && (!a.FattoreConversioneVariabile || a.FattoreConversioneVariabile && (a.FattoreConversione == 0 || a.FattoreConversione == 1)))))
                 {

@@ -233,7 +233,7 @@ namespace Pellarex.Common
         {
             RigaDettaglioMovimentazioneBase rigaDettaglio = new RigaDettaglioMovimentazioneBase();
             // The detail is not tied to a stored document yet, so the ids are 0.
-            rigaDettaglio.State = Enum.EntityState.Unchanged;
+            rigaDettaglio.State = EntityState.Unchanged;
             rigaDettaglio.IdDocumento = 0;
             rigaDettaglio.IdRiga = 0;
             rigaDettaglio.NrDettaglio = nrDettaglio;

@@ -767,7 +767,7 @@ namespace Pellarex.Common
             if (tipoRegistro == TipoRegistro.Nessuno)
             {
                 // Needed only when the register is None. Otherwise the causale is not read.
-                CausaleMagazzinoEntity causaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, codCausale);
+                CausaliMagazzino causaleMagazzino = AlbeTorCommon.GetCausaliMagazzino(this.AlbeTor, codCausale);
 
                 switch (causaleMagazzino.TipoRipartizioneAnalitica)
                 {

@@ -23,7 +23,7 @@ namespace Pellarex.Common
             base(itemName)
         { }
 
-        protected override TipoMovimentazioneAnalitica TipoMovimentazioneAnalitica => TipoMovimentazioneAnalitica.CDCDettagli;
+        protected override TipoMovimentazioneAnalitica TipoMovimentazioneAnalitica => TipoMovimentazioneAnalitica.CDC;
 
         /// <summary>
         /// Returns null when the journal entry has no detail-flagged header.
@@ -866,14 +866,14 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
         }
 
         /// <summary>
-        /// CDCDettagli checks the cost-centre header table, and every other movement type checks
+        /// CDC checks the cost-centre header table, and every other movement type checks
         /// the commessa table. The result is true when at least one header exists for the document.
         /// </summary>
         public bool CheckMovimentiGenerati(int idDocumentoCollegato, TipologiaDocumento tipoDocumentoCollegato, TipoMovimentazioneAnalitica tipoMovAnalitica)
         {
             var sql = string.Format(@"SELECT {0} FROM {1} WHERE IdDoc = @IdDoc and TipoDocumento = @TipoDocumento",
-                                       tipoMovAnalitica == TipoMovimentazioneAnalitica.CDCDettagli ? "IdMovCdc" : "IdMovCommessa",
-                                       tipoMovAnalitica == TipoMovimentazioneAnalitica.CDCDettagli ? "ANAMovCdcTesta" : "ANAMovCommessaTeste");
+                                       tipoMovAnalitica == TipoMovimentazioneAnalitica.CDC ? "IdMovCdc" : "IdMovCommessa",
+                                       tipoMovAnalitica == TipoMovimentazioneAnalitica.CDC ? "ANAMovCdcTesta" : "ANAMovCommessaTeste");
 
             DataDB dataDb = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();

@@ -31,8 +31,8 @@ namespace Pellarex.Common
             // Any TipoDettaglio other than Lotto selects the serial-number table and key. Both
             // names come from fixed literals, so only @IdDettaglio is bound. TipoDettaglio must be
             // present and must hold an int.
-            string tabellaAttributi = (tipoDettaglio==(int)TipoAttributoDettaglio.Lotto ? "MAGAttributiLotto" : "MAGAttributiMatricola");
-            string campoId = (tipoDettaglio==(int)TipoAttributoDettaglio.Lotto ? "IdLotto" : "IdMatricola");
+            string tabellaAttributi = (tipoDettaglio==(int)Pellarex.Enum.TipoDettaglio.Lotti ? "MAGAttributiLotto" : "MAGAttributiMatricola");
+            string campoId = (tipoDettaglio==(int)Pellarex.Enum.TipoDettaglio.Lotti ? "IdLotto" : "IdMatricola");
             string strSQL = "SELECT * FROM " + tabellaAttributi + " WHERE " + campoId + " = @IdDettaglio";
 
             return Pellarex.EstroAF.DataDBFactory.DBCreate().ExecuteRead<AttributiDettaglioResult>(strSQL, parameters);

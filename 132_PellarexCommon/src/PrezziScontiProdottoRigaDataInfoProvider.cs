@@ -148,7 +148,7 @@ namespace Pellarex.Common
                 // promotion lookup keys.
                 if (mParametri.TipoAnagrafica != TipoAnagrafica.TuttiGliIntestatari && mParametri.IdAnagrafica != 0)
                 {
-                    anagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, mParametri.TipoAnagrafica, mParametri.IdAnagrafica);
+                    anagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, (TipoAnagraficaOperativa)mParametri.TipoAnagrafica, mParametri.IdAnagrafica);
                     mArea = anagrafica.Area;
                     mNazione = anagrafica.Nazione;
                 }

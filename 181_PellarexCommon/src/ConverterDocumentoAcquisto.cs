@@ -91,7 +91,7 @@ namespace Pellarex.Common
                         if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma || mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotaCreditoProForma)
                         {
                             if (mEntitySorgenteAcquisto.NumerazioneDocumentoEDI != null)
-                                mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgenteAcquisto.NumerazioneDocumentoEDI);
+                                mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgenteAcquisto.NumerazioneDocumentoEDI, true, false);
                         }
                     }
                     mEntityDestinazioneAcquisto.TipoDocumentoPA = mEntitySorgenteAcquisto.TipoDocumentoPA;

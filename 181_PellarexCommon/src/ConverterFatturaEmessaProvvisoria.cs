@@ -178,7 +178,7 @@ namespace Pellarex.Common
                 }
 
                 // Creazione Riga Destinazione
-                nuovaRiga = mEntityDestinazione.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>().CreateRow();
+                nuovaRiga = (RigaDocumentoFatturaEmessaProvvisoria)mEntityDestinazione.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>().CreateRow();
                 mEntityDestinazione.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>().Add(nuovaRiga);
 
                 // Aggiorna il link del Movimento Cdc Collegato

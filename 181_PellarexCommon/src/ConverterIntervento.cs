@@ -164,7 +164,7 @@ namespace Pellarex.Common
 
                 // Movement details are converted before RicalcoliRiga recalculates the row.
                 ConvertDettagliMovimentazione(newRow, (RigaDocumentoBase)riga);
-                RicalcoliRiga(newRow, (RigaDocumentoBase)riga);
+                RicalcoliRiga(newRow, riga);
 
             }
 

@@ -66,9 +66,9 @@ namespace Pellarex.Common
                 if (string.IsNullOrWhiteSpace(mEntityDestinazione.SezionaleIva))
                 {
                     mEntityDestinazione.SezionaleIva = mEntitySorgente.SezionaleIva;
-                    // Numbering follows the source's, with prenotaNuovaNumerazione false, so this
-                    // call does not ask for a new number to be reserved.
-                    mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgente.NumerazioneDocumentoEDI, true, prenotaNuovaNumerazione: false);
+                    // Numbering follows the source's, with assegnaProtocollo false, so this
+                    // call assigns no protocol number.
+                    mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgente.NumerazioneDocumentoEDI, true, false);
                 }
             }
         }

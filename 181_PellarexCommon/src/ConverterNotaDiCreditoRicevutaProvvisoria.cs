@@ -64,7 +64,7 @@ namespace Pellarex.Common
                 if (string.IsNullOrWhiteSpace(mEntityDestinazione.SezionaleIva))
                 {
                     mEntityDestinazione.SezionaleIva = mEntitySorgente.SezionaleIva;
-                    mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgente.NumerazioneDocumentoEDI, true, prenotaNuovaNumerazione: false);
+                    mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgente.NumerazioneDocumentoEDI, true, false);
                 }
             }
         }

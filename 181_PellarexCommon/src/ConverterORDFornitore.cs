@@ -176,7 +176,7 @@ namespace Pellarex.Common
                 }
 
                 // Creazione Riga Destinazione
-                nuovaRiga = mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineAFornitore>().CreateRow();
+                nuovaRiga = (RigaDocumentoOrdineAFornitore)mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineAFornitore>().CreateRow();
                 mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineAFornitore>().Add(nuovaRiga);
 
                 // Aggiorna il link del Movimento Cdc Collegato

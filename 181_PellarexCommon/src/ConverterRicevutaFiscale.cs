@@ -156,7 +156,7 @@ namespace Pellarex.Common
 
 
                 // Creazione Riga Destinazione
-                nuovaRiga = mEntityDestinazione.GetRigheDocumento<RigaDocumentoRicevutaFiscale>().CreateRow();
+                nuovaRiga = (RigaDocumentoRicevutaFiscale)mEntityDestinazione.GetRigheDocumento<RigaDocumentoRicevutaFiscale>().CreateRow();
                 mEntityDestinazione.GetRigheDocumento<RigaDocumentoRicevutaFiscale>().Add(nuovaRiga);
 
 

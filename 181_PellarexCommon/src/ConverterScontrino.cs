@@ -88,7 +88,7 @@ namespace Pellarex.Common
         {
             var firstOrdineDaClienteRow = this.mEntitySorgenteOrdCliente.GetRigheDocumento<RigaDocumentoOperativo>().First();
             int currentIdDocumento = firstOrdineDaClienteRow.IdDocumento;
-            int currentNumeroDocumento = firstOrdineDaClienteRow.ImportatoreNumeroDocumento;
+            string currentNumeroDocumento = firstOrdineDaClienteRow.ImportatoreNumeroDocumento;
             DateTime currentDataDocumento = firstOrdineDaClienteRow.ImportatoreDataDocumento;
             string currentCodiceNumerazione = firstOrdineDaClienteRow.ImportatoreCodiceNumerazione;
 

@@ -106,7 +106,7 @@ namespace Pellarex.EstroAF
         /// <param name="obj">oggetto da serializzare</param>
         /// <param name="indent">indica se indentare l'xml prodotto</param>
         /// <returns>l'oggetto serializzato</returns>
-        public static string DataContractSerialize(object obj, bool indent = false)
+        public static string DataContractSerialize(this object obj, bool indent = false)
         {
             if (obj == null)
             {
@@ -123,7 +123,7 @@ namespace Pellarex.EstroAF
             return stringBuilder.ToString();
         }
 
-        public static object DataContractDeserialize(string buffer)
+        public static object DataContractDeserialize(this string buffer)
         {
             if (string.IsNullOrEmpty(buffer))
             {
