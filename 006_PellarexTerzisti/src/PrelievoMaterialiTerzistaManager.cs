@@ -739,7 +739,7 @@ namespace Pellarex.Terzisti
                             // The transport data of every simulated document is rebuilt from its
                             // serialized form on entering simulation. The first document's data is
                             // then shown.
-                            Entity.DatiModificabili = DataContractDeserialize(Entity.DatiCreazioneDocumentoPrelievoMaterialiTerzista) as List<PrelievoMaterialiTerzistaDatiModificabili>;
+                            Entity.DatiModificabili = SerializeHelper.DataContractDeserialize(Entity.DatiCreazioneDocumentoPrelievoMaterialiTerzista) as List<PrelievoMaterialiTerzistaDatiModificabili>;
 
                             LeggiDatiTrasporto(0);
                             break;

@@ -74,7 +74,7 @@ namespace Pellarex.Common
         {
             // When the allocation type is Undefined no filter is added, so the browser lists
             // models of every type.
-            if (Entity.TipoRipartoCausale != TipoRipartoAnalitico.Nessuno)
+            if (Entity.TipoRipartoCausale != Pellarex.Enum.TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANAModRipCdcTesta", DataType.Int, Operator.Equal, Entity.TipoRipartoCausale));
             }
