@@ -88,7 +88,7 @@ namespace Pellarex.Magazzino
         {
             // The delivery date is editable unless presumed availability is always excluded. A
             // locked date keeps its value.
-            if(Entity.EscludiDisponibilitaPresunta != EscludiDisponibilitaPresunta.EscludiSempre)
+            if(Entity.EscludiDisponibilitaPresunta != Enum.TipoDisponibile.EscludiSempre)
             {
                 DataPresuntaConsegna.IsReadOnly = false;
             }

@@ -209,9 +209,9 @@ namespace Pellarex.Magazzino
             ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
             if (!periodoDefinitivo)
             {
-                // A period without final printing forces Prova, locks option 1 and switches
+                // A period without final printing forces Simulazione, locks option 1 and switches
                 // conservation off.
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Prova;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 Elaborazione.ReadonlyValues.Add(1);
 
                 Entity.AbilitaConservazioneSostitutiva = false;

@@ -442,7 +442,7 @@ namespace Pellarex.Magazzino
 
             JObject tempjson = JObject.Parse(json);
             JToken itemName = tempjson.Property("ItemName").Value;
-            Common.UtilityGestionale.TipoFamiglia(itemName.Value<string>());
+            Common.UtilityGestionale.TipoFamiglia(Common.UtilityGestionale.GetTipoDocumentoFromItemName(itemName.Value<string>()));
 
             // Only source rows whose TipoRiga is 1 or 4 are pasted, and all others are dropped.
             foreach (JToken riga in tempjson.Property("Righe").Value.Value<JArray>().Where(a => a.Value<int>("TipoRiga") == 1 || a.Value<int>("TipoRiga") == 4))

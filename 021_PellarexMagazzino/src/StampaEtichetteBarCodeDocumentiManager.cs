@@ -203,8 +203,8 @@ namespace Pellarex.Magazzino
 			{
 				case TipologiaDocumento.OffertaDiVendita:
 					this.TipoAnagrafica.IsReadOnly = false;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
 					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
@@ -233,10 +233,10 @@ namespace Pellarex.Magazzino
 				case TipologiaDocumento.RicevutaFiscale:
 				case TipologiaDocumento.Corrispettivi:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
 					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
@@ -260,10 +260,10 @@ namespace Pellarex.Magazzino
 
 				case TipologiaDocumento.DDTEmessoAFornitore:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
 					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
@@ -286,7 +286,7 @@ namespace Pellarex.Magazzino
 					break;
 
 				case TipologiaDocumento.PackingList:
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 									
 					// With the subcontractor module licensed, Fornitore stays selectable and
 					// OnDataChanged_TipoAnagrafica then points the lookup at subcontractors
@@ -298,11 +298,11 @@ namespace Pellarex.Magazzino
 					else
 					{
 						this.TipoAnagrafica.IsReadOnly = true;
-						this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
+						this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
 					}
 					
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
 					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
@@ -326,7 +326,7 @@ namespace Pellarex.Magazzino
 					
 				case TipologiaDocumento.ChiusuraCarico:
 					this.TipoAnagrafica.IsReadOnly = false;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
 				
 					// Unlike the other types, the current party type is kept and only Nessuna is
 					// replaced, defaulting to Terzista. Only Leads is hidden here.
@@ -364,10 +364,10 @@ namespace Pellarex.Magazzino
 				case TipologiaDocumento.OrdineAFornitore:
 				case TipologiaDocumento.DDTRicevuto:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
+					this.TipoAnagrafica.HiddenValues.Add((int)Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
 					this.Entity.TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;

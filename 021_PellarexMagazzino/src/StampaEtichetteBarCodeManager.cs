@@ -235,10 +235,10 @@ namespace Pellarex.Magazzino
                                 // serial view chosen for an earlier label type does not carry over
                                 // to one whose schema manages neither.
                                 Articolo.ViewName = "AnagraficaArticoli";
-                                // The schema field is passed by ref so this call can replace it;
+                                // The schema field is passed as out so this call replaces it;
                                 // ImpostaVisibilitaColonne reads the field afterwards to decide
                                 // which columns to show.
-                                Entity.SetTipoEtichettaBarCode(tipoEtichetteBarCode, ref schemaImportazioneEDI);
+                                Entity.SetTipoEtichettaBarCode(tipoEtichetteBarCode, out schemaImportazioneEDI);
                                 // When the schema manages both lots and serial numbers, the
                                 // serial-number item view wins because it is assigned last.
                                 if(schemaImportazioneEDI != null && schemaImportazioneEDI.IsValid && (schemaImportazioneEDI.GestisceLotti || schemaImportazioneEDI.GestisceMatricole)) 
@@ -259,7 +259,7 @@ namespace Pellarex.Magazzino
                             // Clearing the label type also resets the schema to an empty instance,
                             // so column visibility stops depending on the previous type's schema.
                             schemaImportazioneEDI = new SchemaImportazioneFile();
-                            Entity.SetTipoEtichettaBarCode(tipoEtichetteBarCode, ref schemaImportazioneEDI);
+                            Entity.SetTipoEtichettaBarCode(tipoEtichetteBarCode, out schemaImportazioneEDI);
                             Articolo.ViewName = "AnagraficaArticoli";
                         }
                         break;

@@ -104,12 +104,12 @@ namespace Pellarex.Magazzino {
                         mServerCommand.AlbeTor,
                         Entity.TipoEtichetteBarCode);
                     if (tipoEtichetta != null && tipoEtichetta.IsValid) {
-                        Entity.SetTipoEtichettaBarCode(tipoEtichetta, ref schemaImportazioneEDI);
+                        Entity.SetTipoEtichettaBarCode(tipoEtichetta, out schemaImportazioneEDI);
                     }
                 }
                 else {
                     schemaImportazioneEDI = new Common.SchemaImportazioneFile();
-                    Entity.SetTipoEtichettaBarCode(tipoEtichetta, ref schemaImportazioneEDI);
+                    Entity.SetTipoEtichettaBarCode(tipoEtichetta, out schemaImportazioneEDI);
                 }
             }
         }

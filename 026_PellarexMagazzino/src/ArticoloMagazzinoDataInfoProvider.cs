@@ -43,8 +43,7 @@ namespace Pellarex.Magazzino
                                                                             mParametriRigaInventario.DataCalcolo,
                                                                             mParametriRigaInventario.TipoDocumento,
                                                                             mParametriRigaInventario.IdDocumento,
-                                                                            mParametriRigaInventario.DataPresuntaConsegna,
-                                                                            singleEntity: true);
+                                                                            mParametriRigaInventario.DataPresuntaConsegna);
             }
             else
             {
@@ -52,8 +51,7 @@ namespace Pellarex.Magazzino
                                                                         mParametriRigaInventario.Deposito,
                                                                         mParametriRigaInventario.DataCalcolo,
                                                                         mParametriRigaInventario.TipoDocumento,
-                                                                        mParametriRigaInventario.IdDocumento,
-                                                                        singleEntity: true);
+                                                                        mParametriRigaInventario.IdDocumento);
             }
 
             // The data layer is queried only by item, depot, date and document, so the single row
@@ -84,8 +82,7 @@ namespace Pellarex.Magazzino
         }
 
         /// <summary>
-        /// Returns every row for the item and depot with no lot, variant or coordinate filter, and
-        /// asks the data layer for the multi-row result (singleEntity false).
+        /// Returns every row for the item and depot with no lot, variant or coordinate filter.
         /// </summary>
         protected override EntityDataInfoBase[] CreateEDIArray(String entityName)
         {
@@ -100,8 +97,7 @@ namespace Pellarex.Magazzino
                                                                             mParametriRigaInventario.DataCalcolo,
                                                                             mParametriRigaInventario.TipoDocumento,
                                                                             mParametriRigaInventario.IdDocumento,
-                                                                            mParametriRigaInventario.DataPresuntaConsegna,
-                                                                            singleEntity: false);
+                                                                            mParametriRigaInventario.DataPresuntaConsegna);
             }
             else
             {
@@ -109,8 +105,7 @@ namespace Pellarex.Magazzino
                                                                         mParametriRigaInventario.Deposito,
                                                                         mParametriRigaInventario.DataCalcolo,
                                                                         mParametriRigaInventario.TipoDocumento,
-                                                                        mParametriRigaInventario.IdDocumento,
-                                                                        singleEntity: false);
+                                                                        mParametriRigaInventario.IdDocumento);
             }
 
             // ToArray builds a RigaDisponibileDettaglio[] that is returned through array

@@ -1141,7 +1141,7 @@ namespace Pellarex.Magazzino
         protected override void ImpostaNrDettaglioMovimentazioneLink(DataDB db, DataParameters pars, int nrDettaglio, RigaDettaglioMovimentazioneBase rigaClone)
         {
             if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo
-                    && rigaClone.FlagQtaDisponibile == Convert.ToInt32(Segno.Negativo) && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Positivo)
+                    && rigaClone.FlagQtaDisponibile == Segno.Negativo && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Positivo)
             {
                 rigaClone.NrDettaglioMovimentazioneLink = rigaClone.NrDettaglioMovimentazione;
                 rigaClone.NrRigaDettaglioFiltrato = 1;

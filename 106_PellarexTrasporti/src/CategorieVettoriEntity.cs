@@ -816,7 +816,7 @@ namespace Pellarex.Trasporti
 			RowValidations vettAssVal = new RowValidations();
 			vettAssVal.Add(new RowValidation<VettoriAssociati_Riga>()
 			{
-				Predicate = a => a.IdAnagrafica == 0 && !(a.State == EntityState.Deleted || a.State == EntityState.Unchanged),
+				Predicate = a => a.IdAnagrafica == 0 && !(a.State == EstroAF.EntityState.Deleted || a.State == EstroAF.EntityState.Unchanged),
 				Message = (row, pos) => new MessageItem("Riga: {0} - Impostare un Vettore", -1, MessageType.Error, pos)
 			});
 			this.VettoriAssociati.CheckValidationRules(vettAssVal, messageList);
@@ -833,7 +833,7 @@ namespace Pellarex.Trasporti
 			RowValidations codConfVal = new RowValidations();
 			codConfVal.Add(new RowValidation<TariffariVettoriAssociati_Riga>()
 			{
-				Predicate = a => (String.IsNullOrWhiteSpace(a.CodTariffa) || String.IsNullOrWhiteSpace(a.Descrizione)) && !(a.State == EntityState.Deleted || a.State == EntityState.Unchanged),
+				Predicate = a => (String.IsNullOrWhiteSpace(a.CodTariffa) || String.IsNullOrWhiteSpace(a.Descrizione)) && !(a.State == EstroAF.EntityState.Deleted || a.State == EstroAF.EntityState.Unchanged),
 				Message = (row, pos) => new MessageItem("Riga: {0} - Impostare Codice Tariffa e Descrizione", -1, MessageType.Error, pos)
 			});
 			this.TariffarioVettoriAssociati.CheckValidationRules(codConfVal, messageList);
@@ -841,14 +841,14 @@ namespace Pellarex.Trasporti
 			RowValidations networkVettAssVal = new RowValidations();
 			networkVettAssVal.Add(new RowValidation<NetworkVettoriAssociati_Riga>()
 			{
-				Predicate = a => (String.IsNullOrWhiteSpace(a.CodNetwork) || String.IsNullOrWhiteSpace(a.Descrizione)) && !(a.State == EntityState.Deleted || a.State == EntityState.Unchanged),
+				Predicate = a => (String.IsNullOrWhiteSpace(a.CodNetwork) || String.IsNullOrWhiteSpace(a.Descrizione)) && !(a.State == EstroAF.EntityState.Deleted || a.State == EstroAF.EntityState.Unchanged),
 				Message = (row, pos) => new MessageItem("Riga: {0} - Impostare Codice Network e Descrizione", -1, MessageType.Error, pos)
 			});
 
 			RowValidations servizioVet = new RowValidations();
 			servizioVet.Add(new RowValidation<ServiziSpedizioneCatVettori_Riga>()
 			{
-				Predicate = a => (String.IsNullOrWhiteSpace(a.CodServizio)) && !(a.State == EntityState.Deleted || a.State == EntityState.Unchanged),
+				Predicate = a => (String.IsNullOrWhiteSpace(a.CodServizio)) && !(a.State == EstroAF.EntityState.Deleted || a.State == EstroAF.EntityState.Unchanged),
 				Message = (row, pos) => new MessageItem("Riga: {0} - inserire il servizio", -1, MessageType.Error, pos)
 			});
 			this.ServiziSpedizioneAssociati.CheckValidationRules(servizioVet, messageList);

@@ -337,10 +337,10 @@ namespace Pellarex.Importatore
                 string campiGroupBy = string.Empty;
                 campiSelect =
                     UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione,
-                        TipoCriterio.Select, TipoTabellaCriterio.PA);
+                        TipoCriterio.Select, TipoTabellaCriterio.CodaPA);
                 campiGroupBy =
                     UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione,
-                        TipoCriterio.GroupBy, TipoTabellaCriterio.PA);
+                        TipoCriterio.GroupBy, TipoTabellaCriterio.CodaPA);
 
                 if (!string.IsNullOrWhiteSpace(campiSelect))
                 {

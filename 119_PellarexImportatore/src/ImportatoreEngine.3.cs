@@ -349,13 +349,13 @@ namespace Pellarex.Importatore
                             {
                                 EntityMapper.Copy(mIdDocToMovCom[mIdDocToMovCom.First().Key].Testa, movimentoAnaliticoCom.Testa, new List<string>
                                     {
-                                        nameof(TestaMovimentoAnaliticoComEntity.IdMovCommessa),
-                                        nameof(TestaMovimentoAnaliticoComEntity.IdDoc),
-                                        nameof(TestaMovimentoAnaliticoComEntity.TipoDocumento),
-                                        nameof(TestaMovimentoAnaliticoComEntity.NrRegistrazione),
-                                        nameof(TestaMovimentoAnaliticoComEntity.MovimentoManuale),
-                                        nameof(TestaMovimentoAnaliticoComEntity.DataRegistrazione),
-                                        nameof(TestaMovimentoAnaliticoComEntity.DataCompetenza)
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.IdMovCommessa),
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.IdDoc),
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.TipoDocumento),
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.NrRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.MovimentoManuale),
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.DataRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoComCollegatoEntity.DataCompetenza)
                                     });
                                 // flag2 is set whenever an entry was added to the dictionary, so
                                 // at this point it is always true.
@@ -373,13 +373,13 @@ namespace Pellarex.Importatore
                             {
                                 EntityMapper.Copy(mIdDocToMovCdcDettagli[mIdDocToMovCdcDettagli.First().Key].Testa, movimentoAnaliticoCdc.Testa, new List<string>
                                     {
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.IdMovCdc),
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.IdDoc),
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.TipoDocumento),
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.NrRegistrazione),
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.MovimentoManuale),
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.DataRegistrazione),
-                                        nameof(TestaMovimentoAnaliticoCdcEntity.DataCompetenza)
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.IdMovCDC),
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.IdDoc),
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.TipoDocumento),
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.NrRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.MovimentoManuale),
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.DataRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.DataCompetenza)
                                     });
                                 // flag3 is set whenever an entry was added, so at this point it is
                                 // always true.

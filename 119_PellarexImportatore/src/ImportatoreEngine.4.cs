@@ -87,7 +87,7 @@ namespace Pellarex.Importatore
                     {
                         testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First();
                         TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
-                        EntityMapper.Copy((EntityBase)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
+                        EntityMapper.Copy((AbstractUpdatableEntity)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
                         // The header and its copied lines keep the source IdRelation, so the lines
                         // stay attached to this header.
                         testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
@@ -97,7 +97,7 @@ namespace Pellarex.Importatore
                         foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item2 in mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
                         {
                             RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
-                            EntityMapper.Copy((EntityBase)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
+                            EntityMapper.Copy((AbstractUpdatableEntity)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
                             rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = item2.IdRelation;
                             mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
                         }
@@ -280,7 +280,7 @@ namespace Pellarex.Importatore
                         {
                             testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First();
                             TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
-                            EntityMapper.Copy((EntityBase)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
+                            EntityMapper.Copy((AbstractUpdatableEntity)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
                             testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
                             mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
                             // All movement lines are copied with their source IdRelation, so they
@@ -288,7 +288,7 @@ namespace Pellarex.Importatore
                             foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item2 in mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
                             {
                                 RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
-                                EntityMapper.Copy((EntityBase)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
+                                EntityMapper.Copy((AbstractUpdatableEntity)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
                                 rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = item2.IdRelation;
                                 mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
                             }

@@ -157,7 +157,7 @@ namespace Pellarex.Importatore
             this.mSoloRighe = this.Entity.SoloRighe;
             this.mFamiglia = this.Entity.TipoFamiglia;
             this.mFamigliaSource = this.Entity.TipoFamigliaSource;
-            ImportatoreDataLayerBase importatoreDataLayerBase = ImportatoreEngine.CreateImportatore(this.Entity);
+            ImportatoreDataLayerBase importatoreDataLayerBase = this.CreateImportatore(this.Entity);
             ImportatoreResult importatoreResult = null;
             switch (actionName)
             {
@@ -302,7 +302,7 @@ namespace Pellarex.Importatore
                                                 // Only the first trailer row is used. Tables[2] must
                                                 // hold at least one row here, otherwise Rows[0]
                                                 // throws.
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                                 // This is called only on the same-family path, after
                                                 // the trailer is filled, since it reads
                                                 // IdAnagraficaRiferimento from the trailer.
@@ -326,48 +326,48 @@ namespace Pellarex.Importatore
                                             }
                                             else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.DocumentoVenditaImmediato)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                             else if (this.mDestination == TipologiaDocumento.PackingList || this.mDestination == TipologiaDocumento.DocumentoTrasportoTerzista)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                             else if (this.mSource == TipologiaDocumento.OrdineLavorazione && this.mDestination == TipologiaDocumento.DDTRicevuto)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                             else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.DDTEmesso)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                             else if (this.mSource == TipologiaDocumento.Preventivo && this.mDestination == TipologiaDocumento.OrdineDaCliente)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                             else if (this.mSource == TipologiaDocumento.OrdineDaCliente && this.mDestination == TipologiaDocumento.OrdineAFornitore)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                             else if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OrdineProgramma)
                                             {
-                                                this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                             }
                                         }
                                         else
                                         {
-                                            this.mDocumentoOperativoEntity.CodaDocumento.FillEntityFromDataRow(this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
+                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, this.Tables[2].Rows[0], 1, this.mProprietaEscluse);
                                         }
                                         // An offer copied to an offer also takes the offer
                                         // trailer, from the first row of Tables[3].
                                         if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OffertaDiVendita)
                                         {
-                                            ((OffertaDiVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaOfferta.FillEntityFromDataRow(this.Tables[3].Rows[0], 1, this.mProprietaEscluse);
+                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(((OffertaDiVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaOfferta, this.Tables[3].Rows[0], 1, this.mProprietaEscluse);
                                         }
                                         // Between two sales documents the PA trailer comes from
                                         // the first row of Tables[7].
                                         if (this.mFamiglia == TipoFamigliaDocumento.CicloAttivo && this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                                         {
-                                            ((DocumentoVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaPA.FillEntityFromDataRow(this.Tables[7].Rows[0], 1, this.mProprietaEscluse);
+                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(((DocumentoVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaPA, this.Tables[7].Rows[0], 1, this.mProprietaEscluse);
                                         }
                                     }
                                     List<RigaDettaglioMovimentazioneBase> list2 = new List<RigaDettaglioMovimentazioneBase>();

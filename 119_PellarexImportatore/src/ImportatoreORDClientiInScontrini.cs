@@ -58,7 +58,7 @@ namespace Pellarex.Importatore
                 sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
 
-            if (Entity.StatoOrdine != StatoOrdine.NonApplicabile)
+            if (Entity.StatoOrdine != 0)
             {
                 parametriWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
                 sqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");
@@ -216,7 +216,7 @@ namespace Pellarex.Importatore
                 }
             }
 
-            if (Entity.StatoOrdine != StatoOrdine.NonApplicabile)
+            if (Entity.StatoOrdine != 0)
             {
                 parametriWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
                 sqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");

@@ -35,7 +35,7 @@ namespace Pellarex.Importatore
             // Documento emesso e registrato
             sbSqlWhere.Append("AND Emesso = 1 AND Registrato = 1 ");
 
-            if (Entity.StatoOrdine != StatoOrdineFornitore.TUTTI)
+            if (Entity.StatoOrdine != 0)
             {
                 parametriWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
                 sbSqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");
@@ -94,7 +94,7 @@ namespace Pellarex.Importatore
                 sbSqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
 
-            if (Entity.StatoOrdine != StatoOrdineFornitore.TUTTI)
+            if (Entity.StatoOrdine != 0)
             {
                 parametriWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
                 sbSqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");

@@ -68,7 +68,7 @@ namespace Pellarex.Importatore
 			// A null priority counts as 0. Only documents at or above the requested priority pass.
 			mainSqlStringBuilder.Append("AND ISNULL(T.Priorita,0) >= @Priorita ");
 			// Nessuno adds no order-state filter.
-			if(Entity.StatoOrdine != StatoOrdine.Nessuno)
+			if(Entity.StatoOrdine != 0)
 			{
 				parameters.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
 				mainSqlStringBuilder.Append("AND T.StatoOrdine = @StatoOrdine ");
@@ -119,7 +119,7 @@ namespace Pellarex.Importatore
 			DataParameters parameters = new DataParameters();
 			queries = ComponiSQLRighe(tempTableRigheDocumento, ref parameters);
 			StringBuilder sqlQuery = queries[2];
-			if(Entity.StatoOrdine != StatoOrdine.Nessuno)
+			if(Entity.StatoOrdine != 0)
 			{
 				parameters.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
 				sqlQuery.Append("AND T.StatoOrdine = @StatoOrdine ");

@@ -442,7 +442,7 @@ namespace Pellarex.Trasporti
                         {
                             //Se il campo è presente nel documento gli assegno il valore presentente nel documento altrimenti gli assegnerò un valore generico
                             value = this.mDocumentoOperativo.Fields[campi.NomeCampo];
-                            pd = this.mDocumentoOperativo.GetPropertyDescriptorByName(campi.NomeCampo);
+                            pd = ((IFieldAccessor)this.mDocumentoOperativo).GetPropertyDescriptorByName(campi.NomeCampo);
                         }
 
                     //Se il documento non presenta il particolare campo si assegna un valore generico

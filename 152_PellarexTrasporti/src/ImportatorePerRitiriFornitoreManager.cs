@@ -393,7 +393,7 @@ namespace Pellarex.Trasporti
                         if (mDocumentoOperativo.ExistField(curRow.NomeCampo))
                         {
                             currentValue = mDocumentoOperativo.Fields[curRow.NomeCampo];
-                            currentPd = mDocumentoOperativo.GetPropertyDescriptorByName(curRow.NomeCampo);
+                            currentPd = ((IFieldAccessor)mDocumentoOperativo).GetPropertyDescriptorByName(curRow.NomeCampo);
                         }
 
                     }

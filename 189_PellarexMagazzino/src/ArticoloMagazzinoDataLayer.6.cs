@@ -74,19 +74,19 @@ namespace Pellarex.Magazzino
 			{
 				// On a transfer, the source depot is the one whose causale lowers availability.
 				// Depot 1 is checked first, then depot 2 if a second causale exists.
-				if (rigaDocumento.Causale1_FlagQtaDisponibile == FlagDisponibilita.Diminuisce)
+				if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Negativo)
 				{
 					res = rigaDocumento.Deposito1;
 					depositoGestisceUbicazioni = rigaDocumento.Deposito1_GestisceUbicazioni;
 				}
-				else if (!string.IsNullOrWhiteSpace(rigaDocumento.Causale2) && rigaDocumento.Causale2_FlagQtaDisponibile == FlagDisponibilita.Diminuisce)
+				else if (!string.IsNullOrWhiteSpace(rigaDocumento.Causale2) && rigaDocumento.Causale2_FlagQtaDisponibile == Segno.Negativo)
 				{
 					res = rigaDocumento.Deposito2;
 					depositoGestisceUbicazioni = rigaDocumento.Deposito2_GestisceUbicazioni;
 				}
 			}
 			else
-				if (rigaDocumento.Causale1_FlagQtaDisponibile == FlagDisponibilita.Diminuisce)
+				if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Negativo)
 			{
 				res = rigaDocumento.Deposito1;
 				depositoGestisceUbicazioni = rigaDocumento.Deposito1_GestisceUbicazioni;
@@ -127,12 +127,12 @@ namespace Pellarex.Magazzino
 			{
                 if (cm1.MovimentoDaDepositoADeposito)
                 {
-                    if (cm1.FlagQtaDisponibile == FlagDisponibilita.Diminuisce)
+                    if (cm1.FlagQtaDisponibile == Segno.Negativo)
                         res = deposito1;
-                    else if (cm2 != null && cm2.IsValid && cm2.FlagQtaDisponibile == FlagDisponibilita.Diminuisce)
+                    else if (cm2 != null && cm2.IsValid && cm2.FlagQtaDisponibile == Segno.Negativo)
                         res = deposito2;
                 }
-                else if (cm1.FlagQtaDisponibile == FlagDisponibilita.Diminuisce)
+                else if (cm1.FlagQtaDisponibile == Segno.Negativo)
                     res = deposito1;
 			}
 

@@ -122,9 +122,9 @@ namespace Pellarex.Operativi
                     else if (Entity.CausaleMagazzinoEDI != null && Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)
                     {
                         // For warehouse-to-warehouse movements, each side needs its warehouse only
-                        // when that side's availability flag is Primo2.
-                        if ((Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == FlagDisponibilita.Primo2 && string.IsNullOrWhiteSpace(Entity.Deposito)) ||
-                            (Entity.CausaleMagazzino2EDI.FlagQtaDisponibile == FlagDisponibilita.Primo2 && string.IsNullOrWhiteSpace(Entity.Deposito2)))
+                        // when that side unloads stock (availability flag Negativo).
+                        if ((Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Negativo && string.IsNullOrWhiteSpace(Entity.Deposito)) ||
+                            (Entity.CausaleMagazzino2EDI.FlagQtaDisponibile == Segno.Negativo && string.IsNullOrWhiteSpace(Entity.Deposito2)))
                         {
                             return new MessageList() { new MessageItem("E' necessario impostare il deposito di scarico", -1, MessageType.Warning) };
                         }

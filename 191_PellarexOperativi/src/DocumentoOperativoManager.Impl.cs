@@ -82,7 +82,7 @@ namespace Pellarex.Operativi
             JObject jsonObject = JObject.Parse(json);
             // ItemName identifies the source document. Its family drives the "SottoCommessa"
             // renaming and the production checks on the stock reason below.
-            TipoFamigliaDocumento famigliaDocumento = UtilityGestionale.TipoFamiglia(jsonObject.Property("ItemName").Value.Value<string>());
+            TipoFamigliaDocumento famigliaDocumento = UtilityGestionale.TipoFamiglia(UtilityGestionale.GetTipoDocumentoFromItemName(jsonObject.Property("ItemName").Value.Value<string>()));
             foreach (JToken riga in jsonObject.Property("Righe").Value.Value<JArray>())
             {
                 // Reset for each pasted row. Once it is set by the Causale1 column, the Causale1,

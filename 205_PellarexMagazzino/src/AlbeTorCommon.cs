@@ -315,7 +315,7 @@ namespace Pellarex.Common
         public static CausaleMagazzinoResult GetCausaleMagazzinoResult(this EDIAbstractFactoryBase instance,
                                                                        string causale,
                                                                        DateTime dataRegistrazione,
-                                                                       bool defaultTestaMovimento)
+                                                                       bool defaultTestaMovimento = false)
         {
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("causaleMagazzino", DataType.String, causale));
@@ -513,7 +513,7 @@ namespace Pellarex.Common
             param.Prodotto = riga.Articolo;
             param.Proprieta = string.Empty;
             param.Quantita = riga.Quantita;
-            param.TipoAnagrafica = entity.TipoControparte;
+            param.TipoAnagrafica = (TipoAnagrafica)entity.TipoControparte;
             param.TipoFamiglia = TipoFamigliaDocumento.scontrino;
             param.FattoreConversione = riga.FattoreConversione;
             param.UnitaMisura = riga.UnitaMisura;
@@ -581,7 +581,7 @@ namespace Pellarex.Common
             param.Prodotto = riga.Articolo;
             param.Proprieta = string.Empty;
             param.Quantita = riga.Quantita;
-            param.TipoAnagrafica = entity.TipoControparte;
+            param.TipoAnagrafica = (TipoAnagrafica)entity.TipoControparte;
             param.TipoFamiglia = TipoFamigliaDocumento.scontrino;
             param.FattoreConversione = riga.FattoreConversione;
             param.TipoDocumento = TipologiaDocumento.Scontrini;

@@ -1497,9 +1497,9 @@ namespace Pellarex.Magazzino
                 // availability, so this takes a single side of the transfer and not both.
                 if(rigaBase.Causale1_MovimentoDaDepositoADeposito)
                 {
-                    rigaBase.QuantitaNonFatturata = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNonFatturata);
-                    rigaBase.QuantitaNonFatturataBase = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNonFatturataBase);
-                    rigaBase.QuantitaNetta = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNetta);
+                    rigaBase.QuantitaNonFatturata = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaNonFatturata);
+                    rigaBase.QuantitaNonFatturataBase = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaNonFatturataBase);
+                    rigaBase.QuantitaNetta = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaNetta);
                 }
                 else
                 {

@@ -126,8 +126,8 @@ namespace Pellarex.Operativi
                                     Operator.Equal,
                                     true));
                 var chiusuraLook = new List<int>();
-                chiusuraLook.Add((int)StatoChiusuraDocumento.Aperto);
-                chiusuraLook.Add((int)StatoChiusuraDocumento.ParzialmenteEvaso);
+                chiusuraLook.Add((int)Enum.StatoChiusuraDocumento.Aperto);
+                chiusuraLook.Add((int)Enum.StatoChiusuraDocumento.ParzialmenteEvaso);
                 param.Add(new DataParameter(
                                     "StatoChiusura",
                                     "StatoChiusura",

@@ -18,10 +18,10 @@ namespace Pellarex.Operativi
         /// </summary>
         private void CheckUpdate_Master_AnaliticaCom(MessageList messageList)
         {
-            long startTime = Logger.StartTime(mItemName: mItemName);
+            long startTime = Logger.StartTime(itemName: mItemName);
 
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica))
             {
                 // Warns when header-only splitting is paired with a non-automatic causal on a
                 // document generating a job movement. It also warns when row-only splitting is
@@ -185,9 +185,9 @@ namespace Pellarex.Operativi
         /// </summary>
         private void PrepareUpdate_AnaliticaCDC()
         {
-            long startTime = Logger.StartTime(mItemName: mItemName);
+            long startTime = Logger.StartTime(itemName: mItemName);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) &&
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica) &&
                 !String.IsNullOrWhiteSpace(Entity.CodCausaleCommessa))
             {
                 // The company allows cost-centre entries only with accounting, and this document

@@ -534,7 +534,7 @@ namespace Pellarex.Operativi
 			long currentNumerazioneDoc =
 				Logger.StartTime("NumerazioneDoc", this.mItemName);
 			NumerazioneDocumento numDoc = GetNumerazioneDocumento();
-			Entity.SetNumerazioneDocumento(numDoc);
+			Entity.SetNumerazioneDocumento(numDoc, true, true);
 			Logger.StopTime(currentNumerazioneDoc);
 
 			// The header warehouse reason is set only when the properties name one.
@@ -553,7 +553,7 @@ namespace Pellarex.Operativi
 				StatoChiusuraDocumento.DaChiudere;
 
 			// Documents built from a template keep their own packaging setting.
-			if(!this.CardEntity.FromTemplate && applicaDefault)
+			if(!this.Entity.FromTemplate && applicaDefault)
 			{
 				Entity.CodaDocumento.ImballaggioAutomatico =
 					true;
@@ -561,7 +561,7 @@ namespace Pellarex.Operativi
 
 			long currentCastelletiIva =
 				Logger.StartTime("Castelletto", this.mItemName);
-			CastellettoIvaEntity castelletoIva =
+			CastellettoIva castelletoIva =
 								((CastellettoIvaDataLayer)CreateDataLayer<CastellettoIvaDataLayer>(ItemName.CastellettoIva)).
 									Read(Entity.TipoFamiglia, Entity.CambioDocumentoEDI);
 

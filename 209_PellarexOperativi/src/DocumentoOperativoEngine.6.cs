@@ -349,7 +349,7 @@ namespace Pellarex.Operativi
 				// left as it was.
 				if (parametriCRM.GestioneFiltriAttivita)
 				{
-					Operatore operatore = AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true, true);
+					OperatoreCalendario operatore = AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true, true);
 					if (operatore.ScheduleID != default(int))
 					{
 						Entity.Impostazioni.GestioneAttivitaOperatore = true;

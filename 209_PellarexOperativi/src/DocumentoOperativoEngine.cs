@@ -335,7 +335,7 @@ namespace Pellarex.Operativi {
 							// yet matched by closures; otherwise the stored ones are kept as they
 							// are.
 							if (!this.Entity.ScadenzeManuali && !this.Entity.ScadenzeModificate && !UtilityScadenze.ChiusureCollegate(s.Aperture, s.Chiusure)) {
-								ParametriScadenzeApertura parametriScadenzeApertura = this.Entity.GeneraParametriScadenzeApertura();
+								ParametriScadenzeApertura parametriScadenzeApertura = this.Entity.GeneraParametriScadenzeApertura(false);
 								this.Entity.SetScadenze(scadenzeDAL.GeneraScadenze(parametriScadenzeApertura, this.Entity.ScadenzeApertura));
 							}
 							else // se le scadenze sono state modificate le uso le stesse scadenze generate precedentemente.
@@ -348,7 +348,7 @@ namespace Pellarex.Operativi {
 							this.Entity.IdScadenza = this.Entity.IdScadenzaCollegata;
 						}
 						else {
-							ParametriScadenzeApertura parametriScadenzeApertura = this.Entity.GeneraParametriScadenzeApertura();
+							ParametriScadenzeApertura parametriScadenzeApertura = this.Entity.GeneraParametriScadenzeApertura(false);
 							// No existing openings or closures: full generation from the document
 							// data.
 							if (this.Entity.ScadenzeApertura.Count == 0 && this.Entity.ScadenzeChiusura.Count == 0) {

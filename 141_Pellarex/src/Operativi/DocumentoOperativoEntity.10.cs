@@ -150,7 +150,7 @@ namespace Pellarex.Operativi
           mMovimentoAnaliticoCdcDettagli.Righe.Remove(riga);
           // After the last live row is removed, the movement is dropped. A movement already saved
           // keeps its IdMovCDC for deletion at save. Only the first id recorded is kept.
-          if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EntityState.Deleted).Count() == 0)
+          if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EstroAF.EntityState.Deleted).Count() == 0)
           {
             // Se ci sono delle righe già presenti nel DB vanno cancellate con IdMovimento che le identifica.
             if (mMovimentoAnaliticoCdcDettagli.Testa.IdMovCDC > 0 && IdMovCdcDettagliDaCancellare == 0)
@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
           // through IdMovCommessaDaCancellare.
           mMovimentoAnaliticoCom.Righe.Remove(riga);
           // Se non ci sono righe rimuoviamo il movimento
-          if (mMovimentoAnaliticoCom.Righe.Where(r => r.State != EntityState.Deleted).Count() == 0)
+          if (mMovimentoAnaliticoCom.Righe.Where(r => r.State != EstroAF.EntityState.Deleted).Count() == 0)
           {
             // Se ci sono delle righe già presenti nel DB vanno cancellate con IdMovimento che le identifica.
             if (mMovimentoAnaliticoCom.Testa.IdMovCommessa > 0 && IdMovCommessaDaCancellare == 0)

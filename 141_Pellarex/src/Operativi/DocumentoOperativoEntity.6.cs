@@ -22,7 +22,7 @@ namespace Pellarex.Operativi
 
             // Rows in Deleted state do not count, so the movement is treated as empty when only
             // those remain.
-            if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EntityState.Deleted).Count() == 0)
+            if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EstroAF.EntityState.Deleted).Count() == 0)
             {
                 // Only a header already saved (id above zero) is queued for deletion, and an id
                 // already queued is not overwritten.
@@ -180,9 +180,9 @@ namespace Pellarex.Operativi
                 {
                     // Moves between deposits count only details with FlagQtaDisponibile equal to
                     // -1.
-                    rigaDocumentoOperativo.QuantitaNonFatturata = dettagliNuovi.Where(a=>a.FlagQtaDisponibile ==-1).Sum(a => a.QtaNonFatturata);
-                    rigaDocumentoOperativo.QuantitaNonFatturataBase = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNonFatturataBase);
-                    rigaDocumentoOperativo.QuantitaNetta = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNetta);
+                    rigaDocumentoOperativo.QuantitaNonFatturata = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Enum.Segno.Negativo).Sum(a => a.QtaNonFatturata);
+                    rigaDocumentoOperativo.QuantitaNonFatturataBase = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Enum.Segno.Negativo).Sum(a => a.QtaNonFatturataBase);
+                    rigaDocumentoOperativo.QuantitaNetta = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Enum.Segno.Negativo).Sum(a => a.QtaNetta);
                 }
                 else
                 {

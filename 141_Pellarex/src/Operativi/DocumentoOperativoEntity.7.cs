@@ -34,7 +34,7 @@ namespace Pellarex.Operativi
             parametriScadenze.Partita = Partita;
             parametriScadenze.NumeroDocumento = NumeroDocumento;
             parametriScadenze.CodicePagamento = CondizionePagamento;
-            parametriScadenze.AnnotazioneAutomatica = UtilityScadenze.GeneraAnnotazioneAutomatica(this.TipoDocumento, ProprietaCYTENIA.CausaleContabile, DataDocumento, DataRegistrazione, NumeroDocumento);
+            parametriScadenze.AnnotazioneAutomatica = UtilityScadenze.GeneraAnnotazioneAutomatica(this.TipoDocumento, ProprietaEDI.CausaleContabile, DataDocumento, DataRegistrazione, NumeroDocumento);
             // A missing document date falls back to the registration date; closing parameters use
             // the same rule.
             parametriScadenze.DataDocumento = DBHelper.IsNullDate(DataDocumento) ? DataRegistrazione : DataDocumento;
@@ -81,14 +81,14 @@ namespace Pellarex.Operativi
             }
             else
             {
-                parametriScadenze.Totale = CastellettoIvaCYTENIA.Totale;
-                parametriScadenze.TotaleVB = CastellettoIvaCYTENIA.TotaleVB;
+                parametriScadenze.Totale = CastellettoIvaEDI.Totale;
+                parametriScadenze.TotaleVB = CastellettoIvaEDI.TotaleVB;
                 parametriScadenze.TotaleDaPagare = TotaleDaPagare;
                 parametriScadenze.TotaleDaPagareVB = TotaleDaPagareVB;
-                parametriScadenze.Imposta = CastellettoIvaCYTENIA.TotaleImposta;
+                parametriScadenze.Imposta = CastellettoIvaEDI.TotaleImposta;
             }
             parametriScadenze.OnlyBrowsing = base.EntityState == CardEntityState.NotManaged;
-            parametriScadenze.CambioCYTENIA = CambioDocumentoCYTENIA;
+            parametriScadenze.CambioEDI = CambioDocumentoEDI;
             parametriScadenze.NumeroDocModificato = base.NumeroDocumentoModificato;
 
             // rileggiScadenze forces a full rebuild even over manual or edited schedules.
@@ -131,7 +131,7 @@ namespace Pellarex.Operativi
             parametriScadenze.TotalaImpostaSplitVB =
                 TotaleImpostaVB - (TotaleOmaggiVB - TotaleImponibileOmaggiVB);
             parametriScadenze.DataRegistrazione = DataRegistrazione;
-            parametriScadenze.CausaleContabile = ProprietaCYTENIA.CausaleContabile;
+            parametriScadenze.CausaleContabile = ProprietaEDI.CausaleContabile;
             // Without the Autorizzazioni module these two fields keep the defaults of a new
             // ParametriScadenzeApertura.
             if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
@@ -185,7 +185,7 @@ namespace Pellarex.Operativi
         {
             return new ParametriScadenzeChiusura
             {
-                CambioCYTENIA = CambioDocumentoCYTENIA,
+                CambioEDI = CambioDocumentoEDI,
                 TotaleDaPagare = TotaleDaPagare,
                 DataDocumento = DBHelper.IsNullDate(DataDocumento) ? DataRegistrazione : DataDocumento,
                 IdScadenza = IdScadenza,
@@ -246,7 +246,7 @@ namespace Pellarex.Operativi
             parametriIntrastat.IdDocumentoGenerante = IdDocumento;
             parametriIntrastat.TipoDocumentoChiamante = this.TipoDocumento;
             parametriIntrastat.IdDocumentoChiamante = IdDocumento;
-            parametriIntrastat.CambioDocumento = CambioDocumentoCYTENIA;
+            parametriIntrastat.CambioDocumento = CambioDocumentoEDI;
             parametriIntrastat.CausaleIntrastat = CausaleIntrastat;
             parametriIntrastat.DataRegistrazione = DataRegistrazione;
             parametriIntrastat.Divisa = Divisa;
@@ -310,7 +310,7 @@ namespace Pellarex.Operativi
                 (Provvisoria ? TipologiaDocumento.PrimaNotaProvvisoria : TipologiaDocumento.PrimaNotaDefinitiva) :
                 TipoDocumento;
             parametriBlackList.TipoRegistro = TipoRegistro;
-            parametriBlackList.CodCausale = ProprietaCYTENIA.CausaleContabile;
+            parametriBlackList.CodCausale = ProprietaEDI.CausaleContabile;
             parametriBlackList.datiFiscalitaAgevolata = DatiFiscalitaAgevolata;
             parametriBlackList.IdAnagrafica = IdAnagrafica;
 
@@ -369,7 +369,7 @@ namespace Pellarex.Operativi
             }
 
             // One row per VAT summary line, carrying its VB amounts.
-            var righe = from castelletto in CastellettoIvaCYTENIA.Castelletto.Cast<RigaCastelletto>()
+            var righe = from castelletto in CastellettoIvaEDI.Castelletto.Cast<RigaCastelletto>()
                         select new ParametriGenerazioneBLRiga()
                         {
                             CodIva = castelletto.Iva,
@@ -517,7 +517,7 @@ namespace Pellarex.Operativi
             {
                 // NoteInTesta puts the counterpart notes at the top starting from 1; otherwise
                 // they follow the last row.
-                if (ProprietaCYTENIA.NoteInTesta == true)
+                if (ProprietaEDI.NoteInTesta == true)
                 {
                     InserisciNote(note, false, 0, 0);
                 }

@@ -513,7 +513,7 @@ namespace Pellarex.Operativi
             // change the sequence being enumerated.
             foreach (RigaDocumentoOperativo righeCancellare in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.TipoRiga == TipoRigaDocumento.Nota && righeDocumento.IsContributoRAEE == true).ToList())
             {
-                GetRigheDocumento<RigaDocumentoOperativo>().Remove(righeCancellare);
+                GetRigheDocumento().Remove(righeCancellare);
 
                 CancellaDettagliMovimentazione(righeCancellare);
                 CancellaRigheAgenti(righeCancellare.IdRiga, righeCancellare.NumeroRiga);
@@ -547,7 +547,7 @@ namespace Pellarex.Operativi
 
             foreach (RigaDocumentoOperativo riga in righeCancellare)
             {
-                GetRigheDocumento<RigaDocumentoOperativo>().Remove(riga);
+                GetRigheDocumento().Remove(riga);
 
                 CancellaDettagliMovimentazione(riga);
                 CancellaRigheAgenti(riga.IdRiga, riga.NumeroRiga);
@@ -578,7 +578,7 @@ namespace Pellarex.Operativi
             // the recursion.
             foreach (RigaDocumentoOperativo righeCancellare in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(a => a.TipoRiga == tipoRiga && a.RigaCollegata == idRiga).ToList())
             {
-                GetRigheDocumento<RigaDocumentoOperativo>().Remove(righeCancellare);
+                GetRigheDocumento().Remove(righeCancellare);
 
                 CancellaDettagliMovimentazione(righeCancellare);
                 CancellaRigheAgenti(righeCancellare.IdRiga, righeCancellare.NumeroRiga);
@@ -607,9 +607,9 @@ namespace Pellarex.Operativi
                 // Each promotion is added at the current position before it is filled, so the next
                 // one lands right after it. Starting at 5 with two promotions fills rows 5 and 6
                 // and returns 7. An empty list returns the starting number.
-                riga = GetRigheDocumento<RigaDocumentoOperativo>().CreateRow() as RigaDocumentoOperativo;
+                riga = ((IObservableSlave1N)GetRigheDocumento()).CreateRow() as RigaDocumentoOperativo;
 
-                GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, numeroRiga);
+                ((IObservableSlave1N)GetRigheDocumento()).Add(riga, numeroRiga);
 
                 SetRigaDocumento(riga, rigaPromozione);
 
@@ -660,9 +660,9 @@ namespace Pellarex.Operativi
                     if (riga1.Articolo == rigaContributo.CodicePadreRaee)
                     {
                         i++;
-                        riga = TempRigheDoc.CreateRow() as RigaDocumentoOperativo;
+                        riga = ((IObservableSlave1N)GetRigheDocumento()).CreateRow() as RigaDocumentoOperativo;
 
-                        TempRigheDoc.Add(riga, i);
+                        ((IObservableSlave1N)GetRigheDocumento()).Add(riga, i);
                         
 
                         SetRigaDocumento(riga, rigaContributo);
@@ -718,9 +718,9 @@ namespace Pellarex.Operativi
             }
             foreach (Common.RigaDocumentoOperativoResult contributo in contTemp)
             {
-                riga = righeDoc.CreateRow() as RigaDocumentoOperativo;
+                riga = ((IObservableSlave1N)GetRigheDocumento()).CreateRow() as RigaDocumentoOperativo;
 
-                righeDoc.Add(riga, nRiga);
+                ((IObservableSlave1N)GetRigheDocumento()).Add(riga, nRiga);
 
                 SetRigaDocumento(riga, contributo);
 

@@ -1274,7 +1274,7 @@ namespace Pellarex.Importatore
                             if (((ScontrinoEntity)mDocumentoCommon).ExistField(riga.NomeCampo) && riga.NomeCampo != "CodPagamento")
                             {
                                 vCampoDest = ((ScontrinoEntity)mDocumentoCommon).Fields[riga.NomeCampo];
-                                vPropDescCampoDest = ((ScontrinoEntity)mDocumentoCommon).GetPropertyDescriptorByName(riga.NomeCampo);
+                                vPropDescCampoDest = ((IFieldAccessor)mDocumentoCommon).GetPropertyDescriptorByName(riga.NomeCampo);
                             }
                         }
                         else if (Entity.Destination == TipologiaDocumento.PackingList)
@@ -1282,13 +1282,13 @@ namespace Pellarex.Importatore
                             if (((PackingListEntity)mDocumentoCommon).ExistField(riga.NomeCampo) && riga.NomeCampo != "CodPagamento")
                             {
                                 vCampoDest = ((PackingListEntity)mDocumentoCommon).Fields[riga.NomeCampo];
-                                vPropDescCampoDest = ((PackingListEntity)mDocumentoCommon).GetPropertyDescriptorByName(riga.NomeCampo);
+                                vPropDescCampoDest = ((IFieldAccessor)mDocumentoCommon).GetPropertyDescriptorByName(riga.NomeCampo);
                             }
                         }
                         else if (mDocumentoOperativo.ExistField(riga.NomeCampo))
                         {
                             vCampoDest = mDocumentoOperativo.Fields[riga.NomeCampo];
-                            vPropDescCampoDest = mDocumentoOperativo.GetPropertyDescriptorByName(riga.NomeCampo);
+                            vPropDescCampoDest = ((IFieldAccessor)mDocumentoOperativo).GetPropertyDescriptorByName(riga.NomeCampo);
                         }
                     }
                     else if (riga.NomeTabella.ToUpper() == "ATTDocCoda".ToUpper() ||
@@ -1299,13 +1299,13 @@ namespace Pellarex.Importatore
                             if (((PackingListEntity)mDocumentoCommon).ExistField(riga.NomeCampo))
                             {
                                 vCampoDest = ((PackingListEntity)mDocumentoCommon).Fields[riga.NomeCampo];
-                                vPropDescCampoDest = ((PackingListEntity)mDocumentoCommon).GetPropertyDescriptorByName(riga.NomeCampo);
+                                vPropDescCampoDest = ((IFieldAccessor)mDocumentoCommon).GetPropertyDescriptorByName(riga.NomeCampo);
                             }
                         }
                         else if (mDocumentoOperativo.CodaDocumento.ExistField(riga.NomeCampo))
                         {
                             vCampoDest = mDocumentoOperativo.CodaDocumento.Fields[riga.NomeCampo];
-                            vPropDescCampoDest = mDocumentoOperativo.CodaDocumento.GetPropertyDescriptorByName(riga.NomeCampo);
+                            vPropDescCampoDest = ((IFieldAccessor)mDocumentoOperativo.CodaDocumento).GetPropertyDescriptorByName(riga.NomeCampo);
                         }
                     }
                     else if (riga.NomeTabella.ToUpper() == "PRCDatiParcelle".ToUpper())
@@ -1316,7 +1316,7 @@ namespace Pellarex.Importatore
                         if (dati != null)
                         {
                             vCampoDest = dati.Fields[riga.NomeCampo];
-                            vPropDescCampoDest = dati.GetPropertyDescriptorByName(riga.NomeCampo);
+                            vPropDescCampoDest = ((IFieldAccessor)dati).GetPropertyDescriptorByName(riga.NomeCampo);
                         }
                     }
                     else if (riga.NomeTabella.ToUpper() == "ATTDocPA".ToUpper())
@@ -1326,7 +1326,7 @@ namespace Pellarex.Importatore
                         if (((DocumentoVenditaEntity)mDocumentoOperativo).CodaPA.ExistField(riga.NomeCampo))
                         {
                             vCampoDest = ((DocumentoVenditaEntity)mDocumentoOperativo).CodaPA.Fields[riga.NomeCampo];
-                            vPropDescCampoDest = ((DocumentoVenditaEntity)mDocumentoOperativo).CodaPA.GetPropertyDescriptorByName(riga.NomeCampo);
+                            vPropDescCampoDest = ((IFieldAccessor)((DocumentoVenditaEntity)mDocumentoOperativo).CodaPA).GetPropertyDescriptorByName(riga.NomeCampo);
                         }
                     }
 
