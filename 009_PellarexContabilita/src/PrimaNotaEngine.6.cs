@@ -393,7 +393,7 @@ namespace Pellarex.Contabilita
 
                 case TipologiaDocumento.OffertaDiVendita:
                 case TipologiaDocumento.RichiestaDiAcquisto:
-                case TipologiaDocumento.ConfermaOrdineAcquisto:
+                case TipologiaDocumento.ConfermaOrdineFornitore:
                 case TipologiaDocumento.AccettazioneDocTraspAcquisto:
                     tabella = "UPDATE PASDocRighe ";
                     break;
