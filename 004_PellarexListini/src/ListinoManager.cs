@@ -77,7 +77,7 @@ namespace Pellarex.Listini {
 
 			// The Lavorazione type is hidden when neither the sales nor the purchase price list
 			// module is licensed.
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ListiniVendita) == false && LicenseHelper.IsEnabled(ModuliGestionali.ListiniAcquisto) == false) {
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite) == false && LicenseHelper.IsEnabled(ModuliGestionali.Acquisti) == false) {
 				this.TipoProdotto.HiddenValues.Add((int)TipoArticolo.Lavorazione);
 			}
 		}
@@ -104,8 +104,8 @@ namespace Pellarex.Listini {
 					this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.Added;
 				}
 
-				this.TipologiaPrezzoListino.HiddenValues.Add(TipoPrezzoListino.Provvigione);
-				this.TipologiaPrezzoListino.HiddenValues.Add(TipoPrezzoListino.Commissione);
+				this.TipologiaPrezzoListino.HiddenValues.Add((int)TipoPrezzoListino.Provvigione);
+				this.TipologiaPrezzoListino.HiddenValues.Add((int)TipoPrezzoListino.Commissione);
 
 				break;
 

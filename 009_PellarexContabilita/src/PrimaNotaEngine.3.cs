@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
                     Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
-                    Entity.TipoDocumento == TipologiaDocumento.CORRISPETTIVO ||
+                    Entity.TipoDocumento == TipologiaDocumento.Corrispettivo ||
                     Entity.TipoDocumento == TipologiaDocumento.VENDITA_AL_PUBBLICO)
                 {
                     Entity.DataDocumento = UserContext.Current.DataApplicazione;
@@ -219,7 +219,7 @@ namespace Pellarex.Contabilita
             }
 
             // For example, an application date of 14 March gives a competence date of 31 March.
-            if (Entity.TipoDocumento == TipologiaDocumento.PARCELLA) //Se parcella carico ultimo gg del mese
+            if (Entity.TipoDocumento == TipologiaDocumento.Parcella) //Se parcella carico ultimo gg del mese
             {
                 Entity.DataCompetenzaContabile =DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
             }
@@ -441,7 +441,7 @@ namespace Pellarex.Contabilita
         {
             // Accruals and deferrals are handled only with this module and on definitive entries.
             // Provisional copies keep them unchanged.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CONTABILITA_ANALITICA_IMPRESA) &&
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) &&
                 Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
             {
                 // When copied, the rows keep their data but lose the id of the source accrual.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Magazzino;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
 using Pellarex.Analitica;
 using Pellarex.Operativi;
@@ -719,7 +720,7 @@ namespace Pellarex.Common
 			Entity.DataDocumentoA == DateTime.MinValue &&
 			string.IsNullOrWhiteSpace(Entity.Area) &&
 			string.IsNullOrWhiteSpace(Entity.CategoriaCliente) &&
-			Entity.StatoDocumento == StatoDocumenti.Inserito &&
+			Entity.StatoDocumento == (int)StatoDocumenti.Inserito &&
 			string.IsNullOrWhiteSpace(Entity.Deposito) &&
 			Entity.Agente == 0 &&
 			Entity.Agente2 == 0 &&
@@ -765,7 +766,7 @@ namespace Pellarex.Common
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniPassivi";
 					ProprietaDestinazione.ViewName = "ProprietaOrdiniAFornitore";
 					break;
-				case TipologiaDocumento.OrdineLavoro:
+				case TipologiaDocumento.OrdineLavorazione:
 					ClasseNumerazione.ViewName = "CodClasseOrdiniLavTerzisti";
 					ClasseNumerazioneDefault.ViewName = "CodClasseOrdiniLavTerzisti";
 					ProprietaDestinazione.ViewName = "ProprietaOrdiniDiLavorazione";
@@ -812,13 +813,13 @@ namespace Pellarex.Common
 				case TipologiaDocumento.FatturaProforma:
 					ProprietaOrigine.ViewName = "ProprietaFattureEmesseProvv";
 					break;
-				case TipologiaDocumento.OrdineLavoro:
+				case TipologiaDocumento.OrdineLavorazione:
 					ProprietaOrigine.ViewName = "ProprietaOrdiniDiLavorazione";
 					break;
 				case TipologiaDocumento.RapportoIntervento:
 					ProprietaOrigine.ViewName = "ProprietaInterventi";
 					break;
-				case TipologiaDocumento.RichiedoDiAcquisto:
+				case TipologiaDocumento.RichiestaDiAcquisto:
 					ProprietaOrigine.ViewName = "ProprietaRichDiAcquisto";
 					break;
 				// Unlisted origin types fall back to the customer-order view.
@@ -888,7 +889,7 @@ namespace Pellarex.Common
 				case TipologiaDocumento.RichiestaDiOffertaFornitore:
 					rptName = "RptStampaRichOffertaFornitore";
 					break;
-				case TipologiaDocumento.OrdineLavoro:
+				case TipologiaDocumento.OrdineLavorazione:
 					rptName = "RptStampaOrdineLavorazione";
 					break;
 				case TipologiaDocumento.BollaReso:
@@ -926,7 +927,7 @@ namespace Pellarex.Common
 			// the option is locked and its value cleared.
 			if (Entity.CriteriTrasformazioneEDI != null
 				&& Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa
-				&& !LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaClienti))
+				&& !LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 			{
 				RegistraDocumento.IsReadOnly = true;
 				Entity.RegistraDocumento = false;
@@ -1112,7 +1113,7 @@ namespace Pellarex.Common
 				// Price type and taxable-base filters are skipped when the destination is a
 				// supplier order or the origin is a purchase request. Otherwise the destination
 				// must match the origin on both.
-				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
+				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiestaDiAcquisto)
 				{
 					arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
 					arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));
@@ -1240,7 +1241,7 @@ namespace Pellarex.Common
 					{
 						// Between depots only details flagged Magazzino count: 4 from stock plus 2
 						// with another flag gives an evadible quantity of 4.
-						riga.QuantitaEvadibile = rowsGestiti.Where(a => a.FlagQtaDisponibile == FlagQtaDisponibile.Magazzino).Sum(a => a.QtaDettaglio);
+						riga.QuantitaEvadibile = rowsGestiti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglio);
 					}
 					else
 					{

@@ -38,7 +38,7 @@ namespace Pellarex.Common
             base.Read(param);
 
             SignBookDataLayer datalayer = CreateDataLayer<SignBookDataLayer>("SignBookDataLayer");
-            ResultEntity result = datalayer.CheckConnessionePortale();
+            SignBookServiceResult result = datalayer.CheckConnessionePortale();
             if (result.HasErrors)
             {
                 Entity.BloccaMascheraCredenzialiErrate = true;
@@ -52,7 +52,7 @@ namespace Pellarex.Common
             }
 
             //verificare se DMS è embedded
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ArchiDoc) && UserContext.Current.DatabaseInfo.DMSType == DMSType.Embedded)
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && UserContext.Current.DatabaseInfo.DMSType == DMSType.Embedded)
             {
                 Entity.BloccaMascheraNoDMS = true;
                 return Entity;

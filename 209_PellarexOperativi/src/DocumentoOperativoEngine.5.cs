@@ -76,7 +76,7 @@ namespace Pellarex.Operativi
 			long currentMagazzino =
 				Logger.StartTime("Magazzino", this.mItemName);
 
-			if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneMagazzino))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
 			{
 				#region Creazione/Generazione Movimento di magazzino
 
@@ -171,17 +171,17 @@ namespace Pellarex.Operativi
 				long currentAmministrazione =
 					Logger.StartTime("Amministrazione", this.mItemName);
 
-				if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAmministrazioneParziale))
+				if(LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
 				{
 					
-					if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAutorizzazioneDocumenti))
+					if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 					{
 						#region aggiornamento dei documenti in base all'importo dell'autorizzazione
 						if(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso ||
 							Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto ||
 							Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa ||
 							Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
-							Entity.TipoDocumento == TipologiaDocumento.Ddt)
+							Entity.TipoDocumento == TipologiaDocumento.DDT)
 						{
 							// The check uses the class code in ProprietaEDI, but the threshold is
 							// read from Entity.ClasseAutorizzazione.
@@ -352,7 +352,7 @@ namespace Pellarex.Operativi
 			#region Controllo budget
 			// The flag is set on the linked accounting entry, not on the document; without such an
 			// entry nothing changes.
-			if(LicenseHelper.IsEnabled(ModuliGestionali.ControlloBudgetEconomici) && Entity.CanCheckBudgetEconomici() && mPrimaNotaEntity != null)
+			if(LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico) && Entity.CanCheckBudgetEconomici() && mPrimaNotaEntity != null)
 			{
 				// Disabilito il controllo sul documento legato solo se movimento contabile legato a documento esiste.
 				mPrimaNotaEntity.DisabilitaControlloBDGEconomico = true;
@@ -499,7 +499,7 @@ namespace Pellarex.Operativi
 
 			long currentEntitySetDatiDefaultAnalitica =
 				Logger.StartTime("Entity.SetDatiDefaultAnalitica", mItemName);
-			if(applicaDefault && LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAnaliticaParziale))
+			if(applicaDefault && LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				Entity.SetDatiDefaultAnalitica();
 				ImpostaDefaultCausaleAnalitica(applicaDefault);
@@ -534,7 +534,7 @@ namespace Pellarex.Operativi
 			long currentNumerazioneDoc =
 				Logger.StartTime("NumerazioneDoc", this.mItemName);
 			NumerazioneDocumento numDoc = GetNumerazioneDocumento();
-			Entity.SetNumerazioneDocumento(numDoc);
+			Entity.SetNumerazioneDocumento(numDoc, true, true);
 			Logger.StopTime(currentNumerazioneDoc);
 
 			// The header warehouse reason is set only when the properties name one.
@@ -553,7 +553,7 @@ namespace Pellarex.Operativi
 				StatoChiusuraDocumento.DaChiudere;
 
 			// Documents built from a template keep their own packaging setting.
-			if(!this.CardEntity.FromTemplate && applicaDefault)
+			if(!this.Entity.FromTemplate && applicaDefault)
 			{
 				Entity.CodaDocumento.ImballaggioAutomatico =
 					true;
@@ -561,7 +561,7 @@ namespace Pellarex.Operativi
 
 			long currentCastelletiIva =
 				Logger.StartTime("Castelletto", this.mItemName);
-			CastellettoIvaEntity castelletoIva =
+			CastellettoIva castelletoIva =
 								((CastellettoIvaDataLayer)CreateDataLayer<CastellettoIvaDataLayer>(ItemName.CastellettoIva)).
 									Read(Entity.TipoFamiglia, Entity.CambioDocumentoEDI);
 
@@ -583,12 +583,12 @@ namespace Pellarex.Operativi
 			Entity.CheckAbilitazioneQuantitaNonFatturata();
 
 			//Import autorizzazioni di default dal parametro e creazione delle righe
-			if(LicenseHelper.IsEnabled(ModuliGestionali.IPermissionGestioneAutorizzazioneDocumenti))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
 			{
 				ImpostazioniAutorizzazioni();
 			}
 
-			if(LicenseHelper.IsEnabled(ModuliGestionali.ControlloBudgetEconomici))
+			if(LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico))
 			{
 				// New documents take the budget-check flag from the company budget parameters.
 				ParametriBDGEconomico parametri = AlbeTorCommon.GetParametriBDGEconomico(AlbeTor);

@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaDiCreditoEmessa:
                 case TipologiaDocumento.BollaLavorazione:
-                case TipologiaDocumento.FatturaAcconto:
+                case TipologiaDocumento.FatturaDiAcconto:
                 case TipologiaDocumento.NotaDiDebito:
                 case TipologiaDocumento.Autofattura:
                     TabellaAnagrafiche = "STDAnagraficaClienti";
@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
 
 
                         // Analytic movements are reset only when the analytics module is licensed.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.AnalyticsControlling))
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                         {
                             AggiornaMovimentiAnalitici(documento);
                         }
