@@ -1064,7 +1064,8 @@ namespace Pellarex.Acquisti
                                                      false,
                                                      TipologiaDocumento.DocRiordinoMateriali,
                                                      ordineAFornitoreEntity.CastellettoIvaEDI.LeggiAliquotaIva(rigaArticoliSottoScorta.CodIva),
-                                                     (uint)Entity.ProprietaDocumentoAcquistoEDI.TipoValoreUnitario != 0, Entity.QuadraImpostaInValuta);
+                                                     (uint)Entity.ProprietaDocumentoAcquistoEDI.TipoValoreUnitario != 0, Entity.QuadraImpostaInValuta,
+                                                     null, Entity.TipoScontoListino, Entity.ScontoAValoreUnitario);
 
 
             Logger.StopTime(SCALC);
