@@ -65,7 +65,7 @@ namespace Pellarex.Listini
                     TipoAnagrafica tipoAnag = (TipoAnagrafica)param.Parameters["TipoAnagrafica"].Value;
 
                     righeListinoTemp = CreateTempTable1N<RigaListinoDettaglio, RigaSconti>("RigheListinoDettaglio",
-                                                                                           dataLayer.GetSqlStringCommand(tipoAnag == TipoAnagrafica.Cliente ? SqlCommand.ListinoPermanenteGestioneCliente : SqlCommand.ListinoPermanenteGestioneFornitore, String.Empty, String.Empty, String.Empty),
+                                                                                           dataLayer.GetSqlStringCommand(tipoAnag == TipoAnagrafica.Cliente ? SqlCommand.ReadListinoRigaDettaglioSelezioneMaster : SqlCommand.ListinoPermanenteGestioneFornitore, String.Empty, String.Empty, String.Empty),
                                                                                             queryParameters, dataLayer.GetSqlStringCommand(SqlCommand.ReadListinoRigaDettaglioSlave, String.Empty, String.Empty, String.Empty),
                                                                                             queryParameters2, new PropertyRelation("CodListino", "CodListino", DataType.String));
                 }
