@@ -50,7 +50,7 @@ namespace Pellarex.Widgets
                     {
                         DistintaBaseDataLayer dlDistinta = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
                         bool isDistintaBase = false;
-                        TipoDistintaBase tipoDistintaBase = TipoDistintaBase.Standard;
+                        TipoDistintaBase tipoDistintaBase = TipoDistintaBase.DistintaBase;
                         dlDistinta.IsDistintaBase(Entity.Articolo, ref isDistintaBase, ref tipoDistintaBase);
                         if (isDistintaBase)
                         {

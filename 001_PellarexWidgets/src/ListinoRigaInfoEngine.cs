@@ -86,16 +86,16 @@ namespace Pellarex.Widgets
                             case TipoListino.Nessuno:
                                 tipoList = new TextItem("Nessuno");
                                 break;
-                            case TipoListino.CLIENTE_AZ:
+                            case TipoListino.AziendaleCliente:
                                 tipoList = new TextItem("Aziendale Cliente");
                                 break;
-                            case TipoListino.FORNITORE_AZ:
+                            case TipoListino.AziendaleFornitore:
                                 tipoList = new TextItem("Aziendale Fornitore");
                                 break;
-                            case TipoListino.CLIENTE_ANA:
+                            case TipoListino.AnagraficoCliente:
                                 tipoList = new TextItem("Anagrafico Cliente");
                                 break;
-                            case TipoListino.FORNITORE_ANA:
+                            case TipoListino.AnagraficoFornitore:
                                 tipoList = new TextItem("Anagrafico Fornitore");
                                 break;
                         }

@@ -90,7 +90,7 @@ namespace Pellarex.Widgets
             {
                 Entity.RigheBanche = CreateTempTableSP<RigaCastellettoBanche>("Righe", "COGImpegnoPortafoglioEffetti", args, "Banca");
             }
-            else if (Entity.TipoRapporto != TipoRapporto.CONT)
+            else if (Entity.TipoRapporto != TipoRapporto.ContoCorrente)
             {
                 Entity.RigheBanche = CreateTempTableSP<RigaCastellettoBanche>("Righe", "COGImpegnoPortafoglioEffetti", args, "Banca");
             }

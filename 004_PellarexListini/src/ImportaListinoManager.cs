@@ -377,7 +377,7 @@ namespace Pellarex.Listini
         private void CodiceSchemaImportazione_BrowserFilter(BrowserFilterArg obj)
         {
             // Only file-import schemas are offered, and those for XLS files are excluded.
-            obj.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.ImportazioneFiles));
+            obj.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.Listino));
             obj.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Xls));
         }
     }

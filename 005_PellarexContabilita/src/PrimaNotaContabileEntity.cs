@@ -71,7 +71,7 @@ namespace Pellarex.Contabilita
 
         #region methods
 
-        public override TipoRegistro TipoRegistro => TipoRegistro.Generico;
+        public override TipoRegistro TipoRegistro => TipoRegistro.Nessuno;
 
         public override void CalcolaCambiRigheDaCambioFixing()
         {
@@ -121,7 +121,7 @@ namespace Pellarex.Contabilita
         public override void SetTipoRegistro(TipoRegistro tipoRegistro, bool applicaDefault)
         {
             // The argument is ignored; these entries always use the generic register.
-            TipoRegistroIva = Enum.TipoRegistro.Generico;
+            TipoRegistroIva = Enum.TipoRegistro.Nessuno;
         }
 
         public override void SetDatiDefaultAnalitica()

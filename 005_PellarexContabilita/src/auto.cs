@@ -7,7 +7,9 @@ public enum TipologiaOperazione
 {
     NonIndicato,
     DocumentiApertiDaChiudere,
-    DocumentiChiusiDaAprireoModificare
+    DocumentiChiusiDaAprireoModificare,
+    Maturazione,
+    APagare
 }
 
 namespace Pellarex.Contabilita
@@ -32,7 +34,9 @@ namespace Pellarex.Contabilita
     public enum TipoElaborazione
     {
         Simulazione,
-        Definitiva
+        Definitiva,
+        Trimestrale_in_prova,
+        Trimestrale_liquidato
     }
 
     public enum TipoElaborazioneBollati
@@ -178,7 +182,9 @@ namespace Pellarex.Contabilita
         Fattura,
         NotaDiCredito,
         Autofattura,
-        Integrazione
+        Integrazione,
+        DocumentoCliente,
+        DocumentoVendita
     }
 
 

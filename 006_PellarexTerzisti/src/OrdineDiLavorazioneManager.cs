@@ -138,7 +138,7 @@ namespace Pellarex.Terzisti
             TipoRigaDocumento tipoRigaNew = (RigheDocumento.CurrentItem as RigaDocumentoAcquisto).TipoRiga;
             // For goods and finished-product rows the lookup excludes plain articles and keeps
             // only grouping finished products.
-            if (tipoRigaNew == TipoRigaDocumento.Merce || tipoRigaNew == TipoRigaDocumento.ProdottoFinito)
+            if (tipoRigaNew == TipoRigaDocumento.Articolo || tipoRigaNew == TipoRigaDocumento.ProdottoFinito)
             {
                 // The pattern text is extended only when a pattern already exists, so it stays in
                 // step with each parameter added after it.
@@ -192,7 +192,7 @@ namespace Pellarex.Terzisti
                 //riga scarico componenti evasa (DaFatturare=true)
                 //riga fase lavoro 
                 if (currenRow.TipoRiga == TipoRigaDocumento.Lavorazione ||
-                    (currenRow.TipoRiga == TipoRigaDocumento.Materiale && currenRow.DaFatturare))
+                    (currenRow.TipoRiga == TipoRigaDocumento.MateriaPrima && currenRow.DaFatturare))
                 {
                     args.CancelMessage = new TextItem("Campo non editabile");
                 }
@@ -211,7 +211,7 @@ namespace Pellarex.Terzisti
 
             if (args.Property == "TipoValorizzazioneCosto")
             {
-                if (currenRow.TipoRiga == TipoRigaDocumento.Merce || currenRow.TipoRiga == TipoRigaDocumento.Lavorazione || currenRow.TipoRiga == TipoRigaDocumento.Nota)
+                if (currenRow.TipoRiga == TipoRigaDocumento.Articolo || currenRow.TipoRiga == TipoRigaDocumento.Lavorazione || currenRow.TipoRiga == TipoRigaDocumento.Nota)
                 {
                     args.CancelMessage = new TextItem("Impossibile inserire un tipo di valorizzazione");
                 }
@@ -230,7 +230,7 @@ namespace Pellarex.Terzisti
             // deposit-to-deposit causals, all other rows only the others.
             if (args.Property == "Causale1")
             {
-                if(currenRow.TipoRiga == TipoRigaDocumento.Materiale)
+                if(currenRow.TipoRiga == TipoRigaDocumento.MateriaPrima)
                     this.RigheDocumento_CausaleMagazzino.ViewName = "CausaliMagMovimentiDepToDep";
                 else
                     this.RigheDocumento_CausaleMagazzino.ViewName = "CausaliMagMovimentiNODepToDep";
@@ -364,7 +364,7 @@ namespace Pellarex.Terzisti
                             case "DaFatturare":
                                 {
                                     //ckeck ubicazioni o dettagli prima di cambiare 
-                                    if (currentRow.TipoRiga == TipoRigaDocumento.Materiale && (currentRow.GestitoDettagliOrUbicazioni || currentRow.GestitoVarianti))
+                                    if (currentRow.TipoRiga == TipoRigaDocumento.MateriaPrima && (currentRow.GestitoDettagliOrUbicazioni || currentRow.GestitoVarianti))
                                     {
                                         if (ClientCommand.ShowUserMessage(new TextItem("Modificando l'opzione Da Fatturare verranno cancellati i dettagli di movimentazione precedentemente impostati. Vuoi continuare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                                         {
@@ -519,7 +519,7 @@ namespace Pellarex.Terzisti
                 case "TrasformazioneOrdineDiLavorazione":
                     {
                         //solo in caso di lavorazione con numero documento assegnato e senza righe da evadere e con righe da fatturare evase
-                        if (Entity.EntityState != CardEntityState.None || Entity.StatoChiusura != StatoChiusuraDocumento.Emesso || !Entity.NumerazioneGiaAssegnata || Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materiale && !a.DaFatturare).Count() == 0 || (Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materiale && !a.DaFatturare && a.QuantitaInviata > 0).Count() > 0) || !LicenseHelper.IsEnabled(ModuliGestionali.SUO_TrasformazioneOrdineLavDaRMEU))//licenza trasformazione
+                        if (Entity.EntityState != CardEntityState.None || Entity.StatoChiusura != StatoChiusuraDocumento.Emesso || !Entity.NumerazioneGiaAssegnata || Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.MateriaPrima && !a.DaFatturare).Count() == 0 || (Entity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.MateriaPrima && !a.DaFatturare && a.QuantitaInviata > 0).Count() > 0) || !LicenseHelper.IsEnabled(ModuliGestionali.SUO_TrasformazioneOrdineLavDaRMEU))//licenza trasformazione
                             return false;
                         return true;
                     }
@@ -546,7 +546,7 @@ namespace Pellarex.Terzisti
 
                         // Only goods rows are turned into finished-product rows. Other row types
                         // are left unchanged.
-                        if (Riga != null && Riga.TipoRiga == TipoRigaDocumento.Merce)
+                        if (Riga != null && Riga.TipoRiga == TipoRigaDocumento.Articolo)
                             Riga.TipoRiga = TipoRigaDocumento.ProdottoFinito;
                     }
                     break;
@@ -624,7 +624,7 @@ namespace Pellarex.Terzisti
             }
             switch (riga.TipoRiga)
             {
-                case TipoRigaDocumento.Materiale:
+                case TipoRigaDocumento.MateriaPrima:
                 case TipoRigaDocumento.ProdottoFinito:
                     RigheDocumento_Articolo.ViewName = "AnagraficaArticoli";
                     break;
@@ -809,7 +809,7 @@ namespace Pellarex.Terzisti
             // rows with a PF_Standard production type lose the weighted, progressive and
             // allocation valuations.
             RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Clear();
-            if (riga.TipoRiga == TipoRigaDocumento.Materiale && riga.TipoArticoloProduzione == TipoArticoloProduzione.PF_Standard)
+            if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima && riga.TipoArticoloProduzione == TipoArticoloProduzione.PF_Standard)
             {
                 RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.CostoPonderatoLottiAttuale);
                 RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.ValoreDistintaBaseProgressivo);

@@ -184,7 +184,7 @@ namespace Pellarex.Tabelle
                 line = sr.ReadLine() ?? string.Empty;
             }
 
-            return ((line.Contains("CAB COMPLETO") && Entity.TipoFile == TipoFile.Completo)
+            return ((line.Contains("CAB COMPLETO") && Entity.TipoFile == TipoFile.Globale)
                     || (line.Contains("CAB VARIAZIONI") && Entity.TipoFile == TipoFile.Variazioni));
         }
     }

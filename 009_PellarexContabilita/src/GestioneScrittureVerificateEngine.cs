@@ -207,7 +207,7 @@ namespace Pellarex.Contabilita
             // Lines from a register other than prima nota are described by document number and
             // date. Prima nota lines are described by protocol and registration date. A null
             // causale is written as an empty string.
-            if (riga.TipoRegistro != TipoRegistro.PrimaNota) {
+            if (riga.TipoRegistro != TipoRegistro.Nessuno) {
                 commento.Append(riga.CodCausale ?? "");
                 commento.AppendFormat(new TextItem(" Nr. {0} ").Text, riga.NumeroDocumento);
                 commento.AppendFormat(new TextItem(" del {0} ").Text, riga.DataDocumento.ToString(formatInfo));
@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
                 TipologiaDocumento.PrimaNotaDefinitiva,
                 primaNotaContabileDefEntity.DataRegistrazione,
                 TipoFamigliaDocumento.Contabile,
-                TipoRegistro.PrimaNota,
+                TipoRegistro.Nessuno,
                 primaNotaContabileDefEntity.CodiceNumerazione);
             primaNotaContabileDefEntity.Protocollo = numerazioneRow.UltimoNumero;
             primaNotaContabileDefEntity.Riferimento = numerazioneRow.Riferimento;

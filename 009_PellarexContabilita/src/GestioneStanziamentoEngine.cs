@@ -91,7 +91,7 @@ namespace Pellarex.Contabilita
         {
             NumerazioneDocumentoDataLayer dataLayer = CreateDataLayer<NumerazioneDocumentoDataLayer>(nameof(NumerazioneDocumentoDataLayer));
             NumerazioneDocumento numerazione = dataLayer.GetNumerazioneDocumento(TipologiaDocumento.GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
-                                                                                  UserContext.Current.DataApplicazione, Enum.TipoRegistro.Iva, Entity.CodClasse);
+                                                                                  UserContext.Current.DataApplicazione, Enum.TipoRegistro.IVA, Entity.CodClasse);
             return numerazione;
         }
 
@@ -101,7 +101,7 @@ namespace Pellarex.Contabilita
             // The entity's current NumeroDocumento is passed in, and the returned numbering is not
             // used by Update.
             NumerazioneDocumento numerazione = dataLayer.SetProssimoNumero(db, TipologiaDocumento.GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
-                                                                            UserContext.Current.DataApplicazione, Enum.TipoRegistro.Iva, Entity.CodClasse, Entity.NumeroDocumento);
+                                                                            UserContext.Current.DataApplicazione, Enum.TipoRegistro.IVA, Entity.CodClasse, Entity.NumeroDocumento);
             return numerazione;
         }
 
@@ -109,7 +109,7 @@ namespace Pellarex.Contabilita
         {
             NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MAG_ContrattoFornitore,
                                                                                           UserContext.Current.DataApplicazione, TipoFamigliaDocumento.Nessuno,
-                                                                                          TipoRegistro.Iva, Entity.CodClasse);
+                                                                                          TipoRegistro.IVA, Entity.CodClasse);
             Entity.SetNumerazioneDocumento(numerazione);
 
             return numerazione.NumeroCompleto;

@@ -176,7 +176,7 @@ namespace Pellarex.Contabilita
                     item.DataScadenza = dl.DataAlGiorno(item.DataScadenza, 31);
 
                 //Ricalcolo del giorno effettivo di Ri.ba se anticipato previsto a data scadenza
-                if (Entity.BancheDittaEDI.TipoEstinzione == TipoEstinzioneAnticipi.DataScadenzaAnticipo)
+                if (Entity.BancheDittaEDI.TipoEstinzione == TipoEstinzioneAnticipi.DataScadenza)
                 {
                     // The settlement date follows the new due date. For example, a due date of 31
                     // Mar with GiorniScadenza 5 gives 5 Apr. With other TipoEstinzione values, the

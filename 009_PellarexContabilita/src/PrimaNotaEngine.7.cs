@@ -125,7 +125,7 @@ namespace Pellarex.Contabilita
                 {
                     if (numScadenze == numScadenzeGenerate)
                     {
-                        statoDistinta = TipoStatoDistinteIncassiPagamenti.Contabilizzata;
+                        statoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva;
                     }
                     else
                     {
@@ -145,7 +145,7 @@ namespace Pellarex.Contabilita
             {
                 //le provvisorie non le devo passare in contabilità, quindi se sono presenti
                 //significa che la distina ha stato 'Provvisoria'
-                statoDistinta = numScadenze == numScadenzeGenerate ? TipoStatoDistinteIncassiPagamenti.Contabilizzata : TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria;
+                statoDistinta = numScadenze == numScadenzeGenerate ? TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva : TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria;
             }
             // The status is added to the same collection only after the three counts have run.
             parameters.Add(new DataParameter("@statoDistinta", DataType.Int, statoDistinta));
@@ -302,7 +302,7 @@ namespace Pellarex.Contabilita
                     // For RegistroIva the VAT date is the closing entry's registration date.
                     // Otherwise the registration date is used only when there is no batch or the
                     // effect is paid. In the remaining cases the day after the due date is used.
-                    if ((TipoRegistro)row.GetField<short>("TipoRegIva") == TipoRegistro.RegistroIva)
+                    if ((TipoRegistro)row.GetField<short>("TipoRegIva") == TipoRegistro.IVA)
                     {
                         newRow["DataIva"] = row.GetField<DateTime>("DataRegistrazione");
                     }
@@ -326,7 +326,7 @@ namespace Pellarex.Contabilita
                     // cases. A nonzero credit always takes precedence over the debit.
                     if (Entity.RiaperturaRateInSospensione)
                     {
-                        if (row.GetField<TipoRegistro>("TipoRegIva") == TipoRegistro.RegistroIva)
+                        if (row.GetField<TipoRegistro>("TipoRegIva") == TipoRegistro.IVA)
                         {
                             if (row.GetField<Segno>("SegnoIva") == Segno.Positivo)
                             {

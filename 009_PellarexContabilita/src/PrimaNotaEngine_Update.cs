@@ -139,7 +139,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckImportoNegativoIvaPerCassa(MessageList result, ref bool erroribloccanti)
         {
-            if (Entity.TipoRegistro != TipoRegistro.NonApplicabile && Entity.InSospensione && Entity.TotaleDocumentoVB < 0)
+            if (Entity.TipoRegistro != TipoRegistro.Nessuno && Entity.InSospensione && Entity.TotaleDocumentoVB < 0)
                 result.Add(new MessageItem("Attenzione! Impossibile registrare un documento in sospensione con importo in negativo", -1, MessageType.Error));
         }
         /// <summary>

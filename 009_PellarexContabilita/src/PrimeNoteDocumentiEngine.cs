@@ -2414,7 +2414,7 @@ namespace Pellarex.Contabilita
         {
             base.CheckBollatiStampati(result, ref erroriBloccanti);
 
-            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.Scontrini && Entity.TipoRegistroIva != TipoRegistro.NonRegistrato)
+            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.Scontrini && Entity.TipoRegistroIva != TipoRegistro.Nessuno)
             {
                 RegistriBollati rb = AlbeTorContabilita.GetRegistriBollati(this.AlbeTor, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Year, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Month, Entity.TipoRegistroIva, Entity.SezionaleIva, Entity.TipoPrimaNotaContDoc);
                 if (rb.RegistriIvaPeriodoStampati)

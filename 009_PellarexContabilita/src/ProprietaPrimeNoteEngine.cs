@@ -79,9 +79,9 @@ namespace Pellarex.Contabilita
             // A warning only, so the save still proceeds.
             if (!string.IsNullOrWhiteSpace(Entity.Contropartita))
             {
-                if (Entity.TipoContropartita != Enum.TipoDefaultContropartitaPercipiente.ContropartitaDaProprieta &&
-                    Entity.TipoContropartita2 != Enum.TipoDefaultContropartitaPercipiente.ContropartitaDaProprieta &&
-                    Entity.TipoContropartita3 != Enum.TipoDefaultContropartitaPercipiente.ContropartitaDaProprieta)
+                if (Entity.TipoContropartita != Enum.TipoDefaultContropartitaPercipiente.Proprieta &&
+                    Entity.TipoContropartita2 != Enum.TipoDefaultContropartitaPercipiente.Proprieta &&
+                    Entity.TipoContropartita3 != Enum.TipoDefaultContropartitaPercipiente.Proprieta)
                 {
                     messageList.Add(new MessageItem("E' stato inserito il codice conto contropartita, ma non sono presenti default che utilizzano l'opzione della contropartita da proprietà. Il conto non verrà mai utilizzato", -1, MessageType.Warning));
                 }

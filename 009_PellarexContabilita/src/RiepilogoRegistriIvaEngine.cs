@@ -459,11 +459,11 @@ namespace Pellarex.Contabilita
                         CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.SezionaleIvaDaUtilizzare, TipoRegistro.Vendite, Entity.NumeroPaginaIniziale);
                         // Both calls key on Anno and Periodo. The second one finds the row the
                         // first inserted and only sets RiepilogoStampato.
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, -1);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, -1);
                     }
                     else
                     {
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, Entity.NumeroPaginaIniziale);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, Entity.NumeroPaginaIniziale);
                     }
                 }
                 else
@@ -473,7 +473,7 @@ namespace Pellarex.Contabilita
                         CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.SezionaleIvaDaUtilizzare, TipoRegistro.Vendite, -1);
                     }
 
-                    CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, -1);
+                    CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, -1);
                 }
             }
         }

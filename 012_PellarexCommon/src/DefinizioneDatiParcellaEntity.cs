@@ -515,16 +515,16 @@ namespace Pellarex.Common
             string contropartita = string.Empty;
             switch (tipoDefaultContropartita)
             {
-                case TipoDefaultContropartitaPercipiente.AnagraficaFornitore:
+                case TipoDefaultContropartitaPercipiente.Fornitore:
                     contropartita = Impostazioni.ContoCompensiAnagraficaFornitore;
                     break;
-                case TipoDefaultContropartitaPercipiente.AnagraficaCausale:
+                case TipoDefaultContropartitaPercipiente.CausalePercipiente:
                     contropartita = Impostazioni.CausalePercipientiEDI.ContoCompensi;
                     break;
-                case TipoDefaultContropartitaPercipiente.ParametriProprieta:
+                case TipoDefaultContropartitaPercipiente.Proprieta:
                     contropartita = Parametri.ContropartitaPercipienteProprieta;
                     break;
-                case TipoDefaultContropartitaPercipiente.AnagraficaServizi:
+                case TipoDefaultContropartitaPercipiente.Servizi:
                     contropartita = contropartitaPercipienteServizi;
                     break;
                 // Any other source type falls back to the causale's compensation account, the same

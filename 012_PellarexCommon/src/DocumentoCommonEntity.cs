@@ -595,7 +595,7 @@ namespace Pellarex.Common
             // false here, so the DaFatturare == false terms in the rules always hold for this
             // output. State comes from the line, not from the detail.
             var qRigheDettagliate =
-                from a in GetRigheDocumento<RigaDocumentoBase>().Where(a => a.TipoRiga == TipoRigaDocumento.Prodotto || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Collo || a.TipoRiga == TipoRigaDocumento.ColloDestinazione)
+                from a in GetRigheDocumento<RigaDocumentoBase>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Omaggio || a.TipoRiga == TipoRigaDocumento.Collo || a.TipoRiga == TipoRigaDocumento.ColloDestinazione)
                 join dettagli in DettagliMovimentazione on a.IdRiga equals dettagli.IdRiga into dettagliJoin
                 from dettagli in dettagliJoin.DefaultIfEmpty()
                 select new RigaDocumentoDettagliata

@@ -141,7 +141,7 @@ namespace Pellarex.Common
         public void RicalcolaImportiRigheMovimento(TestaMovimentoAnaliticoCdcCollegatoEntity testa)
         {
             ObservableList<RigaMovimentoAnaliticoCdcCollegatoEntity> righe = null;
-            if (testa.TipoSpesa == TipoSpesa.None)
+            if (testa.TipoSpesa == TipoSpesa.Nessuna)
             {
                 righe = MovimentiAnaliticiCollegati.Slave;
             }
@@ -170,7 +170,7 @@ namespace Pellarex.Common
         public void CalcolaTotaliMovimento(TestaMovimentoAnaliticoCdcCollegatoEntity testa)
         {
             ObservableList<RigaMovimentoAnaliticoCdcCollegatoEntity> righe = null;
-            if (testa.TipoSpesa == TipoSpesa.None)
+            if (testa.TipoSpesa == TipoSpesa.Nessuna)
             {
                 righe = MovimentiAnaliticiCollegati.Slave;
             }
@@ -190,7 +190,7 @@ namespace Pellarex.Common
         public void RicalcolaPercentualiRighe(TestaMovimentoAnaliticoCdcCollegatoEntity testa)
         {
             ObservableList<RigaMovimentoAnaliticoCdcCollegatoEntity> righe = null;
-            if (testa.TipoSpesa == TipoSpesa.None)
+            if (testa.TipoSpesa == TipoSpesa.Nessuna)
             {
                 righe = MovimentiAnaliticiCollegati.Slave;
             }
@@ -246,7 +246,7 @@ namespace Pellarex.Common
 
         public void CancellaRigheMovimento(TestaMovimentoAnaliticoCdcCollegatoEntity currentTesta)
         {
-            if (currentTesta.TipoSpesa == TipoSpesa.None)
+            if (currentTesta.TipoSpesa == TipoSpesa.Nessuna)
             {
                 MovimentiAnaliticiCollegati.Slave.Clear();
             }
@@ -269,7 +269,7 @@ namespace Pellarex.Common
                 // line or the expense type.
                 parametriDefaultRigaPerCDC = Parametri.DefaultRighe.Where(r => r.IdRiga == testa.IdRigaContabile).First();
             }
-            else if (testa.TipoSpesa == TipoSpesa.None)
+            else if (testa.TipoSpesa == TipoSpesa.Nessuna)
             {
                 parametriDefaultRigaPerCDC = Parametri.DefaultRighe.Where(r => r.IdRigheDoc.Contains(testa.IdRigheDoc.First())).First();
             }
@@ -288,7 +288,7 @@ namespace Pellarex.Common
                     testa.MovimentoVB = testa.TotaleImportoVB;
                 }
                 testa.TotaleImportoVB = UtilityGestionale.AggiustaSegnoImporto(parametriDefaultRigaPerCDC.SezioneBilancio, testa.TotaleImportoVB, parametriDefaultRigaPerCDC.Saldo,
-                                                                           Parametri.CausaleContabile?.TipoRegistro ?? TipoRegistro.Ordinary,
+                                                                           Parametri.CausaleContabile?.TipoRegistro ?? TipoRegistro.Nessuno,
                                                                            Parametri.CausaleContabile?.SegnoIVA ?? Segno.Positivo,
                                                                            testa.TipoRipartizione);
             }
@@ -303,7 +303,7 @@ namespace Pellarex.Common
 
             if (modelloDiRiparto != null)
             {
-                if (testa.TipoSpesa == TipoSpesa.None)
+                if (testa.TipoSpesa == TipoSpesa.Nessuna)
                 {
                     foreach (RigaMovimentoAnaliticoCdcCollegatoEntity riga in GeneraRigheMovimento(testa, modelloDiRiparto, Parametri))
                     {
@@ -321,7 +321,7 @@ namespace Pellarex.Common
             // The movement is recomputed from the rows, so the value set above only serves as the
             // base for the model amounts. Model rows are appended to the existing ones, not
             // swapped in.
-            if (testa.TipoSpesa == TipoSpesa.None)
+            if (testa.TipoSpesa == TipoSpesa.Nessuna)
             {
                 testa.MovimentoVB = MovimentiAnaliticiCollegati.Slave.Sum(r => r.CostoVB + r.RicavoVB);
             }
@@ -385,7 +385,7 @@ namespace Pellarex.Common
         /// </summary>
         private IEnumerable<RigaMovimentoAnaliticoCdcCollegatoEntity> GetRigheMovimento(TestaMovimentoAnaliticoCdcCollegatoEntity testa)
         {
-            if (testa.TipoSpesa == TipoSpesa.None)
+            if (testa.TipoSpesa == TipoSpesa.Nessuna)
             {
                 return MovimentiAnaliticiCollegati.UnfilteredSlave
                                                   .Where(r => r.State != EntityState.Deleted &&

@@ -143,13 +143,13 @@ namespace Pellarex.Common
 					Imposta(paramEntity, TipoDataChanged.RegistraDocumento);
 					Imposta(paramEntity, TipoDataChanged.RegistraMagazzino);
 					Imposta(paramEntity, TipoDataChanged.AggiornaValoriMagazzino);
-					Imposta(paramEntity, TipoDataChanged.VisibilitaOpzioni);
+					Imposta(paramEntity, TipoDataChanged.ImpostaVisibilitaOpzioni);
 				}
 				// Flag runs last here, so its adds and removes on ReadOnlyValues override the
 				// handlers above for the same key. SetDefaultOperazioni runs it first, so there
 				// the handlers override it. Swapping the order changes which options end up
 				// locked.
-				Imposta(paramEntity, TipoDataChanged.Flag);
+				Imposta(paramEntity, TipoDataChanged.ImpostaFlagDaDocumentoGiaSalvato);
 			}
 		}
 		/// <summary>
@@ -178,14 +178,14 @@ namespace Pellarex.Common
 			// handler can undo a lock Flag set. For example, for a BollaTrasferimentoMagazzino
 			// with RegistraMagazzino off, ImpostaRegistraMagazzino removes the NumeraDocumento
 			// lock that Flag set for an issued document.
-			Imposta(paramEntity, TipoDataChanged.Flag);
+			Imposta(paramEntity, TipoDataChanged.ImpostaFlagDaDocumentoGiaSalvato);
 			if (!paramEntity.FromPickingFatturazione)
 			{
 				Imposta(paramEntity, TipoDataChanged.NumeraDocumento);
 				Imposta(paramEntity, TipoDataChanged.RegistraDocumento);
 				Imposta(paramEntity, TipoDataChanged.RegistraMagazzino);
 				Imposta(paramEntity, TipoDataChanged.AggiornaValoriMagazzino);
-				Imposta(paramEntity, TipoDataChanged.VisibilitaOpzioni);
+				Imposta(paramEntity, TipoDataChanged.ImpostaVisibilitaOpzioni);
 			}
 		}
 		/// <summary>
@@ -214,10 +214,10 @@ namespace Pellarex.Common
 				case TipoDataChanged.AggiornaValoriMagazzino:
 					ImpostaAggiornaValoriMagazzino(paramEntity);
 					break;
-				case TipoDataChanged.VisibilitaOpzioni:
+				case TipoDataChanged.ImpostaVisibilitaOpzioni:
 					ImpostaVisibilitaOpzioni(paramEntity);
 					break;
-				case TipoDataChanged.Flag:
+				case TipoDataChanged.ImpostaFlagDaDocumentoGiaSalvato:
 					ImpostaFlag(paramEntity);
 					break;
 			}

@@ -60,7 +60,7 @@ namespace Pellarex.Common
                 case TipoArticolo.ProdottoFinito: return TipoRigaDocumento.ProdottoFinito;
                 case TipoArticolo.Semilavorato: return TipoRigaDocumento.Semilavorato;
                 case TipoArticolo.Fantasma: return TipoRigaDocumento.Fantasma;
-                default: return TipoRigaDocumento.NonApplicabile;
+                default: return TipoRigaDocumento.Nessuno;
             }
         }
 

@@ -290,7 +290,7 @@ namespace Pellarex.Acquisti
 
             // Only goods and kit rows carry an article, quantities, weights, prices and analytics.
             // Any other type keeps only its description.
-            if (riga.TipoRiga == TipoRigaDocumento.Merce || riga.TipoRiga == TipoRigaDocumento.Kit)
+            if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Kit)
             {
                 rigaPF.Articolo = riga.Articolo;
                 rigaPF.Descrizione = ((RigaDocumentoRiordinoArticoli)rigaSimulazione).Descrizione;

@@ -484,7 +484,7 @@ namespace Pellarex.Acquisti
 
             // Only Normale and Variante lines get a base quantity and are marked as consolidated.
             // Other line types stay in the selection table after saving.
-            if ((riga).TipoRiga == TipoRigaDocumento.Normale || (riga).TipoRiga == TipoRigaDocumento.Variante)
+            if ((riga).TipoRiga == TipoRigaDocumento.Articolo || (riga).TipoRiga == TipoRigaDocumento.Variante)
             {
                 (righeBase).FattoreConversione = (riga).FattoreConversione;
                 (righeBase).QuantitaBase = ProdottiBase.ArrotondaQuantita(((RigaDocumentoTrasformazione)rigaSimulazione).QtaUtilizzata * (riga).FattoreConversione);

@@ -330,7 +330,7 @@ namespace Pellarex.Common
                 List<RigaMovimentoAnaliticoCdcCollegatoEntity> righeContoAnalitico;
                 // Headers with no expense type belong to the document-line collection. All others
                 // belong to the expense collection.
-                if (currentTesta.TipoSpesa == TipoSpesaAnalitica.Nessuna)
+                if (currentTesta.TipoSpesa == TipoSpesa.Nessuna)
                     righeContoAnalitico = Entity.MovimentiAnaliticiCollegati.Slave.ToList();
                 else
                     righeContoAnalitico = Entity.MovimentiAnaliticiCollegatiSpese.Slave.ToList();

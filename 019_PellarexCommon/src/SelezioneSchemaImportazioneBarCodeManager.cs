@@ -90,7 +90,7 @@ namespace Pellarex.Common
 
 			// The type of ClientParam depends on the family. Only one of the two fields is set,
 			// and the other stays null.
-			if (Entity.TipoFamigliaSchemaImportazioneFile != Enum.TipoFamigliaSchemaImportazioneFile.Inventario)
+			if (Entity.TipoFamigliaSchemaImportazioneFile != Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino)
 			{
 				mDocumentoCommonEntity = ClientParam as DocumentoCommonEntity;
 			}
@@ -577,7 +577,7 @@ namespace Pellarex.Common
 			var result = (BarCodeRigaResult)mServerCommand.ExecuteAction("DecodificaBarCode", Entity);
 
 			// Se non è di tipo Inventario
-			if (Entity.TipoFamigliaSchemaImportazioneFile != Enum.TipoFamigliaSchemaImportazioneFile.Inventario)
+			if (Entity.TipoFamigliaSchemaImportazioneFile != Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino)
 			{
 				// Documento di Magazzino o Operativo
 				MovimentiMagazzinoEntity movimentoMagazzino = null;
@@ -737,7 +737,7 @@ namespace Pellarex.Common
 		protected virtual void AggiungiArticoli()
 		{
 			// Se non è di tipo Inventario
-			if (Entity.TipoFamigliaSchemaImportazioneFile != Enum.TipoFamigliaSchemaImportazioneFile.Inventario)
+			if (Entity.TipoFamigliaSchemaImportazioneFile != Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino)
 			{
 				// Documento di Magazzino o Operativo
 				MovimentiMagazzinoEntity movimentoMagazzino = null;

@@ -107,7 +107,7 @@ namespace Pellarex.Common
                         {
                             filtroFile = "File XML (*.xml)|*.xml";
                         }
-                        if (Entity.TipoFile == TipoEstensioneFileImportazione.Xlsx)
+                        if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
                         {
                             filtroFile = "File Excel (*.xlsx)|*.xlsx";
                         }
@@ -136,7 +136,7 @@ namespace Pellarex.Common
             {
                 case "Ok":
                     // Excel skips ControlliOk, so no schema, path or extension check runs first.
-                    if (Entity.TipoFile != TipoEstensioneFileImportazione.Xlsx)
+                    if (Entity.TipoFile != TipoEstensioneFileImportazione.Xls)
                     {
                         messaggio.Add(ControlliOk());
                     }
@@ -161,8 +161,8 @@ namespace Pellarex.Common
 
                     // Excel outside the inventory family returns at once without reading the file.
                     // The caller receives the path and schema as chosen.
-                    if (Entity.TipoFile == TipoEstensioneFileImportazione.Xlsx &&
-                        Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.Inventario)
+                    if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls &&
+                        Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino)
                     {
                         Entity.Result = Entity;
                         break;
@@ -173,7 +173,7 @@ namespace Pellarex.Common
                     {
                         // Excel is passed on as binary built from the path. Every other type is
                         // read whole as text.
-                        if (Entity.TipoFile == TipoEstensioneFileImportazione.Xlsx)
+                        if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
                         {
                             Entity.BinaryResult = new BinaryResultEntity(Entity.PercorsoNomeFile);
                         }
@@ -182,7 +182,7 @@ namespace Pellarex.Common
                             Entity.TestoFile = File.ReadAllText(Entity.PercorsoNomeFile);
                         }
 
-                        if (Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Inventario)
+                        if (Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino)
                         {
                             SelezioneSchemaImportazioneFileInventarioEntity selezioneSchemaImportazioneFileInventarioEntity = Entity as SelezioneSchemaImportazioneFileInventarioEntity;
 
@@ -222,13 +222,13 @@ namespace Pellarex.Common
             arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, Entity.TipoFamiglia));
 
             // Filtro per il tipo di file
-            if (Entity.TipoFile == TipoEstensioneFileImportazione.Xlsx)
+            if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
             {
-                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Xlsx));
+                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Xls));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Xlsx));
+                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Xls));
             }
         }
 

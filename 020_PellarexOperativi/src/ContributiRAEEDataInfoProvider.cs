@@ -147,7 +147,7 @@ namespace Pellarex.Operativi
             paramRigaRAEE.TipoFamiglia = parametri.TipoFamiglia;
 
             // Fee lines are always product lines, and their availability is never computed.
-            paramRigaRAEE.TipoRiga = TipoRigaDocumento.PRODOTTO;
+            paramRigaRAEE.TipoRiga = TipoRigaDocumento.Articolo;
 
             paramRigaRAEE.CalcolaDisponibile = false;
 

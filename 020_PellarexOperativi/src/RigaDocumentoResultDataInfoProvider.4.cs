@@ -435,7 +435,7 @@ namespace Pellarex.Operativi
                     {
                         long startNote = Logger.StartTime("*** GetNotaArray ***");
                         mEntityInstance.Note.AddRange(AlbeTorCommon.GetNotaArray(AlbeTor,
-                            TipoNote.Prodotto, mRigaDocumentoOperativoParamEntity.TipoDocumento, mEntityInstance.Articolo));
+                            TipoNote.Articolo, mRigaDocumentoOperativoParamEntity.TipoDocumento, mEntityInstance.Articolo));
                         Logger.StopTime(startNote);
                         mEntityInstance.NonStampareNoteEsplose = ((ProdottiOperativi)mProdottiOperativi).NonStampareNoteEsplose;
                     }

@@ -109,10 +109,10 @@ namespace Pellarex.Magazzino
         case TipoControparte.Nessuno:
           this.Entity.Bollettario = string.Empty;
           break;
-        case TipoControparte.Acquisto:
+        case TipoControparte.Fornitore:
           this.CodBollettario.ViewName = "CodBollettariAcquisto";
           break;
-        case TipoControparte.Vendita:
+        case TipoControparte.Cliente:
           this.CodBollettario.ViewName = "CodBollettariVendita";
           break;
       }
@@ -187,10 +187,10 @@ namespace Pellarex.Magazzino
             case TipoControparte.Nessuno:
               this.Entity.Bollettario = string.Empty;
               break;
-            case TipoControparte.Acquisto:
+            case TipoControparte.Fornitore:
               this.CodBollettario.ViewName = "CodBollettariAcquisto";
               break;
-            case TipoControparte.Vendita:
+            case TipoControparte.Cliente:
               this.CodBollettario.ViewName = "CodBollettariVendita";
               break;
           }
@@ -286,19 +286,19 @@ namespace Pellarex.Magazzino
     private void SchemaImportazione_BrowserFilter(BrowserFilterArg filter)
     {
       filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.CausaliMagazzino));
-      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Excel));
+      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Xls));
     }
 
     private void SchemaImportazioneXls_BrowserFilter(BrowserFilterArg filter)
     {
       filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.CausaliMagazzino));
-      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Excel));
+      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Xls));
     }
 
     private void AbilitaTipoFornitore()
     {
       // Supplier type opens only for sale reasons valued at the item's last cost.
-      if (this.Entity.TipoControparte == TipoControparte.Vendita && this.Entity.TipoValMovimento == TipoPrezzoProdotto.UltimoCostoArticolo)
+      if (this.Entity.TipoControparte == TipoControparte.Cliente && this.Entity.TipoValMovimento == TipoPrezzoProdotto.CostoUltimo)
       {
         this.TipoFornitoreAcquisto.IsReadOnly = false;
       }

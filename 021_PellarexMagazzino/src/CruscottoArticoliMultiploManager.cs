@@ -1430,7 +1430,7 @@ namespace Pellarex.Magazzino
                 {
                     switch (attributo.TipoDato)
                     {
-                        case TipoDatoAttributo.Text:
+                        case TipoDatoAttributo.String:
                             // index1 advances for every text attribute, including tabellato and
                             // custom-view ones, so text slot numbers follow all text attributes of
                             // the family. Only free-text attributes send their real slot to
@@ -1448,7 +1448,7 @@ namespace Pellarex.Magazzino
 
                             index1++;
                             break;
-                        case TipoDatoAttributo.Bool:
+                        case TipoDatoAttributo.Boolean:
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
@@ -1468,7 +1468,7 @@ namespace Pellarex.Magazzino
 
                             index4++;
                             break;
-                        case TipoDatoAttributo.Numeric:
+                        case TipoDatoAttributo.Decimal:
                         case TipoDatoAttributo.NumericFixed:
                             // NumericFixed shares the numeric slots and counter with Numeric. Its
                             // operator is read through the Numeric branch, which gives the same
@@ -1478,7 +1478,7 @@ namespace Pellarex.Magazzino
                                 TipoDato = attributo.TipoDato,
                                 Valore1 = GetValoreAttributo(attributo.TipoDato, index3),
                                 Valore2 = GetValoreAttributo(attributo.TipoDato, index3, 2),
-                                TipoOperatore = GetTipoOperatore(TipoDatoAttributo.Numeric, index3)
+                                TipoOperatore = GetTipoOperatore(TipoDatoAttributo.Decimal, index3)
                             });
 
                             index3++;
@@ -1500,7 +1500,7 @@ namespace Pellarex.Magazzino
         {
             switch (tipoDato)
             {
-                case TipoDatoAttributo.Text:
+                case TipoDatoAttributo.String:
                     {
                         switch (index)
                         {
@@ -1529,7 +1529,7 @@ namespace Pellarex.Magazzino
                         }
                     }
                     break;
-                case TipoDatoAttributo.Bool:
+                case TipoDatoAttributo.Boolean:
                     {
                         switch (index)
                         {
@@ -1577,7 +1577,7 @@ namespace Pellarex.Magazzino
                         }
                     }
                     break;
-                case TipoDatoAttributo.Numeric:
+                case TipoDatoAttributo.Decimal:
                 case TipoDatoAttributo.NumericFixed:
                     {
                         switch (index)
@@ -1631,7 +1631,7 @@ namespace Pellarex.Magazzino
                         }
                     }
                     break;
-                case TipoDatoAttributo.Numeric:
+                case TipoDatoAttributo.Decimal:
                 case TipoDatoAttributo.NumericFixed:
                     {
                         switch (index)

@@ -588,28 +588,28 @@ namespace Pellarex.Magazzino
             // A coordinate matches when its type is this axis or Nessuna, which fits any axis.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         protected void RigheDettagli_CoordinataY_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         protected void RigheDettagli_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         protected void RigheDettagli_CoordinataW_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         #endregion
@@ -701,7 +701,7 @@ namespace Pellarex.Magazzino
         {
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaImportazioneFileInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneFileInventarioEntity>("SelezioneSchemaImportazioneFileInventario");
-            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
+            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino;
             entity.Deposito = this.Entity.Deposito;
             entity.DataCalcolo = this.Entity.DataCalcolo;
             entity.TipoValorizzazione = this.Entity.TipoValorizzazione;
@@ -728,7 +728,7 @@ namespace Pellarex.Magazzino
         {
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaEsportazioneFileInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaEsportazioneFileInventarioEntity>("SelezioneSchemaEsportazioneFileInventario");
-            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
+            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino;
             entity.Deposito = this.Entity.Deposito;
             entity.DataCalcolo = this.Entity.DataCalcolo;
             entity.RigheArticoli = this.Entity.RigheArticoli;
@@ -741,7 +741,7 @@ namespace Pellarex.Magazzino
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaImportazioneBarCodeInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneBarCodeInventarioEntity>("SelezioneSchemaImportazioneBarCodeInventario");
             entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.Inventario;
-            entity.TipoFamigliaSchemaImportazioneFile = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
+            entity.TipoFamigliaSchemaImportazioneFile = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino;
             entity.TipoImportazioneBarCode = tipoImportazioneBarCode;
             entity.Deposito = this.Entity.Deposito;
             entity.DataCalcolo = this.Entity.DataCalcolo;

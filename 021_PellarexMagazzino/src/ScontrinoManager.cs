@@ -824,7 +824,7 @@ namespace Pellarex.Magazzino
             // The child is synced only when PromozioniScontoMerce is on. It copies price, VAT,
             // Reso and Storno so the free row follows the parent, for instance turning into a
             // return with it.
-            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Prodotto && a.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce);
+            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Articolo && a.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce);
             if (rigaOmaggioFiglia != null)
             {
                 // The copies run inside RunWithoutNotification, so they are not handled as new
@@ -1043,8 +1043,8 @@ namespace Pellarex.Magazzino
             // Sales price lists are limited to company lists or lists of the current customer.
             // They must match the receipt's VAT-inclusive flag and base currency.
             arg.Filters.ForceWherePattern = "(TipoListinoAziendale OR (TipoListinoAnagrafico AND IdAnagrafica )) AND Ivato ";
-            arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAnagrafico));
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoCliente));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleCliente));
             arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             arg.Filters.Add(new DataParameter("Ivato", "Ivato", null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
 
@@ -1097,11 +1097,11 @@ namespace Pellarex.Magazzino
                 
                 switch (r.TipoListinoAcquisto)
                 {
-                    case TipoListino.ListinoAziendaleFornitore:
+                    case TipoListino.AziendaleFornitore:
                         RigheDocumento_DescrizioneListinoAcquisto.ViewName = "ListinoAziendaleFornitore";
                         break;
 
-                    case TipoListino.ListinoAnagraficoFornitore:
+                    case TipoListino.AnagraficoFornitore:
                         RigheDocumento_DescrizioneListinoAcquisto.ViewName = "ListinoAnagraficoFornitore";
                         break;
                     default:
@@ -1156,13 +1156,13 @@ namespace Pellarex.Magazzino
             // to a bill of materials and have both QuantitaTotale and QuantitaPagata nonzero. Any
             // other row is left as it is.
             if (!Entity.IsRigaCollegataDistintaBase(riga))
-                if (riga.TipoRiga == TipoRigaDocumento.Prodotto)
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo)
                     if (riga.IdPromozione != 0)
                         if (((RigaDocumentoScontrino)riga).QuantitaTotale != 0 && ((RigaDocumentoScontrino)riga).QuantitaPagata != 0)
                         {
                             // A free-goods child is recognised by RigaCollegata equal to the
                             // parent's IdRiga, product type and a 100% first discount.
-                            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Prodotto && a.Sconto1 == 100);
+                            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Articolo && a.Sconto1 == 100);
 
                             if (rigaOmaggioFiglia != null)
                             {
@@ -1286,7 +1286,7 @@ namespace Pellarex.Magazzino
             {
                 switch (riga.TipoRiga)
                 {
-                    case TipoRigaDocumento.Prodotto:
+                    case TipoRigaDocumento.Articolo:
                         RigheDocumento_Articolo.ViewName = "AnagraficaArticoli";
                         break;
 

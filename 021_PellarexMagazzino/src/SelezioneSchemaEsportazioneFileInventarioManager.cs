@@ -50,7 +50,7 @@ namespace Pellarex.Magazzino
 		protected void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia") { DataType = DataType.Int, EnumName= "STDSchemiImportazioneFileTeste", ParValue = Entity.TipoFamiglia });
-            arg.Filters.Add(new DataParameter("TipoFile", "TipoFile") { DataType = DataType.Int, EnumName = "STDSchemiImportazioneFileTeste", ParValue = TipoEstensioneFileImportazione.Excel });
+            arg.Filters.Add(new DataParameter("TipoFile", "TipoFile") { DataType = DataType.Int, EnumName = "STDSchemiImportazioneFileTeste", ParValue = TipoEstensioneFileImportazione.Xls });
         }
 
 	}

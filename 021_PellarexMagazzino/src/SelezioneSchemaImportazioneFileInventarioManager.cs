@@ -53,7 +53,7 @@ namespace  Pellarex.Magazzino
                     {
                         filtro = "File XML (*.xml)|*.xml";
                     }
-                    if (Entity.TipoFile == TipoEstensioneFileImportazione.Excel)
+                    if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
                     {
                         filtro = "File Excel (*.xlsx)|*.xlsx";
                     }

@@ -1448,7 +1448,7 @@ namespace Pellarex.Magazzino
                             break;
                         // Date and number filters always carry both parameters. Valore2 holds the
                         // upper bound and is only editable for CompreseTra.
-                        case TipoDatoAttributo.Data:
+                        case TipoDatoAttributo.Date:
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
@@ -1534,7 +1534,7 @@ namespace Pellarex.Magazzino
                             return Entity.AttributoBool10;
                     }
                     break;
-                case TipoDatoAttributo.Data:
+                case TipoDatoAttributo.Date:
                     switch (index)
                     {
                         case 1:
@@ -1577,7 +1577,7 @@ namespace Pellarex.Magazzino
         {
             switch (tipoDato)
             {
-                case TipoDatoAttributo.Data:
+                case TipoDatoAttributo.Date:
                     switch (index)
                     {
                         case 1:

@@ -96,7 +96,7 @@ namespace Pellarex.Magazzino
             FileDaImportareResult fileDaImportareResult = null;
             // The schema decides how the file is read. Fiscal documents read receipt rows, and all
             // other documents read warehouse rows.
-            if (schemaImportazioneFile.TipoFile == TipoEstensioneFileImportazione.File_MS_Excel)
+            if (schemaImportazioneFile.TipoFile == TipoEstensioneFileImportazione.Xls)
             {
                 if (tipologiaDocumento == TipologiaDocumento.MovimentoFiscale)
                     fileDaImportareResult = mImportaFileDataLayer.FillFileXLS<RigaArticoloImportatoScontrino>(tipologiaDocumento);
@@ -118,7 +118,7 @@ namespace Pellarex.Magazzino
             RigaMovimentoResult newRigaMovimento;
 
             IEnumerable<RigaArticoloImportatoMagazzino> righeAccorpate;
-            if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentiMagazzino)
+            if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentoDiMagazzino)
             {
                 // In the MovimentiMagazzino family each file row becomes its own output row,
                 // unmerged, carrying its causali, depots, job-cost and analytic fields and its
@@ -208,7 +208,7 @@ namespace Pellarex.Magazzino
                 mParametriRigaMovimento.ImportoSconto = item.ImportoSconto;
                 mParametriRigaMovimento.ScontoAValore = item.ScontoAValore;
 
-                if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentiMagazzino)
+                if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentoDiMagazzino)
                 {
                     #region Elaborazione dati analitici
 

@@ -79,7 +79,7 @@ namespace Pellarex.Magazzino
             // DaDefinire means the caller left the type open, so it is read from the article
             // master. If GetTipoProdotto also returns DaDefinire, the row takes the non-product
             // branch below.
-            if (riga.TipoRiga == TipoRigaDocumento.DaDefinire)
+            if (riga.TipoRiga == TipoRigaDocumento.Nessuno)
             {
                 EntityInstanceScontrino.TipoRiga = GetTipoProdotto(riga.Articolo);
             }
@@ -89,9 +89,9 @@ namespace Pellarex.Magazzino
             }
             #endregion parametri documento e tipo documento
 
-            if (EntityInstanceScontrino.TipoRiga == TipoRigaDocumento.Prodotto) 
+            if (EntityInstanceScontrino.TipoRiga == TipoRigaDocumento.Articolo) 
             {
-                #region TipoRigaDocumento.Prodotto
+                #region TipoRigaDocumento.Articolo
                 if (this.mParametriRigaMovimento.TipoDocumento == TipologiaDocumento.Scontrini) 
                 {
                     EntityInstanceScontrino.Reparto = this.mProdottoArticolo.Reparto;
@@ -202,7 +202,7 @@ namespace Pellarex.Magazzino
 				{
 					this.ImpostaValoreAcquisto(riga, this.mProdottoArticolo); 
 				}
-                #endregion TipoRigaDocumento.Prodotto
+                #endregion TipoRigaDocumento.Articolo
             }
             else 
             {
@@ -536,7 +536,7 @@ namespace Pellarex.Magazzino
                 switch (DataTableHelper.GetField<TipoArticolo>(theTable.Rows[0], "TipoArticolo"))
                 {
                     case TipoArticolo.Prodotto:
-                        return TipoRigaDocumento.Prodotto;
+                        return TipoRigaDocumento.Articolo;
 
                     case TipoArticolo.Servizio:
                         return TipoRigaDocumento.Servizio;
@@ -551,7 +551,7 @@ namespace Pellarex.Magazzino
                         return TipoRigaDocumento.Imballo_reso;
                 }
             }
-            return TipoRigaDocumento.DaDefinire;
+            return TipoRigaDocumento.Nessuno;
         }
     }
 }

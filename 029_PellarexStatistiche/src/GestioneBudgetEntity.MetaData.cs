@@ -229,7 +229,7 @@ namespace Pellarex.Statistiche
                 case TipoMenuBudget.Nuovo:
                     // Confronta is validated by this block and by the AnnoConsuntivo block below.
                     // A comparison therefore needs Anno, IdCriterio, CodBudget and AnnoConsuntivo.
-                    if (TipoOperazione == TipoOperazioneBudget.Nuovo || TipoOperazione == TipoOperazioneBudget.Confronta)
+                    if (TipoOperazione == TipoOperazioneBudget.Vuoto || TipoOperazione == TipoOperazioneBudget.Confronta)
                     {
                         if (Anno == 0)
                         {

@@ -73,7 +73,7 @@ namespace Pellarex.Produzione
                 // Only text and XML schemas are checked against the file. Text accepts .txt or
                 // .cls, and XML accepts .xml. Both sides are upper-cased, so the check ignores
                 // case. An Excel schema is accepted with any extension.
-                if ((schema.TipoFile == Enum.TipoEstensioneFileImportazione.Testo && Entity.Estensione.ToUpper() != ".txt".ToUpper() && Entity.Estensione.ToUpper() != ".cls".ToUpper()) ||
+                if ((schema.TipoFile == Enum.TipoEstensioneFileImportazione.Txt && Entity.Estensione.ToUpper() != ".txt".ToUpper() && Entity.Estensione.ToUpper() != ".cls".ToUpper()) ||
                    ((schema.TipoFile == Enum.TipoEstensioneFileImportazione.Xml && Entity.Estensione.ToUpper() != ".xml".ToUpper())))    {
                     messageList.Add(new MessageItem("Lo schema selezionato non è adatto al tipo di file indicato", -1, MessageType.Warning));
                     return;
@@ -104,7 +104,7 @@ namespace Pellarex.Produzione
             // For Excel, the file is read from the uploaded bytes. For text and XML, it is read
             // from TestoFile. The branch follows Entity.TipoFile, which ControllaDati set from the
             // chosen schema.
-            if (Entity.TipoFile == Enum.TipoEstensioneFileImportazione.Excel)
+            if (Entity.TipoFile == Enum.TipoEstensioneFileImportazione.Xls)
             { 
                 MemoryStream ms = new MemoryStream(Entity.BinaryResult.Bytes);
 

@@ -179,7 +179,7 @@ namespace Pellarex.Analitica
 				case "ExportXLS":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);
@@ -191,7 +191,7 @@ namespace Pellarex.Analitica
 				case "ExportPDF":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);

@@ -206,7 +206,7 @@ namespace Pellarex.Analitica
 				case "ExportXLS":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);
@@ -218,7 +218,7 @@ namespace Pellarex.Analitica
 				case "ExportPDF":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);

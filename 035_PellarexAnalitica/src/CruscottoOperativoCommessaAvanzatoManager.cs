@@ -531,7 +531,7 @@ namespace Pellarex.Analitica
 					case TipologiaDocumento.PrimaNotaProvvisoria:
 						// A provisional prima nota on a NoIVA register opens the accounting entry
 						// card; any other register opens the document entry card.
-						if (riga.TipoRegIva == TipoRegistro.NoIVA)
+						if (riga.TipoRegIva == TipoRegistro.Nessuno)
 						{
 							ClientCommand.ShowCard("PrimeNoteContabili", riga.IdDoc);
 						}

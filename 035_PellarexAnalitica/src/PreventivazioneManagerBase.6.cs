@@ -38,7 +38,7 @@ namespace Pellarex.Analitica
                         // The cast from CriterioStampaCosti to TipoPrezzoProdotto relies on the
                         // two enums sharing numeric values. Changing either enum breaks this
                         // mapping.
-                        prezzo = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, (prodottiOperativiEDI as ProdottiArticoli).CategoriaMerceologica, GetDataValutazione(currentRow), prodottiOperativiEDI.CodiceProdotto, currentRow.Quantita, prodottiOperativiEDI.UnitaMisuraAcquisto, fattoreConversioneEDI.FattoreConversione, TipologiaDocumento.DocumentoCommerciale, TipoArticolo.Articolo, (TipoPrezzoProdotto)currentRow.CriterioValorizzazione, TipoPrezzoLavorazione.NonApplicare, currentRow.IdFornitore, Entity.CambioEDI);
+                        prezzo = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, (prodottiOperativiEDI as ProdottiArticoli).CategoriaMerceologica, GetDataValutazione(currentRow), prodottiOperativiEDI.CodiceProdotto, currentRow.Quantita, prodottiOperativiEDI.UnitaMisuraAcquisto, fattoreConversioneEDI.FattoreConversione, TipologiaDocumento.DocumentoCommerciale, TipoArticolo.Articolo, (TipoPrezzoProdotto)currentRow.CriterioValorizzazione, TipoPrezzoLavorazione.Nessuno, currentRow.IdFornitore, Entity.CambioEDI);
                     }
                 }
 
@@ -51,7 +51,7 @@ namespace Pellarex.Analitica
 
                         // Services are looked up with an empty commodity category and
                         // TipoArticolo.Servizio.
-                        prezzo = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, String.Empty, GetDataValutazione(currentRow), prodottiOperativiEDI.CodiceProdotto, currentRow.Quantita, prodottiOperativiEDI.UnitaMisuraAcquisto, fattoreConversioneEDI.FattoreConversione, TipologiaDocumento.DocumentoCommerciale, TipoArticolo.Servizio, (TipoPrezzoProdotto)currentRow.CriterioValorizzazione, TipoPrezzoLavorazione.NonApplicare, currentRow.IdFornitore, Entity.CambioEDI);
+                        prezzo = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, String.Empty, GetDataValutazione(currentRow), prodottiOperativiEDI.CodiceProdotto, currentRow.Quantita, prodottiOperativiEDI.UnitaMisuraAcquisto, fattoreConversioneEDI.FattoreConversione, TipologiaDocumento.DocumentoCommerciale, TipoArticolo.Servizio, (TipoPrezzoProdotto)currentRow.CriterioValorizzazione, TipoPrezzoLavorazione.Nessuno, currentRow.IdFornitore, Entity.CambioEDI);
                     }
                 }
                 else

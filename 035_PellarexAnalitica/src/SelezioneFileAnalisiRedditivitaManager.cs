@@ -57,7 +57,7 @@ namespace Pellarex.Analitica
                     break;                
             }
 
-            if (Entity.TipoOperazione == TipoOperazioneEsportazioneAnalisiDinamiche.Esporta)
+            if (Entity.TipoOperazione == TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio)
                 SelezioneFile.DialogType = DialogType.OpenFile;
             else
                 SelezioneFile.DialogType = DialogType.SaveFile;

@@ -355,7 +355,7 @@ namespace Pellarex.Intrastat
 						case nameof(RigaIntrastatBeni.MassaNetta):
 							// Net mass drives the spread only when charges are spread by amounts.
 							// With other spread types a mass change leaves the amounts unchanged.
-							if (Entity.TestaIntrastat.TipoRipartizioneSpese == TipoRipartizioneSpeseIntrastat.Importi)
+							if (Entity.TestaIntrastat.TipoRipartizioneSpese == TipoRipartizioneSpeseIntrastat.ImportoRighe)
 							{
 								RipartisciSpeseConsegna();
 							}

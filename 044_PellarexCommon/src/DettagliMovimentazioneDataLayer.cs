@@ -1592,7 +1592,7 @@ namespace Pellarex.Common
                 case TipoDataCalcoloIndiciMagazzino.DataRegistrazioneFatturaDDT:
                     dataCalcolo = DBHelper.IsNullDate(dataDocumento) ? dataRegistrazione : dataDocumento;
                     break;
-                case TipoDataCalcoloIndiciMagazzino.DataRegistrazioneGestionale:
+                case TipoDataCalcoloIndiciMagazzino.DataRegistrazione:
                     dataCalcolo = dataRegistrazione;
                     break;
             }

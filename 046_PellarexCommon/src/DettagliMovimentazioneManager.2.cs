@@ -502,28 +502,28 @@ namespace Pellarex.Common
 		{
 			// Offers locations for this axis and those valid for every axis.
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.X));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataX));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected virtual void RigheDettagliMaster_CoordinataY_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Y));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataY));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected virtual void RigheDettagliMaster_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Z));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataZ));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected virtual void RigheDettagliMaster_CoordinataW_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.W));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.CoordinataW));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
@@ -1939,7 +1939,7 @@ namespace Pellarex.Common
 			switch (parametroAzienda.TipoDataCalcoloDisponibileDettagli)
 			{
 
-				case TipoDataCalcoloIndiciMagazzino.DataDocumentoPoiRegistrazione:
+				case TipoDataCalcoloIndiciMagazzino.DataDocumentoODataRegistrazione:
 					data = DBHelper.IsNullDate(dataDocumento) ? dataRegistrazione : dataDocumento;
 					break;
 				case TipoDataCalcoloIndiciMagazzino.DataRegistrazione:

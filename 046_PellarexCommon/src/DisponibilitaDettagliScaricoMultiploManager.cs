@@ -480,7 +480,7 @@ namespace Pellarex.Common
 			// this axis type and those of type Tutti.
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.X));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.CoordinataX));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
@@ -488,7 +488,7 @@ namespace Pellarex.Common
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Y));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.CoordinataY));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
@@ -496,7 +496,7 @@ namespace Pellarex.Common
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Z));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.CoordinataZ));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
@@ -504,7 +504,7 @@ namespace Pellarex.Common
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.W));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.CoordinataW));
 			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 

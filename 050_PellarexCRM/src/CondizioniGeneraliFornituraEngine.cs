@@ -30,7 +30,7 @@ namespace Pellarex.CRM
         {
 			base.Read();
 			// New conditions start with travel expenses not managed.
-			Entity.TipoSpeseViaggio = TipoSpeseViaggio.NonGestite;
+			Entity.TipoSpeseViaggio = TipoSpeseViaggio.Nessuno;
             return Entity;
         }
 

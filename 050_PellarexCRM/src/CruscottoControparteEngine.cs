@@ -349,7 +349,7 @@ namespace Pellarex.CRM
 
             // The query is by account for this counterparty, so the document, document type,
             // due-date and instalment keys are all passed as zero.
-            parameters.Add(new DataParameter("@TipoInterrogazione", DataType.Int, TipoInterrogazioneScadenzari.Conto));
+            parameters.Add(new DataParameter("@TipoInterrogazione", DataType.Int, TipoInterrogazioneScadenzari.Estratto));
             parameters.Add(new DataParameter("@IdAna", DataType.Int, Entity.IdAnagrafica));
             parameters.Add(new DataParameter("@TipoAna", DataType.Int, (int)Entity.TipoAnagrafica));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, 0));

@@ -739,10 +739,10 @@ namespace Pellarex.Intrastat
 				testaIntrastat.Servizi.Clear();
 
 			//-- Riparto su tutte le righe merce e spese
-			foreach (var rigaDocumento in parametriGenerazione.RigheDocumento.Where(a => a.TipoRiga == TipoRigaDocumento.Prodotto || a.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo || a.TipoRiga == TipoRigaDocumento.Spesa || a.TipoRiga == TipoRigaDocumento.Servizio))
+			foreach (var rigaDocumento in parametriGenerazione.RigheDocumento.Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo || a.TipoRiga == TipoRigaDocumento.Costo || a.TipoRiga == TipoRigaDocumento.Servizio))
 			{
 				isDocumentoDDT = false;
-				if (rigaDocumento.TipoRiga == TipoRigaDocumento.Prodotto || rigaDocumento.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo)
+				if (rigaDocumento.TipoRiga == TipoRigaDocumento.Articolo || rigaDocumento.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo)
 				{
 					isDocumentoDDT = true;
 				}

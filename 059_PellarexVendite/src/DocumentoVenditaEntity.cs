@@ -852,7 +852,7 @@ namespace Pellarex.Vendite
 			var rigaVendita = riga as RigaDocumentoVendita;
 
 			// Sottraggo il contributo conai al totale
-			if (riga.TipoRiga == Enum.TipoRigaDocumento.RigaNormale)
+			if (riga.TipoRiga == Enum.TipoRigaDocumento.Articolo)
 				this.TotaleMerce -= riga.ImportoConai;
 
             // Distinte do not accumulate the CONAI totals.

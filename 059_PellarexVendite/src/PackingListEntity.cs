@@ -792,11 +792,11 @@ namespace Pellarex.Vendite
                 // The row's movement details are removed together with the row, so no detail is
                 // left pointing to an IdRiga that no longer exists.
                 CancellaDettagliMovimentazione(rigaPadre);
-                if (rigaPadre.TipoRiga != TipoRigaDocumento.Spese)
+                if (rigaPadre.TipoRiga != TipoRigaDocumento.Costo)
                 {
                     // Removing a non-expense row also removes the expense rows linked to it.
                     // Expense rows do not recurse further.
-                    EliminaRigheCollegate(rigaPadre.IdRiga, TipoRigaDocumento.Spese);
+                    EliminaRigheCollegate(rigaPadre.IdRiga, TipoRigaDocumento.Costo);
                 }
             }
         }
@@ -951,8 +951,8 @@ namespace Pellarex.Vendite
                     where
                         movimentazione.NrDettaglio == 1
                         && evasione.NrDettaglio == 1
-                        && righe.TipoRiga != TipoRigaDocumento.Spese
-                        && (righe.TipoRiga == TipoRigaDocumento.Normale || righe.TipoRiga == TipoRigaDocumento.Allegato)
+                        && righe.TipoRiga != TipoRigaDocumento.Costo
+                        && (righe.TipoRiga == TipoRigaDocumento.Articolo || righe.TipoRiga == TipoRigaDocumento.Allegato)
 
 
                     orderby movimentazione.IdRiga, movimentazione.NrDettaglioMovimentazione
@@ -1095,7 +1095,7 @@ namespace Pellarex.Vendite
                 GetRigheDocumento<RigaDocumentoPackingList>().Add(rigaDoc);
                 rigaDoc.IdDocumento = IdDocumento;
                 // Package rows are Normale rows flagged as ArticoloCollo.
-                rigaDoc.TipoRiga = TipoRigaDocumento.Normale;
+                rigaDoc.TipoRiga = TipoRigaDocumento.Articolo;
                 rigaDoc.Articolo = rigaCollo.Articolo;
                 rigaDoc.Descrizione = rigaCollo.Descrizione;
                 rigaDoc.Quantita = rigaCollo.QtaDettaglio;
@@ -1619,7 +1619,7 @@ namespace Pellarex.Vendite
                 case CardEntityState.Added:
                 case CardEntityState.Modified:
                     // A document with only expense rows or Nessuno rows counts as having no rows.
-                    if (GetRigheDocumento().Count == 0 || GetRigheDocumento<RigaDocumentoPackingList>().Count(a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Nessuno) == 0)
+                    if (GetRigheDocumento().Count == 0 || GetRigheDocumento<RigaDocumentoPackingList>().Count(a => a.TipoRiga != TipoRigaDocumento.Costo && a.TipoRiga != TipoRigaDocumento.Nessuno) == 0)
                     {
                         messageList.Add(new MessageItem("Non è possibile salvare il Packing List in quanto non sono presenti righe", -1, MessageType.Error));
                     }
@@ -1650,13 +1650,13 @@ namespace Pellarex.Vendite
                     // Spese, Collo, Descrizione or Prestazioni rows.
                     righeValidations.Add(new RowValidation<RigaDocumentoPackingList>
                     {
-                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
+                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Costo && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Causale1) && a.IsRigaDiMagazzino,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la causale principale", -1, MessageType.Error, new string[] { pos })
                     });
 
                     righeValidations.Add(new RowValidation<RigaDocumentoPackingList>
                     {
-                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
+                        Predicate = a => a.TipoRiga != TipoRigaDocumento.Costo && a.TipoRiga != TipoRigaDocumento.Collo && a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Servizio && string.IsNullOrWhiteSpace(a.Deposito1) && a.IsRigaDiMagazzino,
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il deposito di partenza", -1, MessageType.Error, new string[] { pos })
                     });
 

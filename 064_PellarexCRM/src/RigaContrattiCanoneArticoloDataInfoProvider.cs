@@ -103,7 +103,7 @@ namespace Pellarex.CRM
                 // Reperimento prodotto per la tipologia specificata
                 switch (mRigaContrattiCanoneArticoloParamEntity.TipoRiga)
                 {
-                    case TipoRigaDocumento.Prodotto:
+                    case TipoRigaDocumento.Articolo:
                     case TipoRigaDocumento.Combo:
                     case TipoRigaDocumento.PartitaMagazzino:
                         mProdottiOperativi = Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, mRigaContrattiCanoneArticoloParamEntity.Articolo,
@@ -246,7 +246,7 @@ namespace Pellarex.CRM
 
                     switch (mEntityInstance.TipoRiga)
                     {
-                        case TipoRigaDocumento.Prodotto:
+                        case TipoRigaDocumento.Articolo:
                         case TipoRigaDocumento.Combo:
                         case TipoRigaDocumento.Lavorazione:
                             ImpostaPrezzi(false);
@@ -418,7 +418,7 @@ namespace Pellarex.CRM
                 switch (dtbRes.Rows[0].GetField<TipoArticolo>("TipoArticolo"))
                 {
                     case TipoArticolo.Articolo:
-                        return TipoRigaDocumento.Prodotto;
+                        return TipoRigaDocumento.Articolo;
                     case TipoArticolo.Servizio:
                         return TipoRigaDocumento.Servizio;
                     case TipoArticolo.Timbratura:

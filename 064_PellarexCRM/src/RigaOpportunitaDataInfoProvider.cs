@@ -76,13 +76,13 @@ namespace Pellarex.CRM
 			//Standard
 			switch (mRigaOpportunitaParamEntity.TipoRiga)
 			{
-				case TipoRigaDocumento.ArticoliOperativi:
+				case TipoRigaDocumento.Articolo:
 				case TipoRigaDocumento.ArticoliAbbinati:
 				case TipoRigaDocumento.RigaPromozione:
 					mProdottiOperativi = Pellarex.Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, mRigaOpportunitaParamEntity.Articolo, mRigaOpportunitaParamEntity.DataOpportunita);
 					break;
 
-				case TipoRigaDocumento.ServiziOperativi:
+				case TipoRigaDocumento.Servizio:
 					// With no service code nothing is looked up, and an empty services product is
 					// built.
 					if (string.IsNullOrWhiteSpace(mRigaOpportunitaParamEntity.Articolo))
@@ -95,11 +95,11 @@ namespace Pellarex.CRM
 					}
 					break;
 
-				case TipoRigaDocumento.LavorazioniOperative:
+				case TipoRigaDocumento.Lavorazione:
 					mProdottiOperativi = Pellarex.Common.AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, mRigaOpportunitaParamEntity.Articolo, mRigaOpportunitaParamEntity.DataOpportunita);
 					break;
 
-				case TipoRigaDocumento.ArticoliCespite:
+				case TipoRigaDocumento.Cespite:
 					mProdottiOperativi = Pellarex.Common.AlbeTorCommon.GetProdottiCespiti(AlbeTor, mRigaOpportunitaParamEntity.Articolo, mRigaOpportunitaParamEntity.DataOpportunita);
 					break;
 
@@ -141,17 +141,17 @@ namespace Pellarex.CRM
 				}
 
 				//Caso di servizi non censito
-				if (mRigaOpportunitaParamEntity.TipoRiga == TipoRigaDocumento.ServiziOperativi && ((ProdottiServizi)mProdottiOperativi).ServizioNonCensito)
+				if (mRigaOpportunitaParamEntity.TipoRiga == TipoRigaDocumento.Servizio && ((ProdottiServizi)mProdottiOperativi).ServizioNonCensito)
 				{
 					mEntityInstance.Descrizione = mRigaOpportunitaParamEntity.Descrizione;
-					mEntityInstance.TipoRiga = TipoRigaDocumento.ServiziOperativi;
+					mEntityInstance.TipoRiga = TipoRigaDocumento.Servizio;
 				}
 
 				// Without a unit in the parameters, the product's sales unit is used. Assets get
 				// none from the product.
 				if (string.IsNullOrWhiteSpace(mRigaOpportunitaParamEntity.UnitaMisura))
 				{
-					if (mRigaOpportunitaParamEntity.TipoRiga != TipoRigaDocumento.ArticoliCespite)
+					if (mRigaOpportunitaParamEntity.TipoRiga != TipoRigaDocumento.Cespite)
 						mEntityInstance.UnitaMisura = ((ProdottiOperativi)mProdottiOperativi).UnitaMisuraVendita;
 				}
 				else
@@ -177,11 +177,11 @@ namespace Pellarex.CRM
 
 				// Only these row types are priced. ArticoliAbbinati and ArticoliCespite are never
 				// priced here.
-				if (mEntityInstance.TipoRiga == TipoRigaDocumento.ArticoliOperativi || mEntityInstance.TipoRiga == TipoRigaDocumento.RigaPromozione || mEntityInstance.TipoRiga == TipoRigaDocumento.LavorazioniOperative)
+				if (mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo || mEntityInstance.TipoRiga == TipoRigaDocumento.RigaPromozione || mEntityInstance.TipoRiga == TipoRigaDocumento.Lavorazione)
 				{
 					ImpostaPrezzi(false);
 				}
-				else if (mEntityInstance.TipoRiga == TipoRigaDocumento.ServiziOperativi)
+				else if (mEntityInstance.TipoRiga == TipoRigaDocumento.Servizio)
 				{
 					ImpostaPrezzi(((ProdottiServizi)mProdottiOperativi).ServizioNonCensito);
 				}
@@ -286,7 +286,7 @@ namespace Pellarex.CRM
 		protected void GeneraRigaPromozione()
 		{
 			if (mEntityInstance.PrezziProdotto.Dettaglio.TipoPromozione == TipoPromozione.AQuantita &&
-				mEntityInstance.TipoRiga == TipoRigaDocumento.ArticoliOperativi &&
+				mEntityInstance.TipoRiga == TipoRigaDocumento.Articolo &&
 				mEntityInstance.Quantita >= mEntityInstance.PrezziProdotto.Dettaglio.PromozioneQuantitaTotale
 				)
 			{
@@ -358,14 +358,14 @@ namespace Pellarex.CRM
 				{
 					case TipoArticolo.Articolo:
 						//Articolo
-						return TipoRigaDocumento.ArticoliOperativi;
+						return TipoRigaDocumento.Articolo;
 					case TipoArticolo.Servizio:
 						//Servizio
-						return TipoRigaDocumento.ServiziOperativi;
+						return TipoRigaDocumento.Servizio;
 					case TipoArticolo.Lavorazione:
-						return TipoRigaDocumento.LavorazioniOperative;
+						return TipoRigaDocumento.Lavorazione;
 					case TipoArticolo.Cespite:
-						return TipoRigaDocumento.ArticoliCespite;
+						return TipoRigaDocumento.Cespite;
 					case TipoArticolo.Macro:
 						return TipoRigaDocumento.ArticoliOperativiMacro;
 				}

@@ -292,7 +292,7 @@ namespace Pellarex.Distinte
 			{
 				if (countRigheScadenzaDistinta == righe)
 				{
-					distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.Contabilizzata_Totalmente : TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_Totalmente;
+					distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva : TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria;
 				}
 				else
 				{
@@ -312,11 +312,11 @@ namespace Pellarex.Distinte
 					// invoice or credit note among mixed kinds makes it partial.
 					if (scadenzeContabilizzate.All(s => s.TipoDocumento == TipologiaDocumento.AperturaPartitaAvere))
 					{
-						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.Contabilizzata_Totalmente : TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_ParzialmenteSospeso;
+						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva : TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 					}
 					else if (scadenzeContabilizzate.All(s => s.TipoDocumento == TipologiaDocumento.AperturaPartitaDare))
 					{
-						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.Sospeso ? TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_Totalmente : TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_ParzialmenteSospeso;
+						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.Sospeso ? TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria : TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 					}
 					else if(scadenzeContabilizzate.Any(s => s.TipoDocumento == TipologiaDocumento.Fattura || s.TipoDocumento == TipologiaDocumento.Nota))
 					{
@@ -324,7 +324,7 @@ namespace Pellarex.Distinte
 					}
 					else
 					{
-						distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_ParzialmenteSospeso;
+						distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 					}
 				}
 				else

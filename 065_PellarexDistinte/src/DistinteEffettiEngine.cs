@@ -154,7 +154,7 @@ namespace Pellarex.Distinte
                 // Cancellazione Prime Note
                 if (Entity.IdPrimaNota != 0)
                 {
-                    mPrimaNotaEngine = CreateEngine<PrimaNotaEngine>(ItemName.GetItemName(TipologiaDocumento.EffettoScontatoGiroContabileGestionale, TipoRegistro.Primanota));
+                    mPrimaNotaEngine = CreateEngine<PrimaNotaEngine>(ItemName.GetItemName(TipologiaDocumento.EffettoScontatoGiroContabileGestionale, TipoRegistro.Nessuno));
                     mPrimaNotaEntity = mPrimaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(Entity.IdPrimaNota, false);
                     mPrimaNotaEntity.EntityState = CardEntityState.Deleted;
                     // The flag is set before the check and update so the journal engine knows the

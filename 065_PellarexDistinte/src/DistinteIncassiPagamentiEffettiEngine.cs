@@ -41,7 +41,7 @@ namespace Pellarex.Distinte
                 // numbering for that date.
                 if (!string.IsNullOrWhiteSpace(Entity.Classe))
                 {
-                    NumerazioneDocumento nd = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDistinta, TipoFamigliaDocumento.DistintaBase, TipoRegistro.Primanota, Entity.Classe);
+                    NumerazioneDocumento nd = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDistinta, TipoFamigliaDocumento.DistintaBase, TipoRegistro.Nessuno, Entity.Classe);
                     if (nd.IsValid)
                     {
                         Entity.NumeroDistinta = nd.NumeroCompleto;
@@ -82,7 +82,7 @@ namespace Pellarex.Distinte
                 {
                     // Done before base.Update so the saved header carries the final number, inside
                     // the same db transaction.
-                    NumerazioneDocumento nd = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").SetProssimoNumero(db, Entity.TipoDocumento, TipoFamigliaDocumento.DistintaBase, Entity.DataDistinta, TipoRegistro.Primanota, Entity.Classe, Entity.NumeroDistinta);
+                    NumerazioneDocumento nd = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").SetProssimoNumero(db, Entity.TipoDocumento, TipoFamigliaDocumento.DistintaBase, Entity.DataDistinta, TipoRegistro.Nessuno, Entity.Classe, Entity.NumeroDistinta);
                     Entity.NumeroDistinta = nd.NumeroCompleto;
                 }
             }
@@ -102,7 +102,7 @@ namespace Pellarex.Distinte
                 {
                     if (Entity.Impostazioni.NumerazioneAutomatica)
                     {
-                        NumerazioneDocumento nd = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDistinta, TipoFamigliaDocumento.DistintaBase, TipoRegistro.Primanota, 0.ToString());
+                        NumerazioneDocumento nd = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDistinta, TipoFamigliaDocumento.DistintaBase, TipoRegistro.Nessuno, 0.ToString());
                         if (nd.IsValid)
                         {
                             Entity.NumeroDistinta = nd.NumeroCompleto;

@@ -287,7 +287,7 @@ namespace Pellarex.Distinte
 					{
 						// Nothing has been posted yet, so only the closing instalments tied to the
 						// distinta are removed.
-						case TipoStatoDistinteIncassiPagamenti.DaContabilizzare:
+						case TipoStatoDistinteIncassiPagamenti.Nuova:
 
 							db.ExecuteCommand("DELETE FROM COGScadenze WHERE IdDistinta = @idDistinta",
 								new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta));
@@ -297,8 +297,8 @@ namespace Pellarex.Distinte
 						// CancellaPrimeNoteContabilizzazione, deleting an entry also removes its
 						// instalments and their link to the distinta.
 						case TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale:
-						case TipoStatoDistinteIncassiPagamenti.ContabilizzateTotalmente:
-						case TipoStatoDistinteIncassiPagamenti.Contabilizzazioneparziale_Totalmente:
+						case TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva:
+						case TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista:
 							// se la distinta è stata contabilizzata seppur parzialmente, bisogna cancellare le rispettive prime note 
 							CancellaPrimeNoteContabilizzazione(db);
 							break;
@@ -439,13 +439,13 @@ namespace Pellarex.Distinte
 			// type 22, fail the first three tests and reach the mixed state; 2 rows of type 21
 			// plus 1 of another type reach Incassata.
 			if (nrRecords == nrRecordsDaLiquidare)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.DaContabilizzare;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Nuova;
 			else if (nrRecords == nrRecordsDaContabilizzare)
 				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale;
 			else if (nrRecords == nrRecordsContabilizzate)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzateTotalmente;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva;
 			else if (nrRecords == nrRecordsDaContabilizzare + nrRecordsContabilizzate)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Contabilizzazioneparziale_Totalmente;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 			else
 				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Incassata;
 		}

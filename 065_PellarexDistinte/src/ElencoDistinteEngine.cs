@@ -59,7 +59,7 @@ namespace Pellarex.Distinte
 			switch ((Pellarex.Enum.TipoStatoDistinteIncassiPagamenti)this.Entity.StatoDistinta)
 			{
 				//Numerate
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata: // 0
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova: // 0
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 0 }));
 					break;
 
@@ -72,18 +72,18 @@ namespace Pellarex.Distinte
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale: //4
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 4 }));
 					break;
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale: //5
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista: //5
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 5 }));
 					break;
 				//Numerate e Contabilizzate
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.NumerataEContabilizzata: // 0 1 2 4 5
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista,
 						}));
 					break;
 
@@ -93,11 +93,11 @@ namespace Pellarex.Distinte
 					// still restricts to these five states and never widens the selection.
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista,
 						}));
 					break;
 			}

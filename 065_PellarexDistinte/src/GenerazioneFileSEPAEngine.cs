@@ -263,8 +263,8 @@ namespace Pellarex.Distinte
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
                     == TipoFileGenerazioneAmmistrazione.RIDXML
-                && rigaDettagli.TipoIncasso != TipoIncassoRID.Unset
-                && rigaDistinte.TipoIncasso != TipoIncassoRID.Unset
+                && rigaDettagli.TipoIncasso != TipoIncassoRID.NonSpecificato
+                && rigaDistinte.TipoIncasso != TipoIncassoRID.NonSpecificato
                 && rigaDettagli.TipoIncasso != rigaDistinte.TipoIncasso
             )
             {

@@ -50,7 +50,7 @@ namespace Pellarex.Distinte
 			// selection still limits the records to the five states.
 			switch ((Pellarex.Enum.TipoStatoDistinteIncassiPagamenti)this.Entity.StatoDistinta)
 			{
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata: // 0
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova: // 0
 					list.Add(new TextItem("Distinte Numerate", -1));
 					break;
 
@@ -66,7 +66,7 @@ namespace Pellarex.Distinte
 					list.Add(new TextItem("Distinte Contabilizzate Parzialmente", -1));
 					break;
 
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale: //5
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista: //5
 					list.Add(new TextItem("Distinte Contabilizzate Totalmente con Prime Note Definitive e Provvisorie", -1));
 					break;
 
@@ -97,7 +97,7 @@ namespace Pellarex.Distinte
 			switch ((Pellarex.Enum.TipoStatoDistinteIncassiPagamenti)this.Entity.StatoDistinta)
 			{
 				//Numerate
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata: // 0
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova: // 0
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 0 }));
 					break;
 
@@ -110,7 +110,7 @@ namespace Pellarex.Distinte
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale: //4
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 4 }));
 					break;
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale: //5
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista: //5
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 5 }));
 					break;
 
@@ -119,11 +119,11 @@ namespace Pellarex.Distinte
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.NumerataEContabilizzata: // 0 1 2 4 5
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista,
 						}));
 					break;
 
@@ -133,11 +133,11 @@ namespace Pellarex.Distinte
 					// numbered or posted slip.
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] {  
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Nuova, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista,
 						}));
 					break;
 			}

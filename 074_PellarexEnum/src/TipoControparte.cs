@@ -12,5 +12,13 @@ namespace Pellarex.Enum
         Fornitore = 2,
 
         CassaCorrispettivi = 3,
+        Gestionale = 4,
+        Entrambi = 5,
+        Varia = 6,
+        Azienda = 7,
+        DaNumero = 8,
+        DaData = 9,
+        ANumero = 10,
+        Controparte = 11
     }
 }

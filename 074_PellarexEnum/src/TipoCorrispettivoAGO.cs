@@ -18,5 +18,11 @@ namespace Pellarex.Enum
         FatturaFiscale = 5,
 
         FatturaScontrino = 6,
+        SenzaDispositivo = 7,
+        RegistratoreTelematico = 8,
+        ServizioApettobolloAGE = 9,
+        RegistratoreAutomatico = 10,
+        RegistratoreDiCassa = 11,
+        AltriDispositivi = 12
     }
 }

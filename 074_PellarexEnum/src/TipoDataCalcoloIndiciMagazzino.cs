@@ -10,5 +10,7 @@ namespace Pellarex.Enum
         DataRegistrazione = 1,
 
         DataApplicazione = 2,
+        DataDocumentoODataRegistrazione = 3,
+        DataRegistrazioneFatturaDDT = 4
     }
 }

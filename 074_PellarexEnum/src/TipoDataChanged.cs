@@ -22,5 +22,14 @@ namespace Pellarex.Enum
         ForzaOrdineInCorso = 7,
 
         ForzaOrdineChiuso = 8,
+        Entity = 9,
+        ProprietaDocumentiDiVendita = 10,
+        Operazione = 11,
+        UseRules = 12,
+        UserInterface = 13,
+        Default = 14,
+        BaseProperty = 15,
+        SELECTED = 16,
+        OnIniData = 17
     }
 }

@@ -16,5 +16,10 @@ namespace Pellarex.Enum
         Decimal = 4,
 
         Percent = 5,
+        NumericFixed = 6,
+        Numero = 7,
+        ListaValori = 8,
+        Intero = 9,
+        Tabellato = 10
     }
 }

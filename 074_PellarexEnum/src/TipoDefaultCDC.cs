@@ -11,6 +11,7 @@ namespace Pellarex.Enum
 
         TestaDocumento = 2,
 
-        PianoDeiConti = 3
+        PianoDeiConti = 3,
+        ProdottiImpegnista = 4
     }
 }

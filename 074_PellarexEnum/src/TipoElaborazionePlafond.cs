@@ -10,5 +10,12 @@ namespace Pellarex.Enum
         Mensile = 1,
 
         Annuale = 2,
+        Analitica = 3,
+        Liquidati = 4,
+        TotaleUsato = 5,
+        UsoPlafond = 6,
+        Effettivo = 7,
+        Provvisorio = 8,
+        RegistroDefinitivo = 9
     }
 }

@@ -14,5 +14,9 @@ namespace Pellarex.Enum
         Xls = 2,
 
         Tutti = 3,
+        ConsegnaB2B_Dalmerex = 4,
+        XLSCSV = 5,
+        FileCSV = 6,
+        XlsCopiaIncolla = 7
     }
 }

@@ -9,6 +9,9 @@ namespace Pellarex.Enum
 
         DataPresentazione = 1,
 
-        DataScadenza = 2
+        DataScadenza = 2,
+        Saldo = 3,
+        Sostituzione = 4,
+        Totale = 5
     }
 }

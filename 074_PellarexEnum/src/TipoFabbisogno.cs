@@ -9,6 +9,10 @@ namespace Pellarex.Enum
 
         FabbisognoPuro = 1,
 
-        FabbisognoConLotto = 2
+        FabbisognoConLotto = 2,
+        CalcoloLottoStandard = 3,
+        LottoAReordinareFisso = 4,
+        FabbisognoFissoMassimo = 5,
+        TuttiIPeriodi = 6
     }
 }

@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         SullaPrima = 1,
 
-        SoloIva = 2
+        SoloIva = 2,
+        DivisioneImponibileImposta = 3,
+        NoIva = 4
     }
 }

@@ -9,6 +9,18 @@ namespace Pellarex.Enum
 
         AllIncasso = 1,
 
-        EmissioneFattura = 2
+        EmissioneFattura = 2,
+        Automatica = 3,
+        GirocontoAutomatico = 4,
+        GestioneIntegrata = 5,
+        SplitPayment = 6,
+        TuttiGliAcquisti = 7,
+        SoloGiroConto = 8,
+        Manuale = 9,
+        GestioneCompleta = 10,
+        SplitPaymentAttivo = 11,
+        MezzoModelloF24 = 12,
+        Attiva = 13,
+        VeicolaSoloScCorr = 14
     }
 }

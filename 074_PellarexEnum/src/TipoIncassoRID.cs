@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         Core = 1,
 
-        B2B = 2
+        B2B = 2,
+        Singolo = 3
     }
 }

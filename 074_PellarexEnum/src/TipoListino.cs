@@ -13,6 +13,22 @@ namespace Pellarex.Enum
 
         AnagraficoCliente = 3,
 
-        AnagraficoFornitore = 4
+        AnagraficoFornitore = 4,
+        Tutti = 5,
+        Fittizio = 6,
+        Ricavo = 7,
+        TuttiListini = 8,
+        Default = 9,
+        Listino = 10,
+        Vendita = 11,
+        Cliente = 12,
+        ListinoBase = 13,
+        VenditaFatture = 14,
+        Prezzi = 15,
+        Acquisto = 16,
+        Predefinito = 17,
+        Fornitore = 18,
+        Ufficiale = 19,
+        Anagrafico = 20
     }
 }

@@ -13,6 +13,7 @@ namespace Pellarex.Enum
 
         AltroDocumento = 3,
 
-        LibroContabile = 4
+        LibroContabile = 4,
+        Fornitori = 5
     }
 }

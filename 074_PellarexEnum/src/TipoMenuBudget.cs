@@ -11,6 +11,8 @@ namespace Pellarex.Enum
 
         Consultazione = 2,
 
-        Cancellazione = 3
+        Cancellazione = 3,
+        Nuovo = 4,
+        GenerazioneBudget = 5
     }
 }

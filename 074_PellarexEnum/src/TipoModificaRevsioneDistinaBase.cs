@@ -9,6 +9,9 @@ namespace Pellarex.Enum
 
         Materiali = 1,
 
-        Fasi = 2
+        Fasi = 2,
+        Sostituisci = 3,
+        Bom = 4,
+        codice_figlio = 5
     }
 }

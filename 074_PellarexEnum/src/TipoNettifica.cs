@@ -11,6 +11,8 @@ namespace Pellarex.Enum
 
         PresuntoDisponibile = 2,
 
-        Vendibile = 3
+        Vendibile = 3,
+        NettificaPerFamiglia = 4,
+        Nettifica = 5
     }
 }

@@ -9,6 +9,9 @@ namespace Pellarex.Enum
 
         Fornitore = 1,
 
-        Articolo = 2
+        Articolo = 2,
+        DistintaBaseProduzione = 3,
+        DocumentoCommerciale = 4,
+        NoteDocumenti = 5
     }
 }

@@ -8,5 +8,11 @@ namespace Pellarex.Enum
         Autorizzazione = 0,
         Autorizzapercontodi = 1,
         Deautorizzazione = 2,
+        ENTRAMBE = 3,
+        SOLOBANCA = 4,
+        AutorizzazioneSenzaDistinta = 5,
+        Visualizza = 6,
+        AutorizzaConSB = 7,
+        AutorizzaSenzaSB = 8
     }
 }

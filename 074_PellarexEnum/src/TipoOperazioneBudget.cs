@@ -15,6 +15,9 @@ namespace Pellarex.Enum
         /// Su richiesta del cliente tale funzionalità è stata dismessa.
         /// Non è stata rimossa completamente per non invalidare il file della documentazione funzionale, ma la sua generazione è stata disabilitata in fase di esportazione mediante prefisso visMagDAB
         /// </summary>
-        DaBudgetEsistente = 3
+        DaBudgetEsistente = 3,
+        Stampa = 4,
+        Confronta = 5,
+        Cancella = 6
     }
 }

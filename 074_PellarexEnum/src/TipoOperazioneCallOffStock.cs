@@ -11,6 +11,7 @@ namespace Pellarex.Enum
 
         BeniTornati = 2,
 
-        BeniANuovaDestinazione = 3
+        BeniANuovaDestinazione = 3,
+        ClienteAClienteCEDIE = 4
     }
 }

@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         Sostituzione = 1,
 
-        Cancellazione = 2
+        Cancellazione = 2,
+        Modifica = 3
     }
 }

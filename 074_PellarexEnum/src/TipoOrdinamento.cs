@@ -7,6 +7,10 @@ namespace Pellarex.Enum
     {
         DataCompetenza = 0,
         
-        DataRegistrazione = 1
+        DataRegistrazione = 1,
+        Data = 2,
+        DataRegistrazioneProtocollo = 3,
+        ConContiNumerici = 4,
+        DataProtocolloNumerazione = 5
     }
 }

@@ -17,6 +17,9 @@ namespace Pellarex.Enum
 
         Archiviazione = 5,
 
-        SchedaDiTrasporto = 6
+        SchedaDiTrasporto = 6,
+        Fincatura = 7,
+        StampaDiretta = 8,
+        QueryDaId_Doc = 9
     }
 }

@@ -7,6 +7,7 @@ namespace Pellarex.Enum
     {
         Mensile = 0,
 
-        Trimestrale = 1
+        Trimestrale = 1,
+        Bimestrale = 2
     }
 }

@@ -12,5 +12,7 @@ namespace Pellarex.Enum
         UltimaTerzista = 2,
 
         CostoLavorazione = 3,
+        ProdottoAcquisto = 4,
+        ProdottoUltimoCosto = 5
     }
 }

@@ -20,5 +20,11 @@ namespace Pellarex.Enum
         CostoMedio = 6,
 
         CostoStandard = 7,
+        PrezzoAcquistiListinoAttivo = 8,
+        PrezzoAcquisto = 9,
+        Manuale = 10,
+        PrezzoDocumenti = 11,
+        ValoreUnitarioComplessivo = 12,
+        Valore = 13
     }
 }

@@ -10,5 +10,14 @@ namespace Pellarex.Enum
         Unitaria = 1,
 
         Percentuale = 2,
+        QtaFissa = 3,
+        PercentualeSuAcquisto = 4,
+        Coefficiente = 5,
+        Quantita = 6,
+        Pezzi = 7,
+        Numerica = 8,
+        Variabile = 9,
+        Specificata = 10,
+        Diretta = 11
     }
 }

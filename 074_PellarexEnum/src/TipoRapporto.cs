@@ -20,5 +20,7 @@ namespace Pellarex.Enum
         Factoring = 6,
 
         Promiscuo = 7,
+        AnticipoFatturaScontoPrivilegiato = 8,
+        Altro = 9
     }
 }

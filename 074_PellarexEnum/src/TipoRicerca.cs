@@ -7,6 +7,7 @@ namespace Pellarex.Enum
     {
         Invariato,
 
-        InizialeUgualeFinale
+        InizialeUgualeFinale,
+        Categoria
     }
 }

@@ -19,6 +19,25 @@ namespace Pellarex.Enum
         MovimentoMagazzino = 9,
         Giacenza = 10,
         RDA = 11,
-        RDO = 12
+        RDO = 12,
+        OrdineRDO = 13,
+        OrdineCLorFO = 14,
+        OrdineStoricoCLorFO = 15,
+        ObbligatorioNoConsolidato = 16,
+        ConsegnaTerzista = 17,
+        OrdineTrasportoStoricoCLorFO = 18,
+        MovimentoTrasporto = 19,
+        DocumentoVendita = 20,
+        SpedizioneRientro = 21,
+        OrdineRDA = 22,
+        PackingListVenConf = 23,
+        AcquistoEvaso = 24,
+        PackingListAcqConf = 25,
+        VenditaConfermata = 26,
+        DocDoganaleAcqAgg = 27,
+        VenditaEvasa = 28,
+        Ddt = 29,
+        AcquistoConfermato = 30,
+        DocDoganaVenAgg = 31
     }
 }

@@ -23,6 +23,8 @@ namespace Pellarex.Enum
         /// => 1. Rimanenze Iniziali
         /// => 2. Rimanenze Finali
         /// </summary>
-        AnticipiPosticipi = 1
+        AnticipiPosticipi = 1,
+        Esterno = 2,
+        Interno = 3
     }
 }

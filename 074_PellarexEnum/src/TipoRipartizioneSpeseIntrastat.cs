@@ -12,5 +12,7 @@ namespace Pellarex.Enum
         MassaNetta = 2,
         ImportoRighe = 3,
         PesoNetto = 4,
+        OmaggioConAddebito = 5,
+        RipartisciImporto = 6
     }
 }

@@ -10,6 +10,10 @@ namespace Pellarex.Enum
         Tutte = 0,
         Clienti = 1,
         Fornitori = 2, 
-        Patrimoniali = 3
+        Patrimoniali = 3,
+        Scadenze = 4,
+        ClientiFornitori = 5,
+        Effetti = 6,
+        ForPag = 7
     }
 }

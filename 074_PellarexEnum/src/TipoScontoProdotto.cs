@@ -13,6 +13,8 @@ namespace Pellarex.Enum
         ScontoProdotto = 3,
         ScontoUltimaOperazione = 4,
         MatriceSconti = 5,
-        ScontoPromozione = 6 
+        ScontoPromozione = 6 ,
+        Manuale = 7,
+        ScontoComplessivo = 8
     }
 }

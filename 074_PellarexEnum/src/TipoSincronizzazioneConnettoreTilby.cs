@@ -15,6 +15,7 @@ namespace Pellarex.Enum
         CondizioniPagamento = 5,
         Listini = 6,
         Reparti = 7,
-        Scontrini = 8
+        Scontrini = 8,
+        OrdiniAggiornatiClessidra = 9
     }
 }

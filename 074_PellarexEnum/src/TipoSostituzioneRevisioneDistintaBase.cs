@@ -10,5 +10,8 @@ namespace Pellarex.Enum
         Nessuna = 0,
         TipoCodiceRevisione = 1,
         Tutto = 2,
+        Sostituisci = 3,
+        Modifica = 4,
+        mantieni = 5
     }
 }

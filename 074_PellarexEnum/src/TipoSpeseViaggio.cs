@@ -9,6 +9,10 @@ namespace Pellarex.Enum
     {
         Nessuno = 0,
         Km = 1,
-        Ore = 2
+        Ore = 2,
+        NonFatturabile = 3,
+        Parziali = 4,
+        Completa = 5,
+        Personalizzate = 6
     }
 }

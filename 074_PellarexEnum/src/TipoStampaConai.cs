@@ -20,6 +20,7 @@ namespace Pellarex.Enum
         /// <summary>
         /// Stampa Dettaglio
         /// </summary>
-        Dettaglio = 2
+        Dettaglio = 2,
+        Imballaggiatori_Forniture = 3
     }
 }

@@ -19,6 +19,15 @@ namespace Pellarex.Enum
         /// Stato Tutte : se viene selezionato questo filtro 
         /// vengono visualizzati tutti i dati
         /// </summary>
-        Tutte = 6
+        Tutte = 6,
+        Insoluta = 7,
+        Incassata = 8,
+        NumerataEContabilizzata = 9,
+        StampataEAccreditata = 10,
+        Gestito = 11,
+        InAttesaDistinta = 12,
+        IncassatoCBI = 13,
+        IncassatoManuale = 14,
+        PagatoManuale = 15
     }
 }

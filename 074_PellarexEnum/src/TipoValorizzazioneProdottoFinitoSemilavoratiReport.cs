@@ -78,6 +78,21 @@ namespace Pellarex.Enum
         /// Value 14 exists only in the report lists and is shared with the raw-material and service
         /// report lists.
         /// </summary>
-        ImpostazioniDistintaBase = 14
+        ImpostazioniDistintaBase = 14,
+        UtilizzaValoreProdottoFinito = 15,
+        Tutti = 16,
+        StatoAvanzamentoLavori = 17,
+        CostoStandardLegameBase = 18,
+        DistintaDiBasediGarlalin = 19,
+        CostoStandardDistintaBase = 20,
+        IUP = 21,
+        Standard = 22,
+        CostoStandardDistintaBaseManodopera = 23,
+        NoValorizzazione = 24,
+        Vendita = 25,
+        Costo = 26,
+        CostoRilevatoDistintaBase = 27,
+        CostoRilevato = 28,
+        CostoRilevatoDistintaBaseManodopera = 29
     }
 }

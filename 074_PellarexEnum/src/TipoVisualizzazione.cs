@@ -18,5 +18,7 @@ namespace Pellarex.Enum
         /// codificate all'interno de avantaggio
         /// </summary>
         Attivita = 1,
+        MasterSlave = 2,
+        PER_ANAGRAFICA = 3
     }
 }

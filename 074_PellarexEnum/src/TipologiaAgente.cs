@@ -9,6 +9,7 @@ namespace Pellarex.Enum
     {
         Agente = 0,
         SocietaDiPersone = 1,
-        SocietaDiCapitali = 2
+        SocietaDiCapitali = 2,
+        AgenzieConsorzi = 3
     }
 }

@@ -8,6 +8,9 @@ namespace Pellarex.Enum
     public enum TipologiaDeterminazioneTempi
     {
         ARitroso = 0,
-        Preventivo = 1
+        Preventivo = 1,
+        Avanti = 2,
+        DataFine = 3,
+        DataInizio = 4
     }
 }

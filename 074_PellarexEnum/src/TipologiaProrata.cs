@@ -10,6 +10,8 @@ namespace Pellarex.Enum
         Esente = 0,
         OperazionePartecipa = 1,
         OperazioneArt11 = 2,
-        OperazioneNonPartecipa = 3
+        OperazioneNonPartecipa = 3,
+        EsenteNonProRata = 4,
+        EsenteProRata = 5
     }
 }

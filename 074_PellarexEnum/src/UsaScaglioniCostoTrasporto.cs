@@ -9,6 +9,9 @@ namespace Pellarex.Enum
     {
         Nessuno = 0,
         Si = 1,
-        No = 2
+        No = 2,
+        Importo = 3,
+        TabellaRiferimento = 4,
+        NonCompilare = 5
     }
 }

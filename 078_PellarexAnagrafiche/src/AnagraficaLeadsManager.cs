@@ -353,7 +353,7 @@ namespace Pellarex.Anagrafiche
         {
             // Only company price lists can be picked for a row.
             arg.Filters.ForceWherePattern = "TipoListinoAziendale";
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleCliente));
         }
 
         #endregion

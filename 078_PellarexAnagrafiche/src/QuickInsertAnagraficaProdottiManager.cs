@@ -150,7 +150,7 @@ namespace Pellarex.Anagrafiche
                 // four, so keep the two lists in step.
                 case TipoRigaDocumento.Articolo:
                 case TipoRigaDocumento.Kit:
-                case TipoRigaDocumento.Materiale:
+                case TipoRigaDocumento.MateriaPrima:
                 case TipoRigaDocumento.Produzione:                    
                     Prodotto.Description = "Articolo";
                     break;
@@ -407,7 +407,7 @@ namespace Pellarex.Anagrafiche
         {
             arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, 1));
             if (Entity.TipoProdotto == TipoRigaDocumento.Articolo || Entity.TipoProdotto == TipoRigaDocumento.Kit ||
-                Entity.TipoProdotto == TipoRigaDocumento.Materiale || Entity.TipoProdotto == TipoRigaDocumento.Produzione)
+                Entity.TipoProdotto == TipoRigaDocumento.MateriaPrima || Entity.TipoProdotto == TipoRigaDocumento.Produzione)
             {
                 arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.Equal, "AnagraficaArticoli"));
             }

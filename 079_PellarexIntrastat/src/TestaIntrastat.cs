@@ -516,7 +516,7 @@ namespace Pellarex.Intrastat
             if (righeConDocumentoCollegato == 0)
                 return beni;
 
-            if (tipoRipartizioneSpese == TipoRipartizioneSpeseIntrastat.SuMassaNetta)
+            if (tipoRipartizioneSpese == TipoRipartizioneSpeseIntrastat.MassaNetta)
             {
                 // Only non-manual lines count toward the mass total. Manual lines take part
                 // through their existing SpeseRipartite instead.
@@ -568,7 +568,7 @@ namespace Pellarex.Intrastat
                                 }
                                 break;
 
-                            case TipoRipartizioneSpeseIntrastat.SuMassaNetta:
+                            case TipoRipartizioneSpeseIntrastat.MassaNetta:
                                 if (numeroRigaDocumento < righeConDocumentoCollegato)
                                 {
                                     if (rigaIntrastat == null)
@@ -590,7 +590,7 @@ namespace Pellarex.Intrastat
                                 }
                                 break;
 
-                            case TipoRipartizioneSpeseIntrastat.SuValoriRiga:
+                            case TipoRipartizioneSpeseIntrastat.ImportoRighe:
                                 if (numeroRigaDocumento < righeConDocumentoCollegato)
                                 {
                                     // The share is weighed against totaleNetto, which sums
@@ -609,7 +609,7 @@ namespace Pellarex.Intrastat
                                 }
                                 break;
 
-                            case TipoRipartizioneSpeseIntrastat.PerPeso:
+                            case TipoRipartizioneSpeseIntrastat.PesoNetto:
                                 if (numeroRigaDocumento < righeConDocumentoCollegato)
                                 {
                                     speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(

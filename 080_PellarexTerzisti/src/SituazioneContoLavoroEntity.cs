@@ -64,6 +64,8 @@ namespace Pellarex.Terzisti
             SituazioneContoLavoroPerArticolo = 0,
 
             SituazioneContoLavoroPerTerzista = 1,
+            MateriePrimeAutomatico = 2,
+            MateriePrimeManuale = 3
         }
         #endregion
         #region Proprietà

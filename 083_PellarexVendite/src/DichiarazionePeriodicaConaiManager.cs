@@ -52,7 +52,7 @@ namespace Pellarex.Vendite
             VisualizzaMesi();
             
             // A monthly print type also locks the material code.
-            if (Entity.TipoStampaDichiarazione == TipoStampaConai.Mensile)
+            if (Entity.TipoStampaDichiarazione == TipoStampaConai.Dichiarazione)
             {
                 CodiceMateriale.IsReadOnly = true;
             }

@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
 			TipoImportazione tipoImportazione = TipoImportazione.DistintaBase;
 			switch (riga.TipoDistinta)
 			{
-				case TipoDistintaBase.BillOfMaterial:
+				case TipoDistintaBase.DistintaBase:
 					tipoImportazione = TipoImportazione.DistintaMateriale;
 					break;
 				case TipoDistintaBase.KitMagazzinoPadre:
@@ -254,7 +254,7 @@ namespace Pellarex.Vendite
 					// article code, and also for memo rows that only have a description.
 					if (((rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo
 						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Nota
-						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Spesa)
+						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Costo)
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Articolo))
 						|| (rigaCorrente.TipoRiga == TipoRigaDocumento.Nota
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Descrizione)))

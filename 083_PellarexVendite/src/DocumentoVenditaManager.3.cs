@@ -334,7 +334,7 @@ namespace Pellarex.Vendite {
                 } else if (args.Property == "RagioneSociale" && (lRigaDocumento.TipoPrezzoListino != TipoPrezzoListino.CRM && lRigaDocumento.TipoPrezzoListino != TipoPrezzoListino.Cliente &&
                     Entity.TipoDocumento != TipologiaDocumento.FornitoreFatturazioneDifferita)) {
                     args.CancelMessage = lTextItem;
-                } else if (args.Property == "SoggettoARitenutaAccontoAttiva" && lRigaDocumento.TipoRiga != TipoRigaDocumento.NonGestito && lRigaDocumento.TipoRiga != TipoRigaDocumento.Imposta) {
+                } else if (args.Property == "SoggettoARitenutaAccontoAttiva" && lRigaDocumento.TipoRiga != TipoRigaDocumento.Nessuno && lRigaDocumento.TipoRiga != TipoRigaDocumento.Imposta) {
                     args.CancelMessage = lTextItem;
                 } else if (args.Property == "IdConfigurazione" && !IsGeneratoDaBaseVariante(lRigaDocumento)) {
                     args.CancelMessage = lTextItem;

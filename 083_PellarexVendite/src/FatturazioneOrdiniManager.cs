@@ -259,7 +259,7 @@ namespace Pellarex.Vendite
                     break;
                 
                 case "RegistraDocumento":
-                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Pellarex.Enum.TipoDataChanged.IsRegistraDocumentoEse);
+                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Pellarex.Enum.TipoDataChanged.RegistraDocumento);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                     ImpostaReadOnlyValue();
                     break;

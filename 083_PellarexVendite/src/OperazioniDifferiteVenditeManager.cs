@@ -63,7 +63,7 @@ namespace Pellarex.Vendite
                 // state.
                 case "NumerazioneDocumento":
                     {
-                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.SoloNumerazioneChanged);
+                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.NumeraDocumento);
                         Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                         AbilitaChiusuraDocumento();
                         ImpostaReadOnlyValue();
@@ -77,7 +77,7 @@ namespace Pellarex.Vendite
                     }
                 case "RegistrazioneMagazzino":
                     {
-                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.SoloMovimentoCollegatoChanged);
+                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.RegistraMagazzino);
                         Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                         AbilitaChiusuraDocumento();
                         ImpostaReadOnlyValue();
@@ -85,7 +85,7 @@ namespace Pellarex.Vendite
                     }
                 case "RegistrazioneDocumento":
                     {
-                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.SoloDocumentoCollegatoChanged);
+                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.RegistraDocumento);
                         Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                         AbilitaChiusuraDocumento();
                         ImpostaReadOnlyValue();

@@ -173,7 +173,7 @@ namespace Pellarex.Anagrafiche
             // Elimino le eventuali righe listini con tipolistino CLIENTE/FORNITORE
             foreach (var riga in Entity.RigheListini.ToList())
             {
-                if (riga.TipoListino == TipoListino.CLIENTE || riga.TipoListino == TipoListino.FORNITORE)
+                if (riga.TipoListino == TipoListino.AnagraficoCliente || riga.TipoListino == TipoListino.AnagraficoFornitore)
                 {
                     Entity.RigheListini.Remove(riga);
                 }

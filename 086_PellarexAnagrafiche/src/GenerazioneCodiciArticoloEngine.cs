@@ -980,13 +980,13 @@ namespace Pellarex.Anagrafiche
                 // copied. NessunListino skips the whole method.
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniCliente)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.Cliente));
+                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.AziendaleCliente));
                     pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Int, Enum.TipoListino.AnagraficoCliente));
                     sqlStr.Append("AND (T.TipoListino = @TipoListinoAziendaleCliente OR T.TipoListino = @TipoListinoAnagraficoCliente) ");
                 }
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniFornitore)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.Fornitore));
+                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.AziendaleFornitore));
                     pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Int, Enum.TipoListino.AnagraficoFornitore));
                     sqlStr.Append("AND (T.TipoListino = @TipoListinoAziendaleFornitore OR T.TipoListino = @TipoListinoAnagraficoFornitore) ");
                 }
@@ -1039,13 +1039,13 @@ namespace Pellarex.Anagrafiche
 
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniCliente)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.Cliente));
+                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.AziendaleCliente));
                     pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Int, Enum.TipoListino.AnagraficoCliente));
                     sqlStr.Append("        AND (T.TipoListino = @TipoListinoAziendaleCliente OR T.TipoListino = @TipoListinoAnagraficoCliente) ");
                 }
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.ListiniFornitore)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.Fornitore));
+                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.AziendaleFornitore));
                     pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Int, Enum.TipoListino.AnagraficoFornitore));
                     sqlStr.Append("        AND (T.TipoListino = @TipoListinoAziendaleFornitore OR T.TipoListino = @TipoListinoAnagraficoFornitore) ");
                 }

@@ -195,13 +195,13 @@ namespace Pellarex.Contabilita
                     this.mServerCommand.ExecuteAction("Refresh", this.Entity);
                     break;
                 case "ExportXLS":
-                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Esportazione);
+                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                     // The chosen path may be null or blank; ControlloFile handles both.
                     File = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiBudgetEconomico", null, null, param, false);
                     this.ControlloFile(File);
                     break;
                 case "ExportPDF":
-                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esportazione);
+                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                     File = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiBudgetEconomico", null, null, param, false);
                     this.ControlloFile(File);
                     break;

@@ -110,7 +110,7 @@ namespace Pellarex.Contabilita
 				case TipoRegistro.Acquisti:
 					GridPNDaContabilizzare_SezionaleIva.ViewName = "SezionaliIvaPassivi";
 					break;
-				case TipoRegistro.VenditeFatture:
+				case TipoRegistro.Vendite:
 					GridPNDaContabilizzare_SezionaleIva.ViewName = "SezionaliIvaAttivi";
 					break;
 				case TipoRegistro.Corrispettivi:

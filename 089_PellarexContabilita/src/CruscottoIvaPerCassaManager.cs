@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
             GestisciVisualizzazioneColonne();
             // The NonGestito values are hidden, so the user cannot pick them in these combos.
             TipoRegistroIva.HiddenValues.Add(Pellarex.Enum.TipoRegistro.Nessuno);
-            TipoOperazione.HiddenValues.Add(TipologiaOperazione.NonGestita);
+            TipoOperazione.HiddenValues.Add(TipologiaOperazione.NonIndicato);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace Pellarex.Contabilita
                     // This handler and OnDataChangedTipoRegistroIva set each other's property.
                     // Keep the pairs Cliente/Emesse and Fornitore/Acquisti the same in both
                     // switches so the values settle.
-                    Entity.TipoRegistroIva = Pellarex.Enum.TipoRegistro.Emesse;
+                    Entity.TipoRegistroIva = Pellarex.Enum.TipoRegistro.Vendite;
                     break;
                 case TipoAnagraficaOperativa.Fornitore:
                     viewName = "AnagraficaFornitori";
@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
                 case Pellarex.Enum.TipoRegistro.Acquisti:
                     Entity.TipoConto = TipoAnagraficaOperativa.Fornitore;
                     break;
-                case Pellarex.Enum.TipoRegistro.Emesse:
+                case Pellarex.Enum.TipoRegistro.Vendite:
                     Entity.TipoConto = TipoAnagraficaOperativa.Cliente;
                     break;
             }

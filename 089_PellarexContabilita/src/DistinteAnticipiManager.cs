@@ -394,7 +394,7 @@ namespace Pellarex.Contabilita
                         // exist. On Yes, every row's extinction date becomes slip date plus
                         // GiorniScadenza. For example, with 30 days the date becomes 30 days after
                         // the slip date.
-                        if (Entity.BancheDittaEDI.TipoEstinzione == TipoEstinzioneAnticipi.ADataDistinta && Entity.RigheDistintaAnticipi != null && Entity.RigheDistintaAnticipi.Count() != 0)
+                        if (Entity.BancheDittaEDI.TipoEstinzione == TipoEstinzioneAnticipi.DataPresentazione && Entity.RigheDistintaAnticipi != null && Entity.RigheDistintaAnticipi.Count() != 0)
                         {
                             if (this.ClientCommand.ShowUserMessage(new TextItem("Si vuole procedere con l'aggiornamento delle date estinzione?", -1), UserMessageButton.YesNo) == UserMessageResult.Yes)
                             {

@@ -74,7 +74,7 @@ namespace Pellarex.Contabilita
         private void SchemiImportazione_BrowserFilter(BrowserFilterArg arg)
         {
             // The lookup lists only import schemas of the BilancioRiclassificato family.
-            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.BilancioRiclassificato));
+            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.SchemaBilancio));
         }
 
         private void SchemaBilancio_BrowserFilter(BrowserFilterArg arg)

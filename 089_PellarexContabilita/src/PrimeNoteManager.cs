@@ -229,7 +229,7 @@ namespace Pellarex.Contabilita
 
             // TipoRegistroIva is read after SetCausale, so it reflects the new causale. For VAT
             // registers an empty document date defaults to the registration date.
-            if (Entity.TipoRegistroIva != TipoRegistro.NonIva && DBHelper.IsNullDate(Entity.DataDocumento))
+            if (Entity.TipoRegistroIva != TipoRegistro.Nessuno && DBHelper.IsNullDate(Entity.DataDocumento))
             {
                 Entity.DataDocumento = Entity.DataRegistrazione;
             }

@@ -112,7 +112,7 @@ namespace Pellarex.Contabilita
         {
             // Only import schemes of the accounting family that use the Excel file type are
             // offered.
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, EstroAF.Operator.Equal, TipoFamigliaSchemaImportazioneFile.Gestione_Contabile));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, EstroAF.Operator.Equal, TipoFamigliaSchemaImportazioneFile.Contabile));
             filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, EstroAF.Operator.Equal, TipoEstensioneFileImportazione.Xls));
         }
     }

@@ -140,7 +140,7 @@ namespace Pellarex.Contabilita
                     Entity.NumeroPaginaIniziale = Entity.RegistriBollatiEDI.PagineGiornalePeriodoPrec + 1;
                 }
 
-                if (Entity.TipoRegistroDaStampare == TipoRegistro.Corrispettivi || Entity.TipoRegistroDaStampare == TipoRegistro.LibroIVA || Entity.TipoRegistroDaStampare == TipoRegistro.Fatturato)
+                if (Entity.TipoRegistroDaStampare == TipoRegistro.Corrispettivi || Entity.TipoRegistroDaStampare == TipoRegistro.IVA || Entity.TipoRegistroDaStampare == TipoRegistro.Fatturato)
                 {
                     SettaMaxNumeroPagina();
                 }

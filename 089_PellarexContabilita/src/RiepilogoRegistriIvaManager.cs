@@ -177,7 +177,7 @@ namespace Pellarex.Contabilita
                         // The analytic advance report is provisional only, so Definitiva is locked
                         // and the type is forced to provisional.
                         this.Elaborazione.ReadonlyValues.Add((short)TipoElaborazione.Definitiva);
-                        this.Entity.TipoElaborazione = TipoElaborazione.Provvisoria;
+                        this.Entity.TipoElaborazione = TipoElaborazione.Simulazione;
                     }
                     else
                         this.Elaborazione.ReadonlyValues.Remove((short)TipoElaborazione.Definitiva);
@@ -200,7 +200,7 @@ namespace Pellarex.Contabilita
                             // Last page this run will occupy. For example, a start page of 41 and
                             // 10 pages gives 41 - 1 + 10 = 50.
                             int paginaFinale = this.Entity.NumeroPaginaIniziale - 1 + Entity.NumberOfPages; //pagina finale da stampare, pagina inizio stampa - 1 for 0 value + numberofpages
-                            AlbeTorContabilita.GetRegistriBollatiNrPagina(this.mServerCommand.AlbeTor, this.Entity.Anno, this.Entity.Periodo, paginaFinale, TipoRegistro.RegistroIva);
+                            AlbeTorContabilita.GetRegistriBollatiNrPagina(this.mServerCommand.AlbeTor, this.Entity.Anno, this.Entity.Periodo, paginaFinale, TipoRegistro.IVA);
                         }
                     }
                     break;
@@ -549,7 +549,7 @@ namespace Pellarex.Contabilita
             //non posso stampare definitive: impongo tipo elaborazione provvisoria e disabilito definitiva nei radiobutton e abilitazione conservazione sostitutiva
             if (!periodoDefinitivo)
             {
-                this.Entity.TipoElaborazione = TipoElaborazione.Provvisoria;
+                this.Entity.TipoElaborazione = TipoElaborazione.Simulazione;
                 this.Elaborazione.ReadonlyValues.Add((short)TipoElaborazione.Definitiva);
                 this.Entity.AbilitaConservazioneSostitutiva = false;
                 this.ConservazioneSostitutiva.IsReadOnly = true;
@@ -582,7 +582,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.Periodo != 0)
             {
-                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(this.mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.RegistroIva, null, false);
+                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(this.mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.IVA, null, false);
                 Entity.SetRegistriBollati(registriBollati);
                 return true;
             }

@@ -59,7 +59,7 @@ namespace Pellarex.Contabilita
             }
 
             // Import opens an existing file, while any other operation saves.
-            if (Entity.TipoOperazione == Enum.TipoOperazioneEsportazioneAnalisiDinamiche.Importazione)
+            if (Entity.TipoOperazione == Enum.TipoOperazioneEsportazioneAnalisiDinamiche.Caricamento)
             {
                 SelezioneFile.DialogType = DialogType.OpenFile;
             }

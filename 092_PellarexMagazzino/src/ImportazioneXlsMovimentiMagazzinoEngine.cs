@@ -502,7 +502,7 @@ namespace Pellarex.Magazzino
     private void OnDataSlaveChanged_CodiceFiglio(RigaDocumento rigaDocumento)
     {
       // Free-text description lines have no product to look up and are set with a null result.
-      if (rigaDocumento.TipoRiga != TipoRigaDocumento.DescrizioneConTestoLibero)
+      if (rigaDocumento.TipoRiga != TipoRigaDocumento.Nota)
       {
         var rigaMovimentoResult = AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, rigaDocumento, CardEntity, false);
         if (rigaMovimentoResult.IsValid)

@@ -1404,7 +1404,7 @@ namespace Pellarex.Magazzino
                         // FormulaOffFase are checked when changed. Unchanged rows are checked too
                         // while the document still has no assigned number.
                         IEnumerable<RigaDocumentoBase> righe = Entity.GetRigheDocumento<RigaDocumento>().Cast<RigaDocumento>()
-                            .Where(righeDocumento => righeDocumento.TipoDistinta != Enum.TipoDistintaBase.NonGestito &&
+                            .Where(righeDocumento => righeDocumento.TipoDistinta != Enum.TipoDistintaBase.Nessuno &&
                                                     righeDocumento.TipoDistinta != Enum.TipoDistintaBase.FormulaOffFase &&
                                                     (righeDocumento.State != EntityState.Unchanged || (righeDocumento.State == EntityState.Unchanged && !Entity.NumerazioneGiaAssegnata)));
 
@@ -1429,7 +1429,7 @@ namespace Pellarex.Magazzino
                 if (!checkDisponibiliDone)
                 {
                     IEnumerable<RigaDocumentoBase> righe = Entity.GetRigheDocumento<RigaDocumento>().Cast<RigaDocumento>()
-                        .Where(righeDocumento => righeDocumento.GestitoMatricole && righeDocumento.TipoDistinta != Enum.TipoDistintaBase.NonGestito &&
+                        .Where(righeDocumento => righeDocumento.GestitoMatricole && righeDocumento.TipoDistinta != Enum.TipoDistintaBase.Nessuno &&
                                                 righeDocumento.TipoDistinta != Enum.TipoDistintaBase.FormulaOffFase &&
                                                 (righeDocumento.State != EntityState.Unchanged || (righeDocumento.State == EntityState.Unchanged && !Entity.NumerazioneGiaAssegnata)));
                     dl.CheckDisponibile(Entity, righe, TipoControlloDisponibilita.Conferma, parMag.ControlloSottoscortaSalvataggio, messageList);

@@ -1090,7 +1090,7 @@ namespace Pellarex.Magazzino
             }
             else
             {
-                riga.TipoRiga = TipoRigaDocumento.Prodotto;
+                riga.TipoRiga = TipoRigaDocumento.Articolo;
                 riga.Articolo = Entity.CodiceSelezionato;
                 riga.Quantita = Entity.QtaSelezionata;
                 riga.Reso = Entity.IsReso;

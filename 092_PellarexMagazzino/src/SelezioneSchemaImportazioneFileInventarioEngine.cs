@@ -67,7 +67,7 @@ namespace Pellarex.Magazzino
                 case "ImportaArticoli":
                     // Only the inventory-file family of schemas is imported here; any other family
                     // returns an empty result without touching the grid.
-                    if (Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.ImportazioneFileInventario)
+                    if (Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino)
                     {
                         result = this.ImportaArticoliDaFileInventario();
                     }

@@ -120,7 +120,7 @@ namespace Pellarex.Common
                         {
                             switch (att.TipoDato)
                             {
-                                case TipoDatoAttributo.Testo:
+                                case TipoDatoAttributo.String:
                                     // There are only 10 text, 5 date and 5 numeric slots. An
                                     // attribute beyond these limits matches no case and is not
                                     // checked, though its counter still advances.
@@ -182,7 +182,7 @@ namespace Pellarex.Common
                                     cntText++;
                                     break;
 
-                                case TipoDatoAttributo.Data:
+                                case TipoDatoAttributo.Date:
                                     switch (cntDate)
                                     {
                                         case 1:

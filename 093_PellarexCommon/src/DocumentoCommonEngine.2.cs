@@ -30,7 +30,7 @@ namespace Pellarex.Common
             // Zero-quantity details on article, material, Pl, description and indentation rows are
             // kept. The join yields the detail, not the row.
             var righeDettaglioQtaZero = Entity.GetRigheDocumento<RigaDocumentoBase>()
-                .Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Materiali
+                .Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.MateriaPrima
                             || a.TipoRiga == TipoRigaDocumento.Pl || a.TipoRiga == TipoRigaDocumento.Nota
                             || a.TipoRiga == TipoRigaDocumento.Indentatura)
                 .Join(Entity.DettagliMovimentazione.Where(a => a.QtaDettaglio == 0), //non era possibile nelle unload esterne, avendo qta zero generava un errore in importazione

@@ -198,7 +198,7 @@ namespace Pellarex.Common
             // detail keeps its own quantity instead of taking the line's.
             if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto
                 && riga.RigaImportata
-                && riga.TipoRiga == TipoRigaDocumento.Normale
+                && riga.TipoRiga == TipoRigaDocumento.Articolo
                 && rigaDettaglio.QtaDettaglio > 0)
             {
                 rigaDettaglio.QtaDettaglio = rigaDettaglio.QtaDettaglio;

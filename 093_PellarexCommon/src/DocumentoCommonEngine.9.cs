@@ -111,7 +111,7 @@ namespace Pellarex.Common
                 // 0 or 1 is taken as valid and not checked.
                 var dlArticoloMagazzino = CreateDataLayer<ArticoloMagazzinoDataLayer>();                
                 //righe articolo o servizio
-                foreach (var riga in righeDocumento.Where(a => ((a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.CommentoAggiornato || a.TipoRiga == TipoRigaDocumento.CommentoDescrittivo || a.TipoRiga == TipoRigaDocumento.Servizio) && a.UnitaMisura != a.UnitaMisuraBase && (!a.FattoreConversioneVariabile || a.FattoreConversioneVariabile && (a.FattoreConversione == 0 || a.FattoreConversione == 1)))))
+                foreach (var riga in righeDocumento.Where(a => ((a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.CommentoAggiornato || a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Servizio) && a.UnitaMisura != a.UnitaMisuraBase && (!a.FattoreConversioneVariabile || a.FattoreConversioneVariabile && (a.FattoreConversione == 0 || a.FattoreConversione == 1)))))
                 {
                     bool fattconvExist = false;
                     dlArticoloMagazzino.FattConvUnMis(riga.Articolo, riga.UnitaMisura, false, ref fattconvExist);

@@ -376,7 +376,7 @@ namespace Pellarex.Common
                         if (rigaDoc != null)
                         {
                             //Chiudo il dettaglio di evasione se il docuemnto è da sistema, se la riga è manualmente chiusa ma la riga non è un lavoro)
-                            if (((rigaDettaglioAggiunta.QtaEvasaBase >= riga.QtaDettaglioBase) && (rigaDoc.TipoRiga != TipoRigaDocumento.Lavoro)) || rigaDoc.RigaChiusaManuale)
+                            if (((rigaDettaglioAggiunta.QtaEvasaBase >= riga.QtaDettaglioBase) && (rigaDoc.TipoRiga != TipoRigaDocumento.Lavorazione)) || rigaDoc.RigaChiusaManuale)
                             {
                                 rigaDettaglioAggiunta.Chiusa = true;
                             }
@@ -485,19 +485,19 @@ namespace Pellarex.Common
                 //Ubicazioni
                 if (riga.GestisceUbicazioni)
                 {
-                    if (rowDettaglios.IdCoordinataX == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataX) && IsCoordinataPresente(rowDettaglios.CoordinataX, TipoCoordinata.CoordinataX1, ref id))
+                    if (rowDettaglios.IdCoordinataX == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataX) && IsCoordinataPresente(rowDettaglios.CoordinataX, TipoCoordinata.CoordinataX, ref id))
                     {
                         rowDettaglios.IdCoordinataX = id;
                     }
-                    if (rowDettaglios.IdCoordinataY == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataY) && IsCoordinataPresente(rowDettaglios.CoordinataY, TipoCoordinata.CoordinataY2, ref id))
+                    if (rowDettaglios.IdCoordinataY == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataY) && IsCoordinataPresente(rowDettaglios.CoordinataY, TipoCoordinata.CoordinataY, ref id))
                     {
                         rowDettaglios.IdCoordinataY = id;
                     }
-                    if (rowDettaglios.IdCoordinataZ == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataZ) && IsCoordinataPresente(rowDettaglios.CoordinataZ, TipoCoordinata.CoordinataZ3, ref id))
+                    if (rowDettaglios.IdCoordinataZ == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataZ) && IsCoordinataPresente(rowDettaglios.CoordinataZ, TipoCoordinata.CoordinataZ, ref id))
                     {
                         rowDettaglios.IdCoordinataZ = id;
                     }
-                    if (rowDettaglios.IdCoordinataW == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataW) && IsCoordinataPresente(rowDettaglios.CoordinataW, TipoCoordinata.CoordinataW4, ref id))
+                    if (rowDettaglios.IdCoordinataW == 0 && !String.IsNullOrWhiteSpace(rowDettaglios.CoordinataW) && IsCoordinataPresente(rowDettaglios.CoordinataW, TipoCoordinata.CoordinataW, ref id))
                     {
                         rowDettaglios.IdCoordinataW = id;
                     }

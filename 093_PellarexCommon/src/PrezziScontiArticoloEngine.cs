@@ -206,7 +206,7 @@ namespace Pellarex.Common
             }
             // TipoValore is stored in an Int column, so the enum value is passed as the parameter
             // value.
-            prmTipoValore.Value = TipoScontoProdotto.Listino;
+            prmTipoValore.Value = TipoScontoProdotto.ScontoListino;
 
             db.ExecuteCommand(sql.ToString(), prms);
 
@@ -229,7 +229,7 @@ namespace Pellarex.Common
                     prmValore.Value = sconti.AnagraficaScontoAValore;
                     break;
             }
-            prmTipoValore.Value = TipoScontoProdotto.Anagrafica;
+            prmTipoValore.Value = TipoScontoProdotto.ScontoAnagrafica;
 
             db.ExecuteCommand(sql.ToString(), prms);
 
@@ -288,7 +288,7 @@ namespace Pellarex.Common
                     }
                     break;
             }
-            prmTipoValore.Value = TipoScontoProdotto.Prodotto;
+            prmTipoValore.Value = TipoScontoProdotto.ScontoProdotto;
 
             db.ExecuteCommand(sql.ToString(), prms);
 
@@ -310,7 +310,7 @@ namespace Pellarex.Common
                     prmValore.Value = sconti.PromozioneScontoAValore;
                     break;
             }
-            prmTipoValore.Value = TipoScontoProdotto.Promozione;
+            prmTipoValore.Value = TipoScontoProdotto.ScontoPromozione;
 
             db.ExecuteCommand(sql.ToString(), prms);
 
@@ -337,7 +337,7 @@ namespace Pellarex.Common
                         prmValore.Value = sconti.UltimaOperazioneScontoAValore;
                         break;
                 }
-                prmTipoValore.Value = TipoScontoProdotto.UltimaOperazione;
+                prmTipoValore.Value = TipoScontoProdotto.ScontoUltimaOperazione;
 
                 db.ExecuteCommand(sql.ToString(), prms);
 
@@ -359,7 +359,7 @@ namespace Pellarex.Common
                         prmValore.Value = sconti.MatriceScontoAValore;
                         break;
                 }
-                prmTipoValore.Value = TipoScontoProdotto.MatriceScontistica;
+                prmTipoValore.Value = TipoScontoProdotto.MatriceSconti;
 
                 db.ExecuteCommand(sql.ToString(), prms);
             }
@@ -432,7 +432,7 @@ namespace Pellarex.Common
             prms.Add(prmDataUltimoPrezzo);
 
             prmValore.Value = prezzi.ListinoImporto;
-            prmTipoValore.Value = TipoPrezzoProdotto.Listino;
+            prmTipoValore.Value = TipoPrezzoProdotto.ImportoListino;
 
             db.ExecuteCommand(sql.ToString(), prms);
 
@@ -442,7 +442,7 @@ namespace Pellarex.Common
             if (tipoFamiglia == TipoFamigliaDocumento.Logistica && Entity.TipoDocumento != TipologiaDocumento.ScaricoProduzione)
             {
                 prmValore.Value = prezzi.ProdottoUltimoCosto;
-                prmTipoValore.Value = TipoPrezzoProdotto.UltimoCosto;
+                prmTipoValore.Value = TipoPrezzoProdotto.CostoUltimo;
 
                 db.ExecuteCommand(sql.ToString(), prms);
 
@@ -459,7 +459,7 @@ namespace Pellarex.Common
             else
             {
                 prmValore.Value = prezzi.UltimaOperazioneImporto;
-                prmTipoValore.Value = TipoPrezzoProdotto.UltimaOperazione;
+                prmTipoValore.Value = TipoPrezzoProdotto.ImportoUltimaOperazione;
                 // Only the last-operation row carries a date. It is reset right after, so the
                 // following rows do not inherit it.
                 prmDataUltimoPrezzo.Value = prezzi.DataUltimaOperazione;
@@ -476,7 +476,7 @@ namespace Pellarex.Common
                 {
                     prmValore.Value = prezzi.ProdottoVenditaImporto;
                 }
-                prmTipoValore.Value = TipoPrezzoProdotto.Prodotto;
+                prmTipoValore.Value = TipoPrezzoProdotto.PrezzoProdotto;
                 // The date is cleared after the last-operation row so that the product price row
                 // does not carry it.
                 prmDataUltimoPrezzo.Value = DBHelper.NullDateValue;

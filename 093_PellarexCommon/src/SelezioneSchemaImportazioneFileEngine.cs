@@ -65,7 +65,7 @@ namespace Pellarex.Common
 
                 // The check ignores case, so ".TXT" passes. Text schemas accept .txt or .cls and
                 // XML accepts .xml. Other file types get no extension check.
-                if ((schemaImportazione.TipoFile == Pellarex.Enum.TipoEstensioneFileImportazione.Testo && Entity.Estensione.ToUpper() != ".txt".ToUpper() && Entity.Estensione.ToUpper() != ".cls".ToUpper()) ||
+                if ((schemaImportazione.TipoFile == Pellarex.Enum.TipoEstensioneFileImportazione.Txt && Entity.Estensione.ToUpper() != ".txt".ToUpper() && Entity.Estensione.ToUpper() != ".cls".ToUpper()) ||
                     (schemaImportazione.TipoFile == Pellarex.Enum.TipoEstensioneFileImportazione.Xml && Entity.Estensione.ToUpper() != ".xml".ToUpper()))
                 {
                     messageList.Add(new MessageItem("Lo schema selezionato non è adatto al tipo di file indicato"));

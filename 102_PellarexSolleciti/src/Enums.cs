@@ -54,6 +54,8 @@ namespace Pellarex.Solleciti
     {
         Tutti = 0,
         ScadenzeNonSollecitate = 1,
-        ScadenzeSollecitate = 2
+        ScadenzeSollecitate = 2,
+        SolleciatoDalLivello = 3,
+        Specificato = 4
     }
 }

@@ -1110,7 +1110,7 @@ namespace Pellarex.Listini
 
                 switch (Entity.TipoEstensioneFile)
                 {
-                    case TipoEstensioneFileImportazione.Testo:
+                    case TipoEstensioneFileImportazione.Txt:
                         foreach (Scarto scarto in scarti)
                         {
                             // Rejects without text are left out of the file.

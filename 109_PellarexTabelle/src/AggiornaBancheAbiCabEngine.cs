@@ -111,7 +111,7 @@ namespace Pellarex.Tabelle
             List<RigaAbiCab> lineeTracciato = null;
             var db = DataDBFactory.DBCreate();
 
-            if (Entity.TipoFile == TipoFile.ImportaAbiCabGlobale)
+            if (Entity.TipoFile == TipoFile.Globale)
             {
                 lineeTracciato = GetRigheFromFileGlobale(content, ref idCounter);
             }
@@ -128,7 +128,7 @@ namespace Pellarex.Tabelle
 
                 // A full file empties the table and reloads it. A change file is applied on top
                 // and duplicates are removed afterwards. Both run in one transaction.
-                if (Entity.TipoFile == TipoFile.ImportaAbiCabGlobale)
+                if (Entity.TipoFile == TipoFile.Globale)
                 {
                     PulisciSTDABICAB(db);
                     AggiornaSTDABICAB(db, lineeTracciato);

@@ -54,7 +54,7 @@ namespace Pellarex.TimeSheet
             formulas.Add(new DataParameter("GiornoChiusura", DataType.Int, giornochiusura));
            
             // PerRegime is true only for the Regime print type.
-            if (Entity.TipoStampa == Pellarex.Enum.TipoStampaTimeSheet.Regime)
+            if (Entity.TipoStampa == Pellarex.Enum.TipoStampaTimeSheet.RegimeOrario)
             {
                 formulas.Add(new DataParameter("PerRegime", DataType.Boolean, true));
             }
@@ -88,7 +88,7 @@ namespace Pellarex.TimeSheet
             List<Location> list = base.GetLocations(parameters) ?? new List<Location>();
 
             // The Dettaglio print does not use the temporary table.
-            if (Entity.TipoStampa != Pellarex.Enum.TipoStampaTimeSheet.Dettaglio)
+            if (Entity.TipoStampa != Pellarex.Enum.TipoStampaTimeSheet.Dettagliato)
             {
                 List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalPersonale, Entity.AlPersonale, EntityHelper.GetStringLenFromAttribute(Entity, nameof(Entity.DalPersonale)), true, "TSHTimesheetTeste", "CodOperaio");
                 parameters.Add(new DataParameter("DalPersonale", DataType.String, codici[0]));

@@ -70,7 +70,7 @@ namespace Pellarex.DistintaBase
 				// Both ref outputs are always overwritten; with no bill the type falls back to
 				// Normale.
 				isDistinta = false;
-				tipoDistinta = TipoDistintaBase.Normale;
+				tipoDistinta = TipoDistintaBase.DistintaBase;
 			}
 		}
 

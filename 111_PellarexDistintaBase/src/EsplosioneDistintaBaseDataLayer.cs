@@ -46,7 +46,7 @@ namespace Pellarex.DistintaBase
                         {
                             esplosioneDistintaBaseParamEntity.IdRevisione = revisioneInfo.IdRevisione;
                         }
-                        if (esplosioneDistintaBaseParamEntity.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavoratiReport.NonValorizzare)
+                        if (esplosioneDistintaBaseParamEntity.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno)
                         {
                             esplosioneDistintaBaseParamEntity.TipoValorizzazione = revisioneInfo.TipoValorizzazioneProdottoFinito;
                         }
@@ -767,7 +767,7 @@ namespace Pellarex.DistintaBase
                                         {
                                             CausaleMovimentoAnalitico causaleMovAna = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, ((RigaDocumentoAcquistoResult)rigaResult).CausaleAnalitica);
                                             PianoDeiConti pianoDeiconti = AlbeTorCommon.GetPianoDeiConti(AlbeTor, ((RigaDocumentoOperativoResult)rigaResult).ContoContabile);
-                                            ((RigaDocumentoOperativoResult)rigaResult).GeneraMovimentoAnaliticoCom = causaleMovAna.GeneraMovimentoCommessa && pianoDeiconti.GeneraMovimentoAnaliticoCom && ((RigaDocumentoOperativoResult)rigaResult).TipoRiga == TipoRigaDocumento.Normale && ((RigaDocumentoAcquistoResult)rigaResult).DaFatturare;
+                                            ((RigaDocumentoOperativoResult)rigaResult).GeneraMovimentoAnaliticoCom = causaleMovAna.GeneraMovimentoCommessa && pianoDeiconti.GeneraMovimentoAnaliticoCom && ((RigaDocumentoOperativoResult)rigaResult).TipoRiga == TipoRigaDocumento.Articolo && ((RigaDocumentoAcquistoResult)rigaResult).DaFatturare;
                                         }
                                     }
                                 }

@@ -85,7 +85,7 @@ namespace Pellarex.Importatore
 			}
 			if (Entity.Source == TipologiaDocumento.PS_DDTLavoroWip && Entity.Destination == TipologiaDocumento.PS_FatturaDifferita)
 			{
-				parameters.Add(new DataParameter("@TipoRigaMateriaPrima", DataType.Int, TipoRigaDocumento.VenditaMateriaPrima));
+				parameters.Add(new DataParameter("@TipoRigaMateriaPrima", DataType.Int, TipoRigaDocumento.MateriaPrima));
 				// For the same source and destination pair, raw-material rows are left out as
 				// well.
 				sqlWhere.Append("AND R.TipoRiga <> @TipoRigaMateriaPrima ");
@@ -137,7 +137,7 @@ namespace Pellarex.Importatore
 			// exclusion is repeated here, not the ContoLavoro filter.
 			if (Entity.Source == TipologiaDocumento.PS_DDTLavoroWip && Entity.Destination == TipologiaDocumento.PS_FatturaDifferita)
 			{
-				parameters.Add(new DataParameter("@TipoRigaMateriaPrima", DataType.Int, TipoRigaDocumento.VenditaMateriaPrima));
+				parameters.Add(new DataParameter("@TipoRigaMateriaPrima", DataType.Int, TipoRigaDocumento.MateriaPrima));
 				sqlWhere.Append("AND R.TipoRiga <> @TipoRigaMateriaPrima ");
 			}
 

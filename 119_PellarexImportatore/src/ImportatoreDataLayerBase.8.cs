@@ -237,7 +237,7 @@ namespace Pellarex.Importatore
                         // closed and not yet linked in the tmp table.
                         sqlWhere.Append(
                             "OR ((TipoRiga = " +
-                            (int)Enum.TipoRigaDocumento.Informazione + " AND DE.Chiusa = 0) ");
+                            (int)Enum.TipoRigaDocumento.Nota + " AND DE.Chiusa = 0) ");
                         sqlWhere.Append(
                             "AND (TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null))) ");
                     }
@@ -248,7 +248,7 @@ namespace Pellarex.Importatore
                 if (!Entity.ConsideraNote)
                 {
                     parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int,
-                        Enum.TipoRigaDocumento.Informazione));
+                        Enum.TipoRigaDocumento.Nota));
                     sqlWhere.Append("AND TipoRiga <> @TipoRigaNota ");
                 }
 
@@ -337,10 +337,10 @@ namespace Pellarex.Importatore
                 string campiGroupBy = string.Empty;
                 campiSelect =
                     UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione,
-                        TipoCriterio.Select, TipoTabellaCriterio.PA);
+                        TipoCriterio.Select, TipoTabellaCriterio.CodaPA);
                 campiGroupBy =
                     UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione,
-                        TipoCriterio.GroupBy, TipoTabellaCriterio.PA);
+                        TipoCriterio.GroupBy, TipoTabellaCriterio.CodaPA);
 
                 if (!string.IsNullOrWhiteSpace(campiSelect))
                 {

@@ -131,7 +131,7 @@ namespace Pellarex.Importatore
 					if (row.IdDocumentoCollegato > 0 && row.IdRigaDocumentoCollegato > 0)
 					{
 						//Sono in caso di righe di servizio, allora i controlli le ignorano
-						if (row.TipoRiga == TipoRigaDocumento.VenditaServizio)
+						if (row.TipoRiga == TipoRigaDocumento.Servizio)
 						{
 							// Service rows add no quantity.
 							qtaEvaso = 0;
@@ -167,7 +167,7 @@ namespace Pellarex.Importatore
 						{
 							///Se la riga non è di servizio, aggiungo le
 							///evasioni residue alle quantità
-							if (row.TipoRiga != TipoRigaDocumento.VenditaServizio)
+							if (row.TipoRiga != TipoRigaDocumento.Servizio)
 							{
 								// Nothing is written when quantity and total already match the
 								// stored detail. Otherwise the difference is written as a signed

@@ -79,10 +79,10 @@ namespace Pellarex.Importatore
             // least one of the four price types. Otherwise the row keeps the prices it came with.
             if (mSource == TipologiaDocumento.DocumentoInterno)
             {
-                if (proprieta.Prezzo1 != TipoPrezzoProdotto.NonAssegnato ||
-                proprieta.Prezzo2 != TipoPrezzoProdotto.NonAssegnato ||
-                proprieta.Prezzo3 != TipoPrezzoProdotto.NonAssegnato ||
-                proprieta.Prezzo4 != TipoPrezzoProdotto.NonAssegnato)
+                if (proprieta.Prezzo1 != TipoPrezzoProdotto.Nessuno ||
+                proprieta.Prezzo2 != TipoPrezzoProdotto.Nessuno ||
+                proprieta.Prezzo3 != TipoPrezzoProdotto.Nessuno ||
+                proprieta.Prezzo4 != TipoPrezzoProdotto.Nessuno)
                 {
                     mDocumentoOperativoEntity.SetPrezziArticolo(riga, prezzoRiga);
                 }
@@ -365,7 +365,7 @@ namespace Pellarex.Importatore
             // Descriptive, DDT-block, unassigned and directional rows get no weights, volume or
             // packages.
             if (riga.TipoRiga != TipoRigaDocumento.Nota && riga.TipoRiga != TipoRigaDocumento.BloccoDDT &&
-                riga.TipoRiga != TipoRigaDocumento.NonAssegnato &&
+                riga.TipoRiga != TipoRigaDocumento.Nessuno &&
                 riga.TipoRiga != TipoRigaDocumento.Direzionale)
             {
                 var datiSchedaArticoloNonImpostati = false;

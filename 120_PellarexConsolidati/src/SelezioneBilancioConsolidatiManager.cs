@@ -129,7 +129,7 @@ public class SelezioneBilancioConsolidatiManager : UIManagerBase
     private void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
     {
 	    // Only schemas of the Scritture family with text file type are offered.
-	    arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.Scritture));
+	    arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.Consolidati));
 	    arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Txt));
     }
     protected virtual bool IsFileinUse(string path)

@@ -62,7 +62,7 @@ namespace Pellarex.Produzione
 				{
                     case Enum.TipoRigaLegameDistintaBase.Semilavorato:
                     case Enum.TipoRigaLegameDistintaBase.Spesa:
-						this.mTipoRiga = Enum.TipoRigaDocumento.Normale;
+						this.mTipoRiga = Enum.TipoRigaDocumento.Articolo;
 						break;
 
                     case Enum.TipoRigaLegameDistintaBase.Sconto:

@@ -313,23 +313,23 @@ namespace Pellarex.Produzione
         {
             switch (tipoOperazione)
             {
-                case TipoDataChanged.OperazioneGeneraDocumentiNumeraDocumento:
+                case TipoDataChanged.NumeraDocumento:
                     ImpostaNumeraDocumento(paramEntity);
                     // Set after ImpostaNumeraDocumento so the value brought over by
                     // EntityMapper.Copy cannot restore it. Any change to numbering forces
                     // re-registration to be chosen again.
                     RegistraDocumento = false;
                     break;
-                case TipoDataChanged.OperazioneGeneraDocumentiRegistraDocumento:
+                case TipoDataChanged.RegistraDocumento:
                     ImpostaRegistraDocumento(paramEntity);
                     break;
                 case TipoDataChanged.Default:
                     ImpostaFlag(paramEntity);
                     break;
-                case TipoDataChanged.OperazioneGeneraDocumentiInCorso:
+                case TipoDataChanged.ForzaOrdineInCorso:
                     ImpostaOrdineInCorso(paramEntity);
                     break;
-                case TipoDataChanged.OperazioneGeneraDocumentiChiuso:
+                case TipoDataChanged.ForzaOrdineChiuso:
                     ImpostaOrdineChiuso(paramEntity);
                     break;
                 default:

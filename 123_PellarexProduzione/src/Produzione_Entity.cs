@@ -186,11 +186,11 @@ using Pellarex.Enum;
 		[DataMember(Name = "RMPS08")]
 		public override TipoRigaDocumento TipoRiga
 		{
-			get { return TipoRigaDocumento.PRODUZIONE; }
+			get { return TipoRigaDocumento.Produzione; }
 			// The setter ignores the incoming value and always stores PRODUZIONE, and the getter
 			// never reads the field, so neither assignment nor deserialization can turn this row
 			// into another row type.
-			set { this.mTipoRiga = TipoRigaDocumento.PRODUZIONE; }
+			set { this.mTipoRiga = TipoRigaDocumento.Produzione; }
 		}
 
 		[DataMember(Name = "RMPS09")]

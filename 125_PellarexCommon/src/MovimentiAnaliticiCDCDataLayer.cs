@@ -71,7 +71,7 @@ namespace Pellarex.Common
                         // reference unchanged.
                         switch (movimento.TipoSpesa)
                         {
-                            case TipoSpesa.VarieAccessorie:
+                            case TipoSpesa.Accessorie:
                                 riferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc = movimento.IdDocumento;
                                 break;
 
@@ -823,7 +823,7 @@ namespace Pellarex.Common
 
             var sb = new StringBuilder();
 
-            sb.Append(GetSqlSpesa(TipoSpesa.VarieAccessorie, tipoFamiglia, dataParameters, riferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc, onlyBrowsing));
+            sb.Append(GetSqlSpesa(TipoSpesa.Accessorie, tipoFamiglia, dataParameters, riferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc, onlyBrowsing));
             sb.Append("UNION ");
 
             sb.Append(GetSqlSpesa(TipoSpesa.Bolli, tipoFamiglia, dataParameters, riferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseBolliCdc, onlyBrowsing));
@@ -860,7 +860,7 @@ namespace Pellarex.Common
 
             switch (tipoSpesa)
             {
-                case TipoSpesa.VarieAccessorie:
+                case TipoSpesa.Accessorie:
                     sqlLinkMovimento = "@LinkMovimentoANASpeseAccCdc";
                     sqlTipoSpesa = "@TipoSpeseAccCdc";
                     sqlValoriRiga = "SpeseAccVB";

@@ -1666,7 +1666,7 @@ namespace Pellarex.Common
                     {
                         switch (personale.TipoPersonale)
                         {
-                            case Enum.TipoPersonale.Dipendente:
+                            case Enum.TipoPersonale.Interno:
                                 return Enum.TipoMovimentoAnalitico.CostoManodopera;
 
                             case Enum.TipoPersonale.Esterno:

@@ -175,7 +175,7 @@ namespace Pellarex.Common
                         contoAnalitico = GetContoAnalitico(centroDiLavoro, Enum.TipoConsuntivazioneProduzione.Centri, tipoMovimentoAnalitico, tipoRiparto);
                     }
                     break;
-                case Enum.TipoDefaultContoAnaliticoManLav.CategoriaLav:
+                case Enum.TipoDefaultContoAnaliticoManLav.CategoriaLavorazione:
                     if (!string.IsNullOrWhiteSpace(codCateogiraLav))
                     {
                         // Maintenance revenue looks up accounts under the maintenance-cost
@@ -196,13 +196,13 @@ namespace Pellarex.Common
 
                     }
                     break;
-                case Enum.TipoDefaultContoAnaliticoManLav.Lavorazione:
+                case Enum.TipoDefaultContoAnaliticoManLav.AnagraficaLavorazione:
                     if (!string.IsNullOrWhiteSpace(codLav))
                     {
                         contoAnalitico = GetContoAnalitico(codLav, Enum.TipoConsuntivazioneProduzione.Fasi, tipoMovimentoAnalitico, tipoRiparto);
                     }
                     break;
-                case Enum.TipoDefaultContoAnaliticoManLav.MacchinarioOPersonale:
+                case Enum.TipoDefaultContoAnaliticoManLav.PersonaleMacchinari:
                     // Machinery takes precedence, and personnel is consulted only when no machine
                     // code is given.
                     if (!string.IsNullOrWhiteSpace(macchinario))
@@ -497,7 +497,7 @@ namespace Pellarex.Common
                         centroDiCostoDefault.Sottocentro = pianodeiContiEDI.CodSottoCdc;
                     }
                     break;
-                case Enum.TipoDefaultCDC.AnagraficaRiga:
+                case Enum.TipoDefaultCDC.AnagraficaArticolo:
                     if (!string.IsNullOrWhiteSpace(parametriDefaultAnaliticaEntity.CdcRiga))
                     {
                         centroDiCostoDefault.IsValid = true;

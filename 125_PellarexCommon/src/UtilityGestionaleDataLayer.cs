@@ -117,7 +117,7 @@ namespace Pellarex.Common
 
             // In partial decoding, a To that is not an existing key is taken as a prefix and
             // padded with 'z'.
-            if (CurrentUserContext.TipoDecodifica(UserContext.Current) == TipoDecodifica.Partial && codTo.Length < lengh)
+            if (CurrentUserContext.TipoDecodifica(UserContext.Current) == TipoDecodifica.QualunqueValoreFinale && codTo.Length < lengh)
             {
                 string strT = string.Format("SELECT {0} FROM {1} WHERE {0}=@Codice", pk, tableSearch);
                 DataTable dtT = new DataTable();

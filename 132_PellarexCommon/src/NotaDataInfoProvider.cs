@@ -58,13 +58,13 @@ namespace Pellarex.Common
       tabellaSql.Append("SELECT * FROM ");
       switch (tipoNota)
       {
-        case TipoNote.NoteCliente:
-        case TipoNote.NoteFornitore:
+        case TipoNote.Cliente:
+        case TipoNote.Fornitore:
 
           // Controparte is read only for customer and supplier notes, and Articolo only for item
           // notes, so each need be supplied just for its own TipoNota.
           parametri.Add(new DataParameter("idAnagrafica", DataType.Int, (int)Parameters["Controparte"].Value));
-          if (tipoNota == TipoNote.NoteCliente)
+          if (tipoNota == TipoNote.Cliente)
           {
             tabellaSql.Append("STDAnagraficaClientiNote ");
           }
@@ -74,7 +74,7 @@ namespace Pellarex.Common
           }
           tabellaSql.Append(" WHERE IdAnagrafica = @idAnagrafica ");
           break;
-        case TipoNote.NoteArticolo:
+        case TipoNote.Articolo:
           parametri.Add(new DataParameter("articolo", DataType.String, (string)Parameters["Articolo"].Value));
           tabellaSql.Append("MAGAnagraficaNote WHERE CodArt = @articolo ");
           break;
@@ -137,7 +137,7 @@ namespace Pellarex.Common
         case TipologiaDocumento.DDTCollegatiOrdCli:
           // For delivery notes linked to customer orders, only item notes are filtered on Ddt.
           // Customer and supplier notes get null, so all of them are returned.
-          if (tipoNota == TipoNote.NoteArticolo)
+          if (tipoNota == TipoNote.Articolo)
           {
             return "AND Ddt = 1";
           }

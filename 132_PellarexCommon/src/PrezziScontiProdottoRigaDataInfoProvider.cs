@@ -235,7 +235,7 @@ namespace Pellarex.Common
                             mEntityInstance.Sconto3 = mProdottiClientiFornitori.UltimoSconto3;
                             mEntityInstance.Sconto4 = mProdottiClientiFornitori.UltimoSconto4;
                             mEntityInstance.ScontoAValore = mProdottiClientiFornitori.UltScontoAValore;
-                            mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.UltimaOperazione;
+                            mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.ScontoUltimaOperazione;
                         }
                     }
 
@@ -283,7 +283,7 @@ namespace Pellarex.Common
                     if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno && mEntityInstance.Dettaglio.UltimaOperazioneImporto != 0)
                     {
                         mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.UltimaOperazioneImporto;
-                        mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.UltimaOperazione;
+                        mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ImportoUltimaOperazione;
                     }
                 }
             }
@@ -329,7 +329,7 @@ namespace Pellarex.Common
                             if (((ProdottiOperativi) mProdottiOperativi).PrezzoVendita != 0)
                             {
                                 mEntityInstance.ValoreUnitario = mParametri.CambioDocumento.ValutaBase.ArrotondaValoreUnitario(fattoreConversione * ((ProdottiOperativi) mProdottiOperativi).PrezzoVendita);
-                                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoVendita;
+                                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.PrezzoProdotto;
                             }
                         }
 
@@ -348,7 +348,7 @@ namespace Pellarex.Common
                                 }
 
                                 mEntityInstance.ValoreUnitario = mParametri.CambioDocumento.ValutaBase.ArrotondaValoreUnitario(fattoreConversione * ((ProdottiOperativi)mProdottiOperativi).CostoAcquisto);
-                                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoVendita;
+                                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.PrezzoProdotto;
                             }
                         }
                         else
@@ -361,7 +361,7 @@ namespace Pellarex.Common
                                 }
 
                                 mEntityInstance.ValoreUnitario = mParametri.CambioDocumento.ValutaBase.ArrotondaValoreUnitario(fattoreConversione * ((ProdottiOperativi)mProdottiOperativi).PrezzoVendita);
-                                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoVendita;
+                                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.PrezzoProdotto;
                             }
                         }
 
@@ -406,7 +406,7 @@ namespace Pellarex.Common
                                 }
                                 else
                                 {
-                                    mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.ProdottoVendita;
+                                    mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.ScontoProdotto;
                                 }
                             }
                         }
@@ -425,7 +425,7 @@ namespace Pellarex.Common
                                 }
                                 else
                                 {
-                                    mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.ProdottoVendita;
+                                    mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.ScontoProdotto;
                                 }
                             }
                         }
@@ -498,7 +498,7 @@ namespace Pellarex.Common
 
                     if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                     {
-                        mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoUltimoCosto;
+                        mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.CostoUltimo;
                     }
                     else
                     {
@@ -532,7 +532,7 @@ namespace Pellarex.Common
             if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno && mEntityInstance.Dettaglio.ProdottoCostoMedio != 0)
             {
                 mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.ProdottoCostoMedio;
-                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoCostoMedio;
+                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.CostoMedio;
             }
         }
 
@@ -552,7 +552,7 @@ namespace Pellarex.Common
             if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Nessuno && mEntityInstance.Dettaglio.ProdottoCostoStandard != 0)
             {
                 mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.ProdottoCostoStandard;
-                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoCostoStandard;
+                mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.CostoStandard;
             }
         }
 
@@ -714,22 +714,22 @@ namespace Pellarex.Common
                     ImpostaScontoLavorazione();
                 }
 
-                if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Listino && mListinoScaduto)
+                if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.ImportoListino && mListinoScaduto)
                 {
                     mEntityInstance.ValoreUnitarioDaListinoScaduto = true;
                 }
 
-                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.ProdottoVendita && mListinoScaduto)
+                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.ScontoProdotto && mListinoScaduto)
                 {
                     mEntityInstance.ScontoDaListinoScaduto = true;
                 }
 
-                if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.Listino && mListinoNonAttivo)
+                if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.ImportoListino && mListinoNonAttivo)
                 {
                     mEntityInstance.ValoreUnitarioDaListinoNonAttivo = true;
                 }
 
-                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.ProdottoVendita && mListinoNonAttivo)
+                if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.ScontoProdotto && mListinoNonAttivo)
                 {
                     mEntityInstance.ScontoDaListinoNonAttivo = true;
                 }
@@ -748,9 +748,9 @@ namespace Pellarex.Common
 
                 // A warehouse reason gives one price source. A discount is taken only from the
                 // price list, and only when the price also comes from the list.
-                if (mTipoDefValUnit1 == TipoPrezzoProdotto.Listino)
+                if (mTipoDefValUnit1 == TipoPrezzoProdotto.ImportoListino)
                 {
-                    mTipoDefSconto1 = TipoScontoProdotto.Listino;
+                    mTipoDefSconto1 = TipoScontoProdotto.ScontoListino;
                 }
                 else
                 {
@@ -855,8 +855,8 @@ namespace Pellarex.Common
             ParametriScontrini parametri = AlbeTorCommon.GetParametriScontrini(AlbeTor);
 
             // Receipts always try the price list first, then the product's selling price.
-            mTipoDefValUnit1 = TipoPrezzoProdotto.Listino;
-            mTipoDefValUnit2 = TipoPrezzoProdotto.ProdottoVendita;
+            mTipoDefValUnit1 = TipoPrezzoProdotto.ImportoListino;
+            mTipoDefValUnit2 = TipoPrezzoProdotto.PrezzoProdotto;
             mTipoDefValUnit3 = TipoPrezzoProdotto.Nessuno;
             mTipoDefValUnit4 = TipoPrezzoProdotto.Nessuno;
 
@@ -865,13 +865,13 @@ namespace Pellarex.Common
             if (parametri.ConsideraMatriceSconti)
             {
                 mTipoDefSconto1 = TipoScontoProdotto.MatriceSconti;
-                mTipoDefSconto2 = TipoScontoProdotto.Listino;
-                mTipoDefSconto3 = TipoScontoProdotto.ProdottoVendita;
+                mTipoDefSconto2 = TipoScontoProdotto.ScontoListino;
+                mTipoDefSconto3 = TipoScontoProdotto.ScontoProdotto;
             }
             else
             {
-                mTipoDefSconto1 = TipoScontoProdotto.Listino;
-                mTipoDefSconto2 = TipoScontoProdotto.ProdottoVendita;
+                mTipoDefSconto1 = TipoScontoProdotto.ScontoListino;
+                mTipoDefSconto2 = TipoScontoProdotto.ScontoProdotto;
                 mTipoDefSconto3 = TipoScontoProdotto.Nessuno;
             }
             mTipoDefSconto4 = TipoScontoProdotto.Nessuno;
@@ -1004,22 +1004,22 @@ namespace Pellarex.Common
         {
             switch (tipoValoreUnitario)
             {
-                case TipoPrezzoProdotto.Listino:
+                case TipoPrezzoProdotto.ImportoListino:
                     LeggePrezzoListino();
                     break;
-                case TipoPrezzoProdotto.UltimaOperazione:
+                case TipoPrezzoProdotto.ImportoUltimaOperazione:
                     LeggePrezzoUltimaOperazione();
                     break;
-                case TipoPrezzoProdotto.ProdottoVendita:
+                case TipoPrezzoProdotto.PrezzoProdotto:
                     LeggePrezzoAnagraficaProdottiLavorazioni();
                     break;
-                case TipoPrezzoProdotto.ProdottoUltimoCosto:
+                case TipoPrezzoProdotto.CostoUltimo:
                     LeggeCostoUltimo();
                     break;
-                case TipoPrezzoProdotto.ProdottoCostoMedio:
+                case TipoPrezzoProdotto.CostoMedio:
                     LeggeCostoMedio();
                     break;
-                case TipoPrezzoProdotto.ProdottoCostoStandard:
+                case TipoPrezzoProdotto.CostoStandard:
                     LeggeCostoStandard();
                     break;
                 case TipoPrezzoProdotto.Nessuno:
@@ -1034,7 +1034,7 @@ namespace Pellarex.Common
         {
             switch (tipoValoreUnitario)
             {
-                case TipoPrezzoLavorazione.Listino:
+                case TipoPrezzoLavorazione.ImportoListino:
                     LeggePrezzoListino();
                     break;
                 case TipoPrezzoLavorazione.ProdottoAcquisto:
@@ -1071,11 +1071,11 @@ namespace Pellarex.Common
 
                         if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                         {
-                            mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.Listino;
+                            mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ImportoListino;
                         }
                         else
                         {
-                            mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato = TipoPrezzoLavorazione.Listino;
+                            mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato = TipoPrezzoLavorazione.ImportoListino;
                         }
 
                         mEntityInstance.IdListino = mEntityInstance.Dettaglio.IdListino;
@@ -1106,7 +1106,7 @@ namespace Pellarex.Common
                     {
                         if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                         {
-                            mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.Listino;
+                            mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.ScontoListino;
                         }
                         else
                         {
@@ -1132,16 +1132,16 @@ namespace Pellarex.Common
         {
             switch (tipoScontoDefault)
             {
-                case TipoScontoProdotto.Listino:
+                case TipoScontoProdotto.ScontoListino:
                     LeggeScontoListino();
                     break;
                 case TipoScontoProdotto.ScontoAnagrafica:
                     LeggeScontoAnagrafico();
                     break;
-                case TipoScontoProdotto.ProdottoVendita:
+                case TipoScontoProdotto.ScontoProdotto:
                     LeggeScontoAnagraficaProdottiLavorazioni();
                     break;
-                case TipoScontoProdotto.UltimaOperazione:
+                case TipoScontoProdotto.ScontoUltimaOperazione:
                     LeggeScontoUltimaOperazione();
                     break;
                 case TipoScontoProdotto.MatriceSconti:
@@ -1572,7 +1572,7 @@ namespace Pellarex.Common
 
             mEntityInstance.Dettaglio.ListinoImporto = 0;
             mEntityInstance.IdListinoAcquisto = 0;
-            mEntityInstance.TipoListinoAcquisto = TipoListino.NessunaImpostazione;
+            mEntityInstance.TipoListinoAcquisto = TipoListino.Nessuno;
             mEntityInstance.DescrizioneListinoAcquisto = string.Empty;
             mEntityInstance.UsaScalaQuantitaAcquisto = false;
 

@@ -56,7 +56,7 @@ namespace Pellarex.Distinte
                     // Revoking is also allowed for the AutorizzazioneSenzaDistinta operation type,
                     // not only for Disautorizzazione. As with approval, it needs a loaded
                     // DistinteDaAutorizzare list.
-                    return (Entity.TipoOperazioneAutorizzazione == Enum.TipoOperazioneAutorizzazione.Disautorizzazione || Entity.TipoOperazioneAutorizzazione == Enum.TipoOperazioneAutorizzazione.AutorizzazioneSenzaDistinta) && Entity.DistinteDaAutorizzare != null;
+                    return (Entity.TipoOperazioneAutorizzazione == Enum.TipoOperazioneAutorizzazione.Deautorizzazione || Entity.TipoOperazioneAutorizzazione == Enum.TipoOperazioneAutorizzazione.AutorizzazioneSenzaDistinta) && Entity.DistinteDaAutorizzare != null;
                 default:
                     return base.OnAllowAction(action);
             }

@@ -81,7 +81,7 @@ namespace Pellarex.Distinte
         {
             // Only causals of the first-note register are offered, both in the header filter and
             // in the grid.
-            arg.Filters.Add(new DataParameter(nameof(CodiceCausaleIva.TipoRegIVA), TipoRegistro.PrimaNota));
+            arg.Filters.Add(new DataParameter(nameof(CodiceCausaleIva.TipoRegIVA), TipoRegistro.Nessuno));
         }
 
         protected void DocumentiDaContabilizzare_BeforeDataEdit(BeforeDataEditArg arg)
@@ -271,7 +271,7 @@ namespace Pellarex.Distinte
             if (riga.IdPrimaNota == 0)
                 ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistintaEffetti), riga.IdDistinta);
             else
-                ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.PrimaNota), riga.IdPrimaNota);
+                ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Nessuno), riga.IdPrimaNota);
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)

@@ -73,7 +73,7 @@ namespace Pellarex.Distinte
         void Causale_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causes whose TipoRegIVA is GenericoNonValorizzato are listed.
-            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Int, Operator.Equal, TipoRegistro.GenericoNonValorizzato));
+            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Int, Operator.Equal, TipoRegistro.Nessuno));
         }
 
         protected override void OnDataLoaded()
@@ -173,7 +173,7 @@ namespace Pellarex.Distinte
 
             // A row with no ledger entry id opens nothing.
             if (riga.IdPrimaNota != 0)
-                base.ClientCommand.ShowCard(Common.ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.GenericoNonValorizzato), riga.IdPrimaNota);
+                base.ClientCommand.ShowCard(Common.ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Nessuno), riga.IdPrimaNota);
         }
 
         /// <summary>

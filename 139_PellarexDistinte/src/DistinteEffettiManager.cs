@@ -380,7 +380,7 @@ namespace Pellarex.Distinte
         private void OnDataChanged_TipoIncasso()
         {
             // Only a warning: the change is kept even when instalments are already present.
-            if (Entity.TipoIncasso != TipoIncassoRID.NonDefinito)
+            if (Entity.TipoIncasso != TipoIncassoRID.NonSpecificato)
             {
                 if (!Entity.RigheScadenzeMS.Master.IsEmpty)
                 {

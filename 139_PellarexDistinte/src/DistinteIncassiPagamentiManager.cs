@@ -474,7 +474,7 @@ namespace Pellarex.Distinte
                 case "ImportaScadenze":
                     if (Entity.EntityState != CardEntityState.None)
                     {
-                        if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
+                        if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.Nuova || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
                         {
                             if (!string.IsNullOrWhiteSpace(Entity.Divisa))
                             {
@@ -486,7 +486,7 @@ namespace Pellarex.Distinte
 
                 // Posting is offered only in View mode on a slip that has rows.
                 case "Contabilizza":
-                    if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
+                    if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.Nuova || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
                     {
                         if (!Entity.RigheScadenzeMS.Master.IsEmpty)
                         {
@@ -928,9 +928,9 @@ namespace Pellarex.Distinte
         {
             // Bank and cash account are editable only while the slip is unposted, and only the one
             // matching UsaContoCassa.
-            IdBancaDitta.IsReadOnly = Entity.UsaContoCassa || Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.NonContabilizzato;
-            CodContoCassa.IsReadOnly = !Entity.UsaContoCassa || Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.NonContabilizzato;
-            UsaContoCassa.IsReadOnly = Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.NonContabilizzato;
+            IdBancaDitta.IsReadOnly = Entity.UsaContoCassa || Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.Nuova;
+            CodContoCassa.IsReadOnly = !Entity.UsaContoCassa || Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.Nuova;
+            UsaContoCassa.IsReadOnly = Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.Nuova;
             // The currency stays locked while the slip has rows.
             Divisa.IsReadOnly = !Entity.RigheScadenzeMS.Master.IsEmpty;
         }
@@ -952,7 +952,7 @@ namespace Pellarex.Distinte
             RigaScadenzaDistinteDettagliata scadenzaDettDistp = arg.CurrentItem as RigaScadenzaDistinteDettagliata;
 
             // Rows already posted, fully or partly, cannot be removed.
-            if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.NonContabilizzato)
+            if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.Nuova)
             {
                 arg.CancelMessage = new TextItem("Non è possibile cancellare questa riga perché già contabilizzata", -1);
                 return;
@@ -1017,7 +1017,7 @@ namespace Pellarex.Distinte
                     // Amounts can be edited only on unposted rows whose side matches the slip
                     // type. Collections refuse rows with a dare amount, and payments refuse rows
                     // with an avere amount.
-                    if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.NonContabilizzato
+                    if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.Nuova
                     || (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi && scadenzaDettDistp.ImportoDare != 0)
                     || (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti && scadenzaDettDistp.ImportoAvere != 0))
                     {
@@ -1032,7 +1032,7 @@ namespace Pellarex.Distinte
                     break;
                 case "DescrizioneBancaCliFor":
                     // The row's bank can be changed only while the row is unposted.
-                    if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.NonContabilizzato)
+                    if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.Nuova)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare la banca per questa riga", -1);
                     }

@@ -134,7 +134,7 @@ namespace Pellarex.Distinte
             ImpostaColonneSimulazione();
             // A new distinta type clears any earlier TipoIncasso choice, which can then be set
             // only for RiBa.
-            Entity.TipoIncasso = Enum.TipoIncassoRID.NonValorizzato;
+            Entity.TipoIncasso = Enum.TipoIncassoRID.NonSpecificato;
             TipoIncasso.IsReadOnly = Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.RIBA ? true : false;
 
             // BonificoEstero can be set only for Bonifici. Any other type locks it and forces it

@@ -130,7 +130,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 case "ExportXLS":
-                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Excel, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
+                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Excel, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                     // The selection dialog depends on the family. A null or blank result means
                     // nothing was chosen and leaves PercorsoFile untouched.
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
@@ -138,7 +138,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 case "ExportPDF":
-                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
+                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
                     ControlloFile(result);
                     break;
@@ -152,7 +152,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 case "LoadLayoutFile":
-                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Layout, TipoOperazioneEsportazioneAnalisiDinamiche.OpenFile);
+                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Layout, TipoOperazioneEsportazioneAnalisiDinamiche.Caricamento);
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
 
                     if (result != null)

@@ -243,14 +243,14 @@ namespace Pellarex.Statistiche
 
                     // CreaDaMovimenti passes this test and also the one below, so it unlocks Anno,
                     // Criteri and CodBudget plus AnnoConsuntivo.
-                    if (Entity.TipoOperazione == TipoOperazioneBudget.NuovaGenerazione || Entity.TipoOperazione == TipoOperazioneBudget.CreaDaMovimenti)
+                    if (Entity.TipoOperazione == TipoOperazioneBudget.Vuoto || Entity.TipoOperazione == TipoOperazioneBudget.Consuntivo)
                     {
                         Anno.IsReadOnly = false;
                         Criteri.IsReadOnly = false;
                         CodBudget.IsReadOnly = false;
                     }
 
-                    if (Entity.TipoOperazione == TipoOperazioneBudget.CopiaVariazioneBudget)
+                    if (Entity.TipoOperazione == TipoOperazioneBudget.Variazione)
                     {
                         Anno.IsReadOnly = false;
                         PercentualeVariazione.IsReadOnly = false;
@@ -259,14 +259,14 @@ namespace Pellarex.Statistiche
                         Anno.Description = "Anno di riferimento per variazione";
                     }
 
-                    if (Entity.TipoOperazione == TipoOperazioneBudget.CreaDaMovimenti)
+                    if (Entity.TipoOperazione == TipoOperazioneBudget.Consuntivo)
                     {
                         AnnoConsuntivo.IsReadOnly = false;
                         // The consuntivo year defaults to the budget year and stays editable.
                         Entity.AnnoConsuntivo = Entity.Anno;
                     }
 
-                    if (Entity.TipoOperazione == TipoOperazioneBudget.ProseguiBudget)
+                    if (Entity.TipoOperazione == TipoOperazioneBudget.DaBudgetEsistente)
                     {
                         Budgets.IsReadOnly = false;
                         CodBudget.IsReadOnly = false;

@@ -141,12 +141,12 @@ namespace Pellarex.Servizi
                     {
                         case TipoRegistro.Acquisti:
                             Entity.SplitPayment = false;
-                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.Normale;
+                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.CorrispettivoNormale;
                             break;
                         case TipoRegistro.Vendite:
                             Entity.UsaSezionaleAutofattureSpecifico = false;
                             Entity.SezionaleAutofatture = string.Empty;
-                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.Normale;
+                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.CorrispettivoNormale;
                             break;
                         case TipoRegistro.Autofatture:
                             Entity.SplitPayment = false;

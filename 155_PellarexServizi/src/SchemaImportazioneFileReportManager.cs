@@ -77,9 +77,9 @@ namespace Pellarex.Servizi
                 case "TipoFamiglia":
                     // New articles and description updates can be edited only for article imports.
                     // New details can be edited only for document imports.
-                    this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.ImportazioneArticoli;
-                    this.AggiungiDettagliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.ImportazioneDocumenti;
-                    this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.ImportazioneArticoli;
+                    this.AggiungiArticoliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli;
+                    this.AggiungiDettagliNuovi.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerDettagli;
+                    this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli;
                     break;
                 case "LunghezzaFissa":
                     // Fixed-length records have no separator, so it is locked and emptied.

@@ -133,8 +133,8 @@ namespace Pellarex.Servizi
 
 			// Decoding does not apply to detail or accounting layouts. It is forced to Nessuna on
 			// the record itself, so loading such a layout overwrites any stored decoding value.
-			this.TipoDecodifica.IsReadOnly = this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile;
-			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
+			this.TipoDecodifica.IsReadOnly = this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile;
+			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile)
 			{
 				this.Entity.TipoDecodifica = TipoDecodificaProdottiFile.Nessuna;
 			}
@@ -184,7 +184,7 @@ namespace Pellarex.Servizi
 				{
 					riga.Descrizione = string.Empty;
 
-					if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
+					if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile)
 					{
 						riga.DescrizioneXls = string.Empty;
 					}
@@ -195,7 +195,7 @@ namespace Pellarex.Servizi
 					// lookup being the one that set this code.
 					riga.Descrizione = this.Righe_CodiceCampo.LastBrowserResult.Description;
 
-					if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
+					if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile)
 					{
 						// For detail and accounting layouts, the Excel column name defaults to the
 						// field code.
@@ -246,13 +246,13 @@ namespace Pellarex.Servizi
 					this.AggiungiDettagliNuovi.IsReadOnly = !(this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli);
 					this.AggiornaDescrizione.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;
 					this.AggiornaPrezziSconti.IsReadOnly = this.Entity.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.FilePerArticoli || this.Entity.Estensione == TipoEstensioneFileImportazione.Xls;					
-					this.TipoDecodifica.IsReadOnly = this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile;
+					this.TipoDecodifica.IsReadOnly = this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile;
 					this.ImpostaVisibilitaColonne();
 					// Accounting families accept only Excel. Text and CSV are hidden and the
 					// extension is forced to Xls.
 					if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabileAnalitico ||
 						this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabileSintetico ||
-						this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
+						this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile)
 					{
 						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.Txt);
 						this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.FileCSV);
@@ -260,7 +260,7 @@ namespace Pellarex.Servizi
 
 						// The plain accounting schema also turns off fixed length and clears the
 						// separator.
-						if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
+						if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile)
 						{
 							this.LunghezzaFissa.IsReadOnly = true;
 							this.Entity.LunghezzaFissa = false;
@@ -314,7 +314,7 @@ namespace Pellarex.Servizi
 		private void ImpostaVisibilitaColonne()
 		{
 			this.Righe.HiddenColumns.Clear();
-			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
+			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Contabile)
 			{
 				if (this.Entity.Estensione == TipoEstensioneFileImportazione.Xls)
 				{

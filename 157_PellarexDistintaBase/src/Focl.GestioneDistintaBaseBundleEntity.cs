@@ -73,7 +73,7 @@ namespace Pellarex.DistintaBase
             }
 
             // Forced before the base call, even when result is null.
-            riga.TipoQuantita = TipoQuantitaDistinta.Costante;
+            riga.TipoQuantita = TipoQuantitaDistinta.QtaFissa;
             base.SetRigaLegamiDistintaBase(riga, result);
         }
 

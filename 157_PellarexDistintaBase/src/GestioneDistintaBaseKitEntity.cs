@@ -91,7 +91,7 @@ namespace Pellarex.DistintaBase
             }
 
             // Il Kit è per forza in quantità fissa.
-            riga.TipoQuantita = TipoQuantitaDistinta.QuantitaFissa;
+            riga.TipoQuantita = TipoQuantitaDistinta.QtaFissa;
             // The base runs after TipoQuantita is forced, so it sees a fixed-quantity row.
             base.SetRigaLegamiDistintaBase(riga, result);
         }

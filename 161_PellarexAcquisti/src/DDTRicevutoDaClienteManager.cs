@@ -141,7 +141,7 @@ namespace Pellarex.Acquisti
 				// Conto lavoro note: only raw-material, product and processing rows can be chosen.
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Articolo);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Servizio);
-				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Spese);
+				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Costo);
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.MateriaPrimaContoLavoro);
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.ProdottoContoLavoro);
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.LavorazioneContoLavoro);
@@ -152,7 +152,7 @@ namespace Pellarex.Acquisti
 				// are hidden.
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Articolo);
 				this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Servizio);
-				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Spese);
+				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Costo);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.MateriaPrimaContoLavoro);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.ProdottoContoLavoro);
 				this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.LavorazioneContoLavoro);

@@ -97,7 +97,7 @@ namespace Pellarex.Acquisti
 						break;
 
 					case "CMDettaglioCespiti":
-						if (riga.TipoRiga == TipoRigaDocumento.Spese)
+						if (riga.TipoRiga == TipoRigaDocumento.Costo)
 							this.VisualizzaDettaglioCespiti(riga);
 						break;
 

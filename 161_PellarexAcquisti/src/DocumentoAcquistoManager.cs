@@ -134,7 +134,7 @@ namespace Pellarex.Acquisti
                  Entity.TipoDocumento == TipologiaDocumento.DGestionaleF ||
                  Entity.TipoDocumento == TipologiaDocumento.DGestionaleAutofatturaAcquisto))
             {
-                if (riga.TipoRiga == TipoRigaDocumento.Merce)
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo)
                 {
                     if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                     {
@@ -170,7 +170,7 @@ namespace Pellarex.Acquisti
 
             var riga = (RigheDocumento.CurrentItem as RigaDocumentoAcquisto).TipoRiga;
 
-            if (riga == TipoRigaDocumento.Merce || riga == TipoRigaDocumento.ParzialeTerzista)
+            if (riga == TipoRigaDocumento.Articolo || riga == TipoRigaDocumento.ParzialeTerzista)
             {
                 if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {
@@ -616,7 +616,7 @@ namespace Pellarex.Acquisti
                     this.CalcolaTotali(false);
                     break;
                 case "SKTipoRigaCespite":
-                    if (riga != null && riga.TipoRiga == TipoRigaDocumento.Merce)
+                    if (riga != null && riga.TipoRiga == TipoRigaDocumento.Articolo)
                     {
                         riga.TipoRiga = TipoRigaDocumento.Cespite;
                         this.OnDataSlaveChanged_TipoRiga(riga, riga.TipoRiga);
@@ -1177,7 +1177,7 @@ namespace Pellarex.Acquisti
             if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
             {
                 param.RegistrazioniGenerate = new List<RigaRegistrazioneMargineGlobale>();
-                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Conto || a.TipoRiga == TipoRigaDocumento.Spesa))
+                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Conto || a.TipoRiga == TipoRigaDocumento.Costo))
                 {
                     RigaRegistrazioneMargineGlobale regMarGlob = new RigaRegistrazioneMargineGlobale();
                     regMarGlob.Descrizione = riga.Descrizione;
@@ -1516,7 +1516,7 @@ namespace Pellarex.Acquisti
             }
             else
             {
-                itemCosto = (TipoValorizzazioneProdottoFinitoSemilavoratiReport.MagazzinoCostoSTD);
+                itemCosto = (TipoValorizzazioneProdottoFinitoSemilavoratiReport.CostoStandard);
             }
 
             var esplosione = AlbeTorAcquisti.GetEsplosioneDistintaBase(mServerCommand.AlbeTor, Entity, riga, Entity.GeneraParametriEsplosioneDistinta(riga), itemCosto , Entity.CodiceProprieta);

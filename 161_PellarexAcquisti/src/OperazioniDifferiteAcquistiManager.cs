@@ -45,19 +45,19 @@ namespace Pellarex.Acquisti
                     // ImpostaReadOnlyValue reads their ReadOnlyValues. AbilitaChiusuraDocumento
                     // runs before ImpostaReadOnlyValue because it may clear ChiusuraDocumento,
                     // which that method checks.
-                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.Document);
+                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.NumeraDocumento);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                     AbilitaChiusuraDocumento();
                     ImpostaReadOnlyValue();
                     break;
                 case "RegistrazioneMagazzino":
-                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.Warehouse);
+                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.RegistraMagazzino);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                     AbilitaChiusuraDocumento();
                     ImpostaReadOnlyValue();
                     break;
                 case "RegistrazioneDocumento":
-                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.DocRegisFisc);
+                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.RegistraDocumento);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                     AbilitaChiusuraDocumento();
                     ImpostaReadOnlyValue();

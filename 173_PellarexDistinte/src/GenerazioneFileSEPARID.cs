@@ -190,7 +190,7 @@ namespace Pellarex.Distinte
                 {
                     // Count > 0 avoids an empty group when a date change has just flushed the
                     // list.
-                    if (mLastTipoSequenza != TipoSequenzaIncasso.Nessuno && res.Count > 0)
+                    if (mLastTipoSequenza != TipoSequenzaIncasso.NonIndicato && res.Count > 0)
                     {
                         yield return res;
                         res.Clear();

@@ -130,25 +130,25 @@ namespace Pellarex.Qualita
 
 				switch (tipoLivelloIspezione)
 				{
-					case TipoLivelloIspezione.GdSFiduciaria:
+					case TipoLivelloIspezione.AccettazioneFiduciaria:
 						if (riga.GdSFiduciaria)
 						{
 							righeFiltrate.Add(riga);
 						}
 						break;
-					case TipoLivelloIspezione.GdSRidotto:
+					case TipoLivelloIspezione.Ridotto:
 						if (riga.GdSRidotto)
 						{
 							righeFiltrate.Add(riga);
 						}
 						break;
-					case TipoLivelloIspezione.GdSOrdinario:
+					case TipoLivelloIspezione.Ordinario:
 						if (riga.GdSOrdinario)
 						{
 							righeFiltrate.Add(riga);
 						}
 						break;
-					case TipoLivelloIspezione.GdSRinforzato:
+					case TipoLivelloIspezione.Rinforzato:
 						if (riga.GdSRinforzato)
 						{
 							righeFiltrate.Add(riga);

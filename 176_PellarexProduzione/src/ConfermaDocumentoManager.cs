@@ -54,12 +54,12 @@ namespace Pellarex.Produzione
                     // The forced state is copied into OperazioniDocumento before Imposta runs, so
                     // both it and the parameter snapshot hold the new value.
                     Entity.OperazioniDocumento.ForzaStatoInCorso = Entity.ForzaStatoInCorso;
-                    Entity.OperazioniDocumento.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.ForzaStatoInCorso);
+                    Entity.OperazioniDocumento.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.ForzaOrdineInCorso);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumento);
                     break;
                 case "ForzaStatoChiuso":
                     Entity.OperazioniDocumento.ForzaStatoChiuso = Entity.ForzaStatoChiuso;
-                    Entity.OperazioniDocumento.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.ForzaStatoChiuso);
+                    Entity.OperazioniDocumento.Imposta(ImpostaOperazioniDocumentiParamEntity(), Enum.TipoDataChanged.ForzaOrdineChiuso);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumento);
                     break;
             }

@@ -438,7 +438,7 @@ namespace Pellarex.Produzione
             // Production type and base bill of materials are always required, whether or not
             // validity dates are managed.
             arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoArticoloProduzione.Produzione));               
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.Base));
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
         }
 
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)

@@ -556,7 +556,7 @@ namespace Pellarex.Produzione
             if (!string.IsNullOrWhiteSpace (Entity.ArticoloDa_IC))
             {
                 arg.Filters.Add (new DataParameter ("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_IC));
-                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Standard));
+                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
             }
         }
 
@@ -565,7 +565,7 @@ namespace Pellarex.Produzione
             if (!string.IsNullOrWhiteSpace (Entity.ArticoloDa_MPS))
             {
                 arg.Filters.Add (new DataParameter ("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_MPS));
-                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Standard));
+                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
             }
         }
 

@@ -61,7 +61,7 @@ namespace Pellarex.Produzione
                     {
                         filtro = "File XML (*.xml)|*.xml";
                     }
-                    if(Entity.TipoFile == TipoEstensioneFileImportazione.Excel)
+                    if(Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
                     {
                         filtro = "File Excel (*.xlsx)|*.xlsx";
                     }
@@ -83,7 +83,7 @@ namespace Pellarex.Produzione
                     {
                         // Excel goes to the server as binary built from the path. Every other type
                         // is read fully into memory as text.
-                        if (Entity.TipoFile == TipoEstensioneFileImportazione.Excel)
+                        if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
                         {
                             Entity.BinaryResult = new BinaryResultEntity(Entity.PercorsoNomeFile);
                         }

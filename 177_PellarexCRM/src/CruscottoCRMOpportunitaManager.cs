@@ -173,7 +173,7 @@ namespace Pellarex.CRM
                     arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Boolean, Operator.Equal, false));
                     break;
 
-                case TipoStatoOpportunita.Chiusura:
+                case TipoStatoOpportunita.Chiuse:
                     arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Boolean, Operator.Equal, true));
                     break;
             }

@@ -596,7 +596,7 @@ namespace Pellarex.CRM
                     if (this.Entity.RigheOpportunita.Count() == 0) return false;
                     if (currentRiga.TipoRiga == TipoRigaDocumento.ArticoloLibero ||
                         currentRiga.TipoRiga == TipoRigaDocumento.Omaggio || 
-                        currentRiga.TipoRiga == TipoRigaDocumento.ServizioVendita ||
+                        currentRiga.TipoRiga == TipoRigaDocumento.Servizio ||
                         currentRiga.TipoRiga == TipoRigaDocumento.Lavorazione ||
                         currentRiga.TipoRiga == TipoRigaDocumento.ArticoloLavorazione)
                     {
@@ -642,7 +642,7 @@ namespace Pellarex.CRM
                             currentRiga.TipoRiga = TipoRigaDocumento.Omaggio;
                             break;
                         case "SKTipoRigaServizio":
-                            currentRiga.TipoRiga = TipoRigaDocumento.ServizioVendita;
+                            currentRiga.TipoRiga = TipoRigaDocumento.Servizio;
                             break;
                         case "SKTipoRigaLavorazione":
                             currentRiga.TipoRiga = TipoRigaDocumento.Lavorazione;
@@ -1001,7 +1001,7 @@ namespace Pellarex.CRM
         {
             if (riga.TipoRiga == TipoRigaDocumento.ArticoloLibero ||
                     riga.TipoRiga == TipoRigaDocumento.Omaggio ||
-                    riga.TipoRiga == TipoRigaDocumento.ServizioVendita ||
+                    riga.TipoRiga == TipoRigaDocumento.Servizio ||
                     riga.TipoRiga == TipoRigaDocumento.Lavorazione)
             {
                 // A missing conversion factor counts as 1, so the base quantity is never forced to
@@ -1151,7 +1151,7 @@ namespace Pellarex.CRM
 
             switch (riga.TipoRiga)
             {
-                case TipoRigaDocumento.ServizioVendita:
+                case TipoRigaDocumento.Servizio:
                     this.RigheOpportunita_Articolo.ViewName = "AnagraficaServizi";
                     break;
                 case TipoRigaDocumento.Omaggio:
@@ -1318,7 +1318,7 @@ namespace Pellarex.CRM
                     }
                     break;
                 // Service rows have no stock movement, lot, packaging or weight data.
-                case TipoRigaDocumento.ServizioVendita:
+                case TipoRigaDocumento.Servizio:
                     if (args.Property == "Lotto")
                     {
                         args.CancelMessage = errore;

@@ -121,7 +121,7 @@ namespace Pellarex.Common
                     // Warehouse reasons and deposits are set only on lines that move goods.
                     // Expense, descriptive and text lines keep the copied values. Deposito1 falls
                     // back to the header deposit only when the source left it blank.
-                    if(rigadest.TipoRiga != TipoRigaDocumento.Spesa && rigadest.TipoRiga != TipoRigaDocumento.Descrittiva && rigadest.TipoRiga != TipoRigaDocumento.Testo)
+                    if(rigadest.TipoRiga != TipoRigaDocumento.Costo && rigadest.TipoRiga != TipoRigaDocumento.Descrittiva && rigadest.TipoRiga != TipoRigaDocumento.Testo)
                     {
                         rigadest.Causale1 = ((DocumentoCommonEntity)mEntityDestinazione).CausaleMagazzino;
                         rigadest.Causale2 = ((DocumentoCommonEntity)mEntityDestinazione).CausaleMagazzinoEDI.Causale2;

@@ -227,9 +227,9 @@ namespace Pellarex.Common
                         nuovaRiga.RigaImportata = true;
 
                         // Verifico se è da confermare
-                        if (nuovaRiga.TipoRiga != TipoRigaDocumento.Spesa &&
+                        if (nuovaRiga.TipoRiga != TipoRigaDocumento.Costo &&
                             nuovaRiga.TipoRiga != TipoRigaDocumento.Nota &&
-                            nuovaRiga.TipoRiga != TipoRigaDocumento.Bene)
+                            nuovaRiga.TipoRiga != TipoRigaDocumento.Articolo)
                         {
                             // Rows other than expense, descriptive and goods rows take the
                             // warehouse causals and depots from the destination header.

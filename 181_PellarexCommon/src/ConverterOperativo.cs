@@ -681,7 +681,7 @@ namespace Pellarex.Common
 
             // Warehouse causals and deposits are adjusted only for rows that are neither products
             // nor comments.
-            if (riga.TipoRiga != Enum.TipoRigaDocumento.Prodotto && riga.TipoRiga != Enum.TipoRigaDocumento.Nota)
+            if (riga.TipoRiga != Enum.TipoRigaDocumento.Articolo && riga.TipoRiga != Enum.TipoRigaDocumento.Nota)
             {
                 // With NoCauDepRiga set, the row takes the header causal and deposit, together
                 // with the flags read from the header causal.

@@ -96,7 +96,7 @@ namespace Pellarex.Produzione
 
 					var dl = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
 					var isDistintaBase = false;
-					var tipoDistinta = TipoDistintaBase.Base;
+					var tipoDistinta = TipoDistintaBase.DistintaBase;
 					dl.IsDistintaBase(mArticolo, ref isDistintaBase, ref tipoDistinta);
 					if (isDistintaBase)
 					{

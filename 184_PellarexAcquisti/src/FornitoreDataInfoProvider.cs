@@ -163,12 +163,12 @@ namespace Pellarex.Acquisti
 				{
 					CategoriaCliente categoryRow = AlbeTorTabelle.GetCategoriaCliente(this.AlbeTor, forCliDefault.Categoria);
 					if(categoryRow.IsValid)
-						fornitoreResult.UsaCategorieCostoTrasporto = (categoryRow.UsaScaglioniCostoTrasporto == UsaScaglioniCostoTrasporto.Usa);
+						fornitoreResult.UsaCategorieCostoTrasporto = (categoryRow.UsaScaglioniCostoTrasporto == UsaScaglioniCostoTrasporto.Si);
 				}
 			}
 			else
 			{ 
-				fornitoreResult.UsaCategorieCostoTrasporto = (forCliDefault.UsaScaglioniCostoTrasporto == UsaScaglioniCostoTrasporto.Usa);
+				fornitoreResult.UsaCategorieCostoTrasporto = (forCliDefault.UsaScaglioniCostoTrasporto == UsaScaglioniCostoTrasporto.Si);
 			}
 			// Tariff type and network are copied only when the Trasporti module is licensed.
 			if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))

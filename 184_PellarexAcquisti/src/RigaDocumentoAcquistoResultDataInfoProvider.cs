@@ -72,7 +72,7 @@ namespace Pellarex.Acquisti
 			{
 				switch (EntityInstanceAcquisti.TipoRiga)
 				{
-					case TipoRigaDocumento.Spesa:
+					case TipoRigaDocumento.Costo:
 						// With no product code, the line type comes from the parameters instead of
 						// the product.
 						if (!string.IsNullOrEmpty(mProdottiOperativi.CodiceProdotto))
@@ -153,7 +153,7 @@ namespace Pellarex.Acquisti
 							if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.ProdottoComposto)
 								EntityInstanceAcquisti.TipoValorizzazioneCosto = parametriAziendaTerzisti.TipoValorizzazioneProdottoFinito;
 
-							if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale)
+							if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.MateriaPrima)
 								EntityInstanceAcquisti.TipoValorizzazioneCosto = parametriAziendaTerzisti.TipoValorizzazioneMateriePrime;
 						}
 					}
@@ -187,7 +187,7 @@ namespace Pellarex.Acquisti
 			// with the converted type, and it runs even when the entity is not valid.
 			if (proprietaDocumentoAcquisto != null && mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BolleLavoro)
 			{
-				if (proprietaDocumentoAcquisto.ContoLavoro && EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale && mProdottiOperativi.Provenienza == TipoProvenienza.Cliente)
+				if (proprietaDocumentoAcquisto.ContoLavoro && EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.MateriaPrima && mProdottiOperativi.Provenienza == TipoProvenienza.Cliente)
 				{
 					EntityInstanceAcquisti.TipoRiga = TipoRigaDocumento.MaterialeContoLavoro;
 				}
@@ -198,7 +198,7 @@ namespace Pellarex.Acquisti
 			if (EntityInstanceAcquisti.IsValid)
 			{
 				// Converted MaterialeContoLavoro lines also take the product's provenance.
-				if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale || EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.MaterialeContoLavoro)
+				if (EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.MateriaPrima || EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.MaterialeContoLavoro)
 				{
 					if (mProdottiOperativi.IsValid)
 					{

@@ -106,7 +106,7 @@ namespace Pellarex.Vendite
 					// Intestazione and Servizi lines.
 					if (LicenseHelper.IsEnabled(ModuliGestionali.ValoreAcquistoOfferte))
 					{
-						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
+						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Articolo || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 						{
 							if (this.mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
 							{
@@ -128,7 +128,7 @@ namespace Pellarex.Vendite
 				// for it.
 				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneConai) && mRigaDocumentoVenditeParamEntity.TipoAnagrafica != TipoAnagrafica.TrasportatoreCorriere && this.mProdottiOperativi.IsValid && this.mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.DDTEmessoAFornitore)
 				{
-					if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Normale || this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Intestazione)
+					if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Articolo || this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Intestazione)
 					{
 						// These are hard casts, so when this branch is reached the product must be
 						// a ProdottiArticoli and the party an AnagraficaCliente. Any other type
@@ -221,7 +221,7 @@ namespace Pellarex.Vendite
 			{
 				if (parametriDiRiga.IdAgente != 0)
 				{
-					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
+					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Articolo || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 					{
 						long num = Logger.StartTime("*** ProvvigioneAgente ***");
 						// The agents data layer is created once and reused for later lines.

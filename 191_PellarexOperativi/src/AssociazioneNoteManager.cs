@@ -30,7 +30,7 @@ namespace Pellarex.Operativi
             // view, and other row types leave ViewName unchanged.
             switch (Entity.TipoRiga)
             {
-                case TipoRigaDocumento.RigaMerce:
+                case TipoRigaDocumento.Articolo:
                 case TipoRigaDocumento.RigaImballo:
                     Prodotto.ViewName = "AnagraficaArticoli";
                     break;

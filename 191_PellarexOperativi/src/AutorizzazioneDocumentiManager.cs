@@ -102,7 +102,7 @@ namespace Pellarex.Operativi
                     case "Deautorizzazione":
                         return Entity.TipoOperazioneAutorizzazione == TipoOperazioneAutorizzazione.Deautorizzazione;
                     case "Autorizzazionepercontodi":
-                        return Entity.TipoOperazioneAutorizzazione == TipoOperazioneAutorizzazione.DocumentiPerContoDi;
+                        return Entity.TipoOperazioneAutorizzazione == TipoOperazioneAutorizzazione.Autorizzapercontodi;
                     default:
                         return base.OnAllowAction(action);
                 }
@@ -183,7 +183,7 @@ namespace Pellarex.Operativi
                         #endregion
 
                         #region Recupero Nota Autorizzazione
-                        nota.TipoOperazione = TipoOperazioneAutorizzazione.DocumentiPerContoDi;
+                        nota.TipoOperazione = TipoOperazioneAutorizzazione.Autorizzapercontodi;
                         nota.TipoFamiglia = Entity.TipoFamiglia;                        
                         nota.InserimentoNota = Entity.InserimentoNota;                        
                         nota.RigaDocdaAutorizzare = Entity.RigaCorrente;

@@ -320,7 +320,7 @@ namespace Pellarex.Operativi
                 }
 
                 // Innesco apertura card
-                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Generico), null, pm);
+                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Nessuno), null, pm);
             }
         }
 

@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private bool OnAllowAction_ChiudiScadenze()
         {
-            if (this.Entity.GeneraScadenze && this.Entity.IdAnagrafica != 0 && this.Entity.TipoScadenzaCollegata != TipoRata.NessunaScadenza)
+            if (this.Entity.GeneraScadenze && this.Entity.IdAnagrafica != 0 && this.Entity.TipoScadenzaCollegata != TipoRata.Nessuna)
             {
                 // Existing closings always allow the action, whatever the amounts below.
                 if (Entity.ScadenzeChiusura.Count > 0)

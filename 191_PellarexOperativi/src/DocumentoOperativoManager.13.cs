@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
       string testoClipboard = string.Empty;
       this.mImportaArticoli = true;
       this.mSelezioneSchemaImportazioneFileEntity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneFileEntity>("SelezioneSchemaImportazioneFile");
-      this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti;
+      this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = this.Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? TipoFamigliaSchemaImportazioneFile.CicloAttivo : TipoFamigliaSchemaImportazioneFile.CicloPassivo;
       Deposito deposito = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, this.Entity.Deposito);
       if (((EntityDataInfoBase) deposito).IsValid)
       {
@@ -292,7 +292,7 @@ namespace Pellarex.Operativi
       if ((bool) prodottiArticoli.ArticoloGeneratoDaBaseVariante)
         this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseConBaseVariante;
       else
-        this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseSemplice;
+        this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBase;
       // A row without an article is treated as a new row.
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
@@ -300,7 +300,7 @@ namespace Pellarex.Operativi
       if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
         this.mParametriDistinta.TipoValorizzazione = (TipoValorizzazioneProdottoFinitoSemilavoratiReport) ((RigaDocumentoOrdineDiLavorazione) ((object) riga)).TipoValorizzazioneCosto;
       else
-        this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ValorizzazioneDisattivata;
+        this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno;
       this.mParametriDistinta.IdRiga = riga.IdRiga;
       this.mParametriDistinta.Proprieta = this.Entity.CodiceProprieta;
       // A commessa or sottocommessa on the row overrides the one on the document header.
@@ -319,7 +319,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
-      this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ValorizzazioneDisattivata;
+      this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno;
       this.mParametriDistinta.IdRiga = riga.IdRiga;
       this.mParametriDistinta.Proprieta = this.Entity.CodiceProprieta;
       this.mEsplosioneDistintaBase = (EsplosioneDistintaBaseEntityBase) this.mServerCommand.GetEntity<EsplosioneDistintaBaseKitEntity>("EsplosioneDistintaBaseKit", (GenericParamEntity) this.mParametriDistinta);
@@ -339,7 +339,7 @@ namespace Pellarex.Operativi
       this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
       this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
       this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
-      this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ValorizzazioneDisattivata;
+      this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno;
       this.mParametriDistinta.IdRiga = riga.IdRiga;
       this.mParametriDistinta.Proprieta = this.Entity.CodiceProprieta;
       // Bundles also pass the document currency and the row's unit value to the explosion, in
@@ -479,9 +479,9 @@ namespace Pellarex.Operativi
       // A null row or an unlisted price list type falls back to the grid price list view.
       if (riga == null)
         this.RigheDocumento_Listino.ViewName = "ListinoGriglia";
-      else if (riga.TipoListino == TipoListino.AnagraficaCliente)
+      else if (riga.TipoListino == TipoListino.AnagraficoCliente)
         this.RigheDocumento_Listino.ViewName = "ListinoAnagraficoCliente";
-      else if (riga.TipoListino == TipoListino.AnagraficaFornitore)
+      else if (riga.TipoListino == TipoListino.AnagraficoFornitore)
         this.RigheDocumento_Listino.ViewName = "ListinoAnagraficoFornitore";
       else if (riga.TipoListino == TipoListino.AziendaleCliente)
         this.RigheDocumento_Listino.ViewName = "ListinoAziendaleCliente";

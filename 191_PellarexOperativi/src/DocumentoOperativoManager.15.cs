@@ -267,7 +267,7 @@ namespace Pellarex.Operativi
             // Types not listed here open nothing.
             switch (tipoDistinta) 
             {
-                case TipoDistintaBase.Base:
+                case TipoDistintaBase.DistintaBase:
                     ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
                 case TipoDistintaBase.DistintaBaseKit:
@@ -286,7 +286,7 @@ namespace Pellarex.Operativi
         {
             switch (tipoDistinta)
             {
-                case TipoDistintaBase.Base:
+                case TipoDistintaBase.DistintaBase:
                     // Base bills are looked up by article and semi-finished revision. Kit and
                     // configurable bills are looked up by article only. For every type, nothing
                     // opens when the lookup is not valid.

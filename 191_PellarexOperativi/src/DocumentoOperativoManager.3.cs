@@ -117,7 +117,7 @@ namespace Pellarex.Operativi
                     TextItem oMessaggioGenerico = new TextItem("Campo non editabile");
 
                     //Righe sconto merce: non possiamo modificare nulla in quanto sono legate alla riga sconto merce sempre
-                    if( eTipoRiga == TipoRigaDocumento.ScontoMerce || (eTipoRiga == TipoRigaDocumento.Articolo && oRiga.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce) )
+                    if( eTipoRiga == TipoRigaDocumento.Omaggio || (eTipoRiga == TipoRigaDocumento.Articolo && oRiga.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce) )
                     {
                         if (oRiga.RigaCollegata != 0)
                         {
@@ -298,7 +298,7 @@ namespace Pellarex.Operativi
                             break;
                         case TipoRigaDocumento.Articolo:
                         case TipoRigaDocumento.RicaricoDazio:
-                        case TipoRigaDocumento.ScontoMerce:
+                        case TipoRigaDocumento.Omaggio:
                             //factor non editabile
                             if (args.Property == "FattoreConversione" ||
                                 args.Property == "QuantitaBase")

@@ -72,7 +72,7 @@ namespace Pellarex.Operativi
         {
             // Only accounts with no counterparty type are offered.
             arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null,
-                                       DataType.Int, Operator.Equal, TipoControparte.NessunaControparte));
+                                       DataType.Int, Operator.Equal, TipoControparte.Nessuno));
 
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
@@ -426,7 +426,7 @@ namespace Pellarex.Operativi
 
             // The row is emptied only on a real change of type, and not when the previous type was
             // NonGestita.
-            if (riga.TipoRiga != oldTipoRiga && oldTipoRiga != TipoRigaDocumento.NonGestita)
+            if (riga.TipoRiga != oldTipoRiga && oldTipoRiga != TipoRigaDocumento.Nessuno)
                 SvuotaRigaDocumento(riga);
 
             // Warehouse causali are derived from the row type only when the MagazzinoPlus module

@@ -79,7 +79,7 @@ namespace Pellarex.Operativi
 			// calculation.
 			if (Entity.RestSource != "calcolatotali")
 			{
-				if (riga.TipoRiga == TipoRigaDocumento.Prodotto || riga.TipoRiga == TipoRigaDocumento.Servizio
+				if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Servizio
 					|| riga.TipoRiga == TipoRigaDocumento.Intestazione)
 				{
 					if (!string.IsNullOrWhiteSpace(riga.Articolo))
@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
 				// Finds the gift line tied to this line. Without PromozioniScontoMerce it must be
 				// a service line; with it, a product line with Sconto1 at 100. Only the first
 				// match gets updated.
-				var rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoOperativo>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && ((a.TipoRiga == TipoRigaDocumento.Servizio && !Entity.Impostazioni.PromozioniScontoMerce) || (a.TipoRiga == TipoRigaDocumento.Prodotto && a.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce)));
+				var rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoOperativo>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && ((a.TipoRiga == TipoRigaDocumento.Servizio && !Entity.Impostazioni.PromozioniScontoMerce) || (a.TipoRiga == TipoRigaDocumento.Articolo && a.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce)));
 				if (rigaOmaggioFiglia != null)
 				{
 					// The gift line takes this line's unit price and VAT code, then gets its

@@ -480,8 +480,8 @@ namespace Pellarex.Operativi
                             SpeseBolli.IsReadOnly = !Entity.CodaDocumento.AddebitaBolli;
                             CalcolaTotali(false);
                             Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB, xMessageList);
-                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
-                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
+                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseBolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
+                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseBolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
                             break;
 
                         case "AddebitaSpeseIncasso":
@@ -494,9 +494,9 @@ namespace Pellarex.Operativi
                                 Entity.CodaDocumento.SpeseIncassoVB = 0;
                             }
                             CalcolaTotali(false);
-                            // Collection expenses link movements through TipoSpesa.Bollo1 here and
+                            // Collection expenses link movements through TipoSpesa.Bolli here and
                             // in the SpeseIncasso case below; both must stay the same.
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Bollo1, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseIncasso, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseIncasso, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB);
                             break;
@@ -504,7 +504,7 @@ namespace Pellarex.Operativi
                         case "AddebitaSpeseSpedizione":
                             AbilitazioneSpeseSpedizione();
                             CalcolaTotali(false);
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Spedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB);
                             break;
@@ -539,7 +539,7 @@ namespace Pellarex.Operativi
                             // Analytic movements for the expense run after CalcolaTotali, so they
                             // read the taxable amount after recalculation. The other expense cases
                             // follow the same order.
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Spedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB);
                             break;
@@ -597,8 +597,8 @@ namespace Pellarex.Operativi
                         case "SpeseBolli":
                             CalcolaTotali(false);
                             Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB, xMessageList);
-                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
-                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
+                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseBolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
+                            Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseBolli, Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB);
                             // Direct expense edits mark the rows as modified. The Addebita toggles
                             // above do not.
                             Entity.RigheDocumentoModificate = true;
@@ -606,7 +606,7 @@ namespace Pellarex.Operativi
 
                         case "SpeseSpedizione":
                             CalcolaTotali(false);
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Spedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseSpedizione, Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB);
                             Entity.RigheDocumentoModificate = true;
@@ -614,7 +614,7 @@ namespace Pellarex.Operativi
 
                         case "SpeseVarie":
                             CalcolaTotali(false);
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.SpeseVarie, Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Varie, Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseVarie, Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseVarie, Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB);
                             Entity.RigheDocumentoModificate = true;
@@ -622,7 +622,7 @@ namespace Pellarex.Operativi
 
                         case "SpeseIncasso":
                             CalcolaTotali(false);
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Bollo1, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Bolli, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseIncasso, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseIncasso, Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB);
                             Entity.RigheDocumentoModificate = true;
@@ -630,7 +630,7 @@ namespace Pellarex.Operativi
 
                         case "SpeseImballo":
                             CalcolaTotali(false);
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.SpeseImballo, Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Imballo, Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseImballo, Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseImballo, Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB);
                             Entity.RigheDocumentoModificate = true;
@@ -638,7 +638,7 @@ namespace Pellarex.Operativi
 
                         case "SpeseAccessorie":
                             CalcolaTotali(false);
-                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.SpeseAccessorie, Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB, xMessageList);
+                            Entity.AggiornaMovimentiAnaliticiCdcCollegatiSpese(TipoSpesa.Accessorie, Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB, xMessageList);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica.SpeseAccessorie, Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB);
                             Entity.AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica.SpeseAccessorie, Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB);
                             Entity.RigheDocumentoModificate = true;

@@ -237,7 +237,7 @@ namespace Pellarex.Operativi
             var righe = Entity.GetRigheDocumento<RigaDocumentoOperativo>();
             if (righe.Count() > 0)
             {
-                if(righe.Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.AreaDiTesto || a.TipoRiga == TipoRigaDocumento.Intestazione).Count() > 0)
+                if(righe.Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Intestazione).Count() > 0)
                     return true;
 
                 return false;

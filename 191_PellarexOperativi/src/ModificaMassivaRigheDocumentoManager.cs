@@ -667,7 +667,7 @@ namespace Pellarex.Operativi
     protected virtual void ContoContabile_BrowserFilter(BrowserFilterArg arg)
     {
       // Always keeps only accounts whose TipoCliFor is NonAssegnato.
-      arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoControparte.NonAssegnato));
+      arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
 
       if (Entity.AbilitaGestioneDateValidita)
       {
@@ -740,7 +740,7 @@ namespace Pellarex.Operativi
         // Inventory shows only reasons with FlagQtaDisponibile NonAssegnato and a neutral
         // counterpart.
         arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Nessuno));
-        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Neutro));
+        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
       }
 
       arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));

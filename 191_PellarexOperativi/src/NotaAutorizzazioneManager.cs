@@ -31,7 +31,7 @@ public class NotaAutorizzazioneManager: UIManagerBase
         Utente.BrowserFilter = Utente_BrowserFilter;
         // The user cannot be changed when authorizing or only viewing. Other operation types leave
         // it editable.
-        Utente.IsReadOnly = Entity.TipoOperazione == TipoOperazioneAutorizzazione.Autorizza ||
+        Utente.IsReadOnly = Entity.TipoOperazione == TipoOperazioneAutorizzazione.Autorizzazione ||
                                             Entity.TipoOperazione == TipoOperazioneAutorizzazione.Visualizza;
         // The note is editable only when the entity's InserimentoNota flag is set.
         InserimentoNota.IsReadOnly = !Entity.InserimentoNota;
@@ -42,7 +42,7 @@ public class NotaAutorizzazioneManager: UIManagerBase
         if (action == "Firma") {
             // Signing is allowed only when a pratica already exists or the operation is an
             // authorization.
-            return Entity.EsistePratica || Entity.TipoOperazione == TipoOperazioneAutorizzazione.Autorizza;
+            return Entity.EsistePratica || Entity.TipoOperazione == TipoOperazioneAutorizzazione.Autorizzazione;
         }
         return base.OnAllowAction(action);
     }

@@ -31,7 +31,7 @@ namespace Pellarex.Vendite
             // Year, quarter, company, month and material formulas are added for every print type
             // except monthly declaration and exemption only. Those two instead drop "Periodicita"
             // from the base formulas.
-            if (Entity.TipoStampaDichiarazione != TipoStampaConai.Dichiarazione_Mensile && Entity.TipoStampaDichiarazione != TipoStampaConai.Sola_Esenzione)
+            if (Entity.TipoStampaDichiarazione != TipoStampaConai.Dichiarazione && Entity.TipoStampaDichiarazione != TipoStampaConai.Esenzione)
             {
                 parameters.Add(new DataParameter("Anno", DataType.String, Entity.Anno.ToString()));
 
@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
 
                 parameters.Add(new DataParameter("Mese", DataType.String, DateUtility.NomeMeseLong(Entity.Mese)));
 
-                if (Entity.TipoStampaDichiarazione == TipoStampaConai.Dichiarazione_Mensile || Entity.TipoStampaDichiarazione == TipoStampaConai.Imballaggiatori_Forniture)
+                if (Entity.TipoStampaDichiarazione == TipoStampaConai.Dichiarazione || Entity.TipoStampaDichiarazione == TipoStampaConai.Imballaggiatori_Forniture)
                 {
                     AlbeTorVendite.GetContributiConai(AlbeTor, Entity.CodiceMateriale);
                     
@@ -137,7 +137,7 @@ namespace Pellarex.Vendite
 
                 switch (Entity.TipoStampaDichiarazione)
                 {
-                    case TipoStampaConai.Sola_Esenzione:
+                    case TipoStampaConai.Esenzione:
                         locations.Add(new Location
                         {
                             ReportTable = "_RptTMPDichConaiEsenzione",
@@ -149,7 +149,7 @@ namespace Pellarex.Vendite
 
                         });
                         break;
-                    case TipoStampaConai.Dichiarazione_Mensile:
+                    case TipoStampaConai.Dichiarazione:
                         // Only the monthly and the packagers prints filter by material. The
                         // exemption-only print runs over all materials.
                         parameters.Add(new DataParameter("CodiceMateriale", DataType.String, Entity.CodiceMateriale));
@@ -214,7 +214,7 @@ namespace Pellarex.Vendite
             List<TextItem> list = base.GetHeaderSelection();
             // Period, year and material lines are added to the header only for monthly and
             // exemption-only prints. The material line needs a non-empty code.
-            if (Entity.TipoStampaDichiarazione == TipoStampaConai.Dichiarazione_Mensile || Entity.TipoStampaDichiarazione == TipoStampaConai.Sola_Esenzione)
+            if (Entity.TipoStampaDichiarazione == TipoStampaConai.Dichiarazione || Entity.TipoStampaDichiarazione == TipoStampaConai.Esenzione)
             {
                 if (Entity.Periodicita == TipoPeriodicitaIntrastat.Mensile)
                 {

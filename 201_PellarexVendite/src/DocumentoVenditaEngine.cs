@@ -1171,7 +1171,7 @@ namespace Pellarex.Vendite
                         Pellarex.EstroAF.RowValidations rules = new RowValidations();
                         rules.Add(new Pellarex.EstroAF.RowValidation<RigaDocumentoOperativo>()
                         {
-                            Predicate = a => (a.TipoRiga == TipoRigaDocumento.Normale || a.TipoRiga == TipoRigaDocumento.Servizio ||
+                            Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio ||
                                 a.TipoRiga == TipoRigaDocumento.Omaggio)
                                 && (DBHelper.IsNullDate(a.DataPresConsegnaRichiesta) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata)),
                             Message = (row, pos) =>
@@ -1344,7 +1344,7 @@ namespace Pellarex.Vendite
                             this.Entity.RegistrazioniModificate.Clear();
 
                             foreach (RigaDocumentoVendita riga in this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a =>
-                                a.TipoRiga == TipoRigaDocumento.Normale ||
+                                a.TipoRiga == TipoRigaDocumento.Articolo ||
                                 a.TipoRiga == TipoRigaDocumento.Servizio ||
                                 a.TipoRiga == TipoRigaDocumento.Omaggio))
                             {
@@ -1376,10 +1376,10 @@ namespace Pellarex.Vendite
             // no such row they stay at -1.
             IEnumerable<RigaDocumentoVendita> righeCommento = this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.RigaCollegata == -1);
             RigaDocumentoVendita rigaCollegata = this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a =>
-                    a.TipoRiga == TipoRigaDocumento.Normale ||
+                    a.TipoRiga == TipoRigaDocumento.Articolo ||
                     a.TipoRiga == TipoRigaDocumento.Servizio ||
                     a.TipoRiga == TipoRigaDocumento.Omaggio ||
-                    a.TipoRiga == TipoRigaDocumento.MessaggioCommento).FirstOrDefault();
+                    a.TipoRiga == TipoRigaDocumento.Nota).FirstOrDefault();
 
             if (righeCommento != null && rigaCollegata != null)
             {
@@ -1440,7 +1440,7 @@ namespace Pellarex.Vendite
             Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor);
 
             foreach (RigaDocumentoVendita riga in Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a =>
-                    a.TipoRiga == TipoRigaDocumento.Normale ||
+                    a.TipoRiga == TipoRigaDocumento.Articolo ||
                     a.TipoRiga == TipoRigaDocumento.Servizio))
             {
                 Common.ProdottiArticoli prodottoArticolo = Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);

@@ -248,8 +248,8 @@ namespace Pellarex.Vendite
         }
         protected virtual void LeggiCriteriTraformazione(List<CriterioTrasformazioneInfo> criteriTrasformazione, ref string criteriRotturaSelect, ref string criteriRotturaGroupBy)
         {
-            criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criteriTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Testata);
-            criteriRotturaGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criteriTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Testata);
+            criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criteriTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Testa);
+            criteriRotturaGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criteriTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Testa);
         }
         protected virtual RigaDocumentoOperativo CreaRigaDocumentoSimulazione<R>(DataRow dr, Cambio cambioDocumento, Impostazioni impostazioni, decimal qtaEvadibile, decimal importoScontoTotale, bool quadraImpostaInValuta, TipologiaDocumento tipoDocumentoDestinazione, decimal qtaNonFatturata) where R : RigaDocumentoOperativo, new()
         {

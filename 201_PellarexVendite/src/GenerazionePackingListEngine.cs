@@ -956,7 +956,7 @@ namespace Pellarex.Vendite
 
 			// Only normal and service rows get a base quantity: 3 units with factor 12 give
 			// QuantitaBase 36, rounded by ArrotondaQuantita.
-			if (riga.TipoRiga == TipoRigaDocumento.Normale || riga.TipoRiga == TipoRigaDocumento.Servizio)
+			if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Servizio)
 			{
 				aNuovaRiga.FattoreConversione = riga.FattoreConversione;
 				aNuovaRiga.QuantitaBase = ProdottiBase.ArrotondaQuantita(aNuovaRiga.Quantita * riga.FattoreConversione);
@@ -2587,7 +2587,7 @@ namespace Pellarex.Vendite
 					{
 						if (aRow.GetField<int>("RotturaArticolo") != aRotturaArticolo && aRotturaArticolo != 0)
 						{
-							if (aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Normale || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Servizio || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Collegata)
+							if (aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Articolo || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Servizio || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Collegata)
 							{
 								if (!aPrimaVTA)
 								{

@@ -35,7 +35,7 @@ namespace Pellarex.Vendite
                 rigaDestinazione.RigaCollegata = -1;
             // Description and expense rows take the conversion factor from the source. The base
             // quantity is the rounded product, for example 3 × 2.5 = 7.5.
-            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Spesa)
+            if (riga.TipoRiga == TipoRigaDocumento.Nota || riga.TipoRiga == TipoRigaDocumento.Costo)
             {
                 rigaDestinazione.FattoreConversione = riga.FattoreConversione;
                 rigaDestinazione.QuantitaBase = ProdottiBase.ArrotondaQuantita(rigaDestinazione.Quantita * riga.FattoreConversione);

@@ -358,7 +358,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private void AggiornaLinkCodArtPadre()
         {
-            var righeConCod = mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Where(a => a.TipoRiga == TipoRigaDocumento.Informazioni && a.RigaCollegata != 0).ToList();
+            var righeConCod = mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Where(a => a.TipoRiga == TipoRigaDocumento.Nota && a.RigaCollegata != 0).ToList();
             if (righeConCod != null)
             {
                 foreach (var rigaConCod in righeConCod)
@@ -404,7 +404,7 @@ namespace Pellarex.Vendite
             mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(rNote);
 
             rNote.State = EntityState.Added;
-            rNote.TipoRiga = TipoRigaDocumento.Informazioni;
+            rNote.TipoRiga = TipoRigaDocumento.Nota;
             rNote.RigaCollegata = -1;
             rNote.Descrizione = new TextItem("Rif. Offerta " + mOffertaEntity.NumeroDocumento + " del " + mOffertaEntity.DataDocumento.ToString(CurrentUserContext.Data(UserContext.Current)), -1).Text;
             
@@ -425,7 +425,7 @@ namespace Pellarex.Vendite
                 EntityMapper.Copy(rOfferta, rOrdine,  CampiEsclusiRiga());
                 if(LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
                 {
-                    if(rOrdine.TipoRiga != TipoRigaDocumento.Informazioni)
+                    if(rOrdine.TipoRiga != TipoRigaDocumento.Nota)
                     {
                         if(String.IsNullOrWhiteSpace(rOrdine.Commessa))
                             rOrdine.Commessa = mEntityDestinazione.Commessa;

@@ -204,11 +204,11 @@ namespace Pellarex.Servizi
             }
 
             this.AddFeedback("Recupero dati numerazione Chiusura ");
-            NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileChiusura);
+            NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.IVA, this.Entity.SezionaleContabileChiusura);
             // Both counters are reloaded from the numbering at every call of this method.
             this.mProtocolloProvvisiorioChiusura = numeraioneChiusura.UltimoNumero;
             this.AddFeedback("Recupero dati numerazione Apertura ");
-            NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileApertura);
+            NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.IVA, this.Entity.SezionaleContabileApertura);
             this.mProtocolloProvvisiorioApertura = numeraioneApertura.UltimoNumero;
 
             if (dtContiEco.Rows.Count > Decimal.Zero)

@@ -295,7 +295,7 @@ namespace Pellarex.Servizi
                         Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.RegistratoreTelematico;
                         break;
                     default:
-                        Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.NessunaStampa;
+                        Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.Nessuno;
                         break;
                 }
             }
@@ -303,7 +303,7 @@ namespace Pellarex.Servizi
             {
                 // Without the Registratore licence the display is always NessunaStampa, and
                 // PrepareUpdate clears the stored code.
-                Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.NessunaStampa;
+                Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.Nessuno;
             }
         }
 
@@ -317,7 +317,7 @@ namespace Pellarex.Servizi
                 // string, and an unlisted value leaves the stored code unchanged.
                 switch (Entity.TipoCorrispettivoAGOVisualizzato)
                 {
-                    case TipoCorrispettivoAGO.NessunaStampa:
+                    case TipoCorrispettivoAGO.Nessuno:
                         Entity.TipoCorrispettivoAGO = string.Empty;
                         break;
                     case TipoCorrispettivoAGO.RegistratoreDiCassa:

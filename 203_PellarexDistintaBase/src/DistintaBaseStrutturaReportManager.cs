@@ -59,7 +59,7 @@ namespace Pellarex.DistintaBase
 					DistintaBaseA.ViewName = "AnagraficaKit";
 					break;
 
-				case TipoDistintaBase.BD:
+				case TipoDistintaBase.DistintaBase:
 					DistintaBaseDa.ViewName = "AnagraficaBundle";
 					DistintaBaseA.ViewName = "AnagraficaBundle";
 					break;
@@ -131,7 +131,7 @@ namespace Pellarex.DistintaBase
 						// below.
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
 						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
 						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}
@@ -146,7 +146,7 @@ namespace Pellarex.DistintaBase
 					{
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
 						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
 						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}

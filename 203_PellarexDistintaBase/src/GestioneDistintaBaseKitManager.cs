@@ -199,7 +199,7 @@ namespace Pellarex.DistintaBase
                 // Base nor Semilavorato) OR article is ProdottoFinito). For example, a Base bill
                 // for a finished product enables the action, while a Semilavorato bill for any
                 // other article type disables it.
-                return !string.IsNullOrWhiteSpace(this.Entity.CodiceDistinta) && (this.Entity.TipoDistintaBase != TipoDistintaBase.Base && this.Entity.TipoDistintaBase != TipoDistintaBase.Semilavorato || this.Entity.TipoArticolo == TipoArticolo.ProdottoFinito);
+                return !string.IsNullOrWhiteSpace(this.Entity.CodiceDistinta) && (this.Entity.TipoDistintaBase != TipoDistintaBase.DistintaBase && this.Entity.TipoDistintaBase != TipoDistintaBase.Semilavorato || this.Entity.TipoArticolo == TipoArticolo.ProdottoFinito);
             }
 
             return base.OnAllowAction(action);

@@ -62,8 +62,8 @@ namespace Pellarex.DistintaBase
 					{
                         TipiValorizzazione.IsReadOnly = true;
                         TipoValorizzazionePF.IsReadOnly = true;
-                        Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.UsoDistintaBase;
-                        Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.UsoDistintaBase;
+                        Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ImpostazioniDistintaBase;
+                        Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ImpostazioniDistintaBase;
                         Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.UsaTipoDistintaBase;
                     }
 					else

@@ -68,7 +68,7 @@ namespace Pellarex.DistintaBase
 					DistintaBaseA.ViewName = "AnagraficaKit";
 					break;
 
-				case TipoDistintaBase.BD:
+				case TipoDistintaBase.DistintaBase:
 					DistintaBaseDa.ViewName = "AnagraficaBundle";
 					DistintaBaseA.ViewName = "AnagraficaBundle";
 					break;
@@ -96,7 +96,7 @@ namespace Pellarex.DistintaBase
 
 			// For kits and bundles, every listed finished-product valuation type is hidden. Only
 			// the values not in this list, such as DistintaBase, stay selectable.
-			if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.BD)
+			if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.DistintaBase)
 			{
 				TipoValorizzazionePF.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavoratiReport.Costo);
 				TipoValorizzazionePF.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavoratiReport.Standard);
@@ -181,8 +181,8 @@ namespace Pellarex.DistintaBase
 							TipiValorizzazione.IsReadOnly = true;
 							TipoValorizzazionePF.IsReadOnly = true;
 
-							Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.DistintaBase;
-							Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.DistintaBase;
+							Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ImpostazioniDistintaBase;
+							Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ImpostazioniDistintaBase;
 							Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.DistintaBase;
 							Entity.TipoValorizzazioneServizi = TipoValorizzazioneServiziReport.DistintaBase;
 						}
@@ -260,7 +260,7 @@ namespace Pellarex.DistintaBase
 						// bases. Each parameter name must match its token in the pattern.
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
 						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
 						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}
@@ -275,7 +275,7 @@ namespace Pellarex.DistintaBase
 					{
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
 						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
 						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}

@@ -20,6 +20,9 @@ namespace Pellarex.Operativi
         Tutte = 0,
         Testa = 1,
         Coda = 2,
-        CodaPA = 3
+        CodaPA = 3,
+        TestaDestinazione = 4,
+        DocumentoPartenza = 5,
+        Tabella = 6
     }
 }

@@ -144,7 +144,7 @@ namespace Pellarex.Operativi {
                 .SelectMany(r => r.dettaglioRigheJoin, (r, dettaglioRighe) => new { r, dettaglioRighe })
                 .GroupJoin(Entity.DettaglioEvasione, a => new { a.dettaglioRighe.IdDocumento, a.dettaglioRighe.IdRiga, a.dettaglioRighe.NrDettaglio, a.dettaglioRighe.NrDettaglioMovimentazione }, dettaglioEvasione => new { dettaglioEvasione.IdDocumento, dettaglioEvasione.IdRiga, dettaglioEvasione.NrDettaglio, dettaglioEvasione.NrDettaglioMovimentazione }, (a, dettaglioEvasioneJoin) => new { a, dettaglioEvasioneJoin })
                 .SelectMany(a => a.dettaglioEvasioneJoin, (a, dettaglioEvasione) => new { a, dettaglioEvasione })
-                .Where(a => a.a.a.r.righeDocumento.RigaImportata && (a.a.a.r.righeDocumento.GestitoDettagliOrUbicazioni || a.a.a.r.righeDocumento.GestitoVarianti) && (a.a.a.r.righeDocumento.TipoRiga == TipoRigaDocumento.Prodotto || a.a.a.r.righeDocumento.TipoRiga == TipoRigaDocumento.PRODDISTINTA) && a.a.a.dettaglioRighe.DettaglioSostituzione == 0 && !a.a.a.dettaglioRighe.IsDettaglioFittizio)
+                .Where(a => a.a.a.r.righeDocumento.RigaImportata && (a.a.a.r.righeDocumento.GestitoDettagliOrUbicazioni || a.a.a.r.righeDocumento.GestitoVarianti) && (a.a.a.r.righeDocumento.TipoRiga == TipoRigaDocumento.Articolo || a.a.a.r.righeDocumento.TipoRiga == TipoRigaDocumento.PRODDISTINTA) && a.a.a.dettaglioRighe.DettaglioSostituzione == 0 && !a.a.a.dettaglioRighe.IsDettaglioFittizio)
                 .Select(a => new RigheFittizie() {
                     IdDocumento = a.a.a.r.righeDocumento.IdDocumento,
                     IdRiga = a.a.a.r.righeDocumento.IdRiga,

@@ -28,7 +28,7 @@ namespace Pellarex.Operativi
             from dettaglioEvasione in dettaglioEvasioneJoin.DefaultIfEmpty()
             where righeDocumento.RigaImportata &&
                 (righeDocumento.GestitoDettagliOrUbicazioni || righeDocumento.GestitoVarianti) &&
-                (righeDocumento.TipoRiga == Enum.TipoRigaDocumento.Prodotto || righeDocumento.TipoRiga == Enum.TipoRigaDocumento.Generico) &&
+                (righeDocumento.TipoRiga == Enum.TipoRigaDocumento.Articolo || righeDocumento.TipoRiga == Enum.TipoRigaDocumento.Generico) &&
                 dettaglioRighe.DettaglioSostituzione == 0 && !dettaglioRighe.IsDettaglioFittizio
             select new Common.RigheFittizie
             {

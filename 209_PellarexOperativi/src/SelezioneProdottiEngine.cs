@@ -151,7 +151,7 @@ namespace Pellarex.Operativi
             foreach (TestaSelezioneProdotti articolo in listSelezioneProdotti)
             {
                 rowParam.Articolo = articolo.Articolo;
-                rowParam.TipoRiga = Pellarex.Enum.TipoRigaDocumento.RigaProdotto;
+                rowParam.TipoRiga = Pellarex.Enum.TipoRigaDocumento.Articolo;
 
                 ProdottiArticoli prdArt = AlbeTorCommon.GetProdottiArticoli(AlbeTor, articolo.Articolo);
 

@@ -103,7 +103,7 @@ namespace  Pellarex.Common
             // this second explosion with full valuation.
             base.EsplodiProdottoFinito(documentoEntity, riga);
             EsplosioneDistintaBaseEntityDataInfoAcquisto esplosioneDistintaBase =
-            AlbeTorAcquisti.GetEsplosioneDistintaBase(this.AlbeTor, documentoEntity, riga, documentoEntity.GeneraParametriEsplosioneDistinta(riga), TipoValorizzazioneProdottoFinitoSemilavoratiReport.TUTTO, documentoEntity.CodiceProprieta);
+            AlbeTorAcquisti.GetEsplosioneDistintaBase(this.AlbeTor, documentoEntity, riga, documentoEntity.GeneraParametriEsplosioneDistinta(riga), TipoValorizzazioneProdottoFinitoSemilavoratiReport.Tutti, documentoEntity.CodiceProprieta);
             if (esplosioneDistintaBase != null)
             {
                 // The unit value is the total value of the finished product divided by the
@@ -148,7 +148,7 @@ namespace  Pellarex.Common
         protected virtual RigaDocumentoAcquisto CompilaRigaDocumentoProdottoFinitoComeMateriale(DocumentoAcquistoEntity documentoEntity, RigaDocumentoAcquisto rigaDocumentoProdottoFinito, RigaPropostaAnalisiFabbisogni rigaMaterialiDocumento, List<RigaPropostaAnalisiFabbisogniDettaglio> righeMaterialiDettagliTotali)
         {
             RigaDocumentoAcquisto rigaDocumento = this.AggiungiRigaDocumento(documentoEntity);
-            rigaDocumento.TipoRiga = TipoRigaDocumento.MATERIALE;
+            rigaDocumento.TipoRiga = TipoRigaDocumento.MateriaPrima;
             this.CompilaRiga(rigaDocumento, rigaMaterialiDocumento);
             RigaDocumentoAcquistoResult resultRiga = AlbeTorAcquisti.GetRigaDocumentoAcquistoResultPrepare(this.AlbeTor, rigaDocumento, documentoEntity);
             ((RigaDocumentoOrdineDiLavorazione)rigaDocumento).DataInvioMateriePrime = rigaMaterialiDocumento.DataInizioApprovvigionamento;

@@ -1323,7 +1323,7 @@ namespace Pellarex.Contabilita
                 // AggiungiRigheSpese posts them from the castelletto.
                 righeContropartita =
                 (from righeDocumento in ((DocumentoCommonEntity)mDocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoVendita>().Cast<RigaDocumentoVendita>()
-                 where righeDocumento.TipoRiga != TipoRigaDocumento.Spesa
+                 where righeDocumento.TipoRiga != TipoRigaDocumento.Costo
                  group righeDocumento by righeDocumento.ContoContabile into c
                  select new RigaContropartita
                  {
@@ -1350,7 +1350,7 @@ namespace Pellarex.Contabilita
             {
                 righeContropartita =
                 (from righeDocumento in ((DocumentoCommonEntity)mDocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoAcquisto>().Cast<RigaDocumentoAcquisto>()
-                 where righeDocumento.TipoRiga != TipoRigaDocumento.Spesa && righeDocumento.TipoRiga != TipoRigaDocumento.Enasarco
+                 where righeDocumento.TipoRiga != TipoRigaDocumento.Costo && righeDocumento.TipoRiga != TipoRigaDocumento.Enasarco
                  group righeDocumento by righeDocumento.ContoContabile into c
                  select new RigaContropartita
                  {
@@ -2036,8 +2036,8 @@ namespace Pellarex.Contabilita
                     mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseBolliVB, true);
                 }
 
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseFiloBolli, idRigaDocumentoContabile);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseFiloBolli, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseBolli, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseBolli, idRigaDocumentoContabile);
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseIncasso > decimal.Zero)
             {
@@ -2045,16 +2045,16 @@ namespace Pellarex.Contabilita
                     mDocumentoOperativoEntity.Impostazioni.ContoSpeseIncasso, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncasso,
                     mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, true);
 
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseDiIncasso, idRigaDocumentoContabile);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseDiIncasso, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseIncasso, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseIncasso, idRigaDocumentoContabile);
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseSpedizione > decimal.Zero)
             {
                 idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.Contropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseSpedizione, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizione,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, true);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseDiSpedizioneIncasso, idRigaDocumentoContabile);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseDiSpedizioneIncasso, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseSpedizione, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseSpedizione, idRigaDocumentoContabile);
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseImballo > decimal.Zero)
             {
@@ -2062,8 +2062,8 @@ namespace Pellarex.Contabilita
                      mDocumentoOperativoEntity.Impostazioni.ContoSpeseImballo, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballo,
                      mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballoVB, true);
 
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseDiImballo, idRigaDocumentoContabile);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseDiImballo, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseImballo, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseImballo, idRigaDocumentoContabile);
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseAccessorie > decimal.Zero)
             {
@@ -2071,8 +2071,8 @@ namespace Pellarex.Contabilita
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseAccessorie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB, true);
 
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.Accessorie, idRigaDocumentoContabile);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.Accessorie, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseAccessorie, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseAccessorie, idRigaDocumentoContabile);
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseVarie > decimal.Zero)
             {
@@ -2080,8 +2080,8 @@ namespace Pellarex.Contabilita
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseVarie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarieVB, true);
 
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.Varie, idRigaDocumentoContabile);
-                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.Varie, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseVarie, idRigaDocumentoContabile);
+                AggiornaLinkidRigaPrimaNotaSpesaAnaCdcDettagli(TipoSpesaAnalitica.SpeseVarie, idRigaDocumentoContabile);
             }
         }
 

@@ -695,7 +695,7 @@ namespace Pellarex.Operativi
                                                           string causaleAnalitica, bool dettagliCdc, string articolo, DateTime dataDocumento, string commessa, string sottoCommessa, string centroDiCosto, string sottoCentroDiCosto)
         {
             var parametri = new ParametriDefaultAnaliticaEntity();
-            parametri.TipoRiga = TipoRigaDocumento.Indefinita;
+            parametri.TipoRiga = TipoRigaDocumento.Nessuno;
             parametri.Commessa = commessa;
             parametri.SottoCommessa = sottoCommessa;
             parametri.CdcRiga = centroDiCosto;

@@ -76,29 +76,29 @@ namespace Pellarex.Operativi
 
       switch (tipoSpesa)
       {
-        case TipoSpesa.SpesaAccessoria:
+        case TipoSpesa.Accessorie:
           // -1 marks the charge as having no linked cost-centre movement.
           // CreateDefaultRigheSpesePerCdc copies this value into IdMovCDC when DettagliCdc is off.
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc = -1;
           break;
 
-        case TipoSpesa.SpesaBollo:
+        case TipoSpesa.Bolli:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseBolliCdc = -1;
           break;
 
-        case TipoSpesa.SpesaImballo:
+        case TipoSpesa.Imballo:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseImballoCdc = -1;
           break;
 
-        case TipoSpesa.SpesaIncasso:
+        case TipoSpesa.Incasso:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseIncassoCdc = -1;
           break;
 
-        case TipoSpesa.SpesaSpedizione:
+        case TipoSpesa.Spedizione:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseSpedCdc = -1;
           break;
 
-        case TipoSpesa.SpesaVaria:
+        case TipoSpesa.Varie:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseVarieCdc = -1;
           break;
       }
@@ -228,7 +228,7 @@ namespace Pellarex.Operativi
 
         switch ((TipoSpesa)tipoSpesa)
         {
-          case TipoSpesa.SpesaAccessoria:
+          case TipoSpesa.Accessorie:
             genMov = Impostazioni.SpeseAccessorieGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseAccessorie;
             imponibile = CastellettoIvaEDI.ImponibileSpeseAccessorieVB;
@@ -236,57 +236,57 @@ namespace Pellarex.Operativi
             // IdMovCDC stays -1. Without it the row carries the charge's movement link and IdRiga
             // is -1.
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Accessoria;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseAccessorie;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc;
             break;
 
-          case TipoSpesa.SpesaBollo:
+          case TipoSpesa.Bolli:
             genMov = Impostazioni.SpeseBolliGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseBolli;
             imponibile = CastellettoIvaEDI.ImponibileSpeseBolliVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Bollo;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseBolli;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseBolliCdc;
             break;
 
-          case TipoSpesa.SpesaImballo:
+          case TipoSpesa.Imballo:
             genMov = Impostazioni.SpeseImballoGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseImballo;
             imponibile = CastellettoIvaEDI.ImponibileSpeseImballoVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Imballo;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseImballo;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseImballoCdc;
             break;
 
-          case TipoSpesa.SpesaIncasso:
+          case TipoSpesa.Incasso:
             genMov = Impostazioni.SpeseIncassoGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseIncasso;
             imponibile = CastellettoIvaEDI.ImponibileSpeseIncassoVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Incasso;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseIncasso;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseIncassoCdc;
             break;
 
-          case TipoSpesa.SpesaSpedizione:
+          case TipoSpesa.Spedizione:
             genMov = Impostazioni.SpeseSpedizioneGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseSpedizione;
             imponibile = CastellettoIvaEDI.ImponibileSpeseSpedizioneVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Spedizione;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseSpedizione;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseSpedCdc;
             break;
 
-          case TipoSpesa.SpesaVaria:
+          case TipoSpesa.Varie:
             genMov = Impostazioni.SpeseVarieGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseVarie;
             imponibile = CastellettoIvaEDI.ImponibileSpeseVarieVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Varia;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseVarie;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseVarieCdc;
             break;
@@ -341,7 +341,7 @@ namespace Pellarex.Operativi
           var tipoArticolo = TipoArticolo.Articolo;
           // Charge lines and descriptive lines map to their own article types. Everything else
           // counts as goods.
-          if (r.TipoRiga == TipoRigaDocumento.Spese)
+          if (r.TipoRiga == TipoRigaDocumento.Costo)
             tipoArticolo = TipoArticolo.SpeseAccessorie;
           else if (r.TipoRiga == TipoRigaDocumento.Diversa)
             tipoArticolo = TipoArticolo.Descrittivo;

@@ -54,7 +54,7 @@ namespace Pellarex.Operativi
                     TipoArticolo tipoArticolo = TipoArticolo.Articolo;
                     // Expense lines map by document family: purchase documents give SpesaAcquisto,
                     // all others SpesaVendita.
-                    if (r.TipoRiga == TipoRigaDocumento.Spesa)
+                    if (r.TipoRiga == TipoRigaDocumento.Costo)
                     {
                         if (TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {

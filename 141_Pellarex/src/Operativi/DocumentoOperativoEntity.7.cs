@@ -105,7 +105,7 @@ namespace Pellarex.Operativi
                 // nothing is regenerated.
                 if (ScadenzeManuali || ScadenzeModificate || EsistonoScadenzeInDistinta)
                 {
-                    if (TipoScadenzaCollegata == TipoRata.NonDefinito)
+                    if (TipoScadenzaCollegata == TipoRata.Nessuna)
                     {
                         parametriScadenze.RigeneraRighe = false;
                         parametriScadenze.RigeneraRataZero = true;

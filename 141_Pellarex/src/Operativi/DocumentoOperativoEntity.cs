@@ -141,7 +141,7 @@ namespace Pellarex.Operativi
 
         /// <summary>
         /// DataContractSerializer does not run constructors. The defaults set here (the options
-        /// object, the empty lists, TipoRata.Undefined, the EDI VAT summary) exist only on
+        /// object, the empty lists, TipoRata.Nessuna, the EDI VAT summary) exist only on
         /// instances created in code. A deserialized instance holds only what the stream carries.
         /// </summary>
         public DocumentoOperativoEntity() : base()
@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
             // document needs no null check.
             ScadenzeApertura = new List<RigaScadenza>();
             ScadenzeChiusura = new List<RigaScadenza>();
-            TipoScadenzaCollegata = TipoRata.Undefined;
+            TipoScadenzaCollegata = TipoRata.Nessuna;
             // The VAT summary is built from TipoFamiglia and CambioDocumentoEDI as they stand once
             // the base constructor has finished. A later change to either of them does not rebuild
             // it here.

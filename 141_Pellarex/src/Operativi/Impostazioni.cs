@@ -504,7 +504,7 @@ namespace Pellarex.Operativi
             this.DataCambioDaDataDocumento = aziendaContabili.DataCambioDaDataDocumento;
             // Reduces the sales mode to a flag. It is true only for GestioneAllaRegistrazione and
             // false for every other TipoGestioneSplitPayment value.
-            this.GirocontoFatturaSplitPayment = aziendaContabili.GestioneSplitPayment == TipoGestioneSplitPayment.GestioneAllaRegistrazione;
+            this.GirocontoFatturaSplitPayment = aziendaContabili.GestioneSplitPayment == TipoGestioneSplitPayment.EmissioneFattura;
             this.AziendaSplitPayment = aziendaContabili.AziendaSplitPayment;
             this.DatainizioSplitPayment = aziendaContabili.DataInizioSplitPayment;
             // The purchase mode maps to two flags: GestioneCompleta sets the giroconto flag and
@@ -512,7 +512,7 @@ namespace Pellarex.Operativi
             // most one is true, and any other value leaves both false. On the sales side above,
             // GestioneAllaRegistrazione sets the giroconto flag instead.
             this.GirocontoFatturaSplitPaymentPassivo = aziendaContabili.GestioneSplitPaymentPassivo == TipoGestioneSplitPayment.GestioneCompleta;
-            this.GirocontoAutoSplitPaymentPassivo = aziendaContabili.GestioneSplitPaymentPassivo == TipoGestioneSplitPayment.GestioneAllaRegistrazione;
+            this.GirocontoAutoSplitPaymentPassivo = aziendaContabili.GestioneSplitPaymentPassivo == TipoGestioneSplitPayment.EmissioneFattura;
         }
 
         /// <summary>

@@ -1025,7 +1025,7 @@ namespace Pellarex.Operativi
         /// </summary>
         public bool TipoRigaRateiRisconti
         {
-            get { return TipoRiga == TipoRigaDocumento.Articolo || TipoRiga == TipoRigaDocumento.Componente || TipoRiga == TipoRigaDocumento.FineLavorazioneSemilavorato || TipoRiga == TipoRigaDocumento.AcquistoDiServizio; }
+            get { return TipoRiga == TipoRigaDocumento.Articolo || TipoRiga == TipoRigaDocumento.Componente || TipoRiga == TipoRigaDocumento.FineLavorazioneSemilavorato || TipoRiga == TipoRigaDocumento.Servizio; }
         }
 
         bool mGeneraMovimentoAnaliticoCDC;

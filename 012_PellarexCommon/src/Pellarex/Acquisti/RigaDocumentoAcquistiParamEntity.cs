@@ -124,7 +124,7 @@ TipoFamiglia= Pellarex.Enum.TipoFamigliaDocumento.Visimastro;
 //TipoGestioneDescrizioni NUMBER(1) NO 0
 TipoGestioneDescrizioni= TipoGestioneDescrizioni.Nessuno;
 //TipoRiga    NUMBER(1)  NO 2  No           (7)
-TipoRiga= TipoRigaDocumento.Merce;
+TipoRiga= TipoRigaDocumento.Articolo;
 //UnitaMisura VARCHAR(5)  No           (18)
 UnitaMisura= string.Empty;
 //ValoreUnitario  NUMBER(20,6) NO 0    No  No  No  (16)
