@@ -47,7 +47,7 @@ namespace Pellarex.Magazzino
 			this.Magazzino.ViewName = "Magazzini";
             // Conservation is editable only with the RegistriBollatiRT licence.
             // DecidiAbilitazioneStampaDefinitiva applies the same rule again on every decision.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.RegistriBollatiRT);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
         }
 
 		protected override void OnDataLoaded()
@@ -206,12 +206,12 @@ namespace Pellarex.Magazzino
 
             // The licence rule is set again before the period check, so a definitive period gets
             // back the editability a non-definitive one removed.
-            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.RegistriBollatiRT);
+            ConservazioneSostitutiva.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.ConservazioneSostitutiva);
             if (!periodoDefinitivo)
             {
-                // A period without final printing forces Prova, locks option 1 and switches
+                // A period without final printing forces Simulazione, locks option 1 and switches
                 // conservation off.
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Prova;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 Elaborazione.ReadonlyValues.Add(1);
 
                 Entity.AbilitaConservazioneSostitutiva = false;

@@ -62,15 +62,15 @@ namespace Pellarex.Acquisti
 				case TipologiaDocumento.FatturaRicevutaProvvisoria:
 					return "RptStampaFattureRicevuteProvvisorie";
 				// DocInterno, like any type not listed, falls through to String.Empty.
-				case TipologiaDocumento.DocInterno:
+				case TipologiaDocumento.DocumentoInterno:
 					break;
-				case Enum.TipologiaDocumento.AcquistoRichiestaInterna:
+				case Enum.TipologiaDocumento.RichiestaDiAcquisto:
 					return "RptStampaRichOffertaFornitore";
 				case Enum.TipologiaDocumento.AcquistoRichiestaInternaProvvisoria:
 					return "RptStampaRichOffertaFornitore";
 				case Enum.TipologiaDocumento.AcquistoRichiestaOffertaProvvisoria:
 					return "RptStampaRichOffertaFornitore";
-				case Enum.TipologiaDocumento.AcquistoOrdineLavorazione:
+				case Enum.TipologiaDocumento.OrdineLavorazione:
 					return "RptStampaOrdineLavorazione";
 			}
 			return String.Empty;

@@ -632,7 +632,7 @@ namespace Pellarex.Vendite
             Sottocommessa.ViewName = "SottoCommesse";
             // The commessa filter on the sub-commessa browser is wired only when the
             // CommesseModulari module is licensed.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseModulari))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 Sottocommessa.BrowserFilter = Sottocommessa_BrowserFilter;
             }
@@ -731,7 +731,7 @@ namespace Pellarex.Vendite
             var item = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
             // Automatic unloading is passed only when the criterion turns a
             // ConfermaOrdineDaCliente into a PackingList.
-            var gestioneScaricoAutomatico = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.ConfermaOrdineDaCliente
+            var gestioneScaricoAutomatico = Entity.CriteriTrasformazioneEDI.TipoDocumentoOrigine == TipologiaDocumento.ConfermaOrdineCliente
                 && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.PackingList;
             arg.CancelMessage = GetMessaggioAbilitazioneDettagli(item);
             // A null message means the row accepts details.

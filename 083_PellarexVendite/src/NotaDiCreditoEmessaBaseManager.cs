@@ -175,7 +175,7 @@ namespace Pellarex.Vendite
 
                 case "AllegaPDF":
                     // Attaching a PDF also needs the licensed attachments module.
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.AllegatiPDFDocumenti);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale);
 
                 default:
                     return base.OnAllowAction(action);
@@ -200,7 +200,7 @@ namespace Pellarex.Vendite
                     else
                         mSezionaleVuoto = false;
 
-                    this.ApriImportatore("ImportatoreFattureEmesse", TipologiaDocumento.FatturaVenditaImmediata, false);
+                    this.ApriImportatore("ImportatoreFattureEmesse", TipologiaDocumento.FatturaImmediata, false);
                     break;
 
                 case "ImportatoreNoteCreditoEmesseProvvisorie":
@@ -330,7 +330,7 @@ namespace Pellarex.Vendite
                 // Only details linked to an immediate sales invoice or a customer proforma count
                 // as imported from an invoice.
                 if (Entity.DettaglioEvasione
-                                    .Where(dettaglio => dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaVenditaImmediata || dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaProformaCliente)
+                                    .Where(dettaglio => dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaImmediata || dettaglio.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma)
                                     .Count() > 0)
                 {
                     return true;
