@@ -70,7 +70,7 @@ namespace Pellarex.Vendite
 			RigheDocumento_ServizioPrepagato.BrowserFilter = RigheDocumento_ServizioPrepagato_BrowserFilter;
 
 			// TicketPrepagati can never be chosen from the combo.
-			TipoDocumentoPrepagati.HiddenValues.Add(TipoOrdinePrepagati.TicketPrepagati);
+			TipoDocumentoPrepagati.HiddenValues.Add((int)TipoOrdinePrepagati.TicketPrepagati);
 
 			RigheInterventoTicket.AfterDelete = RigheInterventoTicket_AfterDelete;
 			RigheInterventoTicket.AllowAddNew = false;

@@ -384,9 +384,9 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void ImpostaTipoProvenienza()
         {
-            this.RigheDocumento_TipoProvenienza.HiddenValues.Add(Enum.TipoProvenienza.MinimoScorta);
-            this.RigheDocumento_TipoProvenienza.HiddenValues.Add(Enum.TipoProvenienza.ProtProduzione);
-            this.RigheDocumento_TipoProvenienza.HiddenValues.Add(Enum.TipoProvenienza.MDL);
+            this.RigheDocumento_TipoProvenienza.HiddenValues.Add((int)Enum.TipoProvenienza.MinimoScorta);
+            this.RigheDocumento_TipoProvenienza.HiddenValues.Add((int)Enum.TipoProvenienza.ProtProduzione);
+            this.RigheDocumento_TipoProvenienza.HiddenValues.Add((int)Enum.TipoProvenienza.MDL);
         }
 
         private void OnDataChanged_CodClasse()
@@ -409,9 +409,9 @@ namespace Pellarex.Acquisti
             this.OperazioniDocumento.HiddenValues.Add("Inviato");
 
             // These row types are hidden for requests, and the Partita field is read-only.
-            this.RigheDocumento_TipoRiga.HiddenValues.Add(Enum.TipoRigaDocumento.ContoMaterialePropriet);
-            this.RigheDocumento_TipoRiga.HiddenValues.Add(Enum.TipoRigaDocumento.Commessa);
-            this.RigheDocumento_TipoRiga.HiddenValues.Add(Enum.TipoRigaDocumento.NoteMovimentoMagazzino);
+            this.RigheDocumento_TipoRiga.HiddenValues.Add((int)Enum.TipoRigaDocumento.ContoMaterialePropriet);
+            this.RigheDocumento_TipoRiga.HiddenValues.Add((int)Enum.TipoRigaDocumento.Commessa);
+            this.RigheDocumento_TipoRiga.HiddenValues.Add((int)Enum.TipoRigaDocumento.NoteMovimentoMagazzino);
             this.Partita.IsReadOnly = true;
         }
         #endregion
