@@ -396,6 +396,25 @@ namespace Pellarex.Vendite
         /// <summary>
         /// Imposta la reportEntity del Fincato
         /// </summary>
+        /// <summary>
+        /// Prints the document's layout (fincato) to PDF, attaches the file to the document's card
+        /// in the DMS as its primary attachment and marks the document FincatoAllegatoAuto, so a
+        /// later run does not pick it again.
+        /// </summary>
+        private void AllegaFincatoDocumento(DataDB db, System.Data.DataRow dr)
+        {
+            int idDocumento = dr.GetField<int>("IdDoc");
+            var engineReport = CreateEngine<FincatoDocumentoVenditaEngine>(UtilityGestionale.GetNomeFincato(Entity.TipoDocumento));
+            var reportEntity = (FincatoDocumentiVenditaEntity)engineReport.ExecuteRead(new GenericParamEntity());
+            ImpostaReportEntityFincato(reportEntity, idDocumento, dr.GetField<int>("IdAnagrafica"));
+            string filePath = EsportoFincatoDocumentoPDF(dr, engineReport, reportEntity);
+            new DMSEngine().SaveCardAttachment(ItemName.GetItemName(Entity.TipoDocumento), idDocumento.ToString(), filePath, true);
+
+            var parametri = new DataParameters();
+            parametri.Add(new DataParameter("@IdDoc", DataType.Int, idDocumento));
+            db.ExecuteCommand("UPDATE ATTDocTeste SET FincatoAllegatoAuto = 1 WHERE IdDoc = @IdDoc", parametri);
+        }
+
         private void ImpostaReportEntityFincato(FincatoDocumentiVenditaEntity reportEntity, int idDocumento, int idAnagrafica)
         {
             // Both date bounds are set to the null date value, so the report entity carries
