@@ -811,16 +811,16 @@ namespace Pellarex.Terzisti
             RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Clear();
             if (riga.TipoRiga == TipoRigaDocumento.Materiale && riga.TipoArticoloProduzione == TipoArticoloProduzione.PF_Standard)
             {
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.CostoPonderatoLottiAttuale);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.ValoreDistintaBaseProgressivo);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.CostoPonderatoValore);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.CostoPonderatoValorePredefinito);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.CostoPonderatoQuantita);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.CostoPonderatoQuantitaPredefinito);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.PercentualePonderata);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.PercentualePonderataProgressivo);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.RipartoDaOrdineLavorazioneMerce);
-                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneCosto.RipartoDaDocumentoMerce);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoPonderatoLottiAttuale);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.ValoreDistintaBaseProgressivo);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoPonderatoValore);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoPonderatoValorePredefinito);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoPonderatoQuantita);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoPonderatoQuantitaPredefinito);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.PercentualePonderata);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.PercentualePonderataProgressivo);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.RipartoDaOrdineLavorazioneMerce);
+                RigheDocumento_TipoValorizzazioneCosto.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.RipartoDaDocumentoMerce);
             }
 
         }

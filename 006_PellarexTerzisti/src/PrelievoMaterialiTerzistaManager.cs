@@ -187,7 +187,7 @@ namespace Pellarex.Terzisti
 
         protected override bool OnAllowAction(string action)
         {
-            var riga = mRigheSelezione.CurrentItem as RigaDocumentoOrigine;
+            var riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 
             switch (action)
             {
@@ -210,7 +210,7 @@ namespace Pellarex.Terzisti
         {
             base.OnAction(action);
 
-            var riga = mRigheSelezione.CurrentItem as RigaDocumentoOrigine;
+            var riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 
             switch (action)
             {
@@ -371,7 +371,7 @@ namespace Pellarex.Terzisti
 
         protected override void RigheSelezione_OnDetailGetEntity(OpenDetailArg arg)
         {
-            var riga = mRigheSelezione.CurrentItem as RigaDocumentoOrigine;
+            var riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 
             // A null message allows the panel to open. A null current row also passes this check.
             arg.CancelMessage = GetMessaggioAbilitazioneDettagli(riga);
@@ -406,12 +406,12 @@ namespace Pellarex.Terzisti
                     {
                         // DetailItemName picks the panel the grid opens. It must match the entity
                         // type created on the next line.
-                        mRigheSelezione.DetailItemName = "DettagliMovimentazioneDepADep";
+                        RigheSelezione.DetailItemName = "DettagliMovimentazioneDepADep";
                         detMovEnt = mServerCommand.GetEntity<DettagliMovimentazioneModalEntity>("DettagliMovimentazioneDepADep", mParametriDettagli);
                     }
                     else
                     {
-                        mRigheSelezione.DetailItemName = "DettagliMovimentazioneSostituzione";
+                        RigheSelezione.DetailItemName = "DettagliMovimentazioneSostituzione";
                         detMovEnt = mServerCommand.GetEntity<DettagliMovimentazioneSostituzioneModalEntity>("DettagliMovimentazioneSostituzione", mParametriDettagli);
                         ((DettagliMovimentazioneSostituzioneModalEntity)detMovEnt).TabellaTemporaneaDettagliMovimentazioneSostituzione = Entity.TabellaDettagliMovimentazioneTerzista;
                     }
@@ -426,7 +426,7 @@ namespace Pellarex.Terzisti
         protected override void RigheSelezione_OnDetailClose(object result)
         {
             RigaDocumentoMorphingResult drResult = null;
-            RigaDocumentoOrigine riga = mRigheSelezione.CurrentItem as RigaDocumentoOrigine;
+            RigaDocumentoOrigine riga = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
 
             if (Entity.ConsideraMateriePrimeDisponibiliTerzista)
             {
@@ -530,12 +530,12 @@ namespace Pellarex.Terzisti
 
             // Per-document transport fields are updated only while a simulation header is current.
             // The switch below runs in every case.
-            if (mTesteSimulazione.CurrentItem != null)
+            if (TesteSimulazione.CurrentItem != null)
             {
                 // Each simulated document keeps its own transport data. An edit to an *Input field
                 // is written back only to the entry of the header that is current, using the same
                 // 1-based to 0-based mapping as the header selection.
-                index = (mTesteSimulazione.CurrentItem as TestaSimulazioneDocumentoPrelievoMaterialiTerzista).IdDocRelationInfo - 1;
+                index = (TesteSimulazione.CurrentItem as TestaSimulazioneDocumentoPrelievoMaterialiTerzista).IdDocRelationInfo - 1;
                 switch (e.Property)
                 {
                     case "ImballaggioAutomatico":
@@ -685,7 +685,7 @@ namespace Pellarex.Terzisti
 
             if (e.DataSlave == "DocumentMorphingDocumenti")
             {
-                RigaDocumentoSelezioniPrelievoMaterialiTerzista riga = mRigheSelezione.CurrentItem as RigaDocumentoSelezioniPrelievoMaterialiTerzista;
+                RigaDocumentoSelezioniPrelievoMaterialiTerzista riga = RigheSelezione.CurrentItem as RigaDocumentoSelezioniPrelievoMaterialiTerzista;
 
                 if (e.Property == "QuantitaEvadibileTerzista")
                 {

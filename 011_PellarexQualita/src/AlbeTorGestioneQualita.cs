@@ -114,7 +114,7 @@ namespace Pellarex.Qualita
 			paramEntity.DettagliModificati = dettagliModificatiRighe;		
 
 			return instance.GetEntityDataInfo<DettagliRigaGenerazioneRapportiCollaudoResult>("DettagliRigaGenerazioneRapportiCollaudoResult"
-				, parameters: paramEntity
+				, ediParam: paramEntity
 				);
 		}
 

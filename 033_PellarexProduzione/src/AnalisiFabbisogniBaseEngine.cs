@@ -2462,7 +2462,7 @@ namespace Pellarex.Produzione
         {
             var sqlNomiParametri = new StringBuilder();
             var sqlParametri = new StringBuilder();
-            foreach (var par in parameters)
+            foreach (DataParameter par in parameters)
             {
                 sqlNomiParametri.Append(par.Name);
                 sqlNomiParametri.Append(", ");

@@ -28,7 +28,7 @@ namespace Pellarex.Produzione
             DataParameters parameters = base.GetRecordSelections();
 
             // Considera solo gli ordini di lavoro chiusi
-            parameters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", (int)DataType.Int, (int)Operator.Equal, StatoChiusuraDocumento.Definitivo));
+            parameters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.Int, Operator.Equal, StatoChiusuraDocumento.Definitivo));
 
             // A single data layer resolves both the order range and the article range.
             UtilityGestionaleDataLayer dl = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
@@ -37,7 +37,7 @@ namespace Pellarex.Produzione
             List<string> nrOrdInPeriodo = dl.CodBetween(Entity.NrOrdineDa, Entity.NrOrdineA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "NrOrdineDa"), false, "PRDDocTeste", "NumeroDocumento");
             if (nrOrdInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, nrOrdInPeriodo));
+                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", DataType.String, Operator.Between, nrOrdInPeriodo));
             }
 
             // Article codes are resolved from MAGAnagraficaArticoli, but the filter applies to
@@ -45,7 +45,7 @@ namespace Pellarex.Produzione
             List<string> codArtInPeriodo = dl.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (codArtInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, codArtInPeriodo));
+                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocTeste", DataType.String, Operator.Between, codArtInPeriodo));
             }
 
             return parameters;

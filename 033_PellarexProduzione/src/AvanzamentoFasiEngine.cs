@@ -260,7 +260,7 @@ namespace Pellarex.Produzione
                 (Entity.Qta - Entity.QtaOld + Entity.QtaLavorata > Entity.QtaDaLavorare) &&
                 !AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).SovraLavorazione)
             {
-                messageList.Add(new MessageItem("Attenzione, non è possibile sovra lavorare la fase, la quantità lavorata è superiore alla quantità da lavorare.\nSi consiglia di inserire il flag Consenti Sovra Lavorazione sui Parametri Produzione se si vuole sovra lavorare le quantità.", MessageTarget.Generic, MessageType.Error));
+                messageList.Add(new MessageItem("Attenzione, non è possibile sovra lavorare la fase, la quantità lavorata è superiore alla quantità da lavorare.\nSi consiglia di inserire il flag Consenti Sovra Lavorazione sui Parametri Produzione se si vuole sovra lavorare le quantità.", -1, MessageType.Error));
             }
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && !Entity.WarningOff)
@@ -271,17 +271,17 @@ namespace Pellarex.Produzione
                 {
                     if (Entity.IdModuloCampione == 0)
                     {
-                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Nella riga di Classe Collaudo di Controllo Produzione non è stato indicato il Modulo Campione.", MessageTarget.Generic, MessageType.Warning));
+                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Nella riga di Classe Collaudo di Controllo Produzione non è stato indicato il Modulo Campione.", -1, MessageType.Warning));
                     }
 
                     if (string.IsNullOrEmpty(Entity.ClasseRapportoCollaudo))
                     {
-                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Impostare la Classe Rapporto di Collaudo.", MessageTarget.Generic, MessageType.Warning));
+                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Impostare la Classe Rapporto di Collaudo.", -1, MessageType.Warning));
                     }
 
                     if (string.IsNullOrEmpty(Entity.LivelloIspezione))
                     {
-                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Il Livello di Ispezione non è indicato né nel Centro di Lavoro, né nel Reparto di Produzione e né nei Parametri Qualità.", MessageTarget.Generic, MessageType.Warning));
+                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Il Livello di Ispezione non è indicato né nel Centro di Lavoro, né nel Reparto di Produzione e né nei Parametri Qualità.", -1, MessageType.Warning));
                     }
                 }
             }
@@ -308,7 +308,7 @@ namespace Pellarex.Produzione
 
             if ((Entity.CausaleAvanzamento != null) && (tipoFase != Entity.CausaleAvanzamento.TipoFase))
             {
-                messageList.Add(new MessageItem("Il tipo di Causale non corrisponde al tipo di Lavorazione.",MessageTarget.Generic,MessageType.Warning));
+                messageList.Add(new MessageItem("Il tipo di Causale non corrisponde al tipo di Lavorazione.",-1,MessageType.Warning));
             }
         }
 

@@ -47,20 +47,20 @@ namespace Pellarex.Produzione
             if (!DBHelper.IsNullDate(Entity.DataRegistrazioneDa) && !DBHelper.IsNullDate(Entity.DataRegistrazioneA))
             {
                 DateTime[] pers = { Entity.DataRegistrazioneDa, Entity.DataRegistrazioneA };
-                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", (int)DataType.Date, (int)Operator.Between, pers));
+                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", DataType.Date, Operator.Between, pers));
             }
 
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegnaDa) && !DBHelper.IsNullDate(Entity.DataPresuntaConsegnaA))
             {
                 DateTime[] pers = { Entity.DataPresuntaConsegnaDa, Entity.DataPresuntaConsegnaA };
-                parameters.Add(new DataParameter("DataPresuntaConsegna", "DataPresConsegna", "PRDDocTeste", (int)DataType.Date, (int)Operator.Between, pers));
+                parameters.Add(new DataParameter("DataPresuntaConsegna", "DataPresConsegna", "PRDDocTeste", DataType.Date, Operator.Between, pers));
 
             }
             // An empty list adds no order filter, so every order number is kept.
             List<string> nrOrdineInPeriodo = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.NrOrdineDa, Entity.NrOrdineA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "NrOrdineDa"), false, "PRDDocTeste", "NumeroDocumento");
             if (nrOrdineInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, nrOrdineInPeriodo));
+                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", DataType.String, Operator.Between, nrOrdineInPeriodo));
             }
 
             // The three-state default covers the two combinations none of the branches below
@@ -102,7 +102,7 @@ namespace Pellarex.Produzione
                 statiRange = new int[1] { (int)StatoFaseProduzione.Chiusa };
             }
 
-            parameters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", (int)DataType.Int, (int)Operator.In, statiRange));
+            parameters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", DataType.Int, Operator.In, statiRange));
 
             return parameters;
         }

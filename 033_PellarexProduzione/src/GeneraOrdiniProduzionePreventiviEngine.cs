@@ -470,7 +470,7 @@ namespace Pellarex.Produzione
             // rows.
             sql.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
 
-            return CreateTempTable<RigaEsitoPositivoGenerazioneOrdiniProduzionePreventivi>("EsitoPositivo", sql.ToString(), null, true);
+            return CreateTempTable<RigaEsitoPositivoGenerazioneOrdini>("EsitoPositivo", sql.ToString(), null, true);
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace Pellarex.Produzione
             //Creo la struttura
             PropertyRelation prEsitoNegativo = new PropertyRelation("RelationInfoErrori", "RelationInfoErrori", DataType.String);
 
-            return CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdiniProduzionePreventivi, RigaEsitoNegativoGenerazioneOrdiniProduzionePreventivi>("EsitoNegativo", sqlMaster.ToString(), null, sqlSlave.ToString(), null, prEsitoNegativo, false);
+            return CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdini, RigaEsitoNegativoGenerazioneOrdini>("EsitoNegativo", sqlMaster.ToString(), null, sqlSlave.ToString(), null, prEsitoNegativo, false);
         }
 
         /// <summary>

@@ -374,14 +374,14 @@ namespace Pellarex.Produzione
             // WHERE 1=0 copies only the schema of ATTDocDettaglioMovimentazione, plus extra
             // columns, so the table starts empty.
             sql.AppendFormat(@"SELECT *, Cast(0 AS INT) AS TipoDocumento, CAST(0 As int) As DettaglioSostituzione, CAST('' As varchar(50)) As Lotto, CAST('' As varchar(50)) As Matricola, CAST('' As varchar(50)) As CodMatricolaEsterna, CAST(0 As Int) As Anno, CAST(0 As Bit) As DettaglioFittizioDaImportazione, CAST(0 As int) As TipoDocumentoCollegato, CAST(0 As Int) As IdRigaDocumentoCollegata, CAST(0 As Int) As IdDocumentoCollegato INTO {0} FROM ATTDocDettaglioMovimentazione WHERE 1=0 ", TempTablePlaceHolder);
-            var tabellaDettagliMovimentazioneMaster = CreateTempTable<RigaSelezioneDettagliGenerazioneOrdini>("TabellaDettagliMovimentazioneMaster", sql.ToString());
+            var tabellaDettagliMovimentazioneMaster = CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("TabellaDettagliMovimentazioneMaster", sql.ToString());
             mResult.Data.Add(tabellaDettagliMovimentazioneMaster);
 
             sql.Clear();
             // The slave copy also carries RelationInfo and Sequenza, which the slave detail query
             // joins on.
             sql.AppendFormat(@"SELECT *, Cast(0 AS INT) AS TipoDocumento, CAST(0 As int) As DettaglioSostituzione, CAST('' As varchar(50)) As Lotto, CAST('' As varchar(50)) As Matricola, CAST('' As varchar(50)) As CodMatricolaEsterna, CAST(0 As Int) As Anno, CAST(0 As Bit) As DettaglioFittizioDaImportazione, CAST(0 As int) As TipoDocumentoCollegato, CAST(0 As Int) As IdRigaDocumentoCollegata, CAST(0 As Int) As IdDocumentoCollegato, CAST('' AS VARCHAR(255)) AS RelationInfo, CAST(0 AS INT) AS Sequenza INTO {0} FROM ATTDocDettaglioMovimentazione WHERE 1=0 ", TempTablePlaceHolder);
-            var tabellaDettagliMovimentazioneSlave = CreateTempTable<RigaSelezioneDettagliGenerazioneOrdini>("TabellaDettagliMovimentazioneSlave", sql.ToString());
+            var tabellaDettagliMovimentazioneSlave = CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("TabellaDettagliMovimentazioneSlave", sql.ToString());
             mResult.Data.Add(tabellaDettagliMovimentazioneSlave);
 
             Entity.TabellaDettagliMovimentazioneMaster = tabellaDettagliMovimentazioneMaster;

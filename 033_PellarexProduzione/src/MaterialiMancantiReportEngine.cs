@@ -74,13 +74,13 @@ namespace Pellarex.Produzione
             List<string> retVals = dl.CodBetween(Entity.NumeroDocumentoDa, Entity.NumeroDocumentoA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "PRDDocTeste", "NumeroDocumento");
             // The names carry @ because they are passed as stored procedure arguments, not as
             // record selections.
-            parameters.Add(new DataParameter("@NumeroDocumentoDa", (int)DataType.String, retVals[0]));
-            parameters.Add(new DataParameter("@NumeroDocumentoA", (int)DataType.String, retVals[1]));
+            parameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, retVals[0]));
+            parameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, retVals[1]));
 
             // calcola e memorizza i valori del range di articoli
             List<string> artVals = dl.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
-            parameters.Add(new DataParameter("@ArticoloDa", (int)DataType.String, artVals[0]));
-            parameters.Add(new DataParameter("@ArticoloA", (int)DataType.String, artVals[1]));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, artVals[0]));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, artVals[1]));
 
             // FillReportTable runs later and uses the same parameters object captured here,
             // including the four bounds added above.

@@ -34,14 +34,14 @@ namespace Pellarex.Produzione
             if (!DBHelper.IsNullDate(Entity.DataRegistrazioneDa) && !DBHelper.IsNullDate(Entity.DataRegistrazioneA))
             {
                 DateTime[] pers = { Entity.DataRegistrazioneDa, Entity.DataRegistrazioneA };
-                parameters.Add(new DataParameter("DataReg", "DataReg", "PRDDocAvanzamentoFasi", (int)DataType.Date, (int)Operator.Between, pers));
+                parameters.Add(new DataParameter("DataReg", "DataReg", "PRDDocAvanzamentoFasi", DataType.Date, Operator.Between, pers));
             }
 
             // The order range is resolved against PRDDocTeste. An empty list adds no filter.
             List<string> nrOrdineInPeriodo = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.NrOrdineDa, Entity.NrOrdineA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "NrOrdineDa"), false, "PRDDocTeste", "NumeroDocumento");
             if (nrOrdineInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, nrOrdineInPeriodo));
+                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", DataType.String, Operator.Between, nrOrdineInPeriodo));
             }
 
             return parameters;

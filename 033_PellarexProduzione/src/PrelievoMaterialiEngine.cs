@@ -308,14 +308,14 @@ namespace Pellarex.Produzione
 			}
 
 			sql.AppendFormat("INTO {0} FROM PRDDocDettaglioMovimentazione WHERE 1=0 ", this.TempTablePlaceHolder);
-			TempTable tmpDocMovimentazione = this.CreateTempTable<RigaDocumentoSelezioniDettagli>("TabellaDettagliMovimentazione", sql.ToString());
+			TempTable tmpDocMovimentazione = this.CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("TabellaDettagliMovimentazione", sql.ToString());
 
 			this.mResult.Data.Add(tmpDocMovimentazione);
 			sql.Clear();
 			// The WIP detail table gets the extra link columns but never the attribute columns.
 			// Only the queries that update production quantities read it.
 			sql.AppendFormat("SELECT *, CAST(0 As int) As DettaglioSostituzione, CAST(0 As Bit) As DettaglioFittizioDaImportazione, CAST(0 As int) As TipoDocumentoCollegato, CAST(0 As Int) As IdRigaDocumentoCollegata, CAST(0 As Int) As IdDocumentoCollegato INTO {0} FROM PRDDocDettaglioMovimentazione WHERE 1=0 ", this.TempTablePlaceHolder);
-			TempTable tmpDocMovimentazioneWIP = this.CreateTempTable<RigaDocumentoSelezioniDettagli>("TabellaDettagliMovimentazioneWIP", sql.ToString());
+			TempTable tmpDocMovimentazioneWIP = this.CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("TabellaDettagliMovimentazioneWIP", sql.ToString());
 
 			this.mResult.Data.Add(tmpDocMovimentazioneWIP);
 
@@ -357,12 +357,12 @@ namespace Pellarex.Produzione
 
 		protected virtual void EseguiToLastStateSimulazione()
 		{
-			long idtime = Logger.StartTime("Simulazione", this.ItemName);
+			long idtime = Logger.StartTime("Simulazione", this.mItemName);
 			Logger.StopTime(idtime);
 
 			if (!mResult.MessageList.HasErrors)
 			{
-				idtime = Logger.StartTime("Esito", this.ItemName);
+				idtime = Logger.StartTime("Esito", this.mItemName);
 				mResult = Esito();
 				Logger.StopTime(idtime);
 			}
@@ -1399,7 +1399,7 @@ namespace Pellarex.Produzione
 
 			PropertyRelation relatedProperty = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int);
 
-			return CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", sql.ToString(), null, sqlSlave.ToString(), null, relatedProperty, false);
+			return CreateTempTable1N<Pellarex.Magazzino.TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", sql.ToString(), null, sqlSlave.ToString(), null, relatedProperty, false);
 		}
 
 		private void RiempiTabellaEsitoPositivo(TempTable esitoPositivo, MovimentiMagazzinoEntity movimentiMagazzinoEntity)

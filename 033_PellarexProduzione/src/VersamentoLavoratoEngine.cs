@@ -279,7 +279,7 @@ namespace Pellarex.Produzione
                     "OrdiniCliente",
                     "PRDVersamentoLavorato",
                     mParameters,
-                    propertyRelation);
+                    propertyRelation, null, null);
 
             var parametriAziendaCommon = AlbeTorCommon.GetParametriAzienda(AlbeTor);
             var stringBuilder = new StringBuilder();
@@ -336,7 +336,7 @@ namespace Pellarex.Produzione
             // table holds those for materials. CompilaDettaglioMovimentazione reads the first
             // against the master table and the second against the slave table.
             var dettaglioMovimentazioneTeste = 
-                CreateTempTable<RigaDettaglioMovimentazioneVersamentoLavorato>(
+                CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>(
                     "DettagliMovimentazioneTeste",
                     stringBuilder.ToString());
 
@@ -388,7 +388,7 @@ namespace Pellarex.Produzione
             stringBuilder.AppendFormat("INTO {0} FROM ATTDocDettaglioMovimentazione DM WHERE 1=0 ", TempTablePlaceHolder);
 
             var dettaglioMovimentazioneRighe = 
-                CreateTempTable<RigaDettaglioMovimentazioneVersamentoLavorato>(
+                CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>(
                     "DettagliMovimentazioneRighe", 
                     stringBuilder.ToString());
 
@@ -1541,7 +1541,7 @@ namespace Pellarex.Produzione
             // IdMovMag.
             var propertyRelation = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int);
 
-            return CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", stringBuilder.ToString(), null, stringBuilderSlave.ToString(), null, propertyRelation, false);
+            return CreateTempTable1N<Pellarex.Magazzino.TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", stringBuilder.ToString(), null, stringBuilderSlave.ToString(), null, propertyRelation, false);
         }
 
         /// <summary>

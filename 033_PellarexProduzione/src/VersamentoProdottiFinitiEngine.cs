@@ -411,7 +411,7 @@ namespace Pellarex.Produzione
             // CreateTempTable replaces the placeholder with the real temp table name.
             sql.AppendFormat("INTO {0} FROM PRDDocTesteDettaglioMovimentazione DM WHERE 1=0 ", TempTablePlaceHolder);
 
-            TempTable dm = CreateTempTable<RigaDettaglioMovimentazioneVersamento>("DettagliMovimentazioneTeste", sql.ToString());
+            TempTable dm = CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("DettagliMovimentazioneTeste", sql.ToString());
 
             mResultEntity.Data.Add(dm);
 
@@ -458,7 +458,7 @@ namespace Pellarex.Produzione
 
             sql.AppendFormat("INTO {0} FROM PRDDocDettaglioMovimentazione DM WHERE 1=0 ", TempTablePlaceHolder);
 
-            TempTable dmr = CreateTempTable<RigaDettaglioMovimentazioneVersamento>("DettagliMovimentazioneRighe", sql.ToString());
+            TempTable dmr = CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("DettagliMovimentazioneRighe", sql.ToString());
 
             mResultEntity.Data.Add(dmr);
 
@@ -1407,7 +1407,7 @@ namespace Pellarex.Produzione
 
             PropertyRelation rel = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int);
 
-            return CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", sqlMaster.ToString(), null, sqlSlave.ToString(), null, rel, false);
+            return CreateTempTable1N<Pellarex.Magazzino.TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", sqlMaster.ToString(), null, sqlSlave.ToString(), null, rel, false);
         }
 
         /// <summary>

@@ -45,10 +45,10 @@ namespace Pellarex.ProduzioneAvanzata
         protected virtual void ImpostaVisibilitaColonneFrequenzaConnettoreProduzione()
         {
             //Rilevazione ad intervalli predeterminati
-            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.TipoFrequenza.Continuo);
-            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.TipoFrequenza.ContinuousByFrequency);
-            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.TipoFrequenza.ContinuousByDuration);
-            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.TipoFrequenza.ContinuousByQty);
+            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.FrequenzaConnettoreProduzione.Continuo);
+            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.FrequenzaConnettoreProduzione.ContinuousByFrequency);
+            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.FrequenzaConnettoreProduzione.ContinuousByDuration);
+            RigheViste_Frequency.HiddenValues.Add((byte)Pellarex.Enum.FrequenzaConnettoreProduzione.ContinuousByQty);
         }
     }
 }

@@ -258,7 +258,7 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     return new MessageList
                     {
-                        new MessageItem("Occorre effettuare un aggiornamento prima di procedere con l'esportazione degli Ordini di Produzione.", (int)MessageErrorType.Undefined, MessageType.Warning)
+                        new MessageItem("Occorre effettuare un aggiornamento prima di procedere con l'esportazione degli Ordini di Produzione.", -1, MessageType.Warning)
                     };
                 }
 
@@ -656,7 +656,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             if (!String.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter(nameof(SottoCommessa.CodCommessa), nameof(SottoCommessa.CodCommessa), "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -677,7 +677,7 @@ namespace Pellarex.ProduzioneAvanzata
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
 
-            arg.Filters.Add(new DataParameter(nameof(AnagraficaArticoli.TipoArticoloProduzione), nameof(AnagraficaArticoli.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
         }
 
         /// <summary>

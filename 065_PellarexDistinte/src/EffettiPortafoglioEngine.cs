@@ -39,7 +39,7 @@ namespace Pellarex.Distinte
 			// these stay at 0.
 			this.Entity.IdAnagrafica = 0;
 			this.Entity.BancheDitta = 0;
-			this.Entity.StatoEffettiEmessi = StatoEffettiEmessi.Indifferente;
+			this.Entity.StatoEffettiEmessi = StatoEffettiEmessi.Tutti;
 			this.Entity.StampaTotaliScadenza = true;
 
 			return Entity;
@@ -74,7 +74,7 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.StatoEffettiEmessi)
 			{
-				case StatoEffettiEmessi.Indifferente:
+				case StatoEffettiEmessi.Tutti:
 					list.Add(new TextItem("Stato Effetti: Tutti", -1));
 					break;
 

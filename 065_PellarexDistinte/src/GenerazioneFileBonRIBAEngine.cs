@@ -721,7 +721,7 @@ namespace Pellarex.Distinte
       string strNrDoc = string.Empty;
 
       DataParameters p = new DataParameters();
-      p.Add(new DataParameter("@TipoRata", DataType.Int, (int)MelreRoBase.TipoRata.Rata));
+      p.Add(new DataParameter("@TipoRata", DataType.Int, (int)Pellarex.Enum.TipoRata.Apertura));
       p.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
       p.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
       p.Add(new DataParameter("@TipoAnagrafica", DataType.Int, (int)TipoAnagrafica.Cliente));

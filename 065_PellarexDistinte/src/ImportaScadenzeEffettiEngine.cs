@@ -582,10 +582,10 @@ namespace Pellarex.Distinte
             queryAggiuntaRecord.Append("LEFT OUTER JOIN STDAnagrafiche ON COGScadenze.IdAnagrafica = STDAnagrafiche.IdAnagrafica ");
             queryAggiuntaRecord.Append("LEFT OUTER JOIN STDBancheDitta ON (COGScadenze.IdBancaDitta = STDBancheDitta.IdBanca) ");
             queryAggiuntaRecord.Append("LEFT OUTER JOIN STDTipologiePagamento ON COGScadenze.IdTipologiaPagamento = STDTipologiePagamento.IdTipologiaPagamento ");
-            queryAggiuntaRecord.AppendFormat("WHERE TempTableColumnState = {0}", (short)EditableState.Deleted);
+            queryAggiuntaRecord.AppendFormat("WHERE TempTableColumnState = {0}", (short)TempTableColumnState.Deleted);
             // Skips an instalment that still has a non-deleted copy in the batch detail table. So
             // an instalment deleted and then re-added is not listed twice.
-            queryAggiuntaRecord.AppendFormat("AND NOT EXISTS (SELECT IdScadenza FROM {0} E WHERE E.IdScadenza = I.Idscadenza AND E.NrRata = I.NrRata AND E.TempTableColumnState <> {1}) ", tabellaScadenzeImportate, (short)EditableState.Deleted);
+            queryAggiuntaRecord.AppendFormat("AND NOT EXISTS (SELECT IdScadenza FROM {0} E WHERE E.IdScadenza = I.Idscadenza AND E.NrRata = I.NrRata AND E.TempTableColumnState <> {1}) ", tabellaScadenzeImportate, (short)TempTableColumnState.Deleted);
             db.ExecuteCommand(queryAggiuntaRecord.ToString());
         }
 

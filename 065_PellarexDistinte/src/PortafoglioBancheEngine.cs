@@ -44,8 +44,8 @@ namespace Pellarex.Distinte
                             FROM STDBancheDitta B
                             INNER JOIN {1} T ON B.IdBanca = T.IdBanca
                             WHERE TipoRapporto NOT IN({2},{3}) AND B.IdBancaPrincipale = 0
-                        END", (int)Pellarex.Common.TipoRapporto.CC, Entity.RigheBanche.TableName,
-                                (int)Pellarex.Common.TipoRapporto.Finanziamento, (int)Pellarex.Common.TipoRapporto.CC);
+                        END", (int)Pellarex.Enum.TipoRapporto.ContoCorrente, Entity.RigheBanche.TableName,
+                                (int)Pellarex.Enum.TipoRapporto.Finanziamento, (int)Pellarex.Enum.TipoRapporto.ContoCorrente);
             db.ExecuteRead(table, sql);
             if (table.Rows.Count > 0)
                 Entity.WarningBanchePrincipali = true;

@@ -112,13 +112,13 @@ namespace Pellarex.Distinte
 		{
 			var result = base.GetFormulas(); 
 
-            result.Add(new DataParameter("DataElaborazione", UserContext.Current.DataApplicazione));
+            result.Add(new DataParameter("DataElaborazione", DataType.Date, UserContext.Current.DataApplicazione));
 			// The detailed layout gets neither flag.
 			if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
 			{
 				// Inverted: SoloImporti is true when the number of bills is not printed.
-				result.Add(new DataParameter("SoloImporti", !Entity.StampaNrEffetti));
-				result.Add(new DataParameter("StTotaliScadenza", Entity.StampaTotaliScadenza));
+				result.Add(new DataParameter("SoloImporti", DataType.Boolean, !Entity.StampaNrEffetti));
+				result.Add(new DataParameter("StTotaliScadenza", DataType.Boolean, Entity.StampaTotaliScadenza));
 			}
 
 			return result;

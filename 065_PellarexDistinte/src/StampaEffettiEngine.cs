@@ -86,7 +86,7 @@ namespace Pellarex.Distinte
 
             // Added after base.GetLocations, into the same collection the stored procedure later
             // receives. It is true only for the summary layout.
-            parameters.Add(new DataParameter("Sintetica", (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)));
+            parameters.Add(new DataParameter("Sintetica", DataType.Boolean, (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)));
 
             #region Locations
 

@@ -182,7 +182,7 @@ namespace Pellarex.ProduzioneAvanzata
             // rows.
             selectFromElenco.AppendFormat("INTO {0} FROM PRDDocTesteDettaglioMovimentazione DM WHERE 1=0 ", TempTablePlaceHolder);
 
-            DettagliMovimentazioneTeste = CreateTempTable<RigaDettaglioMovimentazioneVersamento>("DettagliMovimentazioneTeste", selectFromElenco.ToString());
+            DettagliMovimentazioneTeste = CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("DettagliMovimentazioneTeste", selectFromElenco.ToString());
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Pellarex.ProduzioneAvanzata
 
             selectFromElenco.AppendFormat("INTO {0} FROM PRDDocDettaglioMovimentazione DM WHERE 1=0 ", TempTablePlaceHolder);
 
-            DettagliMovimentazioneRighe = CreateTempTable<RigaDettaglioMovimentazioneVersamento>("DettagliMovimentazioneRighe", selectFromElenco.ToString());
+            DettagliMovimentazioneRighe = CreateTempTable<Pellarex.Common.RigaDettaglioMovimentazioneTempTable>("DettagliMovimentazioneRighe", selectFromElenco.ToString());
         }
     }
 }

@@ -303,17 +303,17 @@ namespace Pellarex.Distinte
 				// pass when their end of validity is on or after the application date, or when
 				// they have none.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", nameof(CommonFields.FineValidita),
-					Tables.ANAPianoConti, DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", nameof(CommonFields.FineValidita),
-					Tables.ANAPianoConti, DataType.Date, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita",
+					"ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita",
+					"ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
 		private void ClasseAutorizzazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only authorization classes limited to payment lists are offered.
-			arg.Filters.Add(new DataParameter("ClasseAutorizzazione", nameof(AnagraficaAutorizzazioni.SoloGestioneDistintePagamenti),
+			arg.Filters.Add(new DataParameter("ClasseAutorizzazione", "SoloGestioneDistintePagamenti",
 				null, DataType.Boolean, Operator.Equal, true));
 		}
 
@@ -328,7 +328,7 @@ namespace Pellarex.Distinte
 		private void SezionaleContabile_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add(
-				new DataParameter("CodEsercizio", nameof(Sezionale.CodEsercizio),
+				new DataParameter("CodEsercizio", nameof(SezionaliContabili.CodEsercizio),
 				null, DataType.Int, Operator.Equal, Entity.EsercizioEDI.CodiceEsercizio));
 		}
 
@@ -339,15 +339,15 @@ namespace Pellarex.Distinte
 			// are listed.
 			if (!string.IsNullOrWhiteSpace(currentRow.CentroDiCosto))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", nameof(SottoCentroDiCosto.CodCdc),
-					Tables.ANAMatriceCentriCosto, DataType.String, Operator.Equal, currentRow.CentroDiCosto));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc",
+					"ANAMatriceCentriCosto", DataType.String, Operator.Equal, currentRow.CentroDiCosto));
 			}
 		}
 
 		private void Causale_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only causali with no VAT register are offered.
-			arg.Filters.Add(new DataParameter("TipoRegIva", nameof(CausaleContabile.TipoRegIva), null, DataType.Int, Operator.Equal, (int)Enum.TipoRegIva.Nessuna));
+			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, (int)Enum.TipoRegistro.Nessuno));
 		}
 
 		private void ProprietaPrimeNoteCont_BrowserFilter(BrowserFilterArg arg)
@@ -358,7 +358,7 @@ namespace Pellarex.Distinte
 
 		private void ClasseNumerazione_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodEsercizio", nameof(NumerazioneDocumento.CodEsercizio), null,
+			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null,
 				DataType.Int, Operator.Equal, Entity.EsercizioEDI.CodiceEsercizio));
 		}
 
@@ -374,11 +374,11 @@ namespace Pellarex.Distinte
 		private void BancaDitta_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa",
-				Tables.STDBancheDitta, DataType.String, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
+				"STDBancheDitta", DataType.String, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
 			arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa",
-				Tables.STDBancheDitta, DataType.String, Operator.Equal, string.Empty));
+				"STDBancheDitta", DataType.String, Operator.Equal, string.Empty));
 			arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa",
-				Tables.STDBancheDitta, DataType.Date, Operator.Equal, null));
+				"STDBancheDitta", DataType.Date, Operator.Equal, null));
 			// The bank's currency must be the base currency, empty, or null.
 			arg.Filters.ForceWherePattern = "(DivisaBase OR  DivisaVuota OR CodDivisaNulla)";
 
@@ -390,15 +390,15 @@ namespace Pellarex.Distinte
 				// The operative date is used when set. Otherwise the application date is used.
 				if (Entity.DataOperativa != DBHelper.NullDateValue)
 				{
-					arg.Filters.Add(new DataParameter("FineValidita", nameof(CommonFields.FineValidita), Tables.STDBancheDitta,
+					arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta",
 						DataType.Date, Operator.GreatEqual, Entity.DataOperativa));
 				}
 				else
 				{
-					arg.Filters.Add(new DataParameter("FineValidita", nameof(CommonFields.FineValidita), Tables.STDBancheDitta,
+					arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta",
 						DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				}
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(CommonFields.FineValidita), Tables.STDBancheDitta,
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta",
 					DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -407,7 +407,7 @@ namespace Pellarex.Distinte
 		{
 			var currentRow = RigheDettaglio.CurrentItem as RigaBonificiLiberi;
 			// Only the banks of the row's supplier are listed.
-			arg.Filters.Add(new DataParameter("IdAnagrafica", nameof(STDBancheFornitoriDefault.IdAnagrafica), Tables.STDBancheFornitoriDefault,
+			arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault",
 						DataType.Int, Operator.Equal, currentRow.IdAnagrafica));
 		}
 

@@ -53,7 +53,7 @@ namespace Pellarex.Distinte
 
             // The ControPartita type is hidden from the transfer type radio list, so it can never
             // be chosen on this form.
-            this.TipologiaBonifico.HiddenValues.Add(TipoGruppoContoCorrente.ControPartita);
+            this.TipologiaBonifico.HiddenValues.Add(TipologiaBonifico.ControPartita);
         }
 
         #endregion Eventi overridati

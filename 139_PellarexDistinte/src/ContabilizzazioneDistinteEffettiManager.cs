@@ -74,14 +74,14 @@ namespace Pellarex.Distinte
         {
             // Esercizio 0 means no valid fiscal year, and then ledgers of every year are offered.
             if (Entity.Esercizio != 0)
-                arg.Filters.Add(new DataParameter(nameof(CodicePeriodoTrimestrale.CodEsercizio), Entity.Esercizio));
+                arg.Filters.Add(new DataParameter(nameof(SezionaliContabili.CodEsercizio), DataType.Int, Entity.Esercizio));
         }
 
         void Causale_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals of the first-note register are offered, both in the header filter and
             // in the grid.
-            arg.Filters.Add(new DataParameter(nameof(CodiceCausaleIva.TipoRegIVA), TipoRegistro.PrimaNota));
+            arg.Filters.Add(new DataParameter("TipoRegIVA", DataType.Int, TipoRegistro.PrimaNota));
         }
 
         protected void DocumentiDaContabilizzare_BeforeDataEdit(BeforeDataEditArg arg)
@@ -141,7 +141,7 @@ namespace Pellarex.Distinte
                             // Only SBF presentations filter for bills already in the Presentato
                             // state.
                             if (Entity.TipoPresentazione == TipoAccreditoEffetti.Sbf)
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Emesso;
                             else
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
 
@@ -156,7 +156,7 @@ namespace Pellarex.Distinte
                         // ranges as they were.
                         case TipoOperazione.Insoluto:
                             Entity.TipoPresentazione = TipoAccreditoEffetti.Sbf;
-                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
+                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Emesso;
                             Entity.DataPresentazione = DBHelper.NullDateValue;
                             break;
                         case TipoOperazione.SaldoConto:
@@ -182,7 +182,7 @@ namespace Pellarex.Distinte
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                                 break;
                             case TipoAccreditoEffetti.AprOdLoCassa:
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Pagato;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Incassato;
                                 break;
                         }
                     }
@@ -198,7 +198,7 @@ namespace Pellarex.Distinte
                                 SoloInsolutoRichiamo.IsReadOnly = true;
                                 break;
                             case TipoAccreditoEffetti.Sbf:
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Emesso;
                                 SoloInsolutoRichiamo.IsReadOnly = true;
                                 break;
                             case TipoAccreditoEffetti.AprOdLoCassa:
@@ -417,8 +417,8 @@ namespace Pellarex.Distinte
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.StatoEffetto));
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.BancaCliente));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Accettazione));
-					this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.CastellettoEffetti));
-					this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Impegno));
+					this.RigheDaContabilizzare.HiddenColumns.Remove("CastellettoEffetti");
+					this.RigheDaContabilizzare.HiddenColumns.Remove("Impegno");
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Infragruppo));
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.NumDocEme));
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.DataDocEme));
@@ -434,10 +434,10 @@ namespace Pellarex.Distinte
                     else
                     {
                         this.DocumentiDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoPNdaContabilizzare.DataPresentazione));
-                        this.ListaControllo.PositiveControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
-                        this.ListaControllo.NegativeControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
-                        this.EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
-                        this.EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
+                        this.ListaControllo.PositiveControlDescriptor.HiddenColumns.Add("Infragruppo");
+                        this.ListaControllo.NegativeControlDescriptor.HiddenColumns.Add("Infragruppo");
+                        this.EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Add("Infragruppo");
+                        this.EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Add("Infragruppo");
                     }
 
                     this.DocumentiDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoPNdaContabilizzare.NumeroDistinta));
@@ -449,8 +449,8 @@ namespace Pellarex.Distinte
 
                 case TipoOperazione.InsolutoRichiamo:
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Accettazione));
-                    this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.CastellettoEffetti));
-                    this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Impegno));
+                    this.RigheDaContabilizzare.HiddenColumns.Add("CastellettoEffetti");
+                    this.RigheDaContabilizzare.HiddenColumns.Add("Impegno");
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.DataScadenza));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Cliente));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.StatoEffetto));
@@ -469,10 +469,10 @@ namespace Pellarex.Distinte
 
                 case TipoOperazione.Insoluto:
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Accettazione));
-					this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.CastellettoEffetti));
-					this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Impegno));
+					this.RigheDaContabilizzare.HiddenColumns.Add("CastellettoEffetti");
+					this.RigheDaContabilizzare.HiddenColumns.Add("Impegno");
                     // Insoluto and SaldoConto also hide Selezione.
-                    this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Selezione));
+                    this.RigheDaContabilizzare.HiddenColumns.Add("Selezione");
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.DataScadenza));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Cliente));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.StatoEffetto));
@@ -491,9 +491,9 @@ namespace Pellarex.Distinte
 
                 case TipoOperazione.SaldoConto:
                     this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Accettazione));
-                    this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.CastellettoEffetti));
-                    this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Impegno));
-                    this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Selezione));
+                    this.RigheDaContabilizzare.HiddenColumns.Add("CastellettoEffetti");
+                    this.RigheDaContabilizzare.HiddenColumns.Add("Impegno");
+                    this.RigheDaContabilizzare.HiddenColumns.Add("Selezione");
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.NumDocEme));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.DataDocEme));
                     this.RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.DataScadenza));
@@ -516,10 +516,10 @@ namespace Pellarex.Distinte
             {
                 this.RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoDistinteEffettiDaContabilizzare.Infragruppo));
                 this.DocumentiDaContabilizzare.HiddenColumns.Add(nameof(RigaTemporaneoPNdaContabilizzare.Infragruppo));
-                this.ListaControllo.PositiveControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
-                this.ListaControllo.NegativeControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
-                this.EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
-                this.EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Add(nameof(ResultDocumentInfo.Infragruppo));
+                this.ListaControllo.PositiveControlDescriptor.HiddenColumns.Add("Infragruppo");
+                this.ListaControllo.NegativeControlDescriptor.HiddenColumns.Add("Infragruppo");
+                this.EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Add("Infragruppo");
+                this.EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Add("Infragruppo");
             }
         }
 

@@ -189,33 +189,33 @@ namespace Pellarex.Distinte
             ListaControllo.NegativeControlDescriptor.HiddenColumns.Clear();
             EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Clear();
             EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Clear();
-            RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Accettazione));
-            RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.CastellettoEffetti));
-            RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Impegno));
-            RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Selezione));
-            RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.NumDocEme));
-            RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.DataDocEme));
-            RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.DataScadenza));
-            RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.Cliente));
-            RigheDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.StatoEffetto));
-            DocumentiDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.NumeroDistinta));
-            DocumentiDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.CodContoSpese));
-            DocumentiDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.CommentoSpese));
-            DocumentiDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.Spese));
-            DocumentiDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.DataPresentazione));
-            DocumentiDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.StatoEffetto));
-            DocumentiDaContabilizzare.HiddenColumns.Remove(nameof(RigaDocumentoContabilizzazioneEffetti.Accorpata));
+            RigheDaContabilizzare.HiddenColumns.Add("Accettazione");
+            RigheDaContabilizzare.HiddenColumns.Add("CastellettoEffetti");
+            RigheDaContabilizzare.HiddenColumns.Add("Impegno");
+            RigheDaContabilizzare.HiddenColumns.Add("Selezione");
+            RigheDaContabilizzare.HiddenColumns.Remove("NumDocEme");
+            RigheDaContabilizzare.HiddenColumns.Remove("DataDocEme");
+            RigheDaContabilizzare.HiddenColumns.Remove("DataScadenza");
+            RigheDaContabilizzare.HiddenColumns.Remove("Cliente");
+            RigheDaContabilizzare.HiddenColumns.Remove("StatoEffetto");
+            DocumentiDaContabilizzare.HiddenColumns.Add("NumeroDistinta");
+            DocumentiDaContabilizzare.HiddenColumns.Remove("CodContoSpese");
+            DocumentiDaContabilizzare.HiddenColumns.Remove("CommentoSpese");
+            DocumentiDaContabilizzare.HiddenColumns.Remove("Spese");
+            DocumentiDaContabilizzare.HiddenColumns.Add("DataPresentazione");
+            DocumentiDaContabilizzare.HiddenColumns.Remove("StatoEffetto");
+            DocumentiDaContabilizzare.HiddenColumns.Remove("Accorpata");
 
             // Without intragroup management at company level, the Infragruppo column is hidden in
             // all six grids, results and check lists included.
             if (!Entity.GestioneInfragruppo())
             {
-                RigheDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Infragruppo));
-                DocumentiDaContabilizzare.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Infragruppo));
-                ListaControllo.PositiveControlDescriptor.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Infragruppo));
-                ListaControllo.NegativeControlDescriptor.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Infragruppo));
-                EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Infragruppo));
-                EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Add(nameof(RigaDocumentoContabilizzazioneEffetti.Infragruppo));
+                RigheDaContabilizzare.HiddenColumns.Add("Infragruppo");
+                DocumentiDaContabilizzare.HiddenColumns.Add("Infragruppo");
+                ListaControllo.PositiveControlDescriptor.HiddenColumns.Add("Infragruppo");
+                ListaControllo.NegativeControlDescriptor.HiddenColumns.Add("Infragruppo");
+                EsitoContabilizzazione.PositiveControlDescriptor.HiddenColumns.Add("Infragruppo");
+                EsitoContabilizzazione.NegativeControlDescriptor.HiddenColumns.Add("Infragruppo");
             }
         }
     }

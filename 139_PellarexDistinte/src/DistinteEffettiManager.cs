@@ -567,7 +567,7 @@ namespace Pellarex.Distinte
             entityModale.AllaDataDistinta = Entity.DataDistinta;
             entityModale.DalNumeroDistinta = Entity.NumeroDistinta;
             entityModale.AlNumeroDistinta = Entity.NumeroDistinta;
-            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.PagamentiSEPA;
+            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.RIDXML;
             entityModale.TipoIncasso = Entity.TipoIncasso;
 
             ClientCommand.ShowWizard("GenerazioneFileSEPA", entityModale);

@@ -99,7 +99,7 @@ namespace Pellarex.Distinte {
 			generazFileEntity.AllaDataDistinta = Entity.DataDistinta;
 			generazFileEntity.DalNumeroDistinta = Entity.NumeroDistinta;
 			generazFileEntity.AlNumeroDistinta = Entity.NumeroDistinta;
-			generazFileEntity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.Pagamento;
+			generazFileEntity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.BONXML;
 			ClientCommand.ShowWizard("GenerazioneFileSEPA", generazFileEntity);
 		}
 		private void StampaLettera() {

@@ -114,15 +114,15 @@ namespace Pellarex.Distinte
             // The consider-effects options apply only when DaEmettere is checked.
             if (!this.Entity.DaEmettere)
             {
-                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettoPortafoglioPagamento.SoloEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettoPortafoglioPagamento.EscludiEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettoPortafoglioPagamento.TuttoIlPortafoglioEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettidaEmettere.SoloEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettidaEmettere.EscludiEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettidaEmettere.TuttoIlPortafoglioEffetti);
             }
             else
             {
-                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettoPortafoglioPagamento.SoloEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettoPortafoglioPagamento.EscludiEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettoPortafoglioPagamento.TuttoIlPortafoglioEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettidaEmettere.SoloEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettidaEmettere.EscludiEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettidaEmettere.TuttoIlPortafoglioEffetti);
             }
         }
 

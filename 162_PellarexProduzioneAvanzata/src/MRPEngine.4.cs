@@ -142,7 +142,7 @@ namespace Pellarex.ProduzioneAvanzata
                             if (dbP.IsTranctionActive) { dbP.RollbackTransaction(); }
                             // The exception text is appended to the check messages, so the
                             // negative outcome shows both.
-                            MessageItem msgC = new MessageItem("{0}", (int)TipoEsito.Errore, (MessageType)TipoMessaggio.Errore, e.Message.ToString());
+                            MessageItem msgC = new MessageItem("{0}", -1, MessageType.Error, e.Message.ToString());
                             listTrial.Add(msgC);
                             RiempiTabelleEsitoNegativo(ordineProduzioneEntityTerzista, righeMaterialiRaggruppatePerFornitore[0], listTrial);
                             continue;
@@ -288,7 +288,7 @@ namespace Pellarex.ProduzioneAvanzata
                         {
                             // Roll back only if BeginTransaction was reached.
                             if (dbL.IsTranctionActive) { dbL.RollbackTransaction(); }
-                            MessageItem msgC = new MessageItem("{0}", (int)TipoEsito.Errore, (MessageType)TipoMessaggio.Errore, e.Message.ToString());
+                            MessageItem msgC = new MessageItem("{0}", -1, MessageType.Error, e.Message.ToString());
                             listTrial.Add(msgC);
                             RiempiTabelleEsitoNegativo(ordineAFornitoreEntity, righeMaterialiRaggruppatePerFornitore[0], listTrial);
                             continue;

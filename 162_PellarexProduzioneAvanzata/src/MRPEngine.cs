@@ -436,7 +436,7 @@ namespace Pellarex.ProduzioneAvanzata
 
         /// <summary>
         /// Acts only on a real run when the option is set. Proposals count as selected unless
-        /// IsSelected is TriBool.No, so partially selected rows are included.
+        /// IsSelected is TempTableColumnIsSelected.Unselected, so partially selected rows are included.
         /// </summary>
         void AggiornaPresuntaConsegnaImpegniCliente()
         {
@@ -447,7 +447,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                 List<RigaPropostaAnalisiFabbisogniDettaglio> righeProposteDettagli = GetRigheProposteDettagliGenerazioneOrdini(TipoProvenienza.Testa_Proposta);
 
-                foreach (RigaPropostaAnalisiFabbisogni RigaProposte in Entity.RigheProposteList.Where(a => a.IsSelected != TriBool.No))
+                foreach (RigaPropostaAnalisiFabbisogni RigaProposte in Entity.RigheProposteList.Where(a => a.IsSelected != TempTableColumnIsSelected.Unselected))
                 {
                     foreach (RigaPropostaAnalisiFabbisogniDettaglio rigaProposteDettaglio in righeProposteDettagli.Where
                              (a => a.IdProposta == RigaProposte.IdProposta))

@@ -358,7 +358,7 @@ namespace Pellarex.Distinte
                 case EstroAF.CardEntityState.Added:
                     if (Impostazioni.NumerazioneAutomatica && string.IsNullOrWhiteSpace(Classe))
                     {
-                        messageList.Add(new EstroAF.MessageItem("Indicare la classe da utilizzarsi per la numerazione automatica",descrizioneCampo: "Classe"));
+                        messageList.Add(new EstroAF.MessageItem("Indicare la classe da utilizzarsi per la numerazione automatica", -1, "Classe"));
                     }
                     break;
                 default:

@@ -20,5 +20,11 @@ namespace Pellarex.Distinte
         /// Only the bills already assigned to a bill list.
         /// </summary>
         HaCreatoDistinta = 2,
+
+        SoloEffetti = 3,
+
+        EscludiEffetti = 4,
+
+        TuttoIlPortafoglioEffetti = 5,
     }
 }

@@ -12,7 +12,8 @@ namespace Pellarex.Distinte
     {
         UnaRigaPerCliente,
         UnaRigaPerRata,
-        UnaRigaPerPartita
+        UnaRigaPerPartita,
+        LiquidazioneEffetto
     }
 
     /// <summary>
@@ -23,6 +24,10 @@ namespace Pellarex.Distinte
         BON,
         RIBA,
         BONXML,
-        RIDXML
+        RIDXML,
+        Disposizione,
+        Sepa,
+        SepaB2B,
+        ViaBanca
     }
 }

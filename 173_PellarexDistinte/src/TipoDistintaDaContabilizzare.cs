@@ -9,6 +9,9 @@ namespace Pellarex.Distinte
         /// DistintaIncassi is the default (0) value of this enum.
         /// </summary>
         DistintaIncassi,
-        DistintaPagamenti
+        DistintaPagamenti,
+        EstinzioneEffetti,
+        EffettoPassivo,
+        DistinteBonificoRibaRid
     }
 }

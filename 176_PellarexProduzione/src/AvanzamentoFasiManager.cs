@@ -452,7 +452,7 @@ namespace Pellarex.Produzione
                         {
                             MessageList messageList = new MessageList();
                             messageList.Add(new MessageItem("La quantità da produrre è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
-                            base.ClientCommand.ShowUserMessage(textTitle: new TextItem("Attenzione:", -1), messages: messageList);
+                            base.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), messageList);
                         }
                         else
                         {
@@ -461,7 +461,7 @@ namespace Pellarex.Produzione
                             this.Entity.Qta = qtaAvanzamento;
                             MessageList messageList = new MessageList();
                             messageList.Add(new MessageItem("La quantità da produrre è diversa dalla quantità dei dettagli", -1, MessageType.Info));
-                            base.ClientCommand.ShowUserMessage(textTitle: new TextItem("Attenzione:", -1), messages: messageList);
+                            base.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), messageList);
                         }
                     }
 

@@ -141,14 +141,14 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND TipoDistinta ";
                 arg.Filters.Add(new DataParameter
                 ("DataFineValidita",
-                 nameof(SemilavoratiDistintaEntity.FineValidita),
+                 "FineValidita",
                  "PRDSemilavoratiDistinta",
                  DataType.Date,
                  Operator.GreatEqual,
                  UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter
                 ("FineValiditaNulla",
-                 nameof(SemilavoratiDistintaEntity.FineValidita),
+                 "FineValidita",
                  "PRDSemilavoratiDistinta",
                  DataType.Date,
                  Operator.Equal,
@@ -157,7 +157,7 @@ namespace Pellarex.Produzione
 
             arg.Filters.Add(new DataParameter
             ("TipoArticoloProduzione",
-             nameof(SemilavoratiDistintaEntity.TipoArticoloProduzione),
+             "TipoArticoloProduzione",
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
@@ -184,14 +184,14 @@ namespace Pellarex.Produzione
                     "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND TipoDistinta ";
                 arg.Filters.Add(new DataParameter
                 ("DataFineValidita",
-                 nameof(SemilavoratiDistintaEntity.FineValidita),
+                 "FineValidita",
                  "PRDSemilavoratiDistinta",
                  DataType.Date,
                  Operator.GreatEqual,
                  UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter
                 ("FineValiditaNulla",
-                 nameof(SemilavoratiDistintaEntity.FineValidita),
+                 "FineValidita",
                  "PRDSemilavoratiDistinta",
                  DataType.Date,
                  Operator.Equal,
@@ -200,7 +200,7 @@ namespace Pellarex.Produzione
 
             arg.Filters.Add(new DataParameter
             ("TipoArticoloProduzione",
-             nameof(SemilavoratiDistintaEntity.TipoArticoloProduzione),
+             "TipoArticoloProduzione",
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
@@ -246,7 +246,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodCommessa",
-                 nameof(SottocommesseEntity.CodCommessa),
+                 "CodCommessa",
                  "ANAMatriceCommesse",
                  DataType.String,
                  Operator.Equal,

@@ -62,7 +62,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodCommessa",
-                 nameof(SottocommesseEntity.CodCommessa),
+                 "CodCommessa",
                  "ANAMatriceCommesse",
                  DataType.String,
                  Operator.Equal,

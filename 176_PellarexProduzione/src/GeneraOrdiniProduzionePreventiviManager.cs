@@ -455,7 +455,7 @@ namespace Pellarex.Produzione
             // The wizard stays open so more orders can be opened from the result list.
             arg.CloseWindow = false;
 
-            RigaEsitoPositivoGenerazioneOrdiniProduzionePreventivi oDocumentoGenerato = arg.CurrentItem as RigaEsitoPositivoGenerazioneOrdiniProduzionePreventivi;
+            RigaEsitoPositivoGenerazioneOrdini oDocumentoGenerato = arg.CurrentItem as RigaEsitoPositivoGenerazioneOrdini;
 
             // Rows with IdDocumento 0 have no order to open, so selecting them does nothing.
             if (arg.CurrentItem != null && oDocumentoGenerato.IdDocumento != 0)

@@ -796,8 +796,8 @@ namespace Pellarex.Produzione
                         // For a deposit-to-deposit movement, only the outgoing details count, so
                         // each quantity is not counted twice. For example, OUT 4 and IN 4 give 4,
                         // not 8.
-                        rigaComponente.QuantitaDaProdurre = dettagliInseriti.Where (a => a.FlagQtaDisponibile == CallMode.OUT).Sum (a => a.QtaDettaglio);
-                        rigaComponente.QuantitaDaProdurreBase = dettagliInseriti.Where (a => a.FlagQtaDisponibile == CallMode.OUT).Sum (a => a.QtaDettaglioBase);
+                        rigaComponente.QuantitaDaProdurre = dettagliInseriti.Where (a => a.FlagQtaDisponibile == Segno.Negativo).Sum (a => a.QtaDettaglio);
+                        rigaComponente.QuantitaDaProdurreBase = dettagliInseriti.Where (a => a.FlagQtaDisponibile == Segno.Negativo).Sum (a => a.QtaDettaglioBase);
                     } else
                     {
                         // Without a transfer, every detail counts. Unlike the master close

@@ -115,14 +115,14 @@ namespace Pellarex.Produzione
                     "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND TipoDistinta ";
                 arg.Filters.Add(new DataParameter
                 ("DataFineValidita",
-                 nameof(SemilavoratiDistintaEntity.FineValidita),
+                 "FineValidita",
                  "PRDSemilavoratiDistinta",
                  DataType.Date,
                  Operator.GreatEqual,
                  Entity.DataCalcolo != DBHelper.NullDateValue ? Entity.DataRegistrazioneDa : Entity.DataRegistrazioneA));
                 arg.Filters.Add(new DataParameter
                 ("FineValiditaNulla",
-                 nameof(SemilavoratiDistintaEntity.FineValidita),
+                 "FineValidita",
                  "PRDSemilavoratiDistinta",
                  DataType.Date,
                  Operator.Equal,
@@ -131,7 +131,7 @@ namespace Pellarex.Produzione
 
             arg.Filters.Add(new DataParameter
             ("TipoArticoloProduzione",
-             nameof(SemilavoratiDistintaEntity.TipoArticoloProduzione),
+             "TipoArticoloProduzione",
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
@@ -178,7 +178,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodCommessa",
-                 nameof(SottocommesseEntity.CodCommessa),
+                 "CodCommessa",
                  "ANAMatriceCommesse",
                  DataType.String,
                  Operator.Equal,

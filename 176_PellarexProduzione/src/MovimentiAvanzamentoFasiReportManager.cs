@@ -69,7 +69,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodCentro",
-                 nameof(MacchinariEntity.CodCentro),
+                 "CodCentro",
                  "PRDMacchinari",
                  DataType.String,
                  Operator.Equal,
@@ -82,7 +82,7 @@ namespace Pellarex.Produzione
             // Deactivated workers are always excluded, whether or not a work centre is set.
             arg.Filters.Add(new DataParameter
             ("NotDisattivo",
-             nameof(OperaiEntity.Disattivo),
+             "Disattivo",
              "PRDOperai",
              DataType.Boolean,
              Operator.Equal,
@@ -93,7 +93,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodCentro",
-                 nameof(OperaiEntity.CodCentro),
+                 "CodCentro",
                  "PRDOperai",
                  DataType.String,
                  Operator.Equal,
@@ -107,7 +107,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodCommessa",
-                 nameof(SottocommesseEntity.CodCommessa),
+                 "CodCommessa",
                  "ANAMatriceCommesse",
                  DataType.String,
                  Operator.Equal,

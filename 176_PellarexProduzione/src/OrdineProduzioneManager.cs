@@ -2049,7 +2049,7 @@ namespace Pellarex.Produzione
         {
             arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.TipoControparte), nameof(CausaliMagazzino.TipoControparte), null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Positivo));
         }
 
         /// <summary>
@@ -2058,7 +2058,7 @@ namespace Pellarex.Produzione
         protected void CausaleCaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Positivo));
         }
 
         /// <summary>
@@ -2067,13 +2067,13 @@ namespace Pellarex.Produzione
         protected void CausaleScaricoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Negativo));
         }
 
         protected void CausaleScaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Negativo));
         }
 
         /// <summary>
@@ -2083,7 +2083,7 @@ namespace Pellarex.Produzione
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
             
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Positivo));
         }
 
         /// <summary>
@@ -2109,7 +2109,7 @@ namespace Pellarex.Produzione
         protected void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Negativo));
         }
 
         protected void RigheLegami_OnDetailGetEntity(OpenDetailArg arg)

@@ -680,8 +680,8 @@ namespace Pellarex.Produzione
                 // quantity to unload and its base quantity.
                 if (mParametriDettagliMateriali.Causale1_MovimentoDaDepositoADeposito)
                 {
-                    sumDettagliModificatiTesta = dettagliInseriti.Where(a => a.FlagQtaDisponibile == TipoVarianteMovimentazione.DepPrev).Sum(a => a.QtaDettaglio);
-                    sumDettagliModificatiTestaBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == TipoVarianteMovimentazione.DepPrev).Sum(a => a.QtaDettaglioBase);
+                    sumDettagliModificatiTesta = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglio);
+                    sumDettagliModificatiTestaBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglioBase);
                 }
                 else
                 {
@@ -798,7 +798,7 @@ namespace Pellarex.Produzione
         {
             // The result window stays open so that several movements can be opened from it.
             arg.CloseWindow = false;
-            RigaEsitoPositivo rigaEsitoPositivo = arg.CurrentItem as RigaEsitoPositivo;
+            Pellarex.Magazzino.RigaEsitoPositivo rigaEsitoPositivo = arg.CurrentItem as Pellarex.Magazzino.RigaEsitoPositivo;
             if (arg.CurrentItem != null)
                 ClientCommand.ShowCard("MovimentiMagazzino", rigaEsitoPositivo.IdMovMag);
         }

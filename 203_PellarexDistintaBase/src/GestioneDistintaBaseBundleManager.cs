@@ -23,17 +23,17 @@ namespace Pellarex.DistintaBase
 
             // The whole listed set of valuation types is hidden, so only the types not listed
             // remain selectable.
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsoNoneDistinta);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsoAnagrafica);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsoFIFO);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsoUltimoCarico);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsaMediaUltimiCarichi);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsaMediaMensile);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsaDistintaBase);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.ValorizzazioneSpecifica);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsaCostoStandard);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsaPrezzoAcquisto);
-            TipoValorizzazione.HiddenValues.Add((int)UsoTipoValorizzazioneArticolo.UsaDistintaBaseNeutra);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsoNoneDistinta);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsoAnagrafica);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsoFIFO);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsoUltimoCarico);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsaMediaUltimiCarichi);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsaMediaMensile);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsaDistintaBase);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.ValorizzazioneSpecifica);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsaCostoStandard);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsaPrezzoAcquisto);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UsaDistintaBaseNeutra);
         }
 
         protected override void ImpostaRigaLegame(RigaLegameDistintaBase rigaLegame)
@@ -138,7 +138,7 @@ namespace Pellarex.DistintaBase
 
         protected override bool OnAllowAction(string action)
         {
-            if (action == nameof(CMCruscottoArticoliPF))
+            if (action == "CMCruscottoArticoliPF")
             {
                 // The dashboard needs a code. The bill type must also be neither Artificiale nor
                 // Setup, unless the item is a plain article.
@@ -155,7 +155,7 @@ namespace Pellarex.DistintaBase
             switch(action)
             {
                 // Shortcut that turns the current link row into an external service.
-                case nameof(SKTipoLegameSE):
+                case "SKTipoLegameSE":
                     row.TipoFiglio = TipoRigaLegameDistintaBase.ServizioEsterno;
                     break;
             }

@@ -34,17 +34,17 @@ namespace Pellarex.DistintaBase
             CodiceDistinta.ViewName = "AnagraficaArticoliServizi";
             // Every valuation type listed below is hidden, so only the types not listed remain
             // selectable for a kit.
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.Calcolato);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.ListinoAcquisti);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.NonDefinito);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.UltimoCosto);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DaGruppo);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DocumentoOrdineCliente);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DocumentoOrdineFornitore);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.MultiVarianti);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.Costo);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.CostoStandard);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DelPadre);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.Calcolato);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.ListinoAcquisti);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.NonDefinito);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DaGruppo);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineCliente);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineFornitore);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.MultiVarianti);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.Costo);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard);
+            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DelPadre);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Pellarex.DistintaBase
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, this.Entity.CodiceDistinta));
                     // Only semi-finished bills of the BaseKit type, excluding the kit itself, can
                     // be chosen.
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase_e.BaseKit));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseKit));
                     arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoServizioPrepagato.ArticoloDelKit));
 
                     break;
@@ -171,14 +171,14 @@ namespace Pellarex.DistintaBase
             {
                 if (!string.IsNullOrWhiteSpace(riga.CodiceFiglio) || !string.IsNullOrWhiteSpace(riga.Descrizione))
                 {
-                    arg.CancelMessage = new TextItem("Campo non editabile", MessageMode.AlertSystem);
+                    arg.CancelMessage = new TextItem("Campo non editabile", -1);
                 }
             }
 
             // On raw material lines the revision stays locked while it is 0.
             if (arg.Property == "IdRevisioneSemilavorato" && riga.TipoFiglio == TipoRigaLegameDistintaBase.Materia && riga.IdRevisioneSemilavorato == 0)
             {
-                arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", MessageMode.AlertSystem);
+                arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", -1);
             }
 
             // This runs even when the edit was cancelled, so the hidden types and read-only state

@@ -475,14 +475,14 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaSemilavorati3";
                     RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Xls);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.OrdineDistinta);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Materiale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Physical);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Standard);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Reale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.PartelListIngMac);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.NotaCredito);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.OrdineDistinta);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Materiale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Physical);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Standard);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Reale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.PartelListIngMac);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.NotaCredito);
 
                     
 
@@ -494,17 +494,17 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaArticoli";
                     RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.OrdineDistinta);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Materiale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Physical);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Standard);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Reale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.PartelListIngMac);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.NotaCredito);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.OrdineDistinta);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Materiale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Physical);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Standard);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Reale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.PartelListIngMac);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.NotaCredito);
 
                     RigheLegami_TipoProvenienza.IsReadOnly = Entity.EntityState == CardEntityState.None;
-                    RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
+                    RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
                     break;
                 // Cost rows leave the valuation and provenance read-only flags untouched, and all
                 // valuation choices stay visible after the clear above.
@@ -523,16 +523,16 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaServizi";
                     RigheLegami_TipoValorizzazione.IsReadOnly = false;
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.External);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Fixed);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.OrdineDistinta);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Materiale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Physical);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Standard);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Reale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.PartelListIngMac);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.NotaCredito);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.External);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Fixed);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.OrdineDistinta);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Materiale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Physical);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Standard);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Reale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.PartelListIngMac);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.NotaCredito);
 
                     RigheLegami_TipoProvenienza.IsReadOnly = true;
                     break;
