@@ -570,7 +570,7 @@ namespace Pellarex.ProduzioneAvanzata
 				if (DBHelper.IsNullDate(Entity.DataRegistrazioneDa_OP) && DBHelper.IsNullDate(Entity.DataRegistrazioneA_OP) &&
 					DBHelper.IsNullDate(Entity.DataPresuntaConsegnaDa_OP) && DBHelper.IsNullDate(Entity.DataPresuntaConsegnaA_OP) &&
 					String.IsNullOrWhiteSpace(Entity.NumeroDocumentoDa_OP) &&
-					String.IsNullOrWhiteSpace(Entity.NumeroDocumentoA_OP) && Entity.StatoDocumento_OP == StatoDocumentoAnalisiFabbisogni.NonSelezionato &&
+					String.IsNullOrWhiteSpace(Entity.NumeroDocumentoA_OP) && Entity.StatoDocumento_OP == (int)StatoDocumentoAnalisiFabbisogni.NonSelezionato &&
 					String.IsNullOrWhiteSpace(Entity.Deposito_OP) &&
 					String.IsNullOrWhiteSpace(Entity.DepositoWIP_OP) &&
 					String.IsNullOrWhiteSpace(Entity.ArticoloDa_OP) && String.IsNullOrWhiteSpace(Entity.ArticoloA_OP) &&

@@ -81,7 +81,7 @@ namespace Pellarex.ProduzioneAvanzata
                         // context.
                         cruscottoParam.DataCalcolo = UserContext.Current.DataApplicazione;
                         Magazzino.CruscottoArticoliEntity cruscottoEntity = this.mServerCommand.GetEntity<Magazzino.CruscottoArticoliEntity>(Common.ItemName.CruscottoArticoli, cruscottoParam);
-                        Deposito dep = Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, rigaOutput.Deposito);
+                        Common.Deposito dep = Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, rigaOutput.Deposito);
                         this.ClientCommand.ShowDataView(Common.ItemName.CruscottoArticoli, cruscottoEntity);
                     }
                     break;

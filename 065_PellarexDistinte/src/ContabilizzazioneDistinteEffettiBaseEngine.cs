@@ -446,7 +446,7 @@ namespace Pellarex.Distinte
             ParametriAziendaContabili parametri = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
             // The company's unpaid-bill payment type replaces the cloned one only for unpaid
             // bills, and only when it is non-zero.
-            rigaScadenzeApertura.TipologiaPagamento = tipoOperazione == TipoOperazione.Insoluto && parametri.TipologiaPagamentoInsoluto != 0 ? parametri.TipologiaPagamentoInsoluto : rigaScadenzeApertura.TipologiaPagamento;
+            rigaScadenzeApertura.TipologiaPagamento = tipoOperazione == TipoOperazione.Insoluto && parametri.TipologiaPagamentoInsoluto != 0 ? (short)parametri.TipologiaPagamentoInsoluto : rigaScadenzeApertura.TipologiaPagamento;
 
             rigaScadenzeApertura.DataModificata = false;
             rigaScadenzeApertura.AnnotazioneModificata = false;

@@ -649,7 +649,7 @@ namespace Pellarex.Distinte
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add("@idDistinta", DataType.Int, idDistinta);
-			parameters.Add("@tipologiaPagamento", DataType.Int, (short)TipologiaPagamento.Effetto);
+			parameters.Add("@tipologiaPagamento", DataType.Int, (short)Enum.TipologiaPagamento.Effetto);
 			parameters.Add("@bancaDitta", DataType.Int, idBancaDitta);
 
 			if (tipoPresentazione == TipoAccreditoEffetti.Sbf)
@@ -1192,13 +1192,13 @@ namespace Pellarex.Distinte
 			// record is created for it.
 			if (listScadApertCons.Count() == 0) // Non c'è ancora nessun consolidato
 			{
-				var rigaContabile = primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow().Cast<PrimaNotaRigaContabile>();
+				var rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 				CreaRigaChiusuraPortafoglioCliente(rigaContabile, primaNota, importoScadenza, idAnagrafica, contoPortafoglio, contoPortafoglioGeneraCdc, contoPortafoglioGeneraCom, contoPortafoglioSezioneBilancio, contoPortafoglioModelloRiparto);
 				CreaScadenzaApertura(primaNota, rigaContabile, bancaDitta, nrRata, idAnagrafica);
 			}
 			foreach (RigaScadenza scadApertCons in listScadApertCons) //Crea una riga contabile per ogni scadenza consolidata
 			{
-				var rigaContabile = primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow().Cast<PrimaNotaRigaContabile>();
+				var rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 				CreaRigaChiusuraPortafoglioCliente(rigaContabile, primaNota, scadApertCons.ImportoDare, scadApertCons.IdAnagrafica, contoPortafoglio, contoPortafoglioGeneraCdc, contoPortafoglioGeneraCom, contoPortafoglioSezioneBilancio, contoPortafoglioModelloRiparto);
 				// A consolidated record with a non-positive id gets a journal row but no due-date
 				// record. A positive id is closed when its opening is found and reopened when it
@@ -1252,7 +1252,7 @@ namespace Pellarex.Distinte
 		private void CreaRigaEffettiAttivi(decimal totaleDaContabilizzare, PrimaNotaContabileEntity primaNota, DataTable dtTestePrimaNota, string contoEffettiAttivi,
 									   bool generaCdc, bool generaCom, Enum.SezioneBilancio sezioneBilancio, string modelloRiparto, DateTime dataBlocco)
 		{
-			var rigaEffettiAttivi = primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow().Cast<PrimaNotaRigaContabile>();
+			var rigaEffettiAttivi = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 
 			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaEffettiAttivi);
 			rigaEffettiAttivi.TipoRiga = Enum.TipoRigaPrimaNota.Contabile;
@@ -1272,7 +1272,7 @@ namespace Pellarex.Distinte
 		private void CreaRigaAperturaPortafoglioCliente(PrimaNotaContabileEntity primaNota, DataRow row, string contoPortafoglio, bool contoPortafoglioGeneraCdc,
 														bool contoPortafoglioGeneraCom, Enum.SezioneBilancio contoPortafoglioSezioneBilancio, string contoPortafoglioModelloRiparto, int bancaDitta, short idTipologiapagamentoPortafoglio)
 		{
-			var rigaApertura = primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow().Cast<PrimaNotaRigaContabile>();
+			var rigaApertura = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 
 			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaApertura);
 			rigaApertura.TipoRiga = Enum.TipoRigaPrimaNota.Contabile;
@@ -1343,7 +1343,7 @@ namespace Pellarex.Distinte
 		private void CreaRigaClienteChiusura(PrimaNotaContabileEntity primaNota, DataTable dtTestePrimaNota,
 											 DataRow row, int idBancaDitta)
 		{
-			var rigaChiusura = primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow().Cast<PrimaNotaRigaContabile>();
+			var rigaChiusura = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 
 			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaChiusura);
 			rigaChiusura.TipoRiga = Enum.TipoRigaPrimaNota.Contabile;

@@ -194,7 +194,7 @@ namespace Pellarex.Distinte {
             if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
             {
                 builder.Append("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
-                builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipoDocContabiliScadenze.SpecialeRischioBancario);
+                builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipologiaDocumento.SpecialeRischioBancario);
             }
             if (Entity.GestioneInfragruppo())
             {
@@ -243,7 +243,7 @@ namespace Pellarex.Distinte {
             if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
             {
                 builder.Append("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
-                builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipoDocContabiliScadenze.SpecialeRischioBancario);
+                builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipologiaDocumento.SpecialeRischioBancario);
             }
             if (Entity.GestioneInfragruppo())
             {
@@ -298,7 +298,7 @@ namespace Pellarex.Distinte {
             if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EstinzioneEffetti)
             {
                 builder.Append("AND SL.StatoAutorizzScad = S.StatoAutorizzScad ");
-                builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipoDocContabiliScadenze.SpecialeRischioBancario);
+                builder.AppendFormat("AND S.TipoDocumento = {0} ", (short)TipologiaDocumento.SpecialeRischioBancario);
             }
             if (Entity.GestioneInfragruppo())
             {

@@ -24,7 +24,7 @@ namespace Pellarex.Distinte
 			// rounding amount. Otherwise missing accounts are not reported.
 			string where = "SELECT * FROM " + Entity.DistinteDaContabilizzare.Slave.TableName + " WHERE ArrotondamentoVB <> 0 " +
 						"And IsSelected <> @UnSelected ";
-			db.ExecuteRead(dataTable, where, new DataParameter[] { new DataParameter("@UnSelected", DataType.Int, (short)0) });
+			db.ExecuteRead(dataTable, where, new DataParameters(new DataParameter("@UnSelected", DataType.Int, (short)0)));
 			if (dataTable.Rows.Count != 0)
 			{
 				if (String.IsNullOrWhiteSpace(parametriAziendaConti.ContoAbbuoniAttivo) || String.IsNullOrWhiteSpace(parametriAziendaConti.ContoAbbuoniPassivo))

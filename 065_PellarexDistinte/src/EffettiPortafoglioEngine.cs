@@ -32,8 +32,8 @@ namespace Pellarex.Distinte
 
 			// The default due range is the whole month of the application date; for example, 15
 			// March gives 1 March to 31 March.
-			this.Entity.DataScadenzaDa = UserContext.Current.DataApplicazione.PrimoGiornoMese();
-			this.Entity.DataScadenzaA = UserContext.Current.DataApplicazione.UltimoGiornoMese();
+			this.Entity.DataScadenzaDa = DateUtility.PrimoGiornoMese(UserContext.Current.DataApplicazione);
+			this.Entity.DataScadenzaA = DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
 
 			// Zero is the neutral value: the header and the filters skip customer and bank while
 			// these stay at 0.

@@ -220,7 +220,7 @@ namespace Pellarex.Distinte
             // Any state other than Unselected counts as selected. ISNULL gives 0 when no row qualifies.
             var totaleSelezione = db.ExecuteScalar<decimal>(string.Format(@"SELECT ISNULL(SUM(SaldoVB),0) FROM {0} WHERE {0}.IsSelected <> {1}"
                                                                                                           , Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected)
-                                                                                                          , null);
+                                                                                                          , (DataParameters)null);
             Entity.TotaleSelezione = totaleSelezione;
             // The new totals are the batch's existing values plus this selection. Example: a batch
             // total of 1,000 plus 250 selected gives 1,250. Eight existing instalments plus 3
@@ -228,7 +228,7 @@ namespace Pellarex.Distinte
             Entity.TotaleSelezioneDistinta = Entity.TotaleDistinta + Entity.TotaleSelezione;
             var nrScadenzeSelezionate = db.ExecuteScalar<int>(string.Format(@"SELECT COUNT(*) FROM {0}  WHERE {0}.IsSelected <> {1}"
                                                                                                               , Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected)
-                                                                                                              , null);
+                                                                                                              , (DataParameters)null);
             Entity.NrScadenzeSelezionate = Entity.NrScadenzeDistinta + nrScadenzeSelezionate;
 
             // Order matters here. The saldo update must run before new master rows are inserted.

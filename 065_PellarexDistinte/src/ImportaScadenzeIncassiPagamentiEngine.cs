@@ -291,7 +291,7 @@ namespace Pellarex.Distinte {
             // currency, due date, partita and document date.
             Entity.RigheNuove = CreateTempTableSP<RigaScadenzaDistinteDettagliata>("Righe", GetSPNameRefresh(), parameters, "CodDivisa, DataScadenza, Partita, DataDoc");
             resE.Data.Add(Entity.RigheNuove);
-            object count = db.ExecuteScalar("Select count(*) from " + Entity.RigheNuove.TableName, null);
+            object count = db.ExecuteScalar("Select count(*) from " + Entity.RigheNuove.TableName, (DataParameters)null);
             // A NULL or zero count yields only an informational message; the empty table is still
             // returned.
             if ((count == DBNull.Value) || (Convert.ToInt32(count) == 0))

@@ -256,7 +256,7 @@ namespace Pellarex.ProduzioneAvanzata
             
             dataParameters.Add(new DataParameter("@ClasseOrdine_OP", DataType.String, string.Empty));
 
-            var listaArticoli = rigaDettagliata != null ? utilityGestionaleDataLayer.CodBetween(rigaDettagliata.Articolo, rigaDettagliata.Articolo, 50) : utilityGestionaleDataLayer.CodBetween(string.Empty, string.Empty, 50);
+            var listaArticoli = rigaDettagliata != null ? utilityGestionaleDataLayer.CodBetween(rigaDettagliata.Articolo, rigaDettagliata.Articolo, 50, false, "MAGAnagraficaArticoli", "CodArt") : utilityGestionaleDataLayer.CodBetween(string.Empty, string.Empty, 50, false, "MAGAnagraficaArticoli", "CodArt");
 
             // Index 1 is read whenever the list is non-empty, so CodBetween must return a pair. An
             // empty list leaves @ArticoloDa and @ArticoloA out entirely.

@@ -48,7 +48,7 @@ namespace Pellarex.DistintaBase
                         }
                         if (esplosioneDistintaBaseParamEntity.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavoratiReport.NonValorizzare)
                         {
-                            esplosioneDistintaBaseParamEntity.TipoValorizzazione = revisioneInfo.TipoValorizzazioneProdottoFinito;
+                            esplosioneDistintaBaseParamEntity.TipoValorizzazione = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavoratiReport)revisioneInfo.TipoValorizzazioneProdottoFinito;
                         }
                     }
                     // The unit of measure defaults from the bill for every bill type, but only
@@ -397,7 +397,7 @@ namespace Pellarex.DistintaBase
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
-                                ((RigaDocumentoAcquistoResult)rigaResult).TipoValorizzazioneCosto = esplosioneDistintaBaseParamEntity.TipoValorizzazione;
+                                ((RigaDocumentoAcquistoResult)rigaResult).TipoValorizzazioneCosto = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)esplosioneDistintaBaseParamEntity.TipoValorizzazione;
                             }
                         }
 
@@ -442,7 +442,7 @@ namespace Pellarex.DistintaBase
 
                         ((EsplosioneDistintaBaseResultProduzione)result).ProdottoFinito = esplosioneDistintaBaseParamEntity.ProdottoFinito;
                         ((EsplosioneDistintaBaseResultProduzione)result).Quantita = Decimal.Round(esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura), precisioneQ);
-                        ((EsplosioneDistintaBaseResultProduzione)result).TipoValorizzazioneProdottoFinito = esplosioneDistintaBaseParamEntity.TipoValorizzazione;
+                        ((EsplosioneDistintaBaseResultProduzione)result).TipoValorizzazioneProdottoFinito = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)esplosioneDistintaBaseParamEntity.TipoValorizzazione;
                         ((EsplosioneDistintaBaseResultProduzione)result).ValoreProdottoFinito = esplosioneDistintaBaseParamEntity.ValoreProdottoFinito;
                         ((EsplosioneDistintaBaseResultProduzione)result).IdRevisione = esplosioneDistintaBaseParamEntity.IdRevisione;
                         // This lookup passes no revision, unlike the one in the else branch below,
@@ -470,7 +470,7 @@ namespace Pellarex.DistintaBase
                     case (TipoFamigliaDocumento.DistintaBase):
                         ((EsplosioneDistintaBaseResultDistintaBase)result).ProdottoFinito = esplosioneDistintaBaseParamEntity.ProdottoFinito;
                         ((EsplosioneDistintaBaseResultDistintaBase)result).Quantita = Decimal.Round(esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura), precisioneQ);
-                        ((EsplosioneDistintaBaseResultDistintaBase)result).TipoValorizzazioneProdottoFinito = esplosioneDistintaBaseParamEntity.TipoValorizzazione;
+                        ((EsplosioneDistintaBaseResultDistintaBase)result).TipoValorizzazioneProdottoFinito = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)esplosioneDistintaBaseParamEntity.TipoValorizzazione;
                         ((EsplosioneDistintaBaseResultDistintaBase)result).ValoreProdottoFinito = esplosioneDistintaBaseParamEntity.ValoreProdottoFinito;
                         ((EsplosioneDistintaBaseResultDistintaBase)result).IdRevisione = esplosioneDistintaBaseParamEntity.IdRevisione;
                         DistintaBaseInfo ddbInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(AlbeTor, esplosioneDistintaBaseParamEntity.ProdottoFinito);
@@ -520,12 +520,12 @@ namespace Pellarex.DistintaBase
                 {
                     if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                     {
-                        ((EsplosioneDistintaBaseResult)result).TipoValorizzazioneProdottoFinito = esplosioneDistintaBaseParamEntity.TipoValorizzazione;
+                        ((EsplosioneDistintaBaseResult)result).TipoValorizzazioneProdottoFinito = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)esplosioneDistintaBaseParamEntity.TipoValorizzazione;
 
                         if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.Produzione)
                         {
                             ((EsplosioneDistintaBaseResultProduzione)result).ProdottoFinito = esplosioneDistintaBaseParamEntity.ProdottoFinito;
-                            ((EsplosioneDistintaBaseResultProduzione)result).TipoValorizzazioneProdottoFinito = esplosioneDistintaBaseParamEntity.TipoValorizzazione;
+                            ((EsplosioneDistintaBaseResultProduzione)result).TipoValorizzazioneProdottoFinito = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)esplosioneDistintaBaseParamEntity.TipoValorizzazione;
                             //Viene riscritta la quantità con l'articolo trovato e non quello in input
                             ((EsplosioneDistintaBaseResultProduzione)result).Quantita = Decimal.Round(esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura), precisioneQ);
 
@@ -863,7 +863,7 @@ namespace Pellarex.DistintaBase
                             }
                             else if (righe.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima)
                             {
-                                ((RigaMovimentoResult)rigaResult).TipoMovimentazioneMateriePrime = righe.TipoMovimentazione;
+                                ((RigaMovimentoResult)rigaResult).TipoMovimentazioneMateriePrime = (Pellarex.Enum.TipoMovimentazioneMateriePrime)righe.TipoMovimentazione;
 
                                 // Raw materials get movement data only when they are unloaded.
                                 // Other movement types leave these fields empty.

@@ -396,7 +396,7 @@ namespace Pellarex.Produzione
 			RigaDocumentoBase rigaDocumentoCollegata = rigaDocumentoMorphingResult.RigaDocumento;
 			parametriDettagli.DettagliMovimentazione = rigaDocumentoMorphingResult.DettagliMovimentazione;
 			parametriDettagli.IsReadOnly = false;
-			parametriDettagli.TipoFamiglia = rigaSelezione.TipoDocumento.TipoFamiglia();
+			parametriDettagli.TipoFamiglia = UtilityGestionale.TipoFamiglia(rigaSelezione.TipoDocumento);
 			parametriDettagli.FromMorphing = true;
 			parametriDettagli.FromImportazione = true;
 			parametriDettagli.FromMorphingGenerazioneOrdini = true;
@@ -467,7 +467,7 @@ namespace Pellarex.Produzione
 			ParametriDettagliGenerazioneOrdini parametriDettagli = new ParametriDettagliGenerazioneOrdini();
 			parametriDettagli.DettagliMovimentazione = dettagliMovimentazione;
 			parametriDettagli.IsReadOnly = false;
-			parametriDettagli.TipoFamiglia = rigaSelezione.TipoDocumento.TipoFamiglia();
+			parametriDettagli.TipoFamiglia = UtilityGestionale.TipoFamiglia(rigaSelezione.TipoDocumento);
 			parametriDettagli.FromMorphing = true;
 			parametriDettagli.FromMorphingGenerazioneOrdini = true;
 			parametriDettagli.FromImportazione = true;
@@ -522,7 +522,7 @@ namespace Pellarex.Produzione
 			ParametriDettagliAnalisiFabbisogni parametriDettagli = new ParametriDettagliAnalisiFabbisogni();
 			parametriDettagli.TabellaDettagliFabbisogni = this.RigheFabbisogniDettagli.TableName;
 			parametriDettagli.IsReadOnly = true;
-			parametriDettagli.TipoFamiglia = rigaFabbisogniAnalisiFabbisogni.TipoDocumento.TipoFamiglia();
+			parametriDettagli.TipoFamiglia = UtilityGestionale.TipoFamiglia(rigaFabbisogniAnalisiFabbisogni.TipoDocumento);
 			parametriDettagli.FromMorphing = true;
 			parametriDettagli.FromImportazione = true;
 			parametriDettagli.FromMorphingGenerazioneOrdini = true;

@@ -1457,7 +1457,7 @@ namespace Pellarex.Produzione
             parametri.TipoMasterSlave = Pellarex.Enum.TipoMasterSlave.Master;
             parametri.DettagliMovimentazione = rigaDocumentoMorphingResult.DettagliMovimentazione;
             parametri.IsReadOnly = false;
-            parametri.TipoFamiglia = rigaSelezioneMaster.TipoDocumento.TipoFamiglia();
+            parametri.TipoFamiglia = UtilityGestionale.TipoFamiglia(rigaSelezioneMaster.TipoDocumento);
             // Master parameters are flagged as morphing, import and order-generation morphing all
             // at once.
             parametri.FromMorphing = true;
@@ -1554,7 +1554,7 @@ namespace Pellarex.Produzione
             parametri.RelationInfo = rigaSelezioneMaster.RelationInfo;
             parametri.Sequenza = rigaSelezioneMaster.Sequenza;
             parametri.IsReadOnly = false;
-            parametri.TipoFamiglia = rigaSelezioneMaster.TipoDocumento.TipoFamiglia();
+            parametri.TipoFamiglia = UtilityGestionale.TipoFamiglia(rigaSelezioneMaster.TipoDocumento);
             parametri.FromMorphing = true;
             parametri.FromMorphingGenerazioneOrdini = true;
             parametri.FromImportazione = true;
@@ -1631,7 +1631,7 @@ namespace Pellarex.Produzione
             parametri.IsReadOnly = false;
             // TipoFamiglia is derived from the tipoDocumento argument, the same value assigned to
             // TipoDocumento below.
-            parametri.TipoFamiglia = tipoDocumento.TipoFamiglia();
+            parametri.TipoFamiglia = UtilityGestionale.TipoFamiglia(tipoDocumento);
             parametri.FromMorphing = true;
             parametri.FromMorphingGenerazioneOrdini = true;
             // Component rows are flagged as morphing and as order-generation morphing but not as

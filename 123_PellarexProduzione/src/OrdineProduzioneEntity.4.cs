@@ -886,7 +886,7 @@ namespace Pellarex.Produzione
                 IdRevisione = IdRevisioneProdottoFinito,
                 TipoDistintaBase = TipoDistintaBase.ORIGINALE,
                 Quantita = QuantitaDaProdurre,
-                TipoValorizzazione = TipoValorizzazioneProdottoFinito,
+                TipoValorizzazione = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavoratiReport)TipoValorizzazioneProdottoFinito,
                 UnitaMisura = UnitaMisura,
                 IdRiga = 1,
                 Proprieta = "ORDP",

@@ -18,7 +18,7 @@ namespace Pellarex.Produzione
             // three detail or variant conditions. The filtered rows are then grouped by IdRiga and
             // NrDettaglio, giving one row per line and side. Quantities are summed across the
             // group, and every other field is taken from the group's first row.
-            var nuoveRighe = righeDettagliateTesta.Where(a => checkOnIsValid && a.NrDettaglioMovimentazione != 0 && a.State != EntityState.Deleted &&
+            var nuoveRighe = righeDettagliateTesta.Where(a => checkOnIsValid && a.NrDettaglioMovimentazione != 0 && a.State != Pellarex.EstroAF.EntityState.Deleted &&
                                                         ((!Impostazioni.DettagliMovimentazioneObbligatori && (a.GestitoDettagliOrUbicazioni || a.GestitoVarianti)) ||  //se non sono obbligotori i dettagli controllo qui se ci sono
                                                         (Impostazioni.DettagliMovimentazioneObbligatori && (a.GestitoDettagli || a.GestitoVarianti)) ||                //se sono obbligatori e non ho ancora inserito dettagli e varianti segnalo l'errore
                                                         (TipoDocumento == TipologiaDocumento.OrdineProduzione && string.IsNullOrWhiteSpace(a.Deposito2) && (a.GestitoDettagliOrUbicazioni || a.GestitoVarianti))) || !checkOnIsValid).GroupBy(a=>new {a.IdRiga,a.NrDettaglio}).Select(b => new RigaDocumentoDettagliata

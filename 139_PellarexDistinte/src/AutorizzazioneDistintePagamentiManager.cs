@@ -125,8 +125,8 @@ namespace Pellarex.Distinte
         {
             // The batch browser excludes batches in the InAttesaDistinta state and keeps only
             // those whose approval status is DaAutorizzare.
-            obj.Filters.Add(new DataParameter("DistinteAutorizzazioni", nameof(Core.Entity.CoreDistinteEntity.StatoDistinta), "COGDistinte", DataType.Int, Operator.NotEqual, Enum.TipoStatoDistinteIncassiPagamenti.InAttesaDistinta));
-            obj.Filters.Add(new DataParameter("DistinteAutorizzata", nameof(Core.Entity.CoreDistinteEntity.StatoAutorizzazione), "COGDistinte", DataType.Int, Operator.Equal, Enum.StatoAutorizzazione.DaAutorizzare));
+            obj.Filters.Add(new DataParameter("DistinteAutorizzazioni", "StatoDistinta", "COGDistinte", DataType.Int, Operator.NotEqual, Enum.TipoStatoDistinteIncassiPagamenti.InAttesaDistinta));
+            obj.Filters.Add(new DataParameter("DistinteAutorizzata", "StatoAutorizzazione", "COGDistinte", DataType.Int, Operator.Equal, Enum.StatoAutorizzazione.DaAutorizzare));
         }
 
         private void Distinte_UserSelect(UserSelectArg arg)

@@ -53,7 +53,7 @@ namespace Pellarex.Distinte
 
             // The ControPartita type is hidden from the transfer type radio list, so it can never
             // be chosen on this form.
-            this.TipologiaBonifico.HiddenValues.Add(TipologiaBonifico.ControPartita);
+            this.TipologiaBonifico.HiddenValues.Add((int)Enum.TipologiaBonifico.ControPartita);
         }
 
         #endregion Eventi overridati

@@ -606,8 +606,8 @@ namespace Pellarex.Distinte
         protected virtual void GetParametriModaleImportazioneScadenze(ImportaScadenzeIncassiPagamentiEntity entityModale)
         {
             // By default the import window is the calendar month of the slip date.
-            entityModale.DallaDataScadenza = Entity.DataDistinta.PrimoGiornoMese();
-            entityModale.AllaDataScadenza = Entity.DataDistinta.UltimoGiornoMese();
+            entityModale.DallaDataScadenza = DateUtility.PrimoGiornoMese(Entity.DataDistinta);
+            entityModale.AllaDataScadenza = DateUtility.UltimoGiornoMese(Entity.DataDistinta);
 
             entityModale.DivisaSuRighe = Entity.DivisaSuRighe;
 

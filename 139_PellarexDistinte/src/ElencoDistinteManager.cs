@@ -94,7 +94,7 @@ namespace Pellarex.Distinte
             this.StatoDistinta.HiddenValues.Clear();
             // Because the list is cleared just above, Emessa stays the only hidden state however
             // often data is reloaded.
-            this.StatoDistinta.HiddenValues.Add(TipoStatoDistinteIncassiPagamenti.Emessa); ;
+            this.StatoDistinta.HiddenValues.Add((int)Enum.TipoStatoDistinteIncassiPagamenti.Emessa); ;
         }
 
         /// <summary>

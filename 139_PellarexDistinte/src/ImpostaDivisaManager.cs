@@ -99,7 +99,7 @@ namespace Pellarex.Distinte
             this.Entity.FixingManuale = iParam.FixingManuale;
             this.Entity.Fixing = iParam.Fixing;
             this.Entity.TipoDocumento = iParam.TipoDocumento;
-            this.Entity.RigheScadenze = iParam.RigheScadenzeMS;
+            this.Entity.RigheScadenze = (TempTable1N)iParam.RigheScadenzeMS;
 
             // Se la data è nulla -> data = data distinta
             if (DBHelper.IsNullDate(iParam.DataFixing))

@@ -110,7 +110,7 @@ namespace Pellarex.Distinte
             }
 
             // Nascondo lo starte "Distinte in corso" che deve essere presente solo per ElencoDistinteInCorso
-            this.StatoDistinta.HiddenValues.Add(TipoStatoDistinteIncassiPagamenti.Emessa); ;
+            this.StatoDistinta.HiddenValues.Add((int)Enum.TipoStatoDistinteIncassiPagamenti.Emessa); ;
         }
 
         /// <summary>

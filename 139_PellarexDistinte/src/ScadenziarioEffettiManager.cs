@@ -98,31 +98,31 @@ namespace Pellarex.Distinte
             // unchecked locks both groups.
             if (this.Entity.Emesso && !this.Entity.DaEmettere)
             {
-                this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.Effetto);
-                this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.Insoluto);
-                this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.EffettoProtestato);
-                this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.PagatoInContanti);
+                this.ControlliStato.ReadonlyValues.Remove((int)Enum.StatoEffetto.Effetto);
+                this.ControlliStato.ReadonlyValues.Remove((int)Enum.StatoEffetto.Insoluto);
+                this.ControlliStato.ReadonlyValues.Remove((int)Enum.StatoEffetto.EffettoProtestato);
+                this.ControlliStato.ReadonlyValues.Remove((int)Enum.StatoEffetto.PagatoInContanti);
             }
             else
             {
-                this.ControlliStato.ReadonlyValues.Add(StatoEffetto.Effetto);
-                this.ControlliStato.ReadonlyValues.Add(StatoEffetto.Insoluto);
-                this.ControlliStato.ReadonlyValues.Add(StatoEffetto.EffettoProtestato);
-                this.ControlliStato.ReadonlyValues.Add(StatoEffetto.PagatoInContanti);
+                this.ControlliStato.ReadonlyValues.Add((int)Enum.StatoEffetto.Effetto);
+                this.ControlliStato.ReadonlyValues.Add((int)Enum.StatoEffetto.Insoluto);
+                this.ControlliStato.ReadonlyValues.Add((int)Enum.StatoEffetto.EffettoProtestato);
+                this.ControlliStato.ReadonlyValues.Add((int)Enum.StatoEffetto.PagatoInContanti);
             }
 
             // The consider-effects options apply only when DaEmettere is checked.
             if (!this.Entity.DaEmettere)
             {
-                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettidaEmettere.SoloEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettidaEmettere.EscludiEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Add(EffettidaEmettere.TuttoIlPortafoglioEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Add((int)EffettidaEmettere.SoloEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Add((int)EffettidaEmettere.EscludiEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Add((int)EffettidaEmettere.TuttoIlPortafoglioEffetti);
             }
             else
             {
-                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettidaEmettere.SoloEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettidaEmettere.EscludiEffetti);
-                this.ControlliConsideraEffetti.ReadonlyValues.Remove(EffettidaEmettere.TuttoIlPortafoglioEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Remove((int)EffettidaEmettere.SoloEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Remove((int)EffettidaEmettere.EscludiEffetti);
+                this.ControlliConsideraEffetti.ReadonlyValues.Remove((int)EffettidaEmettere.TuttoIlPortafoglioEffetti);
             }
         }
 

@@ -476,13 +476,13 @@ namespace Pellarex.DistintaBase
             // material-like type uses the semi-finished ones.
             if (riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima)
             {
-              riga.TipoMovimentazione = ParametriDistintaBase.TipoMovimentazioneMateriePrime;
+              riga.TipoMovimentazione = (Pellarex.Enum.TipoMovimentazioneSemilavorati)ParametriDistintaBase.TipoMovimentazioneMateriePrime;
               // A valuation on the item overrides the company setting, which is used only while
               // the item's value is the enum default.
               if (result.TipoValorizzazioneMateriaPrima == default)
-                riga.TipoValorizzazione = ParametriDistintaBase.TipoValorizzazioneMateriePrime;
+                riga.TipoValorizzazione = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)ParametriDistintaBase.TipoValorizzazioneMateriePrime;
               else
-                riga.TipoValorizzazione = result.TipoValorizzazioneMateriaPrima;
+                riga.TipoValorizzazione = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)result.TipoValorizzazioneMateriaPrima;
             }
             else
             {

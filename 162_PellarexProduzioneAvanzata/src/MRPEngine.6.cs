@@ -300,7 +300,7 @@ namespace Pellarex.ProduzioneAvanzata
                                 }
                                 else
                                 {
-                                    dataDataConsegna = dataDataConsegnaFase.AddDays((int)Math.Ceiling(rigaPropostaDettaglioLavorazione.LeadTimeEsterne));
+                                    dataDataConsegna = dataDataConsegnaFase.AddDays((int)Math.Ceiling((decimal)rigaPropostaDettaglioLavorazione.LeadTimeEsterne));
                                 }
                             }
                             else

@@ -20,7 +20,7 @@ namespace Pellarex.ProduzioneAvanzata
             // recorded only when RiservaDettagliMaterialiUtilizzati is set, and any other child
             // type records nothing.
             if (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Articolo ||
-                ((entity.RiservaDettagliMaterialiUtilizzati && (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MaterialeGenerico || rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProceduraPreimpostata))))
+                ((Entity.RiservaDettagliMaterialiUtilizzati && (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MaterialeGenerico || rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProceduraPreimpostata))))
             {
                 StringBuilder sb = new StringBuilder();
                 DataDB db = DataDBFactory.DBCreate();

@@ -242,7 +242,7 @@ namespace Pellarex.ProduzioneAvanzata
                         Where(a => a.IdProposta == 0).ToList();
 
                     //riepiloga fabbisogni network lavorazioni da quelle nettificate
-                    AggiornaDettagliDocumentoInputCollegato(GetRigheFabbisognoFromDettagliUtilizzati(righeDettagliUtilizzatiInNettificaSenzaProposte), righeDettagliUtilizzatiInNettificaSenzaProposte, null, null);
+                    AggiornaDettagliDocumentoInputCollegato(GetRigheFabbisognoFromDettagliUtilizzati(righeDettagliUtilizzatiInNettificaSenzaProposte), righeDettagliUtilizzatiInNettificaSenzaProposte, null, null, TipologiaDocumento.Nessuno);
 
                     if (Entity.SalvaPianoProduzione)
                     {

@@ -918,9 +918,9 @@ namespace Pellarex.Produzione
                 if (DBHelper.IsNullDate(Entity.DataRegistrazioneDa_IC) && DBHelper.IsNullDate(Entity.DataRegistrazioneA_IC) &&
                     DBHelper.IsNullDate(Entity.DataDocumentoDa_IC) && DBHelper.IsNullDate(Entity.DataDocumentoA_IC) &&
                     DBHelper.IsNullDate(Entity.DataPresuntaConsegnaDa_IC) && DBHelper.IsNullDate(Entity.DataPresuntaConsegnaA_IC) &&
-                    Entity.IdAnagrafica_IC == 0 && Entity.StatoDocumento_IC == StatoDocumentoBase.Tutti &&
+                    Entity.IdAnagrafica_IC == 0 && Entity.StatoDocumento_IC == (int)StatoDocumentoBase.Tutti &&
                     string.IsNullOrWhiteSpace(Entity.NumeroDocumentoDa_IC) && string.IsNullOrWhiteSpace(Entity.NumeroDocumentoA_IC) &&
-                    Entity.StatoDocumento_IC == StatoDocumentoBase.Tutti && Entity.Priorita_IC == 0 &&
+                    Entity.StatoDocumento_IC == (int)StatoDocumentoBase.Tutti && Entity.Priorita_IC == 0 &&
                     string.IsNullOrWhiteSpace(Entity.ClasseOrdine_IC) && string.IsNullOrWhiteSpace(Entity.CategoriaCliente_IC) &&
                     string.IsNullOrWhiteSpace(Entity.Deposito_IC) &&
                     string.IsNullOrWhiteSpace(Entity.ArticoloDa_IC) && string.IsNullOrWhiteSpace(Entity.ArticoloA_IC) && string.IsNullOrWhiteSpace(Entity.Descrizione_IC))

@@ -88,7 +88,7 @@ namespace Pellarex.Produzione
 
             switch (e.Property)
             {
-                case nameof(ElencoOrdineProduzioneReportEntity.DistintaBaseDa):
+                case nameof(ElencoOrdineProduzioneReportEntity.ProdottoFinitoDa):
                     // Looks up the revision only when revisions are considered and a start product
                     // is filled. Otherwise the field locks and keeps its current id.
                     if(Entity.ConsideraRevisioni && !string.IsNullOrWhiteSpace(Entity.ProdottoFinitoDa))

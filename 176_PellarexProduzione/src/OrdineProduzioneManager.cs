@@ -511,7 +511,7 @@ namespace Pellarex.Produzione
                     {
                         case nameof(RigaLegamiDocumentoOrdineProduzione.TipoFiglio):
                             this.ImpostaRigaLegame(rigaLegame);
-                            this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame);
+                            this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame, null);
 
                             break;
                         case nameof(RigaLegamiDocumentoOrdineProduzione.IdDistintaSemilavorato):
@@ -548,7 +548,7 @@ namespace Pellarex.Produzione
                                 this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame, result);
                             }
                             else
-                                this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame);
+                                this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame, null);
                             break;
 
                         case nameof(RigaLegamiDocumentoOrdineProduzione.UnitaMisura):
@@ -1431,12 +1431,12 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Add((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoMateriali);
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Add((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoLavorazioni);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDistintaBase.DistintaBaseKit);
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Scarico);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDistintaBase.DistintaBaseKit);
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
 
                     break;
@@ -2205,7 +2205,7 @@ namespace Pellarex.Produzione
             switch (rigaLegame.TipoFiglio)
             {
                 case TipoRigaLegameDistintaBase.MateriaPrima:
-                    if (arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.IdRevisioneSemilavorato) || arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.StopEsplosione))
+                    if (arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.IdRevisioneSemilavorato) || arg.Property == "StopEsplosione")
                     {
                         arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", -1);
                     }
@@ -2258,8 +2258,8 @@ namespace Pellarex.Produzione
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.Descrizione) &&
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.Quantita) &&
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.ValoreUnitario) &&
-                        arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.DataInizioValidita) &&
-                        arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.DataFineValidita) &&
+                        arg.Property != "DataInizioValidita" &&
+                        arg.Property != "DataFineValidita" &&
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.Nota))
                     {
                         arg.CancelMessage = new TextItem("Campo non editabile per i costi", -1);
@@ -2448,12 +2448,12 @@ namespace Pellarex.Produzione
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.TempoManodoperaFormat))
+                        if (arg.Property == "TempoManodoperaFormat")
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.TempoLavorazioneFormat))
+                        if (arg.Property == "TempoLavorazioneFormat")
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }

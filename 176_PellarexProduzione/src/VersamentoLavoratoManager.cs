@@ -518,7 +518,7 @@ namespace Pellarex.Produzione
                 }
                 else
                 {
-                    mDettagliRigaProdottiFinitiResult = AlbeTorProduzione.GetRigheDettagliRigaProdottiFinitiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaProdottoFinito.TipoDocumento, rigaProdottoFinito.IdDocumento, rigaProdottoFinito.IdRiga);
+                    mDettagliRigaProdottiFinitiResult = AlbeTorProduzione.GetRigheDettagliRigaProdottiFinitiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaProdottoFinito.TipoDocumento, rigaProdottoFinito.IdDocumento, rigaProdottoFinito.IdRiga, null);
                 }
 
                 // When the server result is not valid, no InputEntity is set on the argument.
@@ -631,7 +631,7 @@ namespace Pellarex.Produzione
                 }
                 else
                 {
-                    mDettagliRigaMaterialiResult = AlbeTorProduzione.GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaMateriale.TipoDocumento, rigaMateriale.IdDocumento, rigaMateriale.IdRiga);
+                    mDettagliRigaMaterialiResult = AlbeTorProduzione.GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaMateriale.TipoDocumento, rigaMateriale.IdDocumento, rigaMateriale.IdRiga, null);
                 }
 
                 if (mDettagliRigaMaterialiResult.IsValid)
@@ -753,7 +753,7 @@ namespace Pellarex.Produzione
                     if (rigaMateriale.QuantitaDaScaricare == 0)
                         arg.CancelMessage = message;
                     break;
-                case nameof(SLRigaMaterialeSelezioniVersamentoLavorato.TipoFiglio):
+                case "TipoFiglio":
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.UnitaMisura):
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.Articolo):
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.Deposito):
@@ -763,11 +763,11 @@ namespace Pellarex.Produzione
                     if (rigaMateriale.Precompilata)
                         arg.CancelMessage = message;
                     break;
-                case nameof(SLRigaMaterialeSelezioniVersamentoLavorato.Sequenza):
+                case "Sequenza":
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.IdDistintaBase):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QtaDisponibile):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.IdRevisioneSL):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QtaRichiesta):
+                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QuantitaDisponibile):
+                case "IdRevisioneSL":
+                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QuantitaRichiesta):
                     // These columns are never editable.
                     arg.CancelMessage = message;
                     break;

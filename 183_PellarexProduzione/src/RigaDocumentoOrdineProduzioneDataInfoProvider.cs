@@ -411,7 +411,7 @@ namespace Pellarex.Produzione
                     }
                     break;
                 case TipoArticoloProduzione.MateriaPrima:
-                    tipValor = parAziendaDb.TipoValorizzazioneMateriePrime;
+                    tipValor = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)parAziendaDb.TipoValorizzazioneMateriePrime;
                     break;
                 default:
                     tipValor = 0;

@@ -49,7 +49,7 @@ namespace Pellarex.DistintaBase
             // valid.
             if (this.Entity.EsplosioneDistintaBaseParamEntity.TipoValorizzazione != Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavoratiReport.Tutti)
             {
-                this.Entity.TipoValorizzazioneProdottoFinito = Entity.EsplosioneDistintaBaseParamEntity.TipoValorizzazione;
+                this.Entity.TipoValorizzazioneProdottoFinito = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavorati)Entity.EsplosioneDistintaBaseParamEntity.TipoValorizzazione;
             }
             else
             {
@@ -136,7 +136,7 @@ namespace Pellarex.DistintaBase
             Entity.EsplosioneDistintaBaseParamEntity.DataElaborazione = Entity.DataElaborazione;
             Entity.EsplosioneDistintaBaseParamEntity.UnitaMisura = Entity.UnitaMisura;
             Entity.EsplosioneDistintaBaseParamEntity.Quantita = Entity.Quantita;
-            Entity.EsplosioneDistintaBaseParamEntity.TipoValorizzazione = Entity.TipoValorizzazioneProdottoFinito;
+            Entity.EsplosioneDistintaBaseParamEntity.TipoValorizzazione = (Pellarex.Enum.TipoValorizzazioneProdottoFinitoSemilavoratiReport)Entity.TipoValorizzazioneProdottoFinito;
             Entity.EsplosioneDistintaBaseParamEntity.TipoFamigliaDocumento = Entity.TipoFamigliaDocumento;
             Entity.EsplosioneDistintaBaseParamEntity.GestioneRevisioni = Entity.GestioneRevisioni;
             Entity.EsplosioneDistintaBaseParamEntity.NonStampa= Entity.NonStampa;

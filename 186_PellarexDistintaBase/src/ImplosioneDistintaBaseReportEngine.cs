@@ -56,7 +56,7 @@ namespace Pellarex.DistintaBase
             var parametriAzienda = AlbeTorCommon.GetParametriAzienda(this.AlbeTor);
             // Quantity precision is capped at six decimals: a company setting of 8 prints with 6,
             // and a setting of 3 stays 3.
-            formulas.Add(new DataParameter("PrecisioneQuantita", DataType.Int, Math.Min(parametriAzienda.PrecisioneQuantita, 6)));
+            formulas.Add(new DataParameter("PrecisioneQuantita", DataType.Int, Math.Min((int)parametriAzienda.PrecisioneQuantita, 6)));
             return formulas;
         }
     }

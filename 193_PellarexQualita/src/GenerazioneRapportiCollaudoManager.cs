@@ -401,7 +401,7 @@ namespace Pellarex.Qualita
 		protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)
 		{
 			base.OnDataSlaveChanged(e);
-			IAbstractDataSlave dataSlave = e.DataSlave;
+			string dataSlave = e.DataSlave;
 		}
 
 		protected override bool OnAllowAction(string action)

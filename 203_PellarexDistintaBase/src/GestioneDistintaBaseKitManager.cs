@@ -34,17 +34,17 @@ namespace Pellarex.DistintaBase
             CodiceDistinta.ViewName = "AnagraficaArticoliServizi";
             // Every valuation type listed below is hidden, so only the types not listed remain
             // selectable for a kit.
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.Calcolato);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.ListinoAcquisti);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.NonDefinito);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DaGruppo);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineCliente);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineFornitore);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.MultiVarianti);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.Costo);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneProdottoFinitoSemilavorati.DelPadre);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Calcolato);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.ListinoAcquisti);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.NonDefinito);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DaGruppo);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineCliente);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineFornitore);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.MultiVarianti);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Costo);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DelPadre);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Pellarex.DistintaBase
         /// <param name="action">Azione</param>
         protected override bool OnAllowAction(string action)
         {
-            EntityBase row = this.RigheLegami.CurrentItem as EntityBase;
+            AbstractUpdatableEntity row = this.RigheLegami.CurrentItem as AbstractUpdatableEntity;
 
             if (action == "CMCruscottoArticoliPF")
             {

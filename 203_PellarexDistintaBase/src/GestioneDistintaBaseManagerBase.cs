@@ -114,7 +114,7 @@ namespace Pellarex.DistintaBase
                 {
                     case "TipoFiglio":
                         ImpostaRigaLegame(rigaLegame);
-                        Entity.SetRigaLegamiDistintaBase(rigaLegame);
+                        Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
                         break;
                     // This branch looks up by IdDistintaSemilavorato, while the revision branch
                     // below looks up by CodiceFiglio plus revision; only sub-assembly types read
@@ -172,7 +172,7 @@ namespace Pellarex.DistintaBase
                 return;
             }
 
-            Entity.SetRigaLegamiDistintaBase(rigaLegame);
+            Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace Pellarex.DistintaBase
             if (action != "CMImportXls")
             {
                 ImpostaRigaLegame(rigaLegame);
-                Entity.SetRigaLegamiDistintaBase(rigaLegame);
+                Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
             }
         }
 

@@ -137,16 +137,16 @@ namespace Pellarex.DistintaBase
         /// </summary>
         protected virtual void ImportaDistintaBaseDaXls()
         {
-            var importaParams = ServerCommand.GetEntity<ImportazioneXlsDistintaBaseEntity>("ImportazioneXlsDistintaBase");
+            var importaParams = cardCommand.GetEntity<ImportazioneXlsDistintaBaseEntity>("ImportazioneXlsDistintaBase");
             importaParams.CardEntity = Entity.Clone() as GestioneDistintaBaseRealeEntity;
-            importaParams.CardEntity.RigheLegami = new ObservableSlave1N<RigaLegameDistintaBaseReale>();
-            importaParams.CardEntity.RigheFasi = new ObservableSlave1N<RigaFaseDistintaBaseReale>();
+            ((GestioneDistintaBaseRealeEntity)importaParams.CardEntity).RigheLegami = new ObservableSlave1N<RigaLegameDistintaBaseReale>();
+            ((GestioneDistintaBaseRealeEntity)importaParams.CardEntity).RigheFasi = new ObservableSlave1N<RigaFaseDistintaBaseReale>();
             resultImportazione = base.ClientCommand.ShowModal<ImportazioneXlsModalResult>("ImportazioneXlsDistintaBase", importaParams);
             if (resultImportazione != null && resultImportazione != null)
             {
                 // Only the header properties listed under "Testa" in ProprietaValorizzateExcel are
                 // copied onto the card.
-                GestioneDistintaBaseRealeEntity EntityImportata = resultImportazione.JsonResult.Deserialize<GestioneDistintaBaseRealeEntity>();
+                GestioneDistintaBaseRealeEntity EntityImportata = JsonHelper.Deserialize<GestioneDistintaBaseRealeEntity>(resultImportazione.JsonResult);
                 UtilityGestionale.CopyProperties(EntityImportata, Entity, resultImportazione.ProprietaValorizzateExcel["Testa"]);
                 foreach (RigaLegameDistintaBaseReale r in EntityImportata.GetRigheLegami<RigaLegameDistintaBaseReale>())
                 {
@@ -196,7 +196,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void EsportaTemplateDistintaBaseDaXls()
         {
-            var entity = ServerCommand.GetEntity<EsportazioneTemplateXlsEntity>("EsportazioneTemplateXls");
+            var entity = cardCommand.GetEntity<EsportazioneTemplateXlsEntity>("EsportazioneTemplateXls");
             entity.ColonneDaEsportarePerTemplate.ColonneTesta = new System.Collections.Generic.List<string>()
             {
                 "CodiceDistinta",

@@ -108,19 +108,19 @@ namespace Pellarex.DistintaBase
             var r = RigheSelezione.CurrentItem as RigaSelezioneDistinta;
             switch (action)
             {
-                case nameof(Refresh):
+                case "Refresh":
                     mServerCommand.ExecuteAction(action, Entity);
                     break;
                 // Selection rows are cleared only on an error-free save, so a failed save keeps
                 // them for correction.
-                case nameof(Save):
+                case "Save":
                      res = mServerCommand.ExecuteAction(action, Entity);
                     if (!res.MessageList.HasErrors)
                     {
                         Entity.RigheSelezione = null;
                     }
                     break;
-                case nameof(Cancel):
+                case "Cancel":
                     Entity.RigheSelezione = null;
                     break;
                 case "CMVisualizzaDistintaBaseSelezione":
