@@ -260,7 +260,7 @@ namespace Pellarex.Intrastat
                 periodo = Entity.PeriodiAcquisti.Where(a => a.Selezione && a.Periodicita == TipoPeriodicitaIntrastat.Trimestrale).ToList();
                 if (periodo.Count() > 0)
                 {
-                    Entity.ImpostaPeriodoIntrastat(TipoElencoIntrastat.Acquisti, (short)((int)periodo[0].Mese).PeriodoTrimestre(), periodo[0].Periodicita);
+                    Entity.ImpostaPeriodoIntrastat(TipoElencoIntrastat.Acquisti, (short)DateUtility.PeriodoTrimestre((int)periodo[0].Mese), periodo[0].Periodicita);
                 }
                 else
                 {
@@ -281,7 +281,7 @@ namespace Pellarex.Intrastat
                 periodo = Entity.PeriodiCessioni.Where(a => a.Selezione && a.Periodicita == TipoPeriodicitaIntrastat.Trimestrale).ToList();
                 if (periodo.Count() > 0)
                 {
-                    Entity.ImpostaPeriodoIntrastat(TipoElencoIntrastat.Cessioni, (short)((int)periodo[0].Mese).PeriodoTrimestre(), periodo[0].Periodicita);
+                    Entity.ImpostaPeriodoIntrastat(TipoElencoIntrastat.Cessioni, (short)DateUtility.PeriodoTrimestre((int)periodo[0].Mese), periodo[0].Periodicita);
                 }
                 else
                 {
@@ -1104,7 +1104,7 @@ namespace Pellarex.Intrastat
                 fileIntrastat.Append(riga.NumeroDocumento.FormatoStringa<string>(15));
                 // The document date always takes six characters, day, month and two-digit year.
                 fileIntrastat.Append(riga.DataDocumento.ToString("ddMMyy"));
-                fileIntrastat.Append(riga.ServizioCPA.FormatoIntAllineamentoSinistra<int>(6));
+                fileIntrastat.Append(riga.ServizioCPA.FormatoStringa<string>(6));
                 fileIntrastat.Append(riga.ModalitaErogazione.FormatoStringa<string>(1));
                 fileIntrastat.Append(riga.ModalitaIncasso.FormatoStringa<string>(1));
                 fileIntrastat.Append(riga.PaesePagamento.FormatoStringa<string>(2));
@@ -1159,7 +1159,7 @@ namespace Pellarex.Intrastat
                     fileIntrastat.Append("".FormatoStringa<string>(15));
                     fileIntrastat.Append("".FormatoStringa<string>(6));
                 }
-                fileIntrastat.Append(riga.ServizioCPA.FormatoIntAllineamentoSinistra<int>(6));
+                fileIntrastat.Append(riga.ServizioCPA.FormatoStringa<string>(6));
                 fileIntrastat.Append(riga.ModalitaErogazione.FormatoStringa<string>(1));
                 fileIntrastat.Append(riga.ModalitaIncasso.FormatoStringa<string>(1));
                 fileIntrastat.Append(riga.PaesePagamento.FormatoStringa<string>(2));

@@ -485,7 +485,7 @@ namespace Pellarex.Intrastat
             {
                 e.TestaIntrastat = new TestaIntrastat();
                 nuovo = true;
-                Cambi cam = AlbeTorCommon.GetCambio(mServerCommand.AlbeTor);
+                Cambio cam = AlbeTorCommon.GetCambio(mServerCommand.AlbeTor);
                 // Temporary ids for unsaved declarations count down from -1 (first new row -1,
                 // next -2), so they never clash with each other or with a nonzero id already
                 // loaded from the server, and keep their keys in TesteIntrastatModificate unique.

@@ -341,7 +341,7 @@ namespace Pellarex.Intrastat
                             WHERE TipoOperazione = 3 AND 
                             (isnull(CodPaeseNuovoDestinatario,'') = '' 
                             OR  isnull(CodiceIvaNuovoDestinatario,'') = '')");
-				var result = (int)db.ExecuteScalar(cmdText.ToString(), null);
+				var result = (int)db.ExecuteScalar(cmdText.ToString());
 				if (result > 0)
 				{
 					messageList.Add(new Pellarex.EstroAF.MessageItem(@"Intrastat: Le colonne Stato Nuovo Destinatario e Codice Iva Nuovo Destinatario non risultano compilate per uno o più record con Tipo Operazione = 3", -1, MessageType.Error));
@@ -353,7 +353,7 @@ namespace Pellarex.Intrastat
                             WHERE TipoOperazione <> 3 AND 
                             (isnull(CodPaeseNuovoDestinatario,'') <> '' 
                             OR  isnull(CodiceIvaNuovoDestinatario,'') <> '')");
-				result = (int)db.ExecuteScalar(cmdText.ToString(), null);
+				result = (int)db.ExecuteScalar(cmdText.ToString());
 				if (result > 0)
 				{
 					messageList.Add(new Pellarex.EstroAF.MessageItem(@"Intrastat: Il Tipo Operazione 1 e 2 non richiede la compilazione delle colonne Stato Nuovo Destinatario e Codice Iva Nuovo Destinatario", -1, MessageType.Error));
@@ -363,7 +363,7 @@ namespace Pellarex.Intrastat
 				cmdText.Clear();
 				// VAT codes of either recipient may hold at most 12 characters.
 				cmdText.Append(@"SELECT Count(*)  FROM " + tableName + @" where LEN(CodiceIvaDestinatario) > 12 or LEN(CodiceIvaNuovoDestinatario) > 12");
-				result = (int)db.ExecuteScalar(cmdText.ToString(), null);
+				result = (int)db.ExecuteScalar(cmdText.ToString());
 				if (result > 0)
 				{
 					messageList.Add(new Pellarex.EstroAF.MessageItem(@"Intrastat: Le colonne Codice Iva possono conterene massimo 12 caratteri", -1, MessageType.Error));

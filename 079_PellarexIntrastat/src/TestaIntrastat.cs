@@ -575,11 +575,11 @@ namespace Pellarex.Intrastat
                                     {
                                         // With no matching line a mass of zero is passed. The
                                         // result is still subtracted from the residue.
-                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, 0m, out valoreTotaleImportoNetto);
+                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, 0m, ref valoreTotaleImportoNetto);
                                     }
                                     else
                                     {
-                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, rigaIntrastat.MassaNetta, out valoreTotaleImportoNetto);
+                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, rigaIntrastat.MassaNetta, ref valoreTotaleImportoNetto);
                                     }
 
                                     speseResidue -= speseRipartite;
@@ -599,7 +599,7 @@ namespace Pellarex.Intrastat
                                         totaleNetto,
                                         speseSpaziF3,
                                         rigaDocumento.ImportoNettoRigaVB,
-                                        out valoreTotaleImportoNetto);
+                                        ref valoreTotaleImportoNetto);
 
                                     speseResidue -= speseRipartite;
                                 }
@@ -616,7 +616,7 @@ namespace Pellarex.Intrastat
                                         sommaPesi,
                                         speseSpaziF3,
                                         rigaDocumento.PesoNetto,
-                                        out valoreTotaleImportoNetto);
+                                        ref valoreTotaleImportoNetto);
                                     speseResidue -= speseRipartite;
                                 }
                                 else

@@ -196,7 +196,7 @@ namespace Pellarex.Trasporti
                                 mDocumentoOperativoEntity.SetDettaglioEvasione(dettaglioEvasione);
 
                                 // Returned as serialized data, not as the live entity.
-                                importatoreResult.Entity = mDocumentoOperativoEntity.DataContractSerialize();
+                                importatoreResult.Entity = SerializeHelper.DataContractSerialize(mDocumentoOperativoEntity, false);
                             }
                         }
                     }

@@ -186,7 +186,7 @@ namespace Pellarex.Trasporti
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 
                 arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "TRACategorieVettori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "TRACategorieVettori", DataType.Date, Operator.IsNull, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "TRACategorieVettori", DataType.Date, Operator.Equal, null));
 
             }
         }

@@ -39,7 +39,7 @@ namespace Pellarex.Operativi
             if (!String.IsNullOrWhiteSpace(leads.PartitaIva))
             {
                 if (
-                    dl.EsisteAnagrafica("PartitaIva", leads.PartitaIva, ref mIdAnagraficaDaImportare, ref mTipoAnagraficaDaImportare, abilitaGestioneDateValidita, dataControllo) &&
+                    dl.EsisteAnagrafica("PartitaIva", leads.PartitaIva, out mIdAnagraficaDaImportare, out mTipoAnagraficaDaImportare, abilitaGestioneDateValidita, dataControllo) &&
                     mTipoAnagraficaDaImportare == TipoAnagrafica.Cliente
                     )
                     return true;
@@ -49,7 +49,7 @@ namespace Pellarex.Operativi
             if (!String.IsNullOrWhiteSpace(leads.CodiceFiscale))
             {
                 if (
-                    dl.EsisteAnagrafica("CodiceFiscale", leads.CodiceFiscale, ref mIdAnagraficaDaImportare, ref mTipoAnagraficaDaImportare, abilitaGestioneDateValidita, dataControllo) &&
+                    dl.EsisteAnagrafica("CodiceFiscale", leads.CodiceFiscale, out mIdAnagraficaDaImportare, out mTipoAnagraficaDaImportare, abilitaGestioneDateValidita, dataControllo) &&
                     mTipoAnagraficaDaImportare == TipoAnagrafica.Cliente
                     )
                     return true;

@@ -48,7 +48,7 @@ namespace Pellarex.Trasporti
                                                         entity.CodaDocumento.TotalePesoLordo,
                                                         entity.TotaleMerceVB, 
                                                         entity.CodaDocumento.TotaleCubaggio, 
-                                                       ((DocumentoEntityBase)entity).DataDocumento);
+                                                       ((Common.DocumentoEntityBase)entity).DataDocumento);
         }
 
         /// <summary>

@@ -310,10 +310,10 @@ namespace Pellarex.Operativi
                     ImportaRigheDaFile(r.IdRiga, true);
                     break;
                 case "CMInserisciNoteProdotto":
-                    var note = AlbeTorCommon.GetNotaArray(mServerCommand.AlbeTor, TipoNote.Articolo, Entity.TipoDocumento, r.Articolo);
-                    if (note == null)
+                    var noteProdotto = AlbeTorCommon.GetNotaArray(mServerCommand.AlbeTor, TipoNote.Articolo, Entity.TipoDocumento, r.Articolo);
+                    if (noteProdotto == null)
                         break;
-                    Entity.InserisciNote(note, false, r.NumeroRiga, r.IdRiga);
+                    Entity.InserisciNote(noteProdotto, false, r.NumeroRiga, r.IdRiga);
                     break;
                 case "CMArticoliEquivalenti":
                     var artParam = new Pellarex.Common.ArticoliEquivalentiParamEntity();

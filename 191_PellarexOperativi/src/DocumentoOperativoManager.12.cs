@@ -533,7 +533,7 @@ namespace Pellarex.Operativi
                 MessageList messageList = new MessageList();
 
                 messageList.Add(new MessageItem("Il documento è già stato Registrato. Il Sezionale Iva non verrà aggiornato.", -1, MessageType.Warning));
-                ClientCommand.ShowUserMessage(new TextItem(Entity.TipoDocumento.DescrizioneTipologiaDocumento(true)), messageList);
+                ClientCommand.ShowUserMessage(new TextItem(UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true)), messageList);
             }
         }
 

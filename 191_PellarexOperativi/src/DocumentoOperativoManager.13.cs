@@ -263,10 +263,10 @@ namespace Pellarex.Operativi
         // The clipboard is read before the dialog opens, and the same text is kept for later.
         testoClipboard = this.ClientCommand.GetClipboardText();
         this.mSelezioneSchemaImportazioneFileEntity.TestoFile = testoClipboard;
-        this.mSelezioneSchemaImportazioneFileEntity.SchemaImportazione = (int) this.Entity.ProprietaEDI.SchemaImportazioneFileXls;
+        this.mSelezioneSchemaImportazioneFileEntity.SchemaImportazione = this.Entity.ProprietaEDI.SchemaImportazioneFileXls;
       }
       else
-        this.mSelezioneSchemaImportazioneFileEntity.SchemaImportazione = (int) this.Entity.ProprietaEDI.SchemaImportazioneFile;
+        this.mSelezioneSchemaImportazioneFileEntity.SchemaImportazione = this.Entity.ProprietaEDI.SchemaImportazioneFile;
       this.mSelezioneSchemaImportazioneFileEntity = this.ClientCommand.ShowModal<SelezioneSchemaImportazioneFileEntity>(daCopiaRighe ? "SelezioneSchemaIncollaRigheXls" : "SelezioneSchemaImportazioneFile", (AbstractModalEntity) this.mSelezioneSchemaImportazioneFileEntity);
       // Only the clipboard path does any work after the dialog. A null result means the dialog was
       // cancelled. The entity returned by the dialog is given the clipboard text read before it

@@ -287,7 +287,7 @@ namespace Pellarex.Operativi
                 // stay selectable.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterOrEqualNull, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.IsNull, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -22,10 +22,10 @@ namespace Pellarex.Operativi
             
             vEntity.IdAnagrafica = Entity.IdAnagrafica;
             vEntity.TipoAnalisi = TipoAnalisiSituazione.DueTipi;
-            vEntity.TipologiaScadenze = TipoScadenze.Apert;
+            vEntity.TipologiaScadenze = Scadenziari.TipoScadenze.SoloAperte;
             vEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             vEntity.RiepilogoEffetti = true;
-            vEntity.ConsideraEffetti = ConsideraEffetti.Entrambi;
+            vEntity.ConsideraEffetti = ConsideraEffetti.SiaDaEmettereCheEmessi;
             
             // For these document types the report uses deleted journal entries; for every other
             // type it uses open ones.
@@ -59,7 +59,7 @@ namespace Pellarex.Operativi
             
             vEntity.IdAnagrafica = Entity.IdAnagrafica;
             vEntity.TipoAnalisi = TipoAnalisiSituazione.DueTipi;
-            vEntity.TipologiaScadenze = TipoScadenze.Apert;
+            vEntity.TipologiaScadenze = Scadenziari.TipoScadenze.SoloAperte;
             vEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             
             // For purchase invoices the report uses deleted journal entries; for every other type

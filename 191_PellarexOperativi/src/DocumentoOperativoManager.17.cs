@@ -325,10 +325,10 @@ namespace Pellarex.Operativi
                         foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                         {
                             if (Entity.GetMovimentoAnaliticoCdc() != null)
-                                Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga);
+                                Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga, null);
 
                             if (Entity.GetMovimentoAnaliticoCom() != null)
-                                Entity.DeleteRigheMovimentoAnaliticoCom(riga);
+                                Entity.DeleteRigheMovimentoAnaliticoCom(riga, null);
                         }
                     }
                 }

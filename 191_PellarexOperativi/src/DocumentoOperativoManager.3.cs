@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
         {
             var output = new StringBuilder();
 
-            foreach (var riga in Entity.GetRigheDocumento())
+            foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
             {
                 // The row type is written as its numeric value, and Convert.ToInt16 throws
                 // OverflowException for a value outside the Int16 range. Quantity is formatted

@@ -17,7 +17,7 @@ namespace Pellarex.Operativi
         {
             // Base-variant articles are always excluded, and the BaseVariante token in the
             // patterns below refers to this parameter.
-            arg.Filters.Add(new DataParameter(nameof(ArticoliEntity.BaseVariante), nameof(ArticoliEntity.BaseVariante), TablesName.MAGAnagraficaArticoli, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter(nameof(Anagrafiche.AnagraficaArticoliEntity.BaseVariante), nameof(Anagrafiche.AnagraficaArticoliEntity.BaseVariante), Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Boolean, Operator.Equal, false));
 
             // documento di reso/nota di credito
             if (arg.CurrentKey == (int)TipologiaDocumento.ResoFornitore
@@ -25,11 +25,11 @@ namespace Pellarex.Operativi
             {
                 // filtro fornitore selezionato
                 if (Entity.IdAnagrafica != 0)
-                    arg.Filters.Add(new DataParameter(nameof(AnagraficaBase.IdAnagrafica), nameof(AnagraficaBase.IdAnagrafica),
-                        TablesName.STDAnagrafiche, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
+                    arg.Filters.Add(new DataParameter(nameof(Anagrafiche.AnagraficaEntity.IdAnagrafica), nameof(Anagrafiche.AnagraficaEntity.IdAnagrafica),
+                        Magazzino.TablesName.STDAnagrafiche, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
                 else
-                    arg.Filters.Add(new DataParameter(nameof(AnagraficaBase.IdAnagrafica), nameof(AnagraficaBase.IdAnagrafica),
-                        TablesName.STDAnagrafiche, DataType.Int, Operator.Equal, default(TipoAnagrafica)));
+                    arg.Filters.Add(new DataParameter(nameof(Anagrafiche.AnagraficaEntity.IdAnagrafica), nameof(Anagrafiche.AnagraficaEntity.IdAnagrafica),
+                        Magazzino.TablesName.STDAnagrafiche, DataType.Int, Operator.Equal, default(TipoAnagrafica)));
 
                 // Each token in ForceWherePattern must match the name of a parameter in the filter
                 // list. IdAnagrafica comes from one of the two branches above, and BaseVariante
@@ -42,10 +42,10 @@ namespace Pellarex.Operativi
                         arg.Filters.ForceWherePattern += "AND IdAnagrafica AND BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
                     else
                         arg.Filters.ForceWherePattern = "IdAnagrafica AND BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
-                    arg.Filters.Add(new DataParameter("DataFineValidita", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", nameof(Anagrafiche.AnagraficaArticoliEntity.FineValidita),
+                        Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(Anagrafiche.AnagraficaArticoliEntity.FineValidita),
+                        Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.Equal, null));
                 }
             }
             else
@@ -57,10 +57,10 @@ namespace Pellarex.Operativi
                         arg.Filters.ForceWherePattern += "AND BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
                     else
                         arg.Filters.ForceWherePattern = "BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
-                    arg.Filters.Add(new DataParameter("DataFineValidita", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", nameof(Anagrafiche.AnagraficaArticoliEntity.FineValidita),
+                        Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(Anagrafiche.AnagraficaArticoliEntity.FineValidita),
+                        Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.Equal, null));
                 }
             }
         }
@@ -82,10 +82,10 @@ namespace Pellarex.Operativi
                     arg.Filters.ForceWherePattern += "TipoCliFor AND (FineValiditaData OR FineValiditaNulla) ";
 
                 // The parameter name must equal the FineValiditaData token used in the pattern.
-                arg.Filters.Add(new DataParameter(nameof(PianoContiEntity.FineValiditaData), nameof(PianoContiEntity.FineValidita),
-                    TablesName.STDPianoDeiConti, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(PianoContiEntity.FineValidita),
-                    TablesName.STDPianoDeiConti, DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaData", nameof(PianoDeiConti.FineValidita),
+                    Magazzino.TablesName.STDPianoDeiConti, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(PianoDeiConti.FineValidita),
+                    Magazzino.TablesName.STDPianoDeiConti, DataType.Date, Operator.Equal, null));
             }
         }
         /// <summary>
@@ -105,22 +105,22 @@ namespace Pellarex.Operativi
             // gets Anagrafico and Ufficiale.
             if (Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
             {
-                arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAnagrafico), "TipoListino",
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino",
                     null, DataType.Int, Operator.Equal, TipoListino.Fornitore));
-                arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAziendale), "TipoListino",
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino",
                     null, DataType.Int, Operator.Equal, TipoListino.Acquisto));
             }
             else
             {
-                arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAnagrafico), "TipoListino",
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino",
                     null, DataType.Int, Operator.Equal, TipoListino.Anagrafico));
-                arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAziendale), "TipoListino",
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino",
                     null, DataType.Int, Operator.Equal, TipoListino.Ufficiale));
             }
 
-            arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.IdAnagrafica), nameof(ListinoTestaEntity.IdAnagrafica),
+            arg.Filters.Add(new DataParameter(nameof(Listini.ListinoEntity.IdAnagrafica), nameof(Listini.ListinoEntity.IdAnagrafica),
                 null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
-            arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.Ivato), nameof(ListinoTestaEntity.Ivato),
+            arg.Filters.Add(new DataParameter(nameof(Listini.ListinoEntity.Ivato), nameof(Listini.ListinoEntity.Ivato),
                 null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
 
             // For a foreign currency, supplier rows with no current row, or with a Predefinito
@@ -137,20 +137,20 @@ namespace Pellarex.Operativi
                         // The pattern above ends with a space, so the appended clause joins
                         // cleanly.
                         arg.Filters.ForceWherePattern += "AND DivisaDocumento";
-                        arg.Filters.Add(new DataParameter("DivisaDocumento", $"{ nameof(ListinoTestaEntity.CodDivisa) }", "STDListinoTesta", DataType.String, Operator.Equal, Entity.Divisa));
+                        arg.Filters.Add(new DataParameter("DivisaDocumento", "CodDivisa", "STDListinoTesta", DataType.String, Operator.Equal, Entity.Divisa));
                     }
                     else
                     {
                         arg.Filters.ForceWherePattern += "AND DivisaDocumento";
-                        arg.Filters.Add(new DataParameter("DivisaDocumento", $"{ nameof(ViewListiniTestaFornitore.CodDivisa) }", "STDViewListiniTestaFornitore", DataType.String, Operator.Equal, Entity.Divisa));
+                        arg.Filters.Add(new DataParameter("DivisaDocumento", "CodDivisa", "STDViewListiniTestaFornitore", DataType.String, Operator.Equal, Entity.Divisa));
                     }
                 }
                 else
                 {
                     arg.Filters.ForceWherePattern += "AND (DivisaDocumento OR (DivisaAzienda AND FlagConversione))";
-                    arg.Filters.Add(new DataParameter("DivisaDocumento", $"{ nameof(ViewListiniTestaFornitore.CodDivisa) }", "STDListinoTesta", DataType.String, Operator.Equal, Entity.Divisa));
-                    arg.Filters.Add(new DataParameter("DivisaAzienda", $"{ nameof(ViewListiniTestaFornitore.CodDivisa) }", "STDListinoTesta", DataType.String, Operator.Equal, Entity.ValutaBase.Divisa));
-                    arg.Filters.Add(new DataParameter("FlagConversione", $"{ nameof(ViewListiniTestaFornitore.ConvertiDocumentoInValuta) }", "STDListinoTesta", DataType.Boolean, Operator.Equal, true));
+                    arg.Filters.Add(new DataParameter("DivisaDocumento", "CodDivisa", "STDListinoTesta", DataType.String, Operator.Equal, Entity.Divisa));
+                    arg.Filters.Add(new DataParameter("DivisaAzienda", "CodDivisa", "STDListinoTesta", DataType.String, Operator.Equal, Entity.ValutaBase.Divisa));
+                    arg.Filters.Add(new DataParameter("FlagConversione", nameof(Listini.ListinoEntity.ConvertiDocumentoInValuta), "STDListinoTesta", DataType.Boolean, Operator.Equal, true));
                 }
             }
             else
@@ -158,7 +158,7 @@ namespace Pellarex.Operativi
                 // When the document is in the base currency, only lists in exactly that currency
                 // are shown.
                 arg.Filters.ForceWherePattern += "AND CodDivisa";
-                arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.CodDivisa), nameof(ListinoTestaEntity.CodDivisa), null,
+                arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null,
                     DataType.String, Operator.Equal, Entity.Divisa));
             }
         }

@@ -90,7 +90,7 @@ namespace Pellarex.Operativi
                         {
                             // Loading: the article must go into the acceptance depot of its test
                             // class. If the test class is not valid, the depot is left as it is.
-                            ClasseCollaudi classecollaudo = Qualita.AlbeTorGestioneQualita.GetClasseCollaudo(mServerCommand.AlbeTor, riga.IdClasseCollaudo);
+                            Qualita.ClasseCollaudi classecollaudo = Qualita.AlbeTorGestioneQualita.GetClasseCollaudo(mServerCommand.AlbeTor, riga.IdClasseCollaudo);
                             if (classecollaudo.IsValid)
                             {
                                 if (classecollaudo.DepositoAccettazioneEDI != null && classecollaudo.DepositoAccettazioneEDI.IsValid)

@@ -152,7 +152,7 @@ namespace Pellarex.Operativi
             ContoClienteFornitore.ViewName = "PianoDeiContiSoloSottoconti";
             // The header account lookup and the row account lookup both resolve the same
             // $MaskConto formula, so header and rows share one account format.
-            ContoClienteFornitore.Mask = UserContext.Current.ResolveFormula("$MaskConto");
+            ContoClienteFornitore.Mask = (string)UserContext.Current.ResolveFormula("$MaskConto");
             ContoClienteFornitore.BrowserStart = UIUtility.BrowserStartPDC;
             ContoClienteFornitore.BrowserFilter = ContoClienteFornitore_BrowserFilter;
             CodCausale.ViewName = "CausaliMagazzino";
@@ -199,7 +199,7 @@ namespace Pellarex.Operativi
             
            
             this.RigheDocumento_ContoContabile.ViewName = "PianoDeiContiSoloSottoconti";
-            this.RigheDocumento_ContoContabile.Mask = UserContext.Current.ResolveFormula("$MaskConto");
+            this.RigheDocumento_ContoContabile.Mask = (string)UserContext.Current.ResolveFormula("$MaskConto");
             this.RigheDocumento_ContoContabile.BrowserStart = UIUtility.BrowserStartPDC;
             this.RigheDocumento_ContoContabile.BrowserFilter = RigheDocumento_ContoContabile_BrowserFilter;
 
@@ -372,15 +372,15 @@ namespace Pellarex.Operativi
 
             // The Production row type can be picked only on production documents; for every other
             // document type the value is hidden from the combo.
-            if (Entity.TipoDocumento != TipologiaDocumento.OrdineProduzione)
-                this.RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaMovimentazione.Produzione);
+            if (Entity.TipoDocumento != Enum.TipologiaDocumento.OrdineProduzione)
+                this.RigheDocumento_TipoRiga.HiddenValues.Add((int)Enum.TipoRigaDocumento.Produzione);
 
             AbilitaIvaEsigibiltaDifferita();
 
             // The second declaration of intent can be edited only when a first declaration is set
             // and its type is PlafondIVAperVendita. With no first declaration (IdDichiarazione 0),
             // or with a first declaration of any other type, the field stays read-only.
-            this.DichiarazioneIntenti2.IsReadOnly = (Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.PlafondIVAperVendita));
+            this.DichiarazioneIntenti2.IsReadOnly = (Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != Enum.TipoDichiarazioneIntento.PlafondIVAperVendita));
 
             ImpostaAbilitazioneAnalitica();
 
@@ -401,7 +401,7 @@ namespace Pellarex.Operativi
             // The authorised users grid is always shown read-only on this screen.
             RigheUtentiAut.IsReadOnly = true;
             // The signature columns are shown only when the FirmaSignBook module is licensed.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.SignBook))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.SignBook))
             {
                 RigheUtentiAut.HiddenColumns.Add( "FirmaSignBook");
                 RigheUtentiAut.HiddenColumns.Add( "TipoFirmatarioSignBook");

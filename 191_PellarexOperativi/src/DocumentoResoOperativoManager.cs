@@ -219,7 +219,7 @@ namespace Pellarex.Operativi
 
                             CruscottoArticoliEntity entity = this.mServerCommand.GetEntity<CruscottoArticoliEntity>("MonitorArticoli", paramEntity);
 
-                            DepositiMagazzino depositoCorrente = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, currentRow.CodDep);
+                            Deposito depositoCorrente = AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, currentRow.CodDep);
 
                             this.ClientCommand.ShowDataView("MonitorArticoli", entity);
                         }

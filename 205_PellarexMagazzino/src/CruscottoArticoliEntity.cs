@@ -618,7 +618,7 @@ namespace Pellarex.Magazzino
             {
                 // Formatted on every read with the current user's settings, so the text follows
                 // the user context at read time, not at the time the point was filled.
-                return TypeExtensions.ToString(mDataDisponibile, Common.CurrentUserContext.Data(UserContext.Current));
+                return Common.TypeExtensions.ToString(mDataDisponibile, Common.CurrentUserContext.Data(UserContext.Current));
             }
             // Assigned text is discarded; the date changes only through DataDisponibile.
             set

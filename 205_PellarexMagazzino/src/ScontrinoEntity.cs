@@ -799,7 +799,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public override TipoRegistro TipoRegistro
         {
-            get { return TipoRegistro.RegistroFiscale; }
+            get { return TipoRegistro.Corrispettivi; }
         }
 
         /// <summary>
@@ -1388,7 +1388,7 @@ namespace Pellarex.Magazzino
             // Nothing is spread when the castelletto total or the amount to spread is zero.
             if (totalCastelletto != 0 && importoDaRipartire != 0)
             {
-                CastellettoIvaEDI.Ripartisci(totalCastelletto, importoDaRipartire);
+                CastellettoIvaEDI.Ripartisci(totalCastelletto, importoDaRipartire, 1);
             }
         }
 
