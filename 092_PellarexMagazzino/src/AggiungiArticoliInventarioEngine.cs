@@ -56,7 +56,7 @@ namespace Pellarex.Magazzino {
 			// With no items chosen, the worksheet is neither cleared nor recalculated.
 			if(Entity.RigheArticoliNuovi.Count!=0){
 				DataParameters dp = new DataParameters();
-				dp.Add(new DataParameter("ColumnState",DataType.Int,(Int32)Pellarex.EstroAF.ColumnStateType.Added));
+				dp.Add(new DataParameter("ColumnState",DataType.Int,(Int32)Pellarex.EstroAF.TempTableColumnState.Added));
 
 				sb.Clear();
 				// Rows marked Added are left over from an earlier add. They are removed from the
@@ -79,7 +79,7 @@ namespace Pellarex.Magazzino {
 				foreach (var item in Entity.RigheArticoliNuovi.Where(a => !string.IsNullOrWhiteSpace(a.Articolo))) {
 					dp = new DataParameters();
 					dp.Add(new DataParameter("Articolo", DataType.String, item.Articolo));
-					dp.Add(new DataParameter("ColumnState", DataType.Int, (Int32)Pellarex.EstroAF.ColumnStateType.Added));
+					dp.Add(new DataParameter("ColumnState", DataType.Int, (Int32)Pellarex.EstroAF.TempTableColumnState.Added));
 					
 					sb.Clear();
 					// Rows still marked Added are not counted as already present.
@@ -175,7 +175,7 @@ namespace Pellarex.Magazzino {
 				dp = new DataParameters();
 				dp.Add(new DataParameter("Deposito", DataType.String, Entity.Deposito));
 				dp.Add(new DataParameter("DataCalcolo", DataType.Date, Entity.DataCalcolo));
-				dp.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Int, (Int32)TipoVisualizzazioneDisponibilitaEnum.Zero));
+				dp.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Int, (Int32)Enum.TipoDisponibile.Tutti));
 				dp.Add(new DataParameter("TipoValorizzazione", DataType.Int, Entity.TipoValorizzazione));
 				dp.Add(new DataParameter("ArticoloDa", DataType.String, ""));
 				dp.Add(new DataParameter("ArticoloA", DataType.String, ""));

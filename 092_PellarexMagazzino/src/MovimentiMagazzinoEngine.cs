@@ -1337,7 +1337,7 @@ namespace Pellarex.Magazzino
                         break;
                 }
 
-                if (!(Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagraficaConto, Entity.IdAnagrafica) as AnagraficaOperativaBase).IsValid)
+                if (!(Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagraficaConto, Entity.IdAnagrafica) as AnagraficaOperativa).IsValid)
                 {
                     messageList.Add(new MessageItem("Impossibile salvare il Movimento, è stata impostata una anagrafica incongruente con la Causale di Magazzino: {0}.", -1, MessageType.Error, Entity.CausaleMagazzino));
                 }

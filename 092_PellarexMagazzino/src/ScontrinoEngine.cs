@@ -110,7 +110,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		{
 			base.CheckUpdate(messageList);
 
-			EsercizioResult esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
+			Esercizio esercizio = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
 			// A closed warehouse year blocks saving. The other checks still run, so all messages
 			// are collected together.
 			if (esercizio.MagazzinoChiuso == true)
@@ -313,7 +313,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 					break;
 			}
 
-			AnagraficaOperativaResult res = Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagrafica, Entity.IdAnagrafica);
+			AnagraficaOperativa res = Pellarex.Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, tipoAnagrafica, Entity.IdAnagrafica);
 			if (!res.IsValid)
 			{
 				messageList.Add(new MessageItem("Impossibile salvare lo scontrino, è stata impostata una anagrafica incongruente con la Causale di Magazzino: {0}.", -1, MessageType.Warning, new string[] { Entity.CausaleMagazzino }));

@@ -58,7 +58,7 @@ namespace Pellarex.Magazzino
 
                         //Compongo il parametro da mandare
                         FillParametriResultRighe(parRigheDocumento);
-                        righeDocumento = AlbeTorCommon.GetRigaMovimentoResultArray(this.AlbeTor, parRigheDocumento as RigaMovimentoParamEntity).ToList();
+                        righeDocumento = AlbeTorCommon.GetRigaMovimentoResultArray(this.AlbeTor, parRigheDocumento as RigaMovimentoParamEntity).ToList<RigaDocumentoCommonResult>();
 
                         barCodeResult = new BarCodeRigaMovimentoResult();
                         // The lot and the serial are decoded for the last row returned, using that

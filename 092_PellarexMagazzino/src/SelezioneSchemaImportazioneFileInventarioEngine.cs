@@ -126,7 +126,7 @@ namespace Pellarex.Magazzino
             // generic row parser.
             if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
             {
-                System.IO.Stream fileStream = new System.IO.MemoryStream(Entity.BinaryResult.Bytes);
+                System.IO.MemoryStream fileStream = new System.IO.MemoryStream(Entity.BinaryResult.Bytes);
                 dal.Init(mItemName, Entity.TestoFile, schemaImportazione, TipoAnagrafica.Deposito, 0, TipoImportazione.Importazione, this.Entity.DataCalcolo);
                 dal.Init(mItemName, fileStream, schemaImportazione);
                 fileDaImportare = dal.FillFileInventarioXLS();
@@ -146,7 +146,7 @@ namespace Pellarex.Magazzino
                 DataParameters parameters = new DataParameters();
 
                 //cancello eventuali righe con stato 3
-                parameters.Add(new DataParameter("@ColumnState", DataType.Int, (int)TableManagerColumnState.ToBeDeleted));
+                parameters.Add(new DataParameter("@ColumnState", DataType.Int, (int)TempTableColumnState.Deleted));
                 sb.Clear();
                 sb.AppendFormat("DELETE {0} ", Entity.RigheArticoli.Master.TableName);
                 sb.Append(" WHERE TempTableColumnState = @ColumnState");

@@ -328,7 +328,7 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             var dbParameters = Entity.GetDataParameters("Refresh");
 
-            foreach (var param in mParametri)
+            foreach (DataParameter param in mParametri)
             {
                 dbParameters.Add(param);
             }

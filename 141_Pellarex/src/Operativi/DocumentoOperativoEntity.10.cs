@@ -21,7 +21,7 @@ namespace Pellarex.Operativi
     public void SetQuantitaRaee(int idRigaCollegata, decimal quantita)
     {
       // Every line tied to the same linked row gets the same quantity.
-      foreach (var rigaDocumento in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(rd => rd.IdDettaglioEvasioneTestata == idRigaCollegata))
+      foreach (var rigaDocumento in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(rd => rd.RigaCollegata == idRigaCollegata))
         rigaDocumento.Quantita = quantita;
     }
 

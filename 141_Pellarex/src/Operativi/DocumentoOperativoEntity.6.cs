@@ -39,10 +39,10 @@ namespace Pellarex.Operativi
 
         public virtual void ImplodiDistintaBase(int idRiga)
         {
-            // Removes the row itself and every row linked to it through LinkIdRiga, together with
+            // Removes the row itself and every row linked to it through RigaCollegata, together with
             // their agent details and movement details. The snapshot allows removal inside the
             // loop.
-            foreach (var riga in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(a => a.LinkIdRiga == idRiga || a.IdRiga == idRiga).ToList())
+            foreach (var riga in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == idRiga || a.IdRiga == idRiga).ToList())
             {
                 GetRigheDocumento<RigaDocumentoOperativo>().Remove(riga);
                 if (DettaglioAgentiEDI != null)
