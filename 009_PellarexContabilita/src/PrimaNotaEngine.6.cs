@@ -391,9 +391,9 @@ namespace Pellarex.Contabilita
                     tabella = "UPDATE ATTDocRighe ";
                     break;
 
-                case TipologiaDocumento.OfferteinUscita:
-                case TipologiaDocumento.RichiestaOrdineAcquisto:
-                case TipologiaDocumento.ConfermaOrdineAcquisto:
+                case TipologiaDocumento.OffertaDiVendita:
+                case TipologiaDocumento.RichiestaDiAcquisto:
+                case TipologiaDocumento.ConfermaOrdineFornitore:
                 case TipologiaDocumento.AccettazioneDocTraspAcquisto:
                     tabella = "UPDATE PASDocRighe ";
                     break;

@@ -88,10 +88,10 @@ namespace Pellarex.Common
                      && !String.IsNullOrWhiteSpace(mEntitySorgente.SezionaleIva) && String.IsNullOrWhiteSpace(mEntityDestinazione.SezionaleIva))
                     {
                         mEntityDestinazione.SezionaleIva = mEntitySorgente.SezionaleIva;
-                        if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma || mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotaCreditoProForma)
+                        if (mEntityDestinazione.TipoDocumento == TipologiaDocumento.FatturaProforma || mEntityDestinazione.TipoDocumento == TipologiaDocumento.NotaDiCreditoProForma)
                         {
                             if (mEntitySorgenteAcquisto.NumerazioneDocumentoEDI != null)
-                                mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgenteAcquisto.NumerazioneDocumentoEDI);
+                                mEntityDestinazione.SetNumerazioneDocumento(mEntitySorgenteAcquisto.NumerazioneDocumentoEDI, true, false);
                         }
                     }
                     mEntityDestinazioneAcquisto.TipoDocumentoPA = mEntitySorgenteAcquisto.TipoDocumentoPA;

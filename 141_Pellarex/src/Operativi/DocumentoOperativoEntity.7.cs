@@ -44,7 +44,7 @@ namespace Pellarex.Operativi
             DateTime dataTemp = DBHelper.NullDateValue;
             dataTemp = DataManualeCalcoloScadenze;
 
-            if (this.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DdT ||
+            if (this.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DDT ||
             this.TipoDocumento == Pellarex.Enum.TipologiaDocumento.DdTP
             )
             {
@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
             TipoSezioneContabile sezioneContabile = TipoSezioneContabile.DareAvere;
             if (this.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
-                if (this.TipoDocumento == TipologiaDocumento.NotaDiAccredito || this.TipoDocumento == TipologiaDocumento.NotaDiAccreditoPC)
+                if (this.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || this.TipoDocumento == TipologiaDocumento.NotaDiAccreditoPC)
                 {
                     sezioneContabile = TipoSezioneContabile.Avere;
                 }
