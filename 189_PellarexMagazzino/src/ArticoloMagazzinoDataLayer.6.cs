@@ -321,6 +321,126 @@ namespace Pellarex.Magazzino
 			return righeDisponibili;
 		}
 
+		/// <summary>
+		/// The document rows with their movement details, one entry per detail side: side 1 on
+		/// Deposito1 signed by the first causal's availability flag, side 2 of a transfer on
+		/// Deposito2 signed by the second causal (or opposite to side 1 when there is none), so an
+		/// unload is negative. A row with no detail gives one placeholder entry with its own base
+		/// quantity. Entries of the same article, depot, lot, serial, variants, coordinates,
+		/// attribute and job are merged into one, their quantities summed: two rows unloading 2 and
+		/// 3 of one lot are checked as one unload of 5.
+		/// </summary>
+		private List<RigaDocumentoDettagliata> GetRigheAccorpate(IEnumerable<RigaDocumentoBase> righeDocumento, IEnumerable<RigaDettaglioMovimentazioneBase> dettagliMovimentazione)
+		{
+			List<RigaDocumentoDettagliata> righeDettagliate = new List<RigaDocumentoDettagliata>();
+			List<RigaDettaglioMovimentazioneBase> dettagli = dettagliMovimentazione == null ? new List<RigaDettaglioMovimentazioneBase>() : dettagliMovimentazione.ToList();
+
+			foreach (RigaDocumentoBase riga in righeDocumento)
+			{
+				int segno1 = (int)riga.Causale1_FlagQtaDisponibile;
+				int segno2 = !string.IsNullOrWhiteSpace(riga.Causale2) ? (int)riga.Causale2_FlagQtaDisponibile : -segno1;
+				List<RigaDettaglioMovimentazioneBase> dettagliRiga = dettagli.Where(a => a.IdRiga == riga.IdRiga).ToList();
+
+				if (dettagliRiga.Count == 0)
+				{
+					RigaDocumentoDettagliata rigaSenzaDettagli = this.CreaRigaDettagliata(riga, null, riga.Deposito1, riga.Deposito1_NumeroCoordinate);
+					rigaSenzaDettagli.QuantitaDettaglio = riga.Quantita * segno1;
+					rigaSenzaDettagli.QuantitaDettaglioBase = riga.QuantitaBase * segno1;
+					righeDettagliate.Add(rigaSenzaDettagli);
+					continue;
+				}
+
+				foreach (RigaDettaglioMovimentazioneBase dettaglio in dettagliRiga)
+				{
+					bool secondoLato = dettaglio.NrDettaglio == 2;
+					int segno = secondoLato ? segno2 : segno1;
+					RigaDocumentoDettagliata rigaDettagliata = this.CreaRigaDettagliata(riga, dettaglio, secondoLato ? riga.Deposito2 : riga.Deposito1, secondoLato ? riga.Deposito2_NumeroCoordinate : riga.Deposito1_NumeroCoordinate);
+					rigaDettagliata.QuantitaDettaglio = dettaglio.QtaDettaglio * segno;
+					rigaDettagliata.QuantitaDettaglioBase = dettaglio.QtaDettaglioBase * segno;
+					righeDettagliate.Add(rigaDettagliata);
+				}
+			}
+
+			return righeDettagliate
+				.GroupBy(a => new
+				{
+					a.Articolo, a.Deposito1, a.IdLotto, a.IdMatricola,
+					a.IdVariante1, a.IdVariante2, a.IdVariante3, a.IdVariante4, a.IdVariante5,
+					a.IdCoordinataX, a.IdCoordinataY, a.IdCoordinataZ, a.IdCoordinataW,
+					Attributo = a.Attributo ?? "", Commessa = a.Commessa ?? "", SottoCommessa = a.SottoCommessa ?? ""
+				})
+				.Select(g =>
+				{
+					RigaDocumentoDettagliata prima = g.First();
+					prima.QuantitaDettaglio = g.Sum(a => a.QuantitaDettaglio);
+					prima.QuantitaDettaglioBase = g.Sum(a => a.QuantitaDettaglioBase);
+					return prima;
+				})
+				.ToList();
+		}
+
+		/// <summary>
+		/// One entry of GetRigheAccorpate: the row's article, causals and management flags with the
+		/// detail's lot, serial, variants, coordinates, attribute and job (all empty without a
+		/// detail), on the given depot and its number of coordinates.
+		/// </summary>
+		private RigaDocumentoDettagliata CreaRigaDettagliata(RigaDocumentoBase riga, RigaDettaglioMovimentazioneBase dettaglio, string deposito, int numeroCoordinate)
+		{
+			return new RigaDocumentoDettagliata
+			{
+				IdRiga = riga.IdRiga,
+				NumeroRiga = riga.NumeroRiga,
+				Articolo = riga.Articolo,
+				UnitaMisura = riga.UnitaMisura,
+				Causale1 = riga.Causale1,
+				Causale2 = riga.Causale2,
+				Causale1_FlagQtaDisponibile = riga.Causale1_FlagQtaDisponibile,
+				Causale2_FlagQtaDisponibile = riga.Causale2_FlagQtaDisponibile,
+				Causale1_MovimentoDaDepositoADeposito = riga.Causale1_MovimentoDaDepositoADeposito,
+				Causale2_MovimentoDaDepositoADeposito = riga.Causale2_MovimentoDaDepositoADeposito,
+				Deposito1 = deposito,
+				NumeroCoordinate = numeroCoordinate,
+				Deposito2 = riga.Deposito2,
+				QuantitaRiga = riga.Quantita,
+				QuantitaRigaBase = riga.QuantitaBase,
+				GestitoLotti = riga.GestitoLotti,
+				GestitoMatricole = riga.GestitoMatricole,
+				MatricoleAutomatiche = riga.MatricoleAutomatiche,
+				MatricoleCaricoAutomatico = riga.MatricoleCaricoAutomatico,
+				MatricoleScaricoAutomatico = riga.MatricoleScaricoAutomatico,
+				GestitoVarianti = riga.GestitoVarianti,
+				NumeroVarianti = riga.NumeroVarianti,
+				GestisceUbicazioni = riga.GestisceUbicazioni,
+				NrDettaglio = dettaglio != null ? dettaglio.NrDettaglio : 0,
+				NrDettaglioMovimentazione = dettaglio != null ? dettaglio.NrDettaglioMovimentazione : 0,
+				IdLotto = dettaglio != null ? dettaglio.IdLotto : 0,
+				Lotto = dettaglio != null ? dettaglio.Lotto : string.Empty,
+				IdMatricola = dettaglio != null ? dettaglio.IdMatricola : 0,
+				Matricola = dettaglio != null ? dettaglio.Matricola : string.Empty,
+				IdVariante1 = dettaglio != null ? dettaglio.IdVariante1 : 0,
+				IdVariante2 = dettaglio != null ? dettaglio.IdVariante2 : 0,
+				IdVariante3 = dettaglio != null ? dettaglio.IdVariante3 : 0,
+				IdVariante4 = dettaglio != null ? dettaglio.IdVariante4 : 0,
+				IdVariante5 = dettaglio != null ? dettaglio.IdVariante5 : 0,
+				Variante1 = dettaglio != null ? dettaglio.Variante1 : string.Empty,
+				Variante2 = dettaglio != null ? dettaglio.Variante2 : string.Empty,
+				Variante3 = dettaglio != null ? dettaglio.Variante3 : string.Empty,
+				Variante4 = dettaglio != null ? dettaglio.Variante4 : string.Empty,
+				Variante5 = dettaglio != null ? dettaglio.Variante5 : string.Empty,
+				IdCoordinataX = dettaglio != null ? dettaglio.IdCoordinataX : 0,
+				IdCoordinataY = dettaglio != null ? dettaglio.IdCoordinataY : 0,
+				IdCoordinataZ = dettaglio != null ? dettaglio.IdCoordinataZ : 0,
+				IdCoordinataW = dettaglio != null ? dettaglio.IdCoordinataW : 0,
+				CoordinataX = dettaglio != null ? dettaglio.CoordinataX : string.Empty,
+				CoordinataY = dettaglio != null ? dettaglio.CoordinataY : string.Empty,
+				CoordinataZ = dettaglio != null ? dettaglio.CoordinataZ : string.Empty,
+				CoordinataW = dettaglio != null ? dettaglio.CoordinataW : string.Empty,
+				Attributo = dettaglio != null ? dettaglio.Attributo : string.Empty,
+				Commessa = dettaglio != null ? dettaglio.Commessa : string.Empty,
+				SottoCommessa = dettaglio != null ? dettaglio.SottoCommessa : string.Empty
+			};
+		}
+
 		private void CheckDisponibileNoMatricole(TipoControlloDisponibilita tipoControlloDisponibilita, MessageList messageList, List<RigaDisponibileDettaglio> disponibileDettagli, RigaDocumentoDettagliata rigaDettaglio)
 		{
 			RigaDisponibileDettaglio disponibileDettaglio = null;
