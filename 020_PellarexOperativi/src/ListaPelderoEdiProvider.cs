@@ -30,6 +30,24 @@ namespace Pellarex.Operativi
         }
 
         /// <summary>
+        /// The print layouts of the document type, as the attach-PDF engines read them: the
+        /// document print engine of its family (purchase documents for CicloPassivo, sales
+        /// documents otherwise), named after the document type, reads its report entity, whose
+        /// files GetListaReport lists.
+        /// </summary>
+        private ListaPelderoResult LeggiPeldero(AllegatoPDFParamEntity entity)
+        {
+            string nomeFincato = UtilityGestionale.GetNomeFincato(entity.TipoDocumento);
+            InvioMailBaseReportEngine engineReport;
+            if (entity.TipoFamigliaDocumento == Enum.TipoFamigliaDocumento.CicloPassivo)
+                engineReport = CreateEngine<Acquisti.FincatoDocumentoAcquistoEngine>(nomeFincato);
+            else
+                engineReport = CreateEngine<Vendite.FincatoDocumentoVenditaEngine>(nomeFincato);
+
+            return GetListaReport((InvioMailBaseReportEntity)engineReport.ExecuteRead(new GenericParamEntity()));
+        }
+
+        /// <summary>
         /// Puts the selected file's description first, then the other files in their original
         /// order. Entries whose description equals the selected one are removed from the rest, so
         /// it appears only once. Except also drops repeated items.
