@@ -416,7 +416,8 @@ namespace Pellarex.Magazzino
         /// <summary>
         /// Starts from the company's default warehouse and replaces it with the warehouse of the
         /// chosen deposit, when that deposit exists and names one. For deposit-to-deposit
-        /// movements, deposit 1 is used when availability is per deposit 1, otherwise deposit 2.
+        /// movements, deposit 1 is used when the first causal lowers its availability (Negativo),
+        /// otherwise deposit 2.
         /// </summary>
         private string DeterminaMagazzino()
         {
@@ -431,7 +432,7 @@ namespace Pellarex.Magazzino
 
             if (this.mParametriRigaMovimento.Causale1_MovimentoDaDepositoADeposito)
             {
-                if (mParametriRigaMovimento.Causale1_FlagQtaDisponibile == FlagQtaDisponibile.FlagQtaDispPerDeposito1)
+                if (mParametriRigaMovimento.Causale1_FlagQtaDisponibile == Segno.Negativo)
                 {
                     deposito = mParametriRigaMovimento.Deposito1;
                 }
