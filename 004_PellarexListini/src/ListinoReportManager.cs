@@ -64,7 +64,7 @@ namespace Pellarex.Listini
             if (!LicenseHelper.IsEnabled(ModuliGestionali.PellarexAF_RiscontrOrdiniFornitore)
                 && !LicenseHelper.IsEnabled(ModuliGestionali.PellarexAF_RiscontrOrdiniCliente))
             {
-                this.TipoProdotto.HiddenValues.Add((int)TipoProdottoListiniReport.Materia);
+                this.TipoProdotto.HiddenValues.Add((int)TipoProdottoListiniReport.Lavorazione);
                 this.TipoProdotto.HiddenValues.Add((int)TipoProdottoListiniReport.R_Lav);
             }
         }
@@ -97,13 +97,13 @@ namespace Pellarex.Listini
                         case TipoProdottoListiniReport.Articolo:
                             this.Prodotto.ViewName = "AnagraficaArticoli";
                             break;
-                        case TipoProdottoListiniReport.Servizi:
+                        case TipoProdottoListiniReport.Servizio:
                             this.Prodotto.ViewName = "AnagraficaServizi";
                             break;
                         case TipoProdottoListiniReport.R_Lav:
                             this.Prodotto.ViewName = "AnagraficaArticoliServiziLav";
                             break;
-                        case TipoProdottoListiniReport.Materia:
+                        case TipoProdottoListiniReport.Lavorazione:
                             this.Prodotto.ViewName = "AnagraficaFasi";
                             break;
                     }

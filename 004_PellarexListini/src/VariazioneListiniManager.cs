@@ -85,7 +85,7 @@ public class VariazioneListiniManager : UIManagerBase
         }
         break;
       case "TipoListinoImportoBase":
-        if (this.Entity.TipoListinoImportoBase == VariazioneListiniEntity.TipoImportoBase.Listino)
+        if (this.Entity.TipoListinoImportoBase == VariazioneListiniEntity.TipoImportoBase.ValoreListino)
         {
           this.CodListinoImportoBase.IsReadOnly = false;
           this.ValiditaImportoBase.IsReadOnly = false;

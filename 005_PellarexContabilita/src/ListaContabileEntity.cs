@@ -637,7 +637,7 @@ namespace Pellarex.Contabilita
             Contabile = true;
             CastellettoIva = false;            
             if (ConsideraProvvisorie)
-                TipoPrimeNote = TipoPrimaNota.Tutte;
+                TipoPrimeNote = TipoPrimaNota.Tutti;
             else 
                 TipoPrimeNote = TipoPrimaNota.Definitiva;
         }

@@ -468,7 +468,7 @@ namespace Pellarex.Contabilita
             // Copies ConsideraProvvisorie, which this method never assigns. Set it before calling,
             // or Provvisorie takes whatever it already held (false on a new entity).
             Provvisorie = ConsideraProvvisorie;
-            TipoRate = TipoRateManutenzioneScadenze.TuttiTipiRata;
+            TipoRate = TipoRateManutenzioneScadenze.Tutte;
             IncludiEffettiEsitati = false;
             // Also reads the current user context, here to get the base currency.
             Divisa = Common.CurrentUserContext.DivisaBase( UserContext.Current );

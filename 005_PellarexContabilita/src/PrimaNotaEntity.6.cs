@@ -587,7 +587,7 @@ namespace Pellarex.Contabilita
             string codiceCassa = string.Empty;
             if (GetDatiParcelle().CassaSoggIva)
             {
-                List<RigaParcellaEntity> cassaIVA = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaPrev).ToList();
+                List<RigaParcellaEntity> cassaIVA = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaAlbo).ToList();
                 if (cassaIVA.Count > 0)
                 {
                     if (cassaIVA.Where(r => r.CodiceConto == GetDatiParcelle().CodiceCompensi).ToList().Count > 0)
@@ -602,7 +602,7 @@ namespace Pellarex.Contabilita
             else
             {
 
-                List<RigaParcellaEntity> cassa = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaProf).ToList();                
+                List<RigaParcellaEntity> cassa = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaAlbo).ToList();                
                 if (cassa.Count > 0)
                 {
                     if (cassa.Where(r => r.CodiceConto == GetDatiParcelle().CodiceCompensi).ToList().Count > 0)

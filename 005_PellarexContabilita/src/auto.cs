@@ -76,7 +76,12 @@ namespace Pellarex.Contabilita
         DettaglioContiCollegati,
         DettaglioContiNonCollegatiEsercizioCorrente,
         DettaglioContiNonCollegatiEsercizioPrecedente,
-        RigheDisattiveConContiCollegati
+        RigheDisattiveConContiCollegati,
+        BilancioOfficial = 6,
+        BilancioConto = 7,
+        BilancioPC = 8,
+        PianoConti = 9,
+        Report = 10
     }
     public enum TipoStampaIva
     {

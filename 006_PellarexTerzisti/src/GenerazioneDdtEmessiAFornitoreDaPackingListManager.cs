@@ -577,7 +577,7 @@ namespace Pellarex.Terzisti
 
         private void IndirizzoSpedizione_BrowserFilter(EstroAF.BrowserFilterArg arg)
         {
-            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.IndirizzoSpedizione));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (Entity.IdAnagraficaSimulazione != 0)
                 arg.Filters.Add(new EstroAF.DataParameter("IdAnagrafica", "IdAnagrafica", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.IdAnagraficaSimulazione));
         }

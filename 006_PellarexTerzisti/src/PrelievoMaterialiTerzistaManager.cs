@@ -168,7 +168,7 @@ namespace Pellarex.Terzisti
         {
             // Only shipping addresses are offered. When a simulated document is current, they are
             // further limited to its anagrafica.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Spedizione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (mIdAnagraficaSimulazione != 0)
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, mIdAnagraficaSimulazione));

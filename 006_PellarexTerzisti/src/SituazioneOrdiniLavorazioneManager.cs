@@ -71,7 +71,7 @@ namespace Pellarex.Terzisti
 
       // The order-fulfilment report looks up articles in the processing view, and that branch sets
       // no NoMagazzino filter.
-      if (this.Entity.TipoReport == SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.EvasioneOrdiniLavorazione)
+      if (this.Entity.TipoReport == SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.SituazioneOrdiniTerzista)
       {
         this.Articolo.ViewName = "AnagraficaArticoliLavorazioni";
       }

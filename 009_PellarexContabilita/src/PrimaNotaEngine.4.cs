@@ -30,7 +30,7 @@ namespace Pellarex.Contabilita
                 if (Entity.DettagliCdc)
                 {
                     //Controllo Tipo ripartizione CDC
-                    if (Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Nessun_Riparto &&
+                    if (Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.NessunRiparto &&
                         ((Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Super_CDC_TipoProvvigione &&
                         Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.CostoRicavo) ||
                         (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Quattro_Livelli &&

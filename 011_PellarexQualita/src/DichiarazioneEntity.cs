@@ -634,7 +634,7 @@ namespace Pellarex.Qualita
                 List<TipoSemaforo> semafori = new List<TipoSemaforo>();
 
 				List<RigaDichiarazione> righeDichiarazioneUnfiltered = RigheDichiarazioneUnfiltered.Where(a => a.NrCampione == nrCampione && a.IsRigaCompilata).ToList();
-				IEnumerable<RigaDichiarazione> righe_check_punteggio = righeDichiarazioneUnfiltered.Where(a => a.TipoRisposta == TipoRisposta.Punteggio);
+				IEnumerable<RigaDichiarazione> righe_check_punteggio = righeDichiarazioneUnfiltered.Where(a => a.TipoRisposta == TipoRisposta.Punti);
 				IEnumerable<RigaDichiarazione> righeAnalitico = righeDichiarazioneUnfiltered.Where(a => a.TipoRisposta == TipoRisposta.Misura);
 				IEnumerable<RigaDichiarazione> righePF = righeDichiarazioneUnfiltered.Where(a => a.TipoRisposta == TipoRisposta.Difetto);
 

@@ -438,13 +438,13 @@ namespace Pellarex.Qualita
                     break;
 
                 case TipoModulo.Questionario:
-                    RigaModuloQuestionario rigaModuloQuestionario = this.RigheModuloQuestionario.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.NonSpecificato);
+                    RigaModuloQuestionario rigaModuloQuestionario = this.RigheModuloQuestionario.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.Nessuno);
                     if (rigaModuloQuestionario != null)
                             messageList.Add(new MessageItem(string.Format("Impostare il Tipo Risposta sulla riga {0}", rigaModuloQuestionario.NrRiga), -1));
 
                     // Only Informativa rows need a TipoDatoInfo; other answer types are not
                     // checked for it.
-                    rigaModuloQuestionario = this.RigheModuloQuestionario.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.Informativa && a.TipoDatoInfo == TipoDatoInfo.NonSpecificato);
+                    rigaModuloQuestionario = this.RigheModuloQuestionario.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.Info && a.TipoDatoInfo == TipoDatoInfo.Nessuno);
                     if (rigaModuloQuestionario != null)
                         messageList.Add(new MessageItem(string.Format("Impostare il Tipo Dato sulla riga {0}", rigaModuloQuestionario.NrRiga), -1));
 
@@ -478,11 +478,11 @@ namespace Pellarex.Qualita
 
                     // The Lotto rows repeat the answer-type checks made for Questionario rows,
                     // then add the numeric tolerance limits.
-                    RigaModuloCicloCollaudo rigaModuloCicloCollaudo = this.RigheModuloCicloCollaudo.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.NonSpecificato);
+                    RigaModuloCicloCollaudo rigaModuloCicloCollaudo = this.RigheModuloCicloCollaudo.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.Nessuno);
                     if (rigaModuloCicloCollaudo != null)
                         messageList.Add(new MessageItem(string.Format("Impostare il Tipo Risposta sulla riga {0}", rigaModuloCicloCollaudo.NrRiga), -1));
 
-                    rigaModuloCicloCollaudo = this.RigheModuloCicloCollaudo.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.Informativa && a.TipoDatoInfo == TipoDatoInfo.NonSpecificato);
+                    rigaModuloCicloCollaudo = this.RigheModuloCicloCollaudo.FirstOrDefault(a => a.TipoRisposta == TipoRisposta.Info && a.TipoDatoInfo == TipoDatoInfo.Nessuno);
                     if (rigaModuloCicloCollaudo != null)
                         messageList.Add(new MessageItem(string.Format("Impostare il Tipo Dato sulla riga {0}", rigaModuloCicloCollaudo.NrRiga), -1));
 

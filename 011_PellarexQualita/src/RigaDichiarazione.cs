@@ -664,7 +664,7 @@ namespace Pellarex.Qualita
 						// false, and Misura 0.5 gives true.
 						return Misura > 0 || MisuraAZero || Facoltativa;
 
-					case TipoRisposta.Punteggio:
+					case TipoRisposta.Punti:
 						// A score of zero counts as unanswered, so zero cannot be told apart from
 						// no score.
 						return Punteggio > 0 || Facoltativa;

@@ -195,7 +195,7 @@ namespace Pellarex.Common
                 {
                     case TipoMovimentoContabile.Avere: return TipoSaldoContabile.Avere;
                     case TipoMovimentoContabile.Libero: return TipoSaldoContabile.Dare;
-                    case TipoMovimentoContabile.Nullo: return TipoSaldoContabile.Entrambi;
+                    case TipoMovimentoContabile.Nessuno: return TipoSaldoContabile.Entrambi;
                 }
 
                 return TipoSaldoContabile.Dare;
@@ -217,7 +217,7 @@ namespace Pellarex.Common
                 {
                     case TipoMovimentoContabile.Avere: return false;
                     case TipoMovimentoContabile.Libero: return true;
-                    case TipoMovimentoContabile.Nullo: return false;
+                    case TipoMovimentoContabile.Nessuno: return false;
                 }
 
                 return true;
@@ -239,7 +239,7 @@ namespace Pellarex.Common
                 // date. Libero leaves it to the user through the null date.
                 case TipoMovimentoContabile.Avere: return esercizio.DataFine;
                 case TipoMovimentoContabile.Libero: break;
-                case TipoMovimentoContabile.Nullo: return esercizio.DataInizio;
+                case TipoMovimentoContabile.Nessuno: return esercizio.DataInizio;
             }
 
             return DBHelper.NullDateValue;

@@ -287,7 +287,7 @@ namespace Pellarex.Common
         {
             string aliquotaIva = string.Empty;
 
-            if (tipoRiga == TipoRigaParcella.Servizio || tipoRiga == TipoRigaParcella.SpesaAnticipata)
+            if (tipoRiga == TipoRigaParcella.Servizio || tipoRiga == TipoRigaParcella.SpeseAnticipate)
                 aliquotaIva = Impostazioni.IvaAnagraficaFornitore;
 
             if (string.IsNullOrWhiteSpace(aliquotaIva) && anagraficaServizi != null)
@@ -299,7 +299,7 @@ namespace Pellarex.Common
                     case TipoRigaParcella.Servizio:
                         aliquotaIva = Impostazioni.IvaImponibile;
                         break;
-                    case TipoRigaParcella.SpesaAnticipata:
+                    case TipoRigaParcella.SpeseAnticipate:
                         aliquotaIva = Impostazioni.IvaSpeseAnticipate;
                         break;
                     case TipoRigaParcella.Sconto:

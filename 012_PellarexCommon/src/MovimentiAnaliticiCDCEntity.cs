@@ -108,7 +108,7 @@ namespace Pellarex.Common
                 }
                 // A head with neither a model nor an allocation type is not allocated, so its rows
                 // are not checked.
-                if (string.IsNullOrWhiteSpace(testa.CodiceModelloRiparto) && testa.TipoRipartizione == TipoRipartoAnalitico.None)
+                if (string.IsNullOrWhiteSpace(testa.CodiceModelloRiparto) && testa.TipoRipartizione == TipoRipartoAnalitico.Nessuno)
                 {
                     continue;
                 }
@@ -281,7 +281,7 @@ namespace Pellarex.Common
 
             testa.TotaleImportoVB = parametriDefaultRigaPerCDC.Importo;
             // With no allocation type the reloaded amount is kept with its sign unchanged.
-            if (testa.TipoRipartizione != TipoRipartoAnalitico.None)
+            if (testa.TipoRipartizione != TipoRipartoAnalitico.Nessuno)
             {
                 if (testa.MovimentoVB == 0)
                 {
@@ -369,7 +369,7 @@ namespace Pellarex.Common
                     case TipoRipartoAnalitico.Costo:
                         riga.CostoVB = testa.MovimentoVB * rigaModelloDiRiparto.PercRiparto / 100;
                         break;
-                    case TipoRipartoAnalitico.Revenue:
+                    case TipoRipartoAnalitico.Ricavo:
                         riga.RicavoVB = testa.MovimentoVB * rigaModelloDiRiparto.PercRiparto / 100;
                         break;
                 }

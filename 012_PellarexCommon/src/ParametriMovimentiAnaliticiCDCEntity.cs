@@ -368,8 +368,8 @@ namespace Pellarex.Common
                         // always, Costi only for cost splits, Proventi only for revenue splits.
                         // Otherwise it is cleared, so CompletaInfoAnalitiche may take the
                         // account's cost center instead. TipoRipartoCdc must contain the code.
-                        if ((TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.CostiEProventi) || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costo)
-                            || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Proventi && TipoRipartizione == TipoRipartoAnalitico.Ricavo))
+                        if ((TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Entrambi) || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costo)
+                            || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Ricavi && TipoRipartizione == TipoRipartoAnalitico.Ricavo))
                         {
                             riga.CodiceCDC = rigaDefault.CentroDiCosto;
                             riga.CodSottoCdc = rigaDefault.SottoCentroDiCosto;
@@ -568,8 +568,8 @@ namespace Pellarex.Common
         {            
             if (string.IsNullOrEmpty(riga.CodiceCDC) && !string.IsNullOrWhiteSpace(pianoDeiContiEDI.CodCdc))
             {
-                if((TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.CostiEProventi) || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costo) 
-                    || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Proventi && TipoRipartizione == TipoRipartoAnalitico.Ricavo))
+                if((TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Entrambi) || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costo) 
+                    || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Ricavi && TipoRipartizione == TipoRipartoAnalitico.Ricavo))
                 {
                     riga.CodiceCDC = pianoDeiContiEDI.CodCdc;
                     riga.CodSottoCdc = pianoDeiContiEDI.CodSottoCdc;

@@ -1272,12 +1272,12 @@ namespace Pellarex.TimeSheet
             {
                 case TipologiaOrarioTimeSheet.Libero:
                     return true;
-                case TipologiaOrarioTimeSheet.Quarto:
+                case TipologiaOrarioTimeSheet.Scaglioni15Minuti:
                     return ((timeSpan.Minutes == 0 || timeSpan.Minutes == 15 || timeSpan.Minutes == 30 || timeSpan.Minutes == 45) &&
                             timeSpan.Seconds == 0);
-                case TipologiaOrarioTimeSheet.Mezzora:
+                case TipologiaOrarioTimeSheet.Scaglioni30Minuti:
                     return ((timeSpan.Minutes == 0 || timeSpan.Minutes == 30) && timeSpan.Seconds == 0);
-                case TipologiaOrarioTimeSheet.Ora:
+                case TipologiaOrarioTimeSheet.Scaglioni60Minuti:
                     return ((timeSpan.Minutes == 0) && timeSpan.Seconds == 0);
                 default:
                     return true;

@@ -203,12 +203,12 @@ namespace Pellarex.Acquisti
                         InserisciRigheInOrdine();
                         break;
                     case TipoPosizioneNote.All:
-                    case TipoPosizioneNote.Iniziali:
+                    case TipoPosizioneNote.RigheInizio:
                         InserisciRigheInOrdine();
                         InserisciRigaNotaInOrdine();
 
                         break;
-                    case TipoPosizioneNote.Finali:
+                    case TipoPosizioneNote.RigheFine:
                         InserisciRigaNotaInOrdine();
                         InserisciRigheInOrdine();
                         break;

@@ -703,7 +703,7 @@ namespace Pellarex.Common
                  arg.Property == "CodIva" || arg.Property == "CodiceConto" ||
                  arg.Property == "Descrizione" || arg.Property == "Articolo" ||
                  arg.Property == "CodiceCDC") &&
-                 riga.TipoRiga == TipoRigaParcella.NonSpecificato)
+                 riga.TipoRiga == TipoRigaParcella.Nessuno)
             {
                 arg.CancelMessage = new TextItem("Campo non editabile: Selezionare il Tipo Riga");
                 return;
@@ -743,7 +743,7 @@ namespace Pellarex.Common
         {
             RigaParcellaEntity riga = this.RigheParcella.CurrentItem as RigaParcellaEntity;
 
-            if (riga.TipoRiga != TipoRigaParcella.NonSpecificato)
+            if (riga.TipoRiga != TipoRigaParcella.Nessuno)
             {
                 // With a row type set, only services of that same row type are offered. With
                 // NonSpecificato the list is unfiltered.

@@ -159,7 +159,7 @@ namespace Pellarex.Common
                     , Operator.Equal, GetCurrentTestaMovimentoAnaliticoCdcCollegato().TipoRipartizione == TipoRipartoAnalitico.Costo ?
                     TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int
-                    , Operator.Equal, TipoRipartoCdcCom.CostiRicavi));
+                    , Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 

@@ -159,11 +159,11 @@ namespace Pellarex.Common
 			// With a defined split type, a job order qualifies if its TipoRiparto matches the
 			// header side (Costo gives Costi, anything else gives Ricavi) or if it is CostiRicavi.
 			// Indefinito applies no type filter.
-			if (Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Indefinito)
+			if (Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRipartoCdcCom.Costi : Enum.TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.CostiRicavi));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Entrambi));
 			}
 
 			// The reference date is the document date, or the registration date when the document

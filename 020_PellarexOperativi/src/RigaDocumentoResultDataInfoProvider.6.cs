@@ -169,10 +169,10 @@ namespace Pellarex.Operativi
             var contropartita = string.Empty;
             switch (tipoContropartita)
             {
-                case TipoDefaultContropartita.NonPresente:
+                case TipoDefaultContropartita.Nessuno:
                     contropartita = string.Empty;
                     break;
-                case TipoDefaultContropartita.Anagrafica:
+                case TipoDefaultContropartita.FornitoreCliente:
                     // An invalid customer or supplier record gives no account, so the next slot is
                     // tried.
                     if (mAnagrafica.IsValid)
@@ -180,7 +180,7 @@ namespace Pellarex.Operativi
                         contropartita = mAnagrafica.Contropartita;
                     }
                     break;
-                case TipoDefaultContropartita.Prodotto:
+                case TipoDefaultContropartita.Articolo:
                     // Variant article rows never take an account from the product.
                     if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.RigaArticoliVariante)
                     {

@@ -142,10 +142,10 @@ namespace Pellarex.Magazzino
                             // ECRBaudRateCOM unchanged.
                             mSerial.ECRBaudRateCOM = 0;
                             break;
-                        case VelocitaCOMCassa.n9600:
+                        case VelocitaCOMCassa.V9600:
                             mSerial.ECRBaudRateCOM = 9600;
                             break;
-                        case VelocitaCOMCassa.n57600:
+                        case VelocitaCOMCassa.V57600:
                             mSerial.ECRBaudRateCOM = 57600;
                             break;
 
@@ -837,7 +837,7 @@ namespace Pellarex.Magazzino
                 case TipoPagamento.Contante:
                     return Convert.ToInt16(cassa.TipoPagamentoContanti).ToString();
 
-                case TipoPagamento.Carta:
+                case TipoPagamento.CartaDiCredito:
                     return Convert.ToInt16(cassa.TipoPagamentoCartaCredito).ToString();
 
                 case TipoPagamento.Assegno:

@@ -211,7 +211,7 @@ namespace Pellarex.Magazzino
             {
                 // A period without final printing forces Prova, locks option 1 and switches
                 // conservation off.
-                Entity.TipoElaborazione = TipoElaborazioneBollati.Prova;
+                Entity.TipoElaborazione = TipoElaborazioneBollati.Simulazione;
                 Elaborazione.ReadonlyValues.Add(1);
 
                 Entity.AbilitaConservazioneSostitutiva = false;

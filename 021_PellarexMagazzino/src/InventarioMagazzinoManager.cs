@@ -218,7 +218,7 @@ namespace Pellarex.Magazzino
                     this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCodeEsistenti);
                     break;
                 case "CMImportaBarCodeDaFile":
-                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCodesDaFile);
+                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.File);
                     break;
                 case "CMStampaInventario":
                     this.StampaListaArticoloInventario(true, false);

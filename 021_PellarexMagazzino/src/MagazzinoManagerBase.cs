@@ -584,7 +584,7 @@ namespace Pellarex.Magazzino
                 case "CMImportaBarCodeDaFile":
                     if (riga != null)
                     {
-                        this.ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.FromFile);
+                        this.ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.File);
                     }
                     break;
 

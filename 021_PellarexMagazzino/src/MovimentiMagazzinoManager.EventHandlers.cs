@@ -1357,7 +1357,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void FiltraPerTipoRipartoCausaleAnalitica(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
                 arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CommessaVendita));

@@ -1034,7 +1034,7 @@ namespace Pellarex.Magazzino
             if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoServizioPrepagato AND TipoServizioDetratto ";
 
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.NonGestito));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Nessuno));
             arg.Filters.Add(new DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Prepagato));
         }
 
@@ -1537,7 +1537,7 @@ namespace Pellarex.Magazzino
         private void AbilitaBancaPOS()
         {
             // The POS bank can be edited when either of the two payments is BancomatPOS.
-            if (Entity.TipologiaPagamento == TipoPagamento.BancomatPOS || Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.POS || Entity.TipologiaPagamento2 == TipoPagamento.POS)
             {
                 IdBancaPOS.IsReadOnly = false;
             }
@@ -1552,10 +1552,10 @@ namespace Pellarex.Magazzino
             // The lottery code is allowed only when the first payment is cash or POS and the
             // second is none, cash or POS. Any other mix, for example cash plus credit, locks and
             // clears it.
-            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.POS)
             {
-                if (Entity.TipologiaPagamento2 == TipoPagamento.NoPagamento || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
-                    Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
+                if (Entity.TipologiaPagamento2 == TipoPagamento.Nessuno || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
+                    Entity.TipologiaPagamento2 == TipoPagamento.POS)
                 {
                     CodiceLotteria.IsReadOnly = false;
                 }

@@ -81,7 +81,7 @@ namespace Pellarex.Magazzino
 		{
             // Unless printing documents only, label types flagged for documents only are excluded
             // from the browser.
-            if (Entity.TipoStampaEtichetteBarCode != TipoStampaEtichetteBarCode.SoloDocumenti)
+            if (Entity.TipoStampaEtichetteBarCode != TipoStampaEtichetteBarCode.StampaEtichetteBarCodeDocumenti)
             {
                 arg.Filters.Add(new DataParameter("SchemaBarCodeSoloDocumenti", "SchemaBarCodeSoloDocumenti", null, DataType.Boolean, Operator.Equal, false));
             }
@@ -315,7 +315,7 @@ namespace Pellarex.Magazzino
             RigheEtichetteBarCode.HiddenColumns.Add("IdDocumento");
             RigheEtichetteBarCode.HiddenColumns.Add("DataRegistrazione");
             // Document date and number are shown only when printing documents only.
-            if (Entity.TipoStampaEtichetteBarCode != TipoStampaEtichetteBarCode.SoloDocumenti)
+            if (Entity.TipoStampaEtichetteBarCode != TipoStampaEtichetteBarCode.StampaEtichetteBarCodeDocumenti)
             { 
                 RigheEtichetteBarCode.HiddenColumns.Add("DataDocumento");
                 RigheEtichetteBarCode.HiddenColumns.Add("NumeroDocumento");

@@ -38,7 +38,7 @@ namespace Pellarex.Magazzino {
         /// SchemaBarCodeSoloDocumenti and TipoBarCode false.
         /// </summary>
         private void TipoEtichetteBarCode_BrowserFilter(BrowserFilterArg arg) {
-            if (Entity.TipoStampaEtichetteBarCode != TipoStampaEtichetteBarCode.StampaSDocumento) {
+            if (Entity.TipoStampaEtichetteBarCode != TipoStampaEtichetteBarCode.StampaEtichetteBarCodeDocumenti) {
                 arg.Filters.Add(new DataParameter("SchemaBarCodeSoloDocumenti", "SchemaBarCodeSoloDocumenti", null, DataType.Boolean, Operator.Equal, false));
                 arg.Filters.Add(new DataParameter("TipoBarCode", "TipoBarCode", null, DataType.Boolean, Operator.Equal, false));
             }
@@ -76,7 +76,7 @@ namespace Pellarex.Magazzino {
                             -1, "TipoEtichetteBarCode", MessageType.Warning));
                     }
                 }
-                if (Entity.TipoLinguaggioStampante == Enum.TipoLinguaggioStampante.None) {
+                if (Entity.TipoLinguaggioStampante == Enum.TipoLinguaggioStampante.Nessuno) {
                     list.Add(new MessageItem(
                         "Impostare il linguaggio stampante desiderato.", -1,
                         MessageType.Warning));

@@ -157,7 +157,7 @@ namespace Pellarex.Magazzino
                         // The split payment parameters are added only when a second payment type
                         // exists with an amount above zero. Otherwise only the TipologiaPagamento
                         // argument describes the payment.
-                        if (mScontrino.TipologiaPagamento2 != Enum.TipoPagamento.NessunPagamento && mScontrino.ImportoTipoPagamento2 > 0)
+                        if (mScontrino.TipologiaPagamento2 != Enum.TipoPagamento.Nessuno && mScontrino.ImportoTipoPagamento2 > 0)
                         {
                             paramTipoPagamento.Add(new DataParameter("@TipoPagamento", DataType.Int, (int)mScontrino.TipologiaPagamento));
                             paramTipoPagamento.Add(new DataParameter("@TipoPagamento2", DataType.Int, (int)mScontrino.TipologiaPagamento2));

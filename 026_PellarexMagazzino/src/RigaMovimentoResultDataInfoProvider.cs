@@ -913,10 +913,10 @@ namespace Pellarex.Magazzino
                 Analitica.CausaleMovimentoAnalitico causaleMovimentoAnalitico = Analitica.AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mParametriRigaMovimento.CausaleAnalitica);
                 if (causaleMovimentoAnalitico.IsValid)
                 {
-                    mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisto ? mProdottoArticolo.ContoAnaliticoCommessaAcquisti : mProdottoArticolo.ContoAnaliticoCommessaVendite;
+                    mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisti ? mProdottoArticolo.ContoAnaliticoCommessaAcquisti : mProdottoArticolo.ContoAnaliticoCommessaVendite;
                     if (string.IsNullOrWhiteSpace(mEntityInstance.ContoAnaliticoDefault) && categoriaMerceologica != null)
                     {
-                        mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisto ? categoriaMerceologica.CodContoANAAcqComDefault : categoriaMerceologica.CodContoANAVenComDefault;
+                        mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisti ? categoriaMerceologica.CodContoANAAcqComDefault : categoriaMerceologica.CodContoANAVenComDefault;
                     }
                 }
 

@@ -314,10 +314,10 @@ namespace Pellarex.Produzione
 
                     //Creo i parametri specifici di riparto e tipo movimentazione
                     DataParameters parametri = new DataParameters();
-                    parametri.Add(new DataParameter("TipoMovMat", DataType.Decimal, TipoMovimentoAnalitico.MateriaPrima));
-                    parametri.Add(new DataParameter("TipoRipartizione", DataType.Decimal, TipoRipartoAnalitico.Tutte));
-                    parametri.Add(new DataParameter("TipoMovLavInt", DataType.Decimal, TipoMovimentoAnalitico.LavorazioniInterne));
-                    parametri.Add(new DataParameter("TipoMovLavEst", DataType.Decimal, TipoMovimentoAnalitico.LavorazioniEsterne));
+                    parametri.Add(new DataParameter("TipoMovMat", DataType.Decimal, TipoMovimentoAnalitico.Materiale));
+                    parametri.Add(new DataParameter("TipoRipartizione", DataType.Decimal, TipoRipartoAnalitico.Tutti));
+                    parametri.Add(new DataParameter("TipoMovLavInt", DataType.Decimal, TipoMovimentoAnalitico.LavorazioneInterna));
+                    parametri.Add(new DataParameter("TipoMovLavEst", DataType.Decimal, TipoMovimentoAnalitico.LavorazioneEsterna));
                     parametri.Add(new DataParameter("TipoMovMan", DataType.Decimal, TipoMovimentoAnalitico.Manodopera));
 
                     //Ricerco le righe di movimentazione per il preventivo selezionato

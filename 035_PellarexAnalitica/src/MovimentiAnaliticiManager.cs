@@ -499,7 +499,7 @@ namespace Pellarex.Analitica
                     // Nessuna, and not when the edited field is CodLineaProdotto itself. A product
                     // line cleared by hand is therefore not refilled at once.
                     if (currentRow.State == EstroAF.EntityState.Added &&
-                        this.Entity.TipologiaMovimento != Enumeratori.TipoMovimentoAnalitico.Nessuna &&
+                        this.Entity.TipologiaMovimento != Enumeratori.TipoMovimentoAnalitico.NonDefinito &&
                         property != nameof(currentRow.CodLineaProdotto))
                     {
                         if (this.Entity.ParametriAnaliticaEDI.GestisciLineaProdotto && string.IsNullOrWhiteSpace(currentRow.CodLineaProdotto))
@@ -803,7 +803,7 @@ namespace Pellarex.Analitica
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("CentroLavoro");
                     break;
                 case Enumeratori.TipoMovimentoAnalitico.MovimentoDiMagazzino:
-                case Enumeratori.TipoMovimentoAnalitico.Nessuna:
+                case Enumeratori.TipoMovimentoAnalitico.NonDefinito:
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("LavorazioneInterna");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("LavorazioneEsterna");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("Ruolo");
@@ -886,7 +886,7 @@ namespace Pellarex.Analitica
                         current.CentroLavoro = String.Empty;
                         break;
                     case Enumeratori.TipoMovimentoAnalitico.MovimentoDiMagazzino:
-                    case Enumeratori.TipoMovimentoAnalitico.Nessuna:
+                    case Enumeratori.TipoMovimentoAnalitico.NonDefinito:
                         current.LavorazioneInterna = String.Empty;
                         current.LavorazioneEsterna = String.Empty;
                         current.Ruolo = String.Empty;

@@ -355,7 +355,7 @@ namespace Pellarex.Analitica
 		{
 			// Called on init and after every ripartizione type change, so these typologies stay
 			// unavailable in this screen.
-			this.TipologiaMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.Nessuno);
+			this.TipologiaMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.NonDefinito);
 			this.TipologiaMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.CollegatoAcquistoConArticolo);
 		}
 		/// <summary>

@@ -282,7 +282,7 @@ namespace Pellarex.Analitica
 			// Unlike the header browser, every restriction here, including validity and closed
 			// status, applies only when the document has a split type. The value compared still
 			// comes from TipoRipartoCausaleAnalitica.
-			if (this.Entity.TipoRipartizione != TipoRipartoAnalitico.None)
+			if (this.Entity.TipoRipartizione != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
 				// Costo maps to Costi and every other split type to Ricavi. Commesse marked Tutti
@@ -398,7 +398,7 @@ namespace Pellarex.Analitica
 
 		protected virtual void FiltraCommessaPerTipoRipartizione(BrowserFilterArg arg)
 		{
-			if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
+			if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));

@@ -81,7 +81,7 @@ namespace Pellarex.Analitica
             if (currentRow.Quantita != decimal.Zero || currentRow.Ore != 0)
             {
                 var importo = (currentRow.CostoVB + currentRow.RicavoVB);
-                if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDO || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVC)
+                if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.Manodopera || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVC)
                 {
                     if (currentRow.Ore != 0)
                     {
@@ -103,7 +103,7 @@ namespace Pellarex.Analitica
                 // or hours is then set to one unit (3600 = one hour), so that unit × quantity
                 // still equals the amount.
                 currentRow.CostoUnitario = (currentRow.CostoVB + currentRow.RicavoVB);
-                if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDO || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVC)
+                if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.Manodopera || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVC)
                 {
                     currentRow.Ore = 3600;
                 }
@@ -122,7 +122,7 @@ namespace Pellarex.Analitica
                 // and an empty line, and only when the parameter enables it. Changes to the
                 // comment or to the line itself are excluded, so a line the user cleared is not
                 // refilled by that same edit.
-                if (property != "Commento" && currentRow.State == EntityState.Added && currentRow.TipologiaMovimento != Pellarex.Enum.TipoMovimentoAnalitico.NONE && property != nameof(currentRow.CodLineaProdotto) && this.Entity.ParametriAnaliticaEDI.GestisciLineaProdotto && string.IsNullOrWhiteSpace(currentRow.CodLineaProdotto))
+                if (property != "Commento" && currentRow.State == EntityState.Added && currentRow.TipologiaMovimento != Pellarex.Enum.TipoMovimentoAnalitico.NonDefinito && property != nameof(currentRow.CodLineaProdotto) && this.Entity.ParametriAnaliticaEDI.GestisciLineaProdotto && string.IsNullOrWhiteSpace(currentRow.CodLineaProdotto))
                 {
                     currentRow.CodLineaProdotto = Entity.ParametriAnaliticaEDI.CodLineaProdotto;
                 }
@@ -134,7 +134,7 @@ namespace Pellarex.Analitica
                     {
                         // These types are valued by quantity and default to 1. All other types are
                         // valued by hours and default to 3600, which is one hour.
-                        if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVE || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAV ||
+                        if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LavorazioneEsterna || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAV ||
                             currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVC || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.PROD_MAT ||
                             currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.PROD_SERV || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MATI)
                         {
@@ -185,7 +185,7 @@ namespace Pellarex.Analitica
 
         protected virtual void OnDataSlaveChanged_AnagraficaLavorazioni(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVE)
+            if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LavorazioneEsterna)
             {
                 var lavorazioni = this.mServerCommand.AlbeTor.GetProdottiLavorazioni(currentRow.AnagraficaLavorazioni);
                 if (lavorazioni.IsValid)
@@ -226,7 +226,7 @@ namespace Pellarex.Analitica
                 }
             }
             else if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.LAVC || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI
-                || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDO)
+                || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.Manodopera)
             {
                 // Internal phase data supplies defaults that apply only where the row's field is
                 // blank. LAVC fills work centre and machine; MDO/MDOI fill work centre and worker.
@@ -274,7 +274,7 @@ namespace Pellarex.Analitica
                 // phase: labour cost for MDO/MDOI, machine cost for LAVC.
                 if (currentRow.CostoUnitario == decimal.Zero)
                 {
-                    if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDO)
+                    if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.Manodopera)
                     {
                         currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoManodopera, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                     }

@@ -276,7 +276,7 @@ namespace Pellarex.Analitica {
             string lavInternaOEsterna = String.Empty;
             switch (currentRow.TipologiaMovimento) {
                 case TipoMovimentoAnalitico.LavorazioneInterna:
-                case TipoMovimentoAnalitico.ManodoperaInterna:
+                case TipoMovimentoAnalitico.Manodopera:
                 case TipoMovimentoAnalitico.LavorazioneEsterna:
                     lavInternaOEsterna = currentRow.LavorazioneInterna;
                     break;
@@ -320,7 +320,7 @@ namespace Pellarex.Analitica {
             // ManodoperaEsternaForfait, is priced as CostoUnitario × Quantita.
             if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna ||
                   currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna ||
-                  currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaInterna) {
+                  currentRow.TipologiaMovimento == TipoMovimentoAnalitico.Manodopera) {
                 AggiornaImportoDaOre(currentRow);
                 return;
             }

@@ -113,7 +113,7 @@ namespace Pellarex.Intrastat
 			if (Entity.Lista == TipoSezioneModelloIntrastat.ServiziVendita)
 			{
 				// Service sales always use the sales list, so the choice is locked.
-				Entity.Elenco = TipoElencoIntrastat.Vendita;
+				Entity.Elenco = TipoElencoIntrastat.Cessioni;
 				Elenco.IsReadOnly = true;
 			}
 			else

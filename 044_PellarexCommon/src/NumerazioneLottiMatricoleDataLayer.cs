@@ -254,12 +254,12 @@ namespace Pellarex.Common
 				case TipoParametroCodiceLottoMatricola.DataCarico:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), dataCarico);
 					break;
-				case TipoParametroCodiceLottoMatricola.NumeroProgressivo:
+				case TipoParametroCodiceLottoMatricola.Progressivo:
 					// PadLeft only widens. With length 5, 42 becomes "00042", but a counter with
 					// more digits than the length is kept whole.
 					codice += counter.ToString().PadLeft(parametri.LunghezzaNumeroProgressivo, '0');
 					break;
-				case TipoParametroCodiceLottoMatricola.Articolo:
+				case TipoParametroCodiceLottoMatricola.CodiceArticolo:
 					codice += articolo;
 					break;
 			}
@@ -275,10 +275,10 @@ namespace Pellarex.Common
 				case TipoParametroCodiceLottoMatricola.DataCarico:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), dataCarico);
 					break;
-				case TipoParametroCodiceLottoMatricola.NumeroProgressivo:
+				case TipoParametroCodiceLottoMatricola.Progressivo:
 					codice += counter.ToString().PadLeft(parametri.LunghezzaNumeroProgressivo, '0');
 					break;
-				case TipoParametroCodiceLottoMatricola.Articolo:
+				case TipoParametroCodiceLottoMatricola.CodiceArticolo:
 					codice += articolo;
 					break;
 			}
@@ -294,10 +294,10 @@ namespace Pellarex.Common
 				case TipoParametroCodiceLottoMatricola.DataCarico:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), dataCarico);
 					break;
-				case TipoParametroCodiceLottoMatricola.NumeroProgressivo:
+				case TipoParametroCodiceLottoMatricola.Progressivo:
 					codice += counter.ToString().PadLeft(parametri.LunghezzaNumeroProgressivo, '0');
 					break;
-				case TipoParametroCodiceLottoMatricola.Articolo:
+				case TipoParametroCodiceLottoMatricola.CodiceArticolo:
 					codice += articolo;
 					break;
 			}

@@ -243,7 +243,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.CopertMagazzino));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Manodopera));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -263,7 +263,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.CopertMagazzino));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Manodopera));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -325,7 +325,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziati));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Materiale));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			// The select has to alias the item description as DescrizioneMatServLav. Labour,
 			// services and processing use the same column name for their own joined description.
@@ -349,7 +349,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziati));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Materiale));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Art.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -370,7 +370,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziatiRilevati));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MaterialiRilevatiCommessa));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Art.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -392,7 +392,7 @@ namespace Pellarex.Analitica
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziatiRilevati));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MaterialiRilevatiCommessa));
 			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Art.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -455,7 +455,7 @@ namespace Pellarex.Analitica
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavoInterne));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavorazioneInterna));
             parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -475,7 +475,7 @@ namespace Pellarex.Analitica
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavoInterne));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavorazioneInterna));
             parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -496,7 +496,7 @@ namespace Pellarex.Analitica
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.ServizioEsterno));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavorazioneEsterna));
             parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
@@ -518,7 +518,7 @@ namespace Pellarex.Analitica
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.ServizioEsterno));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavorazioneEsterna));
             parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");

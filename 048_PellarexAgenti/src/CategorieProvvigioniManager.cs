@@ -98,11 +98,11 @@ namespace Pellarex.Agenti
                     this.DynamicContainers.HiddenContainers.Add("ScalaSconti");
                     this.DynamicContainers.HiddenContainers.Add("ScalaValori");
                     break;
-                case TipoScalaProvvigione.ScalaValori:
+                case TipoScalaProvvigione.ValoreUnitario:
                     this.DynamicContainers.HiddenContainers.Add("ScalaValori");
                     this.DynamicContainers.HiddenContainers.Add("PercentualeFissa");
                     break;
-                case TipoScalaProvvigione.ScalaSconti:
+                case TipoScalaProvvigione.PercentualeSconto:
                     this.DynamicContainers.HiddenContainers.Add("ScalaSconti");
                     this.DynamicContainers.HiddenContainers.Add("PercentualeFissa");
                     break;

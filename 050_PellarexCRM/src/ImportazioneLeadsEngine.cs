@@ -178,7 +178,7 @@ namespace Pellarex.CRM
 			commandBuildr.AppendFormat("SELECT * FROM {0} ORDER BY TipoInserimento ASC ", Entity.Simulazione.TableName);
 			foreach (RigaSimulazioneImportazioneLeads item in db.ExecuteRead<List<RigaSimulazioneImportazioneLeads>>(commandBuildr.ToString()))
 			{
-				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Inserimento)
+				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Nuovo)
 				{
 					// New rows start from one blank entity read from the lead engine, cloned for
 					// each row and given a fresh Guid Id.
@@ -206,7 +206,7 @@ namespace Pellarex.CRM
 				newEntity.AltriDati.VecchioCodice = item.VecchioCodice;
 				// Area, category, VAT, agent, price list and profiling are applied only to these
 				// two kinds of row.
-				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Inserimento || item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Modifica)
+				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Nuovo || item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Aggiornamento)
 				{
 					newEntity.AltriDati.Area = item.Area;
 					newEntity.AltriDati.Categoria = item.Categoria;

@@ -120,13 +120,13 @@ namespace Pellarex.DistintaBase
 
                    switch (iDistintaBaseInfo.TipoValorizzazioneProdottoFinito)
                    {
-                        case TipoValorizzazioneProdottoFinitoSemilavorati.Standard:
+                        case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
                             iDistintaBaseInfo.ValoreUnitario = iArticoloMagazzinoDataLayer.CostoStandard(iEDIParam.Distinta);
                             break;
-                        case TipoValorizzazioneProdottoFinitoSemilavorati.Medio:
+                        case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
                             iDistintaBaseInfo.ValoreUnitario = iArticoloMagazzinoDataLayer.CostoMedio(iEDIParam.Distinta, iMagazzino, iEDIParam.DataCalcolo);
                             break;
-                        case TipoValorizzazioneProdottoFinitoSemilavorati.Acquisto:
+                        case TipoValorizzazioneProdottoFinitoSemilavorati.CostoAcquisto:
                             iDistintaBaseInfo.ValoreUnitario = iArticoloMagazzinoDataLayer.CostoAcquisto(iEDIParam.Distinta);
                             break;
                         case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:

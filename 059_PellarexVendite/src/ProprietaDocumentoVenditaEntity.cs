@@ -71,7 +71,7 @@ namespace Pellarex.Vendite
             // Only credit notes are checked. The null test on CausaleContabileEDI must stay ahead
             // of the read of TipoVentilazione. With no causale set, the check is skipped and
             // nothing is added.
-            if (TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa && CausaleContabileEDI != null && CausaleContabileEDI.TipoVentilazione == TipoCorrispettivo.ConVentilazione)
+            if (TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa && CausaleContabileEDI != null && CausaleContabileEDI.TipoVentilazione == TipoCorrispettivo.Ventilato)
             {
                 // The message is added as Information with code -1 and bound to
                 // "CausaleContabile", so it is reported against that field rather than against

@@ -41,7 +41,7 @@ namespace Pellarex.ProduzioneAvanzata
         /// <summary>
         /// Both constructors overwrite this default.
         /// </summary>
-        TipoTaskMode mTaskMode = TipoTaskMode.Automatico;
+        TipoTaskMode mTaskMode = TipoTaskMode.AutoSchedule;
 
         public EsportaGantt(
             EsportaGanttParamEntity esportaGanttParamEntity,
@@ -273,7 +273,7 @@ namespace Pellarex.ProduzioneAvanzata
             Task newTask = null;
             newTask = ganttInterop.Project.Tasks.Add(proposta.CodiceFiglio + "-" + proposta.Descrizione);
             // In manual mode the task keeps Project's default mode.
-            if (mTaskMode == TipoTaskMode.Automatico)
+            if (mTaskMode == TipoTaskMode.AutoSchedule)
                 newTask.Manual = false;
 
             // Null dates are skipped, leaving Project's own start and finish.

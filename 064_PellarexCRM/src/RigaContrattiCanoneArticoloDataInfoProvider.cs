@@ -484,10 +484,10 @@ namespace Pellarex.CRM
 
             switch (tipoContropartita)
             {
-                case TipoDefaultContropartita.NonSpecificato:
+                case TipoDefaultContropartita.Nessuno:
                     contropartita = String.Empty;
                     break;
-                case TipoDefaultContropartita.Anagrafica:
+                case TipoDefaultContropartita.FornitoreCliente:
                     if (mAnagrafica.IsValid)
                     {
                         contropartita = mAnagrafica.Contropartita;
@@ -499,7 +499,7 @@ namespace Pellarex.CRM
                     // the switch builds, but not for the plain ProdottiBase of the default branch.
                     contropartita = ((Common.ProdottiOperativi) mProdottiOperativi).ContropartitaVendita;
                     break;
-                case TipoDefaultContropartita.ParametriAzienda:
+                case TipoDefaultContropartita.Azienda:
                     contropartita = mParametriAziendaConti.ContropartitaClienti;
                     break;
                 case TipoDefaultContropartita.TipoDocumento:

@@ -37,6 +37,8 @@ namespace Pellarex.Listini
 			Sostituisci = 0,
 			Incrementa = 1,
 			Decrementa = 2,
+			Percentuale = 3,
+			SostituisciPositivoCondito = 4,
 		}
 
 		/// <summary>
@@ -62,7 +64,11 @@ namespace Pellarex.Listini
 			CostoDiAcquisto = 3,
 			UltimoCosto = 4,
 			CostoMedio = 5,
-			ValoreListino = 6
+			ValoreListino = 6,
+			VenditaDeposito = 7,
+			AcquistoDeposito = 8,
+			GiacenzaScarico = 9,
+			GiacenzaCarico = 10
 		}
 
 

@@ -31,6 +31,26 @@ namespace Pellarex.Enum
         SSSaa = 22,
         SSSaaaa = 23,
         aaaaSSS = 24,
-        aaSSS = 25
+        aaSSS = 25,
+        ddmmyyyySlash = 26,
+        yyyymmddSlash = 27,
+        ddmmyyyyMinus = 28,
+        yyyymmddMinus = 29,
+        yyyymmddNoSeparatore = 30,
+        yyyymmddPunto = 31,
+        yyyymmddSpazio = 32,
+        ddmmyyMinus = 33,
+        ddmmyySlash = 34,
+        mmddyyMinus = 35,
+        mmddyySlash = 36,
+        yymmddMinus = 37,
+        yymmddNoSeparatore = 38,
+        yymmddSlash = 39,
+        ddmmMinus = 40,
+        mddDot = 41,
+        mddMinus = 42,
+        mddSlash = 43,
+        yymmMinus = 44,
+        yymmSlash = 45
     }
 }

@@ -12,5 +12,6 @@ namespace Pellarex.Enum
         LeadTimeFornitoreTerzista = 2,
 
         LeadTimeLavorazioni = 3,
+        NonTenerne = 4,
     }
 }

@@ -13,6 +13,8 @@ namespace Pellarex.Enum
 
         Azienda = 3,
 
-        Proprieta = 4
+        Proprieta = 4,
+        Fornitore = 5,
+        TipoDocumento = 6
     }
 }

@@ -12,5 +12,8 @@ namespace Pellarex.Enum
         DescrizioneBaseVarianteCodiciVarianti = 2,
 
         DescrizioneBaseVarianteDescrizioneVarianti = 3,
+        ConDescrizioneArticolo = 4,
+        CategoriaVariante = 5,
+        DescrizioneVariante = 6,
     }
 }

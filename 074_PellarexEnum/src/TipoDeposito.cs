@@ -12,5 +12,7 @@ namespace Pellarex.Enum
         ContoTerzi = 2,
 
         PressoTerzi = 3,
+        Terzista = 4,
+        Fisico = 5,
     }
 }

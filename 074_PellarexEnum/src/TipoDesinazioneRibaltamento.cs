@@ -14,5 +14,10 @@ namespace Pellarex.Enum
         DefaultCDC = 3,
 
         DefaultCom = 4,
+        CentroDiCosto = 5,
+        Parametrica = 6,
+        Valorizzato = 7,
+        Automatico = 8,
+        Manuale = 9,
     }
 }

@@ -12,5 +12,16 @@ namespace Pellarex.Enum
         Importo = 2,
 
         Periodica = 3,
+        Generica = 4,
+        Plafond = 5,
+        ImportAssimilazIPMI = 6,
+        Progressiva = 7,
+        LetteraIntento = 8,
+        ProceduraSemplificata = 9,
+        IVAEsigibilitàDifferita = 10,
+        Importazione = 11,
+        Secondaria = 12,
+        Principale = 13,
+        VENDITA = 14,
     }
 }

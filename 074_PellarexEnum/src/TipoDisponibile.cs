@@ -21,6 +21,7 @@ namespace Pellarex.Enum
 
         DisponibileDiversoZero = 6,
 
-        ArticoliSottoScorta = 7
+        ArticoliSottoScorta = 7,
+        NA = 8
     }
 }

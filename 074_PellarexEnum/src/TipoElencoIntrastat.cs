@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         Cessioni = 1,
 
-        CallOffStock = 2
+        CallOffStock = 2,
+        Invii = 3,
+        Esportazioni = 4
     }
 }

@@ -16,6 +16,7 @@ namespace Pellarex.Enum
         /// <summary>
         /// Secondo firmatario
         /// </summary>
-        Secondo = 2
+        Secondo = 2,
+        UtenteAnagrafica = 3
     }
 }

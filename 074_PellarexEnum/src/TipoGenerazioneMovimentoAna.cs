@@ -11,6 +11,14 @@ namespace Pellarex.Enum
 
         TutteLeMaterieELavorazioni = 2,
 
-        MaterieDaFatturareELavorazioni = 3
+        MaterieDaFatturareELavorazioni = 3,
+        SenzaMovimento = 4,
+        SenzaCausale = 5,
+        Ordine = 6,
+        Manodopera = 7,
+        MerceNonFatturabile = 8,
+        ComponenteConsegnatoEProdottoConcordato = 9,
+        ProdottoConsegnato = 10,
+        AllaFatturazione = 11
     }
 }

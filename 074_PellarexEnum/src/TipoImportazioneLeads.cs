@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         Scarta = 1,
 
-        Forza = 2
+        Forza = 2,
+        Modifica = 3,
+        None = 4
     }
 }

@@ -9,6 +9,10 @@ namespace Pellarex.Enum
 
         Vendite = 1,
 
-        Acquisti = 2
+        Acquisti = 2,
+        Documento = 3,
+        Bolla = 4,
+        Buono = 5,
+        NoData = 6
     }
 }

@@ -16,6 +16,22 @@ namespace Pellarex.Enum
         EstrattoConto = 4,
 
         UbicazioneProdotto = 5,
+        DESTINAZIONE = 6,
+        Principale = 7,
+        SedeLegale = 8,
+        IndDestinazioneFatture = 9,
+        IndLegale = 10,
+        IndUHCantiere = 11,
+        IndScadenzaEffetti = 12,
+        IndProdIniziativaSor = 13,
+        ControparteFatturazione = 14,
+        Banca = 15,
+        Fatturazione = 16,
+        SpedizioneFatturato = 17,
+        Fornitori = 18,
+        PuntoDiConsegnaMerce = 19,
+        Secondario = 20,
+        Consegna = 21,
 
     }
 }

@@ -11,6 +11,9 @@ namespace Pellarex.Enum
 
         Azienda = 2,
 
-        SpedizioneMerce = 3
+        SpedizioneMerce = 3,
+        Deposito = 4,
+        CommittenteOMittente = 5,
+        Committente = 6
     }
 }

@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         Master = 1,
 
-        Slave = 2
+        Slave = 2,
+        Both = 3
     }
 }

@@ -11,6 +11,7 @@ namespace Pellarex.Enum
 
         CHK = 2,
 
-        TRA = 3
+        TRA = 3,
+        Recapito = 4
     }
 }

@@ -11,6 +11,11 @@ namespace Pellarex.Enum
 
         Questionario = 2,
 
-        CicloCollaudo = 3
+        CicloCollaudo = 3,
+        Semplice = 4,
+        Analitico = 5,
+        Lotto = 6,
+        CollaudoFornitura = 7,
+        RicezioneMateriali = 8
     }
 }

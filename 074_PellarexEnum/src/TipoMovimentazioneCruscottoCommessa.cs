@@ -55,5 +55,11 @@ namespace Pellarex.Enum
         OrdineProduzione = 93,
 
         AvanzamentoFeedBack = 94,
+        NonMovimentabile = 95,
+        VENDITE_DOCUMENTI_FISCALE = 96,
+        VENDITE_DOCUMENTI_FISCALE_FORNITORE = 97,
+        ACQUISTI_DOCUMENTI_FISCALE = 98,
+        ACQUISTI_DOCUMENTI_FISCALE_CLIENTE = 99,
+        EXTRACONTABILE = 100,
     }
 }

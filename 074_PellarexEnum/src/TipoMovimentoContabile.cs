@@ -15,6 +15,8 @@ namespace Pellarex.Enum
 
         Ammortamenti = 4,
 
-        RateiRisconti = 5
+        RateiRisconti = 5,
+        Avere = 6,
+        Libero = 7
     }
 }

@@ -7,6 +7,7 @@ namespace Pellarex.Enum
     {
         Esportazione = 0,
 
-        Importazione = 1
+        Importazione = 1,
+        ServizioDocumentiFinanziari = 2
     }
 }

@@ -11,6 +11,8 @@ namespace Pellarex.Enum
 
         Effetti = 2,
 
-        RiconcAutomatica = 3
+        RiconcAutomatica = 3,
+        RiconciliazioneBanca = 4,
+        Riconciliazione = 5
     }
 }

@@ -7,6 +7,7 @@ namespace Pellarex.Enum
     {
         Articolo = 0,
 
-        Controparte = 1
+        Controparte = 1,
+        ArticoloCliente = 2
     }
 }

@@ -18,5 +18,12 @@ namespace Pellarex.Enum
         BuoniPasto = 5,
 
         Nessuno = 6,
+        Sconosciuto = 7,
+        NA = 8,
+        PaypalPrepaid = 9,
+        Credito = 10,
+        Bonifico = 11,
+        AltroPagamento = 12,
+        NonInserito = 13,
     }
 }

@@ -16,5 +16,11 @@ namespace Pellarex.Enum
         DataCarico = 4,
 
         Progressivo = 5,
+        DataAttuale = 6,
+        ParametroDetailArticolo = 7,
+        DataInserimento = 8,
+        DataRegistrazione = 9,
+        Documento = 10,
+        NumeroLottoMatricolaProposta = 11,
     }
 }

@@ -11,6 +11,7 @@ namespace Pellarex.Enum
 
         Lavorazione = 8,
 
-        Tutti = 9
+        Tutti = 9,
+        R_Lav = 10
     }
 }

@@ -11,6 +11,8 @@ namespace Pellarex.Enum
 
         FornitoreTerzista = 2,
 
-        Cliente = 3
+        Cliente = 3,
+        Validi = 4,
+        FornitoreClienteProprio = 5
     }
 }

@@ -11,6 +11,14 @@ namespace Pellarex.Enum
 
         Civilistiche = 2,
 
-        Finanziarie = 3
+        Finanziarie = 3,
+        TOTALE = 4,
+        Esercizio = 5,
+        Bilancio = 6,
+        Ammortamento = 7,
+        AmmortamentoFondo = 8,
+        ProgressivoFondo = 9,
+        Ind_Contabili = 10,
+        Entrambe = 11
     }
 }

@@ -13,6 +13,13 @@ namespace Pellarex.Enum
 
         Versamento = 3,
 
-        ResoCliente = 4
+        ResoCliente = 4,
+        Accettazione = 5,
+        DichiarazioneEsterna = 6,
+        Collaudo = 7,
+        RipetizioneCollaudo = 8,
+        RitornoEsterna = 9,
+        AvanzamentoInterno = 10,
+        Controllo = 11
     }
 }

@@ -7,6 +7,7 @@ namespace Pellarex.Enum
     {
         NumeroGiorni = 0,
 
-        GiorniLavorativi = 1
+        GiorniLavorativi = 1,
+        ogni_giorno = 2
     }
 }

@@ -10,6 +10,8 @@ namespace Pellarex.Enum
         NonDefinito = 0,
         Plusvalenza = 1,
         Minusvalenza = 2,
-        InsussistenzaPassiva = 3
+        InsussistenzaPassiva = 3,
+        Zero = 4,
+        PareggioConRicaviEInt = 5
     }
 }

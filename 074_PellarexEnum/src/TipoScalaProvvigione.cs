@@ -9,6 +9,8 @@ namespace Pellarex.Enum
     {
         Costante = 0,
         PercentualeSconto = 1,
-        ValoreUnitario = 2
+        ValoreUnitario = 2,
+        Nessuna = 3,
+        Standard = 4
     }
 }

@@ -9,6 +9,17 @@ namespace Pellarex.Enum
     {
         Nessuno = 0,
         Prepagato = 1,
-        Detratto = 2
+        Detratto = 2,
+        UtilizzoDaParteDelCliente = 3,
+        Emissione = 4,
+        RinnovoAutomatico = 5,
+        PrepagatoInEntrata = 6,
+        NonPrepagato = 7,
+        ServiziAPiè = 8,
+        Saldo = 9,
+        Abbonamento = 10,
+        DEFINITO = 11,
+        ProgressiviValore = 12,
+        ArticoloDelKit = 13
     }
 }

@@ -9,6 +9,7 @@ namespace Pellarex.Enum
     {
         Dare = 0,
         Avere = 1,
-        Nessuna = 2
+        Nessuna = 2,
+        DareAvere = 3
     }
 }

@@ -9,6 +9,7 @@ namespace Pellarex.Enum
     {
         Nessuno = 0,
         StampaEtichetteBarCode = 1,
-        StampaEtichetteBarCodeDocumenti = 2
+        StampaEtichetteBarCodeDocumenti = 2,
+        DOC = 3
     }
 }

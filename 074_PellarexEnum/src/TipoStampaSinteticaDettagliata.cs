@@ -8,6 +8,7 @@ namespace Pellarex.Enum
     public enum TipoStampaSinteticaDettagliata
     {
         Sintetica = 0,
-        Dettagliata = 1
+        Dettagliata = 1,
+        SoloDescrizioneProtocolliTotale = 2
     }
 }

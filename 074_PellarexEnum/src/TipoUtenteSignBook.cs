@@ -10,5 +10,8 @@ namespace Pellarex.Enum
         Nessuno = 0,
         Operatore = 1,
         Firmatario = 2,
+        Personale = 3,
+        Cliente = 4,
+        Backoffice = 5,
     }
 }

@@ -8,6 +8,14 @@ namespace Pellarex.Enum
     public enum TipoValoreUnitario
     {
         NonIvato = 0,
-        Ivato = 1
+        Ivato = 1,
+        ULTIMO_COSTO = 2,
+        IvaInclusaTotaleRiga = 3,
+        ValoreDefault = 4,
+        IVA = 5,
+        PrezzoUscita = 6,
+        ValIVA = 7,
+        Prezzo = 8,
+        Costo_standard = 9
     }
 }

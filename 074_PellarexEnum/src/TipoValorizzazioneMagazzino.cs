@@ -40,6 +40,8 @@ namespace Pellarex.Enum
         /// <summary>
         /// Non più utilizzabile (Deprecata)
         /// </summary>
-        UsaCategoriaValorizzazione = 5
+        UsaCategoriaValorizzazione = 5,
+        PerDepositoArticolo = 6,
+        ValoreCategorieVariabili = 7
     }
 }

@@ -8,6 +8,7 @@ namespace Pellarex.Enum
     public enum TipologiaCanone
     {
         Posticipato = 0,
-        Anticipato = 1
+        Anticipato = 1,
+        Vencuto = 2
     }
 }

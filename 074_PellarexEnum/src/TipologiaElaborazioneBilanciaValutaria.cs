@@ -9,5 +9,8 @@ namespace Pellarex.Enum
     {
         ContiPatrimoniali = 0,
         Scadenze = 1,
+        Errori = 2,
+        Aggiornamento = 3,
+        Previsionale = 4,
     }
 }

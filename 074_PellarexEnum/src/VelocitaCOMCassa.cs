@@ -16,6 +16,7 @@ namespace Pellarex.Enum
         /// Velocità 9600
         /// </summary>
         V9600 = 1,
-        V57600 = 2
+        V57600 = 2,
+        n_default = 3
     }
 }

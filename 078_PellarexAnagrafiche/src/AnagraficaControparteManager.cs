@@ -175,7 +175,7 @@ namespace Pellarex.Anagrafiche
 					switch (riga.TipoIndirizzo)
 					{
                         case TipoIndirizzo.IndDestinazioneFatture:
-                        case TipoIndirizzo.IndSpedizioneMerce:
+                        case TipoIndirizzo.SpedizioneMerce:
 							break;
                         case TipoIndirizzo.IndLegale:
                         case TipoIndirizzo.IndUHCantiere:

@@ -425,7 +425,7 @@ namespace Pellarex.Anagrafiche
         {
             filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, this.Entity.AltriDati.TerzistaCaricoProdottoFinito));
             // Only the Sede addresses of the chosen subcontractor are offered.
-            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, Pellarex.Enum.TipoIndirizzo.Sede));
+            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, Pellarex.Enum.TipoIndirizzo.SedeAmministrativa));
         }
 
         private void IdIndirizzoCaricoPF_BrowserFilter(BrowserFilterArg filter)
@@ -833,7 +833,7 @@ namespace Pellarex.Anagrafiche
             // Every address type from 0 to 5 is hidden except Sede and ControparteFatturazione.
             for (int i = 0; i < 6; i++)
             {
-                if (i != (int)Pellarex.Enum.TipoIndirizzo.Sede && i != (int)Pellarex.Enum.TipoIndirizzo.ControparteFatturazione)
+                if (i != (int)Pellarex.Enum.TipoIndirizzo.SedeAmministrativa && i != (int)Pellarex.Enum.TipoIndirizzo.ControparteFatturazione)
                     this.Indirizzi_TipoIndirizzo.HiddenValues.Add(i);
             }
         }

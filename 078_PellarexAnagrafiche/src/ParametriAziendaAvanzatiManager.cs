@@ -996,7 +996,7 @@ namespace Pellarex.Anagrafiche
                     this.TipoGenerazioneMovimento.IsReadOnly = !this.Entity.ParametriTerzisti.GeneraAnaliticaComTerz;
                     if (this.Entity.ParametriTerzisti.GeneraAnaliticaComTerz)
                         break;
-                    this.Entity.ParametriTerzisti.TipoGenerazioneMovimentoAna = TipoGenerazioneMovimentoAna.NonGestito;
+                    this.Entity.ParametriTerzisti.TipoGenerazioneMovimentoAna = TipoGenerazioneMovimentoAna.Nessuna;
                     break;
             }
         }

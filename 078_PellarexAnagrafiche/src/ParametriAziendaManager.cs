@@ -927,7 +927,7 @@ namespace Pellarex.Anagrafiche
 
                 // The Intrastat reason can be edited only on goods-delivery address rows. On every
                 // other type the edit is cancelled with a message.
-                if (riga.TipoIndirizzo != TipoIndirizzo.ConsegnaMerce)
+                if (riga.TipoIndirizzo != TipoIndirizzo.SpedizioneMerce)
                 {
                     arg.CancelMessage = new TextItem("Campo non editabile: la tipologia di Indirizzo è Amministrativo e non di Consegna Merce",-1);
                 }
@@ -953,8 +953,8 @@ namespace Pellarex.Anagrafiche
                 {
                     switch (riga.TipoIndirizzo)
                     {
-                        case TipoIndirizzo.Sede:
-                        case TipoIndirizzo.ConsegnaMerce:
+                        case TipoIndirizzo.SedeAmministrativa:
+                        case TipoIndirizzo.SpedizioneMerce:
                             arg.CancelMessage = new TextItem("L'indirizzo che si sta cercando di cancellare è stato utilizzato. Impossibile eseguire l'operazione.", -1);
                             return;
                         case TipoIndirizzo.Banca:
@@ -1509,7 +1509,7 @@ namespace Pellarex.Anagrafiche
             // hidden list by this loop and so stays selectable.
             for (int i = 0; i < 6; i++)
             {
-                if (i == (int)TipoIndirizzo.Sede || i == (int)TipoIndirizzo.ConsegnaMerce)
+                if (i == (int)TipoIndirizzo.SedeAmministrativa || i == (int)TipoIndirizzo.SpedizioneMerce)
                     continue;
                 Indirizzi_TipoIndirizzo.HiddenValues.Add(i);
             }

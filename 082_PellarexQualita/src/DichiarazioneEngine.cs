@@ -359,7 +359,7 @@ namespace Pellarex.Qualita {
                                 righeDocumentazione.Info = "";
                             }
                             break;
-                        case TipoDatoInfo.Alfanumerico:
+                        case TipoDatoInfo.Testo:
                             righeDocumentazione.Info = righeDocumentazione.InfoTesto;
                             break;
                     }
@@ -422,7 +422,7 @@ namespace Pellarex.Qualita {
                                 righeDocumentazione.Info = "";
                             }
                             break;
-                        case TipoDatoInfo.Alfanumerico:
+                        case TipoDatoInfo.Testo:
                             righeDocumentazione.Info = righeDocumentazione.InfoTesto;
                             break;
                     }

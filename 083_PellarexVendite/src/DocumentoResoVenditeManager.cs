@@ -220,7 +220,7 @@ namespace Pellarex.Vendite
         {
             // Only goods-type addresses are listed. They are narrowed to the current customer when
             // an entity is loaded.
-            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.Merce));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (Entity != null)
             {
                 arg.Filters.Add(new EstroAF.DataParameter("IdAnagrafica", "IdAnagrafica", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.IdAnagrafica));

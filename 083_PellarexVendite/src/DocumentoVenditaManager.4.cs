@@ -276,7 +276,7 @@ namespace Pellarex.Vendite
                     // This filter checks the same column, TipoServizioPrepagato, as the one above,
                     // but under its own name, so the pattern can refer to each condition on its
                     // own.
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.ServizioDetrattoDaPrepagato));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Detratto));
                 }
                 else
                 {
@@ -284,7 +284,7 @@ namespace Pellarex.Vendite
                     {
                         arg.Filters.ForceWherePattern = '(' + arg.Filters.ForceWherePattern + ')' + " AND TipoServizioDetratto ";
                     }
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.ServizioDetrattoDaPrepagato));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Detratto));
                 }
             }
         }

@@ -304,7 +304,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected virtual void IdIndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
 		{
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Merce));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (Entity != null)
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
@@ -454,11 +454,11 @@ namespace Pellarex.Vendite
                     break;
 
                 case "CMImportaBarCode":
-                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.DaBarCode);
+                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.BarCode);
                     break;
 
                 case "CMImportaBarCodeDaFile":
-                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.DaFile);
+                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.File);
                     break;
 
                 case "CMConfiguratoreProdotto":

@@ -443,7 +443,7 @@ namespace Pellarex.Vendite
 
         private void IndirizzoSpedizione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoIndirizzo.IndirizzoSpedizione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoIndirizzo.SpedizioneMerce));
             // Zero means no simulated customer, so any customer's shipping addresses are listed.
             if (Entity.IdAnagraficaSimulazione != 0)
             {

@@ -821,7 +821,7 @@ namespace Pellarex.Vendite
         {
             // Only head-office addresses are listed. They are limited to the simulated document's
             // customer when one is set.
-            arg.Filters.Add(new DataParameter(CampiIndirizzi.TIPO_INDIRIZZO, CampiIndirizzi.TIPO_INDIRIZZO, null, DataType.Int, Operator.Equal, TipoIndirizzo.Sede));
+            arg.Filters.Add(new DataParameter(CampiIndirizzi.TIPO_INDIRIZZO, CampiIndirizzi.TIPO_INDIRIZZO, null, DataType.Int, Operator.Equal, TipoIndirizzo.SedeAmministrativa));
             if (Entity.IdAnagraficaSimulazione != 0)
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
         }

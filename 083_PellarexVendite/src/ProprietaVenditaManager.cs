@@ -302,7 +302,7 @@ namespace Pellarex.Vendite
 				case "TipoLuogoCarico":
 					// A loading place of type Ditta has nothing to copy, so the flag is locked and
 					// cleared.
-					if (this.Entity.TipoLuogoCarico != TipoLuogoCaricoSchedaTrasporto.Ditta)
+					if (this.Entity.TipoLuogoCarico != TipoLuogoCaricoSchedaTrasporto.Azienda)
 						this.CopiaLuogoCarico.IsReadOnly = false;
 					else
 					{
@@ -526,7 +526,7 @@ namespace Pellarex.Vendite
             this.CopiaProprietarioMerce.IsReadOnly = (Val) || (this.Entity.TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.Cliente && this.Entity.TipoCommittente != TipoAnagraficaSchedaTrasporto.Fornitore);
             this.CopiaCommittente.IsReadOnly = (Val) || (this.Entity.TipoCommittente != TipoAnagraficaSchedaTrasporto.Cliente && this.Entity.TipoCommittente != TipoAnagraficaSchedaTrasporto.Fornitore);
             this.CopiaCaricatore.IsReadOnly = (Val) || (this.Entity.Caricatore == 0);
-            this.CopiaLuogoCarico.IsReadOnly = (Val) || (this.Entity.TipoLuogoCarico == TipoLuogoCaricoSchedaTrasporto.Ditta);
+            this.CopiaLuogoCarico.IsReadOnly = (Val) || (this.Entity.TipoLuogoCarico == TipoLuogoCaricoSchedaTrasporto.Azienda);
 
             // With the sheet disabled, all transport data goes back to defaults: Ditta, no loader,
             // no copy flags. Reopening the sheet then starts from a clean state.
@@ -539,7 +539,7 @@ namespace Pellarex.Vendite
                 this.Entity.TipoCommittente = TipoAnagraficaSchedaTrasporto.Azienda;
                 this.Entity.TipoProprietarioMerce = TipoAnagraficaSchedaTrasporto.Azienda;
                 this.Entity.Caricatore = 0;
-                this.Entity.TipoLuogoCarico = TipoLuogoCaricoSchedaTrasporto.Ditta;
+                this.Entity.TipoLuogoCarico = TipoLuogoCaricoSchedaTrasporto.Azienda;
                 this.Entity.CopiaLuogoCarico = false;
                 this.Entity.CopiaLuogoScarico = false;
             }

@@ -266,7 +266,7 @@ namespace Pellarex.Anagrafiche
 
 			// Only the address id is stored. The grid flag is rebuilt here on matching shipping
 			// rows, and PrepareUpdateSpecializzata does the reverse on save.
-			var righeIndirizzoDefault = Entity.RigheIndirizzi.Cast<RigaIndirizzi>().Where(riga => riga.TipoIndirizzo == TipoIndirizzo.IndirizzoSpedizione && riga.IdIndirizzo == Entity.AltriDati.IndirizzoUbicazioneProdottiDefault);
+			var righeIndirizzoDefault = Entity.RigheIndirizzi.Cast<RigaIndirizzi>().Where(riga => riga.TipoIndirizzo == TipoIndirizzo.SpedizioneMerce && riga.IdIndirizzo == Entity.AltriDati.IndirizzoUbicazioneProdottiDefault);
 			if (righeIndirizzoDefault.Count() != 0)
 			{
 				foreach (var indirizzoSpedizione in righeIndirizzoDefault)
@@ -411,7 +411,7 @@ namespace Pellarex.Anagrafiche
 		{
 			base.PrepareUpdateSpecializzata();
 			Entity.AltriDati.IndirizzoUbicazioneProdottiDefault = 0;
-			foreach (var riga in Entity.RigheIndirizzi.Where(a => a.IndirizzoDefault == true && a.TipoIndirizzo == TipoIndirizzo.IndirizzoSpedizione))
+			foreach (var riga in Entity.RigheIndirizzi.Where(a => a.IndirizzoDefault == true && a.TipoIndirizzo == TipoIndirizzo.SpedizioneMerce))
 			{
 				Entity.AltriDati.IndirizzoUbicazioneProdottiDefault = riga.IdIndirizzo;
 			}

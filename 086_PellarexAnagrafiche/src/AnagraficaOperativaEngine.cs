@@ -204,7 +204,7 @@ namespace Pellarex.Anagrafiche
                           riga =>
                           ((riga.TipoIndirizzo == TipoIndirizzo.SpedizioneMerce &&
                             riga.IdIndirizzo == Entity.AltriDati.IndirizzoSpedizioneMerceDefault) ||
-                           (riga.TipoIndirizzo == TipoIndirizzo.FATTURAZIONE &&
+                           (riga.TipoIndirizzo == TipoIndirizzo.Fatturazione &&
                             riga.IdIndirizzo == Entity.AltriDati.IndirizzoSpedizioneFatturaDefault)));
             if (indirizziDefault.Count() != 0)
             {
@@ -254,7 +254,7 @@ namespace Pellarex.Anagrafiche
                 if(riga.TipoIndirizzo == TipoIndirizzo.SpedizioneMerce)
                     Entity.AltriDati.IndirizzoSpedizioneMerceDefault = (short)riga.IdIndirizzo;
 
-                if (riga.TipoIndirizzo == TipoIndirizzo.FATTURAZIONE)
+                if (riga.TipoIndirizzo == TipoIndirizzo.Fatturazione)
                     Entity.AltriDati.IndirizzoSpedizioneFatturaDefault = (short)riga.IdIndirizzo;
             }
             // Salvo il numero di riga della banca di default per il campo IdBanca in testata

@@ -493,7 +493,7 @@ namespace Pellarex.Contabilita
 				case E.TipoAnagraficaCruscotto.Tutti:
 					// Tutti maps to Nessuno, so only accounts not tied to a customer or supplier
 					// are offered.
-					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Nessuno));
+					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Nessuna));
 					break;
 				case E.TipoAnagraficaCruscotto.Clienti:
 					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Cliente));

@@ -23,13 +23,13 @@ namespace Pellarex.Contabilita
         /// <param name="arg"></param>
         private void FiltraCommessaPerTipoRipartizione(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 // Accepts job orders whose allocation type matches the analytic causale, or that
                 // are marked for both types. The trailing space lets later parts be appended with
                 // "AND".
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)(Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto)));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)(Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CentriDiCosto)));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)TipoRipartoCdcCom.Entrambi));
             }
 

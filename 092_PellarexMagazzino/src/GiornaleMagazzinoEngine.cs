@@ -31,7 +31,7 @@ namespace Pellarex.Magazzino
             // chosen.
             Entity.Anno = (short)UserContext.Current.DataApplicazione.Year;
             Entity.Periodo = (short)UserContext.Current.DataApplicazione.Month;
-            ((GiornaleMagazzinoEntity) mEntity).TipoElaborazione = TipoElaborazioneBollati.Provvisoria;
+            ((GiornaleMagazzinoEntity) mEntity).TipoElaborazione = TipoElaborazioneBollati.Simulazione;
             // This must run after Anno and Periodo are set, because the registers are loaded for
             // that year and month.
             InizializzaValori();

@@ -41,7 +41,7 @@ namespace Pellarex.Magazzino
             // on it.
             base.Read(param);
 
-            Entity.TipoStampaEtichetteBarCode =  Pellarex.Enum.TipoStampaEtichetteBarCode.Articoli;
+            Entity.TipoStampaEtichetteBarCode =  Pellarex.Enum.TipoStampaEtichetteBarCode.StampaEtichetteBarCode;
 
             // Date-validity handling follows the company warehouse parameters; the calculation
             // date starts at the application date and the copy count at one.

@@ -31,7 +31,7 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            Entity.TipoStampaEtichetteBarCode =  Pellarex.Enum.TipoStampaEtichetteBarCode.Articoli;
+            Entity.TipoStampaEtichetteBarCode =  Pellarex.Enum.TipoStampaEtichetteBarCode.StampaEtichetteBarCode;
             Entity.DataCalcolo = EstroAF.UserContext.Current.DataApplicazione;
             Entity.NumeroCopie = 1;
 

@@ -239,7 +239,7 @@ namespace Pellarex.Common
                             // tagged, only the class's signer code is copied, without
                             // SetFirmatario1. If idAnagrafica is 0, no signer is set and only the
                             // signature types below apply.
-                            AnagraficaRiferimento primoFirmatario = riferimenti.FirstOrDefault(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.PrimoFirmatario);
+                            AnagraficaRiferimento primoFirmatario = riferimenti.FirstOrDefault(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Primo);
                             if (primoFirmatario != null)
                             {
                                 Entity.CodiceFiscaleFirmatario1 = primoFirmatario.CodiceFiscale;
@@ -253,7 +253,7 @@ namespace Pellarex.Common
                                 Entity.CodFirmatario1 = classeDocumentale.CodFirmatarioSignBook1;
                             }
 
-                            AnagraficaRiferimento secondoFirmatario = riferimenti.FirstOrDefault(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.SecondoFirmatario);
+                            AnagraficaRiferimento secondoFirmatario = riferimenti.FirstOrDefault(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Secondo);
                             if (secondoFirmatario != null)
                             {
                                 Entity.CodiceFiscaleFirmatario2 = secondoFirmatario.CodiceFiscale;
@@ -1565,8 +1565,8 @@ namespace Pellarex.Common
 
             List<RigaAutorizzazione> listUtenti = GetListUtenti(itemName, idDoc);
 
-            Entity.CountFirmatarioPrimo = listUtenti.Where(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.PrimoFirmatario).Count();
-            Entity.CountFirmatarioSecondo = listUtenti.Where(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.SecondoFirmatario).Count();        
+            Entity.CountFirmatarioPrimo = listUtenti.Where(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Primo).Count();
+            Entity.CountFirmatarioSecondo = listUtenti.Where(a => a.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Secondo).Count();        
 
             // Only rows flagged FirmaSignBook count, in the order the query returns them. The
             // first two set the signers and the rest only raise the count. For example, three
@@ -1581,7 +1581,7 @@ namespace Pellarex.Common
 
                     if (firmaUltimoLivello <= 2)
                     {
-                        if (riga.TipoFirmatarioSignBook == TipoFirmatarioSignBook.PrimoFirmatario)
+                        if (riga.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Primo)
                         { 
                             Entity.TipoPraticaFirmatario1 = TipoPraticaFirmatario1SignBook.FirmaUltimoLivello_FirmaTaratura;
                             Entity.CodFirmatario1 = riga.UtenteAutorizzazione;
@@ -1589,7 +1589,7 @@ namespace Pellarex.Common
                             Entity.SetFirmatario1(firmatario1);
                         }
 
-                        if (riga.TipoFirmatarioSignBook == TipoFirmatarioSignBook.SecondoFirmatario)
+                        if (riga.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Secondo)
                         {
                             Entity.TipoPraticaFirmatario2 = TipoPraticaFirmatario2SignBook.FirmaUltimoLivello_FirmaTaratura;
                             Entity.CodFirmatario2 = riga.UtenteAutorizzazione;

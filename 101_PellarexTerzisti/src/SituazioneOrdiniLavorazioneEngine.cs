@@ -36,19 +36,19 @@ namespace Pellarex.Terzisti
             switch (mItemName)
             {
                 case "RptProdFinDaRicPerTerzista":
-                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.ProdottiFinitiDaRicevereDaTerzisti;
+                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.ProdottiFinitiDaRiceverePerTerzista;
                     break;
                 case "RptProdFinDaRicTerzista":
-                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.ComponentiDaFornireAlTerzista;
+                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.ProdottiFinitiDaRicevere;
                     break;
                 case "RptMatPrimeDaCons":
-                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.ComponentiDaConsegnareAlTerzista;
+                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.MateriePrimeDaConsegnare;
                     break;
                 case "RptPrevConsProdottiFiniti":
-                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.PrevisioneConsegnaProdottiFiniti;
+                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.PrevistaConsegnaProdottiFiniti;
                     break;
                 case "RptOrdiniLavorazione":
-                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.OrdiniDiLavorazione;
+                    Entity.TipoReport = SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.SituazioneOrdiniTerzista;
                     break;
             }
             return mEntity;
@@ -101,7 +101,7 @@ namespace Pellarex.Terzisti
                 parameters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, wArticoli));
 
             // 20180720 aggiunto che se non è lavorazioni non faccio la selezione sulle commesse
-            if (Entity.TipoReport != SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.OrdiniDiLavorazione)
+            if (Entity.TipoReport != SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.SituazioneOrdiniTerzista)
             {
                 // These filters only apply to the other report types. For OrdiniDiLavorazione the
                 // same values reach the SQL as LIKE parameters in GetLocations.
@@ -131,7 +131,7 @@ namespace Pellarex.Terzisti
             List<Location> locs = base.GetLocations(parameters);
 
             // Per il report OrdiniLavorazione è necessaria una tabella Temporanea 
-            if (Entity.TipoReport == SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.OrdiniDiLavorazione)
+            if (Entity.TipoReport == SituazioneOrdiniLavorazioneEntity.TipoReportSituazioneOrdiniLavorazione.SituazioneOrdiniTerzista)
             {
                 // These names have no "@" prefix, while the LIKE parameters below do. The SQL
                 // refers to @DataPresuntaConsegnaDa and @DataPresuntaConsegnaA.

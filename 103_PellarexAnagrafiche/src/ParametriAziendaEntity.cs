@@ -4179,12 +4179,12 @@ namespace Pellarex.Anagrafiche
             // IndirizzoSpedizioneMerce are not limited here.
             if (RigheIndirizziAlternativi != null)
             {
-                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.DatiSede && a.IndirizzoDefault).Count() > 1)
+                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.SedeAmministrativa && a.IndirizzoDefault).Count() > 1)
                 {
                     messageList.Add(new MessageItem("Impostare al massimo un indirizzo di Tipo Sede Amministrativa di default", -1, MessageType.Warning));
                 }
 
-                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.IndirizzoSpedizioneMerce && a.IndirizzoDefault).Count() > 1)
+                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.SpedizioneMerce && a.IndirizzoDefault).Count() > 1)
                 {
                     messageList.Add(new MessageItem("Impostare al massimo un indirizzo di Tipo Spedizione Merce di default", -1, MessageType.Warning));
                 }

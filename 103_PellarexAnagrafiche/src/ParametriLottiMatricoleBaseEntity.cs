@@ -547,7 +547,7 @@ namespace Pellarex.Anagrafiche
 				case FormatoDataLottiMatricole.yyyymmddSlash:
 					return 10;
 				case FormatoDataLottiMatricole.ddmmyyyyMinus:
-				case FormatoDataLottiMatricole.ddmmyyyyNoSeparatore:
+				case FormatoDataLottiMatricole.ggmmaaaa:
 				case FormatoDataLottiMatricole.yyyymmddMinus:
 				case FormatoDataLottiMatricole.yyyymmddNoSeparatore:
 				case FormatoDataLottiMatricole.yyyymmddPunto:
@@ -556,9 +556,9 @@ namespace Pellarex.Anagrafiche
 				case FormatoDataLottiMatricole.ddmmyyMinus:
 				case FormatoDataLottiMatricole.ddmmyySlash:
 					return 7;
-				case FormatoDataLottiMatricole.ddmmyyNoSeparatore:
+				case FormatoDataLottiMatricole.ggmmaa:
 				case FormatoDataLottiMatricole.mmddyyMinus:
-				case FormatoDataLottiMatricole.mmddyyNoSeparatore:
+				case FormatoDataLottiMatricole.mmggaa:
 				case FormatoDataLottiMatricole.mmddyySlash:
 				case FormatoDataLottiMatricole.yymmddMinus:
 				case FormatoDataLottiMatricole.yymmddNoSeparatore:
@@ -570,7 +570,7 @@ namespace Pellarex.Anagrafiche
 				case FormatoDataLottiMatricole.mddSlash:
 					return 5;
 				case FormatoDataLottiMatricole.yymmMinus:
-				case FormatoDataLottiMatricole.yymmNoSeparatore:
+				case FormatoDataLottiMatricole.aamm:
 				case FormatoDataLottiMatricole.yymmSlash:
 					return 4;
 				default:

@@ -121,11 +121,11 @@ namespace Pellarex.Cespiti
         }
         private void CausaleAnaliticaCosti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuCosti));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
         }
         private void CausaleAnaliticaRicavi_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuRicavi));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.Ricavo));
         }
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
@@ -473,12 +473,12 @@ namespace Pellarex.Cespiti
                 // The default analytic reason from the document properties is taken only when it
                 // allocates on costs. Otherwise the company default is tried, again only if it
                 // allocates on costs.
-                if (!string.IsNullOrWhiteSpace(proprietaCont.CausaleAnaliticaComDefault) && mServerCommand.AlbeTor.GetCausaleMovimentoAnalitico(proprietaCont.CausaleAnaliticaComDefault).TipoRipartizione == TipoRipartoAnalitico.SuCosti)
+                if (!string.IsNullOrWhiteSpace(proprietaCont.CausaleAnaliticaComDefault) && mServerCommand.AlbeTor.GetCausaleMovimentoAnalitico(proprietaCont.CausaleAnaliticaComDefault).TipoRipartizione == TipoRipartoAnalitico.Costo)
                     Entity.CodCausaleAnaliticaCosti = proprietaCont.CausaleAnaliticaComDefault;
 
                 if (string.IsNullOrEmpty(Entity.CodCausaleAnaliticaCosti) && !string.IsNullOrEmpty(Entity.ParametriAziendaAnaliticaEDI.CodCausaleComDefault))
                 {
-                    if (mServerCommand.AlbeTor.GetCausaleMovimentoAnalitico(Entity.ParametriAziendaAnaliticaEDI.CodCausaleComDefault).TipoRipartizione == TipoRipartoAnalitico.SuCosti)
+                    if (mServerCommand.AlbeTor.GetCausaleMovimentoAnalitico(Entity.ParametriAziendaAnaliticaEDI.CodCausaleComDefault).TipoRipartizione == TipoRipartoAnalitico.Costo)
                         Entity.CodCausaleAnaliticaCosti = Entity.ParametriAziendaAnaliticaEDI.CodCausaleComDefault;
                 }
                 else

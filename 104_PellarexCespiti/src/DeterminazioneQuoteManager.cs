@@ -59,7 +59,7 @@ namespace Pellarex.Cespiti
 
             // NonDefinito is hidden from the combo so the user cannot choose a type for which no
             // container, total or report table is selected.
-            TipoCalcolo.HiddenValues.Add(TipoQuoteCespiti.NonDefinito);
+            TipoCalcolo.HiddenValues.Add(TipoQuoteCespiti.Nessuna);
 
             GestisciVisibilitaDynamic();
         }

@@ -104,11 +104,11 @@ namespace Pellarex.Listini
 						}
 
 
-						if (Entity.TipoListinoImportoBase == VariazioneListiniEntity.TipoImportoBase.Undefined)
+						if (Entity.TipoListinoImportoBase == VariazioneListiniEntity.TipoImportoBase.Nessuno)
 						{
 							messageList.Add(new MessageItem("Impostare un Importo Base", -1, "TipoListinoImportoBase", MessageType.Error));
 						}
-						else if (Entity.TipoListinoImportoBase == VariazioneListiniEntity.TipoImportoBase.Listino)
+						else if (Entity.TipoListinoImportoBase == VariazioneListiniEntity.TipoImportoBase.ValoreListino)
 						{
 							// Both fields are checked separately so that each missing one gets its
 							// own message.

@@ -127,7 +127,7 @@ namespace Pellarex.TimeSheet {
                 messageList.Add(new MessageItem("Non esiste un Inquadramento valido per il Personale {0}", -1, Entity.Operaio));
             }
             // The time format check is skipped when the parameters accept any format.
-            if (Entity.ParametriAziendaTimesheetEDI.TipoOrarioTimesheet != TipologiaOrarioTimeSheet.Indifferente) {
+            if (Entity.ParametriAziendaTimesheetEDI.TipoOrarioTimesheet != TipologiaOrarioTimeSheet.Libero) {
                 foreach (var timesheetValoreOrario in Entity.RigheTimeSheet.Where(p => !Entity.CheckTipoOrario(p))) {
                     messageList.Add(new MessageItem("Giorno {0}, Commessa {1}: Orario non Conforme alla Tipologia dei Parametri", -1, MessageType.Error, new[] { timesheetValoreOrario.Data.ToString("dd/MM/yyyy"), timesheetValoreOrario.Commessa }));
                 }

@@ -97,22 +97,22 @@ namespace Pellarex.DistintaBase
 
 			switch (tipoValorizzazione)
 			{
-				case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandardArticolo:
+				case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
 					valore = articoloData.CostoStandard(prodotto);
 					break;
-				case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedioArticolo:
+				case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
 					// Average and last cost are looked up by warehouse, which is derived from the
 					// deposit.
 					valore = articoloData.CostoMedio(prodotto, GetMagazzino(deposito), dataRegistrazione);
 					break;
-				case TipoValorizzazioneProdottoFinitoSemilavorati.CostoAcquistoArticolo:
+				case TipoValorizzazioneProdottoFinitoSemilavorati.CostoAcquisto:
 					valore = articoloData.CostoAcquisto(prodotto);
 					break;
-				case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCostoArticolo:
+				case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
 					valore = articoloData.UltimoCosto(prodotto, GetMagazzino(deposito), dataRegistrazione);
 					break;
 				// NonValorizzare and any criterion without a case here return 0.
-				case TipoValorizzazioneProdottoFinitoSemilavorati.NonValorizzare:
+				case TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno:
 					break;
 				default:
 					break;

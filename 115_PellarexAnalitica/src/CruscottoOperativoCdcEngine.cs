@@ -53,9 +53,9 @@ namespace Pellarex.Analitica
 
             // Defaults are set before the company parameters: sort by registration date, with
             // every document and apportionment type.
-            Entity.Ordinamento = TipoOrdinamentoCruscottoAnalitico.DATAREG;
+            Entity.Ordinamento = TipoOrdinamentoCruscottoAnalitico.DataRegistrazione;
             Entity.TipoDocAnalitico = TipologiaDocumentoAnalitico.Tutti;
-            Entity.TipoRipartizione = TipoRipartoAnalitico.TUTTI;
+            Entity.TipoRipartizione = TipoRipartoAnalitico.Tutti;
 
             ParametriAziendaAnalitica ParAz = AlbeTorCommon.GetParametriAziendaAnalitica(this.AlbeTor);
 
@@ -84,7 +84,7 @@ namespace Pellarex.Analitica
 
             switch (Entity.Ordinamento)
             {
-                case TipoOrdinamentoCruscottoAnalitico.DATAREG:
+                case TipoOrdinamentoCruscottoAnalitico.DataRegistrazione:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "DataReg");
 
@@ -92,7 +92,7 @@ namespace Pellarex.Analitica
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "CodContoAnalitico");
 
-                case TipoOrdinamentoCruscottoAnalitico.MASTRO:
+                case TipoOrdinamentoCruscottoAnalitico.ContoContabile:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "CODConto");
 
@@ -100,7 +100,7 @@ namespace Pellarex.Analitica
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "IdMovCdc");
 
-                case TipoOrdinamentoCruscottoAnalitico.TIPODOCREALE:
+                case TipoOrdinamentoCruscottoAnalitico.TipoDocumento:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "TipoDocumentoReale");
 
@@ -108,7 +108,7 @@ namespace Pellarex.Analitica
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "IdDoc");
 
-                case TipoOrdinamentoCruscottoAnalitico.RIPARTIZIONE:
+                case TipoOrdinamentoCruscottoAnalitico.TipoRipartizione:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "TipoRipartizione");
 

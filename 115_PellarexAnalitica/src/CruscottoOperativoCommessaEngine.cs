@@ -50,7 +50,7 @@ namespace Pellarex.Analitica
             Entity.GestioneLineaProdotto = ParAz.GestisciLineaProdotto;
             Entity.GestioneLineaBusiness = ParAz.GestisciUnitaBusiness;
             
-            Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.TUTTI;
+            Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Tutti;
 
             // Must be set before LeggiVisibilitaVoci, which adds the provisional-document
             // visibility keys only when this flag is true.
@@ -490,10 +490,10 @@ namespace Pellarex.Analitica
             switch (name)
             {
                 case "DettaglioPNDefinitive":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.PRIME_NOTE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.PrimaNotaDefinitiva;
                     break;
                 case "DettaglioPNProvvisorie":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.PRIME_NOTE_PROVVISORIE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.PrimaNotaProvvisoria;
                     break;
                 case "DettaglioDDTEmessi":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.VENDITE_DOCUMENTI_FISCALE;
@@ -502,25 +502,25 @@ namespace Pellarex.Analitica
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.VENDITE_DOCUMENTI_FISCALE_FORNITORE;
                     break;
                 case "DettaglioFattureEmesse":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FATTURA;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FatturaEmessa;
                     break;
                 case "DettaglioFattureEmesseProvvisorie":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FATTURA_PROVVISORIA;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FatturaEmessaProvvisoria;
                     break;
                 case "DettaglioNoteCreditoEmesse":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NOTE_CREDITO;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NotaDiCreditoEmessa;
                     break;
                 case "DettaglioNoteCreditoEmesseProvvisorie":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NOTE_CREDITO_PROVVISORIA;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NotaDiCreditoEmessaProvvisoria;
                     break;
                 case "DettaglioRicevuteFiscali":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.RICEVUTE_FISCALI;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.RicevutaFiscale;
                     break;
                 case "DettaglioRicevuteFiscaliProvvisorie":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.RICEVUTE_FISCALI_PROVVISORIE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.RicevutaFiscaleProvvisoria;
                     break;
                 case "DettaglioOrdiniCliente":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ORDINI_CLIENTE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.OrdineDaCliente;
                     break;
                 case "DettaglioDDTRicevuti":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ACQUISTI_DOCUMENTI_FISCALE;
@@ -532,28 +532,28 @@ namespace Pellarex.Analitica
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FatturaRicevuta;
                     break;
                 case "DettaglioFattureRicevuteProvvisorie":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FATTURA_PROVVISORIA_RICEVUTA;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FatturaRicevutaProvvisoria;
                     break;
                 case "DettaglioNoteCreditoRicevute":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NOTE_CREDITO_RICEVUTE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NotaDiCreditoRicevuta;
                     break;
                 case "DettaglioNoteCreditoRicevuteProvvisorie":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NOTE_CREDITO_PROVVISORIA_RICEVUTE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.NotaDiCreditoRicevutaProvvisoria;
                     break;
                 case "DettaglioOrdiniFornitore":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ORDINI_FORNITORE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.OrdineAFornitore;
                     break;
                 case "DettaglioOrdiniLavorazione":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.OrdineLavorazione;
                     break;
                 case "DettaglioMovimentiMagazzinoMagazzino":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.MOVIMENTO_MAGAZZINO;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.MovimentoDiMagazzino;
                     break;
                 case "DettaglioOrdiniProduzione":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.OrdineProduzione;
                     break;
                 case "TesteAvanzamentoFasiCruscottoOperativoCommessa":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.STATO_AVANZAMENTO_FASE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.AvanzamentoFeedBack;
                     break;
                 case "DettaglioPreventiviCommessa":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.Preventivo;

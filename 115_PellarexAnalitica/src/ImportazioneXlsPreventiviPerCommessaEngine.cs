@@ -730,7 +730,7 @@ namespace Pellarex.Analitica
 
             // The default product line is filled in only when the card manages product lines and
             // the row has none. Rows of type NessunTipo are skipped.
-            if (currentRow.TipologiaMovimento != TipoMovimentoAnalitico.NessunTipo
+            if (currentRow.TipologiaMovimento != TipoMovimentoAnalitico.NonDefinito
                 && CardEntity.ParametriAnaliticaEDI.GestisciLineaProdotto
                 && string.IsNullOrWhiteSpace(currentRow.CodLineaProdotto))
             {
@@ -743,7 +743,7 @@ namespace Pellarex.Analitica
                         || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavInterneRicavo
                         || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavEsterneCosto
                         || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavEsterneRicavo
-                        || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MaterialiCosto)
+                        || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_COSTO)
             {
                 if (currentRow.Quantita == 0)
                     currentRow.Quantita = 1;

@@ -89,7 +89,7 @@ namespace Pellarex.Analitica
              foreach (RigaModello itemRiga in Entity.RigheModello)
              {
                 if ((itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Centri && Entity.TipoRipartizione != TipoRipartoAnalitico.Centri) ||
-                    (itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Commesse && Entity.TipoRipartizione != TipoRipartoAnalitico.Commesse))
+                    (itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Commessa && Entity.TipoRipartizione != TipoRipartoAnalitico.Commessa))
                  {
                      messageList.Add(new MessageItem("Il Centro di Costo indicato sulla riga {0} non è congruente con il Tipo di ripartizione selezionato ", -1, MessageType.Error, itemRiga.IdRiga.ToString()));
                  }

@@ -79,7 +79,7 @@ namespace Pellarex.Analitica
                  // Same rule as for job orders: Centri rows need Centri allocation and Commesse
                  // rows need Commesse. Other rows pass.
                  if((itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Centri && Entity.TipoRipartizione != TipoRipartoAnalitico.Centri) ||
-                    (itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Commesse && Entity.TipoRipartizione != TipoRipartoAnalitico.Commesse)) 
+                    (itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Commessa && Entity.TipoRipartizione != TipoRipartoAnalitico.Commessa)) 
                  {
                      messageList.Add(new MessageItem("Sulla riga movimento {0} è indicato un Centro di Costo non congruente con il tipo di ripartizione selezionato", -1, MessageType.Error, itemRigaCdc.NrRiga.ToString())); 
                  }

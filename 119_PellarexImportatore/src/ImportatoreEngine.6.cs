@@ -62,16 +62,16 @@ namespace Pellarex.Importatore
                     case TipoValorizzazioneProdottoFinitoSemilavorati.CostoOrdine:
                         retVal = riga.ValoreUnitario;
                         break;
-                    case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandardProdotto:
+                    case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
                         retVal = md.CostoStandard(riga.Articolo);
                         break;
-                    case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedioProdotto:
+                    case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
                         retVal = md.CostoMedio(riga.Articolo, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito1).Magazzino, dataValorizzazione);
                         break;
                     case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCostoAcquisto:
                         retVal = prodotto.CostoAcquisto;
                         break;
-                    case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCostoProdotto:
+                    case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
                         retVal = md.UltimoCosto(riga.Articolo, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito1).Magazzino, dataValorizzazione);
                         break;
                 }
@@ -111,10 +111,10 @@ namespace Pellarex.Importatore
                                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoOrdine:
                                     costoConsunt = righaCoinvolta.ValoreUnitario;
                                     break;
-                                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandardProdotto:
+                                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
                                     costoConsunt = md.CostoStandard(righaCoinvolta.Articolo);
                                     break;
-                                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedioProdotto:
+                                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
                                     // Components are valued on the warehouse of Deposito2, while
                                     // the finished product above uses Deposito1.
                                     costoConsunt = md.CostoMedio(righaCoinvolta.Articolo, AlbeTorCommon.GetDeposito(AlbeTor, righaCoinvolta.Deposito2).Magazzino, dataValorizzazione);
@@ -134,7 +134,7 @@ namespace Pellarex.Importatore
                                     else
                                         costoConsunt = ultCosto.CostoAcquisto;
                                     break;
-                                case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCostoProdotto:
+                                case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
                                     costoConsunt = md.UltimoCosto(righaCoinvolta.Articolo, AlbeTorCommon.GetDeposito(AlbeTor, righaCoinvolta.Deposito2).Magazzino, dataValorizzazione);
                                     break;
                                 // Any other valuation type prices the component as a semi-finished

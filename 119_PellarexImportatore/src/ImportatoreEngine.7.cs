@@ -309,10 +309,10 @@ namespace Pellarex.Importatore
             string contropartita = string.Empty; ;
             switch (tipoContropartita)
             {
-                case TipoDefaultContropartita.NonAssegnato:
+                case TipoDefaultContropartita.Nessuno:
                     contropartita = string.Empty;
                     break;
-                case TipoDefaultContropartita.DaAnagrafica:
+                case TipoDefaultContropartita.FornitoreCliente:
                     AnagraficaOperativa oAnagraficaFornitore =
                         AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.ControparteDestination);
                     if (oAnagraficaFornitore.IsValid)
@@ -320,14 +320,14 @@ namespace Pellarex.Importatore
                         contropartita = oAnagraficaFornitore.Contropartita;
                     }
                     break;
-                case TipoDefaultContropartita.DaProdotto:
+                case TipoDefaultContropartita.Articolo:
                     ProdottiOperativi prodotto = AlbeTorCommon.GetProdottiArticoli(AlbeTor, articolo);
                     contropartita = prodotto.ContropartitaAcquisto;
                     break;
-                case TipoDefaultContropartita.DaParametriAzienda:
+                case TipoDefaultContropartita.Azienda:
                     contropartita = AlbeTorCommon.GetParametriAziendaConti(AlbeTor).ContropartitaFornitori;
                     break;
-                case TipoDefaultContropartita.DaProprieta:
+                case TipoDefaultContropartita.Proprieta:
                     ProprietaDocumentoOperativo proprietaDocumento =
                         AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, mFamiglia, Entity.CodiceProprieta);
                     contropartita = proprietaDocumento.Contropartita;

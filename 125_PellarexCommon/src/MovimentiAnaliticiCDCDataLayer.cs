@@ -377,7 +377,7 @@ namespace Pellarex.Common
                     idMovCdc = avanzamentoFasiEntity.IdMovCdcLavEsterna;
                     break;
 
-                case TipoMovimentoAnalitico.FasiInterne:
+                case TipoMovimentoAnalitico.LavorazioneInterna:
                     idMovCdc = avanzamentoFasiEntity.IdMovCdcLavInterna;
                     break;
             }
@@ -1243,7 +1243,7 @@ namespace Pellarex.Common
                 default:
                     break;
 
-                case TipoMovimentoAnalitico.FasiInterne:
+                case TipoMovimentoAnalitico.LavorazioneInterna:
                     AnagraficaFasiInterne anagraficaFasiInterne = AlbeTorAnagrafica.GetAnagraficaFasiInterne(this.AlbeTor, rigaMovimentoAnaliticoCentroDiCosto.AnagraficaLavorazioni);
 
                     //Recupero il Centro di Lavoro in MovCdc per i documenti analitici
@@ -1303,7 +1303,7 @@ namespace Pellarex.Common
 
                     break;
 
-                case TipoMovimentoAnalitico.FasiEsterne:
+                case TipoMovimentoAnalitico.LavorazioneEsterna:
 
                     AnagraficaFasi anagraficaFasi = AlbeTorAnagrafica.GetAnagraficaFasi(this.AlbeTor, rigaMovimentoAnaliticoCentroDiCosto.AnagraficaLavorazioni);
 
@@ -1340,7 +1340,7 @@ namespace Pellarex.Common
 
             // The analytic account is looked up with LavorazioneEsterna for external phases and
             // with LavorazioneInterna for the rest, always as CostoRitorno.
-            DefaultContoAnalitico conto = this.GetContoAnalitico(rigaMovimentoAnaliticoCentroDiCosto.CentroLavoro, tipoMovimentoAnalitico == TipoMovimentoAnalitico.FasiEsterne ? rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna : rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimentoAnaliticoCentroDiCosto.AnagraficaLavorazioni, rigaMovimentoAnaliticoCentroDiCosto.Macchina, rigaMovimentoAnaliticoCentroDiCosto.Operaio, rigaMovimentoAnaliticoCentroDiCosto.Ruolo, TipoRipartoAnalitico.CostoRitorno);
+            DefaultContoAnalitico conto = this.GetContoAnalitico(rigaMovimentoAnaliticoCentroDiCosto.CentroLavoro, tipoMovimentoAnalitico == TipoMovimentoAnalitico.LavorazioneEsterna ? rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna : rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimentoAnaliticoCentroDiCosto.AnagraficaLavorazioni, rigaMovimentoAnaliticoCentroDiCosto.Macchina, rigaMovimentoAnaliticoCentroDiCosto.Operaio, rigaMovimentoAnaliticoCentroDiCosto.Ruolo, TipoRipartoAnalitico.CostoRitorno);
             rigaMovimentoAnaliticoCentroDiCosto.CodContoAnalitico = conto.Conto;
 
             rigaMovimentoAnaliticoCentroDiCosto.DataCompetenza = movimentiCentriDiCostoScollegatiEntity.DataCompetenza;

@@ -222,7 +222,7 @@ namespace Pellarex.Common
 			// Movement types without a case build no SQL here.
 			switch (tipoMovimentoAnalitico)
             {
-                case TipoMovimentoAnalitico.LavorazioneAcquistato:
+                case TipoMovimentoAnalitico.LavorazioneEsterna:
 					queryBuilder.Append("SELECT ANAPDC2.CodConto, ANAPDC2.Descrizione ");
 					queryBuilder.Append("FROM MAGAnagraficaArticoli ");
 
@@ -344,9 +344,9 @@ namespace Pellarex.Common
         /// <returns></returns>
 		protected override DefaultContoAnalitico GetContoAnalitico(string key, TipoConsuntivazioneProduzione tipoCosuntivazioneProduzione, TipoRipartoAnalitico tipoRiparto)
 		{
-			// Passes TipoMovimentoAnalitico.None. For Ruoli, Operai and Macchinari the movement
+			// Passes TipoMovimentoAnalitico.NonDefinito. For Ruoli, Operai and Macchinari the movement
 			// type plays no part, so they resolve the same way as through the longer overload.
-			return this.GetContoAnalitico(key, tipoCosuntivazioneProduzione, TipoMovimentoAnalitico.None, tipoRiparto);
+			return this.GetContoAnalitico(key, tipoCosuntivazioneProduzione, TipoMovimentoAnalitico.NonDefinito, tipoRiparto);
 		}
       
 		/// <summary>
@@ -543,7 +543,7 @@ namespace Pellarex.Common
 							queryBuilder.Append("WHERE CodFase = @key");
 
 							break;
-						case TipoMovimentoAnalitico.LavorazioneAcquistato:
+						case TipoMovimentoAnalitico.LavorazioneEsterna:
 							// This branch uses the alias ANAPDC4 in both SELECT and JOIN. Renaming
 							// one of them without the other breaks the query.
 							queryBuilder.Append("SELECT ANAPDC4.CodConto, ANAPDC4.Descrizione ");
@@ -593,7 +593,7 @@ namespace Pellarex.Common
 
 						switch (tipoMovimentoAnalitico)
 						{
-							case TipoMovimentoAnalitico.LavorazioneAcquistato:
+							case TipoMovimentoAnalitico.LavorazioneEsterna:
 								if (tipoRiparto == TipoRipartoAnalitico.Costo)
 								{
 									if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CDC)
@@ -693,7 +693,7 @@ namespace Pellarex.Common
             // Movement types with no case here return the base result unchanged.
             switch (tipoMovimentoAnalitico)
             {
-                case TipoMovimentoAnalitico.LavorazioneAcquistato:
+                case TipoMovimentoAnalitico.LavorazioneEsterna:
                 case TipoMovimentoAnalitico.SemilavoratoFinito:
                 case TipoMovimentoAnalitico.ProduzioneMateriali:
                     queryBuilder.Append("SELECT ANAPDC3.CodConto, ANAPDC3.Descrizione ");

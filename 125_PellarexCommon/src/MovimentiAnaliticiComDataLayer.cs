@@ -307,11 +307,11 @@ namespace Pellarex.Common
             switch (tipoMovimentoAnalitico)
             {
 
-                case Enum.TipoMovimentoAnalitico.CostoManodopera:
+                case Enum.TipoMovimentoAnalitico.Manodopera:
                 case Enum.TipoMovimentoAnalitico.RimanenzaCostoManodopera:
                     idMovCom = avanzamentoFasiEntity.IdMovComManodopera;
                     break;
-                case Enum.TipoMovimentoAnalitico.CostoLavInterna:
+                case Enum.TipoMovimentoAnalitico.LavorazioneInterna:
                     idMovCom = avanzamentoFasiEntity.IdMovComLavInterna;
                     break;
                 default:
@@ -1438,7 +1438,7 @@ namespace Pellarex.Common
             switch (tipoMovimentoAnalitico)
             {
 
-                case Enum.TipoMovimentoAnalitico.CostoLavInterna:
+                case Enum.TipoMovimentoAnalitico.LavorazioneInterna:
 
                     anagraficaFasiInterne = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasiInterne(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
 
@@ -1467,7 +1467,7 @@ namespace Pellarex.Common
 
                     break;
 
-                case Enum.TipoMovimentoAnalitico.CostoManodopera:
+                case Enum.TipoMovimentoAnalitico.Manodopera:
                 case Enum.TipoMovimentoAnalitico.RimanenzaCostoManodopera:
 
                     anagraficaFasiInterne = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasiInterne(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
@@ -1495,7 +1495,7 @@ namespace Pellarex.Common
 
                     break;
 
-                case Enum.TipoMovimentoAnalitico.CostoLavEsterna:
+                case Enum.TipoMovimentoAnalitico.LavorazioneEsterna:
 
                     Anagrafiche.AnagraficaFasi anagraficaFasi = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasi(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
 
@@ -1510,7 +1510,7 @@ namespace Pellarex.Common
 
             // The account lookup uses the external work code for CostoLavEsterna and the internal
             // one for every other type.
-            var contoAnalitico = GetContoAnalitico(rigaMovimento.CentroLavoro, tipoMovimentoAnalitico == Enum.TipoMovimentoAnalitico.CostoLavEsterna ? rigaMovimento.LavorazioneEsterna : rigaMovimento.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimento.AnagraficaLavorazioni, rigaMovimento.Macchina, rigaMovimento.Operaio, rigaMovimento.Ruolo, TipoRipartoAnalitico.Costo);
+            var contoAnalitico = GetContoAnalitico(rigaMovimento.CentroLavoro, tipoMovimentoAnalitico == Enum.TipoMovimentoAnalitico.LavorazioneEsterna ? rigaMovimento.LavorazioneEsterna : rigaMovimento.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimento.AnagraficaLavorazioni, rigaMovimento.Macchina, rigaMovimento.Operaio, rigaMovimento.Ruolo, TipoRipartoAnalitico.Costo);
             rigaMovimento.CodContoAnalitico = contoAnalitico.Conto;
 
             rigaMovimento.DataCompetenza = movimentoCommessaScollegatoEntity.DataCompetenza;
@@ -1667,18 +1667,18 @@ namespace Pellarex.Common
                         switch (personale.TipoPersonale)
                         {
                             case Enum.TipoPersonale.Dipendente:
-                                return Enum.TipoMovimentoAnalitico.CostoManodopera;
+                                return Enum.TipoMovimentoAnalitico.Manodopera;
 
                             case Enum.TipoPersonale.Esterno:
                                 return Enum.TipoMovimentoAnalitico.RimanenzaCostoManodopera;
 
                             default:
-                                return Enum.TipoMovimentoAnalitico.CostoManodopera;
+                                return Enum.TipoMovimentoAnalitico.Manodopera;
                         }
                     }
                     else
                     {
-                        return Enum.TipoMovimentoAnalitico.CostoManodopera;
+                        return Enum.TipoMovimentoAnalitico.Manodopera;
                     }
 
                 default:

@@ -240,7 +240,7 @@ namespace Pellarex.Common
         {
             switch (tipoContoAnalitico)
             {
-                case Enum.TipoDefaultContoAnalitico.ContoContabile:
+                case Enum.TipoDefaultContoAnalitico.PianoDeiConti:
 
                     if (!string.IsNullOrWhiteSpace(codContoContabile))
                     {
@@ -249,20 +249,20 @@ namespace Pellarex.Common
                     break;
 
 
-                case Enum.TipoDefaultContoAnalitico.CategoriaAnag:
+                case Enum.TipoDefaultContoAnalitico.CategoriaCliFor:
                     if (!string.IsNullOrWhiteSpace(codCategoriaCliFor))
                     {
                         return GetContoAnalitico(codCategoriaCliFor, tipoAnagrafica);
                     }
                     break;
-                case Enum.TipoDefaultContoAnalitico.Prodotto:
+                case Enum.TipoDefaultContoAnalitico.AnagraficaArticolo:
 
                     if (!string.IsNullOrWhiteSpace(codProd))
                     {
                         return GetContoAnalitico(codProd, tipoArticolo, tipoRegistro, codCausale);
                     }
                     break;
-                case Enum.TipoDefaultContoAnalitico.CategoriaProd:
+                case Enum.TipoDefaultContoAnalitico.CategoriaArticolo:
                     if (!string.IsNullOrWhiteSpace(codCategoriaProd))
                     {
                         // A product category rule applies only to Articolo and Lavorazione.
@@ -277,7 +277,7 @@ namespace Pellarex.Common
                         }
                     }
                     break;
-                case Enum.TipoDefaultContoAnalitico.Anagrafica:
+                case Enum.TipoDefaultContoAnalitico.AnagraficaCliFor:
                     if (idAnagrafica != 0)
                     {
                         return GetContoAnalitico(idAnagrafica, tipoAnagrafica);

@@ -3087,10 +3087,10 @@ namespace Pellarex.Cespiti
                 case TipoGenerazioneMatricola.Cespite:
                     strTest = codiceAnagrafica;
                     break;
-                case TipoGenerazioneMatricola.CATEGORIA:
+                case TipoGenerazioneMatricola.CespiteClasse:
                     strTest = codiceAnagrafica + "." + classe;
                     break;
-                case TipoGenerazioneMatricola.SOTTOCATEGORIA:
+                case TipoGenerazioneMatricola.CespiteClasseSottoClasse:
                     strTest = codiceAnagrafica + "." + classe + "." + sottoClasse;
                     break;
             }

@@ -129,7 +129,7 @@ namespace Pellarex.Common
                         condizioneWhere += " AND STDIndirizziAzienda.IdIndirizzo = STDParametriAziendaExt.IdIndSpedFatturaDefault ";
                     }
 
-                    if ((TipoIndirizzo)base.Parameters.FindByName("TipoIndirizzo").Value == TipoIndirizzo.Spedizione)
+                    if ((TipoIndirizzo)base.Parameters.FindByName("TipoIndirizzo").Value == TipoIndirizzo.SpedizioneMerce)
                     {
                         condizioneWhere += " AND STDIndirizziAzienda.IdIndirizzo = STDParametriAziendaExt.IdIndSpedMerceDefault ";
                     }

@@ -783,9 +783,9 @@ namespace Pellarex.Common
                 switch (mParametri.TipoArticolo)
                 {
                     case TipoArticolo.Articolo:
-                        if (mParametri.TipoMovimentoAnalitico == TipoMovimentoAnalitico.MateriRilevati)
+                        if (mParametri.TipoMovimentoAnalitico == TipoMovimentoAnalitico.MaterialiRilevatiCommessa)
                         {
-                            if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
+                            if (mParametri.TipoRiparto == TipoRipartoAnalitico.Costo)
                             {
                                 mTipoDefValUnit1 = parametri.TipoDefaultValoreUnitarioMatRilevati;
                             }
@@ -796,7 +796,7 @@ namespace Pellarex.Common
                         }
                         else
                         {
-                            if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
+                            if (mParametri.TipoRiparto == TipoRipartoAnalitico.Costo)
                             {
                                 mTipoDefValUnit1 = parametri.TipoDefaultValoreUnitario;
                             }
@@ -807,7 +807,7 @@ namespace Pellarex.Common
                         }
                         break;
                     case TipoArticolo.Servizio:
-                        if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
+                        if (mParametri.TipoRiparto == TipoRipartoAnalitico.Costo)
                         {
                             mTipoDefValUnit1 = parametri.TipoDefaultValoreUnitarioServizi;
                         }
@@ -817,7 +817,7 @@ namespace Pellarex.Common
                         }
                         break;
                     case TipoArticolo.Lavorazione:
-                        if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
+                        if (mParametri.TipoRiparto == TipoRipartoAnalitico.Costo)
                         {
                             mTipoDefValUnit1 = TipoPrezzoProdotto.Nessuno;
                             mTipoDefValUnitLav1 = parametri.TipoDefaultValoreUnitarioLavorazioni;

@@ -255,10 +255,10 @@ namespace Pellarex.Common
       // without a WHERE and uses its first row.
       switch (mTipoLuogoCarico)
       {
-        case TipoLuogoCaricoSchedaTrasporto.Sede:
+        case TipoLuogoCaricoSchedaTrasporto.Azienda:
           {
             sb.Append("FROM STDIndirizziAzienda ");
-            parametri.Add(new DataParameter("@TipoIndirizzo", DataType.Int, TipoIndirizzo.Sede));
+            parametri.Add(new DataParameter("@TipoIndirizzo", DataType.Int, TipoIndirizzo.SedeAmministrativa));
             sb.Append("WHERE TipoIndirizzo = @TipoIndirizzo ");
             break;
           }
@@ -298,7 +298,7 @@ namespace Pellarex.Common
       sb.Append("FROM STDAnagIndirizzi ");
       parametri.Add(new DataParameter("@IdAnagrafica", DataType.Int, mIdAnagrafica));
       sb.Append("WHERE IdAnagrafica = @IdAnagrafica ");
-      parametri.Add(new DataParameter("@TipoIndirizzo", DataType.Int, TipoIndirizzo.Sede));
+      parametri.Add(new DataParameter("@TipoIndirizzo", DataType.Int, TipoIndirizzo.SedeAmministrativa));
       sb.Append("AND TipoIndirizzo = @TipoIndirizzo ");
       parametri.Add(new DataParameter("@IdIndirizzoMerce", DataType.Int, mIdIndirizzoMerce));
       sb.Append("AND IdIndirizzo = @IdIndirizzoMerce ");

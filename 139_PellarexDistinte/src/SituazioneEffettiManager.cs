@@ -104,7 +104,7 @@ namespace Pellarex.Distinte
                 case nameof(SituazioneEffettiEntity.ListaEffetti):
                     // A value of -1 means nothing is chosen. The three restricted bill types stay
                     // selectable only then or for all bills.
-                    AbilitaControlli((int)Entity.ListaEffetti == -1 || Entity.ListaEffetti == ListaStatoEffetti.TuttiGliEffetti);
+                    AbilitaControlli((int)Entity.ListaEffetti == -1 || Entity.ListaEffetti == ListaStatoEffetti.Tutti);
                     return;
 
                 case nameof(SituazioneEffettiEntity.DataFine):

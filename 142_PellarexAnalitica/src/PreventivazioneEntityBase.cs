@@ -221,12 +221,12 @@ namespace Pellarex.Analitica
         /// </summary>
         public virtual void SetRighePreventivoGenericoCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.MovimentoGenerico;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Generico;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRighePreventivoGenericoRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.MovimentoGenerico;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Generico;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRighePreventivoManodopera(RigaMovimentoAnaliticoPreventivo currentRow)
@@ -241,12 +241,12 @@ namespace Pellarex.Analitica
         }
         public virtual void SetRighePreventivoManodoperaEsterna(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Manodopera_Esterna_Diretta;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.ManodoperaEsterna;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRighePreventivoManodoperaEsternaRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Manodopera_Esterna_Diretta;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.ManodoperaEsterna;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRighePreventivoMaterialiCosto(RigaMovimentoAnaliticoPreventivo currentRow)
@@ -281,22 +281,22 @@ namespace Pellarex.Analitica
         }
         public virtual void SetRigheRighePreventivoLavIntCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.VerLavIntCanone;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.LavorazioneInterna;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRigheRighePreventivoLavIntRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.VerLavIntCanone;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.LavorazioneInterna;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRigheRighePreventivoLavEstCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.VerLavEstQuantita;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.LavorazioneEsterna;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRigheRighePreventivoLavEstRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.VerLavEstQuantita;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.LavorazioneEsterna;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         #endregion

@@ -787,7 +787,7 @@ namespace Pellarex.Analitica
             base.SetRigaRicavoGenerico(currentRow, personale);
             if (GeneraRigaRicavoAutoDaManodopera)
             {
-                if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.ManodoperaInterna)
+                if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.Manodopera)
                 {
                     RigaMovimentoAnaliticoPreventivoManodoperaRicavo riga = null;
                     // The link is IdRigaManodoperaLink equal to the cost row's IdRiga. If several

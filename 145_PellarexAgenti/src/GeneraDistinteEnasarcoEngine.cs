@@ -44,19 +44,19 @@ namespace Pellarex.Agenti
             switch (DateUtility.PeriodoTrimestre(UserContext.Current.DataApplicazione.Month))
             {
                 case 1:
-                    Entity.Periodo = TipoDecodificaPeriodo.Trimestre_1;
+                    Entity.Periodo = TipoDecodificaPeriodo.PrimoTrimestre;
                     break;
 
                 case 2:
-                    Entity.Periodo = TipoDecodificaPeriodo.Trimestre_2;
+                    Entity.Periodo = TipoDecodificaPeriodo.SecondoTrimestre;
                     break;
 
                 case 3:
-                    Entity.Periodo = TipoDecodificaPeriodo.Trimestre_3;
+                    Entity.Periodo = TipoDecodificaPeriodo.TerzoTrimestre;
                     break;
 
                 case 4:
-                    Entity.Periodo = TipoDecodificaPeriodo.Trimestre_4;
+                    Entity.Periodo = TipoDecodificaPeriodo.QuartoTrimestre;
                     break;
             }
             // The competence range is set from year and period before leftover distinte are

@@ -242,7 +242,7 @@ namespace Pellarex.Trasporti
                 {
                     // Limits the browser to goods addresses of the current counterparty.
                     DataParameter paramIDAnagrafica = new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, this.Entity.Controparte);
-                    DataParameter indirizzoCommerciale = new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.IndirizzoMerce);
+                    DataParameter indirizzoCommerciale = new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce);
 
                     arg.Filters.Add(paramIDAnagrafica);
                     arg.Filters.Add(indirizzoCommerciale);

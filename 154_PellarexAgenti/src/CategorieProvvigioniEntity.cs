@@ -122,7 +122,7 @@ namespace Pellarex.Agenti
             {
                 case TipoScalaProvvigione.Standard:
                     break;
-                case TipoScalaProvvigione.ScalaSconti:
+                case TipoScalaProvvigione.PercentualeSconto:
                     // A scale and a fixed percentage exclude each other: any nonzero value is an
                     // error, negative ones included.
                     if (this.PercentualeProvvigione != 0)
@@ -143,7 +143,7 @@ namespace Pellarex.Agenti
                         percentualePrecedente = item.PercentualeScontoA;
                     }
                     break;
-                case TipoScalaProvvigione.ScalaValori:
+                case TipoScalaProvvigione.ValoreUnitario:
                     if (this.PercentualeProvvigione != 0)
                     {
                         messageList.Add(new MessageItem("Non è possibile impostare una percentuale fissa di provvigione", -1, "PercentualeProvvigione", MessageType.Error));

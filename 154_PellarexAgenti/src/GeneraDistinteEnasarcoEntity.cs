@@ -242,19 +242,19 @@ namespace Pellarex.Agenti
 
             switch (Periodo)
             {
-                case EEnum.TipoDecodificaPeriodo.Trimestre_1:
+                case EEnum.TipoDecodificaPeriodo.PrimoTrimestre:
                     listData = DateUtility.DateTrimestre(Anno, 1);
                     break;
 
-                case EEnum.TipoDecodificaPeriodo.Trimestre_2:
+                case EEnum.TipoDecodificaPeriodo.SecondoTrimestre:
                     listData = DateUtility.DateTrimestre(Anno, 2);
                     break;
 
-                case EEnum.TipoDecodificaPeriodo.Trimestre_3:
+                case EEnum.TipoDecodificaPeriodo.TerzoTrimestre:
                     listData = DateUtility.DateTrimestre(Anno, 3);
                     break;
 
-                case EEnum.TipoDecodificaPeriodo.Trimestre_4:
+                case EEnum.TipoDecodificaPeriodo.QuartoTrimestre:
                     listData = DateUtility.DateTrimestre(Anno, 4);
                     break;
             }
@@ -291,19 +291,19 @@ namespace Pellarex.Agenti
                         case 1:
                         // Any quarter number outside 2 to 4 falls back to the first quarter.
                         default:
-                            Periodo = EEnum.TipoDecodificaPeriodo.Trimestre_1;
+                            Periodo = EEnum.TipoDecodificaPeriodo.PrimoTrimestre;
                             break;
 
                         case 2:
-                            Periodo = EEnum.TipoDecodificaPeriodo.Trimestre_2;
+                            Periodo = EEnum.TipoDecodificaPeriodo.SecondoTrimestre;
                             break;
 
                         case 3:
-                            Periodo = EEnum.TipoDecodificaPeriodo.Trimestre_3;
+                            Periodo = EEnum.TipoDecodificaPeriodo.TerzoTrimestre;
                             break;
 
                         case 4:
-                            Periodo = EEnum.TipoDecodificaPeriodo.Trimestre_4;
+                            Periodo = EEnum.TipoDecodificaPeriodo.QuartoTrimestre;
                             break;
                     }
                     break;

@@ -339,22 +339,22 @@ namespace Pellarex.Agenti
                 List<DateTime> date = new List<DateTime>();
                 switch (this.Periodo)
                 {
-                    case TipoDecodificaPeriodo.TrimestrePrimo:
+                    case TipoDecodificaPeriodo.PrimoTrimestre:
                         date = DateUtility.DateTrimestre(this.Anno, 1);
 
                         break;
 
-                    case TipoDecodificaPeriodo.TrimestreSecondo:
+                    case TipoDecodificaPeriodo.SecondoTrimestre:
                         date = DateUtility.DateTrimestre(this.Anno, 2);
 
                         break;
 
-                    case TipoDecodificaPeriodo.TrimestreTerzo:
+                    case TipoDecodificaPeriodo.TerzoTrimestre:
                         date = DateUtility.DateTrimestre(this.Anno, 3);
 
                         break;
 
-                    case TipoDecodificaPeriodo.TrimestreQuarto:
+                    case TipoDecodificaPeriodo.QuartoTrimestre:
                         date = DateUtility.DateTrimestre(this.Anno, 4);
 
                         break;
@@ -389,16 +389,16 @@ namespace Pellarex.Agenti
                     switch (DateUtility.PeriodoTrimestre(UserContext.Current.DataApplicazione.Month))
                     {
                         case 2:
-                            Periodo = TipoDecodificaPeriodo.TrimestreSecondo;
+                            Periodo = TipoDecodificaPeriodo.SecondoTrimestre;
                             break;
                         case 3:
-                            Periodo = TipoDecodificaPeriodo.TrimestreTerzo;
+                            Periodo = TipoDecodificaPeriodo.TerzoTrimestre;
                             break;
                         case 4:
-                            Periodo = TipoDecodificaPeriodo.TrimestreQuarto;
+                            Periodo = TipoDecodificaPeriodo.QuartoTrimestre;
                             break;
                         default:
-                            Periodo = TipoDecodificaPeriodo.TrimestrePrimo;
+                            Periodo = TipoDecodificaPeriodo.PrimoTrimestre;
                             break;
                     }
                     break;

@@ -467,8 +467,8 @@ namespace Pellarex.Acquisti
 
                             // Withholding, fee and recharge lines are always account rows.
                             if (riga.TipoRigaParcella == TipoRigaParcella.RigaRitenuta ||
-                                riga.TipoRigaParcella == TipoRigaParcella.RigheCompenso ||
-                                riga.TipoRigaParcella == TipoRigaParcella.RigaRivalsa)
+                                riga.TipoRigaParcella == TipoRigaParcella.Compenso ||
+                                riga.TipoRigaParcella == TipoRigaParcella.Rivalsa)
                             {
                                 riga.TipoRiga = TipoRigaDocumento.Conto;
                             }
@@ -484,7 +484,7 @@ namespace Pellarex.Acquisti
                     {
                         if (Entity.Intrastat && Entity.CodaDocumento.IndirizzoMerce > 0)
                         {
-                            ParametriAziendaIndirizzi indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(this.mServerCommand.AlbeTor, Entity.CodaDocumento.IndirizzoMerce, TipoIndirizzo.Merce);
+                            ParametriAziendaIndirizzi indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(this.mServerCommand.AlbeTor, Entity.CodaDocumento.IndirizzoMerce, TipoIndirizzo.SpedizioneMerce);
                             if (indirizzo.IsValid && !String.IsNullOrWhiteSpace(indirizzo.CausaleIntrastat))
                             {
                                 Entity.CausaleIntrastat = indirizzo.CausaleIntrastat;
@@ -1022,7 +1022,7 @@ namespace Pellarex.Acquisti
                             }
                             return;
                         }
-                        else if (riga.TipoRigaParcella == TipoRigaParcella.RigaRitenuta || riga.TipoRigaParcella == TipoRigaParcella.RigaRivalsa || riga.TipoRigaParcella == TipoRigaParcella.RigheCompenso)
+                        else if (riga.TipoRigaParcella == TipoRigaParcella.RigaRitenuta || riga.TipoRigaParcella == TipoRigaParcella.Rivalsa || riga.TipoRigaParcella == TipoRigaParcella.Compenso)
                         {
                             if (args.Property != nameof(RigaDocumentoAcquisto.ChiudiRigaCollegata) && args.Property != nameof(RigaDocumentoAcquisto.RigaChiusaManuale))
                             {

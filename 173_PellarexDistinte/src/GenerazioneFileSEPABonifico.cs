@@ -18,9 +18,9 @@ namespace Pellarex.Distinte
         /// </summary>
         private static readonly Dictionary<TipoMetodoPagamento, string> mTipoMetodoPagamentoDecodificatore = new Dictionary<TipoMetodoPagamento, string>
         {
-            {TipoMetodoPagamento.Assegno, "CHK"},
+            {TipoMetodoPagamento.CHK, "CHK"},
             {TipoMetodoPagamento.Recapito, "TRA"},
-            {TipoMetodoPagamento.Bonifico, "TRF"}
+            {TipoMetodoPagamento.TRF, "TRF"}
         };
 
         /// <summary>

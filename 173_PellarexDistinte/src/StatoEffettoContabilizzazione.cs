@@ -10,6 +10,8 @@ namespace Pellarex.Distinte
         /// </summary>
         Tutti = 0,
         Emesso = 1,
-        Incassato = 2
+        Incassato = 2,
+        Presentato = 3,
+        Pagato = 4
     }
 }

@@ -442,7 +442,7 @@ namespace Pellarex.Produzione
 								// assigned just before, so the test uses the newly chosen
 								// commessa.
 								if (
-									Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Indefinito
+									Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno
 									&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi
 									&&
 									(
@@ -632,7 +632,7 @@ namespace Pellarex.Produzione
 			// An Indefinito causale leaves the list unfiltered. Otherwise Costi offers Costi
 			// commesse, any other riparto offers Ricavi ones, and Tutti commesse are always
 			// offered.
-			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Indefinito)
+			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,

@@ -368,7 +368,7 @@ namespace Pellarex.Produzione
                             Entity.TipoRipartoCommessa = commessaResult.TipoRiparto;
                             // The same compatibility rule, checked from the job side. It is
                             // skipped when the cause has no cost allocation (NonGestita).
-                            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonGestita //Se non c'è causale o non prevede riparto analitico non prosegue col controllo della commessa
+                            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno //Se non c'è causale o non prevede riparto analitico non prosegue col controllo della commessa
                                 && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                                 && !( //Controllo sul risultato positivo dell'AND:
                                     Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
@@ -778,7 +778,7 @@ namespace Pellarex.Produzione
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonGestita)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The browser offers only jobs compatible with the cause: Costi maps to Cdc, any

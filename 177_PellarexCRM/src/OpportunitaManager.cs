@@ -268,7 +268,7 @@ namespace Pellarex.CRM
                         // The property's unit value type decides whether row prices are entered
                         // VAT-included.
                         ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(mServerCommand.AlbeTor, TipoFamigliaDocumento.CicloAttivo, this.Entity.CodiceProprieta);
-                        Entity.ValoreUnitarioIvato = (proprieta.TipoValoreUnitario == TipoValoreUnitario.ValoreUnitarioIvato);
+                        Entity.ValoreUnitarioIvato = (proprieta.TipoValoreUnitario == TipoValoreUnitario.Ivato);
                     }
                     break;
                 case "IdPipeline":

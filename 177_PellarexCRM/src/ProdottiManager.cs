@@ -294,7 +294,7 @@ namespace Pellarex.CRM
     {
       // The list is limited to location-type addresses. With an entity, it is further limited to
       // addresses of the product's customer.
-      arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.ComboBox, Operator.Equal, TipoIndirizzo.Ubicazione));
+      arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.ComboBox, Operator.Equal, TipoIndirizzo.UbicazioneProdotto));
 
       if (Entity != null)
       {

@@ -92,13 +92,13 @@ namespace Pellarex.Common
 
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.InCimaDocumento:
+                case TipoPosizioneNote.InFondo:
                     // For top placement, comments are only collected here and written by
                     // RegistraCommenti once every row exists.
                     MemorizzaCommento(numeroDocumento, dataDocumento, codiceNumerazione);
                     break;
 
-                case TipoPosizioneNote.SequenzialeSenzaNote:
+                case TipoPosizioneNote.RigheInizio:
                     // For sequential placement, each document's comment comes before its first
                     // row.
                     InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
@@ -114,7 +114,7 @@ namespace Pellarex.Common
                 {
                     switch (posizioneNoteRiferimento)
                     {
-                        case TipoPosizioneNote.InFondoDocumento:
+                        case TipoPosizioneNote.RigheFine:
                             // The comment for the document just finished goes in before its values
                             // are replaced by the new document's. The last document's comment is
                             // added after the loop.
@@ -124,11 +124,11 @@ namespace Pellarex.Common
                             codiceNumerazione = riga.ImportatoreCodiceNumerazione;
                             break;
 
-                        case TipoPosizioneNote.InCimaDocumento:
+                        case TipoPosizioneNote.InFondo:
                             MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                             break;
 
-                        case TipoPosizioneNote.SequenzialeSenzaNote:
+                        case TipoPosizioneNote.RigheInizio:
                             InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                             break;
                     }
@@ -257,11 +257,11 @@ namespace Pellarex.Common
 
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.InFondoDocumento:
+                case TipoPosizioneNote.RigheFine:
                     InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
                     break;
 
-                case TipoPosizioneNote.InCimaDocumento:
+                case TipoPosizioneNote.InFondo:
                     RegistraCommenti();
                     break;
             }

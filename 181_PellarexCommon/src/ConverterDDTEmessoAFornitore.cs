@@ -65,10 +65,10 @@ namespace Pellarex.Common
             // is held and written only when the next document starts, or after the loop.
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AlleSteseInizio:
+                case TipoPosizioneNote.InFondo:
                     MemorizzaCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
-                case TipoPosizioneNote.AlleSteseFine:
+                case TipoPosizioneNote.RigheInizio:
                     InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
             }
@@ -83,7 +83,7 @@ namespace Pellarex.Common
                 {
                     switch (posizioneNoteRiferimento)
                     {
-                        case TipoPosizioneNote.InQualsiasiPunto:
+                        case TipoPosizioneNote.RigheFine:
                             // The held note belongs to the previous document, so it is written
                             // after that document's lines and before this line's row is created.
                             InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
@@ -91,10 +91,10 @@ namespace Pellarex.Common
                             noteDocData = riga.ImportatoreDataDocumento;
                             noteNumerazione = riga.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.AlleSteseInizio:
+                        case TipoPosizioneNote.InFondo:
                             MemorizzaCommento(riga.ImportatoreNumeroDocumento,riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.AlleSteseFine:
+                        case TipoPosizioneNote.RigheInizio:
                             InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                             break;
                     }
@@ -155,10 +155,10 @@ namespace Pellarex.Common
             // appeared. InQualsiasiPunto still owes the last document's note.
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.InQualsiasiPunto:
+                case TipoPosizioneNote.RigheFine:
                     InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
-                case TipoPosizioneNote.AlleSteseInizio:
+                case TipoPosizioneNote.InFondo:
                     RegistraCommenti();
                     break;
             }

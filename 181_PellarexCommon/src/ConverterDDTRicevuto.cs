@@ -70,10 +70,10 @@ namespace Pellarex.Common
             // only once that document's lines are done.
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AlleSteseInizio:
+                case TipoPosizioneNote.InFondo:
                     MemorizzaCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
-                case TipoPosizioneNote.AlleSteseFine:
+                case TipoPosizioneNote.RigheInizio:
                     InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
             }
@@ -88,16 +88,16 @@ namespace Pellarex.Common
                  {
                      switch (posizioneNoteRiferimento)
                      {
-                         case TipoPosizioneNote.InQualsiasiPunto:
+                         case TipoPosizioneNote.RigheFine:
                              InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                              noteDocNum = riga.ImportatoreNumeroDocumento;
                              noteDocData = riga.ImportatoreDataDocumento;
                              noteNumerazione = riga.ImportatoreCodiceNumerazione;
                              break;
-                         case TipoPosizioneNote.AlleSteseInizio:
+                         case TipoPosizioneNote.InFondo:
                              MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                              break;
-                         case TipoPosizioneNote.AlleSteseFine:
+                         case TipoPosizioneNote.RigheInizio:
                              InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                              break;
                      }
@@ -136,10 +136,10 @@ namespace Pellarex.Common
 
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.InQualsiasiPunto:
+                case TipoPosizioneNote.RigheFine:
                     InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
-                case TipoPosizioneNote.AlleSteseInizio:
+                case TipoPosizioneNote.InFondo:
                     RegistraCommenti();
                     break;
             }

@@ -120,11 +120,11 @@ namespace Pellarex.Common
 			// Intestazione inserts it at once.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case TipoPosizioneNote.Documento:
+				case TipoPosizioneNote.InFondo:
 					this.MemorizzaCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 					break;
 
-				case TipoPosizioneNote.Intestazione:
+				case TipoPosizioneNote.RigheInizio:
 					this.InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 					break;
 			}
@@ -138,7 +138,7 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case TipoPosizioneNote.CambiaDocumento:
+						case TipoPosizioneNote.RigheFine:
 							// Writes the note of the document just finished, then remembers the
 							// new one. The last one is written after the loop.
 							this.InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
@@ -148,14 +148,14 @@ namespace Pellarex.Common
 							codiceNumerazione = rigaPartenza.ImportatoreCodiceNumerazione;
 							break;
 
-						case TipoPosizioneNote.Documento:
+						case TipoPosizioneNote.InFondo:
 							int idDocumento = rigaPartenza.IdDocumento;
 
 							this.MemorizzaCommento(rigaPartenza.ImportatoreNumeroDocumento,
 							rigaPartenza.ImportatoreDataDocumento, rigaPartenza.ImportatoreCodiceNumerazione);
 							break;
 
-						case TipoPosizioneNote.Intestazione:
+						case TipoPosizioneNote.RigheInizio:
 							idDocumento = rigaPartenza.IdDocumento;
 
 							this.InserisciCommento(rigaPartenza.ImportatoreNumeroDocumento,
@@ -221,11 +221,11 @@ namespace Pellarex.Common
 			// the stored notes.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case TipoPosizioneNote.CambiaDocumento:
+				case TipoPosizioneNote.RigheFine:
 					this.InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 					break;
 
-				case TipoPosizioneNote.Documento:
+				case TipoPosizioneNote.InFondo:
 					this.RegistraCommenti();
 					break;
 			}

@@ -123,14 +123,14 @@ namespace Pellarex.Common
             switch (posizioneNoteRiferimento)
             {
                 // Basso: references are only collected here and written after all rows.
-                case TipoPosizioneNote.Basso:
+                case TipoPosizioneNote.InFondo:
                     // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
 
                     // Memorizzo il puntamento al documento originale
                     MemorizzaCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
                 // TutteInPrima: the first reference is written before any row.
-                case TipoPosizioneNote.TutteInPrima:
+                case TipoPosizioneNote.RigheInizio:
                     // Scrivo subito il commento
                     InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
@@ -151,7 +151,7 @@ namespace Pellarex.Common
                         // A change is detected only between consecutive rows, so rows of one
                         // document must be contiguous. SottoOgniDocumento writes the finished
                         // document's reference, then tracks the new one.
-                        case TipoPosizioneNote.SottoOgniDocumento:
+                        case TipoPosizioneNote.RigheFine:
                             // Scrivo la nota subito dopo le righe precedenti
                             InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
 
@@ -161,13 +161,13 @@ namespace Pellarex.Common
                             codiceNumerazionePrecendente = rigaCorrente.ImportatoreCodiceNumerazione;
                             break;
                         // Basso and TutteInPrima take the reference straight from the current row.
-                        case TipoPosizioneNote.Basso:
+                        case TipoPosizioneNote.InFondo:
                             // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
 
                             // Memorizzo il puntamento al documento originale
                             MemorizzaCommento(rigaCorrente.ImportatoreNumeroDocumento, rigaCorrente.ImportatoreDataDocumento, rigaCorrente.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.TutteInPrima:
+                        case TipoPosizioneNote.RigheInizio:
                             // Scrivo subito il commento
                             InserisciCommento(rigaCorrente.ImportatoreNumeroDocumento, rigaCorrente.ImportatoreDataDocumento, rigaCorrente.ImportatoreCodiceNumerazione);
                             break;
@@ -255,12 +255,12 @@ namespace Pellarex.Common
             switch (posizioneNoteRiferimento)
             {
                 // The last document has no following change, so its reference is written here.
-                case TipoPosizioneNote.SottoOgniDocumento:
+                case TipoPosizioneNote.RigheFine:
                     // Scrivo la nota subito dopo le righe del documento convertito
                     InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
                 // Writes all collected references at the end, after the expense rows.
-                case TipoPosizioneNote.Basso:
+                case TipoPosizioneNote.InFondo:
                     // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
                     RegistraCommenti();
                     break;

@@ -108,11 +108,11 @@ namespace Pellarex.Common
 
 			switch (this.posizioneNoteRiferimento)
 			{
-				case TipoPosizioneNote.Documento:
+				case TipoPosizioneNote.InFondo:
 					this.MemorizzaCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 					break;
 
-				case TipoPosizioneNote.Intestazione:
+				case TipoPosizioneNote.RigheInizio:
 					this.InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 					break;
 			}
@@ -126,7 +126,7 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case TipoPosizioneNote.CambiaDocumento:
+						case TipoPosizioneNote.RigheFine:
 							this.InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 
 							numeroDocumento = rigaPartenza.ImportatoreNumeroDocumento;
@@ -134,14 +134,14 @@ namespace Pellarex.Common
 							codiceNumerazione = rigaPartenza.ImportatoreCodiceNumerazione;
 							break;
 
-						case TipoPosizioneNote.Documento:
+						case TipoPosizioneNote.InFondo:
 							int idDocumento = rigaPartenza.IdDocumento;
 
 							this.MemorizzaCommento(rigaPartenza.ImportatoreNumeroDocumento,
 							rigaPartenza.ImportatoreDataDocumento, rigaPartenza.ImportatoreCodiceNumerazione);
 							break;
 
-						case TipoPosizioneNote.Intestazione:
+						case TipoPosizioneNote.RigheInizio:
 							idDocumento = rigaPartenza.IdDocumento;
 
 							this.InserisciCommento(rigaPartenza.ImportatoreNumeroDocumento,
@@ -194,11 +194,11 @@ namespace Pellarex.Common
 			// the stored notes.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case TipoPosizioneNote.CambiaDocumento:
+				case TipoPosizioneNote.RigheFine:
 					this.InserisciCommento(numeroDocumento, dataDocumento, codiceNumerazione);
 					break;
 
-				case TipoPosizioneNote.Documento:
+				case TipoPosizioneNote.InFondo:
 					this.RegistraCommenti();
 					break;
 			}

@@ -106,8 +106,8 @@ namespace Pellarex.Common
             string codiceNumerazioneCommenti = first.ImportatoreCodiceNumerazione;
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.Primo: this.MemorizzaCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
-                case TipoPosizioneNote.Inizio: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
+                case TipoPosizioneNote.InFondo: this.MemorizzaCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
+                case TipoPosizioneNote.RigheInizio: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
             }
 
             RigaDocumentoFatturaRicevutaProvvisoria rigaDoc = null;
@@ -122,9 +122,9 @@ namespace Pellarex.Common
                     {
                         // The previous document's note goes after its rows. Rows A, A, B give rows
                         // A, note A, rows B, then note B after the loop.
-                        case TipoPosizioneNote.AltroDocumento: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); numeroDocumentoCommenti = rigaSor.ImportatoreNumeroDocumento; dataDocumentoCommenti = rigaSor.ImportatoreDataDocumento; codiceNumerazioneCommenti = rigaSor.ImportatoreCodiceNumerazione; break;
-                        case TipoPosizioneNote.Primo: this.MemorizzaCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
-                        case TipoPosizioneNote.Inizio: this.InserisciCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
+                        case TipoPosizioneNote.RigheFine: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); numeroDocumentoCommenti = rigaSor.ImportatoreNumeroDocumento; dataDocumentoCommenti = rigaSor.ImportatoreDataDocumento; codiceNumerazioneCommenti = rigaSor.ImportatoreCodiceNumerazione; break;
+                        case TipoPosizioneNote.InFondo: this.MemorizzaCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
+                        case TipoPosizioneNote.RigheInizio: this.InserisciCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
                     }
                     idDocumentoCommenti = rigaSor.IdDocumento;
                 }
@@ -171,8 +171,8 @@ namespace Pellarex.Common
             // are written here.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AltroDocumento: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
-                case TipoPosizioneNote.Primo: this.RegistraCommenti(); break;
+                case TipoPosizioneNote.RigheFine: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
+                case TipoPosizioneNote.InFondo: this.RegistraCommenti(); break;
             }
         }
 

@@ -89,12 +89,12 @@ namespace Pellarex.Common
             // and the last one after the loop.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.PrimaRiferimentoRighePrimoDoc:
+                case TipoPosizioneNote.InFondo:
                     {
                         this.MemorizzaCommento(_lastNumeroDoc, _lastData, _lastCodNum);
                         break;
                     }
-                case TipoPosizioneNote.SottoRighePrimoRiferimento:
+                case TipoPosizioneNote.RigheInizio:
                     {
                         this.InserisciCommento(_lastNumeroDoc, _lastData, _lastCodNum);
                         break;
@@ -110,7 +110,7 @@ namespace Pellarex.Common
                 {
                     switch (this.posizioneNoteRiferimento)
                     {
-                        case TipoPosizioneNote.SottoRigheUltimoDoc:
+                        case TipoPosizioneNote.RigheFine:
                             {
                                 InserisciCommento(_lastNumeroDoc, _lastData, _lastCodNum);
                                 _lastNumeroDoc = riga.ImportatoreNumeroDocumento;
@@ -118,12 +118,12 @@ namespace Pellarex.Common
                                 _lastCodNum = riga.ImportatoreCodiceNumerazione;
                                 break;
                             }
-                        case TipoPosizioneNote.PrimaRiferimentoRighePrimoDoc:
+                        case TipoPosizioneNote.InFondo:
                             {
                                 MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                                 break;
                             }
-                        case TipoPosizioneNote.SottoRighePrimoRiferimento:
+                        case TipoPosizioneNote.RigheInizio:
                             {
                                 InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                                 break;
@@ -178,12 +178,12 @@ namespace Pellarex.Common
             }
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.SottoRigheUltimoDoc:
+                case TipoPosizioneNote.RigheFine:
                     {
                         InserisciCommento(_lastNumeroDoc, _lastData, _lastCodNum);
                         break;
                     }
-                case TipoPosizioneNote.PrimaRiferimentoRighePrimoDoc:
+                case TipoPosizioneNote.InFondo:
                     {
                         RegistraCommenti();
                         break;

@@ -91,10 +91,10 @@ namespace Pellarex.Common
             // writes the note at once, ahead of that document's rows.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.Primo:
+                case TipoPosizioneNote.InFondo:
                     this.MemorizzaCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                     break;
-                case TipoPosizioneNote.Inizio:
+                case TipoPosizioneNote.RigheInizio:
                     this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                     break;
             }
@@ -112,16 +112,16 @@ namespace Pellarex.Common
                         // The note of the document just finished goes after its rows, then the
                         // pending reference moves on. Rows A, A, B give: rows A, note A, rows B,
                         // then note B after the loop.
-                        case TipoPosizioneNote.AltroDocumento:
+                        case TipoPosizioneNote.RigheFine:
                             this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                             numeroDocumentoCommenti = rigaSor.ImportatoreNumeroDocumento;
                             dataDocumentoCommenti = rigaSor.ImportatoreDataDocumento;
                             codiceNumerazioneCommenti = rigaSor.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.Primo:
+                        case TipoPosizioneNote.InFondo:
                             this.MemorizzaCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.Inizio:
+                        case TipoPosizioneNote.RigheInizio:
                             this.InserisciCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione);
                             break;
                     }
@@ -181,10 +181,10 @@ namespace Pellarex.Common
 
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AltroDocumento:
+                case TipoPosizioneNote.RigheFine:
                     this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                     break;
-                case TipoPosizioneNote.Primo:
+                case TipoPosizioneNote.InFondo:
                     this.RegistraCommenti();
                     break;
             }

@@ -83,8 +83,8 @@ namespace Pellarex.Common
             string codiceNumerazioneCommenti = first.ImportatoreCodiceNumerazione;
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.Primo: this.MemorizzaCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
-                case TipoPosizioneNote.Inizio: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
+                case TipoPosizioneNote.InFondo: this.MemorizzaCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
+                case TipoPosizioneNote.RigheInizio: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
             }
 
             RigaDocumentoNotaDiCreditoRicevutaProvvisoria rigaDoc = null;
@@ -98,9 +98,9 @@ namespace Pellarex.Common
                     {
                         // AltroDocumento writes the previous document's note after its rows and
                         // keeps the new one pending until the next change or the end of the loop.
-                        case TipoPosizioneNote.AltroDocumento: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); numeroDocumentoCommenti = rigaSor.ImportatoreNumeroDocumento; dataDocumentoCommenti = rigaSor.ImportatoreDataDocumento; codiceNumerazioneCommenti = rigaSor.ImportatoreCodiceNumerazione; break;
-                        case TipoPosizioneNote.Primo: this.MemorizzaCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
-                        case TipoPosizioneNote.Inizio: this.InserisciCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
+                        case TipoPosizioneNote.RigheFine: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); numeroDocumentoCommenti = rigaSor.ImportatoreNumeroDocumento; dataDocumentoCommenti = rigaSor.ImportatoreDataDocumento; codiceNumerazioneCommenti = rigaSor.ImportatoreCodiceNumerazione; break;
+                        case TipoPosizioneNote.InFondo: this.MemorizzaCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
+                        case TipoPosizioneNote.RigheInizio: this.InserisciCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione); break;
                     }
                     idDocumentoCommenti = rigaSor.IdDocumento;
                 }
@@ -153,8 +153,8 @@ namespace Pellarex.Common
             // reference here.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AltroDocumento: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
-                case TipoPosizioneNote.Primo: this.RegistraCommenti(); break;
+                case TipoPosizioneNote.RigheFine: this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti); break;
+                case TipoPosizioneNote.InFondo: this.RegistraCommenti(); break;
             }
         }
 

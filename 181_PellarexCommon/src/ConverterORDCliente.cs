@@ -115,10 +115,10 @@ namespace Pellarex.Common
             // later, after that document's rows.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.Testata:
+                case TipoPosizioneNote.InFondo:
                     this.MemorizzaCommento(preNumeroDocumento, preDataDocumento, preCodiceNumerazione);
                     break;
-                case TipoPosizioneNote.Riga:
+                case TipoPosizioneNote.RigheInizio:
                     this.InserisciCommento(preNumeroDocumento, preDataDocumento, preCodiceNumerazione);
                     break;
             }
@@ -142,10 +142,10 @@ namespace Pellarex.Common
                             preDataDocumento = row.ImportatoreDataDocumento;
                             preCodiceNumerazione = row.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.Testata:
+                        case TipoPosizioneNote.InFondo:
                             this.MemorizzaCommento(row.ImportatoreNumeroDocumento, row.ImportatoreDataDocumento, row.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.Riga:
+                        case TipoPosizioneNote.RigheInizio:
                             this.InserisciCommento(row.ImportatoreNumeroDocumento, row.ImportatoreDataDocumento, row.ImportatoreCodiceNumerazione);
                             break;
                     }
@@ -276,10 +276,10 @@ namespace Pellarex.Common
                 case TipoPosizioneNote.Nessuna:
                     this.InserisciCommento(preNumeroDocumento, preDataDocumento, preCodiceNumerazione);
                     break;
-                case TipoPosizioneNote.Testata:
+                case TipoPosizioneNote.InFondo:
                     this.RegistraCommenti();
                     break;
-                case TipoPosizioneNote.Riga:
+                case TipoPosizioneNote.RigheInizio:
                     break;
             }
         }

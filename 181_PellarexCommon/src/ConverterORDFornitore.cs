@@ -122,14 +122,14 @@ namespace Pellarex.Common
             {
                 // Basso: references are only collected here. RegistraCommenti writes them all
                 // after the rows.
-                case TipoPosizioneNote.Basso:
+                case TipoPosizioneNote.InFondo:
                     // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
 
                     // Memorizzo il puntamento al documento originale
                     MemorizzaCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
                 // TutteInPrima: the reference is written at once, before any row is added.
-                case TipoPosizioneNote.TutteInPrima:
+                case TipoPosizioneNote.RigheInizio:
                     // Scrivo subito il commento
                     InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
@@ -148,7 +148,7 @@ namespace Pellarex.Common
                         // A document change is detected only between consecutive rows. Rows of one
                         // document must be contiguous, or that document gets one reference per
                         // run.
-                        case TipoPosizioneNote.SottoOgniDocumento:
+                        case TipoPosizioneNote.RigheFine:
                             // Scrivo la nota subito dopo le righe precedenti
                             InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
 
@@ -159,13 +159,13 @@ namespace Pellarex.Common
                             dataDocumentoPrecedente = rigaCorrente.ImportatoreDataDocumento;
                             codiceNumerazionePrecendente = rigaCorrente.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.Basso:
+                        case TipoPosizioneNote.InFondo:
                             // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
 
                             // Memorizzo il puntamento al documento originale
                             MemorizzaCommento(rigaCorrente.ImportatoreNumeroDocumento, rigaCorrente.ImportatoreDataDocumento, rigaCorrente.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.TutteInPrima:
+                        case TipoPosizioneNote.RigheInizio:
                             // Scrivo subito il commento
                             InserisciCommento(rigaCorrente.ImportatoreNumeroDocumento, rigaCorrente.ImportatoreDataDocumento, rigaCorrente.ImportatoreCodiceNumerazione);
                             break;
@@ -286,12 +286,12 @@ namespace Pellarex.Common
             {
                 // The last document has no following change, so its reference is written here,
                 // after its rows and after the expense rows.
-                case TipoPosizioneNote.SottoOgniDocumento:
+                case TipoPosizioneNote.RigheFine:
                     // Scrivo la nota subito dopo le righe del documento convertito
                     InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
                 // Writes every reference collected above, after all rows.
-                case TipoPosizioneNote.Basso:
+                case TipoPosizioneNote.InFondo:
                     // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
                     RegistraCommenti();
                     break;

@@ -47,11 +47,11 @@ namespace Pellarex.Common
 			{
 				// This handles the note for the first source document. DocumentoDestinazione waits
 				// until the document changes or the loop ends.
-				case TipoPosizioneNote.RigaRelativaDocumentoDestinazione:
+				case TipoPosizioneNote.InFondo:
 					MemorizzaCommento(numDocRif, dataDocRif, codNum);
 					break;
 
-				case TipoPosizioneNote.RigaAlMilleDocumentoSorgente:
+				case TipoPosizioneNote.RigheInizio:
 					InserisciCommento(numDocRif, dataDocRif, codNum);
 					break;
 			}
@@ -72,20 +72,20 @@ namespace Pellarex.Common
 					// before the reference moves on.
 					switch (posizioneNoteRiferimento)
 					{
-						case TipoPosizioneNote.DocumentoDestinazione:
+						case TipoPosizioneNote.RigheFine:
 							InserisciCommento(numDocRif, dataDocRif, codNum);
 							numDocRif = sourceRiga.ImportatoreNumeroDocumento;
 							dataDocRif = sourceRiga.ImportatoreDataDocumento;
 							codNum = sourceRiga.ImportatoreCodiceNumerazione;
 							break;
-						case TipoPosizioneNote.RigaRelativaDocumentoDestinazione:
+						case TipoPosizioneNote.InFondo:
 							int idRiga = sourceRiga.IdDocumento;
 							string numeroDoc = sourceRiga.ImportatoreNumeroDocumento;
 							DateTime dataDoc = sourceRiga.ImportatoreDataDocumento;
 							string codiceNum = sourceRiga.ImportatoreCodiceNumerazione;
 							MemorizzaCommento(numeroDoc, dataDoc, codiceNum);
 							break;
-						case TipoPosizioneNote.RigaAlMilleDocumentoSorgente:
+						case TipoPosizioneNote.RigheInizio:
 							int idRig = sourceRiga.IdDocumento;
 							string numeroDoc2 = sourceRiga.ImportatoreNumeroDocumento;
 							DateTime dataDoc2 = sourceRiga.ImportatoreDataDocumento;
@@ -162,10 +162,10 @@ namespace Pellarex.Common
 			// way. RigaAlMilleDocumentoSorgente notes were already inserted.
 			switch (posizioneNoteRiferimento)
 			{
-				case TipoPosizioneNote.DocumentoDestinazione:
+				case TipoPosizioneNote.RigheFine:
 					InserisciCommento(numDocRif, dataDocRif, codNum);
 					break;
-				case TipoPosizioneNote.RigaRelativaDocumentoDestinazione:
+				case TipoPosizioneNote.InFondo:
 					RegistraCommenti();
 					break;
 			}

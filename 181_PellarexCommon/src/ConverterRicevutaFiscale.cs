@@ -100,14 +100,14 @@ namespace Pellarex.Common
             switch (posizioneNoteRiferimento)
             {
                 // Basso: references are collected now and written after all rows.
-                case TipoPosizioneNote.Basso:
+                case TipoPosizioneNote.InFondo:
                     // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
 
                     // Memorizzo il puntamento al documento originale
                     MemorizzaCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
                 // TutteInPrima: the first reference is written before any row.
-                case TipoPosizioneNote.TutteInPrima:
+                case TipoPosizioneNote.RigheInizio:
                     // Scrivo subito il commento
                     InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
@@ -129,7 +129,7 @@ namespace Pellarex.Common
                         // must be contiguous. SottoOgniDocumento closes the previous document here
                         // and then tracks the new one; the other modes read the current row
                         // directly.
-                        case TipoPosizioneNote.SottoOgniDocumento:
+                        case TipoPosizioneNote.RigheFine:
                             // Scrivo la nota subito dopo le righe precedenti
                             InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
 
@@ -138,13 +138,13 @@ namespace Pellarex.Common
                             dataDocumentoPrecedente = rigaCorrente.ImportatoreDataDocumento;
                             codiceNumerazionePrecendente = rigaCorrente.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.Basso:
+                        case TipoPosizioneNote.InFondo:
                             // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
 
                             // Memorizzo il puntamento al documento originale
                             MemorizzaCommento(rigaCorrente.ImportatoreNumeroDocumento, rigaCorrente.ImportatoreDataDocumento, rigaCorrente.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.TutteInPrima:
+                        case TipoPosizioneNote.RigheInizio:
                             // Scrivo subito il commento
                             InserisciCommento(rigaCorrente.ImportatoreNumeroDocumento, rigaCorrente.ImportatoreDataDocumento, rigaCorrente.ImportatoreCodiceNumerazione);
                             break;
@@ -232,12 +232,12 @@ namespace Pellarex.Common
             {
                 // The last document is never followed by a change, so its reference is written
                 // here.
-                case TipoPosizioneNote.SottoOgniDocumento:
+                case TipoPosizioneNote.RigheFine:
                     // Scrivo la nota subito dopo le righe del documento convertito
                     InserisciCommento(numeroDocumentoPrecedente, dataDocumentoPrecedente, codiceNumerazionePrecendente);
                     break;
                 // Writes every reference collected above, after the expense rows.
-                case TipoPosizioneNote.Basso:
+                case TipoPosizioneNote.InFondo:
                     // Idea: salvo gli attributi del documento che è stato convertito e lo scrivo alla fine
                     RegistraCommenti();
                     break;

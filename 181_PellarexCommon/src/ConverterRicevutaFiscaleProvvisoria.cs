@@ -78,10 +78,10 @@ namespace Pellarex.Common
             // before that document's rows.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.Primo:
+                case TipoPosizioneNote.InFondo:
                     this.MemorizzaCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                     break;
-                case TipoPosizioneNote.Inizio:
+                case TipoPosizioneNote.RigheInizio:
                     this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                     break;
             }
@@ -97,16 +97,16 @@ namespace Pellarex.Common
                     {
                         // The note of the document just finished follows its rows. Rows A, A, B
                         // end as rows A, note A, rows B, note B.
-                        case TipoPosizioneNote.AltroDocumento:
+                        case TipoPosizioneNote.RigheFine:
                             this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                             numeroDocumentoCommenti = rigaSor.ImportatoreNumeroDocumento;
                             dataDocumentoCommenti = rigaSor.ImportatoreDataDocumento;
                             codiceNumerazioneCommenti = rigaSor.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.Primo:
+                        case TipoPosizioneNote.InFondo:
                             this.MemorizzaCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.Inizio:
+                        case TipoPosizioneNote.RigheInizio:
                             this.InserisciCommento(rigaSor.ImportatoreNumeroDocumento, rigaSor.ImportatoreDataDocumento, rigaSor.ImportatoreCodiceNumerazione);
                             break;
                     }
@@ -171,10 +171,10 @@ namespace Pellarex.Common
             // stored references for Primo.
             switch (this.posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AltroDocumento:
+                case TipoPosizioneNote.RigheFine:
                     this.InserisciCommento(numeroDocumentoCommenti, dataDocumentoCommenti, codiceNumerazioneCommenti);
                     break;
-                case TipoPosizioneNote.Primo:
+                case TipoPosizioneNote.InFondo:
                     this.RegistraCommenti();
                     break;
             }

@@ -146,7 +146,7 @@ namespace Pellarex.Acquisti
 
 						// Company subcontracting defaults fill in only composite and material
 						// lines. Other line types keep NonDefinito.
-						if (EntityInstanceAcquisti.TipoValorizzazioneCosto == TipoValorizzazioneProdottoFinitoSemilavorati.NonDefinito)
+						if (EntityInstanceAcquisti.TipoValorizzazioneCosto == TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno)
 						{
 							ParametriAziendaTerzisti parametriAziendaTerzisti = AlbeTorCommon.GetParametriAziendaTerzisti(AlbeTor);
 

@@ -525,7 +525,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void AggiornaRigaMovimentoCDC(RigaDocumentoOperativo rigaDocumentoOperativo, MovimentoAnaliticoCdc movimentoAnaliticoCdc, RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimento)
         {
-            if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.SuCosto)
+            if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
             {
                 if (rigaMovimento.CostoVB < 0)
                 {

@@ -402,7 +402,7 @@ namespace Pellarex.Qualita
 							case TipoRisposta.Info:
 								OnDataSlaveChanged_Private("Info", riga);
 								break;
-							case TipoRisposta.Punteggio:
+							case TipoRisposta.Punti:
 								OnDataSlaveChanged_Private("Punteggio", riga);
 								break;
 							case TipoRisposta.Check:
@@ -530,7 +530,7 @@ namespace Pellarex.Qualita
 								}
 							}
 							break;
-						case TipoDatoInfo.Numero:
+						case TipoDatoInfo.Numerico:
 							if (!string.IsNullOrWhiteSpace(riga.Info))
 							{
 								decimal numero;
@@ -649,7 +649,7 @@ namespace Pellarex.Qualita
 							riga.InfoData = data;
 						}
 						break;
-					case TipoDatoInfo.Numero:
+					case TipoDatoInfo.Numerico:
 						decimal numero = new decimal();
 						if (decimal.TryParse(riga.Info, out numero))
 						{
@@ -678,7 +678,7 @@ namespace Pellarex.Qualita
 				RigheDichiarazione.HiddenColumns.Add("Info");
 			}
 
-			if (!Entity.RigheDichiarazione.Master.Any(a => a.TipoRisposta == TipoRisposta.Punteggio))
+			if (!Entity.RigheDichiarazione.Master.Any(a => a.TipoRisposta == TipoRisposta.Punti))
 			{
 				RigheDichiarazione.HiddenColumns.Add("Punteggio");
 			}
@@ -715,7 +715,7 @@ namespace Pellarex.Qualita
 				case TipoRisposta.Info:
 					Info.IsReadOnly = false;
 					break;
-				case TipoRisposta.Punteggio:
+				case TipoRisposta.Punti:
 					Punteggio.IsReadOnly = false;
 					break;
 				case TipoRisposta.Risposta:

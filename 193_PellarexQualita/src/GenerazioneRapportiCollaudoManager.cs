@@ -574,7 +574,7 @@ namespace Pellarex.Qualita
 
 		protected void DepositoOperativo_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.DepositoOperativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
 		}
 
 		protected void CodCausaleScaricoDepQualita_BrowserFilter(BrowserFilterArg arg)
@@ -602,7 +602,7 @@ namespace Pellarex.Qualita
 		protected void DepositoRicondizionamento_BrowserFilter(BrowserFilterArg arg)
 		{
 			// The reconditioning depot may be of any type except operational.
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.DepositoOperativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));
 		}
 
 		protected void CausaleCaricoDepositoDifettosita_BrowserFilter(BrowserFilterArg arg)
@@ -614,7 +614,7 @@ namespace Pellarex.Qualita
 		protected void DepositoDifettosita_BrowserFilter(BrowserFilterArg arg)
 		{
 			// The defect depot must be an operational depot.
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.DepositoOperativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
 		}
 		#endregion
 

@@ -436,7 +436,7 @@ namespace Pellarex.Qualita
                 case TipoModulo.ListaAzioni:
                     // Action-list rows keep only the simple answer types. Measured values, points,
                     // multiple choice and free text are hidden.
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Valori_Misurati_per_Record);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Misura);
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.TestoLibNumeriPunti);
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.RispostaSceltaMultipla);
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Testo_Libero);
@@ -444,7 +444,7 @@ namespace Pellarex.Qualita
 
                 case TipoModulo.Questionario: // non può avere TipoRisposta Solo_OK e Valori_Misurati_per_Record
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Solo_OK);
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Valori_Misurati_per_Record);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Misura);
                     break;
 
                 case TipoModulo.CicloCollaudo:
@@ -478,7 +478,7 @@ namespace Pellarex.Qualita
                     TipoDatoInfoCombo.IsReadOnly = true;
                     break;
 
-                case TipoRisposta.Valori_Misurati_per_Record:
+                case TipoRisposta.Misura:
                     Risposta.IsReadOnly = true;
                     PunteggioMassimo.IsReadOnly = true;
                     CodUnMis.IsReadOnly = false;
@@ -539,12 +539,12 @@ namespace Pellarex.Qualita
                     switch (currentItemQuestionario.TipoRisposta) // se cambio il TipoRisposta reimposto i valori
                     {
                         case TipoRisposta.RispostaSi_No_NA:
-                        case TipoRisposta.Valori_Misurati_per_Record:
+                        case TipoRisposta.Misura:
                         case TipoRisposta.Solo_OK:
 
                             currentItemQuestionario.CodRisposta = "";
                             currentItemQuestionario.PunteggioMassimo = 0;
-                            currentItemQuestionario.TipoDatoInfo = TipoDatoInfo.NonDefinito;
+                            currentItemQuestionario.TipoDatoInfo = TipoDatoInfo.Nessuno;
                             break;
 
                         case TipoRisposta.Testo_Libero:
@@ -554,7 +554,7 @@ namespace Pellarex.Qualita
 
                         case TipoRisposta.TestoLibNumeriPunti:
                             currentItemQuestionario.CodRisposta = "";
-                            currentItemQuestionario.TipoDatoInfo = TipoDatoInfo.NonDefinito;
+                            currentItemQuestionario.TipoDatoInfo = TipoDatoInfo.Nessuno;
                             break;
                     }
                 }
@@ -584,7 +584,7 @@ namespace Pellarex.Qualita
                             currentItemCicloCollaudo.ValoreMassimoGiallo = 0;
                             break;
 
-                        case TipoRisposta.Valori_Misurati_per_Record:
+                        case TipoRisposta.Misura:
                             currentItemCicloCollaudo.CodRisposta = "";
                             currentItemCicloCollaudo.PunteggioMassimo = 0;
                             break;

@@ -131,7 +131,7 @@ namespace Pellarex.Qualita
       }
       // Runs after pre-filling because Provenienza may have just been copied from the parameter.
       // Only Fornitori uses the supplier view; every other provenance uses customers.
-      if (Entity.Provenienza == Pellarex.Enum.TipoProvenienzaRapportoCollaudo.Fornitori)
+      if (Entity.Provenienza == Pellarex.Enum.TipoProvenienzaRapportoCollaudo.FornitoreTerzista)
       {
         IdAnagrafica.ViewName = "AnagraficaFornitori";
       }

@@ -152,7 +152,7 @@ namespace Pellarex.Vendite
             var anagrafica = AlbeTorCommon.GetAnagraficaCliente(AlbeTor, idAnagrafica);
             // A customer that cannot be read counts as having no note position.
             if (anagrafica.IsValid) { return anagrafica.PosizioneNote; }
-            return TipoPosizioneNote.NessunaNota;
+            return TipoPosizioneNote.Nessuna;
         }
 
         /// <summary>

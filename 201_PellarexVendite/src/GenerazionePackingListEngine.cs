@@ -1853,7 +1853,7 @@ namespace Pellarex.Vendite
 		protected virtual void LeggiCriteriTraformazione(int criterioTrasformazione, ref string criteriRotturaInsertInto, ref string criteriRotturaSelect, ref string criteriRotturaGroupBy)
 		{
 			//Recupera i criteri di rottura dalla destinazione riferiti alla Testa
-			criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Insert, TipoTabellaCriterio.Tabella);
+			criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.Tabella);
 
 			//Recupera i criteri di rottura dall'origine
 			criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Tabella);

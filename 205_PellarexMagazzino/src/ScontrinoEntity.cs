@@ -1244,7 +1244,7 @@ namespace Pellarex.Magazzino
                     this.CondizionePagamento = this.ParametriScontriniEDI.CodPagamentoContanti;
                     this.BancaPOS = 0;
                     break;
-                case TipoPagamento.CartaCredito:
+                case TipoPagamento.CartaDiCredito:
                     this.CondizionePagamento = this.ParametriScontriniEDI.CodPagamentoCartaCredito;
                     this.BancaPOS = 0;
                     break;
@@ -1256,7 +1256,7 @@ namespace Pellarex.Magazzino
                     this.CondizionePagamento = this.ParametriScontriniEDI.CodPagamentoPOS;
                     this.BancaPOS = this.ParametriScontriniEDI.IdBancaDittaDefaultPOS;
                     break;
-                case TipoPagamento.BuonoPasto:
+                case TipoPagamento.BuoniPasto:
                     this.CondizionePagamento = this.ParametriScontriniEDI.CodPagamentoBuonoPasto;
                     this.BancaPOS = 0;
                     break;
@@ -1280,7 +1280,7 @@ namespace Pellarex.Magazzino
                 case TipoPagamento.Contante:
                     this.BancaPOS = 0;
                     break;
-                case TipoPagamento.CartaCredito:
+                case TipoPagamento.CartaDiCredito:
                     this.BancaPOS = 0;
                     break;
                 case TipoPagamento.Assegno:
@@ -1289,7 +1289,7 @@ namespace Pellarex.Magazzino
                 case TipoPagamento.POS:
                     this.BancaPOS = this.ParametriScontriniEDI.IdBancaDittaDefaultPOS;
                     break;
-                case TipoPagamento.BuonoPasto:
+                case TipoPagamento.BuoniPasto:
                     this.BancaPOS = 0;
                     break;
                 default:
@@ -2197,11 +2197,11 @@ namespace Pellarex.Magazzino
                         }
                         if (!string.IsNullOrWhiteSpace(CodiceLotteria))
                         {
-                            if (TipologiaPagamento != TipoPagamento.CartaCredito && TipologiaPagamento != TipoPagamento.POS)
+                            if (TipologiaPagamento != TipoPagamento.CartaDiCredito && TipologiaPagamento != TipoPagamento.POS)
                             {
                                 messageList.Add(new MessageItem("E' possibile inserire il codice lotteria solo per pagamenti elettronici.", -1, "CodiceLotteria"));
                             }
-                            else if (TipologiaPagamento2 != TipoPagamento.Nessuno && TipologiaPagamento2 != TipoPagamento.CartaCredito && TipologiaPagamento2 != TipoPagamento.POS)
+                            else if (TipologiaPagamento2 != TipoPagamento.Nessuno && TipologiaPagamento2 != TipoPagamento.CartaDiCredito && TipologiaPagamento2 != TipoPagamento.POS)
                             {
                                 messageList.Add(new MessageItem("E' possibile inserire il codice lotteria solo per pagamenti elettronici.", -1, "CodiceLotteria"));
                             }

@@ -26,7 +26,7 @@ namespace Pellarex.Operativi
                 // Warns when header-only splitting is paired with a non-automatic causal on a
                 // document generating a job movement. It also warns when row-only splitting is
                 // paired with a non-manual causal, whatever GeneraMovimentoCommessa is.
-                if ((Entity.GeneraMovimentoCommessa && Entity.Impostazioni.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.NESSUNO
+                if ((Entity.GeneraMovimentoCommessa && Entity.Impostazioni.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Nessuno
                      && Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.SOLO_TESTA && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.AUTOMATICO)
                     || (Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.SOLO_RIGHE && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.MANUALE))
                     messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e la Commessa indicata", -1, MessageType.Warning));

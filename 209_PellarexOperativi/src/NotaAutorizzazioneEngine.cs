@@ -96,7 +96,7 @@ namespace Pellarex.Operativi
                     // returned directly.
                     if (Entity.TipoOperazione == TipoOperazioneAutorizzazione.AutorizzaSenzaSB)
                     {
-                        if (Entity.EsisteAllegato && (Entity.TipoFirmatarioSignBook == TipoFirmatarioSignBook.PrimoFirmatario || Entity.TipoFirmatarioSignBook == TipoFirmatarioSignBook.SecondoFirmatario))
+                        if (Entity.EsisteAllegato && (Entity.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Primo || Entity.TipoFirmatarioSignBook == TipoFirmatarioSignBook.Secondo))
                         {
                             if (!Entity.EsistePratica)
                             {
@@ -234,17 +234,17 @@ namespace Pellarex.Operativi
                     {
                         if (DataTableHelper.GetField<bool>(dr, "FirmaSignBook") && DataTableHelper.GetField<int>(dr, "TipoFirmatarioSignBook") == 1)
                         {
-                            return TipoFirmatarioSignBook.PrimoFirmatario;
+                            return TipoFirmatarioSignBook.Primo;
                         }
                         else if (DataTableHelper.GetField<bool>(dr, "FirmaSignBook") && DataTableHelper.GetField<int>(dr, "TipoFirmatarioSignBook") == 2)
                         {
-                            return TipoFirmatarioSignBook.SecondoFirmatario;
+                            return TipoFirmatarioSignBook.Secondo;
                         }
                     }
 
                 }
             }
-            return TipoFirmatarioSignBook.NessunFirmatarioSignBook;
+            return TipoFirmatarioSignBook.Nessuno;
         }
 
 
@@ -260,11 +260,11 @@ namespace Pellarex.Operativi
             parameters.Add(new DataParameter("IdPratica", DataType.String, idPratica));
 
             string sql = string.Empty;
-            if (primoFirmatario == TipoFirmatarioSignBook.PrimoFirmatario || primoFirmatario == TipoFirmatarioSignBook.NessunFirmatarioSignBook)
+            if (primoFirmatario == TipoFirmatarioSignBook.Primo || primoFirmatario == TipoFirmatarioSignBook.Nessuno)
             {
                 sql = "SELECT Url FROM DMSPraticheSignBook WHERE IdPratica = @IdPratica ";
             }
-            if (primoFirmatario == TipoFirmatarioSignBook.SecondoFirmatario)
+            if (primoFirmatario == TipoFirmatarioSignBook.Secondo)
             {
                 sql = "SELECT Url2 FROM DMSPraticheSignBook WHERE IdPratica = @IdPratica ";
             }
@@ -273,7 +273,7 @@ namespace Pellarex.Operativi
 
             if (tabella.Rows.Count > 0)
             {
-                if (primoFirmatario == TipoFirmatarioSignBook.PrimoFirmatario || primoFirmatario == TipoFirmatarioSignBook.NessunFirmatarioSignBook)
+                if (primoFirmatario == TipoFirmatarioSignBook.Primo || primoFirmatario == TipoFirmatarioSignBook.Nessuno)
                 {
                     return DataTableHelper.GetField<string>(tabella.Rows[0], "Url");
                 }

@@ -111,7 +111,7 @@ namespace Pellarex.Scadenziari
 				case TipoPrimaNota.Definitiva:
 					list.Add(new TextItem("Doc Definitivi", -1));
 					break;
-				case TipoPrimaNota.Provvisori:
+				case TipoPrimaNota.Provvisoria:
 					list.Add(new TextItem("Doc Provvisori", -1));
 					break;
 			}//switch
@@ -132,7 +132,7 @@ namespace Pellarex.Scadenziari
 			//LICENZE : questo parametro c'è anche a false se non ce l'ho nelle licenze
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionaleCOGContoCorrenti))
 			{
-				parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisori) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
+				parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
 			}
 			else
 			{

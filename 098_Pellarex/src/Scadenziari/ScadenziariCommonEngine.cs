@@ -63,7 +63,7 @@ namespace Pellarex.Scadenziari
                 case TipoPrimaNota.SoloDefinitive:
                     res.Add(new TextItem("Doc Definitivi", -1));
                     break;
-                case TipoPrimaNota.SoloProvvisorie:
+                case TipoPrimaNota.Provvisoria:
                     res.Add(new TextItem("Doc Provvisori", -1));
                     break;
             }
@@ -168,7 +168,7 @@ namespace Pellarex.Scadenziari
             // TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(enableProvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.SoloProvvisorie || Entity.TipoPrimeNote == TipoPrimaNota.Definitiva));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Definitiva));
             }
             else
             {

@@ -1102,7 +1102,7 @@ namespace Pellarex.Magazzino
             decimal importoFase1 = 0;
             switch (rigaProdottoFinito.TipoValorizzazione)
             {
-                case TipoValorizzazioneProdottoFinitoSemilavorati.NoValorizzazione:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno:
                     totaleDoc1 = 0;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
@@ -1117,10 +1117,10 @@ namespace Pellarex.Magazzino
                 case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
                     totaleDoc1 = amc.UltimoCosto(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.Componenti:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponenti:
                     totaleDoc1 = totaleComponenti;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiCostiGen:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiCostiGenerici:
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoCosto1;
                     break;

@@ -258,15 +258,15 @@ namespace Pellarex.Magazzino
                 case 2:
                     return Enum.TipoPagamento.Assegno;
                 case 3:
-                    return Enum.TipoPagamento.CartaCredito;
+                    return Enum.TipoPagamento.CartaDiCredito;
                 case 4:
                     return Enum.TipoPagamento.Bonifico;
                 case 5:
-                    return Enum.TipoPagamento.Buoni;
+                    return Enum.TipoPagamento.BuoniPasto;
                 case 6:
-                    return Enum.TipoPagamento.Bancomat;
+                    return Enum.TipoPagamento.POS;
                 default:
-                    return Enum.TipoPagamento.NessunPagamento;
+                    return Enum.TipoPagamento.Nessuno;
             }
         }
 

@@ -52,7 +52,7 @@ namespace Pellarex.Qualita
                 if (rapportoCollaudoGenerazione.Riga.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {
                     rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Collaudo;
-                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Fornitore;
+                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.FornitoreTerzista;
 
                     // Any linked document other than a warehouse movement or a received invoice is
                     // reported as a received delivery note.

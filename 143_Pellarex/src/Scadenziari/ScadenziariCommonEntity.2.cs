@@ -11,11 +11,31 @@ namespace Pellarex.Scadenziari
 		EstrattoContoClienti
 	}
 
-	public enum TipologiaAnalisi { Attivo, Passivo }
+	public enum TipologiaAnalisi { Attivo, Passivo,
+ TuttiCrediti = 2,
+ SoloEffetti = 3 }
 
     public enum ConsideraEffetti
 	{
-		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio 
+		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio,
+		Tutti = 4,
+		Entrambi = 5,
+		ScadenzaPresentazione = 6,
+		BuoniEInsoluti = 7,
+		Salvi = 8,
+		Insoluti = 9,
+		TutteQuelleSelezionate = 10,
+		TutteQuelleDiversaDaEffettoSbf = 11,
+		SoloEffettiPresentatiScontati = 12,
+		SoloEffettiRiemessi = 13,
+		SoloEffetti = 14,
+		NonPagatiEffetti = 15,
+		EffettiInPortafoglioEVenduti = 16,
+		TuttiEffetti = 17,
+		SoloEffettiVenduti = 18,
+		EscludiFuoriCicloAttivo = 19,
+		SoloNonBonificati = 20,
+		InsolutiEriba = 21 
 	}
 
 	public enum TipoScadenze

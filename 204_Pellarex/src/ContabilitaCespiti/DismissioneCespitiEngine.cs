@@ -1110,7 +1110,7 @@ namespace Pellarex.ContabilitaCespiti
             else
             {
                 // Without a model, the head is kept with no rows and no split type.
-                t.TipoRipartizione = Enum.TipoRipartoAnalitico.None;
+                t.TipoRipartizione = Enum.TipoRipartoAnalitico.Nessuno;
             }
 
             testa.Add(t);

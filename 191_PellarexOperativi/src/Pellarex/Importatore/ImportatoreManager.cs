@@ -574,7 +574,7 @@ namespace Pellarex.Importatore
                 if (Entity.Controparte > 0)
                 {
                     arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, Entity.Controparte));
-                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Spedizione));
+                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
                 }
                 else
                 {
@@ -1495,7 +1495,7 @@ namespace Pellarex.Importatore
                 // Same rule as rivalsa: an existing cassa row is overwritten, otherwise a new row
                 // is appended. A zero amount adds nothing and leaves any existing cassa row as it
                 // is.
-                var righeDocParceleCassa = entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRigaParcella == TipoRigaParcella.CassaPrevidenziale);
+                var righeDocParceleCassa = entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRigaParcella == TipoRigaParcella.CassaAlbo);
                 if (righeDocParceleCassa.Count() == 0)
                 {
                     row = entity.GetRigheDocumento<RigaDocumentoOperativo>().CreateRow() as RigaDocumentoOperativo;
@@ -1525,7 +1525,7 @@ namespace Pellarex.Importatore
                 parametriAcquisto.Quantita = 1;
 
                 riga = (RigaDocumentoAcquistoResult)AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(mServerCommand.AlbeTor, parametriAcquisto);
-                riga.TipoRigaParcella = TipoRigaParcella.CassaPrevidenziale;
+                riga.TipoRigaParcella = TipoRigaParcella.CassaAlbo;
                 riga.Articolo = string.Empty;
                 riga.CausaleAnalitica = entity.CodCausaleCommessa;
                 riga.CentroDiCosto = entity.CentroDiCosto;
