@@ -637,7 +637,7 @@ namespace Pellarex.Contabilita
             Contabile = true;
             CastellettoIva = false;            
             if (ConsideraProvvisorie)
-                TipoPrimeNote = TipoPrimaNota.Tutti;
+                TipoPrimeNote = TipoPrimaNota.Tutte;
             else 
                 TipoPrimeNote = TipoPrimaNota.Definitiva;
         }

@@ -511,7 +511,7 @@ namespace Pellarex.Contabilita
                     // or matches the causale's split (Ricavi with Ricavi, Costi with Costi).
                     // Otherwise the fields are cleared. Example: a Costi setting with a Ricavi
                     // causale clears Commessa.
-                    if (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Nessuno ||
+                    if (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi ||
                         (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi &&
                         this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo) ||
                         (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi &&
@@ -536,7 +536,7 @@ namespace Pellarex.Contabilita
                 // no cost-centre movement is generated or detail analytics is off.
                 if (GeneraMovimentoCentroDiCosto && Impostazioni.AttivaDettagliAnaliticaCdC)
                 {
-                    if (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Nessuno ||
+                    if (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Entrambi ||
                         (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi &&
                         this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo) ||
                         (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi &&
@@ -587,7 +587,7 @@ namespace Pellarex.Contabilita
             string codiceCassa = string.Empty;
             if (GetDatiParcelle().CassaSoggIva)
             {
-                List<RigaParcellaEntity> cassaIVA = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaAlbo).ToList();
+                List<RigaParcellaEntity> cassaIVA = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaPrev).ToList();
                 if (cassaIVA.Count > 0)
                 {
                     if (cassaIVA.Where(r => r.CodiceConto == GetDatiParcelle().CodiceCompensi).ToList().Count > 0)
@@ -602,7 +602,7 @@ namespace Pellarex.Contabilita
             else
             {
 
-                List<RigaParcellaEntity> cassa = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaAlbo).ToList();                
+                List<RigaParcellaEntity> cassa = GetDatiParcelle().Righe.Where(a => a.TipoRiga == TipoRigaParcella.CassaProf).ToList();                
                 if (cassa.Count > 0)
                 {
                     if (cassa.Where(r => r.CodiceConto == GetDatiParcelle().CodiceCompensi).ToList().Count > 0)

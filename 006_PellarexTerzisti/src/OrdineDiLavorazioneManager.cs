@@ -107,7 +107,7 @@ namespace Pellarex.Terzisti
         {
             // Shows only destination addresses belonging to the chosen carrier subcontractor.
             filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.CodaDocumento.TerzistaCaricoProdottoFinito));
-            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.DESTINAZIONE));
+            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
         }
 
         protected override void RigheDocumento_AfterDelete(AfterDeleteArg arg)

@@ -205,7 +205,7 @@ namespace Pellarex.Tabelle
             // two parameters by name.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse"
-                , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Commessa));
+                , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Costi));
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse"
                 , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Entrambi));
         }

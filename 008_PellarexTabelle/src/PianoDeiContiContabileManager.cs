@@ -732,12 +732,12 @@ namespace Pellarex.Tabelle
             switch (Entity.Natura)
             {
                 case NaturaConto.Patrimoniale:
-                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
                     break;
                 case NaturaConto.Economico:
                     break;
                 default:
-                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
                     break;
             }
         }

@@ -25,7 +25,7 @@ namespace Pellarex.Contabilita
             // Any other TipoPrimeNote value adds no line.
             switch (this.Entity.TipoPrimeNote)
             {
-                case TipoPrimaNota.Entrambe:
+                case TipoPrimaNota.Tutte:
                     lTexts.Add(new TextItem("Tutte le Prime Note", -1));
                     break;
                 case TipoPrimaNota.Definitiva:
@@ -78,12 +78,12 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("ContoDal", DataType.String, conti[0]));
             parameters.Add(new DataParameter("ContoAl", DataType.String, conti[1]));
             // Entrambi sets both Definitive and Provvisorie.
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambe));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || this.Entity.TipoPrimeNote == TipoPrimaNota.Tutte));
             // Without the Primanota module licensed, provisional entries are always excluded,
             // whatever TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Primanota))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambe));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || this.Entity.TipoPrimeNote == TipoPrimaNota.Tutte));
             }
             else
             {

@@ -30,11 +30,11 @@ namespace Pellarex.Contabilita
                 if (Entity.DettagliCdc)
                 {
                     //Controllo Tipo ripartizione CDC
-                    if (Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.NessunRiparto &&
-                        ((Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Super_CDC_TipoProvvigione &&
-                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.CostoRicavo) ||
-                        (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Quattro_Livelli &&
-                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Classe)))
+                    if (Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Entrambi &&
+                        ((Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi &&
+                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) ||
+                        (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi &&
+                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo)))
                     {
                         messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione " +
                                                         "della causale analitica e il Centro di Costo indicato"));

@@ -326,8 +326,8 @@ namespace Pellarex.Contabilita
 
                 // Only the Percentuale and PerImporto pairings are checked. Any other
                 // TipoRipartoCommessa never warns.
-                if ((Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Percentuale && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Percentuale)
-                    || (Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.PerImporto && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.PerImporto))
+                if ((Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo)
+                    || (Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                 {
                     messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e la commessa indicata",
                                         -1, MessageType.Warning));

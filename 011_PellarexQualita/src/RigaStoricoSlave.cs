@@ -637,22 +637,22 @@ namespace Pellarex.Qualita
             {
                 switch (TipoRisposta)
                 {
-                    case TipoRisposta.Numerica:
+                    case TipoRisposta.Misura:
                         // Only a strictly positive measurement counts. Misura 0.5 is filled, while
                         // 0 or a negative value is not, unless the row is optional.
                         return (Misura > 0) || Facoltativa;
-                    case TipoRisposta.SiNo:
+                    case TipoRisposta.Punti:
                         // A yes/no answer is judged by its score, so an answer scoring 0 counts as
                         // unanswered.
                         return (Punteggio > 0) || Facoltativa;
-                    case TipoRisposta.Scelta:
+                    case TipoRisposta.Attributo:
                         // IdRigaRisposta 0 means no choice has been made.
                         return (IdRigaRisposta > 0) || Facoltativa;
-                    case TipoRisposta.ChkSemplice:
+                    case TipoRisposta.Check:
                         // Facoltativa is not consulted here, so an unchecked optional checkbox row
                         // never counts as filled.
                         return Check;
-                    case TipoRisposta.Testo:
+                    case TipoRisposta.Info:
                         // Only Info is checked; InfoTesto, InfoData and InfoNumerico are not.
                         // Null, "" and whitespace-only text all count as empty.
                         return (!string.IsNullOrWhiteSpace(Info)) || Facoltativa;

@@ -1113,7 +1113,7 @@ namespace Pellarex.Acquisti
 
                             // The qualification checks apply only when a valid deposit with a
                             // quality type is found.
-                            if (deposito.IsValid && deposito.TipologiaDepositoQualita != Enum.TipoDepositoQualita.Nessuna)
+                            if (deposito.IsValid && deposito.TipologiaDepositoQualita != Enum.TipoDepositoQualita.Operativo)
                             {
                                 if (!string.IsNullOrWhiteSpace(anagraficaFornitore.CodClasseQualificazione))
                                 {

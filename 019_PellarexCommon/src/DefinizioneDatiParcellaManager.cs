@@ -506,7 +506,7 @@ namespace Pellarex.Common
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.RicevutaENonFiscale &&
                 Entity.Parametri.TipoDocumento != TipologiaDocumento.RicevutaGenericaReversaleOrdinePagamento)
             {
-                if (riga.TipoRiga == TipoRigaParcella.CompensiImponibili || riga.TipoRiga == TipoRigaParcella.CompensiNonImponibili)
+                if (riga.TipoRiga == TipoRigaParcella.Compenso || riga.TipoRiga == TipoRigaParcella.NonImponibile)
                 {
                     // GetDefaultValoreUnitario reads riga.CodIva, so CodIva must be assigned
                     // before this call. The value unit must be set before ValoreUnitarioVB, and
@@ -570,7 +570,7 @@ namespace Pellarex.Common
 
             // Taxable compensation rows with a zero unit value get their VAT code and account
             // reassigned even if already set. ToList takes a snapshot before the rows are changed.
-            foreach (var riga in Entity.DatiParcella.Righe.Where(a => a.TipoRiga == TipoRigaParcella.CompensiImponibili && a.ValoreUnitario == 0).ToList())
+            foreach (var riga in Entity.DatiParcella.Righe.Where(a => a.TipoRiga == TipoRigaParcella.Compenso && a.ValoreUnitario == 0).ToList())
             {
                 riga.CodIva = Entity.GetAliquotaIva(riga.TipoRiga, AlbeTorCommon.GetProdottiServizi(mServerCommand.AlbeTor, riga.Articolo));
                 SetCodiceConto(riga);
@@ -789,10 +789,10 @@ namespace Pellarex.Common
             // Worked pattern: with date validity on and a non-taxable compensation row the pattern
             // becomes "(DataFineValidita OR FineValiditaNulla)AND TipoIva ". With only the row
             // type it is "TipoIva ", and with neither it is empty.
-            if (Entity.AbilitaGestioneDateValidita && riga.TipoRiga == TipoRigaParcella.CompensiNonImponibili)
+            if (Entity.AbilitaGestioneDateValidita && riga.TipoRiga == TipoRigaParcella.NonImponibile)
                 whereVce += "AND ";
 
-            if (riga.TipoRiga == TipoRigaParcella.CompensiNonImponibili)
+            if (riga.TipoRiga == TipoRigaParcella.NonImponibile)
             {
                 whereVce += "TipoIva ";
                 // For CompensiNonImponibili rows, codes whose TipoIva is IvaNonImponibile are
@@ -838,7 +838,7 @@ namespace Pellarex.Common
             RigheParcella_TipoRiga.HiddenValues.Add((int)TipoRigaParcella.RitenutaAcconto);
 
             if (!Entity.Parametri.PrimaNotaIva)
-                RigheParcella_TipoRiga.HiddenValues.Add((int)TipoRigaParcella.CompensiImponibili);
+                RigheParcella_TipoRiga.HiddenValues.Add((int)TipoRigaParcella.Compenso);
         }
 
         private void AssegnaNumerazioneRiga(RigaParcellaEntity riga)
@@ -912,11 +912,11 @@ namespace Pellarex.Common
             // Row types other than these three leave CodiceConto unchanged.
             switch (riga.TipoRiga)
             {
-                case TipoRigaParcella.CompensiImponibili:
-                case TipoRigaParcella.CompensiNonImponibili:
+                case TipoRigaParcella.Compenso:
+                case TipoRigaParcella.NonImponibile:
                     riga.CodiceConto = Entity.GetContropartita(anagraficaServizi);
                     break;
-                case TipoRigaParcella.SpeseNonImpgAnticipate:
+                case TipoRigaParcella.SpeseAnticipate:
                     riga.CodiceConto = Entity.Impostazioni.ContoSpeseAnticipate;
                     break;
             }
@@ -926,13 +926,13 @@ namespace Pellarex.Common
         {
             switch (riga.TipoRiga)
             {
-                case TipoRigaParcella.CompensiImponibili:
+                case TipoRigaParcella.Compenso:
                     riga.Descrizione = new TextItem("Compenso Imponibile").ToString();
                     break;
-                case TipoRigaParcella.CompensiNonImponibili:
+                case TipoRigaParcella.NonImponibile:
                     riga.Descrizione = new TextItem("Compenso Non Imponibile").ToString();
                     break;
-                case TipoRigaParcella.SpeseNonImpgAnticipate:
+                case TipoRigaParcella.SpeseAnticipate:
                     riga.Descrizione = new TextItem("Spese Anticipate").ToString();
                     break;
             }

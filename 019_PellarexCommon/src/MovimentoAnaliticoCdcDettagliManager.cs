@@ -298,10 +298,10 @@ namespace Pellarex.Common
 
             arg.Filters.Add(new DataParameter("TipoRiparto", nameof(CentroDiCosto.TipoRiparto), "ANACentriCosto",
                 DataType.Int, Operator.Equal,
-                    Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.CentriDiCosto : TipoRipartoCdcCom.CentriDiRicavo));
+                    Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", nameof(CentroDiCosto.TipoRiparto), "ANACentriCosto",
-                DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         #endregion

@@ -517,8 +517,8 @@ namespace Pellarex.Magazzino
             // payments are sent, and the tipoPagamento and contanteVersato arguments are ignored.
             if (parametriCustom != null && parametriCustom.Count > 0 && parametriCustom.Contains("TipoPagamento"))
             {
-                TipoPagamento tipoPagamento1 = TipoPagamento.Sconosciuto;
-                TipoPagamento tipoPagamento2 = TipoPagamento.Sconosciuto;
+                TipoPagamento tipoPagamento1 = TipoPagamento.Nessuno;
+                TipoPagamento tipoPagamento2 = TipoPagamento.Nessuno;
                 decimal importoPagamento1 = default(decimal);
                 decimal importoPagamento2 = default(decimal);
 

@@ -34,11 +34,11 @@ namespace Pellarex.Magazzino
 		{
 			base.OnDataLoaded();
 			// An amount can only be edited when its payment type is set.
-			ImportoPagamento.IsReadOnly = (Entity.TipologiaPagamento == TipoPagamento.NA);
-			ImportoPagamento2.IsReadOnly = (Entity.TipologiaPagamento2 == TipoPagamento.NA);
+			ImportoPagamento.IsReadOnly = (Entity.TipologiaPagamento == TipoPagamento.Nessuno);
+			ImportoPagamento2.IsReadOnly = (Entity.TipologiaPagamento2 == TipoPagamento.Nessuno);
             // The first amount is prefilled with the full total only when there is no second
             // payment type and the amount is still 0, so a value already entered is kept.
-            if ((Entity.TipologiaPagamento2== TipoPagamento.NA) && (Entity.ImportoPagamento==0))
+            if ((Entity.TipologiaPagamento2== TipoPagamento.Nessuno) && (Entity.ImportoPagamento==0))
             {
                 if (Entity.NonArrotondareImponibile)
                 {

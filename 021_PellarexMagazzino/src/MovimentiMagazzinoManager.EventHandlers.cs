@@ -1360,8 +1360,8 @@ namespace Pellarex.Magazzino
             if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CommessaVendita));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
 
             // Only in edit modes: the job's validity window must contain the document date (or the
@@ -2465,7 +2465,7 @@ namespace Pellarex.Magazzino
                 foreach (var riga in listRighe)
                 {
                     riga.Commessa = null;
-                    riga.TipoRipartoCommessa = TipoRipartoCdcCom.Nessuno;
+                    riga.TipoRipartoCommessa = TipoRipartoCdcCom.Entrambi;
                 }
             }
         }

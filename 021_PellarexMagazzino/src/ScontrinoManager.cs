@@ -190,7 +190,7 @@ namespace Pellarex.Magazzino
                     // generated yet, credit payment, SegueFattura set, and no return rows.
                     if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
                         !Entity.SoloMagazzino && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIScontrino) &&
-                        !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.Credito && Entity.SegueFattura &&
+                        !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.NonRiscosso && Entity.SegueFattura &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
                         return true;
                     return false;

@@ -782,9 +782,9 @@ namespace Pellarex.Magazzino
                         // unset.
                         if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                         {
-                            if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Nessuna)
+                            if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                             {
-                                if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Nessuna)
+                                if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Operativo)
                                     mEntityInstance.Deposito2 = mParametriRigaMovimento.Deposito2;
                             }
                             else
@@ -792,7 +792,7 @@ namespace Pellarex.Magazzino
                         }
                         else
                         {
-                            if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Accettazione)
+                            if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Qualita)
                                 mEntityInstance.Deposito2 = mParametriRigaMovimento.Deposito2;
                         }
                     }
@@ -913,10 +913,10 @@ namespace Pellarex.Magazzino
                 Analitica.CausaleMovimentoAnalitico causaleMovimentoAnalitico = Analitica.AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mParametriRigaMovimento.CausaleAnalitica);
                 if (causaleMovimentoAnalitico.IsValid)
                 {
-                    mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisti ? mProdottoArticolo.ContoAnaliticoCommessaAcquisti : mProdottoArticolo.ContoAnaliticoCommessaVendite;
+                    mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Costo ? mProdottoArticolo.ContoAnaliticoCommessaAcquisti : mProdottoArticolo.ContoAnaliticoCommessaVendite;
                     if (string.IsNullOrWhiteSpace(mEntityInstance.ContoAnaliticoDefault) && categoriaMerceologica != null)
                     {
-                        mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisti ? categoriaMerceologica.CodContoANAAcqComDefault : categoriaMerceologica.CodContoANAVenComDefault;
+                        mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Costo ? categoriaMerceologica.CodContoANAAcqComDefault : categoriaMerceologica.CodContoANAVenComDefault;
                     }
                 }
 

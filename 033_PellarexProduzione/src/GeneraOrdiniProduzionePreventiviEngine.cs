@@ -315,7 +315,7 @@ namespace Pellarex.Produzione
                     //Creo i parametri specifici di riparto e tipo movimentazione
                     DataParameters parametri = new DataParameters();
                     parametri.Add(new DataParameter("TipoMovMat", DataType.Decimal, TipoMovimentoAnalitico.Materiale));
-                    parametri.Add(new DataParameter("TipoRipartizione", DataType.Decimal, TipoRipartoAnalitico.Tutti));
+                    parametri.Add(new DataParameter("TipoRipartizione", DataType.Decimal, TipoRipartoAnalitico.Nessuno));
                     parametri.Add(new DataParameter("TipoMovLavInt", DataType.Decimal, TipoMovimentoAnalitico.LavorazioneInterna));
                     parametri.Add(new DataParameter("TipoMovLavEst", DataType.Decimal, TipoMovimentoAnalitico.LavorazioneEsterna));
                     parametri.Add(new DataParameter("TipoMovMan", DataType.Decimal, TipoMovimentoAnalitico.Manodopera));

@@ -1813,15 +1813,15 @@ namespace Pellarex.Produzione
                     // The default job is kept only when its split is Nessuno, or when it matches
                     // the causale split: PerUa with PerUA, or PerUd with PerUD. Any other pair
                     // clears job and sub-job.
-                    if (Entity.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Nessuno)
+                    if (Entity.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Entrambi)
                     {
                         // When the default job is empty or invalid, TipoRipartoCommessa keeps its
                         // previous value, and that value decides here.
-                        if (Entity.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.PerUa ||
-                                this.Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.PerUA)
+                        if (Entity.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Costi ||
+                                this.Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.Costo)
                         {
-                            if (Entity.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.PerUd ||
-                                    this.Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.PerUD)
+                            if (Entity.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Ricavi ||
+                                    this.Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.Ricavo)
                             {
                                 Entity.Commessa = String.Empty;
                                 Entity.SottoCommessa = String.Empty;

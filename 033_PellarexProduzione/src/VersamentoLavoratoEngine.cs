@@ -40,7 +40,7 @@ namespace Pellarex.Produzione
             // Holds the data of the last master row edited. Action uses it to rescale that row's
             // materials.
             Entity.RigaMasterModificata = new ProprietaRigaMasterModificataLavorato();
-            Entity.TipoRipartoCausaleAnalitica = Enum.TipoRipartoAnalitico.NonUtilizzato;            
+            Entity.TipoRipartoCausaleAnalitica = Enum.TipoRipartoAnalitico.Nessuno;            
             Entity.ImpegniCliente = true;
             LeggiParametri();
             return Entity;

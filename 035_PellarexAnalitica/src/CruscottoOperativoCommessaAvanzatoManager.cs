@@ -334,7 +334,7 @@ namespace Pellarex.Analitica
 				// Any ripartizione other than Commessa is mapped to SottoCommessa; Nessuno never
 				// reaches here because of the check above.
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
-					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.SottoCommessa));
+					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
@@ -377,8 +377,8 @@ namespace Pellarex.Analitica
 					// SottoCommessa. Unlike the Commessa handler, this check does not skip a
 					// causale whose ripartizione is Nessuno, so such a causale clears any commessa
 					// not managed as Tutti.
-					if (!(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Commessa && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa)
-						&& !(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SottoCommessa && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.SottoCommessa))
+					if (!(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo)
+						&& !(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo))
 					{	// non coerente: svuoto il codice commessa
 						// Sottocommessa is cleared together with the commessa because it only
 						// exists within it.
@@ -426,8 +426,8 @@ namespace Pellarex.Analitica
 						// Same rule as in the Causale handler, but skipped while no causale
 						// ripartizione is known (Nessuno), so a commessa can be picked before the
 						// causale.
-						if (!(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Commessa && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa)
-							&& !(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SottoCommessa && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.SottoCommessa))
+						if (!(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo)
+							&& !(Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo))
 						{	// non coerente: svuoto il codice commessa
 							Entity.Commessa = string.Empty;
 							Entity.Sottocommessa = string.Empty;

@@ -212,8 +212,8 @@ namespace Pellarex.Analitica {
             // causale matches Volumi jobs, and any other non-Nessuno causale matches Valori jobs.
             if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno) {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Volumi ? TipoRipartoCdcCom.Volumi : TipoRipartoCdcCom.Valori));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
@@ -275,9 +275,9 @@ namespace Pellarex.Analitica {
                 // equals the causale's (Volumi/Volumi or Valori/Valori). Here there is no guard on
                 // the causale being Nessuno, so a typed job is cleared when the causale has no
                 // split type.
-                if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno) {
-                    if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Volumi || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Volumi) {
-                        if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Valori || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Valori) {
+                if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) {
+                    if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) {
+                        if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo) {
                             this.Entity.Commessa = String.Empty;
                             this.Entity.Sottocommessa = String.Empty;
                         }
@@ -306,9 +306,9 @@ namespace Pellarex.Analitica {
                     // Unlike the causale handler, a causale with no split type accepts any job
                     // here.
                     if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno) {
-                        if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno) {
-                            if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Volumi || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Volumi) {
-                                if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Valori || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Valori) {
+                        if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) {
+                            if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) {
+                                if (this.Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo) {
                                     this.Entity.Commessa = String.Empty;
                                     this.Entity.Sottocommessa = String.Empty;
                                 }

@@ -149,16 +149,16 @@ namespace Pellarex.Analitica
 			// With an Errato type no filter is added and every centre is listed. Otherwise the
 			// list shows centres of the matching type (Costo gives CostoCentro, anything else
 			// RicavoComm) or centres marked CostoRicavoCentroComm.
-			if (Entity.TipoRipartizione != Enum.TipoRipartoAnalitico.Errato)
+			if (Entity.TipoRipartizione != Enum.TipoRipartoAnalitico.Nessuno)
 			{
 				// The pattern refers to the two parameters below by name, so renaming either one
 				// means changing the pattern too.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal,
-					Entity.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRipartoCdcCom.CostoCentro : Enum.TipoRipartoCdcCom.RicavoComm));
+					Entity.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRipartoCdcCom.Costi : Enum.TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal,
-					Enum.TipoRipartoCdcCom.CostoRicavoCentroComm));
+					Enum.TipoRipartoCdcCom.Entrambi));
 			}
 		}
 

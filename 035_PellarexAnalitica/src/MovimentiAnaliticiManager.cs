@@ -383,7 +383,7 @@ namespace Pellarex.Analitica
                 }
             }
             else if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneInterna ||
-                     this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta ||
+                     this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Manodopera ||
                      this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta)
             {
                 AnagraficaFasiInterne anagraficaFasiInternEDI = AlbeTorAnagrafica.GetAnagraficaFasiInterne(mServerCommand.AlbeTor, currentRow.AnagraficaLavorazioni);
@@ -392,7 +392,7 @@ namespace Pellarex.Analitica
                 // work cost. A nonzero unit cost already on the row is kept.
                 if (currentRow.CostoUnitario == Decimal.Zero)
                 {
-                    if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta ||
+                    if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Manodopera ||
                         this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta)
                     {
                         currentRow.CostoUnitario = anagraficaFasiInternEDI.CostoManodopera;
@@ -666,7 +666,7 @@ namespace Pellarex.Analitica
                 decimal valore = currentRow.CostoVB + currentRow.RicavoVB;
 
                 if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneInterna ||
-                    this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta ||
+                    this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Manodopera ||
                     this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta)
                 {
                     // For hour-based types that have Quantita set but Ore at zero, CostoUnitario
@@ -695,7 +695,7 @@ namespace Pellarex.Analitica
                 // count then still equals the amount.
                 currentRow.CostoUnitario = currentRow.CostoVB + currentRow.RicavoVB;
                 if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneInterna ||
-                    this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta ||
+                    this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Manodopera ||
                     this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta)
                 {
                     currentRow.Ore = (int)(Decimal.One * DIVISORE); 
@@ -771,7 +771,7 @@ namespace Pellarex.Analitica
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("DescrizioneAnagraficaLavorazioni");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("CentroLavoro");
                     break;
-                case Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta:
+                case Enumeratori.TipoMovimentoAnalitico.Manodopera:
                 case Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta:
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("Articolo");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("DescrizioneMatServLav");
@@ -857,7 +857,7 @@ namespace Pellarex.Analitica
                         current.AnagraficaLavorazioni = String.Empty;
                         current.CentroLavoro = String.Empty;
                         break;
-                    case Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta:
+                    case Enumeratori.TipoMovimentoAnalitico.Manodopera:
                     case Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta:
                         current.Articolo = String.Empty;
                         current.Quantita = Decimal.Zero;
@@ -906,7 +906,7 @@ namespace Pellarex.Analitica
             // quantity. The same three types use hours in AggiornaValoreUnitario and in the
             // default count.
             if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneInterna ||
-                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaDiretta ||
+                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Manodopera ||
                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.ManodoperaIndiretta)
             {
                 this.AggiornaImportoDaOre(currentRow);

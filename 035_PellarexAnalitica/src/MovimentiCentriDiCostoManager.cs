@@ -246,7 +246,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		void FiltraCdcPerTipoRipartizione(BrowserFilterArg arg)
 		{
-			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
@@ -306,7 +306,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		void RigheMovimentoAnalitico_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg)
 		{
-			if (Entity.TipoRipartizione != TipoRipartoAnalitico.Tutti)
+			if (Entity.TipoRipartizione != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 

@@ -123,7 +123,7 @@ namespace Pellarex.Analitica
                         AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor,
                             String.Empty,
                             TipoAnagraficaOperativa.Commessa,
-                            Entity.TipoRipartizione == TipoRipartoAnalitico.Commessa ? TipoRegistro.Commesse : TipoRegistro.CentriDiCosto,
+                            Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Commesse : TipoRegistro.CentriDiCosto,
                             string.Empty, 0,
                             currentRow.CategoriaMerceologica,
                             tipoArticolo.GetValueOrDefault(),
@@ -223,13 +223,13 @@ namespace Pellarex.Analitica
 
         protected override void FiltraCommessaPerTipoRipartizione(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
                 // The trailing space lets later clauses be appended with "AND ...". A job passes
                 // when its allocation type matches the causale's (job or cost centre) or is Tutti;
                 // no type filter is added when the causale allows Tutti.
-                arg.Filters.Add(new DataParameter(nameof(ConnectionParameter.TipoRiparto), "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CentriDiCosto));
+                arg.Filters.Add(new DataParameter(nameof(ConnectionParameter.TipoRiparto), "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
 

@@ -306,7 +306,7 @@ namespace Pellarex.Analitica
                 // apportionment maps to Cdc, and any other non-Nessuno value maps to Commessa.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.CDC ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.Commessa));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }

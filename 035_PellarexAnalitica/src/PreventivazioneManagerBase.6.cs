@@ -18,15 +18,15 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_Quantita(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_COSTO ||
-                currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_RICAVO ||
+            if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.CostoMateriali ||
+                currentRow.TipologiaMovimento == TipoMovimentoAnalitico.RicavoMateriali ||
                 currentRow.TipologiaMovimento == TipoMovimentoAnalitico.SERVIZI_RICAVO   ||
                 currentRow.TipologiaMovimento == TipoMovimentoAnalitico.SERVIZI_COSTO)
             {
                 PrezziScontiProdottoRigaDocumento prezzo = null;
 
-                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_COSTO ||
-                    currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_RICAVO)
+                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.CostoMateriali ||
+                    currentRow.TipologiaMovimento == TipoMovimentoAnalitico.RicavoMateriali)
                 {
                     if (currentRow.CriterioValorizzazione == Enum.CriterioStampaCosti.Prezzo)
                     {

@@ -117,7 +117,7 @@ namespace Pellarex.Analitica {
             // The OR pattern lets both parameters share the FineValidita-style pairing. Cost rows
             // see jobs set to Commessa or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Commessa));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 

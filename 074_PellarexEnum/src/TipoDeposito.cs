@@ -12,7 +12,7 @@ namespace Pellarex.Enum
         ContoTerzi = 2,
 
         PressoTerzi = 3,
-        Terzista = 4,
-        Fisico = 5,
+        Fisico = 4,
+        Terzista = 5,
     }
 }

@@ -10,15 +10,12 @@ namespace Pellarex.Enum
         Transito = 1,
 
         Qualita = 2,
-        Nessuna = 3,
-        Scarti = 4,
-        Accettazione = 5,
-        Difettosita = 6,
-        ZonaInCarico = 7,
-        NonQualita = 8,
-        SbloccaInQuarantena = 9,
-        ConsegnaPerCollaudo = 10,
-        Collaudo = 11,
-        Quarantena = 12,
+        Scarti = 3,
+        Difettosita = 4,
+        ZonaInCarico = 5,
+        SbloccaInQuarantena = 6,
+        ConsegnaPerCollaudo = 7,
+        Collaudo = 8,
+        Quarantena = 9,
     }
 }

@@ -18,12 +18,8 @@ namespace Pellarex.Enum
         BuoniPasto = 5,
 
         Nessuno = 6,
-        Sconosciuto = 7,
-        NA = 8,
-        PaypalPrepaid = 9,
-        Credito = 10,
-        Bonifico = 11,
-        AltroPagamento = 12,
-        NonInserito = 13,
+        PaypalPrepaid = 7,
+        Bonifico = 8,
+        AltroPagamento = 9,
     }
 }

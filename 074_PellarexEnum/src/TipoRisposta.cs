@@ -16,18 +16,9 @@ namespace Pellarex.Enum
         Difetto = 6,
         Lista = 7,
         MultiploTesto = 8,
-        Numerica = 9,
-        SiNo = 10,
-        Scelta = 11,
-        ChkSemplice = 12,
-        Testo = 13,
-        Sottoinsieme = 14,
-        Documentazione = 15,
-        Risposta = 16,
-        TestoLibNumeriPunti = 17,
-        Solo_OK = 18,
-        RispostaSceltaMultipla = 19,
-        Testo_Libero = 20,
-        RispostaSi_No_NA = 21
+        Sottoinsieme = 9,
+        Documentazione = 10,
+        Risposta = 11,
+        RispostaSi_No_NA = 12
     }
 }

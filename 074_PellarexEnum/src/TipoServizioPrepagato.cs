@@ -14,12 +14,11 @@ namespace Pellarex.Enum
         Emissione = 4,
         RinnovoAutomatico = 5,
         PrepagatoInEntrata = 6,
-        NonPrepagato = 7,
-        ServiziAPiè = 8,
-        Saldo = 9,
-        Abbonamento = 10,
-        DEFINITO = 11,
-        ProgressiviValore = 12,
-        ArticoloDelKit = 13
+        ServiziAPiè = 7,
+        Saldo = 8,
+        Abbonamento = 9,
+        DEFINITO = 10,
+        ProgressiviValore = 11,
+        ArticoloDelKit = 12
     }
 }

@@ -174,17 +174,17 @@ namespace Pellarex.Anagrafiche
 					// type left out of this switch is deletable too.
 					switch (riga.TipoIndirizzo)
 					{
-                        case TipoIndirizzo.IndDestinazioneFatture:
+                        case TipoIndirizzo.Fatturazione:
                         case TipoIndirizzo.SpedizioneMerce:
 							break;
-                        case TipoIndirizzo.IndLegale:
+                        case TipoIndirizzo.SedeAmministrativa:
                         case TipoIndirizzo.IndUHCantiere:
 							arg.CancelMessage = "L'indirizzo che si sta cercando di cancellare è stato utilizzato. Impossibile eseguire l'operazione.";
 							break;
-                        case TipoIndirizzo.IndScadenzaEffetti:
+                        case TipoIndirizzo.Riba:
 							arg.CancelMessage = "Sono state rilevate scadenze che hanno generato effetti. Impossibile eseguire l'operazione.";
 							break;
-                        case TipoIndirizzo.IndProdIniziativaSor:
+                        case TipoIndirizzo.UbicazioneProdotto:
 							arg.CancelMessage = "L'indirizzo che si sta cercando di cancellare è stato utilizzato nei prodotti. Impossibile eseguire l'operazione.";
 							break;
 					}
@@ -459,7 +459,7 @@ namespace Pellarex.Anagrafiche
 			{
 				case "CausaleIntrastat":
 					// The Intrastat reason can be edited only on the legal address.
-					if (riga.TipoIndirizzo != TipoIndirizzo.IndLegale)
+					if (riga.TipoIndirizzo != TipoIndirizzo.SedeAmministrativa)
 						arg.CancelMessage = "Campo non editabile";
 					break;
 				case "DescrizioneNazione":

@@ -833,7 +833,7 @@ namespace Pellarex.Anagrafiche
             // Every address type from 0 to 5 is hidden except Sede and ControparteFatturazione.
             for (int i = 0; i < 6; i++)
             {
-                if (i != (int)Pellarex.Enum.TipoIndirizzo.SedeAmministrativa && i != (int)Pellarex.Enum.TipoIndirizzo.ControparteFatturazione)
+                if (i != (int)Pellarex.Enum.TipoIndirizzo.SedeAmministrativa && i != (int)Pellarex.Enum.TipoIndirizzo.Fatturazione)
                     this.Indirizzi_TipoIndirizzo.HiddenValues.Add(i);
             }
         }

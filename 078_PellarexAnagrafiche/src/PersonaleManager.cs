@@ -363,7 +363,7 @@ namespace Pellarex.Anagrafiche
 				// PerCentro maps to SoloCentri, and every other allocation type maps to
 				// SoloCommesse. Entries marked Tutti are always included.
 				arg.Filters.ForceWherePattern = @"(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.PerCentro ? TipoRipartoCdcCom.SoloCentri : TipoRipartoCdcCom.SoloCommesse));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
@@ -384,7 +384,7 @@ namespace Pellarex.Anagrafiche
 			if (Entity.TipoRipartoCausaleAnaliticaTimeSheet != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = @"(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.PerCentro ? TipoRipartoCdcCom.SoloCentri : TipoRipartoCdcCom.SoloCommesse));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnaliticaTimeSheet == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}

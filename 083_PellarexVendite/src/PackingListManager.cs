@@ -605,7 +605,7 @@ namespace Pellarex.Vendite
         protected virtual void IdIndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
         {
             // Only principal addresses belonging to the document's anagrafica are listed.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Principale));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SedeAmministrativa));
 
             if (Entity != null)
             {
@@ -687,7 +687,7 @@ namespace Pellarex.Vendite
 
         protected virtual void RigheDocumento_IndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Principale));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SedeAmministrativa));
 
             // The row-level address is filtered by the row's own anagrafica, not the document's.
             RigaDocumentoPackingList riga = this.RigheDocumento.CurrentItem as RigaDocumentoPackingList;

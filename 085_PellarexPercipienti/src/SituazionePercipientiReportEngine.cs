@@ -43,7 +43,7 @@ namespace Pellarex.Percipienti
       Entity.Partita = string.Empty;
       // This company parameter decides whether provisional entries are included by default.
       if (AlbeTorCommon.GetParametriAzienda(this.AlbeTor).ConsideraProvvisorie)
-        Entity.TipoPrimeNote = TipoPrimaNota.TuttiIDocumenti;
+        Entity.TipoPrimeNote = TipoPrimaNota.Tutte;
       else
         Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
 
@@ -80,7 +80,7 @@ namespace Pellarex.Percipienti
       // Any other value adds no header line.
       switch (Entity.TipoPrimeNote)
       {
-        case TipoPrimaNota.TuttiIDocumenti:
+        case TipoPrimaNota.Tutte:
           listaSelezioni.Add(new TextItem("Tutti i documenti"));
           break;
         case TipoPrimaNota.Definitiva:
@@ -129,11 +129,11 @@ namespace Pellarex.Percipienti
       parameters.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
       parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
       // Definitive is true for Definitiva and for TuttiIDocumenti.
-      parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
+      parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.Tutte));
       // Without the GestioneProvvisorie module, provisional entries are excluded whatever type was
       // chosen.
       if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneProvvisorie))
-        parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
+        parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Tutte));
       else
         parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
       parameters.Add(new DataParameter("ValutaRischio", DataType.Boolean, false));

@@ -222,13 +222,13 @@ namespace Pellarex.Anagrafiche
                 // any other cost centre type never warns.
                 if ((Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
                     && (Entity.ParametriAnalitica.TipoRipartoCdc !=
-                        TipoRipartoCdcCom.NonSpecificata)
-                    && ((Entity.ParametriAnalitica.TipoRipartoCdc == TipoRipartoCdcCom.Altro
+                        TipoRipartoCdcCom.Entrambi)
+                    && ((Entity.ParametriAnalitica.TipoRipartoCdc == TipoRipartoCdcCom.Costi
                          && Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica !=
-                         TipoRipartoAnalitico.NonRipartibile) ||
-                        (Entity.ParametriAnalitica.TipoRipartoCdc == TipoRipartoCdcCom.Trasferimento
+                         TipoRipartoAnalitico.Costo) ||
+                        (Entity.ParametriAnalitica.TipoRipartoCdc == TipoRipartoCdcCom.Ricavi
                          && Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica !=
-                         TipoRipartoAnalitico.RipartibilePerTrasferimento)))
+                         TipoRipartoAnalitico.Ricavo)))
                 {
                     messageList.Add(new MessageItem(
                         "E' presente un incongruenza tra il tipo di ripartizione della causale analitica e il Centro di Costo indicato",
@@ -237,13 +237,13 @@ namespace Pellarex.Anagrafiche
 
                 // testo coerenza tra ripartizione causale e ripartizione commessa
                 if ((Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
-                    && (Entity.ParametriAnalitica.TipoRipartoCommessa != TipoRipartoCdcCom.NonSpecificata)
-                    && ((Entity.ParametriAnalitica.TipoRipartoCommessa == TipoRipartoCdcCom.Altro
+                    && (Entity.ParametriAnalitica.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi)
+                    && ((Entity.ParametriAnalitica.TipoRipartoCommessa == TipoRipartoCdcCom.Costi
                          && Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica !=
-                         TipoRipartoAnalitico.NonRipartibile) ||
-                        (Entity.ParametriAnalitica.TipoRipartoCommessa == TipoRipartoCdcCom.Trasferimento
+                         TipoRipartoAnalitico.Costo) ||
+                        (Entity.ParametriAnalitica.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi
                          && Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica !=
-                         TipoRipartoAnalitico.RipartibilePerTrasferimento)))
+                         TipoRipartoAnalitico.Ricavo)))
                 {
                     // Same rule as for the cost centre, applied to the commessa type.
                     messageList.Add(new MessageItem(

@@ -426,7 +426,7 @@ namespace Pellarex.Contabilita
             // The two parameters are joined with OR.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.NessunRiparto));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         void RigheBudgetEconomico_SottoCdc_BrowserFilter(BrowserFilterArg arg)

@@ -245,7 +245,7 @@ namespace Pellarex.Contabilita
 				entity.TipologiaScadenze = ES.TipoScadenze.SoloAperte;
 
 			entity.TipoStampa = E.TipoStampaSinteticaDettagliata.Dettagliata;
-			entity.ConsideraEffetti = ES.ConsideraEffetti.Entrambi;
+			entity.ConsideraEffetti = ES.ConsideraEffetti.Tutti;
 
 			// The report cut-off takes the due-date limit first, then the document-date limit,
 			// then the application date, and is always pushed to the last day of that year; a
@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
 
 			// Configuro la stampa con i riepiloghi effetti
 			entity.RiepilogoEffetti = true;
-			entity.ConsideraEffetti = ES.ConsideraEffetti.Entrambi;
+			entity.ConsideraEffetti = ES.ConsideraEffetti.Tutti;
 
 			if (!EA.DBHelper.IsNullDate(Entity.DataScadenzaAl))
 				entity.RateAperteFinoAl = EA.DateHelper.LastDayOfTheYear(Entity.DataScadenzaAl);

@@ -143,7 +143,7 @@ public class DettaglioRigaBudgetEconomicoManager : UIManagerBase
         // Only centres whose allocation type is Ripartizione or NonRipartibile are offered.
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.NonRipartibile));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
     }
 
     private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)

@@ -240,7 +240,7 @@ namespace Pellarex.Contabilita
     {
       // Lists only cost centres whose TipoRiparto is Com or Tutti.
       arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-      arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Com));
+      arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
       arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
     }
 

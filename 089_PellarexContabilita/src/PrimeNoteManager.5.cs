@@ -426,7 +426,7 @@ namespace Pellarex.Contabilita
 			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
 				// A Generale split maps to Generico. Any other non-empty split maps to Dati.
-				var tipoRiparto = Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Generale ? TipoRipartoCdcCom.Generico : TipoRipartoCdcCom.Dati;
+				var tipoRiparto = Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi;
 
 				// The pattern refers to the parameters by name, so the two equality filters below
 				// are combined with OR instead of AND.
@@ -471,7 +471,7 @@ namespace Pellarex.Contabilita
 		{
 			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
-				var tipoRiparto = Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Generale ? TipoRipartoCdcCom.Generico : TipoRipartoCdcCom.Dati;
+				var tipoRiparto = Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi;
 
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 

@@ -284,7 +284,7 @@ public partial class PrimeNoteManager : UIManagerBase
         entity.ConsideraEffetti = ConsideraEffetti.ScadenzaPresentazione;
         // A definitive entry shows every entry type in the report. A provisional one shows
         // provisional entries only.
-        entity.TipoPrimeNote = ((Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva) ? TipoPrimaNota.Tutti : TipoPrimaNota.Provvisoria);
+        entity.TipoPrimeNote = ((Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva) ? TipoPrimaNota.Tutte : TipoPrimaNota.Provvisoria);
         // Due dates are included up to one year past the end of the applicable financial year.
         DateTime rateAperteFinoAl = Entity.EsercizioDataApplicazioneEDI.DataFine.AddYears(1);
         entity.RateAperteFinoAl = rateAperteFinoAl;
@@ -306,7 +306,7 @@ public partial class PrimeNoteManager : UIManagerBase
         entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
         DateTime rateAperteFinoAl = Entity.EsercizioDataApplicazioneEDI.DataFine.AddYears(1);
         entity.RateAperteFinoAl = rateAperteFinoAl;
-        entity.TipoPrimeNote = ((Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva) ? TipoPrimaNota.Tutti : TipoPrimaNota.Provvisoria);
+        entity.TipoPrimeNote = ((Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva) ? TipoPrimaNota.Tutte : TipoPrimaNota.Provvisoria);
         if (LicenseHelper.IsEnabled(ModuliGestionali.ScaDistintaContoElemento))
         {
             entity.OrdinaContoAnagrafico = true;

@@ -438,11 +438,11 @@ public partial class PrimeNoteManager : UIManagerBase
             // && binds tighter than ||. Inductive allocation always pre-fills the default centre.
             // SeCommessa pre-fills it only with a Caricati causale, and SeNonCommessa only with a
             // Scaricati causale.
-            if (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.CdCEComInduttivo
-                || Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.CdCEComSeCommessa &&
-                Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Caricati
-                || Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.CdCEComSeNonCommessa &&
-                Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Scaricati)
+            if (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Entrambi
+                || Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi &&
+                Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo
+                || Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi &&
+                Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo)
             {
                 Entity.CentroDiCosto = Entity.Impostazioni.CentroDiCosto;
                 Entity.SottocentroDiCosto = Entity.Impostazioni.SottocentroDiCosto;

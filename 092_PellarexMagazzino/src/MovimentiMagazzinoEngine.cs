@@ -1529,9 +1529,9 @@ namespace Pellarex.Magazzino
                         // together are mixed. Rows that are all DirettoCommessa under a
                         // PerFaseDivisione header causale are problematic. Both cases are errors
                         // only when a header causale is set.
-                        bool tipiRipartizioneMisti = listaTipiRipartizione.Contains(TipoRipartoAnalitico.DirettoCommessa) && listaTipiRipartizione.Contains(TipoRipartoAnalitico.PerFaseDivisione);
-                        bool tipoRipartizioneProblematico = !tipiRipartizioneMisti && ((listaTipiRipartizione.Contains(TipoRipartoAnalitico.DirettoCommessa) && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.PerFaseDivisione)
-                            || (listaTipiRipartizione.Contains(TipoRipartoAnalitico.PerFaseDivisione) && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.DirettoCommessa));
+                        bool tipiRipartizioneMisti = listaTipiRipartizione.Contains(TipoRipartoAnalitico.Costo) && listaTipiRipartizione.Contains(TipoRipartoAnalitico.Ricavo);
+                        bool tipoRipartizioneProblematico = !tipiRipartizioneMisti && ((listaTipiRipartizione.Contains(TipoRipartoAnalitico.Costo) && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo)
+                            || (listaTipiRipartizione.Contains(TipoRipartoAnalitico.Ricavo) && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo));
 
                         if (!string.IsNullOrEmpty(Entity.CausaleAnaliticaCommessa) && (tipiRipartizioneMisti || tipoRipartizioneProblematico))
                         {
@@ -1556,10 +1556,10 @@ namespace Pellarex.Magazzino
 
                         foreach (RigaDocumento riga in Entity.GetRigheDocumento<RigaDocumento>())
                         {
-                            if (riga.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno)
+                            if (riga.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi)
                             {
-                                if ((riga.TipoRipartoCommessa == TipoRipartoCdcCom.DirettoCommessa && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.DirettoCommessa) ||
-                                    (riga.TipoRipartoCommessa == TipoRipartoCdcCom.PerFaseDivisione && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.PerFaseDivisione))
+                                if ((riga.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) ||
+                                    (riga.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                                 {
                                     messageList.Add(new MessageItem("Sulla riga movimento {0} è indicata una Commessa non congruente con il tipo di ripartizione selezionato", -1, MessageType.Warning, riga.NumeroRiga.ToString()));
                                 }

@@ -100,7 +100,7 @@ namespace Pellarex.Common
                         //devo aggiungere le spese anticipate
                         if (Entity.SpeseAnticipate != 0)
                         {
-                            AddRigaParcella(Entity.DatiParcella, TipoRigaParcella.SpeseAnticipateSoggetta, string.Empty, Entity.SpeseAnticipate, string.Empty);
+                            AddRigaParcella(Entity.DatiParcella, TipoRigaParcella.SpeseAnticipate, string.Empty, Entity.SpeseAnticipate, string.Empty);
                         }
                         SetRigaParcellaProforma(datiParcellePE);
                     }
@@ -265,17 +265,17 @@ namespace Pellarex.Common
             decimal imponibileCommissioni = decimal.Zero;
             // When a row type has no VAT code, its key stays at 0% with empty nature. That group
             // then collects every XML line at rate 0 with empty nature.
-            this.GetDatiIvaNatura(TipoRigaParcella.SoggettoAIva, out aliquotaCommissioni, out percentualeCommissioni, out naturaCommissioni);
+            this.GetDatiIvaNatura(TipoRigaParcella.Compenso, out aliquotaCommissioni, out percentualeCommissioni, out naturaCommissioni);
             string aliquotaRimborsi = string.Empty;
             decimal percentualeRimborsi = decimal.Zero;
             string naturaRimborsi = string.Empty;
             decimal nonImponibileRimborsi = decimal.Zero;
-            this.GetDatiIvaNatura(TipoRigaParcella.SpeseAnticipateSoggetta, out aliquotaRimborsi, out percentualeRimborsi, out naturaRimborsi);
+            this.GetDatiIvaNatura(TipoRigaParcella.SpeseAnticipate, out aliquotaRimborsi, out percentualeRimborsi, out naturaRimborsi);
             string aliquotaEsenti = string.Empty;
             decimal percentualeEsenti = decimal.Zero;
             string naturaEsenti = string.Empty;
             decimal esenti = decimal.Zero;
-            this.GetDatiIvaNatura(TipoRigaParcella.NonSoggettoAIva, out aliquotaEsenti, out percentualeEsenti, out naturaEsenti);
+            this.GetDatiIvaNatura(TipoRigaParcella.NonImponibile, out aliquotaEsenti, out percentualeEsenti, out naturaEsenti);
             decimal percentualeIvaBolli = 0;
             string naturaIvaBolli = string.Empty;
             decimal importoBolli = 0;
@@ -303,15 +303,15 @@ namespace Pellarex.Common
             // to Bolli and BolliVB on the header.
             if (imponibileCommissioni != decimal.Zero)
             {
-                AggiungiRiga(TipoRigaParcella.SoggettoAIva, aliquotaCommissioni, imponibileCommissioni);
+                AggiungiRiga(TipoRigaParcella.Compenso, aliquotaCommissioni, imponibileCommissioni);
             }
             if (nonImponibileRimborsi != decimal.Zero)
             {
-                AggiungiRiga(TipoRigaParcella.SpeseAnticipateSoggetta, aliquotaRimborsi, nonImponibileRimborsi);
+                AggiungiRiga(TipoRigaParcella.SpeseAnticipate, aliquotaRimborsi, nonImponibileRimborsi);
             }
             if (esenti != decimal.Zero)
             {
-                AggiungiRiga(TipoRigaParcella.NonSoggettoAIva, aliquotaEsenti, esenti);
+                AggiungiRiga(TipoRigaParcella.NonImponibile, aliquotaEsenti, esenti);
             }
             if (importoBolli != 0)
             {
@@ -430,15 +430,15 @@ namespace Pellarex.Common
             riga.NumeroRiga = 1;
             if (Entity.Parametri.PrimaNotaIva)
             {
-                riga.TipoRiga = TipoRigaParcella.SoggettoAIva;
+                riga.TipoRiga = TipoRigaParcella.Compenso;
                 riga.Descrizione = new TextItem("Compenso Imponibile", -1).ToString();
-                riga.CodIva = Entity.GetAliquotaIva(TipoRigaParcella.SoggettoAIva);
+                riga.CodIva = Entity.GetAliquotaIva(TipoRigaParcella.Compenso);
             }
             else
             {
-                riga.TipoRiga = TipoRigaParcella.NonSoggettoAIva;
+                riga.TipoRiga = TipoRigaParcella.NonImponibile;
                 riga.Descrizione = new TextItem("Compenso Non Imponibile", -1).ToString();
-                riga.CodIva = Entity.GetAliquotaIva(TipoRigaParcella.NonSoggettoAIva);
+                riga.CodIva = Entity.GetAliquotaIva(TipoRigaParcella.NonImponibile);
             }
             riga.Qta = 1;
             riga.CodiceConto = Entity.GetContropartita();
@@ -596,7 +596,7 @@ namespace Pellarex.Common
                 parRigaDocumento.ContoContabile = this.GetCodiceContoCassa();
                 parRigaDocumento.Quantita = 1;
                 riga = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(this.AlbeTor, parRigaDocumento);
-                riga.TipoRigaParcella = TipoRigaParcella.RivalsaSoggettaEnasarco;
+                riga.TipoRigaParcella = TipoRigaParcella.Rivalsa;
                 riga.Articolo = string.Empty;
                 righeDocAcquisto.Add(riga);
             }
@@ -610,7 +610,7 @@ namespace Pellarex.Common
                 parRigaDocumento.ContoContabile = this.GetCodiceContoCassa();
                 parRigaDocumento.Quantita = 1;
                 riga = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(this.AlbeTor, parRigaDocumento);
-                riga.TipoRigaParcella = TipoRigaParcella.CassaSoggettaAEnasarco;
+                riga.TipoRigaParcella = TipoRigaParcella.CassaAlbo;
                 riga.Articolo = string.Empty;
                 riga.CentroDiCosto = parRigaDocumento.CentroDiCosto;
                 riga.Sottocentro = parRigaDocumento.Sottocentro;
@@ -667,7 +667,7 @@ namespace Pellarex.Common
 
             if (Entity.DatiParcella.CassaSoggIva)
             {
-                var righeIva = Entity.DatiParcella.Righe.Where(r => r.TipoRiga == TipoRigaParcella.SoggettoAIva).ToList();
+                var righeIva = Entity.DatiParcella.Righe.Where(r => r.TipoRiga == TipoRigaParcella.Compenso).ToList();
                 if (righeIva.Count != 0)
                 {
                     if (righeIva.Where(r => r.CodIva == Entity.DatiParcella.CodiceIvaCassa).ToList().Count != 0)
@@ -686,7 +686,7 @@ namespace Pellarex.Common
             }
             else
             {
-                var righeIva = Entity.DatiParcella.Righe.Where(r => r.TipoRiga == TipoRigaParcella.NonSoggettoAIva).ToList();
+                var righeIva = Entity.DatiParcella.Righe.Where(r => r.TipoRiga == TipoRigaParcella.NonImponibile).ToList();
                 var codIva = AlbeTorCommon.GetCausaliPercipienti(this.AlbeTor, Entity.DatiParcella.Causale).CodIvaParcellaNonImponibile;
                 if (righeIva.Count != 0)
                 {
@@ -723,7 +723,7 @@ namespace Pellarex.Common
             string codiceConto = string.Empty;
             if (Entity.DatiParcella.CassaSoggIva)
             {
-                var righeIva = Entity.DatiParcella.Righe.Where(a => a.TipoRiga == TipoRigaParcella.SoggettoAIva).ToList();
+                var righeIva = Entity.DatiParcella.Righe.Where(a => a.TipoRiga == TipoRigaParcella.Compenso).ToList();
                 if (righeIva.Count != 0)
                 {
                     if (righeIva.Where(r => r.CodiceConto == Entity.DatiParcella.CodiceCompensi).ToList().Count != 0)
@@ -742,7 +742,7 @@ namespace Pellarex.Common
             }
             else
             {
-                var righeIva = Entity.DatiParcella.Righe.Where(a => a.TipoRiga == TipoRigaParcella.NonSoggettoAIva).ToList();
+                var righeIva = Entity.DatiParcella.Righe.Where(a => a.TipoRiga == TipoRigaParcella.NonImponibile).ToList();
                 if (righeIva.Count != 0)
                 {
                     if (righeIva.Where(r => r.CodiceConto == Entity.DatiParcella.CodiceCompensi).ToList().Count != 0)
@@ -852,13 +852,13 @@ namespace Pellarex.Common
         {
             switch (riga.TipoRiga)
             {
-                case TipoRigaParcella.SoggettoAIva:
+                case TipoRigaParcella.Compenso:
                     riga.Descrizione = new TextItem("Compenso Imponibile", -1).ToString();
                     break;
-                case TipoRigaParcella.NonSoggettoAIva:
+                case TipoRigaParcella.NonImponibile:
                     riga.Descrizione = new TextItem("Compenso Non Imponibile", -1).ToString();
                     break;
-                case TipoRigaParcella.SpeseAnticipateSoggetta:
+                case TipoRigaParcella.SpeseAnticipate:
                     riga.Descrizione = new TextItem("Spese Anticipate", -1).ToString();
                     break;
             }
@@ -872,11 +872,11 @@ namespace Pellarex.Common
         {
             switch (riga.TipoRiga)
             {
-                case TipoRigaParcella.SoggettoAIva:
-                case TipoRigaParcella.NonSoggettoAIva:
+                case TipoRigaParcella.Compenso:
+                case TipoRigaParcella.NonImponibile:
                     riga.CodiceConto = this.Entity.GetContropartita(anagraficaServizi);
                     break;
-                case TipoRigaParcella.SpeseAnticipateSoggetta:
+                case TipoRigaParcella.SpeseAnticipate:
                     riga.CodiceConto = Entity.Impostazioni.ContoSpeseAnticipate;
                     break;
             }
@@ -902,7 +902,7 @@ namespace Pellarex.Common
         /// </summary>
         private void SetRigaParcellaProforma(ParametriDatiParcelle datiParcellePE)
         {
-            AddRigaParcella(Entity.DatiParcella, TipoRigaParcella.SoggettoAIva, string.Empty, datiParcellePE.GetImponibileAgenteIniziale(Entity.Impostazioni.CausalePercipientiEDI.SpeseSoggetteEnasarco), string.Empty);
+            AddRigaParcella(Entity.DatiParcella, TipoRigaParcella.Compenso, string.Empty, datiParcellePE.GetImponibileAgenteIniziale(Entity.Impostazioni.CausalePercipientiEDI.SpeseSoggetteEnasarco), string.Empty);
             if (datiParcellePE.TipoRiga1 != TipoRigaParcella.Default && datiParcellePE.Valore1 != 0)
             {
                 AddRigaParcella(Entity.DatiParcella, datiParcellePE.TipoRiga1, datiParcellePE.ServizioParcella1,

@@ -118,7 +118,7 @@ namespace Pellarex.Terzisti
             if (string.IsNullOrWhiteSpace(Entity.CodCausaleCommessa) == false && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 Entity.CodCausaleCommessa = string.Empty;
-                Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.StessaRipartizioneCommessa;
+                Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
             }
         }
 

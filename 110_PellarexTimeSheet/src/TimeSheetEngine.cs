@@ -77,9 +77,9 @@ namespace Pellarex.TimeSheet {
             if (Entity.PersonaleEDI != null && Entity.PersonaleEDI.RigheInquadramento.Count > 0)
                 Entity.SetInquadramento(AlbeTorTimeSheet.GetInquadramento(AlbeTor, Entity.PersonaleEDI.RigheInquadramento[0].IdInquadramento));
 
-            Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(AlbeTor, Entity.PersonaleEDI.CentroLavoro, null, TipoMovimentoAnalitico.Costo, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Nessuno));
+            Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(AlbeTor, Entity.PersonaleEDI.CentroLavoro, null, TipoMovimentoAnalitico.Manodopera, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Nessuno));
 
-            Entity.SetDefaultContoAnaliticoCdC (AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, Entity.PersonaleEDI.CentroLavoro, null, TipoMovimentoAnalitico.Costo, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Nessuno));
+            Entity.SetDefaultContoAnaliticoCdC (AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, Entity.PersonaleEDI.CentroLavoro, null, TipoMovimentoAnalitico.Manodopera, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Nessuno));
 
             return Entity;
         }

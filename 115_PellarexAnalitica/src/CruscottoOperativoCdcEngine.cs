@@ -55,7 +55,7 @@ namespace Pellarex.Analitica
             // every document and apportionment type.
             Entity.Ordinamento = TipoOrdinamentoCruscottoAnalitico.DataRegistrazione;
             Entity.TipoDocAnalitico = TipologiaDocumentoAnalitico.Tutti;
-            Entity.TipoRipartizione = TipoRipartoAnalitico.Tutti;
+            Entity.TipoRipartizione = TipoRipartoAnalitico.Nessuno;
 
             ParametriAziendaAnalitica ParAz = AlbeTorCommon.GetParametriAziendaAnalitica(this.AlbeTor);
 

@@ -50,7 +50,7 @@ namespace Pellarex.Analitica
             Entity.GestioneLineaProdotto = ParAz.GestisciLineaProdotto;
             Entity.GestioneLineaBusiness = ParAz.GestisciUnitaBusiness;
             
-            Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Tutti;
+            Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
 
             // Must be set before LeggiVisibilitaVoci, which adds the provisional-document
             // visibility keys only when this flag is true.

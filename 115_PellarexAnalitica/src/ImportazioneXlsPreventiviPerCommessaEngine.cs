@@ -743,7 +743,7 @@ namespace Pellarex.Analitica
                         || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavInterneRicavo
                         || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavEsterneCosto
                         || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavEsterneRicavo
-                        || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_COSTO)
+                        || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.CostoMateriali)
             {
                 if (currentRow.Quantita == 0)
                     currentRow.Quantita = 1;
@@ -845,8 +845,8 @@ namespace Pellarex.Analitica
         {
             // Only labour cost and labour revenue rows are priced by hours. Every other type,
             // external labour included, is priced by quantity.
-            if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaCosto
-                || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaRicavo)
+            if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.CostoManodopera
+                || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.RicavoManodopera)
             {
                 this.AggiornaImportoDaOre(currentRow);
             }
@@ -923,9 +923,9 @@ namespace Pellarex.Analitica
             {
                 // Here external labour is divided by hours. When computing the amount,
                 // AggiornaImportoDaValoreUnitario prices it by quantity.
-                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaCosto
+                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.CostoManodopera
                     || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaEsterna
-                    || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaRicavo)
+                    || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.RicavoManodopera)
                 {
                     // A labour row with zero Ore but a non-zero Quantita passes the outer test and
                     // is left unchanged here.
@@ -950,9 +950,9 @@ namespace Pellarex.Analitica
                 // unit or one hour.
                 currentRow.CostoUnitario = currentRow.CostoVB + currentRow.RicavoVB;
 
-                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaCosto
+                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.CostoManodopera
                     || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaEsterna
-                    || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaRicavo)
+                    || currentRow.TipologiaMovimento == TipoMovimentoAnalitico.RicavoManodopera)
                 {
                     // 3600 seconds is one hour, matching the divisor used for hourly amounts.
                     currentRow.Ore = 3600;

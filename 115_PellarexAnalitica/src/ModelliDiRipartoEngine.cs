@@ -88,8 +88,8 @@ namespace Pellarex.Analitica
              // Controllo che il centro di costo sia congruente con la tipologia di ripartizione, per ogni riga
              foreach (RigaModello itemRiga in Entity.RigheModello)
              {
-                if ((itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Centri && Entity.TipoRipartizione != TipoRipartoAnalitico.Centri) ||
-                    (itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Commessa && Entity.TipoRipartizione != TipoRipartoAnalitico.Commessa))
+                if ((itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Costi && Entity.TipoRipartizione != TipoRipartoAnalitico.Costo) ||
+                    (itemRiga.TipoRipartoCdc == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartizione != TipoRipartoAnalitico.Ricavo))
                  {
                      messageList.Add(new MessageItem("Il Centro di Costo indicato sulla riga {0} non è congruente con il Tipo di ripartizione selezionato ", -1, MessageType.Error, itemRiga.IdRiga.ToString()));
                  }

@@ -78,8 +78,8 @@ namespace Pellarex.Analitica
              {
                  // Same rule as for job orders: Centri rows need Centri allocation and Commesse
                  // rows need Commesse. Other rows pass.
-                 if((itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Centri && Entity.TipoRipartizione != TipoRipartoAnalitico.Centri) ||
-                    (itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Commessa && Entity.TipoRipartizione != TipoRipartoAnalitico.Commessa)) 
+                 if((itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Costi && Entity.TipoRipartizione != TipoRipartoAnalitico.Costo) ||
+                    (itemRigaCdc.TipoRipartoCdc == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartizione != TipoRipartoAnalitico.Ricavo)) 
                  {
                      messageList.Add(new MessageItem("Sulla riga movimento {0} è indicato un Centro di Costo non congruente con il tipo di ripartizione selezionato", -1, MessageType.Error, itemRigaCdc.NrRiga.ToString())); 
                  }

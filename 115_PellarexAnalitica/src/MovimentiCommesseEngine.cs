@@ -64,8 +64,8 @@ namespace Pellarex.Analitica
              {
                  // A row of type Centri needs Centri allocation and a row of type Commesse needs
                  // Commesse. Any other row type passes.
-                 if((itemRigaCommessa.TipoRipartoCommessa == TipoRipartoCdcCom.Centri && Entity.TipoRipartizione != TipoRipartoAnalitico.Centri) ||
-                    (itemRigaCommessa.TipoRipartoCommessa == TipoRipartoCdcCom.Commessa && Entity.TipoRipartizione != TipoRipartoAnalitico.Commessa))
+                 if((itemRigaCommessa.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartizione != TipoRipartoAnalitico.Costo) ||
+                    (itemRigaCommessa.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartizione != TipoRipartoAnalitico.Ricavo))
                  {
                      messageList.Add(new MessageItem("Sulla riga movimento {0} è indicata una Commessa non congruente con il tipo di ripartizione selezionato", -1, MessageType.Error, itemRigaCommessa.NrRiga.ToString()));
                  }

@@ -281,10 +281,10 @@ namespace Pellarex.Importatore
                 case TipoValorizzazioneProdottoFinitoSemilavorati.PrezzoOrdine:
                     oValore = riga.ValoreUnitario;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMagazzinoStandard:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
                     oValore = articoloMagazzinoDL.CostoStandard(riga.Articolo);
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMagazzinoMedio:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
                     // Average and last cost are read for the warehouse of Deposito2 as of the
                     // chosen date.
                     oValore = articoloMagazzinoDL.CostoMedio(riga.Articolo, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito2).Magazzino, data);

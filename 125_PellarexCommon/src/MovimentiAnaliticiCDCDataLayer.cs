@@ -1023,7 +1023,7 @@ namespace Pellarex.Common
                 testaMovimento.TipoRipartizione = modelloRiparto.TipoRipartizione;
                 // The negation happens before the rows are built, so GetRigaMovimento splits the
                 // negated MovimentoVB.
-                if (testaMovimento.TipoRipartizione != TipoRipartoAnalitico.CostoRitorno)
+                if (testaMovimento.TipoRipartizione != TipoRipartoAnalitico.Costo)
                 {
                     testaMovimento.TotaleImportoVB *= -1;
                     testaMovimento.MovimentoVB *= -1;
@@ -1080,10 +1080,10 @@ namespace Pellarex.Common
 
             switch (testa.TipoRipartizione)
             {
-                case TipoRipartoAnalitico.CostoRitorno:
+                case TipoRipartoAnalitico.Costo:
                     riga.CostoVB = (testa.MovimentoVB * riga.Percentuale) / 100;
                     break;
-                case TipoRipartoAnalitico.RicavoStorno:
+                case TipoRipartoAnalitico.Ricavo:
                     riga.RicavoVB = (testa.MovimentoVB * riga.Percentuale) / 100;
                     break;
             }
@@ -1193,7 +1193,7 @@ namespace Pellarex.Common
             movimentiCentriDiCostoScollegatiEntity.IdDocCollegato = idFeedBack;
             movimentiCentriDiCostoScollegatiEntity.DataRegistrazione = data;
             movimentiCentriDiCostoScollegatiEntity.DataCompetenza = data;
-            movimentiCentriDiCostoScollegatiEntity.TipoRipartizione = TipoRipartoAnalitico.CostoRitorno;
+            movimentiCentriDiCostoScollegatiEntity.TipoRipartizione = TipoRipartoAnalitico.Costo;
             movimentiCentriDiCostoScollegatiEntity.Commento = "Movimento Analitico da Avanzamento Fasi";
             movimentiCentriDiCostoScollegatiEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFase;
             movimentiCentriDiCostoScollegatiEntity.TipologiaMovimento = tipoMovimentoAnalitico;
@@ -1340,7 +1340,7 @@ namespace Pellarex.Common
 
             // The analytic account is looked up with LavorazioneEsterna for external phases and
             // with LavorazioneInterna for the rest, always as CostoRitorno.
-            DefaultContoAnalitico conto = this.GetContoAnalitico(rigaMovimentoAnaliticoCentroDiCosto.CentroLavoro, tipoMovimentoAnalitico == TipoMovimentoAnalitico.LavorazioneEsterna ? rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna : rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimentoAnaliticoCentroDiCosto.AnagraficaLavorazioni, rigaMovimentoAnaliticoCentroDiCosto.Macchina, rigaMovimentoAnaliticoCentroDiCosto.Operaio, rigaMovimentoAnaliticoCentroDiCosto.Ruolo, TipoRipartoAnalitico.CostoRitorno);
+            DefaultContoAnalitico conto = this.GetContoAnalitico(rigaMovimentoAnaliticoCentroDiCosto.CentroLavoro, tipoMovimentoAnalitico == TipoMovimentoAnalitico.LavorazioneEsterna ? rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna : rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimentoAnaliticoCentroDiCosto.AnagraficaLavorazioni, rigaMovimentoAnaliticoCentroDiCosto.Macchina, rigaMovimentoAnaliticoCentroDiCosto.Operaio, rigaMovimentoAnaliticoCentroDiCosto.Ruolo, TipoRipartoAnalitico.Costo);
             rigaMovimentoAnaliticoCentroDiCosto.CodContoAnalitico = conto.Conto;
 
             rigaMovimentoAnaliticoCentroDiCosto.DataCompetenza = movimentiCentriDiCostoScollegatiEntity.DataCompetenza;

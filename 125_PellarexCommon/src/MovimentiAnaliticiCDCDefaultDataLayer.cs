@@ -771,10 +771,10 @@ namespace Pellarex.Common
 
                 switch (causaleMagazzino.TipoRipartizioneAnalitica)
                 {
-                    case TipoRipartoCdcCom.ProgressiviAcquisti:
+                    case TipoRipartoCdcCom.Costi:
                         tipoRegistro = TipoRegistro.Acquisti;
                         break;
-                    case TipoRipartoCdcCom.ProgressiviVendite:
+                    case TipoRipartoCdcCom.Ricavi:
                         tipoRegistro = TipoRegistro.Vendite;
                         break;
                 }

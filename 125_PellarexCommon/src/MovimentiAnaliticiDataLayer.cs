@@ -185,8 +185,8 @@ namespace Pellarex.Common
                             case Enum.TipoMovimentoAnalitico.Materiale:
                                 contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, tipoMovimentoAnalitico, tipoRiparto);
                                 break;
-                            case Enum.TipoMovimentoAnalitico.RicaviManodopera:
-                                contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, Enum.TipoMovimentoAnalitico.RicaviManodopera, tipoRiparto);
+                            case Enum.TipoMovimentoAnalitico.RicavoManodopera:
+                                contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, Enum.TipoMovimentoAnalitico.RicavoManodopera, tipoRiparto);
                                 break;
                             case Enum.TipoMovimentoAnalitico.CostiManutenzione:
                             case Enum.TipoMovimentoAnalitico.RicaviManutenzione:
@@ -527,7 +527,7 @@ namespace Pellarex.Common
                                 // Purchase causali read the product's purchase centre and sales
                                 // causali read its sales centre. Any other split type leaves the
                                 // result invalid.
-                                if(causaleAnalitica.TipoRipartizione == Enum.TipoRipartoAnalitico.Acquisti)
+                                if(causaleAnalitica.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo)
                                 {
                                     if (!string.IsNullOrWhiteSpace(((ProdottiOperativi)parametriDefaultAnaliticaEntity.ProdottiBase).CentroDiCostoAcq))
                                     {
@@ -536,7 +536,7 @@ namespace Pellarex.Common
                                         centroDiCostoDefault.Sottocentro = ((ProdottiOperativi)parametriDefaultAnaliticaEntity.ProdottiBase).SottoCentroDiCostoAcq;
                                     }
                                 }
-                                else if(causaleAnalitica.TipoRipartizione ==Enum.TipoRipartoAnalitico.Vendite)
+                                else if(causaleAnalitica.TipoRipartizione ==Enum.TipoRipartoAnalitico.Ricavo)
                                 {
                                     if (!string.IsNullOrWhiteSpace(((ProdottiOperativi)parametriDefaultAnaliticaEntity.ProdottiBase).CentroDiCostoVen))
                                     {
@@ -579,10 +579,10 @@ namespace Pellarex.Common
                 Analitica.CentroDiCosto centroDiCosto = AlbeTorAnalitica.GetCentroDiCosto(AlbeTor, centroDiCostoDefault.CentroDiCosto);
                 if (centroDiCosto.IsValid)
                 {
-                    if (centroDiCosto.TipoRiparto != Enum.TipoRipartoCdcCom.Nessuno)
+                    if (centroDiCosto.TipoRiparto != Enum.TipoRipartoCdcCom.Entrambi)
                     {
-                        if ((centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Acquisti && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Acquisti) || 
-                            (centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Vendite && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Vendite))
+                        if ((centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Costi && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo) || 
+                            (centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Ricavi && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo))
                         {
                             centroDiCostoDefault.CentroDiCosto = string.Empty;
                             centroDiCostoDefault.Sottocentro = string.Empty;

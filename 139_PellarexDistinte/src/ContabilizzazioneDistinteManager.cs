@@ -119,7 +119,7 @@ namespace Pellarex.Distinte
                 return;
 
             // The card type follows the entry kind chosen for posting: definitive or provisional.
-            TipologiaDocumento tipoDocumento = Entity.TipoPrimaNota == TipoPrimaNota.PrimeNote ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNotaProvvisoria;
+            TipologiaDocumento tipoDocumento = Entity.TipoPrimaNota == TipoPrimaNota.Definitiva ? TipologiaDocumento.PrimaNotaDefinitiva : TipologiaDocumento.PrimaNotaProvvisoria;
             ClientCommand.ShowCard(ItemName.GetItemName(tipoDocumento, default(TipoRegistro)), f.IdPrimaNota);
         }
 
@@ -341,7 +341,7 @@ namespace Pellarex.Distinte
 
             #region equivalente di "optPrimeNote_CurSelChange()"
 
-            Sezionale.ViewName = Entity.TipoPrimaNota == TipoPrimaNota.PrimeNote ? "SezionaliContabili" : "SezionaliContabiliProvv";
+            Sezionale.ViewName = Entity.TipoPrimaNota == TipoPrimaNota.Definitiva ? "SezionaliContabili" : "SezionaliContabiliProvv";
 
             // The new section is assigned from a pool thread about 100 ms later. Until then
             // SezionaleContabile stays null.

@@ -276,7 +276,7 @@ namespace Pellarex.Analitica
             {
                 // Only internal direct labour and external labour get a linked revenue row; every
                 // other movement type leaves the revenue collections as they are.
-                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaInternaDiretta)
+                if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.Manodopera)
                 {
                     //Se non esiste una riga con questa tipologia la creo altrimenti setto
                     //i dati utilizzando la riga esistente.

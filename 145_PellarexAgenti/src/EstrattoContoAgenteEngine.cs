@@ -67,7 +67,7 @@ namespace Pellarex.Agenti
                 case ConsideraEffetti.Mai:
                     statoValuta = 0;
                     break;
-                case ConsideraEffetti.TuttiEffetti:
+                case ConsideraEffetti.Tutti:
                     statoValuta = 0;
                     break;
                 case ConsideraEffetti.EffettiInPortafoglioEVenduti:
@@ -93,13 +93,13 @@ namespace Pellarex.Agenti
             // PrimaNotaQualsiasi chosen. Definitive is true for Definitiva or PrimaNotaQualsiasi.
             if (LicenseHelper.IsEnabled(ModuliGestionali.ScrittureProvvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             }
             else
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
             }
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             engines.Add(new Location
             {
                 ReportTable = "_RPTTMPEstratto",

@@ -35,7 +35,7 @@ namespace Pellarex.Agenti
             Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
             Entity.Partita = string.Empty;
-            Entity.ConsideraEffetti = ConsideraEffetti.TuttiEffetti;
+            Entity.ConsideraEffetti = ConsideraEffetti.Tutti;
             PreparaListeTipologiePagamento();
             return Entity;
         }
@@ -90,7 +90,7 @@ namespace Pellarex.Agenti
                 case ConsideraEffetti.Mai:
                     statoValuta = 0;
                     break;
-                case ConsideraEffetti.TuttiEffetti:
+                case ConsideraEffetti.Tutti:
                     statoValuta = 0;
                     break;
                 case ConsideraEffetti.EffettiInPortafoglioEVenduti:
@@ -117,13 +117,13 @@ namespace Pellarex.Agenti
             // PrimaNotaQualsiasi sets both Provvisorie and Definitive to true.
             if (LicenseHelper.IsEnabled(ModuliGestionali.ScrittureProvvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             }
             else
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
             }
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             engines.Add(new Location
             {
                 ReportTable = "_RPTTMPEstratto",

@@ -40,7 +40,7 @@ namespace Pellarex.Statistiche
     {
       // Only delivery-point addresses are listed. The customer filter is added only when an entity
       // is present.
-      arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)Pellarex.Enum.TipoIndirizzo.PuntoDiConsegnaMerce));
+      arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, (int)Pellarex.Enum.TipoIndirizzo.SpedizioneMerce));
 
       if (this.Entity != null)
         arg.Filters.Add(new Pellarex.EstroAF.DataParameter("IdAnagrafica", "IdAnagrafica", null, Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, this.Entity.Anagrafica));

@@ -248,7 +248,7 @@ namespace Pellarex.Trasporti
                 if (Entity.Controparte > 0)
                 {
                     arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Decimal, Operator.Equal, Entity.Controparte));
-                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Decimal, Operator.Equal, TipoIndirizzo.DESTINAZIONE));
+                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Decimal, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
                 }
                 else
                 {

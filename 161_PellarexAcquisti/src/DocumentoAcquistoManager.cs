@@ -99,7 +99,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void RigheDocumento_DepositoDefault_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita","TipologiaDepositoQualita","MAGDepositi",DataType.Int, Operator.Equal, (int)TipoDepositoQualita.NonQualita));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita","TipologiaDepositoQualita","MAGDepositi",DataType.Int, Operator.Equal, (int)TipoDepositoQualita.Operativo));
         }
 
         /// <summary>
@@ -2200,7 +2200,7 @@ namespace Pellarex.Acquisti
         {
             string depositoPrecedente = riga.Deposito1;
 
-            if (deposito.TipologiaDepositoQualita == TipoDepositoQualita.NonQualita)
+            if (deposito.TipologiaDepositoQualita == TipoDepositoQualita.Operativo)
             {
                 if (riga.IdClasseCollaudo != 0)
                 {

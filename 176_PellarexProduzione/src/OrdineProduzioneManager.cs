@@ -1184,8 +1184,8 @@ namespace Pellarex.Produzione
                 this.Entity.SetDefaultCausaleAnalitica(causaleMovimentoAnalitico);
 
                 // Se il riparto della commessa non è compatibile con quello della causale analitica svuoto le commesse/sottocommesse
-                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SoloRiparto && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione) ||
-                     (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Commessa && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa)))
+                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ||
+                     (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo)))
                 {
                     this.Entity.Commessa = string.Empty;
                     this.Entity.SottoCommessa = string.Empty;
@@ -2092,12 +2092,12 @@ namespace Pellarex.Produzione
         protected void DepositoSfrido_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter(nameof(Deposito.GestisceUbicazioni), nameof(Deposito.GestisceUbicazioni), null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Nessuna));
+            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
         }
 
         protected void DepositoWIP_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Nessuna));
+            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
         }
 
         protected void CodClasse_BrowserFilter(BrowserFilterArg arg)
@@ -2510,7 +2510,7 @@ namespace Pellarex.Produzione
             // With the quality module licensed, quality depots are excluded from component depots.
             if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaProduzione))
             {
-                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Nessuna));
+                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
             }
         }
 
@@ -2518,7 +2518,7 @@ namespace Pellarex.Produzione
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaProduzione))
             {
-                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Nessuna));
+                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
             }
         }
 
@@ -2551,7 +2551,7 @@ namespace Pellarex.Produzione
                 // The job browser shows jobs whose allocation fits the cause: SoloRiparto for
                 // UnitaProduzione causes, Commesse otherwise. Jobs allocated as Tutti are always
                 // shown.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione ? TipoRipartoCdcCom.SoloRiparto : TipoRipartoCdcCom.Commessa));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }

@@ -283,9 +283,9 @@ namespace Pellarex.Produzione
                         // Proventi causale is cleared along with its sottocommessa. Unlike the
                         // Commessa branch, this check also runs when the causale's type is
                         // Nessuno.
-                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno)
+                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi)
                         {
-                            if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riparto || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
+                            if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                             {
                                 Entity.Commessa = string.Empty;
                                 Entity.SottoCommessa = string.Empty;
@@ -314,9 +314,9 @@ namespace Pellarex.Produzione
                                 Entity.TipoRipartoCommessa = commessa.TipoRiparto;
                                 // The compatibility check is skipped when either side has no
                                 // riparto type.
-                                if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno)
+                                if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi)
                                 {
-                                    if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riparto || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
+                                    if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                                     {
                                         Entity.Commessa = string.Empty;
                                         Entity.SottoCommessa = string.Empty;
@@ -451,8 +451,8 @@ namespace Pellarex.Produzione
                 // anything else to Provento) plus commesse with no riparto type. When the causale
                 // has type Nessuno, no filter is applied.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo?TipoRipartoCdcCom.Riparto: TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo?TipoRipartoCdcCom.Costi: TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 

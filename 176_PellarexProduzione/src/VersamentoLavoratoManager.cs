@@ -341,10 +341,10 @@ namespace Pellarex.Produzione
                         // A job is compatible with the cause when Cdc meets Costi, TuttiCdc meets
                         // Tutti, or the job is IndifferenteCdc. Otherwise job and sub-job are
                         // cleared.
-                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc) //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
+                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                             if (! //Controllo sul risultato positivo dell'AND:
-                                (Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
-                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.TuttiCdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Tutti                        
+                                (Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
+                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo                        
                              ))    
                             {
                                 // Con commessa e sottocommessa compatibili procede, altrimenti rende nulli commessa e sottocommessa
@@ -369,10 +369,10 @@ namespace Pellarex.Produzione
                             // The same compatibility rule, checked from the job side. It is
                             // skipped when the cause has no cost allocation (NonGestita).
                             if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno //Se non c'è causale o non prevede riparto analitico non prosegue col controllo della commessa
-                                && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
+                                && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                                 && !( //Controllo sul risultato positivo dell'AND:
-                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
-                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.TuttiCdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Tutti 
+                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
+                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo 
                              ))
                             {
                                 // Con causale e sottocommessa compatibili procede, altrimenti rende nulli commessa e sottocommessa
@@ -783,8 +783,8 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The browser offers only jobs compatible with the cause: Costi maps to Cdc, any
                 // other managed cause maps to TuttiCdc, and IndifferenteCdc is always allowed.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.TuttiCdc));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.IndifferenteCdc));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 

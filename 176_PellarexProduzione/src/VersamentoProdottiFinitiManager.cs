@@ -631,11 +631,11 @@ namespace Pellarex.Produzione
                         // other pair clears both. A reason of type Nessuno does not keep a job of
                         // type Testata or Riga here. The check on job change below does keep that
                         // pair.
-                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno)
-                            if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Testata ||
-                                Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Testata)
-                                if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riga ||
-                                    Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Riga)
+                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi)
+                            if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi ||
+                                Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo)
+                                if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi ||
+                                    Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo)
                                 {
                                     Entity.Commessa = string.Empty;
                                     Entity.SottoCommessa = string.Empty;
@@ -671,11 +671,11 @@ namespace Pellarex.Produzione
                                 // Commessa_BrowserFilter.
                                 if (Entity.TipoRipartoCausaleAnalitica ==
                                     TipoRipartoAnalitico.Nessuno ||
-                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Nessuno ||
-                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Testata &&
-                                    Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Testata ||
-                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Riga &&
-                                    Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Riga)
+                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi ||
+                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi &&
+                                    Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ||
+                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi &&
+                                    Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo)
                                 {
                                 }
                                 else
@@ -1454,12 +1454,12 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
                 arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
-                    Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Testata
-                        ? TipoRipartoCdcCom.Testata
-                        : TipoRipartoCdcCom.Riga));
+                    Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo
+                        ? TipoRipartoCdcCom.Costi
+                        : TipoRipartoCdcCom.Ricavi));
 
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
-                    TipoRipartoCdcCom.Nessuno));
+                    TipoRipartoCdcCom.Entrambi));
             }
         }
 

@@ -675,7 +675,7 @@ namespace Pellarex.TimeSheet
 				// jobs with no split type. With no causal split type, it is unfiltered.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 
@@ -712,7 +712,7 @@ namespace Pellarex.TimeSheet
 				// Same rule as for jobs: centres of the causal's split type, or centres with none.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
 			}
 		}
 
@@ -1551,8 +1551,8 @@ namespace Pellarex.TimeSheet
 			{				
 				// Default analytic accounts come from the employee and role, with no work centre
 				// or work code, and are always of cost type.
-				Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.Diretto, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
-				Entity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.Diretto, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
+				Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.Manodopera, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
+				Entity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.Manodopera, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
 			}
 			if (!string.IsNullOrEmpty(Entity.Operaio) && Entity.Anno > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuno)
 			{
@@ -1645,12 +1645,12 @@ namespace Pellarex.TimeSheet
 			{
 				if (Entity.CausaleMovimentoAnaliticoEDI.GeneraMovimentoCommessa)
 				{
-					DefaultContoAnalitico contoCommessa = AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, rigaTimeSheet.CentroLavoro, rigaTimeSheet.LavorazioneInterna, TipoMovimentoAnalitico.Diretto, null, null, Entity.PersonaleEDI.CodicePersonale, rigaTimeSheet.Ruolo, TipoRipartoAnalitico.Costo);
+					DefaultContoAnalitico contoCommessa = AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, rigaTimeSheet.CentroLavoro, rigaTimeSheet.LavorazioneInterna, TipoMovimentoAnalitico.Manodopera, null, null, Entity.PersonaleEDI.CodicePersonale, rigaTimeSheet.Ruolo, TipoRipartoAnalitico.Costo);
 					rigaTimeSheet.ContoAnaliticoCommessa = contoCommessa.Conto;
 				}
 				if (Entity.CausaleMovimentoAnaliticoEDI.GeneraMovimentoCentroDiCosto)
 				{
-					DefaultContoAnalitico contoCDC = AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, rigaTimeSheet.CentroLavoro, rigaTimeSheet.LavorazioneInterna, TipoMovimentoAnalitico.Diretto, null, null, Entity.PersonaleEDI.CodicePersonale, rigaTimeSheet.Ruolo, TipoRipartoAnalitico.Costo);
+					DefaultContoAnalitico contoCDC = AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, rigaTimeSheet.CentroLavoro, rigaTimeSheet.LavorazioneInterna, TipoMovimentoAnalitico.Manodopera, null, null, Entity.PersonaleEDI.CodicePersonale, rigaTimeSheet.Ruolo, TipoRipartoAnalitico.Costo);
 					rigaTimeSheet.ContoAnaliticoCdc = contoCDC.Conto;
 				}
 			}

@@ -520,7 +520,7 @@ namespace Pellarex.TimeSheet
       // With SelezioneNonAbilitata no filter is added. Otherwise the list shows jobs of the
       // matching split type plus jobs valid for every type. A Ricavi split selects revenue jobs,
       // and any other enabled value selects cost jobs.
-      if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.SelezioneNonAbilitata)
+      if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
       {
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo
@@ -550,7 +550,7 @@ namespace Pellarex.TimeSheet
     private void CentroDiCosto_BrowserFilter(BrowserFilterArg arg)
     {
       // Same split-type rule as the job browser, applied to cost centres.
-      if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.SelezioneNonAbilitata)
+      if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
       {
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo

@@ -42,7 +42,7 @@ namespace Pellarex.Produzione
                 case Enum.TipoRigaLegameDistintaBase.Semilavorato:
                 case Enum.TipoRigaLegameDistintaBase.MateriaPrima:
                     // NonCalcolare gives 0 without creating the data layer.
-                    if (ValoreUnitarioMaterialeParamEntity.TipoValorizzazioneMateriale != Enum.TipoValorizzazioneProdottoFinitoSemilavorati.NonCalcolare)
+                    if (ValoreUnitarioMaterialeParamEntity.TipoValorizzazioneMateriale != Enum.TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno)
                     {
                         var distintaBase = CreateDataLayer<Pellarex.DistintaBase.DistintaBaseDataLayer>("DistintaBaseDataLayer");
 

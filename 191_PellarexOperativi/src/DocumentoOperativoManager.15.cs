@@ -25,7 +25,7 @@ namespace Pellarex.Operativi
             vEntity.TipologiaScadenze = TipoScadenze.Apert;
             vEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             vEntity.RiepilogoEffetti = true;
-            vEntity.ConsideraEffetti = ConsideraEffetti.Entrambi;
+            vEntity.ConsideraEffetti = ConsideraEffetti.Tutti;
             
             // For these document types the report uses deleted journal entries; for every other
             // type it uses open ones.
@@ -479,8 +479,8 @@ namespace Pellarex.Operativi
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // Intero maps to PercentoIntero; any other type except Nessuno maps to
                 // MovimentoNettoIvaIntero.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Intero ? TipoRipartoCdcCom.PercentoIntero : TipoRipartoCdcCom.MovimentoNettoIvaIntero)));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi)));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
     }

@@ -26,8 +26,8 @@ namespace Pellarex.Operativi
             if (Entity.TipoRipartoCausaleAnalitica != EnumCore.TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == EnumCore.TipoRipartoAnalitico.Commessa ? EnumCore.TipoRipartoCdcCom.Commessa : EnumCore.TipoRipartoCdcCom.SottoCommessa));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, EnumCore.TipoRipartoCdcCom.CDC_e_commessa));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == EnumCore.TipoRipartoAnalitico.Costo ? EnumCore.TipoRipartoCdcCom.Costi : EnumCore.TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, EnumCore.TipoRipartoCdcCom.Entrambi));
             }
 
             // These filters apply only to existing documents. While inserting, closed and

@@ -61,7 +61,7 @@ namespace Pellarex.Operativi
                                                        MovimentoAnaliticoCom movimentoAnaliticoCom,
                                                        RigaMovimentoAnaliticoComCollegatoEntity rigaMovimento)
         {
-            if (movimentoAnaliticoCom.Testa.TipoRipartizione == TipoRipartoAnalitico.TipoRipartizioneCosto)
+            if (movimentoAnaliticoCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
             {
                 if (rigaMovimento.CostoVB < decimal.Zero)
                 {

@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
                                     riga.Deposito1_GestisceUbicazioni = false;
                                     riga.Deposito1_UbicazioniFacoltative = false;
                                     riga.Deposito1_NumeroCoordinate = 0;
-                                    riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Nessuna;
+                                    riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Operativo;
                                     list.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito ", -1, MessageType.Warning, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                 }
                             }

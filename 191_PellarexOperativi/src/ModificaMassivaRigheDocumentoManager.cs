@@ -499,7 +499,7 @@ namespace Pellarex.Operativi
     {
       TipoRipartoAnalitico tipo = Entity.TipoRipartoCausaleAnalitica;
 
-      if (tipo != TipoRipartoAnalitico.TuttiRiparti)
+      if (tipo != TipoRipartoAnalitico.Nessuno)
       {
         arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
       }
@@ -513,19 +513,19 @@ namespace Pellarex.Operativi
     {
       TipoRipartoAnalitico tipo = Entity.TipoRipartoCausaleAnalitica;
 
-      if (tipo != TipoRipartoAnalitico.TuttiRiparti)
+      if (tipo != TipoRipartoAnalitico.Nessuno)
       {
         
-        // TipoRipartoCdcCom.TipoRipartiti = 1,
-        // TipoRipartoCdcCom.TipoRipartiCdcCom = 2
-        var tipoRiparto = tipo == TipoRipartoAnalitico.CDC ? TipoRipartoCdcCom.TipoRipartiti : TipoRipartoCdcCom.TipoRipartiCdcCom;		
+        // TipoRipartoCdcCom.Costi = 1,
+        // TipoRipartoCdcCom.Ricavi = 2
+        var tipoRiparto = tipo == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi;		
 
         // forza il filtro (TipoCDC==2 OR TipoCDC==0)
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         // aggiunge il filtro
         arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, tipoRiparto));
         // aggiunge il filtro di default
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiRiparti));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
       }
     }
     /// <summary>
@@ -535,18 +535,18 @@ namespace Pellarex.Operativi
     {
       TipoRipartoAnalitico tipo = Entity.TipoRipartoCausaleAnalitica;
 
-      if (tipo != TipoRipartoAnalitico.TuttiRiparti)
+      if (tipo != TipoRipartoAnalitico.Nessuno)
       {
-				// TipoRipartoCdcCom.TipoRipartiti = 1,
-				// TipoRipartoCdcCom.TipoRipartiCdcCom = 2
-				var tipoRiparto = tipo == TipoRipartoAnalitico.CDC ? TipoRipartoCdcCom.TipoRipartiti : TipoRipartoCdcCom.TipoRipartiCdcCom;
+				// TipoRipartoCdcCom.Costi = 1,
+				// TipoRipartoCdcCom.Ricavi = 2
+				var tipoRiparto = tipo == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi;
 
 				// forza il filtro (TipoCDC==2 OR TipoCDC==0)
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         // aggiunge il filtro
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, tipoRiparto));
 				// aggiunge il filtro di default
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiRiparti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
       }
     }
     /// <summary>

@@ -128,7 +128,7 @@ namespace Pellarex.Qualita
 			// listed.
 			if (Entity != null) {
 				//Filtro Depositi per tipologia richiesta (altrimenti: si visualizzano depositi non collegati alla classe del controllo in esame)
-				filters.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Nessuna));						
+				filters.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));						
 			}
 		}
 

@@ -177,7 +177,7 @@ namespace Pellarex.Qualita
                     // Points-based answers need scoring. Turning scoring off while any cycle row
                     // uses TestoLibNumeriPunti switches it back on and warns the user. The break
                     // skips the combo refresh, because nothing changed.
-                    if (Entity.RigheModuloCicloCollaudo.Any(a => a.TipoRisposta == TipoRisposta.TestoLibNumeriPunti) && Entity.CalcoloPunteggio == false)
+                    if (Entity.RigheModuloCicloCollaudo.Any(a => a.TipoRisposta == TipoRisposta.Punti) && Entity.CalcoloPunteggio == false)
                     {
                         Entity.CalcoloPunteggio = true;
                         MessageList message = new MessageList();
@@ -262,7 +262,7 @@ namespace Pellarex.Qualita
                     // Solo_OK.
                     if (Entity.TipoModulo == TipoModulo.ListaAzioni)
                     {
-                        currentItem.TipoRisposta = TipoRisposta.Solo_OK;
+                        currentItem.TipoRisposta = TipoRisposta.Check;
                     }
                     // Enabling comes before clearing. Values are then zeroed in exactly the
                     // columns that have just become read-only.
@@ -437,23 +437,23 @@ namespace Pellarex.Qualita
                     // Action-list rows keep only the simple answer types. Measured values, points,
                     // multiple choice and free text are hidden.
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Misura);
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.TestoLibNumeriPunti);
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.RispostaSceltaMultipla);
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Testo_Libero);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Punti);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Attributo);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Info);
                     break;
 
                 case TipoModulo.Questionario: // non può avere TipoRisposta Solo_OK e Valori_Misurati_per_Record
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Solo_OK);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Check);
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Misura);
                     break;
 
                 case TipoModulo.CicloCollaudo:
-                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Solo_OK);
+                    TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Check);
                     // TestoLibNumeriPunti is offered on cycle rows only while scoring is on. This
                     // matches the check that refuses to turn scoring off while such rows exist.
                     if (!Entity.CalcoloPunteggio)
                     {
-                        TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.TestoLibNumeriPunti);
+                        TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Punti);
                     }
                     break;
             }
@@ -486,7 +486,7 @@ namespace Pellarex.Qualita
                     TipoDatoInfoCombo.IsReadOnly = true;
                     break;
 
-                case TipoRisposta.TestoLibNumeriPunti:
+                case TipoRisposta.Punti:
                     Risposta.IsReadOnly = true;
                     PunteggioMassimo.IsReadOnly = false;
                     CodUnMis.IsReadOnly = true;
@@ -494,14 +494,14 @@ namespace Pellarex.Qualita
                     TipoDatoInfoCombo.IsReadOnly = true;
                     break;
 
-                case TipoRisposta.RispostaSceltaMultipla:
+                case TipoRisposta.Attributo:
                     Risposta.IsReadOnly = false;
                     PunteggioMassimo.IsReadOnly = true;
                     Valori.IsReadOnly = true;
                     TipoDatoInfoCombo.IsReadOnly = true;
                     break;
 
-                case TipoRisposta.Solo_OK:
+                case TipoRisposta.Check:
                     Risposta.IsReadOnly = true;
                     PunteggioMassimo.IsReadOnly = true;
                     CodUnMis.IsReadOnly = true;
@@ -509,7 +509,7 @@ namespace Pellarex.Qualita
                     TipoDatoInfoCombo.IsReadOnly = true;
                     break;
 
-                case TipoRisposta.Testo_Libero:
+                case TipoRisposta.Info:
                     Risposta.IsReadOnly = true;
                     PunteggioMassimo.IsReadOnly = true;
                     CodUnMis.IsReadOnly = true;
@@ -540,19 +540,19 @@ namespace Pellarex.Qualita
                     {
                         case TipoRisposta.RispostaSi_No_NA:
                         case TipoRisposta.Misura:
-                        case TipoRisposta.Solo_OK:
+                        case TipoRisposta.Check:
 
                             currentItemQuestionario.CodRisposta = "";
                             currentItemQuestionario.PunteggioMassimo = 0;
                             currentItemQuestionario.TipoDatoInfo = TipoDatoInfo.Nessuno;
                             break;
 
-                        case TipoRisposta.Testo_Libero:
+                        case TipoRisposta.Info:
                             currentItemQuestionario.CodRisposta = "";
                             currentItemQuestionario.PunteggioMassimo = 0;
                             break;
 
-                        case TipoRisposta.TestoLibNumeriPunti:
+                        case TipoRisposta.Punti:
                             currentItemQuestionario.CodRisposta = "";
                             currentItemQuestionario.TipoDatoInfo = TipoDatoInfo.Nessuno;
                             break;
@@ -571,8 +571,8 @@ namespace Pellarex.Qualita
                     switch (riga.TipoRisposta) // se cambio il TipoRisposta reimposto i valori
                     {
                         case TipoRisposta.RispostaSi_No_NA:
-                        case TipoRisposta.TestoLibNumeriPunti:
-                        case TipoRisposta.Testo_Libero:
+                        case TipoRisposta.Punti:
+                        case TipoRisposta.Info:
                             currentItemCicloCollaudo.CodRisposta = "";
                             currentItemCicloCollaudo.PunteggioMassimo = 0;
 
@@ -589,7 +589,7 @@ namespace Pellarex.Qualita
                             currentItemCicloCollaudo.PunteggioMassimo = 0;
                             break;
 
-                        case TipoRisposta.RispostaSceltaMultipla:
+                        case TipoRisposta.Attributo:
                             currentItemCicloCollaudo.CodUnMis = "";
                             currentItemCicloCollaudo.ValoreNominale = 0;
                             currentItemCicloCollaudo.ValoreMinimoVerde = 0;
@@ -598,7 +598,7 @@ namespace Pellarex.Qualita
                             currentItemCicloCollaudo.ValoreMassimoGiallo = 0;
                             break;
 
-                        case TipoRisposta.Solo_OK:
+                        case TipoRisposta.Check:
                             currentItemCicloCollaudo.CodRisposta = "";
                             currentItemCicloCollaudo.CodUnMis = "";
                             currentItemCicloCollaudo.ValoreNominale = 0;

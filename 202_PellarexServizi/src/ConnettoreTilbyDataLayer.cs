@@ -1038,7 +1038,7 @@ namespace Pellarex.Servizi
                         {
                             RigaIndirizzi riInd = new RigaIndirizzi();
                             riInd.IdAnagrafica = idCliente;
-                            riInd.TipoIndirizzo = TipoIndirizzo.Consegna;
+                            riInd.TipoIndirizzo = TipoIndirizzo.SpedizioneMerce;
                             riInd.Indirizzo = (((string)cliente["shipping_street" + post]) + " " + ((string)cliente["shipping_number" + post]));
                             riInd.Citta = (string)cliente["shipping_city" + post];
                             riInd.Cap = (string)cliente["shipping_zip" + post];

@@ -122,12 +122,12 @@ namespace Pellarex.Magazzino
         {
             // Any chosen type needs a nonzero amount. Decimal equality ignores scale, so 0.00 also
             // counts as zero.
-            if (TipologiaPagamento != TipoPagamento.NonInserito && ImportoPagamento == decimal.Zero)
+            if (TipologiaPagamento != TipoPagamento.Nessuno && ImportoPagamento == decimal.Zero)
                 messageList.Add(new MessageItem("Impostare un importo per la prima tipologia di pagamento.", -1, MessageType.Error));
 
             // The second pair is checked on its own. Amounts are not compared with TotDaPagare, so
             // 60 + 30 against 100 passes.
-            if (TipologiaPagamento2 != TipoPagamento.NonInserito && ImportoPagamento2 == decimal.Zero)
+            if (TipologiaPagamento2 != TipoPagamento.Nessuno && ImportoPagamento2 == decimal.Zero)
                 messageList.Add(new MessageItem("Impostare un importo per la seconda tipologia di pagamento.", -1, MessageType.Error));
         }
     }

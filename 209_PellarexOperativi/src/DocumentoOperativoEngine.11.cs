@@ -165,7 +165,7 @@ namespace Pellarex.Operativi
                     // type is not Costo. The same applies when it is Da_Costi_CDC and the type is
                     // not Ricavo. By operator grouping, the GeneraMovimentoCentroDiCosto flag is
                     // part of the first case only.
-                    if ((Entity.GeneraMovimentoCentroDiCosto && Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Scegli_riga && Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Da_Ricavi_CDC && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) || (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Da_Costi_CDC && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
+                    if ((Entity.GeneraMovimentoCentroDiCosto && Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Entrambi && Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) || (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                     {
                         messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e il Centro di Costo indicato", -1, MessageType.Warning));
                     }

@@ -26,9 +26,9 @@ namespace Pellarex.Operativi
                 // Warns when header-only splitting is paired with a non-automatic causal on a
                 // document generating a job movement. It also warns when row-only splitting is
                 // paired with a non-manual causal, whatever GeneraMovimentoCommessa is.
-                if ((Entity.GeneraMovimentoCommessa && Entity.Impostazioni.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Nessuno
-                     && Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.SOLO_TESTA && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.AUTOMATICO)
-                    || (Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.SOLO_RIGHE && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.MANUALE))
+                if ((Entity.GeneraMovimentoCommessa && Entity.Impostazioni.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.Entrambi
+                     && Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.Costo)
+                    || (Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.Ricavo))
                     messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e la Commessa indicata", -1, MessageType.Warning));
 
                 // All consistency checks below need a linked job movement. Without one, only the
@@ -61,14 +61,14 @@ namespace Pellarex.Operativi
 
                     // Despite the name, true means incoherent: the analytic rows mix automatic and
                     // manual causals.
-                    bool isCoerenteTipoRipartoRighe = lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.AUTOMATICO)
-                                                        && lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.MANUALE);
+                    bool isCoerenteTipoRipartoRighe = lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Costo)
+                                                        && lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Ricavo);
 
                     // Checked only when rows are not already mixed. True when the rows use the
                     // split type opposite to the header causal's.
                     bool isCoerenteTipoRipartoTestaRighe = !isCoerenteTipoRipartoRighe && (
-                                                            (lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.AUTOMATICO) && Entity.TipoRipartoCausaleAnalitica == Enum.TipoRipartoAnalitico.MANUALE)
-                                                            || (lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.MANUALE) && Entity.TipoRipartoCausaleAnalitica == Enum.TipoRipartoAnalitico.AUTOMATICO));
+                                                            (lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Costo) && Entity.TipoRipartoCausaleAnalitica == Enum.TipoRipartoAnalitico.Ricavo)
+                                                            || (lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Ricavo) && Entity.TipoRipartoCausaleAnalitica == Enum.TipoRipartoAnalitico.Costo));
 
                     // These incoherences are reported only when a job causal code is set on the
                     // document.

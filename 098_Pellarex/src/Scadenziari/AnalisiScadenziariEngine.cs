@@ -87,7 +87,7 @@ namespace Pellarex.Scadenziari
             // further limited in GetRecordSelections.
             switch (Entity.ConsideraEffetti)
             {
-                case ConsideraEffetti.TutteQuelleSelezionate:
+                case ConsideraEffetti.Tutti:
                     stato = 0;
                     break;
                 case ConsideraEffetti.TutteQuelleDiversaDaEffettoSbf:
@@ -110,7 +110,7 @@ namespace Pellarex.Scadenziari
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.TutteQuelleSelezionate));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Tutti));
             }
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, true));
             // Risk evaluation applies only to receivables; payables always get false and a null
@@ -130,11 +130,11 @@ namespace Pellarex.Scadenziari
             parameters.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
             // Definitive postings are included for DefinitivaPerDefinitiva or Entrambe.
             // Provisional ones also need the module licence, otherwise they are always excluded.
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.DefinitivaPerDefinitiva || Entity.TipoPrimeNote == TipoPrimaNota.Entrambe));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.Tutte));
             parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, mAnalisiAttiva));
             if (LicenseHelper.IsEnabled(AFLicenseEnum.ModuliGestionali.GestioneProvvisorieInRate))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.ProvvisoriaPerDefinitiva || Entity.TipoPrimeNote == TipoPrimaNota.Entrambe));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Tutte));
             }
             else
             {
@@ -161,7 +161,7 @@ namespace Pellarex.Scadenziari
             DataParameters retval = base.GetRecordSelections();
             // Payment types flagged Effetto are excluded only for the receivable report with the
             // "all selected" option.
-            if (mItemName == "RptAnalisiScadAttivo" && Entity.ConsideraEffetti == ConsideraEffetti.TutteQuelleSelezionate)
+            if (mItemName == "RptAnalisiScadAttivo" && Entity.ConsideraEffetti == ConsideraEffetti.Tutti)
             {
                 retval.Add(new DataParameter(
                 "Effetto", "Effetto", "STDTipologiePagamento",
@@ -185,11 +185,11 @@ namespace Pellarex.Scadenziari
             // The company setting decides whether provisional postings are included by default.
             if (parametri.ConsideraProvvisorie)
             {
-                Entity.TipoPrimeNote = TipoPrimaNota.Entrambe;
+                Entity.TipoPrimeNote = TipoPrimaNota.Tutte;
             }
             else
             {
-                Entity.TipoPrimeNote = TipoPrimaNota.DefinitivaPerDefinitiva;
+                Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             }
             PreparaListeTipologiePagamento();
             return mEntity;

@@ -83,7 +83,7 @@ namespace Pellarex.Scadenziari
             DataParameters retval = base.GetRecordSelections();
             // With the "all selected" option, payment types flagged Effetto are left out of the
             // statement.
-            if (Entity.ConsideraEffetti == ConsideraEffetti.TutteQuelleSelezionate)
+            if (Entity.ConsideraEffetti == ConsideraEffetti.Tutti)
             {
                 retval.Add(new DataParameter(
                 "Effetto", "Effetto", "STDTipologiePagamento",

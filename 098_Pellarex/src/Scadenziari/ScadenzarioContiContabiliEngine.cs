@@ -42,7 +42,7 @@ namespace Pellarex.Scadenziari
 			// them.
 			if (AlbeTorCommon.GetParametriAzienda(AlbeTor).ConsideraProvvisorie)
 			{
-				Entity.TipoPrimeNote = TipoPrimaNota.Tutti;
+				Entity.TipoPrimeNote = TipoPrimaNota.Tutte;
 			}
 			else
 			{
@@ -105,7 +105,7 @@ namespace Pellarex.Scadenziari
 			//Tipologia Documenti
 			switch (Entity.TipoPrimeNote)
 			{
-				case TipoPrimaNota.Tutti:
+				case TipoPrimaNota.Tutte:
 					list.Add(new TextItem("Tutti i documenti", -1));
 					break;
 				case TipoPrimaNota.Definitiva:
@@ -127,12 +127,12 @@ namespace Pellarex.Scadenziari
 			parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, listaId));
 			// Tutti sets both Definitive and Provvisorie, so the procedure receives each posting
 			// status as a separate flag.
-			parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
+			parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
 
 			//LICENZE : questo parametro c'è anche a false se non ce l'ho nelle licenze
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionaleCOGContoCorrenti))
 			{
-				parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
+				parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
 			}
 			else
 			{

@@ -1124,15 +1124,15 @@ namespace Pellarex.Magazzino
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoCosto1;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrev:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiConsuntive:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne:
                     importoFase1 = GetValoreFasi(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoFase1;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCost:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiConsuntive:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici:
                     importoFase1 = GetValoreFasi(rigaProdottoFinito);
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoFase1 + importoCosto1;
@@ -1184,7 +1184,7 @@ namespace Pellarex.Magazzino
             {
                 // Full phase types add internal and setup costs, actual or planned according to
                 // ValorizzaConsuntivoFasi, plus external phases.
-                if(rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrev || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCost)
+                if(rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici)
                 {
                     if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.ValorizzaConsuntivoFasi)
                     {
@@ -1201,7 +1201,7 @@ namespace Pellarex.Magazzino
 
                 // NoFasiEsterne types add internal and setup costs only, actual or planned
                 // according to ValorizzaConsuntivoFasi.
-                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiEsterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiEsterne)
+                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici)
                 {
                     if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.ValorizzaConsuntivoFasi)
                     {
@@ -1216,7 +1216,7 @@ namespace Pellarex.Magazzino
                 }
 
                 // NoFasiConsuntive types add external phases only.
-                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiConsuntive || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiConsuntive)
+                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici)
                 {
                     importoFasi = importoFasi + DataTableHelper.GetField<decimal>(tempTable.Rows[0], "CostoFasiEsterne");
                 }

@@ -256,10 +256,10 @@ namespace Pellarex.Produzione
             var valoriMPTot = new ValoreUnitarioMaterialeResult();                
             if (ricalcolaCriterioSemplice)
             {
-                if (mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.UltimoPrezzo ||
-                    mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.PrezzoMedio ||
-                    mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.PrezzoStandard ||
-                    mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.PrezzoListino)
+                if (mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto ||
+                    mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio ||
+                    mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard ||
+                    mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito == TipoValorizzazioneProdottoFinitoSemilavorati.CostoAcquisto)
                 {
                     // The raw-material value is read for the finished product's revision, at its
                     // deposit, on the registration date. All of these must be set on the header
@@ -1161,7 +1161,7 @@ namespace Pellarex.Produzione
                 if (tableDBase != null && tableDBase.Rows.Count > 0)
                 {
                     TipoValorizzazioneProdottoFinitoSemilavorati tipoValProdFin = tableDBase.Rows[0].GetField<TipoValorizzazioneProdottoFinitoSemilavorati>("TipoValCostoPF");
-                    if (tipoValProdFin != TipoValorizzazioneProdottoFinitoSemilavorati.NonAttivo)
+                    if (tipoValProdFin != TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno)
                     {
                         mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito = tipoValProdFin;
                     }
@@ -1445,7 +1445,7 @@ namespace Pellarex.Produzione
                 if (tableDBase != null && tableDBase.Rows.Count > 0)
                 {
                     TipoValorizzazioneProdottoFinitoSemilavorati tipoValProdFin = tableDBase.Rows[0].GetField<TipoValorizzazioneProdottoFinitoSemilavorati>("TipoValCostoPF");
-                    if (tipoValProdFin != TipoValorizzazioneProdottoFinitoSemilavorati.NonAttivo)
+                    if (tipoValProdFin != TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno)
                     {
                         mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito = tipoValProdFin;
                     }

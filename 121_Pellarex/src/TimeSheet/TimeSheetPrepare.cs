@@ -48,8 +48,8 @@ namespace Pellarex.TimeSheet
 
                 if (!string.IsNullOrEmpty(mTimeSheetEntity.Operaio) && mTimeSheetEntity.PersonaleEDI != null && mTimeSheetEntity.PersonaleEDI.IsValid)
                 {
-                    mTimeSheetEntity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(AlbeTor, null, null, TipoMovimentoAnalitico.Commessa, null, null, mTimeSheetEntity.Operaio, mTimeSheetEntity.PersonaleEDI.Ruolo,  TipoRipartoAnalitico.Nessuno));
-                    mTimeSheetEntity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, null, null, TipoMovimentoAnalitico.Commessa, null, null, mTimeSheetEntity.Operaio, mTimeSheetEntity.PersonaleEDI.Ruolo,  TipoRipartoAnalitico.Nessuno));
+                    mTimeSheetEntity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(AlbeTor, null, null, TipoMovimentoAnalitico.Manodopera, null, null, mTimeSheetEntity.Operaio, mTimeSheetEntity.PersonaleEDI.Ruolo,  TipoRipartoAnalitico.Nessuno));
+                    mTimeSheetEntity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, null, null, TipoMovimentoAnalitico.Manodopera, null, null, mTimeSheetEntity.Operaio, mTimeSheetEntity.PersonaleEDI.Ruolo,  TipoRipartoAnalitico.Nessuno));
                 }
 
                 if (!string.IsNullOrEmpty(mTimeSheetEntity.Operaio) && mTimeSheetEntity.Anno > 0 && mTimeSheetEntity.Mese != RicorrenzaAnnualeMese.Nessuno)

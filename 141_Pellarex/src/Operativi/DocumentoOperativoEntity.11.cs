@@ -255,9 +255,9 @@ namespace Pellarex.Operativi
                         // Defaults apply when the setting is DaIniziare or the setting's split
                         // type matches the causale's. Otherwise the job-order fields are cleared,
                         // even if already filled.
-                        if (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.DaIniziare ||
-                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.RipartiSoloValoreReale && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Reale) ||
-                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.RipartiSoloValoreVB && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.VB))
+                        if (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi ||
+                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ||
+                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo))
                         {
                             Commessa = Impostazioni.ParametriAziendaAnaliticaEDI.CodCommessaDefault;
                             Sottocommessa = Impostazioni.ParametriAziendaAnaliticaEDI.CodSottoCommessaDefault;
@@ -293,9 +293,9 @@ namespace Pellarex.Operativi
                     // requested. Otherwise existing values stay.
                     if (DettagliCdc && applicaDefault)
                     {
-                        if (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.DaIniziare ||
-                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.RipartiSoloValoreReale && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Reale) ||
-                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.RipartiSoloValoreVB && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.VB))
+                        if (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Entrambi ||
+                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ||
+                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo))
                         {
                             CentroDiCosto = Impostazioni.ParametriAziendaAnaliticaEDI.CodCDCDefault;
                             SottocentroDiCosto = Impostazioni.ParametriAziendaAnaliticaEDI.CodSottoCdc;

@@ -19,23 +19,20 @@ namespace Pellarex.Scadenziari
 	{
 		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio,
 		Tutti = 4,
-		Entrambi = 5,
-		ScadenzaPresentazione = 6,
-		BuoniEInsoluti = 7,
-		Salvi = 8,
-		Insoluti = 9,
-		TutteQuelleSelezionate = 10,
-		TutteQuelleDiversaDaEffettoSbf = 11,
-		SoloEffettiPresentatiScontati = 12,
-		SoloEffettiRiemessi = 13,
-		SoloEffetti = 14,
-		NonPagatiEffetti = 15,
-		EffettiInPortafoglioEVenduti = 16,
-		TuttiEffetti = 17,
-		SoloEffettiVenduti = 18,
-		EscludiFuoriCicloAttivo = 19,
-		SoloNonBonificati = 20,
-		InsolutiEriba = 21 
+		ScadenzaPresentazione = 5,
+		BuoniEInsoluti = 6,
+		Salvi = 7,
+		Insoluti = 8,
+		TutteQuelleDiversaDaEffettoSbf = 9,
+		SoloEffettiPresentatiScontati = 10,
+		SoloEffettiRiemessi = 11,
+		SoloEffetti = 12,
+		NonPagatiEffetti = 13,
+		EffettiInPortafoglioEVenduti = 14,
+		SoloEffettiVenduti = 15,
+		EscludiFuoriCicloAttivo = 16,
+		SoloNonBonificati = 17,
+		InsolutiEriba = 18 
 	}
 
 	public enum TipoScadenze

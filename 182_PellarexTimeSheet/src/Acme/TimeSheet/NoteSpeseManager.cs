@@ -299,7 +299,7 @@ namespace Pellarex.TimeSheet
 
         private void RigheNoteSpese_Commessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 // The pattern joins the two parameters by name with OR. It shows projects whose
                 // type matches the causal's type or is Tutti. Costi maps to Costi, and any other
@@ -334,7 +334,7 @@ namespace Pellarex.TimeSheet
 
         private void RigheNoteSpese_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
