@@ -507,7 +507,7 @@ namespace Pellarex.Cespiti
 
             // The civil share is enabled only when the asset allows it and the calculation type is
             // TOTALE. With FISCALE or FINANZIARIO it is always false, whatever the asset says.
-            parametriCalcoli.AbilitaAmmtoCivilistico = cespiti.AbilitaAmmortamentoCivilistico && this.TipoCalcolo == Enum.TipoQuoteCespiti.TOTALE;
+            parametriCalcoli.AbilitaAmmtoCivilistico = cespiti.AbilitaAmmortamentoCivilistico && this.TipoCalcolo == Enum.TipoQuoteCespiti.Civilistiche;
             parametriCalcoli.PercentualeFiscale = cespiti.PercFiscale;
             parametriCalcoli.PercentualeCivilistica = cespiti.PercCivilistica;
             parametriCalcoli.quoteFiscali = fiscali;

@@ -1150,7 +1150,7 @@ namespace Pellarex.Contabilita
 
             pars.Add(new DataParameter("@OldIdDichiarazione", DataType.Int, Entity.OldIdDichiarazione));
             pars.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
-            pars.Add(new DataParameter("@TipoDichiarazione", DataType.Int, TipoDichiarazioneIntento.Generica));
+            pars.Add(new DataParameter("@TipoDichiarazione", DataType.Int, TipoDichiarazioneIntento.Importo));
 
             // On reversal, updated and duplicated documents use the total captured at read time.
             if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicate) && storna)
@@ -2577,7 +2577,7 @@ namespace Pellarex.Contabilita
                     if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
                         (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
                         (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)) &&
-                        dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Generica)
+                        dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Importo)
                     {
                         decimal importoDichiarazione2 = 0;
                         if (dichiarazioneIntento2.IsValid)

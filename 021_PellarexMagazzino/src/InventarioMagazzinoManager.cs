@@ -215,7 +215,7 @@ namespace Pellarex.Magazzino
                     this.EsportaRigheSuFile();
                     break;
                 case "CMImportaBarCode":
-                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCodeEsistenti);
+                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCode);
                     break;
                 case "CMImportaBarCodeDaFile":
                     this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.File);
@@ -752,7 +752,7 @@ namespace Pellarex.Magazzino
             entity.RigheDettagliTableName = this.Entity.RigheArticoli.Slave.TableName;
             // The result of importing existing barcodes is not read. Only the file import reports
             // its messages.
-            if (tipoImportazioneBarCode == Pellarex.Enum.TipoImportazioneBarCode.BarCodeEsistenti)
+            if (tipoImportazioneBarCode == Pellarex.Enum.TipoImportazioneBarCode.BarCode)
                 this.ClientCommand.ShowModal<SelezioneSchemaImportazioneOutput>("SelezioneSchemaImportazioneBarCodeInventario", entity);
             else
             {

@@ -577,7 +577,7 @@ namespace Pellarex.Magazzino
                 case "CMImportaBarCode":
                     if (riga != null)
                     {
-                        this.ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.Manuale);
+                        this.ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.BarCode);
                     }
                     break;
 
@@ -1505,7 +1505,7 @@ namespace Pellarex.Magazzino
 
             // The manual dialog's result is not read here. File import returns a result whose
             // per-row errors are gathered into one message.
-            if (tipoImportazioneBarCode == TipoImportazioneBarCode.Manuale)
+            if (tipoImportazioneBarCode == TipoImportazioneBarCode.BarCode)
             {
                 this.ClientCommand.ShowModal("SelezioneSchemaImportazioneBarCode", null, Entity, param, false);
             }

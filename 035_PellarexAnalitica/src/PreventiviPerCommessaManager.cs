@@ -195,11 +195,11 @@ namespace Pellarex.Analitica
                 // value type.
                 if (Entity.PreventivoIvato)
                 {
-                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.IvaInclusaTotaleRiga));
+                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.Ivato));
                 }
                 else
                 {
-                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.ValoreDefault));
+                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.NonIvato));
                 }
             }
         }

@@ -246,7 +246,7 @@ namespace Pellarex.Common
 
 			switch (parametri.ParametroDefinizioneCodiceLotto1)
 			{
-				case TipoParametroCodiceLottoMatricola.DataAttuale:
+				case TipoParametroCodiceLottoMatricola.DataApplicazione:
 					// DataAttuale always renders the application date. DataCarico renders
 					// dataCarico exactly as the caller passed it.
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), UserContext.Current.DataApplicazione);
@@ -269,7 +269,7 @@ namespace Pellarex.Common
 			}
 			switch (parametri.ParametroDefinizioneCodiceLotto2)
 			{
-				case TipoParametroCodiceLottoMatricola.DataAttuale:
+				case TipoParametroCodiceLottoMatricola.DataApplicazione:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), UserContext.Current.DataApplicazione);
 					break;
 				case TipoParametroCodiceLottoMatricola.DataCarico:
@@ -288,7 +288,7 @@ namespace Pellarex.Common
 			}
 			switch (parametri.ParametroDefinizioneCodiceLotto3)
 			{
-				case TipoParametroCodiceLottoMatricola.DataAttuale:
+				case TipoParametroCodiceLottoMatricola.DataApplicazione:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), UserContext.Current.DataApplicazione);
 					break;
 				case TipoParametroCodiceLottoMatricola.DataCarico:

@@ -63,7 +63,7 @@ namespace Pellarex.CRM
             // New records always start with this property code in the sales family. The
             // VAT-inclusive unit price flag follows that property's unit value type.
             ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.CodiceProprieta);
-            Entity.ValoreUnitarioIvato = proprieta.TipoValoreUnitario == TipoValoreUnitario.IVA;
+            Entity.ValoreUnitarioIvato = proprieta.TipoValoreUnitario == TipoValoreUnitario.Ivato;
 
 
             // Impostazione valori di default ---------------------------

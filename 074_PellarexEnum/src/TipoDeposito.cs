@@ -12,7 +12,7 @@ namespace Pellarex.Enum
         ContoTerzi = 2,
 
         PressoTerzi = 3,
-        Fisico = 4,
-        Terzista = 5,
+        Terzista = 4,
+        Fisico = 5,
     }
 }

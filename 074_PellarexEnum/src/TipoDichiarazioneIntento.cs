@@ -12,16 +12,12 @@ namespace Pellarex.Enum
         Importo = 2,
 
         Periodica = 3,
-        Generica = 4,
-        Plafond = 5,
-        ImportAssimilazIPMI = 6,
-        Progressiva = 7,
-        LetteraIntento = 8,
-        ProceduraSemplificata = 9,
-        IVAEsigibilitàDifferita = 10,
-        Importazione = 11,
-        Secondaria = 12,
-        Principale = 13,
-        VENDITA = 14,
+        Progressiva = 4,
+        LetteraIntento = 5,
+        ProceduraSemplificata = 6,
+        Importazione = 7,
+        Secondaria = 8,
+        Principale = 9,
+        VENDITA = 10,
     }
 }

@@ -10,10 +10,7 @@ namespace Pellarex.Enum
         BarCode = 1,
 
         File = 2,
-        BarCodeEsistenti = 3,
-        Manuale = 4,
-        BarCodeNormale = 5,
-        Automatica = 6,
-        Scanner = 7
+        Automatica = 3,
+        Scanner = 4
     }
 }

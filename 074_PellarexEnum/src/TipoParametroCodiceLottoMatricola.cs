@@ -16,11 +16,10 @@ namespace Pellarex.Enum
         DataCarico = 4,
 
         Progressivo = 5,
-        DataAttuale = 6,
-        ParametroDetailArticolo = 7,
-        DataInserimento = 8,
-        DataRegistrazione = 9,
-        Documento = 10,
-        NumeroLottoMatricolaProposta = 11,
+        ParametroDetailArticolo = 6,
+        DataInserimento = 7,
+        DataRegistrazione = 8,
+        Documento = 9,
+        NumeroLottoMatricolaProposta = 10,
     }
 }

@@ -12,7 +12,6 @@ namespace Pellarex.Enum
         FornitoreTerzista = 2,
 
         Cliente = 3,
-        Validi = 4,
-        FornitoreClienteProprio = 5
+        FornitoreClienteProprio = 4
     }
 }

@@ -12,13 +12,12 @@ namespace Pellarex.Enum
         Civilistiche = 2,
 
         Finanziarie = 3,
-        TOTALE = 4,
-        Esercizio = 5,
-        Bilancio = 6,
-        Ammortamento = 7,
-        AmmortamentoFondo = 8,
-        ProgressivoFondo = 9,
-        Ind_Contabili = 10,
-        Entrambe = 11
+        Esercizio = 4,
+        Bilancio = 5,
+        Ammortamento = 6,
+        AmmortamentoFondo = 7,
+        ProgressivoFondo = 8,
+        Ind_Contabili = 9,
+        Entrambe = 10
     }
 }

@@ -16,10 +16,6 @@ namespace Pellarex.Enum
         ResoCliente = 4,
         Accettazione = 5,
         DichiarazioneEsterna = 6,
-        Collaudo = 7,
-        RipetizioneCollaudo = 8,
-        RitornoEsterna = 9,
-        AvanzamentoInterno = 10,
-        Controllo = 11
+        Controllo = 7
     }
 }

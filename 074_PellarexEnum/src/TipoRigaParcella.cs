@@ -34,7 +34,7 @@ namespace Pellarex.Enum
         AltriCompensi = 24,
         Default = 25,
         RigaRitenuta = 26,
-        RigaContributoInPS = 27,
-        RigaContributoIntegrativo = 28
+        RigaContributoIntegrativo = 27,
+        RigaContributoInPS = 28
     }
 }

@@ -11,8 +11,8 @@ namespace Pellarex.Enum
         Mensile = 1,
         Annuale = 2,
         Libero = 3,
-        EccezioneOrdine = 4,
-        SoggettoAConsiderazioneOrdine = 5,
+        SoggettoAConsiderazioneOrdine = 4,
+        EccezioneOrdine = 5,
         OrdineAConsuntivo = 6,
     }
 }

@@ -10,12 +10,8 @@ namespace Pellarex.Enum
         NonIvato = 0,
         Ivato = 1,
         ULTIMO_COSTO = 2,
-        IvaInclusaTotaleRiga = 3,
-        ValoreDefault = 4,
-        IVA = 5,
-        PrezzoUscita = 6,
-        ValIVA = 7,
-        Prezzo = 8,
-        Costo_standard = 9
+        PrezzoUscita = 3,
+        Prezzo = 4,
+        Costo_standard = 5
     }
 }

@@ -445,7 +445,7 @@ namespace Pellarex.Vendite {
 
                             // The second declaration of intent is editable only when a main
                             // declaration exists and is of the Plafond type.
-                            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Plafond);
+                            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
                             if (string.IsNullOrWhiteSpace(Entity.SezionaleIva) == false) {
                                 // The VAT register section is looked up by the year of the
                                 // registration date, not of the document date.

@@ -105,7 +105,7 @@ namespace Pellarex.Vendite
             tParam.Parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
 
             // A normal barcode import shows the modal and expects no result.
-            if (tipoImportazioneBarCode == TipoImportazioneBarCode.BarCodeNormale)
+            if (tipoImportazioneBarCode == TipoImportazioneBarCode.BarCode)
             {
                 //Non voglio avere valori di ritorno
                 ClientCommand.ShowModal(MainViews.SelezioneSchemaImportazioneBarCode, null, Entity, tParam, false);

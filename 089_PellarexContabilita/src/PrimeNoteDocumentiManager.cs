@@ -1545,7 +1545,7 @@ namespace Pellarex.Contabilita
             EscludiMargine.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.Acquisti;
             CostoEsportato.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.Acquisti;
 
-            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
+            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
             // A new document keeps the linked type locked.
             if (Entity.IdDocumento == 0)
             {
@@ -1628,7 +1628,7 @@ namespace Pellarex.Contabilita
                     // The second declaration is editable only when the main one is of type
                     // ImportAssimilazIPMI. The same expression is in OnDataLoaded and in the
                     // IdDichiarazione handler.
-                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
+                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
 
                     AbilitaControlliRitenutaAcconto();
                     if (Entity.ScadenzeManuali && Entity.IdAnagrafica != (int)e.OldValue)
@@ -1858,7 +1858,7 @@ namespace Pellarex.Contabilita
                     {
                         Entity.RigheIva[0].CodiceIva = Entity.AliquotaIvaEsente;
                     }
-                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
+                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
                     Entity.CalcolaTotali();
                     break;
                 case "DataDocumento":

@@ -50,13 +50,13 @@ namespace Pellarex.Importatore
             // column of the first must appear in the second.
             if (this.Entity.ControlloIntegrita)
             {
-                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.ControlloIntegrita, TipoTabellaCriterio.Testa);
-                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Filtro, TipoTabellaCriterio.Testa);
+                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Testa);
+                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Testa);
             }
             else
             {
-                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.ControlloIntegrita, TipoTabellaCriterio.Testa);
-                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.Filtro, TipoTabellaCriterio.Testa);
+                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Testa);
+                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Testa);
             }
 
             // With an empty criterion no query runs, dt stays as passed in and no field is

@@ -711,7 +711,7 @@ namespace Pellarex.Servizi
 
             // Plafond and Progressiva declarations need an amount. Only exactly 0 is rejected, so
             // any nonzero amount passes here. Other declaration types may be saved with Importo 0.
-            if (TipoDichiarazione == TipoDichiarazioneIntento.Plafond && Importo == 0)
+            if (TipoDichiarazione == TipoDichiarazioneIntento.Importo && Importo == 0)
             {
                 messageList.Add(new MessageItem("Impostare l'importo", -1, "Importo", MessageType.Error));
             }

@@ -467,7 +467,7 @@ namespace Pellarex.Servizi
                 // these three as they were.
                 switch (Entity.TipoDichiarazione)
 				{
-					case TipoDichiarazioneIntento.Plafond:
+					case TipoDichiarazioneIntento.Importo:
 						NumeroOrdine.IsReadOnly = true;
 						Importo.IsReadOnly = true;
 						ImportoPlafond.IsReadOnly = true;

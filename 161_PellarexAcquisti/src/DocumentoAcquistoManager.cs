@@ -887,7 +887,7 @@ namespace Pellarex.Acquisti
 
                         // The second declaration can be edited only when a primary declaration
                         // exists and it is of the Generica type.
-                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Generica);
+                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
 
                         // The VAT section is looked up for the calendar year of DataRegistrazione,
                         // cast to short.

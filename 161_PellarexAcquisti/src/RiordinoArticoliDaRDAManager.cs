@@ -257,7 +257,7 @@ namespace Pellarex.Acquisti
                         if (mProprietaDocumento.IsValid)
                         {
                             Entity.SetFornitoreAcquisto(mProprietaDocumento);
-                            Entity.ValoreUnitarioIvato = mProprietaDocumento.TipoValoreUnitario == TipoValoreUnitario.ValIVA;
+                            Entity.ValoreUnitarioIvato = mProprietaDocumento.TipoValoreUnitario == TipoValoreUnitario.Ivato;
                         }
                         else if (Entity.ReperisciFornitoriDaProdottiFornitori)
                             AzzeraTipoFornitore();
@@ -410,7 +410,7 @@ namespace Pellarex.Acquisti
                         if (mProprietaDocumento.IsValid)
                         {
                             Entity.SetFornitoreAcquisto(mProprietaDocumento);
-                            Entity.ValoreUnitarioIvato = mProprietaDocumento.TipoValoreUnitario == TipoValoreUnitario.ValIVA;
+                            Entity.ValoreUnitarioIvato = mProprietaDocumento.TipoValoreUnitario == TipoValoreUnitario.Ivato;
                         }
                     }
                     // Supplier sourcing affects which rows and suppliers the simulation produces,

@@ -470,7 +470,7 @@ namespace Pellarex.Operativi
                         }
                         // The second declaration is editable only when a main one is set and its
                         // type is IVAEsigibilitàDifferita (&& binds before ||).
-                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.IVAEsigibilitàDifferita);
+                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.Importo);
                         CalcolaTotali(false);
                     }
                     break;

@@ -1261,7 +1261,7 @@ namespace Pellarex.Vendite
 						classeNumerazione = !string.IsNullOrWhiteSpace(anagraficaOperativa.SezionaleIva) ? anagraficaOperativa.SezionaleIva : classeNumerazione;
 					}
 
-					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.OrMapping, TipoTabellaCriterio.TestaDestinazione).Contains("SezionaleIva"))
+					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.TestaDestinazione).Contains("SezionaleIva"))
 					{
 						classeNumerazione = !string.IsNullOrWhiteSpace(documentMorphingDatiModifiable.SezionaleIva) ? documentMorphingDatiModifiable.SezionaleIva : classeNumerazione;
 					}

@@ -1330,7 +1330,7 @@ namespace Pellarex.Vendite
 					{
 						classeNumerazioneTemp = !string.IsNullOrWhiteSpace(anagOp.SezionaleIva) ? anagOp.SezionaleIva : classeNumerazioneTemp;
 					}
-					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Associazione, TipoTabellaCriterio.DocumentoPartenza).Contains("SezionaleIva"))
+					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.DocumentoPartenza).Contains("SezionaleIva"))
 					{
 						classeNumerazioneTemp = !string.IsNullOrWhiteSpace(datiModificabiliModel.SezionaleIva) ? datiModificabiliModel.SezionaleIva : classeNumerazioneTemp;
 					}

@@ -1282,7 +1282,7 @@ namespace Pellarex.Vendite
                         // Only when the transformation criterion lists SezionaleIva among the
                         // header settings can the sezionale stored on the order override the
                         // customer's.
-                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Impostazioni, TipoTabellaCriterio.Testa).Contains("SezionaleIva"))
+                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.Testa).Contains("SezionaleIva"))
                         {
                             classeNumerazione = string.IsNullOrWhiteSpace(dati.SezionaleIva) ? classeNumerazione : dati.SezionaleIva;
                         }

@@ -149,7 +149,7 @@ namespace Pellarex.Vendite
             var SQL = new StringBuilder();
 
             String criteriTrasformazione = String.Empty;
-            criteriTrasformazione = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriteriTrasformazioneInfoList, TipoCriterio.Dettaglio, TipoTabellaCriterio.Dettaglio);
+            criteriTrasformazione = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriteriTrasformazioneInfoList, TipoCriterio.Select, TipoTabellaCriterio.Dettaglio);
 
             SQL.AppendFormat("SELECT IdDocRelationInfo, TipoDocumento ", new object[0]);
             // The comma is added only when there are criteria columns. Otherwise the text would
@@ -210,7 +210,7 @@ namespace Pellarex.Vendite
                         {
                             clsNumerazione = !String.IsNullOrWhiteSpace(anagrafica.SezionaleIva) ? anagrafica.SezionaleIva : clsNumerazione;
                         }
-                        string criteriTrasf = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Dettaglio, TipoTabellaCriterio.Dettaglio);
+                        string criteriTrasf = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Dettaglio);
                         // The row carries a single register value only when SezionaleIva is one of
                         // the grouping criteria. The check is a substring match on the generated
                         // criteria text.
@@ -367,8 +367,8 @@ namespace Pellarex.Vendite
         protected virtual void LeggiCriteriTraformazione(int criterioTrasformazione, ref string criteriRotturaInsertInto, ref string criteriRotturaSelect, ref string criteriRotturaGroupBy)
         {
             criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Dettaglio);
-            criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Dettaglio, TipoTabellaCriterio.Dettaglio);
-            criteriRotturaGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.No, TipoTabellaCriterio.Dettaglio);
+            criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Dettaglio);
+            criteriRotturaGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Dettaglio);
         }
         /// <summary>
         /// Creates the master and slave simulation tables. The slave gets its structure from a

@@ -283,7 +283,7 @@ namespace Pellarex.Vendite
                             classeNumerazione = !string.IsNullOrWhiteSpace(anagrafica.SezionaleIva) ? anagrafica.SezionaleIva : classeNumerazione;
                         }
 
-                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(pickingListEntity.CriterioTrasformazione,TipoCriterio.ProprietaDocumento,TipoTabellaCriterio.Testata).Contains("SezionaleIva"))
+                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(pickingListEntity.CriterioTrasformazione,TipoCriterio.InsertInto,TipoTabellaCriterio.Testata).Contains("SezionaleIva"))
                         {
                             classeNumerazione = !string.IsNullOrWhiteSpace(datiTrasporto.SezionaleIva) ? datiTrasporto.SezionaleIva : classeNumerazione;
                         }

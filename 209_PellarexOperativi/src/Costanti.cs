@@ -9,15 +9,7 @@ namespace Pellarex.Operativi
     {
         Select = 0,
         GroupBy = 1,
-        InsertInto = 2,
-        ControlloIntegrita = 3,
-        Filtro = 4,
-        OrMapping = 5,
-        Associazione = 6,
-        Impostazioni = 7,
-        Dettaglio = 8,
-        No = 9,
-        ProprietaDocumento = 10
+        InsertInto = 2
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ namespace Pellarex.Qualita
             {
                 if (rapportoCollaudoGenerazione.Riga.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {
-                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Collaudo;
+                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Ingresso;
                     rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.FornitoreTerzista;
 
                     // Any linked document other than a warehouse movement or a received invoice is
@@ -72,7 +72,7 @@ namespace Pellarex.Qualita
 
                 if (rapportoCollaudoGenerazione.Riga.TipoAnagrafica == TipoAnagrafica.Cliente)
                 {
-                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.RipetizioneCollaudo;
+                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.ResoCliente;
                     rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Nessuno;
 
                     // For customers, only a received credit note has its own text. Everything else
@@ -94,16 +94,16 @@ namespace Pellarex.Qualita
                 // at most one applies. If none match, the text stays "Generato da ".
                 if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.MovimentoDiMagazzino)
                 {
-                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Collaudo;
-                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Validi;
+                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Ingresso;
+                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Interna;
 
                     riferimentoDoc += "Movimento di Magazzino";
                 }
 
                 if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.RapportoCollaudo)
                 {
-                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Collaudo;
-                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Validi;
+                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Ingresso;
+                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Interna;
 
                     riferimentoDoc += "Rapporto di Collaudo";
                 }
@@ -113,16 +113,16 @@ namespace Pellarex.Qualita
                 // TipoCollaudo values.
                 if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.ArrivoAProduzione && rapportoCollaudoGenerazione.Riga.TipoOrigine == TipologiaDocumento.OrdineProduzione)
                 {
-                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.RitornoEsterna;
-                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Validi;
+                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Versamento;
+                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Interna;
 
                     riferimentoDoc += "Movimento di Magazzino";
                 }
 
                 if (rapportoCollaudoGenerazione.Riga.TipoDocumentoCollegato == TipologiaDocumento.ArrivoAProduzione && rapportoCollaudoGenerazione.Riga.TipoOrigine == TipologiaDocumento.AvanzamentiFase)
                 {
-                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.AvanzamentoInterno;
-                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Validi;
+                    rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.Produzione;
+                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Interna;
 
                     riferimentoDoc += "Avanzamento fase";
 
