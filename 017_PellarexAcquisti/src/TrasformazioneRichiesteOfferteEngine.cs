@@ -698,7 +698,7 @@ namespace Pellarex.Acquisti
         {
             // Falls back to FondoPagina when the supplier record is not valid.
             var anagraficaFornitore = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, TipoAnagraficaOperativa.Fornitore, idAnagrafica);
-            var ret = TipoPosizioneNote.FondoPagina;
+            var ret = TipoPosizioneNote.InFondo;
             if(anagraficaFornitore.IsValid ) {
                 ret = anagraficaFornitore.PosizioneNote;
             }

@@ -67,8 +67,8 @@ namespace Pellarex.Listini
 			ValoreListino = 6,
 			VenditaDeposito = 7,
 			AcquistoDeposito = 8,
-			GiacenzaScarico = 9,
-			GiacenzaCarico = 10
+			GiacenzaCarico = 9,
+			GiacenzaScarico = 10
 		}
 
 

@@ -16,8 +16,8 @@ namespace Pellarex.Enum
         EstrattoConto = 4,
 
         UbicazioneProdotto = 5,
-        SedeLegale = 6,
-        Principale = 7,
+        Principale = 6,
+        SedeLegale = 7,
         Fatturazione = 8,
         IndUHCantiere = 9,
         Banca = 10,

@@ -10,15 +10,12 @@ namespace Pellarex.Enum
         Nessuno = 0,
         Prepagato = 1,
         Detratto = 2,
-        UtilizzoDaParteDelCliente = 3,
-        Emissione = 4,
-        RinnovoAutomatico = 5,
-        PrepagatoInEntrata = 6,
-        ServiziAPiè = 7,
-        Saldo = 8,
-        Abbonamento = 9,
-        DEFINITO = 10,
-        ProgressiviValore = 11,
-        ArticoloDelKit = 12
+        RinnovoAutomatico = 3,
+        ServiziAPiè = 4,
+        Saldo = 5,
+        Abbonamento = 6,
+        DEFINITO = 7,
+        ProgressiviValore = 8,
+        ArticoloDelKit = 9
     }
 }

@@ -424,9 +424,9 @@ namespace Pellarex.Anagrafiche
 			// Only a service consumed by the customer takes a deducted service. That service must
 			// be an Emissione one and, when a currency is already chosen, must be in the same
 			// currency. For other types the lookup is not filtered.
-			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.UtilizzoDaParteDelCliente)
+			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.Detratto)
 			{
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.Emissione));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.Prepagato));
 				if (!string.IsNullOrWhiteSpace(this.Entity.CodDivisa))
 				{
 					arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equal, this.Entity.CodDivisa));
@@ -440,7 +440,7 @@ namespace Pellarex.Anagrafiche
 			// type. For other types the lookup is not filtered.
 			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.RinnovoAutomatico)
 			{
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.UtilizzoDaParteDelCliente));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.Detratto));
 			}
 		}
 		public override void OnInit()
@@ -560,13 +560,13 @@ namespace Pellarex.Anagrafiche
 					this.ServizioDetratto.IsReadOnly = true;
 					this.CodContoPrepagati.IsReadOnly = true;
 					break;
-				case TipoServizioPrepagato.UtilizzoDaParteDelCliente:
+				case TipoServizioPrepagato.Detratto:
 					this.LegamiServizi.IsReadOnly = true;
 					this.CodDivisa.IsReadOnly = false;
 					this.ServizioDetratto.IsReadOnly = false;
 					this.CodContoPrepagati.IsReadOnly = false;
 					break;
-				case TipoServizioPrepagato.Emissione:
+				case TipoServizioPrepagato.Prepagato:
 					this.LegamiServizi.IsReadOnly = true;
 					this.CodDivisa.IsReadOnly = false;
 					this.ServizioDetratto.IsReadOnly = true;
@@ -674,9 +674,9 @@ namespace Pellarex.Anagrafiche
 									TipoServizioPrepagato tipoServizioPrepagato = this.Entity.TipoServizioPrepagato;
 									if (tipoServizioPrepagato != TipoServizioPrepagato.RinnovoAutomatico)
 									{
-										if (tipoServizioPrepagato != TipoServizioPrepagato.UtilizzoDaParteDelCliente)
+										if (tipoServizioPrepagato != TipoServizioPrepagato.Detratto)
 										{
-											if (tipoServizioPrepagato == TipoServizioPrepagato.Emissione)
+											if (tipoServizioPrepagato == TipoServizioPrepagato.Prepagato)
 											{
 												this.LegamiServizi.IsReadOnly = true;
 												this.CodDivisa.IsReadOnly = false;

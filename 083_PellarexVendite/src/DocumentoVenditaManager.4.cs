@@ -262,7 +262,7 @@ namespace Pellarex.Vendite
                         // to all of it. When the pattern is blank it is left as is.
                         arg.Filters.ForceWherePattern = '(' + arg.Filters.ForceWherePattern + ')' + " AND TipoServizioPrepagato AND CodDivisa";
                     }
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoServizioPrepagato.PrepagatoInEntrata));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoServizioPrepagato.Prepagato));
                     arg.Filters.Add(new Pellarex.EstroAF.DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.String, Operator.Equal, this.Entity.Divisa));
                 }
                 else if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario
@@ -272,7 +272,7 @@ namespace Pellarex.Vendite
                     {
                         arg.Filters.ForceWherePattern = '(' + arg.Filters.ForceWherePattern + ')' + " AND TipoServizioPrepagato AND TipoServizioDetratto " ;
                     }
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.PrepagatoInEntrata));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Prepagato));
                     // This filter checks the same column, TipoServizioPrepagato, as the one above,
                     // but under its own name, so the pattern can refer to each condition on its
                     // own.

@@ -484,7 +484,7 @@ namespace Pellarex.Vendite
             // or shipping customer has replaced the return's own.
             var tipoPosizioneNote = LeggiPosizioneNote(doc.IdAnagrafica);
             // A head note is inserted before the loop so that it becomes the first row.
-            if (tipoPosizioneNote == TipoPosizioneNote.InTesta) this.InserisciRigaNota<RigaDocumentoDDTRicevutoDaCliente>(doc, documentoDaGenerare);
+            if (tipoPosizioneNote == TipoPosizioneNote.RigheInizio) this.InserisciRigaNota<RigaDocumentoDDTRicevutoDaCliente>(doc, documentoDaGenerare);
 
             // Only return rows that request a goods-received note become lines. If none do, the
             // document holds only note rows, if any.
@@ -562,7 +562,7 @@ namespace Pellarex.Vendite
 
             // A default or bottom note is inserted after the loop so that it becomes the last row.
             // NessunaNota, or a customer that cannot be read, adds no note.
-            if (tipoPosizioneNote == TipoPosizioneNote.Predefinita || tipoPosizioneNote == TipoPosizioneNote.InFondo) this.InserisciRigaNota<RigaDocumentoDDTRicevutoDaCliente>(doc, documentoDaGenerare);
+            if (tipoPosizioneNote == TipoPosizioneNote.RigheFine || tipoPosizioneNote == TipoPosizioneNote.InFondo) this.InserisciRigaNota<RigaDocumentoDDTRicevutoDaCliente>(doc, documentoDaGenerare);
 
             //// Calcola Totali
             doc.CalcolaTotali(false);
@@ -704,7 +704,7 @@ namespace Pellarex.Vendite
             doc.OpzioniDocumento.NumeraDocumento = true;
 
             var tipoPosizioneNote = LeggiPosizioneNote(doc.IdAnagrafica);
-            if (tipoPosizioneNote == TipoPosizioneNote.InTesta) this.InserisciRigaNota<RigaDocumentoOrdineDaCliente>(doc, documentoDaGenerare);
+            if (tipoPosizioneNote == TipoPosizioneNote.RigheInizio) this.InserisciRigaNota<RigaDocumentoOrdineDaCliente>(doc, documentoDaGenerare);
 
             decimal importoTestaScontoVB = 0;
             // Only rows that request a replacement order become order lines.
@@ -766,7 +766,7 @@ namespace Pellarex.Vendite
                 CompilaDettaglioEvasione(righeResiDaLeggere.IdDocReso, righeResiDaLeggere.IdRiga, riga.IdRiga, doc);
             }
 
-            if (tipoPosizioneNote == TipoPosizioneNote.Predefinita || tipoPosizioneNote == TipoPosizioneNote.InFondo) this.InserisciRigaNota<RigaDocumentoOrdineDaCliente>(doc, documentoDaGenerare);
+            if (tipoPosizioneNote == TipoPosizioneNote.RigheFine || tipoPosizioneNote == TipoPosizioneNote.InFondo) this.InserisciRigaNota<RigaDocumentoOrdineDaCliente>(doc, documentoDaGenerare);
 
             // A negative total is a discount and is stored as a positive ImportoSconto, so -12
             // becomes 12. Zero or a positive total goes to ImportoMaggiorazione.
@@ -886,7 +886,7 @@ namespace Pellarex.Vendite
             doc.OpzioniDocumento.NumeraDocumento = true;
 
             var tipoPosizioneNote = LeggiPosizioneNote(doc.IdAnagrafica);
-            if (tipoPosizioneNote == TipoPosizioneNote.InTesta) this.InserisciRigaNota<RigaDocumentoVendita>(doc, documentoDaGenerare);
+            if (tipoPosizioneNote == TipoPosizioneNote.RigheInizio) this.InserisciRigaNota<RigaDocumentoVendita>(doc, documentoDaGenerare);
 
             decimal importoTestaScontoVB = 0;
             // The row filter follows the kind of note being built, so a row requesting only a
@@ -955,7 +955,7 @@ namespace Pellarex.Vendite
 
             }
 
-            if (tipoPosizioneNote == TipoPosizioneNote.Predefinita || tipoPosizioneNote == TipoPosizioneNote.InFondo) this.InserisciRigaNota<RigaDocumentoVendita>(doc, documentoDaGenerare);
+            if (tipoPosizioneNote == TipoPosizioneNote.RigheFine || tipoPosizioneNote == TipoPosizioneNote.InFondo) this.InserisciRigaNota<RigaDocumentoVendita>(doc, documentoDaGenerare);
 
             // Same sign rule as the replacement order: a negative total becomes a positive
             // ImportoSconto, anything else goes to ImportoMaggiorazione.

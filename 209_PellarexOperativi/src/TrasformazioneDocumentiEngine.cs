@@ -264,7 +264,7 @@ namespace Pellarex.Operativi
                     // Genera le righe
                     this.InserisciRighe<R>();
                     break;
-                case TipoPosizioneNote.Sotto: // Nota descrittiva sotto le righe
+                case TipoPosizioneNote.RigheFine: // Nota descrittiva sotto le righe
                 case TipoPosizioneNote.InFondo: // Nota descrittiva alla fine del documento
                     // Genera le righe
                     this.InserisciRighe<R>();
@@ -275,7 +275,7 @@ namespace Pellarex.Operativi
                 // contribution are moved on by one. The other branches need no shift, because the
                 // note comes after every copied row. An enum value not listed here adds no rows at
                 // all.
-                case TipoPosizioneNote.Sopra: // Nota descrittiva sopra le righe
+                case TipoPosizioneNote.RigheInizio: // Nota descrittiva sopra le righe
                     // Genera la riga nota
                     this.InserisciRigaNota<R>();
                     // Genera le righe
