@@ -820,7 +820,7 @@ namespace Pellarex.Vendite
 					return "PNCE";
 				case Enum.TipologiaDocumento.RicevutaFiscale:
 					return "PRCF";
-				case Enum.TipologiaDocumento.FatturaPerPrepagati:
+				case Enum.TipologiaDocumento.FatturaPrepagati:
 					return "PFEMPR";
 				case Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati:
 					return "PNCEPR";
@@ -1794,7 +1794,7 @@ namespace Pellarex.Vendite
                 }
 			}
 
-			if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneLineaBusiness) && this.TipologiaControparte == Enum.TipoAnagraficaOperativa.Cliente)
+			if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ControlloDiGestione) && this.TipologiaControparte == Enum.TipoAnagraficaOperativa.Cliente)
 			{
 				this.LineaBusinessDaCliente = clienteResult.LineaBusiness;
 			}
@@ -1911,7 +1911,7 @@ namespace Pellarex.Vendite
 						// Invoices and credit notes reference the customer itself. Warehouse
 						// documents reference the linked billing record.
 						if (this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa ||
-							this.TipoDocumento == Enum.TipologiaDocumento.FatturaPerPrepagati ||
+							this.TipoDocumento == Enum.TipologiaDocumento.FatturaPrepagati ||
 							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa ||
 							this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati)
 						{
@@ -1930,7 +1930,7 @@ namespace Pellarex.Vendite
 					}
 				}
 
-				if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.SpeseSpedizione) &&
+				if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.Trasporti) &&
 					this.TipoDocumento != Enum.TipologiaDocumento.Distinta &&
 					!clienteResult.IsLeads &&
 					(clienteResult.ServiziSpedizione.Count() > 0) &&
@@ -2007,7 +2007,7 @@ namespace Pellarex.Vendite
 			this.SetSezionaleAlMargine(sezionale);
 			
 			// Prepaid document types do not pass the section to Impostazioni.
-			if (this.TipoDocumento != Enum.TipologiaDocumento.FatturaPerPrepagati && 
+			if (this.TipoDocumento != Enum.TipologiaDocumento.FatturaPrepagati && 
 				this.TipoDocumento != Enum.TipologiaDocumento.NotaDiCreditoPerPrepagati && 
 				this.TipoDocumento != Enum.TipologiaDocumento.RicevutaFiscalePerPrepagati)
 			{
@@ -2021,7 +2021,7 @@ namespace Pellarex.Vendite
 		{
 			// Only invoices and credit notes take the global margin register. This requires the
 			// margin VAT licence and no separate activity management.
-			if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.IVAAlMargine) &&
+			if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.IvaMargine) &&
 				(!GestioneAttivitaSeparate))
 			{
 				if ((this.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa || this.TipoDocumento == Enum.TipologiaDocumento.NotaDiCreditoEmessa))

@@ -365,7 +365,7 @@ namespace Pellarex.Distinte
                         break;
 
                     case TipologiaDocumento.DistintaIncassi:
-                    case TipologiaDocumento.DistinteBonifici:
+                    case TipologiaDocumento.DistintaBonifici:
                         scad.IdScadenza = idNewScadenza;
                         scad.NumeroRata = ++nrRata;
                         scad.TipoDocumento = Entity.TipoDocumento;
@@ -632,7 +632,7 @@ namespace Pellarex.Distinte
 				// a contabile entry.
 				mPrimaNotaEngine = this.CreateEngine<PrimaNotaEngine>(
 					ItemName.GetItemName(
-					(riga.TipoDocumento == TipologiaDocumento.Prima_Nota_Iva ? TipologiaDocumento.Prima_Nota_Iva
+					(riga.TipoDocumento == TipologiaDocumento.PrimaNotaIva ? TipologiaDocumento.PrimaNotaIva
 						: TipologiaDocumento.PrimaNotaDefinitiva), TipoRegistro.No));
 
 				mPrimaNotaEntity = mPrimaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(riga.IdPrimaNota, false);
@@ -688,7 +688,7 @@ namespace Pellarex.Distinte
 
             // Warns only for DistinteBonifici without a cash account.
             if (VerificaPresenzaRigheSenzaBancaCliente() && !Entity.UsaContoCassa
-                &&  Entity.TipoDocumento == TipologiaDocumento.DistinteBonifici)
+                &&  Entity.TipoDocumento == TipologiaDocumento.DistintaBonifici)
                 messageList.Add(new MessageItem("Ci sono delle righe senza la banca del fornitore. In questa condizione non sarà possibile procedere alla creazione del file Bonifico. Si consiglia di correggere le righe prima della contabilizzazione della distinta. Dopo la contabilizzazione la distinta non sarà più modificabile e la banca andrà inserita nella PRIMA NOTA DI CONTABILIZZAZIONE.", -1, MessageType.Warning));
 		}
 		#endregion

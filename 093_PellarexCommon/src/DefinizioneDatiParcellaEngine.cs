@@ -402,7 +402,7 @@ namespace Pellarex.Common
             natura = string.Empty;
             if (!string.IsNullOrEmpty(aliquota))
             {
-                Entity.GetDatiAliquotaIva(aliquota, out percentuale, out natura);
+                Entity.GetDatiAliquotaIva(aliquota, ref percentuale, ref natura);
             }
         }
 
@@ -413,7 +413,7 @@ namespace Pellarex.Common
             natura = string.Empty;
             if (!string.IsNullOrEmpty(aliquota))
             {
-                Entity.GetDatiAliquotaIva(aliquota, out percentuale, out natura);
+                Entity.GetDatiAliquotaIva(aliquota, ref percentuale, ref natura);
             }
         }
 
@@ -464,7 +464,7 @@ namespace Pellarex.Common
             TipoArticolo tipoArticolo = TipoArticolo.Prodotto;
             TipoRegistro tipoRegistro = TipoRegistro.Vendite;
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.Autofattura
-                && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiAccredito)
+                && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiCredito)
             {
                 tipoRegistro = TipoRegistro.Acquisti;
             }
@@ -885,7 +885,7 @@ namespace Pellarex.Common
         private void SetAnalitica(RigaParcellaEntity riga)
         {
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.Autofattura
-                        && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiAccredito)
+                        && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiCredito)
             {
                 riga.CodiceCommessa = Entity.Parametri.Commessa;
                 riga.Sottocommessa = Entity.Parametri.Sottocommessa;

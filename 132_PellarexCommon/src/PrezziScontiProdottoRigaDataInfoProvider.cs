@@ -148,7 +148,7 @@ namespace Pellarex.Common
                 // promotion lookup keys.
                 if (mParametri.TipoAnagrafica != TipoAnagrafica.TuttiGliIntestatari && mParametri.IdAnagrafica != 0)
                 {
-                    anagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, mParametri.TipoAnagrafica, mParametri.IdAnagrafica);
+                    anagrafica = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, (TipoAnagraficaOperativa)mParametri.TipoAnagrafica, mParametri.IdAnagrafica);
                     mArea = anagrafica.Area;
                     mNazione = anagrafica.Nazione;
                 }
@@ -671,7 +671,7 @@ namespace Pellarex.Common
             if (mParametri.Dettaglio)
             {
                 // For orders, detail mode shows only the product master price and costs.
-                if (mParametri.TipoDocumento == TipologiaDocumento.Ordini)
+                if (mParametri.TipoDocumento == TipologiaDocumento.Ordine)
                 {
                     LeggePrezzoAnagraficaProdottiLavorazioni();
                 }

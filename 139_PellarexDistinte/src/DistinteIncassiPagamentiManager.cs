@@ -735,7 +735,7 @@ namespace Pellarex.Distinte
         {
             // The intragroup column is shown only when the module is licensed and the setting is
             // on.
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.PrimaNotaInfragruppo) || !Entity.Impostazioni.GestisciPrimeNoteInfragruppo)
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.Infragruppo) || !Entity.Impostazioni.GestisciPrimeNoteInfragruppo)
             {
                 RigheRaggruppate.HiddenColumns.Add("SoggettoInfragruppo");
             }
@@ -1025,7 +1025,7 @@ namespace Pellarex.Distinte
                     }
                     // Rows from customer orders are always refused. This message replaces the
                     // previous one when both apply.
-                    if (scadenzaDettDistp.TipoDocumentoOriginale == TipologiaDocumento.Ordine)
+                    if (scadenzaDettDistp.TipoDocumentoOriginale == TipologiaDocumento.OrdineDaCliente)
                     {
                         arg.CancelMessage = new TextItem("Impossibile effettuare chiusure parziali su scadenze relative a Ordini da Cliente", -1);
                     }
