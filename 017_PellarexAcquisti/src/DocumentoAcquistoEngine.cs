@@ -326,14 +326,14 @@ namespace Pellarex.Acquisti
             {
                 // Indirizzo di default
                 ParametriAziendaIndirizzi indirizzo;
-                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.PerFatturazione);
+                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.Fatturazione);
                 // A default address is applied only when the company has a valid one of that type.
                 if (indirizzo.IsValid)
                 {
                     Entity.CodaDocumento.IndirizzoFattura = indirizzo.IdIndirizzo;
                 }
 
-                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.PerEvasione);
+                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.SpedizioneMerce);
                 if (indirizzo.IsValid)
                 {
                     Entity.CodaDocumento.IndirizzoMerce = indirizzo.IdIndirizzo;

@@ -688,14 +688,14 @@ namespace Pellarex.Magazzino
                         {
                             if (tipoPagamento1 == TipoPagamento.Nessuno)
                             {
-                                tipoPagamento1 = TipoPagamento.CartaCredito;
+                                tipoPagamento1 = TipoPagamento.CartaDiCredito;
                                 importoTipoPagamento1 = Convert.ToDecimal(tbxVersatoCartaDiCredito.Text);
                             }
                             else
                             {
                                 if (tipoPagamento2 == TipoPagamento.Nessuno)
                                 {
-                                    tipoPagamento2 = TipoPagamento.CartaCredito;
+                                    tipoPagamento2 = TipoPagamento.CartaDiCredito;
                                     importoTipoPagamento2 = Convert.ToDecimal(tbxVersatoCartaDiCredito.Text);
                                 }
                             }
@@ -705,14 +705,14 @@ namespace Pellarex.Magazzino
                         {
                             if (tipoPagamento1 == TipoPagamento.Nessuno)
                             {
-                                tipoPagamento1 = TipoPagamento.Bancomat;
+                                tipoPagamento1 = TipoPagamento.POS;
                                 importoTipoPagamento1 = Convert.ToDecimal(tbxVersatoBancomat.Text);
                             }
                             else
                             {
                                 if (tipoPagamento2 == TipoPagamento.Nessuno)
                                 {
-                                    tipoPagamento2 = TipoPagamento.Bancomat;
+                                    tipoPagamento2 = TipoPagamento.POS;
                                     importoTipoPagamento2 = Convert.ToDecimal(tbxVersatoBancomat.Text);
                                 }
                             }
@@ -769,14 +769,14 @@ namespace Pellarex.Magazzino
                         {
                             if (tipoPagamento1 == TipoPagamento.Nessuno)
                             {
-                                tipoPagamento1 = TipoPagamento.BuonoPasto;
+                                tipoPagamento1 = TipoPagamento.BuoniPasto;
                                 importoTipoPagamento1 = Convert.ToDecimal(tbxVersatoBuonoPasto.Text);
                             }
                             else
                             {
                                 if (tipoPagamento2 == TipoPagamento.Nessuno)
                                 {
-                                    tipoPagamento2 = TipoPagamento.BuonoPasto;
+                                    tipoPagamento2 = TipoPagamento.BuoniPasto;
                                     importoTipoPagamento2 = Convert.ToDecimal(tbxVersatoBuonoPasto.Text);
                                 }
                             }
@@ -811,14 +811,14 @@ namespace Pellarex.Magazzino
                         break;
                     case "CartaCredito":
                         {
-                            if (tipoPagamento1 == TipoPagamento.CartaCredito)
+                            if (tipoPagamento1 == TipoPagamento.CartaDiCredito)
                             {
                                 tipoPagamento1 = TipoPagamento.Nessuno;
                                 importoTipoPagamento1 = 0;
                             }
                             else
                             {
-                                if (tipoPagamento2 == TipoPagamento.CartaCredito)
+                                if (tipoPagamento2 == TipoPagamento.CartaDiCredito)
                                 {
                                     tipoPagamento2 = TipoPagamento.Nessuno;
                                     importoTipoPagamento2 = 0;
@@ -828,14 +828,14 @@ namespace Pellarex.Magazzino
                         break;
                     case "Bancomat":
                         {
-                            if (tipoPagamento1 == TipoPagamento.Bancomat)
+                            if (tipoPagamento1 == TipoPagamento.POS)
                             {
                                 tipoPagamento1 = TipoPagamento.Nessuno;
                                 importoTipoPagamento1 = 0;
                             }
                             else
                             {
-                                if (tipoPagamento2 == TipoPagamento.Bancomat)
+                                if (tipoPagamento2 == TipoPagamento.POS)
                                 {
                                     tipoPagamento2 = TipoPagamento.Nessuno;
                                     importoTipoPagamento2 = 0;
@@ -879,14 +879,14 @@ namespace Pellarex.Magazzino
                         break;
                     case "BuonoPasto":
                         {
-                            if (tipoPagamento1 == TipoPagamento.BuonoPasto)
+                            if (tipoPagamento1 == TipoPagamento.BuoniPasto)
                             {
                                 tipoPagamento1 = TipoPagamento.Nessuno;
                                 importoTipoPagamento1 = 0;
                             }
                             else
                             {
-                                if (tipoPagamento2 == TipoPagamento.BuonoPasto)
+                                if (tipoPagamento2 == TipoPagamento.BuoniPasto)
                                 {
                                     tipoPagamento2 = TipoPagamento.Nessuno;
                                     importoTipoPagamento2 = 0;
@@ -905,9 +905,9 @@ namespace Pellarex.Magazzino
         {
             // The lottery code is allowed only when slot 1 is card or Bancomat and slot 2 is empty
             // or also card or Bancomat. For example, card plus cash disables it.
-            if (tipoPagamento1 == TipoPagamento.CartaCredito || tipoPagamento1 == TipoPagamento.Bancomat)
+            if (tipoPagamento1 == TipoPagamento.CartaDiCredito || tipoPagamento1 == TipoPagamento.POS)
             {
-                if (tipoPagamento2 == TipoPagamento.Nessuno || tipoPagamento2 == TipoPagamento.CartaCredito || tipoPagamento2 == TipoPagamento.Bancomat)
+                if (tipoPagamento2 == TipoPagamento.Nessuno || tipoPagamento2 == TipoPagamento.CartaDiCredito || tipoPagamento2 == TipoPagamento.POS)
                 {
                     tbxCodiceLotteria.IsEnabled = true;
                 }
@@ -942,7 +942,7 @@ namespace Pellarex.Magazzino
         private void tbxVersatoCartaDiCredito_LostFocus(object sender, RoutedEventArgs e)
         {
             bool importoPresente = (Convert.ToDecimal(tbxVersatoCartaDiCredito.Text) > 0) ? true : false;
-            if (!((tipoPagamento1 == TipoPagamento.CartaCredito || tipoPagamento2 == TipoPagamento.CartaCredito) && importoPresente))
+            if (!((tipoPagamento1 == TipoPagamento.CartaDiCredito || tipoPagamento2 == TipoPagamento.CartaDiCredito) && importoPresente))
             {
                 ImpostaTipoPagamento("CartaCredito", ((Convert.ToDecimal(tbxVersatoCartaDiCredito.Text) > 0) ? true : false));
             }
@@ -952,7 +952,7 @@ namespace Pellarex.Magazzino
         private void tbxVersatoBancomat_LostFocus(object sender, RoutedEventArgs e)
         {
             bool importoPresente = (Convert.ToDecimal(tbxVersatoBancomat.Text) > 0) ? true : false;
-            if (!((tipoPagamento1 == TipoPagamento.Bancomat || tipoPagamento2 == TipoPagamento.Bancomat) && importoPresente))
+            if (!((tipoPagamento1 == TipoPagamento.POS || tipoPagamento2 == TipoPagamento.POS) && importoPresente))
             {
                 ImpostaTipoPagamento("Bancomat", ((Convert.ToDecimal(tbxVersatoBancomat.Text) > 0) ? true : false));
             }
@@ -983,7 +983,7 @@ namespace Pellarex.Magazzino
         {
             bool buonoPasto = (Convert.ToDecimal(tbxVersatoBuonoPasto.Text) > 0) ? true : false;
 
-            if (!((tipoPagamento1 == TipoPagamento.BuonoPasto || tipoPagamento2 == TipoPagamento.BuonoPasto) && buonoPasto))
+            if (!((tipoPagamento1 == TipoPagamento.BuoniPasto || tipoPagamento2 == TipoPagamento.BuoniPasto) && buonoPasto))
             {
                 ImpostaTipoPagamento("BuonoPasto", buonoPasto);
             }

@@ -22,6 +22,7 @@ namespace Pellarex.Enum
         DisponibileDiversoZero = 6,
 
         ArticoliSottoScorta = 7,
-        NA = 8
+        NA = 8,
+        EscludiSempre = 9
     }
 }

@@ -103,6 +103,8 @@ namespace Pellarex.Enum
         Rimanenza = 86,
         CostiManutenzione = 87,
         RicaviManutenzione = 88,
-        RipartoVBLavoratori = 89
+        RipartoVBLavoratori = 89,
+        TotaleDocumento = 90,
+        RigaTotaleDocumento = 91
     }
 }

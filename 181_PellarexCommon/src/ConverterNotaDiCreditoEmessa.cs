@@ -142,13 +142,13 @@ namespace Pellarex.Common
 			// once the rows are done. InCoda writes nothing until the source document changes.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Enum.TipoPosizioneNote.RigheInizio:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Enum.TipoPosizioneNote.InFondo:
 					this.MemorizzaCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Enum.TipoPosizioneNote.RigheFine:
 					break;
 			}
 
@@ -159,13 +159,13 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case Enum.TipoPosizioneNote.InTesta:
+						case Enum.TipoPosizioneNote.RigheInizio:
 							this.InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InRiga:
+						case Enum.TipoPosizioneNote.InFondo:
 							this.MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InCoda:
+						case Enum.TipoPosizioneNote.RigheFine:
 							// InCoda writes the reference of the document just finished, then
 							// starts tracking the new one. With source rows A, A, B, the reference
 							// to A goes before B's rows and the reference to B is written after
@@ -350,12 +350,12 @@ namespace Pellarex.Common
 			// for InCoda. InTesta has already written everything.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Enum.TipoPosizioneNote.RigheInizio:
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Enum.TipoPosizioneNote.InFondo:
 					this.RegistraCommenti();
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Enum.TipoPosizioneNote.RigheFine:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
 			}

@@ -101,13 +101,13 @@ namespace Pellarex.Common
 
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Enum.TipoPosizioneNote.RigheInizio:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Enum.TipoPosizioneNote.InFondo:
 					this.MemorizzaCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Enum.TipoPosizioneNote.RigheFine:
 					break;
 			}
 
@@ -120,13 +120,13 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case Enum.TipoPosizioneNote.InTesta:
+						case Enum.TipoPosizioneNote.RigheInizio:
 							this.InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InRiga:
+						case Enum.TipoPosizioneNote.InFondo:
 							this.MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InCoda:
+						case Enum.TipoPosizioneNote.RigheFine:
 							// InCoda writes the reference of the finished document, then tracks
 							// the new one. The last document's reference is written after the
 							// loop.
@@ -201,12 +201,12 @@ namespace Pellarex.Common
 			// for InCoda.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Enum.TipoPosizioneNote.RigheInizio:
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Enum.TipoPosizioneNote.InFondo:
 					this.RegistraCommenti();
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Enum.TipoPosizioneNote.RigheFine:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
 			}

@@ -117,7 +117,7 @@ namespace Pellarex.Servizi
             base.CheckUpdate(messageList);
             // The period overlap check applies only to import declarations and only warns; it does
             // not block the save. Its own IdDichiarazione is passed along with the period.
-            if (Entity.TipoDichiarazione == TipoDichiarazioneIntento.Importazioni)
+            if (Entity.TipoDichiarazione == TipoDichiarazioneIntento.Importazione)
             {
                 DichiarazioneIntentoInfo dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(AlbeTor, Entity.TipoAnagrafica, Entity.IdAnagrafica, Entity.DataInizioValidita, Entity.DataFineValidita,Entity.IdDichiarazione);
                 if (dichiarazioneIntento.IsValid)
