@@ -326,14 +326,14 @@ namespace Pellarex.Acquisti
             {
                 // Indirizzo di default
                 ParametriAziendaIndirizzi indirizzo;
-                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.PerFatturazione);
+                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.Fatturazione);
                 // A default address is applied only when the company has a valid one of that type.
                 if (indirizzo.IsValid)
                 {
                     Entity.CodaDocumento.IndirizzoFattura = indirizzo.IdIndirizzo;
                 }
 
-                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.PerEvasione);
+                indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(AlbeTor, TipoIndirizzo.SpedizioneMerce);
                 if (indirizzo.IsValid)
                 {
                     Entity.CodaDocumento.IndirizzoMerce = indirizzo.IdIndirizzo;
@@ -1113,7 +1113,7 @@ namespace Pellarex.Acquisti
 
                             // The qualification checks apply only when a valid deposit with a
                             // quality type is found.
-                            if (deposito.IsValid && deposito.TipologiaDepositoQualita != Enum.TipoDepositoQualita.NessunaTipologia)
+                            if (deposito.IsValid && deposito.TipologiaDepositoQualita != Enum.TipoDepositoQualita.Operativo)
                             {
                                 if (!string.IsNullOrWhiteSpace(anagraficaFornitore.CodClasseQualificazione))
                                 {

@@ -190,7 +190,7 @@ namespace Pellarex.Magazzino
                     // generated yet, credit payment, SegueFattura set, and no return rows.
                     if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
                         !Entity.SoloMagazzino && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale) &&
-                        !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.Credito && Entity.SegueFattura &&
+                        !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.NonRiscosso && Entity.SegueFattura &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
                         return true;
                     return false;
@@ -1034,7 +1034,7 @@ namespace Pellarex.Magazzino
             if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoServizioPrepagato AND TipoServizioDetratto ";
 
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.NonGestito));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Nessuno));
             arg.Filters.Add(new DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Prepagato));
         }
 
@@ -1537,7 +1537,7 @@ namespace Pellarex.Magazzino
         private void AbilitaBancaPOS()
         {
             // The POS bank can be edited when either of the two payments is BancomatPOS.
-            if (Entity.TipologiaPagamento == TipoPagamento.BancomatPOS || Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.POS || Entity.TipologiaPagamento2 == TipoPagamento.POS)
             {
                 IdBancaPOS.IsReadOnly = false;
             }
@@ -1552,10 +1552,10 @@ namespace Pellarex.Magazzino
             // The lottery code is allowed only when the first payment is cash or POS and the
             // second is none, cash or POS. Any other mix, for example cash plus credit, locks and
             // clears it.
-            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.POS)
             {
-                if (Entity.TipologiaPagamento2 == TipoPagamento.NoPagamento || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
-                    Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
+                if (Entity.TipologiaPagamento2 == TipoPagamento.Nessuno || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
+                    Entity.TipologiaPagamento2 == TipoPagamento.POS)
                 {
                     CodiceLotteria.IsReadOnly = false;
                 }

@@ -11,6 +11,13 @@ namespace Pellarex.Enum
 
         Civilistiche = 2,
 
-        Finanziarie = 3
+        Finanziarie = 3,
+        Esercizio = 4,
+        Bilancio = 5,
+        Ammortamento = 6,
+        AmmortamentoFondo = 7,
+        ProgressivoFondo = 8,
+        Ind_Contabili = 9,
+        Entrambe = 10
     }
 }

@@ -1102,7 +1102,7 @@ namespace Pellarex.Magazzino
             decimal importoFase1 = 0;
             switch (rigaProdottoFinito.TipoValorizzazione)
             {
-                case TipoValorizzazioneProdottoFinitoSemilavorati.NoValorizzazione:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno:
                     totaleDoc1 = 0;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
@@ -1117,22 +1117,22 @@ namespace Pellarex.Magazzino
                 case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
                     totaleDoc1 = amc.UltimoCosto(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.Componenti:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponenti:
                     totaleDoc1 = totaleComponenti;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiCostiGen:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiCostiGenerici:
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoCosto1;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrev:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiConsuntive:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne:
                     importoFase1 = GetValoreFasi(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoFase1;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCost:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiConsuntive:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici:
                     importoFase1 = GetValoreFasi(rigaProdottoFinito);
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoFase1 + importoCosto1;
@@ -1184,7 +1184,7 @@ namespace Pellarex.Magazzino
             {
                 // Full phase types add internal and setup costs, actual or planned according to
                 // ValorizzaConsuntivoFasi, plus external phases.
-                if(rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrev || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCost)
+                if(rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici)
                 {
                     if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.ValorizzaConsuntivoFasi)
                     {
@@ -1201,7 +1201,7 @@ namespace Pellarex.Magazzino
 
                 // NoFasiEsterne types add internal and setup costs only, actual or planned
                 // according to ValorizzaConsuntivoFasi.
-                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiEsterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiEsterne)
+                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici)
                 {
                     if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.ValorizzaConsuntivoFasi)
                     {
@@ -1216,7 +1216,7 @@ namespace Pellarex.Magazzino
                 }
 
                 // NoFasiConsuntive types add external phases only.
-                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiConsuntive || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiConsuntive)
+                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici)
                 {
                     importoFasi = importoFasi + DataTableHelper.GetField<decimal>(tempTable.Rows[0], "CostoFasiEsterne");
                 }
