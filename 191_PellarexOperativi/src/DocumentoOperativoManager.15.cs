@@ -25,11 +25,7 @@ namespace Pellarex.Operativi
             vEntity.TipologiaScadenze = Scadenziari.TipoScadenze.SoloAperte;
             vEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             vEntity.RiepilogoEffetti = true;
-<<<<<<< ours
             vEntity.ConsideraEffetti = ConsideraEffetti.SiaDaEmettereCheEmessi;
-=======
-            vEntity.ConsideraEffetti = ConsideraEffetti.Tutti;
->>>>>>> theirs
             
             // For these document types the report uses deleted journal entries; for every other
             // type it uses open ones.
