@@ -159,7 +159,7 @@ namespace Pellarex.Common
                     , Operator.Equal, GetCurrentTestaMovimentoAnaliticoCdcCollegato().TipoRipartizione == TipoRipartoAnalitico.Costo ?
                     TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int
-                    , Operator.Equal, TipoRipartoCdcCom.CostiRicavi));
+                    , Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -330,7 +330,7 @@ namespace Pellarex.Common
                 List<RigaMovimentoAnaliticoCdcCollegatoEntity> righeContoAnalitico;
                 // Headers with no expense type belong to the document-line collection. All others
                 // belong to the expense collection.
-                if (currentTesta.TipoSpesa == TipoSpesaAnalitica.Nessuna)
+                if (currentTesta.TipoSpesa == TipoSpesa.Nessuna)
                     righeContoAnalitico = Entity.MovimentiAnaliticiCollegati.Slave.ToList();
                 else
                     righeContoAnalitico = Entity.MovimentiAnaliticiCollegatiSpese.Slave.ToList();

@@ -190,7 +190,7 @@ namespace Pellarex.Magazzino
                     // generated yet, credit payment, SegueFattura set, and no return rows.
                     if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
                         !Entity.SoloMagazzino && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ScontrinoFiscale) &&
-                        !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.Credito && Entity.SegueFattura &&
+                        !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.NonRiscosso && Entity.SegueFattura &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
                         return true;
                     return false;
@@ -824,7 +824,7 @@ namespace Pellarex.Magazzino
             // The child is synced only when PromozioniScontoMerce is on. It copies price, VAT,
             // Reso and Storno so the free row follows the parent, for instance turning into a
             // return with it.
-            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Prodotto && a.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce);
+            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Articolo && a.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce);
             if (rigaOmaggioFiglia != null)
             {
                 // The copies run inside RunWithoutNotification, so they are not handled as new
@@ -1034,7 +1034,7 @@ namespace Pellarex.Magazzino
             if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoServizioPrepagato AND TipoServizioDetratto ";
 
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.NonGestito));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Nessuno));
             arg.Filters.Add(new DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Prepagato));
         }
 
@@ -1043,8 +1043,8 @@ namespace Pellarex.Magazzino
             // Sales price lists are limited to company lists or lists of the current customer.
             // They must match the receipt's VAT-inclusive flag and base currency.
             arg.Filters.ForceWherePattern = "(TipoListinoAziendale OR (TipoListinoAnagrafico AND IdAnagrafica )) AND Ivato ";
-            arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAnagrafico));
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoCliente));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleCliente));
             arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             arg.Filters.Add(new DataParameter("Ivato", "Ivato", null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
 
@@ -1097,11 +1097,11 @@ namespace Pellarex.Magazzino
                 
                 switch (r.TipoListinoAcquisto)
                 {
-                    case TipoListino.ListinoAziendaleFornitore:
+                    case TipoListino.AziendaleFornitore:
                         RigheDocumento_DescrizioneListinoAcquisto.ViewName = "ListinoAziendaleFornitore";
                         break;
 
-                    case TipoListino.ListinoAnagraficoFornitore:
+                    case TipoListino.AnagraficoFornitore:
                         RigheDocumento_DescrizioneListinoAcquisto.ViewName = "ListinoAnagraficoFornitore";
                         break;
                     default:
@@ -1156,13 +1156,13 @@ namespace Pellarex.Magazzino
             // to a bill of materials and have both QuantitaTotale and QuantitaPagata nonzero. Any
             // other row is left as it is.
             if (!Entity.IsRigaCollegataDistintaBase(riga))
-                if (riga.TipoRiga == TipoRigaDocumento.Prodotto)
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo)
                     if (riga.IdPromozione != 0)
                         if (((RigaDocumentoScontrino)riga).QuantitaTotale != 0 && ((RigaDocumentoScontrino)riga).QuantitaPagata != 0)
                         {
                             // A free-goods child is recognised by RigaCollegata equal to the
                             // parent's IdRiga, product type and a 100% first discount.
-                            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Prodotto && a.Sconto1 == 100);
+                            RigaDocumentoScontrino rigaOmaggioFiglia = Entity.GetRigheDocumento<RigaDocumentoScontrino>().FirstOrDefault(a => a.RigaCollegata == riga.IdRiga && a.TipoRiga == TipoRigaDocumento.Articolo && a.Sconto1 == 100);
 
                             if (rigaOmaggioFiglia != null)
                             {
@@ -1286,7 +1286,7 @@ namespace Pellarex.Magazzino
             {
                 switch (riga.TipoRiga)
                 {
-                    case TipoRigaDocumento.Prodotto:
+                    case TipoRigaDocumento.Articolo:
                         RigheDocumento_Articolo.ViewName = "AnagraficaArticoli";
                         break;
 
@@ -1537,7 +1537,7 @@ namespace Pellarex.Magazzino
         private void AbilitaBancaPOS()
         {
             // The POS bank can be edited when either of the two payments is BancomatPOS.
-            if (Entity.TipologiaPagamento == TipoPagamento.BancomatPOS || Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.POS || Entity.TipologiaPagamento2 == TipoPagamento.POS)
             {
                 IdBancaPOS.IsReadOnly = false;
             }
@@ -1552,10 +1552,10 @@ namespace Pellarex.Magazzino
             // The lottery code is allowed only when the first payment is cash or POS and the
             // second is none, cash or POS. Any other mix, for example cash plus credit, locks and
             // clears it.
-            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.POS)
             {
-                if (Entity.TipologiaPagamento2 == TipoPagamento.NoPagamento || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
-                    Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
+                if (Entity.TipologiaPagamento2 == TipoPagamento.Nessuno || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
+                    Entity.TipologiaPagamento2 == TipoPagamento.POS)
                 {
                     CodiceLotteria.IsReadOnly = false;
                 }

@@ -103,7 +103,7 @@ namespace Pellarex.CRM
                 // Reperimento prodotto per la tipologia specificata
                 switch (mRigaContrattiCanoneArticoloParamEntity.TipoRiga)
                 {
-                    case TipoRigaDocumento.Prodotto:
+                    case TipoRigaDocumento.Articolo:
                     case TipoRigaDocumento.Combo:
                     case TipoRigaDocumento.PartitaMagazzino:
                         mProdottiOperativi = Common.AlbeTorCommon.GetProdottiArticoli(AlbeTor, mRigaContrattiCanoneArticoloParamEntity.Articolo,
@@ -246,7 +246,7 @@ namespace Pellarex.CRM
 
                     switch (mEntityInstance.TipoRiga)
                     {
-                        case TipoRigaDocumento.Prodotto:
+                        case TipoRigaDocumento.Articolo:
                         case TipoRigaDocumento.Combo:
                         case TipoRigaDocumento.Lavorazione:
                             ImpostaPrezzi(false);
@@ -418,7 +418,7 @@ namespace Pellarex.CRM
                 switch (dtbRes.Rows[0].GetField<TipoArticolo>("TipoArticolo"))
                 {
                     case TipoArticolo.Articolo:
-                        return TipoRigaDocumento.Prodotto;
+                        return TipoRigaDocumento.Articolo;
                     case TipoArticolo.Servizio:
                         return TipoRigaDocumento.Servizio;
                     case TipoArticolo.Timbratura:
@@ -484,10 +484,10 @@ namespace Pellarex.CRM
 
             switch (tipoContropartita)
             {
-                case TipoDefaultContropartita.NonSpecificato:
+                case TipoDefaultContropartita.Nessuno:
                     contropartita = String.Empty;
                     break;
-                case TipoDefaultContropartita.Anagrafica:
+                case TipoDefaultContropartita.FornitoreCliente:
                     if (mAnagrafica.IsValid)
                     {
                         contropartita = mAnagrafica.Contropartita;
@@ -499,7 +499,7 @@ namespace Pellarex.CRM
                     // the switch builds, but not for the plain ProdottiBase of the default branch.
                     contropartita = ((Common.ProdottiOperativi) mProdottiOperativi).ContropartitaVendita;
                     break;
-                case TipoDefaultContropartita.ParametriAzienda:
+                case TipoDefaultContropartita.Azienda:
                     contropartita = mParametriAziendaConti.ContropartitaClienti;
                     break;
                 case TipoDefaultContropartita.TipoDocumento:

@@ -18,5 +18,8 @@ namespace Pellarex.Enum
         BuoniPasto = 5,
 
         Nessuno = 6,
+        PaypalPrepaid = 7,
+        Bonifico = 8,
+        AltroPagamento = 9,
     }
 }

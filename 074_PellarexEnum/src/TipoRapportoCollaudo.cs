@@ -13,6 +13,9 @@ namespace Pellarex.Enum
 
         Versamento = 3,
 
-        ResoCliente = 4
+        ResoCliente = 4,
+        Accettazione = 5,
+        DichiarazioneEsterna = 6,
+        Controllo = 7
     }
 }

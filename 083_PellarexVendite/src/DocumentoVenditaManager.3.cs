@@ -334,7 +334,7 @@ namespace Pellarex.Vendite {
                 } else if (args.Property == "RagioneSociale" && (lRigaDocumento.TipoPrezzoListino != TipoPrezzoListino.CRM && lRigaDocumento.TipoPrezzoListino != TipoPrezzoListino.Cliente &&
                     Entity.TipoDocumento != TipologiaDocumento.FornitoreFatturazioneDifferita)) {
                     args.CancelMessage = lTextItem;
-                } else if (args.Property == "SoggettoARitenutaAccontoAttiva" && lRigaDocumento.TipoRiga != TipoRigaDocumento.NonGestito && lRigaDocumento.TipoRiga != TipoRigaDocumento.Imposta) {
+                } else if (args.Property == "SoggettoARitenutaAccontoAttiva" && lRigaDocumento.TipoRiga != TipoRigaDocumento.Nessuno && lRigaDocumento.TipoRiga != TipoRigaDocumento.Imposta) {
                     args.CancelMessage = lTextItem;
                 } else if (args.Property == "IdConfigurazione" && !IsGeneratoDaBaseVariante(lRigaDocumento)) {
                     args.CancelMessage = lTextItem;
@@ -445,7 +445,7 @@ namespace Pellarex.Vendite {
 
                             // The second declaration of intent is editable only when a main
                             // declaration exists and is of the Plafond type.
-                            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Plafond);
+                            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
                             if (string.IsNullOrWhiteSpace(Entity.SezionaleIva) == false) {
                                 // The VAT register section is looked up by the year of the
                                 // registration date, not of the document date.

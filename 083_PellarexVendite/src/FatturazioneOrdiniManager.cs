@@ -259,7 +259,7 @@ namespace Pellarex.Vendite
                     break;
                 
                 case "RegistraDocumento":
-                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Pellarex.Enum.TipoDataChanged.IsRegistraDocumentoEse);
+                    Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), Pellarex.Enum.TipoDataChanged.RegistraDocumento);
                     Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                     ImpostaReadOnlyValue();
                     break;
@@ -443,7 +443,7 @@ namespace Pellarex.Vendite
 
         private void IndirizzoSpedizione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoIndirizzo.IndirizzoSpedizione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoIndirizzo.SpedizioneMerce));
             // Zero means no simulated customer, so any customer's shipping addresses are listed.
             if (Entity.IdAnagraficaSimulazione != 0)
             {

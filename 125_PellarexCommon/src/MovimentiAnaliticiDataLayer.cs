@@ -175,7 +175,7 @@ namespace Pellarex.Common
                         contoAnalitico = GetContoAnalitico(centroDiLavoro, Enum.TipoConsuntivazioneProduzione.Centri, tipoMovimentoAnalitico, tipoRiparto);
                     }
                     break;
-                case Enum.TipoDefaultContoAnaliticoManLav.CategoriaLav:
+                case Enum.TipoDefaultContoAnaliticoManLav.CategoriaLavorazione:
                     if (!string.IsNullOrWhiteSpace(codCateogiraLav))
                     {
                         // Maintenance revenue looks up accounts under the maintenance-cost
@@ -185,8 +185,8 @@ namespace Pellarex.Common
                             case Enum.TipoMovimentoAnalitico.Materiale:
                                 contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, tipoMovimentoAnalitico, tipoRiparto);
                                 break;
-                            case Enum.TipoMovimentoAnalitico.RicaviManodopera:
-                                contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, Enum.TipoMovimentoAnalitico.RicaviManodopera, tipoRiparto);
+                            case Enum.TipoMovimentoAnalitico.RicavoManodopera:
+                                contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, Enum.TipoMovimentoAnalitico.RicavoManodopera, tipoRiparto);
                                 break;
                             case Enum.TipoMovimentoAnalitico.CostiManutenzione:
                             case Enum.TipoMovimentoAnalitico.RicaviManutenzione:
@@ -196,13 +196,13 @@ namespace Pellarex.Common
 
                     }
                     break;
-                case Enum.TipoDefaultContoAnaliticoManLav.Lavorazione:
+                case Enum.TipoDefaultContoAnaliticoManLav.AnagraficaLavorazione:
                     if (!string.IsNullOrWhiteSpace(codLav))
                     {
                         contoAnalitico = GetContoAnalitico(codLav, Enum.TipoConsuntivazioneProduzione.Fasi, tipoMovimentoAnalitico, tipoRiparto);
                     }
                     break;
-                case Enum.TipoDefaultContoAnaliticoManLav.MacchinarioOPersonale:
+                case Enum.TipoDefaultContoAnaliticoManLav.PersonaleMacchinari:
                     // Machinery takes precedence, and personnel is consulted only when no machine
                     // code is given.
                     if (!string.IsNullOrWhiteSpace(macchinario))
@@ -240,7 +240,7 @@ namespace Pellarex.Common
         {
             switch (tipoContoAnalitico)
             {
-                case Enum.TipoDefaultContoAnalitico.ContoContabile:
+                case Enum.TipoDefaultContoAnalitico.PianoDeiConti:
 
                     if (!string.IsNullOrWhiteSpace(codContoContabile))
                     {
@@ -249,20 +249,20 @@ namespace Pellarex.Common
                     break;
 
 
-                case Enum.TipoDefaultContoAnalitico.CategoriaAnag:
+                case Enum.TipoDefaultContoAnalitico.CategoriaCliFor:
                     if (!string.IsNullOrWhiteSpace(codCategoriaCliFor))
                     {
                         return GetContoAnalitico(codCategoriaCliFor, tipoAnagrafica);
                     }
                     break;
-                case Enum.TipoDefaultContoAnalitico.Prodotto:
+                case Enum.TipoDefaultContoAnalitico.AnagraficaArticolo:
 
                     if (!string.IsNullOrWhiteSpace(codProd))
                     {
                         return GetContoAnalitico(codProd, tipoArticolo, tipoRegistro, codCausale);
                     }
                     break;
-                case Enum.TipoDefaultContoAnalitico.CategoriaProd:
+                case Enum.TipoDefaultContoAnalitico.CategoriaArticolo:
                     if (!string.IsNullOrWhiteSpace(codCategoriaProd))
                     {
                         // A product category rule applies only to Articolo and Lavorazione.
@@ -277,7 +277,7 @@ namespace Pellarex.Common
                         }
                     }
                     break;
-                case Enum.TipoDefaultContoAnalitico.Anagrafica:
+                case Enum.TipoDefaultContoAnalitico.AnagraficaCliFor:
                     if (idAnagrafica != 0)
                     {
                         return GetContoAnalitico(idAnagrafica, tipoAnagrafica);
@@ -497,7 +497,7 @@ namespace Pellarex.Common
                         centroDiCostoDefault.Sottocentro = pianodeiContiEDI.CodSottoCdc;
                     }
                     break;
-                case Enum.TipoDefaultCDC.AnagraficaRiga:
+                case Enum.TipoDefaultCDC.AnagraficaArticolo:
                     if (!string.IsNullOrWhiteSpace(parametriDefaultAnaliticaEntity.CdcRiga))
                     {
                         centroDiCostoDefault.IsValid = true;
@@ -527,7 +527,7 @@ namespace Pellarex.Common
                                 // Purchase causali read the product's purchase centre and sales
                                 // causali read its sales centre. Any other split type leaves the
                                 // result invalid.
-                                if(causaleAnalitica.TipoRipartizione == Enum.TipoRipartoAnalitico.Acquisti)
+                                if(causaleAnalitica.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo)
                                 {
                                     if (!string.IsNullOrWhiteSpace(((ProdottiOperativi)parametriDefaultAnaliticaEntity.ProdottiBase).CentroDiCostoAcq))
                                     {
@@ -536,7 +536,7 @@ namespace Pellarex.Common
                                         centroDiCostoDefault.Sottocentro = ((ProdottiOperativi)parametriDefaultAnaliticaEntity.ProdottiBase).SottoCentroDiCostoAcq;
                                     }
                                 }
-                                else if(causaleAnalitica.TipoRipartizione ==Enum.TipoRipartoAnalitico.Vendite)
+                                else if(causaleAnalitica.TipoRipartizione ==Enum.TipoRipartoAnalitico.Ricavo)
                                 {
                                     if (!string.IsNullOrWhiteSpace(((ProdottiOperativi)parametriDefaultAnaliticaEntity.ProdottiBase).CentroDiCostoVen))
                                     {
@@ -579,10 +579,10 @@ namespace Pellarex.Common
                 Analitica.CentroDiCosto centroDiCosto = AlbeTorAnalitica.GetCentroDiCosto(AlbeTor, centroDiCostoDefault.CentroDiCosto);
                 if (centroDiCosto.IsValid)
                 {
-                    if (centroDiCosto.TipoRiparto != Enum.TipoRipartoCdcCom.Nessuno)
+                    if (centroDiCosto.TipoRiparto != Enum.TipoRipartoCdcCom.Entrambi)
                     {
-                        if ((centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Acquisti && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Acquisti) || 
-                            (centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Vendite && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Vendite))
+                        if ((centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Costi && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo) || 
+                            (centroDiCosto.TipoRiparto == Enum.TipoRipartoCdcCom.Ricavi && causaleAnalitica.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo))
                         {
                             centroDiCostoDefault.CentroDiCosto = string.Empty;
                             centroDiCostoDefault.Sottocentro = string.Empty;

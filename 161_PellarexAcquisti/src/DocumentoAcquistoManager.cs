@@ -99,7 +99,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void RigheDocumento_DepositoDefault_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita","TipologiaDepositoQualita","MAGDepositi",DataType.Int, Operator.Equal, (int)TipoDepositoQualita.NonQualita));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita","TipologiaDepositoQualita","MAGDepositi",DataType.Int, Operator.Equal, (int)TipoDepositoQualita.Operativo));
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace Pellarex.Acquisti
                  Entity.TipoDocumento == TipologiaDocumento.DGestionaleF ||
                  Entity.TipoDocumento == TipologiaDocumento.DGestionaleAutofatturaAcquisto))
             {
-                if (riga.TipoRiga == TipoRigaDocumento.Merce)
+                if (riga.TipoRiga == TipoRigaDocumento.Articolo)
                 {
                     if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                     {
@@ -170,7 +170,7 @@ namespace Pellarex.Acquisti
 
             var riga = (RigheDocumento.CurrentItem as RigaDocumentoAcquisto).TipoRiga;
 
-            if (riga == TipoRigaDocumento.Merce || riga == TipoRigaDocumento.ParzialeTerzista)
+            if (riga == TipoRigaDocumento.Articolo || riga == TipoRigaDocumento.ParzialeTerzista)
             {
                 if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {
@@ -467,8 +467,8 @@ namespace Pellarex.Acquisti
 
                             // Withholding, fee and recharge lines are always account rows.
                             if (riga.TipoRigaParcella == TipoRigaParcella.RigaRitenuta ||
-                                riga.TipoRigaParcella == TipoRigaParcella.RigheCompenso ||
-                                riga.TipoRigaParcella == TipoRigaParcella.RigaRivalsa)
+                                riga.TipoRigaParcella == TipoRigaParcella.Compenso ||
+                                riga.TipoRigaParcella == TipoRigaParcella.Rivalsa)
                             {
                                 riga.TipoRiga = TipoRigaDocumento.Conto;
                             }
@@ -484,7 +484,7 @@ namespace Pellarex.Acquisti
                     {
                         if (Entity.Intrastat && Entity.CodaDocumento.IndirizzoMerce > 0)
                         {
-                            ParametriAziendaIndirizzi indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(this.mServerCommand.AlbeTor, Entity.CodaDocumento.IndirizzoMerce, TipoIndirizzo.Merce);
+                            ParametriAziendaIndirizzi indirizzo = AlbeTorCommon.GetParametriAziendaIndirizzi(this.mServerCommand.AlbeTor, Entity.CodaDocumento.IndirizzoMerce, TipoIndirizzo.SpedizioneMerce);
                             if (indirizzo.IsValid && !String.IsNullOrWhiteSpace(indirizzo.CausaleIntrastat))
                             {
                                 Entity.CausaleIntrastat = indirizzo.CausaleIntrastat;
@@ -616,7 +616,7 @@ namespace Pellarex.Acquisti
                     this.CalcolaTotali(false);
                     break;
                 case "SKTipoRigaCespite":
-                    if (riga != null && riga.TipoRiga == TipoRigaDocumento.Merce)
+                    if (riga != null && riga.TipoRiga == TipoRigaDocumento.Articolo)
                     {
                         riga.TipoRiga = TipoRigaDocumento.Cespite;
                         this.OnDataSlaveChanged_TipoRiga(riga, riga.TipoRiga);
@@ -887,7 +887,7 @@ namespace Pellarex.Acquisti
 
                         // The second declaration can be edited only when a primary declaration
                         // exists and it is of the Generica type.
-                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Generica);
+                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
 
                         // The VAT section is looked up for the calendar year of DataRegistrazione,
                         // cast to short.
@@ -1022,7 +1022,7 @@ namespace Pellarex.Acquisti
                             }
                             return;
                         }
-                        else if (riga.TipoRigaParcella == TipoRigaParcella.RigaRitenuta || riga.TipoRigaParcella == TipoRigaParcella.RigaRivalsa || riga.TipoRigaParcella == TipoRigaParcella.RigheCompenso)
+                        else if (riga.TipoRigaParcella == TipoRigaParcella.RigaRitenuta || riga.TipoRigaParcella == TipoRigaParcella.Rivalsa || riga.TipoRigaParcella == TipoRigaParcella.Compenso)
                         {
                             if (args.Property != nameof(RigaDocumentoAcquisto.ChiudiRigaCollegata) && args.Property != nameof(RigaDocumentoAcquisto.RigaChiusaManuale))
                             {
@@ -1177,7 +1177,7 @@ namespace Pellarex.Acquisti
             if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
             {
                 param.RegistrazioniGenerate = new List<RigaRegistrazioneMargineGlobale>();
-                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Conto || a.TipoRiga == TipoRigaDocumento.Spesa))
+                foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Conto || a.TipoRiga == TipoRigaDocumento.Costo))
                 {
                     RigaRegistrazioneMargineGlobale regMarGlob = new RigaRegistrazioneMargineGlobale();
                     regMarGlob.Descrizione = riga.Descrizione;
@@ -1516,7 +1516,7 @@ namespace Pellarex.Acquisti
             }
             else
             {
-                itemCosto = (TipoValorizzazioneProdottoFinitoSemilavoratiReport.MagazzinoCostoSTD);
+                itemCosto = (TipoValorizzazioneProdottoFinitoSemilavoratiReport.CostoStandard);
             }
 
             var esplosione = AlbeTorAcquisti.GetEsplosioneDistintaBase(mServerCommand.AlbeTor, Entity, riga, Entity.GeneraParametriEsplosioneDistinta(riga), itemCosto , Entity.CodiceProprieta);
@@ -2200,7 +2200,7 @@ namespace Pellarex.Acquisti
         {
             string depositoPrecedente = riga.Deposito1;
 
-            if (deposito.TipologiaDepositoQualita == TipoDepositoQualita.NonQualita)
+            if (deposito.TipologiaDepositoQualita == TipoDepositoQualita.Operativo)
             {
                 if (riga.IdClasseCollaudo != 0)
                 {

@@ -65,10 +65,10 @@ namespace Pellarex.Common
             // is held and written only when the next document starts, or after the loop.
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.AlleSteseInizio:
+                case TipoPosizioneNote.InFondo:
                     MemorizzaCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
-                case TipoPosizioneNote.AlleSteseFine:
+                case TipoPosizioneNote.RigheInizio:
                     InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
             }
@@ -83,7 +83,7 @@ namespace Pellarex.Common
                 {
                     switch (posizioneNoteRiferimento)
                     {
-                        case TipoPosizioneNote.InQualsiasiPunto:
+                        case TipoPosizioneNote.RigheFine:
                             // The held note belongs to the previous document, so it is written
                             // after that document's lines and before this line's row is created.
                             InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
@@ -91,10 +91,10 @@ namespace Pellarex.Common
                             noteDocData = riga.ImportatoreDataDocumento;
                             noteNumerazione = riga.ImportatoreCodiceNumerazione;
                             break;
-                        case TipoPosizioneNote.AlleSteseInizio:
+                        case TipoPosizioneNote.InFondo:
                             MemorizzaCommento(riga.ImportatoreNumeroDocumento,riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                             break;
-                        case TipoPosizioneNote.AlleSteseFine:
+                        case TipoPosizioneNote.RigheInizio:
                             InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
                             break;
                     }
@@ -121,7 +121,7 @@ namespace Pellarex.Common
                     // Warehouse reasons and deposits are set only on lines that move goods.
                     // Expense, descriptive and text lines keep the copied values. Deposito1 falls
                     // back to the header deposit only when the source left it blank.
-                    if(rigadest.TipoRiga != TipoRigaDocumento.Spesa && rigadest.TipoRiga != TipoRigaDocumento.Descrittiva && rigadest.TipoRiga != TipoRigaDocumento.Testo)
+                    if(rigadest.TipoRiga != TipoRigaDocumento.Costo && rigadest.TipoRiga != TipoRigaDocumento.Descrittiva && rigadest.TipoRiga != TipoRigaDocumento.Testo)
                     {
                         rigadest.Causale1 = ((DocumentoCommonEntity)mEntityDestinazione).CausaleMagazzino;
                         rigadest.Causale2 = ((DocumentoCommonEntity)mEntityDestinazione).CausaleMagazzinoEDI.Causale2;
@@ -155,10 +155,10 @@ namespace Pellarex.Common
             // appeared. InQualsiasiPunto still owes the last document's note.
             switch (posizioneNoteRiferimento)
             {
-                case TipoPosizioneNote.InQualsiasiPunto:
+                case TipoPosizioneNote.RigheFine:
                     InserisciCommento(noteDocNum, noteDocData, noteNumerazione);
                     break;
-                case TipoPosizioneNote.AlleSteseInizio:
+                case TipoPosizioneNote.InFondo:
                     RegistraCommenti();
                     break;
             }

@@ -325,10 +325,10 @@ namespace Pellarex.Operativi
                         foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                         {
                             if (Entity.GetMovimentoAnaliticoCdc() != null)
-                                Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga);
+                                Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga, null);
 
                             if (Entity.GetMovimentoAnaliticoCom() != null)
-                                Entity.DeleteRigheMovimentoAnaliticoCom(riga);
+                                Entity.DeleteRigheMovimentoAnaliticoCom(riga, null);
                         }
                     }
                 }
@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
                             Where(a => a.DescrizioneLinkIdRiga.Contains("Spese")).ToList();
                         foreach (RigaMovimentoAnaliticoComCollegatoEntity rigaSpesa in lstRigaComSpese)
                         {
-                            decimal valSpesa = decimal.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
+                            decimal valSpesa = Math.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
                             // Only expense lines whose absolute amount still equals the matching
                             // footer expense take the new causal. Cost and revenue are summed
                             // because a line carries one or the other. For example, cost 0 and
@@ -366,7 +366,7 @@ namespace Pellarex.Operativi
                             Where(a => a.DescrizioneLinkIdRiga.Contains("Spese")).ToList();
                         foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaSpesa in lstRigaCDCSpese)
                         {
-                            decimal valSpesa = decimal.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
+                            decimal valSpesa = Math.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
                             if (rigaSpesa.DescrizioneLinkIdRiga == "Spese Spedizione" && valSpesa == Entity.CodaDocumento.SpeseSpedizioneVB ||
                                 rigaSpesa.DescrizioneLinkIdRiga == "Spese Bolli" && valSpesa == Entity.CodaDocumento.SpeseBolliVB ||
                                 rigaSpesa.DescrizioneLinkIdRiga == "Spese Accessorie" && valSpesa == Entity.CodaDocumento.SpeseAccessorieVB ||
@@ -525,7 +525,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void AggiornaRigaMovimentoCDC(RigaDocumentoOperativo rigaDocumentoOperativo, MovimentoAnaliticoCdc movimentoAnaliticoCdc, RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimento)
         {
-            if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.SuCosto)
+            if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
             {
                 if (rigaMovimento.CostoVB < 0)
                 {
