@@ -322,7 +322,7 @@ namespace Pellarex.Distinte
                 == TipoFileGenerazioneAmmistrazione.BONXML
             )
             {
-                if (paric.MetodoPagamento == TipoMetodoPagamento.NonIndicato)
+                if (paric.MetodoPagamento == (short)TipoMetodoPagamento.NonIndicato)
                     messageList.Add(
                         new MessageItem(
                             "Manca la Modalità Pagamento di default nei Parametri Azienda del Default Pagamenti SEPA XML",
