@@ -69,7 +69,7 @@ namespace Pellarex.Widgets
                     dataParameters.Add(new DataParameter("@DataRiferimento", DataType.Date, Entity.DataListino));
                     dataParameters.Add(new DataParameter("@CodUnMis", DataType.String, Entity.UnMis));
 
-                    dataDB.ExecuteRead(dataTable, dal.GetSqlStringCommand(SqlCommand.ListinoArticoloTestaPreferenziale, string.Empty, string.Empty, string.Empty), dataParameters);
+                    dataDB.ExecuteRead(dataTable, dal.GetSqlStringCommand(SqlCommand.ReadListinoRiga, string.Empty, string.Empty, string.Empty), dataParameters);
 
                     // Data is shown only when exactly one row comes back. Zero or several rows
                     // leave the section empty and TipoPrezzoListino unchanged.
@@ -106,7 +106,7 @@ namespace Pellarex.Widgets
                         TextItem prezzoList = null;
                         switch (dataRow.GetField<TipoPrezzoListino>("TipoPrezzo"))
                         {
-                            case TipoPrezzoListino.NONVALORIZZAPREZZO:
+                            case TipoPrezzoListino.Nessuno:
                                 prezzoList = new TextItem("Nessuno");
                                 break;
                             case TipoPrezzoListino.PrezzoDefinito:
@@ -134,7 +134,7 @@ namespace Pellarex.Widgets
                     dataTable = new DataTable();
                     dataParameters = new DataParameters();
                     dataParameters.Add(new DataParameter("@IdPromozione", DataType.Int, Entity.IdPromozione));
-                    dataDB.ExecuteRead(dataTable, dl.GetSqlStringCommandNew(SqlCommandPromozioni.PromozioneDecoded, string.Empty), dataParameters);
+                    dataDB.ExecuteRead(dataTable, dl.GetSqlStringCommandNew(SqlCommandPromozioni.ReadPromozioniRiga, string.Empty), dataParameters);
 
                     if (dataTable.Rows.Count == 1)
                     {
@@ -145,13 +145,13 @@ namespace Pellarex.Widgets
                         TextItem prezzoList = null;
                         switch (dataRow.GetField<TipoPromozione>("TipoPromozione"))
                         {
-                            case TipoPromozione.NONPROMO:
+                            case TipoPromozione.Nessuno:
                                 prezzoList = new TextItem("Nessuno");
                                 break;
-                            case TipoPromozione.X3_X_2:
+                            case TipoPromozione.TrePerDue:
                                 prezzoList = new TextItem("3 X 2");
                                 break;
-                            case TipoPromozione.PREZZO_FISSO:
+                            case TipoPromozione.Prezzo:
                                 prezzoList = new TextItem("Prezzo");
                                 break;
                         }

@@ -840,7 +840,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private bool RegistriIvaStampati(TipoRegistro tipoRegistroDaVerificare, string sezionale)
         {
-            if (mTipoPrimaNotaProvenienza == TipoPrimaNotaContabileDoc.NessunaPrimaNota)
+            if (mTipoPrimaNotaProvenienza == TipoPrimaNotaContabileDoc.Nessuna)
             {
                 return false;
             }

@@ -193,15 +193,15 @@ namespace Pellarex.Listini
                     this.ImpostaViewNameListino();
                     // Same decoding rules as on entering the Filtri phase. The decoding mode
                     // decides whether a registry can be picked, and from which one.
-                    if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.NoDecodificaArticoliEsterni)
+                    if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.AnagraficaProdotti)
                     {
                         this.IdAnagrafica.IsReadOnly = true;
                     }
-                    else if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.SoloPerClienti)
+                    else if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.ProdottiClienti)
                     {
                         this.IdAnagrafica.ViewName = "AnagraficaClienti";
                     }
-                    if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.SoloPerFornitori)
+                    if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.ProdottiFornitori)
                     {
                         this.IdAnagrafica.ViewName = "AnagraficaFornitori";
                     }
@@ -241,15 +241,15 @@ namespace Pellarex.Listini
                 switch (this.Entity.CurrentState)
                 {
                     case "Filtri":
-                        if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.NoDecodificaArticoliEsterni)
+                        if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.AnagraficaProdotti)
                         {
                             this.IdAnagrafica.IsReadOnly = true;
                         }
-                        else if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.SoloPerClienti)
+                        else if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.ProdottiClienti)
                         {
                             this.IdAnagrafica.ViewName = "AnagraficaClienti";
                         }
-                        if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.SoloPerFornitori)
+                        if (this.Entity.DecodificaArticoli == TipoDecodificaProdottiFile.ProdottiFornitori)
                         {
                             this.IdAnagrafica.ViewName = "AnagraficaFornitori";
                         }

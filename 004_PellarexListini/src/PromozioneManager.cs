@@ -226,7 +226,7 @@ namespace Pellarex.Listini
                 switch (Entity.TipoPromozione)
                 {
                     // 3x2 clears both quantities and the whole price and discount group.
-                    case TipoPromozione.N_3_x_2:
+                    case TipoPromozione.TrePerDue:
                         Entity.QuantitaTotale = 0;
                         Entity.QuantitaPagata = 0;
                         Entity.ValoreUnitario = 0;
@@ -333,7 +333,7 @@ namespace Pellarex.Listini
         {
             switch (Entity.TipoPromozione)
             {
-                case TipoPromozione.N_3_x_2:
+                case TipoPromozione.TrePerDue:
                     PrezzoSconto.IsReadOnly = true;
                     TrePerDue.IsReadOnly = true;
                     break;

@@ -84,7 +84,7 @@ namespace Pellarex.Contabilita
                 switch(ParametriBDGEconomico.TipoVisualizzazioneAnalitica)
                 {
                     // STANDARD, and any value not listed below, requires no analytic code.
-                    case TipoVisualizzazioneAnalitica.STANDARD:
+                    case TipoVisualizzazioneAnalitica.Standard:
                         break;
                     case TipoVisualizzazioneAnalitica.SoloCdC:
                         if (string.IsNullOrEmpty(CodCdc))

@@ -3138,7 +3138,7 @@ namespace  Pellarex.Contabilita
             String DefaultContropartita = String.Empty;
             switch (tipoDefaultContropartita)
             {
-                case Pellarex.Enum.TipoDefaultContropartitaContabile.ClienteFornitore:
+                case Pellarex.Enum.TipoDefaultContropartitaContabile.FornitoreCliente:
                     DefaultContropartita = this.Contropartita;
                     break;
                 case Pellarex.Enum.TipoDefaultContropartitaContabile.Generico:

@@ -133,7 +133,7 @@ namespace Pellarex.Contabilita
             // Without this assignment TipoPrimaNota would keep the enum's default value instead of
             // AreaContabile. Going through the property raises Changing and Changed during
             // construction.
-            TipoPrimaNota = TipoPrimaNotaContabileDoc.AreaContabile;
+            TipoPrimaNota = TipoPrimaNotaContabileDoc.Contabile;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         public SchedaContabileVideoEntity()
         {
-            TipoStampa = TipoStampaSchedaContabile.Normale;
+            TipoStampa = TipoStampaSchedaContabile.MovimentiDettaglio;
         }
         private bool mPrimeNoteProvvisorie;
 

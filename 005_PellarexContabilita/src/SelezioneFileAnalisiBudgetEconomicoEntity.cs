@@ -35,7 +35,7 @@ namespace Pellarex.Contabilita
             if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Xls)
                 if (NomeFile == EstroHelper.GetRepositoryExcelPath() + @"\")
                     messageList.Add(new MessageItem("Impostare un nome file", -1, "NomeFile"));
-            if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.REP)
+            if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Report)
                 if (NomeFile == EstroHelper.GetRepositoryReportPath() + @"\")
                     messageList.Add(new MessageItem("Impostare un nome file", -1, "NomeFile"));
         }

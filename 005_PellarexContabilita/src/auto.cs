@@ -16,7 +16,9 @@ namespace Pellarex.Contabilita
     {
         RateiRisconti,
         Anticipi,
-        Posticipi
+        Posticipi,
+        Normale = 3,
+        ControRegistroRettificheRateiRisconti = 4,
     }
 
     public enum OpzioniStampa
@@ -105,7 +107,8 @@ namespace Pellarex.Contabilita
         /// </summary>
         Tutte,
         SoloInfragruppo,
-        NoInfragruppo
+        NoInfragruppo,
+        Separate = 3,
     }
 
     /// <summary>
@@ -169,7 +172,8 @@ namespace Pellarex.Contabilita
     public enum TipoAnalisiRiferimentiXML
     {
         Attiva,
-        Passiva
+        Passiva,
+        Entrambi = 2,
     }
 
     public enum TipoDocRiferimentiXML

@@ -105,17 +105,17 @@ namespace Pellarex.Contabilita
                                 if (string.IsNullOrEmpty(r.CodCdc))
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Impostare il Centro di Costo", -1, new string[] { r.CodConto, r.Descrizione }));
                                 break;
-                            case TipoVisualizzazioneAnalitica.Conto:
+                            case TipoVisualizzazioneAnalitica.SoloCA:
                                 if (string.IsNullOrEmpty(r.CodContoAnalitico))
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Impostare il Conto Analitico", -1, new string[] { r.CodConto, r.Descrizione }));
                                 break;
-                            case TipoVisualizzazioneAnalitica.Entrambi:
+                            case TipoVisualizzazioneAnalitica.CdCPiuCA:
                                 if (string.IsNullOrEmpty(r.CodContoAnalitico) || string.IsNullOrEmpty(r.CodCdc))
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Conto Analitico e Centro di Costo Obbligatori", -1, new string[] { r.CodConto, r.Descrizione }));
                                 break;
                             // In the three-level modes a missing cost centre is an error. A
                             // missing sub-centre with the centre set is only a warning.
-                            case TipoVisualizzazioneAnalitica.TreLivelli:
+                            case TipoVisualizzazioneAnalitica.CdCPiuSC:
                                 if (string.IsNullOrEmpty(r.CodCdc))
                                 {
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Centro e Sottocentro di Costo Obbligatori", -1, new string[] { r.CodConto, r.Descrizione }));
@@ -125,7 +125,7 @@ namespace Pellarex.Contabilita
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Il Sottocentro di Costo non è stato impostato", -1, MessageType.Warning, new string[] { r.CodConto, r.Descrizione }));
                                 }
                                 break;
-                            case TipoVisualizzazioneAnalitica.EntrambiTreLivelli:
+                            case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                                 if (string.IsNullOrEmpty(r.CodCdc) || string.IsNullOrEmpty(r.CodContoAnalitico))
                                 {
                                     messageList.Add(new MessageItem("Conto {0}: Riga {1}: Conto Analitico, Centro di Costo e Sottocentro di Costo Obbligatori", -1, new string[] { r.CodConto, r.Descrizione }));

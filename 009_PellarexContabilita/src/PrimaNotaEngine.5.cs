@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
 
                 // Document entries with a negative VAT sign keep the suspension flags but skip the
                 // provisional and VAT settlement checks entirely.
-                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DocOrd && Entity.ChiusuraRateInSospensione && ((PrimaNotaDocumentoEntity)Entity).CausaleEDI.SegnoIVA == Segno.Negativo)
+                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento && Entity.ChiusuraRateInSospensione && ((PrimaNotaDocumentoEntity)Entity).CausaleEDI.SegnoIVA == Segno.Negativo)
                 {
                     return;
                 }
@@ -190,7 +190,7 @@ namespace Pellarex.Contabilita
         {
             Entity.TipoPrimaNotaProvvDefinitiva = provvisoria;
             Entity.OldTipoDocumento = provvisoria == TipoPrimaNota.Provvisoria ? TipologiaDocumento.Provvisorio : TipologiaDocumento.Normale;
-            Entity.TipoPrimaNotaContDoc = documentoInIva ? TipoPrimaNotaContabileDoc.DocOrd : TipoPrimaNotaContabileDoc.ContDoc;
+            Entity.TipoPrimaNotaContDoc = documentoInIva ? TipoPrimaNotaContabileDoc.Documento : TipoPrimaNotaContabileDoc.Contabile;
 
             if (documentoInIva)
             {
@@ -440,7 +440,7 @@ namespace Pellarex.Contabilita
                     // due-date id, or when its id is in neither the opening nor the closing list.
                     if (riga.IdScadenza == 0 || Entity.ScadenzeApertura.Count(a => a.IdScadenza == riga.IdScadenza) == 0 && Entity.ScadenzeChiusura.Count(a => a.IdScadenza == riga.IdScadenza) == 0)
                     {
-                        if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.DocOrd)
+                        if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
                         {
                             // With active withholding, the customer line of the entry's own
                             // anagrafica that equals the withholding amount closes a due date

@@ -117,7 +117,7 @@ namespace Pellarex.Contabilita
 
                         parameters.Add(new DataParameter("@PartitaDaNrDocumento", DataType.Boolean, Entity.PartitaDaNumeroDocumento));
                         break;
-                    case TipoSchedaContabile.Dettagliato:
+                    case TipoSchedaContabile.Completa:
                         parameters.Add(new DataParameter("@Sintetica", DataType.Boolean, false));
 
                         parameters.Add(new DataParameter("@NoAperture", DataType.Boolean, Entity.SopprimiContropartitaAperturaChiusura));
@@ -196,7 +196,7 @@ namespace Pellarex.Contabilita
 
             if (Entity.TipoSchedaRichiesta == TipoSchedaContabile.Sintetica)
                 listProperty.Add(new TextItem("Sintetico"));
-            else if (Entity.TipoSchedaRichiesta == TipoSchedaContabile.Dettagliato)
+            else if (Entity.TipoSchedaRichiesta == TipoSchedaContabile.Completa)
                 listProperty.Add(new TextItem("Dettagliato"));
 
             if (!String.IsNullOrWhiteSpace(Entity.ContoDal) && !String.IsNullOrWhiteSpace(Entity.ContoAl))

@@ -162,7 +162,7 @@ namespace Pellarex.Contabilita
                     AddIntestazioneFornitore(ws, nrRiga, ref nrColonna);
                     AddIntestazioneMesi(ws, nrRiga, ref nrColonna);
                     break;
-                case TipoVisualizzazioneAnalitica.Completo:
+                case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                     AddIntestazioneContoAnalitico(ws, nrRiga, ref nrColonna);
                     AddIntestazioneCentroDiCosto(ws, nrRiga, ref nrColonna);
                     AddIntestazioneSottocentroentroDiCosto(ws, nrRiga, ref nrColonna);
@@ -231,7 +231,7 @@ namespace Pellarex.Contabilita
                         SetFornitore(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetMesi(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         break;
-                    case TipoVisualizzazioneAnalitica.Completo:
+                    case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                         SetContoAnalitico(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetCentroDiCosto(ws, rigaCDCExp, nrRiga, ref nrColonna);
                         SetSottocentroDiCosto(ws, rigaCDCExp, nrRiga, ref nrColonna);
@@ -284,7 +284,7 @@ namespace Pellarex.Contabilita
                 case TipoVisualizzazioneAnalitica.CdCPiuSC:
                     nomeSchema = "BudgetEcoCdCSC";
                     break;
-                case TipoVisualizzazioneAnalitica.Completo:
+                case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                     nomeSchema = "BudgetEcoCompleto";
                     break;
             }

@@ -423,7 +423,7 @@ namespace Pellarex.Common
     }
 
     /// <summary>
-    /// An unknown code is treated as TipoIva.Normale.
+    /// An unknown code is treated as TipoIva.Imponibile.
     /// </summary>
     public TipoIva LeggiTipoIva(string iva)
     {
@@ -433,7 +433,7 @@ namespace Pellarex.Common
         return riga.TipologiaIva;
       }
       else 
-        return TipoIva.Normale;
+        return TipoIva.Imponibile;
     }
 
     public CastellettoIva Clone()

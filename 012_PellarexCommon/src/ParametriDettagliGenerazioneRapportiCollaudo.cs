@@ -188,11 +188,11 @@ namespace Pellarex.Common
             switch (this.TipoFamiglia)
             {
                 // Preventivo and DocumentoGenerico share the same detail table.
-                case TipoFamigliaDocumento.Preventivo:
+                case TipoFamigliaDocumento.Offerta:
                     return "ATTDocDettaglioMovimentazione";
                 case TipoFamigliaDocumento.Ordine:
                     return "PASDocDettaglioMovimentazione";
-                case TipoFamigliaDocumento.MovimentoMagazzino:
+                case TipoFamigliaDocumento.Magazzino:
                     // Scontrino and PackingList have their own tables. Every other warehouse
                     // movement type falls back to MAGMovDettaglioMovimentazione.
                     if (this.TipoDocumento == TipologiaDocumento.Scontrini)
@@ -229,11 +229,11 @@ namespace Pellarex.Common
             {
                 switch (this.TipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.Preventivo:
+                    case TipoFamigliaDocumento.Offerta:
                     case TipoFamigliaDocumento.Ordine:
                     case TipoFamigliaDocumento.Produzione:
                         return "IdDoc";
-                    case TipoFamigliaDocumento.MovimentoMagazzino:
+                    case TipoFamigliaDocumento.Magazzino:
                         // Only Scontrino uses IdDoc within warehouse movements. PackingList and
                         // the rest use IdMovMag.
                         return this.TipoDocumento == TipologiaDocumento.Scontrini ? "IdDoc" : "IdMovMag";

@@ -2438,7 +2438,7 @@ namespace Pellarex.Acquisti
             return new AvanzamentoFasiParamEntity
             {
                 DataRegistrazione = Entity.DataRegistrazione,
-                TipoLavorazione = Enum.TipoFaseProduzione.Lavorazione,
+                TipoLavorazione = Enum.TipoFaseProduzione.Interna,
                 CodLavorazione = rigaDocumento.Articolo,
                 QuantitaLavorata = rigaDocumento.Quantita * rapportoQuantita,
                 IdDocOrdineProduzione = rigaDocumento.IdDocFaseEsterna,

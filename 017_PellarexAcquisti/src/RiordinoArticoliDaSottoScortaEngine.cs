@@ -470,7 +470,7 @@ namespace Pellarex.Acquisti
             // Gives one entry per simulated supplier, in supplier-name order, with placeholder
             // dates that are overwritten below.
             var datiModificabili = LeggiDatiModificabili<RiordinoDatiModificabili>(tempTable, riordinoArticoliDaSottoScortaEntity);
-            var proprietaDocumentoOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Documenti, riordinoArticoliDaSottoScortaEntity.ProprietaDestinazione);
+            var proprietaDocumentoOperativo = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Documento, riordinoArticoliDaSottoScortaEntity.ProprietaDestinazione);
             var sezionaleIva = proprietaDocumentoOperativo.SezionaleIva;
 
             foreach (var riordinoDatiModificabili in datiModificabili)

@@ -443,7 +443,7 @@ namespace Pellarex.Acquisti
 
             ImpostaListini(rigaPF, DataTableHelper.GetField<int>(dr, "IdAnagraficaFornitore"));
 
-            Pellarex.Common.AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.OrdineDaFornitore, Entity.ProprietaDestinazione);
+            Pellarex.Common.AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.OrdineFornitore, Entity.ProprietaDestinazione);
 
             // The fresh order entity from the top of this method is used only to compute row
             // totals. The VAT rate comes from the row's CodIva, not from the code just assigned.
@@ -511,7 +511,7 @@ namespace Pellarex.Acquisti
             string tipoProprieta = string.Empty;
             tipoProprieta = "PORD";
 
-            ProprietaDocumentoOperativo proprietaAcquisti = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.OrdineDaFornitore, tipoProprieta);
+            ProprietaDocumentoOperativo proprietaAcquisti = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.OrdineFornitore, tipoProprieta);
             // The default numbering class shown to the user comes from the order-to-supplier
             // property read with the fixed code above.
             mResult.Data.Add("ClasseNumerazioneDefault", proprietaAcquisti.ClasseOrdine);
@@ -798,7 +798,7 @@ namespace Pellarex.Acquisti
             List<RiordinoDatiModificabili> ret = LeggiDatiModificabili<RiordinoDatiModificabili>(tempTable, riordinoArticoliEntity);
 
             // Gestione della classe numerazione per la destinazione Ordine a fornitore
-            ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.OrdineDaFornitore, riordinoArticoliEntity.ProprietaDestinazione);
+            ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, TipoFamigliaDocumento.OrdineFornitore, riordinoArticoliEntity.ProprietaDestinazione);
             string tipoSezionaleIva = proprieta.SezionaleIva;
 
             foreach (RiordinoDatiModificabili r in ret)

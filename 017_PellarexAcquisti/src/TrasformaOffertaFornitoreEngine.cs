@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
             // transformation criterion. The lookup year is the year of the application date.
             if (string.IsNullOrEmpty(Entity.ClasseOrdine))
             {
-                ProprietaDocumentoOperativo prp = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.FatturaAcquisto,
+                ProprietaDocumentoOperativo prp = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo,
                                                                             Entity.CriterioTrasfomazioneEDI.ProprietaDestinazione);
 
                 // If the property is not valid, NumerazioneClasseOrdineManuale keeps whatever

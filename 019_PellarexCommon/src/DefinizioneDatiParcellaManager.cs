@@ -797,7 +797,7 @@ namespace Pellarex.Common
                 whereVce += "TipoIva ";
                 // For CompensiNonImponibili rows, codes whose TipoIva is IvaNonImponibile are
                 // excluded.
-                arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Operator.NotEqual, TipoIva.IvaNonImponibile));
+                arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Operator.NotEqual, TipoIva.NonImponibile));
             }
 
             arg.Filters.ForceWherePattern = whereVce;

@@ -101,20 +101,20 @@ namespace Pellarex.Common
                         && !Entity.BloccaMascheraLicenza
                         && !Entity.BloccaMascheraNoDMS
                         && !Entity.BloccaMascheraOperatoreSignBook
-                        && this.DynamicVisualizzato == TipoDynamicSignBook.ListaPraticheInEsecuzione;
+                        && this.DynamicVisualizzato == TipoDynamicSignBook.InEsecuzione;
                 case "CancellaPratiche":
                     return !Entity.BloccaMascheraCredenzialiErrate
                         && !Entity.BloccaMascheraLicenza
                         && !Entity.BloccaMascheraNoDMS
                         && !Entity.BloccaMascheraOperatoreSignBook
-                        && ( this.DynamicVisualizzato == TipoDynamicSignBook.ListaPraticheInEsecuzione
-                            || this.DynamicVisualizzato == TipoDynamicSignBook.ListaPraticheInErrore);
+                        && ( this.DynamicVisualizzato == TipoDynamicSignBook.InEsecuzione
+                            || this.DynamicVisualizzato == TipoDynamicSignBook.InErrore);
                 case "GeneraPratica":
                     return !Entity.BloccaMascheraCredenzialiErrate
                         && !Entity.BloccaMascheraLicenza
                         && !Entity.BloccaMascheraNoDMS
                         && !Entity.BloccaMascheraOperatoreSignBook
-                        && this.DynamicVisualizzato == TipoDynamicSignBook.ListaTemporaneoPratiche;
+                        && this.DynamicVisualizzato == TipoDynamicSignBook.DaProcessare;
                 // These framework actions are always disabled on this screen.
                 case "FilterAlwaysVisible":
                 case "Clean":

@@ -740,7 +740,7 @@ namespace Pellarex.Magazzino
         {
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaImportazioneBarCodeInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneBarCodeInventarioEntity>("SelezioneSchemaImportazioneBarCodeInventario");
-            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.Inventario;
+            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.Magazzino;
             entity.TipoFamigliaSchemaImportazioneFile = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
             entity.TipoImportazioneBarCode = tipoImportazioneBarCode;
             entity.Deposito = this.Entity.Deposito;

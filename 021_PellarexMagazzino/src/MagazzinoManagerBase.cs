@@ -1390,7 +1390,7 @@ namespace Pellarex.Magazzino
 
                         // For ICAvanzate, extension values are copied only for field names the new
                         // row defines.
-                        if (tipoImportazione == TipoImportazione.ICAvanzate)
+                        if (tipoImportazione == TipoImportazione.InserimentoMultiploProdotti)
                         {
                             foreach (var x in righeResult[i].CampiNCPRiga)
                             {
@@ -1416,19 +1416,19 @@ namespace Pellarex.Magazzino
                 {
                     switch (tipoImportazione)
                     {
-                        case TipoImportazione.File:
+                        case TipoImportazione.ImportazioneDaFile:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di importazione del file"), messageItems);
                             break;
-                        case TipoImportazione.DistintaBase:
+                        case TipoImportazione.EsplosioneDistintaBase:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione distinta base"), messageItems);
                             break;
-                        case TipoImportazione.Kit:
+                        case TipoImportazione.EsplosioneKit:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione kit"), messageItems);
                             break;
-                        case TipoImportazione.Bundle:
+                        case TipoImportazione.EsplosioneBundle:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione bundle"), messageItems);
                             break;
-                        case TipoImportazione.ICAvanzate:
+                        case TipoImportazione.InserimentoMultiploProdotti:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di copia e incolla delle righe"), messageItems);
                             break;
                     }
@@ -1594,7 +1594,7 @@ namespace Pellarex.Magazzino
             // ImportaRigheDaFileAsync as ICMultipla.
             if (rightList != null && rightList.Count > 0)
             {
-                this.ImportaRigheDaFileAsync(rightList, TipoImportazione.ICMultipla);
+                this.ImportaRigheDaFileAsync(rightList, TipoImportazione.InserimentoMultiploProdotti);
             }
         }
         /// <summary>

@@ -545,10 +545,10 @@ namespace Pellarex.Magazzino
                     stringBuilder.Remove(stringBuilder.Length - 1, 1);
                 stringBuilder.Append(Environment.NewLine);
             }
-            List<RigaMovimentoResult> RigheRes = AlbeTorCommon.GetRigaMovimentoResultArray(mServerCommand.AlbeTor, Entity, numeroDocumento, "MagazzinoCopiaInc", stringBuilder.ToString(), TipoImportazione.CopyPaste);
+            List<RigaMovimentoResult> RigheRes = AlbeTorCommon.GetRigaMovimentoResultArray(mServerCommand.AlbeTor, Entity, numeroDocumento, "MagazzinoCopiaInc", stringBuilder.ToString(), TipoImportazione.CopiaIncolla);
             // The parsed discount amount is carried into ScontoAValore on every imported row.
             RigheRes.ForEach(a => a.PrezziProdotto.ScontoAValore = a.PrezziProdotto.ImportoSconto);
-            ImportaRigheDaFileAsync(RigheRes, TipoImportazione.CopyPaste);
+            ImportaRigheDaFileAsync(RigheRes, TipoImportazione.CopiaIncolla);
         }
 
         #endregion
@@ -1496,7 +1496,7 @@ namespace Pellarex.Magazzino
 
                     Entity.CalcolaTotaliRiga(riga);
                 }
-                ImportaRigheDaFileAsync(esplosioneDistintaBaseMagazzino.RigheDocumentoResult.Cast<RigaMovimentoResult>().ToList(), TipoImportazione.DistintaBase);
+                ImportaRigheDaFileAsync(esplosioneDistintaBaseMagazzino.RigheDocumentoResult.Cast<RigaMovimentoResult>().ToList(), TipoImportazione.EsplosioneDistintaBase);
             }   
             
         }
@@ -1544,7 +1544,7 @@ namespace Pellarex.Magazzino
 
                     Entity.CalcolaTotaliRiga(riga);
                 }
-                ImportaRigheDaFileAsync(result.RigheMovimentoResult, TipoImportazione.DistintaBase);
+                ImportaRigheDaFileAsync(result.RigheMovimentoResult, TipoImportazione.EsplosioneDistintaBase);
             }   
         }
 

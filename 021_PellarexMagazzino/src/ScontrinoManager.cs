@@ -1314,7 +1314,7 @@ namespace Pellarex.Magazzino
                 {
                     List<Pellarex.Common.RigaMovimentoResult> righeResultList = AlbeTorCommon.GetRigaScontrinoResultArray(mServerCommand.AlbeTor, Entity, idRiga, mSelezioneSchemaImportazioneFileEntity.SchemaImportazione, mSelezioneSchemaImportazioneFileEntity.TestoFile);
 
-                    ImportaRigheDaFileAsync(righeResultList, TipoImportazione.DaFile);
+                    ImportaRigheDaFileAsync(righeResultList, TipoImportazione.ImportazioneDaFile);
                 }
                 else
                     mImportaArticoli = false;

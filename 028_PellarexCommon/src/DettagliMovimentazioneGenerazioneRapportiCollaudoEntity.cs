@@ -30,7 +30,7 @@ namespace Pellarex.Common
 						{
 							if (DettagliMovimentazione.Master.FirstOrDefault().IsDettaglioFittizio)
 							{
-								if (ParametriDettagli.LivelloIspezione_TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.RiferitoQtaDocumento)
+								if (ParametriDettagli.LivelloIspezione_TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.Quantita)
 								{
 									// The required count is the percentage of the quantity,
 									// rounded up. For example, 250 at 3% gives 7.5, so 8 samples.
@@ -48,7 +48,7 @@ namespace Pellarex.Common
 							// not change the result.
 							if (ParametriDettagli.GestitoMatricole)
 							{
-								if (ParametriDettagli.LivelloIspezione_TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.RiferitoQtaDocumento)
+								if (ParametriDettagli.LivelloIspezione_TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.Quantita)
 								{
 									numeroCampioniDaConsiderare = Convert.ToInt32(Math.Ceiling(ParametriDettagli.Quantita / 100 * ParametriDettagli.LivelloIspezione_PercCampionamento));
 								}
@@ -69,7 +69,7 @@ namespace Pellarex.Common
 						{
 							foreach (RigaDettaglioMovimentazioneBase dettaglio in DettagliMovimentazione.Master)
 							{
-								if (ParametriDettagli.LivelloIspezione_TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.RiferitoQtaDocumento)
+								if (ParametriDettagli.LivelloIspezione_TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.Quantita)
 								{
 									// Same rounding applied per row. For example, QtaDettaglio 40
 									// at 5% gives 2.

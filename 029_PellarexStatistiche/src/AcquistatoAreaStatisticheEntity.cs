@@ -27,7 +27,7 @@ namespace Pellarex.Statistiche
 
         public AcquistatoAreaStatisticheEntity()
         {
-            TipoFamiglia = TipoFamigliaDocumento.Documento;
+            TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
         }
         #region Validation
         protected override void OnIsValid(MessageList messageList)

@@ -26,7 +26,7 @@ public class AcquistatoAziendaStatisticheEntity : FatturatoAcquistatoAziendaEnti
 	public AcquistatoAziendaStatisticheEntity()
 	{
 		// Marks the entity as purchase family, matching the PAS tables below.
-		TipoFamiglia = TipoFamigliaDocumento.ACQUISTATO;
+		TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 	}
 	/// <summary>
 	/// Tabella di testa dei documenti

@@ -29,7 +29,7 @@ namespace Pellarex.Statistiche
 		public AcquistatoFornitoreStatisticheEntity()
 		{
 			// Marks the entity as purchase family, matching the PAS tables below.
-			TipoFamiglia = TipoFamigliaDocumento.ACQUISTATO;
+			TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 		}
 		/// <summary>
 		/// Tabella di testa dei documenti

@@ -27,7 +27,7 @@ namespace Pellarex.Statistiche
 		{
 			// Marks the entity as purchase family. The sales product entity sets no family in a
 			// constructor of its own.
-			TipoFamiglia = TipoFamigliaDocumento.ACQUISTATO;
+			TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 		}
 		/// <summary>
 		/// Tabella di testa dei documenti

@@ -30,7 +30,7 @@ namespace Pellarex.Statistiche
         {
             // Set after the base constructor runs, so it replaces any family the base assigns and
             // selects the Fatturato document family.
-            TipoFamiglia = Enum.TipoFamigliaDocumento.Fatturato;
+            TipoFamiglia = Enum.TipoFamigliaDocumento.CicloAttivo;
         }
 
         #endregion

@@ -33,7 +33,7 @@ namespace Pellarex.Statistiche
                 // part, so it counts as empty. Excel is checked against the Excel folder and PDF
                 // against the report folder. Other types get only the blank check. The comparison
                 // is exact and case-sensitive.
-                if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Excel_xlsx && NomeFile == EstroHelper.GetRepositoryExcelPath() + "\\")
+                if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Xls && NomeFile == EstroHelper.GetRepositoryExcelPath() + "\\")
                 {
                     messageList.Add(new MessageItem("Impostare un nome file", -1, "NomeFile", MessageType.Error));
                 }

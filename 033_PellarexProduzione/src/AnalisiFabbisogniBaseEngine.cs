@@ -2182,7 +2182,7 @@ namespace Pellarex.Produzione
             {
                 switch (rigaStruttureDistinteBaseCorrente.Provenienza)
                 {
-                    case TipoProvenienza.Produzione:
+                    case TipoProvenienza.ProduzioneInterna:
                         if (rigaStruttureDistinteBaseCorrente.TipoFabbisongoProduzione == TipoFabbisogno.CalcoloLottoStandard)
                         {
                             // A standard lot of 0 counts as 1, which still rounds up to a whole
@@ -2193,7 +2193,7 @@ namespace Pellarex.Produzione
                         }
                         break;
 
-                    case TipoProvenienza.Acquisto:
+                    case TipoProvenienza.Fornitore:
                         if (rigaStruttureDistinteBaseCorrente.TipoFabbisongoAcquisti == TipoFabbisogno.CalcoloLottoStandard)
                         {
                             lottoRif = rigaStruttureDistinteBaseCorrente.QtaLottoStandardAcquisto != 0 ? rigaStruttureDistinteBaseCorrente.QtaLottoStandardAcquisto : 1;
@@ -2201,7 +2201,7 @@ namespace Pellarex.Produzione
                         }
                         break;
 
-                    case TipoProvenienza.Conto_Lavorazione:
+                    case TipoProvenienza.ProdottoDaTerzista:
                         if (rigaStruttureDistinteBaseCorrente.TipoFabbisongoTerzisti == TipoFabbisogno.CalcoloLottoStandard)
                         {
                             lottoRif = rigaStruttureDistinteBaseCorrente.QtaLottoStandardTerzisti != 0 ? rigaStruttureDistinteBaseCorrente.QtaLottoStandardTerzisti : 1;

@@ -450,7 +450,7 @@ namespace Pellarex.Produzione
 
                     // Rates are looked up only for setup and processing phases. Missing or invalid
                     // machines and operators leave a rate of zero.
-                    if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione))
+                    if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna))
                     {
                         Pellarex.Tabelle.Macchinario rigaMacchinario = null;
                         if (!string.IsNullOrEmpty(Entity.CodMacchina))
@@ -471,7 +471,7 @@ namespace Pellarex.Produzione
 
                         // Processing uses the machine's processing rate and the phase's hourly
                         // flag. Setup uses the setup rate and the setup hourly flag.
-                        if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione)
+                        if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna)
                         {
                             costoOrarioMacchinarioSuOre = rigaFaseInterna.CostiOrari;
                             if ((rigaMacchinario != null) && rigaMacchinario.IsValid)
@@ -522,7 +522,7 @@ namespace Pellarex.Produzione
                                 rigaFase.StatoFase = StatoFaseProduzione.Avviata;
                             }
                             break;
-                        case TipoFaseProduzione.Lavorazione:
+                        case TipoFaseProduzione.Interna:
                         case TipoFaseProduzione.Attrezzaggio:
                             // A rework causale never moves the phase's worked quantity. Only the
                             // times and costs below may change.
@@ -1010,7 +1010,7 @@ namespace Pellarex.Produzione
                                 mMovimentoCentriDiCostoLavEsterna = engineWithEntity.Item2;
                                 list.Add(engineWithEntity.Item1);
                                 break;
-                            case TipoFaseProduzione.Lavorazione:
+                            case TipoFaseProduzione.Interna:
                             case TipoFaseProduzione.Attrezzaggio:
                                 // Manpower and machine movements are posted only when the work
                                 // centre has a cost centre.
@@ -1106,7 +1106,7 @@ namespace Pellarex.Produzione
                                 mMovimentoCommessaLavEsterna = engineWithEntity.Item2;
                                 list.Add(engineWithEntity.Item1);
                                 break;
-                            case TipoFaseProduzione.Lavorazione:
+                            case TipoFaseProduzione.Interna:
                             case TipoFaseProduzione.Attrezzaggio:
                                 // Operator and machine movements follow the same create, update or
                                 // delete rule as the cost-centre ones.
@@ -1238,7 +1238,7 @@ namespace Pellarex.Produzione
                 bool costoOrarioMacchinarioSuOre = false;
                 decimal tempoLavorazione = 0;
 
-                if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione))
+                if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna))
                 {
                     Pellarex.Tabelle.Macchinario rigaMacchinario = null;
                     if (!string.IsNullOrEmpty(Entity.CodMacchina))
@@ -1265,7 +1265,7 @@ namespace Pellarex.Produzione
                     {
                         rigaFaseInterna = AlbeTorAnagrafica.GetAnagraficaFasiInterne(AlbeTor, rigaFase.CodiceFase);
                     }
-                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione)
+                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna)
                     {
                         costoOrarioMacchinarioSuOre = rigaFaseInterna.CostiOrari;
                         if ((rigaMacchinario != null) && rigaMacchinario.IsValid)

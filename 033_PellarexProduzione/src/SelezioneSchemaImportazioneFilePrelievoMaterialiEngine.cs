@@ -109,7 +109,7 @@ namespace Pellarex.Produzione
                 MemoryStream ms = new MemoryStream(Entity.BinaryResult.Bytes);
 
                 fileDataLayer.Init(mItemName, Entity.TestoFile, schema,
-                                   Enum.TipoAnagrafica.Fornitore, 0, Enum.TipoImportazione.FromFile, Entity.DataCalcolo);
+                                   Enum.TipoAnagrafica.Fornitore, 0, Enum.TipoImportazione.ImportazioneDaFile, Entity.DataCalcolo);
 
                 fileDataLayer.Init(mItemName, ms, schema);
 
@@ -120,7 +120,7 @@ namespace Pellarex.Produzione
             else
             {
                 fileDataLayer.Init(mItemName, Entity.TestoFile, schema,
-                                   Enum.TipoAnagrafica.Fornitore, 0, Enum.TipoImportazione.FromFile, Entity.DataCalcolo);
+                                   Enum.TipoAnagrafica.Fornitore, 0, Enum.TipoImportazione.ImportazioneDaFile, Entity.DataCalcolo);
 
                 righeImportate = fileDataLayer.FillFile<RigaArticoloImportatoMagazzino>(Enum.TipologiaDocumento.SelezioniPrelievoMateriali);
             }

@@ -197,7 +197,7 @@ namespace Pellarex.Analitica
 					break;
 				case "ExportXLS":
 					//Viene aperto un messagebox per richiedere all'utente la posizione dove salvare il documento
-					param = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Excel, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					param = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
 					result = base.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, param);
 					// A null or blank choice leaves PercorsoFile empty, and a path in use is
 					// refused with a message.

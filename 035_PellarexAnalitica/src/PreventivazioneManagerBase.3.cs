@@ -376,7 +376,7 @@ namespace Pellarex.Analitica
                             if (e.DataSlave == "RighePreventivoManodopera" || e.DataSlave == "RighePreventivoManodoperaRic"
                                 || e.DataSlave == "RighePreventivoManodEsterna" || e.DataSlave == "RighePreventivoManodEsternaRic")
                             {
-                                tipoLavorazione = TipoLavorazionePreventivo.ManodopereManifattura;
+                                tipoLavorazione = TipoLavorazionePreventivo.Manodopera;
                             }
                             else
                             {

@@ -293,7 +293,7 @@ namespace Pellarex.Analitica
         {
             if (lavorazioniAnalitiche.IsValid)
             {
-                AssegnaDefaultLavorazioni(currentRow, lavorazioniAnalitiche, Pellarex.Enum.TipoLavorazionePreventivo.LAV_ESTERNE);
+                AssegnaDefaultLavorazioni(currentRow, lavorazioniAnalitiche, Pellarex.Enum.TipoLavorazionePreventivo.LavorazioneEsterna);
             }
         }
 
@@ -305,13 +305,13 @@ namespace Pellarex.Analitica
                 // Any other value leaves the zero cost as it is.
                 switch (tipoLavorazionePreventivo)
                 {
-                    case Pellarex.Enum.TipoLavorazionePreventivo.LAV_INTERNE:
+                    case Pellarex.Enum.TipoLavorazionePreventivo.LavorazioneInterna:
                         currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.MACCHINARIO, (decimal)currentRow.IdRiga);
                         break;
-                    case Pellarex.Enum.TipoLavorazionePreventivo.LAV_ESTERNE:
+                    case Pellarex.Enum.TipoLavorazionePreventivo.LavorazioneEsterna:
                         currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.Servizio, (decimal)currentRow.IdRiga);
                         break;
-                    case Pellarex.Enum.TipoLavorazionePreventivo.MDO:
+                    case Pellarex.Enum.TipoLavorazionePreventivo.Manodopera:
                         currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                         break;
                 }

@@ -33,7 +33,7 @@ namespace Pellarex.Analitica
 				// can make the row count.
 				if(riga.RigaChiusa || Entity.DettaglioPianoFatturazione.Where(a => a.IdPreventivo == Entity.IdPreventivo && a.IdRiga == riga.IdRiga).Sum(a => a.ImportoOrdinato) > 0)
 				{
-					CancellaRigaDocumentoCheck riferimenti = AlbeTorOperativo.GetCancellaRigaDocumentoCheck(mServerCommand.AlbeTor, TipoFamigliaDocumento.Preventivo, TipologiaDocumento.Preventivo, Entity.IdPreventivo, riga.IdRiga);
+					CancellaRigaDocumentoCheck riferimenti = AlbeTorOperativo.GetCancellaRigaDocumentoCheck(mServerCommand.AlbeTor, TipoFamigliaDocumento.Offerta, TipologiaDocumento.Preventivo, Entity.IdPreventivo, riga.IdRiga);
 
 					// When the check returns no valid link, no message is set, so a closed or
 					// ordered row with nothing linked to it is still deleted.

@@ -44,7 +44,7 @@ namespace Pellarex.Analitica
             // holds, and any other format leaves both filter and name unchanged.
             switch (Entity.TipoEsportazione)
             {
-                case TipoEstensioneEsportazioneAnalisiDinamiche.ExcelXlsx:
+                case TipoEstensioneEsportazioneAnalisiDinamiche.Xls:
                     SelezioneFile.Filter = "File excel (*.xlsx) | *.xlsx";
                     Entity.NomeFile = EstroHelper.GetRepositoryExcelPath() + @"\";
                     break;

@@ -53,7 +53,7 @@ namespace Pellarex.Analitica
 
             // Import opens an existing file and keeps operation type and year editable. Export
             // saves a new file and locks both.
-            if (Entity.TipoOperazione == TipoOperazioneBudgetCdc.Importa)
+            if (Entity.TipoOperazione == TipoOperazioneBudgetCdc.Importazione)
             {
                 SelezioneFile.DialogType = DialogType.OpenFile;
                 TipoOperazione.IsReadOnly = false;
@@ -93,14 +93,14 @@ namespace Pellarex.Analitica
             {
                 // Only import sends the file's content to the server. Export receives its content
                 // back in FileExcelExport.
-                if (Entity.TipoOperazione == TipoOperazioneBudgetCdc.Importa)
+                if (Entity.TipoOperazione == TipoOperazioneBudgetCdc.Importazione)
                     Entity.BinaryResult = new BinaryResultEntity(Entity.NomeFile);
 
                 entityRes = mServerCommand.ExecuteAction(ActionAF.Ok, Entity);
 
                 // The exported file is written and opened with its default program only when the
                 // server returned no errors.
-                if (!entityRes.MessageList.HasErrors && Entity.TipoOperazione == TipoOperazioneBudgetCdc.Esporta)
+                if (!entityRes.MessageList.HasErrors && Entity.TipoOperazione == TipoOperazioneBudgetCdc.Esportazione)
                 {
                     EseguiSalvataggio();
                     Process.Start(Entity.NomeFile);

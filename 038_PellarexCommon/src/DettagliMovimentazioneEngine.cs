@@ -1257,7 +1257,7 @@ namespace Pellarex.Common
             string tabellaDettagli = "";
             switch (UtilityGestionale.TipoFamiglia(tipoDocumentoCollegato))
             {
-                case TipoFamigliaDocumento.OrdiniCliente:
+                case TipoFamigliaDocumento.OrdineCliente:
                     tabellaDettagli = "ATTDocDettaglioMovimentazione";
                     break;
 

@@ -55,7 +55,7 @@ namespace Pellarex.Common
             var tipoFamiglia = UtilityGestionale.TipoFamiglia(parametri.TipoDocumentoCollegato);
             List<RigaDettaglioMovimentazioneBase> righeSostituzione = null;
 
-			if (tipoFamiglia == Enum.TipoFamigliaDocumento.Movimento || tipoFamiglia == Enum.TipoFamigliaDocumento.Ordine)
+			if (tipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino || tipoFamiglia == Enum.TipoFamigliaDocumento.Ordine)
             {
                 // True only when none of the morphing or MRP flags is set. It is passed only when
                 // reading from the row's own document.

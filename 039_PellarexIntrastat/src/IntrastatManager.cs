@@ -510,7 +510,7 @@ namespace Pellarex.Intrastat
 		void RigheServiziIntrastat_Nazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Service rows cannot pick a national country.
-			arg.Filters.Add(new DataParameter("TipoNazione", "TipoNazione", null, DataType.Int, Operator.NotEqual, TipoNazione.Nazionale));
+			arg.Filters.Add(new DataParameter("TipoNazione", "TipoNazione", null, DataType.Int, Operator.NotEqual, TipoNazione.Italia));
 		}
 
 		/// <summary>

@@ -1094,9 +1094,9 @@ namespace Pellarex.Common
             // Lot parameters apply when the article is managed by lots; any other case reads the
             // serial class.
             if (parametriDettagli.GestitoLotti)
-                return ((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(AlbeTor, TipoDettaglio.InLotti, parametriDettagli.ClasseNumerazioneLotti)).CriterioScarico;
+                return ((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(AlbeTor, TipoDettaglio.Lotti, parametriDettagli.ClasseNumerazioneLotti)).CriterioScarico;
             else
-                return ((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.InMatricole, parametriDettagli.ClasseNumerazioneMatricole)).CriterioScarico;
+                return ((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.Matricole, parametriDettagli.ClasseNumerazioneMatricole)).CriterioScarico;
         }
 
         protected void PreselezioneScaricoDettagliFittizi(ParametriDettagli parametriDettagli, List<RigaDettaglioMovimentazioneBase> disponibilitaDettagliMaster, List<RigaDettaglioMovimentazioneBase> dettagliDisponibili, CriterioScarico criterioScarico)

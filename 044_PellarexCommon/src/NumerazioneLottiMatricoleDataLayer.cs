@@ -127,7 +127,7 @@ namespace Pellarex.Common
 			// with articoloOld instead.
 			ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(base.AlbeTor, !string.IsNullOrWhiteSpace(articoloOld) ? articoloOld : articolo);
 
-			TipoDettaglio tipoDettaglio = TipoDettaglio.None;
+			TipoDettaglio tipoDettaglio = TipoDettaglio.Nessuno;
 			// A null load date falls back to the application date. Its year selects the yearly
 			// counter.
 			DateTime dataApp = !DBHelper.IsNullDate(dataCarico) ? dataCarico : UserContext.Current.DataApplicazione;

@@ -188,7 +188,7 @@ namespace Pellarex.Agenti
                     Anagrafica anagrafica = AlbeTorCommon.GetAnagrafica(this.mServerCommand.AlbeTor, rigaDettaglioDocumento.IdAnagrafica);
                     scEntity.RagioneSociale = anagrafica.RagioneSociale;
 
-                    scEntity.TipoAnalisi = TipoAnalisiSituazione.Partita;
+                    scEntity.TipoAnalisi = Pellarex.Scadenziari.TipoAnalisiSituazione.Partite;
                     scEntity.TipologiaScadenze = TipoScadenze.Aperte;
                     scEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
                     scEntity.RiepilogoEffetti = true;

@@ -258,7 +258,7 @@ namespace Pellarex.CRM
 
         private NumerazioneDocumento SetProssimoNumero(DataDB db)
         { 
-		    return this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").SetProssimoNumero(db, TipologiaDocumento.Contratto, TipoFamigliaDocumento.ContrattoDiVendita, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.ClasseContratto, Entity.NumeroDocumento);
+		    return this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").SetProssimoNumero(db, TipologiaDocumento.Contratto, TipoFamigliaDocumento.CicloAttivo, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.ClasseContratto, Entity.NumeroDocumento);
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace Pellarex.CRM
         /// </summary>
         private void CheckUpdateSlave(MessageList messageList)
         {
-            if (Entity.TipoContratto == TipoOrdinePrepagati.Normale)
+            if (Entity.TipoContratto == TipoOrdinePrepagati.Ordinario)
             {
                 foreach (RigaContrattiCanoni item in Entity.RigheContrattiCanoni)
                 {
@@ -401,7 +401,7 @@ namespace Pellarex.CRM
         {
             // The result depends on DataRegistrazione and ClasseContratto, so call this only after
             // both are set; a different date can select a different numbering.
-            return this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").GetNumerazioneDocumento(TipologiaDocumento.Contratto, TipoFamigliaDocumento.ContrattoDiVendita, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.ClasseContratto, string.Empty, 0, false);
+            return this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer").GetNumerazioneDocumento(TipologiaDocumento.Contratto, TipoFamigliaDocumento.CicloAttivo, Entity.DataRegistrazione, TipoRegistro.Vendite, Entity.ClasseContratto, string.Empty, 0, false);
         }
 
         private void ImpostaParametriAzienda()

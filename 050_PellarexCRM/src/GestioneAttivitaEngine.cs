@@ -266,7 +266,7 @@ namespace Pellarex.CRM
               
                 // For deletion the entity is only marked here. The delete itself happens in
                 // ExecuteUpdate, on the final pass only.
-                if (Entity.TipoOperazione == TipoOperazione.Eliminazione)
+                if (Entity.TipoOperazione == TipoOperazione.Cancellazione)
                 {
                         attivitaEntity.EntityState = CardEntityState.Deleted;
                 }
@@ -420,7 +420,7 @@ namespace Pellarex.CRM
             foreach (RigaAttivitaGestione riga in db.ExecuteRead<List<RigaAttivitaGestione>>(sb.ToString()))
             {
                 // Tipo operazione da effettuare
-                if (Entity.TipoOperazione == TipoOperazione.Eliminazione)
+                if (Entity.TipoOperazione == TipoOperazione.Cancellazione)
                 {
                     // For deletion the row is copied unchanged, so the preview lists what will be
                     // removed.
@@ -850,7 +850,7 @@ namespace Pellarex.CRM
         {
             MessageList messageList = new MessageList();
 
-            if (Entity.TipoOperazione == TipoOperazione.NessunaOperazione)
+            if (Entity.TipoOperazione == TipoOperazione.Nessuna)
             {
                 messageList.Add(new MessageItem("Impostare un'operazione da effettuare.", -1, "TipoOperazione", MessageType.Error));
             }

@@ -933,7 +933,7 @@ namespace Pellarex.CRM
 
 					// When a parity field has a value, the candidate must also match it through a
 					// second full-text search, with a rank above 50.
-					if (Entity.Parita1 != Enum.TipoParita.NonVerificare && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
+					if (Entity.Parita1 != Enum.TipoParita.Nessuno && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
 					{
 						parameters.Add(new DataParameter("@ValoreCampoParita", DataType.String, item.Fields[nomeCampoParita].ToString()));
 						commandText.Append("INNER JOIN ");
@@ -942,7 +942,7 @@ namespace Pellarex.CRM
 					}
 					parameters.Add(new DataParameter("@TipoRicerca", DataType.Int, Entity.PrecisioneFullText));
 					commandText.Append("WHERE T1.Rank > @TipoRicerca ");
-					if (Entity.Parita1 != Enum.TipoParita.NonVerificare && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
+					if (Entity.Parita1 != Enum.TipoParita.Nessuno && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
 					{
 						commandText.Append(" AND T2.Rank > 50 ");
 					}

@@ -41,11 +41,11 @@ namespace Pellarex.Agenti
             // decides the result.
             switch (tipoProvvigioneAgente1)
             {
-                case TipoProvvigioneAgente.NonPrevisto:
+                case TipoProvvigioneAgente.Nessuno:
                     percentualeProvvigione = 0;
 
                     break;
-                case TipoProvvigioneAgente.Anagrafica:
+                case TipoProvvigioneAgente.AnagraficaAgenti:
                     percentualeProvvigione = this.PercentualeProvvigioneAnagrafica(idAnagrafica);
                     if (percentualeProvvigione == decimal.Zero)
                     {
@@ -72,10 +72,10 @@ namespace Pellarex.Agenti
             {
                 switch (tipoProvvigioneAgente2)
                 {
-                    case TipoProvvigioneAgente.NonPrevisto:
+                    case TipoProvvigioneAgente.Nessuno:
                         percentualeProvvigione = 0;
                         return percentualeProvvigione;
-                    case TipoProvvigioneAgente.Anagrafica:
+                    case TipoProvvigioneAgente.AnagraficaAgenti:
                         percentualeProvvigione = this.PercentualeProvvigioneAnagrafica(idAnagrafica);
                         if (percentualeProvvigione == decimal.Zero)
                         {

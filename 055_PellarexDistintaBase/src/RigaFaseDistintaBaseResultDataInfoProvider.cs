@@ -95,7 +95,7 @@ namespace Pellarex.DistintaBase
                     iStringBuilder.Append("WHERE CodArt = @Fase AND TipoArticolo = @TipoArticolo ");
 
                     break;
-                case TipoFaseProduzione.Lavorazione:
+                case TipoFaseProduzione.Interna:
 
                     iStringBuilder.Clear();
                     // The phase type is echoed from @TipoFaseProduzione, which is added only after
@@ -114,7 +114,7 @@ namespace Pellarex.DistintaBase
                     iStringBuilder.Append("WHERE CodArt = @Fase AND TipoArticolo = @TipoArticolo ");
 
                     break;
-                case TipoFaseProduzione.Fornitura:
+                case TipoFaseProduzione.Esterna:
 
                     iStringBuilder.Clear();
                     iStringBuilder.Append("SELECT AA.CodArt AS CodFase, AA.Descrizione, TipoFaseProduzione = @TipoFaseProduzione, AA.FineValidita, ");

@@ -1158,7 +1158,7 @@ namespace Pellarex.Vendite
 				case Enum.TipoDatoSchedaTrasporto.Committente:
 					this.CodaDocumento.DatiCommittente = schedaTrasportoResult.Descrizione;
 					break;
-				case Enum.TipoDatoSchedaTrasporto.ProprietarioMerce:
+				case Enum.TipoDatoSchedaTrasporto.Proprietario:
 					this.CodaDocumento.DatiProprietarioMerce = schedaTrasportoResult.Descrizione;
 					break;
 				case Enum.TipoDatoSchedaTrasporto.Caricatore:

@@ -14,7 +14,7 @@ namespace Pellarex.Vendite
     {
         public FatturatoClienteEntity() : base()
         {
-            this.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.TipoDocumentoCliente;
+            this.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo;
         }
         #region Implementazione ERPDocumentApplication
         public override string TabellaTeste { get { return "ATTDocTeste"; } }

@@ -444,7 +444,7 @@ namespace Pellarex.CRM
             if (mProprieta == null)
             {
                 // The properties are read for the orders family and cached after the first call.
-                mProprieta = Common.AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Ordini, mRigaContrattiCanoneArticoloParamEntity.CodiceProprieta);
+                mProprieta = Common.AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Ordine, mRigaContrattiCanoneArticoloParamEntity.CodiceProprieta);
             }
 
             // Starts empty, so the first rule is always tried.

@@ -30,7 +30,7 @@ namespace Pellarex.Distinte
             Entity.SetParametriAziendaContabili(parametriAziendaCont);
             // Defaults the report to base-currency transfers. CreaTabellaTemporaneo filters
             // batches on this value.
-            Entity.TipologiaBonifico = TipologiaBonifico.ValutaBase;
+            Entity.TipologiaBonifico = TipologiaBonifico.InValutaBase;
             
             return mEntity;
         }
@@ -117,7 +117,7 @@ namespace Pellarex.Distinte
 
                 // ValutaBase keeps only batches in the base currency. Any other choice keeps only
                 // batches in other currencies.
-                if (Entity.TipologiaBonifico == Enum.TipologiaBonifico.ValutaBase)
+                if (Entity.TipologiaBonifico == Enum.TipologiaBonifico.InValutaBase)
                 {
                     sb.Append("AND CodDivisa = @DivisaBase ");
                 }

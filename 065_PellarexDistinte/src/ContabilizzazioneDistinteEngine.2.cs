@@ -26,7 +26,7 @@ namespace Pellarex.Distinte
 
             List<RigaScadenzaDistinteRaggruppata> listaRighe = EstroAF.DataDBFactory.DBCreate().ExecuteRead<List<RigaScadenzaDistinteRaggruppata>>(sql.ToString(), par);
 
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.EffettoPassivo)
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
             {
                 primaNotaDaContabilizzare.SaldoNetto = listaRighe.Sum(r => r.SaldoNetto);
                 // Total per line is SaldoNetto - ImportoChiusura + ImportoIncassatoPagato.

@@ -281,7 +281,7 @@ namespace Pellarex.Distinte
                     int nrRata = row.GetField<short>("NrRata");
                     dtbScadChiusure = dataLayer.ReadDifferenzaCambi(docTypeChiusura, idDistinta, nrRata, row.GetField<string>("CodConto"), row.GetField<string>("CodDivisa"));
                     break;
-                case TipoCriterioGenerazioneRiga.PerFattura:
+                case TipoCriterioGenerazioneRiga.UnaRigaPerPartita:
                     dtbScadChiusure = dataLayer.ReadDifferenzaCambi(docTypeChiusura, idDistinta, row.GetField<TipoAnagraficaOperativa>("TipoAnagrafica"), row.GetField<int>("IdAnagrafica"), row.GetField<string>("Partita"), row.GetField<string>("CodConto"));
                     break;
             }

@@ -19,7 +19,7 @@ namespace Pellarex.Distinte
 		{
 			PrimaNotaRigaContabile primaNotaRigaContabile = (PrimaNotaRigaContabile)RigheContabiliExt.CreateRow(primaNota.GetRigheContabili<PrimaNotaRigaContabile>());
 			RigheContabiliExt.Add(primaNota.GetRigheContabili<PrimaNotaRigaContabile>(), primaNotaRigaContabile);
-			primaNotaRigaContabile.TipoRiga = TipoRigaPrimaNota.None;
+			primaNotaRigaContabile.TipoRiga = TipoRigaPrimaNota.NonDefinita;
 			primaNotaRigaContabile.CodiceDivisa = primaNota.Divisa;
 			primaNotaRigaContabile.Fixing = primaNota.CambioEDI.Fixing;
 			ParametriAziendaConti parametriAziendaConti = AlbeTorCommon.GetParametriAziendaConti(base.AlbeTor);
@@ -66,7 +66,7 @@ namespace Pellarex.Distinte
 		{
 			PrimaNotaRigaContabile primaNotaRigaContabile = (PrimaNotaRigaContabile)RigheContabiliExt.CreateRow(primaNota.GetRigheContabili<PrimaNotaRigaContabile>());
 			RigheContabiliExt.Add(primaNota.GetRigheContabili<PrimaNotaRigaContabile>(), primaNotaRigaContabile);
-			primaNotaRigaContabile.TipoRiga = TipoRigaPrimaNota.None;
+			primaNotaRigaContabile.TipoRiga = TipoRigaPrimaNota.NonDefinita;
 			AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(base.AlbeTor, DataTableHelper.GetField<TipoAnagraficaOperativa>(row, "TipoAnagrafica"), DataTableHelper.GetField<int>(row, "IdAnagrafica"));
 			primaNotaRigaContabile.CodiceConto = DataTableHelper.GetField<string>(row, "CodConto");
 			primaNotaRigaContabile.TipoAnagrafica = DataTableHelper.GetField<TipoAnagraficaOperativa>(row, "TipoAnagrafica");

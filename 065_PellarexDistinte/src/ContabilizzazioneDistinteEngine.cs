@@ -242,7 +242,7 @@ namespace Pellarex.Distinte
                 }
                 else
                 {
-                    if (this.Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.Singola)
+                    if (this.Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.UnaRigaPerRata)
                     {
                         Parcella parcella = Common.AlbeTorCommon.GetDatiParcella(this.AlbeTor, DataTableHelper.GetField<int>(dr, "LinkApertura"));
                         decimal importoSplit = 0;
@@ -380,8 +380,8 @@ namespace Pellarex.Distinte
 
                     // Link and installment number are filled only when lines are generated per
                     // single document. Otherwise they are 0.
-                    int linkApertura = this.Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.Singola ? DataTableHelper.GetField<int>(dr, "LinkApertura") : 0;
-                    short numRata = (short)(this.Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.Singola ? DataTableHelper.GetField<short>(dr, "RataApertura") : 0);
+                    int linkApertura = this.Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.UnaRigaPerRata ? DataTableHelper.GetField<int>(dr, "LinkApertura") : 0;
+                    short numRata = (short)(this.Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.UnaRigaPerRata ? DataTableHelper.GetField<short>(dr, "RataApertura") : 0);
 
                     this.CreaRigaCassaBanca(distintaDaContabilizzare
                                             , primaNota

@@ -111,7 +111,7 @@ namespace Pellarex.Distinte
                     // The distinta becomes Confermata only when no amount is left awaiting an
                     // outcome.
                     if (distinta.ImportoEffettiAttesaEsitoVB == 0)
-                        distinta.StatoDistinta = TipologieDistinte.Confermata;
+                        distinta.StatoDistinta = TipologieDistinte.Accettata;
 
                     distinta.EntityState = CardEntityState.Modified;    
                     MessageList messageConferma = distintaEngine.ExecuteCheckEntity();

@@ -74,7 +74,7 @@ namespace Pellarex.Distinte
             // A new slip has no id yet; -1 matches no row, leaving both temp tables empty but with
             // their structure.
             dataParameters.Add(new DataParameter("IdDistinta", DataType.Int, -1));
-            Entity.StatoDistinta = TipologieDistinte.Aperta;
+            Entity.StatoDistinta = TipologieDistinte.Nuova;
             Entity.RigheScadenzeMS = CreateTempTable1N<RigaScadenzaEffettiRaggruppata, RigaScadenzaEffettiDettagliata>("RigheScadenzeMS", GetSqlReadLetturaRaggruppate(),
                 dataParameters, GetSqlReadLetturaDettaglio(), dataParameters, new PropertyRelation("Ordinamento", "Ordinamento", DataType.String));
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);

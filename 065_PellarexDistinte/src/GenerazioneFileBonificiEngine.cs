@@ -193,7 +193,7 @@ namespace Pellarex.Distinte
 			DataDB dataDB = DataDBFactory.DBCreate();
 			string query;
 
-			if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Sepa)
+			if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML)
 			{
 				// The LEFT JOIN keeps SEPA batches that have no slave row. Their extra columns
 				// then come back null.
@@ -270,8 +270,8 @@ namespace Pellarex.Distinte
 
 						break;
 
-					case TipoFileGenerazioneAmmistrazione.Sepa:
-					case TipoFileGenerazioneAmmistrazione.Disposizione:
+					case TipoFileGenerazioneAmmistrazione.BONXML:
+					case TipoFileGenerazioneAmmistrazione.BON:
 						listaBonifici = this.GetListaBonifici(riga.IdDistinta);
 						this.ControllaDivisaRighe(listaBonifici, messageList);
 
@@ -393,8 +393,8 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.TipoDistintaContabilizzare)
 			{
-				case TipoFileGenerazioneAmmistrazione.Sepa:
-				case TipoFileGenerazioneAmmistrazione.Disposizione:
+				case TipoFileGenerazioneAmmistrazione.BONXML:
+				case TipoFileGenerazioneAmmistrazione.BON:
 					// Each pair of batch types sets only the parameters its WHERE branch uses.
 					// @AlloSconto and @TipoIncasso below are added for every type.
 					parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Bonifici));
@@ -404,7 +404,7 @@ namespace Pellarex.Distinte
 				case TipoFileGenerazioneAmmistrazione.SepaB2B:
 				case TipoFileGenerazioneAmmistrazione.ViaBanca:
 					parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.RibaAttiva));
-					parameters.Add(new DataParameter("@DistintaChiusa", DataType.Int, TipologieDistinte.Riscontrata));
+					parameters.Add(new DataParameter("@DistintaChiusa", DataType.Int, TipologieDistinte.Chiusa));
 					break;
 			}
 
@@ -597,7 +597,7 @@ namespace Pellarex.Distinte
 				messages.Add(new MessageItem("Manca la ragione sociale dell'azienda", -1, MessageType.Warning));
 			}
 
-			if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Disposizione)
+			if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON)
 			{
 				if (string.IsNullOrWhiteSpace(this.Entity.CodiceFiscaleAzienda) && string.IsNullOrWhiteSpace(this.Entity.PartitaIvaAzienda))
 				{
@@ -633,7 +633,7 @@ namespace Pellarex.Distinte
 					messages.Add(new MessageItem("Manca il Codice SIA della Banca Ditta {0}", -1, MessageType.Warning, new string[] { banca.Descrizione }));
 				}
 
-				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Disposizione || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Sepa)
+				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML)
 				{
 					if (string.IsNullOrWhiteSpace(banca.NumeroConto))
 					{
@@ -656,7 +656,7 @@ namespace Pellarex.Distinte
 					}
 				}
 
-				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Sepa || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.SepaB2B)
+				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.SepaB2B)
 				{
 					if (string.IsNullOrWhiteSpace(banca.CodiceCUC))
 					{
@@ -685,8 +685,8 @@ namespace Pellarex.Distinte
 			xSql.Append("D.CodDivisa, DataDistinta, D.ArrotondamentoVB, CodClasse, D.DataValutaAzienda, D.DataValutaBeneficiario, ");
 			switch (this.Entity.TipoDistintaContabilizzare)
 			{
-				case TipoFileGenerazioneAmmistrazione.Sepa:
-				case TipoFileGenerazioneAmmistrazione.Disposizione:
+				case TipoFileGenerazioneAmmistrazione.BONXML:
+				case TipoFileGenerazioneAmmistrazione.BON:
 
 					// With RelazioniBancarie enabled, totals are summed from the detail rows
 					// joined below. Otherwise the stored batch totals are used.
@@ -715,7 +715,7 @@ namespace Pellarex.Distinte
             
 			if (LicenseHelper.IsEnabled(ModuliGestionali.RelazioniBancarie))
 			{
-				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Sepa || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Disposizione)
+				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON)
 				{
 					xSql.Append("LEFT JOIN COGDistinteDettaglio DD on D.IdDistinta = DD.IdDistinta ");
 				}
@@ -731,8 +731,8 @@ namespace Pellarex.Distinte
 
 				switch (this.Entity.TipoDistintaContabilizzare)
 				{
-					case TipoFileGenerazioneAmmistrazione.Sepa:
-					case TipoFileGenerazioneAmmistrazione.Disposizione:
+					case TipoFileGenerazioneAmmistrazione.BONXML:
+					case TipoFileGenerazioneAmmistrazione.BON:
 						xSql.Append("AND StatoDistinta <> @StatoDistinta ");
 						break;
 
@@ -786,7 +786,7 @@ namespace Pellarex.Distinte
 
 				if (LicenseHelper.IsEnabled(ModuliGestionali.RelazioniBancarie))
 				{
-					if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Sepa || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Disposizione)
+					if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON)
 					{
 						// Detail rows count only when their authorization state is 0, 2 or missing
 						// (null from the LEFT JOIN). The batch header must not be in state 1.
@@ -794,7 +794,7 @@ namespace Pellarex.Distinte
 						xSql.Append("AND D.StatoAutorizzazione <> 1 ");
 					}
 				}
-				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Sepa || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Disposizione)
+				if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML || this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON)
 				{
 					xSql.Append("GROUP BY D.IdDistinta, NumeroDistinta, D.IdBancaDitta, BD.Descrizione, DistintaAccorpata, D.CodDivisa, DataDistinta, D.ArrotondamentoVB, ");
 					xSql.Append("CodClasse, D.DataValutaAzienda, D.DataValutaBeneficiario, Totale, TotaleVB ");

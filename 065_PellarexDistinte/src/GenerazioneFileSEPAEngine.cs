@@ -332,7 +332,7 @@ namespace Pellarex.Distinte
                     );
 
                 if (
-                    paric.IndicazionePriorita == TipoIndicazionePriorita.Unset
+                    paric.IndicazionePriorita == TipoIndicazionePriorita.NonIndicato
                     && !((GenerazioneFileBonificiEntity)Entity).BonificoEstero
                 )
                     messageList.Add(

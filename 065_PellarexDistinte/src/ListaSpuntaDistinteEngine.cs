@@ -134,8 +134,8 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Numerata));
 					break;
 
-				case TipologieDistinte.Emesse:
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Emesse));
+				case TipologieDistinte.Emessa:
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Emessa));
 					break;
 
 				case TipologieDistinte.Presentata:

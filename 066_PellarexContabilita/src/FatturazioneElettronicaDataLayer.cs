@@ -135,11 +135,11 @@ namespace Pellarex.Contabilita
             // the next source.
             switch (tipoDefaultContropartita)
             {
-                case TipoDefaultContropartitaContabile.Anagrafica:
+                case TipoDefaultContropartitaContabile.FornitoreCliente:
                     AnagraficaOperativa anagrafica = AlbeTorCommon.GetAnagraficaFornitore(this.AlbeTor, idAnagrafica);
                     codConto = anagrafica.Contropartita;
                     break;
-                case TipoDefaultContropartitaContabile.ImpostazioniContabili:
+                case TipoDefaultContropartitaContabile.Azienda:
                     ParametriAziendaConti parAzienda = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
                     codConto = parAzienda.ContropartitaFornitori;
                     break;

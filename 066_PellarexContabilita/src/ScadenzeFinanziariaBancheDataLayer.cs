@@ -1056,7 +1056,7 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("@EntrateDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.DistinteAnticipi));
             parameters.Add(new DataParameter("@ImportoAnticipatoDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.ImportoAnticipatoDistinte));
             // Only RiBa slips are read.
-            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.RiBa));
+            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.RIBA));
 
             // First row per slip line: the part not advanced. For example, Saldo 1000 with 800
             // advanced gives 200. NrRata and TipoDocumento are fixed at 1 and 21, and DataDoc

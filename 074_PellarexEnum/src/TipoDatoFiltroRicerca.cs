@@ -19,6 +19,7 @@ namespace Pellarex.Enum
 
         Int = 6,
 
-        Numerico = 7
+        Numerico = 7,
+        StringaRicerca = 8,
     }
 }

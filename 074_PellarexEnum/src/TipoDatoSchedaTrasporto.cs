@@ -14,5 +14,8 @@ namespace Pellarex.Enum
         Caricatore = 3,
 
         Azienda = 4,
+        Destinatario = 5,
+        Mittente = 6,
+        AzzeraBlocco = 7,
     }
 }

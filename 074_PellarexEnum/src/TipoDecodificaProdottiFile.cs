@@ -12,5 +12,6 @@ namespace Pellarex.Enum
         ProdottiFornitori = 2,
 
         Tutti = 3,
+        Ristampe = 4,
     }
 }

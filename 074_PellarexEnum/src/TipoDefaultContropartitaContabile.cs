@@ -11,6 +11,8 @@ namespace Pellarex.Enum
 
         Azienda = 2,
 
-        Proprieta = 3
+        Proprieta = 3,
+        Generico = 4,
+        Merci = 5,
     }
 }

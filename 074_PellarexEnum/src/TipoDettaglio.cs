@@ -10,5 +10,6 @@ namespace Pellarex.Enum
         Lotti = 1,
 
         Matricole = 2,
+        LottoEsterno = 3,
     }
 }

@@ -10,5 +10,7 @@ namespace Pellarex.Enum
         Fornitura = 1,
 
         Campione = 2,
+        Multipla = 3,
+        Singola = 4,
     }
 }

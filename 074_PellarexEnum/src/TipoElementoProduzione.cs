@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         ProdottoFinito = 1,
 
-        Materiale = 2
+        Materiale = 2,
+        Fase = 3,
+        TC = 4,
     }
 }

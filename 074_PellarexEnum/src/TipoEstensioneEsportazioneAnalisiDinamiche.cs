@@ -10,5 +10,9 @@ namespace Pellarex.Enum
         Pdf = 1,
 
         Xml = 2,
+        Report = 3,
+        PIVOTGRID = 4,
+        Layout = 5,
+        Esportazione = 6,
     }
 }

@@ -12,5 +12,6 @@ namespace Pellarex.Enum
         Ultimo = 2,
 
         MinorPrezzo = 3,
+        TuttiIFonitori = 4,
     }
 }

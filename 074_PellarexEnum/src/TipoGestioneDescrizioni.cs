@@ -13,6 +13,8 @@ namespace Pellarex.Enum
 
         DocumentiInAggiunta,
 
-        DocumentiInSostituzione
+        DocumentiInSostituzione,
+        Lingua = 5,
+        SoloLinguaPredefinita = 6,
     }
 }

@@ -25,6 +25,10 @@ namespace Pellarex.Enum
 
         TipologiaPagamento = 9,
 
-        Articolo = 10
+        Articolo = 10,
+        CategorieStatisticheVenditaAcquisto = 11,
+        FatturatoArticoliServizi = 12,
+        FatturatoCategoriaMerceologica = 13,
+        FatturatoTotaleAnno = 14,
     }
 }

@@ -16,6 +16,8 @@ namespace Pellarex.Enum
 
         Riferimenti = 3,
 
-        IndirizzoPrincipalePEC = 4
+        IndirizzoPrincipalePEC = 4,
+        ClienteFatturazione = 5,
+        ClienteSpedizione = 6,
     }
 }

@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         Integrazione = 1,
 
-        Autofattura = 2
+        Autofattura = 2,
+        Normale = 3,
+        SoloVentilazioni = 4,
     }
 }

@@ -11,6 +11,15 @@ namespace Pellarex.Enum
 
         Esente = 2,
 
-        Esclusa = 3
+        Esclusa = 3,
+        NonSoggetto = 4,
+        FiscalitaAgevolata = 5,
+        ProRata = 6,
+        Parziale = 7,
+        Passante = 8,
+        Sospesa = 9,
+        EsclusaOEsente = 10,
+        IvaAgevolataBlackList = 11,
+        Sterilizzazione = 12,
     }
 }

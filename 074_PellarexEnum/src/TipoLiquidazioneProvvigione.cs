@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         SuFatturato = 1,
 
-        SuIncassatoTotale = 2
+        SuIncassatoTotale = 2,
+        NonAttivo = 3,
     }
 }

@@ -10,5 +10,8 @@ namespace Pellarex.Enum
         CDC = 1,
 
         Commessa = 2,
+        Contabilita = 3,
+        Generico = 4,
+        IncoroporatoDaFattura = 5,
     }
 }

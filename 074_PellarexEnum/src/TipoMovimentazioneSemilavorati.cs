@@ -13,5 +13,6 @@ namespace Pellarex.Enum
         CaricoScarico,
 
         Scarico,
+        Storno = 4,
     }
 }

@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         Cee = 1,
 
-        ExtraCee = 2
+        ExtraCee = 2,
+        SedeLegale = 3,
     }
 }

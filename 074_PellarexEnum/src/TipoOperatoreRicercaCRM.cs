@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         And = 1,
 
-        Or = 2
+        Or = 2,
+        PLURIMIN = 3,
     }
 }

@@ -11,6 +11,7 @@ namespace Pellarex.Enum
 
         CreditCheck = 2,
 
-        CreditReport = 3
+        CreditReport = 3,
+        AggiornaAnagrafica = 4,
     }
 }

@@ -7,6 +7,7 @@ namespace Pellarex.Enum
     {
         Importazione = 0,
 
-        Esportazione = 1
+        Esportazione = 1,
+        ImportaCentriDiCosto = 2,
     }
 }

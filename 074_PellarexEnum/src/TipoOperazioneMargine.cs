@@ -18,5 +18,6 @@ namespace Pellarex.Enum
         SpesaNotaDiCreditoRicevuta = 5,
 
         NotaDiCreditoRicevuta = 6,
+        VariaAliqOriginaria = 7,
     }
 }

@@ -12,5 +12,6 @@ namespace Pellarex.Enum
         Trimestrale = 2,
 
         Comune = 3,
+        Bimestrale = 4,
     }
 }

@@ -19,6 +19,21 @@ namespace Pellarex.Enum
         FEA_FEA = 11,
         FEA_FES = 12,
         FD_FES = 13,
-        FD_FEA = 14
+        FD_FEA = 14,
+        CompleteUnidirezionale = 15,
+        DoppiaFirma = 16,
+        DoppiaFirma2 = 17,
+        DoppiaFirma3 = 18,
+        DoppiaSoloAppone = 19,
+        DoppiaSoloConferma = 20,
+        DoppiaSoloConferma2 = 21,
+        DoppiaSoloConferma3 = 22,
+        DoppiaSoloVisione = 23,
+        DoppioAppone = 24,
+        DoppioAppone2 = 25,
+        DoppioAppone3 = 26,
+        DoppioFirmatarioSenzaAppone = 27,
+        SoloAppone = 28,
+        SoloConferma = 29,
     }
 }

@@ -9,6 +9,15 @@ namespace Pellarex.Enum
 
         Incasso = 1,
 
-        CessioneCredito = 2
+        CessioneCredito = 2,
+        BancaSconta = 3,
+        AnticipoFattura = 4,
+        ScontoEFinanziamento = 5,
+        Definitiva = 6,
+        TransitoriaDefinitiva = 7,
+        RIBA = 8,
+        SBF = 9,
+        DistintaAnticipi = 10,
+        Estinzioni = 11,
     }
 }

@@ -12,5 +12,23 @@ namespace Pellarex.Enum
         RicaricoLordo = 2,
 
         RicaricoNetto = 3,
+        RICARICA = 4,
+        PrezzoDaArticolo = 5,
+        PrezzoDaCalcolo = 6,
+        PrezzoDaCosto = 7,
+        Commissione = 8,
+        Provvigione = 9,
+        Modificatore = 10,
+        UltimoCosto = 11,
+        ListinoAnagrafico = 12,
+        ListinoGenerico = 13,
+        Cliente = 14,
+        CRM = 15,
+        Lotto = 16,
+        ProjectServiceManagement = 17,
+        PercentualeSconto1 = 18,
+        TuttiPercentualeSconto = 19,
+        Ricarico = 20,
+        RicaricoPercentuale = 21,
     }
 }

@@ -10,5 +10,8 @@ namespace Pellarex.Enum
         Anagrafiche = 1,
 
         Ticket = 2,
+        ALTERNATIVA = 3,
+        Gara = 4,
+        Tecnica = 5,
     }
 }

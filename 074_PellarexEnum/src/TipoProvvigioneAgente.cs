@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         AnagraficaAgenti = 1,
 
-        Matrice = 2
+        Matrice = 2,
+        Articolo = 3,
     }
 }

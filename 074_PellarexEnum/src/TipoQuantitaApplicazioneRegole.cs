@@ -10,5 +10,6 @@ namespace Pellarex.Enum
         Quantita = 1,
 
         QuantitaBase = 2,
+        Lotti = 3,
     }
 }

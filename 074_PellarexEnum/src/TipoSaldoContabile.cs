@@ -30,6 +30,9 @@ namespace Pellarex.Enum
         /// I conti economici hanno il saldo iniziale a 0
         /// I conti patrimoniali hanno il saldo iniziale dell'esercizio precedente
         /// </summary>
-        Chiusura = 2
+        Chiusura = 2,
+        Avere = 3,
+        Dare = 4,
+        Entrambi = 5,
     }
 }

@@ -10,6 +10,14 @@ namespace Pellarex.Enum
         Sintetica = 0,
         Completa = 1,
         SoloValori = 2,
-        SoloSaldi = 3
+        SoloSaldi = 3,
+        MeseSolare = 4,
+        Normale = 5,
+        Piano = 6,
+        RegistrazioneA = 7,
+        AnagraficaConto = 8,
+        BilancioVerifica = 9,
+        RegistroCassa = 10,
+        SchedaContabile = 11,
     }
 }

@@ -18,6 +18,11 @@ namespace Pellarex.Enum
         /// Lo sconto viene calcolato a percentuali
         /// Utilizzabile dalla versione 13.6 in poi
         /// </summary>
-        PrimaPercentualiSconto = 1
+        PrimaPercentualiSconto = 1,
+        Cumulato = 2,
+        ScontoSuPrezzoUnitario = 3,
+        SconttoSuTotaleRiga = 4,
+        CascadeDaListino = 5,
+        SconPerDifferenza = 6,
     }
 }

@@ -11,6 +11,14 @@ namespace Pellarex.Enum
         IntraTer = 1,
         IntraQuater = 2,
         IntraQuinquies = 3,
-        IntraSexsies = 4
+        IntraSexsies = 4,
+        ListaAcquisti = 5,
+        ListaCCv_Acquisti = 6,
+        ListaCCv_Vendite = 7,
+        ListaCallOffStock = 8,
+        ListaVendite = 9,
+        MerciInviate = 10,
+        ServiziVendita = 11,
+        Dispatch = 12,
     }
 }

@@ -14,6 +14,7 @@ namespace Pellarex.Enum
         AnagraficheClienti = 4,
         Commesse = 5,
         LavorazionaInterna = 6,
-        Attivita = 7
+        Attivita = 7,
+        UpdateProgressivi = 8,
     }
 }

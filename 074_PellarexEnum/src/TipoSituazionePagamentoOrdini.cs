@@ -9,6 +9,13 @@ namespace Pellarex.Enum
     {
         Ordinario = 0,
         AttesaPagamentoAnticipato = 1,
-        PagatoAnticipato = 2
+        PagatoAnticipato = 2,
+        Differito = 3,
+        Saldo = 4,
+        Abbinata = 5,
+        SospesoOEsauritoPagamento = 6,
+        Bloccato = 7,
+        PagamentoRilevatoDocumento = 8,
+        Proforma = 9,
     }
 }

@@ -10,6 +10,10 @@ namespace Pellarex.Enum
         Nessuno = 0,
         MateriePrimeCosti = 1,
         MateriePrimeSemilavoratiCosti = 2,
-        ProvenienzaRiga = 3
+        ProvenienzaRiga = 3,
+        ComponentiPadri = 4,
+        ComponentiPadriCicli = 5,
+        Costo = 6,
+        ListaElementaryLavorazioni = 7,
     }
 }

@@ -32,6 +32,8 @@ namespace Pellarex.Enum
         /// <summary>
         /// 14 is the same number used for ImpostazioniDistintaBase in the other report lists.
         /// </summary>
-        ImpostazioniDistintaBase = 14
+        ImpostazioniDistintaBase = 14,
+        FissoLegameBase = 15,
+        DistintaDiBasediGarlalin = 16,
     }
 }

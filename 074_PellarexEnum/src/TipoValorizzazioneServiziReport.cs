@@ -19,6 +19,7 @@ namespace Pellarex.Enum
         /// </summary>
         CostoAcquisto = 3,
 
-        ImpostazioniDistintaBase = 14
+        ImpostazioniDistintaBase = 14,
+        DistintaDiBasediGarlalin = 15,
     }
 }

@@ -10,6 +10,8 @@ namespace Pellarex.Enum
         Nessuna = 0,
         Aggregata = 1,
         Capogruppo = 2,
-        Controllata = 3
+        Controllata = 3,
+        Consolidamento = 4,
+        Controparte = 5,
     }
 }

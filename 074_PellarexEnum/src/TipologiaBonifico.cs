@@ -9,6 +9,8 @@ namespace Pellarex.Enum
     {
         Nessuno = 0,
         InValutaBase = 1,
-        InAltreValute = 2
+        InAltreValute = 2,
+        Internazionale = 3,
+        Nazionale = 4,
     }
 }

@@ -10,6 +10,17 @@ namespace Pellarex.Enum
         Nessuno = 0,
         Materiale = 1,
         Immateriale = 2,
-        ManutenzioneStraordinaria = 3
+        ManutenzioneStraordinaria = 3,
+        AltriBeni_NC = 4,
+        Tutti = 5,
+        Normale = 6,
+        NormaleVeicoliTerreni = 7,
+        CESPITE = 8,
+        RIPARTIZIONE = 9,
+        ConMatricola = 10,
+        Immobilizzazioni = 11,
+        BeneNellInventario = 12,
+        CespiteSpesaInBilancio = 13,
+        RisparmioPluriennale = 14,
     }
 }

@@ -12,6 +12,12 @@ namespace Pellarex.Enum
         Gruppo = 1,
         Mastro = 2,
         Conto = 3,
-        Aggregazione = 4
+        Aggregazione = 4,
+        Normale = 5,
+        Definitivo = 6,
+        Extraordinario = 7,
+        ContoPatrimoniale = 8,
+        ContoEconomico = 9,
+        ContoMistoEconomicoPatrimoniale = 10,
     }
 }

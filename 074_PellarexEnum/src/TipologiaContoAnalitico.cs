@@ -10,5 +10,6 @@ namespace Pellarex.Enum
         DipendedalSaldo = 0,
         Ricavi = 1,
         Costi = 2,
+        Normale = 3,
     }
 }

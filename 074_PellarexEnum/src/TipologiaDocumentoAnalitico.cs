@@ -40,6 +40,7 @@ namespace Pellarex.Enum
         /// <summary>
         /// This is the same number, 94, as TipologiaDocumento.AvanzamentoFeedBack.
         /// </summary>
-        AvanzamentoProduzione = 94
+        AvanzamentoProduzione = 94,
+        MovimentiAnalitici = 95,
     }
 }

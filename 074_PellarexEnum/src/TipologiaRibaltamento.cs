@@ -11,6 +11,9 @@ namespace Pellarex.Enum
         MovimentoCDC = 1,
         MovimentoCom = 2,
         PrimaNota = 3,
-        MovimentoMag = 4
+        MovimentoMag = 4,
+        Conti = 5,
+        ContoAnalitico = 6,
+        GeneraleSaldi = 7,
     }
 }

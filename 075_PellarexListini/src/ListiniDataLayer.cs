@@ -256,6 +256,9 @@ namespace Pellarex.Listini
         CHECK_QUANTITA_INIZIALE_MAGGIORE_QUANTITA_FINALE,
         CHECK_QUANTITA_FINALE_MAGGIORE_QUANTITA_INIZIALE_PROSSIMA,
         GET_GRIGLIE_CON_LISTINO_DELETED,
+        DominioListini_UpdateCodUnMis = 104,
+        ListinoPermanenteGestioneCliente = 105,
+        ListinoPermanenteGestioneFornitore = 106,
     }
     /// <summary>
     /// Enumerazione per le stored procedure del layer PromozioneDataLayer 

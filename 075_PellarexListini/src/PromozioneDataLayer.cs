@@ -46,7 +46,7 @@ namespace Pellarex.Listini
             if (resuldDataTable.Rows.Count == 0)
                 messageList.Add(new MessageItem("E' necessario inserire almeno una riga per poter definire la promozione", -1, MessageType.Error));
 
-            if (promozioneEntity.TipoPromozione == TipoPromozione.x3x2)
+            if (promozioneEntity.TipoPromozione == TipoPromozione.TrePerDue)
             {
                 // A fresh table and parameter set, so the count covers only the second query,
                 // which also needs @IdPromozione.

@@ -19,7 +19,7 @@ namespace Pellarex.Acquisti
         public AcquistatoFornitoreEntity()
         {
             // Fixes the document family of this summary when the object is constructed.
-            TipoFamiglia = TipoFamigliaDocumento.AcquistiMateriali;
+            TipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
         }
         ///<summary>
         /// Tabella delle Testate

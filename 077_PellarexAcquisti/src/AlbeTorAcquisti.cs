@@ -123,7 +123,7 @@ namespace Pellarex.Acquisti
 
         public static List<RigaDocumentoOperativoResult> GetRigaDocumentoAcquistoResultArray(this EDIAbstractFactoryBase instance, DocumentoAcquistoEntity documentoEntity, int idRiga, string schemaImportazione, string file, bool ricalcoloDefaultDocumento)
         {
-            return instance.GetRigaDocumentoAcquistoResultArray(documentoEntity, idRiga, schemaImportazione, file, ricalcoloDefaultDocumento, TipoImportazione.Nessuno);
+            return instance.GetRigaDocumentoAcquistoResultArray(documentoEntity, idRiga, schemaImportazione, file, ricalcoloDefaultDocumento, TipoImportazione.Nessuna);
         }
 
         /// <summary>

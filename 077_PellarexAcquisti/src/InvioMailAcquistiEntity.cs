@@ -35,7 +35,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		public InvioMailAcquistiEntity():base()
 		{
-			TipoFamiglia = Enum.TipoFamigliaDocumento.TipoDocAcquisti;
+			TipoFamiglia = Enum.TipoFamigliaDocumento.CicloPassivo;
 		}
 		#endregion //Constructors
 		

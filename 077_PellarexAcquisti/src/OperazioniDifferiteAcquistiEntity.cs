@@ -25,7 +25,7 @@ namespace Pellarex.Acquisti
 		/// </summary>
 		public OperazioniDifferiteAcquistiEntity()
 		{
-			TipoFamiglia = Enum.TipoFamigliaDocumento.TipoDocAcquisti;
+			TipoFamiglia = Enum.TipoFamigliaDocumento.CicloPassivo;
 		}
 		#region properties
 		private bool mAggiornaValoriMagazzino;

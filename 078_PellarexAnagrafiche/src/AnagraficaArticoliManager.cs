@@ -1417,7 +1417,7 @@ namespace Pellarex.Anagrafiche
 			IdRevisioneProdottoFinito.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito);
 			// Unlike the TipoArticoloProduzione case, a subcontracted provenance also unlocks the
 			// work centre here.
-			CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.Terzista);
+			CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.ProdottoDaTerzista);
 
 			if (Entity.ProdottoMovimentato)
 			{
@@ -1754,7 +1754,7 @@ namespace Pellarex.Anagrafiche
 							// A subcontracted provenance also unlocks the work centre on articles
 							// that are not finished products. The work centre is emptied on every
 							// provenance change.
-							CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.Terzista);
+							CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.ProdottoDaTerzista);
 							Entity.DatiProduzione.CentroLavoro = String.Empty;
 							break;
 					}

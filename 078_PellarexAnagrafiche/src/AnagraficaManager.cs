@@ -127,7 +127,7 @@ namespace Pellarex.Anagrafiche
                         {
                             return false;
                         }
-                        return UtilityGestionale.AutorizzazioniAnticipay(TipoOperazioneAnticipay.AggiornaAnagraficaAnticipay,Entity.CodiceFiscale, Entity.PartitaIva,Entity.UtenteAnticipay.AutorizzatoVisualizzazione, Entity.UtenteAnticipay.AutorizzatoCreditCheck, Entity.UtenteAnticipay.AutorizzatoCreditReport);
+                        return UtilityGestionale.AutorizzazioniAnticipay(TipoOperazioneAnticipay.AggiornaAnagrafica,Entity.CodiceFiscale, Entity.PartitaIva,Entity.UtenteAnticipay.AutorizzatoVisualizzazione, Entity.UtenteAnticipay.AutorizzatoCreditCheck, Entity.UtenteAnticipay.AutorizzatoCreditReport);
                     }
 				case "RichiediCreditCheck":
 					{
@@ -552,7 +552,7 @@ namespace Pellarex.Anagrafiche
 
 		protected void OnAction_AggiornaCreditScore(DatiAnticipay datiAnticipay, TextControlDescriptor cdPunteggioRischio)
 		{
-			var par = GetParametri(TipoOperazioneAnticipay.AggiornaAnagraficaAnticipay);
+			var par = GetParametri(TipoOperazioneAnticipay.AggiornaAnagrafica);
 			// Rating data is copied into the card only on success. Failure or cancel leaves it
 			// unchanged.
 			var result = ClientCommand.ShowModal("AggiornaAnagraficaAnticipay", null, null, par) as

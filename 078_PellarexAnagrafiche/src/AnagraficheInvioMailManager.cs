@@ -59,7 +59,7 @@ namespace Pellarex.Anagrafiche
                     // A reference type only applies to rows sent to the contact's address. Any
                     // other address type clears the reference and its description, so no stale
                     // value is left on the row.
-                    if (au.TipoIndirizzo != TipoIndirizzoMail.SoloEmailReferente)
+                    if (au.TipoIndirizzo != TipoIndirizzoMail.Riferimenti)
                     {
                         Slave_TipoRiferimento.IsReadOnly = true;
                         au.TipoRiferimento = string.Empty;
@@ -90,7 +90,7 @@ namespace Pellarex.Anagrafiche
         {
             // The read-only state belongs to the column control, not to the row, so it is set
             // again on every row change.
-            if ((arg.CurrentItem as RigaAnagraficheInvioMail).TipoIndirizzo != TipoIndirizzoMail.SoloEmailReferente)
+            if ((arg.CurrentItem as RigaAnagraficheInvioMail).TipoIndirizzo != TipoIndirizzoMail.Riferimenti)
             {
                 Slave_TipoRiferimento.IsReadOnly = true;
             }

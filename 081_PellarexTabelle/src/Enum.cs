@@ -7,6 +7,7 @@ namespace Pellarex.Tabelle
     {
         AbiCab,
         Cambi,
+        ImportaErettifica = 2,
     }
 
     public enum TipoFile

@@ -39,14 +39,14 @@ namespace Pellarex.Vendite
 			}
 
 			// Bill-of-materials types not listed below keep the generic DistintaBase import type.
-			TipoImportazione tipoImportazione = TipoImportazione.DistintaBase;
+			TipoImportazione tipoImportazione = TipoImportazione.EsplosioneDistintaBase;
 			switch (riga.TipoDistinta)
 			{
 				case TipoDistintaBase.BillOfMaterial:
 					tipoImportazione = TipoImportazione.DistintaMateriale;
 					break;
 				case TipoDistintaBase.KitMagazzinoPadre:
-					tipoImportazione = TipoImportazione.KitMagazzino;
+					tipoImportazione = TipoImportazione.EsplosioneKit;
 					break;
 				case TipoDistintaBase.KitRicavoPadre:
 					tipoImportazione = TipoImportazione.DistintaBaseRicavo;
@@ -106,7 +106,7 @@ namespace Pellarex.Vendite
 
 				OnDataSlaveChanged_Qta(riga, qta);
 
-				ImportaRigheDaFileAsync(result.RigheDocumentoVenditeResult.Cast<RigaDocumentoOperativoResult>().ToList(), TipoImportazione.KitMagazzino);
+				ImportaRigheDaFileAsync(result.RigheDocumentoVenditeResult.Cast<RigaDocumentoOperativoResult>().ToList(), TipoImportazione.EsplosioneKit);
 			}
 		}
 
@@ -148,7 +148,7 @@ namespace Pellarex.Vendite
 				if (!string.IsNullOrWhiteSpace(mSelezioneSchemaImportazioneFileEntity.SchemaImportazione) && !string.IsNullOrWhiteSpace(mSelezioneSchemaImportazioneFileEntity.TestoFile))
 				{
 					var result = AlbeTorVendite.GetRigaDocumentoVenditaResultArray(mServerCommand.AlbeTor, Entity, idRiga, mSelezioneSchemaImportazioneFileEntity.SchemaImportazione, mSelezioneSchemaImportazioneFileEntity.TestoFile);
-					ImportaRigheDaFileAsync(result, TipoImportazione.ImportazioneFile);
+					ImportaRigheDaFileAsync(result, TipoImportazione.ImportazioneDaFile);
 				}
 				else
 				{

@@ -65,7 +65,7 @@ namespace Pellarex.Vendite {
                             // A zero or negative id clears the descriptive text, so no data from a
                             // previously chosen subject is left behind.
                             if (Entity.CodaDocumento.ProprietarioMerce > 0) {
-                                ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto.ProprietarioMerce);
+                                ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto.Proprietario);
                             } else {
                                 Entity.CodaDocumento.DatiProprietarioMerce = string.Empty;
                             }

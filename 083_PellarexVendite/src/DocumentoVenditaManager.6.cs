@@ -428,7 +428,7 @@ namespace Pellarex.Vendite
                     break;
                 case TipoAnagraficaSchedaTrasporto.Azienda:
                     IdProprietarioMerce.IsReadOnly = true;
-                    ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto.ProprietarioMerce, true, false);
+                    ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto.Proprietario, true, false);
                     break;
                 default:
                     IdProprietarioMerce.IsReadOnly = true;
@@ -468,7 +468,7 @@ namespace Pellarex.Vendite
                             idAnagrafica = Entity.CodaDocumento.VettoreSchedaTrasporto;
                         break;
                     case TipoDatoSchedaTrasporto.Committente:
-                    case TipoDatoSchedaTrasporto.ProprietarioMerce:
+                    case TipoDatoSchedaTrasporto.Proprietario:
                         if (daProprieta)
                             idAnagrafica = Entity.IdAnagrafica;
                         else

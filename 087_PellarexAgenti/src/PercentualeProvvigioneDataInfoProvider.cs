@@ -88,7 +88,7 @@ namespace Pellarex.Agenti
                     // When both commission types are Nulla, or the article is excluded, every
                     // percentage is forced to zero. This overrides whatever the stored procedure
                     // returned.
-                    if ((tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Nulla && tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Nulla) || escludidaProvv)
+                    if ((tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno && tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno) || escludidaProvv)
                     {
                         foreach (ProvvigioneAgente v in List)
                         {
@@ -117,7 +117,7 @@ namespace Pellarex.Agenti
                  // manager.
                  List = LeggiProvvigioniAgentiinTesta(par);
                 
-                if ((tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Nulla && tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Nulla) || escludidaProvv)
+                if ((tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno && tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno) || escludidaProvv)
                 {
                     foreach (ProvvigioneAgente v in List)
                     {

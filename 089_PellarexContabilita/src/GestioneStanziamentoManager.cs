@@ -296,7 +296,7 @@ namespace Pellarex.Contabilita
         {
           case TipoVisualizzazioneAnalitica.Libero:
             break;
-          case TipoVisualizzazioneAnalitica.Completo:
+          case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
             CentroDiCosto.IsReadOnly = true;
             ContoAnalitico.IsReadOnly = true;
             SottocentroDiCosto.IsReadOnly = true;

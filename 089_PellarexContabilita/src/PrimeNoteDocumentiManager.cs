@@ -1065,7 +1065,7 @@ namespace Pellarex.Contabilita
 
             // A duplicate number only warns and does not block the save. It applies to invoices
             // from accounting with WarningOff off.
-            if (!Entity.WarningOff && Entity.TipoPrimaNotaContDoc == Pellarex.Enum.TipoPrimaNotaContabileDoc.ProvenienteDaContabilità && Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura &&
+            if (!Entity.WarningOff && Entity.TipoPrimaNotaContDoc == Pellarex.Enum.TipoPrimaNotaContabileDoc.Contabile && Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura &&
                 AlbeTorCommon.GetDuplicatoDocumento(cz.AlbeTor, Entity.TipoDocumento, Entity.IdPrimaNota, Entity.IdAnagrafica, Entity.DataRegistrazione, Entity.TipoRegistro, Entity.SezionaleIva, Entity.NumeroDocumento).IsValid)
             {
                 MessageList messageList = new MessageList();

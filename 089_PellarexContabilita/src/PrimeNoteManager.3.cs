@@ -461,7 +461,7 @@ namespace Pellarex.Contabilita
 
             // Rows that generate due dates, and every documental entry, get the "Da Assegnare"
             // partita placeholder.
-            if (riga.GeneraScadenze || this.Entity.TipoPrimaNotaContDoc == Enum.TipoPrimaNotaContabileDoc.Documentale)
+            if (riga.GeneraScadenze || this.Entity.TipoPrimaNotaContDoc == Enum.TipoPrimaNotaContabileDoc.Documento)
             {
                 riga.Partita = "Da Assegnare";
             }

@@ -635,7 +635,7 @@ namespace Pellarex.Contabilita
 
 				// This is the same container that AbilitaSchedaRisultato leaves unhidden for this
 				// print type.
-				if (Entity.TipoStampa == TipoStampaSchedaContabile.Sintetica)
+				if (Entity.TipoStampa == TipoStampaSchedaContabile.SoloMovimenti)
 				{
 					DynamicContainers.Show("RisultatiSintetica");
 				}
@@ -648,7 +648,7 @@ namespace Pellarex.Contabilita
 
 		private void AbilitaSchedaRisultato()
 		{
-			if (Entity.TipoStampa == TipoStampaSchedaContabile.Sintetica)
+			if (Entity.TipoStampa == TipoStampaSchedaContabile.SoloMovimenti)
 			{
 				// Each print type hides the other type's results container and unhides its own.
 				DynamicContainers.HiddenContainers.Add("Risultati");

@@ -43,7 +43,7 @@ namespace Pellarex.Contabilita
             base.OnDataLoaded();
             switch(Entity.TipoEsportazione)
             {
-                case Enum.TipoEstensioneEsportazioneAnalisiDinamiche.ExcelNonFormattato:
+                case Enum.TipoEstensioneEsportazioneAnalisiDinamiche.Xls:
                     SelezioneFile.Filter = "File excel (*.xlsx) | *.xlsx";
                     // The trailing separator leaves NomeFile as a folder with no file name yet.
                     Entity.NomeFile = EstroHelper.GetRepositoryExcelPath() + "\\";
@@ -53,7 +53,7 @@ namespace Pellarex.Contabilita
                     Entity.NomeFile = EstroHelper.GetRepositoryReportPath() + "\\";
                     break;
                 // XML gets no default folder, so NomeFile keeps the value it was loaded with.
-                case Enum.TipoEstensioneEsportazioneAnalisiDinamiche.DataSetXml:
+                case Enum.TipoEstensioneEsportazioneAnalisiDinamiche.Xml:
                     SelezioneFile.Filter = "File xml (*.xml) | *.xml";
                     break;
             }

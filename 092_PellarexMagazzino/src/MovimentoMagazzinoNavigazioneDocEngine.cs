@@ -427,7 +427,7 @@ namespace Pellarex.Magazzino
                             xComm = xComm.Replace("{DE}", "MAGScontriniDettaglioEvasione");
                             xComm = xComm.Replace("{DataDoc}", "DataRegistrazione");
                             break;
-                        case TipoFamigliaDocumento.Servizi:
+                        case TipoFamigliaDocumento.Servizio:
                             xComm = xComm.Replace("{T}", "ATTDocTeste");
                             xComm = xComm.Replace("{R}", "ATTDocRighe");
                             xComm = xComm.Replace("{DE}", "ATTDocDettaglioEvasione");

@@ -1218,7 +1218,7 @@ namespace Pellarex.Magazzino
             parametriResultRighe.IdAnagrafica = scontrinoEntity.IdAnagrafica;
             parametriResultRighe.NumeroSconti = scontrinoEntity.Impostazioni.NumeroSconti;
             parametriResultRighe.ValoreUnitarioIvato = scontrinoEntity.ValoreUnitarioIvato;
-            parametriResultRighe.TipoImportazione = TipoImportazione.BarCodeCodiceArticolo;
+            parametriResultRighe.TipoImportazione = TipoImportazione.BarCode;
             parametriResultRighe.File = Entity.CodiceSelezionato;
         }
     }

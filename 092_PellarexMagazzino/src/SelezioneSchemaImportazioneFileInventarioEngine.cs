@@ -127,13 +127,13 @@ namespace Pellarex.Magazzino
             if (Entity.TipoFile == TipoEstensioneFileImportazione.Xls)
             {
                 System.IO.Stream fileStream = new System.IO.MemoryStream(Entity.BinaryResult.Bytes);
-                dal.Init(mItemName, Entity.TestoFile, schemaImportazione, TipoAnagrafica.Deposito, 0, TipoImportazione.Importazione, this.Entity.DataCalcolo);
+                dal.Init(mItemName, Entity.TestoFile, schemaImportazione, TipoAnagrafica.Deposito, 0, TipoImportazione.ImportazioneDaFile, this.Entity.DataCalcolo);
                 dal.Init(mItemName, fileStream, schemaImportazione);
                 fileDaImportare = dal.FillFileInventarioXLS();
             }
             else
             {
-                dal.Init(mItemName, Entity.TestoFile, schemaImportazione, TipoAnagrafica.Deposito, 0, TipoImportazione.Importazione, this.Entity.DataCalcolo);
+                dal.Init(mItemName, Entity.TestoFile, schemaImportazione, TipoAnagrafica.Deposito, 0, TipoImportazione.ImportazioneDaFile, this.Entity.DataCalcolo);
                 fileDaImportare = dal.FillFile<RigaArticoloImportatoMagazzino>(TipologiaDocumento.PrimaNotaDefinitiva);
             }
             dal.CheckCongruenzaDettagli(this.Entity.Deposito);

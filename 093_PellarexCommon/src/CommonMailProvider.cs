@@ -371,15 +371,15 @@ namespace Pellarex.Common
         /// </summary>
         protected virtual string ConcatenaIndirizzi(string mail, RigaTipoInvio riga)
         {
-            if (riga.TipoIndirizzo == TipoIndirizzoMail.GeneraleAnagrafica)
+            if (riga.TipoIndirizzo == TipoIndirizzoMail.IndirizzoPrincipale)
             {
                 mail = ConcatenaIndirizzi(mail, mMailAnagrafica.MailGenerale);
             }
-            if (riga.TipoIndirizzo == TipoIndirizzoMail.GeneraleAnagraficaPEC)
+            if (riga.TipoIndirizzo == TipoIndirizzoMail.IndirizzoPrincipalePEC)
             {
                 mail = ConcatenaIndirizzi(mail, mMailAnagrafica.MailGeneralePEC);
             }
-            if (riga.TipoIndirizzo == TipoIndirizzoMail.ReferenteAnagrafica)
+            if (riga.TipoIndirizzo == TipoIndirizzoMail.Riferimenti)
             {
                 // Takes every referent of the rule's TipoRiferimento that has a non-blank Email.
                 // With none, it falls back to the general registry address only when

@@ -533,7 +533,7 @@ namespace Pellarex.Common
                     return "PASDocTeste";
                 case TipoFamigliaDocumento.Magazzino:
                     return "MAGMovTeste";
-                case TipoFamigliaDocumento.ProduzioneDocumenti:
+                case TipoFamigliaDocumento.Produzione:
                     if (tipoDoc == TipologiaDocumento.OrdineProduzioneRilasciato)
                         return "PRDMPSTeste";
 
@@ -554,7 +554,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.OrdineDiVendita_Archiviati:
                 case TipoFamigliaDocumento.CicloPassivo:
-                case TipoFamigliaDocumento.ProduzioneDocumenti:
+                case TipoFamigliaDocumento.Produzione:
                     break;
                 default:
                     return string.Empty;

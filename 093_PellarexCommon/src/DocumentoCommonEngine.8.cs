@@ -25,10 +25,10 @@ namespace Pellarex.Common
             // for movements and production, on document type.
             switch (Entity.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.OrdiniFornitore:
+                case TipoFamigliaDocumento.OrdineFornitore:
                     strSQL.Append("SELECT * FROM PASDocDettaglioEvasione ");
                     break;
-                case TipoFamigliaDocumento.Movimentazione:
+                case TipoFamigliaDocumento.Magazzino:
                     if (Entity.TipoDocumento == TipologiaDocumento.TrasferimentiInScontrino)
                         strSQL.Append("SELECT * FROM MAGScontriniDettaglioEvasione ");
                     else if (Entity.TipoDocumento == TipologiaDocumento.PackingList)
@@ -42,7 +42,7 @@ namespace Pellarex.Common
                     else
                         strSQL.Append("SELECT * FROM PRDDocDettaglioEvasione ");
                     break;
-                case TipoFamigliaDocumento.Ordini:
+                case TipoFamigliaDocumento.Ordine:
                 case TipoFamigliaDocumento.AttivitaCommessa:
                     strSQL.Append("SELECT * FROM ATTDocDettaglioEvasione ");
                     break;
@@ -472,11 +472,11 @@ namespace Pellarex.Common
 
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.Ordini:
-                case TipoFamigliaDocumento.OrdiniFornitore:
+                case TipoFamigliaDocumento.Ordine:
+                case TipoFamigliaDocumento.OrdineFornitore:
                     return "IdDoc";
 
-                case TipoFamigliaDocumento.Movimentazione:
+                case TipoFamigliaDocumento.Magazzino:
                     return "IdMovMag";
 
                 case TipoFamigliaDocumento.Produzione:

@@ -332,7 +332,7 @@ namespace Pellarex.Common
             switch (Entity.TipoFamiglia)
             {                
                 case TipoFamigliaDocumento.CicloAttivo:
-                case TipoFamigliaDocumento.OFFERTE:
+                case TipoFamigliaDocumento.Offerta:
                     sb.Append("SELECT * FROM ATTDocDettaglioEvasione WHERE IdDoc = @IdDocumento ");
                     break;
                 case TipoFamigliaDocumento.CicloPassivo:

@@ -246,7 +246,7 @@ namespace Pellarex.Common
             var praticheInEsecuzione = new List<RigaPraticheSignBook>();
             var praticheInErrore = new List<RigaPraticheSignBook>();
 
-            if (Entity.DynamicVisualizzato == TipoDynamicSignBook.PraticheInEsecuzione
+            if (Entity.DynamicVisualizzato == TipoDynamicSignBook.InEsecuzione
                 && Entity.TemporaneoPraticheInEsecuzione != null && !string.IsNullOrWhiteSpace(Entity.TemporaneoPraticheInEsecuzione.TableName))
             {
                 query = @"SELECT IdPraticaFirmaSignBook FROM " + Entity.TemporaneoPraticheInEsecuzione.TableName + " WHERE IsSelected = 1";
@@ -254,7 +254,7 @@ namespace Pellarex.Common
                 praticheInEsecuzione = db.ExecuteRead<List<RigaPraticheSignBook>>(query);
             }
 
-            if (Entity.DynamicVisualizzato == TipoDynamicSignBook.PraticheInErrore
+            if (Entity.DynamicVisualizzato == TipoDynamicSignBook.InErrore
                 && Entity.TemporaneoPraticheInErrore != null && !string.IsNullOrWhiteSpace(Entity.TemporaneoPraticheInErrore.TableName))
             {
                 query = @"SELECT IdPraticaFirmaSignBook FROM " + Entity.TemporaneoPraticheInErrore.TableName + " WHERE IsSelected = 1";
@@ -421,7 +421,7 @@ namespace Pellarex.Common
                     int countRighe = 0;
 
                     // As in CancellaPratiche, only the grid currently shown is counted.
-                    if (Entity.DynamicVisualizzato == TipoDynamicSignBook.PraticheInEsecuzione
+                    if (Entity.DynamicVisualizzato == TipoDynamicSignBook.InEsecuzione
                         && Entity.TemporaneoPraticheInEsecuzione != null && !string.IsNullOrWhiteSpace(Entity.TemporaneoPraticheInEsecuzione.TableName))
                     {
                         tableName = Entity.TemporaneoPraticheInEsecuzione.TableName;
@@ -432,7 +432,7 @@ namespace Pellarex.Common
                         db.ExecuteRead(dt, query);
                         countRighe = dt.Rows.Count;
                     }
-                    if (Entity.DynamicVisualizzato == TipoDynamicSignBook.PraticheInErrore
+                    if (Entity.DynamicVisualizzato == TipoDynamicSignBook.InErrore
                     && Entity.TemporaneoPraticheInErrore != null && !string.IsNullOrWhiteSpace(Entity.TemporaneoPraticheInErrore.TableName))
                     {
                         // A fresh table keeps rows from an earlier read out of the count.

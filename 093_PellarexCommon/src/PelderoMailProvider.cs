@@ -22,7 +22,7 @@ namespace Pellarex.Common
         protected override string ConcatenaIndirizzi(string mail, RigaTipoInvio riga)
         {
             mail = base.ConcatenaIndirizzi(mail, riga);
-            if (riga.TipoIndirizzo == TipoIndirizzoMail.IndirizzoSpedizioneFatturazione)
+            if (riga.TipoIndirizzo == TipoIndirizzoMail.Indirizzi)
             {
                 // Both ids at 0 adds nothing. A matching row without Email falls back to the
                 // general address when UsaMailAnagrafica is set, and the duplicate check keeps it

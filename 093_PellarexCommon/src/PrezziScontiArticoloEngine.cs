@@ -439,7 +439,7 @@ namespace Pellarex.Common
             // Logistics documents other than ScaricoProduzione show last, average and standard
             // cost instead of last operation and product price. The date stays NullDateValue on
             // these rows.
-            if (tipoFamiglia == TipoFamigliaDocumento.Logistica && Entity.TipoDocumento != TipologiaDocumento.ScaricoProduzione)
+            if (tipoFamiglia == TipoFamigliaDocumento.Magazzino && Entity.TipoDocumento != TipologiaDocumento.ScaricoProduzione)
             {
                 prmValore.Value = prezzi.ProdottoUltimoCosto;
                 prmTipoValore.Value = TipoPrezzoProdotto.UltimoCosto;

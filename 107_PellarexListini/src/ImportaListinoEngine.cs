@@ -231,11 +231,11 @@ namespace Pellarex.Listini
             }
 
             TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Nessuno;
-            if (Entity.DecodificaArticoli == TipoDecodificaProdottiFile.Cliente)
+            if (Entity.DecodificaArticoli == TipoDecodificaProdottiFile.ProdottiClienti)
             {
                 tipoAnagrafica = TipoAnagrafica.Cliente;
             }
-            if (Entity.DecodificaArticoli == TipoDecodificaProdottiFile.Fornitore)
+            if (Entity.DecodificaArticoli == TipoDecodificaProdottiFile.ProdottiFornitori)
             {
                 tipoAnagrafica = TipoAnagrafica.Fornitore;
             }
@@ -243,7 +243,7 @@ namespace Pellarex.Listini
             // The customer or supplier id is passed only when products are decoded by customer or
             // supplier codes. Otherwise it is 0.
             int idAnagrafica = 0;
-            if (Entity.DecodificaArticoli != TipoDecodificaProdottiFile.Nessuno)
+            if (Entity.DecodificaArticoli != TipoDecodificaProdottiFile.AnagraficaProdotti)
             {
                 idAnagrafica = Entity.IdAnagrafica;
             }

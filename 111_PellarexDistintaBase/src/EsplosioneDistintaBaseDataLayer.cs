@@ -756,7 +756,7 @@ namespace Pellarex.DistintaBase
                                 {
                                     // Internally sourced components are marked for invoicing in
                                     // supplier orders of production or design bills.
-                                    if (righe.TipoProvenienza == TipoProvenienza.Interna)
+                                    if (righe.TipoProvenienza == TipoProvenienza.ProduzioneInterna)
                                     {
                                         ((RigaDocumentoAcquistoResult)rigaResult).DaFatturare = true;
 

@@ -1525,7 +1525,7 @@ namespace Pellarex.Analitica
         private NumerazioneDocumento SetProssimoNumero(DataDB db)
         {
             NumerazioneDocumentoDataLayer dataLayer = this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
-            return dataLayer.SetProssimoNumero(db, TipologiaDocumento.AnaliticaPreventivoAC, TipoFamigliaDocumento.Documenti, this.Entity.DataRegistrazione, TipoRegistro.Vendite, this.Entity.ClassePreventivo, this.Entity.NumeroPreventivo);
+            return dataLayer.SetProssimoNumero(db, TipologiaDocumento.AnaliticaPreventivoAC, TipoFamigliaDocumento.Documento, this.Entity.DataRegistrazione, TipoRegistro.Vendite, this.Entity.ClassePreventivo, this.Entity.NumeroPreventivo);
         }
 
         /// <summary>
@@ -1535,7 +1535,7 @@ namespace Pellarex.Analitica
         private NumerazioneDocumento GetNumerazioneDocumento()
         {
             NumerazioneDocumentoDataLayer dataLayer = this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
-            return dataLayer.GetNumerazioneDocumento(TipologiaDocumento.AnaliticaPreventivoAC, TipoFamigliaDocumento.Documenti, this.Entity.DataRegistrazione, TipoRegistro.Vendite, this.Entity.ClassePreventivo, String.Empty, 0, false);
+            return dataLayer.GetNumerazioneDocumento(TipologiaDocumento.AnaliticaPreventivoAC, TipoFamigliaDocumento.Documento, this.Entity.DataRegistrazione, TipoRegistro.Vendite, this.Entity.ClassePreventivo, String.Empty, 0, false);
         }
     }
 }

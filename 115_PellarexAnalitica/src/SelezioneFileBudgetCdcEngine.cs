@@ -64,7 +64,7 @@ namespace Pellarex.Analitica
 			var result = new ResultEntity();
 
 			// Any operation other than Esporta falls through to import.
-			if (this.Entity.TipoOperazione == TipoOperazioneBudgetCdc.Esporta)
+			if (this.Entity.TipoOperazione == TipoOperazioneBudgetCdc.Esportazione)
 			{
 				result = this.EsportaBudget();
 			}

@@ -72,7 +72,7 @@ namespace Pellarex.Importatore
                 sqlString.Append("INNER JOIN " + nomeTabella + " As TempTable ON TS.IdDoc = TempTable.IdDoc ");
                 // For fee documents PRCDatiParcelle is joined as TP so the criterion can read its
                 // fields, which the table-name test below accepts.
-                if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Parcella)
+                if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Parcelle)
                 {
                     sqlString.Append("LEFT JOIN PRCDatiParcelle TP ON TS.IdParcella = TP.IdParcella ");
                 }

@@ -310,7 +310,7 @@ namespace Pellarex.Importatore
                 // percentages.
                 default:
                     var oDistintaBaseDL = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
-                    var parametriArticoloMateriali = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.OrdineDiLavorazione);
+                    var parametriArticoloMateriali = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.Produzione);
                     oValore = oDistintaBaseDL.GetValoreSemilavorato(riga.Articolo, riga.IdRevisioneSemilavorato, data, ((RigaDocumentoOrdineDiLavorazione)riga).TipoValorizzazioneCosto, parametriArticoloMateriali.ConsideraDateValidita, parametriArticoloMateriali.ConsideraPercentualiDiScarto, riga.Deposito2);
                     break;
             }

@@ -143,7 +143,7 @@ namespace Pellarex.Importatore
                                 // component.
                                 default:
                                     DistintaBaseDataLayer distintaDL = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
-                                    ParametriEsplosioneDistintaBase parametriEsplosione = AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.OrdinePF);
+                                    ParametriEsplosioneDistintaBase parametriEsplosione = AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.Produzione);
                                     costoConsunt = distintaDL.GetValoreSemilavorato(righaCoinvolta.Articolo, righaCoinvolta.IdRevisioneSemilavorato, dataValorizzazione, ((RigaDocumentoOrdineDiLavorazione)righaCoinvolta).TipoValorizzazioneCosto, parametriEsplosione.ConsideraDateValidita, parametriEsplosione.ConsideraPercentualiDiScarto, righaCoinvolta.Deposito2);
                                     break;
                             }

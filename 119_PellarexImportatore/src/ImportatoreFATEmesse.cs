@@ -43,12 +43,12 @@ namespace Pellarex.Importatore
                 {
                     // A merged order may draw on prepaid, balance or already merged orders, so all
                     // three types are accepted. ServiziAPiè articles are left out.
-                    case TipoOrdinePrepagati.OrdineAccorpato:
-                        parametriWhere.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.OrdinePrepagato));
+                    case TipoOrdinePrepagati.Accorpato:
+                        parametriWhere.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Prepagato));
 
-                        parametriWhere.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.SaldoDaOrdinePrepagato));
+                        parametriWhere.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
 
-                        parametriWhere.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.OrdineAccorpato));
+                        parametriWhere.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
 
                         where.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 
@@ -59,7 +59,7 @@ namespace Pellarex.Importatore
                     default:
                         // A balance document also leaves out ServiziAPiè articles, then falls
                         // through to the exact order-type match below.
-                        if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.SaldoDaOrdinePrepagato)
+                        if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo)
                         {
                             parametriWhere.Add(new DataParameter("@TipoServizioPrepagato", DataType.Int, TipoServizioPrepagato.ServiziAPiè));
 
@@ -121,7 +121,7 @@ namespace Pellarex.Importatore
 
             StringBuilder where = sqlComposto[2];
 
-            if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.SaldoDaOrdinePrepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.OrdineAccorpato)
+            if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)
             {
                 parametriWhere.Add(new DataParameter("@TipoServizioPrepagato", DataType.Int, TipoServizioPrepagato.ServiziAPiè));
 
@@ -162,12 +162,12 @@ namespace Pellarex.Importatore
             {
                 switch (Entity.TipoDocumentoPrepagati)
                 {
-                    case TipoOrdinePrepagati.OrdineAccorpato:
-                        parametriWhere.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.OrdinePrepagato));
+                    case TipoOrdinePrepagati.Accorpato:
+                        parametriWhere.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Prepagato));
 
-                        parametriWhere.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.SaldoDaOrdinePrepagato));
+                        parametriWhere.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
 
-                        parametriWhere.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.OrdineAccorpato));
+                        parametriWhere.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
 
                         where.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
                         break;

@@ -45,7 +45,7 @@ namespace Pellarex.Importatore
                 // lines for articles whose TipoServizioPrepagato is Prepagato.
                 if(Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)
                 {
-                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Iniziale));
+                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Prepagato));
                     parametri.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
                     parametri.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
                     // ISNULL turns a missing TipoOrdine into 0, so such documents match only when
@@ -173,7 +173,7 @@ namespace Pellarex.Importatore
             {
                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Accorpato)
                 {
-                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Iniziale));
+                    parametri.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Prepagato));
                     parametri.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
                     parametri.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
                     sqlQueryTestaWhereClause.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");

@@ -35,9 +35,9 @@ namespace Pellarex.Importatore
 				// combined. A null TipoOrdine is compared as 0.
 				if(Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrimaRataSaldo)
 				{
-					parameters.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.PrimaRata));
+					parameters.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Prepagato));
 					parameters.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
-					parameters.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.AccorpatoRataSaldo));
+					parameters.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
 					sqlQuery.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 					//escludo gli abbonamenti
 					parameters.Add(new DataParameter("@TipoServizioPrepagato", DataType.Int, TipoServizioPrepagato.Abbonamento));
@@ -130,9 +130,9 @@ namespace Pellarex.Importatore
 				// Three order types are accepted, with a null TipoOrdine compared as 0.
 				if(Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrimaRataSaldo)
 				{
-					parameters.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.PrimaRata));
+					parameters.Add(new DataParameter("@TipoOrdinePrepagato", DataType.Int, TipoOrdinePrepagati.Prepagato));
 					parameters.Add(new DataParameter("@TipoOrdineSaldo", DataType.Int, TipoOrdinePrepagati.Saldo));
-					parameters.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.AccorpatoRataSaldo));
+					parameters.Add(new DataParameter("@TipoOrdineAccorpato", DataType.Int, TipoOrdinePrepagati.Accorpato));
 					mainSqlStringBuilder.Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 				}
 				else

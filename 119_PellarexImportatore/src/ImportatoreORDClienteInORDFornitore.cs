@@ -48,7 +48,7 @@ namespace Pellarex.Importatore
             sql.Append("GROUP BY {0}.CodDivisa ");
 
             // Customer orders read ATTDocTeste and any other source family reads PASDocTeste.
-            sql.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.OrdiniCliente ? "ATTDocTeste" : "PASDocTeste");
+            sql.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.OrdineCliente ? "ATTDocTeste" : "PASDocTeste");
 
             // Eseguiamo la query che trova le divise 
             db.ExecuteRead(dt, sql.ToString());
@@ -122,7 +122,7 @@ namespace Pellarex.Importatore
             }
 
             // Situazione Pagamento
-            parametriValoriWhere.Add(new DataParameter("@SituazionePagamento", DataType.Int, TipoSituazionePagamentoOrdini.Saldato));
+            parametriValoriWhere.Add(new DataParameter("@SituazionePagamento", DataType.Int, TipoSituazionePagamentoOrdini.PagatoAnticipato));
             // Fully paid orders are excluded.
             rsqlWhere.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
 
@@ -196,7 +196,7 @@ namespace Pellarex.Importatore
             }
 
             // Situazione Pagamento
-            parametriValoriWhere.Add(new DataParameter("@SituazionePagamento", DataType.Int, TipoSituazionePagamentoOrdini.Saldato));
+            parametriValoriWhere.Add(new DataParameter("@SituazionePagamento", DataType.Int, TipoSituazionePagamentoOrdini.PagatoAnticipato));
             // The payment filter is repeated at row level, so rows of fully paid orders are
             // excluded here as well.
             rsqlWhere.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");

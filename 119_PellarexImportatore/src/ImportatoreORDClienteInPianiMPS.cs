@@ -52,7 +52,7 @@ namespace Pellarex.Importatore
 
             // The {0} placeholder is replaced after the whole text is built. Customer-order
             // sources read ATTDocTeste and every other source family reads PASDocTeste.
-            sql.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.OrdiniCliente ? "ATTDocTeste" : "PASDocTeste");
+            sql.Replace("{0}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.OrdineCliente ? "ATTDocTeste" : "PASDocTeste");
 
 
             // Eseguiamo la query che trova le divise 
@@ -127,8 +127,8 @@ namespace Pellarex.Importatore
             // Only production-configuration articles are selected.
             rsqlWhere.Append("AND TipoArticoloProduzione = @TipoArticoloProduzione ");
 
-            parametriValoriWhere.Add(new DataParameter("@ProduzioneInterna", DataType.Int, TipoProvenienza.AziendaStessa));
-            parametriValoriWhere.Add(new DataParameter("@ProvenienzaTerzista", DataType.Int, TipoProvenienza.Terzista));
+            parametriValoriWhere.Add(new DataParameter("@ProduzioneInterna", DataType.Int, TipoProvenienza.ProduzioneInterna));
+            parametriValoriWhere.Add(new DataParameter("@ProvenienzaTerzista", DataType.Int, TipoProvenienza.ProdottoDaTerzista));
             // Both internally produced and subcontracted items qualify. Here the source is read
             // from PRDDistintaTesta.
             rsqlWhere.Append("AND (PRDDistintaTesta.Provenienza = @ProduzioneInterna OR PRDDistintaTesta.Provenienza = @ProvenienzaTerzista) ");
@@ -196,8 +196,8 @@ namespace Pellarex.Importatore
             parametriValoriWhere.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, TipoArticoloProduzione.ConfigurazioneProduzione));
             rsqlWhere.Append("AND TipoArticoloProduzione = @TipoArticoloProduzione ");
 
-            parametriValoriWhere.Add(new DataParameter("@ProvenienzaCliente", DataType.Int, TipoProvenienza.AziendaStessa));
-            parametriValoriWhere.Add(new DataParameter("@ProvenienzaTerzista", DataType.Int, TipoProvenienza.Terzista));
+            parametriValoriWhere.Add(new DataParameter("@ProvenienzaCliente", DataType.Int, TipoProvenienza.ProduzioneInterna));
+            parametriValoriWhere.Add(new DataParameter("@ProvenienzaTerzista", DataType.Int, TipoProvenienza.ProdottoDaTerzista));
             // In this row query the source is read from MAGArticoliProduzione, not from
             // PRDDistintaTesta as in the header query.
             rsqlWhere.Append("AND (MAGArticoliProduzione.Provenienza = @ProvenienzaCliente OR MAGArticoliProduzione.Provenienza = @ProvenienzaTerzista) ");
@@ -274,8 +274,8 @@ namespace Pellarex.Importatore
             parametriValoriWhere.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, TipoArticoloProduzione.ConfigurazioneProduzione));
             rsqlWhere.Append("AND TipoArticoloProduzione = @TipoArticoloProduzione ");
 
-            parametriValoriWhere.Add(new DataParameter("@ProduzioneInterna", DataType.Int, TipoProvenienza.AziendaStessa));
-            parametriValoriWhere.Add(new DataParameter("@ProvenienzaTerzista", DataType.Int, TipoProvenienza.Terzista));
+            parametriValoriWhere.Add(new DataParameter("@ProduzioneInterna", DataType.Int, TipoProvenienza.ProduzioneInterna));
+            parametriValoriWhere.Add(new DataParameter("@ProvenienzaTerzista", DataType.Int, TipoProvenienza.ProdottoDaTerzista));
             rsqlWhere.Append("AND (PRDDistintaTesta.Provenienza = @ProduzioneInterna OR PRDDistintaTesta.Provenienza = @ProvenienzaTerzista) ");
 
             // Lines are ordered only by line number.

@@ -136,7 +136,7 @@ namespace Pellarex.Consolidati
                             else
                             {
                                 riga.DescrizionePeriodo = String.Empty;
-                                riga.TipoPeriodo = Enum.TipoPeriodoBilanci.Annuale;
+                                riga.TipoPeriodo = Enum.TipoPeriodoBilanci.Completo;
                             }
                         }
 

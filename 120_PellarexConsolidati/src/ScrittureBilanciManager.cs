@@ -497,7 +497,7 @@ namespace Pellarex.Consolidati
         {
             // Only Patrimoniale accounts are offered. When a profit/loss account is configured, it
             // is also excluded, and the where pattern joins both filters with "and".
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Decimal, Operator.Equal, TipologiaContoAggregato.Patrimoniale));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Decimal, Operator.Equal, TipologiaContoAggregato.ContoPatrimoniale));
             if (!string.IsNullOrEmpty(this.Entity.ParametriAziendaConsolidatiEDI.ContoUtilePerdita))
             {
                 arg.Filters.Add(new DataParameter("UtilePerdita", "CodConto", "CNSPianoDeiConti", DataType.String, Operator.NotEqual, this.Entity.ParametriAziendaConsolidatiEDI.ContoUtilePerdita));

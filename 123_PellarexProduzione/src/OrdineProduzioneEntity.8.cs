@@ -61,7 +61,7 @@ namespace Pellarex.Produzione
 				switch (this.TipoFiglio)
 				{
                     case Enum.TipoRigaLegameDistintaBase.Semilavorato:
-                    case Enum.TipoRigaLegameDistintaBase.Spesa:
+                    case Enum.TipoRigaLegameDistintaBase.Costo:
 						this.mTipoRiga = Enum.TipoRigaDocumento.Normale;
 						break;
 

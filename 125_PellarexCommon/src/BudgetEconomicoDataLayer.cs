@@ -804,16 +804,16 @@ namespace Pellarex.Common
                     case TipoVisualizzazioneAnalitica.SoloCdC:
                         ImpostaRettificheSoloCdC(righeCheckCapienza, controlloSforamentoBloccante, ref creaRettifiche);
                         break;
-                    case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
+                    case TipoVisualizzazioneAnalitica.SoloCA:
                         ImpostaRettificheSoloCA(righeCheckCapienza, controlloSforamentoBloccante, ref creaRettifiche);
                         break;
-                    case TipoVisualizzazioneAnalitica.CDCContoAnalitico:
+                    case TipoVisualizzazioneAnalitica.CdCPiuCA:
                         ImpostaRettificheCdCPiuCA(righeCheckCapienza, controlloSforamentoBloccante, ref creaRettifiche);
                         break;
-                    case TipoVisualizzazioneAnalitica.CDCScsotto:
+                    case TipoVisualizzazioneAnalitica.CdCPiuSC:
                         ImpostaRettificheCdCPiuSC(righeCheckCapienza, controlloSforamentoBloccante, ref creaRettifiche);
                         break;
-                    case TipoVisualizzazioneAnalitica.CDCScottoCA:
+                    case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                         ImpostaRettificheCdCPiuScPiuCA(righeCheckCapienza, controlloSforamentoBloccante, ref creaRettifiche);
                         break;
                     default:
@@ -836,22 +836,22 @@ namespace Pellarex.Common
         {
             decimal scoperto = 0;
             List<RigaCheckCapienza> righeProblematiche = new List<RigaCheckCapienza>();
-            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCScottoCA);
+            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuScPiuCA);
             // Each step of this cascade tests AnaliticaBloccanteInCompilazioneBudget on the copy
             // read by the constructor. PreparaRettifiche reads the parameters afresh before
             // calling here.
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
-                AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCScsotto);
+                AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuSC);
                 if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                 {
-                    AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCContoAnalitico);
+                    AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuCA);
                     if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                     {
                         AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                         if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                         {
-                            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
+                            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCA);
                             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                             {
                                 AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.Totale);
@@ -871,14 +871,14 @@ namespace Pellarex.Common
                 rigaCheckCapienza.ChiusuraRettifica = scoperto;
                 if (scoperto > 0 && rigaCheckCapienza.IdFornitore > 0) //se scoperto > 0 e anagrafica associata controllo gli scoperti dello stesso fornitore anche sul totale
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CDCScottoCA);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuScPiuCA);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 // Each further level runs only while part of the overrun is still uncovered:
                 // sub-CdC rows, then CdC rows, then total rows.
                 if (scoperto > 0)
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CDCScsotto);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuSC);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -916,7 +916,7 @@ namespace Pellarex.Common
         {
             decimal scoperto = 0;
             List<RigaCheckCapienza> righeProblematiche = new List<RigaCheckCapienza>();
-            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCScsotto);
+            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuSC);
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
                 AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
@@ -931,7 +931,7 @@ namespace Pellarex.Common
                 rigaCheckCapienza.ChiusuraRettifica = scoperto;
                 if (scoperto > 0 && rigaCheckCapienza.IdFornitore > 0) //se scoperto > 0 e anagrafica associata controllo gli scoperti dello stesso fornitore anche sul totale
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CDCScsotto);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuSC);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -966,13 +966,13 @@ namespace Pellarex.Common
         {
             decimal scoperto = 0;
             List<RigaCheckCapienza> righeProblematiche = new List<RigaCheckCapienza>();
-            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCContoAnalitico);
+            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuCA);
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
                 AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                 if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                 {
-                    AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
+                    AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCA);
                     if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                     {
                         AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.Totale);
@@ -987,7 +987,7 @@ namespace Pellarex.Common
                 rigaCheckCapienza.ChiusuraRettifica = scoperto;
                 if (scoperto > 0 && rigaCheckCapienza.IdFornitore > 0) //se scoperto > 0 e anagrafica associata controllo gli scoperti dello stesso fornitore anche sul totale
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CDCContoAnalitico);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.CdCPiuCA);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -1000,7 +1000,7 @@ namespace Pellarex.Common
                 // Otherwise the overrun passes from CdC rows straight to total rows.
                 if (mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && scoperto > 0)
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCA);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -1030,7 +1030,7 @@ namespace Pellarex.Common
         {
             decimal scoperto = 0;
             List<RigaCheckCapienza> righeProblematiche = new List<RigaCheckCapienza>();
-            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
+            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCA);
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
                 AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.Totale);
@@ -1041,7 +1041,7 @@ namespace Pellarex.Common
                 rigaCheckCapienza.ChiusuraRettifica = scoperto;
                 if (scoperto > 0 && rigaCheckCapienza.IdFornitore > 0) //se scoperto > 0 e anagrafica associata controllo gli scoperti dello stesso fornitore anche sul totale
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCA);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -1120,12 +1120,12 @@ namespace Pellarex.Common
                 switch (tipoVisualizzazioneAnaliticaRiga)
                 {
                     case TipoVisualizzazioneAnalitica.SoloCdC:
-                    case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
+                    case TipoVisualizzazioneAnalitica.SoloCA:
 
                         // A CdC-only or analytic-account-only row falls back to total rows, those
                         // with no CdC, sub-CdC or analytic account.
                         return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
-                    case TipoVisualizzazioneAnalitica.CDCScsotto:
+                    case TipoVisualizzazioneAnalitica.CdCPiuSC:
                         // A CdC plus sub-CdC row uses CdC-only rows, then total rows.
                         righeSottostanti = righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
                         if (righeSottostanti.Count == 0)
@@ -1133,7 +1133,7 @@ namespace Pellarex.Common
                             return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
                         }
                         return righeSottostanti;
-                    case TipoVisualizzazioneAnalitica.CDCContoAnalitico:
+                    case TipoVisualizzazioneAnalitica.CdCPiuCA:
                         // A CdC plus analytic account row uses CdC-only rows, then
                         // analytic-account-only rows, then total rows.
                         righeSottostanti = righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
@@ -1146,7 +1146,7 @@ namespace Pellarex.Common
                             }
                         }
                         return righeSottostanti;
-                    case TipoVisualizzazioneAnalitica.CDCScottoCA:
+                    case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                         // A fully detailed row tries, in order: CdC plus sub-CdC, CdC plus
                         // analytic account, CdC only, analytic account only, and total rows.
                         righeSottostanti = righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
@@ -1177,13 +1177,13 @@ namespace Pellarex.Common
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
                 case TipoVisualizzazioneAnalitica.SoloCdC:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
-                case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
+                case TipoVisualizzazioneAnalitica.SoloCA:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
-                case TipoVisualizzazioneAnalitica.CDCContoAnalitico:
+                case TipoVisualizzazioneAnalitica.CdCPiuCA:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
-                case TipoVisualizzazioneAnalitica.CDCScsotto:
+                case TipoVisualizzazioneAnalitica.CdCPiuSC:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
-                case TipoVisualizzazioneAnalitica.CDCScottoCA:
+                case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
                 default:
                     return new List<RigaCheckCapienza>();
@@ -1423,19 +1423,19 @@ namespace Pellarex.Common
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && !string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico)));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && !string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico)));
                     break;
-                case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
+                case TipoVisualizzazioneAnalitica.SoloCA:
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico)));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico)));
                     break;
-                case TipoVisualizzazioneAnalitica.CDCContoAnalitico:
+                case TipoVisualizzazioneAnalitica.CdCPiuCA:
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && !string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico)));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && !string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico)));
                     break;
-                case TipoVisualizzazioneAnalitica.CDCScsotto:
+                case TipoVisualizzazioneAnalitica.CdCPiuSC:
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && !string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico)));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && !string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico)));
                     break;
-                case TipoVisualizzazioneAnalitica.CDCScottoCA:
+                case TipoVisualizzazioneAnalitica.CdCPiuScPiuCA:
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && !string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico)));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && !string.IsNullOrEmpty(p.CodCdc) && !string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico)));
 
@@ -1460,19 +1460,19 @@ namespace Pellarex.Common
             }
             if (string.IsNullOrEmpty(rigaCheckCapienza.CodCdc) && !string.IsNullOrEmpty(rigaCheckCapienza.CodContoAnalitico) && string.IsNullOrEmpty(rigaCheckCapienza.CodSottoCdc))
             {
-                return TipoVisualizzazioneAnalitica.SoloContoAnalitico;
+                return TipoVisualizzazioneAnalitica.SoloCA;
             }
             if (!string.IsNullOrEmpty(rigaCheckCapienza.CodCdc) && !string.IsNullOrEmpty(rigaCheckCapienza.CodContoAnalitico) && string.IsNullOrEmpty(rigaCheckCapienza.CodSottoCdc))
             {
-                return TipoVisualizzazioneAnalitica.CDCContoAnalitico;
+                return TipoVisualizzazioneAnalitica.CdCPiuCA;
             }
             if (!string.IsNullOrEmpty(rigaCheckCapienza.CodCdc) && string.IsNullOrEmpty(rigaCheckCapienza.CodContoAnalitico) && !string.IsNullOrEmpty(rigaCheckCapienza.CodSottoCdc))
             {
-                return TipoVisualizzazioneAnalitica.CDCScsotto;
+                return TipoVisualizzazioneAnalitica.CdCPiuSC;
             }
             if (!string.IsNullOrEmpty(rigaCheckCapienza.CodCdc) && !string.IsNullOrEmpty(rigaCheckCapienza.CodContoAnalitico) && !string.IsNullOrEmpty(rigaCheckCapienza.CodSottoCdc))
             {
-                return TipoVisualizzazioneAnalitica.CDCScottoCA;
+                return TipoVisualizzazioneAnalitica.CdCPiuScPiuCA;
             }
             // Combinations not listed are treated as total level, for example a sub-CdC without a
             // CdC.

@@ -58,7 +58,7 @@ namespace Pellarex.Common
                         saltaRigaCorrente = riga.MessageList.HasErrors || riga.MessageList.HasWarnings;
 
 
-                        if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.Nessuna)
+                        if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.AnagraficaProdotti)
                         {
                             // The file's code is kept for the error message before Codice is
                             // replaced by the internal code.

@@ -130,7 +130,7 @@ namespace Pellarex.Common
                         if (mTipoImportazione != TipoImportazione.ImportaArticoliBarCode)
                         {
                             // eval if there CodArt is full table of conversion
-                            if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.Nessuna)
+                            if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.AnagraficaProdotti)
                             {
                                 string articoloControparte = riga.Codice;
                                 riga.Codice = LeggiArticoloFornitoreArticoloCliente(riga.Codice);
@@ -156,7 +156,7 @@ namespace Pellarex.Common
 
                             if (string.IsNullOrWhiteSpace(riga.Codice) && mSchemaImportazione.IsValid)
                             {
-                                if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.Nessuna)
+                                if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.AnagraficaProdotti)
                                 {
                                     string articoloControparte = riga.Codice;
                                     riga.Codice = LeggiArticoloFornitoreArticoloCliente(riga.Codice);
@@ -272,7 +272,7 @@ namespace Pellarex.Common
                 //questa va assolutamente messa in quanto nella descrizione possono essere riportati dati importanti a seconda del documento
                 riga.AggiornaDescrizione = mSchemaImportazione.AggiornaDescrizione;
                     
-                if (!saltaRigaCorrente && mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.Nessuna)
+                if (!saltaRigaCorrente && mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.AnagraficaProdotti)
                 {
                     // eval if there CodArt is full table of conversion
                     string articoloControparte = riga.Codice;

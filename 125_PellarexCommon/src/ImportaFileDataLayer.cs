@@ -1002,7 +1002,7 @@ namespace Pellarex.Common
 
                             // Decoding needs a counterpart. The Init overloads without one set
                             // mIdAnagrafica to -1, which turns decoding off.
-                            if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.Nessuna && mIdAnagrafica > 0 && !saltaRigaCorrente)
+                            if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.AnagraficaProdotti && mIdAnagrafica > 0 && !saltaRigaCorrente)
                             {
                                 // The file's own code is kept for the message, because Codice is
                                 // overwritten by the internal article code.
@@ -1015,7 +1015,7 @@ namespace Pellarex.Common
                                 {
                                     string messaggio = "";
 
-                                    if (mSchemaImportazione.TipoDecodificaArticoli == TipoDecodificaProdottiFile.Cliente)
+                                    if (mSchemaImportazione.TipoDecodificaArticoli == TipoDecodificaProdottiFile.ProdottiClienti)
                                     {
                                         messaggio = "Articolo " + articoloControparte + " non presente in Prodotti Clienti";
                                     }
@@ -1659,8 +1659,8 @@ namespace Pellarex.Common
         {
             switch (mSchemaImportazione.TipoDecodificaArticoli)
             {
-                case TipoDecodificaProdottiFile.Cliente:
-                case TipoDecodificaProdottiFile.Fornitore:
+                case TipoDecodificaProdottiFile.ProdottiClienti:
+                case TipoDecodificaProdottiFile.ProdottiFornitori:
                     return AlbeTorCommon.GetCafCacProdotti(AlbeTor, prodotto, mIdAnagrafica, mTipoAnagrafica).Articolo;
                 default:
                     return prodotto;

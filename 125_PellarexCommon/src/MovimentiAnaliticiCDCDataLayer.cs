@@ -1252,14 +1252,14 @@ namespace Pellarex.Common
                     rigaMovimentoAnaliticoCentroDiCosto.SottoCDC = centroLavoro.Sottocentro;
                     // Lavorazione rows use the processing fields of the internal-phase record;
                     // every other row type uses the set-up fields.
-                    rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
+                    rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Interna ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
                     rigaMovimentoAnaliticoCentroDiCosto.Macchina = avanzamentoFasiEntity.CodMacchina;
 
                     Macchinario macchinario = AlbeTorTabelle.GetMacchinario(this.AlbeTor, avanzamentoFasiEntity.CodMacchina);
                     rigaMovimentoAnaliticoCentroDiCosto.CostoUnitario = macchinario.CostoLavorazione;
 
-                    bool costiOrari = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
-                    decimal costo = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Lavorazione ? macchinario.CostoLavorazione : macchinario.CostoAttrezzaggio;
+                    bool costiOrari = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Interna ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
+                    decimal costo = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Interna ? macchinario.CostoLavorazione : macchinario.CostoAttrezzaggio;
 
                     if (costiOrari)
                     {
@@ -1284,14 +1284,14 @@ namespace Pellarex.Common
                     rigaMovimentoAnaliticoCentroDiCosto.CentroLavoro = centroLavoro.Centro;
                     rigaMovimentoAnaliticoCentroDiCosto.CodiceCDC = centroLavoro.CentroDiCosto;
                     rigaMovimentoAnaliticoCentroDiCosto.SottoCDC = centroLavoro.Sottocentro;
-                    rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
+                    rigaMovimentoAnaliticoCentroDiCosto.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Interna ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
                     rigaMovimentoAnaliticoCentroDiCosto.Operaio = avanzamentoFasiEntity.CodOperaio;
 
                     Personale personale = AlbeTorAnagrafica.GetPersonale(this.AlbeTor, avanzamentoFasiEntity.CodOperaio);
                     rigaMovimentoAnaliticoCentroDiCosto.CostoUnitario = personale.CostoManodopera;
                     rigaMovimentoAnaliticoCentroDiCosto.Ruolo = personale.Ruolo;
 
-                    costiOrari = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
+                    costiOrari = rigaFaseOrdineProduzione.TipoRiga == TipoFaseProduzione.Interna ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
                     if (costiOrari)
                     {
                         rigaMovimentoAnaliticoCentroDiCosto.CostoVB = personale.CostoManodopera * ((decimal)avanzamentoFasiEntity.TempoLavorazione / (decimal)3600);

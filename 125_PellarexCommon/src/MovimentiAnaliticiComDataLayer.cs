@@ -1443,14 +1443,14 @@ namespace Pellarex.Common
                     anagraficaFasiInterne = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasiInterne(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
 
                     rigaMovimento.CentroLavoro = avanzamentoFasiEntity.CodCentro;
-                    rigaMovimento.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
+                    rigaMovimento.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Interna ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
                     rigaMovimento.Macchina = avanzamentoFasiEntity.CodMacchina;
                     Tabelle.Macchinario macchina = Tabelle.AlbeTorTabelle.GetMacchinario(base.AlbeTor, avanzamentoFasiEntity.CodMacchina);
                     rigaMovimento.CostoUnitario = macchina.CostoLavorazione;
 
-                    bool costiOrari = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
+                    bool costiOrari = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Interna ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
 
-                    decimal costi = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Lavorazione ? macchina.CostoLavorazione : macchina.CostoAttrezzaggio;
+                    decimal costi = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Interna ? macchina.CostoLavorazione : macchina.CostoAttrezzaggio;
 
                     // With hourly costs the rate is multiplied by TempoLavorazione / 3600: rate 30
                     // and TempoLavorazione 7200 give 30 × 2 = 60. Otherwise the rate is taken as a
@@ -1473,13 +1473,13 @@ namespace Pellarex.Common
                     anagraficaFasiInterne = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasiInterne(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
 
                     rigaMovimento.CentroLavoro = avanzamentoFasiEntity.CodCentro;
-                    rigaMovimento.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
+                    rigaMovimento.LavorazioneInterna = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Interna ? anagraficaFasiInterne.LavorazioneInterna : anagraficaFasiInterne.LavorazioneInternaAttrezzaggio;
                     rigaMovimento.Operaio = avanzamentoFasiEntity.CodOperaio;
                     Anagrafiche.Personale personale = Anagrafiche.AlbeTorAnagrafica.GetPersonale(base.AlbeTor, avanzamentoFasiEntity.CodOperaio);
                     rigaMovimento.CostoUnitario = personale.CostoManodopera;
                     rigaMovimento.Ruolo = personale.Ruolo;
 
-                    bool costoOrarioPersonale = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Lavorazione ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
+                    bool costoOrarioPersonale = rigaFaseOrdineProduzione.TipoRiga == Enum.TipoFaseProduzione.Interna ? anagraficaFasiInterne.CostiOrari : anagraficaFasiInterne.CostiOrariAttrezzaggio;
 
                     // The hourly flag comes from the phase record, not from the personnel record.
                     // Rate 25 and TempoLavorazione 5400 give 25 × 1.5 = 37.5; without the flag the
@@ -1780,7 +1780,7 @@ namespace Pellarex.Common
 
             // When the order header is not found, the type defaults to ArticoliMP. Prepare_Righe
             // then keeps every line with a Negativo flag.
-            Enum.TipoValorizzazioneAnalitica tipoValorizzazioneAnalitica = Enum.TipoValorizzazioneAnalitica.ArticoliMP;
+            Enum.TipoValorizzazioneAnalitica tipoValorizzazioneAnalitica = Enum.TipoValorizzazioneAnalitica.MateriePrimeCosti;
             if (dataTable.Rows.Count > 0)
                 tipoValorizzazioneAnalitica = EstroAF.DataTableHelper.GetField<Enum.TipoValorizzazioneAnalitica>(dataTable.Rows[0], "TipoValorizzazioneAnalitica");
 
@@ -1889,7 +1889,7 @@ namespace Pellarex.Common
                     // ListaElementariMPSL keeps lines linked to order rows of TipoRiga 2 or 3
                     // whose Provenienza is not 6. ListaElementaryLavorazioni drops lines linked to
                     // rows of TipoRiga 2. Any other type keeps every such line.
-                    if (tipoValorizzazioneAnalitica == Enum.TipoValorizzazioneAnalitica.ListaElementariMPSL)
+                    if (tipoValorizzazioneAnalitica == Enum.TipoValorizzazioneAnalitica.MateriePrimeSemilavoratiCosti)
                     {
                         List<int> listIdRigaMPSL = ElencoRigheMPSLOrdineProduzione(movimentoAnaliticoCommessaEntity.IdDocOrdineProduzione);
                         righeMPOElencoLavorazioni = righeMovimentoMagazzino.Where(a => a.Causale1_FlagQtaDisponibile == Enum.Segno.Negativo && listIdRigaMPSL.Contains(a.IdRigaDocumentoCollegato));
@@ -1977,7 +1977,7 @@ namespace Pellarex.Common
         /// </summary>
         public bool CheckMovimentiGenerati(int idDocumentoCollegato, TipologiaDocumento tipoDocumentoCollegato, TipoMovimentazioneAnalitica tipoMovAnalitica)
         {
-            string commandText = string.Format("SELECT {0} FROM {1} WHERE IdDoc = @IdDoc and TipoDocumento = @TipoDocumento", tipoMovAnalitica == Enum.TipoMovimentazioneAnalitica.CentroDiCosto ? "IdMovCdc" : "IdMovCommessa", tipoMovAnalitica == Enum.TipoMovimentazioneAnalitica.CentroDiCosto ? "ANAMovCdcTesta" : "ANAMovCommessaTeste");
+            string commandText = string.Format("SELECT {0} FROM {1} WHERE IdDoc = @IdDoc and TipoDocumento = @TipoDocumento", tipoMovAnalitica == Enum.TipoMovimentazioneAnalitica.CDC ? "IdMovCdc" : "IdMovCommessa", tipoMovAnalitica == Enum.TipoMovimentazioneAnalitica.CDC ? "ANAMovCdcTesta" : "ANAMovCommessaTeste");
 
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
 

@@ -77,7 +77,7 @@ namespace Pellarex.Common
 
             switch (parametri.TipoFamiglia)
             {
-                case TipoFamigliaDocumento.DocumentoAttivo:
+                case TipoFamigliaDocumento.CicloAttivo:
                     // Among sales documents, only customer credit and debit notes are checked for
                     // duplicates. Other sales types build no query text.
                     if (parametri.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || parametri.TipoDocumento == TipologiaDocumento.NoteDebitoCliente)
@@ -176,7 +176,7 @@ namespace Pellarex.Common
                         parameters.Add(new DataParameter("idDocumento", DataType.Int, parametri.IdDocumento));
                     }
                     break;
-                case TipoFamigliaDocumento.DocumentoPassivo:
+                case TipoFamigliaDocumento.CicloPassivo:
                     // Withholding purchases, supplier orders and supplier quotes share the
                     // class-based check. Self-invoices and supplier invoices are handled by the
                     // branches below.

@@ -386,7 +386,7 @@ namespace Pellarex.Common
                     if ((mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno
                          && (mParametri.TipoRiga != TipoRigaDocumento.Nota
                              || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
-                        || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
+                        || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.Nessuno
                             && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                     {
                         if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore)
@@ -402,7 +402,7 @@ namespace Pellarex.Common
                                 mEntityInstance.ScontoAValore = ((ProdottiOperativi) mProdottiOperativi).ScontoAValoreAcquisti;
                                 if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazione)
                                 {
-                                    mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ProdottoAcquisto;
+                                    mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ScontoLavorazione;
                                 }
                                 else
                                 {
@@ -421,7 +421,7 @@ namespace Pellarex.Common
                                 mEntityInstance.ScontoAValore = ((ProdottiOperativi) mProdottiOperativi).ScontoAValoreVendite;
                                 if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazione)
                                 {
-                                    mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ProdottoAcquisto;
+                                    mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ScontoLavorazione;
                                 }
                                 else
                                 {
@@ -1095,7 +1095,7 @@ namespace Pellarex.Common
             if ((mListinoLetto) || (!mListinoLetto && LeggeListino()))
             {
                 if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.Nessuno
-                    || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
+                    || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.Nessuno
                         && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
                     // A row with all-zero discounts still counts as a list discount when zero is
@@ -1110,7 +1110,7 @@ namespace Pellarex.Common
                         }
                         else
                         {
-                            mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.Listino;
+                            mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ScontoListino;
                         }
 
                         mEntityInstance.Sconto1 = mEntityInstance.Dettaglio.ListinoSconto1;
@@ -1174,16 +1174,16 @@ namespace Pellarex.Common
         {
             switch (tipoScontoDefault)
             {
-                case TipoScontoLavorazione.Listino:
+                case TipoScontoLavorazione.ScontoListino:
                     LeggeScontoListino();
                     break;
-                case TipoScontoLavorazione.ScontoAnagrafica:
+                case TipoScontoLavorazione.ScontoTerzista:
                     LeggeScontoAnagrafico();
                     break;
-                case TipoScontoLavorazione.ProdottoAcquisto:
+                case TipoScontoLavorazione.ScontoLavorazione:
                     LeggeScontoAnagraficaProdottiLavorazioni();
                     break;
-                case TipoScontoLavorazione.NessunaImpostazione:
+                case TipoScontoLavorazione.Nessuno:
                     break;
                 default:
                     mEntityInstance.Sconto1 = 0;
@@ -1319,17 +1319,17 @@ namespace Pellarex.Common
                 LeggePromozione(false);
             }
 
-            if (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.Nessuno)
             {
                 DefaultScontoLavorazione(mTipoDefScontoLav1);
             }
 
-            if (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.Nessuno)
             {
                 DefaultScontoLavorazione(mTipoDefScontoLav2);
             }
 
-            if (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione)
+            if (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.Nessuno)
             {
                 DefaultScontoLavorazione(mTipoDefScontoLav3);
             }

@@ -87,7 +87,7 @@ namespace Pellarex.Common
             // The Dettaglio2/Causale2/Deposito2 columns exist only when the joins added under the
             // same condition below exist. Both conditions must stay identical or the query names
             // undefined aliases.
-            if (tipoFamiglia != TipoFamigliaDocumento.NOTA_DI_PRODUZIONE)
+            if (tipoFamiglia != TipoFamigliaDocumento.Produzione)
             {
                 lSBld.Append("Dettaglio2.CodCausale AS CodCausale2, Dettaglio2.CodDep AS CodDep2, ");
                 lSBld.Append("Causale2.FlagQtaDisponibile AS Causale2_FlagQtaDisponibile, ");
@@ -129,7 +129,7 @@ namespace Pellarex.Common
             // {R} and {D} are placeholders, replaced once the whole statement is built.
             lSBld.Append("FROM {R} R ");
 
-            if (tipoFamiglia == TipoFamigliaDocumento.NOTA_DI_PRODUZIONE)
+            if (tipoFamiglia == TipoFamigliaDocumento.Produzione)
             {
                 // Production details always sit on row 1, hence the fixed IdRiga = 1 instead of
                 // matching the head row.
@@ -145,7 +145,7 @@ namespace Pellarex.Common
             lSBld.Append("LEFT JOIN MAGCausaliMagazzino As Causale1 ON Dettaglio1.CodCausale = Causale1.CodCausale ");
             lSBld.Append("LEFT JOIN MAGDepositi As Deposito1 ON Dettaglio1.CodDep = Deposito1.CodDep ");
 
-            if (tipoFamiglia != TipoFamigliaDocumento.NOTA_DI_PRODUZIONE)
+            if (tipoFamiglia != TipoFamigliaDocumento.Produzione)
             {
                 lSBld.Append("LEFT JOIN {D} As Dettaglio2 ON R.IdDoc = Dettaglio2.IdDoc AND R.IdRiga = Dettaglio2.IdRiga AND Dettaglio2.NrDettaglio = 2 ");
                 lSBld.Append("LEFT JOIN MAGCausaliMagazzino As Causale2 ON Dettaglio2.CodCausale = Causale2.CodCausale ");
@@ -158,7 +158,7 @@ namespace Pellarex.Common
             lSBld.Append("LEFT JOIN MAGArticoliDatiIntra ON MAGAnagraficaArticoli.CodArt = MAGArticoliDatiIntra.CodArt ");
             lSBld.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
 
-            if (tipoFamiglia == TipoFamigliaDocumento.NOTA_DI_PRODUZIONE)
+            if (tipoFamiglia == TipoFamigliaDocumento.Produzione)
             {
                 lSBld.Append("WHERE R.IdDoc = @IdDocumento ");
             }
@@ -173,21 +173,21 @@ namespace Pellarex.Common
             // Only these three families map to tables.
             switch (tipoFamiglia)
             {
-                case TipoFamigliaDocumento.ORDINE_ATTIVO:
+                case TipoFamigliaDocumento.CicloAttivo:
                     {
                         lRigaTable = "ATTDocRighe";
                         lDetTable = "ATTDocDettaglioRighe";
                         break;
                     }
 
-                case TipoFamigliaDocumento.ORDINE_PASSIVO:
+                case TipoFamigliaDocumento.CicloPassivo:
                     {
                         lRigaTable = "PASDocRighe";
                         lDetTable = "PASDocDettaglioRighe";
                         break;
                     }
 
-                case TipoFamigliaDocumento.NOTA_DI_PRODUZIONE:
+                case TipoFamigliaDocumento.Produzione:
                     {
                         lRigaTable = "PRDDocTeste";
                         lDetTable = "PRDDocTesteDettaglio";
@@ -296,8 +296,8 @@ namespace Pellarex.Common
 
                 // QtaNonFatturata is selected only for these families. For production notes those
                 // properties are left unfilled.
-                if ((tipoFamiglia == TipoFamigliaDocumento.ORDINE_ATTIVO) ||
-                    (tipoFamiglia == TipoFamigliaDocumento.ORDINE_PASSIVO) ||
+                if ((tipoFamiglia == TipoFamigliaDocumento.CicloAttivo) ||
+                    (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo) ||
                     (tipoFamiglia == TipoFamigliaDocumento.RICEVUTO_PASSIVO))
                 {
                     lSBld.Append("QtaNonFatturata = DM.QtaNonFatturata, QtaNonFatturataBase = DM.QtaNonFatturataBase, ");
@@ -366,7 +366,7 @@ namespace Pellarex.Common
 
                 switch (tipoFamiglia)
                 {
-                    case TipoFamigliaDocumento.ORDINE_ATTIVO:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         {
                             lRigaTable = "ATTDocRighe";
                             lDetTable = "ATTDocDettaglioRighe";
@@ -375,7 +375,7 @@ namespace Pellarex.Common
                             break;
                         }
 
-                    case TipoFamigliaDocumento.ORDINE_PASSIVO:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         {
                             lRigaTable = "PASDocRighe";
                             lDetTable = "PASDocDettaglioRighe";
@@ -384,7 +384,7 @@ namespace Pellarex.Common
                             break;
                         }
 
-                    case TipoFamigliaDocumento.NOTA_DI_PRODUZIONE:
+                    case TipoFamigliaDocumento.Produzione:
                         {
                             lRigaTable = "PRDDocTeste";
                             lDetTable = "PRDDocTesteDettaglio";
@@ -401,7 +401,7 @@ namespace Pellarex.Common
                 lSBld.AppendFormat("FROM {0} DM ", lMovTable);
                 lSBld.AppendFormat("INNER JOIN {0} DR ON DM.IdDoc = DR.IdDoc AND DM.IdRiga = DR.IdRiga AND DM.NrDettaglio = DR.NrDettaglio ", lDetTable);
 
-                if (tipoFamiglia == TipoFamigliaDocumento.NOTA_DI_PRODUZIONE)
+                if (tipoFamiglia == TipoFamigliaDocumento.Produzione)
                 {
                     // DM.IdRiga must equal DR.IdRiga, and DR.IdRiga is fixed at 1. So for
                     // production notes only idRiga 1 can return rows.

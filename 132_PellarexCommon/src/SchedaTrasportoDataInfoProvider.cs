@@ -116,7 +116,7 @@ namespace Pellarex.Common
 
 
       //parametri
-      if (mTipoDato != TipoDatoSchedaTrasporto.ParametriAzienda)
+      if (mTipoDato != TipoDatoSchedaTrasporto.Azienda)
       {
         // For ParametriAzienda the whole query is built in the switch below. For the other types
         // SELECT and FROM are written here and the switch appends the joins and WHERE, so the two
@@ -156,7 +156,7 @@ namespace Pellarex.Common
           sb.Append("LEFT JOIN StdNazioni ON STDAnagraficaCaricatori.CodNazione = StdNazioni.CodNazione ");
           sb.Append("WHERE STDAnagraficaCaricatori.IdAnagrafica = @IdAnagrafica ");
           break;
-        case TipoDatoSchedaTrasporto.ParametriAzienda:
+        case TipoDatoSchedaTrasporto.Azienda:
           // The company query takes no parameter. Portatile is selected as an empty constant so
           // that every column read below also exists in this result.
           sb.Append("SELECT RagioneSociale, RagioneSociale2, Indirizzo, Cap, Citta, Provincia, STDNazioni.Descrizione AS DesNazione, ");

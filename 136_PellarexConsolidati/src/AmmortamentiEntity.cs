@@ -211,7 +211,7 @@ namespace Pellarex.Consolidati
         /// </summary>
         public RigaAmmortamenti RighePeriodoCompletoPrecedenti(RigaAmmortamenti rigaRiferimento)
         {
-            return RigheAmmortamenti.Where(c => c.TipoPeriodo == Pellarex.Enum.TipoPeriodoBilanci.EsercizioCompleto && c.FinePeriodo < rigaRiferimento.FinePeriodo).OrderByDescending(c => c.FinePeriodo).FirstOrDefault();
+            return RigheAmmortamenti.Where(c => c.TipoPeriodo == Pellarex.Enum.TipoPeriodoBilanci.Completo && c.FinePeriodo < rigaRiferimento.FinePeriodo).OrderByDescending(c => c.FinePeriodo).FirstOrDefault();
         }
 
         #endregion Ricercatori

@@ -114,14 +114,14 @@ namespace Pellarex.Consolidati
                 {
                     switch (this.Tipo)
                     {
-                        case Enum.TipoPeriodoBilanci.MENSILE:
+                        case Enum.TipoPeriodoBilanci.InfraAnnuale:
                             {
                                 // The month is not zero-padded. An end in month 3 gives
                                 // "<year>.3", and month 12 gives "<year>.12".
                                 this.CodicePeriodo = this.DataFine.Year.ToString() + "." + this.DataFine.Month.ToString();
                                 break;
                             }
-                        case Enum.TipoPeriodoBilanci.ANNUALE:
+                        case Enum.TipoPeriodoBilanci.Completo:
                             {
                                 // Any end date in the same year gives the same code, the bare
                                 // year.

@@ -165,7 +165,7 @@ namespace Pellarex.Distinte
                 case "ImportaScadenze":
                     // Instalments can be imported only while editing a slip that is still in
                     // Preparazione.
-                    return Entity.EntityState != CardEntityState.None && Entity.StatoDistinta == TipologieDistinte.Preparazione;
+                    return Entity.EntityState != CardEntityState.None && Entity.StatoDistinta == TipologieDistinte.Nuova;
                 case "ApriPrimaNota":
                     return Entity.IdPrimaNota != 0;
                 case "AnnullaPresentazione":
@@ -192,7 +192,7 @@ namespace Pellarex.Distinte
                     return AllowAction_Modify();
                 case "Delete":
                     // Slips coming from DocFinance can be deleted only while in Preparazione.
-                    return !Entity.DaDocFinance || Entity.StatoDistinta == TipologieDistinte.Preparazione;
+                    return !Entity.DaDocFinance || Entity.StatoDistinta == TipologieDistinte.Nuova;
                 case "GeneraFileXML":
                 case "GeneraFile":
                     // SEPA slips always allow file generation; other types allow it until the slip
@@ -222,7 +222,7 @@ namespace Pellarex.Distinte
                 TipoDistinta.IsReadOnly = false;
                 DataDistinta.IsReadOnly = false;
             }
-            return Entity.StatoDistinta == TipologieDistinte.Preparazione;
+            return Entity.StatoDistinta == TipologieDistinte.Nuova;
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)
@@ -420,7 +420,7 @@ namespace Pellarex.Distinte
             switch (Entity.StatoDistinta)
             {
                 // Preparazione
-                case TipologieDistinte.Preparazione:
+                case TipologieDistinte.Nuova:
                     entity.TipoOperazione = TipoOperazione.Contabilizza;
                     break;
                 // Contabilizzata
@@ -435,17 +435,17 @@ namespace Pellarex.Distinte
                         }
                         else
                         {
-                            entity.TipoOperazione = TipoOperazione.PagaIncassa;
+                            entity.TipoOperazione = TipoOperazione.Incasso;
                         }
                     }
                     else
                     {
-                        entity.TipoOperazione = TipoOperazione.PagaIncassa;
+                        entity.TipoOperazione = TipoOperazione.Incasso;
                     }
                     break;
                 // Accettata
                 case TipologieDistinte.Accettata:
-                    entity.TipoOperazione = TipoOperazione.PagaIncassa;
+                    entity.TipoOperazione = TipoOperazione.Incasso;
                     break;
                 // PagataIncassata
                 case TipologieDistinte.PagataIncassata:
@@ -480,7 +480,7 @@ namespace Pellarex.Distinte
                 Entity.DataDocumentoPrimaNota = DBHelper.NullDateValue;
                 Entity.DataRegistrazionePrimaNota = DBHelper.NullDateValue;
                 Entity.IdPrimaNota = 0;
-                Entity.StatoDistinta = TipologieDistinte.Preparazione;
+                Entity.StatoDistinta = TipologieDistinte.Nuova;
             }
         }
 
@@ -567,7 +567,7 @@ namespace Pellarex.Distinte
             entityModale.AllaDataDistinta = Entity.DataDistinta;
             entityModale.DalNumeroDistinta = Entity.NumeroDistinta;
             entityModale.AlNumeroDistinta = Entity.NumeroDistinta;
-            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.PagamentiSEPA;
+            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.BONXML;
             entityModale.TipoIncasso = Entity.TipoIncasso;
 
             ClientCommand.ShowWizard("GenerazioneFileSEPA", entityModale);

@@ -61,7 +61,7 @@ namespace Pellarex.Distinte
         {
             // RiBa/RID files only list company banks in base currency or with an empty or null
             // currency. The pattern ORs the three conditions, so any one of them is enough.
-            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.FileRibaRid)
+            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.RIBA)
             {
                 arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
                 arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, string.Empty));
@@ -172,7 +172,7 @@ namespace Pellarex.Distinte
                 case TipoFileGenerazioneAmmistrazione.BON:
                     t = "Bonifico files (*.bon)|*.bon";
                     break;
-                case TipoFileGenerazioneAmmistrazione.FileRibaRid:
+                case TipoFileGenerazioneAmmistrazione.RIBA:
                     t = "Riba files (*.rib)|*.rib";
                     break;
                 default:
@@ -188,7 +188,7 @@ namespace Pellarex.Distinte
 
             // RiBa/RID content is written in code page 1252 unless the file declares "UTF8". Every
             // other type uses CreateFile's default encoding.
-            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.FileRibaRid && fileDaScrivere.Codifica != "UTF8")
+            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.RIBA && fileDaScrivere.Codifica != "UTF8")
             {
                 crea = ClientCommand.CreateFile(percorso, fileDaScrivere.GetContent(), Encoding.GetEncoding(1252));
             }
@@ -223,7 +223,7 @@ namespace Pellarex.Distinte
                 return;
 
             TipologiaDocumento tipoDocumento;
-            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON || Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.FileSEPA)
+            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON || Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BONXML)
             {
                 tipoDocumento = TipologiaDocumento.DistinteBonificoRibaRid;
             }

@@ -48,7 +48,7 @@ namespace Pellarex.Analitica
             // account, CentroDiCosto the cost centre, and Commessa the job. IsNullOrWhiteSpace
             // treats a code made only of spaces as missing. Sottocentro and Sottocommessa of the
             // origin are never required here.
-            if (this.TipoOrigine == TipologiaRibaltamento.ContoContabile && string.IsNullOrWhiteSpace(ContoContabile))
+            if (this.TipoOrigine == TipologiaRibaltamento.PrimaNota && string.IsNullOrWhiteSpace(ContoContabile))
             {
                 messageList.Add(new MessageItem("Inserire il Conto Contabile", -1, MessageType.Error, new[] { "ContoContabile" }));
             }

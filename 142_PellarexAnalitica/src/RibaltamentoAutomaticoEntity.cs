@@ -443,7 +443,7 @@ namespace Pellarex.Analitica
                         messageList.Add(new MessageItem("Inserire la Commessa", -1, MessageType.Error, "Commesse"));
                     break;
 
-                case TipologiaRibaltamento.ContoContabile:
+                case TipologiaRibaltamento.PrimaNota:
                     if (string.IsNullOrWhiteSpace(ContoContabile))
                         messageList.Add(new MessageItem("Inserire il Conto Contabile", -1, MessageType.Error, "ContoContabile"));
                     break;

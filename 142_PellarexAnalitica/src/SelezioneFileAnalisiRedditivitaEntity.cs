@@ -52,7 +52,7 @@ namespace Pellarex.Analitica
                 // Each export type is compared against its own repository: Excel against the Excel
                 // path, PDF against the report path. Other types get only the empty-name check.
                 // The comparison is exact and case-sensitive.
-                if (this.TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Excel && this.NomeFile == EstroHelper.GetRepositoryExcelPath() + "\\")
+                if (this.TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Xls && this.NomeFile == EstroHelper.GetRepositoryExcelPath() + "\\")
                 {
                     messageList.Add(new MessageItem("Impostare un nome file", -1, nameof(NomeFile), MessageType.Error));
                 }

@@ -34,7 +34,7 @@ namespace Pellarex.Agenti
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             mEntity = base.Read(param);
-            Entity.TipoAnalisi = TipoAnalisiSituazione.Scadenze;
+            Entity.TipoAnalisi = TipoAnalisiSituazione.Rate;
             Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);

@@ -635,7 +635,7 @@ namespace Pellarex.Agenti
                     // is bound to the document's supplier and generates maturities.
                     if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
                     {
-                        foreach (PrimaNotaRigaContabileBase riga in primaNotaDocumentoEntity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Testata).ToList())
+                        foreach (PrimaNotaRigaContabileBase riga in primaNotaDocumentoEntity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Testa).ToList())
                         {
                             var piano = AlbeTorCommon.GetPianoDeiContiSemplificato(AlbeTor, riga.CodiceConto);
                             if (piano.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
@@ -824,7 +824,7 @@ namespace Pellarex.Agenti
             {
                 // The sum is taken again here. Its sign decides which side of the row moves.
                 var scostamento = primaNotaDocumentoEntity.GetRigheContabili().Sum(a => a.ImportoDareVB - a.ImportoAvereVB);
-                var ultimaRiga = primaNotaDocumentoEntity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Testata && !a.GeneraScadenze).LastOrDefault();
+                var ultimaRiga = primaNotaDocumentoEntity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Testa && !a.GeneraScadenze).LastOrDefault();
                 if (ultimaRiga != null)
                 {
                     if (scostamento > 0)
@@ -1017,7 +1017,7 @@ namespace Pellarex.Agenti
             primaNotaDocumentoEntity.GestisciSezionaleIva(sezIva);
 
             primaNotaDocumentoEntity.NumeroDocumento = rigaSelezioneProformaAgentiDatiParcella.NumeroDocumento;
-            var numDoc = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, primaNotaDocumentoEntity.DataRegistrazione, TipoFamigliaDocumento.PrimaNotaDocumenti, causale.TipoRegistro, primaNotaDocumentoEntity.SezionaleIva);
+            var numDoc = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva, primaNotaDocumentoEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, causale.TipoRegistro, primaNotaDocumentoEntity.SezionaleIva);
             // A row without a document number takes the latest number from the numbering. It is
             // written back to the row and to the proforma table so later steps show the same
             // number.

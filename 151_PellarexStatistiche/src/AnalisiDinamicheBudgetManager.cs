@@ -130,7 +130,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 case "ExportXLS":
-                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Excel, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
+                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
                     // The selection dialog depends on the family. A null or blank result means
                     // nothing was chosen and leaves PercorsoFile untouched.
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);

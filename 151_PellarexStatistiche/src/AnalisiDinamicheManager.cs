@@ -165,7 +165,7 @@ namespace Pellarex.Statistiche
                     }
                 case "ExportPDF":
                     {
-                        par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.ExportPDF, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
+                        par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                         output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
                         ControlloFile(output);
                         break;
@@ -178,7 +178,7 @@ namespace Pellarex.Statistiche
                     break;
                 case "LoadLayoutFile":
                     {
-                        par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.LayoutXML, TipoOperazioneEsportazioneAnalisiDinamiche.Caricamento);
+                        par = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xml, TipoOperazioneEsportazioneAnalisiDinamiche.Caricamento);
                         output = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, par);
                         // Unlike the exports, a layout file gets no lock check. A blank result
                         // leaves PercorsoFile unchanged.

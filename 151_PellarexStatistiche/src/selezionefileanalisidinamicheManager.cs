@@ -34,7 +34,7 @@ namespace Pellarex.Statistiche
       base.OnDataLoaded();
       switch (Entity.TipoEsportazione)
       {
-        case Pellarex.Enum.TipoEstensioneEsportazioneAnalisiDinamiche.Excel:
+        case Pellarex.Enum.TipoEstensioneEsportazioneAnalisiDinamiche.Xls:
           this.SelezioneFile.Filter = "File excel (*.xlsx) | *.xlsx";
           // The name starts as the Excel repository folder plus a backslash, so the user only adds
           // the file name. For XML no folder is set and NomeFile keeps its loaded value.
@@ -44,7 +44,7 @@ namespace Pellarex.Statistiche
           this.SelezioneFile.Filter = "File pdf (*.pdf) | *.pdf";
           Entity.NomeFile = Pellarex.EstroAF.Core.EstroHelper.GetRepositoryReportPath() + "\\";
           break;
-        case Pellarex.Enum.TipoEstensioneEsportazioneAnalisiDinamiche.XMLSemplice:
+        case Pellarex.Enum.TipoEstensioneEsportazioneAnalisiDinamiche.Xml:
           this.SelezioneFile.Filter = "File xml (*.xml) | *.xml";
           break;
       }

@@ -136,7 +136,7 @@ namespace Pellarex.Servizi
 			this.TipoDecodifica.IsReadOnly = this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile;
 			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerDettagli || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.SchemaImportazioneContabile)
 			{
-				this.Entity.TipoDecodifica = TipoDecodificaProdottiFile.Nessuna;
+				this.Entity.TipoDecodifica = TipoDecodificaProdottiFile.AnagraficaProdotti;
 			}
 
 			this.ImpostaVisibilitaColonne();

@@ -57,7 +57,7 @@ namespace Pellarex.Servizi {
 
             // ProvvigioneFatturata appears only on the four invoice and fee document types and
             // never on orders.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Ordini) {
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Ordine) {
                 Flag.HiddenValues.Add("ProvvigioneFatturata");
             } else if (Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa &&
                 Entity.TipoDocumento != TipologiaDocumento.FatturaRicevuta &&

@@ -1564,10 +1564,10 @@ namespace Pellarex.Acquisti
                         tipoImportazione = TipoImportazione.EsplosioneDistintaBase;
                         break;
                     case TipoDistintaBase.PersonalizzabileAKit:                        
-                        tipoImportazione = TipoImportazione.EsplosioneDistintaBaseKit;
+                        tipoImportazione = TipoImportazione.EsplosioneKit;
                         break;
                     case TipoDistintaBase.BundleAListinoScontiConGestioneCompletezza:                        
-                        tipoImportazione = TipoImportazione.EsplosioneDistintaBaseBundle;
+                        tipoImportazione = TipoImportazione.EsplosioneBundle;
                         break;
                 }
 
@@ -1645,7 +1645,7 @@ namespace Pellarex.Acquisti
 
                 this.OnDataSlaveChanged_Qta(riga, quantitaOriginaria);
 
-                this.ImportaRigheDaFileAsync(result.RigheDocumentoAcquistoResult.Cast<RigaDocumentoOperativoResult>().ToList(), TipoImportazione.EsplosioneDistintaBaseKit);
+                this.ImportaRigheDaFileAsync(result.RigheDocumentoAcquistoResult.Cast<RigaDocumentoOperativoResult>().ToList(), TipoImportazione.EsplosioneKit);
             }
         }
         
@@ -1672,7 +1672,7 @@ namespace Pellarex.Acquisti
                     Entity.TrasformaArticoloInNota(riga);
                 }
 
-                this.ImportaRigheDaFileAsync(result.RigheDocumentoAcquistoResult.Cast<RigaDocumentoOperativoResult>().ToList(), TipoImportazione.EsplosioneDistintaBaseBundle);
+                this.ImportaRigheDaFileAsync(result.RigheDocumentoAcquistoResult.Cast<RigaDocumentoOperativoResult>().ToList(), TipoImportazione.EsplosioneBundle);
             }
         }
         #endregion
@@ -2007,7 +2007,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         protected override void OnDataChanged_DataRegistrazione(DataChangedEventArgs e)
         {
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.IvaAcquisti)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
             {
                 if (ControllaDataAcquisizioneCespite(e))
                 {

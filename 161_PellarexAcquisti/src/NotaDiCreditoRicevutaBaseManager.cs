@@ -150,7 +150,7 @@ namespace Pellarex.Acquisti
             // Causali are limited to the document's counterpart type and to the received credit
             // notes family.
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaAnagrafica));
-            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.NoteCreditoRicevute));
+            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloPassivo));
         }
         /// <summary>
         /// NoIntraQuater is the opposite of the causale's Rettifica flag. It stays unchanged when

@@ -93,7 +93,7 @@ namespace Pellarex.Acquisti
             Entity.AggiornaValoriMagazzino = false;
             // Only the Documenti family switches the counterpart view here. DdTRicevutoCliente
             // uses customers and every other type uses suppliers.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Documento)
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevutoDaCliente)
                 {

@@ -367,7 +367,7 @@ namespace Pellarex.Acquisti
                     this.RigheDocumento_RagioneSociale.ViewName = "AnagraficaFornitori";
                     break;
 
-                case Enum.TipoProvenienza.Produzione:
+                case Enum.TipoProvenienza.ProduzioneInterna:
                 case Enum.TipoProvenienza.CCL:
                     this.RigheDocumento_RagioneSociale.ViewName = "AnagraficaTerzisti";
                     break;

@@ -78,7 +78,7 @@ namespace Pellarex.ProduzioneAvanzata
                 // Supplier-order provenance is dropped only when neither supplier orders nor
                 // purchase requests are generated. Either flag on its own keeps those rows.
                 if ((!Entity.GeneraOrdiniFornitore) && (!Entity.GeneraRichiestaAcquisto))
-                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineFornitore);
+                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineAFornitore);
             }
             else
             {
@@ -117,7 +117,7 @@ namespace Pellarex.ProduzioneAvanzata
                 if (!Entity.GeneraOrdiniLavorazioneTerzista)
                     commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.ConfigurazioneTerzista);
                 if ((!Entity.GeneraOrdiniFornitore) && (!Entity.GeneraRichiestaAcquisto))
-                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineFornitore);
+                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineAFornitore);
             }
 
             // The first copy must run here, before commandSql is cleared and rebuilt for the
@@ -164,7 +164,7 @@ namespace Pellarex.ProduzioneAvanzata
                 if (!Entity.GeneraOrdiniLavorazioneTerzista)
                     commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.ConfigurazioneTerzista);
                 if ((!Entity.GeneraOrdiniFornitore) && (!Entity.GeneraRichiestaAcquisto))
-                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineFornitore);
+                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineAFornitore);
             }
             else
             {
@@ -203,7 +203,7 @@ namespace Pellarex.ProduzioneAvanzata
                 if (!Entity.GeneraOrdiniLavorazioneTerzista)
                     commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.ConfigurazioneTerzista);
                 if ((!Entity.GeneraOrdiniFornitore) && (!Entity.GeneraRichiestaAcquisto))
-                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineFornitore);
+                    commandSql.AppendFormat("AND RF.TipoProvenienza <> {0} ", (int)Enum.TipoProvenienza.OrdineAFornitore);
             }
 
             db.ExecuteCommand(commandSql.ToString());
@@ -253,7 +253,7 @@ namespace Pellarex.ProduzioneAvanzata
         /// </summary>
         protected override void ImpostaCommessaFabbisogno(Produzione.RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente, DataParameters pars)
         {
-            if ((rigaStruttureDistinteBaseCorrente.Provenienza == Enum.TipoProvenienza.OrdineFornitore) && (!Entity.PropagaCommessaRigheOF))
+            if ((rigaStruttureDistinteBaseCorrente.Provenienza == Enum.TipoProvenienza.OrdineAFornitore) && (!Entity.PropagaCommessaRigheOF))
             {
                 pars.Add(new DataParameter("Commessa", DataType.String, string.Empty));
                 pars.Add(new DataParameter("SottoCommessa", DataType.String, string.Empty));
@@ -271,7 +271,7 @@ namespace Pellarex.ProduzioneAvanzata
         /// </summary>
         protected override void ImpostaCentroDiCostoFabbisogno(Produzione.RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente, DataParameters pars)
         {
-            if ((rigaStruttureDistinteBaseCorrente.Provenienza == Enum.TipoProvenienza.OrdineFornitore) && (!Entity.PropagaCentroDiCostoRigheOF))
+            if ((rigaStruttureDistinteBaseCorrente.Provenienza == Enum.TipoProvenienza.OrdineAFornitore) && (!Entity.PropagaCentroDiCostoRigheOF))
             {
                 pars.Add(new DataParameter("CentroDiCosto", DataType.String, string.Empty));
                 pars.Add(new DataParameter("SottoCentroDiCosto", DataType.String, string.Empty));

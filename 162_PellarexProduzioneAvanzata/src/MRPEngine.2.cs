@@ -78,7 +78,7 @@ namespace Pellarex.ProduzioneAvanzata
             {
                 // A missing origin is reported only when no supplier is set either. A proposal
                 // with a supplier but no origin passes this check.
-                if (riga.TipoProvenienza == TipoProvenienza.None && riga.IdAnagraficaFornitore == 0)
+                if (riga.TipoProvenienza == TipoProvenienza.Nessuno && riga.IdAnagraficaFornitore == 0)
                 {
                     this.mResultEntity.MessageList.Add(new MessageItem("Impostare la provenienza dell'articolo {0} per la proposta {1} ", -1, MessageType.Warning,
                         new string[] { riga.CodiceFiglio, riga.IdProposta.ToString() }));
@@ -86,13 +86,13 @@ namespace Pellarex.ProduzioneAvanzata
 
                 // A production proposal needs a supplier only when supplier orders are to be
                 // generated.
-                if (riga.TipoProvenienza == TipoProvenienza.Produzione && riga.IdAnagraficaFornitore == 0 && Entity.GeneraOrdiniFornitore)
+                if (riga.TipoProvenienza == TipoProvenienza.ProduzioneInterna && riga.IdAnagraficaFornitore == 0 && Entity.GeneraOrdiniFornitore)
                 {
                     this.mResultEntity.MessageList.Add(new MessageItem("Impostare il fornitore dell'articolo {0} per la proposta {1} ", -1, MessageType.Warning,
                          new string[] { riga.CodiceFiglio, riga.IdProposta.ToString() }));
                 }
 
-                if (riga.TipoProvenienza == TipoProvenienza.LavorazioneEsterna && riga.IdAnagraficaFornitore == 0)
+                if (riga.TipoProvenienza == TipoProvenienza.ProdottoDaTerzista && riga.IdAnagraficaFornitore == 0)
                 {
                     this.mResultEntity.MessageList.Add(new MessageItem("Impostare il terzista dell'articolo {0} per la proposta {1} ", -1, MessageType.Warning,
                         new string[] { riga.CodiceFiglio, riga.IdProposta.ToString() }));
@@ -101,7 +101,7 @@ namespace Pellarex.ProduzioneAvanzata
                 // The supplier record is read only when an id is set. External processing then
                 // needs a supplier flagged as Terzista, so an ordinary supplier gets this warning
                 // instead of the one above.
-                if (riga.TipoProvenienza == TipoProvenienza.LavorazioneEsterna
+                if (riga.TipoProvenienza == TipoProvenienza.ProdottoDaTerzista
                     && riga.IdAnagraficaFornitore != 0
                     && !AlbeTorCommon.GetAnagraficaFornitore(this.AlbeTor, riga.IdAnagraficaFornitore).Terzista)
                 {

@@ -26,9 +26,9 @@ namespace Pellarex.ProduzioneAvanzata
             if (Entity.RigheProposteLavorazioniList == null)
                 Entity.RigheProposteLavorazioniList = new List<RigaPropostaAnalisiFabbisogniLavorazione>(); MessageList listTrial = new MessageList();
             // tutte le proposte di Tutte le tipologie
-            List<RigaPropostaAnalisiFabbisogni> righeProposte = GetRigheProposte(TipoProvenienza.LavorazioneEsterna, idPropostaPadre);
+            List<RigaPropostaAnalisiFabbisogni> righeProposte = GetRigheProposte(TipoProvenienza.ProdottoDaTerzista, idPropostaPadre);
 
-            List<RigaPropostaAnalisiFabbisogniDettaglio> righeProposteDettagli = GetRigheProposteDettagliGenerazioneOrdini(TipoProvenienza.LavorazioneEsterna);
+            List<RigaPropostaAnalisiFabbisogniDettaglio> righeProposteDettagli = GetRigheProposteDettagliGenerazioneOrdini(TipoProvenienza.ProdottoDaTerzista);
 
             List<RigaDettaglioUtilizzatiInNettifica> righeProposteDettagliNettifiche = GetRigheDettagliUtilizzatiInNettifica();
 

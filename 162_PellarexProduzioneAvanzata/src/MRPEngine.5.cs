@@ -276,7 +276,7 @@ namespace Pellarex.ProduzioneAvanzata
                  // Only material and component demand rows that already have a generated order are
                  // walked. ToList fixes the set before any update runs.
                  foreach (RigaFabbisognoAnalisiFabbisogni rigaFabbisogno in Entity.RigheFabbisogniList.Where(a => a.IdDocGenerato != 0 &&
-                                                                                                                 (a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale ||
+                                                                                                                 (a.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima ||
                                                                                                                   a.TipoFiglio == TipoRigaLegameDistintaBase.Componente)).ToList())
                  {
                      foreach (RigaFabbisognoAnalisiFabbisogni righeFabbisogna in AnalisiFabbisogniBaseEntity.GetAllDescendant<RigaFabbisognoAnalisiFabbisogni>
@@ -347,7 +347,7 @@ namespace Pellarex.ProduzioneAvanzata
             // quantity are never returned.
             queryString.Append("WHERE P.IsSelected <> 0 AND P.QuantitaProposta > 0 AND P.TipoProvenienza = @TipoProvenienza ");
 
-            if (tipoProvenienza == TipoProvenienza.Produzione || tipoProvenienza == TipoProvenienza.OrdineProduzione)
+            if (tipoProvenienza == TipoProvenienza.ProduzioneInterna || tipoProvenienza == TipoProvenienza.OrdineProduzione)
             {
                 // Production provenances keep only child types 0, 1 and 2.
                 queryString.Append(" AND (P.TipoFiglio = 0 OR P.TipoFiglio = 1 OR P.TipoFiglio = 2) ");
@@ -393,7 +393,7 @@ namespace Pellarex.ProduzioneAvanzata
             // can return details of rows that GetRigheProposte leaves out.
             queryString.Append("WHERE P.IsSelected <> 0 AND P.TipoProvenienza = @TipoProvenienza ");
 
-            if (tipoProvenienza == TipoProvenienza.Produzione || tipoProvenienza == TipoProvenienza.OrdineProduzione)
+            if (tipoProvenienza == TipoProvenienza.ProduzioneInterna || tipoProvenienza == TipoProvenienza.OrdineProduzione)
             {
                 queryString.Append("AND (P.TipoFiglio = 0 OR P.TipoFiglio = 1 OR P.TipoFiglio = 2) ");
             }

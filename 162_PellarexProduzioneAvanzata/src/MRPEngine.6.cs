@@ -265,7 +265,7 @@ namespace Pellarex.ProduzioneAvanzata
                 AggiornaIdProvvigioneFabbisogni(oldId, nuovoId);
                 AggiornaIdProvvigioneProposteDettagli(oldId, nuovoId);
                 // se il prodotto finito è di tipo Produzione(OF)
-                if (rigaPropostaProdottoFinito.TipoProvenienza == Enum.TipoProvenienza.Produzione)
+                if (rigaPropostaProdottoFinito.TipoProvenienza == Enum.TipoProvenienza.ProduzioneInterna)
                 {
                     // leggo le prop. proposte di tipo orfine lav. proveniente dalla proposta di tipo OF con il dettaglio delle lavorazioni
                     var righeProposteDettagliLavorazioni = RiempiListaProposteLavorazioni(nuovoId);

@@ -319,7 +319,7 @@ namespace Pellarex.ProduzioneAvanzata
             // to this proposal, so both must use the same counter value.
             rigaNuovaProposta.IdProposta = rigaNuovaProposta.IdProposta + NumeroProposteAggiuntePerLavorazioniEsterne;
             rigaNuovaProposta.IdPropostaLink = rigaPropostaProdottoFinito.IdProposta;
-            rigaNuovaProposta.TipoProvenienza = TipoProvenienza.LavorazioneEsterna;
+            rigaNuovaProposta.TipoProvenienza = TipoProvenienza.ProdottoDaTerzista;
             rigaNuovaProposta.IdAnagraficaFornitore = rigaPropostaLavorazione.IdAnagraficaFornitore;
             rigaNuovaProposta.RagioneSocialeFornitore = rigaPropostaLavorazione.RagioneSocialeFornitore;
             rigaNuovaProposta.DataInizioApprovvigionamento = DataInizioApprovvigionamento;

@@ -29,8 +29,8 @@ namespace Pellarex.Distinte
         /// </summary>
         private static readonly Dictionary<TipoIndicazionePriorita, string> mTipoIndicazionePrioritaDecodificatore = new Dictionary<TipoIndicazionePriorita, string>
         {
-            {TipoIndicazionePriorita.ALTA, "HIGH"},
-            {TipoIndicazionePriorita.NORMALE, "NORM"}
+            {TipoIndicazionePriorita.HIGH, "HIGH"},
+            {TipoIndicazionePriorita.NORM, "NORM"}
         };
 
         private readonly XNamespace mPMRQ;

@@ -40,7 +40,7 @@ namespace Pellarex.Distinte
         {
             // The defaults are assigned through the properties, so each one raises the changing
             // and changed notifications unless the field already holds the enum's zero value.
-            TipoDistinte = TipologieDistinte.Entrambi;
+            TipoDistinte = TipologieDistinte.Tutte;
             TipoPresentazione = TipoAccreditoEffetti.SoloAccreditoEffetti;
             TipoAccorpamento = TipoAccorpamentoDistinta.Analitica;
         }

@@ -12,7 +12,8 @@ namespace Pellarex.Distinte
     {
         UnaRigaPerCliente,
         UnaRigaPerRata,
-        UnaRigaPerPartita
+        UnaRigaPerPartita,
+        LiquidazioneEffetto = 3,
     }
 
     /// <summary>
@@ -23,6 +24,9 @@ namespace Pellarex.Distinte
         BON,
         RIBA,
         BONXML,
-        RIDXML
+        RIDXML,
+        SepaB2B = 4,
+        ViaBanca = 5,
+        Pagamento = 6,
     }
 }

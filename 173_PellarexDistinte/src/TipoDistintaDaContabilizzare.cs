@@ -9,6 +9,8 @@ namespace Pellarex.Distinte
         /// DistintaIncassi is the default (0) value of this enum.
         /// </summary>
         DistintaIncassi,
-        DistintaPagamenti
+        DistintaPagamenti,
+        EstinzioneEffetti = 2,
+        DistinteBonificoRibaRid = 3,
     }
 }

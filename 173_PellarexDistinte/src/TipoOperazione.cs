@@ -12,6 +12,10 @@ namespace Pellarex.Distinte
         Accettazione,
         Richiamo,
         Incasso,
-        Insoluto
+        Insoluto,
+        ContabilizzazioneEffetti = 5,
+        InsolutoRichiamo = 6,
+        SaldoConto = 7,
+        Contabilizza = 8,
     }
 }

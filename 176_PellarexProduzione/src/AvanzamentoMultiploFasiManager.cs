@@ -697,17 +697,17 @@ namespace Pellarex.Produzione
 		{
 			// Each default causale is limited to causali of the matching phase class: external,
 			// internal or setup.
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseEsterna);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Esterna);
 		}
 
 		private void CausaleDefaultFasiInterne_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseInterna);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Interna);
 		}
 
 		private void CausaleDefaultFasiAttrezzaggio_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseAttrezzaggio);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Attrezzaggio);
 		}
 
 		/// <summary>
@@ -1010,7 +1010,7 @@ namespace Pellarex.Produzione
 			{
 				// External phases take only a quantity, so time and all resources are cleared and
 				// locked.
-				if (riga.TipoRiga == TipoFaseProduzione.ClasseEsterna)
+				if (riga.TipoRiga == TipoFaseProduzione.Esterna)
 				{
 					RigheSelezione_CentroDiLavoro.IsReadOnly = true;
 					riga.CentroDiLavoro = "";

@@ -473,7 +473,7 @@ namespace Pellarex.Produzione
                     if (this.Entity.GeneraAnaliticaComPrelVers)
                     {
                         this.TipoValorizzazioneAnalitica.IsReadOnly = false;
-                        this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.NessunaValorizzazioneAnalitica;
+                        this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.Nessuno;
                         this.MovimentoAnaliticoDettagliato.IsReadOnly = false;
                         this.Entity.MovimentoAnaliticoDettagliato = false;
                     }
@@ -958,7 +958,7 @@ namespace Pellarex.Produzione
             // members must keep matching numbers.
             EsplosioneDistintaBaseEntityDataInfoProduzione result = AlbeTorProduzione.GetEsplosioneDistintaBase(this.mServerCommand.AlbeTor, this.Entity, riga, (TipoValorizzazioneProdottoFinitoSemilavoratiReport)(short)(int)Entity.TipoValorizzazioneProdottoFinito);
             if (result != null)
-                this.ImportaRigheDaFileAsync(result.RigheDocumentoResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), result.RigheFaseDocumentoResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.Distinta);
+                this.ImportaRigheDaFileAsync(result.RigheDocumentoResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), result.RigheFaseDocumentoResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.EsplosioneDistintaBase);
         }
 
         protected virtual void ControlloOrdineAccorpato()
@@ -1197,7 +1197,7 @@ namespace Pellarex.Produzione
                 this.Entity.SottoCommessa = string.Empty;
                 this.Entity.GeneraAnaliticaComPrelVers = false;
                 this.Entity.MovimentoAnaliticoDettagliato = false;
-                this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.NessunaValorizzazioneAnalitica;
+                this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.Nessuno;
             }
 
             // Job fields and analytic options are editable only with an analytic cause, and the
@@ -1563,7 +1563,7 @@ namespace Pellarex.Produzione
                 this.Entity.MatricoleCaricoAutomatico = returnentity.MatricoleCaricoAutomatico;
                 this.Entity.MatricoleScaricoAutomatico = returnentity.MatricoleScaricoAutomatico;
 
-                this.ImportaRigheDaFileAsync(returnentity.RigheLegamiProduzioneResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), returnentity.RigheFasiProduzioneResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.Distinta);
+                this.ImportaRigheDaFileAsync(returnentity.RigheLegamiProduzioneResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), returnentity.RigheFasiProduzioneResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.EsplosioneDistintaBase);
             }
         }
 
@@ -1655,15 +1655,15 @@ namespace Pellarex.Produzione
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di importazione del file", -1), messages);
                             break;
 
-                        case TipoImportazione.Distinta:
+                        case TipoImportazione.EsplosioneDistintaBase:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione distinta base", -1), messages);
                             break;
 
-                        case TipoImportazione.Kit:
+                        case TipoImportazione.EsplosioneKit:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione kit", -1), messages);
                             break;
 
-                        case TipoImportazione.Bundle:
+                        case TipoImportazione.EsplosioneBundle:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione bundle", -1), messages);
                             break;
                     }

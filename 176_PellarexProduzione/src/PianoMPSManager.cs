@@ -292,7 +292,7 @@ namespace Pellarex.Produzione
 
                             // Only DB and Cliente are kept from the revision. Any other origin
                             // becomes Manuale.
-                            if (riga.Provenienza != TipoProvenienza.DB && riga.Provenienza != TipoProvenienza.Cliente)
+                            if (riga.Provenienza != TipoProvenienza.DB && riga.Provenienza != TipoProvenienza.ClienteCommittente)
                                 riga.Provenienza = TipoProvenienza.Manuale;
                         }
                         break;
@@ -757,7 +757,7 @@ namespace Pellarex.Produzione
         {
             // Hides the Cliente, Configuratore and MRP origins so they cannot be picked by hand.
             // This runs on every data load.
-            RigheDocumento_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.Cliente);
+            RigheDocumento_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.ClienteCommittente);
             RigheDocumento_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.Configuratore);
             RigheDocumento_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.MRP);
         }

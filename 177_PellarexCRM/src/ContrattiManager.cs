@@ -967,7 +967,7 @@ namespace Pellarex.CRM
 			par.Divisa = Entity.Divisa;
 			par.TipoAnagrafica = TipoAnagrafica.Cliente;
 			par.IdAnagrafica = Entity.IdAnagrafica;
-			par.TipoFamiglia = TipoFamigliaDocumento.VenditaPrevisionale;
+			par.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 			par.Quantita = riga.Quantita;
 			par.TipoRiga = riga.TipoRiga;
 			par.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;
@@ -1026,7 +1026,7 @@ namespace Pellarex.CRM
 			par.Divisa = Entity.Divisa;
 			par.TipoAnagrafica = TipoAnagrafica.Cliente;
 			par.IdAnagrafica = Entity.IdAnagrafica;
-			par.TipoFamiglia = TipoFamigliaDocumento.VenditaPrevisionale;
+			par.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 			par.Quantita = riga.Quantita;
 			par.TipoRiga = riga.TipoRiga;
 			par.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;

@@ -206,7 +206,7 @@ namespace Pellarex.CRM
 		{
 			switch (Entity.TipoStatoAttivita)
 			{
-				case TipoStatoAttivita.DaEseguire:
+				case TipoStatoAttivita.Aperte:
 					arg.Filters.Add(new DataParameter("ChiudiAttivita", "ChiudiAttivita", "CRMStatoAttivita", DataType.Boolean, Operator.Equal, false));
 					break;
 				case TipoStatoAttivita.Chiuse:

@@ -221,7 +221,7 @@ namespace Pellarex.CRM {
                 case "TipoOperazione":
                     // Deletion clears every new value so that no leftover change goes along with
                     // it.
-                    if (Entity.TipoOperazione==Pellarex.Enum.TipoOperazione.CANCELLA) {
+                    if (Entity.TipoOperazione==Pellarex.Enum.TipoOperazione.Cancellazione) {
                         Entity.ModificaPeriodoAttivita = Pellarex.Enum.ReminderAttivita.Nessuno;
                         Entity.SpostaDataAttivita = DBHelper.NullDateValue;
                         Entity.NuovaEtichetta = string.Empty;
@@ -279,7 +279,7 @@ namespace Pellarex.CRM {
         /// open either way.
         /// </summary>
         private void PositiveControlDescriptor_UserSelect(UserSelectArg arg) {
-            if (Entity.TipoOperazione != Pellarex.Enum.TipoOperazione.CANCELLA) { 
+            if (Entity.TipoOperazione != Pellarex.Enum.TipoOperazione.Cancellazione) { 
                 var entity= arg.CurrentItem as GestioneAttivitaEsitoPositivo;
                 if(entity!=null)
                     this.ClientCommand.ShowCard("GestioneEventi",entity.IdAttivita);
@@ -293,7 +293,7 @@ namespace Pellarex.CRM {
         /// </summary>
         private void ImpostaAbilitazioniImpostazioni() {
             ImpostaAbilitazioneOperatore();
-            if (Entity.TipoOperazione == Pellarex.Enum.TipoOperazione.CANCELLA) {
+            if (Entity.TipoOperazione == Pellarex.Enum.TipoOperazione.Cancellazione) {
                 this.ModificaPeriodoAttivita.IsReadOnly = true;
                 this.SpostaDataAttivita.IsReadOnly = true;
                 this.NuovoStatoAttivita.IsReadOnly = true;

@@ -143,7 +143,7 @@ namespace Pellarex.CRM
 		{
 			// Any value other than STESSOGIORNOMESE makes the weekday field editable and the day
 			// field read-only.
-			if (this.Entity.TipoRicorrenzaAnnuale == TipoRicorrenzaMensile.STESSOGIORNOMESE)
+			if (this.Entity.TipoRicorrenzaAnnuale == TipoRicorrenzaMensile.Giorno)
 			{
 				this.GiornoAnnuale.IsReadOnly = false;
 				this.GiornoSettimanaAnnuale.IsReadOnly = true;
@@ -161,7 +161,7 @@ namespace Pellarex.CRM
 		/// </summary>
 		private void ImpostaAbilitazioneTipoRicorrenzaMensile()
 		{
-			if (this.Entity.TipoRicorrenzaMensile == TipoRicorrenzaMensile.STESSOGIORNOMESE)
+			if (this.Entity.TipoRicorrenzaMensile == TipoRicorrenzaMensile.Giorno)
 			{
 				this.GiornoMensile.IsReadOnly = false;
 				this.GiornoSettimanaMensile.IsReadOnly = true;

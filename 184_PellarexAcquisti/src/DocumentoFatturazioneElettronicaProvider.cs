@@ -87,11 +87,11 @@ namespace Pellarex.Acquisti
             // Document types TD01 and TD06 become an invoice, and every other type becomes a
             // credit note. The supplier must be resolved first, because payment matching reads its
             // condition.
-            mEntityInstance.FornitoreResult = ((EDIAbstractFactoryBase)AlbeTor).GetControparteResult(mEntityInstance.IdAnagrafica, mEntityInstance.TipoDocumento == "TD01" || mEntityInstance.TipoDocumento == "TD06" ? TipologiaDocumento.FatturaRicevuta : TipologiaDocumento.NotaDiCreditoRicevuta,"", "", riga.DataRicezione, mEntityInstance.DataDocumento, TipoFamigliaDocumento.AcquistiFiscali, TipoRegistro.Acquisti, TipoValoreUnitario.Prezzo, CardEntityState.Editable);
+            mEntityInstance.FornitoreResult = ((EDIAbstractFactoryBase)AlbeTor).GetControparteResult(mEntityInstance.IdAnagrafica, mEntityInstance.TipoDocumento == "TD01" || mEntityInstance.TipoDocumento == "TD06" ? TipologiaDocumento.FatturaRicevuta : TipologiaDocumento.NotaDiCreditoRicevuta,"", "", riga.DataRicezione, mEntityInstance.DataDocumento, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, TipoValoreUnitario.Prezzo, CardEntityState.Editable);
             VerificaCondizionePagamento(db);
             // Numbering runs on the reception date, used as the registration date. A blank VAT
             // section becomes an empty string.
-            mEntityInstance.NumerazioneDocumento = ((EDIAbstractFactoryBase)AlbeTor).GetNumerazioneDocumento(riga.TipoDocumento == "TD01" || riga.TipoDocumento == "TD06" ? TipologiaDocumento.FatturaRicevuta : TipologiaDocumento.NotaDiCreditoRicevuta, mEntityInstance .DataRegistrazione, TipoFamigliaDocumento.AcquistiFiscali, TipoRegistro.Acquisti, !string.IsNullOrWhiteSpace(((ProprietaDocumentoOperativo)mEntityInstance.ProprietaDocumentoEDI).SezionaleIva) ? ((ProprietaDocumentoOperativo)mEntityInstance.ProprietaDocumentoEDI).SezionaleIva : string.Empty);
+            mEntityInstance.NumerazioneDocumento = ((EDIAbstractFactoryBase)AlbeTor).GetNumerazioneDocumento(riga.TipoDocumento == "TD01" || riga.TipoDocumento == "TD06" ? TipologiaDocumento.FatturaRicevuta : TipologiaDocumento.NotaDiCreditoRicevuta, mEntityInstance .DataRegistrazione, TipoFamigliaDocumento.CicloPassivo, TipoRegistro.Acquisti, !string.IsNullOrWhiteSpace(((ProprietaDocumentoOperativo)mEntityInstance.ProprietaDocumentoEDI).SezionaleIva) ? ((ProprietaDocumentoOperativo)mEntityInstance.ProprietaDocumentoEDI).SezionaleIva : string.Empty);
 
             mEntityInstance.AllegatoPresente = riga.AllegatoPresente;
             mEntityInstance.IdFile = riga.IdFile;

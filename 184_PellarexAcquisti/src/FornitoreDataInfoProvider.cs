@@ -358,7 +358,7 @@ namespace Pellarex.Acquisti
 			// Only a Pers owner type with copy enabled triggers the lookup.
 			if ((parametriSchedaDiTrasporto.TipoProprietarioMerce == TipoAnagraficaSchedaTrasporto.Pers) && parametriSchedaDiTrasporto.CopiaProprietarioMerce)
 			{
-				SchedaTrasportoResult SchedaTrasportoResult = AlbeTorCommon.GetSchedaTrasportoResult(this.AlbeTor, anagrafica, TipoDatoSchedaTrasporto.ProprietarioDellaMerce, true);
+				SchedaTrasportoResult SchedaTrasportoResult = AlbeTorCommon.GetSchedaTrasportoResult(this.AlbeTor, anagrafica, TipoDatoSchedaTrasporto.Proprietario, true);
 				if (SchedaTrasportoResult.IsValid)
 				{
 					fornitoreResult.DescrizioneClienteSchedaTrasporto = SchedaTrasportoResult.Descrizione;
@@ -386,7 +386,7 @@ namespace Pellarex.Acquisti
 			// supplier.
 			if (parametriSchedaDiTrasporto.CopiaVettore1 && fornitoreResult.IdVettore1 > 0)
 			{
-				SchedaTrasportoResult SchedaTrasportoResult = AlbeTorCommon.GetSchedaTrasportoResult(this.AlbeTor, fornitoreResult.IdVettore1, TipoDatoSchedaTrasporto.Vettore1, true);
+				SchedaTrasportoResult SchedaTrasportoResult = AlbeTorCommon.GetSchedaTrasportoResult(this.AlbeTor, fornitoreResult.IdVettore1, TipoDatoSchedaTrasporto.Vettore, true);
 				if (SchedaTrasportoResult.IsValid)
 				{
 					fornitoreResult.DescrizioneVettoreSchedaTrasporto = SchedaTrasportoResult.Descrizione;

@@ -95,7 +95,7 @@ namespace Pellarex.Acquisti
 					{
 						// Only internally sourced, non-composite lines are forced to be invoiced.
 						// Other lines keep whatever DaFatturare already holds.
-						if (EntityInstanceAcquisti.TipoRiga != TipoRigaDocumento.ProdottoComposto && mProdottiOperativi.Provenienza == TipoProvenienza.Interno)
+						if (EntityInstanceAcquisti.TipoRiga != TipoRigaDocumento.ProdottoComposto && mProdottiOperativi.Provenienza == TipoProvenienza.ProduzioneInterna)
 							EntityInstanceAcquisti.DaFatturare = true;
 
 						// When the bill of materials is exploded, the revision ids come straight
@@ -187,7 +187,7 @@ namespace Pellarex.Acquisti
 			// with the converted type, and it runs even when the entity is not valid.
 			if (proprietaDocumentoAcquisto != null && mRigaDocumentoOperativoParamEntity.TipoDocumento == TipologiaDocumento.BolleLavoro)
 			{
-				if (proprietaDocumentoAcquisto.ContoLavoro && EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale && mProdottiOperativi.Provenienza == TipoProvenienza.Cliente)
+				if (proprietaDocumentoAcquisto.ContoLavoro && EntityInstanceAcquisti.TipoRiga == TipoRigaDocumento.Materiale && mProdottiOperativi.Provenienza == TipoProvenienza.ClienteCommittente)
 				{
 					EntityInstanceAcquisti.TipoRiga = TipoRigaDocumento.MaterialeContoLavoro;
 				}

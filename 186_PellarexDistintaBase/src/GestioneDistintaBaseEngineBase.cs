@@ -165,7 +165,7 @@ namespace Pellarex.DistintaBase
       Entity.IdRevisione = 1;
       Entity.Descrizione = null;
       Entity.UnitaMisuraBase = null;
-      Entity.Provenienza = TipoProvenienza.Interna;
+      Entity.Provenienza = TipoProvenienza.ProduzioneInterna;
       Entity.DepositoProvenienza = null;
       Entity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavorati.A_Costo;
 
@@ -261,7 +261,7 @@ namespace Pellarex.DistintaBase
 
         // A code is required for material, semi-finished and assembly lines. A unit is required
         // only for material and semi-finished lines.
-        righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Montaggio) && string.IsNullOrWhiteSpace(a.CodiceFiglio)).ToList();
+        righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Montaggio) && string.IsNullOrWhiteSpace(a.CodiceFiglio)).ToList();
         if (righeLegameError.Count() > 0)
         {
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare il Codice Elemento", -1, MessageType.Error, a.Sequenza.ToString())));
@@ -273,7 +273,7 @@ namespace Pellarex.DistintaBase
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare una Descrizione", -1, MessageType.Error, a.Sequenza.ToString())));
         }
 
-        righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && string.IsNullOrWhiteSpace(a.UnitaMisura)).ToList();
+        righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && string.IsNullOrWhiteSpace(a.UnitaMisura)).ToList();
         if (righeLegameError.Count() > 0)
         {
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare l'Unità di Misura", -1, MessageType.Error, a.Sequenza.ToString())));
@@ -291,7 +291,7 @@ namespace Pellarex.DistintaBase
         }
 
         // Serial-tracked material or semi-finished items must have zero scrap.
-        righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && a.PercentualeSfrido != 0 && a.GestitoMatricole == true).ToList();
+        righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && a.PercentualeSfrido != 0 && a.GestitoMatricole == true).ToList();
         if (righeLegameError.Count() > 0)
         {
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Percentuale Sfrido a 0, l'elemento è gestito a matricole e non può gestire lo sfrido", -1, MessageType.Error, a.Sequenza.ToString())));

@@ -56,7 +56,7 @@ namespace Pellarex.DistintaBase
       List<RigaLegameDistintaBase> righeLegame = Entity.GetRigheLegami<RigaLegameDistintaBase>()
                                                       .Where(a => a.State == EntityState.Modified || a.State == EntityState.Added).ToList();
 
-      List<RigaLegameDistintaBase> righeLegameError = righeLegame.Where(a => ((a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale
+      List<RigaLegameDistintaBase> righeLegameError = righeLegame.Where(a => ((a.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima
                                                                  || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
                                                                  && a.TipoQuantita == TipoQuantitaDistinta.Variabile
                                                                  && a.Quantita == 0)
@@ -70,7 +70,7 @@ namespace Pellarex.DistintaBase
 
       // A missing warehouse on material or semi-finished lines is reported as a warning, not an
       // error.
-      righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale
+      righeLegameError = righeLegame.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima
                                                  || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
                                                  && string.IsNullOrWhiteSpace(a.DepositoProvenienza)).ToList();
       if (righeLegameError.Count() > 0)

@@ -127,7 +127,7 @@ namespace Pellarex.DistintaBase
 
             // Provenance is required only outside maintenance. It is reported as an Error, while
             // the row checks elsewhere in this class are Warnings.
-            if (!Entity.FromManutenzioneDistintaBase && Entity.Provenienza == TipoProvenienza.NonImpostata)
+            if (!Entity.FromManutenzioneDistintaBase && Entity.Provenienza == TipoProvenienza.Nessuno)
                 messageList.Add(new MessageItem("Non è stata impostata la Provenienza ", -1, MessageType.Error));
 
             // When the entity comes from bill-of-materials maintenance, only added or modified
@@ -142,7 +142,7 @@ namespace Pellarex.DistintaBase
                 ).ToList()
                 .Where(a =>
                     (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
-                    a.TipoProvenienza == TipoProvenienza.NonImpostata).ToList<RigaLegameDistintaBase>();
+                    a.TipoProvenienza == TipoProvenienza.Nessuno).ToList<RigaLegameDistintaBase>();
             if (worklist1.Count() > 0)
             {
                 worklist1.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Non è stata impostata la Provenienza", -1, MessageType.Error, a.Sequenza.ToString())); });

@@ -235,7 +235,7 @@ namespace Pellarex.DistintaBase
             base.CheckUpdate(messageList);
 
             //DTD n. 1855 - Ctrl 61
-            if (!Entity.FromManutenzioneDistintaBase && Entity.Provenienza == TipoProvenienza.Impostare)
+            if (!Entity.FromManutenzioneDistintaBase && Entity.Provenienza == TipoProvenienza.Nessuno)
             {
                 messageList.Add(new MessageItem("Non è stata impostata la Provenienza ", -1, MessageType.Warning));
             }
@@ -254,7 +254,7 @@ namespace Pellarex.DistintaBase
                 righeLegami = Entity.GetRigheLegami<RigaLegameDistintaBase>().ToList();
             }
 
-            List<RigaLegameDistintaBase> righeLegamiSenzaProv = (from rigaLegami in righeLegami where (rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Legame || rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && rigaLegami.TipoProvenienza == TipoProvenienza.Impostare select rigaLegami).ToList();
+            List<RigaLegameDistintaBase> righeLegamiSenzaProv = (from rigaLegami in righeLegami where (rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Legame || rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && rigaLegami.TipoProvenienza == TipoProvenienza.Nessuno select rigaLegami).ToList();
             if (righeLegamiSenzaProv.Count() > 0)
             {
                 righeLegamiSenzaProv.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Non è stata impostata la Provenienza", -1, MessageType.Warning, a.Sequenza.ToString())));

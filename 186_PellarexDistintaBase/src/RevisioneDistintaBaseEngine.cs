@@ -331,7 +331,7 @@ namespace Pellarex.DistintaBase
                                             RigaLegameDistintaBaseResult rigaLegameDistintaBaseResult = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(AlbeTor, Entity.TipoFiglioSostituzione, Entity.CodiceFiglioSostituzione);
                                             gestioneDistintaBaseEntity.SetRigaLegamiDistintaBase(rigaLegameDistintaBase, rigaLegameDistintaBaseResult);
                                         }
-                                        else if (Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Distinta || Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Semilavorato)
+                                        else if (Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.DistintaBase || Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Semilavorato)
                                         {
                                             RigaLegameDistintaBaseResult rigaLegameDistintaBaseResult = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(AlbeTor, Entity.TipoFiglioSostituzione, Entity.CodiceFiglioSostituzione, Entity.IdRevisioneSostituzione);
                                             gestioneDistintaBaseEntity.SetRigaLegamiDistintaBase(rigaLegameDistintaBase, rigaLegameDistintaBaseResult);

@@ -516,7 +516,7 @@ namespace Pellarex.Vendite
         {
 			if (entityEDISchedaDiTrasporto.TipoProprietarioMerce == TipoAnagraficaSchedaTrasporto.Altro && entityEDISchedaDiTrasporto.CopiaProprietarioMerce)
 			{
-				SchedaTrasportoResult schedaTrasporto = AlbeTorCommon.GetSchedaTrasportoResult(AlbeTor, anagrafica, TipoDatoSchedaTrasporto.ProprietarioMerce, true);
+				SchedaTrasportoResult schedaTrasporto = AlbeTorCommon.GetSchedaTrasportoResult(AlbeTor, anagrafica, TipoDatoSchedaTrasporto.Proprietario, true);
 				if (schedaTrasporto.IsValid)
                 {
 					clienteResult.DescrizioneClienteSchedaTrasporto = schedaTrasporto.Descrizione;

@@ -440,7 +440,7 @@ namespace Pellarex.Operativi
                             {
                                 // Row notes are offered only for editable rows of purchase-side
                                 // documents.
-                                if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.OrdineAFornitore ||
+                                if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.OrdineFornitore ||
                                     (Entity.TipoFamiglia == TipoFamigliaDocumento.DDT  && Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.RientroValutaioInConto)))
                                 {
                                     return true;
@@ -462,7 +462,7 @@ namespace Pellarex.Operativi
                             {
                                 // Product notes apply to purchase invoices, supplier orders, and
                                 // DDTs of the received or RientroValutaioInConto type.
-                                if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.OrdineAFornitore ||
+                                if ((Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.OrdineFornitore ||
                                     (Entity.TipoFamiglia == TipoFamigliaDocumento.DDT && (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.RientroValutaioInConto))))
                                 {
                                     return true;

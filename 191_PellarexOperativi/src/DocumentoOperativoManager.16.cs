@@ -84,7 +84,7 @@ namespace Pellarex.Operativi
                 lMsgList.Add(new MessageItem("E' stata variata la maggiorazione finale del documento", -1, MessageType.Warning));
             }
 
-            if (cndPagamento.PagamentoAnticipato && Entity.TipoDocumento == EnumCore.TipologiaDocumento.Fattura && (Entity.ProprietaEDI.TipoPrimaNota != EnumCore.TipoPrimaNotaContabileDoc.NoPN))
+            if (cndPagamento.PagamentoAnticipato && Entity.TipoDocumento == EnumCore.TipologiaDocumento.Fattura && (Entity.ProprietaEDI.TipoPrimaNota != EnumCore.TipoPrimaNotaContabileDoc.Nessuna))
             {
                 lMsgList.Add(new MessageItem("La condizione di pagamento scelta prevede un pagamento anticipato, verificare la congruenza delle proprietà del documento", -1, MessageType.Warning));
             }
@@ -349,7 +349,7 @@ namespace Pellarex.Operativi
         private void ApriFiscalitaAgevolata()
         {
             // Only non-subject VAT rates are passed to the dialog.
-            var listaAliquote = AlbeTorCommon.GetAliquotaIvaArray(mServerCommand.AlbeTor).ToList().Where(a => a.TipologiaIva == EnumCore.TipoIva.NonAssoggetata).ToList();
+            var listaAliquote = AlbeTorCommon.GetAliquotaIvaArray(mServerCommand.AlbeTor).ToList().Where(a => a.TipologiaIva == EnumCore.TipoIva.NonSoggetto).ToList();
 
             var Parameter = Entity.GeneraParametriBlackList(listaAliquote);
 

@@ -333,7 +333,7 @@ namespace Pellarex.Operativi
                                 var numerosolo = Entity.NumeroDocumento.Substring(Entity.NumerazioneDocumentoEDI.Prefisso.Length, Entity.NumeroDocumento.Length - Entity.NumerazioneDocumentoEDI.Prefisso.Length - Entity.NumerazioneDocumentoEDI.Suffisso.Length);
                                 // Purchase documents and sale self-invoices need a number that
                                 // parses as Int32.
-                                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.AutofatturaVendita)
+                                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                                 {
                                     int check = 0;
                                     if (!Int32.TryParse(numerosolo, out check))

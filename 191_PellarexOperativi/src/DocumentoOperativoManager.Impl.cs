@@ -125,7 +125,7 @@ namespace Pellarex.Operativi
                         string codice = colonna.Codice;
                         // In production records the same field is named with a capital C, so the
                         // code is adjusted before it is mapped to a JSON property name.
-                        if (famigliaDocumento == TipoFamigliaDocumento.ProduzioneDiProdotti && codice == "Sottocommessa")
+                        if (famigliaDocumento == TipoFamigliaDocumento.Produzione && codice == "Sottocommessa")
                             codice = "SottoCommessa";
                         JToken jsonValue = riga[UtilityGestionale.GetNomeProprietaFromCodiceCampo(codice)];
                         if (jsonValue != null)
@@ -150,7 +150,7 @@ namespace Pellarex.Operativi
                                     causaleNonTrovata = Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito != oldSpostamentoInterno ? true : (!Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito && 
                                             ((Entity.TipoFamiglia == TipoFamigliaDocumento.TrasferimentoDiProdotti && famigliaDocumento == TipoFamigliaDocumento.SpesaDiTrasferimento) ||
                                             (Entity.TipoFamiglia == TipoFamigliaDocumento.SpesaDiTrasferimento && famigliaDocumento == TipoFamigliaDocumento.TrasferimentoDiProdotti))) || 
-                                            ((famigliaDocumento == TipoFamigliaDocumento.ProduzioneDiProdotti && !oldSpostamentoInterno) && (((oldFlagCarico == Segno.Negativo || oldFlagCarico == Segno.Nessuno) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Positivo) || 
+                                            ((famigliaDocumento == TipoFamigliaDocumento.Produzione && !oldSpostamentoInterno) && (((oldFlagCarico == Segno.Negativo || oldFlagCarico == Segno.Nessuno) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Positivo) || 
                                             ((oldFlagCarico == Segno.Nessuno || oldFlagCarico == Segno.Positivo) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Negativo)));
                                 }
                             }

@@ -727,13 +727,13 @@ namespace Pellarex.Operativi
           Entity.TipologiaDocumento == TipologiaDocumento.RimanenzaInizialeFornitore)
       {
         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
-        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.DDTVendita));
+        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloAttivo));
       }
       else if (Entity.TipologiaDocumento == TipologiaDocumento.ScaricoMagazzino ||
                 Entity.TipologiaDocumento == TipologiaDocumento.CaricoMagazzino)
       {
         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
-        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.DDTAcquisto));
+        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.CicloPassivo));
       }
       else if (Entity.TipologiaDocumento == TipologiaDocumento.Inventario)
       {

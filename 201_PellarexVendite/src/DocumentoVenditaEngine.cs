@@ -565,7 +565,7 @@ namespace Pellarex.Vendite
                     if (this.Entity.CodaDocumento.TipoProprietarioMerce == TipoAnagraficaSchedaTrasporto.AzzeraBlocco)
                     {
                         Common.SchedaTrasportoResult schedaTrasportoResult = Common.AlbeTorCommon.GetSchedaTrasportoResult(AlbeTor, TipoDatoSchedaTrasporto.AzzeraBlocco, true);
-                        this.Entity.ImpostaDatiSchedaTrasporto(schedaTrasportoResult, TipoDatoSchedaTrasporto.ProprietarioMerce);
+                        this.Entity.ImpostaDatiSchedaTrasporto(schedaTrasportoResult, TipoDatoSchedaTrasporto.Proprietario);
                     }
 
                     // Committente

@@ -1332,7 +1332,7 @@ namespace Pellarex.Vendite
                         sb.AppendFormat("FROM {0} L ", fatturazioneOrdiniEntity.TabelleLinkEvasioneDocumenti.TableName);
                         // Sales and customer-order origins read their totals from ATTDocCoda.
                         // Every other origin family reads from PASDocCoda.
-                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineDaCliente ? "ATTDocCoda" : "PASDocCoda");
+                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineCliente ? "ATTDocCoda" : "PASDocCoda");
                         sb.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append("GROUP BY L.IdDoc) TMP");
 

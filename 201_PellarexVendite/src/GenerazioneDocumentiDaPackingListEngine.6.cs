@@ -305,7 +305,7 @@ namespace Pellarex.Vendite
             #endregion
 
             // EXP-3562 Impegni su ordini
-            if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.DaSaldare)
+            if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato)
             {
                 entityDestinazione.SituazionePagamentoOrdine = testaSorgenteEntity.SituazionePagamentoOrdine;
                 entityDestinazione.DataPagamentoOrdine = testaSorgenteEntity.DataPagamentoOrdine;

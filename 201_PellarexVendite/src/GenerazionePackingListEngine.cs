@@ -1389,7 +1389,7 @@ namespace Pellarex.Vendite
 
 			// Sales and logistics origins keep their footer in ATTDocCoda, all others in
 			// PASDocCoda.
-			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "ATTDocCoda" : "PASDocCoda"));
+			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Magazzino ? "ATTDocCoda" : "PASDocCoda"));
 
 			aDataParameters = new DataParameters();
 			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
@@ -2455,7 +2455,7 @@ namespace Pellarex.Vendite
 			aRigheSQL.Append("ORDER BY RagioneSociale, ");
 			aRigheSQL.Append(" OrdinamentoRottura, RotturaArticolo, ");
 			aRigheSQL.Append("TS.IdDoc, TS.NrRiga, TS.IdRiga ");
-			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
+			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Magazzino ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
 
 			aDatabase.ExecuteRead(aRigheTemp, aRigheSQL.ToString());
 

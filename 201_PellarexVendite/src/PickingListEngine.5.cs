@@ -370,7 +370,7 @@ namespace Pellarex.Vendite
             // Payment status and date are copied only to an accompanying invoice, and only when
             // the source order is already Incassato.
             if (entityDestinazione.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria &&
-                ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.Incassato)
+                ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
             {
                 ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = ((DocumentoVenditaEntity)testaSorgenteEntity).SituazionePagamentoOrdine;
                 ((DocumentoVenditaEntity)entityDestinazione).DataPagamentoOrdine = ((DocumentoVenditaEntity)testaSorgenteEntity).DataPagamentoOrdine;

@@ -161,7 +161,7 @@ namespace Pellarex.Vendite
                 {
                     var cond = AlbeTorCommon.GetCondizionePagamento(AlbeTor, mOffertaEntity.CondizionePagamento);
                     if (cond.PagamentoAnticipato)
-                        ((DocumentoVenditaEntity)mEntityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.PagamentoAnticipato;
+                        ((DocumentoVenditaEntity)mEntityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato;
                 }
 
                 TipoPosizioneNote tipoPosizioneNote;

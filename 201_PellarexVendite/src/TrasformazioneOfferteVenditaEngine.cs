@@ -349,7 +349,7 @@ namespace Pellarex.Vendite
                 CondizioniPagamento condizioniPagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, testaSorgenteEntity.CondizionePagamento);
                 if (condizioniPagamento.PagamentoAnticipato)
                 {
-                    ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.NonSaldato;
+                    ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato;
                 }
             }
 

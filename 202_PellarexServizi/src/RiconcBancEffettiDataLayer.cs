@@ -604,7 +604,7 @@ namespace Pellarex.Servizi
             // The batch becomes COMPLETATA only when the awaiting amount is exactly zero. Any
             // leftover cent keeps it in its current state.
             if (distinta.ImportoEffettiAttesaEsitoVB == 0)
-                distinta.StatoDistinta = TipologieDistinte.COMPLETATA;
+                distinta.StatoDistinta = TipologieDistinte.Chiusa;
         }
 
         private void ImpostaRigheRitenutaAccontoAttiva(PrimaNotaContabileEntity primaNota, decimal importoIrfep,

@@ -34,7 +34,7 @@ namespace Pellarex.Servizi
             base.Read();
             // New schemes start with no decoding, family or extension; CheckUpdate refuses to save
             // until an extension is chosen.
-            base.Entity.TipoDecodifica = Pellarex.Enum.TipoDecodificaProdottiFile.NessunaDecodifica;
+            base.Entity.TipoDecodifica = Pellarex.Enum.TipoDecodificaProdottiFile.AnagraficaProdotti;
             base.Entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Nessuno;
             base.Entity.Estensione = Pellarex.Enum.TipoEstensioneFileImportazione.Nessuno;
             return Entity;

@@ -105,7 +105,7 @@ namespace Pellarex.DistintaBase
             System.Text.StringBuilder forceWherePattern = new System.Text.StringBuilder();
             switch (riga.TipoFiglio)
             {
-                case TipoRigaLegameDistintaBase.Materia:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.SingoloCodice:
                 case TipoRigaLegameDistintaBase.SubFornitura:
 
@@ -176,7 +176,7 @@ namespace Pellarex.DistintaBase
             }
 
             // On raw material lines the revision stays locked while it is 0.
-            if (arg.Property == "IdRevisioneSemilavorato" && riga.TipoFiglio == TipoRigaLegameDistintaBase.Materia && riga.IdRevisioneSemilavorato == 0)
+            if (arg.Property == "IdRevisioneSemilavorato" && riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && riga.IdRevisioneSemilavorato == 0)
             {
                 arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", MessageMode.AlertSystem);
             }

@@ -787,7 +787,7 @@ namespace Pellarex.DistintaBase
                 case TipoRigaLegameDistintaBase.Multispessore:
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add(1);
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add(2);
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.Produzione);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.ProduzioneInterna);
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipoProvenienza.Manuale);
                     AbilitaColonneRigheLegami(rigaLegame);
                     break;

@@ -164,7 +164,7 @@ namespace Pellarex.DistintaBase
         {
             ImpostaRigaLegame(rigaLegame);
 
-            if (rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Note)
+            if (rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Nota)
             {
                 RigaLegameDistintaBaseResult result = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(
                     cardCommand.AlbeTor, rigaLegame.TipoFiglio, rigaLegame.CodiceFiglio);
@@ -230,7 +230,7 @@ namespace Pellarex.DistintaBase
                     rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Costo;
                     break;
                 case "SKTipoLegameNota":
-                    rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Note;
+                    rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Nota;
                     break;
             }
             // Every action except the Excel import re-applies the row layout and pushes the row to
@@ -308,7 +308,7 @@ namespace Pellarex.DistintaBase
                 {
                     if(rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Articolo
                         && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Costo
-                        && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Note)
+                        && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Nota)
                         arg.CancelMessage = new TextItem("Campo non editabile", -1);
                 }
             }
@@ -351,7 +351,7 @@ namespace Pellarex.DistintaBase
                     break;
                 // Note rows allow only type, sequence, description, the two flags and "NCP"
                 // fields.
-                case TipoRigaLegameDistintaBase.Note:
+                case TipoRigaLegameDistintaBase.Nota:
                     if (arg.Property != "TipoFiglio"
                         && arg.Property != "Sequenza"
                         && arg.Property != "Descrizione"
@@ -512,7 +512,7 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaCosti";
                     break;
-                case TipoRigaLegameDistintaBase.Note:
+                case TipoRigaLegameDistintaBase.Nota:
                     RigheLegami_CodiceElemento.IsReadOnly = true;
                     RigheLegami_TipoValorizzazione.IsReadOnly = true;
                     RigheLegami_TipoProvenienza.IsReadOnly = true;

@@ -268,7 +268,7 @@ namespace Pellarex.DistintaBase
                             // A MATERIALE line type keeps the code field locked, matching
                             // ImpostaRigaLegame. Any other type opens it, and its revision too
                             // when revision management is on.
-                            if (Entity.TipoFiglio != TipoRigaLegameDistintaBase.MATERIALE)
+                            if (Entity.TipoFiglio != TipoRigaLegameDistintaBase.MateriaPrima)
                             {
                                 Materiale.IsReadOnly = false;
                                 IdRevisioneCodiceFiglio.IsReadOnly = !Entity.GestioneRevisioni;
@@ -595,26 +595,26 @@ namespace Pellarex.DistintaBase
             if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.DistintaBaseBundle)
             {
                 TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.LISTINO_COSTI);
-                TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.PRODOTTO_FINITO);
+                TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.ProdottoFinito);
              
             }
             else
             {
-                TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.SPESA);               
+                TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.Costo);               
             }
 
             switch (Entity.TipoFiglio)
             {
-                case TipoRigaLegameDistintaBase.SPESA:
+                case TipoRigaLegameDistintaBase.Costo:
                     Materiale.ViewName = "AnagraficaServizi";
                     break;
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
+                case TipoRigaLegameDistintaBase.ProdottoFinito:
                     Materiale.ViewName = "AnagraficaSemilavorati3";
                     IdRevisioneCodiceFiglio.IsReadOnly = !Entity.GestioneRevisioni;
                     break;
 
-                case TipoRigaLegameDistintaBase.MATERIALE:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     // The lookup view is still set for MATERIALE even though the code field is
                     // locked.
                     Materiale.IsReadOnly = true;
@@ -628,7 +628,7 @@ namespace Pellarex.DistintaBase
                     }
                     break;
 
-                case TipoRigaLegameDistintaBase.COMPONENTI:
+                case TipoRigaLegameDistintaBase.Componente:
                     Materiale.ViewName = "AnagraficaArticoli";
                     break;
 
@@ -657,26 +657,26 @@ namespace Pellarex.DistintaBase
             if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.DistintaBaseBundle)
             {
                 TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.LISTINO_COSTI);
-                TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.PRODOTTO_FINITO);
+                TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.ProdottoFinito);
             }
             else
             {
-                TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.SPESA);
+                TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.Costo);
             }
 
             switch (Entity.TipoFiglioSostituzione)
             {
-                case TipoRigaLegameDistintaBase.SPESA:
+                case TipoRigaLegameDistintaBase.Costo:
                     MaterialeSostituzione.ViewName = "AnagraficaServizi";
                     break;
 
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
+                case TipoRigaLegameDistintaBase.ProdottoFinito:
                     MaterialeSostituzione.ViewName = "AnagraficaSemilavorati3";
                     IdRevisioneSostituzione.IsReadOnly = !Entity.GestioneRevisioni;
                     break;
 
-                case TipoRigaLegameDistintaBase.MATERIALE:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     MaterialeSostituzione.IsReadOnly = true;
                     if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit)
                     {
@@ -688,7 +688,7 @@ namespace Pellarex.DistintaBase
                     }
                     break;
 
-                case TipoRigaLegameDistintaBase.COMPONENTI:
+                case TipoRigaLegameDistintaBase.Componente:
                     MaterialeSostituzione.ViewName = "AnagraficaArticoli";
                     break;
 
@@ -717,13 +717,13 @@ namespace Pellarex.DistintaBase
                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
 
-                case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
+                case TipoRigaLegameDistintaBase.ProdottoFinito:
                     arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     break;
 
-                case TipoRigaLegameDistintaBase.MATERIALE:
-                case TipoRigaLegameDistintaBase.COMPONENTI:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
+                case TipoRigaLegameDistintaBase.Componente:
                     if (Entity.TipoDistinta == TipoDistintaBase.Semilavorato)
                     {
                         arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.da_produrre));
@@ -744,13 +744,13 @@ namespace Pellarex.DistintaBase
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
 
-                case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
+                case TipoRigaLegameDistintaBase.ProdottoFinito:
                     arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     break;
 
-                case TipoRigaLegameDistintaBase.MATERIALE:
-                case TipoRigaLegameDistintaBase.COMPONENTI:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
+                case TipoRigaLegameDistintaBase.Componente:
                     if (Entity.TipoDistinta == TipoDistintaBase.Semilavorato)
                     {
                         arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.da_produrre));

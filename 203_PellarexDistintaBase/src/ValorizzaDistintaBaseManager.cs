@@ -64,7 +64,7 @@ namespace Pellarex.DistintaBase
                         TipoValorizzazionePF.IsReadOnly = true;
                         Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.UsoDistintaBase;
                         Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.UsoDistintaBase;
-                        Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.UsaTipoDistintaBase;
+                        Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.ImpostazioniDistintaBase;
                     }
 					else
 					{

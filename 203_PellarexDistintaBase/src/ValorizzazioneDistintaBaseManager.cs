@@ -183,8 +183,8 @@ namespace Pellarex.DistintaBase
 
 							Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.DistintaBase;
 							Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.DistintaBase;
-							Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.DistintaBase;
-							Entity.TipoValorizzazioneServizi = TipoValorizzazioneServiziReport.DistintaBase;
+							Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.ImpostazioniDistintaBase;
+							Entity.TipoValorizzazioneServizi = TipoValorizzazioneServiziReport.ImpostazioniDistintaBase;
 						}
 						else
 						{

@@ -514,7 +514,7 @@ namespace Pellarex.Common
             param.Proprieta = string.Empty;
             param.Quantita = riga.Quantita;
             param.TipoAnagrafica = entity.TipoControparte;
-            param.TipoFamiglia = TipoFamigliaDocumento.scontrino;
+            param.TipoFamiglia = TipoFamigliaDocumento.Scontrini;
             param.FattoreConversione = riga.FattoreConversione;
             param.UnitaMisura = riga.UnitaMisura;
             param.ValoreUnitarioIvato = false;
@@ -582,7 +582,7 @@ namespace Pellarex.Common
             param.Proprieta = string.Empty;
             param.Quantita = riga.Quantita;
             param.TipoAnagrafica = entity.TipoControparte;
-            param.TipoFamiglia = TipoFamigliaDocumento.scontrino;
+            param.TipoFamiglia = TipoFamigliaDocumento.Scontrini;
             param.FattoreConversione = riga.FattoreConversione;
             param.TipoDocumento = TipologiaDocumento.Scontrini;
             param.UnitaMisura = riga.UnitaMisura;

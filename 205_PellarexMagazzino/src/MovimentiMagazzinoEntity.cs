@@ -995,7 +995,7 @@ namespace Pellarex.Magazzino
                         }
                         break;
                     // Marks the header as a deposit-to-deposit movement.
-                    case TipoMovimentazioneSemilavorati.TrasferimentoDepositoADeposito:
+                    case TipoMovimentazioneSemilavorati.CaricoScarico:
                     {
                         this.MovimentoDaDepositoADepositoDB = true;
                         CancellaDettagliMovimentazione(rigaDocumento);

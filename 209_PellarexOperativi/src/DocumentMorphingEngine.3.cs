@@ -77,8 +77,8 @@ namespace Pellarex.Operativi
             // The placeholders must be replaced after every Append, because Replace only touches
             // text already in the builder. Active and service families read the ATT tables and
             // every other family reads the PAS tables.
-            sqlSlave.Replace("{R}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Servizi) ? "ATTDocRighe" : "PASDocRighe");
-            sqlSlave.Replace("{D}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Servizi) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            sqlSlave.Replace("{R}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Servizio) ? "ATTDocRighe" : "PASDocRighe");
+            sqlSlave.Replace("{D}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Servizio) ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
 
             DataParameters dPar = new DataParameters();
 
@@ -550,7 +550,7 @@ namespace Pellarex.Operativi
                 sql.Append("FROM (");
                 sql.Append("SELECT Acconto = MAX(C.Acconto), Abbuono = MAX(C.Abbuono), Contrassegno = MAX(C.Contrassegno) ");
                 sql.AppendFormat("FROM {0} L ", Entity.TabelleLinkEvasioneDocumenti.TableName);
-                sql.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Servizi) ? "ATTDocTeste" : "PASDocTeste");
+                sql.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Servizio) ? "ATTDocTeste" : "PASDocTeste");
                 sql.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                 sql.Append("GROUP BY L.IdDoc) TMP");
 

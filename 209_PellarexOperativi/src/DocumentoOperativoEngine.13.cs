@@ -420,7 +420,7 @@ namespace Pellarex.Operativi
         {
             // Intrastat documents are treated as non-national, so they skip the per-line exemption
             // checks. The mixed-rate check at the end still applies to them.
-            bool isDocumentoNazionale = Entity.Impostazioni.TipoNazioneControparte == TipoNazione.Nazionale;
+            bool isDocumentoNazionale = Entity.Impostazioni.TipoNazioneControparte == TipoNazione.Italia;
             if (Entity.Intrastat)
             {
                 isDocumentoNazionale = false;

@@ -22,7 +22,7 @@ namespace Pellarex.Operativi
         {
             // Plafond checks apply only when the counterpart is national, and Intrastat documents
             // are excluded even then.
-            bool mostraControlli = Entity.Impostazioni.TipoNazioneControparte == TipoNazione.Nazionale;
+            bool mostraControlli = Entity.Impostazioni.TipoNazioneControparte == TipoNazione.Italia;
 
             if (Entity.Intrastat)
                 mostraControlli = false;

@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
 							// Reads mMovimentoAnaliticoCdcDettagliDAL right after
 							// GetMovimentoAnaliticoCdcDettagliDAL() on the line above; keep the
 							// two calls in this order.
-							Entity.MovimentiCDCGenerati = mMovimentoAnaliticoCdcDettagliDAL.CheckMovimentiGenerati(GetIdDocumentoAnaliticoCollegato(Entity, false), Entity.TipoDocumentoEntitaCollegate, TipoMovimentazioneAnalitica.CentriDiCosto);
+							Entity.MovimentiCDCGenerati = mMovimentoAnaliticoCdcDettagliDAL.CheckMovimentiGenerati(GetIdDocumentoAnaliticoCollegato(Entity, false), Entity.TipoDocumentoEntitaCollegate, TipoMovimentazioneAnalitica.CDC);
 						}
 					}
 					else
@@ -155,7 +155,7 @@ namespace Pellarex.Operativi
 						// Must follow the assignment of RiferimentoLinkMovSpeseCdcEntity, which is
 						// passed in here.
 						Entity.SetMovimentiAnaliticiCDCSpese(dalCdC.Read_Spese_Documento(Entity.IdDocumento, Entity.TipoFamiglia, Entity.TipoDocumento, Entity.RiferimentoLinkMovSpeseCdcEntity, false));
-						Entity.MovimentiCDCGenerati = dalCdC.CheckMovimentiGenerati(GetIdDocumentoAnaliticoCollegato(Entity, false), Entity.TipoDocumentoEntitaCollegate, TipoMovimentazioneAnalitica.CentriDiCosto);
+						Entity.MovimentiCDCGenerati = dalCdC.CheckMovimentiGenerati(GetIdDocumentoAnaliticoCollegato(Entity, false), Entity.TipoDocumentoEntitaCollegate, TipoMovimentazioneAnalitica.CDC);
 					}
 
 					if (Entity.LinkMovimentoANACommesse != default)

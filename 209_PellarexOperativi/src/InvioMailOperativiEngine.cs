@@ -240,7 +240,7 @@ namespace Pellarex.Operativi
                     return "PASDocTeste";
                 case TipoFamigliaDocumento.Contabile:
                     return "COGPrimeNoteTeste";
-                case TipoFamigliaDocumento.Tutto:
+                case TipoFamigliaDocumento.Tutti:
                     return "";
                 default:
                     break;

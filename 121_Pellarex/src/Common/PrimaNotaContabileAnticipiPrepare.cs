@@ -429,7 +429,7 @@ namespace Pellarex.Common
             primaNotaContabileEntity.SezionaleIva = distintaAnticipiEntity.SezionaleRegistrazioni;
 
             // Numerazione della prima nota = per le prime note contabili la numerazione è una sola.
-            NumerazioneDocumento documento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.AperturaAnticiporetta, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.PrimeNote, TipoRegistro.Entrambi, primaNotaContabileEntity.CodiceNumerazione);
+            NumerazioneDocumento documento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.AperturaAnticiporetta, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Entrambi, primaNotaContabileEntity.CodiceNumerazione);
 
             // A cloned entry keeps its Protocollo; only Riferimento is refreshed.
             if (primaNotaContabileEntity.EntityState != CardEntityState.Clone)

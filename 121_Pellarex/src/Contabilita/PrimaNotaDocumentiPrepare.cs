@@ -157,7 +157,7 @@ namespace Pellarex.Contabilita
             else
             {
                 // Se è stato emesso un ordine di tipo prepagato non devo inserire la riga cliente, dovrò farlo quando verrà creata la fattura
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
                 {
                     // A fully paid order is posted as customer Dare against
                     // ContoPagamentoAnticipato Avere for the full total, so the two rows balance
@@ -210,7 +210,7 @@ namespace Pellarex.Contabilita
 
             // A fully paid customer order stops here. It gets no analytic movements, contra rows,
             // expenses, automatic closures, accruals or balance adjustment.
-            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+            if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
             {
                 AggiungiRigheGiroconti();
                 mPrimaNotaEntity.CalcolaTotali();
@@ -1656,7 +1656,7 @@ namespace Pellarex.Contabilita
             {
                 // For prepaid sales, a revenue account whose registry type is Cliente is posted as
                 // a customer row, so it gets an IdAnagrafica and can be linked to scadenze.
-                if (mDocumentoVenditaEntity.TipoDocumentoPrepagati != TipoOrdinePrepagati.NonPrepagati)
+                if (mDocumentoVenditaEntity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
                 {
                     PianoDeiConti pianoconto = AlbeTorCommon.GetPianoDeiConti(AlbeTor, contoContabile);
                     if (pianoconto.Natura == NaturaConto.Economico &&
@@ -1672,7 +1672,7 @@ namespace Pellarex.Contabilita
                 if (mDocumentoOperativoEntity.TipologiaAnagrafica == TipoAnagrafica.Cliente &&
                     mDocumentoOperativoEntity.TipoDocumento != TipologiaDocumento.NotaDiCreditoEmessa &&
                     importo < decimal.Zero &&
-                    mDocumentoVenditaEntity.TipoDocumentoPrepagati != TipoOrdinePrepagati.NonPrepagati)
+                    mDocumentoVenditaEntity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Ordinario)
                 {
                     Scadenze estratto = new Scadenze();
                     estratto = AlbeTorScadenze.GetEstrattoCompleto(AlbeTor, mDocumentoVenditaEntity.IdAnagrafica, TipoAnagraficaOperativa.Cliente, mDocumentoVenditaEntity.IdPrimaNota, mDocumentoVenditaEntity.Divisa, contoContabile);
@@ -1732,7 +1732,7 @@ namespace Pellarex.Contabilita
                 rigaContabile.TipoScadenzaCollegata = tipoScadenzaCollegata;
                 rigaContabile.IdScadenza = idScadenza;
             }
-            else if (mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.NonPrepagati ||
+            else if (mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Ordinario ||
                      mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoTotale ||
                     (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa &&
                         (mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoParziale ||
@@ -1781,7 +1781,7 @@ namespace Pellarex.Contabilita
                 // For a fully paid customer order, this is the same reference registry whose
                 // account FillPrimaNotaEntity picked for the customer row, so account and
                 // IdAnagrafica stay consistent.
-                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoTutto)
+                if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && LicenseHelper.IsEnabled(ModuliGestionali.TellevexDocumenti) && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
                 {
                     rigaContabile.IdAnagrafica = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento;
                 }

@@ -534,7 +534,7 @@ namespace Pellarex.Magazzino
             int idRigaVersato = 0;
             foreach (RigaDocumentoAvanzamento riga in mMovimentoMagazzinoAvanzamentoOrdineProduzione.Righe)
             {
-                if (riga.TipoFiglio == TipoRigaLegameDistintaBase.Padre || riga.TipoFiglio == TipoRigaLegameDistintaBase.Ciclo || riga.TipoFiglio == TipoRigaLegameDistintaBase.Materiale)
+                if (riga.TipoFiglio == TipoRigaLegameDistintaBase.Padre || riga.TipoFiglio == TipoRigaLegameDistintaBase.Ciclo || riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima)
                 {
                     newRowDoc = (RigaDocumento)mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().CreateRow();
                     mMovimentoMagazzinoEntity.GetRigheDocumento<RigaDocumento>().Add(newRowDoc);
@@ -667,10 +667,10 @@ namespace Pellarex.Magazzino
                                 valoreUnitarioComponente = riga.ValoreUnitario;
                             }
                         }
-                        else if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) && mMovimentoMagazzinoAvanzamentoOrdineProduzione.GeneraAnaliticaComPrelVers && mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoValorizzazioneAnalitica != TipoValorizzazioneAnalitica.NoValorizzazone)
+                        else if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) && mMovimentoMagazzinoAvanzamentoOrdineProduzione.GeneraAnaliticaComPrelVers && mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoValorizzazioneAnalitica != TipoValorizzazioneAnalitica.Nessuno)
                         {
-                            if ((mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.ComponentiPadri && riga.TipoFiglio == TipoRigaLegameDistintaBase.Materiale)
-                                || (mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.ComponentiPadriCicli && (riga.TipoFiglio == TipoRigaLegameDistintaBase.Materiale || riga.TipoFiglio == TipoRigaLegameDistintaBase.Ciclo)))
+                            if ((mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.ComponentiPadri && riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima)
+                                || (mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.ComponentiPadriCicli && (riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima || riga.TipoFiglio == TipoRigaLegameDistintaBase.Ciclo)))
                             {
                                 totaleAnalitico = totaleAnalitico + (riga.ValoreUnitario * (riga.Quantita / rigaPadre.Quantita));
                                 valoreUnitarioComponente = riga.ValoreUnitario;

@@ -265,7 +265,7 @@ namespace Pellarex.Produzione
                     // deposit, on the registration date. All of these must be set on the header
                     // before this call.
                     valoriMPTot = AlbeTorProduzione.GetValoreUnitarioMateriale(AlbeTor,
-                                                                                  TipoRigaLegameDistintaBase.MateriePrime,
+                                                                                  TipoRigaLegameDistintaBase.MateriaPrima,
                                                                                   mOrdineProduzioneEntity.ProdottoFinito,
                                                                                   mOrdineProduzioneEntity.IdRevisioneProdottoFinito,
                                                                                   mOrdineProduzioneEntity.TipoValorizzazioneProdottoFinito,
@@ -2272,7 +2272,7 @@ namespace Pellarex.Produzione
         /// </summary>
         protected virtual void EsplodeDistinta(RigaDocumentoBase rigaFittiziaTestaOrdine, List<RigaDettaglioMovimentazioneBase> dettagliMovimentazioneTesta, GeneraOrdineProdizione rigaProdottoFinito)
         {
-            ParametriEsplosioneDistintaBase paramEspDistBase = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", TipoFamigliaDocumento.OrdineProduzione);
+            ParametriEsplosioneDistintaBase paramEspDistBase = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", TipoFamigliaDocumento.Produzione);
             EsplosioneDistintaBaseEntityDataInfoProduzione esplosioneResult = AlbeTorProduzione.GetEsplosioneDistintaBase(this.AlbeTor, this.mOrdineProduzioneEntity,
                 rigaFittiziaTestaOrdine, rigaProdottoFinito, paramEspDistBase, rigaProdottoFinito.TipoValorizzazioneProdottoFinito);
             if (esplosioneResult != null)

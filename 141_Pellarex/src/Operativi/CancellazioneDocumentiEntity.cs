@@ -293,7 +293,7 @@ namespace Pellarex.Operativi
                         return null;
                     }
 
-                case TipoFamigliaDocumento.ORDINE:
+                case TipoFamigliaDocumento.Ordine:
                     {
                         return null;
                     }

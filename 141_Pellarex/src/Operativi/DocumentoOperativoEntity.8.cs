@@ -577,8 +577,8 @@ namespace Pellarex.Operativi
                 // Only ever sets the exemption. A counterparty that does not qualify leaves the
                 // current value.
                 if(SoggettoDichiarazioneIntento || 
-                    (controparteResult.TipoNazioneControparte == TipoNazione.Estero)
-                    || (controparteResult.TipoNazioneControparte ==TipoNazione.UE && TipoFamiglia == TipoFamigliaDocumento.CicloAttivo))
+                    (controparteResult.TipoNazioneControparte == TipoNazione.ExtraCee)
+                    || (controparteResult.TipoNazioneControparte ==TipoNazione.Cee && TipoFamiglia == TipoFamigliaDocumento.CicloAttivo))
                     EsenzioneSpeseCoda = true;
 
                 IdDichiarazione = controparteResult.IdDichiarazione;

@@ -28,6 +28,10 @@ namespace Pellarex.Scadenziari
 		/// <summary>
 		/// Rate=0 is the enum default, so an unassigned value reads as Rate.
 		/// </summary>
-		Rate=0, Partite=1
+		Rate=0, Partite=1,
+		GlobaleSoggetto = 2,
+		Scaduto = 3,
+		Cliente = 4,
+		DueTipi = 5,
 	}
 }
