@@ -20,7 +20,6 @@ namespace Pellarex.Enum
         ConMatricola = 10,
         Immobilizzazioni = 11,
         BeneNellInventario = 12,
-        CespiteSpesaInBilancio = 13,
-        RisparmioPluriennale = 14,
+        RisparmioPluriennale = 13,
     }
 }

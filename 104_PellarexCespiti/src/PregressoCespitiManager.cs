@@ -49,12 +49,12 @@ namespace Pellarex.Cespiti
             arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.String, Operator.Equal, Entity.Classe));
         }
 
-        // 2012/11/05 const TipologiaCespite.CespiteSpesaInBilancio = 3
+        // 2012/11/05 const TipologiaCespite.ManutenzioneStraordinaria = 3
         private void RigheCespiti_Categoria_BrowserFilter(BrowserFilterArg arg)
         {
             // Categories whose TipoCespite is CespiteSpesaInBilancio are never offered for these
             // rows.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.NotEqual, TipologiaCespite.CespiteSpesaInBilancio));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.NotEqual, TipologiaCespite.ManutenzioneStraordinaria));
         }
 
         /// <summary>
