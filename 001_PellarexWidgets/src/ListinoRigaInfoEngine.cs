@@ -112,7 +112,7 @@ namespace Pellarex.Widgets
                             case TipoPrezzoListino.PrezzoDefinito:
                                 prezzoList = new TextItem("Prezzo Definito");
                                 break;
-                            case TipoPrezzoListino.RICARICA:
+                            case TipoPrezzoListino.Ricarico:
                                 prezzoList = new TextItem("Ricarico");
                                 break;
                         }

@@ -12,7 +12,7 @@ namespace Pellarex.Enum
         RicaricoLordo = 2,
 
         RicaricoNetto = 3,
-        RICARICA = 4,
+        Ricarico = 4,
         PrezzoDaArticolo = 5,
         PrezzoDaCalcolo = 6,
         PrezzoDaCosto = 7,
@@ -28,7 +28,6 @@ namespace Pellarex.Enum
         ProjectServiceManagement = 17,
         PercentualeSconto1 = 18,
         TuttiPercentualeSconto = 19,
-        Ricarico = 20,
-        RicaricoPercentuale = 21,
+        RicaricoPercentuale = 20,
     }
 }

@@ -42,7 +42,7 @@ namespace Pellarex.Importatore
 			if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.ConsegnaBeniPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.RicevutaFiscalePrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaPrepagati)
 			{
 				//Tutti gli ordini
-				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
+				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TuttiGliOrdini)
 				{
 					// TUTTI is expanded into the three order types it covers. A null TipoOrdine is
 					// compared as 0, so it passes only if one of these types has the value 0.
@@ -117,7 +117,7 @@ namespace Pellarex.Importatore
 
 			buffWhere = this.ComponiSQLRighe(tempTableTeste, tempTableRigheDocumento, ref dataParameters);
 
-			if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
+			if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TuttiGliOrdini)
 			{
 				dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
 				buffWhere[2].Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
@@ -164,7 +164,7 @@ namespace Pellarex.Importatore
 			if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.ConsegnaBeniPrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.RicevutaFiscalePrepagati || this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.FatturaPrepagati)
 			{
 				//Tutti gli ordini
-				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
+				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TuttiGliOrdini)
 				{
 					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Prepagato));
 					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Saldo));
