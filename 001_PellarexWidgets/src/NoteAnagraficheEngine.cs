@@ -106,7 +106,7 @@ namespace Pellarex.Widgets
 				{
 					case TipologiaDocumento.Preventivo:
 						return " Offerte = @documentoSelezionato";
-					case TipologiaDocumento.ConfermaOrdine:
+					case TipologiaDocumento.ConfermaOrdineCliente:
 						return " OrdiniCliente = @documentoSelezionato";
 					case TipologiaDocumento.DDTEmesso:
 						return " Ddt = @documentoSelezionato";
@@ -126,7 +126,7 @@ namespace Pellarex.Widgets
 				{
 					case TipologiaDocumento.ConfermaOrdineFornitore:
 						return " OrdFor = @documentoSelezionato";
-					case TipologiaDocumento.RichOffertaFornitore:
+					case TipologiaDocumento.RichiestaDiOffertaFornitore:
 						return " RichOffForn = @documentoSelezionato";
 					default:
 						return " 0 = 1";

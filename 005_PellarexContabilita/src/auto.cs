@@ -7,7 +7,9 @@ public enum TipologiaOperazione
 {
     NonIndicato,
     DocumentiApertiDaChiudere,
-    DocumentiChiusiDaAprireoModificare
+    DocumentiChiusiDaAprireoModificare,
+    Maturazione,
+    APagare
 }
 
 namespace Pellarex.Contabilita
@@ -34,7 +36,9 @@ namespace Pellarex.Contabilita
     public enum TipoElaborazione
     {
         Simulazione,
-        Definitiva
+        Definitiva,
+        Trimestrale_in_prova,
+        Trimestrale_liquidato
     }
 
     public enum TipoElaborazioneBollati
@@ -78,7 +82,12 @@ namespace Pellarex.Contabilita
         DettaglioContiCollegati,
         DettaglioContiNonCollegatiEsercizioCorrente,
         DettaglioContiNonCollegatiEsercizioPrecedente,
-        RigheDisattiveConContiCollegati
+        RigheDisattiveConContiCollegati,
+        BilancioOfficial = 6,
+        BilancioConto = 7,
+        BilancioPC = 8,
+        PianoConti = 9,
+        Report = 10
     }
     public enum TipoStampaIva
     {
@@ -182,7 +191,9 @@ namespace Pellarex.Contabilita
         Fattura,
         NotaDiCredito,
         Autofattura,
-        Integrazione
+        Integrazione,
+        DocumentoCliente,
+        DocumentoVendita
     }
 
 

@@ -577,7 +577,7 @@ namespace Pellarex.Terzisti
 
         private void IndirizzoSpedizione_BrowserFilter(EstroAF.BrowserFilterArg arg)
         {
-            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.IndirizzoSpedizione));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (Entity.IdAnagraficaSimulazione != 0)
                 arg.Filters.Add(new EstroAF.DataParameter("IdAnagrafica", "IdAnagrafica", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.IdAnagraficaSimulazione));
         }
@@ -616,7 +616,7 @@ namespace Pellarex.Terzisti
             // The invoicing licence matters only when the criterion produces an immediate sales
             // invoice. Without it, registering is switched off and locked.
             if (Entity.CriteriTrasformazioneEDI != null && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
-                if (!EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Fatturazione))
+                if (!EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                 {
                     RegistraDocumento.IsReadOnly = true;
                     Entity.RegistraDocumento = false;

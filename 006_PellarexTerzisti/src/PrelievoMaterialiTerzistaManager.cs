@@ -168,7 +168,7 @@ namespace Pellarex.Terzisti
         {
             // Only shipping addresses are offered. When a simulated document is current, they are
             // further limited to its anagrafica.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Spedizione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (mIdAnagraficaSimulazione != 0)
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, mIdAnagraficaSimulazione));
@@ -739,7 +739,7 @@ namespace Pellarex.Terzisti
                             // The transport data of every simulated document is rebuilt from its
                             // serialized form on entering simulation. The first document's data is
                             // then shown.
-                            Entity.DatiModificabili = DataContractDeserialize(Entity.DatiCreazioneDocumentoPrelievoMaterialiTerzista) as List<PrelievoMaterialiTerzistaDatiModificabili>;
+                            Entity.DatiModificabili = SerializeHelper.DataContractDeserialize(Entity.DatiCreazioneDocumentoPrelievoMaterialiTerzista) as List<PrelievoMaterialiTerzistaDatiModificabili>;
 
                             LeggiDatiTrasporto(0);
                             break;

@@ -20,7 +20,7 @@ namespace Pellarex.Contabilita
 
             // Nothing is checked without the licence or when the entry generates no cost-centre
             // movement. Timing is still logged.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.ContabilitaGenerale) &&
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Contabilita) &&
                 Entity.GeneraMovimentoCentroDiCosto)
             {
                 bool quadraturaCdcBloccante = AlbeTorCommon.GetParametriAziendaAnalitica(this.AlbeTor).QuadraturaCdcBloccante;
@@ -30,11 +30,11 @@ namespace Pellarex.Contabilita
                 if (Entity.DettagliCdc)
                 {
                     //Controllo Tipo ripartizione CDC
-                    if (Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Nessun_Riparto &&
-                        ((Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Super_CDC_TipoProvvigione &&
-                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.CostoRicavo) ||
-                        (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Quattro_Livelli &&
-                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Classe)))
+                    if (Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Entrambi &&
+                        ((Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi &&
+                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) ||
+                        (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi &&
+                        Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo)))
                     {
                         messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione " +
                                                         "della causale analitica e il Centro di Costo indicato"));
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
         {
             // Only definitive entries with accrual or deferral rows are checked, and the three
             // checks always run in this order.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.RateiRiscontiContabili) &&
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti) &&
                 Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva && this.Entity.RigheDefinizioneRateiRisconti != null)
             {
                 this.CheckRigheRateiRisconti(messageList);

@@ -159,7 +159,7 @@ namespace Pellarex.Contabilita
         protected override void UpdateIntrastat(DataDB db)
         {
             base.UpdateIntrastat(db);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat) && Entity.GeneraIntrastat)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat) && Entity.GeneraIntrastat)
             {
                 string numeroDocumento = Entity.NumeroDocumento;
                 DateTime dataDocumento = Entity.DataDocumento;
@@ -353,7 +353,7 @@ namespace Pellarex.Contabilita
 
             // The margin register applies only with its module and without separate activities.
             // The sezionale decides whether the entry is on a global margin register.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNotaAlMargineUsato) && !Entity.GestioneAttivitaSeparate)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !Entity.GestioneAttivitaSeparate)
             {
                 Entity.PrimaNotaAlMargine = sezionaleIva.RegIvaMargineGlobale;
             }
@@ -631,7 +631,7 @@ namespace Pellarex.Contabilita
                     if (Entity.IdFileFattEl != 0)
                     {
                         AggiornaTabelleTelematico(db);
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Dms) && UserContext.Current.DatabaseInfo.DMSType != DMSType.None)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && UserContext.Current.DatabaseInfo.DMSType != DMSType.None)
                         {
                             SalvataggioAllegatoFatturazioneElettronica(db);
                         }
@@ -672,7 +672,7 @@ namespace Pellarex.Contabilita
                     base.Update(db);
                     AggiornaTabelleTelematicoDelete(db);
                     AggiornaRegistrazioniMargineGlobale(db, true);
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziOnline))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
                     {
                         UpdateScontriniCollegati(db);
                     }
@@ -1150,7 +1150,7 @@ namespace Pellarex.Contabilita
 
             pars.Add(new DataParameter("@OldIdDichiarazione", DataType.Int, Entity.OldIdDichiarazione));
             pars.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
-            pars.Add(new DataParameter("@TipoDichiarazione", DataType.Int, TipoDichiarazioneIntento.Generica));
+            pars.Add(new DataParameter("@TipoDichiarazione", DataType.Int, TipoDichiarazioneIntento.Importo));
 
             // On reversal, updated and duplicated documents use the total captured at read time.
             if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicate) && storna)
@@ -1225,7 +1225,7 @@ namespace Pellarex.Contabilita
 
             SezionaliIVA sezionaleIva = AlbeTorCommon.GetSezionaleIva(this.AlbeTor, this.Entity.TipoRegistroIva, (short)this.Entity.DataRegistrazione.Year, this.Entity.SezionaleIva);
             this.Entity.GestisciSezionaleIva(sezionaleIva);
-            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNotaAlMargineUsato) && !this.Entity.GestioneAttivitaSeparate)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && !this.Entity.GestioneAttivitaSeparate)
                 this.Entity.PrimaNotaAlMargine = sezionaleIva.RegIvaMargineGlobale;
             else
                 this.Entity.PrimaNotaAlMargine = false;
@@ -1445,7 +1445,7 @@ namespace Pellarex.Contabilita
         protected override void ModuloIntrastat()
         {
             base.ModuloIntrastat();
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
             {
                 IntrastatDataLayer intrastatDataLayer = this.CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 Entity.SetIntrastat(intrastatDataLayer.Read(Entity.TipoDocumento, Entity.IdDocumento));
@@ -2283,7 +2283,7 @@ namespace Pellarex.Contabilita
                     return;
                 }
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat))
                 {
                     if (Entity.GeneraIntrastat)
                     {
@@ -2414,7 +2414,7 @@ namespace Pellarex.Contabilita
         {
             base.CheckBollatiStampati(result, ref erroriBloccanti);
 
-            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.Scontrini && Entity.TipoRegistroIva != TipoRegistro.NonRegistrato)
+            if (Entity.TipoDocumento != TipologiaDocumento.AnalogaRicevuta && Entity.TipoDocumento != TipologiaDocumento.Scontrini && Entity.TipoRegistroIva != TipoRegistro.Nessuno)
             {
                 RegistriBollati rb = AlbeTorContabilita.GetRegistriBollati(this.AlbeTor, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Year, (Int16)((DocumentoEntityBase)Entity).DataRegistrazione.Month, Entity.TipoRegistroIva, Entity.SezionaleIva, Entity.TipoPrimaNotaContDoc);
                 if (rb.RegistriIvaPeriodoStampati)
@@ -2577,7 +2577,7 @@ namespace Pellarex.Contabilita
                     if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
                         (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
                         (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)) &&
-                        dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Generica)
+                        dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Importo)
                     {
                         decimal importoDichiarazione2 = 0;
                         if (dichiarazioneIntento2.IsValid)
@@ -2913,7 +2913,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void PrepareUpdatePrimaNota_Intrastat()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloIntrastat) && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.GeneraIntrastat && !base.LinkedEngine)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Intrastat) && Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.GeneraIntrastat && !base.LinkedEngine)
             {
                 IntrastatDataLayer intrastatDataLayer = this.CreateDataLayer<IntrastatDataLayer>("IntrastatDataLayer");
                 Entity.SetIntrastat(intrastatDataLayer.GeneraIntrastat(Entity.GeneraParametriIntrastat()));

@@ -79,9 +79,9 @@ namespace Pellarex.Contabilita
             // A warning only, so the save still proceeds.
             if (!string.IsNullOrWhiteSpace(Entity.Contropartita))
             {
-                if (Entity.TipoContropartita != Enum.TipoDefaultContropartitaPercipiente.ContropartitaDaProprieta &&
-                    Entity.TipoContropartita2 != Enum.TipoDefaultContropartitaPercipiente.ContropartitaDaProprieta &&
-                    Entity.TipoContropartita3 != Enum.TipoDefaultContropartitaPercipiente.ContropartitaDaProprieta)
+                if (Entity.TipoContropartita != Enum.TipoDefaultContropartitaPercipiente.Proprieta &&
+                    Entity.TipoContropartita2 != Enum.TipoDefaultContropartitaPercipiente.Proprieta &&
+                    Entity.TipoContropartita3 != Enum.TipoDefaultContropartitaPercipiente.Proprieta)
                 {
                     messageList.Add(new MessageItem("E' stato inserito il codice conto contropartita, ma non sono presenti default che utilizzano l'opzione della contropartita da proprietà. Il conto non verrà mai utilizzato", -1, MessageType.Warning));
                 }
@@ -102,7 +102,7 @@ namespace Pellarex.Contabilita
         {
             // Either license enables the cost-analysis defaults. Without one, the fields stay
             // unchanged.
-            bool gestioneAnalitica = (LicenseHelper.IsEnabled(Enum.ModuliGestionali.LicenzaContabilita) || LicenseHelper.IsEnabled(Enum.ModuliGestionali.LicenzaClassico));
+            bool gestioneAnalitica = (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica) || LicenseHelper.IsEnabled(Enum.ModuliGestionali.Analitica));
             if (gestioneAnalitica)
             {
                 ParametriAziendaAnalitica parametri = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);

@@ -437,7 +437,7 @@ namespace Pellarex.Contabilita
 
             // Provisional entries are excluded only when the module is licensed and the plafond is
             // not computed on provisional entries. Otherwise they are included.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaGeneralePiu) && Entity.PlafondSuProvvisorie == false)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie) && Entity.PlafondSuProvvisorie == false)
             {
                 parRecordSel.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, false));
                 parRecordSelPlafondA.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, false));
@@ -459,11 +459,11 @@ namespace Pellarex.Contabilita
                         CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.SezionaleIvaDaUtilizzare, TipoRegistro.Vendite, Entity.NumeroPaginaIniziale);
                         // Both calls key on Anno and Periodo. The second one finds the row the
                         // first inserted and only sets RiepilogoStampato.
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, -1);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, -1);
                     }
                     else
                     {
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, Entity.NumeroPaginaIniziale);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, Entity.NumeroPaginaIniziale);
                     }
                 }
                 else
@@ -473,7 +473,7 @@ namespace Pellarex.Contabilita
                         CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.SezionaleIvaDaUtilizzare, TipoRegistro.Vendite, -1);
                     }
 
-                    CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, -1);
+                    CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, -1);
                 }
             }
         }
@@ -546,7 +546,7 @@ namespace Pellarex.Contabilita
             bool stampaRiepIvaMargineAnalitico = false;
             bool stampaRiepIvaMargineGlobale = false;
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaRegIVAMargine) && Entity.GestioneAttivitaSeparate == false)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) && Entity.GestioneAttivitaSeparate == false)
             {
                 ParametriIva parametriIva = AlbeTorCommon.GetParametriIva(AlbeTor, Entity.Anno);
                 // No default branch: unmatched values leave both flags false.

@@ -201,7 +201,7 @@ namespace Pellarex.Common
 		/// </summary>
 		private void OnInit_CentriDiCosto()
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.CostiRicavi))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				CentroDiCosto.ViewName = "CentriCosto";
 
@@ -212,7 +212,7 @@ namespace Pellarex.Common
 
 		private void OnInit_Commesse()
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.CostiRicavi))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				CodSottoCommessa.ViewName = "SottoCommesse";
 				CodSottoCommessa.BrowserFilter = CodSottoCommessa_BrowserFilter;
@@ -238,8 +238,8 @@ namespace Pellarex.Common
 
 				// Only for these document types is the business unit taken from the job; for any
 				// other type the current value is kept.
-				if (lTipoDocumento == TipologiaDocumento.FattImmediata ||
-					lTipoDocumento == TipologiaDocumento.NotaCredito ||
+				if (lTipoDocumento == TipologiaDocumento.FatturaImmediata ||
+					lTipoDocumento == TipologiaDocumento.NotaDiCredito ||
 					lTipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa ||
 					lTipoDocumento == TipologiaDocumento.ProformaDaCommessa ||
 					lTipoDocumento == TipologiaDocumento.Commessa ||

@@ -215,10 +215,10 @@ namespace Pellarex.Magazzino
                     this.EsportaRigheSuFile();
                     break;
                 case "CMImportaBarCode":
-                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCodeEsistenti);
+                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCode);
                     break;
                 case "CMImportaBarCodeDaFile":
-                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.BarCodesDaFile);
+                    this.ImportaRigheDaBarCode(Pellarex.Enum.TipoImportazioneBarCode.File);
                     break;
                 case "CMStampaInventario":
                     this.StampaListaArticoloInventario(true, false);
@@ -588,28 +588,28 @@ namespace Pellarex.Magazzino
             // A coordinate matches when its type is this axis or Nessuna, which fits any axis.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         protected void RigheDettagli_CoordinataY_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         protected void RigheDettagli_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         protected void RigheDettagli_CoordinataW_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Tutte));
         }
 
         #endregion
@@ -701,7 +701,7 @@ namespace Pellarex.Magazzino
         {
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaImportazioneFileInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneFileInventarioEntity>("SelezioneSchemaImportazioneFileInventario");
-            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
+            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino;
             entity.Deposito = this.Entity.Deposito;
             entity.DataCalcolo = this.Entity.DataCalcolo;
             entity.TipoValorizzazione = this.Entity.TipoValorizzazione;
@@ -728,7 +728,7 @@ namespace Pellarex.Magazzino
         {
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaEsportazioneFileInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaEsportazioneFileInventarioEntity>("SelezioneSchemaEsportazioneFileInventario");
-            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
+            entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino;
             entity.Deposito = this.Entity.Deposito;
             entity.DataCalcolo = this.Entity.DataCalcolo;
             entity.RigheArticoli = this.Entity.RigheArticoli;
@@ -741,7 +741,7 @@ namespace Pellarex.Magazzino
             this.mServerCommand.Refresh(this.Entity.RigheArticoli);
             SelezioneSchemaImportazioneBarCodeInventarioEntity entity = this.mServerCommand.GetEntity<SelezioneSchemaImportazioneBarCodeInventarioEntity>("SelezioneSchemaImportazioneBarCodeInventario");
             entity.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.Magazzino;
-            entity.TipoFamigliaSchemaImportazioneFile = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.Inventario;
+            entity.TipoFamigliaSchemaImportazioneFile = Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.InventarioDiMagazzino;
             entity.TipoImportazioneBarCode = tipoImportazioneBarCode;
             entity.Deposito = this.Entity.Deposito;
             entity.DataCalcolo = this.Entity.DataCalcolo;
@@ -752,7 +752,7 @@ namespace Pellarex.Magazzino
             entity.RigheDettagliTableName = this.Entity.RigheArticoli.Slave.TableName;
             // The result of importing existing barcodes is not read. Only the file import reports
             // its messages.
-            if (tipoImportazioneBarCode == Pellarex.Enum.TipoImportazioneBarCode.BarCodeEsistenti)
+            if (tipoImportazioneBarCode == Pellarex.Enum.TipoImportazioneBarCode.BarCode)
                 this.ClientCommand.ShowModal<SelezioneSchemaImportazioneOutput>("SelezioneSchemaImportazioneBarCodeInventario", entity);
             else
             {

@@ -96,7 +96,7 @@ namespace Pellarex.Magazzino
             FileDaImportareResult fileDaImportareResult = null;
             // The schema decides how the file is read. Fiscal documents read receipt rows, and all
             // other documents read warehouse rows.
-            if (schemaImportazioneFile.TipoFile == TipoEstensioneFileImportazione.File_MS_Excel)
+            if (schemaImportazioneFile.TipoFile == TipoEstensioneFileImportazione.Xls)
             {
                 if (tipologiaDocumento == TipologiaDocumento.MovimentoFiscale)
                     fileDaImportareResult = mImportaFileDataLayer.FillFileXLS<RigaArticoloImportatoScontrino>(tipologiaDocumento);
@@ -118,7 +118,7 @@ namespace Pellarex.Magazzino
             RigaMovimentoResult newRigaMovimento;
 
             IEnumerable<RigaArticoloImportatoMagazzino> righeAccorpate;
-            if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentiMagazzino)
+            if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentoDiMagazzino)
             {
                 // In the MovimentiMagazzino family each file row becomes its own output row,
                 // unmerged, carrying its causali, depots, job-cost and analytic fields and its
@@ -208,7 +208,7 @@ namespace Pellarex.Magazzino
                 mParametriRigaMovimento.ImportoSconto = item.ImportoSconto;
                 mParametriRigaMovimento.ScontoAValore = item.ScontoAValore;
 
-                if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentiMagazzino)
+                if (schemaImportazioneFile.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.MovimentoDiMagazzino)
                 {
                     #region Elaborazione dati analitici
 
@@ -737,7 +737,7 @@ namespace Pellarex.Magazzino
                 // With the acceptance module, a loading causale on an article whose test class has
                 // an incoming check sends the goods to the acceptance depot, unless the causale
                 // ignores quality. The depot it replaces is kept in DepositoDefault.
-                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAccettazionePezzi)) //ControlloLicenze
+                if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.RapportoDiCollaudo)) //ControlloLicenze
                 {
                     Qualita.ClasseCollaudi classeCollaudo = Qualita.AlbeTorGestioneQualita.GetClasseCollaudo(AlbeTor, mProdottoArticolo.IdClasseCollaudo);
                     if (classeCollaudo.IsValid)
@@ -773,7 +773,7 @@ namespace Pellarex.Magazzino
                 {
                     Deposito deposito2 = Pellarex.Common.AlbeTorCommon.GetDeposito(AlbeTor, mParametriRigaMovimento.Deposito2);
 
-                    if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.GestioneAccettazionePezzi)) // ControlloLicenze
+                    if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.RapportoDiCollaudo)) // ControlloLicenze
                     {
                         // For a loading Causale2: if the first depot is a quality depot, the
                         // second is accepted only when it is a quality depot too; otherwise it is
@@ -782,9 +782,9 @@ namespace Pellarex.Magazzino
                         // unset.
                         if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                         {
-                            if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Nessuna)
+                            if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Operativo)
                             {
-                                if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Nessuna)
+                                if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Operativo)
                                     mEntityInstance.Deposito2 = mParametriRigaMovimento.Deposito2;
                             }
                             else
@@ -792,7 +792,7 @@ namespace Pellarex.Magazzino
                         }
                         else
                         {
-                            if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Accettazione)
+                            if (deposito2.TipologiaDepositoQualita != TipoDepositoQualita.Qualita)
                                 mEntityInstance.Deposito2 = mParametriRigaMovimento.Deposito2;
                         }
                     }
@@ -913,16 +913,16 @@ namespace Pellarex.Magazzino
                 Analitica.CausaleMovimentoAnalitico causaleMovimentoAnalitico = Analitica.AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mParametriRigaMovimento.CausaleAnalitica);
                 if (causaleMovimentoAnalitico.IsValid)
                 {
-                    mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisto ? mProdottoArticolo.ContoAnaliticoCommessaAcquisti : mProdottoArticolo.ContoAnaliticoCommessaVendite;
+                    mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Costo ? mProdottoArticolo.ContoAnaliticoCommessaAcquisti : mProdottoArticolo.ContoAnaliticoCommessaVendite;
                     if (string.IsNullOrWhiteSpace(mEntityInstance.ContoAnaliticoDefault) && categoriaMerceologica != null)
                     {
-                        mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Acquisto ? categoriaMerceologica.CodContoANAAcqComDefault : categoriaMerceologica.CodContoANAVenComDefault;
+                        mEntityInstance.ContoAnaliticoDefault = causaleMovimentoAnalitico.TipoRipartizione == TipoRipartoAnalitico.Costo ? categoriaMerceologica.CodContoANAAcqComDefault : categoriaMerceologica.CodContoANAVenComDefault;
                     }
                 }
 
                 // Job-cost fields are copied only with the job-cost module. Without it they stay
                 // unset even when the file supplies them.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneCommesse))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
                 {
                     mEntityInstance.Commessa = mParametriRigaMovimento.Commessa;
                     mEntityInstance.SottoCommessa = mParametriRigaMovimento.Sottocommessa;

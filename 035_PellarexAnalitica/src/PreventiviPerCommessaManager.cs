@@ -195,11 +195,11 @@ namespace Pellarex.Analitica
                 // value type.
                 if (Entity.PreventivoIvato)
                 {
-                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.IvaInclusaTotaleRiga));
+                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.Ivato));
                 }
                 else
                 {
-                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.ValoreDefault));
+                    filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.NonIvato));
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace Pellarex.Analitica
             AbilitazioneCampiColonneGeneraAnalitica();
             // Analytic generation stays locked on a closed estimate and also whenever the
             // PianiPerSAL licence module is not enabled, whatever the status.
-            GeneraAnalitica.IsReadOnly = Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso || !LicenseHelper.IsEnabled(ModuliGestionali.PianiPerSAL);
+            GeneraAnalitica.IsReadOnly = Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso || !LicenseHelper.IsEnabled(ModuliGestionali.CostiPrevisionali);
         }
 
         protected override bool OnAllowAction(string action)

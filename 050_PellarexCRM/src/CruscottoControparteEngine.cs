@@ -100,7 +100,7 @@ namespace Pellarex.CRM
                 // Each name added here must match a case in OnLoadLazyPagedData or
                 // OnLoadLazyPagedData1N. LazyPagedData1N names go to the head-rows loader, and
                 // LazyPagedData names go to the flat loader.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Magazzino))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Magazzino))
                 {
                     //Lettura Cartelle documento
                     mResult.Data.Add(new LazyPagedData1N("DettaglioMovimentiMagazzino"));
@@ -109,7 +109,7 @@ namespace Pellarex.CRM
                     mResult.Data.Add(new LazyPagedData("DettaglioMovimentiMagazzinoRighe"));
                 }
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita_Generale))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
                 {
                     //Lettura Cartelle documento
                     mResult.Data.Add(new LazyPagedData1N("DettaglioPNDocumentoFatture"));
@@ -122,7 +122,7 @@ namespace Pellarex.CRM
                     mResult.Data.Add(new LazyPagedData("DettaglioScadenze"));
 
                     //Lettura Cartelle provvisorie
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Provvisori))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
                     {
                         //Lettura Cartelle documento provvisorie
                         mResult.Data.Add(new LazyPagedData1N("DettaglioPNDocumentoFattureProvvisorie"));
@@ -237,7 +237,7 @@ namespace Pellarex.CRM
                 case "DettaglioMovimentiMagazzino":
                     // The document type is added only for warehouse movements. The same parameter
                     // object feeds both the head and the row procedure.
-                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DocumentoMagazzino));
+                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.MovimentoDiMagazzino));
 
                     // Rows are linked to their head through IdMovMag. Accounting entries use
                     // IdPrimaNota instead.
@@ -349,7 +349,7 @@ namespace Pellarex.CRM
 
             // The query is by account for this counterparty, so the document, document type,
             // due-date and instalment keys are all passed as zero.
-            parameters.Add(new DataParameter("@TipoInterrogazione", DataType.Int, TipoInterrogazioneScadenzari.Conto));
+            parameters.Add(new DataParameter("@TipoInterrogazione", DataType.Int, TipoInterrogazioneScadenzari.Estratto));
             parameters.Add(new DataParameter("@IdAna", DataType.Int, Entity.IdAnagrafica));
             parameters.Add(new DataParameter("@TipoAna", DataType.Int, (int)Entity.TipoAnagrafica));
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, 0));
@@ -359,13 +359,13 @@ namespace Pellarex.CRM
             parameters.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             //Controllo Licenza Scadenzario
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenzario))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenze))
                 parameters.Add(new DataParameter("@CodiceConto", DataType.String, conto));
             else
                 parameters.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
 
             //Controllo Licenza Gestione Distinte Transfert
-            if ((LicenseHelper.IsEnabled(ModuliGestionali.Distinta_Transfert)) && (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore))
+            if ((LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze)) && (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore))
                 parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)1));
             else
                 parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)0));

@@ -264,7 +264,7 @@ namespace Pellarex.Intrastat
 		private bool GetValoreRettificaDaCausale(ParametriGenerazioneIntrastat parametriIntrastat)
 		{
 			// If the reason cannot be found, the result is false.
-			if (parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.NotaCredito || parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.RimborsoSpese )
+			if (parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.NotaDiCredito || parametriIntrastat.TipoDocumentoGenerante == TipologiaDocumento.RimborsoSpese )
 			{
 				var causaleIntrastat = AlbeTorIntrastat.GetCausaliIntrastat(AlbeTor, parametriIntrastat.CausaleIntrastat);
 				if (causaleIntrastat != null)
@@ -341,7 +341,7 @@ namespace Pellarex.Intrastat
                             WHERE TipoOperazione = 3 AND 
                             (isnull(CodPaeseNuovoDestinatario,'') = '' 
                             OR  isnull(CodiceIvaNuovoDestinatario,'') = '')");
-				var result = (int)db.ExecuteScalar(cmdText.ToString(), null);
+				var result = (int)db.ExecuteScalar(cmdText.ToString());
 				if (result > 0)
 				{
 					messageList.Add(new Pellarex.EstroAF.MessageItem(@"Intrastat: Le colonne Stato Nuovo Destinatario e Codice Iva Nuovo Destinatario non risultano compilate per uno o più record con Tipo Operazione = 3", -1, MessageType.Error));
@@ -353,7 +353,7 @@ namespace Pellarex.Intrastat
                             WHERE TipoOperazione <> 3 AND 
                             (isnull(CodPaeseNuovoDestinatario,'') <> '' 
                             OR  isnull(CodiceIvaNuovoDestinatario,'') <> '')");
-				result = (int)db.ExecuteScalar(cmdText.ToString(), null);
+				result = (int)db.ExecuteScalar(cmdText.ToString());
 				if (result > 0)
 				{
 					messageList.Add(new Pellarex.EstroAF.MessageItem(@"Intrastat: Il Tipo Operazione 1 e 2 non richiede la compilazione delle colonne Stato Nuovo Destinatario e Codice Iva Nuovo Destinatario", -1, MessageType.Error));
@@ -363,7 +363,7 @@ namespace Pellarex.Intrastat
 				cmdText.Clear();
 				// VAT codes of either recipient may hold at most 12 characters.
 				cmdText.Append(@"SELECT Count(*)  FROM " + tableName + @" where LEN(CodiceIvaDestinatario) > 12 or LEN(CodiceIvaNuovoDestinatario) > 12");
-				result = (int)db.ExecuteScalar(cmdText.ToString(), null);
+				result = (int)db.ExecuteScalar(cmdText.ToString());
 				if (result > 0)
 				{
 					messageList.Add(new Pellarex.EstroAF.MessageItem(@"Intrastat: Le colonne Codice Iva possono conterene massimo 12 caratteri", -1, MessageType.Error));
@@ -502,7 +502,7 @@ namespace Pellarex.Intrastat
 				if (rigaDocumento.IdDocumentoCollegato != 0)
 				{
 					// se DDT o Fattura preleva dati da intrastat collegato
-					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
+					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DDT ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa
@@ -739,10 +739,10 @@ namespace Pellarex.Intrastat
 				testaIntrastat.Servizi.Clear();
 
 			//-- Riparto su tutte le righe merce e spese
-			foreach (var rigaDocumento in parametriGenerazione.RigheDocumento.Where(a => a.TipoRiga == TipoRigaDocumento.Prodotto || a.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo || a.TipoRiga == TipoRigaDocumento.Spesa || a.TipoRiga == TipoRigaDocumento.Servizio))
+			foreach (var rigaDocumento in parametriGenerazione.RigheDocumento.Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo || a.TipoRiga == TipoRigaDocumento.Costo || a.TipoRiga == TipoRigaDocumento.Servizio))
 			{
 				isDocumentoDDT = false;
-				if (rigaDocumento.TipoRiga == TipoRigaDocumento.Prodotto || rigaDocumento.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo)
+				if (rigaDocumento.TipoRiga == TipoRigaDocumento.Articolo || rigaDocumento.TipoRiga == TipoRigaDocumento.ProdottoDichiarativo)
 				{
 					isDocumentoDDT = true;
 				}
@@ -821,7 +821,7 @@ namespace Pellarex.Intrastat
 				if (rigaDocumento.IdDocumentoCollegato != 0)
 				{
 					// se DDT o Fattura preleva dati da intrastat collegato
-					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DocumentoTrasporto ||
+					if (rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.DDT ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferita ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaProforma ||
 						rigaDocumento.TipoDocumentoCollegato == TipologiaDocumento.FatturaEmessa

@@ -120,13 +120,13 @@ namespace Pellarex.DistintaBase
 
                    switch (iDistintaBaseInfo.TipoValorizzazioneProdottoFinito)
                    {
-                        case TipoValorizzazioneProdottoFinitoSemilavorati.Standard:
+                        case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
                             iDistintaBaseInfo.ValoreUnitario = iArticoloMagazzinoDataLayer.CostoStandard(iEDIParam.Distinta);
                             break;
-                        case TipoValorizzazioneProdottoFinitoSemilavorati.Medio:
+                        case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
                             iDistintaBaseInfo.ValoreUnitario = iArticoloMagazzinoDataLayer.CostoMedio(iEDIParam.Distinta, iMagazzino, iEDIParam.DataCalcolo);
                             break;
-                        case TipoValorizzazioneProdottoFinitoSemilavorati.Acquisto:
+                        case TipoValorizzazioneProdottoFinitoSemilavorati.CostoAcquisto:
                             iDistintaBaseInfo.ValoreUnitario = iArticoloMagazzinoDataLayer.CostoAcquisto(iEDIParam.Distinta);
                             break;
                         case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
@@ -169,7 +169,7 @@ namespace Pellarex.DistintaBase
 
                 // With the Collaudo module enabled, the article's test class is copied. Otherwise,
                 // its origin deposit is copied.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Collaudo))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.RapportoDiCollaudo))
                 {
                     iDistintaBaseInfo.IdClasseCollaudo = iProdottiArticoli.IdClasseCollaudo;
                 }

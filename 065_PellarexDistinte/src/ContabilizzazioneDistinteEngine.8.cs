@@ -122,7 +122,7 @@ namespace Pellarex.Distinte
 			parameters.Add(new DataParameter("@AlNumeroDistinta", DataType.String, numero[1]));
 			parameters.Add(new DataParameter("@Divisa", DataType.String, Entity.Divisa));
 			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
 			{
 				parameters.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, true));
 
@@ -270,7 +270,7 @@ namespace Pellarex.Distinte
 			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
 			{
 				query.Append("AND TipoDocumento = 24 ");
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze))
 				{
 					query.Append("AND R.StatoAutorizzScad = S.StatoAutorizzScad ");
 				}
@@ -279,7 +279,7 @@ namespace Pellarex.Distinte
 			{
 				query.Append("AND TipoDocumento = 23 ");
 			}
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa) && (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti))
 			{
 				query.Append("AND R.StatoAutorizzScad = S.StatoAutorizzScad ");
 				query.Append("AND TipoDocumento = 24 ");
@@ -292,7 +292,7 @@ namespace Pellarex.Distinte
 			{
 				if (countRigheScadenzaDistinta == righe)
 				{
-					distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.Contabilizzata_Totalmente : TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_Totalmente;
+					distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva : TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria;
 				}
 				else
 				{
@@ -312,11 +312,11 @@ namespace Pellarex.Distinte
 					// invoice or credit note among mixed kinds makes it partial.
 					if (scadenzeContabilizzate.All(s => s.TipoDocumento == TipologiaDocumento.AperturaPartitaAvere))
 					{
-						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.Contabilizzata_Totalmente : TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_ParzialmenteSospeso;
+						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.ContoCorrente ? TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva : TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 					}
 					else if (scadenzeContabilizzate.All(s => s.TipoDocumento == TipologiaDocumento.AperturaPartitaDare))
 					{
-						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.Sospeso ? TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_Totalmente : TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_ParzialmenteSospeso;
+						distinta.StatoDistinta = Entity.TipoPrimaNota == TipoPrimaNota.Sospeso ? TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria : TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 					}
 					else if(scadenzeContabilizzate.Any(s => s.TipoDocumento == TipologiaDocumento.Fattura || s.TipoDocumento == TipologiaDocumento.Nota))
 					{
@@ -324,7 +324,7 @@ namespace Pellarex.Distinte
 					}
 					else
 					{
-						distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataSospeso_ParzialmenteSospeso;
+						distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 					}
 				}
 				else

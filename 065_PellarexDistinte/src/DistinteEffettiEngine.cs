@@ -92,7 +92,7 @@ namespace Pellarex.Distinte
 
             // Mixing is checked only with the module licensed, the company setting on and at least
             // one grouped row.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaImportazioneAutomatica) && Entity.Impostazioni.GestisciPrimeNoteInfragruppo && !Entity.RigheScadenzeMS.Master.IsEmpty)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && Entity.Impostazioni.GestisciPrimeNoteInfragruppo && !Entity.RigheScadenzeMS.Master.IsEmpty)
             {
                 int nrInfragruppo = GetNrRigheInfragruppo(true);
                 int noInfragruppo = GetNrRigheInfragruppo(false);
@@ -154,7 +154,7 @@ namespace Pellarex.Distinte
                 // Cancellazione Prime Note
                 if (Entity.IdPrimaNota != 0)
                 {
-                    mPrimaNotaEngine = CreateEngine<PrimaNotaEngine>(ItemName.GetItemName(TipologiaDocumento.EffettoScontatoGiroContabileGestionale, TipoRegistro.Primanota));
+                    mPrimaNotaEngine = CreateEngine<PrimaNotaEngine>(ItemName.GetItemName(TipologiaDocumento.EffettoScontatoGiroContabileGestionale, TipoRegistro.Nessuno));
                     mPrimaNotaEntity = mPrimaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(Entity.IdPrimaNota, false);
                     mPrimaNotaEntity.EntityState = CardEntityState.Deleted;
                     // The flag is set before the check and update so the journal engine knows the

@@ -287,7 +287,7 @@ namespace Pellarex.Distinte
 					{
 						// Nothing has been posted yet, so only the closing instalments tied to the
 						// distinta are removed.
-						case TipoStatoDistinteIncassiPagamenti.DaContabilizzare:
+						case TipoStatoDistinteIncassiPagamenti.Nuova:
 
 							db.ExecuteCommand("DELETE FROM COGScadenze WHERE IdDistinta = @idDistinta",
 								new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta));
@@ -297,8 +297,8 @@ namespace Pellarex.Distinte
 						// CancellaPrimeNoteContabilizzazione, deleting an entry also removes its
 						// instalments and their link to the distinta.
 						case TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale:
-						case TipoStatoDistinteIncassiPagamenti.ContabilizzateTotalmente:
-						case TipoStatoDistinteIncassiPagamenti.Contabilizzazioneparziale_Totalmente:
+						case TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva:
+						case TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista:
 							// se la distinta è stata contabilizzata seppur parzialmente, bisogna cancellare le rispettive prime note 
 							CancellaPrimeNoteContabilizzazione(db);
 							break;
@@ -365,7 +365,7 @@ namespace Pellarex.Distinte
                         break;
 
                     case TipologiaDocumento.DistintaIncassi:
-                    case TipologiaDocumento.DistinteBonifici:
+                    case TipologiaDocumento.DistintaBonifici:
                         scad.IdScadenza = idNewScadenza;
                         scad.NumeroRata = ++nrRata;
                         scad.TipoDocumento = Entity.TipoDocumento;
@@ -439,13 +439,13 @@ namespace Pellarex.Distinte
 			// type 22, fail the first three tests and reach the mixed state; 2 rows of type 21
 			// plus 1 of another type reach Incassata.
 			if (nrRecords == nrRecordsDaLiquidare)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.DaContabilizzare;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Nuova;
 			else if (nrRecords == nrRecordsDaContabilizzare)
 				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale;
 			else if (nrRecords == nrRecordsContabilizzate)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzateTotalmente;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva;
 			else if (nrRecords == nrRecordsDaContabilizzare + nrRecordsContabilizzate)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Contabilizzazioneparziale_Totalmente;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataTotaleMista;
 			else
 				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Incassata;
 		}
@@ -632,7 +632,7 @@ namespace Pellarex.Distinte
 				// a contabile entry.
 				mPrimaNotaEngine = this.CreateEngine<PrimaNotaEngine>(
 					ItemName.GetItemName(
-					(riga.TipoDocumento == TipologiaDocumento.Prima_Nota_Iva ? TipologiaDocumento.Prima_Nota_Iva
+					(riga.TipoDocumento == TipologiaDocumento.PrimaNotaIva ? TipologiaDocumento.PrimaNotaIva
 						: TipologiaDocumento.PrimaNotaDefinitiva), TipoRegistro.No));
 
 				mPrimaNotaEntity = mPrimaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(riga.IdPrimaNota, false);
@@ -688,7 +688,7 @@ namespace Pellarex.Distinte
 
             // Warns only for DistinteBonifici without a cash account.
             if (VerificaPresenzaRigheSenzaBancaCliente() && !Entity.UsaContoCassa
-                &&  Entity.TipoDocumento == TipologiaDocumento.DistinteBonifici)
+                &&  Entity.TipoDocumento == TipologiaDocumento.DistintaBonifici)
                 messageList.Add(new MessageItem("Ci sono delle righe senza la banca del fornitore. In questa condizione non sarà possibile procedere alla creazione del file Bonifico. Si consiglia di correggere le righe prima della contabilizzazione della distinta. Dopo la contabilizzazione la distinta non sarà più modificabile e la banca andrà inserita nella PRIMA NOTA DI CONTABILIZZAZIONE.", -1, MessageType.Warning));
 		}
 		#endregion

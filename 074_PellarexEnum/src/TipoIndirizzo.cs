@@ -16,6 +16,14 @@ namespace Pellarex.Enum
         EstrattoConto = 4,
 
         UbicazioneProdotto = 5,
+        Principale = 6,
+        SedeLegale = 7,
+        Fatturazione = 8,
+        IndUHCantiere = 9,
+        Banca = 10,
+        SpedizioneFatturato = 11,
+        Fornitori = 12,
+        Secondario = 13,
 
     }
 }

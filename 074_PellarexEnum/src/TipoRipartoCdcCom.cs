@@ -9,6 +9,7 @@ namespace Pellarex.Enum
     {
         Entrambi = 0,
         Costi = 1,
-        Ricavi =2
+        Ricavi =2,
+        Ripartizione = 3
     }
 }

@@ -144,7 +144,7 @@ namespace Pellarex.Anagrafiche
             if (Entity.RigheListini.Count > 0) ImpostaViewNameListino(Entity.RigheListini[0] as RigaListinoAnagrafica);
 
             //Oggetto da nascondere se non ho il modulo del TMS
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.TMS))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 UsaScaglioni.IsVisible = false;
                 TipologiaTariffario.IsVisible = false;
@@ -174,17 +174,17 @@ namespace Pellarex.Anagrafiche
 					// type left out of this switch is deletable too.
 					switch (riga.TipoIndirizzo)
 					{
-                        case TipoIndirizzo.IndDestinazioneFatture:
-                        case TipoIndirizzo.IndSpedizioneMerce:
+                        case TipoIndirizzo.Fatturazione:
+                        case TipoIndirizzo.SpedizioneMerce:
 							break;
-                        case TipoIndirizzo.IndLegale:
+                        case TipoIndirizzo.SedeAmministrativa:
                         case TipoIndirizzo.IndUHCantiere:
 							arg.CancelMessage = "L'indirizzo che si sta cercando di cancellare è stato utilizzato. Impossibile eseguire l'operazione.";
 							break;
-                        case TipoIndirizzo.IndScadenzaEffetti:
+                        case TipoIndirizzo.Riba:
 							arg.CancelMessage = "Sono state rilevate scadenze che hanno generato effetti. Impossibile eseguire l'operazione.";
 							break;
-                        case TipoIndirizzo.IndProdIniziativaSor:
+                        case TipoIndirizzo.UbicazioneProdotto:
 							arg.CancelMessage = "L'indirizzo che si sta cercando di cancellare è stato utilizzato nei prodotti. Impossibile eseguire l'operazione.";
 							break;
 					}
@@ -293,7 +293,7 @@ namespace Pellarex.Anagrafiche
                 // The TMS controls are hidden again on this change, by the same rule as on load.
                 case "AddebitaSpeseTrasporto":
                     //Oggetto da nascondere se non ho il modulo del TMS
-                    if (!LicenseHelper.IsEnabled(ModuliGestionali.TMS))
+                    if (!LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                     {
                         UsaScaglioni.IsVisible = false;
                         TipologiaTariffario.IsVisible = false;
@@ -459,7 +459,7 @@ namespace Pellarex.Anagrafiche
 			{
 				case "CausaleIntrastat":
 					// The Intrastat reason can be edited only on the legal address.
-					if (riga.TipoIndirizzo != TipoIndirizzo.IndLegale)
+					if (riga.TipoIndirizzo != TipoIndirizzo.SedeAmministrativa)
 						arg.CancelMessage = "Campo non editabile";
 					break;
 				case "DescrizioneNazione":

@@ -106,7 +106,7 @@ namespace Pellarex.Anagrafiche
 
             // The tier option is hidden without the ManagerLeads licence. This is applied again
             // when AddebitaSpeseTrasporto changes.
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ManagerLeads))
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.CRM))
             {
                 UsaScaglioni.IsVisible = false;
             }
@@ -216,7 +216,7 @@ namespace Pellarex.Anagrafiche
             }
             else if (e.Property == "AddebitaSpeseTrasporto")
             {
-                if (!LicenseHelper.IsEnabled(ModuliGestionali.ManagerLeads))
+                if (!LicenseHelper.IsEnabled(ModuliGestionali.CRM))
                 {
                     UsaScaglioni.IsVisible = false;
                 }
@@ -353,7 +353,7 @@ namespace Pellarex.Anagrafiche
         {
             // Only company price lists can be picked for a row.
             arg.Filters.ForceWherePattern = "TipoListinoAziendale";
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleCliente));
         }
 
         #endregion

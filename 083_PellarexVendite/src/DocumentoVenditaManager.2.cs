@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
 			TipoImportazione tipoImportazione = TipoImportazione.EsplosioneDistintaBase;
 			switch (riga.TipoDistinta)
 			{
-				case TipoDistintaBase.BillOfMaterial:
+				case TipoDistintaBase.DistintaBase:
 					tipoImportazione = TipoImportazione.DistintaMateriale;
 					break;
 				case TipoDistintaBase.KitMagazzinoPadre:
@@ -254,7 +254,7 @@ namespace Pellarex.Vendite
 					// article code, and also for memo rows that only have a description.
 					if (((rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo
 						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Nota
-						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Spesa)
+						|| rigaCorrente.TipoRiga == TipoRigaDocumento.Costo)
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Articolo))
 						|| (rigaCorrente.TipoRiga == TipoRigaDocumento.Nota
 						&& !string.IsNullOrWhiteSpace(rigaCorrente.Descrizione)))
@@ -293,7 +293,7 @@ namespace Pellarex.Vendite
 					// listed sales document types.
 					return rigaCorrente != null &&
 						(
-							(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineClienteInAccettazione || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDebitoEmessa) &&
+							(Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdineClienteInAccettazione || Entity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDifferita || Entity.TipoDocumento == TipologiaDocumento.FatturaImmediata || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa || Entity.TipoDocumento == TipologiaDocumento.NotaDiDebito) &&
 							(rigaCorrente.TipoRiga == TipoRigaDocumento.Articolo || rigaCorrente.TipoRiga == TipoRigaDocumento.Casella)
 						);
 

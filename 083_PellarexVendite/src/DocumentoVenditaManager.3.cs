@@ -91,7 +91,7 @@ namespace Pellarex.Vendite {
                                 if (Entity.ProprietaVenditaEDI.CopiaLuogoScarico) {
                                     ImpostaLuogoScaricoSchedaTrasporto();
                                 }
-                                if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziDiConsegna)) {
+                                if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti)) {
                                     List<ServizioSpedizioneAnagraficaCliente> lServizi = AlbeTorCommon.GetServiziSpedizioneAnagraficaClienteArray(
                                         mServerCommand.AlbeTor, Entity.IdAnagrafica, (int)Entity.CodaDocumento.IndirizzoMerce, Entity.DataDocumento,
                                         Entity.CondizionePagamento);
@@ -334,7 +334,7 @@ namespace Pellarex.Vendite {
                 } else if (args.Property == "RagioneSociale" && (lRigaDocumento.TipoPrezzoListino != TipoPrezzoListino.CRM && lRigaDocumento.TipoPrezzoListino != TipoPrezzoListino.Cliente &&
                     Entity.TipoDocumento != TipologiaDocumento.FornitoreFatturazioneDifferita)) {
                     args.CancelMessage = lTextItem;
-                } else if (args.Property == "SoggettoARitenutaAccontoAttiva" && lRigaDocumento.TipoRiga != TipoRigaDocumento.NonGestito && lRigaDocumento.TipoRiga != TipoRigaDocumento.Imposta) {
+                } else if (args.Property == "SoggettoARitenutaAccontoAttiva" && lRigaDocumento.TipoRiga != TipoRigaDocumento.Nessuno && lRigaDocumento.TipoRiga != TipoRigaDocumento.Imposta) {
                     args.CancelMessage = lTextItem;
                 } else if (args.Property == "IdConfigurazione" && !IsGeneratoDaBaseVariante(lRigaDocumento)) {
                     args.CancelMessage = lTextItem;
@@ -445,14 +445,14 @@ namespace Pellarex.Vendite {
 
                             // The second declaration of intent is editable only when a main
                             // declaration exists and is of the Plafond type.
-                            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Plafond);
+                            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
                             if (string.IsNullOrWhiteSpace(Entity.SezionaleIva) == false) {
                                 // The VAT register section is looked up by the year of the
                                 // registration date, not of the document date.
                                 SezionaliIVA sezionaleIva = AlbeTorCommon.GetSezionaleIva(mServerCommand.AlbeTor, Entity.TipoRegistro, (short) Entity.DataRegistrazione.Year, Entity.SezionaleIva);
                                 Entity.SetSezionaleIva(sezionaleIva);
                             }
-                            if (LicenseHelper.IsEnabled(ModuliGestionali.RegistriGBMargine)) {
+                            if (LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine)) {
                                 AnagraficaOperativa anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(mServerCommand.AlbeTor, Entity.IdAnagrafica);
                                 Entity.EscludiRegistroIvaMargineAnagrafica = anagraficaCliente.EscludiRegistroIvaAlMargine;
                                 SettaIvaMargineGlobale();
@@ -488,7 +488,7 @@ namespace Pellarex.Vendite {
 
             // The delivery services depend on the payment condition, so they are loaded again when
             // it changes.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ServiziDiConsegna)) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti)) {
                 List<ServizioSpedizioneAnagraficaCliente> lServizi = AlbeTorCommon.GetServiziSpedizioneAnagraficaClienteArray(mServerCommand.AlbeTor, Entity.IdAnagrafica, 
                     (int)Entity.CodaDocumento.IndirizzoMerce, Entity.DataDocumento, Entity.CondizionePagamento);
 

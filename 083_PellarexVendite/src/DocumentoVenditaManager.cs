@@ -127,7 +127,7 @@ namespace Pellarex.Vendite
             // The read-only state of the account is touched only when the module is licensed;
             // otherwise it keeps whatever earlier code set. It is locked when either the
             // counterpart type or the registry type is advanced intercompany.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.IntercompanyAvanzato))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo))
             {
                 if (Entity.TipologiaControparte == TipoAnagraficaOperativa.IntercompanyAvanzata ||
                     Entity.TipologiaAnagrafica == TipoAnagrafica.IntercompanyAvanzata)
@@ -304,7 +304,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected virtual void IdIndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
 		{
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Merce));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (Entity != null)
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
@@ -454,11 +454,11 @@ namespace Pellarex.Vendite
                     break;
 
                 case "CMImportaBarCode":
-                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.DaBarCode);
+                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.BarCode);
                     break;
 
                 case "CMImportaBarCodeDaFile":
-                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.DaFile);
+                    ImportaRigheDaBarCode(riga.IdRiga, TipoImportazioneBarCode.File);
                     break;
 
                 case "CMConfiguratoreProdotto":

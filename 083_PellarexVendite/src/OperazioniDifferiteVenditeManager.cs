@@ -63,7 +63,7 @@ namespace Pellarex.Vendite
                 // state.
                 case "NumerazioneDocumento":
                     {
-                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.SoloNumerazioneChanged);
+                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.NumeraDocumento);
                         Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                         AbilitaChiusuraDocumento();
                         ImpostaReadOnlyValue();
@@ -77,7 +77,7 @@ namespace Pellarex.Vendite
                     }
                 case "RegistrazioneMagazzino":
                     {
-                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.SoloMovimentoCollegatoChanged);
+                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.RegistraMagazzino);
                         Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                         AbilitaChiusuraDocumento();
                         ImpostaReadOnlyValue();
@@ -85,7 +85,7 @@ namespace Pellarex.Vendite
                     }
                 case "RegistrazioneDocumento":
                     {
-                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.SoloDocumentoCollegatoChanged);
+                        Entity.OperazioniDocumenti.Imposta(ImpostaOperazioniDocumentiParamEntity(), TipoDataChanged.RegistraDocumento);
                         Entity.SetOperazioniDocumenti(Entity.OperazioniDocumenti);
                         AbilitaChiusuraDocumento();
                         ImpostaReadOnlyValue();
@@ -154,7 +154,7 @@ namespace Pellarex.Vendite
             base.TipoDocumento_DataChanged();
             // EscludiGiaRegistrati is editable for every type except quotes and no type.
             if (Entity.TipoDocumento == TipologiaDocumento.Preventivo
-                || Entity.TipoDocumento == TipologiaDocumento.NessunoDocumento)
+                || Entity.TipoDocumento == TipologiaDocumento.Nessuno)
             {
                 EscludiGiaRegistrati.IsReadOnly = true;
             }

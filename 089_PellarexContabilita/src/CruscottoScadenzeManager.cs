@@ -245,7 +245,7 @@ namespace Pellarex.Contabilita
 				entity.TipologiaScadenze = ES.TipoScadenze.SoloAperte;
 
 			entity.TipoStampa = E.TipoStampaSinteticaDettagliata.Dettagliata;
-			entity.ConsideraEffetti = ES.ConsideraEffetti.Entrambi;
+			entity.ConsideraEffetti = ES.ConsideraEffetti.Tutti;
 
 			// The report cut-off takes the due-date limit first, then the document-date limit,
 			// then the application date, and is always pushed to the last day of that year; a
@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
 
 			// Without the ContoAnagr licence OrdinaContoAnagrafico keeps the value GetEntity
 			// returned.
-			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.ContoAnagr))
+			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.Contabilita))
 				entity.OrdinaContoAnagrafico = true;
 
 			ClientCommand.ShowReport("RptSituazioneFornitori", entity);
@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
 
 			// Configuro la stampa con i riepiloghi effetti
 			entity.RiepilogoEffetti = true;
-			entity.ConsideraEffetti = ES.ConsideraEffetti.Entrambi;
+			entity.ConsideraEffetti = ES.ConsideraEffetti.Tutti;
 
 			if (!EA.DBHelper.IsNullDate(Entity.DataScadenzaAl))
 				entity.RateAperteFinoAl = EA.DateHelper.LastDayOfTheYear(Entity.DataScadenzaAl);
@@ -297,7 +297,7 @@ namespace Pellarex.Contabilita
 			else
 				entity.RateAperteFinoAl = EA.DateHelper.LastDayOfTheYear(EA.UserContext.Current.DataApplicazione);
 
-			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.ContoAnagr))
+			if (EA.LicenseHelper.IsEnabled(E.ModuliGestionali.Contabilita))
 				entity.OrdinaContoAnagrafico = true;
 
 			ClientCommand.ShowReport("RptSituazioneClienti", entity);
@@ -493,7 +493,7 @@ namespace Pellarex.Contabilita
 				case E.TipoAnagraficaCruscotto.Tutti:
 					// Tutti maps to Nessuno, so only accounts not tied to a customer or supplier
 					// are offered.
-					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Nessuno));
+					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Nessuna));
 					break;
 				case E.TipoAnagraficaCruscotto.Clienti:
 					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Cliente));

@@ -58,7 +58,7 @@ namespace Pellarex.Magazzino
 
                         //Compongo il parametro da mandare
                         FillParametriResultRighe(parRigheDocumento);
-                        righeDocumento = AlbeTorCommon.GetRigaMovimentoResultArray(this.AlbeTor, parRigheDocumento as RigaMovimentoParamEntity).ToList();
+                        righeDocumento = AlbeTorCommon.GetRigaMovimentoResultArray(this.AlbeTor, parRigheDocumento as RigaMovimentoParamEntity).ToList<RigaDocumentoCommonResult>();
 
                         barCodeResult = new BarCodeRigaMovimentoResult();
                         // The lot and the serial are decoded for the last row returned, using that
@@ -347,7 +347,7 @@ namespace Pellarex.Magazzino
                 dl.Init(mItemName, Entity.TestoFile, schemaFile, TipoAnagrafica.Nessuno, 0, TipoImportazione.BuonoCarico, Entity.DataCalcolo);
             }
 
-            FileDaImportareResult importaFileResult = dl.FillFile<RigaArticoloImportatoMagazzino>( TipologiaDocumento.DocInventario);
+            FileDaImportareResult importaFileResult = dl.FillFile<RigaArticoloImportatoMagazzino>( TipologiaDocumento.InventarioDiMagazzino);
 
             dl.CheckCongruenzaDettagli(Entity.Deposito);
 

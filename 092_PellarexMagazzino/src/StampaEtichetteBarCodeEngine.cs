@@ -41,7 +41,7 @@ namespace Pellarex.Magazzino
             // on it.
             base.Read(param);
 
-            Entity.TipoStampaEtichetteBarCode =  Pellarex.Enum.TipoStampaEtichetteBarCode.Articoli;
+            Entity.TipoStampaEtichetteBarCode =  Pellarex.Enum.TipoStampaEtichetteBarCode.StampaEtichetteBarCode;
 
             // Date-validity handling follows the company warehouse parameters; the calculation
             // date starts at the application date and the copy count at one.
@@ -328,7 +328,7 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             var dbParameters = Entity.GetDataParameters("Refresh");
 
-            foreach (var param in mParametri)
+            foreach (DataParameter param in mParametri)
             {
                 dbParameters.Add(param);
             }

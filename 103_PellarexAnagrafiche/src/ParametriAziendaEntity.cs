@@ -4124,7 +4124,7 @@ namespace Pellarex.Anagrafiche
             // This is enforced only while the ModuloAppaltoServizi module is licensed. Only an
             // exact zero fails (0m and 0.00m compare equal); any other value, including a negative
             // one, passes.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloAppaltoServizi) == true && RapportoPesoKG == 0)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Conai) == true && RapportoPesoKG == 0)
             {
                 messageList.Add(new Pellarex.EstroAF.MessageItem("Il rapporto di Peso del Conai non può essere a zero", -1, "RapportoPesoKG"));
             }
@@ -4179,12 +4179,12 @@ namespace Pellarex.Anagrafiche
             // IndirizzoSpedizioneMerce are not limited here.
             if (RigheIndirizziAlternativi != null)
             {
-                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.DatiSede && a.IndirizzoDefault).Count() > 1)
+                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.SedeAmministrativa && a.IndirizzoDefault).Count() > 1)
                 {
                     messageList.Add(new MessageItem("Impostare al massimo un indirizzo di Tipo Sede Amministrativa di default", -1, MessageType.Warning));
                 }
 
-                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.IndirizzoSpedizioneMerce && a.IndirizzoDefault).Count() > 1)
+                if (RigheIndirizziAlternativi.Where(a => a.TipoIndirizzo == Pellarex.Enum.TipoIndirizzo.SpedizioneMerce && a.IndirizzoDefault).Count() > 1)
                 {
                     messageList.Add(new MessageItem("Impostare al massimo un indirizzo di Tipo Spedizione Merce di default", -1, MessageType.Warning));
                 }

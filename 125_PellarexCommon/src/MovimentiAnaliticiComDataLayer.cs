@@ -307,11 +307,11 @@ namespace Pellarex.Common
             switch (tipoMovimentoAnalitico)
             {
 
-                case Enum.TipoMovimentoAnalitico.CostoManodopera:
+                case Enum.TipoMovimentoAnalitico.Manodopera:
                 case Enum.TipoMovimentoAnalitico.RimanenzaCostoManodopera:
                     idMovCom = avanzamentoFasiEntity.IdMovComManodopera;
                     break;
-                case Enum.TipoMovimentoAnalitico.CostoLavInterna:
+                case Enum.TipoMovimentoAnalitico.LavorazioneInterna:
                     idMovCom = avanzamentoFasiEntity.IdMovComLavInterna;
                     break;
                 default:
@@ -795,7 +795,7 @@ namespace Pellarex.Common
             // Accounting entries only need the chart-of-accounts record for each CodConto. It is
             // cached in ContiInformazioni, so each code is looked up once per parameter set. Other
             // documents get an analytic account and its description on every row.
-            if (parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaIVA || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaApertura)
+            if (parametri.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaIva || parametri.TipoDocumento == TipologiaDocumento.PrimaNotaApertura)
             {
                 foreach (ParametriDefaultRigaPerCom riga in righeDaAggiungere)
                 {
@@ -956,7 +956,7 @@ namespace Pellarex.Common
             movimentoCommessaScollegatoEntity.IdDocumento = idMovCom;
             movimentoCommessaScollegatoEntity.IdDocCollegato = idFeedBack;
             movimentoCommessaScollegatoEntity.CodCausale = codCausale;
-            movimentoCommessaScollegatoEntity.TipoDocumentoCollegato = TipologiaDocumento.FeedbackOrdineProduzione;
+            movimentoCommessaScollegatoEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
             movimentoCommessaScollegatoEntity.DataRegistrazione = data;
             movimentoCommessaScollegatoEntity.DataCompetenza = data;
             movimentoCommessaScollegatoEntity.TipoRipartizione = TipoRipartoAnalitico.Costo;
@@ -1438,7 +1438,7 @@ namespace Pellarex.Common
             switch (tipoMovimentoAnalitico)
             {
 
-                case Enum.TipoMovimentoAnalitico.CostoLavInterna:
+                case Enum.TipoMovimentoAnalitico.LavorazioneInterna:
 
                     anagraficaFasiInterne = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasiInterne(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
 
@@ -1467,7 +1467,7 @@ namespace Pellarex.Common
 
                     break;
 
-                case Enum.TipoMovimentoAnalitico.CostoManodopera:
+                case Enum.TipoMovimentoAnalitico.Manodopera:
                 case Enum.TipoMovimentoAnalitico.RimanenzaCostoManodopera:
 
                     anagraficaFasiInterne = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasiInterne(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
@@ -1495,7 +1495,7 @@ namespace Pellarex.Common
 
                     break;
 
-                case Enum.TipoMovimentoAnalitico.CostoLavEsterna:
+                case Enum.TipoMovimentoAnalitico.LavorazioneEsterna:
 
                     Anagrafiche.AnagraficaFasi anagraficaFasi = Anagrafiche.AlbeTorAnagrafica.GetAnagraficaFasi(base.AlbeTor, rigaMovimento.AnagraficaLavorazioni);
 
@@ -1510,7 +1510,7 @@ namespace Pellarex.Common
 
             // The account lookup uses the external work code for CostoLavEsterna and the internal
             // one for every other type.
-            var contoAnalitico = GetContoAnalitico(rigaMovimento.CentroLavoro, tipoMovimentoAnalitico == Enum.TipoMovimentoAnalitico.CostoLavEsterna ? rigaMovimento.LavorazioneEsterna : rigaMovimento.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimento.AnagraficaLavorazioni, rigaMovimento.Macchina, rigaMovimento.Operaio, rigaMovimento.Ruolo, TipoRipartoAnalitico.Costo);
+            var contoAnalitico = GetContoAnalitico(rigaMovimento.CentroLavoro, tipoMovimentoAnalitico == Enum.TipoMovimentoAnalitico.LavorazioneEsterna ? rigaMovimento.LavorazioneEsterna : rigaMovimento.LavorazioneInterna, tipoMovimentoAnalitico, rigaMovimento.AnagraficaLavorazioni, rigaMovimento.Macchina, rigaMovimento.Operaio, rigaMovimento.Ruolo, TipoRipartoAnalitico.Costo);
             rigaMovimento.CodContoAnalitico = contoAnalitico.Conto;
 
             rigaMovimento.DataCompetenza = movimentoCommessaScollegatoEntity.DataCompetenza;
@@ -1532,7 +1532,7 @@ namespace Pellarex.Common
             // When testa belongs to an accounting entry and the document is a PFEBill, the link
             // stays on the accounting entry in testa. Otherwise it points to the given document,
             // or, for a costs movement, to the order in IdDocOrdineProduzione.
-            if (testa.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || testa.TipoDocumento == TipologiaDocumento.PrimaNotaIVA)
+            if (testa.TipoDocumento == TipologiaDocumento.PrimaNotaDefinitiva || testa.TipoDocumento == TipologiaDocumento.PrimaNotaIva)
             {
                 if (tipoDocumento == TipologiaDocumento.PFEBill)
                 {
@@ -1666,19 +1666,19 @@ namespace Pellarex.Common
                     {
                         switch (personale.TipoPersonale)
                         {
-                            case Enum.TipoPersonale.Dipendente:
-                                return Enum.TipoMovimentoAnalitico.CostoManodopera;
+                            case Enum.TipoPersonale.Interno:
+                                return Enum.TipoMovimentoAnalitico.Manodopera;
 
                             case Enum.TipoPersonale.Esterno:
                                 return Enum.TipoMovimentoAnalitico.RimanenzaCostoManodopera;
 
                             default:
-                                return Enum.TipoMovimentoAnalitico.CostoManodopera;
+                                return Enum.TipoMovimentoAnalitico.Manodopera;
                         }
                     }
                     else
                     {
-                        return Enum.TipoMovimentoAnalitico.CostoManodopera;
+                        return Enum.TipoMovimentoAnalitico.Manodopera;
                     }
 
                 default:

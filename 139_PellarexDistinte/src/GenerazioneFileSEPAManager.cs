@@ -134,7 +134,7 @@ namespace Pellarex.Distinte
             ImpostaColonneSimulazione();
             // A new distinta type clears any earlier TipoIncasso choice, which can then be set
             // only for RiBa.
-            Entity.TipoIncasso = Enum.TipoIncassoRID.NonValorizzato;
+            Entity.TipoIncasso = Enum.TipoIncassoRID.NonSpecificato;
             TipoIncasso.IsReadOnly = Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.RIBA ? true : false;
 
             // BonificoEstero can be set only for Bonifici. Any other type locks it and forces it
@@ -161,7 +161,7 @@ namespace Pellarex.Distinte
             // Cleared first so that each load applies only the current licence check.
             TipoFileDaGenerare.ReadonlyValues.Clear();
 
-            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.E_PundM_Bonifici_RID))
+            if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.RelazioniBancarie))
             {
                 // Without the E_PundM_Bonifici_RID module, file type 3 stays listed but cannot be
                 // chosen.

@@ -248,7 +248,7 @@ namespace Pellarex.Trasporti
                 if (Entity.Controparte > 0)
                 {
                     arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Decimal, Operator.Equal, Entity.Controparte));
-                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Decimal, Operator.Equal, TipoIndirizzo.DESTINAZIONE));
+                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Decimal, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
                 }
                 else
                 {
@@ -393,7 +393,7 @@ namespace Pellarex.Trasporti
                         if (mDocumentoOperativo.ExistField(curRow.NomeCampo))
                         {
                             currentValue = mDocumentoOperativo.Fields[curRow.NomeCampo];
-                            currentPd = mDocumentoOperativo.GetPropertyDescriptorByName(curRow.NomeCampo);
+                            currentPd = ((IFieldAccessor)mDocumentoOperativo).GetPropertyDescriptorByName(curRow.NomeCampo);
                         }
 
                     }

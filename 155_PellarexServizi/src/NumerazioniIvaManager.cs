@@ -141,12 +141,12 @@ namespace Pellarex.Servizi
                     {
                         case TipoRegistro.Acquisti:
                             Entity.SplitPayment = false;
-                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.Normale;
+                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.CorrispettivoNormale;
                             break;
                         case TipoRegistro.Vendite:
                             Entity.UsaSezionaleAutofattureSpecifico = false;
                             Entity.SezionaleAutofatture = string.Empty;
-                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.Normale;
+                            Entity.TipoCorrispettivoAGOVisualizzato = Pellarex.Enum.TipoCorrispettivoAGO.CorrispettivoNormale;
                             break;
                         case TipoRegistro.Autofatture:
                             Entity.SplitPayment = false;
@@ -172,7 +172,7 @@ namespace Pellarex.Servizi
                 Entity.ParametriIvaMargineGlobale = AlbeTorCommon.GetParametriIva(mServerCommand.AlbeTor, Entity.Anno).RegimeIvaMargine == RegimeIvaMargine.Globale;
             // Editable only with the Gestionale license, without separate activities, and when
             // that year's parameters use margin VAT articles.
-            IvaAlMargineGlobale.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Gestionale) || Entity.GestioneAttivitaSeparate || !Entity.ParametriIvaMargineGlobale;
+            IvaAlMargineGlobale.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.IvaMargine) || Entity.GestioneAttivitaSeparate || !Entity.ParametriIvaMargineGlobale;
         }
 
         private void NascondiValoriTipoRegistro()

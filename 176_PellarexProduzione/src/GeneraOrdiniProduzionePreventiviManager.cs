@@ -361,7 +361,7 @@ namespace Pellarex.Produzione
 
             // The sub-job browser is set up only with the advanced job module enabled. Without it,
             // SottoCommessa has no view.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseAvanzato))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 this.SottoCommessa.ViewName = "SottoCommesse";
                 this.SottoCommessa.BrowserFilter = Sottocommessa_BrowserFilter;
@@ -438,7 +438,7 @@ namespace Pellarex.Produzione
             // Production type and base bill of materials are always required, whether or not
             // validity dates are managed.
             arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoArticoloProduzione.Produzione));               
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.Base));
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
         }
 
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)

@@ -365,7 +365,7 @@ namespace Pellarex.Produzione
                 case "ImportatoreOrdiniDaClienteMPS":
                     // Imports customer orders into this plan. The final argument is false, so this
                     // is not a subcontractor receipt.
-                    ApriImportatore("ImportatoreOrdiniClienteInPianiMPS", TipologiaDocumento.Orders, false);
+                    ApriImportatore("ImportatoreOrdiniClienteInPianiMPS", TipologiaDocumento.OrdineDaCliente, false);
                     break;
                 case "CMAttribuzioneMatricole":
                     AttribuisciMatricole();
@@ -846,7 +846,7 @@ namespace Pellarex.Produzione
                 List<RigaDocumentoPianoMPS> righeArticolo = Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().Where(a => a.RigaCollegata == riga.IdRiga && 
                 a.TipoRiga != TipoRigaDocumento.Nota).ToList();
 
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica_CommesseInterne) &&
+                if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) &&
                     !string.IsNullOrWhiteSpace(riga.Articolo) &&
                     riga.IsDistintaBase)
                 {

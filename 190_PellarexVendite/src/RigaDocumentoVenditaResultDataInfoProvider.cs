@@ -104,9 +104,9 @@ namespace Pellarex.Vendite
 					}
 					// The purchase value needs its licence and applies only to Normale,
 					// Intestazione and Servizi lines.
-					if (LicenseHelper.IsEnabled(ModuliGestionali.ValoreAcquistoOfferte))
+					if (LicenseHelper.IsEnabled(ModuliGestionali.Vendite))
 					{
-						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
+						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Articolo || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 						{
 							if (this.mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
 							{
@@ -126,9 +126,9 @@ namespace Pellarex.Vendite
 				// valid products, and outside delivery notes issued to suppliers. It also needs a
 				// Normale or Intestazione line, a product subject to CONAI and a customer flagged
 				// for it.
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneConai) && mRigaDocumentoVenditeParamEntity.TipoAnagrafica != TipoAnagrafica.TrasportatoreCorriere && this.mProdottiOperativi.IsValid && this.mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.DDTEmessoAFornitore)
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Conai) && mRigaDocumentoVenditeParamEntity.TipoAnagrafica != TipoAnagrafica.TrasportatoreCorriere && this.mProdottiOperativi.IsValid && this.mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.DDTEmessoAFornitore)
 				{
-					if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Normale || this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Intestazione)
+					if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Articolo || this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Intestazione)
 					{
 						// These are hard casts, so when this branch is reached the product must be
 						// a ProdottiArticoli and the party an AnagraficaCliente. Any other type
@@ -147,7 +147,7 @@ namespace Pellarex.Vendite
 				{
 					this.LeggeProvvigioneAgente(mRigaDocumentoVenditeParamEntity);
 				}
-				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneServiziPrepagati))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
 				{
 					if (this.mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali")
 					{
@@ -217,11 +217,11 @@ namespace Pellarex.Vendite
 		/// </summary>
 		private void LeggeProvvigioneAgente(RigaDocumentoVenditeParamEntity parametriDiRiga)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionePercentualiAgente))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Provvigioni))
 			{
 				if (parametriDiRiga.IdAgente != 0)
 				{
-					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Normale || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
+					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Articolo || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 					{
 						long num = Logger.StartTime("*** ProvvigioneAgente ***");
 						// The agents data layer is created once and reused for later lines.

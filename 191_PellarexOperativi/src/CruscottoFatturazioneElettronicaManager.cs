@@ -320,7 +320,7 @@ namespace Pellarex.Operativi
                 }
 
                 // Innesco apertura card
-                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Generico), null, pm);
+                this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Nessuno), null, pm);
             }
         }
 
@@ -385,7 +385,7 @@ namespace Pellarex.Operativi
                     }
 
                     // Innesco apertura card con Nota di Credito
-                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.NotaCredito), null, df);
+                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.NotaDiCredito), null, df);
                 }
                 else
                 {
@@ -400,7 +400,7 @@ namespace Pellarex.Operativi
                     }
 
                     // Innesco apertura card con Fattura
-                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.Fatture), null, df);
+                    this.ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.Fattura), null, df);
                 }
 
             }

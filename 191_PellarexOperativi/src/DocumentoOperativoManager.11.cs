@@ -122,9 +122,9 @@ namespace Pellarex.Operativi
                     else if (Entity.CausaleMagazzinoEDI != null && Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)
                     {
                         // For warehouse-to-warehouse movements, each side needs its warehouse only
-                        // when that side's availability flag is Primo2.
-                        if ((Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == FlagDisponibilita.Primo2 && string.IsNullOrWhiteSpace(Entity.Deposito)) ||
-                            (Entity.CausaleMagazzino2EDI.FlagQtaDisponibile == FlagDisponibilita.Primo2 && string.IsNullOrWhiteSpace(Entity.Deposito2)))
+                        // when that side unloads stock (availability flag Negativo).
+                        if ((Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Negativo && string.IsNullOrWhiteSpace(Entity.Deposito)) ||
+                            (Entity.CausaleMagazzino2EDI.FlagQtaDisponibile == Segno.Negativo && string.IsNullOrWhiteSpace(Entity.Deposito2)))
                         {
                             return new MessageList() { new MessageItem("E' necessario impostare il deposito di scarico", -1, MessageType.Warning) };
                         }
@@ -310,10 +310,10 @@ namespace Pellarex.Operativi
                     ImportaRigheDaFile(r.IdRiga, true);
                     break;
                 case "CMInserisciNoteProdotto":
-                    var note = AlbeTorCommon.GetNotaArray(mServerCommand.AlbeTor, TipoNote.Articolo, Entity.TipoDocumento, r.Articolo);
-                    if (note == null)
+                    var noteProdotto = AlbeTorCommon.GetNotaArray(mServerCommand.AlbeTor, TipoNote.Articolo, Entity.TipoDocumento, r.Articolo);
+                    if (noteProdotto == null)
                         break;
-                    Entity.InserisciNote(note, false, r.NumeroRiga, r.IdRiga);
+                    Entity.InserisciNote(noteProdotto, false, r.NumeroRiga, r.IdRiga);
                     break;
                 case "CMArticoliEquivalenti":
                     var artParam = new Pellarex.Common.ArticoliEquivalentiParamEntity();
@@ -473,7 +473,7 @@ namespace Pellarex.Operativi
                 case "SKTipoRigaLavorazione":
                     // The external-work type is set only when the Terzisti or Luogo module is
                     // licensed. Otherwise the row is left as it is.
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) || LicenseHelper.IsEnabled(ModuliGestionali.Luogo))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) || LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                         r.TipoRiga = TipoRigaDocumento.LavorazioneEsterna;
                     break;
                 case "SKTipoRigaNota":

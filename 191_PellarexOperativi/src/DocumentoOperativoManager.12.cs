@@ -114,7 +114,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected virtual void ImpostaCampiVettore()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoRilevaDati))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 if (Entity.IdCategoriaVettore <= 0)
                 {
@@ -128,7 +128,7 @@ namespace Pellarex.Operativi
 
         protected virtual void AbilitaCampiVettore()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoRilevaDati))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
             {
                 if (Entity.IdCategoriaVettore > 0)
                 {
@@ -533,7 +533,7 @@ namespace Pellarex.Operativi
                 MessageList messageList = new MessageList();
 
                 messageList.Add(new MessageItem("Il documento è già stato Registrato. Il Sezionale Iva non verrà aggiornato.", -1, MessageType.Warning));
-                ClientCommand.ShowUserMessage(new TextItem(Entity.TipoDocumento.DescrizioneTipologiaDocumento(true)), messageList);
+                ClientCommand.ShowUserMessage(new TextItem(UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true)), messageList);
             }
         }
 

@@ -98,7 +98,7 @@ namespace Pellarex.Operativi
                 // bill-of-materials article of sales/delivery or assembly type is allowed only
                 // while it has no linked rows, so it cannot be exploded twice. Footnotes do not
                 // count as linked rows.
-                return LicenseHelper.IsEnabled(ModuliGestionali.IsGestioneDistintaBase) && ((!String.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase && (riga.TipoDistinta == TipoDistintaBase.VenditaConsegna || riga.TipoDistinta == TipoDistintaBase.Montaggio) && righeRelDistintaBase.Count == 0) || (String.IsNullOrWhiteSpace(riga.Articolo)));
+                return LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase) && ((!String.IsNullOrWhiteSpace(riga.Articolo) && riga.IsDistintaBase && (riga.TipoDistinta == TipoDistintaBase.VenditaConsegna || riga.TipoDistinta == TipoDistintaBase.Montaggio) && righeRelDistintaBase.Count == 0) || (String.IsNullOrWhiteSpace(riga.Articolo)));
 
             }
             // With no current row the action stays enabled.
@@ -234,7 +234,7 @@ namespace Pellarex.Operativi
                 param.UsaDateContabili = ConfigHelper.AttivaDateContabiliCausali;
                 CausaleCommand cmd = CommandHelper.CreateCommand(param, caumng);
                 List<RigaDocumentoOperativo> lstRigaSostituites = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == rigaCorrente.IdRiga && a.TipoRiga != TipoRigaDocumento.Footnote).ToList();
-                RigaCompDBList<RigaDocumentoOperativo> docDBlst = CommandHelper.GetDettagliOrdineManagement(rigaCorrente, EDIEnvironment.AutomaticoGestionale, cmd.CausaleReference, ConfigHelper, Entity.ValoriDefault, quantita, cmd.CausaleReference.GestConsegnaCliente, false, false, true, true, null, Entity.InformazioneProvvigioneParam, Entity.InformazioneScontistica, moduliGestionali: new ModuliGestionali[] { ModuliGestionali.IsGestioneDistintaBase });
+                RigaCompDBList<RigaDocumentoOperativo> docDBlst = CommandHelper.GetDettagliOrdineManagement(rigaCorrente, EDIEnvironment.AutomaticoGestionale, cmd.CausaleReference, ConfigHelper, Entity.ValoriDefault, quantita, cmd.CausaleReference.GestConsegnaCliente, false, false, true, true, null, Entity.InformazioneProvvigioneParam, Entity.InformazioneScontistica, moduliGestionali: new ModuliGestionali[] { ModuliGestionali.DistintaBase });
                 // Find the first position among the linked rows now, because DeleteRighe below
                 // removes them. The new component rows are inserted starting at that position.
                 RigaDocumentoOperativo primaRiga = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => lstRigaSostituites.Select(b => b.IdRiga).Contains(a.IdRiga)).OrderBy(b => b.Riga).FirstOrDefault();
@@ -299,7 +299,7 @@ namespace Pellarex.Operativi
 
         protected virtual void OnDataChanged_CodCausaleCommessa(DataChangedEventArgs e)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CommesseDocumenti))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 // An empty causal clears job, sub-job and cost centre fields. The branches below
                 // then see a causal that generates nothing.
@@ -325,10 +325,10 @@ namespace Pellarex.Operativi
                         foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
                         {
                             if (Entity.GetMovimentoAnaliticoCdc() != null)
-                                Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga);
+                                Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga, null);
 
                             if (Entity.GetMovimentoAnaliticoCom() != null)
-                                Entity.DeleteRigheMovimentoAnaliticoCom(riga);
+                                Entity.DeleteRigheMovimentoAnaliticoCom(riga, null);
                         }
                     }
                 }
@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
                             Where(a => a.DescrizioneLinkIdRiga.Contains("Spese")).ToList();
                         foreach (RigaMovimentoAnaliticoComCollegatoEntity rigaSpesa in lstRigaComSpese)
                         {
-                            decimal valSpesa = decimal.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
+                            decimal valSpesa = Math.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
                             // Only expense lines whose absolute amount still equals the matching
                             // footer expense take the new causal. Cost and revenue are summed
                             // because a line carries one or the other. For example, cost 0 and
@@ -366,7 +366,7 @@ namespace Pellarex.Operativi
                             Where(a => a.DescrizioneLinkIdRiga.Contains("Spese")).ToList();
                         foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaSpesa in lstRigaCDCSpese)
                         {
-                            decimal valSpesa = decimal.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
+                            decimal valSpesa = Math.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
                             if (rigaSpesa.DescrizioneLinkIdRiga == "Spese Spedizione" && valSpesa == Entity.CodaDocumento.SpeseSpedizioneVB ||
                                 rigaSpesa.DescrizioneLinkIdRiga == "Spese Bolli" && valSpesa == Entity.CodaDocumento.SpeseBolliVB ||
                                 rigaSpesa.DescrizioneLinkIdRiga == "Spese Accessorie" && valSpesa == Entity.CodaDocumento.SpeseAccessorieVB ||
@@ -525,7 +525,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void AggiornaRigaMovimentoCDC(RigaDocumentoOperativo rigaDocumentoOperativo, MovimentoAnaliticoCdc movimentoAnaliticoCdc, RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimento)
         {
-            if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.SuCosto)
+            if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
             {
                 if (rigaMovimento.CostoVB < 0)
                 {

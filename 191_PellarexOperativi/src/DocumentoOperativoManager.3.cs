@@ -117,7 +117,7 @@ namespace Pellarex.Operativi
                     TextItem oMessaggioGenerico = new TextItem("Campo non editabile");
 
                     //Righe sconto merce: non possiamo modificare nulla in quanto sono legate alla riga sconto merce sempre
-                    if( eTipoRiga == TipoRigaDocumento.ScontoMerce || (eTipoRiga == TipoRigaDocumento.Articolo && oRiga.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce) )
+                    if( eTipoRiga == TipoRigaDocumento.Omaggio || (eTipoRiga == TipoRigaDocumento.Articolo && oRiga.Sconto1 == 100 && Entity.Impostazioni.PromozioniScontoMerce) )
                     {
                         if (oRiga.RigaCollegata != 0)
                         {
@@ -298,7 +298,7 @@ namespace Pellarex.Operativi
                             break;
                         case TipoRigaDocumento.Articolo:
                         case TipoRigaDocumento.RicaricoDazio:
-                        case TipoRigaDocumento.ScontoMerce:
+                        case TipoRigaDocumento.Omaggio:
                             //factor non editabile
                             if (args.Property == "FattoreConversione" ||
                                 args.Property == "QuantitaBase")
@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
         {
             var output = new StringBuilder();
 
-            foreach (var riga in Entity.GetRigheDocumento())
+            foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
             {
                 // The row type is written as its numeric value, and Convert.ToInt16 throws
                 // OverflowException for a value outside the Int16 range. Quantity is formatted
@@ -552,7 +552,7 @@ namespace Pellarex.Operativi
             // This runs only when the EdiRtlCDC module is licensed and the row generates CDC
             // analytics. Lines are deleted only if the in-memory movement holds lines linked to
             // this row's IdRiga.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EdiRtlCDC) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCDC)
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCDC)
             {
                 if (Entity.GetMovimentoAnaliticoCdc() != null && Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == rigaDocumentoOperativo.IdRiga).Count() > 0)//Attenzione: deve leggere il Movimento non salvato
                 {
@@ -565,7 +565,7 @@ namespace Pellarex.Operativi
         {
             // The project cleanup is gated by the same EdiRtlCDC license as the CDC one, plus the
             // row's project-analytics flag.
-            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EdiRtlCDC) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCom)
+            if (Pellarex.EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica) && rigaDocumentoOperativo.GeneraMovimentoAnaliticoCom)
             {
                 if (Entity.GetMovimentoAnaliticoCom() != null && Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == rigaDocumentoOperativo.IdRiga).Count() > 0)//Attenzione: deve leggere il Movimento non salvato
                 {

@@ -63,7 +63,7 @@ namespace Pellarex.Operativi
                     Entity.CancellaDettagliMovimentazione(riga);
                     list.Add(new MessageItem("I precedenti dettagli di movimentazione ed evasione della riga {0} sono stati eliminati", -1, MessageType.Warning, riga.NumeroRiga.ToString()));
                 }
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualità))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
                 {
                     if (riga.IdClasseCollaudo != 0)
                     {
@@ -90,7 +90,7 @@ namespace Pellarex.Operativi
                         {
                             // Loading: the article must go into the acceptance depot of its test
                             // class. If the test class is not valid, the depot is left as it is.
-                            ClasseCollaudi classecollaudo = Qualita.AlbeTorGestioneQualita.GetClasseCollaudo(mServerCommand.AlbeTor, riga.IdClasseCollaudo);
+                            Qualita.ClasseCollaudi classecollaudo = Qualita.AlbeTorGestioneQualita.GetClasseCollaudo(mServerCommand.AlbeTor, riga.IdClasseCollaudo);
                             if (classecollaudo.IsValid)
                             {
                                 if (classecollaudo.DepositoAccettazioneEDI != null && classecollaudo.DepositoAccettazioneEDI.IsValid)
@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
                                     riga.Deposito1_GestisceUbicazioni = false;
                                     riga.Deposito1_UbicazioniFacoltative = false;
                                     riga.Deposito1_NumeroCoordinate = 0;
-                                    riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Nessuno;
+                                    riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Operativo;
                                     list.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito ", -1, MessageType.Warning, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                 }
                             }
@@ -138,7 +138,7 @@ namespace Pellarex.Operativi
 
             // Unlike the first reason, this quality check also runs for imported rows getting
             // their first value.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualità))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
                 if (riga.IdClasseCollaudo != 0)
                 {
@@ -470,7 +470,7 @@ namespace Pellarex.Operativi
                         }
                         // The second declaration is editable only when a main one is set and its
                         // type is IVAEsigibilitàDifferita (&& binds before ||).
-                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.IVAEsigibilitàDifferita);
+                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.Importo);
                         CalcolaTotali(false);
                     }
                     break;

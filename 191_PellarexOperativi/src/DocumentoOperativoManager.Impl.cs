@@ -82,7 +82,7 @@ namespace Pellarex.Operativi
             JObject jsonObject = JObject.Parse(json);
             // ItemName identifies the source document. Its family drives the "SottoCommessa"
             // renaming and the production checks on the stock reason below.
-            TipoFamigliaDocumento famigliaDocumento = UtilityGestionale.TipoFamiglia(jsonObject.Property("ItemName").Value.Value<string>());
+            TipoFamigliaDocumento famigliaDocumento = UtilityGestionale.TipoFamiglia(UtilityGestionale.GetTipoDocumentoFromItemName(jsonObject.Property("ItemName").Value.Value<string>()));
             foreach (JToken riga in jsonObject.Property("Righe").Value.Value<JArray>())
             {
                 // Reset for each pasted row. Once it is set by the Causale1 column, the Causale1,
@@ -237,7 +237,7 @@ namespace Pellarex.Operativi
             var righe = Entity.GetRigheDocumento<RigaDocumentoOperativo>();
             if (righe.Count() > 0)
             {
-                if(righe.Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.AreaDiTesto || a.TipoRiga == TipoRigaDocumento.Intestazione).Count() > 0)
+                if(righe.Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Intestazione).Count() > 0)
                     return true;
 
                 return false;

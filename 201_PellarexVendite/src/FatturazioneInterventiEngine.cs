@@ -1155,7 +1155,7 @@ namespace Pellarex.Vendite
 			{
 				foreach(RigaDettaglioEvasioneCommon det in entityDestinazione.DettaglioEvasione.Where(a => a.IdRiga == rigaDocumento.IdRiga))
 				{
-					det.TipoDocumentoCollegato = TipologiaDocumento.GenericoNessunDocumento;
+					det.TipoDocumentoCollegato = TipologiaDocumento.Nessuno;
 					det.IdDocumentoCollegato = 0;
 					det.IdRigaDocumentoCollegato = 0;
 					det.NrDettaglioDocumentoCollegato = 0;
@@ -1330,7 +1330,7 @@ namespace Pellarex.Vendite
 					{
 						classeNumerazioneTemp = !string.IsNullOrWhiteSpace(anagOp.SezionaleIva) ? anagOp.SezionaleIva : classeNumerazioneTemp;
 					}
-					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Associazione, TipoTabellaCriterio.DocumentoPartenza).Contains("SezionaleIva"))
+					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.DocumentoPartenza).Contains("SezionaleIva"))
 					{
 						classeNumerazioneTemp = !string.IsNullOrWhiteSpace(datiModificabiliModel.SezionaleIva) ? datiModificabiliModel.SezionaleIva : classeNumerazioneTemp;
 					}

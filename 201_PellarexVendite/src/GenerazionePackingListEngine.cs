@@ -956,7 +956,7 @@ namespace Pellarex.Vendite
 
 			// Only normal and service rows get a base quantity: 3 units with factor 12 give
 			// QuantitaBase 36, rounded by ArrotondaQuantita.
-			if (riga.TipoRiga == TipoRigaDocumento.Normale || riga.TipoRiga == TipoRigaDocumento.Servizio)
+			if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Servizio)
 			{
 				aNuovaRiga.FattoreConversione = riga.FattoreConversione;
 				aNuovaRiga.QuantitaBase = ProdottiBase.ArrotondaQuantita(aNuovaRiga.Quantita * riga.FattoreConversione);
@@ -1853,7 +1853,7 @@ namespace Pellarex.Vendite
 		protected virtual void LeggiCriteriTraformazione(int criterioTrasformazione, ref string criteriRotturaInsertInto, ref string criteriRotturaSelect, ref string criteriRotturaGroupBy)
 		{
 			//Recupera i criteri di rottura dalla destinazione riferiti alla Testa
-			criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Insert, TipoTabellaCriterio.Tabella);
+			criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.Tabella);
 
 			//Recupera i criteri di rottura dall'origine
 			criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Tabella);
@@ -2587,7 +2587,7 @@ namespace Pellarex.Vendite
 					{
 						if (aRow.GetField<int>("RotturaArticolo") != aRotturaArticolo && aRotturaArticolo != 0)
 						{
-							if (aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Normale || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Servizio || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Collegata)
+							if (aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Articolo || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Servizio || aRow.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Collegata)
 							{
 								if (!aPrimaVTA)
 								{

@@ -148,7 +148,7 @@ namespace Pellarex.Servizi
             // The infragroup pass runs first, and only with both the multi-company licence and the
             // parameter. Both passes append to the same lists, so their entries are validated and
             // saved together.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàPiùAziende) && infragruppo)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.MultiAzienda) && infragruppo)
             {
                 this.CreaPrimeNoteChiusura(engineList, entityList, db, true);
             }
@@ -204,11 +204,11 @@ namespace Pellarex.Servizi
             }
 
             this.AddFeedback("Recupero dati numerazione Chiusura ");
-            NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileChiusura);
+            NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.IVA, this.Entity.SezionaleContabileChiusura);
             // Both counters are reloaded from the numbering at every call of this method.
             this.mProtocolloProvvisiorioChiusura = numeraioneChiusura.UltimoNumero;
             this.AddFeedback("Recupero dati numerazione Apertura ");
-            NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.Iva, this.Entity.SezionaleContabileApertura);
+            NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.IVA, this.Entity.SezionaleContabileApertura);
             this.mProtocolloProvvisiorioApertura = numeraioneApertura.UltimoNumero;
 
             if (dtContiEco.Rows.Count > Decimal.Zero)
@@ -867,7 +867,7 @@ namespace Pellarex.Servizi
                     idAnagrafica = DataTableHelper.GetField<int>(dr, "IdAnagrafica");
                     tpAnagrafica = DataTableHelper.GetField<TipoAnagraficaOperativa>(dr, "TipoAnagrafica");
 
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàPiùAziende))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.MultiAzienda))
                     {
                         PianoDeiContiSemplificato pdcTmp = AlbeTorCommon.GetPianoDeiContiSemplificato(this.AlbeTor, DataTableHelper.GetField<string>(dr, "CodiceConto"));
                         // With the multi-company licence, rows of customer or supplier accounts
@@ -1172,7 +1172,7 @@ namespace Pellarex.Servizi
             pnEntity.Proprieta = this.Entity.Proprieta;
             pnEntity.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(this.AlbeTor, pnEntity.Proprieta), true);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitàAnaliticaSemplificata))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 pnEntity.CodCausaleCommessa = pnEntity.Impostazioni.CodCausaleCommessa;
                 pnEntity.SetDatiDefaultAnalitica();

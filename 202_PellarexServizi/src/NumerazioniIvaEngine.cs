@@ -269,7 +269,7 @@ namespace Pellarex.Servizi
 
 
             //Inizializzo la proprietà sullo stato del tipo corrispettiva dell'Agenzia delle Entrate
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Registratore))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
             {
                 // Maps the stored three-character code to the displayed enum; an empty or unknown
                 // code shows NessunaStampa. PrepareUpdate does the reverse, so both switches must
@@ -295,7 +295,7 @@ namespace Pellarex.Servizi
                         Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.RegistratoreTelematico;
                         break;
                     default:
-                        Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.NessunaStampa;
+                        Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.Nessuno;
                         break;
                 }
             }
@@ -303,7 +303,7 @@ namespace Pellarex.Servizi
             {
                 // Without the Registratore licence the display is always NessunaStampa, and
                 // PrepareUpdate clears the stored code.
-                Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.NessunaStampa;
+                Entity.TipoCorrispettivoAGOVisualizzato = TipoCorrispettivoAGO.Nessuno;
             }
         }
 
@@ -311,13 +311,13 @@ namespace Pellarex.Servizi
         {
             base.PrepareUpdate();
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Registratore))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ScontrinoFiscale))
             {
                 // Writes back the code for the displayed choice; NessunaStampa stores an empty
                 // string, and an unlisted value leaves the stored code unchanged.
                 switch (Entity.TipoCorrispettivoAGOVisualizzato)
                 {
-                    case TipoCorrispettivoAGO.NessunaStampa:
+                    case TipoCorrispettivoAGO.Nessuno:
                         Entity.TipoCorrispettivoAGO = string.Empty;
                         break;
                     case TipoCorrispettivoAGO.RegistratoreDiCassa:

@@ -24,11 +24,11 @@ namespace Pellarex.Operativi
         /// </summary>
         private void CheckUpdate_Master_AnaliticaCDC(MessageList messageList)
         {
-            var startTime = Logger.StartTime(mItemName: mItemName);
+            var startTime = Logger.StartTime(itemName: mItemName);
 
             // The whole check runs only when the cost-centre analytic module is licensed.
             // Otherwise no messages are added.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCdC))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
 
                 // With DettagliCdc set, one analytic movement is tied to document rows through
@@ -114,7 +114,7 @@ namespace Pellarex.Operativi
                             // Expense rows are found by a LinkIdRiga holding the TipoDiSpesa value
                             // instead of a document row id. Each expense is checked only when the
                             // company setting makes it generate analytic rows.
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseAccessorie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseAccessorie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
                             {
                                 messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseBolliGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseBolli).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseBolli).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
                             {
                                 messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -130,7 +130,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseImballoGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseImballo).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseImballo).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
                             {
                                 messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -138,7 +138,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseIncassoGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseIncasso).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseIncasso).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
                             {
                                 messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseSpedizioneGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseSpedizione).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseSpedizione).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
                             {
                                 messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseVarieGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoDiSpesa.SpeseVarie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseVarie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
                             {
                                 messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -165,7 +165,7 @@ namespace Pellarex.Operativi
                     // type is not Costo. The same applies when it is Da_Costi_CDC and the type is
                     // not Ricavo. By operator grouping, the GeneraMovimentoCentroDiCosto flag is
                     // part of the first case only.
-                    if ((Entity.GeneraMovimentoCentroDiCosto && Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Scegli_riga && Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Da_Ricavi_CDC && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) || (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Da_Costi_CDC && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
+                    if ((Entity.GeneraMovimentoCentroDiCosto && Entity.Impostazioni.TipoRipartoCDC != TipoRipartoCdcCom.Entrambi && Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) || (Entity.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                     {
                         messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e il Centro di Costo indicato", -1, MessageType.Warning));
                     }

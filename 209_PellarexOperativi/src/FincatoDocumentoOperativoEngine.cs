@@ -280,11 +280,11 @@ namespace Pellarex.Operativi
 			}
 			else
 			{
-				if (Entity.TipoDocumento == TipologiaDocumento.Vendite)
+				if (Entity.TipoDocumento == TipologiaDocumento.Vendita)
 				{
 					parameters.Add(new DataParameter("StatoMagazzino", DataType.Int, (int)StatoMagazzinoDocumento.DaNonScaricare));
 				}
-				if (Entity.TipoDocumento == TipologiaDocumento.DocTrasporto)
+				if (Entity.TipoDocumento == TipologiaDocumento.DDT)
 				{
 
 					// Any earlier StatoRegistrazione is dropped so the delivery-note state alone

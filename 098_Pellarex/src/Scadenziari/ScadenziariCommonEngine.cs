@@ -63,7 +63,7 @@ namespace Pellarex.Scadenziari
                 case TipoPrimaNota.SoloDefinitive:
                     res.Add(new TextItem("Doc Definitivi", -1));
                     break;
-                case TipoPrimaNota.SoloProvvisorie:
+                case TipoPrimaNota.Provvisoria:
                     res.Add(new TextItem("Doc Provvisori", -1));
                     break;
             }
@@ -144,7 +144,7 @@ namespace Pellarex.Scadenziari
                     break;
             }
 
-            ModuliGestionali enableSuperiori = ModuliGestionali.DataReminder;
+            ModuliGestionali enableSuperiori = ModuliGestionali.Effetti;
             // Without the DataReminder module the user's choice is ignored and
             // ConsideraEffetti.Tutti is passed instead.
             if (LicenseHelper.IsEnabled(enableSuperiori))
@@ -163,12 +163,12 @@ namespace Pellarex.Scadenziari
             // SoloProvvisorie only Provvisorie.
             parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.SoloDefinitive));
             parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoClienteFornitore == 1));
-            ModuliGestionali enableProvisorie = ModuliGestionali.Provisorie;
+            ModuliGestionali enableProvisorie = ModuliGestionali.PrimeNoteProvvisorie;
             // Without the Provisorie module provisional entries are never requested, whatever
             // TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(enableProvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.SoloProvvisorie || Entity.TipoPrimeNote == TipoPrimaNota.Definitiva));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Definitiva));
             }
             else
             {

@@ -467,7 +467,7 @@ namespace Pellarex.Magazzino
                 }
             }
 
-            mMovimentoMagazzinoEntity.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+            mMovimentoMagazzinoEntity.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
             mMovimentoMagazzinoEntity.IdDocumentoCollegato = mMovimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento;
             mMovimentoMagazzinoEntity.DataDocumento = mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione;
             mMovimentoMagazzinoEntity.DataRegistrazione = mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione;
@@ -804,7 +804,7 @@ namespace Pellarex.Magazzino
                         newRowDetaglioDoc.Precompilato = !rowDettagliMovimentazione.IsDettaglioFittizio;
                         newRowDetaglioDoc.IdDocumentoCollegato = rowDettagliMovimentazione.IdDocumento;
                         newRowDetaglioDoc.IdRigaDocumentoCollegata = rowDettagliMovimentazione.IdRiga;
-                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
                         newRowDetaglioDoc.AttributoText1 = rowDettagliMovimentazione.AttributoText1;
                         newRowDetaglioDoc.AttributoText2 = rowDettagliMovimentazione.AttributoText2;
                         newRowDetaglioDoc.AttributoText3 = rowDettagliMovimentazione.AttributoText3;
@@ -869,7 +869,7 @@ namespace Pellarex.Magazzino
                             newRowDetaglioEvasione.NrDettaglio = rowDettagliMovimentazione.NrDettaglio;
                             newRowDetaglioEvasione.NrDettaglioMovimentazione = rowDettagliMovimentazione.NrDettaglioMovimentazione;
                             newRowDetaglioEvasione.NrDettaglioEvasione = i;
-                            newRowDetaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+                            newRowDetaglioEvasione.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
                             newRowDetaglioEvasione.IdDocumentoCollegato = mMovimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento;
                             newRowDetaglioEvasione.IdRigaDocumentoCollegato = riga.IdRiga;
                             newRowDetaglioEvasione.NrDettaglioDocumentoCollegato = rowDettagliMovimentazione.NrDettaglio;
@@ -1102,7 +1102,7 @@ namespace Pellarex.Magazzino
             decimal importoFase1 = 0;
             switch (rigaProdottoFinito.TipoValorizzazione)
             {
-                case TipoValorizzazioneProdottoFinitoSemilavorati.NoValorizzazione:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno:
                     totaleDoc1 = 0;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
@@ -1117,22 +1117,22 @@ namespace Pellarex.Magazzino
                 case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
                     totaleDoc1 = amc.UltimoCosto(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.Componenti:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponenti:
                     totaleDoc1 = totaleComponenti;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiCostiGen:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiCostiGenerici:
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoCosto1;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrev:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiConsuntive:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne:
                     importoFase1 = GetValoreFasi(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoFase1;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCost:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiConsuntive:
-                case TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiEsterne:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici:
                     importoFase1 = GetValoreFasi(rigaProdottoFinito);
                     importoCosto1 = GetValoreCosti(rigaProdottoFinito);
                     totaleDoc1 = totaleComponenti + importoFase1 + importoCosto1;
@@ -1184,7 +1184,7 @@ namespace Pellarex.Magazzino
             {
                 // Full phase types add internal and setup costs, actual or planned according to
                 // ValorizzaConsuntivoFasi, plus external phases.
-                if(rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrev || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCost)
+                if(rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici)
                 {
                     if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.ValorizzaConsuntivoFasi)
                     {
@@ -1201,7 +1201,7 @@ namespace Pellarex.Magazzino
 
                 // NoFasiEsterne types add internal and setup costs only, actual or planned
                 // according to ValorizzaConsuntivoFasi.
-                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiEsterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiEsterne)
+                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici)
                 {
                     if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.ValorizzaConsuntivoFasi)
                     {
@@ -1216,7 +1216,7 @@ namespace Pellarex.Magazzino
                 }
 
                 // NoFasiConsuntive types add external phases only.
-                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiPrevNoFasiConsuntive || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.ComponentiFasiConsCostNoFasiConsuntive)
+                if (rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne || rigaProdottoFinito.TipoValorizzazione == TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici)
                 {
                     importoFasi = importoFasi + DataTableHelper.GetField<decimal>(tempTable.Rows[0], "CostoFasiEsterne");
                 }
@@ -1440,7 +1440,7 @@ namespace Pellarex.Magazzino
                         newRowDetaglioDoc.Precompilato = !rowDettagliMovimentazione.IsDettaglioFittizio;
                         newRowDetaglioDoc.IdDocumentoCollegato = rowDettagliMovimentazione.IdDocumento;
                         newRowDetaglioDoc.IdRigaDocumentoCollegata = rowDettagliMovimentazione.IdRiga;
-                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.DocumentoAvanzamento;
+                        newRowDetaglioDoc.TipoDocumentoCollegato = TipologiaDocumento.AvanzamentoFeedBack;
                         newRowDetaglioDoc.AttributoText1 = rowDettagliMovimentazione.AttributoText1;
                         newRowDetaglioDoc.AttributoText2 = rowDettagliMovimentazione.AttributoText2;
                         newRowDetaglioDoc.AttributoText3 = rowDettagliMovimentazione.AttributoText3;

@@ -21,7 +21,7 @@ namespace Pellarex.Operativi
     public void SetQuantitaRaee(int idRigaCollegata, decimal quantita)
     {
       // Every line tied to the same linked row gets the same quantity.
-      foreach (var rigaDocumento in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(rd => rd.IdDettaglioEvasioneTestata == idRigaCollegata))
+      foreach (var rigaDocumento in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(rd => rd.RigaCollegata == idRigaCollegata))
         rigaDocumento.Quantita = quantita;
     }
 
@@ -76,29 +76,29 @@ namespace Pellarex.Operativi
 
       switch (tipoSpesa)
       {
-        case TipoSpesa.SpesaAccessoria:
+        case TipoSpesa.Accessorie:
           // -1 marks the charge as having no linked cost-centre movement.
           // CreateDefaultRigheSpesePerCdc copies this value into IdMovCDC when DettagliCdc is off.
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc = -1;
           break;
 
-        case TipoSpesa.SpesaBollo:
+        case TipoSpesa.Bolli:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseBolliCdc = -1;
           break;
 
-        case TipoSpesa.SpesaImballo:
+        case TipoSpesa.Imballo:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseImballoCdc = -1;
           break;
 
-        case TipoSpesa.SpesaIncasso:
+        case TipoSpesa.Incasso:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseIncassoCdc = -1;
           break;
 
-        case TipoSpesa.SpesaSpedizione:
+        case TipoSpesa.Spedizione:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseSpedCdc = -1;
           break;
 
-        case TipoSpesa.SpesaVaria:
+        case TipoSpesa.Varie:
           RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseVarieCdc = -1;
           break;
       }
@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
     public void AggiornaRigaSpesaMovimentoAnaliticoCdcDettagli(TipoSpesaAnalitica tipoSpesa, decimal importo)
     {
       // Without the analytic module licence the charge rows are not touched.
-      if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnaliticaModuleName))
+      if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         return;
       // Manual movements are never rewritten from document charges.
       if (GetMovimentoAnaliticoCdc() == null || GetMovimentoAnaliticoCdc().Testa.MovimentoManuale)
@@ -150,7 +150,7 @@ namespace Pellarex.Operativi
           mMovimentoAnaliticoCdcDettagli.Righe.Remove(riga);
           // After the last live row is removed, the movement is dropped. A movement already saved
           // keeps its IdMovCDC for deletion at save. Only the first id recorded is kept.
-          if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EntityState.Deleted).Count() == 0)
+          if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EstroAF.EntityState.Deleted).Count() == 0)
           {
             // Se ci sono delle righe già presenti nel DB vanno cancellate con IdMovimento che le identifica.
             if (mMovimentoAnaliticoCdcDettagli.Testa.IdMovCDC > 0 && IdMovCdcDettagliDaCancellare == 0)
@@ -177,7 +177,7 @@ namespace Pellarex.Operativi
     /// </summary>
     public void AggiornaRigaSpesaMovimentoAnaliticoCommessa(TipoSpesaAnalitica tipoSpesa, decimal importo)
     {
-      if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneAnaliticaModuleName))
+      if (!LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
         return;
       if (GetMovimentoAnaliticoCom() == null || GetMovimentoAnaliticoCom().Testa.MovimentoManuale)
         return;
@@ -191,7 +191,7 @@ namespace Pellarex.Operativi
           // through IdMovCommessaDaCancellare.
           mMovimentoAnaliticoCom.Righe.Remove(riga);
           // Se non ci sono righe rimuoviamo il movimento
-          if (mMovimentoAnaliticoCom.Righe.Where(r => r.State != EntityState.Deleted).Count() == 0)
+          if (mMovimentoAnaliticoCom.Righe.Where(r => r.State != EstroAF.EntityState.Deleted).Count() == 0)
           {
             // Se ci sono delle righe già presenti nel DB vanno cancellate con IdMovimento che le identifica.
             if (mMovimentoAnaliticoCom.Testa.IdMovCommessa > 0 && IdMovCommessaDaCancellare == 0)
@@ -228,7 +228,7 @@ namespace Pellarex.Operativi
 
         switch ((TipoSpesa)tipoSpesa)
         {
-          case TipoSpesa.SpesaAccessoria:
+          case TipoSpesa.Accessorie:
             genMov = Impostazioni.SpeseAccessorieGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseAccessorie;
             imponibile = CastellettoIvaEDI.ImponibileSpeseAccessorieVB;
@@ -236,57 +236,57 @@ namespace Pellarex.Operativi
             // IdMovCDC stays -1. Without it the row carries the charge's movement link and IdRiga
             // is -1.
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Accessoria;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseAccessorie;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseAccCdc;
             break;
 
-          case TipoSpesa.SpesaBollo:
+          case TipoSpesa.Bolli:
             genMov = Impostazioni.SpeseBolliGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseBolli;
             imponibile = CastellettoIvaEDI.ImponibileSpeseBolliVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Bollo;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseBolli;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseBolliCdc;
             break;
 
-          case TipoSpesa.SpesaImballo:
+          case TipoSpesa.Imballo:
             genMov = Impostazioni.SpeseImballoGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseImballo;
             imponibile = CastellettoIvaEDI.ImponibileSpeseImballoVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Imballo;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseImballo;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseImballoCdc;
             break;
 
-          case TipoSpesa.SpesaIncasso:
+          case TipoSpesa.Incasso:
             genMov = Impostazioni.SpeseIncassoGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseIncasso;
             imponibile = CastellettoIvaEDI.ImponibileSpeseIncassoVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Incasso;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseIncasso;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseIncassoCdc;
             break;
 
-          case TipoSpesa.SpesaSpedizione:
+          case TipoSpesa.Spedizione:
             genMov = Impostazioni.SpeseSpedizioneGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseSpedizione;
             imponibile = CastellettoIvaEDI.ImponibileSpeseSpedizioneVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Spedizione;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseSpedizione;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseSpedCdc;
             break;
 
-          case TipoSpesa.SpesaVaria:
+          case TipoSpesa.Varie:
             genMov = Impostazioni.SpeseVarieGeneraMovAnaCdc;
             contoAnaliticoCdc = Impostazioni.ContoSpeseVarie;
             imponibile = CastellettoIvaEDI.ImponibileSpeseVarieVB;
             if (DettagliCdc)
-              linkIdRiga = (int)TipoSpesaAnalitica.Varia;
+              linkIdRiga = (int)TipoSpesaAnalitica.SpeseVarie;
             else
               linkMovCdc = RiferimentoLinkMovSpeseCdcEntity.LinkMovimentoANASpeseVarieCdc;
             break;
@@ -341,7 +341,7 @@ namespace Pellarex.Operativi
           var tipoArticolo = TipoArticolo.Articolo;
           // Charge lines and descriptive lines map to their own article types. Everything else
           // counts as goods.
-          if (r.TipoRiga == TipoRigaDocumento.Spese)
+          if (r.TipoRiga == TipoRigaDocumento.Costo)
             tipoArticolo = TipoArticolo.SpeseAccessorie;
           else if (r.TipoRiga == TipoRigaDocumento.Diversa)
             tipoArticolo = TipoArticolo.Descrittivo;

@@ -54,7 +54,7 @@ namespace Pellarex.Operativi
                     TipoArticolo tipoArticolo = TipoArticolo.Articolo;
                     // Expense lines map by document family: purchase documents give SpesaAcquisto,
                     // all others SpesaVendita.
-                    if (r.TipoRiga == TipoRigaDocumento.Spesa)
+                    if (r.TipoRiga == TipoRigaDocumento.Costo)
                     {
                         if (TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                         {
@@ -187,16 +187,16 @@ namespace Pellarex.Operativi
             {
                 case TipologiaDocumento.DDT:
                 case TipologiaDocumento.DDTreso:
-                case TipologiaDocumento.BolLavorazione:
+                case TipologiaDocumento.BollaLavorazione:
                 case TipologiaDocumento.FatturaImmediata:
                 case TipologiaDocumento.FatturaAccompagnatoria:
                 case TipologiaDocumento.NotaDiDebito:
-                case TipologiaDocumento.Ricevuta:
+                case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.FatturaTelematica:
                 case TipologiaDocumento.TSF:
                 case TipologiaDocumento.ScontriniTotalizzatore:
                     return SezioneBilancio.Ricavi;
-                case TipologiaDocumento.BollaDiCarico:
+                case TipologiaDocumento.BollaCarico:
                 case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiCreditoAccompagnatoria:
@@ -255,9 +255,9 @@ namespace Pellarex.Operativi
                         // Defaults apply when the setting is DaIniziare or the setting's split
                         // type matches the causale's. Otherwise the job-order fields are cleared,
                         // even if already filled.
-                        if (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.DaIniziare ||
-                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.RipartiSoloValoreReale && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Reale) ||
-                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.RipartiSoloValoreVB && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.VB))
+                        if (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi ||
+                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ||
+                        (Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo))
                         {
                             Commessa = Impostazioni.ParametriAziendaAnaliticaEDI.CodCommessaDefault;
                             Sottocommessa = Impostazioni.ParametriAziendaAnaliticaEDI.CodSottoCommessaDefault;
@@ -293,9 +293,9 @@ namespace Pellarex.Operativi
                     // requested. Otherwise existing values stay.
                     if (DettagliCdc && applicaDefault)
                     {
-                        if (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.DaIniziare ||
-                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.RipartiSoloValoreReale && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Reale) ||
-                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.RipartiSoloValoreVB && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.VB))
+                        if (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Entrambi ||
+                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ||
+                            (Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi && TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo))
                         {
                             CentroDiCosto = Impostazioni.ParametriAziendaAnaliticaEDI.CodCDCDefault;
                             SottocentroDiCosto = Impostazioni.ParametriAziendaAnaliticaEDI.CodSottoCdc;
@@ -626,7 +626,7 @@ namespace Pellarex.Operativi
 
         protected virtual void CalcolaConai(RigaDocumentoOperativo riga, Cambio cambioDocumentoEDI, TipologiaDocumento tipoDocumento)
         {
-            if (tipoDocumento != TipologiaDocumento.BolLavorazione)
+            if (tipoDocumento != TipologiaDocumento.BollaLavorazione)
             {
                 // The charged weight is the net weight reduced by the exemption percentage. For
                 // example, PesoNetto 500 with 20% exemption gives 400. A negative contribution, or

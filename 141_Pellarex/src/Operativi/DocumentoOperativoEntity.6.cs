@@ -22,7 +22,7 @@ namespace Pellarex.Operativi
 
             // Rows in Deleted state do not count, so the movement is treated as empty when only
             // those remain.
-            if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EntityState.Deleted).Count() == 0)
+            if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != EstroAF.EntityState.Deleted).Count() == 0)
             {
                 // Only a header already saved (id above zero) is queued for deletion, and an id
                 // already queued is not overwritten.
@@ -39,10 +39,10 @@ namespace Pellarex.Operativi
 
         public virtual void ImplodiDistintaBase(int idRiga)
         {
-            // Removes the row itself and every row linked to it through LinkIdRiga, together with
+            // Removes the row itself and every row linked to it through RigaCollegata, together with
             // their agent details and movement details. The snapshot allows removal inside the
             // loop.
-            foreach (var riga in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(a => a.LinkIdRiga == idRiga || a.IdRiga == idRiga).ToList())
+            foreach (var riga in GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(a => a.RigaCollegata == idRiga || a.IdRiga == idRiga).ToList())
             {
                 GetRigheDocumento<RigaDocumentoOperativo>().Remove(riga);
                 if (DettaglioAgentiEDI != null)
@@ -180,9 +180,9 @@ namespace Pellarex.Operativi
                 {
                     // Moves between deposits count only details with FlagQtaDisponibile equal to
                     // -1.
-                    rigaDocumentoOperativo.QuantitaNonFatturata = dettagliNuovi.Where(a=>a.FlagQtaDisponibile ==-1).Sum(a => a.QtaNonFatturata);
-                    rigaDocumentoOperativo.QuantitaNonFatturataBase = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNonFatturataBase);
-                    rigaDocumentoOperativo.QuantitaNetta = dettagliNuovi.Where(a => a.FlagQtaDisponibile == -1).Sum(a => a.QtaNetta);
+                    rigaDocumentoOperativo.QuantitaNonFatturata = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Enum.Segno.Negativo).Sum(a => a.QtaNonFatturata);
+                    rigaDocumentoOperativo.QuantitaNonFatturataBase = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Enum.Segno.Negativo).Sum(a => a.QtaNonFatturataBase);
+                    rigaDocumentoOperativo.QuantitaNetta = dettagliNuovi.Where(a => a.FlagQtaDisponibile == Enum.Segno.Negativo).Sum(a => a.QtaNetta);
                 }
                 else
                 {

@@ -77,7 +77,7 @@ namespace Pellarex.TimeSheet
 
             // Analytic lookups are configured only when the analytic module is licensed. Without
             // it these fields get no view or filter.
-            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EstroAnalitica_Base))
+            if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.Analitica))
             {
                 CodCausaleAnalitica.ViewName = "CausaliAnaMovCommesse";
                 CodCausaleAnalitica.BrowserFilter = CodCausaleAnalitica_BrowserFilter;
@@ -299,7 +299,7 @@ namespace Pellarex.TimeSheet
 
         private void RigheNoteSpese_Commessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 // The pattern joins the two parameters by name with OR. It shows projects whose
                 // type matches the causal's type or is Tutti. Costi maps to Costi, and any other
@@ -334,7 +334,7 @@ namespace Pellarex.TimeSheet
 
         private void RigheNoteSpese_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
