@@ -18,7 +18,9 @@ namespace Pellarex.Contabilita
     {
         RateiRisconti,
         Anticipi,
-        Posticipi
+        Posticipi,
+        Normale = 3,
+        ControRegistroRettificheRateiRisconti = 4,
     }
 
     public enum OpzioniStampa
@@ -114,7 +116,8 @@ namespace Pellarex.Contabilita
         /// </summary>
         Tutte,
         SoloInfragruppo,
-        NoInfragruppo
+        NoInfragruppo,
+        Separate = 3,
     }
 
     /// <summary>
@@ -178,7 +181,8 @@ namespace Pellarex.Contabilita
     public enum TipoAnalisiRiferimentiXML
     {
         Attiva,
-        Passiva
+        Passiva,
+        Entrambi = 2,
     }
 
     public enum TipoDocRiferimentiXML

@@ -64,7 +64,7 @@ namespace Pellarex.DistintaBase
                         TipoValorizzazionePF.IsReadOnly = true;
                         Entity.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ImpostazioniDistintaBase;
                         Entity.TipoValorizzazioneSemilavorati = TipoValorizzazioneProdottoFinitoSemilavoratiReport.ImpostazioniDistintaBase;
-                        Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.UsaTipoDistintaBase;
+                        Entity.TipoValorizzazioneMateriePrime = TipoValorizzazioneMateriePrimeReport.ImpostazioniDistintaBase;
                     }
 					else
 					{
