@@ -511,7 +511,7 @@ namespace Pellarex.Contabilita
                     // or matches the causale's split (Ricavi with Ricavi, Costi with Costi).
                     // Otherwise the fields are cleared. Example: a Costi setting with a Ricavi
                     // causale clears Commessa.
-                    if (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Nessuno ||
+                    if (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi ||
                         (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi &&
                         this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo) ||
                         (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi &&
@@ -536,7 +536,7 @@ namespace Pellarex.Contabilita
                 // no cost-centre movement is generated or detail analytics is off.
                 if (GeneraMovimentoCentroDiCosto && Impostazioni.AttivaDettagliAnaliticaCdC)
                 {
-                    if (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Nessuno ||
+                    if (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Entrambi ||
                         (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi &&
                         this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo) ||
                         (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi &&

@@ -18,7 +18,9 @@ namespace Pellarex.Contabilita
     {
         RateiRisconti,
         Anticipi,
-        Posticipi
+        Posticipi,
+        Normale = 3,
+        ControRegistroRettificheRateiRisconti = 4,
     }
 
     public enum OpzioniStampa
@@ -80,7 +82,12 @@ namespace Pellarex.Contabilita
         DettaglioContiCollegati,
         DettaglioContiNonCollegatiEsercizioCorrente,
         DettaglioContiNonCollegatiEsercizioPrecedente,
-        RigheDisattiveConContiCollegati
+        RigheDisattiveConContiCollegati,
+        BilancioOfficial = 6,
+        BilancioConto = 7,
+        BilancioPC = 8,
+        PianoConti = 9,
+        Report = 10
     }
     public enum TipoStampaIva
     {
@@ -109,7 +116,8 @@ namespace Pellarex.Contabilita
         /// </summary>
         Tutte,
         SoloInfragruppo,
-        NoInfragruppo
+        NoInfragruppo,
+        Separate = 3,
     }
 
     /// <summary>
@@ -173,7 +181,8 @@ namespace Pellarex.Contabilita
     public enum TipoAnalisiRiferimentiXML
     {
         Attiva,
-        Passiva
+        Passiva,
+        Entrambi = 2,
     }
 
     public enum TipoDocRiferimentiXML

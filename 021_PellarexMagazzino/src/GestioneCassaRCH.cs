@@ -142,10 +142,10 @@ namespace Pellarex.Magazzino
                             // ECRBaudRateCOM unchanged.
                             mSerial.ECRBaudRateCOM = 0;
                             break;
-                        case VelocitaCOMCassa.n9600:
+                        case VelocitaCOMCassa.V9600:
                             mSerial.ECRBaudRateCOM = 9600;
                             break;
-                        case VelocitaCOMCassa.n57600:
+                        case VelocitaCOMCassa.V57600:
                             mSerial.ECRBaudRateCOM = 57600;
                             break;
 
@@ -517,8 +517,8 @@ namespace Pellarex.Magazzino
             // payments are sent, and the tipoPagamento and contanteVersato arguments are ignored.
             if (parametriCustom != null && parametriCustom.Count > 0 && parametriCustom.Contains("TipoPagamento"))
             {
-                TipoPagamento tipoPagamento1 = TipoPagamento.Sconosciuto;
-                TipoPagamento tipoPagamento2 = TipoPagamento.Sconosciuto;
+                TipoPagamento tipoPagamento1 = TipoPagamento.Nessuno;
+                TipoPagamento tipoPagamento2 = TipoPagamento.Nessuno;
                 decimal importoPagamento1 = default(decimal);
                 decimal importoPagamento2 = default(decimal);
 
@@ -837,7 +837,7 @@ namespace Pellarex.Magazzino
                 case TipoPagamento.Contante:
                     return Convert.ToInt16(cassa.TipoPagamentoContanti).ToString();
 
-                case TipoPagamento.Carta:
+                case TipoPagamento.CartaDiCredito:
                     return Convert.ToInt16(cassa.TipoPagamentoCartaCredito).ToString();
 
                 case TipoPagamento.Assegno:

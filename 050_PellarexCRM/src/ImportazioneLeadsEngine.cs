@@ -178,7 +178,7 @@ namespace Pellarex.CRM
 			commandBuildr.AppendFormat("SELECT * FROM {0} ORDER BY TipoInserimento ASC ", Entity.Simulazione.TableName);
 			foreach (RigaSimulazioneImportazioneLeads item in db.ExecuteRead<List<RigaSimulazioneImportazioneLeads>>(commandBuildr.ToString()))
 			{
-				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Inserimento)
+				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Nuovo)
 				{
 					// New rows start from one blank entity read from the lead engine, cloned for
 					// each row and given a fresh Guid Id.
@@ -206,7 +206,7 @@ namespace Pellarex.CRM
 				newEntity.AltriDati.VecchioCodice = item.VecchioCodice;
 				// Area, category, VAT, agent, price list and profiling are applied only to these
 				// two kinds of row.
-				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Inserimento || item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Modifica)
+				if (item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Nuovo || item.TipoInserimento == Enum.TipoNuovoInserimentoLeads.Aggiornamento)
 				{
 					newEntity.AltriDati.Area = item.Area;
 					newEntity.AltriDati.Categoria = item.Categoria;
@@ -933,7 +933,7 @@ namespace Pellarex.CRM
 
 					// When a parity field has a value, the candidate must also match it through a
 					// second full-text search, with a rank above 50.
-					if (Entity.Parita1 != Enum.TipoParita.NonVerificare && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
+					if (Entity.Parita1 != Enum.TipoParita.Nessuno && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
 					{
 						parameters.Add(new DataParameter("@ValoreCampoParita", DataType.String, item.Fields[nomeCampoParita].ToString()));
 						commandText.Append("INNER JOIN ");
@@ -942,7 +942,7 @@ namespace Pellarex.CRM
 					}
 					parameters.Add(new DataParameter("@TipoRicerca", DataType.Int, Entity.PrecisioneFullText));
 					commandText.Append("WHERE T1.Rank > @TipoRicerca ");
-					if (Entity.Parita1 != Enum.TipoParita.NonVerificare && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
+					if (Entity.Parita1 != Enum.TipoParita.Nessuno && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
 					{
 						commandText.Append(" AND T2.Rank > 50 ");
 					}

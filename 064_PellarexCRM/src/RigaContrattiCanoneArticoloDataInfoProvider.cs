@@ -444,7 +444,7 @@ namespace Pellarex.CRM
             if (mProprieta == null)
             {
                 // The properties are read for the orders family and cached after the first call.
-                mProprieta = Common.AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Ordini, mRigaContrattiCanoneArticoloParamEntity.CodiceProprieta);
+                mProprieta = Common.AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Ordine, mRigaContrattiCanoneArticoloParamEntity.CodiceProprieta);
             }
 
             // Starts empty, so the first rule is always tried.
@@ -484,10 +484,10 @@ namespace Pellarex.CRM
 
             switch (tipoContropartita)
             {
-                case TipoDefaultContropartita.NonSpecificato:
+                case TipoDefaultContropartita.Nessuno:
                     contropartita = String.Empty;
                     break;
-                case TipoDefaultContropartita.Anagrafica:
+                case TipoDefaultContropartita.FornitoreCliente:
                     if (mAnagrafica.IsValid)
                     {
                         contropartita = mAnagrafica.Contropartita;
@@ -499,7 +499,7 @@ namespace Pellarex.CRM
                     // the switch builds, but not for the plain ProdottiBase of the default branch.
                     contropartita = ((Common.ProdottiOperativi) mProdottiOperativi).ContropartitaVendita;
                     break;
-                case TipoDefaultContropartita.ParametriAzienda:
+                case TipoDefaultContropartita.Azienda:
                     contropartita = mParametriAziendaConti.ContropartitaClienti;
                     break;
                 case TipoDefaultContropartita.TipoDocumento:

@@ -16,5 +16,10 @@ namespace Pellarex.Enum
         DataCarico = 4,
 
         Progressivo = 5,
+        ParametroDetailArticolo = 6,
+        DataInserimento = 7,
+        DataRegistrazione = 8,
+        Documento = 9,
+        NumeroLottoMatricolaProposta = 10,
     }
 }

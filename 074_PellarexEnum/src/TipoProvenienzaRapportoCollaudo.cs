@@ -11,6 +11,7 @@ namespace Pellarex.Enum
 
         FornitoreTerzista = 2,
 
-        Cliente = 3
+        Cliente = 3,
+        FornitoreClienteProprio = 4
     }
 }

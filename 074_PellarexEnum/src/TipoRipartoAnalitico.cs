@@ -10,5 +10,7 @@ namespace Pellarex.Enum
         Costo = 0,
         Ricavo = 1,
         Nessuno = -1,
+        Varianti = 2,
+        Default = 3,
     }
 }

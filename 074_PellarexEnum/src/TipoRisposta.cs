@@ -12,6 +12,13 @@ namespace Pellarex.Enum
         Punti = 2,
         Attributo = 3,
         Check = 4,
-        Info = 5
+        Info = 5,
+        Difetto = 6,
+        Lista = 7,
+        MultiploTesto = 8,
+        Sottoinsieme = 9,
+        Documentazione = 10,
+        Risposta = 11,
+        RispostaSi_No_NA = 12
     }
 }

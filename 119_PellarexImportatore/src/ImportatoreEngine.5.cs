@@ -281,10 +281,10 @@ namespace Pellarex.Importatore
                 case TipoValorizzazioneProdottoFinitoSemilavorati.PrezzoOrdine:
                     oValore = riga.ValoreUnitario;
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMagazzinoStandard:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
                     oValore = articoloMagazzinoDL.CostoStandard(riga.Articolo);
                     break;
-                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMagazzinoMedio:
+                case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
                     // Average and last cost are read for the warehouse of Deposito2 as of the
                     // chosen date.
                     oValore = articoloMagazzinoDL.CostoMedio(riga.Articolo, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito2).Magazzino, data);
@@ -310,7 +310,7 @@ namespace Pellarex.Importatore
                 // percentages.
                 default:
                     var oDistintaBaseDL = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
-                    var parametriArticoloMateriali = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.OrdineDiLavorazione);
+                    var parametriArticoloMateriali = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.Produzione);
                     oValore = oDistintaBaseDL.GetValoreSemilavorato(riga.Articolo, riga.IdRevisioneSemilavorato, data, ((RigaDocumentoOrdineDiLavorazione)riga).TipoValorizzazioneCosto, parametriArticoloMateriali.ConsideraDateValidita, parametriArticoloMateriali.ConsideraPercentualiDiScarto, riga.Deposito2);
                     break;
             }

@@ -35,7 +35,7 @@ namespace Pellarex.Agenti
             Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
             Entity.Partita = string.Empty;
-            Entity.ConsideraEffetti = ConsideraEffetti.TuttiEffetti;
+            Entity.ConsideraEffetti = ConsideraEffetti.Tutti;
             PreparaListeTipologiePagamento();
             return Entity;
         }
@@ -87,10 +87,10 @@ namespace Pellarex.Agenti
             // sold-only maps to 2. Any other value keeps the initial 0.
             switch (Entity.ConsideraEffetti)
             {
-                case ConsideraEffetti.NoEffetti:
+                case ConsideraEffetti.Mai:
                     statoValuta = 0;
                     break;
-                case ConsideraEffetti.TuttiEffetti:
+                case ConsideraEffetti.Tutti:
                     statoValuta = 0;
                     break;
                 case ConsideraEffetti.EffettiInPortafoglioEVenduti:
@@ -108,7 +108,7 @@ namespace Pellarex.Agenti
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NoEffetti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Mai));
             }
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, values));
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
@@ -117,13 +117,13 @@ namespace Pellarex.Agenti
             // PrimaNotaQualsiasi sets both Provvisorie and Definitive to true.
             if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             }
             else
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
             }
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             engines.Add(new Location
             {
                 ReportTable = "_RPTTMPEstratto",
@@ -142,7 +142,7 @@ namespace Pellarex.Agenti
             DataParameters param = base.GetRecordSelections();
             // Only NoEffetti adds a row filter, keeping payment types whose Effetto flag is false.
             // The other options rely on StatoEffetto.
-            if (Entity.ConsideraEffetti == ConsideraEffetti.NoEffetti)
+            if (Entity.ConsideraEffetti == ConsideraEffetti.Mai)
             {
                 param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equal, false));
             }

@@ -1282,7 +1282,7 @@ namespace Pellarex.Vendite
                         // Only when the transformation criterion lists SezionaleIva among the
                         // header settings can the sezionale stored on the order override the
                         // customer's.
-                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Impostazioni, TipoTabellaCriterio.Testa).Contains("SezionaleIva"))
+                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.Testa).Contains("SezionaleIva"))
                         {
                             classeNumerazione = string.IsNullOrWhiteSpace(dati.SezionaleIva) ? classeNumerazione : dati.SezionaleIva;
                         }
@@ -1332,7 +1332,7 @@ namespace Pellarex.Vendite
                         sb.AppendFormat("FROM {0} L ", fatturazioneOrdiniEntity.TabelleLinkEvasioneDocumenti.TableName);
                         // Sales and customer-order origins read their totals from ATTDocCoda.
                         // Every other origin family reads from PASDocCoda.
-                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineDaCliente ? "ATTDocCoda" : "PASDocCoda");
+                        sb.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || Common.UtilityGestionale.TipoFamiglia(fatturazioneOrdiniEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.OrdineCliente ? "ATTDocCoda" : "PASDocCoda");
                         sb.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         sb.Append("GROUP BY L.IdDoc) TMP");
 

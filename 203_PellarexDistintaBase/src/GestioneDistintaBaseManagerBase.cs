@@ -114,7 +114,7 @@ namespace Pellarex.DistintaBase
                 {
                     case "TipoFiglio":
                         ImpostaRigaLegame(rigaLegame);
-                        Entity.SetRigaLegamiDistintaBase(rigaLegame);
+                        Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
                         break;
                     // This branch looks up by IdDistintaSemilavorato, while the revision branch
                     // below looks up by CodiceFiglio plus revision; only sub-assembly types read
@@ -164,7 +164,7 @@ namespace Pellarex.DistintaBase
         {
             ImpostaRigaLegame(rigaLegame);
 
-            if (rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Note)
+            if (rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Nota)
             {
                 RigaLegameDistintaBaseResult result = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(
                     cardCommand.AlbeTor, rigaLegame.TipoFiglio, rigaLegame.CodiceFiglio);
@@ -172,7 +172,7 @@ namespace Pellarex.DistintaBase
                 return;
             }
 
-            Entity.SetRigaLegamiDistintaBase(rigaLegame);
+            Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Pellarex.DistintaBase
                     rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Costo;
                     break;
                 case "SKTipoLegameNota":
-                    rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Note;
+                    rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Nota;
                     break;
             }
             // Every action except the Excel import re-applies the row layout and pushes the row to
@@ -238,7 +238,7 @@ namespace Pellarex.DistintaBase
             if (action != "CMImportXls")
             {
                 ImpostaRigaLegame(rigaLegame);
-                Entity.SetRigaLegamiDistintaBase(rigaLegame);
+                Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
             }
         }
 
@@ -308,7 +308,7 @@ namespace Pellarex.DistintaBase
                 {
                     if(rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Articolo
                         && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Costo
-                        && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Note)
+                        && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Nota)
                         arg.CancelMessage = new TextItem("Campo non editabile", -1);
                 }
             }
@@ -351,7 +351,7 @@ namespace Pellarex.DistintaBase
                     break;
                 // Note rows allow only type, sequence, description, the two flags and "NCP"
                 // fields.
-                case TipoRigaLegameDistintaBase.Note:
+                case TipoRigaLegameDistintaBase.Nota:
                     if (arg.Property != "TipoFiglio"
                         && arg.Property != "Sequenza"
                         && arg.Property != "Descrizione"
@@ -475,14 +475,14 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaSemilavorati3";
                     RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Xls);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.OrdineDistinta);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Materiale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Physical);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Standard);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Reale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.PartelListIngMac);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.NotaCredito);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.OrdineDistinta);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Materiale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Physical);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Standard);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.Reale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.PartelListIngMac);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipoValorizzazioneProdottoFinitoSemilavorati.NotaCredito);
 
                     
 
@@ -494,17 +494,17 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaArticoli";
                     RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.OrdineDistinta);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Materiale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Physical);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Standard);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Reale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.PartelListIngMac);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.NotaCredito);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.OrdineDistinta);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Materiale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Physical);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Standard);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Reale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.PartelListIngMac);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.NotaCredito);
 
                     RigheLegami_TipoProvenienza.IsReadOnly = Entity.EntityState == CardEntityState.None;
-                    RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
+                    RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
                     break;
                 // Cost rows leave the valuation and provenance read-only flags untouched, and all
                 // valuation choices stay visible after the clear above.
@@ -512,7 +512,7 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaCosti";
                     break;
-                case TipoRigaLegameDistintaBase.Note:
+                case TipoRigaLegameDistintaBase.Nota:
                     RigheLegami_CodiceElemento.IsReadOnly = true;
                     RigheLegami_TipoValorizzazione.IsReadOnly = true;
                     RigheLegami_TipoProvenienza.IsReadOnly = true;
@@ -523,16 +523,16 @@ namespace Pellarex.DistintaBase
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaServizi";
                     RigheLegami_TipoValorizzazione.IsReadOnly = false;
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.External);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Fixed);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.OrdineDistinta);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Materiale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Physical);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Standard);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Reale);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.PartelListIngMac);
-                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.NotaCredito);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.External);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Fixed);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.OrdineDistinta);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Xls);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Materiale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Physical);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Standard);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Reale);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.PartelListIngMac);
+                    RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.NotaCredito);
 
                     RigheLegami_TipoProvenienza.IsReadOnly = true;
                     break;
