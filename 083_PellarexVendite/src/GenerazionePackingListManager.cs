@@ -704,7 +704,7 @@ namespace Pellarex.Vendite
         {
             // Only goods-delivery addresses are listed, restricted to the simulated customer when
             // there is one.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.SpedizioneMerce));
             if (Entity.IdAnagraficaSimulazione != 0)
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
