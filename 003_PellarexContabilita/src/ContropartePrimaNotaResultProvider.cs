@@ -119,7 +119,7 @@ namespace Pellarex.Contabilita
                 {
                     // SegnoIVA -1 marks a credit note, which uses the credit-note payment terms
                     // when they are set. Without causaleContabile no payment terms are assigned.
-                    if (AlbeTorCommon.GetCausaliContabili(this.AlbeTor, Parameters["causaleContabile"].Value.ToString()).SegnoIVA == -1)
+                    if (AlbeTorCommon.GetCausaliContabili(this.AlbeTor, Parameters["causaleContabile"].Value.ToString()).SegnoIVA == Segno.Negativo)
                     {
                         if (!String.IsNullOrWhiteSpace(anag.CondizionePagamentoNoteCredito))
                             mEntityInstance.CondizionePagamento = anag.CondizionePagamentoNoteCredito;
@@ -170,7 +170,7 @@ namespace Pellarex.Contabilita
 
                 // Checked at dataAnalisi; when no valid declaration exists the exemption fields
                 // keep their defaults.
-                DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, this.mTipoControparte, this.mIdAnagrafica, this.mdataAnalisi);
+                DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, (TipoAnagrafica)this.mTipoControparte, this.mIdAnagrafica, this.mdataAnalisi);
 
                 if (dichiarazioneIntento.IsValid)
                 {

@@ -8,5 +8,6 @@ namespace Pellarex.Contabilita
         Precedente = 0,
         Corrente = 1,
         Successivo = 2,
+        AccontoIva = 13,
     }
 }

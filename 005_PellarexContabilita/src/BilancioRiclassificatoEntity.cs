@@ -188,7 +188,7 @@ namespace Pellarex.Contabilita
             }
             // The warning appears only when neither the current nor the previous end date is a
             // month end. One month-end date is enough to suppress it.
-            if ((this.Infrannuale) && (this.DataCompetenzaECAl != this.DataCompetenzaECAl.UltimoGiornoMese() && this.DataCompetenzaEPAl != this.DataCompetenzaEPAl.UltimoGiornoMese()))
+            if ((this.Infrannuale) && (this.DataCompetenzaECAl != DateUtility.UltimoGiornoMese(this.DataCompetenzaECAl) && this.DataCompetenzaEPAl != DateUtility.UltimoGiornoMese(this.DataCompetenzaEPAl)))
             {
                 messageList.Add(new MessageItem("In caso di elaborazione infrannuale il periodo di competenza finale deve corrispondere all'ultimo giorno del mese", MessageItem.NULL_ID, MessageType.Warning, new string[] { "DataAl" }));
             }

@@ -72,7 +72,7 @@ namespace Pellarex.Contabilita
             // Zero is the unset default and is reported as a message, not thrown.
             if ( Anno == 0 )
             {
-                messageList.Add(new MessageItem("Indicare l'Anno in cui effettuare l'elaborazione", -1, "Anno",false.ToMessageType()));
+                messageList.Add(new MessageItem("Indicare l'Anno in cui effettuare l'elaborazione", -1, "Anno",MessageType.Error));
             }
 		}
 	}

@@ -154,7 +154,7 @@ namespace Pellarex.Contabilita
 	        // message is added only when TuttiSezionali is false.
 	        if (!TuttiSezionali && string.IsNullOrWhiteSpace(SezionaleIva))
 	        {
-                messageList.Add(new MessageItem("Sezionale Iva è un valore richiesto", owner: SezionaleIva));
+                messageList.Add(new MessageItem("Sezionale Iva è un valore richiesto", -1, nameof(SezionaleIva)));
 	        }
 
 	    }

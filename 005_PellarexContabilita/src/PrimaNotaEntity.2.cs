@@ -749,7 +749,7 @@ namespace Pellarex.Contabilita
             // values.
             if (VBScriptWrapper != null)
             {
-                VBScriptWrapper("CalcolaTotaliContabili", new object[0]);
+                VBScriptWrapper.Invoke("CalcolaTotaliContabili", new object[0]);
             }
         }
 

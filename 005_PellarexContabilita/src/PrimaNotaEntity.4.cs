@@ -240,7 +240,7 @@ namespace Pellarex.Contabilita
                 // totals found for the same key are added to the grouped amount.
                 if (this.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Iva && this.GetDatiParcelle().CalcoliManuali == false)
                 {
-                    var indetraibile = impostazioni.TotaliIndetrailiConto.Find(a => a.IdConto == rigaDaGenerare.ContoContabile && a.IdContoGestitoDalCliFor == rigaDaGenerare.CodiceContoGestitoCliFor && a.TipoAnagraficaOperativa == rigaDaGenerare.CodiceContoTipoAnagrafica);
+                    var indetraibile = impostazioni.TotaliIndetrailiConto.Find(a => a.Conto == rigaDaGenerare.ContoContabile);
                     importo += indetraibile.TotaleIndetraibile + indetraibile.TotaleACosto;
                     importoVB += indetraibile.TotaleIndetraibileVB + indetraibile.TotaleACostoVB;
                 }

@@ -21,7 +21,7 @@ namespace Pellarex.Contabilita
                 // a single error.
                 int coundifferenzacoab = (from
                                               r in mMovimentiAnaliticiCDC.UnfilteredSlave
-                                          where r.State != EntityState.Deleted && String.IsNullOrWhiteSpace(r.ContoAnalitico)
+                                          where r.State != Pellarex.EstroAF.EntityState.Deleted && String.IsNullOrWhiteSpace(r.ContoAnalitico)
                                           select r).Count();
                 if (coundifferenzacoab > 0)
                 {

@@ -102,7 +102,7 @@ namespace Pellarex.Contabilita
                 // The field keeps the PaddingLeft(12, '0') result, but the check above compares
                 // the raw input, so an input that differs from the stored text only before padding
                 // still raises both events.
-                mContoEsercizioCorrente = value.PaddingLeft(12, '0');
+                mContoEsercizioCorrente = value.PadLeft(12, '0');
                 RaiseNotifyPropertyChanged("ContoEsercizioCorrente");
             }
         }
@@ -135,7 +135,7 @@ namespace Pellarex.Contabilita
                 RaiseNotifyPropertyChanging("ContoEsercizioPrecedente");
                 // Padded with the same arguments as the current-year account so the two codes stay
                 // comparable.
-                mContoEsercizioPrecedente = value.PaddingLeft(12, '0');
+                mContoEsercizioPrecedente = value.PadLeft(12, '0');
                 RaiseNotifyPropertyChanged("ContoEsercizioPrecedente");
             }
         }

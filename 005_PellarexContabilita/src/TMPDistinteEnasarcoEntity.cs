@@ -220,7 +220,7 @@ namespace Pellarex.Contabilita
             var nuovi = dettagliNuovi.Select(a => a.Clone() as TMPDistinteEnasarcoRigaQuota).ToList();
             // IdDoc is copied at call time. With IdDoc still 0, every added detail gets 0 and does
             // not follow a later change to the header's IdDoc.
-            nuovi.ForEach(a => { a.State = EntityState.Added; a.IdDoc = this.IdDoc; });
+            nuovi.ForEach(a => { a.State = Pellarex.EstroAF.EntityState.Added; a.IdDoc = this.IdDoc; });
             this.TMPEnasarcoRigheQuote.AddRange(nuovi);
         }
     }

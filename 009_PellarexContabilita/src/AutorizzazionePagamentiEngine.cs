@@ -2,6 +2,7 @@
 
 using Pellarex.Common;
 using Pellarex.CRM;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using System;
@@ -164,7 +165,7 @@ namespace Pellarex.Contabilita
             { 
                 var sql = new StringBuilder();
                 // Any action other than "Autorizzazione" sets the state back to awaiting approval.
-                var statoAutorizzazione = actionName == "Autorizzazione" ? (short)EnumAutorizzazioneScadenze.Autorizzata : (short)EnumAutorizzazioneScadenze.Da_Autorizzare;
+                var statoAutorizzazione = actionName == "Autorizzazione" ? (short)StatoAutorizzazioneScadenze.Autorizzata : (short)StatoAutorizzazioneScadenze.DaAutorizzare;
 
                 // Updates only the openings that match a selected temp-table row on both
                 // IdScadenza and NrRata.
@@ -326,11 +327,11 @@ namespace Pellarex.Contabilita
             // Only one approval state is listed at a time, chosen by VisualizzaRateAutorizzate.
             if (Entity.VisualizzaRateAutorizzate)
             {
-                sql.AppendFormat("WHERE Aperture.StatoAutorizzScad = {0} ", (short)EnumAutorizzazioneScadenze.Autorizzata);
+                sql.AppendFormat("WHERE Aperture.StatoAutorizzScad = {0} ", (short)StatoAutorizzazioneScadenze.Autorizzata);
             }
             else 
             {
-                sql.AppendFormat("WHERE Aperture.StatoAutorizzScad = {0} ", (short)EnumAutorizzazioneScadenze.Da_Autorizzare);
+                sql.AppendFormat("WHERE Aperture.StatoAutorizzScad = {0} ", (short)StatoAutorizzazioneScadenze.DaAutorizzare);
             }
             sql.AppendFormat("AND Aperture.TipoAnagrafica = {0} ", (short)TipoAnagrafica.Fornitore);
             if (Entity.ConsideraProvvisorie) 

@@ -771,14 +771,14 @@ namespace Pellarex.Contabilita
 			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
 			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.CliFor;
-			AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, riga.TipoAnagrafica, riga.IdAnagrafica);
+			AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, (TipoAnagraficaOperativa)riga.TipoAnagrafica, riga.IdAnagrafica);
 			primaNotaRigaContabileBase.CodiceConto = anagraficaOperativa.Conto;
 			primaNotaRigaContabileBase.GeneraMovimentoAnaliticoCDC = anagraficaOperativa.GeneraAnaliticaCdc;
 			primaNotaRigaContabileBase.GeneraMovimentoAnaliticoCom = anagraficaOperativa.GeneraAnaliticaCom;
 			primaNotaRigaContabileBase.SezioneBilancio = anagraficaOperativa.SezioneBilancio;
 			primaNotaRigaContabileBase.CodModelloRiparto = anagraficaOperativa.ModelloRiparto;
 			primaNotaRigaContabileBase.CodiceDivisa = riga.DivisaApertura;
-			primaNotaRigaContabileBase.TipoAnagrafica = riga.TipoAnagrafica;
+			primaNotaRigaContabileBase.TipoAnagrafica = (TipoAnagraficaOperativa)riga.TipoAnagrafica;
 			primaNotaRigaContabileBase.IdAnagrafica = riga.IdAnagrafica;
 			primaNotaRigaContabileBase.Partita = riga.Partita;
 			// With GeneraScadenze and TipoScadenzaCollegata set to Saldo, this row closes the
@@ -866,7 +866,7 @@ namespace Pellarex.Contabilita
 				IdDocumento = rigaContabile.IdPrimaNota,
 				NumeroDocumento = ((DocumentoEntityBase)primaNota).NumeroDocumento,
 				DataDocumento = ((DocumentoEntityBase)primaNota).DataDocumento,
-				TipoAnagrafica = riga.TipoAnagrafica,
+				TipoAnagrafica = (TipoAnagraficaOperativa)riga.TipoAnagrafica,
 				IdAnagrafica = riga.IdAnagrafica,
 				Divisa = rigaContabile.CodiceDivisa,
 				LinkApertura = riga.IdScadenza,

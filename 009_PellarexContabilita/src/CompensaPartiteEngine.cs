@@ -92,7 +92,7 @@ namespace Pellarex.Contabilita
             if (selected)
             {
                 totaleChiusure = dataDB.ExecuteScalar<decimal>("SELECT TotaleChiusure = CASE TipoAnagrafica WHEN 1 THEN SUM(ImportoAvereVB) ELSE SUM(ImportoDareVB) END from " + pagedData1N.TableName + " " +
-                                                                string.Format("WHERE IsSelected = {0} GROUP BY TipoAnagrafica", 1), null);
+                                                                string.Format("WHERE IsSelected = {0} GROUP BY TipoAnagrafica", 1), (DataParameters)null);
 
                 //Aggiorno
                 dataDB.ExecuteCommand("UPDATE " + pagedData1N.TableName + " SET RigaModificata = 1 " +

@@ -68,7 +68,7 @@ namespace Pellarex.Contabilita
             DataDB dataDb = DataDBFactory.DBCreate();
             // Any non-zero IsSelected counts as selected.
             String sqlSelectRigheSelezionate = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1}", Entity.Provvisorie.Master.TableName, (short)0);
-            Int32 numRigheSelezionate = (Int32)dataDb.ExecuteScalar(sqlSelectRigheSelezionate, null);
+            Int32 numRigheSelezionate = (Int32)dataDb.ExecuteScalar(sqlSelectRigheSelezionate, (DataParameters)null);
             if (numRigheSelezionate == 0)
             {
                 messages.Add(new MessageItem("Non ci sono righe selezionate. Occorre selezionare almeno una riga.", -1, MessageType.Warning));

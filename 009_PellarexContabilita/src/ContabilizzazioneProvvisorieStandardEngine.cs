@@ -102,7 +102,7 @@ namespace Pellarex.Contabilita
         {
             DataDB db = DataDBFactory.DBCreate();
             string countSql = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1}", Entity.Provvisorie.TableName, (short)0);//0 Indeterminate
-            int counter = (int)db.ExecuteScalar(countSql, null);
+            int counter = (int)db.ExecuteScalar(countSql, (DataParameters)null);
             // A count of zero only adds a warning message here.
             if (counter == 0)
                 messages.Add(new MessageItem("Non ci sono righe selezionate. Occorre selezionare almeno una riga.", -1, MessageType.Warning));

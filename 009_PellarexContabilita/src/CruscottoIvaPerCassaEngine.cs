@@ -169,7 +169,7 @@ namespace Pellarex.Contabilita
             // GetSqlDocumentiDaAggiornare.
             string sql = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1} ", Entity.DocumentiDaModificare.TableName, (short)0);
             // SQL Server returns COUNT(*) as int, hence the direct cast.
-            if ((int)db.ExecuteScalar(sql, null) == 0)
+            if ((int)db.ExecuteScalar(sql, (DataParameters)null) == 0)
                 messageList.Add(new MessageItem("Non ci sono righe selezionate. Occorre selezionare almeno una riga.", -1, MessageType.Error));
         }
 

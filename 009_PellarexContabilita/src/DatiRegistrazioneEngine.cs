@@ -82,7 +82,7 @@ namespace Pellarex.Contabilita
                                                         datiRegistrazionePE.Trimestrale,
                                                         datiRegistrazionePE.Anno,
                                                         datiRegistrazionePE.Periodo,
-                                                        ref dataReg, ref dataCompetenza, ref sezionale, ref proprieta, ref commento, ref causale);
+                                                        out dataReg, out dataCompetenza, out sezionale, out proprieta, out commento, out causale);
 
             Entity.DataRegistrazione = dataReg;
             Entity.DataCompetenzaContabile = dataCompetenza;

@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
                                 Inner Join COGPrimeNoteTeste t on t.IdPrimaNota = r.IdPrimaNota
                                 INNER JOIN STDAnagraficaClienti C ON C.IdAnagrafica = S.IdAnagrafica
                                 where T.IdDistintaAnticipi = {0} And S.TipoRata = 0 AND S.IdBancaDitta = {1}", this.Entity.IdDistinta, this.Entity.BancaDitta);
-                db.ExecuteScalar(lQuery, null);
+                db.ExecuteScalar(lQuery, (DataParameters)null);
 
                 lQuery = string.Format(@"UPDATE ATTDocTeste
                                 SET IdBancaDitta = C.IdBancaDitta
@@ -296,7 +296,7 @@ namespace Pellarex.Contabilita
                                 Inner Join COGPrimeNoteTeste t on t.IdDoc = AT.IdDoc AND AT.TipoDocumento = T.TipoDocumento
                                 INNER JOIN STDAnagraficaClienti C ON C.IdAnagrafica = AT.IdAnagrafica
                                 where T.IdDistintaAnticipi = {0} And AT.IdBancaDitta = {1}", this.Entity.IdDistinta, this.Entity.BancaDitta);
-                db.ExecuteScalar(lQuery, null);
+                db.ExecuteScalar(lQuery, (DataParameters)null);
             }
         }
 
@@ -316,7 +316,7 @@ namespace Pellarex.Contabilita
                     Inner Join COGPrimeNoteTeste t on t.IdPrimaNota = r.IdPrimaNota
                     INNER JOIN STDCondizioniPagamentoRighe P ON P.CodPagamento = t.CodPagamento and s.NrRata = p.NrRata
                     where T.IdDistintaAnticipi = {0}", this.Entity.IdDistinta);
-                db.ExecuteScalar(lQuery, null);
+                db.ExecuteScalar(lQuery, (DataParameters)null);
             }
         }
 
@@ -329,7 +329,7 @@ namespace Pellarex.Contabilita
                                 SET StatoDistinta = {0}, IdPnPresentazione = 0
                                 FROM COGDistinteAnticipiTeste
                                 where IdDistinta = {1}", ((int)Enum.StatoDistinteAnticipi.Aperta), this.Entity.IdDistinta);
-            db.ExecuteScalar(lQuery, null);
+            db.ExecuteScalar(lQuery, (DataParameters)null);
         }
 
         /// <summary>

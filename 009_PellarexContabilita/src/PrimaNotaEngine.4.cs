@@ -64,7 +64,7 @@ namespace Pellarex.Contabilita
                                 messageList.Add(new MessageItem("La riga contabile {0} non quadra con il totale delle " +
                                                                 "righe del movimento analitico per Centro di Costo a " +
                                                                 "dettagli collegato",
-                                                                MessageType: (quadraturaCdcBloccante) ? MessageType.Error : MessageType.Warning,
+                                                                messageType: (quadraturaCdcBloccante) ? MessageType.Error : MessageType.Warning,
                                                                 pParameters: rigaContabile.NumeroRiga.ToString()));
                             }
                         }
@@ -117,7 +117,7 @@ namespace Pellarex.Contabilita
                                                                                            String.IsNullOrWhiteSpace(r.ContoAnalitico)).Count() > 0)
                         {
                             messageList.Add(new MessageItem("Alcuni movimenti analitici per centri di costo collegati non hanno definito il Conto Analitico",
-                                                            MessageType: Pellarex.EstroAF.MessageType.Error));
+                                                            messageType: Pellarex.EstroAF.MessageType.Error));
                         }
 
                         //Controllo se il movimento dei cdc collegati e completamente sbilanciato Avere/Dare
@@ -147,7 +147,7 @@ namespace Pellarex.Contabilita
                             {
                                 messageList.Add(new MessageItem("Il totale delle righe contabili non quadra con il totale " +
                                                         "dei movimenti analitici per Centri di Costo collegati",
-                                                        MessageType: (quadraturaCdcBloccante) ? MessageType.Error : MessageType.Warning));
+                                                        messageType: (quadraturaCdcBloccante) ? MessageType.Error : MessageType.Warning));
                             }
                         }
                     }
@@ -186,7 +186,7 @@ namespace Pellarex.Contabilita
                 if (AlbeTorAnalitica.GetNumerazioneMovimentiCDC(this.AlbeTor, classeMovimentiCDC, esercizio.CodiceEsercizio).IdNumerazione == 0)
                 {
                     messageList.Add(new MessageItem(String.Format("Attenzione, Default Classe Movimenti CDC non esistente per l'esercizio {0}, verificare valori in proprietà\\parametri azienda", esercizio.CodiceEsercizio),
-                                                    MessageType: MessageType.Error));
+                                                    messageType: MessageType.Error));
                 }
             }
         }
@@ -282,7 +282,7 @@ namespace Pellarex.Contabilita
             {
                 foreach (var riga in righeIvaNonDetraibili)
                 {
-                    result.Add(new MessageItem("Alla riga {0} è stata inserita un'aliquota Iva Non Detraibile senza l'indicazione in anagrafica dell'aliquota per l'autofattura\\integrazione", MessageType: MessageType.Error, pParameters: riga.NumeroRiga.ToString()));
+                    result.Add(new MessageItem("Alla riga {0} è stata inserita un'aliquota Iva Non Detraibile senza l'indicazione in anagrafica dell'aliquota per l'autofattura\\integrazione", messageType: MessageType.Error, args: riga.NumeroRiga.ToString()));
                 }
                 erroriBloccanti = true;
             }
@@ -312,7 +312,7 @@ namespace Pellarex.Contabilita
             }
             if (scadenzeValide == false)
             {
-                result.Add(new MessageItem("L'importo della riga numero {0} non quadra con le scadenze", MessageType: MessageType.Error, pParameters: nrRiga.ToString()));
+                result.Add(new MessageItem("L'importo della riga numero {0} non quadra con le scadenze", messageType: MessageType.Error, args: nrRiga.ToString()));
                 erroriBloccanti = true;
             }
         }
@@ -329,19 +329,19 @@ namespace Pellarex.Contabilita
 
                 if (registroData.ScrittureContabiliBloccate)
                 {
-                    result.Add(new MessageItem("Scritture Contabili Bloccate per la Data Registrazione selezionata.", MessageType: MessageType.Error));
+                    result.Add(new MessageItem("Scritture Contabili Bloccate per la Data Registrazione selezionata.", messageType: MessageType.Error));
                     erroriBloccanti = true;
                 }
 
                 if (registroDataComp.ScrittureContabiliBloccate)
                 {
-                    result.Add(new MessageItem("Scritture Contabili Bloccate per la Data di Competenza selezionata.", MessageType: MessageType.Warning));
+                    result.Add(new MessageItem("Scritture Contabili Bloccate per la Data di Competenza selezionata.", messageType: MessageType.Warning));
                 }
 
                 //Controllo che la Registrazione non sia nella fase di stampa
                 if (registroData.LibroGiornaleStampatoCorrente)
                 {
-                    result.Add(new MessageItem("Libro giornale già stampato", MessageType: MessageType.Error));
+                    result.Add(new MessageItem("Libro giornale già stampato", messageType: MessageType.Error));
                     erroriBloccanti = true;
                 }
             }

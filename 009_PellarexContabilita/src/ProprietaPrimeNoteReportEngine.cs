@@ -73,7 +73,7 @@ namespace Pellarex.Contabilita
         protected override DataParameters GetRecordSelections()
         {
             DataParameters parameters = base.GetRecordSelections();
-            UtilityGestionaleDataLayer udl = CreateDataLayer<UtilityGestionaleDataLayer>();
+            UtilityGestionaleDataLayer udl = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
 
             List<string> codiciOrfani = udl.CodBetween(Entity.CodiceProprietaDa, Entity.CodiceProprietaA, Entity.GetStringLenFromAttribute(nameof(Entity.CodiceProprietaA)), false, "COGPrimeNoteProprieta", "CodProprieta");
             // An empty list adds no CodProprieta filter, so the report then covers every property.

@@ -116,7 +116,7 @@ namespace Pellarex.Contabilita
         {
             DataParameters parametri = base.GetFormulas();
 
-            ContabilitaDataLayer cdl = CreateDataLayer<ContabilitaDataLayer>();
+            ContabilitaDataLayer cdl = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
             DateTime periodoDa = DBHelper.NullDateValue;
             DateTime periodoA = DBHelper.NullDateValue;
 

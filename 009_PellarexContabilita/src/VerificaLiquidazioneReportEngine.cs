@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
 
 		private void InizializzaDate()
 		{
-			LiquidazioneIvaDataLayer lidl = CreateDataLayer<LiquidazioneIvaDataLayer>();
+			LiquidazioneIvaDataLayer lidl = CreateDataLayer<LiquidazioneIvaDataLayer>("LiquidazioneIvaDataLayer");
 			ParametriIva parIva = AlbeTorCommon.GetParametriIva(AlbeTor, Entity.Anno);
 
 			// The quarterly flag here comes from the VAT parameters for Anno, not from the
@@ -138,7 +138,7 @@ namespace Pellarex.Contabilita
 
 		private TempTable GetTabellaTemporanea()
 		{
-			LiquidazioneIvaDataLayer lidl = CreateDataLayer<LiquidazioneIvaDataLayer>();
+			LiquidazioneIvaDataLayer lidl = CreateDataLayer<LiquidazioneIvaDataLayer>("LiquidazioneIvaDataLayer");
 			return lidl.GetIvaPeriodoStampa(Entity.DataDa, Entity.DataA, Entity.TipoRegistroIva, false, Entity.CodAttivita, Entity.OpzioniDiStampa);
 		}
 		#endregion

@@ -156,7 +156,7 @@ namespace Pellarex.Solleciti
 
 			// COUNT(*) returns an int, so the cast holds. Zero selected rows produces only a
 			// warning, not an error.
-			var i = (int)(db.ExecuteScalar(sql, null));
+			var i = (int)(db.ExecuteScalar(sql, (DataParameters)null));
 			if (i == 0)
 				messageList.Add(new MessageItem("Non ci sono righe selezionate. Occorre selezionare almeno una riga.", -1, MessageType.Warning));
 		}

@@ -26,8 +26,12 @@ namespace Pellarex.EstroAF
 		}
 	}
 
-	public class RowValidations
+	public class RowValidations : IEnumerable<IRowValidation>
 	{
+		public IEnumerator<IRowValidation> GetEnumerator() { return mList.GetEnumerator(); }
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return mList.GetEnumerator(); }
+
 		internal IList<IRowValidation> List { get { return mList; } }
 
 		public void Add(IRowValidation rule)

@@ -1123,13 +1123,13 @@ namespace Pellarex.Contabilita
 
         }
 
-        public void InizializzaCreditoPeriodoPrecedente(out decimal creditoPeriodoPrecedente, short periodo, bool trimestrale, bool isValidPrecedente, decimal ivaLiqArrPrecedente, decimal importoRimborsoPrecedente, decimal importoCompensatoPrecedente, bool versatoPrecedente)
+        public void InizializzaCreditoPeriodoPrecedente(ref decimal creditoPeriodoPrecedente, short periodo, bool trimestrale, bool isValidPrecedente, decimal ivaLiqArrPrecedente, decimal importoRimborsoPrecedente, decimal importoCompensatoPrecedente, bool versatoPrecedente)
         {
             decimal crPrec = 0; ;
-            this.InizializzaCreditoPrecedente(out creditoPeriodoPrecedente, out crPrec, periodo, trimestrale, isValidPrecedente, ivaLiqArrPrecedente, importoRimborsoPrecedente, importoCompensatoPrecedente, versatoPrecedente);
+            this.InizializzaCreditoPrecedente(ref creditoPeriodoPrecedente, ref crPrec, periodo, trimestrale, isValidPrecedente, ivaLiqArrPrecedente, importoRimborsoPrecedente, importoCompensatoPrecedente, versatoPrecedente);
         }
 
-        public void InizializzaCreditoPrecedente(out decimal creditoPeriodoPrecedente, out decimal creditoAnnoPrecedente, short periodo, bool trimestrale, bool isValidPrecedente, decimal ivaLiqArrPrecedente, decimal importoRimborsoPrecedente, decimal importoCompensatoPrecedente, bool versatoPrecedente)
+        public void InizializzaCreditoPrecedente(ref decimal creditoPeriodoPrecedente, ref decimal creditoAnnoPrecedente, short periodo, bool trimestrale, bool isValidPrecedente, decimal ivaLiqArrPrecedente, decimal importoRimborsoPrecedente, decimal importoCompensatoPrecedente, bool versatoPrecedente)
         {
 
             decimal impostaPrecedente = 0m;

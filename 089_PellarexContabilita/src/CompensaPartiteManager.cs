@@ -68,7 +68,7 @@ public class CompensaPartiteManager : UIManagerBase
 
         // This blocks a credit-note row (sign -1) that is not selected and carries IRPEF data on
         // an accounting party.
-        if (current.IsSelected == TempTableColumnIsSelected.Unselected && current.ImportoIrpefVB != decimal.Zero && current.SegnoIva == -1 && current.TipoAnagrafica == Enum.TipoAnagrafica.Contabile)
+        if (current.IsSelected == TempTableColumnIsSelected.Unselected && current.ImportoIrpefVB != decimal.Zero && current.SegnoIva == Enum.Segno.Negativo && current.TipoAnagrafica == Enum.TipoAnagrafica.Contabile)
         {
             arg.CancelMessage = new TextItem("Non è possibile chiudere una scadenza con una Nota di Credito quando sono presenti Dati Parcella.", -1);
         }

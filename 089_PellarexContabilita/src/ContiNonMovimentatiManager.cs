@@ -57,8 +57,8 @@ namespace Pellarex.Contabilita
             // offered.
             if (!LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaPlus))
             {
-                this.TipologiaPrimaNota.HiddenValues.Add((int)Enum.TipologiaPrimaNota.AperturaContabile);
-                this.TipologiaPrimaNota.HiddenValues.Add((int)Enum.TipologiaPrimaNota.ChiusuraContabile);
+                this.TipologiaPrimaNota.HiddenValues.Add((int)Enum.TipoPrimaNota.AperturaContabile);
+                this.TipologiaPrimaNota.HiddenValues.Add((int)Enum.TipoPrimaNota.ChiusuraContabile);
             }
         }
 

@@ -133,7 +133,7 @@ namespace Pellarex.Contabilita
                 Param.TipoEstinzione = Entity.BancheDittaEDI.TipoEstinzione;
                 Param.BancaDitta = Entity.BancaDitta;
 
-                ConfermaDistintaAnticipiEntity dati = this.ClientCommand.ShowModal<ConfermaDistintaAnticipiEntity>(FormNames.ConfermaDistintaAnticipi, null, null, paramEntity: Param);
+                ConfermaDistintaAnticipiEntity dati = this.ClientCommand.ShowModal<ConfermaDistintaAnticipiEntity>(FormNames.ConfermaDistintaAnticipi, null, null, serverParam: Param);
 
                 // Closing the confirmation modal returns a message and leaves the entity
                 // untouched.
@@ -557,7 +557,7 @@ namespace Pellarex.Contabilita
             p.DataDistinta =  Entity.DataDistinta;
 
             DocumentiDaAnticipareResult righe =
-                this.ClientCommand.ShowModal<DocumentiDaAnticipareResult>(Pellarex.Common.FormNames.DistinteAnticipiImportaDocumenti, paramEntity: p);
+                this.ClientCommand.ShowModal<DocumentiDaAnticipareResult>(Pellarex.Common.FormNames.DistinteAnticipiImportaDocumenti, serverParam: p);
             if (righe != null)
             {
                 // Rows are added in extinction-date order, and totals are recalculated once after

@@ -47,7 +47,7 @@ namespace Pellarex.Contabilita
             // presentation type is set.
             if (arg.Property == nameof(RigaDocumentiDaAnticipare.ImportoAnticipato) && current != null)
             {
-                if (current.Segno == -1 || Entity.TipoPresentazione == TipoPresentazioneAnticipi.Nessuno)
+                if (current.Segno == Enum.Segno.Negativo || Entity.TipoPresentazione == TipoPresentazioneAnticipi.Nessuno)
                 {
                     arg.CancelMessage = new TextItem("Impossibile modificare l'importo anticipato");
                 }

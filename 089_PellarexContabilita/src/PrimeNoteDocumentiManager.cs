@@ -213,19 +213,19 @@ namespace Pellarex.Contabilita
                 case TipoRegistro.Acquisti:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCredito))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", messageType: MessageType.Error));
                     }
                     break;
                 case TipoRegistro.Vendite:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaDebito))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", messageType: MessageType.Error));
                     }
                     break;
                 case TipoRegistro.Corrispettivi:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCorrispettivi))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", messageType: MessageType.Error));
                     }
                     break;
                 default:
@@ -1867,7 +1867,7 @@ namespace Pellarex.Contabilita
                     // party, or clears it. Cash-register counterparts and empty dates are skipped.
                     if (!DBHelper.IsNullDate(Entity.DataDocumento) && Entity.IdAnagrafica > 0 && Entity.TipoControparte != Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi)
                     {
-                        DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, Entity.TipoControparte,
+                        DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, (Enum.TipoAnagrafica)Entity.TipoControparte,
                             (int)Entity.IdAnagrafica, Entity.DataDocumento);
                         if (dich.IsValid)
                         {
@@ -2509,7 +2509,7 @@ namespace Pellarex.Contabilita
                 // Opening Intrastat is blocked until the document date is set.
                 if (DBHelper.IsNullDate(Entity.DataDocumento))
                 {
-                    message.Add(new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", type: MessageType.Error));
+                    message.Add(new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", messageType: MessageType.Error));
                 }
             }
             return message;
@@ -2618,7 +2618,7 @@ namespace Pellarex.Contabilita
 
                 if (!AlbeTorIntrastat.GetParametriIntrastat(cz.AlbeTor, Anno).IsValid)
                 {
-                    message.Add(new MessageItem("Non sono stati definiti i parametri Intrastat per l'anno {0}", type: MessageType.Error, args: Anno.ToString()));
+                    message.Add(new MessageItem("Non sono stati definiti i parametri Intrastat per l'anno {0}", messageType: MessageType.Error, args: Anno.ToString()));
                     return false;
                 }
                 return true;

@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
 
             // The company contributions are computed for the section chosen above and returned
             // through the out parameters.
-            CalcolaContributiAziendaInpsInail(SezContab, result.ScadenzeEDI.Chiusure, riga.IdRiga, out contributiInps, out contributiInail, out contributiEnasarco, out contributiEnpals);
+            CalcolaContributiAziendaInpsInail(SezContab, result.ScadenzeEDI.Chiusure, riga.IdRiga, ref contributiInps, ref contributiInail, ref contributiEnasarco, ref contributiEnpals);
 
 
             var codDivisa = "";

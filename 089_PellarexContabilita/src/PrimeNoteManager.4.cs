@@ -165,7 +165,7 @@ namespace Pellarex.Contabilita
 			var param = this.Entity.GeneraParametriRateiRisconti();
 
 			// The dialog is read-only in View state. A null result leaves the entry unchanged.
-			List<RigaDefinizioneRateiRisconti> result = ClientCommand.ShowModal<List<RigaDefinizioneRateiRisconti>>("DefinizioneRateiRisconti", param: param, readOnly: this.Entity.EntityState == CardEntityState.None);
+			List<RigaDefinizioneRateiRisconti> result = ClientCommand.ShowModal<List<RigaDefinizioneRateiRisconti>>("DefinizioneRateiRisconti", serverParam: param, isReadonly: this.Entity.EntityState == CardEntityState.None);
 
 			if (result != null)
 			{
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
 			}
 
 			var param = this.Entity.GeneraParametriMovimentoAnaliticoCom();
-			MovimentoAnaliticoComCollegatoResult result = ClientCommand.ShowModal<MovimentoAnaliticoComCollegatoResult>("MovimentoAnaliticoCom", param: param, readOnly: this.Entity.EntityState == CardEntityState.None);
+			MovimentoAnaliticoComCollegatoResult result = ClientCommand.ShowModal<MovimentoAnaliticoComCollegatoResult>("MovimentoAnaliticoCom", serverParam: param, isReadonly: this.Entity.EntityState == CardEntityState.None);
 
 			if (result != null)
 			{
@@ -216,7 +216,7 @@ namespace Pellarex.Contabilita
 
 			if (Entity.DettagliCdc)
 			{
-				MovimentoAnaliticoCdc result = ClientCommand.ShowModal<MovimentoAnaliticoCdc>("MovimentoAnaliticoCdcDettagli", param: param,  readOnly: this.Entity.EntityState == CardEntityState.None);
+				MovimentoAnaliticoCdc result = ClientCommand.ShowModal<MovimentoAnaliticoCdc>("MovimentoAnaliticoCdcDettagli", serverParam: param,  isReadonly: this.Entity.EntityState == CardEntityState.None);
 
 				if (result != null)
 				{
@@ -225,7 +225,7 @@ namespace Pellarex.Contabilita
 			}
 			else
 			{
-				MovimentiAnaliticiCdcCollegatiResult result = ClientCommand.ShowModal<MovimentiAnaliticiCdcCollegatiResult>("MovimentiAnaliticiCDC", param: param, readOnly: this.Entity.EntityState == CardEntityState.None);
+				MovimentiAnaliticiCdcCollegatiResult result = ClientCommand.ShowModal<MovimentiAnaliticiCdcCollegatiResult>("MovimentiAnaliticiCDC", serverParam: param, isReadonly: this.Entity.EntityState == CardEntityState.None);
 
 				if (result != null)
 				{

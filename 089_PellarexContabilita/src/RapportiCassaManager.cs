@@ -49,7 +49,7 @@ namespace Pellarex.Contabilita
                     if (Entity.CassaConnessa)
                     {
                         string messaggioConnessione = string.Empty;
-                        if (!this.mGestioneCassa.ChiusuraFiscaleGiornaliera(ref messaggioConnessione))
+                        if (!this.mGestioneCassa.ChiusuraFiscaleGiornaliera(out messaggioConnessione))
                         {
                             result.MessageList.Add(new MessageItem(messaggioConnessione, messageType: MessageType.Error));
                         }
@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
 
                         // The connection is closed after the command whether or not the command
                         // succeeded.
-                        if (!this.mGestioneCassa.Close(ref messaggioConnessione))
+                        if (!this.mGestioneCassa.Close(out messaggioConnessione))
                         {
                             result.MessageList.Add(new MessageItem(messaggioConnessione, -1, MessageType.Error));
                         }
@@ -70,7 +70,7 @@ namespace Pellarex.Contabilita
                     if (Entity.CassaConnessa)
                     {
                         string messaggioConnessione = string.Empty;
-                        if (!this.mGestioneCassa.RapportoGiornaliero(ref messaggioConnessione))
+                        if (!this.mGestioneCassa.RapportoGiornaliero(out messaggioConnessione))
                         {
                             result.MessageList.Add(new MessageItem(messaggioConnessione, -1, MessageType.Error));
                         }
@@ -79,7 +79,7 @@ namespace Pellarex.Contabilita
                             result.MessageList.Add(new MessageItem("Rapporto Giornaliero eseguito con successo", -1, MessageType.Info));
                         }
 
-                        if (!this.mGestioneCassa.Close(ref messaggioConnessione))
+                        if (!this.mGestioneCassa.Close(out messaggioConnessione))
                         {
                             result.MessageList.Add(new MessageItem(messaggioConnessione, -1, MessageType.Error));
                         }
@@ -127,7 +127,7 @@ namespace Pellarex.Contabilita
                     modellocassaparams.Add(new DataParameter("@Porta", DataType.String, cassa.Porta));
                 }
                 string messaggioConnessione = string.Empty;
-                this.mGestioneCassa.Open(cassa.ModelloCassa, cassa.PortaCOMCassa, cassa.VelocitaCOMCassa, modellocassaparams, ref messaggioConnessione);
+                this.mGestioneCassa.Open(cassa.ModelloCassa, cassa.PortaCOMCassa, cassa.VelocitaCOMCassa, modellocassaparams, out messaggioConnessione);
             }
         }
 

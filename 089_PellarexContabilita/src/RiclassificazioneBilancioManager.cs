@@ -222,7 +222,7 @@ namespace Pellarex.Contabilita
                         param.Comparato = Entity.Comparato;
                         param.TipoConti = Entity.TipoConti;
 
-                        var righeConti = ClientCommand.ShowModal<List<RigaRiclassificazioneBilancioConto>>("RiclassificazioneBilancioConti", param: param, readonlyMode: Entity.EntityState == CardEntityState.None);
+                        var righeConti = ClientCommand.ShowModal<List<RigaRiclassificazioneBilancioConto>>("RiclassificazioneBilancioConti", serverParam: param, isReadonly: Entity.EntityState == CardEntityState.None);
                         // A null result means the dialog returned nothing, and the links stay as
                         // they were.
                         if (righeConti != null)
@@ -260,7 +260,7 @@ namespace Pellarex.Contabilita
                         param.IdBilancio = Entity.IdBilancio;
                         param.IdRigaTotale = Entity.RigaCorrente.IdRiga;
                         param.BilancioCompleto = false;
-                        var righeTotali = ClientCommand.ShowModal<List<RigaRiclassificazioneBilancioTotali>>("RiclassificazioneBilancioRigaTotale", param: param, readonlyMode: Entity.EntityState == CardEntityState.None);
+                        var righeTotali = ClientCommand.ShowModal<List<RigaRiclassificazioneBilancioTotali>>("RiclassificazioneBilancioRigaTotale", serverParam: param, isReadonly: Entity.EntityState == CardEntityState.None);
 
                         if (righeTotali != null)
                         {
@@ -321,7 +321,7 @@ namespace Pellarex.Contabilita
                         // CMModificaRiga it reports the edited row's own accounts.
                         comandoServer.HasContiAbbinati = Entity.RigheRiclassificazioneBilancioConti.Where(r => r.IdRigaBilancio == Entity.RigaCorrente.IdRiga).Select(r => r.ContoEsercizioCorrente).Count() > 0;
 
-                        RigaRiclassificazioneBilancio result = ClientCommand.ShowModal<RigaRiclassificazioneBilancio>("RiclassificazioneBilancioRiga", entity: comandoServer);
+                        RigaRiclassificazioneBilancio result = ClientCommand.ShowModal<RigaRiclassificazioneBilancio>("RiclassificazioneBilancioRiga", modalEntity: comandoServer);
 
                         // The row is added only if the dialog returns one. Otherwise the id
                         // computed above goes unused.
@@ -341,7 +341,7 @@ namespace Pellarex.Contabilita
                         comandoServer.Tipo = Entity.Tipo;
                         comandoServer.Comparato = Entity.Comparato;
                         comandoServer.HasContiAbbinati = Entity.RigheRiclassificazioneBilancioConti.Where(r => r.IdRigaBilancio == Entity.RigaCorrente.IdRiga).Select(r => r.ContoEsercizioCorrente).Count() > 0;
-                        RigaRiclassificazioneBilancio result = ClientCommand.ShowModal<RigaRiclassificazioneBilancio>("RiclassificazioneBilancioRiga", entity: comandoServer);
+                        RigaRiclassificazioneBilancio result = ClientCommand.ShowModal<RigaRiclassificazioneBilancio>("RiclassificazioneBilancioRiga", modalEntity: comandoServer);
 
                         if (result != null)
                         {
@@ -382,7 +382,7 @@ namespace Pellarex.Contabilita
                         comandoServer.PercorsoFile = Path.GetDirectoryName(Entity.PercorsoFile);
                         comandoServer.NomeFile = Path.GetFileName(Entity.PercorsoFile);
 
-                        BinaryResultEntity result = ClientCommand.ShowModal<BinaryResultEntity>("RiclassificazioneBilancioEsportaStruttura", entity: comandoServer, analyzeMode: Entity.EntityState == CardEntityState.None);
+                        BinaryResultEntity result = ClientCommand.ShowModal<BinaryResultEntity>("RiclassificazioneBilancioEsportaStruttura", modalEntity: comandoServer, isReadonly: Entity.EntityState == CardEntityState.None);
 
                         // Nothing is written or reloaded if the result carries messages.
                         if (result != null && result.HasMessages == false)

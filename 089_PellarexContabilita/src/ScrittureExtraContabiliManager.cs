@@ -37,7 +37,7 @@ namespace Pellarex.Contabilita
     private void BancaDitta_BrowserFilter(BrowserFilterArg arg)
     {
       // The company-bank browser offers only banks that are not excluded from cash flow.
-      arg.Filters.Add(new DataParameter("NonConsiderareInCashFlow", "NonConsiderareInCashFlow", "STDBancheDitta", Common.DataType.Boolean, Common.Operator.Equal, false));
+      arg.Filters.Add(new DataParameter("NonConsiderareInCashFlow", "NonConsiderareInCashFlow", "STDBancheDitta", EstroAF.DataType.Boolean, EstroAF.Operator.Equal, false));
     }
 
     protected override void OnAction(string action)
@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
       RigheScrittureExtraContabili row = (RigheScrittureExtraContabili)e.CurrentItem;
       // New rows keep the New state so they are still inserted on save. Any other edited row
       // becomes Modified.
-      row.State = row.State == Common.EntityState.Added ? Common.EntityState.Added : Common.EntityState.Modified;
+      row.State = row.State == EstroAF.EntityState.Added ? EstroAF.EntityState.Added : EstroAF.EntityState.Modified;
       row.UltimaModifica = DateTime.Now;
       switch(e.Property)
       {

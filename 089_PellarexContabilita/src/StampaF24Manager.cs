@@ -69,11 +69,11 @@ namespace Pellarex.Contabilita
       Entity.ParametriIvaTrimestrali.TryGetValue(Entity.Anno, out ParametriIvaTrimestrali);
       if (ParametriIvaTrimestrali)
       {
-        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.Common.DataType.Int, Common.Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
+        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
       }
       else
       {
-        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.Common.DataType.Int, Common.Operator.Equal, TipoPeriodoLiquidazioneIva.Bimestrale));
+        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoPeriodoLiquidazioneIva.Bimestrale));
       }
 
     }

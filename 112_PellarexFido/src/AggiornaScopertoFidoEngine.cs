@@ -199,7 +199,7 @@ namespace Pellarex.Fido
         private void ControllaAzioneSelezione(MessageList messages)
         {
             // Any non-zero IsSelected counts as ticked.
-            if ((int)DataDBFactory.DBCreate().ExecuteScalar("SELECT COUNT(*) FROM " + Entity.SelezioneClienti.TableName + "  WHERE IsSelected <> 0", null) == 0)
+            if ((int)DataDBFactory.DBCreate().ExecuteScalar("SELECT COUNT(*) FROM " + Entity.SelezioneClienti.TableName + "  WHERE IsSelected <> 0", (DataParameters)null) == 0)
             {
                 messages.Add(new Pellarex.EstroAF.MessageItem("Non ci sono Clienti selezionati. Occorre selezionare almeno una riga.", -1, Pellarex.EstroAF.MessageType.Error));
             }

@@ -212,7 +212,7 @@ namespace Pellarex.ContabilitaCespiti
             DataDB db = DataDBFactory.DBCreate();
             // Counts rows in any state other than Unselected, so zero means nothing was chosen.
             string sqlSelected = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1} ", Entity.RigheCespitiDaDismettere.TableName, (short)TempTableColumnIsSelected.Unselected);
-            if ((int)db.ExecuteScalar(sqlSelected, null) == 0)
+            if ((int)db.ExecuteScalar(sqlSelected, (DataParameters)null) == 0)
             {
                 messageList.Add(new MessageItem("Non ci sono righe selezionate. Occorre selezionare almeno una riga.", -1, MessageType.Warning));
             }
