@@ -74,9 +74,9 @@ namespace Pellarex.Contabilita
                 decimal creditoNonUtilizzatoAnnoPrecedente = Entity.LiquidazioneIvaEDI.CreditoAnnoPrecedente - Entity.LiquidazioneIvaEDI.TotaleCreditoAnnoPrecUsato;
                 // ToString uses the current culture, and any dot is turned into a comma, so 600.50
                 // is passed as "600,50".
-                parameters.Add("CreditoAnnoPrecNonUsato", DataType.ToString, creditoNonUtilizzatoAnnoPrecedente.ToString().Replace(".", ","));
-                parameters.Add("IVASplitPayment", DataType.ToString, Entity.LiquidazioneIvaEDI.IVASplitPayment.ToString().Replace(".", ","));
-                parameters.Add("IVACreditoSplitPayment", DataType.ToString, Entity.LiquidazioneIvaEDI.IVACreditoSplitPayment.ToString().Replace(".", ","));
+                parameters.Add("CreditoAnnoPrecNonUsato", DataType.String, creditoNonUtilizzatoAnnoPrecedente.ToString().Replace(".", ","));
+                parameters.Add("IVASplitPayment", DataType.String, Entity.LiquidazioneIvaEDI.IVASplitPayment.ToString().Replace(".", ","));
+                parameters.Add("IVACreditoSplitPayment", DataType.String, Entity.LiquidazioneIvaEDI.IVACreditoSplitPayment.ToString().Replace(".", ","));
             }
             return parameters;
         }

@@ -89,7 +89,7 @@ namespace Pellarex.Contabilita
             var listaEscluse = new string[] { "CastellettoTotale", "FidoSuCastelletto" };
             fileTemplateExcel = Path.Combine(ServerSettings.RptUserPath, "Excel", mFoglioExcel);
             if (!File.Exists(fileTemplateExcel)) { fileTemplateExcel = Path.Combine(ServerSettings.RptPath, "Excel", mFoglioExcel); }
-            string fileNameResult = Core.TempFileHelper.GetTempFileName(".xlsx");
+            string fileNameResult = Pellarex.EstroAF.Core.TempFileHelper.GetTempFileName(".xlsx");
             // The template named under RptUserPath takes precedence over the one under RptPath,
             // and EseguiCheck accepts either. The copy is then set to Normal, which clears a
             // read-only attribute that File.Copy may carry over from the template, so the package

@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
             checkError = CheckUpdatePrimaNotaDocumento(messageList, checkError);
             CheckQuadraturaScadenze(messageList, ref checkError);
             // These messages never set checkError, so they do not suppress the checks below.
-            CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").CheckUpdate(messageList, Entity.ScadenzeApertura, Entity.ScadenzeChiusura, Card.WarningOff);
+            CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").CheckUpdate(messageList, Entity.ScadenzeApertura, Entity.ScadenzeChiusura, Entity.WarningOff);
             CheckPresenzaNumerazioni(messageList, ref checkError);
             CheckEsercizioContabile(messageList, ref checkError);
             CheckImportoNegativoIvaPerCassa(messageList, ref checkError);
@@ -227,7 +227,7 @@ namespace Pellarex.Contabilita
             {
                 foreach (PrimaNotaRigaContabileBase primaNotaRiga in Entity.GetRigheContabili())
                 {
-                    PianoDeiContiEntity pianoDeiConti = Common.AlbeTorCommon.GetPianoDeiConti(AlbeTor, primaNotaRiga.CodiceConto);
+                    PianoDeiConti pianoDeiConti = Common.AlbeTorCommon.GetPianoDeiConti(AlbeTor, primaNotaRiga.CodiceConto);
 
                     if (pianoDeiConti.GeneraMovimentoAnaliticoCDC)
                     {

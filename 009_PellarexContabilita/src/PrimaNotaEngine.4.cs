@@ -206,7 +206,7 @@ namespace Pellarex.Contabilita
         {
             // The check is skipped when warnings are switched off. A BancaCliente of 0 counts as
             // no customer bank.
-            if (!this.EntityBase.WarningOff && Entity.TipoRegistro == TipoRegistro.VenditeCorrispettivi && Entity.CausaleEDI.SegnoIVA == Segno.Positivo && Entity.ScadenzeApertura.Count > 0)
+            if (!this.Entity.WarningOff && Entity.TipoRegistro == TipoRegistro.VenditeCorrispettivi && Entity.CausaleEDI.SegnoIVA == Segno.Positivo && Entity.ScadenzeApertura.Count > 0)
             {
                 if (Entity.ScadenzeApertura.Where(a => a.TipoRata == TipoRata.Cliente && a.Effetto && a.BancaCliente == 0).Count() > 0)
                 {

@@ -130,7 +130,7 @@ namespace Pellarex.Contabilita
 
             if (this.Entity.GestioneAttivitaSeparate && !string.IsNullOrEmpty(this.Entity.CodAttivita))
             {
-                dp.Add("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.ToString, Operator.NoOperator, this.Entity.CodAttivita);
+                dp.Add("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.NoOperator, this.Entity.CodAttivita);
             }
 
             // TuttiIRegistri adds no filter, so every register type is included.
@@ -141,7 +141,7 @@ namespace Pellarex.Contabilita
 
             if (!string.IsNullOrEmpty(this.Entity.Sezionale))
             {
-                dp.Add("SezionaleIva", "SezionaleIva", "COGNumerazioniIva", DataType.ToString, Operator.NoOperator, this.Entity.Sezionale);
+                dp.Add("SezionaleIva", "SezionaleIva", "COGNumerazioniIva", DataType.String, Operator.NoOperator, this.Entity.Sezionale);
             }
 
             return dp;
@@ -161,7 +161,7 @@ namespace Pellarex.Contabilita
             {
                 parameters.Add("PeriodoDa", DataType.Date, this.Entity.DataDa);
                 parameters.Add("PeriodoA", DataType.Date, this.Entity.DataA);
-                parameters.Add("CodAttivita", DataType.ToString, this.Entity.CodAttivita);
+                parameters.Add("CodAttivita", DataType.String, this.Entity.CodAttivita);
                 parameters.Add("DettaglioSplitPayment", DataType.Boolean, this.Entity.DettaglioSplitPayment);
                 locations.Add(new Location()
                 {

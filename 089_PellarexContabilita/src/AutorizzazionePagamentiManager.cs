@@ -115,7 +115,7 @@ namespace Pellarex.Contabilita
 		// filtro solo le distinte di stato gestito
 		private void Distinta_BrowserFilter(BrowserFilterArg obj)
 		{
-			obj.Filters.Add(new DataParameter(nameof(DataDistinta.DistinteAutorizzazioni), nameof(DataDistinta.StatoDistinta), "COGDistinte", DataType.Decimal, Operator.Equal, TipoStatoDistinteIncassiPagamenti.Gestito));
+			obj.Filters.Add(new DataParameter("DistinteAutorizzazioni", "StatoDistinta", "COGDistinte", DataType.Decimal, Operator.Equal, TipoStatoDistinteIncassiPagamenti.Gestito));
 		}
 
 		private void Scadenze_UserSelect(UserSelectArg arg)

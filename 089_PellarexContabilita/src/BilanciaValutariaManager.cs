@@ -249,7 +249,7 @@ namespace Pellarex.Contabilita
         private void Divise_BrowserFilter(BrowserFilterArg arg)
         {
             // The base currency is excluded from the currency browser.
-            arg.Filters.Add(new DataParameter(nameof(Common.DiviseView.CodDivisa), DataType.String, Operator.NotEqual, Entity.DivisaBase));
+            arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.NotEqual, Entity.DivisaBase));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
@@ -257,7 +257,7 @@ namespace Pellarex.Contabilita
             if(Entity.DataElaborazione.Year != 0)
             {
                 // Ledgers are limited to the year of the processing date.
-                arg.Filters.Add(new DataParameter(nameof(SezionaliContabiliView.CodEsercizio), Entity.DataElaborazione.Year));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.DataElaborazione.Year));
             }
             
         }
@@ -265,13 +265,13 @@ namespace Pellarex.Contabilita
         private void Causale_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals with no VAT register are offered.
-            arg.Filters.Add(new DataParameter(nameof(CausaliContabiliView.TipoRegIVA), Enum.TipoRegistro.Nessuno));
+            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Int, Operator.Equal, Enum.TipoRegistro.Nessuno));
         }
 
         private void Proprieta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only document properties that carry the currency on their rows are offered.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaDocumentoContabileView.DivisaSuRighe), DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.Boolean, Operator.Equal, true));
         }
 
         private void GridPNContabilizzate_UserSelect(UserSelectArg arg)

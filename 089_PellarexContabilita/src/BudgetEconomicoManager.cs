@@ -415,8 +415,8 @@ namespace Pellarex.Contabilita
                 // offered if their end of validity falls on or after the application date, or if
                 // they have no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.DataFineValidita), "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.FineValiditaNulla), "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 

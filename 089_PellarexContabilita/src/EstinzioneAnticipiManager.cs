@@ -350,7 +350,7 @@ namespace Pellarex.Contabilita
                 // are offered, or banks with no end date.
                 arg.Filters.ForceWherePattern += " AND (DataFineValidita OR DataFineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal));
+                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -369,7 +369,7 @@ namespace Pellarex.Contabilita
             {
                 // This looks up the next year's VAT parameters so that Save can report the credit
                 // carried forward.
-                ParametriIvaEntity parametriIvaAnnoSucc = AlbeTorCommon.GetParametriIva(this.mServerCommand.AlbeTor, (short)(this.Entity.Anno + 1));
+                ParametriIva parametriIvaAnnoSucc = AlbeTorCommon.GetParametriIva(this.mServerCommand.AlbeTor, (short)(this.Entity.Anno + 1));
                 this.Entity.EsistonoParametriIvaAnnoSucc = parametriIvaAnnoSucc.IsValid;
             }
         }

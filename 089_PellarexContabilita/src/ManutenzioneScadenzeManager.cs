@@ -286,7 +286,7 @@ namespace Pellarex.Contabilita
             // Rows with instalment number 0 cannot be edited. Setting CancelMessage blocks the
             // edit and shows the warning.
             if ((arg.CurrentItem as RigaTemporaneoScadenzeManutenzione).NumeroRata == 0)
-                arg.CancelMessage = new TextItem("Rata non editabile", MessageIcon.Warning);
+                arg.CancelMessage = new MessageItem("Rata non editabile", MessageType.Warning);
         }
 
         protected void CodContropartita_BrowserFilter(BrowserFilterArg filter)
@@ -548,30 +548,30 @@ namespace Pellarex.Contabilita
             // accepted.
             if (DBHelper.IsNullDate(Entity.DaDataScadenza) && DBHelper.IsNullDate(Entity.ADataScadenza))
             {
-                msg.Add(new MessageItem("Impostare le date di filtro", MessageIcon.Warning));
+                msg.Add(new MessageItem("Impostare le date di filtro", MessageType.Warning));
             }
 
             if (Entity.DaDataScadenza > Entity.ADataScadenza)
             {
-                msg.Add(new MessageItem("Impostare una data fine successiva alla data inizio", MessageIcon.Warning));
+                msg.Add(new MessageItem("Impostare una data fine successiva alla data inizio", MessageType.Warning));
             }
 
             if (!Entity.Definitive && !Entity.Provvisorie)
             {
-                msg.Add(new MessageItem("Impostare almeno una preferenza per i movimenti", MessageIcon.Warning));
+                msg.Add(new MessageItem("Impostare almeno una preferenza per i movimenti", MessageType.Warning));
             }
 
             // Offset mode cannot run without a specific customer or supplier.
             if (Entity.TipoOperazione == TipoOperazioneManutenzioneScadenze.CompensazioneRate && Entity.IdAnagrafica == 0)
             {
-                msg.Add(new MessageItem("Impostare un cliente o un fornitore", MessageIcon.Warning));
+                msg.Add(new MessageItem("Impostare un cliente o un fornitore", MessageType.Warning));
             }
 
             // The account is required only when a counterparty is set and the accounting module is
             // licensed.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) && Entity.IdAnagrafica != 0 && String.IsNullOrWhiteSpace(Entity.CodConto))
             {
-                msg.Add(new MessageItem("Impostare un conto contabile", MessageIcon.Warning));
+                msg.Add(new MessageItem("Impostare un conto contabile", MessageType.Warning));
             }
         }
 
@@ -601,7 +601,7 @@ namespace Pellarex.Contabilita
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
             {
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione! La modifica dello stato effetto non comporta aggiornamenti di eventuali distinte collegate", MessageIcon.Warning));
+                ClientCommand.ShowUserMessage(new MessageItem("Attenzione! La modifica dello stato effetto non comporta aggiornamenti di eventuali distinte collegate", MessageType.Warning));
             }
         }
 

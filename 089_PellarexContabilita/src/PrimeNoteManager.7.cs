@@ -444,7 +444,7 @@ public partial class PrimeNoteManager : UIManagerBase
             // no end date.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
             arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-            arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.IsNull, null));
+            arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
         }
     }
 }

@@ -140,7 +140,7 @@ namespace Pellarex.Contabilita
         {
             // The fiscal year filter follows the year of the user's application date, not the
             // system clock.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.CodEsercizio), nameof(ProprietaPrimeNoteEntity.CodEsercizio), null, DataType.Int, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace Pellarex.Contabilita
         private void CausaliCespiti_BrowserFilter(BrowserFilterArg filter)
         {
             // Only causals with QtaAcquisizione equal to 1 are listed.
-            filter.Filters.Add(new DataParameter(nameof(CausaliCespitiEntity.QtaAcquisizione), nameof(CausaliCespitiEntity.QtaAcquisizione), null, DataType.Int, EstroAF.Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter("QtaAcquisizione", "QtaAcquisizione", null, DataType.Int, EstroAF.Operator.Equal, 1));
         }
         private void CausaliFatturazioneElettronica_BrowserFilter(BrowserFilterArg arg)
         {
@@ -201,7 +201,7 @@ namespace Pellarex.Contabilita
         private void CausaleAnaliticaRicavi_BrowserFilter(BrowserFilterArg arg)
         {
             // The table name qualifies the column inside the CausaliAnaMovCommesse view.
-            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Ricavo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Ricavo));
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CausaleAnaliticaCosti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costo));
         }
         /// <summary>
         /// Gestisce il filtro per la selezione del sezionale iva definitivo in base all'anno
@@ -223,13 +223,13 @@ namespace Pellarex.Contabilita
             arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
             switch (arg.Property)
             {
-                case nameof(SezionaleIvaAcquistiDefinitivo):
+                case "SezionaleIvaAcquistiDefinitivo":
                     arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
                     break;
-                case nameof(SezionaleIvaVenditeDefinitivo):
+                case "SezionaleIvaVenditeDefinitivo":
                     arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Fatture));
                     break;
-                case nameof(SezionaleIvaCorrispettiviDefinitivo):
+                case "SezionaleIvaCorrispettiviDefinitivo":
                     arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Corrispettivi));
                     break;
                 default:

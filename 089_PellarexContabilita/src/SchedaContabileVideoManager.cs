@@ -341,7 +341,7 @@ namespace Pellarex.Contabilita
 		{
 			switch (action)
 			{
-					case nameof(Refresh):
+					case "Refresh":
 						break;
 
 					case "Modify":
@@ -373,7 +373,7 @@ namespace Pellarex.Contabilita
 			{
 				case "Modify":
 					return false;
-				case nameof(Print):
+				case "Print":
 					// Printing is unavailable while SaldaConto is set.
 					return !Entity.SaldaConto;
 				default:
@@ -391,7 +391,7 @@ namespace Pellarex.Contabilita
 					case "NuovaPND":
 						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Storno));
 						break;
-					case nameof(Refresh):
+					case "Refresh":
 						EseguiRicerca();
 						RefreshWidget();
 						break;

@@ -153,8 +153,8 @@ namespace Pellarex.Contabilita
         private void Esercizio_BrowserFilter(BrowserFilterArg par)
         {
             // Only years still open for both accounting and warehouse are offered.
-            par.Filters.Add(new DataParameter(nameof(Common.Esercizio.EsercizioChiuso), DataType.Boolean, Operator.Equal, false));
-            par.Filters.Add(new DataParameter(nameof(Common.Esercizio.MagazzinoChiuso), DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter(nameof(Common.Esercizio.EsercizioChiuso), nameof(Common.Esercizio.EsercizioChiuso), null, DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter(nameof(Common.Esercizio.MagazzinoChiuso), nameof(Common.Esercizio.MagazzinoChiuso), null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void GridContratti_UserSelect(UserSelectArg arg)

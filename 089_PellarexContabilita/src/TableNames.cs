@@ -10,5 +10,11 @@ namespace Pellarex.Contabilita
         public const string STDNazioni = "STDNazioni";
 
         public const string STDBancheDitta = "STDBancheDitta";
+
+        public const string STDAnagraficaClienti = "STDAnagraficaClienti";
+
+        public const string STDAnagraficaFornitori = "STDAnagraficaFornitori";
+
+        public const string STDTipologiePagamento = "STDTipologiePagamento";
     }
 }

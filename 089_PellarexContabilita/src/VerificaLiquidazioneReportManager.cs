@@ -43,12 +43,12 @@ namespace Pellarex.Contabilita
         {
             if (Entity.ParametriIvaTrimestrali.TryGetValue(Entity.Anno, out bool iva) && iva)
             {
-                arg.Filters.Add(new DataParameter(nameof(IvaPeriodiView.TipoLiquidazione),
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal,
                                               Enum.TipoPeriodoLiquidazioneIva.Trimestrale));
             }
             else
             {
-                arg.Filters.Add(new DataParameter(nameof(IvaPeriodiView.TipoLiquidazione),
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal,
                                               Enum.TipoPeriodoLiquidazioneIva.Mensile));
             }
         }

@@ -324,7 +324,7 @@ namespace Pellarex.Cespiti
 			// no category, it stays visible.
 			if (Entity.CategorieCespitiEDI != null && Entity.CategorieCespitiEDI.GestitoAVitaUtile == false)
 			{
-				Ammortamenti.HiddenColumns.Add(nameof(AmmortamentoEsercizio.NumeroGiorniEsercizio));
+				Ammortamenti.HiddenColumns.Add("NumeroGiorniEsercizio");
 			}
 		}
 	

@@ -51,7 +51,7 @@ namespace Pellarex.Cespiti
             Sezionale.ViewName = "SezionaliContabili";
             Sezionale.BrowserFilter = Sezionale_BrowserFilter;
             Esito.PositiveControlDescriptor.UserSelect = Esito_UserSelect;
-            CodClasse.ViewName = nameof(NumerazioneCespiti);
+            CodClasse.ViewName = "NumerazioneCespiti";
             CodClasse.BrowserFilter = CodClasse_BrowserFilter;
             // The three asset-reason pickers share one view. Each filter keeps only reasons
             // flagged for its own operation: depreciation quota, financial depreciation quota, or
@@ -75,7 +75,7 @@ namespace Pellarex.Cespiti
         }
         private void Causale_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliContabili.IdTipoMovimento), "IdTipoMovimento", nameof(COGViewCausaliContabili), DataType.Int, Operator.Equal, 4));
+            arg.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Int, Operator.Equal, 4));
         }
 
         private void Esito_UserSelect(UserSelectArg arg)
@@ -117,32 +117,32 @@ namespace Pellarex.Cespiti
         {
             // The class list is filtered by the calendar year of the registration date, not by
             // Entity.Esercizio; a registration date of 31/12/2023 filters CodEsercizio = 2023.
-            arg.Filters.Add(new DataParameter("CodEsercizio", nameof(ViewNumerazioneCespiti.CodEsercizio), null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
         }
         private void CausaleAnaliticaCosti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuCosti));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "DocTipoRipAnalitica", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuCosti));
         }
         private void CausaleAnaliticaRicavi_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuRicavi));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "DocTipoRipAnalitica", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuRicavi));
         }
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
             // With no year chosen (0) the register list is not filtered by year.
             if (Entity.Esercizio != 0)
-                arg.Filters.Add(new DataParameter("CodEsercizio", nameof(COGViewSezionaliContabili.CodEsercizio), null, DataType.Int, Operator.Equal, Entity.Esercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
         private void Esercizio_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", nameof(Common.Esercizio.AmmortamentoEffettuato), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
-            arg.Filters.Add(new DataParameter("EsercizioChiuso", nameof(Common.Esercizio.EsercizioChiuso), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
+            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", nameof(Common.Esercizio.AmmortamentoEffettuato), null, DataType.Int, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("EsercizioChiuso", nameof(Common.Esercizio.EsercizioChiuso), null, DataType.Int, Operator.Equal, 0));
             // Temporary years are offered only for interim postings. A full-year posting is
             // limited to non-temporary years, and both modes require a year not yet depreciated
             // and not closed.
             if (Entity.Infrannuali == false)
             {
-                arg.Filters.Add(new DataParameter("EsercizioTemporaneo", nameof(Common.Esercizio.EsercizioTemporaneo), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
+                arg.Filters.Add(new DataParameter("EsercizioTemporaneo", nameof(Common.Esercizio.EsercizioTemporaneo), null, DataType.Int, Operator.Equal, 0));
             }
         }
 
@@ -174,28 +174,28 @@ namespace Pellarex.Cespiti
             // "TipoRiparto" and "TipoRipartoTutti". Both test the same TipoRiparto column, once
             // for Costi and once for Tutti.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
         private void CentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {
             // Same OR pattern as the job filter; the parameter names must match the tokens in the
             // pattern.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
         private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {
             // Without a chosen cost center, sub-centers are not filtered by center.
             if (!string.IsNullOrWhiteSpace(Entity.CentrodiCostoCosti))
-                arg.Filters.Add(new DataParameter("CodCdc", nameof(AnagraficaMatriceCentriCosto.CodCdc), nameof(ANAMatriceCentriCosto), DataType.String, Operator.Equal, Entity.CentrodiCostoCosti));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentrodiCostoCosti));
         }
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
             // Without a chosen job, sub-jobs are not filtered by job.
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
-                arg.Filters.Add(new DataParameter("CodCommessa", nameof(AnagraficaMatriceCommessa.CodCommessa), nameof(ANAMatriceCommesse), DataType.String, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
         }
         /// <summary>
         /// After loading, the interim locks are set first. The analytic section is then enabled
@@ -222,9 +222,9 @@ namespace Pellarex.Cespiti
             {
                 // Going back and jumping to the last phase are both blocked once the wizard shows
                 // the result.
-                case nameof(Abilitazione.PreviousPhase): return Entity.CurrentState != "Esito";
-                case nameof(Abilitazione.LastPhase): return Entity.CurrentState == "Esito" ? false : true;
-                case nameof(Abilitazione.NextPhase): return Entity.CurrentState != "Esito" ? true : true;
+                case "PreviousPhase": return Entity.CurrentState != "Esito";
+                case "LastPhase": return Entity.CurrentState == "Esito" ? false : true;
+                case "NextPhase": return Entity.CurrentState != "Esito" ? true : true;
                 case "CMVisualizzaCespite":
                     // Viewing an asset is allowed only when the current simulation row carries an
                     // asset code.

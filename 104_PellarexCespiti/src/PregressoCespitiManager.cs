@@ -323,7 +323,7 @@ namespace Pellarex.Cespiti
             modalEntity.EsisteAmmortamentoDefinitivo = Entity.EsisteAmmortamentoDefinitivo;
             modalEntity.TipoAmmortamento = riga.TipoAmmortamento;
             modalEntity.QuotaAmmortamentoFinanziario = riga.QuotaAmmortamentoFinanziario;
-            modalEntity = ClientCommand.ShowModal(ViewNames.DatiAmmortamentoCespiti, modalEntity);
+            modalEntity = (DatiAmmortamentoCespitiEntity)ClientCommand.ShowModal(ViewNames.DatiAmmortamentoCespiti, modalEntity);
             if (modalEntity != null)
             {
                 riga.CSNonAmmortizzabile = modalEntity.CSNonAmmortizzabile;
@@ -367,7 +367,7 @@ namespace Pellarex.Cespiti
             modalEntity.TipoAmmortamento = riga.TipoAmmortamento;
             modalEntity.ContributoConcedente = riga.ContributoConcedente;
             modalEntity.DurataConcessione = riga.DurataConcessione;
-            modalEntity = ClientCommand.ShowModal(ViewNames.DatiAnagraficiCespiti, modalEntity);
+            modalEntity = (DatiAnagraficiCespitiEntity)ClientCommand.ShowModal(ViewNames.DatiAnagraficiCespiti, modalEntity);
             if (modalEntity != null)
             {
                 riga.GestitoAVitaUtile = modalEntity.AVitaUtile;
@@ -416,7 +416,7 @@ namespace Pellarex.Cespiti
         private void Stampa()
         {
             // The report uses the same filters as the screen.
-            var entity = mServerCommand.GetEntity<PregressoCespitiReportEntity>(ReportNames.RptPregressoCespiti);
+            var entity = mServerCommand.GetEntity<PregressoCespitiReportEntity>(ItemName.ReportPregressoCespiti);
             entity.DalCodice = Entity.DalCodice;
             entity.AlCodice = Entity.AlCodice;
             entity.CespitiInferiori = Entity.CespitiInferiori;
@@ -426,7 +426,7 @@ namespace Pellarex.Cespiti
             entity.Categoria = Entity.Categoria;
             entity.Classe = Entity.Classe;
             entity.Sottoclasse = Entity.Sottoclasse;
-            ClientCommand.ShowReport(ReportNames.RptPregressoCespiti, entity, PrintAction.Preview);
+            ClientCommand.ShowReport(ItemName.ReportPregressoCespiti, entity, PrintAction.Preview);
         }
 
         private void ProponiMessaggio()

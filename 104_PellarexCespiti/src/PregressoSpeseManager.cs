@@ -136,10 +136,10 @@ namespace Pellarex.Cespiti
 
         private void Stampa()
         {
-            var entity = mServerCommand.GetEntity<PregressoSpeseReportEntity>(ReportNames.RptPregressoSpese);
+            var entity = mServerCommand.GetEntity<PregressoSpeseReportEntity>(ItemName.ReportPregressoSpese);
             entity.EsercizioDa = Entity.EsercizioDa;
             entity.EsercizioA = Entity.EsercizioA;
-            ClientCommand.ShowReport(ReportNames.RptPregressoSpese, entity, PrintAction.Preview);
+            ClientCommand.ShowReport(ItemName.ReportPregressoSpese, entity, PrintAction.Preview);
         }
 
         private void CaricaDatiNuovo(RigaPregressoSpese riga)

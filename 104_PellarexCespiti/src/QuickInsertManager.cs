@@ -16,7 +16,7 @@ namespace Pellarex.Cespiti
 				GenericParamEntity param = new GenericParamEntity();
 				QuickInsertAnagraficaCespitiEntity entity = clientCommand.ShowModal<QuickInsertAnagraficaCespitiEntity>( "QuickInsertAnagraficaCespiti" , null , null , param , false );
 				// The primary key serves as both the stored and the edit value.
-				return new QuickInsertResult() { PkValue = entity.PkValue , EditValue = entity.PkValue , LabelValue = entity.LabelValue };
+				return new QuickInsertResult() { PkValue = entity.PkValue , EditValue = System.Convert.ToString(entity.PkValue) , LabelValue = entity.LabelValue };
 			}
 			throw new Exception( new TextItem( "Inserimento veloce per view {0} non gestito" , MessageItem.NULL_ID , viewName ).Text );
 		}

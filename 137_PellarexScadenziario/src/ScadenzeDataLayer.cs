@@ -815,13 +815,13 @@ namespace Pellarex.Scadenziario
             // the description empty.
             if (parametriNuoveScadenze.IdBancaCliente != 0)
             {
-                StdBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, parametriNuoveScadenze.TipoAnagrafica, parametriNuoveScadenze.IdAnagrafica, parametriNuoveScadenze.IdBancaCliente);
+                AnagraficaBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, (TipoAnagrafica)parametriNuoveScadenze.TipoAnagrafica, parametriNuoveScadenze.IdAnagrafica, parametriNuoveScadenze.IdBancaCliente);
                 DescrBancaCliente = banca.Descrizione;
             }
 
             if (parametriNuoveScadenze.IdBancaDitta != 0)
             {
-                StdBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, TipoAnagrafica.Nessuno, 0, parametriNuoveScadenze.IdBancaDitta);
+                AnagraficaBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, TipoAnagrafica.Nessuno, 0, parametriNuoveScadenze.IdBancaDitta);
                 DescrBancaDitta = banca.Descrizione;
             }
 
@@ -986,13 +986,13 @@ namespace Pellarex.Scadenziario
 
                 if (parametriNuoveScadenze.IdBancaCliente != 0)
                 {
-                    StdBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, parametriNuoveScadenze.TipoAnagrafica, parametriNuoveScadenze.IdAnagrafica, parametriNuoveScadenze.IdBancaCliente);
+                    AnagraficaBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, (TipoAnagrafica)parametriNuoveScadenze.TipoAnagrafica, parametriNuoveScadenze.IdAnagrafica, parametriNuoveScadenze.IdBancaCliente);
                     DescrBancaCliente = banca.Descrizione;
                 }
 
                 if (parametriNuoveScadenze.IdBancaDitta != 0)
                 {
-                    StdBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, TipoAnagrafica.Nessuno, 0, parametriNuoveScadenze.IdBancaDitta);
+                    AnagraficaBanche banca = AlbeTorCommon.GetAnagraficaBanche(AlbeTor, TipoAnagrafica.Nessuno, 0, parametriNuoveScadenze.IdBancaDitta);
                     DescrBancaDitta = banca.Descrizione;
                 }
 
@@ -1192,7 +1192,7 @@ namespace Pellarex.Scadenziario
         public virtual void SplittaRata(DataDB db, ParametriAziendaContabili parametri, RigaScadenza scadenza, List<RigaScadenza> scadenzeApertura, short numeroScadenza)
         {
             // Se i parametri azienda indicano una tipologia di pagamento specifica la passo direttamente
-            if (parametri.TipologiaPagamentoEffettoInPN != TipologiaPagamentoScadenzario.Nessuno)
+            if (parametri.TipologiaPagamentoEffettoInPN != 0)
                 scadenza.TipologiaPagamento = (short)parametri.TipologiaPagamentoEffettoInPN;
 
             // Magnitudes are compared in base currency, so the sign of the closing does not

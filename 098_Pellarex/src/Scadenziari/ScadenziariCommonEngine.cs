@@ -101,13 +101,13 @@ namespace Pellarex.Scadenziari
             {
                 // TipoClienteFornitore 1 filters on the customer table and 2 on the supplier
                 // table; any other value adds no category filter even when a category is set.
-                recordSelections.Add(new DataParameter("Categoria", "CodCatCliente", tables.STDAnagraficaClienti, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
+                recordSelections.Add(new DataParameter("Categoria", "CodCatCliente", TableNames.STDAnagraficaClienti, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
             }
 
             //filtro per categoria fornitore
             if (Entity.TipoClienteFornitore == 2 && !string.IsNullOrWhiteSpace(Entity.Categoriasoggetto))
             {
-                recordSelections.Add(new DataParameter("Categoria", "CodCatFornitore", tables.STDAnagraficaFornitori, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
+                recordSelections.Add(new DataParameter("Categoria", "CodCatFornitore", TableNames.STDAnagraficaFornitori, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
             }
 
             return recordSelections;
@@ -263,7 +263,7 @@ namespace Pellarex.Scadenziari
 
         private void PreparaListeTipologiePagamento()
         {
-            List<RigaTipologiaPagamento> tbl = DataDBFactory.DBCreate().ExecuteRead<List<RigaTipologiaPagamento>>(string.Format("SELECT IdTipologiaPagamento, Descrizione FROM {0}", tables.STDTipologiePagamento));
+            List<RigaTipologiaPagamento> tbl = DataDBFactory.DBCreate().ExecuteRead<List<RigaTipologiaPagamento>>(string.Format("SELECT IdTipologiaPagamento, Descrizione FROM {0}", TableNames.STDTipologiePagamento));
 
             Entity.TipologiePagamentoElenco = new ObservableList<RigaTipologiaPagamento>(tbl);
         }

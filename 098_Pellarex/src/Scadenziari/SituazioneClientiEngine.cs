@@ -150,7 +150,7 @@ namespace Pellarex.Scadenziari
             // With Tutti, rows whose payment type is an effetto are left out of the main report.
             if (Entity.ConsideraEffetti == ConsideraEffetti.Tutti)
             {
-                recordSelections.Add(new DataParameter("Effetto", "Effetto", tables.STDTipologiePagamento, DataType.Boolean, Operator.Equal, false));
+                recordSelections.Add(new DataParameter("Effetto", "Effetto", Contabilita.TableNames.STDTipologiePagamento, DataType.Boolean, Operator.Equal, false));
             }
 
             return recordSelections;

@@ -19,6 +19,16 @@ namespace Pellarex.EstroAF
             list.Remove(value.ToString());
         }
 
+        public static void Add(this ItemList<string> list, System.Enum value)
+        {
+            list.Add(System.Convert.ToInt64(value).ToString());
+        }
+
+        public static void Remove(this ItemList<string> list, System.Enum value)
+        {
+            list.Remove(System.Convert.ToInt64(value).ToString());
+        }
+
         public static bool Contains(this ItemList<string> list, int value)
         {
             return list.Contains(value.ToString());

@@ -100,7 +100,7 @@ namespace Pellarex.Scadenziari
             this.IdAnagrafica.BrowserStart = UIUtility.BrowserStartAnagrafiche;
             this.TipologiePagamento.ViewName = "TipologiePagamento";
             this.ContoAnagrafico.ViewName = "PianoDeiContiSoloSottoconti";
-            this.ContoAnagrafico.Mask = UserContext.Current.ResolveFormula("$MaskConto");
+            this.ContoAnagrafico.Mask = (string)UserContext.Current.ResolveFormula("$MaskConto");
             this.ContoAnagrafico.BrowserStart = UIUtility.BrowserStartPDC;
             this.ContoAnagrafico.BrowserFilter = this.ContoAnagrafico_BrowserFilter;
         }

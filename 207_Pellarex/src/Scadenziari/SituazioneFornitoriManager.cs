@@ -79,7 +79,7 @@ namespace Pellarex.Scadenziari
             this.IdAnagrafica.ViewName = "AnagraficaFornitori";
             this.IdAnagrafica.BrowserStart = UIUtility.BrowserStartAnagrafiche;
             this.ContoAnagrafico.ViewName = "PianoDeiContiSoloSottoconti";
-            this.ContoAnagrafico.Mask = UserContext.Current.ResolveFormula("$MaskConto");
+            this.ContoAnagrafico.Mask = (string)UserContext.Current.ResolveFormula("$MaskConto");
             this.ContoAnagrafico.BrowserStart = UIUtility.BrowserStartPDC;
             this.ContoAnagrafico.BrowserFilter = this.ContoAnagrafico_BrowserFilter;
         }

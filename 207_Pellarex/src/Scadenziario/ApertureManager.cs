@@ -525,7 +525,7 @@ namespace Pellarex.Scadenziario
             // The client bank description is looked up only for a non-zero bank id.
             if (riga.BancaCliente != 0)
             {
-                riga.DescrizioneBancaCliente = AlbeTorCommon.GetAnagraficaBanche(mServerCommand.AlbeTor, Entity.ParametriGenerazioneScadenze.TipoAnagrafica, Entity.ParametriGenerazioneScadenze.IdAnagrafica, Entity.ParametriGenerazioneScadenze.IdBancaCliente).Descrizione;
+                riga.DescrizioneBancaCliente = AlbeTorCommon.GetAnagraficaBanche(mServerCommand.AlbeTor, (TipoAnagrafica)Entity.ParametriGenerazioneScadenze.TipoAnagrafica, Entity.ParametriGenerazioneScadenze.IdAnagrafica, Entity.ParametriGenerazioneScadenze.IdBancaCliente).Descrizione;
             }
             riga.BancaDitta = Entity.ParametriGenerazioneScadenze.IdBancaDitta;
             // The company bank description is looked up only for a non-zero bank id.
