@@ -322,7 +322,7 @@ namespace Pellarex.Contabilita
         /// A null or invalid numbering clears NumerazioneDocumentoEDI but leaves NumeroDocumento
         /// and NumeroDocumentoProposto as they were.
         /// </summary>
-        public void SetNumerazioneDocumento(NumerazioneDocumento numerazione, bool assegnaNumeroDocumento)
+        public void SetNumerazioneDocumento(NumerazioneDocumento numerazione, bool assegnaNumeroDocumento = true)
         {
             if (numerazione == null || !numerazione.IsValid)
             {

@@ -76,7 +76,7 @@ namespace Pellarex.Contabilita
 			{
 				messageList.Add(new MessageItem("Selezionare una riclassificazione di Bilancio", -1, "IdBilancio"));
 			}
-			if( TipoStampa == TipoStampaBilancio.None )
+			if( TipoStampa == TipoStampaBilancio.NonDefinito )
 			{
                 messageList.Add(new MessageItem("Selezionare il tipo di stampa desiderata", -1));
 			}

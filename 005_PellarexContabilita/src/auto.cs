@@ -7,7 +7,9 @@ public enum TipologiaOperazione
 {
     NonIndicato,
     DocumentiApertiDaChiudere,
-    DocumentiChiusiDaAprireoModificare
+    DocumentiChiusiDaAprireoModificare,
+    Maturazione,
+    APagare
 }
 
 namespace Pellarex.Contabilita
@@ -16,7 +18,8 @@ namespace Pellarex.Contabilita
     {
         RateiRisconti,
         Anticipi,
-        Posticipi
+        Posticipi,
+        ControRegistroRettificheRateiRisconti
     }
 
     public enum OpzioniStampa
@@ -76,7 +79,13 @@ namespace Pellarex.Contabilita
         DettaglioContiCollegati,
         DettaglioContiNonCollegatiEsercizioCorrente,
         DettaglioContiNonCollegatiEsercizioPrecedente,
-        RigheDisattiveConContiCollegati
+        RigheDisattiveConContiCollegati,
+        BilancioOfficial,
+        BilancioConto,
+        BilancioPC,
+        PianoConti,
+        Report,
+        Entrambi
     }
     public enum TipoStampaIva
     {
@@ -105,7 +114,8 @@ namespace Pellarex.Contabilita
         /// </summary>
         Tutte,
         SoloInfragruppo,
-        NoInfragruppo
+        NoInfragruppo,
+        Separate
     }
 
     /// <summary>
@@ -169,7 +179,8 @@ namespace Pellarex.Contabilita
     public enum TipoAnalisiRiferimentiXML
     {
         Attiva,
-        Passiva
+        Passiva,
+        Entrambi
     }
 
     public enum TipoDocRiferimentiXML
@@ -178,7 +189,9 @@ namespace Pellarex.Contabilita
         Fattura,
         NotaDiCredito,
         Autofattura,
-        Integrazione
+        Integrazione,
+        DocumentoVendita,
+        DocumentoCliente
     }
 
 

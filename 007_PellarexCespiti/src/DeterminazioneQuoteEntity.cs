@@ -483,7 +483,7 @@ namespace Pellarex.Cespiti
         /// <summary>
         /// Parametri per il calcolo delle quote di ammortamento
         /// </summary>
-        public ParametriQuoteAmmortamento RecuperaParametriQuote(CespitiInAmmortamento cespiti, QuoteAmmortamentoFiscali fiscali, QuoteAmmortamentoFinanziarie finanziarie, QuoteAmmortamentoCivilistiche civilistiche)
+        public ParametriQuoteAmmortamento RecuperaParametriQuote(CespitiInAmmortamento cespiti, QuoteAmmortamentoFiscali fiscali = null, QuoteAmmortamentoFinanziarie finanziarie = null, QuoteAmmortamentoCivilistiche civilistiche = null)
         {
             // A new parameter object is built on every call, so each asset gets its own instance
             // and earlier results are not shared.

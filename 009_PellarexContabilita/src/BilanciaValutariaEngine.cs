@@ -948,7 +948,7 @@ namespace Pellarex.Contabilita
 			str = string.Concat(str, "FROM COGPrimeNoteTeste ");
 			str = string.Concat(str, "WHERE 0 = 1 ");
 			// Master rows are linked to their message rows through IdPrimaNota.
-			return base.CreateTempTable1N<ContabilizzazioneBilanciaValutariaRigaEsitoPositivo, ContabilizzazioneBilanciaValutariaRigaEsitoNegativo>("EsitoNegativo", this.GetSqlEsito(), str, new PropertyRelation[] { new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int) });
+			return base.CreateTempTable1N<ContabilizzazioneBilanciaValutariaRigaEsitoPositivo, ContabilizzazioneBilanciaValutariaRigaEsitoNegativo>("EsitoNegativo", this.GetSqlEsito(), str, new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 		}
 
 		private TempTable CreaTabellaTemporanea_EsitoPositivo()

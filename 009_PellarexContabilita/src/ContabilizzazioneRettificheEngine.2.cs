@@ -1363,7 +1363,7 @@ namespace Pellarex.Contabilita
 				switch (this.mTipoRateoRisconto)
 				{
 					case TipoRateoRisconto.RiscontiAttivi:
-						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
+						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.RateiRisconti)
 							mDescrizioneTipoRateoRisconto = "Risconti Attivi";
 						else
 							mDescrizioneTipoRateoRisconto = "Anticipi su Costi";
@@ -1371,21 +1371,21 @@ namespace Pellarex.Contabilita
 						this.CreaRigheContabili(true, true, this.Entity.Infrannuali);
 						break;
 					case TipoRateoRisconto.RiscontiPassivi:
-						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
+						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.RateiRisconti)
 							mDescrizioneTipoRateoRisconto = "Risconti Passivi";
 						else
 							mDescrizioneTipoRateoRisconto = "Anticipi su Ricavi";
 						this.CreaRigheContabili(true, false, this.Entity.Infrannuali);
 						break;
 					case TipoRateoRisconto.RateiAttivi:
-						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
+						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.RateiRisconti)
 							mDescrizioneTipoRateoRisconto = "Ratei Attivi";
 						else
 							mDescrizioneTipoRateoRisconto = "Posticipi su Ricavi";
 						this.CreaRigheContabili(false, true, this.Entity.Infrannuali);
 						break;
 					case TipoRateoRisconto.RateiPassivi:
-						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Normale)
+						if (this.Entity.TipoContabilizzazione == TipoContabilizzazioneRR.RateiRisconti)
 							mDescrizioneTipoRateoRisconto = "Ratei Passivi";
 						else
 							mDescrizioneTipoRateoRisconto = "Posticipi su Costi";

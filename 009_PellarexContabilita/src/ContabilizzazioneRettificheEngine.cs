@@ -198,7 +198,7 @@ namespace Pellarex.Contabilita
 
 			DataParameters dataParameters = new DataParameters();
 			dataParameters.Add(new DataParameter("@maxRow", DataType.Int, maxRow));
-			dataParameters.Add(new DataParameter("@codEsercizio", DataType.Int, coppiaPrimeNoteRettifica.mEntityChiusura.EsercizioContabileCYTENIA.CodiceEsercizio));
+			dataParameters.Add(new DataParameter("@codEsercizio", DataType.Int, coppiaPrimeNoteRettifica.mEntityChiusura.EsercizioContabileEDI.CodiceEsercizio));
 			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.Int, coppiaPrimeNoteRettifica.mEntityChiusura.IdPrimaNota));
 			dataParameters.Add(new DataParameter("@infragruppo", DataType.Boolean, primaRigaDaRottura.Infragruppo));
 			dataParameters.Add(new DataParameter("@anaDettaglio", DataType.Boolean, primaRigaDaRottura.DettagliCdc));

@@ -52,7 +52,7 @@ namespace Pellarex.Contabilita
             dataDB.ExecuteCommand(sb.ToString(), new DataParameter("@codProprieta", DataType.String, codiceProprieta));
 
             // The success message is added whatever the number of rows updated, including zero.
-            messageList.Add(new MessageItem("Conversione effettuata con successo", -1, Enum.MessageType.Info));
+            messageList.Add(new MessageItem("Conversione effettuata con successo", -1, MessageType.Info));
 
             result.MessageList.Add(messageList);
             return result;

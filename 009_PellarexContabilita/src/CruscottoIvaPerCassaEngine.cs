@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
             TempTable tempTbl = this.CreateTempTable<RigaTemporaneoDocumenti>("DocumentiDaModificare", this.GetSqlDocumentiDaModificare(), parameters);
 
             // Se il tipo operazione è chiusura provvedo ad aggiornare gli importi dei singoli documenti
-            if (this.Entity.TipoOperazione == TipologiaOperazione.Chiusura)
+            if (this.Entity.TipoOperazione == TipologiaOperazione.DocumentiApertiDaChiudere)
             {
                 AggiornaImportiDocumenti(tempTbl.TableName, parameters);
                 // Runs after AggiornaImportiDocumenti so that the rows just inserted there are

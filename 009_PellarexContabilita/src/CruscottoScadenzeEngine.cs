@@ -54,7 +54,7 @@ namespace Pellarex.Contabilita
             // The relation ties each opening row to its linked closing rows in the 1-N temp table
             // filled by "COGCruscottoScadenzeVideo".
             PropertyRelation relation = new PropertyRelation("ApertureRelation", "ChiusureRelation", DataType.Complex);
-            TempTable1N righeScadenze = CreateTempTable1NSP<RigaScadenzeAperture, RigaScadenzeChiusureCollegate>("RigheScadenze", "COGCruscottoScadenzeVideo", parameters, relation);
+            TempTable1N righeScadenze = CreateTempTable1NSP<RigaScadenzeAperture, RigaScadenzeChiusureCollegate>("RigheScadenze", "COGCruscottoScadenzeVideo", parameters, relation, null, null);
             Entity.RigheScadenze = righeScadenze;
             Refresh(Entity.RigheScadenze);
             result.Data.Add(Entity.RigheScadenze);

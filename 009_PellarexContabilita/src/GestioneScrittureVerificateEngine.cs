@@ -223,13 +223,13 @@ namespace Pellarex.Contabilita
         protected virtual void PreparaTestaPrimaNotaContabile(PrimaNotaContabileDefEntity primaNotaContabileDefEntity, ParametriAziendaContabili parCont) {
             primaNotaContabileDefEntity.CausaleContabile = Entity.CodCausaleRegistrazione;
             CausaliContabili causale = this.AlbeTor.GetCausaliContabili(primaNotaContabileDefEntity.CausaleContabile);
-            primaNotaContabileDefEntity.SetCausale(causale);
+            primaNotaContabileDefEntity.SetCausale(causale, true);
             primaNotaContabileDefEntity.DataRegistrazione = Entity.DataRegistrazione;
             // Document date and competence date are both taken from the registration date.
             primaNotaContabileDefEntity.DataDocumento = Entity.DataRegistrazione;
             primaNotaContabileDefEntity.DataCompetenzaContabile = Entity.DataRegistrazione;
             primaNotaContabileDefEntity.Proprieta = Entity.CodProprietaRegistrazione;
-            primaNotaContabileDefEntity.SetProprieta(this.AlbeTor.GetProprietaDocumentoContabile(primaNotaContabileDefEntity.Proprieta));
+            primaNotaContabileDefEntity.SetProprieta(this.AlbeTor.GetProprietaDocumentoContabile(primaNotaContabileDefEntity.Proprieta), true);
             primaNotaContabileDefEntity.SezionaleIva = Entity.SezionaleContabileRegistrazione;
 
             new TextItem("Registrazione Scostamento").ToString();
@@ -244,7 +244,7 @@ namespace Pellarex.Contabilita
             primaNotaContabileDefEntity.Protocollo = numerazioneRow.UltimoNumero;
             primaNotaContabileDefEntity.Riferimento = numerazioneRow.Riferimento;
 
-            primaNotaContabileDefEntity.SetCausale(this.AlbeTor.GetCausaliContabili(primaNotaContabileDefEntity.CausaleContabile));
+            primaNotaContabileDefEntity.SetCausale(this.AlbeTor.GetCausaliContabili(primaNotaContabileDefEntity.CausaleContabile), true);
             // The registration exercise follows DataRegistrazione and the accounting exercise
             // follows DataCompetenzaContabile. Both equal Entity.DataRegistrazione here.
             primaNotaContabileDefEntity.SetEsercizioRegistrazione(this.AlbeTor.GetEsercizio(primaNotaContabileDefEntity.DataRegistrazione));

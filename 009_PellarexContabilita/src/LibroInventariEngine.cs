@@ -115,7 +115,7 @@ namespace Pellarex.Contabilita
             // them.
             mEngineComune = CreateDataLayer<SchedaContabileDataLayer>("SchedaContabileDataLayer");
             mEngineComune.InizializzaFiltri(Entity, IncludiAperture());
-            foreach (var parameter in mEngineComune.GetParametri(true, Entity.Comparato))
+            foreach (DataParameter parameter in mEngineComune.GetParametri(true, Entity.Comparato))
                 parameters.Add(parameter);
             
             locations.Add(new Location

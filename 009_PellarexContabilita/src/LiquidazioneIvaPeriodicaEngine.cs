@@ -230,7 +230,7 @@ namespace Pellarex.Contabilita
 			q.Append("FROM (SELECT IdPrimaNota from COGPrimeNoteTeste WHERE InSospensione = 0 AND DataRegistrazione BETWEEN @Data1 AND @Data2 AND DataIva <= @Data3 AND TipoRegIva = 1) AS num ");
 			var vDt = new System.Data.DataTable();
 			db.ExecuteRead(vDt, q.ToString(), p);
-			var vValue = vDt.Rows[0].GetField<System.Int32>("num");
+			var vValue = Pellarex.EstroAF.DataTableHelper.GetField<System.Int32>(vDt.Rows[0], "num");
 			return vValue > 0;
 		}
 

@@ -65,7 +65,7 @@ namespace Pellarex.Contabilita
 
                         // Only heads with a distribution model or a distribution type other than
                         // NESSUNA get a linked engine. Other heads produce nothing.
-                        foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in Entity.GetMovimentiAnaliticiCDC().Master.Where(t => (!string.IsNullOrWhiteSpace(t.CodiceModelloRiparto)) || t.TipoRipartizione != TipoRipartizione.NESSUNA))
+                        foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in Entity.GetMovimentiAnaliticiCDC().Master.Where(t => (!string.IsNullOrWhiteSpace(t.CodiceModelloRiparto)) || t.TipoRipartizione != TipoRipartoAnalitico.Nessuno))
                         {
                             // Verifica esitenza righe documento (Unfilter make sense)
                             if (Entity.GetMovimentiAnaliticiCDC()

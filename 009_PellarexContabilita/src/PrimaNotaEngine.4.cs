@@ -65,7 +65,7 @@ namespace Pellarex.Contabilita
                                                                 "righe del movimento analitico per Centro di Costo a " +
                                                                 "dettagli collegato",
                                                                 messageType: (quadraturaCdcBloccante) ? MessageType.Error : MessageType.Warning,
-                                                                pParameters: rigaContabile.NumeroRiga.ToString()));
+                                                                args: rigaContabile.NumeroRiga.ToString()));
                             }
                         }
                     }

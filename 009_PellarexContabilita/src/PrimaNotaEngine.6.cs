@@ -247,7 +247,7 @@ namespace Pellarex.Contabilita
                         }
                         else
                         {
-                            scadenzaDataLayer.EliminaScadenze(db, Entity.TipoDocumento, Entity.IdDocumento, modifica: true);
+                            scadenzaDataLayer.EliminaScadenze(db, Entity.TipoDocumento, Entity.IdDocumento, soloSenzaIdDistinta: true);
                             scadenzaDataLayer.ModificaScadenze(db, Entity.IdDocumento, Entity.TipoDocumentoCollegato, idDistinta);
                         }
                     }

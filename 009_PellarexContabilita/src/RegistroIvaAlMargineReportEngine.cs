@@ -122,7 +122,7 @@ namespace Pellarex.Contabilita
                 var annoIntestazione = entity.Anno;
 
                 var descrizione = new TextItem("Registro Iva Al Margine");
-                parameters.Add(new DataParameter(nameof(entity.Descrizione), DataType.String, descrizione.ToString()));
+                parameters.Add(new DataParameter("Descrizione", DataType.String, descrizione.ToString()));
                 parameters.Add(new DataParameter(nameof(entity.NumeroPaginaIniziale), DataType.String, entity.NumeroPaginaIniziale.ToString()));
 
                 parameters.Add(new DataParameter("StampaIntestazione", DataType.Boolean, true));

@@ -37,7 +37,7 @@ namespace Pellarex.Contabilita
             Entity.IntestaBollato = false;
             // Starts as a trial run. EndPrintAction records ledger entries only for
             // Trimestrale_liquidato.
-            Entity.TipoElaborazione = TipoElaborazione.Trimestrale_in_prova;
+            Entity.TipoElaborazione = TipoElaborazione.Simulazione;
             Entity.NumeroPaginaIniziale = 0;
 
             RiempiIvaTrimestrale();
@@ -92,7 +92,7 @@ namespace Pellarex.Contabilita
 
             Entity.EsistePlafondDisponibile = false;
 
-            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(AlbeTor);
+            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(AlbeTor).ToArray();
             foreach (AnagraficaAttivita anagrafica in anagraficaAttivitaArray)
             {
                 ParametriIvaAttivita paramIvaAttivita = AlbeTorCommon.GetParametriIvaAttivita(AlbeTor, Entity.Anno, anagrafica.CodAttivita);
@@ -122,7 +122,7 @@ namespace Pellarex.Contabilita
 
         private void RiempiIvaTrimestrale()
         {
-            ParametriIvaSemplificato[] parametriIvaSemplificatoArray = AlbeTorCommon.GetParametriIvaSemplificatoArray(AlbeTor);
+            ParametriIvaSemplificato[] parametriIvaSemplificatoArray = AlbeTorCommon.GetParametriIvaSemplificatoArray(AlbeTor).ToArray();
             foreach (ParametriIvaSemplificato param in parametriIvaSemplificatoArray)
             {
                 // The first entry for a year is kept. Later duplicates are ignored, which also
@@ -196,7 +196,7 @@ namespace Pellarex.Contabilita
                 param.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
             }
 
-            if (Entity.TipoElaborazione == TipoElaborazione.Trimestrale_liquidato)
+            if (Entity.TipoElaborazione == TipoElaborazione.Definitiva)
             {
                 if (Entity.Trimestrale)
                 {
@@ -428,11 +428,11 @@ namespace Pellarex.Contabilita
             // Only suspended-purchase entries whose VAT code is marked as a plafond purchase,
             // dated within the range.
             parRecordSel.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
-            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistroIva.AcquistiSospensione));
+            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.AcquistiSospensione));
             parRecordSel.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             parRecordSelPlafondA.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
-            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistroIva.AcquistiSospensione));
+            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.AcquistiSospensione));
             parRecordSelPlafondA.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             // Provisional entries are excluded only when the module is licensed and the plafond is
@@ -448,7 +448,7 @@ namespace Pellarex.Contabilita
         protected override void EndPrintAction()
         {
             // Ledger entries are written only after a liquidated print.
-            if (Entity.TipoElaborazione == TipoElaborazione.Trimestrale_liquidato)
+            if (Entity.TipoElaborazione == TipoElaborazione.Definitiva)
             {
                 if (Entity.IntestaBollato)
                 {

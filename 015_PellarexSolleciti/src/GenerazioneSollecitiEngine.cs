@@ -95,10 +95,10 @@ namespace Pellarex.Solleciti
                                     case TipoOperazioneClientiSollecitati.Tutti:
                                         res.Data.Add(LeggiRigheClienti(tempTable1N, true));
                                         break;
-                                    case TipoOperazioneClientiSollecitati.Specificato:
+                                    case TipoOperazioneClientiSollecitati.ScadenzeNonSollecitate:
                                         res.Data.Add(LeggiScadenze(tempTable1N, false));
                                         break;
-                                    case TipoOperazioneClientiSollecitati.SolleciatoDalLivello:
+                                    case TipoOperazioneClientiSollecitati.ScadenzeSollecitate:
                                         res.Data.Add(LeggiScadenze(tempTable1N, true));
                                         break;
                                 }
@@ -180,13 +180,13 @@ namespace Pellarex.Solleciti
                     {
                         // Works on the view currently shown. The new levels stay in that view
                         // until RiportaModifiche copies them back.
-                        res.Data.Add(ModificaLivelloSollecito((Entity.TipoVisualizzazione.Equals(TipoVisualizzazioneGenerazioneSolleciti.TestaPiedeRiga)) ? 
+                        res.Data.Add(ModificaLivelloSollecito((Entity.TipoVisualizzazione.Equals(TipoVisualizzazioneGenerazioneSolleciti.ClientiRate)) ? 
                             Entity.RigheSollecitiVisualizzazione : Entity.RigheSollecitiVisualizzazioneRateClienti, true));
                         break;
                     }
                 case "DiminuisciLivello":
                     {
-                        res.Data.Add(ModificaLivelloSollecito((Entity.TipoVisualizzazione.Equals(TipoVisualizzazioneGenerazioneSolleciti.TestaPiedeRiga)) ? 
+                        res.Data.Add(ModificaLivelloSollecito((Entity.TipoVisualizzazione.Equals(TipoVisualizzazioneGenerazioneSolleciti.ClientiRate)) ? 
                             Entity.RigheSollecitiVisualizzazione : Entity.RigheSollecitiVisualizzazioneRateClienti, false));
                         break;
                     }
@@ -250,7 +250,7 @@ namespace Pellarex.Solleciti
             DataDB db = DataDBFactory.DBCreate();
             DataTable dtRighe = new DataTable();
             string tipoVisualizzazione = string.Empty;
-            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.TestaPiedeRiga)
+            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.ClientiRate)
             {
                 tipoVisualizzazione = Entity.RigheSollecitiVisualizzazione.Master.TableName;
             }
@@ -607,7 +607,7 @@ namespace Pellarex.Solleciti
 
             query.Clear();
             // Update Testa
-            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.TestaPiedeRiga)
+            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.ClientiRate)
             {
                 query.Append("UPDATE T ");
                 query.Append("SET T.IsSelected = D.IsSelected, T.TempTableColumnState = D.TempTableColumnState ");
@@ -638,7 +638,7 @@ namespace Pellarex.Solleciti
             // Update Righe
             Refresh(Entity.RigheSolleciti);
             query.Clear();
-            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.TestaPiedeRiga)
+            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.ClientiRate)
             {
                 query.Append("UPDATE T ");
                 query.Append("SET T.IsSelected = D.IsSelected, T.TempTableColumnState = D.TempTableColumnState, T.TipoSollecito = D.TipoSollecito ");
@@ -693,12 +693,12 @@ namespace Pellarex.Solleciti
                         headerQuery.AppendFormat("WHERE C.Sollecitato = 1 ");
                         switch (Entity.VisualizzaCliSoll)
                         {
-                            case TipoOperazioneClientiSollecitati.Specificato:
+                            case TipoOperazioneClientiSollecitati.ScadenzeNonSollecitate:
                                 {
                                     headerQuery.AppendFormat("AND R.TipoSollecito = 0 ");
                                     break;
                                 }
-                            case TipoOperazioneClientiSollecitati.SolleciatoDalLivello:
+                            case TipoOperazioneClientiSollecitati.ScadenzeSollecitate:
                                 {
                                     if (Entity.TipoSollecito != 0)
                                     {
@@ -938,12 +938,12 @@ namespace Pellarex.Solleciti
                 {
                     switch (Entity.VisualizzaCliSoll)
                     {
-                        case TipoOperazioneClientiSollecitati.Specificato:
+                        case TipoOperazioneClientiSollecitati.ScadenzeNonSollecitate:
                             {
                                 footerQuery.AppendFormat("WHERE TipoSollecito = 0 ");
                                 break;
                             }
-                        case TipoOperazioneClientiSollecitati.SolleciatoDalLivello:
+                        case TipoOperazioneClientiSollecitati.ScadenzeSollecitate:
                             {
                                 // Same rule as in RateClienti: strictly above the chosen level, or
                                 // above 0 when no level is chosen.
@@ -1005,7 +1005,7 @@ namespace Pellarex.Solleciti
             // In the TestaPiedeRiga layout the instalments are in the slave table; in the
             // RateClienti layout they are in the master. The selected instalments are read from
             // whichever side holds them.
-            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.TestaPiedeRiga)
+            if (Entity.TipoVisualizzazione == TipoVisualizzazioneGenerazioneSolleciti.ClientiRate)
             {
                 tableName = righeSolleciti.Slave.TableName;
             }

@@ -493,7 +493,7 @@ namespace Pellarex.Cespiti
             {
                 DropTempTable(Entity.RigheMatricoleDaGenerare);
             }
-            ttq = CreateTempTableSP<RigaMatricoleDaCreareCancellare, RigaMatricoleDaCreareCancellare>(spTables, "CSPMatricoleDaGenerareEliminare", drparam);
+            ttq = CreateTempTableSP<RigaMatricoleDaCreareCancellare, RigaMatricoleDaCreareCancellare>(spTables, "CSPMatricoleDaGenerareEliminare", drparam, null);
             // LOgico che vien fuori che se è vuoto almeno una temptable è vuota
             if (ttq[0].IsEmpty && ttq[1].IsEmpty)
             {

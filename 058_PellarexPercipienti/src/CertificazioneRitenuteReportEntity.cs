@@ -171,6 +171,7 @@ namespace Pellarex.Percipienti
     {
         Ordinaria,
         Sintetica,
+        CertificazioneUnica,
     }
 
     #endregion

@@ -292,7 +292,7 @@ namespace Pellarex.Solleciti
                     // Letters are offered only when saving returned no messages. The print covers
                     // the generated reminder and the send date only, since DataDa and DataA are
                     // the same.
-                    MessageList mList = mServerCommand.ExecuteAction(action, Entity);
+                    ResultEntity mList = mServerCommand.ExecuteAction(action, Entity);
 
                     // Se non ci sono messaggi alla salvataggio chiedo se stampare le lettere di sollecito
                     if (!mList.HasMessages && ClientCommand.ShowUserMessage(new TextItem("Si desidera stampare le lettere di sollecito?", -1), UserMessageButton.YesNo) == UserMessageResult.Yes)

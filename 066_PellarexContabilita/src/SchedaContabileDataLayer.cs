@@ -502,7 +502,7 @@ namespace Pellarex.Contabilita
                     NomeTabelle,
                     "COGMotoreSchedaContabileEBilancio",
                     parametri,
-                    "CodConto", "CodConto", "CodConto", "CodConto", "CodConto", "CodConto");
+                    new[] { "CodConto", "CodConto", "CodConto", "CodConto", "CodConto", "CodConto" });
                 // In report mode only SaldiIniziali, SaldiPeriodo and SezioneBilancio are kept.
                 // The movement, counterpart and overall balance tables are dropped right after
                 // creation, though the array still holds their references.

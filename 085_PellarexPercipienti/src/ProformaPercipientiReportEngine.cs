@@ -172,7 +172,7 @@ namespace Pellarex.Percipienti
           #endregion
 
           // A new factory runs the INSERT; its outcome is not checked here.
-          DataDBFactory factory = DataDBFactory.DBCreate();
+          DataDB factory = DataDBFactory.DBCreate();
           factory.ExecuteCommand(sql.ToString(), parameters);
         }
       });

@@ -83,7 +83,7 @@ namespace Pellarex.Contabilita
                 // nameof gives the plain text "Anno", so this case matches the row's year property
                 // as well as the control.
                 case (nameof(Anno)):
-                    LiquidazioneIvaEntity liquidazioneIvaEntity = AlbeTorContabilita.GetLiquidazioneIva(mServerCommand.AlbeTor, riga.Anno);
+                    LiquidazioneIva liquidazioneIvaEntity = AlbeTorContabilita.GetLiquidazioneIva(mServerCommand.AlbeTor, riga.Anno);
                     // A definitive VAT settlement already exists for this year or a later one. The
                     // message is shown and the row is put back to its previous year. This expects
                     // OldValue to hold a boxed short.
@@ -192,7 +192,7 @@ namespace Pellarex.Contabilita
             if (Entity.MessaggiPlafond.IsEmpty)
             {
                 MessageList messageList = new MessageList();
-                FormatInfo formatInfo = CurrentUserContext.ValutaBase();
+                FormatInfo formatInfo = CurrentUserContext.ValutaBase(UserContext.Current);
                 messageList.Add(new MessageItem("Il plafond calcolato è di {0}", -1, MessageType.Info, new string[] { ((Decimal)riga.PlafondDisponibile).ToString(formatInfo) }));
                 ClientCommand.ShowUserMessage(new TextItem("Ricalcolo Plafond", -1), messageList);
             }

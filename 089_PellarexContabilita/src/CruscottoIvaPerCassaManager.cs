@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
             GestisciVisualizzazioneColonne();
             // The NonGestito values are hidden, so the user cannot pick them in these combos.
             TipoRegistroIva.HiddenValues.Add(Pellarex.Enum.TipoRegistro.Nessuno);
-            TipoOperazione.HiddenValues.Add(TipologiaOperazione.NonGestita);
+            TipoOperazione.HiddenValues.Add(TipologiaOperazione.NonIndicato);
         }
 
         /// <summary>

@@ -498,7 +498,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void AnnullaPresentazione()
         {
-            AnnullaDistintaAnticipiEntity Param = mServerCommand.GetEntity<AnnullaDistintaAnticipiEntity>(UpdateCustomizations.AnnullaDistintaAnticipi);
+            AnnullaDistintaAnticipiEntity Param = mServerCommand.GetEntity<AnnullaDistintaAnticipiEntity>(ItemName.AnnullaDistintaAnticipi);
 
             Param.Commento = Entity.CommentoPrimaNota;
             Param.DataCompetenzaContabile = Entity.DataCompetenzaPrimaNota;

@@ -388,7 +388,7 @@ namespace Pellarex.Contabilita
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
-            arg.Filters.Add(new DataParameter("TipoMovimento", "COGViewCausaliContabili.IdTipoMovimento", null, DataType.Int, Operator.Equal, (int)TipoMovimento.Finanziario));
+            arg.Filters.Add(new DataParameter("TipoMovimento", "COGViewCausaliContabili.IdTipoMovimento", null, DataType.Int, Operator.Equal, (int)TipoMovimentoContabile.Finanziario));
         }
 
         private void SezionaleContabile_BrowserFilter(BrowserFilterArg arg)

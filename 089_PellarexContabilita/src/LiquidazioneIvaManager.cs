@@ -181,7 +181,7 @@ namespace Pellarex.Contabilita
                         // code's nature, which BeforeDataEdit uses to allow debit or credit.
                         varIvaRiga.IdLiquidazione = this.Entity.IdLiquidazione;
                         VariazioniIva variazione = AlbeTorCommon.GetVariazioni(this.mServerCommand.AlbeTor, varIvaRiga.CodiceVariazione);
-                        varIvaRiga.Natura = variazione.Natura;
+                        varIvaRiga.Natura = (TipoNaturaVariazione)variazione.Natura;
                         varIvaRiga.Descrizione = variazione.Descrizione;
                         break;
                     case "VariazioneDebito":

@@ -1867,7 +1867,7 @@ namespace Pellarex.Contabilita
                     // party, or clears it. Cash-register counterparts and empty dates are skipped.
                     if (!DBHelper.IsNullDate(Entity.DataDocumento) && Entity.IdAnagrafica > 0 && Entity.TipoControparte != Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi)
                     {
-                        DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, (Enum.TipoAnagrafica)Entity.TipoControparte,
+                        DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, (Pellarex.Enum.TipoAnagrafica)Entity.TipoControparte,
                             (int)Entity.IdAnagrafica, Entity.DataDocumento);
                         if (dich.IsValid)
                         {

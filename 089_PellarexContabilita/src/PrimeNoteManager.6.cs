@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
                     // Accruals and deferrals are allowed only on a definitive entry that has an
                     // accounting causale and is not a value-change adjustment. At least one row
                     // must also request accruals.
-                    if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNota && !string.IsNullOrWhiteSpace(Entity.CausaleContabile) && Entity.CausaleEDI.TipoMovimento != (int)TipoMovimentoAssestamento.VariazioneValore)
+                    if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNota && !string.IsNullOrWhiteSpace(Entity.CausaleContabile) && Entity.CausaleEDI.TipoMovimento != (int)TipoMovimentoContabile.VariazioneValore)
                     {
                         return (Entity.GetRigheContabili().Where(r => r.GeneraRateiRisconti).Count() > 0);
                     }

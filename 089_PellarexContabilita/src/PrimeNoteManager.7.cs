@@ -278,7 +278,7 @@ public partial class PrimeNoteManager : UIManagerBase
         entity.IdAnagrafica = idAnagrafica;
         entity.RagioneSociale = ragioneSociale;
         entity.TipoAnalisi = TipoAnalisiSituazione.Scaduto;
-        entity.TipologiaScadenze = TipoScadenze.Lavorazione;
+        entity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.Lavorazione;
         entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
         entity.RiepilogoEffetti = true;
         entity.ConsideraEffetti = ConsideraEffetti.ScadenzaPresentazione;
@@ -302,7 +302,7 @@ public partial class PrimeNoteManager : UIManagerBase
         entity.IdAnagrafica = idAnagrafica;
         entity.RagioneSociale = ragioneSociale;
         entity.TipoAnalisi = TipoAnalisiSituazione.Scaduto;
-        entity.TipologiaScadenze = TipoScadenze.Lavorazione;
+        entity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.Lavorazione;
         entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
         DateTime rateAperteFinoAl = Entity.EsercizioDataApplicazioneEDI.DataFine.AddYears(1);
         entity.RateAperteFinoAl = rateAperteFinoAl;

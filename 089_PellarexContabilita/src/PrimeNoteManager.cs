@@ -375,7 +375,7 @@ namespace Pellarex.Contabilita
                 // oldCodDivisa stays empty, so any row with a currency code gets a fresh rate
                 // lookup in RicalcoaCambiRiga unless cambioNuovo is supplied.
                 String oldCodDivisa = String.Empty;
-                Cambio cambioDocumento = new Cambio(new Valuta(), new Valuta(), 0, Entity.DataRegistrazione);
+                Cambio cambioDocumento = new Cambio(new Valuta(), new Valuta(), 0, Entity.DataRegistrazione, false);
 
                 //Cambio sulla singola riga
                 if (rigacorrente != null)

@@ -228,12 +228,12 @@ public partial class PrimeNoteManager : UIManagerBase
                 {
                     if (Entity.GetMovimentoAnaliticoCdc() != null)
                     {
-                        Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga);
+                        Entity.DeleteRigheMovimentoAnaliticoCdcDettagli(riga, null);
                     }
 
                     if (Entity.GetMovimentoAnaliticoCom() != null)
                     {
-                        Entity.DeleteRigheMovimentoAnaliticoCom(riga);
+                        Entity.DeleteRigheMovimentoAnaliticoCom(riga, null);
                     }
                 }
             }
@@ -280,7 +280,7 @@ public partial class PrimeNoteManager : UIManagerBase
                         {
                             if (riga.HasRigheCdcCollegate(Entity.GetMovimentiAnaliticiCDC()))
                             {
-                                Entity.DeleteMovimentoAnaliticoCDC(riga.IdRiga);
+                                Entity.DeleteMovimentoAnaliticoCDC(riga.IdRiga, null);
                             }
                         }
                     }

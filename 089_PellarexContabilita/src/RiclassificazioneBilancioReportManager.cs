@@ -23,7 +23,7 @@ namespace Pellarex.Contabilita
         {
             base.OnDataLoaded();
             // Entrambi is hidden on every data load, so only the other print types can be picked.
-            TipoStampa.HiddenValues.Add(RiclassificazioneBilancioStampaEnum.Entrambi);
+            TipoStampa.HiddenValues.Add(TipoStampaBilancio.Entrambi);
         }
         
     }

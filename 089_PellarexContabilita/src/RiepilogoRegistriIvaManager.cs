@@ -177,7 +177,7 @@ namespace Pellarex.Contabilita
                         // The analytic advance report is provisional only, so Definitiva is locked
                         // and the type is forced to provisional.
                         this.Elaborazione.ReadonlyValues.Add((short)TipoElaborazione.Definitiva);
-                        this.Entity.TipoElaborazione = TipoElaborazione.Provvisoria;
+                        this.Entity.TipoElaborazione = TipoElaborazione.Simulazione;
                     }
                     else
                         this.Elaborazione.ReadonlyValues.Remove((short)TipoElaborazione.Definitiva);
@@ -395,7 +395,7 @@ namespace Pellarex.Contabilita
             // Activities with no parameters at all are skipped. If the list is empty, or every
             // activity is skipped, the result is false and codAttivita stays empty.
             bool returnCode = false;
-            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(mServerCommand.AlbeTor);
+            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(mServerCommand.AlbeTor).ToArray();
             foreach (AnagraficaAttivita anagraficaAttivita in anagraficaAttivitaArray)
             {
                 ParametriIvaAttivita parametriIvaAttivita = AlbeTorCommon.GetParametriIvaAttivita(mServerCommand.AlbeTor, this.Entity.Anno, anagraficaAttivita.CodAttivita);
@@ -549,7 +549,7 @@ namespace Pellarex.Contabilita
             //non posso stampare definitive: impongo tipo elaborazione provvisoria e disabilito definitiva nei radiobutton e abilitazione conservazione sostitutiva
             if (!periodoDefinitivo)
             {
-                this.Entity.TipoElaborazione = TipoElaborazione.Provvisoria;
+                this.Entity.TipoElaborazione = TipoElaborazione.Simulazione;
                 this.Elaborazione.ReadonlyValues.Add((short)TipoElaborazione.Definitiva);
                 this.Entity.AbilitaConservazioneSostitutiva = false;
                 this.ConservazioneSostitutiva.IsReadOnly = true;

@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
         {
             // Rows cannot be edited until a period is set.
             if (Entity.PeriodoTabellato == 0)
-                arg.CancelMessage = new TextItem("Impostare il periodo", MessageType.Warning);
+                arg.CancelMessage = new MessageItem("Impostare il periodo", MessageType.Warning);
         }
 
         private void RigheVersamenti_CodiceTributo_BrowserFilter(BrowserFilterArg arg)
@@ -247,7 +247,7 @@ namespace Pellarex.Contabilita
             {
                 MessageList res = new MessageList();
                 res.Add(new MessageItem("Non esistono i parametri iva per l'anno selezionato", MessageType.Warning, "Anno"));
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), res);
+                ClientCommand.ShowUserMessage(new MessageItem("Attenzione", MessageType.Warning), res);
             }
         }
 
@@ -269,7 +269,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                ClientCommand.ShowUserMessage(new TextItem("Selezionare il periodo", MessageType.Warning), UserMessageButton.OK);
+                ClientCommand.ShowUserMessage(new MessageItem("Selezionare il periodo", MessageType.Warning), UserMessageButton.OK);
             }
         }
 
@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
                 DisabilitaControlli(true);
                 if (!VersamentoAbilitato(liq, res))
                 {
-                    ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), res);
+                    ClientCommand.ShowUserMessage(new MessageItem("Attenzione", MessageType.Warning), res);
                 }
             }
             else
@@ -302,7 +302,7 @@ namespace Pellarex.Contabilita
                 {
                     res.Add(new MessageItem("Non esiste una liquidazione iva per il tipo di liquidazione selezionato", MessageType.Warning));
                 }
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), res);
+                ClientCommand.ShowUserMessage(new MessageItem("Attenzione", MessageType.Warning), res);
             }
         }
 
@@ -488,7 +488,7 @@ namespace Pellarex.Contabilita
                     {
                         // A duplicate bank and date pair is refused by clearing the date.
                         currentRow.DataVersamento = DBHelper.NullDateValue;
-                        ClientCommand.ShowUserMessage(new TextItem("Non è possibile selezionare due volte la stessa banca nella medesima data versamento", MessageType.Warning));
+                        ClientCommand.ShowUserMessage(new MessageItem("Non è possibile selezionare due volte la stessa banca nella medesima data versamento", MessageType.Warning));
                     }
                     UpdateRigheVersamentiSlave(currentRow);
                     break;

@@ -146,7 +146,7 @@ namespace Pellarex.Scadenziari
 				ReportTable = "_RPTTMPEstratto",
 				FillReportTable = () =>
 				{
-					DBHelper db = DataDBFactory.DBCreate();
+					DataDB db = DataDBFactory.DBCreate();
 					db.ExecuteStoredProc("COGScadenzeContiContabili", parameters);
 				}
 			});
@@ -168,7 +168,7 @@ namespace Pellarex.Scadenziari
 
 		private void PreparaListeTipologiePagamento()
 		{
-			DBHelper db = DataDBFactory.DBCreate();
+			DataDB db = DataDBFactory.DBCreate();
 
 			List<RigaTipologiaPagamento> lista = db.ExecuteRead<List<RigaTipologiaPagamento>>(String.Format("SELECT IdTipologiaPagamento, Descrizione FROM STDTipologiePagamento"));
 			// The list holds every payment type, unfiltered, and GetLocations turns it into the

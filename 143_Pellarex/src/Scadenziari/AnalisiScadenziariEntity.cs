@@ -151,11 +151,11 @@ namespace Pellarex.Scadenziari
             // of 13 or a negative Anno, pass these checks.
             if (Anno == 0)
             {
-                messageList.Add(new MessageItem("Impostare l'anno di elaborazione.", messageType: MessageType.Error, PropertyName: nameof(Anno)));
+                messageList.Add(new MessageItem("Impostare l'anno di elaborazione.", -1, nameof(Anno), MessageType.Error));
             }
             if (Mese == 0)
             {
-                messageList.Add(new MessageItem("Impostare il periodo di elaborazione.", messageType: MessageType.Error, PropertyName: nameof(Mese)));
+                messageList.Add(new MessageItem("Impostare il periodo di elaborazione.", -1, nameof(Mese), MessageType.Error));
             }
         }
     }
