@@ -1908,7 +1908,7 @@ namespace Pellarex.Common
         /// category is sent as "Categoria", not as the "CodCategoriaCliFor" used by the document
         /// variants.
         /// </summary>
-        public static DefaultContoAnalitico GetDefaultContoAnaliticoCDCPrimaNota(this EDIAbstractFactoryBase instance, String codContoContabile, TipoAnagraficaOperativa tipoAnagrafica, TipoRegistro tipoRegistro, String codCategoriaCliFor, Int32 idAnagrafica, String codCategoriaProd, TipoArticolo tipoArticolo, String codProd)
+        public static DefaultContoAnalitico GetDefaultContoAnaliticoCDCPrimaNota(this EDIAbstractFactoryBase instance, String codContoContabile, TipoAnagraficaOperativa tipoAnagrafica, TipoRegistro tipoRegistro, String codCategoriaCliFor, Int32 idAnagrafica, String codCategoriaProd = null, TipoArticolo tipoArticolo = default(TipoArticolo), String codProd = null)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CentriDiCosto", DataType.Boolean, true));

@@ -131,7 +131,7 @@ namespace Pellarex.Contabilita
                                                                  parametriContabili.EscludiDaCashFlowDocPrimaDi,
                                                                  parametriContabili.PagamentoCashFlow,
                                                                  parametriContabili.AziendaSplitPayment,
-                                                                 parametriContabili.DataInizioSplitPayment);
+                                                                 parametriContabili.DataInizioSplitPayment, false);
             }
             // si recuperano gli effeti che sono stati presentati
             RecuperaEffettiPresentati(scadenzeCerte, includiProvvisorie, db);
@@ -1108,7 +1108,7 @@ namespace Pellarex.Contabilita
             // one day later when the start equals the fiscal-year start, so the opening entry of
             // that day is included.
             schedaContabiledataLayer.InizializzaFiltri(false, true, true, string.Empty, false, false, true, true, false, true, codConti, string.Empty,
-                string.Empty, null, string.Empty, 0, 0, daDataElaborazione, dataElaborazione.Date, DBHelper.NullDateValue, DBHelper.NullDateValue, true, true);
+                string.Empty, null, string.Empty, 0, 0, daDataElaborazione, dataElaborazione.Date, DBHelper.NullDateValue, DBHelper.NullDateValue, true, true, TipoBilancio.CIV, false);
             schedaContabiledataLayer.EseguiPreparazioneDati();
 
             StringBuilder sbQuery = new StringBuilder();

@@ -112,10 +112,10 @@ namespace Pellarex.Contabilita
             {
                 return;
             }
-            DataCheck Check;
+            DocumentoGenerico Check;
             if (!this.Entity.WarningOff && this.Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile &&
                 this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta &&
-                (Check = AlbeTorCommon.GetDuplicatoDocumento(this.mServerCommand.AlbeTor, this.Entity.TipoDocumento, this.Entity.IdPrimaNota, this.Entity.IdAnagrafica,
+                (Check = AlbeTorCommon.GetDuplicatoDocumento(this.cz.AlbeTor, this.Entity.TipoDocumento, this.Entity.IdPrimaNota, this.Entity.IdAnagrafica,
                         this.Entity.DataRegistrazione, this.Entity.TipoRegistro, this.Entity.SezionaleIva, this.Entity.NumeroDocumento)).IsValid)
             {
                 MessageList Messages = new MessageList();               

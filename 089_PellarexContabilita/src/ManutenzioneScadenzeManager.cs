@@ -437,7 +437,7 @@ namespace Pellarex.Contabilita
             Scadenze.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeManutenzione.TipoRata));
             Scadenze.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeManutenzione.CodCausale));
             Scadenze.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeManutenzione.ImportoIrpefVB));
-            Scadenze.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeManutenzione.SegnoIVA));
+            Scadenze.HiddenColumns.Add(nameof(RigaTemporaneoScadenzeManutenzione.SegnoIva));
 
             Scadenze.HiddenColumns.Remove(nameof(RigaTemporaneoScadenzeManutenzione.Saldo));
             Scadenze.HiddenColumns.Remove(nameof(RigaTemporaneoScadenzeManutenzione.SaldoVB));

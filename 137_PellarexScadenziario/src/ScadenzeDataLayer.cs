@@ -1537,7 +1537,7 @@ namespace Pellarex.Scadenziario
                 annotazioneAutomatica, rataDaInsoluto, idBancaCliente, aggiornaBancaScadenzaAnagrafica, idBancaDitta, aggiornaBancaScadenzaDitta,
                 dataModificata, importoModificato, linkAperturaOriginale, rataAperturaOriginale, arrotondamento, arrotondamentoVB, Decimal.Zero, Decimal.Zero,
                 Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero,
-                Decimal.Zero, Decimal.Zero, Decimal.Zero, Decimal.Zero, apertureGiaEsistenti, descrizioneBancaCliente, descrizioneBancaDitta,
+                Decimal.Zero, Decimal.Zero, Decimal.Zero, apertureGiaEsistenti, descrizioneBancaCliente, descrizioneBancaDitta,
                 cambioScadenze, numeroDocumentoModificato, sogliaAutorizzScad, scadenzePregresseAutorizz);
         }
 

@@ -64,7 +64,7 @@ namespace Pellarex.Agenti
             int statoValuta = 0;
             switch (Entity.ConsideraEffetti)
             {
-                case ConsideraEffetti.NoEffetti:
+                case ConsideraEffetti.Mai:
                     statoValuta = 0;
                     break;
                 case ConsideraEffetti.TuttiEffetti:
@@ -84,7 +84,7 @@ namespace Pellarex.Agenti
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NoEffetti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Mai));
             }
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, values));
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
@@ -114,7 +114,7 @@ namespace Pellarex.Agenti
         protected override DataParameters GetRecordSelections()
         {
             DataParameters param = base.GetRecordSelections();
-            if (Entity.ConsideraEffetti == ConsideraEffetti.NoEffetti)
+            if (Entity.ConsideraEffetti == ConsideraEffetti.Mai)
             {
                 param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equal, false));
             }

@@ -87,7 +87,7 @@ namespace Pellarex.Agenti
             // sold-only maps to 2. Any other value keeps the initial 0.
             switch (Entity.ConsideraEffetti)
             {
-                case ConsideraEffetti.NoEffetti:
+                case ConsideraEffetti.Mai:
                     statoValuta = 0;
                     break;
                 case ConsideraEffetti.TuttiEffetti:
@@ -108,7 +108,7 @@ namespace Pellarex.Agenti
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NoEffetti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Mai));
             }
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, values));
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
@@ -142,7 +142,7 @@ namespace Pellarex.Agenti
             DataParameters param = base.GetRecordSelections();
             // Only NoEffetti adds a row filter, keeping payment types whose Effetto flag is false.
             // The other options rely on StatoEffetto.
-            if (Entity.ConsideraEffetti == ConsideraEffetti.NoEffetti)
+            if (Entity.ConsideraEffetti == ConsideraEffetti.Mai)
             {
                 param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equal, false));
             }

@@ -184,7 +184,7 @@ namespace Pellarex.Fido
 
 			// Editing RagioneSociale marks the row as selected. This happens before the base
 			// handling runs.
-			if (e.Property == RigaFidoItem.RagioneSociale)
+			if (e.Property == nameof(RigaFidoEntity.RagioneSociale))
 			{
 				modifiedItem.IsSelected = TempTableColumnIsSelected.Selected;
 			}

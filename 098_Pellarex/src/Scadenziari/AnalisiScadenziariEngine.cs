@@ -181,7 +181,7 @@ namespace Pellarex.Scadenziari
             Entity.Partita = string.Empty;
             Entity.Divisa = string.Empty;
 
-            ParametriAziendaReadable parametri = AlbeTorCommon.GetParametriAzienda(AlbeTor);
+            ParametriAzienda parametri = AlbeTorCommon.GetParametriAzienda(AlbeTor);
             // The company setting decides whether provisional postings are included by default.
             if (parametri.ConsideraProvvisorie)
             {
