@@ -35,7 +35,9 @@ namespace Pellarex.Contabilita
     public enum TipoElaborazione
     {
         Simulazione,
-        Definitiva
+        Definitiva,
+        Trimestrale_in_prova,
+        Trimestrale_liquidato
     }
 
     public enum TipoElaborazioneBollati
@@ -80,12 +82,12 @@ namespace Pellarex.Contabilita
         DettaglioContiNonCollegatiEsercizioCorrente,
         DettaglioContiNonCollegatiEsercizioPrecedente,
         RigheDisattiveConContiCollegati,
-        BilancioOfficial,
-        BilancioConto,
-        BilancioPC,
-        PianoConti,
-        Report,
-        Entrambi
+        BilancioOfficial = 6,
+        BilancioConto = 7,
+        BilancioPC = 8,
+        PianoConti = 9,
+        Report = 10,
+        Entrambi = 11
     }
     public enum TipoStampaIva
     {
@@ -190,8 +192,8 @@ namespace Pellarex.Contabilita
         NotaDiCredito,
         Autofattura,
         Integrazione,
-        DocumentoVendita,
-        DocumentoCliente
+        DocumentoCliente,
+        DocumentoVendita
     }
 
 

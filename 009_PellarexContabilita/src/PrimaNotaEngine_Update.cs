@@ -139,7 +139,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckImportoNegativoIvaPerCassa(MessageList result, ref bool erroribloccanti)
         {
-            if (Entity.TipoRegistro != TipoRegistro.NonApplicabile && Entity.InSospensione && Entity.TotaleDocumentoVB < 0)
+            if (Entity.TipoRegistro != TipoRegistro.Nessuno && Entity.InSospensione && Entity.TotaleDocumentoVB < 0)
                 result.Add(new MessageItem("Attenzione! Impossibile registrare un documento in sospensione con importo in negativo", -1, MessageType.Error));
         }
         /// <summary>
@@ -326,8 +326,8 @@ namespace Pellarex.Contabilita
 
                 // Only the Percentuale and PerImporto pairings are checked. Any other
                 // TipoRipartoCommessa never warns.
-                if ((Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Percentuale && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Percentuale)
-                    || (Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.PerImporto && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.PerImporto))
+                if ((Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo)
+                    || (Entity.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                 {
                     messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e la commessa indicata",
                                         -1, MessageType.Warning));

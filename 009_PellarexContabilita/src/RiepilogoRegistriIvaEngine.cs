@@ -37,7 +37,7 @@ namespace Pellarex.Contabilita
             Entity.IntestaBollato = false;
             // Starts as a trial run. EndPrintAction records ledger entries only for
             // Trimestrale_liquidato.
-            Entity.TipoElaborazione = TipoElaborazione.Simulazione;
+            Entity.TipoElaborazione = TipoElaborazione.Trimestrale_in_prova;
             Entity.NumeroPaginaIniziale = 0;
 
             RiempiIvaTrimestrale();
@@ -196,7 +196,7 @@ namespace Pellarex.Contabilita
                 param.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
             }
 
-            if (Entity.TipoElaborazione == TipoElaborazione.Definitiva)
+            if (Entity.TipoElaborazione == TipoElaborazione.Trimestrale_liquidato)
             {
                 if (Entity.Trimestrale)
                 {
@@ -448,7 +448,7 @@ namespace Pellarex.Contabilita
         protected override void EndPrintAction()
         {
             // Ledger entries are written only after a liquidated print.
-            if (Entity.TipoElaborazione == TipoElaborazione.Definitiva)
+            if (Entity.TipoElaborazione == TipoElaborazione.Trimestrale_liquidato)
             {
                 if (Entity.IntestaBollato)
                 {
@@ -459,11 +459,11 @@ namespace Pellarex.Contabilita
                         CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.SezionaleIvaDaUtilizzare, TipoRegistro.Vendite, Entity.NumeroPaginaIniziale);
                         // Both calls key on Anno and Periodo. The second one finds the row the
                         // first inserted and only sets RiepilogoStampato.
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, -1);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, -1);
                     }
                     else
                     {
-                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, Entity.NumeroPaginaIniziale);
+                        CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, Entity.NumeroPaginaIniziale);
                     }
                 }
                 else
@@ -473,7 +473,7 @@ namespace Pellarex.Contabilita
                         CreaRecordBollato(Entity.Anno, Entity.Periodo, Entity.SezionaleIvaDaUtilizzare, TipoRegistro.Vendite, -1);
                     }
 
-                    CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.Riepilogo, -1);
+                    CreaRecordBollato(Entity.Anno, Entity.Periodo, string.Empty, TipoRegistro.RiepilogoRegIva, -1);
                 }
             }
         }

@@ -171,7 +171,7 @@ namespace Pellarex.Percipienti
     {
         Ordinaria,
         Sintetica,
-        CertificazioneUnica,
+        CertificazioneUnica
     }
 
     #endregion

@@ -263,8 +263,8 @@ namespace Pellarex.Distinte
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
                     == TipoFileGenerazioneAmmistrazione.RIDXML
-                && rigaDettagli.TipoIncasso != TipoIncassoRID.Unset
-                && rigaDistinte.TipoIncasso != TipoIncassoRID.Unset
+                && rigaDettagli.TipoIncasso != TipoIncassoRID.NonSpecificato
+                && rigaDistinte.TipoIncasso != TipoIncassoRID.NonSpecificato
                 && rigaDettagli.TipoIncasso != rigaDistinte.TipoIncasso
             )
             {
@@ -322,7 +322,7 @@ namespace Pellarex.Distinte
                 == TipoFileGenerazioneAmmistrazione.BONXML
             )
             {
-                if (paric.MetodoPagamento == TipoMetodoPagamento.Unset)
+                if (paric.MetodoPagamento == TipoMetodoPagamento.NonIndicato)
                     messageList.Add(
                         new MessageItem(
                             "Manca la Modalità Pagamento di default nei Parametri Azienda del Default Pagamenti SEPA XML",

@@ -200,7 +200,7 @@ namespace Pellarex.Contabilita
                             // Last page this run will occupy. For example, a start page of 41 and
                             // 10 pages gives 41 - 1 + 10 = 50.
                             int paginaFinale = this.Entity.NumeroPaginaIniziale - 1 + Entity.NumberOfPages; //pagina finale da stampare, pagina inizio stampa - 1 for 0 value + numberofpages
-                            AlbeTorContabilita.GetRegistriBollatiNrPagina(this.mServerCommand.AlbeTor, this.Entity.Anno, this.Entity.Periodo, paginaFinale, TipoRegistro.RegistroIva);
+                            AlbeTorContabilita.GetRegistriBollatiNrPagina(this.mServerCommand.AlbeTor, this.Entity.Anno, this.Entity.Periodo, paginaFinale, TipoRegistro.IVA);
                         }
                     }
                     break;
@@ -582,7 +582,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.Periodo != 0)
             {
-                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(this.mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.RegistroIva, null, false);
+                RegistriBollati registriBollati = AlbeTorContabilita.GetRegistriBollati(this.mServerCommand.AlbeTor, Entity.Anno, Entity.Periodo, TipoRegistro.IVA, null, false);
                 Entity.SetRegistriBollati(registriBollati);
                 return true;
             }

@@ -22,10 +22,10 @@ namespace Pellarex.Operativi
             
             vEntity.IdAnagrafica = Entity.IdAnagrafica;
             vEntity.TipoAnalisi = TipoAnalisiSituazione.DueTipi;
-            vEntity.TipologiaScadenze = TipoScadenze.Apert;
+            vEntity.TipologiaScadenze = Scadenziari.TipoScadenze.SoloAperte;
             vEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             vEntity.RiepilogoEffetti = true;
-            vEntity.ConsideraEffetti = ConsideraEffetti.Entrambi;
+            vEntity.ConsideraEffetti = ConsideraEffetti.SiaDaEmettereCheEmessi;
             
             // For these document types the report uses deleted journal entries; for every other
             // type it uses open ones.
@@ -59,7 +59,7 @@ namespace Pellarex.Operativi
             
             vEntity.IdAnagrafica = Entity.IdAnagrafica;
             vEntity.TipoAnalisi = TipoAnalisiSituazione.DueTipi;
-            vEntity.TipologiaScadenze = TipoScadenze.Apert;
+            vEntity.TipologiaScadenze = Scadenziari.TipoScadenze.SoloAperte;
             vEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             
             // For purchase invoices the report uses deleted journal entries; for every other type
@@ -267,7 +267,7 @@ namespace Pellarex.Operativi
             // Types not listed here open nothing.
             switch (tipoDistinta) 
             {
-                case TipoDistintaBase.Base:
+                case TipoDistintaBase.DistintaBase:
                     ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
                 case TipoDistintaBase.DistintaBaseKit:
@@ -286,7 +286,7 @@ namespace Pellarex.Operativi
         {
             switch (tipoDistinta)
             {
-                case TipoDistintaBase.Base:
+                case TipoDistintaBase.DistintaBase:
                     // Base bills are looked up by article and semi-finished revision. Kit and
                     // configurable bills are looked up by article only. For every type, nothing
                     // opens when the lookup is not valid.
@@ -479,8 +479,8 @@ namespace Pellarex.Operativi
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // Intero maps to PercentoIntero; any other type except Nessuno maps to
                 // MovimentoNettoIvaIntero.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Intero ? TipoRipartoCdcCom.PercentoIntero : TipoRipartoCdcCom.MovimentoNettoIvaIntero)));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi)));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
     }

@@ -653,7 +653,7 @@ namespace Pellarex.Vendite
                 rigaDoc.RigaCollegata = -1;
             }
 
-            if (riga.TipoRiga == TipoRigaDocumento.RigaMateriale || riga.TipoRiga == TipoRigaDocumento.Nota)
+            if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima || riga.TipoRiga == TipoRigaDocumento.Nota)
             {
                 rigaDoc.FattoreConversione = riga.FattoreConversione;
                 // The base quantity is the invoiced quantity times the conversion factor, then
@@ -1282,7 +1282,7 @@ namespace Pellarex.Vendite
                         // Only when the transformation criterion lists SezionaleIva among the
                         // header settings can the sezionale stored on the order override the
                         // customer's.
-                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Impostazioni, TipoTabellaCriterio.Testa).Contains("SezionaleIva"))
+                        if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.Testa).Contains("SezionaleIva"))
                         {
                             classeNumerazione = string.IsNullOrWhiteSpace(dati.SezionaleIva) ? classeNumerazione : dati.SezionaleIva;
                         }

@@ -11,14 +11,28 @@ namespace Pellarex.Scadenziari
 		EstrattoContoClienti
 	}
 
-	public enum TipologiaAnalisi { Attivo, Passivo, SoloEffetti, TuttiCrediti }
+	public enum TipologiaAnalisi { Attivo, Passivo,
+ TuttiCrediti = 2,
+ SoloEffetti = 3 }
 
     public enum ConsideraEffetti
 	{
 		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio,
-		Tutti, SoloEffetti, NonPagatiEffetti, BuoniEInsoluti, Salvi, Insoluti, TutteQuelleSelezionate, TutteQuelleDiversaDaEffettoSbf,
-		SoloEffettiPresentatiScontati, SoloEffettiRiemessi, SoloNonBonificati, InsolutiEriba, Entrambi, ScadenzaPresentazione,
-		TuttiEffetti, EffettiInPortafoglioEVenduti, SoloEffettiVenduti, EscludiFuoriCicloAttivo
+		Tutti = 4,
+		ScadenzaPresentazione = 5,
+		BuoniEInsoluti = 6,
+		Salvi = 7,
+		Insoluti = 8,
+		TutteQuelleDiversaDaEffettoSbf = 9,
+		SoloEffettiPresentatiScontati = 10,
+		SoloEffettiRiemessi = 11,
+		SoloEffetti = 12,
+		NonPagatiEffetti = 13,
+		EffettiInPortafoglioEVenduti = 14,
+		SoloEffettiVenduti = 15,
+		EscludiFuoriCicloAttivo = 16,
+		SoloNonBonificati = 17,
+		InsolutiEriba = 18 
 	}
 
 	public enum TipoScadenze
