@@ -19,7 +19,8 @@ namespace Pellarex.Contabilita
         RateiRisconti,
         Anticipi,
         Posticipi,
-        ControRegistroRettificheRateiRisconti
+        Normale = 3,
+        ControRegistroRettificheRateiRisconti = 4,
     }
 
     public enum OpzioniStampa
@@ -117,7 +118,7 @@ namespace Pellarex.Contabilita
         Tutte,
         SoloInfragruppo,
         NoInfragruppo,
-        Separate
+        Separate = 3,
     }
 
     /// <summary>
@@ -182,7 +183,7 @@ namespace Pellarex.Contabilita
     {
         Attiva,
         Passiva,
-        Entrambi
+        Entrambi = 2,
     }
 
     public enum TipoDocRiferimentiXML

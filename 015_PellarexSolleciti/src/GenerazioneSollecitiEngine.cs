@@ -95,10 +95,10 @@ namespace Pellarex.Solleciti
                                     case TipoOperazioneClientiSollecitati.Tutti:
                                         res.Data.Add(LeggiRigheClienti(tempTable1N, true));
                                         break;
-                                    case TipoOperazioneClientiSollecitati.ScadenzeNonSollecitate:
+                                    case TipoOperazioneClientiSollecitati.Specificato:
                                         res.Data.Add(LeggiScadenze(tempTable1N, false));
                                         break;
-                                    case TipoOperazioneClientiSollecitati.ScadenzeSollecitate:
+                                    case TipoOperazioneClientiSollecitati.SolleciatoDalLivello:
                                         res.Data.Add(LeggiScadenze(tempTable1N, true));
                                         break;
                                 }
@@ -693,12 +693,12 @@ namespace Pellarex.Solleciti
                         headerQuery.AppendFormat("WHERE C.Sollecitato = 1 ");
                         switch (Entity.VisualizzaCliSoll)
                         {
-                            case TipoOperazioneClientiSollecitati.ScadenzeNonSollecitate:
+                            case TipoOperazioneClientiSollecitati.Specificato:
                                 {
                                     headerQuery.AppendFormat("AND R.TipoSollecito = 0 ");
                                     break;
                                 }
-                            case TipoOperazioneClientiSollecitati.ScadenzeSollecitate:
+                            case TipoOperazioneClientiSollecitati.SolleciatoDalLivello:
                                 {
                                     if (Entity.TipoSollecito != 0)
                                     {
@@ -938,12 +938,12 @@ namespace Pellarex.Solleciti
                 {
                     switch (Entity.VisualizzaCliSoll)
                     {
-                        case TipoOperazioneClientiSollecitati.ScadenzeNonSollecitate:
+                        case TipoOperazioneClientiSollecitati.Specificato:
                             {
                                 footerQuery.AppendFormat("WHERE TipoSollecito = 0 ");
                                 break;
                             }
-                        case TipoOperazioneClientiSollecitati.ScadenzeSollecitate:
+                        case TipoOperazioneClientiSollecitati.SolleciatoDalLivello:
                             {
                                 // Same rule as in RateClienti: strictly above the chosen level, or
                                 // above 0 when no level is chosen.

@@ -260,7 +260,7 @@ namespace Pellarex.Produzione
                 (Entity.Qta - Entity.QtaOld + Entity.QtaLavorata > Entity.QtaDaLavorare) &&
                 !AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).SovraLavorazione)
             {
-                messageList.Add(new MessageItem("Attenzione, non è possibile sovra lavorare la fase, la quantità lavorata è superiore alla quantità da lavorare.\nSi consiglia di inserire il flag Consenti Sovra Lavorazione sui Parametri Produzione se si vuole sovra lavorare le quantità.", MessageTarget.Generic, MessageType.Error));
+                messageList.Add(new MessageItem("Attenzione, non è possibile sovra lavorare la fase, la quantità lavorata è superiore alla quantità da lavorare.\nSi consiglia di inserire il flag Consenti Sovra Lavorazione sui Parametri Produzione se si vuole sovra lavorare le quantità.", -1, MessageType.Error));
             }
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && !Entity.WarningOff)
@@ -271,17 +271,17 @@ namespace Pellarex.Produzione
                 {
                     if (Entity.IdModuloCampione == 0)
                     {
-                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Nella riga di Classe Collaudo di Controllo Produzione non è stato indicato il Modulo Campione.", MessageTarget.Generic, MessageType.Warning));
+                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Nella riga di Classe Collaudo di Controllo Produzione non è stato indicato il Modulo Campione.", -1, MessageType.Warning));
                     }
 
                     if (string.IsNullOrEmpty(Entity.ClasseRapportoCollaudo))
                     {
-                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Impostare la Classe Rapporto di Collaudo.", MessageTarget.Generic, MessageType.Warning));
+                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Impostare la Classe Rapporto di Collaudo.", -1, MessageType.Warning));
                     }
 
                     if (string.IsNullOrEmpty(Entity.LivelloIspezione))
                     {
-                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Il Livello di Ispezione non è indicato né nel Centro di Lavoro, né nel Reparto di Produzione e né nei Parametri Qualità.", MessageTarget.Generic, MessageType.Warning));
+                        messageList.Add(new MessageItem("Attenzione il Rapporto di Collaudo non verrà generato. Il Livello di Ispezione non è indicato né nel Centro di Lavoro, né nel Reparto di Produzione e né nei Parametri Qualità.", -1, MessageType.Warning));
                     }
                 }
             }
@@ -308,7 +308,7 @@ namespace Pellarex.Produzione
 
             if ((Entity.CausaleAvanzamento != null) && (tipoFase != Entity.CausaleAvanzamento.TipoFase))
             {
-                messageList.Add(new MessageItem("Il tipo di Causale non corrisponde al tipo di Lavorazione.",MessageTarget.Generic,MessageType.Warning));
+                messageList.Add(new MessageItem("Il tipo di Causale non corrisponde al tipo di Lavorazione.",-1,MessageType.Warning));
             }
         }
 
@@ -450,7 +450,7 @@ namespace Pellarex.Produzione
 
                     // Rates are looked up only for setup and processing phases. Missing or invalid
                     // machines and operators leave a rate of zero.
-                    if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione))
+                    if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna))
                     {
                         Pellarex.Tabelle.Macchinario rigaMacchinario = null;
                         if (!string.IsNullOrEmpty(Entity.CodMacchina))
@@ -471,7 +471,7 @@ namespace Pellarex.Produzione
 
                         // Processing uses the machine's processing rate and the phase's hourly
                         // flag. Setup uses the setup rate and the setup hourly flag.
-                        if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione)
+                        if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna)
                         {
                             costoOrarioMacchinarioSuOre = rigaFaseInterna.CostiOrari;
                             if ((rigaMacchinario != null) && rigaMacchinario.IsValid)
@@ -522,7 +522,7 @@ namespace Pellarex.Produzione
                                 rigaFase.StatoFase = StatoFaseProduzione.Avviata;
                             }
                             break;
-                        case TipoFaseProduzione.Lavorazione:
+                        case TipoFaseProduzione.Interna:
                         case TipoFaseProduzione.Attrezzaggio:
                             // A rework causale never moves the phase's worked quantity. Only the
                             // times and costs below may change.
@@ -1010,7 +1010,7 @@ namespace Pellarex.Produzione
                                 mMovimentoCentriDiCostoLavEsterna = engineWithEntity.Item2;
                                 list.Add(engineWithEntity.Item1);
                                 break;
-                            case TipoFaseProduzione.Lavorazione:
+                            case TipoFaseProduzione.Interna:
                             case TipoFaseProduzione.Attrezzaggio:
                                 // Manpower and machine movements are posted only when the work
                                 // centre has a cost centre.
@@ -1106,7 +1106,7 @@ namespace Pellarex.Produzione
                                 mMovimentoCommessaLavEsterna = engineWithEntity.Item2;
                                 list.Add(engineWithEntity.Item1);
                                 break;
-                            case TipoFaseProduzione.Lavorazione:
+                            case TipoFaseProduzione.Interna:
                             case TipoFaseProduzione.Attrezzaggio:
                                 // Operator and machine movements follow the same create, update or
                                 // delete rule as the cost-centre ones.
@@ -1238,7 +1238,7 @@ namespace Pellarex.Produzione
                 bool costoOrarioMacchinarioSuOre = false;
                 decimal tempoLavorazione = 0;
 
-                if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione))
+                if ((Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Attrezzaggio) || (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna))
                 {
                     Pellarex.Tabelle.Macchinario rigaMacchinario = null;
                     if (!string.IsNullOrEmpty(Entity.CodMacchina))
@@ -1265,7 +1265,7 @@ namespace Pellarex.Produzione
                     {
                         rigaFaseInterna = AlbeTorAnagrafica.GetAnagraficaFasiInterne(AlbeTor, rigaFase.CodiceFase);
                     }
-                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Lavorazione)
+                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Interna)
                     {
                         costoOrarioMacchinarioSuOre = rigaFaseInterna.CostiOrari;
                         if ((rigaMacchinario != null) && rigaMacchinario.IsValid)

@@ -518,7 +518,7 @@ namespace Pellarex.Produzione
                 }
                 else
                 {
-                    mDettagliRigaProdottiFinitiResult = AlbeTorProduzione.GetRigheDettagliRigaProdottiFinitiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaProdottoFinito.TipoDocumento, rigaProdottoFinito.IdDocumento, rigaProdottoFinito.IdRiga);
+                    mDettagliRigaProdottiFinitiResult = AlbeTorProduzione.GetRigheDettagliRigaProdottiFinitiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaProdottoFinito.TipoDocumento, rigaProdottoFinito.IdDocumento, rigaProdottoFinito.IdRiga, null);
                 }
 
                 // When the server result is not valid, no InputEntity is set on the argument.
@@ -631,7 +631,7 @@ namespace Pellarex.Produzione
                 }
                 else
                 {
-                    mDettagliRigaMaterialiResult = AlbeTorProduzione.GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaMateriale.TipoDocumento, rigaMateriale.IdDocumento, rigaMateriale.IdRiga);
+                    mDettagliRigaMaterialiResult = AlbeTorProduzione.GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaMateriale.TipoDocumento, rigaMateriale.IdDocumento, rigaMateriale.IdRiga, null);
                 }
 
                 if (mDettagliRigaMaterialiResult.IsValid)
@@ -680,8 +680,8 @@ namespace Pellarex.Produzione
                 // quantity to unload and its base quantity.
                 if (mParametriDettagliMateriali.Causale1_MovimentoDaDepositoADeposito)
                 {
-                    sumDettagliModificatiTesta = dettagliInseriti.Where(a => a.FlagQtaDisponibile == TipoVarianteMovimentazione.DepPrev).Sum(a => a.QtaDettaglio);
-                    sumDettagliModificatiTestaBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == TipoVarianteMovimentazione.DepPrev).Sum(a => a.QtaDettaglioBase);
+                    sumDettagliModificatiTesta = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglio);
+                    sumDettagliModificatiTestaBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglioBase);
                 }
                 else
                 {
@@ -753,7 +753,7 @@ namespace Pellarex.Produzione
                     if (rigaMateriale.QuantitaDaScaricare == 0)
                         arg.CancelMessage = message;
                     break;
-                case nameof(SLRigaMaterialeSelezioniVersamentoLavorato.TipoFiglio):
+                case "TipoFiglio":
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.UnitaMisura):
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.Articolo):
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.Deposito):
@@ -763,11 +763,11 @@ namespace Pellarex.Produzione
                     if (rigaMateriale.Precompilata)
                         arg.CancelMessage = message;
                     break;
-                case nameof(SLRigaMaterialeSelezioniVersamentoLavorato.Sequenza):
+                case "Sequenza":
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.IdDistintaBase):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QtaDisponibile):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.IdRevisioneSL):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QtaRichiesta):
+                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QuantitaDisponibile):
+                case "IdRevisioneSL":
+                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QuantitaRichiesta):
                     // These columns are never editable.
                     arg.CancelMessage = message;
                     break;
@@ -798,7 +798,7 @@ namespace Pellarex.Produzione
         {
             // The result window stays open so that several movements can be opened from it.
             arg.CloseWindow = false;
-            RigaEsitoPositivo rigaEsitoPositivo = arg.CurrentItem as RigaEsitoPositivo;
+            Pellarex.Magazzino.RigaEsitoPositivo rigaEsitoPositivo = arg.CurrentItem as Pellarex.Magazzino.RigaEsitoPositivo;
             if (arg.CurrentItem != null)
                 ClientCommand.ShowCard("MovimentiMagazzino", rigaEsitoPositivo.IdMovMag);
         }
