@@ -346,7 +346,7 @@ namespace Pellarex.Contabilita
             // excluded goods and services totals are filled only for active operations. For
             // Documentale, the anagrafica type of the current row decides. Without a row,
             // OperazionePassiva is not set here.
-            if (TipoRegistro != TipoRegistro.Documentale)
+            if (TipoRegistro != TipoRegistro.Documento)
             {
                 parametri.OperazionePassiva = TipoRegistro == TipoRegistro.Acquisti;
                 if (!parametri.OperazionePassiva)

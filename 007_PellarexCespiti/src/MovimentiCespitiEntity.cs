@@ -273,7 +273,7 @@ namespace Pellarex.Cespiti
 		}
 
 		[DataMember]
-		public override TipoRegistro TipoRegistro => TipoRegistro.NessunaOperazione;
+		public override TipoRegistro TipoRegistro => TipoRegistro.Nessuno;
 
 		[DataMember]
 		public override TipoFamigliaDocumento TipoFamiglia => TipoFamigliaDocumento.Nessuno;

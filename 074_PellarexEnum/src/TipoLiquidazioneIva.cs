@@ -11,6 +11,12 @@ namespace Pellarex.Enum
 
         Annuale = 2,
 
-        RettificaAnnuale = 3
+        RettificaAnnuale = 3,
+
+        PrimoTrimestre = 4,
+
+        SecondoTrimestre = 5,
+
+        Altro = 6
     }
 }
