@@ -102,7 +102,7 @@ namespace Pellarex.Tabelle
             // load.
             DataBlocco.IsReadOnly = !Entity.BloccoCodConto || this.Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale;
 
-            Natura.HiddenValues.Add(NaturaConto.Violati);
+            Natura.HiddenValues.Add((int)NaturaConto.Violati);
             // The sub-centre needs a cost centre first.
             CodSottoCDC.IsReadOnly = string.IsNullOrWhiteSpace(Entity.CentroDiCostoDefault);
 
@@ -230,9 +230,9 @@ namespace Pellarex.Tabelle
             // first so a Mastro account has none locked.
             if (Entity.TipoConto != Enum.TipoConto.Mastro)
             {
-                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Nessuno);
-                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Patrimoniale);
-                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Economico);
+                SezioneBilancio.ReadonlyValues.Add((int)SezioneBilancioEnum.Nessuno);
+                SezioneBilancio.ReadonlyValues.Add((int)SezioneBilancioEnum.Patrimoniale);
+                SezioneBilancio.ReadonlyValues.Add((int)SezioneBilancioEnum.Economico);
 
             }
             GestisciControlliRR();

@@ -190,7 +190,7 @@ namespace Pellarex.Tabelle
             // This runs after AbilitaControlli, so after a type change only Mastro stays locked;
             // the Gruppo/Contabile locks set there are dropped.
             this.TipoConto.ReadonlyValues.Clear();
-            this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Mastro);
+            this.TipoConto.ReadonlyValues.Add((int)Enum.TipoConto.Mastro);
         }
 
         /// <summary>
@@ -252,14 +252,14 @@ namespace Pellarex.Tabelle
             // Mastro is never selectable. For Contabile and Mastro all three values are locked, so
             // the type cannot change.
             this.TipoConto.ReadonlyValues.Clear();
-            this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Mastro);
+            this.TipoConto.ReadonlyValues.Add((int)Enum.TipoConto.Mastro);
 
             switch (this.Entity.TipoConto)
             {
                 case Enum.TipoConto.Normale:
                 case Enum.TipoConto.Mastro:
-                    this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Gruppo);
-                    this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Normale);
+                    this.TipoConto.ReadonlyValues.Add((int)Enum.TipoConto.Gruppo);
+                    this.TipoConto.ReadonlyValues.Add((int)Enum.TipoConto.Normale);
 
                     break;
                 // A group that already has sub-accounts keeps its type. An empty group may be
@@ -268,13 +268,13 @@ namespace Pellarex.Tabelle
                     // devono esserci conti per poterlo cambiare in sottoconto
                     if (this.Entity.HasSottoconti())
                     {
-                        this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Gruppo);
-                        this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Normale);
+                        this.TipoConto.ReadonlyValues.Add((int)Enum.TipoConto.Gruppo);
+                        this.TipoConto.ReadonlyValues.Add((int)Enum.TipoConto.Normale);
                     }
                     else
                     {
-                        this.TipoConto.ReadonlyValues.Remove(Enum.TipoConto.Gruppo);
-                        this.TipoConto.ReadonlyValues.Remove(Enum.TipoConto.Normale);
+                        this.TipoConto.ReadonlyValues.Remove((int)Enum.TipoConto.Gruppo);
+                        this.TipoConto.ReadonlyValues.Remove((int)Enum.TipoConto.Normale);
                     }
                     break;
                 default:

@@ -10,5 +10,13 @@ namespace Pellarex.Anagrafiche
         {
             public const string TipoAnagrafica = "TipoAnagrafica";
         }
+
+        /// <summary>
+        /// Names of the wizard's steps, as the entity lists them (AggiornaCreditScoreEntity, CurrentState).
+        /// </summary>
+        private static class Page
+        {
+            public const string Esito = "Esito";
+        }
     }
 }

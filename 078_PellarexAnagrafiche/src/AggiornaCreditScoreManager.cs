@@ -141,13 +141,13 @@ namespace Pellarex.Anagrafiche
             switch (tipoAnagrafica)
             {
                 case TipoAnagrafica.Cliente:
-                    ClientCommand.ShowCard(Card.AnagraficaClienti, idAnagrafica);
+                    ClientCommand.ShowCard(ItemName.AnagraficaClienti, idAnagrafica);
                     break;
                 case TipoAnagrafica.Fornitore:
-                    ClientCommand.ShowCard(Card.AnagraficaFornitori, idAnagrafica);
+                    ClientCommand.ShowCard(ItemName.AnagraficaFornitori, idAnagrafica);
                     break;
                 case TipoAnagrafica.Lead:
-                    ClientCommand.ShowCard(Card.AnagraficaLeads, idAnagrafica);
+                    ClientCommand.ShowCard(ItemName.AnagraficaLeads, idAnagrafica);
                     break;
                 default: 
                     break;

@@ -731,7 +731,7 @@ namespace Pellarex.Anagrafiche
 						}
 						if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.MateriaPrima)
 						{
-							Entity.TipoValorizzazione = parametriDB.TipoValorizzazioneMateriePrime;
+							Entity.TipoValorizzazione = (TipoValorizzazioneProdottoFinitoSemilavorati)parametriDB.TipoValorizzazioneMateriePrime;
 						}
 					}
 					// Provenienza was just reset to NonDefinito, so the Terzista clause used for
@@ -2067,11 +2067,11 @@ namespace Pellarex.Anagrafiche
 			{
 				if(IsDistintaBaseNeutra(Entity.Articolo))
 				{
-					ClientCommand.ShowCard(CardNames.GestioneDistintaBaseNeutra, Entity.IdDistintaProdottoFinito);
+					ClientCommand.ShowCard(ItemName.DistintaBaseNeutra, Entity.IdDistintaProdottoFinito);
 				}
 				else
 				{
-					ClientCommand.ShowCard(CardNames.GestioneDistintaBase, Entity.IdDistintaProdottoFinito);
+					ClientCommand.ShowCard(ItemName.DistintaBase, Entity.IdDistintaProdottoFinito);
 				}
 			}
 		}

@@ -77,30 +77,30 @@ namespace Pellarex.Anagrafiche
 		{
 			base.OnInit(); // in testa perchè la Descriptor Scheda applica le i metadati dopo l'init
 
-			NumeroBlocco.ViewName = nameof(TipologieBloccoClienti); 
-			BloccoSollecito.ViewName = nameof(TipologieBloccoClienti);
-			SezionaleIva.ViewName = nameof(SezionaliIvaAttivi);
-			RatingDF.ViewName = nameof(Rating);
-			VoceFinanziariaDF.ViewName = nameof(VociFinanziarie);
+			NumeroBlocco.ViewName = ListNames.TipologieBloccoClienti; 
+			BloccoSollecito.ViewName = ListNames.TipologieBloccoClienti;
+			SezionaleIva.ViewName = ListNames.SezionaliIvaAttivi;
+			RatingDF.ViewName = ListNames.Rating;
+			VoceFinanziariaDF.ViewName = ListNames.VociFinanziarie;
 
-			IdAgente.ViewName = nameof(AnagraficaAgenti);
+			IdAgente.ViewName = ItemName.AnagraficaAgenti;
 			IdAgente.BrowserStart = Common.UIUtility.BrowserStartAnagrafiche; 
 			IdAgente.BrowserFilter = Agenti_BrowserFilter;
-			IdAgente2.ViewName = nameof(AnagraficaAgenti);
+			IdAgente2.ViewName = ItemName.AnagraficaAgenti;
 			IdAgente2.BrowserStart = Common.UIUtility.BrowserStartAnagrafiche; 
 			IdAgente2.BrowserFilter = Agenti_BrowserFilter;
 			
-			CodDepContoTerzi.ViewName = nameof(Depositi);
+			CodDepContoTerzi.ViewName = ItemName.Depositi;
 			CodDepContoTerzi.BrowserFilter = CodDepContoTerzi_BrowserFilter;	
 			CondizioniGeneraliFornitura.ViewName = nameof(CondizioniGeneraliFornitura);
-			CategoriaClassificazioniClientiMacro.ViewName = nameof(CatClassificazioniClientiMacro);
+			CategoriaClassificazioniClientiMacro.ViewName = ListNames.CatClassificazioniClientiMacro;
 			CategoriaClassificazioniClientiMacro.BrowserFilter = CategoriaClassificazioniClientiMacro_BrowserFilter;
-			CategoriaClassificazioniClienti.ViewName = nameof(CatClassificazioniClienti);
+			CategoriaClassificazioniClienti.ViewName = ListNames.CatClassificazioniClienti;
 			CategoriaClassificazioniClienti.BrowserFilter = CategoriaClassificazioniClienti_BrowserFilter;
-			CategoriaClassificazioniClientiSotto.ViewName = nameof(CatClassificazioniClientiSotto);
+			CategoriaClassificazioniClientiSotto.ViewName = ListNames.CatClassificazioniClientiSotto;
 			CategoriaClassificazioniClientiSotto.BrowserFilter = CategoriaClassificazioniClientiSotto_BrowserFilter;
 			ReadOnly.IsReadOnly = true;
-			RigheDestini_RagioneSociale.ViewName= nameof(AnagraficaClienti);
+			RigheDestini_RagioneSociale.ViewName= ViewNames.AnagraficaClienti;
 			RigheDestini_RagioneSociale.BrowserFilter = RigheDestini_RagioneSociale_BrowserFilter;
 		}
 
@@ -310,7 +310,7 @@ namespace Pellarex.Anagrafiche
 						case nameof(Entity.AltriDati.AutorizzaRID):
 							OnDataSlaveChanged_AutorizzaRID();
 							break;
-						case nameof(Entity.TipoUltimoSollecito):
+						case nameof(Entity.AltriDati.TipoUltimoSollecito):
 							//Riempimento dei blocchi all'inserimento del tipo sollecito
 							RiempiBlocchiClienteDaSollecito(); 
 							break;
@@ -331,7 +331,7 @@ namespace Pellarex.Anagrafiche
 						case nameof(Entity.AltriDati.AnagraficaDestino):
 							AbilitaDestini();
 							break;
-						case nameof(Entity.IdAnagraficaDestino):
+						case nameof(RigaDestino.IdAnagraficaDestino):
 							// A row is marked for sync exactly when it points to a destination
 							// customer, meaning IdAnagraficaDestino is not 0.
 							RigaDestino riga = this.Destini.CurrentItem as RigaDestino; 
@@ -405,9 +405,9 @@ namespace Pellarex.Anagrafiche
 			base.SezionaleIva_BrowserFilter(filter);
 			// Only VAT registers whose split-payment flag matches the customer's flag are offered.
 			if (Entity.AltriDati.SoggettoSplitPayment)
-				filter.Filters.Add(new DataParameter("SplitPayment", nameof(SezionaliIvaAttivi.SplitPayment), null, DataType.Boolean, Operator.Equal, true)); 
+				filter.Filters.Add(new DataParameter("SplitPayment", nameof(SezionaliIVA.SplitPayment), null, DataType.Boolean, Operator.Equal, true)); 
 			else
-				filter.Filters.Add(new DataParameter("SplitPayment", nameof(SezionaliIvaAttivi.SplitPayment), null, DataType.Boolean, Operator.Equal, false)); 
+				filter.Filters.Add(new DataParameter("SplitPayment", nameof(SezionaliIVA.SplitPayment), null, DataType.Boolean, Operator.Equal, false)); 
 		}
 
 		#region BrowserFilter
@@ -419,16 +419,16 @@ namespace Pellarex.Anagrafiche
 				// Each name in the pattern must match the name of a parameter added below. The
 				// result keeps agents whose validity ends after the application date or has no end
 				// date.
-				arg.Filters.ForceWherePattern = $"({nameof(AnagraficaAgenti.FineValidita)} OR {nameof(AnagraficaAgenti.FineValiditaNulla)})";
-				arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.FineValidita), nameof(AnagraficaAgenti.FineValidita), "STDAnagraficaAgenti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.FineValiditaNulla), nameof(AnagraficaAgenti.FineValidita), "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
+				arg.Filters.ForceWherePattern = $"({nameof(AnagraficheBase.FineValidita)} OR {nameof(AnagraficheBase.FineValiditaNulla)})";
+				arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.FineValidita), nameof(AnagraficheBase.FineValidita), "STDAnagraficaAgenti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.FineValiditaNulla), nameof(AnagraficheBase.FineValidita), "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
 		void CodDepContoTerzi_BrowserFilter(BrowserFilterArg filter)
 		{
 			// Only third-party deposits can be chosen.
-			filter.Filters.Add(new DataParameter("Tipologia", nameof(Depositi.Tipologia), null, DataType.Decimal, Operator.Equal, (int)TipoDeposito.ContoTerzi));
+			filter.Filters.Add(new DataParameter("Tipologia", nameof(Deposito.Tipologia), null, DataType.Decimal, Operator.Equal, (int)TipoDeposito.ContoTerzi));
 		}
 
 		void CategoriaClassificazioniClientiMacro_BrowserFilter(BrowserFilterArg arg)

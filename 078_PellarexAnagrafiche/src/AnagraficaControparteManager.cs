@@ -313,13 +313,13 @@ namespace Pellarex.Anagrafiche
             MessaggioBloccante.IsReadOnly = true;
             switch (action)
             {
-                case Common.CardAction.Insert:
+                case UIActions.Command.Insert:
                     {
                         // New records cannot enable history until they have been saved.
                         AbilitaStoricizzazione.IsReadOnly = true;
                     }
                     break;
-                case Common.CardAction.Modify:
+                case UIActions.Command.Modify:
                     {
                         if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche))
                         {
@@ -329,14 +329,14 @@ namespace Pellarex.Anagrafiche
                         }
                     }
                     break;
-                case Common.CardAction.Refresh:
-                case Common.CardAction.Save:
+                case UIActions.Command.Refresh:
+                case UIActions.Command.Save:
                     // After Save or Refresh the account lookup returns to sub-accounts, even if a
                     // new record had switched it to groups.
                     if (CodConto.ViewName != "PianoDeiContiSoloSottoconti")
                         CodConto.ViewName = "PianoDeiContiSoloSottoconti";
                     break;
-                case Common.CardAction.Duplicate:
+                case UIActions.Command.Duplicate:
                     {
                         AbilitaSconti();
                         if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche))
@@ -379,7 +379,7 @@ namespace Pellarex.Anagrafiche
         {
             MessageList result = base.OnBeforeAction(action);
 
-            if (action == Common.CardAction.Save || action == Common.CardAction.Delete)
+            if (action == UIActions.Command.Save || action == UIActions.Command.Delete)
             {
                 OperazioniAnagrafica(action, ref result);
             }
@@ -406,8 +406,8 @@ namespace Pellarex.Anagrafiche
 
                     param.IdAnagrafica = Entity.IdAnagrafica;
                     // The dashboard opens on the whole month of the application date.
-                    param.DataInizio = UserContext.Current.DataApplicazione.PrimoGiornoMese();
-                    param.DataFine = UserContext.Current.DataApplicazione.UltimoGiornoMese();
+                    param.DataInizio = DateUtility.PrimoGiornoMese(UserContext.Current.DataApplicazione);
+                    param.DataFine = DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
                     param.Divisa = Entity.Divisa;
 
                     if (action == "CruscottoCliente")
@@ -855,7 +855,7 @@ namespace Pellarex.Anagrafiche
         {
             //Visualizzo la maschera Operazioni Anagrafica, mi serve per pormi il quesito se devo cancellare o meno il conto dal PDC
             //visualizzo questa maschera solo se ho la voce creaContoAutomatica
-            if (Entity.Impostazioni.CreaContoAnagrafiche && action == CardAction.Delete)
+            if (Entity.Impostazioni.CreaContoAnagrafiche && action == UIActions.Command.Delete)
             {
                 OperazioniAnagraficaParamEntity filter = new OperazioniAnagraficaParamEntity();
                 filter.IdAnagrafica = Entity.IdAnagrafica;
@@ -873,7 +873,7 @@ namespace Pellarex.Anagrafiche
             // A history prompt appears only on Save, with the module licensed, the record in Edit,
             // the change flag set and at least one tracked field really different from
             // DatiDaStoricizzare.
-            if (action == CardAction.Save && LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) &&
+            if (action == UIActions.Command.Save && LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) &&
                 Entity.StoricizzazioneDati && Entity.EntityState == CardEntityState.Modified && ControlloDatiModificatiStoricizzazione())
             {
                 DateTime dataAnagrafica = (DateTime)ClientCommand.ShowModal<object>("StoricoAnagrafiche", null, null, null);

@@ -5,6 +5,7 @@ namespace Pellarex.Anagrafiche
     using System.Linq;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Factories;
+    using Pellarex.Enum;
 
     using Pellarex.Qualita;
 

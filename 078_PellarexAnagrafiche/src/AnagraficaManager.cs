@@ -243,7 +243,7 @@ namespace Pellarex.Anagrafiche
 			{
 				case "RigheRiferimenti":
                     {
-                        if (e.DataChangedArgs.Property == "TipoRiferimento")
+                        if (e.Property == "TipoRiferimento")
                         {
                             var riga = e.CurrentItem as RigaRiferimenti;
                             if (riga == null)
@@ -265,7 +265,7 @@ namespace Pellarex.Anagrafiche
 				case "RigheProfilazione":
                     {
                         RigaProfilazione riga = e.CurrentItem as RigaProfilazione;
-                        switch (e.DataChangedArgs.Property)
+                        switch (e.Property)
                         {
                             case "Profilazione":
                                 {
@@ -628,7 +628,7 @@ namespace Pellarex.Anagrafiche
             var errorList = new MessageList();
             if (!UtilityGestionale.IsPartitaIVAOk(Entity.PartitaIva))
             {
-                errorList.Add(new MessageItem("Partita Iva Errata", ModelCheckResult.BlockingError, "PartitaIva", MessageType.Error));
+                errorList.Add(new MessageItem("Partita Iva Errata", -1, "PartitaIva", MessageType.Error));
                 this.ClientCommand.ShowUserMessage(new TextItem("Errore: "), errorList);                
                 return false;
             }
@@ -640,7 +640,7 @@ namespace Pellarex.Anagrafiche
             var result = AlbeTorAnagrafica.GetControlloPartitaIva(mServerCommand.AlbeTor, Entity.IdAnagrafica, Entity.PartitaIva, Entity.TipoAnagrafica);
             if (result.EsistePartitaIva)
             {
-                errorList.Add(new MessageItem("Esiste già un'anagrafica con la stessa Partita Iva : " + Entity.PartitaIva, ModelCheckResult.BlockingError, "PartitaIva", MessageType.Error));
+                errorList.Add(new MessageItem("Esiste già un'anagrafica con la stessa Partita Iva : " + Entity.PartitaIva, -1, "PartitaIva", MessageType.Error));
             }
             this.ClientCommand.ShowUserMessage(new TextItem("Errore: "), errorList);
         }
@@ -664,7 +664,7 @@ namespace Pellarex.Anagrafiche
 		{
 			if (!UtilityGestionale.IsCodiceFiscaleOk(Entity.CodiceFiscale))
 			{
-				errorList.Add(new MessageItem("Codice Fiscale errato", ModelCheckResult.BlockingError,
+				errorList.Add(new MessageItem("Codice Fiscale errato", -1,
 					"CodiceFiscale", MessageType.Error));
 			}
 		}
@@ -689,7 +689,7 @@ namespace Pellarex.Anagrafiche
 		{
 			if (!UtilityGestionale.IsPartitaIVAOk(Entity.PartitaIva))
 			{
-				errorList.Add(new MessageItem("Partita Iva Errata", ModelCheckResult.BlockingError, "PartitaIva", MessageType.Error));
+				errorList.Add(new MessageItem("Partita Iva Errata", -1, "PartitaIva", MessageType.Error));
                 Entity.PIErrata = true;
 			}
             else
@@ -699,7 +699,7 @@ namespace Pellarex.Anagrafiche
         {
             // A new card opens the linked activities without operator activity management,
             // whatever the setting is.
-            var param = new AttivitaCollegateParamEntity(Entity.TipoAnagrafica, Entity.IdAnagrafica, TipologiaDocumento.Nessuno, 0, Entity.EntityState == CardEntityState.Added ? false : Entity.GestioneAttivitaOperatore);
+            var param = new AttivitaCollegateParamEntity((TipoAnagraficaClienteFornitoreLeads)Entity.TipoAnagrafica, Entity.IdAnagrafica, TipologiaDocumento.Nessuno, 0, Entity.EntityState == CardEntityState.Added ? false : Entity.GestioneAttivitaOperatore);
             this.ClientCommand.ShowModal("AttivitaCollegate", null, null, param);
         }
 
@@ -737,7 +737,7 @@ namespace Pellarex.Anagrafiche
         {
             ParametriAperturaAttivita par = new ParametriAperturaAttivita();
             par.IdAnagrafica = Entity.IdAnagrafica;
-            par.TipoAnagrafica = Entity.TipoAnagrafica;
+            par.TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)Entity.TipoAnagrafica;
             par.Location = Entity.Indirizzo;
             ClientCommand.ShowCard("GestioneEventi", null, par);
         }

@@ -48,8 +48,8 @@ namespace Pellarex.Anagrafiche
             base.OnDataLoaded();
             AbilitaSconti();
             AbilitaIntrastat();
-            RigaParcella.HiddenValues.Add((int)ComboRigaParcella.Ristorazione);
-            RigaParcella.HiddenValues.Add((int)ComboRigaParcella.Diritto);
+            RigaParcella.HiddenValues.Add((int)Pellarex.Enum.TipoRigaParcella.Ristorazione);
+            RigaParcella.HiddenValues.Add((int)Pellarex.Enum.TipoRigaParcella.Diritto);
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)

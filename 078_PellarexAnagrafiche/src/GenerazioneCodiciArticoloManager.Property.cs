@@ -31,5 +31,13 @@ namespace Pellarex.Anagrafiche
             public const string BaseVariante = "BaseVariante";
             public const string GestitoVarianti = "GestitoVarianti";
         }
+
+        /// <summary>
+        /// Names of the wizard's steps, as the entity lists them (GenerazioneCodiciArticoloEntity, CurrentState).
+        /// </summary>
+        private static class Page
+        {
+            public const string Filtri = "Filtri";
+        }
     }
 }

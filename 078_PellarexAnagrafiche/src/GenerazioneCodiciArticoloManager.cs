@@ -99,7 +99,7 @@ namespace Pellarex.Anagrafiche
             // The user is asked only when leaving the filters page with selection rows already
             // present and data changed. Answering No adds a warning to the returned list.
             // Answering Yes forces the selection to be recalculated.
-            if (action == Action.NextPhase && Entity.CurrentState == Page.Filtri && Entity.RigheSelezioneGenerazioneCodiciArticolo != null && !Entity.RigheSelezioneGenerazioneCodiciArticolo.IsEmpty && HasDataChanged)
+            if (action == UIActions.Command.NextPhase && Entity.CurrentState == Page.Filtri && Entity.RigheSelezioneGenerazioneCodiciArticolo != null && !Entity.RigheSelezioneGenerazioneCodiciArticolo.IsEmpty && HasDataChanged)
             {
                 if(ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                 {
@@ -158,8 +158,8 @@ namespace Pellarex.Anagrafiche
         {
             // The item browser lists only items that are variant bases and are managed with
             // variants.
-            arg.Filters.Add(new DataParameter("BaseVariante", Property.BaseVariante, Table.MAGAnagraficaArticoli, DataType.Complex, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter("GestitoVarianti", Property.GestitoVarianti, Table.MAGAnagraficaArticoli, DataType.Complex, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("BaseVariante", Property.BaseVariante, Pellarex.Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Complex, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("GestitoVarianti", Property.GestitoVarianti, Pellarex.Magazzino.TablesName.MAGAnagraficaArticoli, DataType.Complex, Operator.Equal, true));
 
         }
 

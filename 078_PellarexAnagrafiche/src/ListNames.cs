@@ -27,5 +27,12 @@ namespace Pellarex.Anagrafiche
         public const string AnagraficaVarianti = "AnagraficaVarianti";
         public const string CategorieClienti = "CategorieClienti";
         public const string CategorieFornitori = "CategorieFornitori";
+        public const string TipologieBloccoClienti = "TipologieBloccoClienti";
+        public const string SezionaliIvaAttivi = "SezionaliIvaAttivi";
+        public const string Rating = "Rating";
+        public const string VociFinanziarie = "VociFinanziarie";
+        public const string CatClassificazioniClientiMacro = "CatClassificazioniClientiMacro";
+        public const string CatClassificazioniClienti = "CatClassificazioniClienti";
+        public const string CatClassificazioniClientiSotto = "CatClassificazioniClientiSotto";
     }
 }

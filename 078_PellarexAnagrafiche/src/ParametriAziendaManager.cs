@@ -416,7 +416,7 @@ namespace Pellarex.Anagrafiche
         {
             switch (e.Property)
             {
-                case nameof(Entity.NoFiltroDepositoIncostoMedioUltimo):
+                case nameof(Entity.NoFiltroDepositoInCostoMedioUltimo):
 
                     // Excluding non-fiscal warehouses is available only while the warehouse filter
                     // in last average cost is off. Switching that off also clears the exclusion.
@@ -1037,7 +1037,7 @@ namespace Pellarex.Anagrafiche
         private void TipologiaPagamento_BrowserFilter(BrowserFilterArg arg)
         {
             // Only payment types that do not produce effects are offered.
-            arg.Filters.Add(new DataParameter("Effetti", nameof(TipologieAnagraficaCondizioniPagamento.Effetto), null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("Effetti", nameof(Pellarex.Tabelle.TipologiaPagamentoEntity.Effetto), null, DataType.Boolean, Operator.Equal, false));
         }
 
         #endregion Fido
@@ -1135,29 +1135,29 @@ namespace Pellarex.Anagrafiche
             // the tokens in the pattern. The second parameter has its own name because both test
             // the same TipoCoordinata column.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
+            arg.Filters.Add(new DataParameter(nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataX));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataYTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
+            arg.Filters.Add(new DataParameter(nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataY));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataZTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
+            arg.Filters.Add(new DataParameter(nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataZ));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         private void IdCoordinataWTerzista_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter(nameof(Coordinate.TipoCoordinata), nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Coordinate.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
+            arg.Filters.Add(new DataParameter(nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.CoordinataW));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", nameof(Pellarex.Magazzino.CoordinateEntity.TipoCoordinata), null, DataType.Double, Operator.Equal, TipoCoordinata.Tutte));
         }
 
         #region ControlliMagazzino

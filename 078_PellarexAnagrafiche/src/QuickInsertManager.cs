@@ -28,7 +28,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaSemilavorati":
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Int, (int)TipoProdotto.Articolo));
+					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Int, (int)Pellarex.Enum.TipoRigaDocumento.Articolo));
 					var entityProdotto = clientCommand.ShowModal<QuickInsertAnagraficaProdottiEntity>("QuickInsertAnagraficaProdotti", null, null, param, false);
 					// The key is cast to string, so PkValue must be a string or null here or the
 					// cast throws.
@@ -43,7 +43,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaServizi":
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Int, (int)TipoProdotto.Servizio));
+					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Int, (int)Pellarex.Enum.TipoRigaDocumento.Servizio));
 					 entityProdotto = clientCommand.ShowModal<QuickInsertAnagraficaProdottiEntity>("QuickInsertAnagraficaProdotti", null, null, param, false);
 					return new QuickInsertResult()
 					{
@@ -55,7 +55,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaFasi":
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoLavorazione", DataType.Int, (int)TipoLavorazione.Fase));
+					param.Parameters.Add(new DataParameter("tipoLavorazione", DataType.Int, (int)Pellarex.Enum.TipoFaseProduzione.Fase));
 					var entityLavorazione = clientCommand.ShowModal<QuickInsertAnagraficaLavorazioniEntity>("QuickInsertAnagraficaLavorazioni", null, null, param, false);
 					return new QuickInsertResult()
 					{

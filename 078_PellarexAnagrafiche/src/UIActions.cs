@@ -13,6 +13,7 @@ namespace Pellarex.Anagrafiche
             public const string Save = "Save";
             public const string Insert = "Insert";
             public const string Modify = "Modify";
+            public const string Delete = "Delete";
             public const string Duplicate = "Duplicate";
             public const string Refresh = "Refresh";
             public const string NextPhase = "NextPhase";

@@ -42,7 +42,7 @@ protected override void OnIsValid(MessageList messageList)
 		}
 	}
 
-	if (TipoIVA == TipoIva.Passante && TipologiaProrata == TipologiaProrata.None)
+	if (TipoIVA == TipoIva.Passante && TipologiaProrata == Pellarex.Enum.TipologiaProrata.None)
 	{
 		messageList.Add(new MessageItem("Inserire una tipologia di gestione del Pro-Rata", -1, "TipologiaProrata", MessageType.Warning));
 	}
@@ -81,7 +81,7 @@ public void SetTipoIva()
 
 	if (TipoIVA != TipoIva.Passante)
 	{
-		TipologiaProrata = TipologiaProrata.None;
+		TipologiaProrata = Pellarex.Enum.TipologiaProrata.None;
 	}
 
 	if (TipoIVA != TipoIva.Esclusa)

@@ -131,7 +131,7 @@ namespace Pellarex.Tabelle
     /// </summary>
     protected override void OnIsValid(MessageList messageList)
     {
-      if (TipoRapporto == TipoRapporto.Undefined)
+      if (TipoRapporto == Pellarex.Enum.TipoRapporto.Nessuno)
       {
         messageList.Add(new MessageItem("Impostare il Tipo Rapporto", -1, nameof(TipoRapporto)));
       }

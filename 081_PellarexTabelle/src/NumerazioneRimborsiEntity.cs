@@ -220,7 +220,7 @@ namespace Pellarex.Tabelle
             // it is null or blank after RemoveBraces. Otherwise it counts the length of its
             // trimmed value after RemoveBraces. For example, counts of 4 and 2 give 6 and pass,
             // while 4 and 3 give 7 and fail.
-            if ((String.IsNullOrWhiteSpace(Prefisso.RemoveBraces()) ? 0 : Prefisso.Trim().RemoveBraces().Length) + (String.IsNullOrWhiteSpace(Suffisso.RemoveBraces()) ? 0 : Suffisso.Trim().RemoveBraces().Length) > 6)
+            if ((String.IsNullOrWhiteSpace(UtilityGestionale.RemoveBraces(Prefisso)) ? 0 : UtilityGestionale.RemoveBraces(Prefisso.Trim()).Length) + (String.IsNullOrWhiteSpace(UtilityGestionale.RemoveBraces(Suffisso)) ? 0 : UtilityGestionale.RemoveBraces(Suffisso.Trim()).Length) > 6)
                 messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.CancelEdit, 6.ToString()));
 
         }

@@ -233,7 +233,7 @@ namespace Pellarex.Tabelle
             // The rule is the same as for refunds: the two parts together count at most 6. A side
             // that is blank after RemoveBraces counts 0, so a suffix counting 6 passes on its own
             // while one counting 7 fails.
-            if ((String.IsNullOrWhiteSpace(Prefisso.RemoveBraces()) ? 0 : Prefisso.Trim().RemoveBraces().Length) + (String.IsNullOrWhiteSpace(Suffisso.RemoveBraces()) ? 0 : Suffisso.Trim().RemoveBraces().Length) > 6)
+            if ((String.IsNullOrWhiteSpace(UtilityGestionale.RemoveBraces(Prefisso)) ? 0 : UtilityGestionale.RemoveBraces(Prefisso.Trim()).Length) + (String.IsNullOrWhiteSpace(UtilityGestionale.RemoveBraces(Suffisso)) ? 0 : UtilityGestionale.RemoveBraces(Suffisso.Trim()).Length) > 6)
                 messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.CancelEdit, 6.ToString()));
         }
     }

@@ -67,7 +67,7 @@ namespace Pellarex.Anagrafiche
             // are written.
             base.Update(db);
 
-            if (EntityState != CardEntityState.Deleted)
+            if (Entity.EntityState != CardEntityState.Deleted)
             {
                 DataParameter parameter = new DataParameter("IdParametri", DataType.Int, Entity.IdParametri);
                 // Deleting first means rows removed on the card disappear, instead of surviving

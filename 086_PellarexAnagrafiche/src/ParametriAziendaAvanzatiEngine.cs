@@ -171,7 +171,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected override void Update(DataDB db)
         {
-            if (EntityState == CardEntityState.Added)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 Entity.ParametriDistintaBase.Predefinito = false;
                 Entity.ParametriTerzisti.Predefinito = false;

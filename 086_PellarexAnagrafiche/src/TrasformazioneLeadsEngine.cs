@@ -88,7 +88,7 @@ namespace Pellarex.Anagrafiche
 
             if (!string.IsNullOrWhiteSpace(Entity.PartitaIva))
             {
-                var esiste = anagraficheDataLayer.EsisteAnagrafica("PartitaIva", Entity.PartitaIva, ref mIdAnagraficaDaImportare, ref mTipoAnagraficaDaImportare, Entity.AbilitaGestioneDateValidita,
+                var esiste = anagraficheDataLayer.EsisteAnagrafica("PartitaIva", Entity.PartitaIva, out mIdAnagraficaDaImportare, out mTipoAnagraficaDaImportare, Entity.AbilitaGestioneDateValidita,
                     UserContext.Current.DataApplicazione);
                 // Only a match of type Cliente blocks the transformation. A match of another type
                 // stays in the fields and becomes the source record for the new customer.
@@ -98,7 +98,7 @@ namespace Pellarex.Anagrafiche
 
             if (!string.IsNullOrWhiteSpace(Entity.CodiceFiscale))
             {
-                var esiste = anagraficheDataLayer.EsisteAnagrafica("CodiceFiscale", Entity.CodiceFiscale, ref mIdAnagraficaDaImportare, ref mTipoAnagraficaDaImportare, Entity.AbilitaGestioneDateValidita,
+                var esiste = anagraficheDataLayer.EsisteAnagrafica("CodiceFiscale", Entity.CodiceFiscale, out mIdAnagraficaDaImportare, out mTipoAnagraficaDaImportare, Entity.AbilitaGestioneDateValidita,
                     UserContext.Current.DataApplicazione);
                 if (esiste == true && mTipoAnagraficaDaImportare == TipoAnagrafica.Cliente)
                     result.MessageList.Add(new MessageItem("Esiste già un Cliente con il Codice Fiscale {0}", -1, MessageType.Error, new string[] { Entity.CodiceFiscale }));

@@ -1690,7 +1690,7 @@ namespace Pellarex.Anagrafiche
             {
                 // On the prepaid path the link rows are not examined at all, even if
                 // RigheLegamiServizi holds repeated services or currencies.
-                if (TipoServizioPrepagato != TipoServizioPrepagato.NonPrepagato)
+                if (TipoServizioPrepagato != Pellarex.Enum.TipoServizioPrepagato.NonPrepagato)
                 {
                     // The currency is required only when a linked service is given. A prepaid
                     // service with neither value passes, and so does one with a currency and no

@@ -124,19 +124,19 @@ public class AnagraficaServiziEntity : AnagraficaProdottiOperativiEntity
         if (TipoServizioPrepagato != TipoServizioPrepagato.Nessuno &&
             string.IsNullOrWhiteSpace(CodDivisa))
         {
-            messageList.Add(new MessageItem("Compilare la Divisa del Servizio, nella sezione Prepagati", fieldName: nameof(CodDivisa), messageType: MessageType.Error));
+            messageList.Add(new MessageItem("Compilare la Divisa del Servizio, nella sezione Prepagati", -1, nameof(CodDivisa), MessageType.Error));
         }
         if (TipoServizioPrepagato == TipoServizioPrepagato.Detratto &&
             string.IsNullOrWhiteSpace(ServizioDetratto))
         {
-            messageList.Add(new MessageItem("Compilare il Servizio di Detratto, nella sezione Prepagati", fieldName: nameof(ServizioDetratto), messageType: MessageType.Error));
+            messageList.Add(new MessageItem("Compilare il Servizio di Detratto, nella sezione Prepagati", -1, nameof(ServizioDetratto), MessageType.Error));
         }
         
         // DatiIntrastatServizi is read without a null check, so it must be populated before
         // validation.
         if (DatiIntrastatServizi.NonGenerareDatiIntrastat && !string.IsNullOrWhiteSpace(DatiIntrastatServizi.ServizioCPA))
         {
-            messageList.Add(new MessageItem("E' stato impostato il flag Non Generare dati Intrastat, non risulta possibile impostare uno dei seguenti valori: Codice Servizio CPA", fieldName: nameof(DatiIntrastatServizi.NonGenerareDatiIntrastat), messageType: MessageType.Error));
+            messageList.Add(new MessageItem("E' stato impostato il flag Non Generare dati Intrastat, non risulta possibile impostare uno dei seguenti valori: Codice Servizio CPA", -1, nameof(DatiIntrastatServizi.NonGenerareDatiIntrastat), MessageType.Error));
         }
     }
 

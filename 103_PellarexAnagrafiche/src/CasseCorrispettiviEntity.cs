@@ -41,9 +41,9 @@ public class CasseCorrispettiviEntity : AbstractCardEntity
     protected override void OnIsValid(MessageList messageList)
     {
         if(string.IsNullOrWhiteSpace(AltriDati.Conto))
-            messageList.Add(new MessageItem("Inserire il conto di appartenenza",fieldName: "CodConto", messageType: MessageType.Error));
+            messageList.Add(new MessageItem("Inserire il conto di appartenenza", -1, "CodConto", MessageType.Error));
         if(string.IsNullOrWhiteSpace(RagioneSociale))
-            messageList.Add(new MessageItem("Inserire una descrizione per la Cassa Corrispettivi",fieldName: nameof(RagioneSociale), messageType: MessageType.Error));
+            messageList.Add(new MessageItem("Inserire una descrizione per la Cassa Corrispettivi", -1, nameof(RagioneSociale), MessageType.Error));
     }
 
     /// <summary>

@@ -84,8 +84,8 @@ namespace Pellarex.Anagrafiche
 			// reported even when their services differ.
 			if (this.ParametriPrepagati.Count > 0)
 			{
-				this.ParametriPrepagati.CheckDuplicatedValueRule<string>("ServizioPrepagato", new MessageItem("Servizio prepagato già presente", -1, MessageType.Error), messageList);
-				this.ParametriPrepagati.CheckDuplicatedValueRule<string>("CodDivisa", new MessageItem("Divisa/Valuta già presente", -1, MessageType.Error), messageList);
+				this.ParametriPrepagati.CheckDuplicatedValueRule("ServizioPrepagato", new MessageItem("Servizio prepagato già presente", -1, MessageType.Error), messageList);
+				this.ParametriPrepagati.CheckDuplicatedValueRule("CodDivisa", new MessageItem("Divisa/Valuta già presente", -1, MessageType.Error), messageList);
 			}
 
 			// Checked only when the TimeSheet module is licensed.

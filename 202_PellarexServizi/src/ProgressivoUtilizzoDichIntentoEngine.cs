@@ -38,8 +38,8 @@ namespace Pellarex.Servizi
             // month's first to last day.
             mEntity = base.Read(param);
             var dt = UserContext.Current.DataApplicazione;
-            Entity.DataDocumentoDa = dt.FirstDayOfMonth();
-            Entity.DataDocumentoA = dt.LastDayOfTheMonth();
+            Entity.DataDocumentoDa = DateUtility.PrimoGiornoMese(dt);
+            Entity.DataDocumentoA = DateUtility.UltimoGiornoMese(dt);
             return Entity;
         }
 
