@@ -249,6 +249,29 @@ namespace Pellarex.Common
             return codici;
         }
 
+        /// <summary>
+        /// CodiciDaA for short codes (years, order states): a missing bound is open (short.MinValue,
+        /// short.MaxValue).
+        /// </summary>
+        public static List<short> CodiciDaA(short codiceDa, short codiceA, bool toStoredProcedure = false)
+        {
+            List<short> codici = new List<short>();
+            if (codiceDa == 0 && codiceA == 0)
+            {
+                if (toStoredProcedure)
+                {
+                    codici.Add(short.MinValue);
+                    codici.Add(short.MaxValue);
+                }
+
+                return codici;
+            }
+
+            codici.Add(codiceDa == 0 ? short.MinValue : codiceDa);
+            codici.Add(codiceA == 0 ? short.MaxValue : codiceA);
+            return codici;
+        }
+
         #endregion
 
         #region Date e orari

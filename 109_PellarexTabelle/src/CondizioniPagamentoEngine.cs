@@ -61,7 +61,7 @@ namespace Pellarex.Tabelle
 		{
 			base.CheckUpdate(messageList);
 
-			PianoDeiContiSemplificatoEntity pianoDeiContiEntity = AlbeTorCommon.GetPianoDeiContiSemplificato(AlbeTor, Entity.ContoIncassi);
+			PianoDeiContiSemplificato pianoDeiContiEntity = AlbeTorCommon.GetPianoDeiContiSemplificato(AlbeTor, Entity.ContoIncassi);
 			// Any non-blank currency on the collection account blocks the save.
 			if (!string.IsNullOrWhiteSpace(pianoDeiContiEntity.CodDivisa))
 			{

@@ -41,7 +41,7 @@ namespace Pellarex.Servizi
 			this.TipoBollettario.HiddenValues.Clear();
 			// CarichiScorte is never offered as a receipt-book type. The list is cleared first so
 			// repeated loads do not add the value twice.
-			this.TipoBollettario.HiddenValues.Add((int)TipoBollettarioValues.CarichiScorte);
+			this.TipoBollettario.HiddenValues.Add((int)Pellarex.Enum.TipoBollettario.CarichiScorte);
 		}
 
 		protected override void OnAfterAction(string action)

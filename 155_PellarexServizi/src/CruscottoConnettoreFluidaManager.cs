@@ -30,10 +30,10 @@ namespace Pellarex.Servizi
 			this.mServerCommand = this.CreateCommand <DataViewCommand>();
 
 			// Set up di eventuali parametri
-			this.TipoSincronizzazione.HiddenValues.Add((int)TipoSincronizzazioneValues.Altro);
+			this.TipoSincronizzazione.HiddenValues.Add((int)Pellarex.Enum.TipoSincronizzazioneConnettoreFluidaReport.Altro);
 			// Together with the line above, this keeps Altro and Blocco out of the sync-type combo
 			// on this dashboard. The Tilby dashboard hides different values.
-			this.TipoSincronizzazione.HiddenValues.Add((int)TipoSincronizzazioneValues.Blocco);
+			this.TipoSincronizzazione.HiddenValues.Add((int)Pellarex.Enum.TipoSincronizzazioneConnettoreFluidaReport.Blocco);
 
 			this.ConnettoreFluidaErrori.IsReadOnly = true;
 			this.ConnettoreFluidaErrori.AllowAddNew = false;

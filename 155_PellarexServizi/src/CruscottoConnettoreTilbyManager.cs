@@ -30,10 +30,10 @@ namespace Pellarex.Servizi
 			this.mServerCommand = this.CreateCommand <DataViewCommand>();
 
 			// Set up di eventuali parametri
-			this.TipoSincronizzazione.HiddenValues.Add((int)TipoSincronizzazioneValues.EntryPrimaNota);
+			this.TipoSincronizzazione.HiddenValues.Add((int)Pellarex.Enum.TipoSincronizzazioneConnettoreTilbyReport.EntryPrimaNota);
 			// Together with the line above, this keeps EntryPrimaNota and UnioneContanti out of
 			// the sync-type combo on this dashboard.
-			this.TipoSincronizzazione.HiddenValues.Add((int)TipoSincronizzazioneValues.UnioneContanti);
+			this.TipoSincronizzazione.HiddenValues.Add((int)Pellarex.Enum.TipoSincronizzazioneConnettoreTilbyReport.UnioneContanti);
 
 			this.ConnettoreTilbyErrori.IsReadOnly = true;
 			this.ConnettoreTilbyErrori.AllowAddNew = false;

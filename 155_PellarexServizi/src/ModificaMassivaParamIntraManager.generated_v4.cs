@@ -21,8 +21,8 @@ public ComboControlDescriptor PeriodoAcquisti { get; protected set; }
             this.mServerCommand = this.CreateCommand<ModalCommand>();
             // Singolo is hidden in both period combos. Both start read-only and become editable
             // only while their Modifica flag is true.
-            PeriodoCessioni.HiddenValues.Add((int)TipoPeriodo.Singolo);
-            PeriodoAcquisti.HiddenValues.Add((int)TipoPeriodo.Singolo);
+            PeriodoCessioni.HiddenValues.Add((int)TipoPeriodicitaIntrastat.Singolo);
+            PeriodoAcquisti.HiddenValues.Add((int)TipoPeriodicitaIntrastat.Singolo);
             PeriodoCessioni.IsReadOnly = true;
             PeriodoAcquisti.IsReadOnly = true;
         }

@@ -239,7 +239,7 @@ namespace Pellarex.Servizi
 			if (action == Globals.ActionRefresh)
 			{
 				result = mServerCommand.ExecuteAction(Globals.ActionRefresh, Entity);
-				Entity.ProdottidaModificare = result.Data.Get<TempTable>(AF.Core.TempTableList.ProdottidaModificare);
+				Entity.ProdottidaModificare = result.Data.Get<TempTable>(nameof(Entity.ProdottidaModificare));
 				// The filters stay locked while rows are loaded, so they cannot be changed
 				// underneath the grid.
 				ImpostaReadOnlyFiltri(true);
@@ -304,7 +304,7 @@ namespace Pellarex.Servizi
 			base.OnDataChanged(e);
 			// The visible columns and the product and supplier lookups all depend on the product
 			// type, so all three are rebuilt whenever it changes.
-			if (e.Property == ModificheMassiveProdottiEntity.PropertiesTable.TipoProdotto)
+			if (e.Property == nameof(ModificheMassiveProdottiEntity.TipoProdotto))
 			{
 				this.ImpostaVisibilitaColonne();
 				this.ImpostaViewNameProdotto();

@@ -321,7 +321,7 @@ namespace Pellarex.Servizi
             strSQL.Append("(IdMessaggio, Messaggio) ");
             strSQL.Append("VALUES (@IdMessaggio, @Messaggio) ");
 
-            var resutl = db.ExecuteCommand(strSQL.ToString(), dbParameters);
+            db.ExecuteCommand(strSQL.ToString(), dbParameters);
         }
 
         private void RiempiTabelleEsitoNegativo(MessageList messageList)

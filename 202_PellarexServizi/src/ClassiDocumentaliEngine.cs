@@ -57,7 +57,7 @@ namespace Pellarex.Servizi
 				ClasseDocumentale classeDocumentale = AlbeTorCommon.GetClasseDocumentale(AlbeTor, Entity.IdClasse);
 				if (classeDocumentale.IsValid && !string.IsNullOrWhiteSpace(classeDocumentale.ItemName))
 				{
-					TipoDocumento tipoDocumento = UtilityGestionale.GetTipoDocumentoFromItemName(classeDocumentale.ItemName);
+					TipologiaDocumento tipoDocumento = UtilityGestionale.GetTipoDocumentoFromItemName(classeDocumentale.ItemName);
 					TipoFamigliaDocumento tipoFamigliaDocumento = UtilityGestionale.GetTipoFamigliaDocumento(tipoDocumento);
 					if (tipoFamigliaDocumento == TipoFamigliaDocumento.CicloAttivo)
 					{

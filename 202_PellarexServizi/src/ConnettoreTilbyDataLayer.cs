@@ -1050,7 +1050,7 @@ namespace Pellarex.Servizi
                     }
 
                     entity.WarningOff = true;
-                    EngineResult checkResult = engine.ExecuteCheckEntity();
+                    MessageList checkResult = engine.ExecuteCheckEntity();
                     // Each customer is saved in its own transaction, so a failure rolls back only
                     // that customer and the loop moves on. When the check fails, its messages are
                     // logged and nothing is written.
@@ -1726,7 +1726,7 @@ namespace Pellarex.Servizi
                             scontrinoPrepare.FillScontriniEntity(scontrinoTilby, entity);
 
                             entity.WarningOff = true;
-                            EngineResult checkResult = engine.ExecuteCheckEntity();
+                            MessageList checkResult = engine.ExecuteCheckEntity();
                             if (entity.IsValidated)
                             {
                                 try

@@ -117,9 +117,9 @@ namespace Pellarex.Servizi
             base.CheckUpdate(messageList);
             // The period overlap check applies only to import declarations and only warns; it does
             // not block the save. Its own IdDichiarazione is passed along with the period.
-            if (Entity.TipoDichiarazione == TipoDichiarazioneIntento.Importazioni)
+            if (Entity.TipoDichiarazione == Pellarex.Enum.TipoDichiarazioneIntento.Importazioni)
             {
-                DichiarazioneIntentoInfo dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(AlbeTor, Entity.TipoAnagrafica, Entity.IdAnagrafica, Entity.DataInizioValidita, Entity.DataFineValidita,Entity.IdDichiarazione);
+                DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(AlbeTor, Entity.TipoAnagrafica, Entity.IdAnagrafica, Entity.DataInizioValidita, Entity.DataFineValidita,Entity.IdDichiarazione);
                 if (dichiarazioneIntento.IsValid)
                 {
                     messageList.Add(new MessageItem("Esiste già una dichiarazione di intento per la stessa anagrafica nello periodo selezionato", -1, MessageType.Warning));
@@ -127,7 +127,7 @@ namespace Pellarex.Servizi
             }
             // Only warns: a supplier declaration may be saved without the revenue agency receipt
             // protocol, but XML generation needs it.
-            if (string.IsNullOrWhiteSpace(Entity.ProtocolloAgenziaEntrate) && Entity.TipoAnagrafica==TipoAnagrafica.Fornitore)
+            if (string.IsNullOrWhiteSpace(Entity.ProtocolloAgenziaEntrate) && Entity.TipoAnagrafica==Pellarex.Enum.TipoAnagrafica.Fornitore)
             {
                 messageList.Add(new MessageItem("Il campo Protocollo Ricevuta Agenzia Entrate non è stato compilato. Si tratta di un dato obbligatorio in fase di generazione del file xml.", -1, MessageType.Warning));
             }

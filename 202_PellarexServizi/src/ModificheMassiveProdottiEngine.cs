@@ -397,7 +397,7 @@ namespace Pellarex.Servizi
 
                             dataDB.CommitTransaction();
 
-                            resultEntity.MessageList.Add(new MessageItem("Operazione avvenuta con successo", -1, EstroAF.Enum.MessageType.Info));
+                            resultEntity.MessageList.Add(new MessageItem("Operazione avvenuta con successo", -1, MessageType.Info));
                         }
                         catch (Exception e)
                         {
@@ -408,7 +408,7 @@ namespace Pellarex.Servizi
                                 dataDB.RollbackTransaction();
                             }
 
-                            resultEntity.MessageList.Add(new MessageItem("Sono avvenuti degli errori: " + e.InnerException, -1, EstroAF.Enum.MessageType.Error));
+                            resultEntity.MessageList.Add(new MessageItem("Sono avvenuti degli errori: " + e.InnerException, -1, MessageType.Error));
                         }
                         finally
                         {

@@ -992,7 +992,7 @@ namespace Pellarex.Servizi
             }
             else
             {
-                CausaliContabiliSemplificate causaliContabiliSemplificate = AlbeTorCommon.GetCausaliContabili(AlbeTor, rigaSimulazioneCBITesta.CausaleContabile);
+                CausaliContabili causaliContabiliSemplificate = AlbeTorCommon.GetCausaliContabili(AlbeTor, rigaSimulazioneCBITesta.CausaleContabile);
                 rigaSimulazioneCBITesta.Commento = causaliContabiliSemplificate.Descrizione;
             }
 

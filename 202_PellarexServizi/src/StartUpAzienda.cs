@@ -395,7 +395,7 @@ namespace Pellarex.Servizi
                         idRiga = rigaMagazzino.IdRiga;
                         rigaMagazzino.Articolo = articolo;
 
-                        var rigaMovimentoResult = Pellarex.Common.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, rigaMagazzino, movimentiMagazzinoEntity);
+                        var rigaMovimentoResult = Pellarex.Common.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, rigaMagazzino, movimentiMagazzinoEntity, false);
                         movimentiMagazzinoEntity.SetRigaDocumento(rigaMagazzino, rigaMovimentoResult);
 
                         // Blank values from the JSON leave the row's current value.
@@ -744,7 +744,7 @@ namespace Pellarex.Servizi
                     provvigione.IdScadenza = scadenza.IdScadenza;
                     provvigione.IdRiga = scadenza.IdRiga;
                     // Always recorded with the journal-entry document type.
-                    provvigione.TipoDocumento = (int)TipoDocumentoCOGEnum.PRIMA_NOTA;
+                    provvigione.TipoDocumento = (int)TipologiaDocumento.PrimaNotaDefinitiva;
                     provvigione.IdDoc = scadenza.IdDocumento;
                     provvigioneAssociataAScadenza = true;
                 }
