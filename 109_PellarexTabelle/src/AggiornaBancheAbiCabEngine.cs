@@ -45,7 +45,7 @@ namespace Pellarex.Tabelle
             {
                 // ImportaErettifica runs the file import; any other operation downloads the rates
                 // for DataFixing.
-                if (Entity.TipoOperazione == TipoOperazione.ImportaErettifica)
+                if (Entity.TipoOperazione == TipoOperazione.AbiCab)
                 {
                     this.ImportaFile(resultEntity.MessageList);
                 }
@@ -62,7 +62,7 @@ namespace Pellarex.Tabelle
         {
             base.Read(param);
 
-            Entity.TipoOperazione = TipoOperazione.ImportaErettifica;
+            Entity.TipoOperazione = TipoOperazione.AbiCab;
             // By default the fixing date is the day before the application date.
             Entity.DataFixing = Pellarex.EstroAF.UserContext.Current.DataApplicazione.AddDays(-1); 
 

@@ -1699,7 +1699,7 @@ namespace Pellarex.Servizi
             if (itemName == "RptLibroGiornale")
             {
                 valoriMetadati = new object[2];
-                LibroGiornaleEntity entity = (LibroGiornaleEntity)reportEntity;
+                Pellarex.Contabilita.LibroGiornaleEntity entity = (Pellarex.Contabilita.LibroGiornaleEntity)reportEntity;
                 valoriMetadati[0] = entity.Anno;
                 valoriMetadati[1] = entity.Periodo;
             }
