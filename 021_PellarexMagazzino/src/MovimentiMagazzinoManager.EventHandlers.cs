@@ -545,10 +545,10 @@ namespace Pellarex.Magazzino
                     stringBuilder.Remove(stringBuilder.Length - 1, 1);
                 stringBuilder.Append(Environment.NewLine);
             }
-            List<RigaMovimentoResult> RigheRes = AlbeTorCommon.GetRigaMovimentoResultArray(mServerCommand.AlbeTor, Entity, numeroDocumento, "MagazzinoCopiaInc", stringBuilder.ToString(), TipoImportazione.CopyPaste);
+            List<RigaMovimentoResult> RigheRes = AlbeTorCommon.GetRigaMovimentoResultArray(mServerCommand.AlbeTor, Entity, numeroDocumento, "MagazzinoCopiaInc", stringBuilder.ToString(), TipoImportazione.CopiaIncolla);
             // The parsed discount amount is carried into ScontoAValore on every imported row.
             RigheRes.ForEach(a => a.PrezziProdotto.ScontoAValore = a.PrezziProdotto.ImportoSconto);
-            ImportaRigheDaFileAsync(RigheRes, TipoImportazione.CopyPaste);
+            ImportaRigheDaFileAsync(RigheRes, TipoImportazione.CopiaIncolla);
         }
 
         #endregion
@@ -1357,11 +1357,11 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void FiltraPerTipoRipartoCausaleAnalitica(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CommessaVendita));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
 
             // Only in edit modes: the job's validity window must contain the document date (or the
@@ -1496,7 +1496,7 @@ namespace Pellarex.Magazzino
 
                     Entity.CalcolaTotaliRiga(riga);
                 }
-                ImportaRigheDaFileAsync(esplosioneDistintaBaseMagazzino.RigheDocumentoResult.Cast<RigaMovimentoResult>().ToList(), TipoImportazione.DistintaBase);
+                ImportaRigheDaFileAsync(esplosioneDistintaBaseMagazzino.RigheDocumentoResult.Cast<RigaMovimentoResult>().ToList(), TipoImportazione.EsplosioneDistintaBase);
             }   
             
         }
@@ -1544,7 +1544,7 @@ namespace Pellarex.Magazzino
 
                     Entity.CalcolaTotaliRiga(riga);
                 }
-                ImportaRigheDaFileAsync(result.RigheMovimentoResult, TipoImportazione.DistintaBase);
+                ImportaRigheDaFileAsync(result.RigheMovimentoResult, TipoImportazione.EsplosioneDistintaBase);
             }   
         }
 
@@ -2465,7 +2465,7 @@ namespace Pellarex.Magazzino
                 foreach (var riga in listRighe)
                 {
                     riga.Commessa = null;
-                    riga.TipoRipartoCommessa = TipoRipartoCdcCom.Nessuno;
+                    riga.TipoRipartoCommessa = TipoRipartoCdcCom.Entrambi;
                 }
             }
         }

@@ -117,7 +117,7 @@ namespace Pellarex.Analitica {
             // The OR pattern lets both parameters share the FineValidita-style pairing. Cost rows
             // see jobs set to Commessa or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Commessa));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
@@ -276,7 +276,7 @@ namespace Pellarex.Analitica {
             string lavInternaOEsterna = String.Empty;
             switch (currentRow.TipologiaMovimento) {
                 case TipoMovimentoAnalitico.LavorazioneInterna:
-                case TipoMovimentoAnalitico.ManodoperaInterna:
+                case TipoMovimentoAnalitico.Manodopera:
                 case TipoMovimentoAnalitico.LavorazioneEsterna:
                     lavInternaOEsterna = currentRow.LavorazioneInterna;
                     break;
@@ -320,7 +320,7 @@ namespace Pellarex.Analitica {
             // ManodoperaEsternaForfait, is priced as CostoUnitario × Quantita.
             if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneInterna ||
                   currentRow.TipologiaMovimento == TipoMovimentoAnalitico.LavorazioneEsterna ||
-                  currentRow.TipologiaMovimento == TipoMovimentoAnalitico.ManodoperaInterna) {
+                  currentRow.TipologiaMovimento == TipoMovimentoAnalitico.Manodopera) {
                 AggiornaImportoDaOre(currentRow);
                 return;
             }

@@ -127,7 +127,7 @@ namespace Pellarex.Common
 			// with articoloOld instead.
 			ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(base.AlbeTor, !string.IsNullOrWhiteSpace(articoloOld) ? articoloOld : articolo);
 
-			TipoDettaglio tipoDettaglio = TipoDettaglio.None;
+			TipoDettaglio tipoDettaglio = TipoDettaglio.Nessuno;
 			// A null load date falls back to the application date. Its year selects the yearly
 			// counter.
 			DateTime dataApp = !DBHelper.IsNullDate(dataCarico) ? dataCarico : UserContext.Current.DataApplicazione;
@@ -246,7 +246,7 @@ namespace Pellarex.Common
 
 			switch (parametri.ParametroDefinizioneCodiceLotto1)
 			{
-				case TipoParametroCodiceLottoMatricola.DataAttuale:
+				case TipoParametroCodiceLottoMatricola.DataApplicazione:
 					// DataAttuale always renders the application date. DataCarico renders
 					// dataCarico exactly as the caller passed it.
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), UserContext.Current.DataApplicazione);
@@ -254,12 +254,12 @@ namespace Pellarex.Common
 				case TipoParametroCodiceLottoMatricola.DataCarico:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), dataCarico);
 					break;
-				case TipoParametroCodiceLottoMatricola.NumeroProgressivo:
+				case TipoParametroCodiceLottoMatricola.Progressivo:
 					// PadLeft only widens. With length 5, 42 becomes "00042", but a counter with
 					// more digits than the length is kept whole.
 					codice += counter.ToString().PadLeft(parametri.LunghezzaNumeroProgressivo, '0');
 					break;
-				case TipoParametroCodiceLottoMatricola.Articolo:
+				case TipoParametroCodiceLottoMatricola.CodiceArticolo:
 					codice += articolo;
 					break;
 			}
@@ -269,16 +269,16 @@ namespace Pellarex.Common
 			}
 			switch (parametri.ParametroDefinizioneCodiceLotto2)
 			{
-				case TipoParametroCodiceLottoMatricola.DataAttuale:
+				case TipoParametroCodiceLottoMatricola.DataApplicazione:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), UserContext.Current.DataApplicazione);
 					break;
 				case TipoParametroCodiceLottoMatricola.DataCarico:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), dataCarico);
 					break;
-				case TipoParametroCodiceLottoMatricola.NumeroProgressivo:
+				case TipoParametroCodiceLottoMatricola.Progressivo:
 					codice += counter.ToString().PadLeft(parametri.LunghezzaNumeroProgressivo, '0');
 					break;
-				case TipoParametroCodiceLottoMatricola.Articolo:
+				case TipoParametroCodiceLottoMatricola.CodiceArticolo:
 					codice += articolo;
 					break;
 			}
@@ -288,16 +288,16 @@ namespace Pellarex.Common
 			}
 			switch (parametri.ParametroDefinizioneCodiceLotto3)
 			{
-				case TipoParametroCodiceLottoMatricola.DataAttuale:
+				case TipoParametroCodiceLottoMatricola.DataApplicazione:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), UserContext.Current.DataApplicazione);
 					break;
 				case TipoParametroCodiceLottoMatricola.DataCarico:
 					codice += ComponiFormatoData(DecodificaFormatoData(parametri.FormatoData), dataCarico);
 					break;
-				case TipoParametroCodiceLottoMatricola.NumeroProgressivo:
+				case TipoParametroCodiceLottoMatricola.Progressivo:
 					codice += counter.ToString().PadLeft(parametri.LunghezzaNumeroProgressivo, '0');
 					break;
-				case TipoParametroCodiceLottoMatricola.Articolo:
+				case TipoParametroCodiceLottoMatricola.CodiceArticolo:
 					codice += articolo;
 					break;
 			}

@@ -12,5 +12,12 @@ namespace Pellarex.Enum
         Importo = 2,
 
         Periodica = 3,
+        Progressiva = 4,
+        LetteraIntento = 5,
+        ProceduraSemplificata = 6,
+        Importazione = 7,
+        Secondaria = 8,
+        Principale = 9,
+        VENDITA = 10,
     }
 }

@@ -9,6 +9,8 @@ namespace Pellarex.Enum
 
         BarCode = 1,
 
-        File = 2
+        File = 2,
+        Automatica = 3,
+        Scanner = 4
     }
 }

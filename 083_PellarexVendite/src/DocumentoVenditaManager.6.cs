@@ -105,7 +105,7 @@ namespace Pellarex.Vendite
             tParam.Parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
 
             // A normal barcode import shows the modal and expects no result.
-            if (tipoImportazioneBarCode == TipoImportazioneBarCode.BarCodeNormale)
+            if (tipoImportazioneBarCode == TipoImportazioneBarCode.BarCode)
             {
                 //Non voglio avere valori di ritorno
                 ClientCommand.ShowModal(MainViews.SelezioneSchemaImportazioneBarCode, null, Entity, tParam, false);
@@ -428,7 +428,7 @@ namespace Pellarex.Vendite
                     break;
                 case TipoAnagraficaSchedaTrasporto.Azienda:
                     IdProprietarioMerce.IsReadOnly = true;
-                    ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto.ProprietarioMerce, true, false);
+                    ImpostaDatiSchedaTrasporto(TipoDatoSchedaTrasporto.Proprietario, true, false);
                     break;
                 default:
                     IdProprietarioMerce.IsReadOnly = true;
@@ -468,7 +468,7 @@ namespace Pellarex.Vendite
                             idAnagrafica = Entity.CodaDocumento.VettoreSchedaTrasporto;
                         break;
                     case TipoDatoSchedaTrasporto.Committente:
-                    case TipoDatoSchedaTrasporto.ProprietarioMerce:
+                    case TipoDatoSchedaTrasporto.Proprietario:
                         if (daProprieta)
                             idAnagrafica = Entity.IdAnagrafica;
                         else

@@ -18,9 +18,9 @@ namespace Pellarex.Distinte
         /// </summary>
         private static readonly Dictionary<TipoMetodoPagamento, string> mTipoMetodoPagamentoDecodificatore = new Dictionary<TipoMetodoPagamento, string>
         {
-            {TipoMetodoPagamento.Assegno, "CHK"},
+            {TipoMetodoPagamento.CHK, "CHK"},
             {TipoMetodoPagamento.Recapito, "TRA"},
-            {TipoMetodoPagamento.Bonifico, "TRF"}
+            {TipoMetodoPagamento.TRF, "TRF"}
         };
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace Pellarex.Distinte
         /// </summary>
         private static readonly Dictionary<TipoIndicazionePriorita, string> mTipoIndicazionePrioritaDecodificatore = new Dictionary<TipoIndicazionePriorita, string>
         {
-            {TipoIndicazionePriorita.ALTA, "HIGH"},
-            {TipoIndicazionePriorita.NORMALE, "NORM"}
+            {TipoIndicazionePriorita.HIGH, "HIGH"},
+            {TipoIndicazionePriorita.NORM, "NORM"}
         };
 
         private readonly XNamespace mPMRQ;

@@ -442,7 +442,7 @@ namespace Pellarex.Produzione
 								// assigned just before, so the test uses the newly chosen
 								// commessa.
 								if (
-									Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Indefinito
+									Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno
 									&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi
 									&&
 									(
@@ -632,7 +632,7 @@ namespace Pellarex.Produzione
 			// An Indefinito causale leaves the list unfiltered. Otherwise Costi offers Costi
 			// commesse, any other riparto offers Ricavi ones, and Tutti commesse are always
 			// offered.
-			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Indefinito)
+			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
@@ -697,17 +697,17 @@ namespace Pellarex.Produzione
 		{
 			// Each default causale is limited to causali of the matching phase class: external,
 			// internal or setup.
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseEsterna);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Esterna);
 		}
 
 		private void CausaleDefaultFasiInterne_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseInterna);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Interna);
 		}
 
 		private void CausaleDefaultFasiAttrezzaggio_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseAttrezzaggio);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Attrezzaggio);
 		}
 
 		/// <summary>
@@ -1010,7 +1010,7 @@ namespace Pellarex.Produzione
 			{
 				// External phases take only a quantity, so time and all resources are cleared and
 				// locked.
-				if (riga.TipoRiga == TipoFaseProduzione.ClasseEsterna)
+				if (riga.TipoRiga == TipoFaseProduzione.Esterna)
 				{
 					RigheSelezione_CentroDiLavoro.IsReadOnly = true;
 					riga.CentroDiLavoro = "";

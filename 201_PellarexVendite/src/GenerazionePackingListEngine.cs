@@ -1389,7 +1389,7 @@ namespace Pellarex.Vendite
 
 			// Sales and logistics origins keep their footer in ATTDocCoda, all others in
 			// PASDocCoda.
-			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "ATTDocCoda" : "PASDocCoda"));
+			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Magazzino ? "ATTDocCoda" : "PASDocCoda"));
 
 			aDataParameters = new DataParameters();
 			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
@@ -1853,7 +1853,7 @@ namespace Pellarex.Vendite
 		protected virtual void LeggiCriteriTraformazione(int criterioTrasformazione, ref string criteriRotturaInsertInto, ref string criteriRotturaSelect, ref string criteriRotturaGroupBy)
 		{
 			//Recupera i criteri di rottura dalla destinazione riferiti alla Testa
-			criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Insert, TipoTabellaCriterio.Tabella);
+			criteriRotturaInsertInto = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.Tabella);
 
 			//Recupera i criteri di rottura dall'origine
 			criteriRotturaSelect = UtilityCriteriTrasformazione.GetCriterioTrasformazione(criterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Tabella);
@@ -2455,7 +2455,7 @@ namespace Pellarex.Vendite
 			aRigheSQL.Append("ORDER BY RagioneSociale, ");
 			aRigheSQL.Append(" OrdinamentoRottura, RotturaArticolo, ");
 			aRigheSQL.Append("TS.IdDoc, TS.NrRiga, TS.IdRiga ");
-			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
+			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Magazzino ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
 
 			aDatabase.ExecuteRead(aRigheTemp, aRigheSQL.ToString());
 

@@ -34,17 +34,17 @@ namespace Pellarex.DistintaBase
             CodiceDistinta.ViewName = "AnagraficaArticoliServizi";
             // Every valuation type listed below is hidden, so only the types not listed remain
             // selectable for a kit.
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.Calcolato);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.ListinoAcquisti);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.NonDefinito);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.UltimoCosto);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DaGruppo);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DocumentoOrdineCliente);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DocumentoOrdineFornitore);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.MultiVarianti);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.Costo);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.CostoStandard);
-            TipoValorizzazione.HiddenValues.Add(TipoValorizzazioneDistintaBase.DelPadre);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Calcolato);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.ListinoAcquisti);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.NonDefinito);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DaGruppo);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineCliente);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DocumentoOrdineFornitore);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.MultiVarianti);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.Costo);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard);
+            TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DelPadre);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace Pellarex.DistintaBase
             System.Text.StringBuilder forceWherePattern = new System.Text.StringBuilder();
             switch (riga.TipoFiglio)
             {
-                case TipoRigaLegameDistintaBase.Materia:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.SingoloCodice:
                 case TipoRigaLegameDistintaBase.SubFornitura:
 
@@ -148,7 +148,7 @@ namespace Pellarex.DistintaBase
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, this.Entity.CodiceDistinta));
                     // Only semi-finished bills of the BaseKit type, excluding the kit itself, can
                     // be chosen.
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase_e.BaseKit));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseKit));
                     arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoServizioPrepagato.ArticoloDelKit));
 
                     break;
@@ -171,14 +171,14 @@ namespace Pellarex.DistintaBase
             {
                 if (!string.IsNullOrWhiteSpace(riga.CodiceFiglio) || !string.IsNullOrWhiteSpace(riga.Descrizione))
                 {
-                    arg.CancelMessage = new TextItem("Campo non editabile", MessageMode.AlertSystem);
+                    arg.CancelMessage = new TextItem("Campo non editabile", -1);
                 }
             }
 
             // On raw material lines the revision stays locked while it is 0.
-            if (arg.Property == "IdRevisioneSemilavorato" && riga.TipoFiglio == TipoRigaLegameDistintaBase.Materia && riga.IdRevisioneSemilavorato == 0)
+            if (arg.Property == "IdRevisioneSemilavorato" && riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && riga.IdRevisioneSemilavorato == 0)
             {
-                arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", MessageMode.AlertSystem);
+                arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", -1);
             }
 
             // This runs even when the edit was cancelled, so the hidden types and read-only state
@@ -191,7 +191,7 @@ namespace Pellarex.DistintaBase
         /// <param name="action">Azione</param>
         protected override bool OnAllowAction(string action)
         {
-            EntityBase row = this.RigheLegami.CurrentItem as EntityBase;
+            AbstractUpdatableEntity row = this.RigheLegami.CurrentItem as AbstractUpdatableEntity;
 
             if (action == "CMCruscottoArticoliPF")
             {
