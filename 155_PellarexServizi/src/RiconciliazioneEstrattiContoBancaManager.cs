@@ -1093,7 +1093,7 @@ namespace Pellarex.Servizi
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
             // Only accounting causes whose TipoRegIva is NonRilevanteIVA are offered.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, (int)TipoRegistro.NonRilevanteIVA));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, (int)TipoRegistro.Nessuno));
         }
 
         private void Proprieta_BrowserFilter(BrowserFilterArg arg)
