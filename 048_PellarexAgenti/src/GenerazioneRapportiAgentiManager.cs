@@ -189,7 +189,7 @@ namespace Pellarex.Agenti
                     scEntity.RagioneSociale = anagrafica.RagioneSociale;
 
                     scEntity.TipoAnalisi = Pellarex.Scadenziari.TipoAnalisiSituazione.Partite;
-                    scEntity.TipologiaScadenze = TipoScadenze.Aperte;
+                    scEntity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.SoloAperte;
                     scEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
                     scEntity.RiepilogoEffetti = true;
                     scEntity.ConsideraEffetti = ConsideraEffetti.Tutti;

@@ -18,9 +18,9 @@ namespace Pellarex.Agenti
         private TipoScalaProvvigione mTipoScalaProvvigione;
         public CategorieProvvigioniEntity()
         {
-            // Set through the property, so notifications fire only if Standard is not the enum's
+            // Set through the property, so notifications fire only if Costante is not the enum's
             // default value.
-            this.TipoScalaProvvigione = TipoScalaProvvigione.Standard;
+            this.TipoScalaProvvigione = TipoScalaProvvigione.Costante;
         }
         #region tags
         [DataMember]
@@ -120,7 +120,7 @@ namespace Pellarex.Agenti
 
             switch (this.TipoScalaProvvigione)
             {
-                case TipoScalaProvvigione.Standard:
+                case TipoScalaProvvigione.Costante:
                     break;
                 case TipoScalaProvvigione.PercentualeSconto:
                     // A scale and a fixed percentage exclude each other: any nonzero value is an
