@@ -315,6 +315,98 @@ namespace Pellarex.Magazzino
 		}
 
 		/// <summary>
+		/// Ritorna in una tabella temporanea le quantità degli articoli da articoloDa ad articoloA, una riga per articolo e deposito,
+		/// sommando i dettagli (lotti, matricole, ubicazioni, varianti) calcolati dalla procedura MAGIndiciMagazzino.
+		/// Con i filtri attributi si sommano solo i dettagli i cui lotti o matricole li soddisfano, e, se indicata, solo per gli
+		/// articoli della famiglia attributi codiceFamigliaAttributi.
+		/// </summary>
+		public TempTable GetIndiciMagazzinoDettagliRaggruppati(string articoloDa, string articoloA, string deposito, DateTime dataCalcolo, bool calcolaPresunto, bool calcolaVendibile, DateTime dataPresuntaConsegna,
+																string categoriaMerceologica, string categoriaStatistica, string famiglia, string classe, string natura, string marca, string modello, string categoriaProvvigioni, string reparto, string categoriaValorizzazione,
+																bool visualizzaArticoliAZero, List<FiltroAttributiDettaglio> filtriAttributi = null, string codiceFamigliaAttributi = null)
+		{
+			DataDB objDB = DataDBFactory.DBCreate();
+
+			DataParameters objDBParameters = new DataParameters();
+			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.String, articoloDa));
+			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.String, articoloA));
+			objDBParameters.Add(new DataParameter("@Deposito", DataType.String, deposito));
+			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			objDBParameters.Add(new DataParameter("@CalcolaPresunto", DataType.Boolean, calcolaPresunto));
+			objDBParameters.Add(new DataParameter("@CalcolaVendibile", DataType.Boolean, calcolaVendibile));
+			objDBParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
+			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, categoriaMerceologica));
+			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, categoriaStatistica));
+			objDBParameters.Add(new DataParameter("@Famiglia", DataType.String, famiglia));
+			objDBParameters.Add(new DataParameter("@Classe", DataType.String, classe));
+			objDBParameters.Add(new DataParameter("@Natura", DataType.String, natura));
+			objDBParameters.Add(new DataParameter("@Marca", DataType.String, marca));
+			objDBParameters.Add(new DataParameter("@Modello", DataType.String, modello));
+			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, categoriaProvvigioni));
+			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, reparto));
+			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, categoriaValorizzazione));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
+			objDBParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, 0)); // Come in GetIndiciMagazzinoArticoli: zero vale Nessuno.
+			objDBParameters.Add(new DataParameter("@IdDocumento", DataType.Int, -1));
+			objDBParameters.Add(new DataParameter("@VisualizzaArticoliAZero", DataType.Boolean, visualizzaArticoliAZero));
+			objDBParameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
+			objDBParameters.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
+
+			// Azzero prima la tabellina dell'utente, poi chiamo la procedura che la riempie.
+			StringBuilder strQRY = new StringBuilder();
+			strQRY.Append("DELETE _MAGIndiciMagazzino ");
+			strQRY.Append("WHERE Utente = @Utente AND TipoDoc = @TipoDocumento ");
+			objDB.ExecuteCommand(strQRY.ToString(), objDBParameters);
+
+			objDB.ExecuteStoredProc("MAGIndiciMagazzino", objDBParameters);
+
+			bool conFiltriAttributi = filtriAttributi != null && filtriAttributi.Count > 0;
+
+			strQRY.Clear();
+			strQRY.Append("SELECT i.CodArt, i.CodDep, a.Descrizione, ");
+			strQRY.Append("ScortaMin = CASE WHEN SUM(ISNULL(ad.ScortaMin, 0)) <> 0 THEN SUM(ISNULL(ad.ScortaMin, 0)) ");
+			strQRY.Append("ELSE SUM(IsNull(ap.ScortaMinSottoScorta, 0)) END, ");
+			strQRY.Append("SUM(IsNull(QtaDisponibile, 0)) As QtaDisponibile, ");
+			strQRY.Append("SUM(IsNull(QtaGiacenza, 0)) As QtaGiacenza, ");
+			strQRY.Append("SUM(IsNull(QtaImpegnatoCliente, 0)) As QtaImpegnatoCliente, ");
+			strQRY.Append("SUM(IsNull(QtaImpegnatoTerzista, 0)) As QtaImpegnatoTerzista, ");
+			strQRY.Append("SUM(IsNull(QtaImpegnatoProduzione, 0)) As QtaImpegnatoProduzione, ");
+			strQRY.Append("SUM(IsNull(QtaImpegnatoPressoTerzista, 0)) As QtaImpegnatoPressoTerzista, ");
+			strQRY.Append("SUM(IsNull(QtaImpegnatoPressoProduzione, 0)) As QtaImpegnatoPressoProduzione, ");
+			strQRY.Append("SUM(IsNull(QtaOrdinatoFornitore, 0)) As QtaOrdinatoFornitore, ");
+			strQRY.Append("SUM(IsNull(QtaOrdinatoProduzione, 0)) As QtaOrdinatoProduzione, ");
+			strQRY.Append("SUM(IsNull(QtaOrdinatoTerzista, 0)) As QtaOrdinatoTerzista, ");
+			strQRY.Append("SUM(IsNull(QtaImpegnato, 0)) As QtaImpegnato, ");
+			strQRY.Append("SUM(IsNull(QtaOrdinato, 0)) As QtaOrdinato, ");
+			strQRY.Append("SUM(IsNull(QtaPresuntoDisponibile, 0)) As QtaPresuntoDisponibile, ");
+			strQRY.Append("SUM(IsNull(QtaVendibile, 0)) As QtaVendibile, ");
+			strQRY.Append("a.GestitoLotti, a.GestitoMatricole, MatricolaEsterna = ISNULL(a.GestisceMatricolaEsterna, CAST(0 AS BIT)), a.NrVarianti, d.NumeroCoordinate, p.NumerazionePerAnno, ");
+			strQRY.Append("VisualizzaArticoliAZero = @VisualizzaArticoliAZero ");
+			strQRY.AppendFormat("INTO {0} ", TempTablePlaceHolder);
+			strQRY.Append("FROM _MAGIndiciMagazzino i ");
+			strQRY.Append("INNER JOIN MAGAnagraficaArticoli a ON i.CodArt = a.CodArt ");
+			strQRY.Append("INNER JOIN MAGArticoliProduzione ap ON i.CodArt = ap.CodArt ");
+			strQRY.Append("LEFT JOIN MAGDepositi d ON i.CodDep = d.CodDep ");
+			strQRY.Append("LEFT JOIN MAGDatiArticoloPerDeposito ad ON i.CodArt = ad.CodArt AND i.CodDep = ad.CodDep ");
+			strQRY.Append("LEFT JOIN MAGParametriLotti p ON a.CodClasseNumerazioneLotti = p.CodClasse ");
+			AggiungiJoinFiltriAttributi(filtriAttributi, strQRY, "i", "ATTL", "ATTM");
+
+			strQRY.Append("WHERE i.Utente = @Utente AND i.TipoDoc = @TipoDocumento ");
+			if (conFiltriAttributi && !string.IsNullOrWhiteSpace(codiceFamigliaAttributi))
+			{
+				strQRY.Append("AND a.CodFamigliaAttributo = @CodFamigliaAttributo ");
+				objDBParameters.Add(new DataParameter("@CodFamigliaAttributo", DataType.String, codiceFamigliaAttributi));
+			}
+			AggiungiWhereFiltriAttributi(filtriAttributi, strQRY, false, "i", "ATTL", "ATTM");
+			AggiungiParametriFiltriAttributi(filtriAttributi, objDBParameters, "");
+
+			strQRY.Append("GROUP BY i.CodArt, a.Descrizione, i.CodDep, a.GestitoLotti, a.GestitoMatricole, a.GestisceMatricolaEsterna, a.NrVarianti, d.NumeroCoordinate, p.NumerazionePerAnno ");
+
+			return CreateTempTable<RigaDisponibileDettaglioRaggruppato>("DisponibilitaArticoli", strQRY.ToString(), objDBParameters);
+		}
+
+		/// <summary>
 		/// Ritorna la quantità disponibile usando la data applicazione
 		/// </summary>
 		/// <param name="codArt"></param>

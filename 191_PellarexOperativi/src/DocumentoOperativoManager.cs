@@ -380,7 +380,7 @@ namespace Pellarex.Operativi
             // The second declaration of intent can be edited only when a first declaration is set
             // and its type is PlafondIVAperVendita. With no first declaration (IdDichiarazione 0),
             // or with a first declaration of any other type, the field stays read-only.
-            this.DichiarazioneIntenti2.IsReadOnly = (Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo));
+            this.DichiarazioneIntenti2.IsReadOnly = (Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != Enum.TipoDichiarazioneIntento.Importo));
 
             ImpostaAbilitazioneAnalitica();
 

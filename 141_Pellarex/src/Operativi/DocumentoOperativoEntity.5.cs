@@ -17,9 +17,9 @@ namespace Pellarex.Operativi
         /// </summary>
         public virtual ParametriMovimentiAnaliticiCDCEntity GeneraParametriMovimentiAnaliticiCDC(CausaleMovimentoAnalitico causaleAnalitica)
         {
-            // A cost repartition posts to Primanota; every other repartition type, revenue
+            // A cost repartition posts to prima nota, no VAT register (Nessuno); every other repartition type, revenue
             // included, posts to Corrispettivi.
-            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Primanota : TipoRegistro.Corrispettivi;
+            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Nessuno : TipoRegistro.Corrispettivi;
             ParametriMovimentiAnaliticiCDCEntity analiticaCDC = new ParametriMovimentiAnaliticiCDCEntity();
 
             analiticaCDC.IdDocumento = this.IdDocumento;
@@ -97,9 +97,9 @@ namespace Pellarex.Operativi
         public virtual ParametriMovimentiAnaliticiComEntity GeneraParametriMovimentoAnaliticoCom(CausaleMovimentoAnalitico causaleAnalitica)
         {
             ParametriMovimentiAnaliticiComEntity parametri = new ParametriMovimentiAnaliticiComEntity();
-            // Same register rule as the cost-centre parameters: cost goes to Primanota, anything
+            // Same register rule as the cost-centre parameters: cost goes to prima nota (Nessuno), anything
             // else to Corrispettivi.
-            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Primanota : TipoRegistro.Corrispettivi;
+            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Nessuno : TipoRegistro.Corrispettivi;
             parametri.IdDocumento = this.IdDocumento;
             parametri.TipoDocumento = this.TipoDocumento;
             parametri.DataRegistrazione = this.DataRegistrazione;

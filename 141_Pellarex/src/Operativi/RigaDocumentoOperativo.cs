@@ -1420,6 +1420,28 @@ namespace Pellarex.Operativi
         [DataMember]
         public string JsonPrezziSconti { get; set; }
 
+        int mIdServizio;
+
+        /// <summary>
+        /// Servizio di spedizione (TRAServiziSpedizione) della riga; zero se la riga non ne ha.
+        /// SetDatePresuntaConsegna data le sole righe di bolle e rese che ne hanno uno.
+        /// </summary>
+        [DataMember]
+        [Column(Name = "IdServizio")]
+        public int IdServizio
+        {
+            get { return mIdServizio; }
+            set
+            {
+                if (mIdServizio != value)
+                {
+                    this.RaiseNotifyPropertyChanging("IdServizio");
+                    mIdServizio = value;
+                    this.RaiseNotifyPropertyChanged("IdServizio");
+                }
+            }
+        }
+
         #endregion Proprieta'
 
     }
