@@ -169,18 +169,18 @@ namespace Pellarex.Operativi
         {
             AttribuzioneMatricoleParamEntity paramEntity = new AttribuzioneMatricoleParamEntity();
 
-            List<RigaDocumentoOperativo> righeGestioneMatricole = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a =>a.GestioneMatricola == DitteMagazzinoGestioneMatricole.Si ).ToList();
+            List<RigaDocumentoOperativo> righeGestioneMatricole = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a =>a.GestitoMatricole).ToList();
             foreach (RigaDocumentoOperativo rigaDocumentoGestiteMatricole in righeGestioneMatricole)
             {
                 // Only the first detail of the row decides. If it is fictitious, every movement
                 // and fulfilment detail of that row is dropped.
-                RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazioneBaseAssociato = Entity.DettagliMovimentazione.Where(a => a.IdRigaDocumento == rigaDocumentoGestiteMatricole.IdRiga).FirstOrDefault();
+                RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazioneBaseAssociato = Entity.DettagliMovimentazione.Where(a => a.IdRiga == rigaDocumentoGestiteMatricole.IdRiga).FirstOrDefault();
                 if (rigaDettaglioMovimentazioneBaseAssociato != null)
                 {
                     if (rigaDettaglioMovimentazioneBaseAssociato.IsDettaglioFittizio)
                     {
-                        Entity.DettagliMovimentazione.RemoveAll(a => a.IdRigaDocumento == rigaDocumentoGestiteMatricole.IdRiga);
-                        Entity.DettaglioEvasione.RemoveAll(b => b.IdRigaDocumento == rigaDocumentoGestiteMatricole.IdRiga);
+                        Entity.DettagliMovimentazione.RemoveAll(a => a.IdRiga == rigaDocumentoGestiteMatricole.IdRiga);
+                        Entity.DettaglioEvasione.RemoveAll(b => b.IdRiga == rigaDocumentoGestiteMatricole.IdRiga);
                     }
                 }
             }
@@ -189,7 +189,7 @@ namespace Pellarex.Operativi
             List<RigaDettaglioEvasioneCommon> listaDettaglioEvasione = Entity.DettaglioEvasione.Where(a => a.GestioneMatricola == DitteMagazzinoGestioneMatricole.Si).ToList();
 
             //DTS2014050903048 - L'elenco delle righe assegnate viene cercato tramite l'idriga, non più tramite il suo riferimento logico
-            List<RigaAttribuzioneMatricole> righeDettagliateSenzaMatricola = righeGestioneMatricole.Join(listaDettagliMovimentazione, a => a.IdRiga, b => b.IdRigaDocumento, (a, b) => new  RigaAttribuzioneMatricole() { IdRigaDettaglioMovimentazione = b.IdRiga, IdArticoloDocumento = a.IdArticolo, ProgressivoRigaDettaglioEvasione = string.Empty, RigaDettaglioMovimentazione = b, Articolo = a.Articolo  }).ToList()
+            List<RigaAttribuzioneMatricole> righeDettagliateSenzaMatricola = righeGestioneMatricole.Join(listaDettagliMovimentazione, a => a.IdRiga, b => b.IdRiga, (a, b) => new  RigaAttribuzioneMatricole() { IdRigaDettaglioMovimentazione = b.IdRiga, IdArticoloDocumento = a.IdArticolo, ProgressivoRigaDettaglioEvasione = string.Empty, RigaDettaglioMovimentazione = b, Articolo = a.Articolo  }).ToList()
                 .Join(listaDettaglioEvasione, a => a.IdRigaDettaglioMovimentazione, b => b.IdRigaDettaglioMovimentazione, (a, b) => new RigaAttribuzioneMatricole() { IdRigaDettaglioMovimentazione = b.IdRigaDettaglioMovimentazione, IdArticoloDocumento = a.IdArticoloDocumento, ProgressivoRigaDettaglioEvasione = b.ProgressivoRiga, RigaDettaglioMovimentazione = a.RigaDettaglioMovimentazione, Articolo = a.Articolo }).ToList();
 
             paramEntity.RigheDettagliateSenzaMatricola = righeDettagliateSenzaMatricola;
@@ -206,7 +206,7 @@ namespace Pellarex.Operativi
                 {
                     // The values are copied onto every detail of the same document row, not only
                     // the detail with the matching IdRiga.
-                    foreach (RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazioneBase in Entity.DettagliMovimentazione.Where(a => a.IdRigaDocumento == rigaDettaglioMovimentazione.IdRigaDocumento).ToList())
+                    foreach (RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazioneBase in Entity.DettagliMovimentazione.Where(a => a.IdRiga == rigaDettaglioMovimentazione.IdRiga).ToList())
                     {
                         if (rigaDettaglioMovimentazioneBase != null)
                         {

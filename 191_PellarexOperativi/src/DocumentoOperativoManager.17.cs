@@ -237,10 +237,10 @@ namespace Pellarex.Operativi
                 RigaCompDBList<RigaDocumentoOperativo> docDBlst = CommandHelper.GetDettagliOrdineManagement(rigaCorrente, EDIEnvironment.AutomaticoGestionale, cmd.CausaleReference, ConfigHelper, Entity.ValoriDefault, quantita, cmd.CausaleReference.GestConsegnaCliente, false, false, true, true, null, Entity.InformazioneProvvigioneParam, Entity.InformazioneScontistica, moduliGestionali: new ModuliGestionali[] { ModuliGestionali.DistintaBase });
                 // Find the first position among the linked rows now, because DeleteRighe below
                 // removes them. The new component rows are inserted starting at that position.
-                RigaDocumentoOperativo primaRiga = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => lstRigaSostituites.Select(b => b.IdRiga).Contains(a.IdRiga)).OrderBy(b => b.Riga).FirstOrDefault();
+                RigaDocumentoOperativo primaRiga = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => lstRigaSostituites.Select(b => b.IdRiga).Contains(a.IdRiga)).OrderBy(b => b.NumeroRiga).FirstOrDefault();
                 if (primaRiga != null)
                 {
-                    decimal indiceInsertionFirstRow = primaRiga.Riga;
+                    decimal indiceInsertionFirstRow = primaRiga.NumeroRiga;
                     Entity.DeleteRighe(lstRigaSostituites, true);
                     decimal indexRow = indiceInsertionFirstRow;
                     foreach (RigaDocumentoOperativo riga in docDBlst)
@@ -265,7 +265,7 @@ namespace Pellarex.Operativi
                     Entity.DeleteRighe(lstRigaSostituites, true);
                     // With no existing linked rows, insertion starts from the parent row's
                     // position.
-                    decimal indexRow = rigaCorrente.Riga;
+                    decimal indexRow = rigaCorrente.NumeroRiga;
                     foreach (RigaDocumentoOperativo riga in docDBlst)
                     {
                         riga.Deposito1 = rigaCorrente.Deposito1;
