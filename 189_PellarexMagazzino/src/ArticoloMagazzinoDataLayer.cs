@@ -381,7 +381,7 @@ namespace Pellarex.Magazzino
 			strQRY.Append("SUM(IsNull(QtaOrdinato, 0)) As QtaOrdinato, ");
 			strQRY.Append("SUM(IsNull(QtaPresuntoDisponibile, 0)) As QtaPresuntoDisponibile, ");
 			strQRY.Append("SUM(IsNull(QtaVendibile, 0)) As QtaVendibile, ");
-			strQRY.Append("a.GestitoLotti, a.GestitoMatricole, MatricolaEsterna = ISNULL(a.GestisceMatricolaEsterna, CAST(0 AS BIT)), a.NrVarianti, d.NumeroCoordinate, p.NumerazionePerAnno, ");
+			strQRY.Append("a.GestitoLotti, a.GestitoMatricole, a.MatricolaEsterna, a.NrVarianti, d.NumeroCoordinate, p.NumerazionePerAnno, ");
 			strQRY.Append("VisualizzaArticoliAZero = @VisualizzaArticoliAZero ");
 			strQRY.AppendFormat("INTO {0} ", TempTablePlaceHolder);
 			strQRY.Append("FROM _MAGIndiciMagazzino i ");
@@ -401,7 +401,7 @@ namespace Pellarex.Magazzino
 			AggiungiWhereFiltriAttributi(filtriAttributi, strQRY, false, "i", "ATTL", "ATTM");
 			AggiungiParametriFiltriAttributi(filtriAttributi, objDBParameters, "");
 
-			strQRY.Append("GROUP BY i.CodArt, a.Descrizione, i.CodDep, a.GestitoLotti, a.GestitoMatricole, a.GestisceMatricolaEsterna, a.NrVarianti, d.NumeroCoordinate, p.NumerazionePerAnno ");
+			strQRY.Append("GROUP BY i.CodArt, a.Descrizione, i.CodDep, a.GestitoLotti, a.GestitoMatricole, a.MatricolaEsterna, a.NrVarianti, d.NumeroCoordinate, p.NumerazionePerAnno ");
 
 			return CreateTempTable<RigaDisponibileDettaglioRaggruppato>("DisponibilitaArticoli", strQRY.ToString(), objDBParameters);
 		}
