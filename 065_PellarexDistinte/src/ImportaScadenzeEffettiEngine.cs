@@ -220,7 +220,7 @@ namespace Pellarex.Distinte
             // Any state other than Unselected counts as selected. ISNULL gives 0 when no row qualifies.
             var totaleSelezione = db.ExecuteScalar<decimal>(string.Format(@"SELECT ISNULL(SUM(SaldoVB),0) FROM {0} WHERE {0}.IsSelected <> {1}"
                                                                                                           , Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected)
-                                                                                                          , null);
+                                                                                                          , (DataParameters)null);
             Entity.TotaleSelezione = totaleSelezione;
             // The new totals are the batch's existing values plus this selection. Example: a batch
             // total of 1,000 plus 250 selected gives 1,250. Eight existing instalments plus 3
@@ -228,7 +228,7 @@ namespace Pellarex.Distinte
             Entity.TotaleSelezioneDistinta = Entity.TotaleDistinta + Entity.TotaleSelezione;
             var nrScadenzeSelezionate = db.ExecuteScalar<int>(string.Format(@"SELECT COUNT(*) FROM {0}  WHERE {0}.IsSelected <> {1}"
                                                                                                               , Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected)
-                                                                                                              , null);
+                                                                                                              , (DataParameters)null);
             Entity.NrScadenzeSelezionate = Entity.NrScadenzeDistinta + nrScadenzeSelezionate;
 
             // Order matters here. The saldo update must run before new master rows are inserted.
@@ -582,10 +582,10 @@ namespace Pellarex.Distinte
             queryAggiuntaRecord.Append("LEFT OUTER JOIN STDAnagrafiche ON COGScadenze.IdAnagrafica = STDAnagrafiche.IdAnagrafica ");
             queryAggiuntaRecord.Append("LEFT OUTER JOIN STDBancheDitta ON (COGScadenze.IdBancaDitta = STDBancheDitta.IdBanca) ");
             queryAggiuntaRecord.Append("LEFT OUTER JOIN STDTipologiePagamento ON COGScadenze.IdTipologiaPagamento = STDTipologiePagamento.IdTipologiaPagamento ");
-            queryAggiuntaRecord.AppendFormat("WHERE TempTableColumnState = {0}", (short)EditableState.Deleted);
+            queryAggiuntaRecord.AppendFormat("WHERE TempTableColumnState = {0}", (short)TempTableColumnState.Deleted);
             // Skips an instalment that still has a non-deleted copy in the batch detail table. So
             // an instalment deleted and then re-added is not listed twice.
-            queryAggiuntaRecord.AppendFormat("AND NOT EXISTS (SELECT IdScadenza FROM {0} E WHERE E.IdScadenza = I.Idscadenza AND E.NrRata = I.NrRata AND E.TempTableColumnState <> {1}) ", tabellaScadenzeImportate, (short)EditableState.Deleted);
+            queryAggiuntaRecord.AppendFormat("AND NOT EXISTS (SELECT IdScadenza FROM {0} E WHERE E.IdScadenza = I.Idscadenza AND E.NrRata = I.NrRata AND E.TempTableColumnState <> {1}) ", tabellaScadenzeImportate, (short)TempTableColumnState.Deleted);
             db.ExecuteCommand(queryAggiuntaRecord.ToString());
         }
 
