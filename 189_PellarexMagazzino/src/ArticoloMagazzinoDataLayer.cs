@@ -317,8 +317,8 @@ namespace Pellarex.Magazzino
 		/// <summary>
 		/// Ritorna in una tabella temporanea le quantità degli articoli da articoloDa ad articoloA, una riga per articolo e deposito,
 		/// sommando i dettagli (lotti, matricole, ubicazioni, varianti) calcolati dalla procedura MAGIndiciMagazzino.
-		/// Con i filtri attributi si sommano solo i dettagli i cui lotti o matricole li soddisfano, e, se indicata, solo per gli
-		/// articoli della famiglia attributi codiceFamigliaAttributi.
+		/// Con i filtri attributi si sommano solo i dettagli i cui lotti o matricole li soddisfano; se è indicata la famiglia
+		/// attributi codiceFamigliaAttributi si leggono solo i suoi articoli.
 		/// </summary>
 		public TempTable GetIndiciMagazzinoDettagliRaggruppati(string articoloDa, string articoloA, string deposito, DateTime dataCalcolo, bool calcolaPresunto, bool calcolaVendibile, DateTime dataPresuntaConsegna,
 																string categoriaMerceologica, string categoriaStatistica, string famiglia, string classe, string natura, string marca, string modello, string categoriaProvvigioni, string reparto, string categoriaValorizzazione,
@@ -361,8 +361,6 @@ namespace Pellarex.Magazzino
 
 			objDB.ExecuteStoredProc("MAGIndiciMagazzino", objDBParameters);
 
-			bool conFiltriAttributi = filtriAttributi != null && filtriAttributi.Count > 0;
-
 			strQRY.Clear();
 			strQRY.Append("SELECT i.CodArt, i.CodDep, a.Descrizione, ");
 			strQRY.Append("ScortaMin = CASE WHEN SUM(ISNULL(ad.ScortaMin, 0)) <> 0 THEN SUM(ISNULL(ad.ScortaMin, 0)) ");
@@ -393,7 +391,7 @@ namespace Pellarex.Magazzino
 			AggiungiJoinFiltriAttributi(filtriAttributi, strQRY, "i", "ATTL", "ATTM");
 
 			strQRY.Append("WHERE i.Utente = @Utente AND i.TipoDoc = @TipoDocumento ");
-			if (conFiltriAttributi && !string.IsNullOrWhiteSpace(codiceFamigliaAttributi))
+			if (!string.IsNullOrWhiteSpace(codiceFamigliaAttributi))
 			{
 				strQRY.Append("AND a.CodFamigliaAttributo = @CodFamigliaAttributo ");
 				objDBParameters.Add(new DataParameter("@CodFamigliaAttributo", DataType.String, codiceFamigliaAttributi));
