@@ -1,5 +1,6 @@
 using Pellarex.Cespiti;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
@@ -2438,7 +2439,7 @@ namespace Pellarex.Acquisti
             return new AvanzamentoFasiParamEntity
             {
                 DataRegistrazione = Entity.DataRegistrazione,
-                TipoLavorazione = Enum.TipoFaseProduzione.Lavorazione,
+                TipoLavorazione = Enum.TipoFaseProduzione.Interna,
                 CodLavorazione = rigaDocumento.Articolo,
                 QuantitaLavorata = rigaDocumento.Quantita * rapportoQuantita,
                 IdDocOrdineProduzione = rigaDocumento.IdDocFaseEsterna,

@@ -111,19 +111,19 @@ namespace Pellarex.Acquisti
                     ApriCastellettoIva();
                     break;
                 case "ImportatoreOrdiniAFornitore":
-                    ApriImportatore("ImportatoreOrdiniAFornitore", TipologiaDocumento.OrdineAFornitore);
+                    ApriImportatore("ImportatoreOrdiniAFornitore", TipologiaDocumento.OrdineAFornitore, false);
                     break;
                 case "ImportatoreDDTRicevuti":
-                    ApriImportatore("ImportatoreDDTRicevuti", TipologiaDocumento.DDTRicevuto);
+                    ApriImportatore("ImportatoreDDTRicevuti", TipologiaDocumento.DDTRicevuto, false);
                     break;
                 case "ImportatoreDDTRicevutidaOrdLav":           //#24697
-                    ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto);
+                    ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto, false);
                     break;
                 case "ImportatoreFattureRicevuteProvvisorie":
-                    ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FatturaRicevutaProvvisoria);
+                    ApriImportatore("ImportatoreFattureRicevuteProvvisorie",TipologiaDocumento.FatturaRicevutaProvvisoria, false);
                     break;
                 case "ImportatoreOrdLavorazioneFATRicevute":
-                    ApriImportatore("ImportatoreOrdLavorazioneFATRicevute", TipologiaDocumento.OrdLavLavorFATRicevute);
+                    ApriImportatore("ImportatoreOrdLavorazioneFATRicevute", TipologiaDocumento.OrdLavLavorFATRicevute, false);
                     break;
                 case "Intrastat":
                     ApriIntrastat();
@@ -178,7 +178,7 @@ namespace Pellarex.Acquisti
             {
                 var item = arg.CurrentItem as RigaDocumentoAcquisto;
                 //30510 - 30512
-                if (item.TipoRiga == TipoRigaDocumento.Cespite && this.EntityState == CardEntityState.Modified &&
+                if (item.TipoRiga == TipoRigaDocumento.Cespite && this.Entity.EntityState == CardEntityState.Modified &&
                     Entity.Registrato && this.Entity.Impostazioni.AmmortamentoEffettuato)
                 {
                     arg.CancelMessage = new TextItem("Impossibile cancellare, la riga {0} è relativa ad un cespite già ammortizzato", item.NumeroRiga.ToString());
