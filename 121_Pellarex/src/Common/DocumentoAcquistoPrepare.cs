@@ -430,7 +430,7 @@ namespace Pellarex.Common
 
                 // A detail linked to another detail gets a second movement entry with NrDettaglio
                 // 2 and the same NrDettaglioMovimentazione as its first entry.
-                if (rigaMaterialiDettagliItem.IdRigaDettaglioCollegato > 0)
+                if (rigaMaterialiDettagliItem.IdRigaDocumentoCollegata > 0)
                 {
                     this.CompilaRigaDettaglioMovimentazione(documentoEntity, rigaDocumento, rigaMaterialiDocumento, rigaMaterialiDettagliItem, 2, nrDettaglioMovimentazione);
                 }

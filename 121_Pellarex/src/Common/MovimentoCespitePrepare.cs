@@ -3,6 +3,7 @@ using Pellarex.Contabilita;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
 using System;
+using EDIEnums = Pellarex.Enum;
 using System.Linq;
 
 namespace Pellarex.Common

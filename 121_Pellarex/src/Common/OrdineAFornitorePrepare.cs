@@ -4,6 +4,7 @@ using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.ProduzioneAvanzata;
 using System;
+using EDIEnums = Pellarex.Enum;
 using System.Collections.Generic;
 
 namespace Pellarex.Common

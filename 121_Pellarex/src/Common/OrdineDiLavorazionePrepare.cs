@@ -42,7 +42,7 @@ namespace  Pellarex.Common
             documentoEntity.IdAnagrafica = idFornitore;
             // The supplier id is assigned before this lookup, which is given the whole entity.
             ControparteResult cp = AlbeTorOperativo.GetControparteResult(this.AlbeTor, documentoEntity, true);
-            documentoEntity.SetControparte(cp);
+            documentoEntity.SetControparte(cp, true);
             // This can only switch analytic generation off; it never switches it on.
             if (annullaAnalitica)
             {
@@ -55,12 +55,12 @@ namespace  Pellarex.Common
             if (String.IsNullOrWhiteSpace(documentoEntity.Divisa) || documentoEntity.Divisa == parametriAzienda.DivisaBase)
             {
                 Cambio cambio = AlbeTorCommon.GetCambio(this.AlbeTor);
-                documentoEntity.SetCambio(cambio);
+                documentoEntity.SetCambio(cambio, true);
             }
             else
             {
                 Cambio cambio = AlbeTorCommon.GetCambio(this.AlbeTor, documentoEntity.Divisa, documentoEntity.DataRegistrazione);
-                documentoEntity.SetCambio(cambio);
+                documentoEntity.SetCambio(cambio, true);
             }
             // The order class comes from the document properties of the code the entity holds at
             // this point.
@@ -78,7 +78,7 @@ namespace  Pellarex.Common
             ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(this.AlbeTor);
             documentoEntity.IdAnagrafica = idFornitore;
             ControparteResult cp = AlbeTorOperativo.GetControparteResult(this.AlbeTor, documentoEntity, true);
-            documentoEntity.SetControparte(cp);
+            documentoEntity.SetControparte(cp, true);
             if (annullaAnalitica)
             {
                 ((OrdineDiLavorazioneEntity)documentoEntity).GeneraAnaliticaComTerz = false;
@@ -87,12 +87,12 @@ namespace  Pellarex.Common
             if (String.IsNullOrWhiteSpace(documentoEntity.Divisa) || documentoEntity.Divisa == parametriAzienda.DivisaBase)
             {
                 Cambio cambio = AlbeTorCommon.GetCambio(this.AlbeTor);
-                documentoEntity.SetCambio(cambio);
+                documentoEntity.SetCambio(cambio, true);
             }
             else
             {
                 Cambio cambio = AlbeTorCommon.GetCambio(this.AlbeTor, documentoEntity.Divisa, documentoEntity.DataRegistrazione);
-                documentoEntity.SetCambio(cambio);
+                documentoEntity.SetCambio(cambio, true);
             }
             ProprietaDocumentoAcquisto proprietaDocumentoAcq = AlbeTorCommon.GetProprietaDocumentoAcquisto(this.AlbeTor, documentoEntity.CodiceProprieta);
             (documentoEntity as OrdineDiLavorazioneEntity).ClasseOrdine = proprietaDocumentoAcq.ClasseOrdine;

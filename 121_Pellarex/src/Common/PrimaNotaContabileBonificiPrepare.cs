@@ -118,7 +118,7 @@ namespace Pellarex.Common
 
         private void CreaRigaFornitore(RigaBonificiLiberi riga, BonificiLiberiEntity documentoSorgenteEntity, PrimaNotaContabileEntity primaNotaContabileEntity)
         {
-            var rigaContabile = primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+            var rigaContabile = (PrimaNotaRigaContabile)primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
             rigaContabile.TipoRiga = TipoRigaPrimaNota.SpesaTerzi;
             rigaContabile.IdPrimaNota = primaNotaContabileEntity.IdPrimaNota;
@@ -268,7 +268,7 @@ namespace Pellarex.Common
         {
             var piano = AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto);
 
-            var rigaContabile = primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+            var rigaContabile = (PrimaNotaRigaContabile)primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             rigaContabile.TipoRiga = tipoRiga;
             rigaContabile.IdAnagrafica = idAnagrafica;
             rigaContabile.TipoAnagrafica = idAnagrafica == 0 ? TipoAnagraficaOperativa.Nessuna : TipoAnagraficaOperativa.Fornitore;

@@ -135,7 +135,7 @@ namespace Pellarex.Common
             }
 
             //Creo la riga di storno
-            var rigaCosto = primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+            var rigaCosto = (PrimaNotaRigaContabile)primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaCosto);
             
             rigaCosto.TipoRiga = TipoRigaPrimaNota.RigaClienteFornitoreCarter;
@@ -257,8 +257,8 @@ namespace Pellarex.Common
                     importoRiga *= -1;
                 }
 
-                Pellarex.CommonDataLayer.MovimentiAnaliticiCDCDettagliDataLayer movAnaCdcDaLay = this.CreateDataLayer<Pellarex.CommonDataLayer.MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
-                Pellarex.CommonDataLayer.MovimentoAnaliticoCdc movAnaCdc = movAnaCdcDaLay.Read_PrimaNota(primaNotaContabileEntity.IdPrimaNota);
+                Pellarex.Common.MovimentiAnaliticiCDCDettagliDataLayer movAnaCdcDaLay = this.CreateDataLayer<Pellarex.Common.MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
+                Pellarex.Common.MovimentoAnaliticoCdc movAnaCdc = movAnaCdcDaLay.Read_PrimaNota(primaNotaContabileEntity.IdPrimaNota);
                 // idMovCDCTesta is 0 when the entry has no cost-centre movement yet.
                 int idMovCDCTesta = movAnaCdc == null ? 0 : movAnaCdc.Testa.IdMovCDC;
                 // Cost-centre movements are produced only when analytics follow general accounting
@@ -295,8 +295,8 @@ namespace Pellarex.Common
                     movAnaCdcDaLay.CreaTestaMovimentoCdcDettagli(primaNotaContabileEntity, idMovCDCTesta);
                 }
 
-                Pellarex.CommonDataLayer.MovimentiAnaliticiComDataLayer MovAnaComDaLay = this.CreateDataLayer<Pellarex.CommonDataLayer.MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
-                Pellarex.CommonDataLayer.MovimentoAnaliticoCom movAnaCOM = MovAnaComDaLay.Read_PrimaNota(primaNotaContabileEntity.IdPrimaNota);
+                Pellarex.Common.MovimentiAnaliticiComDataLayer MovAnaComDaLay = this.CreateDataLayer<Pellarex.Common.MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
+                Pellarex.Common.MovimentoAnaliticoCom movAnaCOM = MovAnaComDaLay.Read_PrimaNota(primaNotaContabileEntity.IdPrimaNota);
                 int idMovCommessaTesta = movAnaCOM == null ? 0 : movAnaCOM.Testa.IdMovCommessa;
                 // Job movements do not depend on ANASegueCOGE. They follow the same rule through
                 // RecuperaAnaComAperture and pass the signed importoRiga instead of the two sides.
@@ -330,7 +330,7 @@ namespace Pellarex.Common
                                                                                 .FirstOrDefault(r => r.IdAnagrafica == primaNotaDocumentoEntity.IdAnagrafica);
 
             //Creo la riga di storno
-            PrimaNotaRigaContabile rigaCosto = primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+            PrimaNotaRigaContabile rigaCosto = (PrimaNotaRigaContabile)primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             rigaCosto.TipoRiga = TipoRigaPrimaNota.RigaClienteFornitoreCarter;
 
             var parCont = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);

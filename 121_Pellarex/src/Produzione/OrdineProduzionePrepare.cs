@@ -2274,7 +2274,7 @@ namespace Pellarex.Produzione
         {
             ParametriEsplosioneDistintaBase paramEspDistBase = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", TipoFamigliaDocumento.OrdineProduzione);
             EsplosioneDistintaBaseEntityDataInfoProduzione esplosioneResult = AlbeTorProduzione.GetEsplosioneDistintaBase(this.AlbeTor, this.mOrdineProduzioneEntity,
-                rigaFittiziaTestaOrdine, rigaProdottoFinito, paramEspDistBase, rigaProdottoFinito.TipoValorizzazioneProdottoFinito);
+                rigaFittiziaTestaOrdine, rigaProdottoFinito, paramEspDistBase, (TipoValorizzazioneProdottoFinitoSemilavoratiReport)rigaProdottoFinito.TipoValorizzazioneProdottoFinito);
             if (esplosioneResult != null)
             {
                 this.FillRigheOrdine(esplosioneResult.RigheDocumentoResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(),
