@@ -57,7 +57,7 @@ namespace Pellarex.Analitica
             if (action == "CMSplitRiga" || action == "CMSplitRigaDaModelloRiparto")
             {
                 // Both split actions are available only once the entry is no longer new.
-                return Entity.EntityState != EntityState.Added;
+                return Entity.EntityState != CardEntityState.Added;
             }
             return base.OnAllowAction(action);
         }

@@ -415,8 +415,8 @@ namespace Pellarex.Analitica
 			{
 				if (Entity.TipologiaMovimento != TipoMovimentoAnalitico.AnalisiPrimaNota &&
 						property != nameof(currentRow.Commento) &&
-						property != nameof(currentRow.CodiceCDC) &&
-						property != nameof(currentRow.SottoCDC) &&
+						property != nameof(RigaMovimentoAnaliticoCentroDiCosto.CodiceCDC) &&
+						property != nameof(RigaMovimentoAnaliticoCentroDiCosto.SottoCDC) &&
 						property != nameof(currentRow.CodUnitaBusiness))
 				{
 					var currentItem = currentRow as RigaMovimentoAnaliticoCentroDiCosto;

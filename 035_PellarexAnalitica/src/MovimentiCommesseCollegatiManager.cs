@@ -53,7 +53,7 @@ namespace Pellarex.Analitica
         {
             switch (action)
             {
-                case nameof(Pellarex.EstroAF.App.AppActionAnalitica.CMSplitRiga):
+                case "CMSplitRiga":
                     // Splitting is allowed only on a movement that already exists.
                     return Entity.EntityState != CardEntityState.Added;
                 default:
@@ -66,7 +66,7 @@ namespace Pellarex.Analitica
             base.OnAction(action);
             switch (action)
             {
-                case nameof(AppActionAnalitica.CMSplitRiga):
+                case "CMSplitRiga":
                     // A null is passed when the current row is not a job row.
                     Entity.SplitRigaMovimento(RigheMovimentoAnalitico.CurrentItem as RigaMovimentoAnaliticoCommessa);
                     break;
@@ -80,8 +80,8 @@ namespace Pellarex.Analitica
             switch (e.Property)
             {
                 // The variance depends on both cost and revenue, so either change recomputes it.
-                case nameof(Entity.CostoVB):
-                case nameof(Entity.RicavoVB):
+                case nameof(RigaMovimentoAnalitico.CostoVB):
+                case nameof(RigaMovimentoAnalitico.RicavoVB):
                     Entity.CalcolaScostamento();
                     break;
             }

@@ -229,7 +229,7 @@ namespace Pellarex.Analitica
                 // The trailing space lets later clauses be appended with "AND ...". A job passes
                 // when its allocation type matches the causale's (job or cost centre) or is Tutti;
                 // no type filter is added when the causale allows Tutti.
-                arg.Filters.Add(new DataParameter(nameof(ConnectionParameter.TipoRiparto), "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
 

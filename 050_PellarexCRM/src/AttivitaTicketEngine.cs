@@ -74,7 +74,7 @@ namespace Pellarex.CRM
 						if (precompilazioneAttivitaTicket.AssegnaAttivitaAMeStesso)
 						{
 							OperatoreCalendario operatore =
-								AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true);
+								AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true, false);
 							if (operatore.IsValid)
 							{
 								Entity.GruppoCRMAssegnazione = operatore.GruppoCRM;
@@ -177,7 +177,7 @@ namespace Pellarex.CRM
 					// The creator group and operator are always the current user. This is separate
 					// from the assignment fields set above.
 					OperatoreCalendario operatoreCalendario =
-						AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true);
+						AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true, false);
 					if (operatoreCalendario.IsValid)
 					{
 						Entity.GruppoCRM = operatoreCalendario.GruppoCRM;

@@ -102,7 +102,7 @@ namespace Pellarex.CRM
 				param.Add(new DataParameter("IdOperatore", DataType.Int, 0));
 				// Opportunities are the masters and their activities the details, joined on
 				// IdOpportunita. All charts below read only this call's master table.
-				TempTable1N dataOpportunita = CreateTempTable1NSP<RigaOpportunitaCruscotto, RigaAttivitaCruscotto>("DettaglioOpportunita", "CRMCruscottoCRMOpportunita", param, new PropertyRelation("IdOpportunita", "IdOpportunita"),"IdOpportunita DESC, DataInizio DESC", "IdOpportunita DESC, StartDate DESC");
+				TempTable1N dataOpportunita = CreateTempTable1NSP<RigaOpportunitaCruscotto, RigaAttivitaCruscotto>("DettaglioOpportunita", "CRMCruscottoCRMOpportunita", param, new PropertyRelation("IdOpportunita", "IdOpportunita", DataType.Int),"IdOpportunita DESC, DataInizio DESC", "IdOpportunita DESC, StartDate DESC");
 				risulta.Data.Add(dataOpportunita);
 
 				param = Entity.GetDataParameters("Refresh");
@@ -110,7 +110,7 @@ namespace Pellarex.CRM
 				// UtenteLogin, without IsSOL, IdAgente or IdOperatore.
 				param.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
 				param.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
-				TempTable1N dataOpportunitaDocumento = CreateTempTable1NSP<RigaOpportunitaCruscotto, RigaDocumentoCruscotto>("DettaglioOpportunitaDocumenti", "CRMCruscottoCRMOpportunitaDocumenti", param, new PropertyRelation("IdOpportunita", "IdOpportunita"), "IdOpportunita DESC, DataInizio DESC", "IdOpportunita DESC, DataDocumento DESC");
+				TempTable1N dataOpportunitaDocumento = CreateTempTable1NSP<RigaOpportunitaCruscotto, RigaDocumentoCruscotto>("DettaglioOpportunitaDocumenti", "CRMCruscottoCRMOpportunitaDocumenti", param, new PropertyRelation("IdOpportunita", "IdOpportunita", DataType.Int), "IdOpportunita DESC, DataInizio DESC", "IdOpportunita DESC, DataDocumento DESC");
 				risulta.Data.Add(dataOpportunitaDocumento);
 				
 				risulta.Data.Add("NoteAttivita", string.Empty);

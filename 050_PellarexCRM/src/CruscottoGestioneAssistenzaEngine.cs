@@ -47,14 +47,14 @@ namespace Pellarex.CRM
 				param.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
 				// Tickets are the masters and their activities the details, joined on IdTicket.
 				// The two strings are the master and detail sort orders.
-				TempTable1N dataTicket = CreateTempTable1NSP<RigaTicketCruscottoGestioneAssistenza, RigaAttivitaTicketCruscottoGestioneAssistenza>("DettaglioTicket", "CRMCruscottoGestioneAssistenzaTicket", param, new PropertyRelation("IdTicket", "IdTicket"),"IdTicket DESC, DataInserimento DESC", "IdTicket DESC, NrRiga ASC, DataInizio DESC");
+				TempTable1N dataTicket = CreateTempTable1NSP<RigaTicketCruscottoGestioneAssistenza, RigaAttivitaTicketCruscottoGestioneAssistenza>("DettaglioTicket", "CRMCruscottoGestioneAssistenzaTicket", param, new PropertyRelation("IdTicket", "IdTicket", DataType.Int),"IdTicket DESC, DataInserimento DESC", "IdTicket DESC, NrRiga ASC, DataInizio DESC");
 				risulta.Data.Add(dataTicket);
 
 				param = Entity.GetDataParameters("Refresh");
 				param.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
 				// The roles are reversed here: interventions are the masters and tickets the
 				// details, joined on IdDoc.
-				TempTable1N dataIntervento = CreateTempTable1NSP<RigaInterventoCruscottoGestioneAssistenza, RigaTicketCruscottoGestioneAssistenza>("DettaglioInterventi", "CRMCruscottoGestioneAssistenzaInterventi", param, new PropertyRelation("IdDoc", "IdDoc"), "IdDoc DESC, DataRegistrazione DESC", "IdTicket DESC, DataInserimento DESC");
+				TempTable1N dataIntervento = CreateTempTable1NSP<RigaInterventoCruscottoGestioneAssistenza, RigaTicketCruscottoGestioneAssistenza>("DettaglioInterventi", "CRMCruscottoGestioneAssistenzaInterventi", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int), "IdDoc DESC, DataRegistrazione DESC", "IdTicket DESC, DataInserimento DESC");
 				risulta.Data.Add(dataIntervento);
 			}
 

@@ -88,7 +88,7 @@ namespace Pellarex.Consolidati
                     {
                         // Counts the rows flagged on the selection master. Zero blocks the step,
                         // because ConvertiScritture only reads rows with IsSelected = 1.
-                        int Qta = DB.ExecuteScalar<int>("Select count(*) from " + Entity.SelezioneEliminazioneIntercompany.Master.TableName + " where IsSelected = 1", (DataParameters)null);
+                        int Qta = DB.ExecuteScalar<int>("Select count(*) from " + Entity.SelezioneEliminazioneIntercompany.Master.TableName + " where IsSelected = 1", (Pellarex.EstroAF.DataParameters)null);
                         if (Qta == 0)
                         {
                             messageList.Add(new Pellarex.EstroAF.MessageItem("Selezionare almeno un'azienda", -1));

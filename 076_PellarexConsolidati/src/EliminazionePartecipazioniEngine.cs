@@ -85,7 +85,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                     {
                         if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState) &&
                             DataDBFactory.DBCreate().ExecuteScalar<int>(string.Format("Select count(*) from {0} where IsSelected = 1", Entity.Aziende.TableName),
-                                null) == 0)
+                                (DataParameters)null) == 0)
                         {
                             messageList.Add(new MessageItem("Selezionare un' Azienda", -1));
                             return;
@@ -97,7 +97,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                     {
                         if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState) &&
                             DataDBFactory.DBCreate().ExecuteScalar<int>(string.Format("Select count(*) from {0} where IsSelected = 1", Entity.SelezionePartecipazioni.Master.TableName),
-                                null) == 0)
+                                (DataParameters)null) == 0)
                         {
                             messageList.Add(new MessageItem("Selezionare almeno una Partecipazione", -1));
                             return;

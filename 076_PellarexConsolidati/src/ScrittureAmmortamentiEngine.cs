@@ -307,7 +307,7 @@ namespace Pellarex.Consolidati
         /// </summary>
         private void GeneraScrittureAmmortamenti(ResultEntity result, bool isSimulazione)
         {
-            PerimetroConsolidamentoAggregata perimetroConsolidamentoAggregata = AlbeTorConsolidati.GetPerimetroConsolidamentoAggregata(AlbeTor);
+            PerimetroConsolidamento perimetroConsolidamentoAggregata = AlbeTorConsolidati.GetPerimetroConsolidamentoAggregata(AlbeTor);
 
             List<RigaQuotaAmmortamento> righeQuote = new List<RigaQuotaAmmortamento>();
             List<TestaScritturaAmmortamento> teste = new List<TestaScritturaAmmortamento>();

@@ -52,7 +52,7 @@ namespace Pellarex.TimeSheet
 
 				numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDocumento, Entity.TipoFamiglia, Enum.TipoRegistro.DocumentiGestionali, Entity.Classe);
 				Entity.TipologiaAnagrafica = Enum.TipoAnagrafica.Risorsa;
-				Entity.SetNumerazioneDocumento(numerazioneDocumento);
+				Entity.SetNumerazioneDocumento(numerazioneDocumento, true);
 			}
 
 			return Entity;
@@ -79,7 +79,7 @@ namespace Pellarex.TimeSheet
 			// against the application date rather than the source's date.
 			Entity.DataDocumento = UserContext.Current.DataApplicazione;
 			NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDocumento, Entity.TipoFamiglia, Enum.TipoRegistro.DocumentiGestionali, Entity.Classe);
-			Entity.SetNumerazioneDocumento(numerazioneDocumento);
+			Entity.SetNumerazioneDocumento(numerazioneDocumento, true);
 
 			//Impostare le date a null serve a non aggiungere le righe di viaggio
 
@@ -95,7 +95,7 @@ namespace Pellarex.TimeSheet
 		{
 			base.ReadFromTemplate(templateName);
 			NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, Entity.TipoDocumento, Entity.DataDocumento, Entity.TipoFamiglia, Enum.TipoRegistro.DocumentiGestionali, Entity.Classe);
-			Entity.SetNumerazioneDocumento(numerazioneDocumento);
+			Entity.SetNumerazioneDocumento(numerazioneDocumento, true);
 
 			return Entity;
 		}

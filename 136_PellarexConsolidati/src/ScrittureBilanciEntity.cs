@@ -513,7 +513,7 @@ namespace Pellarex.Consolidati
         EntityMapper.Copy(p, rigaNuova, new List<string>() { "IdRiga", "NumeroRiga", "IdScrittura" });
         rigaNuova.IdScrittura = IdScrittura;
         rigaNuova.NumeroRiga = nrRiga;
-        rigaNuova.State = EntityState.Added;
+        rigaNuova.State = Pellarex.EstroAF.EntityState.Added;
         // With per-line causali, intercompany rows take the intercompany causale and other rows
         // take the balance causale. Either falls back to the header causale when not valid.
         if (this.CausaleScritturaEDI.CausaleSulleRighe)

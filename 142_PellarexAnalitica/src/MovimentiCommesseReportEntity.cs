@@ -13,6 +13,8 @@ namespace Pellarex.Analitica
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
     public class MovimentiCommesseReportEntity : InvioMailBaseReportEntity
     {
+        public const string DOCUMENTI_APERTI = "DocumentiAperti";
+
         private DateTime mDallaDataRegistrazione;
         private DateTime mAllaDataRegistrazione;
         private DateTime mDallaDataCompetenza;

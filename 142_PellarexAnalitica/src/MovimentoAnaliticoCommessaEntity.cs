@@ -160,7 +160,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		protected override void OnIsValid(MessageList messageList)
 		{
-			if (RigheMovimentoAnalitico.Count == 0 && State != EntityState.Deleted)
+			if (RigheMovimentoAnalitico.Count == 0 && State != Pellarex.EstroAF.EntityState.Deleted)
 			{
 				messageList.Add( new MessageItem( "Non è possibile inserire movimenti analitici senza righe", -1 ) );
 				return;

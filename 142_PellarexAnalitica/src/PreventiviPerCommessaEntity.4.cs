@@ -37,7 +37,7 @@ namespace Pellarex.Analitica
       rigaDettaglio.Percentuale = 100;
       rigaDettaglio.DataPrevistaFatturazione = riga.DataPrevistaConsegna;
       // Marked Added so the row is treated as new when saved.
-      rigaDettaglio.State = EntityState.Added;
+      rigaDettaglio.State = Pellarex.EstroAF.EntityState.Added;
       this.DettaglioPianoFatturazione.Add(rigaDettaglio);
     }
 

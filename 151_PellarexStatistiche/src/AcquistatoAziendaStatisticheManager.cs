@@ -57,7 +57,7 @@ namespace Pellarex.Statistiche
 
                         MessageList messaggi = new MessageList();
 
-                        messaggi.Add(new MessageItem("Anno di Confronto non valido, deve essere antecedente all'anno corrente", "Anno A"));
+                        messaggi.Add(new MessageItem("Anno di Confronto non valido, deve essere antecedente all'anno corrente", -1, "Anno A"));
 
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messaggi);
                     }

@@ -666,7 +666,7 @@ namespace Pellarex.CRM {
 
 				// Only a row still in the Added state counts as new; any other state marks the
 				// parameters as an edit of an existing activity.
-				if (rigaAttivita.State == EntityState.Added) {
+				if (rigaAttivita.State == Pellarex.EstroAF.EntityState.Added) {
 					Result.IsModifica = false;
 				} else {
 					Result.IsModifica = true;

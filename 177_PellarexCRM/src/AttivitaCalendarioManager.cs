@@ -286,7 +286,7 @@ namespace Pellarex.CRM
                 case "Operatore":
                     if (!string.IsNullOrWhiteSpace(Entity.AttivitaCardEntity.Operatore))
                     {
-                        OperatoreCalendario valOperatore = AlbeTorCRM.GetOperatore(mServerCommand.AlbeTor, Entity.AttivitaCardEntity.Operatore);
+                        OperatoreCalendario valOperatore = AlbeTorCRM.GetOperatore(mServerCommand.AlbeTor, Entity.AttivitaCardEntity.Operatore, false, true);
                         Entity.AttivitaCardEntity.ScheduleID = valOperatore.ScheduleID;
                         // The operator's calendar id is taken only when all-day hours come from
                         // that calendar.

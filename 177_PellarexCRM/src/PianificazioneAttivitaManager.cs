@@ -225,10 +225,10 @@ namespace Pellarex.CRM
 
             switch (action)
             {
-                case nameof(CRMAztAction.CMVisualizzaAnagrafica):
+                case "CMVisualizzaAnagrafica":
                     VisualizzaAnagrafica();
                     break;
-                case nameof(CRMAztAction.CMVisualizzaOperatore):
+                case "CMVisualizzaOperatore":
                     VisualizzaOperatore();
                     break;
             }

@@ -63,7 +63,7 @@ namespace Pellarex.TimeSheet
             // Without a worker no filter is added, so every trip line is listed.
             if (!string.IsNullOrEmpty(Entity.Operaio))
             {
-                arg.Filters.Add(new DataParameter(nameof(Entity.Operaio), nameof(Trasferta.CodOperaio), "TSHTrasferteRighe", DataType.String, Operator.Equal, Entity.Operaio));
+                arg.Filters.Add(new DataParameter(nameof(Entity.Operaio), "CodOperaio", "TSHTrasferteRighe", DataType.String, Operator.Equal, Entity.Operaio));
 
                 arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata1", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.Date, Operator.GreatEqual, Entity.DataInizio));
                 arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno1", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, Entity.DataInizio));

@@ -22,7 +22,7 @@ namespace Pellarex.TimeSheet
             base.OnInit();
             mServerCommand = CreateCommand<ReportCommand>();
             // Codici browses the InquadramentoOrario view.
-            Codici.ViewName = nameof(TimeSheet.InquadramentoOrario);
+            Codici.ViewName = "InquadramentoOrario";
         }
 
         protected override void OnDataLoaded()
@@ -37,7 +37,7 @@ namespace Pellarex.TimeSheet
             switch (e.Property)
             {
                 // Property1 changes are matched, but nothing runs beyond the base handling.
-                case nameof(Entity.Property1):
+                case "Property1":
                     break;
             }
         }

@@ -22,11 +22,11 @@ namespace Pellarex.TimeSheet
         {
             base.OnInit();
             mServerCommand = CreateCommand<ReportCommand>();
-            Personale.ViewName = nameof(Anagrafiche.Operai);
+            Personale.ViewName = "Operai";
             Personale.BrowserFilter = Personale_BrowserFilter;
             // Commessa gets no browser filter, so every commessa is offered.
-            Commessa.ViewName = nameof(Analitica.Commesse);
-            SottoCommessa.ViewName = nameof(Analitica.SottoCommesse);
+            Commessa.ViewName = "Commesse";
+            SottoCommessa.ViewName = "SottoCommesse";
             SottoCommessa.BrowserFilter = SottoCommessa_BrowserFilter;
         }
 
@@ -43,8 +43,8 @@ namespace Pellarex.TimeSheet
             {
                 arg.Filters.Add(
                     new DataParameter(
-                        nameof(MatriceCommesse.CodCommessa),
-                        nameof(MatriceCommesse.CodCommessa),
+                        "CodCommessa",
+                        "CodCommessa",
                         "ANAMatriceCommesse",
                         DataType.String,
                         Operator.Equal,
@@ -57,7 +57,7 @@ namespace Pellarex.TimeSheet
             // Only workers not flagged Disattivo are offered.
             arg.Filters.Add(new DataParameter(
                 "NotDisattivo",
-                nameof(Operaio.Disattivo),
+                "Disattivo",
                 "PRDOperai",
                 DataType.Boolean,
                 Operator.Equal,

@@ -32,7 +32,7 @@ namespace Pellarex.TimeSheet
             switch (e.Property)
             {
                 // Property1 changes are matched, but nothing runs beyond the base handling.
-                case nameof(Entity.Property1):
+                case "Property1":
                     break;
             }
         }

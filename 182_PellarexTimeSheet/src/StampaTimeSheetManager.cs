@@ -22,7 +22,7 @@ namespace Pellarex.TimeSheet
             base.OnInit();
             mServerCommand = CreateCommand<ReportCommand>();
 
-            Personale.ViewName = nameof(Anagrafiche.Operai);
+            Personale.ViewName = "Operai";
             // Only workers not flagged Disattivo are offered.
             Personale.BrowserFilter = Personale_BrowserFilter;
         }
@@ -69,7 +69,7 @@ namespace Pellarex.TimeSheet
         {
             arg.Filters.Add(new DataParameter(
                 "NotDisattivo",
-                nameof(Operaio.Disattivo),
+                "Disattivo",
                 "PRDOperai",
                 DataType.Boolean,
                 Operator.Equal,

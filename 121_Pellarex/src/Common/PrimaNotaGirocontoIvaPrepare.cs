@@ -58,7 +58,7 @@ namespace Pellarex.Common
 			// currency.
 			primaNotaContabileEntity.Fixing = 1M;
 
-			primaNotaContabileEntity.Divisa =  CurrentUserContext.DivisaBase(UserContext.Current);
+			primaNotaContabileEntity.Divisa =  CurrentUserContext.DivisaBase(Pellarex.EstroAF.UserContext.Current);
 
 			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.RegistroIvaRegistrazione, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.Vendite, primaNotaContabileEntity.CodiceNumerazione);
 
@@ -294,7 +294,7 @@ namespace Pellarex.Common
 
 			primaNotaContabile.Fixing = 1M;
 
-			primaNotaContabile.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
+			primaNotaContabile.Divisa = CurrentUserContext.DivisaBase(Pellarex.EstroAF.UserContext.Current);
 
 			primaNotaContabile.Commento = versamentiIva.CommentoRegAutomatica;
 			primaNotaContabile.SezionaleIva = versamentiIva.SezionaleRegistrazioni;
