@@ -114,7 +114,7 @@ namespace Pellarex.Widgets
                     // for available quantity and the card is new or being modified. Otherwise they
                     // are dropped.
                     CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.Causale1);
-                    if (causale.IsValid && causale.FlagQtaDisponibile == SiNoTipo.Si && messageList.Count > 0)
+                    if (causale.IsValid && causale.FlagQtaDisponibile == Segno.Positivo && messageList.Count > 0)
                     {
                         if (Entity.CardEntityState == CardEntityState.Modified || Entity.CardEntityState == CardEntityState.Added)
                         {

@@ -325,7 +325,7 @@ namespace Pellarex.Widgets
             // Without WIP the detail is always 1.
             if (Entity.PrelievoWIP)
             {
-                if (causaleIn.FlagQtaDisponibile == -1)
+                if (causaleIn.FlagQtaDisponibile == Segno.Negativo)
                     numDetMov = 1;
                 else
                     numDetMov = 2;

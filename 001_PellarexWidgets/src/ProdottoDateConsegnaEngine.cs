@@ -65,7 +65,7 @@ namespace Pellarex.Widgets
                     // deliveries produce 6 rows. With no rows, nothing is added.
                     foreach (DataRow row in dtTemp.Rows)
                     {
-                        AddRow(new TextItem("Consegna il"), TypeExtensions.ToString(row.GetField<DateTime>("DataConsegna"), info));
+                        AddRow(new TextItem("Consegna il"), Pellarex.Common.TypeExtensions.ToString(row.GetField<DateTime>("DataConsegna"), info));
                         AddRow(new TextItem("Quantità"), row.GetField<decimal>("Qta"), "Quantita");
                     }
                 }

@@ -180,7 +180,7 @@ namespace Pellarex.TimeSheet
             var defaultContoCdc = AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, personale.CentroLavoro, timeSheetRigheParamEntity.LavorazioneInterna,
                 Enum.TipoMovimentoAnalitico.Risorsa, null, null, personale.CodicePersonale, personale.Ruolo);
 
-            var lavorazione = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRigheParamEntity.LavorazioneInterna);
+            var lavorazione = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRigheParamEntity.LavorazioneInterna, Enum.TipoArticolo.LavorazioneInterna);
 
             // This must run before LavorazioneInterna is overwritten below. When the codes already
             // match, the code itself is used as the description.

@@ -73,7 +73,7 @@ namespace Pellarex.CRM
             mailProvider.AlbeTor = AlbeTor;
 
             //cerco il doc di riferimento
-            mailProvider.InfoDocumento = AlbeTorCommon.GetDocumentoGenerico(AlbeTor, TipologiaDocumento.Contratto, ((InvioMailBaseReportEntity)mEntity).IdDoc);
+            mailProvider.InfoDocumento = AlbeTorCommon.GetDocumentoGenerico(AlbeTor, TipologiaDocumento.Contratto, ((FincatoContrattoEntity)mEntity).IdDoc);
             
             //sostituzioni base
             mailProvider.SubstituteList.Add("{NumeroDocumento}", mailProvider.InfoDocumento == null ? string.Empty : mailProvider.InfoDocumento.NumeroDocumento);            

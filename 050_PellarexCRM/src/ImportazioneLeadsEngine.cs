@@ -749,12 +749,12 @@ namespace Pellarex.CRM
 				// The dry-run and real-run rejection tables are kept apart so the check list and
 				// the final outcome don't mix. Each is created only once and then reused.
 				if (Entity.ListaControlloNegativo == null)
-					Entity.ListaControlloNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.ListaControlloNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(Entity.ListaControlloNegativo.Master.IdErrore), nameof(Entity.ListaControlloNegativo.Slave.IdErrore), DataType.Int));
+					Entity.ListaControlloNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.ListaControlloNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(ImportazioneLeadsEsitoNegativo.IdErrore), nameof(ImportazioneLeadsRigaEsitoNegativo.IdErrore), DataType.Int));
 			}
 			else
 			{
 				if (Entity.EsitoNegativo == null)
-					Entity.EsitoNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.EsitoNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(Entity.EsitoNegativo.Master.IdErrore), nameof(Entity.EsitoNegativo.Slave.IdErrore), DataType.Int));
+					Entity.EsitoNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.EsitoNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(ImportazioneLeadsEsitoNegativo.IdErrore), nameof(ImportazioneLeadsRigaEsitoNegativo.IdErrore), DataType.Int));
 			}
 		}
 		#endregion

@@ -336,7 +336,7 @@ namespace Pellarex.CRM
         {
             // The recipient comes from these entity fields, which Simulazione sets per row.
             mailProvider.IdAnagrafica = Entity.IdAnagrafica;
-            mailProvider.TipologiaAnagrafica = Entity.TipoAnagrafica;
+            mailProvider.TipologiaAnagrafica = (TipoAnagrafica)Entity.TipoAnagrafica;
             mailProvider.IndirizzoReplyTo = Entity.IndirizzoReplyTo;
             mailProvider.OraInvio = Entity.OraInvio;
             mailProvider.AlbeTor = AlbeTor;
@@ -464,7 +464,7 @@ namespace Pellarex.CRM
 
             
 
-            attivitaEntity.TipoAnagrafica = mail.TipoAnagrafica;
+            attivitaEntity.TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)mail.TipoAnagrafica;
             attivitaEntity.IdAnagrafica = mail.IdAnagrafica;
             // The location is the registry address and city joined by one space, as in "Via Roma 1
             // Milano".
@@ -651,7 +651,7 @@ namespace Pellarex.CRM
             List<AnagrafichePianificazioneAttivita> elencoAnagrafiche = dataDB.ExecuteRead<List<AnagrafichePianificazioneAttivita>>(sql.ToString(), new DataParameters());
 
             int idAnagraficaFilter = this.Entity.IdAnagrafica;
-            TipoAnagrafica TipoAnagraficaFilter = this.Entity.TipoAnagrafica;
+            TipoAnagraficaClienteFornitoreLeads TipoAnagraficaFilter = this.Entity.TipoAnagrafica;
 
             foreach (AnagrafichePianificazioneAttivita riga in elencoAnagrafiche)
             {
@@ -660,7 +660,7 @@ namespace Pellarex.CRM
                 // While the loop runs, ComponiDescrizione therefore also labels each mail by the
                 // row's own type.
                 this.Entity.IdAnagrafica = riga.IdAnagrafica;
-                this.Entity.TipoAnagrafica = riga.TipoAnagrafica;
+                this.Entity.TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)riga.TipoAnagrafica;
                 EMailEntity mailEntity = this.ExecuteGetMail(this.Entity.IdTemplate);
 
                 // The same DMS and file attachments are added to every mail.

@@ -423,7 +423,7 @@ namespace Pellarex.CRM
 
             // For non-lead records the check runs when there is any block number or any reminder
             // type other than Nessuno.
-            if (anagrafica.NumeroBlocco != 0 || ((AnagraficaCliente)anagrafica).TipoUltimoSollecito != TipoSollecitoItem.Nessuno)
+            if (anagrafica.NumeroBlocco != 0 || ((AnagraficaCliente)anagrafica).TipoUltimoSollecito != 0)
             {
                 // The last argument to CheckClienteBloccato is true only while inserting and false
                 // while editing.
@@ -747,7 +747,7 @@ namespace Pellarex.CRM
                     int idAgente = DataTableHelper.GetField<int>(dt.Rows[0], nameof(Entity.IdAgente));
                     if (idAgente != Entity.IdAgente)
                     {
-                        string agente = DataTableHelper.GetField<string>(dt.Rows[0], nameof(Entity.RagioneSocialeAgente));
+                        string agente = DataTableHelper.GetField<string>(dt.Rows[0], "RagioneSocialeAgente");
                         AnagraficaAgente anagraficaEnt = AlbeTorCommon.GetAnagraficaAgente(this.AlbeTor, Entity.IdAgente);
                         sb.AppendFormat("<b>Agente</b> modificato da {0} a {1}<br/>", string.IsNullOrWhiteSpace(agente) ? "(nessun dato)" : WebUtility.HtmlEncode(agente), string.IsNullOrWhiteSpace(anagraficaEnt.RagioneSociale) ? "(nessun dato)" : WebUtility.HtmlEncode(anagraficaEnt.RagioneSociale));
                     }
@@ -766,14 +766,14 @@ namespace Pellarex.CRM
                         // The old amount uses the symbol of the stored currency and the new amount
                         // uses the entity's current currency, so a currency change shows two
                         // different symbols.
-                        string simboloValuta = DataTableHelper.GetField<string>(dt.Rows[0], nameof(Common.Divisa.Simbolo));
+                        string simboloValuta = DataTableHelper.GetField<string>(dt.Rows[0], nameof(Common.Valuta.Simbolo));
                         sb.AppendFormat("<b>Ricavo Previsto</b> modificato da {0} {1} a {2} {3}<br/>", WebUtility.HtmlEncode(simboloValuta), ricavo, WebUtility.HtmlEncode(Entity.ValutaDocumento.Simbolo), Entity.Ricavo);
                     }
 
                     decimal ricavoEffettivo = DataTableHelper.GetField<decimal>(dt.Rows[0], nameof(Entity.RicavoEffettivo));
                     if (ricavoEffettivo != Entity.RicavoEffettivo)
                     {
-                        string simboloValuta = DataTableHelper.GetField<string>(dt.Rows[0], nameof(Common.Divisa.Simbolo));
+                        string simboloValuta = DataTableHelper.GetField<string>(dt.Rows[0], nameof(Common.Valuta.Simbolo));
                         sb.AppendFormat("<b>Ricavo Effettivo</b> modificato da {0} {1} a {2} {3}<br/>", WebUtility.HtmlEncode(simboloValuta), ricavoEffettivo, WebUtility.HtmlEncode(Entity.ValutaDocumento.Simbolo), Entity.RicavoEffettivo);
                     }
 
@@ -856,7 +856,7 @@ namespace Pellarex.CRM
 
                     // The old value is the ChiusaSuccesso flag of the stored state, not a column
                     // of the opportunity itself.
-                    bool chiusaSuccesso = DataTableHelper.GetField<bool>(dt.Rows[0], nameof(StatoOpportunita.ChiusaSuccesso));
+                    bool chiusaSuccesso = DataTableHelper.GetField<bool>(dt.Rows[0], "ChiusaSuccesso");
                     if (chiusaSuccesso != Entity.ChiusaConSuccesso)
                     {
                         sb.AppendFormat("<b>Chiusa Con Successo</b> modificato da {0} a {1}<br/>", chiusaSuccesso ? "Si" : "No", Entity.ChiusaConSuccesso ? "Si" : "No");

@@ -218,7 +218,7 @@ namespace Pellarex.CRM
             foreach (RigaSimulazionePianificazioneAttivita riga in lista)
             {
                 attivitaEntity = attivitaEngine.ExecuteRead<AttivitaEntity>();
-                attivitaEntity.TipoAnagrafica = riga.TipoAnagrafica;
+                attivitaEntity.TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)riga.TipoAnagrafica;
                 attivitaEntity.IdAnagrafica = riga.IdAnagrafica;
                 attivitaEntity.Location = riga.Location;
                 attivitaEntity.AttivitaCalendario = true;

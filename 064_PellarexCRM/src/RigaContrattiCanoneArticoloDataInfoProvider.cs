@@ -96,7 +96,7 @@ namespace Pellarex.CRM
 
                 if (mAnagrafica == null)
                 {
-                    mAnagrafica = Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, mRigaContrattiCanoneArticoloParamEntity.TipoAnagrafica,
+                    mAnagrafica = Common.AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, (TipoAnagraficaOperativa)mRigaContrattiCanoneArticoloParamEntity.TipoAnagrafica,
                         mRigaContrattiCanoneArticoloParamEntity.IdAnagrafica);
                 }
 

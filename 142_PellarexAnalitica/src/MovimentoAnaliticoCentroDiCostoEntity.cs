@@ -95,7 +95,7 @@ namespace Pellarex.Analitica
 				// Rounding to two decimals away from zero lets small drift pass. Shares summing to
 				// 99.996 round to 100.00 and are accepted; 99.994 rounds to 99.99 and is rejected.
 				if (Math.Round(RigheMovimentoAnalitico.Sum(a => a.Percentuale), 2, MidpointRounding.AwayFromZero) != 100)
-					messageList.Add(new EE.MessageItem("Il totale del movimento analitico dev'essere ripartito al 100%", type: EE.MessageType.Error));
+					messageList.Add(new EE.MessageItem("Il totale del movimento analitico dev'essere ripartito al 100%", messageType: EE.MessageType.Error));
 			}
 			else if (string.IsNullOrWhiteSpace(CausaleAnalitica))
 				messageList.Add(new EE.MessageItem("Inserire la Causale Analitica"));

@@ -372,8 +372,8 @@ namespace Pellarex.CRM
         /// </summary>
         TipoAnagrafica IInvioMailEntity.TipologiaAnagrafica
         {
-            get { return TipoAnagrafica; }
-            set { TipoAnagrafica = value; }
+            get { return (TipoAnagrafica)TipoAnagrafica; }
+            set { TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)value; }
         }
     }
 }

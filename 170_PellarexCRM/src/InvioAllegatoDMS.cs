@@ -1,5 +1,6 @@
 namespace Pellarex.CRM
 {
+    using Pellarex.Common;
     using Pellarex.EstroAF;
     using System.Runtime.Serialization;
 

@@ -369,7 +369,7 @@ namespace Pellarex.CRM
                 case "Ricorrenze":
                     // The dialog receives the current recurrence text and the start moment. A null
                     // result leaves the recurrence unchanged.
-                    RicorrenzeParamEntity valParam = new(Entity.AttivitaCardEntity.RecurrenceInfo, Entity.AttivitaCardEntity.StartDate.Date.AssegnaOrario(Entity.AttivitaCardEntity.StartHour));
+                    RicorrenzeParamEntity valParam = new(Entity.AttivitaCardEntity.RecurrenceInfo, UtilityGestionale.AssegnaOrario(Entity.AttivitaCardEntity.StartDate.Date, Entity.AttivitaCardEntity.StartHour));
                     ResultEntity valRes = ClientCommand.ShowModal<ResultEntity>("RicorrenzeAttivitaCalendario", null, null, valParam);
                     if (valRes != null)
                     {
@@ -447,14 +447,14 @@ namespace Pellarex.CRM
             // the end and keeps the length. EndDate takes the date part of the result, so a
             // duration that crosses midnight moves the end to a later day. Seconds are dropped: an
             // end of 14:30:40 is stored as 14*3600 + 30*60 = 52200.
-            DateTime valData = Entity.AttivitaCardEntity.StartDate.Date.AssegnaOrario(Entity.AttivitaCardEntity.StartHour).AssegnaOrario((int)mSecondiDurataAppuntamento);
+            DateTime valData = UtilityGestionale.AssegnaOrario(UtilityGestionale.AssegnaOrario(Entity.AttivitaCardEntity.StartDate.Date, Entity.AttivitaCardEntity.StartHour), (int)mSecondiDurataAppuntamento);
             Entity.AttivitaCardEntity.EndDate = valData.Date;
             Entity.AttivitaCardEntity.EndHour = valData.Hour * 3600 + valData.Minute * 60;
         }
         private void ImpostaDurataAppuntamento()
         {
-            DateTime valDataInizio = Entity.AttivitaCardEntity.StartDate.Date.AssegnaOrario(Entity.AttivitaCardEntity.StartHour);
-            DateTime valDataFine = Entity.AttivitaCardEntity.EndDate.Date.AssegnaOrario(Entity.AttivitaCardEntity.EndHour);
+            DateTime valDataInizio = UtilityGestionale.AssegnaOrario(Entity.AttivitaCardEntity.StartDate.Date, Entity.AttivitaCardEntity.StartHour);
+            DateTime valDataFine = UtilityGestionale.AssegnaOrario(Entity.AttivitaCardEntity.EndDate.Date, Entity.AttivitaCardEntity.EndHour);
             // Duration in seconds from start to end, including any days between them. For example,
             // 09:00 to 10:30 on the same day gives 5400. It is recomputed only on load and on
             // EndHour or EndDate changes, never on start changes, so the start fields always reuse

@@ -64,7 +64,7 @@ namespace Pellarex.CRM
       this.IdAgente.ViewName = "AnagraficaAgenti";
       this.IdAgente.BrowserStart = new Action<BrowserStartArg>(UIUtility.BrowserStartAnagrafiche);
       this.IdAgente.BrowserFilter = new Action<BrowserFilterArg>(this.IdAgente_BrowserFilter);
-      this.TipologiaAnagrafica.HiddenValues.Add((object) 0);
+      this.TipologiaAnagrafica.HiddenValues.Add(0);
     }
 
     /// <summary>

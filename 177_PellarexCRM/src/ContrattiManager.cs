@@ -107,7 +107,7 @@ namespace Pellarex.CRM
 
 			RigheCanoni_ContoContabile.ViewName = "PianoDeiContiSoloSottoconti";
 			// Account codes follow the mask resolved from the user context.
-			RigheCanoni_ContoContabile.Mask = UserContext.Current.ResolveFormula("$MaskConto");
+			RigheCanoni_ContoContabile.Mask = (string)UserContext.Current.ResolveFormula("$MaskConto");
 			RigheCanoni_ContoContabile.BrowserStart = UIUtility.BrowserStartPDC;
 			RigheCanoni_ContoContabile.BrowserFilter = RigheCanoni_ContoContabile_BrowserFilter;
 			RigheCanoni_ValoreUnitario.BeforeOpen = RigheCanoni_ValoreUnitario_BeforeOpen;

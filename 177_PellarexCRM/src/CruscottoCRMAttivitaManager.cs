@@ -168,7 +168,7 @@ namespace Pellarex.CRM
 				// A direct cast, so the opening parameter must be a
 				// ParametriAperturaCruscottoAttivitaOpportunita.
 				ParametriAperturaCruscottoAttivitaOpportunita entity = (ParametriAperturaCruscottoAttivitaOpportunita)ClientParam;
-				Entity.TipoAnagrafica = entity.TipoAnagrafica;
+				Entity.TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)entity.TipoAnagrafica;
 				Entity.IdAnagrafica = entity.IdAnagrafica;
 				// Builds the unique code as a type letter plus the id, for example a client with
 				// id 125 gives "C125". It is left unchanged when the id is 0 or the type has no

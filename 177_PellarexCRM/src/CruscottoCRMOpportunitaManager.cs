@@ -90,7 +90,7 @@ namespace Pellarex.CRM
                 // ClientParam must be this parameter type; any other type makes the cast throw.
                 ParametriAperturaCruscottoAttivitaOpportunita parametri = (ParametriAperturaCruscottoAttivitaOpportunita)ClientParam;
 
-                Entity.TipoAnagrafica = parametri.TipoAnagrafica;
+                Entity.TipoAnagrafica = (TipoAnagraficaClienteFornitoreLeads)parametri.TipoAnagrafica;
                 Entity.IdAnagrafica = parametri.IdAnagrafica;
 
                 if (Entity.IdAnagrafica != 0)

@@ -1,3 +1,4 @@
+using System;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
@@ -85,6 +86,70 @@ namespace Pellarex.Widgets
                     RaiseNotifyPropertyChanging("Articolo");
                     mArticolo = value;
                     RaiseNotifyPropertyChanged("Articolo");
+                }
+            }
+        }
+
+        DateTime mDataDocumento;
+        [DataMember]
+        public DateTime DataDocumento
+        {
+            get { return mDataDocumento; }
+            set
+            {
+                if (mDataDocumento != value)
+                {
+                    RaiseNotifyPropertyChanging("DataDocumento");
+                    mDataDocumento = value;
+                    RaiseNotifyPropertyChanged("DataDocumento");
+                }
+            }
+        }
+
+        DateTime mDataRegistrazione;
+        [DataMember]
+        public DateTime DataRegistrazione
+        {
+            get { return mDataRegistrazione; }
+            set
+            {
+                if (mDataRegistrazione != value)
+                {
+                    RaiseNotifyPropertyChanging("DataRegistrazione");
+                    mDataRegistrazione = value;
+                    RaiseNotifyPropertyChanged("DataRegistrazione");
+                }
+            }
+        }
+
+        CardEntityState mCardEntityState;
+        [DataMember]
+        public CardEntityState CardEntityState
+        {
+            get { return mCardEntityState; }
+            set
+            {
+                if (mCardEntityState != value)
+                {
+                    RaiseNotifyPropertyChanging("CardEntityState");
+                    mCardEntityState = value;
+                    RaiseNotifyPropertyChanged("CardEntityState");
+                }
+            }
+        }
+
+        string mProdottoFinito;
+        [DataMember]
+        public string ProdottoFinito
+        {
+            get { return mProdottoFinito; }
+            set
+            {
+                if (mProdottoFinito != value)
+                {
+                    RaiseNotifyPropertyChanging("ProdottoFinito");
+                    mProdottoFinito = value;
+                    RaiseNotifyPropertyChanged("ProdottoFinito");
                 }
             }
         }

@@ -53,14 +53,14 @@ namespace Pellarex.Common
                 {
                     // Registry id 0 here, so this schedule's registry type is None.
                     AggiungiRigaContabileContropartita(documentoSorgenteEntity.Totale, documentoSorgenteEntity.TotaleVB, TipoRigaPrimaNota.SpesaTerzi, documentoSorgenteEntity.Contropartita, primaNotaContabileEntity, documentoSorgenteEntity.TipologiaPagamento, documentoSorgenteEntity.IdBancaDitta, documentoSorgenteEntity.DataOperativa, documentoSorgenteEntity.Divisa, documentoSorgenteEntity.GestioneInfragruppo(), string.Empty, string.Empty, string.Empty, 0);
-                    foreach (var riga in documentoSorgenteEntity.RigheBonificiLiberi)
+                    foreach (RigaBonificiLiberi riga in documentoSorgenteEntity.RigheBonificiLiberi)
                     {
                         CreaRigaFornitore(riga, documentoSorgenteEntity, primaNotaContabileEntity);
                     }
                 }
                 else
                 {
-                    foreach (var riga in documentoSorgenteEntity.RigheBonificiLiberi)
+                    foreach (RigaBonificiLiberi riga in documentoSorgenteEntity.RigheBonificiLiberi)
                     {
                         AggiungiRigaContabileContropartita(riga.Importo, riga.ImportoVB, TipoRigaPrimaNota.SpesaTerzi, documentoSorgenteEntity.Contropartita, primaNotaContabileEntity, documentoSorgenteEntity.TipologiaPagamento, documentoSorgenteEntity.IdBancaDitta, documentoSorgenteEntity.DataOperativa, documentoSorgenteEntity.Divisa, documentoSorgenteEntity.GestioneInfragruppo(), riga.ContoAnalitico,  riga.CentroDiCosto, riga.SottocentroDiCosto, riga.IdAnagrafica);
 
@@ -71,7 +71,7 @@ namespace Pellarex.Common
             else
             {
                 AggiungiRigaContabile(documentoSorgenteEntity.Totale, documentoSorgenteEntity.TotaleVB, 0, 0, TipoRigaPrimaNota.SpesaTerzi, documentoSorgenteEntity.Contropartita, string.Empty, documentoSorgenteEntity.GestioneInfragruppo(), string.Empty, string.Empty, string.Empty, 0, primaNotaContabileEntity);
-                foreach (var riga in documentoSorgenteEntity.RigheBonificiLiberi)
+                foreach (RigaBonificiLiberi riga in documentoSorgenteEntity.RigheBonificiLiberi)
                 {
                     CreaRigaFornitore(riga, documentoSorgenteEntity, primaNotaContabileEntity);
                 }
