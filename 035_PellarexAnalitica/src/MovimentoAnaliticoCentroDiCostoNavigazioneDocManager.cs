@@ -31,9 +31,9 @@ namespace Pellarex.Analitica
         {
             // Checkbox changes on the filter list stop here and never reach the base handler.
             // Changes on other slaves go to the base.
-            if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
+            if (e.DataSlave == "Filtri")
             {
-                if (e.Property == DataChangedEventArgs.FieldIsChecked)
+                if (e.Property == "IsChecked")
                 {
                     string messageFilter = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
                 }

@@ -35,9 +35,9 @@ namespace Pellarex.Analitica
         {
             // Checkbox changes on the filter list stop here. Every other slave change goes to the
             // base handler.
-            if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
+            if (e.DataSlave == "Filtri")
             {
-                if (e.Property == DataChangedEventArgs.FieldIsChecked)
+                if (e.Property == "IsChecked")
                 {
                     string messageFilter = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
                 }

@@ -28,7 +28,7 @@ namespace Pellarex.Analitica
                 if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_COSTO ||
                     currentRow.TipologiaMovimento == TipoMovimentoAnalitico.MATERIALI_RICAVO)
                 {
-                    if (currentRow.CriterioValorizzazione == Enum.CriterioStampaCosti.Prezzo)
+                    if (currentRow.CriterioValorizzazione == (short)Enum.CriterioStampaCosti.Prezzo)
                     {
                         ProdottiOperativi prodottiOperativiEDI = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, currentRow.Articolo);
                         // The conversion factor is taken for the purchase unit of measure, the
@@ -44,7 +44,7 @@ namespace Pellarex.Analitica
 
                 if (currentRow.TipologiaMovimento == TipoMovimentoAnalitico.SERVIZI_COSTO)
                 {
-                    if (currentRow.CriterioValorizzazione == Enum.CriterioStampaCosti.Prezzo)
+                    if (currentRow.CriterioValorizzazione == (short)Enum.CriterioStampaCosti.Prezzo)
                     {
                         ProdottiOperativi prodottiOperativiEDI = AlbeTorCommon.GetProdottiServizi(mServerCommand.AlbeTor, currentRow.Articolo);
                         FattoreConversioneResult fattoreConversioneEDI = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiOperativiEDI.UnitaMisuraAcquisto);
@@ -56,7 +56,7 @@ namespace Pellarex.Analitica
                 }
                 else
                 {
-                    if (currentRow.CriterioValorizzazione == Enum.CriterioStampaCosti.Prezzo)
+                    if (currentRow.CriterioValorizzazione == (short)Enum.CriterioStampaCosti.Prezzo)
                     {
                         ProdottiLavorazioni prodottiLavorazioniEDI = AlbeTorCommon.GetProdottiLavorazioni(mServerCommand.AlbeTor, currentRow.AnagraficaLavorazioni);
                         if (prodottiLavorazioniEDI.IsValid)
@@ -106,7 +106,7 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_CriterioValorizzazioneMateriale(RigaMovimentoAnaliticoPreventivo currentRow, ProdottiArticoli prodottiArticoliEDI)
         {
-            if (currentRow.CriterioValorizzazione != Enum.CriterioStampaCosti.Nessuno)
+            if (currentRow.CriterioValorizzazione != (short)Enum.CriterioStampaCosti.Nessuno)
             {
                 RunWithoutNotification(() =>
                 {
@@ -125,14 +125,14 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_CriterioValorizzazioneMaterialeRicavo(RigaMovimentoAnaliticoPreventivo currentRow, ProdottiArticoli prodottiArticoliEDI)
         {
-            if (currentRow.CriterioValorizzazione != Enum.CriterioStampaCosti.Nessuno)
+            if (currentRow.CriterioValorizzazione != (short)Enum.CriterioStampaCosti.Nessuno)
             {
                 RunWithoutNotification(() =>
                 {
                     // The factor must use the sales unit, matching the unit passed to
                     // GetDefaultValoreUnitarioRicavo.
                     FattoreConversioneResult fattoreConversioneEDI = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiArticoliEDI.UnitaMisuraVendita);
-                    currentRow.CostoUnitario = GetDefaultValoreUnitarioRicavo(prodottiArticoliEDI.CategoriaMerceologica, GetDataValutazione(currentRow), prodottiArticoliEDI.CodiceProdotto, currentRow.Quantita, prodottiArticoliEDI.UnitaMisuraVendita, fattoreConversioneEDI.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, decimal.Zero, TipoArticolo.Articolo, currentRow.IdRiga);
+                    currentRow.CostoUnitario = GetDefaultValoreUnitarioRicavo(prodottiArticoliEDI.CategoriaMerceologica, GetDataValutazione(currentRow), prodottiArticoliEDI.CodiceProdotto, currentRow.Quantita, prodottiArticoliEDI.UnitaMisuraVendita, fattoreConversioneEDI.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, 0, TipoArticolo.Articolo, currentRow.IdRiga);
                 });
 
                 OnDataSlaveChanged_CostoUnitario(currentRow);
@@ -145,7 +145,7 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_CriterioValorizzazioneServizio(RigaMovimentoAnaliticoPreventivo currentRow, ProdottiArticoli prodottiArticoliEDI)
         {
-            if (currentRow.CriterioValorizzazione != Enum.CriterioStampaCosti.Nessuno)
+            if (currentRow.CriterioValorizzazione != (short)Enum.CriterioStampaCosti.Nessuno)
             {
                 RunWithoutNotification(() =>
                 {
@@ -163,12 +163,12 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_CriterioValorizzazioneServizioRicavo(RigaMovimentoAnaliticoPreventivo currentRow, ProdottiArticoli prodottiArticoliEDI)
         {
-            if (currentRow.CriterioValorizzazione != Enum.CriterioStampaCosti.Nessuno)
+            if (currentRow.CriterioValorizzazione != (short)Enum.CriterioStampaCosti.Nessuno)
             {
                 RunWithoutNotification(() =>
                 {
                     FattoreConversioneResult fattoreConversioneEDI = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiArticoliEDI.UnitaMisuraVendita);
-                    currentRow.CostoUnitario = GetDefaultValoreUnitarioRicavo(string.Empty, GetDataValutazione(currentRow), prodottiArticoliEDI.CodiceProdotto, currentRow.Quantita, prodottiArticoliEDI.UnitaMisuraVendita, fattoreConversioneEDI.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, decimal.Zero, TipoArticolo.Servizio, currentRow.IdRiga);
+                    currentRow.CostoUnitario = GetDefaultValoreUnitarioRicavo(string.Empty, GetDataValutazione(currentRow), prodottiArticoliEDI.CodiceProdotto, currentRow.Quantita, prodottiArticoliEDI.UnitaMisuraVendita, fattoreConversioneEDI.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, 0, TipoArticolo.Servizio, currentRow.IdRiga);
                 });
                 
                 OnDataSlaveChanged_CostoUnitario(currentRow);
@@ -181,7 +181,7 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_CriterioValorizzazioneLavorazioneEsterna(RigaMovimentoAnaliticoPreventivo currentRow, ProdottiLavorazioni prodottiLavorazioniEDI)
         {
-            if (currentRow.CriterioValorizzazione != Enum.CriterioStampaCosti.Nessuno)
+            if (currentRow.CriterioValorizzazione != (short)Enum.CriterioStampaCosti.Nessuno)
             {
                 RunWithoutNotification(() =>
                 {
@@ -197,7 +197,7 @@ namespace Pellarex.Analitica
         /// </summary>
         protected virtual void OnDataSlaveChanged_CriterioValorizzazioneLavorazioneEsternaRicavo(RigaMovimentoAnaliticoPreventivo currentRow, ProdottiLavorazioni prodottiLavorazioniEDI)
         {
-            if (currentRow.CriterioValorizzazione != Enum.CriterioStampaCosti.Nessuno)
+            if (currentRow.CriterioValorizzazione != (short)Enum.CriterioStampaCosti.Nessuno)
             {
                 RunWithoutNotification(() =>
                 {

@@ -212,7 +212,7 @@ namespace Pellarex.Analitica
                     Entity.ProprietaOrdineFatturazioneNonIvato = string.Empty;
                     break;
 
-                case nameof(PreventiviPerCommessaEntity.Arrotondamento):
+                case nameof(RigaPreventivoSAL.Arrotondamento):
                     Entity.CalcolaTotali();
                     break;
 

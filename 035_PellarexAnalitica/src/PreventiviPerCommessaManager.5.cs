@@ -122,7 +122,7 @@ namespace Pellarex.Analitica
 
             // With detailed revenue management the percentage is locked, because revenue is
             // entered per row (RicavoVB) instead.
-            if (Entity.GestioneDettagliataRicavi && args.Property == nameof(RigaPreventivoSAL.PercentualeRicavo))
+            if (Entity.GestioneDettagliataRicavi && args.Property == nameof(RigaPreventivoSAL.PercentualeRicarico))
             {
                 args.CancelMessage = new TextItem("Impossibile modificare, è abilitata la gestione dettagliata dei ricavi.", -1);
             }

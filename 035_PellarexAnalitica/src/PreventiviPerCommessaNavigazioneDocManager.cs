@@ -32,9 +32,9 @@ namespace Pellarex.Analitica
         {
             // Checkbox changes on the filter list are kept from the base handler. Other slaves
             // still go to the base.
-            if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
+            if (e.DataSlave == "Filtri")
             {
-                if (e.Property == DataChangedEventArgs.FieldIsChecked)
+                if (e.Property == "IsChecked")
                 {
                     string messageFilter = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
                 }

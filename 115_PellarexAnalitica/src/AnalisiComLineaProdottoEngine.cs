@@ -39,7 +39,7 @@ namespace Pellarex.Analitica
 					ReportTable = "_RPTTMPAnalisiCommesse",
 					FillReportTable = delegate()
 					{
-						IDataDB objDataDB = EstroAF.DataDBFactory.DBCreate();
+						EstroAF.DataDB objDataDB = EstroAF.DataDBFactory.DBCreate();
 						EstroAF.DataParameters par = new EstroAF.DataParameters();
 
 						// Type 2 is what sets this report apart from the business-line variant,

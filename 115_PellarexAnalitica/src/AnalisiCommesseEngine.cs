@@ -84,7 +84,7 @@ namespace Pellarex.Analitica
 				ReportTable = "_RPTTMPAnalisiCommesse",
 				FillReportTable = delegate()
 				{
-					IDataDB objDataDB = EstroAF.DataDBFactory.DBCreate();
+					EstroAF.DataDB objDataDB = EstroAF.DataDBFactory.DBCreate();
 					EstroAF.DataParameters par = new EstroAF.DataParameters();
 
 					// Type 3 is sent only when movement detail is requested, otherwise 0.

@@ -20,6 +20,16 @@ namespace Pellarex.Analitica
 
         #endregion
 
+        /// <summary>
+        /// Dettaglio della stampa (parametro TipoDettaglio del report): i comparati stampano
+        /// sempre in analitico, cioè 2.
+        /// </summary>
+        protected enum TipoDettaglio
+        {
+            Sintetico = 1,
+            Analitico = 2
+        }
+
         #region proprietà
 
         /// <summary>

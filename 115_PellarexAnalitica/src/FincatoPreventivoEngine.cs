@@ -106,7 +106,7 @@ namespace Pellarex.Analitica
             }
             storedProc = "ANAStampaPreventivo";
 
-			IDataDB db = DataDBFactory.DBCreate();
+			DataDB db = DataDBFactory.DBCreate();
 			db.ExecuteStoredProc(storedProc, parameters);
 		}
 

@@ -151,7 +151,7 @@ namespace Pellarex.Analitica
                                                 || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.FatturaRicevutaProvvisoria
                                                 || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevuta
                                                 || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RiceveFiscaliPassive
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscaleRicevuta
                                                 || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RiceveFiscaliPassiveProvisorie))
             {
 

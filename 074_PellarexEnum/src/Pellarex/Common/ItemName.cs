@@ -79,6 +79,7 @@ namespace Pellarex.Common
       public const string MovimentiAnaliticiComCollegati = "MovCommesseCollegati";
       public const string MovimentiAnaliticiCdcDettagliCollegati = "MovCdcCollegatiDettagli";
       public const string MovimentiAnaliticiCdcDettagliScollegati = "MovCdcDettagli";
+      public const string MOVCOMMESSE = "MovCommesse";
       public const string MovimentoCespite = "MovimentiCespiti";     
       public const string MRP = "";
       public const string OrdineProduzione = "OrdineProduzione";
