@@ -240,7 +240,7 @@ namespace Pellarex.Analitica {
         /// </summary>
         protected MessageItem GetMessaggioAbilitazioneDettagli(RigaAvanzamentoFasi rigaAvanzamento) {
             return rigaAvanzamento != null && rigaAvanzamento.QuantitaLavorata == 0
-                    ? new MessageItem("La fase non è stata lavorata.", GrigliaMessaggi.WarningAlert)
+                    ? new MessageItem("La fase non è stata lavorata.", MessageType.Warning)
                     : null;
         }
 

@@ -101,7 +101,7 @@ namespace Pellarex.Consolidati
 
          // Read Conto
          Entity.SetPianoDeiContiAggregato( AlbeTorConsolidati.GetPianoDeiContiAggregato(mServerCommand.AlbeTor, Entity.Conto)
-                                         , refreshUI: true
+                                         , impostaDefault: true
                                          );
 
          if (!Entity.MessaggiErroreConto.IsEmpty)

@@ -422,7 +422,7 @@ namespace Pellarex.CRM
             entity.IdAnagrafica = this.Entity.IdAnagrafica;
             entity.RagioneSociale = this.Entity.RagioneSociale;
             entity.TipoAnalisi = TipoAnalisiSituazione.Cliente;
-            entity.TipologiaScadenze = TipoScadenze.Aperte;
+            entity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.SoloAperte;
             entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
             entity.RiepilogoEffetti = true;
             entity.ConsideraEffetti = ConsideraEffetti.EscludiFuoriCicloAttivo;
@@ -451,7 +451,7 @@ namespace Pellarex.CRM
             entity.RagioneSociale = this.Entity.RagioneSociale;
             // This report gets the same analysis type as the customer report.
             entity.TipoAnalisi = TipoAnalisiSituazione.Cliente;
-            entity.TipologiaScadenze = TipoScadenze.Aperte;
+            entity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.SoloAperte;
             entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
             entity.RateAperteFinoAl = this.Entity.DataFine.AddYears(1);
 

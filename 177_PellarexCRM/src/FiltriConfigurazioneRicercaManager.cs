@@ -22,9 +22,9 @@ namespace Pellarex.CRM
 			this.mServerCommand = this.CreateCommand<CardCommand>();
 			// These three contact types are hidden from the combo, so filters cannot be configured
 			// for them.
-			this.TipoAnagrafica.HiddenValues.Add((int?) Pellarex.Enum.TipoAnagrafica.UNITA_RILEVATRICE);
-			this.TipoAnagrafica.HiddenValues.Add((int?) Pellarex.Enum.TipoAnagrafica.REFERENTE);
-			this.TipoAnagrafica.HiddenValues.Add((int?) Pellarex.Enum.TipoAnagrafica.RIFERITORE);
+			this.TipoAnagrafica.HiddenValues.Add((int) Pellarex.Enum.TipoAnagrafica.UNITA_RILEVATRICE);
+			this.TipoAnagrafica.HiddenValues.Add((int) Pellarex.Enum.TipoAnagrafica.REFERENTE);
+			this.TipoAnagrafica.HiddenValues.Add((int) Pellarex.Enum.TipoAnagrafica.RIFERITORE);
 			this.RigheFiltroConfigurazione.BeforeDataEdit = this.RigheFiltroConfigurazione_BeforeDataEdit;
 			// The field lookup reads the CampiFiltroConfigurazione view, narrowed by contact type
 			// in the browser filter.

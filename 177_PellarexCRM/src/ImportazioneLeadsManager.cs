@@ -557,7 +557,7 @@ namespace Pellarex.CRM
         protected virtual void Anagrafiche_BeforeDataEdit(BeforeDataEditArg args)
         {
             //Se la riga non è un duplicata
-            if (((args.CurrentItem as RigaLeadImportatoBase).AnagraficaTrovata == false) && args.Property == nameof(Pellarex.CRM.RigaLeadImportato.TipoImportazioneLeads))
+            if (((args.CurrentItem as RigaLeadImportatoBase).AnagraficaTrovata == false) && args.Property == nameof(RigaLeadImportatoBase.TipoImportazioneLeads))
             {
                 // Setting CancelMessage rejects the edit. Only TipoImportazioneLeads on rows with
                 // AnagraficaTrovata false is blocked. Other columns, and duplicate rows, stay
@@ -680,7 +680,7 @@ namespace Pellarex.CRM
                 // row's import type is reset to None, so neither Forza nor Scarta stays applied.
                 LeadsDuplicatiParamEntity lParam = new LeadsDuplicatiParamEntity(Entity.VerificaAnagrafiche.TableName, lRigaLead.IdRigaLeads);
                 //Richiamo la modale di ricerca dei duplicati                
-                if (ClientCommand.ShowModal<Boolean>("LeadsDuplicati", null, paramEntity: lParam))
+                if (ClientCommand.ShowModal<Boolean>("LeadsDuplicati", null, serverParam: lParam))
                 {
                     //impongo imposto il tipo di importazione del lead
                     lRigaLead.TipoImportazioneLeads = TipoImportazioneLeads.None;
@@ -698,7 +698,7 @@ namespace Pellarex.CRM
         {
             // AnagraficaLeads is hidden from the check-type combo whatever the value of
             // VerificaPresenzaAnagrafica. Only the read-only state depends on that flag.
-            TipoAnagraficaVerifica.HiddenValues.Add((short)TipoVerificaAnagrafica.AnagraficaLeads);
+            TipoAnagraficaVerifica.HiddenValues.Add((short)Pellarex.Enum.TipoAnagrafica.Lead);
             if (Entity.VerificaPresenzaAnagrafica)
             {
                 TipoAnagraficaVerifica.IsReadOnly = false;
@@ -721,8 +721,8 @@ namespace Pellarex.CRM
             if (Entity.VerificaPresenzaAnagrafica)
             {
                 //Mostro la colonna del tipo è searchable
-                Anagrafiche.HiddenColumns.Remove(nameof(RigaLeadImportato.TipoImportazioneLeads));
-                Anagrafiche.HiddenColumns.Remove(nameof(RigaLeadImportato.AnagraficaTrovata));
+                Anagrafiche.HiddenColumns.Remove(nameof(RigaLeadImportatoBase.TipoImportazioneLeads));
+                Anagrafiche.HiddenColumns.Remove(nameof(RigaLeadImportatoBase.AnagraficaTrovata));
                 Anagrafiche_TipoImportazioneLeads.IsReadOnly = false;
                 // Clearing first matters. Each call hides exactly one of Forza and Scarta. Without
                 // it, switching ForzaDatiAnagrafici back and forth would end with both values
@@ -745,8 +745,8 @@ namespace Pellarex.CRM
                 // With the check off, the import-type column is hidden and also made read-only.
                 Anagrafiche_TipoImportazioneLeads.IsReadOnly = true;
                 //Nascondo la colonna del tipo è searchable
-                Anagrafiche.HiddenColumns.Add(nameof(RigaLeadImportato.TipoImportazioneLeads));
-				Anagrafiche.HiddenColumns.Add(nameof(RigaLeadImportato.AnagraficaTrovata));
+                Anagrafiche.HiddenColumns.Add(nameof(RigaLeadImportatoBase.TipoImportazioneLeads));
+				Anagrafiche.HiddenColumns.Add(nameof(RigaLeadImportatoBase.AnagraficaTrovata));
 			}
         }
 
