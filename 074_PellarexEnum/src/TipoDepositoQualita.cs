@@ -10,5 +10,12 @@ namespace Pellarex.Enum
         Transito = 1,
 
         Qualita = 2,
+        Scarti = 3,
+        Difettosita = 4,
+        ZonaInCarico = 5,
+        SbloccaInQuarantena = 6,
+        ConsegnaPerCollaudo = 7,
+        Collaudo = 8,
+        Quarantena = 9,
     }
 }

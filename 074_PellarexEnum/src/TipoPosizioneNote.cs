@@ -12,5 +12,23 @@ namespace Pellarex.Enum
         Nessuna = 2,
 
         RigheInizio = 3,
+        All = 4,
+        Documento = 5,
+        Creazione = 6,
+        NoteInRiga = 7,
+        Inizio = 8,
+        UltimoDocumento = 9,
+        DaAnalizzare = 10,
+        UltimaRiga = 11,
+        DaImpostazioneAnagrafica = 12,
+        PrimaRiga = 13,
+        AggiungeRigheRiferimentoNotaArticoloInizio = 14,
+        Normale = 15,
+        AggiungeRigheSoloPerArticoliStessoCodArtPadre = 16,
+        AggiungeRigheRiferimentoDocPrec = 17,
+        StampaNote = 18,
+        StampaflaggNote = 19,
+        Multipla = 20,
+        Riga = 21,
     }
 }

@@ -11,11 +11,28 @@ namespace Pellarex.Scadenziari
 		EstrattoContoClienti
 	}
 
-	public enum TipologiaAnalisi { Attivo, Passivo }
+	public enum TipologiaAnalisi { Attivo, Passivo,
+ TuttiCrediti = 2,
+ SoloEffetti = 3 }
 
     public enum ConsideraEffetti
 	{
-		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio 
+		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio,
+		Tutti = 4,
+		ScadenzaPresentazione = 5,
+		BuoniEInsoluti = 6,
+		Salvi = 7,
+		Insoluti = 8,
+		TutteQuelleDiversaDaEffettoSbf = 9,
+		SoloEffettiPresentatiScontati = 10,
+		SoloEffettiRiemessi = 11,
+		SoloEffetti = 12,
+		NonPagatiEffetti = 13,
+		EffettiInPortafoglioEVenduti = 14,
+		SoloEffettiVenduti = 15,
+		EscludiFuoriCicloAttivo = 16,
+		SoloNonBonificati = 17,
+		InsolutiEriba = 18 
 	}
 
 	public enum TipoScadenze
