@@ -176,9 +176,9 @@ namespace Pellarex.TimeSheet
             // The default accounts use the staff member's own role, not the role override above.
             // They are assigned at the end whatever project or cost centre is found.
             var defaultContoCommessa = AlbeTorCommon.GetDefaultContoAnaliticoCOM(AlbeTor, personale.CentroLavoro, timeSheetRigheParamEntity.LavorazioneInterna,
-                Enum.TipoMovimentoAnalitico.Manodopera, null, null, personale.CodicePersonale, personale.Ruolo);
+                Enum.TipoMovimentoAnalitico.Manodopera, null, null, personale.CodicePersonale, personale.Ruolo, Enum.TipoRipartoAnalitico.Costo);
             var defaultContoCdc = AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, personale.CentroLavoro, timeSheetRigheParamEntity.LavorazioneInterna,
-                Enum.TipoMovimentoAnalitico.Manodopera, null, null, personale.CodicePersonale, personale.Ruolo);
+                Enum.TipoMovimentoAnalitico.Manodopera, null, null, personale.CodicePersonale, personale.Ruolo, Enum.TipoRipartoAnalitico.Costo);
 
             var lavorazione = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRigheParamEntity.LavorazioneInterna, Enum.TipoArticolo.LavorazioneInterna);
 

@@ -41,8 +41,8 @@ namespace Pellarex.Analitica
 			this.RigheMovimentoAnalitico_SottocentroSottocommessa.ViewName = "SottoCommesse";
 			this.RigheMovimentoAnalitico_SottocentroSottocommessa.BrowserFilter = this.RigheMovimento_Sottocommessa_BrowserFilter;
 			// Costo and Ricavo are hidden from the linked-row type combo, which is also read-only.
-			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add(TipoMovimentoAnalitico.Costo);
-			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add(TipoMovimentoAnalitico.Ricavo);
+			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.Costo);
+			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.Ricavo);
 			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.IsReadOnly = true;
 			this.RigheMovimentoAnalitico.CurrentPositionChanged = this.RigheMovimentoAnalitico_CurrentPositionChanged;
 			this.TotaleMovimento.IsReadOnly = true;
