@@ -123,7 +123,7 @@ namespace Pellarex.Acquisti
 
         public static List<RigaDocumentoOperativoResult> GetRigaDocumentoAcquistoResultArray(this EDIAbstractFactoryBase instance, DocumentoAcquistoEntity documentoEntity, int idRiga, string schemaImportazione, string file, bool ricalcoloDefaultDocumento)
         {
-            return instance.GetRigaDocumentoAcquistoResultArray(documentoEntity, idRiga, schemaImportazione, file, ricalcoloDefaultDocumento, TipoImportazione.Nessuno);
+            return instance.GetRigaDocumentoAcquistoResultArray(documentoEntity, idRiga, schemaImportazione, file, ricalcoloDefaultDocumento, TipoImportazione.Nessuna);
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace Pellarex.Acquisti
                 esplosioneParam.ValoreProdottoFinito = riga.ValoreUnitario;
             }
             esplosioneParam.ParametriResultProdottoFinito = parametriEsplosioneDistintaBase.ParametriResultProdottoFinito;
-            var distintaBaseResult = instance.GetEntityDataInfo<EsplosioneDistintaBaseEntityDataInfoAcquisto>(nameof(EsplosioneDistintaBase), esplosioneParam);
+            var distintaBaseResult = instance.GetEntityDataInfo<EsplosioneDistintaBaseEntityDataInfoAcquisto>("EsplosioneDistintaBase", esplosioneParam);
 
             return distintaBaseResult;
             
@@ -294,7 +294,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public static ChiusuraSaldoOLTResult GetChiusuraSaldoOLTResult(this EDIAbstractFactoryBase instance, ChiusuraSaldoOLTParamEntity paramEntity)
         {
-            return instance.GetEntityDataInfo<ChiusuraSaldoOLTResult>(nameof(ChiusuraSaldoOLT), paramEntity);
+            return instance.GetEntityDataInfo<ChiusuraSaldoOLTResult>("ChiusuraSaldoOLT", paramEntity);
         }
 
         /// <summary>
