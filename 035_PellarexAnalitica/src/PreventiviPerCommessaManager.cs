@@ -172,13 +172,13 @@ namespace Pellarex.Analitica
 
             // Only the TipoRigaSAL values left out of this list can be chosen for a billing-plan
             // row on this screen.
-            RigheSAL_TipoRiga.HiddenValues.Add(TipoRigaSAL.MateriePrimeConsumabili);
-            RigheSAL_TipoRiga.HiddenValues.Add(TipoRigaSAL.ProdottiFiniti);
-            RigheSAL_TipoRiga.HiddenValues.Add(TipoRigaSAL.Provvigioni);
-            RigheSAL_TipoRiga.HiddenValues.Add(TipoRigaSAL.LavorazioniEsterne);
-            RigheSAL_TipoRiga.HiddenValues.Add(TipoRigaSAL.CommessaDerivata);
-            RigheSAL_TipoRiga.HiddenValues.Add(TipoRigaSAL.FasiRilevate);
-            RigheSAL_TipoRiga.HiddenValues.Add(Enum.TipoRigaSAL.Risconto);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)TipoRigaSAL.MateriePrimeConsumabili);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)TipoRigaSAL.ProdottiFiniti);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)TipoRigaSAL.Provvigioni);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)TipoRigaSAL.LavorazioniEsterne);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)TipoRigaSAL.CommessaDerivata);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)TipoRigaSAL.FasiRilevate);
+            RigheSAL_TipoRiga.HiddenValues.Add((int)Enum.TipoRigaSAL.Risconto);
 
             //Preventivo Ivato
             DichiarazioneIntenti.ViewName = "DichiarazioniIntento";

@@ -54,7 +54,7 @@ namespace Pellarex.Common
 			causaleDurata = proprietaDocumentoContabile.CausaleDurataConcessione;
 			// Only lines on fixed-asset sub-accounts that carry an asset code or an asset master
 			// code make rows. An entry with none of these leaves the movement with no rows.
-			foreach (PrimaNotaRigaDocumento rigaContabile in primaNotaDocumento.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.CaratteristicheConto == EDIEnums.CaratteristicheConto.cconSottoConto01Immobilizazioni && (!String.IsNullOrWhiteSpace(a.CodiceCespite) || !String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))))
+			foreach (PrimaNotaRigaDocumento rigaContabile in primaNotaDocumento.GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.CaratteristicheConto == EDIEnums.CaratteristicheConto.Immobilizzazioni && (!String.IsNullOrWhiteSpace(a.CodiceCespite) || !String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))))
 			{
 				rigaMovimento = movimentoCespite.RigheMovimento.CreateRow();
 				movimentoCespite.RigheMovimento.Add(rigaMovimento);
@@ -200,7 +200,7 @@ namespace Pellarex.Common
 			// is.
 			if (!String.IsNullOrWhiteSpace(movimentoCespite.Classe) && movimentoCespite.NumerazioneDaAssegnare)
 			{
-				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, EDIEnums.TipologiaDocumento.MovimentiCespiti, movimentoCespite.DataRegistrazione, EDIEnums.TipoFamigliaDocumento.Base, EDIEnums.TipoRegistro.Nessuno, movimentoCespite.Classe);
+				NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, EDIEnums.TipologiaDocumento.MovimentoCespite, movimentoCespite.DataRegistrazione, EDIEnums.TipoFamigliaDocumento.Nessuno, EDIEnums.TipoRegistro.Nessuno, movimentoCespite.Classe);
 				if (numerazioneDocumento.IsValid)
 					movimentoCespite.Protocollo = numerazioneDocumento.UltimoNumero;
 			}
