@@ -1,6 +1,6 @@
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.CoreFramework;
 using Pellarex.EstroAF.WPF;
-using Pellarex.WPF.UI;
 using System;
 using System.Windows;
 using System.Windows.Controls;

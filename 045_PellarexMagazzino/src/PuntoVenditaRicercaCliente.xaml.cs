@@ -4,6 +4,7 @@ using System;
 using Pellarex.EstroAF.WPF;
 using System.Windows;
 using System.Windows.Controls;
+using Pellarex.EstroAF;
 using System.Windows.Data;
 using System.Text.RegularExpressions;
 

@@ -3,6 +3,7 @@ using Pellarex.EstroAF.WPF;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
+using Pellarex.EstroAF;
 using System;
 using System.Windows.Controls;
 

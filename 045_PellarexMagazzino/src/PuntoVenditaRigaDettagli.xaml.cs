@@ -1,7 +1,7 @@
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.CoreFramework;
 using Pellarex.EstroAF.WPF;
-using Pellarex.WPF.UI;
 using System;
 using System.Linq;
 using System.Windows;

@@ -1,3 +1,4 @@
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.CoreFramework;
 using Pellarex.EstroAF.WPF;
 using System;

@@ -6,6 +6,7 @@ namespace Pellarex.Magazzino
 	using System.Windows.Controls;
 	using System.Windows.Input;
 	using System.Windows.Media;
+	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.Core;
     using Pellarex.EstroAF.WPF;
 

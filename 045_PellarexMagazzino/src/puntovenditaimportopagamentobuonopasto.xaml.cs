@@ -1,11 +1,10 @@
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Pellarex.EstroAF.WPF.Utility.Behaviors;
-
 namespace Pellarex.Magazzino
 {
     public partial class PuntoVenditaImportoPagamentoBuonoPasto : Pellarex.EstroAF.WPF.CodeWindowBase

@@ -3,6 +3,7 @@ namespace Pellarex.Magazzino
     using System;
     using System.Linq;
     using System.Windows;
+    using Pellarex.EstroAF;
     using Pellarex.EstroAF.Core;
     using Pellarex.EstroAF.WPF;
 

@@ -5,6 +5,7 @@ namespace Pellarex.Magazzino
     using System.Windows;
 	using System.Windows.Media;
     using System.Windows.Input;
+    using Pellarex.EstroAF;
     using Pellarex.EstroAF.Core;
     using Pellarex.EstroAF.WPF;
 

@@ -1,7 +1,7 @@
+using Pellarex.EstroAF;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using static Pellarex.EstroAF.WPF.UserMessageWindow;
 using System.Text.RegularExpressions;
 using System.Windows.Data;
 

@@ -1,16 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ClassLibraryAF.Utility;
-using DatiComuniEntity;
-using EstroAF.ParameterNames;
-using EstroAF.Services;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.StampeEC;
-using Statistiche.Entity;
-using Statistiche.Generic;
-using StatisticheEntity;
-using Utility;
-
 namespace Pellarex.Statistiche
 {
     /// <summary>

@@ -1,19 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ClassLibraryAF.Utility;
-using DatiComuniEntity;
-using EstroAF.ParameterNames;
-using EstroAF.Services;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.StampeEC;
-using Statistiche.Generic;
-using Statistiche.Entity;
-using StatisticheEntity;
-using Utility;
-using ValviMex.AccessControl;
-using NameLibrary.AccessControl;
-using EstroAF.DynamicConfiguration;
-
 namespace Pellarex.Statistiche
 {
     /// <summary>

@@ -1,10 +1,5 @@
 using System.Windows;
-using DatiComuniEntity;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.StampeEC;
-using StatisticheEntity;
-using Utility;
-
 namespace Pellarex.Statistiche
 {
     /// <summary>

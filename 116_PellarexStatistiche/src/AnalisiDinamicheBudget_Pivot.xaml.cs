@@ -1,5 +1,6 @@
 using DevExpress.XtraPivotGrid.Localization;
 using Pellarex.Common;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using System;
 using System.Data;

@@ -1,5 +1,5 @@
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
-using Pellarex.QuickHub;
 using System;
 
 namespace Pellarex.Statistiche

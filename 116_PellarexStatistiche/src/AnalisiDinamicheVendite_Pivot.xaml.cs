@@ -1,5 +1,6 @@
 using DevExpress.Xpf.PivotGrid;
 using Pellarex.Common;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using Pellarex.Enum;
 using System;

@@ -1,14 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using DatiComuniEntity;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.StampeEC;
-using EstroAF.DynamicConfiguration;
-using EstroAF.ParameterNames;
-using EstroAF.Services;
-using Statistiche.Entity;
-using StatisticheEntity;
-
 namespace Pellarex.Statistiche
 {
     /// <summary>

@@ -1,17 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Pellarex.EstroAF.WPF;
-using EstroAF.Services;
-using Statistiche.Entity;
-using StatisticheEntity;
-using ClassLibraryAF.Utility;
-using EstroAF.ParameterNames;
-using Statistiche.Generic;
-using SubSystems;
-using Utility;
-using DatiComuniEntity;
-using Pellarex.EstroAF.WPF.StampeEC;
-
 namespace Pellarex.Statistiche
 {
     /// <summary>

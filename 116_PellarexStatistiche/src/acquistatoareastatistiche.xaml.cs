@@ -1,5 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using System.Windows;
 using System.Windows.Controls;

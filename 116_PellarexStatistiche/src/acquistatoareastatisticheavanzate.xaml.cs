@@ -1,5 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using System.Data.SqlClient;
 using System.Windows;

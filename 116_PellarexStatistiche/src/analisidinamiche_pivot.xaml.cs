@@ -2,6 +2,7 @@ using DevExpress.Xpf.PivotGrid;
 using DevExpress.XtraPivotGrid;
 using Pellarex.Common;
 using Pellarex.Enum;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using System;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;

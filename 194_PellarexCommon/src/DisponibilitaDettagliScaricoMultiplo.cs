@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.EstroAF.SerializeTools;
 using Pellarex.EstroAF.WPF;
 using System.Linq;
 

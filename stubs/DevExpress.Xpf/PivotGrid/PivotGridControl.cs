@@ -3,12 +3,16 @@
 // calls are here, written from those calls; the grid draws nothing.
 
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using DevExpress.Xpf.PivotGrid.Printing;
+using DevExpress.XtraPivotGrid;
 
 namespace DevExpress.Xpf.PivotGrid
 {
@@ -23,7 +27,7 @@ namespace DevExpress.Xpf.PivotGrid
             Fields = new PivotGridFieldCollection();
         }
 
-        public PivotGridFieldCollection Fields { get; private set; }
+        public PivotGridFieldCollection Fields { get; }
 
         public object DataSource { get; set; }
 
@@ -34,6 +38,65 @@ namespace DevExpress.Xpf.PivotGrid
         public bool AllowConditionalFormattingMenu { get; set; }
 
         public int ChartMaxSeriesCount { get; set; }
+
+        // Raised by the real grid on user actions (context menu, drag of a field, filter); the
+        // stand-in has no user interface, so only the field list events are ever raised.
+        public event EventHandler<PopupMenuShowingEventArgs> PopupMenuShowing;
+
+        public event EventHandler<PivotFieldEventArgs> FieldAreaChanged;
+
+        public event EventHandler<PivotFieldEventArgs> FieldFilterChanged;
+
+        public event RoutedEventHandler ShownFieldList;
+
+        public event RoutedEventHandler HiddenFieldList;
+
+        /// <summary>
+        /// The chart points of the grid's current cells. The stand-in computes no cells, so the
+        /// list is empty.
+        /// </summary>
+        public IEnumerable ChartDataSource
+        {
+            get { return new List<PivotChartDataSourceRowItem>(); }
+        }
+
+        public void ShowFieldList()
+        {
+            ShownFieldList?.Invoke(this, new RoutedEventArgs());
+        }
+
+        public void HideFieldList()
+        {
+            HiddenFieldList?.Invoke(this, new RoutedEventArgs());
+        }
+
+        /// <summary>
+        /// The stand-in has no filter editor window: nothing is shown.
+        /// </summary>
+        public void ShowFilterEditor()
+        {
+        }
+
+        public void ExportToXlsx(string filePath)
+        {
+            throw new NotSupportedException("The pivot grid stand-in cannot export to Excel: " + filePath);
+        }
+
+        public void ExportToPdf(string filePath)
+        {
+            throw new NotSupportedException("The pivot grid stand-in cannot export to PDF: " + filePath);
+        }
+
+        /// <summary>
+        /// Restores the layout saved in the file (see RestoreLayoutFromStream).
+        /// </summary>
+        public void RestoreLayoutFromXml(string filePath)
+        {
+            using (FileStream stream = File.OpenRead(filePath))
+            {
+                RestoreLayoutFromStream(stream);
+            }
+        }
 
         /// <summary>
         /// Writes the fields as &lt;PivotGridLayout&gt;&lt;Field .../&gt;&lt;/PivotGridLayout&gt; from the

@@ -30,5 +30,9 @@ namespace DevExpress.Xpf.PivotGrid
         public string CellFormat { get; set; }
 
         public string ValueFormat { get; set; }
+
+        public string Caption { get; set; }
+
+        public bool Visible { get; set; } = true;
     }
 }
