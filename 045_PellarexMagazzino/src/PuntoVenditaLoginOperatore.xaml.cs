@@ -58,7 +58,7 @@ namespace Pellarex.Magazzino
             else
             {
                 String exMessage = "Password non valida.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(exMessage, TextType.Text), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(exMessage, TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
                 {
                 }, (result2) =>
                 {

@@ -124,7 +124,7 @@ namespace Pellarex.Magazzino
             }
             else if (sberrore.Length == 0 && sbWarnLog.Length != 0)
             {
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(sbWarnLog.ToString() + "\nVuoi preseguire?", TextType.Text), UserMessageButton.YesNo, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(sbWarnLog.ToString() + "\nVuoi preseguire?", TextItemStyle.Normal), UserMessageButton.YesNo, (result1) =>
                 {
                     ResultEntity result = new ResultEntity();
 
@@ -145,7 +145,7 @@ namespace Pellarex.Magazzino
                     sberrore.AppendLine(sbWarnLog.ToString());
                 }
 
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextType.Text), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
                 {
                 }, (result2) =>
                 {
@@ -178,7 +178,7 @@ namespace Pellarex.Magazzino
 
                 sberrore.AppendLine("Progressivo dello scontrino di reso non corretto.");
 
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextType.Text), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
                 {
 
                 }, (result2) =>

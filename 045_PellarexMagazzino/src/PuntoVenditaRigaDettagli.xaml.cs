@@ -140,7 +140,7 @@ namespace Pellarex.Magazzino
                     {
                         messaggeBox = messaggeBox + m.Text + Environment.NewLine;
                     }
-                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextType.Text), UserMessageButton.OK, (result1) =>
+                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
                     {
                     }, (result2) =>
                     {
@@ -279,7 +279,7 @@ namespace Pellarex.Magazzino
                         {
                             messaggeBox = messaggeBox + m.Text + Environment.NewLine;
                         }
-                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextType.Text), UserMessageButton.OK, (result1) =>
+                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
                         {
                         }, (result2) =>
                         {

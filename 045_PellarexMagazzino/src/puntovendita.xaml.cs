@@ -868,7 +868,7 @@ namespace Pellarex.Magazzino
                                         else
                                         {
                                             Entity.RagioneSociale = rEntity.Data["RagioneSociale"].ToString();
-                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Common.CommonEnum.TipoPagamento.Nessuno;
+                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Enum.TipoPagamentoCassa.Nessuno;
                                             this.btnDDTEmesso.IsEnabled = Entity.RigheScontrino.Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Normale).Count() > 0 && Entity.Cassa != null && Entity.RigheScontrino.Where(a => a.Reso).Count() == 0;
 
                                             if (this.btnFattura.IsChecked == true && !this.btnFattura.IsEnabled)
@@ -1091,7 +1091,7 @@ namespace Pellarex.Magazzino
                                         else
                                         {
                                             Entity.RagioneSociale = rEntity.Data["RagioneSociale"].ToString();
-                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Common.CommonEnum.TipoPagamento.Nessuno;
+                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Enum.TipoPagamentoCassa.Nessuno;
                                             this.btnDDTEmesso.IsEnabled = Entity.RigheScontrino.Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Normale).Count() > 0 && Entity.Cassa != null && Entity.RigheScontrino.Where(a => a.Reso).Count() == 0;
 
                                             if (this.btnFattura.IsChecked == true && !this.btnFattura.IsEnabled)

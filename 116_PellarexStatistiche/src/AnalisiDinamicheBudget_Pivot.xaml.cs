@@ -264,15 +264,15 @@ namespace Pellarex.Statistiche
         /// </summary>
         private void ImpostaFieldsDinamiciCriterio(Enum.TipoValoreCriterioBudget idValoreCriterioBudget, int order)
         {
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Cliente && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Cliente
-                 && Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Fornitore && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Fornitore
-                 && Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Agente && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Agente)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.IdCliente && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.IdCliente
+                 && Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.IdFornitore && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.IdFornitore
+                 && Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.IdAgente && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.IdAgente)
             {
                 pivotGridControl1.Fields["RagioneSociale"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Fornitore || idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Cliente || idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Agente)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.IdFornitore || idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.IdCliente || idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.IdAgente)
                 {
                     pivotGridControl1.Fields["RagioneSociale"].AreaIndex = order;
                     pivotGridControl1.Fields["RagioneSociale"].Visible = true;
@@ -281,7 +281,7 @@ namespace Pellarex.Statistiche
                     // labelled "Agente". Outside sales, the caption is always "Fornitore".
                     if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.CicloAttivo)
                     {
-                        if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Cliente)
+                        if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.IdCliente)
                             pivotGridControl1.Fields["RagioneSociale"].Caption = "Cliente";
                         else
                             pivotGridControl1.Fields["RagioneSociale"].Caption = "Agente";
@@ -293,21 +293,21 @@ namespace Pellarex.Statistiche
                 }
 
             }
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CategoriaCliente && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CategoriaCliente
-             && Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CategoriaFornitore && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CategoriaFornitore)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodCatCliente && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodCatCliente
+             && Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodCatFornitore && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodCatFornitore)
             {
                 pivotGridControl1.Fields["Categoria"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CategoriaCliente)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodCatCliente)
                 {
                     pivotGridControl1.Fields["Categoria"].AreaIndex = order;
                     pivotGridControl1.Fields["Categoria"].Visible = true;
                     pivotGridControl1.Fields["Categoria"].Area = DevExpress.Xpf.PivotGrid.FieldArea.RowArea;
                     pivotGridControl1.Fields["Categoria"].Caption = "Cat. Cliente";
                 }
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CategoriaFornitore)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodCatFornitore)
                 {
                     pivotGridControl1.Fields["Categoria"].AreaIndex = order;
                     pivotGridControl1.Fields["Categoria"].Visible = true;
@@ -317,13 +317,13 @@ namespace Pellarex.Statistiche
             }
 
 
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Articolo && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Articolo)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodArt && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodArt)
             {
                 pivotGridControl1.Fields["CodArt"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Articolo)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodArt)
                 {
                     pivotGridControl1.Fields["CodArt"].AreaIndex = order;
                     pivotGridControl1.Fields["CodArt"].Visible = true;
@@ -331,65 +331,65 @@ namespace Pellarex.Statistiche
                 }
 
             }
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Area && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Area)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodArea && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodArea)
             {
                 pivotGridControl1.Fields["Area"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Area)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodArea)
                 {
                     pivotGridControl1.Fields["Area"].AreaIndex = order;
                     pivotGridControl1.Fields["Area"].Visible = true;
                     pivotGridControl1.Fields["Area"].Area = DevExpress.Xpf.PivotGrid.FieldArea.RowArea;
                 }
             }
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Merceologico && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Merceologico)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodCatMerc && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodCatMerc)
             {
                 pivotGridControl1.Fields["CodMerc"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Merceologico)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodCatMerc)
                 {
                     pivotGridControl1.Fields["CodMerc"].AreaIndex = order;
                     pivotGridControl1.Fields["CodMerc"].Visible = true;
                     pivotGridControl1.Fields["CodMerc"].Area = DevExpress.Xpf.PivotGrid.FieldArea.RowArea;
                 }
             }
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Famiglia && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Famiglia)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodFamiglia && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodFamiglia)
             {
                 pivotGridControl1.Fields["CodFamiglia"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Famiglia)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodFamiglia)
                 {
                     pivotGridControl1.Fields["CodFamiglia"].AreaIndex = order;
                     pivotGridControl1.Fields["CodFamiglia"].Visible = true;
                     pivotGridControl1.Fields["CodFamiglia"].Area = DevExpress.Xpf.PivotGrid.FieldArea.RowArea;
                 }
             }
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Statistico && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Statistico)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodCatStat && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodCatStat)
             {
                 pivotGridControl1.Fields["CodStat"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Statistico)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodCatStat)
                 {
                     pivotGridControl1.Fields["CodStat"].AreaIndex = order;
                     pivotGridControl1.Fields["CodStat"].Visible = true;
                     pivotGridControl1.Fields["CodStat"].Area = DevExpress.Xpf.PivotGrid.FieldArea.RowArea;
                 }
             }
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Classe && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Classe)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodClasse && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodClasse)
             {
                 pivotGridControl1.Fields["CodClasse"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Classe)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodClasse)
                 {
                     pivotGridControl1.Fields["CodClasse"].AreaIndex = order;
                     pivotGridControl1.Fields["CodClasse"].Visible = true;
@@ -397,13 +397,13 @@ namespace Pellarex.Statistiche
                 }
             }
 
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Natura && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Natura)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodNatura && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodNatura)
             {
                 pivotGridControl1.Fields["CodNatura"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Natura)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodNatura)
                 {
                     pivotGridControl1.Fields["CodNatura"].AreaIndex = order;
                     pivotGridControl1.Fields["CodNatura"].Visible = true;
@@ -411,13 +411,13 @@ namespace Pellarex.Statistiche
                 }
             }
 
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Marca && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Marca)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodMarca && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodMarca)
             {
                 pivotGridControl1.Fields["CodMarca"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Marca)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodMarca)
                 {
                     pivotGridControl1.Fields["CodMarca"].AreaIndex = order;
                     pivotGridControl1.Fields["CodMarca"].Visible = true;
@@ -425,13 +425,13 @@ namespace Pellarex.Statistiche
                 }
             }
 
-            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.Modello && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.Modello)
+            if (Entity.IdCampoPrimoLivello != Enum.TipoValoreCriterioBudget.CodModello && Entity.IdCampoSecondoLivello != Enum.TipoValoreCriterioBudget.CodModello)
             {
                 pivotGridControl1.Fields["CodModello"].Visible = false;
             }
             else
             {
-                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.Modello)
+                if (idValoreCriterioBudget == Enum.TipoValoreCriterioBudget.CodModello)
                 {
                     pivotGridControl1.Fields["CodModello"].AreaIndex = order;
                     pivotGridControl1.Fields["CodModello"].Visible = true;

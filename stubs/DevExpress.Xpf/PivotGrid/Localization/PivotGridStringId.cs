@@ -29,6 +29,27 @@ namespace DevExpress.XtraPivotGrid.Localization
         FieldListCaption,
         Popup_HidePrefilterArea,
         HideFieldList,
-        Popup_HidePrefilter
+        Popup_HidePrefilter,
+        FilterEditorCaption,
+        FilterList,
+        MenuCollapse,
+        MenuCollapseAll,
+        MenuExpand,
+        MenuExpandAll,
+        MenuHeadersTotal,
+        MenuHideFilterEditor,
+        MenuHideFilterEditorFilters,
+        MenuHideFilterList,
+        MenuRefreshData,
+        MenuShowFieldsInHeaders,
+        MenuShowFilterEditor,
+        MenuShowFilterList,
+        MenuShowOnlyColFieldsInHeaders,
+        MenuSortRowsBySpecificColumn,
+        MenuSortRowsBySpecificValue,
+        PopupColumnHeaderText,
+        PopupDataHeaderText,
+        PopupFilterHeaderText,
+        PopupRowHeaderText
     }
 }
