@@ -358,7 +358,7 @@ namespace Pellarex.Listini
         {
 
             // Only insertion templates built for the article registry are offered.
-            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, (int)TemplateType.Inserimento));
+            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, (int)TemplateType.Card));
 
             arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.Equal, "AnagraficaArticoli"));
 
@@ -368,7 +368,7 @@ namespace Pellarex.Listini
         {
 
             // Only insertion templates built for the service registry are offered.
-            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, (int)TemplateType.Inserimento));
+            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, (int)TemplateType.Card));
 
             arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.Equal, "AnagraficaServizi"));
 

@@ -261,7 +261,7 @@ namespace Pellarex.Listini
                 arg.CloseWindow = false;
                 InvioMailListiniSimulazione invioMailListiniSimulazione = arg.CurrentItem as InvioMailListiniSimulazione;
                 EMailEntity mailEntity = LeggiMailEntity(invioMailListiniSimulazione);
-                if (ClientCommand.ShowComposeMail(mailEntity, false, null) == UserMessageResult.Apply)
+                if (ClientCommand.ShowComposeMail(mailEntity, false, null) == UserMessageResult.OK)
                 {
                     AggiungiMailModificata(mailEntity, invioMailListiniSimulazione.IdAnagrafica);
                 }

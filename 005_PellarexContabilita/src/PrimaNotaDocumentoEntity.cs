@@ -1358,7 +1358,7 @@ namespace  Pellarex.Contabilita
         {
             base.SetCausale(causale, applicaDefaultTipoRegistro);
 
-            if (EntityState == CardEntityState.Added || EntityState == CardEntityState.CopiedRecord)
+            if (EntityState == CardEntityState.Added || EntityState == CardEntityState.Copy)
             {
                 TipoControparte = CausaleEDI.TipoAnagrafica;
             }
@@ -1621,7 +1621,7 @@ namespace  Pellarex.Contabilita
         {
             base.SetDatiDefaultAnalitica();
 
-            if (this.EntityState == OriginaleEntityState.NewRecord)
+            if (this.EntityState == OriginaleEntityState.Added)
             {
                 switch (TipoRegistro)
                 {

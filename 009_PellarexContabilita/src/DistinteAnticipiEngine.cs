@@ -237,7 +237,7 @@ namespace Pellarex.Contabilita
                     this.SetProssimoNumero(db);
                     this.UpdateDistinta(db);
                     break;
-                case Pellarex.EstroAF.CardEntityState.ToBeUpdated:
+                case Pellarex.EstroAF.CardEntityState.Modified:
                     this.UpdateDistinta(db);
                     break;
                 // The cleanup queries below find their instalments and documents through
@@ -548,7 +548,7 @@ namespace Pellarex.Contabilita
             {
                 // Runs only when an open batch of type Definitiva is being saved with a
                 // presentation chosen in the dialog.
-                if (this.Entity.StatoDistinta == Enum.StatoDistinteAnticipi.Aperta && this.Entity.EntityState == CardEntityState.ToBeUpdated && this.Entity.TipoPresentazione == Enum.TipoPresentazioneAnticipi.Definitiva)
+                if (this.Entity.StatoDistinta == Enum.StatoDistinteAnticipi.Aperta && this.Entity.EntityState == CardEntityState.Modified && this.Entity.TipoPresentazione == Enum.TipoPresentazioneAnticipi.Definitiva)
                 {
                     foreach (var riga in this.Entity.RigheDistintaAnticipi)
                     {

@@ -28,7 +28,7 @@ namespace Pellarex.Contabilita
         {
             if (mEntity.CurrentState == "Selezione")
             {
-                if (operation == WizardOperation.SaveState || operation == WizardOperation.Conferma)
+                if (operation == WizardOperation.SaveState || operation == WizardOperation.Confirm)
                 {
                     ControllaSelezionati(messageList);
                 }

@@ -146,7 +146,7 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("@CodScritturaExtra", DataType.String, riga.CodScritturaExtra));
             parameters.Add(new DataParameter("@Entrata", DataType.Decimal, riga.Entrata));
             parameters.Add(new DataParameter("@Uscita", DataType.Decimal, riga.Uscita));
-            parameters.Add(new DataParameter("@TempTableColumnState ", DataType.Int, TempTableColumnState.Visible));
+            parameters.Add(new DataParameter("@TempTableColumnState ", DataType.Int, TempTableColumnState.Unchanged));
             parameters.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
             return parameters;

@@ -2641,7 +2641,7 @@ namespace Pellarex.Contabilita
                         nomeFileAllegato += ".pdf";
                     }
                 
-                    dms.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdDocumento.ToString(), nomeFileAllegato, allegatoXmlB, false, FeAttachmentType.Allegato, false);
+                    dms.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdDocumento.ToString(), nomeFileAllegato, allegatoXmlB, false, FeAttachmentType.NotSet, false);
                 }
             }
 
@@ -2653,7 +2653,7 @@ namespace Pellarex.Contabilita
             if (!string.IsNullOrEmpty(fileXml))
             {
                 byte[] xmlPertItalia = Encoding.UTF8.GetBytes(fileXml);
-                dms.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdDocumento.ToString(), Entity.NomeFileXmlAcquisti, xmlPertItalia, false, FeAttachmentType.PartItalia, false);
+                dms.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdDocumento.ToString(), Entity.NomeFileXmlAcquisti, xmlPertItalia, false, FeAttachmentType.Xml, false);
             }
         }
 

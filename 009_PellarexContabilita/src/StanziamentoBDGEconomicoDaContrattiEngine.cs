@@ -207,7 +207,7 @@ namespace Pellarex.Contabilita
                 // When the year already has a budget, only the first IdBudget found is loaded and
                 // extended. EditToCheck marks it as an edit to be validated.
                 budgetEconomicoEntity = budgetEconomicoEngine.ExecuteRead<BudgetEconomicoEntity>(dt.Rows[0].GetField<int>("IdBudget"), false);
-                budgetEconomicoEntity.EntityState = CardEntityState.EditToCheck;
+                budgetEconomicoEntity.EntityState = CardEntityState.Modified;
             }
 
             else

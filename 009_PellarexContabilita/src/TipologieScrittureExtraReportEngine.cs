@@ -30,7 +30,7 @@ namespace Pellarex.Contabilita
             // entry type.
             if (codiciPortata.Count > 0)
             {
-                parameters.Add("CodScritturaExtra", "CodScritturaExtra", "CRDTipoScrittureExtra", DataType.ToString, Operator.CodPortata, codiciPortata);
+                parameters.Add("CodScritturaExtra", "CodScritturaExtra", "CRDTipoScrittureExtra", DataType.String, Operator.In, codiciPortata);
             }
             return parameters;
         }

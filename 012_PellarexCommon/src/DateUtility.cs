@@ -2,6 +2,7 @@ using Pellarex.EstroAF;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Pellarex.Enum;
 
 namespace Pellarex.Common
 {
@@ -135,6 +136,47 @@ namespace Pellarex.Common
             }
 
             return char.ToUpper(testo[0], mItalian) + testo.Substring(1);
+        }
+    
+
+        /// <summary>
+        /// Default dates of an accounting entry from its registration date and the settings: an
+        /// empty document date takes the registration date; the competence date is the document
+        /// date when competenzaDaDataDocumento is set, else the registration date; the VAT
+        /// competence date follows the same rule with competenzaIvaDaDataDocumento, but only for an
+        /// entry with a VAT register that is not in suspension; the plafond date, only for the
+        /// purchase register, follows the VAT rule. Dates not concerned keep what the caller passed.
+        /// </summary>
+        public static void SetDefaultDate(DateTime dataRegistrazione, TipoRegistro tipoRegistro, bool inSospensione, TipologiaDocumento tipoDocumento,
+            ref DateTime dataDocumento, ref DateTime dataCompetenza, ref DateTime dataCompetenzaIva, ref DateTime dataPlafond,
+            bool competenzaDaDataDocumento, bool competenzaIvaDaDataDocumento)
+        {
+            if (DBHelper.IsNullDate(dataDocumento))
+                dataDocumento = dataRegistrazione;
+
+            dataCompetenza = competenzaDaDataDocumento ? dataDocumento : dataRegistrazione;
+
+            if (tipoRegistro != TipoRegistro.Nessuno && !inSospensione)
+                dataCompetenzaIva = competenzaIvaDaDataDocumento ? dataDocumento : dataRegistrazione;
+
+            if (tipoRegistro == TipoRegistro.Acquisti)
+                dataPlafond = competenzaIvaDaDataDocumento ? dataDocumento : dataRegistrazione;
+        }
+
+        /// <summary>
+        /// Default dates of an operational document: an empty document date takes the registration
+        /// date; the competence date is the document date when competenzaDaDataDocumento is set,
+        /// else the registration date; the VAT date likewise with competenzaIvaDaDataDocumento.
+        /// </summary>
+        public static void SetDefaultDate(TipologiaDocumento tipoDocumento, TipoRegistro tipoRegistro, DateTime dataRegistrazione,
+            ref DateTime dataDocumento, ref DateTime dataCompetenza, ref DateTime dataIva,
+            bool competenzaDaDataDocumento, bool competenzaIvaDaDataDocumento)
+        {
+            if (DBHelper.IsNullDate(dataDocumento))
+                dataDocumento = dataRegistrazione;
+
+            dataCompetenza = competenzaDaDataDocumento ? dataDocumento : dataRegistrazione;
+            dataIva = competenzaIvaDaDataDocumento ? dataDocumento : dataRegistrazione;
         }
     }
 }

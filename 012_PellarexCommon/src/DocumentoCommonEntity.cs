@@ -20,6 +20,7 @@ namespace Pellarex.Common
     {
         #region Variables
         protected List<RigaDocumentoDettagliata> righeDettagliate;
+        protected List<RigaDocumentoDettagliata> righeDettagliateTesta;
         private string mCommento;
         private Boolean mDaConversione;
         /// <summary>

@@ -131,6 +131,130 @@ namespace Pellarex.Common
                 || tipoDocumentoPA == Costanti.TD_NOTA_DEBITO_SEMPLIFICATA;
         }
 
+        /// <summary>
+        /// Whether a document type is an accounting document, one that is posted with its VAT
+        /// section, due dates, Intrastat and taxation data: the issued and received invoices and
+        /// credit notes and the receipts, final or provisional.
+        /// </summary>
+        public static bool DocumentoContabile(TipologiaDocumento tipoDocumento)
+        {
+            switch (tipoDocumento)
+            {
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
+                case TipologiaDocumento.RicevutaFiscale:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// Description of a document type (Costanti.TIPO_DOCUMENTO_*), in the plural when
+        /// pluralizza is set ("Fattura Emessa", "Fatture Emesse"). Types without a description
+        /// give an empty string.
+        /// </summary>
+        public static string DescrizioneTipologiaDocumento(TipologiaDocumento tipoDocumento, bool pluralizza)
+        {
+            switch (tipoDocumento)
+            {
+                case TipologiaDocumento.OffertaDiVendita:
+                    return pluralizza ? "Offerte di Vendita" : Costanti.TIPO_DOCUMENTO_OFFERTA_VENDITA;
+                case TipologiaDocumento.OrdineDaCliente:
+                    return pluralizza ? "Ordini da Cliente" : Costanti.TIPO_DOCUMENTO_ORDINE_CLIENTE;
+                case TipologiaDocumento.DDTEmesso:
+                    return pluralizza ? "Ddt Emessi" : Costanti.TIPO_DOCUMENTO_DDT_EMESSO;
+                case TipologiaDocumento.DDTEmessoAFornitore:
+                    return pluralizza ? "Ddt Emessi a Fornitore" : Costanti.TIPO_DOCUMENTO_DDT_EMESSO_FORNITORE;
+                case TipologiaDocumento.FatturaEmessa:
+                    return pluralizza ? "Fatture Emesse" : Costanti.TIPO_DOCUMENTO_FATTURA_EMESSA;
+                case TipologiaDocumento.NotaDiCreditoEmessa:
+                    return pluralizza ? "Note di Credito Emesse" : Costanti.TIPO_DOCUMENTO_NOTA_ACCREDITO_EMESSA;
+                case TipologiaDocumento.RicevutaFiscale:
+                    return pluralizza ? "Ricevute Fiscali" : Costanti.TIPO_DOCUMENTO_RICEVUTA_FISCALE;
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
+                    return pluralizza ? "Fatture Emesse Provvisorie" : Costanti.TIPO_DOCUMENTO_FATTURA_EMESSA_PROVV;
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                    return pluralizza ? "Note di Credito Emesse Provvisorie" : Costanti.TIPO_DOCUMENTO_NOTA_ACCREDITO_EMESSA_PROVV;
+                case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                    return pluralizza ? "Ricevute Fiscali Provvisorie" : Costanti.TIPO_DOCUMENTO_RICEVUTA_FISCALE_PROVV;
+                case TipologiaDocumento.OrdineAFornitore:
+                    return pluralizza ? "Ordini a Fornitore" : Costanti.TIPO_DOCUMENTO_ORDINE_FORNITORE;
+                case TipologiaDocumento.DDTRicevuto:
+                    return pluralizza ? "Ddt Ricevuti" : Costanti.TIPO_DOCUMENTO_DDT_RICEVUTO;
+                case TipologiaDocumento.DDTRicevutoDaCliente:
+                    return pluralizza ? "Ddt Ricevuti da Cliente" : Costanti.TIPO_DOCUMENTO_DDT_RICEVUTO_CLIENTE;
+                case TipologiaDocumento.FatturaRicevuta:
+                    return pluralizza ? "Fatture Ricevute" : Costanti.TIPO_DOCUMENTO_FATTURA_RICEVUTA;
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
+                    return pluralizza ? "Note di Credito Ricevute" : Costanti.TIPO_DOCUMENTO_NOTA_ACCREDITO_RICEVUTA;
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                    return pluralizza ? "Fatture Ricevute Provvisorie" : Costanti.TIPO_DOCUMENTO_FATTURA_RICEVUTA_PROVV;
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
+                    return pluralizza ? "Note di Credito Ricevute Provvisorie" : Costanti.TIPO_DOCUMENTO_NOTA_ACCREDITO_RICEVUTA_PROVV;
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Reference text of a document, in the form of the due-date notes of the scadenziario:
+        /// "&lt;description&gt; n.&lt;number&gt; del &lt;date&gt;". The numbering code follows the
+        /// number after a "/" when codiceNumerazioneInRiferimento is set and the code is not empty;
+        /// the date, in the user's date format, only when dataDocumentoInRiferimento is set and the
+        /// date is not empty.
+        /// </summary>
+        public static string ComponiRiferimentoDocumento(TipologiaDocumento tipoDocumento, string numeroDocumento, DateTime dataDocumento,
+            string codiceNumerazione, bool codiceNumerazioneInRiferimento, bool dataDocumentoInRiferimento)
+        {
+            return ComponiRiferimentoDocumento(tipoDocumento, numeroDocumento, dataDocumento, codiceNumerazione, null,
+                codiceNumerazioneInRiferimento, dataDocumentoInRiferimento);
+        }
+
+        /// <summary>
+        /// The same, with the description of the numbering (riferimentoNumerazione) in place of
+        /// the document type's when it is not empty.
+        /// </summary>
+        public static string ComponiRiferimentoDocumento(TipologiaDocumento tipoDocumento, string numeroDocumento, DateTime dataDocumento,
+            string codiceNumerazione, string riferimentoNumerazione, bool codiceNumerazioneInRiferimento, bool dataDocumentoInRiferimento)
+        {
+            var riferimento = new System.Text.StringBuilder();
+            riferimento.Append(string.IsNullOrWhiteSpace(riferimentoNumerazione) ? DescrizioneTipologiaDocumento(tipoDocumento, false) : riferimentoNumerazione);
+
+            if (!string.IsNullOrWhiteSpace(numeroDocumento))
+            {
+                riferimento.Append(" n.");
+                riferimento.Append(numeroDocumento);
+                if (codiceNumerazioneInRiferimento && !string.IsNullOrWhiteSpace(codiceNumerazione))
+                {
+                    riferimento.Append("/");
+                    riferimento.Append(codiceNumerazione);
+                }
+            }
+
+            if (dataDocumentoInRiferimento && !DBHelper.IsNullDate(dataDocumento))
+            {
+                riferimento.Append(" del ");
+                riferimento.Append(TypeExtensions.ToString(dataDocumento, CurrentUserContext.Data(UserContext.Current)));
+            }
+
+            return riferimento.ToString();
+        }
+
+        /// <summary>
+        /// The SignBook portal's code of a signing type: the member's name (FEA, FD, FEA_FA, ...).
+        /// </summary>
+        public static string GetTipoPraticaSignBook(TipoPraticaSignBook tipoPratica)
+        {
+            return tipoPratica.ToString();
+        }
         #endregion
 
         #region Testo

@@ -51,7 +51,7 @@ namespace Pellarex.TimeSheet
             foreach (RigaTimeSheet rigaTimeSheet in RigheTotaliTimeSheet.Where(p => p.CanEdit && String.IsNullOrEmpty(p.RegimeOrario)))
             {
                 messageList.Add(new MessageItem("Giorno {0}, Commessa {1}: Impostare il Regime Orario",
-                                                MessageItem.MessageItemTypeValue.Error,
+                                                MessageType.Error,
                                                 rigaTimeSheet.Data.ToString(formatInfo),
                                                 rigaTimeSheet.Commessa));
             }
@@ -59,7 +59,7 @@ namespace Pellarex.TimeSheet
             foreach (RigaTimeSheet rigaTimeSheet in RigheTotaliTimeSheet.Where(p => !p.RigaAutomatica && p.CanEdit && p.Ore==0))
             {
                 messageList.Add(new MessageItem("Giorno {0}, Commessa {1}: Impostare il le Ore",
-                                                MessageItem.MessageItemTypeValue.Error,
+                                                MessageType.Error,
                                                 rigaTimeSheet.Data.ToString(formatInfo),
                                                 rigaTimeSheet.Commessa));
             }

@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
             // "... N.15 del ..." with the day first.
             var nomeFileDmsPDF = UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true) + " N." + Entity.NumeroDocumento + " del " + Entity.DataDocumento.ToString("dd-MM-yyyy") + ".pdf";
             // The attachment is stored on the card identified by this item name and IdDocumento.
-            return dmsEngine.SaveCardAttachment(GetNomeItem(), ((FincatoDocumentoOperativoEntity)entityReport).IdDocumento.ToString(), nomeFileDmsPDF, wordGenerato.Bytes, true, FeAttachmentType.ModifiableFile);
+            return dmsEngine.SaveCardAttachment(GetNomeItem(), ((FincatoDocumentoOperativoEntity)entityReport).IdDocumento.ToString(), nomeFileDmsPDF, wordGenerato.Bytes, true, FeAttachmentType.NotSet);
         }
 
         #endregion Protected Methods

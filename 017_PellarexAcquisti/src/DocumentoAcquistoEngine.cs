@@ -2377,16 +2377,16 @@ namespace Pellarex.Acquisti
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                 {
-                    dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.File, false);
+                    dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.Xml, false);
                 }
                 else
                 {
-                    dmsEngine.SaveCardAttachment("NoteAccreditoRicevute", Entity.IdDocumento.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.File, false);
+                    dmsEngine.SaveCardAttachment("NoteAccreditoRicevute", Entity.IdDocumento.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.Xml, false);
                 }
             }
             else
             {
-                dmsEngine.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdPrimaNota.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.File, false);
+                dmsEngine.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdPrimaNota.ToString(), Entity.NomeFileXml, fileByte, false, FeAttachmentType.Xml, false);
             }
         }
 

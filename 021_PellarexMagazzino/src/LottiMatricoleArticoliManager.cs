@@ -39,11 +39,11 @@ namespace Pellarex.Magazzino
 			base.OnDataLoaded();
 			switch (Entity.TipoDettaglio)
 			{
-				case Enum.TipoDettaglio.Lotti:
+				case Pellarex.Enum.TipoDettaglio.Lotti:
 					Articolo.ViewName = "AnagraficaArticoliLotti";
 					Dettaglio.ViewName = "AnagraficaLotti";
 					break;
-				case Enum.TipoDettaglio.Matricole:
+				case Pellarex.Enum.TipoDettaglio.Matricole:
 					Articolo.ViewName = "AnagraficaArticoliMatricole";
 					Dettaglio.ViewName = "AnagraficaMatricole";
 					break;

@@ -41,11 +41,11 @@ namespace Pellarex.Magazzino
 			TipoGiacenza.HiddenValues.Add(7);
 			switch (Entity.TipoDettaglio)
 			{
-				case Enum.TipoDettaglio.Lotti:
+				case Pellarex.Enum.TipoDettaglio.Lotti:
 					Articolo.ViewName = "AnagraficaArticoliLotti";
 					Dettaglio.ViewName = "AnagraficaLotti";
 					break;
-				case Enum.TipoDettaglio.Matricole:
+				case Pellarex.Enum.TipoDettaglio.Matricole:
 					Articolo.ViewName = "AnagraficaArticoliMatricole";
 					Dettaglio.ViewName = "AnagraficaMatricole";
 					break;

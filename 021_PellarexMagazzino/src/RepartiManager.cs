@@ -77,7 +77,7 @@ namespace Pellarex.Magazzino
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.TwoParameters, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -111,7 +111,7 @@ namespace Pellarex.Produzione
         {
             if (mEntity.CurrentState == VersamentoProdottiFinitiStates.Selezione)
             {
-                if (operation == WizardOperation.NextState || operation == WizardOperation.Simula)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.Simulate)
                 {
                     CheckVersamento(messageList);
                 }

@@ -376,7 +376,7 @@ namespace Pellarex.Analitica {
         private void OnAction_CMVisualizzaANAComDaCog() {
             var teste = this.TesteContabilita.CurrentItem as TestaContabilitaCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.MOVCOMMESSECOLLEGATI, teste.IdMovCommessa);
+                this.ClientCommand.ShowCard(ItemName.MovimentiAnaliticiComCollegati, teste.IdMovCommessa);
             }
         }
         #endregion
@@ -391,7 +391,7 @@ namespace Pellarex.Analitica {
         private void OnAction_VisualizzaANAComDaDoc() {
             var teste = this.TesteDocumenti.CurrentItem as TestaDocumentoCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.MOVCOMMESSECOLLEGATI, teste.IdMovCommessa);
+                this.ClientCommand.ShowCard(ItemName.MovimentiAnaliticiComCollegati, teste.IdMovCommessa);
             }
         }
         #endregion
@@ -400,7 +400,7 @@ namespace Pellarex.Analitica {
         private void OnAction_CMVisualizzaMovimento() {
             var teste = this.TesteMagazzino.CurrentItem as TestaMagazzinoCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.MOVIMENTIMAGAZZINO, teste.IdMovMag);
+                this.ClientCommand.ShowCard(ItemName.MovimentoDiMagazzino, teste.IdMovMag);
             }
         }
         /// <summary>
@@ -411,9 +411,9 @@ namespace Pellarex.Analitica {
             var teste = this.TesteMagazzino.CurrentItem as TestaMagazzinoCruscottoOperativoCommessa;
             if (teste != null) {
                 if (teste.TipoDocumento == TipologiaDocumento.MOV || teste.TipoDocumento == TipologiaDocumento.PFI) {
-                    this.ClientCommand.ShowCard(ItemName.MOVCOMMESSE, teste.IdMovCommessa);
+                    this.ClientCommand.ShowCard(ItemName.MovimentoCommessa, teste.IdMovCommessa);
                 } else {
-                    this.ClientCommand.ShowCard(ItemName.MOVCOMMESSECOLLEGATI, teste.IdMovCommessa);
+                    this.ClientCommand.ShowCard(ItemName.MovimentiAnaliticiComCollegati, teste.IdMovCommessa);
                 }
             }
         }
@@ -423,7 +423,7 @@ namespace Pellarex.Analitica {
         private void OnAction_CMVisualizzaOrdine() {
             var teste = this.TesteProduzione.CurrentItem as TestaProduzioneCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.ORDINEPRODUZIONE, teste.IdDoc);
+                this.ClientCommand.ShowCard(ItemName.OrdineProduzione, teste.IdDoc);
             }
         }
         #endregion
@@ -432,7 +432,7 @@ namespace Pellarex.Analitica {
         private void OnAction_CMVisualizzaAvanzamentoFase() {
             var teste = this.TesteAvanzamentoFasi.CurrentItem as TestaAvanzamentoFaseCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.AVANZAMENTOFASI, teste.IdDoc);
+                this.ClientCommand.ShowCard(ItemName.AvanzamentoFeedBack, teste.IdDoc);
             }
         }
         #endregion
@@ -441,13 +441,13 @@ namespace Pellarex.Analitica {
         private void OnAction_CMVisualizzaPreventivo() {
             var teste = this.TestePreventivi.CurrentItem as TestaPreventivoCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.PREVENTIVIPERCOMMESSA, teste.IdPreventivo);
+                this.ClientCommand.ShowCard(ItemName.Preventivo, teste.IdPreventivo);
             }
         }
         private void OnAction_VisualizzaANAComDaPrev() {
             var teste = this.TestePreventivi.CurrentItem as TestaPreventivoCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.MOVCOMMESSECOLLEGATI, teste.IdMovCommessa);
+                this.ClientCommand.ShowCard(ItemName.MovimentiAnaliticiComCollegati, teste.IdMovCommessa);
             }
         }
         #endregion
@@ -458,7 +458,7 @@ namespace Pellarex.Analitica {
             if (teste != null) {
                 // Off-book rows open MOVCOMMESSE directly rather than the MOVCOMMESSECOLLEGATI
                 // card used by the other lists.
-                this.ClientCommand.ShowCard(ItemName.MOVCOMMESSE, teste.IdMovCommessa);
+                this.ClientCommand.ShowCard(ItemName.MovimentoCommessa, teste.IdMovCommessa);
             }
         }
         #endregion
@@ -467,13 +467,13 @@ namespace Pellarex.Analitica {
         private void OnAction_CMVisualizzaTimeSheet() {
             var teste = this.TesteTimeSheet.CurrentItem as TestaTimeSheetCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.TIMESHEET, teste.IdTimesheet);
+                this.ClientCommand.ShowCard(ItemName.TimeSheet, teste.IdTimesheet);
             }
         }
         private void OnAction_VisualizzaANAComDaTimeSheet() {
             var teste = this.TesteTimeSheet.CurrentItem as TestaTimeSheetCruscottoOperativoCommessa;
             if (teste != null) {
-                this.ClientCommand.ShowCard(ItemName.MOVCOMMESSECOLLEGATI, teste.IdMovCommessa);
+                this.ClientCommand.ShowCard(ItemName.MovimentiAnaliticiComCollegati, teste.IdMovCommessa);
             }
         }
         #endregion

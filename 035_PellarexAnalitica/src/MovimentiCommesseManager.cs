@@ -289,7 +289,7 @@ namespace Pellarex.Analitica
 				// match either way.
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
-				if (Entity.EntityState != CardEntityState.NotExisting)
+				if (Entity.EntityState != CardEntityState.None)
 				{
 					if (this.Entity.AbilitaGestioneDateValidita)
 					{
@@ -407,7 +407,7 @@ namespace Pellarex.Analitica
 
 			// Validity and closed-status filters apply even when no split type is set, but not
 			// while the card is NotExisting.
-			if (Entity.EntityState != CardEntityState.NotExisting)
+			if (Entity.EntityState != CardEntityState.None)
 			{
 				if (this.Entity.AbilitaGestioneDateValidita)
 				{

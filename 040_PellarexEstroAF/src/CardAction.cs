@@ -42,7 +42,21 @@ namespace Pellarex.EstroAF
         Added,
         Modified,
         Deleted,
-        Regenerated
+        Regenerated,
+        Duplicate,
+        Copy,
+        DuplicateNumber,
+        Draft,
+        NewFromTemplate,
+        Detail,
+        ImportedFromWeb,
+        Repaired,
+        QUASISAVED,
+        Reopen,
+        StepByStep,
+        UpdatedStatic,
+        UpdatedTemplate,
+        Valid
     }
   
     public enum FilterMode

@@ -7,6 +7,7 @@ namespace Pellarex.EstroAF
     {
         None,
         Hyperlink,
-        Button
+        Button,
+        Menu
     }
 }

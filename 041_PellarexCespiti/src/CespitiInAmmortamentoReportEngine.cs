@@ -92,7 +92,7 @@ namespace Pellarex.Cespiti
             // An empty list adds no code filter, so every asset remains selected.
             if (codCespiti.Count > 0)
             {
-                parameters.Add(new DataParameter("CodCespite", "CodCespite", "CSPCespitiInAmmortamento", DataType.String, Operator.In &  Operator.Find, codCespiti));
+                parameters.Add(new DataParameter("CodCespite", "CodCespite", "CSPCespitiInAmmortamento", DataType.String, Operator.In &  Operator.In, codCespiti));
             }
 
             // The year filter passes two DataAcquisto bounds, built from month 1 and month 12 of
@@ -106,7 +106,7 @@ namespace Pellarex.Cespiti
                 dates.Add(DateUtility.PrimoGiornoMese(1, Entity.AnnoAcquisizione));
                 dates.Add(DateUtility.UltimoGiornoMese(12, Entity.AnnoAcquisizione));
                 
-                parameters.Add(new DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", DataType.Date , Operator.In & Operator.Find, dates));
+                parameters.Add(new DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", DataType.Date , Operator.In & Operator.In, dates));
             }
 
             return parameters;

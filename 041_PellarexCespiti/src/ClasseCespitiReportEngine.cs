@@ -80,7 +80,7 @@ namespace Pellarex.Cespiti
             // An empty list adds no class filter, so all classes are printed.
             if (codClasseCespiti.Count > 0)
             {
-                parameters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", "CSPClasseCespiti", DataType.String, Operator.In &  Operator.Find, codClasseCespiti));
+                parameters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", "CSPClasseCespiti", DataType.String, Operator.In &  Operator.In, codClasseCespiti));
             }
 
             return parameters;

@@ -159,7 +159,7 @@ namespace Pellarex.Cespiti
             base.Update(db);                    
             switch (Entity.EntityState)
             {
-                case CardEntityState.Cloning:
+                case CardEntityState.Copy:
                 case CardEntityState.Added:
                 case CardEntityState.Modified:
                     // Movements coming from quota determination skip quota, suspension and serial

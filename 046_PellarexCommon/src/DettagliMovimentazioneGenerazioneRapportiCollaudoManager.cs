@@ -55,7 +55,7 @@ namespace Pellarex.Common
 					// rejected count.
 					riga.NumeroCampioni = (int)e.OldValue;
 					var messageList = new MessageList();
-					messageList.Add(new MessageItem("Il Numero Campioni inserito non è ammesso per una matricola", -1, MessageType.Value3));
+					messageList.Add(new MessageItem("Il Numero Campioni inserito non è ammesso per una matricola", -1, MessageType.Info));
 					ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), messageList);
 				}
 				

@@ -546,7 +546,7 @@ namespace Pellarex.Common
 		{
 			List<RigaDettaglioDisponibilitaDettagli> rigaDettagliConOrdinamento = new List<RigaDettaglioDisponibilitaDettagli>();
 			List<RigaMovimentiDettagli> movimentiDettagli = new List<RigaMovimentiDettagli>();
-			PropertyRelation relationInfo = new PropertyRelation("RelationInfo", "RelationInfo", DataType.Relation);
+			PropertyRelation relationInfo = new PropertyRelation("RelationInfo", "RelationInfo", DataType.String);
 			int nrDett = 1;
 
 			switch (this.Entity.CriterioScarico)

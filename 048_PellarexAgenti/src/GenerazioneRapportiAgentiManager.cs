@@ -313,7 +313,7 @@ namespace Pellarex.Agenti
                 info.DataRapportoA = Entity.DataRapporti;
                 info.IdAnagrafica = Entity.Agente;
                 info.StampaDefinitiva = Entity.StampaDefinitiva;
-                base.ClientCommand.ShowReport("RptRapportoProvvigioni", info, null, null, PrintAction.FormattedAndSpool);
+                base.ClientCommand.ShowReport("RptRapportoProvvigioni", info, null, null, PrintAction.Print);
 
             }
         }

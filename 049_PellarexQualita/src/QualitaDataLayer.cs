@@ -110,7 +110,7 @@ namespace Pellarex.Qualita
                     // Only the header and rows of this caller row are deleted, for the supply
                     // module and then for the sample module, each only when the in-memory lists
                     // still hold rows for that caller row.
-                    case CardEntityState.ModifyAllFields:
+                    case CardEntityState.Modified:
                         // cancello le righe e le testate di DB
                         {
                             bool haveFornitura = RigheDichiarazioneFornitura.Any(a => a.IdRigaChiamante == idRigaChiamante);
@@ -147,7 +147,7 @@ namespace Pellarex.Qualita
 
                     // The whole declaration is deleted, headers and rows, whatever the caller row;
                     // later calls for other pairs find no declarations left and do nothing.
-                    case CardEntityState.DeleteAllRecord:
+                    case CardEntityState.Deleted:
                         // cancello tute le righe e le testate di DB
                         {
                             db.ExecuteCommand(cancellaTestaDic, parCanc);

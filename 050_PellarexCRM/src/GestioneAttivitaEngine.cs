@@ -132,13 +132,13 @@ namespace Pellarex.CRM
                 case "Impostazioni":
                 
                 // Settings are checked only when moving forward.
-                if (operation == WizardOperation.UpdateState)
+                if (operation == WizardOperation.NextState)
                 {
                     messageList.AddRange(ControlloImpostazioni());
                 }
                 break;
                 case "Selezione":
-                if (operation == WizardOperation.UpdateState)
+                if (operation == WizardOperation.NextState)
                 {
                     // CheckRigheSelezionate always returns a list, which is empty when at least
                     // one row is selected.

@@ -63,7 +63,7 @@ namespace Pellarex.CRM
             StringBuilder strbCommand = new StringBuilder();
             DataDB dataDB = DataDBFactory.DBCreate();
             DataTable tabella = new DataTable();
-            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Is);
+            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Selected);
 
             strbCommand.Append("SELECT IsSelected ");
             strbCommand.AppendFormat("FROM {0} ", Entity.AnagraficheDuplicate.TableName);
@@ -94,7 +94,7 @@ namespace Pellarex.CRM
             dataDB.ExecuteCommand(strbCommand.ToString());
 
             DataTable tabella = new DataTable();
-            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Is);
+            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Selected);
 
             strbCommand.Clear();
             strbCommand.Append("SELECT IsSelected ");

@@ -378,7 +378,7 @@ namespace Pellarex.Distinte
             CreaTestaDistinta();
             CompletaInformazioniDistinta();
 
-            mDistintaEngine.Refresh(mDistintaEntity.RigheScadenzeMS, RefreshOptions.Attach);
+            mDistintaEngine.Refresh(mDistintaEntity.RigheScadenzeMS, RefreshOptions.MasterAndSlave);
         }
 
         private void CompletaInformazioniDistinta()

@@ -20,8 +20,8 @@ namespace Pellarex.Listini
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("idListino", DataType.Int, idlistino));
             // The party type is sent under the TipoListino parameter name, with
-            // DataType.TipoListino.
-            parameters.Add(new DataParameter("TipoListino", DataType.TipoListino, tipoAnagrafica));
+            // DataType.Int.
+            parameters.Add(new DataParameter("TipoListino", DataType.Int, tipoAnagrafica));
 
             return instance.GetEntityDataInfo<Listino>("Listino", parameters);
         }
@@ -30,7 +30,7 @@ namespace Pellarex.Listini
         {
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("idListino", DataType.Int, idlistino));
-            parameters.Add(new DataParameter("TipoListino", DataType.TipoListino, tipoListino));
+            parameters.Add(new DataParameter("TipoListino", DataType.Int, tipoListino));
             // Same as the idListino and TipoListino lookup, plus the SoloListiniAziendali flag as
             // a Boolean.
             parameters.Add(new DataParameter("SoloListiniAziendali", DataType.Boolean, soloListiniAziendali));

@@ -76,7 +76,7 @@ namespace Pellarex.Acquisti
         {
             // Here the budget check depends on SegueFattura, not on the registration option used
             // by the received invoice. DeleteModify still skips it.
-            return (!DisabilitaControlloBDGEconomico && SegueFattura && (EntityState != CardEntityState.DeleteModify));
+            return (!DisabilitaControlloBDGEconomico && SegueFattura && (EntityState != CardEntityState.Deleted));
         }
 
         #region IdDocumento

@@ -85,7 +85,7 @@ namespace Pellarex.Acquisti
         {
             // The budget check needs all three: the check is not disabled, the document is
             // registered, and the state is not DeleteModify.
-            return (!DisabilitaControlloBDGEconomico && OpzioniDocumento.RegistraDocumento && (EntityState != CardEntityState.DeleteModify));
+            return (!DisabilitaControlloBDGEconomico && OpzioniDocumento.RegistraDocumento && (EntityState != CardEntityState.Deleted));
         }
 
         /// <summary>

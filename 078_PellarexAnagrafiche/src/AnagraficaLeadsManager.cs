@@ -117,7 +117,7 @@ namespace Pellarex.Anagrafiche
             // Conversion is allowed only on a selected record that is not being added or modified,
             // and not again once this screen has converted it.
             if (action == "ConvertiInCliente")
-                return Entity.EntityState == CardEntityState.EntitySelected && !mDisabilitaModificaCancellazione;
+                return Entity.EntityState == CardEntityState.None && !mDisabilitaModificaCancellazione;
             else if (action == "VisualizzaAttivita" || action == "ImpostaInvioMail")
                 return !mDisabilitaModificaCancellazione;
             else if (action == "InserisciAttivita"

@@ -99,7 +99,7 @@ namespace Pellarex.Anagrafiche
             // The user is asked only when leaving the filters page with selection rows already
             // present and data changed. Answering No adds a warning to the returned list.
             // Answering Yes forces the selection to be recalculated.
-            if (action == Action.NextPhase && Entity.CurrentState == Page.Filtri && Entity.RigheSelezioneGenerazioneCodiciArticolo != null && !Entity.RigheSelezioneGenerazioneCodiciArticolo.IsEmpty && HasDataChanged)
+            if (action == "NextPhase" && Entity.CurrentState == NomeFase.Filtri && Entity.RigheSelezioneGenerazioneCodiciArticolo != null && !Entity.RigheSelezioneGenerazioneCodiciArticolo.IsEmpty && HasDataChanged)
             {
                 if(ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                 {
@@ -123,7 +123,7 @@ namespace Pellarex.Anagrafiche
         protected virtual MessageList CheckEntity()
         {
             MessageList vMessageList = new MessageList();
-            if (Entity.CurrentState == Page.Filtri)
+            if (Entity.CurrentState == NomeFase.Filtri)
             {
                 if (!string.IsNullOrWhiteSpace(Entity.Separatore1) && !EntityHelper.CheckPrimaryKey(Entity.Separatore1))
                 {

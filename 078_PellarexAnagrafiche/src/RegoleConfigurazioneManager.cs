@@ -82,7 +82,7 @@ namespace Pellarex.Anagrafiche
 			if (action == "CMImportaCategorieVariantiOpzioni" &&
 				(((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added) &&
 				 (string.IsNullOrWhiteSpace(Entity.Articolo) || Entity.RigheSelezioneVariante.Count() > 0)) ||
-				(Entity.EntityState == CardEntityState.SelectMode)))
+				(Entity.EntityState == CardEntityState.None)))
 				return false;
 
 			return true;

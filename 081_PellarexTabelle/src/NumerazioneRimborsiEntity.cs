@@ -213,15 +213,15 @@ namespace Pellarex.Tabelle
             // Rules are checked independently and each failure appends its own message, so one
             // call can report several problems at once.
             if (Anno <= 0)
-                messageList.Add(new MessageItem("Inserire l'Anno", -1, "Anno", MessageType.CancelEdit));
+                messageList.Add(new MessageItem("Inserire l'Anno", -1, "Anno", MessageType.Error));
             if (String.IsNullOrWhiteSpace(Descrizione))
-                messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.CancelEdit));
+                messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.Error));
             // Prefix and suffix together may count at most 6 characters. Each side counts 0 when
             // it is null or blank after RemoveBraces. Otherwise it counts the length of its
             // trimmed value after RemoveBraces. For example, counts of 4 and 2 give 6 and pass,
             // while 4 and 3 give 7 and fail.
             if ((String.IsNullOrWhiteSpace(Prefisso.RemoveBraces()) ? 0 : Prefisso.Trim().RemoveBraces().Length) + (String.IsNullOrWhiteSpace(Suffisso.RemoveBraces()) ? 0 : Suffisso.Trim().RemoveBraces().Length) > 6)
-                messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.CancelEdit, 6.ToString()));
+                messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.Error, 6.ToString()));
 
         }
     }

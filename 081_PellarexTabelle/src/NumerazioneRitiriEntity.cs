@@ -223,18 +223,18 @@ namespace Pellarex.Tabelle
         protected override void OnIsValid(MessageList messageList)
         {
             if (Anno <= 0)
-                messageList.Add(new MessageItem("Inserire l'Anno", -1, "Anno", MessageType.CancelEdit));
+                messageList.Add(new MessageItem("Inserire l'Anno", -1, "Anno", MessageType.Error));
             // Nessuno is treated as "not set" here, even though Required is also declared on the
             // property.
             if (TipoFamiglia == TipoFamigliaDocumento.Nessuno)
-                messageList.Add(new MessageItem("Impostare il Tipo Famiglia Documento", -1, "TipoFamiglia", MessageType.CancelEdit));
+                messageList.Add(new MessageItem("Impostare il Tipo Famiglia Documento", -1, "TipoFamiglia", MessageType.Error));
             if (String.IsNullOrWhiteSpace(Descrizione))
-                messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.CancelEdit));
+                messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.Error));
             // The rule is the same as for refunds: the two parts together count at most 6. A side
             // that is blank after RemoveBraces counts 0, so a suffix counting 6 passes on its own
             // while one counting 7 fails.
             if ((String.IsNullOrWhiteSpace(Prefisso.RemoveBraces()) ? 0 : Prefisso.Trim().RemoveBraces().Length) + (String.IsNullOrWhiteSpace(Suffisso.RemoveBraces()) ? 0 : Suffisso.Trim().RemoveBraces().Length) > 6)
-                messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.CancelEdit, 6.ToString()));
+                messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.Error, 6.ToString()));
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Pellarex.Tabelle
 
             // Devo avere almeno una gestione
             if (!MovimentaAnaliticaCentroDiCosto && !MovimentaAnaliticaCommessa)
-                messageList.Add(new MessageItem("Specificare almeno una gestione analitica", -1, MessageType.CancelEdit));
+                messageList.Add(new MessageItem("Specificare almeno una gestione analitica", -1, MessageType.Error));
         }
         public void SetPianoDeiContiAnalitico(PianoDeiContiAnalitico pianoDeiContiAnaliticoEDI, bool impostaDefault)
         {

@@ -72,7 +72,7 @@ namespace Pellarex.Qualita {
             Entity.SetEsitoTotale();
             // Attachments are listed only when the quality module is licensed and the document
             // store is not of Standard type.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && UserContext.Current.DatabaseInfo.DMSType != DMSType.Standard) {
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && UserContext.Current.DatabaseInfo.DMSType != DMSType.ApplicationDB) {
                 DMSEngine dmsEngine = new DMSEngine();
 
                 // Each attachment carries the declaration row and sample it belongs to. Rows

@@ -181,7 +181,7 @@ namespace Pellarex.Qualita
             DataParameters parameters = new DataParameters();
             // Rows whose IsSelected equals NotSelectable do not count. The error is raised when no
             // other row is found, including when the table is empty.
-            parameters.Add(new DataParameter("TipoSelected", DataType.Int, TempTableColumnIsSelected.NotSelectable));
+            parameters.Add(new DataParameter("TipoSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             sb.Clear();
             sb.AppendFormat("SELECT * FROM {0} ", tableName);

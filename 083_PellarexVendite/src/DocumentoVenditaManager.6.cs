@@ -25,8 +25,8 @@ namespace Pellarex.Vendite
 
             tParam.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Int, tipoImportazioneBarCode));
             tParam.Parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
-            tParam.Parameters.Add(new DataParameter("Deposito1", DataType.Function, Entity.Deposito));
-            tParam.Parameters.Add(new DataParameter("Causale1", DataType.Function, Entity.CausaleMagazzino));
+            tParam.Parameters.Add(new DataParameter("Deposito1", DataType.String, Entity.Deposito));
+            tParam.Parameters.Add(new DataParameter("Causale1", DataType.String, Entity.CausaleMagazzino));
 
             //verifico l'impostazione del movimento da deposito a deposito della prima causale
             tParam.Parameters.Add(new DataParameter("Causale1_MovimentoDaDepositoADeposito", DataType.Boolean,
@@ -42,11 +42,11 @@ namespace Pellarex.Vendite
                 // A second warehouse typed on the document takes precedence. Otherwise the one
                 // configured on the first causal is used, or null when the first causal is not
                 // resolved.
-                tParam.Parameters.Add(new DataParameter("Deposito2", DataType.Function, Entity.Deposito2));
+                tParam.Parameters.Add(new DataParameter("Deposito2", DataType.String, Entity.Deposito2));
             }
             else
             {
-                tParam.Parameters.Add(new DataParameter("Deposito2", DataType.Function, (Entity.CausaleMagazzinoEDI == null ? null : Entity.CausaleMagazzinoEDI.Deposito2)));
+                tParam.Parameters.Add(new DataParameter("Deposito2", DataType.String, (Entity.CausaleMagazzinoEDI == null ? null : Entity.CausaleMagazzinoEDI.Deposito2)));
             }
 
             // The user's second causal is used only when it is filled in and its settings were
@@ -55,7 +55,7 @@ namespace Pellarex.Vendite
             // the availability flag.
             if (!string.IsNullOrWhiteSpace(Entity.CausaleMagazzino2) && Entity.CausaleMagazzino2EDI != null)
             {
-                tParam.Parameters.Add(new DataParameter("Causale2", DataType.Function, Entity.CausaleMagazzino2));
+                tParam.Parameters.Add(new DataParameter("Causale2", DataType.String, Entity.CausaleMagazzino2));
 
                 //verifico l'impostazione del movimento da deposito a deposito della seconda causale
                 tParam.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean,
@@ -68,7 +68,7 @@ namespace Pellarex.Vendite
             else
             {
                 //la causale due non è compilata dall'utente verifico se esiste nelle impostazioni della causale uno
-                tParam.Parameters.Add(new DataParameter("Causale2", DataType.Function, (Entity.CausaleMagazzinoEDI == null ? null : Entity.CausaleMagazzinoEDI.Causale2)));
+                tParam.Parameters.Add(new DataParameter("Causale2", DataType.String, (Entity.CausaleMagazzinoEDI == null ? null : Entity.CausaleMagazzinoEDI.Causale2)));
 
                 //verifico l'impostazione del movimento da deposito a deposito della seconda causale
                 tParam.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean,
@@ -90,15 +90,15 @@ namespace Pellarex.Vendite
             tParam.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipologiaAnagrafica));
             tParam.Parameters.Add(new DataParameter("DataCompetenza", DataType.Date, Entity.DataCompetenza));
             tParam.Parameters.Add(new DataParameter("DataListinoDaDataConsegna", DataType.Date, Entity.ProprietaEDI.DataListinoDaDataConsegna));
-            tParam.Parameters.Add(new DataParameter("Divisa", DataType.Function, Entity.Divisa));
-            tParam.Parameters.Add(new DataParameter("Commessa", DataType.Function, Entity.Commessa));
-            tParam.Parameters.Add(new DataParameter("Sottocommessa", DataType.Function, Entity.Sottocommessa));
+            tParam.Parameters.Add(new DataParameter("Divisa", DataType.String, Entity.Divisa));
+            tParam.Parameters.Add(new DataParameter("Commessa", DataType.String, Entity.Commessa));
+            tParam.Parameters.Add(new DataParameter("Sottocommessa", DataType.String, Entity.Sottocommessa));
             tParam.Parameters.Add(new DataParameter("SoggettoDichiarazioneIntento", DataType.Boolean, Entity.SoggettoDichiarazioneIntento));
             tParam.Parameters.Add(new DataParameter("IdAgente", DataType.Int, this.Entity.Agente));
-            tParam.Parameters.Add(new DataParameter("CategoriaCliFor", DataType.Function, ((Impostazioni)Entity.Impostazioni).Categoria));
+            tParam.Parameters.Add(new DataParameter("CategoriaCliFor", DataType.String, ((Impostazioni)Entity.Impostazioni).Categoria));
             tParam.Parameters.Add(new DataParameter("TipoProvvigioneAgente1", DataType.Int,this.Entity.ProprietaVenditaEDI.TipoProvvigioneAgente1));
             tParam.Parameters.Add(new DataParameter("TipoProvvigioneAgente2", DataType.Int,this.Entity.ProprietaVenditaEDI.TipoProvvigioneAgente2));
-            tParam.Parameters.Add(new DataParameter("Proprieta", DataType.Function, ((ProprietaDocumento)Entity.ProprietaEDI).CodiceProprieta));
+            tParam.Parameters.Add(new DataParameter("Proprieta", DataType.String, ((ProprietaDocumento)Entity.ProprietaEDI).CodiceProprieta));
             tParam.Parameters.Add(new DataParameter("GestisciDescrizioniAggiuntive", DataType.Boolean, Entity.ProprietaEDI.GestisciDescrizioniAggiuntive));
             tParam.Parameters.Add(new DataParameter("TipoGestioneDescrizioni", DataType.Int, Entity.ProprietaEDI.TipoGestioneDescrizioni));
             tParam.Parameters.Add(new DataParameter("EsplosioneAutomaticaRAEE", DataType.Boolean, Entity.ProprietaEDI.EsplosioneAutomaticaRAEE));

@@ -304,13 +304,13 @@ namespace Pellarex.Vendite
         private void StampaElencoDocumentiEsito(string elencoIdDocGenerati)
         {
             FincatoFatturaEmessaEntity fincatoFatturaEmessaEntity = this.SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
-            ClientCommand.ShowReport(mReportView, fincatoFatturaEmessaEntity, null, null, PrintAction.Properties);
+            ClientCommand.ShowReport(mReportView, fincatoFatturaEmessaEntity, null, null, PrintAction.Print);
         }
 
         private void StampaDocumentoEsito(int idDocumento, string numeroDocumento, DateTime dataDocumento)
         {
             Operativi.FincatoDocumentoOperativoEntity fincatoFatturaEmessaEntity = this.SetFincatoSpecializzato<FincatoFatturaEmessaEntity>(idDocumento, numeroDocumento, dataDocumento);
-            ClientCommand.ShowReport(mReportView, fincatoFatturaEmessaEntity, null, null, PrintAction.Properties);
+            ClientCommand.ShowReport(mReportView, fincatoFatturaEmessaEntity, null, null, PrintAction.Print);
         }
 
         private void VisualizzaAnagrafica(int idAnagrafica)

@@ -317,7 +317,7 @@ namespace Pellarex.Vendite
                 mServerCommand.GetEntity<FincatoFatturaEmessaEntity>("RptStampaFattureEmesse");
 
             fincatoFatturaEmessaEntity.ElencoIdDocumento = elencoIdDocGenerati;
-            ClientCommand.ShowReport("RptStampaFattureEmesse", fincatoFatturaEmessaEntity, null, null, PrintAction.Properties);
+            ClientCommand.ShowReport("RptStampaFattureEmesse", fincatoFatturaEmessaEntity, null, null, PrintAction.Print);
         }
 
         private void ProprietaDestinazione_BrowserFilter(BrowserFilterArg arg)

@@ -163,7 +163,7 @@ namespace Pellarex.Anagrafiche
                     DMSEngine dmsEngine = new DMSEngine();
                     // This is empty for account types other than customer, supplier and lead.
                     var nomeEntita = SetItemName();
-                    dmsEngine.SaveCardAttachment(nomeEntita, Entity.IdAnagrafica.ToString(), nomeFile, byteOnClient, false, FeAttachmentType.DMS);
+                    dmsEngine.SaveCardAttachment(nomeEntita, Entity.IdAnagrafica.ToString(), nomeFile, byteOnClient, false, FeAttachmentType.NotSet);
                     res.Success = true;
                 }
                 else

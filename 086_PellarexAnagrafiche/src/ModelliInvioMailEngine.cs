@@ -188,7 +188,7 @@ namespace Pellarex.Anagrafiche
 
             // Having no recipients is a Yes/No question, not an error; the user may still save.
             if (Entity.RigheInvioMail.Count == 0)
-                messageList.Add(new MessageItem("Attenzione non sono stati indicati indirizzi per l'invio mail sulla griglia di Configurazione Invio si desidera salvare comunque?", -1, MessageType.YesNo));
+                messageList.Add(new MessageItem("Attenzione non sono stati indicati indirizzi per l'invio mail sulla griglia di Configurazione Invio si desidera salvare comunque?", -1, MessageType.Question));
 
             // Name uniqueness per menu item is checked only for cards created from a template.
             if (Entity.EntityState == CardEntityState.NewFromTemplate)

@@ -114,11 +114,11 @@ namespace Pellarex.Anagrafiche
             {
                 if (this.Entity.NumeroVarianti == 0 || (this.Entity.NumeroVarianti >= 1 && string.IsNullOrWhiteSpace(this.Entity.Variante1)))
                 {
-                    messageList.Add(new MessageItem("Impostare il nuovo Codice Articolo", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare il nuovo Codice Articolo", -1, MessageType.Error));
                 }
                 else
                 {
-                    messageList.Add(new MessageItem("Impostare il Codice Articolo Base Variante", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare il Codice Articolo Base Variante", -1, MessageType.Error));
                 }
             }
 
@@ -126,7 +126,7 @@ namespace Pellarex.Anagrafiche
             {
                 if (string.IsNullOrWhiteSpace(this.Entity.Separatore1))
                 {
-                    messageList.Add(new MessageItem("Impostare il primo Separatore in Parametri Azienda", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare il primo Separatore in Parametri Azienda", -1, MessageType.Error));
                 }
                 else if ((this.Entity.Separatore1 == this.Entity.Separatore2) || (this.Entity.Separatore1 == this.Entity.Separatore3) || (this.Entity.Separatore1 == this.Entity.Separatore4) || (this.Entity.Separatore1 == this.Entity.Separatore5) || (this.Entity.Separatore1 == this.Entity.Separatore6))
                 {
@@ -148,27 +148,27 @@ namespace Pellarex.Anagrafiche
                 // NumeroVarianti = 3 requires Variante1, Variante2 and Variante3.
                 if ((this.Entity.NumeroVarianti >= 1) && (string.IsNullOrWhiteSpace(this.Entity.Variante1)))
                 {
-                    messageList.Add(new MessageItem("Impostare la prima Variante", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare la prima Variante", -1, MessageType.Error));
                 }
 
                 if ((this.Entity.NumeroVarianti >= 2) && (string.IsNullOrWhiteSpace(this.Entity.Variante2)))
                 {
-                    messageList.Add(new MessageItem("Impostare la seconda Variante", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare la seconda Variante", -1, MessageType.Error));
                 }
 
                 if ((this.Entity.NumeroVarianti >= 3) && (string.IsNullOrWhiteSpace(this.Entity.Variante3)))
                 {
-                    messageList.Add(new MessageItem("Impostare la terza Variante", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare la terza Variante", -1, MessageType.Error));
                 }
 
                 if ((this.Entity.NumeroVarianti >= 4) && (string.IsNullOrWhiteSpace(this.Entity.Variante4)))
                 {
-                    messageList.Add(new MessageItem("Impostare la quarta Variante", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare la quarta Variante", -1, MessageType.Error));
                 }
 
                 if ((this.Entity.NumeroVarianti >= 5) && (string.IsNullOrWhiteSpace(this.Entity.Variante5)))
                 {
-                    messageList.Add(new MessageItem("Impostare la quinta Variante", -1, MessageType.Modal));
+                    messageList.Add(new MessageItem("Impostare la quinta Variante", -1, MessageType.Error));
                 }
             }
         }
@@ -330,16 +330,16 @@ namespace Pellarex.Anagrafiche
                     {
                         if (ex.Message.ToString().ToUpper().Contains(@"CANNOT INSERT DUPLICATE KEY") || ex.Message.ToString().ToUpper().Contains("POSSIBILE INSERIRE LA CHIAVE DUPLICATA"))
                         {
-                            messages.Add(new MessageItem(@"{0}", -1, MessageType.Modal, "Codice già esistente"));
+                            messages.Add(new MessageItem(@"{0}", -1, MessageType.Error, "Codice già esistente"));
                         }
                         else
                         {
-                            messages.Add(new MessageItem(@"{0}", -1, MessageType.Modal, ex.Message.ToString()));
+                            messages.Add(new MessageItem(@"{0}", -1, MessageType.Error, ex.Message.ToString()));
                         }
                     }
                     else
                     {
-                        messages.Add(new MessageItem(@"{0}", -1, MessageType.Modal, ex.Message.ToString()));
+                        messages.Add(new MessageItem(@"{0}", -1, MessageType.Error, ex.Message.ToString()));
                     }
                     result.MessageList.Add(messages);
                 }

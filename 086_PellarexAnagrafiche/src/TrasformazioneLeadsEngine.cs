@@ -234,7 +234,7 @@ namespace Pellarex.Anagrafiche
             {
                 var file = dmsEngine.GetAttachment(allegato);
 
-                dmsEngine.SaveCardAttachment("AnagraficaClienti", idAnagraficaCliente.ToString(), allegato.Name + "." + allegato.FileExtension, file, allegato.IsPrimary, FeAttachmentType.Attachment, false);
+                dmsEngine.SaveCardAttachment("AnagraficaClienti", idAnagraficaCliente.ToString(), allegato.Name + "." + allegato.FileExtension, file, allegato.IsPrimary, FeAttachmentType.NotSet, false);
             }
         }
 

@@ -91,19 +91,19 @@ namespace Pellarex.Contabilita
             switch (action)
             {
                 case "RicalcolaConsuntivi":
-                    if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.Selected)
+                    if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.None)
                         return (Entity.Esercizio > 0);
                     break;
                 case "ConvertiInDefinitivo":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return (Entity.TipoBudget == TipoBudgetEconomico.Provvisorio);
                     break;
                 case "ConvertiInProvvisorio":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return (Entity.TipoBudget == TipoBudgetEconomico.Definitivo);
                     break;
                 case "CMEsportazioneBudget":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return true;
                     else
                         return false;
@@ -111,7 +111,7 @@ namespace Pellarex.Contabilita
                 // IdBudget and Esercizio are non-zero, because the file is matched against this
                 // budget's id and year.
                 case "CMImportazioneBudget":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return false;
                     else if ((Entity.IdBudget == 0) || (Entity.Esercizio == 0))
                         return false;

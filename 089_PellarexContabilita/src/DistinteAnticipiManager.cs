@@ -172,7 +172,7 @@ namespace Pellarex.Contabilita
 
                     r.NumeroDistintaDa = Entity.NumeroDistinta;
                     r.NumeroDistintaA = Entity.NumeroDistinta;
-                    this.ClientCommand.ShowReport(ReportsNames.RptDistinteAnticipi, r, null, null, PrintAction.PrintOnPDF);
+                    this.ClientCommand.ShowReport(ReportsNames.RptDistinteAnticipi, r, null, null, PrintAction.Export);
                 }
             }
             return base.OnBeforeAction(action);

@@ -350,7 +350,7 @@ namespace Pellarex.Contabilita
         private void ProprietaRegistrazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Only properties with PNDocumento false are offered.
-            arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", null, DataType.Boolean, Operator.Value, false));
+            arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", null, DataType.Boolean, Operator.Equal, false));
         }
 
         /// <summary>
@@ -361,7 +361,7 @@ namespace Pellarex.Contabilita
             // colloca prossimo numero doc su esercizio di registrazione
             if (Entity.EsercizioRegistrazioneEDI != null && Entity.EsercizioRegistrazioneEDI.IsValid)
             {
-                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.String, Operator.Value, Entity.EsercizioRegistrazioneEDI.CodiceEsercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.String, Operator.Equal, Entity.EsercizioRegistrazioneEDI.CodiceEsercizio));
             }
         }
 
@@ -371,7 +371,7 @@ namespace Pellarex.Contabilita
         private void CausaleContabileRegistrazione_BrowserFilter(BrowserFilterArg arg)
         {
             // filtra su stampa registro IVA corretta
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.String, Operator.Value, TipoRegistro.Nessuno));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.String, Operator.Equal, TipoRegistro.Nessuno));
         }
 
         /// <summary>
@@ -384,10 +384,10 @@ namespace Pellarex.Contabilita
         {
             // filtra su tipo conto necessario per descrizioni
             arg.Filters.ForceWherePattern += "TipoCliFor AND GeneraScadenze ";
-            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.String, Operator.Value, 0));
+            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.String, Operator.Equal, 0));
 
             // filtra su conto campo previsto per generazione scadenze
-            arg.Filters.Add(new DataParameter("GeneraScadenze", "GeneraScadenze", null, DataType.Boolean, Operator.Value, false));
+            arg.Filters.Add(new DataParameter("GeneraScadenze", "GeneraScadenze", null, DataType.Boolean, Operator.Equal, false));
 
             // filtra su fine validità attiva
             if (Entity.AbilitaGestioneDateValidita)
@@ -398,7 +398,7 @@ namespace Pellarex.Contabilita
                 // if it has no end date.
                 arg.Filters.ForceWherePattern += "(FineValiditaData OR FineValiditaNulla) ";
                 arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Value, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
 

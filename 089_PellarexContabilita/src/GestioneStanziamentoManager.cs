@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
           RigaGestioneStanziamento riga = RigheStanziamento.CurrentItem as RigaGestioneStanziamento;
           // Duplication needs a saved document and a selected row; OnAction below reads
           // CurrentItem without a null check and relies on this.
-          return (Entity.EntityState != CardEntityState.NotExisting && riga != null);
+          return (Entity.EntityState != CardEntityState.None && riga != null);
         default:
           return base.OnAllowAction(action);
       }

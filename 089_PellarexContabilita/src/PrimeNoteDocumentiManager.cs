@@ -630,13 +630,13 @@ namespace Pellarex.Contabilita
             // Se la data del documento è la data di default allora considero la data di registrazione, altrimenti la data documento
             if (Entity.DataDocumento == DBHelper.NullDateValue)
             {
-                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataDocumento));
+                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
             }
@@ -679,13 +679,13 @@ namespace Pellarex.Contabilita
             // Se la data del documento è la data di default allora considero la data di registrazione, altrimenti la data documento
             if (Entity.DataDocumento == DBHelper.NullDateValue)
             {
-                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataDocumento));
+                arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
             }

@@ -209,7 +209,7 @@ namespace Pellarex.Magazzino
         protected override void CheckUpdate(MessageList messageList)
         {
             CardEntityState state = Entity.EntityState;
-            if (state == CardEntityState.Added || state == CardEntityState.Modified || state == CardEntityState.Generate)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified || state == CardEntityState.Regenerated)
             {
                 base.CheckUpdate(messageList);
 
@@ -245,7 +245,7 @@ namespace Pellarex.Magazzino
             {
                 // The early return also skips the deletion of IdMovCommessaDaCancellare at the end
                 // of the method.
-                if (Entity.EntityState == CardEntityState.Generate && mMovimentoCommessaEntity != null && mMovimentoCommessaEntity.EntityState == CardEntityState.Added)
+                if (Entity.EntityState == CardEntityState.Regenerated && mMovimentoCommessaEntity != null && mMovimentoCommessaEntity.EntityState == CardEntityState.Added)
                 {
                     // With no linked document or a warehouse-movement link the "MovCommesse"
                     // engine is used; any other link uses "MovCommesseCollegati". The same rule is
@@ -253,7 +253,7 @@ namespace Pellarex.Magazzino
                     string tipoMov = Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.Nessuno || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.MovimentoDiMagazzino ? "MovCommesse" : "MovCommesseCollegati";
                     MovimentiCommesseEngine engineAnaliticaCommessa = CreateEngine<MovimentiCommesseEngine>(tipoMov);
                     engineAnaliticaCommessa.SetBusinessEntity(mMovimentoCommessaEntity);
-                    mMovimentoCommessaEntity.EntityState = CardEntityState.Generate;
+                    mMovimentoCommessaEntity.EntityState = CardEntityState.Regenerated;
                     list.Add(engineAnaliticaCommessa);
                     return list;
                 }
@@ -408,7 +408,7 @@ namespace Pellarex.Magazzino
             base.PrepareUpdate();
 
             CardEntityState state = Entity.EntityState;
-            if (state == CardEntityState.Added || state == CardEntityState.Modified || state == CardEntityState.Generate)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified || state == CardEntityState.Regenerated)
             {
                 Entity.CalcolaTotali();
 
@@ -539,7 +539,7 @@ namespace Pellarex.Magazzino
                 }
             }
 
-            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Generate)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Regenerated)
             {
                 // LinkMovimentoAnaCommesse is set before base.Update so it is saved with the
                 // header. It only changes when GenerateLinkedEntity has stored a header entity.
@@ -552,7 +552,7 @@ namespace Pellarex.Magazzino
 
             // This runs before base.Update because it needs the stored rows' old IdRiga values to
             // remap quality-control reports onto the new rows.
-            if (LinkedEngine && Entity.EntityState == CardEntityState.Generate && LicenseHelper.IsEnabled(ModuliGestionali.GestionaleQualita))
+            if (LinkedEngine && Entity.EntityState == CardEntityState.Regenerated && LicenseHelper.IsEnabled(ModuliGestionali.GestionaleQualita))
             {
                 AggiornaLinkRapportiCollaudo();
             }

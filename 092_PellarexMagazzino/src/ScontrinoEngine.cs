@@ -105,7 +105,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 	{
 		CardEntityState state = Entity.EntityState;
 		if (state == CardEntityState.Added ||
-		    state == CardEntityState.Duplicated ||
+		    state == CardEntityState.Duplicate ||
 		    state == CardEntityState.Modified)
 		{
 			base.CheckUpdate(messageList);
@@ -134,7 +134,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		CardEntityState state = Entity.EntityState;
 
 		if (state == CardEntityState.Added ||
-		    state == CardEntityState.Duplicated)
+		    state == CardEntityState.Duplicate)
 		{
 			// A refund forces the whole payment to cash, and the cash amount is the sum of the
 			// refund rows' net totals. For example, refund rows of 10.00 and 5.50 give
@@ -159,7 +159,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		CardEntityState state = Entity.EntityState;
 
 		if (state == CardEntityState.Added ||
-			state == CardEntityState.Duplicated)
+			state == CardEntityState.Duplicate)
 		{
 			// The number must be assigned before base.Update so that the saved receipt carries it.
 			// When a movement is generated and a counterpart is set, the number is also copied

@@ -52,7 +52,7 @@ namespace Pellarex.Common
             }
 
             //verificare se DMS è embedded
-            if (!LicenseHelper.IsEnabled(ModuliGestionali.ArchiDoc) && UserContext.Current.DatabaseInfo.DMSType == DMSType.Embedded)
+            if (!LicenseHelper.IsEnabled(ModuliGestionali.ArchiDoc) && UserContext.Current.DatabaseInfo.DMSType == DMSType.ApplicationDB)
             {
                 Entity.BloccaMascheraNoDMS = true;
                 return Entity;
@@ -1415,7 +1415,7 @@ namespace Pellarex.Common
                     case Operator.StartsWith:
                         filtro += "AND TMP." + filters.FieldName + " LIKE @" + filters.Name + " ";
                         break;
-                    case Operator.NotBeginWithNoCase:
+                    case Operator.NotLike:
                         filtro += "AND TMP." + filters.FieldName + " NOT LIKE @" + filters.Name + " ";
                         break;
                     default:

@@ -871,7 +871,7 @@ namespace Pellarex.Listini
 
                                     db.ExecuteCommand(sqlDelete.ToString(), parameterId);
 
-                                    rigaArticolo.State = EntityState.DoNotWriteToDb;
+                                    rigaArticolo.State = EntityState.Unchanged;
                                 }
                                 else
                                 {
@@ -879,7 +879,7 @@ namespace Pellarex.Listini
                                     // recorded, which happens when only warnings came back and
                                     // WarningBloccanti is off.
                                     if (InserisciErroriEngineAnagrafica(db, messageListArticolo, rigaArticolo.IdRiga, rigaArticolo.StringaLetturaFile, result.Data.Get<TempTable1N>("ScartiDaVisualizzazione").Slave.TableName, result) == 0)
-                                        rigaArticolo.State = EntityState.DoNotWriteToDb;
+                                        rigaArticolo.State = EntityState.Unchanged;
                                 }
                             }
                             else
@@ -974,14 +974,14 @@ namespace Pellarex.Listini
 
                                     db.ExecuteCommand(sqlDelete.ToString(), parameterId);
 
-                                    rigaArticolo.State = EntityState.DoNotWriteToDb;
+                                    rigaArticolo.State = EntityState.Unchanged;
                                 }
                                 else
                                 {
                                     // A return of 0 means only non-blocking warnings came back, so
                                     // the row is accepted.
                                     if (InserisciErroriEngineAnagrafica(db, messageListArticolo, rigaArticolo.IdRiga, rigaArticolo.StringaLetturaFile, result.Data.Get<TempTable1N>("ScartiDaVisualizzazione").Slave.TableName, result) == 0)
-                                        rigaArticolo.State = EntityState.DoNotWriteToDb;
+                                        rigaArticolo.State = EntityState.Unchanged;
                                 }
                             }
                             else

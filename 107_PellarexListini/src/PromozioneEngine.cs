@@ -142,7 +142,7 @@ namespace Pellarex.Listini
 
                 case CardEntityState.Added:
                 case CardEntityState.Modified:
-                case CardEntityState.ReadingFromTemplate:
+                case CardEntityState.NewFromTemplate:
 
                     // The save replaces the rows. The stored ones are deleted first, then the temp
                     // rows are copied, with the deleted state passed so CopyRighe can tell removed

@@ -269,7 +269,7 @@ namespace Pellarex.TimeSheet {
                             // whether the day has any hours. A day without hours gets its movement
                             // marked Cancelled, yet the engine is still added to the list.
                             if (righeOreGiornoCorrente.FirstOrDefault(a => a.Data == dataCorrente) == null) {
-                                movimentiCommesseEntity.EntityState = CardEntityState.Cancelled;
+                                movimentiCommesseEntity.EntityState = CardEntityState.Deleted;
                             } else {
                                 dataLayer.Prepare_Analitica_Commessa_Da_TimeSheet(Entity.Operaio, Entity.CausaleAnalitica, Entity.IdTimesheet, dataCorrente, righeOreGiornoCorrente, movimentiCommesseEntity);
                             }
@@ -287,7 +287,7 @@ namespace Pellarex.TimeSheet {
                                 movimentiCdcEntity = movimentiCdcEngine.ExecuteReadRegenerate<MovimentiCentriDiCostoScollegatiEntity>(Entity.MovimentiAnaliticiCollegati.Find(a => a.TipoDocumento == TipologiaDocumento.Timesheet_Cdc && a.Data.Equals(dataCorrente)).IdMovimento);
                             }
                             if (righeOreGiornoCorrente.FirstOrDefault(a => a.Data == dataCorrente) == null) {
-                                movimentiCdcEntity.EntityState = CardEntityState.Cancelled;
+                                movimentiCdcEntity.EntityState = CardEntityState.Deleted;
                             } else { 
                                 dataLayer.Prepare_Analitica_Cdc_Da_TimeSheet(Entity.Operaio, Entity.IdTimesheet, Entity.CausaleAnalitica, Entity.CausaleMovimentoAnaliticoEDI.TipoRipartizione, dataCorrente, righeOreGiornoCorrente, movimentiCdcEntity);
                             }

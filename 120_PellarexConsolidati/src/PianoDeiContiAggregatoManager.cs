@@ -138,7 +138,7 @@ namespace Pellarex.Consolidati
             case TipologiaContoAggregato.Conto:
                // An existing account that already has sub-accounts keeps its type fixed, so Conto
                // and Gruppo are locked along with Sottoconto.
-               if (Entity.EntityState == CardEntityState.Updatable &&  Entity.HasSottoconti())
+               if (Entity.EntityState == CardEntityState.Modified &&  Entity.HasSottoconti())
                { 
                   // Se l'entità è editabile e ha dei sottoconti, non posso rendere editabile la tipologia né il gruppo.
                   TipologiaConto.ReadonlyValues.Add((int)TipologiaContoAggregato.Conto);

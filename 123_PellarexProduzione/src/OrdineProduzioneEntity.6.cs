@@ -84,7 +84,7 @@ namespace Pellarex.Produzione
                                       a.QuantitaRiga > a.QuantitaDettaglio) && !a.SoloDettagliFittizi && a.QuantitaRiga != a.QuantitaDettaglio,
                     Message = row => new MessageItem("La quantità del Prodotto Finito {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità del Prodotto Finito è {2} {4} mentre quella dei dettagli è {3} {4}",
                                                   -1,
-                                                  MessageType.MessageCancel,
+                                                  MessageType.Error,
                                                   row.Articolo,
                                                   row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2,
                                                   row.QuantitaRiga.ToString(formatNumber),
@@ -101,7 +101,7 @@ namespace Pellarex.Produzione
                         Predicate = a => (a.MatricoleCaricoAutomatico || a.LottiCaricoAutomatico) && a.Causale1_FlagQtaDisponibile == Segno.Positivo && a.QuantitaRiga != a.QuantitaDettaglio,
                         Message = row => new MessageItem("La quantità del Prodotto Finito {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità del Prodotto Finito è {2} {4} mentre quella dei dettagli è {3} {4}",
                                                       -1,
-                                                      MessageType.MessageCancel,
+                                                      MessageType.Error,
                                                       row.Articolo,
                                                       row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2,
                                                       row.QuantitaRiga.ToString(formatNumber),
@@ -115,7 +115,7 @@ namespace Pellarex.Produzione
                         Predicate = a => (!a.MatricoleCaricoAutomatico || !a.LottiCaricoAutomatico) && a.Causale1_FlagQtaDisponibile == Segno.Positivo && a.QuantitaRiga != a.QuantitaDettaglio,
                         Message = row => new MessageItem("La quantità del Prodotto Finito {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità del Prodotto Finito è {2} {4} mentre quella dei dettagli è {3} {4}",
                                                       -1,
-                                                      MessageType.MessageCancel,
+                                                      MessageType.Error,
                                                       row.Articolo,
                                                       row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2,
                                                       row.QuantitaRiga.ToString(formatNumber),
@@ -135,7 +135,7 @@ namespace Pellarex.Produzione
                 Predicate = a => a.GestitoDettagli && (!a.MatricoleCaricoAutomatico || !a.LottiCaricoAutomatico) && a.Causale1_FlagQtaDisponibile == Segno.Positivo && DettagliMovimentazioneObbligatoriTestaOP && string.IsNullOrWhiteSpace(a.Lotto) && string.IsNullOrWhiteSpace(a.Matricola),
                 Message = row => new MessageItem("Impostare sul Prodotto Finito i dettagli",
                                               -1,
-                                              MessageType.MessageCancel)
+                                              MessageType.Error)
             });
             // This check runs on the ungrouped rows, so one message is added for each matching
             // detail row.
@@ -152,7 +152,7 @@ namespace Pellarex.Produzione
                     Predicate = a => a.GestitoLotti && a.IdLotto == 0 && a.Causale1_FlagQtaDisponibile == Segno.Negativo,
                     Message = row => new MessageItem("Impostare sulla testa il lotto dell'articolo {0} relativo al dettaglio {1} nel deposito {2}",
                                                       -1,
-                                                      MessageType.MessageCancel,
+                                                      MessageType.Error,
                                                       row.Articolo,
                                                       row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(),
                                                       row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
@@ -162,7 +162,7 @@ namespace Pellarex.Produzione
                     Predicate = a => a.GestitoMatricole && a.IdMatricola == 0 && a.Causale1_FlagQtaDisponibile == Segno.Negativo,
                     Message = row => new MessageItem("Impostare sulla testa la matricola dell'articolo {0} relativo al dettaglio {1} nel deposito {2}",
                                                       -1,
-                                                      MessageType.MessageCancel,
+                                                      MessageType.Error,
                                                       row.Articolo,
                                                       row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(),
                                                       row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)

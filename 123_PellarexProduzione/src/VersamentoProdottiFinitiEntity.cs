@@ -1462,7 +1462,7 @@ namespace Pellarex.Produzione
                 // quantity IsSelected is left as it was, so a row selected earlier stays selected.
                 if (result.Quantita > 0)
                 {
-                    rigaLegame.IsSelected = TempTableColumnIsSelected.Modified;
+                    rigaLegame.IsSelected = TempTableColumnIsSelected.Selected;
                 }
                 // The available quantity goes unchanged into both the unit and the base field,
                 // with no conversion factor applied. The base quantity to unload is taken from

@@ -239,7 +239,7 @@ namespace Pellarex.Common
             ActiveCardEngineBase budgetEconomicoEngine = CreateEngine<ActiveCardEngineBase>("BudgetEconomico");
             BudgetEconomicoEntity budgetEconomicoEntity = budgetEconomicoEngine.ExecuteRead<BudgetEconomicoEntity>(idBudgetEconomico);
             budgetEconomicoEntity.WarningOff = true;
-            budgetEconomicoEntity.EntityState = CardEntityState.UpdateRows;
+            budgetEconomicoEntity.EntityState = CardEntityState.Modified;
             budgetEconomicoEntity.State = EntityState.Modified;
             // Both Max calls throw on a card with no lines. New lines are numbered after the
             // highest existing IdRiga and NrRiga.

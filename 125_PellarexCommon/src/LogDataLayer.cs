@@ -187,7 +187,7 @@ namespace Pellarex.Common
 				else
 				{
 					var message0 = string.Format("Session {0} terminata con errori", mItemName);
-					Write(message0, MessageType.Question);
+					Write(message0, MessageType.EndOperation);
 				}
 
 			}
@@ -206,9 +206,9 @@ namespace Pellarex.Common
 		public void OperationCompleted(bool successed)
 		{
 			if (successed)
-				Write(string.Format("Operazione terminata", mItemName), MessageType.Question);
+				Write(string.Format("Operazione terminata", mItemName), MessageType.EndOperation);
 			else
-				Write(string.Format("Operazione terminata con errore", mItemName), MessageType.Question);
+				Write(string.Format("Operazione terminata con errore", mItemName), MessageType.EndOperation);
 		}
 
 		public void Info(string message, params object[] args)

@@ -96,8 +96,8 @@ namespace Pellarex.Common
 			// the names it uses.
 			DataParameters param = new DataParameters();
 
-			param.Add(new DataParameter("@idAnagrafica", DataType.UID, idAnagrafica));
-			param.Add(new DataParameter("@idBanca", DataType.UID, idBanca));
+			param.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
+			param.Add(new DataParameter("@idBanca", DataType.Int, idBanca));
 
 			return DBOperator.ExecuteRead<AnagraficaBanche>(commandText , param);
 		}

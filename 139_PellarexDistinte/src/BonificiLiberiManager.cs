@@ -358,7 +358,7 @@ namespace Pellarex.Distinte
 
 		private void ClasseNumerazione_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodEsercizio", nameof(NumerazioneDocumento.CodEsercizio), null,
+			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null,
 				DataType.Int, Operator.Equal, Entity.EsercizioEDI.CodiceEsercizio));
 		}
 

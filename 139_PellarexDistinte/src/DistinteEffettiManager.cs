@@ -147,7 +147,7 @@ namespace Pellarex.Distinte
             // created first.
             if (action == "Modify" && Entity.FileGenerato && ClientCommand.ShowUserMessage(
                     new MessageItem("Attenzione: Il file SEPA/RIBA relativo alla Distinta risulta già generato.\nSi desidera Continuare?"
-                    , messageType: MessageType.question), UserMessageButton.YesNo) == UserMessageResult.No)
+                    , messageType: MessageType.Question), UserMessageButton.YesNo) == UserMessageResult.No)
             {
                 if (result == null)
                 {

@@ -59,7 +59,7 @@ namespace Pellarex.Analitica
         DataPrevistaConsegna = riga.DataPrevistaConsegna,
         DataRegistrazione = DataRegistrazione,
         AbilitaGestioneDateValidita = AbilitaGestioneDateValidita,
-        IsReadOnly = (this.EntityState == CardEntityState.DetailsOnly)
+        IsReadOnly = (this.EntityState == CardEntityState.Detail)
       };
     }
 

@@ -361,13 +361,13 @@ namespace Pellarex.Trasporti
         {
             DataParameters converterParameter = new DataParameters
             {
-                new DataParameter("AggiornaSoloRighe", DataType.Information, Entity.AggiornaSoloRighe),
+                new DataParameter("AggiornaSoloRighe", DataType.Boolean, Entity.AggiornaSoloRighe),
                 new DataParameter("PosRiferimenti", DataType.Decimal, Entity.PosizioneNote),
-                new DataParameter("CodiceNumerazioneInRiferimento", DataType.Information, mImportatoreResult.CodiceNumerazioneInRiferimento),
-                new DataParameter("DataDocumentoInRiferimento", DataType.Information, mImportatoreResult.DataDocumentoInRiferimento),
-                new DataParameter("NoCauDepRiga", DataType.Information, Entity.NonImportareCausaleDepositoRiga),
-                new DataParameter("SoloRighe", DataType.Information, Entity.SoloRighe || Entity.Source == TipologiaDocumento.DICCLI),
-                new DataParameter("RiassegnaLinkNote", DataType.Information, Entity.RiassegnaLinkNote)
+                new DataParameter("CodiceNumerazioneInRiferimento", DataType.Boolean, mImportatoreResult.CodiceNumerazioneInRiferimento),
+                new DataParameter("DataDocumentoInRiferimento", DataType.Boolean, mImportatoreResult.DataDocumentoInRiferimento),
+                new DataParameter("NoCauDepRiga", DataType.Boolean, Entity.NonImportareCausaleDepositoRiga),
+                new DataParameter("SoloRighe", DataType.Boolean, Entity.SoloRighe || Entity.Source == TipologiaDocumento.DICCLI),
+                new DataParameter("RiassegnaLinkNote", DataType.Boolean, Entity.RiassegnaLinkNote)
             };
             return converterParameter;
         }

@@ -199,7 +199,7 @@ namespace Pellarex.Operativi
                         info.Name + "." + info.FileExtension,
                         currentAttachment,
                         info.IsPrimary,
-                        FeAttachmentType.OnDisk,
+                        FeAttachmentType.NotSet,
 						false);
                 }
             }

@@ -432,7 +432,7 @@ namespace Pellarex.CRM
     /// </summary>
     private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
     {
-      if (this.Entity.EntityState != CardEntityState.Search)
+      if (this.Entity.EntityState != CardEntityState.None)
       {
         if (this.Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Nessuno)
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND TipoAnagrafica";

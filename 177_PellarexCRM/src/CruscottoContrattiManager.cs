@@ -82,7 +82,7 @@ namespace Pellarex.CRM
                     MessageList result = new MessageList();
                     if (ClientCommand.ShowUserMessage(new TextItem("Non sono state impostate le date di scadenza. Nella sezione In Scadenza verranno " +
                     "visualizzati tutti i Contratti."
-                    + "\nSi desidera continuare?"), UserMessageButton.YesNoCancel) == UserMessageResult.NoOpt)
+                    + "\nSi desidera continuare?"), UserMessageButton.YesNoCancel) == UserMessageResult.No)
                     {
                         result.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
                     }

@@ -439,7 +439,7 @@ namespace Pellarex.CRM
                  entity: entity,
                  param: null,
                  groupParam: null,
-                 defaultAction: PrintAction.PrintToPDFviaMail
+                 defaultAction: PrintAction.Export
                  );
         }
 
@@ -463,7 +463,7 @@ namespace Pellarex.CRM
                  entity: entity,
                  param: null,
                  groupParam: null,
-                 defaultAction: PrintAction.PrintToPDFviaMail
+                 defaultAction: PrintAction.Export
                  );
         }
 

@@ -62,7 +62,7 @@ namespace Pellarex.CRM
       // This checks only for null, so an empty type still filters the families on the empty code.
       if (Entity.TipologiaProdotto != null)
       {
-        arg.Filters.Add(new DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", DataType.ComboBox, Operator.Equal, Entity.TipologiaProdotto));
+        arg.Filters.Add(new DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", DataType.String, Operator.Equal, Entity.TipologiaProdotto));
       }
     }
 
@@ -74,7 +74,7 @@ namespace Pellarex.CRM
       arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
       if (Entity.Famiglia != null)
       {
-        arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.ComboBox, Operator.Equal, Entity.Famiglia));
+        arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Equal, Entity.Famiglia));
         // Without the parentheses, the family condition would bind only to the no-end-date branch.
         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND CodFamiglia";
       }

@@ -58,7 +58,7 @@ namespace Pellarex.CRM
       // code.
       if (Entity.TipologiaProdotto != null)
       {
-        arg.Filters.Add(new DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", DataType.ComboBox, Operator.Equal, Entity.TipologiaProdotto));
+        arg.Filters.Add(new DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", DataType.String, Operator.Equal, Entity.TipologiaProdotto));
       }
     }
 
@@ -70,7 +70,7 @@ namespace Pellarex.CRM
       arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
       if (Entity.Famiglia != null)
       {
-        arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.ComboBox, Operator.Equal, Entity.Famiglia));
+        arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Equal, Entity.Famiglia));
         // The parentheses make the family condition apply to both validity branches.
         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND CodFamiglia";
       }

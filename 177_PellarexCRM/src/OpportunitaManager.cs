@@ -468,13 +468,13 @@ namespace Pellarex.CRM
             {
                 if(Entity.StatoChiusura == StatoChiusuraAttivitaOpportunita.Chiusa)
                 {
-                    messageList.Add(new MessageItem("L'opportunità è chiusa. Non è possibile eseguire la trasformazione in offerta.", -1, MessageType.CancelMessage));
+                    messageList.Add(new MessageItem("L'opportunità è chiusa. Non è possibile eseguire la trasformazione in offerta.", -1, MessageType.Error));
                     return messageList;
                 }
 
                 if(Entity.DataInizio > UserContext.Current.DataApplicazione || Entity.DataFine < UserContext.Current.DataApplicazione)
                 {
-                    messageList.Add(new MessageItem("L'opportunità è scaduta. Non è possibile eseguire la trasformazione in offerta.", -1, MessageType.CancelMessage));
+                    messageList.Add(new MessageItem("L'opportunità è scaduta. Non è possibile eseguire la trasformazione in offerta.", -1, MessageType.Error));
                     return messageList;
                 }
                 return base.OnBeforeAction(action);
@@ -1226,7 +1226,7 @@ namespace Pellarex.CRM
                 {
                     // Cancel-type only when the hold type is blocking and the caller asked for
                     // blocking.
-                    MessageType messageType = (tipoBlocco.Bloccante && bloccante) ? MessageType.CancelMessage : MessageType.Warning;
+                    MessageType messageType = (tipoBlocco.Bloccante && bloccante) ? MessageType.Error : MessageType.Warning;
                     result = new MessageItem("Il Cliente {0} è bloccato per {1} (blocco generico)", -1, messageType, ragioneSociale, tipoBlocco.Descrizione);
                 }
             }
@@ -1239,7 +1239,7 @@ namespace Pellarex.CRM
 
                 if (attributoSollecito.IsValid && attributoSollecito.TipoBlocco.IsValid)
                 {
-                    MessageType messageType = (attributoSollecito.TipoBlocco.Bloccante && bloccante) ? MessageType.CancelMessage : MessageType.Warning;
+                    MessageType messageType = (attributoSollecito.TipoBlocco.Bloccante && bloccante) ? MessageType.Error : MessageType.Warning;
                     result = new MessageItem("Il Cliente {0} è bloccato per {1} (blocco da sollecito)", -1, messageType, ragioneSociale, attributoSollecito.TipoBlocco.Descrizione);
                 }
             }

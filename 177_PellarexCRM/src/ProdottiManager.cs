@@ -294,11 +294,11 @@ namespace Pellarex.CRM
     {
       // The list is limited to location-type addresses. With an entity, it is further limited to
       // addresses of the product's customer.
-      arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.ComboBox, Operator.Equal, TipoIndirizzo.Ubicazione));
+      arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Ubicazione));
 
       if (Entity != null)
       {
-        arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.ComboBox, Operator.Equal, Entity.IdAnagrafica));
+        arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
       }
     }
 
@@ -313,7 +313,7 @@ namespace Pellarex.CRM
 
       if (Entity.IdAnagraficaFornitore != 0)
       {
-        arg.Filters.Add(new DataParameter("Fornitore", "MAGAnagraficaMatricole.IdAnagrafica", null, DataType.ComboBox, Operator.Equal, Entity.IdAnagraficaFornitore));
+        arg.Filters.Add(new DataParameter("Fornitore", "MAGAnagraficaMatricole.IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaFornitore));
       }
     }
 
@@ -328,19 +328,19 @@ namespace Pellarex.CRM
       // fields on the same id.
       if (Entity.IdMatricola != 0)
       {
-        arg.Filters.Add(new DataParameter("Matricola", "IdMatricola", null, DataType.ComboBox, Operator.Equal, Entity.IdMatricola));
+        arg.Filters.Add(new DataParameter("Matricola", "IdMatricola", null, DataType.Int, Operator.Equal, Entity.IdMatricola));
       }
 
       if (Entity.IdAnagraficaFornitore != 0)
       {
-        arg.Filters.Add(new DataParameter("Fornitore", "MAGAnagraficaMatricole.IdAnagrafica", null, DataType.ComboBox, Operator.Equal, Entity.IdAnagraficaFornitore));
+        arg.Filters.Add(new DataParameter("Fornitore", "MAGAnagraficaMatricole.IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaFornitore));
       }
     }
 
     protected void RigheProfilazioneProdotti_Profilazione_BrowserFilter(BrowserFilterArg arg)
     {
       // Profiling entries of the Gara type are never offered for products.
-      arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione", "CRMProfilazione", DataType.ComboBox, Operator.NotEqual, TipoProfilazione.Gara));
+      arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione", "CRMProfilazione", DataType.Int, Operator.NotEqual, TipoProfilazione.Gara));
     }
 
     protected void RigheProfilazioneProdotti_Valutazione_BrowserFilter(BrowserFilterArg arg)
@@ -350,11 +350,11 @@ namespace Pellarex.CRM
       // filter, using -1 in place of a value.
       if (!string.IsNullOrWhiteSpace(riga.Profilazione))
       {
-        arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.ComboBox, Operator.Equal, riga.ValoreProfilazione));
+        arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Int, Operator.Equal, riga.ValoreProfilazione));
       }
       else
       {
-        arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.ComboBox, Operator.Equal, -1));
+        arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Int, Operator.Equal, -1));
       }
     }
   }

@@ -93,11 +93,11 @@ namespace Pellarex.Common
 					this.mEntityDestinazioneVendita.Impostazioni.IsSezionaleIvaSplitPayment = this.mEntitySorgenteVendita.Impostazioni.IsSezionaleIvaSplitPayment;
 				}
 			}
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AlMargine))
+			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AlMargine))
 			{
 				// For a deferred invoice on an AlMargine sezionale, the source sezionale overrides
 				// whatever the steps above left on the note.
-				if (!this.crossArea && this.mEntitySorgenteVendita.TipoDocumento == Enum.TipologiaDocumento.FatturaDifferita)
+				if (!this.crossArea && this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita)
 				{
 					if (this.mEntitySorgente.SezionaleAlMargine)
 					{
@@ -142,13 +142,13 @@ namespace Pellarex.Common
 			// once the rows are done. InCoda writes nothing until the source document changes.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Pellarex.Enum.TipoPosizioneNote.InTesta:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Pellarex.Enum.TipoPosizioneNote.InRiga:
 					this.MemorizzaCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Pellarex.Enum.TipoPosizioneNote.InCoda:
 					break;
 			}
 
@@ -159,13 +159,13 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case Enum.TipoPosizioneNote.InTesta:
+						case Pellarex.Enum.TipoPosizioneNote.InTesta:
 							this.InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InRiga:
+						case Pellarex.Enum.TipoPosizioneNote.InRiga:
 							this.MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InCoda:
+						case Pellarex.Enum.TipoPosizioneNote.InCoda:
 							// InCoda writes the reference of the document just finished, then
 							// starts tracking the new one. With source rows A, A, B, the reference
 							// to A goes before B's rows and the reference to B is written after
@@ -350,12 +350,12 @@ namespace Pellarex.Common
 			// for InCoda. InTesta has already written everything.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Pellarex.Enum.TipoPosizioneNote.InTesta:
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Pellarex.Enum.TipoPosizioneNote.InRiga:
 					this.RegistraCommenti();
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Pellarex.Enum.TipoPosizioneNote.InCoda:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
 			}
@@ -381,7 +381,7 @@ namespace Pellarex.Common
 				base.ConvertCoda();
 				// Withholding type and payment reason are copied only from deferred or
 				// accompanying invoices.
-				if (this.mEntitySorgenteVendita.TipoDocumento == Enum.TipologiaDocumento.FatturaDifferita || this.mEntitySorgenteVendita.TipoDocumento == Enum.TipologiaDocumento.FatturaAccompagnatoria)
+				if (this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferita || this.mEntitySorgenteVendita.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaAccompagnatoria)
 				{
 					this.mEntityDestinazioneVendita.CodaDocumento.TipoRitenuta = this.mEntitySorgenteVendita.CodaDocumento.TipoRitenuta;
 					this.mEntityDestinazioneVendita.CodaDocumento.CausalePagamento = this.mEntitySorgenteVendita.CodaDocumento.CausalePagamento;

@@ -69,12 +69,12 @@ namespace Pellarex.Common
 				this.mEntityDestinazione.SezionaleIva = this.mEntitySorgente.SezionaleIva;
 			}
 
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.AlMargine))
+			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.AlMargine))
 			{
 				// For a deferred received invoice on an AlMargine sezionale, the source sezionale
 				// overrides the note's value. SezionaleAlMargine is set only when the value
 				// actually changes.
-				if (this.mEntitySorgenteAcquisto.TipoDocumento == Enum.TipologiaDocumento.FatturaDifferitaRicevuta && this.mEntitySorgente.SezionaleAlMargine)
+				if (this.mEntitySorgenteAcquisto.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferitaRicevuta && this.mEntitySorgente.SezionaleAlMargine)
 				{
 					if (this.mEntityDestinazioneAcquisto.SezionaleIva != this.mEntitySorgenteAcquisto.SezionaleIva)
 					{
@@ -101,13 +101,13 @@ namespace Pellarex.Common
 
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Pellarex.Enum.TipoPosizioneNote.InTesta:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Pellarex.Enum.TipoPosizioneNote.InRiga:
 					this.MemorizzaCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Pellarex.Enum.TipoPosizioneNote.InCoda:
 					break;
 			}
 
@@ -120,13 +120,13 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case Enum.TipoPosizioneNote.InTesta:
+						case Pellarex.Enum.TipoPosizioneNote.InTesta:
 							this.InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InRiga:
+						case Pellarex.Enum.TipoPosizioneNote.InRiga:
 							this.MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InCoda:
+						case Pellarex.Enum.TipoPosizioneNote.InCoda:
 							// InCoda writes the reference of the finished document, then tracks
 							// the new one. The last document's reference is written after the
 							// loop.
@@ -201,12 +201,12 @@ namespace Pellarex.Common
 			// for InCoda.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.InTesta:
+				case Pellarex.Enum.TipoPosizioneNote.InTesta:
 					break;
-				case Enum.TipoPosizioneNote.InRiga:
+				case Pellarex.Enum.TipoPosizioneNote.InRiga:
 					this.RegistraCommenti();
 					break;
-				case Enum.TipoPosizioneNote.InCoda:
+				case Pellarex.Enum.TipoPosizioneNote.InCoda:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
 			}

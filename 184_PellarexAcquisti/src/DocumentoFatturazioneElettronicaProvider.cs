@@ -87,7 +87,7 @@ namespace Pellarex.Acquisti
             // Document types TD01 and TD06 become an invoice, and every other type becomes a
             // credit note. The supplier must be resolved first, because payment matching reads its
             // condition.
-            mEntityInstance.FornitoreResult = ((EDIAbstractFactoryBase)AlbeTor).GetControparteResult(mEntityInstance.IdAnagrafica, mEntityInstance.TipoDocumento == "TD01" || mEntityInstance.TipoDocumento == "TD06" ? TipologiaDocumento.FatturaRicevuta : TipologiaDocumento.NotaDiCreditoRicevuta,"", "", riga.DataRicezione, mEntityInstance.DataDocumento, TipoFamigliaDocumento.AcquistiFiscali, TipoRegistro.Acquisti, TipoValoreUnitario.Prezzo, CardEntityState.Editable);
+            mEntityInstance.FornitoreResult = ((EDIAbstractFactoryBase)AlbeTor).GetControparteResult(mEntityInstance.IdAnagrafica, mEntityInstance.TipoDocumento == "TD01" || mEntityInstance.TipoDocumento == "TD06" ? TipologiaDocumento.FatturaRicevuta : TipologiaDocumento.NotaDiCreditoRicevuta,"", "", riga.DataRicezione, mEntityInstance.DataDocumento, TipoFamigliaDocumento.AcquistiFiscali, TipoRegistro.Acquisti, TipoValoreUnitario.Prezzo, CardEntityState.Added);
             VerificaCondizionePagamento(db);
             // Numbering runs on the reception date, used as the registration date. A blank VAT
             // section becomes an empty string.

@@ -329,7 +329,7 @@ namespace Pellarex.DistintaBase
     {
       // Line and phase preparation runs only for insert, update and copy from template. The ratio
       // update below runs in every state but checks its own condition.
-      if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.CopyingFromTemplate)
+      if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.NewFromTemplate)
       {
         if (Entity.ParametriDistintaBase.GestioneRevisioni == true)
         {

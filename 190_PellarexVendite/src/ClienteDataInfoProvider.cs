@@ -345,7 +345,7 @@ namespace Pellarex.Vendite
 				clienteResult.AddebitaIvaSuOmaggi = anagraficaCliente.AddebitaIvaSuOmaggi;
 				clienteResult.PosizioneNoteImportatore = anagraficaCliente.PosizioneNote;
 				//Importazione note da anagrafica a inquery
-				if (parametri.EntityState != CardEntityState.LoadFromDB)
+				if (parametri.EntityState != CardEntityState.None)
 				{
 					clienteResult.Note = AlbeTorCommon.GetNotaArray(AlbeTor, TipoNote.Cliente, parametri.TipoDocumento, parametri.Anagrafica);
 					clienteResult.EsplodiNoteInAutomatico = anagraficaCliente.EsplodiNoteInAutomatico;

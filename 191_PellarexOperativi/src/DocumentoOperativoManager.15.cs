@@ -449,21 +449,21 @@ namespace Pellarex.Operativi
                 {
                     case TipoAnagrafica.Cliente:
                         // ForceWherePattern joins the two parameters below by name with OR, so the
-                        // lookup keeps counterparties whose FineValidita passes the Operator.Date
+                        // lookup keeps counterparties whose FineValidita passes the Operator.GreatEqual
                         // comparison with the registration date, plus those with no FineValidita
                         // at all.
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Date, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
                     case TipoAnagrafica.Lead:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "CRMAnagraficaClienti", DataType.Date, Operator.Date, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "CRMAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "CRMAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
                     case TipoAnagrafica.Fornitore:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Date, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
                         break;
                 }

@@ -87,7 +87,7 @@ namespace Pellarex.Operativi
 
         private Boolean AbilitaEsplosioneDistintaBase(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState == CardEntityState.VisualizzaRecordEsistente)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
 
         private Boolean AbilitaImplodiDistintaBase(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState == CardEntityState.VisualizzaRecordEsistente)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -139,7 +139,7 @@ namespace Pellarex.Operativi
                     null,
                     null,
                     parametri,
-                    Entity.EntityState == CardEntityState.VisualizzaRecordEsistente);
+                    Entity.EntityState == CardEntityState.None);
                 // A null result means the modal was closed without confirming, and nothing is
                 // changed.
                 if (lstDefinizioneRateiRisconti != null)
@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
                             Where(a => a.DescrizioneLinkIdRiga.Contains("Spese")).ToList();
                         foreach (RigaMovimentoAnaliticoComCollegatoEntity rigaSpesa in lstRigaComSpese)
                         {
-                            decimal valSpesa = decimal.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
+                            decimal valSpesa = Math.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
                             // Only expense lines whose absolute amount still equals the matching
                             // footer expense take the new causal. Cost and revenue are summed
                             // because a line carries one or the other. For example, cost 0 and
@@ -366,7 +366,7 @@ namespace Pellarex.Operativi
                             Where(a => a.DescrizioneLinkIdRiga.Contains("Spese")).ToList();
                         foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaSpesa in lstRigaCDCSpese)
                         {
-                            decimal valSpesa = decimal.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
+                            decimal valSpesa = Math.Abs(rigaSpesa.CostoVB + rigaSpesa.RicavoVB);
                             if (rigaSpesa.DescrizioneLinkIdRiga == "Spese Spedizione" && valSpesa == Entity.CodaDocumento.SpeseSpedizioneVB ||
                                 rigaSpesa.DescrizioneLinkIdRiga == "Spese Bolli" && valSpesa == Entity.CodaDocumento.SpeseBolliVB ||
                                 rigaSpesa.DescrizioneLinkIdRiga == "Spese Accessorie" && valSpesa == Entity.CodaDocumento.SpeseAccessorieVB ||

@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
         /// </summary>
         void Classe_BrowserFilter(EstroAF.BrowserFilterArg arg)
         {
-            arg.Filters.Add(new EstroAF.DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", EstroAF.DataType.Date, EstroAF.Operator.GreaterThanOrDateMinimum, EstroAF.UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new EstroAF.DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", EstroAF.DataType.Date, EstroAF.Operator.Greater, EstroAF.UserContext.Current.DataApplicazione));
             // This has a different parameter name from the filter above on the same column, so the
             // where pattern can join the two with OR.
             arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", EstroAF.DataType.Date, EstroAF.Operator.Equal, null));

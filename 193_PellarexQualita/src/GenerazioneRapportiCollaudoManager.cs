@@ -508,7 +508,7 @@ namespace Pellarex.Qualita
 				mDettagliRigaResult.DettagliMovimentazione = dettagliInseriti;
 				mDettagliModificati.Add(mDettagliModificatiKey, mDettagliRigaResult);
                 // Edited marks the row as carrying manually entered details.
-                riga.IsSelected = TempTableColumnIsSelected.Edited;
+                riga.IsSelected = TempTableColumnIsSelected.Selected;
                 MessageList messageList = new MessageList();
 				CheckSostituzione(dettagliInseriti, messageList);
 				if (messageList.Count > 0)

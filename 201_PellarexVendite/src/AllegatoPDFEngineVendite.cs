@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
 			// The date uses dashes because slashes are not allowed in file names.
 			string nomeFile = $"{UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true)} N.{Entity.NumeroDocumento} del {Entity.DataDocumento.ToString("dd-MM-yyyy")}.pdf";
             // The attachment is stored under this item, keyed by the document id.
-            return dMSEngine.SaveCardAttachment(GetNomeItem(), ((FincatoDocumentiVenditaEntity)entityReport).IdDocumento.ToString(), nomeFile, binaryResult.Bytes, true, EstroAF.Core.FeAttachmentType.File);
+            return dMSEngine.SaveCardAttachment(GetNomeItem(), ((FincatoDocumentiVenditaEntity)entityReport).IdDocumento.ToString(), nomeFile, binaryResult.Bytes, true, EstroAF.Core.FeAttachmentType.NotSet);
 
         }
 	}

@@ -48,7 +48,7 @@ namespace Pellarex.Vendite
             DataParameters li_Result;
             li_Result = base.GetRecordSelections();
             //Rimuovo alcuni tipi di riga che di solito non interessano
-            li_Result.Add(new DataParameter("TipoRiga", "TipoRiga", "ATTDocRighe", DataType.Int, Operator.NonCompreso, Entity.TipoRiga));
+            li_Result.Add(new DataParameter("TipoRiga", "TipoRiga", "ATTDocRighe", DataType.Int, Operator.NotEqual, Entity.TipoRiga));
 
             // Only these two reports filter on document state. Each must be read with its own
             // entity type, or the cast below throws InvalidCastException.

@@ -1648,7 +1648,7 @@ namespace Pellarex.Servizi
 
             EserciziEngine eserciziEngine = this.CreateEngine<EserciziEngine>("Esercizi");
             EserciziEntity eserciziEntity = eserciziEngine.ExecuteRead<EserciziEntity>(this.Entity.EsercizioChiusura, false);
-            eserciziEntity.EntityState = CardEntityState.ReadyForEditing;
+            eserciziEntity.EntityState = CardEntityState.Modified;
             eserciziEntity.State = EntityState.Modified;
 
             eserciziEntity.ContabilitaChiusa = true;
@@ -1676,7 +1676,7 @@ namespace Pellarex.Servizi
             {
                 eserciziEngine = this.CreateEngine<EserciziEngine>("Esercizi");
                 eserciziEntity = eserciziEngine.ExecuteRead<EserciziEntity>(this.Entity.EsercizioApertura, false);
-                eserciziEntity.EntityState = CardEntityState.ReadyForEditing;
+                eserciziEntity.EntityState = CardEntityState.Modified;
                 eserciziEntity.State = EntityState.Modified;
                 // The opening year stops being temporary only when the closing year was fully
                 // closed above.

@@ -1174,11 +1174,11 @@ namespace Pellarex.Servizi
 
                     if (nid > 0)
                     {
-                        dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Ricevuta, false);
+                        dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Xml, false);
                     }
                     else
                     {
-                        dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Ricevuta, false);
+                        dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFileRicevuta, content, false, FeAttachmentType.Xml, false);
                     }
                     if (string.IsNullOrWhiteSpace(htmlRicevutaPA) == false)
                     {
@@ -1187,11 +1187,11 @@ namespace Pellarex.Servizi
                         this.CutFileName(ref nomeFileRicevuta2);
                         if (nid > 0)
                         {
-                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Ricevuta, false);
+                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Xml, false);
                         }
                         else
                         {
-                            dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Ricevuta, false);
+                            dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Xml, false);
                         }
                     }
                 }

@@ -290,7 +290,7 @@ namespace Pellarex.Magazzino
 			{
 				// Field names are passed as one comma-separated string so that the message covers
 				// both fields.
-				messageList.Add(new MessageItem("Impostare l'intervallo di registrazione", -1, "DataRegistrazioneDa,DataRegistrazioneA", MessageType.NullInterval));
+				messageList.Add(new MessageItem("Impostare l'intervallo di registrazione", -1, "DataRegistrazioneDa,DataRegistrazioneA", MessageType.Error));
 			}
 		}
 

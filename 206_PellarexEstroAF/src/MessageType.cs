@@ -1,7 +1,7 @@
 namespace Pellarex.EstroAF
 {
     /// <summary>
-    /// No member is 0, so an unset MessageType matches no named value.
+    /// NotDefined is 0, the value of an unset MessageType.
     /// </summary>
     public enum MessageType
     {
@@ -9,5 +9,7 @@ namespace Pellarex.EstroAF
         Warning = 2,
         Info = 3,
         EndOperation = 4,
+        Question = 5,
+        NotDefined = 0
     }
 }

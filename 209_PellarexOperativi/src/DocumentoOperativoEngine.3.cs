@@ -20,7 +20,7 @@ namespace Pellarex.Operativi {
             // Modified or Duplicated with storna takes the previously stored amount. The next
             // condition needs !storna for Modified, so it cannot overwrite it. Any other state and
             // flag pair leaves the amount at 0, and the statements still run.
-            if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicated) && storna)
+            if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicate) && storna)
                 lImportoDichiarazione = Entity.TotaleDichiarazioneIntento;
             if (((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !storna) || (Entity.EntityState == CardEntityState.Deleted && storna))
                 lImportoDichiarazione = Entity.TotaleNonImponibileVB;

@@ -562,7 +562,7 @@ namespace Pellarex.Operativi
 			long currentCastelletiIva =
 				Logger.StartTime("Castelletto", this.mItemName);
 			CastellettoIvaEntity castelletoIva =
-								((CastellettoIvaDataLayer)CreateDataLayer<CastellettoIvaDataLayer>(ItemName.CastellettoIva)).
+								((CastellettoIvaDataLayer)CreateDataLayer<CastellettoIvaDataLayer>(ItemName.CastellettoIVA)).
 									Read(Entity.TipoFamiglia, Entity.CambioDocumentoEDI);
 
 			Entity.SetCastellettoIva(castelletoIva);

@@ -59,7 +59,7 @@ namespace Pellarex.Operativi
         {
             // Only an entity in the NewFromDB state takes a number before saving. The references
             // are updated first so the numbering is written with the same DataDB as the document.
-            if (Entity.EntityState == CardEntityState.NewFromDB)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 UpdateRiferimenti(db);
                 base.Update(db);

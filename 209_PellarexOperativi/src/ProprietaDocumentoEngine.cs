@@ -123,7 +123,7 @@ namespace Pellarex.Operativi
 		{
 			base.CheckUpdate(messageList);
 
-			if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Duplicated)
+			if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Duplicate)
 			{
 				if (!String.IsNullOrWhiteSpace(Entity.CausaleContabile))
 				{

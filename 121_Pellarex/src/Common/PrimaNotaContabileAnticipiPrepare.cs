@@ -432,7 +432,7 @@ namespace Pellarex.Common
             NumerazioneDocumento documento = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.AperturaAnticiporetta, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.PrimeNote, TipoRegistro.Entrambi, primaNotaContabileEntity.CodiceNumerazione);
 
             // A cloned entry keeps its Protocollo; only Riferimento is refreshed.
-            if (primaNotaContabileEntity.EntityState != CardEntityState.Clone)
+            if (primaNotaContabileEntity.EntityState != CardEntityState.Copy)
             {
                 primaNotaContabileEntity.Protocollo = documento.UltimoNumero;
             }

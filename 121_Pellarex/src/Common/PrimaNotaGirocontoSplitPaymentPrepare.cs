@@ -63,7 +63,7 @@ namespace Pellarex.Common
             // The protocol number is taken from the numbering only when the entry is not fully
             // loaded, so an existing entry keeps its protocol. Riferimento is refreshed every
             // time.
-            if (primaNotaContabileEntity.EntityState != CardEntityState.Load_Completo)
+            if (primaNotaContabileEntity.EntityState != CardEntityState.None)
             {
                 primaNotaContabileEntity.Protocollo = numerazioneRegistroBase.UltimoNumero;
             }

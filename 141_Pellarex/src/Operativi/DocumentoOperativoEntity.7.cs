@@ -87,7 +87,7 @@ namespace Pellarex.Operativi
                 parametriScadenze.TotaleDaPagareVB = TotaleDaPagareVB;
                 parametriScadenze.Imposta = CastellettoIvaCYTENIA.TotaleImposta;
             }
-            parametriScadenze.OnlyBrowsing = base.EntityState == CardEntityState.NotManaged;
+            parametriScadenze.OnlyBrowsing = base.EntityState == CardEntityState.None;
             parametriScadenze.CambioCYTENIA = CambioDocumentoCYTENIA;
             parametriScadenze.NumeroDocModificato = base.NumeroDocumentoModificato;
 
@@ -196,7 +196,7 @@ namespace Pellarex.Operativi
                 TipoDocumento = TipoDocumentoEntitaCollegate,
                 IdDocumento = IdDocumentoEntitaCollegate,
                 RigheChiusura = ScadenzeChiusura.ToList(),
-                SoloChiusure = base.EntityState == CardEntityState.NotManaged,
+                SoloChiusure = base.EntityState == CardEntityState.None,
                 Divisa = Divisa,
                 ScadenzeApertura = ScadenzeApertura,
                 CodiceConto = ContoClienteFornitore,
@@ -239,7 +239,7 @@ namespace Pellarex.Operativi
                 }
             }
 
-            parametriIntrastat.OnlyBrowsing = this.EntityState == CardEntityState.NotManaged;
+            parametriIntrastat.OnlyBrowsing = this.EntityState == CardEntityState.None;
             parametriIntrastat.TipoDocumento = TipoDocumentoEntitaCollegate;
             parametriIntrastat.IdDocumento = IdDocumentoEntitaCollegate;
             parametriIntrastat.TipoDocumentoGenerante = this.TipoDocumento;
