@@ -249,6 +249,23 @@ namespace Pellarex.Common
         }
 
         /// <summary>
+        /// The register an analytic causale's split type stands for in the default-account
+        /// lookups: costs the purchase register, revenues the sales register, otherwise none.
+        /// </summary>
+        public static TipoRegistro GetTipoRegistroDaCausaleAnalitica(TipoRipartoAnalitico tipoRipartizione)
+        {
+            switch (tipoRipartizione)
+            {
+                case TipoRipartoAnalitico.Costo:
+                    return TipoRegistro.Acquisti;
+                case TipoRipartoAnalitico.Ricavo:
+                    return TipoRegistro.Vendite;
+                default:
+                    return TipoRegistro.Nessuno;
+            }
+        }
+
+        /// <summary>
         /// The SignBook portal's code of a signing type: the member's name (FEA, FD, FEA_FA, ...).
         /// </summary>
         public static string GetTipoPraticaSignBook(TipoPraticaSignBook tipoPratica)
@@ -555,6 +572,15 @@ namespace Pellarex.Common
             }
 
             return cf[15] == (char)('A' + somma % 26);
+        }
+
+        /// <summary>
+        /// An Italian IBAN from its parts, joined as they are in the order country code, check
+        /// digits, CIN, ABI, CAB, account number (the order the bank tables compose it in SQL).
+        /// </summary>
+        public static string CreaCodiceIban(string checkDigit, string cin, string abi, string cab, string numeroConto, string paese)
+        {
+            return paese + checkDigit + cin + abi + cab + numeroConto;
         }
 
         /// <summary>

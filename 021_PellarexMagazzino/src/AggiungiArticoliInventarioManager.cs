@@ -88,7 +88,7 @@ namespace Pellarex.Magazzino
             // Offers only articles whose NoMagazzino flag is false. The forced where-pattern uses
             // the same parameter name.
             arg.Filters.ForceWherePattern = "NoMagazzino";
-            arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino") { DataType = DataType.Boolean, ParValue = false });
+            arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino", null, DataType.Boolean, Operator.Equal, false));
         }
 
     }

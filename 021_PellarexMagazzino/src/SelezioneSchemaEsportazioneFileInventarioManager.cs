@@ -49,8 +49,8 @@ namespace Pellarex.Magazzino
 		/// </summary>
 		protected void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia") { DataType = DataType.Int, EnumName= "STDSchemiImportazioneFileTeste", ParValue = Entity.TipoFamiglia });
-            arg.Filters.Add(new DataParameter("TipoFile", "TipoFile") { DataType = DataType.Int, EnumName = "STDSchemiImportazioneFileTeste", ParValue = TipoEstensioneFileImportazione.Excel });
+			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, Entity.TipoFamiglia));
+            arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Excel));
         }
 
 	}

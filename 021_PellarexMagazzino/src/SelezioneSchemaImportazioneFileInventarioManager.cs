@@ -68,7 +68,7 @@ namespace  Pellarex.Magazzino
 		/// </summary>
 		protected override void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste") { DataType = DataType.Int, ParValue = Entity.TipoFamiglia });
+			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, Entity.TipoFamiglia));
         }
 	}
 }

@@ -16,8 +16,8 @@ namespace Pellarex.DistintaBase
 		{
             var parameters = new DataParameters()
 			{
-				{ DataParameter.New("Distinta", DataType.String, codiceDistinta)},
-                { DataParameter.New("IdRevisione", DataType.Int, idRevisione)}
+				{ new DataParameter("Distinta", DataType.String, codiceDistinta)},
+                { new DataParameter("IdRevisione", DataType.Int, idRevisione)}
 			};
 			return instance.GetEntityDataInfo<LegamiDistintaBaseResult>("LegamiDistintaBaseResult", parameters);
 		}
@@ -31,10 +31,10 @@ namespace Pellarex.DistintaBase
 			// are sent as 0 or an empty string, not left out.
 			var parameters = new DataParameters()
 			{
-				{ DataParameter.New("TipoFiglio", DataType.Int, tipoFiglio)},
-				{ DataParameter.New("Figlio", DataType.String, codiceFiglio)},
-				{ DataParameter.New("IdRevisioneSL", DataType.Int, 0)},
-				{ DataParameter.New("IdDistintaSL", DataType.Int, 0)}
+				{ new DataParameter("TipoFiglio", DataType.Int, tipoFiglio)},
+				{ new DataParameter("Figlio", DataType.String, codiceFiglio)},
+				{ new DataParameter("IdRevisioneSL", DataType.Int, 0)},
+				{ new DataParameter("IdDistintaSL", DataType.Int, 0)}
 
 			};
 
@@ -45,10 +45,10 @@ namespace Pellarex.DistintaBase
 		{
 			var parameters = new DataParameters()
 			{
-				{ DataParameter.New("TipoFiglio", DataType.Int, tipoFiglio)},
-				{ DataParameter.New("Figlio", DataType.String, "")},
-				{ DataParameter.New("IdDistintaSL", DataType.Int, idDistintaSL)},
-				{ DataParameter.New("IdRevisioneSL", DataType.Int, 0)}
+				{ new DataParameter("TipoFiglio", DataType.Int, tipoFiglio)},
+				{ new DataParameter("Figlio", DataType.String, "")},
+				{ new DataParameter("IdDistintaSL", DataType.Int, idDistintaSL)},
+				{ new DataParameter("IdRevisioneSL", DataType.Int, 0)}
 			};
 
 			return instance.GetEntityDataInfo<RigaLegameDistintaBaseResult>("RigaLegameDistintaBaseResult", parameters);
@@ -58,10 +58,10 @@ namespace Pellarex.DistintaBase
 		{
 			var parameters = new DataParameters()
 			{
-				{ DataParameter.New("TipoFiglio", DataType.Int, tipoFiglio)},
-				{ DataParameter.New("Figlio", DataType.String, codiceFiglio)},
-				{ DataParameter.New("IdRevisioneSL", DataType.Int, idRevisioneSL)},
-				{ DataParameter.New("IdDistintaSL", DataType.Int, 0)}
+				{ new DataParameter("TipoFiglio", DataType.Int, tipoFiglio)},
+				{ new DataParameter("Figlio", DataType.String, codiceFiglio)},
+				{ new DataParameter("IdRevisioneSL", DataType.Int, idRevisioneSL)},
+				{ new DataParameter("IdDistintaSL", DataType.Int, 0)}
 			};
 
 			return instance.GetEntityDataInfo<RigaLegameDistintaBaseResult>("RigaLegameDistintaBaseResult", parameters);
@@ -74,8 +74,8 @@ namespace Pellarex.DistintaBase
 		{
 			var parameters = new DataParameters()
 			{
-				{ DataParameter.New("TipoFase", DataType.Int, tipoFase)},
-				{ DataParameter.New("Fase", DataType.String, codiceFase)}
+				{ new DataParameter("TipoFase", DataType.Int, tipoFase)},
+				{ new DataParameter("Fase", DataType.String, codiceFase)}
 			};
 
 			return instance.GetEntityDataInfo<RigaFaseDistintaBaseResult>("RigaFaseDistintaBaseResult", parameters);
@@ -141,8 +141,8 @@ namespace Pellarex.DistintaBase
 		{
 			var parameters = new DataParameters()
 			{
-				{ DataParameter.New("@CodProprieta", DataType.String, codice)},
-				{ DataParameter.New("@Famiglia", DataType.Int, tipoFamiglia)}
+				{ new DataParameter("@CodProprieta", DataType.String, codice)},
+				{ new DataParameter("@Famiglia", DataType.Int, tipoFamiglia)}
 			};
 
 			return instance.GetEntityDataInfo<ParametriEsplosioneDistintaBase>("ParametriEsplosioneDistintaBase", parameters);

@@ -136,8 +136,8 @@ namespace Pellarex.Produzione
             // matches the entity's or is neutral. The names in the pattern must match the
             // parameter Names.
             arg.Filters.ForceWherePattern = "(TipoDistintaBase OR TipoDistintaBaseNeutra)";
-            arg.Filters.Add(new DataParameter() { Name = "TipoDistintaBase", Value = (int)Entity.TipoDistintaBase, DataType = DataType.Int, SourceField = "TipoDistinta", SourceTable = "PRDSemilavoratiDistinta" });
-            arg.Filters.Add(new DataParameter() { Name = "TipoDistintaBaseNeutra", Value = TipoDistintaBase.DistintaBaseNeutra, DataType = DataType.Int, SourceField = "TipoDistinta", SourceTable = "PRDSemilavoratiDistinta" });
+            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)Entity.TipoDistintaBase));
+            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
 
         }
 
@@ -145,14 +145,14 @@ namespace Pellarex.Produzione
         { 
             // Revisions are listed for the product code or for its neutral counterpart.
             arg.Filters.ForceWherePattern = "(CodDistinta OR CodDistintaNeutra)";
-            arg.Filters.Add(new DataParameter() { Name = "CodDistinta", Value = Entity.ProdottoFinito, DataType = DataType.String, SourceField = "CodDistinta", SourceTable = "PRDDistintaTesta" });
-            arg.Filters.Add(new DataParameter() { Name = "CodDistintaNeutra", Value = Entity.ProdottoFinitoNeutra, DataType = DataType.String, SourceField = "CodDistinta", SourceTable = "PRDDistintaTesta" });
+            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinito));
+            arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinitoNeutra));
         }
 
         private void IdConfigurazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Configurations are limited to those of the chosen product's article code.
-            arg.Filters.Add(new DataParameter() { Name = "CodArt", Value = Entity.ProdottoFinito, DataType = DataType.String, SourceField = "CodArt", SourceTable = "MAGConfigurazioniProdottoTeste" });
+            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGConfigurazioniProdottoTeste", DataType.String, Operator.Equal, Entity.ProdottoFinito));
         }
 
     }

@@ -120,7 +120,7 @@ namespace Pellarex.Produzione
         protected override void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Only schemas of this entity's family type are offered.
-            arg.Filters.Add(new DataParameter() { Name = "TipoFamiglia", Value = Entity.TipoFamiglia, DataType = DataType.Int, SourceField = "TipoFamiglia", SourceTable = "STDSchemiImportazioneFileTeste" });
+            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, Entity.TipoFamiglia));
         }
     }
 }
