@@ -502,7 +502,7 @@ namespace Pellarex.Common
 
             // For these two types, lot or serial lines need causale 1, and causale 2 too when
             // causale 1 is a transfer.
-            if (TipoDocumento == TipologiaDocumento.BollaPrelievo || TipoDocumento == TipologiaDocumento.BollaSostituzione)
+            if (TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino || TipoDocumento == TipologiaDocumento.BollaSostituzione)
             {
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
@@ -1127,7 +1127,7 @@ namespace Pellarex.Common
                 riga.Causale2 = causaleMagazzino2.Causale;
                 riga.Causale2_FlagQtaDisponibile = causaleMagazzino2.FlagQtaDisponibile;
                 riga.Causale2_MovimentoDaDepositoADeposito = false;
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Picking) == false && String.IsNullOrWhiteSpace(riga.Deposito2))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Logistica) == false && String.IsNullOrWhiteSpace(riga.Deposito2))
                 {
                     riga.Deposito2 = causaleMagazzino2.Deposito1;
                 }
@@ -1886,7 +1886,7 @@ namespace Pellarex.Common
             else
             {
                 rigaParamEntity.Causale1_MovimentoDaDepositoADeposito = CausaleMagazzinoEDI.MovimentoDaDepositoADeposito;
-                if (TipoDocumento == TipologiaDocumento.BollaPrelievo) // 31 non cambia mai il segno di riscontro del documento
+                if (TipoDocumento == TipologiaDocumento.MovimentoDiMagazzino) // 31 non cambia mai il segno di riscontro del documento
                 {
                     rigaParamEntity.Causale1_FlagQtaDisponibile = CausaleMagazzinoEDI.FlagQtaDisponibile;
                 }

@@ -109,7 +109,7 @@ namespace Pellarex.Distinte
 			Scadenze scadenze = new Scadenze();
 			// Closures are read by batch type (collection or payment). The tipoDocumento parameter
 			// is only stamped on each closure.
-			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi) ? TipologiaDocumento.Incasso : TipologiaDocumento.Pagamento;
+			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi) ? TipologiaDocumento.Incassi : TipologiaDocumento.Pagamenti;
 			switch (Entity.CriterioRigaAnagrafica)
 			{
 			case TipoCriterioGenerazioneRiga.UnaRigaPerCliente:
@@ -136,7 +136,7 @@ namespace Pellarex.Distinte
 				};
 				CreaScadenzaUnaRigaPerRata(rigaScadenza, primaNota, cambio, row, primaNotaRigaContabile, tipologiaDocumento);
 				AggiornaImpostaSplitPayment(rigaScadenza, primaNota, row, ref totaleImpostaSP, ref totaleImpostaSPVB);
-				if (LicenseHelper.IsEnabled(ModuliGestionali.Analisi))
+				if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 				{
 					// Row amounts are in document currency and are converted to base currency
 					// here. The AddScadenza path passes amounts that are already in base currency.
@@ -173,7 +173,7 @@ namespace Pellarex.Distinte
 			rigaScadenza.TipoDocumento = tipoDocumento;
 			CreaScadenzaUnaRigaPerClienteOPartita(rigaScadenza, primaNota, cambio, rigaContabile, tipo);
 			AggiornaImpostaSplitPayment(rigaScadenza, primaNota, row, ref totaleImpostaSP, ref totaleImpostaSPVB);
-			if (LicenseHelper.IsEnabled(ModuliGestionali.Analisi))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				GeneraAnaliticaChiusuraCliFor(primaNota, rigaContabile, rigaScadenza, cliFor: true);
 			}
@@ -252,7 +252,7 @@ namespace Pellarex.Distinte
 
 		private List<RigaScadenza> GetScadenzeFiltrate(string codDivisa, Scadenze scadenzeDistinta)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeInValutaBase) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzazioneScadenze) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
 			{
 				return (from a in scadenzeDistinta.Chiusure
 				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Autorizzata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Nessuno)
@@ -311,7 +311,7 @@ namespace Pellarex.Distinte
 				rigaScadenza.ImportoAvereVB = cambio.ControvaloreVB(rigaScadenza.ImportoAvere);
 			}
 			// Only collections record whether the payment type is an effect.
-			if (tipo == TipologiaDocumento.Incasso)
+			if (tipo == TipologiaDocumento.Incassi)
 			{
 				TipologiaPagamento tipologiaPagamento = AlbeTorCommon.GetTipologiaPagamento(base.AlbeTor, rigaScadenza.TipologiaPagamento);
 				rigaScadenza.ChiusuraTipologiaEffetto = tipologiaPagamento.Effetto;

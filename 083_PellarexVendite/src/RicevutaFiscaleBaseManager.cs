@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
 
 
                 case "ImportatoreOrdiniDaCliente":
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.Ordini);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(Enum.ModuliGestionali.OrdiniCliente);
 
                 case "ImportatoreRicevuteFiscaliProvvisorie":
                     // Provisional receipts can be imported only into a receipt that is neither
@@ -167,7 +167,7 @@ namespace Pellarex.Vendite
             // be chosen.
             if(Entity.TipoDocumento != TipologiaDocumento.AutofatturaTSE &&
                 Entity.TipoDocumento != TipologiaDocumento.RicevutaFiscaleProvvisoria &&
-                Entity.TipoDocumento != TipologiaDocumento.InvoiceForSales
+                Entity.TipoDocumento != TipologiaDocumento.FatturaEmessa
                 )
                 arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Corrispettivi));
         }

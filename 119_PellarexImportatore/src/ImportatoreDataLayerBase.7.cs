@@ -50,13 +50,13 @@ namespace Pellarex.Importatore
             // column of the first must appear in the second.
             if (this.Entity.ControlloIntegrita)
             {
-                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.ControlloIntegrita, TipoTabellaCriterio.Testa);
-                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Filtro, TipoTabellaCriterio.Testa);
+                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Testa);
+                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Testa);
             }
             else
             {
-                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.ControlloIntegrita, TipoTabellaCriterio.Testa);
-                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.Filtro, TipoTabellaCriterio.Testa);
+                sqlCriterio = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.Select, TipoTabellaCriterio.Testa);
+                sqlGroupBy = UtilityCriteriTrasformazione.GetCriterioTrasformazioneDefault(Entity.CriterioTrasformazione, TipoCriterio.GroupBy, TipoTabellaCriterio.Testa);
             }
 
             // With an empty criterion no query runs, dt stays as passed in and no field is
@@ -628,10 +628,10 @@ namespace Pellarex.Importatore
                         servTraspDataTable = GetRigheServiziTrasportoTesteSelezionate(righe.TableName);
                     }
                 }
-                else if ((this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.CarichiMagazzino) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.DdT) ||
+                else if ((this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.CaricoMagazzino) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.DDT) ||
                          (this.Entity.Source == TipologiaDocumento.OrdineAFornitore && this.Entity.Destination == TipologiaDocumento.OrdineDaCliente) ||
-                         (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DdTConto) ||
+                         (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.DDTConto) ||
                          (this.Entity.Source == TipologiaDocumento.OrdineDaCliente && this.Entity.Destination == TipologiaDocumento.FaxOrdineClienti) ||
                          (this.Entity.Source == TipologiaDocumento.Prodotto && this.Entity.Destination == TipologiaDocumento.PrelievoMagazzino))
                 {

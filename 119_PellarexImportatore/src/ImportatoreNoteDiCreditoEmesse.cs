@@ -34,8 +34,8 @@ namespace Pellarex.Importatore
             StringBuilder whereClause = listaQuery[2];
             whereClause.Append("AND T.Emesso = 1 ");
 
-            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPrepagata ||
-                this.Entity.Destination == TipologiaDocumento.FatturaPrepagata ||
+            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPerPrepagati ||
+                this.Entity.Destination == TipologiaDocumento.FatturaPrepagati ||
                 this.Entity.Destination == TipologiaDocumento.FatturaAccompagnataPrepagata)
             {
                 // TuttiGliOrdini accepts the three types Prepagato, Saldo and Accorpati. ISNULL
@@ -166,8 +166,8 @@ namespace Pellarex.Importatore
                 whereClause.Append("AND T.SezionaleIva = @SezionaleIva ");
             }
 
-            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPrepagata ||
-                this.Entity.Destination == TipologiaDocumento.FatturaPrepagata ||
+            if (this.Entity.Destination == TipologiaDocumento.NotaDiCreditoPerPrepagati ||
+                this.Entity.Destination == TipologiaDocumento.FatturaPrepagati ||
                 this.Entity.Destination == TipologiaDocumento.FatturaAccompagnataPrepagata)
             {
                 if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.TuttiGliOrdini)

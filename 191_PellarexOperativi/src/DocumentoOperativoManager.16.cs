@@ -392,12 +392,12 @@ namespace Pellarex.Operativi
 
         private void VisualizzaMovimentoMagazzino()
         {
-            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.DocumentoDiMagazzino), Entity.IdMovimentoMagazzino);
+            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.MovimentoDiMagazzino), Entity.IdMovimentoMagazzino);
         }
 
         private void VisualizzaPrimaNota()
         {
-            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.NotaContabile, Entity.TipoRegistro), Entity.IdPrimaNota);
+            this.ClientCommand.ShowCard(ItemName.GetItemName(EnumCore.TipologiaDocumento.PrimaNotaDefinitiva, Entity.TipoRegistro), Entity.IdPrimaNota);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace Pellarex.Operativi
 
             // Sales documents always read back with the general document journal type, whatever
             // was stored.
-            if (Entity.TipoDocumento == Enum.TipologiaDocumento.Vendite)
+            if (Entity.TipoDocumento == Enum.TipologiaDocumento.Vendita)
             {
                 Entity.TipoPrimaNota = Enum.TipoPrimaNotaContabileDoc.PrimaNotaDocGenerale;
             }
@@ -241,8 +241,8 @@ namespace Pellarex.Operativi
 		/// </summary>
 		private void ReadParametriAnalitica()
 		{
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaEnhance) ||
-				LicenseHelper.IsEnabled(Enum.ModuliGestionali.DirezionaleCRM))
+			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.ContabilitaPlus) ||
+				LicenseHelper.IsEnabled(Enum.ModuliGestionali.CRM))
 			{
 				ParametriAziendaAnalitica parametriAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
 				Entity.ClasseDefaultMovimentiCDC = parametriAnalitica.ClasseDefaultMovimentiCDC;
