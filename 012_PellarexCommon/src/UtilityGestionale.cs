@@ -249,6 +249,22 @@ namespace Pellarex.Common
         }
 
         /// <summary>
+        /// Signs the amount of an accounting row for an analytic movement as the SQL of the
+        /// cost-centre heads of a journal entry does (MovimentiAnaliticiCDCDataLayer): an amount on
+        /// the Dare side (saldo, Dare minus Avere, above zero) keeps its sign under a Costo split
+        /// and is negated under any other; an amount on the Avere side is negated under Costo and
+        /// kept otherwise. Dare 100 gives +100 for Costo and -100 for Ricavo. As in that SQL, the
+        /// balance section does not change the result, nor do the register and the VAT sign.
+        /// </summary>
+        public static decimal AggiustaSegnoImporto(SezioneBilancio sezioneBilancio, decimal importo, decimal saldo,
+            TipoRegistro tipoRegistro, Segno segnoIva, TipoRipartoAnalitico tipoRipartizione)
+        {
+            bool dare = saldo > 0;
+            bool costo = tipoRipartizione == TipoRipartoAnalitico.Costo;
+            return dare == costo ? importo : -importo;
+        }
+
+        /// <summary>
         /// The register an analytic causale's split type stands for in the default-account
         /// lookups: costs the purchase register, revenues the sales register, otherwise none.
         /// </summary>

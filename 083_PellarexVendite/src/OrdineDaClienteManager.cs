@@ -63,7 +63,7 @@ namespace Pellarex.Vendite
         private void RigheDocumento_ServizioPrepagato_BrowserFilter(BrowserFilterArg filters)
         {
             // Only Ammortizzabile prepaid services can be chosen.
-            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)UtilityGestionale.Enum.TipoServizioPrepagato.Ammortizzabile));
+            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)Pellarex.Enum.TipoServizioPrepagato.Ammortizzabile));
         }
         #endregion
 
