@@ -265,6 +265,65 @@ namespace Pellarex.Common
         }
 
         /// <summary>
+        /// The item name of the print layout (fincato) of a document type (ItemName.Fincato*);
+        /// empty for a type that has none.
+        /// </summary>
+        public static string GetNomeFincato(TipologiaDocumento tipoDocumento)
+        {
+            switch (tipoDocumento)
+            {
+                case TipologiaDocumento.OffertaDiVendita:
+                    return ItemName.FincatoOffertaACliente;
+                case TipologiaDocumento.OrdineDaCliente:
+                    return ItemName.FincatoOrdineDaCliente;
+                case TipologiaDocumento.DDTEmesso:
+                    return ItemName.FincatoDDTEmesso;
+                case TipologiaDocumento.DDTEmessoAFornitore:
+                    return ItemName.FincatoDDTEmessoAFornitore;
+                case TipologiaDocumento.FatturaEmessa:
+                    return ItemName.FincatoFatturaEmessa;
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
+                    return ItemName.FincatoFatturaEmessaProvvisoria;
+                case TipologiaDocumento.NotaDiCreditoEmessa:
+                    return ItemName.FincatoNotaDiCreditoEmessa;
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                    return ItemName.FincatoNotaDiCreditoEmessaProvvisoria;
+                case TipologiaDocumento.RicevutaFiscale:
+                    return ItemName.FincatoRicevutaFiscale;
+                case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                    return ItemName.FincatoRicevutaFiscaleEmessaProvvisoria;
+                case TipologiaDocumento.OrdineAFornitore:
+                    return ItemName.FincatoOrdineAFornitore;
+                case TipologiaDocumento.DDTRicevuto:
+                    return ItemName.FincatoDDTRicevuto;
+                case TipologiaDocumento.DDTRicevutoDaCliente:
+                    return ItemName.FincatoDDTRicevutoDaCliente;
+                case TipologiaDocumento.FatturaRicevuta:
+                    return ItemName.FincatoFatturaRicevuta;
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                    return ItemName.FincatoFatturaRicevutaProvvisoria;
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
+                    return ItemName.FincatoNotaDiCreditoRicevuta;
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
+                    return ItemName.FincatoNotaDiCreditoRicevutaProvvisoria;
+                case TipologiaDocumento.OrdineLavorazione:
+                    return ItemName.FincatoOrdineDiLavorazione;
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                    return ItemName.FincatoRichiestaDiOffertaFornitore;
+                case TipologiaDocumento.RichiestaDiAcquisto:
+                    return ItemName.FincatoRichiestaDiAcquisto;
+                case TipologiaDocumento.RapportoIntervento:
+                    return ItemName.FincatoIntervento;
+                case TipologiaDocumento.Contratto:
+                    return ItemName.FincatoContrattoCRM;
+                case TipologiaDocumento.DichiarazioneIntento:
+                    return ItemName.FincatoDichiarazioniIntento;
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
         /// The register an analytic causale's split type stands for in the default-account
         /// lookups: costs the purchase register, revenues the sales register, otherwise none.
         /// </summary>

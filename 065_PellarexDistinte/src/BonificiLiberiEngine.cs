@@ -378,7 +378,7 @@ namespace Pellarex.Distinte
             CreaTestaDistinta();
             CompletaInformazioniDistinta();
 
-            mDistintaEngine.Refresh(mDistintaEntity.RigheScadenzeMS, RefreshOptions.MasterAndSlave);
+            mDistintaEngine.Refresh((TempTable1N)mDistintaEntity.RigheScadenzeMS, RefreshOptions.MasterAndSlave);
         }
 
         private void CompletaInformazioniDistinta()

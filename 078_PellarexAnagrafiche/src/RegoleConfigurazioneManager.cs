@@ -280,7 +280,7 @@ namespace Pellarex.Anagrafiche
 			// NOTIN is built only with a non-empty list. Otherwise an equality filter is added
 			// instead.
 			if (categorieDaEscludere.Count() > 0)
-				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NOTIN, categorieDaEscludere));
+				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NotIn, categorieDaEscludere));
 			else
 				arg.Filters.Add(new DataParameter("DummyExpr", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.Equal, string.Empty));
 		}
@@ -316,7 +316,7 @@ namespace Pellarex.Anagrafiche
 					}
 				}
 				if (riga != null)
-					arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NOTIN, listaCodici));
+					arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NotIn, listaCodici));
 			}
 
 		}

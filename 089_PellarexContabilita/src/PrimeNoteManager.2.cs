@@ -76,7 +76,7 @@ namespace Pellarex.Contabilita
 
 			if (String.IsNullOrWhiteSpace(Entity.CondizionePagamento) && !Entity.ScadenzeManuali)
 			{
-				ClientCommand.ShowUserMessage(new TextItem(@"Non è stata indicata la condizione di pagamento", TextItem.TextIconType.Info));
+				ClientCommand.ShowUserMessage(new MessageItem(@"Non è stata indicata la condizione di pagamento", MessageType.Info));
 				return null;
 			}
 

@@ -55,8 +55,8 @@ namespace Pellarex.Distinte
             // The flag comes with the loaded data. This is only a warning: the form still opens
             // and shows data that may be inconsistent for banks without a main bank.
             if (this.Entity.WarningBanchePrincipali)
-                this.ClientCommand.ShowUserMessage(new TextItem("Attenzione, sono presenti banche a cui non è stata collegata la banca principale. " +
-                    "I dati potrebbero presentare delle incongruenze", TextType.Warning));
+                this.ClientCommand.ShowUserMessage(new MessageItem("Attenzione, sono presenti banche a cui non è stata collegata la banca principale. " +
+                    "I dati potrebbero presentare delle incongruenze", MessageType.Warning));
         }
 
         #endregion Eventi overridati

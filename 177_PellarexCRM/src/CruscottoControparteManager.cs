@@ -435,11 +435,11 @@ namespace Pellarex.CRM
                 entity.OrdinaContoAnagrafico = true;
 
             this.ClientCommand.ShowReport(
-                 reportName: "RptSituazioneClienti",
-                 entity: entity,
-                 param: null,
-                 groupParam: null,
-                 defaultAction: PrintAction.Export
+                 "RptSituazioneClienti",
+                 entity,
+                 null,
+                 null,
+                 PrintAction.Export
                  );
         }
 
@@ -459,11 +459,11 @@ namespace Pellarex.CRM
                 entity.OrdinaContoAnagrafico = true;
 
             this.ClientCommand.ShowReport(
-                 reportName: "RptSituazioneFornitori",
-                 entity: entity,
-                 param: null,
-                 groupParam: null,
-                 defaultAction: PrintAction.Export
+                 "RptSituazioneFornitori",
+                 entity,
+                 null,
+                 null,
+                 PrintAction.Export
                  );
         }
 

@@ -122,7 +122,7 @@ namespace Pellarex.Servizi
             this.SistemaCampoOrdinamentoSlave(db, mDistintaEffettiEntity);
 
             //Faccio il refresh della lista righe
-            this.Refresh(mDistintaEffettiEntity.RigheScadenzeMS, RefreshOptions.MasterAndSlave);
+            this.Refresh((TempTable1N)mDistintaEffettiEntity.RigheScadenzeMS, RefreshOptions.MasterAndSlave);
 
             //Aggiorno i dati della distinta
             this.AggiornaDatiDistinta(db, mDistintaEffettiEntity, listaScarti);

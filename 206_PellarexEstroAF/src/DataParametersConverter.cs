@@ -216,6 +216,10 @@ namespace Pellarex.EstroAF
                                 fieldExpr += DefineDbWhereInClause(parametersToAppend, par);
                                 parametersToRemove.Add(par);
                                 break;
+                            case Operator.NotIn:
+                                fieldExpr += " NOT" + DefineDbWhereInClause(parametersToAppend, par);
+                                parametersToRemove.Add(par);
+                                break;
                             case Operator.Between:
                                 fieldExpr += DefineDbWhereBetweenClause(parametersToAppend, par);
                                 parametersToRemove.Add(par);

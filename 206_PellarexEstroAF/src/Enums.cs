@@ -97,6 +97,8 @@ namespace Pellarex.EstroAF
         StartsWith,
         [EnumMember]
         NoOperator,
+        [EnumMember]
+        NotIn,
     }
 
     /// <summary>
