@@ -324,6 +324,22 @@ namespace Pellarex.Common
         }
 
         /// <summary>
+        /// Overall outcome of several check outcomes (the checklists of a test-report row, the rows
+        /// of a report): Negativo when any is Negativo, Positivo when there are some and all are
+        /// Positivo, otherwise Nessuno (still to be closed).
+        /// </summary>
+        public static Esito GetEsitoTotale(List<Esito> esiti)
+        {
+            if (esiti.Count == 0)
+                return Esito.Nessuno;
+            if (esiti.Contains(Esito.Negativo))
+                return Esito.Negativo;
+            if (esiti.All(a => a == Esito.Positivo))
+                return Esito.Positivo;
+            return Esito.Nessuno;
+        }
+
+        /// <summary>
         /// The register an analytic causale's split type stands for in the default-account
         /// lookups: costs the purchase register, revenues the sales register, otherwise none.
         /// </summary>

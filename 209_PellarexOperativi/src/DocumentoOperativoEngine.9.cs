@@ -480,7 +480,7 @@ namespace Pellarex.Operativi
             var movCdc = this.GetMovimentiAnaliticiCdcDAL();
             List<MovimentiCentriDiCostoCollegatiEntity> lista = new List<MovimentiCentriDiCostoCollegatiEntity>();
 
-            foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in movimentiAnaliticiCollegati.Master.Where(t => !string.IsNullOrWhiteSpace(t.CodiceModelloRiparto) || t.TipoRipartizione != Enum.TipoRipartoAnalitico.Nessuno))
+            foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in movimentiAnaliticiCollegati.Master.Where(t => !string.IsNullOrWhiteSpace(t.CodiceModelloRiparto) || t.TipoRipartizione != Pellarex.Enum.TipoRipartoAnalitico.Nessuno))
             {
                 // UnfilteredSlave is counted so that rows currently hidden by the list filter are
                 // still matched by IdRelation.
