@@ -516,7 +516,7 @@ namespace Pellarex.Intrastat
             if (righeConDocumentoCollegato == 0)
                 return beni;
 
-            if (tipoRipartizioneSpese == TipoRipartizioneSpeseIntrastat.SuMassaNetta)
+            if (tipoRipartizioneSpese == TipoRipartizioneSpeseIntrastat.MassaNetta)
             {
                 // Only non-manual lines count toward the mass total. Manual lines take part
                 // through their existing SpeseRipartite instead.
@@ -568,18 +568,18 @@ namespace Pellarex.Intrastat
                                 }
                                 break;
 
-                            case TipoRipartizioneSpeseIntrastat.SuMassaNetta:
+                            case TipoRipartizioneSpeseIntrastat.MassaNetta:
                                 if (numeroRigaDocumento < righeConDocumentoCollegato)
                                 {
                                     if (rigaIntrastat == null)
                                     {
                                         // With no matching line a mass of zero is passed. The
                                         // result is still subtracted from the residue.
-                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, 0m, out valoreTotaleImportoNetto);
+                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, 0m, ref valoreTotaleImportoNetto);
                                     }
                                     else
                                     {
-                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, rigaIntrastat.MassaNetta, out valoreTotaleImportoNetto);
+                                        speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(sommaMasseNette, speseSpaziF3, rigaIntrastat.MassaNetta, ref valoreTotaleImportoNetto);
                                     }
 
                                     speseResidue -= speseRipartite;
@@ -590,7 +590,7 @@ namespace Pellarex.Intrastat
                                 }
                                 break;
 
-                            case TipoRipartizioneSpeseIntrastat.SuValoriRiga:
+                            case TipoRipartizioneSpeseIntrastat.ImportoRighe:
                                 if (numeroRigaDocumento < righeConDocumentoCollegato)
                                 {
                                     // The share is weighed against totaleNetto, which sums
@@ -599,7 +599,7 @@ namespace Pellarex.Intrastat
                                         totaleNetto,
                                         speseSpaziF3,
                                         rigaDocumento.ImportoNettoRigaVB,
-                                        out valoreTotaleImportoNetto);
+                                        ref valoreTotaleImportoNetto);
 
                                     speseResidue -= speseRipartite;
                                 }
@@ -609,14 +609,14 @@ namespace Pellarex.Intrastat
                                 }
                                 break;
 
-                            case TipoRipartizioneSpeseIntrastat.PerPeso:
+                            case TipoRipartizioneSpeseIntrastat.PesoNetto:
                                 if (numeroRigaDocumento < righeConDocumentoCollegato)
                                 {
                                     speseRipartite = cambioDocumento.ValutaBase.RipartisciImporto(
                                         sommaPesi,
                                         speseSpaziF3,
                                         rigaDocumento.PesoNetto,
-                                        out valoreTotaleImportoNetto);
+                                        ref valoreTotaleImportoNetto);
                                     speseResidue -= speseRipartite;
                                 }
                                 else
