@@ -145,7 +145,8 @@ namespace Pellarex.Common
         /// date when competenzaDaDataDocumento is set, else the registration date; the VAT
         /// competence date follows the same rule with competenzaIvaDaDataDocumento, but only for an
         /// entry with a VAT register that is not in suspension; the plafond date, only for the
-        /// purchase register, follows the VAT rule. Dates not concerned keep what the caller passed.
+        /// purchase register, follows the VAT rule. Dates not concerned keep what the caller passed;
+        /// the document type does not change them.
         /// </summary>
         public static void SetDefaultDate(DateTime dataRegistrazione, TipoRegistro tipoRegistro, bool inSospensione, TipologiaDocumento tipoDocumento,
             ref DateTime dataDocumento, ref DateTime dataCompetenza, ref DateTime dataCompetenzaIva, ref DateTime dataPlafond,
@@ -167,6 +168,7 @@ namespace Pellarex.Common
         /// Default dates of an operational document: an empty document date takes the registration
         /// date; the competence date is the document date when competenzaDaDataDocumento is set,
         /// else the registration date; the VAT date likewise with competenzaIvaDaDataDocumento.
+        /// The document type and the register do not change them.
         /// </summary>
         public static void SetDefaultDate(TipologiaDocumento tipoDocumento, TipoRegistro tipoRegistro, DateTime dataRegistrazione,
             ref DateTime dataDocumento, ref DateTime dataCompetenza, ref DateTime dataIva,
