@@ -33,7 +33,7 @@ namespace Pellarex.Analitica
             // Changes on other slaves go to the base.
             if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
             {
-                if (e.Property == DataChangedEventArgs.FieldIsChecked)
+                if (e.Property == "IsChecked")
                 {
                     string messageFilter = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
                 }

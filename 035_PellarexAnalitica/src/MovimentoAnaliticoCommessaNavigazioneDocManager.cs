@@ -37,7 +37,7 @@ namespace Pellarex.Analitica
             // base handler.
             if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
             {
-                if (e.Property == DataChangedEventArgs.FieldIsChecked)
+                if (e.Property == "IsChecked")
                 {
                     string messageFilter = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
                 }

@@ -34,7 +34,7 @@ namespace Pellarex.Analitica
             // still go to the base.
             if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
             {
-                if (e.Property == DataChangedEventArgs.FieldIsChecked)
+                if (e.Property == "IsChecked")
                 {
                     string messageFilter = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
                 }
