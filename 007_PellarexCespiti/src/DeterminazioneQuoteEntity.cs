@@ -483,7 +483,7 @@ namespace Pellarex.Cespiti
         /// <summary>
         /// Parametri per il calcolo delle quote di ammortamento
         /// </summary>
-        public ParametriQuoteAmmortamento RecuperaParametriQuote(CespitiInAmmortamento cespiti, QuoteAmmortamentoFiscali fiscali, QuoteAmmortamentoFinanziarie finanziarie, QuoteAmmortamentoCivilistiche civilistiche)
+        public ParametriQuoteAmmortamento RecuperaParametriQuote(CespitiInAmmortamento cespiti, QuoteAmmortamentoFiscali fiscali = null, QuoteAmmortamentoFinanziarie finanziarie = null, QuoteAmmortamentoCivilistiche civilistiche = null)
         {
             // A new parameter object is built on every call, so each asset gets its own instance
             // and earlier results are not shared.
@@ -507,7 +507,7 @@ namespace Pellarex.Cespiti
 
             // The civil share is enabled only when the asset allows it and the calculation type is
             // TOTALE. With FISCALE or FINANZIARIO it is always false, whatever the asset says.
-            parametriCalcoli.AbilitaAmmtoCivilistico = cespiti.AbilitaAmmortamentoCivilistico && this.TipoCalcolo == Enum.TipoQuoteCespiti.TOTALE;
+            parametriCalcoli.AbilitaAmmtoCivilistico = cespiti.AbilitaAmmortamentoCivilistico && this.TipoCalcolo == Enum.TipoQuoteCespiti.Civilistiche;
             parametriCalcoli.PercentualeFiscale = cespiti.PercFiscale;
             parametriCalcoli.PercentualeCivilistica = cespiti.PercCivilistica;
             parametriCalcoli.quoteFiscali = fiscali;

@@ -91,7 +91,7 @@ namespace Pellarex.Contabilita
         {
             NumerazioneDocumentoDataLayer dataLayer = CreateDataLayer<NumerazioneDocumentoDataLayer>(nameof(NumerazioneDocumentoDataLayer));
             NumerazioneDocumento numerazione = dataLayer.GetNumerazioneDocumento(TipologiaDocumento.GestioneStanziamento, Enum.TipoFamigliaDocumento.Nessuno,
-                                                                                  UserContext.Current.DataApplicazione, Enum.TipoRegistro.IVA, Entity.CodClasse);
+                                                                                  UserContext.Current.DataApplicazione, Enum.TipoRegistro.IVA, Entity.CodClasse, string.Empty, 0, false);
             return numerazione;
         }
 

@@ -246,7 +246,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		void FiltraCdcPerTipoRipartizione(BrowserFilterArg arg)
 		{
-			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Tutti)
+			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
@@ -306,7 +306,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		void RigheMovimentoAnalitico_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg)
 		{
-			if (Entity.TipoRipartizione != TipoRipartoAnalitico.Tutti)
+			if (Entity.TipoRipartizione != TipoRipartoAnalitico.Nessuno)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
@@ -415,8 +415,8 @@ namespace Pellarex.Analitica
 			{
 				if (Entity.TipologiaMovimento != TipoMovimentoAnalitico.AnalisiPrimaNota &&
 						property != nameof(currentRow.Commento) &&
-						property != nameof(currentRow.CodiceCDC) &&
-						property != nameof(currentRow.SottoCDC) &&
+						property != nameof(RigaMovimentoAnaliticoCentroDiCosto.CodiceCDC) &&
+						property != nameof(RigaMovimentoAnaliticoCentroDiCosto.SottoCDC) &&
 						property != nameof(currentRow.CodUnitaBusiness))
 				{
 					var currentItem = currentRow as RigaMovimentoAnaliticoCentroDiCosto;

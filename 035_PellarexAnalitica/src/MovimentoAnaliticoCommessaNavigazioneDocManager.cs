@@ -35,7 +35,7 @@ namespace Pellarex.Analitica
         {
             // Checkbox changes on the filter list stop here. Every other slave change goes to the
             // base handler.
-            if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
+            if (e.DataSlave == "Filtri")
             {
                 if (e.Property == "IsChecked")
                 {

@@ -32,7 +32,7 @@ namespace Pellarex.Analitica
         {
             // Checkbox changes on the filter list are kept from the base handler. Other slaves
             // still go to the base.
-            if (e.DataSlave == DocumentNavigationEntity.FILTRI_SLAVE)
+            if (e.DataSlave == "Filtri")
             {
                 if (e.Property == "IsChecked")
                 {

@@ -9,6 +9,13 @@ namespace Pellarex.Enum
     {
         Nessuno = 0,
         Prepagato = 1,
-        Detratto = 2
+        Detratto = 2,
+        RinnovoAutomatico = 3,
+        ServiziAPiè = 4,
+        Saldo = 5,
+        Abbonamento = 6,
+        DEFINITO = 7,
+        ProgressiviValore = 8,
+        ArticoloDelKit = 9
     }
 }

@@ -731,7 +731,7 @@ namespace Pellarex.Anagrafiche
 						}
 						if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.MateriaPrima)
 						{
-							Entity.TipoValorizzazione = parametriDB.TipoValorizzazioneMateriePrime;
+							Entity.TipoValorizzazione = (TipoValorizzazioneProdottoFinitoSemilavorati)parametriDB.TipoValorizzazioneMateriePrime;
 						}
 					}
 					// Provenienza was just reset to NonDefinito, so the Terzista clause used for
@@ -1417,7 +1417,7 @@ namespace Pellarex.Anagrafiche
 			IdRevisioneProdottoFinito.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito);
 			// Unlike the TipoArticoloProduzione case, a subcontracted provenance also unlocks the
 			// work centre here.
-			CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.Terzista);
+			CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.ProdottoDaTerzista);
 
 			if (Entity.ProdottoMovimentato)
 			{
@@ -1754,7 +1754,7 @@ namespace Pellarex.Anagrafiche
 							// A subcontracted provenance also unlocks the work centre on articles
 							// that are not finished products. The work centre is emptied on every
 							// provenance change.
-							CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.Terzista);
+							CentroLavoro.IsReadOnly = (Entity.TipoArticoloProduzione != Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito && Entity.DatiProduzione.Provenienza != TipoProvenienza.ProdottoDaTerzista);
 							Entity.DatiProduzione.CentroLavoro = String.Empty;
 							break;
 					}
@@ -2067,11 +2067,11 @@ namespace Pellarex.Anagrafiche
 			{
 				if(IsDistintaBaseNeutra(Entity.Articolo))
 				{
-					ClientCommand.ShowCard(CardNames.GestioneDistintaBaseNeutra, Entity.IdDistintaProdottoFinito);
+					ClientCommand.ShowCard(ItemName.DistintaBaseNeutra, Entity.IdDistintaProdottoFinito);
 				}
 				else
 				{
-					ClientCommand.ShowCard(CardNames.GestioneDistintaBase, Entity.IdDistintaProdottoFinito);
+					ClientCommand.ShowCard(ItemName.DistintaBase, Entity.IdDistintaProdottoFinito);
 				}
 			}
 		}

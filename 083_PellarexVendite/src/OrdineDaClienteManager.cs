@@ -1,5 +1,6 @@
 using Pellarex.Analitica;
 using Pellarex.Common;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
@@ -63,7 +64,7 @@ namespace Pellarex.Vendite
         private void RigheDocumento_ServizioPrepagato_BrowserFilter(BrowserFilterArg filters)
         {
             // Only Ammortizzabile prepaid services can be chosen.
-            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)Pellarex.Enum.TipoServizioPrepagato.Ammortizzabile));
+            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)UtilityGestionale.Enum.TipoServizioPrepagato.Prepagato));
         }
         #endregion
 
@@ -281,14 +282,14 @@ namespace Pellarex.Vendite
             switch (action)
             {
                 case "ImportatoreOfferteInOrdiniClienti":
-                    this.ApriImportatore("ImportatoreOfferteInOrdiniClienti", TipologiaDocumento.OffertaDiVendita);
+                    this.ApriImportatore("ImportatoreOfferteInOrdiniClienti", TipologiaDocumento.OffertaDiVendita, false);
                     break;
                 case "ImportatoreOrdiniInOrdiniClienti":
-                    this.ApriImportatore("ImportatoreOrdiniInOrdiniClienti", TipologiaDocumento.OrdineDaCliente);
+                    this.ApriImportatore("ImportatoreOrdiniInOrdiniClienti", TipologiaDocumento.OrdineDaCliente, false);
                     break;
                 case "ImportatoreDDTRicevutiDaClienteInOrdiniClienti":
                     // The view name differs from the action name.
-                    this.ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutoDaCliente);
+                    this.ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutoDaCliente, false);
                     break;
                 case "TrasformazioneOrdineClienteinDdtEmesso":
                 case "TrasformazioneOrdineClienteinFatturaEmessa":

@@ -415,8 +415,8 @@ namespace Pellarex.Contabilita
                 // offered if their end of validity falls on or after the application date, or if
                 // they have no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.DataFineValidita), "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.FineValiditaNulla), "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -426,7 +426,7 @@ namespace Pellarex.Contabilita
             // The two parameters are joined with OR.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.NessunRiparto));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         void RigheBudgetEconomico_SottoCdc_BrowserFilter(BrowserFilterArg arg)

@@ -350,7 +350,7 @@ namespace Pellarex.Contabilita
                 // are offered, or banks with no end date.
                 arg.Filters.ForceWherePattern += " AND (DataFineValidita OR DataFineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal));
+                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -388,7 +388,7 @@ namespace Pellarex.Contabilita
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
-            arg.Filters.Add(new DataParameter("TipoMovimento", "COGViewCausaliContabili.IdTipoMovimento", null, DataType.Int, Operator.Equal, (int)TipoMovimento.Finanziario));
+            arg.Filters.Add(new DataParameter("TipoMovimento", "COGViewCausaliContabili.IdTipoMovimento", null, DataType.Int, Operator.Equal, (int)TipoMovimentoContabile.Finanziario));
         }
 
         private void SezionaleContabile_BrowserFilter(BrowserFilterArg arg)

@@ -213,19 +213,19 @@ namespace Pellarex.Contabilita
                 case TipoRegistro.Acquisti:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCredito))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", messageType: MessageType.Error));
                     }
                     break;
                 case TipoRegistro.Vendite:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaDebito))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", messageType: MessageType.Error));
                     }
                     break;
                 case TipoRegistro.Corrispettivi:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCorrispettivi))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", messageType: MessageType.Error));
                     }
                     break;
                 default:
@@ -1065,7 +1065,7 @@ namespace Pellarex.Contabilita
 
             // A duplicate number only warns and does not block the save. It applies to invoices
             // from accounting with WarningOff off.
-            if (!Entity.WarningOff && Entity.TipoPrimaNotaContDoc == Pellarex.Enum.TipoPrimaNotaContabileDoc.ProvenienteDaContabilità && Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura &&
+            if (!Entity.WarningOff && Entity.TipoPrimaNotaContDoc == Pellarex.Enum.TipoPrimaNotaContabileDoc.Contabile && Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.Fattura &&
                 AlbeTorCommon.GetDuplicatoDocumento(cz.AlbeTor, Entity.TipoDocumento, Entity.IdPrimaNota, Entity.IdAnagrafica, Entity.DataRegistrazione, Entity.TipoRegistro, Entity.SezionaleIva, Entity.NumeroDocumento).IsValid)
             {
                 MessageList messageList = new MessageList();
@@ -1545,7 +1545,7 @@ namespace Pellarex.Contabilita
             EscludiMargine.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.Acquisti;
             CostoEsportato.IsReadOnly = Entity.GestioneAttivitaSeparate || !Entity.PrimaNotaAlMargine || Entity.TipoRegistroIva == TipoRegistro.Acquisti;
 
-            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
+            DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
             // A new document keeps the linked type locked.
             if (Entity.IdDocumento == 0)
             {
@@ -1628,7 +1628,7 @@ namespace Pellarex.Contabilita
                     // The second declaration is editable only when the main one is of type
                     // ImportAssimilazIPMI. The same expression is in OnDataLoaded and in the
                     // IdDichiarazione handler.
-                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
+                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
 
                     AbilitaControlliRitenutaAcconto();
                     if (Entity.ScadenzeManuali && Entity.IdAnagrafica != (int)e.OldValue)
@@ -1858,7 +1858,7 @@ namespace Pellarex.Contabilita
                     {
                         Entity.RigheIva[0].CodiceIva = Entity.AliquotaIvaEsente;
                     }
-                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.ImportAssimilazIPMI);
+                    DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || (Entity.IdDichiarazione != 0 && Entity.TipoDichiarazionePrincipale != TipoDichiarazioneIntento.Importo);
                     Entity.CalcolaTotali();
                     break;
                 case "DataDocumento":
@@ -1867,7 +1867,7 @@ namespace Pellarex.Contabilita
                     // party, or clears it. Cash-register counterparts and empty dates are skipped.
                     if (!DBHelper.IsNullDate(Entity.DataDocumento) && Entity.IdAnagrafica > 0 && Entity.TipoControparte != Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi)
                     {
-                        DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, Entity.TipoControparte,
+                        DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, (Pellarex.Enum.TipoAnagrafica)Entity.TipoControparte,
                             (int)Entity.IdAnagrafica, Entity.DataDocumento);
                         if (dich.IsValid)
                         {
@@ -2509,7 +2509,7 @@ namespace Pellarex.Contabilita
                 // Opening Intrastat is blocked until the document date is set.
                 if (DBHelper.IsNullDate(Entity.DataDocumento))
                 {
-                    message.Add(new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", type: MessageType.Error));
+                    message.Add(new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", messageType: MessageType.Error));
                 }
             }
             return message;
@@ -2618,7 +2618,7 @@ namespace Pellarex.Contabilita
 
                 if (!AlbeTorIntrastat.GetParametriIntrastat(cz.AlbeTor, Anno).IsValid)
                 {
-                    message.Add(new MessageItem("Non sono stati definiti i parametri Intrastat per l'anno {0}", type: MessageType.Error, args: Anno.ToString()));
+                    message.Add(new MessageItem("Non sono stati definiti i parametri Intrastat per l'anno {0}", messageType: MessageType.Error, args: Anno.ToString()));
                     return false;
                 }
                 return true;

@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
 
             // The company contributions are computed for the section chosen above and returned
             // through the out parameters.
-            CalcolaContributiAziendaInpsInail(SezContab, result.ScadenzeEDI.Chiusure, riga.IdRiga, out contributiInps, out contributiInail, out contributiEnasarco, out contributiEnpals);
+            CalcolaContributiAziendaInpsInail(SezContab, result.ScadenzeEDI.Chiusure, riga.IdRiga, ref contributiInps, ref contributiInail, ref contributiEnasarco, ref contributiEnpals);
 
 
             var codDivisa = "";
@@ -461,7 +461,7 @@ namespace Pellarex.Contabilita
 
             // Rows that generate due dates, and every documental entry, get the "Da Assegnare"
             // partita placeholder.
-            if (riga.GeneraScadenze || this.Entity.TipoPrimaNotaContDoc == Enum.TipoPrimaNotaContabileDoc.Documentale)
+            if (riga.GeneraScadenze || this.Entity.TipoPrimaNotaContDoc == Enum.TipoPrimaNotaContabileDoc.Documento)
             {
                 riga.Partita = "Da Assegnare";
             }

@@ -23,13 +23,13 @@ namespace Pellarex.Contabilita
         /// <param name="arg"></param>
         private void FiltraCommessaPerTipoRipartizione(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 // Accepts job orders whose allocation type matches the analytic causale, or that
                 // are marked for both types. The trailing space lets later parts be appended with
                 // "AND".
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)(Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto)));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)(Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi)));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)TipoRipartoCdcCom.Entrambi));
             }
 
@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
                     // Accruals and deferrals are allowed only on a definitive entry that has an
                     // accounting causale and is not a value-change adjustment. At least one row
                     // must also request accruals.
-                    if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNota && !string.IsNullOrWhiteSpace(Entity.CausaleContabile) && Entity.CausaleEDI.TipoMovimento != (int)TipoMovimentoAssestamento.VariazioneValore)
+                    if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNota && !string.IsNullOrWhiteSpace(Entity.CausaleContabile) && Entity.CausaleEDI.TipoMovimento != (int)TipoMovimentoContabile.VariazioneValore)
                     {
                         return (Entity.GetRigheContabili().Where(r => r.GeneraRateiRisconti).Count() > 0);
                     }

@@ -341,7 +341,7 @@ namespace Pellarex.Contabilita
 		{
 			switch (action)
 			{
-					case nameof(Refresh):
+					case "Refresh":
 						break;
 
 					case "Modify":
@@ -373,7 +373,7 @@ namespace Pellarex.Contabilita
 			{
 				case "Modify":
 					return false;
-				case nameof(Print):
+				case "Print":
 					// Printing is unavailable while SaldaConto is set.
 					return !Entity.SaldaConto;
 				default:
@@ -391,7 +391,7 @@ namespace Pellarex.Contabilita
 					case "NuovaPND":
 						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Storno));
 						break;
-					case nameof(Refresh):
+					case "Refresh":
 						EseguiRicerca();
 						RefreshWidget();
 						break;
@@ -635,7 +635,7 @@ namespace Pellarex.Contabilita
 
 				// This is the same container that AbilitaSchedaRisultato leaves unhidden for this
 				// print type.
-				if (Entity.TipoStampa == TipoStampaSchedaContabile.Sintetica)
+				if (Entity.TipoStampa == TipoStampaSchedaContabile.SoloMovimenti)
 				{
 					DynamicContainers.Show("RisultatiSintetica");
 				}
@@ -648,7 +648,7 @@ namespace Pellarex.Contabilita
 
 		private void AbilitaSchedaRisultato()
 		{
-			if (Entity.TipoStampa == TipoStampaSchedaContabile.Sintetica)
+			if (Entity.TipoStampa == TipoStampaSchedaContabile.SoloMovimenti)
 			{
 				// Each print type hides the other type's results container and unhides its own.
 				DynamicContainers.HiddenContainers.Add("Risultati");

@@ -34,7 +34,7 @@ namespace Pellarex.Agenti
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             mEntity = base.Read(param);
-            Entity.TipoAnalisi = TipoAnalisiSituazione.Scadenze;
+            Entity.TipoAnalisi = TipoAnalisiSituazione.Rate;
             Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
@@ -64,10 +64,10 @@ namespace Pellarex.Agenti
             int statoValuta = 0;
             switch (Entity.ConsideraEffetti)
             {
-                case ConsideraEffetti.NoEffetti:
+                case ConsideraEffetti.Mai:
                     statoValuta = 0;
                     break;
-                case ConsideraEffetti.TuttiEffetti:
+                case ConsideraEffetti.Tutti:
                     statoValuta = 0;
                     break;
                 case ConsideraEffetti.EffettiInPortafoglioEVenduti:
@@ -84,7 +84,7 @@ namespace Pellarex.Agenti
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NoEffetti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Mai));
             }
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, values));
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
@@ -93,13 +93,13 @@ namespace Pellarex.Agenti
             // PrimaNotaQualsiasi chosen. Definitive is true for Definitiva or PrimaNotaQualsiasi.
             if (LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             }
             else
             {
                 parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
             }
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.PrimaNotaQualsiasi)));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.Tutte)));
             engines.Add(new Location
             {
                 ReportTable = "_RPTTMPEstratto",
@@ -114,7 +114,7 @@ namespace Pellarex.Agenti
         protected override DataParameters GetRecordSelections()
         {
             DataParameters param = base.GetRecordSelections();
-            if (Entity.ConsideraEffetti == ConsideraEffetti.NoEffetti)
+            if (Entity.ConsideraEffetti == ConsideraEffetti.Mai)
             {
                 param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equal, false));
             }

@@ -473,7 +473,7 @@ namespace Pellarex.Produzione
                     if (this.Entity.GeneraAnaliticaComPrelVers)
                     {
                         this.TipoValorizzazioneAnalitica.IsReadOnly = false;
-                        this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.NessunaValorizzazioneAnalitica;
+                        this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.Nessuno;
                         this.MovimentoAnaliticoDettagliato.IsReadOnly = false;
                         this.Entity.MovimentoAnaliticoDettagliato = false;
                     }
@@ -511,7 +511,7 @@ namespace Pellarex.Produzione
                     {
                         case nameof(RigaLegamiDocumentoOrdineProduzione.TipoFiglio):
                             this.ImpostaRigaLegame(rigaLegame);
-                            this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame);
+                            this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame, null);
 
                             break;
                         case nameof(RigaLegamiDocumentoOrdineProduzione.IdDistintaSemilavorato):
@@ -548,7 +548,7 @@ namespace Pellarex.Produzione
                                 this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame, result);
                             }
                             else
-                                this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame);
+                                this.Entity.SetRigaLegamiDocumentoOrdineProduzione(rigaLegame, null);
                             break;
 
                         case nameof(RigaLegamiDocumentoOrdineProduzione.UnitaMisura):
@@ -958,7 +958,7 @@ namespace Pellarex.Produzione
             // members must keep matching numbers.
             EsplosioneDistintaBaseEntityDataInfoProduzione result = AlbeTorProduzione.GetEsplosioneDistintaBase(this.mServerCommand.AlbeTor, this.Entity, riga, (TipoValorizzazioneProdottoFinitoSemilavoratiReport)(short)(int)Entity.TipoValorizzazioneProdottoFinito);
             if (result != null)
-                this.ImportaRigheDaFileAsync(result.RigheDocumentoResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), result.RigheFaseDocumentoResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.Distinta);
+                this.ImportaRigheDaFileAsync(result.RigheDocumentoResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), result.RigheFaseDocumentoResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.EsplosioneDistintaBase);
         }
 
         protected virtual void ControlloOrdineAccorpato()
@@ -1184,8 +1184,8 @@ namespace Pellarex.Produzione
                 this.Entity.SetDefaultCausaleAnalitica(causaleMovimentoAnalitico);
 
                 // Se il riparto della commessa non è compatibile con quello della causale analitica svuoto le commesse/sottocommesse
-                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SoloRiparto && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione) ||
-                     (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Commesse && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse)))
+                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ||
+                     (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo)))
                 {
                     this.Entity.Commessa = string.Empty;
                     this.Entity.SottoCommessa = string.Empty;
@@ -1197,7 +1197,7 @@ namespace Pellarex.Produzione
                 this.Entity.SottoCommessa = string.Empty;
                 this.Entity.GeneraAnaliticaComPrelVers = false;
                 this.Entity.MovimentoAnaliticoDettagliato = false;
-                this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.NessunaValorizzazioneAnalitica;
+                this.Entity.TipoValorizzazioneAnalitica = Pellarex.Enum.TipoValorizzazioneAnalitica.Nessuno;
             }
 
             // Job fields and analytic options are editable only with an analytic cause, and the
@@ -1431,12 +1431,12 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Add((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoMateriali);
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Add((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoLavorazioni);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDistintaBase.DistintaBaseKit);
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Scarico);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDistintaBase.DistintaBaseKit);
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
 
                     break;
@@ -1563,7 +1563,7 @@ namespace Pellarex.Produzione
                 this.Entity.MatricoleCaricoAutomatico = returnentity.MatricoleCaricoAutomatico;
                 this.Entity.MatricoleScaricoAutomatico = returnentity.MatricoleScaricoAutomatico;
 
-                this.ImportaRigheDaFileAsync(returnentity.RigheLegamiProduzioneResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), returnentity.RigheFasiProduzioneResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.Distinta);
+                this.ImportaRigheDaFileAsync(returnentity.RigheLegamiProduzioneResult.Cast<RigaDocumentoOrdineProduzioneLegamiResult>().ToList(), returnentity.RigheFasiProduzioneResult.Cast<RigaFaseDistintaBaseResult>().ToList(), TipoImportazione.EsplosioneDistintaBase);
             }
         }
 
@@ -1655,15 +1655,15 @@ namespace Pellarex.Produzione
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di importazione del file", -1), messages);
                             break;
 
-                        case TipoImportazione.Distinta:
+                        case TipoImportazione.EsplosioneDistintaBase:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione distinta base", -1), messages);
                             break;
 
-                        case TipoImportazione.Kit:
+                        case TipoImportazione.EsplosioneKit:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione kit", -1), messages);
                             break;
 
-                        case TipoImportazione.Bundle:
+                        case TipoImportazione.EsplosioneBundle:
                             this.ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori in fase di esplosione bundle", -1), messages);
                             break;
                     }
@@ -2049,7 +2049,7 @@ namespace Pellarex.Produzione
         {
             arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.TipoControparte), nameof(CausaliMagazzino.TipoControparte), null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Positivo));
         }
 
         /// <summary>
@@ -2058,7 +2058,7 @@ namespace Pellarex.Produzione
         protected void CausaleCaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Positivo));
         }
 
         /// <summary>
@@ -2067,13 +2067,13 @@ namespace Pellarex.Produzione
         protected void CausaleScaricoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Negativo));
         }
 
         protected void CausaleScaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Negativo));
         }
 
         /// <summary>
@@ -2083,7 +2083,7 @@ namespace Pellarex.Produzione
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
             
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Positivo));
         }
 
         /// <summary>
@@ -2092,12 +2092,12 @@ namespace Pellarex.Produzione
         protected void DepositoSfrido_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter(nameof(Deposito.GestisceUbicazioni), nameof(Deposito.GestisceUbicazioni), null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
+            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
         }
 
         protected void DepositoWIP_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
+            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
         }
 
         protected void CodClasse_BrowserFilter(BrowserFilterArg arg)
@@ -2109,7 +2109,7 @@ namespace Pellarex.Produzione
         protected void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)Segno.Negativo));
         }
 
         protected void RigheLegami_OnDetailGetEntity(OpenDetailArg arg)
@@ -2205,7 +2205,7 @@ namespace Pellarex.Produzione
             switch (rigaLegame.TipoFiglio)
             {
                 case TipoRigaLegameDistintaBase.MateriaPrima:
-                    if (arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.IdRevisioneSemilavorato) || arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.StopEsplosione))
+                    if (arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.IdRevisioneSemilavorato) || arg.Property == "StopEsplosione")
                     {
                         arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", -1);
                     }
@@ -2258,8 +2258,8 @@ namespace Pellarex.Produzione
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.Descrizione) &&
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.Quantita) &&
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.ValoreUnitario) &&
-                        arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.DataInizioValidita) &&
-                        arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.DataFineValidita) &&
+                        arg.Property != "DataInizioValidita" &&
+                        arg.Property != "DataFineValidita" &&
                         arg.Property != nameof(RigaLegamiDocumentoOrdineProduzione.Nota))
                     {
                         arg.CancelMessage = new TextItem("Campo non editabile per i costi", -1);
@@ -2448,12 +2448,12 @@ namespace Pellarex.Produzione
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.TempoManodoperaFormat))
+                        if (arg.Property == "TempoManodoperaFormat")
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.TempoLavorazioneFormat))
+                        if (arg.Property == "TempoLavorazioneFormat")
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
@@ -2510,7 +2510,7 @@ namespace Pellarex.Produzione
             // With the quality module licensed, quality depots are excluded from component depots.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
-                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
+                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
             }
         }
 
@@ -2518,7 +2518,7 @@ namespace Pellarex.Produzione
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita))
             {
-                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
+                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
             }
         }
 
@@ -2551,7 +2551,7 @@ namespace Pellarex.Produzione
                 // The job browser shows jobs whose allocation fits the cause: SoloRiparto for
                 // UnitaProduzione causes, Commesse otherwise. Jobs allocated as Tutti are always
                 // shown.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione ? TipoRipartoCdcCom.SoloRiparto : TipoRipartoCdcCom.Commesse));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }

@@ -341,10 +341,10 @@ namespace Pellarex.Produzione
                         // A job is compatible with the cause when Cdc meets Costi, TuttiCdc meets
                         // Tutti, or the job is IndifferenteCdc. Otherwise job and sub-job are
                         // cleared.
-                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc) //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
+                        if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi) //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                             if (! //Controllo sul risultato positivo dell'AND:
-                                (Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
-                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.TuttiCdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Tutti                        
+                                (Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
+                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo                        
                              ))    
                             {
                                 // Con commessa e sottocommessa compatibili procede, altrimenti rende nulli commessa e sottocommessa
@@ -368,11 +368,11 @@ namespace Pellarex.Produzione
                             Entity.TipoRipartoCommessa = commessaResult.TipoRiparto;
                             // The same compatibility rule, checked from the job side. It is
                             // skipped when the cause has no cost allocation (NonGestita).
-                            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonGestita //Se non c'è causale o non prevede riparto analitico non prosegue col controllo della commessa
-                                && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
+                            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno //Se non c'è causale o non prevede riparto analitico non prosegue col controllo della commessa
+                                && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                                 && !( //Controllo sul risultato positivo dell'AND:
-                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
-                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.TuttiCdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Tutti 
+                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Costi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
+                                    || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo 
                              ))
                             {
                                 // Con causale e sottocommessa compatibili procede, altrimenti rende nulli commessa e sottocommessa
@@ -518,7 +518,7 @@ namespace Pellarex.Produzione
                 }
                 else
                 {
-                    mDettagliRigaProdottiFinitiResult = AlbeTorProduzione.GetRigheDettagliRigaProdottiFinitiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaProdottoFinito.TipoDocumento, rigaProdottoFinito.IdDocumento, rigaProdottoFinito.IdRiga);
+                    mDettagliRigaProdottiFinitiResult = AlbeTorProduzione.GetRigheDettagliRigaProdottiFinitiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaProdottoFinito.TipoDocumento, rigaProdottoFinito.IdDocumento, rigaProdottoFinito.IdRiga, null);
                 }
 
                 // When the server result is not valid, no InputEntity is set on the argument.
@@ -631,7 +631,7 @@ namespace Pellarex.Produzione
                 }
                 else
                 {
-                    mDettagliRigaMaterialiResult = AlbeTorProduzione.GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaMateriale.TipoDocumento, rigaMateriale.IdDocumento, rigaMateriale.IdRiga);
+                    mDettagliRigaMaterialiResult = AlbeTorProduzione.GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(mServerCommand.AlbeTor, rigaMateriale.TipoDocumento, rigaMateriale.IdDocumento, rigaMateriale.IdRiga, null);
                 }
 
                 if (mDettagliRigaMaterialiResult.IsValid)
@@ -680,8 +680,8 @@ namespace Pellarex.Produzione
                 // quantity to unload and its base quantity.
                 if (mParametriDettagliMateriali.Causale1_MovimentoDaDepositoADeposito)
                 {
-                    sumDettagliModificatiTesta = dettagliInseriti.Where(a => a.FlagQtaDisponibile == TipoVarianteMovimentazione.DepPrev).Sum(a => a.QtaDettaglio);
-                    sumDettagliModificatiTestaBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == TipoVarianteMovimentazione.DepPrev).Sum(a => a.QtaDettaglioBase);
+                    sumDettagliModificatiTesta = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglio);
+                    sumDettagliModificatiTestaBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Negativo).Sum(a => a.QtaDettaglioBase);
                 }
                 else
                 {
@@ -753,7 +753,7 @@ namespace Pellarex.Produzione
                     if (rigaMateriale.QuantitaDaScaricare == 0)
                         arg.CancelMessage = message;
                     break;
-                case nameof(SLRigaMaterialeSelezioniVersamentoLavorato.TipoFiglio):
+                case "TipoFiglio":
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.UnitaMisura):
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.Articolo):
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.Deposito):
@@ -763,11 +763,11 @@ namespace Pellarex.Produzione
                     if (rigaMateriale.Precompilata)
                         arg.CancelMessage = message;
                     break;
-                case nameof(SLRigaMaterialeSelezioniVersamentoLavorato.Sequenza):
+                case "Sequenza":
                 case nameof(RigaMaterialeSelezioniVersamentoLavorato.IdDistintaBase):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QtaDisponibile):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.IdRevisioneSL):
-                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QtaRichiesta):
+                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QuantitaDisponibile):
+                case "IdRevisioneSL":
+                case nameof(RigaMaterialeSelezioniVersamentoLavorato.QuantitaRichiesta):
                     // These columns are never editable.
                     arg.CancelMessage = message;
                     break;
@@ -778,13 +778,13 @@ namespace Pellarex.Produzione
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonGestita)
+            if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The browser offers only jobs compatible with the cause: Costi maps to Cdc, any
                 // other managed cause maps to TuttiCdc, and IndifferenteCdc is always allowed.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.TuttiCdc));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.IndifferenteCdc));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 
@@ -798,7 +798,7 @@ namespace Pellarex.Produzione
         {
             // The result window stays open so that several movements can be opened from it.
             arg.CloseWindow = false;
-            RigaEsitoPositivo rigaEsitoPositivo = arg.CurrentItem as RigaEsitoPositivo;
+            Pellarex.Magazzino.RigaEsitoPositivo rigaEsitoPositivo = arg.CurrentItem as Pellarex.Magazzino.RigaEsitoPositivo;
             if (arg.CurrentItem != null)
                 ClientCommand.ShowCard("MovimentiMagazzino", rigaEsitoPositivo.IdMovMag);
         }

@@ -107,7 +107,7 @@ namespace Pellarex.CRM
 
 			RigheCanoni_ContoContabile.ViewName = "PianoDeiContiSoloSottoconti";
 			// Account codes follow the mask resolved from the user context.
-			RigheCanoni_ContoContabile.Mask = UserContext.Current.ResolveFormula("$MaskConto");
+			RigheCanoni_ContoContabile.Mask = (string)UserContext.Current.ResolveFormula("$MaskConto");
 			RigheCanoni_ContoContabile.BrowserStart = UIUtility.BrowserStartPDC;
 			RigheCanoni_ContoContabile.BrowserFilter = RigheCanoni_ContoContabile_BrowserFilter;
 			RigheCanoni_ValoreUnitario.BeforeOpen = RigheCanoni_ValoreUnitario_BeforeOpen;
@@ -967,7 +967,7 @@ namespace Pellarex.CRM
 			par.Divisa = Entity.Divisa;
 			par.TipoAnagrafica = TipoAnagrafica.Cliente;
 			par.IdAnagrafica = Entity.IdAnagrafica;
-			par.TipoFamiglia = TipoFamigliaDocumento.VenditaPrevisionale;
+			par.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 			par.Quantita = riga.Quantita;
 			par.TipoRiga = riga.TipoRiga;
 			par.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;
@@ -1026,7 +1026,7 @@ namespace Pellarex.CRM
 			par.Divisa = Entity.Divisa;
 			par.TipoAnagrafica = TipoAnagrafica.Cliente;
 			par.IdAnagrafica = Entity.IdAnagrafica;
-			par.TipoFamiglia = TipoFamigliaDocumento.VenditaPrevisionale;
+			par.TipoFamiglia = TipoFamigliaDocumento.CicloAttivo;
 			par.Quantita = riga.Quantita;
 			par.TipoRiga = riga.TipoRiga;
 			par.ValoreUnitarioIvato = Entity.ValoreUnitarioIvato;

@@ -101,13 +101,13 @@ namespace Pellarex.Common
 
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Pellarex.Enum.TipoPosizioneNote.InTesta:
+				case Pellarex.Enum.TipoPosizioneNote.RigheInizio:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Pellarex.Enum.TipoPosizioneNote.InRiga:
+				case Pellarex.Enum.TipoPosizioneNote.InFondo:
 					this.MemorizzaCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Pellarex.Enum.TipoPosizioneNote.InCoda:
+				case Pellarex.Enum.TipoPosizioneNote.RigheFine:
 					break;
 			}
 
@@ -120,13 +120,13 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case Pellarex.Enum.TipoPosizioneNote.InTesta:
+						case Pellarex.Enum.TipoPosizioneNote.RigheInizio:
 							this.InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Pellarex.Enum.TipoPosizioneNote.InRiga:
+						case Pellarex.Enum.TipoPosizioneNote.InFondo:
 							this.MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Pellarex.Enum.TipoPosizioneNote.InCoda:
+						case Pellarex.Enum.TipoPosizioneNote.RigheFine:
 							// InCoda writes the reference of the finished document, then tracks
 							// the new one. The last document's reference is written after the
 							// loop.
@@ -201,12 +201,12 @@ namespace Pellarex.Common
 			// for InCoda.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Pellarex.Enum.TipoPosizioneNote.InTesta:
+				case Pellarex.Enum.TipoPosizioneNote.RigheInizio:
 					break;
-				case Pellarex.Enum.TipoPosizioneNote.InRiga:
+				case Pellarex.Enum.TipoPosizioneNote.InFondo:
 					this.RegistraCommenti();
 					break;
-				case Pellarex.Enum.TipoPosizioneNote.InCoda:
+				case Pellarex.Enum.TipoPosizioneNote.RigheFine:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
 			}

@@ -479,8 +479,8 @@ namespace Pellarex.Operativi
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // Intero maps to PercentoIntero; any other type except Nessuno maps to
                 // MovimentoNettoIvaIntero.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Intero ? TipoRipartoCdcCom.PercentoIntero : TipoRipartoCdcCom.MovimentoNettoIvaIntero)));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi)));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
     }

@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
                                     riga.Deposito1_GestisceUbicazioni = false;
                                     riga.Deposito1_UbicazioniFacoltative = false;
                                     riga.Deposito1_NumeroCoordinate = 0;
-                                    riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Nessuno;
+                                    riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Operativo;
                                     list.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito ", -1, MessageType.Warning, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                 }
                             }
@@ -333,7 +333,7 @@ namespace Pellarex.Operativi
                                 var numerosolo = Entity.NumeroDocumento.Substring(Entity.NumerazioneDocumentoEDI.Prefisso.Length, Entity.NumeroDocumento.Length - Entity.NumerazioneDocumentoEDI.Prefisso.Length - Entity.NumerazioneDocumentoEDI.Suffisso.Length);
                                 // Purchase documents and sale self-invoices need a number that
                                 // parses as Int32.
-                                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.AutofatturaVendita)
+                                if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo || Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
                                 {
                                     int check = 0;
                                     if (!Int32.TryParse(numerosolo, out check))
@@ -470,7 +470,7 @@ namespace Pellarex.Operativi
                         }
                         // The second declaration is editable only when a main one is set and its
                         // type is IVAEsigibilitàDifferita (&& binds before ||).
-                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.IVAEsigibilitàDifferita);
+                        DichiarazioneIntenti2.IsReadOnly = Entity.IdDichiarazione == 0 || Entity.IdDichiarazione != 0 && !(Entity.TipoDichiarazionePrincipale == TipoDichiarazioneIntento.Importo);
                         CalcolaTotali(false);
                     }
                     break;

@@ -1261,7 +1261,7 @@ namespace Pellarex.Vendite
 						classeNumerazione = !string.IsNullOrWhiteSpace(anagraficaOperativa.SezionaleIva) ? anagraficaOperativa.SezionaleIva : classeNumerazione;
 					}
 
-					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.OrMapping, TipoTabellaCriterio.TestaDestinazione).Contains("SezionaleIva"))
+					if (UtilityCriteriTrasformazione.GetCriterioTrasformazione(Entity.CriterioTrasformazione, TipoCriterio.InsertInto, TipoTabellaCriterio.TestaDestinazione).Contains("SezionaleIva"))
 					{
 						classeNumerazione = !string.IsNullOrWhiteSpace(documentMorphingDatiModifiable.SezionaleIva) ? documentMorphingDatiModifiable.SezionaleIva : classeNumerazione;
 					}
@@ -1303,7 +1303,7 @@ namespace Pellarex.Vendite
 						((DocumentoCommonEntity)(DocumentoVenditaEntity)entityDestinazione).GetRigheDocumento<RigaDocumentoVendita>().Add(rigaDocumento, numeroRiga);
 						((DocumentoCommonEntity)(DocumentoVenditaEntity)entityDestinazione).SetRigaDocumento(rigaDocumento, result.RigheDetratto[i]);
 
-						((DocumentoCommonEntity)(DocumentoVenditaEntity)entityDestinazione).CalcolaTotaliRiga(rigaDocumento, entityDestinazione.CambioDocumentoEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.NoScontoSuOmaggio, entityDestinazione.TipoDocumento, entityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDocumento.Iva), entityDestinazione.ValoreUnitarioIvato, entityDestinazione.QuadraImpostaInValuta, entityDestinazione.DettaglioAgentiEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.TipoScontoListino, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.ScontoAValoreUnitario);
+						((DocumentoVenditaEntity)entityDestinazione).CalcolaTotaliRiga(rigaDocumento, entityDestinazione.CambioDocumentoEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.NoScontoSuOmaggio, entityDestinazione.TipoDocumento, entityDestinazione.CastellettoIvaEDI.LeggiAliquotaIva(rigaDocumento.Iva), entityDestinazione.ValoreUnitarioIvato, entityDestinazione.QuadraImpostaInValuta, entityDestinazione.DettaglioAgentiEDI, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.TipoScontoListino, ((DocumentoVenditaEntity)entityDestinazione).Impostazioni.ScontoAValoreUnitario);
 					}
 
 					// The number advances for invalid results too, so gaps are left in their

@@ -346,10 +346,10 @@ namespace Pellarex.Vendite
             // leaves SituazionePagamentoOrdine untouched.
             if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente)
             {
-                CondizioniPagamento condizioniPagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, testaSorgenteEntity.CondizionePagamento);
+                CondizionePagamento condizioniPagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, testaSorgenteEntity.CondizionePagamento);
                 if (condizioniPagamento.PagamentoAnticipato)
                 {
-                    ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.NonSaldato;
+                    ((DocumentoVenditaEntity)entityDestinazione).SituazionePagamentoOrdine = TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato;
                 }
             }
 

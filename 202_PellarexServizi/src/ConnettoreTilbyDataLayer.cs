@@ -1038,7 +1038,7 @@ namespace Pellarex.Servizi
                         {
                             RigaIndirizzi riInd = new RigaIndirizzi();
                             riInd.IdAnagrafica = idCliente;
-                            riInd.TipoIndirizzo = TipoIndirizzo.Consegna;
+                            riInd.TipoIndirizzo = TipoIndirizzo.SpedizioneMerce;
                             riInd.Indirizzo = (((string)cliente["shipping_street" + post]) + " " + ((string)cliente["shipping_number" + post]));
                             riInd.Citta = (string)cliente["shipping_city" + post];
                             riInd.Cap = (string)cliente["shipping_zip" + post];
@@ -1050,7 +1050,7 @@ namespace Pellarex.Servizi
                     }
 
                     entity.WarningOff = true;
-                    EngineResult checkResult = engine.ExecuteCheckEntity();
+                    MessageList checkResult = engine.ExecuteCheckEntity();
                     // Each customer is saved in its own transaction, so a failure rolls back only
                     // that customer and the loop moves on. When the check fails, its messages are
                     // logged and nothing is written.
@@ -1726,7 +1726,7 @@ namespace Pellarex.Servizi
                             scontrinoPrepare.FillScontriniEntity(scontrinoTilby, entity);
 
                             entity.WarningOff = true;
-                            EngineResult checkResult = engine.ExecuteCheckEntity();
+                            MessageList checkResult = engine.ExecuteCheckEntity();
                             if (entity.IsValidated)
                             {
                                 try
