@@ -175,7 +175,7 @@ namespace Pellarex.Agenti
                 // Agents are listed when FineValidita is on or before DataRegistrazione, or when
                 // it is null.
                 arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.LessEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.IsNull, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
             if (!string.IsNullOrWhiteSpace(Entity.ArticoloBaseVariante))
                 arg.Filters.Add(new EstroAF.DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", EstroAF.DataType.String, EstroAF.Operator.Equal, Entity.ArticoloBaseVariante));
             else
-                arg.Filters.Add(new EstroAF.DataParameter("ArticoloGeneratoDaBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", EstroAF.DataType.String, EstroAF.Operator.IsNull, "%"));
+                arg.Filters.Add(new EstroAF.DataParameter("ArticoloGeneratoDaBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", EstroAF.DataType.String, EstroAF.Operator.Like, "%"));
         }
 
         private void ArticoloBaseVariante_BrowserFilter(EstroAF.BrowserFilterArg arg)

@@ -101,7 +101,7 @@ namespace Pellarex.Vendite
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) ";
                 arg.Filters.Add(new Pellarex.EstroAF.DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 // Carichi articoli senza data di fine validità
-                arg.Filters.Add(new Pellarex.EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.IsNull, null));
+                arg.Filters.Add(new Pellarex.EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
         }
     }

@@ -64,7 +64,7 @@ namespace Pellarex.Vendite
         private void RigheDocumento_ServizioPrepagato_BrowserFilter(BrowserFilterArg filters)
         {
             // Only Ammortizzabile prepaid services can be chosen.
-            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)UtilityGestionale.Enum.TipoServizioPrepagato.Prepagato));
+            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)Pellarex.Enum.TipoServizioPrepagato.Prepagato));
         }
         #endregion
 
