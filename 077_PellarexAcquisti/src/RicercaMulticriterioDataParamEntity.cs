@@ -9,5 +9,10 @@ namespace Pellarex.Acquisti
     [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RicercaMulticriterioDataParamEntity : AbstractParamEntity
     {
+        /// <summary>
+        /// Date the search's interval is read on.
+        /// </summary>
+        [DataMember]
+        public DateParameterTipoIntervallo TipoIntervallo { get; set; }
     }
 }

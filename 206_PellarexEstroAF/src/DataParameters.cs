@@ -108,6 +108,45 @@ namespace Pellarex.EstroAF
             return CreateQueryParameter(name, SqlDbType.Variant, null);
         }
 
+        /// <summary>
+        /// String query parameter compared for equality: the text as given, a null value as DBNull.
+        /// The flag is taken as the reports pass it; no caller shows what it changes, so it changes
+        /// nothing here.
+        /// </summary>
+        public static IDataParameter CreateStringQueryParameter(string name, string value, bool flag)
+        {
+            return CreateQueryParameter(name, SqlDbType.NVarChar, value);
+        }
+
+        /// <summary>
+        /// As above, with the column size (0: none). The flags, the number and the group are taken as
+        /// the reports pass them; no caller shows what they change, so they change nothing here.
+        /// </summary>
+        public static IDataParameter CreateStringQueryParameter(string name, string value, bool flag, int size, int number, bool flag2, string group)
+        {
+            IDataParameter ret = CreateQueryParameter(name, SqlDbType.NVarChar, value);
+            if (size > 0)
+            {
+                ((IDbDataParameter)ret).Size = size;
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// LIKE query parameter: the text goes between % wildcards, so the field matches when it
+        /// holds it; a null value as DBNull. Size 0 sets no size. The flag and the group are taken as
+        /// the reports pass them; no caller shows what they change, so they change nothing here.
+        /// </summary>
+        public static IDataParameter CreateLikeQueryParameter(string name, string value, DbType type, int size, bool flag, string group)
+        {
+            var ret = new System.Data.SqlClient.SqlParameter(name, value == null ? (object)DBNull.Value : "%" + value + "%") { DbType = type };
+            if (size > 0)
+            {
+                ret.Size = size;
+            }
+            return ret;
+        }
+
         private static IDataParameter CreateQueryParameter(string name, SqlDbType type, object value)
         {
             return new System.Data.SqlClient.SqlParameter(name, type) { Value = value ?? DBNull.Value };
