@@ -87,7 +87,8 @@ namespace Pellarex.Contabilita
         BilancioConto = 7,
         BilancioPC = 8,
         PianoConti = 9,
-        Report = 10
+        Report = 10,
+        Entrambi = 11
     }
     public enum TipoStampaIva
     {

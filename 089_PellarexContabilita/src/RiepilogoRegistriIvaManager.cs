@@ -395,7 +395,7 @@ namespace Pellarex.Contabilita
             // Activities with no parameters at all are skipped. If the list is empty, or every
             // activity is skipped, the result is false and codAttivita stays empty.
             bool returnCode = false;
-            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(mServerCommand.AlbeTor);
+            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(mServerCommand.AlbeTor).ToArray();
             foreach (AnagraficaAttivita anagraficaAttivita in anagraficaAttivitaArray)
             {
                 ParametriIvaAttivita parametriIvaAttivita = AlbeTorCommon.GetParametriIvaAttivita(mServerCommand.AlbeTor, this.Entity.Anno, anagraficaAttivita.CodAttivita);
