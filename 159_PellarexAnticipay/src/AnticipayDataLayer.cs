@@ -13,6 +13,10 @@ using System.Globalization;
 using System.Linq;
 using System.ServiceModel;
 using Newtonsoft.Json.Linq;
+using Pellarex.Anticipay.spiv_fadd_autorizzato;
+using Pellarex.Anticipay.spiv_fgetzscore;
+using Pellarex.Anticipay.spiv_fgetcreditcheck;
+using Pellarex.Anticipay.spiv_fgetcreditreport;
 using Pellarex.Anticipay.spiv_fputscadenze;
 #endregion
 
