@@ -139,7 +139,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckImportoNegativoIvaPerCassa(MessageList result, ref bool erroribloccanti)
         {
-            if (Entity.TipoRegistro != TipoRegistro.Nessuno && Entity.InSospensione && Entity.TotaleDocumentoVB < 0)
+            if (Entity.TipoRegistro != TipoRegistro.Nessuno && ((PrimaNotaDocumentoEntity)Entity).InSospensione && Entity.TotaleDocumentoVB < 0)
                 result.Add(new MessageItem("Attenzione! Impossibile registrare un documento in sospensione con importo in negativo", -1, MessageType.Error));
         }
         /// <summary>
@@ -268,7 +268,7 @@ namespace Pellarex.Contabilita
                 {
                     // Definitive entries, except full-ventilation receipts, need at least one VAT
                     // row.
-                    if (Entity.RigheIva.Count == 0)
+                    if (((PrimaNotaDocumentoEntity)Entity).RigheIva.Count == 0)
                     {
                         result.Add(new MessageItem("Non sono state inserite righe iva", -1, MessageType.Warning));
                         return;

@@ -428,11 +428,11 @@ namespace Pellarex.Contabilita
             // Only suspended-purchase entries whose VAT code is marked as a plafond purchase,
             // dated within the range.
             parRecordSel.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
-            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.AcquistiSospensione));
+            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.Acquisti));
             parRecordSel.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             parRecordSelPlafondA.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
-            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.AcquistiSospensione));
+            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.Acquisti));
             parRecordSelPlafondA.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             // Provisional entries are excluded only when the module is licensed and the plafond is

@@ -111,9 +111,9 @@ namespace Pellarex.Contabilita
             {
                 case "DefinizioneRateiRisconti":
                     // Accruals and deferrals are allowed only on a definitive entry that has an
-                    // accounting causale and is not a value-change adjustment. At least one row
+                    // accounting causale whose movement type is not RateiRisconti (5). At least one row
                     // must also request accruals.
-                    if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNota && !string.IsNullOrWhiteSpace(Entity.CausaleContabile) && Entity.CausaleEDI.TipoMovimento != (int)TipoMovimentoContabile.VariazioneValore)
+                    if (Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNota && !string.IsNullOrWhiteSpace(Entity.CausaleContabile) && Entity.CausaleEDI.TipoMovimento != (int)TipoMovimentoContabile.RateiRisconti)
                     {
                         return (Entity.GetRigheContabili().Where(r => r.GeneraRateiRisconti).Count() > 0);
                     }
