@@ -27,6 +27,10 @@ namespace Pellarex.Common
         private string mDescrizione;
         private int mIdMatricola;
         private string mMatricola;
+        private int mIdRigaDettaglioMovimentazione;
+        private string mIdArticoloDocumento;
+        private string mProgressivoRigaDettaglioEvasione;
+        private RigaDettaglioMovimentazioneBase mRigaDettaglioMovimentazione;
 
         [DataMember]
         [Column(Name = "TipoDocumento")]
@@ -213,6 +217,79 @@ namespace Pellarex.Common
                     this.RaiseNotifyPropertyChanging("Matricola");
                     mMatricola = value;
                     this.RaiseNotifyPropertyChanged("Matricola");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Document row (IdRiga) of the movement detail this serial slot belongs to; the
+        /// operational documents join movement and fulfilment details on it.
+        /// </summary>
+        [DataMember]
+        public int IdRigaDettaglioMovimentazione
+        {
+            get { return mIdRigaDettaglioMovimentazione; }
+            set
+            {
+                if (mIdRigaDettaglioMovimentazione != value)
+                {
+                    this.RaiseNotifyPropertyChanging("IdRigaDettaglioMovimentazione");
+                    mIdRigaDettaglioMovimentazione = value;
+                    this.RaiseNotifyPropertyChanged("IdRigaDettaglioMovimentazione");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Article code of the document row.
+        /// </summary>
+        [DataMember]
+        public string IdArticoloDocumento
+        {
+            get { return mIdArticoloDocumento; }
+            set
+            {
+                if (mIdArticoloDocumento != value)
+                {
+                    this.RaiseNotifyPropertyChanging("IdArticoloDocumento");
+                    mIdArticoloDocumento = value;
+                    this.RaiseNotifyPropertyChanged("IdArticoloDocumento");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Progressive of the fulfilment detail joined to the movement detail; empty before the join.
+        /// </summary>
+        [DataMember]
+        public string ProgressivoRigaDettaglioEvasione
+        {
+            get { return mProgressivoRigaDettaglioEvasione; }
+            set
+            {
+                if (mProgressivoRigaDettaglioEvasione != value)
+                {
+                    this.RaiseNotifyPropertyChanging("ProgressivoRigaDettaglioEvasione");
+                    mProgressivoRigaDettaglioEvasione = value;
+                    this.RaiseNotifyPropertyChanged("ProgressivoRigaDettaglioEvasione");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The movement detail that receives the serial number.
+        /// </summary>
+        [DataMember]
+        public RigaDettaglioMovimentazioneBase RigaDettaglioMovimentazione
+        {
+            get { return mRigaDettaglioMovimentazione; }
+            set
+            {
+                if (mRigaDettaglioMovimentazione != value)
+                {
+                    this.RaiseNotifyPropertyChanging("RigaDettaglioMovimentazione");
+                    mRigaDettaglioMovimentazione = value;
+                    this.RaiseNotifyPropertyChanged("RigaDettaglioMovimentazione");
                 }
             }
         }

@@ -459,6 +459,30 @@ namespace Pellarex.Common
             }
         }
 
+        /// <summary>
+        /// Whether the detail's serial numbers are managed; only Si details are offered for serial
+        /// assignment.
+        /// </summary>
+        [DataMember]
+        public DitteMagazzinoGestioneMatricole GestioneMatricola { get; set; }
+
+        /// <summary>
+        /// The movement detail of a fulfilment detail belongs to the same document row, so its
+        /// row id is this detail's IdRiga.
+        /// </summary>
+        public int IdRigaDettaglioMovimentazione
+        {
+            get { return IdRiga; }
+        }
+
+        /// <summary>
+        /// Progressive of the fulfilment detail within its movement detail (NrDettaglioEvasione).
+        /// </summary>
+        public string ProgressivoRiga
+        {
+            get { return NrDettaglioEvasione.ToString(); }
+        }
+
         #endregion
 
         /// <summary>

@@ -2040,7 +2040,12 @@ namespace Pellarex.Common
             string.Format("{0}", IdVariante5);
         }
 
-
+        /// <summary>
+        /// Whether the detail's serial numbers are managed; only Si details are offered for serial
+        /// assignment.
+        /// </summary>
+        [DataMember]
+        public DitteMagazzinoGestioneMatricole GestioneMatricola { get; set; }
 
         #endregion
 

@@ -189,7 +189,7 @@ namespace Pellarex.Operativi
             List<RigaDettaglioEvasioneCommon> listaDettaglioEvasione = Entity.DettaglioEvasione.Where(a => a.GestioneMatricola == DitteMagazzinoGestioneMatricole.Si).ToList();
 
             //DTS2014050903048 - L'elenco delle righe assegnate viene cercato tramite l'idriga, non più tramite il suo riferimento logico
-            List<RigaAttribuzioneMatricole> righeDettagliateSenzaMatricola = righeGestioneMatricole.Join(listaDettagliMovimentazione, a => a.IdRiga, b => b.IdRiga, (a, b) => new  RigaAttribuzioneMatricole() { IdRigaDettaglioMovimentazione = b.IdRiga, IdArticoloDocumento = a.IdArticolo, ProgressivoRigaDettaglioEvasione = string.Empty, RigaDettaglioMovimentazione = b, Articolo = a.Articolo  }).ToList()
+            List<RigaAttribuzioneMatricole> righeDettagliateSenzaMatricola = righeGestioneMatricole.Join(listaDettagliMovimentazione, a => a.IdRiga, b => b.IdRiga, (a, b) => new  RigaAttribuzioneMatricole() { IdRigaDettaglioMovimentazione = b.IdRiga, IdArticoloDocumento = a.Articolo, ProgressivoRigaDettaglioEvasione = string.Empty, RigaDettaglioMovimentazione = b, Articolo = a.Articolo  }).ToList()
                 .Join(listaDettaglioEvasione, a => a.IdRigaDettaglioMovimentazione, b => b.IdRigaDettaglioMovimentazione, (a, b) => new RigaAttribuzioneMatricole() { IdRigaDettaglioMovimentazione = b.IdRigaDettaglioMovimentazione, IdArticoloDocumento = a.IdArticoloDocumento, ProgressivoRigaDettaglioEvasione = b.ProgressivoRiga, RigaDettaglioMovimentazione = a.RigaDettaglioMovimentazione, Articolo = a.Articolo }).ToList();
 
             paramEntity.RigheDettagliateSenzaMatricola = righeDettagliateSenzaMatricola;
