@@ -591,6 +591,47 @@ namespace Pellarex.Operativi
         }
         #endregion
 
+        #region [ DeleteRighe / AddRiga / TotaleRighe ]
+        /// <summary>
+        /// Removes the given rows with their movement details and agent rows, as
+        /// EliminaRigheCollegate does; with eliminaRigheCollegate the promotion rows linked to a
+        /// removed non-promotion row go too.
+        /// </summary>
+        public void DeleteRighe(IEnumerable<RigaDocumentoOperativo> righe, bool eliminaRigheCollegate)
+        {
+            foreach (RigaDocumentoOperativo righeCancellare in righe.ToList())
+            {
+                GetRigheDocumento().Remove(righeCancellare);
+
+                CancellaDettagliMovimentazione(righeCancellare);
+                CancellaRigheAgenti(righeCancellare.IdRiga, righeCancellare.NumeroRiga);
+
+                if (eliminaRigheCollegate && righeCancellare.TipoRiga != TipoRigaDocumento.Promozione)
+                {
+                    EliminaRigheCollegate(righeCancellare.IdRiga, TipoRigaDocumento.Promozione);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Inserts the row at the given row position (as RigheDocumentoExt.Add takes it) and returns
+        /// the position for the next row.
+        /// </summary>
+        public decimal AddRiga(RigaDocumentoOperativo riga, decimal numeroRiga)
+        {
+            Common.RigheDocumentoExt.Add(GetRigheDocumento<Common.RigaDocumentoBase>(), riga, (int)numeroRiga);
+            return numeroRiga + 1;
+        }
+
+        /// <summary>
+        /// Number of rows of the document.
+        /// </summary>
+        public int TotaleRighe
+        {
+            get { return GetRigheDocumento().Count; }
+        }
+        #endregion
+
         #region [ CancellaRigheAgenti]
         public virtual void CancellaRigheAgenti(int idRiga, int numeroRiga)
         {
