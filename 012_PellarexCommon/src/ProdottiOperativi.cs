@@ -213,6 +213,18 @@ namespace Pellarex.Common
         [DataMember]
         [Column(Name = "CodSottoCdcVen")]
         public string SottoCentroDiCostoVen { get; protected set; }
+
+        [DataMember]
+        [Column(Name = "CodAnagLavorazioni")]
+        public string AnagraficaLavorazioni { get; protected set; }
+
+        [DataMember]
+        [Column(Name = "CodDeposito")]
+        public string Deposito { get; protected set; }
+
+        [DataMember]
+        [Column(Name = "CodFamRifEsplosi")]
+        public string CodFamRifEsplosi { get; protected set; }
         #endregion Public Properties
     }
 }

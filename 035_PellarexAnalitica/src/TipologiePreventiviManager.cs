@@ -226,16 +226,16 @@ namespace Pellarex.Analitica
                 // apply.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND BaseVariante";
                 //serve al filtro Data fine validità perchè il prodotto potrebbe non essere più valido
-                arg.Filters.Add(new DataParameter("DataFineValidita", nameof(AnagraficaArticoli.FineValidita), "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", nameof(AnagraficaArticoliEntity.FineValidita), "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 //serve al filtro Data fine validità perchè il prodotto potrebbe non essere più valido
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(AnagraficaArticoli.FineValidita), "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(AnagraficaArticoliEntity.FineValidita), "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
 
             //serve al filtro TipoArticoloProduzione perchè devono apparire solo i prodotti e non le confezioni
-            arg.Filters.Add(new DataParameter(nameof(TipoArticoloProduzione), nameof(AnagraficaArticoli.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.StandardEQL));
+            arg.Filters.Add(new DataParameter(nameof(TipoArticoloProduzione), nameof(AnagraficaArticoliEntity.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.StandardEQL));
 
             //serve al filtro BaseVariante perchè devono apparire solo i padri delle varianti
-            arg.Filters.Add(new DataParameter("BaseVariante", nameof(AnagraficaArticoli.BaseVariante), "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("BaseVariante", nameof(AnagraficaArticoliEntity.BaseVariante), "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
         }
 

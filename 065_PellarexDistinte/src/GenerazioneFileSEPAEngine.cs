@@ -332,7 +332,7 @@ namespace Pellarex.Distinte
                     );
 
                 if (
-                    paric.IndicazionePriorita == TipoIndicazionePriorita.NonIndicato
+                    paric.IndicazionePriorita == (short)TipoIndicazionePriorita.NonIndicato
                     && !((GenerazioneFileBonificiEntity)Entity).BonificoEstero
                 )
                     messageList.Add(
@@ -366,7 +366,7 @@ namespace Pellarex.Distinte
             }
             else
             {
-                if (paric.DefaultTipoSequenza == TipoSequenza.Unset)
+                if (paric.DefaultTipoSequenza == (short)TipoSequenzaIncasso.NonIndicato)
                     messageList.Add(
                         new MessageItem(
                             "Manca la Modalità Pagamento di default nei Parametri Azienda del Tipo Sequenza Incasso SDD",

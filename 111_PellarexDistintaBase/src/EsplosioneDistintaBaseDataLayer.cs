@@ -1284,6 +1284,26 @@ namespace Pellarex.DistintaBase
             return resultEntity;
         }
 
+        /// <summary>
+        /// Metodo per eseguire l'esplosione di una distinta base generando anche il valore del prodotto finito:
+        /// the same explosion as without valuation, plus "ValoreProdottoFinito" in Data (the unit value of the
+        /// bill, by the chosen criterion, times the exploded quantity), which the callers read back.
+        /// </summary>
+        protected virtual ResultEntity EsplodiDistintaBaseConValorizzazione(EsplosioneDistintaBaseParamEntity esplosioneDistintaBaseParamEntity)
+        {
+            ResultEntity resultEntity = EsplodiDistintaBaseSenzaValorizzazione(esplosioneDistintaBaseParamEntity);
+
+            ArticoloMagazzinoDataLayer articoloMagazzinoDataLayer = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
+            DistintaBaseDataLayer distintaBaseDataLayer = CreateDataLayer<DistintaBaseDataLayer>("DistintaBaseDataLayer");
+            decimal valoreUnitario = distintaBaseDataLayer.GetValoreSemilavorato(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.IdRevisione, esplosioneDistintaBaseParamEntity.IdConfigurazione,
+                esplosioneDistintaBaseParamEntity.DataElaborazione, (TipoValorizzazioneProdottoFinitoSemilavorati)esplosioneDistintaBaseParamEntity.TipoValorizzazione,
+                esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.ConsideraDateValidita, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.ConsideraPercentualiDiScarto, esplosioneDistintaBaseParamEntity.DepositoWIP);
+
+            resultEntity.Data.Add("ValoreProdottoFinito", valoreUnitario * esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura));
+
+            return resultEntity;
+        }
+
         #region PRIVATE METHODS
         /// <summary> 
         /// Metodo per ripartizione del prezzo di un prodotto finito Bundle sugli elementi del bundle

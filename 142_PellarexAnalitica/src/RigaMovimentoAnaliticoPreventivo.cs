@@ -87,6 +87,9 @@ namespace Pellarex.Analitica
         [DataMember]
         [Column(Name = "DescrizioneMatServLav")]
         public string DescrizioneMatServLav { get { return mDescrizioneMatServLav; } set { if (mDescrizioneMatServLav != value) { base.RaiseNotifyPropertyChanging("DescrizioneMatServLav"); mDescrizioneMatServLav = value; base.RaiseNotifyPropertyChanged("DescrizioneMatServLav"); } } }
+        [DataMember]
+        [Column(Name = "CodDeposito")]
+        public string CodDeposito { get { return mCodDeposito; } set { if (mCodDeposito != value) { base.RaiseNotifyPropertyChanging("CodDeposito"); mCodDeposito = value; base.RaiseNotifyPropertyChanged("CodDeposito"); } } }
         #endregion
 
         #region FIELDS
@@ -105,6 +108,7 @@ namespace Pellarex.Analitica
         private bool mRigaAutomatica;
         private bool mRigaRettifica;
         private string mDescrizioneMatServLav;
+        private string mCodDeposito;
         #endregion
     }
 }

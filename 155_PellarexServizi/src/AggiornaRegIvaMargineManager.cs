@@ -85,7 +85,7 @@ namespace Pellarex.Servizi
       {
         var ml = new MessageList();
         ml.Add(new MessageItem("Inserire un anno valido", MessageType.Warning, "Anno"));
-        this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), ml);
+        this.ClientCommand.ShowUserMessage(new TextItem("Attenzione"), ml);
       }
     }
 
@@ -101,7 +101,7 @@ namespace Pellarex.Servizi
       {
         var ml = new MessageList();
         ml.Add(new MessageItem("Non esistono i parametri iva per l'anno selezionato", MessageType.Warning, "Anno"));
-        this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), ml);
+        this.ClientCommand.ShowUserMessage(new TextItem("Attenzione"), ml);
         // Without VAT parameters for the year, Anno goes back to 0 so that year does not stay
         // selected.
         Entity.Anno = 0;

@@ -75,7 +75,7 @@ namespace Pellarex.Servizi
           // only if the user chooses to open it.
           if (res.Data.Get<bool>("GeneratoLog"))
           {
-            if (this.ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita. Si vuole aprire il log?", MessageType.Info), UserMessageButton.YesNo) == UserMessageResult.Yes)
+            if (this.ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita. Si vuole aprire il log?"), UserMessageButton.YesNo) == UserMessageResult.Yes)
             {
               // The log file is overwritten, not appended. ASCII encoding turns any non-ASCII
               // character, such as an accented letter, into '?'.
@@ -98,19 +98,19 @@ namespace Pellarex.Servizi
               Scrivi_ContenutoSuFile(sw, res.Data.Get<List<string>>("ContenutoEsportazione"));
               sw.Close();
               sw.Dispose();
-              this.ClientCommand.ShowUserMessage(new TextItem("Esportazione completata", MessageType.Info));
+              this.ClientCommand.ShowUserMessage(new TextItem("Esportazione completata"));
             }
             catch
             {
               // If writing the file throws, RollBackUpdate is sent to the server, because no file
               // was produced for the data the server processed.
               this.mServerCommand.ExecuteAction("RollBackUpdate", Entity);
-              this.ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita", MessageType.Info));
+              this.ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita"));
             }
           }
         }
         else
-          this.ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita", MessageType.Info));
+          this.ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita"));
       }
     }
 

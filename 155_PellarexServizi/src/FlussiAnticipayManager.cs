@@ -39,7 +39,7 @@ namespace Pellarex.Servizi
         Entity.DataFine = (DateTime)e.OldValue;
         MessageList ml = new MessageList();
         ml.Add(new MessageItem("Non è possibile impostare una data di fine elaborazione uguale o superiore alla data odierna", MessageType.Warning, "DataFine"));
-        ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), ml);
+        ClientCommand.ShowUserMessage(new TextItem("Attenzione"), ml);
       }
     }
 
@@ -104,7 +104,7 @@ namespace Pellarex.Servizi
                 ml.Add(new MessageItem(mi.Text, MessageType.Info));
             }
 
-            ClientCommand.ShowUserMessage(new TextItem("Operazione terminata", MessageType.Info), ml);
+            ClientCommand.ShowUserMessage(new TextItem("Operazione terminata"), ml);
           }
         }
       }
@@ -122,7 +122,7 @@ namespace Pellarex.Servizi
 
         File.WriteAllLines(path, Entity.RigheFileLog, Encoding.UTF8);
 
-        if (ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori. Aprire il file di log?", MessageType.Info), UserMessageButton.YesNo) == UserMessageResult.Yes)
+        if (ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori. Aprire il file di log?"), UserMessageButton.YesNo) == UserMessageResult.Yes)
           Process.Start(path);
 
         return false;

@@ -109,6 +109,6 @@ private void VisualizzaAttivita()
 {
     RigaAttivita riga = this.Attivita.CurrentItem as RigaAttivita;
     if (riga != null)
-        this.ClientCommand.ShowCard(CardNames.GestioneEventi, riga.IdAttivita);
+        this.ClientCommand.ShowCard(Pellarex.Common.ItemName.Attivita, riga.IdAttivita);
 }
 }

@@ -43,6 +43,11 @@ namespace Pellarex.EstroAF
 
         #region "constructors"
 
+        public DataParameter(string parameterName, object value)
+        {
+            this.SetValues(parameterName, null, null, DataType.None, Operator.Equal, value);
+        }
+
         public DataParameter(string parameterName, DataType fieldType, object value)
         {
             this.SetValues(parameterName, null, null, fieldType, Operator.Equal, value);

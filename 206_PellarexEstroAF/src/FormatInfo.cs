@@ -1,11 +1,12 @@
 using System;
 using System.Runtime.Serialization;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace Pellarex.EstroAF
 {
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class FormatInfo : ICloneable, INotifyPropertyChanged
+    public class FormatInfo : ICloneable, INotifyPropertyChanged, IFormatProvider
     {
         #region "definizione dei membri della classe"
 
@@ -260,6 +261,36 @@ namespace Pellarex.EstroAF
                 ShortTimePattern = this.mShortTimePattern,
                 TimeSeparator = this.mTimeSeparator
             };
+        }
+
+        /// <summary>
+        /// Used as the provider of ToString: numbers take the separators, decimals, symbol and
+        /// patterns of this format, dates its separators and patterns; what is left blank stays as
+        /// in the current culture.
+        /// </summary>
+        public object GetFormat(Type formatType)
+        {
+            if (formatType == typeof(NumberFormatInfo))
+            {
+                NumberFormatInfo nfi = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
+                nfi.NumberGroupSeparator = nfi.CurrencyGroupSeparator = mNumberGroupSeparator;
+                nfi.NumberDecimalSeparator = nfi.CurrencyDecimalSeparator = mNumberDecimalSeparator;
+                nfi.NumberDecimalDigits = nfi.CurrencyDecimalDigits = mDecimalNumber;
+                nfi.CurrencySymbol = mSymbol;
+                nfi.CurrencyNegativePattern = mNegativePattern;
+                nfi.CurrencyPositivePattern = mPositivePattern;
+                return nfi;
+            }
+            if (formatType == typeof(DateTimeFormatInfo))
+            {
+                DateTimeFormatInfo dfi = (DateTimeFormatInfo)CultureInfo.CurrentCulture.DateTimeFormat.Clone();
+                if (!string.IsNullOrEmpty(mDateSeparator)) dfi.DateSeparator = mDateSeparator;
+                if (!string.IsNullOrEmpty(mShortDatePattern)) dfi.ShortDatePattern = mShortDatePattern;
+                if (!string.IsNullOrEmpty(mTimeSeparator)) dfi.TimeSeparator = mTimeSeparator;
+                if (!string.IsNullOrEmpty(mShortTimePattern)) dfi.ShortTimePattern = mShortTimePattern;
+                return dfi;
+            }
+            return null;
         }
 
         #endregion
