@@ -207,7 +207,7 @@ namespace Pellarex.Acquisti
                         if (AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).AvanzaFaseEsterte)
                         {
                             // Ciclo e ottengo le righe articolo di tipo base
-                            foreach (RigaDocumentoAcquisto rigaDocumentoDDTRicevuto in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo && a.IsDistintaBase && a.TipoDistinta == TipoDistintaBase.Base && a.RigaCollegata == 0))
+                            foreach (RigaDocumentoAcquisto rigaDocumentoDDTRicevuto in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo && a.IsDistintaBase && a.TipoDistinta == TipoDistintaBase.DistintaBase && a.RigaCollegata == 0))
                             {
                                 // Righe per il raggruppamento
                                 List<RigaDettaglioEvasioneCommon> righeDettaglioEvasioneDocumentoCollegato = GetRigheDettaglioEvasioneGroupedDDTRicevuto(rigaDocumentoDDTRicevuto);

@@ -11,5 +11,8 @@ namespace Pellarex.Enum
         secondoFile = 1,
 
         NonCompilare = 2,
+        CPCalcoloAutomatico = 3,
+        CPValoreAnagrafica = 4,
+        CPValoreAnagraficaLocked = 5,
     }
 }

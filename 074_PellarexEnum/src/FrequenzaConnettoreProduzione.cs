@@ -45,5 +45,9 @@ namespace Pellarex.Enum
         Ore12 = 18,
 
         Ore24 = 19,
+        Continuo = 20,
+        ContinuousByFrequency = 21,
+        ContinuousByDuration = 22,
+        ContinuousByQty = 23,
     }
 }

@@ -27,5 +27,6 @@ namespace Pellarex.Enum
         Ricavo = 7,
 
         Diverso = 8,
+        FlagQtaPresuntoNonDisponibile = 9,
     }
 }

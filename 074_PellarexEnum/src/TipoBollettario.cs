@@ -10,5 +10,6 @@ namespace Pellarex.Enum
         Vendite = 1,
 
         Acquisti = 2,
+        CarichiScorte = 3,
     }
 }

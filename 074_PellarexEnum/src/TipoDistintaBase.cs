@@ -59,6 +59,8 @@ namespace Pellarex.Enum
         Tecnica = 47,
         Richiesta = 48,
         ComponenteKit = 49,
-        ComponenteBundle = 50
+        ComponenteBundle = 50,
+        ConfigurazioneCliente = 51,
+        ConfigurazioneLavorazione = 52,
     }
 }

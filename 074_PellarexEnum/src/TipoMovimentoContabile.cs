@@ -17,6 +17,8 @@ namespace Pellarex.Enum
 
         RateiRisconti = 5,
         Avere = 6,
-        Libero = 7
+        Libero = 7,
+        Finanziario = 8,
+        VariazioneValore = 9,
     }
 }

@@ -9,6 +9,7 @@ namespace Pellarex.Enum
 
         Trimestrale = 1,
 
-        Annuale = 2
+        Annuale = 2,
+        Singolo = 3,
     }
 }

@@ -11,6 +11,11 @@ namespace Pellarex.Enum
         Nessuna = 0,
         FEA = 1,
         FD = 2,
-        FES = 3
+        FES = 3,
+        Firma = 4,
+        Solo_Appone = 5,
+        Conferma = 6,
+        FirmaUltimoLivello_FirmaTaratura = 7,
+        Default = 8,
     }
 }

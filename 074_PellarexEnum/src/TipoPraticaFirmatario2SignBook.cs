@@ -9,6 +9,11 @@ namespace Pellarex.Enum
         FEA = 1,
         FD = 2,
         FES = 3,
-        FA = 4
+        FA = 4,
+        Visione = 5,
+        Conferma = 6,
+        Solo_Appone = 7,
+        Firma = 8,
+        FirmaUltimoLivello_FirmaTaratura = 9,
     }
 }

@@ -25,6 +25,7 @@ namespace Pellarex.Enum
         Manuale = 10,
         PrezzoDocumenti = 11,
         ValoreUnitarioComplessivo = 12,
-        Valore = 13
+        Valore = 13,
+        LiquidazioneCoefficienteComponenti = 14,
     }
 }

@@ -37,5 +37,7 @@ namespace Pellarex.Enum
         Contabilità = 22,
         Extra = 23,
         Ctab = 24,
+        AperturaContabile = 25,
+        ChiusuraContabile = 26,
     }
 }

@@ -21,6 +21,8 @@ namespace Pellarex.Enum
 
         Promiscuo = 7,
         AnticipoFatturaScontoPrivilegiato = 8,
-        Altro = 9
+        Altro = 9,
+        Finanziamento = 10,
+        SalvaFinanziamentoSBF = 11,
     }
 }

@@ -89,6 +89,8 @@ namespace Pellarex.Enum
         Chiusura = 73,
         Manuale = 74,
         Effettivo = 75,
-        Chiuso = 76
+        Chiuso = 76,
+        AcquistiSospensione = 77,
+        Diverso = 78,
     }
 }

@@ -195,6 +195,10 @@ namespace Pellarex.Enum
         Fornitura = 185,
         Caricazzp = 186,
         OmaggioCarteggio = 187,
-        Obsoleto = 188
+        Obsoleto = 188,
+        MaterialeOrdineLavorazioneCollegato = 189,
+        MaterialeCollegato = 190,
+        QtaDocumento = 191,
+        Operativa = 192,
     }
 }

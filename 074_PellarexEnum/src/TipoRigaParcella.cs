@@ -35,6 +35,8 @@ namespace Pellarex.Enum
         Default = 25,
         RigaRitenuta = 26,
         RigaContributoIntegrativo = 27,
-        RigaContributoInPS = 28
+        RigaContributoInPS = 28,
+        Ristorazione = 29,
+        Diritto = 30,
     }
 }

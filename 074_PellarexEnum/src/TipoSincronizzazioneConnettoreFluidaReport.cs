@@ -14,6 +14,8 @@ namespace Pellarex.Enum
         AnagraficheClienti = 4,
         Commesse = 5,
         LavorazionaInterna = 6,
-        Attivita = 7
+        Attivita = 7,
+        Altro = 8,
+        Blocco = 9,
     }
 }

@@ -15,6 +15,8 @@ namespace Pellarex.Enum
         CondizioniPagamento = 5,
         Listini = 6,
         Reparti = 7,
-        Scontrini = 8
+        Scontrini = 8,
+        EntryPrimaNota = 9,
+        UnioneContanti = 10,
     }
 }

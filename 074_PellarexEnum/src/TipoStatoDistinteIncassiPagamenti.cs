@@ -28,6 +28,7 @@ namespace Pellarex.Enum
         InAttesaDistinta = 12,
         IncassatoCBI = 13,
         IncassatoManuale = 14,
-        PagatoManuale = 15
+        PagatoManuale = 15,
+        Emessa = 16,
     }
 }

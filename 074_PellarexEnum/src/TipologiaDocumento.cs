@@ -1153,5 +1153,10 @@ namespace Pellarex.Enum
         OrdiniPOSTicket = 2551,
         ImpegnoFornitore = 2552,
         SalaCassa = 2553,
+        NotaCreditoElettronicaFornitore = 2554,
+        RegistrazioniA10 = 2555,
+        RegistrazioniA11 = 2556,
+        SpecialeRischioBancario = 2557,
+        NotaCreditoContabileEmesso = 2558,
     }
 }

@@ -12,6 +12,7 @@ namespace Pellarex.Enum
         OperazioneArt11 = 2,
         OperazioneNonPartecipa = 3,
         EsenteNonProRata = 4,
-        EsenteProRata = 5
+        EsenteProRata = 5,
+        None = 6,
     }
 }

@@ -52,7 +52,7 @@ namespace Pellarex.Tabelle
 
                 // Both relationship types need an explicit presentation type, and Nulla counts as
                 // not set. Every other TipoRapporto value accepts Nulla without a message.
-                if ((TipoRapporto == Pellarex.Enum.TipoRapporto.AnticipoFatture || TipoRapporto == Pellarex.Enum.TipoRapporto.SalvaFinanziamentoSBF) && TipoPresentazione == TipoPresentazioneAnticipi.Nessuno)
+                if ((TipoRapporto == Pellarex.Enum.TipoRapporto.Anticipo || TipoRapporto == Pellarex.Enum.TipoRapporto.SalvaFinanziamentoSBF) && TipoPresentazione == TipoPresentazioneAnticipi.Nessuno)
                 {
                     messageList.Add(new MessageItem("Impostare un Tipo Presentazione"));
                 }

@@ -14,7 +14,7 @@ namespace Pellarex.Analitica
 		{
 			// DataContractSerializer does not run constructors, so a deserialized instance gets
 			// TipoSpesa from the message and not this default.
-			TipoSpesa = TipoSpesa.Invalid;
+			TipoSpesa = TipoSpesa.Nessuna;
 		}
 
 		private int mIdDocumento;

@@ -19,7 +19,7 @@ namespace Pellarex.Operativi
         {
             // A cost repartition posts to Primanota; every other repartition type, revenue
             // included, posts to Corrispettivi.
-            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Primanota : TipoRegistro.Corrispettivi;
+            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Nessuno : TipoRegistro.Corrispettivi;
             ParametriMovimentiAnaliticiCDCEntity analiticaCDC = new ParametriMovimentiAnaliticiCDCEntity();
 
             analiticaCDC.IdDocumento = this.IdDocumento;
@@ -99,7 +99,7 @@ namespace Pellarex.Operativi
             ParametriMovimentiAnaliticiComEntity parametri = new ParametriMovimentiAnaliticiComEntity();
             // Same register rule as the cost-centre parameters: cost goes to Primanota, anything
             // else to Corrispettivi.
-            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Primanota : TipoRegistro.Corrispettivi;
+            TipoRegistro tipoRegistro = causaleAnalitica.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Nessuno : TipoRegistro.Corrispettivi;
             parametri.IdDocumento = this.IdDocumento;
             parametri.TipoDocumento = this.TipoDocumento;
             parametri.DataRegistrazione = this.DataRegistrazione;
