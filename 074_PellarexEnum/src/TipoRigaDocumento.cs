@@ -200,5 +200,6 @@ namespace Pellarex.Enum
         MaterialeCollegato = 190,
         QtaDocumento = 191,
         Operativa = 192,
+        Primaria = 193,
     }
 }
