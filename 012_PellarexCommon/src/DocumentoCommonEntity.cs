@@ -1630,6 +1630,7 @@ namespace Pellarex.Common
             dettaglioEvasione.NrDettaglio = rigaDettaglioMovimentazione.NrDettaglio;
             dettaglioEvasione.NrDettaglioMovimentazione = rigaDettaglioMovimentazione.NrDettaglioMovimentazione;
             dettaglioEvasione.NrDettaglioEvasione = 1;
+            dettaglioEvasione.GestioneMatricola = rigaDettaglioMovimentazione.GestioneMatricola;
             dettaglioEvasione.TipoDocumentoCollegato = 0;
             dettaglioEvasione.IdDocumentoCollegato = 0;
             dettaglioEvasione.IdRigaDocumentoCollegato = 0;

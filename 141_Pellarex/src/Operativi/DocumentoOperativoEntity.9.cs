@@ -427,6 +427,8 @@ namespace Pellarex.Operativi
             // of its own.
             if (!riga.GestitoDettagli)
                 r.QtaNonFatturata = ((RigaDocumentoOperativo)riga).QuantitaNonFatturata;
+            // A detail of a serial-managed row is offered for serial assignment (AttribuisciMatricole).
+            r.GestioneMatricola = riga.GestitoMatricole ? DitteMagazzinoGestioneMatricole.Si : DitteMagazzinoGestioneMatricole.No;
             return r;
         }
 
