@@ -411,7 +411,7 @@ namespace Pellarex.Analitica {
             var teste = this.TesteMagazzino.CurrentItem as TestaMagazzinoCruscottoOperativoCommessa;
             if (teste != null) {
                 if (teste.TipoDocumento == TipologiaDocumento.MOV || teste.TipoDocumento == TipologiaDocumento.PFI) {
-                    this.ClientCommand.ShowCard(ItemName.MOVCOMMESSE, teste.IdMovCommessa);
+                    this.ClientCommand.ShowCard(ItemName.MovimentoCommessa, teste.IdMovCommessa);
                 } else {
                     this.ClientCommand.ShowCard(ItemName.MovimentiAnaliticiComCollegati, teste.IdMovCommessa);
                 }
@@ -458,7 +458,7 @@ namespace Pellarex.Analitica {
             if (teste != null) {
                 // Off-book rows open MOVCOMMESSE directly rather than the MOVCOMMESSECOLLEGATI
                 // card used by the other lists.
-                this.ClientCommand.ShowCard(ItemName.MOVCOMMESSE, teste.IdMovCommessa);
+                this.ClientCommand.ShowCard(ItemName.MovimentoCommessa, teste.IdMovCommessa);
             }
         }
         #endregion
