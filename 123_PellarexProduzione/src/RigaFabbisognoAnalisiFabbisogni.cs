@@ -78,6 +78,8 @@ namespace Pellarex.Produzione
 
         DateTime mDataDocumentoOrigine;
 
+        DateTime mDataPresuntaConsegnaOrigine;
+
         DateTime mDataInizioApprovvigionamento;
 
         DateTime mDataPresuntaConsegna;
@@ -605,6 +607,22 @@ namespace Pellarex.Produzione
                     this.RaiseNotifyPropertyChanging("DataDocumentoOrigine");
                     this.mDataDocumentoOrigine = value;
                     this.RaiseNotifyPropertyChanged("DataDocumentoOrigine");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "DataPresuntaConsegnaOrigine")]
+        public DateTime DataPresuntaConsegnaOrigine
+        {
+            get { return this.mDataPresuntaConsegnaOrigine; }
+            set
+            {
+                if (this.mDataPresuntaConsegnaOrigine != value)
+                {
+                    this.RaiseNotifyPropertyChanging("DataPresuntaConsegnaOrigine");
+                    this.mDataPresuntaConsegnaOrigine = value;
+                    this.RaiseNotifyPropertyChanged("DataPresuntaConsegnaOrigine");
                 }
             }
         }

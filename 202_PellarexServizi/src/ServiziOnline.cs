@@ -553,6 +553,25 @@ namespace Pellarex.Servizi
             return res;
         }
 
+        /// <summary>
+        /// Prints the document with the chosen layout (fincato) to PDF through the offer or order print, the one
+        /// EseguiLeggiPdfDocumento reads back, and names the file with that print's header.
+        /// </summary>
+        private BinaryResultEntity GeneraPdfDocumento(TipologiaDocumento tipoDocumento, string fincato, int idAnagrafica, TipoAnagrafica tipoAnagrafica, int idDoc, out Pellarex.Common.InvioMailBaseReportEngine engineReport, out string fileName)
+        {
+            var itemName = tipoDocumento == TipologiaDocumento.OffertaDiVendita ? "RptStampaOfferteDiVendita" : "RptStampaOrdiniCliente";
+            fileName = ExecuteGetHeader(itemName);
+            engineReport = CreateEngine<Pellarex.Vendite.FincatoDocumentoVenditaEngine>(itemName);
+            var entityReport = (Pellarex.Vendite.FincatoDocumentiVenditaEntity)engineReport.ExecuteRead(new GenericParamEntity());
+            entityReport.ReportSources.SelectedItem.Files.SelectedItem = entityReport.ReportSources.SelectedItem.Files.FirstOrDefault(a => a.Description == fincato);
+            entityReport.IdDocumento = idDoc;
+            entityReport.DaDataDocumento = DBHelper.NullDateValue;
+            entityReport.ADataDocumento = DBHelper.NullDateValue;
+            entityReport.IdAnagrafica = idAnagrafica;
+            entityReport.TipologiaAnagrafica = tipoAnagrafica;
+            return engineReport.Execute(entityReport, ReportOuputType.PdfFormat);
+        }
+
         private string ExecuteGetHeader(string itemName)
         {
             string txt = "";

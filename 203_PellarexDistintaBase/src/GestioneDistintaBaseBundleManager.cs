@@ -91,7 +91,7 @@ namespace Pellarex.DistintaBase
                         arg.Filters.ForceWherePattern += " AND CodArt AND TipoDistinta AND TipoServizioPrepagato";
                     }
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.Equal, this.Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistinta.DistintaBase));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBase));
                     arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoServizioPrepagato.Prepagato));
                     break;
                 // The remaining child types come from the item registry. They must match the
