@@ -241,6 +241,24 @@ namespace Pellarex.Servizi
         }
 
         /// <summary>
+        /// Stampa in PDF il documento idDoc con la stampa reportItem (the document's layout print). reportVuoto
+        /// is set when the print gives no content.
+        /// </summary>
+        private byte[] GetPDFDocumento(int idDoc, TipologiaDocumento tipoDocumento, string reportItem, ref bool reportVuoto)
+        {
+            var engineReport = Pellarex.EstroAF.Engines.Factory.EngineFactory.CreateEngine<Pellarex.Operativi.FincatoDocumentoOperativoEngine>(reportItem);
+            var entityReport = (Pellarex.Operativi.FincatoDocumentoOperativoEntity)engineReport.ExecuteRead(new GenericParamEntity());
+            entityReport.TipoDocumento = tipoDocumento;
+            entityReport.IdDocumento = idDoc;
+            entityReport.DaDataDocumento = DBHelper.NullDateValue;
+            entityReport.ADataDocumento = DBHelper.NullDateValue;
+
+            BinaryResultEntity result = engineReport.Execute(entityReport, ReportOuputType.PdfFormat);
+            reportVuoto = result.Bytes == null || result.Bytes.Length == 0;
+            return result.Bytes;
+        }
+
+        /// <summary>
         /// Invoca il servizio di gestione Report di Stampa di Estro ed invia uno dei documentiContabili al DMS
         /// </summary>
         public ResultEntity InviaReportContabileADMS(string itemName, byte[] contenutoFile, object[] metadati)
