@@ -69,12 +69,12 @@ namespace Pellarex.Common
 				this.mEntityDestinazione.SezionaleIva = this.mEntitySorgente.SezionaleIva;
 			}
 
-			if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.IvaMargine))
+			if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.IvaMargine))
 			{
 				// For a deferred received invoice on an AlMargine sezionale, the source sezionale
 				// overrides the note's value. SezionaleAlMargine is set only when the value
 				// actually changes.
-				if (this.mEntitySorgenteAcquisto.TipoDocumento == Enum.TipologiaDocumento.FatturaDifferitaRicevuta && this.mEntitySorgente.SezionaleAlMargine)
+				if (this.mEntitySorgenteAcquisto.TipoDocumento == Pellarex.Enum.TipologiaDocumento.FatturaDifferitaRicevuta && this.mEntitySorgente.SezionaleAlMargine)
 				{
 					if (this.mEntityDestinazioneAcquisto.SezionaleIva != this.mEntitySorgenteAcquisto.SezionaleIva)
 					{
@@ -101,13 +101,13 @@ namespace Pellarex.Common
 
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.RigheInizio:
+				case Pellarex.Enum.TipoPosizioneNote.RigheInizio:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.InFondo:
+				case Pellarex.Enum.TipoPosizioneNote.InFondo:
 					this.MemorizzaCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
-				case Enum.TipoPosizioneNote.RigheFine:
+				case Pellarex.Enum.TipoPosizioneNote.RigheFine:
 					break;
 			}
 
@@ -120,13 +120,13 @@ namespace Pellarex.Common
 				{
 					switch (this.posizioneNoteRiferimento)
 					{
-						case Enum.TipoPosizioneNote.RigheInizio:
+						case Pellarex.Enum.TipoPosizioneNote.RigheInizio:
 							this.InserisciCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.InFondo:
+						case Pellarex.Enum.TipoPosizioneNote.InFondo:
 							this.MemorizzaCommento(riga.ImportatoreNumeroDocumento, riga.ImportatoreDataDocumento, riga.ImportatoreCodiceNumerazione);
 							break;
-						case Enum.TipoPosizioneNote.RigheFine:
+						case Pellarex.Enum.TipoPosizioneNote.RigheFine:
 							// InCoda writes the reference of the finished document, then tracks
 							// the new one. The last document's reference is written after the
 							// loop.
@@ -201,12 +201,12 @@ namespace Pellarex.Common
 			// for InCoda.
 			switch (this.posizioneNoteRiferimento)
 			{
-				case Enum.TipoPosizioneNote.RigheInizio:
+				case Pellarex.Enum.TipoPosizioneNote.RigheInizio:
 					break;
-				case Enum.TipoPosizioneNote.InFondo:
+				case Pellarex.Enum.TipoPosizioneNote.InFondo:
 					this.RegistraCommenti();
 					break;
-				case Enum.TipoPosizioneNote.RigheFine:
+				case Pellarex.Enum.TipoPosizioneNote.RigheFine:
 					this.InserisciCommento(numeroDocOrigine, dataDocOrigine, codiceNumDocumentoOrigine);
 					break;
 			}

@@ -87,7 +87,7 @@ namespace Pellarex.Operativi
 
         private Boolean AbilitaEsplosioneDistintaBase(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState == CardEntityState.VisualizzaRecordEsistente)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
 
         private Boolean AbilitaImplodiDistintaBase(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState == CardEntityState.VisualizzaRecordEsistente)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -139,7 +139,7 @@ namespace Pellarex.Operativi
                     null,
                     null,
                     parametri,
-                    Entity.EntityState == CardEntityState.VisualizzaRecordEsistente);
+                    Entity.EntityState == CardEntityState.None);
                 // A null result means the modal was closed without confirming, and nothing is
                 // changed.
                 if (lstDefinizioneRateiRisconti != null)
