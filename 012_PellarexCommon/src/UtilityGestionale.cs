@@ -871,5 +871,233 @@ namespace Pellarex.Common
         }
 
         #endregion
+
+        #region Periodi IVA
+
+        /// <summary>
+        /// The IvaPeriodi code of a VAT period: a month (1 to 12) and the VAT advance (13) keep
+        /// their number; under quarterly settlement a month gives its quarter as 20 plus the
+        /// quarter's last month (23, 26, 29, 32, as TipoDecodificaPeriodo).
+        /// </summary>
+        public static short DecodificaPeriodo(bool trimestrale, short periodo)
+        {
+            if (trimestrale && periodo >= 1 && periodo <= 12)
+            {
+                return (short)(20 + DateUtility.UltimoMeseTrimestre(DateUtility.PeriodoTrimestre(periodo)));
+            }
+
+            return periodo;
+        }
+
+        /// <summary>
+        /// The period number of an IvaPeriodi code, the reverse of DecodificaPeriodo: under
+        /// quarterly settlement a quarter code (23 to 32) gives the quarter's last month; any
+        /// other code is the month (or 13, the VAT advance) itself.
+        /// </summary>
+        public static short DecodificaPeriodoTabellato(bool trimestrale, short periodoTabellato)
+        {
+            if (trimestrale && periodoTabellato > 20)
+            {
+                return (short)(periodoTabellato - 20);
+            }
+
+            return periodoTabellato;
+        }
+
+        #endregion
+
+        #region Contabilita
+
+        /// <summary>
+        /// The section of an account open to both sections (Ambo), from the sign of the balance
+        /// (Dare minus Avere): a balance not below zero gives Attivo, a negative one Passivo.
+        /// The register and the VAT sign do not change the result.
+        /// </summary>
+        public static SezioneBilancio GetSezioneBilancio(TipoRegistro tipoRegistro, Segno segno, decimal saldo)
+        {
+            return saldo >= 0 ? SezioneBilancio.Attivo : SezioneBilancio.Passivo;
+        }
+
+        /// <summary>
+        /// The analytic causale of a register: the sales one for a sales or receipts register,
+        /// the purchase one otherwise.
+        /// </summary>
+        public static string SetCausaleAnalitica(TipoRegistro tipoRegistro, string causaleAcquisti, string causaleVendite)
+        {
+            return GetTipoFamigliaRegistroVendite(tipoRegistro) ? causaleVendite : causaleAcquisti;
+        }
+
+        private static bool GetTipoFamigliaRegistroVendite(TipoRegistro tipoRegistro)
+        {
+            return tipoRegistro == TipoRegistro.Vendite || tipoRegistro == TipoRegistro.Corrispettivi;
+        }
+
+        /// <summary>
+        /// Whether an account code matches the chart-of-accounts mask (parameter MaskConto).
+        /// </summary>
+        public static bool IsContoContabileOk(string conto)
+        {
+            return IsContoOk(conto, UserContext.Current.MaskConto());
+        }
+
+        /// <summary>
+        /// Whether an analytic account code matches the analytic mask (MaskContoAnalitica).
+        /// </summary>
+        public static bool IsContoAnaliticoOk(string conto)
+        {
+            return IsContoOk(conto, UserContext.Current.MaskContoAnalitica());
+        }
+
+        // The same check as the consolidated chart's (PianoDeiContiAggregatoEntity): an empty
+        // code passes; "." needs a dot, "#" a digit, "A" an uppercase letter or a digit.
+        private static bool IsContoOk(string conto, string maskConto)
+        {
+            if (string.IsNullOrWhiteSpace(conto))
+                return true;
+
+            int counter = conto.Length;
+            System.Text.RegularExpressions.Regex lettera = new System.Text.RegularExpressions.Regex("^[A-Z]");
+            int num;
+
+            if (maskConto == null || conto.Length > maskConto.Length)
+                return false;
+
+            if (conto.Substring(counter - 1) == ".")
+                return false;
+
+            bool esitoCheck = true;
+            for (int i = 0; i < counter; i++)
+            {
+                switch (maskConto.Substring(i, 1))
+                {
+                    case ".":
+                        if (conto.Substring(i, 1) != ".") esitoCheck = false;
+                        break;
+                    case "#":
+                        if (!int.TryParse(conto.Substring(i, 1), out num)) esitoCheck = false;
+                        break;
+                    case "A":
+                        if (!(lettera.IsMatch(conto.Substring(i, 1)) || int.TryParse(conto.Substring(i, 1), out num))) esitoCheck = false;
+                        break;
+                    default:
+                        esitoCheck = false;
+                        break;
+                }
+            }
+            return esitoCheck;
+        }
+
+        #endregion
+
+        #region Qualita
+
+        /// <summary>
+        /// The overall light of the samples: none without samples or while a sample has none;
+        /// red when a sample is red or the yellows are more than those admitted; yellow for
+        /// admitted yellows in a Semplice module; green otherwise.
+        /// </summary>
+        public static TipoSemaforo GetSemaforoTotale(List<TipoSemaforo> semafori, TipoModulo tipoModulo, int nrGialliAmmessi)
+        {
+            if (semafori == null || semafori.Count == 0 || semafori.Contains(TipoSemaforo.Nessuno))
+                return TipoSemaforo.Nessuno;
+
+            int gialli = semafori.Count(a => a == TipoSemaforo.Giallo);
+            if (semafori.Contains(TipoSemaforo.Rosso) || gialli > nrGialliAmmessi)
+                return TipoSemaforo.Rosso;
+
+            if (gialli > 0 && tipoModulo == TipoModulo.Semplice)
+                return TipoSemaforo.Giallo;
+
+            return TipoSemaforo.Verde;
+        }
+
+        #endregion
+
+        #region Anticipay
+
+        /// <summary>
+        /// Whether the Anticipay user may run an operation on a card with a tax code or VAT
+        /// number: searching and updating the card need the view right, the credit check and the
+        /// credit report their own right.
+        /// </summary>
+        public static bool AutorizzazioniAnticipay(TipoOperazioneAnticipay tipoOperazione, string codiceFiscale, string partitaIva,
+            bool autorizzatoVisualizzazione, bool autorizzatoCreditCheck, bool autorizzatoCreditReport)
+        {
+            if (string.IsNullOrWhiteSpace(codiceFiscale) && string.IsNullOrWhiteSpace(partitaIva))
+                return false;
+
+            switch (tipoOperazione)
+            {
+                case TipoOperazioneAnticipay.CreditCheck:
+                    return autorizzatoCreditCheck;
+                case TipoOperazioneAnticipay.CreditReport:
+                    return autorizzatoCreditReport;
+                case TipoOperazioneAnticipay.CreditScore:
+                case TipoOperazioneAnticipay.AggiornaAnagrafica:
+                    return autorizzatoVisualizzazione;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// The description of the service's legal-nature code. No part holds the service's
+        /// table of codes, so the code is shown as it comes.
+        /// </summary>
+        public static string DecodificaNaturaGiuridicaAnticipay(string naturaGiuridica)
+        {
+            return naturaGiuridica;
+        }
+
+        /// <summary>
+        /// The colour ("#RRGGBB") of a risk score given as a colour name (lower case); empty for
+        /// any other value, which the caller leaves uncoloured.
+        /// </summary>
+        public static string DecodificaColoreRischioAnticipay(string punteggioRischio)
+        {
+            switch (punteggioRischio)
+            {
+                case "verde":
+                case "green":
+                    return "#00B050";
+                case "giallo":
+                case "yellow":
+                    return "#FFFF00";
+                case "arancione":
+                case "orange":
+                    return "#FFC000";
+                case "rosso":
+                case "red":
+                    return "#FF0000";
+                default:
+                    return string.Empty;
+            }
+        }
+
+        #endregion
+
+        #region Varie
+
+        /// <summary>
+        /// The JSON property name of a field code of the document rows: the rows are serialized
+        /// under the fields' own names, so the code is the name.
+        /// </summary>
+        public static string GetNomeProprietaFromCodiceCampo(string codiceCampo)
+        {
+            return codiceCampo;
+        }
+
+        /// <summary>
+        /// The bill-of-materials link type of an article by its production type: a
+        /// semi-finished article is linked as Semilavorato, any other as MateriaPrima.
+        /// </summary>
+        public static TipoRigaLegameDistintaBase ArticoloProduzioneToLegame(TipoArticoloProduzione tipoArticoloProduzione)
+        {
+            return tipoArticoloProduzione == TipoArticoloProduzione.Semilavorato
+                ? TipoRigaLegameDistintaBase.Semilavorato
+                : TipoRigaLegameDistintaBase.MateriaPrima;
+        }
+
+        #endregion
     }
 }

@@ -99,7 +99,7 @@ namespace Pellarex.Produzione
                 // DaRicalcolare true makes the next step from Filtri rebuild the tables instead of
                 // reusing them.
                 Entity.DaRicalcolare = true;
-                mResultEntity.Data.Add(WizardOperation.DataValuesChanged, nameof(Entity.DaRicalcolare), Entity.DaRicalcolare);
+                mResultEntity.Data.Add(nameof(Entity.DaRicalcolare), Entity.DaRicalcolare);
             }
             else if (Entity.OrdiniCliente != null)
             {

@@ -200,7 +200,7 @@ namespace Pellarex.CRM
             this.CreaTempTableAttivitaGenerate();
             this.CreaTempTableAttivitaNonGenerate(esito);
 
-            AttivitaEngine attivitaEngine = this.CreateEngine<AttivitaEngine>(WizardOperation.Select, "GestioneEventi");
+            AttivitaEngine attivitaEngine = this.CreateEngine<AttivitaEngine>("GestioneEventi");
             AttivitaEntity attivitaEntity = null;
 
             // Error ids link the header and message rows of the failure lists. They grow only on

@@ -390,5 +390,64 @@ namespace Pellarex.Magazzino
 
             return resultTable;
         }
+
+        /// <summary>
+        /// Fills _MAGIndiciMagazzino with the detailed stock indices of an article for the current
+        /// user and document type, as GetIndiciMagazzinoDettagli does, but leaves the rows there
+        /// for the caller's own queries (DettagliMovimentazioneDataLayer reads and deletes them).
+        /// </summary>
+        /// <param name="articolo">Codice dell'articolo.</param>
+        /// <param name="deposito">Codice del deposito.</param>
+        /// <param name="dataCalcolo">Data alla quale calcolare la disponibilità.</param>
+        /// <param name="tipoDocumento">Tipologia del documento che deve utilizzare la disponibilità.</param>
+        /// <param name="idDocumento">Id del documento da escludere.</param>
+        /// <param name="dataPresuntaConsegna">Data presunta di consegna.</param>
+        /// <param name="calcolaPresunto">Flag di calcolo del presunto disponibile.</param>
+        /// <param name="calcolaVendibile">Flag di calcolo del vendibile.</param>
+        /// <param name="visualizzaArticoliAZero">Flag che tiene anche le righe a zero.</param>
+        /// <param name="includiDisponibileQtaNonFatturata">Flag di calcolo quantità disponibile non fatturata.</param>
+        public void GetIndiciMagazzinoDettagliTemporaneo(string articolo, string deposito, DateTime dataCalcolo, TipologiaDocumento tipoDocumento, int idDocumento, DateTime dataPresuntaConsegna,
+            bool calcolaPresunto, bool calcolaVendibile, bool visualizzaArticoliAZero, bool includiDisponibileQtaNonFatturata)
+        {
+            var dataBase = DataDBFactory.DBCreate();
+
+            var dataParameters = new DataParameters();
+            var sqlStatement = new StringBuilder();
+
+            dataParameters.Add(new DataParameter("@ArticoloDa", DataType.String, articolo));
+            dataParameters.Add(new DataParameter("@ArticoloA", DataType.String, articolo));
+            dataParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.NoProduzione));
+            dataParameters.Add(new DataParameter("@Deposito", DataType.String, deposito));
+            dataParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@Famiglia", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@Classe", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@Natura", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@Marca", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@Modello", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@Reparto", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, string.Empty));
+            dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+            dataParameters.Add(new DataParameter("@CalcolaPresunto", DataType.Boolean, calcolaPresunto));
+            dataParameters.Add(new DataParameter("@CalcolaVendibile", DataType.Boolean, calcolaVendibile));
+            dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
+            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            dataParameters.Add(new DataParameter("@VisualizzaArticoliAZero", DataType.Boolean, visualizzaArticoliAZero));
+            dataParameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
+            dataParameters.Add(new DataParameter("@IncludiDisponibileQtaNonFatturata", DataType.Boolean, includiDisponibileQtaNonFatturata));
+            dataParameters.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
+
+            // Rows left for this user and document type are cleared before the procedure refills
+            // the shared table, as in GetIndiciMagazzinoDettagli.
+            sqlStatement.Append("DELETE _MAGIndiciMagazzino ");
+            sqlStatement.Append("WHERE Utente = @Utente AND TipoDoc = @TipoDocumento ");
+            dataBase.ExecuteCommand(sqlStatement.ToString(), dataParameters);
+
+            dataBase.ExecuteStoredProc("MAGIndiciMagazzino", dataParameters);
+        }
     }
 }
