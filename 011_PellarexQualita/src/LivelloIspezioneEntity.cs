@@ -35,7 +35,7 @@ namespace Pellarex.Qualita
 			// fails the percentage check, so a negative value passes.
 			if (this.TipoCampionamento == TipoCampionamento.PercentualeSulLotto)
 			{
-				if (this.TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.None)
+				if (this.TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.Nessuno)
 				{
 					messageList.Add(new MessageItem("Impostare il Tipo Quantita Applicazione Regole.", -1, "TipoQuantitaApplicazioneRegole"));
 				}

@@ -283,7 +283,7 @@ namespace Pellarex.Listini
         {
             // Scegli counts as "not chosen" and is reported as an error, even though the property
             // is also marked Required.
-            if (TipoPromozione == TipoPromozione.Scegli)
+            if (TipoPromozione == TipoPromozione.Nessuno)
                 messageList.Add(new MessageItem("Impostare un Tipo Promozione", -1, MessageType.Error, new[] { nameof(TipoPromozione) }));
 
             // The order check sits in the else branch so it runs only when both dates are set. A
@@ -299,7 +299,7 @@ namespace Pellarex.Listini
             // Only PromoOmaggio needs both quantities, and a zero in either one is an error. The
             // message is tied to the keys "QuantitaOmaggio" and QuantitaTotale, so whatever maps
             // messages to fields must recognise "QuantitaOmaggio".
-            if (TipoPromozione == TipoPromozione.PromoOmaggio)
+            if (TipoPromozione == TipoPromozione.Omaggio)
             {
                 if (QuantitaPagata == decimal.Zero || QuantitaTotale == decimal.Zero)
                     messageList.Add(new MessageItem("E' necessario impostare entrambe le quantità per la tipologia promozione selezionata", -1, MessageType.Error, new[] { "QuantitaOmaggio", nameof(QuantitaTotale) }));

@@ -12,5 +12,6 @@ namespace Pellarex.Enum
         Campione = 2,
         Multipla = 3,
         Singola = 4,
+        Piano = 5,
     }
 }

@@ -42,5 +42,6 @@ namespace Pellarex.Enum
         Variabile = 31,
         VariabileFinaleIgnoraFornitore = 32,
         flusso = 33,
+        Fase = 34,
     }
 }

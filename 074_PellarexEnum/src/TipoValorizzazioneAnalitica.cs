@@ -15,5 +15,6 @@ namespace Pellarex.Enum
         ComponentiPadriCicli = 5,
         Costo = 6,
         ListaElementaryLavorazioni = 7,
+        ValoreDistinta = 8,
     }
 }

@@ -425,7 +425,7 @@ namespace Pellarex.Tabelle
 
             // A null or empty code skips the check. A whitespace-only code still requires a
             // TipoInvio other than Selezionare.
-            if (!string.IsNullOrEmpty(TipoDocumentoIntegrazione) && TipoInvio == TipoInvio.Selezionare)
+            if (!string.IsNullOrEmpty(TipoDocumentoIntegrazione) && TipoInvio == TipoInvio.Nessuno)
                 messageList.Add(new MessageItem("Impostare un Tipo Invio", -1, MessageType.Error));
         }
         #endregion

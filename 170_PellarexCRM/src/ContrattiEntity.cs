@@ -931,7 +931,7 @@ namespace Pellarex.CRM
 					// Composizione applies the percentages in cascade on the gross amount and adds
 					// the fixed discount afterwards. Example: gross 100, Sconto1 10, Sconto2 5
 					// gives 10 + 4.5 = 14.5 plus ScontoAValore.
-					if (tipoSconto == TipoScontoListino.Composizione)
+					if (tipoSconto == TipoScontoListino.PrimaPercentualiSconto)
 					{
 						if (importoLordo >= 0)
 						{

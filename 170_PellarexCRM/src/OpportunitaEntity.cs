@@ -676,7 +676,7 @@ namespace Pellarex.CRM
                     // Cascata: each percentage applies to what the previous percentages left, and
                     // ScontoAValore is added on top. Example: imponibile 1000, Sconto1 10, Sconto2
                     // 5, ScontoAValore 20 once: 100 + 45 + 20 = 165.
-                    if (tipoSconto == TipoScontoListino.Cascata)
+                    if (tipoSconto == TipoScontoListino.PrimaPercentualiSconto)
                     {
                         // A negative imponibile (for example a negative quantity) is discounted on
                         // its magnitude and the result is negated. The discount then keeps the

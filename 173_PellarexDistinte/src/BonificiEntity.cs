@@ -298,7 +298,7 @@ namespace Pellarex.Distinte
                 // Every value other than Standard falls to DistintaBonificiValuta, so a new
                 // TipologiaBonifico member also prints with that layout. The keys must exist in
                 // ReportSources.
-                if (TipologiaBonifico == TipologiaBonifico.Standard)
+                if (TipologiaBonifico == TipologiaBonifico.InValutaBase)
                     ReportSources.SelectedItem = ReportSources["DistintaBonifici"];
                 else
                     ReportSources.SelectedItem = ReportSources["DistintaBonificiValuta"];
