@@ -69,9 +69,9 @@ namespace Pellarex.Listini
             IdAnagrafica.BrowserFilter = IdAnagrafica_BrowserFilter;
 
             // These values are hidden so they cannot be chosen in the combo.
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Tutti);
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Generica);
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Lead);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Tutti);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Generica);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Lead);
 
             Simulazione.CurrentPositionChanged = Simulazione_CurrentPositionChanged;
             Simulazione.UserSelect = Simulazione_UserSelect;
@@ -261,7 +261,7 @@ namespace Pellarex.Listini
                 arg.CloseWindow = false;
                 InvioMailListiniSimulazione invioMailListiniSimulazione = arg.CurrentItem as InvioMailListiniSimulazione;
                 EMailEntity mailEntity = LeggiMailEntity(invioMailListiniSimulazione);
-                if (ClientCommand.ShowComposeMail(mailEntity, false, null) == UserMessageResult.Apply)
+                if (ClientCommand.ShowComposeMail(mailEntity, false, null) == UserMessageResult.OK)
                 {
                     AggiungiMailModificata(mailEntity, invioMailListiniSimulazione.IdAnagrafica);
                 }

@@ -92,7 +92,7 @@ namespace Pellarex.Contabilita
 
             Entity.EsistePlafondDisponibile = false;
 
-            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(AlbeTor);
+            AnagraficaAttivita[] anagraficaAttivitaArray = AlbeTorCommon.GetAnagraficaAttivitaArray(AlbeTor).ToArray();
             foreach (AnagraficaAttivita anagrafica in anagraficaAttivitaArray)
             {
                 ParametriIvaAttivita paramIvaAttivita = AlbeTorCommon.GetParametriIvaAttivita(AlbeTor, Entity.Anno, anagrafica.CodAttivita);
@@ -122,7 +122,7 @@ namespace Pellarex.Contabilita
 
         private void RiempiIvaTrimestrale()
         {
-            ParametriIvaSemplificato[] parametriIvaSemplificatoArray = AlbeTorCommon.GetParametriIvaSemplificatoArray(AlbeTor);
+            ParametriIvaSemplificato[] parametriIvaSemplificatoArray = AlbeTorCommon.GetParametriIvaSemplificatoArray(AlbeTor).ToArray();
             foreach (ParametriIvaSemplificato param in parametriIvaSemplificatoArray)
             {
                 // The first entry for a year is kept. Later duplicates are ignored, which also
@@ -428,11 +428,11 @@ namespace Pellarex.Contabilita
             // Only suspended-purchase entries whose VAT code is marked as a plafond purchase,
             // dated within the range.
             parRecordSel.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
-            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistroIva.AcquistiSospensione));
+            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.Acquisti));
             parRecordSel.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             parRecordSelPlafondA.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
-            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistroIva.AcquistiSospensione));
+            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistro.Acquisti));
             parRecordSelPlafondA.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             // Provisional entries are excluded only when the module is licensed and the plafond is

@@ -41,8 +41,8 @@ namespace Pellarex.Analitica
 			this.RigheMovimentoAnalitico_SottocentroSottocommessa.ViewName = "SottoCommesse";
 			this.RigheMovimentoAnalitico_SottocentroSottocommessa.BrowserFilter = this.RigheMovimento_Sottocommessa_BrowserFilter;
 			// Costo and Ricavo are hidden from the linked-row type combo, which is also read-only.
-			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add(TipoMovimentoAnalitico.Costo);
-			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add(TipoMovimentoAnalitico.Ricavo);
+			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.Costo);
+			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.HiddenValues.Add((int)TipoMovimentoAnalitico.Ricavo);
 			this.RigaMovimentoAnaliticoComCollegato_TipoMovimento.IsReadOnly = true;
 			this.RigheMovimentoAnalitico.CurrentPositionChanged = this.RigheMovimentoAnalitico_CurrentPositionChanged;
 			this.TotaleMovimento.IsReadOnly = true;
@@ -289,7 +289,7 @@ namespace Pellarex.Analitica
 				// match either way.
 				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
-				if (Entity.EntityState != CardEntityState.NotExisting)
+				if (Entity.EntityState != CardEntityState.None)
 				{
 					if (this.Entity.AbilitaGestioneDateValidita)
 					{
@@ -407,7 +407,7 @@ namespace Pellarex.Analitica
 
 			// Validity and closed-status filters apply even when no split type is set, but not
 			// while the card is NotExisting.
-			if (Entity.EntityState != CardEntityState.NotExisting)
+			if (Entity.EntityState != CardEntityState.None)
 			{
 				if (this.Entity.AbilitaGestioneDateValidita)
 				{

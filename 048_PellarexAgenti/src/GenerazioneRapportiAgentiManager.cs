@@ -189,7 +189,7 @@ namespace Pellarex.Agenti
                     scEntity.RagioneSociale = anagrafica.RagioneSociale;
 
                     scEntity.TipoAnalisi = Pellarex.Scadenziari.TipoAnalisiSituazione.Partite;
-                    scEntity.TipologiaScadenze = TipoScadenze.Aperte;
+                    scEntity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.SoloAperte;
                     scEntity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
                     scEntity.RiepilogoEffetti = true;
                     scEntity.ConsideraEffetti = ConsideraEffetti.Tutti;
@@ -313,7 +313,7 @@ namespace Pellarex.Agenti
                 info.DataRapportoA = Entity.DataRapporti;
                 info.IdAnagrafica = Entity.Agente;
                 info.StampaDefinitiva = Entity.StampaDefinitiva;
-                base.ClientCommand.ShowReport("RptRapportoProvvigioni", info, null, null, PrintAction.FormattedAndSpool);
+                base.ClientCommand.ShowReport("RptRapportoProvvigioni", info, null, null, PrintAction.Print);
 
             }
         }

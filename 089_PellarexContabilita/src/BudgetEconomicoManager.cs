@@ -91,19 +91,19 @@ namespace Pellarex.Contabilita
             switch (action)
             {
                 case "RicalcolaConsuntivi":
-                    if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.Selected)
+                    if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.None)
                         return (Entity.Esercizio > 0);
                     break;
                 case "ConvertiInDefinitivo":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return (Entity.TipoBudget == TipoBudgetEconomico.Provvisorio);
                     break;
                 case "ConvertiInProvvisorio":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return (Entity.TipoBudget == TipoBudgetEconomico.Definitivo);
                     break;
                 case "CMEsportazioneBudget":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return true;
                     else
                         return false;
@@ -111,7 +111,7 @@ namespace Pellarex.Contabilita
                 // IdBudget and Esercizio are non-zero, because the file is matched against this
                 // budget's id and year.
                 case "CMImportazioneBudget":
-                    if (Entity.EntityState == CardEntityState.Selected)
+                    if (Entity.EntityState == CardEntityState.None)
                         return false;
                     else if ((Entity.IdBudget == 0) || (Entity.Esercizio == 0))
                         return false;
@@ -415,8 +415,8 @@ namespace Pellarex.Contabilita
                 // offered if their end of validity falls on or after the application date, or if
                 // they have no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.DataFineValidita), "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.FineValiditaNulla), "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 

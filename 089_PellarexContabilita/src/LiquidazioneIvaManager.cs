@@ -181,7 +181,7 @@ namespace Pellarex.Contabilita
                         // code's nature, which BeforeDataEdit uses to allow debit or credit.
                         varIvaRiga.IdLiquidazione = this.Entity.IdLiquidazione;
                         VariazioniIva variazione = AlbeTorCommon.GetVariazioni(this.mServerCommand.AlbeTor, varIvaRiga.CodiceVariazione);
-                        varIvaRiga.Natura = variazione.Natura;
+                        varIvaRiga.Natura = (TipoNaturaVariazione)variazione.Natura;
                         varIvaRiga.Descrizione = variazione.Descrizione;
                         break;
                     case "VariazioneDebito":
@@ -369,7 +369,7 @@ namespace Pellarex.Contabilita
             {
                 // This looks up the next year's VAT parameters so that Save can report the credit
                 // carried forward.
-                ParametriIvaEntity parametriIvaAnnoSucc = AlbeTorCommon.GetParametriIva(this.mServerCommand.AlbeTor, (short)(this.Entity.Anno + 1));
+                ParametriIva parametriIvaAnnoSucc = AlbeTorCommon.GetParametriIva(this.mServerCommand.AlbeTor, (short)(this.Entity.Anno + 1));
                 this.Entity.EsistonoParametriIvaAnnoSucc = parametriIvaAnnoSucc.IsValid;
             }
         }

@@ -278,7 +278,7 @@ public partial class PrimeNoteManager : UIManagerBase
         entity.IdAnagrafica = idAnagrafica;
         entity.RagioneSociale = ragioneSociale;
         entity.TipoAnalisi = TipoAnalisiSituazione.Scaduto;
-        entity.TipologiaScadenze = TipoScadenze.Lavorazione;
+        entity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.Lavorazione;
         entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
         entity.RiepilogoEffetti = true;
         entity.ConsideraEffetti = ConsideraEffetti.ScadenzaPresentazione;
@@ -302,7 +302,7 @@ public partial class PrimeNoteManager : UIManagerBase
         entity.IdAnagrafica = idAnagrafica;
         entity.RagioneSociale = ragioneSociale;
         entity.TipoAnalisi = TipoAnalisiSituazione.Scaduto;
-        entity.TipologiaScadenze = TipoScadenze.Lavorazione;
+        entity.TipologiaScadenze = Pellarex.Scadenziari.TipoScadenze.Lavorazione;
         entity.TipoStampa = TipoStampaSinteticaDettagliata.Dettagliata;
         DateTime rateAperteFinoAl = Entity.EsercizioDataApplicazioneEDI.DataFine.AddYears(1);
         entity.RateAperteFinoAl = rateAperteFinoAl;
@@ -444,7 +444,7 @@ public partial class PrimeNoteManager : UIManagerBase
             // no end date.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
             arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
-            arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.IsNull, null));
+            arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
         }
     }
 }

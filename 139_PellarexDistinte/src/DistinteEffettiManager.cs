@@ -147,7 +147,7 @@ namespace Pellarex.Distinte
             // created first.
             if (action == "Modify" && Entity.FileGenerato && ClientCommand.ShowUserMessage(
                     new MessageItem("Attenzione: Il file SEPA/RIBA relativo alla Distinta risulta già generato.\nSi desidera Continuare?"
-                    , messageType: MessageType.question), UserMessageButton.YesNo) == UserMessageResult.No)
+                    , messageType: MessageType.Question), UserMessageButton.YesNo) == UserMessageResult.No)
             {
                 if (result == null)
                 {
@@ -567,7 +567,7 @@ namespace Pellarex.Distinte
             entityModale.AllaDataDistinta = Entity.DataDistinta;
             entityModale.DalNumeroDistinta = Entity.NumeroDistinta;
             entityModale.AlNumeroDistinta = Entity.NumeroDistinta;
-            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.BONXML;
+            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.RIDXML;
             entityModale.TipoIncasso = Entity.TipoIncasso;
 
             ClientCommand.ShowWizard("GenerazioneFileSEPA", entityModale);

@@ -13,7 +13,7 @@ namespace Pellarex.Distinte
         UnaRigaPerCliente,
         UnaRigaPerRata,
         UnaRigaPerPartita,
-        LiquidazioneEffetto = 3,
+        LiquidazioneEffetto
     }
 
     /// <summary>
@@ -25,8 +25,9 @@ namespace Pellarex.Distinte
         RIBA,
         BONXML,
         RIDXML,
-        SepaB2B = 4,
-        ViaBanca = 5,
-        Pagamento = 6,
+        Disposizione,
+        Sepa,
+        SepaB2B,
+        ViaBanca
     }
 }

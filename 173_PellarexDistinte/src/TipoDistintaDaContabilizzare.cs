@@ -10,7 +10,8 @@ namespace Pellarex.Distinte
         /// </summary>
         DistintaIncassi,
         DistintaPagamenti,
-        EstinzioneEffetti = 2,
-        DistinteBonificoRibaRid = 3,
+        EstinzioneEffetti,
+        EffettoPassivo,
+        DistinteBonificoRibaRid
     }
 }

@@ -64,7 +64,7 @@ namespace Pellarex.CRM
       this.IdAgente.ViewName = "AnagraficaAgenti";
       this.IdAgente.BrowserStart = new Action<BrowserStartArg>(UIUtility.BrowserStartAnagrafiche);
       this.IdAgente.BrowserFilter = new Action<BrowserFilterArg>(this.IdAgente_BrowserFilter);
-      this.TipologiaAnagrafica.HiddenValues.Add((object) 0);
+      this.TipologiaAnagrafica.HiddenValues.Add(0);
     }
 
     /// <summary>
@@ -432,7 +432,7 @@ namespace Pellarex.CRM
     /// </summary>
     private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
     {
-      if (this.Entity.EntityState != CardEntityState.Search)
+      if (this.Entity.EntityState != CardEntityState.None)
       {
         if (this.Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Nessuno)
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND TipoAnagrafica";

@@ -401,7 +401,7 @@ namespace Pellarex.Qualita
 		protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)
 		{
 			base.OnDataSlaveChanged(e);
-			IAbstractDataSlave dataSlave = e.DataSlave;
+			string dataSlave = e.DataSlave;
 		}
 
 		protected override bool OnAllowAction(string action)
@@ -508,7 +508,7 @@ namespace Pellarex.Qualita
 				mDettagliRigaResult.DettagliMovimentazione = dettagliInseriti;
 				mDettagliModificati.Add(mDettagliModificatiKey, mDettagliRigaResult);
                 // Edited marks the row as carrying manually entered details.
-                riga.IsSelected = TempTableColumnIsSelected.Edited;
+                riga.IsSelected = TempTableColumnIsSelected.Selected;
                 MessageList messageList = new MessageList();
 				CheckSostituzione(dettagliInseriti, messageList);
 				if (messageList.Count > 0)

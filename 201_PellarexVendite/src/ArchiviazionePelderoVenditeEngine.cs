@@ -389,6 +389,25 @@ namespace Pellarex.Vendite
             }
             return commandText;
         }
+        /// <summary>
+        /// Prints the document's layout (fincato) to PDF, attaches the file to the document's card
+        /// in the DMS as its primary attachment and marks the document FincatoAllegatoAuto, so a
+        /// later run does not pick it again.
+        /// </summary>
+        private void AllegaFincatoDocumento(DataDB db, System.Data.DataRow dr)
+        {
+            int idDocumento = dr.GetField<int>("IdDoc");
+            var engineReport = CreateEngine<FincatoDocumentoVenditaEngine>(UtilityGestionale.GetNomeFincato(Entity.TipoDocumento));
+            var reportEntity = (FincatoDocumentiVenditaEntity)engineReport.ExecuteRead(new GenericParamEntity());
+            ImpostaReportEntityFincato(reportEntity, idDocumento, dr.GetField<int>("IdAnagrafica"));
+            string filePath = EsportoFincatoDocumentoPDF(dr, engineReport, reportEntity);
+            new DMSEngine().SaveCardAttachment(ItemName.GetItemName(Entity.TipoDocumento), idDocumento.ToString(), filePath, true);
+
+            var parametri = new DataParameters();
+            parametri.Add(new DataParameter("@IdDoc", DataType.Int, idDocumento));
+            db.ExecuteCommand("UPDATE ATTDocTeste SET FincatoAllegatoAuto = 1 WHERE IdDoc = @IdDoc", parametri);
+        }
+
         private void ImpostaReportEntityFincato(FincatoDocumentiVenditaEntity reportEntity, int idDocumento, int idAnagrafica)
         {
             reportEntity.IdDocumento = idDocumento;
@@ -423,9 +442,9 @@ namespace Pellarex.Vendite
             // Slashes and backslashes are path separators, so both become '-'. A number such as
             // 12/A gives "N.12-A". The date is written in the user's format, with '/' replaced the
             // same way.
-            string numeroDocumento = dr.GetField<string>(nameof(ATTDocTeste.NumeroDocumento)).Replace("/", "-");
+            string numeroDocumento = dr.GetField<string>("NumeroDocumento").Replace("/", "-");
             var formatInfo = CurrentUserContext.Data(UserContext.Current);
-            string fileName = UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true) + " N." + numeroDocumento.Replace("\\", "-") + " del " + dr.GetField<DateTime>(nameof(ATTDocTeste.DataDocumento)).ToString(formatInfo).Replace("/", "-") + ".pdf";
+            string fileName = UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true) + " N." + numeroDocumento.Replace("\\", "-") + " del " + dr.GetField<DateTime>("DataDocumento").ToString(formatInfo).Replace("/", "-") + ".pdf";
 
             return fileName;
         }

@@ -108,19 +108,19 @@ namespace Pellarex.DistintaBase
             var r = RigheSelezione.CurrentItem as RigaSelezioneDistinta;
             switch (action)
             {
-                case nameof(Refresh):
+                case "Refresh":
                     mServerCommand.ExecuteAction(action, Entity);
                     break;
                 // Selection rows are cleared only on an error-free save, so a failed save keeps
                 // them for correction.
-                case nameof(Save):
+                case "Save":
                      res = mServerCommand.ExecuteAction(action, Entity);
                     if (!res.MessageList.HasErrors)
                     {
                         Entity.RigheSelezione = null;
                     }
                     break;
-                case nameof(Cancel):
+                case "Cancel":
                     Entity.RigheSelezione = null;
                     break;
                 case "CMVisualizzaDistintaBaseSelezione":
@@ -134,15 +134,15 @@ namespace Pellarex.DistintaBase
         private void DistintaBaseDa_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoDistintaBase OR TipoDistintaBaseNeutra)";
-            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistinta.DistintaBase));
-            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistinta.DistintaBaseNeutra));
+            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBase));
+            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
         }
 
         private void DistintaBaseA_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoDistintaBase OR TipoDistintaBaseNeutra)";
-            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistinta.DistintaBase));
-            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistinta.DistintaBaseNeutra));
+            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBase));
+            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBaseNeutra));
         }
 
         /// <summary>

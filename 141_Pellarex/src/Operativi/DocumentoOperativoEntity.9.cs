@@ -427,6 +427,8 @@ namespace Pellarex.Operativi
             // of its own.
             if (!riga.GestitoDettagli)
                 r.QtaNonFatturata = ((RigaDocumentoOperativo)riga).QuantitaNonFatturata;
+            // A detail of a serial-managed row is offered for serial assignment (AttribuisciMatricole).
+            r.GestioneMatricola = riga.GestitoMatricole ? DitteMagazzinoGestioneMatricole.Si : DitteMagazzinoGestioneMatricole.No;
             return r;
         }
 
@@ -588,6 +590,47 @@ namespace Pellarex.Operativi
                     EliminaRigheCollegate(righeCancellare.IdRiga, TipoRigaDocumento.Promozione);
                 }
             }
+        }
+        #endregion
+
+        #region [ DeleteRighe / AddRiga / TotaleRighe ]
+        /// <summary>
+        /// Removes the given rows with their movement details and agent rows, as
+        /// EliminaRigheCollegate does; with eliminaRigheCollegate the promotion rows linked to a
+        /// removed non-promotion row go too.
+        /// </summary>
+        public void DeleteRighe(IEnumerable<RigaDocumentoOperativo> righe, bool eliminaRigheCollegate)
+        {
+            foreach (RigaDocumentoOperativo righeCancellare in righe.ToList())
+            {
+                GetRigheDocumento().Remove(righeCancellare);
+
+                CancellaDettagliMovimentazione(righeCancellare);
+                CancellaRigheAgenti(righeCancellare.IdRiga, righeCancellare.NumeroRiga);
+
+                if (eliminaRigheCollegate && righeCancellare.TipoRiga != TipoRigaDocumento.Promozione)
+                {
+                    EliminaRigheCollegate(righeCancellare.IdRiga, TipoRigaDocumento.Promozione);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Inserts the row at the given row position (as RigheDocumentoExt.Add takes it) and returns
+        /// the position for the next row.
+        /// </summary>
+        public decimal AddRiga(RigaDocumentoOperativo riga, decimal numeroRiga)
+        {
+            Common.RigheDocumentoExt.Add(GetRigheDocumento<Common.RigaDocumentoBase>(), riga, (int)numeroRiga);
+            return numeroRiga + 1;
+        }
+
+        /// <summary>
+        /// Number of rows of the document.
+        /// </summary>
+        public int TotaleRighe
+        {
+            get { return GetRigheDocumento().Count; }
         }
         #endregion
 

@@ -37,7 +37,7 @@ namespace Pellarex.Scadenziari
 
 	public enum TipoScadenze
 	{
-		SoloAperte=0, AncheChiuse=1
+		SoloAperte=0, AncheChiuse=1, Lavorazione=2
 	}
 
 	public enum TipoAnalisiSituazione
