@@ -162,5 +162,20 @@ namespace Pellarex.Common
 
         [DataMember(Name = "R85")]
         public bool RigaChiusaManuale { get; set; }
+
+        /// <summary>
+        /// Moves the empty row (IdRiga 0) behind the other rows, so rows brought in by an import
+        /// come before it; the moved row becomes the current one.
+        /// </summary>
+        public static void SpostaRigaZero<T>(RigaCollection<T> righe) where T : RigaDocumentoBase
+        {
+            int index = righe.FindByIdIndex(0).ItemIndex;
+            if (index < 0 || index == righe.Righe.Count - 1)
+                return;
+            object riga = righe.Righe[index];
+            righe.Righe.RemoveAt(index);
+            righe.Righe.Add(riga);
+            righe.MoveCurrentToPosition(righe.Righe.Count - 1);
+        }
     }
 }
