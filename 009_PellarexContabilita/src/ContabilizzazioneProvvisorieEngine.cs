@@ -386,7 +386,7 @@ namespace Pellarex.Contabilita
 
             // Defaults are computed from the new registration date. Only the fields flagged above
             // take them, apart from the document date, which is copied whenever it is set.
-            DateUtility.SetDefaultDate(dataRegistrazione, row.TipoRegIva, row.InSospensione, false, ref dataDocumento, ref dataCompetenza, ref dataIva, ref dataPlafond, parametri.DataCompetenzaDaDataDocumento, parametri.CompetenzaIvaDaDataDocumento);
+            DateUtility.SetDefaultDate(dataRegistrazione, row.TipoRegIva, row.InSospensione, TipologiaDocumento.PrimaNotaProvvisoria, ref dataDocumento, ref dataCompetenza, ref dataIva, ref dataPlafond, parametri.DataCompetenzaDaDataDocumento, parametri.CompetenzaIvaDaDataDocumento);
 
             row.DataRegistrazione = dataRegistrazione;
 

@@ -649,7 +649,7 @@ namespace Pellarex.Distinte
 
 			DataParameters parameters = new DataParameters();
 			parameters.Add("@idDistinta", DataType.Int, idDistinta);
-			parameters.Add("@tipologiaPagamento", DataType.Int, (short)Enum.TipologiaPagamento.Effetto);
+			parameters.Add("@tipologiaPagamento", DataType.Int, (short)Enum.SubTipoPagamento.Effetto);
 			parameters.Add("@bancaDitta", DataType.Int, idBancaDitta);
 
 			if (tipoPresentazione == TipoAccreditoEffetti.Sbf)
@@ -1228,7 +1228,7 @@ namespace Pellarex.Distinte
 			RigaScadenza rigaScadenza = new RigaScadenza();
 			rigaScadenza.State = EntityState.Added;
 			rigaScadenza.TipoRata = Enum.TipoRata.Apertura;
-			rigaScadenza.TipologiaPagamento = (short)Enum.TipologiaPagamento.Portafoglio;
+			rigaScadenza.TipologiaPagamento = (short)Enum.SubTipoPagamento.Portafoglio;
 			rigaScadenza.BancaDitta = bancaDitta;
 			rigaScadenza.IdScadenza = -rigaContabile.IdRiga;
 			rigaScadenza.IdRiga = rigaContabile.IdRiga;

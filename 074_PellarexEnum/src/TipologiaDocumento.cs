@@ -1158,5 +1158,9 @@ namespace Pellarex.Enum
         RegistrazioniA11 = 2556,
         SpecialeRischioBancario = 2557,
         NotaCreditoContabileEmesso = 2558,
+        /// <summary>
+        /// Provisional received receipt: RicevutaFiscaleRicevuta 110 plus 50.
+        /// </summary>
+        RicevutaFiscaleRicevutaProvvisoria = 160,
     }
 }

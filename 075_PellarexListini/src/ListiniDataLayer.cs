@@ -259,6 +259,8 @@ namespace Pellarex.Listini
         DominioListini_UpdateCodUnMis = 104,
         ListinoPermanenteGestioneCliente = 105,
         ListinoPermanenteGestioneFornitore = 106,
+        AGGIORNAMENTO_DESCRIZIONE_ARTICOLO_SIMULAZIONE_IMPORTAZIONE_LISTINI = 107,
+        AGGIORNA_FLAG_PRODOTTO_MODIFICATO_SIMULAZIONE_IMPORZAZIONE_LISTINI = 108,
     }
     /// <summary>
     /// Enumerazione per le stored procedure del layer PromozioneDataLayer 

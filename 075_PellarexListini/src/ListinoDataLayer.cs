@@ -918,6 +918,21 @@ namespace Pellarex.Listini
                     sb.Append("FROM STDListinoRighe ");
                     sb.Append("WHERE IdListino = @IdListino AND IdValidita = @IdValidita ");
                     break;
+                case SqlCommand.AGGIORNAMENTO_DESCRIZIONE_ARTICOLO_SIMULAZIONE_IMPORTAZIONE_LISTINI:
+                    // Simulation rows left without a description take the one of the product master.
+                    sb.Append("UPDATE RS ");
+                    sb.Append("SET RS.Descrizione = AA.Descrizione ");
+                    sb.AppendFormat("FROM {0} RS INNER JOIN MAGAnagraficaArticoli AA ON RS.CodArt = AA.CodArt ", nomeTempTable);
+                    sb.Append("WHERE ISNULL(CAST(RS.Descrizione AS VARCHAR(MAX)), '') = '' ");
+                    break;
+                case SqlCommand.AGGIORNA_FLAG_PRODOTTO_MODIFICATO_SIMULAZIONE_IMPORZAZIONE_LISTINI:
+                    // A simulation row whose description differs from the product master is
+                    // flagged Modificato, so the product is updated too.
+                    sb.Append("UPDATE RS ");
+                    sb.Append("SET RS.Modificato = 1 ");
+                    sb.AppendFormat("FROM {0} RS INNER JOIN MAGAnagraficaArticoli AA ON RS.CodArt = AA.CodArt ", nomeTempTable);
+                    sb.Append("WHERE ISNULL(CAST(RS.Descrizione AS VARCHAR(MAX)), '') <> ISNULL(CAST(AA.Descrizione AS VARCHAR(MAX)), '') ");
+                    break;
                 default:
                     return string.Empty;
             }

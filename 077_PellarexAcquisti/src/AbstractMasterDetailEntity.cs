@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Data;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
@@ -123,6 +125,32 @@ namespace Pellarex.Acquisti
         protected virtual IDataParameter[] GetQueryParameters()
         {
             return new IDataParameter[0];
+        }
+
+        /// <summary>
+        /// The report filters every view of this layer takes: the four classification ranges.
+        /// </summary>
+        protected IDataParameter[] GetReportParam()
+        {
+            return new IDataParameter[]
+            {
+                DataParameter.CreateStringQueryParameter("ClassificazioneDa1", ClassificazioneDa1, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneA1", ClassificazioneA1, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneDa2", ClassificazioneDa2, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneA2", ClassificazioneA2, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneDa3", ClassificazioneDa3, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneA3", ClassificazioneA3, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneDa4", ClassificazioneDa4, false),
+                DataParameter.CreateStringQueryParameter("ClassificazioneA4", ClassificazioneA4, false),
+            };
+        }
+
+        /// <summary>
+        /// The report filters followed by the document's own validation filters.
+        /// </summary>
+        protected IDataParameter[] GetCommonDocumentValidateFilterParameters(IEnumerable<IDataParameter> filtri)
+        {
+            return GetReportParam().Concat(filtri).ToArray();
         }
     }
 }

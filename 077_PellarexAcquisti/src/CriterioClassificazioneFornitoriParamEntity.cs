@@ -1,3 +1,4 @@
+using System.Data;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 
@@ -9,5 +10,13 @@ namespace Pellarex.Acquisti
     [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class CriterioClassificazioneFornitoriParamEntity : AbstractParamEntity
     {
+        /// <summary>
+        /// The criterion's query parameter: the criterion holds no value of its own, so it is only
+        /// named.
+        /// </summary>
+        public static IDataParameter CreateCriterioClassificazioneResultQueryParameters()
+        {
+            return DataParameter.CreateNoValueQueryParameter("CriterioClassificazione");
+        }
     }
 }

@@ -945,7 +945,7 @@ namespace Pellarex.Anagrafiche
             if (riga.State != EntityState.Added)
             {
                 
-                CancellaIndirizzoCheck ret = mServerCommand.AlbeTor.GetCancellaIndirizzoCheck(RegAnaType.CliFor, riga.TipoIndirizzo, riga.IdIndirizzo);
+                CancellaIndirizzoCheck ret = mServerCommand.AlbeTor.GetCancellaIndirizzoCheck((int)RegAnaType.CliFor, riga.TipoIndirizzo, riga.IdIndirizzo);
                 
                 // Deletion is blocked only for used Sede, ConsegnaMerce and Banca addresses. Any
                 // other type, or a check result that is not valid, lets the deletion go ahead.

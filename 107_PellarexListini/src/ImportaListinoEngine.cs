@@ -623,10 +623,10 @@ namespace Pellarex.Listini
                 Refresh(tableRigheSimulazione);
             }
 
-            dbs.ExecuteCommand(dl.GetSqlStringCommand(ListinoDataLayer.SQL_AGGIORNAMENTO_DESCRIZIONE_ARTICOLO_SIMULAZIONE_IMPORTAZIONE_LISTINI, tableRigheSimulazione.TableName, string.Empty, string.Empty), parameters);
+            dbs.ExecuteCommand(dl.GetSqlStringCommand(SqlCommand.AGGIORNAMENTO_DESCRIZIONE_ARTICOLO_SIMULAZIONE_IMPORTAZIONE_LISTINI, tableRigheSimulazione.TableName, string.Empty, string.Empty), parameters);
             Refresh(tableRigheSimulazione);
 
-            dbs.ExecuteCommand(dl.GetSqlStringCommand(ListinoDataLayer.SQL_AGGIORNA_FLAG_PRODOTTO_MODIFICATO_SIMULAZIONE_IMPORZAZIONE_LISTINI, tableRigheSimulazione.TableName, string.Empty, string.Empty), parameters);
+            dbs.ExecuteCommand(dl.GetSqlStringCommand(SqlCommand.AGGIORNA_FLAG_PRODOTTO_MODIFICATO_SIMULAZIONE_IMPORZAZIONE_LISTINI, tableRigheSimulazione.TableName, string.Empty, string.Empty), parameters);
 
             //Sistemo la colonna UnitaMisura in RigheSimulazione
             sql.Clear();

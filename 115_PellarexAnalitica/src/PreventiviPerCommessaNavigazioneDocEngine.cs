@@ -152,7 +152,7 @@ namespace Pellarex.Analitica
                                                 || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevuta
                                                 || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria
                                                 || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscaleRicevuta
-                                                || a.TipoDocumentoLink == (int)StdTipoDocumentoEntity.Estrazione.RiceveFiscaliPassiveProvisorie))
+                                                || a.TipoDocumentoLink == (int)Pellarex.Enum.TipologiaDocumento.RicevutaFiscaleRicevutaProvvisoria))
             {
 
                 DataParameters par = new DataParameters();
