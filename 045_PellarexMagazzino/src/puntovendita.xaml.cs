@@ -11,6 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Pellarex.Anagrafiche;
+using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.WPF;
@@ -867,7 +868,7 @@ namespace Pellarex.Magazzino
                                         else
                                         {
                                             Entity.RagioneSociale = rEntity.Data["RagioneSociale"].ToString();
-                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Common.CommonEnum.TipoPagamento.Nessuno;
+                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Enum.TipoPagamentoCassa.Nessuno;
                                             this.btnDDTEmesso.IsEnabled = Entity.RigheScontrino.Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Normale).Count() > 0 && Entity.Cassa != null && Entity.RigheScontrino.Where(a => a.Reso).Count() == 0;
 
                                             if (this.btnFattura.IsChecked == true && !this.btnFattura.IsEnabled)
@@ -1090,7 +1091,7 @@ namespace Pellarex.Magazzino
                                         else
                                         {
                                             Entity.RagioneSociale = rEntity.Data["RagioneSociale"].ToString();
-                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Common.CommonEnum.TipoPagamento.Nessuno;
+                                            this.btnFattura.IsEnabled = Entity.RigheScontrino.Where(a => a.Reso).Count() == 0 && Entity.Cassa != null && Entity.Cassa.TipoPagamentoNonRiscosso != Enum.TipoPagamentoCassa.Nessuno;
                                             this.btnDDTEmesso.IsEnabled = Entity.RigheScontrino.Where(a => a.TipoRiga == Enum.TipoRigaDocumento.Normale).Count() > 0 && Entity.Cassa != null && Entity.RigheScontrino.Where(a => a.Reso).Count() == 0;
 
                                             if (this.btnFattura.IsChecked == true && !this.btnFattura.IsEnabled)
