@@ -187,6 +187,24 @@ namespace Pellarex.Common
         #region Methods
 
         /// <summary>
+        /// Adds to righeResult one row for a selected product (article, unit, summed quantity and,
+        /// on document rows, the row type), with its movement details.
+        /// </summary>
+        protected virtual void AddRigaResult<T>(List<T> righeResult, RigaParametriResult parametri) where T : RigaDocumentoBaseResult, new()
+        {
+            T rigaResult = new T();
+            rigaResult.Articolo = parametri.Articolo;
+            rigaResult.UnitaMisura = parametri.UnitaMisura;
+            rigaResult.Quantita = parametri.Quantita;
+            if (rigaResult is RigaDocumentoOperativoResult rigaDocumento)
+            {
+                rigaDocumento.TipoRiga = parametri.TipoRiga;
+            }
+            this.AddDettagliMovimentazioneRiga(parametri, rigaResult);
+            righeResult.Add(rigaResult);
+        }
+
+        /// <summary>
         /// Metodo generico per aggiungere i dettagli movimentazioni
         /// </summary>
         /// <typeparam name="T"></typeparam>

@@ -227,7 +227,7 @@ namespace Pellarex.Anagrafiche
             RowValidations rows = new RowValidations();
             rows.Add(new RowValidation<RigaServiziSpedizione>
             {
-                Predicate = a => String.IsNullOrWhiteSpace(a.CodServizio) && (a.State != EstroAF.EntityState.Deleted || a.State != EntityState.Unchanged),
+                Predicate = a => String.IsNullOrWhiteSpace(a.CodServizio) && (a.State != EstroAF.EntityState.Deleted || a.State != EstroAF.EntityState.Unchanged),
                 Message = (row, pos) => new MessageItem("Riga: {0} - inserire il servizio", -1, MessageType.Error, pos)
             });
 
