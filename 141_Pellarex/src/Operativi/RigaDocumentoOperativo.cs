@@ -14,7 +14,7 @@ namespace Pellarex.Operativi
     /// raised.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class RigaDocumentoOperativo : RigaDocumentoBase
+    public partial class RigaDocumentoOperativo : RigaDocumentoBase
     {
         #region Variabili
 
