@@ -1621,6 +1621,15 @@ namespace Pellarex.Acquisti
             }
         }
 
+        /// <summary>
+        /// Sets the row fields a document type takes from the bill-of-materials explosion, after unit,
+        /// quantity and factor are set. The purchase document takes none; the subcontracting order
+        /// takes its valuation type.
+        /// </summary>
+        protected virtual void ImpostaCampiDistintaBase(EsplosioneDistintaBaseResult result, RigaDocumentoOperativo riga)
+        {
+        }
+
         protected virtual EsplosioneDistintaBaseResultAcquisto EsplosioneDistintaBaseShow()
         {
             return ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseOperativi", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
