@@ -12,5 +12,6 @@ namespace Pellarex.Enum
         InAltreValute = 2,
         Internazionale = 3,
         Nazionale = 4,
+        ControPartita = 5,
     }
 }

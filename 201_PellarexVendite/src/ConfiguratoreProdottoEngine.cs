@@ -89,7 +89,7 @@ namespace Pellarex.Vendite
             {
                 // A row of a Documenti-family document keeps the unit value that row already has.
                 // Every other case prices from scratch.
-                if (Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti)
+                if (Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.Documento)
                 {
                     // This branch needs DocumentoEntity and RigaDocumento set in the parameter.
                     var prezziScontiProdottoRigaDocumento = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento((EDIAbstractFactoryBase)AlbeTor, (DocumentoOperativoEntity)configuratoreProdottoParamEntity.DocumentoEntity, (RigaDocumentoOperativo)configuratoreProdottoParamEntity.RigaDocumento);
@@ -103,7 +103,7 @@ namespace Pellarex.Vendite
                     // quantity 1 in the article's base unit and the base currency.
                     var prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto((EDIAbstractFactoryBase)AlbeTor, UserContext.Current.DataApplicazione, "PORD",
                     Entity.Articolo, 1, prodottoArticolo.UnitaMisuraBase, Common.CurrentUserContext.DivisaBase(UserContext.Current), TipoAnagrafica.Cliente, Entity.IdAnagrafica,
-                    TipoFamigliaDocumento.Documenti, 1, false);
+                    TipoFamigliaDocumento.Documento, 1, false);
                     Entity.PrezzoVendita = prezziScontiProdottoRigaDocumento.ValoreUnitario;
                 }
             }

@@ -2046,7 +2046,7 @@ namespace Pellarex.Vendite
 			mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
 			mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
 			mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
-			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, TipoOrdinePrepagati.TuttiITipi));
+			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, TipoOrdinePrepagati.TuttiGliOrdini));
 			mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
