@@ -260,5 +260,14 @@ namespace Pellarex.EstroAF
           return base.GetTrustedProperty(key);
       }
     }
+  
+    /// <summary>
+    /// Asks the grid bound to this descriptor to take the keyboard focus, through a "Focus"
+    /// notification as the other requests to the view go.
+    /// </summary>
+    public void Focus()
+    {
+      RaiseNotifyPropertyChanged("Focus");
+    }
   }
 }
