@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using Pellarex.Agenti;
+using Pellarex.Common;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.Tests.Core;
+using Xunit;
+
+namespace Pellarex.Tests.Business
+{
+    /// <summary>An agent's discount and commission on a sales row (154), and the commission matrix card checked by its engine (145).</summary>
+    public class AgentiTests
+    {
+        [Fact]
+        public void The_agents_commission_is_taken_on_the_taxable_amount_net_of_conai_and_of_the_agents_discount()
+        {
+            var euro = new Valuta { NumeroDecimali = 2, ArrotondamentoTipo = TipoArrotondamento.AverageCurrency };
+            var cambio = new Cambio(euro, euro, 1m, new DateTime(2026, 3, 2), false);
+            var agente = new RigaDettaglioAgenti { Sconto = 10m, Provvigione = 5m };
+
+            agente.CalcolaSconto(cambio, 10m, 12.50m, 5m);
+            agente.CalcolaProvvigione(cambio, 1000m, 1000m, 20m, 20m, true);
+
+            Assert.Equal(12m, agente.ImportoSconto);
+            Assert.Equal(48.40m, agente.ImportoProvvigione);
+        }
+
+        [Fact]
+        public void A_commission_matrix_row_needs_two_categories_and_its_commission_category()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var matrice = new MatriceProvvigioniAgentiEntity { CategoriaAgente = "A1" };
+                var engine = BusinessEngines.Card("Pellarex.Agenti.MatriceProvvigioniAgentiEngine", "MatriceProvvigioniAgenti", "IdProvvigioneCategoria", matrice);
+
+                MessageList messages = engine.ExecuteCheckEntity();
+
+                Assert.Contains(messages, m => m.Text == "Inserire almeno due categorie");
+                Assert.Contains(messages, m => m.Text == "L'informazione sulla categoria di provvigione è obbligatoria");
+                Assert.False(matrice.IsValidated);
+
+                matrice.CategoriaCliente = "C1";
+                matrice.CategoriaProvvigione = "P1";
+                Assert.True(BusinessEngines.Check(matrice).IsEmpty);
+            }
+        }
+    }
+}
