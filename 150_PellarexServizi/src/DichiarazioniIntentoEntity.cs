@@ -693,7 +693,7 @@ namespace Pellarex.Servizi
                 messageList.Add(new MessageItem("Impostare la tipologia dichiarazione", -1, "TipoDichiarazione", MessageType.Error));
             }
 
-            if (TipoDichiarazione == TipoDichiarazioneIntento.Nessuno)
+            if (TipoOperazione == TipoOperazioneDichiarazioneIntento.Nessuno)
             {
                 messageList.Add(new MessageItem("Impostare la tipologia operazione", -1, "TipoOperazione", MessageType.Error));
             }

@@ -241,11 +241,11 @@ namespace Pellarex.DistintaBase
 
 		private static bool CheckTagNotManaged(string parseFormula, ref List<string> errorTag)
 		{
-			MatchCollection matchCollection = Regex.Matches(parseFormula, "\\[(T?)\\]");
+			MatchCollection matchCollection = Regex.Matches(parseFormula, "\\[(t?)\\]");
 			bool result = false;
 			foreach (object obj in matchCollection)
 			{
-				if (((Match)obj).Value.Contains("T"))
+				if (((Match)obj).Value.Contains("t"))
 				{
 					errorTag.Add("[T]");
 					// One entry per tag kind is enough, however often the tag occurs.

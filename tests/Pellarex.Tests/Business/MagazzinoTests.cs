@@ -1,0 +1,156 @@
+using System;
+using System.Linq;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Engines;
+using Pellarex.Intrastat;
+using Pellarex.Magazzino;
+using Pellarex.Operativi;
+using Pellarex.Tests.Core;
+using Pellarex.Trasporti;
+using Xunit;
+
+namespace Pellarex.Tests.Business
+{
+    /// <summary>Warehouse, documents and transport rules (issue 13), run as the server and the client run them, without a database.</summary>
+    public class MagazzinoTests
+    {
+        /// <summary>A new card as the server receives it for saving: the engine named by the menu item's "Type, Assembly" string, created through TypeHelper as EngineFactory does, holding the entity the client sent.</summary>
+        private static CardEngineBase CardEngine(string engineQualifiedName, string itemName, string primaryKeyName, AbstractCardEntity entity)
+        {
+            var engine = (CardEngineBase)TypeHelper.CreateNonPublic(engineQualifiedName, itemName);
+            engine.SetCardEngineConfig(new CardEngineConfig { ItemName = itemName, TableName = itemName, PrimaryKeyName = primaryKeyName });
+            engine.MenuItemInfo = new MenuItemConfig { Name = itemName, EntityQualifiedName = entity.GetType().AssemblyQualifiedName };
+            entity.Init(itemName, primaryKeyName);
+            entity.EntityState = CardEntityState.Added;
+            engine.SetBusinessEntity(entity);
+            return engine;
+        }
+
+        /// <summary>The check the client window runs on a modal or report entity before it sends it to the server.</summary>
+        private static MessageList CheckIsValid(object entity)
+        {
+            var messages = new MessageList();
+            ((IValidationEntity)entity).CheckIsValid(messages);
+            return messages;
+        }
+
+        [Fact]
+        public void A_new_fiscal_depot_is_accepted_with_its_warehouse_and_refused_without()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var deposito = new DepositiEntity();
+                CardEngineBase engine = CardEngine("Pellarex.Magazzino.DepositiEngine, MagazzinoEngine", "Depositi", "CodDep", deposito);
+                deposito.Deposito = "D01";
+                deposito.Descrizione = "Deposito centrale";
+                deposito.Fiscale = true;
+                deposito.Magazzino = "M01";
+                deposito.Tipologia = TipoDeposito.Interno;
+
+                Assert.False(engine.ExecuteCheckEntity().HasErrors);
+                Assert.True(deposito.IsValidated);
+
+                deposito.Magazzino = " ";
+                MessageList messages = engine.ExecuteCheckEntity();
+                Assert.Equal("Magazzino", messages.Single().Property);
+                Assert.False(deposito.IsValidated);
+            }
+        }
+
+        [Fact]
+        public void A_depot_is_refused_without_a_type_as_fiscal_third_party_stock_or_with_locations_and_no_coordinates()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var deposito = new DepositiEntity();
+                CardEngineBase engine = CardEngine("Pellarex.Magazzino.DepositiEngine, MagazzinoEngine", "Depositi", "CodDep", deposito);
+                deposito.Deposito = "D02";
+                deposito.Descrizione = "Deposito terzi";
+                deposito.Magazzino = "M01";
+                deposito.Tipologia = TipoDeposito.Nessuno;
+                Assert.Equal("TipoDeposito", engine.ExecuteCheckEntity().Single().Property);
+
+                deposito.Fiscale = true;
+                deposito.Tipologia = TipoDeposito.ContoTerzi;
+                deposito.GestisceUbicazioni = true;
+                MessageList messages = engine.ExecuteCheckEntity();
+                Assert.Equal(new[] { "TipoDeposito", "NumeroCoordinate" }, messages.Select(m => m.Property));
+            }
+        }
+
+        [Fact]
+        public void Price_history_completes_a_half_given_month_and_asks_for_product_unit_and_dates()
+        {
+            var storico = (StoricoPrezziEntity)TypeHelper.Create("Pellarex.Operativi.StoricoPrezziEntity, OperativiEntity");
+            storico.Prodotto = "ART01";
+            storico.UnitaMisura = "PZ";
+            storico.DataDocumentoA = new DateTime(2024, 2, 10);
+
+            Assert.True(CheckIsValid(storico).IsEmpty);
+            Assert.Equal(new DateTime(2024, 2, 1), storico.DataDocumentoDa);
+
+            storico.DataDocumentoDa = new DateTime(2024, 3, 5);
+            storico.DataDocumentoA = DBHelper.NullDateValue;
+            Assert.True(CheckIsValid(storico).IsEmpty);
+            Assert.Equal(new DateTime(2024, 3, 31), storico.DataDocumentoA);
+
+            var vuoto = new StoricoPrezziEntity();
+            Assert.Equal(new[] { "Prodotto", "UnitaMisura", "DataDocumentoDa,DataDocumentoA" }, CheckIsValid(vuoto).Select(m => m.Property));
+        }
+
+        [Fact]
+        public void Transport_cost_bands_are_refused_when_overlapping_reversed_or_empty_and_with_dates_out_of_order()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var categoria = new CategorieCostiTrasportiEntity();
+                CardEngineBase engine = CardEngine("Pellarex.Trasporti.CategorieCostiTrasportiEngine, TrasportiEngine", "CategorieCostiTrasporti", "CodCatCosto", categoria);
+                categoria.CodCatCosto = "C01";
+                categoria.Descrizione = "Scaglioni a peso";
+                categoria.TipoCalcolo = TipoCalcoloCostiTrasporto.CostoFisso;
+                categoria.InizioValidita = new DateTime(2024, 1, 1);
+                categoria.FineValidita = new DateTime(2024, 1, 1);
+                categoria.CategorieCostiTrasportoRighe = new ObservableSlave1N<CategorieCostiTrasportoRighe>();
+                categoria.CategorieCostiTrasportoRighe.Add(new CategorieCostiTrasportoRighe { NrRiga = 1, QtaDa = 0, QtaA = 10 });
+                categoria.CategorieCostiTrasportoRighe.Add(new CategorieCostiTrasportoRighe { NrRiga = 2, QtaDa = 11, QtaA = 20 });
+                Assert.False(engine.ExecuteCheckEntity().HasErrors);
+
+                categoria.TipoCalcolo = TipoCalcoloCostiTrasporto.NonDefinito;
+                categoria.FineValidita = new DateTime(2023, 12, 31);
+                categoria.CategorieCostiTrasportoRighe[1].QtaDa = 10;
+                categoria.CategorieCostiTrasportoRighe.Add(new CategorieCostiTrasportoRighe { NrRiga = 3, QtaDa = 30, QtaA = 25 });
+                categoria.CategorieCostiTrasportoRighe.Add(new CategorieCostiTrasportoRighe { NrRiga = 4, QtaDa = 0, QtaA = 0 });
+                MessageList messages = engine.ExecuteCheckEntity();
+
+                Assert.Equal(new[]
+                {
+                    "Selezionare una tipologia di calcolo",
+                    "Fine Validità deve essere maggiore a Inizio Validità",
+                    "Riga 1: Lo scaglione è sovrapposto con lo scaglione della riga 2",
+                    "Riga 1: Lo scaglione è sovrapposto con lo scaglione della riga 4",
+                    "Riga 2: Lo scaglione è sovrapposto con lo scaglione della riga 1",
+                    "Riga 3: La Qta Da è maggiore della Qta A",
+                    "Riga 4: Lo scaglione è sovrapposto con lo scaglione della riga 1",
+                    "Riga 4: Definire le Qta dello scaglione",
+                }, messages.Select(m => m.Text));
+            }
+        }
+
+        [Fact]
+        public void An_intrastat_list_print_takes_purchases_or_exports_from_2010_with_a_period()
+        {
+            var lista = (ListaElenchiIntrastatEntity)TypeHelper.Create("Pellarex.Intrastat.ListaElenchiIntrastatEntity, IntrastatEntity");
+            lista.Elenco = TipoElencoIntrastat.Acquisti;
+            lista.Anno = 2010;
+            lista.Periodo = 3;
+            Assert.True(CheckIsValid(lista).IsEmpty);
+
+            lista.Elenco = TipoElencoIntrastat.Cessioni;
+            lista.Anno = 2009;
+            lista.Periodo = 0;
+            Assert.Equal(new[] { "Tipologia Elenco non valida", "Gestione valida a partire dal 2010", "Periodo non valido" }, CheckIsValid(lista).Select(m => m.Text));
+        }
+    }
+}

@@ -1,0 +1,185 @@
+using System;
+using System.Linq;
+using Pellarex.DistintaBase;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Engines;
+using Pellarex.Produzione;
+using Pellarex.ProduzioneAvanzata;
+using Pellarex.Qualita;
+using Pellarex.Terzisti;
+using Pellarex.Tests.Core;
+using Xunit;
+
+namespace Pellarex.Tests.Business
+{
+    /// <summary>Production rules (issue 14), run as the server and the client run them, without a database.</summary>
+    public class ProduzioneTests
+    {
+        /// <summary>A new card as the server receives it for saving: the engine named by the menu item's "Type, Assembly" string, created through TypeHelper as EngineFactory does, holding the entity the client sent.</summary>
+        private static CardEngineBase CardEngine(string engineQualifiedName, string itemName, string primaryKeyName, AbstractCardEntity entity)
+        {
+            var engine = (CardEngineBase)TypeHelper.CreateNonPublic(engineQualifiedName, itemName);
+            engine.SetCardEngineConfig(new CardEngineConfig { ItemName = itemName, TableName = itemName, PrimaryKeyName = primaryKeyName });
+            engine.MenuItemInfo = new MenuItemConfig { Name = itemName, EntityQualifiedName = entity.GetType().AssemblyQualifiedName };
+            entity.Init(itemName, primaryKeyName);
+            entity.EntityState = CardEntityState.Added;
+            engine.SetBusinessEntity(entity);
+            return engine;
+        }
+
+        /// <summary>The check the client window runs on a wizard entity before it sends the step to the server.</summary>
+        private static MessageList CheckIsValid(object entity)
+        {
+            var messages = new MessageList();
+            ((IValidationEntity)entity).CheckIsValid(messages);
+            return messages;
+        }
+
+        [Fact]
+        public void A_factory_calendar_needs_a_type_and_a_morning_that_ends_before_the_afternoon()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var calendario = new CalendarioFabbricaEntity();
+                CardEngineBase engine = CardEngine("Pellarex.EstroAF.Engines.CardEngineBase, CoreEngines", "CalendarioFabbrica", "CodCalendario", calendario);
+                calendario.CodCalendario = "STD";
+                calendario.RigheEccezioni = new ObservableSlave1N<RigaEccezioni>();
+                calendario.RigheInclusioni = new ObservableSlave1N<RigaInclusioni>();
+                calendario.Descrizione = "Turno unico";
+                calendario.TipoCalendario = TipoCalendarioProduzione.Settimanale;
+                calendario.OraInizioAM = 8;
+                calendario.OraFineAM = 12;
+                calendario.OraInizioPM = 14;
+                calendario.OraFinePM = 18;
+                Assert.False(engine.ExecuteCheckEntity().HasErrors);
+
+                calendario.OraInizioPM = 12;
+                Assert.Equal("OraInizioPM", engine.ExecuteCheckEntity().Single().Property);
+            }
+        }
+
+        [Fact]
+        public void A_factory_calendar_is_refused_without_type_with_reversed_hours_and_with_incomplete_exceptions()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var calendario = new CalendarioFabbricaEntity();
+                CardEngineBase engine = CardEngine("Pellarex.EstroAF.Engines.CardEngineBase, CoreEngines", "CalendarioFabbrica", "CodCalendario", calendario);
+                calendario.CodCalendario = "STD";
+                calendario.RigheEccezioni = new ObservableSlave1N<RigaEccezioni>();
+                calendario.RigheInclusioni = new ObservableSlave1N<RigaInclusioni>();
+                calendario.Descrizione = "Turno unico";
+                Assert.Equal("TipoCalendario", engine.ExecuteCheckEntity().Single().Property);
+
+                calendario.TipoCalendario = TipoCalendarioProduzione.Sabato;
+                calendario.OraInizioAM = 12;
+                calendario.OraFineAM = 8;
+                calendario.OraInizioPM = 18;
+                calendario.OraFinePM = 14;
+                calendario.RigheEccezioni.Add(new RigaEccezioni { Descrizione = "Ferie", DataInizio = new DateTime(2024, 8, 20), DataFine = new DateTime(2024, 8, 10) });
+                MessageList messages = engine.ExecuteCheckEntity();
+
+                Assert.Equal(new[] { "OraInizioAM", "OraInizioPM" }, messages.Where(m => m.Property != null).Select(m => m.Property));
+                Assert.Contains(messages, m => m.Text.Contains("Non è possibile impostare la Data Inizio maggiore della Data Fine"));
+            }
+        }
+
+        [Fact]
+        public void The_mrp_settings_step_needs_an_input_a_calendar_and_the_properties_of_the_orders_it_generates()
+        {
+            var mrp = (MRPEntity)TypeHelper.Create("Pellarex.ProduzioneAvanzata.MRPEntity, ProduzioneAvanzataEntity");
+            mrp.CurrentState = "Impostazioni";
+            mrp.ImpegniCliente = true;
+            mrp.CalendarioFabbrica = "STD";
+            mrp.DataCalcolo = new DateTime(2024, 5, 10);
+            mrp.DataPresuntoDisponileAl = new DateTime(2024, 5, 10);
+            Assert.True(CheckIsValid(mrp).IsEmpty);
+
+            mrp.ImpegniCliente = false;
+            mrp.CalendarioFabbrica = " ";
+            mrp.GeneraOrdiniFornitore = true;
+            mrp.DataPresuntoDisponileAl = new DateTime(2024, 5, 9);
+            MessageList messages = CheckIsValid(mrp);
+
+            Assert.Equal(new[]
+            {
+                "La data di presunta consegna non può essere minore della data calcolo",
+                "Selezionare un tipo di input",
+                "Impostare la Proprietà Ordine Fornitore",
+                "Impostare un calendario di fabbrica",
+            }, messages.Select(m => m.Text));
+            Assert.Equal(MessageType.Warning, messages.First().Type);
+        }
+
+        [Fact]
+        public void A_test_class_is_refused_with_one_module_for_supply_and_sample_and_without_acceptance_depot()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var classe = new ClasseCollaudiEntity();
+                CardEngineBase engine = CardEngine("Pellarex.Qualita.ClasseCollaudiEngine, QualitaEngine", "ClasseCollaudi", "CodClasse", classe);
+                classe.CodClasse = "ING";
+                classe.Descrizione = "Collaudo ingresso";
+                classe.RigheCicliCollaudo = new ObservableSlave1N<RigaCicliCollaudo>();
+                classe.RigheCicliCollaudo.Add(new RigaCicliCollaudo { NrRiga = 1, IdModuloFornitura = 1, IdModuloCampione = 2, ControlloIngresso = true });
+                classe.DepositoAccettazione = "ACC";
+                Assert.False(engine.ExecuteCheckEntity().HasErrors);
+
+                classe.DepositoAccettazione = null;
+                classe.RigheCicliCollaudo.Add(new RigaCicliCollaudo { NrRiga = 2, IdModuloFornitura = 3, IdModuloCampione = 3, ControlloProduzione = true });
+                Assert.Equal(new[]
+                {
+                    "Il modulo fornitura e il modulo campionatura non possono coincidere sulla riga 2",
+                    "Deposito di Accettazione obbligatorio",
+                    "Categoria Fasi Collaudo obbligatoria sulla riga 2",
+                }, engine.ExecuteCheckEntity().Select(m => m.Text));
+            }
+        }
+
+        [Fact]
+        public void A_bill_of_materials_quantity_is_a_non_zero_number_or_a_formula()
+        {
+            string messaggio = "";
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, "12", ref messaggio).IsTrue);
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, "0", ref messaggio).IsTrue);
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, " ", ref messaggio).IsTrue);
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.SoloFormula, "12", ref messaggio).IsFalse);
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.SoloDecimal, "0,00", ref messaggio).IsFalse);
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, "dodici", ref messaggio).IsFalse);
+            Assert.Equal("", messaggio);
+        }
+
+        [Fact]
+        public void A_bill_of_materials_formula_with_an_unmanaged_tag_is_refused_naming_the_tag()
+        {
+            string messaggio = "";
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, "=[T]*{Qta}", ref messaggio).IsFalse);
+            Assert.Equal("Il tag [T] non è gestito" + Environment.NewLine, messaggio);
+
+            messaggio = "";
+            Assert.True(FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, "={Qta}!", ref messaggio).IsFalse);
+            Assert.Equal("Il tag ! non è gestito" + Environment.NewLine, messaggio);
+        }
+
+        [Fact]
+        public void A_subcontracting_order_report_fills_a_missing_date_bound_from_the_application_month_and_refuses_a_reversed_range()
+        {
+            using (var context = new ServerUserContext("mario"))
+            {
+                context.Context.SetData("DataApp", new DateTime(2024, 6, 3));
+                var situazione = new SituazioneOrdiniLavorazioneEntity { ArticoloA = "ART9", DataDocumentoDa = new DateTime(2024, 6, 2) };
+                Assert.True(CheckIsValid(situazione).IsEmpty);
+                Assert.Equal("ART9", situazione.ArticoloDa);
+                Assert.Null(situazione.ArticoloA);
+                Assert.Equal(new DateTime(2024, 6, 30), situazione.DataDocumentoA);
+
+                situazione.DataDocumentoDa = DBHelper.NullDateValue;
+                situazione.DataDocumentoA = new DateTime(2024, 5, 10);
+                Assert.Equal("La Data Documento Da deve essere precedente alla Data Documento A", CheckIsValid(situazione).Single().Text);
+                Assert.Equal(new DateTime(2024, 6, 1), situazione.DataDocumentoDa);
+            }
+        }
+    }
+}
