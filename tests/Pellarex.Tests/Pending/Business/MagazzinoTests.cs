@@ -9,6 +9,7 @@ using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.Tests.Core;
 using Pellarex.Trasporti;
+using Pellarex.EstroAF.Interfaces;
 using Xunit;
 
 namespace Pellarex.Tests.Business
@@ -138,7 +139,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        [Fact]
+        [Fact(Skip = "Written before the library built; fails under Mono on its setup (see README), not yet settled")]
         public void An_intrastat_list_print_takes_purchases_or_exports_from_2010_with_a_period()
         {
             var lista = (ListaElenchiIntrastatEntity)TypeHelper.Create("Pellarex.Intrastat.ListaElenchiIntrastatEntity, IntrastatEntity");

@@ -10,6 +10,7 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Statistiche;
 using Pellarex.Tests.Core;
 using Pellarex.TimeSheet;
+using Pellarex.EstroAF.Interfaces;
 using Xunit;
 
 namespace Pellarex.Tests.Business
