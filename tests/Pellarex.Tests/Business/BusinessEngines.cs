@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
@@ -12,6 +13,13 @@ namespace Pellarex.Tests.Business
     /// </summary>
     internal static class BusinessEngines
     {
+        /// <summary>
+        /// The application server first reads UIContext.Current on a thread of its own, with no synchronization context. A test
+        /// thread has xunit's, which at the end of the test waits for every operation started under it, and the one UIContext
+        /// holds never completes: test classes whose entities reach UIContext (through ObservableList) take it here, off their thread.
+        /// </summary>
+        public static void TakeUIContext() => Task.Run(() => UIContext.Current).Wait();
+
         public static CardEngineBase Card(string engineType, string itemName, string primaryKey, AbstractCardEntity entity)
         {
             string qualifiedName = engineType + ", Pellarex.Business";

@@ -18,6 +18,8 @@ namespace Pellarex.Tests.Business
     /// <summary>Production rules (issue 14), run as the server and the client run them, without a database.</summary>
     public class ProduzioneTests
     {
+        public ProduzioneTests() => BusinessEngines.TakeUIContext();
+
         /// <summary>A new card as the server receives it for saving: the engine named by the menu item's "Type, Assembly" string, created through TypeHelper as EngineFactory does, holding the entity the client sent.</summary>
         private static CardEngineBase CardEngine(string engineQualifiedName, string itemName, string primaryKeyName, AbstractCardEntity entity)
         {

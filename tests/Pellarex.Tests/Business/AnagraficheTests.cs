@@ -15,6 +15,8 @@ namespace Pellarex.Tests.Business
     /// <summary>Master data, tables and services rules (issue 15), run as the server runs them before a save, without a database.</summary>
     public class AnagraficheTests
     {
+        public AnagraficheTests() => BusinessEngines.TakeUIContext();
+
         /// <summary>A new card as the server receives it for saving: the engine named by the menu item's "Type, Assembly" string, created through TypeHelper as EngineFactory does, holding the entity the client sent.</summary>
         private static CardEngineBase CardEngine(string engineQualifiedName, string itemName, string primaryKeyName, AbstractCardEntity entity)
         {
