@@ -937,7 +937,7 @@ namespace Pellarex.Common
         /// </summary>
         public static bool IsContoContabileOk(string conto)
         {
-            return IsContoOk(conto, UserContext.Current.MaskConto());
+            return Consolidati.PianoDeiContiAggregatoEntity.IsContoOk(conto, UserContext.Current.MaskConto());
         }
 
         /// <summary>
@@ -945,46 +945,7 @@ namespace Pellarex.Common
         /// </summary>
         public static bool IsContoAnaliticoOk(string conto)
         {
-            return IsContoOk(conto, UserContext.Current.MaskContoAnalitica());
-        }
-
-        // The same check as the consolidated chart's (PianoDeiContiAggregatoEntity): an empty
-        // code passes; "." needs a dot, "#" a digit, "A" an uppercase letter or a digit.
-        private static bool IsContoOk(string conto, string maskConto)
-        {
-            if (string.IsNullOrWhiteSpace(conto))
-                return true;
-
-            int counter = conto.Length;
-            System.Text.RegularExpressions.Regex lettera = new System.Text.RegularExpressions.Regex("^[A-Z]");
-            int num;
-
-            if (maskConto == null || conto.Length > maskConto.Length)
-                return false;
-
-            if (conto.Substring(counter - 1) == ".")
-                return false;
-
-            bool esitoCheck = true;
-            for (int i = 0; i < counter; i++)
-            {
-                switch (maskConto.Substring(i, 1))
-                {
-                    case ".":
-                        if (conto.Substring(i, 1) != ".") esitoCheck = false;
-                        break;
-                    case "#":
-                        if (!int.TryParse(conto.Substring(i, 1), out num)) esitoCheck = false;
-                        break;
-                    case "A":
-                        if (!(lettera.IsMatch(conto.Substring(i, 1)) || int.TryParse(conto.Substring(i, 1), out num))) esitoCheck = false;
-                        break;
-                    default:
-                        esitoCheck = false;
-                        break;
-                }
-            }
-            return esitoCheck;
+            return Consolidati.PianoDeiContiAggregatoEntity.IsContoOk(conto, UserContext.Current.MaskContoAnalitica());
         }
 
         #endregion

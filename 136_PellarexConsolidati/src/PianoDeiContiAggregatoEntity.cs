@@ -134,7 +134,7 @@ namespace Pellarex.Consolidati
             Natura = PianoDeiContiAggregatoEDI.Natura;
         }
 
-        private bool IsContoOk(string conto, string maskConto)
+        internal static bool IsContoOk(string conto, string maskConto)
         {
 
             // An empty code passes here; whether it is required is left to other checks.
