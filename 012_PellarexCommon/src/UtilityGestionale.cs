@@ -91,14 +91,6 @@ namespace Pellarex.Common
         }
 
         /// <summary>
-        /// The same as TipoFamiglia.
-        /// </summary>
-        public static TipoFamigliaDocumento GetTipoFamigliaDocumento(TipologiaDocumento tipoDocumento)
-        {
-            return TipoFamiglia(tipoDocumento);
-        }
-
-        /// <summary>
         /// The document type whose view (ItemName.GetItemName) is the given item name; Nessuno
         /// when no type opens that view.
         /// </summary>
@@ -447,14 +439,6 @@ namespace Pellarex.Common
             codici.Add(da);
             codici.Add(a);
             return codici;
-        }
-
-        /// <summary>
-        /// CodiciDaA for codes of up to 50 characters.
-        /// </summary>
-        public static List<string> CodiciDaA(string codiceDa, string codiceA, bool toStoredProcedure)
-        {
-            return CodiciDaA(codiceDa, codiceA, 50, toStoredProcedure);
         }
 
         /// <summary>

@@ -646,7 +646,7 @@ namespace Pellarex.Common
 
         private string GetTabellaEvasione(TipologiaDocumento tipoDocumento)
         {
-            TipoFamigliaDocumento tipoFamigliaDoc = UtilityGestionale.GetTipoFamigliaDocumento(tipoDocumento);
+            TipoFamigliaDocumento tipoFamigliaDoc = UtilityGestionale.TipoFamiglia(tipoDocumento);
             string retTabellaEvasione = "ATTDocDettaglioEvasione";
             switch (tipoFamigliaDoc)
             {

@@ -221,7 +221,7 @@ namespace Pellarex.Common
             {
                 int idAnagrafica = 0;
 
-                TipoFamigliaDocumento tipoFamiglia = UtilityGestionale.GetTipoFamigliaDocumento(UtilityGestionale.GetTipoDocumentoFromItemName(itemName));
+                TipoFamigliaDocumento tipoFamiglia = UtilityGestionale.TipoFamiglia(UtilityGestionale.GetTipoDocumentoFromItemName(itemName));
                 switch (tipoFamiglia)
                 {
                     case TipoFamigliaDocumento.CicloAttivo:
@@ -520,7 +520,7 @@ namespace Pellarex.Common
         private string GetTabellaTeste(string itemName)
         {
             TipologiaDocumento tipoDoc = UtilityGestionale.GetTipoDocumentoFromItemName(itemName);
-            TipoFamigliaDocumento tipoFamiglia = UtilityGestionale.GetTipoFamigliaDocumento(UtilityGestionale.GetTipoDocumentoFromItemName(itemName));
+            TipoFamigliaDocumento tipoFamiglia = UtilityGestionale.TipoFamiglia(UtilityGestionale.GetTipoDocumentoFromItemName(itemName));
             
             // An empty string means the family has no header table. LeggiInfoDocumento filters
             // families before calling this, so it never builds a query without a table.
@@ -549,7 +549,7 @@ namespace Pellarex.Common
         {
             TipologiaDocumento tipologiaDoc = UtilityGestionale.GetTipoDocumentoFromItemName(itemName);
 
-            switch (UtilityGestionale.GetTipoFamigliaDocumento(UtilityGestionale.GetTipoDocumentoFromItemName(itemName)))
+            switch (UtilityGestionale.TipoFamiglia(UtilityGestionale.GetTipoDocumentoFromItemName(itemName)))
             {
                 case TipoFamigliaDocumento.CicloAttivo:
                 case TipoFamigliaDocumento.OrdineDiVendita_Archiviati:
@@ -1611,7 +1611,7 @@ namespace Pellarex.Common
             parameters.Add(new DataParameter("IdDoc", DataType.Int, iddoc));
 
             string query = "SELECT * FROM ";
-            TipoFamigliaDocumento famigliaDoc = UtilityGestionale.GetTipoFamigliaDocumento(UtilityGestionale.GetTipoDocumentoFromItemName(itemname));
+            TipoFamigliaDocumento famigliaDoc = UtilityGestionale.TipoFamiglia(UtilityGestionale.GetTipoDocumentoFromItemName(itemname));
 
             // Only issued and received documents have authorisation tables. Any other family
             // yields an empty list.

@@ -1502,7 +1502,7 @@ namespace Pellarex.Servizi
 
                 // Sales and purchase documents share one template. Accounting documents use the
                 // LibroContabile template, and every other family uses AltroDocumento.
-                TipoFamigliaDocumento ciclo = UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento);
+                TipoFamigliaDocumento ciclo = UtilityGestionale.TipoFamiglia(rigaCS.TipoDocumento);
                 if (ciclo == TipoFamigliaDocumento.CicloAttivo)
                 {
                     filename = "Pellarex.Servizi.XML.TemplateAltroDocumentoCicloAttivoPassivo.xml";
@@ -1577,7 +1577,7 @@ namespace Pellarex.Servizi
             // AltroDocumentoCicloAttivo, anything else gives AltroDocumentoCicloPassivo.
             if (rigaCS.TipoDocumento != TipologiaDocumento.FatturaRicevuta && rigaCS.TipoDocumento != TipologiaDocumento.NotaDiCreditoRicevuta)
             {
-                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.GetTipoFamigliaDocumento(rigaCS.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
+                xDoc.XPathSetValue("//*[@name='MACROCLASSE']", UtilityGestionale.TipoFamiglia(rigaCS.TipoDocumento) == TipoFamigliaDocumento.CicloAttivo ? "AltroDocumentoCicloAttivo" : "AltroDocumentoCicloPassivo");
             }
             else
             {

@@ -50,7 +50,7 @@ namespace Pellarex.Vendite
 				else
 					sb.Append("SELECT CodEsercizio, Sezionale, Descrizione, UltimaData, UltimoProtocollo,Prefisso,Suffisso,idNumerazione FROM COGNumerazioniExtra where CodEsercizio = @Anno and Sezionale = @SezionaleIva");
 				
-				TipoFamigliaDocumento famiglia = UtilityGestionale.GetTipoFamigliaDocumento((TipologiaDocumento)sezionalepertipo.TipoDocumento);
+				TipoFamigliaDocumento famiglia = UtilityGestionale.TipoFamiglia((TipologiaDocumento)sezionalepertipo.TipoDocumento);
 				DataParameters pars = new DataParameters();
 				// Only the sales family maps to the sales register; every other family uses the
 				// purchases register. The extra-numbering query ignores this parameter.

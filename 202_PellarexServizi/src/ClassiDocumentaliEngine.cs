@@ -58,7 +58,7 @@ namespace Pellarex.Servizi
 				if (classeDocumentale.IsValid && !string.IsNullOrWhiteSpace(classeDocumentale.ItemName))
 				{
 					TipologiaDocumento tipoDocumento = UtilityGestionale.GetTipoDocumentoFromItemName(classeDocumentale.ItemName);
-					TipoFamigliaDocumento tipoFamigliaDocumento = UtilityGestionale.GetTipoFamigliaDocumento(tipoDocumento);
+					TipoFamigliaDocumento tipoFamigliaDocumento = UtilityGestionale.TipoFamiglia(tipoDocumento);
 					if (tipoFamigliaDocumento == TipoFamigliaDocumento.CicloAttivo)
 					{
 						Entity.DisabilitaFirmatariSignBook = true;
