@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Runtime.Serialization;
-using Pellarex.Enum;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
@@ -28,64 +27,13 @@ namespace Pellarex.Acquisti
         #region Filtri
 
         [DataMember]
-        public string Articolo { get; set; }
-
-        [DataMember]
         public string Articolo1 { get; set; }
 
         [DataMember]
         public string RiferimentoOrdine { get; set; }
 
         [DataMember]
-        public string RiferimentoInterno { get; set; }
-
-        [DataMember]
-        public string CasaMadre { get; set; }
-
-        [DataMember]
-        public string MarcaArticoloDa { get; set; }
-
-        [DataMember]
-        public string MarcaArticoloA { get; set; }
-
-        [DataMember]
-        public bool ElaboraDaCasaMadre { get; set; }
-
-        [DataMember]
-        public int TipoRiordino { get; set; }
-
-        [DataMember]
-        public int StatoRiordino { get; set; }
-
-        [DataMember]
         public int IdStatoOrdine { get; set; }
-
-        [DataMember]
-        public int FiltroAnno { get; set; }
-
-        [DataMember]
-        public int GruppoArticoloDa { get; set; }
-
-        [DataMember]
-        public int GruppoArticoloA { get; set; }
-
-        [DataMember]
-        public int SottogruppoArticoloDa { get; set; }
-
-        [DataMember]
-        public int SottogruppoArticoloA { get; set; }
-
-        [DataMember]
-        public int FamigliaArticoloDa { get; set; }
-
-        [DataMember]
-        public int FamigliaArticoloA { get; set; }
-
-        [DataMember]
-        public TipologiaDocumento TipoDocumento { get; set; }
-
-        [DataMember]
-        public TipologiaDocumento TipoDocumentoDa { get; set; }
 
         [DataMember]
         public string ClassificazioneDa1 { get; set; }
@@ -113,9 +61,6 @@ namespace Pellarex.Acquisti
 
         [DataMember]
         public IList Documenti { get; set; }
-
-        [DataMember]
-        public IList Articoli { get; set; }
 
         #endregion
 

@@ -6,45 +6,13 @@ namespace Pellarex.Acquisti
     /// </summary>
     public static class DbFields
     {
-        public static readonly DbField Agente2 = new DbField("Agente2");
-
-        public static readonly DbField Anno = new DbField("Anno");
-
-        public static readonly DbField AreaManager = new DbField("AreaManager");
-
         public static readonly DbField Articolo = new DbField("Articolo");
 
-        public static readonly DbField DataConsegna = new DbField("DataConsegna");
-
-        public static readonly DbField DataDocumento = new DbField("DataDocumento");
-
-        public static readonly DbField DataRegistrazione = new DbField("DataRegistrazione");
-
-        public static readonly DbField DataScadenza = new DbField("DataScadenza");
-
-        public static readonly DbField DataUltimaConsegna = new DbField("DataUltimaConsegna");
-
-        public static readonly DbField Esercizio = new DbField("Esercizio");
-
-        public static readonly DbField Famiglia = new DbField("Famiglia");
-
-        public static readonly DbField Famiglia1 = new DbField("Famiglia1");
-
-        public static readonly DbField FlRiservato = new DbField("FlRiservato");
-
         public static readonly DbField Flag = new DbField("Flag");
-
-        public static readonly DbField Gruppo = new DbField("Gruppo");
-
-        public static readonly DbField Gruppo1 = new DbField("Gruppo1");
 
         public static readonly DbField IdAnagrafica = new DbField("IdAnagrafica");
 
         public static readonly DbField IdAnagrafica1 = new DbField("IdAnagrafica1");
-
-        public static readonly DbField IdData = new DbField("IdData");
-
-        public static readonly DbField IdData1 = new DbField("IdData1");
 
         public static readonly DbField IdLingua = new DbField("IdLingua");
 
@@ -63,16 +31,6 @@ namespace Pellarex.Acquisti
         public static readonly DbField IdZonaGeografica = new DbField("IdZonaGeografica");
 
         public static readonly DbField IdZonaGeografica1 = new DbField("IdZonaGeografica1");
-
-        public static readonly DbField Marca = new DbField("Marca");
-
-        public static readonly DbField Marca1 = new DbField("Marca1");
-
-        public static readonly DbField NumeroDocumento = new DbField("NumeroDocumento");
-
-        public static readonly DbField NumeroDocumento1 = new DbField("NumeroDocumento1");
-
-        public static readonly DbField NumeroSeriale = new DbField("NumeroSeriale");
 
         public static readonly DbField Prefisso = new DbField("Prefisso");
 
@@ -96,22 +54,8 @@ namespace Pellarex.Acquisti
 
         public static readonly DbField ScontiSuccessivi = new DbField("ScontiSuccessivi");
 
-        public static readonly DbField SerialeFornitore = new DbField("SerialeFornitore");
-
-        public static readonly DbField SottoGruppo = new DbField("SottoGruppo");
-
-        public static readonly DbField SottoGruppo1 = new DbField("SottoGruppo1");
-
-        public static readonly DbField StatoOrdine = new DbField("StatoOrdine");
-
-        public static readonly DbField StatoRiga = new DbField("StatoRiga");
-
-        public static readonly DbField StatoRiordino = new DbField("StatoRiordino");
-
         public static readonly DbField TipoOrdine = new DbField("TipoOrdine");
 
         public static readonly DbField TipoOrdine1 = new DbField("TipoOrdine1");
-
-        public static readonly DbField Uguale = new DbField("Uguale");
     }
 }

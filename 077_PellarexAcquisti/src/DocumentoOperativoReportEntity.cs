@@ -12,20 +12,5 @@ namespace Pellarex.Acquisti
     {
         [DataMember]
         public IList RowResults { get; set; }
-
-        [DataMember]
-        public bool ReportRiepilogo { get; set; }
-
-        [DataMember]
-        public int Esercizio { get; set; }
-
-        [DataMember]
-        public string RigaOrderField { get; set; }
-
-        [DataMember]
-        public string CommessaDa { get; set; }
-
-        [DataMember]
-        public string CommessaA { get; set; }
     }
 }
