@@ -173,8 +173,8 @@ namespace Pellarex.Intrastat
             // Base checks run first. The three checks below are independent, so one call can add
             // several errors, each tagged with the field to highlight.
             base.OnIsValid(messageList);
-            // Only Acquisti and Esportazioni pass, so any other list type is reported as an error.
-            if (this.Elenco != TipoElencoIntrastat.Acquisti && this.Elenco != TipoElencoIntrastat.Esportazioni)
+            // Only Acquisti and Cessioni pass, so any other list type is reported as an error.
+            if (this.Elenco != TipoElencoIntrastat.Acquisti && this.Elenco != TipoElencoIntrastat.Cessioni)
             {
                 messageList.Add(new MessageItem("Tipologia Elenco non valida", -1, MessageType.Error, new string[]
                 {

@@ -141,19 +141,30 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        [Fact(Skip = "Written before the library built; fails under Mono on its setup (see README), not yet settled")]
-        public void An_intrastat_list_print_takes_purchases_or_exports_from_2010_with_a_period()
+        [Fact]
+        public void An_intrastat_list_print_takes_purchases_or_dispatches_from_2010_with_a_period()
         {
-            var lista = (ListaElenchiIntrastatEntity)TypeHelper.Create("Pellarex.Intrastat.ListaElenchiIntrastatEntity, IntrastatEntity");
-            lista.Elenco = TipoElencoIntrastat.Acquisti;
-            lista.Anno = 2010;
-            lista.Periodo = 3;
-            Assert.True(CheckIsValid(lista).IsEmpty);
+            using (var login = new ServerUserContext("mario"))
+            {
+                // The application date the login stores, from which a new print takes its year.
+                login.Context.SetData("DataApp", new DateTime(2024, 5, 1));
+                var lista = (ListaElenchiIntrastatEntity)TypeHelper.Create("Pellarex.Intrastat.ListaElenchiIntrastatEntity, IntrastatEntity");
+                Assert.Equal(2024, lista.Anno);
+                // The layouts of the IntraBis section, as the report engine reads them from the print's configuration.
+                lista.ReportSources = new ReportSources { new ReportSource { Name = "AcquistiIntraBis" }, new ReportSource { Name = "CessioniIntraBis" } };
+                lista.Anno = 2010;
+                lista.Periodo = 3;
+                lista.Elenco = TipoElencoIntrastat.Acquisti;
+                Assert.True(CheckIsValid(lista).IsEmpty);
+                lista.Elenco = TipoElencoIntrastat.Cessioni;
+                Assert.True(CheckIsValid(lista).IsEmpty);
+                Assert.Equal("CessioniIntraBis", lista.ReportSources.SelectedItem.Name);
 
-            lista.Elenco = TipoElencoIntrastat.Cessioni;
-            lista.Anno = 2009;
-            lista.Periodo = 0;
-            Assert.Equal(new[] { "Tipologia Elenco non valida", "Gestione valida a partire dal 2010", "Periodo non valido" }, CheckIsValid(lista).Select(m => m.Text));
+                lista.Elenco = TipoElencoIntrastat.CallOffStock;
+                lista.Anno = 2009;
+                lista.Periodo = 0;
+                Assert.Equal(new[] { "Tipologia Elenco non valida", "Gestione valida a partire dal 2010", "Periodo non valido" }, CheckIsValid(lista).Select(m => m.Text));
+            }
         }
     }
 }
