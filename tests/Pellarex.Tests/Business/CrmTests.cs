@@ -1,21 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.Consolidati;
 using Pellarex.CRM;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
+using Pellarex.Qualita;
 using Pellarex.Statistiche;
 using Pellarex.Tests.Core;
 using Pellarex.TimeSheet;
 using Pellarex.EstroAF.Interfaces;
+using Pellarex.Widgets;
 using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>CRM, analytics, statistics and timesheet rules (issue 16), run as the server and the client run them, without a database.</summary>
+    /// <summary>CRM, analytics, statistics, consolidation, timesheet, widget and document-preparation (121) rules (issue 16), run as the server and the client run them, without a database.</summary>
     public class CrmTests
     {
         public CrmTests() => BusinessEngines.TakeUIContext();
@@ -236,6 +240,64 @@ namespace Pellarex.Tests.Business
                 partecipazione.RighePartecipazioni.Add(new RigaPartecipazioni { Causale = "PAR" });
                 Assert.Equal(new[] { "Il Fixing deve essere maggiore di 0", "Riga: 2 - Manca il codice azienda", "Riga: 2 - Manca il conto" },
                     engine.ExecuteCheckEntity().Select(m => m.Text));
+            }
+        }
+
+        [Fact]
+        public void A_ledger_card_totals_widget_shows_not_available_opening_and_closing_balances_when_verified_entries_are_left_out()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var totali = new TotaliSchedaContabileEntity { DarePrecedente = 100, AverePrecedente = 40, SaldoPrecedente = 60, DarePeriodo = 30, AverePeriodo = 50, SaldoPeriodo = -20, DareScheda = 130, AvereScheda = 90, SaldoScheda = 40 };
+                // As WidgetService does: the engine of the widget's "Type, Assembly" string, checked, then asked for its rows.
+                var engine = (WidgetEngineBase)TypeHelper.CreateNonPublic("Pellarex.Widgets.TotaliSchedaContabileEngine, WidgetsEngine", "TotaliSchedaContabile");
+                engine.MenuItemInfo = new MenuItemConfig { Name = "TotaliSchedaContabile" };
+                engine.SetEntity(totali);
+                var messages = new MessageList();
+                engine.ExecuteCheckEntity(messages);
+                Assert.True(messages.IsEmpty);
+
+                var righe = engine.ExecuteAction("ReadData").Data.Get<List<WidgetRow>>("Rows");
+                Assert.Equal(new object[] { " ", 100m, 40m, 60m, " ", " ", 30m, 50m, -20m, " ", " ", 130m, 90m, 40m }, righe.Select(r => r.Value));
+                Assert.Equal("ValutaBase", righe[1].FormatInfoName);
+
+                totali.EscludiVerificate = true;
+                Assert.Equal(new object[] { " ", "N.d.", "N.d.", "N.d.", " ", " ", 30m, 50m, -20m, " ", " ", "N.d.", "N.d.", "N.d." },
+                    engine.ExecuteAction("ReadData").Data.Get<List<WidgetRow>>("Rows").Select(r => r.Value));
+            }
+        }
+
+        [Fact]
+        public void A_test_report_generated_from_a_movement_takes_its_type_origin_and_reference_from_the_counterpart_and_has_a_row_per_detail()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                // As DataLayerFactory does for GenerazioneRapportiCollaudoEngine: the data layer of the "Type, Assembly" string, with the item name.
+                var prepare = (RapportoCollaudoPrepare)TypeHelper.CreateNonPublic("Pellarex.Qualita.RapportoCollaudoPrepare, Pellarex.Business", "GenerazioneRapportiCollaudo");
+                var dataFattura = new DateTime(2024, 5, 10);
+                var generazione = new RapportoCollaudoGenerazione
+                {
+                    DataRegistrazione = new DateTime(2024, 5, 13),
+                    CodClasse = "RC",
+                    Riga = new RigaSelezioneGenerazioneRapportiCollaudo { IdAnagrafica = 12, TipoAnagrafica = TipoAnagrafica.Fornitore, TipoDocumentoCollegato = TipologiaDocumento.FatturaPropriaRicevuta, TipoOrigine = TipologiaDocumento.MovimentoDiMagazzino, NumeroDocumento = "15", DataDocumento = dataFattura, IdMovMag = 40, IdRiga = 2 },
+                };
+                generazione.DettagliMovimentazione.Add(new RigaDettaglioMovimentazioneBase { NrDettaglio = 1, Lotto = "L1", QtaDettaglio = 6 });
+                generazione.DettagliMovimentazione.Add(new RigaDettaglioMovimentazioneBase { NrDettaglio = 2, Lotto = "L2", QtaDettaglio = 4 });
+                var rapporto = new RapportoCollaudoEntity { RigheRapporto = new ObservableSlave1N<RigaRapportoCollaudo>() };
+
+                prepare.FillRapportoCollaudoEntity(rapporto, generazione);
+                Assert.Equal(TipoRapportoCollaudo.Ingresso, rapporto.TipoCollaudo);
+                Assert.Equal(TipoProvenienzaRapportoCollaudo.FornitoreTerzista, rapporto.Provenienza);
+                Assert.Equal("Generato da Fattura Ricevuta Nr. 15 del " + dataFattura.ToShortDateString(), rapporto.Riferimento);
+                Assert.Equal(new[] { "L1", "L2" }, rapporto.RigheRapporto.Select(r => r.Lotto));
+                Assert.All(rapporto.RigheRapporto, r => Assert.Equal(40, r.IdDocLink));
+
+                // An internal phase progress (no counterpart) gives a production report whose reference carries no number.
+                generazione.Riga = new RigaSelezioneGenerazioneRapportiCollaudo { TipoDocumentoCollegato = TipologiaDocumento.ArrivoAProduzione, TipoOrigine = TipologiaDocumento.AvanzamentoFeedBack, NumeroDocumento = "7", DataDocumento = dataFattura };
+                rapporto = new RapportoCollaudoEntity { RigheRapporto = new ObservableSlave1N<RigaRapportoCollaudo>() };
+                prepare.PrepareTestaRapportoCollaudo(rapporto, generazione);
+                Assert.Equal(TipoRapportoCollaudo.Produzione, rapporto.TipoCollaudo);
+                Assert.Equal("Generato da Avanzamento fase del " + dataFattura.ToShortDateString(), rapporto.Riferimento);
             }
         }
 
