@@ -22,44 +22,9 @@ namespace Pellarex.EstroAF.WPF
         public static readonly DependencyProperty TypeFaceNameProperty = DependencyProperty.RegisterAttached("TypeFaceName", typeof(string), typeof(FontIconElement),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
 
-        public static IconImages GetIcon(DependencyObject obj)
-        {
-            return (IconImages)obj.GetValue(IconProperty);
-        }
-
-        public static void SetIcon(DependencyObject obj, IconImages value)
-        {
-            obj.SetValue(IconProperty, value);
-        }
-
-        public static Brush GetIconBrush(DependencyObject obj)
-        {
-            return (Brush)obj.GetValue(IconBrushProperty);
-        }
-
         public static void SetIconBrush(DependencyObject obj, Brush value)
         {
             obj.SetValue(IconBrushProperty, value);
-        }
-
-        public static Brush GetIsCheckedIconBrush(DependencyObject obj)
-        {
-            return (Brush)obj.GetValue(IsCheckedIconBrushProperty);
-        }
-
-        public static void SetIsCheckedIconBrush(DependencyObject obj, Brush value)
-        {
-            obj.SetValue(IsCheckedIconBrushProperty, value);
-        }
-
-        public static string GetTypeFaceName(DependencyObject obj)
-        {
-            return (string)obj.GetValue(TypeFaceNameProperty);
-        }
-
-        public static void SetTypeFaceName(DependencyObject obj, string value)
-        {
-            obj.SetValue(TypeFaceNameProperty, value);
         }
     }
 }
