@@ -46,7 +46,7 @@ namespace Pellarex.EstroAF
 
     /// <summary>
     /// Built once under the lock from the enum's member names and integer values. The type must
-    /// load, or Type.GetType throws.
+    /// load, or TypeHelper.GetType throws.
     /// </summary>
     private static Dictionary<string, int> CreateMap(string licenseEnumQualifiedName)
     {
@@ -54,7 +54,7 @@ namespace Pellarex.EstroAF
       {
         if (mMap == null)
         {
-          Type type = Type.GetType(licenseEnumQualifiedName, true);
+          Type type = TypeHelper.GetType(licenseEnumQualifiedName);
           mMap = new Dictionary<string, int>();
           var values = Enum.GetValues(type);
           for (int i = 0; i < values.Length; i++)

@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
 using Pellarex.Acquisti;
+using Pellarex.Common;
 using Pellarex.EstroAF;
+using Pellarex.Tests.Core;
 using Xunit;
 
 namespace Pellarex.Tests.Business
@@ -8,16 +11,33 @@ namespace Pellarex.Tests.Business
     /// <summary>The document class a purchase request (077) needs when it is added or changed.</summary>
     public class AcquistiTests
     {
-        [Fact(Skip = "Written before the library built; fails under Mono on its setup (see README), not yet settled")]
+        /// <summary>
+        /// A new request as the engine's read of a new document (DocumentoOperativoEngine.ImpostaDocumentoInNuovo) gives it to the
+        /// client: its tail, rows, supplier, date, currency, properties and numbering, which the server reads from the company database.
+        /// </summary>
+        [Fact]
         public void A_purchase_request_added_or_changed_needs_its_class()
         {
-            var richiesta = new RichiestaDiAcquistoEntity();
-            richiesta.Init("RichiestaDiAcquisto", "IdDocumento");
-            richiesta.EntityState = CardEntityState.Added;
-            Assert.Equal("ClasseRDA", BusinessEngines.Check(richiesta).Single().Property);
+            using (new ServerUserContext("mario"))
+            {
+                var richiesta = new RichiestaDiAcquistoEntity
+                {
+                    CodaDocumento = new CodaDocumentoAcquisto(),
+                    RigheDocumento = new ObservableSlave1N<RigaDocumentoRichiestaDiAcquisto>(),
+                    IdAnagrafica = 1,
+                    DataRegistrazione = new DateTime(2026, 12, 1),
+                    Divisa = "EUR",
+                    Fixing = 1m
+                };
+                richiesta.Init("RichiestaDiAcquisto", "IdDocumento");
+                richiesta.EntityState = CardEntityState.Added;
+                richiesta.SetProprieta(new ProprietaDocumentoOperativo(), true);
+                richiesta.SetNumerazioneDocumento(new NumerazioneDocumento(true), true, true);
+                Assert.Equal("ClasseRDA", BusinessEngines.Check(richiesta).Single().Property);
 
-            richiesta.ClasseRDA = "RDA";
-            Assert.True(BusinessEngines.Check(richiesta).IsEmpty);
+                richiesta.ClasseRDA = "RDA";
+                Assert.True(BusinessEngines.Check(richiesta).IsEmpty);
+            }
         }
     }
 }

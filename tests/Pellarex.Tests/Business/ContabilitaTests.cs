@@ -1,6 +1,8 @@
 using System.Linq;
 using Pellarex.Contabilita;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.Tests.Core;
 using Xunit;
 
 namespace Pellarex.Tests.Business
@@ -8,6 +10,8 @@ namespace Pellarex.Tests.Business
     /// <summary>The periodic VAT settlement's check before it is saved (005), as its card engine's ExecuteCheckEntity runs it.</summary>
     public class ContabilitaTests
     {
+        public ContabilitaTests() => BusinessEngines.TakeUIContext();
+
         private static LiquidazioneIvaPeriodicaEntity Liquidazione(decimal totale, decimal rimborso, decimal compensato)
         {
             var liquidazione = new LiquidazioneIvaPeriodicaEntity
@@ -21,6 +25,8 @@ namespace Pellarex.Tests.Business
                 VariazioniIvaRighe = new ObservableSlave1N<VariazioniIvaRiga>()
             };
             liquidazione.Init("LiquidazioneIvaPeriodica", "Anno");
+            // The card engine names each row list after its slave (CardEngineBase.InitSlaveOneToMany); row messages are keyed "name.index".
+            ((IObservableListInitialization)liquidazione.VariazioniIvaRighe).Set(null, null, "VariazioniIvaRighe");
             return liquidazione;
         }
 
@@ -31,17 +37,20 @@ namespace Pellarex.Tests.Business
             Assert.True(BusinessEngines.Check(Liquidazione(-300m, 200m, 100m)).IsEmpty);
         }
 
-        [Fact(Skip = "Written before the library built; fails under Mono on its setup (see README), not yet settled")]
+        [Fact]
         public void Each_vat_variation_row_needs_its_code()
         {
-            var liquidazione = Liquidazione(500m, 0m, 0m);
-            liquidazione.VariazioniIvaRighe.Add(new VariazioniIvaRiga { CodiceVariazione = "V01" });
-            liquidazione.VariazioniIvaRighe.Add(new VariazioniIvaRiga { CodiceVariazione = " " });
+            using (new ServerUserContext("mario"))
+            {
+                var liquidazione = Liquidazione(500m, 0m, 0m);
+                liquidazione.VariazioniIvaRighe.Add(new VariazioniIvaRiga { CodiceVariazione = "V01" });
+                liquidazione.VariazioniIvaRighe.Add(new VariazioniIvaRiga { CodiceVariazione = " " });
 
-            MessageItem message = BusinessEngines.Check(liquidazione).Single();
+                MessageItem message = BusinessEngines.Check(liquidazione).Single();
 
-            Assert.Equal("VariazioniIvaRighe", message.Property);
-            Assert.Contains("Codice di variazione", message.Text);
+                Assert.Equal("VariazioniIvaRighe.1", message.Property);
+                Assert.Contains("Codice di variazione", message.Text);
+            }
         }
     }
 }
