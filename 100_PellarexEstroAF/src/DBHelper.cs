@@ -88,7 +88,8 @@ namespace Pellarex.EstroAF
 
         /// <summary>
         /// True when value is null, DBNull, an empty string, a null date or the default of its
-        /// value type (0, false, the first enum member with value 0, Guid.Empty).
+        /// value type (0, false, Guid.Empty). An enum always holds a member, so it is never a
+        /// default value: callers test an enum at 0 themselves (AbstractParamEntityExtension).
         /// </summary>
         public static bool IsDefaultValues(this object value)
         {
@@ -102,7 +103,7 @@ namespace Pellarex.EstroAF
                 return IsNullDate((DateTime)value);
 
             Type type = value.GetType();
-            if (type.IsValueType)
+            if (type.IsValueType && !type.IsEnum)
                 return value.Equals(Activator.CreateInstance(type));
 
             return false;

@@ -100,7 +100,6 @@ namespace Pellarex.Tests.Business
                 dichiarazione.TipoDichiarazione = TipoDichiarazioneIntento.Progressiva;
                 Assert.Equal(new[]
                 {
-                    "TipoOperazione è un valore richiesto",
                     "Impostare la tipologia operazione",
                     "Le date inizio e fine validità devono essere nello stesso anno solare",
                     "Impostare l'importo",

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Pellarex.DistintaBase;
+using Pellarex.Distinte;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -26,6 +27,18 @@ namespace Pellarex.Tests.Business
             var engine = (CardEngineBase)TypeHelper.CreateNonPublic(engineQualifiedName, itemName);
             engine.SetCardEngineConfig(new CardEngineConfig { ItemName = itemName, TableName = itemName, PrimaryKeyName = primaryKeyName });
             engine.MenuItemInfo = new MenuItemConfig { Name = itemName, EntityQualifiedName = entity.GetType().AssemblyQualifiedName };
+            entity.Init(itemName, primaryKeyName);
+            entity.EntityState = CardEntityState.Added;
+            engine.SetBusinessEntity(entity);
+            return engine;
+        }
+
+        /// <summary>An active card as EngineFactory.CreateActiveCard builds it for saving: the engine created through TypeHelper from its "Type, Assembly" string, given its configuration and the entity the client sent.</summary>
+        private static ActiveCardEngineBase ActiveCardEngine(string engineQualifiedName, string itemName, string primaryKeyName, AbstractActiveCardEntity entity)
+        {
+            var engine = (ActiveCardEngineBase)TypeHelper.CreateNonPublic(engineQualifiedName, itemName);
+            engine.SetEngineConfig(new ActiveCardConfig { ItemName = itemName, TableName = itemName, PrimaryKey = primaryKeyName });
+            engine.MenuItemInfo = new MenuItemConfig { Name = itemName, EngineQualifiedName = engineQualifiedName, EntityQualifiedName = entity.GetType().AssemblyQualifiedName };
             entity.Init(itemName, primaryKeyName);
             entity.EntityState = CardEntityState.Added;
             engine.SetBusinessEntity(entity);
@@ -63,7 +76,7 @@ namespace Pellarex.Tests.Business
             }
         }
 
-        [Fact(Skip = "Written before the library built; fails under Mono on its setup (see README), not yet settled")]
+        [Fact]
         public void A_factory_calendar_is_refused_without_type_with_reversed_hours_and_with_incomplete_exceptions()
         {
             using (new ServerUserContext("mario"))
@@ -73,6 +86,8 @@ namespace Pellarex.Tests.Business
                 calendario.CodiceCalendario = "STD";
                 calendario.RigheEccezioni = new ObservableSlave1N<RigaEccezioni>();
                 calendario.RigheInclusioni = new ObservableSlave1N<RigaInclusioni>();
+                // The card engine names a rows list after its property (CardEngineBase.InitSlaveOneToMany); a row's message is bound to "list.index".
+                ((IObservableListInitialization)calendario.RigheEccezioni).Set(null, null, "RigheEccezioni");
                 calendario.Descrizione = "Turno unico";
                 Assert.Equal("TipoCalendario", engine.ExecuteCheckEntity().Single().Property);
 
@@ -84,36 +99,43 @@ namespace Pellarex.Tests.Business
                 calendario.RigheEccezioni.Add(new RigaEccezioni { Descrizione = "Ferie", DataInizio = new DateTime(2024, 8, 20), DataFine = new DateTime(2024, 8, 10) });
                 MessageList messages = engine.ExecuteCheckEntity();
 
-                Assert.Equal(new[] { "OraInizioAM", "OraInizioPM" }, messages.Where(m => m.Property != null).Select(m => m.Property));
-                Assert.Contains(messages, m => m.Text.Contains("Non è possibile impostare la Data Inizio maggiore della Data Fine"));
+                Assert.Equal(new[] { "OraInizioAM", "OraInizioPM", "RigheEccezioni.0" }, messages.Select(m => m.Property));
+                Assert.Contains("Non è possibile impostare la Data Inizio maggiore della Data Fine", messages.Last().Text);
             }
         }
 
-        [Fact(Skip = "Written before the library built; fails under Mono on its setup (see README), not yet settled")]
+        [Fact]
         public void The_mrp_settings_step_needs_an_input_a_calendar_and_the_properties_of_the_orders_it_generates()
         {
-            var mrp = (MRPEntity)TypeHelper.Create("Pellarex.ProduzioneAvanzata.MRPEntity, ProduzioneAvanzataEntity");
-            mrp.CurrentState = "Impostazioni";
-            mrp.ImpegniCliente = true;
-            mrp.CalendarioFabbrica = "STD";
-            mrp.DataCalcolo = new DateTime(2024, 5, 10);
-            mrp.DataPresuntoDisponileAl = new DateTime(2024, 5, 10);
-            Assert.True(CheckIsValid(mrp).IsEmpty);
-
-            mrp.ImpegniCliente = false;
-            mrp.CalendarioFabbrica = " ";
-            mrp.GeneraOrdiniFornitore = true;
-            mrp.DataPresuntoDisponileAl = new DateTime(2024, 5, 9);
-            MessageList messages = CheckIsValid(mrp);
-
-            Assert.Equal(new[]
+            // The entity is created under the user context the login fills (application date, fiscal year): its dynamic dates take their defaults from it.
+            using (var context = new ServerUserContext("mario"))
             {
-                "La data di presunta consegna non può essere minore della data calcolo",
-                "Selezionare un tipo di input",
-                "Impostare la Proprietà Ordine Fornitore",
-                "Impostare un calendario di fabbrica",
-            }, messages.Select(m => m.Text));
-            Assert.Equal(MessageType.Warning, messages.First().Type);
+                context.Context.SetData("DataApp", new DateTime(2024, 5, 10));
+                context.Context.SetData("DataInizioEsercizio", new DateTime(2024, 1, 1));
+                context.Context.SetData("DataFineEsercizio", new DateTime(2024, 12, 31));
+                var mrp = (MRPEntity)TypeHelper.Create("Pellarex.ProduzioneAvanzata.MRPEntity, ProduzioneAvanzataEntity");
+                mrp.CurrentState = "Impostazioni";
+                mrp.ImpegniCliente = true;
+                mrp.CalendarioFabbrica = "STD";
+                mrp.DataCalcolo = new DateTime(2024, 5, 10);
+                mrp.DataPresuntoDisponileAl = new DateTime(2024, 5, 10);
+                Assert.True(CheckIsValid(mrp).IsEmpty);
+
+                mrp.ImpegniCliente = false;
+                mrp.CalendarioFabbrica = " ";
+                mrp.GeneraOrdiniFornitore = true;
+                mrp.DataPresuntoDisponileAl = new DateTime(2024, 5, 9);
+                MessageList messages = CheckIsValid(mrp);
+
+                Assert.Equal(new[]
+                {
+                    "La data di presunta consegna non può essere minore della data calcolo",
+                    "Selezionare un tipo di input",
+                    "Impostare la Proprietà Ordine Fornitore",
+                    "Impostare un calendario di fabbrica",
+                }, messages.Select(m => m.Text));
+                Assert.Equal(MessageType.Warning, messages.First().Type);
+            }
         }
 
         [Fact]
@@ -182,6 +204,41 @@ namespace Pellarex.Tests.Business
                 situazione.DataDocumentoA = new DateTime(2024, 5, 10);
                 Assert.Equal("La Data Documento Da deve essere precedente alla Data Documento A", CheckIsValid(situazione).Single().Text);
                 Assert.Equal(new DateTime(2024, 6, 1), situazione.DataDocumentoDa);
+            }
+        }
+
+        [Fact]
+        public void Posting_bill_slips_needs_the_dates_a_causal_a_journal_and_warns_without_the_presentation_date()
+        {
+            // Created under the user context the login fills: the wizard's dates take their defaults from the application date.
+            using (var context = new ServerUserContext("mario"))
+            {
+                context.Context.SetData("DataApp", new DateTime(2024, 6, 3));
+                var contabilizzazione = (ContabilizzazioneDistinteEffettiEntity)TypeHelper.Create("Pellarex.Distinte.ContabilizzazioneDistinteEffettiEntity, Pellarex.Business");
+                contabilizzazione.CurrentState = "Filtri";
+                contabilizzazione.SezionaleContabile = "EF";
+                Assert.True(CheckIsValid(contabilizzazione).IsEmpty);
+
+                contabilizzazione.DataRegistrazione = DBHelper.NullDateValue;
+                contabilizzazione.CausaleContabile = " ";
+                contabilizzazione.DataPresentazione = DBHelper.NullDateValue;
+                MessageList messages = CheckIsValid(contabilizzazione);
+
+                Assert.Equal(new[] { "Compilare la Data Registrazione", "Compilare la Causale Contabile", "Compilare la Data Presentazione" }, messages.Select(m => m.Text));
+                Assert.Equal(new[] { "Error", "Error", "Warning" }, messages.Select(m => m.Type.ToString()));
+            }
+        }
+
+        [Fact]
+        public void A_bill_slip_is_refused_without_a_presentation_type_and_without_the_bank_it_goes_to()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var distinta = new DistinteEffettiEntity { DataDistinta = new DateTime(2024, 6, 3), Divisa = "EUR", Proprieta = "DFPN" };
+                ActiveCardEngineBase engine = ActiveCardEngine("Pellarex.Distinte.DistinteEffettiEngine, Pellarex.Business", "DistintaEffetti", "IdDistinta", distinta);
+
+                Assert.Equal(new[] { "Impostare il tipo di presentazione", "Impostare la banca" }, engine.ExecuteCheckEntity().Select(m => m.Text));
+                Assert.False(distinta.IsValidated);
             }
         }
     }
