@@ -10,18 +10,15 @@ namespace Pellarex.Produzione
     /// quotes (slave of RigaDocumentoSelezioniPreventiviMaster, linked on IdPreventivo), held as an
     /// item of the temporary table the procedure ANAGeneraOrdiniProduzionePreventivi fills. Each
     /// selected row with a positive quantity yields one production order; the generation reads it
-    /// joined to its quote header, so the header's number, customer and delivery date come along.
+    /// joined to its quote header, so the header's number, customer and delivery date come along:
+    /// those it takes from RigaDocumentoSelezioniPreventiviMaster, the row's own columns are here.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class RigaDocumentoSelezioniPFSlave : AbstractTempTableItem
+    public class RigaDocumentoSelezioniPFSlave : RigaDocumentoSelezioniPreventiviMaster
     {
         #region Membri privati
 
-        int mIdPreventivo;
-
         int mIdRiga;
-
-        string mNumeroPreventivo;
 
         string mArticolo;
 
@@ -29,37 +26,13 @@ namespace Pellarex.Produzione
 
         decimal mQta;
 
-        DateTime mDataPrevistaConsegna;
-
-        int mIdAnagrafica;
-
-        string mRagioneSociale;
-
         string mCausaleAnalitica;
-
-        string mCommessa;
 
         string mSottoCommessa;
 
         #endregion
 
         #region Proprietà
-
-        [DataMember]
-        [Column(Name = "IdPreventivo")]
-        public int IdPreventivo
-        {
-            get { return this.mIdPreventivo; }
-            set
-            {
-                if (this.mIdPreventivo != value)
-                {
-                    this.RaiseNotifyPropertyChanging("IdPreventivo");
-                    this.mIdPreventivo = value;
-                    this.RaiseNotifyPropertyChanged("IdPreventivo");
-                }
-            }
-        }
 
         [DataMember]
         [Column(Name = "IdRiga")]
@@ -73,22 +46,6 @@ namespace Pellarex.Produzione
                     this.RaiseNotifyPropertyChanging("IdRiga");
                     this.mIdRiga = value;
                     this.RaiseNotifyPropertyChanged("IdRiga");
-                }
-            }
-        }
-
-        [DataMember]
-        [Column(Name = "NumeroPreventivo")]
-        public string NumeroPreventivo
-        {
-            get { return this.mNumeroPreventivo; }
-            set
-            {
-                if (this.mNumeroPreventivo != value)
-                {
-                    this.RaiseNotifyPropertyChanging("NumeroPreventivo");
-                    this.mNumeroPreventivo = value;
-                    this.RaiseNotifyPropertyChanged("NumeroPreventivo");
                 }
             }
         }
@@ -145,54 +102,6 @@ namespace Pellarex.Produzione
         }
 
         [DataMember]
-        [Column(Name = "DataPrevistaConsegna")]
-        public DateTime DataPrevistaConsegna
-        {
-            get { return this.mDataPrevistaConsegna; }
-            set
-            {
-                if (this.mDataPrevistaConsegna != value)
-                {
-                    this.RaiseNotifyPropertyChanging("DataPrevistaConsegna");
-                    this.mDataPrevistaConsegna = value;
-                    this.RaiseNotifyPropertyChanged("DataPrevistaConsegna");
-                }
-            }
-        }
-
-        [DataMember]
-        [Column(Name = "IdAnagrafica")]
-        public int IdAnagrafica
-        {
-            get { return this.mIdAnagrafica; }
-            set
-            {
-                if (this.mIdAnagrafica != value)
-                {
-                    this.RaiseNotifyPropertyChanging("IdAnagrafica");
-                    this.mIdAnagrafica = value;
-                    this.RaiseNotifyPropertyChanged("IdAnagrafica");
-                }
-            }
-        }
-
-        [DataMember]
-        [Column(Name = "RagioneSociale")]
-        public string RagioneSociale
-        {
-            get { return this.mRagioneSociale; }
-            set
-            {
-                if (this.mRagioneSociale != value)
-                {
-                    this.RaiseNotifyPropertyChanging("RagioneSociale");
-                    this.mRagioneSociale = value;
-                    this.RaiseNotifyPropertyChanged("RagioneSociale");
-                }
-            }
-        }
-
-        [DataMember]
         [Column(Name = "CodCausaleAnaCom")]
         public string CausaleAnalitica
         {
@@ -204,22 +113,6 @@ namespace Pellarex.Produzione
                     this.RaiseNotifyPropertyChanging("CausaleAnalitica");
                     this.mCausaleAnalitica = value;
                     this.RaiseNotifyPropertyChanged("CausaleAnalitica");
-                }
-            }
-        }
-
-        [DataMember]
-        [Column(Name = "CodCommessa")]
-        public string Commessa
-        {
-            get { return this.mCommessa; }
-            set
-            {
-                if (this.mCommessa != value)
-                {
-                    this.RaiseNotifyPropertyChanging("Commessa");
-                    this.mCommessa = value;
-                    this.RaiseNotifyPropertyChanged("Commessa");
                 }
             }
         }
