@@ -8,18 +8,15 @@ namespace Pellarex.Produzione
     /// <summary>
     /// Deposit row of the requirements-analysis simulation step (RigheSelezioneDepositi), held as an
     /// item of a temporary table filled from MAGDepositi; the rows the user selects (IsSelected) are
-    /// the deposits the availability is computed on.
+    /// the deposits the availability is computed on. Deposito and Descrizione come from the
+    /// warehouse's deposit row (RigaDepositiTempTable).
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class RigaSelezioneDepositi : AbstractTempTableItem
+    public class RigaSelezioneDepositi : Pellarex.Magazzino.RigaDepositiTempTable
     {
         #region Membri privati
 
         TipoDeposito mTipoDeposito;
-
-        string mDeposito;
-
-        string mDescrizione;
 
         string mMagazzino;
 
@@ -43,38 +40,6 @@ namespace Pellarex.Produzione
                     this.RaiseNotifyPropertyChanging("TipoDeposito");
                     this.mTipoDeposito = value;
                     this.RaiseNotifyPropertyChanged("TipoDeposito");
-                }
-            }
-        }
-
-        [DataMember]
-        [Column(Name = "Deposito")]
-        public string Deposito
-        {
-            get { return this.mDeposito; }
-            set
-            {
-                if (this.mDeposito != value)
-                {
-                    this.RaiseNotifyPropertyChanging("Deposito");
-                    this.mDeposito = value;
-                    this.RaiseNotifyPropertyChanged("Deposito");
-                }
-            }
-        }
-
-        [DataMember]
-        [Column(Name = "Descrizione")]
-        public string Descrizione
-        {
-            get { return this.mDescrizione; }
-            set
-            {
-                if (this.mDescrizione != value)
-                {
-                    this.RaiseNotifyPropertyChanging("Descrizione");
-                    this.mDescrizione = value;
-                    this.RaiseNotifyPropertyChanged("Descrizione");
                 }
             }
         }
