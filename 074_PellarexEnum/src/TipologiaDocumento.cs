@@ -476,7 +476,6 @@ namespace Pellarex.Enum
         FatturaEsteraEmessa = 481,
         FatturaEsteraRicevuta = 482,
         FatturaEsteraOmaggio = 483,
-        effettievettoriali = 484,
         ChequeIncasso = 485,
         ChequePagamento = 486,
         FatturaInfissoACC = 487,

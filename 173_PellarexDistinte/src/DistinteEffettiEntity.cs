@@ -31,7 +31,7 @@ namespace Pellarex.Distinte
         {
             get
             {
-                return TipologiaDocumento.effettievettoriali;
+                return TipologiaDocumento.DistintaEffetti;
             }
         }
 
