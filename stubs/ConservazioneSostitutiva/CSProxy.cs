@@ -10,12 +10,10 @@ namespace Pellarex.Servizi
     public class CSProxy
     {
         private readonly string mUserName;
-        private readonly bool mIsDebugMode;
 
         public CSProxy(string userName, string password, bool isDebugMode)
         {
             mUserName = userName;
-            mIsDebugMode = isDebugMode;
         }
 
         public SoapResult GetTicketGuidSingolo() { return Rifiuto(); }

@@ -12,13 +12,11 @@ namespace Pellarex.Servizi
     {
         private readonly string mCodiceAzienda;
         private readonly string mUserName;
-        private readonly bool mIsDebugMode;
 
         public SBProxy(string codiceAzienda, string userName, string password, bool isDebugMode)
         {
             mCodiceAzienda = codiceAzienda;
             mUserName = userName;
-            mIsDebugMode = isDebugMode;
         }
 
         public SignBookServiceResult CheckConnection() { return Rifiuto(); }
