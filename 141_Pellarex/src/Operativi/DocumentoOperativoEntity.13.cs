@@ -29,36 +29,13 @@ namespace Pellarex.Operativi
         }
 
         /// <summary>
-        /// True while a TemporaryDisabledAnagraficaEdit scope is open.
-        /// </summary>
-        public bool AnagraficaEditDisabilitata { get; private set; }
-
-        /// <summary>
-        /// Marks the anagrafica as not editable until the returned object is disposed, then puts
-        /// back the state it had (nested scopes keep it disabled until the outer one ends).
+        /// Scope in which the anagrafica is not edited. No code reads an edit state, so there is
+        /// nothing to set or put back: the using block of the caller takes null.
         /// </summary>
         public IDisposable TemporaryDisabledAnagraficaEdit(out DecimalFormatter qtaFormatter)
         {
             qtaFormatter = new DecimalFormatter();
-            return new AnagraficaEditScope(this);
-        }
-
-        private class AnagraficaEditScope : IDisposable
-        {
-            private readonly DocumentoOperativoEntity mEntity;
-            private readonly bool mPrecedente;
-
-            public AnagraficaEditScope(DocumentoOperativoEntity entity)
-            {
-                mEntity = entity;
-                mPrecedente = entity.AnagraficaEditDisabilitata;
-                entity.AnagraficaEditDisabilitata = true;
-            }
-
-            public void Dispose()
-            {
-                mEntity.AnagraficaEditDisabilitata = mPrecedente;
-            }
+            return null;
         }
         #endregion
     }
