@@ -283,7 +283,7 @@ namespace Pellarex.Operativi
                 // the parent with no components and marks rows in error.
                 if (docDBlst.Count == 0)
                 {
-                    Entity.SetRigheInError("Nessuna riga selezionata.", TipoMessaggioRiga.Errore);
+                    Entity.SetRigheInError("Nessuna riga selezionata.", MessageType.Error);
                 }
                 else
                 {

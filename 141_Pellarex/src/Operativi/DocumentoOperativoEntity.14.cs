@@ -30,9 +30,9 @@ namespace Pellarex.Operativi
             get { return mRigheErrore; }
         }
 
-        public void SetRigheInError(string messaggio, TipoMessaggioRiga tipoMessaggio)
+        public void SetRigheInError(string messaggio, MessageType tipoMessaggio)
         {
-            RigheErrore.Add(new RigaErrore { TipoErrore = MessageType.Error, Messaggio = messaggio });
+            RigheErrore.Add(new RigaErrore { TipoErrore = tipoMessaggio, Messaggio = messaggio });
         }
 
         /// <summary>
