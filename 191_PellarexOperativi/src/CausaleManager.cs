@@ -9,8 +9,8 @@ namespace Pellarex.Operativi
     public class CausaleManager
     {
         /// <summary>
-        /// What the causal is looked up for: date, row and document type, causal code, article and
-        /// its variants.
+        /// What the causal is looked up for: date, causal code and article. The row and document
+        /// type and the variants the caller passes are not read by the lookup.
         /// </summary>
         public class _GetParam
         {
@@ -18,25 +18,17 @@ namespace Pellarex.Operativi
                 TipologiaDocumento tipoDocumento, string causale, bool defaultTestaMovimento, string articolo, VariantiAttributi varianti)
             {
                 ConfigHelper = configHelper;
-                EDIEnvironment = ediEnvironment;
                 Data = data;
-                TipoRiga = tipoRiga;
-                TipoDocumento = tipoDocumento;
                 Causale = causale;
                 DefaultTestaMovimento = defaultTestaMovimento;
                 Articolo = articolo;
-                Varianti = varianti;
             }
 
             public ConfigHelper ConfigHelper { get; private set; }
-            public EDIEnvironment EDIEnvironment { get; private set; }
             public DateTime Data { get; private set; }
-            public TipoRigaDocumento TipoRiga { get; private set; }
-            public TipologiaDocumento TipoDocumento { get; private set; }
             public string Causale { get; private set; }
             public bool DefaultTestaMovimento { get; private set; }
             public string Articolo { get; private set; }
-            public VariantiAttributi Varianti { get; private set; }
             public bool UsaDateContabili { get; set; }
         }
     }
