@@ -127,7 +127,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void DisponibilitaArticoliDettagli_OnDetailGetEntity(OpenDetailArg arg)
         {
-            CruscottoArticoliDisponibilitaDettagli currentDisponibile= (DisponibilitaArticoliDettagli as ListControlDescriptorBase).CurrentItem as CruscottoArticoliDisponibilitaDettagli;
+            CruscottoArticoliDisponibilita currentDisponibile= (DisponibilitaArticoliDettagli as ListControlDescriptorBase).CurrentItem as CruscottoArticoliDisponibilita;
             CruscottoArticoliIndiciEntity currentDetail = mServerCommand.GetEntity<CruscottoArticoliIndiciEntity>("CruscottoArticoliIndici");
             // Every quantity is formatted with the current user's warehouse quantity format, so
             // the detail matches the list.

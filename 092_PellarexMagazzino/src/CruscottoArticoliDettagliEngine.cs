@@ -167,7 +167,7 @@ namespace Pellarex.Magazzino
 
             // Both paths create the temp table under the same name and row type, so the entity
             // field is filled whichever path is taken.
-            return CreateTempTable<CruscottoArticoliDisponibilitaDettagli>("DisponibilitaArticoliDettagliFiltrata", miaString.ToString(), parameters);
+            return CreateTempTable<CruscottoArticoliDisponibilita>("DisponibilitaArticoliDettagliFiltrata", miaString.ToString(), parameters);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace Pellarex.Magazzino
             // drives the joins, the conditions and the parameters.
             dataLayer.AggiungiParametriFiltriAttributi(filtriAttributi, parameters, "");
 
-            return CreateTempTable<CruscottoArticoliDisponibilitaDettagli>("DisponibilitaArticoliDettagliFiltrata", miaString.ToString(), parameters);
+            return CreateTempTable<CruscottoArticoliDisponibilita>("DisponibilitaArticoliDettagliFiltrata", miaString.ToString(), parameters);
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace Pellarex.Magazzino
 
                 // Table names, entity types and sort strings pair by position. The empty string
                 // leaves the detail table without an order.
-                var tempTables = CreateTempTableSP<CruscottoArticoliDisponibilita, CruscottoArticoliDisponibilitaDettagli>
+                var tempTables = CreateTempTableSP<CruscottoArticoliDisponibilita, CruscottoArticoliDisponibilita>
                     (new string[] { "DisponibilitaArticoli", "DisponibilitaArticoliDettagli" }
                     , "MAGCruscottoArticoli", dataparams
                     , new string[] {"CodArt, CodDep", String.Empty}
