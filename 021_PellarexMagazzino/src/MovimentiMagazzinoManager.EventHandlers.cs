@@ -1524,11 +1524,11 @@ namespace Pellarex.Magazzino
             paramEntity.CausaleAnalitica = (!string.IsNullOrWhiteSpace(riga.CausaleAnalitica)) ? riga.CausaleAnalitica : Entity.CausaleAnaliticaCommessa;
             paramEntity.RigaNuova = string.IsNullOrWhiteSpace(riga.Articolo);
 
-            mEsplosioneDistintaBase = mServerCommand.GetEntity<Pellarex.DistintaBase.EsplosioneDistintaBaseEntity>(AnagraficheCachedSubEntities.EsplosioneDistintaBaseMagazzino, paramEntity);
+            mEsplosioneDistintaBase = mServerCommand.GetEntity<Pellarex.DistintaBase.EsplosioneDistintaBaseEntity>(ItemName.EsplosioneDistintaBaseMagazzino, paramEntity);
 
             mEsplosioneDistintaBase.RigaDocumentoEsplosioneDistinta = Entity.GeneraParametriEsplosioneDistinta(riga);
             
-            EsplosioneDistintaBaseResultMovimento result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultMovimento>(AnagraficheCachedSubEntities.EsplosioneDistintaBaseMagazzino, mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
+            EsplosioneDistintaBaseResultMovimento result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultMovimento>(ItemName.EsplosioneDistintaBaseMagazzino, mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
 
             // A null result means the modal was closed without confirming, so nothing changes.
             if(result != null)
@@ -1565,21 +1565,21 @@ namespace Pellarex.Magazzino
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if(distintaBaseInfo.IsValid)
-                            base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBase, distintaBaseInfo.IdDistinta);
+                            base.ClientCommand.ShowCard(ItemName.DistintaBase, distintaBaseInfo.IdDistinta);
                         break;
                     }
                 case TipoDistintaBase.DistintaBaseKit:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if (distintaBaseInfo.IsValid)
-                            base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseKit, distintaBaseInfo.IdDistinta);
+                            base.ClientCommand.ShowCard(ItemName.Kit, distintaBaseInfo.IdDistinta);
                         break;
                     }
                 case TipoDistintaBase.DistintaBaseBundle:
                     {
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
                         if (distintaBaseInfo.IsValid)
-                            base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseBundle, distintaBaseInfo.IdDistinta);
+                            base.ClientCommand.ShowCard(ItemName.Boundle, distintaBaseInfo.IdDistinta);
                         break;
                     }
                 case TipoDistintaBase.DistintaBaseNeutra:
@@ -1593,7 +1593,7 @@ namespace Pellarex.Magazzino
                         string codArticolo = articolo.Substring(0, articolo.IndexOf(parametriAzienda.GenerazioneArticoliSeparatore1));
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, codArticolo);
                         if (distintaBaseInfo.IsValid)
-                            base.ClientCommand.ShowCard(CustomViews.GestioneDistintaBaseNeutra, distintaBaseInfo.IdDistinta);
+                            base.ClientCommand.ShowCard(ItemName.DistintaBaseNeutra, distintaBaseInfo.IdDistinta);
                         break;
                     }
             }
@@ -1735,7 +1735,7 @@ namespace Pellarex.Magazzino
                     }
                 case TipoAnagraficaOperativa.CassaCorrispettivi:
                     {
-                        IdAnagrafica.ViewName = CustomViews.CasseCorrispettivi;
+                        IdAnagrafica.ViewName = ItemName.CassaCorrispettivi;
                         break;
                     }
                 default:
@@ -2059,13 +2059,13 @@ namespace Pellarex.Magazzino
         {
             MessageList messageList = new MessageList();
 
-            ImportazioneXlsMovimentiMagazzinoEntity importazioneXlsMovimentoMagazzino = mServerCommand.GetEntity<ImportazioneXlsMovimentiMagazzinoEntity>(AnagraficheCachedSubEntities.ImportazioneXlsMovimentoMagazzino);
+            ImportazioneXlsMovimentiMagazzinoEntity importazioneXlsMovimentoMagazzino = mServerCommand.GetEntity<ImportazioneXlsMovimentiMagazzinoEntity>(ItemName.ImportazioneXlsMovimentoMagazzino);
             // The modal receives a clone with empty rows and details, so only imported data comes
             // back.
             importazioneXlsMovimentoMagazzino.CardEntity = Entity.Clone() as MovimentiMagazzinoEntity;
             ((MovimentiMagazzinoEntity)importazioneXlsMovimentoMagazzino.CardEntity).RigheDocumento = new ObservableSlave1N<RigaDocumento>();
             ((MovimentiMagazzinoEntity)importazioneXlsMovimentoMagazzino.CardEntity).DettagliMovimentazione = new List<RigaDettaglioMovimentazioneBase>();
-            ImportazioneXlsModalResult result = ClientCommand.ShowModal<ImportazioneXlsModalResult>(AnagraficheCachedSubEntities.ImportazioneXlsMovimentoMagazzino, importazioneXlsMovimentoMagazzino);
+            ImportazioneXlsModalResult result = ClientCommand.ShowModal<ImportazioneXlsModalResult>(ItemName.ImportazioneXlsMovimentoMagazzino, importazioneXlsMovimentoMagazzino);
             if (result != null)
             {
                 MovimentiMagazzinoEntity movimentoImportatoDaXls = JsonHelper.Deserialize<MovimentiMagazzinoEntity>(result.JsonResult);
@@ -2233,7 +2233,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void EsportaTemplateMovimentoMagazzinoDaXls()
         {
-            EsportazioneTemplateXlsEntity templateXlsEntity = mServerCommand.GetEntity<EsportazioneTemplateXlsEntity>(AnagraficheCachedSubEntities.EsportazioneTemplateXls);
+            EsportazioneTemplateXlsEntity templateXlsEntity = mServerCommand.GetEntity<EsportazioneTemplateXlsEntity>(ItemName.EsportazioneTemplateXls);
             templateXlsEntity.ColonneDaEsportarePerTemplate.ColonneTesta = new List<string>() { PropertyNames.CausaleMagazzino, PropertyNames.Deposito, PropertyNames.CausaleMagazzino2,
                 PropertyNames.Deposito2, PropertyNames.TipologiaAnagrafica, PropertyNames.IdAnagrafica, PropertyNames.DataRegistrazione, PropertyNames.DataDocumento, PropertyNames.NumeroDocumento, PropertyNames.Bollettario,
                 PropertyNames.Commento, PropertyNames.CausaleAnaliticaCommessa, PropertyNames.Commessa, PropertyNames.SottoCommessa,};
@@ -2477,7 +2477,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void ApriStampaEtichetteBarCode(RigaDocumento riga = null)
         {
-            StampaEtichetteBarCodeDocumentiEntity paramEntya = mServerCommand.GetEntity<StampaEtichetteBarCodeDocumentiEntity>(AnagraficheCachedSubEntities.StampaEtichetteBarCodeDocumenti);
+            StampaEtichetteBarCodeDocumentiEntity paramEntya = mServerCommand.GetEntity<StampaEtichetteBarCodeDocumentiEntity>(ItemName.StampaEtichetteBarCodeDocumenti);
             paramEntya.TipologiaDocumento = TipologiaDocumento.BolleScaricoMateriali;
             switch (Entity.TipologiaAnagrafica)
             {
@@ -2529,7 +2529,7 @@ namespace Pellarex.Magazzino
                 paramEntya.ArticoloA = riga.Articolo;
             }
 
-            base.ClientCommand.ShowActionView(AnagraficheCachedSubEntities.StampaEtichetteBarCodeDocumenti, paramEntya);
+            base.ClientCommand.ShowActionView(ItemName.StampaEtichetteBarCodeDocumenti, paramEntya);
         }
 
         /// <summary>
