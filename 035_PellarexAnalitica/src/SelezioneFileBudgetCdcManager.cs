@@ -39,7 +39,7 @@ namespace Pellarex.Analitica
             base.OnInit();
             mServerCommand = CreateCommand<ModalCommand>();
             SelezioneFile.ShowFullPath = true;
-            Esercizio.ViewName = AnagraficheViews.Esercizi;
+            Esercizio.ViewName = Common.ItemName.Esercizi;
         }
 
         protected override void OnDataLoaded()
