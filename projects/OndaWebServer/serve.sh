@@ -31,6 +31,7 @@ for wpf in WpfEstro.dll WpfEstro.pdb Microsoft.Web.WebView2.Wpf.dll; do
     mv -f "$site/bin/$wpf" "$site/Estro/"
   fi
 done
+cp "$here/Configurator.xml" "$site/Estro/"
 cd "$site"
 export MONO_IOMAP=all
 exec mono "$start" 127.0.0.1 "$port" /appserver:.,/AppServer:.
