@@ -275,12 +275,12 @@ namespace Pellarex.EstroAF.WPF
                         {
                             // Generic styles are merged first, then the current theme's
                             // dictionary, whose path is built from the theme name.
-                            Source = new Uri("/WpfFluentNavigator;component/Themes/Generic.xaml",
+                            Source = new Uri("/WpfEstro;component/Themes/Generic.xaml",
                                 System.UriKind.Relative)
                         },
                         new ResourceDictionary
                         {
-                            Source = new Uri("/WpfFluentNavigator;component/Themes/" + NavigatorTheme.Instance.ThemeName + "/Theme.xaml",
+                            Source = new Uri("/WpfEstro;component/Themes/" + NavigatorTheme.Instance.ThemeName + "/Theme.xaml",
                                 System.UriKind.Relative)
                         }
                     }

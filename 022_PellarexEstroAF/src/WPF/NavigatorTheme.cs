@@ -13,7 +13,7 @@ namespace Pellarex.EstroAF.WPF
 
         public void ApplyUserSetting(Pellarex.EstroAF.Core.UIUserSettings settings)
         {
-            // Control themes are applied before navigator themes, each keyed by its assembly name.
+            // Control themes are applied before navigator themes, each keyed by its name.
             base.ApplyUserSetting<ControlThemeManager>("WpfControls", settings);
             base.ApplyUserSetting<NavigatorThemeManager>("WpfFluentNavigator", settings);
         }

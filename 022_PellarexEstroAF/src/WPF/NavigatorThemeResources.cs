@@ -88,10 +88,10 @@ namespace Pellarex.EstroAF.WPF
         {
             FontFamily = new System.Windows.Media.FontFamily("Calibri");
             // The part after '#' is the family name inside the font files in the Resources folder
-            // of the WpfFluentNavigator assembly. The fonts must be embedded there as resources.
-            var iconRegularFF = new System.Windows.Media.FontFamily(new Uri(@"pack://application:,,,/WpfFluentNavigator;component/"), "./Resources/#Font Awesome 5 Free Regular");
+            // of the WpfEstro assembly. The fonts must be embedded there as resources.
+            var iconRegularFF = new System.Windows.Media.FontFamily(new Uri(@"pack://application:,,,/WpfEstro;component/"), "./Resources/#Font Awesome 5 Free Regular");
             IconFontRegularTypeface = new Typeface(iconRegularFF, System.Windows.FontStyles.Normal, System.Windows.FontWeights.Normal, System.Windows.FontStretches.Normal);
-            var iconSolidFF = new System.Windows.Media.FontFamily(new Uri(@"pack://application:,,,/WpfFluentNavigator;component/"), "./Resources/#Font Awesome 5 Free Solid");
+            var iconSolidFF = new System.Windows.Media.FontFamily(new Uri(@"pack://application:,,,/WpfEstro;component/"), "./Resources/#Font Awesome 5 Free Solid");
             IconFontSolidTypeface = new Typeface(iconSolidFF, System.Windows.FontStyles.Normal, System.Windows.FontWeights.Normal, System.Windows.FontStretches.Normal);
 
             FontColor = (Brush)mObject.TryFindResource("Navigator.Font.Color");

@@ -36,9 +36,9 @@ namespace Pellarex.EstroAF.Core
 
             #region framework enums
 
-            // The framework list is a resource embedded in WpfControls and loaded through a pack
+            // The framework list is a resource embedded in WpfEstro and loaded through a pack
             // URI.
-            xDocument = XDocument.Load(Application.GetResourceStream(GetUri("WpfControls", "Utility/ControlEnum.xml")).Stream);
+            xDocument = XDocument.Load(Application.GetResourceStream(GetUri("WpfEstro", "Utility/ControlEnum.xml")).Stream);
             result.AddRange(ReadEnum(xDocument.Root, isFramework: true, isCustom: false, isScript:false));
             #endregion
 

@@ -101,7 +101,7 @@ namespace Pellarex.EstroAF.WPF
 			this.Focusable = false;
 			if (!WpfUtility.IsDesignMode(this))
 			{
-				string genericXaml = "/WpfCharts;component/Themes/Generic.xaml";
+				string genericXaml = "/WpfEstro;component/Themes/Generic.xaml";
 				// The theme dictionary is merged into the application resources only once. This
 				// needs Application.Current outside design mode.
 				if (Application.Current.Resources.MergedDictionaries.FirstOrDefault(a => a.Source != null && a.Source.OriginalString == genericXaml) == null)

@@ -145,7 +145,7 @@ namespace Pellarex.EstroAF.WPF
 
 			if (!WpfUtility.IsDesignMode(this))
 			{
-				string genericXaml = "/WpfCharts;component/Themes/Generic.xaml";
+				string genericXaml = "/WpfEstro;component/Themes/Generic.xaml";
 				// The resource dictionary is merged into the application only when no dictionary
 				// with the same source string is already there, so several instances add it only
 				// once. This step is skipped in the designer.

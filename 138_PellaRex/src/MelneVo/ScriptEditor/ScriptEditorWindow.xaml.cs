@@ -904,7 +904,7 @@ namespace Pellarex.EstroAF.ScriptEditor
                 CompletionWindow locCompletionWindow = new CompletionWindow(this.textEditor.TextArea);
                 locCompletionWindow.Width = 900;
                 locCompletionWindow.Owner = this;
-                ResourceDictionary locResDict = new ResourceDictionary { Source = new Uri("/WpfScriptEditor;component/CompositionResources.xaml", UriKind.Relative) };
+                ResourceDictionary locResDict = new ResourceDictionary { Source = new Uri("/WpfEstro;component/CompositionResources.xaml", UriKind.Relative) };
                 locCompletionWindow.Resources.MergedDictionaries.Add(locResDict);
 
                 locCompletionWindow.Closed += CompletionWindow_Closed;

@@ -2,7 +2,7 @@ namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Access point to the controls' theme manager and its resources, loaded by ThemeFactory under
-    /// the assembly name "WpfControls".
+    /// the name "WpfControls".
     /// </summary>
     public static class ControlTheme
     {

@@ -144,11 +144,11 @@ namespace Pellarex.EstroAF.WPF
 		public void Initialize()
 		{
 			FontFamily = (System.Windows.Media.FontFamily)mObject.TryFindResource("Application.FontFamily");
-			// The font files are looked up in the Resources folder of the WpfControls assembly.
+			// The font files are looked up in the Resources folder of the WpfEstro assembly.
 			// The text after '#' selects the family name inside those files.
-			System.Windows.Media.FontFamily lFontFamily = new System.Windows.Media.FontFamily(new System.Uri("pack://application:,,,/WpfControls;component/"), "./Resources/#Font Awesome 5 Free Regular");
+			System.Windows.Media.FontFamily lFontFamily = new System.Windows.Media.FontFamily(new System.Uri("pack://application:,,,/WpfEstro;component/"), "./Resources/#Font Awesome 5 Free Regular");
 			IconFontRegularTypeface = new Typeface(lFontFamily, System.Windows.FontStyles.Normal, System.Windows.FontWeights.Normal, System.Windows.FontStretches.Normal);
-			System.Windows.Media.FontFamily lSolidFontFamily = new System.Windows.Media.FontFamily(new System.Uri("pack://application:,,,/WpfControls;component/"), "./Resources/#Font Awesome 5 Free Solid");
+			System.Windows.Media.FontFamily lSolidFontFamily = new System.Windows.Media.FontFamily(new System.Uri("pack://application:,,,/WpfEstro;component/"), "./Resources/#Font Awesome 5 Free Solid");
 			IconFontSolidTypeface = new Typeface(lSolidFontFamily, System.Windows.FontStyles.Normal, System.Windows.FontWeights.Normal, System.Windows.FontStretches.Normal);
 
 			FontColor = (System.Windows.Media.Brush)mObject.TryFindResource("Font.Color");
@@ -269,8 +269,8 @@ namespace Pellarex.EstroAF.WPF
 
 
 	/// <summary>
-	/// Keeps one ThemeLoader per assembly name, matched without regard to case through ToLower. A
-	/// null name throws at ToLower.
+	/// Keeps one ThemeLoader per name ("WpfControls" for the controls, "WpfFluentNavigator" for the
+	/// navigator), matched without regard to case through ToLower. A null name throws at ToLower.
 	/// </summary>
 	public class ThemeFactory
 	{
@@ -282,14 +282,14 @@ namespace Pellarex.EstroAF.WPF
 		static Dictionary<string, object> Instances = new Dictionary<string, object>();
 
 		/// <summary>
-		/// Only the first call for an assembly loads a theme. Later calls ignore themeCode and
+		/// Only the first call for a name loads a theme. Later calls ignore themeCode and
 		/// fontSizeIncrement and return the existing manager.
 		/// </summary>
 		public static T Create<T>(int themeCode, string assemblyName, int fontSizeIncrement = 0) where T : IThemeManager, new()
 		{
 			if (!Instances.ContainsKey(assemblyName.ToLower()))
 			{
-				ThemeLoader<T> lLoader = new ThemeLoader<T>(assemblyName);
+				ThemeLoader<T> lLoader = new ThemeLoader<T>();
 				T tmpTheme = lLoader.LoadTheme(themeCode, fontSizeIncrement);
 				// The loader is cached only after LoadTheme returns, so a failed load leaves
 				// nothing cached and the next call tries again.
@@ -306,7 +306,7 @@ namespace Pellarex.EstroAF.WPF
 
 		/// <summary>
 		/// Returns default(T), which is null for a class, when Create has not yet run for this
-		/// assembly.
+		/// name.
 		/// </summary>
 		public static T Get<T>(string assemblyName) where T : IThemeManager, new()
 		{
@@ -350,7 +350,7 @@ namespace Pellarex.EstroAF.WPF
 		}
 
 		/// <summary>
-		/// Does nothing when no loader exists for the assembly. T must be the type that was used
+		/// Does nothing when no loader exists for the name. T must be the type that was used
 		/// with ThemeFactory.Create.
 		/// </summary>
 		public void ApplyUserSetting<T>(string assemblyName, Pellarex.EstroAF.Core.UIUserSettings settings) where T : IThemeManager, new()
@@ -394,14 +394,12 @@ namespace Pellarex.EstroAF.WPF
 
 
 	/// <summary>
-	/// Static fields are shared by every loader with the same T, even across assemblies. Only one
-	/// theme dictionary per T stays merged, and loading a theme for one assembly removes the
+	/// Static fields are shared by every loader with the same T, even under different names. Only
+	/// one theme dictionary per T stays merged, and loading a theme for one name removes the
 	/// dictionary of another.
 	/// </summary>
 	class ThemeLoader<T> where T : IThemeManager, new()
 	{
-		string mAssemblyName;
-
 		event EventHandler mThemeChanged;
 		public event EventHandler ThemeChanged
 		{
@@ -451,9 +449,8 @@ namespace Pellarex.EstroAF.WPF
 			return lThemeName;
 		}
 
-        public ThemeLoader(string assemblyName)
+        public ThemeLoader()
         {
-			mAssemblyName = assemblyName;
 			LoadGenericXaml();
 		}
 
@@ -478,11 +475,11 @@ namespace Pellarex.EstroAF.WPF
 
 		/// <summary>
 		/// Needs Application.Current to exist. Matching on OriginalString keeps Generic.xaml from
-		/// being merged twice when several loaders are created for the same assembly.
+		/// being merged twice, since every loader loads the same WpfEstro dictionaries.
 		/// </summary>
 		void LoadGenericXaml()
 		{
-			var lGenericXaml = new Uri("/" + mAssemblyName + ";component/Themes/Generic.xaml", UriKind.Relative);
+			var lGenericXaml = new Uri("/WpfEstro;component/Themes/Generic.xaml", UriKind.Relative);
 			
 			if (!Application.Current.Resources.MergedDictionaries.Any(a => a.Source != null && a.Source.OriginalString == lGenericXaml.OriginalString))
 				Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = lGenericXaml });
@@ -493,7 +490,7 @@ namespace Pellarex.EstroAF.WPF
 		{
 			string lThemeName = GetThemeName(themeCode);
 
-			var resUri = new Uri("/" + mAssemblyName + ";component/Themes/" + lThemeName + "/Theme.xaml", UriKind.Relative);
+			var resUri = new Uri("/WpfEstro;component/Themes/" + lThemeName + "/Theme.xaml", UriKind.Relative);
 
 			// Removing the previous theme keeps only one theme dictionary merged. Without this,
 			// keys defined only in the old theme would still resolve.

@@ -10,7 +10,7 @@ using Pellarex.EstroAF.Core;
 namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
-    /// Lets the controls run inside a designer process: it loads the WpfControls theme, supplies
+    /// Lets the controls run inside a designer process: it loads the controls' theme, supplies
     /// fixed number and date formats and resolves assemblies from configured bin folders.
     /// </summary>
     public class DesignerSupport
@@ -19,12 +19,12 @@ namespace Pellarex.EstroAF.WPF.Core
         /// Created lazily by Current on first access, with no locking around the creation.
         /// </summary>
         private static DesignerSupport mCurrent = null;
-        public static readonly Uri LightThemeUri = new Uri("/WpfControls;component/Themes/Light/Theme.xaml", UriKind.Relative);
+        public static readonly Uri LightThemeUri = new Uri("/WpfEstro;component/Themes/Light/Theme.xaml", UriKind.Relative);
 
-        public static readonly Uri LibraryUri = new Uri("/WpfControls;component/Themes/Generic.xaml", UriKind.Relative);
+        public static readonly Uri LibraryUri = new Uri("/WpfEstro;component/Themes/Generic.xaml", UriKind.Relative);
 
         /// <summary>
-        /// These dictionaries load when the instance is built, so the WpfControls assembly must
+        /// These dictionaries load when the instance is built, so the WpfEstro assembly must
         /// already be resolvable through its pack URI.
         /// </summary>
         private ResourceDictionary LightThemeResource = new ResourceDictionary { Source = DesignerSupport.LightThemeUri };

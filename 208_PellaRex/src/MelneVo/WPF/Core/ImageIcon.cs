@@ -187,7 +187,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 // In design mode the theme is not available, so the font is loaded from the
                 // assembly resources.
-                var familly = new FontFamily(new System.Uri("pack://application:,,,/WpfControls;component/"), "./Resources/#Font Awesome 5 Free Solid");
+                var familly = new FontFamily(new System.Uri("pack://application:,,,/WpfEstro;component/"), "./Resources/#Font Awesome 5 Free Solid");
                 Typeface = new Typeface(familly, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             }
             else
