@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Services;
 using Pellarex.Tests.Helpers;
 using Xunit;
 
@@ -95,6 +100,66 @@ namespace Pellarex.Tests.Server
                             server.Kill();
                         }
                     }
+                }
+            }
+        }
+
+        [Fact]
+        public void The_server_lists_the_client_of_its_SetupClient_as_the_client_build_folder_holds_it()
+        {
+            int port = FakeAppServer.FreePort();
+            using (var runner = new ProgramRunner())
+            {
+                string site = Path.Combine(runner.WorkDir, "site");
+                var info = new ProcessStartInfo("bash", "\"" + ServeScript() + "\" " + port) { UseShellExecute = false };
+                info.EnvironmentVariables["SITE"] = site;
+                using (Process server = Process.Start(info))
+                {
+                    try
+                    {
+                        var deadline = DateTime.UtcNow.AddSeconds(120);
+                        while (!Listening(port) && !server.HasExited && DateTime.UtcNow < deadline)
+                        {
+                            Thread.Sleep(500);
+                        }
+                        Assert.True(Listening(port), "xsp4 did not start");
+                    }
+                    finally
+                    {
+                        if (!server.HasExited)
+                        {
+                            server.Kill();
+                        }
+                    }
+                }
+                Assert.Equal("4.1.000", File.ReadAllText(Path.Combine(site, "Estro", "versione.txt")));
+
+                // The site's settings, as the server reads them; the login's comparison (UILoginManager.CheckUpdatesAsync).
+                var settings = System.Xml.Linq.XDocument.Load(Path.Combine(site, "Web.config")).Descendants("add").Where(a => a.Attribute("key") != null);
+                foreach (string key in new[] { "SetupClient", "ExtensionPath" })
+                {
+                    ConfigurationManager.AppSettings.SetOverride(key, settings.Single(a => (string)a.Attribute("key") == key).Attribute("value").Value);
+                }
+                try
+                {
+                    var service = new SupportService();
+                    string client = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ServeScript()), "..", "Onda", "bin", "Debug")) + Path.DirectorySeparatorChar;
+                    var local = SetupHelper.GetFileEntries(client);
+                    var served = service.DataContractDeserialize<List<FileEntry>>(service.GetSetupFileEntries4(ClientTypeEnum.Bit64));
+                    Assert.Contains(served, a => a.Name == "eLauncher.exe");
+                    Assert.Empty(SetupHelper.CompareFiles(served, local).Where(a => a.State != FileEntryState.Unchanged));
+
+                    // A client file changed on the server: the login sends the client to eLauncher.
+                    File.SetLastWriteTimeUtc(Path.Combine(site, "SetupClient", "Onda.exe.config"), DateTime.UtcNow);
+                    served = service.DataContractDeserialize<List<FileEntry>>(service.GetSetupFileEntries4(ClientTypeEnum.Bit64));
+                    FileEntry changed = Assert.Single(SetupHelper.CompareFiles(served, SetupHelper.GetFileEntries(client)));
+                    Assert.Equal(FileEntryState.Modified, changed.State);
+                    Assert.Equal("Onda.exe.config", changed.Name);
+                }
+                finally
+                {
+                    ConfigurationManager.AppSettings.SetOverride("SetupClient", null);
+                    ConfigurationManager.AppSettings.SetOverride("ExtensionPath", null);
                 }
             }
         }
