@@ -3177,7 +3177,7 @@ namespace Pellarex.EstroAF.WPF
             this.CommandBindings.Add(new CommandBinding(tabPreview.CloseCommand, this.PreviewTabCommandExecuted, this.CommandCanExecute));
 
             InputGestureCollection icc = ((RoutedCommand)tabPreview.CloseCommand).InputGestures;
-            KeyGesture closeKeyGesture = icc[0] as KeyGesture;
+            KeyGesture closeKeyGesture = icc.Count > 0 ? icc[0] as KeyGesture : null;
             // mKeyGestures keeps the first owner of a gesture; later tabs with the same command
             // add nothing.
             if (icc != null && closeKeyGesture != null && !mKeyGestures.ContainsKey(closeKeyGesture))
@@ -3198,7 +3198,7 @@ namespace Pellarex.EstroAF.WPF
                         this.CommandBindings.Add(cb);
 
                         InputGestureCollection ig = ((RoutedCommand)ribBtn.Command).InputGestures;
-                        KeyGesture igk = ig[0] as KeyGesture;
+                        KeyGesture igk = ig.Count > 0 ? ig[0] as KeyGesture : null;
                         if (ig != null && igk != null && !mKeyGestures.ContainsKey(igk))
                         {
                             mKeyGestures.Add(igk, ribBtn.Name);
@@ -3214,7 +3214,7 @@ namespace Pellarex.EstroAF.WPF
                         this.CommandBindings.Add(cb);
 
                         InputGestureCollection ig = ((RoutedCommand)ribTglBtn.Command).InputGestures;
-                        KeyGesture igk = ig[0] as KeyGesture;
+                        KeyGesture igk = ig.Count > 0 ? ig[0] as KeyGesture : null;
                         if (ig != null && igk != null && !mKeyGestures.ContainsKey(igk))
                         {
                             mKeyGestures.Add(igk, ribTglBtn.Name);
