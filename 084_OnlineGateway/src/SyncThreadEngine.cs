@@ -1048,7 +1048,7 @@ namespace OnlineGateway
             var httpClient = new HttpClient();
             httpClient.Timeout = TimeSpan.FromSeconds(60);
             // The header carries the MAC address of the fastest network adapter in encrypted form.
-            var verKey = CryptHelper.EncryptStringAES(NetworkHelper.GetMacAddressOfFastestNetworkAdapter(), "AES-KEY-PLACEHOLDER");
+            var verKey = CryptHelper.EncryptStringAES(NetworkHelper.GetMacAddressOfFastestNetworkAdapter(), "<SYNC_DATA_AES_KEY>");
 
             httpClient.DefaultRequestHeaders.Add("X-ONLINE-VERKEY", verKey);
             var response = await httpClient.GetAsync($"{mParams.UrlApplication}/syncdata/{mParams.IdAttivazione}");

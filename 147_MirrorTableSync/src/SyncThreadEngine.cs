@@ -110,7 +110,7 @@ namespace MirrorTableSync
             };
             // The token is derived from the MAC address of this machine's fastest adapter, which
             // ties the request to the host.
-            var hashkeyToken = CryptHelper.EncryptStringAES(NetworkHelper.GetMacAddressOfFastestNetworkAdapter(), "YOUR-CRYPT-KEY");
+            var hashkeyToken = CryptHelper.EncryptStringAES(NetworkHelper.GetMacAddressOfFastestNetworkAdapter(), "<SYNC_DATA_AES_KEY>");
 
             httpClient.DefaultRequestHeaders.Add("X-ONLINE-VERKEY", hashkeyToken);
 

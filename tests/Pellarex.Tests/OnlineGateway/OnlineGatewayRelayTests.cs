@@ -78,6 +78,44 @@ namespace Pellarex.Tests.OnlineGatewayRelay
             }
         }
 
+        [Fact]
+        public void The_gateways_sync_reads_its_connection_data_from_the_application_servers_syncdata()
+        {
+            var processes = new System.Collections.Generic.List<Process>();
+            string workDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pellarex-og-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                using (var server = new OndaWebServerProcess(Path.Combine(workDir, "site")))
+                {
+                    Process xvfb = Start("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24", workDir, null, readOutput: false);
+                    processes.Add(xvfb);
+                    string display = ":" + xvfb.StandardOutput.ReadLine().Trim();
+                    // Without the hub (seventh argument false) the sync starts at once. It reads /syncdata, then the
+                    // online services, where nobody listens: that pass's log goes to the ServerFilesPath of the answer.
+                    string serviziOnline = "http://127.0.0.1:" + FakeAppServer.FreePort();
+                    processes.Add(Start("mono", "\"" + Path.Combine(TestDir, "OnlineGateway.exe") + "\" /Q 1 " + serviziOnline + " http://" + server.Address + "/AppServer/ \"\" \"\" false", workDir, display));
+
+                    string logs = Path.Combine(workDir, "ServerFiles", "Log", "OnlineGateway");
+                    DateTime end = DateTime.UtcNow.AddSeconds(90);
+                    while (!(Directory.Exists(logs) && Directory.EnumerateFiles(logs, "*.txt", SearchOption.AllDirectories).Any()) && DateTime.UtcNow < end)
+                    {
+                        Thread.Sleep(500);
+                    }
+                    string log = File.ReadAllText(Directory.EnumerateFiles(logs, "*.txt", SearchOption.AllDirectories).First());
+                    Assert.Contains("Response status code: (200) 'OK'", log);
+                    Assert.Contains("Lettura parametri Servizi Online", log);
+                }
+            }
+            finally
+            {
+                foreach (Process process in Enumerable.Reverse(processes))
+                {
+                    try { if (!process.HasExited) { process.Kill(); process.WaitForExit(10000); } } catch (Exception) { }
+                }
+                try { Directory.Delete(workDir, true); } catch (Exception) { }
+            }
+        }
+
         private static Process Start(string program, string arguments, string workDir, string display, bool readOutput = true)
         {
             var info = new ProcessStartInfo(program, arguments)

@@ -110,5 +110,33 @@ namespace Pellarex.Tests.Programs
                 }
             }
         }
+
+        [Fact]
+        public void MirrorTableSync_gets_its_connection_data_from_the_application_servers_syncdata_and_goes_on_to_its_passes()
+        {
+            using (var runner = new ProgramRunner())
+            using (var server = new OndaWebServerProcess(Path.Combine(runner.WorkDir, "site")))
+            using (Process process = Start(runner, "/IDTenant", "1", "http://" + server.Address + "/AppServer"))
+            {
+                // The server takes the key of the X-ONLINE-VERKEY header and answers with its AppConfig connection
+                // string and ServerFilesPath ("ServerFiles/", here the program's folder): the program sets its
+                // watcher there and stays in its loop, whose passes fail on the AppConfig database (no SQL Server).
+                // Without the answer it would end at once.
+                try
+                {
+                    Assert.True(WaitFor(() => File.Exists(Path.Combine(runner.WorkDir, "ServerFiles", "MirrorTableSync", "MirrorTableFileWatcher.txt")) || process.HasExited));
+                    Thread.Sleep(2000);
+                    Assert.False(process.HasExited);
+                }
+                finally
+                {
+                    if (!process.HasExited)
+                    {
+                        process.Kill();
+                    }
+                    process.WaitForExit();
+                }
+            }
+        }
     }
 }
