@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Services;
@@ -17,121 +14,47 @@ namespace Pellarex.Tests.Server
 {
     public class OndaWebServerTests
     {
-        /// <summary>projects/OndaWebServer/serve.sh, found from the test assembly's folder upwards.</summary>
-        private static string ServeScript()
-        {
-            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(OndaWebServerTests).Assembly.Location));
-            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "projects", "OndaWebServer", "serve.sh")))
-            {
-                dir = dir.Parent;
-            }
-            Assert.NotNull(dir);
-            return Path.Combine(dir.FullName, "projects", "OndaWebServer", "serve.sh");
-        }
-
-        private static bool Listening(int port)
-        {
-            try
-            {
-                using (var client = new TcpClient())
-                {
-                    client.Connect(IPAddress.Loopback, port);
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
         [Fact]
         public void The_server_under_xsp4_answers_the_login_the_authentication_and_syncdata_through_its_routes()
         {
-            int port = FakeAppServer.FreePort();
             using (var runner = new ProgramRunner())
+            using (var server = new OndaWebServerProcess(Path.Combine(runner.WorkDir, "site")))
+            using (var http = new HttpClient { Timeout = TimeSpan.FromSeconds(120) })
             {
-                var info = new ProcessStartInfo("bash", "\"" + ServeScript() + "\" " + port)
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true
-                };
-                info.EnvironmentVariables["SITE"] = Path.Combine(runner.WorkDir, "site");
-                using (Process server = Process.Start(info))
-                using (var http = new HttpClient { Timeout = TimeSpan.FromSeconds(120) })
-                {
-                    server.OutputDataReceived += (s, e) => { };
-                    server.ErrorDataReceived += (s, e) => { };
-                    server.BeginOutputReadLine();
-                    server.BeginErrorReadLine();
-                    try
-                    {
-                        var deadline = DateTime.UtcNow.AddSeconds(120);
-                        while (!Listening(port) && !server.HasExited && DateTime.UtcNow < deadline)
-                        {
-                            Thread.Sleep(500);
-                        }
-                        Assert.True(Listening(port), "xsp4 did not start");
-                        string root = "http://127.0.0.1:" + port;
+                string root = "http://" + server.Address;
 
-                        // A call without a token: the authentication attribute refuses it and asks for Basic.
-                        HttpResponseMessage card = http.GetAsync(root + "/appserver/apicard/7/DBX/Articolo/1").Result;
-                        Assert.Equal(HttpStatusCode.Unauthorized, card.StatusCode);
-                        Assert.Equal("Basic", Assert.Single(card.Headers.WwwAuthenticate).Scheme);
+                // A call without a token: the authentication attribute refuses it and asks for Basic.
+                HttpResponseMessage card = http.GetAsync(root + "/appserver/apicard/7/DBX/Articolo/1").Result;
+                Assert.Equal(HttpStatusCode.Unauthorized, card.StatusCode);
+                Assert.Equal("Basic", Assert.Single(card.Headers.WwwAuthenticate).Scheme);
 
-                        // MirrorTableSync's URL: SyncDataController refuses a request without its key.
-                        HttpResponseMessage sync = http.GetAsync(root + "/AppServer/syncdata/7").Result;
-                        Assert.Equal(HttpStatusCode.BadRequest, sync.StatusCode);
+                // The OData route refuses it too, and with forms authentication off (Web.config) the refusal is
+                // not redirected to login.aspx.
+                HttpResponseMessage odata = http.GetAsync(root + "/appserver/odata/1/DEMO/Articoli").Result;
+                Assert.Equal(root + "/appserver/odata/1/DEMO/Articoli", odata.RequestMessage.RequestUri.ToString());
 
-                        // A program's login reaches the token controller, whose login to the AppConfig
-                        // database fails here (no SQL Server): it answers 500 with the error, the program exits 300.
-                        int code = runner.Run("DatiAnalisiFinanziaria", null, "127.0.0.1:" + port, "DBX", "mario", "segreto", "7",
-                            "true", "false", "false", "false", "false", "false");
-                        Assert.Equal(ProgramRunner.ExitCode(300), code);
-                        string log = runner.ReadFile("ServerFiles", "Log", "DatiAnalisiFinanziaria.txt");
-                        Assert.Contains("RestTokenController.Get", log);
-                        Assert.Contains("SqlException", log);
-                    }
-                    finally
-                    {
-                        if (!server.HasExited)
-                        {
-                            server.Kill();
-                        }
-                    }
-                }
+                // MirrorTableSync's URL: SyncDataController refuses a request without its key.
+                HttpResponseMessage sync = http.GetAsync(root + "/AppServer/syncdata/7").Result;
+                Assert.Equal(HttpStatusCode.BadRequest, sync.StatusCode);
+
+                // A program's login reaches the token controller, whose login to the AppConfig
+                // database fails here (no SQL Server): it answers 500 with the error, the program exits 300.
+                int code = runner.Run("DatiAnalisiFinanziaria", null, server.Address, "DBX", "mario", "segreto", "7",
+                    "true", "false", "false", "false", "false", "false");
+                Assert.Equal(ProgramRunner.ExitCode(300), code);
+                string log = runner.ReadFile("ServerFiles", "Log", "DatiAnalisiFinanziaria.txt");
+                Assert.Contains("RestTokenController.Get", log);
+                Assert.Contains("SqlException", log);
             }
         }
 
         [Fact]
         public void The_server_lists_the_client_of_its_SetupClient_as_the_client_build_folder_holds_it()
         {
-            int port = FakeAppServer.FreePort();
             using (var runner = new ProgramRunner())
             {
                 string site = Path.Combine(runner.WorkDir, "site");
-                var info = new ProcessStartInfo("bash", "\"" + ServeScript() + "\" " + port) { UseShellExecute = false };
-                info.EnvironmentVariables["SITE"] = site;
-                using (Process server = Process.Start(info))
-                {
-                    try
-                    {
-                        var deadline = DateTime.UtcNow.AddSeconds(120);
-                        while (!Listening(port) && !server.HasExited && DateTime.UtcNow < deadline)
-                        {
-                            Thread.Sleep(500);
-                        }
-                        Assert.True(Listening(port), "xsp4 did not start");
-                    }
-                    finally
-                    {
-                        if (!server.HasExited)
-                        {
-                            server.Kill();
-                        }
-                    }
-                }
+                new OndaWebServerProcess(site).Dispose();
                 Assert.Equal("4.1.000", File.ReadAllText(Path.Combine(site, "Estro", "versione.txt")));
 
                 // The site's settings, as the server reads them; the login's comparison (UILoginManager.CheckUpdatesAsync).
@@ -143,7 +66,7 @@ namespace Pellarex.Tests.Server
                 try
                 {
                     var service = new SupportService();
-                    string client = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ServeScript()), "..", "Onda", "bin", "Debug")) + Path.DirectorySeparatorChar;
+                    string client = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(OndaWebServerProcess.ServeScript()), "..", "Onda", "bin", "Debug")) + Path.DirectorySeparatorChar;
                     var local = SetupHelper.GetFileEntries(client);
                     var served = service.DataContractDeserialize<List<FileEntry>>(service.GetSetupFileEntries4(ClientTypeEnum.Bit64));
                     Assert.Contains(served, a => a.Name == "eLauncher.exe");
