@@ -37,6 +37,8 @@ for wpf in WpfEstro.dll WpfEstro.pdb Microsoft.Web.WebView2.Wpf.dll; do
   fi
 done
 cp "$here/Configurator.xml" "$site/Estro/"
+# The configurator's engines (030, in Configurator.exe) for the items of Configurator.xml: bin/ probes .exe too.
+[ -f "$here/../Configurator/bin/Debug/Configurator.exe" ] && cp "$here/../Configurator/bin/Debug/Configurator.exe" "$site/bin/"
 # SetupClient: the client as eLauncher installs it, write times kept (the login compares them with its own folder).
 # eLauncher.xml names every folder: SupportService lower-cases the path before it looks for subfolders, which finds
 # none on a case-sensitive file system. The list itself stays on the server.
