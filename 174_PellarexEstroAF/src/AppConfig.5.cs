@@ -438,7 +438,7 @@ namespace Pellarex.EstroAF
             _basePanel.Add(_ns);
             _ns = new XAttribute("Background", "{DynamicResource Application.Background}");
             _basePanel.Add(_ns);
-            _ns = new XAttribute(XNamespace.Xmlns + "Controls0", "clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfControls");
+            _ns = new XAttribute(XNamespace.Xmlns + "Controls0", "clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfEstro");
             _basePanel.Add(_ns);
 
             _basePanel.SafeSetAttrValue("HorizontalAlignment", "Stretch", false);

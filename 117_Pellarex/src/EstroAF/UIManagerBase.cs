@@ -2799,12 +2799,12 @@ namespace Pellarex.EstroAF
             });
         }
         /// <summary>
-        /// Any type with that name in the WpfControls assembly counts. Type.GetType returns null,
+        /// Any type with that name in the WpfEstro assembly (the controls' library) counts. Type.GetType returns null,
         /// and so false, when no such type is found.
         /// </summary>
         public bool IsEstroAFWpfControl(string controlTypeName)
         {
-            return Type.GetType($"Pellarex.EstroAF.WPF.{controlTypeName}, WpfControls") != null;
+            return Type.GetType($"Pellarex.EstroAF.WPF.{controlTypeName}, WpfEstro") != null;
         }
 
         /// <summary>

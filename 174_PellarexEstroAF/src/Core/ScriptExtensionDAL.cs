@@ -919,7 +919,7 @@ namespace Pellarex.EstroAF.Core
     HorizontalAlignment=""Stretch"" 
     VerticalAlignment=""Stretch""
     xmlns:wpfEstro=""Pellarex.EstroAF.WPF;assembly=WpfEstro""
-    xmlns:Controls0=""clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfControls"">
+    xmlns:Controls0=""clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfEstro"">
   <" + controlType + @" Canvas.Left=""8"" Canvas.Top=""8"" Width=""200"" Description=""" + entity.PrimaryKeyName + @""" ControlDescriptorName=""" + entity.PrimaryKeyName
 + @""" Field=""" + entity.PrimaryKeyName + @""" />
 </Canvas>
@@ -1184,8 +1184,8 @@ namespace Pellarex.EstroAF.Core
     HorizontalAlignment=""Stretch"" 
     VerticalAlignment=""Stretch""
     xmlns:wpfEstro=""Pellarex.EstroAF.WPF;assembly=WpfEstro""
-    xmlns:Controls0=""clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfControls""
-    xmlns:Controls1=""clr-namespace:Pellarex.EstroAF.WPF.Designer;assembly=WpfControls"">
+    xmlns:Controls0=""clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfEstro""
+    xmlns:Controls1=""clr-namespace:Pellarex.EstroAF.WPF.Designer;assembly=WpfEstro"">
     <Controls1:DesignerReportFilters Canvas.Left=""10"" Canvas.Bottom=""10"" />
 </Canvas>
 ";

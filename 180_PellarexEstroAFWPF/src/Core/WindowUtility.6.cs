@@ -85,10 +85,10 @@ namespace Pellarex.EstroAF.WPF.Core
                 ParserContext pc = new ParserContext();
                 // Mapping the default and "x" prefixes lets stored markup omit its xmlns
                 // declarations. "WpfControls" maps to the Pellarex.EstroAF.WPF namespace in the
-                // WpfControls assembly.
+                // WpfEstro assembly.
                 pc.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
                 pc.XmlnsDictionary.Add("x", "http://schemas.microsoft.com/winfx/2006/xaml");
-                pc.XmlnsDictionary.Add("WpfControls", "clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfControls");
+                pc.XmlnsDictionary.Add("WpfControls", "clr-namespace:Pellarex.EstroAF.WPF;assembly=WpfEstro");
 
                 // UnicodeEncoding.Unicode yields UTF-16 little-endian bytes. Trim drops leading
                 // whitespace so the markup starts with its root element or XML declaration, which

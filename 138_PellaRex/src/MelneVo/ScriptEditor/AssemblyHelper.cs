@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.ScriptEditor
         public static System.Reflection.Assembly GetEstroAFWpfControlsAssembly()
         {
             return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(assembly => {
-              return  assembly.FullName.Split(',')[0] == "WpfControls";
+              return  assembly.FullName.Split(',')[0] == "WpfEstro";
             });
         }
 
