@@ -1,3 +1,5 @@
+// Stand-in for the PjCalendar coclass interface of the MS Project calendar control's type library
+// (PJCALLib), which part 146 names (PjCalendarClass implements it) but does not contain.
 #pragma warning disable 1591
 
 namespace PJCALLib

@@ -1,3 +1,6 @@
+// Stand-in for the _ICalendarEvents_Event event interface of the MS Project calendar control's type
+// library (PJCALLib), which part 146 names (PjCalendarClass, _ICalendarEvents_EventProvider) but does
+// not contain.
 #pragma warning disable 1591
 
 namespace PJCALLib

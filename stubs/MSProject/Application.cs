@@ -1,6 +1,6 @@
 // Stand-in for the Application interface of the MS Project type library, which Chart, Shape and
 // ShapeRange name and part 061 (ProduzioneAvanzata, the Gantt export and import) drives but which
-// this part does not contain. It declares the members 061 calls, with the parameters of the type
+// part 134 does not contain. It declares the members 061 calls, with the parameters of the type
 // library as 061 passes them (Type.Missing for those it leaves out). It is a plain interface, not a
 // ComImport one (its interface id is not known here): a COM object returned by MS Project cannot be
 // cast to it.

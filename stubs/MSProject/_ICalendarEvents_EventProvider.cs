@@ -1,3 +1,6 @@
+// Stand-in for the event half of _ICalendarEvents_EventProvider of the MS Project calendar control's
+// type library (PJCALLib): part 146 holds its add_/remove_ methods but lacks the events of
+// _ICalendarEvents_Event that the class declares it implements and the ReleaseSinks its Dispose calls.
 #pragma warning disable 1591
 
 namespace PJCALLib

@@ -1,5 +1,5 @@
 // Stand-in for the Task interface of the MS Project type library, which part 061
-// (ProduzioneAvanzata, the Gantt export and import) uses but which this part does not contain. The
+// (ProduzioneAvanzata, the Gantt export and import) uses but which part 134 does not contain. The
 // members typed dynamic are VARIANTs in the type library, as an embedded interop type gives them:
 // 061 writes dates as strings or DateTime and reads them back as DateTime. It is a plain interface,
 // not a ComImport one (its interface id is not known here): a COM object returned by MS Project

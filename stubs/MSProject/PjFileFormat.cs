@@ -1,5 +1,5 @@
 // Stand-in for the PjFileFormat enum of the MS Project type library, which part 061
-// (ProduzioneAvanzata, the Gantt export and import) uses but which this part does not contain. Only
+// (ProduzioneAvanzata, the Gantt export and import) uses but which part 134 does not contain. Only
 // the member 061 passes is declared.
 namespace Microsoft.Office.Interop.MSProject
 {
