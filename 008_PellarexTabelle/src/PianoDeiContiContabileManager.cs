@@ -108,7 +108,7 @@ namespace Pellarex.Tabelle
 
             // Editable only when the account has a TipoAnagrafica other than Nessuna, is Normale,
             // and both RettificheDiCompilazione and TabelleAnalisi are licensed.
-            NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow) || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow);
+            NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != Enum.TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.RettificheDiCompilazione) || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow);
             // Editable only for a Normale account of nature Attivita with no TipoAnagrafica, and
             // only with the TabelleAnalisi licence.
             CassaAnalisi.IsReadOnly = Entity.TipoConto != Enum.TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.CashFlow);

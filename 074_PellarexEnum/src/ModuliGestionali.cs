@@ -80,5 +80,21 @@ namespace Pellarex.Enum
         /// Bilanci riclassificati: nuove riclassificazioni e abbinamento dei conti alle righe di bilancio.
         /// </summary>
         BilanciRiclassificati = 62,
+        /// <summary>
+        /// Rettifiche di compilazione: with the analysis tables, the piano dei conti's "not in analysis" flag.
+        /// </summary>
+        RettificheDiCompilazione = 63,
+        /// <summary>
+        /// The second consultation module beside Servizi (consultancy usage rows of sales documents).
+        /// </summary>
+        GestioneConsultivoFatturazioneEvreTec = 64,
+        /// <summary>
+        /// Centri di ricavo, beside CentriDiCosto (the company's analytic parameters at login).
+        /// </summary>
+        CentriRicavo = 65,
+        /// <summary>
+        /// Beside Terzisti, allows the external-work row type in documents.
+        /// </summary>
+        Luogo = 66,
     }
 }

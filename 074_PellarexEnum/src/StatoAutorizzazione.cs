@@ -32,5 +32,7 @@ namespace Pellarex.Enum
         InSospeso = 10,
 
         Aperto = 11,
+
+        PerLaFirma = 12,
     }
 }

@@ -43,5 +43,7 @@ namespace Pellarex.Enum
         TuttiClientiFornitori = 16,
 
         TuttiLeads = 17,
+
+        Prospect = 18,
     }
 }

@@ -450,7 +450,7 @@ namespace Pellarex.Vendite
                 }
                 // The consultancy usage row is shown only when one of the two consultation modules
                 // is licensed.
-                if (LicenseHelper.IsEnabled(ModuliGestionali.Servizi) || LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
+                if (LicenseHelper.IsEnabled(ModuliGestionali.Servizi) || LicenseHelper.IsEnabled(ModuliGestionali.GestioneConsultivoFatturazioneEvreTec))
                     this.RigheDocumento_TipoRiga.HiddenValues.Remove((int)Enum.RigaDocumentoPrepagati.DettaglioUtilizzoConsulenza);
             }
             else
@@ -461,7 +461,7 @@ namespace Pellarex.Vendite
                 this.RigheDocumento_TipoRiga.HiddenValues.Add(9);
                 // Outside prepaid documents, the consultancy usage row stays hidden unless a
                 // consultation module is licensed.
-                if (!LicenseHelper.IsEnabled(ModuliGestionali.Servizi) && !LicenseHelper.IsEnabled(ModuliGestionali.Servizi))
+                if (!LicenseHelper.IsEnabled(ModuliGestionali.Servizi) && !LicenseHelper.IsEnabled(ModuliGestionali.GestioneConsultivoFatturazioneEvreTec))
                     this.RigheDocumento_TipoRiga.HiddenValues.Add((int)Enum.RigaDocumentoPrepagati.DettaglioUtilizzoConsulenza);
             }
         }

@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
 				paramEntity.RegistrazioniGenerate = new List<RigaRegistrazioneMargineGlobale>();
 				// Only normal, descriptive and note rows become margin entries. NumeroRiga counts
 				// the filtered rows from zero, not the row's own position in the document.
-				foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoVendita>().Where((a) => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Nota || a.TipoRiga == TipoRigaDocumento.Nota))
+				foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoVendita>().Where((a) => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Descrittiva || a.TipoRiga == TipoRigaDocumento.Nota))
 				{
 					var item = new RigaRegistrazioneMargineGlobale();
 					item.Descrizione = riga.Descrizione;
@@ -283,7 +283,7 @@ namespace Pellarex.Vendite
 			// Needs both the Agents module licence and an agent on the document.
 			if (LicenseHelper.IsEnabled(ModuliGestionali.Agenti) && Entity.Agente != 0)
 			{
-				if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Nota)
+				if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Descrittiva)
 
 				{
 					// Commissions are recalculated only when this row has no manually entered

@@ -35,7 +35,7 @@ namespace UserContextGestionale
 				InitAgenti(context);
 			}
 
-			if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto) || LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto) || LicenseHelper.IsEnabled(ModuliGestionali.CentriRicavo))
 			{
 				InitDaParametriAziendaAnalitica(context);
 			}

@@ -120,7 +120,7 @@ namespace Pellarex.Acquisti
                     // Transformation is refused while authorization is pending, rejected or
                     // awaiting signature. It is also refused while the document is new or has
                     // unsaved changes, so it always works from the saved document.
-                    if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato || this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified) return false;
+                    if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato || this.Entity.StatoAutorizzazione == StatoAutorizzazione.PerLaFirma || this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified) return false;
                    else
                     {
                        return true;

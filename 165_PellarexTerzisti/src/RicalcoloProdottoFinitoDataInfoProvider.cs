@@ -134,12 +134,12 @@ namespace Pellarex.Terzisti
             // by its share of the product quantity, e.g. value 3, component quantity 4, product
             // quantity 2 gives 3 * (4 / 2) = 6. A zero product quantity was replaced by one above,
             // so this division never divides by zero.
-            valoreTotaleCostiMateriePrime = result.ValoriUnitariRighe.Where(a => a.IdRiga != parametriRicalcoloProdottoFinito.IdRigaProdottoFinito && a.TipoRiga != TipoRigaDocumento.Nota).
+            valoreTotaleCostiMateriePrime = result.ValoriUnitariRighe.Where(a => a.IdRiga != parametriRicalcoloProdottoFinito.IdRigaProdottoFinito && a.TipoRiga != TipoRigaDocumento.Testo).
                                 Sum(a => a.ValoreUnitario * (a.QuantitaUnitaria / quantitaProdottoFinito));
 
             // Free-text rows carry the semi-finished costs. They are weighted the same way, and
             // only some methods below add them.
-            valoreTotaleCostiSemilavorati = result.ValoriUnitariRighe.Where(a => a.IdRiga != parametriRicalcoloProdottoFinito.IdRigaProdottoFinito && a.TipoRiga == TipoRigaDocumento.Nota).
+            valoreTotaleCostiSemilavorati = result.ValoriUnitariRighe.Where(a => a.IdRiga != parametriRicalcoloProdottoFinito.IdRigaProdottoFinito && a.TipoRiga == TipoRigaDocumento.Testo).
                                 Sum(a => a.ValoreUnitario * (a.QuantitaUnitaria / quantitaProdottoFinito));
 
             // Each method adds bill-of-materials totals at face value, not scaled by the product

@@ -305,7 +305,7 @@ namespace Pellarex.CRM
             base.OnDataLoaded();
             // Applies the registry-type rules to a freshly loaded entity. fromOnDataLoaded true
             // keeps the stored row values. For Leads and Prospect only the operators are reset.
-            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
+            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Prospect)
             {
                 ConfigurazioneRicerca.IsReadOnly = true;
                 UtilizzaFiltriDocumenti.IsReadOnly = true;
@@ -529,7 +529,7 @@ namespace Pellarex.CRM
                 // TipoAnagrafica. It keeps the search configuration and the filter values
                 // untouched.
                 case "CodiceUnivoco":
-                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
+                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Prospect)
                     {
                         ConfigurazioneRicerca.IsReadOnly = true;
                         Entity.UtilizzaFiltriDocumenti = false;
@@ -547,7 +547,7 @@ namespace Pellarex.CRM
                     // Leads and Prospect get no document filters. The flag is forced off and
                     // locked together with the configuration picker, and the operator rows are
                     // reset and cleared.
-                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
+                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Prospect)
                     {
                         ConfigurazioneRicerca.IsReadOnly = true;
                         Entity.UtilizzaFiltriDocumenti = false;
@@ -564,7 +564,7 @@ namespace Pellarex.CRM
                         // off sets all six operators to NONE and empties their rows. Example:
                         // going from Cliente to Fornitore with the flag on leaves only
                         // OperatoreRicerca1 editable and all six rows blank.
-                        if ((TipoAnagraficaClienteFornitoreLeads)e.OldValue != TipoAnagraficaClienteFornitoreLeads.Lead)
+                        if ((TipoAnagraficaClienteFornitoreLeads)e.OldValue != TipoAnagraficaClienteFornitoreLeads.Prospect)
                         {
                             AbilitaFiltriDocumenti(false, false);
                         }
@@ -576,7 +576,7 @@ namespace Pellarex.CRM
                     // configuration, and the rebuild after it reloads from the now current
                     // Configurazione. In this case the client receives CreaControlliFiltriRicerca
                     // twice.
-                    if ((TipoAnagraficaClienteFornitoreLeads)e.OldValue != TipoAnagraficaClienteFornitoreLeads.Lead)
+                    if ((TipoAnagraficaClienteFornitoreLeads)e.OldValue != TipoAnagraficaClienteFornitoreLeads.Prospect)
                     {
                         Entity.Configurazione = string.Empty;
                         Entity.FiltriRicerca = new List<FiltroRicercaCRM>();

@@ -65,7 +65,7 @@ namespace Pellarex.Vendite
                             rigaDirittoChiamataParam.Articolo = parametriCRM.ServizioDirittoChiamata;
                             // Both lines are free text with quantity 1. The item code only selects
                             // the price.
-                            rigaDirittoChiamataParam.TipoRiga = TipoRigaDocumento.Nota;
+                            rigaDirittoChiamataParam.TipoRiga = TipoRigaDocumento.Testo;
                             rigaDirittoChiamataParam.Quantita = 1.0M;
                             rigaDirittoChiamataParam.IdAnagrafica = this.anagraficaCliente.IdAnagrafica;
                             rigaDirittoChiamataParam.DataRegistrazione = parametri.DataRegistrazione;
@@ -96,7 +96,7 @@ namespace Pellarex.Vendite
                         {
                             RigaDocumentoVenditeParamEntity rigaInterventoParam = new RigaDocumentoVenditeParamEntity();
                             rigaInterventoParam.Articolo = parametriCRM.ServizioIntervento;
-                            rigaInterventoParam.TipoRiga = TipoRigaDocumento.Nota;
+                            rigaInterventoParam.TipoRiga = TipoRigaDocumento.Testo;
                             rigaInterventoParam.Quantita = 1.0M;
                             rigaInterventoParam.IdAnagrafica = this.anagraficaCliente.IdAnagrafica;
                             rigaInterventoParam.DataRegistrazione = parametri.DataRegistrazione;

@@ -473,7 +473,7 @@ namespace Pellarex.Operativi
                 case "SKTipoRigaLavorazione":
                     // The external-work type is set only when the Terzisti or Luogo module is
                     // licensed. Otherwise the row is left as it is.
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) || LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) || LicenseHelper.IsEnabled(ModuliGestionali.Luogo))
                         r.TipoRiga = TipoRigaDocumento.LavorazioneEsterna;
                     break;
                 case "SKTipoRigaNota":

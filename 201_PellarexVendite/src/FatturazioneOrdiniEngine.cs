@@ -653,7 +653,7 @@ namespace Pellarex.Vendite
                 rigaDoc.RigaCollegata = -1;
             }
 
-            if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima || riga.TipoRiga == TipoRigaDocumento.Nota)
+            if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima || riga.TipoRiga == TipoRigaDocumento.Descrittiva)
             {
                 rigaDoc.FattoreConversione = riga.FattoreConversione;
                 // The base quantity is the invoiced quantity times the conversion factor, then

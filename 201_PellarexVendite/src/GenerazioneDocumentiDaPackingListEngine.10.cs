@@ -256,7 +256,7 @@ namespace Pellarex.Vendite
                                     if (rotturaArticolo != 0)
                                     {
                                         if (dr.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Articolo ||
-                                            dr.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Nota ||
+                                            dr.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Descrittiva ||
                                             dr.GetField<TipoRigaDocumento>("TipoRiga") == TipoRigaDocumento.Servizio)
                                         {
                                             if (!rottura)

@@ -159,7 +159,7 @@ namespace Pellarex.Operativi
 
             // Text and comment lines, and lines without a VAT code, take no share. Ordering by
             // IdRiga fixes which line receives the leftover.
-            List<RigaDocumentoOperativo> LstRighe = this.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Nota && a.TipoRiga != TipoRigaDocumento.Nota && !String.IsNullOrWhiteSpace(a.Iva))
+            List<RigaDocumentoOperativo> LstRighe = this.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.TipoRiga != TipoRigaDocumento.Testo && a.TipoRiga != TipoRigaDocumento.Nota && !String.IsNullOrWhiteSpace(a.Iva))
                                                                                         .OrderBy(a => a.IdRiga).ToList();
 
             // Shipping and collection charges count only when they are marked to be charged.
