@@ -1,7 +1,9 @@
 using Pellarex.Acquisti;
 using Pellarex.Common;
 using Pellarex.Enum;
+using Pellarex.EstroAF;
 using Pellarex.Vendite;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -29,14 +31,21 @@ namespace Pellarex.Operativi
         /// <summary>
         /// Bill-of-materials explosion of riga without a modal (AlbeTorAcquisti for the passive cycle,
         /// AlbeTorVendite otherwise, as the purchase and sales managers call them); each result row
-        /// becomes a document row through the document's SetRigaDocumento. Only riga and configHelper
-        /// are read: the explosion takes quantity and causal from the row and the document.
+        /// becomes a document row through the document's SetRigaDocumento. Each licence module of
+        /// moduliGestionali is checked first (LicenseHelper): without one the explosion is refused
+        /// before anything is read, so the caller's rows stay as they are. Of the rest only riga and
+        /// configHelper are read: the explosion takes quantity from the row (the caller's quantita is
+        /// that row's quantity), and the caller applies the causal itself.
         /// </summary>
         public static RigaCompDBList<RigaDocumentoOperativo> GetDettagliOrdineManagement(RigaDocumentoOperativo riga, EDIEnvironment ediEnvironment,
             CausaleReference causale, ConfigHelper configHelper, object valoriDefault, decimal quantita, bool gestConsegnaCliente,
             bool parametro1, bool parametro2, bool parametro3, bool parametro4, object parametro5,
             object informazioneProvvigioneParam, object informazioneScontistica, ModuliGestionali[] moduliGestionali = null)
         {
+            foreach (ModuliGestionali modulo in moduliGestionali ?? new ModuliGestionali[0])
+                if (!LicenseHelper.IsEnabled(modulo))
+                    throw new Exception("Modulo " + modulo + " non abilitato.");
+
             DocumentoOperativoEntity entity = configHelper.Documento;
             IEnumerable<RigaDocumentoOperativoResult> righeResult;
             if (entity.TipoFamiglia == TipoFamigliaDocumento.CicloPassivo)

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -9,6 +12,8 @@ using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.Tests.Core;
 using Pellarex.Trasporti;
+using Pellarex.Vendite;
+using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Interfaces;
 using Xunit;
 
@@ -164,6 +169,55 @@ namespace Pellarex.Tests.Business
                 lista.Anno = 2009;
                 lista.Periodo = 0;
                 Assert.Equal(new[] { "Tipologia Elenco non valida", "Gestione valida a partire dal 2010", "Periodo non valido" }, CheckIsValid(lista).Select(m => m.Text));
+            }
+        }
+
+        /// <summary>The client window of a document: it answers the warehouse causal read and keeps every server read and every message shown.</summary>
+        private sealed class FinestraDocumento : IUICommandReceiver
+        {
+            public List<string> Letture { get; } = new List<string>();
+            public List<Exception> Messaggi { get; } = new List<Exception>();
+
+            public object Execute(IUICommand command)
+            {
+                if (command.Key.StartsWith("GetEntityDataInfo"))
+                {
+                    Letture.Add((string)command.Params[0]);
+                    if ((string)command.Params[0] == "CausaleMagazzinoResult")
+                        return new CausaleMagazzinoResult { CausaleMagazzino = new CausaliMagazzino() };
+                }
+                if (command.Key == "ShowUserMessage1")
+                    Messaggi.Add((Exception)command.Params[0]);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// A delivery note whose bill-of-materials row changes quantity: the manager's recalculation (DocumentoOperativoManager.17.cs)
+        /// asks CommandHelper for the explosion with the module DistintaBase; without that module in the licence the explosion is
+        /// refused before it is read, the user is told, and the component rows stay as they were.
+        /// </summary>
+        [Fact]
+        public void The_bill_of_materials_recalculation_of_a_document_is_refused_without_the_module_and_keeps_the_rows()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var padre = new RigaDocumentoDDTEmesso { IdRiga = 1, NumeroRiga = 1, Articolo = "KIT", Causale1 = "VEN", Quantita = 3 };
+                var componente = new RigaDocumentoDDTEmesso { IdRiga = 2, NumeroRiga = 2, Articolo = "VITE", RigaCollegata = 1, Quantita = 8 };
+                var ddt = new DDTEmessoEntity { RigheDocumento = new ObservableSlave1N<RigaDocumentoDDTEmesso> { padre, componente } };
+                var finestra = new FinestraDocumento();
+                var manager = (UIManagerBase)TypeHelper.Create("Pellarex.Vendite.DDTEmessoManager, VenditeManager");
+                manager.CommandReceiver = finestra;
+                ((IUIManager)manager).Init();
+                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, ddt);
+
+                typeof(DocumentoOperativoManager).GetMethod("RicalcolaRigheDistintaBase", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { 2m, padre });
+
+                Assert.Equal("Modulo DistintaBase non abilitato.", finestra.Messaggi.Last().Message);
+                Assert.DoesNotContain("EsplosioneDistintaBase", finestra.Letture);
+                Assert.Equal(new[] { padre, componente }, ddt.RigheDocumento);
+                Assert.Equal(8, componente.Quantita);
+                Assert.Empty(ddt.RigheErrore);
             }
         }
     }
