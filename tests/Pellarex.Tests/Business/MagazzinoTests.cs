@@ -206,18 +206,20 @@ namespace Pellarex.Tests.Business
                 var componente = new RigaDocumentoDDTEmesso { IdRiga = 2, NumeroRiga = 2, Articolo = "VITE", RigaCollegata = 1, Quantita = 8 };
                 var ddt = new DDTEmessoEntity { RigheDocumento = new ObservableSlave1N<RigaDocumentoDDTEmesso> { padre, componente } };
                 var finestra = new FinestraDocumento();
-                var manager = (UIManagerBase)TypeHelper.Create("Pellarex.Vendite.DDTEmessoManager, VenditeManager");
-                manager.CommandReceiver = finestra;
-                ((IUIManager)manager).Init();
-                typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, ddt);
+                using (var manager = (UIManagerBase)TypeHelper.Create("Pellarex.Vendite.DDTEmessoManager, VenditeManager"))
+                {
+                    manager.CommandReceiver = finestra;
+                    ((IUIManager)manager).Init();
+                    typeof(UIManagerBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, ddt);
 
-                typeof(DocumentoOperativoManager).GetMethod("RicalcolaRigheDistintaBase", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { 2m, padre });
+                    typeof(DocumentoOperativoManager).GetMethod("RicalcolaRigheDistintaBase", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { 2m, padre });
 
-                Assert.Equal("Modulo DistintaBase non abilitato.", finestra.Messaggi.Last().Message);
-                Assert.DoesNotContain("EsplosioneDistintaBase", finestra.Letture);
-                Assert.Equal(new[] { padre, componente }, ddt.RigheDocumento);
-                Assert.Equal(8, componente.Quantita);
-                Assert.Empty(ddt.RigheErrore);
+                    Assert.Equal("Modulo DistintaBase non abilitato.", finestra.Messaggi.Last().Message);
+                    Assert.DoesNotContain("EsplosioneDistintaBase", finestra.Letture);
+                    Assert.Equal(new[] { padre, componente }, ddt.RigheDocumento);
+                    Assert.Equal(8, componente.Quantita);
+                    Assert.Empty(ddt.RigheErrore);
+                }
             }
         }
     }
