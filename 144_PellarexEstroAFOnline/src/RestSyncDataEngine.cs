@@ -7,7 +7,7 @@ namespace Pellarex.EstroAF.Online
     {
         public string GetPremiseParameters(int idAttivazione)
         {
-            return JsonHelper.Serialize(new { ConnectionString = ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString, ServerFilesPath = ConfigurationManager.AppSettings["ServerFilesPath"] });
+            return JsonHelper.Serialize(new { AppConfigCnn = ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString, ServerFilesPath = ConfigurationManager.AppSettings["ServerFilesPath"] });
         }
     }
 }

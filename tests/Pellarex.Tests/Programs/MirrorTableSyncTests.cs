@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Xml;
+using MirrorTableSync;
+using MirrorTableSync.Entity;
 using Newtonsoft.Json;
 using Pellarex.Tests.Helpers;
 using Xunit;
@@ -119,11 +123,17 @@ namespace Pellarex.Tests.Programs
             using (Process process = Start(runner, "/IDTenant", "1", "http://" + server.Address + "/AppServer"))
             {
                 // The server takes the key of the X-ONLINE-VERKEY header and answers with its AppConfig connection
-                // string and ServerFilesPath ("ServerFiles/", here the program's folder): the program sets its
-                // watcher there and stays in its loop, whose passes fail on the AppConfig database (no SQL Server).
+                // string and ServerFilesPath ("ServerFiles/", here the program's folder): the program's own client
+                // reads the site's connection string from it (AppConfigCnn), the program sets its watcher there and
+                // stays in its loop, whose passes fail on the AppConfig database (no SQL Server).
                 // Without the answer it would end at once.
                 try
                 {
+                    var site = new XmlDocument();
+                    site.Load(Path.Combine(runner.WorkDir, "site", "Web.config"));
+                    // Made off xunit's synchronization context: the client's AsyncOperations, never completed, would keep the test from ending.
+                    OnPremiseParametersEntity premise = Task.Run(() => new SyncThreadEngine(new MirrorTableParameterEntity { UrlVision = "http://" + server.Address + "/AppServer", IdTenant = 1 }).GetParamFromPremise()).Result;
+                    Assert.Equal(site.SelectSingleNode("/configuration/connectionStrings/add[@name='AppConfig']/@connectionString").Value, premise.AppConfigCnn);
                     Assert.True(WaitFor(() => File.Exists(Path.Combine(runner.WorkDir, "ServerFiles", "MirrorTableSync", "MirrorTableFileWatcher.txt")) || process.HasExited));
                     Thread.Sleep(2000);
                     Assert.False(process.HasExited);
