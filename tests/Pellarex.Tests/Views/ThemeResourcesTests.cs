@@ -98,8 +98,10 @@ namespace Pellarex.Tests.Views
         [Fact]
         public void Every_template_and_style_the_code_assigns_by_key_targets_a_type_of_the_element_it_is_assigned_to()
         {
+            // The styles and templates the code assigns by key, and the default style that a control's DefaultStyleKey
+            // names (its theme style, which WPF checks the same way).
             var faults = new List<string>();
-            foreach (Assignment a in Assignments)
+            foreach (Assignment a in Assignments.Concat(DefaultStyles))
             {
                 string element = a.Property == "ItemContainerStyle" ? Code.Container(a.Element) : a.Element;
                 foreach (Resource r in Themes.Find(a.Key))
@@ -116,10 +118,8 @@ namespace Pellarex.Tests.Views
         public void Every_style_applied_to_a_control_holds_the_named_parts_that_its_code_dereferences()
         {
             // The styles applied to a control: those the code assigns by key, and the one of its DefaultStyleKey.
-            var applied = Assignments.Where(a => a.Property != "ItemContainerStyle").Select(a => new { a.Element, a.Key, a.Where })
-                .Concat(Assignments.Where(a => a.Property == "ItemContainerStyle").Select(a => new { Element = Code.Container(a.Element), a.Key, a.Where }))
-                .Concat(Code.Classes.Values.Where(c => c.File.Used).Select(c => new { Element = c.FullName, Key = Code.DefaultStyleKey(c.FullName), Where = "DefaultStyleKey" })
-                    .Where(a => a.Key != null));
+            var applied = Assignments.Concat(DefaultStyles)
+                .Select(a => new { Element = a.Property == "ItemContainerStyle" ? Code.Container(a.Element) : a.Element, a.Key, a.Where });
             var faults = new List<string>();
             foreach (var a in applied.Where(a => a.Element != null))
             {
@@ -199,6 +199,8 @@ namespace Pellarex.Tests.Views
         private static readonly SourceCode Code = new SourceCode();
         private static readonly ThemeDictionaries Themes = new ThemeDictionaries();
         private static readonly List<Assignment> Assignments = Code.FindAssignments();
+        private static readonly List<Assignment> DefaultStyles = Code.Classes.Values.Where(c => c.File.Used && Code.DefaultStyleKey(c.FullName) != null)
+            .Select(c => new Assignment { Element = c.FullName, Property = "Style", Key = Code.DefaultStyleKey(c.FullName), Where = c.File.Name + " (DefaultStyleKey)" }).ToList();
 
         /// <summary>A WPF project: its assembly, the folders of its parts and of its stand-ins.</summary>
         private sealed class Project
