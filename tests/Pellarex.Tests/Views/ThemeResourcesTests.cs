@@ -145,7 +145,7 @@ namespace Pellarex.Tests.Views
             {
                 string key = Code.DefaultStyleKey(c.FullName);
                 SourceClass keyClass;
-                if (key == null || !Code.Classes.TryGetValue(key.Substring("type:".Length), out keyClass) || NoStyleYet.Contains(keyClass.FullName))
+                if (key == null || !Code.Classes.TryGetValue(key.Substring("type:".Length), out keyClass))
                     continue;
                 Project project = keyClass.File.Project;
                 if (!project.Code.Any(f => Regex.IsMatch(f.Masked, @"\[assembly:\s*(?:System\.Windows\.)?ThemeInfo\([^,]+,\s*(?:System\.Windows\.)?ResourceDictionaryLocation\.SourceAssembly\s*\)\]")))
@@ -157,9 +157,6 @@ namespace Pellarex.Tests.Views
             }
             Assert.True(faults.Count == 0, string.Join("\n", faults.Distinct()));
         }
-
-        // Issue 36 leaves the point of sale's operator picker (puntovendita) without a style: see the README.
-        private static readonly string[] NoStyleYet = { "Pellarex.Magazzino.SelectOperator" };
 
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
         private static readonly XNamespace Presentation = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
@@ -526,8 +523,8 @@ namespace Pellarex.Tests.Views
             }
 
             /// <summary>
-            /// The named parts that a control's OnApplyTemplate (its own or a base's) dereferences without a null check:
-            /// the fields assigned from Template.FindName or GetTemplateChild.
+            /// The named parts that a control's OnApplyTemplate (its own or a base's), or a handler it attaches, dereferences
+            /// without a null check: the fields assigned from Template.FindName or GetTemplateChild.
             /// </summary>
             public List<string> DereferencedParts(string type)
             {
@@ -538,7 +535,23 @@ namespace Pellarex.Tests.Views
                     foreach (var field in body.Fields)
                         fields[field.Key] = field.Value;
                 parts = new List<string>();
-                foreach (string method in Bodies(type).Select(b => b.OnApplyTemplate).Where(m => m.Length > 0))
+                var methods = new List<string>();
+                foreach (string apply in Bodies(type).Select(b => b.OnApplyTemplate).Where(m => m.Length > 0))
+                {
+                    methods.Add(apply);
+                    // The handlers it attaches to an element it doesn't check for null run only once the template is
+                    // applied: their uses count as its own.
+                    foreach (Match handler in Regex.Matches(apply, @"(?:this\.)?(?<target>\w+)\.\w+\s*\+=\s*(?:this\.)?(?<h>\w+)\s*;"))
+                        foreach (Body body in Bodies(type))
+                        {
+                            string target = Regex.Escape(handler.Groups["target"].Value);
+                            if (Regex.IsMatch(apply, @"\b" + target + @"\s*(?:[!=]=\s*null|is\b)|\bnull\s*[!=]=\s*(?:this\.)?" + target + @"\b"))
+                                continue;
+                            Match m = Regex.Match(body.Masked, @"\bvoid\s+" + handler.Groups["h"].Value + @"\s*\([^)]*\)\s*\{");
+                            if (m.Success) methods.Add(Block(body.Masked, m.Index + m.Length - 1));
+                        }
+                }
+                foreach (string method in methods)
                 {
                     // The if statements that check a part for null: what they hold runs only when that part is there.
                     var checkedBlocks = Regex.Matches(method, @"\bif\s*\(").Cast<Match>().Select(m =>
