@@ -26,6 +26,8 @@ namespace OnlineGateway
 
         private async void VellelixMain_Load(object sender, EventArgs e)
         {
+            // Mono raises Load again when hiding the form recreates its handle: the work runs once.
+            this.Load -= VellelixMain_Load;
             cboUrl.SelectedIndex = 0;
             cboServerVisionUrl.SelectedIndex = 0;
 

@@ -45,8 +45,6 @@ namespace Pellarex.Tests.OnlineGatewayRelay
                 string message = "{\"IDMessage\":\"rpc-1\",\"IDLog\":7,\"DBSource\":\"DEMO\",\"ItemName\":\"\",\"Action\":\"RPCEXECUTE\",\"Json\":\"{\\\"RpcName\\\":\\\"Prova\\\"}\","
                     + "\"UserName\":\"admin\",\"Password\":\"" + Convert.ToBase64String(Encoding.UTF8.GetBytes("secret")) + "\",\"CloudUserName\":\"\"}";
                 Send(http, serviziOnline, message);
-                // Under Mono the gateway holds two hub connections (see the README), so each message is
-                // relayed twice at once and one relay may fail on state the two share: wait for the one that went through.
                 JObject answer = WaitAnswer(http, serviziOnline, "rpc-1", a => string.IsNullOrEmpty((string)a["Exception"]));
 
                 FakeAppServer.Request login = appServer.Requests.First(r => r.Path == "/AppServer/api/Token/42/DEMO");
@@ -66,6 +64,9 @@ namespace Pellarex.Tests.OnlineGatewayRelay
                 Assert.Equal("", (string)failed["Json"]);
                 Assert.Contains("IDMessage: rpc-2", (string)failed["Exception"]);
                 Assert.Contains("Action: RPCEXECUTE", (string)failed["Exception"]);
+                // One gateway, one hub connection: rpc-1 was answered once.
+                JArray answers = JArray.Parse(http.GetStringAsync(serviziOnline + "/onlinegateway/og-end").Result);
+                Assert.Single(answers.OfType<JObject>(), a => (string)a["IDMessage"] == "rpc-1");
             }
             finally
             {
