@@ -29,7 +29,7 @@ namespace Pellarex.Widgets
         }
 
         /// <summary>
-        /// Notes are read only for clients. For any other registry type, ReadData returns without
+        /// Notes are read only for clients and suppliers. For any other registry type, ReadData returns without
         /// adding rows.
         /// </summary>
         protected override Pellarex.EstroAF.ResultEntity Action(string actionName)
@@ -39,7 +39,7 @@ namespace Pellarex.Widgets
                 case "ReadData":
                     ResultEntity result = new ResultEntity();
 
-                    if(Entity.TipoAnagrafica == TipoAnagrafica.Cliente)
+                    if(Entity.TipoAnagrafica == TipoAnagrafica.Cliente || Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
                     {
                         // The table name is interpolated because it cannot be a SQL parameter. It
                         // only ever comes from the fixed names in GetTabellaNote.
