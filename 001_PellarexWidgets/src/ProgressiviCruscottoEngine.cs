@@ -52,7 +52,7 @@ namespace Pellarex.Widgets
             DataParameters parameters = new DataParameters();
             StringBuilder sqlQuery = new StringBuilder();
             DataTable progressiviValori = new DataTable();
-            // Column index into the result row, moved on once per row added.
+            // Column index into the result row, moved on once per configured name.
             int i = 0;
             string[] elencoNomi = null, descriNomi = null;
 
@@ -89,11 +89,12 @@ namespace Pellarex.Widgets
             Entity.RigheProgressiviMagazzino = new ObservableList<RigaWidgetProgressivi>();
             // QtaEntrata and ValEntrata are left out here because they get their own rows,
             // computed per warehouse further down.
-            foreach (string elemento in elencoNomi.Where(a => a != "QtaEntrata" && a != "ValEntrata"))
+            foreach (string elemento in elencoNomi)
             {
                 // An aggregate query with no GROUP BY returns exactly one row even when no
                 // movement matches, so Rows[0] exists.
-                this.AddRow(new TextItem(descriNomi[i]), DataTableHelper.GetField<decimal>(progressiviValori.Rows[0], i), "Quantita");
+                if (elemento != "QtaEntrata" && elemento != "ValEntrata")
+                    this.AddRow(new TextItem(descriNomi[i]), DataTableHelper.GetField<decimal>(progressiviValori.Rows[0], i), "Quantita");
                 i++;
             }
 
