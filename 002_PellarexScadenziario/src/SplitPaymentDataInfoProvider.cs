@@ -166,13 +166,13 @@ namespace Pellarex.Scadenziario
             // The exchange rate is taken at the current time and used here only to round amounts
             // in each currency.
             Pellarex.Common.Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor, splitPayment.DivisaDocumento, DateTime.Now);
-            if (splitPayment.TotaleDocumento != 0)
+            if (splitPayment.TotaleDocumento != 0 && splitPayment.TotaleDocumento - totaleRataZero != 0)
             {
                 // Example: paid 500, tax 220, document 1220, row zero 0 gives 500 * 220 / 1220 =
                 // 90.16 after rounding. A payment in the debit column gives a negative share.
                 totaleImposta = cambio.ValutaDocumento.Arrotonda((importoAvere - importoDare) * splitPayment.TotaleImposta / (splitPayment.TotaleDocumento - totaleRataZero));
             }
-            if (splitPayment.TotaleDocumentoVB != 0)
+            if (splitPayment.TotaleDocumentoVB != 0 && splitPayment.TotaleDocumentoVB - totaleRataZeroVB != 0)
             {
                 totaleImpostaVB = cambio.ValutaBase.Arrotonda((importoAvereVB - importoDareVB) * splitPayment.TotaleImpostaVB / (splitPayment.TotaleDocumentoVB - totaleRataZeroVB));
             }
