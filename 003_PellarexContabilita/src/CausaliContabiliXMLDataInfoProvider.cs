@@ -37,8 +37,8 @@ namespace Pellarex.Contabilita
                 // Each leaf keys on CodCausale and repeats TipoRegIva, so a consumer can tell the
                 // groups apart from the leaf alone.
                 result.AppendFormat("<Node Text=\"{0}\" Key=\"{1}\" TipoRegIva=\"{2}\"/>",
-                                    DataTableHelper.GetField<string>(row, "Descrizione"),
-                                    DataTableHelper.GetField<string>(row, "CodCausale"),
+                                    System.Security.SecurityElement.Escape(DataTableHelper.GetField<string>(row, "Descrizione")),
+                                    System.Security.SecurityElement.Escape(DataTableHelper.GetField<string>(row, "CodCausale")),
                                     DataTableHelper.GetField<short>(row, "TipoRegIva").ToString());
             }
             result.Append("</Node>");
@@ -47,8 +47,8 @@ namespace Pellarex.Contabilita
             foreach (DataRow row in dtCausali.Select("TipoRegIva = 0", "Descrizione ASC"))
             {
                 result.AppendFormat("<Node Text=\"{0}\" Key=\"{1}\" TipoRegIva=\"{2}\"/>",
-                                    DataTableHelper.GetField<string>(row, "Descrizione"),
-                                    DataTableHelper.GetField<string>(row, "CodCausale"),
+                                    System.Security.SecurityElement.Escape(DataTableHelper.GetField<string>(row, "Descrizione")),
+                                    System.Security.SecurityElement.Escape(DataTableHelper.GetField<string>(row, "CodCausale")),
                                     DataTableHelper.GetField<short>(row, "TipoRegIva").ToString());
             }
             result.Append("</Node>");
