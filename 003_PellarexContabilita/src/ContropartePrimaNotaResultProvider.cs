@@ -240,7 +240,7 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            if (string.IsNullOrWhiteSpace(codIva))
+            if (string.IsNullOrWhiteSpace(codIva) && anag != null)
                 codIva = anag.AliquotaIva;
             // Electronic invoicing skips the company default, so an unset rate stays empty.
             if (!daFatturazioneElettronica && string.IsNullOrWhiteSpace(codIva))
