@@ -88,9 +88,9 @@ namespace Pellarex.Contabilita
                                       select a).FirstOrDefault();
 
                 // The && binds tighter than ||. Under Automatico, recalculation happens only if
-                // the period has no stored rows for any activity. Under SoloAutomatici it always
+                // the period has no stored row for this activity. Under SoloAutomatici it always
                 // happens.
-                if (eDIRateAttuali.Count() == 0 && mTipoCalcolo == Pellarex.Enum.TipoCalcoloLiquidazione.Automatico ||
+                if (eDIRateAttuali1 == null && mTipoCalcolo == Pellarex.Enum.TipoCalcoloLiquidazione.Automatico ||
                         mTipoCalcolo == Pellarex.Enum.TipoCalcoloLiquidazione.SoloAutomatici)
                 {
                     eDIRateAttuali1 = new LiquidazioneIvaAttivita();
@@ -115,7 +115,8 @@ namespace Pellarex.Contabilita
                         this.CalcolaLiquidazioneAcconto(eDIRateAttuali1, ivaTrimestrale, eDIRatePrecedenti1, rigaAttivita.CodAttivita);
                     }
                 }
-                this.mLiquidazioneAttivita.Add(eDIRateAttuali1);
+                if (eDIRateAttuali1 != null)
+                    this.mLiquidazioneAttivita.Add(eDIRateAttuali1);
             }
             return this.mLiquidazioneAttivita.ToArray();
         }
