@@ -215,7 +215,7 @@ namespace Pellarex.Contabilita
                 riga.EsigibilitaIVA = rigaIva.EsigibilitaIVA;
                 // For N6 lines with a non-zero rate, the tax is recomputed on Imponibile at the
                 // code's rate, so Imponibile plus Imposta can then differ from TotaleIvato.
-                if (riga.Natura.Substring(0,2) == "N6" && riga.AliquotaIva.Aliquota != 0)
+                if (riga.Natura != null && riga.Natura.Length > 1 && riga.Natura.Substring(0,2) == "N6" && riga.AliquotaIva.Aliquota != 0)
                 {
                     riga.Imposta = cambio.ValutaDocumento.CalcolaImposta(riga.Imponibile, riga.AliquotaIva.Aliquota);
                 }
@@ -485,14 +485,19 @@ namespace Pellarex.Contabilita
                     else
                     {
                         this.mEntityInstance.CodPagamento = this.mEntityInstance.ContropartePrimaNota.CondizionePagamento;
+                        bool trovata = false;
                         for (int i = 0; i < dt.Rows.Count; i++)
                         {
-                            if (dt.Rows[i].GetField<string>("CodPagamento") != this.mEntityInstance.ContropartePrimaNota.CondizionePagamento)
+                            if (dt.Rows[i].GetField<string>("CodPagamento") == this.mEntityInstance.ContropartePrimaNota.CondizionePagamento)
                             {
-                                this.mEntityInstance.MessaggiAvviso.Add(new MessageItem("La condizione di Pagamento dell'anagrafica non è congruente con quella indicata sul file e verrà sostituita", -1, MessageType.Warning));
-                                this.mEntityInstance.CodPagamento = dt.Rows[0].GetField<string>("CodPagamento");
+                                trovata = true;
                                 break;
                             }
+                        }
+                        if (!trovata)
+                        {
+                            this.mEntityInstance.MessaggiAvviso.Add(new MessageItem("La condizione di Pagamento dell'anagrafica non è congruente con quella indicata sul file e verrà sostituita", -1, MessageType.Warning));
+                            this.mEntityInstance.CodPagamento = dt.Rows[0].GetField<string>("CodPagamento");
                         }
                     }
                     return;
