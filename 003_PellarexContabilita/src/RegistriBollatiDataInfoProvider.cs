@@ -188,7 +188,7 @@ namespace Pellarex.Contabilita
                 registroBollato.PeriodoCorrenteDefinitivo = CheckPeriodoDefinitivoTuttiSezionali(false, codAttivita, margine);
             }
             registroBollato.NumeroRighePeriodoPrecedente = RecuperaNumeroRigheUltimoPeriodoDefinitivo(true,registroBollato.SezionaleIVA);
-            registroBollato.NumeroRighePeriodoAttuale = RecuperaNumeroRigheUltimoPeriodoDefinitivo(false);
+            registroBollato.NumeroRighePeriodoAttuale = RecuperaNumeroRigheUltimoPeriodoDefinitivo(false, registroBollato.SezionaleIVA);
             if(mTipoRegistroBollato == TipoRegistro.Giornale)
             {
                 registroBollato.PagineGiornalePeriodoPrec = PagineGiornalePeriodoPrecedente();
@@ -250,7 +250,7 @@ namespace Pellarex.Contabilita
             queryPeriodoCorrente.Append("SELECT TOP 1 RiepilogoNrPagine  ");
             queryPeriodoCorrente.Append("FROM COGBollati ");
             queryPeriodoCorrente.Append("WHERE RiepilogoStampato <> 0 ");
-            queryPeriodoCorrente.Append("AND Anno <= @anno AND Mese < @mese ");
+            queryPeriodoCorrente.Append("AND (Anno < @anno OR (Anno = @anno AND Mese < @mese)) ");
             queryPeriodoCorrente.Append("ORDER BY Anno DESC, Mese DESC ");
             DataTable risultatoQuery = new DataTable();
             DataDB db = DataDBFactory.DBCreate();
@@ -955,7 +955,7 @@ namespace Pellarex.Contabilita
                 }
                 else
                 {
-                    query.Append("WHERE B.Anno <= @anno AND B.Mese < @mese ");
+                    query.Append("WHERE (B.Anno < @anno OR (B.Anno = @anno AND B.Mese < @mese)) ");
                 }
                 if (!string.IsNullOrWhiteSpace(sezionaleIva))
                 {
