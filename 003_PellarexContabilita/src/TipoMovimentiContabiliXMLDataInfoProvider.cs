@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
                 // Each movement type becomes one child node, with its description as text and its
                 // id as key.
                 xmlString.AppendFormat(@"<Node Text=""{0}"" Key=""{1}""/>",
-                    DataTableHelper.GetField<string>(row, "Descrizione"),
+                    System.Security.SecurityElement.Escape(DataTableHelper.GetField<string>(row, "Descrizione")),
                     DataTableHelper.GetField<short>(row, "IdTipoMovimento"));
             }
             xmlString.Append(@"</Root>");
