@@ -515,6 +515,14 @@ public class VariazioneListiniManager : UIManagerBase
       {
         numeroSconti = Entity.NumeroScontiVendita;
       }
+      GrigliaSimulazione.HiddenColumns.Remove("ValoreUnitario");
+      GrigliaSimulazione.HiddenColumns.Remove("ImportoSconto");
+      GrigliaSimulazioneScalaSconti.HiddenColumns.Remove("ValoreUnitario");
+      GrigliaSimulazioneScalaSconti.HiddenColumns.Remove("ImportoSconto");
+      GrigliaSelezione.HiddenColumns.Remove("ValoreUnitario");
+      GrigliaSelezione.HiddenColumns.Remove("ImportoSconto");
+      GrigliaSelezioneScalaSconti.HiddenColumns.Remove("ValoreUnitario");
+      GrigliaSelezioneScalaSconti.HiddenColumns.Remove("ImportoSconto");
       for (int k = 1; k <= numeroSconti; k++)
       {
         GrigliaSimulazione.HiddenColumns.Remove("Sconto" + k.ToString());
@@ -561,10 +569,13 @@ public class VariazioneListiniManager : UIManagerBase
       if (string.IsNullOrWhiteSpace(riga.CodArt))
       {
         RigaSelezioneProdottoListino prodotto = GrigliaSimulazione.CurrentItem as RigaSelezioneProdottoListino;
-        riga.CodArt = prodotto.Prodotto;
-        riga.IdListino = prodotto.IdListino;
-        riga.IdValidita = prodotto.IdValidita;
-        riga.IdRiga = prodotto.IdRiga;
+        if (prodotto is object)
+        {
+          riga.CodArt = prodotto.Prodotto;
+          riga.IdListino = prodotto.IdListino;
+          riga.IdValidita = prodotto.IdValidita;
+          riga.IdRiga = prodotto.IdRiga;
+        }
       }
     }
     base.OnDataSlaveChanged(e);
