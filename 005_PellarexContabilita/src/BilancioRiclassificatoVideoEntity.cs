@@ -365,11 +365,11 @@ namespace Pellarex.Contabilita
                 messageList.Add(new MessageItem("Impostare una data di inizio selezione Anno Precedente, precedente alla data di fine selezione", -1, "DataCompetenzaAPDal"));
             }
 
-            // For an interim run the error is raised only when neither end date is the last day of
-            // its month. EC Al 31/03 passes even when EP Al is 15/03.
+            // For an interim run the error is raised when the selected period's end date is not the
+            // last day of its month. EC Al 31/03 passes even when EP Al is 15/03.
             if (Infrannuale)
             {
-                if ((this.DataCompetenzaECAl != Common.DateUtility.UltimoGiornoMese(this.DataCompetenzaECAl)) && (this.DataCompetenzaEPAl != Common.DateUtility.UltimoGiornoMese(this.DataCompetenzaEPAl)))
+                if (this.DataCompetenzaECAl != Common.DateUtility.UltimoGiornoMese(this.DataCompetenzaECAl))
                 {
                     messageList.Add(new MessageItem("In caso di elaborazione infrannuale il periodo di competenza finale deve corrispondere all'ultimo giorno del mese", -1, MessageType.Error, new string[] { "DataAl" }));
                 }
