@@ -57,7 +57,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         [DataMember]
         [Column(Name = "TipoDocumento")]
-        public TipologiaDocumento TipoDoc { get { return mTipoDoc; } set { if (mTipoDoc != value) { RaiseNotifyPropertyChanging("TipoDocumento"); mTipoDoc = value; RaiseNotifyPropertyChanged("TipoDocumento"); } } }
+        public TipologiaDocumento TipoDoc { get { return mTipoDoc; } set { if (mTipoDoc != value) { RaiseNotifyPropertyChanging("TipoDoc"); mTipoDoc = value; RaiseNotifyPropertyChanged("TipoDoc"); } } }
 
         /// <summary>
         /// This is kept apart from TipoDoc. Nothing here copies one into the other, so each one
