@@ -20,6 +20,8 @@ namespace Pellarex.Contabilita
 
     [DataMember]
     public int IdBancaDitta { get; set; }
+
+    [DataMember]
     public int IdBancaCliente { get; set; }
 
     [DataMember]
