@@ -6,6 +6,7 @@ namespace Pellarex.Contabilita {
     /// <summary>
     /// Entity for managing DettaglioIvaMargine
     /// </summary>
+    [DataContractAttribute()]
     public class DettaglioIvaMargineEntity : AbstractModalEntity {
         /// <summary>
         /// The totals below are stored independently of the rows. Nothing here sums
