@@ -254,15 +254,15 @@ namespace Pellarex.Contabilita
                 // Replaces the old pro-rata with the new sum: total -1000, old 100, new 150 gives
                 // -950.
                 TotaleParzialeAnnuale = TotaleParzialeAnnuale - ivaProrataAnnuale + ivaProrata;
-                TotaleParzialeVisualizzato = TotaleParzialeVisualizzato - ivaProrataAnnuale + IVAProrata;
+                TotaleParzialeVisualizzato = TotaleParzialeVisualizzato - ivaProrataAnnuale + ivaProrata;
                 TotaleParzialeAnnualeVisualizzato = Math.Abs(TotaleParzialeAnnuale);
                 SaldoLiquidazioneAnnuale = TotaleParzialeAnnuale + ImportoRimborso + ImportoCompensato;
                 SaldoLiquidazioneAnnualeVisualizzato = Math.Abs(SaldoLiquidazioneAnnuale);
-                Liquidazione = TotaleParzialeVisualizzato;
-                ImportoTributo = TotaleParzialeVisualizzato;
-                Totale = TotaleParzialeVisualizzato;
+                Liquidazione = SaldoLiquidazioneAnnuale;
+                ImportoTributo = SaldoLiquidazioneAnnuale;
+                Totale = SaldoLiquidazioneAnnuale;
                 TotaleVisualizzato = Math.Abs(Totale);
-                IVALiquidazioneArrotondata = TotaleParzialeVisualizzato;
+                IVALiquidazioneArrotondata = GetSaldoLiquidazioneArrotondato();
                 SommaIVAProrataProvv = RigheLiquidazioneAttivita.Sum(a => a.IVAProrataProv);
                 IVAProrata = ivaProrata;
                 ConguaglioProRata = RigheLiquidazioneAttivita.Sum(a => a.ConguaglioProRata);
