@@ -270,10 +270,9 @@ namespace Pellarex.Contabilita
 
         public void SetScadenze(Scadenze scadenzeEDI)
         {
-            // If either list is missing, both lists are reset to empty, so a present Aperture list
-            // is dropped when Chiusure is null. Otherwise the rows are added to the current lists
-            // rather than replacing them.
-            if (scadenzeEDI.Aperture == null || scadenzeEDI.Chiusure == null)
+            // If both lists are missing, both lists are reset to empty. Otherwise the rows of each
+            // present list are added to the current lists rather than replacing them.
+            if (scadenzeEDI.Aperture == null && scadenzeEDI.Chiusure == null)
             {
                 ScadenzeApertura = new List<RigaScadenza>();
                 ScadenzeChiusura = new List<RigaScadenza>();
