@@ -511,7 +511,7 @@ namespace Pellarex.Contabilita
                 }
                 else
                 {
-                    if (rigacontabile.ImportoAvereVB > importoDareVB)
+                    if (rigacontabile.ImportoAvereVB > importoDareVB || rigacontabile.ImportoAvereVB == importoDareVB && rigacontabile.ImportoAvereVB != 0m)
                     {
                         rigacontabile.ImportoDare = 0m;
                         rigacontabile.ImportoDareVB = 0m;
@@ -519,9 +519,9 @@ namespace Pellarex.Contabilita
                         rigacontabile.ImportoAvereVB = rigacontabile.ImportoAvereVB - importoDareVB;
                     }
 
-                    // These four checks are separate ifs, not an else-if chain, so each one sees
-                    // the amounts left by the checks before it.
-                    if (rigacontabile.ImportoDareVB < importoAvereVB)
+                    // These four checks form an else-if chain, so only the first matching one
+                    // applies to the amounts.
+                    else if (rigacontabile.ImportoDareVB < importoAvereVB || (rigacontabile.ImportoDareVB == importoAvereVB && rigacontabile.ImportoDareVB != 0m))
                     {
                         rigacontabile.ImportoAvere = importoAvere - rigacontabile.ImportoDare;
                         rigacontabile.ImportoAvereVB = importoAvereVB - rigacontabile.ImportoDareVB;
@@ -529,7 +529,7 @@ namespace Pellarex.Contabilita
                         rigacontabile.ImportoDareVB = 0m;
                     }
 
-                    if (importoDareVB > rigacontabile.ImportoAvereVB)
+                    else if (importoDareVB > rigacontabile.ImportoAvereVB)
                     {
                         rigacontabile.ImportoDare = importoDare - rigacontabile.ImportoAvere;
                         rigacontabile.ImportoDareVB = importoDareVB - rigacontabile.ImportoAvereVB;
@@ -537,7 +537,7 @@ namespace Pellarex.Contabilita
                         rigacontabile.ImportoAvereVB = 0m;
                     }
 
-                    if (rigacontabile.ImportoDareVB > importoAvereVB)
+                    else if (rigacontabile.ImportoDareVB > importoAvereVB)
                     {
                         rigacontabile.ImportoDare = rigacontabile.ImportoDare - importoAvere;
                         rigacontabile.ImportoDareVB = rigacontabile.ImportoDareVB - importoAvereVB;
