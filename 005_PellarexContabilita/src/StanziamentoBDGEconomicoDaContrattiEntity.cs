@@ -247,7 +247,7 @@ namespace Pellarex.Contabilita
         /// Ottiene o imposta il tipo budget per l'integrazione
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "Impostazioni", Name = "Descrizione")]
+        [DataParameter(Group = "Impostazioni", Name = "TipoBudget")]
         public TipoBudgetEconomico TipoBudget
         {
             get { return mTipoBudget; }
