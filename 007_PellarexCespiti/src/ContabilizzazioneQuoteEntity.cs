@@ -158,6 +158,7 @@ namespace Pellarex.Cespiti
         protected override List<string> GetEntityStates()
         {
             return new List<string> { "Filtri", 
+                "Impostazioni",
                 "Simulazione", "ListaControllo", 
                 "Esito" };
         }
