@@ -81,10 +81,17 @@ namespace Pellarex.Tabelle
             base.OnDataLoaded();
             Scalata.IsReadOnly = !Entity.AbilitaScalata;
             // The due-date mode is applied first. If both flags are stored as true, this call
-            // clears SoloGestioneDistintePagamenti. The next line then passes false, so due-date
+            // clears SoloGestioneDistintePagamenti. The next call is then skipped, so due-date
             // mode wins.
             GestioneSoloScadenze(this.Entity.SoloGestioneScadenze);
-            GestioneSoloDistintePagamenti(this.Entity.SoloGestioneDistintePagamenti);
+            if (!this.Entity.SoloGestioneScadenze)
+            {
+                GestioneSoloDistintePagamenti(this.Entity.SoloGestioneDistintePagamenti);
+            }
+            if (!Entity.AbilitaScalata)
+            {
+                Scalata.IsReadOnly = true;
+            }
 
             // The payment batch container is shown only when AbilitaDistintaPagamenti is set.
             if (!Entity.AbilitaDistintaPagamenti)
