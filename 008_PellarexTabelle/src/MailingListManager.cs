@@ -39,6 +39,7 @@ namespace Pellarex.Tabelle
 		protected override void OnDataLoaded()
 		{
 			base.OnDataLoaded();
+			ApplyTipoAnagrafica();
 			// The lock is set from the row count when the record loads.
 			if (Entity.RigheMailingList.Count > 0)
 			{
@@ -80,6 +81,12 @@ namespace Pellarex.Tabelle
 			base.OnDataChanged(e);
 			if (e.Property == "TipoAnagrafica")
 			{
+				ApplyTipoAnagrafica();
+			}
+		}
+
+		private void ApplyTipoAnagrafica()
+		{
 				switch (Entity.TipoAnagrafica)
 				{
 					// All types locks the rows. Every other type unlocks them and picks the
@@ -120,7 +127,6 @@ namespace Pellarex.Tabelle
 							break;
 						}
 				}
-			}
 		}
 
 		protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)
