@@ -61,7 +61,7 @@ namespace Pellarex.Tabelle
 		/// <param name="e">Parametri per l'evento.</param>
 		protected override void OnDataChanged(DataChangedEventArgs e)
 		{
-            // Only TipoNazione edits are handled. Every other property change falls through with
+            // Only TipoNazione and tax-haven flag edits are handled. Every other property change falls through with
             // no effect.
             switch (e.Property)
             {
@@ -86,6 +86,9 @@ namespace Pellarex.Tabelle
                         this.Entity.ISO = "IT";
                     else
                         this.Entity.ISO = string.Empty;
+                    break;
+                case nameof(NazioniEntity.PaeseAFiscalitaAgevolata):
+                    this.AbilitaDatiFiscalitaAgevolata();
                     break;
                 default:
                     break;
@@ -112,15 +115,17 @@ namespace Pellarex.Tabelle
 			switch (action)
 			{
 				// Insert and Modify reapply the locks, because OnDataChanged only recomputes them
-				// when TipoNazione is edited.
+				// when TipoNazione or the tax-haven flag is edited.
 				case "Insert":
 
                     this.AbilitaMonetaEuro();
+                    this.AbilitaDatiFiscalitaAgevolata();
                     break;
 
 				case "Modify":
 
                     this.AbilitaMonetaEuro();
+                    this.AbilitaDatiFiscalitaAgevolata();
                     break;
 
 			}
