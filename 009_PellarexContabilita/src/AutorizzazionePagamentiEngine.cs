@@ -313,9 +313,9 @@ namespace Pellarex.Contabilita
             sql.Append("INNER JOIN COGPrimeNoteTeste PN on Aperture.IdDoc = PN.IdPrimaNota ");
             sql.Append("INNER JOIN COGCausaliContabili CC On PN.CodCausale = CC.CodCausale ");
             sql.Append("LEFT JOIN CTE_Chiusure Chiusure ON Aperture.IdScadenza = Chiusure.LinkApertura AND Aperture.NrRata = Chiusure.RataApertura ");
-            // This join serves only the @IdDistinta filter; GROUP BY brings the result back to one
-            // row per instalment.
-            sql.Append("LEFT JOIN CogScadenze ChiusureDistinta ON Aperture.IdScadenza = ChiusureDistinta.LinkApertura AND Aperture.NrRata = ChiusureDistinta.RataApertura ");
+            // This join serves only the @IdDistinta filter and matches at most one row per
+            // instalment.
+            sql.Append("LEFT JOIN (SELECT DISTINCT LinkApertura, RataApertura, IdDistinta FROM CogScadenze WHERE IdDistinta = @IdDistinta) ChiusureDistinta ON Aperture.IdScadenza = ChiusureDistinta.LinkApertura AND Aperture.NrRata = ChiusureDistinta.RataApertura ");
         }
 
         /// <summary>
