@@ -217,15 +217,15 @@ namespace Pellarex.Contabilita
         {
             DataParameters lParameters = base.GetFormulas();
             // SoloMovimentati is true when zero-balance accounts are excluded or an account range
-            // is given. It is false only when zero balances are wanted and both bounds equal
-            // string.Empty. A null bound does not equal string.Empty.
+            // is given. It is false only when zero balances are wanted and both bounds are null
+            // or string.Empty. A null bound counts as unset.
             if (!this.Entity.ContiConSaldoZero)
             {
                 lParameters.Add(new DataParameter("SoloMovimentati", DataType.Boolean, true));
             }
             else
             {
-                if (this.Entity.ContoDal != string.Empty || this.Entity.ContoAl != string.Empty)
+                if (!string.IsNullOrEmpty(this.Entity.ContoDal) || !string.IsNullOrEmpty(this.Entity.ContoAl))
                 {
                     lParameters.Add(new DataParameter("SoloMovimentati", DataType.Boolean, true));
                 }
