@@ -262,7 +262,7 @@ namespace Pellarex.Contabilita
             foreach (RigaScadenza scadenza in pn.ScadenzeChiusura)
             {
                 StringBuilder query = new StringBuilder();
-                query.Append("SELECT (ScadenzeApe.ImportoDareVB + Sum(ScadenzeChiu.ImportoDareVB)) as SaldoDareVB, (ScadenzeApe.ImportoAvereVB + Sum(ScadenzeChiu.ImportoAvereVB)) as SaldoAvereVB ");
+                query.Append("SELECT (ScadenzeApe.ImportoDareVB + COALESCE(Sum(ScadenzeChiu.ImportoDareVB), 0)) as SaldoDareVB, (ScadenzeApe.ImportoAvereVB + COALESCE(Sum(ScadenzeChiu.ImportoAvereVB), 0)) as SaldoAvereVB ");
                 query.Append("FROM CogScadenze as ScadenzeApe ");
                 query.Append("LEFT OUTER JOIN CogScadenze as ScadenzeChiu ");
                 query.Append("ON (ScadenzeApe.IdScadenza = ScadenzeChiu.LinkApertura AND ScadenzeApe.NrRata = ScadenzeChiu.RataApertura) And (ScadenzeChiu.TipoDocumento = 21 Or ScadenzeChiu.TipoDocumento = 22) ");
