@@ -1612,7 +1612,7 @@ namespace Pellarex.Contabilita
 			{
 				get
 				{
-					return mEntityChiusura.IsValidated && mEntityApertura.IsValidated;
+					return mEntityChiusura.IsValidated && (mEntityApertura == null || mEntityApertura.IsValidated);
 				}
 			}
 
