@@ -706,12 +706,25 @@ namespace Pellarex.Contabilita
 				primaNota.EntityState = CardEntityState.Deleted;
 				primaNotaEngine.ExecuteCheckEntity();
 				// Each deletion is committed on its own before the next entry is read.
-				db.Open();
-				db.BeginTransaction();
+				try
+				{
+					db.Open();
+					db.BeginTransaction();
 
-				primaNotaEngine.ExecuteUpdate(db);
+					primaNotaEngine.ExecuteUpdate(db);
 
-				db.CommitTransaction();
+					db.CommitTransaction();
+				}
+				catch (Exception)
+				{
+					if (db.IsTranctionActive)
+						db.RollbackTransaction();
+					throw;
+				}
+				finally
+				{
+					db.Close();
+				}
 			}
 		}
 
