@@ -1544,10 +1544,9 @@ namespace Pellarex.Contabilita
 
         /// <summary>
         /// With detailed registrations every call adds its own entry. Otherwise a new entry is
-        /// added only when no entry has the same account and none has the same
-        /// IdAnagraficaEnasarco. In every other case the amount merges into the entry with the same
-        /// account. A closure with an Avere amount subtracts, because the amount is taken with
-        /// negative sign.
+        /// added only when no entry has both the same account and the same
+        /// IdAnagraficaEnasarco. In every other case the amount merges into that entry. A closure
+        /// with an Avere amount subtracts, because the amount is taken with negative sign.
         /// </summary>
         private void AggiornaListaTotali(List<TotaliChiusuraPercipientiExt> totaleDaAggiornare, Decimal importoContributoVB, decimal importoAvere, String conto, Boolean generaCdc, Boolean generaCom,
             SezioneBilancio sezioneBilancio, String modelloRiparto, Segno segnoIva, Int32 idAnagraficaEnasarco)
@@ -1565,7 +1564,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                if ((totaleDaAggiornare.Find(a => a.Conto == conto) == null) && (totaleDaAggiornare.Find(a=> a.IdAnagraficaEnasarco==idAnagraficaEnasarco)==null))
+                if (totaleDaAggiornare.Find(a => a.Conto == conto && a.IdAnagraficaEnasarco == idAnagraficaEnasarco) == null)
                 {
                     if (importoAvere != 0)
                     {
@@ -1580,13 +1579,13 @@ namespace Pellarex.Contabilita
                 {
                     if (importoAvere != 0)
                     {
-                        totaleDaAggiornare.Find(a => a.Conto == conto).Totale -= importoContributoVB;
-                        totaleDaAggiornare.Find(a => a.Conto == conto).TotaleVB -= importoContributoVB;
+                        totaleDaAggiornare.Find(a => a.Conto == conto && a.IdAnagraficaEnasarco == idAnagraficaEnasarco).Totale -= importoContributoVB;
+                        totaleDaAggiornare.Find(a => a.Conto == conto && a.IdAnagraficaEnasarco == idAnagraficaEnasarco).TotaleVB -= importoContributoVB;
                     }
                     else
                     {
-                        totaleDaAggiornare.Find(a => a.Conto == conto).Totale += importoContributoVB;
-                        totaleDaAggiornare.Find(a => a.Conto == conto).TotaleVB += importoContributoVB;
+                        totaleDaAggiornare.Find(a => a.Conto == conto && a.IdAnagraficaEnasarco == idAnagraficaEnasarco).Totale += importoContributoVB;
+                        totaleDaAggiornare.Find(a => a.Conto == conto && a.IdAnagraficaEnasarco == idAnagraficaEnasarco).TotaleVB += importoContributoVB;
                     }
                 }
             }
