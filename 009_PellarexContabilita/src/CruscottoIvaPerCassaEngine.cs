@@ -657,7 +657,7 @@ namespace Pellarex.Contabilita
                 sql.Append("DELETE FROM COGPrimeNoteRiferimenti ");
                 sql.Append("WHERE IdPrimaNota = @IdPrimaNota ");
                 sql.Append("AND IdLinkPrimaNota = @IdPrimaNota ");
-                sql.Append("AND NumeroRiga = 1 ");
+                sql.Append("AND NumeroRiga = @NumeroRiga ");
                 db.ExecuteCommand(sql.ToString(), parameters);
 
                 //Se ho riempito le DataMaturazione dei documenti lo devo rifare anche per il nuovo record creato
@@ -666,7 +666,7 @@ namespace Pellarex.Contabilita
                     sql.Clear();
                     sql.Append("INSERT INTO COGPrimeNoteRiferimenti ");
                     sql.Append("(IdPrimaNota,NumeroRiga,DataIva,ImportoPagatoVB,ImpostaVB,IdLinkPrimaNota, RataManuale)  ");
-                    sql.Append("VALUES (@IdPrimaNota, 1, @DataIva, @ImportoPagatoVB, @ImpostaVB, @IdPrimaNota, 1) ");
+                    sql.Append("VALUES (@IdPrimaNota, @NumeroRiga, @DataIva, @ImportoPagatoVB, @ImpostaVB, @IdPrimaNota, 1) ");
                     db.ExecuteCommand(sql.ToString(), parameters);
                 }
 
