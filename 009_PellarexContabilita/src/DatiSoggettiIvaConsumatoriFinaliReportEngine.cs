@@ -190,13 +190,13 @@ namespace Pellarex.Contabilita
 	                                        AND STDIva.TipoIVA=0 AND COGNumerazioniIva.Anno= YEAR(COGPrimeNoteTeste.DataRegistrazione) 
 	                                        AND (COGPrimeNoteTeste.TipoRegIva=2 OR COGPrimeNoteTeste.TipoRegIva=3) 
 	                                        AND (COGPrimeNoteTeste.TipoCliFor=1 OR COGPrimeNoteTeste.TipoCliFor=3)
-	                                        and YEAR(COGPrimeNoteTeste.DataIva) = @Anno 
+	                                        and (YEAR(COGPrimeNoteTeste.DataIva) = @Anno 
 	                                        OR (ISNULL(COGPrimeNoteTeste.DataIva, '') = '' 
 	                                        AND EXISTS (SELECT IdLinkPrimanota 
 	                                                        FROM COGPrimeNoteRiferimenti
 	                                                        WHERE IdLinkPrimaNota = COGPrimeNoteTeste.IdPrimaNota 
 	                                                        AND YEAR(COGPrimenoteriferimenti.DataIva)= @Anno 
-                                                        AND COGNumerazioniIva.Anno = YEAR(COGPrimenoteriferimenti.DataIva)))");
+                                                        AND COGNumerazioniIva.Anno = YEAR(COGPrimenoteriferimenti.DataIva))))");
             
             // The result is typed as object, and the caller calls ToString() on it before
             // executing.
