@@ -71,9 +71,10 @@ namespace Pellarex.Contabilita
 
             Entity.EsportazioniPeriodo = liquidazioneIvaDataLayer.GetTotaleEsportazioniMargineGlobale(parametersNetti);
             
-            // Abs drops the sign. For example, 1,000 sold − (800 bought − 100 exported) − 500
+            // Only a negative result is a credit, shown with its sign inverted; a positive one leaves no credit,
+            // as in the settlement. For example, 1,000 sold − (800 bought − 100 exported) − 500
             // previous credit = −200, shown as 200.
-            Entity.CreditoMargine = Math.Abs(Entity.FattureEmessePeriodo - (Entity.FattureRicevutePeriodo - Entity.EsportazioniPeriodo) - Entity.CreditoPrecedente);
+            Entity.CreditoMargine = Math.Max(0, -(Entity.FattureEmessePeriodo - (Entity.FattureRicevutePeriodo - Entity.EsportazioniPeriodo) - Entity.CreditoPrecedente));
 
             return mEntity;
         }
