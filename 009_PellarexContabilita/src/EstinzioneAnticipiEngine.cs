@@ -229,10 +229,10 @@ namespace Pellarex.Contabilita
                         LEFT JOIN COGEstinzioniDistinta E ON R.IdDistinta = E.IdDistinta AND R.IdRiga = E.IdRiga 
                         INNER JOIN COGDistinteAnticipiTeste T ON R.IdDistinta = T.IdDistinta
                         INNER JOIN STDAnagrafiche A ON R.IdAnagrafica = A.IdAnagrafica  
-                        INNER JOIN COGScadenze Chiusure ON R.IdScadenza = Chiusure.LinkApertura 
                         INNER JOIN COGPrimeNoteTeste PN ON R.IdPrimaNota = PN.IdPrimaNota 
                         WHERE 
-                        (@IdDistinta = 0 OR (@IdDistinta <> 0 AND R.IdDistinta = @IdDistinta)) 
+                        EXISTS (SELECT 1 FROM COGScadenze Chiusure WHERE Chiusure.LinkApertura = R.IdScadenza) 
+                        AND (@IdDistinta = 0 OR (@IdDistinta <> 0 AND R.IdDistinta = @IdDistinta)) 
                         AND (ISNULL(@DataScadenzaDa, '') = '' OR (ISNULL(@DataScadenzaDa, '') <> '' AND R.DataScadenza >= @DataScadenzaDa)) 
                         AND (ISNULL(@DataScadenzaA, '') = '' OR (ISNULL(@DataScadenzaA, '') <> '' AND R.DataScadenza <= @DataScadenzaA)) 
                         AND (ISNULL(@DataEstinzioneDa, '') = '' OR (ISNULL(@DataEstinzioneDa, '') <> '' AND R.DataEstinzione >= @DataEstinzioneDa)) 
