@@ -97,8 +97,8 @@ namespace Pellarex.Contabilita
             {
 
                 // The anchor date itself is never written; the first loop step starts from it. A
-                // GiornoMese past the end of that month makes this constructor throw.
-                mLastDate = new DateTime(Entity.DataInizio.Year, (int)Entity.Mese - 1, Entity.GiornoMese);
+                // GiornoMese past the end of that month is limited to the month's last day.
+                mLastDate = new DateTime(Entity.DataInizio.Year, (int)Entity.Mese - 1, Math.Min(Entity.GiornoMese, DateTime.DaysInMonth(Entity.DataInizio.Year, (int)Entity.Mese - 1)));
                 if (Entity.DataInizio.Month == 12 && Entity.Mese == RicorrenzaAnnualeMese.Dicembre)
                 {
                     mLastDate = mLastDate.AddYears(1);
@@ -202,13 +202,13 @@ namespace Pellarex.Contabilita
 
                 if (Entity.ConsideraSettimanaLavorativa)
                 {
-                    DateTime temp = lastDate.AddMonths(mesi);
+                    DateTime temp = AlGiornoMese(lastDate.AddMonths(mesi));
                     result = DataModificata(temp);
-                    mOldDate = lastDate.AddMonths(mesi);
+                    mOldDate = temp;
                 }
                 else
                 {
-                    result = lastDate.AddMonths(mesi);
+                    result = AlGiornoMese(lastDate.AddMonths(mesi));
                 }
             }
 
@@ -239,6 +239,12 @@ namespace Pellarex.Contabilita
                 case DayOfWeek.Sunday: { return nuovaData.AddDays(1); }
                 default: { return nuovaData; }
             }
+        }
+
+        private DateTime AlGiornoMese(DateTime data)
+        {
+            int giorno = Math.Min(Entity.GiornoMese, DateTime.DaysInMonth(data.Year, data.Month));
+            return giorno > data.Day ? data.AddDays(giorno - data.Day) : data;
         }
 
         /// <summary>
