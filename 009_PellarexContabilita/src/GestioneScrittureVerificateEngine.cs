@@ -330,11 +330,11 @@ namespace Pellarex.Contabilita
 
             query = new StringBuilder();
 
-            query.Append("SELECT IdScrittura ");
+            query.Append("SELECT R.IdScrittura ");
             query.AppendFormat("FROM {0} T  ", this.Entity.RigheContabili.TableName);
             query.Append("LEFT JOIN COGScrittureVerificateRighe R ON T.IdPrimaNota = R.IdPrimaNota AND T.IdRiga = R.IdRiga ");
-            query.Append("WHERE IsSelected <> 0");
-            query.Append("GROUP BY idScrittura ");
+            query.Append("WHERE T.IsSelected <> 0 ");
+            query.Append("GROUP BY R.IdScrittura ");
             db.ExecuteRead(table, query.ToString());
 
             return table.Rows.Count > 1;
@@ -407,7 +407,7 @@ namespace Pellarex.Contabilita
                                 LEFT JOIN COGCausaliContabili ON T.CodCausale = COGCausaliContabili.CodCausale
 		                        LEFT JOIN COGTipiMovimentiContabili ON COGCausaliContabili.IdTipoMovimento = COGTipiMovimentiContabili.IdTipoMovimento
                             WHERE T.Provvisoria = 0 AND R.CodConto = @CodConto
-                                AND COGTipiMovimentiContabili.IdTipoMovimento NOT IN (2,3)
+                                AND (COGTipiMovimentiContabili.IdTipoMovimento IS NULL OR COGTipiMovimentiContabili.IdTipoMovimento NOT IN (2,3))
                                 AND (ISNULL(@DaDataReg, '') = '' OR (ISNULL(@DaDataReg, '') <> '' AND T.DataRegistrazione >= @DaDataReg)) 
                                 AND (ISNULL(@ADataReg, '') = '' OR (ISNULL(@ADataReg, '') <> '' AND T.DataRegistrazione <= @ADataReg)) 
                                 AND (ISNULL(@DaDataComp, '') = '' OR (ISNULL(@DaDataComp, '') <> '' AND T.DataCompetenza >= @DaDataComp)) 
