@@ -419,6 +419,7 @@ namespace Pellarex.Contabilita
             if (Entity.RigheBilancioLette != null)
             {
                 DropTempTable(Entity.RigheBilancioLette);
+                Entity.RigheBilancioLette = null;
             }
 
             // Any message from reading the file, not only an error, stops the rows from being
@@ -510,7 +511,8 @@ namespace Pellarex.Contabilita
             List<RigaSimulazioneImportazioneBilancio> righeImportate = new List<RigaSimulazioneImportazioneBilancio>();
             List<RigaBilancioImportatoBase> righeBilancio = new List<RigaBilancioImportatoBase>();
 
-            if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema)
+            // Without read rows, an overwrite preview holds no row.
+            if (Entity.TipoImportazione == TipoImportazioneBilancio.ModificaSchema && Entity.RigheBilancioLette != null)
             {
                 DataParameters parametriBilancio = new DataParameters
                 {
@@ -551,7 +553,7 @@ namespace Pellarex.Contabilita
                     righeImportate.Add(rigaSimulazione);
                 }
             }
-            else
+            else if (Entity.TipoImportazione != TipoImportazioneBilancio.ModificaSchema)
             {
                 // Without read rows, the preview holds only the title row, if there is one.
                 if (Entity.RigheBilancioLette != null)
