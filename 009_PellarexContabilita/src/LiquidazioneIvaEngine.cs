@@ -13,6 +13,8 @@ namespace Pellarex.Contabilita
 	/// </summary>
 	public class LiquidazioneIvaEngine : CardEngineBase
 	{
+		private DataDB mDbUpdate;
+
 		protected LiquidazioneIvaEngine(string item):
 			base(item)
 		{			
@@ -38,6 +40,7 @@ namespace Pellarex.Contabilita
 			base.Read(pkValue, onlyBrowsing);
 			// Missing year parameters only add a message; the settlement is still loaded.
 			GetParametriIva();
+			GetParametriAziendaContabili();
 			SetLiquidazioneIva();
 			InizializzaValori();
 			return Entity;
@@ -69,6 +72,7 @@ namespace Pellarex.Contabilita
 		{
 			base.Update(db);
 			// Runs after the base update and acts only when the card is being deleted.
+			mDbUpdate = db;
 			CancellaIvaMargineGlobale();
 		}
 						
@@ -134,7 +138,7 @@ namespace Pellarex.Contabilita
 				parameters.Add(new DataParameter("@anno", DataType.Int, Entity.Anno));
 				parameters.Add(new DataParameter("@periodo", DataType.Int, Entity.Periodo));
 				sb.Append("DELETE FROM COGIvaMargineGlobale WHERE Anno = @anno AND Periodo = @periodo");		
-				DataDBFactory.DBCreate().ExecuteCommand(sb.ToString(), parameters);
+				mDbUpdate.ExecuteCommand(sb.ToString(), parameters);
 			}
 		}
 	}
