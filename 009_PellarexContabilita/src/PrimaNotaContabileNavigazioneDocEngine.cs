@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
 
             // When openings exist, earlier documents are read for each of them at level -2.
             // Otherwise they are read for the current entry at level -1.
-            if (retVal.Count() > 0)
+            if (retVal.Any(r => r.LivelloLink == -1))
             {
                 newList.AddRange(retVal);
                 if (this.Entity.Filtri[2].IsChecked)
@@ -45,8 +45,12 @@ namespace Pellarex.Contabilita
                     }
                 }
             }
-            else if (this.Entity.Filtri[2].IsChecked)
-                newList.AddRange(this.LeggiDocumentiPrecedenti(this.Entity.IdDoc, -1));
+            else
+            {
+                newList.AddRange(retVal);
+                if (this.Entity.Filtri[2].IsChecked)
+                    newList.AddRange(this.LeggiDocumentiPrecedenti(this.Entity.IdDoc, -1));
+            }
 
             // The cost-allocation readers see the records collected so far, so their results
             // depend on the steps above.
