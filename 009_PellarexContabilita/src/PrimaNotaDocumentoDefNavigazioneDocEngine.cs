@@ -105,7 +105,7 @@ namespace Pellarex.Contabilita
 
             // This is a staging table with one row per source document. The final SELECT joins it
             // to CRMContratti, so staging and reading must use this same open dbEngine.
-            query = "CREATE TABLE ##ordiniFatturazione (IdDocContratto INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #ordiniFatturazione (IdDocContratto INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dbEngine.ExecuteCommand(query);
 
             // Only link types 2, 4 and 97 are looked up for a contract.
@@ -118,7 +118,7 @@ namespace Pellarex.Contabilita
 
                 // INSERT ... SELECT adds no row when the ATTDocTeste header is missing. That
                 // source document then contributes no contract.
-                query = @"INSERT INTO ##ordiniFatturazione(IdDocContratto, IdDoc, TipoDocumento, Livello) 
+                query = @"INSERT INTO #ordiniFatturazione(IdDocContratto, IdDoc, TipoDocumento, Livello) 
                         SELECT IdDocContratto, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste
                         WHERE IdDoc = @IdDoc AND TipoDocumento = @TipoDocumento";
@@ -139,7 +139,7 @@ namespace Pellarex.Contabilita
                                             END
                                FROM CRMContratti t
                                INNER JOIN STDTipologieDocumento td on td.TipoDocumento = 98
-                               INNER JOIN ##ordiniFatturazione d ON t.IdDoc = d.IdDocContratto";
+                               INNER JOIN #ordiniFatturazione d ON t.IdDoc = d.IdDocContratto";
 
             var retVal = dbEngine.ExecuteRead<List<RecordNavigazioneDocumenti>>(query);
             dbEngine.Close();
@@ -156,7 +156,7 @@ namespace Pellarex.Contabilita
             DataDB dbEngine = DataDBFactory.DBCreate();
             dbEngine.Open();
 
-            query = "CREATE TABLE ##offertaOpportunita (IdOpportunita INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #offertaOpportunita (IdOpportunita INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dbEngine.ExecuteCommand(query);
 
             // Opportunities are looked up only from link type 1.
@@ -167,7 +167,7 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = @"INSERT INTO ##offertaOpportunita(IdOpportunita, IdDoc, TipoDocumento, Livello) 
+                query = @"INSERT INTO #offertaOpportunita(IdOpportunita, IdDoc, TipoDocumento, Livello) 
                         SELECT IdOpportunita, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste
                         WHERE IdDoc = @IdDoc AND TipoDocumento = @TipoDocumento";
@@ -184,7 +184,7 @@ namespace Pellarex.Contabilita
                                Colore = 'Green', Descrizione = 'Opportunita', d.Livello - 1 As LivelloLink,
                                ItemName =  'Opportunita'                                                 
                                FROM CRMOpportunita t                               
-                               INNER JOIN ##offertaOpportunita d ON t.IdOpportunita = d.IdOpportunita";
+                               INNER JOIN #offertaOpportunita d ON t.IdOpportunita = d.IdOpportunita";
 
             var retVal = dbEngine.ExecuteRead<List<RecordNavigazioneDocumenti>>(query);
             dbEngine.Close();
@@ -198,7 +198,7 @@ namespace Pellarex.Contabilita
             DataDB dbEngine = DataDBFactory.DBCreate();
             dbEngine.Open();
 
-            query = "CREATE TABLE ##fatturaScontrino (IdDocScontrino INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #fatturaScontrino (IdDocScontrino INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dbEngine.ExecuteCommand(query);
 
             // Receipts are looked up only from link type 4.
@@ -209,7 +209,7 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = @"INSERT INTO ##fatturaScontrino(IdDocScontrino, IdDoc, TipoDocumento, Livello) 
+                query = @"INSERT INTO #fatturaScontrino(IdDocScontrino, IdDoc, TipoDocumento, Livello) 
                         SELECT IdDocScontrino, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste
                         WHERE IdDoc = @IdDoc AND TipoDocumento = @TipoDocumento";
@@ -226,7 +226,7 @@ namespace Pellarex.Contabilita
                                Colore = td.Colore, Descrizione = td.Descrizione , d.Livello - 1 As LivelloLink,
                                ItemName =  'Scontrini'                                                 
                                FROM MAGScontriniTeste t                               
-                               INNER JOIN ##fatturaScontrino d ON t.IdDoc = d.IdDocScontrino
+                               INNER JOIN #fatturaScontrino d ON t.IdDoc = d.IdDocScontrino
                                INNER JOIN STDTipologieDocumento td ON t.TipoDocumento = td.TipoDocumento ";
 
             var retVal = dbEngine.ExecuteRead<List<RecordNavigazioneDocumenti>>(query);
