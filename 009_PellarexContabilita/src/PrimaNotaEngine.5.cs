@@ -508,8 +508,8 @@ namespace Pellarex.Contabilita
                                 if (Entity.ScadenzeApertura.Count(a => a.IdScadenza == riga.IdScadenza && (a.DataModificata || a.AnnotazioneModificata || a.ImportoModificato ||
                                                                         a.DataDocumentoModificata || a.NumeroDocumentoModificato || a.NumeroRata == 0)) != 0
                                     || Entity.ScadenzeApertura.Count(a => a.IdScadenza == riga.IdScadenza && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.DaAutorizzare &&
-                                                                         a.ImportoDareVB != Decimal.Zero && a.ImportoDareVB >= Entity.SogliaAutorizzazioneSingolaRata ||
-                                                                         a.ImportoAvereVB != Decimal.Zero && a.ImportoAvereVB >= Entity.SogliaAutorizzazioneSingolaRata)) != 0
+                                                                         ((a.ImportoDareVB != Decimal.Zero && a.ImportoDareVB >= Entity.SogliaAutorizzazioneSingolaRata) ||
+                                                                         (a.ImportoAvereVB != Decimal.Zero && a.ImportoAvereVB >= Entity.SogliaAutorizzazioneSingolaRata)))) != 0
                                     || UtilityScadenze.ChiusureCollegate(Entity.ScadenzeApertura, Entity.ScadenzeChiusura)
                                     || Entity.ScadenzeChiusura.Count(a => a.IdScadenza == riga.IdScadenza) != 0
                                    )
