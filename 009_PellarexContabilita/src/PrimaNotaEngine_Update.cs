@@ -55,7 +55,7 @@ namespace Pellarex.Contabilita
                         }
 
                         //Se dati globali parcella non corrisponde all'importo in prima nota
-                        if (Entity.GetDatiParcelle().TotaleDocumento != Entity.GetRigheContabili().FirstOrDefault(rc => rc.IdParcella == Entity.GetDatiParcelle().IdParcella).ImportoAvere)
+                        if (Entity.GetDatiParcelle().TotaleDocumento != Entity.GetRigheContabili().FirstOrDefault(rc => rc.IdParcella == Entity.GetDatiParcelle().IdParcella)?.ImportoAvere)
                         {
                             // The parcel total is compared with the Avere amount of the first
                             // accounting row carrying the same IdParcella. An exact decimal match
