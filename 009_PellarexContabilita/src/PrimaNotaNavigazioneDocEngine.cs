@@ -240,6 +240,8 @@ namespace Pellarex.Contabilita
             // session. The ## table lasts as long as that session, and because it is global its
             // name is visible to every other connection.
             db.Open();
+            try
+            {
             query = "CREATE TABLE ##DocumentiContabiliScadenze (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
@@ -255,11 +257,15 @@ namespace Pellarex.Contabilita
             }
 
             List<RecordNavigazioneDocumenti> result = LeggiDatiScadenze(db);
-            // Closing ends the session; SQL Server then drops the ## table once no other session
-            // is using it.
-            db.Close();
 
             return result;
+            }
+            finally
+            {
+                // Closing ends the session; SQL Server then drops the ## table once no other session
+                // is using it.
+                db.Close();
+            }
         }
     }
 }
