@@ -524,6 +524,7 @@ namespace Pellarex.Contabilita
                             catch (Exception)
                             {
                                 db.RollbackTransaction();
+                                throw;
                             }
                             finally
                             {
@@ -614,6 +615,7 @@ namespace Pellarex.Contabilita
                     catch (Exception)
                     {
                         db.RollbackTransaction();
+                        throw;
                     }
                     finally
                     {
@@ -748,6 +750,7 @@ namespace Pellarex.Contabilita
                                     catch (Exception)
                                     {
                                         db.RollbackTransaction();
+                                        throw;
                                     }
                                     finally
                                     {
@@ -840,6 +843,7 @@ namespace Pellarex.Contabilita
                         catch (Exception)
                         {
                             db.RollbackTransaction();
+                            throw;
                         }
                         finally
                         {
