@@ -174,7 +174,7 @@ namespace Pellarex.Contabilita
         {
             DataParameters formulas = base.GetFormulas();
 
-            formulas.Add(new DataParameter("TipoRegistroVendite", DataType.Boolean, (Entity.TipoRegistro == TipoRegistro.Vendite)));
+            formulas.Add(new DataParameter("TipoRegistroVendite", DataType.Boolean, (Entity.TipoRegistro == TipoRegistro.Vendite || Entity.TipoRegistro == TipoRegistro.RegIvaAlMargineGlobaleVen)));
             formulas.Add(new DataParameter("RiepilogoMargini", DataType.Boolean, Entity.StampaRiepilogoMargini));
             if (Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva)
             {
