@@ -214,6 +214,7 @@ namespace Pellarex.Contabilita
                         // Single quotes are doubled so the article code stays inside the SQL
                         // literal.
                         strSQL.Append($"FROM COGRegistroIvaAlMargine WHERE codArt = '{record.CodArt?.Replace("'", "''")}' AND (DataRegistrazione < @DaData OR DataRegistrazione > @AData) AND (TipoOperazione = 1 OR TipoOperazione = 2) ");
+                        strSQL.Append("AND EXISTS (SELECT 1 FROM _RPTTMPRegistroIvaAlMargine T WHERE T.CodArt = COGRegistroIvaAlMargine.CodArt AND T.TipoOperazione = 3 AND T.UserName = @UserName AND T.ItemName = @ItemName) ");
 
                         DataDBFactory.DBCreate().ExecuteCommand(strSQL.ToString(), parameters);
                     }
