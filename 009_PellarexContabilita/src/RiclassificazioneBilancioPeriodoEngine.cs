@@ -65,7 +65,7 @@ namespace Pellarex.Contabilita
             string tempFileName = Pellarex.EstroAF.Core.TempFileHelper.GetTempFileName(".xlsx");
             ExcelPackage ep = new ExcelPackage(new FileInfo(tempFileName));
             // The sheet name is built from Entity.Periodo.
-            ExcelWorksheet ws = ep.Workbook.Worksheets.Add("BilancioConsolidato Anno:" + Entity.Periodo);
+            ExcelWorksheet ws = ep.Workbook.Worksheets.Add("BilancioConsolidato Anno " + Entity.Periodo);
 
             try
             {
