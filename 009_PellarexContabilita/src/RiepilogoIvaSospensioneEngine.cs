@@ -294,8 +294,8 @@ namespace Pellarex.Contabilita
             if ( Entity.VisualizzaSoloSplitPayment  ) {
                  // Split rows count as settled once everything but the tax is paid. Example:
                  // TotaleDoc 122, ImpostaDoc 22, TotalePag 100 gives 122 - 100 - 22 = 0, so the
-                 // row is dropped. Only a strictly positive remainder is kept here.
-                 script.Append("HAVING MAX(TotaleDoc) - SUM(TotalePag) - MAX(ImpostaDoc) > 0 ");
+                 // row is dropped. Only a nonzero remainder is kept here.
+                 script.Append("HAVING MAX(TotaleDoc) - SUM(TotalePag) - MAX(ImpostaDoc) <> 0 ");
             }
             else {
                 // Without the split-only filter, split rows subtract the tax and other rows
