@@ -98,6 +98,10 @@ namespace Pellarex.Contabilita
             {
                 tsql = this.LeggiPassivo();
             }
+            if (tsql.Length == 0)
+            {
+                return;
+            }
             inserisci.Append("INSERT INTO " + Entity.Righe.TableName + " (NomeFileXML, IdPrimaNota,TipoDocumento, IdDoc, NumeroDocumento,  CodCausale,DataRegistrazione, DataDocumento, RagioneSociale) ");
             // SELECT * maps branch columns to the INSERT list by position, not by name. UNION also
             // drops rows repeated across branches. Rows are ordered by document date, then by
@@ -326,7 +330,8 @@ namespace Pellarex.Contabilita
                         WHERE                     
                         ((T.TipoDocumentoPA = 'TD16' OR  T.TipoDocumentoPA = 'TD17' OR T.TipoDocumentoPA = 'TD18' OR  T.TipoDocumentoPA = 'TD19'
                         OR T.TipoDocumentoPA = 'TD22' OR T.TipoDocumentoPA = 'TD23') Or(FR.ReverseCharge <> 0 or FR.Intra <> 0))
-                        AND CC.TipoInvio = 1  and isnull(T.NomeFileXML,'') <> ''");
+                        AND CC.TipoInvio = 1  and isnull(T.NomeFileXML,'') <> ''
+                        AND T.DataRegistrazione >= A.Datainizio AND T.DataRegistrazione <= A.DataFine ");
                 AggiungiFiltri(tsql);
             }
             return tsql;
