@@ -113,9 +113,9 @@ namespace Pellarex.Contabilita
 
             ExcelPackage excelFile = new ExcelPackage(fileurl);
             // Excel limits sheet names to 31 characters and rejects some characters such as / or
-            // ?, so Descrizione feeds that limit directly. Example: budget 12 "Costi" gives
-            // "12-Costi".
-            var ws = excelFile.Workbook.Worksheets.Add(Entity.IdBudget + "-" + Entity.Descrizione);
+            // ?, so the name is cut to that length and such characters are replaced. Example:
+            // budget 12 "Costi" gives "12-Costi".
+            var ws = excelFile.Workbook.Worksheets.Add(NomeFoglio(Entity.IdBudget + "-" + Entity.Descrizione));
 
             // EPPlus rows and columns are 1-based. Row 1 holds headers.
             int nrRiga = 1;
@@ -426,6 +426,16 @@ namespace Pellarex.Contabilita
         {
             SetCellXls(worksheet, rigaCDCExp.IdFornitore.ToString(), nrRiga, ref nrColonna);
             SetCellXls(worksheet, rigaCDCExp.RagioneSociale, nrRiga, ref nrColonna);
+        }
+
+        private static string NomeFoglio(string nome)
+        {
+            foreach (char c in new[] { ':', '\\', '/', '?', '*', '[', ']' })
+            {
+                nome = nome.Replace(c, '_');
+            }
+
+            return nome.Length > 31 ? nome.Substring(0, 31) : nome;
         }
 
         /// <summary>
