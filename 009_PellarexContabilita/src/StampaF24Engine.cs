@@ -140,11 +140,11 @@ namespace Pellarex.Contabilita
                         // bank description used in the file name.
                         foreach (VersamentiBanche banca in listaVersamenti.GroupBy(a => a.IdBanca).Select(group => group.First()).ToList())
                         {
-                            string file = "F24_" + periodo.ToString() + "_" + Entity.Anno.ToString() + "_" + banca.Descrizione + ".pdf";
+                            string file = "F24_" + periodo.ToString() + "_" + Entity.Anno.ToString() + "_" + banca.IdBanca.ToString() + "_" + banca.Descrizione + ".pdf";
                             // Spaces and slashes become underscores, so "Banca Uno/A" yields
-                            // "..._Banca_Uno_A.pdf" and a slash cannot create a subfolder. Banks
-                            // whose descriptions map to the same name write the same path, and the
-                            // later one replaces the earlier because of FileMode.Create.
+                            // "..._Banca_Uno_A.pdf" and a slash cannot create a subfolder. The bank
+                            // ID in the name keeps banks whose descriptions map to the same text
+                            // apart.
                             file = file.Replace(" ", "_").Replace("/", "_");
                             string outputFile = Path.Combine(outputFolder, file);
                             List<VersamentiBanche> listaRighe = listaVersamenti.Where<VersamentiBanche>(a => a.IdBanca == banca.IdBanca).ToList<VersamentiBanche>();
