@@ -481,10 +481,10 @@ namespace Pellarex.Qualita
 				// traffic lights.
 				if (TipoDichiarazione == TipoDichiarazione.Piano && LivelloIspezioneEDI.PercDifettiRifiuto > 0 && LivelloIspezioneEDI.PercDifettiAccettazione > 0)
 				{
-					// Both operands are integers, so the percentage is truncated before it becomes
-					// a Decimal. For example, 1 red light out of 3 samples gives 33, not 33.33.
+					// The count is converted to Decimal first, so the percentage keeps its
+					// fraction. For example, 1 red light out of 3 samples gives 33.33, not 33.
 					// NrTotaleCampioni must be above zero here.
-					Decimal percentuale = (this.SemaforiCampioni.Where(a => a == TipoSemaforo.Rosso).Count() * 100) / NrTotaleCampioni;
+					Decimal percentuale = ((Decimal)this.SemaforiCampioni.Where(a => a == TipoSemaforo.Rosso).Count() * 100) / NrTotaleCampioni;
 
 					// Rejection is tested first. A percentage equal to PercDifettiRifiuto is not
 					// rejected; it is Positivo if it is also within PercDifettiAccettazione,
