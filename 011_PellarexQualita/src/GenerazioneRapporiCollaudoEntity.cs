@@ -600,6 +600,7 @@ namespace Pellarex.Qualita
 			}
 		}
 
+		[DataMember]
 		public TempTable1N EsitoNegativo
 		{
 			get { return mEsitoNegativo; }
@@ -614,6 +615,7 @@ namespace Pellarex.Qualita
 			}
 		}
 
+		[DataMember]
 		public TempTable ListaControlloPositivo
 		{
 			get { return mListaControlloPositivo; }
