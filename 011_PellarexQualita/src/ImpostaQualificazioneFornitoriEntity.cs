@@ -351,6 +351,7 @@ namespace Pellarex.Qualita
                 }
             }
         }
+        [DataMember]
         public TempTable1N EsitoNegativo
         {
             get { return mEsitoNegativo; }
