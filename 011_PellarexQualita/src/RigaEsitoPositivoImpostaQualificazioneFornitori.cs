@@ -64,9 +64,9 @@ namespace Pellarex.Qualita
             {
                 if (mClasseQualificazione != value)
                 {
-                    RaiseNotifyPropertyChanging("ClasseQualificazioneProposta");
+                    RaiseNotifyPropertyChanging("ClasseQualificazione");
                     mClasseQualificazione = value;
-                    RaiseNotifyPropertyChanged("ClasseQualificazioneProposta");
+                    RaiseNotifyPropertyChanged("ClasseQualificazione");
                 }
             }
         }
