@@ -236,9 +236,9 @@ namespace Pellarex.Qualita
             {
                 if (mPunteggioTotale != value)
                 {
-                    RaiseNotifyPropertyChanging("Punteggio");
+                    RaiseNotifyPropertyChanging("PunteggioTotale");
                     mPunteggioTotale = value;
-                    RaiseNotifyPropertyChanged("Punteggio");
+                    RaiseNotifyPropertyChanged("PunteggioTotale");
                 }
             }
         }
