@@ -733,8 +733,8 @@ namespace Pellarex.Qualita
                 else if( this.NrTotaleRigheDichCampionatura > 0 )
                 {
                     // Integer division truncates before the sum. With 1 of 3 campionatura
-                    // questions answered: 50 + 100 / 3 = 50 + 33 = 83.
-                    this.PercAvanzamentoDichiarazioni = 50 + this.NrTotaleRigheDichCampionaturaCompilate * 100 / this.NrTotaleRigheDichCampionatura;
+                    // questions answered: 50 + 50 / 3 = 50 + 16 = 66.
+                    this.PercAvanzamentoDichiarazioni = 50 + this.NrTotaleRigheDichCampionaturaCompilate * 50 / this.NrTotaleRigheDichCampionatura;
                 }
                 else if( dichCampionaturaPresente )
                 {
@@ -771,8 +771,8 @@ namespace Pellarex.Qualita
                 else if( this.NrTotaleRigheDichFornituraCompilate > 0 )
                 {
                     // Integer division truncates before the sum. With 1 of 4 fornitura questions
-                    // answered: 50 + 100 / 4 = 75.
-                    this.PercAvanzamentoDichiarazioni = 50 + this.NrTotaleRigheDichFornituraCompilate * 100 / this.NrTotaleRigheDichFornitura;
+                    // answered: 50 + 50 / 4 = 50 + 12 = 62.
+                    this.PercAvanzamentoDichiarazioni = 50 + this.NrTotaleRigheDichFornituraCompilate * 50 / this.NrTotaleRigheDichFornitura;
                 }
                 else if( dichFornituraPresente )
                 {
