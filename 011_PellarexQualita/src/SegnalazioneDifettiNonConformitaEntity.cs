@@ -618,7 +618,7 @@ namespace Pellarex.Qualita
         /// <summary>
         /// A null or invalid numbering clears NumerazioneDocumentoEDI and returns early, so
         /// NumeroSegnalazione keeps whatever value it already had. Only a valid numbering
-        /// overwrites it.
+        /// with assegnaNumeroDocumento set overwrites it.
         /// </summary>
         public virtual void SetNumerazioneDocumento(NumerazioneDocumento numerazione, bool assegnaNumeroDocumento, bool assegnaProtocollo)
         {
@@ -631,7 +631,8 @@ namespace Pellarex.Qualita
             NumerazioneDocumentoEDI = numerazione;
             // The report number is copied from the numbering's complete number. Going through the
             // property setter raises the change notifications whenever the number differs.
-            NumeroSegnalazione = NumerazioneDocumentoEDI.NumeroCompleto;
+            if (assegnaNumeroDocumento)
+                NumeroSegnalazione = NumerazioneDocumentoEDI.NumeroCompleto;
             
         }
 
