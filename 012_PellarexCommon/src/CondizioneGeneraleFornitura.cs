@@ -31,15 +31,15 @@ namespace Pellarex.Common
         [System.Runtime.Serialization.DataMember, Column(Name="CostoUnitarioSpeseViaggio")]
         public decimal CostoUnitarioSpeseViaggio { get; set; }
 
-        // The three free-of-charge flags carry a Column mapping but no DataMember, so they are not
-        // serialized and arrive false after a service call.
-        [Column(Name="AttivitaGratuite")]
+        // The three free-of-charge flags carry a Column mapping and a DataMember, so they are
+        // serialized with the rest of the condition.
+        [System.Runtime.Serialization.DataMember, Column(Name="AttivitaGratuite")]
         public bool AttivitaGratuite { get; set; }
 
-        [Column(Name="ArticoliGratuiti")]
+        [System.Runtime.Serialization.DataMember, Column(Name="ArticoliGratuiti")]
         public bool ArticoliGratuiti { get; set; }
 
-        [Column(Name="ServiziGratuiti")]
+        [System.Runtime.Serialization.DataMember, Column(Name="ServiziGratuiti")]
         public bool ServiziGratuiti { get; set; }
 
         [System.Runtime.Serialization.DataMember, Column(Name="DurataIntervento")]
