@@ -589,7 +589,7 @@ namespace Pellarex.Common
         #region Proprietà se non richiedi F4 sulla prima riga
         protected override void OnIsValid(MessageList messageList)
         {
-            messageList.Add(new MessageItem("Impostare una Descrizione per la Pratica", -1, nameof(this.DescrizionePratica), MessageType.Error));
+            this.CheckCampi(messageList);
         }
         #endregion
         /// <summary>
