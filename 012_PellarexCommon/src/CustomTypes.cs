@@ -127,13 +127,11 @@ namespace Pellarex.Common
                 // counts as equal, so it is neither stored nor notified, and the old Kind stays.
                 if (mDataDocumento != value)
                 {
-                    // The name raised here is the column name, DataDocumentoInput, not the
-                    // property name DataDocumento, unlike every other setter in these classes. A
-                    // listener that filters notifications on the property name will not see
-                    // changes to this value.
-                    RaiseNotifyPropertyChanging("DataDocumentoInput");
+                    // The name raised here is the property name DataDocumento, not the column
+                    // name DataDocumentoInput, as in every other setter in these classes.
+                    RaiseNotifyPropertyChanging("DataDocumento");
                     mDataDocumento = value;
-                    RaiseNotifyPropertyChanged("DataDocumentoInput");
+                    RaiseNotifyPropertyChanged("DataDocumento");
                 }
             }
         }
