@@ -89,7 +89,7 @@ namespace Pellarex.Common
                     messageList.Add(new MessageItem("Il prefisso {0} è obbligatorio", -1, MessageType.Error, this.Prefisso));
                 }
 
-                if (numeroDocumentoCompleto.Substring(numeroDocumentoCompleto.Length - this.Suffisso.Length, this.Suffisso.Length) != this.Suffisso)
+                if (this.Suffisso.Length > numeroDocumentoCompleto.Length || numeroDocumentoCompleto.Substring(numeroDocumentoCompleto.Length - this.Suffisso.Length, this.Suffisso.Length) != this.Suffisso)
                 {
                     messageList.Add(new MessageItem("Il suffisso {0} è obbligatorio", -1, MessageType.Error, this.Suffisso));
                 }
@@ -155,7 +155,7 @@ namespace Pellarex.Common
 
             // se nel numero non c'è un numero ritorna 0
             long num = 0;
-            if (!long.TryParse(this.NumeroCompleto.Substring(this.Prefisso.Length, this.NumeroCompleto.Length - this.Prefisso.Length - this.Suffisso.Length), out num))
+            if (this.NumeroCompleto.Length < this.Prefisso.Length + this.Suffisso.Length || !long.TryParse(this.NumeroCompleto.Substring(this.Prefisso.Length, this.NumeroCompleto.Length - this.Prefisso.Length - this.Suffisso.Length), out num))
             {
                 return 0;
             }
