@@ -118,7 +118,7 @@ namespace Pellarex.Common
                 if (!int.TryParse(numeroDocumento.Substring(posizione, 1), out valore))
                 {
                     // quando trovo una posizione non numerica mi fermo e considero la prima posizione nascosta
-                    posLimite = posizione - 1;
+                    posLimite = posizione;
                     break;
                 }
             }
@@ -133,6 +133,7 @@ namespace Pellarex.Common
         public int GetUltimoNumero()
         { // ultimo numero in base alla maschera e non al contatore esterno
             if (string.IsNullOrWhiteSpace(NumeroCompleto)) { return 0; }
+            if (NumeroCompleto.Length < Prefisso.Length + Suffisso.Length) { return 0; }
             long testNumerico;
             // The middle only has to fit a long here. A value such as 3000000000 passes, then
             // overflows Convert.ToInt32 and reaches the catch.
