@@ -187,7 +187,7 @@ namespace Pellarex.Common
         [Column(Name = "UtilizzaIntervalloOre")]
         public bool UtilizzaTurni { get; set; }
 
-        [DataMember(Name = "PAP36")]
+        [DataMember(Name = "PAP39")]
         [Column(Name = "EmailErroriComandoProduzione")]
         public string EmailErroriComandoProduzione { get; set; }
 
