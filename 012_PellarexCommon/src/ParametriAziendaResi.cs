@@ -6,6 +6,7 @@ namespace Pellarex.Common
     /// <summary>
     /// Return-handling settings added on top of the company parameters.
     /// </summary>
+    [DataContract(Namespace = "http://www.pellarex.it/entity")]
     public class ParametriAziendaResi : ParametriAzienda
     {
         public ParametriAziendaResi() { }
