@@ -199,6 +199,7 @@ namespace Pellarex.Common
             if (parcella.CalcoliManuali)
             {
                 castellettoIvaEDI.SvuotaCastelletto();
+                impostazioni.TotaliIndetrailiConto.Clear();
 
                 ImportoLordoDocumento = parcella.Imponibile + parcella.SpeseAnticipate + parcella.NonImponibile + parcella.Bolli + parcella.Rivalsa + parcella.Cassa;
 
