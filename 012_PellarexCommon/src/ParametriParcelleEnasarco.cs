@@ -11,13 +11,18 @@ namespace Pellarex.Common
         }
 
         /// <summary>
-        /// These properties lack DataMember, so DataContract serialization does not transmit them;
-        /// only inherited members travel.
+        /// These properties are marked DataMember, so DataContract serialization transmits them
+        /// together with the inherited members.
         /// </summary>
+        [DataMember]
         public decimal ImponibileEnasarco { get; set; }
+        [DataMember]
         public decimal CompensoLordoEnasarco { get; set; }
+        [DataMember]
         public decimal ContributoEnasarcoPerc { get; set; }
+        [DataMember]
         public decimal EnasarcoAz { get; set; }
+        [DataMember]
         public decimal EnasarcoPerc { get; set; }
     }
 }
