@@ -345,6 +345,7 @@ namespace Pellarex.Common
         [EDI.Column(Name = "BolliSoggEnasarco")]
         public Boolean BolliSoggettoEnasarco { get; protected set; }
 
+        [DataMemberAttribute]
         [EDI.Column(Name = "EnasarcoAz")]
         public Decimal EnasarcoAzienda { get; protected set; }
 
