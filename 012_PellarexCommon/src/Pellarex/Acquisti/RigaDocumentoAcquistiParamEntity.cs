@@ -118,7 +118,7 @@ IdDichiarazione= 0;
 //IdDichiarazione2    NUMBER(11) DEFAULT 0  No           (56)
 IdDichiarazione2= 0;
 //TipoAnagrafica  NUMBER(1)  NO 2  No           (6)
-TipoAnagrafica= TipoAnagrafica.Cliente;
+TipoAnagrafica= TipoAnagrafica.Fornitore;
 //TipoFamiglia    TINYINT NO 2
 TipoFamiglia= Pellarex.Enum.TipoFamigliaDocumento.Visimastro;
 //TipoGestioneDescrizioni NUMBER(1) NO 0
