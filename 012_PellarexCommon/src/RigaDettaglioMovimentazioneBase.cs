@@ -412,12 +412,12 @@ namespace Pellarex.Common
             {
                 if (mFattoreConversione != value)
                 {
-                    // QtaNonFatturataBase multiplies by this factor, but this setter notifies only
-                    // FattoreConversione. Listeners on the base quantity hear of a new factor only
-                    // when QtaNonFatturata changes as well.
+                    // QtaNonFatturataBase multiplies by this factor, so its listeners are notified
+                    // here too, after the field is written.
                     RaiseNotifyPropertyChanging("FattoreConversione");
                     mFattoreConversione = value;
                     RaiseNotifyPropertyChanged("FattoreConversione");
+                    RaiseNotifyPropertyChanged("QtaNonFatturataBase");
                 }
             }
         }
