@@ -486,6 +486,7 @@ namespace Pellarex.TimeSheet
             {
                 // Without a default, the sub-job is cleared so a sub-job of a previous job is not
                 // left on the line.
+                rigaNotaSpesa.DescrizioneCommessa = commessa.Descrizione;
                 rigaNotaSpesa.SottoCommessa = string.Empty;
             }
         }
