@@ -992,10 +992,10 @@ namespace Pellarex.TimeSheet
                    DBHelper.IsNullDate(DataInizio)
                    ? new DateTime(UserContext.Current.DataApplicazione.AddMonths(-1).Year,
                                   UserContext.Current.DataApplicazione.AddMonths(-1).Month,
-                                  (ParametriAziendaTimesheetEDI.GiornoChiusuraMese) + 1)
+                                  1).AddDays(ParametriAziendaTimesheetEDI.GiornoChiusuraMese)
                    : new DateTime(DataInizio.AddMonths(-1).Year,
                                   DataInizio.AddMonths(-1).Month,
-                                  (ParametriAziendaTimesheetEDI.GiornoChiusuraMese) + 1);
+                                  1).AddDays(ParametriAziendaTimesheetEDI.GiornoChiusuraMese);
             }
             else if (ParametriAziendaTimesheetEDI.GiornoChiusuraMese == 29)
             {
@@ -1007,9 +1007,8 @@ namespace Pellarex.TimeSheet
                         if (DateTime.IsLeapYear(DBHelper.IsNullDate(DataInizio) ? UserContext.Current.DataApplicazione.AddMonths(-1).Year : DataInizio.AddMonths(-1).Year))
                         {
                             dataInizioTimeSheet = (DBHelper.IsNullDate(DataInizio)
-                                                       ? new DateTime(UserContext.Current.DataApplicazione.AddMonths(-1).Year,
-                                                                      UserContext.Current.DataApplicazione.AddMonths(-1).Month,
-                                                                      ParametriAziendaTimesheetEDI.GiornoChiusuraMese + 1)
+                                                       ? new DateTime(UserContext.Current.DataApplicazione.Year,
+                                                                      UserContext.Current.DataApplicazione.Month, 1)
                                                        : DataInizio);
                         }
                         else
@@ -1037,6 +1036,7 @@ namespace Pellarex.TimeSheet
                 // the previous month has no day after the closing day.
                 switch (DBHelper.IsNullDate(DataInizio) ? UserContext.Current.DataApplicazione.AddMonths(-1).Month : DataInizio.AddMonths(-1).Month)
                 {
+                    case 2:
                     case 4:
                     case 6:
                     case 9:
