@@ -223,6 +223,9 @@ namespace Pellarex.Agent.Schedule
             {
                 MessageList messageList = new MessageList();
 
+                // Waits until the asynchronous readers have drained stdout and stderr.
+                this.mProcess.WaitForExit();
+
                 RemoveProcessHandlers(this.mProcess);
 
                 if (this.mProcessKilled)
