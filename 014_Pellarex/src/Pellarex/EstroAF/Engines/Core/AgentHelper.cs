@@ -111,8 +111,8 @@ namespace Pellarex.EstroAF.Engines.Core
             StringBuilder sb = new StringBuilder();
             // Minimal HTML body: a bold title, then the messages in a div with their plain
             // newlines.
-            sb.AppendFormat("<b>{0}</b><br/><br/>", title);
-            sb.AppendFormat("<div>{0}</div>", messages);
+            sb.AppendFormat("<b>{0}</b><br/><br/>", System.Net.WebUtility.HtmlEncode(title));
+            sb.AppendFormat("<div>{0}</div>", System.Net.WebUtility.HtmlEncode(messages));
 
             return sb.ToString();
         }
