@@ -606,7 +606,7 @@ namespace Pellarex.Solleciti
 
 				}
 			}
-			else
+			if (lstErrori.Count == 0)
 			{
 				//Inserimento delle sole scadenze da cancellare ciclo su singolo riferimento
 				strb.Clear();
