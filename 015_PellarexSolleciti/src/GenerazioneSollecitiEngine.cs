@@ -683,13 +683,13 @@ namespace Pellarex.Solleciti
 
                 case TipoOperazioneSolleciti.ClientiNonSollecitati:
                     {
-                        headerQuery.AppendFormat("INNER JOIN {0} C ON R.IdAnagrafica = C.IdAnagrafica ", Entity.RigheSolleciti.Master.TableName);
+                        headerQuery.AppendFormat("INNER JOIN {0} C ON R.IdAnagrafica = C.IdAnagrafica AND R.DivisaApertura = C.DivisaApertura ", Entity.RigheSolleciti.Master.TableName);
                         headerQuery.AppendFormat("WHERE C.Sollecitato = 0 ");
                         break;
                     }
                 case TipoOperazioneSolleciti.ClientiSollecitati:
                     {
-                        headerQuery.AppendFormat("INNER JOIN {0} C ON R.IdAnagrafica = C.IdAnagrafica ", Entity.RigheSolleciti.Master.TableName);
+                        headerQuery.AppendFormat("INNER JOIN {0} C ON R.IdAnagrafica = C.IdAnagrafica AND R.DivisaApertura = C.DivisaApertura ", Entity.RigheSolleciti.Master.TableName);
                         headerQuery.AppendFormat("WHERE C.Sollecitato = 1 ");
                         switch (Entity.VisualizzaCliSoll)
                         {
@@ -754,7 +754,7 @@ namespace Pellarex.Solleciti
             footerQuery.AppendFormat(" INTO {0} ", TempTablePlaceHolder);
             footerQuery.AppendFormat("FROM {0} Slave ", righeSolleciti.Slave.TableName);
             footerQuery.AppendFormat("INNER JOIN {0} Master ", righeSolleciti.Master.TableName);
-            footerQuery.AppendFormat("ON Slave.IdAnagrafica = Master.IdAnagrafica ");
+            footerQuery.AppendFormat("ON Slave.IdAnagrafica = Master.IdAnagrafica AND Slave.DivisaApertura = Master.DivisaApertura ");
             if (clientiSollecitati)
             {
                 footerQuery.AppendFormat("WHERE Master.Sollecitato = 1 ");
