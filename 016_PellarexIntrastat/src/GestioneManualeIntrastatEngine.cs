@@ -312,14 +312,16 @@ namespace Pellarex.Intrastat
             sql.AppendFormat("SELECT @maxId + ROW_NUMBER() OVER(ORDER BY CodPaeseDestinatario, CodiceIvaDestinatario, TipoOperazione, CodPaeseNuovoDestinatario, CodiceIvaNuovoDestinatario), CodPaeseDestinatario, CodiceIvaDestinatario, TipoOperazione, CodPaeseNuovoDestinatario, CodiceIvaNuovoDestinatario ");
             sql.AppendFormat("FROM {0} Tmp ", Entity.TabellaIntrastat.TableName);
             sql.Append("WHERE TempTableColumnState = @added ");
+            sql.Append("GROUP BY Tmp.CodPaeseDestinatario, Tmp.CodiceIvaDestinatario, Tmp.TipoOperazione, Tmp.CodPaeseNuovoDestinatario, Tmp.CodiceIvaNuovoDestinatario ");
             db.ExecuteCommand(sql.ToString(), param);
 
             // Riaggiorno il contatoreIntrastat
             sql.Clear();
-            sql.Append("SELECT COUNT(*) ");
+            sql.Append("SELECT COUNT(*) FROM (SELECT 1 AS N ");
             sql.AppendFormat("FROM {0} Tmp ", Entity.TabellaIntrastat.TableName);
             sql.Append("WHERE Tmp.TempTableColumnState = @added ");
-            // The counter advances by the number of Added rows in the temporary table.
+            sql.Append("GROUP BY Tmp.CodPaeseDestinatario, Tmp.CodiceIvaDestinatario, Tmp.TipoOperazione, Tmp.CodPaeseNuovoDestinatario, Tmp.CodiceIvaNuovoDestinatario) G ");
+            // The counter advances by the number of distinct Added key groups in the temporary table.
             int daAggiungere = db.ExecuteScalar<int>(sql.ToString(), param);
 
             AggiornaSysCounter(db, daAggiungere);
