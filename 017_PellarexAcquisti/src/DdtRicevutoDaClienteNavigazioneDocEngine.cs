@@ -73,10 +73,10 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
         string sqlStatement = string.Empty;
         DataDB db = DataDBFactory.DBCreate();
         db.Open();
-        // The ## prefix makes this a global SQL Server temp table, tied to the connection opened
+        // The # prefix makes this a local SQL Server temp table, tied to the connection opened
         // above. Its name differs from the one in LeggiDDTEmessi, so the two reads keep separate
         // tables.
-        sqlStatement = @"CREATE TABLE ##NoteAccreditoCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+        sqlStatement = @"CREATE TABLE #NoteAccreditoCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
         db.ExecuteCommand(sqlStatement);
 
         // With no type-15 records, the table stays empty and the final read returns an empty list.
@@ -88,7 +88,7 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
             parameters.Add(new DataParameter("@Livello", DataType.Int, documento.LivelloLink));
             // A document can insert several rows, one per distinct link. The final SELECT DISTINCT
             // collapses the duplicate matches this causes.
-            sqlStatement = @"INSERT INTO ##NoteAccreditoCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+            sqlStatement = @"INSERT INTO #NoteAccreditoCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM PASDocTeste t
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
@@ -111,7 +111,7 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN ATTDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##NoteAccreditoCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
+                                        INNER JOIN #NoteAccreditoCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
                                         WHERE t.TipoDocumento = 5";
         List<RecordNavigazioneDocumenti> lista = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlStatement);
         db.Close();
@@ -127,7 +127,7 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
         string sqlStatement = string.Empty;
         DataDB db = DataDBFactory.DBCreate();
         db.Open();
-        sqlStatement = @"CREATE TABLE ##DDTEmessi (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+        sqlStatement = @"CREATE TABLE #DDTEmessi (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
         db.ExecuteCommand(sqlStatement);
 
         foreach (RecordNavigazioneDocumenti documento in documenti.Where(a => a.TipoDocumentoLink == 15).ToList())
@@ -136,7 +136,7 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
             parameters.Add(new DataParameter("@IdDoc", DataType.Int, documento.IdDocLink));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, documento.TipoDocumentoLink));
             parameters.Add(new DataParameter("@Livello", DataType.Int, documento.LivelloLink));
-            sqlStatement = @"INSERT INTO ##DDTEmessi(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+            sqlStatement = @"INSERT INTO #DDTEmessi(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM PASDocTeste t
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
@@ -157,7 +157,7 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN ATTDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##DDTEmessi o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
+                                        INNER JOIN #DDTEmessi o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
                                         WHERE t.TipoDocumento = 3";
         List<RecordNavigazioneDocumenti> lista = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlStatement);
         db.Close();
