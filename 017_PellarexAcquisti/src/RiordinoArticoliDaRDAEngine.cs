@@ -793,7 +793,7 @@ namespace Pellarex.Acquisti
 			}
 
 			var numDocBet = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer")
-				.CodBetween(mRiordinoArticoliDaRDAEntity.NumeroDocumentoDa, mRiordinoArticoliDaRDAEntity.NumeroDocumentoA, Entity.GetStringLenFromAttribute("ArticoloDa"), true,
+				.CodBetween(mRiordinoArticoliDaRDAEntity.NumeroDocumentoDa, mRiordinoArticoliDaRDAEntity.NumeroDocumentoA, Entity.GetStringLenFromAttribute("NumeroDocumentoDa"), true,
 					"PASDocTeste", "NumeroDocumento");
 
 			if (numDocBet.Count > 0)
