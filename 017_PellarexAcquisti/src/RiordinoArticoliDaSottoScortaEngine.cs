@@ -955,11 +955,11 @@ namespace Pellarex.Acquisti
 
             // funzione che mi imposta le date delle registrazioni
             DateTime dataRegistrazione = datiModificabile.DataRegistrazione;
-            DateTime dataDocumento = DBHelper.NullDateValue;
+            DateTime dataDocumento = datiModificabile.DataDocumento;
             DateTime dataCompetenza = DBHelper.NullDateValue;
             DateTime dataIvaEsigibilita = DBHelper.NullDateValue;
-            // The dates passed by ref start as NullDateValue. DataDocumento assigned above is
-            // replaced by whatever SetDefaultDate leaves in dataDocumento.
+            // dataDocumento starts from the chosen document date; the other dates passed by ref
+            // start as NullDateValue. DataDocumento is set to whatever SetDefaultDate leaves in dataDocumento.
             DateUtility.SetDefaultDate(ordineAFornitoreEntity.TipoDocumento, ordineAFornitoreEntity.TipoRegistro,
                                        dataRegistrazione, ref dataDocumento, ref dataCompetenza, ref dataIvaEsigibilita,
                                        ordineAFornitoreEntity.Impostazioni.CompetenzaDaDataDocumento, ordineAFornitoreEntity.Impostazioni.CompetenzaIvaDaDataDocumento);
