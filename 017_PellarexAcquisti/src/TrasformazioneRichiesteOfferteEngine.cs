@@ -561,8 +561,11 @@ namespace Pellarex.Acquisti
             // is not added to the result at all.
             if (righeConsolidate.Count > 0)
             {
-                sqlWhere.Append(")");
-                EseguiDeleteConsolidati(documentMorphingEntity, sqlWhere);
+                if (sqlWhere.Length > 0)
+                {
+                    sqlWhere.Append(")");
+                    EseguiDeleteConsolidati(documentMorphingEntity, sqlWhere);
+                }
 
                 Refresh(entity.DocumentMorphingDocumenti);
 
