@@ -246,7 +246,8 @@ namespace Pellarex.Common
 					lTipoDocumento == TipologiaDocumento.ScontrinoCorrispondente ||
 					lTipoDocumento == TipologiaDocumento.ScontrinoDettagliato)
 				{
-					Entity.UnitaBusiness = lCommessa.UnitaBusinessDaCliente;
+					if (Entity.GestisciUnitaBusiness)
+						Entity.UnitaBusiness = lCommessa.UnitaBusinessDaCliente;
 				}
 			}
 			else
