@@ -275,7 +275,7 @@ namespace Pellarex.Common
 		{
 			//abilita la maschera condizionale
 			DatiFinanziario.IsReadOnly = (Entity.TipoAmmortamento != TipoAmmortamentoFiscaleFinanziario.Entrambi);
-			DatiFiscale.IsReadOnly = (Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Entrambi);
+			DatiFiscale.IsReadOnly = false;
 		}
 		#endregion // Ammortamenti
 		private void ProponiMessaggio()
