@@ -681,7 +681,7 @@ namespace Pellarex.Common
 
         private void RigheParcella_AfterDelete(AfterDeleteArg obj)
         {
-            AggiornaNumerazioneRighe(Entity.DatiParcella.Righe.Where(r => r.State == EntityState.Deleted).ToList());
+            AggiornaNumerazioneRighe(Entity.DatiParcella.Righe.Where(r => r.State != EntityState.Deleted).ToList());
 
             // After a deletion the header totals are rebuilt from the remaining rows and then
             // recalculated.
