@@ -414,6 +414,8 @@ namespace Pellarex.Common
 			if (action == "CMCruscottoArticoli")
 			{
 				RigaDocumentoOrigine itemSelezionato = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
+				if (itemSelezionato == null)
+					return;
 
 				CruscottoArticoliParamEntity param = new CruscottoArticoliParamEntity();
 				// The dashboard is computed at the registration date, for the current row's item
