@@ -480,6 +480,8 @@ namespace Pellarex.Common
         private void OnAction_CMSplitRigaDaModelloRiparto()
         {
             var rigaMovimento = RigheMovimentoAnaliticoCdc.CurrentItem as RigaMovimentoAnaliticoCdcCollegatoEntity;
+            if (rigaMovimento == null)
+                return;
 
             var parRiga = mServerCommand.GetEntity<SelezioneModelloRipartoEntity>("SelezioneModelloRiparto");
 
