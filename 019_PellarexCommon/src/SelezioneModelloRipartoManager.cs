@@ -48,11 +48,14 @@ namespace Pellarex.Common
             base.OnDataChanged(e);
             if (e.Property == "CodRiparto")
             {
-                // A blank code triggers no lookup, so the previously loaded allocation model stays
-                // on the entity.
+                // A blank code triggers no lookup and clears the previously loaded allocation model.
                 if (!string.IsNullOrWhiteSpace(Entity.CodRiparto))
                 {
                     Entity.ModelloRipartoEDI = AlbeTorCommon.GetModelloDiRiparto(mServerCommand.AlbeTor, Entity.CodRiparto);
+                }
+                else
+                {
+                    Entity.ModelloRipartoEDI = null;
                 }
             }
         }
