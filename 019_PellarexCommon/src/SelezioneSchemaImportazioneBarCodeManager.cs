@@ -928,6 +928,7 @@ namespace Pellarex.Common
 					for (int i = 1; i <= quantitaArticoliSenzaLotti; i++)
 					{
 						InserisciDettaglioLotto(documentoCommonEntity, rigaDocumento, rigaNew, listaArticoliSenzaLotti.First(), 1, NrDettaglioMovimentazioneLotti);
+						NrDettaglioMovimentazioneLotti++;
 					}
 				}
 			}
@@ -1040,6 +1041,7 @@ namespace Pellarex.Common
 					for (int i = 1; i <= quantitaArticoliSenzaMatricole; i++)
 					{
 						InserisciDettaglioMatricola(documentoCommonEntity, rigaDocumento, rigaNew, listaArticoliSenzaMatricole.First(), 1, NrDettaglioMovimentazioneMatricole);
+						NrDettaglioMovimentazioneMatricole++;
 					}
 				}
 			}
