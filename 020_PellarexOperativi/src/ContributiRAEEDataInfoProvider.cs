@@ -159,7 +159,7 @@ namespace Pellarex.Operativi
 
             paramRigaRAEE.IdListino = datoRiga.IdListino;
 
-            parametri.NumeroSconti = parametri.NumeroSconti;
+            paramRigaRAEE.NumeroSconti = parametri.NumeroSconti;
 
             return paramRigaRAEE;
         }
