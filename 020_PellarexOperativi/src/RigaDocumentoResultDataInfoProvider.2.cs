@@ -232,7 +232,8 @@ namespace Pellarex.Operativi
                                                    r.Sconto4 == riga.Sconto4 &&
                                                    r.ImportoSconto == riga.ImportoSconto &&
                                                    r.ScontoAValore == riga.ScontoAValore &&
-                                                   r.Causale1 == riga.Causale1 &&
+                                                   ((!rigaDocumentoOperativoParamEntity.RicalcoloDefaultDocumento && schemaImportazioneFile.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.OrdiniNCP && schemaImportazioneFile.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.PackList) ||
+                                                   (r.Causale1 == riga.Causale1 &&
                                                    r.Deposito1 == riga.Deposito1 &&
                                                    r.Causale2 == riga.Causale2 &&
                                                    r.Deposito2 == riga.Deposito2 &&
@@ -254,7 +255,7 @@ namespace Pellarex.Operativi
                                                    r.Priorita == riga.Priorita &&
                                                    r.CausaleAnalitica == riga.CausaleAnalitica &&
                                                    r.CodContoAnaliticoCOM == riga.CodContoAnaliticoCOM &&
-                                                   r.CodContoAnaliticoCDC == riga.CodContoAnaliticoCDC &&
+                                                   r.CodContoAnaliticoCDC == riga.CodContoAnaliticoCDC)) &&
                                                    !r.IsDettaglioFittizio
                                              select r;
                 // Movement numbers restart at 1 for each line. They go up once per unit in the
