@@ -404,7 +404,7 @@ namespace Pellarex.Operativi
                 if (CastProdottiOperativi.NrPezziPerCollo != 0)
                 {
                     decimal nrColli = (qtaBase / CastProdottiOperativi.NrPezziPerCollo);
-                    int numeroColli = System.Convert.ToInt32(qtaBase / CastProdottiOperativi.NrPezziPerCollo);
+                    int numeroColli = System.Convert.ToInt32(Math.Floor(qtaBase / CastProdottiOperativi.NrPezziPerCollo));
                     if ((nrColli - numeroColli) != 0)
                     {
                         numeroColli++;
