@@ -92,8 +92,8 @@ namespace Pellarex.Magazzino
       this.CodCausale2.IsReadOnly = !this.Entity.MovimentoDaDepositoADeposito;
       this.CodDep2.IsReadOnly = !this.Entity.MovimentoDaDepositoADeposito;
 
-      // On load, the receipt book is editable only when the reason has a counterparty.
-      if (this.Entity.TipoControparte == TipoControparte.Nessuno)
+      // On load, the receipt book is editable only when a receipt book is incremented.
+      if (this.Entity.IncrementaBollettario == TipoControparte.Nessuno)
       {
         this.CodBollettario.IsReadOnly = true;
       }
