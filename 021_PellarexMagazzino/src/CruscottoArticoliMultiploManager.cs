@@ -252,7 +252,8 @@ namespace Pellarex.Magazzino
                     ReimpostaFiltriAttributi();
                     break;
                 case "CMCruscottoArticoli":
-                    ApriCruscottoArticoli(CurrentItem.Articolo, CurrentItem.Deposito, Entity.DataCalcolo);
+                    if (CurrentItem != null)
+                        ApriCruscottoArticoli(CurrentItem.Articolo, CurrentItem.Deposito, Entity.DataCalcolo);
                     break;
                 default:
                     break;
@@ -1154,7 +1155,8 @@ namespace Pellarex.Magazzino
         protected virtual void DisponibilitaArticoli_CurrentPositionChanged(CurrentPositionArg arg)
         {
             var currentItem = arg.CurrentItem as RigaDisponibileDettaglioRaggruppato;
-            Entity.ArticoloTotale = currentItem.Articolo;
+            if (currentItem != null)
+                Entity.ArticoloTotale = currentItem.Articolo;
         }
 
         /// <summary>
@@ -1344,6 +1346,7 @@ namespace Pellarex.Magazzino
                 // tabellato attribute drives the lookup filter of AttributoCodeTextn through entry
                 // n-1. The list is rebuilt from scratch on every family load, so codes from an
                 // earlier family never remain.
+                if (Entity.FamigliaAttributi != null)
                 foreach (Attributo attributo in Entity.FamigliaAttributi.Attributi.Where(a => a.Tabellato))
                 {
                     mCodiciCategorieAttributiESCode.Add(attributo.CodiceCategoria);
