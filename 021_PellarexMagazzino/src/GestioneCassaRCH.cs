@@ -551,7 +551,7 @@ namespace Pellarex.Magazzino
                 {
                     comando.Clear();
                     decimal importoSconto = importoPagamento1 * 100;
-                    comando.AppendFormat("=T{0}/${1}", DecodificaTipologiaPagamento(tipoPagamento1, cassa), importoSconto.ToString());
+                    comando.AppendFormat("=T{0}/${1}", DecodificaTipologiaPagamento(tipoPagamento1, cassa), importoSconto.ToString().Replace(",", "."));
 
                     if (!SendCommand(comando, out messaggioErrore))
                         return (false);
@@ -561,7 +561,7 @@ namespace Pellarex.Magazzino
                 {
                     comando.Clear();
                     decimal importoSconto = importoPagamento2 * 100;
-                    comando.AppendFormat("=T{0}/${1}", DecodificaTipologiaPagamento(tipoPagamento2, cassa), importoSconto.ToString());
+                    comando.AppendFormat("=T{0}/${1}", DecodificaTipologiaPagamento(tipoPagamento2, cassa), importoSconto.ToString().Replace(",", "."));
 
                     if (!SendCommand(comando, out messaggioErrore))
                         return (false);
@@ -573,7 +573,7 @@ namespace Pellarex.Magazzino
                 if (contanteVersato != 0)
                 {
                     decimal contante = contanteVersato * 100;
-                    comando.AppendFormat("=T{0}/${1}",DecodificaTipologiaPagamento(tipoPagamento,cassa),contante.ToString());
+                    comando.AppendFormat("=T{0}/${1}",DecodificaTipologiaPagamento(tipoPagamento,cassa),contante.ToString().Replace(",", "."));
                 }
                 else
                 {
