@@ -83,7 +83,7 @@ namespace Pellarex.Magazzino
                     {
                         if ((Entity.TotDaPagareVisualizzato - Entity.ImportoPagamento) > 0)
                         {
-                            Entity.ImportoPagamento2 = Entity.TotDaPagare - Entity.ImportoPagamento;
+                            Entity.ImportoPagamento2 = Entity.TotDaPagareVisualizzato - Entity.ImportoPagamento;
                         }
                         else {
                             Entity.ImportoPagamento2 = 0;
