@@ -181,7 +181,7 @@ namespace Pellarex.Magazzino
                     // The dashboard is offered only for a row that has an article code.
                     if (this.RigheArticoli.CurrentItem != null)
                         return !String.IsNullOrWhiteSpace(((RigaArticoliInventario)this.RigheArticoli.CurrentItem).Articolo);
-                    return true;
+                    return false;
                 default:
                     return true;
             }
