@@ -312,7 +312,8 @@ namespace Pellarex.Magazzino
                 case "CMImportaNote":
 
                     // Notes are imported at the current row's position.
-                    ImportaNoteDaFile(riga.IdRiga);
+                    if (riga != null)
+                        ImportaNoteDaFile(riga.IdRiga);
 
                     break;
             }
