@@ -1331,6 +1331,7 @@ namespace Pellarex.Magazzino
                 // Position k feeds the lookup filter of AttributoCodeText(k+1). Example: tabellato
                 // attributes with categories X and Y give [X, Y], so AttributoCodeText1 browses X
                 // and AttributoCodeText2 browses Y.
+                if (Entity.FamigliaAttributi != null)
                 foreach (var attributo in Entity.FamigliaAttributi.Attributi.Where(a => a.Tabellato))
                 {
                     mCodiciCategorieAttributiESCode.Add(attributo.CodiceCategoria);
