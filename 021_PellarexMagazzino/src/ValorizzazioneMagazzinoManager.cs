@@ -92,7 +92,10 @@ namespace Pellarex.Magazzino
             // set it locks the cost methods and PerCategoria again after the first call unlocked
             // them.
             AbilitaCriteriNoCategoria();
-            AbilitaLifoPerCategoria();
+            if (!Entity.PerCategoria)
+            {
+                AbilitaLifoPerCategoria();
+            }
 
             if (Entity.MagazzinoChiuso)
             {
