@@ -43,10 +43,10 @@ namespace Pellarex.EstroAF.Core
             else
                 attribute.Value = SelectedContainerName == null ? string.Empty : SelectedContainerName;
 
-            attribute = new XAttribute("Area", Area);
+            attribute = new XAttribute("Area", Area == null ? string.Empty : Area);
             selectionSettings.Add(attribute);
 
-            attribute = new XAttribute("Item", Item);
+            attribute = new XAttribute("Item", Item == null ? string.Empty : Item);
             selectionSettings.Add(attribute);
 
             // The enum is stored as its text name, which OnDeserialize reads back.
