@@ -126,9 +126,9 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public void ResetOrderBy(Action endAction, Action<Exception> exceptionCallback)
         {
-            if (Filters.Contains("#USER_ORDERBY#"))
+            if (Filters != null && Filters.Contains("#USER_ORDERBY#"))
                 Filters.Remove(Filters["#USER_ORDERBY#"]);
-            if (Filters.Contains("#USER_ORDERBY_CRITERIA#"))
+            if (Filters != null && Filters.Contains("#USER_ORDERBY_CRITERIA#"))
                 Filters.Remove(Filters["#USER_ORDERBY_CRITERIA#"]);
 
             OrderedBy = null;
