@@ -350,6 +350,7 @@ namespace Pellarex.EstroAF.WPF
 
                                     }, (ex) =>
                                     {
+                                        DialogHelper.HideBusyIndicator();
                                         config.Description = oldDescription;
                                         ShowException(ex);
                                     });
