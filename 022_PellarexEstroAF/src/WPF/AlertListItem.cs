@@ -20,7 +20,7 @@ namespace Pellarex.EstroAF.WPF
         /// Defaults 8 and 12 hold only until AlertList overwrites both values for its containers.
         /// </summary>
         public static readonly DependencyProperty CategoryFontSizeProperty = DependencyProperty.Register("CategoryFontSize", typeof(double), typeof(AlertListItem), new PropertyMetadata(8D));
-        public static readonly DependencyProperty SmallFontSizeProperty = DependencyProperty.Register(nameof(SmallFontSize), typeof(double), typeof(AreaListItem), new PropertyMetadata(12D));
+        public static readonly DependencyProperty SmallFontSizeProperty = DependencyProperty.Register(nameof(SmallFontSize), typeof(double), typeof(AlertListItem), new PropertyMetadata(12D));
 
         /// <summary>
         /// AddOwner returns ButtonBase.ClickEvent itself, so ancestor handlers for ButtonBase.Click
