@@ -163,7 +163,7 @@ namespace Pellarex.EstroAF.WPF
 
 			if (NavigatorManager != null)
 			{
-				NavigatorManager.ServiceClient.Menu.ReadTreeAsync(area, this.SetMenuItemList, this.ShowException);
+				NavigatorManager.ServiceClient.Menu.ReadTreeAsync(area, this.SetMenuItemList, this.ShowLoadException);
 			}
 
 			if (Settings != null)
@@ -200,7 +200,10 @@ namespace Pellarex.EstroAF.WPF
 			// Set before the call so LoadMenuItemOfArea passes its guard.
 			mLoadingPanelCompleted = true;
 			
-			LoadMenuItemOfArea((AreaInfo)areaList.SelectedItem);
+			if (areaList.SelectedItem != null)
+			{
+				LoadMenuItemOfArea((AreaInfo)areaList.SelectedItem);
+			}
 		}
 
 		private void Breadcrump_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -308,7 +311,13 @@ namespace Pellarex.EstroAF.WPF
 
 		private void ShowFolderItems(MenuItemConfig folder)
 		{
-			NavigatorManager.ServiceClient.Menu.ReadTreeAsync(folder, this.SetMenuItemList, this.ShowException);
+			NavigatorManager.ServiceClient.Menu.ReadTreeAsync(folder, this.SetMenuItemList, this.ShowLoadException);
+		}
+
+		private void ShowLoadException(Exception ex)
+		{
+			this.Dispatcher.SafeInvoke(() => { mLoadingPanelCompleted = true; }, CancellationToken);
+			this.ShowException(ex);
 		}
 
 		private void ShowException(Exception ex)
