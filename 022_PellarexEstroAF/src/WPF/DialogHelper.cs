@@ -261,6 +261,8 @@ namespace Pellarex.EstroAF.WPF
         private void OpenChildWindowCore(IDialogControl dialogControl, TextItem title, Action<Control> callback, Action<Exception> exceptionCallback, bool topmost = false)
         {
             ShowBusyIndicator(false, false);
+            try
+            {
 
             // dialogControl must be a UserControl, because its size properties are read below.
             var userControl = dialogControl as UserControl;
@@ -357,6 +359,12 @@ namespace Pellarex.EstroAF.WPF
             windowHost.Closed += closedHandler;
 
             windowHost.Show();
+            }
+            catch
+            {
+                HideBusyIndicator(false);
+                throw;
+            }
         }
     }
 }
