@@ -304,6 +304,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                 },
                 ex => {
+                    HideBusyIndicator();
                     ShowException(ex);
                 });
         }
@@ -388,7 +389,10 @@ namespace Pellarex.EstroAF.WPF
                         HideBusyIndicator();
                     }
                 }, CancellationToken);
-            }, ShowException);
+            }, ex => {
+                HideBusyIndicator();
+                ShowException(ex);
+            });
         }
 
 
@@ -458,6 +462,7 @@ namespace Pellarex.EstroAF.WPF
                             },
                             ex =>
                             {
+                                HideBusyIndicator();
                                 ShowException(ex);
                             });
                     }
