@@ -406,9 +406,9 @@ namespace Pellarex.EstroAF.WPF
         private void BtnToggleTFA_Click(object sender, RoutedEventArgs e)
         {
             var value = UserContextCore.Current.GetData("TFAEnabled");
-            // Only a stored false leads to enabling. A stored true, or a missing or non-bool
-            // value, leads to disabling.
-            if (value is bool && !(bool)value)
+            // Only a stored true leads to disabling. A stored false, or a missing or non-bool
+            // value, leads to enabling.
+            if (!(value is bool && (bool)value))
             {
                 var newValue = true;
                 ToggleTFA(newValue);
