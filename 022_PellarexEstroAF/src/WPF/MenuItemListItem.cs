@@ -91,7 +91,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 // BuildContextMenuSource always returns at least the bookmark entry, so after the
                 // first fill Count is non-zero and the source is kept until a new menu is created.
-                if (this.ContextMenu.Items.Count == 0)
+                if (this.ContextMenu != null && this.ContextMenu.Items.Count == 0)
                 {
                     this.ContextMenu.ItemsSource = BuildContextMenuSource(item);
                 }
@@ -137,7 +137,7 @@ namespace Pellarex.EstroAF.WPF
             // handled.
             if (e.Key == Key.Insert && (Keyboard.Modifiers & ModifierKeys.None) == 0)
             {
-                List<ItemAction> actions = NavigatorManager.GetEnabledActions((MenuItemConfig)DataContext) ?? new List<ItemAction>();
+                List<ItemAction> actions = NavigatorManager?.GetEnabledActions((MenuItemConfig)DataContext) ?? new List<ItemAction>();
                 if(actions.Contains(ItemAction.New))
                 {
                     NavigatorManager.ShowItem((MenuItemConfig)DataContext, ItemAction.New);
