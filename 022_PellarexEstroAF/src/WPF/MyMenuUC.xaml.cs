@@ -86,7 +86,11 @@ public partial class MyMenuUC : UserControl
         this.DialogHelper.ShowBusyIndicator(true, true);
 
         this.NavigatorManager.ServiceClient.Menu.ReadMyMenuAsync
-        (SetMenuItemList, ShowException);
+        (SetMenuItemList, ex =>
+        {
+            Dispatcher.SafeInvoke(() => { this.mLoadingPanelCompleted = true; this.DialogHelper.HideBusyIndicator(true); }, this.CancellationToken);
+            ShowException(ex);
+        });
     }
 
     private void MenuItemList_SelectionChanged(Object sender, SelectionChangedEventArgs e)
