@@ -324,7 +324,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         void Calendar_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (mIsChangingSelection)
+            if (mIsChangingSelection || mCalendar.SelectedDates.Count == 0)
             {
                 return;
             }
@@ -478,7 +478,7 @@ namespace Pellarex.EstroAF.WPF
                 // Steps back to the culture's first day of the week. For example, with Monday
                 // first, Wednesday the 10th goes back 2 days to the 8th and the title reads "8 -
                 // 15" plus the month name. The month name comes from date, not firstDay.
-                DateTime firstDay = date.AddDays(-1*((int)date.DayOfWeek-(int)ci.DateTimeFormat.FirstDayOfWeek));
+                DateTime firstDay = date.AddDays(-1*(((int)date.DayOfWeek-(int)ci.DateTimeFormat.FirstDayOfWeek+7)%7));
                 mTitle.Text = string.Format("{0} - {1} {2}", firstDay.Day, firstDay.AddDays(7).Day, ci.DateTimeFormat.GetMonthName(date.Month));
             }
 
