@@ -125,9 +125,9 @@ namespace Pellarex.EstroAF.WPF
         {
             if ((Reminders.SelectedItem as UserReminder) is UserReminder reminder)
             {
-                // Rebuilt from ReminderDate plus ReminderTime in seconds, not from ReminderAt. For
-                // example, a date at midnight, 36000 s and a 15-minute choice give 10:15 that day.
-                reminder.ReminderAt = reminder.ReminderDate.AddSeconds(reminder.ReminderTime)
+                // Counted from the current time, not from the old due time. For example, a
+                // 15-minute choice made at 10:00 gives 10:15 that day.
+                reminder.ReminderAt = ClassExtensions.ToIt(DateTime.UtcNow)
                                 .AddMinutes(Convert.ToDouble(cbxPostpone.SelectedValue));
                 reminder.State = EntityState.Modified;
                 // The timer is stopped before the update, and the forced read in the callback
