@@ -79,7 +79,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         // Only a change to true acts here. The snapshot is needed because setting
                         // IsSelected on the other items raises events that re-enter this handler.
-                        foreach (var item in this.ItemsSource.OfType<UserSelectableItem>().ToList())
+                        foreach (var item in this.Items.OfType<UserSelectableItem>().ToList())
                         {
                             item.IsSelected = (item == boundItem);
                             var tabItem = this.ItemContainerGenerator.ContainerFromItem(item) as UserSelectableListBoxItem<T>;
