@@ -68,6 +68,7 @@ namespace Pellarex.EstroAF.Engines
 
         private DataDB mDb;
         private SqlSelectHelper mSqlManager;
+        private string mOriginalWhere;
 
         #endregion
 
@@ -107,6 +108,7 @@ namespace Pellarex.EstroAF.Engines
             }
 
             mSqlManager = new SqlSelectHelper(sql);
+            mOriginalWhere = mSqlManager.Where;
 
             Init(pars, primaryKey, orderBy);
 
@@ -119,6 +121,7 @@ namespace Pellarex.EstroAF.Engines
 
         private void Init(DataParameters parameters, string primaryKey, string orderBy)
         {
+            mSqlManager.Where = mOriginalWhere;
             string filteredSql = mSqlManager.OriginalSql;
             filteredSql = filteredSql.Replace("\r\n", " ");
 
@@ -475,7 +478,7 @@ namespace Pellarex.EstroAF.Engines
                     lowBound = 1;
             }
 
-            var sqlToExec = string.Format(mSql, lowBound.ToString(), (mRecordPerPage - 1).ToString());
+            var sqlToExec = string.Format(mSql, (mDb.DBType == DataDBType.SqlServer ? lowBound : lowBound - 1).ToString(), (mRecordPerPage - 1).ToString());
             if (mSqlParams != null)
             {
                 mDb.ExecuteRead(table, sqlToExec, mSqlParams);
@@ -516,7 +519,7 @@ namespace Pellarex.EstroAF.Engines
                     lowBound = 1;
             }
 
-            var sqlToExec = string.Format(mSql, lowBound.ToString(), (mRecordPerPage - 1).ToString());
+            var sqlToExec = string.Format(mSql, (mDb.DBType == DataDBType.SqlServer ? lowBound : lowBound - 1).ToString(), (mRecordPerPage - 1).ToString());
 
             ObservableList<T> table = null;
             if (mSqlParams != null)
@@ -816,31 +819,52 @@ namespace Pellarex.EstroAF.Engines
 
             selectSql.AppendFormat("FROM {0} ", mSqlManager.From);
 
+            string totalWhere = mSqlManager.Where;
+
             if (pageFilters != null && pageFilters.Count > 0)
             {
                 string whereCondition = DataParametersConverter.ToDbWhereStatement(pageFilters);
 
                 if (!string.IsNullOrEmpty(whereCondition))
                 {
-                    if (string.IsNullOrEmpty(mSqlManager.Where))
+                    if (string.IsNullOrEmpty(totalWhere))
                     {
-                        mSqlManager.Where = whereCondition;
+                        totalWhere = whereCondition;
                     }
-                    else if (!mSqlManager.Where.ToLower().Contains(whereCondition.ToLower()))
+                    else if (!totalWhere.ToLower().Contains(whereCondition.ToLower()))
                     {
-                        mSqlManager.Where = mSqlManager.Where + " AND (" + whereCondition + ")";
+                        totalWhere = totalWhere + " AND (" + whereCondition + ")";
                     }
                 }
             }
 
 
-            if (!string.IsNullOrEmpty(mSqlManager.Where))
+            if (!string.IsNullOrEmpty(totalWhere))
             {
-                selectSql.AppendFormat("WHERE {0} ", mSqlManager.Where);
+                selectSql.AppendFormat("WHERE {0} ", totalWhere);
+            }
+
+            DataParameters totalParams = new DataParameters();
+            if (mSqlParams != null)
+            {
+                foreach (DataParameter p in mSqlParams)
+                {
+                    totalParams.Add(p);
+                }
+            }
+            if (pageFilters != null)
+            {
+                foreach (DataParameter p in pageFilters)
+                {
+                    if (!totalParams.Contains(p.Name))
+                    {
+                        totalParams.Add(p);
+                    }
+                }
             }
 
             DataTable dt = new DataTable();
-            mDb.ExecuteRead(dt, selectSql.ToString(), pageFilters);
+            mDb.ExecuteRead(dt, selectSql.ToString(), totalParams);
             if (dt.Rows.Count == 1)
             {
                 foreach (var prpName in propertiesArray)
