@@ -20,7 +20,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
 				throw new Exception(new TextItem("L'elenco Filters non può essere nullo").Text);
 			}
 
-			if (this.Filters.Count == 0 && String.IsNullOrEmpty(this.Filters.ForceWherePattern) && this.Filters.ForceWherePattern.Length > 0)
+			if (this.Filters.Count == 0 && !String.IsNullOrEmpty(this.Filters.ForceWherePattern) && this.Filters.ForceWherePattern.Length > 0)
 			{
 				throw new Exception(new TextItem("Per applicare il pattern specificato è necessario definire il relativo l'elenco Filters").Text);
 			}
