@@ -477,16 +477,26 @@ namespace Pellarex.EstroAF.ControlBehaviours
                     }
 
                     ErrorMessage = String.Empty;
+                    var previousViewName = mViewName;
                     mViewName = value;
                     // The flag makes DataValue and EditValue park their values until configuration
                     // is read. It also makes InitBehaviourFromCodeConfig skip writing default
                     // values.
                     readingConfig = true;
-                    // Key number 1 is used to read the configuration.
-                    PagerSource.Init(mViewName, 1);
-                    CodeConfig config = PagerSource.GetCodeConfig();
-                    RaiseNotifiyPropertyChanged("ViewName");
-                    this.InitBehaviourFromCodeConfig(config);
+                    try
+                    {
+                        // Key number 1 is used to read the configuration.
+                        PagerSource.Init(mViewName, 1);
+                        CodeConfig config = PagerSource.GetCodeConfig();
+                        RaiseNotifiyPropertyChanged("ViewName");
+                        this.InitBehaviourFromCodeConfig(config);
+                    }
+                    catch
+                    {
+                        readingConfig = false;
+                        mViewName = previousViewName;
+                        throw;
+                    }
 
                     readingConfig = false;
                     // Parked values are replayed in this order: DataValue first, then EditValue.
@@ -668,10 +678,11 @@ namespace Pellarex.EstroAF.ControlBehaviours
                                         }
                                     }
 
-                                    if (endCallback != null)
-                                    {
-                                        endCallback();
-                                    }
+                                }
+
+                                if (endCallback != null)
+                                {
+                                    endCallback();
                                 }
                             }
                             catch (Exception ex)
@@ -683,6 +694,14 @@ namespace Pellarex.EstroAF.ControlBehaviours
                             }
                         }), mCancellationToken);
                     }
+                    else if (endCallback != null)
+                    {
+                        ThreadPoolHelper.SafePost(mUIAsyncOperation, x => endCallback(), mCancellationToken);
+                    }
+                }
+                else if (endCallback != null)
+                {
+                    ThreadPoolHelper.SafePost(mUIAsyncOperation, x => endCallback(), mCancellationToken);
                 }
             }, mCancellationToken);
 
