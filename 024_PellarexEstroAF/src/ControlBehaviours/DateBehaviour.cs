@@ -295,7 +295,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
             {
                 // ResetOnPrompt is on only around the removals and goes back to false afterwards.
                 mTextProvider.ResetOnPrompt = true;
-                for (int i = selectionStart; i < selectionStart + selectionLenght; i++)
+                for (int i = selectionStart + selectionLenght - 1; i >= selectionStart; i--)
                 {
                     if(mTextProvider.IsEditPosition(i))
                         mTextProvider.RemoveAt(i);
