@@ -131,11 +131,11 @@ namespace Pellarex.EstroAF.ControlBehaviours
         {
             Type type = GetType();
             
-            // Types are matched by simple name only. For the decimal and currency types the bound
-            // must be a boxed decimal, because the unboxing cast throws for any other type.
+            // Types are matched by simple name only. For the decimal and currency types only a
+            // boxed decimal bound is compared with the decimal extreme.
             if (type.Name == typeof(DecimalBehaviour).Name || type.Name == typeof(CurrencyBehaviour).Name)
             {
-                if ((decimal)value == decimal.MinValue)
+                if (value is decimal && (decimal)value == decimal.MinValue)
                 {
                     return "il minimo valore decimale possibile";
                 }
@@ -177,7 +177,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
             
             if (type.Name == typeof(DecimalBehaviour).Name || type.Name == typeof(CurrencyBehaviour).Name)
             {
-                if ((decimal)value == decimal.MaxValue)
+                if (value is decimal && (decimal)value == decimal.MaxValue)
                 {
                     return "il massimo valore decimale possibile";
                 }
