@@ -29,7 +29,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
                 }
                 else if (mTextProvider.LastAssignedPosition == -1)
                 {
-                    return mTextProvider.ToString();
+                    return string.Empty;
                 }
                 else 
                 {
