@@ -52,8 +52,8 @@ namespace Pellarex.EstroAF.ControlBehaviours
                 if (mPasswordChar != value)
                 {
                     mPasswordChar = value;
-                    // The provider is not rebuilt here, so the provider's own password char keeps
-                    // the value it had at the last RebuildProvider.
+                    // The provider is not rebuilt here; its password char is updated in place.
+                    mTextProvider.PasswordChar = value;
                     RaiseNotifiyPropertyChanged("Text");
                 }
             }
@@ -281,7 +281,9 @@ namespace Pellarex.EstroAF.ControlBehaviours
                     {
                         PromptChar = '_';
                     }
-                    mEditMask = mUserMask;
+                    mEditMask = string.IsNullOrEmpty(mUserMask)
+                        ? UpdateEditMask(Math.Max(1, (textBackuped ?? string.Empty).Length))
+                        : mUserMask;
                     RebuildProvider();
                     // This applies to the provider just created, so it must follow
                     // RebuildProvider.
@@ -758,7 +760,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
 
         /// <summary>
         /// After base validation the value is pushed into the provider if it differs. Required also
-        /// needs a non-empty display string.
+        /// needs a non-empty text.
         /// </summary>
         public override void Validate(string value, Action<bool> callback)
         {
@@ -770,7 +772,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
                     }
                     if (Required)
                     {
-                        callback(valid && mTextProvider.ToDisplayString().Length > 0);
+                        callback(valid && !string.IsNullOrEmpty(Text));
                     }
                     else
                     {
