@@ -52,7 +52,7 @@ IdRiga = isnull(PRDOperaiInquadramento.IdRiga,ANARuoliAttivitaInquadramento.IdRi
 NrRiga = isnull(PRDOperaiInquadramento.NrRiga,ANARuoliAttivitaInquadramento.NrRiga),
 IdInquadramento = isnull(PRDOperaiInquadramento.IdInquadramento,ANARuoliAttivitaInquadramento.IdInquadramento),
 FineValidita = isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquadramento.FineValidita),
-InizioValidita = Isnull(LAG(isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquadramento.FineValidita)) over(order by isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquadramento.FineValidita)), convert(datetime, '20000101', 112))
+InizioValidita = Isnull(LAG(isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquadramento.FineValidita)) over(order by isnull(isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquadramento.FineValidita),Convert(datetime,'20501231',112))), convert(datetime, '20000101', 112))
                             from PRDOperai
 							left join PRDOperaiInquadramento on PRDOperai.CodOperaio = PRDOperaiInquadramento.CodOperaio
 							left join ANARuoliAttivita on ANARuoliAttivita.CodRuolo = PRDOperai.CodRuolo
