@@ -183,14 +183,16 @@ namespace Pellarex.TimeSheet
             var lavorazione = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRigheParamEntity.LavorazioneInterna, Enum.TipoArticolo.LavorazioneInterna);
 
             // This must run before LavorazioneInterna is overwritten below. When the codes already
-            // match, the code itself is used as the description.
+            // match, the description given on the row is kept, or the looked-up one if none is given.
             if (rigaTimesheetResult.LavorazioneInterna != timeSheetRigheParamEntity.LavorazioneInterna)
             {
                 rigaTimesheetResult.DescrizioneLavorazione = lavorazione.Descrizione;
             }
             else
             {
-                rigaTimesheetResult.DescrizioneLavorazione = timeSheetRigheParamEntity.LavorazioneInterna;
+                rigaTimesheetResult.DescrizioneLavorazione = String.IsNullOrEmpty(timeSheetRigheParamEntity.DescrizioneLavorazioneInterna)
+                    ? lavorazione.Descrizione
+                    : timeSheetRigheParamEntity.DescrizioneLavorazioneInterna;
             }
 
             rigaTimesheetResult.LavorazioneInterna = timeSheetRigheParamEntity.LavorazioneInterna;
