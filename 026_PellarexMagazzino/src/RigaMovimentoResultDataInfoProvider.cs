@@ -196,9 +196,9 @@ namespace Pellarex.Magazzino
                 mParametriRigaMovimento.Articolo = item.Codice;
                 mParametriRigaMovimento.Descrizione = item.Descrizione;
                 mParametriRigaMovimento.UnitaMisura = item.UnitaMisura;
-                // A zero quantity in the file does not overwrite. The value already on the shared
-                // parameters stays, and FillRigaMovimentoResult turns a zero there into 0 or 1.
-                mParametriRigaMovimento.Quantita = ((item.Quantita != 0m) ? item.Quantita : mParametriRigaMovimento.Quantita);
+                // The file's quantity always overwrites, zero included, and FillRigaMovimentoResult
+                // turns a zero there into 0 or 1.
+                mParametriRigaMovimento.Quantita = item.Quantita;
                 mParametriRigaMovimento.ValoreUnitario = item.ValoreUnitario;
                 mParametriRigaMovimento.Deposito = item.Deposito;
                 mParametriRigaMovimento.Sconto1 = item.Sconto1;
