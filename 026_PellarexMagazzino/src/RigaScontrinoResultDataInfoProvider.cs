@@ -29,9 +29,8 @@ namespace Pellarex.Magazzino
         }
 
         /// <summary>
-        /// Cached VAT rate. GetCodiceIva reloads it whenever the resolved code changes, while
-        /// ImpostaPrezzi loads it only if it is still null, so it follows the last code
-        /// GetCodiceIva resolved.
+        /// Cached VAT rate. GetCodiceIva reloads it whenever the resolved code changes, and
+        /// ImpostaPrezzi reloads it when it is null or differs from the row's code.
         /// </summary>
         protected AliquotaIva mAliquotaIva;
 
@@ -367,9 +366,9 @@ namespace Pellarex.Magazzino
 
                 //impostazioni prezzo per il dettaglio movimentazione
                 Cambio cambio = Pellarex.Common.AlbeTorCommon.GetCambio(this.AlbeTor);
-                // The VAT rate is read only when none is cached and the row has a code. With no
-                // rate available, 0 is passed to the price lookup.
-                if (this.mAliquotaIva == null && !string.IsNullOrWhiteSpace(EntityInstanceScontrino.Iva))
+                // The VAT rate is read when the row has a code and no rate for that code is cached.
+                // With no rate available, 0 is passed to the price lookup.
+                if (!string.IsNullOrWhiteSpace(EntityInstanceScontrino.Iva) && (this.mAliquotaIva == null || this.mAliquotaIva.Iva != EntityInstanceScontrino.Iva))
                 {
                     mAliquotaIva = Pellarex.Common.AlbeTorCommon.GetAliquotaIva(this.AlbeTor, EntityInstanceScontrino.Iva);
                 }
@@ -393,7 +392,7 @@ namespace Pellarex.Magazzino
                     prezziProdotto.Sconto4 = this.mParametriRigaMovimento.Sconto4;
 
                 if (this.mParametriRigaMovimento.ScontoAValore != 0M)
-                    prezziProdotto.Sconto4 = this.mParametriRigaMovimento.ScontoAValore;
+                    prezziProdotto.ScontoAValore = this.mParametriRigaMovimento.ScontoAValore;
 
                 if (this.mParametriRigaMovimento.ImportoSconto != 0M)
                     prezziProdotto.ImportoSconto = this.mParametriRigaMovimento.ImportoSconto;
