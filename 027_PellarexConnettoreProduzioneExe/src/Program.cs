@@ -103,8 +103,8 @@ namespace Pellarex.ConnettoreProduzioneExe
                 // carry it.
                 foreach (RigaConfigurazioneConnettoreProduzione cfgLine in lConfig.RigheViste.Where(a => a.Enabled == true))
                 {
-                    messageListOk = new List<string>();
-                    messageListErrori = new List<string>();
+                    messageListOk = new List<string>(messageListOk);
+                    messageListErrori = new List<string>(messageListErrori);
 
                     ScriviFileLog(new List<string> { DateTime.Now + " Escuzione vista " + cfgLine.NomeVista });
 
