@@ -416,7 +416,7 @@ namespace Pellarex.Common
                     rigaClonata.NrRigaDettaglioFiltrato = 1;
                     if (DettagliMovimentazione.UnfilteredSlave.Count > 0)
                     {
-                        rigaClonata.NrDettaglioMovimentazione = DettagliMovimentazione.UnfilteredSlave.Max(a => a.NrDettaglioMovimentazione);
+                        rigaClonata.NrDettaglioMovimentazione = DettagliMovimentazione.UnfilteredSlave.Max(a => a.NrDettaglioMovimentazione) + 1;
                     }
                     else
                     {
