@@ -191,10 +191,10 @@ namespace Pellarex.Statistiche
         }
 
         /// <summary>
-        /// No DataMember attribute, so under the DataContract serializer this result is not sent
-        /// with the entity.
+        /// Holds the rows that failed. It is a DataMember, so it is returned with the entity.
         /// </summary>
         private TempTable1N mEsitoNegativo;
+        [DataMember]
         public TempTable1N EsitoNegativo
         {
             get { return mEsitoNegativo; }
