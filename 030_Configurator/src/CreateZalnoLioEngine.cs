@@ -94,6 +94,7 @@ namespace Configurator
                 log.Info("Verifica dati di creazione azienda " + Entity.DBSource + "...");
                 var checkEntity = dbSourceBusObj.ExecuteCheckEntity();
                 var result = false;
+                var errorOccurred = false;
                 // The restore runs only when the check returns no messages. Otherwise those
                 // messages are logged and the result is false.
                 if (checkEntity.IsEmpty)
@@ -128,6 +129,7 @@ namespace Configurator
                                 if (rs.Data.Get<bool>("OperationEnded") || rs.Data.Get<bool>("ErrorOccurred"))
                                 {
                                     log.Info(rs.Data.Get<string>("LogContent"));
+                                    errorOccurred = rs.Data.Get<bool>("ErrorOccurred");
                                     break;
                                 }
 
@@ -139,8 +141,8 @@ namespace Configurator
                             }
                         }
                     }
-                    // From here the outcome rests only on the messages of the last result
-                    // received.
+                    // From here the outcome rests on the messages of the last result
+                    // received and on the reported error flag.
                     checkEntity = rs.MessageList;
                 }
 
@@ -149,8 +151,8 @@ namespace Configurator
                     log.Info(message.Text);
                 }
 
-                // Success means the final message list is empty.
-                result = checkEntity.IsEmpty;
+                // Success means the final message list is empty and no error was reported.
+                result = checkEntity.IsEmpty && !errorOccurred;
                 log.Info("Creazione azienda {0} terminata", Entity.DBSource);
                 // Both calls run on success and on failure alike, so the client polling the ticket
                 // always sees an end.
