@@ -200,11 +200,11 @@ namespace Configurator
                         var updateResult = engine.ExecuteAction("UpdateDBStructure");
                         if (updateResult.MessageList.Count > 0)
                         {
-                            result.MessageList.Add(updateResult.MessageList);
+                            resultEntity.MessageList.Add(updateResult.MessageList);
                         }
-                        if (result.MessageList.HasErrors == false)
+                        if (resultEntity.MessageList.HasErrors == false)
                         {
-                            result.MessageList.Add(new MessageItem("Aggiornamento base di dati avviata", -1));
+                            resultEntity.MessageList.Add(new MessageItem("Aggiornamento base di dati avviata", -1));
                         }
                         break;
                     }
