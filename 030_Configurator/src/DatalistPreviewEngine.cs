@@ -3,6 +3,7 @@ using System.Linq;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
 using System.Data;
+using System.Text.RegularExpressions;
 using Pellarex.Engines;
 
 namespace Configurator
@@ -54,7 +55,7 @@ namespace Configurator
                 string sqlDetail = string.Empty;
                 if(!Entity.Sql.ToLower().Contains("select top "))
                 {
-                    sql = Entity.Sql.ToLower().Replace("select ", "select top 30 ");
+                    sql = Regex.Replace(Entity.Sql, "select (distinct )?", "select ${1}top 30 ", RegexOptions.IgnoreCase);
                 }
                 else
                 {
@@ -65,7 +66,7 @@ namespace Configurator
                 {
                     if (!Entity.SqlDetail.ToLower().Contains("select top "))
                     {
-                        sqlDetail = Entity.SqlDetail.ToLower().Replace("select ", "select top 30 ");
+                        sqlDetail = Regex.Replace(Entity.SqlDetail, "select (distinct )?", "select ${1}top 30 ", RegexOptions.IgnoreCase);
                     }
                     else
                     {
@@ -82,7 +83,7 @@ namespace Configurator
                         break;
                     case VerifySQLType.SqlDetail:
                         DataTable tableCheck = new DataTable();
-                        db.ExecuteRead(tableCheck, Entity.Sql.Replace("select ", "select top 1 "));
+                        db.ExecuteRead(tableCheck, Regex.Replace(Entity.Sql, "select (distinct )?", "select ${1}top 1 "));
                         if(tableCheck.Rows.Count > 0)
                         {
                             for (int i = 0; i < tableCheck.Columns.Count; i++)
