@@ -198,7 +198,7 @@ namespace Configurator
             var config = GetSDPConfigXML();
             var root = SafeGetRootChild("MenuItems", config);
             // Matched by ItemName; null when no node has this name.
-            var node = config.XPathSelectElements(string.Format("//MenuItems/ExcelDataQuery[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+            var node = config.XPathSelectElements("//MenuItems/ExcelDataQuery").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(node);
             var state = Entity.EntityState;
             switch (state)
@@ -233,7 +233,7 @@ namespace Configurator
                     var qpNode = new XElement("ExcelQueryParameters");
                     foreach (var filter in Entity.Filters)
                     {
-                        var r = dt.AsEnumerable().SingleOrDefault(o => o.Field<string>("NomeParametro").Replace("@", "") == filter.FieldName.Replace("@", ""));
+                        var r = dt.AsEnumerable().SingleOrDefault(o => o.Field<string>("NomeParametro").Replace("@", "").ToLower() == filter.FieldName.Replace("@", "").ToLower());
                         var paramNode = new XElement("ExcelQueryParameter",
                             new XAttribute("Position", filter.Position),
                             new XAttribute("FieldName", filter.FieldName),
@@ -261,7 +261,7 @@ namespace Configurator
 
                     // A Timeout entry is always written, replacing any earlier one for this item.
                     var itemtimeout = SafeGetRootChild("ItemsTimeout", config);
-                    var d = config.XPathSelectElements(string.Format("//ItemsTimeout//Timeout[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+                    var d = config.XPathSelectElements("//ItemsTimeout//Timeout").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
                     XDocumentHelper.SubstituteNode(d, new XElement("Timeout",
                         new XAttribute("ItemName", Entity.Item),
                         new XAttribute("Seconds", Entity.CommandTimeout)), itemtimeout);
