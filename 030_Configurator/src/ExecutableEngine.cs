@@ -135,11 +135,11 @@ namespace Configurator
             // Entity.Override.
             if (Entity.Override)
             {
-                execNode = doc.XPathSelectElements(string.Format("//Executables/ExecutableOverride[@Name='{0}']", Entity.ExecutableName)).FirstOrDefault();
+                execNode = doc.XPathSelectElements("//Executables/ExecutableOverride").FirstOrDefault(e => (string)e.Attribute("Name") == Entity.ExecutableName);
             }
             else
             {
-                execNode = doc.XPathSelectElements(string.Format("//Executables/Executable[@Name='{0}']", Entity.ExecutableName)).FirstOrDefault();
+                execNode = doc.XPathSelectElements("//Executables/Executable").FirstOrDefault(e => (string)e.Attribute("Name") == Entity.ExecutableName);
             }
 
             switch (Entity.EntityState)
