@@ -385,12 +385,12 @@ namespace Configurator
 
         /// <summary>
         /// WHERE 1 = 0 copies only the column shape, giving an empty table. NodoDescr holds
-        /// "prefix-name", for example "Group-ADMIN" (11 chars), in a VARCHAR(30) column.
+        /// "prefix-name", for example "Group-ADMIN" (11 chars), in a VARCHAR(MAX) column.
         /// </summary>
         protected virtual TempTable CreateErrorsTempTable()
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("SELECT CAST('' As VARCHAR(30)) As NodoDescr, CAST(0 As INT) As ErrorType, CAST('' As Text) As Description ");
+            sb.Append("SELECT CAST('' As VARCHAR(MAX)) As NodoDescr, CAST(0 As INT) As ErrorType, CAST('' As Text) As Description ");
             sb.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             sb.AppendFormat("WHERE 1 = 0 ");
 
