@@ -186,9 +186,8 @@ namespace Pellarex.Contabilita
             {
                 messageList.Add(new MessageItem("Impostare una data di inizio selezione Anno Precedente, precedente alla data di fine selezione", MessageItem.NULL_ID, "DataCompetenzaAPDal"));
             }
-            // The warning appears only when neither the current nor the previous end date is a
-            // month end. One month-end date is enough to suppress it.
-            if ((this.Infrannuale) && (this.DataCompetenzaECAl != DateUtility.UltimoGiornoMese(this.DataCompetenzaECAl) && this.DataCompetenzaEPAl != DateUtility.UltimoGiornoMese(this.DataCompetenzaEPAl)))
+            // The warning appears when the current end date is not a month end.
+            if ((this.Infrannuale) && (this.DataCompetenzaECAl != DateUtility.UltimoGiornoMese(this.DataCompetenzaECAl)))
             {
                 messageList.Add(new MessageItem("In caso di elaborazione infrannuale il periodo di competenza finale deve corrispondere all'ultimo giorno del mese", MessageItem.NULL_ID, MessageType.Warning, new string[] { "DataAl" }));
             }
