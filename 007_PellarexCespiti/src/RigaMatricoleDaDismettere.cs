@@ -60,9 +60,9 @@ namespace Pellarex.Cespiti
             {
                 if (mIdMatricola != value)
                 {
-                    RaiseNotifyPropertyChanging("IdMatricola");
+                    RaiseNotifyPropertyChanging("idMatricola");
                     mIdMatricola = value;
-                    RaiseNotifyPropertyChanged("IdMatricola");
+                    RaiseNotifyPropertyChanged("idMatricola");
                 }
             }
         }
