@@ -75,8 +75,8 @@ namespace Pellarex.Acquisti
 			db.Open();
 			
 			// Creo una tabella di appoggio
-			strSql = "CREATE TABLE ##DDTEmeFornCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
-			// The ## table lives only as long as this connection, so the inserts and the final
+			strSql = "CREATE TABLE #DDTEmeFornCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+			// The # table lives only as long as this connection, so the inserts and the final
 			// select must run on this same db before Close.
 			db.ExecuteCommand(strSql);
 
@@ -91,7 +91,7 @@ namespace Pellarex.Acquisti
 
 				// Each staged row keeps the order's own IdDoc and level. Rows with TipoRiga 3 are
 				// left out, and DISTINCT keeps one row per linked document and row.
-				strSql = "INSERT INTO ##DDTEmeFornCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) \r\n                        SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    \r\n                                        FROM PASDocTeste t\r\n                                        INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc\r\n                                        INNER JOIN PASDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga                    \r\n                                        WHERE t.TipoDocumento = @TipoDocumento                   \r\n                                              AND t.IdDoc = @IdDoc                    \r\n                                              AND r.TipoRiga <> 3";
+				strSql = "INSERT INTO #DDTEmeFornCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) \r\n                        SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    \r\n                                        FROM PASDocTeste t\r\n                                        INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc\r\n                                        INNER JOIN PASDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga                    \r\n                                        WHERE t.TipoDocumento = @TipoDocumento                   \r\n                                              AND t.IdDoc = @IdDoc                    \r\n                                              AND r.TipoRiga <> 3";
 
 				db.ExecuteCommand(strSql, Parameters);
 			}
@@ -100,7 +100,7 @@ namespace Pellarex.Acquisti
 			// LivelloLink is one deeper than the order: an order at level 2 yields delivery notes
 			// at level 3. The order fills IdDoc, TipoDocumento and Livello, and the delivery note
 			// fills the Link fields.
-			strSql = "SELECT DISTINCT t.TipoDocumento AS TipoDocumentoLink, t.IdDoc AS IdDocLink, r.IdRiga AS  IdRigaLink, o.Livello + 1 AS LivelloLink,\r\n                                        IdDoc = o.IdDoc, TipoDocumento = o.TipoDocumento, Livello = o.Livello, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione,\r\n                                        ItemName =  CASE td.TipoDocumento \r\n                                                WHEN 7 THEN 'DdtEmessiAFornitore'                                                 \r\n                                            END\r\n                                        FROM ATTDocTeste t\r\n                                        INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc\r\n                                        INNER JOIN ATTDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga \r\n                                        INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento\r\n                                        INNER JOIN ##DDTEmeFornCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento\r\n                                        WHERE t.TipoDocumento = 7";
+			strSql = "SELECT DISTINCT t.TipoDocumento AS TipoDocumentoLink, t.IdDoc AS IdDocLink, r.IdRiga AS  IdRigaLink, o.Livello + 1 AS LivelloLink,\r\n                                        IdDoc = o.IdDoc, TipoDocumento = o.TipoDocumento, Livello = o.Livello, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione,\r\n                                        ItemName =  CASE td.TipoDocumento \r\n                                                WHEN 7 THEN 'DdtEmessiAFornitore'                                                 \r\n                                            END\r\n                                        FROM ATTDocTeste t\r\n                                        INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc\r\n                                        INNER JOIN ATTDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga \r\n                                        INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento\r\n                                        INNER JOIN #DDTEmeFornCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento\r\n                                        WHERE t.TipoDocumento = 7";
 			
 			List<RecordNavigazioneDocumenti> documentiTemp = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(strSql);
 			db.Close();

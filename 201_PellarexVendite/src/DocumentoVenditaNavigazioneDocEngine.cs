@@ -179,7 +179,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            sqlQuery = "CREATE TABLE ##ordiniFatturazione (IdDocContratto INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #ordiniFatturazione (IdDocContratto INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             // Only documents of type 2, 4 and 97 are looked up for a contract reference.
@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
-                sqlQuery = @"INSERT INTO ##ordiniFatturazione(IdDocContratto, IdDoc, TipoDocumento, Livello) 
+                sqlQuery = @"INSERT INTO #ordiniFatturazione(IdDocContratto, IdDoc, TipoDocumento, Livello) 
                         SELECT IdDocContratto, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste
                         WHERE IdDoc = @IdDoc AND TipoDocumento = @TipoDocumento";
@@ -211,7 +211,7 @@ namespace Pellarex.Vendite
                                             END
                                FROM CRMContratti t
                                INNER JOIN STDTipologieDocumento td on td.TipoDocumento = 98
-                               INNER JOIN ##ordiniFatturazione d ON t.IdDoc = d.IdDocContratto";
+                               INNER JOIN #ordiniFatturazione d ON t.IdDoc = d.IdDocContratto";
             var risultato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlQuery);
             db.Close();
             return risultato;
@@ -224,7 +224,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            sqlQuery = "CREATE TABLE ##offertaOpportunita (IdOpportunita INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #offertaOpportunita (IdOpportunita INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             // Only type 1 documents are checked for an IdOpportunita.
@@ -234,7 +234,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
-                sqlQuery = @"INSERT INTO ##offertaOpportunita(IdOpportunita, IdDoc, TipoDocumento, Livello) 
+                sqlQuery = @"INSERT INTO #offertaOpportunita(IdOpportunita, IdDoc, TipoDocumento, Livello) 
                         SELECT IdOpportunita, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste
                         WHERE IdDoc = @IdDoc AND TipoDocumento = @TipoDocumento";
@@ -252,7 +252,7 @@ namespace Pellarex.Vendite
                                Colore = 'Green', Descrizione = 'Opportunita', d.Livello - 1 As LivelloLink,
                                ItemName =  'Opportunita'                                                 
                                FROM CRMOpportunita t                               
-                               INNER JOIN ##offertaOpportunita d ON t.IdOpportunita = d.IdOpportunita";
+                               INNER JOIN #offertaOpportunita d ON t.IdOpportunita = d.IdOpportunita";
             var risultato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlQuery);
             db.Close();
             return risultato;
@@ -265,7 +265,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            sqlQuery = "CREATE TABLE ##fatturaScontrino (IdDocScontrino INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #fatturaScontrino (IdDocScontrino INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             // Receipts are looked up only from documents of type 3 and 4.
@@ -275,7 +275,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
-                sqlQuery = @"INSERT INTO ##fatturaScontrino(IdDocScontrino, IdDoc, TipoDocumento, Livello) 
+                sqlQuery = @"INSERT INTO #fatturaScontrino(IdDocScontrino, IdDoc, TipoDocumento, Livello) 
                         SELECT IdDocScontrino, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste
                         WHERE IdDoc = @IdDoc AND TipoDocumento = @TipoDocumento";
@@ -293,7 +293,7 @@ namespace Pellarex.Vendite
                                Colore = td.Colore, Descrizione = td.Descrizione , d.Livello - 1 As LivelloLink,
                                ItemName =  'Scontrini'                                                 
                                FROM MAGScontriniTeste t                               
-                               INNER JOIN ##fatturaScontrino d ON t.IdDoc = d.IdDocScontrino
+                               INNER JOIN #fatturaScontrino d ON t.IdDoc = d.IdDocScontrino
                                INNER JOIN STDTipologieDocumento td ON t.TipoDocumento = td.TipoDocumento ";
             var risultato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlQuery);
             db.Close();
