@@ -964,8 +964,11 @@ namespace Pellarex.Vendite
 			// RigheTrasformate is not set.
 			if (righeConsolidate.Count > 0)
 			{
-				stringBuilder.Append(")");
-				EseguiDeleteConsolidati(documentMorphingEntity, stringBuilder);
+				if (stringBuilder.Length > 0)
+				{
+					stringBuilder.Append(")");
+					EseguiDeleteConsolidati(documentMorphingEntity, stringBuilder);
+				}
 
 				//Fa di nuovo la refresh delle Selezioni.
 				base.Refresh(fatturazioneDifferitaEntity.DocumentMorphing);

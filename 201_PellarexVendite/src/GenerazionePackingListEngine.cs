@@ -474,8 +474,11 @@ namespace Pellarex.Vendite
 
 			if (righeConsolidate.Count > 0)
 			{
-				aSqlWhereIn.Append(")");
-				EseguiDeleteConsolidati(aSqlWhereIn);
+				if (aSqlWhereIn.Length > 0)
+				{
+					aSqlWhereIn.Append(")");
+					EseguiDeleteConsolidati(aSqlWhereIn);
+				}
 
 				Refresh(Entity.DocumentMorphingDocumenti);
 				resultEntity.Data.Add(Entity.DocumentMorphingDocumenti);

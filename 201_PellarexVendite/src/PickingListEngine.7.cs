@@ -251,8 +251,11 @@ namespace Pellarex.Vendite
             if (righeConsolidate.Count > 0)
             {
                 //finisco di eseguire la cancellazione
-                sb.Append(")");
-                EseguiDeleteConsolidati(documentMorphingEntity, sb);
+                if (sb.Length > 0)
+                {
+                    sb.Append(")");
+                    EseguiDeleteConsolidati(documentMorphingEntity, sb);
+                }
                 Refresh(entity.DocumentMorphingDocumenti);
                 resultEntity.Data.Add(entity.DocumentMorphingDocumenti);
 
