@@ -442,10 +442,10 @@ namespace Pellarex.Operativi
                         if (mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.OrdineAFornitore &&
                             mRigaDocumentoOperativoParamEntity.TipoDocumento != TipologiaDocumento.PreventivoAcquisto)
                         {
-                            if (mAliquotaIva == null && !string.IsNullOrWhiteSpace(mEntityInstance.Iva))
+                            if (!string.IsNullOrWhiteSpace(mEntityInstance.Iva) && (mAliquotaIva == null || mAliquotaIva.Iva != mEntityInstance.Iva))
                             {
-                                // The VAT rate is loaded only once and only when the line has a
-                                // VAT code. Without one, the lookup below gets a rate of 0.
+                                // The VAT rate is loaded when the line has a VAT code and no rate
+                                // for that code is cached. Without one, the lookup below gets a rate of 0.
                                 mAliquotaIva = AlbeTorCommon.GetAliquotaIva(this.AlbeTor, mEntityInstance.Iva);
                             }
                             prezziScontiProdotto = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento(this.AlbeTor, mRigaDocumentoOperativoParamEntity, mEntityInstance, mAliquotaIva != null ? mAliquotaIva.Aliquota : 0);
