@@ -233,10 +233,10 @@ namespace Pellarex.Magazzino
                 }
 
                 // The details of an output row are rebuilt from the source rows that match it on
-                // every key field, analytic fields included. Rows flagged IsDettaglioFittizio take
-                // part in merging above but never produce a detail.
+                // every key field, analytic fields included when rows are not merged. Rows flagged
+                // IsDettaglioFittizio take part in merging above but never produce a detail.
                 IEnumerable<RigaArticoloImportatoMagazzino> righeImportate = from a in fileDaImportareResult.RigheImportate.OfType<RigaArticoloImportatoMagazzino>()
-                                                                             where a.Codice == item.Codice && a.Descrizione == item.Descrizione && a.UnitaMisura == item.UnitaMisura && a.Deposito == item.Deposito && a.ValoreUnitario == item.ValoreUnitario && a.Sconto1 == item.Sconto1 && a.Sconto2 == item.Sconto2 && a.Sconto3 == item.Sconto3 && a.Sconto4 == item.Sconto4 && a.ImportoSconto == item.ImportoSconto && a.ScontoAValore == item.ScontoAValore && a.Causale1 == item.Causale1 && a.Deposito1 == item.Deposito1 && a.Causale2 == item.Causale2 && a.Deposito2 == item.Deposito2 && a.Commessa == item.Commessa && a.Sottocommessa == item.Sottocommessa && a.CausaleAnalitica == item.CausaleAnalitica && a.CodContoAnaliticoCOM == item.CodContoAnaliticoCOM && !a.IsDettaglioFittizio
+                                                                             where a.Codice == item.Codice && a.Descrizione == item.Descrizione && a.UnitaMisura == item.UnitaMisura && a.Deposito == item.Deposito && a.ValoreUnitario == item.ValoreUnitario && a.Sconto1 == item.Sconto1 && a.Sconto2 == item.Sconto2 && a.Sconto3 == item.Sconto3 && a.Sconto4 == item.Sconto4 && a.ImportoSconto == item.ImportoSconto && a.ScontoAValore == item.ScontoAValore && (schemaImportazioneFile.TipoFamiglia != TipoFamigliaSchemaImportazioneFile.MovimentoDiMagazzino || (a.Causale1 == item.Causale1 && a.Deposito1 == item.Deposito1 && a.Causale2 == item.Causale2 && a.Deposito2 == item.Deposito2 && a.Commessa == item.Commessa && a.Sottocommessa == item.Sottocommessa && a.CausaleAnalitica == item.CausaleAnalitica && a.CodContoAnaliticoCOM == item.CodContoAnaliticoCOM)) && !a.IsDettaglioFittizio
                                                                              select a;
                 // Numbering restarts at 1 for each output row. It advances once per detail, or
                 // once per pair when a transfer adds a second detail.
