@@ -243,7 +243,7 @@ namespace Configurator
         {
             XDocument xmlDoc = GetSDPConfigXML();
             XElement menuItems = SafeGetRootChild("MenuItems", xmlDoc);
-            XElement dataqueryNode = xmlDoc.XPathSelectElements(string.Format("//MenuItems/DataQuery[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+            XElement dataqueryNode = xmlDoc.XPathSelectElements("//MenuItems/DataQuery").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(dataqueryNode);
 
             switch (Entity.EntityState)
@@ -343,7 +343,7 @@ namespace Configurator
                     // The timeout is kept under ItemsTimeout, apart from the DataQuery node. Read
                     // loads it through GetMenuItemTimeOut.
                     XElement itemsTimeOutNode = SafeGetRootChild("ItemsTimeout", xmlDoc);
-                    XElement itemTimeout = xmlDoc.XPathSelectElements(string.Format("//ItemsTimeout//Timeout[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+                    XElement itemTimeout = xmlDoc.XPathSelectElements("//ItemsTimeout//Timeout").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
                     XDocumentHelper.SubstituteNode(itemTimeout, new XElement("Timeout",
                     new XAttribute("ItemName", Entity.Item),
                     new XAttribute("Seconds", Entity.CommandTimeout)),

@@ -162,7 +162,7 @@ namespace Configurator
         {
             XDocument doc = GetSDPConfigXML();
             XElement rootNode = SafeGetRootChild("MenuItems", doc);
-            XElement pivotNode = doc.XPathSelectElements(string.Format("//MenuItems/PivotDataQuery[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+            XElement pivotNode = doc.XPathSelectElements("//MenuItems/PivotDataQuery").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(pivotNode);
             switch (Entity.EntityState)
             {

@@ -159,7 +159,7 @@ namespace Configurator
         {
             XDocument xDoc = GetSDPConfigXML();
             XElement eMenuItems = SafeGetRootChild("MenuItems", xDoc);
-            XElement eCardAuto = xDoc.XPathSelectElements(string.Format("//MenuItems/CardAuto[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+            XElement eCardAuto = xDoc.XPathSelectElements("//MenuItems/CardAuto").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(eCardAuto);
             // MetaData, the state of a card built by Read(), is written the same way as New.
             switch (Entity.EntityState) {

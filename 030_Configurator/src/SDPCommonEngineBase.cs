@@ -263,7 +263,7 @@ namespace Configurator
 
         protected void DeleteItemTimeOut(XDocument xDoc, string itemName)
         {
-            var xElements = xDoc.XPathSelectElements(string.Format("//ItemsTimeout/Timeout[@ItemName='{0}']", itemName));
+            var xElements = xDoc.XPathSelectElements("//ItemsTimeout/Timeout").Where(e => (string)e.Attribute("ItemName") == itemName);
             var xElement = xElements.FirstOrDefault();
 
             if (xElement != null)

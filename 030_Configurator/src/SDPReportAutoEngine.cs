@@ -176,7 +176,7 @@ namespace Configurator
         {
             XDocument xDocument = this.GetSDPConfigXML();
             XElement eMenuItems = this.SafeGetRootChild("MenuItems", xDocument);
-            XElement eCurrentItem = xDocument.XPathSelectElements(string.Format("//MenuItems/ReportAuto[@ItemName='{0}']", this.Entity.Item)).FirstOrDefault();
+            XElement eCurrentItem = xDocument.XPathSelectElements("//MenuItems/ReportAuto").FirstOrDefault(e => (string)e.Attribute("ItemName") == this.Entity.Item);
 
             this.CheckSDPNode(eCurrentItem);
 

@@ -260,7 +260,7 @@ namespace Configurator
             XDocument xdoc = GetSDPConfigXML();
 
             XElement parentNode = SafeGetRootChild("MenuItems", xdoc);
-            XElement reportOverride = xdoc.XPathSelectElements(string.Format("//MenuItems/ReportOverride[@ItemName='{0}']", Entity.Item)).FirstOrDefault();
+            XElement reportOverride = xdoc.XPathSelectElements("//MenuItems/ReportOverride").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(reportOverride);
             string dbsource;
             string sgroups;
