@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.Enum;
+using Pellarex.EstroAF;
 using Xunit;
 
 namespace Pellarex.Tests.Business
@@ -38,6 +39,22 @@ namespace Pellarex.Tests.Business
             Assert.Equal(100m, cambio.Controvalore(125m));
             Assert.Equal(22m, euro.ScorporaImposta(122m, 22m));
             Assert.Equal(-2.35m, euro.Arrotonda(-2.345m));
+        }
+
+        [Fact]
+        public void A_document_number_shorter_than_its_prefix_and_suffix_gets_the_suffix_error_and_reads_as_number_0()
+        {
+            var messages = new MessageList();
+            var numerazione = new NumerazioneDocumento(true) { Prefisso = string.Empty, Suffisso = "/A" };
+
+            numerazione.CheckNumeroDocumento(messages, "1");
+            Assert.True(messages.HasErrors);
+
+            numerazione = new NumerazioneDocumento(true) { Prefisso = "FT", Suffisso = "/A", NumeroCompleto = "F/A" };
+            Assert.Equal(0, numerazione.GetUltimoNumero());
+
+            numerazione.NumeroCompleto = "FT0000042/A";
+            Assert.Equal(42, numerazione.GetUltimoNumero());
         }
     }
 }

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Contabilita;
+using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Tests.Core;
@@ -7,7 +9,8 @@ using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>The periodic VAT settlement's check before it is saved (005), as its card engine's ExecuteCheckEntity runs it.</summary>
+    /// <summary>The periodic VAT settlement's check before it is saved (005), as its card engine's ExecuteCheckEntity runs it, the annual
+    /// settlement's amounts and the split-payment netting of an entry.</summary>
     public class ContabilitaTests
     {
         public ContabilitaTests() => BusinessEngines.TakeUIContext();
@@ -51,6 +54,48 @@ namespace Pellarex.Tests.Business
                 Assert.Equal("VariazioniIvaRighe.1", message.Property);
                 Assert.Contains("Codice di variazione", message.Text);
             }
+        }
+
+        // Row Avere 50 for the customer, then a Dare of 30: the row is netted once and keeps Avere 20.
+        [Fact]
+        public void A_split_payment_giroconto_on_the_opposite_side_nets_once()
+        {
+            using (new ServerUserContext("mario"))
+            {
+                var primaNota = new PrimaNotaContabileDefEntity { RigheContabili = new ObservableSlave1N<PrimaNotaRigaContabileDef>() };
+                ((IObservableListInitialization)primaNota.RigheContabili).Set(null, null, "RigheContabili");
+
+                primaNota.ImpostaGirocontoSplitPayment(50m, 50m, TipoSezioneContabile.Avere, "0401001", 7);
+                primaNota.ImpostaGirocontoSplitPayment(30m, 30m, TipoSezioneContabile.Dare, "0401001", 7);
+
+                PrimaNotaRigaContabileBase riga = primaNota.GetRigheContabili().Single();
+                Assert.Equal(0m, riga.ImportoDare);
+                Assert.Equal(0m, riga.ImportoDareVB);
+                Assert.Equal(20m, riga.ImportoAvere);
+                Assert.Equal(20m, riga.ImportoAvereVB);
+            }
+        }
+
+        // With separate activities a credit of -1000 and a refund of 300 settle at -700, as RicalcolaImportiSpecializzata gives.
+        [Fact]
+        public void The_annual_settlement_with_separate_activities_keeps_the_sign_and_the_refund()
+        {
+            var liquidazione = new LiquidazioneIvaAnnualeEntity
+            {
+                Anno = 2026,
+                GestioneAttivitaSeparate = true,
+                TotaleParzialeAnnuale = -1000m,
+                ImportoRimborso = 300m,
+                RigheLiquidazioneAttivita = new ObservableSlave1N<RigaLiquidazioneAttivita>()
+            };
+            ((IObservableListInitialization)liquidazione.RigheLiquidazioneAttivita).Set(null, null, "RigheLiquidazioneAttivita");
+
+            liquidazione.SetLiquidazioneIvaAttivita(new List<LiquidazioneIvaAttivita>());
+
+            Assert.Equal(-700m, liquidazione.SaldoLiquidazioneAnnuale);
+            Assert.Equal(-700m, liquidazione.Liquidazione);
+            Assert.Equal(-700m, liquidazione.ImportoTributo);
+            Assert.Equal(-700m, liquidazione.Totale);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.Consolidati;
@@ -315,6 +316,26 @@ namespace Pellarex.Tests.Business
             };
             trasferta.RigheTrasferta.Add(new RigaTrasferta { Operaio = "OP1" });
             return trasferta;
+        }
+
+        [Fact]
+        public void A_monthly_timesheet_closing_on_the_28th_starts_the_day_after_the_28th_of_february()
+        {
+            // The company settings as deserialization fills them (every setter is protected).
+            var parametri = new ParametriAziendaTimesheet();
+            typeof(ParametriAziendaTimesheet).GetProperty("GiornoChiusuraMese").GetSetMethod(true).Invoke(parametri, new object[] { 28 });
+
+            var timesheet = new TimeSheetEntity { Anno = 2023, Mese = RicorrenzaAnnualeMese.Marzo };
+            timesheet.SetParametriAziendaTimeSheet(parametri);
+
+            timesheet.SetDate();
+            Assert.Equal(new DateTime(2023, 3, 1), timesheet.DataInizio);
+            Assert.Equal(new DateTime(2023, 3, 28), timesheet.DataFine);
+
+            timesheet.Anno = 2024;
+            timesheet.SetDate();
+            Assert.Equal(new DateTime(2024, 2, 29), timesheet.DataInizio);
+            Assert.Equal(new DateTime(2024, 3, 28), timesheet.DataFine);
         }
     }
 }
