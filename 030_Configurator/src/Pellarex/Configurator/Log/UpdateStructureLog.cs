@@ -14,7 +14,7 @@ namespace Pellarex.Configurator.Log
     {
         private static readonly Dictionary<string, UpdateStructureData> mUpdLogData = new Dictionary<string, UpdateStructureData>();
         private readonly string mDbSource;
-        private readonly object mLock = new object();
+        private static readonly object mLock = new object();
 
         private struct UpdateStructureData
         {
@@ -32,17 +32,17 @@ namespace Pellarex.Configurator.Log
 
         private string LogFileName
         {
-            get => mUpdLogData.ContainsKey(mDbSource) ? mUpdLogData[mDbSource].LogFileName : null;
+            get { lock (mLock) return mUpdLogData.ContainsKey(mDbSource) ? mUpdLogData[mDbSource].LogFileName : null; }
         }
 
         private string TableName
         {
-            get => mUpdLogData.ContainsKey(mDbSource) ? mUpdLogData[mDbSource].TempTableName : null;
+            get { lock (mLock) return mUpdLogData.ContainsKey(mDbSource) ? mUpdLogData[mDbSource].TempTableName : null; }
         }
 
         private DataDB Db
         {
-            get => mUpdLogData.ContainsKey(mDbSource) ? mUpdLogData[mDbSource].DbInstance : null;
+            get { lock (mLock) return mUpdLogData.ContainsKey(mDbSource) ? mUpdLogData[mDbSource].DbInstance : null; }
         }
 
         /// <summary>
@@ -102,6 +102,8 @@ namespace Pellarex.Configurator.Log
             string tableName = null;
 
             UpdateStructureData data;
+            lock (mLock)
+            {
             if (!mUpdLogData.ContainsKey(mDbSource))
             {
                 string createSql = $"SELECT '{string.Empty.PadLeft(1024, ' ')}' Message, 0 MessageType INTO {TempTableEngine.TablePlaceHolder} WHERE 1=0";
@@ -128,6 +130,7 @@ namespace Pellarex.Configurator.Log
                 data.WorkingInstance = data.WorkingInstance + 1;
                 tableName = data.TempTableName;
                 mUpdLogData[mDbSource] = data;
+            }
             }
 
             Write(string.Format("Inizio sessione {0}", data.WorkingInstance), MessageType.Info, true);
@@ -171,6 +174,8 @@ namespace Pellarex.Configurator.Log
         public void EndEvent(bool successed)
         {
             UpdateStructureData data;
+            lock (mLock)
+            {
 
             if (mUpdLogData.ContainsKey(mDbSource))
                 data = mUpdLogData[mDbSource];
@@ -224,6 +229,7 @@ namespace Pellarex.Configurator.Log
                 if (mUpdLogData.ContainsKey(mDbSource) && data.WorkingInstance == 0)
                     mUpdLogData.Remove(mDbSource);
             }
+            }
         }
         /// <summary>
         /// Scrive sulla tabella temporanea il messaggio di fine operazione
@@ -232,10 +238,13 @@ namespace Pellarex.Configurator.Log
         {
             UpdateStructureData data;
 
+            lock (mLock)
+            {
             if (mUpdLogData.ContainsKey(mDbSource))
                 data = mUpdLogData[mDbSource];
             else
                 return;
+            }
 
             if (successed)
             {
