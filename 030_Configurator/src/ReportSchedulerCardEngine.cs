@@ -39,8 +39,8 @@ namespace Configurator
 
         protected override AbstractCardEntity Read()
         {
-            RESTSecurityEntity item = new RESTSecurityEntity();
-            item.Init("RESTSecurity", "DBSource");
+            ReportSchedulerCardEntity item = new ReportSchedulerCardEntity();
+            item.Init("ReportScheduler", "DBSource");
             item.EntityState = CardEntityState.Added;
             return item;
         }
