@@ -334,7 +334,7 @@ namespace Configurator
                         newExtend = XDocumentHelper.AddNodeWithIndent(newEntityExtensions, new XElement("Extend",
                             new XAttribute("Table", Entity.MasterTable)));
 
-                        foreach (var slave00Field in Entity.PanelControls.Where(a => a.Table == Entity.MasterTable))
+                        foreach (var slave00Field in Entity.PanelControls.Where(a => String.IsNullOrWhiteSpace(a.Table)))
                         {
                             XElement newAddProperty = XDocumentHelper.AddNodeWithIndent(newExtend, new XElement("AddProperty",
                             new XAttribute("Field", slave00Field.FieldName),
