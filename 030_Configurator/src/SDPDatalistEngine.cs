@@ -859,14 +859,18 @@ namespace Configurator
             // New added views get ids counting up from the highest configured id.
             int listIdSDP = config.Views.Max(a => a.ListIdSDP);
 
-            // Template for new views: the standard view named like the item or, when there is no
-            // standard view, the first row.
+            // Template for new views: the standard view named like the item, else the first
+            // standard view or, when there is no standard view, the first row.
             var existingView = entity.TagDatalists.FirstOrDefault(a => a.Name.ToLower() == itemName.ToLower() && a.Tipo == DataListTypeEnum.Standard);
             if (existingView == null)
             {
                 if (!entity.TagDatalists.Any(a => a.Tipo == DataListTypeEnum.Standard))
                 {
                     existingView = entity.TagDatalists.First();
+                }
+                else
+                {
+                    existingView = entity.TagDatalists.First(a => a.Tipo == DataListTypeEnum.Standard);
                 }
             }
 
