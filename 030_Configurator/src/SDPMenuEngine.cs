@@ -113,7 +113,9 @@ namespace Configurator
             XElement itemsXe = SafeGetRootChild("MenuItems", xd);
             // The lookup matches both element type and name, so an entry with the same name under
             // another type is not found.
-            XElement menuXe = xd.XPathSelectElements(string.Format("//MenuItems/{0}[@ItemName='{1}']", nodeType, Entity.Item)).FirstOrDefault();
+            XElement menuXe = xd.Descendants("MenuItems").Elements()
+                .Where(e => e.Name.ToString() == nodeType && (string)e.Attribute("ItemName") == Entity.Item)
+                .FirstOrDefault();
 
             CheckSDPNode(menuXe);
             switch (Entity.EntityState)
