@@ -115,8 +115,8 @@ namespace Configurator
                 {
                     SDPReportFilterRow row = new SDPReportFilterRow();
                     row.Operator = filter.Operator;
-                    row.Table = filter.ReportTableName;
-                    row.RealTableName = filter.TableName;
+                    row.Table = filter.TableName;
+                    row.RealTableName = filter.ReportTableName;
                     row.FieldName = filter.ReportFieldName;
 
                     // Controls are paired with filters by property name, such as Filter2. If no
