@@ -34,20 +34,19 @@ namespace Configurator
             if (soParameter != null)
             {
                 entity.IsActive = soParameter.IsActive;
+                entity.IDOnline = soParameter.IDOnline;
+                entity.NumberOfDatabase = soParameter.NumberOfDatabase;
             }
-
-            entity.IDOnline = soParameter.IDOnline;
-            entity.NumberOfDatabase = soParameter.NumberOfDatabase;
 
             entity.SuperUserHasStrongPassword = IsSuperUserUsingStrongPassword();
             // For this IDOnline the strong-password flag is always true, whatever password is
             // stored.
-            if (soParameter.IDOnline == 25889)
+            if (soParameter != null && soParameter.IDOnline == 25889)
             {
                 entity.SuperUserHasStrongPassword = true;
             }
 
-            var mappings = GetSORigheDBSourceMappings(soParameter);
+            var mappings = soParameter != null ? GetSORigheDBSourceMappings(soParameter) : new List<SOMapDBSourceRiga>();
             entity.Righe = new ObservableList<SOMapDBSourceRiga>(mappings);
             entity.LinkSol = GetOnlineUrl();
 
@@ -396,7 +395,7 @@ namespace Configurator
             var soTableList = new List<ImportTableEntity>();
             var allServerDbTables = new List<ImportTableEntity>();
 
-            if (importTableEntities.Any())
+            if (importTableEntities != null && importTableEntities.Any())
             {
                 // This is the caller's list itself, so the AddRange below also appends the local
                 // tables to the list that was passed in.
