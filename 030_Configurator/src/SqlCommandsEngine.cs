@@ -96,7 +96,7 @@ namespace Configurator
 
             XElement xSqlCommands = SafeGetRootChild("SqlCommands", aConfig);
             // This is null when no command with this name exists yet, as for a new command.
-            XElement xSqlCommand = aConfig.XPathSelectElements(String.Format("//SqlCommands/SqlCommand[@Name='{0}']", Entity.CommandName)).FirstOrDefault();
+            XElement xSqlCommand = aConfig.Descendants("SqlCommands").Elements("SqlCommand").FirstOrDefault(e => (String)e.Attribute("Name") == Entity.CommandName);
             switch (Entity.EntityState)
             {
                 case CardEntityState.Modified:
