@@ -9,7 +9,7 @@ namespace Configurator
         {
             // [tempdb].[dbo]. qualifiers are stripped, and the text runs through tempdb's
             // sp_executesql.
-            db.ExecuteCommand("[tempdb].." + "[sp_executesql]" + " N'" + sql.Replace("[tempdb].[dbo].", "") + "'");
+            db.ExecuteCommand("[tempdb].." + "[sp_executesql]" + " N'" + sql.Replace("[tempdb].[dbo].", "").Replace("'", "''") + "'");
         }
     }
 }
