@@ -130,7 +130,7 @@ namespace Configurator
             p.Add(new DataParameter("@UserName", DataType.String, Entity.UserName));
 
             var parms = p;
-            var passwordOld = GetDataDB().ExecuteScalar("select isnull(Password, '') as Password from Users where UserName = @UserName and IDTenant = @IDTenant ", parms).ToString();
+            var passwordOld = GetDataDB().ExecuteScalar("select isnull(Password, '') as Password from Users where UserName = @UserName and IDTenant = @IDTenant ", parms)?.ToString() ?? string.Empty;
 
             if (!Base64Helper.Decrypt(passwordOld).Equals(Entity.Password))
                 Entity.PasswordChangeDate = DateTime.Now;
