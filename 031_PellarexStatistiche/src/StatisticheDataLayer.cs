@@ -64,19 +64,19 @@ namespace Pellarex.Statistiche
             {
                 selectStatement.Append("MargineNetto = SUM(ImportoNettoRiga) - SUM(ValoreBudget), MargineLordo = SUM(FatturatoLordo) - SUM(ValoreBudget), ");
                 // Percentages are fractions of the budget. They are 0 when the budget total is
-                // zero or null, and 1 when the budget is set but the actual total is zero or null.
+                // zero or null, and -1 when the budget is set but the actual total is zero or null.
                 // Otherwise they are (actual − budget) / budget. Example: budget 200 and net 250
                 // give a margin of 50 and a percentage of 0.25.
-                selectStatement.Append("MargineNettoPerc = CASE WHEN ISNULL(SUM(ValoreBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(ImportoNettoRiga), 0) = 0 THEN CAST(1 AS decimal(19, 8)) ELSE ((SUM(ImportoNettoRiga) - SUM(ValoreBudget)) * 1) / SUM(ValoreBudget) END, ");
-                selectStatement.Append("MargineLordoPerc = CASE WHEN ISNULL(SUM(ValoreBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(FatturatoLordo), 0) = 0 THEN CAST(1 AS decimal(19, 8)) ELSE ((SUM(FatturatoLordo) - SUM(ValoreBudget)) * 1) / SUM(ValoreBudget) END, ");
+                selectStatement.Append("MargineNettoPerc = CASE WHEN ISNULL(SUM(ValoreBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(ImportoNettoRiga), 0) = 0 THEN CAST(-1 AS decimal(19, 8)) ELSE ((SUM(ImportoNettoRiga) - SUM(ValoreBudget)) * 1) / SUM(ValoreBudget) END, ");
+                selectStatement.Append("MargineLordoPerc = CASE WHEN ISNULL(SUM(ValoreBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(FatturatoLordo), 0) = 0 THEN CAST(-1 AS decimal(19, 8)) ELSE ((SUM(FatturatoLordo) - SUM(ValoreBudget)) * 1) / SUM(ValoreBudget) END, ");
                 selectStatement.Append("MargineQta = SUM(Qta) - SUM(QtaBudget), ");
-                selectStatement.Append("MargineQtaPerc = CASE WHEN ISNULL(SUM(QtaBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(Qta), 0) = 0 THEN CAST(1 AS decimal(19, 8)) ELSE ((SUM(Qta) - SUM(QtaBudget)) * 1) / SUM(QtaBudget) END ");
+                selectStatement.Append("MargineQtaPerc = CASE WHEN ISNULL(SUM(QtaBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(Qta), 0) = 0 THEN CAST(-1 AS decimal(19, 8)) ELSE ((SUM(Qta) - SUM(QtaBudget)) * 1) / SUM(QtaBudget) END ");
             }
             else
             {
                 // For purchases the sign is turned round to budget minus actual, so spending less
                 // than budgeted gives a positive margin. Example: budget 200 and net 150 give 50
-                // and 0.25. The zero cases follow the same rule as for sales.
+                // and 0.25. A zero budget gives 0, and a set budget with zero actual gives 1.
                 selectStatement.Append("MargineNetto = SUM(ValoreBudget) - SUM(ImportoNettoRiga), MargineLordo = SUM(ValoreBudget) - SUM(FatturatoLordo), ");
                 selectStatement.Append("MargineNettoPerc = CASE WHEN ISNULL(SUM(ValoreBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(ImportoNettoRiga), 0) = 0 THEN CAST(1 AS decimal(19, 8)) ELSE ((SUM(ValoreBudget) - SUM(ImportoNettoRiga)) * 1) / SUM(ValoreBudget) END, ");
                 selectStatement.Append("MargineLordoPerc = CASE WHEN ISNULL(SUM(ValoreBudget), 0) = 0 THEN CAST(0 AS decimal(19, 8)) WHEN ISNULL(SUM(FatturatoLordo), 0) = 0 THEN CAST(1 AS decimal(19, 8)) ELSE ((SUM(ValoreBudget) - SUM(FatturatoLordo)) * 1) / SUM(ValoreBudget) END, ");
