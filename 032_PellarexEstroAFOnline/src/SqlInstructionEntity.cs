@@ -278,7 +278,7 @@ namespace Pellarex.EstroAF.Online
         {
             return new SqlInstructionEntity() { mId = mId, mDBSource = mDBSource, mTargetTable = mTargetTable, mStatement = mStatement, mIsCustom = mIsCustom, mLastSyncDate = mLastSyncDate
                 , mIsCoreInstruction = mIsCoreInstruction, mBeforeStatement = mBeforeStatement, mCloudBeforeStatement = mCloudBeforeStatement, mAfterStatement = mAfterStatement, 
-                mCloudAfterStatement = mCloudAfterStatement, mCategory = mCategory, mIsDefault = mIsDefault  };
+                mCloudAfterStatement = mCloudAfterStatement, mCategory = mCategory, mIsDefault = mIsDefault, mFilterColumn = mFilterColumn  };
         }
     }
 }
