@@ -317,6 +317,7 @@ namespace Pellarex.EstroAF.Online
                       Level = this.Level,
                       IsCustom = this.IsCustom,
                       LastUpdate = this.LastUpdate,
+                      PrimaryKeyColumn = this.PrimaryKeyColumn,
                       FeedSecurity = new ObservableList<WebODataFeedUserSecurity>()
                     };
 
