@@ -144,8 +144,10 @@ namespace Pellarex.EstroAF.Online
             return new WebODataFeedUserSecurity()
             {
                 IDOnline = this.IDOnline,
+                DBSource = this.DBSource,
                 FeedName = this.FeedName,
                 IDRESTUser = this.IDRESTUser,
+                UserName = this.UserName,
                 Enabled = this.Enabled,
             };
         }
