@@ -74,8 +74,8 @@ namespace Pellarex.EstroAF.Online
         }
 
         /// <summary>
-        /// The copied values are strings and an int, so the copy shares nothing mutable with this
-        /// entity.
+        /// The copied values are strings, ints and a copy of the byte array, so the copy shares
+        /// nothing mutable with this entity.
         /// </summary>
         public override object Clone()
         {
@@ -85,7 +85,10 @@ namespace Pellarex.EstroAF.Online
                 DBSource = this.DBSource,
                 FileName = this.FileName,
                 LocalDBSource = this.LocalDBSource,
-                WorkspaceId = this.WorkspaceId
+                WorkspaceId = this.WorkspaceId,
+                ReportId = this.ReportId,
+                Position = this.Position,
+                FileContent = this.FileContent == null ? null : (byte[])this.FileContent.Clone()
             };
 
         }
