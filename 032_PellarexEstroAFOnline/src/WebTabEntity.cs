@@ -202,6 +202,7 @@ namespace Pellarex.EstroAF.Online
         ParentName = this.ParentName,
         ParentContainer = this.ParentContainer,
         PrimaryKey = this.PrimaryKey,
+        TableName = this.TableName,
         CanDelete = this.CanDelete
       };
 
