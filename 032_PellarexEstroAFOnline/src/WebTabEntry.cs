@@ -393,6 +393,7 @@ namespace Pellarex.EstroAF.Online
         mSql = this.mSql,
         mXafTemplate = this.mXafTemplate,
         mPosition = this.Position,
+        mOrderBy = this.mOrderBy,
         State = base.State,
         ID = this.ID,
         TemplateDescription = this.TemplateDescription,
