@@ -235,7 +235,7 @@ namespace Pellarex.Produzione
 
             sql.AppendFormat("SELECT * FROM {0} ", tabellaMovimentazione);
             sql.Append("WHERE @IdDoc = IdDoc AND  IdRiga = @IdRiga AND ");
-            sql.Append("(IdLotto <> 0 OR IdMatricola <> 0 OR IdCoordinataX <> 0 OR IdCoordinataY <> 0 OR IdCoordinataZ <> 0 OR IdCoordinataW <> 0 AND ");
+            sql.Append("(IdLotto <> 0 OR IdMatricola <> 0 OR IdCoordinataX <> 0 OR IdCoordinataY <> 0 OR IdCoordinataZ <> 0 OR IdCoordinataW <> 0 OR ");
             sql.Append("IdVariante1 <> 0 OR IdVariante2 <> 0 OR IdVariante3 <> 0 OR IdVariante4 <> 0 OR IdVariante5 <> 0 OR ");
             sql.Append("ISNULL(Attributo,'') <> '' OR ISNULL(CodCommessa,'') <> '' OR ISNULL(CodSottoCommessa,'') <> '' ");
             if (RigheSelezioneAnalisiFabbisogniDettagliIsEmpty(idDoc, idRiga))
@@ -1532,6 +1532,7 @@ namespace Pellarex.Produzione
 
             foreach (var rigaDettagliDistintaBaseCorrente in righeDettagliDistintaBase)
             {
+                var fabbisognoNettoBasePrecedente = fabbisognoNettoBase;
                 if (articolo != rigaDettagliDistintaBaseCorrente.Articolo)
                 {
                     nrDettaglioMovimentazione = 1;
@@ -1643,12 +1644,13 @@ namespace Pellarex.Produzione
                         if (nettificaBase > 0 || (nettificaBase <= 0 && !Entity.EscludiFabbisogniAZero))
                         {
                             // Serial-managed details get one row of quantity 1 per unit of
-                            // fabbisognoNettoBase as accumulated so far. A value of 3 writes three
+                            // this detail's uncovered need. A value of 3 writes three
                             // rows with consecutive NrDettaglioMov. With no need, a single zero
                             // row is written.
-                            if (fabbisognoNettoBase > 0)
+                            var fabbisognoNettoDettaglioBase = fabbisognoNettoBase - fabbisognoNettoBasePrecedente;
+                            if (fabbisognoNettoDettaglioBase > 0)
                             {
-                                for (var j = 1; j <= fabbisognoNettoBase; ++j)
+                                for (var j = 1; j <= fabbisognoNettoDettaglioBase; ++j)
                                 {
                                     RiempiFabbisogniDettagli(rigaStruttureDistinteBaseCorrente, rigaDettagliDistintaBaseCorrente, 1, nrDettaglioMovimentazione, ref idFabbisogno);
                                     nrDettaglioMovimentazione++;
