@@ -258,8 +258,8 @@ namespace Pellarex.Produzione
                         @"INSERT INTO {0} (IdDoc, IdRiga, NumeroDocumento, DataRegistrazione, NrRiga, RagioneSociale, CodUnMis, Qta, QtaBase, IsSelected, LinkManuale)                      
                                        SELECT T.IdDoc, R.IdRiga, T.NumeroDocumento, T.DataRegistrazione, R.NrRiga, A.RagioneSociale, R.CodUnMis, 
                                                 --DE.QtaProdotta As Qta, DE.QtaProdottaBase As QtaBase, @IsSelected, @LinkManuale
-                                              (CASE WHEN DE.QtaProdotta <= DE.QtaDettaglio THEN DE.QtaProdotta ELSE DE.QtaDettaglio END) As Qta, 
-                                              (CASE WHEN DE.QtaProdottaBase <= DE.QtaDettaglioBase THEN DE.QtaProdottaBase ELSE DE.QtaDettaglioBase END) As QtaBase, @IsSelected, @LinkManuale
+                                              SUM(CASE WHEN DE.QtaProdotta <= DE.QtaDettaglio THEN DE.QtaProdotta ELSE DE.QtaDettaglio END) As Qta, 
+                                              SUM(CASE WHEN DE.QtaProdottaBase <= DE.QtaDettaglioBase THEN DE.QtaProdottaBase ELSE DE.QtaDettaglioBase END) As QtaBase, @IsSelected, @LinkManuale
                                        FROM ATTDocTeste T
                                        INNER JOIN ATTDocRighe R
                                            ON T.IdDoc = R.IdDoc
@@ -273,7 +273,8 @@ namespace Pellarex.Produzione
                                             ON dettMov.IdDoc = DE.IdDoc AND dettMov.IdRiga = DE.IdRiga AND dettMov.NrDettaglio = DE.NrDettaglio AND dettMov.NrDettaglioMov = DE.NrDettaglioMov
                                        INNER JOIN STDAnagrafiche A
                                             ON T.IdAnagrafica = A.IdAnagrafica   
-                                       WHERE T.IdDoc = @IdDocLink AND R.IdRiga = @IdRigaLink",
+                                       WHERE T.IdDoc = @IdDocLink AND R.IdRiga = @IdRigaLink
+                                       GROUP BY T.IdDoc, R.IdRiga, T.NumeroDocumento, T.DataRegistrazione, R.NrRiga, A.RagioneSociale, R.CodUnMis",
                         Entity.RigheImpegniIC.TableName);
                 }
 
