@@ -309,7 +309,7 @@ namespace Pellarex.Produzione
 				rigaDettaglioEvasioneOut.NrDettaglio = 1;
 				rigaDettaglioEvasioneOut.NrDettaglioMovimentazione = rigaDettaglioEvasioneEntity.NrDettaglioMovimentazione;
 				rigaDettaglioEvasioneOut.NrDettaglioEvasione = rigaDettaglioEvasioneEntity.NrDettaglioEvasione;
-				rigaDettaglioEvasioneOut.TipoDocumentoCollegato = ordineProduzioneEntity.TipoDocumento;
+				rigaDettaglioEvasioneOut.TipoDocumentoCollegato = Entity.TipoDocumento;
 				rigaDettaglioEvasioneOut.IdDocumentoCollegato = rigaDettaglioEvasioneEntity.IdDocumento;
 				rigaDettaglioEvasioneOut.IdRigaDocumentoCollegato = rigaDettaglioEvasioneEntity.IdRiga;
 				rigaDettaglioEvasioneOut.NrDettaglioDocumentoCollegato = rigaDettaglioEvasioneEntity.NrDettaglio;
