@@ -473,9 +473,9 @@ namespace Pellarex.Produzione
                     if (rigaMaster.Livello > 0)
                     {
                         // Sub-orders link to the level-0 row of their own bill, not to their
-                        // direct parent. The level-0 row must itself be selected, because
-                        // listRigheMaster holds only selected rows.
-                        var datiParent = listRigheMaster.Where(a => a.NumeroDistinta == rigaMaster.NumeroDistinta && a.Livello == 0).FirstOrDefault();
+                        // direct parent. listRigheMaster holds only selected rows, so when the
+                        // level-0 row is not selected the row links to itself.
+                        var datiParent = listRigheMaster.Where(a => a.NumeroDistinta == rigaMaster.NumeroDistinta && a.Livello == 0).FirstOrDefault() ?? rigaMaster;
 
                         documentiLink.IdDocumentoLink = datiParent.IdDocumento;
                         documentiLink.IdRigaLink = datiParent.IdRiga;
@@ -488,7 +488,7 @@ namespace Pellarex.Produzione
 
                     // The link type is always taken from the level-0 row of the bill, even for the
                     // level-0 row itself, so every order from one bill shares one link type.
-                    documentiLink.TipoDocumentoLink = listRigheMaster.Where(a => a.NumeroDistinta == rigaMaster.NumeroDistinta && a.Livello == 0).FirstOrDefault().TipoDocumento;
+                    documentiLink.TipoDocumentoLink = (listRigheMaster.Where(a => a.NumeroDistinta == rigaMaster.NumeroDistinta && a.Livello == 0).FirstOrDefault() ?? rigaMaster).TipoDocumento;
 
                     entity.DocumentiLink.Add(documentiLink);
 
