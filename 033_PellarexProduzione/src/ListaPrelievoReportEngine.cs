@@ -60,11 +60,11 @@ namespace Pellarex.Produzione
                     else
                         sWhere.Append("WHERE (R.IsSelected = 0 OR R.IsSelected = 1) ");
 
-                    // This clause is appended after the selection clause without parentheses. With
-                    // it, a row with NoMagazzino = 1 is included whatever its IsSelected value.
+                    // This clause is appended after the selection clause. With it, rows with
+                    // NoMagazzino = 1 are included alongside stock rows, subject to the selection.
                     if (Entity.ConsideraArticoliNoMagazzino)
                     {
-                        sWhere.Append("OR R.NoMagazzino = 1 ");
+                        sWhere.Append("AND (R.NoMagazzino = 0 OR R.NoMagazzino = 1) ");
                     }
                     else
                         sWhere.Append("AND R.NoMagazzino = 0 ");
