@@ -569,7 +569,7 @@ namespace Pellarex.Produzione
 						{
 							db.Open();
 							db.BeginTransaction();
-							AggiornaOrdineProduzione(db, 0);
+							AggiornaOrdineProduzione(db, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento);
 							if (!Entity.ListaControllo && Entity.ConsideraMateriePrimeDisponibiliWIP )
 							{
 								DataParameters par = new DataParameters();
@@ -740,18 +740,21 @@ namespace Pellarex.Produzione
 					// rows of one document are expected to arrive together.
 					if (riga.IdDocumento != idDocAttuale)
 					{
+						CreaNuovaRigaSostituzioneDettagli(righeTotali, idDocAttuale, idRigaLettura, righeAggiuste, entityOP, idRigaLettura);
 						this.SalvaModificheORL(db, sql, idDocAttuale, righeAggiuste, engine, entityOP);
 
 						idDocAttuale = riga.IdDocumento;
 						entityOP = engine.ExecuteRead<OrdineProduzioneEntity>(idDocAttuale);
 						righeAggiuste = new List<int>();
+						idRigaLettura = riga.IdRiga;
+						nrMovimentazioneNew = 1;
 					}
 
 					// When the order row changes, the details collected so far, still with IdRiga
 					// 0, are moved onto a new row split off from the order row.
 					if (riga.IdRiga != idRigaLettura)
 					{
-						nrMovimentazioneNew = CreaNuovaRigaSostituzioneDettagli(righeTotali, idDocAttuale, idRigaLettura, righeAggiuste, entityOP, riga.IdRiga);
+						nrMovimentazioneNew = CreaNuovaRigaSostituzioneDettagli(righeTotali, idDocAttuale, idRigaLettura, righeAggiuste, entityOP, idRigaLettura);
                         idRigaLettura = riga.IdRiga;
 					}
 
@@ -989,11 +992,19 @@ namespace Pellarex.Produzione
 
 		private void SalvaModificheORL(DataDB db, StringBuilder sql, int idDoc, List<int> righeAggiunte, OrdineProduzioneEngine engine, OrdineProduzioneEntity entityOP)
 		{
-			// The order is saved only when its own checks report no errors.
-			if (!engine.ExecuteCheckEntity().HasErrors)
+			// The order is saved only when its own checks report no errors. Otherwise the errors
+			// are raised so the caller rolls back.
+			MessageList messaggiOP = engine.ExecuteCheckEntity();
+			if (messaggiOP.HasErrors)
 			{
-				engine.ExecuteUpdate(db);
+				StringBuilder errori = new StringBuilder();
+				foreach (MessageItem errore in messaggiOP)
+				{
+					if (errore.Type == MessageType.Error) errori.AppendLine(errore.Text);
+				}
+				throw new Exception(errori.ToString());
 			}
+			engine.ExecuteUpdate(db);
 
 			// Rows split off in this pass are marked as fully held at the production depot:
 			// QtaProduzione equals QtaDettaglio.
