@@ -166,9 +166,10 @@ namespace Pellarex.Produzione
                     LeggiDocumentiPrecedenti(doc.IdDocLink, ref documentiPrecedenti, livelloLink - 1);
                 }
 			}
-            // Runs on every call, whether or not parents were found, and reads the parents of
-            // this.Entity.IdDoc.
-            documentiPrecedenti.AddRange(AggiungiDocumentoCorrentePerDocumentiPrecedenti(this.Entity.IdDoc, livelloLink));
+            // Runs only on the call for this.Entity.IdDoc, whether or not parents were found, and
+            // reads the parents of this.Entity.IdDoc.
+            if (idDoc == this.Entity.IdDoc)
+                documentiPrecedenti.AddRange(AggiungiDocumentoCorrentePerDocumentiPrecedenti(this.Entity.IdDoc, livelloLink));
             return documentiPrecedenti;
 		}
 
@@ -354,12 +355,12 @@ namespace Pellarex.Produzione
             string QRY = string.Empty;
             DataDB db = DataDBFactory.DBCreate();
 
-            // ##AvanzamentiFase is a global temporary table, so any leftover copy is dropped
-            // first. The single connection opened here is kept for the inserts and both readers,
+            // #AvanzamentiFase is a session temporary table, so any leftover copy on this
+            // connection is dropped first. The single connection opened here is kept for the inserts and both readers,
             // so the table stays available until Close.
-            this.CancellaTemporaneo("##AvanzamentiFase");
             db.Open();
-            QRY = @"CREATE TABLE ##AvanzamentiFase (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            db.ExecuteCommand(@"IF OBJECT_ID('tempdb..#AvanzamentiFase') IS NOT NULL DROP TABLE #AvanzamentiFase");
+            QRY = @"CREATE TABLE #AvanzamentiFase (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(QRY);
 
             List<RecordNavigazioneDocumenti> timbrature = documenti.Where(a => a.TipoDocumentoLink == 93 || a.TipoDocumentoLink == 12).ToList();
@@ -373,7 +374,7 @@ namespace Pellarex.Produzione
                 // receipts land at LivelloLink 3.
                 p.Add(new DataParameter("@Livello", DataType.Int, documenti.Where(a => a.TipoDocumentoLink == 93 || a.TipoDocumentoLink == 12).Max(a => a.LivelloLink)));
                 
-                QRY = @"INSERT INTO ##AvanzamentiFase(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                QRY = @"INSERT INTO #AvanzamentiFase(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(QRY, p);
             }
 
@@ -403,11 +404,11 @@ namespace Pellarex.Produzione
             string QRY = @"SELECT IdDoc = d.IdDoc, 93 As TipoDocumento, Livello = d.Livello, t.IdFeedback As IdDocLink, 
                            94 As TipoDocumentoLink, 1 As IdRigaLink, '' AS NumeroDocumento, 
                            DataDocumento = DataReg,
-                           td.Colore, td.Descrizione, 3 As LivelloLink,
+                           td.Colore, td.Descrizione, d.Livello + 1 As LivelloLink,
                            ItemName = 'AvanzamentoFasi'                                                 
                            FROM PRDDocAvanzamentoFasi t
                            INNER JOIN STDTipologieDocumento td ON td.TipoDocumento = 94
-                           INNER JOIN ##AvanzamentiFase d ON t.IdDocLink = d.IdDoc
+                           INNER JOIN #AvanzamentiFase d ON t.IdDocLink = d.IdDoc
                            WHERE d.TipoDocumento = 93 ";
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(QRY);
         }
@@ -421,7 +422,7 @@ namespace Pellarex.Produzione
                            ItemName = 'AvanzamentoFasi'                                                 
                            FROM PRDDocAvanzamentoFasi t
                            INNER JOIN STDTipologieDocumento td ON td.TipoDocumento = 94
-                           INNER JOIN ##AvanzamentiFase d ON t.IdDocDDTRicevutoLink = d.IdDoc
+                           INNER JOIN #AvanzamentiFase d ON t.IdDocDDTRicevutoLink = d.IdDoc
                            WHERE d.TipoDocumento = 12 ";
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(QRY);
         }
