@@ -764,8 +764,8 @@ namespace Pellarex.Produzione
             // run after the level-2 insert. The new rows copy lot, serial, quantities and
             // descriptions from the level-2 row, but their location ids are set to 0 and their
             // location texts to NULL. NrDettaglioMovLink stores the NrDettaglioMov of the source
-            // row. A source row is skipped when a level-1 row already exists with the same lot,
-            // serial and location ids.
+            // row. A source row is skipped when a level-1 row already exists with the same lot
+            // and serial and with location ids of 0.
             sqlCmd.Append("INSERT INTO " + Entity.TabellaDettagliMovimentazione.TableName + " " +
                         "(IdDoc, IdRiga, NrDettaglio, NrDettaglioMov, " +
                         "QtaDettaglio, QtaDettaglioBase, FattoreConversione, " +
@@ -794,10 +794,10 @@ namespace Pellarex.Produzione
 									"AND Dettagli1.NrDettaglio = 1 " +
 									"AND ISNULL(Dettagli2.IdLotto,0) = ISNULL(Dettagli1.IdLotto,0) " +
 						            "AND ISNULL(Dettagli2.IdMatricola, 0) = ISNULL(Dettagli1.IdMatricola, 0) " +
-            			            "AND ISNULL(Dettagli2.IdCoordinataX, 0) = ISNULL(Dettagli1.IdCoordinataX, 0) " +
-            			            "AND ISNULL(Dettagli2.IdCoordinataY, 0) = ISNULL(Dettagli1.IdCoordinataY, 0) " +
-            			            "AND ISNULL(Dettagli2.IdCoordinataZ, 0) = ISNULL(Dettagli1.IdCoordinataZ, 0) " +
-            			            "AND ISNULL(Dettagli2.IdCoordinataW, 0) = ISNULL(Dettagli1.IdCoordinataW, 0) " +
+            			            "AND ISNULL(Dettagli1.IdCoordinataX, 0) = 0 " +
+            			            "AND ISNULL(Dettagli1.IdCoordinataY, 0) = 0 " +
+            			            "AND ISNULL(Dettagli1.IdCoordinataZ, 0) = 0 " +
+            			            "AND ISNULL(Dettagli1.IdCoordinataW, 0) = 0 " +
                             "LEFT JOIN(SELECT D.IdDoc, D.IdRiga, NrDettaglioMov = Max(ISNULL(D.NrDettaglioMov,0)) " +
                                         "FROM " + Entity.TabellaDettagliMovimentazione.TableName + " D " +
                                         "WHERE D.NrDettaglio = 1 " +
