@@ -709,7 +709,7 @@ namespace Pellarex.Produzione
             stringBuilder.Append("GestitoLotti, LottiAutomatici = CASE WHEN (LottiCaricoAutomatico <> 0 OR LottiScaricoAutomatico <> 0 ) THEN CAST(1 AS bit) ELSE CAST(0 AS bit) END, GeneraCodiceLottoPreSalvataggio, LottiCaricoAutomatico, LottiScaricoAutomatico, CodClasseNumerazioneLotti, ");
             stringBuilder.Append("GestitoMatricole, MatricoleAutomatiche = CASE WHEN (MatricoleCaricoAutomatico <> 0 OR MatricoleScaricoAutomatico <> 0 ) THEN CAST(1 AS bit) ELSE CAST(0 AS bit) END, GeneraCodiceMatricolaPreSalvataggio, MatricoleCaricoAutomatico, MatricoleScaricoAutomatico, CodClasseNumerazioneMatricole, ");
             stringBuilder.Append("GestitoVarianti, NrVarianti, CodCommessa, CodSottoCommessa ");
-            stringBuilder.AppendFormat("FROM {0}", Entity.OrdiniCliente.Slave.TableName);
+            stringBuilder.AppendFormat("FROM {0} ", Entity.OrdiniCliente.Slave.TableName);
             stringBuilder.Append("WHERE IsSelected <> 0 AND IdInterno = @IdInterno AND QtaDaScaricare > 0 ");
 
             movimentoMagazzinoVersamentoLavorato.Righe.AddRange(
