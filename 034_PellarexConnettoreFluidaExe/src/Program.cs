@@ -40,7 +40,13 @@ namespace Pellarex.ConnettoreFluidaExe
             }
             catch (Exception)
             {
-                DoLogin.ScriviFileLogFatalError(messageListErrori, args, $" - Errore nel passaggio dei parametri al programma");
+                try
+                {
+                    DoLogin.ScriviFileLogFatalError(messageListErrori, args, $" - Errore nel passaggio dei parametri al programma");
+                }
+                catch (Exception)
+                {
+                }
                 Environment.Exit(300);
                 throw;
             }
