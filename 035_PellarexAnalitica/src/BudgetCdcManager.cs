@@ -759,7 +759,7 @@ namespace Pellarex.Analitica
                     {
                         if (Entity.CodBudget != rigaNew.CodBudget)
                         {
-                            mList.Add(new MessageItem("Nel file Excel esiste un codice Budget diverso da quello che si vuole aggiornare (Codice Budget: '{0}')", -1, MessageType.Info, Entity.CodBudget));
+                            mList.Add(new MessageItem("Nel file Excel esiste un codice Budget diverso da quello che si vuole aggiornare (Codice Budget: '{0}')", -1, MessageType.Error, Entity.CodBudget));
                             break;
                         }
                         else
@@ -770,7 +770,7 @@ namespace Pellarex.Analitica
                                 //Controlliamo se effettivamente l'anno fa riferimento a lui
                                 if (rigaNew.DataInizioPeriodo > DateTime.ParseExact(Entity.Esercizio + "-01-01", "yyyy-MM-dd", CultureInfo.InvariantCulture))
                                 {
-                                    mList.Add(new MessageItem("Il file Excel ha una periodicità diversa da quella del budget", -1, MessageType.Info));
+                                    mList.Add(new MessageItem("Il file Excel ha una periodicità diversa da quella del budget", -1, MessageType.Error));
                                     break;
                                 }
                             }
@@ -780,14 +780,14 @@ namespace Pellarex.Analitica
 
                             if (!conto.IsValid)
                             {
-                                mList.Add(new MessageItem("Nel file Excel esiste un Conto non censito o con valore vuoto. (Conto: '{0}')", -1, MessageType.Info, rigaNew.CodConto));
+                                mList.Add(new MessageItem("Nel file Excel esiste un Conto non censito o con valore vuoto. (Conto: '{0}')", -1, MessageType.Error, rigaNew.CodConto));
                             }
                             else
                             {
                                 CentroDiCosto centro = AlbeTorAnalitica.GetCentroDiCosto(mServerCommand.AlbeTor, rigaNew.CodCdc);
                                 if (!centro.IsValid)
                                 {
-                                    mList.Add(new MessageItem("Nel file Excel esiste un Centro di Costo non censito o con valore vuoto. (Centro di Costo: '{0}')", -1, MessageType.Info, rigaNew.CodCdc));
+                                    mList.Add(new MessageItem("Nel file Excel esiste un Centro di Costo non censito o con valore vuoto. (Centro di Costo: '{0}')", -1, MessageType.Error, rigaNew.CodCdc));
                                 }
                                 if (!string.IsNullOrEmpty(rigaNew.CodSottoCentro))
                                 {
@@ -795,7 +795,7 @@ namespace Pellarex.Analitica
 
                                     if (!sottoCentro.IsValid)
                                     {
-                                        mList.Add(new MessageItem("Nel file Excel esiste un Sotto Centro di Costo non censito o con valore vuoto. (Sotto Centro di Costo: '{0}')", -1, MessageType.Info, rigaNew.CodSottoCentro));
+                                        mList.Add(new MessageItem("Nel file Excel esiste un Sotto Centro di Costo non censito o con valore vuoto. (Sotto Centro di Costo: '{0}')", -1, MessageType.Error, rigaNew.CodSottoCentro));
                                     }
                                 }
                             }
