@@ -189,7 +189,7 @@ namespace Pellarex.Analitica {
                 this.DynamicContainers.HiddenContainers.Add("TimeSheet");
             if (!this.Entity.DictItemVisibility["MovCommesse"])
                 this.DynamicContainers.HiddenContainers.Add("Extracontabili");
-            if (!this.Entity.DictItemVisibility["PrimeNoteContabili"] && !this.Entity.DictItemVisibility["PrimeNoteContabili"])
+            if (!this.Entity.DictItemVisibility["PrimeNoteContabili"] && !this.Entity.DictItemVisibility["PrimeNoteDocumenti"])
                 this.DynamicContainers.HiddenContainers.Add("PNDefinitive");
             // The provisional containers are evaluated only here. When VisualizzaProvvisorie is
             // false, OnDataLoaded has already hidden them.
