@@ -525,8 +525,7 @@ namespace Pellarex.Analitica
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.NotaDiAddebito ||
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneEsterna ||
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.MovimentoDiMagazzino ||
-                                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Servizio ||
-                                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneInterna)
+                                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Servizio)
                             {
                                 if (currentRow.Quantita == Decimal.Zero)
                                 {
@@ -846,6 +845,7 @@ namespace Pellarex.Analitica
                 switch (this.Entity.TipologiaMovimento)
                 {
                     case Enumeratori.TipoMovimentoAnalitico.Articolo:
+                    case Enumeratori.TipoMovimentoAnalitico.Servizio:
                     case Enumeratori.TipoMovimentoAnalitico.NotaDiAccredito:
                     case Enumeratori.TipoMovimentoAnalitico.NotaDiAddebito:
                         current.LavorazioneInterna = String.Empty;
