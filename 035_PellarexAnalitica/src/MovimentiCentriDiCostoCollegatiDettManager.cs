@@ -130,13 +130,13 @@ namespace Pellarex.Analitica
             switch (tipoRipartizione)
             {
                 case TipoRipartoAnalitico.Costo:
-                    // With matching signs the amount is forced positive, otherwise it is negated.
+                    // With matching signs the amount is forced positive, otherwise it is forced negative.
                     // For example, -50 with matching signs becomes 50, and 50 with differing signs
                     // becomes -50. Only the column matching the allocation type is touched.
-                    currentRiga.CostoVB = (causaleMManualeSegno == causaleMComposizioneSegno ? Math.Abs(currentRiga.CostoVB) : currentRiga.CostoVB * -1);
+                    currentRiga.CostoVB = (causaleMManualeSegno == causaleMComposizioneSegno ? Math.Abs(currentRiga.CostoVB) : -Math.Abs(currentRiga.CostoVB));
                     break;
                 case TipoRipartoAnalitico.Ricavo:
-                    currentRiga.RicavoVB = (causaleMManualeSegno == causaleMComposizioneSegno ? Math.Abs(currentRiga.RicavoVB) : currentRiga.RicavoVB * -1);
+                    currentRiga.RicavoVB = (causaleMManualeSegno == causaleMComposizioneSegno ? Math.Abs(currentRiga.RicavoVB) : -Math.Abs(currentRiga.RicavoVB));
                     break;
             }
 
