@@ -158,12 +158,11 @@ namespace Pellarex.Analitica
 			{
 				case TipoRipartoAnalitico.Costo:
 					// When the signs match, the amount is made positive. When they differ, the
-					// current value is negated, so the result depends on what the row holds: 100
-					// becomes -100, and -100 becomes 100.
-					currentRiga.CostoVB = segnoCausaleMagazzino == segnoCausaleRiga ? Math.Abs(currentRiga.CostoVB) : currentRiga.CostoVB * -1;
+					// amount is made negative, whatever the row holds.
+					currentRiga.CostoVB = segnoCausaleMagazzino == segnoCausaleRiga ? Math.Abs(currentRiga.CostoVB) : -Math.Abs(currentRiga.CostoVB);
 					break;
 				case TipoRipartoAnalitico.Ricavo:
-					currentRiga.RicavoVB = segnoCausaleMagazzino == segnoCausaleRiga ? Math.Abs(currentRiga.RicavoVB) : currentRiga.RicavoVB * -1;
+					currentRiga.RicavoVB = segnoCausaleMagazzino == segnoCausaleRiga ? Math.Abs(currentRiga.RicavoVB) : -Math.Abs(currentRiga.RicavoVB);
 					break;
 			}
 
