@@ -258,6 +258,8 @@ namespace Pellarex.Analitica
 		protected virtual void RigheMovimentoAnalitico_CurrentPositionChanged(CurrentPositionArg arg)
 		{
 			var currentRiga = arg.CurrentItem as RigaMovimentoAnaliticoCommessa;
+			if (currentRiga == null)
+				return;
 
 			// A row with no type inherits the header type when it becomes current, before the
 			// lookup views are switched.
@@ -300,7 +302,7 @@ namespace Pellarex.Analitica
 							// end on or after it; no bounds at all. Each parameter name may appear
 							// only once in the pattern, so the columns that are compared twice get
 							// a second name ending in 2.
-							arg.Filters.ForceWherePattern += "AND (DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+							arg.Filters.ForceWherePattern += "AND ((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 						}
 						else
 						{
@@ -413,11 +415,11 @@ namespace Pellarex.Analitica
 				{
 					if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
 					{
-						arg.Filters.ForceWherePattern += "AND (DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+						arg.Filters.ForceWherePattern += "AND ((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 					}
 					else
 					{
-						arg.Filters.ForceWherePattern += "(DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+						arg.Filters.ForceWherePattern += "((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 					}
 					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 					arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
