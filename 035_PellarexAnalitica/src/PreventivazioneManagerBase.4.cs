@@ -119,18 +119,21 @@ namespace Pellarex.Analitica
                 RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Remove("CodSottocommessa");
                 RigheMovimentoAnaliticoLavIntRicavo.HiddenColumns.Remove("LavorazioneInterna");
 
-                // External work, cost and revenue, take the shared four plus LavorazioneEsterna.
+                // External work, cost and revenue, take the shared four plus LavorazioneEsterna
+                // and CentroLavoro.
                 RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Remove("CodContoAnalitico");
                 RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Remove("DescrizioneContoAnalitico");
                 RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Remove("CodCommessa");
                 RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Remove("CodSottocommessa");
                 RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Remove("LavorazioneEsterna");
+                RigheMovimentoAnaliticoLavEstCosto.HiddenColumns.Remove("CentroLavoro");
 
                 RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Remove("CodContoAnalitico");
                 RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Remove("DescrizioneContoAnalitico");
                 RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Remove("CodCommessa");
                 RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Remove("CodSottocommessa");
                 RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Remove("LavorazioneEsterna");
+                RigheMovimentoAnaliticoLavEstRicavo.HiddenColumns.Remove("CentroLavoro");
                 #endregion
             }
             else
