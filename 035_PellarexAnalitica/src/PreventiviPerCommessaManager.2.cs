@@ -546,7 +546,7 @@ namespace Pellarex.Analitica
             // GestioneDettagliataRicavi.
             if (Entity.RighePreventivoGenericoRicavo.Count > 0 || Entity.RighePreventivoManodoperaRic.Count > 0 || Entity.RighePreventivoManodEsternaRic.Count > 0 ||
                 Entity.RighePreventivoMaterialiRicavo.Count > 0 || Entity.RighePreventivoMatRilevRicavo.Count > 0 || Entity.RighePreventivoServiziRicavo.Count > 0 ||
-                Entity.RighePreventivoLavEstRicavo.Count > 0 || Entity.RigheSAL.Where(a=> a.PercentualeRicarico > 0).Count() > 0)
+                Entity.RighePreventivoLavEstRicavo.Count > 0 || Entity.RighePreventivoLavIntRicavo.Count > 0 || Entity.RigheSAL.Where(a=> a.PercentualeRicarico > 0).Count() > 0)
             {
                 return true;
             }
