@@ -280,9 +280,9 @@ namespace Pellarex.Analitica
             // stay in step. The pattern is appended to any existing one. The customer filter below
             // assigns its pattern instead.
             if (Entity.IdAnagrafica != 0)
-                arg.Filters.ForceWherePattern += "IdAnagrafica AND TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "IdAnagrafica AND TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             else
-                arg.Filters.ForceWherePattern += "TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
         }
 
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
