@@ -99,32 +99,32 @@ namespace Pellarex.Analitica
                         mRigaSAL.NrRiga = mRigaXls;
                     }
 
-                    // Each call rewrites, in place, the IdSAL of the estimate's rows that point to
+                    // Each call rewrites, in place, the IdSAL of the imported rows that point to
                     // the old milestone id, for one cost or revenue collection. The costs and
                     // revenues of every category are covered, in pairs.
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoGenericoCosto);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoGenericoRicavo);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoGenericoCosto);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoGenericoRicavo);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoManodopera);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoManodoperaRic);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoManodopera);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoManodoperaRic);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoManodEsterna);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoManodEsternaRic);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoManodEsterna);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoManodEsternaRic);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoMaterialiCosto);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoMaterialiRicavo);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoMaterialiCosto);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoMaterialiRicavo);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoMatRilevCosto);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoMatRilevRicavo);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoMatRilevCosto);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoMatRilevRicavo);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoServiziCosto);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoServiziRicavo);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoServiziCosto);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoServiziRicavo);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoLavIntCosto);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoLavIntRicavo);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoLavIntCosto);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoLavIntRicavo);
 
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoLavEstCosto);
-                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, Entity.RighePreventivoLavEstRicavo);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoLavEstCosto);
+                    RinumerazioneLinkIdSal(mNewIdSal, mOldIdSal, preventivo.RighePreventivoLavEstRicavo);
 
                 }
 
