@@ -69,8 +69,7 @@ namespace Pellarex.Analitica
 
         protected override MessageList OnBeforeAction(string action)
         {
-            base.OnAction(action);
-            MessageList msgList = new MessageList();
+            MessageList msgList = base.OnBeforeAction(action) ?? new MessageList();
 
             if (action == ActionAF.Ok)
             {
