@@ -263,6 +263,7 @@ namespace Pellarex.Analitica
                this.Entity.RighePreventivoMaterialiRicavo.Count > 0 ||
                this.Entity.RighePreventivoMatRilevRicavo.Count > 0 ||
                this.Entity.RighePreventivoServiziRicavo.Count > 0 ||
+               this.Entity.RighePreventivoLavIntRicavo.Count > 0 ||
                this.Entity.RighePreventivoLavEstRicavo.Count > 0)
                 return true;
 
