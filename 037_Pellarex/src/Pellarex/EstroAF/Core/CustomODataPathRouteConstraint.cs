@@ -79,7 +79,7 @@ namespace Pellarex.EstroAF.Core
 
                         if (oDataPathValues.Length > 2)
                         {
-                            oDataPathString = oDataPathValues[2];
+                            oDataPathString = String.Join("/", oDataPathValues, 2, oDataPathValues.Length - 2);
                         }
                         else
                         {
