@@ -36,6 +36,7 @@ namespace Pellarex.EstroAF
                             Thread.CurrentPrincipal = ctx;
                             string filename = null;
                             string xml = null;
+                            a.GetAwaiter().GetResult();
                             var file1 = provider.Contents.FirstOrDefault();
                             if (file1 != null)
                             {
@@ -96,6 +97,7 @@ namespace Pellarex.EstroAF
                             Thread.CurrentPrincipal = ctx;
                             string filename = null;
                             byte[] bytes_file = new byte[0];
+                            a.GetAwaiter().GetResult();
                             var file1 = provider.Contents.FirstOrDefault();
                             if (file1 != null)
                             {
