@@ -124,6 +124,10 @@ namespace Pellarex.Common
 
                 // CodArt is also filtered, so an id that belongs to another item matches no row.
                 Entity = db.ExecuteRead<DettagliMovimentazioneDatiAnagraficiEntity>(sql.ToString(), dp);
+                if (Entity != null)
+                {
+                    Entity.IsReadOnly = paramDatiAnagrafici.MovimentoDaDepADep;
+                }
             }
 
             return Entity;
