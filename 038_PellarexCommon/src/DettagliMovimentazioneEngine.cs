@@ -617,9 +617,9 @@ namespace Pellarex.Common
                                  ON DE_LINKED.IdDoc = DE.IdDocumentoLink AND
                                      DE_LINKED.IdRiga = DE.IdRigaLink AND
                                      DE_LINKED.NrDettaglio = DE.NrDettaglioLink  AND
-                                     DE_LINKED.NrDettaglioMov = DE.NrDettaglioMovLink
-                              WHERE DE_LINKED.IdDoc = @IdDocLink AND DE_LINKED.IdRiga = @IdRigaLink AND 
-                                    DE.IdDoc = @IdDoc AND DE.IdRiga = @IdRiga";
+                                     DE_LINKED.NrDettaglioMov = DE.NrDettaglioMovLink AND
+                                     DE.IdDoc = @IdDoc AND DE.IdRiga = @IdRiga
+                              WHERE DE_LINKED.IdDoc = @IdDocLink AND DE_LINKED.IdRiga = @IdRigaLink";
                 }
 
                 this.Entity.QtaDettaglioCollegatoList = db.ExecuteRead<List<QtaDettaglioCollegato>>(sql.ToString(), paras);
