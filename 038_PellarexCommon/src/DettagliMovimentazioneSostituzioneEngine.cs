@@ -139,7 +139,7 @@ namespace Pellarex.Common
             dataDB.ExecuteCommand(sb.ToString(), parametri);
             foreach (var item in Entity.DettagliMovimentazioneSostituzione)
             {
-                item.State = Pellarex.EstroAF.EntityState.Deleted;
+                item.State = Pellarex.EstroAF.EntityState.Added;
             }
 
             sb.Clear();
