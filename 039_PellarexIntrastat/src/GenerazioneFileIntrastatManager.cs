@@ -128,7 +128,10 @@ namespace Pellarex.Intrastat
                 case nameof(GenerazioneFileIntrastatEntity.PercorsoFile):
                     // The chosen folder gets the fixed file name appended. For example, C:\Export
                     // becomes C:\Export\Scambi.Cee.
-                    Entity.PercorsoFile = Entity.PercorsoFile + @"\Scambi.Cee";
+                    if (Entity.PercorsoFile?.EndsWith(@"\Scambi.Cee", StringComparison.OrdinalIgnoreCase) != true)
+                    {
+                        Entity.PercorsoFile = Entity.PercorsoFile + @"\Scambi.Cee";
+                    }
                     break;
             }
         }
