@@ -397,7 +397,7 @@ namespace Pellarex.Intrastat
 
             if (!r.MessageList.HasErrors)
             {
-                AbilitazioneFiltri(false, false);
+                AbilitazioneFiltri(true, false);
             }
         }
 
