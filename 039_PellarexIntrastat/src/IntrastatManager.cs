@@ -576,9 +576,9 @@ namespace Pellarex.Intrastat
 		{
 			if (rigaBeni.NumeroRiga == 0)
 			{
-				// The number is the current row count of the goods grid. With three rows in the
-				// list the row gets 3. Rows that already have a number keep it.
-				rigaBeni.NumeroRiga = (short)Entity.RigheIntrastatBeni.Count();
+				// The number follows the highest row number in the goods grid. With rows 1 and 3 in
+				// the list the row gets 4. Rows that already have a number keep it.
+				rigaBeni.NumeroRiga = (short)(Entity.RigheIntrastatBeni.Max(a => (int)a.NumeroRiga) + 1);
 			}
 		}
 
