@@ -116,7 +116,7 @@ namespace Pellarex.EstroAF
             }
             set
             {
-                if (ReportSources == null) value = string.Empty;
+                if (ReportSources == null) return;
 
                 // Picks the first source whose file list contains that name. If no source matches,
                 // the current selection is left as it is.
