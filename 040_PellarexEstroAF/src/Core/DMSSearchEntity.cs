@@ -244,9 +244,9 @@ namespace Pellarex.EstroAF.Core
         protected override void OnIsValid(MessageList messageList)
         {
             base.OnIsValid(messageList);
-            // ClassTags must be set before validation, because Where on a null list throws. The
+            // A null ClassTags is treated as an empty list. The
             // query is deferred, so each FirstOrDefault below runs it again over the current list.
-            IEnumerable<DMSClassTags> kvrt = ClassTags.Where(a => a.Operator == Operator.Between);
+            IEnumerable<DMSClassTags> kvrt = (ClassTags ?? new List<DMSClassTags>()).Where(a => a.Operator == Operator.Between);
 
             // Stopping at the first Between tag with no second value means the comparison below
             // never casts a null OtherValue. Only that tag is reported.
@@ -257,7 +257,8 @@ namespace Pellarex.EstroAF.Core
                 return;
             }
 
-            // DateTime values are unboxed directly, so both must already be boxed DateTime values.
+            // DateTime values are unboxed as nullable, so non-null values must be boxed DateTime values
+            // and an empty first value is not flagged.
             // The numeric types go through Convert, so numeric strings also work. For example,
             // Integer with "5" and "3" gives 5 > 3 and the tag is flagged. Any other data type is
             // never flagged.
@@ -265,7 +266,7 @@ namespace Pellarex.EstroAF.Core
                 switch (a.DataType)
                 {
                     case DataType.Date:
-                        return ((DateTime)a.Value) > ((DateTime)a.OtherValue);
+                        return ((DateTime?)a.Value) > ((DateTime?)a.OtherValue);
                     case DataType.Int:
                         return Convert.ToInt32(a.Value) > Convert.ToInt32(a.OtherValue);
                     case DataType.Double:
