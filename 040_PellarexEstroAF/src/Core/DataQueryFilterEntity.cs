@@ -192,7 +192,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public override object Clone()
         {
-            return new DataQueryFilterEntity { FieldName = this.FieldName, FilterType = this.FilterType, Operator = this.Operator, OtherValue = this.OtherValue, Value = this.Value, ViewName = this.ViewName, IsMandatory = this.IsMandatory, DataType = this.DataType };
+            return new DataQueryFilterEntity { FieldName = this.FieldName, FilterType = this.FilterType, Operator = this.Operator, OtherValue = this.OtherValue, Value = this.Value, ViewName = this.ViewName, AddedByUser = this.AddedByUser, IsMandatory = this.IsMandatory, DataType = this.DataType };
         }
     }
 }
