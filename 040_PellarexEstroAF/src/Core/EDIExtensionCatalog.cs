@@ -21,9 +21,9 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public static void Add(String fullname, List<FieldColumnInfo> definitions)
         {
-            if (!mData.ContainsKey(fullname))
+            lock (mSyncObject)
             {
-                lock (mSyncObject)
+                if (!mData.ContainsKey(fullname))
                 {
                     mData.Add(fullname, definitions);
                 }
@@ -48,9 +48,12 @@ namespace Pellarex.EstroAF.Core
         public static List<FieldColumnInfo> Get(String fullname)
         {
             String key = GetKey(fullname);
-            if (mData.ContainsKey(key))
+            lock (mSyncObject)
             {
-                return mData[key];
+                if (mData.ContainsKey(key))
+                {
+                    return mData[key];
+                }
             }
             return null;
         }
