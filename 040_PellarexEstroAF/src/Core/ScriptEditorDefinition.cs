@@ -76,7 +76,7 @@ namespace Pellarex.EstroAF.Core
 
 			var panelFileList = Directory.GetFiles(vbScriptFolderFilePath, userDefinition.Config.ItemName + "_*.xaml");
 
-			// With no panels the threshold stays at int.MinValue, so every existing panel file of
+			// With no panels the threshold stays at int.MinValue, and every existing panel file of
 			// the item is deleted below.
 			var newMaxOrder = int.MinValue;
 			if (userDefinition.XamlUserPanels.Count > 0)
@@ -93,10 +93,9 @@ namespace Pellarex.EstroAF.Core
 					continue;
 				}
 
-				// Example: new panels with orders 1 and 3 remove existing files with order 3 or
-				// higher. The loop below then writes all new panels under their current order and
-				// title.
-				if (panel.Order >= newMaxOrder)
+				// Existing files whose order and title match no new panel are removed. The loop
+				// below then writes all new panels under their current order and title.
+				if (!userDefinition.XamlUserPanels.Any(a => a.Order == panel.Order && string.Equals(a.Title, panel.Title, StringComparison.OrdinalIgnoreCase)))
 				{
 					File.Delete(panelFile);
 				}
@@ -315,6 +314,7 @@ namespace Pellarex.EstroAF.Core
 			// are converted first, so their other settings are carried over.
 			var cfg = ReadConfigDefinitionFile(itemName);
 			cfg.ScriptAutoSlave1N = slaveConfig;
+			cfg.LastWriteTimeUTC = lastWriteTimeUTC;
 			SaveConfigDefinitionFile(cfg);
 		}
 
