@@ -79,7 +79,7 @@ namespace Pellarex.EstroAF.Core
 
         private string GetValue(string name)
         {
-            return mDoc.Root.Element(name).Value;
+            return (string)mDoc.Root.Element(name);
         }
 
 
