@@ -33,9 +33,9 @@ namespace Pellarex.EstroAF
 		{
 			get
 			{
-				// An empty list yields null. Otherwise SelectedIndex is used as stored; on a new
-				// instance it is 0.
-				return (mReportSources != null && mReportSources.Count > 0) ? mReportSources[SelectedIndex] : null;
+				// An empty list or a negative SelectedIndex yields null. Otherwise SelectedIndex is
+				// used as stored; on a new instance it is 0.
+				return (mReportSources != null && mReportSources.Count > 0 && SelectedIndex >= 0) ? mReportSources[SelectedIndex] : null;
 			}
 			set
 			{
