@@ -485,7 +485,11 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
             To = this.To,
             ReplyTo = this.ReplyTo,
             idTemplate = this.idTemplate,
-            TemplateName = this.TemplateName
+            TemplateName = this.TemplateName,
+            UserName = this.UserName,
+            MailType = this.MailType,
+            Error = this.Error,
+            EmailLayout = this.EmailLayout
         };
 
         email.AttachmentFiles.AddRange(this.AttachmentFiles);
@@ -553,8 +557,8 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
     public MessageList SetDelayTime(string time)
     {
         var returnList = new MessageList();
-        int hour = -1;
-        int minute = -1;
+        int hour = 0;
+        int minute = 0;
 
         // Null or empty input leaves DelayDate unchanged and returns an empty list.
         if (!string.IsNullOrEmpty(time))
@@ -576,10 +580,8 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
 
             if (!string.IsNullOrEmpty(hourStr))
             {
-                int.TryParse(hourStr, out hour);
-
                 // The first range error is returned at once, and DelayDate keeps its old value.
-                if (hour < 0 || hour > 23)
+                if (!int.TryParse(hourStr, out hour) || hour < 0 || hour > 23)
                 {
                     returnList.Add(new MessageItem("L'orario espresso non è valido, indicare un valore tra 0 e 23 per l'ora", -1, MessageType.Error));
                     return returnList;
@@ -588,8 +590,7 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
 
             if (!string.IsNullOrEmpty(minStr))
             {
-                int.TryParse(minStr, out minute);
-                if (minute < 0 || minute > 59)
+                if (!int.TryParse(minStr, out minute) || minute < 0 || minute > 59)
                 {
                     returnList.Add(new MessageItem("L'orario espresso non è valido, indicare un valore tra 0 e 59 per i minuti", -1, MessageType.Error));
                     return returnList;
