@@ -4,6 +4,7 @@ namespace Pellarex.EstroAF;
 /// <summary>
 /// Entità riferita ad ogni singola riga presente all'interno del file importato tramite il motore di import
 /// </summary>
+[DataContract]
 public class ImportFile : AbstractBindableEntity
 {
     #region Property
