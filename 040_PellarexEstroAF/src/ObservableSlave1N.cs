@@ -196,6 +196,7 @@ namespace Pellarex.EstroAF
                 else
                     SafeSetValue(bindingList[0], mRowNumber, rowNumber);
             }
+            mMaxRowNumber = -1;
         }
         /// <summary>
         /// Numbers the row at index and every row after it. Inserting at index 1 into 1, 2, 3 gives
@@ -237,6 +238,7 @@ namespace Pellarex.EstroAF
                 else
                     SafeSetValue(bindingList[0], mRowNumber, rowNumber);
             }
+            mMaxRowNumber = -1;
         }
 
         /// <summary>
@@ -383,13 +385,13 @@ namespace Pellarex.EstroAF
         }
 
         /// <summary>
-        /// Only the key cache is reset here; the row number scan restarts from 0 anyway on an empty
-        /// list.
+        /// Both the key cache and the row number cache are reset here.
         /// </summary>
         protected override void ClearItems()
         {
             base.ClearItems();
             mMaxRowkey = -1;
+            mMaxRowNumber = -1;
         }
 
         /// <summary>
