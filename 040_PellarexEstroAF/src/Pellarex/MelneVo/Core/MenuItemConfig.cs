@@ -142,7 +142,12 @@ namespace Pellarex.EstroAF.Core
             }
             set
             {
-                mUIQualifiedName = value;
+                if (mUIQualifiedName != value)
+                {
+                    RaiseNotifyPropertyChanging("UIQualifiedName");
+                    mUIQualifiedName = value;
+                    RaiseNotifyPropertyChanged("UIQualifiedName");
+                }
             }
         }
 
