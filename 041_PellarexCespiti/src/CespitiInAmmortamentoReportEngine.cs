@@ -106,7 +106,7 @@ namespace Pellarex.Cespiti
                 dates.Add(DateUtility.PrimoGiornoMese(1, Entity.AnnoAcquisizione));
                 dates.Add(DateUtility.UltimoGiornoMese(12, Entity.AnnoAcquisizione));
                 
-                parameters.Add(new DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", DataType.Date , Operator.In & Operator.In, dates));
+                parameters.Add(new DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", DataType.Date , Operator.Between, dates));
             }
 
             return parameters;
