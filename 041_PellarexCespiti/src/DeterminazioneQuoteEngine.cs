@@ -593,7 +593,7 @@ namespace Pellarex.Cespiti
 					if (righeFinanziarie.Count > 0) {
 
 						foreach (RigaQuoteFinanziarie rigaFinanziaria in righeFinanziarie) {
-							flagIntegrale = !integrale;
+							flagIntegrale = !integrale || (rigaFinanziaria.QuantitaCorrente != 0 && (rigaFinanziaria.CostoStoricoVisualizzato / rigaFinanziaria.QuantitaCorrente) < parAziendaCespiti.ImportoAmmtoIntegrale);
 							if (flagIntegrale) {
 								rigaFinanziaria.QuotaAmmortamentoFinanziario = rigaFinanziaria.ValoreResiduoFinanziario;
 								rigaFinanziaria.Residuo = 0;
