@@ -278,14 +278,17 @@ namespace Pellarex.Cespiti
                     db.ExecuteRead(dtCausali, sb.ToString(), dp);
                     if (dtCausali.Rows.Count > 0)
                     {
+                        List<RigaMatricoleCespiti> listaMatricoleCespite = db.ExecuteRead<List<RigaMatricoleCespiti>>("SELECT * FROM CSPMatricole WHERE CodCespite = @CodCespite AND Dismesso = 0", dp);
+                        int indiceMatricola = 0;
                         // Ciclo
                         foreach (DataRow musichina in dtCausali.Rows)
                         {
-                            List<RigaMatricoleCespiti> listaMatricoleCespite = db.ExecuteRead<List<RigaMatricoleCespiti>>("SELECT * FROM CSPMatricole WHERE CodCespite = @CodCespite AND Dismesso = 0", dp);
                             if (listaMatricoleCespite != null)
                             {
-                                foreach (RigaMatricoleCespiti matricolaCespite in listaMatricoleCespite)
+                                int qtaDismessa = Convert.ToInt32(musichina["Qta"]);
+                                for (int k = 0; k < qtaDismessa && indiceMatricola < listaMatricoleCespite.Count; k++, indiceMatricola++)
                                 {
+                                    RigaMatricoleCespiti matricolaCespite = listaMatricoleCespite[indiceMatricola];
                                     // IdRiga is read as a 16-bit value and then widened to int.
                                     matricolaCespite.IdRigaDismissioneCespite = (int)DataTableHelper.GetField<Int16>(musichina, "IdRiga");
                                     matricolaCespite.IdDocumentoDismissioneCespite = DataTableHelper.GetField<int>(musichina, "IdMovCespite");
