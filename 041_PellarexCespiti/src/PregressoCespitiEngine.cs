@@ -68,6 +68,7 @@ namespace Pellarex.Cespiti
                     // Saves are prepared before deletions and both append to the same engine list.
                     // Creates and updates therefore run before deletes inside the one transaction.
                     // Any message from either step cancels the whole save.
+                    mCespitiDaCreareEngine.Clear();
                     PreparaSalvataggioPregressoCespiti(result);
                     PreparaCancellazionePregressoCespiti(result);
                     if (!result.HasMessages)
