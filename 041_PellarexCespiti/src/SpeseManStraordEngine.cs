@@ -211,10 +211,23 @@ namespace Pellarex.Cespiti
 							// neither is stored without the other.
 							DataDB database = DataDBFactory.DBCreate();
 							database.Open();
-							database.BeginTransaction();
-							mCespiteInAmmEngine.ExecuteUpdate(database);
-							mMovimentoCespiteEngine.ExecuteUpdate(database);
-							database.CommitTransaction();
+							try
+							{
+								database.BeginTransaction();
+								mCespiteInAmmEngine.ExecuteUpdate(database);
+								mMovimentoCespiteEngine.ExecuteUpdate(database);
+								database.CommitTransaction();
+							}
+							catch
+							{
+								if (database.IsTranctionActive)
+									database.RollbackTransaction();
+								throw;
+							}
+							finally
+							{
+								database.Close();
+							}
 						}
 				
 					}
