@@ -89,7 +89,7 @@ namespace Pellarex.EstroAF.WPF
 
 		private static void OnDefaultSettingXmlPropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
 		{
-			if (e.NewValue != null)
+			if (!string.IsNullOrWhiteSpace((string)e.NewValue))
 			{
 				var _DefaultSettingXml = (string)e.NewValue;
 				((ESPivotGrid)source).OnEnsureSettingXml(_DefaultSettingXml);
