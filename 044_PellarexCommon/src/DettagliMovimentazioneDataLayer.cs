@@ -938,9 +938,9 @@ namespace Pellarex.Common
                         decimal quantitaBase = parametriDettagli.QuantitaBase;
 
                         // Consumption follows document, row and detail number order.
-                        disponibilitaDettagliMaster = disponibilitaDettagliMaster.OrderBy(a => a.IdDocumento).ThenBy(a => a.IdRiga).ThenBy(a => a.NrDettaglioMovimentazione).ToList();
+                        List<RigaDettaglioMovimentazioneBase> dettagliOrdinati = disponibilitaDettagliMaster.OrderBy(a => a.IdDocumento).ThenBy(a => a.IdRiga).ThenBy(a => a.NrDettaglioMovimentazione).ToList();
 
-                        foreach (RigaDettaglioMovimentazioneBase riga in disponibilitaDettagliMaster)
+                        foreach (RigaDettaglioMovimentazioneBase riga in dettagliOrdinati)
                         {
                             // The row that reaches the remaining quantity is trimmed to it when
                             // lots load automatically or the row is IsDettaglioFittizio. Example:
@@ -1145,9 +1145,6 @@ namespace Pellarex.Common
                 // The comparison is made in the base unit of the chosen index.
                 if (qtaDisponibileBase < parametriDettagli.QuantitaBase)
                 {
-                    quantita -= dettaglioDisponibile.QtaGiacenza;
-                    quantitaBase -= dettaglioDisponibile.QtaGiacenzaBase;
-
                     rigaMovimentazione.NrDettaglioMovimentazione = 1;
                     rigaMovimentazione.QtaGiacenza = dettaglioDisponibile.QtaGiacenza;
                     rigaMovimentazione.QtaGiacenzaBase = dettaglioDisponibile.QtaGiacenzaBase;
@@ -1177,6 +1174,9 @@ namespace Pellarex.Common
                     rigaMovimentazione.TipoDocumentoCollegato = parametriDettagli.TipoDocumentoCollegato;
 
                     CompilaCampiRigaDettaglio(rigaMovimentazione, dettaglioDisponibile);
+
+                    quantita -= rigaMovimentazione.QtaDettaglio;
+                    quantitaBase -= rigaMovimentazione.QtaDettaglioBase;
 
                     int nrDettaglioMovimentazione = 1; // Parto da uno perchè il primo è quello fittizio
                     foreach (RigaDettaglioMovimentazioneBase rigaDettaglioDisponibile in listaPreselezione.Skip(1))
@@ -1285,10 +1285,10 @@ namespace Pellarex.Common
             if (totaleDettagliFittizi > 0)
             {
                 int c = 0;
-                while (posDettaglio < totaleDettagliFittizi)
+                while (disponibilitaDettagliMaster.Count() < (int)parametriDettagli.QuantitaBase)
                 {
                     // Adding stops once there are as many rows as available serials.
-                    if (disponibilitaDettagliMaster.Count() - listaPreselezione.Count() == 0)
+                    if (disponibilitaDettagliMaster.Count() - listaPreselezione.Count() >= 0)
                         break;
 
                     RigaDettaglioMovimentazioneBase filtro = new RigaDettaglioMovimentazioneBase();
