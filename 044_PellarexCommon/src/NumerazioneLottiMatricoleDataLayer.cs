@@ -165,8 +165,8 @@ namespace Pellarex.Common
 					break;
 			}
 
-			bool numerazionePerAnno = NumerazionePerAnno(articolo, tipoDettaglio);
-			bool numerazionePerArticolo = NumerazionePerArticolo(articolo, tipoDettaglio);
+			bool numerazionePerAnno = NumerazionePerAnno(!string.IsNullOrWhiteSpace(articoloOld) ? articoloOld : articolo, tipoDettaglio);
+			bool numerazionePerArticolo = NumerazionePerArticolo(!string.IsNullOrWhiteSpace(articoloOld) ? articoloOld : articolo, tipoDettaglio);
 
 			T parametri = AlbeTorCommon.GetParametriLottiMatricole<T>(base.AlbeTor, tipoDettaglio, classe);
 			// Also returns an empty code when the numbering class has automatic loading turned
@@ -322,7 +322,7 @@ namespace Pellarex.Common
 
 				// The full code goes in as articoloOld, so the retry still reads the item master
 				// by the real code.
-				codice = GetCodice<T>(aggiorna, newArt, articolo, dataCarico, progressivo);
+				codice = GetCodice<T>(aggiorna, newArt, !string.IsNullOrWhiteSpace(articoloOld) ? articoloOld : articolo, dataCarico, counter);
 			}
 
 			return codice;
