@@ -416,6 +416,7 @@ namespace Pellarex.Magazzino
                                 // remainder is recomputed from all boxes, and the lottery field
                                 // depends on the slots that were just updated. A returned zero
                                 // releases the type instead of assigning it.
+                                ImpostaTipoPagamento(azione, false);
                                 ImpostaTipoPagamento(azione, ((Convert.ToDecimal(entityResult.Data["Versato"].ToString()) > 0) ? true : false));
                                 CalcoloResiduo();
                                 AbilitaCodiceLotteria();
