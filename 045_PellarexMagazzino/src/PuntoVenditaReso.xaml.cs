@@ -92,10 +92,9 @@ namespace Pellarex.Magazzino
                 // as "1234-5678". The check is repeated here because the LostFocus reformatting
                 // may not have run.
                 var provider = new MaskedTextProvider("0000-0000");
-                if (provider.VerifyString(this.tbxProgessivoScontrino.Text))
+                if (provider.VerifyString(this.tbxProgessivoScontrino.Text)
+                    && provider.Set(this.tbxProgessivoScontrino.Text) && provider.MaskCompleted)
                 {
-                    provider.Set(this.tbxProgessivoScontrino.Text);
-
                     // ProgressivoScontrino is set only here, so any path that returns the result
                     // must pass through this validation first.
                     Entity.ProgressivoScontrino = provider.ToDisplayString();
