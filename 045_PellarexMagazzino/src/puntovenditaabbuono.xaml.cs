@@ -166,6 +166,7 @@ namespace Pellarex.Magazzino
         {
             if(mPercentualeAbbuonoFocus == true)
             { 
+                if (string.IsNullOrWhiteSpace(tbxPercAbbuono.Text)) { tbxPercAbbuono.Text = "0"; }
                 if (Convert.ToDecimal(tbxPercAbbuono.Text) >= 100 || Convert.ToDecimal(tbxPercAbbuono.Text) <= 0)
                 {
                     tbxPercAbbuono.Text = "0";
@@ -192,6 +193,7 @@ namespace Pellarex.Magazzino
             {
                 // Clearing the amount to 0 leaves the percentage as it is. Only a new non-zero
                 // amount resets it.
+                if (string.IsNullOrWhiteSpace(tbxAbbuono.Text)) { tbxAbbuono.Text = "0"; }
                 if (Convert.ToDecimal(tbxAbbuono.Text) != mAbbuonoOldValue && Convert.ToDecimal(tbxAbbuono.Text) != 0)
                 {
                     Entity.PercentualeAbbuono = 0.ToString("0." + mDecimalPlacePercSconto);
