@@ -80,6 +80,7 @@ namespace Pellarex.Magazzino
             ThreadPoolHelper.QueueUserWorkItem(() =>
             {
                 var ewh = new System.Threading.EventWaitHandle(false, System.Threading.EventResetMode.ManualReset);
+                ewh.Reset();
 
                 EseguiAzioneCore(
                     azione: "Pagamento",
@@ -123,8 +124,8 @@ namespace Pellarex.Magazzino
                     })
                 );
 
-                ewh.Reset();
                 ewh.WaitOne();
+                ewh.Dispose();
             },
             mCTS.Token);
         }
