@@ -121,11 +121,11 @@ namespace Pellarex.Magazzino
                     var imposta = 0.00m;
                     imposta = Entity.CambioDocumentoEDI.ValutaBase.ScorporaImposta(riga.ValoreUnitario, riga.AliquotaIva);
 
-                    Entity.ValoreUnitario = (riga.ValoreUnitario - imposta).ToString("0." + decimalPercSconto);
+                    Entity.ValoreUnitario = (riga.ValoreUnitario - imposta).ToString("0." + decimalValueUnitario);
                     // A negative stored unit price is shown as 0.
                     if (riga.ValoreUnitario < 0)
                     {
-                        Entity.ValoreUnitario = 0.ToString("0." + decimalPercSconto);
+                        Entity.ValoreUnitario = 0.ToString("0." + decimalValueUnitario);
                     }
                 }
 
@@ -198,7 +198,7 @@ namespace Pellarex.Magazzino
         /// <summary>
         /// This method rewrites the entity as well as checking it. A blank value or a lone "-"
         /// becomes "0" before Convert.ToDecimal sees it, since those strings would throw.
-        /// ScontoAValore is reset only for "-".
+        /// ScontoAValore is reset for a blank value or "-".
         /// </summary>
         private bool ScontoIsValid()
         {
@@ -227,7 +227,7 @@ namespace Pellarex.Magazzino
                 Entity.Sconto4 = "0";
             }
 
-            if (Entity.ScontoAValore == "-")
+            if (string.IsNullOrWhiteSpace(Entity.ScontoAValore) || Entity.ScontoAValore == "-")
             {
                 Entity.ScontoAValore = "0";
             }
