@@ -153,7 +153,7 @@ namespace Pellarex.Common
                 // "Ok" calls do not both create an incoming row for the same outgoing row.
                 lock (mLockObject)
                 {
-                    if (Entity.DettagliMovimentazione.Slave != null)
+                    if (rigaDettaglioMovimentazione != null && Entity.DettagliMovimentazione.Slave != null)
                     {
                         if (!EsisteRigaCarico(rigaDettaglioMovimentazione.NrDettaglioMovimentazione))
                         {
