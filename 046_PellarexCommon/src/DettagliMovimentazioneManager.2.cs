@@ -920,7 +920,7 @@ namespace Pellarex.Common
 				case "CMAssegnaCodice":
 					// && binds before ||. Batches also need a movement that is not by value, while
 					// serials do not. Both need AbilitaGenerazioneCodice and a blank code.
-					return (!Entity.ParametriDettagli.Causale1_MovimentoAValore && Entity.AbilitaGenerazioneCodice && Entity.ParametriDettagli.GestitoLotti && string.IsNullOrWhiteSpace(riga.Lotto)
+					return riga != null && (!Entity.ParametriDettagli.Causale1_MovimentoAValore && Entity.AbilitaGenerazioneCodice && Entity.ParametriDettagli.GestitoLotti && string.IsNullOrWhiteSpace(riga.Lotto)
 						|| Entity.AbilitaGenerazioneCodice && Entity.ParametriDettagli.GestitoMatricole && string.IsNullOrWhiteSpace(riga.Matricola));
 				case "CMDisponibilitaDettaglio":
 					if (riga != null)
@@ -1303,7 +1303,7 @@ namespace Pellarex.Common
 
 		/// <summary>
 		/// Fills the row's batch or serial master data. With usaIdDettaglio true the id comes from
-		/// the browser result, which must then not be null. With false the code typed in the Auto
+		/// the browser result when there is one, otherwise the row's id is kept. With false the code typed in the Auto
 		/// field is looked up by article, code and year.
 		/// </summary>
 		private void SetDatiAnagraficiDettaglio(RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazione, Boolean usaIdDettaglio, Boolean usaIdFornitore)
@@ -1316,8 +1316,11 @@ namespace Pellarex.Common
 				AnagraficaLotto anagraficaLotto;
 				if (usaIdDettaglio)
 				{
-					rigaDettaglioMovimentazione.IdLotto = (Int32)RigheDettagliMaster_Lotto.LastBrowserResult.Value;
-					rigaDettaglioMovimentazione.Lotto = (String)RigheDettagliMaster_Lotto.LastBrowserResult.Edit;
+					if (RigheDettagliMaster_Lotto.LastBrowserResult != null)
+					{
+						rigaDettaglioMovimentazione.IdLotto = (Int32)RigheDettagliMaster_Lotto.LastBrowserResult.Value;
+						rigaDettaglioMovimentazione.Lotto = (String)RigheDettagliMaster_Lotto.LastBrowserResult.Edit;
+					}
 					anagraficaLotto = AlbeTorCommon.GetAnagraficaLotto(mServerCommand.AlbeTor, rigaDettaglioMovimentazione.IdLotto);
 				}
 				else
@@ -1354,14 +1357,14 @@ namespace Pellarex.Common
 				if (usaIdDettaglio)
 				{
 					// The internal serial pick counts only when it matches the row's current id.
-					// Otherwise the external serial pick is used, and the serial code is reloaded
-					// from master data by that id.
+					// Otherwise the external serial pick, if any, is used, and the serial code is
+					// reloaded from master data by that id.
 					if (RigheDettagliMaster_Matricola.LastBrowserResult != null && (Int32)RigheDettagliMaster_Matricola.LastBrowserResult.Value == rigaDettaglioMovimentazione.IdMatricola)
 					{
 						rigaDettaglioMovimentazione.IdMatricola = rigaDettaglioMovimentazione.IdMatricola;
 						rigaDettaglioMovimentazione.Matricola = (String)RigheDettagliMaster_Matricola.LastBrowserResult.Edit;
 					}
-					else
+					else if (RigheDettagliMaster_MatricolaEsterna.LastBrowserResult != null)
 					{
 						rigaDettaglioMovimentazione.IdMatricola = (Int32)RigheDettagliMaster_MatricolaEsterna.LastBrowserResult.Value;
 						rigaDettaglioMovimentazione.Matricola = AlbeTorCommon.GetAnagraficaMatricola(mServerCommand.AlbeTor, rigaDettaglioMovimentazione.IdMatricola).Matricola;
