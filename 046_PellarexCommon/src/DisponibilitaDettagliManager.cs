@@ -265,6 +265,7 @@ namespace Pellarex.Common
             RigheDettagliMaster.HiddenColumns.Add("Lotto");
             RigheDettagliMaster.HiddenColumns.Add("LottoAuto");
             RigheDettagliMaster.HiddenColumns.Add("Matricola");
+            RigheDettagliMaster.HiddenColumns.Add("MatricolaAuto");
             RigheDettagliMaster.HiddenColumns.Add("MatricolaEsterna");
 
             RigheDettagliMaster.HiddenColumns.Add("Anno");
