@@ -126,6 +126,7 @@ namespace Pellarex.Agenti
                             "supera la provvigione agente per questo documento", -1, MessageType.Warning));
                         base.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
                         dettaglioCorrente.ProvvigioneFatturata = (decimal)e.OldValue;
+                        break;
                     }
                     // ElencoProvvigioniModificate holds each IdDoc at most once, for lines whose
                     // total is below ProvvigioneAgente; reaching it exactly takes the IdDoc out
@@ -160,6 +161,7 @@ namespace Pellarex.Agenti
                         message.Add(new MessageItem("La provvigione impostata(Contestata), sommando la provvigione Riconosciuta, Già Riconosciuta e Già Contestata, supera la provvigione agente per questo documento", -1, MessageType.Warning));
                         base.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
                         dettaglioCorrente.ProvvigioneContestata = (decimal)e.OldValue;
+                        break;
                     }
 
                     if (importoProvvigioneRigaProvvigioneContestata < dettaglioCorrente.ProvvigioneAgente)
