@@ -434,7 +434,9 @@ namespace Pellarex.Qualita
         private int GetNewIdDichiarazione(DataDB db)
         {
             // The new id is the highest one stored plus one, or 1 when the table is empty.
-            string idLavorazioneQuery = "SELECT ISNULL(MAX(IdDichiarazione), 0) + 1 AS IdDichiarazione FROM QLTDichiarazioneTesta";
+            // The read takes an update range lock held until the surrounding transaction ends, so a
+            // concurrent save waits instead of reading the same id.
+            string idLavorazioneQuery = "SELECT ISNULL(MAX(IdDichiarazione), 0) + 1 AS IdDichiarazione FROM QLTDichiarazioneTesta WITH (UPDLOCK, HOLDLOCK)";
             return db.ExecuteScalar<int>(idLavorazioneQuery);
         }
 
