@@ -119,7 +119,7 @@ namespace Pellarex.CRM
 			AttivitaEntity attivitaEntity = engine.ExecuteRead<AttivitaEntity>(Entity.IdAttivita);
 			attivitaEntity.EntityState = CardEntityState.Deleted;
 
-			MessageList controlli = new MessageList();
+			MessageList controlli = result.MessageList;
 			engine.ExecuteCheckEntity(controlli);
 
 			if (!controlli.HasErrors)
