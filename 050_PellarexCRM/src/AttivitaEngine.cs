@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Xml.Linq;
 
@@ -153,7 +154,7 @@ namespace Pellarex.CRM
 				// and Subject "ABC - Call", Substring(0 + 3 + 3) gives "Call". The length check
 				// keeps the Substring start within the string.
 				if (ana.IsValid && !string.IsNullOrWhiteSpace(ana.RagioneSociale) && !string.IsNullOrWhiteSpace(Entity.Subject) 
-					&& Entity.Subject.StartsWith(ana.RagioneSociale) && Entity.Subject.Length >= ana.RagioneSociale.Length + 3)
+					&& Entity.Subject.StartsWith(ana.RagioneSociale + " - ") && Entity.Subject.Length >= ana.RagioneSociale.Length + 3)
 				{
 					Entity.Subject = Entity.Subject.Substring(Entity.Subject.IndexOf(ana.RagioneSociale) + ana.RagioneSociale.Length + 3);
 				}
@@ -513,9 +514,9 @@ namespace Pellarex.CRM
 			if (Entity.LabelID > 0)
 			{
 				EtichettaAttivita et = AlbeTorCRM.GetEtichettaAttivita(AlbeTor, Entity.LabelID);
-				sb.AppendFormat("<b>Etichetta:</b>  {0} - {1} <br/>", Entity.Etichetta, et.Descrizione);
+				sb.AppendFormat("<b>Etichetta:</b>  {0} - {1} <br/>", WebUtility.HtmlEncode(Entity.Etichetta), WebUtility.HtmlEncode(et.Descrizione));
 			}
-			sb.AppendFormat("<b>Oggetto:</b>  {0} <br/>", Entity.Subject);
+			sb.AppendFormat("<b>Oggetto:</b>  {0} <br/>", WebUtility.HtmlEncode(Entity.Subject));
 			if (!string.IsNullOrWhiteSpace(Entity.Description))
 			{
 				sb.Append("<b>Note:</b><br/>");
@@ -524,7 +525,7 @@ namespace Pellarex.CRM
 				string[] s = Entity.Description.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
 				foreach (string s2 in s)
 				{
-					sb.AppendFormat("{0}<br/>", s2);
+					sb.AppendFormat("{0}<br/>", WebUtility.HtmlEncode(s2));
 				}
 			}
 			return sb.ToString();
