@@ -158,6 +158,8 @@ namespace Pellarex.CRM {
 					sb.Append("PRDOperai.ScheduleId > @ScheduleId ");
 				} else if (!string.IsNullOrWhiteSpace(Entity.GruppoCRM)) {
 					sb.Append("CRMGruppi.CodiceGruppo = @GruppoCRM ");
+				} else {
+					sb.Append("PRDOperai.ScheduleId > 0 ");
 				}
 			} else {
 				sb.Append("PRDOperai.ScheduleId = @ScheduleId ");
