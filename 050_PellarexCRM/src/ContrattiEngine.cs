@@ -360,7 +360,7 @@ namespace Pellarex.CRM
                     // The renewal period must be a whole multiple of the billing period. For
                     // example, 12 % 3 = 0 passes, while 12 % 5 = 2 raises a warning that some
                     // instalments may not be billed.
-                    if (Entity.PeriodicitaRinnovo % item.Periodicita != 0)
+                    if (item.Periodicita != 0 && Entity.PeriodicitaRinnovo % item.Periodicita != 0)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - La Periodicità di Fatturazione del Canone non è congruente con la Periodicità di Rinnovo del Contratto.\n Alcune rate potrebbero non essere fatturate.", -1, MessageType.Warning, item.NrRiga.ToString()));
                     }
