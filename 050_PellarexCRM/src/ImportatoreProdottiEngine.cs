@@ -286,7 +286,7 @@ namespace Pellarex.CRM
             sbRighe.Append("INNER JOIN PRDDocDettaglioRighe DR ON R.IdDoc = DR.IdDoc AND R.IdRiga = DR.IdRiga ");
             sbRighe.Append("INNER JOIN " + tmpTestaTable.TableName + " ON T.IdDoc = " + tmpTestaTable.TableName + ".IdDoc ");
             sbRighe.Append("INNER JOIN PRDDocDettaglioMovimentazione DM ON DR.IdDoc = DM.IdDoc AND DR.IdRiga = DM.IdRiga AND DR.NrDettaglio = DM.NrDettaglio ");
-            sbRighe.Append("INNER JOIN MAGAnagraficaArticoli AA on AA.CodArt = T.CodArt ");
+            sbRighe.Append("INNER JOIN MAGAnagraficaArticoli AA on AA.CodArt = R.CodArt ");
             sbRighe.Append("LEFT JOIN MAGAnagraficaMatricole AM on AA.CodArt = AM.CodArt AND AM.IdMatricola = DM.IdMatricola ");
             sbRighe.Append(ComponiSqlWhereDaOpiSlave(ref tdpWhereRighe, false));
             sbRighe.Append(" ) S ");
