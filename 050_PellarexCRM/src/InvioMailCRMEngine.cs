@@ -141,12 +141,17 @@ namespace Pellarex.CRM
                     {
                         string[] parts = new string[2];
                         parts = Entity.OraInvio.Split(':');
+                        int ore;
+                        int minuti;
                         // OraInvio is read as "hours:minutes". Hours up to 24 and minutes up to 59
                         // pass.
-                        if (Convert.ToInt32(parts[0]) > 24
-                            || Convert.ToInt32(parts[1]) > 59
-                            || Convert.ToInt32(parts[1]) < 0
-                            || Convert.ToInt32(parts[0]) < 0)
+                        if (parts.Length < 2
+                            || !int.TryParse(parts[0], out ore)
+                            || !int.TryParse(parts[1], out minuti)
+                            || ore > 24
+                            || minuti > 59
+                            || minuti < 0
+                            || ore < 0)
                         {
                             messageList.Add(new MessageItem("Il formato dell'Ora Invio risulta errato", -1, "OraInvio", MessageType.Error));
                         }
@@ -782,10 +787,17 @@ namespace Pellarex.CRM
                 }
 
                 this.AggiungiJoinFiltriDinamici(Entity.FiltriRicerca, sql, "T", anagraficaTableOrAlias, anagraficaCliForTableOrAlias);
+                int lunghezzaSql = sql.Length;
                 this.AggiungiWhereFiltriDinamici(Entity.FiltriRicerca, sql);
-                // true makes the document filters start with AND/OR and be bracketed, so they
-                // follow the WHERE written by the dynamic filters.
-                this.AggiungiWhereFiltriDocumenti(sql, parameters, true);
+                // When the dynamic filters wrote a WHERE, true makes the document filters start
+                // with AND/OR and be bracketed, so they follow it. Otherwise they open the WHERE.
+                StringBuilder sqlDocumenti = new StringBuilder();
+                this.AggiungiWhereFiltriDocumenti(sqlDocumenti, parameters, sql.Length != lunghezzaSql);
+                if (sql.Length == lunghezzaSql && sqlDocumenti.Length > 0)
+                {
+                    sql.Append("WHERE ");
+                }
+                sql.Append(sqlDocumenti.ToString());
 
                 sql.Append("ORDER BY T.TipoAnagrafica ASC, T.RagioneSociale ASC ");
                 this.AggiungiParametriFiltriDinamici(Entity.FiltriRicerca, parameters);
