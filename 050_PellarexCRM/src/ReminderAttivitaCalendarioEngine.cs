@@ -178,9 +178,8 @@ namespace Pellarex.CRM
                 // value is negative if the start is still in the future.
                 r.Scadenza = this.ComponiDescrizioneScadenza(Convert.ToInt32((DateTime.Now - reminder.StartDate).TotalMinutes), true);
 
-                // Minutes is only the 0–59 minute part of the gap, not the total: a gap of 1 hour
-                // 3 minutes counts as 3.
-                if ((reminder.StartDate - reminder.AlertTime.Add(reminder.InizioRemider)).Minutes > 5)
+                // TotalMinutes is the whole gap: a gap of 1 hour 3 minutes counts as 63.
+                if ((reminder.StartDate - reminder.AlertTime.Add(reminder.InizioRemider)).TotalMinutes > 5)
                 {
                     r.PostponiAttivita = Pellarex.Enum.ReminderAttivita.ItemConsiderare;
                 }
