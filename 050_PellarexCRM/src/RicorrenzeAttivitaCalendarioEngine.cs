@@ -202,10 +202,10 @@ namespace Pellarex.CRM
 
         case RecurrenceType.Yearly:
           Entity.TipoRicorrenza = TipoRicorrenza.Annuale;
-          // A positive DayNumber marks the fixed month-and-day form. Otherwise the rule is read as
+          // WeekOfMonth None marks the fixed month-and-day form. Otherwise the rule is read as
           // an Nth weekday of a month. Month is cast straight to RicorrenzaAnnualeMese, so that
           // enum's values must equal the scheduler's month numbers.
-          if (evento.RecurrenceInfo.DayNumber > 0)
+          if (evento.RecurrenceInfo.WeekOfMonth == WeekOfMonth.None)
           {
             Entity.MeseAnnuale = (RicorrenzaAnnualeMese)evento.RecurrenceInfo.Month;
             Entity.GiornoMeseAnnuale = evento.RecurrenceInfo.DayNumber;
@@ -399,7 +399,7 @@ namespace Pellarex.CRM
         case TipoRicorrenza.Annuale:
           evento.RecurrenceInfo.Type = RecurrenceType.Yearly;
           // Sub-option 0 means a fixed month and day. Periodicity is forced to 1, so the rule
-          // repeats every year. LeggiRicorrenza recognises this form by its positive DayNumber.
+          // repeats every year. LeggiRicorrenza recognises this form by its WeekOfMonth None.
           if (Entity.TipoRicorrenzaAnnuale==0)
           {
             evento.RecurrenceInfo.Month = (int) Entity.MeseAnnuale;
