@@ -762,7 +762,7 @@ namespace Pellarex.Intrastat
 						// rate of the registration date.
 						importoValuta = ControvalutaMonetaNonEuro(parametriGenerazione.CambioDocumento, divisaIntrastat, rigaDocumento.ImportoNettoRiga, parametriGenerazione.DataRegistrazione);
 					}
-					if (isDocumentoDDT)
+					if (!isDocumentoDDT)
 					{
 						if (!parametriGenerazione.NoIntraQuater)
 							GeneraServizi(ref testaIntrastat, rigaDocumento, importo, importoValuta, articolo, causale, nazione, isoAzienda, parametriIntrastat.SezioneDoganale);
