@@ -12,7 +12,7 @@ namespace Pellarex.ImportExport
     public class ImportXMLAnagraficheProdottiEntity : ImportXMLEntity
     {
         [DataMember()]
-        public string SchemaXSD { get; protected set; }
+        public new string SchemaXSD { get { return base.SchemaXSD; } protected set { base.SchemaXSD = value; } }
 
         protected override void OnIsValid(MessageList messageList)
         {
