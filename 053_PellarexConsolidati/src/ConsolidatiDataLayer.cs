@@ -174,15 +174,15 @@ namespace Pellarex.Consolidati
 
                             foreach(string col in nomiColonneExcel)
                             {
-                                // With duplicate headers the first one wins. Address[0] is the
-                                // first character of the address, so a header in C1 gives "C".
+                                // With duplicate headers the first one wins. The letters of the
+                                // address are kept, so a header in C1 gives "C" and in AA1 "AA".
                                 var item = rowHeader.First(r => r.Value != null && r.Value.Equals(col))
-                                                    .Address[0];
+                                                    .Address;
 
                                 // colonneExcel keeps the schema's row order;
                                 // GetRigaImportataScritture relies on this to pair each column
                                 // with its schema field by index.
-                                colonneExcel.Add(item.ToString());
+                                colonneExcel.Add(new string(item.TakeWhile(c => char.IsLetter(c)).ToArray()));
                             }
 
                             fileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(workSheet.Cells[1, 1, 1, workSheet.Dimension.End.Column]);
@@ -211,8 +211,8 @@ namespace Pellarex.Consolidati
                                 if(row == rowStart && string.IsNullOrEmpty(codDivisa))
                                 {
                                     codDivisaSchema = finalCounterItem.Divisa;
-                                    // A currency equal to the base currency is cleared, leaving an
-                                    // empty reference.
+                                    // A currency equal to the base currency is cleared; an empty
+                                    // reference then stands for the base currency.
                                     if(codDivisaSchema.Trim().ToLower() == CurrentUserContext.DivisaBase(UserContext.Current))
                                     {
                                         codDivisaSchema = string.Empty;
@@ -235,7 +235,7 @@ namespace Pellarex.Consolidati
 
                                 //confronto divisa
                                 if(!string.IsNullOrEmpty(finalCounterItem.Divisa) ?  //Se la divisa è presente dal file excel
-                                                    finalCounterItem.Divisa.ToLower() != codDivisaSchema.ToLower() : false)
+                                                    finalCounterItem.Divisa.ToLower() != (string.IsNullOrEmpty(codDivisaSchema) ? CurrentUserContext.DivisaBase(UserContext.Current) : codDivisaSchema).ToLower() : false)
                                 {
                                     finalCounterItem.MessageList.Add(new MessageItem("Divisa diversa da quella impostata", -1, MessageType.Error));
                                 }
