@@ -332,6 +332,9 @@ namespace Pellarex.Agenti
                         }
                         result.Add(item);
                     }
+                    idscaInt = 0;
+                    sumImportoProvvigione = 0;
+                    sumImportoProvvigioneVB = 0;
                     foreach (RigaScadenza scadenza in scadenzeChiusura)
                     {
                         idscaInt++;
@@ -344,7 +347,7 @@ namespace Pellarex.Agenti
                         i++;
                         item.IdRiga = i;
                         item.IdAnagrafica = TotaleProvvigioniGroup.IdAnagrafica;
-                        item.PercentualeIncidenza = importo * 100 / totaleFatturatoVB;
+                        item.PercentualeIncidenza = totaleFatturatoVB != 0 ? importo * 100 / totaleFatturatoVB : 100;
                         if (item.PercentualeIncidenza > 100) item.PercentualeIncidenza = 100;
                         item.ImportoProvvigione = cambioDocumento.ValutaBase.CalcolaPercentuale(TotaleProvvigioniGroup.ImportoProvvigione, item.PercentualeIncidenza);
                         item.ImportoProvvigioneVB = cambioDocumento.ValutaBase.CalcolaPercentuale(TotaleProvvigioniGroup.ImportoProvvigioneVB, item.PercentualeIncidenza);
