@@ -259,7 +259,7 @@ namespace Configurator
         {
 			get
             {
-                return 0;
+                return mItemType;
 			}
 			set
             {
