@@ -19,6 +19,7 @@ namespace Configurator
 		private List<FailedDatabaseCheckItem> mFailedDatabaseCheckList;
     #endregion
 
+    [DataMember]
     public List<FailedDatabaseCheckItem> FailedDatabaseCheckList
     {
       get => mFailedDatabaseCheckList;
