@@ -272,9 +272,9 @@ namespace Configurator
                 }
                 catch (Exception ex)
                 {
-                    // A failing status check is reported and polling continues. Each further
-                    // failure is reported again.
+                    // A failing status check is reported and polling stops.
                     exceptionCallback(ex);
+                    break;
                 }
             }
 
