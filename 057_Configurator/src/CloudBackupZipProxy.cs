@@ -21,14 +21,34 @@ namespace Configurator
             arg.Entity.FilePart = new BinaryFileEntity();
             arg.Entity.FilePart.Part = partNumber;
             // If the result is null or has no FileContent, neither callback runs.
-            ResultEntity e = arg.ServerCommand.ExecuteAction("GetFile", arg.Entity);
+            ResultEntity e;
+            try
+            {
+                e = arg.ServerCommand.ExecuteAction("GetFile", arg.Entity);
+            }
+            catch (Exception ex)
+            {
+                arg.Manager.EnableWCF = false;
+                exceptionCallback(ex);
+                return;
+            }
             if (e != null)
             {
                 if (e.Data.Contains("FileContent"))
                 {
                     // FileContent is a data-contract serialized string. Anything that is not a
                     // BinaryFileEntity is reported as a failure.
-                    BinaryFileEntity result = SerializeHelper.DataContractDeserialize(e.Data.Get<string>("FileContent")) as BinaryFileEntity;
+                    BinaryFileEntity result;
+                    try
+                    {
+                        result = SerializeHelper.DataContractDeserialize(e.Data.Get<string>("FileContent")) as BinaryFileEntity;
+                    }
+                    catch (Exception ex)
+                    {
+                        arg.Manager.EnableWCF = false;
+                        exceptionCallback(ex);
+                        return;
+                    }
                     if (result == null)
                     {
                         arg.Manager.EnableWCF = false;
