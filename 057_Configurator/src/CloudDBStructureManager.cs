@@ -136,6 +136,9 @@ namespace Configurator
                     SQLStandard.IsReadOnly = Entity.SQLType == SQLStandardType.None;
                     Entity.SqlInstruction = string.Empty;
                     break;
+                case nameof(Entity.DBSource):
+                    SqlType.IsReadOnly = Entity.DBSource == string.Empty;
+                    break;
                 // Choosing a standard item copies the definition returned by the modal into the
                 // instruction.
                 case nameof(Entity.SqlStardardItem):
