@@ -225,9 +225,9 @@ namespace Configurator
                 }
                 catch (Exception ex)
                 {
-                    // A failing status check is reported and polling continues. Each later failure
-                    // calls the callback again.
+                    // A failing status check is reported and polling stops.
                     exceptionCallback(ex);
+                    break;
                 }
             }
 
