@@ -724,9 +724,9 @@ namespace Configurator
         #region Eventi GPM
         private void DBSourceSlave_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
         {
-            // The browser for the slave company gets a parameter on DBSource equal to this
+            // The browser for the slave company gets a parameter on DBSource that excludes this
             // company's DBSource.
-            arg.Filters.Add(new DataParameter("pDBSources", "DBSource", "DBSources", DataType.String, Operator.Equal, Entity.DBSource));
+            arg.Filters.Add(new DataParameter("pDBSources", "DBSource", "DBSources", DataType.String, Operator.NotEqual, Entity.DBSource));
         }
         #endregion
     }
