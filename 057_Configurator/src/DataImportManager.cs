@@ -102,6 +102,7 @@ namespace Configurator
 
                     // Any destination change clears the source, so the source must be picked
                     // again. It stays read-only while the destination is blank.
+                    Entity.Source = string.Empty;
                     Entity.SourceDatabase = string.Empty;
                     if (string.IsNullOrWhiteSpace(Entity.Destination))
                     {
