@@ -14,6 +14,7 @@ namespace Configurator
     public class ImportSDKManager : UIManagerBase
     {
         protected ActionViewCommand mServerCommand;
+        private bool mUploadFailed;
         public ListViewControlDescriptor PackagesList { get; set; }
 
         public ImportSDKEntity Entity
@@ -32,7 +33,7 @@ namespace Configurator
 
         /// <summary>
         /// Returns the read messages so the caller can stop on errors. The entity is loaded from
-        /// the package only when the read gave neither errors nor warnings.
+        /// the package whenever the read gave no errors.
         /// </summary>
         private MessageList ReadZipContent()
         {
@@ -44,7 +45,7 @@ namespace Configurator
                 {
                     ClientCommand.ShowUserMessage(new TextItem("Analisi zip", -1), package.Messages);
                 }
-                else
+                if (!package.Messages.HasErrors)
                 {
                     Entity.Load(package);
                 }
@@ -204,6 +205,10 @@ namespace Configurator
                 if (!this.ReadZipContent().HasErrors)
                 {
                     this.UploadFile();
+                    if (mUploadFailed)
+                    {
+                        return;
+                    }
                     // Reset so a data-source choice from an earlier run is never sent again.
                     Entity.DBSourcedToUpdate = null;
                     if (Entity.EnableTestPackage)
@@ -266,6 +271,7 @@ namespace Configurator
                     ServerCommand = mServerCommand
                 };
                 EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.ManualReset);
+                mUploadFailed = false;
                 BinaryFileEntity.UploadAsync(Entity.ZipLocalFullPath, fileProxy, proxyArg, () =>
                 {
                     ewh.Set();
@@ -273,6 +279,7 @@ namespace Configurator
                 {
                     // The handle is released before the error is shown, so the waiting thread
                     // resumes even on failure.
+                    mUploadFailed = true;
                     ewh.Set();
                     ClientCommand.ShowUserMessage(ex);
                 });
