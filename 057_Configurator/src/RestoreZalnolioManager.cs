@@ -113,6 +113,7 @@ namespace Configurator
                 catch (Exception ex)
                 {
                     exceptionCallback(ex);
+                    break;
                 }
             }
             ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = false;
