@@ -291,10 +291,6 @@ namespace Configurator
                     }
                 }
             }
-            else
-            {
-                base.OnAction(action);
-            }
         }
     }
 }
