@@ -247,6 +247,8 @@ namespace Configurator
                 case nameof(Entity.ReportFileName):
                     // The extension check ignores case. On rejection the method returns, so folder
                     // and buffer keep their earlier values.
+                    if (String.IsNullOrEmpty(Entity.ReportFileName))
+                        return;
                     if (Path.GetExtension(Entity.ReportFileName).ToLower() != ".rpt")
                     {
                         var list = new MessageList();
