@@ -295,6 +295,10 @@ namespace Configurator
                     ReportFileListDescriptor.IsReadOnly = true;
                     ClientCommand.ShowUserMessage(new TextItem("Si è scelto di personalizzare una stampa di un Fincato, per personalizzarne i file RPT è necessario utilizzare la mashera di Personalizzazione dei Peldero.", -1));
                 }
+                else
+                {
+                    ReportFileListDescriptor.IsReadOnly = false;
+                }
             }
         }
 
@@ -355,7 +359,7 @@ namespace Configurator
                             case nameof(cfRow.File):
                                 // Scelto il file, questo viene validato, normalmente viene esteso dal nome del report Originale selezionato
                                 // tranne nel caso di personalizzazione estesa
-                                if (Path.GetExtension(cfRow.File).ToLower() != ".rpt")
+                                if ((Path.GetExtension(cfRow.File) ?? String.Empty).ToLower() != ".rpt")
                                 {
                                     MessageList list = new MessageList();
                                     list.Add(new MessageItem("Validi solo i file con estensione rpt!", -1, nameof(cfRow.File)));
