@@ -365,8 +365,9 @@ namespace Configurator
                     // saved only through Execute.
                     if (!current.IsToMap)
                         {
-                            Entity.CurrentOnlineDbSourceSeleceted = current.OnlineDBSourceFriendlyName;
+                            Entity.CurrentOnlineDbSourceSeleceted = current.OnlineDBSource;
                             mServerCommand.ExecuteAction("SaveMappingProperty", Entity);
+                            Entity.CurrentOnlineDbSourceSeleceted = string.Empty;
                         }
                         break;
                 }
