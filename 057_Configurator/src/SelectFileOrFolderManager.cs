@@ -63,7 +63,7 @@ namespace Configurator
                 Entity.Result = Entity.Path;
             }
             else
-                base.OnAllowAction(action);
+                base.OnAction(action);
         }
     }
 }
