@@ -25,8 +25,7 @@ namespace Configurator
             if (arg.IsFolder)
             {
 				var res = arg.ServerCommand.ExecuteAction("GetFolder", arg.Entity) as ResultEntity;
-				// A missing result or a missing FileContent ends the call without invoking either
-				// callback.
+				// A missing result or a missing FileContent is reported through exceptionCallback.
 				if (res != null && res.Data.Contains("FileContent"))
 				{
 					var data = SerializeHelper.DataContractDeserialize(res.Data.Get<string>("FileContent")) as BinaryFileEntity;
@@ -39,6 +38,10 @@ namespace Configurator
 					}
 
 					callback(data);
+				}
+				else
+				{
+					exceptionCallback(new Exception("Risposta del server senza contenuto"));
 				}
 			}
             else
@@ -55,6 +58,10 @@ namespace Configurator
 					}
 
 					callback(data);
+				}
+				else
+				{
+					exceptionCallback(new Exception("Risposta del server senza contenuto"));
 				}
 			}
 
