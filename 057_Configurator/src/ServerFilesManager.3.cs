@@ -21,7 +21,7 @@ namespace Configurator
 			arg.Entity.FilePart.Part = partNumber;
 
 			var res = arg.ServerCommand.ExecuteAction("GetFile", arg.Entity) as ResultEntity;
-			// With no result or no FileContent, neither callback runs.
+			// With no result or no FileContent, the exception callback runs.
 			if (res != null && res.Data.Contains("FileContent"))
 			{
 				// FileContent carries a data-contract serialized BinaryFileEntity as a string.
@@ -34,6 +34,12 @@ namespace Configurator
 				}
 
 				callback(data);
+			}
+			else
+			{
+				arg.Manager.EnableWCF = false;
+				exceptionCallback(new Exception("Nessun contenuto ricevuto dal server"));
+				return;
 			}
 
 			arg.Manager.EnableWCF = false;
