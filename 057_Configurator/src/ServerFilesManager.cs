@@ -312,19 +312,21 @@ namespace Configurator
 				// GetTempFileName creates an empty file, so the download writes over an existing
 				// file.
 				string zipFile = Path.GetTempFileName();
+				bool downloadFailed = false;
 				BinaryFileEntity.DownloadAsync(zipFile, proxy, serverFilesProxyArg, () =>
 				{							
 					ewh.Set();
 					return;
 				}, (ex) =>
 				{
+					downloadFailed = true;
 					ewh.Set();
 					ClientCommand.ShowUserMessage(ex);
 					return;
 				});
 				ewh.WaitOne();
 
-				if (File.Exists(zipFile))
+				if (!downloadFailed && File.Exists(zipFile))
 				{
 					string destination = null;
 					try
