@@ -136,11 +136,12 @@ namespace Configurator
 
 		private void InitMessageTimers()
 		{
+			UserContext userContext = UserContext.Current;
 			this.mReadFeedbackTimer = new Timer(5000);
-			this.mReadFeedbackTimer.Elapsed += (s, e) => ReadFeedbackTimer_Elapsed(UserContext.Current);
+			this.mReadFeedbackTimer.Elapsed += (s, e) => ReadFeedbackTimer_Elapsed(userContext);
 
 			this.mShowDataTimer = new Timer(200);
-			this.mShowDataTimer.Elapsed += (s, e) => ShowDataTimer_Elapsed(UserContext.Current);
+			this.mShowDataTimer.Elapsed += (s, e) => ShowDataTimer_Elapsed(userContext);
 			this.mMessages = new List<UpdateStructureLogItemEntity>();
 
 			this.mReadFeedbackTimer.Start();
