@@ -133,15 +133,18 @@ namespace Configurator
 							Entity.Feedbacks.Add(new UpdateStructureLogItemEntity() { Message = message.Text, MessageType = message.Type });
 						}
 						string strMessage = "Aggiornamento estensioni riuscito correttamente riavviare l'applicativo per rendere effettive le modifiche." + Environment.NewLine + "Continuare?";
-						ClientCommand.ShowUserMessage(new TextItem(strMessage), UserMessageButton.YesNo);
+						bool restart = ClientCommand.ShowUserMessage(new TextItem(strMessage), UserMessageButton.YesNo) == UserMessageResult.Yes;
 						ClientCommand.CustomCommand("WinEnableClose");
 						CloseWindow(true);
-						// Skip(1) drops the executable path, so the new instance gets the same
-						// arguments. Exit follows so the updated files are loaded by the new
-						// process.
-						string[] args = System.Environment.GetCommandLineArgs().Skip(1).ToArray();
-						ProcessHelper.RunProcess(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configurator.exe"), null, string.Join(" ", args));
-						Environment.Exit(0);
+						if (restart)
+						{
+							// Skip(1) drops the executable path, so the new instance gets the same
+							// arguments. Exit follows so the updated files are loaded by the new
+							// process.
+							string[] args = System.Environment.GetCommandLineArgs().Skip(1).ToArray();
+							ProcessHelper.RunProcess(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configurator.exe"), null, string.Join(" ", args));
+							Environment.Exit(0);
+						}
 					}
 				}
 			}
