@@ -1579,8 +1579,8 @@ namespace Pellarex.Vendite
 					// The linked agent is looked up in dettaglioAgenti, which already holds the
 					// lines added earlier in this loop. A linked agent's line is therefore built
 					// from an entry added before it.
-					decimal importoProvvigione = dettaglioAgenti.Where(a => a.IdAnagrafica == provvigioniAgente[i].IdLinkAgente).FirstOrDefault().ImportoProvvigione;
-					decimal importoProvvigioneVB = dettaglioAgenti.Where(a => a.IdAnagrafica == provvigioniAgente[i].IdLinkAgente).FirstOrDefault().ImportoProvvigioneVB;
+					decimal importoProvvigione = dettaglioAgenti.Where(a => a.IdRiga == riga.IdRiga && a.IdAnagrafica == provvigioniAgente[i].IdLinkAgente).FirstOrDefault().ImportoProvvigione;
+					decimal importoProvvigioneVB = dettaglioAgenti.Where(a => a.IdRiga == riga.IdRiga && a.IdAnagrafica == provvigioniAgente[i].IdLinkAgente).FirstOrDefault().ImportoProvvigioneVB;
 					rigaAgente.CalcolaProvvigione(cambioDocumentoEDI, importoProvvigione, importoProvvigioneVB, 0, 0, true);
 					rigaAgente.IdLinkAgente = provvigioniAgente[i].IdLinkAgente;
 				}
