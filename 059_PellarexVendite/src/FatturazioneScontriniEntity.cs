@@ -348,6 +348,7 @@ namespace Pellarex.Vendite
             }
         }
 
+        [DataMember]
         public TempTable ListaControlloPositivo
         {
             get { return mListaControlloPositivo; }
@@ -407,6 +408,7 @@ namespace Pellarex.Vendite
             }
         }
 
+        [DataMember]
         public TempTable1N EsitoNegativo
         {
             get { return mEsitoNegativo; }
