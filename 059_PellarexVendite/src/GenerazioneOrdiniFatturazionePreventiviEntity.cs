@@ -755,6 +755,8 @@ namespace Pellarex.Vendite
                 }
             }
         }
+
+        [DataMember]
         public TempTable ListaControlloPositivo
         {
             get
@@ -825,6 +827,8 @@ namespace Pellarex.Vendite
                 }
             }
         }
+
+        [DataMember]
         public TempTable1N EsitoNegativo
         {
             get
