@@ -208,13 +208,14 @@ namespace Pellarex.Vendite
 
         /// <summary>
         /// Same copy as the ClienteResult overload, except that ClienteSoggettoConai comes from
-        /// FlagSoggettoConai on the customer master record.
+        /// FlagSoggettoConai on the customer master record and ClienteFidoGestito is also set.
         /// </summary>
         public void SetEsenzioneConaiCliente(AnagraficaCliente cliente, bool clienteFidoGestito)
         {
             PercentualeEsenzioneConaiModificabile = cliente.PercentualeEsenzioneConaiModificabile;
             PercentualeEsenzioneConai = cliente.PercentualeEsenzioneConai;
             ClienteSoggettoConai = cliente.FlagSoggettoConai;
+            ClienteFidoGestito = clienteFidoGestito;
         }
 
         /// <summary>
