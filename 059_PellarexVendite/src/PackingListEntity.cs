@@ -921,7 +921,10 @@ namespace Pellarex.Vendite
             if (numerazioneDocumento.IsValid)
             {
                 NumerazioneDocumentoEDI = numerazioneDocumento;
-                NumeroDocumento = numerazioneDocumento.NumeroCompleto;
+                if (assegnaNumeroDocumento)
+                {
+                    NumeroDocumento = numerazioneDocumento.NumeroCompleto;
+                }
             }
             else
             {
@@ -1225,8 +1228,11 @@ namespace Pellarex.Vendite
                 // keeps 6 and its fulfilment detail is set to 6.
                 rigaDocSplit.QtaDettaglio -= rigaCollo.QtaDettaglio;
                 rigaDocSplit.QtaDettaglioBase -= rigaCollo.QtaDettaglioBase;
-                rigaDettaglioEvasione.QtaDettaglio = rigaDocSplit.QtaDettaglio;
-                rigaDettaglioEvasione.QtaDettaglioBase = rigaDocSplit.QtaDettaglioBase;
+                if (rigaDettaglioEvasione != null)
+                {
+                    rigaDettaglioEvasione.QtaDettaglio = rigaDocSplit.QtaDettaglio;
+                    rigaDettaglioEvasione.QtaDettaglioBase = rigaDocSplit.QtaDettaglioBase;
+                }
 
 
                 var rigaDoc = GetRigheDocumento<RigaDocumentoPackingList>().Where(a => a.IdRiga == rigaCollo.IdRiga).FirstOrDefault();
@@ -1404,8 +1410,11 @@ namespace Pellarex.Vendite
                     // is aligned to 6.
                     rigaFiglio.QtaDettaglio -= rigaCollo.QtaDettaglio;
                     rigaFiglio.QtaDettaglioBase -= rigaCollo.QtaDettaglioBase;
-                    rigaDettaglioEvasione.QtaDettaglio = rigaFiglio.QtaDettaglio;
-                    rigaDettaglioEvasione.QtaDettaglioBase = rigaFiglio.QtaDettaglioBase;
+                    if (rigaDettaglioEvasione != null)
+                    {
+                        rigaDettaglioEvasione.QtaDettaglio = rigaFiglio.QtaDettaglio;
+                        rigaDettaglioEvasione.QtaDettaglioBase = rigaFiglio.QtaDettaglioBase;
+                    }
 
                     //clono il dettaglio movimentazione dep2
 
@@ -1453,8 +1462,11 @@ namespace Pellarex.Vendite
                         // both sides of the transfer stay equal.
                         rigaFiglioDep2.QtaDettaglio -= rigaCollo.QtaDettaglio;
                         rigaFiglioDep2.QtaDettaglioBase -= rigaCollo.QtaDettaglioBase;
-                        rigaDettaglioEvasionedoc2.QtaDettaglio = rigaFiglioDep2.QtaDettaglio;
-                        rigaDettaglioEvasionedoc2.QtaDettaglioBase = rigaFiglioDep2.QtaDettaglioBase;
+                        if (rigaDettaglioEvasionedoc2 != null)
+                        {
+                            rigaDettaglioEvasionedoc2.QtaDettaglio = rigaFiglioDep2.QtaDettaglio;
+                            rigaDettaglioEvasionedoc2.QtaDettaglioBase = rigaFiglioDep2.QtaDettaglioBase;
+                        }
                     }
                 }
             }
