@@ -28,9 +28,9 @@ namespace Pellarex.Vendite
             {
                 if (mColliPackingList != value)
                 {
-                    RaiseNotifyPropertyChanging("DettagliMovimentazioneDaAssegnare");
+                    RaiseNotifyPropertyChanging("ColliPackingList");
                     mColliPackingList = value;
-                    RaiseNotifyPropertyChanged("DettagliMovimentazioneDaAssegnare");
+                    RaiseNotifyPropertyChanged("ColliPackingList");
                 }
             }
         }
