@@ -253,11 +253,11 @@ namespace Pellarex.Anagrafiche
             parameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione));
             parameters.Add(new DataParameter("@Pk", DataType.Int, pkValue));
 
-            dataDB.ExecuteStoredProc(spName, parameters);
+            dataDB.ExecuteStoredProc(dtResult, spName, parameters);
 
             if (dtResult.Rows.Count > 0)
             {
-                messageList.Add(new MessageItem("", Convert.ToInt32(parameters["@IdMessage"]), messageType));
+                messageList.Add(new MessageItem("", Convert.ToInt32(parameters["@IdMessage"].Value), messageType));
             }
 
             // The result reflects the whole messageList, so messages already in it before the call
