@@ -224,8 +224,8 @@ namespace Pellarex.ProduzioneAvanzata
         }
 
         /// <summary>
-        /// Command type and progress reason are the two inputs that AbilitaControlli depends on, so
-        /// a change to either recomputes which controls can be edited.
+        /// Command type, progress reason, order and phase row are the inputs that AbilitaControlli
+        /// depends on, so a change to any of them recomputes which controls can be edited.
         /// </summary>
         protected override void OnDataChanged(DataChangedEventArgs e)
         {
@@ -233,6 +233,8 @@ namespace Pellarex.ProduzioneAvanzata
             switch (e.Property)
             {
                 case nameof(Entity.TipoComandoProduzione):
+                case nameof(Entity.IdDocOrdineProduzione):
+                case nameof(Entity.IdRigaFase):
                     AbilitaControlli();
                     break;
 
@@ -250,6 +252,7 @@ namespace Pellarex.ProduzioneAvanzata
                     else
                     {
                         Entity.SetCausaleAvanzamento(null);
+                        AbilitaControlli();
                     }
                     break;
             }
