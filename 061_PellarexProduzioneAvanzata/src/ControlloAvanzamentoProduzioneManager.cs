@@ -396,11 +396,12 @@ namespace Pellarex.ProduzioneAvanzata
         }
 
         /// <summary>
-        /// currentItem must not be null, because IdDocumento is read without a check.
+        /// A null currentItem opens nothing.
         /// </summary>
         private void VisualizzaOPI(TestaOrdiniProduzione currentItem)
         {
-            this.ClientCommand.ShowCard("OrdineProduzione", currentItem.IdDocumento);
+            if (currentItem != null)
+                this.ClientCommand.ShowCard("OrdineProduzione", currentItem.IdDocumento);
         }
 
         /// <summary>
