@@ -822,7 +822,7 @@ namespace Pellarex.ProduzioneAvanzata
 			ArticoloDa_OP.IsReadOnly = !Entity.OrdiniProduzione;
 			ArticoloA_OP.IsReadOnly = !Entity.OrdiniProduzione;
 			ConsideraRevisioni_OP.IsReadOnly = !Entity.OrdiniProduzione || !Entity.GestioneRevisioni;
-			IdRevisioneProdottoFinito_OP.IsReadOnly = !Entity.ImpegniCliente || !Entity.ConsideraRevisioni_OP;
+			IdRevisioneProdottoFinito_OP.IsReadOnly = !Entity.OrdiniProduzione || !Entity.ConsideraRevisioni_OP;
 			Deposito_OP.IsReadOnly = !Entity.OrdiniProduzione;
 			ClasseOrdine_OP.IsReadOnly = !Entity.OrdiniProduzione;
 		}
@@ -1058,7 +1058,7 @@ namespace Pellarex.ProduzioneAvanzata
 					case "IsSelected":
 						if (rigaProposta.IsPropostaGenerataDaLavorazioneEsterna)
 						{
-							RigaPropostaAnalisiFabbisogni rigaPropostaLink = Entity.RigheProposteList.Where(a => a.IdProposta == rigaProposta.IdPropostaLink).First();
+							RigaPropostaAnalisiFabbisogni rigaPropostaLink = Entity.RigheProposteList.Where(a => a.IdProposta == rigaProposta.IdPropostaLink).FirstOrDefault();
 							if (rigaPropostaLink == null || (rigaPropostaLink.IsSelected != TempTableColumnIsSelected.Unselected &&
 								rigaPropostaLink.TipoProvenienza == TipoProvenienza.OrdiniProduzioneDaMPS &&
 								rigaPropostaLink.QuantitaProposta != 0))
