@@ -47,7 +47,7 @@ namespace Pellarex.Solleciti
             RigaSollecitiDaEliminare oSelezione = RigheSolleciti.CurrentItem as RigaSollecitiDaEliminare;
 
             // Opens the scheduled details of the selected reminder row in a modal.
-            if (action == StdUIActionViewCommandStrings.CMVisualizzaDettagli)
+            if (action == StdUIActionViewCommandStrings.CMVisualizzaDettagli && oSelezione != null)
             {
                 DettaglioScadenzeSollecitiParamEntity DSSPE = new DettaglioScadenzeSollecitiParamEntity();
                 DSSPE.IdSollecito = oSelezione.IdSollecito;
