@@ -39,7 +39,7 @@ namespace Pellarex.CRM
 
 			StringBuilder lQuery = new StringBuilder();
 
-			lQuery.Append("SELECT CRMContratti.IdDoc, CRMContratti.Descrizione, NumeroContratto, DataDisdetta, Disdettato, CodFornitura, DataRegistrazione, DataDecorrenza ");
+			lQuery.Append("SELECT DISTINCT CRMContratti.IdDoc, CRMContratti.Descrizione, NumeroContratto, DataDisdetta, Disdettato, CodFornitura, DataRegistrazione, DataDecorrenza ");
 			lQuery.Append(", CodCausaleAnaCom, CodCommessa, CodSottoCommessa, TipoContratto ");
 			lQuery.Append("FROM CRMContratti ");
 			if (parms.Contains("IdContratto"))
