@@ -426,8 +426,8 @@ namespace Pellarex.CRM
                     case TipoArticolo.Cespite:
                         return TipoRigaDocumento.Cespite;
                     case TipoArticolo.Combo:
-                        // A combo item maps to the Kit row type.
-                        return TipoRigaDocumento.Kit;
+                        // A combo item maps to the Combo row type.
+                        return TipoRigaDocumento.Combo;
                 }
             }
 
