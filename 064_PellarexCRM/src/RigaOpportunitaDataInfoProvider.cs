@@ -295,7 +295,8 @@ namespace Pellarex.CRM
 				System.Collections.Generic.List<string> campiEsclusi = new System.Collections.Generic.List<string>() { "IdListino" };
 				EntityMapper.Copy(mEntityInstance, rigaPromo, campiEsclusi);
 
-				rigaPromo.PrezziProdotto = mEntityInstance.PrezziProdotto;
+				rigaPromo.PrezziProdotto = new PrezziScontiProdottoRigaDocumento(mEntityInstance.PrezziProdotto.ValoreUnitario, mEntityInstance.PrezziProdotto.Sconto1, mEntityInstance.PrezziProdotto.Sconto2, mEntityInstance.PrezziProdotto.Sconto3, mEntityInstance.PrezziProdotto.Sconto4, mEntityInstance.PrezziProdotto.ScontoAValore, mEntityInstance.PrezziProdotto.ImportoSconto);
+				EntityMapper.Copy(mEntityInstance.PrezziProdotto, rigaPromo.PrezziProdotto, new System.Collections.Generic.List<string>());
 
 				decimal quantitaPagata = 0;
 				decimal quantitaOmaggio = 0;
