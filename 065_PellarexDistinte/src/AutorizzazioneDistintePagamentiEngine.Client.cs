@@ -150,11 +150,11 @@ namespace Pellarex.Distinte
                 
                 //COGScadenzeChiuse.
                 o.Clear();
-                // Updates the items whose IDScadenza is the LinkApertura of an item in a selected
-                // batch, so the linked opening items get the same state as the batch items.
+                // Updates the items whose IDScadenza and NrRata are the LinkApertura and RataApertura
+                // of an item in a selected batch, so the linked opening items get the same state as the batch items.
                 o.AppendFormat("UPDATE A SET A.StatoAutorizzScad = {0} ", s);
                 o.Append("FROM COGScadenze A ");
-                o.Append("INNER JOIN COGScadenze C ON A.IDScadenza = C.LinkApertura "); //COGScadenzeChiuse
+                o.Append("INNER JOIN COGScadenze C ON A.IDScadenza = C.LinkApertura AND A.NrRata = C.RataApertura "); //COGScadenzeChiuse
                 o.AppendFormat("INNER JOIN {0} Temp ON Temp.IdDistinta = C.IdDistinta ", this.Entity.DistinteDaAutorizzare.Master.TableName);
                 o.Append("WHERE IsSelected = 1");
                 db.ExecuteCommand(o.ToString());
