@@ -135,7 +135,7 @@ namespace Pellarex.Distinte
                     dataParams.Add(new DataParameter("@DataDistintaA", DataType.Date, Entity.DataDistintaA));
                 }
 
-                if (!string.IsNullOrWhiteSpace(Entity.NumeroDistintaDa)) 
+                if (!string.IsNullOrWhiteSpace(Entity.NumeroDistintaDa) || !string.IsNullOrWhiteSpace(Entity.NumeroDistintaA)) 
                 {
                    
                     // CodBetween returns the two bounds as a list, lower bound first, sized by the
