@@ -116,9 +116,9 @@ namespace Pellarex.Distinte
 				// The total is read before the row check below. Both queries share the same
 				// filter, so the total matches the rows fetched above.
 				decimal totaleScadenze = dtTotaliScadenze.Rows[0].GetField<decimal>("Totale");
-				// This leaves the whole method, not just this pass. Batch rows still to come in dt
-				// are not processed in this run.
-				if (dtScadenzeDistinta.Rows.Count == 0) return;
+				// This skips only the current batch. Batch rows still to come in dt are still
+				// processed in this run.
+				if (dtScadenzeDistinta.Rows.Count == 0) continue;
 
 				CreaPrimaNotaContabile(primaNota, distinta2, dtScadenzeDistinta, totaleScadenze);
 
@@ -946,6 +946,9 @@ namespace Pellarex.Distinte
 
 			this.CreaTestaPrimaNota(totaleDocumento, primaNota, rowTestaPrimaNota, "DFPN");
 
+			this.mImportoEffettiIncassatiDaStornareVB = 0;
+			this.mNrEffettiIncassatiDaStornare = 0;
+
 			RigaScadenza scadenza = new RigaScadenza();
 
 			foreach (DataRow rowScadenza in dtScadenzeSelected.Rows)
@@ -1527,7 +1530,7 @@ namespace Pellarex.Distinte
 							contoPortafoglioGeneraCom = banca.ContoContabileGeneraCom;
 							contoPortafoglioSezioneBilancio = banca.ContoContabileSezioneBilancio;
 							contoPortafoglioModelloRiparto = banca.ContoContabileModelloRiparto;
-							contoPortafoglioDataBlocco = banca.ContoportafoglioDataBlocco;
+							contoPortafoglioDataBlocco = banca.ContoContabileDataBlocco;
 						}
 						else
 						{
