@@ -277,8 +277,8 @@ namespace Pellarex.Distinte
             if (pdc.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && idAnagraficaRiga != 0)
             {
                 rigaContributi.IdAnagrafica = idAnagraficaRiga;
-                // The type is always set to Cliente, whatever operative type the account carries.
-                rigaContributi.TipoAnagrafica = TipoAnagraficaOperativa.Cliente;
+                // The type is taken from the operative type the account carries.
+                rigaContributi.TipoAnagrafica = pdc.TipoAnagrafica;
                 rigaContributi.GeneraScadenze = true;
                 Entity.EnasarcoGestitoCliFor = true;            //Se ho riga con anagrafica significa che Enasarco è calcolato per cliente/fornitore, quindi ho bisogno di avere la percipienti collegata e non solo il codice conto
             }
