@@ -343,7 +343,7 @@ namespace Pellarex.Distinte
                             TotaliChiusuraPercipienti totInailAzienda = totaliChiusuraInailAzienda.Find(a => a.Divisa == rigaChiusura.GetField<string>("CodDivisa"));
 
                             importo = CambioFisso.ValutaDocumento.Arrotonda(parcella.ContributoInailAzienda * tot);
-                            importoVB = CambioFisso.ValutaBase.Arrotonda(parcella.ContributoInailAziendaVB * tot);
+                            importoVB = CambioFisso.ValutaBase.Arrotonda(parcella.ContributoInailAziendaVB * totVB);
 
                             if (importo != 0.0m || importoVB != 0.0m)
                             {
