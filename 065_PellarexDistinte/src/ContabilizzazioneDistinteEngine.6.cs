@@ -43,8 +43,8 @@ namespace Pellarex.Distinte
 			else
 			{
 				primaNotaRigaContabile.CodiceConto = parametriAziendaConti.ContoAbbuoniPassivo;
-				primaNotaRigaContabile.GeneraMovimentoAnaliticoCDC = parametriAziendaConti.ContoAbbuoniPassivoGeneraCdc;
-				primaNotaRigaContabile.GeneraMovimentoAnaliticoCom = parametriAziendaConti.ContoAbbuoniPassivoGeneraCom;
+				primaNotaRigaContabile.GeneraMovimentoAnaliticoCDC = (parametriAziendaConti.ContoAbbuoniPassivoGeneraCdc && primaNota.GeneraMovimentoCentroDiCosto);
+				primaNotaRigaContabile.GeneraMovimentoAnaliticoCom = (parametriAziendaConti.ContoAbbuoniPassivoGeneraCom && primaNota.GeneraMovimentoCommessa);
 				primaNotaRigaContabile.SezioneBilancio = parametriAziendaConti.ContoAbbuoniPassivoSezioneBilancio;
 				primaNotaRigaContabile.CodModelloRiparto = parametriAziendaConti.ContoAbbuoniPassivoModelloRiparto;
 				primaNotaRigaContabile.ImportoDare = Math.Abs(arrotondamento);
