@@ -77,11 +77,11 @@ namespace Pellarex.Distinte
 		{
 			rigaContabile.ImportoDare = row.GetField<decimal>("ImportoDare");
 			rigaContabile.ImportoAvere = row.GetField<decimal>("ImportoAvere");
-			rigaContabile.ImportoDareVB = Math.Abs(cambio.ControvaloreVB(row.GetField<decimal>("ImportoDare")));
-			rigaContabile.ImportoAvereVB = Math.Abs(cambio.ControvaloreVB(row.GetField<decimal>("ImportoAvere")));
+			rigaContabile.ImportoDareVB = cambio.ControvaloreVB(row.GetField<decimal>("ImportoDare"));
+			rigaContabile.ImportoAvereVB = cambio.ControvaloreVB(row.GetField<decimal>("ImportoAvere"));
 
-			// Keeps the entry's running dare minus avere difference. The base-currency amounts are
-			// stored as absolute values.
+			// Keeps the entry's running dare minus avere difference. The base-currency amounts keep
+			// the sign of the currency amounts.
 			mScostamentoVB += rigaContabile.ImportoDareVB - rigaContabile.ImportoAvereVB;
 			mScostamento += rigaContabile.ImportoDare - rigaContabile.ImportoAvere;
 		}
