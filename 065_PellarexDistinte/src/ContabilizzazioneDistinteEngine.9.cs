@@ -178,11 +178,13 @@ namespace Pellarex.Distinte
                     }
                     else if (!((primanotaCont.IsValidated == true && messageList.HasErrors == false) && ((messageList.HasWarnings == true && Entity.WarningBloccanti == false) || (messageList.HasWarnings == false))))
                     {
-                        AggiornaEsito(esitoNegativo.Master.TableName, primanotaCont);
+                        tmpId = tmpId - 1;
+
+                        AggiornaEsito(esitoNegativo.Master.TableName, primanotaCont, tmpId);
 
                         for (int i = 0; i < messageList.Count; i++)
                         {
-                            AggiornaEsitoNegativoSlave(esitoNegativo.Slave.TableName, primanotaCont.IdPrimaNota, messageList[i].Text, messageList[i].Type);
+                            AggiornaEsitoNegativoSlave(esitoNegativo.Slave.TableName, tmpId, messageList[i].Text, messageList[i].Type);
                         }
                     }
                     else
