@@ -236,6 +236,7 @@ namespace Pellarex.Distinte
             string codContoClienteCorrente = string.Empty;
             DateTime dataScadenzaEffettoCorrente = DBHelper.NullDateValue;
             string numeroDistinta = string.Empty;
+            mConsentiSpese = false;
             mImportoEffettiInsolutiVB = 0;
             mImportoEffettiAttesaEsitoDaStornareVB = 0;
             mImportoEffettiIncassatiDaStornareVB = 0;
