@@ -214,6 +214,7 @@ namespace Pellarex.Distinte
             commandBuilder.AppendFormat("INNER JOIN {0} ON COGScadenze.IdScadenza = {0}.IdScadenza AND CogScadenze.NrRata = {0}.NrRata ", Entity.RigheScadenzeMS.Slave.TableName);
             commandBuilder.AppendFormat("WHERE {0}.TempTableColumnState = 3", Entity.RigheScadenzeMS.Slave.TableName);
             db.ExecuteCommand(commandBuilder.ToString());
+            commandBuilder.Clear();
 
             commandBuilder.Append("UPDATE COGScadenze ");
             // A missing customer bank on the temp row is written as 0, not NULL.
