@@ -563,7 +563,7 @@ namespace Pellarex.Distinte
             sbSql.Append("SaldoNettoVB =  CASE WHEN Chiu.ImportoDareVB >= Chiu.ImportoAvereVB ");
             sbSql.Append("THEN ");
             sbSql.Append("Chiu.ImportoDareVB - Chiu.ImportoAvereVB - IsNull(Chiu.ImportoIrpefVB,0) - IsNull(Chiu.EnasarcoPercVB,0)  ");
-            sbSql.Append("- dbo.STDArrotondaValoreUnitario(((IsNull(Chiu.ImportoInpsVB, 0)) / 3), Chiu.CodDivisa) ");
+            sbSql.Append("- dbo.STDArrotondaValoreUnitario(CASE WHEN IsNull(Ape.ImportoInpsVB,0) <> 0 AND IsNull(Chiu.ImportoInpsVB,0) <> 0 THEN P.ContributoPercVB *(dbo.STDArrotondaValoreUnitario(IsNull(Chiu.ImportoInpsVB,0), Chiu.CodDivisa)/dbo.STDArrotondaValoreUnitario(IsNull(Ape.ImportoInpsVB,0), Chiu.CodDivisa)) ELSE IsNUll(P.ContributoPercVB,0) END, Chiu.CodDivisa) ");
             sbSql.Append("- dbo.STDArrotondaValoreUnitario(CASE WHEN IsNull(Ape.ImportoInailVB,0) <> 0 AND IsNull(Chiu.ImportoInailVB,0) <> 0 THEN P.ContributoInailPercVB *(dbo.STDArrotondaValoreUnitario(IsNull(Chiu.ImportoInailVB,0), Chiu.CodDivisa)/dbo.STDArrotondaValoreUnitario(IsNull(Ape.ImportoInailVB,0), Chiu.CodDivisa)) ELSE IsNUll(P.ContributoInailPercVB,0) END, Chiu.CodDivisa) ");
             sbSql.Append("ELSE ");
             sbSql.Append("Chiu.ImportoDareVB - Chiu.ImportoAvereVB + IsNull(Chiu.ImportoIrpefVB,0) + IsNull(Chiu.EnasarcoPercVB,0)  ");
