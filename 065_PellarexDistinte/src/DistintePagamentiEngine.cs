@@ -104,9 +104,9 @@ namespace Pellarex.Distinte {
                     new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta)
                 );
 
-                // Added as a warning message, not as an error.
+                // Added as an error message, so the save does not proceed.
                 if (dt.Rows.Count != 0 && !String.IsNullOrEmpty(dt.Rows[0].GetField<string>("ClasseAutorizzazione"))) {
-                    messageList.Add(new MessageItem("La distinta precedentemente è stata salvata con una classe autorizzativa. Non è possibile eliminare la classe ", -1, MessageType.Warning));
+                    messageList.Add(new MessageItem("La distinta precedentemente è stata salvata con una classe autorizzativa. Non è possibile eliminare la classe ", -1, MessageType.Error));
                 }
             }
         }
