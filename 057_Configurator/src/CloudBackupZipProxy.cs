@@ -20,7 +20,7 @@ namespace Configurator
 
             arg.Entity.FilePart = new BinaryFileEntity();
             arg.Entity.FilePart.Part = partNumber;
-            // If the result is null or has no FileContent, neither callback runs.
+            // If the result is null or has no FileContent, the exception callback runs.
             ResultEntity e;
             try
             {
@@ -56,10 +56,13 @@ namespace Configurator
                         return;
                     }
                     callback(result);
+                    arg.Manager.EnableWCF = false;
+                    return;
                 }
             }
 
             arg.Manager.EnableWCF = false;
+            exceptionCallback(new Exception("Nessun contenuto ricevuto dal server"));
         }
 
         public void UploadAsync(BinaryFileEntity part, object proxyParams, Action callback, Action<Exception> exceptionCallback)

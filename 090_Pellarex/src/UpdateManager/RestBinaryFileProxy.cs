@@ -41,6 +41,10 @@ namespace UpdateManager
                         {
                             callback(HttpClientHelper.Get<BinaryFileEntity>(resp.Result));
                         }
+                        else
+                        {
+                            exceptionCallback(new Exception("Nessun contenuto ricevuto dal server: " + resp.Result.StatusCode));
+                        }
                     }
                     catch (Exception e)
                     {
