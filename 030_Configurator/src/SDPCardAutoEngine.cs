@@ -194,7 +194,7 @@ namespace Configurator
                     eCardAuto.Remove();
                     // A card with no ESCode entry is still deleted; the null-conditional skips the
                     // removal.
-                    xDoc.XPathSelectElement(string.Format("//ESCodes/ESCode[@ViewName='{0}']", Entity.Item))?.Remove();
+                    xDoc.XPathSelectElements("//ESCodes/ESCode").FirstOrDefault(e => (string)e.Attribute("ViewName") == Entity.Item)?.Remove();
                     break;
             }
             // The document is saved in every state, including states the switch does not handle.
@@ -300,7 +300,7 @@ namespace Configurator
             string viewName = Entity.Item;
             XElement eESCodes = SafeGetRootChild("ESCodes", xDoc);
             XElement escode = XDocumentHelper.SubstituteNode(
-                xDoc.XPathSelectElements(string.Format("//ESCodes/ESCode[@ViewName='{0}']", viewName)).FirstOrDefault(),
+                xDoc.XPathSelectElements("//ESCodes/ESCode").FirstOrDefault(e => (string)e.Attribute("ViewName") == viewName),
                 new XElement("ESCode", new XAttribute("ViewName", viewName)), eESCodes);
             XElement eLists = XDocumentHelper.AddNodeWithIndent(escode, new XElement("Lists"));
             XDocumentHelper.AddNodeWithIndent(eLists, new XElement("AddList",

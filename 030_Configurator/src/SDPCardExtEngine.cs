@@ -291,7 +291,7 @@ namespace Configurator
             XElement menuCollection = SafeGetRootChild("MenuItems", x);
 
 
-            XElement itemNode = x.XPathSelectElements($"//MenuItems/CardOverride[@ItemName='{Entity.Item}']").FirstOrDefault();
+            XElement itemNode = x.XPathSelectElements("//MenuItems/CardOverride").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(itemNode);
            
             String dbSource = String.Empty;

@@ -332,14 +332,14 @@ namespace Configurator
         protected override void Update(DataDB db)
         {
             XDocument doc = this.GetSDPConfigXML();
-            var itemDef = doc.XPathSelectElements($"//MenuItems/CardAuto[@ItemName='{Entity.Item}']").FirstOrDefault();
+            var itemDef = doc.XPathSelectElements("//MenuItems/CardAuto").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
 
             var itemType = "Lists";
             // A CardAuto item keeps its views under "Lists". Otherwise the CardOverride node is
             // used, and its views go under "ListExtensions".
             if (itemDef == null)
             {
-                itemDef = doc.XPathSelectElements($"//MenuItems/CardOverride[@ItemName='{Entity.Item}']").FirstOrDefault();
+                itemDef = doc.XPathSelectElements("//MenuItems/CardOverride").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
                 this.CheckSDPNode(itemDef);
                 itemType = "ListExtensions";
             }
