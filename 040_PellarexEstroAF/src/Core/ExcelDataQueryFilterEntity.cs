@@ -135,9 +135,6 @@ namespace Pellarex.EstroAF.Core
             }
         }
 
-        /// <summary>
-        /// Not copied by Clone.
-        /// </summary>
         [DataMember]
         public bool AddedByUser
         {
@@ -195,8 +192,7 @@ namespace Pellarex.EstroAF.Core
         #region IClonable members
 
         /// <summary>
-        /// Copies every value except AddedByUser, which is false in the copy. Value and OtherValue
-        /// are shared references, not copied objects.
+        /// Copies every value. Value and OtherValue are shared references, not copied objects.
         /// </summary>
         public override object Clone()
         {
@@ -209,6 +205,7 @@ namespace Pellarex.EstroAF.Core
                 Value = this.Value,
                 ViewName = this.ViewName,
                 IsMandatory = this.IsMandatory,
+                AddedByUser = this.AddedByUser,
                 DataType = this.DataType,
                 IsVisible = this.IsVisible
             };
