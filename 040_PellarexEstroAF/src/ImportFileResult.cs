@@ -4,6 +4,7 @@ namespace Pellarex.EstroAF;
 /// <summary>
 /// Entità riferita ad ogni risultato per riga presente all'interno del file importato tramite il motore di import
 /// </summary>
+[DataContract]
 public class ImportFileResult : AbstractBindableEntity
 {
     #region Property
