@@ -870,16 +870,19 @@ namespace Pellarex.Produzione
 				{
 					if (riga.IdDocumento != idDocAttuale)
 					{
+						this.CreaNuovaRigaSostituzioneDettagli(righeTotali, idDocAttuale, idRigaLettura, righeAggiuste, entityOP, idRigaLettura);
 						this.SalvaModificheORL(db, sql, idDocAttuale, righeAggiuste, engine, entityOP);
 
 						idDocAttuale = riga.IdDocumento;
 						entityOP = engine.ExecuteRead<OrdineProduzioneEntity>(idDocAttuale);
 						righeAggiuste = new List<int>();
+						idRigaLettura = riga.IdRiga;
+						nrMovimentazioneNew = 1;
 					}
 
 					if (riga.IdRiga != idRigaLettura)
 					{
-						nrMovimentazioneNew = this.CreaNuovaRigaSostituzioneDettagli(righeTotali, idDocAttuale, idRigaLettura, righeAggiuste, entityOP, riga.IdRiga);
+						nrMovimentazioneNew = this.CreaNuovaRigaSostituzioneDettagli(righeTotali, idDocAttuale, idRigaLettura, righeAggiuste, entityOP, idRigaLettura);
 						idRigaLettura = riga.IdRiga;
 					}
 

@@ -381,12 +381,15 @@ namespace Pellarex.Terzisti
                     //Il passaggio ad un nuovo documento si verifica quando non ci sono più righe da esaminare o la lista è stata ordinata per tipo documento
                     if (riga.IdDocumento != cIdDoc)
                     {
+                        CreaNuovaRigaSostituzioneDettagli(righeDettagliNuoviTotali, cIdDoc, cIdRiga, idRigheAggiunte, entityORL, cIdRiga);
                         SalvaModificheORL(db, sql, cIdDoc, idRigheAggiunte, engine, entityORL);
                         cIdDoc = riga.IdDocumento;
                         //Memorizzo l'oggetto Entity che rappresenta il tipo documento.
                         //Mi serve per l'aggiornamento dei dettagli di movimentazione.
                         entityORL = engine.ExecuteRead<OrdineDiLavorazioneEntity>(cIdDoc);
                         idRigheAggiunte = new List<int>();
+                        cIdRiga = riga.IdRiga;
+                        cNrDettaglioMov = 1;
                     }
 
                     //Controllo se si è cambiata riga di riferimento per aggiornate le righe già modificate
@@ -397,7 +400,7 @@ namespace Pellarex.Terzisti
                         // one work-order line must come one after another. The call returns 1,
                         // which restarts the numbering of the new movement details for the next
                         // line.
-                        cNrDettaglioMov = CreaNuovaRigaSostituzioneDettagli(righeDettagliNuoviTotali, cIdDoc, cIdRiga, idRigheAggiunte, entityORL, riga.IdRiga);
+                        cNrDettaglioMov = CreaNuovaRigaSostituzioneDettagli(righeDettagliNuoviTotali, cIdDoc, cIdRiga, idRigheAggiunte, entityORL, cIdRiga);
                         cIdRiga = riga.IdRiga;
                     }
 
@@ -556,19 +559,22 @@ namespace Pellarex.Terzisti
                     //Il passaggio ad un nuovo documento si verifica quando non ci sono più righe da esaminare o la lista è stata ordinata per tipo documento
                     if (riga.IdDocumento != cIdDoc)
                     {
+                        CreaNuovaRigaSostituzioneDettagli(righeDettagliNuoviTotali, cIdDoc, cIdRiga, idRigheAggiunte, entityORL, cIdRiga);
                         SalvaModificheORL(db, sql, cIdDoc, idRigheAggiunte, engine, entityORL);
                         cIdDoc = riga.IdDocumento;
                         //Memorizzo l'oggetto Entity che rappresenta il tipo documento.
                         //Mi serve per l'aggiornamento dei dettagli di movimentazione.
                         entityORL = engine.ExecuteRead<OrdineDiLavorazioneEntity>(cIdDoc);
                         idRigheAggiunte = new List<int>();
+                        cIdRiga = riga.IdRiga;
+                        cNrDettaglioMov = 1;
                     }
 
                     //Controllo se si è cambiata riga di riferimento per aggiornate le righe già modificate
                     //Il passaggio ad una nuova riga si verifica quando non ci sono più righe da esaminare o la lista è stata ordinata per tipo documento
                     if (riga.IdRiga != cIdRiga)
                     {
-                        cNrDettaglioMov = CreaNuovaRigaSostituzioneDettagli(righeDettagliNuoviTotali, cIdDoc, cIdRiga, idRigheAggiunte, entityORL, riga.IdRiga);
+                        cNrDettaglioMov = CreaNuovaRigaSostituzioneDettagli(righeDettagliNuoviTotali, cIdDoc, cIdRiga, idRigheAggiunte, entityORL, cIdRiga);
                         cIdRiga = riga.IdRiga;
                     }
 
