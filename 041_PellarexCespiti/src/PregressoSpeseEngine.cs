@@ -114,6 +114,9 @@ namespace Pellarex.Cespiti
 				// Both preparation steps only collect engines and quotas. Nothing is written if
 				// either step added a message, so one failing row blocks the whole save.
 				case "Save":
+					mCespitiDaCreareEngine.Clear();
+					mQuoteFiscaliList.Clear();
+					mQuoteCivilisticheList.Clear();
 					PreparaSalvataggioPregressoSpese(fResult);
 
 					PreparaCancellazionePregressoSpese(fResult);
