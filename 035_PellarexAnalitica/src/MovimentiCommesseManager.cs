@@ -377,13 +377,12 @@ namespace Pellarex.Analitica
 			{
 				case TipoRipartoAnalitico.Costo:
 					// Same sign on the header and row causale takes the absolute value, otherwise
-					// the amount is negated. With CostoVB -50: same sign gives 50, different sign
-					// gives 50 as well (-50 * -1). With CostoVB 50: same sign keeps 50, different
-					// sign gives -50.
-					currentRiga.CostoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.CostoVB) : (currentRiga.CostoVB * -1));
+					// the amount is forced negative. With CostoVB -50 or 50: same sign gives 50,
+					// different sign gives -50.
+					currentRiga.CostoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.CostoVB) : -Math.Abs(currentRiga.CostoVB));
 					break;
 				case TipoRipartoAnalitico.Ricavo:
-					currentRiga.RicavoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.RicavoVB) : (currentRiga.RicavoVB * -1));
+					currentRiga.RicavoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.RicavoVB) : -Math.Abs(currentRiga.RicavoVB));
 					break;
 			}
 			// Totals are recalculated inside RunWithoutNotification, as in the amount handler.
