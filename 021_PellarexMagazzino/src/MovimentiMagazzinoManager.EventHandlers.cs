@@ -1371,9 +1371,9 @@ namespace Pellarex.Magazzino
                 if (Entity.Impostazioni.AbilitaGestioneDateValidita)
                 {
                     if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
-                        arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND (DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+                        arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND ((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
                     else
-                        arg.Filters.ForceWherePattern += "(DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+                        arg.Filters.ForceWherePattern += "((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 
                     arg.Filters.Add(new DataParameter("DataFineValidita", PropertyNames.FineValidita, "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("DataFineValidita2", PropertyNames.FineValidita, "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));

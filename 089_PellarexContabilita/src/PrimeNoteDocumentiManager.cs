@@ -650,11 +650,11 @@ namespace Pellarex.Contabilita
             {
                 // The pattern names must match the DataParameter names added above, and
                 // IdAnagrafica appears only when a party is set.
-                arg.Filters.ForceWherePattern += "IdAnagrafica AND TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "IdAnagrafica AND TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
             else
             {
-                arg.Filters.ForceWherePattern += "TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
         }
 
@@ -697,11 +697,11 @@ namespace Pellarex.Contabilita
 
             if (Entity.IdAnagrafica != 0)
             {
-                arg.Filters.ForceWherePattern += "IdAnagrafica AND CodIva AND DichiarazionePrincipale AND TipoDichiarazione AND TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "IdAnagrafica AND CodIva AND DichiarazionePrincipale AND TipoDichiarazione AND TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
             else
             {
-                arg.Filters.ForceWherePattern += "CodIva AND DichiarazionePrincipale AND TipoDichiarazione AND TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "CodIva AND DichiarazionePrincipale AND TipoDichiarazione AND TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
         }
 

@@ -54,11 +54,11 @@ namespace Pellarex.Operativi
             {
                 // The pattern names IdAnagrafica only when the document has a party, which is the
                 // same condition that calls ImpostaFiltroDichiarazioneIntento above.
-                arg.Filters.ForceWherePattern += "IdAnagrafica AND TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "IdAnagrafica AND TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
             else
             {
-                arg.Filters.ForceWherePattern += "TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
         }
 
@@ -106,11 +106,11 @@ namespace Pellarex.Operativi
                 // The pattern names IdAnagrafica only under the same condition that calls
                 // ImpostaFiltroDichiarazioneIntento. Keep the two checks in step so the pattern
                 // never names a filter that was not set up.
-                arg.Filters.ForceWherePattern += "IdAnagrafica AND CodIva AND TipoDichiarazione AND DichiarazionePrincipale AND TipoAnagrafica AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "IdAnagrafica AND CodIva AND TipoDichiarazione AND DichiarazionePrincipale AND TipoAnagrafica AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
             else
             {
-                arg.Filters.ForceWherePattern += "TipoAnagrafica AND CodIva AND TipoDichiarazione AND DichiarazionePrincipale AND DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento)";
+                arg.Filters.ForceWherePattern += "TipoAnagrafica AND CodIva AND TipoDichiarazione AND DichiarazionePrincipale AND (DichiarazioneAnnullataNO OR (DichiarazioneAnnullataSI AND DataAnnullamento))";
             }
         }
         #endregion
