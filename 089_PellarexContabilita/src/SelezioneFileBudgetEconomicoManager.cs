@@ -90,9 +90,7 @@ namespace Pellarex.Contabilita
 
         protected override MessageList OnBeforeAction(string action)
         {
-            base.OnAction(action);
-
-            MessageList msgList = new MessageList();
+            MessageList msgList = base.OnBeforeAction(action) ?? new MessageList();
 
             if (action == "Ok")
             {
