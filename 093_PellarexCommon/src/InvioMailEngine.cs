@@ -161,8 +161,10 @@ namespace Pellarex.Common
                                 string[] words;
 
                                 words = Entity.OraInvio.Split(':');
+                                int ore;
+                                int minuti;
 
-                                if ((Convert.ToInt32(words[0]) > 24) || (Convert.ToInt32(words[1]) > 59) || (Convert.ToInt32(words[1]) < 0) || (Convert.ToInt32(words[0]) < 0))         
+                                if (words.Length < 2 || !int.TryParse(words[0], out ore) || !int.TryParse(words[1], out minuti) || (ore > 24) || (minuti > 59) || (minuti < 0) || (ore < 0))         
                                     messageList.Add(new MessageItem("Il formato dell'Ora Invio risulta errato", -1, nameof(Entity.OraInvio), MessageType.Error));
                             }
 

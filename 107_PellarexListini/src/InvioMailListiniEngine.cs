@@ -105,9 +105,13 @@ namespace Pellarex.Listini
                 {
                     string[] oraRaggruppamenti = new string[2];
                     oraRaggruppamenti = Entity.OraInvio.Split(':');
-                    if ((Convert.ToInt32(oraRaggruppamenti[0]) > 24 ||
-                         Convert.ToInt32(oraRaggruppamenti[1]) > 59 || Convert.ToInt32(oraRaggruppamenti[1]) < 0 ||
-                         Convert.ToInt32(oraRaggruppamenti[0]) < 0))
+                    int ore;
+                    int minuti;
+                    if ((oraRaggruppamenti.Length < 2 ||
+                         !int.TryParse(oraRaggruppamenti[0], out ore) || !int.TryParse(oraRaggruppamenti[1], out minuti) ||
+                         ore > 24 ||
+                         minuti > 59 || minuti < 0 ||
+                         ore < 0))
                     {
                         messageList.Add(new MessageItem("Il formato dell'Ora Invio risulta errato",
                             -1, nameof(Entity.OraInvio), MessageType.Error));
