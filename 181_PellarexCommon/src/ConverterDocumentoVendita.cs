@@ -410,12 +410,12 @@ namespace Pellarex.Common
                     else
                     {
                         // The base here is not the line amount: it is the ImportoProvvigione and
-                        // ImportoProvvigioneVB of the first destination detail, from any row,
+                        // ImportoProvvigioneVB of the first destination detail of this row
                         // whose IdAnagrafica equals IdLinkAgente, with zero CONAI amounts. A
                         // linked agent's commission is therefore worked out on another agent's
                         // commission, read as that detail stands when this loop reaches it.
-                        decimal percProvvigioneConai = ((DocumentoVenditaEntity)this.mEntityDestinazione).DettaglioAgentiEDI.Where(a => a.IdAnagrafica == rigaDettaglioAgenti.IdLinkAgente).FirstOrDefault().ImportoProvvigione;
-                        decimal percProvvigioneConaiVB = ((DocumentoVenditaEntity)this.mEntityDestinazione).DettaglioAgentiEDI.Where(a => a.IdAnagrafica == rigaDettaglioAgenti.IdLinkAgente).FirstOrDefault().ImportoProvvigioneVB;
+                        decimal percProvvigioneConai = ((DocumentoVenditaEntity)this.mEntityDestinazione).DettaglioAgentiEDI.Where(a => a.IdRiga == riga.IdRiga && a.IdAnagrafica == rigaDettaglioAgenti.IdLinkAgente).FirstOrDefault().ImportoProvvigione;
+                        decimal percProvvigioneConaiVB = ((DocumentoVenditaEntity)this.mEntityDestinazione).DettaglioAgentiEDI.Where(a => a.IdRiga == riga.IdRiga && a.IdAnagrafica == rigaDettaglioAgenti.IdLinkAgente).FirstOrDefault().ImportoProvvigioneVB;
                         rigaDettaglioAgenti.CalcolaProvvigione(mEntitySorgenteVendita.CambioDocumentoEDI, percProvvigioneConai, percProvvigioneConaiVB, decimal.Zero, decimal.Zero, true);
                     }
                 }
