@@ -1626,7 +1626,10 @@ namespace Pellarex.Magazzino
             if (numerazioneDocumento.IsValid)
             {
                 NumerazioneDocumentoEDI = numerazioneDocumento;
-                NumeroDocumento = numerazioneDocumento.NumeroCompleto;
+                if (assegnaNumeroDocumento)
+                {
+                    NumeroDocumento = numerazioneDocumento.NumeroCompleto;
+                }
             }
             else
             {
