@@ -1455,6 +1455,7 @@ namespace Pellarex.Vendite
 		#endregion
 		#region EsitoNegativo
 
+		[DataMember]
 		public TempTable1N EsitoNegativo
 		{
 			get
