@@ -592,7 +592,7 @@ namespace Pellarex.Intrastat
 		{
 			if (rigaServizi.NumeroRiga == 0)
 			{
-				rigaServizi.NumeroRiga = (short)Entity.RigheIntrastatServizi.Count();
+				rigaServizi.NumeroRiga = (short)(Entity.RigheIntrastatServizi.Max(a => (int)a.NumeroRiga) + 1);
 			}
 		}
 		/// <summary>
