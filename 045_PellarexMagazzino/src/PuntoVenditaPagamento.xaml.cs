@@ -252,8 +252,8 @@ namespace Pellarex.Magazzino
 
                             });
 
-                        ewh.Reset();
                         ewh.WaitOne();
+                        ewh.Dispose();
                     }, mCTS.Token);
                 }
                 else
@@ -440,6 +440,7 @@ namespace Pellarex.Magazzino
                                 tbxVersatoBuonoPasto.Text = entityResult.Data["Versato"].ToString();
                                 importoBuono = entityResult.Data["ImportoBuono"].ToString();
                                 numeroBuoni = entityResult.Data["NumeroBuoni"].ToString();
+                                ImpostaTipoPagamento("BuonoPasto", false);
                                 ImpostaTipoPagamento("BuonoPasto", ((Convert.ToDecimal(entityResult.Data["Versato"].ToString()) > 0) ? true : false));
                                 CalcoloResiduo();
                                 AbilitaCodiceLotteria();
