@@ -415,6 +415,7 @@ namespace Pellarex.Common
 			this.GridRigheDettagliMaster.HiddenColumns.Add("Lotto");
 			this.GridRigheDettagliMaster.HiddenColumns.Add("LottoAuto");
 			this.GridRigheDettagliMaster.HiddenColumns.Add("Matricola");
+			this.GridRigheDettagliMaster.HiddenColumns.Add("MatricolaAuto");
 			this.GridRigheDettagliMaster.HiddenColumns.Add("MatricolaEsterna");
 			this.GridRigheDettagliMaster.HiddenColumns.Add("Anno");
 
