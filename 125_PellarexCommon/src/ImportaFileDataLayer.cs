@@ -471,10 +471,9 @@ namespace Pellarex.Common
 
                                 default:
                                     // Requires a row-1 cell with exactly this text, since First
-                                    // throws when none matches. Only the first character of the
-                                    // address is kept ("C1" gives "C"), so headers found this way
-                                    // must lie within columns A to Z.
-                                    NomiColonne.Add(headers.First(h => (h.Value ?? string.Empty).Equals(nomeHeader)).Address[0].ToString());
+                                    // throws when none matches. The letters of the address are
+                                    // kept ("C1" gives "C", "AA1" gives "AA").
+                                    NomiColonne.Add(new string(headers.First(h => (h.Value ?? string.Empty).Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                                     break;
                             }
                         }
@@ -575,9 +574,9 @@ namespace Pellarex.Common
                         foreach (var nomeHeader in NomiCampi)
                         {
                             // Column letters are kept in schema order, so the row parser can pair
-                            // the n-th schema row with the n-th letter. Only the first character
-                            // of the address is taken, so headers must lie within columns A to Z.
-                            NomiColonne.Add(headers.First(h => h.Value.Equals(nomeHeader)).Address[0].ToString());
+                            // the n-th schema row with the n-th letter. All the letters of the
+                            // address are taken, so "AA1" gives "AA".
+                            NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -666,7 +665,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(headers.First(h => h.Value.Equals(nomeHeader)).Address[0].ToString());
+                            NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -777,7 +776,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                             NomiColonne.Add(headers.First(h => h.Value.Equals(nomeHeader)).Address[0].ToString());
+                             NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -878,7 +877,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(headers.First(h => h.Value.Equals(nomeHeader)).Address[0].ToString());
+                            NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -976,7 +975,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address[0].ToString());
+                            NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -1118,7 +1117,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address[0].ToString());
+                            NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -1229,7 +1228,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address[0].ToString());
+                            NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
