@@ -1,15 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Agenti;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.Scadenziario;
 using Pellarex.Tests.Core;
 using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>An agent's discount and commission on a sales row (154), and the commission matrix card checked by its engine (145).</summary>
+    /// <summary>An agent's discount and commission on a sales row (154), its split over the deadlines (054), and the commission matrix card checked by its engine (145).</summary>
     public class AgentiTests
     {
         [Fact]
@@ -24,6 +27,23 @@ namespace Pellarex.Tests.Business
 
             Assert.Equal(12m, agente.ImportoSconto);
             Assert.Equal(48.40m, agente.ImportoProvvigione);
+        }
+
+        [Fact]
+        public void The_commission_on_the_closing_deadlines_adds_up_to_the_agents_commission_as_on_the_opening_ones()
+        {
+            var euro = new Valuta { NumeroDecimali = 2, ArrotondamentoTipo = TipoArrotondamento.AverageCurrency };
+            var cambio = new Cambio(euro, euro, 1m, new DateTime(2026, 3, 2), false);
+            var agenti = new List<RigaDettaglioAgenti> { new RigaDettaglioAgenti { IdAnagrafica = 7, ImportoProvvigione = 100m, ImportoProvvigioneVB = 100m } };
+            var apertura = new[] { 333.33m, 333.33m, 333.34m }.Select((importo, i) => new RigaScadenza { IdScadenza = i + 1, NumeroRata = (short)(i + 1), ImportoDare = importo }).ToList();
+            var chiusura = new[] { 333.33m, 333.33m, 333.34m }.Select((importo, i) => new RigaScadenza { IdScadenza = i + 11, NumeroRata = (short)(i + 1), ImportoAvere = importo }).ToList();
+            // As DocumentoVenditaEngine's CreateDataLayer makes it.
+            var dataLayer = (ScadenzaProvvigioneDataLayer)TypeHelper.CreateNonPublic("Pellarex.Agenti.ScadenzaProvvigioneDataLayer, Pellarex.Business", "ScadenzaProvvigioneDataLayer");
+
+            var righe = dataLayer.EstraiProvvigioneAgenti(agenti, apertura, chiusura, cambio, 1000m, 0m);
+
+            Assert.Equal(new[] { 33.33m, 33.33m, 33.34m }, righe.Where(r => r.IdScadenza < 10).Select(r => r.ImportoProvvigione));
+            Assert.Equal(new[] { 33.33m, 33.33m, 33.34m }, righe.Where(r => r.IdScadenza > 10).Select(r => r.ImportoProvvigione));
         }
 
         [Fact]

@@ -49,5 +49,14 @@ namespace Pellarex.Tests.Programs
                 Assert.Single(Directory.GetFiles(Path.Combine(logPath, "ConnettoreFluida")));
             }
         }
+
+        [Fact]
+        public void ConnettoreFluida_exits_300_when_it_gets_too_few_arguments()
+        {
+            using (var runner = new ProgramRunner())
+            {
+                Assert.Equal(ProgramRunner.ExitCode(300), runner.Run("ConnettoreFluida", null, "127.0.0.1:" + FakeAppServer.FreePort(), "DBF"));
+            }
+        }
     }
 }
