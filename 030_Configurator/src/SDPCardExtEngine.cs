@@ -291,7 +291,7 @@ namespace Configurator
             XElement menuCollection = SafeGetRootChild("MenuItems", x);
 
 
-            XElement itemNode = x.XPathSelectElements($"//MenuItems/CardOverride[@ItemName='{Entity.Item}']").FirstOrDefault();
+            XElement itemNode = x.XPathSelectElements("//MenuItems/CardOverride").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
             CheckSDPNode(itemNode);
            
             String dbSource = String.Empty;
@@ -334,7 +334,7 @@ namespace Configurator
                         newExtend = XDocumentHelper.AddNodeWithIndent(newEntityExtensions, new XElement("Extend",
                             new XAttribute("Table", Entity.MasterTable)));
 
-                        foreach (var slave00Field in Entity.PanelControls.Where(a => a.Table == Entity.MasterTable))
+                        foreach (var slave00Field in Entity.PanelControls.Where(a => String.IsNullOrWhiteSpace(a.Table)))
                         {
                             XElement newAddProperty = XDocumentHelper.AddNodeWithIndent(newExtend, new XElement("AddProperty",
                             new XAttribute("Field", slave00Field.FieldName),

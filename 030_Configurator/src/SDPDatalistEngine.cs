@@ -332,14 +332,14 @@ namespace Configurator
         protected override void Update(DataDB db)
         {
             XDocument doc = this.GetSDPConfigXML();
-            var itemDef = doc.XPathSelectElements($"//MenuItems/CardAuto[@ItemName='{Entity.Item}']").FirstOrDefault();
+            var itemDef = doc.XPathSelectElements("//MenuItems/CardAuto").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
 
             var itemType = "Lists";
             // A CardAuto item keeps its views under "Lists". Otherwise the CardOverride node is
             // used, and its views go under "ListExtensions".
             if (itemDef == null)
             {
-                itemDef = doc.XPathSelectElements($"//MenuItems/CardOverride[@ItemName='{Entity.Item}']").FirstOrDefault();
+                itemDef = doc.XPathSelectElements("//MenuItems/CardOverride").FirstOrDefault(e => (string)e.Attribute("ItemName") == Entity.Item);
                 this.CheckSDPNode(itemDef);
                 itemType = "ListExtensions";
             }
@@ -859,14 +859,18 @@ namespace Configurator
             // New added views get ids counting up from the highest configured id.
             int listIdSDP = config.Views.Max(a => a.ListIdSDP);
 
-            // Template for new views: the standard view named like the item or, when there is no
-            // standard view, the first row.
+            // Template for new views: the standard view named like the item, else the first
+            // standard view or, when there is no standard view, the first row.
             var existingView = entity.TagDatalists.FirstOrDefault(a => a.Name.ToLower() == itemName.ToLower() && a.Tipo == DataListTypeEnum.Standard);
             if (existingView == null)
             {
                 if (!entity.TagDatalists.Any(a => a.Tipo == DataListTypeEnum.Standard))
                 {
                     existingView = entity.TagDatalists.First();
+                }
+                else
+                {
+                    existingView = entity.TagDatalists.First(a => a.Tipo == DataListTypeEnum.Standard);
                 }
             }
 

@@ -258,6 +258,8 @@ namespace Pellarex.Analitica
 		protected virtual void RigheMovimentoAnalitico_CurrentPositionChanged(CurrentPositionArg arg)
 		{
 			var currentRiga = arg.CurrentItem as RigaMovimentoAnaliticoCommessa;
+			if (currentRiga == null)
+				return;
 
 			// A row with no type inherits the header type when it becomes current, before the
 			// lookup views are switched.
@@ -300,7 +302,7 @@ namespace Pellarex.Analitica
 							// end on or after it; no bounds at all. Each parameter name may appear
 							// only once in the pattern, so the columns that are compared twice get
 							// a second name ending in 2.
-							arg.Filters.ForceWherePattern += "AND (DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+							arg.Filters.ForceWherePattern += "AND ((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 						}
 						else
 						{
@@ -375,13 +377,12 @@ namespace Pellarex.Analitica
 			{
 				case TipoRipartoAnalitico.Costo:
 					// Same sign on the header and row causale takes the absolute value, otherwise
-					// the amount is negated. With CostoVB -50: same sign gives 50, different sign
-					// gives 50 as well (-50 * -1). With CostoVB 50: same sign keeps 50, different
-					// sign gives -50.
-					currentRiga.CostoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.CostoVB) : (currentRiga.CostoVB * -1));
+					// the amount is forced negative. With CostoVB -50 or 50: same sign gives 50,
+					// different sign gives -50.
+					currentRiga.CostoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.CostoVB) : -Math.Abs(currentRiga.CostoVB));
 					break;
 				case TipoRipartoAnalitico.Ricavo:
-					currentRiga.RicavoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.RicavoVB) : (currentRiga.RicavoVB * -1));
+					currentRiga.RicavoVB = (seg == segCurrentRiga ? Math.Abs(currentRiga.RicavoVB) : -Math.Abs(currentRiga.RicavoVB));
 					break;
 			}
 			// Totals are recalculated inside RunWithoutNotification, as in the amount handler.
@@ -413,11 +414,11 @@ namespace Pellarex.Analitica
 				{
 					if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
 					{
-						arg.Filters.ForceWherePattern += "AND (DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+						arg.Filters.ForceWherePattern += "AND ((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 					}
 					else
 					{
-						arg.Filters.ForceWherePattern += "(DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
+						arg.Filters.ForceWherePattern += "((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 					}
 					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 					arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));

@@ -252,8 +252,8 @@ namespace Pellarex.Magazzino
 
                             });
 
-                        ewh.Reset();
                         ewh.WaitOne();
+                        ewh.Dispose();
                     }, mCTS.Token);
                 }
                 else
@@ -416,6 +416,7 @@ namespace Pellarex.Magazzino
                                 // remainder is recomputed from all boxes, and the lottery field
                                 // depends on the slots that were just updated. A returned zero
                                 // releases the type instead of assigning it.
+                                ImpostaTipoPagamento(azione, false);
                                 ImpostaTipoPagamento(azione, ((Convert.ToDecimal(entityResult.Data["Versato"].ToString()) > 0) ? true : false));
                                 CalcoloResiduo();
                                 AbilitaCodiceLotteria();
@@ -439,6 +440,7 @@ namespace Pellarex.Magazzino
                                 tbxVersatoBuonoPasto.Text = entityResult.Data["Versato"].ToString();
                                 importoBuono = entityResult.Data["ImportoBuono"].ToString();
                                 numeroBuoni = entityResult.Data["NumeroBuoni"].ToString();
+                                ImpostaTipoPagamento("BuonoPasto", false);
                                 ImpostaTipoPagamento("BuonoPasto", ((Convert.ToDecimal(entityResult.Data["Versato"].ToString()) > 0) ? true : false));
                                 CalcoloResiduo();
                                 AbilitaCodiceLotteria();
