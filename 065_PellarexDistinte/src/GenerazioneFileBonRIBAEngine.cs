@@ -184,7 +184,8 @@ namespace Pellarex.Distinte
                 generazioneFileBonificiDistinta.NomeFile = rootFile + "_" + row.NumeroDistinta.Replace("/", "_") + "_" + row.CodClasse.Replace("\\", " ") + ".rib";
               }
             }
-            listFileDaGenerare.Add(generazioneFileBonificiDistinta);
+            if (msgGeneraDistinta.IsEmpty)
+              listFileDaGenerare.Add(generazioneFileBonificiDistinta);
           }
 
           // An empty message list is the only success test. A successful slip is recorded as
