@@ -348,7 +348,7 @@ namespace Pellarex.Distinte
             query.Append("AND M.RagioneSociale = T.RagioneSociale ");
             query.Append("AND M.StatoEffetto = T.StatoEffetto ");
             query.Append("AND M.CodConto = T.CodConto ");
-            query.Append("AND M.IdBancaCliente = T.IdBancaCliente ");
+            query.Append("AND M.IdBancaCliente = IsNull(T.IdBancaCliente,0) ");
             // IsNull on both sides makes a missing bank description, ABI or CAB on both rows
             // compare as equal. A plain = never matches NULL.
             query.Append("AND IsNull(M.DescrizioneBancaCliente,'') = IsNull(T.BancaCliente,'') ");
@@ -378,7 +378,7 @@ namespace Pellarex.Distinte
             query.AppendFormat("AND {0}.RagioneSociale = {1}.RagioneSociale ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
             query.AppendFormat("AND {0}.StatoEffetto = {1}.StatoEffetto ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
             query.AppendFormat("AND {0}.CodConto = {1}.CodConto ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
-            query.AppendFormat("AND {0}.IdBancaCliente = {1}.IdBancaCliente ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
+            query.AppendFormat("AND {0}.IdBancaCliente = IsNull({1}.IdBancaCliente,0) ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
             query.AppendFormat("AND IsNull({0}.DescrizioneBancaCliente,'') = IsNull({1}.BancaCliente,'') ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
             query.AppendFormat("AND IsNull({0}.Abi,'') = IsNull({1}.Abi,'') ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
             query.AppendFormat("AND IsNull({0}.Cab,'') = IsNull({1}.Cab,'') ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
