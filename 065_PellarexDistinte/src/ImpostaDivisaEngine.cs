@@ -73,6 +73,7 @@ namespace Pellarex.Distinte
             }
 
             sb.AppendFormat("From {0} ", Entity.RigheScadenze.Slave.TableName);
+            sb.Append(" WHERE TempTableColumnState <> 3 ");
 
             DataDB db = DataDBFactory.DBCreate();
             AggiornaDistintaResult result = db.ExecuteRead<AggiornaDistintaResult>(sb.ToString());
