@@ -329,6 +329,7 @@ namespace Pellarex.Contabilita
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
             pars.Add(new DataParameter("@isSplitPayment", DataType.Boolean, isSplitPayment));
             pars.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
+            if (isSplitPayment) pars.Add(new DataParameter("@dataInizioSP", DataType.Date, parAzienda.DataInizioSplitPayment));
 
             StringBuilder sqlRighe = new StringBuilder();
             switch (tipoRegistro)
@@ -604,7 +605,7 @@ namespace Pellarex.Contabilita
                 List<DettaglioProporzioneMargine> elenco = DataDBFactory.DBCreate().ExecuteRead<List<DettaglioProporzioneMargine>>(select.ToString(), pars);
                 // The stored rows for this anno and periodo are deleted before the new ones are
                 // written, so running the same period again replaces its rows instead of adding to
-                // them. The delete runs only on this branch.
+                // them. The delete also runs when the margin is zero or less.
                 this.CancellaIvaMargineGlobale(anno, periodo);
 
                 
@@ -648,6 +649,7 @@ namespace Pellarex.Contabilita
                 // creditoMargine is assigned only here, and it is zero or negative (for example
                 // -80). When the margin is positive, the caller's value is left as it was.
                 creditoMargine = differenza;
+                this.CancellaIvaMargineGlobale(anno, periodo);
                 return 0;
             }
 
