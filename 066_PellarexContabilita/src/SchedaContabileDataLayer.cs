@@ -421,8 +421,8 @@ namespace Pellarex.Contabilita
                 {
                     mDataCompetenzaPEDal = bilancioVerificaEntity.DataCompetenzaPEDal;
                     mDataCompetenzaPEAl = bilancioVerificaEntity.DataCompetenzaPEAl;
-                    mDataRegistrazioneDal = DBHelper.NullDateValue;
-                    mDataRegistrazioneAl = DBHelper.NullDateValue;
+                    mDataRegistrazionePEDal = DBHelper.NullDateValue;
+                    mDataRegistrazionePEAl = DBHelper.NullDateValue;
                 }
                 else
                 {
