@@ -300,9 +300,14 @@ namespace Pellarex.EstroAF.Engines
                 }
                 else
                 {
-                    // Without any SQL the whole table is read with no TOP and no filters.
+                    // Without any SQL the whole table is read with no filters.
                     sql = string.Format("select * from {0}", realPagedData.TableName);
-                    dataDB.ExecuteRead(dt, sql);
+                    SqlSelectHelper sqlSelect = new SqlSelectHelper(sql);
+                    if (maxRowNumber > 0)
+                    {
+                        sqlSelect.Top = (1 + maxRowNumber).ToString();
+                    }
+                    dataDB.ExecuteRead(dt, sqlSelect.Sql);
                 }
             }
 
@@ -314,7 +319,7 @@ namespace Pellarex.EstroAF.Engines
             }
 
             var exportOption = GetExcelExportOptions(title, columnDetails, excelTemplateName);
-            result.FileName = BuildExcelFromDataTable(dt, title, columnDetails, excelTemplateName, exportOption);
+            result.FileName = BuildExcelFromDataTable(dt, string.IsNullOrEmpty(title) ? "Dati" : title, columnDetails, excelTemplateName, exportOption);
             return result;
         }
 
@@ -328,9 +333,9 @@ namespace Pellarex.EstroAF.Engines
 
             // check more rows
             ExcelExportResult result = new ExcelExportResult();
-            // This threshold fires as soon as the table reaches maxRowNumber rows. With 500 and a
-            // 500-row table, one row is removed, 499 are written and MoreRowsToExport is set.
-            if (maxRowNumber > 0 && dt.Rows.Count > maxRowNumber - 1)
+            // This threshold fires only when the table exceeds maxRowNumber rows. With 500 and a
+            // 501-row table, one row is removed, 500 are written and MoreRowsToExport is set.
+            if (maxRowNumber > 0 && dt.Rows.Count > maxRowNumber)
             {
                 dt.Rows.RemoveAt(dt.Rows.Count - 1);
                 result.MoreRowsToExport = true;
@@ -339,9 +344,12 @@ namespace Pellarex.EstroAF.Engines
             var exportOption = GetExcelExportOptions(title, columnDetails, excelTemplateName);
             // For the standard template this moves the header from row 2 to row 1 and the data
             // from row 3 to row 2, so no title row is left above the grid.
-            exportOption.TableHeaderRow = exportOption.TableHeaderRow - 1;
-            exportOption.TableDataRowStart = exportOption.TableDataRowStart - 1;
-            exportOption.DataStartAddress = "A" + exportOption.TableHeaderRow.ToString();
+            if (exportOption.CreateHeader)
+            {
+                exportOption.TableHeaderRow = exportOption.TableHeaderRow - 1;
+                exportOption.TableDataRowStart = exportOption.TableDataRowStart - 1;
+                exportOption.DataStartAddress = "A" + exportOption.TableHeaderRow.ToString();
+            }
             if (exportOption.UseExcelTemplate)
                 result.FileName = ExcelDataQueryFillTemplateFromDataTable(dt, string.IsNullOrEmpty(title) ? "Dati" : title, columnDetails, excelTemplateName, exportOption);
             else
@@ -980,10 +988,10 @@ namespace Pellarex.EstroAF.Engines
                         formatString = "#";
                         break;
                     case "Decimal":
-                        formatString = "€ #.#,00";
+                        formatString = "€ #,##0.00";
                         break;
                     case "Double":
-                        formatString = "#.#,00";
+                        formatString = "#,##0.00";
                         break;
 
                     case "DateTime":
@@ -1093,7 +1101,7 @@ namespace Pellarex.EstroAF.Engines
                     string enumName = item.GetOptionalAttributeValue("EnumName", (string)null);
 
                     List<EnumEntry> list = new List<EnumEntry>();
-                    if (enumDefinitions.TryGetValue(enumName, out list))
+                    if (enumName != null && enumDefinitions.TryGetValue(enumName, out list))
                         foreach (EnumEntry entry in list)
                         {
                             // Keys are the value's string form, which matches the integer strings
