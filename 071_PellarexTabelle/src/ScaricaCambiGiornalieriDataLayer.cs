@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Linq;
 using System.Globalization;
+using System.Runtime.ExceptionServices;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.EstroAF.Core;
@@ -74,17 +75,30 @@ namespace Pellarex.Tabelle
             CambiBancaItalia cambiBancaItalia = new CambiBancaItalia();
 
             EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.AutoReset);
+            Exception errore = null;
 
             ThreadPoolHelper.QueueUserWorkItem(async () =>
             {
-                ScaricaCambiAsync scaricaCambiAsync = new ScaricaCambiAsync();
+                try
+                {
+                    ScaricaCambiAsync scaricaCambiAsync = new ScaricaCambiAsync();
 
-                cambiBancaItalia = await scaricaCambiAsync.GetAllAsync(dataFixing);
-
-                ewh.Set();
+                    cambiBancaItalia = await scaricaCambiAsync.GetAllAsync(dataFixing);
+                }
+                catch (Exception ex)
+                {
+                    errore = ex;
+                }
+                finally
+                {
+                    ewh.Set();
+                }
             });
 
             ewh.WaitOne();
+
+            if (errore != null)
+                ExceptionDispatchInfo.Capture(errore).Throw();
 
             return cambiBancaItalia;
         }
