@@ -58,8 +58,6 @@ namespace Pellarex.Statistiche
             // set. The Anno values are the current and prior period start dates.
             if (Entity.TipoStampaComparata && !DBHelper.IsNullDate(Entity.DaDataRegistrazione))
             {
-                Entity.DaDataRegistrazione = DateUtility.PrimoGiornoMese(7, 2016);
-                Entity.ADataRegistrazione = DateUtility.UltimoGiornoMese(7, 2016);
                 prms.Add(new DataParameter("PeriodoDaEs", DataType.Date, Entity.PeriodoDa));
                 prms.Add(new DataParameter("PeriodoAEs", DataType.Date, Entity.PeriodoA));
                 prms.Add(new DataParameter("PeriodoDaEsPrec", DataType.Date, Entity.PeriodoDaPrec));
