@@ -88,7 +88,7 @@ namespace Pellarex.Statistiche
             sb.Append("OR T.NAME = 'PASDocRighe' THEN '[Righe-'  ELSE '' END + C.Name + ']' ");
             sb.Append("FROM sys.tables T ");
             sb.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-            sb.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+            sb.Append("INNER JOIN sys.types TT ON C.user_type_id = TT.user_type_id ");
             sb.Append(" WHERE ");
             // Anything other than Attivi, including an unset family, reads the passive document
             // tables.
