@@ -157,7 +157,7 @@ namespace Pellarex.Statistiche
             var recordset = dataDB.ExecuteRead<List<CampoNCP>>(cmd.ToString());
             List<CampoNCP> recordsetScontrini = new List<CampoNCP>();
 
-            if (Entity.IncludiScontrini)
+            if (Entity.IncludiScontrini && Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 cmd = new StringBuilder();
                 cmd.Append(
@@ -226,6 +226,11 @@ namespace Pellarex.Statistiche
                             case "datetime":
                             {
                                 stringaDefault = stringaDefault + item.TipoCampo + ", NULL) ";
+                                break;
+                            }
+                            default:
+                            {
+                                stringaDefault = "NULL ";
                                 break;
                             }
                         }
@@ -334,6 +339,11 @@ namespace Pellarex.Statistiche
                                     stringaDefault = stringaDefault + item.TipoCampo + ", NULL) ";
                                     break;
                                 }
+                            default:
+                                {
+                                    stringaDefault = "NULL ";
+                                    break;
+                                }
                         }
                                 
                         switch (item.NomeTabella)
@@ -356,15 +366,8 @@ namespace Pellarex.Statistiche
                         // The field also exists on receipts, so the receipt header (T.) or line
                         // (R.) value is read under the document alias. For example, T.NCPA AS
                         // [Testa-NCPA] lines up with the document column of the same alias.
-                        switch (item.NomeTabella)
-                        {
-                            case "ATTDocTeste":
-                                stringaDefault = stringaDefault + "T.";
-                                    break;
-                            case "ATTDocRighe":
-                                stringaDefault = stringaDefault + "R.";
-                                break;
-                        }
+                        stringaDefault = recordsetScontrini.First(a => a.NomeCampoDatabase == item.NomeCampoDatabase && a.TipoCampo == item.TipoCampo &&
+                                            a.Lunghezza == item.Lunghezza).NomeTabella == "MAGScontriniTeste" ? "T." : "R.";
 
                         stringaDefault = stringaDefault + item.NomeCampoDatabase;
 
@@ -375,6 +378,9 @@ namespace Pellarex.Statistiche
                                 break;
                             case "ATTDocRighe":
                                 stringaDefault = stringaDefault + " AS [Righe-";
+                                break;
+                            case "ATTDocCoda":
+                                stringaDefault = stringaDefault + " AS [Coda-";
                                 break;
                            }
 
@@ -756,7 +762,7 @@ namespace Pellarex.Statistiche
             // the same order as the document SELECT built above. It also reuses @IdAnagrafica,
             // @MeseDa, @AnnoDa, @MeseA, @AnnoA and @Prodotto without adding them. It depends on
             // the filter block above having added each one under the same condition.
-            if (Entity.IncludiScontrini)
+            if (Entity.IncludiScontrini && Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
             {
                 textCommand = textCommand + " UNION ALL ";
                 textCommand = textCommand + LeggiScontrini();
@@ -866,7 +872,15 @@ namespace Pellarex.Statistiche
                    "                                    -1 * R.QtaBase \r\n" +
                    "                                ELSE R.QtaBase \r\n" +
                    "                            END \r\n" +
-                   "                    ELSE 0 END AS QuantitaBaseOmaggio, \r\n" +
+                   "                    ELSE 0 END AS QuantitaBaseOmaggio, \r\n";
+
+            if (Entity.ConsideraVarianti)
+            {
+                textCommand = textCommand +
+                    "'' As CodLotto, '' As DescrizioneLotto, '' As CodMatricola, '' As DescrizioneMatricola, '' As Variante1, '' As Variante2, '' As Variante3, '' As Variante4, '' As Variante5, ";
+            }
+
+            textCommand = textCommand +
                    "\r\n" +
                    "                    ISNULL(MAGAnagraficaArticoli.CodStat,'') + '-' + ISNULL(f.Descrizione, '') AS CodStat, (ISNULL(MAGAnagraficaArticoli.CodMerc,'') + '-' + ISNULL(e.Descrizione, '')) AS CodMerc, \r\n" +
                    "                    ISNULL(MAGAnagraficaArticoli.CodClasse,'') + '-' + ISNULL(b.Descrizione, '') AS CodClasse, \r\n" +
