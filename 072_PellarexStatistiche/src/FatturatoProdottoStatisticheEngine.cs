@@ -86,9 +86,6 @@ namespace Pellarex.Statistiche
                 // The period formulas are passed only when DaDataRegistrazione is set.
                 if ( !DBHelper.IsNullDate( Entity.DaDataRegistrazione ) )
                 {
-                    Entity.DaDataRegistrazione = DateUtility.PrimoGiornoMese( 7, 2016 );
-                    Entity.ADataRegistrazione = DateUtility.UltimoGiornoMese( 7, 2016 );
-
                     resultSet.Add( new DataParameter( "PeriodoDaEs", DataType.Date, Entity.PeriodoDa ) );
                     resultSet.Add( new DataParameter( "PeriodoAEs", DataType.Date, Entity.PeriodoA ) );
                     resultSet.Add( new DataParameter( "PeriodoDaEsPrec", DataType.Date, Entity.PeriodoDaPrec ) );
