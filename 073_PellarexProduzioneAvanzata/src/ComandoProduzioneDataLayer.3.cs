@@ -86,8 +86,8 @@ namespace Pellarex.ProduzioneAvanzata
             // A lot matches on article, code and year. When the row's year is 0 or NULL, a lot of
             // any year with that code matches. When more than one master row matches, SQL Server
             // takes one of them with no defined order.
-            sqlUpdate.Append("LEFT OUTER JOIN MAGAnagraficaLotti AL ON TT.CodArt = AL.CodArt AND TT.Lotto = AL.Descrizione AND (ISNULL(TT.Anno,AL.Anno) = AL.Anno OR TT.Anno = 0) ");
-            sqlUpdate.Append("LEFT OUTER JOIN MAGAnagraficaMatricole AM ON TT.CodArt = AM.CodArt AND TT.Matricola = AM.Descrizione AND (ISNULL(TT.Anno,AM.Anno) = AM.Anno OR TT.Anno = 0) ");
+            sqlUpdate.Append("LEFT OUTER JOIN MAGAnagraficaLotti AL ON TT.CodArt = AL.CodArt AND TT.Lotto = AL.CodLotto AND (ISNULL(TT.Anno,AL.Anno) = AL.Anno OR TT.Anno = 0) ");
+            sqlUpdate.Append("LEFT OUTER JOIN MAGAnagraficaMatricole AM ON TT.CodArt = AM.CodArt AND TT.Matricola = AM.CodMatricola AND (ISNULL(TT.Anno,AM.Anno) = AM.Anno OR TT.Anno = 0) ");
             // Coordinates and variants match on description alone, not on article. Two master rows
             // with the same description give the same ambiguity as lots.
             sqlUpdate.Append("LEFT OUTER JOIN MAGCoordinate CX ON TT.CoordinataX = CX.Descrizione ");
