@@ -195,6 +195,8 @@ WHERE DM.IdDoc = @IdDocumento AND (
 
             Query.Append("FROM " + RigheDettagliateTestaTempTable.TableName + " J ");
             Query.Append("LEFT OUTER JOIN PRDDocTesteDettaglioMovimentazione DM ON DM.IdDoc = @IdDocumento AND DM.IdRiga = @IdRiga ");//c'è il LEFT OUTER Join perchè il documento può non avere nessun dettaglio has materiale per cui J è già pieno di dati ed il documento è completamente vuoto
+            // Only the first movement row of the line is joined, so each entered row yields one output row.
+            Query.Append("AND NOT EXISTS (SELECT 1 FROM PRDDocTesteDettaglioMovimentazione X WHERE X.IdDoc = DM.IdDoc AND X.IdRiga = DM.IdRiga AND (X.NrDettaglio < DM.NrDettaglio OR (X.NrDettaglio = DM.NrDettaglio AND X.NrDettaglioMov < DM.NrDettaglioMov))) ");
             Query.Append("LEFT OUTER JOIN PRDDocTesteDettaglio DR ON DM.IdDoc = DR.IdDoc AND DM.IdRiga = DR.IdRiga AND DM.NrDettaglio = DR.NrDettaglio ");
             Query.Append("LEFT OUTER JOIN PRDDocTesteDettaglioEvasione DE ON DM.IdDoc = DE.IdDoc AND DM.IdRiga = DE.IdRiga AND DM.NrDettaglio = DE.NrDettaglio AND DM.NrDettaglioMov = DE.NrDettaglioMov ");
             Query.Append("LEFT OUTER JOIN PRDDocTeste T ON DR.IdDoc = T.IdDoc AND DR.IdRiga = @IdRiga ");
