@@ -159,7 +159,7 @@ namespace Pellarex.ProduzioneAvanzata
             dataParemeters.Add(new DataParameter("IdDoc", DataType.Int, comandoProduzioneEntity.IdDocOrdineProduzione));
             dataParemeters.Add(new DataParameter("IdRiga", DataType.Int, comandoProduzioneEntity.IdRigaFase));
             dataParemeters.Add(new DataParameter("TipoRiga", DataType.Decimal, TipoFaseProduzione.Ultima));
-            dataParemeters.Add(new DataParameter("QtaLavorata", DataType.Int, comandoProduzioneEntity.QtaLavorata));
+            dataParemeters.Add(new DataParameter("QtaLavorata", DataType.Decimal, comandoProduzioneEntity.QtaLavorata));
 
             texto = new StringBuilder();
             
