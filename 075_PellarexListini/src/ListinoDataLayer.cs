@@ -52,7 +52,7 @@ namespace Pellarex.Listini
                     // Rows with a NULL CodArt produce no message in any of the checks.
                     if (dt.Rows[r].Field<string>("CodArt") != null)
                     {
-                        messageList.Add(new MessageItem("L'articolo {0} con unità di misura {1} è presente più volte nella lista degli Articoli.", -1, MessageType.Error, new string[] {dt.Rows[r].Field<string>("CodArt").ToString(),dt.Rows[r].Field<string>("CodUnMis").ToString() }));
+                        messageList.Add(new MessageItem("L'articolo {0} con unità di misura {1} è presente più volte nella lista degli Articoli.", -1, MessageType.Error, new string[] {dt.Rows[r].Field<string>("CodArt").ToString(),dt.Rows[r].Field<string>("CodUnMis") ?? string.Empty }));
                         if (fromImportazione == true)
                         {
                             // On import, duplicates are grouped across the whole temp table. In
@@ -715,7 +715,7 @@ namespace Pellarex.Listini
                     // Same zero-value rule as product rows, applied to the tier's own fields.
                     sb.Append("AND Q.ValoreUnitario = 0 AND ");
                     sb.Append("(Q.PercentualeSconto1 = 0 AND Q.PercentualeSconto2 = 0 AND Q.PercentualeSconto3 = 0 AND Q.PercentualeSconto4 = 0) AND Q.ImportoSconto = 0 ");
-                    sb.Append("AND Q.UtilizzaScalaQta <> 1");
+                    sb.Append("AND R.UtilizzaScalaQta = 1");
                     break;
                 case SqlCommand.CheckQuantita2:
                     sb.Append("SELECT Q.NrRigaQta, Q.IdRigaQta, R.CodArt ");
