@@ -202,7 +202,7 @@ namespace Pellarex.Listini
                     tempQuery.Append("OR ");
                     tempQuery.Append("(@DataInizioValidita <= b.DataInizioValidita AND @DataFineValidita between b.DataInizioValidita and b.DataFineValidita) ");
                     tempQuery.Append("or ");
-                    tempQuery.Append("(@DataInizioValidita = b.DataInizioValidita and @DataFineValidita = b.DataFineValidita)) ");
+                    tempQuery.Append("(@DataInizioValidita >= b.DataInizioValidita and @DataFineValidita <= b.DataFineValidita) or (@DataInizioValidita <= b.DataInizioValidita and @DataFineValidita >= b.DataFineValidita)) ");
                     tempQuery.Append("AND b.IdPromozione <> @IdPromozione AND a.IdAnagrafica = b.IdAnagrafica ");
                     tempQuery.Append("AND (a.TipoAnagrafica = b.TipoAnagrafica OR (a.TipoAnagrafica = 0 OR b.TipoAnagrafica = 0)) ");
                     // Rows marked deleted in the temp table take no part in the check.
