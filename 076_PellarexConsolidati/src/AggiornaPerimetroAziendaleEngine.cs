@@ -46,7 +46,7 @@ namespace Pellarex.Consolidati
                     ImportaFile(result.MessageList, result);
                     break;
                 case "Save":
-                    SalvaCNSPerimetroConsolidamento();
+                    SalvaCNSPerimetroConsolidamento(result.MessageList);
                     break;
             }
 
@@ -82,7 +82,7 @@ namespace Pellarex.Consolidati
                 foreach (var IdAzienda in codAziendeNuove)
                 {
                     // Checks whether the removed company still has activity.
-                    aziendaMovimentata = ControlloCodAzienda(IdAzienda);       
+                    aziendaMovimentata = ControlloCodAzienda(IdAzienda) || aziendaMovimentata;       
                 }
 
                 // The view reads these three keys from the result data.
@@ -301,9 +301,8 @@ namespace Pellarex.Consolidati
         /// Delete and insert share one transaction, so a failed insert rolls back to the previous
         /// list.
         /// </summary>
-        private void SalvaCNSPerimetroConsolidamento()
+        private void SalvaCNSPerimetroConsolidamento(MessageList mListImportazione)
         {
-            MessageList mListImportazione = new MessageList();
             DataDB db = DataDBFactory.DBCreate();
             int idCounter = 0;
             try
