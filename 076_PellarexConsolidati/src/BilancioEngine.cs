@@ -106,7 +106,10 @@ namespace Pellarex.Consolidati
                 var db = DataDBFactory.DBCreate();
                 TempTable tempTable = null;
 
-                fogliXLS = AlbeTorConsolidati.GetModelloBilancio(AlbeTor, Entity.ListaModelli.FirstOrDefault(a => a.IsChecked).CodiceNumerico).FoglioXLS;
+                var modelloSelezionato = Entity.ListaModelli.FirstOrDefault(a => a.IsChecked);
+                if (modelloSelezionato == null)
+                    throw new InvalidOperationException("Nessun modello selezionato");
+                fogliXLS = AlbeTorConsolidati.GetModelloBilancio(AlbeTor, modelloSelezionato.CodiceNumerico).FoglioXLS;
                 tempTable = CreateTempTableSP<BilanciConsolidati>("BilanciConsolidati", GetSPName(), parametri, "");
                 var template = Path.Combine(ServerSettings.RptPath, "Consolidati", fogliXLS);
                 var reportFileInfo = TempFileHelper.GetTempFileName(".xlsx");
@@ -120,7 +123,8 @@ namespace Pellarex.Consolidati
                 var sql = $"SELECT * FROM {tempTable.TableName}";
                 db.ExecuteRead(dataTable1, sql);
                 var table = worksheet.Tables["DatiConsolidato"];
-                worksheet.InsertRow(2, dataTable1.Rows.Count - 1);
+                if (dataTable1.Rows.Count > 1)
+                    worksheet.InsertRow(2, dataTable1.Rows.Count - 1);
                 worksheet.Cells[@"A1"].LoadFromDataTable(dataTable1, true);
                 excelPackage.Save();
                 excelPackage.Dispose();
