@@ -106,6 +106,7 @@ namespace Pellarex.Consolidati
             if (Entity.Scritture != null)
             {
                 DropTempTable(Entity.Scritture);
+                Entity.Scritture = null;
             }
 
             var paramSp = Entity.GetDataParameters("Refresh");
