@@ -378,6 +378,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                 ScrittureBilanciEntity scrittureBilanciEntity = engine.ExecuteRead<ScrittureBilanciEntity>();
                 scrittureBilanciEntity.Causale = causaleScrittura.CodCausale;
                 scrittureBilanciEntity.SetCausaleScrittura(causaleScrittura);
+                scrittureBilanciEntity.WarningOff = !Entity.WarningBloccanti;
 
                 scrittureBilanciEntity.Periodo = Entity.Periodo;
                 scrittureBilanciEntity.Azienda = testaPartecipazione.Azienda;
@@ -441,10 +442,9 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                     }
                 }
                 messageList.Add(engine.ExecuteCheckEntity());
-                // Any message, warnings included, makes the investment fail. AddNegativo lists
-                // warnings only when WarningBloccanti is set, so a warning-only failure can appear
-                // without a message row.
-                if (messageList.IsEmpty)
+                // Errors, and warnings when WarningBloccanti is set, make the investment fail,
+                // matching the messages AddNegativo lists.
+                if (!HasMessaggiBloccanti(messageList))
                 {
                     // A simulation records the same positive outcome but never saves the entry.
                     if (!isSimulazione)
@@ -454,6 +454,16 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                 else
                     AddNegativo(messageList, testaPartecipazione);
             }
+        }
+
+        private bool HasMessaggiBloccanti(MessageList messageList)
+        {
+            foreach (MessageItem message in messageList)
+            {
+                if (message.Type == MessageType.Error || (Entity.WarningBloccanti && message.Type == MessageType.Warning))
+                    return true;
+            }
+            return false;
         }
 
         private void AddPositivo(ScrittureBilanciEntity scrittureBilanciEntity)
