@@ -187,14 +187,14 @@ namespace Pellarex.Consolidati
             messageList.Add(scrittureBilanciEngine.ExecuteCheckEntity());
             bool fineEsito;
             // An empty message list passes. Otherwise the entry passes only when the list has
-            // warnings and warnings are not blocking.
+            // warnings but no errors and warnings are not blocking.
             if (messageList.IsEmpty)
             {
                 fineEsito = true;
             }
             else
             {
-                if (messageList.HasWarnings && !Entity.WarningBloccanti)
+                if (messageList.HasWarnings && !messageList.HasErrors && !Entity.WarningBloccanti)
                 {
                     fineEsito = true;
                 }
