@@ -472,6 +472,14 @@ namespace Pellarex.Consolidati
 
 
                     }
+                    // Settles the depreciation row of an asset that has no journal heads.
+                    if (dataDB.IsTranctionActive)
+                    {
+                        if (!isSimulazione)
+                            dataDB.CommitTransaction();
+                        else
+                            dataDB.RollbackTransaction();
+                    }
 
                 }
                 catch (Exception e)
