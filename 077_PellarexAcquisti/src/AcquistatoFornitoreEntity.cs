@@ -86,8 +86,9 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                // Built like PeriodoDa, from MeseA and AnnoA through UltimoGiornoMese.
-                return DateUtility.UltimoGiornoMese(MeseA, AnnoA);
+                // Built like PeriodoDa, from MeseA and AnnoA through UltimoGiornoMese, moved to the
+                // following day because the operator is Less and the last day must be included.
+                return DateUtility.UltimoGiornoMese(MeseA, AnnoA).Date.AddDays(1);
             }
         }
     }
