@@ -185,8 +185,8 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                // DDT ricevuto => cliente
-                return TipoAnagrafica.Cliente;
+                // DDT ricevuto => fornitore
+                return TipoAnagrafica.Fornitore;
             }
         }
 
