@@ -88,8 +88,8 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                // fattura passiva => cliente
-                return TipoAnagrafica.Cliente;
+                // fattura passiva => fornitore
+                return TipoAnagrafica.Fornitore;
             }
         }
 
