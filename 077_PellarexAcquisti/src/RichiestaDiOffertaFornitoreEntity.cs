@@ -93,7 +93,7 @@ namespace Pellarex.Acquisti
         [Pellarex.EstroAF.Column("TipoAnagrafica")]
         public override TipoAnagrafica TipologiaAnagrafica
         {
-            get { return TipoAnagrafica.Cliente; }
+            get { return TipoAnagrafica.Fornitore; }
         }
 
         [DataMember]
