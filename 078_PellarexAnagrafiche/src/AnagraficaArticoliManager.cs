@@ -1585,7 +1585,14 @@ namespace Pellarex.Anagrafiche
 					// The description comes from the last lookup on ArticoliEquivalenti.
 					if (e.Property == "ArticoloEquivalente")
 					{
-						(e.CurrentItem as RigaEquivalenti).Descrizione = ArticoliEquivalenti.LastBrowserResult.Description;
+						if (ArticoliEquivalenti.LastBrowserResult != null)
+						{
+							(e.CurrentItem as RigaEquivalenti).Descrizione = ArticoliEquivalenti.LastBrowserResult.Description;
+						}
+						else
+						{
+							(e.CurrentItem as RigaEquivalenti).Descrizione = "";
+						}
 					}
 					break;
 				case "DatiIntrastatArticoli":
@@ -1951,7 +1958,7 @@ namespace Pellarex.Anagrafiche
 			else
 			{
 				TipologiaConfezioneCollo.IsReadOnly = true;
-				ArticoloCollo.IsReadOnly = true;
+				ArticoloCollo.IsReadOnly = false;
 				RigheConfezioni.IsReadOnly = true;
 			}
 		}
