@@ -876,10 +876,11 @@ namespace Pellarex.Anagrafiche
             if (action == UIActions.Command.Save && LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) &&
                 Entity.StoricizzazioneDati && Entity.EntityState == CardEntityState.Modified && ControlloDatiModificatiStoricizzazione())
             {
-                DateTime dataAnagrafica = (DateTime)ClientCommand.ShowModal<object>("StoricoAnagrafiche", null, null, null);
+                var esitoData = ClientCommand.ShowModal<object>("StoricoAnagrafiche", null, null, null);
+                DateTime dataAnagrafica = esitoData != null ? (DateTime)esitoData : default(DateTime);
                 // A null date means no date was chosen, so the pending history rows are dropped in
                 // the else branch.
-                if (!DBHelper.IsNullDate(dataAnagrafica))
+                if (esitoData != null && !DBHelper.IsNullDate(dataAnagrafica))
                 {
                     // Only pending rows not yet stored are removed here, so one save never leaves
                     // two new history rows behind.
