@@ -46,7 +46,7 @@ namespace Pellarex.Anagrafiche
         protected override void OnDataLoaded()
         {
             base.OnDataLoaded();
-            AbilitaSconti();
+            DisabilitaScontiRaee(Entity.ContributoRAEE);
             AbilitaIntrastat();
             RigaParcella.HiddenValues.Add((int)Pellarex.Enum.TipoRigaParcella.Ristorazione);
             RigaParcella.HiddenValues.Add((int)Pellarex.Enum.TipoRigaParcella.Diritto);
