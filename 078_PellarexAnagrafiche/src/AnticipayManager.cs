@@ -101,9 +101,17 @@ namespace Pellarex.Anagrafiche
 			System.Net.Http.HttpClient httpclient = new System.Net.Http.HttpClient();
 			System.Net.Http.HttpContent content = HttpClientHelper.CreateJsonContent(dhp);
 
-			AnticipayEntity.AnticipayResult result = HttpClientHelper.Get<AnticipayEntity.AnticipayResult>(await httpclient.PostAsync(link + "/api/DHGateway/Anticipay", content));
+			AnticipayEntity.AnticipayResult result = null;
+			try
+			{
+				result = HttpClientHelper.Get<AnticipayEntity.AnticipayResult>(await httpclient.PostAsync(link + "/api/DHGateway/Anticipay", content));
+			}
+			catch
+			{
+				result = null;
+			}
 
-			if (result.Esito == "OK")
+			if (result != null && result.Esito == "OK")
 			{
 				ProcessHelper.RunProcess(result.Url);
 			}
@@ -140,11 +148,19 @@ namespace Pellarex.Anagrafiche
 				System.Net.Http.HttpClient httpclient = new System.Net.Http.HttpClient();
 				System.Net.Http.HttpContent content =HttpClientHelper.CreateJsonContent(dhp);
 				
-				AnticipayEntity.AnticipayResult result = HttpClientHelper.Get<AnticipayEntity.AnticipayResult>(await httpclient.PostAsync(link+"/api/DHGateway/Anticipay", content));				
+				AnticipayEntity.AnticipayResult result = null;
+				try
+				{
+					result = HttpClientHelper.Get<AnticipayEntity.AnticipayResult>(await httpclient.PostAsync(link+"/api/DHGateway/Anticipay", content));
+				}
+				catch
+				{
+					result = null;
+				}
 				
 				// Only "OK" opens the returned URL in the browser. Every other outcome shows the
 				// same login-failure message.
-				if (result.Esito == "OK")
+				if (result != null && result.Esito == "OK")
 				{
 					ProcessHelper.RunProcess(result.Url);
 				}
