@@ -76,7 +76,16 @@ namespace Pellarex.Anagrafiche
 			System.Net.Http.HttpClient httpclient = new System.Net.Http.HttpClient();
 			System.Net.Http.HttpContent content = HttpClientHelper.CreateJsonContent(dhp);
 
-			DigitalHubServicesEntity.DHResult result = HttpClientHelper.Get<DigitalHubServicesEntity.DHResult>(await httpclient.PostAsync(link + "/api/DHGateway/CFO", content));
+			DigitalHubServicesEntity.DHResult result;
+			try
+			{
+				result = HttpClientHelper.Get<DigitalHubServicesEntity.DHResult>(await httpclient.PostAsync(link + "/api/DHGateway/CFO", content));
+			}
+			catch (Exception)
+			{
+				this.ClientCommand.ShowUserMessage(new TextItem("Accesso non Riuscito. E' possibile che il Nome Utente e/o la Password indicati non siano corretti, o che il servizio sia momentaneamente non disponibile. ", -1));
+				return;
+			}
 
 			// Any Esito other than "OK" shows a generic login-failure message instead of opening a
 			// URL.
