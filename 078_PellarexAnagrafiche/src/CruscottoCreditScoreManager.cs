@@ -114,7 +114,16 @@ namespace Pellarex.Anagrafiche
 			anticipayParam.Password = Entity.ParametriAnticipay.Password;
 			HttpClient client = new HttpClient();
 			HttpContent content = HttpClientHelper.CreateJsonContent(anticipayParam);
-			HttpResponseMessage resultMessage = await client.PostAsync(gateway_url + "/api/DHGateway/Anticipay", content);
+			HttpResponseMessage resultMessage;
+			try
+			{
+				resultMessage = await client.PostAsync(gateway_url + "/api/DHGateway/Anticipay", content);
+			}
+			catch (Exception)
+			{
+				ClientCommand.ShowUserMessage(new TextItem("Accesso non riuscito. E' possibile che il Nome Utente e/o la Password indicati non siano corretti o che il servizio sia momentaneamente non disponibile"));
+				return;
+			}
 			var result = HttpClientHelper.Get<AnticipayEntity.AnticipayResult>(resultMessage);
 			if (result.Esito == "OK")
 			{
