@@ -42,7 +42,7 @@ namespace Pellarex.Anagrafiche
 		{
 			base.OnDataChanged (e);
 
-			if (e.Property == "ControlloBDGEconomicoBloccante")
+			if (e.Property == nameof(Anagrafiche.ParametriBDGEconomicoEntity.ControlloBDGEconomicoBloccanteOrdini))
 			{
 				this.SetReadonly();
 			}
