@@ -235,7 +235,8 @@ namespace Pellarex.Anagrafiche
 			if (retVal.EsistePartitaIva)
 				msgList.Add(new MessageItem("Esiste già un'anagrafica con la stessa Partita Iva : " + Entity.PartitaIva, -1, nameof(QuickInsertAnagraficaControparteEntity.PartitaIva), MessageType.Error));
 
-			base.ClientCommand.ShowUserMessage(new TextItem("Errore: ", -1), msgList);
+			if (!msgList.IsEmpty)
+				base.ClientCommand.ShowUserMessage(new TextItem("Errore: ", -1), msgList);
 		}
 
 		private void ChangeCodiceFiscale()
