@@ -284,10 +284,7 @@ namespace Pellarex.Terzisti
             {
                 this.Deposito = ((FornitoreResult)controparteResult).DepositoAzienda;
 
-                if (CodaDocumento.IdIndirizzoCaricoProdottoFinito != 0)
-                {
-                    CodaDocumento.IdIndirizzoCaricoProdottoFinito = ((FornitoreResult)controparteResult).IdIndirizzoCaricoPF;
-                }
+                CodaDocumento.IdIndirizzoCaricoProdottoFinito = ((FornitoreResult)controparteResult).IdIndirizzoCaricoPF;
                 CodaDocumento.TerzistaCaricoProdottoFinito = ((FornitoreResult)controparteResult).TerzistaCaricoProdottoFinito;
                 CodaDocumento.IndirizzoTerzistaCaricoProdottoFinito = ((FornitoreResult)controparteResult).IndirizzoTerzistaCaricoProdottoFinito;
             }
