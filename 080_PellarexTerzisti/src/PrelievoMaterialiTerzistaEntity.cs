@@ -359,9 +359,8 @@ namespace Pellarex.Terzisti
             parametri.FromMorphing = true;
             parametri.FromImportazione = true;
             parametri.FromMorphingTerzistaProduzione = true;
-            // The deposit option comes from the entity's ConsideraMateriePrimeDisponibiliTerzista
-            // filter, not from the method argument.
-            parametri.ConsideraDepositoPresso = this.ConsideraMateriePrimeDisponibiliTerzista;
+            // The deposit option comes from the method argument supplied for this row.
+            parametri.ConsideraDepositoPresso = consideraMateriePrimeTerzista;
             parametri.QtaUtilizzataTerzista = qtaUtilizzataTerzista;
             parametri.TipoDocumento = this.TipoDocumentoOrigine;
             parametri.IdDocumento = rigaDocumento.IdDocumento;
