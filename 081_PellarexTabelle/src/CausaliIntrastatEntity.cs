@@ -88,7 +88,7 @@ namespace Pellarex.Tabelle
 
         [EstroAF.Column(Name = "RipartisciSpeseConsegnaRigheIntra")]
         [DataMember()]
-        public Boolean RipartisciSpeseConsegnaSuRigheIntra { get { return this.mRipartisciSpeseConsegnaSuRigheIntra; } set { if (this.mRipartisciSpeseConsegnaSuRigheIntra != value) { this.RaiseNotifyPropertyChanging("RipartisciSpeseConsegnaRigheIntra"); this.mRipartisciSpeseConsegnaSuRigheIntra = value; this.RaiseNotifyPropertyChanged("RipartisciSpeseConsegnaRigheIntra"); } } }
+        public Boolean RipartisciSpeseConsegnaSuRigheIntra { get { return this.mRipartisciSpeseConsegnaSuRigheIntra; } set { if (this.mRipartisciSpeseConsegnaSuRigheIntra != value) { this.RaiseNotifyPropertyChanging("RipartisciSpeseConsegnaSuRigheIntra"); this.mRipartisciSpeseConsegnaSuRigheIntra = value; this.RaiseNotifyPropertyChanged("RipartisciSpeseConsegnaSuRigheIntra"); } } }
 
         #endregion
 
