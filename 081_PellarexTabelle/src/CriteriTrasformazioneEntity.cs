@@ -508,7 +508,7 @@ namespace Pellarex.Tabelle
 			// A null argument throws before any flag is touched.
 			this.NumeraDocumento = operazioniDocumento.NumeraDocumento;
 			this.RegistraDocumento = operazioniDocumento.RegistraDocumento;
-			this.RegistraMagazzino = operazioniDocumento.RegistraDocumento;
+			this.RegistraMagazzino = operazioniDocumento.RegistraMagazzino;
 			this.StampaDocumento = operazioniDocumento.StampaDocumento;
 			this.StampaSchedaTrasporto = operazioniDocumento.StampaSchedaTrasporto;
 		}
