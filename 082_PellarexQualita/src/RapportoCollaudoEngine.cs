@@ -500,6 +500,7 @@ namespace Pellarex.Qualita
                         // state, or 0 when no other report references the lot or serial.
                         query += "ORDER BY T.DataRapporto DESC, T.IdRapporto DESC, R.NrRiga DESC";
 
+                        dataTable = new DataTable();
                         db.ExecuteRead(dataTable, query, parameters);
 
                         if (dataTable.Rows.Count > 0)
@@ -787,8 +788,8 @@ namespace Pellarex.Qualita
                     }
                     else
                     {
-                        riga.NrTotaleRigheDichFornitura = Entity.RigheDichiarazioneFornitura.Where(a => a.IdModulo == Entity.IdModuloFornitura).Count();
-                        riga.NrTotaleRigheDichFornituraCompilate = Entity.RigheDichiarazioneFornitura.Where(a => a.IdModulo == Entity.IdModuloFornitura && a.RigaCompilata).Count();
+                        riga.NrTotaleRigheDichFornitura = Entity.RigheDichiarazioneFornitura.Where(a => a.IdRigaChiamante == riga.IdRiga && a.IdModulo == Entity.IdModuloFornitura).Count();
+                        riga.NrTotaleRigheDichFornituraCompilate = Entity.RigheDichiarazioneFornitura.Where(a => a.IdRigaChiamante == riga.IdRiga && a.IdModulo == Entity.IdModuloFornitura && a.RigaCompilata).Count();
                     }
                 }
 
@@ -801,8 +802,8 @@ namespace Pellarex.Qualita
                     }
                     else
                     {
-                        riga.NrTotaleRigheDichCampionatura = Entity.RigheDichiarazioneCampione.Where(a => a.IdModulo == Entity.IdModuloCampione).Count();
-                        riga.NrTotaleRigheDichCampionaturaCompilate = Entity.RigheDichiarazioneCampione.Where(a => a.IdModulo == Entity.IdModuloCampione && a.RigaCompilata).Count();
+                        riga.NrTotaleRigheDichCampionatura = Entity.RigheDichiarazioneCampione.Where(a => a.IdRigaChiamante == riga.IdRiga && a.IdModulo == Entity.IdModuloCampione).Count();
+                        riga.NrTotaleRigheDichCampionaturaCompilate = Entity.RigheDichiarazioneCampione.Where(a => a.IdRigaChiamante == riga.IdRiga && a.IdModulo == Entity.IdModuloCampione && a.RigaCompilata).Count();
                     }
                 }
 
