@@ -262,6 +262,8 @@ namespace Pellarex.Vendite
                     break;
                 case Enum.TipologiaDocumento.RicevutaFiscale:
                 case Enum.TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                    Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Cliente;
+                    IdAnagrafica.ViewName = "AnagraficaClienti";
                     // Only a definitive receipt picks its counterpart from the selected property.
                     if(Entity.TipoDocumento == Enum.TipologiaDocumento.RicevutaFiscale)
                     {
