@@ -1194,11 +1194,11 @@ namespace Pellarex.Vendite
 
                     if (result)
                     {
-                        // Each listed type is checked by summing QtaDettaglio of the rows of that
-                        // type already in the parcel, plus qtaDaAssociare, against
+                        // The incoming row's type is checked by summing QtaDettaglio of the rows of
+                        // that type already in the parcel, plus qtaDaAssociare, against
                         // NrMassumoConfezioni. Once one type fails, the remaining ones are
                         // skipped, so the message names the first type over its limit.
-                        foreach (var confezione in Entity.DatiConfezione)
+                        foreach (var confezione in confezioni)
                         {
                             if (result)
                             {
