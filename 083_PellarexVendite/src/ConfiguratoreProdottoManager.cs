@@ -478,130 +478,130 @@ namespace Pellarex.Vendite
             {
                 // The value is marked selected only when the code is set and that value is not
                 // already selected in the category.
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a=> a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice  && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice  && a.Variante == Entity.CodVarianteParametro1).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a=> a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice  && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice  && a.Variante == Entity.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro1 == 2)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro1 == 3)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro1 == 4)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro1 == 5)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
 
             if (Entity.Parametro2 == 1)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro2 == 2)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro2 == 3)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro2 == 4)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro2 == 5)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
 
             if (Entity.Parametro3 == 1)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro3 == 2)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro3 == 3)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro3 == 4)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro3 == 5)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro4 == 1)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro4 == 2)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro4 == 3)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro4 == 4)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro4 == 5)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro5 == 1)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro1).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro1) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro5 == 2)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro2).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro2) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro5 == 3)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro3).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro3) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro5 == 4)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro4).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro4) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
             if (Entity.Parametro5 == 5)
             {
-                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
-                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice && a.Variante == Entity.CodVarianteParametro5).FirstOrDefault().IsSelected = true;
+                if (!string.IsNullOrWhiteSpace(Entity.CodVarianteParametro5) && Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5 && (bool)a.IsSelected).Count() == 0)
+                    Entity.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == Entity.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice && a.Variante == Entity.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true);
             }
         }
         #endregion
