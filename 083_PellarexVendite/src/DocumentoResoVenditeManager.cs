@@ -68,17 +68,17 @@ namespace Pellarex.Vendite
         {
             base.OnDataLoaded();
 
-            // The address fields are unlocked after every load and again whenever IndirizzoManuale
-            // changes.
+            // The address fields are locked or unlocked from IndirizzoManuale after every load and
+            // again whenever IndirizzoManuale changes.
             AbilitaDatiIndirizzo();
         }
 
         private void AbilitaDatiIndirizzo()
         {
-            Indirizzo.IsReadOnly = false;
-            Cap.IsReadOnly = false;
-            Citta.IsReadOnly = false;
-            Provincia.IsReadOnly = false;
+            Indirizzo.IsReadOnly = !Entity.IndirizzoManuale;
+            Cap.IsReadOnly = !Entity.IndirizzoManuale;
+            Citta.IsReadOnly = !Entity.IndirizzoManuale;
+            Provincia.IsReadOnly = !Entity.IndirizzoManuale;
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)
