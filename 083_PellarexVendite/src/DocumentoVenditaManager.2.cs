@@ -448,6 +448,11 @@ namespace Pellarex.Vendite
 				case "ImportatoreFattureEmesse":
 				case "ImportatoreOrdLavorazioneDDTEmessoAFornitore":
 				case "ImportatoreOrdiniInOrdiniClienti":
+				case "ImportatoreFattureEmesseProvvisorie":
+				case "ImportatoreRicevuteFiscaliProvvisorie":
+				case "ImportatoreNoteCreditoEmesseProvvisorie":
+				case "ImportatoreDDTRicevutiDaClienteInOrdiniClienti":
+				case "ImportatoreNoteCreditoEmesse":
 					// Snapshot taken before the import so OnAfterAction can tell whether the
 					// imported document changed the declaration-of-intent status.
 					mOldSoggettoDichiarazioneIntento = Entity.SoggettoDichiarazioneIntento;
