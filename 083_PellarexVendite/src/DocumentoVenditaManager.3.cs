@@ -301,7 +301,9 @@ namespace Pellarex.Vendite {
             base.RigheDocumento_AfterDelete(arg);
             var lRiga = arg.CurrentItem as RigaDocumentoVendita;
             // The agent detail of the deleted row is removed by both row id and row number.
-            Entity.RimuoviDettaglioAgentiRiga(lRiga.IdRiga, lRiga.NumeroRiga);
+            if (lRiga != null) {
+                Entity.RimuoviDettaglioAgentiRiga(lRiga.IdRiga, lRiga.NumeroRiga);
+            }
             // The taxable base changes when a row is removed, so the withholding tax is
             // recalculated.
             Entity.CalcolaRitenutaAccontoAttiva();
