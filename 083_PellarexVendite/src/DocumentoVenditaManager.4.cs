@@ -388,7 +388,7 @@ namespace Pellarex.Vendite
                 {                    
                     if (this.Entity.OldIsSplitPayment)
                     {
-                        this.CodPagamento.IsReadOnly = (UtilityScadenze.ChiusureCollegate(this.Entity.ScadenzeApertura, this.Entity.ScadenzeChiusura, this.Entity.TotaleImposta, this.Entity.TotaleImpostaVB)) ||
+                        this.IdAnagrafica.IsReadOnly = (UtilityScadenze.ChiusureCollegate(this.Entity.ScadenzeApertura, this.Entity.ScadenzeChiusura, this.Entity.TotaleImposta, this.Entity.TotaleImpostaVB)) ||
                            (((this.Entity.TipoRegistro == TipoRegistro.Acquisti) && (this.Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)) || this.Entity.ScadenzeManuali);
                     }
                     else
