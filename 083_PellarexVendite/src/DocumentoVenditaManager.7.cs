@@ -193,7 +193,7 @@ namespace Pellarex.Vendite
                 Entity.SetPrezziArticolo(riga, result);
             }
 
-            ImpostaViewNameListino(riga);
+            ImpostaViewNameListinoAcquisto(riga);
         }
 
         /// <summary>
