@@ -49,6 +49,8 @@ namespace Pellarex.Vendite
             {
                 if (Entity.Anagrafica != 0)
                 {
+                    Entity.DaIndirizzoSpedizioneMerce = 0;
+                    Entity.AIndirizzoSpedizioneMerce = 0;
                     IndirizzoSpedizioneMerce.IsReadOnly = false;
                 }
                 else
