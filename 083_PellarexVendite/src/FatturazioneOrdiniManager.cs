@@ -377,10 +377,10 @@ namespace Pellarex.Vendite
         private void StampaElencoDocumentiEsito(string elencoIdDocGenerati)
         {
             Pellarex.Operativi.FincatoDocumentoOperativoEntity entity = null;
-            // This calls the base method directly, so the transport sheet option set in this
-            // class's override is not applied here. Accompagnatoria is set only for an issued
+            // This calls this class's override, so the transport sheet option is applied here.
+            // Accompagnatoria is set only for an issued
             // invoice.
-            entity = base.SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
+            entity = SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
             if (Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.FatturaEmessa)
                 ((FincatoDocumentoOperativoEntity)entity).Accompagnatoria = true;
             this.ClientCommand.ShowReport(mReportView, entity, null, null, PrintAction.Print);
