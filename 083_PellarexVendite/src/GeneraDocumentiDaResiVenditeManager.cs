@@ -319,6 +319,7 @@ namespace Pellarex.Vendite
                 {
                     message.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Warning));
                     ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
+                    RimuoviDettagliRiga(slave);
                 }
                 Deposito dep = AlbeTorCommon.GetDeposito(mServerCommand.AlbeTor, slave.CodDep);
                 // The location settings are copied from the newly chosen depot, so later detail
@@ -327,6 +328,14 @@ namespace Pellarex.Vendite
                 slave.NumeroCoordinate = dep.NumeroCoordinate;
                 slave.UbicazioniFacoltative = dep.UbicazioniFacoltative;
             }
+        }
+
+        private void RimuoviDettagliRiga(RigaSelezioneResiSlave slave)
+        {
+            Common.DettagliModificati cerca = new Common.DettagliModificati(slave.IdDocReso, slave.IdRiga);
+            Common.DettagliModificati key = mDettagliModificati.Keys.FirstOrDefault(a => a.IdDoc == cerca.IdDoc && a.IdRiga == cerca.IdRiga);
+            if (key != null)
+                mDettagliModificati.Remove(key);
         }
 
         private void OnDataSlaveChanged_Slave_CodCausale()
@@ -341,6 +350,7 @@ namespace Pellarex.Vendite
                 {
                     message.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Warning));
                     ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
+                    RimuoviDettagliRiga(slave);
                 }
                 CausaliMagazzino causMov = AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, slave.CodCausale);
                 // These flags decide which detail layout and which quantity totals are used when
