@@ -96,6 +96,7 @@ namespace Pellarex.Vendite
             CodiceRicerca.BrowserStart = CodiceRicerca_BrowserStart;
             CodiceRicerca.BrowserFilter = CodiceRicerca_BrowserFilter;
             CodiceRicercaDistintaBase.ViewName = "AnagraficaSemilavorati4";
+            CodiceRicercaDistintaBase.BrowserFilter = CodiceRicerca_BrowserFilter;
             // Read-only at start to match the offer setup; only the order branch of the
             // TipoDocumento change makes it editable.
             RegistraDocumento.IsReadOnly = true;
@@ -369,7 +370,7 @@ namespace Pellarex.Vendite
                     if (Entity.TipoDocumentoSelezione == TipologiaDocumento.DistintaBase)
                     {
                         // Excludes bills of type GeneraleDiTerzista.
-                        arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.NotEqual, TipoDistintaBase.GeneraleDiTerzista));
+                        arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.NotEqual, TipoDistintaBase.GeneraleDiTerzista));
                     }
                 }
             }
