@@ -361,7 +361,8 @@ namespace Pellarex.Vendite
                     case "ImportoOrdinabile":
 						// Percentage is recomputed from the amount and rounded to 2 decimals, e.g.
 						// 333 of 1000 gives 33.30.
-						rigaPianoFatturazione.PercentualeOrdinabile = Math.Round(rigaPianoFatturazione.ImportoOrdinabile * 100 / rigaPianoFatturazione.Ricavo, 2);
+						if (rigaPianoFatturazione.Ricavo != 0)
+							rigaPianoFatturazione.PercentualeOrdinabile = Math.Round(rigaPianoFatturazione.ImportoOrdinabile * 100 / rigaPianoFatturazione.Ricavo, 2);
 						rigaPianoFatturazione.IsSelected = EstroAF.TempTableColumnIsSelected.Selected;
 						break;
 				}
