@@ -75,11 +75,13 @@ namespace Pellarex.Vendite
         protected DettagliModificati mDettagliModificatiKey;
         protected ParametriDettagli mParametriDettagli;
         /// <summary>
-        /// Set by LeggiDatiTrasporto just before it assigns ProprietaInput, so the ProprietaInput
+        /// Set by LeggiDatiTrasporto just before it changes ProprietaInput, so the ProprietaInput
         /// change does not overwrite the stored numbering class with the property's default. It is
         /// cleared after one ProprietaInput change.
         /// </summary>
         protected bool mLeggiDatiModificabili;
+        private readonly object mIndirizzoLock = new object();
+        private int mGenerazioneIndirizzo;
         #endregion
 
         public GenerazionePackingListManager()
@@ -304,7 +306,8 @@ namespace Pellarex.Vendite
             switch (action)
             {
                 case "NextPhase":
-
+                    lock (mIndirizzoLock)
+                        mGenerazioneIndirizzo++;
 
                     if (Entity.CurrentState == "Filtri")
                     {
@@ -581,6 +584,10 @@ namespace Pellarex.Vendite
             {
                 var testa = arg.CurrentItem as TestaSimulazioneDocumentoPackingList;
                 var index = testa.IdDocRelationInfo - 1;
+                int generazione;
+                lock (mIndirizzoLock)
+                    generazione = ++mGenerazioneIndirizzo;
+                var dati = Entity.DatiModificabili;
                 // Cleared first and then set, the same two-step setting used below for the
                 // address.
                 Entity.IdAnagraficaSimulazione = 0;
@@ -596,7 +603,13 @@ namespace Pellarex.Vendite
                 ThreadPool.QueueUserWorkItem(x =>
                 {
                     Thread.Sleep(500);
-                    Entity.IndirizzoSpedizioneMerceInput = value;
+                    lock (mIndirizzoLock)
+                    {
+                        if (generazione == mGenerazioneIndirizzo)
+                            Entity.IndirizzoSpedizioneMerceInput = value;
+                        else if (dati != null)
+                            dati[index].IdIndirizzoMerce = value;
+                    }
 
                 });
 
@@ -937,7 +950,9 @@ namespace Pellarex.Vendite
         {
             if (Entity.DatiModificabili != null)
             {
-                mLeggiDatiModificabili = true;
+                // The flag is set only when ProprietaInput really changes, since only then does a
+                // change event come to clear it.
+                mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
                 // ProprietaInput is set before ClasseNumerazioneInput, so the saved class is the
                 // last value written even if the property change recomputes it.
                 Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
