@@ -1008,11 +1008,11 @@ namespace Pellarex.Vendite
 				RigaDocumentoIntervento lRiga = null;
 
 				RigaDocumentoIntervento lRigaDocumentoIntervento = RigheDocumento.CurrentItem as RigaDocumentoIntervento;
-				// Rows are inserted just below the current row, which must exist and be an
-				// intervention row. SetRigaDocumento may move the counter passed by ref, and the
-				// next position is taken from it.
-				int lNumeroRiga = lRigaDocumentoIntervento.NumeroRiga + 1;
-				int lId = lRigaDocumentoIntervento.IdRiga;
+				// Rows are inserted just below the current intervention row, or after the existing
+				// rows when there is none. SetRigaDocumento may move the counter passed by ref, and
+				// the next position is taken from it.
+				int lNumeroRiga = lRigaDocumentoIntervento != null ? lRigaDocumentoIntervento.NumeroRiga + 1 : Entity.GetRigheDocumento<RigaDocumentoIntervento>().Count() + 1;
+				int lId = lRigaDocumentoIntervento != null ? lRigaDocumentoIntervento.IdRiga : 0;
 
 				for (int lIndexRighe = 0; lIndexRighe <= result.Righe.Count() - 1; lIndexRighe++)
 				{
