@@ -144,7 +144,7 @@ namespace Pellarex.Vendite
                             r.ColloPadre = string.Empty;
                         }
                         RigaDettaglioMovimentazionePackingListAssegnazione rigaDaRimuovereCollo = Entity.DettagliMovimentazionePacking.Where(
-                            a => a.IdRiga == rigaTree.IdRiga).FirstOrDefault();
+                            a => a.IdRiga == rigaTree.IdRiga && a.NrDettaglio == rigaTree.NrDettaglio && a.NrDettaglioMovimentazione == rigaTree.NrDettaglioMovimentazione).FirstOrDefault();
 
                         if (rigaDaRimuovereCollo != null)
                         {
