@@ -829,13 +829,13 @@ namespace Pellarex.Vendite
             }
 
             // For a parcel row, its first detail (NrDettaglio 1) identifies the parcel. If a
-            // detail of any other row shares its ColloFiglio or ColloPadre, the parcel is in use.
+            // detail of any other row has its ColloFiglio as ColloPadre, the parcel is in use.
             // When both checks match, the parcel message is the one left in CancelMessage.
             if (riga.ArticoloCollo)
             {
                 RigaDettaglioMovimentazioneBase rigaDettaglio = this.Entity.DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == 1).FirstOrDefault();
 
-                if (rigaDettaglio != null && this.Entity.DettagliMovimentazione.Where(a => a.IdRiga != riga.IdRiga && (a.ColloFiglio == rigaDettaglio.ColloFiglio || a.ColloPadre == rigaDettaglio.ColloPadre)).Count() > 0)
+                if (rigaDettaglio != null && !string.IsNullOrWhiteSpace(rigaDettaglio.ColloFiglio) && this.Entity.DettagliMovimentazione.Where(a => a.IdRiga != riga.IdRiga && a.ColloPadre == rigaDettaglio.ColloFiglio).Count() > 0)
                 {
                     arg.CancelMessage = new TextItem("Impossibile cancellare, la riga {0} è utilizzata come collo.", -1, new string[] { riga.NumeroRiga.ToString() });
                 }
