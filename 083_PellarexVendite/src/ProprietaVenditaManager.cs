@@ -274,7 +274,7 @@ namespace Pellarex.Vendite
 						}
 						else
 						{
-							if (this.Entity.TipoCommittente == TipoAnagraficaSchedaTrasporto.Conto_Terzi)
+							if (this.Entity.TipoProprietarioMerce == TipoAnagraficaSchedaTrasporto.Conto_Terzi)
 							{
 								this.CopiaProprietarioMerce.IsReadOnly = false;
 							}
@@ -523,7 +523,7 @@ namespace Pellarex.Vendite
             this.SchedaDiTrasposto.IsReadOnly = Val;
 
             this.IdCaricatore.IsReadOnly = Val;
-            this.CopiaProprietarioMerce.IsReadOnly = (Val) || (this.Entity.TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.Cliente && this.Entity.TipoCommittente != TipoAnagraficaSchedaTrasporto.Fornitore);
+            this.CopiaProprietarioMerce.IsReadOnly = (Val) || (this.Entity.TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.Cliente && this.Entity.TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.Fornitore);
             this.CopiaCommittente.IsReadOnly = (Val) || (this.Entity.TipoCommittente != TipoAnagraficaSchedaTrasporto.Cliente && this.Entity.TipoCommittente != TipoAnagraficaSchedaTrasporto.Fornitore);
             this.CopiaCaricatore.IsReadOnly = (Val) || (this.Entity.Caricatore == 0);
             this.CopiaLuogoCarico.IsReadOnly = (Val) || (this.Entity.TipoLuogoCarico == TipoLuogoCaricoSchedaTrasporto.Azienda);
