@@ -235,6 +235,7 @@ namespace Pellarex.Vendite
 				case "DataPresuntaConsegnaA":
 				case "CategoriaMerceologica":
 				case "ClasseOrdine":
+				case "ClasseOfferta":
 				case "StatoOrdine":
 				case "Descrizione":
 				case "Ordinamento":
@@ -337,7 +338,7 @@ namespace Pellarex.Vendite
 
 		protected override FincatoDocumentoOperativoEntity SetFincatoSpecializzato<T>(int idDocumento, string numeroDocumento, DateTime dataDocumento)
 		{
-			return base.SetFincatoSpecializzato<T>(idDocumento, numeroDocumento, dataDocumento) as FincatoOffertaDiVenditaEntity;
+			return base.SetFincatoSpecializzato<T>(idDocumento, numeroDocumento, dataDocumento) as FincatoOrdineDaClienteEntity;
 		}
 
 		protected override string ComponiDescrizione()
