@@ -618,10 +618,10 @@ namespace OnlineGateway.Engine
             {
                 if (currentRow.Pk2 == null)
                 {
-                    // Only a type name that Type.GetType resolves to string is quoted, with
-                    // apostrophes doubled. Any other name, including one it cannot resolve, puts
-                    // the value in unquoted.
-                    if (Type.GetType(currentRow.Pk1Type) == typeof(string))
+                    // Only a type name that Type.GetType resolves to a numeric type puts the value
+                    // in unquoted. Any other name, including one it cannot resolve, is quoted, with
+                    // apostrophes doubled.
+                    if (!IsNumericType(currentRow.Pk1Type))
                         values = string.Join(", ", deletedStep.Select(a => string.Format("'{0}'", a.Pk1Value.Replace("'", "''"))).ToArray());
                     else
                         values = string.Join(", ", deletedStep.Select(a => string.Format("{0}", a.Pk1Value)).ToArray());
@@ -632,12 +632,12 @@ namespace OnlineGateway.Engine
                     int current = 1;
                     foreach (var deleted in deletedStep)
                     {
-                        if (Type.GetType(currentRow.Pk1Type) == typeof(string))
+                        if (!IsNumericType(currentRow.Pk1Type))
                             where += string.Format("([{0}] = '{1}' ", deleted.Pk1, deleted.Pk1Value?.Replace("'", "''"));
                         else
                             where += string.Format("([{0}] = {1} ", deleted.Pk1, deleted.Pk1Value);
 
-                        if (Type.GetType(currentRow.Pk2Type) == typeof(string))
+                        if (!IsNumericType(currentRow.Pk2Type))
                             where += string.Format("AND [{0}] = '{1}')", deleted.Pk2, deleted.Pk2Value?.Replace("'", "''"));
                         else
                             where += string.Format("AND [{0}] = {1})", deleted.Pk2, deleted.Pk2Value);
@@ -653,17 +653,17 @@ namespace OnlineGateway.Engine
                     int current = 1;
                     foreach (var deleted in deletedStep)
                     {
-                        if (Type.GetType(currentRow.Pk1Type) == typeof(string))
+                        if (!IsNumericType(currentRow.Pk1Type))
                             where += string.Format("([{0}] = '{1}'", deleted.Pk1, deleted.Pk1Value?.Replace("'", "''"));
                         else
                             where += string.Format("([{0}] = {1}", deleted.Pk1, deleted.Pk1Value);
 
-                        if (Type.GetType(currentRow.Pk2Type) == typeof(string))
+                        if (!IsNumericType(currentRow.Pk2Type))
                             where += string.Format(" AND [{0}] = '{1}'", deleted.Pk2, deleted.Pk2Value?.Replace("'", "''"));
                         else
                             where += string.Format(" AND [{0}] = {1}", deleted.Pk2, deleted.Pk2Value);
 
-                        if (Type.GetType(currentRow.Pk3Type) == typeof(string))
+                        if (!IsNumericType(currentRow.Pk3Type))
                             where += string.Format(" AND [{0}] = '{1}')", deleted.Pk3, deleted.Pk3Value?.Replace("'", "''"));
                         else
                             where += string.Format(" AND [{0}] = {1})", deleted.Pk3, deleted.Pk3Value);
@@ -676,6 +676,15 @@ namespace OnlineGateway.Engine
                 }
             }
             throw new Exception("DeletedRow non valido");
+        }
+
+        /// <summary>
+        /// True when the type name resolves to a numeric type, whose values go into SQL unquoted.
+        /// </summary>
+        private static bool IsNumericType(string typeName)
+        {
+            Type type = Type.GetType(typeName);
+            return type == typeof(decimal) || (type != null && type.IsPrimitive && type != typeof(bool) && type != typeof(char));
         }
 
         /// <summary>
