@@ -52,7 +52,7 @@ namespace OnlineGateway.Engine
             if (biScript?.Scripts.Count > 0)
             {
                 Log("Aggiornamento BI sul database cloud", false);
-                var cloudDb = mParams.PremiseSyncEngine.GetDataDB();
+                var cloudDb = mParams.CloudSyncEngine.GetDataDB();
                 RunBiScript(biScript, cloudDb);
 
                 await mParams.CloudConfigDBSyncEngine.SetBIScriptVersion(mParams.CloudSyncInfo.IDTenant, mParams.CloudSyncInfo.DBSource, biScript.Version);
