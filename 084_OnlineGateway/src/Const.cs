@@ -3,9 +3,9 @@ namespace OnlineGateway
     public class Const
     {
         /// <summary>
-        /// Compared case-insensitively with whole arguments, trailing space included.
+        /// Compared case-insensitively with whole arguments.
         /// </summary>
-        public const string APP_QUIETMODE = "/Q ";
+        public const string APP_QUIETMODE = "/Q";
     
 
     }

@@ -43,19 +43,19 @@ namespace OnlineGateway
                 return;
             }
 
-            OnlineGatewayState.Current.QuietMode = string.IsNullOrWhiteSpace(startParams.FirstOrDefault(a=>a.ToLower() == Const.APP_QUIETMODE.ToLower()));
+            OnlineGatewayState.Current.QuietMode = !string.IsNullOrWhiteSpace(startParams.FirstOrDefault(a=>a.ToLower() == Const.APP_QUIETMODE.ToLower()));
 
 
 
             // Positions 1 to 3 hold activation id, online services URL and Vision URL; a
             // non-numeric id throws and stops startup.
-            if (!string.IsNullOrWhiteSpace(startParams[1]))
+            if (paramCount > 1 && !string.IsNullOrWhiteSpace(startParams[1]))
                 OnlineGatewayState.Current.IdAttivazione = Convert.ToInt32(startParams[1]);
 
-            if (!string.IsNullOrWhiteSpace(startParams[2]))
+            if (paramCount > 2 && !string.IsNullOrWhiteSpace(startParams[2]))
                 OnlineGatewayState.Current.UrlServiziOnline = startParams[2];
 
-            if (!string.IsNullOrWhiteSpace(startParams[3]))
+            if (paramCount > 3 && !string.IsNullOrWhiteSpace(startParams[3]))
                 OnlineGatewayState.Current.UrlVision = startParams[3];
 
 
