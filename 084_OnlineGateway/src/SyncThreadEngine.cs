@@ -298,10 +298,12 @@ namespace OnlineGateway
                 // Runs only after SyncCloudBI has returned, and throws if the service answers with
                 // an error status.
                 SetLastSyncDate(onlineParams, syncStart);
+                EndSyncCore(syncStart, onlineParams);
                 return;
             }
 
             await SyncDatabase(syncStart, onlineParams, premiseDbSourceSyncInfoList, premiseConfigSyncEngine);
+            EndSyncCore(syncStart, onlineParams);
         }
 
         private void SetLastSyncDate(SyncThreadOnlineConfig onlineParams, DateTime syncStart)
@@ -959,12 +961,14 @@ namespace OnlineGateway
                     if (Path.GetFileName(errorFile).StartsWith("T_"))
                     {
                         var content = HttpClientHelper.CreateJsonContent(JsonHelper.Deserialize<SyncTransientErrorLogRecord>(json));
-                        await httpClient.PostAsync(mParams.UrlOnlineService + "/onlinegateway/sync-og-log", content);
+                        var response = await httpClient.PostAsync(mParams.UrlOnlineService + "/onlinegateway/sync-og-log", content);
+                        HttpClientHelper.ThrowRestExceptionIfAny(response);
                     }
                     else
                     {
                         var content = HttpClientHelper.CreateJsonContent(JsonHelper.Deserialize<SyncDataCompletedRecord>(json));
-                        await httpClient.PostAsync(mParams.UrlOnlineService + "/onlinegateway/sync-log", content);
+                        var response = await httpClient.PostAsync(mParams.UrlOnlineService + "/onlinegateway/sync-log", content);
+                        HttpClientHelper.ThrowRestExceptionIfAny(response);
                     }
 
                     //cancello il file se sono riuscito ad inviare i dati
