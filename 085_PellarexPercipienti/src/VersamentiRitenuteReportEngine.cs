@@ -81,10 +81,10 @@ namespace Pellarex.Percipienti
 
       dates.Clear();
       dates.Add(Entity.DataInizio);
-      dates.Add(Entity.DataFine);
-      // The date range is added only when DataFine is set. DataInizio can then still be a null
-      // date as the lower bound.
-      if (!DBHelper.IsNullDate(Entity.DataFine))      
+      dates.Add(DBHelper.IsNullDate(Entity.DataFine) ? DateTime.MaxValue.Date : Entity.DataFine);
+      // The date range is added when either date is set. DataInizio can then still be a null
+      // date as the lower bound, and a missing DataFine is open-ended.
+      if (!DBHelper.IsNullDate(Entity.DataInizio) || !DBHelper.IsNullDate(Entity.DataFine))      
         parameters.Add(new DataParameter("DataScadenza", "DataScadenza", "COGScadenzeCh", DataType.Date, Operator.Between, dates));
 
       // The main report and the sub-report both keep only rows with a non-zero IdScadenza; change
