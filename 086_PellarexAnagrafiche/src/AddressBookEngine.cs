@@ -111,7 +111,7 @@ namespace Pellarex.Anagrafiche
             // row matching either word is kept.
             if (!string.IsNullOrWhiteSpace(param.Filter))
             {
-                string[] filtroParse = param.Filter.Split(' ');
+                string[] filtroParse = param.Filter.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 if (filtroParse.Length > 0)
                 {
