@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 
 using Pellarex.Enum;
@@ -157,15 +158,20 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private bool ErroreInGerarchiaAgenteCapoArea()
         {
-            bool res = false;
+            bool res = this.Entity.AltriDati.CapoArea > 0 && this.Entity.AltriDati.CapoArea == Entity.IdAnagrafica;
+            HashSet<int> visitati = new HashSet<int>();
 
-            int idCapoAreaDelCapoArea = GetIdCapoAreaDelCapoArea(this.Entity.AltriDati.CapoArea);
+            int idCapoAreaDelCapoArea = res ? 0 : GetIdCapoAreaDelCapoArea(this.Entity.AltriDati.CapoArea);
             while (idCapoAreaDelCapoArea > 0)
             {
                 if (idCapoAreaDelCapoArea == Entity.IdAnagrafica)
                 {
                     res = true;
                     // Setting the id to 0 ends the walk once a cycle is found.
+                    idCapoAreaDelCapoArea = 0;
+                }
+                else if (!visitati.Add(idCapoAreaDelCapoArea))
+                {
                     idCapoAreaDelCapoArea = 0;
                 }
                 else
