@@ -1028,12 +1028,14 @@ namespace Pellarex.Anagrafiche {
                 //Le categorie varianti settate sull'entity devono combaciare con quelle sul DB
                 if (Entity.CategorieVarianti.Count() == numCol) {
                     foreach (DataRow r in dataTable.Rows) {
-                        // Only the last counted position is compared with the entity's category at
-                        // that position. The count check above covers the number of categories.
-                        if (r.GetField<string>($"CodCategoriaVariante{numCol.ToString()}") != Entity.CategorieVarianti.ElementAt(numCol - 1).CodiceCategoria) {
-                            ret = false;
-                            break;
+                        // Each counted position is compared with the entity's category at that
+                        // position. The count check above covers the number of categories.
+                        for (int pos = 1; pos <= numCol && ret; pos++) {
+                            if (r.GetField<string>($"CodCategoriaVariante{pos.ToString()}") != Entity.CategorieVarianti.ElementAt(pos - 1).CodiceCategoria) {
+                                ret = false;
+                            }
                         }
+                        if (!ret) break;
                     }
                 } else {
                     ret = false;
