@@ -245,8 +245,8 @@ namespace Pellarex.Anagrafiche
             parameters.Add(new DataParameter("ProdottoDuplicato", DataType.String, Entity.ProdottoDuplicato));
             // Copies every price-list row of ProdottoDuplicato to this phase code. The CTE takes
             // the highest IdRiga and NrRiga per price list and validity before the insert runs, so
-            // each copied row gets max + 1 in its own list. For example, a list whose last row is
-            // 57 gets row 58.
+            // the copied rows get max + 1, max + 2 and so on in their own list. For example, a
+            // list whose last row is 57 gets rows 58, 59 and so on.
             string Sql = @";WITH CTE_MAX_ID AS
                             (
 	                            SELECT IdRiga = MAX(IdRiga), NrRiga = MAX(NrRiga), IdListino, IdValidita
@@ -257,7 +257,10 @@ namespace Pellarex.Anagrafiche
                             INSERT INTO STDListinoRighe (IdListino, IdValidita, IdRiga, NrRiga, CodArt, CodUnMis, ValoreUnitario,
                                                             PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4,
                                                             ImportoSconto, UtilizzaScalaQta, UltimaModifica)
-                            SELECT R.IdListino, R.IdValidita, CTE_MAX_ID.IdRiga + 1, CTE_MAX_ID.NrRiga + 1, @Prodotto , R.CodUnMis, R.ValoreUnitario,
+                            SELECT R.IdListino, R.IdValidita,
+                                    CTE_MAX_ID.IdRiga + ROW_NUMBER() OVER(PARTITION BY R.IdListino, R.IdValidita ORDER BY R.IdRiga),
+                                    CTE_MAX_ID.NrRiga + ROW_NUMBER() OVER(PARTITION BY R.IdListino, R.IdValidita ORDER BY R.IdRiga),
+                                    @Prodotto , R.CodUnMis, R.ValoreUnitario,
                                     R.PercentualeSconto1, R.PercentualeSconto2, R.PercentualeSconto3, R.PercentualeSconto4,
                                     R.ImportoSconto, R.UtilizzaScalaQta, GETDATE()
                             FROM STDListinoRighe R
@@ -271,9 +274,15 @@ namespace Pellarex.Anagrafiche
             // ROW_NUMBER.
             Sql = @";WITH CTE_NUOVO_PRODOTTO AS
                     (
-	                    SELECT IdListino, IdValidita, IdRiga 
+	                    SELECT IdListino, IdValidita, IdRiga, Ordine = ROW_NUMBER() OVER(PARTITION BY IdListino, IdValidita ORDER BY IdRiga)
 	                    FROM  STDListinoRighe
 	                    WHERE CodArt = @Prodotto
+                    ),
+                    CTE_ORIGINE AS
+                    (
+	                    SELECT IdListino, IdValidita, IdRiga, Ordine = ROW_NUMBER() OVER(PARTITION BY IdListino, IdValidita ORDER BY IdRiga)
+	                    FROM  STDListinoRighe
+	                    WHERE CodArt = @ProdottoDuplicato
                     )
 
 
@@ -291,7 +300,8 @@ namespace Pellarex.Anagrafiche
 						    Q.ImportoSconto
                     FROM STDListinoRighe R
                     INNER JOIN STDListinoRigheQta Q ON R.IdListino = Q.IdListino AND R.IdValidita = Q.IdValidita AND R.IdRiga = Q.IdRiga
-                    INNER JOIN CTE_NUOVO_PRODOTTO ON CTE_NUOVO_PRODOTTO.IdListino = Q.IdListino AND CTE_NUOVO_PRODOTTO.IdValidita = Q.IdValidita
+                    INNER JOIN CTE_ORIGINE ON CTE_ORIGINE.IdListino = R.IdListino AND CTE_ORIGINE.IdValidita = R.IdValidita AND CTE_ORIGINE.IdRiga = R.IdRiga
+                    INNER JOIN CTE_NUOVO_PRODOTTO ON CTE_NUOVO_PRODOTTO.IdListino = Q.IdListino AND CTE_NUOVO_PRODOTTO.IdValidita = Q.IdValidita AND CTE_NUOVO_PRODOTTO.Ordine = CTE_ORIGINE.Ordine
                     WHERE R.CodArt = @ProdottoDuplicato";
             db.ExecuteCommand(Sql, parameters);
         }
