@@ -132,7 +132,7 @@ namespace Pellarex.Anagrafiche
                 pars.Add(new DataParameter("@IdAnagrafica", DataType.String, rigaRiferimento.IdAnagrafica));
                 pars.Add(new DataParameter("@IdRiferimento", DataType.String, rigaRiferimento.IdRiferimento));
                 sql.Clear();
-                sql.Append("DELETE STDAnagraficheMailTemplateRighe WHERE IdAnagrafica = @IdAnagrafica AND IdRiferimento = @IdRiferimento ");
+                sql.Append("DELETE CRMAnagraficheMailTemplateRighe WHERE IdAnagrafica = @IdAnagrafica AND IdRiferimento = @IdRiferimento ");
                 db.ExecuteCommand(sql.ToString(), pars);
             }
         }
