@@ -317,23 +317,32 @@ namespace Pellarex.Anagrafiche
                             INSERT INTO STDListinoRighe (IdListino, IdValidita, IdRiga, NrRiga, CodArt, CodUnMis, ValoreUnitario,
                                                             PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4,
                                                             ImportoSconto, UtilizzaScalaQta, UltimaModifica)
-                            SELECT R.IdListino, R.IdValidita, CTE_MAX_ID.IdRiga + 1, CTE_MAX_ID.NrRiga + 1, @Prodotto , R.CodUnMis, R.ValoreUnitario,
+                            SELECT R.IdListino, R.IdValidita,
+                                    CTE_MAX_ID.IdRiga + ROW_NUMBER() OVER(PARTITION BY R.IdListino, R.IdValidita ORDER BY R.IdRiga),
+                                    CTE_MAX_ID.NrRiga + ROW_NUMBER() OVER(PARTITION BY R.IdListino, R.IdValidita ORDER BY R.IdRiga),
+                                    @Prodotto , R.CodUnMis, R.ValoreUnitario,
                                     R.PercentualeSconto1, R.PercentualeSconto2, R.PercentualeSconto3, R.PercentualeSconto4,
                                     R.ImportoSconto, R.UtilizzaScalaQta, GETDATE()
                             FROM STDListinoRighe R
                             INNER JOIN CTE_MAX_ID ON R.IdListino = CTE_MAX_ID.IdListino AND  R.IdValidita = CTE_MAX_ID.IdValidita 
                             WHERE R.CodArt = @ProdottoDuplicato";
 
-            // Each copied row takes IdRiga and NrRiga one above the current maximum of its price
-            // list and validity. For example, with a maximum IdRiga of 41 the copied row gets 42.
+            // Copied rows take IdRiga and NrRiga numbered on from the current maximum of their price
+            // list and validity. For example, with a maximum IdRiga of 41 the copied rows get 42, 43 and so on.
             db.ExecuteCommand(sql, prm);
 
             // Qta
             sql = @";WITH CTE_NUOVO_PRODOTTO AS
                     (
-	                    SELECT IdListino, IdValidita, IdRiga 
+	                    SELECT IdListino, IdValidita, IdRiga, Ordine = ROW_NUMBER() OVER(PARTITION BY IdListino, IdValidita ORDER BY IdRiga)
 	                    FROM  STDListinoRighe
 	                    WHERE CodArt = @Prodotto
+                    ),
+                    CTE_ORIGINE AS
+                    (
+	                    SELECT IdListino, IdValidita, IdRiga, Ordine = ROW_NUMBER() OVER(PARTITION BY IdListino, IdValidita ORDER BY IdRiga)
+	                    FROM  STDListinoRighe
+	                    WHERE CodArt = @ProdottoDuplicato
                     )
 
 
@@ -351,7 +360,8 @@ namespace Pellarex.Anagrafiche
 	                        Q.ImportoSconto
                     FROM STDListinoRighe R
                     INNER JOIN STDListinoRigheQta Q ON R.IdListino = Q.IdListino AND R.IdValidita = Q.IdValidita AND R.IdRiga = Q.IdRiga
-                    INNER JOIN CTE_NUOVO_PRODOTTO ON CTE_NUOVO_PRODOTTO.IdListino = Q.IdListino AND CTE_NUOVO_PRODOTTO.IdValidita = Q.IdValidita
+                    INNER JOIN CTE_ORIGINE ON CTE_ORIGINE.IdListino = R.IdListino AND CTE_ORIGINE.IdValidita = R.IdValidita AND CTE_ORIGINE.IdRiga = R.IdRiga
+                    INNER JOIN CTE_NUOVO_PRODOTTO ON CTE_NUOVO_PRODOTTO.IdListino = Q.IdListino AND CTE_NUOVO_PRODOTTO.IdValidita = Q.IdValidita AND CTE_NUOVO_PRODOTTO.Ordine = CTE_ORIGINE.Ordine
                     WHERE R.CodArt = @ProdottoDuplicato";
 
             // This must run after the row insert, because the CTE reads the rows just created for
