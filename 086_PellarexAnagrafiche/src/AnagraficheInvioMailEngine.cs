@@ -185,8 +185,8 @@ namespace Pellarex.Anagrafiche
             sb.Append(" WHEN ATR.TipoIndirizzo = 4 THEN A.E_mailPec ");
             sb.Append("END ");
             sb.AppendFormat("FROM {0} ATR ", GetTablename(anagraficheInvioMailParam));
-            sb.Append("LEFT JOIN STDAnagrafiche A ON (ATR.IdAnagrafica = A.IdAnagrafica) ");
-            sb.Append("LEFT JOIN STDAnagRiferimenti AR ON (ATR.IdAnagrafica = AR.IdAnagrafica AND ATR.IdRiferimento = AR.IdRiferimento) ");
+            sb.AppendFormat("LEFT JOIN {0} A ON (ATR.IdAnagrafica = A.IdAnagrafica) ", anagraficheInvioMailParam.TipoAnagrafica == TipoAnagrafica.Lead ? "CRMAnagrafiche" : "STDAnagrafiche");
+            sb.AppendFormat("LEFT JOIN {0} AR ON (ATR.IdAnagrafica = AR.IdAnagrafica AND ATR.IdRiferimento = AR.IdRiferimento) ", anagraficheInvioMailParam.TipoAnagrafica == TipoAnagrafica.Lead ? "CRMAnagRiferimenti" : "STDAnagRiferimenti");
             sb.Append("LEFT JOIN STDAnagIndirizzi AI ON (ATR.IdAnagrafica = AI.IdAnagrafica AND ATR.IdIndirizzo = AI.IdIndirizzo) ");
             sb.Append("LEFT JOIN STDTipiRiferimenti TR ON AR.TipoRiferimento = TR.TipoRiferimento ");
             sb.Append("WHERE ATR.IdAnagrafica = @IdAnagrafica ");
