@@ -161,7 +161,7 @@ namespace Pellarex.Anagrafiche
 			{
 				sqlLeads.Append("ORDER BY Anag.RagioneSociale");
 			}
-			DataDBFactory.DBCreate().ExecuteCommand(sqlLeads.ToString());
+			DataDBFactory.DBCreate().ExecuteCommand(sqlLeads.ToString(), new DataParameter("DataUltimoAggiornamento", DataType.Date, dataUltimoAggiornamento));
 		}
 		private void SqlRefresh_WhereConditions(StringBuilder sqlRefresh, DateTime dataUltimoAggiornamento)
 		{
