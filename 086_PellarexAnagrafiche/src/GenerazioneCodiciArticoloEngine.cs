@@ -1026,7 +1026,7 @@ namespace Pellarex.Anagrafiche
                 sqlStr.Append("        ArticoloBaseVariante.PercentualeSconto1, ArticoloBaseVariante.PercentualeSconto2, ArticoloBaseVariante.PercentualeSconto3, ArticoloBaseVariante.PercentualeSconto4, ");
                 sqlStr.Append("        ArticoloBaseVariante.ImportoSconto ");
                 sqlStr.Append("FROM( ");
-                sqlStr.Append("    SELECT RQ.* ");
+                sqlStr.Append("    SELECT RQ.*, CodUnMisBase = R.CodUnMis ");
                 sqlStr.Append("    FROM STDListinoTesta T ");
                 sqlStr.Append("        INNER JOIN STDListinoValidita V ON T.IdListino = V.IdListino ");
                 sqlStr.Append("        INNER JOIN STDListinoRighe R ON T.IdListino = R.IdListino AND V.IdValidita = R.IdValidita ");
@@ -1064,6 +1064,7 @@ namespace Pellarex.Anagrafiche
                 sqlStr.Append("        ON ArticoloBaseVariante.IdListino = LR.IdListino ");
                 sqlStr.Append("            AND ArticoloBaseVariante.IdValidita = LR.IdValidita ");
                 sqlStr.Append("            AND LR.CodArt = @Articolo ");
+                sqlStr.Append("            AND ISNULL(ArticoloBaseVariante.CodUnMisBase, '') = ISNULL(LR.CodUnMis, '') ");
 
                 db.ExecuteCommand(sqlStr.ToString(), pars);
             }
