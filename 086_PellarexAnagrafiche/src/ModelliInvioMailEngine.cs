@@ -190,8 +190,8 @@ namespace Pellarex.Anagrafiche
             if (Entity.RigheInvioMail.Count == 0)
                 messageList.Add(new MessageItem("Attenzione non sono stati indicati indirizzi per l'invio mail sulla griglia di Configurazione Invio si desidera salvare comunque?", -1, MessageType.Question));
 
-            // Name uniqueness per menu item is checked only for cards created from a template.
-            if (Entity.EntityState == CardEntityState.NewFromTemplate)
+            // Name uniqueness per menu item is checked for new cards, including those created from a template.
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.NewFromTemplate)
             {
                 sql.Append("SELECT IdTemplate FROM SysMailTemplate ");
                 sql.Append("WHERE ItemName = @ItemName AND TemplateName = @TemplateName ");
