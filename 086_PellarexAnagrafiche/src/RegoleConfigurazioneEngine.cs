@@ -67,6 +67,8 @@ namespace Pellarex.Anagrafiche
 		protected override void PrepareUpdate()
 		{
 			base.PrepareUpdate();
+			mRigheVincoli.Clear();
+			mRigheValori.Clear();
 			// Every constraint and value row is marked Modified, whatever its real state.
 			// UnfilteredSlave is used so that values for all constraints are collected, not just
 			// those of the current master row.
@@ -174,7 +176,7 @@ namespace Pellarex.Anagrafiche
 	                                       ON V.IdVariante1 = R1.IdVariante
                                         INNER JOIN MAGVariantiRighe R2
 	                                       ON V.IdVariante2 = R2.IdVariante
-                                        WHERE V.CodArt = @Articolo AND V.IdVincolo = @IdVincolo";
+                                        WHERE V.CodArt = @Articolo AND V.IdVincolo IN (SELECT IdVincolo FROM MAGRegoleConfigurazioneVincoli WHERE CodArt = @Articolo AND CodCatVariante1 = @Codice)";
 					var valori = db.ExecuteRead<List<RigaValore>>(cmdValori, param);
 					riga.RigheVincoli = new ObservableList1N<RigaVincolo, RigaValore>(vincoli, valori, new PropertyRelation("RelationInfo", "RelationInfo", DataType.String));
 
@@ -208,6 +210,9 @@ namespace Pellarex.Anagrafiche
 		private void CancellaVincoli(DataDB db)
 		{
 			DataParameter param1 = new DataParameter("Articolo", DataType.String, Entity.Articolo);
+			DataParameter paramValori = new DataParameter("Articolo", DataType.String, Entity.Articolo);
+			string sqlValori = @"DELETE FROM MAGRegoleConfigurazioneValori WHERE CodArt = @Articolo";
+			db.ExecuteCommand(sqlValori, paramValori);
 			string sql = @"DELETE FROM MAGRegoleConfigurazioneVincoli WHERE CodArt = @Articolo";
 			db.ExecuteCommand(sql, param1);
 		}
