@@ -173,7 +173,7 @@ namespace Pellarex.Agenti
 
         /// <summary>
         /// Expects par to hold IdAgente, IdAgente2, CapoArea1 and CapoArea2 as ints, where zero
-        /// means that party is absent. Rows are added in this order: agent, second agent, area
+        /// or a missing parameter means that party is absent. Rows are added in this order: agent, second agent, area
         /// manager 1, area manager 2.
         /// </summary>
         protected virtual List<ProvvigioneAgente> LeggiProvvigioniAgentiinTesta(DataParameters par)
@@ -190,7 +190,7 @@ namespace Pellarex.Agenti
             DataParameters par1 = new DataParameters();
             par1.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
             List<ProvvigioneAgente> List = Db.ExecuteRead<List<ProvvigioneAgente>>(sq.ToString(), par1);
-            if ((int)par.FindByName("IdAgente2").Value != 0)
+            if (par.FindByName("IdAgente2") != null && (int)par.FindByName("IdAgente2").Value != 0)
             {
                 StringBuilder sq1 = new StringBuilder();
                 sq1.Append("SELECT AG.IdAnagrafica, RagioneSociale, AG.PercProvvStd as Percentuale FROM STDAnagraficaAgenti AG ");
@@ -204,7 +204,7 @@ namespace Pellarex.Agenti
                 List<ProvvigioneAgente> List1 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq1.ToString(), par2);
                 List.AddRange(List1);
             }
-            if ((int)par.FindByName("CapoArea1").Value != 0)
+            if (par.FindByName("CapoArea1") != null && (int)par.FindByName("CapoArea1").Value != 0)
             {
                 StringBuilder sq2 = new StringBuilder();
                 // The manager's percentage is the agent's PercProvvCapoArea when that is non-zero,
@@ -223,7 +223,7 @@ namespace Pellarex.Agenti
                 List<ProvvigioneAgente> List2 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq2.ToString(), par2);
                 List.AddRange(List2);
             }
-            if ((int)par.FindByName("CapoArea2").Value != 0)
+            if (par.FindByName("CapoArea2") != null && par.FindByName("IdAgente2") != null && (int)par.FindByName("CapoArea2").Value != 0)
             {
                 StringBuilder sq3 = new StringBuilder();
                 sq3.Append(@"SELECT @IdCapoArea as IdAnagrafica, RagioneSociale = (SELECT RagioneSociale FROM STDAnagrafiche WHERE IdAnagrafica = @IdCapoArea), 
