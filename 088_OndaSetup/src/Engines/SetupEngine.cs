@@ -865,7 +865,7 @@ namespace OndaSetup.Engines
 
             // The requirement runs from the setup's Prerequisites folder, which is relative to the
             // working directory.
-            ProcessHelper.ExecuteCmdWithOutputLog(Path.Combine(mRequirementsSourceFolder, requirement.ExecutableFile) + " " + requirement.ExecutableArguments);
+            ProcessHelper.ExecuteCmdWithOutputLog("\"\"" + Path.Combine(mRequirementsSourceFolder, requirement.ExecutableFile) + "\" " + requirement.ExecutableArguments + "\"");
         }
 
         private bool TryGetInstalledRequirementVersion(RequirementEntity requirement, out string productVersion)
