@@ -43,7 +43,7 @@ public class AnalisiRitardiDettaglioManager : UIManagerBase
         // The current row is read for every action, but only ApriPrimaNota uses it.
         var riga = RigheDettaglio.CurrentItem as RigaDettaglio;
 
-        if (action == "ApriPrimaNota")
+        if (action == "ApriPrimaNota" && riga != null)
         {
             VisualizzaPrimaNota(riga);
         }
