@@ -156,6 +156,8 @@ namespace Pellarex.Contabilita
         {
             base.OnAction(action);
             RigaAttivitaSeparate riga = RigheAttivita.CurrentItem as RigaAttivitaSeparate;
+            if (riga == null)
+                return;
             switch (action)
             {
                 case "CMCalcolaProRata":
