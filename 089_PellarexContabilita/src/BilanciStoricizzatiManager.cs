@@ -98,9 +98,9 @@ namespace Pellarex.Contabilita
                     // se la voce aritmeticamente era negativa nel passaggio a monte vado a sommare
                     if (tipoOperazioneEffettuata == -1)
                     {
-                        // With a -1 sign, the same -1 is passed to the next level whatever the
-                        // parent's own TipoOperazione is. The unsigned delta is always forwarded.
-                        AggiornaSaldi(totale.IdRigaTotale, delta, aggiornaSaldo1, (short)tipoOperazioneEffettuata);
+                        // With a -1 sign, the next level gets -1 combined with the parent's own
+                        // TipoOperazione. The unsigned delta is always forwarded.
+                        AggiornaSaldi(totale.IdRigaTotale, delta, aggiornaSaldo1, (short)(tipoOperazioneEffettuata * totale.TipoOperazione));
                     }
                     else //se la voce aritmeticamente era positiva nel passaggio a monte vado a mantenere il segno del precedente
                     {
