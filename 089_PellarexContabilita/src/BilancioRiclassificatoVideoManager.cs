@@ -264,6 +264,7 @@ namespace Pellarex.Contabilita
                     // The ledger commands need a current row in the detail list. rc is null when
                     // no row is selected or the row is of another type.
                     rc = ListBilancioDettaglio.CurrentItem as RigaContiBilancioRiclassificatoVideoEntity;
+                    if (rc == null) break;
                     // The ledger is narrowed to the row's single account, with the same period and
                     // entry types as the balance.
                     SchedaContabileEntity sc = mServerCommand.GetEntity<SchedaContabileEntity>("RptSchedaContabile");
@@ -283,6 +284,7 @@ namespace Pellarex.Contabilita
                     break;
                 case "CMStampaSchedaContabileCliFor":
                     rc = ListBilancioDettaglio.CurrentItem as RigaContiBilancioRiclassificatoVideoEntity;
+                    if (rc == null) break;
                     sc = mServerCommand.GetEntity<SchedaContabileEntity>("RptSchedaContabile");
                     sc.ContoDal = rc.Conto;
                     sc.ContoAl = rc.Conto;
@@ -290,7 +292,7 @@ namespace Pellarex.Contabilita
                     sc.DataCompetenzaAl = Entity.DataCompetenzaECAl;
                     sc.PrimeNoteProvvisorie = Entity.PrimeNoteProvvisorie;
                     sc.PrimeNoteDefinitive = Entity.PrimeNoteDefinitive;
-                    sc.DettaglioCliFor = false;
+                    sc.DettaglioCliFor = true;
 
                     // per avere tutte le controparti devo resettare filtro
                     sc.IdAnagrafica = 0;
@@ -300,6 +302,7 @@ namespace Pellarex.Contabilita
                     break;
                 case "CMSchedaContabileVideo":
                     rc = ListBilancioDettaglio.CurrentItem as RigaContiBilancioRiclassificatoVideoEntity;
+                    if (rc == null) break;
                     // Same filters as the printed ledger, but opened as an on-screen view instead
                     // of a report.
                     SchedaContabileVideoEntity sv = mServerCommand.GetEntity<SchedaContabileVideoEntity>("ScContabileVideo");
@@ -318,6 +321,7 @@ namespace Pellarex.Contabilita
                     break;
                 case "CMSchedaContabileVideoCliFor":
                     rc = ListBilancioDettaglio.CurrentItem as RigaContiBilancioRiclassificatoVideoEntity;
+                    if (rc == null) break;
                     sv = mServerCommand.GetEntity<SchedaContabileVideoEntity>("ScContabileVideo");
                     sv.ContoDal = rc.Conto;
                     sv.ContoAl = rc.Conto;
