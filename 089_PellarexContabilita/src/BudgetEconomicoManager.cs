@@ -501,7 +501,7 @@ namespace Pellarex.Contabilita
             // the year itself can no longer be changed.
             Albero.IsReadOnly = Entity.Esercizio == 0;
             Esercizio.IsReadOnly = Entity.Esercizio > 0;
-            RigheBudgetEconomico.IsReadOnly = Entity.Esercizio == 0;
+            RigheBudgetEconomico.IsReadOnly = Entity.Esercizio == 0 || (Albero.CurrentItem is RigaBudgetEconomicoTree rigaTree && rigaTree.TipoConto != TipologiaContoAggregato.Definitivo);
         }
 
         private void SetGriglie()
@@ -527,7 +527,6 @@ namespace Pellarex.Contabilita
             }
 
             RigheBudgetEconomico.HiddenColumns.Clear();
-            RigheBudgetConsuntivo.HiddenColumns.Clear();
 
             // Which analytic description columns show in both grids depends on the analytic
             // display type set in the budget parameters. With NonGestita all three are hidden.
