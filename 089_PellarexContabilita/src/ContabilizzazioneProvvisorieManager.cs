@@ -132,7 +132,7 @@ namespace Pellarex.Contabilita
 			// Keeps the wizard open while the card is shown.
 			arg.CloseWindow = false;
 
-			var slave1N = this.GridPNProvvisorie.CurrentItem as RigaTemporaneoProvvisorieDaContabilizzare;
+			var slave1N = arg.CurrentItem as RigaTemporaneoProvvisorieDaContabilizzare;
 			if (slave1N == null)
 				return;
 
