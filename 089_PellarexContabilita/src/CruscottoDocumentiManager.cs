@@ -278,9 +278,9 @@ namespace Pellarex.Contabilita
             base.OnAllowAction(action);
             var riga = RigheCruscottoDocumenti.CurrentItem as RigaCruscottoDocumenti;
 
-            // ApriDocumento is refused only when the current row has no linked document (IdDoc 0).
+            // ApriDocumento is refused when there is no current row or it has no linked document (IdDoc 0).
             // Every other action is always allowed.
-            return action != "ApriDocumento" || (riga == null || riga.IdDoc != 0);
+            return action != "ApriDocumento" || (riga != null && riga.IdDoc != 0);
         }
 
         /// <summary>
@@ -617,6 +617,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private MessageList ControlloRigheSelezionate(MessageList messageList)
         {
+            if (Entity.Righe != null)
             foreach (RigaCruscottoDocumenti riga in Entity.Righe)
             {
                 if (riga.IsSelected == TempTableColumnIsSelected.Selected)
