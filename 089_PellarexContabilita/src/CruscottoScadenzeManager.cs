@@ -138,7 +138,8 @@ namespace Pellarex.Contabilita
 					}
 					break;
 				case "ApriPrimaNotaApertura":
-					ApriPrimaNotaApertura(rigaApertura);
+					if (rigaApertura != null)
+						ApriPrimaNotaApertura(rigaApertura);
 					break;
 				case "ApriDocumentoApertura":
 					{
@@ -151,7 +152,8 @@ namespace Pellarex.Contabilita
 					}
 					break;
 				case "ApriPrimaNotaChiusura":
-					ApriPrimaNotaChiusura(rigaChiusura);
+					if (rigaChiusura != null)
+						ApriPrimaNotaChiusura(rigaChiusura);
 					break;
 				case "ApriDocumentoChiusura":
 					{
