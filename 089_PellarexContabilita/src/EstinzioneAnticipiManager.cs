@@ -90,7 +90,7 @@ namespace Pellarex.Contabilita
 
             switch (e.Property)
             {
-                case "BancheDitta":
+                case "BancaDitta":
                     ImpostaContoContabile();
                     break;
                 case "DataRegistrazione":
@@ -486,6 +486,7 @@ namespace Pellarex.Contabilita
             this.Entity.RigheSelezionate.Clear();
 
             // Any state other than No counts as selected.
+            if (this.Entity.Righe != null)
             foreach (RigaEstinzioneAnticipi item in this.Entity.Righe)
             {
                 if (item.IsSelected != TempTableColumnIsSelected.Unselected)
