@@ -305,7 +305,7 @@ namespace Pellarex.Contabilita
                 }
                 else
                 {
-                    if (result.MessageList != null)
+                    if (result.MessageList != null && result.MessageList.Count > 0)
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), result.MessageList);
                     else
                     {
