@@ -60,9 +60,9 @@ namespace Pellarex.Contabilita
 
         private void GestisciControlDescriptor()
         {
-            // While Rettifica is true the flag itself is read-only, so it cannot be switched off
+            // The flag itself stays editable, so adjustment mode can be switched off
             // from this control.
-            FlagRettifica.IsReadOnly = Entity.Rettifica;
+            FlagRettifica.IsReadOnly = false;
             SezionaleIvaVendite.IsReadOnly = !Entity.IvaVendite;
             SezionaleIvaAcquisti.IsReadOnly = !Entity.IvaAcquisti;
             SezionaleIvaCorrispettivi.IsReadOnly = !Entity.IvaCorrispettivi;
