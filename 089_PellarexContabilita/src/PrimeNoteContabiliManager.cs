@@ -742,7 +742,8 @@ namespace Pellarex.Contabilita
             #region Importazione
 
             /// <summary>
-            /// Needs a current row, because its NumeroRiga is where insertion starts. Each valid
+            /// Insertion starts at the current row's NumeroRiga, or after the last row when there is
+            /// no current row. Each valid
             /// result goes at the next position, while invalid ones take none. With the current row
             /// at 3, three valid results are added at 3, 4 and 5.
             /// </summary>
@@ -752,7 +753,7 @@ namespace Pellarex.Contabilita
                 {
                     MessageList messageList = new MessageList();
                     PrimaNotaRigaContabileBase newRow = null;
-                    int riga = (RigheContabili.CurrentItem as PrimaNotaRigaContabileBase).NumeroRiga;
+                    int riga = (RigheContabili.CurrentItem as PrimaNotaRigaContabileBase)?.NumeroRiga ?? Entity.GetRigheContabili<PrimaNotaRigaContabile>().Count() + 1;
                     for (int i = 0; i <= righeResult.Count() - 1; i++)
                     {
                         if (righeResult[i].IsValid)
