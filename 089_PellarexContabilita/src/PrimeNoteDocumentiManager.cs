@@ -1414,7 +1414,7 @@ namespace Pellarex.Contabilita
                 if (!string.IsNullOrEmpty(rigaIva.CodiceIva))
                 {
                     Pellarex.Common.AliquotaIva aliquota = Entity.AliquoteIvaEDI.Where(a => a.Iva == rigaIva.CodiceIva).FirstOrDefault();
-                    if (aliquota.TipologiaIva == Pellarex.Enum.TipoIva.EsclusaOEsente)
+                    if (aliquota != null && aliquota.TipologiaIva == Pellarex.Enum.TipoIva.EsclusaOEsente)
                     {
                         RigheIva.HiddenColumns.Remove("TipoBlackList");
                         return;
