@@ -43,7 +43,7 @@ namespace Pellarex.Contabilita
             // the commessa header.
             var cm = new MovimentoAnaliticoCdc();
             cm.Testa.DataRegistrazione = this.Entity.DataRegistrazione;
-            cm.Testa.DataRegistrazione = this.Entity.DataCompetenzaContabile;
+            cm.Testa.DataCompetenza = this.Entity.DataCompetenzaContabile;
             cm.Testa.IdDoc = this.Entity.IdPrimaNota;
             cm.Testa.TipoDocumento = this.Entity.TipoDocumento;
             cm.Testa.CausaleAnalitica = this.Entity.CodCausaleCommessa;
