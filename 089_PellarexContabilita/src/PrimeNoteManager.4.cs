@@ -253,7 +253,7 @@ namespace Pellarex.Contabilita
 						warn.Add(new MessageItem("Esistono conti contabili di Ricavo ripartiti come Costi", -1, MessageType.Info));
 					}
 
-					if (warn.HasWarnings)
+					if (warn.HasInfos)
 					{
 						ClientCommand.ShowUserMessage(new TextItem("Attenzione"), warn);
 					}
