@@ -140,6 +140,7 @@ namespace Pellarex.Contabilita
                 // CMAbbinaConti, Caratteri qualifies here and Riga does not.
                 case "CMSelezionaRigheTotale":
                     return (Entity.EntityState != CardEntityState.None)
+                        && (Entity.RigaCorrente != null)
                         && (Entity.RigaCorrente.Formato == TipoBilancioRiclassificatoFormatoRiga.Caratteri
                             || Entity.RigaCorrente.Formato == TipoBilancioRiclassificatoFormatoRiga.Totale
                             || Entity.RigaCorrente.Formato == TipoBilancioRiclassificatoFormatoRiga.SaldoZero);
@@ -545,7 +546,7 @@ namespace Pellarex.Contabilita
             Entity.RigaCorrente = Albero.CurrentItem as RigaRiclassificazioneBilancio;
 
             // Carichiamo la lista degli abbinati conti nella maschera RiclassificazioneBilancioConti
-            List<RigaRiclassificazioneBilancioConto> righeContiFiltrate = Entity.RigheRiclassificazioneBilancioConti.Where(a => a.IdRigaBilancio == Entity.RigaCorrente.IdRiga).ToList();
+            List<RigaRiclassificazioneBilancioConto> righeContiFiltrate = Entity.RigheRiclassificazioneBilancioConti.Where(a => Entity.RigaCorrente != null && a.IdRigaBilancio == Entity.RigaCorrente.IdRiga).ToList();
             Entity.RigheConti = new ObservableList<RigaRiclassificazioneBilancioConto>(righeContiFiltrate);
         }
 
