@@ -44,6 +44,7 @@ namespace Pellarex.Contabilita
                 // The register lookup filters by year and register type, so a date or type change
                 // drops the register already chosen.
                 case "DataDa":
+                case "DataA":
                 case "TipoRegistroIva":
                     Entity.SezionaleIva = string.Empty;
                     break;
