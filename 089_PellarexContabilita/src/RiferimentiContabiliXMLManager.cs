@@ -212,7 +212,7 @@ namespace Pellarex.Contabilita
 
         /// <summary>
         /// Fornitori always uses the supplier lookup. Entrambi uses suppliers only for the
-        /// sales/customer types. Any other analysis type leaves ViewName as it was.
+        /// sales/customer types. Any other analysis type uses the customer lookup.
         /// </summary>
         private void ImpostaViewNameAnagrafica()
         {
@@ -231,6 +231,10 @@ namespace Pellarex.Contabilita
                     {
                         Anagrafica.ViewName = "AnagraficaClienti";
                     }
+                    break;
+
+                default:
+                    Anagrafica.ViewName = "AnagraficaClienti";
                     break;
             }
         }
