@@ -192,7 +192,7 @@ namespace Pellarex.Contabilita
       // The count only picks the singular or plural wording. Zero matches means no prompt.
       if (counter > 1)
       {
-        if(ClientCommand.ShowUserMessage(new TextItem("Esistono già dei modelli F24 per il periodo selezionato, sovrascriverli?"), UserMessageButton.YesNo) == UserMessageResult.Cancel)
+        if(ClientCommand.ShowUserMessage(new TextItem("Esistono già dei modelli F24 per il periodo selezionato, sovrascriverli?"), UserMessageButton.YesNo) != UserMessageResult.Yes)
         {
           messaggi.Add(new MessageItem("Operazione interrotta dall'utente."));
           ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messaggi);
@@ -201,7 +201,7 @@ namespace Pellarex.Contabilita
       }
       else if(counter == 1)
       {
-        if (ClientCommand.ShowUserMessage(new TextItem("Esiste già un modello F24 per il periodo selezionato, sovrascriverlo?"), UserMessageButton.YesNo) == UserMessageResult.Cancel)
+        if (ClientCommand.ShowUserMessage(new TextItem("Esiste già un modello F24 per il periodo selezionato, sovrascriverlo?"), UserMessageButton.YesNo) != UserMessageResult.Yes)
         {
           messaggi.Add(new MessageItem("Operazione interrotta dall'utente."));
           ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messaggi);
