@@ -98,9 +98,9 @@ namespace Pellarex.Contabilita
                 Entity.SetLiquidazioneIva(impLiq.IVALiquidazioneArrotondata, impLiq.Interessi);
                 SetDateDefault();
             }
-            // Anno and PeriodoTabellato are locked on every load, which overrides the read-only
-            // change made above.
-            DisabilitaControlli(true);
+            // Anno and PeriodoTabellato are locked unless this is a new card opened without
+            // liquidation settings, which overrides the read-only change made above.
+            DisabilitaControlli(impLiq != null || Entity.EntityState != CardEntityState.Added);
         }
 
         protected override MessageList OnBeforeAction(string action)
