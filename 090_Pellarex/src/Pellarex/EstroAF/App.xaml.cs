@@ -160,6 +160,16 @@ namespace Pellarex.EstroAF
                         inputArgs[index] = logPathStr;
                     }
 
+                    // The package path is re-quoted the same way, so a path with spaces stays whole.
+                    var packagePathStr = inputArgs.FirstOrDefault(a => a.ToLower().StartsWith("/PACKAGE=".ToLower()));
+
+                    if (packagePathStr != null)
+                    {
+                        var packageIndex = inputArgs.ToList().IndexOf(packagePathStr);
+                        var eqIndex = packagePathStr.IndexOf('=');
+                        inputArgs[packageIndex] = packagePathStr.Substring(0, eqIndex + 1) + "\"" + packagePathStr.Substring(eqIndex + 1) + "\"";
+                    }
+
                     // The arguments are passed to the elevated instance as given here, so it
                     // parses the same mode.
                     ProcessHelper.RunWithElevation(Assembly.GetExecutingAssembly().Location, string.Join(" ", inputArgs));
