@@ -58,6 +58,8 @@ namespace Pellarex.EstroAF
                 // Cancel is blocked during the download so the selection cannot be cleared midway.
                 // It is re-enabled on failure.
                 this.btnCancel.IsEnabled = false;
+                this.btnOk.IsEnabled = false;
+                this.cboFixes.IsEnabled = false;
 
                 // Set before the download starts, so the selection is already recorded when the
                 // window closes.
@@ -80,6 +82,8 @@ namespace Pellarex.EstroAF
                     exceptionCallback: (ex) =>
                     {
                         this.btnCancel.IsEnabled = true;
+                        this.btnOk.IsEnabled = true;
+                        this.cboFixes.IsEnabled = true;
                         this.ShowError(ex);
                     });
             }
