@@ -74,6 +74,9 @@ namespace Pellarex.EstroAF
             mLogHelper.Write(item.Text, LogLevel.Info);
           }
 
+          if (resultEntity.MessageList.HasErrors)
+            throw new Exception(string.Format("Aggiornamento package {0} fallito", this.Entity.PackagePath));
+
           UISafePost(callback);
         }
         catch (Exception ex)
