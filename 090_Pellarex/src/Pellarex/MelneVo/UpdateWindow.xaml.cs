@@ -53,8 +53,8 @@ namespace Pellarex.EstroAF
                 // With a Restart action the update starts at once, without waiting for Next.
                 if (manager.Entity.Action == UpdateActionEnum.Restart)
                     ExecuteUpdate();
-
-                NextBtn.IsEnabled = !String.IsNullOrEmpty(manager.Entity.FixFileName);
+                else
+                    NextBtn.IsEnabled = !String.IsNullOrEmpty(manager.Entity.FixFileName);
             }
             catch (Exception ex)
             {
@@ -128,7 +128,10 @@ namespace Pellarex.EstroAF
                 }
                 else
                 {
-                    this.ShowErrorMessage(this, wex);
+                    this.Dispatcher.Invoke(new Action(() =>
+                    {
+                        this.ShowErrorMessage(this, wex);
+                    }));
                 }
 
             });
