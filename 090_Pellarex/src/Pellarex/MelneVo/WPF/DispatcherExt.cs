@@ -242,8 +242,8 @@ namespace Pellarex.EstroAF.WPF
                         return;
                     action();
                 };
-                // args are passed to BeginInvoke, but the wrapper delegate takes no parameters.
-                dispatcher.BeginInvoke(invoke, priority, args);
+                // args are not passed to BeginInvoke, because the wrapper delegate takes no parameters.
+                dispatcher.BeginInvoke(priority, invoke);
             }
             catch (Exception ex)
             {
