@@ -189,10 +189,10 @@ namespace UserContextGestionale
 			EserciziEngine eserciziEngine = CreateEngine<EserciziEngine>("Esercizi");
 			EserciziEntity entity = eserciziEngine.ExecuteRead<EserciziEntity>();
 
-			// Looks up the fiscal year that contains 1 January of the previous year. If one
+			// Looks up the fiscal year that contains the login date one year earlier. If one
 			// exists, the new year copies its span shifted by one year, so a year running July to
 			// June stays July to June. AddYears turns 29 February into 28 February.
-			Esercizio eserciziocurr = AlbeTorCommon.GetEsercizio(AlbeTor, new DateTime(dataApplicazione.Year - 1, 1, 1));
+			Esercizio eserciziocurr = AlbeTorCommon.GetEsercizio(AlbeTor, dataApplicazione.AddYears(-1));
 			if (eserciziocurr.IsValid)
 			{
 				// Only a year derived from the previous one is flagged temporary and marked as
