@@ -91,7 +91,7 @@ namespace Pellarex.Magazzino
             // BoolStampa is a formula string evaluated per row on {@NrRiga}. With both bounds at
             // 10 and 20, it is true for rows below 10 and above 20. With only DallaRiga at 10, it
             // is true below 10. With both at 0, it is always false. With DallaRiga at 0 and
-            // AllaRiga set, it stays true.
+            // AllaRiga set, it is true above AllaRiga.
             string value = "True";
             if (Entity.DallaRiga != 0 && Entity.AllaRiga != 0)
             {
@@ -100,6 +100,10 @@ namespace Pellarex.Magazzino
             if (Entity.DallaRiga != 0 && Entity.AllaRiga == 0)
             {
                 value = "ToNumber({@NrRiga}) < " + Entity.DallaRiga;
+            }
+            if (Entity.DallaRiga == 0 && Entity.AllaRiga != 0)
+            {
+                value = "ToNumber({@NrRiga}) > " + Entity.AllaRiga;
             }
             if (Entity.DallaRiga == 0 && Entity.AllaRiga == 0)
             {
