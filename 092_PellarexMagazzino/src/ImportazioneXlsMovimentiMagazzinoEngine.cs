@@ -96,7 +96,7 @@ namespace Pellarex.Magazzino
         sourceEntity.DettagliMovimentazione = new List<RigaDettaglioMovimentazioneBase>();
       }
 
-      columnsHeaderRigheDocumento.Remove("Idoc");
+      columnsHeaderRigheDocumento.Remove("IdDocumento");
       columnsHeaderRigheDettagliMovimentazione.Remove("IdDoc");
 
       foreach (RigaDocumento rigaDocumento in sourceEntity.GetRigheDocumento<RigaDocumento>())
@@ -140,7 +140,7 @@ namespace Pellarex.Magazzino
 
     protected virtual void RiempiDettaglioMovimentazioneMovimentoMagazzino(List<string> columnsHeaderRigheDettagliMovimentazione, RigaDocumento rigaDocumento, RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazione)
     {
-      rigaDettaglioMovimentazione.IdDocumento = rigaDettaglioMovimentazione.IdDocumento;
+      rigaDettaglioMovimentazione.IdDocumento = CardEntity.IdDocumento;
       // clonzo l'r.. 
       var sourceRigaDettaglioMovimentazione = rigaDettaglioMovimentazione.Clone() as RigaDettaglioMovimentazioneBase;
 
