@@ -1925,7 +1925,7 @@ namespace Pellarex.Magazzino
                             aggiornaQtaBase -= rigaEvasioneI.QtaDettaglioBase;
                         }
 
-                        if (rigaEvasioneI.QtaDettaglio - rigaEvasioneI.QtaEvasa >= 0)
+                        if (rigaEvasioneI.QtaDettaglio - rigaEvasioneI.QtaEvasa <= 0)
                         {
                             rigaEvasioneI.Chiusa = true;
                         }
