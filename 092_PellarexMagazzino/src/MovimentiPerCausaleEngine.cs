@@ -2,6 +2,7 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System.Collections.Generic;
+using System.Data.SqlTypes;
 
 namespace Pellarex.Magazzino
 {
@@ -38,13 +39,13 @@ namespace Pellarex.Magazzino
         {
             var dataParameters = base.GetRecordSelections();
 
-            // The date filter needs both dates. With only one date set, no date filter is applied,
-            // yet the header still prints that date.
-            if (!Entity.DataRegistrazioneDa.IsNullDate() && !Entity.DataRegistrazioneA.IsNullDate())
+            // The date filter applies when at least one date is set. A missing bound is left open.
+            if (!Entity.DataRegistrazioneDa.IsNullDate() || !Entity.DataRegistrazioneA.IsNullDate())
             {
                 var rangeValori = new[]
                 {
-                    Entity.DataRegistrazioneDa, Entity.DataRegistrazioneA
+                    Entity.DataRegistrazioneDa.IsNullDate() ? SqlDateTime.MinValue.Value : Entity.DataRegistrazioneDa,
+                    Entity.DataRegistrazioneA.IsNullDate() ? SqlDateTime.MaxValue.Value : Entity.DataRegistrazioneA
                 };
                 dataParameters.Add(new DataParameter("DataReg", "DataReg", TablesName.MAGMovTeste, DataType.Date, Operator.Between, rangeValori));
             }
