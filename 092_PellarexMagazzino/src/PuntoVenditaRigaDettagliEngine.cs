@@ -132,7 +132,7 @@ namespace Pellarex.Magazzino
                     if (Entity.GestitoLotti)
                         result.Data.Add("IdLotto", dtbl.Rows[0].GetField<int>("IdLotto"));
 
-                    if (Entity.GestitoMatricole)
+                    else if (Entity.GestitoMatricole)
                         result.Data.Add("IdMatricola", dtbl.Rows[0].GetField<int>("IdMatricola"));
                 }
                 else
