@@ -170,6 +170,8 @@ namespace Pellarex.Magazzino
 
             var teste = LeggiTestePrimeNote(dataBase);
 
+            dataBase.ExecuteCommand("DROP TABLE ##DocumentiContabili");
+
             dataBase.Close();
 
             return teste;
@@ -202,6 +204,8 @@ namespace Pellarex.Magazzino
             }
 
             var teste = LeggiDatiScadenze(dataBase);
+
+            dataBase.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
 
             dataBase.Close();
 
@@ -362,6 +366,7 @@ namespace Pellarex.Magazzino
                                         SELECT TipoDocumentoLink, IdDocumentoLink As IdDocLink, IdRigaLink, LivelloLink,
                                                 td.Descrizione, ta.NumeroDocumento, DataDocumento = ta.{DataDoc}, td.Colore, 
                                                 ItemName =  CASE td.TipoDocumento                                                                 
+                                                                WHEN 1 THEN 'OfferteVendita'
                                                                 WHEN 2 THEN 'OrdiniCliente'                                                                
                                                             END
 
