@@ -64,8 +64,13 @@ namespace Pellarex.Magazzino
                         // The lot and the serial are decoded for the last row returned, using that
                         // row's sign. Both decoders write Anno, and the serial runs second, so its
                         // year wins when both are set.
-                        this.DecodificaBarCodeLotto(barCodeResult, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile );
-                        this.DecodificaBarCodeMatricola(barCodeResult, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile);
+                        if (righeDocumento.Count > 0)
+                        {
+                            this.DecodificaBarCodeLotto(barCodeResult, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile );
+                            this.DecodificaBarCodeMatricola(barCodeResult, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile);
+                        }
+                        else
+                            barCodeResult.MessageList.Add(new MessageItem("Nessun articolo trovato per il BarCode.", -1, MessageType.Error));
                     }
                     else
                         barCodeResult = ImportaArticoliDaFileInventario(); 
@@ -519,7 +524,7 @@ namespace Pellarex.Magazzino
                 // A unit value is taken only when the article appears once in the file; otherwise
                 // -1 marks it for revaluation at the end. Articles absent from the file keep their
                 // values.
-                sb.Append("ValoreUnitario = CASE WHEN AI.NrArt = 1 Then AI.ValoreUnitario ELSE -1 END, ");
+                sb.Append("ValoreUnitario = CASE WHEN AI.NrArt = 1 AND AI.ValoreUnitario IS NOT NULL Then AI.ValoreUnitario ELSE -1 END, ");
                 sb.Append("ImportatoDaFile = 1 ");
                 sb.AppendFormat("FROM {0} RAT ", Entity.RigheArticoliTableName);
                 sb.Append("CROSS APPLY (SELECT Quantita = SUM(AIT.Quantita), ValoreUnitario = SUM(AIT.ValoreUnitario), NrArt = Count(AIT.CodArt) ");
