@@ -464,9 +464,8 @@ namespace Pellarex.Magazzino
 
         /// <summary>
         /// Saves each new lot through the lot registry engine, each in its own transaction, with
-        /// the calculation date as load date and year. The message list is shared by all
-        /// iterations. Once any item has produced an error, later items are still checked but not
-        /// saved.
+        /// the calculation date as load date and year. The messages of all iterations are collected
+        /// in one list, and each item is saved only when its own check reports no error.
         /// </summary>
         protected virtual MessageList InserisciLottiNonGestiti(List<RigaDettaglioMovimentazioneBase> nuoviLotti)
         {
@@ -485,8 +484,10 @@ namespace Pellarex.Magazzino
 
                 entity.WarningOff = true;
                 
-                engine.ExecuteCheckEntity(messageList);
-                if (entity.IsValidated && !messageList.HasErrors)
+                MessageList messaggiLotto = new MessageList();
+                engine.ExecuteCheckEntity(messaggiLotto);
+                messageList.AddRange(messaggiLotto);
+                if (entity.IsValidated && !messaggiLotto.HasErrors)
                 {
                     DataDB db = DataDBFactory.DBCreate();
                     try
@@ -567,7 +568,7 @@ namespace Pellarex.Magazzino
         }
 
         /// <summary>
-        /// Mirrors InserisciLottiNonGestiti for serials, including the shared message list and the
+        /// Mirrors InserisciLottiNonGestiti for serials, including the per-item check and the
         /// duplicate-key handling.
         /// </summary>
         protected virtual MessageList InserisciMatricoleNonGestite(List<RigaDettaglioMovimentazioneBase> nuoveMatricole)
@@ -588,8 +589,10 @@ namespace Pellarex.Magazzino
 
                 entity.WarningOff = true;
 
-                engine.ExecuteCheckEntity(messageList);
-                if (entity.IsValidated && !messageList.HasErrors)
+                MessageList messaggiMatricola = new MessageList();
+                engine.ExecuteCheckEntity(messaggiMatricola);
+                messageList.AddRange(messaggiMatricola);
+                if (entity.IsValidated && !messaggiMatricola.HasErrors)
                 {
                     DataDB db = DataDBFactory.DBCreate();
                     try
@@ -1183,9 +1186,9 @@ namespace Pellarex.Magazzino
                             sb.Append("ISNULL(AIT.CoordinataZ,'') = ISNULL(RDT.CoordinataZ,'') AND ");
                             sb.Append("ISNULL(AIT.CoordinataW,'') = ISNULL(RDT.CoordinataW,'') ");
                             sb.Append("LEFT OUTER JOIN MAGAnagraficaLotti AL ");
-                            sb.Append("ON AIT.Lotto = AL.CodLotto ");
+                            sb.Append("ON AIT.CodArt = AL.CodArt AND AIT.Lotto = AL.CodLotto ");
                             sb.Append("LEFT OUTER JOIN MAGAnagraficaMatricole AM ");
-                            sb.Append("ON AIT.Lotto = AM.CodMatricola ");
+                            sb.Append("ON AIT.CodArt = AM.CodArt AND AIT.Matricola = AM.CodMatricola ");
                             sb.Append("LEFT OUTER JOIN MAGArticoliVarianti AV ON AA.CodArt = AV.CodArt ");
                             sb.Append("LEFT OUTER JOIN MAGVariantiRighe V1 ON AV.CodCategoriaVariante1 = V1.CodCategoriaVariante AND AIT.Variante1 = V1.Descrizione ");
                             sb.Append("LEFT OUTER JOIN MAGVariantiRighe V2 ON AV.CodCategoriaVariante2 = V2.CodCategoriaVariante AND AIT.Variante2 = V2.Descrizione ");
@@ -1201,6 +1204,12 @@ namespace Pellarex.Magazzino
                             sb.Append("LEFT OUTER JOIN MAGCoordinate CW ");
                             sb.Append("ON AIT.CoordinataW = CW.Descrizione AND (CW.TipoCoordinata = 0 OR CW.TipoCoordinata = 4) ");
                             sb.Append("WHERE AA.TipoArticolo = 0  AND AA.CodArt = @CodArt ");
+                            // Only the file line of this iteration is expanded into serial rows.
+                            foreach (string campo in new string[] { "Lotto", "Matricola", "Variante1", "Variante2", "Variante3", "Variante4", "Variante5", "CoordinataX", "CoordinataY", "CoordinataZ", "CoordinataW" })
+                            {
+                                sb.AppendFormat("AND ISNULL(AIT.{0},'') = @File{0} ", campo);
+                                parametriMatricola.Add(new DataParameter("@File" + campo, DataType.String, rowArticolo.GetField<string>(campo) ?? string.Empty));
+                            }
                             sb.Append("GROUP BY AIT.CodArt, ");
                             sb.Append("ISNULL(AL.IdLotto,0), ISNULL(AIT.Lotto,''), ");
                             sb.Append("ISNULL(AM.IdMatricola,0), ISNULL(AIT.Matricola, ''), ");
