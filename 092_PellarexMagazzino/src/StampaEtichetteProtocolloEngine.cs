@@ -127,8 +127,8 @@ namespace Pellarex.Magazzino
         /// <param name="result"></param>
         protected void AfterStampaEtichette(ResultEntity result)
         {
-            // The counter only moves forward. UltimoNumero is the value read when the entity was
-            // loaded: with 40 stored, printing 38 leaves 40. If row 1 does not exist, the UPDATE
+            // The counter only moves forward, checked against the value read when the entity was
+            // loaded and against the value stored at update time: with 40 stored, printing 38 leaves 40. If row 1 does not exist, the UPDATE
             // changes nothing and no row is created.
             if (Entity.NumeroProtocollo > Entity.UltimoNumero)
             {
@@ -136,7 +136,7 @@ namespace Pellarex.Magazzino
                 StringBuilder command = new StringBuilder();
 
                 command.Clear();
-                command.Append("UPDATE MAGNumerazioniProtocollo SET UltimoNumero = @NumeroProtocollo WHERE IDNumerazione = 1");
+                command.Append("UPDATE MAGNumerazioniProtocollo SET UltimoNumero = @NumeroProtocollo WHERE IDNumerazione = 1 AND (UltimoNumero IS NULL OR UltimoNumero < @NumeroProtocollo)");
                 db.ExecuteCommand(command.ToString(), new DataParameter("NumeroProtocollo", DataType.Int, Entity.NumeroProtocollo));
             }
         }
