@@ -19,6 +19,7 @@ namespace Pellarex.Magazzino
         }
         protected override EstroAF.AbstractCardEntity ReadFromEntity(EstroAF.AbstractCardEntity entity)
         {
+            mBusinessEntity = base.ReadFromEntity(entity);
             Entity.EtichettaBase64 = EstroAF.Base64Helper.Encrypt(Entity.Etichetta);
             return mBusinessEntity;
         }
