@@ -60,6 +60,8 @@ namespace Pellarex.Magazzino
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice Articolo", -1, MessageType.Error, pos)
                     });
 
+                    CheckArticoliMancanti(messageList);
+
                     // Duplicate articles are reported as errors. Save inserts every grid row as it
                     // stands, so repeats would reach MAGValoriLifo.
                     CheckArticoliDuplicati(messageList);
@@ -155,6 +157,22 @@ namespace Pellarex.Magazzino
             // CheckArticoliDuplicati uses the same filter, so both see the same rows.
             sqlcmd.Append(" WHERE TempTableColumnState <> @TempTableColumnState");
             db.ExecuteCommand(sqlcmd.ToString(), dataParameters);
+        }
+
+        void CheckArticoliMancanti(MessageList messageList)
+        {
+            DataTable table = new DataTable();
+            DataDB db = DataDBFactory.DBCreate();
+            DataParameters dataParameters = new DataParameters();
+
+            dataParameters.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
+
+            db.ExecuteRead(table, String.Format("SELECT CodArt FROM {0} WHERE TempTableColumnState <> @TempTableColumnState AND (CodArt IS NULL OR LTRIM(RTRIM(CodArt)) = '')", Entity.RigheValoriLifo.TableName), dataParameters);
+
+            if (table.Rows.Count > 0)
+            {
+                messageList.Add(new MessageItem("Impostare il codice Articolo", -1, MessageType.Error));
+            }
         }
 
         void CheckArticoliDuplicati(MessageList messageList)
