@@ -160,7 +160,7 @@ namespace Pellarex.Magazzino
             if (Entity.DettaglioDeposito || Entity.RaggruppaDeposito)
             {
                 // The deletion runs now, while the report table is filled later by the lambda. It
-                // clears only the main table, in both branches.
+                // clears both report tables, in both branches.
                 Deleted_RPTTMPValorizzazione();
                 locations.Add(new Location
                 {
@@ -396,6 +396,7 @@ namespace Pellarex.Magazzino
             SQLSelect.Clear();
             SQLSelect.Append("DELETE _RPTTMPValorizzazione ");
             SQLSelect.Append("WHERE UserName = @UserName AND ItemName = @ItemName ");
+            SQLSelect.Append("DELETE _RPTTMPValorizzazioneDepositi WHERE UserName = @UserName AND ItemName = @ItemName ");
 
             db.ExecuteCommand(SQLSelect.ToString(), param);
         }
