@@ -456,8 +456,13 @@ namespace Pellarex.Common
             allegatoSingoloFile = GetFileInfoDMS(Entity.IdDocDMSSingoloFile);
             // The assignments below run in sequence, and any later match overwrites an earlier
             // one. For example, the item-specific descriptions replace the generic document one.
-            if (UtilityGestionale.GetTipoDocumentoFromItemName(Entity.ItemName) != TipologiaDocumento.RichiestaDiAssistenza)
-                Entity.DescrizionePratica = "Pratica " + LeggiInfoDocumento(int.Parse(pk), Entity.ItemName);
+            int idDocInfo;
+            if (UtilityGestionale.GetTipoDocumentoFromItemName(Entity.ItemName) != TipologiaDocumento.RichiestaDiAssistenza && int.TryParse(pk, out idDocInfo))
+            {
+                string infoDocumento = LeggiInfoDocumento(idDocInfo, Entity.ItemName);
+                if (!string.IsNullOrEmpty(infoDocumento))
+                    Entity.DescrizionePratica = "Pratica " + infoDocumento;
+            }
 
             if (Entity.ItemName == "MovimentiMagazzino")
                 Entity.DescrizionePratica = "Pratica " + LeggiInfoMovimentoMagazzino(int.Parse(pk));
