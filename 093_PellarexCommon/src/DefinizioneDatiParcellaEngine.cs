@@ -82,7 +82,7 @@ namespace Pellarex.Common
                 }
 
                 //devo svuotare le righe parcelle
-                Entity.DatiParcella.Righe.Clear();
+                Entity.DatiParcella?.Righe.Clear();
                 Entity.CompensoAgente = datiParcellePE.CompensoAgente;
                 Entity.SpeseAnticipate = datiParcellePE.SpeseAnticipate;
                 string tabellaProforma = datiParcellePE.TabellaDatiParcelleProforma;
