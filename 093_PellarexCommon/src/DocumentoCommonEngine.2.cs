@@ -33,7 +33,7 @@ namespace Pellarex.Common
                 .Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.MateriaPrima
                             || a.TipoRiga == TipoRigaDocumento.Pl || a.TipoRiga == TipoRigaDocumento.Nota
                             || a.TipoRiga == TipoRigaDocumento.Indentatura)
-                .Join(Entity.DettagliMovimentazione.Where(a => a.QtaDettaglio == 0), //non era possibile nelle unload esterne, avendo qta zero generava un errore in importazione
+                .Join(Entity.DettagliMovimentazione.Where(a => a.QtaDettaglio == 0 && !a.RigaSostituita), //non era possibile nelle unload esterne, avendo qta zero generava un errore in importazione
                       a => a.IdRiga,
                       b => b.IdRiga,
                       (c, d) => d)
