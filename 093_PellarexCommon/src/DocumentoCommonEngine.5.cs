@@ -90,8 +90,10 @@ namespace Pellarex.Common
                         AggiornaQtaDettaglioReale(rigaDettaglioDocumentoCorrente.NrDettaglio, dettagliDocOrigine, evasioneDocOrigine, dettagliDocCorrente, rigaDettaglioDocumentoCorrente);
 
                         // For a DDT origin that is not a deposit-to-deposit movement, with IdRiga
-                        // above 1, detail 2 is updated as well.
-                        if (rigaDocCollegato.TipoDocumentoCollegato == TipologiaDocumento.DDT && !rigaDocCollegato.Causale1_MovimentoDaDepositoADeposito && rigaDocCollegato.IdRiga > 1)
+                        // above 1, detail 2 is updated as well, unless the current document has
+                        // its own detail-2 rows, which update it above.
+                        if (rigaDocCollegato.TipoDocumentoCollegato == TipologiaDocumento.DDT && !rigaDocCollegato.Causale1_MovimentoDaDepositoADeposito && rigaDocCollegato.IdRiga > 1
+                            && !Entity.DettagliMovimentazione.Any(a => a.IdRiga == rigaDocCollegato.IdRiga && a.NrDettaglio == 2))
                         {
                             AggiornaQtaDettaglioReale(2, dettagliDocOrigine, evasioneDocOrigine, dettagliDocCorrente, rigaDettaglioDocumentoCorrente);
                         }
@@ -317,9 +319,9 @@ namespace Pellarex.Common
             righeDettaglioEvasioneDocCollegatoOutput.Where(a => a.IdDocumento == rigaDettaglioMovimentazioneDocCollegato.IdDocumento && a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga && a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio && a.NrDettaglioMovimentazione == rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione).ToList().ForEach(a => a.State = EntityState.Added);
 
             // This detail's rows from the current movement number onward are removed from the
-            // caller's list, then the copy, with the shifted numbers, is appended.
+            // caller's list, then the same rows of the copy, with the shifted numbers, are appended.
             righeDettaglioEvasioneDocCollegatoOriginale.RemoveAll(a => a.IdDocumento == rigaDettaglioMovimentazioneDocCollegato.IdDocumento && a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga && a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio && a.NrDettaglioMovimentazione >= rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione);
-            righeDettaglioEvasioneDocCollegatoOriginale.AddRange(evasioneDocCollegatoCopia);
+            righeDettaglioEvasioneDocCollegatoOriginale.AddRange(evasioneDocCollegatoCopia.Where(a => a.IdDocumento == rigaDettaglioMovimentazioneDocCollegato.IdDocumento && a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga && a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio && a.NrDettaglioMovimentazione >= rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione));
         }
     }
 }
