@@ -98,6 +98,7 @@ namespace Pellarex.Common
 				qtaRiga = DataTableHelper.GetField<decimal>(dtQta.Rows[0], "QtaDettaglio");
 				qtaRigaBase = DataTableHelper.GetField<decimal>(dtQta.Rows[0], "QtaDettaglioBase");
 				int nrDettaglioMovimentazioneOriginale = 0;
+				List<int> nrDettaglioMovimentazioneOriginali = new List<int>();
 
 				RigaDettaglioMovimentazioneBase ft = (from a in Entity.DettagliMovimentazione
 													  where a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio == riga.NrDettaglio
@@ -121,6 +122,7 @@ namespace Pellarex.Common
 					RigaDettaglioMovimentazioneBase rigaClone = (RigaDettaglioMovimentazioneBase)((from a in Entity.DettagliMovimentazione where a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio == riga.NrDettaglio && a.NrDettaglioMovimentazione == nrDettaglioMov select a).First()).Clone();
 
 					nrDettaglioMovimentazioneOriginale = rigaClone.NrDettaglioMovimentazione;
+					nrDettaglioMovimentazioneOriginali.Add(nrDettaglioMovimentazioneOriginale);
 
 					rigaClone.IdDocumento = idDocumentoCollegato;
 					rigaClone.IdRiga = idRigaCollegata;
@@ -298,8 +300,11 @@ namespace Pellarex.Common
 				// linked document.
 				if (!isEvasioneCumul)
 				{
+					int idxOriginale = 0;
 					foreach (var rigaDettaglio in righeDettaglioMovimentazioneToInsert)
 					{
+						int nrOriginale = idxOriginale < nrDettaglioMovimentazioneOriginali.Count ? nrDettaglioMovimentazioneOriginali[idxOriginale] : nrDettaglioMovimentazioneOriginale;
+						idxOriginale++;
 						var tmp = SetDettaglioEvasioneDocCollegato(rigaDettaglio);
 						righeDettaglioEvasioneFittizie.Add(tmp);
 						// If the linked document already had a record with the same key, its links
@@ -327,7 +332,7 @@ namespace Pellarex.Common
 						if (rigaDettaglio.IsDettaglioFittizio == true)
 							continue;
 
-						rigaDett = (from a in Entity.DettaglioEvasione where a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrDettaglioMovimentazioneOriginale select a).FirstOrDefault();
+						rigaDett = (from a in Entity.DettaglioEvasione where a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrOriginale select a).FirstOrDefault();
 						if (rigaDett != null)
 						{
 							rigaDett.TipoDocumentoCollegato = tipoDocCollegato;
@@ -381,12 +386,15 @@ namespace Pellarex.Common
 				{
 					// Cumulative case: the fulfilment records were already built by the
 					// accumulating helpers. Only this document's records are repointed.
+					int idxOriginale = 0;
 					foreach (var rigaDettaglio in righeDettaglioMovimentazioneToInsert)
 					{
+						int nrOriginale = idxOriginale < nrDettaglioMovimentazioneOriginali.Count ? nrDettaglioMovimentazioneOriginali[idxOriginale] : nrDettaglioMovimentazioneOriginale;
+						idxOriginale++;
 						if (rigaDettaglio.IsDettaglioFittizio == true)
 							continue;
 
-						rigaDett = (from a in Entity.DettaglioEvasione where a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrDettaglioMovimentazioneOriginale select a).FirstOrDefault();
+						rigaDett = (from a in Entity.DettaglioEvasione where a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrOriginale select a).FirstOrDefault();
 						if (rigaDett != null)
 						{
 							rigaDett.TipoDocumentoCollegato = tipoDocCollegato;
