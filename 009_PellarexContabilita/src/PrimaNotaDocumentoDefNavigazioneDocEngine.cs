@@ -241,7 +241,7 @@ namespace Pellarex.Contabilita
             DataDB dbEngine = DataDBFactory.DBCreate();
             dbEngine.Open();
 
-            newSelectCommand = "CREATE TABLE ##MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            newSelectCommand = "CREATE TABLE #MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             dbEngine.ExecuteCommand(newSelectCommand);
 
             // Link types 3 to 7 are staged as they are, with no existence check. The header lookup
@@ -253,7 +253,7 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                newSelectCommand = "INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                newSelectCommand = "INSERT INTO #MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 dbEngine.ExecuteCommand(newSelectCommand, parameters);
             }
 

@@ -74,7 +74,7 @@ namespace Pellarex.Contabilita
 
             //CREO TABELLA TEMPORANEA E INSERISCO TUTTI I DOCUMENTI CHE STO CERCANDO
 
-            query = "CREATE TABLE ##MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             database.ExecuteCommand(query);
             // Only documents of these types are written to the temporary table. Documents of any
             // other type get no stock movement lookup.
@@ -85,7 +85,7 @@ namespace Pellarex.Contabilita
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, (Object)documento.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (Object)documento.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, (Object)documento.LivelloLink));
-                query = "INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 database.ExecuteCommand(query, parameters);
             }
 

@@ -179,7 +179,7 @@ namespace Pellarex.CRM
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            query = "CREATE TABLE ##MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             //filtro i documenti di magazzino
@@ -198,7 +198,7 @@ namespace Pellarex.CRM
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = "INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parameters);
             }
 

@@ -115,7 +115,7 @@ namespace Pellarex.CRM
             cdb.Open();
             // The table exists only for the life of this connection, so cdb stays open until
             // LeggiTesteMovimentiMagazzino has read it through the same cdb.
-            sqlString = "CREATE TABLE ##MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlString = "CREATE TABLE #MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             cdb.ExecuteCommand(sqlString);
 
             // Only issued and supplier delivery notes, invoices, credit notes and receipts carry
@@ -129,7 +129,7 @@ namespace Pellarex.CRM
                 dps.Add(new DataParameter("@IdDoc", DataType.Int, r.IdDocLink));
                 dps.Add(new DataParameter("@TipoDocumento", DataType.Int, r.TipoDocumentoLink));
                 dps.Add(new DataParameter("@Livello", DataType.Int, r.LivelloLink));
-                sqlString = "INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                sqlString = "INSERT INTO #MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 cdb.ExecuteCommand(sqlString, dps);
             }
 

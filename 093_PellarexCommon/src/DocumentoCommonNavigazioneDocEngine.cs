@@ -117,11 +117,11 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
 
             db.Open();
-            // ## makes this a global temporary table, visible to every session on the server.
+            // # makes this a local temporary table, visible only to the session that creates it.
             // CREATE TABLE fails if a table with this name already exists. The inserts and the
             // final SELECT must all run on this one open db, before Close, because the table has
             // to exist for all of them.
-            cmd = @"CREATE TABLE ##OrdiniLavorazioneCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #OrdiniLavorazioneCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             // Only DDTs issued to suppliers are followed. ToList takes a snapshot of the matching
@@ -134,7 +134,7 @@ namespace Pellarex.Common
                 // Collects the evasion links of the DDT's rows, ignoring rows with TipoRiga 3 and
                 // rows with no link. The record's level is stored so that the found order can be
                 // placed relative to it.
-                cmd = @"INSERT INTO ##OrdiniLavorazioneCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                cmd = @"INSERT INTO #OrdiniLavorazioneCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM ATTDocTeste t
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
@@ -158,7 +158,7 @@ namespace Pellarex.Common
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN PASDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##OrdiniLavorazioneCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 17 AND r.IdRiga = o.IdRigaLink";
+                                        INNER JOIN #OrdiniLavorazioneCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 17 AND r.IdRiga = o.IdRigaLink";
 
             List<RecordNavigazioneDocumenti> ris = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
 
@@ -180,9 +180,9 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
             
-            // Global temporary table: CREATE TABLE fails if ##PackingList already exists. It must
+            // Local temporary table: CREATE TABLE fails if #PackingList already exists. It must
             // stay alive until the grouping SELECT below has run on the same db.
-            cmd = @"CREATE TABLE ##PackingList (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #PackingList (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
             
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso 
@@ -195,7 +195,7 @@ namespace Pellarex.Common
 
                 // Only evasion links of type 74 are collected. Rows with TipoRiga 3 and rows
                 // without a link are excluded, and DISTINCT removes repeated row links.
-                cmd = @"INSERT INTO ##PackingList(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                cmd = @"INSERT INTO #PackingList(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM ATTDocTeste t
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
@@ -211,7 +211,7 @@ namespace Pellarex.Common
             // Grouping keeps one row per source document and packing list. A packing list reached
             // from two source documents appears twice, and its chain is read and appended once per
             // row.
-            cmd = @"SELECT IdDoc, TipoDocumento, IdDocLink  FROM ##PackingList group by IdDoc, TipoDocumento, IdDocLink ";
+            cmd = @"SELECT IdDoc, TipoDocumento, IdDocLink  FROM #PackingList group by IdDoc, TipoDocumento, IdDocLink ";
 
             List<RecordNavigazioneDocumenti> ris = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
 
@@ -477,9 +477,9 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
 
             db.Open();
-            // Global temporary table shared by the insert loop and the final SELECT. CREATE TABLE
+            // Local temporary table shared by the insert loop and the final SELECT. CREATE TABLE
             // fails if the name is already in use.
-            cmd = @"CREATE TABLE ##DDTRicevutiClienteCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #DDTRicevutiClienteCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso 
@@ -494,7 +494,7 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Only links of type 15 are stored, excluding rows with TipoRiga 3 and rows
                 // without a link.
-                cmd = @"INSERT INTO ##DDTRicevutiClienteCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                cmd = @"INSERT INTO #DDTRicevutiClienteCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM ATTDocTeste t
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
@@ -520,7 +520,7 @@ namespace Pellarex.Common
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN PASDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##DDTRicevutiClienteCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 15 AND r.IdRiga = o.IdRigaLink";
+                                        INNER JOIN #DDTRicevutiClienteCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 15 AND r.IdRiga = o.IdRigaLink";
 
             List<RecordNavigazioneDocumenti> ris = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
 
@@ -540,9 +540,9 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
 
             db.Open();
-            // Global temporary table shared by the insert loop and the final SELECT. CREATE TABLE
+            // Local temporary table shared by the insert loop and the final SELECT. CREATE TABLE
             // fails if the name is already in use.
-            cmd = @"CREATE TABLE ##OrdiniCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #OrdiniCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineAFornitore).ToList()){
@@ -552,7 +552,7 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Reads PAS evasion links of type 2 only, skipping rows with TipoRiga 3 and rows
                 // without a link.
-                cmd = @"INSERT INTO ##OrdiniCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                cmd = @"INSERT INTO #OrdiniCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM PASDocTeste t
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
@@ -576,7 +576,7 @@ namespace Pellarex.Common
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN ATTDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##OrdiniCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 2 AND r.IdRiga = o.IdRigaLink";
+                                        INNER JOIN #OrdiniCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 2 AND r.IdRiga = o.IdRigaLink";
 
             List<RecordNavigazioneDocumenti> ris = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
 
@@ -633,9 +633,9 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
 
             db.Open();
-            // Global temporary table shared by the insert loop and the final SELECT. CREATE TABLE
+            // Local temporary table shared by the insert loop and the final SELECT. CREATE TABLE
             // fails if the name is already in use.
-            cmd = @"CREATE TABLE ##OffertaCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #OffertaCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.RichiestaDiOffertaFornitore).ToList()){
@@ -645,7 +645,7 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // All non-empty links of the RFQ rows are stored, skipping rows with TipoRiga 3.
                 // The final SELECT keeps only those pointing to ATT type 1.
-                cmd = @"INSERT INTO ##OffertaCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                cmd = @"INSERT INTO #OffertaCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM PASDocTeste t
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
@@ -668,7 +668,7 @@ namespace Pellarex.Common
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN ATTDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##OffertaCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 1 AND r.IdRiga = o.IdRigaLink";
+                                        INNER JOIN #OffertaCrossArea o ON t.IdDoc = o.IdDocLink AND t.TipoDocumento = 1 AND r.IdRiga = o.IdRigaLink";
 
             List<RecordNavigazioneDocumenti> ris = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
 
@@ -761,7 +761,7 @@ namespace Pellarex.Common
             List<RecordNavigazioneDocumenti> allegato = new List<RecordNavigazioneDocumenti>();
             db.Open();
 
-            cmd = @"CREATE TABLE ##DocumentiContabiliAutoFatt (IdLink INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #DocumentiContabiliAutoFatt (IdLink INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
 
@@ -772,7 +772,7 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Stores, for each split prima nota, its IdLink. The final SELECT then reads the
                 // prima nota with IdPrimaNota equal to that IdLink.
-                cmd = @"INSERT INTO ##DocumentiContabiliAutoFatt(IdLink, IdDoc, TipoDocumento, Livello) 
+                cmd = @"INSERT INTO #DocumentiContabiliAutoFatt(IdLink, IdDoc, TipoDocumento, Livello) 
                         SELECT IdLink, @IdDoc, @TipoDocumento, @Livello 
                         FROM COGPrimeNoteTeste t 
                         WHERE t.IdPrimaNota = @IdDoc";
@@ -795,7 +795,7 @@ namespace Pellarex.Common
                                     END
                         FROM COGPrimeNoteTeste t
                         INNER JOIN STDTipologieDocumento td on t.TipoDocumentoPrimaNota = td.TipoDocumento
-                        INNER JOIN ##DocumentiContabiliAutoFatt d ON t.IdPrimaNota = d.IdLink AND t.TipoDocumento = d.TipoDocumento AND t.IdDoc = 0";
+                        INNER JOIN #DocumentiContabiliAutoFatt d ON t.IdPrimaNota = d.IdLink AND t.TipoDocumento = d.TipoDocumento AND t.IdDoc = 0";
 
             allegato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
 
@@ -808,9 +808,9 @@ namespace Pellarex.Common
             if (recordResult != null){
                 if (UtilityGestionale.TipoFamiglia((TipologiaDocumento)recordResult.TipoDocumentoLink) != TipoFamigliaDocumento.Contabile || (UtilityGestionale.TipoFamiglia((TipologiaDocumento)recordResult.TipoDocumentoLink) == TipoFamigliaDocumento.Contabile && recordResult.TipoDocumento != 0)){
                     db.Open();
-                    // Recreates the same ## table name on a new session. This only succeeds if the
-                    // first table disappeared when Close ended the session that created it.
-                    cmd = @"CREATE TABLE ##DocumentiContabiliAutoFatt (IdLink INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+                    // Recreates the same # table name after Close. The first table is gone by then:
+                    // its session ended, or was reset when the pooled connection was taken again.
+                    cmd = @"CREATE TABLE #DocumentiContabiliAutoFatt (IdLink INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
                     db.ExecuteCommand(cmd);
 
                     // Second hop. The split prime note found by the first pass are followed once
@@ -821,7 +821,7 @@ namespace Pellarex.Common
                         par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                         par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
                         par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
-                        cmd = @"INSERT INTO ##DocumentiContabiliAutoFatt(IdLink, IdDoc, TipoDocumento, Livello) 
+                        cmd = @"INSERT INTO #DocumentiContabiliAutoFatt(IdLink, IdDoc, TipoDocumento, Livello) 
                         SELECT IdLink, @IdDoc, @TipoDocumento, @Livello 
                         FROM COGPrimeNoteTeste t 
                         WHERE t.IdPrimaNota = @IdDoc";
@@ -841,7 +841,7 @@ namespace Pellarex.Common
                                     END
                         FROM COGPrimeNoteTeste t
                         INNER JOIN STDTipologieDocumento td on t.TipoDocumentoPrimaNota = td.TipoDocumento
-                        INNER JOIN ##DocumentiContabiliAutoFatt d ON t.IdPrimaNota = d.IdLink AND t.TipoDocumento = d.TipoDocumento AND t.IdDoc = 0";
+                        INNER JOIN #DocumentiContabiliAutoFatt d ON t.IdPrimaNota = d.IdLink AND t.TipoDocumento = d.TipoDocumento AND t.IdDoc = 0";
 
                     List<RecordNavigazioneDocumenti> ris = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
                     db.Close();
@@ -860,12 +860,12 @@ namespace Pellarex.Common
         {
             string cmd = string.Empty;
             DataDB db = DataDBFactory.DBCreate();
-            // Drops any leftover ##MovimentiMagazzino on a separate connection first, so that the
-            // CREATE TABLE below does not fail on a name that is already in use.
-            CancellaTemporaneo("##MovimentiMagazzino");
+            // Runs a conditional drop of #MovimentiMagazzino on a separate connection first. The
+            // table below is local to this db's session, so other sessions cannot use its name.
+            CancellaTemporaneo("#MovimentiMagazzino");
 
             db.Open();
-            cmd = @"CREATE TABLE ##MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            cmd = @"CREATE TABLE #MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(cmd);
 
             // FiltraTipoDocumento decides which documents are looked up for stock movements. A
@@ -875,11 +875,11 @@ namespace Pellarex.Common
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
                 par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
-                cmd = @"INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                cmd = @"INSERT INTO #MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(cmd, par);
             }
 
-            // LeggiTesteMovimentiMagazzino joins ##MovimentiMagazzino, so it must run on this db
+            // LeggiTesteMovimentiMagazzino joins #MovimentiMagazzino, so it must run on this db
             // before Close.
             List<RecordNavigazioneDocumenti> ris = LeggiTesteMovimentiMagazzino(db);
 
@@ -1668,7 +1668,7 @@ namespace Pellarex.Common
                            ItemName = 'MovimentiMagazzino'                                                 
                            FROM MAGMovTeste t
                            INNER JOIN STDTipologieDocumento td on t.TipoDocumentoMagazzino = td.TipoDocumento
-                           INNER JOIN ##MovimentiMagazzino d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento";
+                           INNER JOIN #MovimentiMagazzino d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento";
 
             return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd);
         }
