@@ -217,7 +217,7 @@ namespace Pellarex.Common
                     break;
                 case "mm-dd-yy":
                 case "dd/mm/yyyy":
-                    value1 = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToDateTime(cell.Value) : DBHelper.NullDateValue;
+                    value1 = !string.IsNullOrWhiteSpace(cell.Text) ? (cell.Value is double ? DateTime.FromOADate((double)cell.Value) : Convert.ToDateTime(cell.Value)) : DBHelper.NullDateValue;
                     break;
                 default:
                     if (!string.IsNullOrWhiteSpace(cell.Text))
@@ -274,7 +274,7 @@ namespace Pellarex.Common
                         break;
                     case "mm-dd-yy":
                     case "dd/mm/yyyy":
-                        value1 = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToDateTime(cell.Value) : DBHelper.NullDateValue;
+                        value1 = !string.IsNullOrWhiteSpace(cell.Text) ? (cell.Value is double ? DateTime.FromOADate((double)cell.Value) : Convert.ToDateTime(cell.Value)) : DBHelper.NullDateValue;
                         break;
                     default:
                         if (!string.IsNullOrWhiteSpace(cell.Text))
