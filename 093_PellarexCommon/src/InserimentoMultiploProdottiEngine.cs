@@ -133,7 +133,7 @@ namespace Pellarex.Common
             dataParameters.Add(new DataParameter("Utente", DataType.String, Pellarex.EstroAF.UserContext.Current.User));
             dataParameters.Add(new DataParameter("CalcolaIndici", DataType.Boolean, Entity.CalcolaIndiciMagazzino));
             dataParameters.Add(new DataParameter("CalcolaIndiciDettagliati", DataType.Boolean, Entity.CalcolaIndiciMagazzinoDettagliato));
-            dataParameters.Add(new DataParameter("CalcolaPresunto", DataType.Boolean, Entity.VisualizzaDisponibile));
+            dataParameters.Add(new DataParameter("CalcolaPresunto", DataType.Boolean, Entity.VisualizzaPresuntoDisponibile));
             dataParameters.Add(new DataParameter("CalcolaVendibile", DataType.Boolean, Entity.VisualizzaVendibile));
             // Rows go into the "Prodotti" temp table keyed on CodArt. Action and
             // AddDettagliMovimentazioneRiga query it by TableName and read user choices from
