@@ -101,12 +101,13 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sqlDelete = new StringBuilder();
             sqlDelete.Append("DELETE SysPivotDataQueryDefinition ");
-            sqlDelete.Append("WHERE ItemName  = @itemName AND LayoutName = @layoutName");
+            sqlDelete.Append("WHERE ItemName  = @itemName AND LayoutName = @layoutName AND UserName = @userName");
 
             DataParameters paramDelete = new DataParameters();
             paramDelete.Add(new DataParameter("@itemName", Pellarex.EstroAF.DataType.String, Entity.ItemName));
             // RigaSelezionata must be set before "CancellaRiga" is run.
             paramDelete.Add(new DataParameter("@layoutName", Pellarex.EstroAF.DataType.String, Entity.RigaSelezionata.LayoutName));
+            paramDelete.Add(new DataParameter("@userName", Pellarex.EstroAF.DataType.String, Pellarex.EstroAF.UserContext.Current.User));
 
             db.ExecuteCommand(sqlDelete.ToString(), paramDelete);
         }
