@@ -161,11 +161,14 @@ namespace Pellarex.Common
                         break;
                 }
                 // Lot and serial decoding use the article and the Causale1 sign of the last
-                // returned row only. An empty row list makes Last() throw.
-                DecodificaBarCodeLotto(result, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile);
-                // Both methods write result.Anno. Serial decoding runs second, so when both are
-                // present its year replaces the lot's year.
-                DecodificaBarCodeMatricola(result, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile);
+                // returned row only. An empty row list skips both.
+                if (righeDocumento.Count > 0)
+                {
+                    DecodificaBarCodeLotto(result, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile);
+                    // Both methods write result.Anno. Serial decoding runs second, so when both are
+                    // present its year replaces the lot's year.
+                    DecodificaBarCodeMatricola(result, righeDocumento.Last().Articolo, righeDocumento.Last().Causale1_FlagQtaDisponibile);
+                }
             }
             result.RigheDocumento = righeDocumento;
             return result;
