@@ -40,9 +40,9 @@ namespace Pellarex.Common
             ResultEntity Result = new ResultEntity();
             Result = base.Action(actionName);            
 
-            // The base action still runs, but its result is replaced, so only the messages from
-            // ControllaDati reach the caller.
-            Result = new ResultEntity();
+            // The base action's result is kept, and the messages from ControllaDati are added to it.
+            if (Result == null)
+                Result = new ResultEntity();
 
 
             if (actionName == "ControllaDati")
