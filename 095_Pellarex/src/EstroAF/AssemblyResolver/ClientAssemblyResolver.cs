@@ -96,6 +96,9 @@ namespace Pellarex.EstroAF.AssemblyResolver
                 }
             }
 
+            if (!File.Exists(assemblyFullName))
+                return null;
+
             var loadedAssembly = Assembly.LoadFile(assemblyFullName);
 
             // Resources for the current UI culture are loaded together with the resolved assembly.
