@@ -76,7 +76,7 @@ namespace Pellarex.EstroAF.Core
 
         public void DeleteXmlSchemaAsync(string schemaName, Action<ResultEntity> callback, Action<Exception> exceptionCallback)
         {
-            CardServiceProxy proxy = new CardServiceProxy(CancellationToken, mExceptionCallback);
+            CardServiceProxy proxy = new CardServiceProxy(CancellationToken, exceptionCallback ?? mExceptionCallback);
             Action<ResultEntity> proxyCallback = delegate (ResultEntity r)
             {
                 if (!mIsDisposed && !CancellationToken.IsCancellationRequested)
@@ -137,7 +137,7 @@ namespace Pellarex.EstroAF.Core
                     callback(ent);
             };
 
-            proxy.ReadAsync(mItemName, pkValue, false, proxyCallback);
+            proxy.ReadAsync(mItemName, pkValue, onlyBrowsing, proxyCallback);
         }
 
         public void ReadAsync(Action<AbstractCardEntity> callback)
