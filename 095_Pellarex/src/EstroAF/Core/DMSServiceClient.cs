@@ -104,7 +104,8 @@ namespace Pellarex.EstroAF.Core
             var proxy = new DMSServiceProxy(mToken, exceptionCallback ?? mExceptionCallback);
             if (docList.Count == 0)
             {
-                callback.Invoke(new ResultEntity());
+                callback?.Invoke(new ResultEntity());
+                return;
             }
 
             // A null callback is tolerated here, and the result is delivered without a dispose or
