@@ -164,11 +164,16 @@ namespace Pellarex.EstroAF.Core
             }
 
             // Rimuovo dalla coda i messaggi elaborati
-            lock (mSyncObject)
+            object syncObject = mSyncObject;
+            IList<Message> queue = mQueue;
+            if (syncObject == null || queue == null)
+              return; // CANCELED
+
+            lock (syncObject)
             {
               // Messages leave the queue only after their reply is handled. Until then they stay
               // in it, marked as sent.
-              toDeleteMessageList.ForEach(a => mQueue.Remove(a));
+              toDeleteMessageList.ForEach(a => queue.Remove(a));
             }
           }, null);
         }, mToken, null);
