@@ -33,7 +33,7 @@ namespace Pellarex.EstroAF.Core
 
         public void DeleteReportScheduleAsync(string reportItemName, string scheduleName, Action callback)
         {
-            new ReportServiceProxy(CancellationToken, mExceptionCallback).DeleteScheduleAsync(mItemName, scheduleName, () =>
+            new ReportServiceProxy(CancellationToken, mExceptionCallback).DeleteScheduleAsync(reportItemName, scheduleName, () =>
             {
                 if (!mIsDisposed && !CancellationToken.IsCancellationRequested)
                 {
