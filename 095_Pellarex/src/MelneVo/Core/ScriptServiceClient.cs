@@ -401,10 +401,11 @@ namespace Pellarex.EstroAF.Core
 					ewh.Reset();
 
 					//Catch Errors localy
+					Exception downloadError = null;
 					var proxy = new SupportServiceProxy(mToken, new Action<Exception>(pex =>
 						{
-							ewh.Reset();
-							exceptionCallback(pex);
+							downloadError = pex;
+							ewh.Set();
 						}));
 
 					//indicate that new file should be downloaded	
@@ -438,6 +439,8 @@ namespace Pellarex.EstroAF.Core
 
 							//Download File
 							this.DownloadFileCore(idTenant, fileEntry, fullFilePath, 1, proxy, ewh);
+							if (downloadError != null)
+								throw downloadError;
 						}
 						catch (Exception ex)
 						{
@@ -491,14 +494,18 @@ namespace Pellarex.EstroAF.Core
 		{
 			ewh.Reset();
 			bool isDownloadCompleted = false;
+			bool isPartReceived = false;
 			proxy.GetTenantBinaryFileEntityAsync(idTenant, fileEntry, filePart, new Action<BinaryFileEntity>(binaryFileEntity =>
 			{
 				binaryFileEntity.SaveToDisk(fullFilePath);
 				// The file is finished only when the delivered part number equals TotalParts.
 				isDownloadCompleted = binaryFileEntity.Part == binaryFileEntity.TotalParts;
+				isPartReceived = true;
 				ewh.Set();
 			}));
 			ewh.WaitOne();
+			if (!isPartReceived)
+				return;
 			if (isDownloadCompleted)
 			{
 				// The file gets the server entry's timestamp only after its last part has been
