@@ -267,6 +267,7 @@ namespace Pellarex.EstroAF.Core
             obj.Where = Where;
             obj.GroupBy = GroupBy;
             obj.Having = Having;
+            obj.OrderBy = OrderBy;
             return obj;
         }
 
