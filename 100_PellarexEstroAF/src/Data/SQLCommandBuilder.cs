@@ -497,7 +497,7 @@ namespace Pellarex.EstroAF.Data
 				case DataType.String:
 					return DbType.String;
 				case DataType.Date:
-					return DbType.Date;
+					return DbType.DateTime;
 				case DataType.Boolean:
 					return DbType.Boolean;
 				case DataType.Int:
