@@ -3,8 +3,8 @@ namespace Pellarex.EstroAF
 	public enum DataDBType
 	{
 		/// <summary>
-		/// MSAccess sends decimals as Currency; SqlServerCE and SqlAzure format formula dates with
-		/// the default short date.
+		/// MSAccess sends decimals as Currency; SqlAzure formats formula dates as SqlServer does,
+		/// SqlServerCE as quoted yyyy-mm-dd text.
 		/// </summary>
 		SqlServer, SqlServer2000, MSAccess, Odbc, SqlServerCE, SqlAzure
 	}

@@ -73,6 +73,7 @@ namespace Pellarex.EstroAF.Data
 					{
 						case DataDBType.SqlServer:
 						case DataDBType.SqlServer2000:
+						case DataDBType.SqlAzure:
 							// Style 102 reads the zero-padded yyyy.mm.dd text.
 							ret = "convert (datetime, '" + strAnno + "." + strMese + "." + strGiorno + "', 102)";
 							break;
@@ -83,8 +84,8 @@ namespace Pellarex.EstroAF.Data
 							ret = "'" + strAnno + "-" + strMese + "-" + strGiorno + "'";
 							break;
 						default:
-							// Other providers get the current culture's short date.
-							ret = dt.ToShortDateString();
+							// Other providers get a quoted yyyy-mm-dd date.
+							ret = "'" + strAnno + "-" + strMese + "-" + strGiorno + "'";
 							break;
 					}
 
