@@ -189,14 +189,21 @@ namespace Pellarex.EstroAF
                         cnnString = "DSN=" + dataBaseName + ";Uid=" + userID + ";Pwd=" + password + ";";
                     }
                     break;
+                case DataDBType.SqlServerCE:
+                    cnnString = "Data Source=" + dataBaseName + ";";
+                    if (!string.IsNullOrEmpty(password))
+                    {
+                        cnnString += "Password=" + password + ";";
+                    }
+                    break;
                 case DataDBType.SqlAzure:
                     cnnString = "Server=" + serverName + ";database=" + dataBaseName + ";Trusted_Connection=False;Encrypt=True;";
                     break;                
             }
-            // Access and ODBC strings are complete at this point. The others get either SQL
+            // Access, ODBC and SQL Server CE strings are complete at this point. The others get either SQL
             // credentials or integrated security. With a user and no password the string ends in
             // "user id=x" with no password part.
-            if (dbType != DataDBType.Odbc && dbType != DataDBType.MSAccess)
+            if (dbType != DataDBType.Odbc && dbType != DataDBType.MSAccess && dbType != DataDBType.SqlServerCE)
             {
                 if (!string.IsNullOrEmpty(userID))
                 {
