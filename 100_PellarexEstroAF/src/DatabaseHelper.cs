@@ -210,7 +210,7 @@ namespace Pellarex.EstroAF
 
         public static ServerDatabaseEdition GetDatabaseEdition(DataDB dbMaster, string database)
         {
-            string sql = string.Format("select Edition = ServerProperty('{0}')", QuoteText(database));
+            string sql = "select Edition = ServerProperty('EngineEdition')";
 
             DataTable result = new DataTable();
             dbMaster.ExecuteRead(result, sql);
