@@ -130,14 +130,14 @@ namespace Pellarex.Contabilita
                     return (riga != null && riga.GeneraScadenze && (riga.IdScadenza == 0 || riga.TipoScadenzaCollegata == TipoRata.Chiusura));                   
                 case "CMStampaSchedaContabile":
                 case "CMSchedaContabileVideo":
-                    if (riga != null && string.IsNullOrWhiteSpace(riga.CodiceConto))
+                    if (riga == null || string.IsNullOrWhiteSpace(riga.CodiceConto))
                     {
                         return false;
                     }
                     return true;
                 case "CMStampaSchedaContabileCliFor":
                 case "CMSchedaContabileVideoCliFor":
-                    if (riga != null && (string.IsNullOrWhiteSpace(riga.CodiceConto) || riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || riga.TipoAnagrafica == TipoAnagraficaOperativa.Altro))
+                    if (riga == null || (string.IsNullOrWhiteSpace(riga.CodiceConto) || riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || riga.TipoAnagrafica == TipoAnagraficaOperativa.Altro))
                     {
                         return false;
                     }
