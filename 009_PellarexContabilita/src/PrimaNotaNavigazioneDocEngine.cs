@@ -258,6 +258,7 @@ namespace Pellarex.Contabilita
 
             List<RecordNavigazioneDocumenti> result = LeggiDatiScadenze(db);
 
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             return result;
             }
             finally

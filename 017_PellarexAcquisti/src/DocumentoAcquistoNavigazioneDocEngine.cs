@@ -147,6 +147,7 @@ namespace Pellarex.Acquisti
 			// does not exist for it.
 			var primeNote = LeggiTestePrimeNote(db);
 			
+			db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
 			db.Close();
 			
 			return primeNote;
@@ -177,6 +178,7 @@ namespace Pellarex.Acquisti
 			// LeggiDatiScadenze must run before Close, while the staging table still exists.
 			var primeNote = LeggiDatiScadenze(db);
 			
+			db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
 			db.Close();
 			
 			return primeNote;

@@ -245,6 +245,7 @@ namespace Pellarex.CRM
 
             // Reads through the same open connection that owns ##DocumentiContabiliScadenze.
             var result = LeggiDatiScadenze(db);
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             db.Close();
             return result;
         }
@@ -283,6 +284,7 @@ namespace Pellarex.CRM
             }
 
             var result = LeggiTestePrimeNote(db);
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             db.Close();
             return result;
         }

@@ -162,6 +162,7 @@ namespace Pellarex.CRM
             }
 
             List<RecordNavigazioneDocumenti> record = LeggiDatiScadenze(cdb);
+            cdb.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             cdb.Close();
             return record;
         }
@@ -189,6 +190,7 @@ namespace Pellarex.CRM
             }
 
             List<RecordNavigazioneDocumenti> record = LeggiTestePrimeNote(cdb);
+            cdb.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             cdb.Close();
             return record;
         }

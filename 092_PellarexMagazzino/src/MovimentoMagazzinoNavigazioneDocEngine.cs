@@ -167,6 +167,7 @@ namespace Pellarex.Magazzino
                 xDb.ExecuteCommand(xCommand, xPar);
             }
             var xRecords = LeggiTestePrimeNote(xDb);
+            xDb.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             xDb.Close();
             return xRecords;
         }
@@ -207,6 +208,7 @@ namespace Pellarex.Magazzino
                 xDb.ExecuteCommand(xCommand, xPar);
             }
             var xRecords = LeggiDatiScadenze(xDb);
+            xDb.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             xDb.Close();
             return xRecords;
         }

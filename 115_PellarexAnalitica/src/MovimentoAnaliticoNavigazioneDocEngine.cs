@@ -125,6 +125,7 @@ namespace Pellarex.Analitica
             // SQL Server a global temporary table is dropped once the session that created it ends
             // and no other session is using it.
             var prenote = this.LeggiTestePrimeNote(db);
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             db.Close();
             return prenote;
         }
@@ -152,6 +153,7 @@ namespace Pellarex.Analitica
             }
 
             var scadenze = this.LeggiDatiScadenze(db);
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             db.Close();
             return scadenze;
         }

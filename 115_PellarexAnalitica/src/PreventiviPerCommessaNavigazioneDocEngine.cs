@@ -124,6 +124,7 @@ namespace Pellarex.Analitica
             // receive this same dt and run before Close.
             List<RecordNavigazioneDocumenti> primenote = LeggiTestePrimeNote(dt);
 
+            dt.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             dt.Close();
 
             return primenote;
@@ -166,6 +167,7 @@ namespace Pellarex.Analitica
 
             List<RecordNavigazioneDocumenti> scadenze = LeggiDatiScadenze(dt);
 
+            dt.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             dt.Close();
 
             return scadenze;

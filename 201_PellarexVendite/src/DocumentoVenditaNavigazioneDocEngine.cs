@@ -374,6 +374,7 @@ namespace Pellarex.Vendite
             // call.
             var risultato = LeggiTestePrimeNote(db);
 
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             db.Close();
 
             return risultato;
@@ -408,6 +409,7 @@ namespace Pellarex.Vendite
             // this call.
             var risultato = LeggiDatiScadenze(db);
 
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             db.Close();
 
             return risultato;

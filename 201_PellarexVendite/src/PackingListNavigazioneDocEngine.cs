@@ -112,6 +112,7 @@ namespace Pellarex.Vendite
             // Must run before Close, because the temporary table lives only as long as this
             // connection.
             var dataScadenze = this.LeggiDatiScadenze(edp);
+            edp.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             edp.Close();
 
             return dataScadenze;
@@ -148,6 +149,7 @@ namespace Pellarex.Vendite
 
             // Reads through the same connection that created and filled the temporary table.
             var testePN = this.LeggiTestePrimeNote(edp);
+            edp.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             edp.Close();
             return testePN;
         }
