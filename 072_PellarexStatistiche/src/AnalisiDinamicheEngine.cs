@@ -142,7 +142,7 @@ namespace Pellarex.Statistiche
             cmd.Append("TipoCampo = tt.name ");
             cmd.Append("FROM sys.tables T ");
             cmd.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-            cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+            cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.user_type_id ");
             cmd.Append("WHERE ");
 
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo)
@@ -165,7 +165,7 @@ namespace Pellarex.Statistiche
                 cmd.Append("TipoCampo = tt.name ");
                 cmd.Append("FROM sys.tables T ");
                 cmd.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-                cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+                cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.user_type_id ");
                 cmd.Append("WHERE ");
                 cmd.Append("(T.NAME = 'MAGScontriniTeste' OR T.NAME = 'MAGScontriniRighe') ");
                 cmd.Append("AND C.NAME LIKE 'NCP%' ");
@@ -269,7 +269,7 @@ namespace Pellarex.Statistiche
             cmd.Append("CASE WHEN T.NAME = 'MAGScontriniTeste' THEN '[Testa-'WHEN T.NAME = 'MAGScontriniRighe' THEN '[Righe-'  ELSE '' END + C.Name + ']' ");
             cmd.Append("FROM sys.tables T ");
             cmd.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-            cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+            cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.user_type_id ");
             cmd.Append("WHERE ");
             cmd.Append("(T.NAME = 'MAGScontriniTeste' OR T.NAME = 'MAGScontriniRighe') ");
             cmd.Append("AND C.NAME LIKE 'NCP%' ");
@@ -284,7 +284,7 @@ namespace Pellarex.Statistiche
             cmd.Append("TipoCampo = tt.name ");
             cmd.Append("FROM sys.tables T ");
             cmd.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-            cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+            cmd.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.user_type_id ");
             cmd.Append("WHERE ");
             cmd.Append("(T.NAME = 'ATTDocTeste' OR T.NAME = 'ATTDocCoda' OR T.NAME = 'ATTDocRighe') ");
             cmd.Append("AND C.NAME LIKE 'NCP%' ");

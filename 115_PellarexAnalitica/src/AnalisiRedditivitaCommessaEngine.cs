@@ -87,7 +87,7 @@ namespace Pellarex.Analitica
             query.Append("THEN '[Righe-'  ELSE '' END + C.Name + ']' ");
             query.Append("FROM sys.tables T ");
             query.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-            query.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+            query.Append("INNER JOIN sys.types TT ON C.user_type_id = TT.user_type_id ");
             query.Append(" WHERE ");
             query.Append("(T.NAME = 'ANAMovCommessaTeste' OR T.NAME = 'ANAMovCommessaRighe') ");
             query.Append("AND C.NAME LIKE 'NCP%' ");

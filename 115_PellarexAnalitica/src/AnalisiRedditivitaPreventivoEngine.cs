@@ -104,7 +104,7 @@ namespace Pellarex.Analitica
             ncpColumnNameSql.Append("THEN '[Righe-'  ELSE '' END + C.Name + ']' ");
             ncpColumnNameSql.Append("FROM sys.tables T ");
             ncpColumnNameSql.Append("INNER JOIN sys.columns C ON T.object_id = C.object_id ");
-            ncpColumnNameSql.Append("INNER JOIN sys.types TT ON C.system_type_id = TT.system_type_id ");
+            ncpColumnNameSql.Append("INNER JOIN sys.types TT ON C.user_type_id = TT.user_type_id ");
             ncpColumnNameSql.Append(" WHERE ");
             ncpColumnNameSql.Append("(T.NAME = 'ANAMovCommessaTeste' OR T.NAME = 'ANAMovCommessaRighe') ");
             ncpColumnNameSql.Append("AND C.NAME LIKE 'NCP%' ");
