@@ -754,7 +754,7 @@ namespace Pellarex.Listini
                     sb.Append("AND (((t.DataInizioValidita between t1.DataInizioValidita AND t1.DataFineValidita AND t.DataFineValidita >= t1.DataFineValidita) ");
                     sb.Append("OR (t.DataInizioValidita <= t1.DataInizioValidita AND t.DataFineValidita between t1.DataInizioValidita and t1.DataFineValidita) ");
                     sb.Append("OR t.DataInizioValidita >= t.DataFineValidita ) ");
-                    sb.Append("or (t.DataInizioValidita = t1.DataInizioValidita and t.DataFineValidita = t1.DataFineValidita)) ");
+                    sb.Append("or (t.DataInizioValidita >= t1.DataInizioValidita and t.DataFineValidita <= t1.DataFineValidita) or (t.DataInizioValidita <= t1.DataInizioValidita and t.DataFineValidita >= t1.DataFineValidita)) ");
                     // GROUP BY lists a period once however many others it clashes with. Both
                     // periods of a clashing pair come back, since each is T in one pairing.
                     sb.Append("GROUP BY T.IdListino, T.DataInizioValidita, T.DataFineValidita ");

@@ -87,7 +87,7 @@ namespace Pellarex.Tabelle
             sb.Append("AND (((DataInizioValidita between @DataInizioValidita AND @DataFineValidita AND DataFineValidita >= @DataFineValidita) ");
             sb.Append("OR (DataInizioValidita <= @DataInizioValidita AND DataFineValidita between @DataInizioValidita and @DataFineValidita) ");
             sb.Append("OR DataInizioValidita >= DataFineValidita) ");
-            sb.Append("OR (DataInizioValidita = @DataInizioValidita and DataFineValidita = @DataFineValidita))");
+            sb.Append("OR (DataInizioValidita >= @DataInizioValidita and DataFineValidita <= @DataFineValidita) OR (DataInizioValidita <= @DataInizioValidita and DataFineValidita >= @DataFineValidita))");
             db.ExecuteRead(dt, sb.ToString(), dp);
             // Any matching row adds an error to the message list.
             if (dt.Rows.Count != 0)
