@@ -302,12 +302,11 @@ namespace Pellarex.Consolidati
                 
                 ScrittureBilanciEntity scrittureBilanciEntity = (ScrittureBilanciEntity)engine.ExecuteReadFromEntity(testa.IdScrittura);
                 ConvertiScritture(scrittureBilanciEntity, testa, p);
+                scrittureBilanciEntity.WarningOff = !Entity.WarningBloccanti;
                 messageList.Add(engine.ExecuteCheckEntity());
-                // Any message at all, including a warning, sends the entry to the negative list.
-                // AddNegativo stores only errors, and warnings only when WarningBloccanti is set,
-                // so an entry with only non-blocking warnings gets a master row with no detail
-                // rows.
-                if (messageList.IsEmpty)
+                // Errors, and warnings when WarningBloccanti is set, send the entry to the
+                // negative list, matching the messages AddNegativo stores.
+                if (!messageList.HasErrors && !(Entity.WarningBloccanti && messageList.HasWarnings))
                 {   
                     if(!isListaDiControllo) engine.ExecuteUpdate();
                     AddPositivo(scrittureBilanciEntity);

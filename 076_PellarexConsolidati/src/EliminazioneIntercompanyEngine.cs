@@ -610,10 +610,11 @@ namespace Pellarex.Consolidati
                 if (!daSelezione)
                 {
                     messageList = new EstroAF.MessageList();
-                    // Any message, even one that does not block, makes the entry fail: it is
-                    // neither posted nor listed as successful.
+                    // Errors, and warnings when WarningBloccanti is set, make the entry fail: it
+                    // is neither posted nor listed as successful.
+                    Scrittura.WarningOff = !Entity.WarningBloccanti;
                     messageList.Add((Engine.ExecuteCheckEntity()));
-                    if (messageList.IsEmpty)
+                    if (!messageList.HasErrors && !(Entity.WarningBloccanti && messageList.HasWarnings))
                     {
                         if (!isSimulazione)
                         {
@@ -716,8 +717,7 @@ namespace Pellarex.Consolidati
             
             foreach (Pellarex.EstroAF.MessageItem Item in messageList)
             {
-                // Warnings are stored only when WarningBloccanti is set. An entry that failed on
-                // warnings alone therefore gets a head with no message rows.
+                // Warnings are stored only when WarningBloccanti is set.
                 if (Item.Type == EstroAF.MessageType.Error || (Entity.WarningBloccanti && Item.Type == EstroAF.MessageType.Warning))
                 {
                     Pellarex.EstroAF.DataParameters XPar = new EstroAF.DataParameters();

@@ -437,8 +437,9 @@ namespace Pellarex.Consolidati
                         }
                         scrittureBilanciEntity.CalcolaTotali();
 
+                        scrittureBilanciEntity.WarningOff = !Entity.WarningBloccanti;
                         messageList = scrittureBilanciEngine.ExecuteCheckEntity();
-                        if (messageList.IsEmpty)
+                        if (!messageList.HasErrors && !(Entity.WarningBloccanti && messageList.HasWarnings))
                         {
                             if (!isSimulazione)
                                 scrittureBilanciEngine.ExecuteUpdate(dataDB);
