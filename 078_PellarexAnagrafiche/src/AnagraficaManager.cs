@@ -642,7 +642,8 @@ namespace Pellarex.Anagrafiche
             {
                 errorList.Add(new MessageItem("Esiste già un'anagrafica con la stessa Partita Iva : " + Entity.PartitaIva, -1, "PartitaIva", MessageType.Error));
             }
-            this.ClientCommand.ShowUserMessage(new TextItem("Errore: "), errorList);
+            if (!errorList.IsEmpty)
+                this.ClientCommand.ShowUserMessage(new TextItem("Errore: "), errorList);
         }
 		void ChangeCodiceFiscale()
 		{
