@@ -731,7 +731,7 @@ namespace Pellarex.Terzisti
                 // deriving a default from the property, and clears the flag.
                 // ClasseNumerazioneInput is assigned after ProprietaInput, so the saved class wins
                 // either way.
-                mLeggiDatiModificabili = true;
+                mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
                 Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
                 Entity.ClasseNumerazioneInput = Entity.DatiModificabili[index].ClasseNumerazione;
                 Entity.DataDocumentoInput = Entity.DatiModificabili[index].DataDocumento;

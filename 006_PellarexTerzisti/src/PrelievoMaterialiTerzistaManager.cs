@@ -884,7 +884,7 @@ namespace Pellarex.Terzisti
                 // This flag stops the ProprietaInput change from overwriting the stored
                 // ClasseNumerazione. Proprieta is assigned before ClasseNumerazione, so the stored
                 // class is the last value written to the input field.
-                mLeggiDatiModificabili = true;
+                mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
 
                 Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
                 Entity.ClasseNumerazioneInput = Entity.DatiModificabili[index].ClasseNumerazione;

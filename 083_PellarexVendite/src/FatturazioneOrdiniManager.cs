@@ -417,7 +417,7 @@ namespace Pellarex.Vendite
                 // from the stored data. The handler then keeps the stored numbering class instead
                 // of deriving a new one from the property. ProprietaInput must stay assigned
                 // before ClasseNumerazioneInput.
-                mLeggiDatiModificabili = true;
+                mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
                 Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
                 Entity.ClasseNumerazioneInput = Entity.DatiModificabili[index].ClasseNumerazione;
                 Entity.DataDocumentoInput = Entity.DatiModificabili[index].DataDocumento;

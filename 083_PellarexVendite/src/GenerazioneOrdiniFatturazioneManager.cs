@@ -593,7 +593,7 @@ namespace Pellarex.Vendite
                 // The flag must be set before ProprietaInput is assigned, because that assignment
                 // fires OnDataChanged. ClasseNumerazioneInput is assigned after ProprietaInput, so
                 // the saved class always wins over any value derived from the property.
-                this.mLeggiDatiModificabili = true;
+                this.mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
                 Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
                 Entity.ClasseNumerazioneInput = Entity.DatiModificabili[index].ClasseNumerazione;
                 Entity.DataDocumentoInput = Entity.DatiModificabili[index].DataDocumento;

@@ -464,7 +464,7 @@ namespace Pellarex.Vendite
 		{
 			if (Entity.DatiModificabili != null)
 			{
-				mLeggiDatiModificabili = true;
+				mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
 
 				// Proprieta is assigned before ClasseNumerazione, so the stored class is the one
 				// left in the input.

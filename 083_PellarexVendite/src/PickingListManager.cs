@@ -765,7 +765,7 @@ namespace Pellarex.Vendite
             // DatiModificabili.
             if (Entity.DatiModificabili != null)
             {
-                mLeggiDatiModificabili = true;
+                mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
                 // ProprietaInput must be assigned before ClasseNumerazioneInput. Its change
                 // handler would otherwise derive a numbering class from the property and overwrite
                 // the stored one.

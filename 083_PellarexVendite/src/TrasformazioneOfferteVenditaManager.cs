@@ -412,7 +412,7 @@ namespace Pellarex.Vendite
 		{
 			if (Entity.DatiModificabili != null)
 			{
-				mLeggiDatiModificabili = true;
+				mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
 				// Properties are assigned before the numbering class so that the stored numbering
 				// is written last and wins over anything derived from the properties.
 				Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
