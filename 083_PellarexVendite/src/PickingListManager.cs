@@ -715,13 +715,12 @@ namespace Pellarex.Vendite
         {
             FincatoDocumentoOperativoEntity tempEntity = null;
 
-            // This goes through base, so the override above does not run in list printing.
-            // StampaSchedaTrasporto is therefore not copied here. Accompagnatoria is set below
-            // only for immediate invoices.
+            // This goes through the override above, so StampaSchedaTrasporto is copied for
+            // invoices. Accompagnatoria is set below only for immediate invoices.
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTEmesso)
-                tempEntity = base.SetFincatoSpecializzatoElenco<FincatoDDTEmessoEntity>(elencoIdDocGenerati) as FincatoDDTEmessoEntity;
+                tempEntity = SetFincatoSpecializzatoElenco<FincatoDDTEmessoEntity>(elencoIdDocGenerati) as FincatoDDTEmessoEntity;
             else
-                tempEntity = base.SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
+                tempEntity = SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaImmediata)
                 tempEntity.Accompagnatoria = true;
             ClientCommand.ShowReport(mReportView, tempEntity, null, null, PrintAction.Preview);
