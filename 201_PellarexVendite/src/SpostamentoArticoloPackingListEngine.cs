@@ -126,9 +126,9 @@ namespace Pellarex.Vendite
 
                     if (result == true)
                     {
-                        // Each configured packaging is checked in turn; after the first one over
-                        // its limit, the rest are skipped and that message is kept.
-                        foreach (RigaConfezioneArticolo confezione in datiConfezione)
+                        // Each configured packaging of the requested type is checked in turn; after
+                        // the first one over its limit, the rest are skipped and that message is kept.
+                        foreach (RigaConfezioneArticolo confezione in datiConfezione.Where(a => a.CodTipologiaConfezione == tipologiaConfezione))
                         {
                             if (result == true)
                             {
