@@ -344,52 +344,52 @@ namespace Pellarex.Vendite
 			if (
 				this.mEntityInstance.Parametro1 == 1 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro1) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro1 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro1 == 2 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro2) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro2 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro1 == 3 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro3) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro3 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro1 == 4 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro4) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro4 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro1 == 5 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro5) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro5 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 1).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 
 			// The blocks below apply the same rule to category rows 2 to 5 through Parametro2 to
@@ -397,205 +397,205 @@ namespace Pellarex.Vendite
 			if (
 				this.mEntityInstance.Parametro2 == 1 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro1) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro1 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro2 == 2 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro2) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro2 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro2 == 3 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro3) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro3 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro2 == 4 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro4) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro4 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro2 == 5 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro5) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro5 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 2).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 
 			if (
 				this.mEntityInstance.Parametro3 == 1 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro1) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro1 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro3 == 2 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro2) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro2 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro3 == 3 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro3) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro3 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro3 == 4 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro4) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro4 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro3 == 5 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro5) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro5 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 3).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 
 			if (
 				this.mEntityInstance.Parametro4 == 1 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro1) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro1 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro4 == 2 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro2) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro2 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro4 == 3 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro3) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro3 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro4 == 4 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro4) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro4 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro4 == 5 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro5) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro5 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 4).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 
 			if (
 				this.mEntityInstance.Parametro5 == 1 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro1) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro1 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro1).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro5 == 2 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro2) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro2 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro2).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro5 == 3 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro3) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro3 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro3).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro5 == 4 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro4) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro4 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro4).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 			if (
 				this.mEntityInstance.Parametro5 == 5 &&
 				!string.IsNullOrWhiteSpace(this.mEntityInstance.CodVarianteParametro5) &&
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
 																					 a.Variante == this.mEntityInstance.CodVarianteParametro5 &&
 																					 a.IsSelected).Count() == 0)
 			{
-				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault().Codice &&
-																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).FirstOrDefault().IsSelected = true; ;
+				this.mEntityInstance.RigheValoriTotaliVariantiOpzioniList.Where(a => a.CategoriaVariante == this.mEntityInstance.RigheVariantiOpzioniList.Where(b => b.IdRiga == 5).FirstOrDefault()?.Codice &&
+																					 a.Variante == this.mEntityInstance.CodVarianteParametro5).Take(1).ToList().ForEach(r => r.IsSelected = true); ;
 			}
 		}
 
