@@ -65,6 +65,8 @@ namespace Pellarex.Statistiche
                     // A non-zero supplier unlocks the address range.
                     if ((mEntity as FatturatoAcquistatoEntity).Anagrafica != 0)
                     {
+                        Entity.DaIndirizzoSpedizioneMerce = 0;
+                        Entity.AIndirizzoSpedizioneMerce = 0;
                         IndirizzoSpedizioneMerce.IsReadOnly = false;
                     }
                     else

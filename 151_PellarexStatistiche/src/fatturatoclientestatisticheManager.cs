@@ -68,7 +68,11 @@ namespace Pellarex.Statistiche
             this.IndirizzoSpedizioneMerce.IsReadOnly = true;
           }
           else
+          {
+            Entity.DaIndirizzoSpedizioneMerce = 0;
+            Entity.AIndirizzoSpedizioneMerce = 0;
             this.IndirizzoSpedizioneMerce.IsReadOnly = false;
+          }
           break;
 
         case "AnnoA":
