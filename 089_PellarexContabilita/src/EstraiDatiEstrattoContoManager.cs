@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
       MessageList ret = new MessageList();
       if(Entity.EliminaDati)
       {       
-        if(ClientCommand.ShowUserMessage(new TextItem("Procedendo verranno eliminati tutti i dati relativi all'analisi Finanziaria. Si desidera continuare?"), UserMessageButton.YesNo) == UserMessageResult.Cancel)
+        if(ClientCommand.ShowUserMessage(new TextItem("Procedendo verranno eliminati tutti i dati relativi all'analisi Finanziaria. Si desidera continuare?"), UserMessageButton.YesNo) != UserMessageResult.Yes)
         {
           ret.Add(new MessageItem("Operazione interrotta dall'utente"));
         }
@@ -122,7 +122,7 @@ namespace Pellarex.Contabilita
       {
         // The prompt is shown only when forecast documents lack payment terms and no default
         // exists. Otherwise no question is asked.
-        if(Entity.EsistonoDoCPrevisionaliNoCondizionePagamento && string.IsNullOrWhiteSpace(Entity.PagamentoCashFlow) && ClientCommand.ShowUserMessage(new TextItem("Esistono Documenti previsionali senza condizione di pagamento e non è stato definito un default nei Parametri Azienda. Tali documenti non verranno considerati nell'elaborazione. Si desidera continuare?"), UserMessageButton.YesNo) == UserMessageResult.Cancel)
+        if(Entity.EsistonoDoCPrevisionaliNoCondizionePagamento && string.IsNullOrWhiteSpace(Entity.PagamentoCashFlow) && ClientCommand.ShowUserMessage(new TextItem("Esistono Documenti previsionali senza condizione di pagamento e non è stato definito un default nei Parametri Azienda. Tali documenti non verranno considerati nell'elaborazione. Si desidera continuare?"), UserMessageButton.YesNo) != UserMessageResult.Yes)
         {
           ret.Add(new MessageItem("Operazione interrotta dall'utente"));
         }
