@@ -1165,7 +1165,7 @@ namespace Pellarex.ContabilitaCespiti
             {
                 MovimentoAnaliticoCdc mCdc = new();
                 mCdc.Testa.DataRegistrazione = Entity.DataRegistrazione;
-                mCdc.Testa.DataRegistrazione = Entity.DataCompetenza;
+                mCdc.Testa.DataCompetenza = Entity.DataCompetenza;
                 mCdc.Testa.IdDoc = primaNotaEntity.IdPrimaNota;
                 mCdc.Testa.TipoDocumento = primaNotaEntity.TipoDocumento;
                 mCdc.Testa.CausaleAnalitica = primaNotaEntity.CodCausaleCommessa;
