@@ -772,9 +772,9 @@ namespace Pellarex.EstroAF.Online
                 if (deletedRow1.Pk2 == null)
                 {
                     // Type names are resolved with Type.GetType. Only values whose type resolves
-                    // to System.String are quoted, with single quotes doubled, so O'Neil becomes
-                    // 'O''Neil'. Any other value is written as its text.
-                    if (Type.GetType(deletedRow1.Pk1Type) == typeof(string))
+                    // to a numeric type are written as their text. Any other value is quoted, with
+                    // single quotes doubled, so O'Neil becomes 'O''Neil'.
+                    if (!IsNumericType(deletedRow1.Pk1Type))
                         where = string.Join(", ", deletedStep.Select(a => string.Format("'{0}'", a.Pk1Value.Replace("'", "''"))).ToArray());
                     else
                         where = string.Join(", ", deletedStep.Select(a => string.Format("{0}", a.Pk1Value)).ToArray());
@@ -790,12 +790,12 @@ namespace Pellarex.EstroAF.Online
                     int i = 1;
                     foreach (var deletedRow in deletedStep)
                     {
-                        if (Type.GetType(deletedRow1.Pk1Type) == typeof(string))
+                        if (!IsNumericType(deletedRow1.Pk1Type))
                             where += string.Format("([{0}] = '{1}' ", deletedRow.Pk1, deletedRow.Pk1Value?.Replace("'", "''"));
                         else
                             where += string.Format("([{0}] = {1} ", deletedRow.Pk1, deletedRow.Pk1Value);
 
-                        if (Type.GetType(deletedRow1.Pk2Type) == typeof(string))
+                        if (!IsNumericType(deletedRow1.Pk2Type))
                             where += string.Format("AND [{0}] = '{1}')", deletedRow.Pk2, deletedRow.Pk2Value?.Replace("'", "''"));
                         else
                             where += string.Format("AND [{0}] = {1})", deletedRow.Pk2, deletedRow.Pk2Value);
@@ -813,17 +813,17 @@ namespace Pellarex.EstroAF.Online
                     int i = 1;
                     foreach (var deletedRow in deletedStep)
                     {
-                        if (Type.GetType(deletedRow1.Pk1Type) == typeof(string))
+                        if (!IsNumericType(deletedRow1.Pk1Type))
                             where += string.Format("([{0}] = '{1}'", deletedRow.Pk1, deletedRow.Pk1Value?.Replace("'", "''"));
                         else
                             where += string.Format("([{0}] = {1}", deletedRow.Pk1, deletedRow.Pk1Value);
 
-                        if (Type.GetType(deletedRow1.Pk2Type) == typeof(string))
+                        if (!IsNumericType(deletedRow1.Pk2Type))
                             where += string.Format(" AND [{0}] = '{1}'", deletedRow.Pk2, deletedRow.Pk2Value?.Replace("'", "''"));
                         else
                             where += string.Format(" AND [{0}] = {1}", deletedRow.Pk2, deletedRow.Pk2Value);
 
-                        if (Type.GetType(deletedRow1.Pk3Type) == typeof(string))
+                        if (!IsNumericType(deletedRow1.Pk3Type))
                             where += string.Format(" AND [{0}] = '{1}')", deletedRow.Pk3, deletedRow.Pk3Value?.Replace("'", "''"));
                         else
                             where += string.Format(" AND [{0}] = {1})", deletedRow.Pk3, deletedRow.Pk3Value);
@@ -837,6 +837,15 @@ namespace Pellarex.EstroAF.Online
             }
 
             throw new Exception("DeletedRow non valido");
+        }
+
+        /// <summary>
+        /// True when the type name resolves to a numeric type, whose values go into SQL unquoted.
+        /// </summary>
+        private static bool IsNumericType(string typeName)
+        {
+            Type type = Type.GetType(typeName);
+            return type == typeof(decimal) || (type != null && type.IsPrimitive && type != typeof(bool) && type != typeof(char));
         }
 
         /// <summary>
