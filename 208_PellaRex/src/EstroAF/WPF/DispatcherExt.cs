@@ -366,7 +366,7 @@ namespace Pellarex.EstroAF.WPF
                         return;
                     action();
                 };
-                dispatcher.BeginInvoke(act, priority, args);
+                dispatcher.BeginInvoke(priority, act);
             }
             catch (Exception e)
             {
