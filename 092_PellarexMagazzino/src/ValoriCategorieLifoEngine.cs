@@ -50,6 +50,7 @@ namespace Pellarex.Magazzino
                         Predicate = a => String.IsNullOrWhiteSpace(a.CodiceCategoria),
                         Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice Categoria", -1, MessageType.Error, pos),
                     });
+                    CheckCategorieMancanti(messageList);
                     // A LIFO category may appear only once per year and warehouse.
                     CheckCategorieDuplicat(messageList);
                     break;
@@ -147,6 +148,20 @@ namespace Pellarex.Magazzino
                     "FROM {0}", Entity.RigheValoriLifo.TableName);
             command.Append(" WHERE TempTableColumnState <> @TempTableColumnState");
             db.ExecuteCommand(command.ToString(), dbParameters);
+        }
+
+        private void CheckCategorieMancanti(MessageList messageList)
+        {
+            DataTable dt = new DataTable();
+            DataParameters dbParameters = new DataParameters();
+
+            dbParameters.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
+            DataDBFactory.DBCreate().ExecuteRead(dt, String.Format("SELECT CodCatLifo FROM {0} WHERE TempTableColumnState <> @TempTableColumnState AND (CodCatLifo IS NULL OR LTRIM(RTRIM(CodCatLifo)) = '')", Entity.RigheValoriLifo.TableName), dbParameters);
+
+            if (dt.Rows.Count > 0)
+            {
+                messageList.Add(new MessageItem("Impostare il codice Categoria", -1, MessageType.Error));
+            }
         }
 
         private void CheckCategorieDuplicat(MessageList messageList)
