@@ -1272,6 +1272,7 @@ namespace Pellarex.Acquisti
 
 
                             int nrDettaglioMovimentazioneOriginale = 0;
+                            List<int> nrDettaglioMovimentazioneOriginali = new List<int>();
 
                             RigaDettaglioMovimentazioneBase rigaMovimentazioneOriginale = Entity.DettagliMovimentazione.
                                                                                                  Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio == riga.NrDettaglio)
@@ -1296,6 +1297,7 @@ namespace Pellarex.Acquisti
                                                                                             a.NrDettaglioMovimentazione == nrDettaglioMov).First().Clone();
 
                                 nrDettaglioMovimentazioneOriginale = rigaClone.NrDettaglioMovimentazione;
+                                nrDettaglioMovimentazioneOriginali.Add(nrDettaglioMovimentazioneOriginale);
 
                                 rigaClone.IdDocumento = idDocumentoCollegato;
                                 rigaClone.IdRiga = idRigaDocumentoCollegato;
@@ -1422,8 +1424,11 @@ namespace Pellarex.Acquisti
                                 db.ExecuteUpdate(listRigheFittizieInsert, "SELECT * FROM " + tabDettaglioMovimentazione);
 
 
+                                int idxOriginale = 0;
                                 foreach (RigaDettaglioMovimentazioneBase rigaDettaglio in listRigheFittizieInsert)
                                 {
+                                    int nrOriginale = idxOriginale < nrDettaglioMovimentazioneOriginali.Count ? nrDettaglioMovimentazioneOriginali[idxOriginale] : nrDettaglioMovimentazioneOriginale;
+                                    idxOriginale++;
 
                                     #region Evasione documento collegato
 
@@ -1464,7 +1469,7 @@ namespace Pellarex.Acquisti
                                     if (!rigaDettaglio.IsDettaglioFittizio)
                                     {
                                         #region colleghiamo la riga di evasione dell'ext con quella 
-                                        rigaDettaglioEvasioneDocCollegato = Entity.DettaglioEvasione.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrDettaglioMovimentazioneOriginale).FirstOrDefault();
+                                        rigaDettaglioEvasioneDocCollegato = Entity.DettaglioEvasione.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrOriginale).FirstOrDefault();
 
                                         if (rigaDettaglioEvasioneDocCollegato != null)
                                         {

@@ -1192,6 +1192,7 @@ namespace Pellarex.Produzione
 
             decimal conversione = 0;
             int nrDettaglioMovimentazioneOriginale = 0;
+            List<int> nrDettaglioMovimentazioneOriginali = new List<int>();
             decimal qtaDettaglio;
             qtaDettaglio = 0;
             int nrDettaglioMovOrdine = 0;
@@ -1292,6 +1293,7 @@ namespace Pellarex.Produzione
                     RigaDettaglioMovimentazioneBase dettaglioMovimentazioneTesta = (Entity.DettagliMovimentazioneTesta.Where(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglioMovimentazione == nrDettaglioMov).First().Clone() as RigaDettaglioMovimentazioneBase);
 
                     nrDettaglioMovimentazioneOriginale = dettaglioMovimentazioneTesta.NrDettaglioMovimentazione;
+                    nrDettaglioMovimentazioneOriginali.Add(nrDettaglioMovimentazioneOriginale);
 
                     dettaglioMovimentazioneTesta.IdDocumento = idDocumentoCollegato;
                     dettaglioMovimentazioneTesta.IdRiga = idRigaCollegata;
@@ -1378,8 +1380,11 @@ namespace Pellarex.Produzione
                     db.ExecuteUpdate(rowsDettaglioMovimentazioneDocumentoCollegato, "SELECT * FROM " + sTabellaMov);
                 }
 
+                int idxOriginale = 0;
                 foreach (RigaDettaglioMovimentazioneBase rigaDettaglio in rowsDettaglioMovimentazioneDocumentoCollegato)
                 {
+                    int nrOriginale = idxOriginale < nrDettaglioMovimentazioneOriginali.Count ? nrDettaglioMovimentazioneOriginali[idxOriginale] : nrDettaglioMovimentazioneOriginale;
+                    idxOriginale++;
 
                     rowsDettaglioEvasioneDocumentoCollegato.Add(SetDettaglioEvasioneDocCollegato(rigaDettaglio));
 
@@ -1387,7 +1392,7 @@ namespace Pellarex.Produzione
                     // as placeholders do not redirect this order's evasione link.
                     if (!rigaDettaglio.IsDettaglioFittizio)
                     {
-                        dettaglioEvasione = Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrDettaglioMovimentazioneOriginale).FirstOrDefault();
+                        dettaglioEvasione = Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == riga.IdRiga && a.NrDettaglio == rigaDettaglio.NrDettaglio && a.NrDettaglioMovimentazione == nrOriginale).FirstOrDefault();
                         //Aggiorno il dettaglio evasione con le informazioni dai documenti collegati
                         if (dettaglioEvasione != null)
                         {
