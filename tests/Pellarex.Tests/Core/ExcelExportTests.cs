@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using OfficeOpenXml;
 using Pellarex.EstroAF;
@@ -58,9 +59,33 @@ namespace Pellarex.Tests.Core
                 Assert.Equal(new object[] { "DADO-M6", "Bloccato", 0.05, 0.0 }, Row(sheet, 4));
                 Assert.Null(sheet.Cells["A5"].Value);
                 Assert.Equal("\"Si\";;\"No\"", sheet.Cells["D3"].Style.Numberformat.Format);
+                Assert.Equal("€ #,##0.00", sheet.Cells["C3"].Style.Numberformat.Format);
                 Assert.Equal("TableResult", sheet.Tables[0].Name);
             }
             Assert.True(result.MessageList.HasWarnings);
+        }
+
+        [Fact]
+        public void A_data_query_exported_as_data_only_starts_at_A1_with_its_first_value()
+        {
+            var dt = new System.Data.DataTable("ExcelDataTable");
+            dt.Columns.Add("Codice", typeof(string));
+            dt.Columns.Add("Prezzo", typeof(decimal));
+            dt.Rows.Add("VITE-M6", 0.12m);
+            dt.Rows.Add("DADO-M6", 0.05m);
+
+            // As ExcelDataQueryService.GetExportedFile asks for it, with no enums and no row limit.
+            ExcelExportResult result = new ExcelExportEngine().CreatePackageExcelDataQuery("ExportExcel", dt,
+                "<Columns><TextDefinition Property=\"Codice\" Description=\"Codice\" /><DecimalDefinition Property=\"Prezzo\" Description=\"Prezzo\" /></Columns>",
+                null, 0, ExcelExportEngine.ONLY_DATA);
+
+            using (var package = new ExcelPackage(new FileInfo(result.FileName)))
+            {
+                ExcelWorksheet sheet = package.Workbook.Worksheets.First();
+                Assert.Equal(new object[] { "VITE-M6", 0.12 }, Row(sheet, 1));
+                Assert.Equal(new object[] { "DADO-M6", 0.05 }, Row(sheet, 2));
+            }
+            File.Delete(result.FileName);
         }
 
         private static object[] Row(ExcelWorksheet sheet, int row)

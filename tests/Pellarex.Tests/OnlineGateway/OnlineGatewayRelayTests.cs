@@ -117,6 +117,32 @@ namespace Pellarex.Tests.OnlineGatewayRelay
             }
         }
 
+        [Fact]
+        public void Started_with_the_quiet_switch_alone_the_gateway_keeps_running()
+        {
+            var processes = new System.Collections.Generic.List<Process>();
+            string workDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pellarex-og-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                Process xvfb = Start("Xvfb", "-displayfd 1 -nolisten tcp -screen 0 1024x768x24", workDir, null, readOutput: false);
+                processes.Add(xvfb);
+                string display = ":" + xvfb.StandardOutput.ReadLine().Trim();
+                // The gateway used to read the missing second to fourth arguments and end at once.
+                Process gateway = Start("mono", "\"" + Path.Combine(TestDir, "OnlineGateway.exe") + "\" /Q", workDir, display);
+                processes.Add(gateway);
+
+                Assert.False(gateway.WaitForExit(15000));
+            }
+            finally
+            {
+                foreach (Process process in Enumerable.Reverse(processes))
+                {
+                    try { if (!process.HasExited) { process.Kill(); process.WaitForExit(10000); } } catch (Exception) { }
+                }
+                try { Directory.Delete(workDir, true); } catch (Exception) { }
+            }
+        }
+
         private static Process Start(string program, string arguments, string workDir, string display, bool readOutput = true)
         {
             var info = new ProcessStartInfo(program, arguments)
