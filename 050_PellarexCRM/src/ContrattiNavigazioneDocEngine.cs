@@ -179,7 +179,7 @@ namespace Pellarex.CRM
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            query = "CREATE TABLE ##MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #MovimentiMagazzino (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             //filtro i documenti di magazzino
@@ -198,7 +198,7 @@ namespace Pellarex.CRM
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
-                query = "INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parameters);
             }
 
@@ -245,6 +245,7 @@ namespace Pellarex.CRM
 
             // Reads through the same open connection that owns ##DocumentiContabiliScadenze.
             var result = LeggiDatiScadenze(db);
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabiliScadenze");
             db.Close();
             return result;
         }
@@ -283,6 +284,7 @@ namespace Pellarex.CRM
             }
 
             var result = LeggiTestePrimeNote(db);
+            db.ExecuteCommand("DROP TABLE ##DocumentiContabili");
             db.Close();
             return result;
         }

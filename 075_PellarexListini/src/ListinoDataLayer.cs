@@ -52,7 +52,7 @@ namespace Pellarex.Listini
                     // Rows with a NULL CodArt produce no message in any of the checks.
                     if (dt.Rows[r].Field<string>("CodArt") != null)
                     {
-                        messageList.Add(new MessageItem("L'articolo {0} con unità di misura {1} è presente più volte nella lista degli Articoli.", -1, MessageType.Error, new string[] {dt.Rows[r].Field<string>("CodArt").ToString(),dt.Rows[r].Field<string>("CodUnMis").ToString() }));
+                        messageList.Add(new MessageItem("L'articolo {0} con unità di misura {1} è presente più volte nella lista degli Articoli.", -1, MessageType.Error, new string[] {dt.Rows[r].Field<string>("CodArt").ToString(),dt.Rows[r].Field<string>("CodUnMis") ?? string.Empty }));
                         if (fromImportazione == true)
                         {
                             // On import, duplicates are grouped across the whole temp table. In
@@ -715,7 +715,7 @@ namespace Pellarex.Listini
                     // Same zero-value rule as product rows, applied to the tier's own fields.
                     sb.Append("AND Q.ValoreUnitario = 0 AND ");
                     sb.Append("(Q.PercentualeSconto1 = 0 AND Q.PercentualeSconto2 = 0 AND Q.PercentualeSconto3 = 0 AND Q.PercentualeSconto4 = 0) AND Q.ImportoSconto = 0 ");
-                    sb.Append("AND Q.UtilizzaScalaQta <> 1");
+                    sb.Append("AND R.UtilizzaScalaQta = 1");
                     break;
                 case SqlCommand.CheckQuantita2:
                     sb.Append("SELECT Q.NrRigaQta, Q.IdRigaQta, R.CodArt ");
@@ -754,7 +754,7 @@ namespace Pellarex.Listini
                     sb.Append("AND (((t.DataInizioValidita between t1.DataInizioValidita AND t1.DataFineValidita AND t.DataFineValidita >= t1.DataFineValidita) ");
                     sb.Append("OR (t.DataInizioValidita <= t1.DataInizioValidita AND t.DataFineValidita between t1.DataInizioValidita and t1.DataFineValidita) ");
                     sb.Append("OR t.DataInizioValidita >= t.DataFineValidita ) ");
-                    sb.Append("or (t.DataInizioValidita = t1.DataInizioValidita and t.DataFineValidita = t1.DataFineValidita)) ");
+                    sb.Append("or (t.DataInizioValidita >= t1.DataInizioValidita and t.DataFineValidita <= t1.DataFineValidita) or (t.DataInizioValidita <= t1.DataInizioValidita and t.DataFineValidita >= t1.DataFineValidita)) ");
                     // GROUP BY lists a period once however many others it clashes with. Both
                     // periods of a clashing pair come back, since each is T in one pairing.
                     sb.Append("GROUP BY T.IdListino, T.DataInizioValidita, T.DataFineValidita ");

@@ -437,8 +437,9 @@ namespace Pellarex.Consolidati
                         }
                         scrittureBilanciEntity.CalcolaTotali();
 
+                        scrittureBilanciEntity.WarningOff = !Entity.WarningBloccanti;
                         messageList = scrittureBilanciEngine.ExecuteCheckEntity();
-                        if (messageList.IsEmpty)
+                        if (!messageList.HasErrors && !(Entity.WarningBloccanti && messageList.HasWarnings))
                         {
                             if (!isSimulazione)
                                 scrittureBilanciEngine.ExecuteUpdate(dataDB);
@@ -471,6 +472,14 @@ namespace Pellarex.Consolidati
                         }
 
 
+                    }
+                    // Settles the depreciation row of an asset that has no journal heads.
+                    if (dataDB.IsTranctionActive)
+                    {
+                        if (!isSimulazione)
+                            dataDB.CommitTransaction();
+                        else
+                            dataDB.RollbackTransaction();
                     }
 
                 }

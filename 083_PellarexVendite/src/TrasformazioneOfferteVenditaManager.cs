@@ -235,6 +235,7 @@ namespace Pellarex.Vendite
 				case "DataPresuntaConsegnaA":
 				case "CategoriaMerceologica":
 				case "ClasseOrdine":
+				case "ClasseOfferta":
 				case "StatoOrdine":
 				case "Descrizione":
 				case "Ordinamento":
@@ -337,7 +338,7 @@ namespace Pellarex.Vendite
 
 		protected override FincatoDocumentoOperativoEntity SetFincatoSpecializzato<T>(int idDocumento, string numeroDocumento, DateTime dataDocumento)
 		{
-			return base.SetFincatoSpecializzato<T>(idDocumento, numeroDocumento, dataDocumento) as FincatoOffertaDiVenditaEntity;
+			return base.SetFincatoSpecializzato<T>(idDocumento, numeroDocumento, dataDocumento) as FincatoOrdineDaClienteEntity;
 		}
 
 		protected override string ComponiDescrizione()
@@ -411,7 +412,7 @@ namespace Pellarex.Vendite
 		{
 			if (Entity.DatiModificabili != null)
 			{
-				mLeggiDatiModificabili = true;
+				mLeggiDatiModificabili = (Entity.ProprietaInput ?? string.Empty) != (Entity.DatiModificabili[index].Proprieta ?? string.Empty);
 				// Properties are assigned before the numbering class so that the stored numbering
 				// is written last and wins over anything derived from the properties.
 				Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
