@@ -444,7 +444,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                 messageList.Add(engine.ExecuteCheckEntity());
                 // Errors, and warnings when WarningBloccanti is set, make the investment fail,
                 // matching the messages AddNegativo lists.
-                if (!HasMessaggiBloccanti(messageList))
+                if (!messageList.HasErrors && !(Entity.WarningBloccanti && messageList.HasWarnings))
                 {
                     // A simulation records the same positive outcome but never saves the entry.
                     if (!isSimulazione)
@@ -454,16 +454,6 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                 else
                     AddNegativo(messageList, testaPartecipazione);
             }
-        }
-
-        private bool HasMessaggiBloccanti(MessageList messageList)
-        {
-            foreach (MessageItem message in messageList)
-            {
-                if (message.Type == MessageType.Error || (Entity.WarningBloccanti && message.Type == MessageType.Warning))
-                    return true;
-            }
-            return false;
         }
 
         private void AddPositivo(ScrittureBilanciEntity scrittureBilanciEntity)

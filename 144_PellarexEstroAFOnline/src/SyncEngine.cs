@@ -844,8 +844,8 @@ namespace Pellarex.EstroAF.Online
         /// </summary>
         private static bool IsNumericType(string typeName)
         {
-            Type type = Type.GetType(typeName);
-            return type == typeof(decimal) || (type != null && type.IsPrimitive && type != typeof(bool) && type != typeof(char));
+            DataType dataType = DBHelper.GetDbColumnType(typeName);
+            return dataType == DataType.Int || dataType == DataType.Double || dataType == DataType.Decimal;
         }
 
         /// <summary>

@@ -683,8 +683,8 @@ namespace OnlineGateway.Engine
         /// </summary>
         private static bool IsNumericType(string typeName)
         {
-            Type type = Type.GetType(typeName);
-            return type == typeof(decimal) || (type != null && type.IsPrimitive && type != typeof(bool) && type != typeof(char));
+            DataType dataType = DBHelper.GetDbColumnType(typeName);
+            return dataType == DataType.Int || dataType == DataType.Double || dataType == DataType.Decimal;
         }
 
         /// <summary>
