@@ -70,7 +70,7 @@ namespace Pellarex.Terzisti
         protected override void UpdateDataBag(DataBag dataBag)
         {
             base.UpdateDataBag(dataBag);
-            dataBag.Add("StatoFatturazione", (int)Entity.StatoChiusura);
+            dataBag.Add("StatoFatturazione", (int)Entity.StatoFatturazione);
         }
 
         protected override void CheckUpdateSlaves(MessageList messageList)
