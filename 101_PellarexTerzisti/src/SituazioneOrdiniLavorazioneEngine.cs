@@ -267,7 +267,7 @@ namespace Pellarex.Terzisti
                             FROM PASDocTeste T 
                             INNER JOIN PASDocRighe R 
 	                            ON T.IdDoc = R.IdDoc
-                            INNER JOIN CTE_Evasione
+                            LEFT JOIN CTE_Evasione
 	                            ON R.IdDoc = CTE_Evasione.IdDoc AND R.IdRiga = CTE_Evasione.IdRiga
                             INNER JOIN STDAnagrafiche A
 	                            ON T.IdAnagrafica = A.IdAnagrafica
