@@ -154,7 +154,7 @@ namespace Pellarex.Terzisti
             switch (TipoCalcCostoProd)
             {
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoPreimpostato:
-                    costo = riga.ValoreUnitario;
+                    costo = rigaSorgente.ValoreUnitario;
                     break;
 
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
