@@ -159,9 +159,9 @@ namespace Pellarex.Anagrafiche
         }
 
         /// <summary>
-        /// Without DataMember, DataContractSerializer leaves this property out, so its rows do not
-        /// survive serialization, unlike EsitoPositivo.
+        /// Marked as DataMember, so its rows survive serialization, like EsitoPositivo.
         /// </summary>
+        [DataMember]
         public TempTable1N EsitoNegativo
         {
             get { return mEsitoNegativo; }
