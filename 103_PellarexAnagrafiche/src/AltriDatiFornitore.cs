@@ -255,9 +255,9 @@ namespace Pellarex.Anagrafiche
             {
                 if (mContoAnaliticaCommesseAcquisti != value)
                 {
-                    RaiseNotifyPropertyChanging("ContoAnaliticaCommesseAcquisti");
+                    RaiseNotifyPropertyChanging("ContoAnaliticaCommesseAcquistiDefault");
                     mContoAnaliticaCommesseAcquisti = value;
-                    RaiseNotifyPropertyChanged("ContoAnaliticaCommesseAcquisti");
+                    RaiseNotifyPropertyChanged("ContoAnaliticaCommesseAcquistiDefault");
                 }
             }
         }
