@@ -3159,9 +3159,9 @@ namespace Pellarex.Anagrafiche
             {
                 if (mProprietaPrimaNotaIVA != value)
                 {
-                    RaiseNotifyPropertyChanging("CodProprietaPN");
+                    RaiseNotifyPropertyChanging("ProprietaPrimaNotaIVA");
                     mProprietaPrimaNotaIVA = value;
-                    RaiseNotifyPropertyChanged("CodProprietaPN");
+                    RaiseNotifyPropertyChanged("ProprietaPrimaNotaIVA");
                 }
             }
         }
@@ -4524,9 +4524,9 @@ namespace Pellarex.Anagrafiche
             {
                 if (mNuovaRigaQtaZeroVendite != value)
                 {
-                    RaiseNotifyPropertyChanging("NuovaRigaQtaZeroVend");
+                    RaiseNotifyPropertyChanging("NuovaRigaQtaZeroVendite");
                     mNuovaRigaQtaZeroVendite = value;
-                    RaiseNotifyPropertyChanged("NuovaRigaQtaZeroVend");
+                    RaiseNotifyPropertyChanged("NuovaRigaQtaZeroVendite");
                 }
             }
         }
