@@ -537,12 +537,13 @@ namespace Pellarex.Anagrafiche
         public ObservableSlave1N<InvioMailTemplateAllegatoDMS> RigheAllegatiDMS { get; set; }
 
         /// <summary>
-        /// RigheAllegati and RigheAllegatiDMS start empty. RigheInvioMail is not created here.
+        /// RigheInvioMail, RigheAllegati and RigheAllegatiDMS start empty.
         /// DataContractSerializer does not run constructors, so after deserialization any
         /// collection is whatever the stream carried.
         /// </summary>
         public ModelliInvioMailEntity()
         {
+            RigheInvioMail = new ObservableSlave1N<RigaInvioMail>();
             RigheAllegati = new ObservableSlave1N<InvioMailTemplateAllegato>();
             RigheAllegatiDMS = new ObservableSlave1N<InvioMailTemplateAllegatoDMS>();
         }
@@ -585,8 +586,7 @@ namespace Pellarex.Anagrafiche
             }
 
             // Zero main recipients is accepted; only a second row marked Principale is reported.
-            // RigheInvioMail must already be assigned here, because the constructor creates only
-            // the two attachment collections and this line enumerates it directly.
+            // RigheInvioMail is created by the constructor, and this line enumerates it directly.
             if (RigheInvioMail.Where(a => a.TipoIndirizzo == TipoIndirizzoMail.IndirizzoPrincipale).Count() > 1)
             {
                 messageList.Add(new MessageItem("Indirizzo Principale specificato più volte", -1, "TipoIndirizzo", MessageType.Error));
