@@ -4154,10 +4154,13 @@ namespace Pellarex.Anagrafiche
             if (CreaAutomaticamentePianoConti == true)
             {
                 // MaskConto must be set whenever CreaAutomaticamentePianoConti is true.
-                // LastIndexOf is called on it directly, so a null mask throws
-                // NullReferenceException here. A mask that is only whitespace gets past the
-                // character check above but is still used here.
-                int Posizione = MaskConto.LastIndexOf(".");
+                // A missing mask adds a warning and is then treated as empty. A mask that is
+                // only whitespace gets past the character check above but is still used here.
+                if (string.IsNullOrEmpty(MaskConto))
+                {
+                    messageList.Add(new MessageItem("Impostare la maschera del conto per creare automaticamente il piano dei conti", -1, "MaskConto", MessageType.Warning));
+                }
+                int Posizione = (MaskConto ?? string.Empty).LastIndexOf(".");
                 // A group code must be as long as the mask up to its last dot. With MaskConto
                 // "AA.##.###" the last dot is at index 5, so ContoClienti must have exactly 5
                 // characters, such as "01.02". A mask with no dot gives -1, and then every
