@@ -138,7 +138,7 @@ namespace Pellarex.Anagrafiche
             {
                 if (RigheInquadramento.Exists(r => r.FineValidita >= dataFine))
                 {
-                    if (RigheInquadramento.OrderBy(z => z.FineValidita).FirstOrDefault().RigheRegimeInquadramento.Any(p => p.RegimeOrario == regimeOrario))
+                    if (RigheInquadramento.OrderBy(z => z.FineValidita).FirstOrDefault(z => z.FineValidita >= dataFine).RigheRegimeInquadramento.Any(p => p.RegimeOrario == regimeOrario))
                         return RigheInquadramento.OrderBy(z => z.FineValidita).FirstOrDefault(z => z.FineValidita >= dataFine).RigheRegimeInquadramento.FirstOrDefault(p => p.RegimeOrario == regimeOrario);
                     else
                         return new RigaRegimeInquadramento();
@@ -147,7 +147,7 @@ namespace Pellarex.Anagrafiche
                 {
                     // No period reaches dataFine, so the lookup falls back to a period with a
                     // null-date end.
-                    if (RigheInquadramento.OrderBy(z => z.FineValidita).FirstOrDefault().RigheRegimeInquadramento.Any(p => p.RegimeOrario == regimeOrario))
+                    if (RigheInquadramento.Exists(r => DBHelper.IsNullDate(r.FineValidita)) && RigheInquadramento.OrderBy(z => z.FineValidita).FirstOrDefault(z => DBHelper.IsNullDate(z.FineValidita)).RigheRegimeInquadramento.Any(p => p.RegimeOrario == regimeOrario))
                         return RigheInquadramento.OrderBy(z => z.FineValidita).FirstOrDefault(z => DBHelper.IsNullDate(z.FineValidita)).RigheRegimeInquadramento.FirstOrDefault(p => p.RegimeOrario == regimeOrario);
                     else
                         return new RigaRegimeInquadramento();
