@@ -991,10 +991,9 @@ namespace Pellarex.Anagrafiche
 
         public void DeleteRigaInquadramento(RigaInquadramento rigaInquadramento)
         {
-            // Matches on operator code and classification id only, not on IdRiga. Every schedule
-            // entry of that classification for this operator is removed, whichever row it came
-            // from.
-            this.RigheRegimeOrarioTotali.RemoveAll(p => p.CodOperaio == rigaInquadramento.CodOperaio && p.IdInquadramento == rigaInquadramento.IdInquadramento);
+            // Matches on classification id and IdRiga, like SetRigheInquadramento. Only the
+            // schedule entries of the deleted row are removed.
+            this.RigheRegimeOrarioTotali.RemoveAll(p => p.IdInquadramento == rigaInquadramento.IdInquadramento && p.IdRiga == rigaInquadramento.IdRiga);
             this.RigheRegimeOrario.Clear();
         }
     }
