@@ -372,9 +372,10 @@ namespace Pellarex.Cespiti
 
 		private void GestisciDynamicContainers()
 		{
-			// Clearing also unhides containers added elsewhere, such as "Matricole". Only the
-			// containers added below stay hidden after this call.
+			// Clearing also unhides containers added elsewhere, so the "Matricole" state is
+			// applied again. Only the containers added below stay hidden after this call.
 			DynamicContainers.HiddenContainers.Clear();
+			VisualizzaMatricole();
 
 			if (Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Finanziario)
 			{
