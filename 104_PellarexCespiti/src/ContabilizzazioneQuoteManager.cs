@@ -297,7 +297,7 @@ namespace Pellarex.Cespiti
                     // The interim switch is locked while no year is chosen (Esercizio 0).
                     Infrannuale.IsReadOnly = Entity.Esercizio == 0;
                     break;
-                case "Proprietà":
+                case nameof(Entity.Proprieta):
                     // When the properties are valid, the working register is set to the definitive
                     // one and both registers are stored. Invalid properties leave the registers
                     // unchanged.
