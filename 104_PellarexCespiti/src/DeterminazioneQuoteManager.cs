@@ -432,7 +432,7 @@ namespace Pellarex.Cespiti
                 // The same residual rule applied to the statutory values, stored in
                 // ResiduoBilAttuale.
                 riga.ResiduoBilAttuale = result.QuoteCivilistiche.ValoreResiduoCivilistico - result.QuoteCivilistiche.QuotaAmmortamentoCivilistica;
-                riga.QuotaPersa = result.QuoteFiscali.QuotaPersa;
+                riga.QuotaPersa = result.QuoteCivilistiche.QuotaPersa;
                 riga.AmmortamentoCivilisticoSospeso = result.QuoteCivilistiche.AmmortamentoCivilisticoSospeso;
 
                 //Quote Totali
