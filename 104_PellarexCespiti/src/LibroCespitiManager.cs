@@ -50,7 +50,7 @@ namespace Pellarex.Cespiti
         {
             if (!string.IsNullOrWhiteSpace(Entity.Categoria))
             {
-                arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", null, DataType.String, Operator.NotEqual, Entity.Categoria));
+                arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", null, DataType.String, Operator.Equal, Entity.Categoria));
             }
         }
 
