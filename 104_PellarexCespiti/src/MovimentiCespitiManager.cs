@@ -210,7 +210,7 @@ namespace Pellarex.Cespiti
                         arg.CancelMessage = new TextItem("Riga di dismissione con collegate le matricole. Non è possibile variare il campo");
                     break;
 
-                case "CodCausale":
+                case "Causale":
                 case "Quantita":
                     // Se non impostato il cespite non può modificare nessun'altra proprietà
                     if (string.IsNullOrWhiteSpace(currRiga.CodCespite))
