@@ -32,9 +32,8 @@ namespace Pellarex.Cespiti
         {
             base.OnDataLoaded();
             SottoClasse.IsReadOnly = string.IsNullOrWhiteSpace(Entity.Classe);
-            // Locked on every load whatever CespitiInferiori holds; only a change of that option
-            // unlocks it.
-            LimiteCostoStorico.IsReadOnly = true;
+            // Editable on load only while CespitiInferiori is set.
+            LimiteCostoStorico.IsReadOnly = !Entity.CespitiInferiori;
             TipoCespite.HiddenValues.Add(3); // Nascondo "Cespite in gestione" (Risparmio pluriennale)
         }
 
