@@ -844,6 +844,7 @@ namespace Pellarex.Trasporti
 				Predicate = a => (String.IsNullOrWhiteSpace(a.CodNetwork) || String.IsNullOrWhiteSpace(a.Descrizione)) && !(a.State == EstroAF.EntityState.Deleted || a.State == EstroAF.EntityState.Unchanged),
 				Message = (row, pos) => new MessageItem("Riga: {0} - Impostare Codice Network e Descrizione", -1, MessageType.Error, pos)
 			});
+			this.NetworkVettoriAssociati.CheckValidationRules(networkVettAssVal, messageList);
 
 			RowValidations servizioVet = new RowValidations();
 			servizioVet.Add(new RowValidation<ServiziSpedizioneCatVettori_Riga>()
@@ -893,8 +894,16 @@ namespace Pellarex.Trasporti
 			foreach (CategorieCostiTrasporto_Riga var in this.CategorieCostiTrasportiAss.Where(a => !String.IsNullOrWhiteSpace(a.CapDa) && 
 				!String.IsNullOrWhiteSpace(a.CapA)).OrderBy(a => a.CapDa))
 			{
+				// Rows with a non-numeric CAP are reported and take no part in the overlap check.
+				int capNumerico;
+				if (!int.TryParse(var.CapDa, out capNumerico) || !int.TryParse(var.CapA, out capNumerico))
+				{
+					messageList.Add(new MessageItem(String.Format("Riga {0}: Il formato dei CAP non risulta essere valido", var.NrRiga), -1, "CostiTrasporto"));
+					continue;
+				}
+
 				// The first row only seeds the previous range. The filter excludes blank CapDa, so
-				// this branch runs for the first row alone.
+				// this branch runs for the first numeric row alone.
 				if (String.IsNullOrWhiteSpace(capDaPrecedente))
 				{
 					capDaPrecedente = var.CapDa;
@@ -903,9 +912,8 @@ namespace Pellarex.Trasporti
 				}
 
 				// Ranges must not touch or overlap. If the previous range was 20100-20199, a next
-				// CapDa of 20150 or 20199 is reported and 20200 is accepted. Convert.ToInt32
-				// throws FormatException when a CAP is not numeric, so non-numeric CAPs stop
-				// validation here instead of adding a message.
+				// CapDa of 20150 or 20199 is reported and 20200 is accepted. Both CAPs compared
+				// here have already been checked to be numeric.
 				if (Convert.ToInt32(var.CapDa) <= Convert.ToInt32(capAPrecedente))
 				{
 					mes.AppendFormat("Riga {0}: Il CAP Da è inferiore al CAP A della riga precedente.", var.NrRiga);
