@@ -25,11 +25,13 @@ namespace Pellarex.Trasporti
         /// <summary>
         /// Proprietà di TipoDocumento
         /// </summary>
+        [DataMember]
         [Column(Name = "TipoDocumento")]
         public int TipoDocumento { get; set; }
         /// <summary>
         /// Proprietà di NrRiga
         /// </summary>
+        [DataMember]
         [Column(Name = "NrRiga")]
         public int NrRiga { get; set; }
 
