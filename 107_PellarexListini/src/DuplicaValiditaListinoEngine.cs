@@ -123,7 +123,7 @@ namespace Pellarex.Listini
             query.Append("PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4, ImportoSconto, StatoOperazione) ");
             query.AppendFormat("SELECT IdListino, {0}, IdRiga, IdRigaQta, NrRigaQta, QtaDa, QtaA, ValoreUnitario, ", maxIdValidita);
             query.Append(" PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4, ImportoSconto, @TempTableColumnStateAdded ");
-            query.Append("FROM STDListinoRigheQta ");
+            query.AppendFormat("FROM {0} ", Entity.TabellaQuantita.TableName);
             query.AppendFormat("WHERE idListino = {0} AND idValidita = {1} ", Entity.IdListino, Entity.IdValidita);
             db.ExecuteCommand(query.ToString(), queryParameters);
 
