@@ -140,9 +140,9 @@ namespace Pellarex.Listini
                 // Every row of the temp table is copied back, including TempTableColumnState and
                 // StatoOperazione.
                 query.AppendFormat("INSERT INTO {0} (IdListino, IdValidita, IdRiga, IdRigaQta, NrRigaQta, QtaDa, QtaA, ValoreUnitario, ", Entity.TabellaActiveCardQuantita);
-                query.Append(" PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4, ImportoSconto, CodListino, CodArt,TempTableColumnState, StatoOperazione) ");
+                query.Append(" PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4, ImportoSconto, CodListino, CodArt, UtilizzaScalaQta,TempTableColumnState, StatoOperazione) ");
                 query.Append("SELECT IdListino, IdValidita, IdRiga, IdRigaQta, NrRigaQta, QtaDa, QtaA, ValoreUnitario, ");
-                query.AppendFormat("PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4, ImportoSconto, CodListino, CodArt,TempTableColumnState, StatoOperazione FROM {0} ", Entity.RigheQuantita.TableName);
+                query.AppendFormat("PercentualeSconto1, PercentualeSconto2, PercentualeSconto3, PercentualeSconto4, ImportoSconto, CodListino, CodArt, UtilizzaScalaQta,TempTableColumnState, StatoOperazione FROM {0} ", Entity.RigheQuantita.TableName);
                 db.ExecuteCommand(query.ToString());
             }
 
