@@ -156,7 +156,7 @@ namespace Pellarex.Listini
 							{
 								messageList.Add(new MessageItem("Nel caso di Listino a Ricarico specificare una operazione per gli articoli di tipo Sostituisci e un Importo Valore Zero", -1, MessageType.Error));
 							}
-							if ((Entity.ServizioImportoScontoTipoOperazione != VariazioneListiniEntity.TipoOperazione.Sostituisci) || (Entity.ServizioImportoValore != 0.0M))
+							if ((Entity.ServizioImportoTipoOperazione != VariazioneListiniEntity.TipoOperazione.Sostituisci) || (Entity.ServizioImportoValore != 0.0M))
 							{
 								messageList.Add(new MessageItem("Nel caso di Listino a Ricarico specificare una operazione per i servizi di tipo Sostituisci e un Importo Valore Zero", -1, MessageType.Error));
 							}
