@@ -86,7 +86,7 @@ namespace Pellarex.Tabelle
             // example, new 1 Mar–31 Mar against stored 15 Mar–30 Apr matches the first condition.
             sb.Append("AND (((DataInizioValidita between @DataInizioValidita AND @DataFineValidita AND DataFineValidita >= @DataFineValidita) ");
             sb.Append("OR (DataInizioValidita <= @DataInizioValidita AND DataFineValidita between @DataInizioValidita and @DataFineValidita) ");
-            sb.Append("OR DataInizioValidita >= DataFineValidita) ");
+            sb.Append("OR (DataInizioValidita <= @DataFineValidita AND DataFineValidita >= @DataInizioValidita)) ");
             sb.Append("OR (DataInizioValidita >= @DataInizioValidita and DataFineValidita <= @DataFineValidita) OR (DataInizioValidita <= @DataInizioValidita and DataFineValidita >= @DataFineValidita))");
             db.ExecuteRead(dt, sb.ToString(), dp);
             // Any matching row adds an error to the message list.
