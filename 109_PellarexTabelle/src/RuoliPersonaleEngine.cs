@@ -42,8 +42,8 @@ namespace Pellarex.Tabelle
             Entity.AbilitaDataFineValidita = AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
             StringBuilder q = new StringBuilder();
             DataDB p = DataDBFactory.DBCreate();
-            // The inner joins return only schedule rows that already have a cost and revenue row.
-            // A null cost or revenue in such a row is read as 0.
+            // The left join also returns schedule rows that have no cost and revenue row yet.
+            // A missing or null cost or revenue is read as 0.
             q.Append(@"Select 
                         ANARuoliAttivitaInquadramento.CodRuolo,
                         ANARuoliAttivitaInquadramento.IdRiga,
@@ -56,7 +56,7 @@ namespace Pellarex.Tabelle
 						from ANARuoliAttivitaInquadramento
                         inner join TSHInquadramentoRighe on ANARuoliAttivitaInquadramento.IdInquadramento = TSHInquadramentoRighe.IdInquadramento 
                         inner join TSHRegimeOrario on TSHRegimeOrario.CodRegimeOrario = TSHInquadramentoRighe.CodRegimeOrario 
-                        inner join ANARuoliAttivitaRegimeOrario on ANARuoliAttivitaInquadramento.CodRuolo = ANARuoliAttivitaRegimeOrario.CodRuolo 
+                        left join ANARuoliAttivitaRegimeOrario on ANARuoliAttivitaInquadramento.CodRuolo = ANARuoliAttivitaRegimeOrario.CodRuolo 
 								and ANARuoliAttivitaInquadramento.IdRiga = ANARuoliAttivitaRegimeOrario.IdRiga 
 								and ANARuoliAttivitaInquadramento.IdInquadramento = ANARuoliAttivitaRegimeOrario.IdInquadramento 
 								and ANARuoliAttivitaRegimeOrario.IdRIgaInquadramento = TSHInquadramentoRighe.IdRiga
