@@ -220,6 +220,38 @@ namespace Pellarex.TimeSheet
                     }
                 }
 
+            // Linked movements whose date no longer matches any flagged line are deleted.
+            if (Entity.MovimentiAnaliticiCollegati != null)
+                foreach (var mov in Entity.MovimentiAnaliticiCollegati.Where(m => !mRigheSpeseOrdinate.Any(r => m.Data.Equals(r.DataSpesa))).ToList())
+                {
+                    if (mov.TipoDocumento == Enum.TipologiaDocumento.MovimenotiCommesseScollegati)
+                    {
+                        MovimentiCommesseScollegatiEngine EngineMovCommessaOrfano =
+                                   CreateEngine<MovimentiCommesseScollegatiEngine>("MovCommesse");
+                        EngineMovCommessaOrfano.LinkedEngineName = "Movimento Analitico per Commessa da Nota Spese";
+
+                        mMovimentoAnaliticoEntity = EngineMovCommessaOrfano.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(mov.IdMovimento);
+
+                        mMovimentoAnaliticoEntity.State = EntityState.Deleted;
+                        mMovimentoAnaliticoEntity.EntityState = CardEntityState.Deleted;
+
+                        returnList.Add(EngineMovCommessaOrfano);
+                    }
+                    else if (mov.TipoDocumento == Enum.TipologiaDocumento.MovimentiCentriDICostoScollegati)
+                    {
+                        MovimentiCentriDiCostoScollegatiDettEngine EngineMovCdCOrfano =
+                            CreateEngine<MovimentiCentriDiCostoScollegatiDettEngine>("MovCdcDettagli");
+                        EngineMovCdCOrfano.LinkedEngineName = "Movimento Analitico per Centro di Costo da Nota Spese";
+
+                        mMovimentiCentriDiCostoScollegatiEntity = EngineMovCdCOrfano.ExecuteReadRegenerate<MovimentiCentriDiCostoScollegatiEntity>(mov.IdMovimento);
+
+                        mMovimentiCentriDiCostoScollegatiEntity.State = EntityState.Deleted;
+                        mMovimentiCentriDiCostoScollegatiEntity.EntityState = CardEntityState.Deleted;
+
+                        returnList.Add(EngineMovCdCOrfano);
+                    }
+                }
+
             return returnList;
         }
 
@@ -266,18 +298,20 @@ namespace Pellarex.TimeSheet
 
             // Both tables are returned as one list. The constant TipoDocumento column tells the
             // two kinds apart, and grouping gives one row per movement and date.
-            sbQuery.Append(@"select TipoDocumento = 42, IdMovimento = IdMovCommessa, DataComp 
+            sbQuery.Append(@"select TipoDocumento = @TipoMovCommessa, IdMovimento = IdMovCommessa, DataComp 
                         from ANAMovCommessaTeste 
                         where TipoDocumento = 71 and IdDoc = @IdDocumento
                         group by IdMovCommessa,DataComp 
                         UNION ALL
-                        select TipoDocumento = 41, IdMovimento = IdMovCdc, DataComp 
+                        select TipoDocumento = @TipoMovCdc, IdMovimento = IdMovCdc, DataComp 
                         from ANAMovCdcTesta 
                         where TipoDocumento = 71 and IdDoc = @IdDocumento
                         group by IdMovCdc,DataComp ");
 
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("IdDocumento", DataType.Int, Entity.IdNotaSpese));
+            pars.Add(new DataParameter("TipoMovCommessa", DataType.Int, (int)Enum.TipologiaDocumento.MovimenotiCommesseScollegati));
+            pars.Add(new DataParameter("TipoMovCdc", DataType.Int, (int)Enum.TipologiaDocumento.MovimentiCentriDICostoScollegati));
 
             Entity.MovimentiAnaliticiCollegati = db.ExecuteRead<List<MovimentiCollegatiTimesheet>>(sbQuery.ToString(), pars);
         }
