@@ -73,7 +73,7 @@ namespace Pellarex.TimeSheet
 
                                     @";WITH PrimoDocumento(TipoDocumentoLink, IdDocumentoLink, IdRigaLink, LivelloLink)
                                     AS(
-                                        SELECT CAST(71 AS int) AS TipoDocumentoLink, IdTrasferta AS IdDocumentoLink, 0 AS IdRigaLink, -1                    
+                                        SELECT CAST(72 AS int) AS TipoDocumentoLink, IdTrasferta AS IdDocumentoLink, 0 AS IdRigaLink, -1                    
                                         FROM TSHNotaSpeseTeste t
                                         INNER JOIN TSHNotaSpeseRighe r ON T.IdNotaSpese = R.IdNotaSpese
                                         WHERE t.IdNotaSpese = @IdDoc                    
@@ -139,7 +139,7 @@ namespace Pellarex.TimeSheet
 
             string script =
 @"SELECT t.IdNotaSpese As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
-                                    ItemName =  'TimeSheet'
+                                    ItemName =  'NoteSpese'
                            FROM {T} t
                            INNER JOIN {R} r ON T.IdNotaSpese = R.IdNotaSpese
                            INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
