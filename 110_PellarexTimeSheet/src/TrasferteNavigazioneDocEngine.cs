@@ -141,10 +141,10 @@ namespace Pellarex.TimeSheet
          parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
          string select =
          @"SELECT t.IdTrasferta As IdDocLink, t.TipoDocumento As TipoDocumentoLink, 0 As IdRigaLink, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
-                                    ItemName =  'TimeSheet'
+                                    ItemName =  'Trasferte'
                            FROM {T} t
                            INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                           WHERE t.IdTimeSheet = @IdDoc ";
+                           WHERE t.IdTrasferta = @IdDoc ";
 
          select = select.Replace("{T}", Entity.TabellaTeste);
          select = select.Replace("{R}", Entity.TabellaRighe);
@@ -183,9 +183,9 @@ namespace Pellarex.TimeSheet
       }
 
       /// <summary>
-      /// Copies each document key into a global temp table and joins it with the cost-centre
-      /// entries. The CREATE, the INSERTs and the read run on one open connection. The ## table
-      /// lives only while its creating session is open, and other sessions can see the same name.
+      /// Copies each document key into a session temp table and joins it with the cost-centre
+      /// entries. The CREATE, the INSERTs and the read run on one open connection. The # table
+      /// lives only while its creating session is open, and other sessions cannot see it.
       /// </summary>
       protected override List<RecordNavigazioneDocumenti> LeggiMovimentiAnaliticiCdC(List<RecordNavigazioneDocumenti> documenti)
       {
@@ -195,7 +195,7 @@ namespace Pellarex.TimeSheet
          DataDB db = DataDBFactory.DBCreate();
          db.Open();
 
-         sqlTemp = "CREATE TABLE ##MovimentiAnaliticiCdC (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Idriga INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+         sqlTemp = "CREATE TABLE #MovimentiAnaliticiCdC (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Idriga INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
          db.ExecuteCommand(sqlTemp);
 
          // Records of type 20 are not used as keys. ToList copies the filtered records, so the
@@ -207,7 +207,7 @@ namespace Pellarex.TimeSheet
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, a.TipoDocumentoLink));
             parameters.Add(new DataParameter("@Idriga", DataType.Int, a.IdRigaLink));
             parameters.Add(new DataParameter("@Livello", DataType.Int, a.LivelloLink));
-            sqlTemp = "INSERT INTO ##MovimentiAnaliticiCdC(IdDoc, TipoDocumento,IDRiga, Livello)" +
+            sqlTemp = "INSERT INTO #MovimentiAnaliticiCdC(IdDoc, TipoDocumento,IDRiga, Livello)" +
                                       " VALUES (@IdDoc, @TipoDocumento, @Idriga, @Livello)";
             db.ExecuteCommand(sqlTemp, parameters); 
          }
@@ -220,7 +220,7 @@ namespace Pellarex.TimeSheet
       }
        
       /// <summary>
-      /// Same sequence as the cost-centre read, using its own ## table. The connection stays open
+      /// Same sequence as the cost-centre read, using its own # table. The connection stays open
       /// from CREATE to read so the table survives.
       /// </summary>
       protected override List<RecordNavigazioneDocumenti> LeggiMovimentiAnaliticiCommessa(List<RecordNavigazioneDocumenti> documenti)
@@ -231,7 +231,7 @@ namespace Pellarex.TimeSheet
          DataDB db = DataDBFactory.DBCreate();
          db.Open();
 
-         sqlTemp = "CREATE TABLE ##MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Idriga INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+         sqlTemp = "CREATE TABLE #MovimentiAnaliticiCommessa (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Idriga INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
          db.ExecuteCommand(sqlTemp);
  
          foreach (RecordNavigazioneDocumenti a in (from a in documenti where a.TipoDocumentoLink != 20 select a).ToList())
@@ -241,7 +241,7 @@ namespace Pellarex.TimeSheet
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, a.TipoDocumentoLink));
             parameters.Add(new DataParameter("@Idriga", DataType.Int, a.IdRigaLink));
             parameters.Add(new DataParameter("@Livello", DataType.Int, a.LivelloLink));
-            sqlTemp = "INSERT INTO ##MovimentiAnaliticiCommessa(IdDoc, TipoDocumento,IDRiga, Livello)" +
+            sqlTemp = "INSERT INTO #MovimentiAnaliticiCommessa(IdDoc, TipoDocumento,IDRiga, Livello)" +
                                       " VALUES (@IdDoc, @TipoDocumento, @Idriga, @Livello)";
             db.ExecuteCommand(sqlTemp, parameters); 
          }
@@ -285,7 +285,7 @@ namespace Pellarex.TimeSheet
                                 inner join TSHTimesheetRigheOre tr
 	                                on tr.IdTimesheet = ts.IdTimesheet
 	                                and t.DataComp = tr.Data
-                               INNER JOIN ##MovimentiAnaliticiCdC d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento and tr.idriga = d.idriga";
+                               INNER JOIN #MovimentiAnaliticiCdC d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento and tr.idriga = d.idriga";
 
          return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(select);
       }
@@ -326,7 +326,7 @@ namespace Pellarex.TimeSheet
                                 inner join TSHTimesheetRigheOre tr
 	                                on tr.IdTimesheet = ts.IdTimesheet
 	                                and t.DataComp = tr.Data
-                                INNER JOIN ##MovimentiAnaliticiCommessa d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento and tr.idriga = d.idriga";
+                                INNER JOIN #MovimentiAnaliticiCommessa d ON t.IdDoc = d.IdDoc AND t.TipoDocumento = d.TipoDocumento and tr.idriga = d.idriga";
 
          return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(select);
       }
