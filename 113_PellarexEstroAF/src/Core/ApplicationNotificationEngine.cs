@@ -243,7 +243,7 @@ namespace Pellarex.EstroAF.Core
                 foreach(Match parMatch in Regex.Matches(message, @"\@[a-zA-Z_][a-zA-Z0-9_]*", RegexOptions.IgnoreCase | RegexOptions.Multiline))
                 {
                     if (parMatch.Success && detailDt.Columns.Contains(parMatch.Value.Substring(1)))
-                        message = message.Replace(parMatch.Value, Convert.ToString(detailRow[parMatch.Value.Substring(1)]));
+                        message = Regex.Replace(message, Regex.Escape(parMatch.Value) + @"(?![a-zA-Z0-9_])", m => Convert.ToString(detailRow[parMatch.Value.Substring(1)]));
                 }
             }
 
