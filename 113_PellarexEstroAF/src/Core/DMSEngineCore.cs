@@ -112,6 +112,10 @@ namespace Pellarex.EstroAF.Core
                         }
                     }
                 }
+                else
+                {
+                    byteBlob = new byte[0];
+                }
 
                 reader.Close();
             }
