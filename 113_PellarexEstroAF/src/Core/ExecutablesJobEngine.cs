@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Core;
 using Pellarex.EstroAF.Engines.Jobs;
@@ -327,10 +328,10 @@ namespace Pellarex.EstroAF.Core
 
         internal static string Quote(string str) => "\"" + str + "\"";
         internal static string EscapeQuotes(string str) => str.Replace("\"", "\"\"");
-        internal static string EscapeBackslashes(string str) => str.Replace("\\", "\\\\");
+        internal static string EscapeBackslashes(string str) => Regex.Replace(str, @"(\\+)(?=""|\z)", "$1$1");
         /// <summary>
-        /// Backslashes are doubled, then quotes are doubled, then the result is wrapped in quotes.
-        /// For example, a"b\c becomes "a""b\\c".
+        /// Backslashes before a quote or at the end are doubled, then quotes are doubled, then the result is wrapped in quotes.
+        /// For example, a"b\c becomes "a""b\c".
         /// </summary>
         internal static string QuoteArgument(string str) => Quote(EscapeQuotes(EscapeBackslashes(str)));
 
