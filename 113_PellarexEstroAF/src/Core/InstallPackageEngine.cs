@@ -104,6 +104,19 @@ namespace Pellarex.EstroAF.Core
 					entity.Packages.Add(package.Name);
 				}
 
+				string extensionRelativeFolderPath = string.Empty;
+
+				if (!string.IsNullOrWhiteSpace(this.Extension))
+				{
+					extensionRelativeFolderPath = this.Extension;
+				}
+				else
+				{
+					extensionRelativeFolderPath = ExtensionPathHelper.GetPath(entity.IDTenant);
+				}
+
+				backupFolder = BackupCurrentFiles(string.Empty, extensionRelativeFolderPath, entity);
+
 				// From here tempFolder is the package's own folder under Packages, not the random
 				// unzip folder.
 				tempFolder = UnzipFile(entity.ZipFileOnServer, entity);
@@ -121,19 +134,6 @@ namespace Pellarex.EstroAF.Core
 					message.MessageList.AddRange(checkResult);
 					return message;
 				}
-
-				string extensionRelativeFolderPath = string.Empty;
-
-				if (!string.IsNullOrWhiteSpace(this.Extension))
-				{
-					extensionRelativeFolderPath = this.Extension;
-				}
-				else
-				{
-					extensionRelativeFolderPath = ExtensionPathHelper.GetPath(entity.IDTenant);
-				}
-
-				backupFolder = BackupCurrentFiles(tempFolder, extensionRelativeFolderPath, entity);
 				if (checkResult.HasErrors)
 				{
 					message.MessageList.AddRange(checkResult);
@@ -148,6 +148,8 @@ namespace Pellarex.EstroAF.Core
 					message.MessageList.AddRange(fsUpdate);
 					if (!string.IsNullOrEmpty(backupFolder))
 						RollbackUpdateCustomization(backupFolder, entity);
+					if (entity.IsAddingNew)
+						SetupHelper.FolderDelete(tempFolder);
 
 					return message;
 				}
@@ -731,7 +733,7 @@ namespace Pellarex.EstroAF.Core
 
 			string alreadyPresent = entity.Packages.FirstOrDefault(a => a.ToLower() == packageName.ToLower());
 
-			string sdkCatalogFile = ExtensionPathHelper.GetSDKCatalogFile(entity.IDTenant);
+			string sdkCatalogFile = string.IsNullOrWhiteSpace(this.Extension) ? ExtensionPathHelper.GetSDKCatalogFile(entity.IDTenant) : ExtensionPathHelper.GetSDKCatalogFile(this.Extension);
 			// Only packages already in the catalog are touched. The entry is removed and appended
 			// again with the new Enabled value, so it moves to the end of Packages.
 			if (alreadyPresent != null)
@@ -778,7 +780,7 @@ namespace Pellarex.EstroAF.Core
 
 		private void RemoveSDKEntry(ImportPackageDTO entity, string packageName)
 		{
-			string sdkCatalogFile = ExtensionPathHelper.GetSDKCatalogFile(entity.IDTenant);
+			string sdkCatalogFile = string.IsNullOrWhiteSpace(this.Extension) ? ExtensionPathHelper.GetSDKCatalogFile(entity.IDTenant) : ExtensionPathHelper.GetSDKCatalogFile(this.Extension);
 
 			XDocument doc = XDocument.Load(sdkCatalogFile, LoadOptions.PreserveWhitespace);
 
