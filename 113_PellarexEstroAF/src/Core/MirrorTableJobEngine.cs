@@ -98,7 +98,7 @@ namespace Pellarex.EstroAF.Core
 				if( IsRunning( args ) )
 					return;
 
-				var p = new ProcessStartInfo { CreateNoWindow = true, FileName = path, UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true, RedirectStandardInput = true, Arguments = args };
+				var p = new ProcessStartInfo { CreateNoWindow = true, FileName = path, UseShellExecute = false, RedirectStandardError = false, RedirectStandardOutput = false, RedirectStandardInput = true, Arguments = args };
 
 				// Returns without waiting, so the sync's exit code and output are never read here.
 				Process.Start( p );
