@@ -1220,11 +1220,15 @@ namespace Pellarex.EstroAF.Core
                                 orderedSlaveName.Add(cardProp.SlaveName);
                             }
                         }
-                        else
+                        else if (json[cardProp.SlaveName] is JObject)
                         {
                             var ordered = SortSlave11(json, configProps, cardProp);
                             ret.Add(cardProp.SlaveName, ordered);
-                            propsInclusion.FirstOrDefault(a => a.PropName.ToLower() == cardProp.SlaveName.ToLower()).Included = true;
+                            var slaveInclusion = propsInclusion.FirstOrDefault(a => a.PropName.ToLower() == cardProp.SlaveName.ToLower());
+                            if (slaveInclusion != null)
+                            {
+                                slaveInclusion.Included = true;
+                            }
                             orderedSlaveName.Add(cardProp.SlaveName);
                         }
                     }
@@ -1294,6 +1298,10 @@ namespace Pellarex.EstroAF.Core
             foreach (string autoSlaveName in autoSlaves1N.Keys)
             {
                 var autoSlaveJson = AutoSlaves1N.Property(autoSlaveName);
+                if (autoSlaveJson == null)
+                {
+                    continue;
+                }
 
                 ObservableSlave1N<AutoCardRowEntity> autoSlave1N = autoSlaves1N[autoSlaveName];
 
