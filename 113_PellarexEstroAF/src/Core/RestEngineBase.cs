@@ -557,7 +557,7 @@ namespace Pellarex.EstroAF.Core
                     PropertyName = a.PropertyName
                 }).ToList();
                 int newIndex = 10000;
-                var listUserOrderProp = json["ForcePropertyOrder"].Value<string>().Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                var listUserOrderProp = (json["ForcePropertyOrder"].Value<string>() ?? "").Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < listUserOrderProp.Length; i++)
                 {
                     var userPropOrder = listUserOrderProp[i];
@@ -606,7 +606,7 @@ namespace Pellarex.EstroAF.Core
                     var exists = allSlavePropertyInclusion.FirstOrDefault(a => a.PropName.ToLower() == slavePropOrder.PropertyName.ToLower());
                     if (exists != null)
                     {
-                        sortedJson.Add(slavePropOrder.PropertyName, jsonSlave[slavePropOrder.PropertyName]);
+                        sortedJson.Add(slavePropOrder.PropertyName, jsonSlave[exists.PropName]);
                         exists.Included = true;
                     }
                 }
@@ -640,7 +640,7 @@ namespace Pellarex.EstroAF.Core
                 var exists = allSlavePropertyInclusion11.FirstOrDefault(a => a.PropName.ToLower() == slavePropOrder.PropertyName.ToLower());
                 if (exists != null)
                 {
-                    sortedJson.Add(slavePropOrder.PropertyName, jEntity11[slavePropOrder.PropertyName]);
+                    sortedJson.Add(slavePropOrder.PropertyName, jEntity11[exists.PropName]);
                     exists.Included = true;
                 }
             }
