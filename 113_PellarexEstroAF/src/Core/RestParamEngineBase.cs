@@ -153,7 +153,7 @@ namespace Pellarex.EstroAF.Core
                 // that setting is missing.
                 if (ic is Engines.RestLog)
                 {
-                    ((Engines.RestLog)ic).SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], string.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    ((Engines.RestLog)ic).SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], string.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -266,7 +266,7 @@ namespace Pellarex.EstroAF.Core
                             {
                                 // A skipped object never reaches SetSubEntity, so its closing
                                 // brace must be consumed here and not reach the EndObject case.
-                                // Reading stops at the first EndObject met.
+                                // Reading stops at the EndObject that closes it.
                                 SkipSubObject(reader);
                             }
                             else if (objInstance is ExtensionsStorage)
@@ -389,9 +389,12 @@ namespace Pellarex.EstroAF.Core
 
         private void SkipSubObject(JsonTextReader reader)
         {
+            int depth = 1;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonToken.EndObject)
+                if (reader.TokenType == JsonToken.StartObject)
+                    depth++;
+                else if (reader.TokenType == JsonToken.EndObject && --depth == 0)
                     break;
             }
         }
@@ -613,7 +616,7 @@ namespace Pellarex.EstroAF.Core
                             namesOfTheRebuiltSlaves.Add(cardProp.SlaveName);
                         }
                     }
-                    else
+                    else if (jsonPropsInclusion.Any(a => a.PropName.ToLower() == cardProp.SlaveName.ToLower()))
                     {
                         var sortedSon = SortSlave11(json, slaveProperties, cardProp);
                         jobjOrdered.Add(cardProp.SlaveName, sortedSon);
