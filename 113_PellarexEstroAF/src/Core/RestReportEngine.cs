@@ -108,7 +108,7 @@ namespace Pellarex.EstroAF.Core
 
         /// <summary>
         /// Each source is added to the collection before its properties are applied. Reading
-        /// returns at the first EndObject, leaving the reader just past that object.
+        /// returns at the EndArray that closes the sources array.
         /// </summary>
         private void ApplyChangesToReportSourcesWithManager(JsonTextReader reader, ReportSources reportSources, EventWaitHandle ewhDataChangedFinished, EventWaitHandle ewhDataSlaveChanged)
         {
@@ -126,7 +126,13 @@ namespace Pellarex.EstroAF.Core
                     case JsonToken.EndObject:
                         reportSource = null;
                         workingObject = null;
-                        return;
+                        break;
+                    case JsonToken.EndArray:
+                        if (workingObject == null)
+                        {
+                            return;
+                        }
+                        break;
                     case JsonToken.PropertyName:
                         // The array must open with an object, otherwise workingObject is still
                         // null here.
@@ -154,7 +160,7 @@ namespace Pellarex.EstroAF.Core
         /// <summary>
         /// Each file is added to the source and made the current sub-entity, so following
         /// properties go to it. Only integer and string values are applied. The parent entity is
-        /// restored at EndObject before returning.
+        /// restored at each EndObject; reading returns at the EndArray that closes the files.
         /// </summary>
         private static void ApplyChangesToReportFileWithManager(JsonTextReader reader, WorkingObjectWithManager workingObject, ReportSource reportSource)
         {
@@ -179,7 +185,13 @@ namespace Pellarex.EstroAF.Core
                     case JsonToken.EndObject:
                         workingObject.RestoreParentEntity();
                         rf = null;
-                        return;
+                        break;
+                    case JsonToken.EndArray:
+                        if (rf == null)
+                        {
+                            return;
+                        }
+                        break;
                 }
             }
         }
