@@ -53,7 +53,7 @@ namespace Pellarex.EstroAF.Engines
 
 						// With IgnoreIfDefault, an enum at 0 or a default value produces no
 						// parameter.
-						if ((value != null && (value.GetType().IsEnum && (Int32)value == 0)) || value.IsDefaultValues())
+						if ((value != null && (value.GetType().IsEnum && value.Equals(Enum.ToObject(value.GetType(), 0)))) || value.IsDefaultValues())
 						{
 							continue;
 						}
