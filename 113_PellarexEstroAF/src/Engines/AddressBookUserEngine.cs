@@ -15,15 +15,19 @@ namespace Pellarex.EstroAF.Engines
             string filterExtra = string.Empty;
             if (!string.IsNullOrWhiteSpace(param.Filter))
             {
-                var filterParts = param.Filter.Split(' ');
+                var filterParts = param.Filter.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (filterParts.Length > 0)
                 {
+                    int i = 0;
+                    var conditions = new List<string>();
                     foreach (var item in filterParts)
                     {
-                        pars.Add(new DataParameter("@Filtro", DataType.String, "%" + item + "%"));
+                        pars.Add(new DataParameter("@Filtro" + i, DataType.String, "%" + item + "%"));
+                        conditions.Add($"UserName LIKE @Filtro{i} OR Description LIKE @Filtro{i}");
+                        i++;
                     }
 
-                    filterExtra = $" AND (UserName LIKE @Filtro OR Description LIKE @Filtro)";
+                    filterExtra = $" AND ({string.Join(" OR ", conditions)})";
                 }
             }
 
