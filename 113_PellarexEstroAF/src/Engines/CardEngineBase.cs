@@ -790,6 +790,10 @@ namespace Pellarex.EstroAF.Engines {
 					db.RollbackTransaction();
 				}
 
+				if (CreatedByNoCardEngine && mBusinessEntity.EntityState == CardEntityState.Modified) {
+					EngineUtility.UnlockRow(mItemName, GetPkValue().ToString());
+				}
+
 				// This SQL error number is reported as "Codice già esistente" instead of thrown.
 				// The transaction has already been rolled back.
 				if (exSql.Number == 2627) {
@@ -804,6 +808,10 @@ namespace Pellarex.EstroAF.Engines {
 					db.RollbackTransaction();
 				}
 
+				if (CreatedByNoCardEngine && mBusinessEntity.EntityState == CardEntityState.Modified) {
+					EngineUtility.UnlockRow(mItemName, GetPkValue().ToString());
+				}
+
 				throw new Exception("Operazione non riuscita", ex);
 			}
 			finally {
@@ -812,8 +820,8 @@ namespace Pellarex.EstroAF.Engines {
 			}
 
 
-			// The lock is released only after a successful save of a Modified entity. The error
-			// paths above return or throw before reaching this.
+			// Here the lock is released after a successful save of a Modified entity. The error
+			// paths above return or throw before reaching this, releasing only a lock taken here.
 			if (mBusinessEntity.EntityState == CardEntityState.Modified) {
 				EngineUtility.UnlockRow(mItemName, mBusinessEntity.Fields[Config.PrimaryKeyName].ToString());
 			}
