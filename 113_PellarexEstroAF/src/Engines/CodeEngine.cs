@@ -377,6 +377,7 @@ namespace Pellarex.EstroAF.Engines
             if (mConfig.IsFromCatalog || mConfig.IsFromScript)
             {
                 var sqlView = this.GetCodeSqlView(filters: filters);
+                RemoveTableNameFromFilters(filters);
                 bc = new PagerEngine(sqlView.Sql, PKName, GetOrderbyClause(), null, 0, mDb);
             }
             else
