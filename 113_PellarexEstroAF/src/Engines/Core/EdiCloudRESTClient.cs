@@ -49,6 +49,14 @@ namespace Pellarex.EstroAF.Engines.Core
 				// exceptionCallback.
 				mClient.PostAsync("api/ClientError", httpContent).ContinueWith(resp =>
 				{
+					if (resp.IsFaulted || resp.IsCanceled)
+					{
+						if (exceptionCallback != null)
+						{
+							exceptionCallback(resp.IsFaulted ? (Exception)resp.Exception : new TaskCanceledException(resp));
+						}
+						return;
+					}
 					//Verifica se la risposta e' corretta
 					if (resp.Result.StatusCode == HttpStatusCode.OK)
 					{
@@ -97,6 +105,14 @@ namespace Pellarex.EstroAF.Engines.Core
 				HttpContent httpContent = HttpClientHelper.CreateJsonContent(errorList);
 				mClient.PostAsync("api/ServerError", httpContent).ContinueWith(resp =>
 				{
+					if (resp.IsFaulted || resp.IsCanceled)
+					{
+						if (exceptionCallback != null)
+						{
+							exceptionCallback(resp.IsFaulted ? (Exception)resp.Exception : new TaskCanceledException(resp));
+						}
+						return;
+					}
 					//Verifica se la risposta e' corretta
 					if (resp.Result.StatusCode == HttpStatusCode.OK)
 					{
@@ -192,6 +208,10 @@ namespace Pellarex.EstroAF.Engines.Core
 							{
 								exceptionCallback(new Exception("Richiesta cancellato o in timeout"));
 							}
+							else if (resp.IsFaulted)
+							{
+								exceptionCallback(resp.Exception);
+							}
 							else
 							{
 								HttpStatusCode code = resp.Result.StatusCode;
@@ -243,6 +263,10 @@ namespace Pellarex.EstroAF.Engines.Core
 						if (resp.Status == TaskStatus.Canceled)
 						{
 							exceptionCallback(new Exception("Richiesta cancellato o in timeout"));
+						}
+						else if (resp.IsFaulted)
+						{
+							exceptionCallback(resp.Exception);
 						}
 						else
 						{
