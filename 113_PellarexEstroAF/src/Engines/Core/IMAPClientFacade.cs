@@ -250,7 +250,7 @@ namespace Pellarex.EstroAF.Engines.Core
 						using (var stream = new MemoryStream())
 						{
 							CopyMimeContent(bodyPart, stream);
-							htmlBody = bodyPart.ContentType.CharsetEncoding.GetString(stream.ToArray());
+							htmlBody = (bodyPart.ContentType.CharsetEncoding ?? Encoding.UTF8).GetString(stream.ToArray());
 						}
 					}
 
