@@ -186,11 +186,10 @@ namespace Pellarex.EstroAF.Engines.Core
 				{
 					string src = item.Value;
 
-					// Cuts the value of a double-quoted src: "src=\"" is 5 characters, then
-					// everything from the closing quote is removed, e.g. <img src="a.png"> gives
-					// "a.png".
-					src = src.Remove(0, item.Value.IndexOf("src=\"") + 5);
-					src = src.Remove((src.IndexOf("\"")));
+					// Cuts the value of the src attribute, in double or single quotes, e.g.
+					// <img src="a.png"> gives "a.png".
+					src = item.Groups[1].Value.Substring(item.Groups[1].Value.IndexOf('=') + 1).Trim();
+					src = src.Substring(1, src.Length - 2);
 
 					if (src.StartsWith("data:image/"))
 					{
@@ -365,8 +364,8 @@ namespace Pellarex.EstroAF.Engines.Core
 			{
 				string src = item.Value;
 
-				src = src.Remove(0, item.Value.IndexOf("src=\"") + 5);
-				src = src.Remove((src.IndexOf("\"")));
+				src = item.Groups[1].Value.Substring(item.Groups[1].Value.IndexOf('=') + 1).Trim();
+				src = src.Substring(1, src.Length - 2);
 
 				if (src.StartsWith("data:image/"))
 				{
@@ -426,6 +425,11 @@ namespace Pellarex.EstroAF.Engines.Core
 		/// </summary>
 		private static string GetLayoutFilePath(string basePath, string relativePath)
 		{
+			Uri uri;
+			if (Uri.TryCreate(relativePath, UriKind.Absolute, out uri) && !uri.IsFile)
+			{
+				return null;
+			}
 			string baseFullPath = Path.GetFullPath(basePath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			string fullPath = Path.GetFullPath(Path.Combine(basePath, relativePath));
 			return fullPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
