@@ -85,9 +85,11 @@ namespace Pellarex.EstroAF.Engines.Core
                                 DropSqlView(viewEntity);
                             }
 
-                            return this.GetSqlViewWithFilter(customViewName, customSql, filters, onlyConfiguration);
+                            return this.GetSqlViewWithFilter(customViewName, customSql, filters, false);
                         }
                     }
+
+                    throw;
                 }
 
                 CacheManager.Add(GetType(), cacheKey, columnsTable);
