@@ -208,19 +208,33 @@ namespace Pellarex.EstroAF.Engines
             else
             {
                 var tempFileName = Path.GetTempFileName();
-                int last = file.TotalParts;
-
-                file.SaveToDisk(tempFileName);
-
-                // Part 1 is already loaded, so the loop continues from part 2 and keeps parts in
-                // order.
-                for(var i=2; i<=last; i++)
+                try
                 {
-                    file = engineCore.LoadFile(dmsDoc, i);
-                    file.SaveToDisk(tempFileName);
-                }
+                    int last = file.TotalParts;
 
-                return File.ReadAllBytes(tempFileName);
+                    file.SaveToDisk(tempFileName);
+
+                    // Part 1 is already loaded, so the loop continues from part 2 and keeps parts in
+                    // order.
+                    for(var i=2; i<=last; i++)
+                    {
+                        file = engineCore.LoadFile(dmsDoc, i);
+                        file.SaveToDisk(tempFileName);
+                    }
+
+                    return File.ReadAllBytes(tempFileName);
+                }
+                finally
+                {
+                    try
+                    {
+                        if (File.Exists(tempFileName))
+                        {
+                            File.Delete(tempFileName);
+                        }
+                    }
+                    catch (Exception) { }
+                }
             }
         }
         #endregion
@@ -274,6 +288,10 @@ namespace Pellarex.EstroAF.Engines
             }
 
             var res = engineCore.SaveCompanyDocument(companydoc);
+            if (res.MessageList.HasErrors)
+            {
+                return res;
+            }
             var operationTickets = res.Data.Get<List<DMSOperationTicket>>("OperationTickets");
             // Assumes the save produced at least one ticket; the whole file is sent as a single
             // part 1.
@@ -286,7 +304,10 @@ namespace Pellarex.EstroAF.Engines
             try
             {
 
-                engineCore.SaveFile(ticket.IDFile, 1, file_part_1);
+                if (!engineCore.SaveFile(ticket.IDFile, 1, file_part_1))
+                {
+                    throw new Exception();
+                }
                 // Commit happens only after the file content is written; any exception rolls back
                 // the tickets and is rethrown.
                 engineCore.CommitSaveFromCard(operationTickets);
