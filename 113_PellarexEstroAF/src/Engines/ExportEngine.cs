@@ -332,6 +332,7 @@ namespace Pellarex.EstroAF.Engines
                             break;
                     }
                     exportParams.Log?.Write($"{recordMessage} Totale {(DateTime.UtcNow - tPartialStart).TotalMilliseconds}ms");
+                    exportedPk++;
                 }
 
                 if (exportParams.SourceType == ImportSourceType.EXCEL)
