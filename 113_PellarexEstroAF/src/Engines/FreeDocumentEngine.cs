@@ -258,7 +258,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
 
             var entity = new Pellarex.EstroAF.Core.FreeDocumentUpdateEntity { IDFreeDoc = singleRes.IDFreeDoc, DocumentName = singleRes.DocumentName, Parent = singleRes.Parent, FreeAccess = singleRes.FreeAccess };
 
-            string[] singleGroups = singleRes.Groups.ToLower().Split(';');
+            string[] singleGroups = (singleRes.Groups ?? string.Empty).ToLower().Split(';');
             string[] groups = (Pellarex.EstroAF.Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
             foreach (var item in groups)
             {
@@ -427,6 +427,24 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
             {
                 new DataParameter("pDocumentName", DataType.String, entity.DocumentName),
             };
+            sql = "SELECT IDFreeDoc, DocumentType, DocumentName FROM DMSFreeDocument WHERE Parent = @pDocumentName";
+            var children = dataDB.ExecuteRead<List<Pellarex.EstroAF.Core.FreeDocumentBaseEntity>>(sql, dataP);
+            foreach (var child in children)
+            {
+                if (child.DocumentType == Pellarex.EstroAF.Core.FreeDocumentType.Folder)
+                {
+                    DeleteFreeDocument(new Pellarex.EstroAF.Core.FreeDocumentUpdateEntity { IDFreeDoc = child.IDFreeDoc, DocumentName = child.DocumentName }, dataDB);
+                }
+                else
+                {
+                    DeleteFreeDocumentRows(child.IDFreeDoc, dataDB);
+                }
+            }
+
+            dataP = new DataParameters
+            {
+                new DataParameter("pDocumentName", DataType.String, entity.DocumentName),
+            };
 
             sql = "DELETE FROM DMSFreeDocument WHERE Parent = @pDocumentName";
             dataDB.ExecuteCommand(sql, dataP);
@@ -440,6 +458,25 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
             sql = "DELETE FROM DMSFreeDocumentFile WHERE IDFreeDoc = @pIDFreeDoc";
             dataDB.ExecuteCommand(sql, dataP);
 
+            dataP = new DataParameters
+            {
+                new DataParameter("pIDFreeDoc", DataType.Int, entity.IDFreeDoc),
+            };
+            sql = "DELETE FROM DMSFreeDocumentSecurity WHERE IDFreeDoc = @pIDFreeDoc";
+            dataDB.ExecuteCommand(sql, dataP);
+
+        }
+
+        private void DeleteFreeDocumentRows(int id, DataDB dataDB)
+        {
+            foreach (var table in new[] { "DMSFreeDocument", "DMSFreeDocumentFile", "DMSFreeDocumentSecurity" })
+            {
+                var dataP = new DataParameters
+                {
+                    new DataParameter("pIDFreeDoc", DataType.Int, id),
+                };
+                dataDB.ExecuteCommand("DELETE FROM " + table + " WHERE IDFreeDoc = @pIDFreeDoc", dataP);
+            }
         }
 
         private MessageList CheckUpdate(Pellarex.EstroAF.Core.FreeDocumentUpdateEntity entity, DataDB dataDB)
