@@ -736,6 +736,13 @@ namespace Pellarex.EstroAF.Engines
                                 else
                                 {
                                     logPrefix += " -> No Entity property";
+                                    log?.Write(logPrefix);
+                                    var unknownDepth = xtr.Depth;
+                                    if (!xtr.IsEmptyElement)
+                                    {
+                                        while (xtr.Read() && !(xtr.NodeType == XmlNodeType.EndElement && xtr.Depth == unknownDepth)) { }
+                                    }
+                                    continue;
                                 }
                             }
 
@@ -743,7 +750,7 @@ namespace Pellarex.EstroAF.Engines
                                 typeof(IList).IsAssignableFrom(objProperty.PropertyType))
                             {
 
-                                jwr.WritePropertyName(xtr.LocalName);
+                                jwr.WritePropertyName(localName);
                                 // A self-closing list element gives [] and no child elements are
                                 // read.
                                 if (xtr.IsEmptyElement)
