@@ -56,7 +56,7 @@ namespace Pellarex.EstroAF.Engines
             // This always reads page 1, with the unqualified primary key and without the
             // master/detail page size.
             PagerResult pagerResult = new PagerEngine(customSqlOptions.Sql, config.PrimaryKeyName, orderBy).GetPageCore<T>(1, customSqlOptions.Parameters, true);
-            PagedData pd = new PagedData(sqlName, config.TableName, filters);
+            PagedData pd = new PagedData(sqlName, config.TableName, customSqlOptions.Parameters);
             (pd as IPagedData).SetPagerResult(pagerResult);
             // The string comparison is by value, so a hook that rewrites identical text counts as
             // unchanged.
