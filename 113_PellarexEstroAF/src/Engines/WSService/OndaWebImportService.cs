@@ -145,14 +145,11 @@ namespace Pellarex.EstroAF.Engines.WSService
             }
 
             var dataDB = DataDBFactory.DBCreate();
-            // The next ID is the current maximum plus one, so an empty table starts at 1.
-            int id = dataDB.ExecuteScalar<int>("SELECT ISNULL(MAX([ID]), 0) + 1 FROM [AZRIncomingData]", (DataParameters)null);
             var menuItem = AppConfig.GetMenuItem(item);
             // A fixed description is used when item matches no menu entry.
             string description = menuItem != null ? menuItem.Description : "Importazione da web fallita";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Id", DataType.Int, id));
             parameters.Add(new DataParameter("@Data", DataType.String, xml));
             parameters.Add(new DataParameter("@DataOperazione", DataType.Date, DateTime.Now));
             parameters.Add(new DataParameter("@Item", DataType.String, item));
@@ -160,8 +157,10 @@ namespace Pellarex.EstroAF.Engines.WSService
             parameters.Add(new DataParameter("@Description", DataType.String, description));
             parameters.Add(new DataParameter("@ImportLog", DataType.String, resultDetails.ToString()));
             parameters.Add(new DataParameter("@LastError", DataType.String, errors.ToString()));
+            // The next ID is the current maximum plus one, so an empty table starts at 1. It is read
+            // in the insert itself under UPDLOCK and HOLDLOCK, so two saves never take the same ID.
             dataDB.ExecuteCommand("INSERT INTO [AZRIncomingData]([ID], [Data], [Item], [ImportState], [DataOperazione], [Description], [ImportLog], [LastError]) " +
-                "VALUES(@Id, @Data, @Item, @ImportState, @DataOperazione, @Description, @ImportLog, @LastError)", parameters);
+                "SELECT ISNULL(MAX([ID]), 0) + 1, @Data, @Item, @ImportState, @DataOperazione, @Description, @ImportLog, @LastError FROM [AZRIncomingData] WITH (UPDLOCK, HOLDLOCK)", parameters);
         }
     }
 }
