@@ -947,12 +947,12 @@ namespace Pellarex.EstroAF.Engines
             db.ExecuteRead(tableWithResultsTable, "SELECT * FROM [SysTempTables] WHERE [ItemName] = @ItemName AND [CreatedUser] = @User", dParams);
             if (tableWithResultsTable.Rows.Count > 0)
             {
-                string concTables = string.Join(", ", tableWithResultsTable.AsEnumerable().Select(a => "'" + a.GetField<string>("TableName").Replace("[", "").Replace("]", "") + "'").ToArray());
+                string concTables = string.Join(", ", tableWithResultsTable.AsEnumerable().Select(a => "'" + a.GetField<string>("TableName").Replace("[tempdb].[dbo].[", "").Replace("[", "").Replace("]", "") + "'").ToArray());
                 tableWithResultsTable = new DataTable();
-                db.ExecuteRead(tableWithResultsTable, string.Format("select TOP 1 TABLE_NAME from [INFORMATION_SCHEMA].[COLUMNS] WHERE COLUMN_NAME = 'DataObject' AND TABLE_NAME IN ({0})", concTables));
+                db.ExecuteRead(tableWithResultsTable, string.Format("select TOP 1 TABLE_NAME from [tempdb].[INFORMATION_SCHEMA].[COLUMNS] WHERE COLUMN_NAME = 'DataObject' AND TABLE_NAME IN ({0})", concTables));
                 if (tableWithResultsTable.Rows.Count == 1)
                 {
-                    TempTable result = new TempTable("[" + tableWithResultsTable.Rows[0].GetField<string>("TABLE_NAME") + "]", "PersistentObject");
+                    TempTable result = new TempTable("[tempdb].[dbo].[" + tableWithResultsTable.Rows[0].GetField<string>("TABLE_NAME") + "]", "PersistentObject");
                     ((IPagedData)result).SetPagerResult(new PagerResult()
                     {
                         Data = new ObservableList<PersistentObjectItem>(),
