@@ -271,7 +271,7 @@ using Pellarex.Common;
                         filesToSend = result.Data["filesToSend"] as List<string>;
                         if (filesToSend != null)
                         {
-                            this.InserisciLog(filesToSend);
+                            result.MessageList.AddRange(this.InserisciLog(filesToSend));
                         }
                     }
                 }
