@@ -231,6 +231,9 @@ namespace Pellarex.Analitica
                         t = t.Replace("{DE}", "PRDDocDettaglioEvasione");
                         break;
                     }
+
+                default:
+                    return documentiSuccessivi;
             }
 
             var dataTable = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(t, p);
@@ -440,7 +443,7 @@ namespace Pellarex.Analitica
             }
             else
             {
-                t += " td.Descrizione, ta.NumDoc, ISNULL(ta.DataDoc, ta.DataReg), td.Colore,  ";
+                t += " td.Descrizione, ta.NumDoc AS NumeroDocumento, ISNULL(ta.DataDoc, ta.DataReg) AS DataDocumento, td.Colore,  ";
             }
 
             // The recursive step and the final join both use {T}. As a result, a link to a
