@@ -73,10 +73,15 @@ namespace Pellarex.Analitica
             ResultEntity result = new ResultEntity();
 
             // Jumping straight to the end runs the simulation only if it has not run yet. It
-            // stores the result on the entity and then books the movements for real.
+            // stores the result on the entity, and the movements are then booked for real only
+            // when the simulation has rows.
             if (Entity.RigheRisultato == null)
             {
                 RecuperaDatiSimulazione(result, true);
+            }
+            if (Entity.RigheRisultato.IsEmpty)
+            {
+                return result;
             }
             EseguiRibaltamento(result, false);
 
