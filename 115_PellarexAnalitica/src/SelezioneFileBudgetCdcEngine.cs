@@ -98,13 +98,13 @@ namespace Pellarex.Analitica
 				// Pivots each line onto the month of its DataInizioPeriodo. ISNULL turns months
 				// with no line into 0. The outer GROUP BY omits the year, so lines with the same
 				// key in different years add into the same month column.
-				query = @"SELECT CodBudget, CodCdc, DescrizioneCDC, CodConto, CodSottoCentro, Descrizione, SUM(ImportoBudget) AS ImportoBudget,
+				query = @"SELECT CodBudget, CodCdc, DescrizioneCDC, CodConto, CodSottoCentro, DescrizioneSottoCdc, Descrizione, SUM(ImportoBudget) AS ImportoBudget,
 			                       SUM(ISNULL([1], 0)) AS Gen, SUM(ISNULL([2], 0)) AS Feb, SUM(ISNULL([3], 0)) AS Mar, SUM(ISNULL([4], 0)) AS Apr, 
 			                       SUM(ISNULL([5], 0)) AS Mag, SUM(ISNULL([6], 0)) AS Giu, SUM(ISNULL([7], 0)) AS Lug, SUM(ISNULL([8], 0)) AS Ago, 
 			                       SUM(ISNULL([9], 0)) AS [Set], SUM(ISNULL([10], 0)) AS Ott, SUM(ISNULL([11], 0)) AS Nov, SUM(ISNULL([12], 0)) AS Dic
 	                        FROM
 	                        (
-		                        SELECT CodBudget, CodCdc, DescrizioneCDC, CodConto, CodSottoCentro, Descrizione, ImportoBudget,
+		                        SELECT CodBudget, CodCdc, DescrizioneCDC, CodConto, CodSottoCentro, DescrizioneSottoCdc, Descrizione, ImportoBudget,
 				                        YEAR(r.DataInizioPeriodo) AS Anno, 
 				                        DATEPART(MONTH, r.DataInizioPeriodo) Months,
 				                        r.ImportoBudget AS TotaleMese
@@ -114,7 +114,7 @@ namespace Pellarex.Analitica
 
 	                        AS Data PIVOT(SUM(TotaleMese) FOR 
 	                        Months IN([1], [2], [3], [4], [5], [6], [7], [8], [9], [10], [11], [12])) AS pvt
-	                        GROUP BY CodBudget, CodCdc, DescrizioneCDC, CodConto, CodSottoCentro, Descrizione;";
+	                        GROUP BY CodBudget, CodCdc, DescrizioneCDC, CodConto, CodSottoCentro, DescrizioneSottoCdc, Descrizione;";
 			}
 
 			var lista = dataDB.ExecuteRead<List<RigaBudgetCdc>>(query,
@@ -123,8 +123,9 @@ namespace Pellarex.Analitica
 			var filePath = TempFileHelper.GetTempFileName(".xlsx");
 			var file = new FileInfo(filePath);
 			var xls = new ExcelPackage(file);
-			// The sheet is named after the budget code and description joined by "-".
-			ExcelWorksheet ws = xls.Workbook.Worksheets.Add(this.Entity.CodBudget + "-" + this.Entity.Descrizione);
+			// The sheet is named after the budget code and description joined by "-". A leading or
+			// trailing apostrophe, which EPPlus refuses in a sheet name, is dropped.
+			ExcelWorksheet ws = xls.Workbook.Worksheets.Add((this.Entity.CodBudget + "-" + this.Entity.Descrizione).Trim('\''));
 
 			// Row 1 holds the headers and data starts on row 2.
 			var row = 1;
