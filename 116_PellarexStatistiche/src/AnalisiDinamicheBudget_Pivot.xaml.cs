@@ -86,7 +86,7 @@ namespace Pellarex.Statistiche
                 case "ChangeChart":
                     Dispatcher.Invoke((() =>
                     {
-                        if (Entity.DatiPivot.Rows.Count > 0)
+                        if (Entity.DatiPivot != null && Entity.DatiPivot.Rows.Count > 0)
                         {
                             ImpostaGrafico();
                         }
