@@ -93,7 +93,7 @@ namespace Pellarex.Statistiche
                     // returns, so commands can arrive from any thread.
                     this.Dispatcher.Invoke(() =>
                     {
-                        if (this.Entity.DatiPivot.Rows.Count > 0)
+                        if (this.Entity.DatiPivot != null && this.Entity.DatiPivot.Rows.Count > 0)
                             ImpostaGrafico();
                     });
                     break;
