@@ -194,6 +194,7 @@ namespace Pellarex.EstroAF.Core
             Source = source;
             UpdateSourceCore(source);
             SubscribeChangedEvent();
+            mDataChangeSubscribed = true;
             RaiseNotifyPropertyChanged("Source");
         }
         protected abstract void UpdateSourceCore(object source);
@@ -241,8 +242,11 @@ namespace Pellarex.EstroAF.Core
                     ((INotifyPropertyChanged)SourceParent).PropertyChanged -= new PropertyChangedEventHandler(source_PropertyChanged);
                 }
                 SourceParent = parentNotifier.Source;
-                ((INotifyPropertyChanged)SourceParent).PropertyChanged += new PropertyChangedEventHandler(source_PropertyChanged);
-                UpdateSource(SourceProperty.GetValue(SourceParent));
+                if (SourceParent != null)
+                {
+                    ((INotifyPropertyChanged)SourceParent).PropertyChanged += new PropertyChangedEventHandler(source_PropertyChanged);
+                    UpdateSource(SourceProperty.GetValue(SourceParent));
+                }
             }
         }
 
