@@ -126,6 +126,10 @@ namespace Pellarex.EstroAF.Core
                                 }
                                 throw;
                             }
+                            finally
+                            {
+                                EnableChangeNotification = true;
+                            }
                         }),
                         RaiseAllDelegateExecuted = true,
                         State = cds
