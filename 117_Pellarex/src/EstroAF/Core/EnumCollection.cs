@@ -394,7 +394,8 @@ namespace Pellarex.EstroAF.Core
 
             // Case-insensitive first-letter match over visible items, using the current culture's
             // ToLower. Returns the full-list position, or -1 when nothing matches.
-            var temp = list.FirstOrDefault(a => a.GetText().ToLower().StartsWith(firstChar.ToString().ToLower())); 
+            var temp = list.Where(a => { int i = this.mList.IndexOf(a); return i >= startIndex && i <= endIndex; })
+                .FirstOrDefault(a => a.GetText().ToLower().StartsWith(firstChar.ToString().ToLower())); 
             if (temp == null)
                 return -1;
             else
@@ -520,6 +521,7 @@ namespace Pellarex.EstroAF.Core
         #region ICollection
         public void Clear()
         {
+            this.mList.ForEach(a => a.PropertyChanged -= new PropertyChangedEventHandler(newItem_PropertyChanged));
             this.mList.Clear();
             Type = null;
             // Listeners receive a Reset and must reread the whole collection.
@@ -545,13 +547,17 @@ namespace Pellarex.EstroAF.Core
 
         private void InsertCore(int index, T item)
         {
+            item.PropertyChanged += new PropertyChangedEventHandler(newItem_PropertyChanged);
             this.mList.Insert(index, (T)item);
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
         }
 
         public void RemoveAt(int index)
         {
+            T item = this.mList[index];
             this.mList.RemoveAt(index);
+            item.PropertyChanged -= new PropertyChangedEventHandler(newItem_PropertyChanged);
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
         }
         #endregion
         #region ICollection
@@ -591,6 +597,8 @@ namespace Pellarex.EstroAF.Core
             // position.
             int index = this.mList.IndexOf(item);
             var _result = this.mList.Remove(item);
+            if (_result)
+                item.PropertyChanged -= new PropertyChangedEventHandler(newItem_PropertyChanged);
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
             return _result;
         }
@@ -665,7 +673,7 @@ namespace Pellarex.EstroAF.Core
         #region ICollection
         public void CopyTo(Array array, int index)
         {
-            CopyToCore(array.OfType<T>().ToArray(), index);
+            ((ICollection)this.mList).CopyTo(array, index);
         }
 
         public bool IsSynchronized
