@@ -21,6 +21,11 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         private List<object> mNotifingObjects = new List<object>();
 
+        // Lists that currently carry the handlers, so they can be released after Master or Slave
+        // is replaced.
+        private IBindingList mSubscribedMasterView;
+        private IBindingList mSubscribedSlaveView;
+
         public PagedData1NChangedNotifier(
             IPagedData1N source
             , PropertyDescriptor sourceProperty
@@ -89,6 +94,7 @@ namespace Pellarex.EstroAF.Core
 
                 IList subscribedItems = null;
                 IBindingList view = ((IListSource)PagedData1NSource.Master).GetList() as IBindingList;
+                mSubscribedMasterView = view;
                 if (view != null)
                 {
                     view.ListChanged += viewMaster_ListChanged;
@@ -122,7 +128,8 @@ namespace Pellarex.EstroAF.Core
                 ((INotifyPropertyChanged)PagedData1NSource).PropertyChanged -= source_PropertyChanged;
 
                 IList subscribedItems = null;
-                IBindingList view = (PagedData1NSource.Master.Data as IListSource)?.GetList() as IBindingList;
+                IBindingList view = mSubscribedMasterView ?? ((PagedData1NSource.Master.Data as IListSource)?.GetList() as IBindingList);
+                mSubscribedMasterView = null;
                 if (view == null)
                 {
                     view = PagedData1NSource.Master.Data as IBindingList;
@@ -265,6 +272,7 @@ namespace Pellarex.EstroAF.Core
         {
             IList subscribedItems = null;
             var view = ((IListSource)PagedData1NSource.Slave).GetList() as IBindingList;
+            mSubscribedSlaveView = view;
             if (view != null)
             {
                 view.ListChanged += viewSlave_ListChanged;
@@ -289,7 +297,8 @@ namespace Pellarex.EstroAF.Core
         private void UnscribeSlaveChangedEvent()
         {
             IList subscribedItems = null;
-            var view = (PagedData1NSource.Slave.Data as IListSource)?.GetList() as IBindingList;
+            var view = mSubscribedSlaveView ?? ((PagedData1NSource.Slave.Data as IListSource)?.GetList() as IBindingList);
+            mSubscribedSlaveView = null;
             if (view == null)
             {
                 view = PagedData1NSource.Slave.Data as IBindingList;
@@ -350,8 +359,6 @@ namespace Pellarex.EstroAF.Core
             {
                 valueChanged.PropertyChanged -= ChangedNotifier_PropertyChanged;
             }
-
-            EventHelper.RemoveAllEventHandlers(item);
         }
 
         /// <summary>
@@ -435,7 +442,6 @@ namespace Pellarex.EstroAF.Core
                                 // Contains check and are not posted again.
                                 OnWidgetDataSlaveChanged(slaveInstance);
                                 OnDataSlaveChanged(slaveInstance);
-                                mNotifingObjects.Remove(sender);
                             }
                             catch (Exception ex)
                             {
@@ -452,6 +458,10 @@ namespace Pellarex.EstroAF.Core
                                 }
 
                                 throw;
+                            }
+                            finally
+                            {
+                                mNotifingObjects?.Remove(sender);
                             }
                         },
                         RaiseAllDelegateExecuted = true,
