@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.Core
 
                 // Existing items are subscribed only when the source is not empty. The ListChanged
                 // handler is attached either way, so items added later still get handlers.
-                if (!PagedDataSource.IsEmpty)
+                if (!PagedDataSource.IsEmpty && subscribedItems != null)
                 {
                     foreach (var item in subscribedItems)
                     {
