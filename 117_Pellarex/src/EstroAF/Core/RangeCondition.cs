@@ -58,10 +58,10 @@ namespace Pellarex.EstroAF.Core
 
                     // The span counts both ends. For example, Min 0, Max 99 and 4 setters give a
                     // step of 25, and a value of 60 gives floor(60/25) = 2.
-                    var currentStep = ((decimal.One + (maxValue - minValue)) / setterCount);
+                    var currentStep = setterCount > 0 ? ((decimal.One + (maxValue - minValue)) / setterCount) : 0;
                     if (currentStep > 0)
                     {
-                        return ((decimal)Convert.ToInt32(Math.Floor(actValue / currentStep)));
+                        return ((decimal)Convert.ToInt32(Math.Floor((actValue - minValue) / currentStep)));
                     }
                     else
                     {
@@ -99,9 +99,9 @@ namespace Pellarex.EstroAF.Core
                     limitChanged = minDate > nowDate || maxDate < nowDate;
                     break;
                 case DataType.Int:
-                    var minBigIntValue = Convert.ToInt32(Min);
-                    var maxBigIntValue = Convert.ToInt32(Max);
-                    var actBigIntValue = Convert.ToInt32(value);
+                    var minBigIntValue = Convert.ToDecimal(Min);
+                    var maxBigIntValue = Convert.ToDecimal(Max);
+                    var actBigIntValue = Convert.ToDecimal(value);
 
                     limitChanged = minBigIntValue > actBigIntValue || maxBigIntValue < actBigIntValue;
                     break;
