@@ -110,7 +110,7 @@ namespace Pellarex.EstroAF.Core
                 };
             }
 
-            arg.DelegateAction = d;
+            arg.DelegateAction = arg == state ? d : (SendOrPostCallback)(s => d(state));
             lock (mLockObj)
             {
                 mDelegateList.Add(arg);
@@ -122,7 +122,7 @@ namespace Pellarex.EstroAF.Core
 
 
         /// <summary>
-        /// Queues exactly like Post and returns without waiting for d to run.
+        /// Queues like Post and waits until d has run; on the worker thread d runs inline.
         /// </summary>
         public override void Send(SendOrPostCallback d, object state)
         {
@@ -141,13 +141,46 @@ namespace Pellarex.EstroAF.Core
                 };
             }
 
-            arg.DelegateAction = d;
-            lock (mLockObj)
-            {
-                mDelegateList.Add(arg);
-                QueueIsEmpty = false;
+            arg.DelegateAction = arg == state ? d : (SendOrPostCallback)(s => d(state));
 
-                mEventWaitHandle.Set();
+            if (Thread.CurrentThread == mWorkerThread)
+            {
+                if (arg.State != null)
+                {
+                    SetControlDescriptorState?.Invoke(arg.State);
+                }
+
+                arg.DelegateAction(null);
+                mRaiseAllDelegateCompleted = mRaiseAllDelegateCompleted || arg.RaiseAllDelegateExecuted;
+                return;
+            }
+
+            using (var done = new ManualResetEventSlim(false))
+            {
+                var action = arg.DelegateAction;
+                arg.DelegateAction = s =>
+                {
+                    try
+                    {
+                        action(s);
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                };
+
+                lock (mLockObj)
+                {
+                    mDelegateList.Add(arg);
+                    QueueIsEmpty = false;
+
+                    mEventWaitHandle.Set();
+                }
+
+                while (!done.Wait(50) && !mHandleDisposed)
+                {
+                }
             }
         }
 
@@ -202,7 +235,7 @@ namespace Pellarex.EstroAF.Core
                             SetControlDescriptorState?.Invoke(arg.State);
                         }
 
-                        // The callback always receives null, not the posted state.
+                        // An ordinary posted state is already bound into the callback.
                         arg.DelegateAction(null);
 
                         mRaiseAllDelegateCompleted = mRaiseAllDelegateCompleted || arg.RaiseAllDelegateExecuted;
