@@ -890,10 +890,13 @@ namespace Pellarex.EstroAF
             {
                 return;
             }
-            if (!mActionCanExecuteCache.ContainsKey(action))
+            lock (mActionCanExecuteCacheLock)
             {
-                mActionCanExecuteCache[action] = false;
-                ForceAllowAction();
+                if (!mActionCanExecuteCache.ContainsKey(action))
+                {
+                    mActionCanExecuteCache[action] = false;
+                    ForceAllowAction();
+                }
             }
         }
         void IUIManager.QueryAllowAction()
@@ -2433,6 +2436,7 @@ namespace Pellarex.EstroAF
             {
                 iThis.AllDataChangedCompeted = () =>
                 {
+                    iThis.AllDataChangedCompeted = null;
                     callback.Invoke();
                 };
             }
