@@ -325,7 +325,15 @@ namespace Pellarex.EstroAF
         {
             // SafePost, IsDataChangedCompleted and SimulateDataChangedOnWidget all use the context
             // assigned inside this work item, so they depend on Init having been called.
-            ThreadPoolHelper.QueueUserWorkItem((o) => mDataChangedSynchronizationContext = new SingleThreadSynchronizationContext(), null);
+            using (var l_contextCreated = new ManualResetEvent(false))
+            {
+                ThreadPoolHelper.QueueUserWorkItem((o) =>
+                {
+                    mDataChangedSynchronizationContext = new SingleThreadSynchronizationContext();
+                    l_contextCreated.Set();
+                }, null);
+                l_contextCreated.WaitOne();
+            }
             iThis.EnableWCF = false;
             this.OnInit();
         }
