@@ -274,7 +274,7 @@ namespace Pellarex.EstroAF
           break;
         case "Script@ColumnFormatInfoName":
           string aColumnFormatInfoName = par as string;
-          if (aColumnFormatInfoName != null && aColumnFormatInfoName != mScriptFormatInfoName)
+          if (aColumnFormatInfoName != null && aColumnFormatInfoName != mScriptColumnFormatInfoName)
           {
             mScriptColumnFormatInfoName = aColumnFormatInfoName;
             mScriptChangedProperties["Script@ColumnFormatInfoName"] = mScriptColumnFormatInfoName;
