@@ -35,10 +35,9 @@ namespace Pellarex.EstroAF.Core
 					DateTime b = Convert.ToDateTime(this.Max);
 					DateTime c = Convert.ToDateTime(value);
 					TimeSpan d = Convert.ToDateTime(b) - Convert.ToDateTime(a);
-					// This uses whole days and integer division, so the result truncates. Example:
-					// Min Jan 1, Max Jan 11, value Jan 4 gives 100*3/10 = 30. Bounds less than a
-					// day apart make d.Days 0, which throws DivideByZeroException.
-					return (decimal)((100 * (c - a).Days) / d.Days);
+					// This uses ticks and decimal division, so partial days count. Example:
+					// Min Jan 1, Max Jan 11, value Jan 4 gives 100*3/10 = 30.
+					return 100M * (c - a).Ticks / d.Ticks;
                 case DataType.Decimal:
                 case DataType.Double:
                 case DataType.Int:
