@@ -60,10 +60,17 @@ namespace Pellarex.EstroAF.Core
                 return;
 
             string sPropertyName = e.Column.ColumnName;
-            // OldValue stays null here, which Convert.ToString turns into "". Setting a column to
-            // null, DBNull or "" therefore raises no notification.
+            // OldValue is read from mOldValueStorage, where ColumnChanging recorded it, and is consumed here.
             object objOriginalValue = null;
             object objNewValue = null;
+            this.OperateOnOldValueStorage(() =>
+            {
+                if (mOldValueStorage.ContainsKey(sPropertyName))
+                {
+                    objOriginalValue = mOldValueStorage[sPropertyName];
+                    mOldValueStorage.Remove(sPropertyName);
+                }
+            });
 
             // Read new value
             objNewValue = e.ProposedValue;
@@ -99,13 +106,16 @@ namespace Pellarex.EstroAF.Core
                             {
                                 mNotifingObjects.Add(sender);
                                 this.OnDataSlaveChanged(dataSlaveChangeArg);
-                                mNotifingObjects.Remove(sender);
                             }
                             catch (Exception ex)
                             {
                                 ex.AddInfo("SlaveName", SlaveName);
                                 ex.AddDebugData("sender: " + (sender == null ? "nd" : sender.GetType().FullName));
                                 throw;
+                            }
+                            finally
+                            {
+                                mNotifingObjects.Remove(sender);
                             }
                         }),
                         RaiseAllDelegateExecuted = true,
