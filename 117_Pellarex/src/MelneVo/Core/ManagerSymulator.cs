@@ -406,11 +406,10 @@ namespace Pellarex.EstroAF.Core
                         {
                             // Agisce sulla griglia se viene passata. (Notifica di CurrentPositionChange su GridControlDescriptor)
                             sSlave = dataSlaveArgs.DataSlave;
-                            // Requires a property named like the slave that holds a
-                            // GridControlDescriptor with CurrentPositionChanged set; otherwise
-                            // this throws.
-                            var gridCD = managerProperties.FirstOrDefault(a => a.Name == dataSlaveArgs.DataSlave).GetValue(mUIManager) as GridControlDescriptor;
-                            gridCD.CurrentPositionChanged.Invoke(new CurrentPositionArg() {CurrentItem = dataSlaveArgs.CurrentItem, DataSlave = dataSlaveArgs.DataSlave });
+                            // The grid is notified only when a property named like the slave
+                            // holds a GridControlDescriptor with CurrentPositionChanged set.
+                            var gridCD = managerProperties.FirstOrDefault(a => a.Name == dataSlaveArgs.DataSlave)?.GetValue(mUIManager) as GridControlDescriptor;
+                            gridCD?.CurrentPositionChanged?.Invoke(new CurrentPositionArg() {CurrentItem = dataSlaveArgs.CurrentItem, DataSlave = dataSlaveArgs.DataSlave });
                             entity = dataSlaveArgs.CurrentItem as AbstractBindableEntity;
                         }
                         WriteLog($"LastBrowserResult Property={dataChangedEventArgs.Property}, Slave={sSlave}, ViewName={cd.ViewName}");
