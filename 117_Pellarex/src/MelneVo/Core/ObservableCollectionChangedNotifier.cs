@@ -143,13 +143,16 @@ namespace Pellarex.EstroAF.Core
                                     // Widget listeners are notified before the manager.
                                     this.OnWidgetDataSlaveChanged(dataSlaveChangeArg);
                                     this.OnDataSlaveChanged(dataSlaveChangeArg);
-                                    mNotifingObjects.Remove(sender);
                                 }
                                 catch (Exception ex)
                                 {
                                     ex.AddInfo("SlaveName", SlaveName);
                                     ex.AddDebugData("sender: " + (sender == null ? "nd" : sender.GetType().FullName));
                                     throw;
+                                }
+                                finally
+                                {
+                                    mNotifingObjects.Remove(sender);
                                 }
                             }),
                             RaiseAllDelegateExecuted = true,
