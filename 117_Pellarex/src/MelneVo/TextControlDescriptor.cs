@@ -25,7 +25,7 @@ namespace Pellarex.EstroAF
       get { return mMask; }
       set
       {
-        if (!mMask.Equals(value))
+        if (!String.Equals(mMask, value))
         {
           mMask = value;
           mScriptChangedProperties[nameof(Mask)] = value;
