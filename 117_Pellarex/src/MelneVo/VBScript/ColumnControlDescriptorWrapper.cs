@@ -36,7 +36,7 @@ namespace Pellarex.EstroAF.VBScript
         {
             get
             {
-                return (bool)TrustedSetter.Get("Script@ColumnIsVisibile");
+                return (bool)TrustedSetter.Get("Script@ColumnIsVisible");
             }
             set
             {
