@@ -47,11 +47,10 @@ namespace Pellarex.Consolidati
             // Create the query
             var strRead = new StringBuilder();
             // TOP 1 keeps a single header even though the join yields one line per row. Because
-            // the join is inner, a header with no rows is not found and an empty entity is
-            // returned.
+            // the join is left, a header with no rows is still found.
             strRead.Append("SELECT TOP 1 CNSAmmortamentiTeste.* ");
             strRead.Append("FROM CNSAmmortamentiTeste ");
-            strRead.Append("INNER JOIN CNSAmmortamentiRighe ON CNSAmmortamentiTeste.IdCespite = CNSAmmortamentiRighe.IdCespite ");
+            strRead.Append("LEFT JOIN CNSAmmortamentiRighe ON CNSAmmortamentiTeste.IdCespite = CNSAmmortamentiRighe.IdCespite ");
             strRead.Append("WHERE CNSAmmortamentiTeste.IdCespite = @IdCespite ");
 
             return strRead.ToString();
