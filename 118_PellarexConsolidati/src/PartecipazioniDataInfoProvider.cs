@@ -46,10 +46,10 @@ namespace Pellarex.Consolidati
             // Create the query
             var strRead = new StringBuilder();
             // TOP 1 keeps a single header despite one joined line per row. Because the join is
-            // inner, a header without rows is not found and an empty entity is returned.
+            // left, a header without rows is still found.
             strRead.Append("SELECT TOP 1 CNSPartecipazioniTeste.* ");
             strRead.Append("FROM CNSPartecipazioniTeste ");
-            strRead.Append("INNER JOIN CNSPartecipazioniRighe ON CNSPartecipazioniTeste.IdPartecipazione = CNSPartecipazioniRighe.IdPartecipazione ");
+            strRead.Append("LEFT JOIN CNSPartecipazioniRighe ON CNSPartecipazioniTeste.IdPartecipazione = CNSPartecipazioniRighe.IdPartecipazione ");
             strRead.Append("WHERE CNSPartecipazioniTeste.IdPartecipazione = @IdPartecipazione ");
 
             return strRead.ToString();
