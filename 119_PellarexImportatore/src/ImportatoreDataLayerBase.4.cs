@@ -51,7 +51,7 @@ namespace Pellarex.Importatore
 
             // Column sets differ by source family. The non-Fiscale branch selects
             // T.ChiusuraAValore without aggregating it, and the GROUP BY below adds that column
-            // only for Terzista, so keep both checks in step.
+            // for the same families, so keep both checks in step.
             if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Fiscale)
             {
                 sb.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
@@ -90,7 +90,7 @@ namespace Pellarex.Importatore
             // must stay identical to its copy in the Chiusa expression.
             sb.Append("GROUP BY T.IdDoc, R.IdRiga, R.TipoRiga, T.IdAnagrafica, T.TipoAnagrafica, T.TipoDocumento, T.NumeroDocumento, T.DataDocumento, T." + this.CampoCodiceNumerazione() + ", CASE WHEN R.TipoRiga = 3 THEN DE.Chiusa ELSE CONVERT(bit, 0) END ");
             // Must match the family test above that put T.ChiusuraAValore in the SELECT.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.Terzista)
+            if (Entity.TipoFamigliaSource != TipoFamigliaDocumento.Fiscale)
             {
                 sb.Append(", T.ChiusuraAValore ");
             }
