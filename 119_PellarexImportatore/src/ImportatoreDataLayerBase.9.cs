@@ -158,7 +158,7 @@ namespace Pellarex.Importatore
 							parNrDettaglioEvasione.Value = row.NrDettaglioEvasioneDocumentoCollegato;
 							parQtaDettaglio.Value = qtaEvaso;
 							parUnitMisura.Value = row.UnitaMisura;
-							parValoreEvaso.Value = row.ValoreEvaso;
+							parValoreEvaso.Value = valEvaso;
 
 							db.ExecuteCommand(sb.ToString(), parameters);
 
