@@ -29,6 +29,8 @@ namespace Pellarex.Importatore
             foreach (RigaDocumentoOperativo rigaDocumentoOperativo in this.mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>(x => x.TipoRiga == TipoRigaDocumento.Riga))
             {
                 decimal totalecollegato = 0M;
+                num1 = 0;
+                testaPadreCollegato = 0;
                 List<RigaDettaglioEvasioneCommon> list = this.mDocumentoOperativoEntity.DettaglioEvasione
                     .Where(a => a.IdDocumento == rigaDocumentoOperativo.IdDocumento && a.IdRiga == rigaDocumentoOperativo.IdRiga)
                     .ToList();
@@ -54,8 +56,7 @@ namespace Pellarex.Importatore
                             totalecollegato += row.GetField<decimal>("Qta");
                     }
 
-                    // Only the ids of the last detail read are kept, and they carry over to later
-                    // lines that have no details of their own.
+                    // Only the ids of the last detail read are kept.
                     num1 = dettaglioEvasioneCommon.IdRigaDocumentoCollegato;
                     testaPadreCollegato = dettaglioEvasioneCommon.IdDocumentoCollegato;
                 }
@@ -73,7 +74,7 @@ namespace Pellarex.Importatore
                             a.IdDocumentoDdtRicevutoCollegato == rigaDocumentoOperativo.IdDocumento &&
                             a.IdRigaDdtRicevutoCollegato == rigaDocumentoOperativo.IdRiga &&
                             a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga).FirstOrDefault();
-                    if (rigaDocumentoDdtRicevuto != null && ((RigaDocumentoBase) rigaDocumentoDdtRicevuto).RigaCollegata == num1)
+                    if (rigaDocumentoDdtRicevuto != null && ((RigaDocumentoBase) rigaDocumentoDdtRicevuto).RigaCollegata == num1 && totalecollegato != 0M)
                         rigaDocumentoDdtRicevuto.QuantitaDaEvadere = rigaDocumentoDdtRicevuto.Quantita / totalecollegato * num;
                 }
             }
@@ -110,13 +111,13 @@ namespace Pellarex.Importatore
         private void ModificaLinkDettagliReso(
           List<RigaDettaglioMovimentazioneBase> dettaglioMovimentazione)
         {
-            foreach (RigaDettaglioMovimentazioneBase rigaDettaglio in Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.NrDettaglioMovimentazioneLink != 0)))
+            foreach (RigaDettaglioMovimentazioneBase rigaDettaglio in Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.NrDettaglioMovimentazioneLink != 0)).ToList())
             {
                 RigaDettaglioMovimentazioneBase riga = rigaDettaglio;
-                // First throws InvalidOperationException when no partner exists, so every detail
-                // with a link needs a sibling on the same document and row, with a different
-                // NrDettaglio, whose NrDettaglioMovimentazione equals the link.
-                RigaDettaglioMovimentazioneBase dettaglioMovimentazioneBase = Enumerable.First<RigaDettaglioMovimentazioneBase>(Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio != riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazioneLink)));
+                // FirstOrDefault gives null when no partner exists; the partner is a sibling on
+                // the same document and row, with a different NrDettaglio, whose
+                // NrDettaglioMovimentazione equals the link.
+                RigaDettaglioMovimentazioneBase dettaglioMovimentazioneBase = Enumerable.FirstOrDefault<RigaDettaglioMovimentazioneBase>(Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio != riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazioneLink)));
                 if (dettaglioMovimentazioneBase != null)
                 {
                     dettaglioMovimentazioneBase.FlagQtaDisponibile = Segno.Positivo;
