@@ -57,11 +57,11 @@ namespace Pellarex.Importatore
             {
                 dataParameters.Add(new EstroAF.DataParameter("@DataEvasione", EstroAF.DataType.Date, this.Entity.DataPresuntaConsegna));
 
-                // Rows where both the header date and the line's requested date are null pass.
-                // Otherwise the header date must be on or before @DataEvasione. When only the
-                // line's requested date is set, the comparison is unknown and the row drops out.
-                buffWhere[2].Append("AND (ISNULL(T.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
-                buffWhere[2].Append("OR T.DataPresConsegna <= @DataEvasione) ");
+                // The same date test as the line query: the line's DataPresConsegna, or else its
+                // DataPresConsegnaRichiesta, must be on or before @DataEvasione; lines with
+                // neither date pass.
+                buffWhere[2].Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
+                buffWhere[2].Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
             // Controparte 0 means no supplier filter. When a supplier is given, rows assigned to
             // it pass, and so do rows with no supplier (null or 0). Unassigned requests therefore
