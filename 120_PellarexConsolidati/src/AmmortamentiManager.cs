@@ -131,7 +131,7 @@ namespace Pellarex.Consolidati
                             // blanks the description and resets the type to Annuale.
                             if (!String.IsNullOrEmpty(riga.Periodo))
                             {
-                                riga.Periodo = e.OldValue.ToString();
+                                riga.Periodo = e.OldValue != null ? e.OldValue.ToString() : null;
                             }
                             else
                             {
@@ -188,8 +188,8 @@ namespace Pellarex.Consolidati
 
             var riga = args.CurrentItem as RigaAmmortamenti;
 
-            // Every column except DescrizionePeriodo stays locked until the row has a period.
-            if (riga != null && args.Property != "DescrizionePeriodo")
+            // Every column except Periodo and DescrizionePeriodo stays locked until the row has a period.
+            if (riga != null && args.Property != "DescrizionePeriodo" && args.Property != "Periodo")
             {
                 if (riga.Periodo == null)
                 {
