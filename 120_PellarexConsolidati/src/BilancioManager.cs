@@ -47,8 +47,8 @@ namespace Pellarex.Consolidati
 		protected override MessageList OnBeforeAction(string action)
 		{
 			MessageList ml = new MessageList();
-			// Before Refresh, an empty path or a file held open by another process adds an error.
-			if (action == Actions.Refresh)
+			// Before Refresh or Execute, an empty path or a file held open by another process adds an error.
+			if (action == Actions.Refresh || action == Actions.Execute)
 			{
 				if (string.IsNullOrWhiteSpace(Entity.PercorsoCompleto))
 					ml.Add(new MessageItem("Impostare il nome file", -1, "PercorsoFile", MessageType.Error));
