@@ -255,6 +255,11 @@ namespace Pellarex.Consolidati
 							// The extension match is case-sensitive. "Bilancio.XLSX" is skipped,
 							// and so is any other extension such as .xlsm.
 							var ext = new List<string>() {".xls", ".xlsx"};
+							if (!Directory.Exists(Entity.PercorsoCartella))
+							{
+								lMessages.Add(new MessageItem("Il percorso specificato non esiste", -1, MessageType.Error));
+								break;
+							}
 							// Subfolders are not searched.
 							var files = Directory.GetFiles(Entity.PercorsoCartella, "*.*", SearchOption.TopDirectoryOnly)
 								.Where(s => ext.Contains(Path.GetExtension(s))).ToList();
