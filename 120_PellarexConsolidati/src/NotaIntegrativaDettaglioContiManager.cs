@@ -84,7 +84,7 @@ public class NotaIntegrativaDettaglioContiManager : UIManagerBase
 	                }
 	                else
 	                {
-		                m.Conto = e.OldValue.ToString();
+		                m.Conto = e.OldValue?.ToString();
 	                }
                 }
             }
