@@ -194,7 +194,7 @@ namespace Pellarex.Consolidati
 
                         else if (!string.IsNullOrEmpty(currentItem.Conto))
                         {
-                            currentItem.Conto = e.OldValue.ToString();
+                            currentItem.Conto = e.OldValue != null ? e.OldValue.ToString() : null;
                         }
                         else
                         {
