@@ -238,7 +238,7 @@ namespace Pellarex.Consolidati
                         }
                         else if (!string.IsNullOrEmpty(riga.Conto))
                         {
-                            riga.Conto = e.OldValue.ToString();
+                            riga.Conto = e.OldValue == null ? null : e.OldValue.ToString();
                         }
                         else
                         {
