@@ -113,11 +113,12 @@ public class SelezioneBilancioConsolidatiManager : UIManagerBase
 
 		if (!string.IsNullOrWhiteSpace(Entity.PercorsoNomeFile))
 		{
-			// A file in use is reported only through a user message. m stays empty and
+			// A file in use is reported through a user message and an error in m, and
 			// BinaryResult is not set.
 			if (IsFileinUse(Entity.PercorsoNomeFile))
 			{
 				ClientCommand.ShowUserMessage(new TextItem("Impossibile accedere al file {0} perchè è in uso da un altro processo", -1, new string[] { Entity.PercorsoNomeFile }));
+				m.Add(new MessageItem("File in uso da un altro processo", -1, MessageType.Error));
 			}
 			else
 			{
