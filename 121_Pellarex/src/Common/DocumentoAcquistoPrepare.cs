@@ -111,7 +111,8 @@ namespace Pellarex.Common
                 foreach (var riga in righeMaterialiDocumento)
                 {
                     // Per proposal the order is: product row, commessa override, processing or
-                    // explosion, linked notes, then reference notes.
+                    // explosion, linked notes, then reference notes for DA documents (other
+                    // documents get them above the product row).
                     var rigaDocumento = this.CompilaRigaDocumento(righeMaterialiDettagliTotali, documentoEntity, tempTableProposte, riga, generaNoteRiferimentoDocumenti);
 
                     if (!String.IsNullOrWhiteSpace(riga.Commessa))
@@ -136,7 +137,7 @@ namespace Pellarex.Common
                         this.InserisciNoteCollegateArticoli(documentoEntity, riga, righeMaterialiDettagliTotali);
                     }
 
-                    if (generaNoteRiferimentoDocumenti)
+                    if (generaNoteRiferimentoDocumenti && documentoEntity.TipoDocumento == TipologiaDocumento.DA)
                     {
                         this.CompilaRigheNotaRiferimento(documentoEntity, riga, righeMaterialiDettagliTotali);
                     }
