@@ -316,7 +316,7 @@ namespace Pellarex.Common
             
             AnagraficaOperativa anagraficaCliente = AlbeTorCommon.GetAnagraficaOperativa(this.AlbeTor, TipoAnagraficaOperativa.Cliente, rigaDistinta.IdAnagrafica);
             BancaDitta currentBanca = AlbeTorCommon.GetBancheDitta(this.AlbeTor, idBancaDitta);
-            PianoDeiConti currentConto = AlbeTorCommon.GetPianoDeiConti(this.AlbeTor, primaNotaRiga.CodiceConto);
+            PianoDeiConti currentConto = AlbeTorCommon.GetPianoDeiConti(this.AlbeTor, currentBanca.CodiceContoPortafoglio);
 
             primaNotaRiga.CodiceConto = currentBanca.CodiceContoPortafoglio;
             primaNotaRiga.SetInfoAnalitica(currentConto, primaNotaContabileEntity.GeneraMovimentoCommessa, primaNotaContabileEntity.GeneraMovimentoCentroDiCosto);
