@@ -139,8 +139,8 @@ namespace Pellarex.Common
             rigaContabile.ImportoAvereVB = riga.ImportoVB;
             rigaContabile.ImportoDare = 0;
             rigaContabile.ImportoDareVB = 0;
-            // The row's linked schedule id is the negated row id, so it must be set after IdRiga
-            // is available.
+            // The row's linked schedule id starts as the negated row id and is replaced by the
+            // schedule's id when the schedule is built, so it must be set after IdRiga is available.
             rigaContabile.IdScadenza = -rigaContabile.IdRiga;
             rigaContabile.TipoScadenzaCollegata = TipoRata.Standard;
             rigaContabile.ContoAnalitico = riga.ContoAnalitico;
@@ -170,6 +170,7 @@ namespace Pellarex.Common
             // Unlike the offset schedules, this schedule takes its id from the CogScadenze
             // counter, consuming one number per transfer row.
             rigaScadenza.IdScadenza = GetNextCounter("CogScadenze");
+            rigaContabile.IdScadenza = rigaScadenza.IdScadenza;
             rigaScadenza.IdRiga = rigaContabile.IdRiga;
             rigaScadenza.NumeroRata = 1;
             rigaScadenza.TipoDocumento = TipologiaDocumento.PrimeNoteContabiliManuali;
