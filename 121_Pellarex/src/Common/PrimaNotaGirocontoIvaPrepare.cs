@@ -123,10 +123,10 @@ namespace Pellarex.Common
 					}
 					else
 					{
-						ScriviRigaContabile(primaNotaContabileEntity, getParametriAziendaContabili.ContoIvaDebito, liquidazioneIva.IVAVendite, 0, String.Empty);
+						ScriviRigaContabile(primaNotaContabileEntity, getParametriAziendaContabili.ContoIvaDebito, (liquidazioneIva.IVAVendite + liquidazioneIva.IVAMargineGlobale), 0, String.Empty);
 						if (getParametriAziendaContabili.GestioneDelta == false)
 						{
-							ScriviRigaContabile(primaNotaContabileEntity, getParametriAziendaContabili.CodContoErario, 0, liquidazioneIva.IVAVendite, String.Empty);
+							ScriviRigaContabile(primaNotaContabileEntity, getParametriAziendaContabili.CodContoErario, 0, (liquidazioneIva.IVAVendite + liquidazioneIva.IVAMargineGlobale), String.Empty);
 						}
 						ScriviRigaContabile(primaNotaContabileEntity, getParametriAziendaContabili.ContoIvaCorrispettivi, (liquidazioneIva.IVACorrispettivi + liquidazioneIva.IVAVentilazione), 0, String.Empty);
 						if (getParametriAziendaContabili.GestioneDelta == false)
