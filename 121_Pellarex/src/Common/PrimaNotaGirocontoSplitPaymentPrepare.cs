@@ -146,7 +146,7 @@ namespace Pellarex.Common
                                                         (primaNotaDocumentoEntity.TipoRegistroIva == TipoRegistro.Vendite ? TipoAnagraficaOperativa.Cliente : 
                                                                                                                              TipoAnagraficaOperativa.Fornitore);
             rigaCosto.CodiceConto = rigaContabileSource.CodiceConto;
-            rigaCosto.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, rigaCosto.CodiceConto, TipoAnagraficaOperativa.Cliente,
+            rigaCosto.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, rigaCosto.CodiceConto, rigaCosto.TipoAnagrafica,
                 rigaCosto.IdAnagrafica, primaNotaDocumentoEntity.DataCompetenzaContabile, primaNotaDocumentoEntity.DataRegistrazione)); 
             rigaCosto.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(this.AlbeTor, rigaCosto.CodiceConto),
                                        primaNotaDocumentoEntity.GeneraMovimentoCommessa,
@@ -524,8 +524,8 @@ namespace Pellarex.Common
                 rigaChiusura.ImportoChiusura = rigaChiusura.ImportoDare;
                 rigaChiusura.ImportoChiusuraVB = rigaChiusura.ImportoDareVB;
             }
-            rigaChiusura.ImportoChiusuraNoProvv = rigaChiusura.ImportoChiusura + importoChiusura;
-            rigaChiusura.ImportoChiusuraNoProvvVB = rigaChiusura.ImportoChiusuraVB + importoChiusuraVB;
+            rigaChiusura.ImportoChiusuraNoProvv = rigaChiusura.ImportoChiusura;
+            rigaChiusura.ImportoChiusuraNoProvvVB = rigaChiusura.ImportoChiusuraVB;
 
             // The negative row id groups every closing produced for this accounting row under one
             // instalment id. The count below then numbers those closings in call order. Example:
