@@ -838,11 +838,11 @@ namespace Pellarex.Contabilita
 
             if (mDocumentoOperativoEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente && ((DocumentoVenditaEntity)mDocumentoOperativoEntity).SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.PagatoAnticipato)
             {
-                // For a prepaid order, these dates are written onto the source document, not the
-                // entry. The caller's document keeps the payment date afterwards, and the entry's
-                // dates are left as received.
-                mDocumentoOperativoEntity.DataRegistrazione = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).DataPagamentoOrdine;
-                mDocumentoOperativoEntity.DataDocumento = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).DataPagamentoOrdine;
+                // For a prepaid order, the entry takes the payment date as its registration and
+                // document date, and the fiscal year follows the new registration date.
+                mPrimaNotaEntity.DataRegistrazione = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).DataPagamentoOrdine;
+                mPrimaNotaEntity.SetEsercizioRegistrazione(AlbeTorCommon.GetEsercizio(AlbeTor, mPrimaNotaEntity.DataRegistrazione));
+                mPrimaNotaEntity.DataDocumento = ((DocumentoVenditaEntity)mDocumentoOperativoEntity).DataPagamentoOrdine;
             }
             else
             {
@@ -2145,8 +2145,8 @@ namespace Pellarex.Contabilita
             }
             if (tipoDocumento != TipologiaDocumento.RegistroCorrispettivi)
             {
-                rigaChiusura.ImportoChiusuraNoProvv = rigaChiusura.ImportoChiusura + importoChiusura;
-                rigaChiusura.ImportoChiusuraNoProvvVB = rigaChiusura.ImportoChiusuraVB + importoChiusuraVB;
+                rigaChiusura.ImportoChiusuraNoProvv = rigaChiusura.ImportoChiusura;
+                rigaChiusura.ImportoChiusuraNoProvvVB = rigaChiusura.ImportoChiusuraVB;
             }
             if (IdScadenza > 0)
                 rigaChiusura.IdScadenza = IdScadenza;
