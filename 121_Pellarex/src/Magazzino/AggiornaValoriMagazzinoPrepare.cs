@@ -109,7 +109,7 @@ namespace Pellarex.Magazzino
                             valoreIva = ((mDocumentoOperativoEntity).ValutaBase.ScorporaImposta(mDocumentoOperativoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario),(mDocumentoOperativoEntity.CastellettoIvaEDI.LeggiAliquota(riga.Iva))));
                         }
 
-                        rigaMovimento.ValoreUnitario = (mDocumentoOperativoEntity).CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario - valoreIva);
+                        rigaMovimento.ValoreUnitario = (mDocumentoOperativoEntity).CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario) - valoreIva;
                         rigaMovimento.Sconto1 = riga.Sconto1;
                         rigaMovimento.Sconto2 = riga.Sconto2;
                         rigaMovimento.Sconto3 = riga.Sconto3;
