@@ -916,7 +916,7 @@ namespace Pellarex.Magazzino
                                 if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoAvanzamento == TipoAvanzamento.Prelievo)
                                 {
                                     newRowDetaglioEvasione.QtaDettaglio = newRowDetaglioDoc.QtaDettaglio;
-                                    newRowDetaglioEvasione.QtaDettaglioBase = newRowDetaglioDoc.QtaDettaglio;
+                                    newRowDetaglioEvasione.QtaDettaglioBase = newRowDetaglioDoc.QtaDettaglioBase;
                                 }
                                 else
                                 {
