@@ -126,8 +126,8 @@ namespace Pellarex.Produzione
             FillOrdineProduzioneEntity(ordineProduzioneEntity, rigaProdottoFinito, righeOrdine, dettagliMovimentazioneTesta, dettagliEvasioneTesta, dettagliMovimentazione, prelievoWIP, valorizzaLegamiConsuntivo, valorizzaLegamiConsuntivo, numeraDocumento, registraDocumento);
         }
         /// <summary>
-        /// This is the order-generation path. mRigheFasi is not assigned here, so PrepareFasiOrdine
-        /// reads the phases from the database whenever the field is still null.
+        /// This is the order-generation path. mRigheFasi is reset here, so PrepareFasiOrdine
+        /// reads the phases of this product from the database.
         /// </summary>
         public void FillOrdineProduzioneEntity(OrdineProduzioneEntity ordineProduzioneEntity,
                                                RigaDocumentoSelezioniMaster rigaProdottoFinito,
@@ -147,6 +147,7 @@ namespace Pellarex.Produzione
             mValorizzaFasiConsuntivo = valorizzaFasiConsuntivo;
             mNumeraDocumento = numeraDocumento;
             mRegistraDocumento = registraDocumento;
+            mRigheFasi = null;
 
             // A false value puts "Generazione Ordini del <date>" into Commento. It also copies the
             // location and lot details onto component lines.
@@ -277,10 +278,9 @@ namespace Pellarex.Produzione
 
         /// <summary>
         /// Creates one component line per entry of mRigheOrdine, with IdRiga numbered 1, 2, 3 in
-        /// list order. Movement details are matched to each line by Sequenza. An article that is
-        /// not valid ends the whole method with a return. The line already added stays in
-        /// RigheDocumento with only its id, sequence, type and description, and later entries get
-        /// no line.
+        /// list order. Movement details are matched to each line by Sequenza. An entry whose
+        /// article is not valid is removed from RigheDocumento again and skipped, and later
+        /// entries are still processed.
         /// </summary>
         protected virtual void PrepareLegamiOrdine(Boolean daPreventivi = false)
         {
@@ -289,8 +289,8 @@ namespace Pellarex.Produzione
             {
                 // Creo la riga di legame per l'articolo, con tutti i campi
                 var rigaLeg = (RigaLegamiDocumentoOrdineProduzione)mOrdineProduzioneEntity.RigheDocumento.CreateRow();
-                // The line is added before it is filled. Any early exit below therefore leaves a
-                // partly filled line in the document.
+                // The line is added before it is filled. Any early exit below must therefore
+                // remove it from the document again.
                 mOrdineProduzioneEntity.RigheDocumento.Add(rigaLeg);
                 rigaLeg.IdDocumento = mOrdineProduzioneEntity.IdDocumento;
                 // A Sequenza of 0 keeps the value that CreateRow assigned.
@@ -325,10 +325,13 @@ namespace Pellarex.Produzione
                 if (riga.TipoFiglio != TipoRigaLegameDistintaBase.Nota)
                 {
                     var articoliDoc = AlbeTorCommon.GetProdottiArticoli(AlbeTor, riga.Articolo);
-                    // An invalid article stops the method for every remaining entry, not just this
-                    // one.
+                    // An invalid article skips only this entry, and its partly filled line is
+                    // removed.
                     if (!articoliDoc.IsValid)
-                        return;
+                    {
+                        mOrdineProduzioneEntity.RigheDocumento.Remove(rigaLeg);
+                        continue;
+                    }
 
                     rigaLeg.Articolo = riga.Articolo;
                     rigaLeg.UnitaMisura = riga.UnitaMisura;
@@ -623,8 +626,8 @@ namespace Pellarex.Produzione
                 // Calcolo il valore unitario e il totale della riga legame
                 mOrdineProduzioneEntity.CalcolaTotaleRigaLegame(rigaLeg);
 
-                // The id also advances for note lines, so ids stay equal to the position in
-                // mRigheOrdine.
+                // The id also advances for note lines, so ids follow the order of the lines
+                // added from mRigheOrdine.
                 newRigaLegamiId += 1;
             } // fine foreach righe ordine
         }
@@ -1135,6 +1138,7 @@ namespace Pellarex.Produzione
             // The revision is the one of the semi-finished item on the selection row.
             mOrdineProduzioneEntity.IdRevisioneProdottoFinito = mRigaProdottoFinito.IdRevisioneSemilavorato;
             mOrdineProduzioneEntity.DataRegistrazione = mRigaProdottoFinito.DataRegistrazione;
+            mOrdineProduzioneEntity.DataPresuntoInizioProduzione = mRigaProdottoFinito.DataRegistrazione;
             mOrdineProduzioneEntity.DataPresuntaConsegna = mRigaProdottoFinito.DataPresuntaConsegna;
             mOrdineProduzioneEntity.QuantitaDaProdurre = mRigaProdottoFinito.QuantitaDaProdurre;
             mOrdineProduzioneEntity.IdDocumentoCollegato = mRigaProdottoFinito.IdDocumento;
