@@ -235,12 +235,12 @@ namespace Pellarex.Produzione
             {
                 foreach (var rigaInclusione in RigheInclusioni)
                 {
-                    // An inclusion is reported when its start or its end falls inside some
-                    // exception, bounds included. Since && binds tighter than ||, this reads as
-                    // two separate range tests. Example: an exception from the 10th to the 20th
+                    // An inclusion is reported when its period overlaps some exception, bounds
+                    // included. Each period must start no later than the other one ends.
+                    // Example: an exception from the 10th to the 20th
                     // and an inclusion from the 20th to the 22nd is reported, because the
                     // inclusion start equals the exception end.
-                    if (RigheEccezioni.Where(a => (a.DataInizio <= rigaInclusione.DataInizio && a.DataFine >= rigaInclusione.DataInizio || a.DataInizio <= rigaInclusione.DataFine && a.DataFine >= rigaInclusione.DataFine))
+                    if (RigheEccezioni.Where(a => (a.DataInizio <= rigaInclusione.DataFine && a.DataFine >= rigaInclusione.DataInizio))
                         .Count() > 0)
                     {
                         // The row is named by its NrRiga here, whereas the rule messages above
