@@ -725,9 +725,8 @@ namespace Pellarex.Produzione
         }
 
         /// <summary>
-        /// This property has no DataMember attribute, so under the class's DataContract it is left
-        /// out of serialization; a deserialized instance holds null here whatever the sender had
-        /// set.
+        /// This property has a DataMember attribute, so under the class's DataContract it is
+        /// serialized; a deserialized instance holds here what the sender had set.
         /// </summary>
         private Pellarex.EstroAF.TempTable1N mEsitoNegativo;
 
@@ -735,6 +734,7 @@ namespace Pellarex.Produzione
         /// Ottiene o imposta l'esito negativo
         /// </summary>
         /// <value>TempTable1N con l'esito negativo</value>
+        [DataMember]
         public Pellarex.EstroAF.TempTable1N EsitoNegativo
         {
             get
