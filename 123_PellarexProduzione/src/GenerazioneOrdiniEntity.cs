@@ -1167,10 +1167,11 @@ namespace Pellarex.Produzione
         /// EsitoNegativo [1-n]
         ///  Lista di errori e warning segnalati dall'elaborazione
         /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute()]
         public TempTable1N EsitoNegativo
         {
-            // With no DataMember attribute this table is not part of the data contract. It does
-            // not travel with the entity when the entity is serialized.
+            // As a DataMember this table is part of the data contract. It travels with the entity
+            // when the entity is serialized.
             get { return mEsitoNegativo; }
             set
             {
@@ -1188,7 +1189,7 @@ namespace Pellarex.Produzione
         #region ListaControlloPositivo
 
         /// <summary>
-        /// Like EsitoNegativo, this table has no DataMember attribute and is left out of the
+        /// Unlike EsitoNegativo, this table has no DataMember attribute and is left out of the
         /// serialized entity.
         /// </summary>
         public TempTable ListaControlloPositivo
