@@ -11,7 +11,7 @@ namespace Pellarex.Produzione
 		#region DataMembers
 
 		[DataMember]
-		[Column( Name = "RelationInfo;")]
+		[Column( Name = "RelationInfo")]
 		public String RelationInfo
 		{
 			get { return mRelationInfo; }
