@@ -1110,6 +1110,7 @@ namespace Pellarex.Common
         private List<RigaCheckCapienza> GetRigheCapienzaPerTipologia(List<RigaCheckCapienza> righeCheckCapienza, RigaCheckCapienza rigaCheckCapienza, TipoVisualizzazioneAnalitica tipoVisualizzazioneAnalitica)
         {
             List<RigaCheckCapienza> righeSottostanti = new List<RigaCheckCapienza>();
+            righeCheckCapienza = righeCheckCapienza.Where(p => p.CodConto == rigaCheckCapienza.CodConto).ToList();
             TipoVisualizzazioneAnalitica tipoVisualizzazioneAnaliticaRiga = GetDettaglioRigaCapienza(rigaCheckCapienza);
             // This comparison relies on the numeric order of the TipoVisualizzazioneAnalitica
             // members. When the row is at least as detailed as the requested level, and that level
@@ -1191,7 +1192,7 @@ namespace Pellarex.Common
         }
         /// <summary>
         /// Spreads an overrun across donor rows in list order, taking from each what GetResiduoMese
-        /// says it has left. Each donor's Rettifica is set to the amount it gives, and scoperto
+        /// says it has left. Each donor's Rettifica grows by the amount it gives, and scoperto
         /// drops by the same amount. Example: scoperto 150, donors with residual 100 and 80. The
         /// first gets Rettifica 100 and scoperto falls to 50; the second gets Rettifica 50,
         /// scoperto reaches 0 and the loop stops. If the donors run out first, scoperto keeps the
@@ -1205,18 +1206,22 @@ namespace Pellarex.Common
             foreach (RigaCheckCapienza rigaControllo in righeDaControllare.Where(p => p.IdFornitore == 0 || p.IdFornitore == idFornitore))
             {
                 decimal residuoMese = GetResiduoMese(rigaControllo, ricorrenzaAnnualeMese);
+                if (residuoMese <= 0)
+                {
+                    continue;
+                }
                 // GeneraRettificheBDGEconomico uses MeseInRettifica to choose the column of the
                 // donor's negative line. It is therefore set to the month the overrun was measured
                 // in; Nessuno means the yearly total.
                 rigaControllo.MeseInRettifica = ricorrenzaAnnualeMese;
                 if (scoperto > residuoMese)
                 {
-                    rigaControllo.Rettifica = residuoMese;
+                    rigaControllo.Rettifica += residuoMese;
                     scoperto = scoperto - residuoMese;
                 }
                 else
                 {
-                    rigaControllo.Rettifica = scoperto;
+                    rigaControllo.Rettifica += scoperto;
                     scoperto = 0;
                     break;
                 }
