@@ -115,7 +115,8 @@ namespace Pellarex.Common
                 riga.NrGiorniCompetenza = rigaDoc.NrGiorniRateiRisconti;
                 riga.DataInizio = rigaDoc.DataInizioRateiRisconti;
                 riga.DataFine = rigaDoc.DataFineRateiRisconti;
-                riga.IdRigaContabile = righeContabili.Where(r => r.CodiceConto == rigaDoc.ContoContabile).FirstOrDefault().IdRiga;
+                PrimaNotaRigaContabileBase rigaContabile = righeContabili.Where(r => r.CodiceConto == rigaDoc.ContoContabile).FirstOrDefault();
+                riga.IdRigaContabile = rigaContabile != null ? rigaContabile.IdRiga : 0;
                 righeRateiRisconti.Add(riga);
             }
 
