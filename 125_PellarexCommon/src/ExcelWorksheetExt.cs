@@ -10,7 +10,7 @@ namespace Pellarex.Common
 		/// </summary>
 		public static void TrimLastEmptyRows(this ExcelWorksheet worksheet)
 		{
-			while (worksheet.IsLastRowEmpty())
+			while (worksheet.Dimension != null && worksheet.IsLastRowEmpty())
 				worksheet.DeleteRow(worksheet.Dimension.End.Row);
 		}
 
@@ -19,6 +19,8 @@ namespace Pellarex.Common
 		/// </summary>
 		public static bool IsLastRowEmpty(this ExcelWorksheet worksheet)
 		{
+			if (worksheet.Dimension == null)
+				return true;
 			var listaBool = new System.Collections.Generic.List<bool>();
 			for (int i = 1; i <= worksheet.Dimension.End.Column; i++)
 			{
