@@ -32,7 +32,7 @@ namespace Pellarex.Common
                     string[] dettagliIntestazione = stringatotale.Substring(0, stringatotale.IndexOf("\n")).Split('\t');
                     string[] valoriSingolaRiga = new string[dettagliIntestazione.Length];
 
-                    for (i = 0; i < righeFile.Length; i++)
+                    for (i = 1; i < righeFile.Length; i++)
                     {
                         RigaImportataBase riga = null;
 
