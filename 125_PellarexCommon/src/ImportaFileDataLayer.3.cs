@@ -160,7 +160,7 @@ namespace Pellarex.Common
                                 partitaIvaControparte = valoriSingolaRiga[contaCampo];
                                 break;
                             case "IdAnagrafica":
-                                idAnagraficaImpostata = true;
+                                idAnagraficaImpostata = !string.IsNullOrWhiteSpace(valoriSingolaRiga[contaCampo]);
                                 ImpostaCampiPerImportazione(campo.Codice, valoriSingolaRiga[contaCampo], riga, campo.DataType);
                                 break;                            
                             case "TipoAnagrafica":
