@@ -150,7 +150,16 @@ namespace Pellarex.Common
                                 riga.Codice = LeggiArticoloDaBarCode(rigaSeparata[0]);
                                 if (rigaSeparata.Length > 1)
                                 {
-                                    riga.Quantita = Convert.ToDecimal(rigaSeparata[1]);
+                                    decimal quantita;
+                                    if (decimal.TryParse(rigaSeparata[1], out quantita))
+                                    {
+                                        riga.Quantita = quantita;
+                                    }
+                                    else
+                                    {
+                                        riga.MessageList.Add(new MessageItem("La quantità '{0}' non è valida", -1, MessageType.Error, rigaSeparata[1]));
+                                        saltaRigaCorrente = true;
+                                    }
                                 }
                             }
 
@@ -167,7 +176,10 @@ namespace Pellarex.Common
                             {
                                 // The row is rejected only when no article code was found.
                                 saltaRigaCorrente = saltaRigaCorrente || string.IsNullOrWhiteSpace(riga.Codice);
-                                riga.MessageList.Add(new MessageItem("Il prodotto non è stato decodificato tramite il BarCode '{0}'", -1, MessageType.Error, riga.StringaLetturaFile));
+                                if (string.IsNullOrWhiteSpace(riga.Codice))
+                                {
+                                    riga.MessageList.Add(new MessageItem("Il prodotto non è stato decodificato tramite il BarCode '{0}'", -1, MessageType.Error, riga.StringaLetturaFile));
+                                }
                             }
                         }
                     }
