@@ -563,7 +563,8 @@ namespace Pellarex.Common
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.MovimentiGiornalieriManodopera) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.Incassi) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.Pagamenti) |
-        (strutturaDocumento.TipoDocumento == TipologiaDocumento.Effetti)))
+        (strutturaDocumento.TipoDocumento == TipologiaDocumento.Effetti) |
+        (strutturaDocumento.TipoDocumento == TipologiaDocumento.Anticipi)))
       {
         Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, strutturaDocumento.DataRegistrazione);
         par.Add(new DataParameter("@annoEsercizio", DataType.Int, esercizio.CodiceEsercizio));
