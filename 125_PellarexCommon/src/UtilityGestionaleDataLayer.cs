@@ -197,13 +197,13 @@ namespace Pellarex.Common
             }
 
             var sbUpdate = new StringBuilder();
-            for (int i = 0; i < TabelleTemporanee.Count(); i++)
+            for (int i = 0; !string.IsNullOrEmpty(chiaveTabellaPrincipale) && i < TabelleTemporanee.Count(); i++)
             {
                 // The key is written into every temp table before the inserts, so the copied rows
                 // carry the new counter.
                 sbUpdate.AppendFormat("UPDATE {0} SET {1} = {2};", TabelleTemporanee[i].TableName, chiaveTabellaPrincipale, counter);
             }
-            db.ExecuteCommand(sbUpdate.ToString());
+            if (sbUpdate.Length > 0) db.ExecuteCommand(sbUpdate.ToString());
 
             sbUpdate.Clear();
             for (int i = 0; i < TabelleTemporanee.Count(); i++)
