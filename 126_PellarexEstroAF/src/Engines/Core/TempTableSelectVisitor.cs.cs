@@ -304,6 +304,11 @@ namespace Pellarex.EstroAF.Engines.Core
                                 });
                             }
 
+                            if (mTableRefs.IndexOf(tRef) > 0)
+                            {
+                                sb.Append(", ");
+                            }
+
                             sb.AppendLine(string.Join(", ", columns.Select(a => a.ColumnName)));
                         }
                     }
