@@ -72,6 +72,7 @@ namespace Pellarex.EstroAF.Engines
             {
                 mReportDocument = new ReportDocument();
                 mReportDocument.Load(reportParams.FileInput);
+                mRetry = 0;
             }
             catch (CrystalReportsException crex)
             {
@@ -92,6 +93,7 @@ namespace Pellarex.EstroAF.Engines
                             mRetry++;
                             Thread.Sleep(500);
                             PrepareExecute(reportParams);
+                            return;
                         }
                         else
                         {
@@ -132,9 +134,9 @@ namespace Pellarex.EstroAF.Engines
             // values overwrite them, for example _H2C.
             SetLogOnInfo(reportParams);
             SetReportLocations(reportParams);
+            AddVBScriptLocations(reportParams);
             SetRecordSelectionFormula(reportParams);
             SetReportFormulas(reportParams);
-            AddVBScriptLocations(reportParams);
             AddVBScriptReportFormulas(reportParams);
         }
 
@@ -855,7 +857,7 @@ namespace Pellarex.EstroAF.Engines
                     // Rows are deleted by UserName and ItemName only, so this user's rows for this
                     // item are removed however far the run got. Table names go into the statement
                     // text; only the two values are bound as parameters.
-                    foreach (Location TmpLoc in reportParams.Locations)
+                    foreach (Location TmpLoc in reportParams.Locations ?? new List<Location>())
                     {
                         db.ExecuteCommand(string.Format("DELETE FROM {0} WHERE UserName = @UserName AND ItemName = @ItemName", TmpLoc.ReportTable), parameters);
                     }
@@ -863,7 +865,7 @@ namespace Pellarex.EstroAF.Engines
                     {
                         foreach (SubReportInfo TmpLocList in reportParams.SubReports)
                         {
-                            foreach (Location TmpLoc in TmpLocList.Locations)
+                            foreach (Location TmpLoc in TmpLocList.Locations ?? new List<Location>())
                             {
                                 db.ExecuteCommand(string.Format("DELETE FROM {0} WHERE UserName = @UserName AND ItemName = @ItemName", TmpLoc.ReportTable), parameters);
                             }
