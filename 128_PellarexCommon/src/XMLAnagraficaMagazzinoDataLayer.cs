@@ -2,6 +2,7 @@ using Pellarex.Anagrafiche;
 using Pellarex.Magazzino;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using System;
 using System.Xml.Linq;
 using System.Xml.XPath;
 
@@ -93,15 +94,20 @@ namespace Pellarex.Common
             XElement xMovimentiMagazzino = xmlDoc.XPathSelectElement("//MovimentiMagazzino");
             XElement xCausaleMagazzino = xmlDoc.XPathSelectElement("//CausaleMagazzino");
 
-            // The type changes only when both elements exist and the reason is valid. Otherwise
-            // the field keeps its previous value, which may come from an earlier document
-            // converted by the same instance.
+            // The type is set only when both elements exist and the reason is valid. Otherwise
+            // the document cannot be converted.
+            bool controparteImpostata = false;
             if (xMovimentiMagazzino != null && xCausaleMagazzino != null)
             {
                 CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, xCausaleMagazzino.Value);
                 if (causale.IsValid)
+                {
                     mTipoControparte = causale.TipoControparte;
+                    controparteImpostata = true;
+                }
             }
+            if (!controparteImpostata)
+                throw new InvalidOperationException("Causale di magazzino mancante o non valida.");
 
             // se manca la data documento la imposto al valore della data di registrazione
             XElement xDataDocumento = xmlDoc.XPathSelectElement("MovimentiMagazzino/DataDocumento");
