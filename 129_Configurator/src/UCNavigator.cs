@@ -97,6 +97,7 @@ namespace Configurator
         void INavigator.ShowMessage(TextItem text, Action callback)
         {
             MessageBox.Show(text.Text);
+            callback?.Invoke();
         }
 
         void INavigator.ShowMessage(Exception ex)
@@ -398,14 +399,14 @@ namespace Configurator
         /// </summary>
         private void EndUploadNewLicense(bool setBusy, ResultEntity result)
         {
-            if ((result == null)) return;
-
             this.Dispatcher.SafeInvoke(() =>
             {
                 if (setBusy)
                 {
                     this.busyIndicator.IsBusy = false;
                 }
+
+                if ((result == null)) return;
 
                 if (result.HasMessages && result.MessageList.HasErrors)
                 {
