@@ -49,49 +49,49 @@ namespace DatiAnalisiFinanziaria
             if (!int.TryParse(idCloud, out idCloudInt))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di idCloud deve essere numerico");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             bool incDefB;
             if (!bool.TryParse(incDef, out incDefB))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di IncludiDefinitive deve essere booleano");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             bool incProvB;
             if (!bool.TryParse(incProv, out incProvB))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di IncludiProvvisorie deve essere booleano");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             bool incDocNRB;
             if (!bool.TryParse(incDocNR, out incDocNRB))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di includiDocNonRegistrati deve essere booleano");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             bool incPrevB;
             if (!bool.TryParse(incPrev, out incPrevB))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di includiPrevisionali deve essere booleano");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             bool incDistAntB;
             if (!bool.TryParse(incDistAnt, out incDistAntB))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di includiDistinteAnticipi deve essere booleano");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             bool incPwrBIB;
             if (!bool.TryParse(incPwrBI, out incPwrBIB))
             {
                 File.WriteAllText(pathLogTXT, DateTime.Now + " - Il valore di includiPowerBI deve essere booleano");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             LoginInfo loginInfo = new LoginInfo();
