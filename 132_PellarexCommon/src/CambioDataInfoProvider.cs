@@ -72,6 +72,10 @@ namespace Pellarex.Common
                         ImpostaInverso(valutaBase.Divisa, valutaDocumento.Divisa, dataFixing, fixing, dataCambio, ref inverso);
 
                     }
+                    else
+                    {
+                        inverso = (bool)Parameters["Inverso"].Value;
+                    }
                 }
             }
 
