@@ -80,14 +80,16 @@ namespace Pellarex.Common
             strQuery.Append("FROM STDCriteriTrasformazioneTeste T ");
             strQuery.Append("INNER JOIN STDCriteriTrasformazioneRighe R ON T.IdParametri = R.IdParametri ");
             strQuery.Append("INNER JOIN STDViewCampiTrasformazione C ON R.IdTrasformazione = C.IdTrasformazione ");
-            strQuery.Append("WHERE T.IdParametri=@IdCriterio ");
-
-            if (soloDefault)
-                strQuery.Append("AND C.IsDefault = @IsDefault ");
+            strQuery.Append("WHERE (T.IdParametri=@IdCriterio ");
 
             strQuery.Append(@"OR (TipoDocumentoOrigine = @documentoOrigine AND TipoDocumentoDestinazione = @documentoDestinazione AND ProprietaOrigine = @proprietaOrigine AND ProprietaDestinazione = @proprietaDestinazione) ");
             strQuery.Append(@"OR (TipoDocumentoOrigine = @documentoOrigine AND TipoDocumentoDestinazione = @documentoDestinazione AND ProprietaDestinazione = @proprietaDestinazione AND CriterioDefault = @CriterioDefault) ");
             strQuery.Append(@"OR (TipoDocumentoOrigine = @documentoOrigine AND TipoDocumentoDestinazione = @documentoDestinazione AND ProprietaOrigine = @proprietaOrigine AND CriterioDefault = @CriterioDefault) ");
+            strQuery.Append(") ");
+
+            if (soloDefault)
+                strQuery.Append("AND C.IsDefault = @IsDefault ");
+
             return strQuery.ToString();
         }
     }
