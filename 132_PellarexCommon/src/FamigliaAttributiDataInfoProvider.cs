@@ -34,7 +34,7 @@ namespace Pellarex.Common
             {
                 sbSQL.Append("SELECT R.*\r\n" +
                              "                             FROM MAGAnagraficaArticoli A\r\n" +
-                             "                             LEFT JOIN MAGFamigliaAttributiRighe R\r\n" +
+                             "                             INNER JOIN MAGFamigliaAttributiRighe R\r\n" +
                                 "                                ON A.CodFamigliaAttributo = R.CodFamigliaAttributo\r\n" +
                              "                             WHERE A.CodArt = @Articolo\r\n" +
                              "                             ORDER BY R.NrRiga");
