@@ -96,35 +96,36 @@ namespace Pellarex.Common
                 // Each of the article's five parameter slots must hold the value given for that
                 // slot's parameter id, wherever that id sits in the base's order. For example, if
                 // the article's Parametro1 equals @Parametro3, its CodVarianteParametro1 must
-                // equal @Variante3. A missing code compares as ''. If a slot's id equals none of
-                // the five, CASE yields NULL and the row does not match. If two ids are equal, the
+                // equal @Variante3. A missing code compares as ''. If a non-NULL slot id equals
+                // none of the five, CASE yields NULL and the row does not match; a NULL slot id
+                // expects ''. If two ids are equal, the
                 // first WHEN wins.
                 query.Append("ISNULL(ADV.CodVarianteParametro1, '') = CASE WHEN ADV.Parametro1 = @Parametro1 THEN @Variante1 ");
                 query.Append("                                             WHEN ADV.Parametro1 = @Parametro2 THEN @Variante2 ");
                 query.Append("                                             WHEN ADV.Parametro1 = @Parametro3 THEN @Variante3 ");
                 query.Append("                                             WHEN ADV.Parametro1 = @Parametro4 THEN @Variante4 ");
-                query.Append("                                             WHEN ADV.Parametro1 = @Parametro5 THEN @Variante5 END AND ");
+                query.Append("                                             WHEN ADV.Parametro1 = @Parametro5 THEN @Variante5 WHEN ADV.Parametro1 IS NULL THEN '' END AND ");
                 query.Append("ISNULL(ADV.CodVarianteParametro2, '') = CASE WHEN ADV.Parametro2 = @Parametro1 THEN @Variante1 ");
                 query.Append("                                             WHEN ADV.Parametro2 = @Parametro2 THEN @Variante2 ");
                 query.Append("                                             WHEN ADV.Parametro2 = @Parametro3 THEN @Variante3 ");
                 query.Append("                                             WHEN ADV.Parametro2 = @Parametro4 THEN @Variante4 ");
-                query.Append("                                             WHEN ADV.Parametro2 = @Parametro5 THEN @Variante5 END AND ");
+                query.Append("                                             WHEN ADV.Parametro2 = @Parametro5 THEN @Variante5 WHEN ADV.Parametro2 IS NULL THEN '' END AND ");
               query.Append("ISNULL(ADV.CodVarianteParametro3, '') = CASE WHEN ADV.Parametro3 = @Parametro1 THEN @Variante1 ");
                query.Append("                                             WHEN ADV.Parametro3 = @Parametro2 THEN @Variante2 ");
                query.Append("                                             WHEN ADV.Parametro3 = @Parametro3 THEN @Variante3 ");
                query.Append("                                             WHEN ADV.Parametro3 = @Parametro4 THEN @Variante4 ");
-               query.Append("                                             WHEN ADV.Parametro3 = @Parametro5 THEN @Variante5 END AND ");
+               query.Append("                                             WHEN ADV.Parametro3 = @Parametro5 THEN @Variante5 WHEN ADV.Parametro3 IS NULL THEN '' END AND ");
                query.Append("ISNULL(ADV.CodVarianteParametro4, '') = CASE WHEN ADV.Parametro4 = @Parametro1 THEN @Variante1 ");
                query.Append("                                             WHEN ADV.Parametro4 = @Parametro2 THEN @Variante2 ");
               query.Append("                                             WHEN ADV.Parametro4 = @Parametro3 THEN @Variante3 ");
               query.Append("                                             WHEN ADV.Parametro4 = @Parametro4 THEN @Variante4 ");
-             query.Append("                                             WHEN ADV.Parametro4 = @Parametro5 THEN @Variante5 END AND ");
+             query.Append("                                             WHEN ADV.Parametro4 = @Parametro5 THEN @Variante5 WHEN ADV.Parametro4 IS NULL THEN '' END AND ");
               query.Append("ISNULL(ADV.CodVarianteParametro5, '') = CASE WHEN ADV.Parametro5 = @Parametro1 THEN @Variante1 ");
               query.Append("                                             WHEN ADV.Parametro5 = @Parametro2 THEN @Variante2 ");
               query.Append("                                             WHEN ADV.Parametro5 = @Parametro3 THEN @Variante3 ");
               query.Append("                                             WHEN ADV.Parametro5 = @Parametro4 THEN @Variante4 ");
 
-                query.Append("                                             WHEN ADV.Parametro5 = @Parametro5 THEN @Variante5 END ");
+                query.Append("                                             WHEN ADV.Parametro5 = @Parametro5 THEN @Variante5 WHEN ADV.Parametro5 IS NULL THEN '' END ");
                 return db.ExecuteRead<ProdottiArticoli>(query.ToString(), parameters);
         }
             return new ProdottiArticoli();
