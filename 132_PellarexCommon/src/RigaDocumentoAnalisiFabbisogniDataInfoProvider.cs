@@ -157,7 +157,7 @@ namespace Pellarex.Common
                 sb.Append("CAST(0 AS SMALLINT) AS TipoValCostoMP, CAST(0 AS decimal(19,8)) AS CostoUnitConsuntivo, ");
                 sb.Append("CAST(1 AS SMALLINT) AS Provenienza, T.IdRevisioneDistinta AS IdRevisioneSL, CAST(0 AS BIT) AS RigaAutomaticaPicking, ");
                 sb.Append("Causale1.MovDaDepADep AS Causale1_MovDaDepADep, Causale1.MovimentoAValore AS Causale1_MovimentoAValore, Causale1.FlagQtaDisponibile AS Causale1_FlagQtaDisponibile, ");
-                sb.Append("CAST(0 AS BIT) AS Causale2_MovDaDepADep, CAST(0 AS BIT) AS Causale1_MovimentoAValore, CAST(0 AS SMALLINT) AS Causale2_FlagQtaDisponibile, ");
+                sb.Append("CAST(0 AS BIT) AS Causale2_MovDaDepADep, CAST(0 AS BIT) AS Causale2_MovimentoAValore, CAST(0 AS SMALLINT) AS Causale2_FlagQtaDisponibile, ");
                 // NoMagazzino 0 gives 1 and any other value gives 0. This includes null, which is
                 // what an article code missing from the article master produces through the LEFT
                 // JOIN.
