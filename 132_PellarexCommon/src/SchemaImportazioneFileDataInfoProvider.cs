@@ -41,9 +41,9 @@ namespace Pellarex.Common
       //preparo l'accesso ai dati
       var dataDb = DataDBFactory.DBCreate();
 
-      // The head is read through the same joins as the rows. A schema whose rows match no field of
-      // its family in STDCampiSchemiImportazioneFile therefore yields no head, and ds comes back
-      // null. The join returns one record per matching row, and each repeats the head columns.
+      // The head is read through the same joins as the rows, taken as outer joins, so a schema with
+      // no rows, or whose rows match no field of its family in STDCampiSchemiImportazioneFile, still
+      // yields its head. The join returns one record per row, and each repeats the head columns.
       var ds = dataDb.ExecuteRead<SchemaImportazioneFile>(CercaTesta(), Parameters);
 
       // No head was found, so an empty schema is returned and SetRighe is never called for it.
@@ -73,9 +73,9 @@ namespace Pellarex.Common
       var sqlStringBuilder = new StringBuilder();
       sqlStringBuilder.Append("SELECT STDSchemiImportazioneFileTeste.* ");
       sqlStringBuilder.Append("FROM STDSchemiImportazioneFileTeste ");
-      sqlStringBuilder.Append("INNER JOIN STDSchemiImportazioneFileRighe ");
+      sqlStringBuilder.Append("LEFT JOIN STDSchemiImportazioneFileRighe ");
       sqlStringBuilder.Append("ON STDSchemiImportazioneFileTeste.CodSchema = STDSchemiImportazioneFileRighe.CodSChema ");
-      sqlStringBuilder.Append("INNER JOIN STDCampiSchemiImportazioneFile ");
+      sqlStringBuilder.Append("LEFT JOIN STDCampiSchemiImportazioneFile ");
       sqlStringBuilder.Append("ON STDSchemiImportazioneFileTeste.TipoFamiglia = STDCampiSchemiImportazioneFile.TipoFamiglia ");
       sqlStringBuilder.Append("AND STDSchemiImportazioneFileRighe.Codice = STDCampiSchemiImportazioneFile.Codice ");
       // @schemaImportazione must be among Parameters; it is the only filter on the schema.
