@@ -71,7 +71,7 @@ namespace Pellarex.EstroAF.Agents
         private SessionServiceAgent()
         {
             ServicePointManager.ServerCertificateValidationCallback +=
-                  (a, b, c, e) => { return e == SslPolicyErrors.None || e == SslPolicyErrors.RemoteCertificateNameMismatch; };
+                  (a, b, c, e) => { return e == SslPolicyErrors.None || (e == SslPolicyErrors.RemoteCertificateNameMismatch && IsResolvedServerRequest(a)); };
 
             mDefaultConnectionTimeout = TimeSpan.FromSeconds(60d);
 
@@ -101,6 +101,20 @@ namespace Pellarex.EstroAF.Agents
                 string resolveServerAddressString = ConfigurationManager.AppSettings["ResolveServerAddress"].ToLower();
                 ResolveServerIpAddress = resolveServerAddressString == "true" || resolveServerAddressString == "1";
             }
+        }
+
+        private bool IsResolvedServerRequest(object sender)
+        {
+            HttpWebRequest request = sender as HttpWebRequest;
+            string resolvedAddress = mServerIPAddress;
+            Uri resolvedUri;
+            if (request == null || !ResolveServerIpAddress || String.IsNullOrEmpty(resolvedAddress)
+                || !Uri.TryCreate("https://" + resolvedAddress, UriKind.Absolute, out resolvedUri))
+            {
+                return false;
+            }
+
+            return String.Equals(request.RequestUri.Host, resolvedUri.Host, StringComparison.OrdinalIgnoreCase);
         }
 
         private void SubscribeSystemEvents()
