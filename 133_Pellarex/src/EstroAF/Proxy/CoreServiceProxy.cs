@@ -574,6 +574,10 @@ namespace Pellarex.EstroAF.Proxy
                         userGridDefinitions.GridDefinitionInfoList.Add(gridDefinitionInfoUserContext);
                         callback.Invoke(userGridDefinitions);
                     }
+                    else
+                    {
+                        callback.Invoke(new UserGridDefinitions());
+                    }
                 }
                 else
                 {
@@ -628,7 +632,7 @@ namespace Pellarex.EstroAF.Proxy
                     }
                     else
                     {
-                    cache.CodeUserGridDefinitions.Add(customization);
+                    codeUserGridDefinitions.GridDefinitionInfoList.Add(customization.GridDefinitionInfoList.First(a => a.PropertyPath == codeBrowserCustomizationKey));
                 }
             }
                 else
