@@ -24,7 +24,8 @@ namespace Pellarex.EstroAF.Proxy
             try
             {
                 // Only this first read is inside the try. Once it has succeeded, the callback is
-                // next reached only after the last chunk has been saved.
+                // next reached after the last chunk has been saved, or when a later chunk cannot be read
+                // or the server answers false; a server error goes to the exception handler.
                 var firstChunk = BinaryFileEntity.GetFilePart(file, 1);
                 SaveChunkAsync(idFile, file, firstChunk, callback);
             }
@@ -37,13 +38,21 @@ namespace Pellarex.EstroAF.Proxy
             // Each chunk is sent only from the previous chunk's reply callback, so chunks reach
             // the server strictly in order.
             SaveAsyncCore(idFile, chunk, (r) => {
+                if (r == false)
+                    { finalCallback(null, false); return; }
+
                 if (chunk.Part == chunk.TotalParts)
                     { finalCallback(null, true); return; }
 
                 // The pre-increment advances the finished chunk's own Part before the next one is
                 // read. Parts are numbered from 1, so a file of 3 parts is sent as 1, 2 and 3, and
                 // the chain ends when Part equals TotalParts.
-                chunk = BinaryFileEntity.GetFilePart(file, ++chunk.Part);
+                try
+                {
+                    chunk = BinaryFileEntity.GetFilePart(file, ++chunk.Part);
+                }
+                catch (Exception ex)
+                    { finalCallback(ex, false); return; }
                 SaveChunkAsync(idFile, file, chunk, finalCallback);
             });
         }
