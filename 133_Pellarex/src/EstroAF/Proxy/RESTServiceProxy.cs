@@ -83,14 +83,14 @@ namespace Pellarex.EstroAF.Proxy
                     // the continuation's thread, not the caller's.
                     mClient.GetByteArrayAsync("Handler/ScaleImageHandler.ashx?codart=" + HttpUtility.UrlEncode(codArt) + "&size=" + height).ContinueWith((t) =>
                     {
-                        if (!t.IsFaulted)
+                        if (!t.IsFaulted && !t.IsCanceled)
                         {
                             callback(t.Result);
                         }
                         else
                         {
-                            var ex = new Exception("Recupero immagine fallito", t.Exception.InnerException);
-                            // t.Status is the task status (Faulted here), not an HTTP status code.
+                            var ex = new Exception("Recupero immagine fallito", t.IsFaulted ? t.Exception.InnerException : new OperationCanceledException());
+                            // t.Status is the task status (Faulted or Canceled here), not an HTTP status code.
                             ex.AddInfo("StatusCode", t.Status);
                             exceptionHandler(ex);
                         }
@@ -120,11 +120,11 @@ namespace Pellarex.EstroAF.Proxy
 
                     mClient.GetByteArrayAsync(url).ContinueWith((t) =>
                     {
-                        if (t.IsFaulted)
+                        if (t.IsFaulted || t.IsCanceled)
                         {
                             // Unlike GetScaledImageAsync, the inner exception is passed on without
                             // being wrapped.
-                            exceptionHandler(t.Exception.InnerException);
+                            exceptionHandler(t.IsFaulted ? t.Exception.InnerException : new OperationCanceledException());
                             return;
                         }
                         callback(t.Result);
@@ -165,7 +165,7 @@ namespace Pellarex.EstroAF.Proxy
                 {
                     // A completed request with any status other than 200 also ends here. In that
                     // case t.Exception is null and only the status code explains the failure.
-                    if (!t.IsFaulted && t.Result.StatusCode == HttpStatusCode.OK)
+                    if (!t.IsFaulted && !t.IsCanceled && t.Result.StatusCode == HttpStatusCode.OK)
                     {
                         t.Result.Content.ReadAsStringAsync().ContinueWith(x =>
                         {
@@ -187,7 +187,7 @@ namespace Pellarex.EstroAF.Proxy
                     else
                     {
                         var ex = new Exception("Richiesta token fallita", t.Exception);
-                        if (!t.IsFaulted)
+                        if (!t.IsFaulted && !t.IsCanceled)
                         {
                             ex.AddInfo("StatusCode", t.Result.StatusCode);
                         }
