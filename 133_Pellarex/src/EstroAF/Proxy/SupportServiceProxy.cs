@@ -189,7 +189,7 @@ namespace Pellarex.EstroAF.Proxy
                 // The hardware log goes to a thread-pool item that receives the context as its
                 // state. The login callback below does not wait for it, and any error there,
                 // including a non-int IdAttivazione, is dropped.
-                if (context.ExistData("SendHWData"))
+                if (context != null && context.ExistData("SendHWData"))
                 {
                     //chiamata asincrona non attendo la risposta
                     ThreadPoolHelper.QueueUserWorkItem((x) =>
