@@ -220,14 +220,14 @@ namespace Pellarex.EstroAF.Proxy
         {
             try
             {
-                // Reads mPollingInfo when it runs, not when it is created. The result goes to
-                // whichever job's callback is current at that moment, posted through that job's
-                // AsyncOperation.
+                // Holds the job that was current when this check started. The result goes to
+                // that job's callback, posted through that job's AsyncOperation.
+                var pollingInfo = mPollingInfo;
                 Action<ResultEntity> endPollingCallback = (ResultEntity r) =>
                 {
-                    mPollingInfo.AsyncOperation.SafePost(() =>
+                    pollingInfo.AsyncOperation.SafePost(() =>
                     {
-                        mPollingInfo.Callback.Invoke(r);
+                        pollingInfo.Callback.Invoke(r);
                     }, CancellationToken);
                 };
 
@@ -256,12 +256,18 @@ namespace Pellarex.EstroAF.Proxy
                 {
                     try
                     {
+                        // A newer request has replaced this job, so this response is dropped.
+                        if (mPollingInfo != pollingInfo)
+                        {
+                            return;
+                        }
+
                         // The job is still running, so the same table and callback are polled
                         // again one minute after this response. StartPolling replaces
                         // mPollingInfo, including an AsyncOperation captured on this thread.
                         if (result.Data.Contains("POLLING_TABLE"))
                         {
-                            StartPolling(itemName, pollingTable, mPollingInfo.Callback);
+                            StartPolling(itemName, pollingTable, pollingInfo.Callback);
                         }
                         else
                         {
