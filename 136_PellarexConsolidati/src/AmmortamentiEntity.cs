@@ -263,7 +263,6 @@ namespace Pellarex.Consolidati
         public void CalcolaOneriFiscali(RigaAmmortamenti rigaAmmortamenti)
         {
             var rigaPrecedente = RighePeriodoCompletoPrecedenti(rigaAmmortamenti);
-            var multiplo = 12 / ((rigaAmmortamenti.FinePeriodo.Month - rigaAmmortamenti.InizioPeriodo.Month) + 1);
             if (rigaPrecedente != null)
             {
                 decimal fondo = rigaPrecedente.Fondo + rigaPrecedente.QuotaPeriodo;
@@ -378,14 +377,15 @@ namespace Pellarex.Consolidati
             #endregion Calcolatori
         }
         /// <summary>
-        /// multiplo is 12 divided by the months in the period, using integer division and month
-        /// numbers only. For example, January to June gives 2, so an annual share of 200 becomes
-        /// 100, while 5 months gives 2 as well. The period share is capped at cost minus fund, and
-        /// the deferred tax share is capped at liability minus deferred fund.
+        /// multiplo is 12 divided by the calendar months in the period, counted across years,
+        /// using integer division and never below 1. For example, January to June gives 2, so an
+        /// annual share of 200 becomes 100, while 5 months gives 2 as well. The period share is
+        /// capped at cost minus fund, and the deferred tax share is capped at liability minus
+        /// deferred fund.
         /// </summary>
         private void CalcolaQuote(RigaAmmortamenti rigaAmmortamenti)
         {
-            var multiplo = 12 / ((rigaAmmortamenti.FinePeriodo.Month - rigaAmmortamenti.InizioPeriodo.Month) + 1);
+            var multiplo = Math.Max(1, 12 / (((rigaAmmortamenti.FinePeriodo.Year - rigaAmmortamenti.InizioPeriodo.Year) * 12) + (rigaAmmortamenti.FinePeriodo.Month - rigaAmmortamenti.InizioPeriodo.Month) + 1));
             rigaAmmortamenti.QuotaPeriodo = ParametriAziendaConsolidatiEDI.ValutaBase.Arrotonda(rigaAmmortamenti.QuotaAnnuale / multiplo);
 
             decimal diff = rigaAmmortamenti.CostoStorico - rigaAmmortamenti.Fondo;
