@@ -142,9 +142,9 @@ namespace Pellarex.Consolidati
             {
                 if (this.mCodCausale != value)
                 {
-                    this.RaiseNotifyPropertyChanging("CodCausale");
+                    this.RaiseNotifyPropertyChanging("CodiceCausale");
                     this.mCodCausale = value;
-                    this.RaiseNotifyPropertyChanged("CodCausale");
+                    this.RaiseNotifyPropertyChanged("CodiceCausale");
                 }
             }
         }
