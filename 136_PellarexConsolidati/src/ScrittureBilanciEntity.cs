@@ -576,7 +576,7 @@ namespace Pellarex.Consolidati
         // only.
         if (this.ScostamentoVB != decimal.Zero)
         {
-          if ((this.ContoDiffCambioAttivaEDI.IsValid && this.ScostamentoVB < decimal.Zero) || (this.ContoDiffCambioPassivaEDI.IsValid && this.ScostamentoVB > decimal.Zero))
+          if ((this.ContoDiffCambioPassivaEDI.IsValid && this.ScostamentoVB < decimal.Zero) || (this.ContoDiffCambioAttivaEDI.IsValid && this.ScostamentoVB > decimal.Zero))
           {
             PianoDeiContiAggregato contoSquadratura = this.ScostamentoVB < decimal.Zero ? ContoDiffCambioPassivaEDI : ContoDiffCambioAttivaEDI;
             rigaNuova = RigheScrittureBilanci.CreateRow();
