@@ -2508,7 +2508,7 @@ namespace Pellarex.Scadenziario
                 }
                 else
                 {
-                    rigaEstratto.ImportoChiusuraVB = rigaEstratto.ImportoChiusuraVB - (rigaChiusura.ImportoDareVB - rigaChiusura.ImportoAvereVB);
+                    rigaEstratto.ImportoChiusuraVB = rigaEstratto.ImportoChiusuraVB + (rigaChiusura.ImportoDareVB - rigaChiusura.ImportoAvereVB);
                 }
             }
             else
