@@ -87,10 +87,10 @@ namespace Pellarex.Common
                     ImportaFileTxt<T>(mFileDaImportare, tipoDocumento);
                     break;
                 case TipoEstensioneFileImportazione.Xml:
-                    // The text is re-encoded with the machine's ANSI code page before XML parsing.
+                    // The text is parsed straight from the string, so it is not decoded again.
                     // With the resolver cleared, external DTDs and entities named in the file are
                     // not fetched.
-                    XmlTextReader reader = new XmlTextReader(new MemoryStream(Encoding.Default.GetBytes(mFile)));
+                    XmlTextReader reader = new XmlTextReader(new StringReader(mFile));
                     reader.XmlResolver = null;
 
                     XmlDocument xmlDoc = new XmlDocument();
@@ -565,7 +565,7 @@ namespace Pellarex.Common
 
                         // Every schema column must appear as a row-1 header before any row is
                         // read.
-                        if (!NomiCampi.All(e => headers.Any(h => h.Value.Equals(e.ToString()))))
+                        if (!NomiCampi.All(e => headers.Any(h => (h.Value != null) && h.Value.Equals(e.ToString()))))
                         {
                             mFileDaImportare.MessageList.Add(new MessageItem("Alcune colonne impostate nello schema non sono presenti nel file Excel", -1, MessageType.Error));
                             return mFileDaImportare;
@@ -576,7 +576,7 @@ namespace Pellarex.Common
                             // Column letters are kept in schema order, so the row parser can pair
                             // the n-th schema row with the n-th letter. All the letters of the
                             // address are taken, so "AA1" gives "AA".
-                            NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
+                            NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -657,7 +657,7 @@ namespace Pellarex.Common
                         var headers = sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column];
 
 
-                        if (!NomiCampi.All(e => headers.Any(h => h.Value.Equals(e.ToString()))))
+                        if (!NomiCampi.All(e => headers.Any(h => (h.Value != null) && h.Value.Equals(e.ToString()))))
                         {
                             mFileDaImportare.MessageList.Add(new MessageItem("Alcune colonne impostate nello schema non sono presenti nel file Excel", -1, MessageType.Error));
                             return mFileDaImportare;
@@ -665,7 +665,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
+                            NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -768,7 +768,7 @@ namespace Pellarex.Common
 
                         // All schema headers must be present. Otherwise no row is read and nothing
                         // is logged in Scarti.
-                        if (!NomiCampi.All(e => headers.Any(h => h.Value.Equals(e.ToString()))))
+                        if (!NomiCampi.All(e => headers.Any(h => (h.Value != null) && h.Value.Equals(e.ToString()))))
                         {
                             mFileDaImportare.MessageList.Add(new MessageItem("Alcune colonne impostate nello schema non sono presenti nel file Excel", -1, MessageType.Error));
                             return mFileDaImportare;
@@ -776,7 +776,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                             NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
+                             NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
@@ -869,7 +869,7 @@ namespace Pellarex.Common
                         var headers = sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column];
 
 
-                        if (!NomiCampi.All(e => headers.Any(h => h.Value.Equals(e.ToString()))))
+                        if (!NomiCampi.All(e => headers.Any(h => (h.Value != null) && h.Value.Equals(e.ToString()))))
                         {
                             mFileDaImportare.MessageList.Add(new MessageItem("Alcune colonne impostate nello schema non sono presenti nel file Excel", -1, MessageType.Error));
                             return mFileDaImportare;
@@ -877,7 +877,7 @@ namespace Pellarex.Common
 
                         foreach (var nomeHeader in NomiCampi)
                         {
-                            NomiColonne.Add(new string(headers.First(h => h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
+                            NomiColonne.Add(new string(headers.First(h => (h.Value != null) && h.Value.Equals(nomeHeader)).Address.TakeWhile(c => char.IsLetter(c)).ToArray()));
                         }
 
                         mFileDaImportare.HeaderFileXlsLeads = LeggiRigaXLS(sheetlavoro.Cells[1, 1, 1, sheetlavoro.Dimension.End.Column]);
