@@ -245,13 +245,12 @@ namespace Pellarex.Tabelle
         }
 
         /// <summary>
-        /// Matches on CodRuolo and IdInquadramento, not IdRiga, so the rows of every IdRiga under
-        /// that grading are removed. Rows whose CodRuolo has not been set by SetCodiceRuolo only
-        /// match a grading row whose CodRuolo is also null.
+        /// Matches on IdInquadramento and IdRiga, like SetRigheInquadramento, so only the rows of
+        /// the deleted grading row are removed.
         /// </summary>
         public void DeleteRigaInquadramento(RigaInquadramento rigaInquadramento)
         {
-            RigheRuoliAttivitaTotali.RemoveAll(p => p.CodRuolo == rigaInquadramento.CodRuolo && p.IdInquadramento == rigaInquadramento.IdInquadramento);
+            RigheRuoliAttivitaTotali.RemoveAll(p => p.IdInquadramento == rigaInquadramento.IdInquadramento && p.IdRiga == rigaInquadramento.IdRiga);
             RigheRuoliAttivita.Clear();
         }
     }
