@@ -350,9 +350,9 @@ namespace Pellarex.Anagrafiche
             {
                 if (mControvaloreIntra != value)
                 {
-                    RaiseNotifyPropertyChanging("ControvaloreIntra");
+                    RaiseNotifyPropertyChanging("ControValoreIntra");
                     mControvaloreIntra = value;
-                    RaiseNotifyPropertyChanged("ControvaloreIntra");
+                    RaiseNotifyPropertyChanged("ControValoreIntra");
                 }
             }
         }

@@ -27,9 +27,9 @@ namespace Pellarex.Anagrafiche
 			{
 				if (this.mArticoloNuovo != value)
 				{
-					this.RaiseNotifyPropertyChanging("ArticoloNuovo");
+					this.RaiseNotifyPropertyChanging(nameof(CodArtNuovo));
 					this.mArticoloNuovo = value;
-					this.RaiseNotifyPropertyChanged("ArticoloNuovo");
+					this.RaiseNotifyPropertyChanged(nameof(CodArtNuovo));
 				}
 			}
 		}

@@ -64,7 +64,7 @@ namespace Pellarex.Consolidati
         public string CodiceAzienda
         {
             get { return this.mCodAzienda; }
-            set { if (this.mCodAzienda != value) { this.RaiseNotifyPropertyChanging("CodAzienda"); this.mCodAzienda = value; this.RaiseNotifyPropertyChanged("CodAzienda"); } }
+            set { if (this.mCodAzienda != value) { this.RaiseNotifyPropertyChanging("CodiceAzienda"); this.mCodAzienda = value; this.RaiseNotifyPropertyChanged("CodiceAzienda"); } }
 
         }
 
@@ -86,7 +86,7 @@ namespace Pellarex.Consolidati
         public string CodiceDivisa
         {
             get { return this.mCodDivisa; }
-            set { if (this.mCodDivisa != value) { this.RaiseNotifyPropertyChanging("CodDivisa"); this.mCodDivisa = value; this.RaiseNotifyPropertyChanged("CodDivisa"); } }
+            set { if (this.mCodDivisa != value) { this.RaiseNotifyPropertyChanging("CodiceDivisa"); this.mCodDivisa = value; this.RaiseNotifyPropertyChanged("CodiceDivisa"); } }
 
         }
         #endregion
