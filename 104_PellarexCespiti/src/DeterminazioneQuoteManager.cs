@@ -55,7 +55,7 @@ namespace Pellarex.Cespiti
 
             // Stato dei controlli iniziali
             SottoClasse.IsReadOnly = string.IsNullOrWhiteSpace(Entity.Classe);
-            LimiteCostoStorico.IsReadOnly = true;
+            LimiteCostoStorico.IsReadOnly = !Entity.CespitiInferiori;
 
             // NonDefinito is hidden from the combo so the user cannot choose a type for which no
             // container, total or report table is selected.
