@@ -169,7 +169,7 @@ namespace Pellarex.TimeSheet
 @"SELECT t.IdNotaSpese As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento AS NumeroDocumento, t.DataDocumento AS DataDocumento, 
                                     td.Colore, td.Descrizione, 0 As LivelloLink,
                                     ItemName =  CASE td.TipoDocumento 
-                                                    WHEN 71 THEN 'NotaSpese'
+                                                    WHEN 71 THEN 'NoteSpese'
                                                 END
                            FROM {T} t
                            INNER JOIN {R} r ON T.IdNotaSpese = R.IdNotaSpese
