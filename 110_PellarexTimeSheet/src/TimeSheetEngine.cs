@@ -342,12 +342,12 @@ namespace Pellarex.TimeSheet {
             // commessa rows and TipologiaDocumento.Timesheet_Cdc for the cost centre rows, because
             // GenerateLinkedEntity looks movements up by those members. Grouping reduces detail
             // rows to one entry per movement and date.
-            sql.Append(@"select TipoDocumento = 42, IdMovimento = IdMovCommessa, DataComp 
+            sql.Append(@"select TipoDocumento = @TipoMovCommessa, IdMovimento = IdMovCommessa, DataComp 
                         from ANAMovCommessaTeste 
                         where TipoDocumento = 73 and IdDoc = @IdDocumento
                         group by IdMovCommessa,DataComp 
                         UNION ALL
-                        select TipoDocumento = 41, IdMovimento = IdMovCdc, DataComp 
+                        select TipoDocumento = @TipoMovCdc, IdMovimento = IdMovCdc, DataComp 
                         from ANAMovCdcTesta 
                         where TipoDocumento = 73 and IdDoc = @IdDocumento
                         group by IdMovCdc,DataComp ");
@@ -355,6 +355,8 @@ namespace Pellarex.TimeSheet {
             DataParameters parameters = new DataParameters();
 
             parameters.Add(new DataParameter("IdDocumento", DataType.Int, Entity.IdTimesheet));
+            parameters.Add(new DataParameter("TipoMovCommessa", DataType.Int, (int)TipologiaDocumento.TimeSheet));
+            parameters.Add(new DataParameter("TipoMovCdc", DataType.Int, (int)TipologiaDocumento.Timesheet_Cdc));
             Entity.MovimentiAnaliticiCollegati = db.ExecuteRead<List<MovimentiCollegatiTimesheet>>(sql.ToString(), parameters);
         }
 
