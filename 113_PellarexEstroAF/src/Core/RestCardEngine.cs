@@ -172,7 +172,7 @@ namespace Pellarex.EstroAF.Core
                 RestLog myIc = ic as RestLog;
                 if (myIc != null)
                 {
-                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -330,7 +330,7 @@ namespace Pellarex.EstroAF.Core
                 RestLog myIc = ic as RestLog;
                 if (myIc != null)
                 {
-                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -395,7 +395,7 @@ namespace Pellarex.EstroAF.Core
                 RestLog myIc = ic as RestLog;
                 if (myIc != null)
                 {
-                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -1056,9 +1056,14 @@ namespace Pellarex.EstroAF.Core
 
         private void SkipSubObject(JsonTextReader reader)
         {
+            int depth = 1;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonToken.EndObject)
+                if (reader.TokenType == JsonToken.StartObject)
+                {
+                    depth++;
+                }
+                else if (reader.TokenType == JsonToken.EndObject && --depth == 0)
                 {
                     break;
                 }
@@ -1224,11 +1229,7 @@ namespace Pellarex.EstroAF.Core
                         {
                             var ordered = SortSlave11(json, configProps, cardProp);
                             ret.Add(cardProp.SlaveName, ordered);
-                            var slaveInclusion = propsInclusion.FirstOrDefault(a => a.PropName.ToLower() == cardProp.SlaveName.ToLower());
-                            if (slaveInclusion != null)
-                            {
-                                slaveInclusion.Included = true;
-                            }
+                            propsInclusion.FirstOrDefault(a => a.PropName.ToLower() == cardProp.SlaveName.ToLower()).Included = true;
                             orderedSlaveName.Add(cardProp.SlaveName);
                         }
                     }
