@@ -109,9 +109,12 @@ namespace Pellarex.EstroAF.Core
                     }
                 }
 
-                foreach (var item in subscribedItems)
+                if (subscribedItems != null)
                 {
-                    ItemSubscribeChangedEvent(item);
+                    foreach (var item in subscribedItems)
+                    {
+                        ItemSubscribeChangedEvent(item);
+                    }
                 }
 
                 SubscribeSlaveChangedEvent();
@@ -149,9 +152,12 @@ namespace Pellarex.EstroAF.Core
 
                 // Iterate over a snapshot, because unsubscribing an item can change the view while
                 // it is being enumerated.
-                foreach (var item in subscribedItems.OfType<object>().ToList())
+                if (subscribedItems != null)
                 {
-                    ItemUnscribeChangedEvent(item);
+                    foreach (var item in subscribedItems.OfType<object>().ToList())
+                    {
+                        ItemUnscribeChangedEvent(item);
+                    }
                 }
 
                 UnscribeSlaveChangedEvent();

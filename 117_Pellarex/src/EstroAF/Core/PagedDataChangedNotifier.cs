@@ -15,6 +15,10 @@ namespace Pellarex.EstroAF.Core
     {
         private List<object> mNotifingObjects = new List<object>();
 
+        // The list that currently carries the handlers, so it can be released after Data is
+        // replaced.
+        private IBindingList mSubscribedView;
+
         public PagedDataChangedNotifier(
             IPagedData source
             , PropertyDescriptor sourceProperty
@@ -53,6 +57,7 @@ namespace Pellarex.EstroAF.Core
             {
                 IList subscribedItems = null;
                 var view = (((IListSource)PagedDataSource) as IListSource)?.GetList() as IBindingList;
+                mSubscribedView = view;
                 if (view != null)
                 {
                     view.ListChanged += view_ListChanged;
@@ -80,15 +85,15 @@ namespace Pellarex.EstroAF.Core
         }
 
         /// <summary>
-        /// Reads the current Data, so this must run before Data is replaced, or the old rows keep
-        /// their handlers.
+        /// Releases the list that SubscribeChangedEvent subscribed, even after Data was replaced.
         /// </summary>
         protected override void UnscribeChangedEvent()
         {
             if (PagedDataSource != null)
             {
                 IList subscribedItems = null;
-                IBindingList view = (PagedDataSource.Data as IListSource)?.GetList() as IBindingList;
+                IBindingList view = mSubscribedView ?? ((PagedDataSource.Data as IListSource)?.GetList() as IBindingList);
+                mSubscribedView = null;
                 if (view == null)
                 {
                     view = PagedDataSource.Data as IBindingList;
@@ -209,8 +214,6 @@ namespace Pellarex.EstroAF.Core
             {
                 valueChanged.PropertyChanged -= PagedDataChangedNotifier_PropertyChanged;
             }
-
-            EventHelper.RemoveAllEventHandlers(item);
         }
 
         /// <summary>
@@ -275,7 +278,6 @@ namespace Pellarex.EstroAF.Core
                                 mNotifingObjects.Add(sender);
                                 OnWidgetDataSlaveChanged(slaveInstance);
                                 OnDataSlaveChanged(slaveInstance);
-                                mNotifingObjects.Remove(sender);
                             }
                             catch (Exception ex)
                             {
@@ -283,6 +285,10 @@ namespace Pellarex.EstroAF.Core
                                 ex.AddInfo("Property", property ?? "nd");
                                 ex.AddDebugData("sender: " + (sender == null ? "nd" : sender.GetType().FullName));
                                 throw;
+                            }
+                            finally
+                            {
+                                mNotifingObjects.Remove(sender);
                             }
                         },
                         RaiseAllDelegateExecuted = true,
