@@ -83,7 +83,7 @@ namespace Pellarex.Importatore
 
             // This must stay in step with the ChiusuraAValore column added for non-Attivo sources,
             // or the CTE fails to group.
-            if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
+            if (Entity.TipoFamigliaSource != TipoFamigliaDocumento.CicloAttivo)
                 select.Append(", T.ChiusuraAValore ");
 
             select.Append(") ");

@@ -113,7 +113,7 @@ namespace Pellarex.Importatore
 			{
 				select.Append(", C.IdIndirizzoMerce ");
 			}
-			if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo)
+			if (Entity.TipoFamigliaSource != TipoFamigliaDocumento.CicloAttivo)
 			{
 				select.Append(", T.ChiusuraAValore ");
 			}
