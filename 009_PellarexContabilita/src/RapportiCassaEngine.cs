@@ -304,7 +304,7 @@ namespace Pellarex.Contabilita
                     if (aliquotaIvaEDI.AliquotaACosto != 0)
                         impostaACosto = magazzinoEntity.CambioDocumentoEDI.ValutaDocumento.CalcolaImposta(imposta, aliquotaIvaEDI.AliquotaACosto);
                     imposta = imposta - impostaIndetraibile - impostaACosto;
-                    row.ValoreUnitario = magazzinoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(rigaScontrino.ValoreUnitario - imposta);
+                    row.ValoreUnitario = magazzinoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(rigaScontrino.ValoreUnitario) - imposta;
                 }
                 else
                     row.ValoreUnitario = magazzinoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(rigaScontrino.ValoreUnitario);

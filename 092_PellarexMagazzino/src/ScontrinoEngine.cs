@@ -560,7 +560,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 			// converting it to base currency. The non-deductible and at-cost shares are then
 			// removed from valIva, so those shares stay inside the movement's unit cost. For
 			// example, with a unit value of 122.00, a separated tax of 22.00 and a non-deductible
-			// share of 11.00, valIva becomes 11.00 and the unit value before conversion is 111.00.
+			// share of 11.00, valIva becomes 11.00 and the unit value becomes 111.00.
 			decimal valIva = decimal.Zero;
 			if (documentoSorgenteEntity.ValoreUnitarioIvato == true)
 			{
@@ -587,7 +587,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 					valIva = valIva - impostaIndetraibile - impostaACosto;
 				}
 
-				newRiga.ValoreUnitario = documentoSorgenteEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario - valIva);
+				newRiga.ValoreUnitario = documentoSorgenteEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario) - valIva;
 			}
 			else
 			{

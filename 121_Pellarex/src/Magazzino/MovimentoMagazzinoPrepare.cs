@@ -266,7 +266,7 @@ namespace Pellarex.Magazzino
                                 importoImposta = importoImposta - impostaIndetraibile - impostaCosto;
                             }
                         }
-                        newRowDoc.ValoreUnitario = mDocumentoOperativoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario - importoImposta);
+                        newRowDoc.ValoreUnitario = mDocumentoOperativoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario) - importoImposta;
                     }
                     else
                     {
