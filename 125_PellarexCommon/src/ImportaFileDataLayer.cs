@@ -384,6 +384,13 @@ namespace Pellarex.Common
                     {
                         //elimino le righe vuote in fondo al foglio del file
                         sheetlavoro.TrimLastEmptyRows();
+                        // A sheet left with no cells has a null Dimension and is reported as
+                        // having no worksheet.
+                        if (sheetlavoro.Dimension == null)
+                        {
+                            mFileDaImportare.MessageList.Add(new MessageItem("Il File Excel non contiente nessun Foglio di Lavoro", -1, MessageType.Error));
+                            return mFileDaImportare;
+                        }
 
                         List<string> NomiCampi = new List<string>();
                         List<string> NomiColonne = new List<string>();
@@ -749,6 +756,13 @@ namespace Pellarex.Common
                         // Must run before Dimension.End.Row is read below, so the row count
                         // reflects the trimmed sheet.
                         sheetlavoro.TrimLastEmptyRows();
+                        // A sheet left with no cells has a null Dimension and is reported as
+                        // having no worksheet.
+                        if (sheetlavoro.Dimension == null)
+                        {
+                            mFileDaImportare.MessageList.Add(new MessageItem("Il File Excel non contiente nessun Foglio di Lavoro", -1, MessageType.Error));
+                            return mFileDaImportare;
+                        }
 
                         CreaTabelleAppoggio(mFileDaImportare);
 
