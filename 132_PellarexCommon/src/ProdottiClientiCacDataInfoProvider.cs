@@ -31,7 +31,7 @@ namespace Pellarex.Common
             // DataUltimaOperazione.
             query.Append(@"SELECT MAGArticoliClienti.CodArt, MAGArticoliClienti.IDAnagrafica, UltSconto, CostoSped, QtaMin, MAGAnagraficaArticoli.CodUnMisBase, ArtCliente As ArtCliFor, ");
             query.Append(@"QtaUltVen As QtaUltimaOperazione, CodUnMis, ImpUltVen As ImportoUltimaOperazione, DataUltVen As DataUltimaOperazione, UltCodPag, CodUltDivisa, UltSconto, ");
-            query.Append(@"PercUltimoSconto1, PercUltimoSconto2, PercUltimoSconto3, PercUltimoSconto4, ScontoAValore, GestisciMultipli ");
+            query.Append(@"PercUltimoSconto1, PercUltimoSconto2, PercUltimoSconto3, PercUltimoSconto4, UltScontoAValore, GestisciMultipli ");
             query.Append(@"FROM MAGArticoliClienti INNER JOIN MAGAnagraficaArticoli ON MAGArticoliClienti.CodArt = MAGAnagraficaArticoli.CodArt ");
             query.Append(@"INNER JOIN STDAnagrafiche ON MAGArticoliClienti.IdAnagrafica = STDAnagrafiche.IdAnagrafica ");
             query.Append(@"WHERE MAGArticoliClienti.ArtCliente = @codArtCliFor AND STDAnagrafiche.IdAnagrafica = @idAnagrafica ");
