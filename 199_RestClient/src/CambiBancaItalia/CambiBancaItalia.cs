@@ -40,7 +40,7 @@ namespace CambiBancaItalia
             if (!int.TryParse(idCloudText, out idCloud))
             {
                 System.IO.File.WriteAllText(pathLogText, DateTime.Now + " - Il valore di idCloud deve essere numerico");
-                Environment.Exit(0);
+                Environment.Exit(300);
             }
 
             RestClient.LoginInfo loginInfo = new RestClient.LoginInfo();
