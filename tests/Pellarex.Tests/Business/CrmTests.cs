@@ -217,6 +217,19 @@ namespace Pellarex.Tests.Business
         }
 
         [Fact]
+        public void A_depreciation_period_across_two_years_gets_the_share_of_its_twelve_months()
+        {
+            var ammortamenti = new AmmortamentiEntity();
+            ammortamenti.SetParametriConsolidati(new ParametriAziendaConsolidati { IsValid = true, ValutaBase = new ValutaAzienda("EUR") });
+            var riga = new Pellarex.Entity.RigaAmmortamenti { InizioPeriodo = new DateTime(2023, 7, 1), FinePeriodo = new DateTime(2024, 6, 30), CostoStorico = 1000, AliquotaAmmortamento = 20 };
+
+            ammortamenti.CalcolaQuote(riga, 1000);
+
+            Assert.Equal(200m, riga.QuotaAnnuale);
+            Assert.Equal(200m, riga.QuotaPeriodo);
+        }
+
+        [Fact]
         public void A_shareholding_in_a_foreign_currency_is_refused_without_fixing_and_with_rows_missing_company_causal_or_account()
         {
             using (new ServerUserContext("mario"))

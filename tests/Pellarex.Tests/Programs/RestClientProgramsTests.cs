@@ -83,6 +83,14 @@ namespace Pellarex.Tests.Programs
                 code = runner.Run("CambiBancaItalia", null, "127.0.0.1:" + FakeAppServer.FreePort(), "DBY", "u", "p", "3");
                 Assert.Equal(ProgramRunner.ExitCode(300), code);
                 Assert.NotEmpty(runner.ReadFile("ServerFiles", "Log", "CambiBancaItalia.txt"));
+
+                code = runner.Run("DatiAnalisiFinanziaria", null, "127.0.0.1:1", "DBX", "u", "p", "abc", "true", "true", "true", "true", "true", "true");
+                Assert.Equal(ProgramRunner.ExitCode(300), code);
+                Assert.Contains("deve essere numerico", runner.ReadFile("ServerFiles", "Log", "DatiAnalisiFinanziaria.txt"));
+
+                code = runner.Run("CambiBancaItalia", null, "127.0.0.1:1", "DBY", "u", "p", "abc");
+                Assert.Equal(ProgramRunner.ExitCode(300), code);
+                Assert.Contains("deve essere numerico", runner.ReadFile("ServerFiles", "Log", "CambiBancaItalia.txt"));
             }
         }
     }
