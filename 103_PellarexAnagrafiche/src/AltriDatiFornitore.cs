@@ -255,9 +255,9 @@ namespace Pellarex.Anagrafiche
             {
                 if (mContoAnaliticaCommesseAcquisti != value)
                 {
-                    RaiseNotifyPropertyChanging("ContoAnaliticaCommesseAcquisti");
+                    RaiseNotifyPropertyChanging("ContoAnaliticaCommesseAcquistiDefault");
                     mContoAnaliticaCommesseAcquisti = value;
-                    RaiseNotifyPropertyChanged("ContoAnaliticaCommesseAcquisti");
+                    RaiseNotifyPropertyChanged("ContoAnaliticaCommesseAcquistiDefault");
                 }
             }
         }
@@ -350,9 +350,9 @@ namespace Pellarex.Anagrafiche
             {
                 if (mControvaloreIntra != value)
                 {
-                    RaiseNotifyPropertyChanging("ControvaloreIntra");
+                    RaiseNotifyPropertyChanging("ControValoreIntra");
                     mControvaloreIntra = value;
-                    RaiseNotifyPropertyChanged("ControvaloreIntra");
+                    RaiseNotifyPropertyChanged("ControValoreIntra");
                 }
             }
         }

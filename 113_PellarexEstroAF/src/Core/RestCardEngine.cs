@@ -172,7 +172,7 @@ namespace Pellarex.EstroAF.Core
                 RestLog myIc = ic as RestLog;
                 if (myIc != null)
                 {
-                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -330,7 +330,7 @@ namespace Pellarex.EstroAF.Core
                 RestLog myIc = ic as RestLog;
                 if (myIc != null)
                 {
-                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -395,7 +395,7 @@ namespace Pellarex.EstroAF.Core
                 RestLog myIc = ic as RestLog;
                 if (myIc != null)
                 {
-                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", itemName, Guid.NewGuid())));
+                    myIc.SaveToFile(Path.Combine(ConfigurationManager.AppSettings["RestLogLocation"], String.Format("{0}_{1}.txt", string.Join("_", (itemName ?? string.Empty).Split(Path.GetInvalidFileNameChars())), Guid.NewGuid())));
                 }
             }
         }
@@ -1056,9 +1056,14 @@ namespace Pellarex.EstroAF.Core
 
         private void SkipSubObject(JsonTextReader reader)
         {
+            int depth = 1;
             while (reader.Read())
             {
-                if (reader.TokenType == JsonToken.EndObject)
+                if (reader.TokenType == JsonToken.StartObject)
+                {
+                    depth++;
+                }
+                else if (reader.TokenType == JsonToken.EndObject && --depth == 0)
                 {
                     break;
                 }
@@ -1220,7 +1225,7 @@ namespace Pellarex.EstroAF.Core
                                 orderedSlaveName.Add(cardProp.SlaveName);
                             }
                         }
-                        else
+                        else if (json[cardProp.SlaveName] is JObject)
                         {
                             var ordered = SortSlave11(json, configProps, cardProp);
                             ret.Add(cardProp.SlaveName, ordered);
@@ -1294,6 +1299,10 @@ namespace Pellarex.EstroAF.Core
             foreach (string autoSlaveName in autoSlaves1N.Keys)
             {
                 var autoSlaveJson = AutoSlaves1N.Property(autoSlaveName);
+                if (autoSlaveJson == null)
+                {
+                    continue;
+                }
 
                 ObservableSlave1N<AutoCardRowEntity> autoSlave1N = autoSlaves1N[autoSlaveName];
 

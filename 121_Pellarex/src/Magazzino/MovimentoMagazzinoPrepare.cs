@@ -266,7 +266,7 @@ namespace Pellarex.Magazzino
                                 importoImposta = importoImposta - impostaIndetraibile - impostaCosto;
                             }
                         }
-                        newRowDoc.ValoreUnitario = mDocumentoOperativoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario - importoImposta);
+                        newRowDoc.ValoreUnitario = mDocumentoOperativoEntity.CambioDocumentoEDI.ControValoreUnitarioVB(riga.ValoreUnitario) - importoImposta;
                     }
                     else
                     {
@@ -916,7 +916,7 @@ namespace Pellarex.Magazzino
                                 if (mMovimentoMagazzinoAvanzamentoOrdineProduzione.TipoAvanzamento == TipoAvanzamento.Prelievo)
                                 {
                                     newRowDetaglioEvasione.QtaDettaglio = newRowDetaglioDoc.QtaDettaglio;
-                                    newRowDetaglioEvasione.QtaDettaglioBase = newRowDetaglioDoc.QtaDettaglio;
+                                    newRowDetaglioEvasione.QtaDettaglioBase = newRowDetaglioDoc.QtaDettaglioBase;
                                 }
                                 else
                                 {
