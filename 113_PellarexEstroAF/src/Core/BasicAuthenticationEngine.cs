@@ -19,9 +19,9 @@ namespace Pellarex.EstroAF.Core
         {
             try
             {
-                // Malformed base64 throws FormatException, which the catch below turns into 401.
                 if (headers.Authorization == null)
                     return new AuthenticationResult { Type = RestAuthentication.BasicAuth, StatusCode = HttpStatusCode.Unauthorized };
+                // Malformed base64 throws FormatException, which the catch below turns into 401.
                 var auth64 = Convert.FromBase64String(headers.Authorization.Parameter);
                 var enc = (Encoding)Encoding.UTF8.Clone();
                 // Invalid UTF-8 bytes throw instead of being silently replaced.

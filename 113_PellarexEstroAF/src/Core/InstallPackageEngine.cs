@@ -134,11 +134,6 @@ namespace Pellarex.EstroAF.Core
 					message.MessageList.AddRange(checkResult);
 					return message;
 				}
-				if (checkResult.HasErrors)
-				{
-					message.MessageList.AddRange(checkResult);
-					return message;
-				}
 
 				// Ora possiamo aggiornare i files
 				MessageList fsUpdate = UpdateCustomization(tempFolder, entity);
