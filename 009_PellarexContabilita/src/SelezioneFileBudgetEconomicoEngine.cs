@@ -113,7 +113,8 @@ namespace Pellarex.Contabilita
 
             ExcelPackage excelFile = new ExcelPackage(fileurl);
             // Excel limits sheet names to 31 characters and rejects some characters such as / or
-            // ?, so the name is cut to that length and such characters are replaced. Example:
+            // ?, or a leading or trailing apostrophe, so the name is cut to that length, such
+            // characters are replaced and apostrophes at its ends dropped. Example:
             // budget 12 "Costi" gives "12-Costi".
             var ws = excelFile.Workbook.Worksheets.Add(NomeFoglio(Entity.IdBudget + "-" + Entity.Descrizione));
 
@@ -435,7 +436,7 @@ namespace Pellarex.Contabilita
                 nome = nome.Replace(c, '_');
             }
 
-            return nome.Length > 31 ? nome.Substring(0, 31) : nome;
+            return (nome.Length > 31 ? nome.Substring(0, 31) : nome).Trim('\'');
         }
 
         /// <summary>

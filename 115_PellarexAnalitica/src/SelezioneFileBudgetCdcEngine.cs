@@ -123,9 +123,9 @@ namespace Pellarex.Analitica
 			var filePath = TempFileHelper.GetTempFileName(".xlsx");
 			var file = new FileInfo(filePath);
 			var xls = new ExcelPackage(file);
-			// The sheet is named after the budget code and description joined by "-". A leading or
-			// trailing apostrophe, which EPPlus refuses in a sheet name, is dropped.
-			ExcelWorksheet ws = xls.Workbook.Worksheets.Add((this.Entity.CodBudget + "-" + this.Entity.Descrizione).Trim('\''));
+			// The sheet is named after the budget code and description joined by "-", adapted to
+			// the characters and length Excel allows in sheet names.
+			ExcelWorksheet ws = xls.Workbook.Worksheets.Add(NomeFoglio(this.Entity.CodBudget + "-" + this.Entity.Descrizione));
 
 			// Row 1 holds the headers and data starts on row 2.
 			var row = 1;
@@ -241,6 +241,15 @@ namespace Pellarex.Analitica
 			result.Data.Add("FileExcelExport", SerializeHelper.DataContractSerialize(binaryResultEntity, false));
 
 			return result;
+		}
+
+		private static string NomeFoglio(string nome)
+		{
+			foreach (var c in new[] { ':', '\\', '/', '?', '*', '[', ']' })
+			{
+				nome = nome.Replace(c, '_');
+			}
+			return (nome.Length > 31 ? nome.Substring(0, 31) : nome).Trim('\'');
 		}
 
 		private ResultEntity ImportaBudget()
