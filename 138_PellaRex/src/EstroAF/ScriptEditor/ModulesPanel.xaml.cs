@@ -42,6 +42,7 @@ namespace Pellarex.EstroAF.ScriptEditor
 
 			// Modules are read off the UI thread. The overlay covers the list until the results
 			// are set on the dispatcher.
+			var token = this.mCancellationTokenSource.Token;
 			ThreadPoolHelper.QueueUserWorkItem(() =>
 			{
 				var modules = this.mDAL.Read().Select(a => new ActiveModuleEntity { Name = a.Name, Checked = false }).ToList();
@@ -59,8 +60,8 @@ namespace Pellarex.EstroAF.ScriptEditor
 				{
 					this.lstModules.ItemsSource = this.mModules;
 					this.overlay.Visibility = Visibility.Hidden;
-				}, this.mCancellationTokenSource.Token);
-			}, this.mCancellationTokenSource.Token);
+				}, token);
+			}, token);
 		}
 
 		protected override void OnVisualParentChanged(DependencyObject oldParent)
