@@ -50,7 +50,7 @@ namespace Pellarex.EstroAF.ScriptEditor
                 if (!entityTypeDictionary.Keys.Contains(propName))
                 {
                     // aggiunta properties
-                    entityProperties.Add(new EntityPropertyItem() { Name = propName, TableName = slaveTables[propName] });
+                    entityProperties.Add(new EntityPropertyItem() { Name = propName, TableName = slaveTables.ContainsKey(propName) ? slaveTables[propName] : slaveTables.First(a => a.Key.ToLower() == propName.ToLower()).Value });
 
                     // aggiunta type entita slave 
                     if (prop.PropertyType.IsClass && prop.PropertyType != typeof(string))
