@@ -96,12 +96,12 @@ namespace Pellarex.EstroAF.ScriptEditor
                  MethodInfo mi = mDesignType.GetMethod("GetDesignProperties");
                 var firstDesignItem = melneVoItems.First();
                 List<string> designProperties = (List<string>)mi.Invoke(firstDesignItem.Component, null);
-                 commonProps = GetProp(firstDesignItem.Component).Where(property => designProperties.Contains(property.Name));
+                 commonProps = GetProp(firstDesignItem.Component).Where(property => designProperties.Contains(property.Name)).ToList();
 
                 foreach (var item in melneVoItems.Skip(1))
                 {
                     designProperties = (List<string>)mi.Invoke(item.Component, null);
-                    var curProps = GetProp(item.Component).Where(property => designProperties.Contains(property.Name));
+                    var curProps = GetProp(item.Component).Where(property => designProperties.Contains(property.Name)).ToList();
                     commonProps = commonProps.Intersect(curProps);
                 }
             }
