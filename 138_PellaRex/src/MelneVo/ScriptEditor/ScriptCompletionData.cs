@@ -89,11 +89,11 @@ namespace Pellarex.EstroAF.ScriptEditor
         {
             DocumentLine documentLine = textArea.Document.GetLineByOffset(completionSegment.Offset);
 
-            Match m = Regex.Match(textArea.Document.GetText(completionSegment.Offset - 1, documentLine.EndOffset - completionSegment.Offset + 1), @",(?<pre>\s*)(?<middle>\w+)(?<post>\s*),", RegexOptions.IgnoreCase);
+            Match m = Regex.Match(textArea.Document.GetText(completionSegment.Offset - 1, documentLine.EndOffset - completionSegment.Offset + 1), @"^,(?<pre>\s*)(?<middle>\w+)(?<post>\s*),", RegexOptions.IgnoreCase);
             if (m.Success)
             {
                 string regexString = $@",{"".PadRight(m.Groups["pre"].Length, ' ')}{m.Groups["middle"].Value}{"".PadRight(m.Groups["post"].Length)},";
-                int ind = textArea.Document.IndexOf(regexString, completionSegment.Offset - 1, regexString.Length, StringComparison.OrdinalIgnoreCase);
+                int ind = completionSegment.Offset - 1 + m.Index;
                 textArea.Document.Replace(ind, regexString.Length - 1, ",");
                 textArea.Document.Replace(completionSegment, Text);
                 textArea.Caret.Offset++; 
@@ -137,10 +137,10 @@ namespace Pellarex.EstroAF.ScriptEditor
                 }
                 while (char.IsLetterOrDigit(c) && curOffset > 0);
 
-                if (curOffset == 0)
+                if (curOffset == 0 && char.IsLetterOrDigit(c))
                 {
                     offset = 0;
-                    textArea.Document.Replace(offset, completionSegment.Length + 1, Text, OffsetChangeMappingType.RemoveAndInsert);
+                    textArea.Document.Replace(offset, completionSegment.EndOffset, Text, OffsetChangeMappingType.RemoveAndInsert);
                 }
                 else
                 {
