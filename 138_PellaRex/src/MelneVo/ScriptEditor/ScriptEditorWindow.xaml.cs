@@ -132,7 +132,7 @@ namespace Pellarex.EstroAF.ScriptEditor
                 this.mItemName = config.ItemName;
                 this.mEntity = entity;
                 // A null list becomes empty, so counts and comparisons never see null.
-                this.mActiveModules = userDefinition.Config.Modules ?? new List<string>();
+                this.mActiveModules = new List<string>(userDefinition.Config.Modules ?? new List<string>());
 
                 this.mScriptFieldParameters = userDefinition.Config.ScriptFieldParameters;
                 ScriptPanelHelper.ActivateSyntax(this.textEditor);
@@ -219,8 +219,8 @@ namespace Pellarex.EstroAF.ScriptEditor
 
                 this.Title = "ScriptEditor - " + this.mItemName;
 
-                // entity must implement IEntityVBScript; the cast throws otherwise.
-                var accountMethodList = ((IEntityVBScript)entity).GetAccountMethod();
+                // A non-null entity must implement IEntityVBScript; the cast throws otherwise.
+                var accountMethodList = entity == null ? null : ((IEntityVBScript)entity).GetAccountMethod();
                 this.LoadSnippetTree(accountMethodList);
 
                 this.btnModules.IsEnabled = true;
@@ -675,13 +675,13 @@ namespace Pellarex.EstroAF.ScriptEditor
 
             if (e.Key == Key.F)
             {
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                if ((Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)) && !(Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift)))
                 {
                     this.OpenSearchText();
                 }
             }
 
-            // With Shift also held, both Ctrl+F blocks run, and this one asks for the replace
+            // With Shift also held, only this Ctrl+F block runs, and it asks for the replace
             // field.
             if (e.Key == Key.F)
             {
@@ -1310,6 +1310,7 @@ namespace Pellarex.EstroAF.ScriptEditor
                     // prompt.
                     this.mLastSavedScriptContent = textEditor.Text;
                     this.mLastIsEnabled = this.cbxScriptEnabled.IsChecked;
+                    this.mInitialUserDefinition.Config.Modules = new List<string>(this.mActiveModules);
                     // Index 0 is the Script tab. The last index is the Help tab, whose content is
                     // not a PanelDesigner, so the cast skips it. With four tabs, Range(1, 3)
                     // visits 1, 2 and 3.
@@ -1326,7 +1327,8 @@ namespace Pellarex.EstroAF.ScriptEditor
                         }
                     }
 
-                    this.InitPropertyComboBox();
+                    if (this.mEntity != null)
+                        this.InitPropertyComboBox();
 
                 });
                 // Close runs only after the baseline reset above has finished on the UI thread.
