@@ -34,6 +34,11 @@ namespace ICSharpCode.AvalonEdit.Editing
             get { return Length == 0; }
         }
 
+        public ISegment SurroundingSegment
+        {
+            get { return new Segment(StartOffset, Length); }
+        }
+
         public TextViewPosition StartPosition
         {
             get { return new TextViewPosition(mTextArea.Document.GetLocation(StartOffset)); }
@@ -53,6 +58,24 @@ namespace ICSharpCode.AvalonEdit.Editing
         {
             mTextArea.Document.Replace(StartOffset, Length, newText ?? string.Empty);
             mTextArea.Owner.Select(StartOffset + (newText ?? string.Empty).Length, 0);
+        }
+
+        class Segment : ISegment
+        {
+            public Segment(int offset, int length)
+            {
+                Offset = offset;
+                Length = length;
+            }
+
+            public int Offset { get; private set; }
+
+            public int Length { get; private set; }
+
+            public int EndOffset
+            {
+                get { return Offset + Length; }
+            }
         }
     }
 }

@@ -114,7 +114,9 @@ namespace Pellarex.EstroAF.ScriptEditor
                 SearchText(tbxSearch.Text);
                 if (TextEditor.TextArea.Selection.Length>0)
                 {
+                    int replaceStart = TextEditor.TextArea.Selection.SurroundingSegment.Offset;
                     TextEditor.TextArea.Selection.ReplaceSelectionWithText(tbxReplace.Text);
+                    StartIndex = replaceStart + tbxReplace.Text.Length;
                 }
             }
         }
@@ -123,14 +125,22 @@ namespace Pellarex.EstroAF.ScriptEditor
         {
             if (tbxSearch.Text.Length > 0 && tbxReplace.Text.Length > 0)
             {
-                // The loop ends when SearchText resets StartIndex to 0 after a miss.
+                // The loop ends when SearchText resets StartIndex to 0 after a miss, or when the
+                // search wraps back to the start of the document.
                 StartIndex = 0;
+                mEndOfLineReached = false;
                 do
                 {
                     SearchText(tbxSearch.Text);
+                    if (mEndOfLineReached || StartIndex == 0)
+                    {
+                        break;
+                    }
                     if (TextEditor.TextArea.Selection.Length > 0)
                     {
+                        int replaceStart = TextEditor.TextArea.Selection.SurroundingSegment.Offset;
                         TextEditor.TextArea.Selection.ReplaceSelectionWithText(tbxReplace.Text);
+                        StartIndex = replaceStart + tbxReplace.Text.Length;
                     }
                 } while (StartIndex != 0);
             }
