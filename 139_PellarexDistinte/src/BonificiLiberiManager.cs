@@ -425,6 +425,11 @@ namespace Pellarex.Distinte
 		/// <param name="riga"></param>
 		private void OnDataSlaveChanged_Importo(DataSlaveChangedEventArgs e, RigaBonificiLiberi riga)
 		{
+			if (e.Property == nameof(RigaBonificiLiberi.ImportoVB))
+			{
+				Entity.TotaleVB += riga.ImportoVB - (decimal)e.OldValue;
+				return;
+			}
 			if ((decimal)e.OldValue != riga.Importo)
 			{
 				if (Entity.DocumentoInDivisa)
