@@ -354,6 +354,8 @@ namespace Pellarex.Distinte
         /// </summary>
         private void OnDataChanged_ImportoSelezionato(DataSlaveChangedEventArgs e, RigaTemporaneoDistinteEffettiDaContabilizzare riga)
         {
+            if (riga.IsSelected != TempTableColumnIsSelected.Selected)
+                return;
             //aggiungo importorighe
             Entity.TotaleRighe += riga.ImportoVB;
             if ((decimal)e.OldValue != 0)
