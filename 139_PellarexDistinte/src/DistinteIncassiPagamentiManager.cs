@@ -238,8 +238,8 @@ namespace Pellarex.Distinte
 
                         if (rigaSelezionata.Divisa == CurrentUserContext.DivisaBase(UserContext.Current))
                         {
+                            Entity.DifferenzaCambioValutaBase -= rigaSelezionata.DifferenzaCambioRiga;
                             rigaSelezionata.DifferenzaCambioRiga = 0;
-                            Entity.DifferenzaCambioValutaBase = 0;
                         }
                         else
                         {
@@ -370,6 +370,7 @@ namespace Pellarex.Distinte
 
                         decimal oldTotaleRiga = rigaSelezionata.ImportoIncassatoPagato;
                         decimal oldTotaleRigaVB = 0;
+                        decimal oldArrotondamentoVB = rigaSelezionata.ArrotondamentoVB;
 
                         if (rigaSelezionata.Divisa == CurrentUserContext.DivisaBase(UserContext.Current))
                         {
@@ -414,11 +415,11 @@ namespace Pellarex.Distinte
 
                         if (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti)
                         {
-                            Entity.ArrotondamentoValutaBase += rigaSelezionata.ArrotondamentoVB - (decimal)e.OldValue;
+                            Entity.ArrotondamentoValutaBase += rigaSelezionata.ArrotondamentoVB - oldArrotondamentoVB;
                         }
                         else
                         {
-                            Entity.ArrotondamentoValutaBase -= rigaSelezionata.ArrotondamentoVB - (decimal)e.OldValue;
+                            Entity.ArrotondamentoValutaBase -= rigaSelezionata.ArrotondamentoVB - oldArrotondamentoVB;
                         }
 
                         Entity.Totale += diffTotaleDistinta;
@@ -985,10 +986,12 @@ namespace Pellarex.Distinte
                 // The amount removed matches the row's net balance: the INPS and INAIL two thirds
                 // are added back before the full amounts are taken off. Example: closing 1000,
                 // IRPEF 200, INPS 300 gives 1000 + 200 - 200 - 300 = 700.
+                decimal oldRate = Entity.Rate;
+                decimal oldTotale = Entity.Totale;
                 Entity.Rate -= (scadenzaDettDistp.ImportoChiusura + Entity.CambioDistintaEDI.ValutaDocumento.Arrotonda(scadenzaDettDistp.ImportoInps * 2 / 3) + Entity.CambioDistintaEDI.ValutaDocumento.Arrotonda(scadenzaDettDistp.ImportoInail * 2 / 3) - scadenzaDettDistp.ImportoIrpef - scadenzaDettDistp.EnasarcoPercipienti - scadenzaDettDistp.ImportoInps - scadenzaDettDistp.ImportoInail);
-                Entity.RateVB = Entity.CambioDistintaEDI.ControvaloreVB(Entity.Rate);
+                Entity.RateVB = Entity.DivisaSuRighe ? Entity.RateVB - (oldRate - Entity.Rate) : Entity.CambioDistintaEDI.ControvaloreVB(Entity.Rate);
                 Entity.Totale -= (scadenzaDettDistp.ImportoIncassatoPagato + Entity.CambioDistintaEDI.ValutaDocumento.Arrotonda(scadenzaDettDistp.ImportoInps * 2 / 3) + Entity.CambioDistintaEDI.ValutaDocumento.Arrotonda(scadenzaDettDistp.ImportoInail * 2 / 3) - scadenzaDettDistp.ImportoIrpef - scadenzaDettDistp.EnasarcoPercipienti - scadenzaDettDistp.ImportoInps - scadenzaDettDistp.ImportoInail);
-                Entity.TotaleVB = Entity.CambioDistintaEDI.ControvaloreVB(Entity.Totale);
+                Entity.TotaleVB = Entity.DivisaSuRighe ? Entity.TotaleVB - (oldTotale - Entity.Totale) : Entity.CambioDistintaEDI.ControvaloreVB(Entity.Totale);
             }
 
             // The row's rounding is reversed with the same sign convention used when it was added:
