@@ -137,7 +137,7 @@ namespace Pellarex.Distinte
                     }
                     break;
                 case "LastPhase":
-                    if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
+                    if ((Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty) && Entity.FileDaScrivere != null)
                     {
                         foreach (var file in Entity.FileDaScrivere)
                         {
