@@ -96,8 +96,6 @@ namespace Pellarex.Distinte
         /// <param name="e"></param>
         protected override void OnDataChanged(DataChangedEventArgs e)
         {
-            // ScadenziarioEffettiManager overrides this method without calling it, so these
-            // description copies do not run on that form.
             switch (e.Property)
             {
                 case "IdAnagrafica":

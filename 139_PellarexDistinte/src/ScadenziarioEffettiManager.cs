@@ -66,8 +66,9 @@ namespace Pellarex.Distinte
         /// <param name="e"></param>
         protected override void OnDataChanged(DataChangedEventArgs e)
         {
-            // The base handler is not called, so client, bank and payment type descriptions are
-            // not copied on this form.
+            // The base handler fills the client, bank and payment type descriptions.
+            base.OnDataChanged(e);
+
             switch (e.Property)
             {
                 case "Emesso":
