@@ -210,7 +210,7 @@ namespace Pellarex.Operativi
         public static List<RigaDocumentoOperativoResult> GetContributoRAEE(this EDIAbstractFactoryBase instance, DocumentoOperativoEntity entity, RigaDocumentoOperativo riga)
         {
             var parametri = new GenerazioneRigheRaeeParamEntity();
-
+            parametri.Categoria = entity.Impostazioni.Categoria;
             parametri.DataCompetenza = entity.DataCompetenza;
             parametri.DataDocumento = entity.DataDocumento;
             parametri.DataRegistrazione = entity.DataRegistrazione;
