@@ -458,8 +458,9 @@ namespace Pellarex.Operativi
                 // and "0830" has no colon so it is reported too.
                 if (orario.Length > 1)
                 {
-                    if (Convert.ToInt32(orario[0]) > 24 || Convert.ToInt32(orario[1]) > 59 || Convert.ToInt32(orario[1]) < 0 ||
-                    Convert.ToInt32(orario[0]) < 0)
+                    int ore, minuti;
+                    if (!int.TryParse(orario[0], out ore) || !int.TryParse(orario[1], out minuti) ||
+                    ore > 24 || minuti > 59 || minuti < 0 || ore < 0)
                     {
                         messageList.Add(new MessageItem("Il formato dell'Ora Trasporto risulta errato", -1, CodaDocumento.OraTrasporto));
                     }
