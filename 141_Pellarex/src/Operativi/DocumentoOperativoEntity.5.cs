@@ -62,7 +62,7 @@ namespace Pellarex.Operativi
             // than in place of it.
             analiticaCDC.TotaleIndetraibileVBRigheDocumento = this.GetRigheDocumento<RigaDocumentoOperativo>().Sum(r => r.IndetraibileVB);
             // The flag is taken from the row whose ContoContabile sorts last.
-            analiticaCDC.UltimoContoGeneraAnalitica = this.GetRigheDocumento<RigaDocumentoOperativo>().OrderBy(r => r.ContoContabile).LastOrDefault().GeneraMovimentoAnaliticoCDC;
+            analiticaCDC.UltimoContoGeneraAnalitica = this.GetRigheDocumento<RigaDocumentoOperativo>().OrderBy(r => r.ContoContabile).Select(r => r.GeneraMovimentoAnaliticoCDC).LastOrDefault();
             analiticaCDC.ANASegueCOGE = this.Impostazioni.ParametriAziendaAnaliticaEDI.ANASegueCOGE;
             analiticaCDC.TipoDocumentoCollegato = this.TipoDocumentoCollegato;
 
@@ -276,9 +276,9 @@ namespace Pellarex.Operativi
             // and job-order fields take the defaults, and values the user already set are kept.
             if (!String.IsNullOrWhiteSpace(riga.CausaleAnalitica))
             {
-                // The generate flags come from causale, while the cleanup below tests causaleRiga.
-                causaleRigaGeneraCOM = causale.GeneraMovimentoCommessa;
-                causaleRigaGeneraCDC = causale.GeneraMovimentoCentroDiCosto;
+                // The generate flags come from causaleRiga, the same causale the cleanup below tests.
+                causaleRigaGeneraCOM = causaleRiga.GeneraMovimentoCommessa;
+                causaleRigaGeneraCDC = causaleRiga.GeneraMovimentoCentroDiCosto;
                 riga.Commessa = String.IsNullOrEmpty(riga.Commessa) ? analitica.Commessa : riga.Commessa;
                 riga.Sottocommessa = String.IsNullOrEmpty(riga.Sottocommessa) ? analitica.Sottocommessa : riga.Sottocommessa;
                 riga.CentroDiCosto = String.IsNullOrEmpty(riga.CentroDiCosto) ? analitica.CentroDiCosto : riga.CentroDiCosto;
