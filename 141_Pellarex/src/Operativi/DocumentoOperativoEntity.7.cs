@@ -480,10 +480,11 @@ namespace Pellarex.Operativi
             // text ending in a newline adds a final blank note.
             testo = testo.Replace("\r\n", "\n");
             String[] testi = testo.Split('\n');
+            Int32 posizioneRiga = 0;
             foreach (String testorecord in testi)
             {
                 riga = (RigaDocumentoOperativo)GetRigheDocumento<RigaDocumentoOperativo>().CreateRow();
-                // Here a zero counter passes 1 for every line and returns 0. With a nonzero
+                // Here a zero counter passes 1, 2, 3 in line order and returns 0. With a nonzero
                 // counter, the incremented value is passed when the document holds no more rows
                 // than the counter. Otherwise the current value is passed and then incremented,
                 // e.g. 3 over ten rows passes 3, 4, 5 for three lines and returns 6.
@@ -491,7 +492,7 @@ namespace Pellarex.Operativi
                 {
                     if (numeroRigaCorrente == 0)
                     {
-                        GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, 1);
+                        GetRigheDocumento<RigaDocumentoOperativo>().Add(riga, ++posizioneRiga);
                     }
                     else
                     {
