@@ -560,7 +560,7 @@ namespace Pellarex.Operativi
                         CodaDocumento.Network = controparteResult.Network;
                     }
 
-                    if(CodaDocumento.AddebitaSpeseSpedizione && !CodaDocumento.UsaCategorieCostoTrasporto)
+                    if(controparteResult.AddebitaSpeseSpedizione && !controparteResult.UsaCategorieCostoTrasporto)
                         SetSpeseTrasporto(controparteResult.SpeseVettore1, controparteResult.SpeseVettore2, controparteResult.SpeseVettore3);
 
                     CodaDocumento.AddebitaSpeseIncasso = controparteResult.AddebitaSpeseIncasso;
@@ -658,7 +658,7 @@ namespace Pellarex.Operativi
             // Adds the expected cost of every transport row, not only the ones just updated.
             CodaDocumento.SpeseSpedizione = speseTrasporto + 
                                             RigheServiziTrasporto.Sum(p => p.CostoAtteso);
-            CodaDocumento.SpeseSpedizioneVB = CambioDocumentoEDI.ControvaloreVB(CodaDocumento.SpeseSpedizioneVB);
+            CodaDocumento.SpeseSpedizioneVB = CambioDocumentoEDI.ControvaloreVB(CodaDocumento.SpeseSpedizione);
         }
 
         /// <summary>
