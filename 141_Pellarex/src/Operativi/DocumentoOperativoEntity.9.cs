@@ -481,7 +481,7 @@ namespace Pellarex.Operativi
             #region [==================== Inserimento RAEE esplose ====================]
             if (ProprietaEDI.EsplosioneAutomaticaRAEE == true && !String.IsNullOrWhiteSpace(riga.Articolo) && rigaDocumentoResult.ContributiRaee != null)
             {
-                numeroRigaCorrente = SetRigheContributiRAEE(rigaDocumentoResult.ContributiRaee);
+                numeroRigaCorrente = SetRigheContributiRAEE(rigaDocumentoResult.ContributiRaee, riga);
             }
             #endregion
 
