@@ -204,9 +204,9 @@ namespace Pellarex.Operativi
 			{
 				if ( this.mTotDocumento != value )
 				{
-					this.RaiseNotifyPropertyChanging ( "TotDocumentoVB" );
+					this.RaiseNotifyPropertyChanging ( "TotDocumento" );
 					this.mTotDocumento = value;
-					this.RaiseNotifyPropertyChanged ( "TotDocumentoVB" );
+					this.RaiseNotifyPropertyChanged ( "TotDocumento" );
 				}
 			}
 		}
