@@ -201,8 +201,8 @@ namespace Pellarex.Operativi
             get
             {
                 System.Text.StringBuilder lStringBuilder = new System.Text.StringBuilder();
-                // RiempiLabel runs only while both descriptions are null. An override must set
-                // both, because the next line reads their Text.
+                // RiempiLabel runs only while both descriptions are null. A description left
+                // null is shown as empty text.
                 if (mDescrizioneDocumentoPartenza == null && mDescrizioneDocumentoDestinazione == null)
                 {
                     RiempiLabel();
@@ -210,7 +210,9 @@ namespace Pellarex.Operativi
 
                 // For example, source "offerta" and destination "ordine" give "Continuando verrà
                 // convertira offerta in ordine, ...".
-                lStringBuilder.AppendFormat(this.mDescrizioneGenerica.Text, mDescrizioneDocumentoPartenza.Text, mDescrizioneDocumentoDestinazione.Text);
+                lStringBuilder.AppendFormat(this.mDescrizioneGenerica.Text,
+                    mDescrizioneDocumentoPartenza == null ? null : mDescrizioneDocumentoPartenza.Text,
+                    mDescrizioneDocumentoDestinazione == null ? null : mDescrizioneDocumentoDestinazione.Text);
                 return lStringBuilder.ToString();
             }
             set
