@@ -133,10 +133,11 @@ namespace Pellarex.Analitica
             //Se si tratta di elaborazione infrannuale, il periodo al deve corrispondere all'ultimo giorno del mese
             if (Infrannuale)
             {
-                // The error needs both end dates off month-end. With EC ending 31 March and EP on
-                // 15 March no message is added, while 15 and 20 March add one.
-                if (DataCompetenzaECAl != Common.DateUtility.UltimoGiornoMese(DataCompetenzaECAl)
-                    && DataCompetenzaEPAl != Common.DateUtility.UltimoGiornoMese(DataCompetenzaEPAl))
+                // The error is added when either end date is off month-end. With EC ending 31 March and EP on
+                // 15 March a message is added, as with 15 and 20 March. An unset EC end (the simple
+                // balance clears it) is not checked.
+                if ((!DBHelper.IsNullDate(DataCompetenzaECAl) && DataCompetenzaECAl != Common.DateUtility.UltimoGiornoMese(DataCompetenzaECAl))
+                    || DataCompetenzaEPAl != Common.DateUtility.UltimoGiornoMese(DataCompetenzaEPAl))
                 {
                     // Bound to the DataAl field with Error severity.
                     messageList.Add(new MessageItem("In caso di elaborazione infrannuale il periodo di competenza finale deve corrispondere all'ultimo giorno del mese", -1, MessageType.Error, "DataAl"));
