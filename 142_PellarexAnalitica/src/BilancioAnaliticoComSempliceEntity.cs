@@ -9,6 +9,7 @@ namespace Pellarex.Analitica
     /// Simple job-order balance. It adds only the detailed-print switch to the job filters of the
     /// base.
     /// </summary>
+    [DataContract]
     public class BilancioAnaliticoComSempliceEntity : BilancioAnaliticoComEntity
     {
     	bool mStampaDettagliata;
