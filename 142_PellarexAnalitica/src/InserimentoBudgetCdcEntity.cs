@@ -11,6 +11,7 @@ namespace Pellarex.Analitica
     /// </summary>
    
 
+    [DataContract]
     public class InserimentoBudgetCdcEntity : AbstractModalEntity
     {
         #region Private properties
