@@ -300,8 +300,8 @@ namespace Pellarex.Analitica
 			int count = RigheMovimentoAnalitico.Count();
 
 			// When all amounts are zero there is nothing to distribute, and this includes an empty
-			// list. Percentages are then left as they are.
-			if (RigheMovimentoAnalitico.Sum(r => r.CostoVB + r.RicavoVB) == 0)
+			// list. The same holds for a zero header total. Percentages are then left as they are.
+			if (RigheMovimentoAnalitico.Sum(r => r.CostoVB + r.RicavoVB) == 0 || TotMovimento == 0)
 				return;
 
 			decimal partialSum = 100;
