@@ -189,18 +189,18 @@ namespace Pellarex.Analitica
         }
 
         /// <summary>
-        /// Orders by CodTree with String.CompareTo, which is culture-sensitive rather than ordinal.
+        /// Orders by CodTree with String.Compare, which is culture-sensitive rather than ordinal.
         /// Equal codes return 0 from either branch.
         /// </summary>
         public int CompareTo(RigaBudgetCdcTree other)
         {
             if (this.CodTree == other.CodTree)
             {
-                return other.CodTree.CompareTo(this.CodTree);
+                return String.Compare(other.CodTree, this.CodTree);
             }
             else
             {
-                return this.CodTree.CompareTo(other.CodTree);
+                return String.Compare(this.CodTree, other.CodTree);
             }
         }
 
