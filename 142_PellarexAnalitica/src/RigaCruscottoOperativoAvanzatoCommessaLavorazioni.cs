@@ -342,6 +342,7 @@ namespace Pellarex.Analitica
 
 		}
 
+        [DataMember]
         [Column(Name = "QtaDaLavorare")]
         public decimal QtaDaLavorare
         {
