@@ -112,9 +112,9 @@ namespace Pellarex.Analitica
 			{
 				if (this.mDataPrevistaConsegna != value)
 				{
-					this.RaiseNotifyPropertyChanging("DataPresConsegna");
+					this.RaiseNotifyPropertyChanging("DataPrevistaConsegna");
 					this.mDataPrevistaConsegna = value;
-					this.RaiseNotifyPropertyChanged("DataPresConsegna");
+					this.RaiseNotifyPropertyChanged("DataPrevistaConsegna");
 				}
 			}
 		}
