@@ -49,7 +49,6 @@ namespace Pellarex.EstroAF.Online
                             messages.Add(new MessageItem("Errore imprevisto", -1, MessageType.Error));
                             AppConfig.SaveServerError(nameof(OnlineGatewayJob), nameof(Run), idTenants.Error);
                         }
-                        callback?.Invoke(messages);
                     }
                 }
                 else
@@ -112,9 +111,9 @@ namespace Pellarex.EstroAF.Online
                         string tempFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "OnlineGateway");
 
                         List<OGFileToUpdate> lstFileToUpdate = GetOnlineGatewayFileList(onlineGatewayExe);
+                        DownloadOnlineGatewayFiles(lstFileToUpdate, tempFolder);
                         DeleteAndRenameOnlineGatewayFile(lstFileToUpdate, tempFolder);
                         KillAllOnlineGatewayProcess();
-                        DownloadOnlineGatewayFiles(lstFileToUpdate, tempFolder);
                         UpdateFileOnlineGateway(lstFileToUpdate, tempFolder);
                     }
 
@@ -601,6 +600,10 @@ namespace Pellarex.EstroAF.Online
             foreach (OGFileToUpdate item in lstFileToUpdate)
             {
                 var res = DownloadOnlineGatewayFileCore(item.FileName);
+                if (res == null)
+                {
+                    throw new InvalidOperationException("Contenuto non disponibile per il file " + item.FileName);
+                }
 
                 if (!Directory.Exists(tempFolder))
                 {
