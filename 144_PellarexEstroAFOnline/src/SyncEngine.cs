@@ -366,7 +366,6 @@ namespace Pellarex.EstroAF.Online
                                             dbSourceSyncLog.Error(String.Format("Lettura elenco tabelle da sincronizzare fallita:\n{0}", ExceptionHelper.ToString(webEx)));
                                             messages.Add(new MessageItem("Servizi Online: Lettura elenco tabelle da sincronizzare fallita:\n{0}", -1, MessageType.Error, ExceptionHelper.ToString(webEx)));
                                             ewhSyncData.Set();
-                                            ewh.Set();
                                         });
                                         ewhSyncData.WaitOne();
                                         ewhSyncData.Reset();
@@ -518,11 +517,16 @@ namespace Pellarex.EstroAF.Online
                                                     ewhSyncData.Set();
                                                 });
                                             }
+                                            else
+                                            {
+                                                ewhSyncData.Set();
+                                            }
                                         }
                                         catch (Exception)
                                         {
                                             // Non ho intenzione di sollevare eccezioni per il fallimento del salvataggio su archivio locale azure del log della sincronizzazione e disabilitare il salvataggio online.
                                             // La disabilitazione potrebbe determinare una mancanza di informazioni in caso di sincronizzazioni future, è preferibile riprovare tra x minuti e annotarsi eventuali problemi a leggere o scrivere nella cartella locale degli archivi documentali
+                                            ewhSyncData.Set();
                                         }
 
                                         ewhSyncData.WaitOne();
