@@ -345,8 +345,8 @@ namespace Pellarex.Agenti
                     distintaEnasarcoRiga.TipoAgente = item.TipoAgente;
                     distintaEnasarcoRiga.TipoMandato = item.TipoMandato;
 
-                    // This matches on the IdRiga of the newly created row, not on item.IdRiga.
-                    foreach (RigaSelezioneDistintaEnasarcoRigheQuote itemSlave in Slave.Where(p => { return p.IdRiga == distintaEnasarcoRiga.IdRiga; }))
+                    // This matches on item.IdRiga, the selected row the quotas belong to.
+                    foreach (RigaSelezioneDistintaEnasarcoRigheQuote itemSlave in Slave.Where(p => { return p.IdRiga == item.IdRiga; }))
                     {
                         DistinteEnasarcoRigaQuota distintaEnasarcoRigaQuota = new DistinteEnasarcoRigaQuota();
                         List<DistinteEnasarcoRigaQuota> ListaEnasarcoRigheQuote = new List<DistinteEnasarcoRigaQuota>();
@@ -356,7 +356,7 @@ namespace Pellarex.Agenti
                         distintaEnasarcoRigaQuota.ContributoMandante = itemSlave.ContributoMandante;
                         distintaEnasarcoRigaQuota.IdAnagrafica = itemSlave.IdAnagrafica;
                         distintaEnasarcoRigaQuota.PercQuota = itemSlave.PercQuota;
-                        distintaEnasarcoRigaQuota.IdRiga = itemSlave.IdRiga;
+                        distintaEnasarcoRigaQuota.IdRiga = distintaEnasarcoRiga.IdRiga;
 
                         //Principalmente early bound intanto la distinta è sempre calcolata come single per agente
                         if (distintaEnasarcoRigaQuota.IdRigaQuota == 0 && distintaEnasarcoEntity.ATTEnasarcoRigheQuote.Where(p => { return p.IdRiga == distintaEnasarcoRigaQuota.IdRiga; }).ToList().Count > 0)
@@ -413,6 +413,7 @@ namespace Pellarex.Agenti
                     DB.RollbackTransaction();
 
                 AddNegativo(checkMessageList, distintaEnasarcoEntity);
+                throw;
             }
             finally
             {
