@@ -139,6 +139,7 @@ namespace Pellarex.Agenti
 
                 this.Refresh(this.Entity.SelezioneDocumentiFirr);
                 result.Data.Add(this.Entity.SelezioneDocumentiFirr);
+                return result;
             }
             return base.Action(actionName);
         }
@@ -301,6 +302,10 @@ namespace Pellarex.Agenti
                     }
                     AddPositivo(documentoFirrEntity);
                 }
+                else
+                {
+                    AddNegativo(messageList, Entity.Anno, Entity.DataDocumento);
+                }
                 Refresh(ttPositivo);
                 result.Data.Add(ttPositivo);
                 Refresh(ttNegativo);
@@ -315,6 +320,8 @@ namespace Pellarex.Agenti
                 if (db.IsConnectionOpened) db.RollbackTransaction();
                 messageList.Add(new MessageItem(ex.Message, -1));
                 AddNegativo(messageList, Entity.Anno, Entity.DataDocumento);
+                Refresh(ttNegativo);
+                result.Data[ttNegativo.Name] = ttNegativo;
             }
             finally
             {
