@@ -518,10 +518,10 @@ namespace Pellarex.Agenti
                 Refresh(result.Data.Get<TempTable>("Esito"));
 
                 db.ExecuteUpdate(rapportiKO, string.Format("SELECT * FROM {0}", result.Data.Get<TempTable1N>("EsitoNegativo").Master.TableName));
-                Refresh(result.Data.Get<TempTable>("Esito"));
+                Refresh(result.Data.Get<TempTable1N>("EsitoNegativo"));
 
                 db.ExecuteUpdate(errori, string.Format("SELECT * FROM {0}", result.Data.Get<TempTable1N>("EsitoNegativo").Slave.TableName));
-                Refresh(result.Data.Get<TempTable>("Esito"));
+                Refresh(result.Data.Get<TempTable1N>("EsitoNegativo"));
                 db.Close();
             }
         }
