@@ -8,6 +8,6 @@ namespace MirrorTableSync
         /// <summary>
         /// Command line argument for debug mode
         /// </summary>
-        public const string APP_DEBUGMODE = "/DEBUGMODE## ";
+        public const string APP_DEBUGMODE = "/DEBUGMODE";
     }
 }
