@@ -91,7 +91,7 @@ namespace MirrorTableSync.Engine
                         if(mDBSourceInErrors[dbSourceSlave] > DateTime.UtcNow.ToIt())
                         {
                             mLogEngine.SendLog($@"La sincronizzazione dell'azienda {dbSourceSlave} non verrà eseguita prima delle {mDBSourceInErrors[dbSourceSlave].ToString("HH:mm:ss")} perchè terminata con errore nelle precedenti esecuzioni", false);
-                            return;
+                            continue;
                         }
                         else
                             mDBSourceInErrors.Remove(dbSourceSlave);    //Tenta la sincro
@@ -336,7 +336,7 @@ namespace MirrorTableSync.Engine
                     this.mLogEngine.SendLog($"Rimozione dati dalla tabella {name}", false);
                     // The same parameter set serves every table; only Table changes.
                     parameters["Table"].Value = (object)name;
-                    List<DeletedRow> deletedRowList = dbMaster.ExecuteRead<List<DeletedRow>>("SELECT * FROM [SysMirrorTablesDeletes] where [tableName] = @Table and [execution] < @startDate", (DataParameters)parameters);
+                    List<DeletedRow> deletedRowList = dbMaster.ExecuteRead<List<DeletedRow>>("SELECT * FROM [SysMirrorTablesDeletes] where [tableName] = @Table and [execution] < @startDate and DBSourceSlave=@DBSourceSlave", (DataParameters)parameters);
                     int remaining = deletedRowList.Count;
                     int index = 0;
                     while (remaining > 0)
