@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.Graph
     {
         public static readonly DependencyProperty HotspotProperty =
             DependencyProperty.Register("Hotspot", typeof(Point), typeof(NodeConnector),
-                new PropertyMetadata(null));
+                new PropertyMetadata(new Point()));
         public Point Hotspot
         {
             get { return (Point)GetValue(HotspotProperty); }
