@@ -49,8 +49,9 @@ namespace Pellarex.EstroAF.Graph
             // Replays a LoadDetail request that arrived before the template was applied.
             if (mPendingNode != null)
             {
-                LoadDetail(mPendingNode);
+                DocumentGraphNode pendingNode = mPendingNode;
                 mPendingNode = null;
+                LoadDetail(pendingNode);
             }
 
         }
