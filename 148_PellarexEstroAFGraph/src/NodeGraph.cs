@@ -183,10 +183,13 @@ namespace Pellarex.EstroAF.Graph
         private void EnsureNodeSelection(DocumentGraphNode docNode) 
         {
             //Oggetto utilizzato come interfaccia per IGraph
-            mItemName = docNode.ItemName;
-            mDocumentType = docNode.DocType;
-            mDocId = docNode.DocId;
-            mRowId = docNode.RowId;
+            if (docNode != null)
+            {
+                mItemName = docNode.ItemName;
+                mDocumentType = docNode.DocType;
+                mDocId = docNode.DocId;
+                mRowId = docNode.RowId;
+            }
 
             if (DetailVisibility == Visibility.Visible)
             {
