@@ -188,7 +188,7 @@ namespace Pellarex.EstroAF.Graph
                 double scatterGraphMaxHeight = 0;
                 // mData stays null until ShowResult runs, so before that only the window-based
                 // size applies.
-                if (mData != null)
+                if (mData != null && mData.Count > 0)
                 {
                     scatterGraphMaxWidth = mData.Max(a => a.X); 
                     scatterGraphMaxHeight = mData.Max(a => a.Y);
@@ -270,6 +270,11 @@ namespace Pellarex.EstroAF.Graph
 
         void IZoomableGraph.AdaptToScreen()
         {
+            if (!mGraph.Items.Any())
+            {
+                return;
+            }
+
             Rect rec = DetermineAreaOfNodes();
 
             // Adds a margin of 1/40 of the graph size on each side; an 800x600 graph grows the
@@ -450,7 +455,7 @@ namespace Pellarex.EstroAF.Graph
                     this.Dispatcher.SafeInvoke(() =>
                     {
                         var levelCountMax = mGraph.Items.Cast<DocumentGraphNode>().GroupBy(a => a.Level).Select(a => new { Key = a.Key, Count = a.Count() })
-                            .Max(a => a.Count);
+                            .Max(a => (int?)a.Count);
 
                         SetContentSize(mParentWindow);
 
