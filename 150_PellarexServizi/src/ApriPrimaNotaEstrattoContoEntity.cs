@@ -59,9 +59,9 @@ namespace Pellarex.Servizi
                 // the same list never passes through this setter.
                 if (mRighePrimaNotaContabile != value)
                 {
-                    this.RaiseNotifyPropertyChanging("RigheEstrattoContoBanca");
+                    this.RaiseNotifyPropertyChanging("RighePrimaNotaContabile");
                     mRighePrimaNotaContabile = value;
-                    this.RaiseNotifyPropertyChanged("RigheEstrattoContoBanca");
+                    this.RaiseNotifyPropertyChanged("RighePrimaNotaContabile");
                 }
             }
         }
