@@ -580,7 +580,7 @@ namespace Pellarex.Servizi
         protected override void OnIsValid(FrameworkCore.MessageList messageList)
         {
             base.OnIsValid(messageList);
-            if (CurrentState == "Impostazioni")
+            if (CurrentState == "Filtri")
             {
                 // DateTime is a value type and cannot be null, so an unset date is detected
                 // through DBHelper.IsNullDate. Only the two registration dates are checked.
