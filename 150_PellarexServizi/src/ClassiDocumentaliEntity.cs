@@ -406,7 +406,7 @@ namespace Pellarex.Servizi
             // row position.
             rowValidations.Add(new RowValidation<RigaMetadati> { Predicate = a => a.IdTag == 0, Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il tipo di controllo", -1, MessageType.Error, pos)});
             // 7 is the control type the message calls ESCode. Only rows of that type need a Vista.
-            rowValidations.Add(new RowValidation<RigaMetadati> { Predicate = a => a.TipoControllo == 7 && a.Vista == string.Empty, Message = (row, pos) => new MessageItem("Riga: {0} - Per il tipo di controllo ESCode è necessario impostare una vista", -1, MessageType.Error, pos)});
+            rowValidations.Add(new RowValidation<RigaMetadati> { Predicate = a => a.TipoControllo == 7 && string.IsNullOrEmpty(a.Vista), Message = (row, pos) => new MessageItem("Riga: {0} - Per il tipo di controllo ESCode è necessario impostare una vista", -1, MessageType.Error, pos)});
             // These two rules apply only to a personal class that is not free. A class that is
             // both personal and free gets just the two rules above.
             if (ClassePersonale && !ClasseLibera)
