@@ -885,7 +885,7 @@ namespace Pellarex.Servizi
         {
             // Forwards the registry type of the ENASARCO account in place of the account object.
             AggiungiRigaContabilePercipienti(importoDare, importoDareVB, importoAvere, importoAvereVB, tipoRiga, conto, commento, divisa, cambioEDI,
-                                            partita, righe, idPrimaNota, 0, contoEnasarco.TipoAnagrafica);
+                                            partita, righe, idPrimaNota, idAnagrafica, contoEnasarco.TipoAnagrafica);
         }
 
         private void AggiungiRigaContabilePercipienti(decimal importoDare, decimal importoDareVB, decimal importoAvere, decimal importoAvereVB,
