@@ -327,6 +327,7 @@ namespace Pellarex.Servizi
         /// <summary>
         /// Esito negativo dell'aggiorna dati
         /// </summary>
+        [DataMemberAttribute()]
 		public TempTable1N EsitoNegativo
 		{
 			get
