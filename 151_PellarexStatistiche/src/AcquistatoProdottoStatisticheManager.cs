@@ -33,7 +33,7 @@ namespace Pellarex.Statistiche
             mServerCommand = CreateCommand<ReportCommand>();
 
             Anagrafica.ViewName = "AnagraficaFornitori";
-            Categoria.ViewName = "CategorieClienti";
+            Categoria.ViewName = "CategorieFornitori";
             AnnoConfronto.IsReadOnly = true;
         }
 
