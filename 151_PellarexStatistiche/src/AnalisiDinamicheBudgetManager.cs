@@ -132,7 +132,7 @@ namespace Pellarex.Statistiche
                 case "ExportXLS":
                     param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Salvataggio);
                     // The selection dialog depends on the family. A null or blank result means
-                    // nothing was chosen and leaves PercorsoFile untouched.
+                    // nothing was chosen and leaves PercorsoFile empty.
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.CicloAttivo ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
                     ControlloFile(result);
                     break;
@@ -216,6 +216,7 @@ namespace Pellarex.Statistiche
 
         private void ControlloFile(string result)
         {
+            Entity.PercorsoFile = string.Empty;
             if (result != null)
             {
                 string filepath = result;
