@@ -241,6 +241,7 @@ namespace Pellarex.Statistiche
 
         private void ControlloFile(string result)
         {
+            Entity.PercorsoFile = string.Empty;
             if (result != null)
             {
                 if (result is string fileName)
