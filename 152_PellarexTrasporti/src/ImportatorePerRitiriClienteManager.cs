@@ -123,7 +123,8 @@ namespace Pellarex.Trasporti
 
             // Order matters: entity values come from the document before the form and filters are
             // set, and the full view is shown last, which clears the rows grid.
-            this.AssegnaValoriEntity();
+            if (this.mDocumentoCommon != null)
+                this.AssegnaValoriEntity();
             this.Entity.Leads = false;
             this.ImpostaForm();
             this.ImpostaFiltri();
@@ -297,7 +298,8 @@ namespace Pellarex.Trasporti
         {
             // The counterparty filter always starts from the return document's counterparty, and
             // the field is read-only from OnInit.
-            this.Entity.Controparte = this.mDocumentoOperativo.IdAnagrafica;
+            if (this.mDocumentoOperativo != null)
+                this.Entity.Controparte = this.mDocumentoOperativo.IdAnagrafica;
             this.Entity.ConsideraNote = true;
             this.Entity.SoloRigheDaEvadere = true;
             this.Entity.AggiornaSoloRighe = false;
