@@ -101,7 +101,10 @@ namespace Pellarex.Trasporti
             // Start with an empty list so RigheDocumentoList is never null. AssegnaValoriEntity
             // replaces it only when the document already has rows.
             Entity.RigheDocumentoList = new System.Collections.Generic.List<RigaDocumentoFornitoreImportatore>();
-            AssegnaValoriEntity();
+            if (mDocumentoCommon != null)
+            {
+                AssegnaValoriEntity();
+            }
             Entity.Leads = false;
             ImpostaForm();
             // Filters come after the form setup and before the view switch. VisualizzaTutto then
@@ -286,7 +289,10 @@ namespace Pellarex.Trasporti
         private void ImpostaFiltri()
         {
             // The counterparty filter defaults to the supplier of the calling document.
-            Entity.Controparte = mDocumentoCommon.IdAnagrafica;
+            if (mDocumentoCommon != null)
+            {
+                Entity.Controparte = mDocumentoCommon.IdAnagrafica;
+            }
             Entity.ConsideraNote = true;
             Entity.SoloRigheDaEvadere = true;
             Entity.AggiornaSoloRighe = false;
