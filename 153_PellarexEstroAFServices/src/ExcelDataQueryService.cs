@@ -93,7 +93,7 @@ namespace Pellarex.EstroAF.Services
                 var dt = resultEntity.Data.Get<DataTable>("ExcelDataTable");
                 var excelexportEngine = new ExcelExportEngine();
 
-                string templateName = string.Empty;
+                string templateName = excelTemplateNameChecked;
                 switch (excelTemplateNameChecked)
                 {
                     case "EXCEL|ONLYDATA":
@@ -111,7 +111,7 @@ namespace Pellarex.EstroAF.Services
                 // configuration.
                 var excelResult = excelexportEngine.CreatePackageExcelDataQuery("ExportExcel", dt, CreateColumnDefinitions(dt.Columns)
                     , null, 0
-                    , excelTemplateNameChecked
+                    , templateName
                     );
 
                 // The result is built from the temporary file before the file is deleted, so the
