@@ -108,7 +108,7 @@ namespace Pellarex.EstroAF.Services
         {
             var eng = EngineFactory.CreateReport(itemName, null);
             var rep = (AbstractReportEntity)SerializeHelper.DataContractDeserialize(json);
-            return eng.DEReportViewerParams(rep, outputType);
+            return eng.DEReportDesignerParams(rep, outputType);
         }
         public void DEReportEndPrintAction(string itemName, string json)
         {
