@@ -194,7 +194,7 @@ namespace Pellarex.EstroAF.Services
                             dirPath = Path.Combine(extPath, "bin");
                             // relativeDir is only used by the log line below; dirPath decides
                             // inclusion.
-                            relativeDir = Path.Combine(extPath, "bin").Substring(setupDir.ToLower().Length);
+                            relativeDir = dirPath.ToLower().StartsWith(setupDir.ToLower()) ? dirPath.Substring(setupDir.Length) : dirPath;
                         }
                     }
                     LogHelper.Write("Directory da Includere: " + relativeDir, LogLevel.Detail);
