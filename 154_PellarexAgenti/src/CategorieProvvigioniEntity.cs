@@ -140,6 +140,14 @@ namespace Pellarex.Agenti
                         {
                             messageList.Add(new MessageItem("Intervallo non valido alla riga {0}", -1, "ScalaSconti.1", MessageType.Error, new string[] { (this.RigheScalaSconti.IndexOf(item) + 1).ToString() }));
                         }
+                        if (item.PercentualeScontoDa <= percentualePrecedente && this.RigheScalaSconti.IndexOf(item) != 0)
+                        {
+                            messageList.Add(new MessageItem("L'intervallo della riga {0} è sovrapposto all'intervallo della riga {1}\n", -1, MessageType.Error,
+                                new string[] {
+                                    (this.RigheScalaSconti.IndexOf(item) + 1).ToString(),
+                                    (this.RigheScalaSconti.IndexOf(item)).ToString()
+                                }));
+                        }
                         percentualePrecedente = item.PercentualeScontoA;
                     }
                     break;
