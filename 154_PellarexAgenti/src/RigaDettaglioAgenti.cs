@@ -302,18 +302,19 @@ namespace Pellarex.Agenti
             // new discount 50. scontoLordo is then -50, giving a base of 930 for the commission
             // percentage.
             decimal scontoLordo = default(decimal);
-            // When imponibileLordo is false, or the current discount is zero, the
-            // document-currency base gets no discount adjustment.
-            if (imponibileLordo == true && this.ImportoSconto != decimal.Zero)
+            decimal scontoLordoVB = default(decimal);
+            // When imponibileLordo is false, neither base gets a discount adjustment.
+            if (imponibileLordo == true)
             {
                 scontoLordo = this.oldImportoSconto - this.ImportoSconto;
+                scontoLordoVB = this.oldImportoScontoVB - this.ImportoScontoVB;
             }
             // With a zero percentage the existing commission amounts are left unchanged, not
             // reset.
             if (this.Provvigione != decimal.Zero)
             {
                 ImportoProvvigione = cambioDocumentoEDI.ValutaBase.CalcolaPercentuale(imponibile - importoConai + scontoLordo, Provvigione);
-                ImportoProvvigioneVB = cambioDocumentoEDI.ValutaBase.CalcolaPercentuale(imponibileVB - importoConaiVB + oldImportoScontoVB - this.ImportoScontoVB, Provvigione);
+                ImportoProvvigioneVB = cambioDocumentoEDI.ValutaBase.CalcolaPercentuale(imponibileVB - importoConaiVB + scontoLordoVB, Provvigione);
             }
         }
 
