@@ -110,9 +110,9 @@ namespace Pellarex.Servizi
                                     var codiceArticolo = Path.GetFileName(folder);
                                     foreach (string file in files)
                                     {
-                                        var estensione = Path.GetExtension(file);
-                                        // The extension match is case-sensitive, so "foto.JPG"
-                                        // gets the extension warning.
+                                        var estensione = Path.GetExtension(file).ToLowerInvariant();
+                                        // The extension match ignores case, so "foto.JPG"
+                                        // is accepted.
                                         if (estensione == ".png" || estensione == ".jpeg" || estensione == ".jpg")
                                         {
                                             ImmagineArticolo nuovaImmagine = new ImmagineArticolo();
