@@ -147,14 +147,13 @@ namespace Pellarex.Servizi
         }
 
         /// <summary>
-        /// Opening dates come from EsercizioSuccessivo of the closing year, not from the selected
-        /// opening year. The closing year must be set and have a successor before this runs.
+        /// Opening dates come from the DataInizio of the selected opening year.
         /// </summary>
         void OnDataChanged_EsercizioApertura()
         {
             this.Entity.EsercizioAperturaEDI = AlbeTorCommon.GetEsercizio(this.mServerCommand.AlbeTor, this.Entity.EsercizioApertura);
             
-            DateTime data = AlbeTorCommon.GetEsercizio(this.mServerCommand.AlbeTor, this.Entity.EsercizioChiusura).EsercizioSuccessivo.DataInizio;
+            DateTime data = this.Entity.EsercizioAperturaEDI.DataInizio;
             this.Entity.DataCompetenzaApertura = data;
             this.Entity.DataRegistrazioneApertura = data;
         }
