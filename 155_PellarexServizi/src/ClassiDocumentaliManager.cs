@@ -270,7 +270,7 @@ namespace Pellarex.Servizi {
                 // With SignBook off, the signer types go back to their defaults and the codes and
                 // the mail flag are cleared. Turning SignBook off therefore discards these
                 // settings.
-                this.AbilitaSignBook.IsReadOnly = true;
+                this.AbilitaSignBook.IsReadOnly = false;
                 this.CodFirmatarioSignBook.IsReadOnly = true;
                 this.Entity.TipoFirmaSignBook1 = Enum.TipoPraticaFirmatario1SignBook.Default;
                 this.Entity.CodFirmatarioSignBook1 = "";
