@@ -539,6 +539,8 @@ namespace Pellarex.Servizi
 			{
 				this.Entity.ImportoPlafond = result.Data.Get<decimal>("totRicalcolato");
 				this.Entity.ImportoResiduo = Entity.Importo - Entity.ImportoPlafond;
+				if (this.Entity.ImportoResiduo < 0)
+					this.Entity.ImportoResiduo = 0;
 
 				ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), result.MessageList);
 			}
