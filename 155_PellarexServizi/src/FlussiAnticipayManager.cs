@@ -93,6 +93,8 @@ namespace Pellarex.Servizi
             //invio file al server
             Entity.FileScadenzeBase64 = Convert.ToBase64String(fileBase64);
             ResultEntity res1 = this.mServerCommand.ExecuteAction("InvioFileScadenze", Entity);
+            if (res1 is null)
+              return;
 
             MessageList ml = new MessageList();
             // Every server message is shown as information, whatever its original type.
