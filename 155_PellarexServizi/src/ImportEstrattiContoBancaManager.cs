@@ -175,9 +175,9 @@ namespace Pellarex.Servizi
             {
                 try
                 {
-                    // The file is opened for writing and closed at once, with nothing written. A
-                    // missing, locked or read-only file throws here and becomes a message.
-                    using (FileStream file = new FileStream(Entity.NomeFile, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+                    // The file is opened for reading and closed at once, with nothing read. A
+                    // missing or locked file throws here and becomes a message.
+                    using (FileStream file = new FileStream(Entity.NomeFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                     }
                 }
