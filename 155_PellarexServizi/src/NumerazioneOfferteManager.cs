@@ -71,9 +71,8 @@ namespace Pellarex.Servizi
 
         protected override void OnAfterAction(string action)
         {
-            // Duplicate is not handled here, so it keeps whatever lock state the previous action
-            // left.
-            if (action == "Insert" || action == "Modify")
+            // Duplicate unlocks the key fields like Insert.
+            if (action == "Insert" || action == "Duplicate" || action == "Modify")
             {
                 this.AbilitaControlli(action);
             }
@@ -81,7 +80,7 @@ namespace Pellarex.Servizi
 
         private void AbilitaControlli(string action)
         {
-            if (action == "Insert")
+            if (action == "Insert" || action == "Duplicate")
             {
                 TipoOfferta.IsReadOnly = false;
                 CodClasse.IsReadOnly = false;
