@@ -253,7 +253,7 @@ namespace Pellarex.Servizi
 
         private void GestisciAbilitazioneSplitPayment()
         {
-            if(Entity.Anno >= 2015)
+            if(Entity.Anno >= 2015 && Entity.TipoRegistroIva == TipoRegistro.Vendite)
             {
                 SplitPayment.IsReadOnly = false;
             }
