@@ -1433,7 +1433,7 @@ namespace Pellarex.Servizi
                 {
                     // Removal strips the "NrRiga;" text of this line, so it relies on the
                     // trailing-semicolon format written on selection.
-                    rigaSchedaContabileBanca.RigheEstrattoCollegate = rigaSchedaContabileBanca.RigheEstrattoCollegate.Replace(rigaEstrattoConto.NrRiga + ";", string.Empty);
+                    rigaSchedaContabileBanca.RigheEstrattoCollegate = (";" + rigaSchedaContabileBanca.RigheEstrattoCollegate).Replace(";" + rigaEstrattoConto.NrRiga + ";", ";").Substring(1);
                     rigaEstrattoConto.ImportoDaRiconciliareVideo = rigaEstrattoConto.ImportoDaRiconciliare;
                     // When no link is left, both lines go back to NonRiconciliata and both
                     // previews show their full amounts again.
