@@ -149,6 +149,8 @@ namespace Pellarex.Servizi
 			// This can change TipoFamiglia, so the article check below must run after it.
 			this.ImpostaEstensione();
 
+			this.Estensione.HiddenValues.Clear();
+
 			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.FilePerArticoli)
 			{
 				this.Estensione.HiddenValues.Add((int)TipoEstensioneFileImportazione.Xls);
