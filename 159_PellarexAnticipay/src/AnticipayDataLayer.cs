@@ -200,7 +200,8 @@ namespace Pellarex.Anticipay
 					}
 					else
 					{
-						anagraficaArricchita.Messaggio = DecodificaMessaggioErrore((string)(objResult["MSG"]["ERRORDESC"]));
+						var msg = objResult["MSG"];
+						anagraficaArricchita.Messaggio = DecodificaMessaggioErrore(msg is JObject && msg["ERRORDESC"] != null ? (string)msg["ERRORDESC"] : msg.ToString());
 						anagraficaArricchita.Success = false;
 						anagraficheArricchite.Add(anagraficaArricchita);
 					}
