@@ -39,7 +39,7 @@ namespace Pellarex.Cespiti
 
             if (Parameters.FindByName("idPrimaNota") != null && Parameters.FindByName("idRigaPrimaNota") != null)
             {
-                SQLQuery.Append("WHERE IdPrimaNota = @idPrimaNota AND IdRigaPrimaNota = @idRigaPrimaNota");
+                SQLQuery.Append(Parameters.FindByName("codCespite") != null ? " AND " : "WHERE ").Append("IdPrimaNota = @idPrimaNota AND IdRigaPrimaNota = @idRigaPrimaNota");
             }
             
             CespitiInAmmortamento cespInAmm = dataDB.ExecuteRead<CespitiInAmmortamento>(SQLQuery.ToString(), Parameters);
