@@ -508,7 +508,11 @@ namespace Pellarex.Acquisti
             switch (action)
             {
                 case "DatiParcella":
-                    this.VerificaApriDatiParcella();
+                    MessageList messaggiParcella = this.VerificaApriDatiParcella();
+                    if (messaggiParcella.Count > 0)
+                    {
+                        return messaggiParcella;
+                    }
                     break;
                 case "ImportatoreOrdiniAFornitore":
                 case "ImportatoreDDTRicevuti":
