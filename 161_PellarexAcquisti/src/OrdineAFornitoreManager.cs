@@ -371,6 +371,7 @@ namespace Pellarex.Acquisti
 				{
 					if (i != 2 && i != 3) RigheDocumento_TipoRiga.HiddenValues.Add(i);
 				}
+				RigheDocumento_TipoRiga.HiddenValues.Add(9);
 			}
 			else
 			{
