@@ -333,7 +333,7 @@ namespace Pellarex.Acquisti
             // Rounds up to the next multiple of the supplier's minimum orderable quantity. For
             // example, a minimum of 6 and an entry of 14 gives a remainder of 2, so the result is
             // 14 + 6 - 2 = 18. Exact multiples and zero are returned unchanged.
-            if (qtaInserita % qtaMinima == 0 || qtaInserita == 0) return qtaInserita;
+            if (qtaMinima == 0 || qtaInserita % qtaMinima == 0 || qtaInserita == 0) return qtaInserita;
             decimal numRest = qtaInserita % qtaMinima;
             return qtaInserita + qtaMinima - numRest;
         }
