@@ -129,7 +129,7 @@ namespace Pellarex.Acquisti
                 case "CMDettagliMovimentazione":
                     // Movement details are offered only for rows with details, locations or
                     // variants.
-                    if (!riga.GestitoDettagliOrUbicazioni && !riga.GestitoVarianti)
+                    if (riga == null || (!riga.GestitoDettagliOrUbicazioni && !riga.GestitoVarianti))
                         return false;
                     break;
                 default:
@@ -1014,8 +1014,9 @@ namespace Pellarex.Acquisti
                 // The flag is set before the inputs are assigned. The index must be a valid entry
                 // of DatiModificabili. A null list loads nothing.
                 mLeggiDatiModificabili = true;
+                string classeNumerazione = Entity.DatiModificabili[index].ClasseNumerazione;
                 Entity.ProprietaInput = Entity.DatiModificabili[index].Proprieta;
-                Entity.ClasseNumerazioneInput = Entity.DatiModificabili[index].ClasseNumerazione;
+                Entity.ClasseNumerazioneInput = classeNumerazione;
                 Entity.DataDocumentoInput = Entity.DatiModificabili[index].DataDocumento;
                 Entity.DataRegistrazioneInput = Entity.DatiModificabili[index].DataRegistrazione;
                 Entity.DataPresuntaConsegnaRichiestaInput = Entity.DatiModificabili[index].DataPresuntaConsegnaRichiesta;
