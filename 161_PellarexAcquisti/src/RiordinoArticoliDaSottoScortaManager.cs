@@ -136,7 +136,7 @@ namespace Pellarex.Acquisti
 			
 			
 			int posCurrentItem = 0;
-			if(TesteSimulazione.CurrentItem != null)
+			if(TesteSimulazione.CurrentItem != null && !this.mLeggiDatiModificabili)
 			{
                 // IdDocRelationInfo is 1-based and DatiModificabili is 0-based, so header 3 edits
                 // entry 2. Each simulated header must keep its slot in that list.
@@ -666,6 +666,7 @@ namespace Pellarex.Acquisti
 				Entity.DataRegistrazioneInput = Entity.DatiModificabili[index].DataRegistrazione;
 				Entity.DataPresuntaConsegnaRichiestaInput = Entity.DatiModificabili[index].DataPresuntaConsegnaRichiesta;
 				Entity.DataPresuntaConsegnaConfermataInput = Entity.DatiModificabili[index].DataPresuntaConsegnaConfermata;
+				this.mLeggiDatiModificabili = false;
 			}
 		} // LeggiDatiTrasporto
 		
