@@ -163,7 +163,10 @@ namespace Pellarex.ProduzioneAvanzata
                     #endregion
 
                     //Eseguo Check Errori
-                    messageListErrori = comandoProduzioneEngineNew.ExecuteCheckEntity();
+                    foreach (var messageItemCheck in comandoProduzioneEngineNew.ExecuteCheckEntity())
+                    {
+                        messageListErrori.Add(messageItemCheck);
+                    }
 
                     //Se il documento non ha riportato errori bloccanti
                     if (comandoProduzioneEntityNew.IsValidated)
