@@ -242,10 +242,10 @@ namespace Pellarex.ProduzioneAvanzata
                             continue;
                         }
 
-                        // If the modified list already holds a detail with this number, the used
-                        // quantity is only subtracted from the placeholder total and no further
-                        // clone is added.
-                        RigaDettaglioMovimentazioneBase dettaglioMovimentazioneAggiornato = dettagliMovimentazioniModificati.Where(d => d.NrDettaglioMovimentazione == rigaDettaglioUtilizzato.NrDettaglioMovimentazione).FirstOrDefault();
+                        // If the modified list already holds a detail with this number that was
+                        // not cloned here, the used quantity is only subtracted from the
+                        // placeholder total and no further clone is added.
+                        RigaDettaglioMovimentazioneBase dettaglioMovimentazioneAggiornato = dettagliMovimentazioniModificati.Where(d => d.NrDettaglioMovimentazione == rigaDettaglioUtilizzato.NrDettaglioMovimentazione && d.State != EntityState.Added).FirstOrDefault();
                         if (dettaglioMovimentazioneAggiornato != null)
                         {
                             qtaDettaglioFittizio -= rigaDettaglioUtilizzato.QtaDettaglio;
