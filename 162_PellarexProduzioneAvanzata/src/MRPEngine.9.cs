@@ -61,7 +61,7 @@ namespace Pellarex.ProduzioneAvanzata
             sqlStr.Append("GestitoVarianti = CAST(SUM(CAST(RF.GestitoVarianti AS INT)) AS BIT), NumeroVarianti = MAX(RF.NumeroVarianti), ");
             sqlStr.Append("CausaleAnalitica = MAX(RF.CausaleAnalitica), Commessa = MAX(ISNULL(RF.Commessa,'')), SottoCommessa = MAX(ISNULL(RF.SottoCommessa,'')), CentroDiCosto = MAX(ISNULL(RF.CentroDiCosto,'')), SottoCentroDiCosto = MAX(ISNULL(RF.SottoCentroDiCosto,'')), ");
             sqlStr.Append("Deposito = ISNULL(RF.Deposito,''), Deposito_GestisceUbicazioni = CAST(SUM(CAST(RF.Deposito_GestisceUbicazioni AS INT)) AS BIT), ");
-            sqlStr.Append("Deposito_NumeroCoordinate = SUM(RF.Deposito_NumeroCoordinate), Deposito_UbicazioniFacoltative = CAST(SUM(CAST(RF.Deposito_UbicazioniFacoltative AS INT)) AS BIT), ");
+            sqlStr.Append("Deposito_NumeroCoordinate = MAX(RF.Deposito_NumeroCoordinate), Deposito_UbicazioniFacoltative = CAST(SUM(CAST(RF.Deposito_UbicazioniFacoltative AS INT)) AS BIT), ");
             sqlStr.Append("RF.TipoProvenienza, CodUnMis = MAX(RF.CodUnMis), QuantitaRichiesta = SUM(RF.QuantitaRichiesta), CodUnMisBase = MAX(RF.CodUnMisBase), ");
             sqlStr.Append("QuantitaRichiestaBase = SUM(RF.QuantitaRichiestaBase), RF.FattoreConversione, QuantitaDisponibile = SUM(RF.QuantitaDisponibile), QuantitaFabbisogno = SUM(RF.QuantitaFabbisogno), ");
             // The proposed quantity starts equal to the summed need. For example, needs of 4 and 6
@@ -229,7 +229,8 @@ namespace Pellarex.ProduzioneAvanzata
             sqlStr.Append("ISNULL(RF.IdDistintaFase, 0) = ISNULL(RP.IdDistintaFase, 0) AND ");
             sqlStr.Append("ISNULL(RF.IdRigaFase, 0) = ISNULL(RP.IdRigaFase, 0) AND ");
             sqlStr.Append("ISNULL(RF.SequenzaFase, 0) = ISNULL(RP.SequenzaFase, 0) AND ");
-            sqlStr.Append("ISNULL(RF.CodFase, '') = ISNULL(RP.CodFase, '') ");
+            sqlStr.Append("ISNULL(RF.CodFase, '') = ISNULL(RP.CodFase, '') AND ");
+            sqlStr.Append("ISNULL(RF.LeadTime, 0) = ISNULL(RP.LeadTime, 0) AND ISNULL(RF.CorrezioneLeadTime, 0) = ISNULL(RP.CorrezioneLeadTime, 0) AND ISNULL(RF.LeadTimeAttrezzaggio, 0) = ISNULL(RP.LeadTimeAttrezzaggio, 0) AND ISNULL(RF.MoltiplicaLeadTimeQta, 0) = ISNULL(RP.MoltiplicaLeadTimeQta, 0) AND ISNULL(RF.FattoreConversione, 0) = ISNULL(RP.FattoreConversione, 0) ");
 
             // Only the child-type filter is applied. Requirement rows skipped by the option,
             // document or zero-need filters are still linked when a proposal with the same key
