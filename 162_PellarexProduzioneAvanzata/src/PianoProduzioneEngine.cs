@@ -20,12 +20,15 @@ namespace Pellarex.ProduzioneAvanzata
             // documents touched.
             base.Update(db);
 
+            mDbAggiornamento = db;
             AggiornaDocumenti();
         }
 
         #endregion
 
         protected PianoProduzioneEntity Entity { get { return (PianoProduzioneEntity)mBusinessEntity; } }
+
+        private DataDB mDbAggiornamento;
 
         protected PianoProduzioneEngine(string itemName)
            : base(itemName)
@@ -36,7 +39,7 @@ namespace Pellarex.ProduzioneAvanzata
         #region "Aggiornamento Documenti Produzione, Ordine Cliente e Ordine Fornitore"
         private void AggiornaDocumenti() 
 	    {
-            var db = DataDBFactory.DBCreate();
+            var db = mDbAggiornamento ?? DataDBFactory.DBCreate();
             StringBuilder sbUpdate = new StringBuilder();
 
             // Only output rows marked Modified are pushed. New or unchanged rows leave their
