@@ -150,11 +150,10 @@ namespace Pellarex.Engines
 
                 foreach (RelationEntity entry in relationEntries)
                 {
-                    // Foreign-key columns are ordered by their position in the constraint, and
-                    // referenced columns by column_id in the referenced table. Both are bracketed
-                    // and comma-separated.
+                    // Foreign-key and referenced columns are both ordered by their position in the
+                    // constraint, so they pair up. Both are bracketed and comma-separated.
                     entry.ForeingColumns = string.Join(",", allRows.Where(a => entry.Name == DataTableHelper.GetField<string>(a, "FK_NAME")).OrderBy(o => DataTableHelper.GetField<int>(o, "FKORDER")).Select(b => string.Format("[{0}]", DataTableHelper.GetField<string>(b, "FKCOLUMN_NAME"))).ToArray());
-                    entry.ReferencedColumns = string.Join(",", allRows.Where(a => entry.Name == DataTableHelper.GetField<string>(a, "FK_NAME")).OrderBy(o => DataTableHelper.GetField<int>(o, "PKORDER")).Select(b => string.Format("[{0}]", DataTableHelper.GetField<string>(b, "PKCOLUMN_NAME"))).ToArray());
+                    entry.ReferencedColumns = string.Join(",", allRows.Where(a => entry.Name == DataTableHelper.GetField<string>(a, "FK_NAME")).OrderBy(o => DataTableHelper.GetField<int>(o, "FKORDER")).Select(b => string.Format("[{0}]", DataTableHelper.GetField<string>(b, "PKCOLUMN_NAME"))).ToArray());
                     entry.LForeingColumns = entry.ForeingColumns.ToLower();
                     entry.LReferencedColumns = entry.ReferencedColumns.ToLower();
                 }
@@ -467,9 +466,9 @@ where
                 }
 
                 // GO is a batch separator for client tools, not T-SQL. The script is split at
-                // every line beginning with GO in any case, and each batch is sent separately.
+                // every line beginning with the word GO in any case, and each batch is sent separately.
                 // Pieces that are blank after trimming are skipped.
-                string[] commands = Regex.Split(sqlContent, "^GO", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+                string[] commands = Regex.Split(sqlContent, "^GO\\b", RegexOptions.Multiline | RegexOptions.IgnoreCase);
                 foreach (string command in commands)
                 {
                     string execInfo = command.Trim();
@@ -514,15 +513,16 @@ where
         /// </summary>
         public static List<string> OrderByRelations(this DataDB instance, List<string> tables, List<RelationEntity> relations)
         {
-            // Moves every table that references a table listed after it to the end of the list and
-            // leaves a null in its old slot. The loop runs over the growing list, so a moved table
+            // Moves every table that references a table listed after it, unless that table refers
+            // back to it, to the end of the list and leaves a null in its old slot. The loop runs
+            // over the growing list, so a moved table
             // is checked again at its new position. Example: [orders, customers], where orders
             // references customers, becomes [null, customers, orders] and then [customers,
             // orders]. The lookup uses the lower-cased referenced name, so it only finds entries
             // stored in lower case. The list passed in is changed in place and returned.
             for (int i = 0; i < tables.Count; i++)
             {
-                if (relations.FirstOrDefault(a => a.LForeignTable == tables[i].ToLower() && tables.IndexOf(a.ReferencedTable.ToLower()) > i) != null)
+                if (relations.FirstOrDefault(a => a.LForeignTable == tables[i].ToLower() && tables.IndexOf(a.ReferencedTable.ToLower()) > i && !LeadsTo(t => relations.Where(r => r.LForeignTable == t).Select(r => r.LReferencedTable), a.LReferencedTable, a.LForeignTable, new HashSet<string>())) != null)
                 {
                     tables.Add(tables[i]);
                     tables[i] = null;
@@ -864,12 +864,13 @@ END
             ");
                 List<string> scriptKeys = scriptDictionary.Keys.ToList();
                 // Same reordering as OrderByRelations, on lower-case keys. A module that depends
-                // on a module placed after it is appended to the end, and its slot is set to null.
+                // on a module placed after it, which does not depend back on it, is appended to the
+                // end, and its slot is set to null.
                 // Example: keys [v1, f1], where v1 depends on f1, become [null, f1, v1], so f1 is
                 // created first.
                 for (int i = 0; i < scriptKeys.Count; i++)
                 {
-                    if (dependencies.FirstOrDefault(a => a.LName == scriptKeys[i] && scriptKeys.IndexOf(a.LDependsOn) > i) != null)
+                    if (dependencies.FirstOrDefault(a => a.LName == scriptKeys[i] && scriptKeys.IndexOf(a.LDependsOn) > i && !LeadsTo(s => dependencies.Where(d => d.LName == s).Select(d => d.LDependsOn), a.LDependsOn, a.LName, new HashSet<string>())) != null)
                     {
                         scriptKeys.Add(scriptKeys[i]);
                         scriptKeys[i] = null;
@@ -931,9 +932,18 @@ END
 
         private static string RetrieveUserTypeName(string objectName)
         {
-            // Takes the segment between the first and second underscore of the sys.objects name.
+            // Takes the segment between the first and last underscore of the sys.objects name.
             // Example: "TT_OrderLines_1A2B3C" gives "OrderLines".
-            return objectName.Split('_')[1];
+            return objectName.Substring(3, objectName.LastIndexOf('_') - 3);
+        }
+
+        private static bool LeadsTo(Func<string, IEnumerable<string>> next, string from, string target, HashSet<string> visited)
+        {
+            if (from == target)
+                return true;
+            if (!visited.Add(from))
+                return false;
+            return next(from).Any(n => LeadsTo(next, n, target, visited));
         }
 
         private static string RetriveUserTypeDefintion(DataRow row)
