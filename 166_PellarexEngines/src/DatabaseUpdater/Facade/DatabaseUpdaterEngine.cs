@@ -803,7 +803,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       options.Log.Info("Inizio sincronizzazione tabella DMSCategorie");
       string sqlQueryForEsportazione = string.Format("SELECT {0} FROM [DMSCategorie]", dmsCSourceColumnList);
       // DMSCategorie is copied whole, with no FlagAzure or date condition in its query.
-      SyncTableDataCore(dbSource, dbTarget, "DMSCategorie", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSCategorie", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSCategorie sincronizzata");
 
       // DMSClassi
@@ -817,7 +817,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSClassi", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSClassi", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSClassi sincronizzata");
 
       // DMSClassiSicurezza + FK su Classi
@@ -849,7 +849,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSClassiSicurezza", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSClassiSicurezza", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSClassiSicurezza sincronizzata");
 
       // DMSItemClasse + FK su DMSClassi
@@ -877,7 +877,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSItemClasse", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSItemClasse", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSItemClasse sincronizzata");
 
 
@@ -901,7 +901,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " WHERE " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSTag", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSTag", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSTag sincronizzata");
 
       // DMSClassiTag
@@ -928,7 +928,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSClassiTag", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSClassiTag", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSClassiTag sincronizzata");
 
       // DMSDocInfo (con join su DMSClassi)
@@ -954,7 +954,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSDocInfo", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSDocInfo", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSDocInfo sincronizzata");
 
       // DMSDocInfoMetadati
@@ -983,7 +983,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSDocInfoMetadati", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSDocInfoMetadati", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSDocInfoMetadati sincronizzata");
 
       // DMSDocInfoContenutoFile
@@ -1012,7 +1012,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSDocInfoContenutoFile", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSDocInfoContenutoFile", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSDocInfoContenutoFile sincronizzata");
 
       // DMSContenutoFile
@@ -1096,7 +1096,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
           CreateTargetTable(options.Log, dbSourceContenutoFile, dbTarget, pkEntity, fieldDFs, new List<DefaultValueEntity>(), fields, "DMSContenutoFile");
         }
       }
-      SyncTableDataCore(dbSourceContenutoFile, dbTarget, "DMSContenutoFile", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSourceContenutoFile, dbTarget, "DMSContenutoFile", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSContenutoFile sincronizzata");
 
       // DMSDocInfoFullText
@@ -1124,7 +1124,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
         sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
-      SyncTableDataCore(dbSource, dbTarget, "DMSDocInfoFullText", sqlQueryForEsportazione, pars, options);
+      SyncDMSTableData(dbSource, dbTarget, "DMSDocInfoFullText", sqlQueryForEsportazione, pars, options);
       options.Log.Info("Tabella DMSDocInfoFullText sincronizzata");
     }
 
@@ -1137,6 +1137,19 @@ WHERE [DMSClassi].[FlagAzure] = 1";
       // line up by ordinal with the TMP_ table that SyncTableDataCore creates.
       dmsSourceColumnList = (options.DirectToTable ? "" : "null as [rowid], ") + dmsSourceColumnList;
       return dmsSourceColumnList;
+    }
+
+    private static void SyncDMSTableData(DataDB dbSource, DataDB dbTarget, string table, string sql, DataParameters pars, SyncDataOptions options)
+    {
+      int retryTime = 0;
+      while (!SyncTableDataCore(dbSource, dbTarget, table, sql, pars, options))
+      {
+        retryTime++;
+        if (retryTime >= 3)
+          throw new Exception("Errore di connessione, non è stato possibile sincronizzare il contenuto della tabella " + table);
+        Thread.Sleep(3 * 1000);
+        options.Log.Info("Sincronizzazione " + table + " tentativo " + (retryTime + 1).ToString());
+      }
     }
 
     #endregion
@@ -1627,7 +1640,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
 
           // Crypted = false makes ImportDB run the scripts without decryption. BcpCharMode = true
           // makes it use the char-mode command line instead of format files.
-          ZipIni zipini = new ZipIni { Version = "4.1", Crypted = false, BcpCharMode = true };
+          ZipIni zipini = new ZipIni { Version = zipFileVersion, Crypted = false, BcpCharMode = true };
           zipini.Save(pkgFolder);
 
           ZipHelper.Zip(pkgFolder, Path.Combine(destinationFolder, zipfileName), true);
