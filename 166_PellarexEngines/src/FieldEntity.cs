@@ -90,6 +90,8 @@ namespace Pellarex.Engines
                             r.AppendFormat("({0},{1})", this.Precision, this.Scale);
                             break;
                         case "datetimeoffset":
+                        case "datetime2":
+                        case "time":
                             // datetimeoffset takes its fractional-second digits from Scale, not
                             // Precision.
                             r.AppendFormat("({0})", this.Scale);
