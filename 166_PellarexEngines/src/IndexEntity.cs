@@ -51,7 +51,7 @@ namespace Pellarex.Engines
                 ,
                 LTableName = this.LTableName
                 ,
-                LName = this.Name
+                LName = this.LName
                 ,
                 HasFilter = this.HasFilter
                 ,
