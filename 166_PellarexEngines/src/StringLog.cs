@@ -76,12 +76,12 @@ namespace Pellarex.Engines
             }
         }
         /// <summary>
-        /// Only the exception text is written. type and step are dropped, and no "E: " prefix is
-        /// added.
+        /// Only the exception text is written, after an "E: " prefix. type and step are
+        /// dropped.
         /// </summary>
         public void Error(string type, string step, Exception ex)
         {
-            mSb.AppendLine(ExceptionHelper.ToString(ex));
+            mSb.AppendLine("E: " + ExceptionHelper.ToString(ex));
         }
         public void Error(string message)
         {
