@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.Online
             {
                 // Creating request
                 var client = CreateHttpClient();
-                var url = GetUrl($"api/SyncTables/{idOnline}/{dbSource}");
+                var url = GetUrl($"api/SyncTables/{idOnline}/{Uri.EscapeDataString(dbSource)}");
 
                 client.GetAsync(url).ContinueWith(
                     (resp) =>
@@ -174,7 +174,7 @@ namespace Pellarex.EstroAF.Online
             {
                 // Creating request
                 var client = CreateHttpClient();
-                var url = GetUrl($"api/DBSources/{idOnline}/{dbSource}");
+                var url = GetUrl($"api/DBSources/{idOnline}/{Uri.EscapeDataString(dbSource)}");
 
                 client.GetAsync(url).ContinueWith(
                     (resp) =>
@@ -246,7 +246,7 @@ namespace Pellarex.EstroAF.Online
                 var client = CreateHttpClient();
                 // Round-trip "O" format with invariant culture gives a fixed shape like
                 // yyyy-MM-ddTHH:mm:ss.fffffffZ whatever the machine locale.
-                var url = GetUrl($"Config/SetSyncDate?IdOnline={onlineDbSource.IDOnline}&dbSource={onlineDbSource.DBSource}&date={onlineDbSource.LastSyncUtcDate.ToUniversalTime().ToString("O", System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat)}");
+                var url = GetUrl($"Config/SetSyncDate?IdOnline={onlineDbSource.IDOnline}&dbSource={Uri.EscapeDataString(onlineDbSource.DBSource)}&date={onlineDbSource.LastSyncUtcDate.ToUniversalTime().ToString("O", System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat)}");
 
                 client.GetAsync(url).ContinueWith((resp) =>
                 {
@@ -309,7 +309,7 @@ namespace Pellarex.EstroAF.Online
                 // Creating request
                 var client = CreateHttpClient();
 
-                var url = $"{GetUrl("api/DBSources")}?idOnline={onlineDbSource.IDOnline}&dbsource={onlineDbSource.DBSource }";
+                var url = $"{GetUrl("api/DBSources")}?idOnline={onlineDbSource.IDOnline}&dbsource={Uri.EscapeDataString(onlineDbSource.DBSource)}";
 
                 client.DeleteAsync(url).ContinueWith((resp) =>
                 {
@@ -345,7 +345,7 @@ namespace Pellarex.EstroAF.Online
                 // builds its own client, the header goes only on this request.
                 client.DefaultRequestHeaders.Add("X-ONLINESERVICE-PBIX", "<PBIX-SERVICE-KEY>");
 
-                var url = $"{GetUrl("api/dbscriptpbi")}/{idOnline}/{onlineDbSource}/{localVersion}";
+                var url = $"{GetUrl("api/dbscriptpbi")}/{idOnline}/{Uri.EscapeDataString(onlineDbSource)}/{localVersion}";
 
                 client.GetAsync(url).ContinueWith(
                     (resp) =>
@@ -379,7 +379,7 @@ namespace Pellarex.EstroAF.Online
                 var client = CreateHttpClient();
                 // This endpoint needs the same header as GetPowerBIScripts.
                 client.DefaultRequestHeaders.Add("X-ONLINESERVICE-PBIX", "<PBIX-SERVICE-KEY>");
-                var url = $"{GetUrl("api/dbscriptpbi")}/{idOnline}/{onlineDbSource}/{version}";
+                var url = $"{GetUrl("api/dbscriptpbi")}/{idOnline}/{Uri.EscapeDataString(onlineDbSource)}/{version}";
 
                 client.PutAsync(url, null).ContinueWith((resp) =>
                 {
