@@ -378,7 +378,7 @@ namespace Pellarex.Servizi
                 }
 
                 // Pulizia delle quote dell'esercizio dopo aver stornato
-                PulisciQuoteCorrenti(esercizioRicalcolo);
+                PulisciQuoteCorrenti(esercizioRicalcolo, db);
 
                 foreach (DataRow row in dt.Rows)
                 {
@@ -547,6 +547,11 @@ namespace Pellarex.Servizi
         /// </summary>
         private void PulisciQuoteCorrenti(Int16 esercizioRicalcolo)
         {
+            PulisciQuoteCorrenti(esercizioRicalcolo, DataDBFactory.DBCreate());
+        }
+
+        private void PulisciQuoteCorrenti(Int16 esercizioRicalcolo, DataDB db)
+        {
             StringBuilder query = new StringBuilder();
             query.Append("UPDATE CSPCespitiQuote ");
             query.Append("SET Qta = 0, QuotaAmmortamento = 0, QuotaPersaPost2003 = 0, Rivalutazioni = 0, Svalutazioni = 0, ManutenzioneStraordinaria = 0, ");
@@ -555,7 +560,6 @@ namespace Pellarex.Servizi
             query.Append("DurataConcessione = 0, ContributoConcedente = 0 ");
             query.Append("FROM CSPCespitiQuote WHERE (Esercizio = @esercizio)");
 
-            DataDB db = DataDBFactory.DBCreate();
             db.ExecuteCommand(query.ToString(), new DataParameter("@esercizio", DataType.Int, esercizioRicalcolo));
 
             query.Clear();
@@ -716,7 +720,7 @@ namespace Pellarex.Servizi
                 sb.Append("(CodEsercizio, COGPrimeNoteRCont.CodConto, TipoSaldo, SaldoDare, SaldoAvere, CodDivisa ) ");
                 // Null codes become a single space here, unlike the '' used by the non-intra-group
                 // tables. Queries joining on these columns must use the same value.
-                sb.Append("SELECT @Esercizio, COGPrimeNoteRCont.CodConto, @TipoSaldo, SUM(ImportoDareVb), SUM(ImportoAvereVB), IsNull(COGPrimeNoteRCont.CodDivisa, ' ') as CodDivisa ");
+                sb.Append("SELECT @Esercizio, COGPrimeNoteRCont.CodConto, @TipoSaldo, SUM(ImportoDare), SUM(ImportoAvere), IsNull(COGPrimeNoteRCont.CodDivisa, ' ') as CodDivisa ");
 
             }
             else
@@ -781,7 +785,7 @@ namespace Pellarex.Servizi
             if (inDivisa)
             {
                 sb.Append("INSERT INTO CNSAnagSaldiInfragruppoDivisa (CodEsercizio, TipoAnagrafica, IdAnagrafica, TipoSaldo, SaldoDare, SaldoAvere, CodConto, CodDivisa ) ");
-                sb.Append("SELECT @Esercizio, COGPrimeNoteRCont.TipoCliFor, COGPrimeNoteRCont.IdCliFor, @TipoSaldo, SUM(ImportoDareVb), SUM(ImportoAvereVB), COGPrimeNoteRCont.CodConto ");
+                sb.Append("SELECT @Esercizio, COGPrimeNoteRCont.TipoCliFor, COGPrimeNoteRCont.IdCliFor, @TipoSaldo, SUM(ImportoDare), SUM(ImportoAvere), COGPrimeNoteRCont.CodConto ");
                 sb.Append(", IsNull(COGPrimeNoteRCont.CodDivisa,'') as CodDivisa ");
             }
             else
