@@ -396,7 +396,7 @@ namespace Pellarex.CRM
     {
       get
       {
-        return TipoRegistro.Fornitore;
+        return TipoRegistro.Vendite;
       }
     }
     /// <summary>
