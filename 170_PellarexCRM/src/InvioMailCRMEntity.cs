@@ -417,11 +417,11 @@ namespace Pellarex.CRM
     }
 
     /// <summary>
-    /// Unlike ListaControlloNegativo, this property has no [DataMember]. DataContractSerializer
-    /// therefore leaves it out of the payload, and a deserialized copy of the entity holds null
-    /// here whatever the sender had set. Code that reads it after a service round trip gets nothing
-    /// back.
+    /// Like ListaControlloNegativo, this property is a [DataMember]. DataContractSerializer
+    /// therefore carries it in the payload, and a deserialized copy of the entity holds what the
+    /// sender had set.
     /// </summary>
+    [DataMember]
     public TempTable ListaControlloPositivo
     {
       get
@@ -483,10 +483,10 @@ namespace Pellarex.CRM
     }
 
     /// <summary>
-    /// Unlike EsitoPositivo, this property has no [DataMember]. It is not carried by
-    /// DataContractSerializer, so on the receiving side it stays null. Only the positive outcome
-    /// table travels with the entity.
+    /// Like EsitoPositivo, this property is a [DataMember]. It is carried by
+    /// DataContractSerializer, so both outcome tables travel with the entity.
     /// </summary>
+    [DataMember]
     public TempTable1N EsitoNegativo
     {
       get
