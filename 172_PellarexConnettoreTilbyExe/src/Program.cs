@@ -107,10 +107,10 @@ namespace Pellarex.ConnettoreTilbyExe
                             {
                                 riga.LastExecution = dtoResult.LastExecution;
                                 riga.NextExecution = dtoResult.NextExecution;
-                                // Each result replaces the lists, so after the pass they hold only
-                                // the messages of the last row that returned a result.
-                                messageListErrori = dtoResult.MessageListErrori;
-                                messageListErroriBloccanti = dtoResult.MessageListErroriBloccanti;
+                                // Each result adds to the lists, so after the pass they hold
+                                // the messages of every row that returned a result.
+                                messageListErrori.AddRange(dtoResult.MessageListErrori);
+                                messageListErroriBloccanti.AddRange(dtoResult.MessageListErroriBloccanti);
                             }
                         }
                     }
@@ -194,7 +194,8 @@ namespace Pellarex.ConnettoreTilbyExe
             return new RestClientExecutables.LoginInfo() { IdTenant = IdTenant, Server = Server, DBSource = DBSource, User = User, Password = Password, Timeout = timeout };
         }
         /// <summary>
-        /// Needs arguments 0, 2 and 6; each call writes one new file under args[6]\ConnettoreTilby.
+        /// Needs arguments 0, 2 and 6; each call writes a file under args[6]\ConnettoreTilby,
+        /// appending when a file of the same name already exists.
         /// </summary>
         private static void ScriviFileLog(List<string> messageListErrori, string[] args)
         {
@@ -227,7 +228,12 @@ namespace Pellarex.ConnettoreTilbyExe
                 error += item;
             }
 
-            File.WriteAllText(GetFile(logPath, dbsource, idtenant), error);
+            string file = GetFile(logPath, dbsource, idtenant);
+            if (File.Exists(file))
+            {
+                error = "\n---\n" + error;
+            }
+            File.AppendAllText(file, error);
         }
 
         /// <summary>
