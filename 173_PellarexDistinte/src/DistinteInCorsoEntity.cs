@@ -144,6 +144,17 @@ namespace Pellarex.Distinte
         /// never from user input.
         /// </summary>
         public abstract TipologiaDocumento TipoDocumento { get; }
+
+        /// <summary>
+        /// Carries TipoDocumento in the data contract; the incoming value is ignored because the
+        /// subclass fixes it.
+        /// </summary>
+        [DataMember(Name = "TipoDocumento")]
+        private TipologiaDocumento TipoDocumentoContratto
+        {
+            get { return TipoDocumento; }
+            set { }
+        }
         #endregion
     }
 
@@ -161,7 +172,6 @@ namespace Pellarex.Distinte
         /// <summary>
         /// There is no IgnoreIfDefault here, so the selection on customer invoices always applies.
         /// </summary>
-        [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "TipoDocumento", TableName = "COGDistinte", Operator = Operator.Equal)]
         public override TipologiaDocumento TipoDocumento
         {
@@ -184,7 +194,6 @@ namespace Pellarex.Distinte
         /// <summary>
         /// Always restricts the selection to supplier invoices.
         /// </summary>
-        [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "TipoDocumento", TableName = "COGDistinte", Operator = Operator.Equal)]
         public override TipologiaDocumento TipoDocumento
         {
