@@ -130,7 +130,8 @@ namespace Pellarex.EstroAF
                     xeBaseColumns.Add(newColumn);
                 }
 
-                newGridDefaultComponent.Add(xeBaseColumns);
+                if (xeBaseColumns.Parent == null)
+                    newGridDefaultComponent.Add(xeBaseColumns);
             }
 
             #endregion
@@ -177,7 +178,7 @@ namespace Pellarex.EstroAF
                 }
             }
 
-            foreach (XElement navigatorShortcuts in config.XPathSelectElements("//NavigatorShortcuts"))
+            foreach (XElement navigatorShortcuts in config.XPathSelectElements("//NavigatorShortcuts").ToList())
             {
                 navigatorShortcuts.Remove();
             }
