@@ -722,7 +722,7 @@ namespace Pellarex.EstroAF
                     mCacheUserFormatConditions.Clear();
                 }
             }
-            return GetFormatConditions(itemName, UserContext.Current.User);
+            return UserContext.Current != null ? GetFormatConditions(itemName, UserContext.Current.User) : null;
         }
 
         public static List<UserFormatCondition> GetFormatConditions(string itemName, string user)
@@ -880,7 +880,7 @@ namespace Pellarex.EstroAF
             if (IsUserLogged())
             {
                 cacheKey = GetCacheKey("_Parameters_", null);
-                if (mCacheCardEngineConfig.ContainsKey(cacheKey))
+                if (mCacheParametri.ContainsKey(cacheKey))
                 {
                     entity = JsonHelper.Deserialize<ParameterEntity>(mCacheParametri[cacheKey], null);
                 }
