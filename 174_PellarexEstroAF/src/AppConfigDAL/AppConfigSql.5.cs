@@ -159,7 +159,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             {
                 string sql = @"SELECT MAX(case when ug.[CodGroup] is null then 0 else 1 end) as [Enabled]
                             FROM DashboardTenantPartGroups grp
-                            LEFT JOIN UserGroups ug ON grp.[CodGroup] = ug.[CodGroup] AND ug.[IdTenant] = 1 AND ug.[UserName] = @User
+                            LEFT JOIN UserGroups ug ON grp.[CodGroup] = ug.[CodGroup] AND ug.[IdTenant] = @IdTenant AND ug.[UserName] = @User
                             WHERE grp.[IDPart] = @IdPart and grp.[IdTenant] = @IdTenant
                             group by IDPart";
 
@@ -478,7 +478,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
             if (dt.Rows.Count > 0)
             {
-                if (AppDomain.CurrentDomain.FriendlyName.ToLower().EndsWith(".vshost.exe"))
+                if (!AppDomain.CurrentDomain.FriendlyName.ToLower().EndsWith(".vshost.exe"))
                 {
                     //se msg è già in coda non lo insersce
                     AppConfig.InsertNotification(NotificationType.Error, NotificationCategory.System,
