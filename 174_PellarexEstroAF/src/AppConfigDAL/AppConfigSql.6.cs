@@ -492,10 +492,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 CacheManager.Remove(GetType(), allEdiConfig);
 
             // clear for real menu trees for current deployment
-            string keyMenu = "GetMenuTrees21_" + UserContextCore.Current.IdDeployment.ToString();
+            string keyMenu = "GetMenuTrees21_" + UserContextCore.Current.IdDeployment.ToString() + "_";
 
-            if (CacheManager.ContainsKey(GetType(), keyMenu))
-                CacheManager.Remove(GetType(), keyMenu);
+            CacheManager.Remove(GetType(), a => a.StartsWith(keyMenu));
         }
 
         /// <summary>

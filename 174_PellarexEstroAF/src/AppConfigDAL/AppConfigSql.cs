@@ -23,6 +23,8 @@ namespace Pellarex.EstroAF.AppConfigDAL
             dp.Add(new DataParameter("@IDTenant", DataType.String, UserContextCore.Current.IdTenant));
 
             List<GroupEntity> users = AppConfig.GetUserGroups(user);
+            if (users.Count == 0)
+                return new List<MenuSecurity>();
 
             StringBuilder sSQL = new StringBuilder();
             sSQL.Append("select * from ");
@@ -219,7 +221,7 @@ WHERE U.UserName = @UserName AND U.IDTenant = @IdTenant
                 db.ExecuteCommand(@"
 UPDATE UserAuthenticatedMachines
 SET ValidationDate = GETDATE()
-WHERE [UserName] = @UserName AND [MachineName] = @MachineName;
+WHERE [IdTenant] = @IdTenant AND [UserName] = @UserName AND [MachineName] = @MachineName;
 
 IF @@ROWCOUNT = 0
 BEGIN
@@ -383,6 +385,7 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
                 FROM GroupsArea ga 
                     INNER JOIN UserGroups ug ON ga.CodGroup = ug.CodGroup AND ga.IDTenant = ug.IDTenant 
                 WHERE ug.UserName = @UserName
+                AND ug.IDTenant = @IDTenant
                 AND ga.Visible = 1";
 
             DataTable dt = new DataTable();
@@ -445,9 +448,11 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
         {
             List<MenuItemConfig> menuItems = new List<MenuItemConfig>();
 
-            // One cache entry per deployment. Folder, subtree and per-user filtering all happen
+            // One cache entry per deployment, tenant and source. Folder, subtree and per-user filtering all happen
             // after the copy, never on the cached list.
-            string cacheEntityKey = "GetMenuTrees21_" + UserContextCore.Current.IdDeployment.ToString();
+            string cacheEntityKey = "GetMenuTrees21_" + UserContextCore.Current.IdDeployment.ToString()
+                + "_" + UserContextCore.Current.IdTenant.ToString()
+                + "_" + (dbsource != null ? "S" + dbsource : "N");
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             if (!CacheManager.ContainsKey(GetType(), cacheEntityKey))

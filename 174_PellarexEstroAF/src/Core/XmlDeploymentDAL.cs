@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.Core
 
                 // These caches are cleared only after a successful commit, so a rollback leaves
                 // them untouched.
-                CacheManager.Remove(typeof(AppConfigDAL.AppConfigSql), "GetMenuTrees21_" + xmlDeployment.Info.IdDeployment.ToString());
+                CacheManager.Remove(typeof(AppConfigDAL.AppConfigSql), a => a.StartsWith("GetMenuTrees21_" + xmlDeployment.Info.IdDeployment.ToString() + "_"));
                 EDIProviderCacheStorage.Instance.Clear();
 
                 AppConfig.ClearConfigCache();
