@@ -29,12 +29,12 @@ namespace Pellarex.EstroAF.AppConfigDAL
         /// </summary>
         const string sqlGetTemplates = @"select TemplateName, Category, [User], TemplateType, ItemName from SysTemplates where TemplateType = @Type and ItemName = @Item and ([User] in (@User, '') or [User] is null) ";
         /// <summary>
-        /// Marks one shared template (User empty or NULL) of the item as default. TOP 1 has no
+        /// Marks one shared template (User empty or NULL) of the item and type as default. TOP 1 has no
         /// ORDER BY, so which shared template is picked is up to SQL Server. If the item has no
         /// shared template, the subquery yields NULL, no row matches, and the update changes
         /// nothing.
         /// </summary>
-        const string sqlSetDefaultTemplate = @"update systemplates set TemplateDefault = 1 where itemname = @Item and templatename =  (select top 1 TemplateName from systemplates where ItemName = @Item and isnull([user], '') = '')";
+        const string sqlSetDefaultTemplate = @"update systemplates set TemplateDefault = 1 where itemname = @Item and TemplateType = @Type and isnull([user], '') = '' and templatename =  (select top 1 TemplateName from systemplates where ItemName = @Item and TemplateType = @Type and isnull([user], '') = '')";
 
         /// <summary>
         /// Cached copy of Configurator.xml, filled only by GetXDocument.
@@ -831,7 +831,12 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
         public string GetUserPassword(string user, int idTenant)
         {
-            return Base64Helper.Encrypt("SuperUser");
+            var dbConfig = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
+            DataParameters para = new DataParameters();
+            para.Add(new DataParameter("@IDTenant", DataType.String, idTenant));
+            para.Add(new DataParameter("@user", DataType.String, user));
+
+            return dbConfig.ExecuteScalar<string>("select Password from Users where UserName = @user and IDTenant = @IDTenant", para);
         }
 
         /// <summary>
