@@ -167,12 +167,15 @@ namespace Pellarex.EstroAF.Core
 
             // Null means either no group for the tenant or no entry for the key. A stored object
             // of another type makes the cast throw.
-            if (mCache.ContainsKey(tenantCacheKey))
+            lock (mLockObj)
             {
-                EDIProviderCacheItem ediCacheItem = mCache[tenantCacheKey];
+                if (mCache.ContainsKey(tenantCacheKey))
+                {
+                    EDIProviderCacheItem ediCacheItem = mCache[tenantCacheKey];
 
-                if (ediCacheItem.EDICache.ContainsKey(cacheKey))
-                    return (T)ediCacheItem.EDICache[cacheKey];
+                    if (ediCacheItem.EDICache.ContainsKey(cacheKey))
+                        return (T)ediCacheItem.EDICache[cacheKey];
+                }
             }
 
             return null;
