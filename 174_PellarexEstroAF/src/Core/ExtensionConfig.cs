@@ -622,7 +622,7 @@ namespace Pellarex.EstroAF.Core
 					
 								ReportFile customFile = new ReportFile();
 								customFile.Name = row[0].Trim();
-								customFile.Description = row[1].Trim();
+								customFile.Description = row[1]?.Trim();
 								customFile.IsCustom = true;
 								customFile.SourceName = rptSource.Files[0].Name;
 
@@ -679,7 +679,7 @@ namespace Pellarex.EstroAF.Core
 										// A third field of "default" makes this file the selected
 										// one. A later default line in the file overrides an
 										// earlier one.
-										if (row[2].Trim().ToLower().Equals("default"))
+										if (row[2] != null && row[2].Trim().ToLower().Equals("default"))
 										{
 											rptSource.Files.SelectedItem = customFile;
 										}
