@@ -489,12 +489,13 @@ namespace Pellarex.EstroAF.Core
             }
 
             // FileShare.Read lets other readers in but blocks writers while the file is parsed.
-            FileStream file = new FileStream(catalogFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+            using (FileStream file = new FileStream(catalogFile, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                //Carica la struttura da file
+                validation.XmlConfig = XDocument.Load(file, LoadOptions.PreserveWhitespace);
 
-            //Carica la struttura da file
-            validation.XmlConfig = XDocument.Load(file, LoadOptions.PreserveWhitespace);
-
-            file.Close();
+                file.Close();
+            }
 
             if (!CheckXMLVersion(validation.XmlConfig))
             {
@@ -1558,7 +1559,7 @@ namespace Pellarex.EstroAF.Core
                     DBSourceList = element.GetOptionalAttributeValue<string>("DBSources", null)
                 };
 
-                if (newEntity.Enabled && UserContext.Current.GetData("IsConfigurator") == null)
+                if (newEntity.Enabled && UserContext.Current != null && UserContext.Current.GetData("IsConfigurator") == null)
                 {
                     //Quando SDK/SDP vengono caricati nel configuratore, i DBSource non hanno ancora un valore da assegnare
                     newEntity.Enabled = CheckDbSources(newEntity.DBSourceList);
@@ -2148,7 +2149,7 @@ namespace Pellarex.EstroAF.Core
 
                 newMenuItem.Enabled = element.GetOptionalAttributeValue<bool>("Enabled", true);
 
-                if (newMenuItem.Enabled && UserContext.Current.GetData("IsConfigurator") == null)
+                if (newMenuItem.Enabled && UserContext.Current != null && UserContext.Current.GetData("IsConfigurator") == null)
                 {
                     //Quando SDK/SDP vengono caricati nel configuratore, i DBSource non hanno ancora un valore da assegnare
                     newMenuItem.Enabled = CheckDbSources(newMenuItem.DBSourceList);
