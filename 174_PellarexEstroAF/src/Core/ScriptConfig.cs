@@ -515,7 +515,7 @@ namespace Pellarex.EstroAF.Core
                     TableName = sci.TableName,
                     IsCounter = sci.IsPrimaryKeyNumeric && sci.IsCounter
                 };
-                foreach (var extension in ScriptExtensionDAL.ReadEntityExtension(itemName).Where(a => string.IsNullOrEmpty(a.SlaveName)))
+                foreach (var extension in (ScriptExtensionDAL.ReadEntityExtension(itemName) ?? new List<ScriptEntityExtension>()).Where(a => string.IsNullOrEmpty(a.SlaveName)))
                 {
                     engineConfig.FieldColumns.Add(extension.Property, new FieldColumnInfo(extension.Property, DBHelper.GetTypeFromDBDataType(extension.DataType.ToString()), extension.MaxLength));
                 }
@@ -585,7 +585,7 @@ namespace Pellarex.EstroAF.Core
                     Description = cardMenuItem.Description,
                     IsFromScript = true
                 };
-                foreach (var scc in ScriptExtensionDAL.ReadEntityExtension(itemName).Where(a => string.IsNullOrEmpty(a.SlaveName)))
+                foreach (var scc in (ScriptExtensionDAL.ReadEntityExtension(itemName) ?? new List<ScriptEntityExtension>()).Where(a => string.IsNullOrEmpty(a.SlaveName)))
                 {
                     config.FieldColumns.Add(scc.Property, new FieldColumnInfo(scc.Property, DBHelper.GetTypeFromDBDataType(scc.DataType.ToString()), scc.MaxLength));
                 }
@@ -612,6 +612,7 @@ namespace Pellarex.EstroAF.Core
                     IsFromScript = true,
                 };
                 var cardMenuItem = ScriptExtensionDAL.ReadScriptCardItems().FirstOrDefault((a) => a.ItemName.ToLower() == itemName.ToLower());
+                if (cardMenuItem == null) return null;
                 dataListConfig.Views.Add(new DataListView
                 {
                     CardItemName = itemName,
