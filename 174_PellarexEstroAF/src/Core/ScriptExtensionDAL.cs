@@ -99,7 +99,7 @@ namespace Pellarex.EstroAF.Core
             filePathName = Path.Combine(scriptPath, itemName + ".config_bck");
             if (File.Exists(filePathName))
             {
-                File.Copy(filePathName, filePathName.Substring(0, filePathName.Length - 10) + ".config", true);
+                File.Copy(filePathName, filePathName.Substring(0, filePathName.Length - 11) + ".config", true);
             }
 
             string[] filePathNames = Directory.GetFiles(scriptPath, itemName + "_*.*_bck");
@@ -530,7 +530,7 @@ namespace Pellarex.EstroAF.Core
 
             foreach (string file in filePathNames)
             {
-                if (Path.GetExtension(file).EndsWith("_bck") == false)
+                if (Path.GetExtension(file).EndsWith("_bck") == false && IsItemOwnFile(itemName, file))
                 {
                     File.Delete(file);
                 }
@@ -541,6 +541,12 @@ namespace Pellarex.EstroAF.Core
             {
                 File.Delete(filePathName);
             }
+        }
+
+        private static bool IsItemOwnFile(string itemName, string filePath)
+        {
+            string pattern = "^" + Regex.Escape(itemName) + @"_(\d+_.+\.xaml|ControlDescriptorList\.js|Config\.js|AutoSlaves1N\.js)$";
+            return Regex.IsMatch(Path.GetFileName(filePath), pattern, RegexOptions.IgnoreCase);
         }
 
         private static void UpdateFileIfDifferent(string filePath, string fileContent, DateTime lastWriteTimeUTC)
@@ -1155,8 +1161,7 @@ namespace Pellarex.EstroAF.Core
                 //Creazione della cartella se non esiste
                 if (Directory.Exists(rootPath) == false)
                 {
-                    var directorySecurity = new System.Security.AccessControl.DirectorySecurity(rootPath, System.Security.AccessControl.AccessControlSections.Owner);
-                    Directory.CreateDirectory(rootPath, directorySecurity);
+                    Directory.CreateDirectory(rootPath);
                 }
 
                 //Se il file esiste viene cancellato
