@@ -188,7 +188,7 @@ namespace Pellarex.EstroAF.Core
 
         public static bool IsRelease(string version)
         {
-            return version.Split('.')[2].EndsWith(".000");
+            return version.Split('.')[2].EndsWith("000");
         }
 
         public static bool IsBeta()
