@@ -130,12 +130,12 @@ namespace Pellarex.EstroAF.Core
             foreach (XElement secondary in secondaryElement.XPathSelectElements("./*"))
             {
                 string nodeKey = GetXmlNodeKey(secondary.Name.LocalName);
-                // Both elements must carry the key attribute, and a missing one throws. An empty
-                // key (a name not listed in GetXmlNodeKey) throws as soon as a same-named primary
-                // child exists.
-                XElement primary = primaryChildNodes
+                // A secondary child without a key (a name not listed in GetXmlNodeKey, or a missing
+                // key attribute) matches no primary child and is added.
+                string secondaryKey = nodeKey.Length == 0 ? null : (string)secondary.Attribute(nodeKey);
+                XElement primary = secondaryKey == null ? null : primaryChildNodes
                     .Where(a => a.Name.LocalName == secondary.Name.LocalName)
-                    .FirstOrDefault(a => a.Attribute(nodeKey).Value == secondary.Attribute(nodeKey).Value);
+                    .FirstOrDefault(a => (string)a.Attribute(nodeKey) == secondaryKey);
                 // Entries already in the primary win. A secondary entry with the same key is
                 // dropped and never merged attribute by attribute.
                 if (primary == null)
