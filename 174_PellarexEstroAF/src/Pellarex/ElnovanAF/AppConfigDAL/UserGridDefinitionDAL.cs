@@ -396,7 +396,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 var readUserDefinition = db.ExecuteRead<List<UserColumnDefinitionInfo>>(sql, parameters);
                 foreach (var prop in readUserDefinition.GroupBy(a => a.PropertyPath))
                 {
-                    var columnDefenition = readUserDefinition.Where(a => a.PropertyPath == prop.Key && a.UserName.ToLower() == UserContextCore.Current.User.ToLower()).ToList();
+                    var columnDefenition = readUserDefinition.Where(a => a.PropertyPath == prop.Key && a.UserName.ToLower() == userName.ToLower()).ToList();
                     userGridDefinition.GridDefinitionInfoList.Add(new GridDefinitionInfo { PropertyPath = prop.Key, UserColumnDefinitionV1 = columnDefenition, CanDelete = true, Owner = userName });
                 }
             }
