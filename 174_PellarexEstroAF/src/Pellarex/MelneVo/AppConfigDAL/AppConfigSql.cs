@@ -387,6 +387,10 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 // lower-cased, so the match ignores case.
                 table.DefaultView.RowFilter = "Area in (" + (string.Join(",", listArea.Select(a => "'" + a.Replace("'", "''") + "'").ToArray())) + ")";
             }
+            else
+            {
+                table.DefaultView.RowFilter = "1 = 0";
+            }
 
             // Enumerating DefaultView rather than Rows is what applies the RowFilter. The result
             // is sorted by Description.
@@ -633,9 +637,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
             sb.Append("ActionPrint = max(CONVERT(int, ISNULL(ga.ActionPrint, 0))), ");
             sb.Append("ActionExecute = max(CONVERT(int, ISNULL(ga.ActionExecute, 0))) ");
             sb.Append("from Users U inner ");
-            sb.Append("join UserGroups UG on U.UserName = UG.UserName ");
+            sb.Append("join UserGroups UG on U.UserName = UG.UserName and U.IDTenant = UG.IDTenant ");
             sb.Append("inner ");
-            sb.Append("join GroupsArea GA on UG.CodGroup = GA.CodGroup ");
+            sb.Append("join GroupsArea GA on UG.CodGroup = GA.CodGroup and UG.IDTenant = GA.IDTenant ");
             // Only visible group areas count, so an area that is hidden in every group is absent
             // from the result.
             sb.Append("where U.IDTenant = @IDTenant and U.UserName = @UserName and GA.Visible = 1 ");
