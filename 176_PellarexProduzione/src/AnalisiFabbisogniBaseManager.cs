@@ -1273,6 +1273,8 @@ namespace Pellarex.Produzione
                 {
                     mDettagliModificatiSelezioneAnalisiFabbisogni.Remove(mKeySelezione);
                 }
+                if (mRigaDocumentoAnalisiFabbisognoResult == null)
+                    mRigaDocumentoAnalisiFabbisognoResult = new RigaDocumentoAnalisiFabbisogniResult();
                 mRigaDocumentoAnalisiFabbisognoResult.DettagliMovimentazione = dettagliInseriti;
 
                 mDettagliModificatiSelezioneAnalisiFabbisogni.Add(mDettagliModificatiSelezioneKey, mRigaDocumentoAnalisiFabbisognoResult); ;
