@@ -115,7 +115,8 @@ namespace Pellarex.Produzione
                     //se l'entity proviene dal template
                     if (Entity.FromTemplate)
                         //controlla che ci sia almeno un fase di selezione
-                        return Entity.RigheSelezioneAnalisiFabbisogni != null;
+                        return Entity.RigheSelezioneAnalisiFabbisogni != null &&
+                            !Entity.RigheSelezioneAnalisiFabbisogni.IsEmpty;
 
                     //ritorna il valore di default
                     return false;
