@@ -236,6 +236,7 @@ namespace Pellarex.Produzione
                             messageList2.Add(new MessageItem("L'Ordine di produzione selezionato è Chiuso", -1, nameof(AvanzamentoFasiEntity.IdDocLink)));
                             base.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList2);
                             this.Entity.IdDocLink = (int)e.OldValue;
+                            break;
                         }
                         this.Entity.ProdottoFinito = statoOrdineProduzioneResult.ProdottoFinito;
                         this.Entity.CausaleMagazzino = statoOrdineProduzioneResult.Causale;
@@ -414,11 +415,11 @@ namespace Pellarex.Produzione
                 else
                     entityTesta = this.mServerCommand.GetEntity<DettagliMovimentazioneModalEntity>("DettagliMovimentazioneAvanzamentoFasi", parametriDettagliTesta);
 
-                if (this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == dettaglioTesta.IdRiga).Count() > 0)
+                if (this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == rigaTesta.IdRiga).Count() > 0)
                 {
-                    parametriDettagliTesta.IdDocumentoCollegato = this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == dettaglioTesta.IdRiga).FirstOrDefault().IdDocumentoCollegato;
-                    parametriDettagliTesta.IdRigaDocumentoCollegata = this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == dettaglioTesta.IdRiga).FirstOrDefault().IdRigaDocumentoCollegato;
-                    parametriDettagliTesta.TipoDocumentoCollegato = this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == dettaglioTesta.IdRiga).FirstOrDefault().TipoDocumentoCollegato;
+                    parametriDettagliTesta.IdDocumentoCollegato = this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == rigaTesta.IdRiga).FirstOrDefault().IdDocumentoCollegato;
+                    parametriDettagliTesta.IdRigaDocumentoCollegata = this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == rigaTesta.IdRiga).FirstOrDefault().IdRigaDocumentoCollegato;
+                    parametriDettagliTesta.TipoDocumentoCollegato = this.Entity.DettaglioEvasioneTesta.Where(a => a.IdRiga == rigaTesta.IdRiga).FirstOrDefault().TipoDocumentoCollegato;
                 }
 
                 //Setto il ParametriDettagli nell'Entity e nel form/modale
@@ -594,7 +595,7 @@ namespace Pellarex.Produzione
                     }
                     else
                     {
-                        this.Fase.IsReadOnly = false;
+                        this.Fase.IsReadOnly = (Entity.IdDocLink == 0);
                         this.FaseRilavorazione.IsReadOnly = true;
                     }
                     if (Entity.CausaleAvanzamento.RilavorazioneQualita)
@@ -606,7 +607,7 @@ namespace Pellarex.Produzione
                     }
                     else
                     {
-                        this.Fase.IsReadOnly = false;
+                        this.Fase.IsReadOnly = (Entity.IdDocLink == 0);
                         this.FaseRilavorazione.IsReadOnly = true;
                     }
                     
