@@ -326,6 +326,8 @@ namespace Pellarex.Produzione
 				// trigger that question.
 				case "NumeroDocumentoDa":
 				case "NumeroDocumentoA":
+				case "ArticoloA":
+				case "IdRevisioneProdottoFinito_OP":
 				case "DataRegistrazione":
 				case "DataRegistrazioneDa":
 				case "DataRegistrazioneA":
@@ -359,7 +361,7 @@ namespace Pellarex.Produzione
 				case "DataRegistrazioneA_MPS":
 				case "NumeroDocumentoDa_MPS":
 				case "NumeroDocumentoA_MPS":
-				case "Classe":
+				case "Classe_MPS":
 				case "Priorita_MPS":
 				case "IdRevisioneProdottoFinito_MPS":
 				case "ArticoloA_MPS":
