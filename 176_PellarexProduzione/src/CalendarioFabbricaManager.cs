@@ -37,6 +37,7 @@ namespace Pellarex.Produzione
 
             // Inclusion rows can be added to every calendar type except weekly.
             this.RigheInclusioni.AllowAddNew = !(Entity.TipoCalendario == Enum.TipoCalendarioProduzione.Settimanale);
+            this.OreLavorazione.IsReadOnly = (Entity.TipoCalendario == Enum.TipoCalendarioProduzione.Settimanale);
         }
 
         #region Events
