@@ -240,12 +240,11 @@ namespace Pellarex.Produzione
                 ChiudiFase.IsReadOnly = true;
                 this.Entity.ChiudiFase = false;
             }
-            else
+            else if (this.Entity.TipoFase != TipoFaseProduzione.Riferimento && this.Entity.TipoFase != TipoFaseProduzione.Modificabile)
             {
-                // Without rework both flags are unlocked here, replacing whatever the phase-type
-                // switch set for them.
-                UtilizzaQuantitaLavorata.IsReadOnly = false;
-                ChiudiFase.IsReadOnly = false;
+                // Without rework, on editable phase types, each flag is locked only while the other is set.
+                UtilizzaQuantitaLavorata.IsReadOnly = this.Entity.ChiudiFase == true;
+                ChiudiFase.IsReadOnly = this.Entity.UtilizzaQuantitaLavorata == true;
             }
         }
 
