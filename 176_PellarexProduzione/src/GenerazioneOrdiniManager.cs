@@ -275,6 +275,9 @@ namespace Pellarex.Produzione
                                 infoMessageList.Add (new MessageItem ("Operazione interrotta dall'utente"));
                                 return infoMessageList;
                             }
+                            Entity.DaRicalcolare = true;
+                            mDettagliModificatiMaster.Clear ();
+                            mDettagliModificatiSlave.Clear ();
                             break;
                         }
                         // A new load invalidates the saved detail edits, because their keys refer
