@@ -77,7 +77,7 @@ namespace Pellarex.Produzione
                     // revision id to 0.
                     DistintaBaseInfo distintaInfo =
                         AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, Entity.ProdottoFinito);
-                    IdRevisioneProdottoFinito.IsReadOnly = !Entity.GestioneRevisioni && string.IsNullOrWhiteSpace(Entity.ProdottoFinito);
+                    IdRevisioneProdottoFinito.IsReadOnly = !Entity.GestioneRevisioni || string.IsNullOrWhiteSpace(Entity.ProdottoFinito);
 
                     if(distintaInfo.IsValid)
                         Entity.IdRevisioneProdottoFinito = distintaInfo.IdRevisione;
