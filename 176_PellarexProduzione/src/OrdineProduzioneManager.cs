@@ -171,6 +171,7 @@ namespace Pellarex.Produzione
 
             // Fasi
             this.RigheFasi.BeforeDataEdit = this.RigheFasi_BeforeDataEdit;
+            this.RigheFasi.BeforeDelete = this.RigheFasi_BeforeDelete;
             this.RigheFasi.CurrentPositionChanged = this.RigheFasi_CurrentPositionChanged;
 
             this.RigheFasi_CodiceFase.ViewName = "AnagraficaFasi";
@@ -2495,7 +2496,7 @@ namespace Pellarex.Produzione
 
         private void RigheFasi_BeforeDelete(BeforeDeleteArg arg)
         {
-            RigaFaseDistintaBase rigaFase = arg.CurrentItem as RigaFaseDistintaBase;
+            RigaFaseOrdineProduzione rigaFase = arg.CurrentItem as RigaFaseOrdineProduzione;
 
 
             RigaLegamiDocumentoOrdineProduzione rigaLegameCollegato = this.Entity.GetRigheDocumento<RigaLegamiDocumentoOrdineProduzione>().Where(a => a.SequenzaFase == rigaFase.Sequenza).FirstOrDefault();
