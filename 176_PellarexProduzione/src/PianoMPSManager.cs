@@ -315,7 +315,7 @@ namespace Pellarex.Produzione
                     }
                 case "CMCruscottoArticoli":
                     {
-                        if (Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().Count() == 0)
+                        if (Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().Count() == 0 || currentItem == null)
                             return false;
 
                         return currentItem.TipoRiga == TipoRigaDocumento.Articolo ||
