@@ -773,7 +773,7 @@ namespace Pellarex.Produzione
                             mDettagliModificati.Remove(mKey);
                         }
 
-                        if (Entity.ConsideraMateriePrimeDisponibiliWIP)
+                        if (Entity.ConsideraMateriePrimeDisponibiliWIP && resultDettagli.DettagliMovimentazioneSostituzione.Count > 0)
                         {
                             mRigaDocumentoMorphingResult.DettagliMovimentazioneSostituzione = resultDettagli.DettagliMovimentazioneSostituzione;
                             rigaSelezione.QuantitaEvadibileWIP = resultDettagli.DettagliMovimentazioneSostituzione.Sum(a => a.QtaDettaglio);
