@@ -78,8 +78,8 @@ namespace Pellarex.Produzione
             {
                 case "Ok":
                     ResultEntity response = mServerCommand.ExecuteAction("ControllaDati", Entity);
-                    // If the path does not exist nothing is imported and Result stays unset.
-                    if (File.Exists(Entity.PercorsoNomeFile))
+                    // If the data check fails or the path does not exist nothing is imported and Result stays unset.
+                    if (!response.HasMessages && File.Exists(Entity.PercorsoNomeFile))
                     {
                         // Excel goes to the server as binary built from the path. Every other type
                         // is read fully into memory as text.
