@@ -222,8 +222,10 @@ namespace Pellarex.Produzione
                                 if (!CheckFiltri())
                                 {
                                     if (ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
+                                    {
                                         messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
-                                    break;
+                                        break;
+                                    }
                                 }
 
                                 // A reload rebuilds the rows, so detail edits cached against the
@@ -452,7 +454,7 @@ namespace Pellarex.Produzione
             RigaMaterialeSelezioniVersamentoLavorato rigaMateriale = RigheMateriali.CurrentItem as RigaMaterialeSelezioniVersamentoLavorato;
 
             if (action == "CMDettagliMovimentazioneProdottoFinito")
-                return rigaMateriale != null && (rigaProdottoFinito.GestitoDettagliOrUbicazioni || rigaProdottoFinito.GestitoVarianti);
+                return rigaProdottoFinito != null && (rigaProdottoFinito.GestitoDettagliOrUbicazioni || rigaProdottoFinito.GestitoVarianti);
             return base.OnAllowAction(action);
         }
 
