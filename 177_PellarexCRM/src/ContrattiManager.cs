@@ -249,7 +249,7 @@ namespace Pellarex.CRM
 							// value unchanged.
 							if (dataInzioConMesi.AddDays(-1) > dataFine)
 							{
-								var numeroGiorniContratto = dataFine - dataInizio;
+								var numeroGiorniContratto = dataFine.AddDays(1) - dataInizio;
 								var numeroGiorniTotaliContratto = dataInizio.AddMonths(r.Periodicita) - dataInizio;
 								// Marking the row manual ties it to its end date: afterwards the
 								// end date cannot be cleared, and the Manuale flag can only be
