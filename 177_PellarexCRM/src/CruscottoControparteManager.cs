@@ -385,10 +385,10 @@ namespace Pellarex.CRM
         private void VisualizzaDocumentoMagazzinoRighe()
         {
             TestaRigaDocumentoMagazzinoCruscottoControparte currentItem =
-                DettaglioDocumentiSoloRighe.CurrentItem as TestaRigaDocumentoMagazzinoCruscottoControparte;
+                DettaglioRigheMagazzino.CurrentItem as TestaRigaDocumentoMagazzinoCruscottoControparte;
             if (currentItem != null)
             {
-                // Reads the same list as VisualizzaDocumentoRighe. Only warehouse-type rows act
+                // Reads the warehouse rows list. Only warehouse-type rows act
                 // here, and they always open the warehouse document card whatever the row's own
                 // type.
                 ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(TipologiaDocumento.MovimentoDiMagazzino), currentItem.IdDocumento);
