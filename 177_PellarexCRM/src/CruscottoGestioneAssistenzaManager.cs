@@ -120,7 +120,7 @@ namespace Pellarex.CRM
 			Interventi.AllowFilterBar = true;
 			TicketInterventi.AllowFilterBar = true;
 			TicketInterventi.DetailItemName = "DescrizioneTicket";
-			TicketInterventi.OnDetailGetEntity = Ticket_OnDetailGetEntity;
+			TicketInterventi.OnDetailGetEntity = TicketInterventi_OnDetailGetEntity;
 
 			StatoTicket.ViewName = "StatiTicket";
 			Contratto.ViewName = "Contratti";
@@ -146,8 +146,8 @@ namespace Pellarex.CRM
 		}
 
 		/// <summary>
-		/// Both ticket lists use this handler. It builds the detail page entity from the selected
-		/// row of the Ticket list, through the server view "DescrizioneTicket".
+		/// Builds the detail page entity from the selected row of the Ticket list, through the
+		/// server view "DescrizioneTicket".
 		/// </summary>
 		private void Ticket_OnDetailGetEntity(OpenDetailArg arg)
 		{
@@ -155,6 +155,16 @@ namespace Pellarex.CRM
 			DescrizioneTicketParamEntity param = GeneraDescrizioneTicketParamEntity(row);
 			DescrizioneTicketEntity entity = mServerCommand.GetEntity<DescrizioneTicketEntity>("DescrizioneTicket", param);
 			arg.InputEntity = entity;
+		}
+
+		/// <summary>
+		/// Builds the detail page entity from the selected row of the TicketInterventi list.
+		/// </summary>
+		private void TicketInterventi_OnDetailGetEntity(OpenDetailArg arg)
+		{
+			RigaTicketCruscottoGestioneAssistenza row = TicketInterventi.CurrentItem as RigaTicketCruscottoGestioneAssistenza;
+			DescrizioneTicketParamEntity param = GeneraDescrizioneTicketParamEntity(row);
+			arg.InputEntity = mServerCommand.GetEntity<DescrizioneTicketEntity>("DescrizioneTicket", param);
 		}
 
 		/// <summary>
