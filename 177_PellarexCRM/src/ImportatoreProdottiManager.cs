@@ -129,7 +129,7 @@ protected override void OnAction(string action)
                     // List<RigaProdottoContratto>. Any other type becomes null here and nothing is
                     // imported.
                     List<RigaProdottoContratto> prodotti = SerializeHelper.DataContractDeserialize(this.Entity.ProdottiList) as List<RigaProdottoContratto>;
-                    if (prodotti != null)
+                    if (prodotti != null && mContratto != null)
                     {
                         foreach (RigaProdottoContratto p in prodotti)
                         {
