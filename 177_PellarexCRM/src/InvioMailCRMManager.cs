@@ -2729,6 +2729,7 @@ namespace Pellarex.CRM
                                 cntNumText++;
                                 break;
                             case "System.Date":
+                            case "System.DateTime":
                                 // Date and decimal entries carry both parameters and the operator.
                                 // Valore2 is read whatever the operator is, so it holds whatever
                                 // FiltroDateNPar2 or FiltroNumNPar2 currently contains.
@@ -2778,7 +2779,7 @@ namespace Pellarex.CRM
                                 {
                                     Entity.FiltriRicerca.Add(new FiltroRicercaCRM()
                                     {
-                                        TipoDato = TipoDatoFiltroRicerca.StringaRicerca,
+                                        TipoDato = TipoDatoFiltroRicerca.Int,
                                         FieldName = campoConfigurazione.NomeCampo,
                                         TableName = campoConfigurazione.NomeTabella,
                                         Valore1 = GetValoreAttributo(TipoDatoFiltroRicerca.StringaRicerca, cntNum, 1),
