@@ -738,7 +738,7 @@ namespace Pellarex.CRM
         /// </summary>
         protected virtual void OnDataSlaveChanged_Articolo(RigaOpportunita riga)
         {
-            this.CodProprieta.IsReadOnly = false;
+            this.CodProprieta.IsReadOnly = this.Entity.RigheOpportunita.Count > 0;
 
             // Price and quantity are reset so values from the old article cannot survive into the
             // lookup for the new one.
