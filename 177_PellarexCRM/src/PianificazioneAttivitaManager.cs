@@ -202,10 +202,10 @@ namespace Pellarex.CRM
                     case nameof(OperatoriPianificazioneAttivita.OraFinePianificazione):
                         if (lOperatoriPianificazioneAttivita != null) 
                         {
-                            // A zero end or one before the operator's OraFine is flagged. With
-                            // OraFine 18, a planned end of 17 is flagged and 19 is not. Only ends
-                            // earlier than OraFine are caught.
-                            if (lOperatoriPianificazioneAttivita.OraFinePianificazione == 0 || lOperatoriPianificazioneAttivita.OraFinePianificazione < lOperatoriPianificazioneAttivita.OraFine)
+                            // A zero end or one after the operator's OraFine is flagged. With
+                            // OraFine 18, a planned end of 19 is flagged and 17 is not. Only ends
+                            // later than OraFine are caught.
+                            if (lOperatoriPianificazioneAttivita.OraFinePianificazione == 0 || lOperatoriPianificazioneAttivita.OraFinePianificazione > lOperatoriPianificazioneAttivita.OraFine)
                             {
                                 lOperatoriPianificazioneAttivita.OraFineDaVerificare = true;
                             }
