@@ -221,6 +221,10 @@ namespace Pellarex.CRM
                     // count. This relies on rows being numbered from 1 without gaps. For example,
                     // removing row 3 of 3 leaves a count of 2, so row 2 is chosen.
                     RigaAttivitaTicket lastRow = Entity.RigheAttivitaTicket.Where(a => a.NrRiga == Entity.RigheAttivitaTicket.Count()).FirstOrDefault();
+                    if(lastRow == null)
+                    {
+                        break;
+                    }
                     // After the removal, the header takes its type, state, group and operator back
                     // from the row that is now last. The header therefore always mirrors the
                     // latest activity.
