@@ -506,7 +506,8 @@ namespace Pellarex.EstroAF
 				}
 				else
 				{
-					sql += " AND ";
+					int whereIndex = sql.IndexOf("where", StringComparison.OrdinalIgnoreCase) + 5;
+					sql = sql.Substring(0, whereIndex) + " (" + sql.Substring(whereIndex) + ") AND ";
 				}
 				query.Sql = sql + " " + DataParametersConverter.ToDbWhereStatement(recordSelection) + " " + strappendOrderBy;
 
@@ -521,9 +522,11 @@ namespace Pellarex.EstroAF
 		{
 			// utilizziamo la connessione opportunamente bindata
 			var dbParams = GetMsSqlConnectionParameters();
-			var connection = new SqlDataConnection(UserContextCore.Current.DatabaseInfo.DBSource, dbParams);
-			connection.Open();
-			EnsureDBSchemaCore(connection);
+			using(var connection = new SqlDataConnection(UserContextCore.Current.DatabaseInfo.DBSource, dbParams))
+			{
+				connection.Open();
+				EnsureDBSchemaCore(connection);
+			}
 		}
 		static void EnsureDBSchemaCore(SqlDataConnection cnn)
 		{
@@ -739,7 +742,7 @@ namespace Pellarex.EstroAF
 		{
 			var xdoc = GetSDPConfigXML();
 			var currenNodeToMod = GetRootChild("MenuItems", xdoc)
-											.XPathSelectElements($"//ReportAuto[@ItemName='{updateContext.ItemName}']").FirstOrDefault();
+											.Document.Descendants("ReportAuto").FirstOrDefault(e => (string)e.Attribute("ItemName") == updateContext.ItemName);
 
 			if(currenNodeToMod == null)
 			{
@@ -761,7 +764,7 @@ namespace Pellarex.EstroAF
 		{
 			var xdoc = GetSDPConfigXML();
 			var menuitemList = GetRootChild("MenuItems", xdoc);
-			var currenNodeToMod = menuitemList.XPathSelectElements($"//ReportOverride[@ItemName='{updateContext.ItemName}']").FirstOrDefault();
+			var currenNodeToMod = xdoc.Descendants("ReportOverride").FirstOrDefault(e => (string)e.Attribute("ItemName") == updateContext.ItemName);
 
 			if(currenNodeToMod == null)
 			{
@@ -783,7 +786,7 @@ namespace Pellarex.EstroAF
 			}
 
 			var mainReportName = updateContext.ReportSourceName;
-			var extendNode = tableExtensions.XPathSelectElements($".//Extend[@File='{mainReportName}']").FirstOrDefault();
+			var extendNode = tableExtensions.Descendants("Extend").FirstOrDefault(e => (string)e.Attribute("File") == mainReportName);
 			if(extendNode == null)
 			{
 				extendNode = tableExtensions.AddNodeWithIndent(new XElement("Extend"));
@@ -791,7 +794,7 @@ namespace Pellarex.EstroAF
 			}
 
 			var rptUserFile = reportFile;
-			var addFileNode = extendNode.XPathSelectElements($".//AddFile[@RptUserFile='{rptUserFile}']").FirstOrDefault();
+			var addFileNode = extendNode.Descendants("AddFile").FirstOrDefault(e => (string)e.Attribute("RptUserFile") == rptUserFile);
 			if(addFileNode == null)
 			{
 				addFileNode = extendNode.AddNodeWithIndent(new XElement("AddFile"));
@@ -816,7 +819,7 @@ namespace Pellarex.EstroAF
 			if(updateContext.ReportIsDefault)
 			{
 				// Rimetto a false il Default per tutte le combinazioni (rptUserFile !=) di mainReportName, altrimenti ne avrei 2
-				foreach(var addFileElement in extendNode.XPathSelectElements($".//AddFile[not(@RptUserFile='{rptUserFile}') and @IsDefault='true']"))
+				foreach(var addFileElement in extendNode.Descendants("AddFile").Where(e => (string)e.Attribute("RptUserFile") != rptUserFile && (string)e.Attribute("IsDefault") == "true").ToList())
 				{
 					addFileElement.SafeSetAttrValue("IsDefault", false, false);
 				}
