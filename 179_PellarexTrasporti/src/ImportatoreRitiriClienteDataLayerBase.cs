@@ -565,7 +565,7 @@ namespace Pellarex.Trasporti
             // counterpart or none passes.
             string query = "SELECT DISTINCT T.IdAnagrafica " +
                             "FROM " + righeSlave.TableName + " R\n" +
-                            "INNER JOIN ATTDocTeste T ON R.IdDoc = T.IdDoc\n" +
+                            "INNER JOIN " + (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloPassivo ? "ATTDocTeste" : "PASDocTeste") + " T ON R.IdDoc = T.IdDoc\n" +
                             "WHERE IsSelected <> 0";
 
             db.ExecuteRead(tmp, query);
