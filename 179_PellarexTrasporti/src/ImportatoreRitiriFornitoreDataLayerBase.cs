@@ -248,7 +248,7 @@ namespace Pellarex.Trasporti
             if (Entity.ConsideraNote == false)
             {
                 parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
-                sbWhere.Append("AND TipoRiga <> @TipoRigaNota ");
+                sbWhere.Append("AND R.TipoRiga <> @TipoRigaNota ");
             }
 
             returnValue.Add(sbWhere);
@@ -304,7 +304,7 @@ namespace Pellarex.Trasporti
             sb.Append("SELECT ");
             sb.Append("T.IdDoc, R.IdRiga, T.NumeroDocumento, T.DataDocumento, ");
             // The column name depends on the source type; see CampoCodiceNumerazione.
-            sb.Append("T." + CampoCodiceNumerazione() + " AS ImportatoreCodiceNumerazione, ");
+            sb.Append((string.IsNullOrEmpty(CampoCodiceNumerazione()) ? "NULL" : "T." + CampoCodiceNumerazione()) + " AS ImportatoreCodiceNumerazione, ");
             sb.Append("R.Chiusa, ");
             sb.Append("R.Qta AS QtaDaEvadere, ");
             sb.Append("R.QtaBase AS QtaDaEvadereBase,  ");
@@ -575,7 +575,7 @@ namespace Pellarex.Trasporti
                 if (Entity.ConsideraNote == false)
                 {
                     parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
-                    sbWhere.Append("AND TipoRiga <> @TipoRigaNota ");
+                    sbWhere.Append("AND R.TipoRiga <> @TipoRigaNota ");
                 }
                 if (Entity.IdVettore != 0)
                 {
