@@ -85,6 +85,10 @@ namespace Pellarex.EstroAF.WPF
                             mWindowActionView.InputEntity = inputEntity;
                             mWindowActionView.ServerParam = serverParam;
                             mWindowActionView.ClientParam = clientParam;
+                            if (selectTemplate)
+                            {
+                                mWindowActionView.ContentRendered += RunSelectTemplate;
+                            }
                             mWindowActionView.ShowItem();
                         },
                         e =>
@@ -111,6 +115,11 @@ namespace Pellarex.EstroAF.WPF
                     mWindowActionView.ServerParam = serverParam;
                     mWindowActionView.ClientParam = clientParam;
                     mWindowActionView.ShowItem();
+
+                    if (selectTemplate)
+                    {
+                        mWindowActionView.ContentRendered += RunSelectTemplate;
+                    }
                 }
             }
             catch
@@ -126,11 +135,6 @@ namespace Pellarex.EstroAF.WPF
                 // Rethrowing after cleanup keeps the original exception and stack trace for the
                 // caller.
                 throw;
-            }
-
-            if (selectTemplate)
-            {
-                mWindowActionView.ContentRendered += RunSelectTemplate;
             }
         }
 
