@@ -72,7 +72,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 else
                 {
-                    mWindowActiveCard.ClientParam = null;
+                    mWindowActiveCard.ClientParam = clientParam;
                     mWindowActiveCard.ShowItem(primaryKey);
                 }
             }
