@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.WPF
         #region Internal Properties
         internal CardStatus Status
         {
-            get { return mActiveCardStatus; }
+            get { return mCardStatus; }
         }
         #endregion
 
@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.WPF
                         // proprietà presente nell'entità primaria della maschera
                         var column = ReflectionHelper.GetAttributeByProperty<ColumnAttribute>(UIManager.Entity.GetType(), source.RealBindingName);
                         var prop = ReflectionHelper.GetProperty(UIManager.Entity.GetType(), source.RealBindingName);
-                        if (column != null && prop != null && (column.Name ?? prop.Name) == mConfig.PrimaryKey && mCardStatus == CardStatus.Modify)
+                        if (prop != null && (column?.Name ?? prop.Name) == mConfig.PrimaryKey && mCardStatus == CardStatus.Modify)
                             source.IsBrowsing = true;
                         else source.IsBrowsing = readOnly;
                     }
@@ -544,6 +544,7 @@ namespace Pellarex.EstroAF.WPF
             // controls bind against the new status.
             Action<AbstractActiveCardEntity> rebind = e =>
             {
+                if (e != null)
                 switch (cardAction)
                 {
                     case CardAction.Modify:
@@ -731,6 +732,8 @@ namespace Pellarex.EstroAF.WPF
                                                         // checked. ShowFirstItemAsync passes it to the data
                                                         // list when choosing where to land.
                                                         mLastPKValueDeleted = mCurrentPKValue;
+                                                        if (!b2)
+                                                            UnsetBusyIndicator();
                                                         if (b2)
                                                         {
                                                             // se sta elaborando position all'elemento precedente
