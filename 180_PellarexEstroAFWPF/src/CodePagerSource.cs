@@ -73,6 +73,7 @@ namespace Pellarex.EstroAF.WPF
             try
             {
                 var config = mServiceClient.ESCodeGetConfig(mViewName);
+                IsFetching = false;
                 return config;
             }
             catch (Exception ex)
@@ -90,6 +91,7 @@ namespace Pellarex.EstroAF.WPF
             mServiceClient.ESCodeAutoCompleteAsync(mViewName, mKey, filters,
                  (t) =>
                  {
+                     IsFetching = false;
                      callback(t);
 
                  },
