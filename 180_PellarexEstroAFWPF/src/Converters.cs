@@ -93,7 +93,7 @@ namespace Pellarex.EstroAF.WPF
                     try
                     {                       
                         
-                        Stream stream = System.IO.File.Open(finalPath, FileMode.Open);
+                        Stream stream = System.IO.File.Open(finalPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                         src.BeginInit();
                         // OnLoad reads the whole image during EndInit, which allows the stream to
                         // be closed right after.
