@@ -89,6 +89,11 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // Result is assigned before ChildResult, so the container already sees the final rule
             // when it reacts to the outcome.
+            if (!(cbxProperty.SelectedItem is ComboItem))
+            {
+                cbxProperty.Focus();
+                return;
+            }
             Result = GetResult();
             this.ParentContainer.ChildResult = true;
         }
