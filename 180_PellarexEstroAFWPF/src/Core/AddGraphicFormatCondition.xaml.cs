@@ -76,6 +76,8 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // Result is assigned before ChildResult, so the container already sees the rule when
             // it handles the outcome.
+            if (cbxProperty.SelectedItem == null || cbxFont.SelectedItem == null)
+                return;
             Result = GetResult();
             this.ParentContainer.ChildResult = true;
         }
