@@ -497,8 +497,8 @@ namespace Pellarex.EstroAF.WPF.Core
                 double parentHeight = mParentElement.ActualHeight - mWindowCaptionHeight;
                 if (childElement.ActualHeight < parentHeight && childElement.ActualWidth < parentWidth)
                 {
-                    mPartChildBounds.SetValue(Canvas.TopProperty, 0.0);
-                    // Horizontal padding is subtracted before halving. Top is always 0.
+                    mPartChildBounds.SetValue(Canvas.TopProperty, mWindowCaptionHeight);
+                    // Horizontal padding is subtracted before halving. Top is always the caption height.
                     mPartChildBounds.SetValue(Canvas.LeftProperty, (parentWidth - childElement.ActualWidth - Padding.Left - Padding.Right) / 2);
                 }
                 else
@@ -508,7 +508,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     childElement.MaxHeight = childElement.DesiredSize.Height;
                     childElement.MaxWidth = childElement.DesiredSize.Width;
 
-                    mPartChildBounds.SetValue(Canvas.TopProperty, 0.0);
+                    mPartChildBounds.SetValue(Canvas.TopProperty, mWindowCaptionHeight);
                     mPartChildBounds.SetValue(Canvas.LeftProperty, (parentWidth - childElement.DesiredSize.Width - Padding.Left - Padding.Right) / 2);
                 }
             }
