@@ -195,8 +195,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         (this.lstConditions.ItemsSource as ObservableList<UserFormatCondition>).Clear();
                         // After clearing, the result is an empty condition list owned by the
-                        // current user.
-                        SetResult(new List<string>() { UserContext.Current.User });//Set user owner of condition list.
+                        // shown user.
+                        SetResult(new List<string>() { (this.btnUser.Content as string) });//Set user owner of condition list.
 
                         // Delete and save both confirm with ChildResult true. This flag is what
                         // marks the result as a deletion.
