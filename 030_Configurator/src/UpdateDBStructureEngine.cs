@@ -657,9 +657,9 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
 
         List<string> SplitByGO(string sql)
         {
-            // Splits at every line that begins with GO, in any case, and drops pieces that are
+            // Splits at every line that begins with the word GO, in any case, and drops pieces that are
             // blank after trimming. For example, "A\nGO\nB" gives "A\n" and "\nB".
-            return Regex.Split(sql, @"^GO", RegexOptions.Multiline | RegexOptions.IgnoreCase).Where(a => !string.IsNullOrEmpty(a.Trim())).ToList();
+            return Regex.Split(sql, @"^GO\b", RegexOptions.Multiline | RegexOptions.IgnoreCase).Where(a => !string.IsNullOrEmpty(a.Trim())).ToList();
         }
 
         bool CreateTemplateDatabase(IDatabaseUpdaterLog log, DatabaseInfo targetDatabaseInfo, string templateDatabaseName)

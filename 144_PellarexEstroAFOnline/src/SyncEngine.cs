@@ -394,7 +394,7 @@ namespace Pellarex.EstroAF.Online
                                                             // is split at lines starting with GO and run one
                                                             // batch at a time. Empty or whitespace-only pieces
                                                             // are skipped.
-                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                                                             try
                                                             {
                                                                 foreach (var scr in listScr)
@@ -422,7 +422,7 @@ namespace Pellarex.EstroAF.Online
                                                         dbSourceSyncLog.Info("Applico la versione " + pbiScripts.Version + " in cloud");
                                                         foreach (var script in pbiScripts.Scripts)
                                                         {
-                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                                                             try
                                                             {
                                                                 foreach (var scr in listScr)

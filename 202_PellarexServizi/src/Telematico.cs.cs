@@ -77,7 +77,7 @@ namespace Pellarex.Servizi
         private void AggiornaStoredProcedure(DataParameters parameters)
         {
             DataDB db = DataDBFactory.DBCreate();
-            string[] lines = Regex.Split(parameters.FindByName("sql").Value.ToString(), "^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            string[] lines = Regex.Split(parameters.FindByName("sql").Value.ToString(), "^GO\\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
 
             foreach (string line in lines)
             {

@@ -53,7 +53,7 @@ namespace Pellarex.Servizi
        private WSResult AggiornaStoredProceduresStandard(string allSql, string versione)
         {
             DataDB db = DataDBFactory.DBCreate();
-            var all = Regex.Split(allSql, "^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            var all = Regex.Split(allSql, "^GO\\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             foreach(var cur in all)
             {
                 var sql = cur.Trim();

@@ -75,7 +75,7 @@ namespace OnlineGateway.Engine
         {
             foreach (var script in biScript.Scripts.OrderBy(a => a.IdRiga))
             {
-                var queries = Regex.Split(script.ScriptDefinition, @"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                var queries = Regex.Split(script.ScriptDefinition, @"^GO\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
 
                 try
                 {

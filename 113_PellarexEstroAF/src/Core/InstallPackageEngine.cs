@@ -675,9 +675,9 @@ namespace Pellarex.EstroAF.Core
 
 								// utilizza il separatore GO x dividere i comandi
 								string query = System.IO.File.ReadAllText(myFile);
-								// Every line that starts with GO, in any case, ends a batch. The
+								// Every line that starts with the word GO, in any case, ends a batch. The
 								// rest of that line stays at the start of the following batch.
-								var commands = Regex.Split(query, "^GO", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+								var commands = Regex.Split(query, "^GO\\b", RegexOptions.Multiline | RegexOptions.IgnoreCase);
 								foreach (var command in commands)
 								{
 									db.ExecuteCommand(command);

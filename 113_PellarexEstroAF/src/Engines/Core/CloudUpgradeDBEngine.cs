@@ -384,10 +384,10 @@ namespace Pellarex.EstroAF.Engines.Core
         /// <returns></returns>
         private List<string> SplitByGO(string sql)
         {
-            // Splits at "GO" at the start of any line, in any case, whatever follows it on that
+            // Splits at the word "GO" at the start of any line, in any case, whatever follows it on that
             // line. The GO text is removed, and pieces that are empty or only whitespace are
             // dropped. sql must not be null, or Regex.Split throws.
-            return Regex.Split(sql, "^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline).Where(a => !string.IsNullOrEmpty(a.Trim())).ToList();
+            return Regex.Split(sql, "^GO\\b", RegexOptions.IgnoreCase | RegexOptions.Multiline).Where(a => !string.IsNullOrEmpty(a.Trim())).ToList();
         }
 
         /// <summary>

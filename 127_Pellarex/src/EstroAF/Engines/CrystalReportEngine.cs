@@ -167,10 +167,10 @@ namespace Pellarex.EstroAF.Engines
                 // Only tables the document actually contains are filled, compared ignoring case.
                 if (reportDocument.Database.Tables.OfType<Table>().FirstOrDefault(a => a.Name.ToLower() == location.ReportTable.ToLower()) != null)
                 {
-                    // The script is split at lines beginning with GO, in any case, because GO is a
+                    // The script is split at lines beginning with the word GO, in any case, because GO is a
                     // batch separator and not SQL. Each piece runs as its own command with the
                     // location's parameters.
-                    string[] qs = Regex.Split(location.Query, @"^GO", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+                    string[] qs = Regex.Split(location.Query, @"^GO\b", RegexOptions.Multiline | RegexOptions.IgnoreCase);
 
                     foreach (string q in qs)
                     {
