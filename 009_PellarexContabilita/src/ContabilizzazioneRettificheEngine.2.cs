@@ -1593,7 +1593,7 @@ namespace Pellarex.Contabilita
 			/// </summary>
 			private void RicalcolaPercentualiRigheCDC(List<RigaMovimentoAnaliticoCdcCollegatoEntity> righeMovimentoAnalitico, decimal totMovimento)
 			{
-				if (righeMovimentoAnalitico.Sum(r => r.CostoVB + r.RicavoVB) == 0)
+				if (righeMovimentoAnalitico.Sum(r => r.CostoVB + r.RicavoVB) == 0 || totMovimento == 0)
 					return;
 
 				decimal totPercentuale = 100;

@@ -200,9 +200,9 @@ namespace Pellarex.Common
             }
 
             int countRighe = righe.Count();
-            // An empty list or all-zero rows leaves the percentages untouched. With no rows this
-            // also keeps ElementAt(-1) from being reached.
-            if (righe.Sum(r => r.CostoVB + r.RicavoVB) == 0)
+            // An empty list, all-zero rows or a zero head movement leaves the percentages untouched.
+            // With no rows this also keeps ElementAt(-1) from being reached.
+            if (righe.Sum(r => r.CostoVB + r.RicavoVB) == 0 || testa.MovimentoVB == 0)
             {
                 return;
             }

@@ -87,8 +87,8 @@ namespace Pellarex.Common
     {
       int nrRighe = Righe.Count();
 
-      // With no rows, or rows summing to zero, every percentage is left as it was.
-      if (Righe.Sum(r => r.CostoVB + r.RicavoVB) == 0) return;
+      // With no rows, rows summing to zero or a zero total, every percentage is left as it was.
+      if (Righe.Sum(r => r.CostoVB + r.RicavoVB) == 0 || Testa.TotaleImportoVB == 0) return;
 
       decimal perc = 100;
       RigaMovimentoAnaliticoCdcCollegatoEntity riga = null;
