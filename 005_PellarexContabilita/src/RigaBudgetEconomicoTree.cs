@@ -182,13 +182,12 @@ namespace Pellarex.Contabilita
         }
 
         /// <summary>
-        /// Ordering follows string.CompareTo on ContoContabile, which is culture-sensitive. This
-        /// row's account and other must both be non-null, otherwise a NullReferenceException is
-        /// thrown. Equal accounts give 0 either way.
+        /// Ordering follows string.Compare on ContoContabile, which is culture-sensitive. A null
+        /// account sorts first; other must be non-null. Equal accounts give 0 either way.
         /// </summary>
         public int CompareTo(RigaBudgetEconomicoTree other)
         {
-            return ContoContabile == other.ContoContabile ? other.ContoContabile.CompareTo(ContoContabile) : ContoContabile.CompareTo(other.ContoContabile);
+            return ContoContabile == other.ContoContabile ? string.Compare(other.ContoContabile, ContoContabile) : string.Compare(ContoContabile, other.ContoContabile);
         }
 
         /// <summary>
