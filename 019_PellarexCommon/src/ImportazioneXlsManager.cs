@@ -114,10 +114,10 @@ namespace Pellarex.Common
             {
                 try
                 {
-                    // Opening for writing with no content checks that the file exists and can be
-                    // written, and using closes it at once. A read-only file, or one held
-                    // elsewhere without write sharing, fails here and its message is shown.
-                    using (FileStream stream = new FileStream(this.Entity.PercorsoNomeFile, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+                    // Opening for reading with no content checks that the file exists and can be
+                    // read, and using closes it at once. A file held elsewhere for writing, or
+                    // without read sharing, fails here and its message is shown.
+                    using (FileStream stream = new FileStream(this.Entity.PercorsoNomeFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                     }
                 }
