@@ -38,6 +38,7 @@ namespace Pellarex.Magazzino
 
           break;
 
+        case "Duplicate":
         case "Modify":
 
           this.AbilitaControlli(action);
@@ -47,12 +48,12 @@ namespace Pellarex.Magazzino
     }
 
     /// <summary>
-    /// The fiscal year can be edited only while inserting. Once the record is being modified, it is
-    /// locked.
+    /// The fiscal year can be edited only while inserting or duplicating. Once the record is being
+    /// modified, it is locked.
     /// </summary>
     private void AbilitaControlli(string action)
     {
-      if (action == "Insert")
+      if (action == "Insert" || action == "Duplicate")
       {
         this.CodEsercizio.IsReadOnly = false;
       }

@@ -60,8 +60,8 @@ namespace Pellarex.Servizi
 
         protected override void OnAfterAction(string action)
         {
-            // Only Insert and Modify change locks; every other action leaves them as they are.
-            if (action == "Insert" || action == "Modify")
+            // Only Insert, Duplicate and Modify change locks; other actions leave them as they are.
+            if (action == "Insert" || action == "Duplicate" || action == "Modify")
             {
                 this.AbilitaControlli(action);
             }
@@ -69,7 +69,7 @@ namespace Pellarex.Servizi
 
         private void AbilitaControlli(string action)
         {
-            if (action == "Insert")
+            if (action == "Insert" || action == "Duplicate")
             {
                 Esercizio.IsReadOnly = false;
                 ClasseNumerazione.IsReadOnly = false;
