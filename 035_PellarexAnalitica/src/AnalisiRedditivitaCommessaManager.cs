@@ -310,7 +310,8 @@ namespace Pellarex.Analitica
 		private void ControlloFile(string result)
 		{
 			// A null or blank path means the dialog was closed without a choice and leaves
-			// PercorsoFile unchanged.
+			// PercorsoFile empty.
+			this.Entity.PercorsoFile = string.Empty;
 			if (result != null)
 			{
 				string path = result ?? string.Empty;
