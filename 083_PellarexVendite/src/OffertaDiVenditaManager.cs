@@ -532,16 +532,15 @@ namespace Pellarex.Vendite
 
         /// <summary>
         /// Rounds the quantity up to the next multiple of the client's minimum orderable quantity.
-        /// For example, 7 with a minimum of 5 gives resto 2 and a result of 10. 10 stays 10. The
-        /// minimum must be non-zero, because the remainder is computed first and decimal division
-        /// by zero throws, even when the quantity is 0.
+        /// For example, 7 with a minimum of 5 gives resto 2 and a result of 10. 10 stays 10. A
+        /// minimum of 0 returns the quantity unchanged.
         /// </summary>
         private decimal CalcoloMultiplo(string articolo, int idAnagrafica, decimal qtaInserita)
         {
             decimal qtaMinima =
             AlbeTorCommon.GetProdottiClientiFornitori(this.mServerCommand.AlbeTor, articolo, idAnagrafica, TipoAnagrafica.Cliente).QuantitaMinimaOrdinabile;
 
-            if (qtaInserita % qtaMinima == 0 || qtaInserita == 0)
+            if (qtaMinima == 0 || qtaInserita % qtaMinima == 0 || qtaInserita == 0)
                 return qtaInserita;
             else
             {

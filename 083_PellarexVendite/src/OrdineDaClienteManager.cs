@@ -502,7 +502,7 @@ namespace Pellarex.Vendite
             // customer.
             multiploA = pc.QuantitaMinimaOrdinabile;
             // A quantity already on a multiple is returned unchanged, and so is zero.
-            if (qtaInserita % multiploA == 0 || qtaInserita == 0) return qtaInserita;
+            if (multiploA == 0 || qtaInserita % multiploA == 0 || qtaInserita == 0) return qtaInserita;
             decimal resto2 = qtaInserita % multiploA;
             // Rounds up to the next multiple of the minimum orderable quantity. For example, 7
             // with a multiple of 5 leaves a remainder of 2 and becomes 7 + 5 - 2 = 10.
