@@ -476,10 +476,7 @@ namespace Pellarex.CRM
             }
         }
 
-        /// <summary>
-        /// This property has no [DataMember], unlike most of its neighbours. DataContractSerializer
-        /// therefore leaves it out, and after a serialization round trip it is null.
-        /// </summary>
+        [DataMember]
         public TempTable ListaControlloPositivo
         {
             get { return mListaControlloPositivo; }
@@ -539,10 +536,7 @@ namespace Pellarex.CRM
             }
         }
 
-        /// <summary>
-        /// No [DataMember] here either, so the table is not written by DataContractSerializer and
-        /// comes back null after a round trip.
-        /// </summary>
+        [DataMember]
         public TempTable1N EsitoNegativo
         {
             get { return mEsitoNegativo; }

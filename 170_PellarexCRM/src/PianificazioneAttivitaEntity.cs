@@ -324,11 +324,8 @@ namespace Pellarex.CRM
         #endregion
 
         #region ListaControlloPositivo
-        /// <summary>
-        /// Has no DataMember attribute, so DataContract serialization leaves it out and a copy
-        /// received through the serializer holds null here.
-        /// </summary>
         private TempTable mListaControlloPositivo;
+        [DataMember()]
         public TempTable ListaControlloPositivo
         {
             get { return this.mListaControlloPositivo; }
@@ -403,11 +400,8 @@ namespace Pellarex.CRM
         #endregion
 
         #region EsitoNegativo
-        /// <summary>
-        /// Has no DataMember attribute, so it is not carried by DataContract serialization and
-        /// arrives as null on the receiving side.
-        /// </summary>
         private TempTable1N mEsitoNegativo;
+        [DataMember()]
         public TempTable1N EsitoNegativo
         {
             get { return this.mEsitoNegativo; }
