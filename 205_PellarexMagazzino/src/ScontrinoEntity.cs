@@ -1177,6 +1177,7 @@ namespace Pellarex.Magazzino
             // A trailing newline leaves an empty last element, so it produces an empty note row. A
             // lone '\r' is not a separator.
             string[] paroleDivise = testo.Split('\n');
+            int posizioneRiga = 0;
 
             foreach (var s in paroleDivise)
             {
@@ -1186,12 +1187,12 @@ namespace Pellarex.Magazzino
                     numeroRigaCorrente ==
                     0)
                 {
-                    // With numeroRigaCorrente 0 every line is passed position 1 and the counter is
-                    // not advanced. Otherwise each line goes one position further on, and the
-                    // counter is advanced first.
+                    // With numeroRigaCorrente 0 the lines are passed positions 1, 2, 3 in order and
+                    // the counter is not advanced. Otherwise each line goes one position further on,
+                    // and the counter is advanced first.
                     if (numeroRigaCorrente == 0)
                     {
-                        GetRigheDocumento<RigaDocumentoScontrino>().Add((RigaDocumentoScontrino)rigaDocumentoScontrino, 1);
+                        GetRigheDocumento<RigaDocumentoScontrino>().Add((RigaDocumentoScontrino)rigaDocumentoScontrino, ++posizioneRiga);
                     }
                     else
                     {
