@@ -191,8 +191,8 @@ namespace Pellarex.Operativi
             {
                     System.Text.StringBuilder lStringBuilder = new System.Text.StringBuilder();
                     // RiempiLabel runs only while both document descriptions are null, so it can
-                    // run again on each read. An override must set both descriptions as well as
-                    // mDescrizioneGenerica, because the next line reads the Text of all three.
+                    // run again on each read. An override must set mDescrizioneGenerica; a
+                    // description left null is shown as empty text.
                     if (mDescrizioneDocumentoPartenza == null && mDescrizioneDocumentoDestinazione == null)
                     {
                         RiempiLabel();
@@ -201,7 +201,9 @@ namespace Pellarex.Operativi
                     // {0} takes the source description and {1} the destination one. With "offerta"
                     // and "ordine" the result reads "Continuando verrà convertira offerta in
                     // ordine, ...". Braces inside the descriptions are copied unchanged.
-                    lStringBuilder.AppendFormat(this.mDescrizioneGenerica.Text, mDescrizioneDocumentoPartenza.Text, mDescrizioneDocumentoDestinazione.Text);
+                    lStringBuilder.AppendFormat(this.mDescrizioneGenerica.Text,
+                        mDescrizioneDocumentoPartenza == null ? null : mDescrizioneDocumentoPartenza.Text,
+                        mDescrizioneDocumentoDestinazione == null ? null : mDescrizioneDocumentoDestinazione.Text);
                     return lStringBuilder.ToString();
             }
             set
