@@ -695,7 +695,7 @@ namespace Pellarex.EstroAF
                     break;
                 case "ConvertAddGrid":
                     // The matches are copied to a list before converting, so the tree can be
-                    // changed while looping. The other cases walk their query lazily.
+                    // changed while looping. Most other cases walk their query lazily.
                     foreach (XElement element in config.XPathSelectElements("//AddGrid").ToList())
                     {
                         ConvertFrom26To30AddGrid(element);
@@ -739,7 +739,7 @@ namespace Pellarex.EstroAF
                     }
                     break;
                 case "ConvertNavigatorShortcuts":
-                    foreach (XElement element in config.XPathSelectElements("//NavigatorShortcuts"))
+                    foreach (XElement element in config.XPathSelectElements("//NavigatorShortcuts").ToList())
                     {
                         ConvertNavigatorShortcuts(element);
                     }
