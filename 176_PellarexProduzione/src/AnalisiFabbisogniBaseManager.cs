@@ -624,6 +624,10 @@ namespace Pellarex.Produzione
                                                 {
                                                     messages.Add(new MessageItem("Operazione interrotta dall'utente"));
                                                 }
+                                                else
+                                                {
+                                                    Entity.DaRicalcolare = true;
+                                                }
                                             }
                                             else
                                             {

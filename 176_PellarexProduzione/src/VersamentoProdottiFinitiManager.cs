@@ -318,11 +318,8 @@ namespace Pellarex.Produzione
                                             {
                                                 messages.Add(new MessageItem("Operazione interrotta dall'utente", -1,
                                                     MessageType.Error));
+                                                break;
                                             }
-
-                                            // This break runs whether the user answered Yes or No
-                                            // to the unfiltered load.
-                                            break;
                                         }
 
                                         // Starting over means the details edited in the previous
