@@ -65,6 +65,10 @@ namespace Pellarex.EstroAF.WPF
 							this.mWindowDataView.InputEntity = inputEntity; 
 							this.mWindowDataView.ServerParam = serverParam; 
 							this.mWindowDataView.ClientParam = clientParam; 
+							if (selectTemplate)
+							{
+								mWindowDataView.ContentRendered += RunSelectTemplate;
+							}
 							this.mWindowDataView.ShowItem();
 						},
 						exp =>
@@ -84,6 +88,11 @@ namespace Pellarex.EstroAF.WPF
 					this.mWindowDataView.ServerParam = serverParam;
 					this.mWindowDataView.ClientParam = clientParam;
 					this.mWindowDataView.ShowItem();
+
+					if (selectTemplate)
+					{
+						mWindowDataView.ContentRendered += RunSelectTemplate;
+					}
 				}
 			}
 			catch
@@ -98,11 +107,6 @@ namespace Pellarex.EstroAF.WPF
 				}
 				// The same cleanup runs, and then the original exception reaches the caller.
 				throw;
-			}
-
-			if (selectTemplate)
-			{
-				mWindowDataView.ContentRendered += RunSelectTemplate;
 			}
 		}
 

@@ -73,6 +73,12 @@ namespace Pellarex.EstroAF.WPF
                             mWindowWizard.InputEntity = inputEntity;
                             mWindowWizard.ServerParam = serverParam;
                             mWindowWizard.ClientParam = clientParam;
+                            // When selectTemplate is true, the SelectTemplate action runs after the window has
+                            // rendered its content.
+                            if (selectTemplate)
+                            {
+                                mWindowWizard.ContentRendered += RunSelectTemplate;
+                            }
 
                             mWindowWizard.ShowItem();
                         },
@@ -97,6 +103,11 @@ namespace Pellarex.EstroAF.WPF
                     mWindowWizard.ServerParam = serverParam;
                     mWindowWizard.ClientParam = clientParam;
                     mWindowWizard.ShowItem();
+
+                    if (selectTemplate)
+                    {
+                        mWindowWizard.ContentRendered += RunSelectTemplate;
+                    }
                    }
             }
             catch (Exception)
@@ -110,13 +121,6 @@ namespace Pellarex.EstroAF.WPF
                     WindowClosed();
                 }
                 throw;
-            }
-
-            // When selectTemplate is true, the SelectTemplate action runs after the window has
-            // rendered its content.
-            if (selectTemplate)
-            {
-                mWindowWizard.ContentRendered += RunSelectTemplate;
             }
         }
 
