@@ -214,9 +214,9 @@ namespace Pellarex.EstroAF.WPF
                         var realBindingName = iControl.RealBindingName;
                         var columnAttribute = ReflectionHelper.GetAttributeByProperty<ColumnAttribute>(UIManager.Entity.GetType(), realBindingName);
                         var propertyInfo = ReflectionHelper.GetProperty(UIManager.Entity.GetType(), realBindingName);
-                        if (columnAttribute != null && propertyInfo != null)
+                        if (propertyInfo != null)
                         {
-                            var cName = columnAttribute.Name ?? propertyInfo.Name;
+                            var cName = columnAttribute?.Name ?? propertyInfo.Name;
                             if (cName == mConfig.PrimaryKeyName && mCardStatus == CardStatus.Modify)
                             {
                                 iControl.IsBrowsing = true;
