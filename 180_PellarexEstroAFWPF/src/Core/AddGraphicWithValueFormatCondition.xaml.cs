@@ -57,6 +57,8 @@ namespace Pellarex.EstroAF.WPF.Core
 
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
+            if (cbxProperty.SelectedItem == null || cbxFont.SelectedItem == null)
+                return;
             // The result is built only after the current control validates. A failed validation
             // leaves the dialog open with nothing set.
             WindowUtility.ValidateCurrentControl(this, delegate (bool validated)
