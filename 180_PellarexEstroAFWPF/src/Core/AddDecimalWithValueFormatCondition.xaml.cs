@@ -56,14 +56,16 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // Result is set before ChildResult, so the container can read it as soon as it sees
             // true.
+            if (cbxProperty.SelectedItem == null)
+                return;
             Result = GetResult();
             ParentContainer.ChildResult = true;
         }
 
         private AddDecimalWithValueFormatConditionResult GetResult()
         {
-            // A property must be selected before OK, because the direct cast below throws on a
-            // null SelectedItem.
+            // OK returns before this while no property is selected, because the direct cast below
+            // throws on a null SelectedItem.
             AddDecimalWithValueFormatConditionResult result = new AddDecimalWithValueFormatConditionResult()
             {
                 Property = ((ComboItem)cbxProperty.SelectedItem).Text,
