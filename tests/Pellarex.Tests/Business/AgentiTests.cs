@@ -15,18 +15,21 @@ namespace Pellarex.Tests.Business
     /// <summary>An agent's discount and commission on a sales row (154), its split over the deadlines (054), and the commission matrix card checked by its engine (145).</summary>
     public class AgentiTests
     {
-        [Fact]
-        public void The_agents_commission_is_taken_on_the_taxable_amount_net_of_conai_and_of_the_agents_discount()
+        [Theory]
+        [InlineData(true, 48.40)]
+        [InlineData(false, 49.00)] // a net taxable amount takes no discount adjustment, in either currency
+        public void The_agents_commission_is_taken_on_the_taxable_amount_net_of_conai_and_of_the_agents_discount(bool imponibileLordo, double provvigione)
         {
             var euro = new Valuta { NumeroDecimali = 2, ArrotondamentoTipo = TipoArrotondamento.AverageCurrency };
             var cambio = new Cambio(euro, euro, 1m, new DateTime(2026, 3, 2), false);
             var agente = new RigaDettaglioAgenti { Sconto = 10m, Provvigione = 5m };
 
             agente.CalcolaSconto(cambio, 10m, 12.50m, 5m);
-            agente.CalcolaProvvigione(cambio, 1000m, 1000m, 20m, 20m, true);
+            agente.CalcolaProvvigione(cambio, 1000m, 1000m, 20m, 20m, imponibileLordo);
 
             Assert.Equal(12m, agente.ImportoSconto);
-            Assert.Equal(48.40m, agente.ImportoProvvigione);
+            Assert.Equal((decimal)provvigione, agente.ImportoProvvigione);
+            Assert.Equal((decimal)provvigione, agente.ImportoProvvigioneVB);
         }
 
         [Fact]

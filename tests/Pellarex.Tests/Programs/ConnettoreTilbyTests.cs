@@ -63,5 +63,38 @@ namespace Pellarex.Tests.Programs
                 Assert.StartsWith("Articolo 42 non trovato\n---\nException: Tilby non raggiungibile", log);
             }
         }
+
+        [Fact]
+        public void ConnettoreTilby_logs_the_errors_of_every_row_that_returned_them()
+        {
+            string riga = "{{\"IdRiga\":{0},\"TipoSincronizzazione\":1,\"OrdinamentoEsecuzione\":{0},\"URI\":\"https://tilby.example/{0}\",\"Frequency\":30,\"NextExecution\":\"2000-01-01T00:00:00Z\",\"Enabled\":true}}";
+            string config = "{\"IdConfigurazione\":1,\"RigheSincronizzazione\":[" + string.Format(riga, 1) + "," + string.Format(riga, 2) + "," + string.Format(riga, 3) + "]}";
+            string result = "{{\"LastExecution\":\"2024-05-01T10:00:00Z\",\"NextExecution\":\"2099-01-01T00:00:00Z\",\"MessageListOk\":[],\"MessageListErrori\":[\"{0}\"],\"MessageListErroriBloccanti\":[]}}";
+            int rpcCalls = 0;
+            Func<FakeAppServer.Request, Tuple<int, string>> answer = request =>
+            {
+                if (request.Path == "/AppServer/api/Token/7/DBT")
+                {
+                    return Tuple.Create(200, "{\"ExpireDate\":\"2099-01-01T00:00:00Z\",\"Token\":\"tok-t\"}");
+                }
+                if (request.Path == "/AppServer/apicard/7/DBT/ConfigurazioneConnettoreTilby/1")
+                {
+                    return Tuple.Create(200, config);
+                }
+                int call = Interlocked.Increment(ref rpcCalls);
+                return call < 3 ? Tuple.Create(200, string.Format(result, "Errore riga " + call)) : Tuple.Create(500, "Tilby non raggiungibile");
+            };
+
+            using (var server = new FakeAppServer(answer))
+            using (var runner = new ProgramRunner())
+            {
+                string logPath = Path.Combine(runner.WorkDir, "log");
+                string password = Convert.ToBase64String(Encoding.UTF8.GetBytes("segreto"));
+                Assert.Equal(0, runner.Run("ConnettoreTilby", null, "7", "http://" + server.Address + "/AppServer/", "DBT", "mario", password, "5", logPath));
+
+                string log = File.ReadAllText(Directory.GetFiles(Path.Combine(logPath, "ConnettoreTilby"), "LOG_DBT_7_*.txt").Single());
+                Assert.StartsWith("Errore riga 1\n---\nErrore riga 2\n---\nException: Tilby non raggiungibile", log);
+            }
+        }
     }
 }
