@@ -366,7 +366,6 @@ namespace Pellarex.EstroAF.Online
                                             dbSourceSyncLog.Error(String.Format("Lettura elenco tabelle da sincronizzare fallita:\n{0}", ExceptionHelper.ToString(webEx)));
                                             messages.Add(new MessageItem("Servizi Online: Lettura elenco tabelle da sincronizzare fallita:\n{0}", -1, MessageType.Error, ExceptionHelper.ToString(webEx)));
                                             ewhSyncData.Set();
-                                            ewh.Set();
                                         });
                                         ewhSyncData.WaitOne();
                                         ewhSyncData.Reset();
@@ -395,7 +394,7 @@ namespace Pellarex.EstroAF.Online
                                                             // is split at lines starting with GO and run one
                                                             // batch at a time. Empty or whitespace-only pieces
                                                             // are skipped.
-                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                                                             try
                                                             {
                                                                 foreach (var scr in listScr)
@@ -423,7 +422,7 @@ namespace Pellarex.EstroAF.Online
                                                         dbSourceSyncLog.Info("Applico la versione " + pbiScripts.Version + " in cloud");
                                                         foreach (var script in pbiScripts.Scripts)
                                                         {
-                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                                                            listScr = Regex.Split(script.ScriptDefinition, @"^GO\b", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                                                             try
                                                             {
                                                                 foreach (var scr in listScr)
@@ -518,11 +517,16 @@ namespace Pellarex.EstroAF.Online
                                                     ewhSyncData.Set();
                                                 });
                                             }
+                                            else
+                                            {
+                                                ewhSyncData.Set();
+                                            }
                                         }
                                         catch (Exception)
                                         {
                                             // Non ho intenzione di sollevare eccezioni per il fallimento del salvataggio su archivio locale azure del log della sincronizzazione e disabilitare il salvataggio online.
                                             // La disabilitazione potrebbe determinare una mancanza di informazioni in caso di sincronizzazioni future, è preferibile riprovare tra x minuti e annotarsi eventuali problemi a leggere o scrivere nella cartella locale degli archivi documentali
+                                            ewhSyncData.Set();
                                         }
 
                                         ewhSyncData.WaitOne();

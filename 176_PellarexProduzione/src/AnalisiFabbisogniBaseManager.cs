@@ -624,6 +624,10 @@ namespace Pellarex.Produzione
                                                 {
                                                     messages.Add(new MessageItem("Operazione interrotta dall'utente"));
                                                 }
+                                                else
+                                                {
+                                                    Entity.DaRicalcolare = true;
+                                                }
                                             }
                                             else
                                             {
@@ -1273,6 +1277,8 @@ namespace Pellarex.Produzione
                 {
                     mDettagliModificatiSelezioneAnalisiFabbisogni.Remove(mKeySelezione);
                 }
+                if (mRigaDocumentoAnalisiFabbisognoResult == null)
+                    mRigaDocumentoAnalisiFabbisognoResult = new RigaDocumentoAnalisiFabbisogniResult();
                 mRigaDocumentoAnalisiFabbisognoResult.DettagliMovimentazione = dettagliInseriti;
 
                 mDettagliModificatiSelezioneAnalisiFabbisogni.Add(mDettagliModificatiSelezioneKey, mRigaDocumentoAnalisiFabbisognoResult); ;
