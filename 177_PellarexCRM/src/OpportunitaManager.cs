@@ -582,7 +582,7 @@ namespace Pellarex.CRM
                                                     TipoRigaDocumento.ArticoloLavorazione)) &&
                                                     !string.IsNullOrWhiteSpace(currentRiga.Articolo));
                 case "CMCruscottoArticoli":
-                    if (this.Entity.RigheOpportunita.Count() == 0) return false;
+                    if (this.Entity.RigheOpportunita.Count() == 0 || currentRiga == null) return false;
                     if (currentRiga.TipoRiga == TipoRigaDocumento.ArticoloLibero ||
                         currentRiga.TipoRiga == TipoRigaDocumento.Omaggio ||
                         currentRiga.TipoRiga ==
@@ -593,7 +593,7 @@ namespace Pellarex.CRM
                     return false;
                 case "CMClientiProdotto":
                 case "CMArticoliListini":
-                    if (this.Entity.RigheOpportunita.Count() == 0) return false;
+                    if (this.Entity.RigheOpportunita.Count() == 0 || currentRiga == null) return false;
                     if (currentRiga.TipoRiga == TipoRigaDocumento.ArticoloLibero ||
                         currentRiga.TipoRiga == TipoRigaDocumento.Omaggio || 
                         currentRiga.TipoRiga == TipoRigaDocumento.Servizio ||

@@ -391,7 +391,7 @@ namespace Pellarex.Operativi
                         return false;
                     return true;
                 case "CMCruscottoArticoli":
-                    if ((Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0)
+                    if ((Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0 || riga == null)
                         return false;
                     if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.ImpegnoOrdine ||
                         riga.TipoRiga == TipoRigaDocumento.DocumentoImportato || riga.TipoRiga == TipoRigaDocumento.DettaglioMovimentazione)
@@ -400,7 +400,7 @@ namespace Pellarex.Operativi
                 case "CMClientiProdotto":
                 case "CMArticoliListini":
                 case "CMFornitoriProdotto":
-                    if ((Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0)
+                    if ((Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0 || riga == null)
                         return false;
                     if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.ImpegnoOrdine ||
                         riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.DDT || riga.TipoRiga == TipoRigaDocumento.DocumentoImportato)
