@@ -41,23 +41,5 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
             Close();
             item.Complete(mTextArea, new Segment(StartOffset, end - StartOffset), e);
         }
-
-        class Segment : ISegment
-        {
-            public Segment(int offset, int length)
-            {
-                Offset = offset;
-                Length = length;
-            }
-
-            public int Offset { get; private set; }
-
-            public int Length { get; private set; }
-
-            public int EndOffset
-            {
-                get { return Offset + Length; }
-            }
-        }
     }
 }

@@ -59,23 +59,5 @@ namespace ICSharpCode.AvalonEdit.Editing
             mTextArea.Document.Replace(StartOffset, Length, newText ?? string.Empty);
             mTextArea.Owner.Select(StartOffset + (newText ?? string.Empty).Length, 0);
         }
-
-        class Segment : ISegment
-        {
-            public Segment(int offset, int length)
-            {
-                Offset = offset;
-                Length = length;
-            }
-
-            public int Offset { get; private set; }
-
-            public int Length { get; private set; }
-
-            public int EndOffset
-            {
-                get { return Offset + Length; }
-            }
-        }
     }
 }
