@@ -82,7 +82,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // the tags are cleared locally.
             if (entity.MetadataList.FirstOrDefault(a => a.IsChecked) == null)
             {
-                entity.ClassTags.Clear();
+                DispatcherExt.SafeInvoke(this.Dispatcher, () => entity.ClassTags.Clear(), CancellationToken);
                 EndReadClassTags(entity);
             }
             else
