@@ -170,6 +170,11 @@ namespace Pellarex.EstroAF.WPF.Core
 				mCancellationTokenSource.Cancel();
 			}
 
+			if (!mCTS.IsCancellationRequested)
+			{
+				mCTS.Cancel();
+			}
+
 			if (!alreadyDisposed)
 			{
 				BtnCancel.Click -= BtnCancel_Click;
