@@ -324,6 +324,7 @@ namespace Pellarex.EstroAF.WPF.Core
             }
 
             Entity.Views.Add(view);
+            view.PropertyChanged += View_PropertyChanged;
         }
 
         private void DoCancel()
@@ -364,10 +365,13 @@ namespace Pellarex.EstroAF.WPF.Core
                     BtnSqlDetail.Click -= BtnSqlDetail_Click;
                     BtnDelete.Click -= BtnDelete_Click;
                     list.SelectionChanged -= List_SelectionChanged;
-                    foreach (var view in Entity.Views)
+                    if (Entity != null)
                     {
-                        // Detaches the handlers attached in Init.
-                        view.PropertyChanged -= View_PropertyChanged;
+                        foreach (var view in Entity.Views)
+                        {
+                            // Detaches the handlers attached to each view.
+                            view.PropertyChanged -= View_PropertyChanged;
+                        }
                     }
 
                     BindingOperations.ClearAllBindings(this);
