@@ -78,6 +78,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 lstMenuLinks.ItemContainerGenerator.StatusChanged += this.LstMenuLinks_ItemContainerGenerator_StatusChanged;
                 lstMenuLinks.ItemsSource = mItemLinkCollection;
                 lstMenuLinks.Visibility = Visibility.Hidden;
+                RefreshItemLinks();
                 searchControl.Search += SearchControl_Search;
                 btnBigItem.Click += BtnBigItem_Click;
                 btnSmallItem.Click += BtnSmallItem_Click;
@@ -177,7 +178,10 @@ namespace Pellarex.EstroAF.WPF.Core
             lstMenuItems.SelectionChanged -= LstMenuItems_BlockSelectionChanged;
             mMenuItemsCollection = new ObservableCollection<AutoCompleteItem>(list ?? new List<AutoCompleteItem>());
             lstMenuItems.ItemContainerGenerator.StatusChanged += this.LstMenuItems_ItemContainerGenerator_StatusChanged;
-            lstMenuItems.SelectionChanged += LstMenuItems_BlockSelectionChanged;
+            if (lstMenuItems.SelectedIndex != -1)
+            {
+                lstMenuItems.SelectionChanged += LstMenuItems_BlockSelectionChanged;
+            }
             lstMenuItems.ItemsSource = mMenuItemsCollection;
             lstMenuItems.SelectedIndex = -1;
             // Clearing this lets menu selections reach MenuItemClicked again.
@@ -214,14 +218,17 @@ namespace Pellarex.EstroAF.WPF.Core
                 return;
             }
             // The lists exist only after initialization. A change that arrives before that point
-            // is ignored here.
+            // is applied from OnInitialized.
             if (this.IsInitialized)
             {
                 lstMenuLinks.ItemContainerGenerator.StatusChanged -= LstMenuLinks_ItemContainerGenerator_StatusChanged;
                 lstMenuLinks.SelectionChanged -= LstMenuLinks_BlockSelectionChanged;
                 mItemLinkCollection = new ObservableCollection<ItemLink>(ItemLinks ?? new List<ItemLink>());
                 lstMenuLinks.ItemContainerGenerator.StatusChanged += this.LstMenuLinks_ItemContainerGenerator_StatusChanged;
-                lstMenuLinks.SelectionChanged += LstMenuLinks_BlockSelectionChanged;
+                if (lstMenuLinks.SelectedIndex != -1)
+                {
+                    lstMenuLinks.SelectionChanged += LstMenuLinks_BlockSelectionChanged;
+                }
                 lstMenuLinks.SelectedIndex = -1;
                 if (mItemLinkCollection.Any(a => a.Command != null))
                 {
@@ -238,6 +245,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         private void LstMenuLinks_BlockSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            lstMenuLinks.SelectionChanged -= LstMenuLinks_BlockSelectionChanged;
             e.Handled = true;
         }
 
@@ -344,11 +352,16 @@ namespace Pellarex.EstroAF.WPF.Core
                     // While this is busy, Selector_SelectionChanged ignores menu selections.
                     // RefreshMenuItems clears it when results arrive.
                     MenuItemBusyIndicator.IsBusy = true;
-                    mBehaviour.AutoCompleteAsync(searchText, RefreshMenuItems, ShowException);
+                    mBehaviour.AutoCompleteAsync(searchText, RefreshMenuItems, ex =>
+                    {
+                        MenuItemBusyIndicator.IsBusy = false;
+                        this.mLastSearchText = null;
+                        ShowException(ex);
+                    });
                 }
-
-                CollectionViewSource.GetDefaultView(lstMenuLinks.ItemsSource)?.Refresh();
             }
+
+            CollectionViewSource.GetDefaultView(lstMenuLinks.ItemsSource)?.Refresh();
         }
 
         private void EnsureLinkHeaderVisibility()
