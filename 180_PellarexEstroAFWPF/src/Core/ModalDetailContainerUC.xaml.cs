@@ -490,6 +490,7 @@ namespace Pellarex.EstroAF.WPF.Core
 						}
 						else
 						{
+							this.mOwner.CallUnsetBusyIndicator();
 							callback(false);
 						}
 					},
@@ -503,7 +504,7 @@ namespace Pellarex.EstroAF.WPF.Core
 					case "CtrlGetUserGridSettings":
 					String item = ((object[])command.Params)[0] as string;
 					Action<Dictionary<string, UserGridDefinitions>> gotAvailableGridDef = ((object[])command.Params)[1] as Action<Dictionary<string, UserGridDefinitions>>;
-					Action<Exception> exCallback = ((object[])command.Params)[1] as Action<Exception>;
+					Action<Exception> exCallback = ((object[])command.Params)[2] as Action<Exception>;
 					mModalWindow.GetUserGridSettings(this.mModalWindow.GetAbstractServiceClient().Grid, item, gotAvailableGridDef, exCallback);
 					command.Processed = true;
 					break;
@@ -652,7 +653,8 @@ namespace Pellarex.EstroAF.WPF.Core
 							if (entityValidation.MessageList.HasErrors)
 							{
 								this.mOwner.ShowResultErrors(entityValidation);
-								callback(false, null);
+								if (callback != null)
+									callback(false, null);
 								return;
 							}
 							this.mUIManager.InvokeAfterDataChanged(() =>
@@ -678,7 +680,8 @@ namespace Pellarex.EstroAF.WPF.Core
 						}
 						else
 						{
-							callback(false, null);
+							if (callback != null)
+								callback(false, null);
 						}
 					});
 				});
@@ -831,6 +834,7 @@ namespace Pellarex.EstroAF.WPF.Core
 					SaveCallback = callback,
 					SaveExceptionCallback = (ex) =>
 					{
+						mOwner.CallUnsetBusyIndicator();
 						mOwner.ShowUserMessage(ex);
 					},
 					GridServiceClient = this.mModalWindow.GetAbstractServiceClient().Grid,
@@ -840,6 +844,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			}
 			catch (Exception ex)
 			{
+				mOwner.CallUnsetBusyIndicator();
 				mOwner.ShowUserMessage(ex);
 			}
 		}
