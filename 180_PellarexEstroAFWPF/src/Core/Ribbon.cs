@@ -210,7 +210,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // the main host otherwise.
             if (IsMinimized)
             {
-                if (mMainContentControl.Content != null)
+                if (mMainContentControl != null && mPopupContentControl != null && mMainContentControl.Content != null)
                 {
                     //nascondo i figli del ribbon e li metto nelpopup
                     UIElement uie = mMainContentControl.Content as UIElement;
@@ -221,7 +221,7 @@ namespace Pellarex.EstroAF.WPF.Core
             else
             {
                 // rimetto i figli del ribbon
-                if (mPopupContentControl.Content != null)
+                if (mMainContentControl != null && mPopupContentControl != null && mPopupContentControl.Content != null)
                 {
                     UIElement uie = mPopupContentControl.Content as UIElement;
                     mPopupContentControl.Content = null;
