@@ -72,6 +72,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 lstTemplates.SelectionChanged += LstTemplates_BlockSelectionChanged;
                 lstTemplates.ItemsSource = mFilteredTemplates;
                 lstTemplates.SelectedIndex = -1;
+                lstTemplates.SelectionChanged -= LstTemplates_BlockSelectionChanged;
             }
         }
 
