@@ -27,8 +27,8 @@ namespace Pellarex.EstroAF.WPF.Core
             IsEnabled = true;
             // Cleared here so OnInitialized captures only brushes set in markup or style; a null
             // brush later falls back to Transparent.
-            Background = null;
-            BorderBrush = null;
+            SetCurrentValue(BackgroundProperty, null);
+            SetCurrentValue(BorderBrushProperty, null);
             if (!WpfUtility.IsDesignMode(this))
             {
                 IsEnabledChanged += SystemButton_IsEnabledChanged;
