@@ -224,8 +224,11 @@ public partial class UCCardExport:IDisposable, IUIApplicationMenuContent
                         string value = String.Empty;
                         if (reader.TokenType != JsonToken.Null)
                             value = reader.Value.ToString();
+                        if (element == null)
+                            element = new XElement(reader.Path.Replace("[", "").Replace("]", ""));
                         element.Value = value;
                         parent.AddNodeWithIndent(element);
+                        element = null;
                         break;
                     // Array items are parsed into the element of the property name read just
                     // before.
@@ -290,7 +293,7 @@ public partial class UCCardExport:IDisposable, IUIApplicationMenuContent
 
                         // The first save passes true. If the result carries warnings, the first
                         // warning is asked as Yes/No, and on Yes the same save is repeated with
-                        // false. A result with messages but no warning shows nothing and leaves
+                        // false. A result with messages but no warning shows its errors and leaves
                         // the schema name unchanged.
                         mCardServiceClient.SaveXMLSchema(mConfig.ItemName, newSchemaName, toSaveList, true, (saveResult) =>
                         {
@@ -322,6 +325,10 @@ public partial class UCCardExport:IDisposable, IUIApplicationMenuContent
                                     {
                                         mParentWindow.ShowUserMessage(ex, () => { });
                                     });
+                                }
+                                else
+                                {
+                                    mParentWindow.ShowResultErrors(saveResult);
                                 }
                             }
                             else
@@ -417,6 +424,10 @@ public partial class UCCardExport:IDisposable, IUIApplicationMenuContent
 
                                     SetSchemaOnDBOnEntity(schemaInfoList.AllSchemaOnDb);
                                 }
+                            }
+                            else
+                            {
+                                mParentWindow.ShowResultErrors(deleteResultEntity);
                             }
                         }, (ex) =>
                         {
