@@ -92,7 +92,13 @@ namespace Pellarex.EstroAF.WPF.Core
                     // Items without a realized container are skipped.
                     if (lstItem != null)
                     {
+                        lstItem.ApplyTemplate();
+                        WpfUtility.FindVisualChild<ContentPresenter>(lstItem)?.ApplyTemplate();
                         ESButton btn = WpfUtility.FindVisualChild<ESButton>(lstItem);
+                        if (btn == null)
+                        {
+                            continue;
+                        }
 
                         // Icon and command are set only when missing, so a later status change
                         // does not overwrite them.
