@@ -151,6 +151,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // default view, so a filter set by ReadTemplates2 on the previous one does not apply
             // to it.
             this.SetValue(UCTemplates.TemplateEntitiesKey, new ObservableCollection<TemplateEntity>(this.mConfig.Templates));
+            this.ReadTemplates2();
             // The initial selection is the default template. Failing that, it is the one named
             // "Base", and otherwise there is no selection.
             this.templateList.SelectedItem = this.mConfig.Templates.FirstOrDefault(template => template.TemplateDefault);
