@@ -31,7 +31,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 // Convert.ToString returns an empty string for null, so text is never null below.
                 var text = System.Convert.ToString(widgetRow.Value);
-                if (!string.IsNullOrWhiteSpace(widgetRow.FormatInfoName))
+                if (!string.IsNullOrWhiteSpace(widgetRow.FormatInfoName) && this.mOwnerView != null)
                 {
                     // Needs mOwnerView, which is only set in OnApplyTemplate.
                     var formatInfo = this.mOwnerView.GetFormatInfo(widgetRow.FormatInfoName);
