@@ -632,7 +632,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             // to the exception for diagnostics.
                             UnsetBusyIndicator();
                             ex.AddInfo("pkValue", Convert.ToString(pkValue));
-                            ServiceExceptionHandler(ex);
+                            Action<Exception> handler = ServiceExceptionHandler;
+                            if (handler != null)
+                            {
+                                handler(ex);
+                            }
                         }
                     );
                 }, CancellationToken);
