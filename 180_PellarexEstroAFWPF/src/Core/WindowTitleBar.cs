@@ -304,6 +304,10 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         mParentWindow.CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand, OnCloseWindow));
                     }
+                    else if (!mParentWindow.CommandBindings.Contains(mCustomCloseCommandBinding))
+                    {
+                        mParentWindow.CommandBindings.Add(mCustomCloseCommandBinding);
+                    }
 
                     //Hook up additional bindings such as maximize, minimize, restore window, show system menu
                     mParentWindow.CommandBindings.Add(new CommandBinding(SystemCommands.MaximizeWindowCommand, OnMaximizeWindow, OnCanResizeWindow));
@@ -564,8 +568,8 @@ namespace Pellarex.EstroAF.WPF.Core
             if (mParentWindow != null)
             {
                 // The binding is swapped only if the window already has a CloseWindowCommand
-                // binding. Otherwise it is just stored, and OnApplyTemplate then skips adding the
-                // default close binding.
+                // binding. Otherwise it is just stored, and OnApplyTemplate then adds it in place
+                // of the default close binding.
                 var commandBindingExisting = mParentWindow.CommandBindings.OfType<CommandBinding>().FirstOrDefault(a => a.Command == SystemCommands.CloseWindowCommand);
                 if (commandBindingExisting != null)
                 {
