@@ -370,7 +370,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                         , MessageType.Warning
                                         , description
                                         , bindingExpression.ParentBinding.Path.Path
-                                        , element.DataContext.GetType().Name));
+                                        , dc != null ? dc.GetType().Name : String.Empty));
                 }
             }
         }
