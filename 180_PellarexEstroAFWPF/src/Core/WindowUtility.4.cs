@@ -258,7 +258,12 @@ namespace Pellarex.EstroAF.WPF.Core
                     var slaveListObjFromMaster = entityList as IList;
                     if (slaveListObjFromMaster != null)
                     {
-                        List<PropertyDescriptorMini> arProperties = new List<PropertyDescriptorMini>(GetItemPropertyDescriptorFromSlave(slaveListObjFromMaster));
+                        var slaveDescriptors = GetItemPropertyDescriptorFromSlave(slaveListObjFromMaster);
+                        if (slaveDescriptors == null)
+                        {
+                            return;
+                        }
+                        List<PropertyDescriptorMini> arProperties = new List<PropertyDescriptorMini>(slaveDescriptors);
 
                         var dataExt = slaveListObjFromMaster as IListExtensions;
                         if (dataExt != null && dataExt.IsExtended)
