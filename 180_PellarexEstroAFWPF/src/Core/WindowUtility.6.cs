@@ -680,10 +680,10 @@ namespace Pellarex.EstroAF.WPF.Core
                 else
                 {
                     // Write access to a new file is checked by writing and deleting a sibling file
-                    // with the chosen name prefixed by "tc_", e.g. "C:\out\data.csv" is probed as
-                    // "C:\out\tc_data.csv". The finally block removes the probe whether or not the
-                    // write succeeded.
-                    string probeFilename = Path.Combine(f.DirectoryName, "tc_" + f.Name);
+                    // with the chosen name prefixed by "tc_" and a unique identifier, e.g.
+                    // "C:\out\data.csv" is probed as "C:\out\tc_<guid>_data.csv". The finally block
+                    // removes the probe whether or not the write succeeded.
+                    string probeFilename = Path.Combine(f.DirectoryName, "tc_" + Guid.NewGuid().ToString("N") + "_" + f.Name);
                     try
                     {
                         StreamWriter sw = new StreamWriter(probeFilename, false);
