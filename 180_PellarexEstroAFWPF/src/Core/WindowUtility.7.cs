@@ -277,7 +277,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 }
             }
 
-            if (userColumnDefInfoListV1 != null && userColumnDefInfoListV1.Count > 0)
+            else if (userColumnDefInfoListV1 != null && userColumnDefInfoListV1.Count > 0)
             {
                 // The V1 path starts from clones of every original column and then moves and edits
                 // them in place.
