@@ -237,6 +237,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     if (originalColumnDef == null)
                     {
                         originalColumnDef = CreateNewColumnDefinition(cdInfo);
+                        if (originalColumnDef == null)
+                            continue;
                     }
                     else
                     {
@@ -324,6 +326,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     if (!exists)
                     {
                         definitionToModify = CreateNewColumnDefinition(userColumn);
+                        if (definitionToModify == null)
+                            continue;
                     }
 
                     definitionToModify.Description = userColumn.Description;
@@ -369,7 +373,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 int indexOfParentDefinition = definitions.IndexOf(definitionToPlace);
 
-                var placeHolder = CreateNewColumnDefinition(userColumn);
+                var placeHolder = CreateNewColumnDefinition(userColumn) ?? new TextDefinition();
                 placeHolder.Description = "#PLACEHOLDER#";
                 // The moved column's slot is swapped for a placeholder instead of being removed,
                 // so the anchor's index stays valid for the insert. Example: [A,B,C,D] with A

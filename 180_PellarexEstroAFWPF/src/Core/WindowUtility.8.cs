@@ -90,9 +90,9 @@ namespace Pellarex.EstroAF.WPF.Core
                     break;
                 // None and Empty build no definition object.
                 case ColumnType.None:
-                    break;
+                    return null;
                 case ColumnType.Empty:
-                    break;
+                    return null;
             }
             // These fields are set after the switch, so every type gets the same description,
             // size, read-only flag, bound property and position.
