@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (((UIManagerBase)listControl1.DataContext).Entity is AbstractCardEntity)
             {
                 CardConfig cardConfig = (CardConfig)(object)windowBase.GetTemplateConfig();
-                UIGridContainer gridContainer = cardConfig.Extension.UIGridContainers.Where(a => a.ItemsSource.ToLower().Equals(listControl.AutoProperty.ToLower())).FirstOrDefault();
+                UIGridContainer gridContainer = cardConfig?.Extension.UIGridContainers.Where(a => a.ItemsSource.ToLower().Equals(listControl.AutoProperty.ToLower())).FirstOrDefault();
                 var bindingText = listControl.AutoProperty.Split(' ')[1];
                 bindingText = bindingText.Substring(0, bindingText.Length - 1);
 
@@ -711,6 +711,11 @@ namespace Pellarex.EstroAF.WPF.Core
                                                                   DependencyProperty controlDescriptorPropertyName,
                                                                   ItemWindowBase windowBase)
         {
+            if (windowBase == null)
+            {
+                return;
+            }
+
             BindingExpression b = BindingOperations.GetBindingExpression(element,
                                                                          controlDescriptorPropertyName);
 
