@@ -125,7 +125,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         ListName = tbxInput.Text,
                         IncludeSqlDetail = cbxIncludeDetail.IsChecked.Value,
-                        SourceListName = mInputEntity.Views[cbList.SelectedIndex].ListName
+                        SourceListName = cbList.SelectedIndex >= 0 ? mInputEntity.Views[cbList.SelectedIndex].ListName : null
 
                     };
                     // Result is assigned before ChildResult, so whatever reacts to ChildResult
