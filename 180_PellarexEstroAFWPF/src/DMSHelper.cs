@@ -104,6 +104,7 @@ namespace Pellarex.EstroAF.WPF
 			// as a per-call subfolder, e.g. "tmp3F.tmp" gives "tmp3Ftmp", so documents with the
 			// same name do not overwrite each other.
 			string tmpFileName = Path.GetTempFileName();
+			File.Delete(tmpFileName);
 			tmpFileName = tmpFileName.Substring(tmpFileName.LastIndexOf(Path.DirectorySeparatorChar) + 1).Replace(".", "");
 			tempPath = Path.Combine(tempPath, tmpFileName);
 
@@ -208,6 +209,7 @@ namespace Pellarex.EstroAF.WPF
 			}
 
 			string tmpFileName = Path.GetTempFileName();
+			File.Delete(tmpFileName);
 			tmpFileName = tmpFileName.Substring(tmpFileName.LastIndexOf(Path.DirectorySeparatorChar) + 1).Replace(".", "");
 			tempPath = Path.Combine(tempPath, tmpFileName);
 
