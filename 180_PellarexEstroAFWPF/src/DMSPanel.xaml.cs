@@ -333,7 +333,7 @@ namespace Pellarex.EstroAF.WPF
                 return;
             // The tab and its bindings are added only once. Every tab item must be a RibbonGroup
             // and every group item a ButtonBase, or the casts below fail.
-            if (mRibbonTab != null && !mRibbon.Items.Contains(mRibbonTab))
+            if (mRibbonTab != null && mRibbon != null && !mRibbon.Items.Contains(mRibbonTab))
             {
                 foreach (var item in mRibbonTab.Items)
                 {
@@ -786,7 +786,11 @@ namespace Pellarex.EstroAF.WPF
                     txtFreeTags.IsReadOnly = !savedAttachmentEntity.CanModify;
                 }, DispatcherPriority.Background, CancellationToken);
                 callback?.Invoke();
-            }, null);
+            }, ex =>
+            {
+                UnsetBusyIndicator();
+                mServiceExceptionHandler?.Invoke(ex);
+            });
         }
         private void ShowAttachment(Action callback)
         {
@@ -975,8 +979,11 @@ namespace Pellarex.EstroAF.WPF
             }
             mHostPanel?.Children.Remove(this);
             mMainContent = null;
-            mRibbon.SelectionChanged -= mRibbon_SelectionChanged;
-            mRibbon.Items.Remove(mRibbonTab);
+            if (mRibbon != null)
+            {
+                mRibbon.SelectionChanged -= mRibbon_SelectionChanged;
+                mRibbon.Items.Remove(mRibbonTab);
+            }
             docList.SelectionChanged -= docList_SelectionChanged;
             docList.MouseDoubleClick -= docList_MouseDoubleClick;
             docList.Drop -= docList_Drop;
