@@ -135,11 +135,12 @@ namespace Pellarex.EstroAF.WPF {
             this.SetBusyIndicator();
             base.ajf.DMS.GetMetadataListAsync(entity, 
               delegate {
-                UC.ReadEntity(entity);
+                if (UC != null)
+                  UC.ReadEntity(entity);
                 this.UnsetBusyIndicator();
               }, ServiceExceptionHandler);
           }
-          else {
+          else if (UC != null) {
             UC.ReadEntity(entity);
           }
         }
@@ -645,6 +646,7 @@ namespace Pellarex.EstroAF.WPF {
           msgList.Add(new MessageItem(result, -1, MessageType.Warning));
           this.ShowUserMessage(new TextItem("Ricerca documenti"), msgList);
         }, delegate(Exception ex) {
+          this.UnsetBusyIndicator();
           lastServerException = ex;
           wh.Set();
         });
