@@ -76,12 +76,17 @@ namespace Pellarex.EstroAF.WPF
 		{
 			if (managerInstance != null && !mManagerInitialized)
 			{
+				var managerKeys = new System.Collections.Generic.List<object>();
 				foreach (System.Collections.DictionaryEntry resource in this.Resources)
 				{
 					if (resource.Value is UIManagerBase)
 					{
-						this.Resources[resource.Key] = managerInstance;
+						managerKeys.Add(resource.Key);
 					}
+				}
+				foreach (object key in managerKeys)
+				{
+					this.Resources[key] = managerInstance;
 				}
 				mManagerInitialized = true;
 			}
