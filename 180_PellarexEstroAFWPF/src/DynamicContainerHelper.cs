@@ -597,8 +597,9 @@ namespace Pellarex.EstroAF.WPF
           if (item is INotifyPropertyChanged ntfItem)
             ntfItem.PropertyChanged -= newItem_PropertyChanged;
         }
-        mUIManager.DynamicContainers.HiddenContainers.ListChanged -= HiddenContainers_ListChanged;
       }
+      if (mUIManager.DynamicContainers != null)
+        mUIManager.DynamicContainers.HiddenContainers.ListChanged -= HiddenContainers_ListChanged;
       mUIManager = null;
       mFixedContent = null;
       if (mDynamicList != null)
