@@ -1571,6 +1571,7 @@ namespace Pellarex.EstroAF.WPF
 					imageToLoad = IconImages.TrashAlt;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGray;
 					break;
+				case "JsonExportSchema":
 				case nameof(EstroAppCommands.JsonExportSchemaCommand):
 					imageToLoad = IconImages.FileExport;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorOrange;
