@@ -168,7 +168,7 @@ namespace Pellarex.EstroAF.WPF
 								listaAzioni.AddRange(UCRecent.GetActions());
 								break;
 							case RibbonApplicationMenuItems_Export:
-								listaAzioni.AddRange(UCCardExport.GetActions());
+								listaAzioni.AddRange(UCExport.GetActions());
 								break;
 							case RibbonApplicationMenuItems_Share:
 								listaAzioni.AddRange(UCShare.GetActions());
