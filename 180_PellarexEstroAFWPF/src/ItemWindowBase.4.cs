@@ -188,6 +188,8 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 // Errors raised on the UI thread are shown in an external window,
                                 // while errors from setting the entity go through OnReBindError.
+                                if (mCodeQueueManager != null)
+                                    mCodeQueueManager.Queuing = false;
                                 ShowExceptionInExternalWindow(ex);
                             }
                         })
@@ -203,6 +205,8 @@ namespace Pellarex.EstroAF.WPF
                     // Records whether the rebind failed before the window template was applied,
                     // for example when the window grid does not exist yet.
                     ex.AddInfo("BeforeApplyTemplate", mWindowGrid == null ? "y" : "n");
+                    if (mCodeQueueManager != null)
+                        mCodeQueueManager.Queuing = false;
                     OnReBindError(ex);
                 }
             }, mCTS.Token, null);
@@ -911,6 +915,7 @@ namespace Pellarex.EstroAF.WPF
 					}
 					catch (Exception ex)
 					{
+					    UnsetBusyIndicator();
 					    ShowUserMessage(ex, delegate () { });
 					}
 				}, mUIManager, mCTS.Token);
@@ -950,6 +955,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     catch (Exception ex)
                     {
+                        UnsetBusyIndicator();
                         ShowUserMessage(ex, delegate () { });
                     }
                 }, mUIManager, CancellationToken);
@@ -985,6 +991,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     catch (Exception ex)
                     {
+                        UnsetBusyIndicator();
                         ShowUserMessage(ex, delegate () { });
                     }
                 }, mUIManager, CancellationToken);
