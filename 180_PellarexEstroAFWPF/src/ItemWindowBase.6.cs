@@ -570,7 +570,7 @@ namespace Pellarex.EstroAF.WPF
                 case "CtrlGetUserGridSettings":
                     string gridPropertyPath = ((object[])command.Params)[0] as string;
                     var getSettingsAction = ((object[])command.Params)[1] as Action<Dictionary<string, UserGridDefinitions>>;
-                    var getGridSettingsExceptionAction = ((object[])command.Params)[1] as Action<Exception>;
+                    var getGridSettingsExceptionAction = ((object[])command.Params)[2] as Action<Exception>;
                     GetUserGridSettings(GetAbstractServiceClient().Grid, gridPropertyPath, getSettingsAction, getGridSettingsExceptionAction);
                     command.Processed = true;
                     break;
