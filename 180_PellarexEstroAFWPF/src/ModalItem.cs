@@ -17,7 +17,7 @@ namespace Pellarex.EstroAF.WPF
 
         private void RemoveFromCollection()
         {
-            var item = EstroApplication.Current.Modals.FirstOrDefault(a => a.mModalWindow == mModalWindow);
+            var item = EstroApplication.Current.Modals.FirstOrDefault(a => a == this);
             if (item != null)
                 EstroApplication.Current.Modals.Remove(item);
         }
