@@ -631,6 +631,7 @@ namespace Pellarex.EstroAF.WPF
             if (!(mNotifier is null))
             {
                 mNotifier.PropertyChanged -= notitifer_PropertyChanged;
+                mNotifier.WidgetDataSlaveChanged -= notifier_DataSlaveChanged;
             }
 
             mNotifier = null;
