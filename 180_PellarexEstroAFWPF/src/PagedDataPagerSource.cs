@@ -66,7 +66,7 @@ namespace Pellarex.EstroAF.WPF
                 NotifyPropertyChanged("PagedData.TotalIsSelectedState");
             }
 
-            PagedDataTotal total = this.Totals.FirstOrDefault(a => a.Property.ToLower() == e.Property.ToLower());
+            PagedDataTotal total = this.Totals?.FirstOrDefault(a => a.Property.ToLower() == e.Property.ToLower());
 
             if (!(total is null))
             {
@@ -366,6 +366,7 @@ namespace Pellarex.EstroAF.WPF
             if (!(mNotifier is null))
             {
                 mNotifier.PropertyChanged -= notitifer_PropertyChanged;
+                mNotifier.WidgetDataSlaveChanged -= notifier_DataSlaveChanged;
             }
 
             mNotifier = null;
