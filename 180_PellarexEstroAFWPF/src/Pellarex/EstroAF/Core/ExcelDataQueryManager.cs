@@ -37,7 +37,7 @@ namespace Pellarex.EstroAF.Core
 
         /// <summary>
         /// The export path comes from the client. The mandatory template is checked first,
-        /// otherwise the one named "Standard", so exactly one starts checked.
+        /// otherwise the one named "Standard", so at most one starts checked.
         /// </summary>
         protected override void OnDataLoaded()
         {
@@ -52,7 +52,11 @@ namespace Pellarex.EstroAF.Core
             }
             else
             {
-                Entity.ExcelDataQueryTempleteEntities.FirstOrDefault(x => x.TemplateName == "Standard").IsChecked = true;
+                ExcelDataQueryTempleteEntity standardTemplate = Entity.ExcelDataQueryTempleteEntities.FirstOrDefault(x => x.TemplateName == "Standard");
+                if (standardTemplate != null)
+                {
+                    standardTemplate.IsChecked = true;
+                }
             }
         }
 
