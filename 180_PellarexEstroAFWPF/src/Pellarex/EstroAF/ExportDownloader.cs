@@ -220,6 +220,10 @@ namespace Pellarex.EstroAF
                             messages.Add(new MessageItem("Indicare un file Excel come destinazione di 'Esporta in'", -1, MessageType.Error));
                         }
                     }
+                    else if (!Directory.Exists(Entity.DestinationFolder))
+                    {
+                        messages.Add(new MessageItem("La cartella di destinazione non esiste", -1, UC.DestinationFolder, MessageType.Error));
+                    }
                     else if (Directory.GetFiles(Entity.DestinationFolder).Length > 0)
                     {
                         if (ClientCommand.ShowUserMessage(new TextItem("La cartella di esportazione non è vuota, i file con lo stesso nome di quelli esportati verranno sovrascitti. Vuoi procedere con l'operazione?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
@@ -230,7 +234,10 @@ namespace Pellarex.EstroAF
                     }
 
                     // Relies on each combo Value equalling its position in ExportSchemaCollection.
-                    Entity.ExportSchemaName = this.ExportSchemaCollection[Entity.ExportSchemaValue].Text;
+                    if (this.ExportSchemaCollection != null)
+                    {
+                        Entity.ExportSchemaName = this.ExportSchemaCollection[Entity.ExportSchemaValue].Text;
+                    }
                 }
             }
 
@@ -266,7 +273,10 @@ namespace Pellarex.EstroAF
                             stopPollingTimer = true;
 
                             ClientCommand.CustomCommand(UC.UnsetBusyIndicator);
-                            ClientCommand.CustomCommand(UC.Close);
+                            if (!checkState.MessageList.HasErrors)
+                            {
+                                ClientCommand.CustomCommand(UC.Close);
+                            }
                         }
                     }
                     else
@@ -335,6 +345,10 @@ namespace Pellarex.EstroAF
 
                 ClientCommand.CustomCommand(UC.SetBusyIndicator);
                 ExportRecords();
+                if (!Entity.NoClose)
+                {
+                    ClientCommand.CustomCommand(UC.UnsetBusyIndicator);
+                }
 
                 return;
             }
@@ -438,6 +452,13 @@ namespace Pellarex.EstroAF
 
             SetupHelper.FileDelete(tempZipPath);
             SetupHelper.FolderDelete(tempExportFolder);
+
+            if (result.MessageList.HasErrors)
+            {
+                Entity.Feedback = new TextItem("Esportazione fallita, si è verificato un errore.", -1);
+                ClientCommand.ShowUserMessage(new TextItem("Esportazione fallita", -1), result.MessageList);
+                return;
+            }
 
             Entity.Feedback = new TextItem("Esportazione conclusa", -1);
             ClientCommand.ShowUserMessage(new TextItem("Operazione completata", -1), UserMessageButton.OK);
