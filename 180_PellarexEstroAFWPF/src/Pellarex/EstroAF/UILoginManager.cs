@@ -158,7 +158,7 @@ namespace Pellarex.EstroAF
                 case "LastUser":
                     return "SuperUser";
                 case "LastPassword":
-                    var pwd = "SuperUser";
+                    var pwd = "";
                     return Base64Helper.Encrypt(pwd);
                 case "RememberPassword":
                     return "true";
