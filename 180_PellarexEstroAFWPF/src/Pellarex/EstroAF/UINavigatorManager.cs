@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF
             // removed so that they appear only once.
             if (context != null && context.ExistData("CatalogErrors"))
             {
-                var errors = UserContext.Current.GetData("CatalogErrors") as MessageList;
+                var errors = context.GetData("CatalogErrors") as MessageList;
                 string text = "";
                 // Every error is cast to TextItem. Any other MessageItem type makes this throw
                 // InvalidCastException.
@@ -127,7 +127,7 @@ namespace Pellarex.EstroAF
                     text = text + ((TextItem)error).Text + "\r\n";
 
                 MessageBox.Show("Si sono verificati i seguenti errori durante il caricamento del catalogo delle estensioni:\r\n\r\n" + text, "catalogo delle estensioni", MessageBoxButton.OK);
-                UserContext.Current.RemoveData("CatalogErrors");
+                context.RemoveData("CatalogErrors");
             }
 
             if (context == null)
@@ -158,7 +158,10 @@ namespace Pellarex.EstroAF
                 tfa.ShowDialog();
                 // A dialog closed without a result has a null DialogResult, and that counts as a
                 // failed login.
-                return tfa.DialogResult.HasValue && tfa.DialogResult.Value;
+                bool tfaPassed = tfa.DialogResult.HasValue && tfa.DialogResult.Value;
+                if (!tfaPassed)
+                    Thread.CurrentPrincipal = null;
+                return tfaPassed;
             }
             return true;
         }
@@ -579,7 +582,7 @@ namespace Pellarex.EstroAF
 
             EstroApplication.Current.CreateCardAsync(itemName, cardItem =>
             {
-                cardItem.Show(pkValue, null);
+                cardItem.Show(pkValue, clientParam);
             }, ShowException);
         }
 
