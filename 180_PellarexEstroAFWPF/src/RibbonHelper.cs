@@ -150,19 +150,19 @@ namespace Pellarex.EstroAF.WPF
 				{
 					for (int i = 0; i < gIter.Items.Count; i++)
 					{
-						if (gIter.Items[i] is RibbonButton)
+						if (gIter.Items[i] is RibbonButton && ((RibbonButton)gIter.Items[i]).Command != null)
 						{
 							CommandBinding cbb = new CommandBinding(((RibbonButton) gIter.Items[i]).Command, commandExecuted,
 							                                        commandCanExecute);
 							commandBindings.Add(cbb);
 						}
-						if (gIter.Items[i] is RibbonToggleButton)
+						if (gIter.Items[i] is RibbonToggleButton && ((RibbonToggleButton)gIter.Items[i]).Command != null)
 						{
 							CommandBinding cbb = new CommandBinding(((RibbonToggleButton)gIter.Items[i]).Command, commandExecuted,
 																	commandCanExecute);
 							commandBindings.Add(cbb);
 						}
-						if (gIter.Items[i] is RibbonTextBox)
+						if (gIter.Items[i] is RibbonTextBox && ((RibbonTextBox)gIter.Items[i]).Command != null)
 						{
 							CommandBinding cbb = new CommandBinding(((RibbonTextBox)gIter.Items[i]).Command, commandExecuted,
 																	commandCanExecute);
