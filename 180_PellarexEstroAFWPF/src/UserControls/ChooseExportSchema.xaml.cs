@@ -75,7 +75,9 @@ public partial class ChooseExportSchema : UserControl, IDialogControl
 
     private void BtnSend_Click(object sender, RoutedEventArgs e)
     {
-        ResultData.SchemaName = (cboSchemaName.SelectedItem as ComboItem).Text;
+        if (cboSchemaName.SelectedItem is not ComboItem selectedItem)
+            return;
+        ResultData.SchemaName = selectedItem.Text;
         ResultData.Index = cboSchemaName.SelectedIndex;
         Result = UserMessageResult.OK;
         ParentContainer.ChildResult = true;
