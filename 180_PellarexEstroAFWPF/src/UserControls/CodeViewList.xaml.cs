@@ -237,13 +237,16 @@ namespace Pellarex.EstroAF.WPF.UserControls
                         return;
                     }
                     // The key's search field always becomes the first column.
-                    colDefinitions.SetFirstColumn(keyInfo.SearchField);
+                    if (keyInfo != null)
+                    {
+                        colDefinitions.SetFirstColumn(keyInfo.SearchField);
+                    }
                     
                     // For script keys, combo definitions from the key XML replace integer
                     // definitions with the same property at the same position. Example: an
                     // IntegerDefinition "Stato" at index 2 becomes the ComboDefinition "Stato" at
                     // index 2.
-                    if (this.CodeConfig.IsOverride && keyInfo.IsFromScript && !String.IsNullOrEmpty(keyInfo.ColumnDefinitions))
+                    if (this.CodeConfig.IsOverride && keyInfo != null && keyInfo.IsFromScript && !String.IsNullOrEmpty(keyInfo.ColumnDefinitions))
                     {
                         var comboDefinitions = GetColumnDefinitionFromKey(keyInfo).Where(a => a is ComboDefinition);
                         foreach (var comboDef in comboDefinitions)
@@ -652,7 +655,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                     case "CtrlGetUserGridSettings":
                         var userNameListGet = ((object[])command.Params)[0] as string;
                         var gotCallback = ((object[])command.Params)[1] as Action<Dictionary<string, UserGridDefinitions>>;
-                        var gotExceptionCallback = ((object[])command.Params)[1] as Action<Exception>;
+                        var gotExceptionCallback = ((object[])command.Params)[2] as Action<Exception>;
                        
                         windowCommandReceiver.GetUserGridSettings(this.mServiceClient.Grid, userNameListGet, gotCallback, gotExceptionCallback);
                         command.Processed = true;
