@@ -552,7 +552,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                         {
                             IDDoc = dmsFile.IDDoc,
                             Name = Path.GetFileName(dmsFile.Name),
-                            FileExtension = Path.GetExtension(dmsFile.Name).Substring(1),
+                            FileExtension = Path.GetExtension(dmsFile.Name).TrimStart('.'),
                         };
 
                         SetBusyIndicator();
@@ -638,7 +638,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
         private static bool IsExecutableExtension(string path)
         {
             var extension = (Path.GetExtension(path) ?? string.Empty).ToLower();
-            return extension.Equals(".bat") || extension.Equals(".exe");
+            return new[] { ".bat", ".exe", ".cmd", ".com", ".scr", ".pif", ".msi", ".msp", ".ps1", ".vbs", ".vbe", ".js", ".jse", ".wsf", ".wsh", ".hta", ".cpl", ".reg", ".lnk", ".jar" }.Contains(extension);
         }
 
         private void MailOptionList_SelectionChanged(object sender, SelectionChangedEventArgs e)
