@@ -28,8 +28,8 @@ namespace Pellarex.EstroAF.WPF.UserControls
         public TextItem Caption { get; set; } = new TextItem("Attenzione", -1);
 
         /// <summary>
-        /// Outside design mode, Escape raises the Close command, which closes the dialog through
-        /// its parent container.
+        /// Outside design mode, Escape raises the Close command, which closes the dialog like the
+        /// Close button.
         /// </summary>
         public ExceptionDialog()
         {
@@ -151,7 +151,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             if (rdcmd != null)
             {
                 if (rdcmd.Name == "Close")
-                    iDialogCtrl.ParentContainer.ChildResult = true;
+                    btnClose_Click(sender, e);
             }
         }
 
