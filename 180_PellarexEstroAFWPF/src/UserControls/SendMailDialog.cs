@@ -112,8 +112,8 @@ namespace Pellarex.EstroAF.WPF.UserControls
 
         private void SendMailCore()
         {
-            // Both buttons stay disabled from here on, which prevents a second send. Each service
-            // callback closes the dialog.
+            // Both buttons stay disabled from here on unless the attachment cannot be read, which
+            // prevents a second send. Each service callback closes the dialog.
             BtnSend.IsEnabled = false;
             BtnCancel.IsEnabled = false;
             SetCursor(Cursors.Wait);
@@ -125,9 +125,20 @@ namespace Pellarex.EstroAF.WPF.UserControls
             // AttachmentFileName, but the bytes are read from AttachmentFilePath.
             if (!string.IsNullOrWhiteSpace(mMailCompositionParameters.AttachmentFileName))
             {
-                fileName = Path.GetFileName(mMailCompositionParameters.AttachmentFileName);
-                // The whole file is loaded into memory before the call.
-                fileBytes = File.ReadAllBytes(mMailCompositionParameters.AttachmentFilePath);
+                try
+                {
+                    fileName = Path.GetFileName(mMailCompositionParameters.AttachmentFileName);
+                    // The whole file is loaded into memory before the call.
+                    fileBytes = File.ReadAllBytes(mMailCompositionParameters.AttachmentFilePath);
+                }
+                catch (Exception ex)
+                {
+                    BtnSend.IsEnabled = true;
+                    BtnCancel.IsEnabled = true;
+                    SetCursor(Cursors.Arrow);
+                    ShowUserMessage(ex);
+                    return;
+                }
             }
 
             mServiceClient.SendBaseMail(this.TxtTo.Text, this.TxtSubject.Text, this.TxtBody.Text, fileName, fileBytes,
