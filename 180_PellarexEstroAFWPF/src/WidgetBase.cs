@@ -625,6 +625,13 @@ namespace Pellarex.EstroAF.WPF
                             EnsureIsSuspended();
                             break;
 
+                        case "IsEnabled":
+                            if (mModelView.IsEnabled && mRunBindingActionRoutine)
+                            {
+                                RunBindingActionRoutine();
+                            }
+                            break;
+
                         case "IsLoading":
                             IsLoading = ((UIWidgetManagerBase)mModelView).IsLoading;
                             break;
