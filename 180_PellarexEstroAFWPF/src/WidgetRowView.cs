@@ -34,7 +34,7 @@ namespace Pellarex.EstroAF.WPF
         }
         /// <summary>
         /// Sources that already raise collection-change notifications pass through unchanged.
-        /// Otherwise a List&lt;WidgetRow&gt; is copied into an ObservableCollection, so later
+        /// Otherwise an IEnumerable&lt;WidgetRow&gt; is copied into an ObservableCollection, so later
         /// changes to the original list do not show.
         /// </summary>
         static private object OnItemsSourcePropertyCorce(DependencyObject d, object baseValue)
@@ -43,9 +43,9 @@ namespace Pellarex.EstroAF.WPF
 
             if (baseValue != null)
             {
-                if (result == null)
+                if (result == null && baseValue is IEnumerable<Pellarex.EstroAF.WidgetRow> rows)
                 {
-                    return new ObservableCollection<Pellarex.EstroAF.WidgetRow>(baseValue as List<Pellarex.EstroAF.WidgetRow>);
+                    return new ObservableCollection<Pellarex.EstroAF.WidgetRow>(rows);
                 }
             }
             return baseValue;
