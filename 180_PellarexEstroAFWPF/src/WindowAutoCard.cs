@@ -50,6 +50,11 @@ namespace Pellarex.EstroAF.WPF
             // Without extension containers, the configured size is applied only when its width is
             // positive. Otherwise the height starts at 30.
             System.Collections.Generic.List<UIGridContainer> uiGridContainers = GetExtensionUIGridAutoContainers();
+            if (cardConfig == null)
+            {
+                base.OnApplyTemplate();
+                return;
+            }
             if (uiGridContainers.Count() == 0)
             {
                 if (cardConfig.Width > 0)
