@@ -2326,7 +2326,7 @@ namespace Pellarex.EstroAF.WPF
                     zoom.Items.Add(rb);
 
                     rb = new RibbonButton();
-                    rb.Command = EstroAppCommands.ScaleToFitCommand;
+                    rb.Command = EstroAppCommands.ShowRealSizeCommand;
                     rb.Label = "Dimensioni al 100%";
                     rb.SmallImageSource = RibbonHelper.GetImageSource("ShowRealSize");
                     rb.LargeImageSource = RibbonHelper.GetImageSource("ShowRealSize");
