@@ -1728,6 +1728,11 @@ namespace Pellarex.EstroAF.WPF
                                                         EnsureCardMode();
                                                         callback();
                                                     }
+                                                    else
+                                                    {
+                                                        UnsetBusyIndicator();
+                                                        callback();
+                                                    }
                                                     mUIManager.EnableNotification = true;
                                                 });
                                             }
@@ -2198,8 +2203,10 @@ namespace Pellarex.EstroAF.WPF
                     },
                     ServiceExceptionHandler);
             }
-
-            callback?.Invoke();
+            else
+            {
+                callback?.Invoke();
+            }
         }
 
         /// <summary>
@@ -2491,7 +2498,6 @@ namespace Pellarex.EstroAF.WPF
                     {
                         dataList2.UpdateTemplateList(mConfig.Templates);
                     }
-                    callback();
                 }
 
                 var dataList = EstroApplication.Current.DataLists[mConfig.ItemName];
@@ -2521,6 +2527,8 @@ namespace Pellarex.EstroAF.WPF
                         card.ClearDefaultTemplate();
                     }
                 }
+
+                callback();
             });
         }
 
@@ -2590,6 +2598,7 @@ namespace Pellarex.EstroAF.WPF
                 // The action fixes both the entity state and mCardStatus: None gives
                 // Unmodified/None, Insert gives New/Insert, Modify gives Modified/Modify. Any
                 // other action leaves both as they were.
+                if (e != null)
                 switch (cardAction)
                 {
                     case CardAction.None:
