@@ -1481,6 +1481,7 @@ namespace Pellarex.EstroAF.WPF
                         else
                         {
                             this.ShowUserMessage(new TextItem("Selezionare il record da esportare"), (Action)null);
+                            UnsetBusyIndicator();
                         }
                         break;
                     case "ZoomIn":
@@ -1608,6 +1609,7 @@ namespace Pellarex.EstroAF.WPF
                                     }
                                 }
                             }, this.ServiceExceptionHandler);
+                        return;
                     }
                     else
                     {
@@ -1702,12 +1704,17 @@ namespace Pellarex.EstroAF.WPF
                                                 {
                                                     MakeDefaultTemplateInternal(item, mConfig, internalTemplateName, this.mServiceClient, callback);
                                                 }
+                                                else if (callback != null)
+                                                {
+                                                    callback();
+                                                }
                                             }, this.ServiceExceptionHandler);
                         }
                         else
                         {
                             MakeDefaultTemplateInternal(item, mConfig, internalTemplateName, this.mServiceClient, callback);
                         }
+                        return;
                     }
                     else
                     {
@@ -1752,10 +1759,6 @@ namespace Pellarex.EstroAF.WPF
                 }
                 CommandManager.InvalidateRequerySuggested();
             });
-            if (callback != null)
-            {
-                callback();
-            }
         }
 
         private string GetSelectedTemplateName()
@@ -2024,7 +2027,7 @@ namespace Pellarex.EstroAF.WPF
                                 // Alcuni combo possono non avere un EnumName
                                 if (!string.IsNullOrWhiteSpace(enumName))
                                 {
-                                    enmDefinitions.Add(enumName, EnumHelper.GetEnums(enumName));
+                                    enmDefinitions[enumName] = EnumHelper.GetEnums(enumName);
                                 }
                             }
                         }
@@ -2409,7 +2412,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             string itemName = command.Params[0] as string;
                             Action<Dictionary<string, UserGridDefinitions>> callback = command.Params[1] as Action<Dictionary<string, UserGridDefinitions>>;
-                            Action<Exception> exceptionCallback = command.Params[1] as Action<Exception>;
+                            Action<Exception> exceptionCallback = command.Params[2] as Action<Exception>;
                             GetUserGridSettings(this.mServiceClient.Grid, itemName, callback, exceptionCallback);
                             command.Processed = true;
                         }
@@ -2504,7 +2507,7 @@ namespace Pellarex.EstroAF.WPF
 
             SetBusyIndicator(-1);
             EstroApplication.Current.UnsetWaitCursor();
-            GridDefinitionInfo info = GetUserGridDefinitions().GridDefinitionInfoList.FirstOrDefault(a => a.PropertyPath == listPropertyPathForLock);
+            GridDefinitionInfo info = GetUserGridDefinitions()?.GridDefinitionInfoList.FirstOrDefault(a => a.PropertyPath == listPropertyPathForLock);
             GrigDesignerOpenParameters openParam = new GrigDesignerOpenParameters();
             // An existing customization keeps its owner and its delete permission.
             if (info != null)
