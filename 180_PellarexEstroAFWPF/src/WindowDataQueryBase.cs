@@ -315,10 +315,7 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 if (!String.IsNullOrWhiteSpace(colDefinition.EnumName))
                                 {
-                                    // Dictionary.Add throws on a duplicate key, so each EnumName
-                                    // may appear on only one combo column; a second column with
-                                    // the same enum stops the export before the selector opens.
-                                    enumDefinitions.Add(colDefinition.EnumName, EnumHelper.GetEnums(colDefinition.EnumName));
+                                    enumDefinitions[colDefinition.EnumName] = EnumHelper.GetEnums(colDefinition.EnumName);
                                 }
 
                             }
@@ -428,7 +425,7 @@ namespace Pellarex.EstroAF.WPF
                                 // The customization is matched by mConfig.ItemName against
                                 // PropertyPath; with no match the designer opens without owner and
                                 // delete information.
-                                GridDefinitionInfo foundDefInfo = GetUserGridDefinitions().GridDefinitionInfoList.FirstOrDefault(a => a.PropertyPath == listPropertyPathForLock);
+                                GridDefinitionInfo foundDefInfo = GetUserGridDefinitions()?.GridDefinitionInfoList.FirstOrDefault(a => a.PropertyPath == listPropertyPathForLock);
                                 if (foundDefInfo != null)
                                 {
                                     openDesignerCallback(new GrigDesignerOpenParameters() { CustomizationOwner = foundDefInfo.Owner, CanDelete = foundDefInfo.CanDelete, CanChangeOpenDetailInModalWin = false });
@@ -577,7 +574,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         var userName = ((Object[])command.Params)[0] as string;
                         var callback = ((Object[])command.Params)[1] as Action<Dictionary<string, UserGridDefinitions>>;
-                        var exCallback = ((Object[])command.Params)[1] as Action<Exception>;
+                        var exCallback = ((Object[])command.Params)[2] as Action<Exception>;
 
                         GetUserGridSettings(mDataQueryItemServiceClient.Grid, userName, callback, exCallback);
 
