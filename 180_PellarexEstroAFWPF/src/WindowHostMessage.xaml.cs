@@ -63,7 +63,8 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="e"></param>
         private void WindowHostMessage_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            DragMove();
+            if (e.ChangedButton == MouseButton.Left && e.ButtonState == MouseButtonState.Pressed)
+                DragMove();
         }
 
         /// <summary>
