@@ -87,6 +87,7 @@ namespace Pellarex.EstroAF.WPF
 								callback?.Invoke();
 							}
 						}, ServiceExceptionHandler);
+						return;
 					}
 
 					else
@@ -129,9 +130,14 @@ namespace Pellarex.EstroAF.WPF
 								{
 									MakeDefaultTemplateInternal(item, config, internalTemplateName, manager, callback);
 								}
+								else
+								{
+									callback?.Invoke();
+								}
 							}, ServiceExceptionHandler);
 						else
 							MakeDefaultTemplateInternal(item, config, internalTemplateName, manager, callback);
+						return;
 					}
 
 					else
@@ -168,7 +174,6 @@ namespace Pellarex.EstroAF.WPF
 				callback?.Invoke();
 				CommandManager.InvalidateRequerySuggested();
 			});
-			callback?.Invoke();
 		}
 
 		internal void SetBaseTemplateAsDefaultIfNoOther(ITemplateConfig config)
@@ -514,7 +519,17 @@ namespace Pellarex.EstroAF.WPF
 								};
 
 								//Inoltre questa chiamata deve obbligatoriamente essere sincrona.
-								CompileBaseMailResult compileBaseMailResult = compileStandardMail.CompileBaseMail(compileBaseMailInput);
+								CompileBaseMailResult compileBaseMailResult;
+								try
+								{
+									compileBaseMailResult = compileStandardMail.CompileBaseMail(compileBaseMailInput);
+								}
+								catch(Exception compileEx)
+								{
+									mUIManager.EnableWCF = enableWCF;
+									exceptionCallback(compileEx);
+									return;
+								}
 								mUIManager.EnableWCF = enableWCF;
 								callback(compileBaseMailResult);
 							}, CancellationToken);
