@@ -35,6 +35,7 @@ namespace Pellarex.EstroAF.WPF
 		internal ModalConfig mConfig;
 		private IList<string> mCustomClosingAction = new List<string>();
 		Action mCloseCallback;
+		bool mCancelClosing;
 		internal AbstractBindableEntity SourceEntity { get; set; }
 		public object Output { get; set; }
 		public UIModalItem UIModalItem
@@ -93,7 +94,7 @@ namespace Pellarex.EstroAF.WPF
 			var entity = GetEntity<AbstractModalEntity>();
 			// Output is taken from the entity on close only when the window is editable, an entity
 			// exists and no error occurred.
-			if (!IsReadonly && entity != null && !mErrorOccured) Output = entity.Result;
+			if (!IsReadonly && entity != null && !mErrorOccured && !mCancelClosing) Output = entity.Result;
 		}
 		public override void OnApplyTemplate()
 		{
@@ -456,6 +457,7 @@ namespace Pellarex.EstroAF.WPF
 				case "Cancel":
 					base.ExecuteAfterActionOnManagerAsync(action, new Action(() =>
 					{
+						mCancelClosing = true;
 						Close();
 					}));
 					break;
@@ -702,7 +704,7 @@ namespace Pellarex.EstroAF.WPF
 					// same command name. The event counts as handled only when such a button is
 					// found.
 					var cmdDescriptor = mCommands.FirstOrDefault(a => a.Name == descriptor.CommandName);
-					if (mPartCustomToolbar != null && Dispatcher.SafeInvoke(() =>
+					if (mPartCustomToolbar != null && cmdDescriptor != null && Dispatcher.SafeInvoke(() =>
 					{
 						foreach (var item in mPartCustomToolbar.Items.OfType<ESButton>())
 						{
