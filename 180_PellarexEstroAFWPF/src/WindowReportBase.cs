@@ -358,7 +358,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                         else
                         {
-                            mReportCombo.SelectedItem = ec.FirstOrDefault(a => a.Text == entity.ReportSources.SelectedItem.Files.SelectedItem.Description);
+                            mReportCombo.SelectedItem = ec.FirstOrDefault(a => a.Text == entity.ReportSources.SelectedItem.Files.SelectedItem?.Description);
                         }
                     } 
                 }, 
@@ -1090,7 +1090,7 @@ namespace Pellarex.EstroAF.WPF
             if (xmlDataProvider != null)
             {
                 mAccordion.ItemsSource = xmlDataProvider.Document.SelectNodes(xmlDataProvider.XPath);
-                localStorageAccordion = mAccordion.ItemsSource as List<ESAccordionItem>;
+                localStorageAccordion = mAccordion.ItemsSource as List<ESAccordionItem> ?? localStorageAccordion;
             }
 
             ReadAccordionFromXAML(localStorageAccordion);
@@ -2626,7 +2626,7 @@ namespace Pellarex.EstroAF.WPF
                 saveDialog.InitialDirectory = EstroHelper.GetRepositoryReportPath();
                 result = saveDialog.ShowDialog();
 
-                if (result.HasValue && result.Value)
+                if (result.HasValue && result.Value && exportedFile != null)
                 {
                     try
                     {
