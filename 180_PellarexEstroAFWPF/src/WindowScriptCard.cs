@@ -65,8 +65,8 @@ namespace Pellarex.EstroAF.WPF
 		{
 
 			// The Order-0 panel is the main content, so it is kept out of the list while the base
-			// builds the rest, then put back at index 0. First throws if none has Order 0.
-			var scYXamlPanelDef = result.XamlUserPanels.First(a => a.Order == 0);
+			// builds the rest, then put back at index 0. Falls back to the first panel if none has Order 0.
+			var scYXamlPanelDef = result.XamlUserPanels.FirstOrDefault(a => a.Order == 0) ?? result.XamlUserPanels.FirstOrDefault();
 			result.XamlUserPanels.Remove(scYXamlPanelDef);
 			var mainGrid = (Grid)Content;
 			mainGrid.Children.Clear();
