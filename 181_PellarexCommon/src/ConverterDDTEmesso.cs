@@ -172,9 +172,9 @@ namespace Pellarex.Common
                         mEntityDestinazione.SetCausale1Magazzino(newRow, mEntityDestinazione.CausaleMagazzinoEDI);
                         newRow.FattoreConversione = riga.FattoreConversione;
                         newRow.Quantita = riga.Quantita;
-                        // Base quantity is the source base quantity times the conversion factor,
-                        // then rounded. For example, 2.5 with factor 12 gives 30.
-                        newRow.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaBase * riga.FattoreConversione);
+                        // Base quantity is already in base units, so it is copied from the source
+                        // row and then rounded.
+                        newRow.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaBase);
                         newRow.ValoreUnitario = riga.ValoreUnitario;
                         newRow.Sconto1 = riga.Sconto1;
                         newRow.Sconto2 = riga.Sconto2;
