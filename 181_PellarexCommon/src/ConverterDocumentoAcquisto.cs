@@ -144,7 +144,7 @@ namespace Pellarex.Common
                 if (mEntityDestinazione.ValoreUnitarioIvato)
                     rigaDest.ValoreUnitario = ((RigaDocumentoOrdineAFornitore)riga).ValoreEvaso;
                 else
-                    rigaDest.ValoreUnitario = ((RigaDocumentoOrdineAFornitore)riga).ValoreEvaso - mEntityDestinazione.ValutaDocumento.ScorporaImposta(((RigaDocumentoOrdineAFornitore)riga).ValoreEvaso, ((RigaDocumentoOrdineAFornitore)riga).PercentualeAliquota) / riga.Quantita;
+                    rigaDest.ValoreUnitario = (((RigaDocumentoOrdineAFornitore)riga).ValoreEvaso - mEntityDestinazione.ValutaDocumento.ScorporaImposta(((RigaDocumentoOrdineAFornitore)riga).ValoreEvaso, ((RigaDocumentoOrdineAFornitore)riga).PercentualeAliquota)) / riga.Quantita;
                 rigaDest.Sconto1 = 0;
                 rigaDest.Sconto2 = 0;
                 rigaDest.Sconto3 = 0;
