@@ -187,13 +187,14 @@ namespace Pellarex.Common
 					destinationRiga.SottoCommessa = ((PianoMPSEntity)mEntityDestinazioneBase).SottoCommessa;
 				}
 
-				// The flag is set on every movement detail of the destination, including those
-				// added for earlier rows. The source's full Quantita is used here, not the
+				// The flag is set only on the movement details added for this row. The
+				// source's full Quantita is used here, not the
 				// quantity to fulfil.
 				if (sourceRiga.DettaglioFittizio)
 				{
+					int numDettagliPrecedenti = mEntityDestinazioneBase.DettagliMovimentazione.Count();
 					mEntityDestinazioneBase.AggiungiDettagli(destinationRiga);
-					mEntityDestinazioneBase.DettagliMovimentazione.ForEach(a => a.DettaglioFittizioDaImportazione = true);
+					mEntityDestinazioneBase.DettagliMovimentazione.Skip(numDettagliPrecedenti).ToList().ForEach(a => a.DettaglioFittizioDaImportazione = true);
 					ConvertDettagliEvasione(destinationRiga, sourceRiga, sourceRiga.Quantita, sourceRiga.QuantitaBase, 1, 1, 1, 1);
 				}
 				else
