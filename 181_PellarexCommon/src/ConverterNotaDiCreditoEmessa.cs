@@ -234,9 +234,9 @@ namespace Pellarex.Common
 						newRiga.FattoreConversione = riga.FattoreConversione;
 						// QUANTITà
 						newRiga.Quantita = riga.Quantita;
-						// The base quantity is the source base quantity times the conversion
-						// factor, then rounded. For example, 2 × 12 gives 24.
-						newRiga.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaBase * riga.FattoreConversione);
+						// The base quantity is the source base quantity, already converted,
+						// then rounded.
+						newRiga.QuantitaBase = ProdottiBase.ArrotondaQuantita(riga.QuantitaBase);
 
 						// VALORE UNITARIO
 						newRiga.ValoreUnitario = riga.ValoreUnitario;
