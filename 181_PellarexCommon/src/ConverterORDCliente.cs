@@ -195,7 +195,7 @@ namespace Pellarex.Common
                     newRow.Causale1_MovimentoAValore = row.Causale1_MovimentoAValore;
                     newRow.FattoreConversione = row.FattoreConversione;
                     newRow.Quantita = row.Quantita;
-                    newRow.QuantitaBase = ProdottiBase.ArrotondaQuantita(row.QuantitaBase * row.FattoreConversione);
+                    newRow.QuantitaBase = ProdottiBase.ArrotondaQuantita(row.Quantita * row.FattoreConversione);
                     newRow.ValoreUnitario = row.ValoreUnitario;
                     newRow.Sconto1 = row.Sconto1;
                     newRow.Sconto2 = row.Sconto2;
