@@ -249,12 +249,12 @@ namespace Pellarex.Common
                         }
                         else
                         {
-                            // Max throws on an empty sequence, so this branch needs at least one
-                            // head already in the destination. Copied heads are numbered above the
+                            // An empty destination collection counts as a maximum of 0. Copied
+                            // heads are numbered above the
                             // current highest IdRelation so they cannot collide with existing
                             // ones. For example, with an existing maximum of 4, two copied heads
                             // get 5 and 6.
-                            int idRelation = mEntityDestinazione.GetMovimentiAnaliticiCDC().Master.Max(t => t.IdRelation) + 1;
+                            int idRelation = mEntityDestinazione.GetMovimentiAnaliticiCDC().Master.Select(t => t.IdRelation).DefaultIfEmpty().Max() + 1;
 
                             foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in mEntitySorgente.GetMovimentiAnaliticiCDC().Master)
                             {
