@@ -75,13 +75,15 @@ namespace Pellarex.Common
                 this.mEntityDestinazione.TipologiaControparte = this.mEntitySorgenteOrdCliente.TipologiaControparte;
                 this.mEntityDestinazione.IdAnagrafica = mEntitySorgenteOrdCliente.IdAnagrafica;
             }
-            // AggiornaSoloRighe is not checked here. Payment terms and discount percentage are
-            // overwritten whenever SoloRighe is false.
-            this.mEntityDestinazione.CondizionePagamento = this.mEntitySorgenteOrdCliente.CondizionePagamento;
-            this.mEntityDestinazione.PercentualeAbbuono = this.mEntitySorgenteOrdCliente.CodaDocumento.Sconto;
-            // The order's discount amount is added to the amount already on the receipt. For
-            // example, 5 + 10 gives 15, and a second call would add the 10 again.
-            this.mEntityDestinazione.AbbuonoVB = this.mEntityDestinazione.AbbuonoVB + this.mEntitySorgenteOrdCliente.CodaDocumento.ImportoSconto;
+            // Payment terms and discounts are copied only when AggiornaSoloRighe is false.
+            if (this.importaDatiTestaCodaDocumento)
+            {
+                this.mEntityDestinazione.CondizionePagamento = this.mEntitySorgenteOrdCliente.CondizionePagamento;
+                this.mEntityDestinazione.PercentualeAbbuono = this.mEntitySorgenteOrdCliente.CodaDocumento.Sconto;
+                // The order's discount amount is added to the amount already on the receipt. For
+                // example, 5 + 10 gives 15.
+                this.mEntityDestinazione.AbbuonoVB = this.mEntityDestinazione.AbbuonoVB + this.mEntitySorgenteOrdCliente.CodaDocumento.ImportoSconto;
+            }
         }
 
         public override void ConvertRighe()
