@@ -221,7 +221,8 @@ namespace Pellarex.TimeSheet
 				ImportazioneTrasfertaTimeSheetEntity modalita = mServerCommand.GetEntity<ImportazioneTrasfertaTimeSheetEntity>("ImportazioneTrasfertaTimeSheet", parameters);
 				modalita.DataInizio = Entity.DataInizio;
                 modalita.DataFine = Entity.DataFine;
-                modalita.IdTimeSheet = currentTimeSheet.IdTimesheet;
+                if (currentTimeSheet != null)
+                    modalita.IdTimeSheet = currentTimeSheet.IdTimesheet;
 				// The highest existing row id is passed so rows built in the modal can be numbered
 				// after it. With no rows it is 0.
 				modalita.MaxIdRigaTimeSheet = this.Entity.RigheTotaliTimeSheet.Count > 0 ? this.Entity.RigheTotaliTimeSheet.Max(p => p.IdRiga) : 0;
@@ -273,7 +274,7 @@ namespace Pellarex.TimeSheet
 							}
 
 							// A current row with zero hours is replaced by the imported rows.
-							if (currentTimeSheet.Ore == 0)
+							if (currentTimeSheet != null && currentTimeSheet.Ore == 0)
 								this.Entity.RigheTotaliTimeSheet.Remove(currentTimeSheet);
 
 							this.Entity.PopolaListaRiepilogo(true, true);
@@ -817,7 +818,7 @@ namespace Pellarex.TimeSheet
 				}
 				if (arg.Property == "IdCliente")
 				{
-					if (Entity.CausaleMovimentoAnaliticoEDI.GeneraMovimentoCommessa)
+					if (Entity.CausaleMovimentoAnaliticoEDI != null && Entity.CausaleMovimentoAnaliticoEDI.GeneraMovimentoCommessa)
 						arg.CancelMessage = new TextItem("Modifica non ammessa se causale genera movimenti per commessa");
 				}
 			}
@@ -1691,12 +1692,12 @@ namespace Pellarex.TimeSheet
 			if (!string.IsNullOrEmpty(this.Entity.Operaio) && !DBHelper.IsNullDate(this.Entity.DataInizio) && !DBHelper.IsNullDate(this.Entity.DataFine))
 			{
 				// When the employee's last job classification date falls before the end of the
-				// period, the month is set back to its previous value and nothing is loaded.
+				// period, the changed field is set back to its previous value and nothing is loaded.
 				if (Entity.PersonaleEDI.UltimaDataInquadramento < Entity.DataFine)
 				{
 					messageList.Add(new MessageItem("Non esiste un inquadramento per il periodo impostato"));
 					ClientCommand.ShowUserMessage(new TextItem("Attenzione!"), messageList);
-					Entity.Mese = (RicorrenzaAnnualeMese)e.OldValue;
+					ResetValore(e);
 					return;
 				}
 
