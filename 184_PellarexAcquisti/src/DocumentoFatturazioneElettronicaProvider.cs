@@ -37,6 +37,7 @@ namespace Pellarex.Acquisti
             // The entity is a field that is reused across calls, so the message list is recreated
             // to drop warnings from a previous call.
             mEntityInstance.MessaggiAvviso = new MessageList();
+            mEntityInstance.Percipiente = false;
             DocumentoFatturazioneElettronicaParamEntity param =
   (DocumentoFatturazioneElettronicaParamEntity)EDIParam;
 
