@@ -161,7 +161,7 @@ namespace Pellarex.Acquisti
 			{ 
 				if (!string.IsNullOrWhiteSpace(forCliDefault.Categoria))
 				{
-					CategoriaCliente categoryRow = AlbeTorTabelle.GetCategoriaCliente(this.AlbeTor, forCliDefault.Categoria);
+					CategoriaFornitore categoryRow = AlbeTorTabelle.GetCategoriaFornitore(this.AlbeTor, forCliDefault.Categoria);
 					if(categoryRow.IsValid)
 						fornitoreResult.UsaCategorieCostoTrasporto = (categoryRow.UsaScaglioniCostoTrasporto == UsaScaglioniCostoTrasporto.Si);
 				}
