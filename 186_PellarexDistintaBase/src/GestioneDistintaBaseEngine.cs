@@ -35,14 +35,14 @@ namespace Pellarex.DistintaBase
             if (this.Entity.GetRigheFasi<RigaFaseDistintaBase>() != null)
             {
                 int newId = 1;
+                var legamiOriginali = this.Entity.GetRigheLegami<RigaLegameDistintaBase>().Select(a => new { Legame = a, IdDistintaFase = a.IdDistintaFase, IdRigaFase = a.IdRigaFase }).ToList();
                 foreach (RigaFaseDistintaBase rigaFase in this.Entity.GetRigheFasi<RigaFaseDistintaBase>())
                 {
                     // The link is looked up before IdDistinta and IdRiga are overwritten below,
                     // because the match needs the old pair.
-                    RigaLegameDistintaBase legame = this.Entity.GetRigheLegami<RigaLegameDistintaBase>().FirstOrDefault(a => a.IdDistintaFase == rigaFase.IdDistinta && a.IdRigaFase == rigaFase.IdRiga);
-                    if (legame != null)
+                    foreach (var legame in legamiOriginali.Where(a => a.IdDistintaFase == rigaFase.IdDistinta && a.IdRigaFase == rigaFase.IdRiga))
                     {
-                        legame.IdRigaFase = newId;
+                        legame.Legame.IdRigaFase = newId;
                     }
 
                     // IdRevisioneFineValidita 0 means still valid. The query in
