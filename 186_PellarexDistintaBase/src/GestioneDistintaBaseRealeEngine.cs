@@ -425,9 +425,10 @@ namespace Pellarex.DistintaBase
                 sbQuery.Append("SELECT MAXIdRiga = MAX(IdRiga) FROM PRDDistintaFasi DF ");
                 sbQuery.Append("WHERE DF.IdDistinta = @IdDistinta ");
                 // The second pass numbers from the largest IdRiga already stored for this
-                // IdDistinta. For example, a stored maximum of 7 renumbers the phases 8, 9 and so
-                // on, in sequence order.
-                newIdRigaFasi = db.ExecuteScalar<int>(sbQuery.ToString(), prms) + 1;
+                // IdDistinta, or from past the first-pass numbers when those are higher. For
+                // example, a stored maximum of 7 renumbers the phases 8, 9 and so on, in sequence
+                // order.
+                newIdRigaFasi = Math.Max(newIdRigaFasi, db.ExecuteScalar<int>(sbQuery.ToString(), prms) + 1);
 
                 //AGGIORNAMENTO ID FASI SU MODIFICATE E NUOVE
                 foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).OrderBy(a => a.Sequenza))
