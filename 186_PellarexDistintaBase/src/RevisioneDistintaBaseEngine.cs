@@ -75,7 +75,7 @@ namespace Pellarex.DistintaBase
             mResult = new ResultEntity();
             switch (Entity.CurrentState)
             {
-                // Coming back from Simulazione or ListaControllo empties the save outcome tables,
+                // Coming back from Simulazione or ListaControllo empties the outcome tables,
                 // so a new run does not add to old rows.
                 case "Selezioni":
                     break;
@@ -117,6 +117,7 @@ namespace Pellarex.DistintaBase
                 case "Selezioni":
                     //Eseguo modifica in modalità lista di controllo
                     Entity.ListaControllo = true;
+                    PulisciEsito();
                     EseguiModificaDistinte(mResult);
                     break;
                 case "ListaControllo":
@@ -168,7 +169,14 @@ namespace Pellarex.DistintaBase
                 sql = string.Format("DELETE {0}", Entity.EsitoPositivo.TableName);
                 db.ExecuteCommand(sql);
             }
-            // Only the save outcome tables are emptied here; ListaControlloNegativo is left as is.
+            // The save outcome tables and ListaControlloNegativo are emptied here.
+            if (Entity.ListaControlloNegativo != null)
+            {
+                sql = string.Format("DELETE {0}", Entity.ListaControlloNegativo.Master.TableName);
+                db.ExecuteCommand(sql);
+                sql = string.Format("DELETE {0}", Entity.ListaControlloNegativo.Slave.TableName);
+                db.ExecuteCommand(sql);
+            }
             if (Entity.EsitoNegativo != null)
             {
                 sql = string.Format("DELETE {0}", Entity.EsitoNegativo.Master.TableName);
@@ -347,6 +355,7 @@ namespace Pellarex.DistintaBase
                                         if (Entity.MantieniDatiQuantita)//Reimposto vecchi valori
                                         {
                                             rigaLegameDistintaBase.TipoQuantita = Entity.DatiDaMantenere.TipoQuantita;
+                                            rigaLegameDistintaBase.UnitaMisura = Entity.DatiDaMantenere.UnitaMisura;
                                             rigaLegameDistintaBase.Quantita = Entity.DatiDaMantenere.Quantita;
                                             rigaLegameDistintaBase.QuantitaPercentuale = Entity.DatiDaMantenere.QuantitaPercentuale;
                                             rigaLegameDistintaBase.Coefficiente = Entity.DatiDaMantenere.Coefficiente;
@@ -430,7 +439,7 @@ namespace Pellarex.DistintaBase
                                             gestioneDistintaBaseEntity.SetRigaFasiDistintaBase(rigaFaseDistintaBase, rigaFaseDistintaBaseResult, AlbeTorCommon.GetParametriAzienda(AlbeTor).ValutaBase);
                                         }
 
-                                        if (Entity.MantieniDatiQuantita)
+                                        if (Entity.MantieniDatiQuantita && Entity.TipoFase == TipoFaseProduzione.Operativa && Entity.TipoFaseSostituzione == TipoFaseProduzione.Operativa)
                                         {
                                             rigaFaseDistintaBase.Quantita = Entity.DatiDaMantenere.Quantita;
                                         }
