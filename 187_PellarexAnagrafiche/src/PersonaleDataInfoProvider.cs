@@ -106,7 +106,8 @@ FineValidita = isnull(PRDOperaiInquadramento.FineValidita,ANARuoliAttivitaInquad
                 // The inner joins drop regimes that have no matching grading row or
                 // TSHRegimeOrario entry. The regime's row id is matched against
                 // TSHInquadramentoRighe.IdRiga.
-                query.Append(@"select PRDOperaiRegimeOrario.*,TSHInquadramentoRighe.CodRegimeOrario,TSHRegimeOrario.Descrizione ,TSHRegimeOrario.Moltiplicatore
+                query.Append(@"select PRDOperaiRegimeOrario.*,TSHInquadramentoRighe.CodRegimeOrario,TSHRegimeOrario.Descrizione ,TSHRegimeOrario.Moltiplicatore,
+						IdRiga = IsNull(PRDOperaiRegimeOrario.IdRiga,ANARuoliAttivitaRegimeOrario.IdRiga), IdInquadramento = TSHInquadramentoRighe.IdInquadramento, IdRIgaInquadramento = TSHInquadramentoRighe.IdRiga
 						from PRDOperai
 						left join PRDOperaiRegimeOrario on PRDOperaiRegimeOrario.CodOperaio = PRDOperai.CodOperaio
 						left join ANARuoliAttivita on ANARuoliAttivita.CodRuolo = PRDOperai.CodRuolo
