@@ -62,7 +62,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch is read from the company warehouse parameters on every
             // call. This class does not keep its value between calls.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
@@ -148,7 +148,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             // The company setting is fetched per call, as in the other quantity methods.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
@@ -228,7 +228,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch comes from the company warehouse parameters at call time.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
@@ -307,7 +307,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             // This value is read from the company warehouse parameters on every call.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
@@ -384,7 +384,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             // The company setting is read fresh on each call.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
@@ -394,10 +394,10 @@ namespace Pellarex.Magazzino
 
             sb.AppendFormat("SELECT CodArt, CodDep, OrdinatoProduzione = SUM(OrdinatoProduzione) FROM {0} GROUP BY CodArt, CodDep", tmpTable.TableName);
 
-            db.ExecuteStoredProc(dataTable, "MAGQtaOrdinatoTerzista", parameters);
+            db.ExecuteStoredProc(dataTable, "MAGQtaOrdinatoProduzione", parameters);
 
             if (dataTable.Rows.Count > 0)
-                return DataTableHelper.GetField<decimal>(dataTable.Rows[0], "QtaOrdinatoTerzista");
+                return DataTableHelper.GetField<decimal>(dataTable.Rows[0], "QtaOrdinatoProduzione");
 
             // Without rows the result is 0, so "nothing found" and "zero ordered" look the same to
             // callers.
