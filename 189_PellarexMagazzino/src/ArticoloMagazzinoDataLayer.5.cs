@@ -44,7 +44,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             // Whether validity dates count is read from the warehouse company parameters on every
             // call.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
