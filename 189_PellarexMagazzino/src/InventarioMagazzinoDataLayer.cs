@@ -203,7 +203,7 @@ namespace Pellarex.Magazzino
             sb.Clear();
             // The new id is the current maximum plus 1: a maximum of 41 gives 42, and an empty
             // table gives 1. Item rows and details share this id.
-            sb.Append("SELECT (ISNULL(MAX(IdInventario), 0) +1) NEWIdInventario FROM MAGArticoliInventari");
+            sb.Append("SELECT (ISNULL(MAX(IdInventario), 0) +1) NEWIdInventario FROM MAGArticoliInventari WITH (UPDLOCK, HOLDLOCK)");
             db.ExecuteRead(OutputTable, sb.ToString());
 
             // Deposit and registration date come from the header and are written on every archived
