@@ -64,8 +64,8 @@ namespace Pellarex.Operativi
         {
             base.OnDataChanged(e);
 
-            // On a shipping address change, only SelezioneAnagrafica follows the new value. The
-            // Nazione lock set at load is not released here.
+            // On a shipping address change, SelezioneAnagrafica follows the new value. A change back
+            // to zero also releases the Nazione lock set at load.
             if (e.Property == "IndirizzoSpedizioneMerce")
             {
                 if (Entity.IndirizzoSpedizioneMerce != 0)
@@ -75,6 +75,7 @@ namespace Pellarex.Operativi
                 else
                 {
                     SelezioneAnagrafica.IsReadOnly = false;
+                    Nazione.IsReadOnly = false;
                 }
 
                 // The address, city, country and province are emptied on every change, including a
