@@ -494,6 +494,18 @@ namespace Pellarex.Operativi
             return nomeFile;
         }
 
+        /// <summary>
+        /// Indica se il file ha un'estensione di programma o script eseguibile.
+        /// </summary>
+        /// <param name="path">Percorso del file</param>
+        /// <returns>True se l'estensione è di tipo eseguibile</returns>
+        private static bool IsEstensioneEseguibile(string path)
+        {
+            string[] estensioni = { ".exe", ".com", ".bat", ".cmd", ".scr", ".pif", ".cpl", ".msi", ".msp", ".msc", ".js", ".jse", ".vbs", ".vbe", ".wsf", ".wsh", ".hta", ".ps1", ".psm1", ".jar", ".lnk", ".url", ".reg", ".inf", ".dll", ".application", ".appref-ms", ".chm", ".gadget", ".scf", ".settingcontent-ms" };
+            string estensione = Path.GetExtension(path.TrimEnd('.', ' ')).ToLowerInvariant();
+            return Array.IndexOf(estensioni, estensione) >= 0;
+        }
+
         protected virtual bool IsFileinUse(string path)
         {
             var fi = new FileInfo(path);
@@ -551,6 +563,10 @@ namespace Pellarex.Operativi
                     if (IsFileinUse(PathFile))
                     {
                         this.ClientCommand.ShowUserMessage(new TextItem("Impossibile accedere al file {0} perchè è in uso da un altro processo", -1, PathFile));
+                    }
+                    else if (IsEstensioneEseguibile(PathFile))
+                    {
+                        this.ClientCommand.ShowUserMessage(new TextItem("Il file {0} non può essere aperto automaticamente", -1, PathFile));
                     }
                     else
                     {
@@ -645,6 +661,11 @@ namespace Pellarex.Operativi
         /// <param name="riga">Oggetto riga selezionata dal grid</param>
         private void Action_VisualizzaXml(RigaDocumentiRicevuti riga)
         {
+            if (riga == null)
+            {
+                return;
+            }
+
             var p = new VisualizzaXmlParam();
             p.TestoXML = AlbeTorCommon.GetRigaCruscottoFattElettronica(mServerCommand.AlbeTor, riga.IdFile).Contenuto;
             this.ClientCommand.ShowModal("VisualizzaXmlFatturazioneElettronica", null, p, null);
