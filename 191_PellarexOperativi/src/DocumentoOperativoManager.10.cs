@@ -236,10 +236,11 @@ namespace Pellarex.Operativi
         /// </summary>
         protected override bool OnAllowAction(string action)
         {
-            // Without a current row of this type every action is decided by the base class. Each
-            // case below can therefore read riga members directly.
+            // Without a current row of this type every action other than the authorization and
+            // deadline ones is decided by the base class. The other cases below can therefore read
+            // riga members directly.
             RigaDocumentoOperativo riga = RigheDocumento.CurrentItem as RigaDocumentoOperativo;
-            if (riga == null)
+            if (riga == null && action != "Delete" && action != "Modify" && action != "ApriScadenze" && action != "ChiudiScadenze")
                 return base.OnAllowAction(action);
             switch (action)
             {
