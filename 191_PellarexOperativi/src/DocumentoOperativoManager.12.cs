@@ -160,11 +160,16 @@ namespace Pellarex.Operativi
 
             CastellettoIvaEntity ent = mServerCommand.GetEntity<CastellettoIvaEntity>("CastellettoIva");
             ObservableList<RigaCastelletto> operativo = new ObservableList<RigaCastelletto>(Entity.CastellettoIvaEDI.Castelletto);
+            List<Action> ripristino = new List<Action>();
             foreach (RigaCastelletto dip in operativo)
             {
                 // Non-taxable lines are passed to the form with zero taxable amounts.
                 if (dip.TipoNonImponibile == true)
                 {
+                    RigaCastelletto rigaOriginale = dip;
+                    var imponibileOriginale = dip.Imponibile;
+                    var imponibileVBOriginale = dip.ImponibileVB;
+                    ripristino.Add(() => { rigaOriginale.Imponibile = imponibileOriginale; rigaOriginale.ImponibileVB = imponibileVBOriginale; });
                     dip.Imponibile = 0;
                     dip.ImponibileVB = 0;
                 }
@@ -196,6 +201,13 @@ namespace Pellarex.Operativi
                 Entity.RigeneraCastellettoIva(castelletto.RigheCastelletto, castelletto.CastellettoIvaManuale);
                 // Ricalcolo i totali del documento
                 CalcolaTotali(false);
+            }
+            else
+            {
+                foreach (Action azione in ripristino)
+                {
+                    azione();
+                }
             }
         }
 
