@@ -315,7 +315,8 @@ namespace Pellarex.Operativi
                     // The base code is everything before the first GenerazioneArticoliSeparatore1
                     // in the article code, so with "-" as separator, "MAGLIA-ROSSA-XL" opens the
                     // bill of "MAGLIA".
-                    string vCodBaseNeutra = articolo.Substring(0, articolo.IndexOf(vParamAzienda.GenerazioneArticoliSeparatore1));
+                    int vPosSeparatore = articolo.IndexOf(vParamAzienda.GenerazioneArticoliSeparatore1);
+                    string vCodBaseNeutra = vPosSeparatore >= 0 ? articolo.Substring(0, vPosSeparatore) : articolo;
                     DistintaBaseInfo vInfoDistintaBaseNeutra = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, vCodBaseNeutra);
                     if (vInfoDistintaBaseNeutra.IsValid == true)
                     {
