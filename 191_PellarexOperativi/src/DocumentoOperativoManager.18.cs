@@ -405,6 +405,7 @@ namespace Pellarex.Operativi
                 {
                     rigaSpeseAccessorie.CodiceIva = Entity.Impostazioni.AliquotaIvaSpeseAccessorie;
                 }
+                idRiga++;
                 lista.Add(rigaSpeseAccessorie);
             }
             return lista;
