@@ -176,11 +176,12 @@ namespace Pellarex.Operativi
 
                 foreach (RigaDocumentoOperativo rigaCollegata in righeCollegate)
                 {
+                    decimal quantitaPrecedente = rigaCollegata.Quantita;
                     rigaCollegata.Quantita = ProdottiBase.ArrotondaQuantita(rigaCollegata.Quantita * rapporto);
                     // The recursive call applies the base quantity handling to the component. If
                     // the component is itself a bill of materials or a bundle, it also rescales
                     // that component's own linked rows.
-                    OnDataSlaveChanged_Qta(rigaCollegata, oldValue);
+                    OnDataSlaveChanged_Qta(rigaCollegata, quantitaPrecedente);
                     OnDataSlaveChanged_RigheDocumento_Importo(rigaCollegata);
                 }
 
