@@ -222,7 +222,7 @@ namespace Pellarex.Operativi
 				arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Greater, 0));
 			}
 			//Ora sto filtrando anche i tipi di causali
-			if (Entity.CausaleMagazzinoEDI.IsValid)
+			if (Entity.CausaleMagazzinoEDI != null && Entity.CausaleMagazzinoEDI.IsValid)
 			{
 				arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.CausaleMagazzinoEDI.TipoControparte));
 				if (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)
@@ -405,6 +405,11 @@ namespace Pellarex.Operativi
 				else
 				{
 					CheckRateChiuse((string)e.OldValue);
+				}
+
+				if (Entity.CondizionePagamento == (string)e.OldValue)
+				{
+					return;
 				}
 			}
 
