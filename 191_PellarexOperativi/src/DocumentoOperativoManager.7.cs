@@ -202,6 +202,8 @@ namespace Pellarex.Operativi
                                                 if (Entity.DettagliMovimentazione.Where(a => a.IdRiga == xRigaDocumento.IdRiga).ToList().Count() > 0)
                                                 {
                                                     xRigaDocumento.Deposito2 = (string)e.OldValue;
+                                                    xDeposito = Pellarex.Common.AlbeTorCommon.GetDeposito(mServerCommand.AlbeTor, (string)e.OldValue);
+                                                    Entity.SetDeposito2(xRigaDocumento, xDeposito);
 
                                                     xMessageList.Add(new MessageItem("Il deposito gestisce le ubicazioni non è possibile sostirlo con un deposito che non le gestisce. Cancellare i dettagli."));
                                                     ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), xMessageList);
