@@ -388,32 +388,33 @@ namespace Pellarex.Operativi
                 }
             }
 
-            // The steps from here on run for every selected row, whichever branch was taken above.
+            // The steps from here on run for every selected row, whichever branch was taken above,
+            // except job, cost centre and forced-closing changes, which skip rows in transformation.
             if (!string.IsNullOrWhiteSpace(resultModificaMassiva.Iva))
                 EseguiModificaIva(riga, resultModificaMassiva, ivaCorrente);
 
             if (!string.IsNullOrWhiteSpace(resultModificaMassiva.ContoContabile))
                 EseguiModificaContoContabile(riga, resultModificaMassiva, messageItems, pianoDeiConti);
 
-            if (!string.IsNullOrWhiteSpace(resultModificaMassiva.Commessa))
+            if (!riga.InTrasformazione && !string.IsNullOrWhiteSpace(resultModificaMassiva.Commessa))
                 EseguiModificaCommessa(riga, resultModificaMassiva, messageItems, commessa);
 
             // This check comes after the job change. A job set in the same bulk run therefore
             // allows the sub-job.
-            if (string.IsNullOrWhiteSpace(riga.Commessa) && !string.IsNullOrWhiteSpace(resultModificaMassiva.Sottocommessa))
+            if (!riga.InTrasformazione && string.IsNullOrWhiteSpace(riga.Commessa) && !string.IsNullOrWhiteSpace(resultModificaMassiva.Sottocommessa))
                 messageItems.Add(new MessageItem("Non è possibile modificare la Sottocommessa per la riga {0}. Impostare prima la Commessa", -1, MessageType.Warning, riga.NumeroRiga.ToString()));
-            else if (!string.IsNullOrWhiteSpace(resultModificaMassiva.Sottocommessa))
+            else if (!riga.InTrasformazione && !string.IsNullOrWhiteSpace(resultModificaMassiva.Sottocommessa))
                 EseguiModificaSottocommessa(riga, resultModificaMassiva, messageItems);
 
-            if (!string.IsNullOrWhiteSpace(resultModificaMassiva.CentroDiCosto))
+            if (!riga.InTrasformazione && !string.IsNullOrWhiteSpace(resultModificaMassiva.CentroDiCosto))
                 EseguiModificaCentroDiCosto(riga, resultModificaMassiva, messageItems, centroDiCosto);
 
-            if (!string.IsNullOrWhiteSpace(resultModificaMassiva.SottocentroDiCosto))
+            if (!riga.InTrasformazione && !string.IsNullOrWhiteSpace(resultModificaMassiva.SottocentroDiCosto))
                 EseguiModificaSottocentro(riga, resultModificaMassiva, messageItems);
 
             // Forced manual closing can only be switched on here. Leaving it unticked never
             // reopens a row.
-            if (resultModificaMassiva.ForzaChiusuraManuale)
+            if (!riga.InTrasformazione && resultModificaMassiva.ForzaChiusuraManuale)
                 riga.RigaChiusaManuale = resultModificaMassiva.ForzaChiusuraManuale;
 
             if (!string.IsNullOrWhiteSpace(resultModificaMassiva.CausaleAnalitica))
