@@ -77,6 +77,7 @@ namespace Pellarex.Operativi
                 case "TipoArticoloArticolo":
                 case "TipoArticoloOmaggio":
                 case "TipoArticoloServizio":
+                case "TipoArticoloLavorazione":
 
                     ImpostaVistaArticoli();
                     break;
