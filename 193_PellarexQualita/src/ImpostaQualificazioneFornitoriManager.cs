@@ -175,7 +175,10 @@ namespace Pellarex.Qualita
 
                             // Choosing a criterion overwrites the category filter with the
                             // criterion's category.
-                            Entity.CategoriaFornitore = Entity.CriterioQualificazioneEDI.CategoriaFornitore;
+                            if (Entity.CriterioQualificazioneEDI != null)
+                            {
+                                Entity.CategoriaFornitore = Entity.CriterioQualificazioneEDI.CategoriaFornitore;
+                            }
                         }
                         else
                         {
@@ -230,7 +233,7 @@ namespace Pellarex.Qualita
                 arg.Filters.Add(new DataParameter("CategoriaFornitore_CodCatFornitore", "CodCatFornitore", "STDAnagraficaFornitori", DataType.String, Operator.Equal, Entity.CategoriaFornitore));
             }
 
-            if (!string.IsNullOrEmpty(Entity.CriterioQualificazione))
+            if (!string.IsNullOrEmpty(Entity.CriterioQualificazione) && Entity.CriterioQualificazioneEDI != null)
             {
                 if (!string.IsNullOrEmpty(arg.Filters.ForceWherePattern))
                 {
@@ -253,7 +256,7 @@ namespace Pellarex.Qualita
                 arg.Filters.Add(new DataParameter("Fornitore_CodCatFornitore", "CodCatFornitore", "STDCategorieFornitori", DataType.String, Operator.Equal, Entity.Fornitore_CategoriaFornitore));
             }
 
-            if (!string.IsNullOrEmpty(Entity.CriterioQualificazione))
+            if (!string.IsNullOrEmpty(Entity.CriterioQualificazione) && Entity.CriterioQualificazioneEDI != null)
             {
                 arg.Filters.Add(new DataParameter("CriterioQualificazione_CodCatFornitore", "CodCatFornitore", "STDCategorieFornitori", DataType.String, Operator.Equal, Entity.CriterioQualificazioneEDI.CategoriaFornitore));
             }
@@ -315,11 +318,13 @@ namespace Pellarex.Qualita
         #region Metodi di utility
         private void SetVisibilitaColonne()
         {
-            // All five lists are emptied first, so columns hidden for a previous analysis type or
+            // All seven lists are emptied first, so columns hidden for a previous analysis type or
             // criterion do not stay hidden.
             SelezioneFornitoriMaster.HiddenColumns.Clear();
             SimulazioneFornitoriMaster.HiddenColumns.Clear();
+            SimulazioneFornitoriSlave.HiddenColumns.Clear();
             ListaControlloFornitoriMaster.HiddenColumns.Clear();
+            ListaControlloFornitoriSlave.HiddenColumns.Clear();
             ListaControlloFornitoriNegativi.HiddenColumns.Clear();
             Esito.PositiveControlDescriptor.HiddenColumns.Clear();
 
