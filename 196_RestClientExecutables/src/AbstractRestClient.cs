@@ -143,7 +143,8 @@ namespace RestClientExecutables
             {
                 throw new Exception(HttpClientHelper.GetResponseContent(response), restException);
             }
-            else if (response.StatusCode != HttpStatusCode.Accepted && response.StatusCode != HttpStatusCode.OK)
+            else if (response.StatusCode != HttpStatusCode.Accepted && response.StatusCode != HttpStatusCode.OK
+                && response.StatusCode != HttpStatusCode.Created && response.StatusCode != HttpStatusCode.NoContent)
             {
                 throw restException;
             }
