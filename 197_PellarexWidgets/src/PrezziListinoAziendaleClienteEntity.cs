@@ -8,6 +8,7 @@ namespace Pellarex.Widgets
     /// <summary>
     /// Prezzi di listino aziendale del cliente. 
     /// </summary>
+    [DataContractAttribute(Namespace = EntityHelper.NAMESPACE)]
     public class PrezziListinoAziendaleClienteEntity : AbstractWidgetEntity
     {
         #region Attributi
