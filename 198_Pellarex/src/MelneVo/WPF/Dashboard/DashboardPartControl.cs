@@ -1287,9 +1287,8 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                                 mPartValues.Height = currentHeight;
                                 Canvas.SetTop(mPartValues, Spacing * 2 + currentHeight);
                                 Canvas.SetLeft(mPartValues, Spacing);
-                                // Canvas.SetTop puts the list below the chart, while this Arrange
-                                // rectangle starts at the top spacing.
-                                mPartValues.Arrange(new Rect(new Point(Spacing, Spacing), new Size(currentWidth2, currentHeight)));
+                                // The list is arranged below the chart, matching Canvas.SetTop.
+                                mPartValues.Arrange(new Rect(new Point(Spacing, Spacing * 2 + currentHeight), new Size(currentWidth2, currentHeight)));
                             }
                         }
                         break;
