@@ -82,8 +82,16 @@ namespace EstroAFWP
 		{
 			// Looked up by name at run time, so there is no compile-time reference to
 			// EstroWebReport.
-			var methodInfo = TypeHelper.GetType("Pellarex.EstroAF.GlobalReportConfig, EstroWebReport")?.GetMethod("RegisterWP", BindingFlags.Public | BindingFlags.Static);
-			methodInfo.Invoke(null, null);
+			// Without the assembly TypeHelper.GetType throws, and jobs run without the registration.
+			MethodInfo methodInfo = null;
+			try
+			{
+				methodInfo = TypeHelper.GetType("Pellarex.EstroAF.GlobalReportConfig, EstroWebReport")?.GetMethod("RegisterWP", BindingFlags.Public | BindingFlags.Static);
+			}
+			catch (TypeLoadException)
+			{
+			}
+			methodInfo?.Invoke(null, null);
 		}
 	}
 }
