@@ -119,12 +119,14 @@ namespace Pellarex.Vendite
                 var engine = CreateEngine<ContrattiEngine>("Contratti");
                 var contratto = engine.ExecuteRead<ContrattiEntity>(testa.IdDoc);
                 AliquotaIva aliquota = null;
+                bool rivalutato = false;
+                bool salvato = false;
                 foreach(var riga in contratto.RigheContrattiCanoni)
                 {
                     if (!riga.Disattivo)
                     {
-                        //controllo se data iniziale è valorizzata o se tra la data inizio / fine di validità -> l'anno corrente è compreso
-                        if (DBHelper.IsNullDate(riga.DataInizioValidita) || (riga.DataInizioValidita >= minDate && riga.DataFineValidita <= maxDate))
+                        //controllo se data iniziale è valorizzata o se la data inizio validità cade nell'anno scelto
+                        if (DBHelper.IsNullDate(riga.DataInizioValidita) || (riga.DataInizioValidita >= minDate && riga.DataInizioValidita <= maxDate))
                         {
                             if (parametriIstat.PercIstat > 0)
                             {
@@ -148,14 +150,17 @@ namespace Pellarex.Vendite
                             // being offered again for that year. The year is stamped only when at
                             // least one fee row qualifies.
                             contratto.AnnoRivalutazione = Entity.Anno;
+                            rivalutato = true;
                         }
                     }
+                }
 
                     contratto.WarningOff = false;
-                    message = engine.ExecuteCheckEntity();
+                    var check = engine.ExecuteCheckEntity();
+                    message.AddRange(check);
                     // A contract that fails the check is not saved, and the loop goes on without
                     // stopping the run.
-                    if (contratto.IsValidated && !message.HasErrors)
+                    if (rivalutato && contratto.IsValidated && !check.HasErrors)
                     {
                         // Each save runs in its own transaction. On failure it is rolled back and
                         // the exception ends the run, while contracts and orders already committed
@@ -168,6 +173,7 @@ namespace Pellarex.Vendite
                             engine.ExecuteUpdate(db);
 
                             db.CommitTransaction();
+                            salvato = true;
                         }
                         catch (Exception e)
                         {
@@ -179,7 +185,6 @@ namespace Pellarex.Vendite
                             db.Close();
                         }
                     }
-                }
 
                 //recupero gli ordini collegati
                 var sqlOrd = new StringBuilder();
@@ -200,7 +205,7 @@ namespace Pellarex.Vendite
                 sqlOrd.Append("AND R.DataInizioRateiRisconti >= @DataInizio AND R.DataInizioRateiRisconti <= @DataFine ");
                 sqlOrd.Append("AND DE.Qta = 0 AND DE.Chiusa = 0");
                 var resOrdini = db.ExecuteRead<List<IdDocOrdini>>(sqlOrd.ToString(), param);
-                if (resOrdini.Count > 0)
+                if (salvato && resOrdini.Count > 0)
                 {
                     foreach(var record in resOrdini)
                     {
@@ -223,8 +228,9 @@ namespace Pellarex.Vendite
                         }
 
                         ordCli.WarningOff = false;
-                        message = engineOrdineCliente.ExecuteCheckEntity();
-                        if (ordCli.IsValidated && !message.HasErrors)
+                        var checkOrdine = engineOrdineCliente.ExecuteCheckEntity();
+                        message.AddRange(checkOrdine);
+                        if (ordCli.IsValidated && !checkOrdine.HasErrors)
                         {
                             try
                             {
