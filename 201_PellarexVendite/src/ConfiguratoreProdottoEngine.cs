@@ -251,6 +251,7 @@ namespace Pellarex.Vendite
                     dataDB.RollbackTransaction();
                 }
                 messageList.Add(new MessageItem("{0}", -1, MessageType.Error, new string[] { ex.Message.ToString() }));
+                throw;
             }
             finally
             {
