@@ -55,14 +55,14 @@ namespace Pellarex.Vendite
         }
         /// <summary>
         /// Aligns the CONAI data of a document row with the picking row it is invoiced from. When
-        /// either subject flag is false, the quantity is the non-exempt share of net weight. For
+        /// both subject flags are true, the quantity is the non-exempt share of net weight. For
         /// example, 200 net with 25% exemption gives 150.
         /// </summary>
         private void ImpostaCONAI(RigaDocumentoOperativo riga,RigaDocumentoPicking rigaFatturazione)
         {
 
             // 1 - Quantita Conai
-            if(!rigaFatturazione.FlagSoggettoConaiAnagrafico || !rigaFatturazione.SoggettoConai)
+            if(rigaFatturazione.FlagSoggettoConaiAnagrafico && rigaFatturazione.SoggettoConai)
                 riga.QuantitaConai = (riga.PesoNetto / 100m) * (100m - riga.PercentualeEsenzioneConai);
 
 
