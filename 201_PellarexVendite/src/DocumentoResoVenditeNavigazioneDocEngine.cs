@@ -56,7 +56,7 @@ namespace Pellarex.Vendite
             // null ItemName.
             string sql = @";WITH PrimoDocumento(TipoDocumentoLink, IdDocumentoLink, IdRigaLink, LivelloLink)
                                     AS(
-										SELECT DISTINCT CAST(R.TipoLinkDoc AS INT), R.TestaLinkDoc, 1, -1
+										SELECT DISTINCT CAST(R.TipoLinkDoc AS INT), R.TestaLinkDoc, CAST(R.RigaLinkDoc AS INT), -1
 										FROM TRADocumentiResoRighe R
 										INNER JOIN STDTipologieDocumento S
 											ON R.TipoLinkDoc = S.TipoDocumento
