@@ -1706,7 +1706,7 @@ namespace Pellarex.Vendite
                 // invoice row with imponibile 100 and imposta 22 stores 122.
                 if (this.Entity.ValoreUnitarioIvato)
                 {
-                    rigaPrepAnticipi.Importo += riga.Imposta;
+                    rigaPrepAnticipi.Importo += riga.Imposta * segno;
                 }
 
                 rigaPrepAnticipi.ImportoVB = this.Entity.CambioDocumentoEDI.ControvaloreVB(rigaPrepAnticipi.Importo);
