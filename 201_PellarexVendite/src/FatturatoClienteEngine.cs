@@ -43,9 +43,9 @@ namespace Pellarex.Vendite
             {
                 List<int> idIndirizzi = new List<int>();
                 idIndirizzi.Add(Entity.DaIndirizzoSpedizioneMerce);
-                idIndirizzi.Add(Entity.AIndirizzoSpedizioneMerce);
+                idIndirizzi.Add(Math.Max(Entity.DaIndirizzoSpedizioneMerce, Entity.AIndirizzoSpedizioneMerce));
 
-                Selection.Add(new DataParameter("IdIndirizzoMerce", "IdIndirizzoMerce", Entity.TabellaCoda, DataType.Int, Operator.In, idIndirizzi));
+                Selection.Add(new DataParameter("IdIndirizzoMerce", "IdIndirizzoMerce", Entity.TabellaCoda, DataType.Int, Operator.Between, idIndirizzi));
             }
 
 
