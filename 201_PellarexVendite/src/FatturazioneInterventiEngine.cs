@@ -983,7 +983,7 @@ namespace Pellarex.Vendite
 						AnagraficaOperativa anaOp = AlbeTorCommon.GetAnagraficaOperativa(this.AlbeTor, TipoAnagraficaOperativa.Cliente, entityDestinazione.IdAnagrafica);
 						if (anaOp.IsValid)
 						{
-							SalvaDocumento<TestaSimulazioneDocumentoPicking, RigaSimulazioneDocumentoPicking>(documentoOperativoEngine, entityDestinazione, idRottura, anaOp.RagioneSociale, documentMorphingEntity, righeConsolidate, righeConsolidateDocumento, resultEntity, tipoAnagraficaSorgente, criterioTrasformazione);
+							SalvaDocumento<TestaSimulazioneDocumentoFatturazioneDifferita, RigaSimulazioneDocumentoFatturazioneDifferita>(documentoOperativoEngine, entityDestinazione, idRottura, anaOp.RagioneSociale, documentMorphingEntity, righeConsolidate, righeConsolidateDocumento, resultEntity, tipoAnagraficaSorgente, criterioTrasformazione);
 						}
 					}
 					else
