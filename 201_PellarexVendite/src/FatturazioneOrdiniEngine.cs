@@ -1430,7 +1430,7 @@ namespace Pellarex.Vendite
         {
             // The quantity is net weight reduced by the exemption percentage. For example, 50 with
             // 20% exemption gives 40.
-            if (!rigaFatturazione.FlagSoggettoConaiAnagrafico || !rigaFatturazione.SoggettoConai)
+            if (rigaFatturazione.FlagSoggettoConaiAnagrafico && rigaFatturazione.SoggettoConai)
             {
                 riga.QuantitaConai = (riga.PesoNetto / 100) * (100 - riga.PercentualeEsenzioneConai);
             }
