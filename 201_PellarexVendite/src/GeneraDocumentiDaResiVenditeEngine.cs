@@ -289,7 +289,7 @@ namespace Pellarex.Vendite
             // NumeroDocumento; the other branches leave it blank. @DataRegistrazione and
             // @DataDocumento come from the ImpostazioniParametri parameters.
             sql = @"INSERT INTO " + Entity.DocumentiDaGenerare.TableName + @" 
-                           (IdProgressivo, IdDocReso, DataRitiro, DataRegistrazione, RagioneSociale, NumeroRitiro, DataDocumento, IdAnagrafica, 
+                           (IdProgressivo, IdDocReso, DataRegistrazione, DataRitiro, RagioneSociale, NumeroRitiro, DataDocumento, IdAnagrafica, 
                             TipoDocumento, TipoDocumentoDescrizione, NumeraDDT, RegistraDDT, IdAnagraficaRiferimento, 
                             IdIndirizzo, RagSocSped, IndirizzoSped, CapSped, CittaSped, ProvSped, NazioneSped, IdVettore, 
                             IdAnagraficaSpedizione, Nota, CodProprietaAnomalia, IdAgente, NumeroDocumento)
