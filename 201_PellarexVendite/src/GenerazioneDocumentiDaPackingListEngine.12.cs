@@ -121,7 +121,7 @@ namespace Pellarex.Vendite
 
                             bool multiplePercSconto = false;
                             bool multiplePercMagg = false;
-                            // Zeros are skipped until the first nonzero percentage is found. After
+                            // The first row sets the reference percentage. After
                             // that, any row with a different value, zero included, marks the
                             // percentage as mixed and stops further checks. A document linked more
                             // than once only repeats its own value, so it never causes a mismatch.
@@ -129,7 +129,7 @@ namespace Pellarex.Vendite
                             {
                                 if (!multiplePercSconto)
                                 {
-                                    if (percSconto == 0)
+                                    if (item == dtPerc.Rows[0])
                                         percSconto = item.GetField<decimal>("PercSconto");
                                     else
                                     {
@@ -139,7 +139,7 @@ namespace Pellarex.Vendite
 
                                 if (!multiplePercMagg)
                                 {
-                                    if (percMagg == 0)
+                                    if (item == dtPerc.Rows[0])
                                         percMagg = item.GetField<decimal>("PercMagg");
                                     else
                                     {
