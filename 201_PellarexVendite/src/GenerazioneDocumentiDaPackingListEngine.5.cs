@@ -188,6 +188,7 @@ namespace Pellarex.Vendite
                         // This is the only place the movement-detail number advances, so each
                         // flushed group gets the next number under the destination row.
                         nrDettaglioMovimentazione++;
+                        isNewDetail = true;
                     }
                 }
 
@@ -279,7 +280,7 @@ namespace Pellarex.Vendite
                 groupedDetail = riga;
                 groupedDetails.Add(groupedDetail);
 
-                // isNewDetail is false from the first row onward, so flushing only ever happens
+                // isNewDetail is false while a group is open, so flushing only ever happens
                 // once a detail exists.
                 isNewDetail = false;
             }
