@@ -506,7 +506,7 @@ namespace Pellarex.Vendite
 							iddocCurr = idDocRelationInfo;
 							MessageList validationResult = new MessageList();
 							String ragSoc = String.Empty;
-							ragSoc = Pellarex.EstroAF.DataTableHelper.GetField<string>(r, "RagioneSociale");
+							ragSoc = Pellarex.EstroAF.DataTableHelper.GetField<string>(r, dt.Columns.Contains("RagioneSocialeFornitore") ? "RagioneSocialeFornitore" : "RagioneSociale");
 
 							ElaboraDocumento(engineDocDestinazione, testaDestinazioneEntity, idDocRelationInfo, idDocDaEliminare, ragSoc, righeEvaseTotali, resultEntity, out validationResult, testaSorgenteEntityCloned.TipologiaAnagrafica, crit);
 						}
