@@ -681,7 +681,7 @@ namespace Pellarex.Vendite
         }
 
         /// <summary>
-        /// Returns the editable header values, ordered by RagioneSociale. A blank property, a blank
+        /// Returns the editable header values, ordered by IdDocRelationInfo. A blank property, a blank
         /// class or a null date falls back to the wizard's destination defaults.
         /// </summary>
         private void ImpostaDatiTrasporto(string tempTable, ResultEntity resultEntity)
@@ -690,7 +690,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             sql.Append("SELECT IdDocRelationInfo, IdAnagrafica, Proprieta, ClasseNumerazione, DataDocumentoInput AS DataDocumento ");
             sql.AppendFormat("FROM {0} TS ", tempTable);
-            sql.Append("ORDER BY RagioneSociale");
+            sql.Append("ORDER BY IdDocRelationInfo");
             List<GenerazioneOrdiniFatturazioneDatiModificabili> dati = db.ExecuteRead<List<GenerazioneOrdiniFatturazioneDatiModificabili>>(sql.ToString());
             foreach (GenerazioneOrdiniFatturazioneDatiModificabili item in dati)
             {
@@ -797,9 +797,9 @@ namespace Pellarex.Vendite
             DataParameters par = new DataParameters();
             par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
             par.Add(new DataParameter("@IdDoc", DataType.Int, contratto.IdDocumento));
-            par.Add(new DataParameter("@ClasseNumerazione", DataType.String, this.Entity.ClasseNumerazioneDestinazione));
-            par.Add(new DataParameter("@DataDocumentoInput", DataType.Date, this.Entity.DataDocumento));
-            par.Add(new DataParameter("@Proprieta", DataType.String, this.Entity.ProprietaDestinazione));
+            par.Add(new DataParameter("@ClasseNumerazione", DataType.String, classeNumerazione));
+            par.Add(new DataParameter("@DataDocumentoInput", DataType.Date, dataDocumento));
+            par.Add(new DataParameter("@Proprieta", DataType.String, proprieta));
             par.Add(new DataParameter("@IdDocOrdine", DataType.Int, idDocOrdine));
             sqlTestaFatture.AppendFormat("INSERT INTO {0} (IdDocRelationInfo, RagioneSociale, IdAnagrafica, CodDivisa, ClasseNumerazione, DataDocumentoInput, Proprieta, IdDocOrdine, IdDoc, IdAgente, EsisteOrdineAperto, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, CodPagamento, CodCdc, CodSottoCdc, DettagliCdc )", tableName);
             sqlTestaFatture.Append("SELECT TOP 1 @IdDocRelationInfo, RagioneSociale, TS.IdAnagrafica, TS.CodDivisa, @ClasseNumerazione, @DataDocumentoInput, @Proprieta, @IdDocOrdine, @IdDoc, TS.IdAgente, EsisteOrdineAperto, TS.CodCausaleAnaCom, TS.CodCommessa, TS.CodSottoCommessa, TS.CodPagamento, TS.CodCDC, TS.CodSottoCDC, TS.DettagliCdc ");
@@ -990,8 +990,8 @@ namespace Pellarex.Vendite
         }
 
         /// <summary>
-        /// Copies an existing order row into the simulation with its order IdDoc. IdRiga and NrRiga
-        /// take the elaboration number, not the order's row id.
+        /// Copies an existing order row into the simulation with its order IdDoc and IdRiga. NrRiga
+        /// takes the elaboration number.
         /// </summary>
         private void InserisciRigaOrdineFatturazioneDaRigheChiuse(int idDocRelationInfo, int idRiga, RigaOrdineFatturazioneChiusa rigaOrdineChiusa, string tableName)
         {
@@ -1033,7 +1033,7 @@ namespace Pellarex.Vendite
             sqlSimulazioneRighe.AppendFormat("INSERT INTO {0} (IdDocRelationInfo, IdRigaElaborazione, IdDoc, IdRiga, NrRiga, TipoRiga, CodArt, Descrizione, CodUnMis, Qta, QtaBase, FattoreConversione, ValoreUnitario, ", tableName);
             sqlSimulazioneRighe.Append("PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore, ImportoSconto, IdListino, IdListinoAcquisto, IdAnagraficaFornitore, IdPromozione, ");
             sqlSimulazioneRighe.Append("CodIva, CodConto, DataPresuntaConsegna, NrGiorniRateiRisconti, DataInizioRateiRisconti, DataFineRateiRisconti, LinkIdRigaCanoneContratto) ");
-            sqlSimulazioneRighe.Append("VALUES (@IdDocRelationInfo, @IdRigaEleaborazione, @IdDoc, @IdRigaEleaborazione, @IdRigaEleaborazione, @TipoRiga, @CodArt, @Descrizione, @CodUnMis, @Qta, @QtaBase, @FattoreConversione, @ValoreUnitario, ");
+            sqlSimulazioneRighe.Append("VALUES (@IdDocRelationInfo, @IdRigaEleaborazione, @IdDoc, @IdRiga, @IdRigaEleaborazione, @TipoRiga, @CodArt, @Descrizione, @CodUnMis, @Qta, @QtaBase, @FattoreConversione, @ValoreUnitario, ");
             sqlSimulazioneRighe.Append("@PercSconto1, @PercSconto2, @PercSconto3, @PercSconto4, @ScontoAValore, @ImportoSconto, @IdListino, @IdListinoAcquisto, @IdAnagraficaFornitore, @IdPromozione, ");
             sqlSimulazioneRighe.Append("@CodIva, @CodConto, @DataPresuntaConsegna, @NrGiorniRateiRisconti, @DataInizioRateiRisconti, @DataFineRateiRisconti, @LinkIdRigaCanoneContratto) ");
 
