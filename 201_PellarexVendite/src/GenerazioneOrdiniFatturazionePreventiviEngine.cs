@@ -713,7 +713,7 @@ namespace Pellarex.Vendite
 
             sbSql.Append("SELECT IdDocRelationInfo, IdAnagrafica, Proprieta, ClasseNumerazione, DataDocumentoInput AS DataDocumento ");
             sbSql.AppendFormat("FROM {0} TS ", tempTable);
-            sbSql.Append("ORDER BY RagioneSociale");
+            sbSql.Append("ORDER BY IdDocRelationInfo");
             List<GenerazioneOrdiniFatturazionePreventiviDatiModificabili> retValue = db.ExecuteRead<List<GenerazioneOrdiniFatturazionePreventiviDatiModificabili>>(sbSql.ToString());
 
             foreach (GenerazioneOrdiniFatturazionePreventiviDatiModificabili rigaModificabile in retValue)
@@ -818,7 +818,7 @@ namespace Pellarex.Vendite
 
             string sbSql = string.Format(@"INSERT INTO {0} (IdDocRelationInfo, RagioneSociale, IdAnagrafica, CodDivisa, DataDocumentoInput, Proprieta, 
                                                           CodCausaleAnaCom, CodCommessa, CodPagamento, PreventivoIvato, ClasseNumerazione, Note)
-                                        SELECT CAST(ROW_NUMBER() OVER(ORDER BY TM.RagioneSociale) AS INT), TM.RagioneSociale, TM.IdAnagrafica, @CodDivisa, 
+                                        SELECT CAST(ROW_NUMBER() OVER(ORDER BY TM.RagioneSociale, TM.IdPreventivo, TS.CodPagamento) AS INT), TM.RagioneSociale, TM.IdAnagrafica, @CodDivisa, 
                                                @DataDocumentoInput, TM.CodProprieta, TM.CodCausaleRicavo, TM.CodCommessa, TS.CodPagamento, TM.PreventivoIvato, 
                                                TM.CodClasseOrdineFatturazione, TM.Note
                                         FROM {1} TM 
@@ -905,7 +905,8 @@ namespace Pellarex.Vendite
                                         FROM {0} TM 
                                         INNER JOIN {1} TS ON TM.IdPreventivo = TS.IdPreventivo 
                                         LEFT JOIN CTE ON CTE.IdPreventivo = TS.IdPreventivo AND CTE.IdRiga = TS.IdRiga
-                                        WHERE TS.IsSelected <> 0", Entity.TabellaPreventivi.Master.TableName, Entity.TabellaPreventivi.Slave.TableName);
+                                        WHERE TS.IsSelected <> 0
+                                        ORDER BY Rottura, TS.IdRiga, TS.IdRigaPianoFatt", Entity.TabellaPreventivi.Master.TableName, Entity.TabellaPreventivi.Slave.TableName);
 
             db.ExecuteRead(retValue, sql);
 
