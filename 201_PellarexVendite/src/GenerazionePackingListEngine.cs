@@ -618,6 +618,8 @@ namespace Pellarex.Vendite
 
 			AddDocumentoCreato(idRottura, ragioneSociale, entityDestinazione, criterioTrasformazione.TipoDocumentoDestinazione);
 
+			righeConsolidate.AddRange(righeConsolidateDocumento);
+
 			string strDelete;
 			// The simulation rows are deleted after the connection is closed, outside the save
 			// transaction.
@@ -844,6 +846,8 @@ namespace Pellarex.Vendite
 					riga.RigaCollegata = 0;
 				}
 
+				righeConsolidate.Add(aRigheSimulazione.Rows[index].GetField<int>("IdRigaElaborazione"));
+
 				index++;
 			}
 
@@ -884,7 +888,7 @@ namespace Pellarex.Vendite
 				evasione => evasione.IdRigaDocumentoCollegato,
 				(righe, evasione) => new { righe, evasione }).Where(a => a.evasione.IdDocumentoCollegato == rigaSorgente.IdDocumento && rigaSorgente.IdRiga == a.evasione.IdRigaDocumentoCollegato).Select(a => new { a.evasione.IdRiga });
 
-				var aRiga = entityDestinazione.GetRigheDocumento<RigaDocumentoPackingList>().Where(a => a.IdRiga == aRigaDestinazioneLinkRigaCollegata.First().IdRiga).FirstOrDefault();
+				var aRiga = aRigaDestinazioneLinkRigaCollegata.Count() == 0 ? null : entityDestinazione.GetRigheDocumento<RigaDocumentoPackingList>().Where(a => a.IdRiga == aRigaDestinazioneLinkRigaCollegata.First().IdRiga).FirstOrDefault();
 
 				if (aRiga != null)
 				{
@@ -1346,8 +1350,7 @@ namespace Pellarex.Vendite
 
 			// IdDocRelationInfo is 1-based, and DatiModificabili is expected to hold the documents
 			// in that same order with no gaps, so document 3 reads DatiModificabili[2].
-			// LeggiDatiModificabili sorts by RagioneSociale, the key the master numbering uses
-			// when the customer is a break criterion.
+			// LeggiDatiModificabili sorts by IdDocRelationInfo.
 			int aIndex = rigaSimulazione.GetField<int>("IdDocRelationInfo") - 1;
 
 			entityDestinazione.DataDocumento = Entity.DatiModificabili[aIndex].DataDocumento;
@@ -1722,7 +1725,7 @@ namespace Pellarex.Vendite
 		}
 
 		/// <summary>
-		/// One entry per master row, ordered by RagioneSociale, with the break columns after id and
+		/// One entry per master row, ordered by IdDocRelationInfo, with the break columns after id and
 		/// type; the comma is added only when there are break columns.
 		/// </summary>
 		protected virtual List<GenerazinePackingListDatiModificabili> LeggiDatiModificabili(string tempTable)
@@ -1742,7 +1745,7 @@ namespace Pellarex.Vendite
 			sb.Append(criteriTrasformazione);
 
 			sb.AppendFormat(" FROM {0} TS ", tempTable);
-			sb.Append("ORDER BY RagioneSociale");
+			sb.Append("ORDER BY IdDocRelationInfo");
 
 			return DataDBFactory.DBCreate().ExecuteRead<List<GenerazinePackingListDatiModificabili>>(sb.ToString());
 		}
@@ -2410,11 +2413,19 @@ namespace Pellarex.Vendite
 
 			aRigheSQL.Clear();
 			aRigheSQL.Append("SELECT OrdinamentoRottura = CAST (DENSE_RANK() OVER (ORDER BY  ");
-			aRigheSQL.Append("NrProgressivoRiga, ");
+			aRigheSQL.Append("NrProgressivoRiga ");
+			if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy))
+			{
+				aRigheSQL.Append(", ");
+			}
 			aRigheSQL.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
 			aRigheSQL.Append(")As INT), NrProgressivoRiga, ");
 			aRigheSQL.Append("Rottura = CAST(ROW_NUMBER() OVER (PARTITION BY ");
-			aRigheSQL.Append("NrProgressivoRiga, ");
+			aRigheSQL.Append("NrProgressivoRiga ");
+			if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy))
+			{
+				aRigheSQL.Append(", ");
+			}
 			aRigheSQL.AppendFormat(criteriRotturaGroupBy);
 			aRigheSQL.Append("ORDER BY IdDoc, NrRiga, IdRiga ");
 			aRigheSQL.Append(")As INT), ");
@@ -2453,9 +2464,13 @@ namespace Pellarex.Vendite
 
 			aRigheSQL.AppendFormat(" IdAnagrafica, IdIndirizzoMerce ");
 
-			// RagioneSociale leads the order, so when breaking by customer the documents come out
+			// When breaking by customer RagioneSociale leads the order, so the documents come out
 			// in the same order as the master ids.
-			aRigheSQL.Append("ORDER BY RagioneSociale, ");
+			aRigheSQL.Append("ORDER BY ");
+			if (mPackingListIdAnagrafica)
+			{
+				aRigheSQL.Append("RagioneSociale, ");
+			}
 			aRigheSQL.Append(" OrdinamentoRottura, RotturaArticolo, ");
 			aRigheSQL.Append("TS.IdDoc, TS.NrRiga, TS.IdRiga ");
 			aRigheSQL.Replace("{A}", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Magazzino ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
