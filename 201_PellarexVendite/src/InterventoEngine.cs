@@ -73,7 +73,7 @@ namespace Pellarex.Vendite
 
 
             Entity.CodaIntervento.DataInizioDurataIntervento = UtilityGestionale.AssegnaOrario(Entity.CodaIntervento.DataInizioDurataIntervento.Date, Entity.CodaIntervento.OraInizioDurataIntervento);
-            Entity.CodaIntervento.DataFineDurataIntervento = UtilityGestionale.AssegnaOrario(Entity.CodaIntervento.DataInizioDurataIntervento.Date, Entity.CodaIntervento.OraFineDurataIntervento);
+            Entity.CodaIntervento.DataFineDurataIntervento = UtilityGestionale.AssegnaOrario(Entity.CodaIntervento.DataFineDurataIntervento.Date, Entity.CodaIntervento.OraFineDurataIntervento);
 
         }
 
