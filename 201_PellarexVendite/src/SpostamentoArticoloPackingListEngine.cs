@@ -133,7 +133,7 @@ namespace Pellarex.Vendite
                             if (result == true)
                             {
                                 List<RigaDettaglioMovimentazionePackingListAssegnazione> lista = (from a in Entity.DettagliMovimentazionePacking
-                                                                                                  where a.ColloPadre == Entity.NumeroCollo && a.TipologiaConfezione == confezione.CodTipologiaConfezione
+                                                                                                  where a.ColloPadre == numeroCollo && a.TipologiaConfezione == confezione.CodTipologiaConfezione
                                                                                                   select a).ToList();
                                 if (lista.Count > 0)
                                 {
