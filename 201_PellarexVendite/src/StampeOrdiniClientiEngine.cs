@@ -151,7 +151,7 @@ namespace Pellarex.Vendite
                 lltxt_Result.Add(new TextItem("Cliente {0} ", -1, new string[] { lana_Anagrafica.RagioneSociale }));
 
             }
-            if (string.IsNullOrWhiteSpace(mItemName))
+            if ((object)this.Entity is StampeOrdiniClientiRitardoConsegneEntity)
             {
                 if (!DBHelper.IsNullDate(((StampeOrdiniClientiRitardoConsegneEntity)(object)this.Entity).DataControllo))
                 {
