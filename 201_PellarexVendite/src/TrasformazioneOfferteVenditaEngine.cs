@@ -1102,7 +1102,7 @@ namespace Pellarex.Vendite
 
         private void ImpostaCONAI(RigaDocumentoOperativo riga, RigaDocumentoTrasformazione rigaFatturazione)
         {
-            if (!rigaFatturazione.FlagSoggettoConaiAnagrafico || !rigaFatturazione.SoggettoConai)
+            if (rigaFatturazione.FlagSoggettoConaiAnagrafico && rigaFatturazione.SoggettoConai)
             {
                 // Example: PesoNetto 200 with a 25% exemption gives QuantitaConai 200 / 100 * 75 =
                 // 150.
