@@ -145,6 +145,9 @@ namespace Pellarex.Servizi
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
+            this.mProtocolloProvvisiorioChiusura = 0;
+            this.mProtocolloProvvisiorioApertura = 0;
+
             // The infragroup pass runs first, and only with both the multi-company licence and the
             // parameter. Both passes append to the same lists, so their entries are validated and
             // saved together.
@@ -205,11 +208,12 @@ namespace Pellarex.Servizi
 
             this.AddFeedback("Recupero dati numerazione Chiusura ");
             NumerazioneDocumento numeraioneChiusura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneChiusura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.IVA, this.Entity.SezionaleContabileChiusura);
-            // Both counters are reloaded from the numbering at every call of this method.
-            this.mProtocolloProvvisiorioChiusura = numeraioneChiusura.UltimoNumero;
+            // Both counters are reloaded from the numbering at every call of this method, unless an
+            // earlier pass of the same run has already gone past it.
+            this.mProtocolloProvvisiorioChiusura = Math.Max(this.mProtocolloProvvisiorioChiusura, numeraioneChiusura.UltimoNumero);
             this.AddFeedback("Recupero dati numerazione Apertura ");
             NumerazioneDocumento numeraioneApertura = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, Enum.TipologiaDocumento.PrimaNotaProvvisoria, this.Entity.DataRegistrazioneApertura, TipoFamigliaDocumento.Contabile, Enum.TipoRegistro.IVA, this.Entity.SezionaleContabileApertura);
-            this.mProtocolloProvvisiorioApertura = numeraioneApertura.UltimoNumero;
+            this.mProtocolloProvvisiorioApertura = Math.Max(this.mProtocolloProvvisiorioApertura, numeraioneApertura.UltimoNumero);
 
             if (dtContiEco.Rows.Count > Decimal.Zero)
             {
@@ -808,7 +812,7 @@ namespace Pellarex.Servizi
                 sb.Append("(SUM(IsNull(S.SaldoDare,0)) - SUM(IsNull(I.SaldoDare,0))) AS Dare, (SUM(IsNull(S.SaldoAvere,0)) - SUM(IsNull(I.SaldoAvere,0))) AS Avere, ");
                 sb.Append("(SUM(IsNull(S.SaldoDare,0) - IsNull(S.SaldoAvere,0)) - SUM(IsNull(I.SaldoDare,0) - IsNull(I.SaldoAvere,0))) AS Saldo ");
                 sb.Append("FROM COGAnagSaldiDivisa S ");
-                sb.Append("LEFT JOIN CNSAnagSaldiInfragruppoDivisa I ON S.CodConto = I.CodConto AND S.CodEsercizio = I.CodEsercizio AND S.TipoSaldo = I.TipoSaldo ");
+                sb.Append("LEFT JOIN CNSAnagSaldiInfragruppoDivisa I ON S.CodConto = I.CodConto AND S.CodEsercizio = I.CodEsercizio AND S.TipoSaldo = I.TipoSaldo AND S.IdAnagrafica = I.IdAnagrafica AND S.CodDivisa = I.CodDivisa ");
             }
             sb.Append("WHERE S.TipoAnagrafica = @tipoAnagrafica AND (S.TipoSaldo = @aperture OR S.TipoSaldo = @corrente) ");
             sb.Append("AND S.CodEsercizio = @codEsercizio ");
@@ -1584,6 +1588,7 @@ namespace Pellarex.Servizi
             sb.Append(" SUM(IsNull(saldo,0)) FROM " + tmpTableNameCliForDivisa);
             sb.Append(" WHERE " + tmpTableNameCliForDivisa + ".CodiceConto = S.CodConto ");
             sb.Append("AND " + tmpTableNameCliForDivisa + ".CodEsercizio = @codEsChiusura");
+            sb.Append(" AND " + tmpTableNameCliForDivisa + ".CodDivisa = S.CodDivisa");
 
             StringBuilder sbA = new StringBuilder("SELECT TipoAnagrafica, CodiceConto, CodDivisa, IdAnagrafica, @codEsChiusura  as CodEsercizio, Dare, Avere, ");
             if (tpSezBil == SezioneBilancio.Attivo)
@@ -1665,11 +1670,15 @@ namespace Pellarex.Servizi
             MessageList messageList = eserciziEngine.ExecuteCheckEntity();
 
             // The update goes ahead when the entity validates or when its messages hold no errors.
-            // When there are errors the flags are not written, while the entries in the same
-            // transaction are still committed.
+            // When there are errors an exception is thrown, so the entries in the same
+            // transaction are rolled back as well.
             if (eserciziEntity.IsValidated || (eserciziEntity.IsValidated == false && messageList.HasErrors == false))
             {
                 eserciziEngine.ExecuteUpdate(db);
+            }
+            else
+            {
+                throw new InvalidOperationException("Impossibile aggiornare i flag sulla maschera Esercizi");
             }
 
             if (bIsClosed == true)
@@ -1687,6 +1696,10 @@ namespace Pellarex.Servizi
                 if (eserciziEntity.IsValidated || (eserciziEntity.IsValidated == false && messageList.HasErrors == false))
                 {
                     eserciziEngine.ExecuteUpdate(db);
+                }
+                else
+                {
+                    throw new InvalidOperationException("Impossibile aggiornare i flag sulla maschera Esercizi");
                 }
             }
 
