@@ -91,6 +91,7 @@ namespace Pellarex.Servizi
             DateTime lastExecution = LeggiParametriDaConnettoreFluidaExe(parameters);
 
             ConnettoreFluidaResult result = new ConnettoreFluidaResult();
+            DateTime previousExecution = lastExecution;
 
             try
             {
@@ -173,8 +174,8 @@ namespace Pellarex.Servizi
             }
             catch (Exception ex)
             {
-                // The time advances on failure too, so the next run starts from here.
-                lastExecution = DateTime.Now;
+                // On failure the previous time is kept, so the next run starts again from there.
+                lastExecution = previousExecution;
 
                 AggiornaUltimaSincronizzazioneFluida(db, lastExecution);
 
@@ -188,6 +189,8 @@ namespace Pellarex.Servizi
                 {
                     result.MessageListErroriBloccanti.Add(item.Text);
                 }
+
+                IserisciErroriConnettoreFluida(db, mParametriConnettoreFluida.TipoSincronizzazione);
 
 
                 return result;
@@ -420,7 +423,7 @@ namespace Pellarex.Servizi
         protected virtual string AnagraficheClienti_RiempiJsonFluida(DataRow row, TipoComandoREST tipoComandoREST)
         {
             string id_fluida = row["IdFluida"].ToString();
-            string ragione_sociale = row["RagioneSociale"].ToString();
+            string ragione_sociale = JsonTesto(row["RagioneSociale"].ToString());
             string id_anagrafica = row["IdAnagrafica"].ToString();
             string disabled = row["Disabled"].ToString();
             string company_id = mParametriConnettoreFluida.CompanyIdFluida;
@@ -696,7 +699,7 @@ namespace Pellarex.Servizi
         protected virtual string Commesse_RiempiJsonFluida(DataRow row, TipoComandoREST tipoComandoREST)
         {
             string id_fluida = row["IdFluida"].ToString();
-            string descrizione = row["Descrizione"].ToString();
+            string descrizione = JsonTesto(row["Descrizione"].ToString());
             string cod_commessa = row["CodCommessa"].ToString();
             // customer_id is the customer's id on the service side, not the local IdAnagrafica.
             string customer_id = row["customer_id"].ToString();
@@ -963,7 +966,7 @@ namespace Pellarex.Servizi
         protected virtual string LavorazioniInterne_RiempiJsonFluida(DataRow row, TipoComandoREST tipoComandoREST)
         {
             string id_fluida = row["IdFluida"].ToString();
-            string descrizione = row["Descrizione"].ToString();
+            string descrizione = JsonTesto(row["Descrizione"].ToString());
             string cod_art = row["CodArt"].ToString();
             string company_id = mParametriConnettoreFluida.CompanyIdFluida;
             string disabled = row["Disabled"].ToString();
@@ -1953,6 +1956,15 @@ namespace Pellarex.Servizi
         private static string TestoParametro(object valore)
         {
             return valore == null ? string.Empty : valore.ToString();
+        }
+
+        /// <summary>
+        /// Text escaped for use inside a quoted JSON string, without the surrounding quotes.
+        /// </summary>
+        private static string JsonTesto(string valore)
+        {
+            string json = JsonConvert.ToString(valore ?? string.Empty);
+            return json.Substring(1, json.Length - 2);
         }
 
         protected virtual bool PersonaleContractPresente(string idFluida)
