@@ -86,6 +86,7 @@ namespace Pellarex.Servizi
             // Legge i parametri e la data-ora dell'ultima esecuzione
             DateTime lastExecution = LeggiParametriDaConnettoreTilbyExe(parameters);
             DTOConnettoreTilbyResult dtoResult = new DTOConnettoreTilbyResult();
+            DateTime inizioEsecuzione = DateTime.Now;
 
             try
             {
@@ -132,10 +133,10 @@ namespace Pellarex.Servizi
                 }
 
                 // Inserisce i messaggi di errore nella tabella STDConnettoreTilbyErrori
-                lastExecution = DateTime.Now;
-                // The time is taken after the sync has finished, so the error rows, LastExecution
-                // and the next run time all count from the end of this run, not from its start.
-                // The next run's change window therefore begins here.
+                lastExecution = inizioEsecuzione;
+                // The time is taken before the sync starts, so the error rows, LastExecution
+                // and the next run time all count from the start of this run.
+                // The next run's change window therefore begins there.
                 IserisciErroriConnettoreTilby(dbOp, lastExecution);
 
                 // Recupero orario da prossima esecuzione
@@ -163,16 +164,15 @@ namespace Pellarex.Servizi
             }
             catch (Exception exception)
             {
-                // A failed run also advances LastExecution and NextExecution. The next run starts
-                // its change window from this time whether or not this one finished.
-                lastExecution = DateTime.Now;
-                DateTime nextExecution = GetNextExecution(lastExecution, mParametriConnettoreTilby.Frequency);
+                // A failed run advances only NextExecution. LastExecution keeps its previous
+                // value, so the next run repeats this change window.
+                DateTime nextExecution = GetNextExecution(DateTime.Now, mParametriConnettoreTilby.Frequency);
                 AggiornaUltimaEsecuzioneConfigurazione(dbOp, mParametriConnettoreTilby.IdRigaConfigurazione, lastExecution, nextExecution);
                 dtoResult.LastExecution = lastExecution;
                 dtoResult.NextExecution = nextExecution;
 
                 MessageItem msgItem = new MessageItem("{0}", -1, MessageType.Error, ExceptionHelper.ToString(exception));
-                mMessageListErrori.Add(msgItem);
+                mMessageListErroriBloccanti.Add(msgItem);
                 foreach (MessageItem mesg in mMessageListErroriBloccanti)
                 {
                     dtoResult.MessageListErroriBloccanti.Add(mesg.Text);
@@ -630,7 +630,7 @@ namespace Pellarex.Servizi
                 {
                     // The failure body is expected to be JSON shaped as error.message holding an
                     // array. Only its first entry goes into the log.
-                    string errore = (string)JObject.Parse((result.Body))["error"]["message"][0];
+                    string errore = EstraiErroreTilby(result.Body);
                     MessageItem msgItemErrori = new MessageItem("Si è verificato un errore durante l'inserimento dell'articolo {0}: " + Environment.NewLine + errore,
                                         -1, MessageType.Error, articolo);
                     mMessageListErrori.Add(msgItemErrori);
@@ -648,7 +648,7 @@ namespace Pellarex.Servizi
                 }
                 else
                 {
-                    string errore = (string)JObject.Parse((result.Body))["error"]["message"][0];
+                    string errore = EstraiErroreTilby(result.Body);
                     MessageItem msgItemErrori = new MessageItem("Si è verificato un errore durante la modificata dell'articolo {0}: " + Environment.NewLine + errore,
                                         -1, MessageType.Error, articolo);
                     mMessageListErrori.Add(msgItemErrori);
@@ -1882,6 +1882,18 @@ namespace Pellarex.Servizi
         {
             int idTilby = (int)JObject.Parse((body)).Property("id").Value;
             return idTilby;
+        }
+
+        private string EstraiErroreTilby(string body)
+        {
+            try
+            {
+                return (string)JObject.Parse(body)["error"]["message"][0];
+            }
+            catch (Exception)
+            {
+                return body ?? string.Empty;
+            }
         }
 
         protected virtual void AggiornaUltimaEsecuzioneConfigurazione(DataDB db, int idRigaConfigurazione, DateTime lastExecution, DateTime nextExecution)
