@@ -172,7 +172,7 @@ namespace Pellarex.Servizi
                         sb.Append("AND ");
                     else
                         sb.Append("WHERE ");
-                    sb.Append("(AC.FineValidita IS NULL OR AC.FineValidita <= @DataFineExpAC)");
+                    sb.Append("(AC.FineValidita IS NULL OR AC.FineValidita >= @DataFineExpAC)");
                     pars.Add(new DataParameter("@DataFineExpAC", DataType.Date, Entity.DataEsportazione));
                 }
             }
@@ -205,7 +205,7 @@ namespace Pellarex.Servizi
                         sb.Append("AND ");
                     else
                         sb.Append("WHERE ");
-                    sb.Append("(AF.FineValidita IS NULL OR AF.FineValidita <= @DataFineExpAF)");
+                    sb.Append("(AF.FineValidita IS NULL OR AF.FineValidita >= @DataFineExpAF)");
                     pars.Add(new DataParameter("@DataFineExpAF", DataType.Date, Entity.DataEsportazione));
 
                 }
@@ -237,10 +237,9 @@ namespace Pellarex.Servizi
                 AND ((RI.ImponibileVB = RC.ImportoAvereVB OR RI.ImponibileVB = RC.ImportoDareVB) AND TipoRiga = 3)
             INNER JOIN STDIva I ON RI.CodIva = I.CodIva
             LEFT JOIN STDPianoDeiConti PC ON RC.CodConto = PC.CodConto
-            LEFT JOIN COGScadenze S ON T.IdPrimaNota = S.IdDoc
+            LEFT JOIN COGScadenze S ON T.IdPrimaNota = S.IdDoc AND S.TipoDocumento = 21
             LEFT JOIN PRCDatiParcelle DP ON T.IdPrimaNota = DP.IdPrimaNota
             WHERE (CC.TipoRegIVA = 1 OR CC.TipoRegIVA = 2 OR (CC.TipoRegIVA = 3 AND CC.TipoVentilazione = 0 AND CC.TipoAnagrafica = 1))
-            AND S.TipoDocumento = 21
             AND T.DataRegistrazione BETWEEN @DataInizioExpFatt AND @DataFIneExpFatt
             AND CC.NonEsportareAGO = 0
             GROUP BY T.IdPrimaNota, S.TipoDocumento, NI.NrAttivitaAGO, NI.SezionaleAGO, CC.CausaleAGO, T.Protocollo, T.DataRegistrazione, T.DataDocumento,
@@ -739,7 +738,7 @@ namespace Pellarex.Servizi
             if ((fattura.NumeroDocumento + " " + fattura.NrAttivitaAGO.ToString() + DecodificaRegIva(fattura) + fattura.SezionaleAGO.ToString()).Length > 20)
             {
                 var quantita = (" " + fattura.NrAttivitaAGO.ToString() + DecodificaRegIva(fattura) + fattura.SezionaleAGO.ToString()).Length;
-                fattura.NumeroDocumento = fattura.NumeroDocumento.Substring(quantita, 20 - quantita);
+                fattura.NumeroDocumento = fattura.NumeroDocumento.Substring(0, 20 - quantita);
             }
             riga.Append(FormatFieldWithPadLeft((fattura.NumeroDocumento + " " + fattura.NrAttivitaAGO.ToString() + DecodificaRegIva(fattura) +  fattura.SezionaleAGO.ToString()),20));
         }
