@@ -120,7 +120,7 @@ namespace Pellarex.Servizi
 
                 if (idAnagrafica != 0)
                 {
-                    PianoDeiConti pianoDeiConti = AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, rigaPN.CodiceConto);
+                    PianoDeiConti pianoDeiConti = AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, codiceConto);
                     AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(base.AlbeTor, tipoAnagrafica, this.GetIdAnagrafica());
 
                     rigaPN.SetInfoAnalitica(pianoDeiConti, this.mPrimaNotaContabileEntity.GeneraMovimentoCommessa, this.mPrimaNotaContabileEntity.GeneraMovimentoCentroDiCosto);
