@@ -678,7 +678,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
         }
 
         if (this.mRigaMovimento.Length > 251)
-            return this.mRigaMovimento.Substring(251, 40).TrimEnd(null);
+            return this.mRigaMovimento.Substring(251, Math.Min(40, this.mRigaMovimento.Length - 251)).TrimEnd(null);
         else
             return string.Empty;
     }
