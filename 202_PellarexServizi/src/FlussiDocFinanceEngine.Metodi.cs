@@ -127,10 +127,10 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
         {
             decimal totale = cambio.ValutaDocumento.Arrotonda((importoDivisaDocumento * importoPagato) / saldoDocumento);
             decimal totaleRitenuta = cambio.ValutaDocumento.Arrotonda((importoRitenuta * importoPagato) / saldoDocumento);
-            // perc is the share of the net balance being paid, rounded with the document
-            // currency's rule. E.g. paying 500 on a net 1000 gives 0.5, so a Saldo of 1200 puts
+            // perc is the unrounded share of the net balance being paid. E.g. paying 500 on a net
+            // 1000 gives 0.5, so a Saldo of 1200 puts
             // 600 on the scadenza line and every contribution is halved.
-            perc = cambio.ValutaDocumento.Arrotonda(importoPagato / saldoDocumento);
+            perc = importoPagato / saldoDocumento;
 
             mImportoConRitenuta = Math.Abs(cambio.ValutaDocumento.Arrotonda(totaliRitenuta.Rows[0].Field<decimal>("Saldo") * perc));
 
