@@ -77,6 +77,12 @@ namespace Pellarex.Servizi
                         parameters.Add(new EstroAF.DataParameter("@IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
                         parameters.Add(new EstroAF.DataParameter("@TempTableColumnState", DataType.Int, TempTableColumnState.Modified));
 
+                        if (typeof(AnagrafichedaModificare).GetProperty(Entity.NomeLinkDataValueDaModificare ?? string.Empty, BindingFlags.Instance | BindingFlags.Public) == null)
+                        {
+                            result.MessageList.Add(new MessageItem("Campo non valido: " + Entity.NomeLinkDataValueDaModificare, -1, MessageType.Error));
+                            return result;
+                        }
+
                         sql = new StringBuilder();
                         // Column names go into the SQL text, not parameters, so
                         // NomeProprietaDaModificare must name a column of the temp table.
