@@ -94,7 +94,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			var checkedClass = entity.Classes.Where(a => a.Checked).FirstOrDefault();
 			if (checkedClass == null)
 			{
-				entity.ClassTags.Clear();
+				Dispatcher.SafeInvoke(() => entity.ClassTags.Clear(), CancellationToken);
 				EndReadClassTags(entity);
 			}
 			else
