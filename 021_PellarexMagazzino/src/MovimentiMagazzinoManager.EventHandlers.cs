@@ -1588,9 +1588,10 @@ namespace Pellarex.Magazzino
 
                         // Neutral bills use the article code up to the first
                         // GenerazioneArticoliSeparatore1. With separator "." the article
-                        // "ABC.RED.L" gives "ABC". An article without the separator makes
-                        // Substring throw.
-                        string codArticolo = articolo.Substring(0, articolo.IndexOf(parametriAzienda.GenerazioneArticoliSeparatore1));
+                        // "ABC.RED.L" gives "ABC". An article without the separator is used
+                        // whole.
+                        int posSeparatore = articolo.IndexOf(parametriAzienda.GenerazioneArticoliSeparatore1);
+                        string codArticolo = posSeparatore >= 0 ? articolo.Substring(0, posSeparatore) : articolo;
                         DistintaBaseInfo distintaBaseInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, codArticolo);
                         if (distintaBaseInfo.IsValid)
                             base.ClientCommand.ShowCard(ItemName.DistintaBaseNeutra, distintaBaseInfo.IdDistinta);
