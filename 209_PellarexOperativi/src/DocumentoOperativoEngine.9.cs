@@ -301,6 +301,8 @@ namespace Pellarex.Operativi
                     spedizione.CodIvaScorporo = Entity.Impostazioni.AliquotaIvaSpeseAccessorie;
                 }
 
+                idRiga++;
+
                 lista.Add(spedizione);
             }
 
