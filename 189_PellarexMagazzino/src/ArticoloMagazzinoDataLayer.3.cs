@@ -234,7 +234,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
@@ -293,7 +293,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
 			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
+			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
