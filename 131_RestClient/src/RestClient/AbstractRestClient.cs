@@ -149,7 +149,8 @@ namespace RestClient
             {
                 throw new Exception(HttpClientHelper.GetResponseContent(response), ex);
             }
-            else if (response.StatusCode != HttpStatusCode.Accepted && response.StatusCode != HttpStatusCode.OK)
+            else if (response.StatusCode != HttpStatusCode.Accepted && response.StatusCode != HttpStatusCode.OK
+                && response.StatusCode != HttpStatusCode.Created && response.StatusCode != HttpStatusCode.NoContent)
             {
                 throw ex;
             }

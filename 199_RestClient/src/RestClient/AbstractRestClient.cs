@@ -126,7 +126,8 @@ namespace RestClient
             {
                 throw new Exception(HttpClientHelper.GetResponseContent(response), ex);
             }
-            else if (response.StatusCode != System.Net.HttpStatusCode.Accepted && response.StatusCode != System.Net.HttpStatusCode.OK)
+            else if (response.StatusCode != System.Net.HttpStatusCode.Accepted && response.StatusCode != System.Net.HttpStatusCode.OK
+                && response.StatusCode != System.Net.HttpStatusCode.Created && response.StatusCode != System.Net.HttpStatusCode.NoContent)
             {
                 throw ex;
             }
