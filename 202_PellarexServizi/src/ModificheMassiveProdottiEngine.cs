@@ -82,6 +82,11 @@ namespace Pellarex.Servizi
                             parameters1.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.Unselected));
                             // Updated rows are marked Dirty in the work table.
                             parameters1.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Modified));
+                            if (typeof(ProdottidaModificare).GetProperty(Entity.NomeLinkDataValueDaModificare ?? string.Empty, BindingFlags.Instance | BindingFlags.Public) == null)
+                            {
+                                resultEntity.MessageList.Add(new MessageItem("Campo non valido: " + Entity.NomeLinkDataValueDaModificare, -1, MessageType.Error));
+                                return resultEntity;
+                            }
                             // The property names are spliced into the SQL as column names, so they
                             // must match columns of the work table. Only the values travel as
                             // parameters.
