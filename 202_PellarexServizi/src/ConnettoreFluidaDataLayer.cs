@@ -92,6 +92,7 @@ namespace Pellarex.Servizi
 
             ConnettoreFluidaResult result = new ConnettoreFluidaResult();
             DateTime previousExecution = lastExecution;
+            DateTime inizioEsecuzione = DateTime.Now;
 
             try
             {
@@ -159,9 +160,10 @@ namespace Pellarex.Servizi
                     mMessageListErrori.Add(new_item);
                 }
 
-                // The new time is taken after all steps have finished. The next run uses it as the
-                // UltimaModifica bound and as the first timesheet day.
-                lastExecution = DateTime.Now;
+                // The new time is the start of this run, so records changed while it ran are sent
+                // next time. The next run uses it as the UltimaModifica bound and as the first
+                // timesheet day.
+                lastExecution = inizioEsecuzione;
 
                 // Flushes what is left, including configuration errors, under the requested sync
                 // type.
