@@ -47,11 +47,11 @@ namespace Pellarex.Vendite
         private void ImpostaCONAI(RigaDocumentoVendita riga, RigaDocumentoPicking rigaFatturazione)
         {
             // Taxable quantity is net weight less the exempt share: weight 200 with 25% exemption
-            // gives 200 / 100 * 75 = 150. It is set only when the billing line or its party is not
-            // subject.
-            if (rigaFatturazione.FlagSoggettoConaiAnagrafico == false || rigaFatturazione.SoggettoConai == false)
+            // gives 200 / 100 * 75 = 150. It is set only when both the billing line and its party
+            // are subject.
+            if (rigaFatturazione.FlagSoggettoConaiAnagrafico && rigaFatturazione.SoggettoConai)
             {
-                //Riga non soggetta a conai 
+                //Riga soggetta a conai 
                 riga.QuantitaConai = riga.PesoNetto / 100 * (100 - riga.PercentualeEsenzioneConai);
             }
 
