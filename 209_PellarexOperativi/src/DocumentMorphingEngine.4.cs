@@ -198,16 +198,15 @@ namespace Pellarex.Operativi
                             bool diversoMagg = false;
 
                             // Decides whether all source documents share one discount percentage
-                            // and one surcharge percentage. The first nonzero value read becomes
-                            // the reference, and until then a zero is simply replaced. Once a
-                            // reference is set, any different value, zero included, marks the set
-                            // as mixed and stops further checks. Example: 5, 5 keeps it; 0, 5
-                            // keeps it; 5, 0 or 5, 10 marks it mixed.
+                            // and one surcharge percentage. The first value read becomes the
+                            // reference. After that, any different value, zero included, marks
+                            // the set as mixed and stops further checks. Example: 5, 5 keeps it;
+                            // 0, 5 or 5, 0 or 5, 10 marks it mixed.
                             foreach (DataRow rigaSac in percSocntoMaggTable.Rows)
                             {
                                 if (!diversoSconto)
                                 {
-                                    if (percSconto == 0)
+                                    if (rigaSac == percSocntoMaggTable.Rows[0])
                                     {
                                         percSconto = Pellarex.EstroAF.DataTableHelper.GetField<decimal>(rigaSac, "PercSconto");
                                     }
@@ -222,7 +221,7 @@ namespace Pellarex.Operativi
 
                                 if (!diversoMagg)
                                 {
-                                    if (percMagg == 0)
+                                    if (rigaSac == percSocntoMaggTable.Rows[0])
                                     {
                                         percMagg = Pellarex.EstroAF.DataTableHelper.GetField<decimal>(rigaSac, "PercMagg");
                                     }
