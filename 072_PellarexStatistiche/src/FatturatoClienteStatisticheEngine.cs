@@ -37,15 +37,15 @@ namespace Pellarex.Statistiche
             DataParameters ret = base.GetRecordSelections();
 
             // The address filter applies only when a start address is set. A zero end address
-            // still goes into the list.
+            // leaves the start address alone.
             if (Entity.DaIndirizzoSpedizioneMerce != 0)
             {
                 var indirizzi = new List<int>();
                 indirizzi.Add(Entity.DaIndirizzoSpedizioneMerce);
-                indirizzi.Add(Entity.AIndirizzoSpedizioneMerce);
-                // The In operator lists the two ids, so with 3 and 7 only addresses 3 and 7 match,
-                // not those between. The filter is on TabellaCoda, not the header table.
-                ret.Add(new DataParameter("IdIndirizzoMerce", "IdIndirizzoMerce", Entity.TabellaCoda, DataType.Int, Operator.In,  indirizzi ));
+                indirizzi.Add(Math.Max(Entity.DaIndirizzoSpedizioneMerce, Entity.AIndirizzoSpedizioneMerce));
+                // The Between operator takes the two ids as a range, so with 3 and 7 addresses 3 to 7
+                // match. The filter is on TabellaCoda, not the header table.
+                ret.Add(new DataParameter("IdIndirizzoMerce", "IdIndirizzoMerce", Entity.TabellaCoda, DataType.Int, Operator.Between,  indirizzi ));
             }
 
             // A comparative print is not filtered by registration date here. Both periods reach
