@@ -77,9 +77,9 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            // A ## table is global to the SQL Server instance and lives with the connection that
-            // created it. The create, the inserts and the final read must all run on this one db.
-            sqlQuery = "CREATE TABLE ##OfferteCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            // A # table is private to the connection that created it and lives with that
+            // connection. The create, the inserts and the final read must all run on this one db.
+            sqlQuery = "CREATE TABLE #OfferteCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             // Only type 1 documents seed this search. Each one is stored with its own id, type and
@@ -92,7 +92,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
                 // Lines of TipoRiga 3 are skipped, and DISTINCT keeps one row per link pair for
                 // each source document.
-                sqlQuery = @"INSERT INTO ##OfferteCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                sqlQuery = @"INSERT INTO #OfferteCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM ATTDocTeste t
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
@@ -118,7 +118,7 @@ namespace Pellarex.Vendite
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN PASDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##OfferteCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
+                                        INNER JOIN #OfferteCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
                                         WHERE t.TipoDocumento = 18";
             var risultato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlQuery);
             db.Close();
@@ -136,7 +136,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            sqlQuery = "CREATE TABLE ##OrdiniCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #OrdiniCrossArea (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             foreach (var item in documenti.Where(a => a.TipoDocumentoLink == 2).ToList())
@@ -145,7 +145,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
                 parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
-                sqlQuery = @"INSERT INTO ##OrdiniCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
+                sqlQuery = @"INSERT INTO #OrdiniCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM ATTDocTeste t
                                         INNER JOIN ATTDocRighe r ON T.IdDoc = R.IdDoc
@@ -165,7 +165,7 @@ namespace Pellarex.Vendite
                                         INNER JOIN PASDocRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN PASDocDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##OrdiniCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
+                                        INNER JOIN #OrdiniCrossArea o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento
                                         WHERE t.TipoDocumento = 11";
             var risultato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlQuery);
             db.Close();
@@ -307,7 +307,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
 
-            sqlQuery = "CREATE TABLE ##preventivi (IdDocPreventivo INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            sqlQuery = "CREATE TABLE #preventivi (IdDocPreventivo INT NOT NULL DEFAULT(0), IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(sqlQuery);
 
             foreach (var item in documenti.Where(a => a.TipoDocumentoLink == 2).ToList())
@@ -318,7 +318,7 @@ namespace Pellarex.Vendite
                 parameters.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
                 // The temp table holds one row per evasion line of a type 2 document that links to
                 // a type 20 quote.
-                sqlQuery = @"INSERT INTO ##preventivi(IdDocPreventivo, IdDoc, TipoDocumento, Livello) 
+                sqlQuery = @"INSERT INTO #preventivi(IdDocPreventivo, IdDoc, TipoDocumento, Livello) 
                         SELECT IdDocumentoLink AS IdDocPreventivo, @IdDoc, @TipoDocumento, @Livello
                         FROM ATTDocTeste t
                         INNER JOIN ATTDocRighe r ON t.IdDoc = r.IdDoc
@@ -329,7 +329,7 @@ namespace Pellarex.Vendite
 
             // Quotes are placed one level above the document whose evasion lines point to them,
             // with zeroed parent fields like contracts.
-            sqlQuery = @"SELECT IdDoc = 0, TipoDocumento = 0, Livello = 0, t.IdPreventivo As IdDocLink, 
+            sqlQuery = @"SELECT DISTINCT IdDoc = 0, TipoDocumento = 0, Livello = 0, t.IdPreventivo As IdDocLink, 
                            20 As TipoDocumentoLink, 0 As IdRigaLink, t.NumeroPreventivo AS NumeroDocumento, 
                                DataDocumento = CASE    
                                                   WHEN t.IdPreventivo IS NOT NULL THEN t.DataRegistrazione
@@ -340,7 +340,7 @@ namespace Pellarex.Vendite
                                             END
                                FROM ANAPreventiviCommessa t
                                INNER JOIN STDTipologieDocumento td on td.TipoDocumento = 20
-                               INNER JOIN ##preventivi d ON t.IdPreventivo = d.IdDocPreventivo";
+                               INNER JOIN #preventivi d ON t.IdPreventivo = d.IdDocPreventivo";
             var risultato = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(sqlQuery);
             db.Close();
             return risultato;
