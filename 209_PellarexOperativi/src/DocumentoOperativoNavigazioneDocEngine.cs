@@ -363,7 +363,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             // session. The temporary table exists only within that session's lifetime.
             db.Open();
 
-            query = "CREATE TABLE ##PackingListOrdini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #PackingListOrdini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             // Only customer orders are loaded into the temporary table, each with the level it has
@@ -377,7 +377,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
                 // IdDocLink and IdRigaLink are not filled and stay at their default of 0. The join
                 // below uses only IdDoc and TipoDocumento.
-                query = "INSERT INTO ##PackingListOrdini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #PackingListOrdini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parms);
             }
 
@@ -392,7 +392,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                                         INNER JOIN ATTPackingRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN ATTPackingDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##PackingListOrdini o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento ";
+                                        INNER JOIN #PackingListOrdini o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento ";
 
             var packingListDaOrdini = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(query);
             db.Close();
@@ -427,7 +427,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             db.Open();
 
-            query = "CREATE TABLE ##PackingListOrdini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #PackingListOrdini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), IdDocLink INT NOT NULL DEFAULT(0), IdRigaLink INT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             // Only processing orders are loaded into the temporary table.
@@ -438,7 +438,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                 parms.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parms.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
-                query = "INSERT INTO ##PackingListOrdini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #PackingListOrdini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parms);
             }
 
@@ -451,7 +451,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                                         INNER JOIN ATTPackingRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN ATTPackingDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##PackingListOrdini o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento ";
+                                        INNER JOIN #PackingListOrdini o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento ";
 
             var packingListDaOrdini = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(query);
             db.Close();
@@ -607,7 +607,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             // Receipts are linked through customer orders, so only those orders are loaded, each
             // with its own level.
-            query = "CREATE TABLE ##Scontrini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
+            query = "CREATE TABLE #Scontrini (IdDoc INT NOT NULL DEFAULT(0), TipoDocumento SMALLINT NOT NULL DEFAULT(0), Livello INT NOT NULL DEFAULT(0))";
             db.ExecuteCommand(query);
 
             foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente).ToList())
@@ -617,7 +617,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                 parms.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
                 parms.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
-                query = "INSERT INTO ##Scontrini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
+                query = "INSERT INTO #Scontrini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parms);
             }
             // A receipt sits one level below the customer order it fulfils.
@@ -630,7 +630,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
                                         INNER JOIN MAGScontriniRighe r ON T.IdDoc = R.IdDoc
                                         INNER JOIN MAGScontriniDettaglioEvasione ra ON R.IdDoc = ra.IdDoc AND R.IdRiga = RA.IdRiga 
                                         INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                                        INNER JOIN ##Scontrini o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento ";
+                                        INNER JOIN #Scontrini o ON ra.IdDocumentoLink = o.IdDoc AND ra.TipoDocumentoLink = o.TipoDocumento ";
 
             // Unlike the packing-list readers, this returns only the receipts and leaves the list
             // it was given unchanged.
