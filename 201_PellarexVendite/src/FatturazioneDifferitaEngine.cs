@@ -899,7 +899,7 @@ namespace Pellarex.Vendite
 						// nor recorded as not created.
 						if (anagrafica.IsValid)
 						{
-							SalvaDocumento<TestaSimulazioneDocumentoPicking, RigaSimulazioneDocumentoPicking>(documentoOperativoEngine, entityDestinazione, idRottura, anagrafica.RagioneSociale, documentMorphingEntity, righeConsolidate, righeConsolidateDocumento, resultEntity, tipoAnagraficaSorgente, criterioTrasformazione);
+							SalvaDocumento<TestaSimulazioneDocumentoFatturazioneDifferita, RigaSimulazioneDocumentoFatturazioneDifferita>(documentoOperativoEngine, entityDestinazione, idRottura, anagrafica.RagioneSociale, documentMorphingEntity, righeConsolidate, righeConsolidateDocumento, resultEntity, tipoAnagraficaSorgente, criterioTrasformazione);
 						}
 					}
 					else
@@ -1319,11 +1319,11 @@ namespace Pellarex.Vendite
 
 		private void ImpostaCONAI(RigaDocumentoOperativo riga, RigaDocumentoFatturazioneDifferita rigaFatturazione)
 		{
-			if (!rigaFatturazione.FlagSoggettoConaiAnagrafico || !rigaFatturazione.SoggettoConai)
+			if (rigaFatturazione.FlagSoggettoConaiAnagrafico && rigaFatturazione.SoggettoConai)
 			{
 				// Quantity of packaging subject to the levy: net weight reduced by the exemption
 				// percentage. For example, PesoNetto 250 with 20% exemption gives 250 / 100 * 80 =
-				// 200. This runs only when either the customer flag or the row flag is false.
+				// 200. This runs only when both the customer flag and the row flag are true.
 				riga.QuantitaConai = riga.PesoNetto / 100 * (100 - riga.PercentualeEsenzioneConai);
 			}
 
