@@ -1,13 +1,70 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Engines;
+using Pellarex.Magazzino;
 using Pellarex.Vendite;
 using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>The check of the wizard that turns orders and quotes into invoices (059) at its settings step, and a packing list's numbering (059).</summary>
+    /// <summary>The check of the wizard that turns orders and quotes into invoices (059) at its settings step, a packing list's numbering (059), the packaging levy of invoiced orders (201) and the parcel limit of a packing-list move (201).</summary>
     public class VenditeTests
     {
+        public VenditeTests() => BusinessEngines.TakeUIContext();
+
+        /// <summary>A private or protected step of an engine, called as the engine itself calls it.</summary>
+        private static object Call(object engine, string method, params object[] args)
+        {
+            try
+            {
+                return engine.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        [Theory]
+        [InlineData(true, 25, 150)]
+        [InlineData(false, 0, 0)]
+        public void An_invoiced_order_row_gets_the_levy_quantity_only_when_party_and_article_are_subject(bool soggetto, decimal esenzione, decimal quantitaConai)
+        {
+            var engine = TypeHelper.CreateNonPublic("Pellarex.Vendite.FatturazioneOrdiniEngine, Pellarex.Business", "FatturazioneOrdini");
+            var riga = new RigaDocumentoFatturaEmessa { PesoNetto = 200, PercentualeEsenzioneConai = esenzione };
+            var rigaOrdine = new RigaDocumentoFatturazioneOrdini { FlagSoggettoConaiAnagrafico = soggetto, SoggettoConai = soggetto };
+
+            Call(engine, "ImpostaCONAI", riga, rigaOrdine);
+
+            Assert.Equal(quantitaConai, riga.QuantitaConai);
+        }
+
+        [Fact]
+        public void Moving_articles_into_a_parcel_is_refused_past_the_maximum_count_of_the_destination_parcel()
+        {
+            var engine = TypeHelper.CreateNonPublic("Pellarex.Vendite.SpostamentoArticoloPackingListEngine, Pellarex.Business", "SpostamentoArticoloPackingList");
+            var spostamento = new SpostamentoArticoloPackingListEntity
+            {
+                ControlloRiempimentoColloSuNumeroConfezioni = true,
+                NumeroCollo = "C1",
+                DettagliMovimentazionePacking = new List<RigaDettaglioMovimentazionePackingListAssegnazione>
+                {
+                    new RigaDettaglioMovimentazionePackingListAssegnazione { ColloPadre = "C2", TipologiaConfezione = "BOX", QtaDettaglio = 3 }
+                }
+            };
+            typeof(ModalEngineBase).GetField("mEntity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(engine, spostamento);
+            var confezioni = new List<RigaConfezioneArticolo> { new RigaConfezioneArticolo { CodTipologiaConfezione = "BOX", NrMassumoConfezioni = 4 } };
+
+            // The parcel the rows go into (the moved row's ColloFiglio) already holds 3 boxes of at most 4.
+            object[] args = { 0m, 0m, "C2", 2m, 2m, "BOX", confezioni, null };
+            Assert.False((bool)Call(engine, "ControlloVolumeCollo", args));
+            Assert.Contains("supera il numero massimo", (string)args[7]);
+        }
+
         [Fact]
         public void The_invoicing_wizard_needs_the_document_generation_chosen_at_its_settings_step()
         {
