@@ -116,7 +116,7 @@ namespace Pellarex.Contabilita
             // ?, or a leading or trailing apostrophe, so the name is cut to that length, such
             // characters are replaced and apostrophes at its ends dropped. Example:
             // budget 12 "Costi" gives "12-Costi".
-            var ws = excelFile.Workbook.Worksheets.Add(NomeFoglio(Entity.IdBudget + "-" + Entity.Descrizione));
+            var ws = excelFile.Workbook.Worksheets.Add(ExcelWorksheetExt.NomeFoglio(Entity.IdBudget + "-" + Entity.Descrizione));
 
             // EPPlus rows and columns are 1-based. Row 1 holds headers.
             int nrRiga = 1;
@@ -427,16 +427,6 @@ namespace Pellarex.Contabilita
         {
             SetCellXls(worksheet, rigaCDCExp.IdFornitore.ToString(), nrRiga, ref nrColonna);
             SetCellXls(worksheet, rigaCDCExp.RagioneSociale, nrRiga, ref nrColonna);
-        }
-
-        private static string NomeFoglio(string nome)
-        {
-            foreach (char c in new[] { ':', '\\', '/', '?', '*', '[', ']' })
-            {
-                nome = nome.Replace(c, '_');
-            }
-
-            return (nome.Length > 31 ? nome.Substring(0, 31) : nome).Trim('\'');
         }
 
         /// <summary>

@@ -125,7 +125,7 @@ namespace Pellarex.Analitica
 			var xls = new ExcelPackage(file);
 			// The sheet is named after the budget code and description joined by "-", adapted to
 			// the characters and length Excel allows in sheet names.
-			ExcelWorksheet ws = xls.Workbook.Worksheets.Add(NomeFoglio(this.Entity.CodBudget + "-" + this.Entity.Descrizione));
+			ExcelWorksheet ws = xls.Workbook.Worksheets.Add(ExcelWorksheetExt.NomeFoglio(this.Entity.CodBudget + "-" + this.Entity.Descrizione));
 
 			// Row 1 holds the headers and data starts on row 2.
 			var row = 1;
@@ -241,15 +241,6 @@ namespace Pellarex.Analitica
 			result.Data.Add("FileExcelExport", SerializeHelper.DataContractSerialize(binaryResultEntity, false));
 
 			return result;
-		}
-
-		private static string NomeFoglio(string nome)
-		{
-			foreach (var c in new[] { ':', '\\', '/', '?', '*', '[', ']' })
-			{
-				nome = nome.Replace(c, '_');
-			}
-			return (nome.Length > 31 ? nome.Substring(0, 31) : nome).Trim('\'');
 		}
 
 		private ResultEntity ImportaBudget()

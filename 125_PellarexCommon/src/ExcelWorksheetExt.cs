@@ -29,5 +29,19 @@ namespace Pellarex.Common
 			}
 			return listaBool.All(c => c == true);
 		}
+
+		/// <summary>
+		/// A sheet name that Excel accepts: the characters it refuses become '_', it is cut to 31
+		/// characters, and no apostrophe starts or ends it.
+		/// </summary>
+		public static string NomeFoglio(string nome)
+		{
+			foreach (char c in new[] { ':', '\\', '/', '?', '*', '[', ']' })
+			{
+				nome = nome.Replace(c, '_');
+			}
+
+			return (nome.Length > 31 ? nome.Substring(0, 31) : nome).Trim('\'');
+		}
 	}
 }
