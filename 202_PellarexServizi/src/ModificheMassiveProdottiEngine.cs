@@ -209,7 +209,7 @@ namespace Pellarex.Servizi
                             {
                                 StringBuilder parametroQuery4 = new StringBuilder();
                                 DataParameters parameters4 = new DataParameters();
-                                parameters4.Add(new DataParameter("@ValoreCampo", DataType.Date, 0));
+                                parameters4.Add(new DataParameter("@ValoreCampo", DataType.Decimal, 0));
                                 parameters4.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.Unselected));
                                 parameters4.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Modified));
                                 ifDateNull = "";
