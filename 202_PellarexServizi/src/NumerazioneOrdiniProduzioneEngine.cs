@@ -102,7 +102,7 @@ namespace Pellarex.Servizi
 		#endregion
 
 		/// <summary>
-		/// A duplicate needs year, class code and IdClasse all to match. It adds a message, and the
+		/// A duplicate is a row with the same year and class code. It adds a message, and the
 		/// result is true only when the list is empty.
 		/// </summary>
 		private bool OkAggiorna(MessageList messageList)
@@ -113,11 +113,9 @@ namespace Pellarex.Servizi
 			StringBuilder sb = new StringBuilder();
 			dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
 			dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
-			dpControllo.Add(new DataParameter("@IdClasse", DataType.Int, Entity.IdClasse));
 			sb.Append("SELECT TOP 1 IdClasse ");
 			sb.Append("FROM STDClassiOrdiniProduzione ");
 			sb.Append("WHERE Anno = @Anno ");
-			sb.Append("AND IdClasse = @IdClasse ");
 			sb.Append("AND CodClasse = @CodClasse");
 			db.ExecuteRead(tbControllo, sb.ToString(), dpControllo);
 			if (tbControllo.Rows.Count > 0)
