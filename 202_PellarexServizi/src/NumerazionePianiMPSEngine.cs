@@ -110,7 +110,7 @@ namespace Pellarex.Servizi
 		#endregion
 
         /// <summary>
-        /// A row counts as a duplicate only when year, class code and IdClasse all match the card.
+        /// A row counts as a duplicate when year and class code match the card.
         /// A message is added in that case. The result is true only when no message is present at
         /// all.
         /// </summary>
@@ -122,11 +122,9 @@ namespace Pellarex.Servizi
             StringBuilder sb = new StringBuilder();
             dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
             dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
-            dpControllo.Add(new DataParameter("@IdClasse", DataType.Int, Entity.IdClasse));
             sb.Append("SELECT TOP 1 IdClasse ");
             sb.Append("FROM STDClassiPianiMPS ");
             sb.Append("WHERE Anno = @Anno ");
-            sb.Append("AND IdClasse = @IdClasse ");
             sb.Append("AND CodClasse = @CodClasse");
             db.ExecuteRead(tbControllo, sb.ToString(), dpControllo);
             if (tbControllo.Rows.Count > 0)
