@@ -74,8 +74,7 @@ namespace Pellarex.Servizi
         }
 
         /// <summary>
-        /// A duplicate is reported only if the year, IdClasse and CodClasse all match one row. A
-        /// row with the same year and code but a different IdClasse is not reported.
+        /// A duplicate is reported if a row has the same year and CodClasse.
         /// </summary>
         private bool OkAggiorna(MessageList messageList)
         {
@@ -86,11 +85,9 @@ namespace Pellarex.Servizi
 
             parameters.Add(new DataParameter("@Anno", DataType.Decimal, Entity.Anno));
             parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
-            parameters.Add(new DataParameter("@IdClasse", DataType.Decimal, Entity.IdClasse));
             sql.Append("SELECT TOP 1 IdClasse ");
-            sql.Append("FROM STDClassiOrdiniProduzione ");
+            sql.Append("FROM QLTClassiSegnalazioneDifettiNonConformita ");
             sql.Append("WHERE Anno = @Anno ");
-            sql.Append("AND IdClasse = @IdClasse ");
             sql.Append("AND CodClasse = @CodClasse");
             db.ExecuteRead(dsSql, sql.ToString(), parameters);
             if (dsSql.Rows.Count > 0)
