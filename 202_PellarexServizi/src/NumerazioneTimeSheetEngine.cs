@@ -69,6 +69,7 @@ namespace Pellarex.Servizi
 		{
 			base.ReadFromEntity (entity);
 			SvuotaCampi();
+			Entity.ClasseTimeSheetUtilizzata = false;
 			return Entity;
 		}
 
