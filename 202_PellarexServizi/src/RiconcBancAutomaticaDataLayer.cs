@@ -312,7 +312,7 @@ namespace Pellarex.Servizi
             {
                 // The type is 1 when Cliente is 1, otherwise 2.
                 return @"SELECT TOP 1 IdAnagrafica, CASE Cliente WHEN 1 THEN 1 ELSE 2 END as TipoAnagrafica 
-                            FROM STDAnagrafiche WHERE RagioneSociale = @RagioneSociale";
+                            FROM STDAnagrafiche WHERE RagioneSociale = @RagioneSociale AND (Cliente = 1 Or Fornitore = 1)";
             }
         }
 
@@ -1095,6 +1095,8 @@ namespace Pellarex.Servizi
                         DataDB db = DataDBFactory.DBCreate();
                         db.Open();
                         db.BeginTransaction();
+                        try
+                        {
 
                         engine.ExecuteUpdate(db);
  
@@ -1116,6 +1118,16 @@ namespace Pellarex.Servizi
                         }
 
                         db.CommitTransaction();
+                        }
+                        catch
+                        {
+                            db.RollbackTransaction();
+                            throw;
+                        }
+                        finally
+                        {
+                            db.Close();
+                        }
                     }
                     else
                     {
