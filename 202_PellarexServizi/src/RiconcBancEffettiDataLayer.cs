@@ -1046,7 +1046,13 @@ namespace Pellarex.Servizi
             }
             else
             {
-                CreaRigheChiusuraPortafoglioClienti(nrRigaEstrattoBanca, banca, righeEffettiTotale, primaNota);
+                foreach (RigaEffetti rigaDettagliata in righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == nrRigaEstrattoBanca
+                        && b.IsSelected == TempTableColumnIsSelected.Selected
+                        && b.IdDistinta == rigaEffetto.IdDistinta
+                        && b.StatoEffetto == rigaEffetto.StatoEffetto).ToList())
+                {
+                    CreaRigaChiusuraPortafoglioClienti(banca, primaNota, rigaDettagliata, false);
+                }
             }
 
             // Merged batches count one bill per customer, customer bank, due date and account
