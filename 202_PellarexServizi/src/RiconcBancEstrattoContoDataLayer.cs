@@ -262,7 +262,8 @@ namespace Pellarex.Servizi
                 {
                     foreach (RigaEstrattoContoBanca rigaEstratto in righeEstratto)
                     {
-                        UtilityGestionale.ConfrontaDate(rigaEstratto.DataRegistrazione, rigaSchedaContabileBanca.DataRegistrazione, giorniTolleranza);
+                        if (!UtilityGestionale.ConfrontaDate(rigaEstratto.DataRegistrazione, rigaSchedaContabileBanca.DataRegistrazione, giorniTolleranza))
+                            continue;
 
                         // A statement line with an empty CBI reason code matches on amount alone.
                         // When a candidate has a code that differs from the ledger reason code,
