@@ -99,6 +99,8 @@ namespace Pellarex.Servizi
             var decimale = new decimal();
             if ((string)jObject[nomeCampo] != null)
             {
+                if (jObject[nomeCampo].Type == JTokenType.Float)
+                    return (decimal)jObject[nomeCampo];
                 var numberStyle = NumberStyles.Number;
                 CultureInfo culture;
 
@@ -129,6 +131,8 @@ namespace Pellarex.Servizi
 
         private decimal GetDecimal(JProperty jProperty)
         {
+            if (jProperty.Value.Type == JTokenType.Float)
+                return (decimal)jProperty.Value;
             var decimale = new decimal();
             var numberStyle = NumberStyles.Number;
             CultureInfo culture;
@@ -328,10 +332,13 @@ namespace Pellarex.Servizi
             var result = new StartupAziendaResult();
 
             // The field variables are declared outside this loop, so a row that omits a field
-            // keeps the value read from the row before. Only consecutive rows of one article
+            // keeps the value read from the row before, except Lotto and Matricola, which are
+            // cleared for each row. Only consecutive rows of one article
             // merge: A, A, B gives two document rows, and A, B, A gives three.
             foreach (var riga in righe.Children())
             {
+                lotto = "";
+                matricola = "";
                 foreach (var prop in riga)
                 {
                     var chiaveRiga = (JProperty)prop;
@@ -360,11 +367,11 @@ namespace Pellarex.Servizi
 
                         case "Quantita":
                             quantitaLotto = GetDecimal(chiaveRiga);
-                            // This comparison relies on Articolo appearing before Quantita in the
-                            // same JSON object. Otherwise it compares the previous row's article.
+                            // This comparison uses the Articolo of the same JSON object when
+                            // present, otherwise the previous row's article.
                             // Consecutive rows of one article add up: A 3 then A 2 gives 5, while
                             // a new article restarts from its own quantity.
-                            if (articolo != articoloAppoggio)
+                            if (((string)riga["Articolo"] ?? articolo) != articoloAppoggio)
                             {
                                 quantita = GetDecimal(chiaveRiga);
                             }
@@ -469,6 +476,8 @@ namespace Pellarex.Servizi
 
                         movimentiMagazzinoEntity.DettagliMovimentazione.Add(rigaDettaglioMovimentazione);
                     }
+                    rigaMagazzino.Quantita = quantita;
+                    rigaMagazzino.QuantitaBase = quantita;
                 }
                 else
                 {
@@ -702,7 +711,7 @@ namespace Pellarex.Servizi
                 var scadenza = new RigaScadenza();
                 var controllaProvvigioneAssociataAScadenza = false;
                 var provvigioneAssociataAScadenza = false;
-                foreach (var prop in riga)
+                foreach (var prop in riga.OrderByDescending(x => ((JProperty)x).Name == "IdRiga"))
                 {
                     var p = (JProperty)prop;
                     if (p.Name == "IdRiga")
@@ -714,9 +723,8 @@ namespace Pellarex.Servizi
                         }
                         provvigione.IdRiga = (int)p.Value;
                     }
-                    // Properties are taken only after IdRiga has matched an opening due date, so
-                    // IdRiga must come first in each JSON object; fields listed before it stay at
-                    // zero. provvigioneAssociataAScadenza is set only after this loop, so here it
+                    // IdRiga is visited first, and the other properties are taken only if it has
+                    // matched an opening due date. provvigioneAssociataAScadenza is set only after this loop, so here it
                     // is always false.
                     if (controllaProvvigioneAssociataAScadenza && !provvigioneAssociataAScadenza)
                     {
