@@ -170,6 +170,8 @@ namespace Pellarex.Servizi
                         // Some selections clear their target tables first, so the emptiness check
                         // below passes for them. For the others, a non-empty target blocks the
                         // copy.
+                        // A selection that ends blocked is undone back to this point.
+                        db.ExecuteCommand("SAVE TRANSACTION StartupSelezione");
                         SvuotaTabelleDestinazione(db, funzionalita);
                         DataTable destinazione = new DataTable();
                         // Each piece is a SELECT used four ways: a TOP 1 probe of the destination,
@@ -257,6 +259,14 @@ namespace Pellarex.Servizi
                             if (erroreColonnaMancante)
                             {
                                 break;
+                            }
+                        }
+                        if (erroreColonnaMancante || messageList.Count > 0)
+                        {
+                            db.ExecuteCommand("ROLLBACK TRANSACTION StartupSelezione");
+                            if (funzionalita.Descrizione.ToUpper() == "PIANO DEI CONTI")
+                            {
+                                mPdc = false;
                             }
                         }
                         // Post-import scripts are split the same way as the import script.
