@@ -689,6 +689,10 @@ namespace Pellarex.Servizi
                     datiDoc = GetDatiAllegatiDocumento(iDDoc);
                 }
 
+                if (datiDoc == null)
+                {
+                    return new WSResult("");
+                }
                 byte[] xmlByte = Convert.FromBase64String(xmlContent);
                 DMSEngine dmse = new DMSEngine();
                 string nomeFile = UtilityGestionale.DescrizioneTipologiaDocumento(datiDoc.TipoDocumento, true) + " N." + datiDoc.NumeroDocumento + " del " + datiDoc.DataDocumento.ToShortDateString().Replace("/", "-") + ".xml";
@@ -885,6 +889,9 @@ namespace Pellarex.Servizi
             List<ExtensionConfig> list = JsonHelper.Deserialize<List<ExtensionConfig>>(listString);
             list.ForEach(a => a.State = EntityState.Added);
             list.ForEach(a => a.TipoPersonalizzazione = (TipoPersonalizzazioneFattElettronica)tipoPersonalizzazione);
+            DataParameters parameters = new DataParameters();
+            parameters.Add(new DataParameter("TipoPersonalizzazione", DataType.Int, tipoPersonalizzazione));
+            db.ExecuteCommand("DELETE FROM TELFattElettronicaPersRighe WHERE TipoPersonalizzazione = @TipoPersonalizzazione", parameters);
             db.ExecuteUpdate(list, "SELECT * FROM TELFattElettronicaPersRighe");
             return new WSResult("");
         }
@@ -1396,6 +1403,11 @@ namespace Pellarex.Servizi
                     return (int)StatoDocumentoPA.MancataConsegna;
                 default:
                     return (int)StatoDocumentoPA.Inviato;
+            }
+
+            if (string.IsNullOrWhiteSpace(esitoRicevutaPA))
+            {
+                return (int)StatoDocumentoPA.Inviato;
             }
 
             if (esitoRicevutaPA == "EC01" || esitoRicevutaPA == "DT")
