@@ -233,9 +233,9 @@ namespace Pellarex.DistintaBase
                     rigaLegame.TipoFiglio = TipoRigaLegameDistintaBase.Nota;
                     break;
             }
-            // Every action except the Excel import re-applies the row layout and pushes the row to
-            // the entity, so shortcut type changes take effect at once.
-            if (action != "CMImportXls")
+            // Every action except the Excel import re-applies the row layout and pushes the current
+            // row, if any, to the entity, so shortcut type changes take effect at once.
+            if (action != "CMImportXls" && rigaLegame != null)
             {
                 ImpostaRigaLegame(rigaLegame);
                 Entity.SetRigaLegamiDistintaBase(rigaLegame, null);
