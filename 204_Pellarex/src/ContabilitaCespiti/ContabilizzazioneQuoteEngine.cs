@@ -125,6 +125,8 @@ namespace Pellarex.ContabilitaCespiti
             if (Entity.RigheQuote == null) //Non ho fatto la simulazione
             {
                 RecuperaQuotePerSimulazione(result);
+                if (Entity.RigheQuote == null)
+                    return result;
             }
             // Finishing from any state performs the real posting. It fetches the quotas first if
             // the simulation step was skipped.
@@ -757,11 +759,18 @@ namespace Pellarex.ContabilitaCespiti
                 cancelEntity.WarningOff = true;
 
                 cancelEntity.EntityState = CardEntityState.Deleted;
-                cancelEngine.ExecuteCheckEntity();
-                // A deletion is applied only if its entry validates. Otherwise it is skipped and
-                // the old entry stays.
+                MessageList messageList = cancelEngine.ExecuteCheckEntity();
+                // A deletion is applied only if its entry validates. Otherwise the save stops and
+                // the whole transaction is rolled back.
                 if (cancelEntity.IsValidated)
                     cancelEngine.ExecuteUpdate(db);
+                else
+                {
+                    StringBuilder messaggi = new StringBuilder();
+                    for (int j = 0; j < messageList.Count; j++)
+                        messaggi.AppendLine(((TextItem)messageList[j]).Text);
+                    throw new InvalidOperationException(messaggi.ToString());
+                }
             }
         }
 
