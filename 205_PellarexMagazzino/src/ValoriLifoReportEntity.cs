@@ -113,9 +113,9 @@ namespace Pellarex.Magazzino
             {
                 if (mValoriNonCongruenti != value)
                 {
-                    RaiseNotifyPropertyChanging("ValoriNonCongruenti");
+                    RaiseNotifyPropertyChanging(nameof(MagazzinoDaAggiornare));
                     mValoriNonCongruenti = value;
-                    RaiseNotifyPropertyChanged("ValoriNonCongruenti");
+                    RaiseNotifyPropertyChanged(nameof(MagazzinoDaAggiornare));
                 }
             }
         }
