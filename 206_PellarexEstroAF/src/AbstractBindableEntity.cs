@@ -306,7 +306,7 @@ namespace Pellarex.EstroAF
             {
                 var extendedEntity = (IEntityExtensions)this;
                 var extensionDefinitionKey = string.Empty;
-                foreach (var definitionItem in extendedEntity.Definitions)
+                foreach (var definitionItem in extendedEntity.Definitions ?? new List<FieldColumnInfo>())
                 {
                     extensionDefinitionKey += $"|{definitionItem.Name}";
                 }
