@@ -379,6 +379,8 @@ namespace Pellarex.EstroAF
 
         protected virtual void OnSerializingCore()
         {
+            mDataStream = null;
+
             // Data must implement ICollectionDataContactSerializazion, or the cast throws.
             if (iThis.Data != null)
             {
