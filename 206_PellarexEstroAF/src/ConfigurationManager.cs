@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Reflection;
 
 namespace Pellarex.EstroAF
 {
@@ -177,6 +178,9 @@ namespace Pellarex.EstroAF
             // Points the AppDomain at another config file. RefreshSection makes the next reads of
             // these two sections load from it.
             AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", fullFileConfigPath);
+            typeof(System.Configuration.ConfigurationManager).GetField("s_initState", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, 0);
+            typeof(System.Configuration.ConfigurationManager).GetField("s_configSystem", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+            typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigPaths")?.GetField("s_current", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
             System.Configuration.ConfigurationManager.RefreshSection("appSettings");
             System.Configuration.ConfigurationManager.RefreshSection("connectionStrings");
         }
