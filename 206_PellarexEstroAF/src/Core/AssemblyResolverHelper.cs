@@ -109,6 +109,17 @@ namespace Pellarex.EstroAF.Core
 
         private static void ReplaceMSBuildPropertiesCore(MSBuildProperty[] properties, string[] appSettings)
         {
+            foreach (var p in properties)
+            {
+                foreach (var q in properties)
+                {
+                    if (q != p && p.Value.Contains(q.Placeholder))
+                    {
+                        p.Value = p.Value.Replace(q.Placeholder, q.Value);
+                    }
+                }
+            }
+
             foreach (var prop in properties)
             {
                 foreach (var key in appSettings)
