@@ -144,11 +144,11 @@ namespace Pellarex.EstroAF.Core
                     while (!finish)
                     {
                         // Passes the current part number, then increments it. The loop ends when
-                        // the received part equals its TotalParts.
+                        // the received part reaches or passes its TotalParts.
                         proxy.DownloadAsync(part++, proxyParams, (file) =>
                         {
                             file.SaveToDisk(fileName);
-                            finish = file.Part == file.TotalParts;
+                            finish = file.Part >= file.TotalParts;
                             ewh.Set();
                         }, (ex) =>
                         {
