@@ -68,7 +68,7 @@ namespace Pellarex.EstroAF.Core
             var securePassword = new SecureString();
             password.ToCharArray().ToList().ForEach(x => securePassword.AppendChar(x));
 
-            X509Certificate2 certificatetoInstall = new X509Certificate2(certificatePath, securePassword, X509KeyStorageFlags.PersistKeySet);
+            X509Certificate2 certificatetoInstall = new X509Certificate2(certificatePath, securePassword, X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.MachineKeySet);
             if (rootcertificatesStore.Certificates.Contains(certificatetoInstall))
             {
                 LogHelper.Write("Certificato già presente");
@@ -87,7 +87,7 @@ namespace Pellarex.EstroAF.Core
                         Flags = CspProviderFlags.UseExistingKey | CspProviderFlags.UseMachineKeyStore
                     };
                     parms.CryptoKeySecurity = privateKey.CspKeyContainerInfo.CryptoKeySecurity;
-                    parms.CryptoKeySecurity.AddAccessRule(new CryptoKeyAccessRule("Everyone", CryptoKeyRights.FullControl, AccessControlType.Allow));
+                    parms.CryptoKeySecurity.AddAccessRule(new CryptoKeyAccessRule("Everyone", CryptoKeyRights.GenericRead, AccessControlType.Allow));
                     using (new RSACryptoServiceProvider(parms)) { };
                 }
                 LogHelper.Write("Installazione terminata");
