@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.Core
                 xDocument = XDocument.Load(applicationEnums);
                 result.AddRange(ReadEnum(xDocument.Root, isFramework: false, isCustom: true, isScript: true));
             }
-            else if (UserContextCore.Current.IdTenant > 1)
+            else if (UserContextCore.Current != null && UserContextCore.Current.IdTenant > 1)
             {
                 //Se non specificato nei resources, per compatibilità con le versioni precedenti controllo nella cartella VBScript la cartella idtenant
                 applicationEnums = Path.Combine(ConfigurationManager.AppSettings["ExtensionPath"], "VBScript", UserContextCore.Current.IdTenant.ToString(), "ControlEnum.xml");
