@@ -31,7 +31,7 @@ namespace Pellarex.EstroAF.Core
             foreach (string folder in folders)
             {
                 string subFolderName = Path.GetFileName(folder);
-                if (string.IsNullOrEmpty(includeFolderList) || includeFolderList.Contains(subFolderName))
+                if (string.IsNullOrEmpty(includeFolderList) || includeFolderList.Contains(subFolderName) || subFolderName.Contains(includeFolderList))
                 {
                     //copia la cartella nel destination folder.
                     string destSubFolder = Path.Combine(destFolder, subFolderName);
