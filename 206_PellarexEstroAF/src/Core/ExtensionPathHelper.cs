@@ -114,7 +114,12 @@ namespace Pellarex.EstroAF.Core
         {
 
             // A missing file yields DBHelper.NullDateValue rather than an exception.
-            FileInfo fileInfo = new FileInfo(GetSDKCatalogFile(idTenant));
+            string extensionPath = GetPath(idTenant);
+            if (extensionPath == null)
+            {
+                return DBHelper.NullDateValue;
+            }
+            FileInfo fileInfo = new FileInfo(GetSDKCatalogFile(extensionPath));
 
             if (!fileInfo.Exists)
             {
@@ -127,7 +132,12 @@ namespace Pellarex.EstroAF.Core
         public static DateTime GetSDPLastWriteDate(int idTenant)
         {
 
-            FileInfo fileInfo = new FileInfo(GetSDPCatalogFile(idTenant));
+            string extensionPath = GetPath(idTenant);
+            if (extensionPath == null)
+            {
+                return DBHelper.NullDateValue;
+            }
+            FileInfo fileInfo = new FileInfo(Path.Combine(extensionPath, SDP_FILENAME));
 
             if (!fileInfo.Exists)
             {
