@@ -49,7 +49,7 @@ namespace Pellarex.EstroAF.Core
 
             List<SiteBinding> s = new List<SiteBinding>();
 
-            foreach (string bin in value.Split(','))
+            foreach (string bin in value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 SiteBinding site = new SiteBinding();
                 var spl = bin.Split('/');
