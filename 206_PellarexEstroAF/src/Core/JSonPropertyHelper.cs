@@ -72,7 +72,7 @@ namespace Pellarex.EstroAF.Core
                     {
                         if (included.FirstOrDefault(a => a.ToLower().StartsWith(string.Format("{0}.", propertyPath.ToLower()))) == null)
                         {
-                            JsonHelperPropertyIgnore ignoreProp = new JsonHelperPropertyIgnore() { PropertyName = propertyPath, TypeName = entityDescriptor.GetType().Name };
+                            JsonHelperPropertyIgnore ignoreProp = new JsonHelperPropertyIgnore() { PropertyName = curr.PropertyName, TypeName = entityDescriptor.GetType().Name };
                             returnList.Add(ignoreProp);
                             continue;
                         }
@@ -93,7 +93,7 @@ namespace Pellarex.EstroAF.Core
                     {
                         if (included.FirstOrDefault(a => a.ToLower().StartsWith(string.Format("{0}.", propertyPath.ToLower()))) == null)
                         {
-                            JsonHelperPropertyIgnore ignoreProp = new JsonHelperPropertyIgnore() { PropertyName = propertyPath, TypeName = entityDescriptor.GetType().Name };
+                            JsonHelperPropertyIgnore ignoreProp = new JsonHelperPropertyIgnore() { PropertyName = curr.PropertyName, TypeName = entityDescriptor.GetType().Name };
                             returnList.Add(ignoreProp);
                             continue;
                         }
@@ -270,8 +270,13 @@ namespace Pellarex.EstroAF.Core
                             }
                             // Value uses ToString, so dates and floats are written in the current
                             // culture.
+                            if (currentElement == null)
+                            {
+                                currentElement = new XElement(reader.Path.Replace("[", "").Replace("]", ""));
+                            }
                             currentElement.Value = value;
                             XDocumentHelper.AddNodeWithIndent(parent, currentElement);
+                            currentElement = null;
                             break;
 
                         // A JSON null gives an empty element.
