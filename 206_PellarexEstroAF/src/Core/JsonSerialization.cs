@@ -164,7 +164,7 @@ namespace Pellarex.EstroAF.Core
                         vals.Add(fieldName, fieldValue);
                         // The column type follows the reader, so 5 gives Int64 and 1.5 gives
                         // Double. A repeated key throws in vals.Add.
-                        fields.Add(new FieldColumnInfo(fieldName, fieldValue.GetType(), 0));
+                        fields.Add(new FieldColumnInfo(fieldName, fieldValue?.GetType() ?? typeof(object), 0));
                     }
                     if (reader.TokenType == JsonToken.EndObject)
                     {
