@@ -72,7 +72,19 @@ namespace Pellarex.EstroAF.Core
 				{
 					//se la colonna è un object potrebbe contenere un valore che non e non ha lo stesso tipo della condizione
 					//Porto il valore di exp 1 al tipo giusto
-					exp1 = Expression.Call(typeof(Convert).GetMethod("To" + condition.Value.GetType().Name, new Type[] { propType }), exp1);
+					Type valueType = condition.Value != null ? condition.Value.GetType() : null;
+					MethodInfo miConvert = valueType != null ? typeof(Convert).GetMethod("To" + valueType.Name, new Type[] { propType }) : null;
+					if (miConvert != null)
+					{
+						exp1 = Expression.Call(miConvert, exp1);
+					}
+					else if (valueType != null)
+					{
+						// Types without a Convert.To method are cast directly, nullable for value types.
+						Type targetType = valueType.IsValueType ? typeof(Nullable<>).MakeGenericType(valueType) : valueType;
+						exp1 = Expression.Convert(exp1, targetType);
+						exp2 = Expression.Constant(condition.Value, targetType);
+					}
 				}
 				compare = CreateOperatorExpression(propType, exp1, exp2, condition);
 
