@@ -229,7 +229,7 @@ namespace Pellarex.EstroAF.Core
                 package.SDKItems.Add(new SDKItemEntity()
                 {
                     ElementName = Path.GetExtension(file),
-                    Name = file.Substring(rptUserLocation.Length + 1).Replace(Path.GetExtension(file), ""),
+                    Name = Path.GetExtension(file).Length == 0 ? file.Substring(rptUserLocation.Length + 1) : file.Substring(rptUserLocation.Length + 1).Replace(Path.GetExtension(file), ""),
                     Root = "RptUser",
                     ItemType = SDKItemType.RptUserItem,
                     IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
