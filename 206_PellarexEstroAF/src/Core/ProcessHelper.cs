@@ -120,8 +120,8 @@ namespace Pellarex.EstroAF.Core
             Process process = Process.Start(procStartInfo);
             process.StartInfo.Verb = "runas";
             LogHelper.Write("cmd.exe " + procStartInfo.Arguments);
-            process.WaitForExit();
             string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
             if (output.EndsWith(Environment.NewLine))
                 output = output.Remove(output.Length - 2);
             LogHelper.Write(output, LogLevel.Detail);
@@ -149,6 +149,7 @@ namespace Pellarex.EstroAF.Core
             procStartInfo.Arguments = string.Format("{0} {1}", args, cmdline);
             Process process = Process.Start(procStartInfo);
             LogHelper.Write("cmd.exe " + procStartInfo.Arguments);
+            var outputTask = process.StandardOutput.ReadToEndAsync();
             if (timeOut == 0)
             {
                 process.WaitForExit();
@@ -157,7 +158,7 @@ namespace Pellarex.EstroAF.Core
             {
                 process.WaitForExit(timeOut);
             }
-            string output = process.StandardOutput.ReadToEnd();
+            string output = outputTask.Result;
             if (output.EndsWith(Environment.NewLine))
                 output = output.Remove(output.Length - 2);
             LogHelper.Write(output, LogLevel.Detail);
@@ -218,6 +219,7 @@ namespace Pellarex.EstroAF.Core
             var proc = Process.Start(startInfo);
 
             // and read output and error output streams:
+            proc.BeginErrorReadLine();
             output = proc.StandardOutput.ReadToEnd();
             // ... and wait for exit
             proc.WaitForExit();
