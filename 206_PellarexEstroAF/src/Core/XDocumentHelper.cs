@@ -245,6 +245,8 @@ namespace Pellarex.EstroAF.Core
                 if (dc != null)
                 {
                     var advColumn = CreateAdvancedXMLColumn(advColsNode, dc, columnAdditionalInfo);
+                    if (advColumn == null)
+                        continue;
                     if (!string.IsNullOrEmpty(columnAdditionalInfo.SlicerName))
                     {
                         advColumn.Add(new XAttribute("Slicer", columnAdditionalInfo.SlicerName));
