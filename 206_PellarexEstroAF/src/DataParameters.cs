@@ -406,7 +406,7 @@ namespace Pellarex.EstroAF
             {
                 string field = ((Match)m).Value.Replace("@", "");
                 DataColumn c = row.Table.Columns[field];
-                if (c != null)
+                if (c != null && FindByName(field) == null)
                 {
                     Add(new DataParameter(field, DBHelper.GetDbColumnType(c.DataType), row[c]));
                 }
