@@ -38,6 +38,12 @@ namespace Pellarex.EstroAF
                     {
                         DataParameter par = validFilters.First(a => a.Name == m.Value);
 
+                        if (par.Value == null || par.Value == DBNull.Value)
+                        {
+                            matchReplacement.Add(m, par.FieldName + (par.Operator == Operator.NotEqual ? " IS NOT NULL" : " IS NULL"));
+                            continue;
+                        }
+
                         appExpr = string.Empty;
 
                         string value = string.Empty;
@@ -94,11 +100,9 @@ namespace Pellarex.EstroAF
                     }
                 }
 
-                foreach (KeyValuePair<Match, string> kvp in matchReplacement)
+                foreach (KeyValuePair<Match, string> kvp in matchReplacement.OrderByDescending(a => a.Key.Index))
                 {
-                    var regex = new Regex(string.Format(@"\b{0}\b", kvp.Key.Value));
-                    wherePattern = regex.Replace(wherePattern, (m) => 
-                                                                (m.Index == 0 || (m.Index > 0 && wherePattern[m.Index - 1] != '.')) ? kvp.Value : m.Value);
+                    wherePattern = wherePattern.Remove(kvp.Key.Index, kvp.Key.Length).Insert(kvp.Key.Index, kvp.Value);
                 }
                 return wherePattern;
             }
@@ -235,10 +239,9 @@ namespace Pellarex.EstroAF
                     }
                 }
 
-                foreach (KeyValuePair<Match, string> kvp in matchReplacement)
+                foreach (KeyValuePair<Match, string> kvp in matchReplacement.OrderByDescending(a => a.Key.Index))
                 {
-                    var regex = new Regex(string.Format(@"\b{0}\b", kvp.Key.Value));
-                    wherePattern = regex.Replace(wherePattern, (m) => (m.Index == 0 || (m.Index > 0 && wherePattern[m.Index - 1] != '.')) ? kvp.Value : m.Value);
+                    wherePattern = wherePattern.Remove(kvp.Key.Index, kvp.Key.Length).Insert(kvp.Key.Index, kvp.Value);
                 }
 
                 parametersToRemove.ForEach(a => filters.Remove(a));
