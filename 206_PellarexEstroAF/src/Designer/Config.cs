@@ -158,7 +158,7 @@ namespace Pellarex.EstroAF.Designer
             {
                 // With several constructors, the delegate's arguments pick one by their exact
                 // runtime types, so no argument may be null. Without a delegate, the first
-                // constructor that has an interface parameter is taken.
+                // constructor that has an interface parameter is taken, else the parameterless one.
                 Type[] types = null;
                 object[] args = null;
                 if (constructorParamDelegate != null)
@@ -175,7 +175,8 @@ namespace Pellarex.EstroAF.Designer
                 }
                 else
                 {
-                    ctor = ctrs.FirstOrDefault(a => a.GetParameters().FirstOrDefault(p => p.ParameterType.IsInterface) != null);
+                    ctor = ctrs.FirstOrDefault(a => a.GetParameters().FirstOrDefault(p => p.ParameterType.IsInterface) != null)
+                        ?? ctrs.FirstOrDefault(a => a.GetParameters().Length == 0);
                 }
             }
 
