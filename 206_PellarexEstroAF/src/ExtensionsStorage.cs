@@ -142,6 +142,20 @@ namespace Pellarex.EstroAF
                 mStorage.Remove(item.Name);
             }
 
+            // A kept field whose name changed only in letter case moves to the new spelling.
+            var renamed = oldDefinitions.Join(newDefinitions, a => a.Name.ToLower() + ":" + a.ColumnType.Name, b => b.Name.ToLower() + ":" + b.ColumnType.Name, (a, b) => new { Old = a.Name, New = b.Name })
+                .Where(p => p.Old != p.New)
+                .Select(p => new { p.Old, p.New, Value = mStorage[p.Old] })
+                .ToList();
+            foreach (var item in renamed)
+            {
+                mStorage.Remove(item.Old);
+            }
+            foreach (var item in renamed)
+            {
+                mStorage[item.New] = item.Value;
+            }
+
             foreach (var item in newDefinitions.Except(newDefinitions.Join(resultJoin, a => a.Name.ToLower() + ":" + a.ColumnType.Name, b => b.Name.ToLower() + ":" + b.ColumnType.Name, (a, b) => a)))
             {
                 mStorage.Add(item.Name, DBHelper.GetDefaultValue(item.ColumnType));
