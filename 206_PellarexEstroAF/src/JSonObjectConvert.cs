@@ -94,7 +94,7 @@ namespace Pellarex.EstroAF
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            return serializer.Deserialize(reader);
+            return new Newtonsoft.Json.Converters.DataTableConverter().ReadJson(reader, objectType, existingValue, serializer);
         }
 
         public override bool CanConvert(Type valueType)
