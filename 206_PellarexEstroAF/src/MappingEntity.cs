@@ -122,6 +122,7 @@ namespace Pellarex.EstroAF
                         from t in targetProperties
                         where
                                                                 s.Name == t.Name && s.CanRead && t.CanWrite && s.PropertyType == t.PropertyType &&
+                                                                s.GetIndexParameters().Length == 0 && t.GetIndexParameters().Length == 0 &&
                                                                                                        ((s.PropertyType.IsValueType && t.PropertyType.IsValueType) || (s.PropertyType == typeof(string) && t.PropertyType == typeof(string)))
                         select new PropertyMap { SourceProperty = s, TargetProperty = t });
 
