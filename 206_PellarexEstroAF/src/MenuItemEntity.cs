@@ -135,9 +135,9 @@ namespace Pellarex.EstroAF
             {
                 if (mEntityQualifieldName != value)
                 {
-                    this.RaiseNotifyPropertyChanging("EntityQualifieldName");
+                    this.RaiseNotifyPropertyChanging("EntityQualifiedName");
                     mEntityQualifieldName = value;
-                    this.RaiseNotifyPropertyChanged("EntityQualifieldName");
+                    this.RaiseNotifyPropertyChanged("EntityQualifiedName");
                 }
             }
         }
