@@ -169,12 +169,15 @@ namespace Pellarex.EstroAF
 
         protected override void ClearItems()
         {
-            if (mTypeImplementState)
+            if (mTypeImplementState && mTrackingChangesEnabled)
             {
-                // Runs even when tracking is disabled or no view exists: for entity types, Clear
-                // always moves every row to mDeletedList as Deleted, including rows still Added.
-                foreach (IUpdatableEntity item in this) item.State = EntityState.Deleted;
-                mDeletedList.AddRange(this);
+                // For entity types with tracking enabled, Clear marks every row Deleted and moves
+                // rows that were stored to mDeletedList; rows still Added are kept out of it.
+                foreach (IUpdatableEntity item in this)
+                {
+                    if (item.State != EntityState.Added) mDeletedList.Add((T)item);
+                    item.State = EntityState.Deleted;
+                }
             }
             base.ClearItems();
         }
@@ -355,10 +358,10 @@ namespace Pellarex.EstroAF
                 mAddingNewInstance = true;
                 mAddNewInstance = (T1)base.AddNewCore();
                 var obsExtensions = mObervableCollection as IListExtensions;
-                if (obsExtensions != null)
+                if (obsExtensions != null && mAddNewInstance is IEntityExtensions)
                 {
-                    // Requires T1 to implement IEntityExtensions whenever the source is an
-                    // IListExtensions.
+                    // Applies only when the source is an IListExtensions and T1 implements
+                    // IEntityExtensions.
                     IEntityExtensions entExtension = (IEntityExtensions)mAddNewInstance;
                     if (!entExtension.IsExtended)
                     {
