@@ -167,7 +167,7 @@ namespace Pellarex.EstroAF
             {
                 var master = mMaster.ElementAt(mMasterCurrentPosition);
 
-                Array.ForEach(mSlave.Cast<IUpdatableEntity>().Where(a => a.State == EntityState.Added).ToArray(), (IUpdatableEntity a) =>
+                Array.ForEach(mSlave.Cast<object>().Where(a => !(a is IUpdatableEntity) || ((IUpdatableEntity)a).State == EntityState.Added).ToArray(), (object a) =>
                 {
                     if (!((IEnumerable<object>)mUnfilteredSlave).Contains(a))
                     {
@@ -177,7 +177,7 @@ namespace Pellarex.EstroAF
                     }
                 });
 
-                Array.ForEach(mUnfilteredSlave.Cast<IUpdatableEntity>().Where(a => Convert.ToString(master.Fields[mRelation.PropertyMaster]) == Convert.ToString(((IFieldAccessor)a).Fields[mRelation.PropertySlave]) && a.State == EntityState.Added).ToList().Except(mSlave.Cast<IUpdatableEntity>()).ToList().ToArray(), (IUpdatableEntity a) =>
+                Array.ForEach(mUnfilteredSlave.Cast<object>().Where(a => Convert.ToString(master.Fields[mRelation.PropertyMaster]) == Convert.ToString(((IFieldAccessor)a).Fields[mRelation.PropertySlave]) && (!(a is IUpdatableEntity) || ((IUpdatableEntity)a).State == EntityState.Added)).ToList().Except(mSlave.Cast<object>()).ToList().ToArray(), (object a) =>
                 {
                     mUnfilteredSlave.Remove((TS)a);
                 });
