@@ -595,24 +595,23 @@ namespace Pellarex.EstroAF
         {
         case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
           item = e.NewItems[0] as INotifyPropertyChanged;
-          // The key is assigned on the thread pool, so it happens after this handler and the other
-          // subscribers have returned.
-          ThreadPoolHelper.QueueUserWorkItem(
-            new System.Threading.WaitCallback((x) =>
-            {
-              UpdateMasterRelationProperty(item);
-            }), null);
+          // The key is assigned synchronously, on the thread that changed the list, so each new
+          // row sees the keys of the rows added before it.
+          UpdateMasterRelationProperty(item);
           item.PropertyChanged += new PropertyChangedEventHandler(MasterRow_PropertyChanged);
           break;
         case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
           item = e.OldItems[0] as INotifyPropertyChanged;
           item.PropertyChanged -= new PropertyChangedEventHandler(MasterRow_PropertyChanged);
           //vado a trovare la riga citata dall'elemento del master cancellato ovvero master.Relation.PropertyMaster
+          if (e.OldStartingIndex >= iThis.SlaveCache.Count)
+            break;
           PagerResult data = iThis.SlaveCache[e.OldStartingIndex];
           // The removed row's entry is emptied and dropped so the cache stays aligned with the
           // master rows. Example: removing row 2 of 5 shifts entries 3 and 4 to 2 and 3. The
           // emptied page is then shown in the slave.
-          data.Data.Clear();
+          if (data.Data != null)
+            data.Data.Clear();
           data.Page = 1;
           data.Pages = 0;
           data.Records = 0;
