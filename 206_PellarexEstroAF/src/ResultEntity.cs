@@ -36,7 +36,9 @@ namespace Pellarex.EstroAF
             // The stream must support Seek and Length. It is read from position 0 whatever its
             // current position.
             byte[] array = new byte[stream.Length];
-            stream.Read(array, 0, array.Length);
+            int offset = 0, read;
+            while (offset < array.Length && (read = stream.Read(array, offset, array.Length - offset)) > 0)
+                offset += read;
             stream.Flush();
             // This constructor closes and disposes the caller's stream, so the stream cannot be
             // used after construction.
