@@ -58,7 +58,7 @@ namespace Pellarex.EstroAF
             BinaryFormatter iFormatter = new BinaryFormatter();
             MemoryStream ms = new MemoryStream();
             iFormatter.Serialize(ms, obj);
-            return ms.GetBuffer();
+            return ms.ToArray();
         }
 
         /// <summary>
@@ -96,8 +96,10 @@ namespace Pellarex.EstroAF
         public static object DeserializeObjectFromFile(string pathFileName)
         {
             BinaryFormatter iFormatter = new BinaryFormatter();
-            FileStream ms = new FileStream(pathFileName, FileMode.Open);
-            return iFormatter.Deserialize(ms);
+            using (FileStream ms = new FileStream(pathFileName, FileMode.Open))
+            {
+                return iFormatter.Deserialize(ms);
+            }
         }
 
         /// <summary>
@@ -689,11 +691,9 @@ namespace Pellarex.EstroAF
                     foreach (XElement child in children)
                     {
                         childType = null;
-                        string propName = child.Attribute("Name").Value;
-                        PropertyInfo pi = instanceType.GetProperties().FirstOrDefault(a => a.Name == propName);
-                        if (pi != null)
+                        childType = instanceType.GetElementType();
+                        if (childType != null)
                         {
-                            childType = pi.PropertyType;
                             switch (child.Name.LocalName)
                             {
                                 case "Null":
@@ -703,7 +703,7 @@ namespace Pellarex.EstroAF
                                     array.SetValue(FromSerializedTemplateValue(childType, child.Attribute("Value").Value), index++);
                                     break;
                                 case "Class":
-                                    array.SetValue(DeserializeTemplateCore(childType, null), index++);
+                                    array.SetValue(DeserializeTemplateCore(child, childType), index++);
                                     break;
                                 default:
                                     throw new Exception(string.Format("Elemento {0} non previsto per il tipo {1}", child.Name.LocalName, instanceType.AssemblyQualifiedName));
@@ -791,7 +791,10 @@ namespace Pellarex.EstroAF
                                 XElement childVal = null;
                                 foreach (XElement keyVal in child.Elements().Where(a => a.Name == "KeyValuePair"))
                                 {
-                                    object key = DeserializeTemplateCore(keyVal.Elements("Key").First().Descendants().First(), tKey);
+                                    XElement keyEl = keyVal.Elements("Key").First().Descendants().FirstOrDefault();
+                                    object key = keyEl != null
+                                        ? DeserializeTemplateCore(keyEl, tKey)
+                                        : (tKey == typeof(string) ? (object)string.Empty : DBHelper.GetDefaultValue(tKey)); /* chiave con valore di default non serializzata */
                                     tobj = tValue;
                                     if (keyVal.Elements("Value").First().Descendants().Count() == 0) /* caso in cui il dizionario serializzato in precedenza contiene un valore non serializzato cosa che porterebbe ad un errore successivamente */
                                     {
