@@ -272,7 +272,7 @@ namespace Pellarex.EstroAF
             // All errors found above are reported together rather than stopping at the first. The
             // result comes from messageList.HasErrors, so errors already in the list before this
             // call also count.
-            return messageList.HasErrors;
+            return !messageList.HasErrors;
         }
     }
 }
