@@ -660,16 +660,15 @@ namespace Pellarex.EstroAF
         }
 
         /// <summary>
-        /// Case-insensitive substring search in the GroupList string. For example, "sales" matches
-        /// "Admin;Sales".
+        /// Case-insensitive match against the entries of the semicolon-separated GroupList string.
+        /// For example, "sales" matches "Admin;Sales".
         /// </summary>
         public bool IsInRole(string groupName)
         {
             var list = (string)GetData(GROUP_LIST_KEY);
             if (list != null)
             {
-                list = list.ToLower();
-                return list.IndexOf(groupName.ToLower()) != -1;
+                return list.Split(';').Any(g => string.Equals(g.Trim(), groupName, StringComparison.OrdinalIgnoreCase));
             }
             return false;
         }
