@@ -61,8 +61,8 @@ namespace Pellarex.EstroAF
             finally
             {
                 // Runs even when packing fails, so the info file is always removed from the source
-                // folder. A file already named XmlContentInfo.xml there is first overwritten by
-                // GenerateXmlContentInfo and then deleted here.
+                // folder. A folder already holding a file named XmlContentInfo.xml is refused by
+                // GenerateXmlContentInfo before this block is reached.
                 DeleteXmlContentInfo(folder);
             }
 
@@ -88,6 +88,10 @@ namespace Pellarex.EstroAF
             }
 
             var filePath = Path.Combine(folder, XML_CONTENT_INFO_FILE);
+            if (File.Exists(filePath))
+            {
+                throw new IOException("The folder already contains " + XML_CONTENT_INFO_FILE + ": " + folder);
+            }
             doc.Save(filePath);
 
             // The info file adds its own entry only after the loop, so it has no timestamp record
@@ -177,7 +181,7 @@ namespace Pellarex.EstroAF
             if (fi.Exists)
             {
                 using (Package package =
-                  Package.Open(fi.FullName.Replace(fi.Extension, ".zip"), FileMode.Create))
+                  Package.Open(Path.ChangeExtension(fi.FullName, ".zip"), FileMode.Create))
                 {
 
                     // The entry name is the file path minus rootFolder.
@@ -274,7 +278,7 @@ namespace Pellarex.EstroAF
         {
             Stream stream = part.GetStream();
             // Get the name of the file, relative directory path respectively
-            string[] directoryName = CleanFileName(part.Uri.OriginalString).Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] directoryName = Uri.UnescapeDataString(part.Uri.OriginalString).Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             // The path is checked before any directory is created. An entry that resolves outside
             // destinationDir aborts with InvalidDataException.
             if (!IsInsideFolder(destinationDir, Path.Combine(destinationDir, string.Join(Convert.ToString(Path.DirectorySeparatorChar), directoryName))))
@@ -306,7 +310,7 @@ namespace Pellarex.EstroAF
             using (Stream source = part.GetStream(FileMode.Open, FileAccess.Read))
             {
 
-                FileStream target = System.IO.File.OpenWrite(fileName);
+                FileStream target = System.IO.File.Create(fileName);
                 source.CopyTo(target);
                 target.Flush();
                 target.Close();
