@@ -132,13 +132,20 @@ namespace Pellarex.Scadenziari
         {
             if (Entity.ValutaRischio)
             {
-                Entity.DataRischio = DateUtility.UltimoGiornoMese(Entity.Mese, Entity.Anno);
+                if (Entity.Mese != 0)
+                {
+                    Entity.DataRischio = DateUtility.UltimoGiornoMese(Entity.Mese, Entity.Anno);
+                }
+                else
+                {
+                    Entity.DataRischio = DBHelper.NullDateValue;
+                }
             }
         }
 
         /// <summary>
-        /// A month of 0 clears the risk date instead of computing a month end. The year handler has
-        /// no such check.
+        /// A month of 0 clears the risk date instead of computing a month end. The year handler
+        /// applies the same check.
         /// </summary>
         private void OnDataChanged_Mese()
         {
