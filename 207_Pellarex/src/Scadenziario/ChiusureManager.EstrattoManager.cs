@@ -235,6 +235,7 @@ namespace Pellarex.Scadenziario
                 : Entity.Parametri.ConsideraProvvisorie;
             mIncludiEffetti = Entity.Parametri.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore;
             IncludiProvvisorie.IsChecked = mIncludiProvvisorie;
+            IncludiEffetti.IsChecked = mIncludiEffetti;
             OrdinamentoScadenze.IsChecked = mOrdinamentoScadenze;
             FormatInfoList["Valuta"] = Entity.Parametri.CambioEDI.ValutaDocumento.FormatInfoValuta;
             AggiornaGrigliaEstratto();
