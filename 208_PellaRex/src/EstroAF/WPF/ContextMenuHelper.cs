@@ -205,15 +205,14 @@ namespace Pellarex.EstroAF.WPF
             menuItemCollection.Clear();
         }
         /// <summary>
-        /// Collects only Ids of items that are neither Separator nor Action, recursing into their
-        /// sub items. Sub items of Action items are not visited.
+        /// Collects Ids of all items that are not Separator, recursing into their sub items.
         /// </summary>
         private static List<string> GetCtxActions(IEnumerable<ContextItem> list)
         {
             List<string> actions = new List<string>();
             foreach (ContextItem item in list)
             {
-                if (item.ItemType != MenuItemType.Separator && item.ItemType != MenuItemType.Action)
+                if (item.ItemType != MenuItemType.Separator)
                 {
                     actions.Add(item.Id);
                     if (item.SubItems.Count > 0)
