@@ -185,7 +185,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     mColumnHeader.PreviewMouseLeftButtonUp += MColumnHeader_PreviewMouseLeftButtonUp;
                     mColumnHeader.PreviewMouseMove += MColumnHeader_PreviewMouseMove;
                     // Gives the column a back-reference to this header control.
-                    mColumn.UIControl = this;
+                    if (mColumn != null)
+                        mColumn.UIControl = this;
                 }
 
             }
