@@ -24,7 +24,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// "BusyIndicatorProgressBar.ThreeDots.Template" and
         /// "BusyIndicatorProgressBar.ThreeDots.Animation".
         /// </summary>
-        public static readonly DependencyProperty ProgressBarStyleProperty = DependencyProperty.Register("ProgressbarStyle", typeof(BusyIndicatorProgressBarStyle), typeof(BusyIndicatorProgressBar), new PropertyMetadata(BusyIndicatorProgressBarStyle.ThreeDots, ProgressBarStylePropertyChanged));
+        public static readonly DependencyProperty ProgressBarStyleProperty = DependencyProperty.Register("ProgressBarStyle", typeof(BusyIndicatorProgressBarStyle), typeof(BusyIndicatorProgressBar), new PropertyMetadata(BusyIndicatorProgressBarStyle.ThreeDots, ProgressBarStylePropertyChanged));
 
         static BusyIndicatorProgressBar()
         {
