@@ -208,7 +208,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
         /// <summary>
         /// A recycled or detached container gets the DisconnectedSource sentinel as its data
-        /// context, and nothing is done for it. For a real change, the listener moves from the old
+        /// context, and only the listener on the old item is removed. For a real change, the listener moves from the old
         /// item to the new one. It is removed before being added, so an item seen twice keeps a
         /// single subscription.
         /// </summary>
@@ -216,6 +216,11 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             if (this.DataContext == BindingOperations.DisconnectedSource)
             {
+                INotifyPropertyChanged oldNotifyPropertyChanged = e.OldValue as INotifyPropertyChanged;
+                if (oldNotifyPropertyChanged != null)
+                {
+                    oldNotifyPropertyChanged.PropertyChanged -= this.DataContext_PropertyChanged;
+                }
                 return;
             }
 
@@ -679,8 +684,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     if (notifyPropertyChanged != null)
                     {
                         // The subscription made here may overlap the one made in
-                        // Cell_DataContextChanged. That handler removes before adding for this
-                        // reason.
+                        // Cell_DataContextChanged, so both remove before adding.
+                        notifyPropertyChanged.PropertyChanged -= DataContext_PropertyChanged;
                         notifyPropertyChanged.PropertyChanged += DataContext_PropertyChanged;
                     }
                 }
