@@ -1678,9 +1678,9 @@ namespace Pellarex.EstroAF.WPF.Core
                     case nameof(ESComboBox):
                         return ((ComboItem)((ESComboBox)lControl as ESComboBox).SelectedItem).Text;
                     case nameof(ESCheckBox):
-                        return ((ESCheckBox)lControl as ESCheckBox).IsChecked.Value.ToString();
+                        return ((ESCheckBox)lControl as ESCheckBox).IsChecked.ToString();
                     case "TristateCheckBox":
-                        return ((ESCheckBox)lControl as ESCheckBox).IsChecked.Value.ToString();
+                        return ((ESCheckBox)lControl as ESCheckBox).IsChecked.ToString();
                     case nameof(ESGraphicComboBox):
                         return ((GraphicComboItem)((ESGraphicComboBox)lControl as ESGraphicComboBox).SelectedItem).Text;
                     case nameof(ESModal):
