@@ -60,7 +60,7 @@ namespace Pellarex.EstroAF.WPF.Core
       /// </returns>
       public static bool GetCollapsedItemTemplate(DependencyObject d)
       {
-         return (bool)d.GetValue(IsExpandedProperty);
+         return d.GetValue(CollapsedItemTemplateProperty) != null;
       }
 
       /// <summary>
