@@ -90,10 +90,12 @@ namespace Pellarex.EstroAF.WPF.Core.Designer
                     typeof(ILabelBinding).IsAssignableFrom(item.ComponentType)
                     )
                 {
-                    var uicontrolName = string.Format("Control{0}", maxControl);
+                    var existingName = Convert.ToString(item.Properties["ControlDescriptorName"].DesignerValue);
+                    var uicontrolName = maxControl == 0 && !string.IsNullOrEmpty(existingName) ? existingName : string.Format("Control{0}", maxControl);
 
                     // Recording the name makes the next GetNextControlNumber skip it.
-                    baseT.ControlNameList.Add(uicontrolName);
+                    if (!baseT.ControlNameList.Contains(uicontrolName))
+                        baseT.ControlNameList.Add(uicontrolName);
 
                     // In SDK editor mode, the name is reserved in the list but not written to the
                     // item.
