@@ -520,7 +520,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
             // A filter already held by the list is matched to this column by field name, ignoring
             // case. Its value becomes LastValue, so restoring it is not reported as a change.
-            ListViewBase lList = mParentControl as ListViewBase;
+            ListViewBase lList = ParentControl as ListViewBase;
             if (lList != null && lList.ExternalFilters != null)
             {
                 DataParameter lParam = lList.ExternalFilters.OfType<DataParameter>().FirstOrDefault(a => !string.IsNullOrEmpty(a.FieldName) && a.FieldName.ToLower() == Definition.RealBindingName.ToLower());
