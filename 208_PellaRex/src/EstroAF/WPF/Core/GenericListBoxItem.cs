@@ -122,9 +122,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (oldItem != null)
             { oldItem.PropertyChanged -= item_PropertyChanged; }
 
-            INotifyPropertyChanged newItem = e.NewValue as INotifyPropertyChanged;
-            if (newItem != null)
-            { newItem.PropertyChanged += item_PropertyChanged; }
+            EnsureDataContext();
         }
 
         public override void OnApplyTemplate()
