@@ -134,6 +134,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 mGridDesignerAnimation = gridDesignerAnimation.Clone();
                 mTimer = new Timer();
                 mTimer.Interval = 500;
+                mTimer.AutoReset = false;
                 mTimer.Elapsed += Timer_Elapsed;
             }
         }
@@ -794,6 +795,13 @@ namespace Pellarex.EstroAF.WPF.Core
                     mOptionPopup = null;
 
                     mDesignerParameters = null;
+
+                    if (mTimer != null)
+                    {
+                        mTimer.Elapsed -= Timer_Elapsed;
+                        mTimer.Stop();
+                        mTimer.Dispose();
+                    }
 
                     BindingOperations.ClearAllBindings(this);
                     this.VisualTreeRemoveAllEventHandlers();
