@@ -505,8 +505,8 @@ namespace Pellarex.EstroAF.WPF.Core
                         }
                         // The editor gets a clone of the definition's items. An empty clone falls
                         // back to the definition's EnumName.
-                        var comboItems = (comboDefinition.Items as ICloneable).Clone() as EnumCollection<ComboItem>;
-                        if (comboItems.Count > 0)
+                        var comboItems = (comboDefinition.Items as ICloneable)?.Clone() as EnumCollection<ComboItem>;
+                        if (comboItems != null && comboItems.Count > 0)
                         {
                             esCombo.ItemsSource = comboItems;
                         }
@@ -540,8 +540,8 @@ namespace Pellarex.EstroAF.WPF.Core
                         {
                             esGraphCombo.IsEnabled = false;
                         }
-                        var gComboItems = (graphicComboDefinition.ImageDefinition as ICloneable).Clone() as EnumCollection<GraphicComboItem>;
-                        if (gComboItems.Count > 0)
+                        var gComboItems = (graphicComboDefinition.ImageDefinition as ICloneable)?.Clone() as EnumCollection<GraphicComboItem>;
+                        if (gComboItems != null && gComboItems.Count > 0)
                         {
                             esGraphCombo.ItemsSource = gComboItems;
                         }
@@ -798,15 +798,15 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     case "Script@Description":
                     case "Script@ColumnDescription":
-                        // Either description name triggers a re-read, but only the
-                        // Script@ColumnDescription value is applied. Header and header control are
+                        // Either description name triggers a re-read. Script@ColumnDescription wins
+                        // over Script@Description, as in initialisation. Header and header control are
                         // updated on the column's dispatcher, cancelled with the grid's token.
                         if (mParentGrid != null && mDefinition != null)
                         {
                             var desc = mDefinition.ControlDescriptor;
                             if (desc != null)
                             {
-                                if (desc.Get("Script@ColumnDescription") is string userDescription)
+                                if ((desc.Get("Script@ColumnDescription") as string ?? desc.Get("Script@Description") as string) is string userDescription)
                                 {
                                     this.Dispatcher.SafeInvoke(() =>
                                     {
@@ -828,10 +828,10 @@ namespace Pellarex.EstroAF.WPF.Core
                             var desc = mDefinition.ControlDescriptor;
                             if (desc != null)
                             {
-                                // Either visibility name triggers a re-read, but only
-                                // Script@ColumnIsVisible is applied, and this happens without
+                                // Either visibility name triggers a re-read. Script@ColumnIsVisible
+                                // wins over Script@IsVisible, and this happens without
                                 // dispatcher marshalling.
-                                if (desc.Get("Script@ColumnIsVisible") is bool isVisible)
+                                if ((desc.Get("Script@ColumnIsVisible") as bool? ?? desc.Get("Script@IsVisible") as bool?) is bool isVisible)
                                 {
                                     mParentGrid.SetScriptColumnVisibility(mDefinition.Property, isVisible);
                                 }
