@@ -118,8 +118,8 @@ namespace Pellarex.EstroAF.WPF.Core
         static object OnSourceCoerced(DependencyObject dep, object value)
         {
             Image imgCtrl = (dep as Image);
-            // The uri is recorded only once, from the first Uri value that arrives; later Uri
-            // values pass through without replacing it.
+            // A Uri value is recorded only while no uri is stored; later Uri values pass
+            // through without replacing it.
             if (string.IsNullOrEmpty(imgCtrl.mImageUri))
             {
                 if (value != null && value is Uri)
@@ -130,8 +130,9 @@ namespace Pellarex.EstroAF.WPF.Core
 
             if (value is string)
             {
-                // A string value is replaced by a bitmap loaded from the stored absolute uri, not
-                // from the string's own text.
+                // A string value is stored as the uri and replaced by a bitmap loaded from it as
+                // an absolute uri.
+                imgCtrl.mImageUri = (string)value;
                 return WpfUtility.LoadResource<System.Windows.Media.Imaging.BitmapSource>(new Uri(imgCtrl.mImageUri, UriKind.Absolute));
             }
 
