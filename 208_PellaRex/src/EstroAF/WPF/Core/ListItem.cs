@@ -454,6 +454,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                         // 24 wide give 976.
                                         element.Width = viewPort.Width - mPartDetailButton.ActualWidth - 2;
                                         element.Loaded += Element_Loaded;
+                                        mOwner.SizeChanged -= Owner_SizeChanged;
                                         mOwner.SizeChanged += Owner_SizeChanged;
                                     }
                                 }
