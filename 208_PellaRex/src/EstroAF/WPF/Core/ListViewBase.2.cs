@@ -373,7 +373,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 this.ResetSortArrowIfVisible(null);
                 this.PagerSource.ResetOrderBy(
                     () => { IsLoadingPage = false; },
-                    this.ShowException);
+                    (ex) => { IsLoadingPage = false; this.ShowException(ex); });
             }
             else
             {
@@ -388,8 +388,9 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     ((IBindingList)view.SourceCollection).RemoveSort();
                     this.ResetSortArrowIfVisible(null);
-                    IsLoadingPage = false;
                 }
+
+                IsLoadingPage = false;
             }
         }
 
@@ -554,6 +555,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             mIsApplingSortOnPagerSource = false;
                         }, (ex) => {
 
+                            this.IsLoadingPage = false;
                             mIsApplingSortOnPagerSource = false;
 
                             Dispatcher.SafeInvoke(() =>
