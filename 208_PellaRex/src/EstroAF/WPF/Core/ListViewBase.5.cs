@@ -375,31 +375,34 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     case DataType.String:
                         filterValue.Value = String.Empty;
-                        box.Value = String.Empty;
+                        if (box != null) box.Value = String.Empty;
                         break;
                     case DataType.Date:
                         filterValue.Value = DateTime.MinValue;
-                        box.Value = DateTime.MinValue;
+                        if (box != null) box.Value = DateTime.MinValue;
                         break;
                     case DataType.Boolean:
                         filterValue.Value = false;
-                        box.Value = false;
+                        if (box != null) box.Value = false;
                         break;
                     case DataType.Int:
                     case DataType.Complex:
                         filterValue.Value = 0;
-                        box.Value = 0;
+                        if (box != null) box.Value = 0;
                         break;
                 }
 
-                DataParameter par = filters.OfType<DataParameter>().FirstOrDefault(a => a.FieldName.Equals(filterValue.Definition.RealBindingName));
+                DataParameter par = filters.OfType<DataParameter>().FirstOrDefault(a => string.Equals(a.FieldName, filterValue.Definition.RealBindingName));
                 if (par != null)
                 {
                     filterValue.Value = par.Value;
                     filterValue.Operator = par.Operator;
-                    box.Value = par.Value;
-                    box.LastValue = par.Value;
-                    box.Operator = par.Operator;
+                    if (box != null)
+                    {
+                        box.Value = par.Value;
+                        box.LastValue = par.Value;
+                        box.Operator = par.Operator;
+                    }
                 }
 
             }
