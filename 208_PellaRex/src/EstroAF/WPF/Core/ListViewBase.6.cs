@@ -309,10 +309,14 @@ namespace Pellarex.EstroAF.WPF.Core
                             {
                                 if((System.Windows.Input.Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift && mAdvCopyAndPasteLastSelectedItem != null)
                                 {
-                                    // If the anchor row is no longer in Items, IndexOf returns -1
-                                    // for it and the range starts at -1.
-                                    var min = Math.Min(Items.IndexOf(dataContext), Items.IndexOf(mAdvCopyAndPasteLastSelectedItem));
-                                    var max = Math.Max(Items.IndexOf(dataContext), Items.IndexOf(mAdvCopyAndPasteLastSelectedItem));
+                                    // If the anchor row is no longer in Items, the clicked row
+                                    // serves as the anchor.
+                                    var clickedIndex = Items.IndexOf(dataContext);
+                                    var anchorIndex = Items.IndexOf(mAdvCopyAndPasteLastSelectedItem);
+                                    if(anchorIndex < 0)
+                                        anchorIndex = clickedIndex;
+                                    var min = Math.Min(clickedIndex, anchorIndex);
+                                    var max = Math.Max(clickedIndex, anchorIndex);
                                     // The range includes both ends. With the anchor at index 2 and
                                     // the clicked row at index 5, rows 2, 3, 4 and 5 are marked.
                                     // The clicked row was toggled above, but it lies inside the
