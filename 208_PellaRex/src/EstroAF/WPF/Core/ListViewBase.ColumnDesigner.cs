@@ -452,6 +452,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (mBtnDesignerOk != null)
             {
                 mBtnDesignerOk.ToolTip = new TextItem("Conferma le modifiche").Text;
+                mBtnDesignerOk.Checked -= BtnDesignerOk_Checked;
                 mBtnDesignerOk.Checked += BtnDesignerOk_Checked;
                 mBtnDesignerOk.Visibility = IsDesignModeActive ? Visibility.Visible : Visibility.Collapsed;
             }
@@ -459,6 +460,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (mBtnDesignerCancel != null)
             {
                 mBtnDesignerCancel.ToolTip = new TextItem("Scarta le modifiche e chiudi il designer").Text;
+                mBtnDesignerCancel.Checked -= BtnDesignerCancel_Checked;
                 mBtnDesignerCancel.Checked += BtnDesignerCancel_Checked;
                 mBtnDesignerCancel.Visibility = IsDesignModeActive ? Visibility.Visible : Visibility.Collapsed;
             }
@@ -466,6 +468,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (mCtxDesignerDelete != null)
             {
                 mCtxDesignerDelete.ToolTip = new TextItem("Elimina la personalizzazione").Text;
+                mCtxDesignerDelete.Click -= CtxDesignerDelete_Clicked;
                 mCtxDesignerDelete.Click += CtxDesignerDelete_Clicked;
                 mCtxDesignerDelete.Visibility = IsDesignModeActive ? Visibility.Visible : Visibility.Collapsed;
             }
@@ -510,6 +513,13 @@ namespace Pellarex.EstroAF.WPF.Core
             if (mPopupDesignerSaveForUser == null)
             {
                 DefineDesignerCustomizationSaveForUserPopupUI();
+            }
+            else if (mDesignerInfo != null && mPopupDesignerSaveForUser.Child is Grid popupGrid)
+            {
+                foreach (var popupListBox in popupGrid.Children.OfType<ESListBox>())
+                {
+                    popupListBox.ItemsSource = mDesignerInfo.UserList;
+                }
             }
 
             if (mDesignerInfo != null && mDesignerInfo.UserList != null)
