@@ -238,13 +238,13 @@ namespace Pellarex.EstroAF.WPF.Core
                         }
 
                         // Pages == Int32.MaxValue is treated as "no known last page". An empty
-                        // page past the first then resets Pages to 0 and loads the page before it,
-                        // so page 5 coming back empty requests page 4. The return leaves the text
+                        // page past the first then sets Pages to the page before it and loads that
+                        // page, so page 5 coming back empty requests page 4. The return leaves the text
                         // box and labels untouched on this pass.
                         if (this.PagerSource.PagedData.IsEmpty && this.PagerSource.PagedData.Page > 1 &&
                             this.PagerSource.PagedData.Pages == System.Int32.MaxValue)
                         {
-                            this.PagerSource.PagedData.Pages = 0;
+                            this.PagerSource.PagedData.Pages = this.PagerSource.PagedData.Page - 1;
                             this.PagerSource.GetPageAsync(this.PagerSource.PagedData.Page - 1, null, null);
                             return;
                         }
