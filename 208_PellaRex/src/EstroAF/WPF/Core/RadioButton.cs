@@ -38,6 +38,7 @@ namespace Pellarex.EstroAF.WPF.Core
             this.Background = null;
             this.BorderBrush = null;
             this.Foreground = null;
+            this.IsEnabledChanged += (s, e) => EnsureVisualState();
         }
 
         private bool mIsReadOnly;
