@@ -101,6 +101,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (String.IsNullOrEmpty(this.IsSelectedPropertyName))
             {
                 this.IsSelectedPropertyName = "IsSelected";
+                EnsureIsSelectedAndOrderNumberProperty();
             }
             if (this.ItemsPanel == null)
             {
