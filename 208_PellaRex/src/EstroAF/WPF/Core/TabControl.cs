@@ -205,6 +205,14 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         Grid.SetRow(mTabPanel, 1);
                         Grid.SetRow(mContentPanel, 0);
+                        Grid.SetColumn(mTabPanel, 0);
+                        Grid.SetColumn(mContentPanel, 0);
+
+                        if (mTemplateRoot.ColumnDefinitions.Count > 1)
+                        {
+                            mTemplateRoot.ColumnDefinitions[0].Width = new GridLength(1, GridUnitType.Star);
+                            mTemplateRoot.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Pixel);
+                        }
 
                         mTemplateRoot.RowDefinitions[0].Height = new GridLength(1, GridUnitType.Star);
                         mTemplateRoot.RowDefinitions[1].Height = GridLength.Auto;
@@ -218,6 +226,14 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         Grid.SetRow(mTabPanel, 0);
                         Grid.SetRow(mContentPanel, 1);
+                        Grid.SetColumn(mTabPanel, 0);
+                        Grid.SetColumn(mContentPanel, 0);
+
+                        if (mTemplateRoot.ColumnDefinitions.Count > 1)
+                        {
+                            mTemplateRoot.ColumnDefinitions[0].Width = new GridLength(1, GridUnitType.Star);
+                            mTemplateRoot.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Pixel);
+                        }
 
                         mTemplateRoot.RowDefinitions[0].Height = GridLength.Auto;
                         mTemplateRoot.RowDefinitions[1].Height = new GridLength(1, GridUnitType.Star);
