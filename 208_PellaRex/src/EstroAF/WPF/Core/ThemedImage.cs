@@ -43,6 +43,11 @@ namespace Pellarex.EstroAF.WPF.Core
             // null name uses the no_image path, and a null theme name removes the token.
             string pathTranslated =  Regex.Replace(this.ThemedImageName ?? "Pellarex.EstroAF.WPF.Themes.$Theme.Images.no_image.png", @"\$Theme", ControlTheme.Instance.ThemeName ?? "", RegexOptions.IgnoreCase);
             Stream imageStreamSource = EmbeddedResourceHelper.GetResource(pathTranslated, this.GetType().Assembly);
+            if (imageStreamSource == null)
+            {
+                this.Source = null;
+                return;
+            }
 
             BitmapImage bitmap = new BitmapImage();
             bitmap.BeginInit();
