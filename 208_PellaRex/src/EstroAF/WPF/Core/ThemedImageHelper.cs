@@ -20,6 +20,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 BitmapImage bmpi = new BitmapImage();
                 bmpi.BeginInit();
+                bmpi.CacheOption = BitmapCacheOption.OnLoad;
                 bmpi.StreamSource = ms;
                 bmpi.EndInit();
                 ms.Close();
