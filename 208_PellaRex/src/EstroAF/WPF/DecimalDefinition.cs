@@ -82,11 +82,12 @@ namespace Pellarex.EstroAF.WPF
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsValid()
         {
-            // With a control descriptor, both bounds must be exactly zero, so a caller using a
-            // descriptor has to set both to 0.
+            // With a control descriptor, each bound must be left at its default (the decimal range,
+            // or the long range an IntegerDefinition starts with) or be exactly zero, so a caller
+            // using a descriptor need not set them.
             if (!String.IsNullOrWhiteSpace(ControlDescriptorName))
             {
-                if (MinValue != 0.0M || MaxValue != 0.0M)
+                if ((MinValue != 0.0M && MinValue != decimal.MinValue && MinValue != long.MinValue) || (MaxValue != 0.0M && MaxValue != decimal.MaxValue && MaxValue != long.MaxValue))
                 {
                     throw new Exception(new TextItem("Nella definizione della colonna '{0}' l'attributo ControlDescriptor è valorizzato con '{1}', pertanto non è possibile usare gli attributi MinValue e MaxValue", -1, new string[] { Property, ControlDescriptorName }).Text);
                 }
