@@ -131,6 +131,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             var enumEntity = this.DataContext as EnumEntity;
             if (enumEntity != null)
             {
+                var originalValues = enumEntity.Values;
                 enumEntity.Values = mValues.ToList();
                 var errors = mValidationService.Validate(enumEntity);
                 if (!errors.HasErrors)
@@ -144,6 +145,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 }
                 else
                 {
+                    enumEntity.Values = originalValues;
                     var message = new System.Text.StringBuilder();
                     message.AppendLine("Correggere i seguenti errori:");
                     foreach (var error in errors)
