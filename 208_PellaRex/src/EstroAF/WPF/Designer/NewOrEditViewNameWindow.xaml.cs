@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
             // edited in their own tabs.
             var dataFieldKey = viewNameEntity.Keys.FirstOrDefault(a => a.Number == 1);
             if (entity != null && dataFieldKey != null) {
-                var listKey1 = entity.ListNameEntities.FirstOrDefault(a => a.ListName == dataFieldKey.ListName);
+                var listKey1 = entity.ListNameEntities.FirstOrDefault(a => a.ListName?.ToLower() == dataFieldKey.ListName?.ToLower());
                 if (listKey1 != null) {
                     txtSQL.Text = listKey1.SQL;
                 }
@@ -360,7 +360,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
             }
             keyEntity.Field = null;
             keyEntity.Description = null;
-            keyEntity.ListName = null;
+            keyEntity.ListName = string.Empty;
             keyEntity.Table = null;
             keyEntity.State = EntityState.Added;
         }
