@@ -114,7 +114,7 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
         {
             if (!string.IsNullOrEmpty(currentFieldName))
             {
-                if (GetIsExtension(propertyNode) == IsExtensionDesignEnum.No)
+                if (GetIsExtension(propertyNode) != IsExtensionDesignEnum.No)
                 {
                     var entityType = propertyNode.GetEntityType();
                     var currentSlave = GetSlaveName(propertyNode);
