@@ -34,11 +34,11 @@ namespace Pellarex.EstroAF.WPF.Designer
                     errors.Add(new MessageItem("Definire le chiavi ricerca", -1, MessageType.Error));
 
                 // Chiave edit deve essere presente tra le renamedkeys
-                if (!renamedKeys.Any(a => a.Field.ToLower() == viewNameEntity.EditField.ToLower()))
+                if (!renamedKeys.Any(a => a.Field != null && a.Field.ToLower() == viewNameEntity.EditField.ToLower()))
                     errors.Add(new MessageItem("Il campo di edit deve essere una chiave di ricerca", -1, MessageType.Error));
 
                 // Chiave decodifica deve essere presente tra le renamedkeys
-                if (!renamedKeys.Any(a => a.Field.ToLower() == viewNameEntity.LabelField.ToLower()))
+                if (!renamedKeys.Any(a => a.Field != null && a.Field.ToLower() == viewNameEntity.LabelField.ToLower()))
                     errors.Add(new MessageItem("Il campo di decodifica deve essere una chiave di ricerca", -1, MessageType.Error));
 
                 // Devo eliminare key non piene
@@ -73,7 +73,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 }
 
                 // Immagazzino le colonne multiple
-                List<ViewNameKeyEntity> multiFieldKeyEntities = viewNameEntity.Keys.Where(a => !string.IsNullOrEmpty(a.ListName) && a.ListName.ToLower() != viewListName.ListName.ToLower()).ToList();
+                List<ViewNameKeyEntity> multiFieldKeyEntities = viewNameEntity.Keys.Where(a => !string.IsNullOrEmpty(a.ListName) && (viewListName == null || a.ListName.ToLower() != viewListName.ListName.ToLower())).ToList();
 
                 if (multiFieldKeyEntities.Count > 0)
                 {
@@ -89,7 +89,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                         {
                             // The SQL of each other list must select both key 1's field and the
                             // field of the key using it.
-                            var fields = new ViewNameKeyEntity[] { keyN, keyOnOtherList };
+                            var fields = new ViewNameKeyEntity[] { keyN, keyOnOtherList }.Where(a => a != null);
                             foreach (var field in fields)
                             {
                                 // se nella select non c'è il campo lo segnalo
