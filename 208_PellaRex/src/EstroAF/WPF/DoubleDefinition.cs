@@ -63,10 +63,10 @@ namespace Pellarex.EstroAF.WPF
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsValid()
         {
-            // With a control descriptor, both double bounds must be exactly zero.
+            // With a control descriptor, each double bound must be zero or left at its default.
             if (!String.IsNullOrWhiteSpace(ControlDescriptorName))
             {
-                if (MinValue != 0.0 || MaxValue != 0.0)
+                if ((MinValue != 0.0 && MinValue != double.MinValue) || (MaxValue != 0.0 && MaxValue != double.MaxValue))
                 {
                     throw new Exception(new TextItem("Nella definizione della colonna '{0}' l'attributo ControlDescriptor è valorizzato con '{1}', pertanto non è possibile usare gli attributi MinValue e MaxValue", -1, new string[] { Property, ControlDescriptorName }).Text);
                 }
