@@ -179,7 +179,7 @@ namespace Pellarex.EstroAF.WPF
             if (mPartHeaders != null)
             {
                 DependencyObject container = mPartHeaders.ItemContainerGenerator.ContainerFromItem(dynamicInfo);
-                mPartHeaders.SelectedItem = container;
+                mPartHeaders.SelectedItem = dynamicInfo;
 
                 if (dynamicInfo != null && !dynamicInfo.IsSelected)
                     dynamicInfo.IsSelected = true;
@@ -324,17 +324,16 @@ namespace Pellarex.EstroAF.WPF
 
                     if (ItemsSource2 != null)
                     {
-                        ItemsSource2.AddRange(items);
-                        items = ItemsSource2;
+                        items.InsertRange(0, ItemsSource2);
                     }
                 }
 
                 ItemsSource = items;
-                // When ItemsSource already was this list, assigning the same reference raises no
-                // change callback, so the headers are filled here if they are still empty.
-                if (mPartHeaders.ItemsSource == null)
+                // The headers are filled here if they are still empty.
+                if (mPartHeaders != null && mPartHeaders.ItemsSource == null)
                     EnsureHeaders();
-                mPartHeaders.SelectionChanged += PartHeaders_SelectionChanged;
+                if (mPartHeaders != null)
+                    mPartHeaders.SelectionChanged += PartHeaders_SelectionChanged;
             }
             EnsureVisualState();
         }
