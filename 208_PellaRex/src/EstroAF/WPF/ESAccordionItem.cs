@@ -128,6 +128,12 @@ namespace Pellarex.EstroAF.WPF
             {
                 element.Accordion?.RegisterContent(element);
             }
+            else if (newValue == true && element.IsLoaded && element.Accordion != null
+                && ESAccordionElement.GetRunBindingActionRoutineOnFirstShow(element))
+            {
+                ESAccordionElement.SetRunBindingActionRoutineOnFirstShow(element, false);
+                element.Accordion.RunBindingActionRoutine(element);
+            }
         }
         #endregion
 
