@@ -181,7 +181,7 @@ namespace Pellarex.EstroAF.WPF
 
                 mContainerSettings = mBehaviour.GetContainerSettings();
                 // CanExecute changes are tracked only when a command was returned. Unloading
-                // detaches the handler until the template is applied again.
+                // detaches the handler until the control is loaded again.
                 mCommand = mBehaviour.RegisterAction(Action);
                 if (mCommand != null)
                 {
@@ -206,6 +206,24 @@ namespace Pellarex.EstroAF.WPF
             if (mCommand != null)
             {
                 mCommand.CanExecuteChanged -= command_CanExecuteChanged;
+            }
+
+            this.Loaded -= ESAction_Loaded;
+            this.Loaded += ESAction_Loaded;
+        }
+
+        private void ESAction_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.Loaded -= ESAction_Loaded;
+
+            if (mCommand != null)
+            {
+                mCommand.CanExecuteChanged -= command_CanExecuteChanged;
+                mCommand.CanExecuteChanged += command_CanExecuteChanged;
+
+                this.Unloaded -= ESAction_Unloaded;
+                this.Unloaded += ESAction_Unloaded;
+                command_CanExecuteChanged(this, EventArgs.Empty);
             }
         }
 
@@ -325,6 +343,7 @@ namespace Pellarex.EstroAF.WPF
             // Leaving sets the arrow cursor. EnsureVisualState later restores the captured default
             // cursor.
             this.Cursor = Cursors.Arrow;
+            mMouseDownOccurred = false;
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
@@ -459,6 +478,7 @@ namespace Pellarex.EstroAF.WPF
         protected virtual void Dispose()
         {
             this.Unloaded -= ESAction_Unloaded;
+            this.Loaded -= ESAction_Loaded;
 
             if (mCommand != null)
             {
