@@ -326,6 +326,8 @@ namespace Pellarex.EstroAF.WPF
                     ewh.WaitOne();
                     return;
                 }
+
+                this.RaiseBrowserFilter(e);
             }
             else
             {
