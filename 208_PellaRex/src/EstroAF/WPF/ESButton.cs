@@ -361,7 +361,7 @@ namespace Pellarex.EstroAF.WPF
         private static object OnIsCheckedPropertyCoerce(DependencyObject d, object value)
         {
             ESButton item = d as ESButton;
-            return (bool)value && item.IsToggleable;
+            return value != null && (bool)value && item.IsToggleable;
         }
 
         #endregion Override
@@ -778,8 +778,7 @@ namespace Pellarex.EstroAF.WPF
 
         /// <summary>
         /// Focusable is coerced to false before the base handler runs, so a click does not move
-        /// focus to the button. The flag is reset in finally, but the coerced value stays until
-        /// Focusable is coerced again.
+        /// focus to the button. The flag is reset in finally, and Focusable is coerced again there.
         /// </summary>
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
@@ -787,12 +786,13 @@ namespace Pellarex.EstroAF.WPF
             {
                 mCanGetFocus = false;
                 CoerceValue(ESButton.FocusableProperty);
+                base.OnMouseLeftButtonDown(e);
             }
             finally
             {
                 mCanGetFocus = true;
+                CoerceValue(ESButton.FocusableProperty);
             }
-            base.OnMouseLeftButtonDown(e);
         }
 
         protected override void OnMouseEnter(MouseEventArgs e)
