@@ -351,6 +351,9 @@ namespace Pellarex.EstroAF.WPF
         #region Alignment
         private void ESCheckBox_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            INotifyPropertyChanged oldItem = e.OldValue as INotifyPropertyChanged;
+            if (oldItem != null)
+                oldItem.PropertyChanged -= notifyPropChanged_PropertyChanged;
             // The handlers stay detached when the new DataContext is not a CheckItem.
             Checked -= OnCheckedChanged;
             Unchecked -= OnCheckedChanged;
@@ -522,7 +525,8 @@ namespace Pellarex.EstroAF.WPF
 				}
 				else
 				{
-					DataValue = !DataValue;
+					if (e.Key == Key.Space)
+						DataValue = !DataValue;
 				}
 				// Base handling still runs below, but it receives the event already handled.
 				e.Handled = true;
@@ -939,6 +943,9 @@ namespace Pellarex.EstroAF.WPF
             Checked -= OnCheckedChanged;
             Unchecked -= OnCheckedChanged;
             DataContextChanged -= ESCheckBox_DataContextChanged;
+            INotifyPropertyChanged currentItem = DataContext as INotifyPropertyChanged;
+            if (currentItem != null)
+                currentItem.PropertyChanged -= notifyPropChanged_PropertyChanged;
             BindingOperations.ClearAllBindings(this);
 			WpfUtility.VisualTreeRemoveAllEventHandlers(this);
 			IDisposable disposable = mBehaviour;
