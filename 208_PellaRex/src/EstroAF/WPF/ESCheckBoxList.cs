@@ -445,7 +445,10 @@ namespace Pellarex.EstroAF.WPF
             // finds IsBrowsing unchanged, and its setter returns without recursing further.
             if (((IDeniedAspectHandle)this).IsDenied)
             {
-                mPartPanel.Opacity = 0.4;
+                if (mPartPanel != null)
+                {
+                    mPartPanel.Opacity = 0.4;
+                }
                 IsBrowsing = true;
             }
 
@@ -748,7 +751,7 @@ namespace Pellarex.EstroAF.WPF
                 ctrl.EnsureControlDescriptor();
             }
 
-            if (e.NewValue == null && e.OldValue != null)
+            if (e.OldValue != null)
             {
                 (e.OldValue as ControlDescriptor).PropertyChanged -= ctrl.ESCheckBoxList_ControlDescriptor_PropertyChanged;
 
@@ -962,7 +965,8 @@ namespace Pellarex.EstroAF.WPF
 
         private bool CanMoveFocus(FocusNavigationDirection direction)
         {
-            DependencyObject predictFocus = (Keyboard.FocusedElement as ESCheckBox).PredictFocus(direction);
+            UIElement focused = Keyboard.FocusedElement as UIElement;
+            DependencyObject predictFocus = focused != null ? focused.PredictFocus(direction) : null;
             return (predictFocus is ESCheckBox);
         }
 
