@@ -1420,6 +1420,8 @@ namespace Pellarex.EstroAF.WPF
 
                 }), new Action<Exception>(delegate(Exception ex)
                 {
+                    behaviour.HideWindowBusyIndicator();
+                    mIsValidationInProgress = false;
 
                     ExceptionHandler(ex);
 
@@ -2243,6 +2245,8 @@ namespace Pellarex.EstroAF.WPF
                 mPartMainContainer.ColumnDefinitions[1].Width = new GridLength(1 - perc, GridUnitType.Star);
                 if (1 - perc == 0)
                     mPartMainContainer.ColumnDefinitions[1].MaxWidth = 0;
+                else
+                    mPartMainContainer.ColumnDefinitions[1].ClearValue(ColumnDefinition.MaxWidthProperty);
             }
         }
 
