@@ -713,7 +713,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
-            if (e.Handled)
+            if (!e.Handled)
             {
                 bool ControlKey = (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
                 bool AltKey = (Keyboard.Modifiers & ModifierKeys.Alt) == ModifierKeys.Alt;
