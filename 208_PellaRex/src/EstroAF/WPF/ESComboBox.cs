@@ -1345,7 +1345,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     index = (this.DataContext as EnumCollection<ComboItem>).ContainsValue(0);
                 }
-                else
+                else if (this.ItemsSource is EnumCollection<ComboItem>)
                 {
                     index = (this.ItemsSource as EnumCollection<ComboItem>).ContainsValue(0);
                 }
@@ -1904,10 +1904,11 @@ namespace Pellarex.EstroAF.WPF
                 combo.EnsureControlDescriptor();
             }
 
-            if (e.NewValue == null && e.OldValue != null)
+            if (e.OldValue != null)
             {
-                // When the descriptor is removed, the handlers attached in EnsureControlDescriptor
-                // are detached. The design-mode guard matches the one used when attaching.
+                // When the descriptor is replaced or removed, the handlers attached to the old one
+                // in EnsureControlDescriptor are detached. The design-mode guard matches the one
+                // used when attaching.
                 var dec = e.OldValue as ControlDescriptor;
                 dec.PropertyChanged -= combo.ESComboBox_ControlDescriptor_PropertyChanged;
                 var ecd = e.OldValue as EnumControlDescriptorBase<ComboItem>;
@@ -1969,11 +1970,14 @@ namespace Pellarex.EstroAF.WPF
                 }
 
                 // These handlers are detached in OnControlDescriptorChanged when the descriptor is
-                // removed, and again in Dispose.
+                // replaced or removed, and again in Dispose.
+                this.ControlDescriptor.PropertyChanged -= ESComboBox_ControlDescriptor_PropertyChanged;
                 this.ControlDescriptor.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ESComboBox_ControlDescriptor_PropertyChanged);
                 var ecd = this.ControlDescriptor as EnumControlDescriptorBase<ComboItem>;
                 if (ecd != null && !WpfUtility.IsDesignMode(this))
                 {
+                    ecd.ReadonlyValues.ListChanged -= Hidden_Readonly_ListChanged;
+                    ecd.HiddenValues.ListChanged -= Hidden_Readonly_ListChanged;
                     ecd.ReadonlyValues.ListChanged += new EventHandler<ListChangedEventArg<string>>(Hidden_Readonly_ListChanged);
                     ecd.HiddenValues.ListChanged += new EventHandler<ListChangedEventArg<string>>(Hidden_Readonly_ListChanged);
                     EnsureHiddenValues();
@@ -2260,7 +2264,7 @@ namespace Pellarex.EstroAF.WPF
             else if (collection != null && (Keyboard.Modifiers == ModifierKeys.None) && ((e.Key >= Key.A && e.Key <= Key.Z) || (e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)))
             {
                 // Only visible items take part in first-character matching.
-                var items = collection.Where(a => (a.IsVisible)).Select(b => new { FirstChar = Convert.ToString(b.Text[0]), Item = b }).ToList();
+                var items = collection.Where(a => (a.IsVisible)).Select(b => new { FirstChar = string.IsNullOrEmpty(b.Text) ? string.Empty : Convert.ToString(b.Text[0]), Item = b }).ToList();
                 KeyConverter converter = new KeyConverter();
                 string keyChar = (string)converter.ConvertTo(e.Key, typeof(string));
                 // Number-pad keys convert to names such as NumPad7, so dropping the prefix leaves
@@ -2409,6 +2413,7 @@ namespace Pellarex.EstroAF.WPF
                 if (mIsDataBindingInitialized != value)
                 {
                     mIsDataBindingInitialized = value;
+                    OnIsDataBindingInitializedChanged();
                 }
             }
         }
@@ -2549,7 +2554,7 @@ namespace Pellarex.EstroAF.WPF
 
                             if (ReadonlyValues != null && ReadonlyValues.Contains(item.Id))
                             {
-                                ((IEnumItem)item).Set("IsVisible", false);
+                                ((IEnumItem)item).Set("IsReadOnly", true);
                             }
 
                             if (!item.IsVisible)
