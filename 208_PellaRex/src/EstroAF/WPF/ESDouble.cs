@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.WPF
         {
             get
             {
-                return (float)GetValue(DataValueProperty);
+                return Convert.ToSingle(GetValue(DataValueProperty));
             }
             set
             {
