@@ -565,6 +565,7 @@ namespace Pellarex.EstroAF.WPF
 				mOverrideIsReadOnly = value;
 				if (value != mIsReadOnly)
 					mIsReadOnly = value;
+				EnsureIsReadOnly();
 				EnsureVisualState();
 			}
 		}
