@@ -109,6 +109,9 @@ namespace Pellarex.EstroAF.WPF
                     mCommand.CanExecuteChanged += command_CanExecuteChanged;
                     // The handler detaches from CanExecuteChanged and then unsubscribes itself.
                     Unloaded += ESHyperlink_Unloaded;
+                    // Loading again reattaches both handlers.
+                    Loaded -= ESHyperlink_Loaded;
+                    Loaded += ESHyperlink_Loaded;
                 }
 
                 if (null != mPartHyperlink)
@@ -118,6 +121,18 @@ namespace Pellarex.EstroAF.WPF
             }
 
             EnsureLinkText();
+        }
+
+        private void ESHyperlink_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (null != mCommand)
+            {
+                mCommand.CanExecuteChanged -= command_CanExecuteChanged;
+                mCommand.CanExecuteChanged += command_CanExecuteChanged;
+                Unloaded -= ESHyperlink_Unloaded;
+                Unloaded += ESHyperlink_Unloaded;
+                command_CanExecuteChanged(this, EventArgs.Empty);
+            }
         }
 
         private void ESHyperlink_Unloaded(object sender, RoutedEventArgs e)
@@ -214,6 +229,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         mCommand.CanExecuteChanged -= command_CanExecuteChanged;
                     }
+                    Loaded -= ESHyperlink_Loaded;
                     if (null != mPartHyperlink)
                     {
                         mPartHyperlink.Click -= PartHyperlink_Click;
