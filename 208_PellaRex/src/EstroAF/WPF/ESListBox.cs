@@ -660,7 +660,9 @@ namespace Pellarex.EstroAF.WPF
             {
                 ItemContainerGenerator.StatusChanged -= ItemContainerGenerator_StatusChanged;
                 // al termine della generazione di tutti i sottocontenitori mette il focus sull'ultimo
-                (ItemContainerGenerator.ContainerFromIndex(Items.Count - 1) as ListBoxItem).IsSelected = true;
+                var lLastContainer = ItemContainerGenerator.ContainerFromIndex(Items.Count - 1) as ListBoxItem;
+                if (lLastContainer != null)
+                    lLastContainer.IsSelected = true;
             }
         }
 
@@ -882,6 +884,7 @@ namespace Pellarex.EstroAF.WPF
             // contenuto dall'elenco e permette la selezione dell'elemento o la sua visibilità
             mIsSelectedPropertyInfo = null;
             mIsVisiblePropertyInfo = null;
+            mIsCheckedPropertyInfo = null;
             var ds = ItemsSource as IList;
             if (ds != null)
             {
