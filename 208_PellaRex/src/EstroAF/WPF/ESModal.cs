@@ -1439,9 +1439,9 @@ namespace Pellarex.EstroAF.WPF
             if (this.ModalValidation)
             {
                 // With ModalValidation, typed keys are rejected so the value can only come from
-                // the dialog. F4, any key pressed with modifiers, navigation keys, and keys on a
-                // read-only or disabled control still pass.
-                if (e.Key != Key.F4 && Keyboard.Modifiers == 0)
+                // the dialog. F4, Shift itself, any key pressed with modifiers other than Shift,
+                // navigation keys, and keys on a read-only or disabled control still pass.
+                if (e.Key != Key.F4 && e.Key != Key.LeftShift && e.Key != Key.RightShift && (Keyboard.Modifiers & ~ModifierKeys.Shift) == 0)
                 {
                     if (IsReadOnly || !IsEnabled || WpfUtility.ListNavigationKeys.Contains(e.Key))
                     {
