@@ -439,12 +439,14 @@ namespace Pellarex.EstroAF.WPF
                 EnsureContextMenu(mNegativeList, NegativeContextMenu);
                 EnsureContextMenu(mErrorList, ErrorContextMenu);
 
-                // Start state: the positive section is selected and only its list is visible. This
-                // matches IsSelected = true on its DynamicInfo.
-                mPositiveItem.IsSelected = true;
-                mPositiveList.Visibility = Visibility.Visible;
-                mNegativeList.Visibility = Visibility.Collapsed;
-                mErrorList.Visibility = Visibility.Collapsed;
+                // Start state: the positive section is selected and only its list is visible, unless
+                // the descriptor shows only the negative result. This matches IsSelected on the
+                // DynamicInfo objects.
+                var negativeOnly = ControlDescriptor != null && ControlDescriptor.ShowNegativeResult && !ControlDescriptor.ShowPositiveResult;
+                if (negativeOnly) { mNegativeItem.IsSelected = true; } else { mPositiveItem.IsSelected = true; }
+                mPositiveList.Visibility = negativeOnly ? Visibility.Collapsed : Visibility.Visible;
+                mNegativeList.Visibility = negativeOnly ? Visibility.Visible : Visibility.Collapsed;
+                mErrorList.Visibility = negativeOnly ? Visibility.Visible : Visibility.Collapsed;
 
                 // SelectionChanged is a bubbling routed event, so row selections inside the three
                 // list views also reach this handler. HeaderSelectionChanged reacts only when the
@@ -664,6 +666,7 @@ namespace Pellarex.EstroAF.WPF
             (mPositiveItem as IDisposable).Dispose();
             (mNegativeItem as IDisposable).Dispose();
 
+            mainAccordion.ItemsSource = null;
             mainAccordion.Items.Remove(mPositiveItem);
             mainAccordion.Items.Remove(mNegativeItem);
 
