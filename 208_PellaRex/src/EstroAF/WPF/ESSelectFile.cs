@@ -143,7 +143,8 @@ namespace Pellarex.EstroAF.WPF
                 e.Handled = true;
                 return;
             }
-            else if (e.Key == Key.Delete &&
+            else if (false == IsReadOnly &&
+                e.Key == Key.Delete &&
                 Keyboard.Modifiers == ModifierKeys.None)
             {
                 SetCurrentValue(DataValueProperty, null);
