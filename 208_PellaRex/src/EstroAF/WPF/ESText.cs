@@ -165,7 +165,8 @@ namespace Pellarex.EstroAF.WPF
             // With an active mask, Space goes through the behaviour so the mask rules place it,
             // and the raw space is not inserted. There is no return here, so the grid checks below
             // still run.
-            if (mBehaviour != null && e.Key == Key.Space && mBehaviour.UseMask && !string.IsNullOrEmpty(mBehaviour.UserMask))
+            if (mBehaviour != null && e.Key == Key.Space && mBehaviour.UseMask && !string.IsNullOrEmpty(mBehaviour.UserMask)
+                && !(this.Hosted && this.HostParent is ESGrid && this.mCheckOnPreviewKeyDownForHosted && Keyboard.Modifiers == ModifierKeys.None))
             {
                 this.mBehaviour.ReactToKey(' ', this.SelectionStart, this.SelectionLength, this.Text);
                 e.Handled = true;
