@@ -593,9 +593,9 @@ namespace Pellarex.EstroAF.WPF
                             // at least one root must have non-empty Text.
                             widthCodeColumn = Math.Max(150, ((3 * levels) + nodes.Where((a) => !string.IsNullOrEmpty(a.Text)).Max((a) => { return a.Text.Trim().Length; })) * charWidth * 0.75);
                             // Example: longest root description 30 chars at char width 8 gives (1
-                            // + 30) * 8 = 248. At least one root must have a non-empty
-                            // Description, or Max throws.
-                            widthDescriptionColumn = Math.Max(150, (1 + nodes.Where((a) => !string.IsNullOrEmpty(a.Description)).Max((a) => { return a.Description.Length; })) * charWidth);
+                            // + 30) * 8 = 248. With no root Description the length counts
+                            // as 0.
+                            widthDescriptionColumn = Math.Max(150, (1 + nodes.Where((a) => !string.IsNullOrEmpty(a.Description)).Select((a) => { return a.Description.Length; }).DefaultIfEmpty(0).Max()) * charWidth);
                         }
 
                         // Columns must be set, and the WithColumns template chosen, before
