@@ -28,10 +28,10 @@ namespace Pellarex.EstroAF.WPF
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsValid()
         {
-            // With a control descriptor, both bounds must be exactly zero.
+            // With a control descriptor, both bounds must be zero or left at their default range.
             if (!String.IsNullOrWhiteSpace(ControlDescriptorName))
             {
-                if (MinValue != 0.0M || MaxValue != 0.0M)
+                if ((MinValue != 0.0M && MinValue != long.MinValue) || (MaxValue != 0.0M && MaxValue != long.MaxValue))
                 {
                     throw new Exception(new TextItem("Nella definizione della colonna '{0}' l'attributo ControlDescriptor è valorizzato con '{1}', pertanto non è possibile usare gli attributi IsReadOnly, MinValue e MaxValue", -1, new string[] { Property, ControlDescriptorName }).Text);
                 }
