@@ -152,7 +152,7 @@ namespace Pellarex.EstroAF.WPF
                 else
                     str = value;
                 if (str != mFormatInfoName)
-                    mFormatInfoName = value;
+                    mFormatInfoName = str;
             }
         }
 
@@ -430,7 +430,7 @@ namespace Pellarex.EstroAF.WPF
             var text = SafeClipboard.GetText();
             var actualText = string.Empty;
             if (this.SelectedText.Length > 0)
-                actualText = this.Text.Replace(this.SelectedText, text);
+                actualText = this.Text.Remove(this.SelectionStart, this.SelectionLength).Insert(this.SelectionStart, text);
             else
                 actualText = this.Text.Insert(this.CaretIndex, text);
             if (string.IsNullOrEmpty(actualText))
