@@ -797,6 +797,11 @@ namespace Pellarex.EstroAF.WPF
             var ctl = (TextboxBase)d;
             if (controlDescriptor != null && ctl.mIsDataBindingInitialized)
             {
+                var oldDescriptor = e.OldValue as ControlDescriptor;
+                if (oldDescriptor != null)
+                {
+                    oldDescriptor.PropertyChanged -= ctl.TextboxBase_ControlDescriptor_PropertyChanged;
+                }
                 ctl.EnsureControlDescriptor();
             }
             else
