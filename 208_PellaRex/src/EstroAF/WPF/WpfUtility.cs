@@ -57,6 +57,7 @@ namespace Pellarex.EstroAF.WPF
            {
               BitmapImage bmpFrame = new BitmapImage();
               bmpFrame.BeginInit();
+              bmpFrame.CacheOption = BitmapCacheOption.OnLoad;
               bmpFrame.StreamSource = sri.Stream;
               bmpFrame.EndInit();
 
@@ -209,7 +210,7 @@ namespace Pellarex.EstroAF.WPF
                     return result;
             }
 
-            return result;
+            return null;
         }
 
 
@@ -501,7 +502,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             return hcc.Content as T;
                         }
-                        else
+                        else if (hcc.Content is DependencyObject)
                         {
                             foundInContent = FindLogicalChild<T>(hcc.Content as DependencyObject, checkFunc);
                             if (foundInContent != null)
