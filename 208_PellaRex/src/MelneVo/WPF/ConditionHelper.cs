@@ -126,7 +126,7 @@ namespace Pellarex.EstroAF.WPF
                     var columnIndex = 0;
                     var item = generator.ContainerFromIndex(0) as ListViewItem;
 
-                    var listview = ItemsControl.GetItemsOwner(item) as IListBinding;
+                    var listview = ItemsControl.ItemsControlFromItemContainer(item) as IListBinding;
                     if (listview != null)
                     {
                         var conditions = listview.CurrentFormatConditions;
