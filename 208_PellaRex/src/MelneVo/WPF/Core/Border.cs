@@ -252,6 +252,16 @@ namespace Pellarex.EstroAF.WPF.Core
                     if (mMessageLayer == null)
                     {
                         CreateMessageLayer();
+
+                        if (mMessageLayer == null)
+                        {
+                            if (mParentWindow != null)
+                            {
+                                mParentWindow.LocationChanged -= ParentWindow_LocationChanged;
+                                mParentWindow.SizeChanged -= ParentWindow_SizeChanged;
+                            }
+                            return;
+                        }
                     }
                     else
                     {
