@@ -61,6 +61,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 EventHandler handler = CanExecuteChanged;
                 newCommand.CanExecuteChanged += handler;
+                CanExecuteChanged(this, EventArgs.Empty);
             }
         }
 
