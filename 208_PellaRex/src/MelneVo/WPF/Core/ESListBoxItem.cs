@@ -300,9 +300,13 @@ namespace Pellarex.EstroAF.WPF.Core {
             if (ino != null) {
                 ino.PropertyChanged -= this.item_PropertyChanged;
             }
-            ino = e.NewValue as INotifyPropertyChanged;
-            if (ino != null) {
-                ino.PropertyChanged += item_PropertyChanged;
+            this.EnsureDataContext();
+            if (this.mPartCheckbox != null && Owner != null && Owner.IsCheckedPropertyInfo != null && e.NewValue != null) {
+                this.mPartCheckbox.Checked -= mPartCheckbox_CheckedOrUnchecked;
+                this.mPartCheckbox.Unchecked -= mPartCheckbox_CheckedOrUnchecked;
+                this.mPartCheckbox.IsChecked = (bool)Owner.IsCheckedPropertyInfo.GetValue(e.NewValue);
+                this.mPartCheckbox.Checked += mPartCheckbox_CheckedOrUnchecked;
+                this.mPartCheckbox.Unchecked += mPartCheckbox_CheckedOrUnchecked;
             }
         }
 
