@@ -88,7 +88,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // The timer is stopped before the text is replaced and started again
                     // afterwards, so an external value is also normalised by CheckInput 800 ms
                     // later.
-                    o.mInputTimer.Stop();
+                    o.mInputTimer?.Stop();
                     if (e.NewValue != null && o.Definition is TimeDefinition def)
                     {
                         // A time value must arrive as a boxed int here, because the cast unboxes
@@ -100,7 +100,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         o.Text = Convert.ToString(e.NewValue);
                     }
-                    o.mInputTimer.Start();
+                    o.mInputTimer?.Start();
                 }
             }
         }
@@ -308,6 +308,10 @@ namespace Pellarex.EstroAF.WPF.Core
                     case Key.RightShift:
                     case Key.LeftCtrl:
                     case Key.RightCtrl:
+                    case Key.Tab:
+                    case Key.Enter:
+                    case Key.Up:
+                    case Key.Down:
                         break;
 
                     case Key.Back:
@@ -319,6 +323,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     // Plain V is swallowed. Ctrl+V pastes and schedules a check of the pasted
                     // text.
                     case Key.V:
+                    case Key.X:
+                    case Key.Z:
                         if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
                         {
                             mInputTimer.Stop();
@@ -331,6 +337,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         break;
 
                     case Key.C:
+                    case Key.A:
                         if ((Keyboard.Modifiers & ModifierKeys.Control) != ModifierKeys.Control)
                         {
                             e.Handled = true;
@@ -491,11 +498,11 @@ namespace Pellarex.EstroAF.WPF.Core
                                         char[] ch = Text.ToCharArray();
                                         int tmp = CaretIndex;
                                         // When the caret is at the end of a shorter fraction, the
-                                        // last character is replaced instead of indexing past the
+                                        // digit is appended instead of indexing past the
                                         // array.
                                         if (CaretIndex == ch.Length)
                                         {
-                                            ch[ch.Length - 1] = key[0];
+                                            ch = (Text + key[0]).ToCharArray();
                                         }
                                         else
                                         {
@@ -579,6 +586,10 @@ namespace Pellarex.EstroAF.WPF.Core
             }
 
             string mask = GetMask(formattedText);
+            if (Definition.FormatInfo != null && Definition.FormatInfo.NumberDecimalSeparator == ".")
+            {
+                formattedText = formattedText.Replace(',', '.');
+            }
             mtpText = new MaskedTextProvider(mask, true);
             // Unfilled mask positions display as '0', so ToDisplayString pads missing digits with
             // zeros.
