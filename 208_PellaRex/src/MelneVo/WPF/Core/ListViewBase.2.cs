@@ -202,7 +202,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // Filters show only for a control that is not hosted, not in a card or active
                     // card, and whose filter bar is enabled. Operators show only with the filters
                     // and when the panel was last left open.
-                    FilterOptions.ShowFilters = (!IsHosted() && !mContainerSettings.IsCardOrActiveCard && EnabledFilterBar) ? true : false;
+                    FilterOptions.ShowFilters = (!IsHosted() && !(mContainerSettings?.IsCardOrActiveCard ?? false) && EnabledFilterBar) ? true : false;
                     FilterOptions.ShowFilterOperators = FilterOptions.ShowFilters && mIsFilterOperatorPanelVisibile ? true : false;
                     // The state is pushed explicitly here. The assignments above happen before the
                     // PropertyChanged subscription, so they do not reach the handler.
