@@ -704,7 +704,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 if (gv.Columns.FirstOrDefault(a => ((IBindingColumn)a).Definition.GetType() == typeof(SelectDefinition)) != null)
                                 {
                                     IList nl = null;
-                                    if (this.DataContext != null && string.IsNullOrEmpty(iThis.PropertyPath))
+                                    if (this.DataContext != null && !string.IsNullOrEmpty(iThis.PropertyPath))
                                     {
                                         nl = ReflectionHelper.EvaluatePropertyPath<IList>(this.DataContext, iThis.PropertyPath, -1, false);
                                     }
