@@ -274,6 +274,13 @@ namespace Pellarex.EstroAF.WPF.Core
                 errorPanel.MaxWidth = double.PositiveInfinity;
                 errorPanel.MaxHeight = DEFAULT_HEIGHT;
 
+                if (errorPanelSize == new Size(mImposedWidth, 60))
+                {
+                    // Already reduced and still no fit: keep the panel below the field.
+                    transform.Y = AdornedElement.RenderSize.Height;
+                    return transform;
+                }
+
                 return PlaceMessagePanelCore(pointRespectWindow, baseElement, errorPanel, new Size(mImposedWidth, 60));
             }
 
