@@ -218,7 +218,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 if (child != mExpandCollapseButton)
                 {
                     child.Measure(availableSize);
-                    allWidth += child.DesiredSize.Width;
+                    allWidth = Math.Max(allWidth, child.DesiredSize.Width);
                     allHeight += child.DesiredSize.Height;
                 }
             }
