@@ -214,7 +214,14 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 // The template is the name scope, so storyboard targets resolve to elements named
                 // in it. Passing true keeps the storyboard controllable.
-                mTransition.Begin(this, this.Template, true);
+                if (mTransition != null)
+                {
+                    mTransition.Begin(this, this.Template, true);
+                }
+                else
+                {
+                    mPreviousContentPresenter.Content = null;
+                }
             }
         }
 
