@@ -8,6 +8,7 @@ using Pellarex.EstroAF.ControlBehaviours;
 using System.Windows.Shapes;
 using System.Threading;
 using System.Windows.Media.Animation;
+using System.Collections.Specialized;
 
 namespace Pellarex.EstroAF.WPF.Core
 {
@@ -174,6 +175,12 @@ namespace Pellarex.EstroAF.WPF.Core
 					}
 				}
 			}
+		}
+
+		protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+		{
+			base.OnItemsChanged(e);
+			EnsureHasItems();
 		}
 
 		protected override void OnExpanded(RoutedEventArgs e)
