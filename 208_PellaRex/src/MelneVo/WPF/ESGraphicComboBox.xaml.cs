@@ -2070,7 +2070,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                         if (ReadonlyValues != null && ReadonlyValues.Contains(item.Id))
                         {
-                            ((IEnumItem)item).Set("IsVisible", false);
+                            ((IEnumItem)item).Set("IsReadOnly", true);
                         }
                         if (item.IsVisible == false)
                         {
