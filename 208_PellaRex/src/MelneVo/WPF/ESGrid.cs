@@ -960,7 +960,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private void Table_RowChanged(object sender, DataRowChangeEventArgs e)
         {
-            if (e.Action == DataRowAction.Add)
+            if (e.Action == DataRowAction.Add && !mCommitingNew)
             {
                 // Per DataTable !
                 DispatcherExt.SafeInvoke(Dispatcher,new Action(
