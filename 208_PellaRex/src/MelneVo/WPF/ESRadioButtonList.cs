@@ -855,7 +855,8 @@ namespace Pellarex.EstroAF.WPF
             else
             {
                 // set error color
-                mPartHeaderBackground.Fill = ControlTheme.ThemedResources.ControlErrorBrush;
+                if (mPartHeaderBackground != null)
+                    mPartHeaderBackground.Fill = ControlTheme.ThemedResources.ControlErrorBrush;
             }
         }
 
