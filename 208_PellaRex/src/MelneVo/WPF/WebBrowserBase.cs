@@ -92,6 +92,12 @@ namespace Pellarex.EstroAF.WPF
             // Unsubscribed first so this setup runs once per control.
             mPartWebBrowser.CoreWebView2InitializationCompleted -= WebBrowser_CoreWebView2InitializationCompleted;
 
+            // Without a core browser there is nothing to configure.
+            if (e.IsSuccess == false || mPartWebBrowser.CoreWebView2 == null)
+            {
+                return;
+            }
+
             mWebBrowserInitialized = true;
 
             mPartWebBrowser.CoreWebView2.Settings.AreBrowserAcceleratorKeysEnabled = false;
