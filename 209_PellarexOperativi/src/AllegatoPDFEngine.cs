@@ -42,7 +42,7 @@ namespace Pellarex.Operativi
             switch (actionName)
             {
                 case "Ok":
-                    CreaResult();
+                    result = CreaResult();
                     break;
 
                 default:
