@@ -134,8 +134,8 @@ namespace Pellarex.Operativi
         {
             ResultEntity re = new ResultEntity();
             DataDB db = DataDBFactory.DBCreate();
-            // Returns null when no grid has been loaded yet.
-            List<RigaDocumentoDaAutorizzare> righeSelezionate = this.DocumentiSelezionati(db);
+            // DocumentiSelezionati returns null when no grid has been loaded yet; an empty list is used then.
+            List<RigaDocumentoDaAutorizzare> righeSelezionate = this.DocumentiSelezionati(db) ?? new List<RigaDocumentoDaAutorizzare>();
             switch (actionName)
             {
                 case "Refresh":
