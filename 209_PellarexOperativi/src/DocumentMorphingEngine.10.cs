@@ -46,20 +46,16 @@ namespace Pellarex.Operativi
             }
             else if (Entity.IsFatturazione && Entity.AbilitaGestioneDestini)
             {
-                sb.Append("TS.RagioneSociale, Anag.RagioneSociale, ");
+                sb.Append("TS.RagioneSociale, Anag.RagioneSociale ");
             }
             else
             {
-                sb.Append("NrProgressivoRiga, ");
+                sb.Append("NrProgressivoRiga ");
             }
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
-            {
-                // This branch ends without a comma, so one is added only when criteria follow. The
-                // other branches end with a comma, so they need non-empty criteria or the invoice
-                // CASE to close the list.
-                if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy)) { sb.Append(", "); }
-            }
+            // No branch ends with a comma, so one is added only when criteria follow; empty
+            // criteria, allowed for invoices, leave a valid list.
+            if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy)) { sb.Append(", "); }
 
             sb.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
 
@@ -90,17 +86,14 @@ namespace Pellarex.Operativi
             }
             else if (Entity.IsFatturazione && Entity.AbilitaGestioneDestini)
             {
-                sb.Append("TS.RagioneSociale, Anag.RagioneSociale, ");
+                sb.Append("TS.RagioneSociale, Anag.RagioneSociale ");
             }
             else
             {
-                sb.Append("NrProgressivoRiga, ");
+                sb.Append("NrProgressivoRiga ");
             }
 
-            if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineFrutta)
-            {
-                if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy)) { sb.Append(", "); }
-            }
+            if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy)) { sb.Append(", "); }
 
             // No format argument is passed here, so the criteria text must contain no braces; a
             // {0} would raise FormatException.
@@ -136,10 +129,14 @@ namespace Pellarex.Operativi
 
                           "CAST(DENSE_RANK() OVER (ORDER BY ");
 
-                sb.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
+                if (!string.IsNullOrWhiteSpace(criteriRotturaGroupBy))
+                {
+                    sb.AppendFormat(criteriRotturaGroupBy, Entity.TabellaSelezioni);
+                    sb.Append(", ");
+                }
                 // NrProgressivoRiga and the OrdinamentoRottura keys are part of the rank, so
                 // merged lines never span two target documents.
-                sb.Append(", NrProgressivoRiga");
+                sb.Append("NrProgressivoRiga");
 
                 if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.ConOrdineLibero)
                 {
