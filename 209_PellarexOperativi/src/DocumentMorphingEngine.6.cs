@@ -205,7 +205,7 @@ namespace Pellarex.Operativi
                         rigaDest.GestitoMatricole || attPrec != r.Attributo || cmsPrec != r.Commessa || sCmsPrec != r.SottoCommessa ||
                         (idDoc == r.IdDocumento && idRiga == r.IdRiga))
                     {
-                        if (!firstRow)
+                        if (!firstRow && listaSorgente.Count > 0)
                         {
                             listaDestinazione.Add(rigaDettaglioDest);
 
