@@ -70,7 +70,7 @@ namespace Pellarex.Operativi
 
             var ProprietaOrigine = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine), proprietaOrigine);
 
-            var ProprietaDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine), proprietaDestinazione);
+            var ProprietaDestinazione = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoDestinazione), proprietaDestinazione);
 
 
 
