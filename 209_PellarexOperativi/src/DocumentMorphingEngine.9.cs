@@ -310,10 +310,10 @@ namespace Pellarex.Operativi
                         {
                             qtaDocumento = (DataTableHelper.GetField<decimal>(dw, "QtaEvadibile")) + qtaDocumento;
 
-                            pesoLordo = DataTableHelper.GetField<decimal>(dw, "PesoLordo") / DataTableHelper.GetField<decimal>(dw, "Qta") * qtaDocumento + pesoLordo;
-                            pesoNetto = DataTableHelper.GetField<decimal>(dw, "PesoNetto") / DataTableHelper.GetField<decimal>(dw, "Qta") * qtaDocumento + pesoNetto;
-                            colli = Convert.ToInt32(DataTableHelper.GetField<int>(dw, "NrColli") / DataTableHelper.GetField<decimal>(dw, "Qta") * qtaDocumento) + colli;
-                            cubaggio = DataTableHelper.GetField<decimal>(dw, "Cubaggio") / DataTableHelper.GetField<decimal>(dw, "Qta") * qtaDocumento + cubaggio;
+                            pesoLordo = DataTableHelper.GetField<decimal>(dw, "PesoLordo") / DataTableHelper.GetField<decimal>(dw, "Qta") * DataTableHelper.GetField<decimal>(dw, "QtaEvadibile") + pesoLordo;
+                            pesoNetto = DataTableHelper.GetField<decimal>(dw, "PesoNetto") / DataTableHelper.GetField<decimal>(dw, "Qta") * DataTableHelper.GetField<decimal>(dw, "QtaEvadibile") + pesoNetto;
+                            colli = Convert.ToInt32(DataTableHelper.GetField<int>(dw, "NrColli") / DataTableHelper.GetField<decimal>(dw, "Qta") * DataTableHelper.GetField<decimal>(dw, "QtaEvadibile")) + colli;
+                            cubaggio = DataTableHelper.GetField<decimal>(dw, "Cubaggio") / DataTableHelper.GetField<decimal>(dw, "Qta") * DataTableHelper.GetField<decimal>(dw, "QtaEvadibile") + cubaggio;
                             QtaDocumentoRicevutoNF = DataTableHelper.GetField<decimal>(dw, "QtaNonFatturata") + QtaDocumentoRicevutoNF;
                         }
                         importoScconto = DataTableHelper.GetField<decimal>(dw, "ImportoScontoRiga") + importoScconto;
