@@ -132,42 +132,42 @@ namespace Pellarex.Operativi
                         // Extra-charge analytic rows are linked by fixed negative LinkIdRiga
                         // values, one per charge kind, instead of a document row id. Each kind is
                         // checked only when its setting enables it.
-                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -5).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
+                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == -5).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
                         {
                             messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseBolliGeneraMovAnaCom)
                     {
-                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -1).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
+                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == -1).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
                         {
                             messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseImballoGeneraMovAnaCom)
                     {
-                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -4).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
+                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == -4).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
                         {
                             messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseIncassoGeneraMovAnaCom)
                     {
-                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -2).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
+                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == -2).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
                         {
                             messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseSpedizioneGeneraMovAnaCom)
                     {
-                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -3).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
+                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == -3).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
                         {
                             messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseVarieGeneraMovAnaCom)
                     {
-                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -6).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
+                        if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == -6).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
                         {
                             messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
