@@ -348,6 +348,7 @@ namespace Pellarex.Operativi
                         if (String.IsNullOrEmpty(tb.Rows[0].GetField<String>("NumeroDocumento")))
                         {
                             mNumeroCompleto = SetProssimoNumero(db);
+                            Entity.SetNumerazioneDocumento(mNumeroCompleto, true, true);
                         }
                     }
                 }
