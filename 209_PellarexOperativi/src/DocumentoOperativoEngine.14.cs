@@ -159,13 +159,14 @@ namespace Pellarex.Operativi
                                 || Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto && !parAzienda.NoCtrlPlafondDdtRicevuti && !parAzienda.NoCtrlPlafondOrdFor)
                             {
                                 decimal TotRigheOrdinateEvase = 0;
-                                // totaleImponibile is declared outside the row loop, so its value
-                                // carries from one row to the next instead of restarting at zero.
+                                // totaleImponibile is declared outside the row loop and restarts
+                                // at zero for each row.
                                 decimal totaleImponibile = 0;
 
                                 // Gift rows (Omaggio) are left out of the linked-order total.
                                 foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => (a.TipoRiga != TipoRigaDocumento.Omaggio)))
                                 {
+                                    totaleImponibile = 0;
                                     foreach (var rigaDettaglioEvasione in Entity.DettaglioEvasione.Where(a => a.IdRiga == riga.IdRiga))
                                     {
                                         if (rigaDettaglioEvasione.IdRigaDocumentoCollegato != 0) // Controllo che ci sia il collegamento riga evasione con documento importato
