@@ -37,13 +37,13 @@ namespace Pellarex.Operativi
                 NrDettaglio = dettaglioRighe.NrDettaglio,
                 GestitoMatricole = righeDocumento.GestitoMatricole,
                 NrDettaglioMovimentazione = dettaglioRighe.NrDettaglioMovimentazione,
-                IdDocumentoCollegato = dettaglioEvasione.IdDocumentoCollegato == 0
+                IdDocumentoCollegato = dettaglioEvasione == null || dettaglioEvasione.IdDocumentoCollegato == 0
                     ? dettaglioRighe.IdDocumentoCollegato
                     : dettaglioEvasione.IdDocumentoCollegato,
-                IdRigaDocumentoCollegato = dettaglioEvasione.IdRigaDocumentoCollegato == 0
+                IdRigaDocumentoCollegato = dettaglioEvasione == null || dettaglioEvasione.IdRigaDocumentoCollegato == 0
                     ? dettaglioRighe.IdRigaDocumentoCollegata
                     : dettaglioEvasione.IdRigaDocumentoCollegato,
-                TipoDocumentoCollegato = dettaglioEvasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.NL
+                TipoDocumentoCollegato = dettaglioEvasione == null || dettaglioEvasione.TipoDocumentoCollegato == Enum.TipologiaDocumento.NL
                     ? dettaglioRighe.TipoDocumentoCollegato
                     : dettaglioEvasione.TipoDocumentoCollegato,
                 State = righeDocumento.State
