@@ -286,10 +286,10 @@ namespace Pellarex.Operativi
 							(((DocumentoVenditaEntity)Entity).IdPNContabileProvvDaCancellare).EntityState = CardEntityState.Deleted;
 						list.Add(engineprimanotacontabileprovv);
 					}
-					else if(Entity.TipoDocumentoProvvisoria == TipologiaDocumento.Resoconto ||
-						Entity.TipoDocumentoProvvisoria == TipologiaDocumento.AggiornamentoListinoAcquisto ||
-						Entity.TipoDocumentoProvvisoria == TipologiaDocumento.RientroImmobilizzazioni ||
-						Entity.TipoDocumentoProvvisoria == TipologiaDocumento.UscitaImmobilizzazioni ||
+					else if(Entity.TipoDocumento == TipologiaDocumento.Resoconto ||
+						Entity.TipoDocumento == TipologiaDocumento.AggiornamentoListinoAcquisto ||
+						Entity.TipoDocumento == TipologiaDocumento.RientroImmobilizzazioni ||
+						Entity.TipoDocumento == TipologiaDocumento.UscitaImmobilizzazioni ||
 						Entity.TipoDocumento == TipologiaDocumento.AssistenzaTecnica)
 					{
 						if(Entity.IdPrimaNota > 0)
