@@ -273,6 +273,7 @@ namespace Pellarex.Operativi
                 // and the new selection is not stored on the entity.
                 result.MessageList.Add(new MessageItem("Non è stato trovato nessun documento per i filtri di ricerca impostati", -1, MessageType.Warning));
                 result.Data.Add("CurrentState", "Filtri");
+                Entity.SelezioneDocumenti = null;
             }
             else
             {
