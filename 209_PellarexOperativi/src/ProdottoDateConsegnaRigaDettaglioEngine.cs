@@ -54,10 +54,13 @@ namespace Pellarex.Operativi
 
             var datatable = this.CreateTempTableSP<RigaDettaglioDateConsegna>("RigheDettaglio", "PASProdottoDateConsegna", parameters, "DataConsegna");
 
-            // Product and description are read again by key, so param must carry both "prodotto"
-            // and "descrizione" as strings.
-            this.Entity.Prodotto = (string)param.Parameters["prodotto"].Value;
-            this.Entity.Descrizione = (string)param.Parameters["descrizione"].Value;
+            // Product and description are read again by key, so a non-null param must carry both
+            // "prodotto" and "descrizione" as strings.
+            if (param != null)
+            {
+                this.Entity.Prodotto = (string)param.Parameters["prodotto"].Value;
+                this.Entity.Descrizione = (string)param.Parameters["descrizione"].Value;
+            }
             this.Entity.RigheDettaglio = datatable;
             return this.mEntity;
         }
