@@ -183,11 +183,11 @@ namespace Pellarex.Operativi
                 sb.Append("INNER JOIN ATTDocTeste ON DE.IdDoc = ATTDocTeste.IdDoc ");
                 sb.Append("INNER JOIN ATTDocRighe ON ATTDocTeste.IdDoc = ATTDocRighe.IdDoc AND DE.IdRiga = ATTDocRighe.IdRiga ");
 
-                // For active documents the counterpart comes from the row's IdAnagraficaFornitore,
-                // looked up in CRMAnagrafiche for customers and STDAnagrafiche otherwise.
+                // For active documents customers come from the header IdAnagrafica; otherwise the
+                // row's IdAnagraficaFornitore is looked up. Both are in STDAnagrafiche.
                 if (this.Entity.TipoAnagrafica == Enum.TipoAnagrafica.Cliente)
                 {
-                    sb.Append("LEFT OUTER JOIN CRMAnagrafiche A ON ATTDocRighe.IdAnagraficaFornitore = A.IdAnagrafica ");
+                    sb.Append("LEFT OUTER JOIN STDAnagrafiche A ON ATTDocTeste.IdAnagrafica = A.IdAnagrafica ");
                 }
                 else
                 {
