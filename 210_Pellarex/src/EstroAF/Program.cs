@@ -173,7 +173,11 @@ public static class Program {
                     if (wTitleValue.ToLower().StartsWith("elauncher |")) {
                         string[] parts = wTitleValue.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
 
-                        entity.Prodotto = parts[1].Trim();
+                        string prodotto = parts[1].Trim();
+                        if (prodotto.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || prodotto == "." || prodotto == "..") {
+                            continue;
+                            }
+                        entity.Prodotto = prodotto;
                         entity.WebSiteUrl = parts[2].Trim();
                         // Keeps only the text before the first space, so "abc def" becomes "abc".
                         if (entity.WebSiteUrl.Contains(" ")) {
