@@ -65,7 +65,7 @@ namespace Pellarex.EstroAF {
                                     }
                                 // Version is the highest step applied, which is 41 in the example
                                 // above.
-                                result.Version = upgradeInfoList.Max(a => a.Version);
+                                result.Version = upgradeInfoList.Select(a => a.Version).DefaultIfEmpty().Max();
                                 return result;
                             }
                         }
