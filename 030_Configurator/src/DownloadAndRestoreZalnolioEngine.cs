@@ -118,7 +118,7 @@ namespace Configurator
                                 BinaryFileEntity mFileDati = HttpClientHelper.Get<BinaryFileEntity>(t.Result);
                                 mFileDati.SaveToDisk(fileName);
 
-                                finish = mFileDati.Part == mFileDati.TotalParts;
+                                finish = mFileDati.Part >= mFileDati.TotalParts;
                                 partNumber++;
                                 ewh.Set();
                             }

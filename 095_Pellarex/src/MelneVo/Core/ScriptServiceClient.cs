@@ -498,8 +498,8 @@ namespace Pellarex.EstroAF.Core
 			proxy.GetTenantBinaryFileEntityAsync(idTenant, fileEntry, filePart, new Action<BinaryFileEntity>(binaryFileEntity =>
 			{
 				binaryFileEntity.SaveToDisk(fullFilePath);
-				// The file is finished only when the delivered part number equals TotalParts.
-				isDownloadCompleted = binaryFileEntity.Part == binaryFileEntity.TotalParts;
+				// The file is finished only when the delivered part number reaches TotalParts.
+				isDownloadCompleted = binaryFileEntity.Part >= binaryFileEntity.TotalParts;
 				isPartReceived = true;
 				ewh.Set();
 			}));

@@ -87,7 +87,7 @@ namespace Pellarex.EstroAF.Proxy
                 // TotalParts is taken from each reply, and bytes are appended in arrival order.
                 // Because the next part is requested only after this one arrives, the array comes
                 // out in part order.
-                if (part == binaryFile.TotalParts)
+                if (part >= binaryFile.TotalParts)
                     { callback(loadedByte.ToArray()); return; }
 
                 LoadAsyncCore(idFile, ++part, innerCallback);
@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF.Proxy
             innerCallback = new Action<BinaryFileEntity?>((binaryFile) =>
             {
                 loadedByte.AddRange(binaryFile!.Bytes!);
-                if (part == binaryFile.TotalParts)
+                if (part >= binaryFile.TotalParts)
                 { callback(loadedByte.ToArray()); return; }
 
                 LoadAsyncCore(document, ++part, loadedByte, innerCallback);
