@@ -43,7 +43,9 @@ namespace Pellarex.EstroAF
         {
             FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             byte[] array = new byte[fs.Length];
-            fs.Read(array, 0, Convert.ToInt32(fs.Length));
+            int offset = 0, read;
+            while (offset < array.Length && (read = fs.Read(array, offset, array.Length - offset)) > 0)
+                offset += read;
             fs.Close();
             return array;
         }
