@@ -376,9 +376,8 @@ namespace Pellarex.EstroAF.WPF.Core
         }
 
         /// <summary>
-        /// Each key pair re-reads only the "Column" variant of the value. A change to
-        /// Script@Description or Script@IsVisible therefore takes effect only if the Column key
-        /// holds a value of the expected type.
+        /// Each key pair re-reads the "Column" variant of the value first and falls back to
+        /// Script@Description or Script@IsVisible, as in initialisation.
         /// </summary>
         bool IWeakEventListener.ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
         {
@@ -394,7 +393,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             var controlDescriptor = mDefinition.ControlDescriptor;
                             if (controlDescriptor != null)
                             {
-                                var isVisibileFormScriptGUI = controlDescriptor.Get("Script@ColumnDescription");
+                                var isVisibileFormScriptGUI = controlDescriptor.Get("Script@ColumnDescription") as string ?? controlDescriptor.Get("Script@Description") as string;
                                 if (isVisibileFormScriptGUI is string)
                                 {
                                     var isVisibileFormScriptGUIString = (string)isVisibileFormScriptGUI;
@@ -420,7 +419,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             if (controlDescriptor != null)
                             {
 
-                                var isVisibileFormScriptGUI = controlDescriptor.Get("Script@ColumnIsVisible");
+                                var isVisibileFormScriptGUI = controlDescriptor.Get("Script@ColumnIsVisible") as bool? ?? controlDescriptor.Get("Script@IsVisible") as bool?;
                                 if (isVisibileFormScriptGUI is bool)
                                 {
                                     var isVisibileFormScriptGUIBool = (bool)isVisibileFormScriptGUI;
