@@ -114,7 +114,7 @@ namespace Pellarex.Operativi
                             // Expense rows are found by a LinkIdRiga holding the TipoDiSpesa value
                             // instead of a document row id. Each expense is checked only when the
                             // company setting makes it generate analytic rows.
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseAccessorie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseAccessorie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
                             {
                                 messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseBolliGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseBolli).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseBolli).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
                             {
                                 messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -130,7 +130,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseImballoGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseImballo).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseImballo).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
                             {
                                 messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -138,7 +138,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseIncassoGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseIncasso).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseIncasso).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
                             {
                                 messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseSpedizioneGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseSpedizione).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseSpedizione).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
                             {
                                 messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
 
                         if (Entity.Impostazioni.SpeseVarieGeneraMovAnaCdc)
                         {
-                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseVarie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
+                            if (Entity.GetMovimentoAnaliticoCdc().Righe.Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == (int)TipoSpesaAnalitica.SpeseVarie).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
                             {
                                 messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Centro di Costo a dettagli collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Warning));
                             }
