@@ -676,12 +676,9 @@ namespace Pellarex.EstroAF.WPF
 			{
 				control.EnsureControlDescriptor();
 			}
-			else
+			if (e.OldValue != null)
 			{
-				if ((e.NewValue == null) && (e.OldValue != null))
-				{
-					((e.OldValue) as ControlDescriptor).PropertyChanged -= control.ESCheckBox_ControlDescriptor_PropertyChanged;
-				}
+				((e.OldValue) as ControlDescriptor).PropertyChanged -= control.ESCheckBox_ControlDescriptor_PropertyChanged;
 			}
 		}
 		private void EnsureControlDescriptor()

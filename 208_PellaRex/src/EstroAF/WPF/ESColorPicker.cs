@@ -566,6 +566,9 @@ namespace Pellarex.EstroAF.WPF
 
         static void OnControlDescriptorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            ControlDescriptor oldDescriptor = e.OldValue as ControlDescriptor;
+            if (oldDescriptor != null)
+                oldDescriptor.PropertyChanged -= ((ESColorPicker)d).ControlDescriptor_PropertyChanged;
             ((ESColorPicker)d).EnsureControlDescriptor();
         }
 

@@ -137,8 +137,8 @@ namespace Pellarex.EstroAF.WPF
         }
 
         /// <summary>
-        /// A non-null descriptor is subscribed to and read at once; clearing it to null detaches
-        /// the handler from the previous descriptor.
+        /// A non-null descriptor is subscribed to and read at once; replacing or clearing it
+        /// detaches the handler from the previous descriptor.
         /// </summary>
         private static void OnControlDescriptorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -148,7 +148,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 label.EnsureControlDescriptor();
             }
-            else
+            if (e.OldValue != null)
             {
                 cd = e.OldValue as ControlDescriptor;
                 if (cd != null)

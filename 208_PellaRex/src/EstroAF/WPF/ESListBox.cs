@@ -285,6 +285,9 @@ namespace Pellarex.EstroAF.WPF
 
         private static void OnControlDescriptorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            ControlDescriptor oldDescriptor = e.OldValue as ControlDescriptor;
+            if (oldDescriptor != null)
+                oldDescriptor.PropertyChanged -= ((ESListBox)d).ControlDescriptor_PropertyChanged;
             ((ESListBox)d).EnsureControlDescriptor();
         }
 

@@ -943,7 +943,7 @@ namespace Pellarex.EstroAF.WPF
         }
 
         /// <summary>
-        /// When the descriptor is cleared, the handler on the old one is detached.
+        /// When the descriptor is replaced or cleared, the handler on the old one is detached.
         /// </summary>
         private static void OnControlDescriptorPropertyChanged(
             DependencyObject d,
@@ -956,7 +956,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 treeView.EnusureControlDescriptor();
             }
-            else
+            if (e.OldValue != null)
             {
                 descriptor = e.OldValue as TreeViewControlDescriptor;
                 if (descriptor != null)

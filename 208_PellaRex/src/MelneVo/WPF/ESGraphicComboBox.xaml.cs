@@ -506,8 +506,8 @@ namespace Pellarex.EstroAF.WPF
                 combo.EnsureControlDescriptor();
             }
 
-            // Detaches from the old descriptor only when the property is cleared to null.
-            if (e.NewValue == null && e.OldValue != null)
+            // Detaches from the old descriptor when the property is replaced or cleared.
+            if (e.OldValue != null)
             {
                 EnumControlDescriptorBase<GraphicComboItem> cd = e.OldValue as EnumControlDescriptorBase<GraphicComboItem>;
 

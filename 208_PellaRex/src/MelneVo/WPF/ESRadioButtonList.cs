@@ -507,9 +507,9 @@ namespace Pellarex.EstroAF.WPF
             {
                 combo.EnsureControlDescriptor();
             }
-            // Handlers are detached only when the descriptor is cleared to null; hooking a new one
+            // Handlers are detached when the descriptor is replaced or cleared; hooking a new one
             // waits for data binding initialization.
-            if (e.NewValue == null && e.OldValue != null)
+            if (e.OldValue != null)
             {
                 (e.OldValue as ControlDescriptor).PropertyChanged -= combo.ESRadioButtonList_ControlDescriptor_PropertyChanged;
                 EnumControlDescriptorBase<RadioItem> cd = e.OldValue as EnumControlDescriptorBase<RadioItem>;
