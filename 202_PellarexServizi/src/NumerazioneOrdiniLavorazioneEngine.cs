@@ -79,7 +79,7 @@ namespace Pellarex.Servizi
 
 
         /// <summary>
-        /// Matches year, IdClasse and CodiceClasse; any row adds the duplicate message.
+        /// Matches year and CodiceClasse; any row adds the duplicate message.
         /// </summary>
         private bool OkAggiorna(MessageList messageList)
         {
@@ -91,12 +91,10 @@ namespace Pellarex.Servizi
 
             parameters.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
             parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
-            parameters.Add(new DataParameter("@IdClasse", DataType.Int, Entity.IdClasse));
 
             sbQueryWhere.Append("SELECT TOP 1 IdClasse ");
             sbQueryWhere.Append("FROM STDClassiOrdiniLavorazione ");
             sbQueryWhere.Append("WHERE Anno = @Anno ");
-            sbQueryWhere.Append("AND IdClasse = @IdClasse ");
             sbQueryWhere.Append("AND CodClasse = @CodClasse");
 
             db.ExecuteRead(dt, sbQueryWhere.ToString(), parameters);

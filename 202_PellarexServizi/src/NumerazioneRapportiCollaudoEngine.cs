@@ -77,7 +77,7 @@ namespace Pellarex.Servizi
         }
 
         /// <summary>
-        /// A duplicate is reported only if the year, IdClasse and CodClasse all match one row. The
+        /// A duplicate is reported if the year and CodClasse match one row. The
         /// return value is false if any message is present, including earlier ones.
         /// </summary>
         private bool OkAggiorna(MessageList messageList)
@@ -89,11 +89,9 @@ namespace Pellarex.Servizi
 
             parameters.Add(new DataParameter("@Anno", DataType.Decimal, Entity.Anno));
             parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
-            parameters.Add(new DataParameter("@IdClasse", DataType.Decimal, Entity.IdClasse));
             sql.Append("SELECT TOP 1 IdClasse ");
-            sql.Append("FROM STDClassiOrdiniProduzione ");
+            sql.Append("FROM STDClassiRapportiCollaudo ");
             sql.Append("WHERE Anno = @Anno ");
-            sql.Append("AND IdClasse = @IdClasse ");
             sql.Append("AND CodClasse = @CodClasse");
             db.ExecuteRead(dsSql, sql.ToString(), parameters);
             if (dsSql.Rows.Count > 0)
