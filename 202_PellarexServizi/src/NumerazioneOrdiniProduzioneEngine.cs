@@ -97,6 +97,7 @@ namespace Pellarex.Servizi
 		{
 			base.ReadFromEntity(entity);
             SvuotaCampi();
+            Entity.ClasseOrdineUtilizzata = false;
 			return Entity;
 		}
 		#endregion

@@ -73,6 +73,7 @@ namespace Pellarex.Servizi
         {
             base.ReadFromEntity(entity);
             SvuotaCampi();
+            Entity.ClasseOrdineUtilizzata = false;
             return Entity;
         }
 

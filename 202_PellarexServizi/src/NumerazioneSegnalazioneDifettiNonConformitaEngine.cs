@@ -70,6 +70,7 @@ namespace Pellarex.Servizi
         {
             base.ReadFromEntity(entity);
             SvuotaCampi();
+            Entity.ClasseOrdineUtilizzata = false;
             return Entity;
         }
 
