@@ -13,7 +13,8 @@ namespace Pellarex.Tests.Core
     /// <summary>
     /// The login's licence step. ContextProviderServer.Create checks the user against the configuration database
     /// (none here) before it reaches the licence, so the test runs the step Create runs next, VerifyLicense, on the
-    /// provider the login's own factory builds from its configured type name.
+    /// provider the login's own factory builds from its configured type name. The group list the login leaves in the
+    /// context is what ExtensionConfig checks a menu item's groups against.
     /// </summary>
     public class LoginTests
     {
@@ -63,6 +64,21 @@ namespace Pellarex.Tests.Core
                 ConfigurationManager.AppSettings.SetOverride("SearchAppDllPath", null);
                 Thread.CurrentPrincipal = previous;
                 Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void A_menu_item_for_some_groups_is_open_only_to_a_user_the_login_put_in_one_of_them()
+        {
+            Type config = typeof(UserContext).Assembly.GetType("Pellarex.EstroAF.Core.ExtensionConfig");
+            object extensions = Activator.CreateInstance(config, true);
+            MethodInfo check = config.GetMethod("CheckGroupsSecurity", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (var user = new ServerUserContext("mario"))
+            {
+                user.Context.SetData("GroupList", string.Join(";", new[] { "ADMIN", "SALESMGR" }));
+
+                Assert.True((bool)check.Invoke(extensions, new object[] { "<Groups><G>admin</G></Groups>" }));
+                Assert.False((bool)check.Invoke(extensions, new object[] { "<Groups><G>SALES</G></Groups>" }));
             }
         }
     }
