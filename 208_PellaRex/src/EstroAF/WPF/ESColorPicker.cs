@@ -566,6 +566,9 @@ namespace Pellarex.EstroAF.WPF
 
         static void OnControlDescriptorPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            ControlDescriptor oldDescriptor = e.OldValue as ControlDescriptor;
+            if (oldDescriptor != null)
+                oldDescriptor.PropertyChanged -= ((ESColorPicker)d).ControlDescriptor_PropertyChanged;
             ((ESColorPicker)d).EnsureControlDescriptor();
         }
 
@@ -713,7 +716,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
-            if (e.Handled)
+            if (!e.Handled)
             {
                 bool ControlKey = (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
                 bool AltKey = (Keyboard.Modifiers & ModifierKeys.Alt) == ModifierKeys.Alt;
