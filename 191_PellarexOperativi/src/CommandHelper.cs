@@ -17,7 +17,7 @@ namespace Pellarex.Operativi
     {
         /// <summary>
         /// Reads the causal of param for its article as of its date (CausaleMagazzinoResult, as
-        /// DocumentoOperativoManager.7.cs does). No causal found gives a null CausaleReference.
+        /// DocumentoOperativoManager.OnDataSlaveChanged.cs does). No causal found gives a null CausaleReference.
         /// </summary>
         public static CausaleCommand CreateCommand(CausaleManager._GetParam param, CausaleManager manager)
         {

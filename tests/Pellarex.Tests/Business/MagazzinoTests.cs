@@ -193,7 +193,7 @@ namespace Pellarex.Tests.Business
         }
 
         /// <summary>
-        /// A delivery note whose bill-of-materials row changes quantity: the manager's recalculation (DocumentoOperativoManager.17.cs)
+        /// A delivery note whose bill-of-materials row changes quantity: the manager's recalculation (DocumentoOperativoManager.CausaleCommessa.cs)
         /// asks CommandHelper for the explosion with the module DistintaBase; without that module in the licence the explosion is
         /// refused before it is read, the user is told, and the component rows stay as they were.
         /// </summary>
