@@ -1,62 +1,94 @@
-using System.ComponentModel;
-using System.Linq;
+using System.CodeDom.Compiler;
 using System.Runtime.Serialization;
-using Pellarex.EstroAF.Core;
+using System;
+using System.Linq;
 
 namespace Pellarex.EstroAF.Core
 {
-    /// <summary>
-    /// A detail row whose property set depends on its extension definitions.
-    /// </summary>
-    [DataContract(Namespace = "http://www.pellarex.example/entity")]
-    public class AutoCardRowEntity : AbstractUpdatableEntity
+  [DataContract(Namespace = "http://www.pellarex.it/entity")]
+  [KnownType(typeof(AutoCardRowEntity))]
+  public class AutoCardEntity : AbstractCardEntity, IAutoBindableEntity
+  {
+    #region [ Constructors ]
+
+    public AutoCardEntity()
+      : base()
     {
-        protected override PropertyDescriptorCollection GetCacheProperties()
-        {
-            // The cache key is the hash of the joined definition names, so rows with the same
-            // names in the same order share one descriptor set per type. For example, names A and
-            // B hash the string "A|B".
-            string key = "GetProperties" + string.Join("|", Extensions.Definitions.Select(a => a.Name).ToArray()).GetHashCode().ToString();
-            if (CacheManager.ContainsKey(this.GetType(), key))
-            {
-                return CacheManager.Get<PropertyDescriptorCollection>(this.GetType(), key);
-            }
-
-            PropertyDescriptorCollection pdc = GetPropertiesCore();
-
-            CacheManager.Add(this.GetType(), key, pdc);
-
-            return pdc;
-        }
     }
 
-    [DataContract(Namespace = "http://www.pellarex.example/entity")]
-    public class AutoCardSlave11 : AbstractUpdatableEntity
+    #endregion
+
+    #region [ Methods ]
+
+    protected override void OnIsValid(MessageList messageList)
     {
-        /// <summary>
-        /// A newly built one-to-one slave always starts in the Inserted state.
-        /// </summary>
-        public AutoCardSlave11()
-        {
-            this.State = EntityState.Added;
-        }
-
-        /// <summary>
-        /// Uses the same per-definition-set caching as AutoCardRowEntity.
-        /// </summary>
-        protected override PropertyDescriptorCollection GetCacheProperties()
-        {
-            string key = "GetProperties" + string.Join("|", Extensions.Definitions.Select(a => a.Name).ToArray()).GetHashCode().ToString();
-            if (CacheManager.ContainsKey(this.GetType(), key))
-            {
-                return CacheManager.Get<PropertyDescriptorCollection>(this.GetType(), key);
-            }
-
-            PropertyDescriptorCollection pdc = GetPropertiesCore();
-
-            CacheManager.Add(this.GetType(), key, pdc);
-
-            return pdc;
-        }
+      
     }
+
+    #endregion
+
+    #region [ Overrides ]
+
+    public override string Utente
+    {
+      get { return GetPropertyIfExist<string>("utente"); }
+      set { SetPropertyIfExist("utente", value); }
+    }
+
+    private T GetPropertyIfExist<T>(string name)
+    {
+      if (mExtStorage.Contains(name))
+      {
+        var result = mExtStorage[name];
+
+        return (T)result;
+      }
+
+      return default(T);
+    }
+
+    private void SetPropertyIfExist(string name, object value)
+    {
+      if (mExtStorage.Contains(name))
+        mExtStorage[name] = value;
+    }
+
+    public override int IdMemoNote
+    {
+      get { return GetPropertyIfExist<int>("IdMemoNote"); }
+      set { SetPropertyIfExist("IdMemoNote", value); }
+    }
+
+    public override DateTime DataInserimento
+    {
+      get { return GetPropertyIfExist<DateTime>("DataInserimento"); }
+      set { SetPropertyIfExist("DataInserimento", value); }
+    }
+
+    public override DateTime UltimaModifica
+    {
+      get { return GetPropertyIfExist<DateTime>("UltimaModifica"); }
+      set { SetPropertyIfExist("UltimaModifica", value); }
+    }
+
+    public override string UtenteInserimento
+    {
+      get { return GetPropertyIfExist<string>("UtenteInserimento"); }
+      set { SetPropertyIfExist("UtenteInserimento", value); }
+    }
+
+    #endregion
+
+    #region [ IAutoBindableEntity Implentation ]
+
+    public DataParameters EngineParameters
+    { // Il caricamento dei parametri deve avvenire nel motore
+      get { return null; }
+      set { }
+    }
+
+    ExtensionsStorage IAutoBindableEntity.Extensions { get => base.Extensions; }
+
+    #endregion
+  }
 }
