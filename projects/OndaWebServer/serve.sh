@@ -23,7 +23,7 @@ if [ ! -f "$start" ] || [ "$startsrc" -nt "$start" ]; then
   mcs -nologo -out:"$start" -r:/usr/lib/mono/4.5/xsp4.exe -r:Mono.WebServer2 -r:System.Web -r:System.Runtime.Serialization "$startsrc"
 fi
 mkdir -p "$site/bin" "$site/Estro" "$site/ServerFiles/Log" "$site/Extensions/Bin" "$site/SetupClient"
-cp "$here/Web.config" "$here/../../037_Pellarex/src/OndaWebServer/Global.asax" "$site/"
+cp "$here/Web.config" "$here/Global.asax" "$site/"
 # SupportService cuts the client's file names by the length of SetupClient and compares full paths: it must be absolute.
 sed -i "s#\"SetupClient/\"#\"$site/SetupClient/\"#" "$site/Web.config"
 cp "$here/../versione.txt" "$site/Estro/"

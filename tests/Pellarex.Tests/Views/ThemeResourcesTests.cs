@@ -39,18 +39,18 @@ namespace Pellarex.Tests.Views
         [Fact]
         public void Every_key_the_code_looks_up_by_name_is_in_the_light_and_the_dark_theme_or_in_the_generic_dictionary()
         {
-            // The sources of the built WPF projects, as their project files include them.
+            // The sources of the built WPF projects, in their project folders.
             var folders = new[] { "WpfEstro", "Configurator", "Pellarex.Business.Views", "Onda" }
-                .SelectMany(p => Regex.Matches(File.ReadAllText(Path.Combine(Root, "projects", p, p + ".csproj")), @"\.\./\.\./(\d{3}_\w+/src)")
-                    .Cast<Match>().Select(m => m.Groups[1].Value))
-                .Concat(new[] { "projects/Onda" }).Distinct().Select(f => Path.Combine(Root, f)).ToList();
-            string code = string.Concat(folders.SelectMany(f => Directory.GetFiles(f, "*.cs", SearchOption.AllDirectories)).Select(File.ReadAllText));
-            var xamls = folders.SelectMany(f => Directory.GetFiles(f, "*.xaml", SearchOption.AllDirectories)).ToList();
+                .Select(p => Path.Combine(Root, "projects", p)).ToList();
+            Func<string, string[]> sources = pattern => folders.SelectMany(f => Directory.GetFiles(f, pattern, SearchOption.AllDirectories))
+                .Where(f => !f.Contains("/obj/") && !f.Contains("/bin/")).ToArray();
+            string code = string.Concat(sources("*.cs").Select(File.ReadAllText));
+            var xamls = sources("*.xaml").ToList();
             string xaml = string.Concat(xamls.Select(File.ReadAllText));
 
-            string themes = Path.Combine(Root, "180_PellarexEstroAFWPF/src/Themes");
+            string themes = Path.Combine(Root, "projects/WpfEstro/Themes");
             string generic = File.ReadAllText(Path.Combine(themes, "Generic.xaml"));
-            // Generic.xaml and the dictionaries it merges, found in the WpfEstro part that holds each.
+            // Generic.xaml and the dictionaries it merges, found in the project that holds each.
             string shared = generic + string.Concat(Regex.Matches(generic, @"Source=""/WpfEstro;component/(Themes/\w+\.xaml)""").Cast<Match>()
                 .Select(m => folders.Select(f => Path.Combine(f, m.Groups[1].Value)).FirstOrDefault(File.Exists))
                 .Select(f => f == null ? "" : File.ReadAllText(f)));
@@ -199,7 +199,7 @@ namespace Pellarex.Tests.Views
         private static readonly List<Assignment> DefaultStyles = Code.Classes.Values.Where(c => c.File.Used && Code.DefaultStyleKey(c.FullName) != null)
             .Select(c => new Assignment { Element = c.FullName, Property = "Style", Key = Code.DefaultStyleKey(c.FullName), Where = c.File.Name + " (DefaultStyleKey)" }).ToList();
 
-        /// <summary>A WPF project: its assembly, the folders of its parts and of its stand-ins.</summary>
+        /// <summary>A WPF project: its assembly, its folder and the folders of its stand-ins.</summary>
         private sealed class Project
         {
             public string Name, AssemblyName;
@@ -300,7 +300,7 @@ namespace Pellarex.Tests.Views
                 Projects = new[] { "WpfEstro", "Configurator", "Pellarex.Business.Views", "Onda" }.Select(p =>
                 {
                     string csproj = File.ReadAllText(System.IO.Path.Combine(Root, "projects", p, p + ".csproj"));
-                    var folders = Regex.Matches(csproj, @"Include=""\.\./\.\./((?:\d{3}_\w+/src)|(?:stubs/[\w.]+))/").Cast<Match>()
+                    var folders = Regex.Matches(csproj, @"Include=""\.\./\.\./(stubs/[\w.]+)/").Cast<Match>()
                         .Select(m => System.IO.Path.Combine(Root, m.Groups[1].Value)).Distinct().ToList();
                     folders.Add(System.IO.Path.Combine(Root, "projects", p));
                     return new Project { Name = p, AssemblyName = Regex.Match(csproj, "<AssemblyName>(.+?)</AssemblyName>").Groups[1].Value, Folders = folders };
@@ -309,13 +309,11 @@ namespace Pellarex.Tests.Views
                 foreach (Project project in Projects)
                 {
                     string csproj = File.ReadAllText(System.IO.Path.Combine(Root, "projects", project.Name, project.Name + ".csproj"));
-                    var removed = Regex.Matches(csproj, @"<Compile Remove=""\.\./\.\./([^""]+)""").Cast<Match>()
-                        .Select(m => System.IO.Path.GetFullPath(System.IO.Path.Combine(Root, m.Groups[1].Value))).ToList();
+                    var removed = Regex.Matches(csproj, @"<Compile Remove=""([^""]+)""").Cast<Match>()
+                        .Select(m => System.IO.Path.GetFullPath(System.IO.Path.Combine(Root, "projects", project.Name, m.Groups[1].Value))).ToList();
                     foreach (string folder in project.Folders.Where(Directory.Exists))
                     {
-                        var paths = folder.EndsWith(System.IO.Path.Combine("projects", project.Name))
-                            ? Directory.GetFiles(folder, "*.cs").Where(f => !f.Contains(System.IO.Path.DirectorySeparatorChar + "obj" + System.IO.Path.DirectorySeparatorChar))
-                            : Directory.GetFiles(folder, "*.cs", SearchOption.AllDirectories);
+                        var paths = Directory.GetFiles(folder, "*.cs", SearchOption.AllDirectories).Where(f => !f.Contains("/obj/") && !f.Contains("/bin/"));
                         foreach (string path in paths.Where(f => !removed.Contains(System.IO.Path.GetFullPath(f))))
                         {
                             string text = File.ReadAllText(path), masked = Mask(text);
@@ -687,7 +685,7 @@ namespace Pellarex.Tests.Views
                     mGeneric[project.Name] = resources;
                     All.AddRange(resources);
                 }
-                string themes = System.IO.Path.Combine(Root, "180_PellarexEstroAFWPF/src/Themes");
+                string themes = System.IO.Path.Combine(Root, "projects/WpfEstro/Themes");
                 foreach (string theme in new[] { "Light/Theme.xaml", "Dark/Theme.xaml" })
                     Read(System.IO.Path.Combine(themes, theme), Code.Projects[0], All);
             }
