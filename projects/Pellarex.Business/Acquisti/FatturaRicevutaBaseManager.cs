@@ -74,7 +74,7 @@ namespace Pellarex.Acquisti
                     }
                     return false;
 
-                case "ImportatoreDDTRicevutidaOrdLav":           //#24697
+                case "ImportatoreDDTRicevutidaOrdLav":
                     if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti))
                     {
                         return (Entity.IdAnagrafica != 0 ? Entity.Terzista : true);
@@ -116,7 +116,7 @@ namespace Pellarex.Acquisti
                 case "ImportatoreDDTRicevuti":
                     ApriImportatore("ImportatoreDDTRicevuti", TipologiaDocumento.DDTRicevuto, false);
                     break;
-                case "ImportatoreDDTRicevutidaOrdLav":           //#24697
+                case "ImportatoreDDTRicevutidaOrdLav":
                     ApriImportatore("ImportatoreDDTRicevutidaOrdLav", TipologiaDocumento.DDTRicevuto, false);
                     break;
                 case "ImportatoreFattureRicevuteProvvisorie":

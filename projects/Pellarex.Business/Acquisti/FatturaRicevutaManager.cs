@@ -97,7 +97,7 @@ namespace Pellarex.Acquisti
         {
             base.RigheDocumento_BeforeDelete(arg);
             var riga = arg.CurrentItem as RigaDocumentoOperativo;
-            //*** #28659 - Verfica da non cancellare le righe associate a Lavorazioni Esterne
+            //*** Verfica da non cancellare le righe associate a Lavorazioni Esterne
             if (riga.Descrizione != null && riga.Descrizione.Length >= 7 && riga.TipoRiga == TipoRigaDocumento.Nota)
             {
                 // The length check above keeps Substring(0, 7) from throwing on short

@@ -304,7 +304,7 @@ namespace Pellarex.Acquisti
 		}
 
 		/// <summary>
-		/// #22450 Autofill Scadenze Pagamenti su Fatture
+		/// Autofill Scadenze Pagamenti su Fatture
 		/// </summary>
 		private void AbilitaCondPagAnagrafica()
 		{

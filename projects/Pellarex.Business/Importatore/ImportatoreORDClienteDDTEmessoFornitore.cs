@@ -137,7 +137,6 @@ namespace Pellarex.Importatore
                 whereClause.Append("AND R.TipoRiga IN (2,3) ");
             }
 
-            // #48387
             whereClause.Append("AND R.TipoRiga <> 8 ");
 
             // ORDER BY must stay the last clause. A filter appended after it would produce invalid
@@ -214,7 +213,6 @@ namespace Pellarex.Importatore
                 whereClause.Append("AND R.TipoRiga IN (2,3) ");
             }
 
-            // #48387
             whereClause.Append("AND R.TipoRiga <> 8 ");
 
             // Highest priority comes first, then the earliest planned delivery. Within one
@@ -295,7 +293,6 @@ namespace Pellarex.Importatore
                 whereClause.Append("AND R.TipoRiga IN (2,3) ");
             }
 
-            // #48387
             whereClause.Append("AND R.TipoRiga <> 8 ");
 
             // Keeps the lines in their source order.

@@ -323,7 +323,6 @@ namespace Pellarex.Operativi
                 {
                     Entity.SetNumerazioneDocumento(mNumeroCompleto, false, true);
                 }
-                // Richiesta Bug:25219
                 else if (Entity.DocumentoContabile && Entity.OpzioniDocumento.RegistraDocumento && Entity.Partita == "Da Assegnare" && !String.IsNullOrEmpty(Entity.NumeroDocumento))
                 {
                     Entity.SetNumerazioneDocumento(mNumeroCompleto, false, true);

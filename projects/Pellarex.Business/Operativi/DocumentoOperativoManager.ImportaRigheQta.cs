@@ -27,7 +27,7 @@ namespace Pellarex.Operativi
     {
         #region Importa righe
         //-----------------------------------------------------------------------------
-        //[19/03/2020] - [#Operativi-7] - Copiati i metodi per importare righe da quelle già presenti
+        //Copiati i metodi per importare righe da quelle già presenti
         //-----------------------------------------------------------------------------
         private void ImportaRigheProtected(
             List<RigaDocumentoOperativoResult> righeResult,
@@ -50,7 +50,7 @@ namespace Pellarex.Operativi
                     // belongs to the document when SetRigaDocumento runs.
                     Entity.GetRigheDocumento<RigaDocumentoOperativo>().Add(newRiga, posizione);
 
-                    //[11/06/2020] - [CR-20200608-07] - Se il dettaglio riga ha dei contributi RAEE collegati li vado a collegare al numero riga corretto a seconda del'ordine
+                    //Se il dettaglio riga ha dei contributi RAEE collegati li vado a collegare al numero riga corretto a seconda del'ordine
                     //                                   in cui vengono inseriti
                     if (rigaResult.ContributiRaee != null)
                     {

@@ -103,9 +103,7 @@ namespace Pellarex.Tabelle
             // that call.
             base.FormatInfoList["ValutaSpeseBonifico"] = this.FormatInfoList["Valuta"].Clone() as FormatInfo;
 
-            //bug 8122
             GestisciDivisaDistinta();
-            // bug 8206
             GestisciSpeseFisse();
             //ed 7.4 Anticipi
             CheckTipoPresentazione();
@@ -189,7 +187,6 @@ namespace Pellarex.Tabelle
                     Entity.CambioEDI = AlbeTorCommon.GetCambio(this.mServerCommand.AlbeTor, Entity.Divisa, Entity.DataInserimento);
                     GestisciDivisaDistinta();
                     break;
-                //bug 8206
                 case "SpesePresentazioneFisse":
                     GestisciSpeseFisse();
                     break;
@@ -611,7 +608,6 @@ namespace Pellarex.Tabelle
                 this.Entity.SpesePresentazione = 0;                             
                 this.Entity.Fido = 0;                                                     
                 this.Entity.CastellettoEffetti = 0;
-                //bug 8206
                 Entity.SpeseFisse = 0;
                 Entity.SpesePresentazioneFisse = false;
                 Entity.DistintaAccorpataDefault = false;

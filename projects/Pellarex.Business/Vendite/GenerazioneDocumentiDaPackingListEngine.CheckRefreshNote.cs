@@ -327,7 +327,7 @@ namespace Pellarex.Vendite
             // order. The counter is a value copy, so the caller's number does not move.
             foreach (RigaNota rigaNota in righe.Values)
             {
-                //Evolutiva #14159 - Aggiunta condizione per utilizzo dell'articolo
+                //Aggiunta condizione per utilizzo dell'articolo
                 CreaRigaNota(rigaNota.IdDocumento, numeroRiga, rigaNota.IdRottura, rigaNota.NumeroDocumento, rigaNota.DataDocumento, sql, tipoDocumento, classeNumerazione, riferimentoNumerazione, parametriAziendaConti, articoloCollo);
                 numeroRiga++;
             }
@@ -337,7 +337,7 @@ namespace Pellarex.Vendite
             StringBuilder sql = new StringBuilder();
             sql.AppendFormat("INSERT INTO {0} (IdDoc, IdRiga, NrRiga, IdDocRelationInfo, TipoRiga, Descrizione, ArticoloCollo)", tempTable);
             sql.Append("VALUES (@idDoc, @idRiga, @nrRiga, @idRottura, @tipoRiga, @descrizione, @ArticoloCollo)");
-            //Evolutiva #14159 - Aggiunta condizione per utilizzo dell'articolo
+            //Aggiunta condizione per utilizzo dell'articolo
             CreaRigaNota(idDocumento, numeroRiga, idRottura, numeroDocumento, dataDocumento, sql, tipoDocumento, classeNumerazione, riferimentoNumerazione, parametriAziendaConti, articoloCollo);
             // Unlike the dictionary overload, this one advances the caller's counter by one for
             // the inserted note.
@@ -378,7 +378,7 @@ namespace Pellarex.Vendite
             sql.Append("AND Anno = @Anno ");
             parms.Add(new DataParameter("@ClasseNumerazione", DataType.String, classeNumerazione));
             parms.Add(new DataParameter("@Anno", DataType.Int, anno));
-            //Evolutiva #14573 - inibito inserimento righe di nota come riferimento numerazione per le fatture di riepilogo
+            //inibito inserimento righe di nota come riferimento numerazione per le fatture di riepilogo
             parms.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.Normale));
 
             DataTable dt = new DataTable();
@@ -422,7 +422,7 @@ namespace Pellarex.Vendite
             parms.Add(new DataParameter("@idRottura", DataType.Int, idRottura));
             parms.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Nota));
             parms.Add(new DataParameter("@descrizione", DataType.String, descrizione));
-            //Evolutiva #14159 - Aggiunta condizione per utilizzo dell'articolo
+            //Aggiunta condizione per utilizzo dell'articolo
             parms.Add(new DataParameter("@articoloCollo", DataType.Boolean, articoloCollo));
 
             DataDBFactory.DBCreate().ExecuteCommand(sql.ToString(), parms);

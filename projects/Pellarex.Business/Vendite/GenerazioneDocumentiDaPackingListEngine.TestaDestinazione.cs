@@ -123,13 +123,13 @@ namespace Pellarex.Vendite
             entityDestinazione.AccontoInCassa = testaSorgenteEntity.AccontoInCassa;
             entityDestinazione.CodiceCIG = testaSorgenteEntity.CodiceCIG;
             entityDestinazione.CodiceCUP = testaSorgenteEntity.CodiceCUP;
-            entityDestinazione.ContoClienteFornitore = testaSorgenteEntity.ContoClienteFornitore; // EXP-20481
-            entityDestinazione.EscludiDaElenco = testaSorgenteEntity.EscludiDaElenco; // EXP-20653
+            entityDestinazione.ContoClienteFornitore = testaSorgenteEntity.ContoClienteFornitore;
+            entityDestinazione.EscludiDaElenco = testaSorgenteEntity.EscludiDaElenco;
             
-            // EXP-13860 - Inizializzo come nuovo documento
+            // Inizializzo come nuovo documento
             entityDestinazione.IdScadenza = -1;
             
-            // EXP-14404 - Configurazioni a livello di singolo documento
+            // Configurazioni a livello di singolo documento
             ImpostaOpzioniDocumento(entityDestinazione, criterioTraformazione);
 
             // A declaration of intent is copied only if the source has one, it differs from the
@@ -138,7 +138,6 @@ namespace Pellarex.Vendite
             // itself is not copied.
             if (testaSorgenteEntity.IdDichiarazione > 0 && entityDestinazione.IdDichiarazione != testaSorgenteEntity.IdDichiarazione)
             {
-                // EXP-9318
                 var checkInt = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, testaSorgenteEntity.IdDichiarazione, entityDestinazione.DataDocumento);
                 if (checkInt.IsValid)
                 {
@@ -182,11 +181,10 @@ namespace Pellarex.Vendite
                 }
             }
 
-            entityDestinazione.SoggettoSuperBonus = testaSorgenteEntity.SoggettoSuperBonus;  // EXP-21934
+            entityDestinazione.SoggettoSuperBonus = testaSorgenteEntity.SoggettoSuperBonus;
 
             entityDestinazione.FromMorphing = true;
 
-            // EXP-9927
             CompilaEvasioneDocumenti(rigaSimulazione);
 
             CompilaDettaglioMovimentazione(rigaSimulazione);
@@ -223,7 +221,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            // EXP-11750 l'agente arriva dall'ultimo documento disponibile ma non di sicuro dall'ultima spesa
+            // l'agente arriva dall'ultimo documento disponibile ma non di sicuro dall'ultima spesa
             entityDestinazione.Agente = testaSorgenteEntity.Agente;
             entityDestinazione.Impostazioni.IncludiClientiFidoBloccante = this.Entity.IncludiClienteFidoBloccato; // Copia l'impostazione dell'utente di ignorare FIDO nella testa. Usata solo se il documento è non registrato
 
@@ -267,7 +265,7 @@ namespace Pellarex.Vendite
             #endregion
 
             #region TipologiaFatturazioneElettronica
-            //EXP-12797 - Aggiungo questo controllo perchè ora il valore potrebbe arrivare solo dagli ordini/documenti, prima c'era
+            //Aggiungo questo controllo perchè ora il valore potrebbe arrivare solo dagli ordini/documenti, prima c'era
             //un default settato dalla testata clienti, ora viene valorizzato a posteriori, quindi non quando la testata viene
             //istanziata e valorizzata con i valori di default.
             if (!String.IsNullOrWhiteSpace(testaSorgenteEntity.TipologiaFatturazione))
@@ -278,7 +276,6 @@ namespace Pellarex.Vendite
 
             #region CodaPA
             this.CompilaCodaPA(entityDestinazione, testaSorgenteEntity.CodaPA, rigaSimulazione);
-            //EXP-14521 
             entityDestinazione.TipoDocumentoPrepagati = testaSorgenteEntity.TipoDocumentoPrepagati;
             #endregion
 
@@ -295,7 +292,6 @@ namespace Pellarex.Vendite
                 ((FatturaEmessaEntity)entityDestinazione).SezionaleIva = Entity.DatiModificabili[rowIndex].ClasseNumerazione;
             }
 
-            // EXP-8562
             if (entityDestinazione.TipoDocumento != TipologiaDocumento.DDTEmesso && !string.IsNullOrWhiteSpace(((FatturaEmessaEntity)entityDestinazione).SezionaleIva))
             {
                 // The VAT register is looked up for the registration year, not the document year.
@@ -304,7 +300,7 @@ namespace Pellarex.Vendite
             }
             #endregion
 
-            // EXP-3562 Impegni su ordini
+            // Impegni su ordini
             if (entityDestinazione.TipoDocumento == TipologiaDocumento.OrdineDaCliente && testaSorgenteEntity.SituazionePagamentoOrdine == TipoSituazionePagamentoOrdini.AttesaPagamentoAnticipato)
             {
                 entityDestinazione.SituazionePagamentoOrdine = testaSorgenteEntity.SituazionePagamentoOrdine;

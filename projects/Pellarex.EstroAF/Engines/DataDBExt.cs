@@ -474,7 +474,7 @@ where
                     string execInfo = command.Trim();
                     if (!string.IsNullOrEmpty(execInfo))
                     {
-                        //#304951 - Problema relativo alla gestione degli script su database Azure
+                        //Problema relativo alla gestione degli script su database Azure
                         if (IsSqlAzureDB(dbTarget))
                         {
                             // On Azure targets every WITH ENCRYPTION clause is replaced by a space

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>Master data, tables and services rules (issue 15), run as the server runs them before a save, without a database.</summary>
+    /// <summary>Master data, tables and services rules, run as the server runs them before a save, without a database.</summary>
     public class AnagraficheTests
     {
         public AnagraficheTests() => BusinessEngines.TakeUIContext();

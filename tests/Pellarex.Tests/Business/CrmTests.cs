@@ -20,7 +20,7 @@ using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>CRM, analytics, statistics, consolidation, timesheet, widget and document-preparation (121) rules (issue 16), run as the server and the client run them, without a database.</summary>
+    /// <summary>CRM, analytics, statistics, consolidation, timesheet, widget and document-preparation (121) rules, run as the server and the client run them, without a database.</summary>
     public class CrmTests
     {
         public CrmTests() => BusinessEngines.TakeUIContext();

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>Warehouse, documents and transport rules (issue 13), run as the server and the client run them, without a database.</summary>
+    /// <summary>Warehouse, documents and transport rules, run as the server and the client run them, without a database.</summary>
     public class MagazzinoTests
     {
         public MagazzinoTests() => BusinessEngines.TakeUIContext();

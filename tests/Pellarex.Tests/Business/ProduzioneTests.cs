@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Pellarex.Tests.Business
 {
-    /// <summary>Production rules (issue 14), run as the server and the client run them, without a database.</summary>
+    /// <summary>Production rules, run as the server and the client run them, without a database.</summary>
     public class ProduzioneTests
     {
         public ProduzioneTests() => BusinessEngines.TakeUIContext();

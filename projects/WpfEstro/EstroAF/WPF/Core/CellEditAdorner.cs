@@ -971,7 +971,6 @@ namespace Pellarex.EstroAF.WPF.Core
                     lSelectionLength = withBlock.SelectedText.Length;
                 }
             }
-            // -bug #52924
             if (lText.Length > 0 && lSelectionLength == lText.Length)
             {
                 IsEditActive = true;
@@ -1038,7 +1037,6 @@ namespace Pellarex.EstroAF.WPF.Core
             if (EditingControl.Tag != null)
             {
                 var lVisualChildren = (VisualCollection)EditingControl.Tag;
-                // PATCH: #57812 
                 EditingControl.Tag = null;
                 lVisualChildren.Clear();
             }
@@ -1363,7 +1361,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             if (mIsVisible && EditingControl != null)
             {
-                // EXP: bug #43078: sulle stampe lente devono rimanere con il popup aperto
+                // sulle stampe lente devono rimanere con il popup aperto
                 if (EditingControl.ContextMenu != null && EditingControl.ContextMenu.IsVisible)
                 {
                     return;

@@ -561,7 +561,6 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     ResetFilters();
                     ResetFilterBoxEditingControl();
-                    //22/01/2019 09.25 - redmine: 114330
                     //Nella funzione EnsurePagerSourceValues facevo un ciclo di sincronizzazione dei filtri di PagerSource con la barra dei filtri e 
                     //nel caso di campi characters stavo mettendo value = string.empty. 
                     //Per non toccare il codice, ho ritardato il metodo InitFilterBarValueOnCurrentColumns() in modo da evitare che questo contenga 
