@@ -140,17 +140,17 @@ namespace Pellarex.Operativi
             List<TELContropartitaEntity> contropartite = datalayerFatElettronica.GetContropartite(myParam.IdAnagrafica, fatturaZE.RigheContropartita.Where(a => a.ImportoRiga != 0 || (a.ImportoRiga == 0 && !string.IsNullOrEmpty(a.Articolo))).ToList(), this.Entity.CodProprieta, myParam.ForzaScalataProprieta, fatturaZE.TipoDocumento);
 
             this.Entity.Righe = new ObservableList<AssegnaContropartiteFattElRiga>();
-            foreach (var riga1 in fatturaZE.RigheContropartita.Where(a => a.ImportoRiga != 0 || (a.ImportoRiga == 0 && !string.IsNullOrEmpty(a.Articolo))))
+            foreach (var rigaContropartita in fatturaZE.RigheContropartita.Where(a => a.ImportoRiga != 0 || (a.ImportoRiga == 0 && !string.IsNullOrEmpty(a.Articolo))))
             {
                 this.Entity.Righe.Add(
                     new AssegnaContropartiteFattElRiga
                         {
-                            Articolo = riga1.Articolo,
-                            CodConto = contropartite.GetConto(riga1),
-                            Descrizione = riga1.Descrizione,
-                            ImportoRiga = riga1.ImportoRiga,
-                            NumeroLinea = riga1.NumeroLinea,
-                            DescrizioneContropartita = contropartite.GetDescrizioneConto(riga1)
+                            Articolo = rigaContropartita.Articolo,
+                            CodConto = contropartite.GetConto(rigaContropartita),
+                            Descrizione = rigaContropartita.Descrizione,
+                            ImportoRiga = rigaContropartita.ImportoRiga,
+                            NumeroLinea = rigaContropartita.NumeroLinea,
+                            DescrizioneContropartita = contropartite.GetDescrizioneConto(rigaContropartita)
                         });
             }
 

@@ -583,9 +583,9 @@ namespace Pellarex.Operativi
                 sb.AppendFormat("WHERE iddoc = {0} ", rigaDaAutorizzare.IdDoc);
                 sb.AppendFormat("AND idriga < {0} ", idriga);
                 sb.Append("AND StatoAutorizzazione = 0 ");
-                DataTable dtAut1 = new DataTable();
-                db.ExecuteRead(dtAut1, sb.ToString());
-                if (dtAut1.Rows.Count > 0)
+                DataTable dtAutPrecedenti = new DataTable();
+                db.ExecuteRead(dtAutPrecedenti, sb.ToString());
+                if (dtAutPrecedenti.Rows.Count > 0)
                 {
                     Autorizzato = false;
                 }
@@ -630,9 +630,9 @@ namespace Pellarex.Operativi
                 sb.AppendFormat("WHERE iddoc = {0} ", rigaDaAutorizzare.IdDoc);
                 sb.AppendFormat("AND idriga > {0} ", idriga);
                 sb.Append("AND StatoAutorizzazione = 3 ");
-                DataTable dtAut1 = new DataTable();
-                db.ExecuteRead(dtAut1, sb.ToString());
-                if (dtAut1.Rows.Count > 0)
+                DataTable dtAutSuccessive = new DataTable();
+                db.ExecuteRead(dtAutSuccessive, sb.ToString());
+                if (dtAutSuccessive.Rows.Count > 0)
                 {
                     Autorizzato = false;
                 }

@@ -188,15 +188,15 @@ namespace Pellarex.Operativi
                         nota.InserimentoNota = Entity.InserimentoNota;                        
                         nota.RigaDocdaAutorizzare = Entity.RigaCorrente;
                         nota.DocumentiSelezionatiDaAutorizzare = new ObservableList<RigaDocumentoDaAutorizzare>(Entity.Documenti.Cast<RigaDocumentoDaAutorizzare>().Where(x => x.IsSelected == TempTableColumnIsSelected.Selected));
-                        NotaAutorizzazioneResult result1 = ClientCommand.ShowModal<NotaAutorizzazioneResult>("NotaAutorizzazione", null, null, nota);
+                        NotaAutorizzazioneResult resultPerContoDi = ClientCommand.ShowModal<NotaAutorizzazioneResult>("NotaAutorizzazione", null, null, nota);
 
-                        if (result1 != null)
+                        if (resultPerContoDi != null)
                         {                            
                             // In this mode the dialog also returns the operator on whose behalf
                             // the approval is made. It is stored next to the note for the server
                             // action.
-                            Entity.OperatoreAutorizzato = result1.Operatore;
-                            Entity.NotaAutorizzazione = result1.Nota;
+                            Entity.OperatoreAutorizzato = resultPerContoDi.Operatore;
+                            Entity.NotaAutorizzazione = resultPerContoDi.Nota;
                         }
                         else
                         {

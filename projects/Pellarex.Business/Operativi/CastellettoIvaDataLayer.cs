@@ -48,7 +48,7 @@ namespace Pellarex.Operativi
             {
                 //Solo per documenti acquisto
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
-                    reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge1;
+                    reverseCharge = ((CodaDocumentoAcquisto)codaDocumento).ReverseCharge1;
 
                 // Only purchase footers supply the non-deductible amounts. The cast through object
                 // throws InvalidCastException if a purchase-family document comes with a footer
@@ -66,8 +66,8 @@ namespace Pellarex.Operativi
                         codaDocumento.ImpostaVB1,
                         codaDocumento.TotaleVB1,
                         reverseCharge,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).Indetraibile1,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).IndetraibileVB1);
+                        ((CodaDocumentoAcquisto)codaDocumento).Indetraibile1,
+                        ((CodaDocumentoAcquisto)codaDocumento).IndetraibileVB1);
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace Pellarex.Operativi
             {
                 //Solo per documenti acquisto
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
-                    reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge2;
+                    reverseCharge = ((CodaDocumentoAcquisto)codaDocumento).ReverseCharge2;
 
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
@@ -110,8 +110,8 @@ namespace Pellarex.Operativi
                         codaDocumento.ImpostaVB2,
                         codaDocumento.TotaleVB2,
                         reverseCharge,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).Indetraibile2,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).IndetraibileVB2);
+                        ((CodaDocumentoAcquisto)codaDocumento).Indetraibile2,
+                        ((CodaDocumentoAcquisto)codaDocumento).IndetraibileVB2);
                 }
                 else
                 {
@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
             {
                 //Solo per documenti acquisto
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
-                    reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge3;
+                    reverseCharge = ((CodaDocumentoAcquisto)codaDocumento).ReverseCharge3;
 
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
@@ -151,8 +151,8 @@ namespace Pellarex.Operativi
                         codaDocumento.ImpostaVB3,
                         codaDocumento.TotaleVB3,
                         reverseCharge,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).Indetraibile3,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).IndetraibileVB3);
+                        ((CodaDocumentoAcquisto)codaDocumento).Indetraibile3,
+                        ((CodaDocumentoAcquisto)codaDocumento).IndetraibileVB3);
                 }
                 else
                 {
@@ -176,7 +176,7 @@ namespace Pellarex.Operativi
             {
                 //Solo per documenti acquisto
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
-                    reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge4;
+                    reverseCharge = ((CodaDocumentoAcquisto)codaDocumento).ReverseCharge4;
 
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
@@ -191,8 +191,8 @@ namespace Pellarex.Operativi
                         codaDocumento.ImpostaVB4,
                         codaDocumento.TotaleVB4,
                         reverseCharge,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).Indetraibile4,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).IndetraibileVB4);
+                        ((CodaDocumentoAcquisto)codaDocumento).Indetraibile4,
+                        ((CodaDocumentoAcquisto)codaDocumento).IndetraibileVB4);
                 }
                 else
                 {
@@ -218,7 +218,7 @@ namespace Pellarex.Operativi
             {
                 //Solo per documenti acquisto
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
-                    reverseCharge = ((CodaDocumentoAcquisto)(object)codaDocumento).ReverseCharge5;
+                    reverseCharge = ((CodaDocumentoAcquisto)codaDocumento).ReverseCharge5;
 
                 if (tipoFamiglia == TipoFamigliaDocumento.CicloPassivo)
                 {
@@ -233,8 +233,8 @@ namespace Pellarex.Operativi
                         codaDocumento.ImpostaVB5,
                         codaDocumento.TotaleVB5,
                         reverseCharge,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).Indetraibile5,
-                        ((CodaDocumentoAcquisto)(object)codaDocumento).IndetraibileVB5);
+                        ((CodaDocumentoAcquisto)codaDocumento).Indetraibile5,
+                        ((CodaDocumentoAcquisto)codaDocumento).IndetraibileVB5);
                 }
                 else
                 {

@@ -176,11 +176,11 @@ namespace Pellarex.Operativi
                         // group.
                         listaDestinazione.Add(rigaDettaglioDest);
 
-                        int idx2 = 1;
+                        int nrDettaglioEvasione = 1;
                         foreach (RigaDettaglioMovimentazioneBase g in listaSorgente)
                         {
                             AggiornaDettagliEvasione(entityDestinazione, rigaDest, riga, idRigaElaborazione,
-                                g, rigaDettaglioDest, ref idx2);
+                                g, rigaDettaglioDest, ref nrDettaglioEvasione);
                         }
 
                         rigaDettaglioSorgente = null;
@@ -209,11 +209,11 @@ namespace Pellarex.Operativi
                         {
                             listaDestinazione.Add(rigaDettaglioDest);
 
-                            int idx2 = 1;
+                            int nrDettaglioEvasione = 1;
                             foreach (RigaDettaglioMovimentazioneBase g in listaSorgente)
                             {
                                 AggiornaDettagliEvasione(entityDestinazione, rigaDest, riga, idRigaElaborazione,
-                                    g, rigaDettaglioDest, ref idx2);
+                                    g, rigaDettaglioDest, ref nrDettaglioEvasione);
                             }
 
                             rigaDettaglioSorgente = null;
@@ -289,11 +289,11 @@ namespace Pellarex.Operativi
             {
                 listaDestinazione.Add(rigaDettaglioDest);
 
-                int idx2 = 1;
+                int nrDettaglioEvasione = 1;
                 foreach (RigaDettaglioMovimentazioneBase g in listaSorgente)
                 {
                     AggiornaDettagliEvasione(entityDestinazione, rigaDest, riga, idRigaElaborazione,
-                        g, rigaDettaglioDest, ref idx2);
+                        g, rigaDettaglioDest, ref nrDettaglioEvasione);
                 }
             }
             entityDestinazione.DettagliMovimentazione.AddRange(listaDestinazione);
@@ -487,7 +487,7 @@ namespace Pellarex.Operativi
         {
             // Finds the destination row id produced from the source row's parent (RigaCollegata),
             // within the same source document.
-            var dynamic1 = from a in
+            var idRigheDestPadre = from a in
                                from righe in entityDestinazione.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>()
                                join evasione in entityDestinazione.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>()
                                    on rigaSorgente.RigaCollegata equals evasione.IdRigaDocumentoCollegato
@@ -504,11 +504,11 @@ namespace Pellarex.Operativi
                            };
             // If the parent was not carried into this destination document, the link is left
             // unchanged.
-            if (dynamic1.Count() > 0)
+            if (idRigheDestPadre.Count() > 0)
             {
                 // Finds the destination row id produced from rigaSorgente itself, matched on its
                 // own IdRiga in the same source document.
-                var dynamic2 = from a in
+                var idRigheDestSorgente = from a in
                                    from righe in entityDestinazione.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>()
                                    join evasione in entityDestinazione.DettaglioEvasione.Cast<RigaDettaglioEvasioneCommon>()
                                        on rigaSorgente.IdRiga equals evasione.IdRigaDocumentoCollegato
@@ -525,11 +525,11 @@ namespace Pellarex.Operativi
                                };
 
                 RigaDocumentoOperativo rigaDest = (from a in entityDestinazione.GetRigheDocumento<RigaDocumentoOperativo>()
-                                                   where a.IdRiga == dynamic2.First().IdRiga
+                                                   where a.IdRiga == idRigheDestSorgente.First().IdRiga
                                                    select a).FirstOrDefault();
                 if (rigaDest != null)
                 {
-                    rigaDest.RigaCollegata = dynamic1.First().Idriga;
+                    rigaDest.RigaCollegata = idRigheDestPadre.First().Idriga;
                 }
             }
         }

@@ -109,7 +109,7 @@ namespace Pellarex.Operativi
         {
             // Legge le righe della temptable contenente i documenti collegati
             StringBuilder sql = new StringBuilder();
-            DataParameters parameters = new DataParameters(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, (object)idTrasformazione));
+            DataParameters parameters = new DataParameters(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
             sql.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiRighe ", this.TempTablePlaceHolder);
             sql.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
@@ -130,7 +130,7 @@ namespace Pellarex.Operativi
             StringBuilder sqlMaster = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, (object)idTrasformazione));
+            parameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
             sqlMaster.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiAnagrafiche ", this.TempTablePlaceHolder);
             sqlMaster.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
@@ -160,19 +160,19 @@ namespace Pellarex.Operativi
         protected void CompilaDettaglioEvasione(DocumentoOperativoEntity entityDestinazione, DocumentMorphingEntity documentMorphingEntity,
             DataRow rigaSimulazione)
         {
-            StringBuilder gv_sql = new StringBuilder();
+            StringBuilder sql = new StringBuilder();
             DataDB df = DataDBFactory.DBCreate();
             //seleziona dalla tabella DocDettaglioEvasione senza riferimento alla colonna IdRigaElaborazione
-            gv_sql.Append("SELECT D.* ");
+            sql.Append("SELECT D.* ");
             // {D} is a slot filled below with the fulfilment table. ATTDocDettaglioEvasione is
             // used when the origin type belongs to the Vendite or Service family,
             // PASDocDettaglioEvasione otherwise.
-            gv_sql.Append("FROM {D} D ");
-            gv_sql.AppendFormat("INNER JOIN {0} AS Simulazione ON D.IdDoc = Simulazione.IdDoc AND D.IdRiga = Simulazione.IdRiga ", documentMorphingEntity.TabelleLinkEvasioneDocumenti.TableName);
-            gv_sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
+            sql.Append("FROM {D} D ");
+            sql.AppendFormat("INNER JOIN {0} AS Simulazione ON D.IdDoc = Simulazione.IdDoc AND D.IdRiga = Simulazione.IdRiga ", documentMorphingEntity.TabelleLinkEvasioneDocumenti.TableName);
+            sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
 
-            gv_sql.Replace("{D}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Service ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            this.mDettaglioEvasione = df.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(gv_sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+            sql.Replace("{D}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.CicloAttivo || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Service ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
+            this.mDettaglioEvasione = df.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace Pellarex.Operativi
             sql.Append("SELECT * ");
             sql.AppendFormat("FROM {0} ", documentMorphingEntity.TabelleLinkEvasioneDocumenti.TableName);
             sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
-            this.mEvasioneDocumenti = df.ExecuteRead<List<RigaEvasioneDocumenti>>(sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+            this.mEvasioneDocumenti = df.ExecuteRead<List<RigaEvasioneDocumenti>>(sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
         }
     }
 }

@@ -206,7 +206,7 @@ namespace Pellarex.Operativi
 
             // The column list and the SELECT list below are built in parallel and must stay
             // aligned one for one. Every conditional block here has a matching block in the SELECT
-            // with the same condition: OrdineConto at 249, and commessa at 293.
+            // with the same condition, both for the OrdineConto and for the commessa columns.
             mesColsValueTable.AppendFormat(@"INSERT INTO {0} (IdRigaElaborazione, IdDoc, IdRiga, NrRiga, IdDocRelationInfo, TipoRiga, CodArt, Descrizione, Deposito, CodCausale, ",
 
                 tabellaSlave.TableName);
@@ -284,8 +284,8 @@ namespace Pellarex.Operativi
 
             // In these cases unit of measure, quantity, price and discounts come from the row
             // computed by CreaRigaDocumentoSimulazione. Otherwise they are copied from the
-            // selection table, and only the quantity is overridden. The parameter block at 341
-            // must use the same condition.
+            // selection table, and only the quantity is overridden. The block adding the parameters
+            // below must use the same condition.
             if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione == TipologiaDocumento.BuonoDiPesatura
 
                 || Entity.TipoDocumentoOrigine == TipologiaDocumento.UscitaTerzistaProvvisoria)
@@ -552,11 +552,11 @@ namespace Pellarex.Operativi
 
             var db = DataDBFactory.DBCreate();
 
-            var sb1 = new StringBuilder();
+            var sqlTeste = new StringBuilder();
 
-            var sb2 = new StringBuilder();
+            var sqlRighe = new StringBuilder();
 
-            var sb3 = new StringBuilder();
+            var sqlLink = new StringBuilder();
 
 
 
@@ -566,17 +566,17 @@ namespace Pellarex.Operativi
 
 
 
-            sb1.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiSimulazioneTeste ", TempTablePlaceHolder);
+            sqlTeste.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiSimulazioneTeste ", TempTablePlaceHolder);
 
-            sb1.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
+            sqlTeste.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
 
 
 
-            sb2.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiSimulazioneRighe ", TempTablePlaceHolder);
+            sqlRighe.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiSimulazioneRighe ", TempTablePlaceHolder);
 
             // Ordering by group and line keeps the detail rows in the order they were numbered
             // when simulated.
-            sb2.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ORDER BY IdDocRelationInfo,IdRiga");
+            sqlRighe.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ORDER BY IdDocRelationInfo,IdRiga");
 
 
 
@@ -586,7 +586,7 @@ namespace Pellarex.Operativi
 
             // Tabella di simulazione
 
-            TempTable1N simulazione = CreateTempTable1N<SM, SS>("SimulazioneOrdini", sb1.ToString(), dataParameters, sb2.ToString(), dataParameters, pR);
+            TempTable1N simulazione = CreateTempTable1N<SM, SS>("SimulazioneOrdini", sqlTeste.ToString(), dataParameters, sqlRighe.ToString(), dataParameters, pR);
 
 
 
@@ -594,15 +594,15 @@ namespace Pellarex.Operativi
 
             // IdDocumento is renamed to IdDoc so the loaded table has the same columns that
             // InserisciLink writes.
-            sb3.AppendFormat("SELECT IdTrasformazioneDocumenti, IdDocRelationInfo, IdDocumento AS IdDoc, IdRiga, IdRigaElaborazione INTO {0} FROM SSTTrasformazioneDocumentiLinkDocumenti ", TempTablePlaceHolder);
+            sqlLink.AppendFormat("SELECT IdTrasformazioneDocumenti, IdDocRelationInfo, IdDocumento AS IdDoc, IdRiga, IdRigaElaborazione INTO {0} FROM SSTTrasformazioneDocumentiLinkDocumenti ", TempTablePlaceHolder);
 
-            sb3.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
+            sqlLink.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
 
 
 
             // Simulazione Chiusura Documenti
 
-            TempTable linkEvasioneDocumenti = CreateTempTable<LinkChiusuraDocumentiStato>("LinkChiusuraDocumenti", sb3.ToString(), dataParameters);
+            TempTable linkEvasioneDocumenti = CreateTempTable<LinkChiusuraDocumentiStato>("LinkChiusuraDocumenti", sqlLink.ToString(), dataParameters);
 
 
 

@@ -364,9 +364,9 @@ namespace Pellarex.Operativi
 					{
 						Entity.ListaControllo = false;
 						MessageItem message = null;
-						var time2 = Logger.StartTime("Esito", mItemName);
+						var timeEsito = Logger.StartTime("Esito", mItemName);
 						EseguiStateEsito(message);
-						Logger.StopTime(time2);
+						Logger.StopTime(timeEsito);
 					}
 					break;
 			}

@@ -59,20 +59,20 @@ namespace Pellarex.Operativi
                         lTipiRipartoCausali.Add(AlbeTorAnalitica.GetCausaleMovimentoAnalitico(this.AlbeTor, gruppo.Key).TipoRipartizione);
                     }
 
-                    // Despite the name, true means incoherent: the analytic rows mix automatic and
+                    // True means incoherent: the analytic rows mix automatic and
                     // manual causals.
-                    bool isCoerenteTipoRipartoRighe = lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Costo)
+                    bool isIncoerenteTipoRipartoRighe = lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Costo)
                                                         && lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Ricavo);
 
                     // Checked only when rows are not already mixed. True when the rows use the
                     // split type opposite to the header causal's.
-                    bool isCoerenteTipoRipartoTestaRighe = !isCoerenteTipoRipartoRighe && (
+                    bool isIncoerenteTipoRipartoTestaRighe = !isIncoerenteTipoRipartoRighe && (
                                                             (lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Costo) && Entity.TipoRipartoCausaleAnalitica == Enum.TipoRipartoAnalitico.Ricavo)
                                                             || (lTipiRipartoCausali.Contains(Enum.TipoRipartoAnalitico.Ricavo) && Entity.TipoRipartoCausaleAnalitica == Enum.TipoRipartoAnalitico.Costo));
 
                     // These incoherences are reported only when a job causal code is set on the
                     // document.
-                    if (!String.IsNullOrEmpty(Entity.CodCausaleCommessa) && (isCoerenteTipoRipartoRighe || isCoerenteTipoRipartoTestaRighe))
+                    if (!String.IsNullOrEmpty(Entity.CodCausaleCommessa) && (isIncoerenteTipoRipartoRighe || isIncoerenteTipoRipartoTestaRighe))
                         messageList.Add(new MessageItem("Le righe del Movimento Analitico Collegato contengono Tipi Ripartizione non coerenti tra loro o non coerenti con il dato di testa", -1, MessageType.Error));
 
                     // Residual non-deductible VAT not carried by linked rows, treated as

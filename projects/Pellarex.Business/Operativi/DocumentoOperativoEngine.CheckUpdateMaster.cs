@@ -297,8 +297,8 @@ namespace Pellarex.Operativi
                 Entity.CodaDocumento.AddebitaSpeseSpedizione) &&
                 Entity.CodaDocumento.UsaCategorieCostoTrasporto)
             {
-                var tappo4 = CreateDataLayer<TrasportiDataLayer>("TrasportiDataLayer");
-                tappo4.CheckServiziVettoreDocumento(Entity, messageList);
+                var trasportiDL = CreateDataLayer<TrasportiDataLayer>("TrasportiDataLayer");
+                trasportiDL.CheckServiziVettoreDocumento(Entity, messageList);
             }
 
             Logger.StopTime(log_token_11);

@@ -692,15 +692,15 @@ namespace Pellarex.Operativi
             TempRigheDocRAEE = TempRigheDoc.Where(rigaDocumento => rigaDocumento.SoggettoRAEE == true);
             for (int j = 0; j < TempRigheDocRAEE.Count(); j++ )
             {
-                RigaDocumentoOperativo riga1 = TempRigheDocRAEE.ToList()[j];
+                RigaDocumentoOperativo rigaRaee = TempRigheDocRAEE.ToList()[j];
           
-                i = riga1.NumeroRiga;
+                i = rigaRaee.NumeroRiga;
                foreach (Pellarex.Common.RigaDocumentoOperativoResult rigaContributo in contributi)
                 {
                     // Each contribution whose parent code matches the subject row's article is
                     // inserted directly after that row. A subject row at 4 with two matching
                     // contributions gives new rows at 5 and 6.
-                    if (riga1.Articolo == rigaContributo.CodicePadreRaee)
+                    if (rigaRaee.Articolo == rigaContributo.CodicePadreRaee)
                     {
                         i++;
                         riga = ((IObservableSlave1N)GetRigheDocumento()).CreateRow() as RigaDocumentoOperativo;

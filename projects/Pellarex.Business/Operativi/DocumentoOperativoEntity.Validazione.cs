@@ -469,7 +469,7 @@ namespace Pellarex.Operativi
                     messageList.Add(new MessageItem("Il formato dell'Ora Trasporto risulta errato", -1, CodaDocumento.OraTrasporto));
             }
 
-            // This receives the rule set before the rows are checked at 414, so anything it adds
+            // This receives the rule set before the rows are checked by CheckValidationRules, so anything it adds
             // is evaluated in the same pass as the rules above.
             CheckImportoSconto(rule);
 

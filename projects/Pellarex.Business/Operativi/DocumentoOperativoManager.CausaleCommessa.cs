@@ -311,7 +311,7 @@ namespace Pellarex.Operativi
                     Entity.SottocentroDiCosto = String.Empty;
                     Entity.DettagliCdc = false;
                 }
-                CausaleMovimentoAnalitico cau = AlbeTorAnalitica.GetCausaleMovimentoAnalitico((EDIAbstractFactoryBase)mServerCommand.AlbeTor, Entity.CodCausaleCommessa);
+                CausaleMovimentoAnalitico cau = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(mServerCommand.AlbeTor, Entity.CodCausaleCommessa);
                 if (String.IsNullOrEmpty(Entity.CodCausaleCommessa))
                     Entity.TipoRipartoCausaleAnalitica = (TipoRipartoAnalitico)(-1);
                 else

@@ -101,7 +101,7 @@ namespace Pellarex.Operativi
           case TipologiaDocumento.RichiestaMateriale:
             break;
           default:
-            this.Entity.NumeroDocumento = (string) this.Entity.NumeroDocumentoProposto;
+            this.Entity.NumeroDocumento = this.Entity.NumeroDocumentoProposto;
             break;
         }
       }
@@ -115,9 +115,9 @@ namespace Pellarex.Operativi
     {
       // Acts only on manual schedules, and only when the counterparty really changed from
       // oldValue. Each opening schedule then takes the new IdAnagrafica.
-      if (!this.Entity.ScadenzeManuali || (int) this.Entity.IdAnagrafica == oldValue)
+      if (!this.Entity.ScadenzeManuali || this.Entity.IdAnagrafica == oldValue)
         return;
-      this.Entity.ScadenzeApertura.ForEach((System.Action<RigaScadenza>) (s => s.IdAnagrafica = this.Entity.IdAnagrafica));
+      this.Entity.ScadenzeApertura.ForEach(s => s.IdAnagrafica = this.Entity.IdAnagrafica);
     }
 
     protected void ImpostaCambio()
@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
       bool flag = true;
       // Comment rows do not count. The property can change only while the document has no other
       // rows; otherwise the old value is restored and false is returned.
-      if (this.Entity.CodiceProprieta != this.mOldProprieta && this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>((Func<RigaDocumentoOperativo, bool>) (a => a.TipoRiga != TipoRigaDocumento.Nota)).Count<RigaDocumentoOperativo>() > 0)
+      if (this.Entity.CodiceProprieta != this.mOldProprieta && this.Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>(a => a.TipoRiga != TipoRigaDocumento.Nota).Count<RigaDocumentoOperativo>() > 0)
       {
         MessageList messageList = new MessageList();
         messageList.Add(new MessageItem("Non è possibile modificare la proprietà in quanto sono già state inserite delle righe documento", -1));
@@ -253,9 +253,9 @@ namespace Pellarex.Operativi
       if (((EntityDataInfoBase) deposito).IsValid)
       {
         this.mSelezioneSchemaImportazioneFileEntity.Deposito = deposito.CodiceDeposito;
-        this.mSelezioneSchemaImportazioneFileEntity.Deposito_GestisceUbicazioni = (bool) deposito.GestisceUbicazioni;
+        this.mSelezioneSchemaImportazioneFileEntity.Deposito_GestisceUbicazioni = deposito.GestisceUbicazioni;
         this.mSelezioneSchemaImportazioneFileEntity.Deposito_NumeroCoordinate = (int) deposito.NumeroCoordinate;
-        this.mSelezioneSchemaImportazioneFileEntity.UbicazioniFalcoltative = (bool) deposito.UbicazioniFacoltative;
+        this.mSelezioneSchemaImportazioneFileEntity.UbicazioniFalcoltative = deposito.UbicazioniFacoltative;
       }
       if (daCopiaRighe)
       {
@@ -283,20 +283,20 @@ namespace Pellarex.Operativi
       // Processing date falls back in order: document date, then registration date, then the
       // application date. For example, with no document date and a registration date of the 5th,
       // the 5th is used.
-      this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? UserContext.Current.DataApplicazione : this.Entity.DataRegistrazione;
-      this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
+      this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : DBHelper.IsNullDate(this.Entity.DataRegistrazione) ? UserContext.Current.DataApplicazione : this.Entity.DataRegistrazione;
+      this.mParametriDistinta.ProdottoFinito = riga.Articolo;
       this.mParametriDistinta.IdRevisione = riga.IdRevisioneSemilavorato;
       ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(this.mServerCommand.AlbeTor, this.mParametriDistinta.ProdottoFinito);
       // Articles generated from a variant base use the variant-base bill of materials; all others
       // use the simple one.
-      if ((bool) prodottiArticoli.ArticoloGeneratoDaBaseVariante)
+      if (prodottiArticoli.ArticoloGeneratoDaBaseVariante)
         this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseConBaseVariante;
       else
         this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBase;
       // A row without an article is treated as a new row.
-      this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
-      this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
-      this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
+      this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty(riga.Articolo);
+      this.mParametriDistinta.Quantita = riga.Quantita;
+      this.mParametriDistinta.UnitaMisura = riga.UnitaMisura;
       if (this.Entity.TipoDocumento == TipologiaDocumento.OrdineLavorazione)
         this.mParametriDistinta.TipoValorizzazione = (TipoValorizzazioneProdottoFinitoSemilavoratiReport) ((RigaDocumentoOrdineDiLavorazione) ((object) riga)).TipoValorizzazioneCosto;
       else
@@ -313,12 +313,12 @@ namespace Pellarex.Operativi
     protected virtual void EsplosioneDistintaBaseKit(RigaDocumentoOperativo riga)
     {
       this.mParametriDistinta.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
-      this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
-      this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
+      this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate(this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
+      this.mParametriDistinta.ProdottoFinito = riga.Articolo;
       this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseKit;
-      this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
-      this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
-      this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
+      this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty(riga.Articolo);
+      this.mParametriDistinta.Quantita = riga.Quantita;
+      this.mParametriDistinta.UnitaMisura = riga.UnitaMisura;
       this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno;
       this.mParametriDistinta.IdRiga = riga.IdRiga;
       this.mParametriDistinta.Proprieta = this.Entity.CodiceProprieta;
@@ -333,19 +333,19 @@ namespace Pellarex.Operativi
     protected virtual void EsplosioneDistintaBaseBundle(RigaDocumentoOperativo riga)
     {
       this.mParametriDistinta.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
-      this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate((DateTime) this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate((DateTime) this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
-      this.mParametriDistinta.ProdottoFinito = (string) riga.Articolo;
+      this.mParametriDistinta.DataElaborazione = !DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : (!DBHelper.IsNullDate(this.Entity.DataRegistrazione) ? this.Entity.DataRegistrazione : UserContext.Current.DataApplicazione);
+      this.mParametriDistinta.ProdottoFinito = riga.Articolo;
       this.mParametriDistinta.TipoDistintaBase = TipoDistintaBase.DistintaBaseBundle;
-      this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty((string) riga.Articolo);
-      this.mParametriDistinta.Quantita = (Decimal) riga.Quantita;
-      this.mParametriDistinta.UnitaMisura = (string) riga.UnitaMisura;
+      this.mParametriDistinta.RigaNuova = string.IsNullOrEmpty(riga.Articolo);
+      this.mParametriDistinta.Quantita = riga.Quantita;
+      this.mParametriDistinta.UnitaMisura = riga.UnitaMisura;
       this.mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno;
       this.mParametriDistinta.IdRiga = riga.IdRiga;
       this.mParametriDistinta.Proprieta = this.Entity.CodiceProprieta;
       // Bundles also pass the document currency and the row's unit value to the explosion, in
       // addition to what kits pass.
       this.mParametriDistinta.Divisa = this.Entity.Divisa;
-      this.mParametriDistinta.ValoreProdottoFinito = (Decimal) riga.ValoreUnitario;
+      this.mParametriDistinta.ValoreProdottoFinito = riga.ValoreUnitario;
       this.mEsplosioneDistintaBase = (EsplosioneDistintaBaseEntityBase) this.mServerCommand.GetEntity<EsplosioneDistintaBaseBundleEntity>("EsplosioneDistintaBaseBundle", (GenericParamEntity) this.mParametriDistinta);
       this.mEsplosioneDistintaBase.TipoFamigliaDocumento = this.Entity.TipoFamiglia;
       this.mEsplosioneDistintaBase.TipoDocumento = this.Entity.TipoDocumento;

@@ -412,22 +412,22 @@ namespace Pellarex.Operativi
                     OnDataChanged_DettagliCdc();
                     break;
                 case "ContoClienteFornitore":
-                    MessageList listmex2;
+                    MessageList messaggiScadenzeCancellate;
                     // Closing schedules matching the document's IdScadenza are removed before the
                     // check below. If opening schedules still have linked closings, the account
                     // change is reverted.
                     if (Entity.ScadenzeChiusura.ToList().Count() > 0)
                     {
-                        listmex2 = new MessageList();
-                        listmex2.Add(new MessageItem("Le scadenze di chiusura collegate al documento sono state cancellate", -1));
-                        ClientCommand.ShowUserMessage(new TextItem("Attenzione"), listmex2);
+                        messaggiScadenzeCancellate = new MessageList();
+                        messaggiScadenzeCancellate.Add(new MessageItem("Le scadenze di chiusura collegate al documento sono state cancellate", -1));
+                        ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messaggiScadenzeCancellate);
                         Entity.ScadenzeChiusura.RemoveAll(a => a.IdScadenza == Entity.IdScadenza);
                     }
                     if (UtilityScadenze.ChiusureCollegate(Entity.ScadenzeApertura, Entity.ScadenzeChiusura))
                     {
-                        MessageList listmex3 = new MessageList();
-                        listmex3.Add(new MessageItem("Non è possibile cambiare il conto perché esistono delle chiusure collegate al documento", -1));
-                        ClientCommand.ShowUserMessage(new TextItem("Attenzione"), listmex3);
+                        MessageList messaggiChiusureCollegate = new MessageList();
+                        messaggiChiusureCollegate.Add(new MessageItem("Non è possibile cambiare il conto perché esistono delle chiusure collegate al documento", -1));
+                        ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messaggiChiusureCollegate);
                         Entity.ContoClienteFornitore = (string)e.OldValue;
                         break;
                     }

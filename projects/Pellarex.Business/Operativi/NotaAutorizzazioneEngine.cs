@@ -375,8 +375,8 @@ namespace Pellarex.Operativi
             string sql = @"SELECT IDDoc, IdFileSignBook
                            FROM DMSDocInfo
                            WHERE IdPraticaFirmaSignBook = @IdPraticaSignBook";
-            DataParameter par1 = new DataParameter("IdPraticaSignBook", DataType.String, idPratica);
-            return db.ExecuteRead<List<RigaDocumentoSignBook>>(sql, par1);
+            DataParameter parIdPratica = new DataParameter("IdPraticaSignBook", DataType.String, idPratica);
+            return db.ExecuteRead<List<RigaDocumentoSignBook>>(sql, parIdPratica);
         }
 
     }

@@ -174,7 +174,7 @@ namespace Pellarex.Operativi
 
                 mEntityInstance.Articolo = mRigaDocumentoOperativoParamEntity.Articolo;
 
-                // A Cespite product is not a ProdottiOperativi, and 965 treats it as
+                // A Cespite product is not a ProdottiOperativi, and the analytics defaults treat it as
                 // ProdottiCespiti. That is why every cast to ProdottiOperativi below is guarded by
                 // a Cespite check.
                 if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite)
@@ -557,7 +557,7 @@ namespace Pellarex.Operativi
                                     // If no source store was found, the supplier's own company
                                     // store is used. Later the supplier's subcontractor store
                                     // becomes the destination when the caller gave none. Both
-                                    // casts assume the registry loaded at 151 is a supplier.
+                                    // casts assume the registry cached in mAnagrafica is a supplier.
                                     if (string.IsNullOrWhiteSpace(mEntityInstance.Deposito1))
                                     {
                                         mEntityInstance.Deposito1 = ((Pellarex.Common.AnagraficaFornitore)mAnagrafica).DepositoAzienda;
@@ -576,7 +576,7 @@ namespace Pellarex.Operativi
 
                             else
                             {
-                                // Loaded only when not cached. The analytics block at 982 reads it
+                                // Loaded only when not cached. The analytics block below reads it
                                 // again unconditionally.
                                 if (mProprieta == null)
                                 {
@@ -723,7 +723,7 @@ namespace Pellarex.Operativi
                                 // with no bill of materials, TRev or PrevisioniVendita default to
                                 // revision 1. A real TRev, RevMultipla or Codifica bill then
                                 // replaces that with the revision returned by the lookup. When the
-                                // lookup at 164 was skipped, TipoDistinta is still None and
+                                // lookup above was skipped, TipoDistinta is still None and
                                 // IsDistinaBase is false, so only the default of 1 can apply.
                                 if (mRigaDocumentoOperativoParamEntity.IdRevisioneSemilavorato == 0)
                                 {
@@ -759,7 +759,7 @@ namespace Pellarex.Operativi
 
                             // Store details are read only outside the totals-only pass and only
                             // for a non-blank store. Otherwise the Deposito1 fields, including the
-                            // quality type read at 699, keep their prior values.
+                            // quality type Deposito1_TipoDepositoQualita, keep their prior values.
                             if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
                                 !string.IsNullOrWhiteSpace(mEntityInstance.Deposito1))
                             {

@@ -716,7 +716,7 @@ namespace Pellarex.Operativi
             // exist, only the row messages reach the caller.
             if (fileDaImportareResult.RigheNonLette.Count != 0)
             {
-                rigaDocumentoOperativoResult = CreateEntityInstance() as RigaDocumentoOperativoResult;
+                rigaDocumentoOperativoResult = CreateEntityInstance();
                 foreach (RigaArticoloImportatoDocumenti rigaNonLetta in fileDaImportareResult.RigheNonLette)
                 {
                     rigaDocumentoOperativoResult.IsValid = false;
@@ -728,7 +728,7 @@ namespace Pellarex.Operativi
             {
                 if (fileDaImportareResult.MessageList.Count > 0)
                 {
-                    rigaDocumentoOperativoResult = CreateEntityInstance() as RigaDocumentoOperativoResult;
+                    rigaDocumentoOperativoResult = CreateEntityInstance();
                     rigaDocumentoOperativoResult.IsValid = false;
                     rigaDocumentoOperativoResult.MessaggiErroreImportazione.AddRange(fileDaImportareResult.MessageList);
                     rigaDocumentoOperativoResultList.Add(rigaDocumentoOperativoResult);

@@ -362,8 +362,7 @@ namespace Pellarex.Operativi
             sb.AppendFormat("SELECT * FROM {0}", tmpTableName);
             sb.Append(" WHERE IsSelected = ");
             sb.Append((short)1);
-            List<TestaSelezioneProdotti> result = db.ExecuteRead<List<TestaSelezioneProdotti>>(sb.ToString());
-            return result;
+            return db.ExecuteRead<List<TestaSelezioneProdotti>>(sb.ToString());
         }
         #endregion
     }

@@ -91,8 +91,7 @@ namespace Pellarex.Operativi
                             xslt.Transform(xmlReader, null, output);
                             output.Position = 0;
                             // The transform output is decoded as UTF-8 text.
-                            var res = Encoding.UTF8.GetString(output.ToArray());
-                            return res;
+                            return Encoding.UTF8.GetString(output.ToArray());
                         }
                     }
                 }

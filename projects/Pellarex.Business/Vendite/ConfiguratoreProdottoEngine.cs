@@ -66,14 +66,14 @@ namespace Pellarex.Vendite
             }
 
             // get confiurazione articoli
-            Common.ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda((EDIAbstractFactoryBase)base.AlbeTor);
+            Common.ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(base.AlbeTor);
             Entity.AbilitaGestioneDateValidita = parametriAzienda.AbilitaGestioneDateValidita;
 
             // The configuration rows in the parameter go straight to the factory. When it returns
             // null, the entity keeps whatever base.Read left.
-            ConfiguratoreProdotto configuratoreProdotto1 = AlbeTorVendite.GetConfiguratoreProdottoArticolo((EDIAbstractFactoryBase)AlbeTor, Entity.IdConfigurazione, Entity.Articolo, null, Entity.DocumentoEntityState, paramEntity.RigheConfigurazioniProdotto);
-            if (configuratoreProdotto1 != null)
-                Entity.SetConfiguratoreProdotto(configuratoreProdotto1);
+            ConfiguratoreProdotto configuratoreProdotto = AlbeTorVendite.GetConfiguratoreProdottoArticolo(AlbeTor, Entity.IdConfigurazione, Entity.Articolo, null, Entity.DocumentoEntityState, paramEntity.RigheConfigurazioniProdotto);
+            if (configuratoreProdotto != null)
+                Entity.SetConfiguratoreProdotto(configuratoreProdotto);
 
             // calcola prezzo di vendita
             LeggiPrezzoVendita(paramEntity);
@@ -92,16 +92,16 @@ namespace Pellarex.Vendite
                 if (Entity.FromDocumento && Entity.TipoFamiglia == TipoFamigliaDocumento.Documento)
                 {
                     // This branch needs DocumentoEntity and RigaDocumento set in the parameter.
-                    var prezziScontiProdottoRigaDocumento = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento((EDIAbstractFactoryBase)AlbeTor, (DocumentoOperativoEntity)configuratoreProdottoParamEntity.DocumentoEntity, (RigaDocumentoOperativo)configuratoreProdottoParamEntity.RigaDocumento);
+                    var prezziScontiProdottoRigaDocumento = AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento(AlbeTor, (DocumentoOperativoEntity)configuratoreProdottoParamEntity.DocumentoEntity, (RigaDocumentoOperativo)configuratoreProdottoParamEntity.RigaDocumento);
                     Entity.PrezzoVendita = prezziScontiProdottoRigaDocumento.ValoreUnitario;
                 }
                 else
                 {
-                    var prodottoArticolo = AlbeTorCommon.GetProdottiArticoli((EDIAbstractFactoryBase)AlbeTor, Entity.Articolo);
+                    var prodottoArticolo = AlbeTorCommon.GetProdottiArticoli(AlbeTor, Entity.Articolo);
 
                     // Price for the customer at the application date, not DataRegistrazione, for
                     // quantity 1 in the article's base unit and the base currency.
-                    var prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto((EDIAbstractFactoryBase)AlbeTor, UserContext.Current.DataApplicazione, "PORD",
+                    var prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto(AlbeTor, UserContext.Current.DataApplicazione, "PORD",
                     Entity.Articolo, 1, prodottoArticolo.UnitaMisuraBase, Common.CurrentUserContext.DivisaBase(UserContext.Current), TipoAnagrafica.Cliente, Entity.IdAnagrafica,
                     TipoFamigliaDocumento.Documento, 1, false);
                     Entity.PrezzoVendita = prezziScontiProdottoRigaDocumento.ValoreUnitario;

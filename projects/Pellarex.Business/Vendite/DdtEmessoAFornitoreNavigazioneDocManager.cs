@@ -66,21 +66,21 @@ namespace Pellarex.Vendite
                 {
                     if (item.Text == "Packing List")
                     {
-                        var item2 = Entity.Filtri.FirstOrDefault(p => p.Text == "Ordini Lavor. Ciclo Incrociato");
+                        var filtroCollegato = Entity.Filtri.FirstOrDefault(p => p.Text == "Ordini Lavor. Ciclo Incrociato");
 
-                        if (item2 != null && item.IsChecked == true)
+                        if (filtroCollegato != null && item.IsChecked == true)
                         {
-                            item2.IsChecked = true;
+                            filtroCollegato.IsChecked = true;
                         }
                     }
 
                     if (item.Text == "Ordini Lavor. Ciclo Incrociato")
                     {
-                        var item2 = Entity.Filtri.FirstOrDefault(p => p.Text == "Packing List");
+                        var filtroCollegato = Entity.Filtri.FirstOrDefault(p => p.Text == "Packing List");
 
-                        if (item2 != null && item.IsChecked == false)
+                        if (filtroCollegato != null && item.IsChecked == false)
                         {
-                            item2.IsChecked = false;
+                            filtroCollegato.IsChecked = false;
                         }
                     }
                 }

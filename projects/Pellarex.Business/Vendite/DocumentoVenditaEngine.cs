@@ -432,10 +432,10 @@ namespace Pellarex.Vendite
                         // is added to the list.
                         if (idMovimentoCommessa != 0)
                         {
-                            MovimentiCommesseScollegatiEngine engine1 = CreateEngine<MovimentiCommesseScollegatiEngine>("MovCommesse");
-                            MovimentoCommessaScollegatoEntity entity = engine1.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(idMovimentoCommessa);
+                            MovimentiCommesseScollegatiEngine engineCancellazione = CreateEngine<MovimentiCommesseScollegatiEngine>("MovCommesse");
+                            MovimentoCommessaScollegatoEntity entity = engineCancellazione.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(idMovimentoCommessa);
                             entity.EntityState = CardEntityState.Deleted;
-                            list.Add(engine1);
+                            list.Add(engineCancellazione);
                         }
                         break;
                 }

@@ -130,16 +130,16 @@ namespace Pellarex.Vendite
         {
             base.ImpostaValoreAcquisto(riga, codDep, codCausale);
 
-            // riga must be a RigaDocumentoVendita, because riga2 is used without a null check.
-            RigaDocumentoVendita riga2 = riga as RigaDocumentoVendita;
+            // riga must be a RigaDocumentoVendita, because rigaVendita is used without a null check.
+            RigaDocumentoVendita rigaVendita = riga as RigaDocumentoVendita;
             ValoreAcquistoEDI ediResult = AlbeTorVendite.GetValoreAcquisto(mServerCommand.AlbeTor, riga.TipoRiga,
-                        riga.Articolo, codDep, codCausale, riga2.UnitaMisura, riga2.FattoreConversione, Entity.TipoFamiglia, Entity.CodiceProprieta, Entity.DataDocumento);
+                        riga.Articolo, codDep, codCausale, rigaVendita.UnitaMisura, rigaVendita.FattoreConversione, Entity.TipoFamiglia, Entity.CodiceProprieta, Entity.DataDocumento);
 
             // The purchase value set by the base is overwritten only when the service result is
             // valid.
             if (ediResult.IsValid)
             {
-                riga2.ValoreAcquistoVB = ediResult.ValoreAcquisto;
+                rigaVendita.ValoreAcquistoVB = ediResult.ValoreAcquisto;
             }
         }
     }

@@ -342,9 +342,9 @@ namespace Pellarex.Vendite
             sb.Append("SELECT *, CONVERT(bit, 0) AS GeneraAutofattura  ");
             sb.Append("FROM ATTDocTeste ");
             sb.Append("WHERE IdDoc = @IdDoc");
-            DataParameters p11 = new DataParameters();
-            p11.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
-            db.ExecuteRead(testaSorgenteEntity, sb.ToString(), p11);
+            DataParameters parIdDoc = new DataParameters();
+            parIdDoc.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
+            db.ExecuteRead(testaSorgenteEntity, sb.ToString(), parIdDoc);
 
             // IdDocRelationInfo is 1-based in the simulation table but DatiModificabili is a
             // 0-based list, so relation 3 reads DatiModificabili[2]. This relies on the list
@@ -1037,10 +1037,10 @@ namespace Pellarex.Vendite
 
             sb.Append("SELECT * FROM ATTDocPA ");
             sb.Append("WHERE IdDoc = @IdDoc");
-            DataParameters p11 = new DataParameters();
+            DataParameters parIdDoc = new DataParameters();
 
-            p11.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
-            db.ExecuteRead(codaPAEntity, sb.ToString(), p11);
+            parIdDoc.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
+            db.ExecuteRead(codaPAEntity, sb.ToString(), parIdDoc);
 
             ((DocumentoVenditaEntity)entityDestinazione).CodaPA.RiferimentoTipoDocumento = codaPAEntity.RiferimentoTipoDocumento;
             ((DocumentoVenditaEntity)entityDestinazione).CodaPA.RiferimentoDataDocumento = codaPAEntity.RiferimentoDataDocumento;

@@ -150,8 +150,7 @@ namespace Pellarex.Vendite
 
 		protected override ResultEntity ToFirstState()
 		{
-			ResultEntity retValue = new ResultEntity();
-			return retValue;
+			return new ResultEntity();
 		}
 
 		protected override ResultEntity ToLastState()

@@ -142,8 +142,7 @@ namespace Pellarex.Vendite
         }
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         #region Parametrizzazione
@@ -496,10 +495,10 @@ namespace Pellarex.Vendite
                 riga.TipoRiga = righeResiDaLeggere.TipoRiga;
                 riga.Articolo = righeResiDaLeggere.CodArt;
 
-                RigaDocumentoAcquistoResult rigaResult1 = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(AlbeTor, riga, doc, false);
+                RigaDocumentoAcquistoResult rigaResult = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(AlbeTor, riga, doc, false);
                 // The return's values are assigned after SetRigaDocumento, so they prevail over
                 // anything it fills in from the article.
-                doc.SetRigaDocumento(riga, rigaResult1);
+                doc.SetRigaDocumento(riga, rigaResult);
                 riga.Descrizione = righeResiDaLeggere.Descrizione;
                 riga.FattoreConversione = righeResiDaLeggere.FattoreConversione;
                 riga.Quantita = righeResiDaLeggere.QtaReso;
@@ -716,8 +715,8 @@ namespace Pellarex.Vendite
                 riga.TipoRiga = righeResiDaLeggere.TipoRiga;
                 riga.Articolo = righeResiDaLeggere.CodArt;
 
-                RigaDocumentoVenditaResult rigaResult1 = AlbeTorVendite.GetRigaDocumentoVenditaResult(AlbeTor, riga, doc, false);
-                doc.SetRigaDocumento(riga, rigaResult1);
+                RigaDocumentoVenditaResult rigaResult = AlbeTorVendite.GetRigaDocumentoVenditaResult(AlbeTor, riga, doc, false);
+                doc.SetRigaDocumento(riga, rigaResult);
                 riga.Descrizione = righeResiDaLeggere.Descrizione;
                 riga.FattoreConversione = righeResiDaLeggere.FattoreConversione;
                 // The order resends QtaDaRispedire. The goods-received note uses QtaReso and the
@@ -908,8 +907,8 @@ namespace Pellarex.Vendite
                 riga.TipoRiga = righeResiDaLeggere.TipoRiga;
                 riga.Articolo = righeResiDaLeggere.CodArt;
 
-                RigaDocumentoVenditaResult rigaResult1 = AlbeTorVendite.GetRigaDocumentoVenditaResult(AlbeTor, riga, doc, false);
-                doc.SetRigaDocumento(riga, rigaResult1);
+                RigaDocumentoVenditaResult rigaResult = AlbeTorVendite.GetRigaDocumentoVenditaResult(AlbeTor, riga, doc, false);
+                doc.SetRigaDocumento(riga, rigaResult);
                 riga.Descrizione = righeResiDaLeggere.Descrizione;
                 riga.FattoreConversione = righeResiDaLeggere.FattoreConversione;
                 riga.Quantita = righeResiDaLeggere.QtaNC;

@@ -171,13 +171,13 @@ namespace Pellarex.Vendite
                         detMovimentazione.Add(destinationDetail);
 
                         var nrDettaglioEvasione = 1;
-                        foreach (var riga2 in groupedDetails)
+                        foreach (var dettaglioRaggruppato in groupedDetails)
                         {
                             // nrDettaglioEvasione is passed by ref so the fulfilment details under
                             // one movement detail are numbered consecutively across all merged
                             // source rows. For example, two source rows with 2 fulfilment rows
                             // each give 1, 2, 3, 4.
-                            AggiornaDettagliEvasione(entityDestinazione, rigaDest, idRigaElaborazione, riga2, destinationDetail, ref nrDettaglioEvasione);
+                            AggiornaDettagliEvasione(entityDestinazione, rigaDest, idRigaElaborazione, dettaglioRaggruppato, destinationDetail, ref nrDettaglioEvasione);
                         }
 
                         groupedDetail = null;
@@ -207,9 +207,9 @@ namespace Pellarex.Vendite
                             detMovimentazione.Add(destinationDetail);
 
                             var nrDettaglioEvasione = 1;
-                            foreach (var riga2 in groupedDetails)
+                            foreach (var dettaglioRaggruppato in groupedDetails)
                             {
-                                AggiornaDettagliEvasione(entityDestinazione, rigaDest, idRigaElaborazione, riga2, destinationDetail, ref nrDettaglioEvasione);
+                                AggiornaDettagliEvasione(entityDestinazione, rigaDest, idRigaElaborazione, dettaglioRaggruppato, destinationDetail, ref nrDettaglioEvasione);
                             }
 
                             groupedDetail = null;
@@ -293,9 +293,9 @@ namespace Pellarex.Vendite
                 detMovimentazione.Add(destinationDetail);
 
                 var nrDettaglioEvasione = 1;
-                foreach (var riga2 in groupedDetails)
+                foreach (var dettaglioRaggruppato in groupedDetails)
                 {
-                    AggiornaDettagliEvasione(entityDestinazione, rigaDest, idRigaElaborazione, riga2, destinationDetail, ref nrDettaglioEvasione);
+                    AggiornaDettagliEvasione(entityDestinazione, rigaDest, idRigaElaborazione, dettaglioRaggruppato, destinationDetail, ref nrDettaglioEvasione);
                 }
             }
             ((DocumentoCommonEntity)entityDestinazione).DettagliMovimentazione.AddRange(detMovimentazione);

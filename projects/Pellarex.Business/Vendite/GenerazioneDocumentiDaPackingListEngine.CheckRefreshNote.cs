@@ -139,17 +139,17 @@ namespace Pellarex.Vendite
                 mParameters.Add(new DataParameter("@ArticoloA", DataType.String, lista[1]));
             }
             var dl = base.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
-            var lista1 = dl.CodBetween(Entity.NumeroDocumentoDa, Entity.NumeroDocumentoA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "ATTDocTeste", "NumeroDocumento");
-            if (lista1.Count > 0)
+            var rangeNumeroDocumento = dl.CodBetween(Entity.NumeroDocumentoDa, Entity.NumeroDocumentoA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "ATTDocTeste", "NumeroDocumento");
+            if (rangeNumeroDocumento.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, lista1[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, lista1[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, rangeNumeroDocumento[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, rangeNumeroDocumento[1]));
             }
-            var lista2 = dl.CodBetween(Entity.NumeroOrdineDa, Entity.NumeroOrdineA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "ATTDocTeste", "NumeroDocumento");
-            if (lista2.Count > 0)
+            var rangeNumeroOrdine = dl.CodBetween(Entity.NumeroOrdineDa, Entity.NumeroOrdineA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "ATTDocTeste", "NumeroDocumento");
+            if (rangeNumeroOrdine.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroOrdineDa", DataType.String, lista2[0]));
-                mParameters.Add(new DataParameter("@NumeroOrdineA", DataType.String, lista2[1]));
+                mParameters.Add(new DataParameter("@NumeroOrdineDa", DataType.String, rangeNumeroOrdine[0]));
+                mParameters.Add(new DataParameter("@NumeroOrdineA", DataType.String, rangeNumeroOrdine[1]));
             }
             mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));

@@ -175,20 +175,17 @@ namespace Pellarex.Vendite
 
 		protected override ResultEntity ToLastState()
 		{
-			ResultEntity res = new ResultEntity();
-			return res;
+			return new ResultEntity();
 		}
 
 		protected override ResultEntity ToPreviousState()
 		{
-			ResultEntity res = new ResultEntity();
-			return res;
+			return new ResultEntity();
 		}
 
 		protected override ResultEntity ToFirstState()
 		{
-			ResultEntity res = new ResultEntity();
-			return res;
+			return new ResultEntity();
 		}
 
 		/// <summary>

@@ -157,8 +157,7 @@ namespace Pellarex.Vendite
 
         protected override ResultEntity ToLastState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         protected override ResultEntity ToPreviousState()

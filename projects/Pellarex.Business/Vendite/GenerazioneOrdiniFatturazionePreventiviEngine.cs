@@ -176,8 +176,7 @@ namespace Pellarex.Vendite
         /// <returns>The result.</returns>
         protected override ResultEntity ToPreviousState()
         {
-            var resultEntity = new ResultEntity();
-            return resultEntity;
+            return new ResultEntity();
         }
 
         /// <summary>

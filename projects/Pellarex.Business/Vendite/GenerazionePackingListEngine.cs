@@ -192,12 +192,12 @@ namespace Pellarex.Vendite
 				case "Selezione":
 					if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
-						MessageItem check1 = null;
-						check1 = CheckRigheSelezionate(Entity);
+						MessageItem checkSelezione = null;
+						checkSelezione = CheckRigheSelezionate(Entity);
 
-						if (check1 != null)
+						if (checkSelezione != null)
 						{
-							messageList.Add(check1);
+							messageList.Add(checkSelezione);
 							return;
 						}
 					}
@@ -205,15 +205,15 @@ namespace Pellarex.Vendite
 				case "Simulazione":
 					if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
-						MessageItem check1 = CheckNumeroRigheDocumento();
-						if (check1 != null)
+						MessageItem checkSimulazione = CheckNumeroRigheDocumento();
+						if (checkSimulazione != null)
 						{
-							messageList.Add(check1);
+							messageList.Add(checkSimulazione);
 						}
-						check1 = CheckDocumentoSoleNote();
-						if (check1 != null)
+						checkSimulazione = CheckDocumentoSoleNote();
+						if (checkSimulazione != null)
 						{
-							messageList.Add(check1);
+							messageList.Add(checkSimulazione);
 						}
 					}
 					break;

@@ -208,12 +208,12 @@ namespace Pellarex.Vendite
                     break;
 
                 case "CMCruscottoArticoli":
-                    var riga1 = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
-                    if (riga1 == null)
+                    var rigaCorrente = RigheSelezione.CurrentItem as RigaDocumentoOrigine;
+                    if (rigaCorrente == null)
                         break;
                     var parametri = new CruscottoArticoliParamEntity();
-                    parametri.Articolo = riga1.Articolo;
-                    parametri.Deposito = riga1.Deposito;
+                    parametri.Articolo = rigaCorrente.Articolo;
+                    parametri.Deposito = rigaCorrente.Deposito;
                     parametri.DataCalcolo = Entity.DataRegistrazione;
                     // The article monitor is computed at the entity's registration date for the
                     // row's article and deposit.
@@ -269,9 +269,9 @@ namespace Pellarex.Vendite
                         ListaControlloResult.ShowPositiveResult = false;
                         if (Entity.ListaControlloNegativo == null || Entity.ListaControlloNegativo.Master.IsEmpty)
                         {
-                            var messageList1 = new MessageList();
-                            messageList1.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
-                            ClientCommand.ShowUserMessage(new TextItem("Generazione Packing List", -1), messageList1);
+                            var messageList = new MessageList();
+                            messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
+                            ClientCommand.ShowUserMessage(new TextItem("Generazione Packing List", -1), messageList);
                         }
                         break;
                     case "Esito":

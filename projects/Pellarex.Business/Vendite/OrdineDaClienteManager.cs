@@ -319,11 +319,11 @@ namespace Pellarex.Vendite
                         viewName = "TrasformazioneOrdineClienteinRicevutaFiscale";
                     }
 
-                    GenericParamEntity paramEntity2 = new GenericParamEntity();
-                    paramEntity2.Parameters.Add(new DataParameter("ProprietaDocumento", DataType.String, this.Entity.CodiceProprieta));
-                    paramEntity2.Parameters.Add(new DataParameter("IsFattura", DataType.Boolean, isFattura));
-                    paramEntity2.Parameters.Add(new DataParameter("IsRicevutaFiscale", DataType.Boolean, isRicevutaFiscale));
-                    Operativi.TrasformazioneDocumentiEntity model = mServerCommand.GetEntity<Operativi.TrasformazioneDocumentiEntity>(viewName, paramEntity2);
+                    GenericParamEntity paramEntity = new GenericParamEntity();
+                    paramEntity.Parameters.Add(new DataParameter("ProprietaDocumento", DataType.String, this.Entity.CodiceProprieta));
+                    paramEntity.Parameters.Add(new DataParameter("IsFattura", DataType.Boolean, isFattura));
+                    paramEntity.Parameters.Add(new DataParameter("IsRicevutaFiscale", DataType.Boolean, isRicevutaFiscale));
+                    Operativi.TrasformazioneDocumentiEntity model = mServerCommand.GetEntity<Operativi.TrasformazioneDocumentiEntity>(viewName, paramEntity);
                     // The origin is set after loading, so the transformation starts from this
                     // order.
                     model.IdDocumentoOrigine = Entity.IdDocumento;
@@ -503,10 +503,10 @@ namespace Pellarex.Vendite
             multiploA = pc.QuantitaMinimaOrdinabile;
             // A quantity already on a multiple is returned unchanged, and so is zero.
             if (multiploA == 0 || qtaInserita % multiploA == 0 || qtaInserita == 0) return qtaInserita;
-            decimal resto2 = qtaInserita % multiploA;
+            decimal resto = qtaInserita % multiploA;
             // Rounds up to the next multiple of the minimum orderable quantity. For example, 7
             // with a multiple of 5 leaves a remainder of 2 and becomes 7 + 5 - 2 = 10.
-            return qtaInserita + multiploA - resto2;
+            return qtaInserita + multiploA - resto;
         }
 
         #region Produzione

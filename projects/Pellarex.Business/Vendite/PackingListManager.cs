@@ -717,13 +717,13 @@ namespace Pellarex.Vendite
                             // because it is already packed.
                             if (riga.ArticoloCollo)
                             {
-                                TextItem errore1 = new TextItem("Non è possibile modificare la quantità di un articolo di tipo collo.", -1);
-                                args.CancelMessage = errore1;
+                                TextItem errore = new TextItem("Non è possibile modificare la quantità di un articolo di tipo collo.", -1);
+                                args.CancelMessage = errore;
                             }
                             else if (this.Entity.DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga && !string.IsNullOrWhiteSpace(a.ColloPadre)).Count() > 0)
                             {
-                                TextItem errore1 = new TextItem("Non è possibile modificare la quantità in quanto l'articolo è già stato assegnato ad un collo.", -1);
-                                args.CancelMessage = errore1;
+                                TextItem errore = new TextItem("Non è possibile modificare la quantità in quanto l'articolo è già stato assegnato ad un collo.", -1);
+                                args.CancelMessage = errore;
                             }
                         }
                         break;
@@ -733,8 +733,8 @@ namespace Pellarex.Vendite
                     {
                         if (this.Entity.DettagliMovimentazione.Where(a => a.IdRiga == riga.IdRiga && !string.IsNullOrWhiteSpace(a.ColloPadre)).Count() > 0)
                         {
-                            TextItem errore1 = new TextItem("Non è possibile modificare il volume o la confezione in quanto l'articolo è già stato assegnato ad un collo.", -1);
-                            args.CancelMessage = errore1;
+                            TextItem errore = new TextItem("Non è possibile modificare il volume o la confezione in quanto l'articolo è già stato assegnato ad un collo.", -1);
+                            args.CancelMessage = errore;
                         }
                         break;
                     }
@@ -743,15 +743,15 @@ namespace Pellarex.Vendite
                         // AddebitaArticolo is editable only on parcel rows.
                         if (!riga.ArticoloCollo)
                         {
-                            TextItem errore1 = new TextItem("Campo non editabile. L'articolo non è di tipo collo.", -1);
-                            args.CancelMessage = errore1;
+                            TextItem errore = new TextItem("Campo non editabile. L'articolo non è di tipo collo.", -1);
+                            args.CancelMessage = errore;
                         }
                         break;
                     }
                 default:
                     {
-                        TextItem errore1 = new TextItem("Campo non editabile.", -1);
-                        args.CancelMessage = errore1;
+                        TextItem errore = new TextItem("Campo non editabile.", -1);
+                        args.CancelMessage = errore;
                         break;
                     }
             }

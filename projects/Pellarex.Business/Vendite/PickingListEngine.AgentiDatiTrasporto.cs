@@ -60,8 +60,8 @@ namespace Pellarex.Vendite
             var dettaglioAgentiIncapsulamento = new List<RigaDettaglioAgenti>();
             foreach ( RigaDettaglioAgenti agente in mDettaglioAgenti.Where(a => a.IdDocumento == idDoc && a.IdRiga == idRiga).ToList() )
             {
-                RigaDettaglioAgenti agente1 = agente.Clone() as RigaDettaglioAgenti;
-                dettaglioAgentiIncapsulamento.Add(agente1);
+                RigaDettaglioAgenti copiaAgente = agente.Clone() as RigaDettaglioAgenti;
+                dettaglioAgentiIncapsulamento.Add(copiaAgente);
             }
             entityDestinazione.AddDettaglioAgenti(dettaglioAgentiIncapsulamento);
         }

@@ -71,15 +71,15 @@ namespace Pellarex.Vendite
 				return this.CreateEDIArrayPrivate(entityName, mRigaDocumentoVenditeParamEntity).Cast<RigaDocumentoVenditaResult>().ToArray<RigaDocumentoVenditaResult>();
 			}
 			string FileXLS = this.Parameters["FileXLS"].Value.ToString();
-			RigaDocumentoVenditeParamEntity mRigaDocumentoVenditeParamEntity2 = SerializeHelper.DataContractDeserialize(this.Parameters["ParamEntity"].Value.ToString()) as RigaDocumentoVenditeParamEntity;
-			mRigaDocumentoVenditeParamEntity2.File = FileXLS;
-			return this.CreateEDIArrayPrivate(entityName, mRigaDocumentoVenditeParamEntity2).Cast<RigaDocumentoVenditaResult>().ToArray<RigaDocumentoVenditaResult>();
+			RigaDocumentoVenditeParamEntity paramEntityDeserializzato = SerializeHelper.DataContractDeserialize(this.Parameters["ParamEntity"].Value.ToString()) as RigaDocumentoVenditeParamEntity;
+			paramEntityDeserializzato.File = FileXLS;
+			return this.CreateEDIArrayPrivate(entityName, paramEntityDeserializzato).Cast<RigaDocumentoVenditaResult>().ToArray<RigaDocumentoVenditaResult>();
 		}
 
 		protected override void FillRigaDocumentoResult()
 		{
 			base.FillRigaDocumentoResult();
-			long num = Logger.StartTime("*** FillRigaDocumentoResult Vendite ***");
+			long startFillRiga = Logger.StartTime("*** FillRigaDocumentoResult Vendite ***");
 			if (this.EntityInstanceVendite.IsValid)
 			{
 				// Every valid line starts with an empty commission list. A line that gets no
@@ -133,8 +133,8 @@ namespace Pellarex.Vendite
 						// These are hard casts, so when this branch is reached the product must be
 						// a ProdottiArticoli and the party an AnagraficaCliente. Any other type
 						// throws InvalidCastException.
-						ProdottiArticoli prodottiArticoli = (ProdottiArticoli)(object)this.mProdottiOperativi;
-						if (prodottiArticoli.SoggettoConai && ((AnagraficaCliente)(object)this.mAnagrafica).IsValid && ((AnagraficaCliente)(object)this.mAnagrafica).FlagSoggettoConai)
+						ProdottiArticoli prodottiArticoli = (ProdottiArticoli)this.mProdottiOperativi;
+						if (prodottiArticoli.SoggettoConai && ((AnagraficaCliente)this.mAnagrafica).IsValid && ((AnagraficaCliente)this.mAnagrafica).FlagSoggettoConai)
 						{
 							this.ImpostaConai();
 						}
@@ -158,10 +158,10 @@ namespace Pellarex.Vendite
 				// Otherwise the line keeps whatever value it already had.
 				if (mRigaDocumentoVenditeParamEntity.SoggettoARitenutaAccontoAttiva)
 				{
-					this.EntityInstanceVendite.SoggettoARitenutaAccontoAttiva = ((ProdottiOperativi)(object)this.mProdottiOperativi).SoggettoARitenutaAccontoAttiva;
+					this.EntityInstanceVendite.SoggettoARitenutaAccontoAttiva = ((ProdottiOperativi)this.mProdottiOperativi).SoggettoARitenutaAccontoAttiva;
 				}
 			}
-			Logger.StopTime(num);
+			Logger.StopTime(startFillRiga);
 		}
 
 		/// <summary>
@@ -171,7 +171,7 @@ namespace Pellarex.Vendite
 		/// </summary>
 		protected override string ImpostaContropartita()
 		{
-			long num = Logger.StartTime("*** Contropartita Vendite ***");
+			long startContropartita = Logger.StartTime("*** Contropartita Vendite ***");
 			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga == TipoRigaDocumento.Servizio && !string.IsNullOrWhiteSpace(this.mRigaDocumentoOperativoParamEntity.Articolo))
 			{
 				TipoOrdinePrepagati tipoDocumentoPrepagati = ((RigaDocumentoVenditeParamEntity)this.mRigaDocumentoOperativoParamEntity).TipoDocumentoPrepagati;
@@ -181,10 +181,10 @@ namespace Pellarex.Vendite
 					if (string.IsNullOrWhiteSpace(prodottiServizi.ContoPrepagato))
 					{
 						ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(this.AlbeTor);
-						Logger.StopTime(num);
+						Logger.StopTime(startContropartita);
 						return parametriAzienda.ContoPrepagato;
 					}
-					Logger.StopTime(num);
+					Logger.StopTime(startContropartita);
 					return prodottiServizi.ContoPrepagato;
 				}
 			}
@@ -193,7 +193,7 @@ namespace Pellarex.Vendite
 
 		private void LeggiServizioPrepagato()
 		{
-			long num = Logger.StartTime("*** ServizioPrepagato ***");
+			long startServizioPrepagato = Logger.StartTime("*** ServizioPrepagato ***");
 			RigaDocumentoVenditeParamEntity mRigaDocumentoVenditeParamEntity = (RigaDocumentoVenditeParamEntity)this.mRigaDocumentoOperativoParamEntity;
 			// Only closing or using a prepaid service links the line to one. The service is looked
 			// up by article and currency. It is not linked when its code equals the line's own
@@ -206,7 +206,7 @@ namespace Pellarex.Vendite
 					this.EntityInstanceVendite.ServizioPrepagato = servizioPrepagato.CodiceServizioPrepagato;
 				}
 			}
-			Logger.StopTime(num);
+			Logger.StopTime(startServizioPrepagato);
 		}
 
 		/// <summary>
@@ -223,18 +223,18 @@ namespace Pellarex.Vendite
 				{
 					if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Articolo || this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Servizio)
 					{
-						long num = Logger.StartTime("*** ProvvigioneAgente ***");
+						long startProvvigioneAgente = Logger.StartTime("*** ProvvigioneAgente ***");
 						// The agents data layer is created once and reused for later lines.
 						if (this.mAgentiDAl == null)
 						{
-							long num2 = Logger.StartTime("*** DAL Agenti ***");
+							long startDalAgenti = Logger.StartTime("*** DAL Agenti ***");
 							this.mAgentiDAl = base.CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
-							Logger.StopTime(num2);
+							Logger.StopTime(startDalAgenti);
 						}
 						DocumentoVenditaEntity documentoVenditaEntity = null;
-						long num3 = Logger.StartTime("*** Creazione Riga Provvigione ***");
+						long startCreazioneRiga = Logger.StartTime("*** Creazione Riga Provvigione ***");
 						RigaDocumentoVendita rigaDocumentoVendita = this.CreateRiga();
-						Logger.StopTime(num3);
+						Logger.StopTime(startCreazioneRiga);
 						rigaDocumentoVendita.TipoRiga = this.EntityInstanceVendite.TipoRiga;
 						rigaDocumentoVendita.Articolo = this.EntityInstanceVendite.Articolo;
 						rigaDocumentoVendita.Iva = this.EntityInstanceVendite.Iva;
@@ -281,14 +281,14 @@ namespace Pellarex.Vendite
 							rigaDocumentoVendita.PercentualeEsenzioneConai = this.EntityInstanceVendite.EsenzioneConai;
 							rigaDocumentoVendita.ImportoContributoConaiTONEURO = this.EntityInstanceVendite.ImportoContributoConaiTONEURO;
 						}
-						long num4 = Logger.StartTime("*** GetAliquotaIva Provvigione ***");
+						long startAliquotaIva = Logger.StartTime("*** GetAliquotaIva Provvigione ***");
 						// An empty VAT code gives a blank AliquotaIva and skips the lookup.
 						AliquotaIva aliquotaIva = (!string.IsNullOrEmpty(rigaDocumentoVendita.Iva)) ? AlbeTorCommon.GetAliquotaIva(this.AlbeTor, rigaDocumentoVendita.Iva) : new AliquotaIva();
-						Logger.StopTime(num4);
-						long num5 = Logger.StartTime("*** GetParametriAzienda Provvigione ***");
+						Logger.StopTime(startAliquotaIva);
+						long startParametriAzienda = Logger.StartTime("*** GetParametriAzienda Provvigione ***");
 						ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(this.AlbeTor);
-						Logger.StopTime(num5);
-						long num6 = Logger.StartTime("*** Creazione Entity Documento Provvigione ***");
+						Logger.StopTime(startParametriAzienda);
+						long startCreazioneDocumento = Logger.StartTime("*** Creazione Entity Documento Provvigione ***");
 						// The entity type follows the document type, and CalcolaTotaliRiga and
 						// CalcolaPercentualeScontoRiga are called on it.
 						switch (this.mRigaDocumentoOperativoParamEntity.TipoDocumento)
@@ -324,11 +324,11 @@ namespace Pellarex.Vendite
 							documentoVenditaEntity = new RicevutaFiscaleProvvisoriaEntity();
 							break;
 						}
-						Logger.StopTime(num6);
-						long num7 = Logger.StartTime("*** CalcolaTotaliRiga Provvigione ***");
+						Logger.StopTime(startCreazioneDocumento);
+						long startCalcolaTotaliRiga = Logger.StartTime("*** CalcolaTotaliRiga Provvigione ***");
 						documentoVenditaEntity.CalcolaTotaliRiga(rigaDocumentoVendita, parametriDiRiga.CambioDocumentoEDI, parametriDiRiga.NoScontoSuOmaggio, parametriDiRiga.TipoDocumento, aliquotaIva, parametriDiRiga.ValoreUnitarioIvato, parametriDiRiga.QuadraImpostaInValuta, (List<RigaDettaglioAgenti>)null, parametriAzienda.TipoScontoListino, parametriAzienda.ScontoAValoreUnitario);
-						Logger.StopTime(num7);
-						long num8 = Logger.StartTime("*** GetProvvigioneAgenteArray Provvigione ***");
+						Logger.StopTime(startCalcolaTotaliRiga);
+						long startProvvigioneAgenteArray = Logger.StartTime("*** GetProvvigioneAgenteArray Provvigione ***");
 						// With header-level agent management, the second agent and both area
 						// managers are also passed to the lookup.
 						if (!parametriDiRiga.GestioneAgentiinTesta)
@@ -339,7 +339,7 @@ namespace Pellarex.Vendite
 						{
 							this.EntityInstanceVendite.ProvvigioniAgenti = AlbeTorAgenti.GetProvvigioneAgenteTestaArray(this.AlbeTor, parametriDiRiga.IdAgente, parametriDiRiga.TipoProvvigioneAgente1, parametriDiRiga.TipoProvvigioneAgente2, parametriDiRiga.IdAnagrafica, parametriDiRiga.TipoAnagrafica, parametriDiRiga.Categoria, rigaDocumentoVendita.Articolo, documentoVenditaEntity.CalcolaPercentualeScontoRiga(rigaDocumentoVendita, parametriDiRiga.CambioDocumentoEDI), rigaDocumentoVendita.ValoreUnitarioNetto, rigaDocumentoVendita.Quantita, documentoVenditaEntity.GestioneAgentiinTesta, parametriDiRiga.IdAgente2, parametriDiRiga.IdCapoArea1, parametriDiRiga.IdCapoArea2);
 						}
-						Logger.StopTime(num8);
+						Logger.StopTime(startProvvigioneAgenteArray);
 						if (this.EntityInstanceVendite.TipoRiga == TipoRigaDocumento.Intestazione)
 						{
 							foreach (ProvvigioneAgente item in this.EntityInstanceVendite.ProvvigioniAgenti)
@@ -347,7 +347,7 @@ namespace Pellarex.Vendite
 								item.PercentualeAgente = 0m;
 							}
 						}
-						Logger.StopTime(num);
+						Logger.StopTime(startProvvigioneAgente);
 					}
 				}
 			}
@@ -411,17 +411,17 @@ namespace Pellarex.Vendite
 		/// </summary>
 		private void ImpostaConai()
 		{
-			long num = Logger.StartTime("*** CONAI ****");
+			long startConai = Logger.StartTime("*** CONAI ****");
 			this.EntityInstanceVendite.ImportoContributoConaiTONEURO = 0m;
 			ProdottiArticoli prodottiArticoli = this.mProdottiOperativi as ProdottiArticoli;
 			ContributoConai contributiConai = AlbeTorVendite.GetContributiConai(this.AlbeTor, prodottiArticoli.CodiceMaterialeConai);
 			if (contributiConai.IsValid)
 			{
 				this.EntityInstanceVendite.RigaConai = true;
-				this.EntityInstanceVendite.EsenzioneConai = ((AnagraficaCliente)(object)this.mAnagrafica).PercentualeEsenzioneConai;
+				this.EntityInstanceVendite.EsenzioneConai = ((AnagraficaCliente)this.mAnagrafica).PercentualeEsenzioneConai;
 				this.EntityInstanceVendite.ImportoContributoConaiTONEURO = contributiConai.ImportoContributoConaiTONEURO;
 			}
-			Logger.StopTime(num);
+			Logger.StopTime(startConai);
 		}
 
 		/// <summary>
@@ -430,7 +430,7 @@ namespace Pellarex.Vendite
 		/// </summary>
 		private void ImpostaValoreAcquisto()
 		{
-			long num = Logger.StartTime("*** Valore Acquisto ****");
+			long startValoreAcquisto = Logger.StartTime("*** Valore Acquisto ****");
 			if (this.mArticoloMagazzinoDAL == null)
 			{
 				this.mArticoloMagazzinoDAL = base.CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
@@ -440,8 +440,8 @@ namespace Pellarex.Vendite
 				this.mProprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, this.mRigaDocumentoOperativoParamEntity.TipoFamiglia, this.mRigaDocumentoOperativoParamEntity.Proprieta);
 			}
 			string text = this.DeterminaMagazzino();
-			this.EntityInstanceVendite.ValoreAcquisto = this.mArticoloMagazzinoDAL.ImpostaValoreAcquisto(this.mProprieta as ProprietaDocumentoVendita, this.mRigaDocumentoOperativoParamEntity.DataDocumento, this.mRigaDocumentoOperativoParamEntity.TipoRiga, this.mRigaDocumentoOperativoParamEntity.Articolo, this.mProdottiOperativi.UnitaMisuraBase, this.EntityInstanceVendite.UnitaMisura, ((ProdottiOperativi)(object)this.mProdottiOperativi).UnitaMisuraAcquisto, this.EntityInstanceVendite.FattoreConversione, text);
-			Logger.StopTime(num);
+			this.EntityInstanceVendite.ValoreAcquisto = this.mArticoloMagazzinoDAL.ImpostaValoreAcquisto(this.mProprieta as ProprietaDocumentoVendita, this.mRigaDocumentoOperativoParamEntity.DataDocumento, this.mRigaDocumentoOperativoParamEntity.TipoRiga, this.mRigaDocumentoOperativoParamEntity.Articolo, this.mProdottiOperativi.UnitaMisuraBase, this.EntityInstanceVendite.UnitaMisura, ((ProdottiOperativi)this.mProdottiOperativi).UnitaMisuraAcquisto, this.EntityInstanceVendite.FattoreConversione, text);
+			Logger.StopTime(startValoreAcquisto);
 		}
 
 		/// <summary>
@@ -482,7 +482,7 @@ namespace Pellarex.Vendite
 
 		private void ImpostaFornitoreAcquisto()
 		{
-			long num = Logger.StartTime("*** FornitoreAcquisto ***");
+			long startFornitoreAcquisto = Logger.StartTime("*** FornitoreAcquisto ***");
 			if (this.mProprieta == null)
 			{
 				this.mProprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(this.AlbeTor, this.mRigaDocumentoOperativoParamEntity.TipoFamiglia, this.mRigaDocumentoOperativoParamEntity.Proprieta);
@@ -507,7 +507,7 @@ namespace Pellarex.Vendite
 					this.DefaultFornitoreAcquisto(proprietaDocumentoVendita.TipoFornitoreAcquisto3);
 				}
 			}
-			Logger.StopTime(num);
+			Logger.StopTime(startFornitoreAcquisto);
 		}
 
 		private void DefaultFornitoreAcquisto(TipoFornitoreAcquisto tipoFornitoreAcquisto)
@@ -530,9 +530,9 @@ namespace Pellarex.Vendite
 		{
 			// Comment lines never get a supplier, and a supplier id of 0 means the product has
 			// none.
-			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Nota && ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitorePreferenziale != 0)
+			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Nota && ((ProdottiOperativi)this.mProdottiOperativi).FornitorePreferenziale != 0)
 			{
-				this.EntityInstanceVendite.IdFornitoreAcquisto = ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitorePreferenziale;
+				this.EntityInstanceVendite.IdFornitoreAcquisto = ((ProdottiOperativi)this.mProdottiOperativi).FornitorePreferenziale;
 				this.EntityInstanceVendite.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(this.AlbeTor, this.EntityInstanceVendite.IdFornitoreAcquisto).RagioneSociale;
 				this.mTipoFornitoreAcquistoSelezionato = TipoFornitoreAcquisto.Preferenziale;
 			}
@@ -540,9 +540,9 @@ namespace Pellarex.Vendite
 
 		private void LeggeFornitoreUltimo()
 		{
-			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Nota && ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitoreUltimo != 0)
+			if (this.mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Nota && ((ProdottiOperativi)this.mProdottiOperativi).FornitoreUltimo != 0)
 			{
-				this.EntityInstanceVendite.IdFornitoreAcquisto = ((ProdottiOperativi)(object)this.mProdottiOperativi).FornitoreUltimo;
+				this.EntityInstanceVendite.IdFornitoreAcquisto = ((ProdottiOperativi)this.mProdottiOperativi).FornitoreUltimo;
 				this.EntityInstanceVendite.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(this.AlbeTor, this.EntityInstanceVendite.IdFornitoreAcquisto).RagioneSociale;
 				this.mTipoFornitoreAcquistoSelezionato = TipoFornitoreAcquisto.Ultimo;
 			}

@@ -39,8 +39,7 @@ namespace Pellarex.Vendite
         protected StampeOrdiniClientiSituazioneOrdiniEntity Entity => mEntity as StampeOrdiniClientiSituazioneOrdiniEntity;
         protected override DataParameters GetFormulas()
         {
-            DataParameters ret = base.GetFormulas();
-            return ret;
+            return base.GetFormulas();
         }
 
         protected override List<TextItem> GetHeaderSelection()

@@ -352,67 +352,67 @@ namespace Pellarex.Vendite {
 				if (dettaglio.Count() > 0)
 					nrDettaglioPrec = dettaglio[0].NrDettaglio;
 
-				foreach (var riga2 in dettaglio) {
+				foreach (var dettaglioScontrino in dettaglio) {
 					testataDettaglio = new RigaDettaglioMovimentazioneBase();
-					if (nrDettaglioPrec == riga2.NrDettaglio)
+					if (nrDettaglioPrec == dettaglioScontrino.NrDettaglio)
 						nrDettaglioMovLocale++;
 					else
 						nrDettaglioMovLocale = 1;
-					nrDettaglioPrec = riga2.NrDettaglio;
+					nrDettaglioPrec = dettaglioScontrino.NrDettaglio;
 
 					testataDettaglio.IdDocumento = documentoEntity.IdDocumento;
 					testataDettaglio.IdRiga = rigaDocumento.IdRiga;
-					testataDettaglio.NrDettaglio = riga2.NrDettaglio;
+					testataDettaglio.NrDettaglio = dettaglioScontrino.NrDettaglio;
 					testataDettaglio.NrDettaglioMovimentazione = nrDettaglioMovLocale;
 
 					// On a deposit-to-deposit causal, only one side of the transfer gets the link
 					// number: detail 2 when the causal decreases availability, detail 1 when it
 					// increases it.
 					if (rigaDocumento.Causale1_MovimentoDaDepositoADeposito) {
-						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Negativo && riga2.NrDettaglio == 2) {
+						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Negativo && dettaglioScontrino.NrDettaglio == 2) {
 							testataDettaglio.NrDettaglioMovimentazioneLink = nrDettaglioMovLocale;
 						}
-						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Positivo && riga2.NrDettaglio == 1) {
+						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Positivo && dettaglioScontrino.NrDettaglio == 1) {
 							testataDettaglio.NrDettaglioMovimentazioneLink = nrDettaglioMovLocale;
 						}
 					}
 					// Details that are fictitious on the receipt are not marked as precompiled.
-					testataDettaglio.Precompilato = !riga2.IsDettaglioFittizio;
-					testataDettaglio.NrRigaDettaglioFiltrato = riga2.NrRigaDettaglioFiltrato;
-					testataDettaglio.QtaDettaglio = riga2.QtaDettaglio;
-					testataDettaglio.QtaDettaglioBase = riga2.QtaDettaglioBase;
-					testataDettaglio.QtaGiacenza = riga2.QtaGiacenza;
-					testataDettaglio.QtaGiacenzaBase = riga2.QtaGiacenzaBase;
-					testataDettaglio.FattoreConversione = riga2.FattoreConversione;
-					testataDettaglio.IdLotto = riga2.IdLotto;
-					testataDettaglio.Lotto = riga2.Lotto;
-					testataDettaglio.IdMatricola = riga2.IdMatricola;
-					testataDettaglio.Matricola = riga2.Matricola;
-					testataDettaglio.MatricolaEsterna = riga2.MatricolaEsterna;
-					testataDettaglio.Anno = riga2.Anno;
-					testataDettaglio.IdCoordinataX = riga2.IdCoordinataX;
-					testataDettaglio.IdCoordinataY = riga2.IdCoordinataY;
-					testataDettaglio.IdCoordinataZ = riga2.IdCoordinataZ;
-					testataDettaglio.IdCoordinataW = riga2.IdCoordinataW;
-					testataDettaglio.CoordinataX = riga2.CoordinataX;
-					testataDettaglio.CoordinataY = riga2.CoordinataY;
-					testataDettaglio.CoordinataZ = riga2.CoordinataZ;
-					testataDettaglio.CoordinataW = riga2.CoordinataW;
-					testataDettaglio.IdVariante1 = riga2.IdVariante1;
-					testataDettaglio.IdVariante2 = riga2.IdVariante2;
-					testataDettaglio.IdVariante3 = riga2.IdVariante3;
-					testataDettaglio.IdVariante4 = riga2.IdVariante4;
-					testataDettaglio.IdVariante5 = riga2.IdVariante5;
-					testataDettaglio.Variante1 = riga2.Variante1;
-					testataDettaglio.Variante2 = riga2.Variante2;
-					testataDettaglio.Variante3 = riga2.Variante3;
-					testataDettaglio.Variante4 = riga2.Variante4;
-					testataDettaglio.Variante5 = riga2.Variante5;
-					testataDettaglio.Attributo = riga2.Attributo;
-					testataDettaglio.Commessa = riga2.Commessa;
-					testataDettaglio.SottoCommessa = riga2.SottoCommessa;
-					testataDettaglio.RigaSostituita = riga2.RigaSostituita;
-					testataDettaglio.FlagQtaDisponibile = riga2.FlagQtaDisponibile;
+					testataDettaglio.Precompilato = !dettaglioScontrino.IsDettaglioFittizio;
+					testataDettaglio.NrRigaDettaglioFiltrato = dettaglioScontrino.NrRigaDettaglioFiltrato;
+					testataDettaglio.QtaDettaglio = dettaglioScontrino.QtaDettaglio;
+					testataDettaglio.QtaDettaglioBase = dettaglioScontrino.QtaDettaglioBase;
+					testataDettaglio.QtaGiacenza = dettaglioScontrino.QtaGiacenza;
+					testataDettaglio.QtaGiacenzaBase = dettaglioScontrino.QtaGiacenzaBase;
+					testataDettaglio.FattoreConversione = dettaglioScontrino.FattoreConversione;
+					testataDettaglio.IdLotto = dettaglioScontrino.IdLotto;
+					testataDettaglio.Lotto = dettaglioScontrino.Lotto;
+					testataDettaglio.IdMatricola = dettaglioScontrino.IdMatricola;
+					testataDettaglio.Matricola = dettaglioScontrino.Matricola;
+					testataDettaglio.MatricolaEsterna = dettaglioScontrino.MatricolaEsterna;
+					testataDettaglio.Anno = dettaglioScontrino.Anno;
+					testataDettaglio.IdCoordinataX = dettaglioScontrino.IdCoordinataX;
+					testataDettaglio.IdCoordinataY = dettaglioScontrino.IdCoordinataY;
+					testataDettaglio.IdCoordinataZ = dettaglioScontrino.IdCoordinataZ;
+					testataDettaglio.IdCoordinataW = dettaglioScontrino.IdCoordinataW;
+					testataDettaglio.CoordinataX = dettaglioScontrino.CoordinataX;
+					testataDettaglio.CoordinataY = dettaglioScontrino.CoordinataY;
+					testataDettaglio.CoordinataZ = dettaglioScontrino.CoordinataZ;
+					testataDettaglio.CoordinataW = dettaglioScontrino.CoordinataW;
+					testataDettaglio.IdVariante1 = dettaglioScontrino.IdVariante1;
+					testataDettaglio.IdVariante2 = dettaglioScontrino.IdVariante2;
+					testataDettaglio.IdVariante3 = dettaglioScontrino.IdVariante3;
+					testataDettaglio.IdVariante4 = dettaglioScontrino.IdVariante4;
+					testataDettaglio.IdVariante5 = dettaglioScontrino.IdVariante5;
+					testataDettaglio.Variante1 = dettaglioScontrino.Variante1;
+					testataDettaglio.Variante2 = dettaglioScontrino.Variante2;
+					testataDettaglio.Variante3 = dettaglioScontrino.Variante3;
+					testataDettaglio.Variante4 = dettaglioScontrino.Variante4;
+					testataDettaglio.Variante5 = dettaglioScontrino.Variante5;
+					testataDettaglio.Attributo = dettaglioScontrino.Attributo;
+					testataDettaglio.Commessa = dettaglioScontrino.Commessa;
+					testataDettaglio.SottoCommessa = dettaglioScontrino.SottoCommessa;
+					testataDettaglio.RigaSostituita = dettaglioScontrino.RigaSostituita;
+					testataDettaglio.FlagQtaDisponibile = dettaglioScontrino.FlagQtaDisponibile;
 
 					documentoEntity.DettagliMovimentazione.Add(testataDettaglio);
 				}
