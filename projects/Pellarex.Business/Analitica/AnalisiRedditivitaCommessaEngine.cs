@@ -114,7 +114,7 @@ namespace Pellarex.Analitica
         {
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
-            StringBuilder query2 = new StringBuilder();
+            StringBuilder queryTabella = new StringBuilder();
             StringBuilder queryDefinitive = new StringBuilder();
             StringBuilder queryProvvisori = new StringBuilder();
             StringBuilder queryIncerte = new StringBuilder();
@@ -131,74 +131,74 @@ namespace Pellarex.Analitica
             if (Entity.ConsideraDocumentiIncerti)
                 GetDocumenti(queryIncerte, "ANAViewComMovimentiIncerti", campiNCPAggiuntivi);
             GetParametri(pars);
-            query2.Append("SELECT IdMovCommessa, Anno, Mese, DataReg, DataCompetenza, CodConto, TipoRipartizione, TipoMovimento, TipoDocumento, NumDoc, CodCommessa, CodSottocommessa, SUM(CostoVB) As CostoVB, SUM(RicavoVB) As RicavoVB, \r\n                              CodOperaio, CodArt, CodRuolo, CodMacchina, CodLavInterna, CodLavEsterna, SUM(Quantita) As Quantita, CodMerc, CodLineaProdotto, CodUnitaBusiness, CodAnagLavorazioni,\r\n                               CodCentroLavoro, CodCausale, Servizio, CodCatServizi, RagSocCliente, RagSocFornitore, RagSocTerzista, ");
+            queryTabella.Append("SELECT IdMovCommessa, Anno, Mese, DataReg, DataCompetenza, CodConto, TipoRipartizione, TipoMovimento, TipoDocumento, NumDoc, CodCommessa, CodSottocommessa, SUM(CostoVB) As CostoVB, SUM(RicavoVB) As RicavoVB, \r\n                              CodOperaio, CodArt, CodRuolo, CodMacchina, CodLavInterna, CodLavEsterna, SUM(Quantita) As Quantita, CodMerc, CodLineaProdotto, CodUnitaBusiness, CodAnagLavorazioni,\r\n                               CodCentroLavoro, CodCausale, Servizio, CodCatServizi, RagSocCliente, RagSocFornitore, RagSocTerzista, ");
             // The outer query reads the union through its NCP aliases, so the bracketed names must
             // match those produced in GetDocumenti.
-            AggiungiCampiNCP(query2, campiNCPAggiuntivi, TipoParseStringa.SoloAlias);
-            query2.AppendFormat(" SUM(Margine) As Margine INTO {0} ", base.TempTablePlaceHolder);
-            query2.Append("FROM (");
+            AggiungiCampiNCP(queryTabella, campiNCPAggiuntivi, TipoParseStringa.SoloAlias);
+            queryTabella.AppendFormat(" SUM(Margine) As Margine INTO {0} ", base.TempTablePlaceHolder);
+            queryTabella.Append("FROM (");
             if (queryDefinitive.Length > 0)
-                query2.Append(queryDefinitive.ToString());
+                queryTabella.Append(queryDefinitive.ToString());
 
             // UNION ALL is written only when an earlier branch was already appended, so any subset
             // of the three document kinds joins into one valid union.
             if (queryProvvisori.Length > 0)
             {
                 if (!String.IsNullOrWhiteSpace(queryDefinitive.ToString()))
-                    query2.Append(" UNION ALL ");
-                query2.Append(queryProvvisori.ToString());
+                    queryTabella.Append(" UNION ALL ");
+                queryTabella.Append(queryProvvisori.ToString());
             }
 
             if (queryIncerte.Length > 0)
             {
                 if (!String.IsNullOrWhiteSpace(queryDefinitive.ToString()) || !String.IsNullOrWhiteSpace(queryProvvisori.ToString()))
-                    query2.Append(" UNION ALL ");
-                query2.Append(queryIncerte.ToString());
+                    queryTabella.Append(" UNION ALL ");
+                queryTabella.Append(queryIncerte.ToString());
             }
-            query2.Append(") AS Saldo ");
+            queryTabella.Append(") AS Saldo ");
             // Every non-aggregated column of the select list has to appear here, including
             // IdMovCommessa. Only rows of the same movement with identical attributes are summed
             // together.
-            query2.Append("GROUP BY IdMovCommessa, Anno, Mese, Datareg, DataCompetenza, CodConto, TipoRipartizione, TipoMovimento, TipoDocumento, NumDoc, CodCommessa, CodSottocommessa, CodOperaio, CodArt, \r\n\t                                   CodRuolo, CodMacchina, CodLavInterna, CodLavEsterna, CodMerc, CodLineaProdotto, CodUnitaBusiness, CodAnagLavorazioni, CodCentroLavoro, CodCausale, Servizio, CodCatServizi,\r\n                            RagSocCliente, RagSocFornitore, RagSocTerzista ");
+            queryTabella.Append("GROUP BY IdMovCommessa, Anno, Mese, Datareg, DataCompetenza, CodConto, TipoRipartizione, TipoMovimento, TipoDocumento, NumDoc, CodCommessa, CodSottocommessa, CodOperaio, CodArt, \r\n\t                                   CodRuolo, CodMacchina, CodLavInterna, CodLavEsterna, CodMerc, CodLineaProdotto, CodUnitaBusiness, CodAnagLavorazioni, CodCentroLavoro, CodCausale, Servizio, CodCatServizi,\r\n                            RagSocCliente, RagSocFornitore, RagSocTerzista ");
             if (campiNCPAggiuntivi.Length > 0)
             {
-                query2.Append(", ");
-                AggiungiCampiNCP(query2, campiNCPAggiuntivi, TipoParseStringa.SoloAlias);
+                queryTabella.Append(", ");
+                AggiungiCampiNCP(queryTabella, campiNCPAggiuntivi, TipoParseStringa.SoloAlias);
                 //taglio ultimi due caratteri
-                query2.Remove(query2.Length - 2, 2);
+                queryTabella.Remove(queryTabella.Length - 2, 2);
             }
-            query2.Append(" ORDER BY Anno DESC, Mese DESC ");
+            queryTabella.Append(" ORDER BY Anno DESC, Mese DESC ");
             // The temp table is filled by SELECT INTO through TempTablePlaceHolder, and both
-            // query3 and query4 read from it.
-            TempTable table = CreateTempTable<RigaAnalisiRedditivitaCommessa>("AnalisiRedditivitaCommessa", query2.ToString(), pars);
-            StringBuilder query3 = new StringBuilder();
-            query3.Append("SELECT IdMovCommessa, Anno, Mese, Datareg, DataCompetenza, CodConto, TipoRipartizione, TipoMovimento, TipoDocumento, NumDoc, CodCommessa, CodSottocommessa, CodOperaio, CodArt, \r\n\t                                   CodRuolo, CodMacchina, CodLavInterna, CodLavEsterna, CodMerc, CodLineaProdotto, CodUnitaBusiness, CodAnagLavorazioni, CodCentroLavoro, CodCausale, Servizio, CodCatServizi,\r\n                            RagSocCliente, RagSocFornitore, RagSocTerzista, CostoVB, RicavoVB, Margine ");
+            // queryDettaglio and queryGrafico read from it.
+            TempTable table = CreateTempTable<RigaAnalisiRedditivitaCommessa>("AnalisiRedditivitaCommessa", queryTabella.ToString(), pars);
+            StringBuilder queryDettaglio = new StringBuilder();
+            queryDettaglio.Append("SELECT IdMovCommessa, Anno, Mese, Datareg, DataCompetenza, CodConto, TipoRipartizione, TipoMovimento, TipoDocumento, NumDoc, CodCommessa, CodSottocommessa, CodOperaio, CodArt, \r\n\t                                   CodRuolo, CodMacchina, CodLavInterna, CodLavEsterna, CodMerc, CodLineaProdotto, CodUnitaBusiness, CodAnagLavorazioni, CodCentroLavoro, CodCausale, Servizio, CodCatServizi,\r\n                            RagSocCliente, RagSocFornitore, RagSocTerzista, CostoVB, RicavoVB, Margine ");
             if (campiNCPAggiuntivi.Length > 0)
             {
-                query3.Append(", ");
-                AggiungiCampiNCP(query3, campiNCPAggiuntivi, TipoParseStringa.SoloAlias);
+                queryDettaglio.Append(", ");
+                AggiungiCampiNCP(queryDettaglio, campiNCPAggiuntivi, TipoParseStringa.SoloAlias);
                 //taglio ultimi due caratteri
-                query3.Remove(query3.Length - 2, 2);
+                queryDettaglio.Remove(queryDettaglio.Length - 2, 2);
             }
-            query3.AppendFormat(" FROM {0}", table.TableName);
-            query3.Append(" ORDER BY Anno DESC, Mese DESC ");
-            db.ExecuteRead(dt, query3.ToString());
+            queryDettaglio.AppendFormat(" FROM {0}", table.TableName);
+            queryDettaglio.Append(" ORDER BY Anno DESC, Mese DESC ");
+            db.ExecuteRead(dt, queryDettaglio.ToString());
 
-            StringBuilder query4 = new StringBuilder();
+            StringBuilder queryGrafico = new StringBuilder();
             // Each TipoMovimento gives three chart rows, one per series (Costo, Ricavo, Margine).
             // This matches ChartProvideDataByColumns set in Read.
-            query4.Append("SELECT TipoMovimento, Serie ='Costo', SUM(CostoVB) AS Valore ");
-            query4.AppendFormat("FROM {0} ", table.TableName);
-            query4.Append("GROUP BY TipoMovimento ");
-            query4.Append("UNION ALL ");
-            query4.Append("SELECT TipoMovimento, Serie ='Ricavo', SUM(RicavoVB) AS Valore ");
-            query4.AppendFormat("FROM {0} ", table.TableName);
-            query4.Append("GROUP BY TipoMovimento ");
-            query4.Append("UNION ALL ");
-            query4.Append("SELECT TipoMovimento, Serie ='Margine', SUM(Margine) AS Valore ");
-            query4.AppendFormat("FROM {0} ", table.TableName);
-            query4.Append("GROUP BY TipoMovimento ");
-            List<DatiGraficoAnalisiRedditivitaCommessaTipoMovimentazione> lisTipoMovimentazione = db.ExecuteRead<List<DatiGraficoAnalisiRedditivitaCommessaTipoMovimentazione>>(query4.ToString());
+            queryGrafico.Append("SELECT TipoMovimento, Serie ='Costo', SUM(CostoVB) AS Valore ");
+            queryGrafico.AppendFormat("FROM {0} ", table.TableName);
+            queryGrafico.Append("GROUP BY TipoMovimento ");
+            queryGrafico.Append("UNION ALL ");
+            queryGrafico.Append("SELECT TipoMovimento, Serie ='Ricavo', SUM(RicavoVB) AS Valore ");
+            queryGrafico.AppendFormat("FROM {0} ", table.TableName);
+            queryGrafico.Append("GROUP BY TipoMovimento ");
+            queryGrafico.Append("UNION ALL ");
+            queryGrafico.Append("SELECT TipoMovimento, Serie ='Margine', SUM(Margine) AS Valore ");
+            queryGrafico.AppendFormat("FROM {0} ", table.TableName);
+            queryGrafico.Append("GROUP BY TipoMovimento ");
+            List<DatiGraficoAnalisiRedditivitaCommessaTipoMovimentazione> lisTipoMovimentazione = db.ExecuteRead<List<DatiGraficoAnalisiRedditivitaCommessaTipoMovimentazione>>(queryGrafico.ToString());
 
             // When no rows are found, only the empty DatiPivot table and an information message
             // are returned. CampiNCP and the chart series are then absent, so consumers must not
@@ -257,7 +257,7 @@ namespace Pellarex.Analitica
                 {
                     // Keeps only the bracketed alias of each item and writes it as " [Testa-NCP1],
                     // ". The trailing ", " is what the outer SELECT needs before SUM(Margine). The
-                    // GROUP BY and query3 callers strip it with Remove(Length - 2, 2). Splitting
+                    // GROUP BY and queryDettaglio callers strip it with Remove(Length - 2, 2). Splitting
                     // on ',' relies on column names without commas.
                     case TipoParseStringa.SoloAlias:
                         indiceSplit = 0;

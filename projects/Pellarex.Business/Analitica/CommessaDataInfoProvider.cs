@@ -40,9 +40,7 @@ namespace Pellarex.Analitica
             sb.Append("								LEFT JOIN ANASottoCommesse SC ON SC.CodSottocommessa = MC.CodSottocommessa");
             sb.Append("                         WHERE C.CodCommessa = @CodCommessa ");
 
-            Commessa res = db.ExecuteRead<Commessa>(sb.ToString(), Parameters);
-
-			return res;
+			return db.ExecuteRead<Commessa>(sb.ToString(), Parameters);
 		}
 	}//fine class CommessaDataInfoProvider
 }//fine namespace

@@ -89,10 +89,10 @@ namespace Pellarex.Analitica
 		private void CreaTemporaneo(DataParameters parameters)
 		{
 			// gestione IdPreventivo
-			var udgl = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");  
+			var utilityGestionaleDataLayer = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");  
 			// Matching codes are taken from NumeroPreventivo in ANAPreventiviCommessa, with the
 			// length read from the DaNumeroPreventivo attribute.
-			var codiciPreventivi = udgl.CodBetween(Entity.DaNumeroPreventivo, Entity.ANumeroPreventivo, Entity.GetStringLenFromAttribute("DaNumeroPreventivo"), true, "ANAPreventiviCommessa", "NumeroPreventivo");
+			var codiciPreventivi = utilityGestionaleDataLayer.CodBetween(Entity.DaNumeroPreventivo, Entity.ANumeroPreventivo, Entity.GetStringLenFromAttribute("DaNumeroPreventivo"), true, "ANAPreventiviCommessa", "NumeroPreventivo");
 
 			string storedProc = "";
 			// With no matching codes the range parameters are left out, and the procedure runs

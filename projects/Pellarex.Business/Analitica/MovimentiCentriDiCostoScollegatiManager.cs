@@ -69,18 +69,18 @@ namespace Pellarex.Analitica
 		{
 			base.OnDataChanged(e);
 
-			string property2;
-			property2 = e.Property;
-			if (property2 != null)
+			string property;
+			property = e.Property;
+			if (property != null)
 			{
-				if (property2 == "DataCompetenza")
+				if (property == "DataCompetenza")
 				{
 					// The new competence date is copied to every row. Return skips the editability
 					// refresh done by the other branches.
 					this.Entity.RigheMovimentoAnalitico.ToList().ForEach(a => a.DataCompetenza = this.Entity.DataCompetenza);
 					return;
 				}
-				else if (property2 == "CodRiparto")
+				else if (property == "CodRiparto")
 				{
 					// Once a model is chosen, the model and the ripartizione type are locked. Rows
 					// are generated before editability is recomputed, so the refresh sees the new
@@ -91,7 +91,7 @@ namespace Pellarex.Analitica
 					this.GestisciEditabilitaCampi();
 					this.GestisciEditabilitaRighe();
 				}
-				else if (property2 == "CausaleAnalitica")
+				else if (property == "CausaleAnalitica")
 				{
 					// The causale is locked once chosen. It also sets TipoRipartizione before
 					// editability is recomputed.

@@ -197,9 +197,9 @@ namespace Pellarex.Analitica
                         // The current document's own links are appended after the origin row.
                         docPrecedentiAddOn.AddRange(this.LeggiLinkDocumentoCorrente(this.Entity.IdDoc));
 
-                        foreach (RecordNavigazioneDocumenti dp1 in docPrecedentiAddOn)
+                        foreach (RecordNavigazioneDocumenti documento in docPrecedentiAddOn)
                         {
-                            this.AggiungiLinkDocumenti(dp1);
+                            this.AggiungiLinkDocumenti(documento);
                         }
 
                         return docPrecedentiAddOn;
@@ -253,9 +253,9 @@ namespace Pellarex.Analitica
 
                         // Progress report rows stay in the returned list, so EseguiLettura can
                         // find the level -1 origin, but they are not registered as links.
-                        foreach (RecordNavigazioneDocumenti dp1 in docPrecedentiAddOn.Where(a => a.TipoDocumentoLink != (int)TipologiaDocumento.AvanzamentoFeedBack))
+                        foreach (RecordNavigazioneDocumenti documento in docPrecedentiAddOn.Where(a => a.TipoDocumentoLink != (int)TipologiaDocumento.AvanzamentoFeedBack))
                         {
-                            this.AggiungiLinkDocumenti(dp1);
+                            this.AggiungiLinkDocumenti(documento);
                         }
 
                         return docPrecedentiAddOn;

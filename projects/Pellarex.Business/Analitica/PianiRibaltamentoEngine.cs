@@ -67,13 +67,13 @@ namespace Pellarex.Analitica
 
         private void ImpostaParametriAnalitica()
         {
-            ParametriAziendaAnalitica razaPrmAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
+            ParametriAziendaAnalitica parametriAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
             // When the analytic parameters are invalid, both line flags keep whatever value the
             // entity already had.
-            if (razaPrmAnalitica.IsValid)
+            if (parametriAnalitica.IsValid)
             {
-                Entity.GestisciLineaBusiness = razaPrmAnalitica.GestisciUnitaBusiness;
-                Entity.GestisciLineaProdotto = razaPrmAnalitica.GestisciLineaProdotto;
+                Entity.GestisciLineaBusiness = parametriAnalitica.GestisciUnitaBusiness;
+                Entity.GestisciLineaProdotto = parametriAnalitica.GestisciLineaProdotto;
             }
         }
     } // class

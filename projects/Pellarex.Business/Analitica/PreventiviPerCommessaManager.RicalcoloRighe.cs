@@ -154,7 +154,7 @@ namespace Pellarex.Analitica
             {
                 foreach (RigaMovimentoAnaliticoPreventivo riga in Entity.RighePreventivoMaterialiCosto)
                 {
-                    ProdottiArticoli articolo = (ProdottiArticoli)AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
+                    ProdottiArticoli articolo = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
                     OnDataSlaveChanged_CriterioValorizzazioneMateriale(riga, articolo);
                 }
                     
@@ -164,7 +164,7 @@ namespace Pellarex.Analitica
             {
                 foreach (RigaMovimentoAnaliticoPreventivo riga in Entity.RighePreventivoMatRilevCosto)
                 {
-                    ProdottiArticoli articolo = (ProdottiArticoli)AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
+                    ProdottiArticoli articolo = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
                     OnDataSlaveChanged_CriterioValorizzazioneMateriale(riga, articolo);
                 }
             }
@@ -173,7 +173,7 @@ namespace Pellarex.Analitica
             {
                 foreach (RigaMovimentoAnaliticoPreventivo riga in Entity.RighePreventivoServiziCosto)
                 {
-                    ProdottiArticoli articolo = (ProdottiArticoli)AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
+                    ProdottiArticoli articolo = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
                     OnDataSlaveChanged_CriterioValorizzazioneServizio(riga, articolo);
                 }
             }
@@ -198,7 +198,7 @@ namespace Pellarex.Analitica
             {
                 foreach (RigaMovimentoAnaliticoPreventivo riga in Entity.RighePreventivoMaterialiRicavo)
                 {
-                    ProdottiArticoli articolo = (ProdottiArticoli)AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
+                    ProdottiArticoli articolo = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
                     OnDataSlaveChanged_CriterioValorizzazioneMaterialeRicavo(riga, articolo);
                 }
 
@@ -208,7 +208,7 @@ namespace Pellarex.Analitica
             {
                 foreach (RigaMovimentoAnaliticoPreventivo riga in Entity.RighePreventivoMatRilevRicavo)
                 {
-                    ProdottiArticoli articolo = (ProdottiArticoli)AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
+                    ProdottiArticoli articolo = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
                     OnDataSlaveChanged_CriterioValorizzazioneMaterialeRicavo(riga, articolo);
                 }
             }
@@ -217,7 +217,7 @@ namespace Pellarex.Analitica
             {
                 foreach (RigaMovimentoAnaliticoPreventivo riga in Entity.RighePreventivoServiziRicavo)
                 {
-                    ProdottiArticoli articolo = (ProdottiArticoli)AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
+                    ProdottiArticoli articolo = AlbeTorCommon.GetProdottiArticoli(mServerCommand.AlbeTor, riga.Articolo);
                     OnDataSlaveChanged_CriterioValorizzazioneServizioRicavo(riga, articolo);
                 }
             }

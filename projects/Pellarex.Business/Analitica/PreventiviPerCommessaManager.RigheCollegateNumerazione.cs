@@ -79,7 +79,7 @@ namespace Pellarex.Analitica
         {
             // The numbering depends on the registration date and the quote class, so both must be
             // set on the entity before this runs.
-            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, Enum.TipologiaDocumento.PreventivoCommessa, ((PreventivazioneEntityBase)Entity).DataRegistrazione, Enum.TipoFamigliaDocumento.CicloPassivo, Enum.TipoRegistro.NonStampabile, Entity.ClassePreventivo);
+            NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, Enum.TipologiaDocumento.PreventivoCommessa, Entity.DataRegistrazione, Enum.TipoFamigliaDocumento.CicloPassivo, Enum.TipoRegistro.NonStampabile, Entity.ClassePreventivo);
             // The numbering is stored on the entity before the number is returned, so the caller
             // gets a value that is already recorded.
             Entity.SetNumerazioneDocumento(numerazione, true);

@@ -399,7 +399,7 @@ namespace Pellarex.Analitica
                 // with 0.
                 decimal percentualeIva = 0;
                 //Recupera il capitolo per riga documento materiale e SAL
-                var riga = righeAnalitiche.Where(a => (decimal)a.IdRiga == idRiga).FirstOrDefault();
+                var riga = righeAnalitiche.Where(a => a.IdRiga == idRiga).FirstOrDefault();
                 // Rows with CriterioValorizzazione 1, and ids not found in the list, get no VAT
                 // added.
                 if (riga != null && riga.CriterioValorizzazione != 1)

@@ -51,8 +51,7 @@ namespace Pellarex.Cespiti
                 SQLQuery.AppendFormat("WHERE OpeCostoStoricoAcquisto <> {0}",(short)0);
             }
 
-            EntityDataInfoBase[] risultatoQuery = dataDB.ExecuteRead<System.Collections.Generic.List<CausaliCespiti>>(SQLQuery.ToString(), Parameters).ToArray();
-            return risultatoQuery;
+            return dataDB.ExecuteRead<System.Collections.Generic.List<CausaliCespiti>>(SQLQuery.ToString(), Parameters).ToArray();
         }
     }
 }

@@ -69,8 +69,7 @@ namespace Pellarex.Cespiti
         /// </summary>
         protected override List<String> GetEntityStates()
         {
-            List<String> states = new List<String>(new String[] { "Filtri", "Selezione", "Simulazione", "ListaControllo", "Esito" });
-            return states;
+            return new List<String>(new String[] { "Filtri", "Selezione", "Simulazione", "ListaControllo", "Esito" });
         }
 
         [DataMember]

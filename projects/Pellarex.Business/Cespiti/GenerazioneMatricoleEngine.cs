@@ -424,11 +424,11 @@ namespace Pellarex.Cespiti
             DataParameters dpmatr = new DataParameters();
             dpmatr.Add(new DataParameter("@CodCespite", DataType.String, cespite));
             dpmatr.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
-            StringBuilder sbesitooo = new StringBuilder();
-            sbesitooo.AppendFormat("INSERT INTO {0} ", mGenerate.TableName);
-            sbesitooo.Append("(CodCespite, Descrizione) ");
-            sbesitooo.Append("VALUES (@CodCespite, @Descrizione) ");
-            db.ExecuteCommand(sbesitooo.ToString(), dpmatr);
+            StringBuilder sbInsert = new StringBuilder();
+            sbInsert.AppendFormat("INSERT INTO {0} ", mGenerate.TableName);
+            sbInsert.Append("(CodCespite, Descrizione) ");
+            sbInsert.Append("VALUES (@CodCespite, @Descrizione) ");
+            db.ExecuteCommand(sbInsert.ToString(), dpmatr);
         }
 
         /// <summary>
@@ -442,11 +442,11 @@ namespace Pellarex.Cespiti
             DataParameters dpmatr = new DataParameters();
             dpmatr.Add(new DataParameter("@CodCespite", DataType.String, cespite));
             dpmatr.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
-            StringBuilder sbesitooo = new StringBuilder();
-            sbesitooo.Clear();
-            sbesitooo.AppendFormat("INSERT INTO {0} (CodCespite, Descrizione) ", mEsitoNegativo.Master.TableName);
-            sbesitooo.Append("VALUES (@CodCespite, @Descrizione) ");
-            db.ExecuteCommand(sbesitooo.ToString(), dpmatr);
+            StringBuilder sbInsert = new StringBuilder();
+            sbInsert.Clear();
+            sbInsert.AppendFormat("INSERT INTO {0} (CodCespite, Descrizione) ", mEsitoNegativo.Master.TableName);
+            sbInsert.Append("VALUES (@CodCespite, @Descrizione) ");
+            db.ExecuteCommand(sbInsert.ToString(), dpmatr);
         }
 
         /// <summary>
@@ -463,11 +463,11 @@ namespace Pellarex.Cespiti
             dpmatr.Add(new DataParameter("@CodCespite", DataType.String, cespite));
             dpmatr.Add(new DataParameter("@MessaggioSlave", DataType.String, erroreSlave));
             dpmatr.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
-            StringBuilder sbesitooo = new StringBuilder();
-            sbesitooo.Clear();
-            sbesitooo.AppendFormat("INSERT INTO {0} (CodCespite, Messaggio, TipoErrore ) ", mEsitoNegativo.Slave.TableName);
-            sbesitooo.Append("VALUES (@CodCespite, @MessaggioSlave, @TipoErrore) ");
-            db.ExecuteCommand(sbesitooo.ToString(), dpmatr);
+            StringBuilder sbInsert = new StringBuilder();
+            sbInsert.Clear();
+            sbInsert.AppendFormat("INSERT INTO {0} (CodCespite, Messaggio, TipoErrore ) ", mEsitoNegativo.Slave.TableName);
+            sbInsert.Append("VALUES (@CodCespite, @MessaggioSlave, @TipoErrore) ");
+            db.ExecuteCommand(sbInsert.ToString(), dpmatr);
         }
         #endregion
         /// <summary>

@@ -161,11 +161,11 @@ namespace Pellarex.Cespiti
             // and month 12 of that year.
             if (Entity.AnnoAcquisizione != 0)
             {
-                List<DateTime> val1 = new List<DateTime>();
-                val1.Clear();
-                val1.Add(DateUtility.PrimoGiornoMese(1, (int)Entity.AnnoAcquisizione));
-                val1.Add(DateUtility.UltimoGiornoMese(12, (int)Entity.AnnoAcquisizione));
-                parameters.Add(new EstroAF.DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", EstroAF.DataType.Date, EstroAF.Operator.Equal, val1));
+                List<DateTime> dateAcquisto = new List<DateTime>();
+                dateAcquisto.Clear();
+                dateAcquisto.Add(DateUtility.PrimoGiornoMese(1, (int)Entity.AnnoAcquisizione));
+                dateAcquisto.Add(DateUtility.UltimoGiornoMese(12, (int)Entity.AnnoAcquisizione));
+                parameters.Add(new EstroAF.DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", EstroAF.DataType.Date, EstroAF.Operator.Equal, dateAcquisto));
             }
         }
     }

@@ -602,16 +602,16 @@ namespace Pellarex.Cespiti
 							{
                                 quoteCivilistiche.NrGGEsercizio = UtilityCespiti.CalcolaGiorniVitaUtile(quoteCivilistiche.QuotaAmmortamentoCivilistica, costoStorico, cespite.DurataVitaUtile);
 
-                                Esercizio esercizio1 = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
+                                Esercizio esercizioReport = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
 
                                 // Days derived from the quota are capped at the day count of the
                                 // report's fiscal year (Entity.Esercizio). When capped, the quota
                                 // is recomputed as cost / DurataVitaUtile × days and rounded in
                                 // the base currency. Example: cost 7300, DurataVitaUtile 730, 365
                                 // days gives 3650.
-                                if (quoteCivilistiche.NrGGEsercizio > esercizio1.NumeroGiorniEsercizio())
+                                if (quoteCivilistiche.NrGGEsercizio > esercizioReport.NumeroGiorniEsercizio())
                                 {
-                                    quoteCivilistiche.NrGGEsercizio = esercizio1.NumeroGiorniEsercizio();
+                                    quoteCivilistiche.NrGGEsercizio = esercizioReport.NumeroGiorniEsercizio();
                                     Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor);
                                     quoteCivilistiche.QuotaAmmortamentoCivilistica = cambio.ValutaBase.Arrotonda((costoStorico / cespite.DurataVitaUtile) * quoteCivilistiche.NrGGEsercizio);
                                 }

@@ -381,21 +381,21 @@ namespace Pellarex.Contabilita
 			{
 				// Every entry starts from its own clone of the template read once above, so rows
 				// and header from one entry never leak into the next.
-				PrimaNotaContabileEntity primaNotaContabileEntity1 = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
-				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaContabileEntity1, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Cliente, 1);
-				PrimaNotaContabileEntity primaNotaContabileEntity2 = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
-				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaContabileEntity2, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Cliente, 2);
-				PrimaNotaContabileEntity primaNotaContabileEntity3 = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
-				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaContabileEntity3, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Fornitore, 1);
-				PrimaNotaContabileEntity primaNotaContabileEntity4 = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
-				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaContabileEntity4, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Fornitore, 2);
-				PrimaNotaContabileEntity primaNotaContabileEntity5 = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
-				SalvataggioPrimaNotaConti(primaNotaEngine, primaNotaContabileEntity5, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N);
+				PrimaNotaContabileEntity primaNotaClientiAttiva = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
+				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaClientiAttiva, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Cliente, 1);
+				PrimaNotaContabileEntity primaNotaClientiPassiva = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
+				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaClientiPassiva, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Cliente, 2);
+				PrimaNotaContabileEntity primaNotaFornitoriAttiva = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
+				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaFornitoriAttiva, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Fornitore, 1);
+				PrimaNotaContabileEntity primaNotaFornitoriPassiva = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
+				SalvataggioPrimaNotaCliFor(primaNotaEngine, primaNotaFornitoriPassiva, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N, TipoAnagrafica.Fornitore, 2);
+				PrimaNotaContabileEntity primaNotaConti = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
+				SalvataggioPrimaNotaConti(primaNotaEngine, primaNotaConti, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N);
 			}
 			if (Entity.TipoElaborazione == TipologiaElaborazioneBilanciaValutaria.Aggiornamento)
 			{
-				PrimaNotaContabileEntity primaNotaContabileEntity6 = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
-				SalvataggioPrimaNotaConti(primaNotaEngine, primaNotaContabileEntity6, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N);
+				PrimaNotaContabileEntity primaNotaConti = (primaNotaContabileEntity.Clone() as PrimaNotaContabileEntity);
+				SalvataggioPrimaNotaConti(primaNotaEngine, primaNotaConti, rigaTemporaneoScadenzeContidaControvalutares, listaControllo, tempTable, tempTable1N);
 			}
 			// The temp tables are refreshed so the rows inserted during this run show in the
 			// result.
@@ -409,13 +409,13 @@ namespace Pellarex.Contabilita
 		{
 			if (Entity.CurrentState == "Simulazione")
 			{
-				((AbstractCardEntity)primaNota).WarningOff = false;
+				primaNota.WarningOff = false;
 			}
 			else
 			{
-				((AbstractCardEntity)primaNota).WarningOff = !Entity.WarningBloccanti;
+				primaNota.WarningOff = !Entity.WarningBloccanti;
 			}
-			((PrimaNotaEntity)primaNota).IgnoraWarningAnno = true;
+			primaNota.IgnoraWarningAnno = true;
 			// This returns false when there are no account rows, and then nothing is checked or
 			// recorded.
 			if (CreaPrimaNotaContabileConti(primaNotaEngine, primaNota, listaScadenzeConti, listaControllo, TipoAnagrafica.Conto))
@@ -428,7 +428,7 @@ namespace Pellarex.Contabilita
 				{
 					// For account entries the trial run looks only at IsValidated, so an entry
 					// with warnings is still reported as positive.
-					if (((AbstractCardEntity)primaNota).IsValidated)
+					if (primaNota.IsValidated)
 					{
 						AggiornaEsito(esitoPositivo.TableName, primaNota);
 						return;
@@ -445,7 +445,7 @@ namespace Pellarex.Contabilita
 					return;
 				}
 				DataDB dataDB = DataDBFactory.DBCreate();
-				if (((AbstractCardEntity)primaNota).IsValidated)
+				if (primaNota.IsValidated)
 				{
 					// Each entry is saved in its own transaction. A failure rolls back only this
 					// entry and rethrows. Entries already committed stay saved, and the remaining
@@ -473,20 +473,20 @@ namespace Pellarex.Contabilita
 					AggiornaEsito(esitoNegativo.Master.TableName, primaNota);
 					for (int j = 0; j < messageLists.Count; j++)
 					{
-						AggiornaEsitoNegativoSlave(esitoNegativo.Slave.TableName, ((PrimaNotaEntity)primaNota).IdPrimaNota, messageLists[j].Text, messageLists[j].Type);
+						AggiornaEsitoNegativoSlave(esitoNegativo.Slave.TableName, primaNota.IdPrimaNota, messageLists[j].Text, messageLists[j].Type);
 					}
 				}
 			}
 		}
 
 		/// <summary>
-		/// Each account row is paired with a difference row. The rate at 417 is for the base
+		/// Each account row is paired with a difference row. The rate in cambio is for the base
 		/// currency; each item row uses the rate of its own opening currency.
 		/// </summary>
 		private bool CreaPrimaNotaContabileConti(PrimaNotaEngine primaNotaEngine, PrimaNotaContabileEntity primaNota, List<RigaTemporaneoScadenzeContidaControvalutare> listaScadenzeConti, bool listaControllo, TipoAnagrafica tipoAnagrafica)
 		{
 			bool flag = false;
-			Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor, CurrentUserContext.DivisaBase(mCurrentUserContext), ((DocumentoEntityBase)primaNota).DataRegistrazione);
+			Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor, CurrentUserContext.DivisaBase(mCurrentUserContext), primaNota.DataRegistrazione);
 			// The header is always filled, but the entry is checked only when at least one row has
 			// TipoAnagrafica.Conto.
 			CreaTestaPrimaNota(primaNota);
@@ -501,11 +501,11 @@ namespace Pellarex.Contabilita
 				// installment and no analytic movements.
 				if (!string.IsNullOrWhiteSpace(rigaTemporaneoScadenzeContidaControvalutare.CodContoAnagrafico))
 				{
-					CreaRigaContoPatrimoniale(primaNota, AlbeTorCommon.GetCambio(AlbeTor, rigaTemporaneoScadenzeContidaControvalutare.DivisaApertura, ((DocumentoEntityBase)primaNota).DataRegistrazione), rigaTemporaneoScadenzeContidaControvalutare);
+					CreaRigaContoPatrimoniale(primaNota, AlbeTorCommon.GetCambio(AlbeTor, rigaTemporaneoScadenzeContidaControvalutare.DivisaApertura, primaNota.DataRegistrazione), rigaTemporaneoScadenzeContidaControvalutare);
 				}
 				else
 				{
-					CreaRigaConto(primaNota, AlbeTorCommon.GetCambio(AlbeTor, rigaTemporaneoScadenzeContidaControvalutare.DivisaApertura, ((DocumentoEntityBase)primaNota).DataRegistrazione), rigaTemporaneoScadenzeContidaControvalutare);
+					CreaRigaConto(primaNota, AlbeTorCommon.GetCambio(AlbeTor, rigaTemporaneoScadenzeContidaControvalutare.DivisaApertura, primaNota.DataRegistrazione), rigaTemporaneoScadenzeContidaControvalutare);
 				}
 				CreaRigaDifferenzaCambio(primaNota, rigaTemporaneoScadenzeContidaControvalutare, cambio);
 			}
@@ -514,38 +514,38 @@ namespace Pellarex.Contabilita
 
 		private void CreaRigaContoPatrimoniale(PrimaNotaContabileEntity primaNota, Cambio cambio, RigaTemporaneoScadenzeContidaControvalutare riga)
 		{
-			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
-			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
+			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
 			primaNotaRigaContabileBase.CodiceConto = riga.CodContoAnagrafico;
 			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.Contropartita;
 			primaNotaRigaContabileBase.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 			primaNotaRigaContabileBase.IdAnagrafica = 0;
-			primaNotaRigaContabileBase.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, primaNotaRigaContabileBase.CodiceConto, primaNotaRigaContabileBase.TipoAnagrafica, primaNotaRigaContabileBase.IdAnagrafica, ((PrimaNotaEntity)primaNota).DataCompetenzaContabile, ((DocumentoEntityBase)primaNota).DataRegistrazione));
-			primaNotaRigaContabileBase.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, riga.CodContoAnagrafico), ((DocumentoEntityBase)primaNota).GeneraMovimentoCommessa, ((DocumentoEntityBase)primaNota).GeneraMovimentoCentroDiCosto);
+			primaNotaRigaContabileBase.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, primaNotaRigaContabileBase.CodiceConto, primaNotaRigaContabileBase.TipoAnagrafica, primaNotaRigaContabileBase.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
+			primaNotaRigaContabileBase.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, riga.CodContoAnagrafico), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
 			primaNotaRigaContabileBase.CodiceDivisa = riga.DivisaApertura;
 			// A per-row rate is stored only when the entry settings keep the currency on the rows.
-			if (((PrimaNotaEntity)primaNota).Impostazioni.DivisaSuRighe)
+			if (primaNota.Impostazioni.DivisaSuRighe)
 			{
 				primaNotaRigaContabileBase.SetCambioRiga(cambio);
 			}
 			// The sign of the difference is dropped and Tipologia chooses the side. A difference
 			// of -150.40 posts 150.40, as a debit for Tipologia 1 and a credit for Tipologia 2.
-			decimal num1 = Math.Abs(cambio.ValutaBase.Arrotonda(riga.DifferenzaCambio));
+			decimal importoDifferenza = Math.Abs(cambio.ValutaBase.Arrotonda(riga.DifferenzaCambio));
 			// Only the base-currency amounts carry the difference. The amount in the opening
 			// currency stays zero.
 			primaNotaRigaContabileBase.ImportoDare = new decimal();
 			primaNotaRigaContabileBase.ImportoAvere = new decimal();
 			if (riga.Tipologia == 1)
 			{
-				primaNotaRigaContabileBase.ImportoDareVB = num1;
+				primaNotaRigaContabileBase.ImportoDareVB = importoDifferenza;
 				primaNotaRigaContabileBase.ImportoAvereVB = new decimal();
 			}
 			if (riga.Tipologia == 2)
 			{
 				primaNotaRigaContabileBase.ImportoDareVB = new decimal();
-				primaNotaRigaContabileBase.ImportoAvereVB = num1;
+				primaNotaRigaContabileBase.ImportoAvereVB = importoDifferenza;
 			}
-			CreaScadenzaChiusuraContoPatrimoniale(primaNota, riga, primaNotaRigaContabileBase, num1);
+			CreaScadenzaChiusuraContoPatrimoniale(primaNota, riga, primaNotaRigaContabileBase, importoDifferenza);
 			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				// This must run after the base-currency amounts are set, because the analytic
@@ -565,8 +565,8 @@ namespace Pellarex.Contabilita
 				NumeroRata = 1,
 				TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva,
 				IdDocumento = rigaContabile.IdPrimaNota,
-				NumeroDocumento = ((DocumentoEntityBase)primaNota).NumeroDocumento,
-				DataDocumento = ((DocumentoEntityBase)primaNota).DataDocumento,
+				NumeroDocumento = primaNota.NumeroDocumento,
+				DataDocumento = primaNota.DataDocumento,
 				TipoAnagrafica = TipoAnagraficaOperativa.Nessuna,
 				IdAnagrafica = 0,
 				Divisa = rigaContabile.CodiceDivisa,
@@ -574,13 +574,13 @@ namespace Pellarex.Contabilita
 				RataApertura = riga.NumeroRata
 			};
 			// When the entry has no document date, the registration date is used as the due date.
-			if (DBHelper.IsNullDate(((DocumentoEntityBase)primaNota).DataDocumento))
+			if (DBHelper.IsNullDate(primaNota.DataDocumento))
 			{
-				rigaScadenza.DataScadenza = ((DocumentoEntityBase)primaNota).DataRegistrazione;
+				rigaScadenza.DataScadenza = primaNota.DataRegistrazione;
 			}
 			else
 			{
-				rigaScadenza.DataScadenza = ((DocumentoEntityBase)primaNota).DataDocumento;
+				rigaScadenza.DataScadenza = primaNota.DataDocumento;
 			}
 			rigaScadenza.ImportoModificato = false;
 			rigaScadenza.DataDocumentoModificata = false;
@@ -603,31 +603,31 @@ namespace Pellarex.Contabilita
 
 		private void CreaRigaConto(PrimaNotaContabileEntity primaNota, Cambio cambio, RigaTemporaneoScadenzeContidaControvalutare riga)
 		{
-			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
-			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
+			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
 			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.Contropartita;
 			primaNotaRigaContabileBase.CodiceConto = riga.CodConto;
 			primaNotaRigaContabileBase.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 			primaNotaRigaContabileBase.IdAnagrafica = 0;
-			primaNotaRigaContabileBase.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, primaNotaRigaContabileBase.CodiceConto, primaNotaRigaContabileBase.TipoAnagrafica, primaNotaRigaContabileBase.IdAnagrafica, ((PrimaNotaEntity)primaNota).DataCompetenzaContabile, ((DocumentoEntityBase)primaNota).DataRegistrazione));
-			primaNotaRigaContabileBase.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, riga.CodConto), ((DocumentoEntityBase)primaNota).GeneraMovimentoCommessa, ((DocumentoEntityBase)primaNota).GeneraMovimentoCentroDiCosto);
+			primaNotaRigaContabileBase.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, primaNotaRigaContabileBase.CodiceConto, primaNotaRigaContabileBase.TipoAnagrafica, primaNotaRigaContabileBase.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
+			primaNotaRigaContabileBase.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, riga.CodConto), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
 			primaNotaRigaContabileBase.CodiceDivisa = riga.DivisaApertura;
-			if (((PrimaNotaEntity)primaNota).Impostazioni.DivisaSuRighe)
+			if (primaNota.Impostazioni.DivisaSuRighe)
 			{
 				primaNotaRigaContabileBase.SetCambioRiga(cambio);
 			}
-			decimal num1 = Math.Abs(cambio.ValutaBase.Arrotonda(riga.DifferenzaCambio));
+			decimal importoDifferenza = Math.Abs(cambio.ValutaBase.Arrotonda(riga.DifferenzaCambio));
 			primaNotaRigaContabileBase.ImportoDare = new decimal();
 			primaNotaRigaContabileBase.ImportoAvere = new decimal();
 			if (riga.Tipologia == 1)
 			{
-				primaNotaRigaContabileBase.ImportoDareVB = num1;
+				primaNotaRigaContabileBase.ImportoDareVB = importoDifferenza;
 				primaNotaRigaContabileBase.ImportoAvereVB = new decimal();
 			}
 			if (riga.Tipologia == 2)
 			{
 				primaNotaRigaContabileBase.ImportoDareVB = new decimal();
-				primaNotaRigaContabileBase.ImportoAvereVB = num1;
+				primaNotaRigaContabileBase.ImportoAvereVB = importoDifferenza;
 			}
 		}
 
@@ -635,11 +635,11 @@ namespace Pellarex.Contabilita
 		{
 			if (listaControllo)
 			{
-				((AbstractCardEntity)primaNota).WarningOff = false;
+				primaNota.WarningOff = false;
 			}
 			else
 			{
-				((AbstractCardEntity)primaNota).WarningOff = !Entity.WarningBloccanti;
+				primaNota.WarningOff = !Entity.WarningBloccanti;
 			}
 			// When no row matches this party type and Tipologia, nothing is checked, saved or
 			// reported.
@@ -653,7 +653,7 @@ namespace Pellarex.Contabilita
 				{
 					// In the trial run, a customer or supplier entry counts as positive only if it
 					// validates and produced no messages at all, warnings included.
-					if (((AbstractCardEntity)primaNota).IsValidated && messageLists.Count == 0)
+					if (primaNota.IsValidated && messageLists.Count == 0)
 					{
 						AggiornaEsito(esitoPositivo.TableName, primaNota);
 						return;
@@ -667,7 +667,7 @@ namespace Pellarex.Contabilita
 					return;
 				}
 				DataDB dataDB = DataDBFactory.DBCreate();
-				if (((AbstractCardEntity)primaNota).IsValidated)
+				if (primaNota.IsValidated)
 				{
 					try
 					{
@@ -692,7 +692,7 @@ namespace Pellarex.Contabilita
 					AggiornaEsito(esitoNegativo.Master.TableName, primaNota);
 					for (int j = 0; j < messageLists.Count; j++)
 					{
-						AggiornaEsitoNegativoSlave(esitoNegativo.Slave.TableName, ((PrimaNotaEntity)primaNota).IdPrimaNota, messageLists[j].Text, messageLists[j].Type);
+						AggiornaEsitoNegativoSlave(esitoNegativo.Slave.TableName, primaNota.IdPrimaNota, messageLists[j].Text, messageLists[j].Type);
 					}
 				}
 			}
@@ -701,8 +701,8 @@ namespace Pellarex.Contabilita
 		private bool CreaPrimaNotaContabileCliFor(PrimaNotaEngine primaNotaEngine, PrimaNotaContabileEntity primaNota, List<RigaTemporaneoScadenzeContidaControvalutare> listaScadenze, bool listaControllo, TipoAnagrafica tipoAnagrafica, int tipologia)
 		{
 			bool flag = true;
-			bool flag1 = false;
-			Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor, CurrentUserContext.DivisaBase(mCurrentUserContext), ((DocumentoEntityBase)primaNota).DataRegistrazione);
+			bool testaCreata = false;
+			Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor, CurrentUserContext.DivisaBase(mCurrentUserContext), primaNota.DataRegistrazione);
 			foreach (RigaTemporaneoScadenzeContidaControvalutare rigaTemporaneoScadenzeContidaControvalutare in 
 				from a in listaScadenze
 				where (a.TipoAnagrafica != tipoAnagrafica ? false : a.Tipologia == tipologia)
@@ -714,12 +714,12 @@ namespace Pellarex.Contabilita
 				{
 					CreaTestaPrimaNota(primaNota);
 					flag = false;
-					flag1 = true;
+					testaCreata = true;
 				}
-				CreaRigaCliFor(primaNota, AlbeTorCommon.GetCambio(AlbeTor, rigaTemporaneoScadenzeContidaControvalutare.DivisaApertura, ((DocumentoEntityBase)primaNota).DataRegistrazione), rigaTemporaneoScadenzeContidaControvalutare);
+				CreaRigaCliFor(primaNota, AlbeTorCommon.GetCambio(AlbeTor, rigaTemporaneoScadenzeContidaControvalutare.DivisaApertura, primaNota.DataRegistrazione), rigaTemporaneoScadenzeContidaControvalutare);
 				CreaRigaDifferenzaCambio(primaNota, rigaTemporaneoScadenzeContidaControvalutare, cambio);
 			}
-			return flag1;
+			return testaCreata;
 		}
 
 		/// <summary>
@@ -727,13 +727,13 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		private void CreaRigaDifferenzaCambio(PrimaNotaContabileEntity primaNota, RigaTemporaneoScadenzeContidaControvalutare riga, Cambio cambio)
 		{
-			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
-			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
+			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
 			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.DifferenzeCambi;
 			// Any Tipologia other than 1 goes to the passive exchange-difference account.
 			primaNotaRigaContabileBase.CodiceConto = (riga.Tipologia != 1 ? Entity.ContoDifferenzaCambiPassiva : Entity.ContoDifferenzaCambiAttiva);
 			PianoDeiConti pianoDeiConti = AlbeTorCommon.GetPianoDeiConti(AlbeTor, primaNotaRigaContabileBase.CodiceConto);
-			primaNotaRigaContabileBase.SetInfoAnalitica(pianoDeiConti, ((DocumentoEntityBase)primaNota).GeneraMovimentoCommessa, ((DocumentoEntityBase)primaNota).GeneraMovimentoCentroDiCosto);
+			primaNotaRigaContabileBase.SetInfoAnalitica(pianoDeiConti, primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
 			primaNotaRigaContabileBase.CodiceDivisa = CurrentUserContext.DivisaBase(mCurrentUserContext);
 			// The row is in base currency, so its rate is fixed at 1 and the currency and base
 			// amounts are equal.
@@ -762,14 +762,13 @@ namespace Pellarex.Contabilita
 		private TextItem ImpostaCommentoRiga(RigaTemporaneoScadenzeContidaControvalutare riga)
 		{
 			FormatInfo data = CurrentUserContext.Data(UserContext.Current);
-			TextItem textItem = new TextItem("{0} {1} nro {2} del {3}", -1, new string[] { Entity.CausaleContabile, riga.CausaleDocOriginale, riga.NumeroDocumento, TypeExtensions.ToString(riga.DataDoc, data) });
-			return textItem;
+			return new TextItem("{0} {1} nro {2} del {3}", -1, new string[] { Entity.CausaleContabile, riga.CausaleDocOriginale, riga.NumeroDocumento, TypeExtensions.ToString(riga.DataDoc, data) });
 		}
 
 		private void CreaRigaCliFor(PrimaNotaContabileEntity primaNota, Cambio cambio, RigaTemporaneoScadenzeContidaControvalutare riga)
 		{
-			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
-			((PrimaNotaEntity)primaNota).GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
+			PrimaNotaRigaContabileBase primaNotaRigaContabileBase = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
+			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(primaNotaRigaContabileBase);
 			primaNotaRigaContabileBase.TipoRiga = TipoRigaPrimaNota.CliFor;
 			AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, (TipoAnagraficaOperativa)riga.TipoAnagrafica, riga.IdAnagrafica);
 			primaNotaRigaContabileBase.CodiceConto = anagraficaOperativa.Conto;
@@ -784,32 +783,32 @@ namespace Pellarex.Contabilita
 			// With GeneraScadenze and TipoScadenzaCollegata set to Saldo, this row closes the
 			// installment created in GeneraScadenzaChiusuraCliFor.
 			primaNotaRigaContabileBase.GeneraScadenze = true;
-			if (((PrimaNotaEntity)primaNota).Impostazioni.DivisaSuRighe)
+			if (primaNota.Impostazioni.DivisaSuRighe)
 			{
 				primaNotaRigaContabileBase.SetCambioRiga(cambio);
 			}
 			// The comment is built only when the entry has a document date.
-			if (!DBHelper.IsNullDate(((DocumentoEntityBase)primaNota).DataDocumento))
+			if (!DBHelper.IsNullDate(primaNota.DataDocumento))
 			{
 				string str = this.ImpostaCommentoRiga(riga).ToString();
 				// The comment is cut to its first 50 characters.
 				primaNotaRigaContabileBase.Commento = (str.Length <= 50 ? str : str.Substring(0, 50));
 			}
 			primaNotaRigaContabileBase.TipoScadenzaCollegata = TipoRata.Saldo;
-			decimal num1 = Math.Abs(cambio.ValutaBase.Arrotonda(riga.DifferenzaCambio));
+			decimal importoDifferenza = Math.Abs(cambio.ValutaBase.Arrotonda(riga.DifferenzaCambio));
 			primaNotaRigaContabileBase.ImportoDare = new decimal();
 			primaNotaRigaContabileBase.ImportoAvere = new decimal();
 			if (riga.Tipologia == 1)
 			{
-				primaNotaRigaContabileBase.ImportoDareVB = num1;
+				primaNotaRigaContabileBase.ImportoDareVB = importoDifferenza;
 				primaNotaRigaContabileBase.ImportoAvereVB = new decimal();
 			}
 			if (riga.Tipologia == 2)
 			{
 				primaNotaRigaContabileBase.ImportoDareVB = new decimal();
-				primaNotaRigaContabileBase.ImportoAvereVB = num1;
+				primaNotaRigaContabileBase.ImportoAvereVB = importoDifferenza;
 			}
-			GeneraScadenzaChiusuraCliFor(primaNota, riga, primaNotaRigaContabileBase, num1);
+			GeneraScadenzaChiusuraCliFor(primaNota, riga, primaNotaRigaContabileBase, importoDifferenza);
 			if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 			{
 				// This runs after the amounts are set, since the analytic amounts are read back
@@ -833,7 +832,7 @@ namespace Pellarex.Contabilita
 			// commessa movements need only RecuperaAnaComAperture. Each copies the analytic coding
 			// of the installment's opening row. Nothing is added when no opening row is found or
 			// when the row has that analytic flag off.
-			if (((PrimaNotaEntity)primaNota).Impostazioni.ANASegueCOGE && ((PrimaNotaEntity)primaNota).Impostazioni.RecuperaAnaCdcAperture)
+			if (primaNota.Impostazioni.ANASegueCOGE && primaNota.Impostazioni.RecuperaAnaCdcAperture)
 			{
 				MovimentiAnaliticiCDCDettagliDataLayer movimentiAnaliticiCDCDettagliDataLayer = base.CreateDataLayer<MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
 				RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = movimentiAnaliticiCDCDettagliDataLayer.GetInfoAnaliticaRigaApertura(idScadenza, numeroRata);
@@ -842,7 +841,7 @@ namespace Pellarex.Contabilita
 					movimentiAnaliticiCDCDettagliDataLayer.AddMovimentoAnaliticoCDCDettagli(primaNota, rigaContabile.ImportoDareVB, rigaContabile.ImportoAvereVB, rigaContabile.CodiceConto, rigaMovimentoAnaliticoCdcCollegatoEntity.CodiceCDC, rigaMovimentoAnaliticoCdcCollegatoEntity.CodSottoCdc, rigaMovimentoAnaliticoCdcCollegatoEntity.ContoAnalitico, rigaMovimentoAnaliticoCdcCollegatoEntity.CausaleAnalitica, rigaMovimentoAnaliticoCdcCollegatoEntity.CodLineaProdotto, rigaMovimentoAnaliticoCdcCollegatoEntity.CodUnitaBusiness, rigaContabile.IdRiga, rigaContabile.SezioneBilancio, 0);
 				}
 			}
-			if (((PrimaNotaEntity)primaNota).Impostazioni.RecuperaAnaComAperture)
+			if (primaNota.Impostazioni.RecuperaAnaComAperture)
 			{
 				MovimentiAnaliticiComDataLayer movimentiAnaliticiComDataLayer = base.CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
 				RigaMovimentoAnaliticoComCollegatoEntity rigaMovimentoAnaliticoComCollegatoEntity = movimentiAnaliticiComDataLayer.GetInfoAnaliticaRigaApertura(idScadenza, numeroRata);
@@ -864,21 +863,21 @@ namespace Pellarex.Contabilita
 				NumeroRata = 1,
 				TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva,
 				IdDocumento = rigaContabile.IdPrimaNota,
-				NumeroDocumento = ((DocumentoEntityBase)primaNota).NumeroDocumento,
-				DataDocumento = ((DocumentoEntityBase)primaNota).DataDocumento,
+				NumeroDocumento = primaNota.NumeroDocumento,
+				DataDocumento = primaNota.DataDocumento,
 				TipoAnagrafica = (TipoAnagraficaOperativa)riga.TipoAnagrafica,
 				IdAnagrafica = riga.IdAnagrafica,
 				Divisa = rigaContabile.CodiceDivisa,
 				LinkApertura = riga.IdScadenza,
 				RataApertura = riga.NumeroRata
 			};
-			if (DBHelper.IsNullDate(((DocumentoEntityBase)primaNota).DataDocumento))
+			if (DBHelper.IsNullDate(primaNota.DataDocumento))
 			{
-				rigaScadenza.DataScadenza = ((DocumentoEntityBase)primaNota).DataRegistrazione;
+				rigaScadenza.DataScadenza = primaNota.DataRegistrazione;
 			}
 			else
 			{
-				rigaScadenza.DataScadenza = ((DocumentoEntityBase)primaNota).DataDocumento;
+				rigaScadenza.DataScadenza = primaNota.DataDocumento;
 			}
 			rigaScadenza.ImportoModificato = false;
 			rigaScadenza.DataDocumentoModificata = false;
@@ -901,26 +900,26 @@ namespace Pellarex.Contabilita
 
 		private void CreaTestaPrimaNota(PrimaNotaContabileEntity primaNota)
 		{
-			((PrimaNotaEntity)primaNota).CausaleContabile = Entity.CausaleContabile;
-			((PrimaNotaEntity)primaNota).SetCausale(AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile), true);
-			((PrimaNotaEntity)primaNota).Proprieta = Entity.Proprieta;
-			((PrimaNotaEntity)primaNota).SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, ((PrimaNotaEntity)primaNota).Proprieta), true);
-			((DocumentoEntityBase)primaNota).DataRegistrazione = Entity.DataElaborazione;
-			((DocumentoEntityBase)primaNota).DataDocumento = Entity.DataElaborazione;
-			((PrimaNotaEntity)primaNota).DataCompetenzaContabile = Entity.DataElaborazione;
-			((PrimaNotaEntity)primaNota).SezionaleIva = Entity.SezionaleIva;
-			((PrimaNotaEntity)primaNota).TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Definitiva;
-			((PrimaNotaEntity)primaNota).ScadenzeManuali = false;
-			((PrimaNotaEntity)primaNota).Divisa = CurrentUserContext.DivisaBase(mCurrentUserContext);
+			primaNota.CausaleContabile = Entity.CausaleContabile;
+			primaNota.SetCausale(AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile), true);
+			primaNota.Proprieta = Entity.Proprieta;
+			primaNota.SetProprieta(AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, primaNota.Proprieta), true);
+			primaNota.DataRegistrazione = Entity.DataElaborazione;
+			primaNota.DataDocumento = Entity.DataElaborazione;
+			primaNota.DataCompetenzaContabile = Entity.DataElaborazione;
+			primaNota.SezionaleIva = Entity.SezionaleIva;
+			primaNota.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Definitiva;
+			primaNota.ScadenzeManuali = false;
+			primaNota.Divisa = CurrentUserContext.DivisaBase(mCurrentUserContext);
 			// The order matters here. Divisa must be set before SetCambio reads it, Fixing is
 			// taken from the rate SetCambio has just stored, and the dates must be set before the
 			// fiscal years are resolved from them.
 			DateTime dataElaborazione = Entity.DataElaborazione;
-			((PrimaNotaEntity)primaNota).SetCambio(AlbeTorCommon.GetCambio(AlbeTor, ((PrimaNotaEntity)primaNota).Divisa, dataElaborazione));
-			((PrimaNotaEntity)primaNota).Fixing = ((PrimaNotaEntity)primaNota).CambioEDI.Fixing;
-			((PrimaNotaEntity)primaNota).Impostazioni.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));
-			((PrimaNotaEntity)primaNota).SetEsercizioContabile(AlbeTorCommon.GetEsercizio(AlbeTor, ((PrimaNotaEntity)primaNota).DataCompetenzaContabile));
-			((PrimaNotaEntity)primaNota).SetEsercizioRegistrazione(AlbeTorCommon.GetEsercizio(AlbeTor, ((DocumentoEntityBase)primaNota).DataRegistrazione));
+			primaNota.SetCambio(AlbeTorCommon.GetCambio(AlbeTor, primaNota.Divisa, dataElaborazione));
+			primaNota.Fixing = primaNota.CambioEDI.Fixing;
+			primaNota.Impostazioni.SetParametriAzienda(AlbeTorCommon.GetParametriAziendaContabili(AlbeTor));
+			primaNota.SetEsercizioContabile(AlbeTorCommon.GetEsercizio(AlbeTor, primaNota.DataCompetenzaContabile));
+			primaNota.SetEsercizioRegistrazione(AlbeTorCommon.GetEsercizio(AlbeTor, primaNota.DataRegistrazione));
 		}
 
 		/// <summary>
@@ -969,7 +968,7 @@ namespace Pellarex.Contabilita
 
 		private void AggiornaEsito(string tabellaEsito, PrimaNotaContabileEntity entity)
 		{
-			this.AggiornaEsito(tabellaEsito, entity, ((PrimaNotaEntity)entity).IdPrimaNota);
+			this.AggiornaEsito(tabellaEsito, entity, entity.IdPrimaNota);
 		}
 
 		/// <summary>
@@ -982,10 +981,10 @@ namespace Pellarex.Contabilita
 			str = string.Concat(str, "VALUES (@idPrimaNota, @codCausale, @dataRegistrazione, @dataDocumento,  @protocollo) ");
 			DataParameters dataParameters = new DataParameters();
 			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.String, idPrimaNota));
-			dataParameters.Add(new DataParameter("@codCausale", DataType.String, ((PrimaNotaEntity)entity).CausaleContabile));
-			dataParameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, ((DocumentoEntityBase)entity).DataRegistrazione));
-			dataParameters.Add(new DataParameter("@dataDocumento", DataType.Date, ((DocumentoEntityBase)entity).DataDocumento));
-			dataParameters.Add(new DataParameter("@protocollo", DataType.Int, ((DocumentoEntityBase)entity).Protocollo));
+			dataParameters.Add(new DataParameter("@codCausale", DataType.String, entity.CausaleContabile));
+			dataParameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, entity.DataRegistrazione));
+			dataParameters.Add(new DataParameter("@dataDocumento", DataType.Date, entity.DataDocumento));
+			dataParameters.Add(new DataParameter("@protocollo", DataType.Int, entity.Protocollo));
 			DataDBFactory.DBCreate().ExecuteCommand(str, dataParameters);
 		}
 

@@ -68,7 +68,7 @@ namespace Pellarex.Contabilita
         protected override List<TextItem> GetHeaderSelection()
         {
             List<TextItem> items = new List<TextItem>();
-            FormatInfo fi2 = CurrentUserContext.Data(UserContext.Current);
+            FormatInfo fi = CurrentUserContext.Data(UserContext.Current);
             items.Add(new TextItem("{0}", -1, Entity.RiclassificazioneBilancioEDI.Descrizione));
             if (Entity.Infrannuale)
             {
@@ -76,13 +76,13 @@ namespace Pellarex.Contabilita
             }
             if (!DBHelper.IsNullDate(Entity.DataCompetenzaECDal) && !DBHelper.IsNullDate(Entity.DataCompetenzaECAl))
             {
-                items.Add(new TextItem("Competenza Es. Corr. Dal: {0} Al: {1}", -1, Entity.DataCompetenzaECDal.ToString(fi2), Entity.DataCompetenzaECAl.ToString(fi2)));
+                items.Add(new TextItem("Competenza Es. Corr. Dal: {0} Al: {1}", -1, Entity.DataCompetenzaECDal.ToString(fi), Entity.DataCompetenzaECAl.ToString(fi)));
             }
             // The prior-period line is printed only for comparative output and only when both
             // prior dates are set.
             if (Entity.RiclassificazioneBilancioEDI.Comparato && Entity.EsercizioEDI.EsercizioPrecedenteDefinito && !DBHelper.IsNullDate(Entity.DataCompetenzaEPDal) && !DBHelper.IsNullDate(Entity.DataCompetenzaEPAl))
             {
-                items.Add(new TextItem("Competenza Es. Prec. Dal: {0} Al: {1}", -1, Entity.DataCompetenzaEPDal.ToString(fi2), Entity.DataCompetenzaEPAl.ToString(fi2)));
+                items.Add(new TextItem("Competenza Es. Prec. Dal: {0} Al: {1}", -1, Entity.DataCompetenzaEPDal.ToString(fi), Entity.DataCompetenzaEPAl.ToString(fi)));
             }
             // The "definitive" label appears whenever provisional entries are not selected. The
             // "provisional" label below also needs the accounting module licence.

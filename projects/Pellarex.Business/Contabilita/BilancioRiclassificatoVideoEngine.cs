@@ -72,21 +72,21 @@ namespace Pellarex.Contabilita
             {
                 if (esercizioDal.EsercizioPrecedenteDefinito)
                 {
-                    Esercizio esercizio01 = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenzaEPDal);
+                    Esercizio esercizioPrecDal = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenzaEPDal);
                     // Empty previous-year dates are accepted. Only a filled date that falls in an
                     // undefined year is reported.
-                    if (!DBHelper.IsNullDate(Entity.DataCompetenzaEPDal) && !esercizio01.IsValid)
+                    if (!DBHelper.IsNullDate(Entity.DataCompetenzaEPDal) && !esercizioPrecDal.IsValid)
                     {
                         messageList.Add(new MessageItem("La data {0} appartiene ad un esercizio non definito", -1, "DataCompetenzaEPDal", Entity.DataCompetenzaEPDal.ToString(formatInfo)));
                     }
 
-                    Esercizio esercizio02 = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenzaEPAl);
-                    if (!DBHelper.IsNullDate(Entity.DataCompetenzaEPAl) && !esercizio02.IsValid)
+                    Esercizio esercizioPrecAl = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCompetenzaEPAl);
+                    if (!DBHelper.IsNullDate(Entity.DataCompetenzaEPAl) && !esercizioPrecAl.IsValid)
                     {
                         messageList.Add(new MessageItem("La data {0} appartiene ad un esercizio non definito", -1, "DataCompetenzaEPAl", Entity.DataCompetenzaEPAl.ToString(formatInfo)));
                     }
 
-                    if ((esercizio01.IsValid && esercizio02.IsValid) && (esercizio01.CodiceEsercizio != esercizio02.CodiceEsercizio))
+                    if ((esercizioPrecDal.IsValid && esercizioPrecAl.IsValid) && (esercizioPrecDal.CodiceEsercizio != esercizioPrecAl.CodiceEsercizio))
                     {
                         messageList.Add(new MessageItem("Impostare date non a cavallo di due esercizi", -1, "DataCompetenzaEPDal"));
                         return;

@@ -130,10 +130,10 @@ namespace Pellarex.Contabilita
             switch (action)
             {
                 case "RicalcolaConsuntivi":
-                    var result1 = AlbeTorContabilita.GetRicalcoloConsuntivoBudgetEconomico(mServerCommand.AlbeTor, Entity.Esercizio);
+                    var esitoRicalcolo = AlbeTorContabilita.GetRicalcoloConsuntivoBudgetEconomico(mServerCommand.AlbeTor, Entity.Esercizio);
                     // The recalculation runs on the server for the whole fiscal year. The data on
                     // screen is not read again here, so the user is told to reload.
-                    if (result1.IsValid)
+                    if (esitoRicalcolo.IsValid)
                         ClientCommand.ShowUserMessage(new TextItem("Ricalcolo avvenuto con successo, premere 'Rileggi' per aggiornare i dati"));
                     else
                         ClientCommand.ShowUserMessage(new TextItem("Si è verificato un errore"));
@@ -141,15 +141,15 @@ namespace Pellarex.Contabilita
                 case "ConvertiInDefinitivo":
                     // Only the local TipoBudget is updated, and only when the server reports
                     // success. No message is shown when it fails.
-                    var result2 = AlbeTorContabilita.ConvertiBudgetEconomicoInDefinitivo(mServerCommand.AlbeTor, Entity.IdBudget);
-                    if (result2.IsValid)
+                    var esitoDefinitivo = AlbeTorContabilita.ConvertiBudgetEconomicoInDefinitivo(mServerCommand.AlbeTor, Entity.IdBudget);
+                    if (esitoDefinitivo.IsValid)
                     {
                         Entity.TipoBudget = TipoBudgetEconomico.Definitivo;
                     }
                     break;
                 case "ConvertiInProvvisorio":
-                    var result3 = AlbeTorContabilita.ConvertiBudgetEconomicoInProvvisorio(mServerCommand.AlbeTor, Entity.IdBudget);
-                    if (result3.IsValid)
+                    var esitoProvvisorio = AlbeTorContabilita.ConvertiBudgetEconomicoInProvvisorio(mServerCommand.AlbeTor, Entity.IdBudget);
+                    if (esitoProvvisorio.IsValid)
                     {
                         Entity.TipoBudget = TipoBudgetEconomico.Provvisorio;
                     }

@@ -440,7 +440,7 @@ namespace Pellarex.Contabilita
 
             // The check fills IsValidated. ExecuteUpdate runs only when it is true, and otherwise
             // the validation messages are returned.
-            var validazion= engine.ExecuteCheckEntity();
+            var messaggiValidazione = engine.ExecuteCheckEntity();
             if (primaNota.IsValidated)
             {
                 engine.ExecuteUpdate();
@@ -450,7 +450,7 @@ namespace Pellarex.Contabilita
             else
             {
                 result.Data.Add("Completata", false);
-                result.MessageList.Add(validazion);
+                result.MessageList.Add(messaggiValidazione);
             }
 
             return result;

@@ -298,8 +298,7 @@ namespace Pellarex.Contabilita
                 "Simulazione", 
                 "ListaControllo",
                 "Esito"};
-            var target = new List<string>(source);
-            return target;
+            return new List<string>(source);
         }
 
         [DataMemberAttribute(), DataParameterAttribute(Group = "Filtri")]

@@ -45,9 +45,7 @@ namespace Pellarex.Contabilita
             sql.Append(@"SELECT * FROM COGIvaMargineGlobale
                         WHERE Anno = @Anno AND Periodo = @Periodo");
 
-            var dettaglio = DataDBFactory.DBCreate().ExecuteRead<ObservableList<DettaglioIvaMargineGlobale>>(sql.ToString(), parameters);
-
-            return dettaglio;
+            return DataDBFactory.DBCreate().ExecuteRead<ObservableList<DettaglioIvaMargineGlobale>>(sql.ToString(), parameters);
         }
 
         /// <summary>

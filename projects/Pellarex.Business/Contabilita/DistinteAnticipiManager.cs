@@ -328,11 +328,11 @@ namespace Pellarex.Contabilita
                 case "Classe":
                     if (!string.IsNullOrEmpty(Entity.Classe))
                     {
-                        NumerazioneDocumento nnt = AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.Citcoli, Entity.DataDistinta, TipoFamigliaDocumento.Anticipi,
+                        NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.mServerCommand.AlbeTor, TipologiaDocumento.Citcoli, Entity.DataDistinta, TipoFamigliaDocumento.Anticipi,
                             TipoRegistro.Vendite, Entity.Classe);
-                        if(nnt.IsValid)
+                        if(numerazione.IsValid)
                         {
-                            Entity.NumeroDistinta = nnt.NumeroCompleto;
+                            Entity.NumeroDistinta = numerazione.NumeroCompleto;
                         }
                         else
                         {

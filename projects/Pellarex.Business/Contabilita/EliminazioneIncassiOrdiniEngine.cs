@@ -419,8 +419,8 @@ namespace Pellarex.Contabilita
             pnEntityModificare.SetEsercizioContabile(AlbeTorCommon.GetEsercizio(AlbeTor, pnEntityModificare.DataCompetenzaContabile));
             pnEntityModificare.DataDocumento = row.DataDocOrdine;
             pnEntityModificare.NumeroDocumento = row.NumeroDocumentoOrdine;
-            foreach (Scadenziario.RigaScadenza reg1 in pnEntityModificare.ScadenzeApertura)
-                reg1.Annotazioni = "Da Assegnare";
+            foreach (Scadenziario.RigaScadenza scadenza in pnEntityModificare.ScadenzeApertura)
+                scadenza.Annotazioni = "Da Assegnare";
 
             NumerazioneDocumentoDataLayer numDAL = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
 
@@ -431,9 +431,9 @@ namespace Pellarex.Contabilita
             pnEntityModificare.SetNumerazioneDocumento(num);
             pnEntityModificare.Protocollo = num.UltimoNumero;
             pnEntityModificare.Riferimento = num.Riferimento;
-            foreach (PrimaNotaRigaContabileBase reg1 in pnEntityModificare.GetRigheContabili())
+            foreach (PrimaNotaRigaContabileBase rigaContabile in pnEntityModificare.GetRigheContabili())
             {
-                reg1.Partita = "Da Assegnare";
+                rigaContabile.Partita = "Da Assegnare";
             }
 
             // Analytic movements are retyped only when the analytics module is licensed.

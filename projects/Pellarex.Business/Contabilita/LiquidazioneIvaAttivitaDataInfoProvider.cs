@@ -72,51 +72,51 @@ namespace Pellarex.Contabilita
             }
             List<LiquidazioneIvaAttivita> eDIRateAttuali;
             List<LiquidazioneIvaAttivita> eDIRatePrecedenti;
-            LiquidazioneIvaAttivita eDIRateAttuali1 = new LiquidazioneIvaAttivita();
-            LiquidazioneIvaAttivita eDIRatePrecedenti1 = new LiquidazioneIvaAttivita();
+            LiquidazioneIvaAttivita liquidazioneAttuale = new LiquidazioneIvaAttivita();
+            LiquidazioneIvaAttivita liquidazionePrecedente = new LiquidazioneIvaAttivita();
             eDIRateAttuali = CreaEDILiquidazioni(this.mAnno, this.mPeriodo);
             eDIRatePrecedenti = CreaEDILiquidazioni(this.mAnno, this.mPeriodo);
 
             foreach (LiquidazioneIvaAttivita rigaAttivita in elenco)
             {
-                eDIRateAttuali1 = (from a in eDIRateAttuali
+                liquidazioneAttuale = (from a in eDIRateAttuali
                                    where a.CodAttivita == rigaAttivita.CodAttivita
                                    select a).FirstOrDefault();
 
-                eDIRatePrecedenti1 = (from a in eDIRatePrecedenti
+                liquidazionePrecedente = (from a in eDIRatePrecedenti
                                       where a.CodAttivita == rigaAttivita.CodAttivita
                                       select a).FirstOrDefault();
 
                 // The && binds tighter than ||. Under Automatico, recalculation happens only if
                 // the period has no stored row for this activity. Under SoloAutomatici it always
                 // happens.
-                if (eDIRateAttuali1 == null && mTipoCalcolo == Pellarex.Enum.TipoCalcoloLiquidazione.Automatico ||
+                if (liquidazioneAttuale == null && mTipoCalcolo == Pellarex.Enum.TipoCalcoloLiquidazione.Automatico ||
                         mTipoCalcolo == Pellarex.Enum.TipoCalcoloLiquidazione.SoloAutomatici)
                 {
-                    eDIRateAttuali1 = new LiquidazioneIvaAttivita();
-                    eDIRatePrecedenti1 = new LiquidazioneIvaAttivita();
+                    liquidazioneAttuale = new LiquidazioneIvaAttivita();
+                    liquidazionePrecedente = new LiquidazioneIvaAttivita();
                     // The December row links to period 13, which is where
                     // CalcolaLiquidazioneAttivita reads the December advance.
                     if (this.mPeriodo == DICEMBRE)
                     {
-                        eDIRateAttuali1.LinkAcconto = 13;
+                        liquidazioneAttuale.LinkAcconto = 13;
                     }
-                    eDIRateAttuali1.Anno = mAnno;
-                    eDIRateAttuali1.Periodo = mPeriodo;
-                    eDIRateAttuali1.CodAttivita = rigaAttivita.CodAttivita;
-                    eDIRateAttuali1.Descrizione = rigaAttivita.Descrizione;
+                    liquidazioneAttuale.Anno = mAnno;
+                    liquidazioneAttuale.Periodo = mPeriodo;
+                    liquidazioneAttuale.CodAttivita = rigaAttivita.CodAttivita;
+                    liquidazioneAttuale.Descrizione = rigaAttivita.Descrizione;
 
-                    this.CalcolaLiquidazioneAttivita(rigaAttivita.CodAttivita, ivaTrimestrale, eDIRateAttuali1, eDIRatePrecedenti1);
+                    this.CalcolaLiquidazioneAttivita(rigaAttivita.CodAttivita, ivaTrimestrale, liquidazioneAttuale, liquidazionePrecedente);
                     // The advance must follow the full calculation, because it reads IVAVendite,
                     // IVAAcquisti, IVAProRata and the other totals that the full calculation has
                     // just filled in.
                     if (this.mTipoLiquidazione == Pellarex.Enum.TipoLiquidazioneIva.Acconto)
                     {
-                        this.CalcolaLiquidazioneAcconto(eDIRateAttuali1, ivaTrimestrale, eDIRatePrecedenti1, rigaAttivita.CodAttivita);
+                        this.CalcolaLiquidazioneAcconto(liquidazioneAttuale, ivaTrimestrale, liquidazionePrecedente, rigaAttivita.CodAttivita);
                     }
                 }
-                if (eDIRateAttuali1 != null)
-                    this.mLiquidazioneAttivita.Add(eDIRateAttuali1);
+                if (liquidazioneAttuale != null)
+                    this.mLiquidazioneAttivita.Add(liquidazioneAttuale);
             }
             return this.mLiquidazioneAttivita.ToArray();
         }
@@ -256,7 +256,7 @@ namespace Pellarex.Contabilita
                 // Only the rounded settlement receives the carry-over here.
                 liquidazioneArrotonadata = liquidazioneArrotonadata + riportoPeriodoPrecedente;
                 //se siamo nell'input dell'anno reale, per vedere anche eventuali acconti dell'anno successivo all'anno in input
-                if (this.mPeriodo == 12)
+                if (this.mPeriodo == DICEMBRE)
                 {
                     // The December advance is stored under period 13 of the same year.
                     LiquidazioneIvaAttivita attivitaIva = (from a in CreaEDILiquidazioni(mAnno, 13)

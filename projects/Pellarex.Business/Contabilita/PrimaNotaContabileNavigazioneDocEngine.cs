@@ -88,7 +88,6 @@ namespace Pellarex.Contabilita
         {
             DataParameters parameters = new DataParameters();
             DataDB dbEngine = DataDBFactory.DBCreate();
-            DataTable retVal = new DataTable();
 
             parameters.Add(new DataParameter("IdDoc", DataType.Int, this.Entity.IdDoc));
             // Every row returned carries LivelloLink -1.
@@ -126,9 +125,9 @@ namespace Pellarex.Contabilita
 							    AND TChiusura.IdPrimaNota <> TApertura.IdPrimaNota
 							    AND TChiusura.IdPrimaNota = @IdDoc";
 
-            List<RecordNavigazioneDocumenti> retVal2 = dbEngine.ExecuteRead<List<RecordNavigazioneDocumenti>>(query, parameters);
+            List<RecordNavigazioneDocumenti> retVal = dbEngine.ExecuteRead<List<RecordNavigazioneDocumenti>>(query, parameters);
 
-            if (retVal2.Count() > 0)
+            if (retVal.Count() > 0)
             {
                 // For each opening found, a copy of the current entry's link record is re-parented
                 // under that opening.
@@ -137,7 +136,7 @@ namespace Pellarex.Contabilita
                 if (reg != null)
                 {
                     List<RecordNavigazioneDocumenti> lista = new List<RecordNavigazioneDocumenti>();
-                    foreach (var ele in retVal2.Where(a => a.LivelloLink != 0))
+                    foreach (var ele in retVal.Where(a => a.LivelloLink != 0))
                     {
                         // A copy is needed because changing IdDoc, TipoDocumento or Livello on reg
                         // itself would alter every child added.
@@ -148,16 +147,16 @@ namespace Pellarex.Contabilita
 
                         lista.Add(rec);
                     }
-                    retVal2.AddRange(lista);
+                    retVal.AddRange(lista);
                 }
             }
             else
             {
                 // With no openings, only the current entry's link records are returned.
-                retVal2.AddRange(LeggiLinkDocumentoCorrente(this.Entity.IdDoc));
+                retVal.AddRange(LeggiLinkDocumentoCorrente(this.Entity.IdDoc));
             }
 
-            return retVal2;
+            return retVal;
         }
 
         /// <summary>

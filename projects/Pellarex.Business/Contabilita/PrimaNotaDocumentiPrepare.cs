@@ -398,8 +398,8 @@ namespace Pellarex.Contabilita
             idRigaDocumentoContabile = AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile,
                 TipoAnagraficaOperativa.Nessuna, conto, mSegnoGirocontiRighe, importoSommatoria, importoSommatoriaVB);
 
-            bool genErata = AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto).GeneraScadenze;
-            if (genErata)
+            bool generaScadenze = AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto).GeneraScadenze;
+            if (generaScadenze)
             {
                 RigaScadenza rigaScadenza = ChiusuraScadenzaContoAnticipi(idOrdineCollegato);
                 ChiudiScadenza(mPrimaNotaEntity.ScadenzeChiusura, rigaScadenza, importoSommatoria, importoSommatoriaVB,

@@ -12,7 +12,7 @@ namespace Pellarex.Contabilita
 {
     public partial class PrimaNotaEngine : CardEngineBase
     {
-        # region Validitaz814
+        # region VerificaInsolutiIvaChiusa
 
         /// <summary>
         /// Returns true only when a VAT settlement record exists for the period holding the date

@@ -61,7 +61,7 @@ namespace Pellarex.Contabilita
                         // built in this call.
                         mMovimentiAnaliticiCdcCollegatiEntity = new List<MovimentiCentriDiCostoCollegatiEntity>();
 
-                        long tStart1 = Logger.StartTime("foreach", mItemName);
+                        long tStartForeach = Logger.StartTime("foreach", mItemName);
 
                         // Only heads with a distribution model or a distribution type other than
                         // NESSUNA get a linked engine. Other heads produce nothing.
@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
 
                                 MovimentiCentriDiCostoCollegatiEntity entity = null;
 
-                                long tStart2 = Logger.StartTime(testa.IdMovCDC > 0 ? "read regenerate" : "read", mItemName);
+                                long tStartRead = Logger.StartTime(testa.IdMovCDC > 0 ? "read regenerate" : "read", mItemName);
 
                                 // A saved movement is reloaded by its id so it is updated. A new
                                 // head gets a freshly read entity.
@@ -91,7 +91,7 @@ namespace Pellarex.Contabilita
                                     entity = eng.ExecuteRead<MovimentiCentriDiCostoCollegatiEntity>();
                                 }
 
-                                Logger.StopTime(tStart2);
+                                Logger.StopTime(tStartRead);
 
                                 // This runs after the read, so the values it sets from this entry
                                 // are not overwritten by the read.
@@ -103,7 +103,7 @@ namespace Pellarex.Contabilita
                             }
                         }
 
-                        Logger.StopTime(tStart1);
+                        Logger.StopTime(tStartForeach);
 
                         //Prendo la testa fuori dal foreach precedente per evitare "Collection was modified; ..."
                         var master = Entity.GetMovimentiAnaliticiCDC().Master.ToList();
@@ -124,8 +124,8 @@ namespace Pellarex.Contabilita
                         foreach (int idMov in Entity.MovimentiAnaliticiCDCDaCancellare)
                         {
                             MovimentiCentriDiCostoCollegatiEngine eng = CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCDCCollegati");
-                            var enty = eng.ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>(idMov);
-                            enty.EntityState = CardEntityState.Deleted;
+                            var movimentoDaCancellare = eng.ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>(idMov);
+                            movimentoDaCancellare.EntityState = CardEntityState.Deleted;
                             list.Add(eng);
                         }
                     }
@@ -406,21 +406,21 @@ namespace Pellarex.Contabilita
 
             // The fixing is kept before SetCambio. Only a changed rate recalculates the rows and
             // sets the information message. An unchanged rate leaves both as they were.
-            decimal acv = Entity.Fixing;
+            decimal fixingPrecedente = Entity.Fixing;
 
             // This runs after the dates were reset at the start of the copy.
             Cambio tabellaCambio = AlbeTorCommon.GetCambio(AlbeTor, Entity.Divisa, GetDataCambio());
 
             Entity.SetCambio(tabellaCambio);
 
-            if (acv != Entity.Fixing)
+            if (fixingPrecedente != Entity.Fixing)
             {
                 Entity.CalcolaCambiRighe();
 
-                MessageList list_fixing1 = new MessageList();
-                list_fixing1.Add(new MessageItem("La prima nota è stata ricalcolata rileggendo il fixing dalla tabella dei cambi giornalieri", -1, MessageType.Info));
+                MessageList messaggiFixing = new MessageList();
+                messaggiFixing.Add(new MessageItem("La prima nota è stata ricalcolata rileggendo il fixing dalla tabella dei cambi giornalieri", -1, MessageType.Info));
 
-                Entity.MessaggioCambioFixing = list_fixing1;
+                Entity.MessaggioCambioFixing = messaggiFixing;
             }
 
             // Numbering is refreshed before the original values are stored, so the new numbers

@@ -418,27 +418,27 @@ namespace Pellarex.Contabilita
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Count(r => r.State != EntityState.Deleted) > 0)
                         {
                             //Creo la collegata di Movimento Commesse
-                            MovimentiCommesseCollegatiEngine epMC = CreateEngine<MovimentiCommesseCollegatiEngine>("MovCommesseCollegati");
-                            epMC.LinkedEngineName = "Movimento Analitico per Commessa collegato al Documento Corrente";
+                            MovimentiCommesseCollegatiEngine engineCollegato = CreateEngine<MovimentiCommesseCollegatiEngine>("MovCommesseCollegati");
+                            engineCollegato.LinkedEngineName = "Movimento Analitico per Commessa collegato al Documento Corrente";
 
-                            MovimentoCommessaCollegatoEntity mEntityC = null;
+                            MovimentoCommessaCollegatoEntity entityCollegata = null;
                             // A positive id regenerates the existing movement. Zero or less reads
                             // a new one.
                             if (Entity.GetMovimentoAnaliticoCom().Testa.IdMovCommessa > 0)
                             {
-                                mEntityC = epMC.ExecuteReadRegenerate<MovimentoCommessaCollegatoEntity>(Entity.GetMovimentoAnaliticoCom().Testa.IdMovCommessa);
+                                entityCollegata = engineCollegato.ExecuteReadRegenerate<MovimentoCommessaCollegatoEntity>(Entity.GetMovimentoAnaliticoCom().Testa.IdMovCommessa);
                             }
                             else
                             {
-                                mEntityC = epMC.ExecuteRead<MovimentoCommessaCollegatoEntity>();
+                                entityCollegata = engineCollegato.ExecuteRead<MovimentoCommessaCollegatoEntity>();
                             }
-                            //Prepare mEntityC in base a Entity
-                            MovimentiAnaliticiComDAL.Prepare_PrimaNota(Entity, mEntityC);
+                            //Prepare entityCollegata in base a Entity
+                            MovimentiAnaliticiComDAL.Prepare_PrimaNota(Entity, entityCollegata);
 
                             // AggiornaLinkMovimentoANACom* read this field later, during Update,
                             // to write the link onto the linked documents.
-                            mMovimentoAnaliticoComCollegatoEntity = mEntityC;
-                            list.Add(epMC);
+                            mMovimentoAnaliticoComCollegatoEntity = entityCollegata;
+                            list.Add(engineCollegato);
                         }
                         else
                         {
@@ -454,10 +454,10 @@ namespace Pellarex.Contabilita
                 //Sto cancellando il movimento di analitica quindi devo cancellarlo anche sulla collegata
                 if (Entity.IdMovCommessaDaCancellare > 0)
                 {
-                    MovimentiCommesseCollegatiEngine epMC = CreateEngine<MovimentiCommesseCollegatiEngine>("MovCommesseCollegati");
-                    MovimentoCommessaCollegatoEntity mEntityC = epMC.ExecuteReadRegenerate<MovimentoCommessaCollegatoEntity>(Entity.IdMovCommessaDaCancellare);
-                    mEntityC.EntityState = CardEntityState.Deleted;
-                    list.Add(epMC);
+                    MovimentiCommesseCollegatiEngine engineCollegato = CreateEngine<MovimentiCommesseCollegatiEngine>("MovCommesseCollegati");
+                    MovimentoCommessaCollegatoEntity entityCollegata = engineCollegato.ExecuteReadRegenerate<MovimentoCommessaCollegatoEntity>(Entity.IdMovCommessaDaCancellare);
+                    entityCollegata.EntityState = CardEntityState.Deleted;
+                    list.Add(engineCollegato);
                 }
             }
             Logger.StopTime(timerTemplateData);
@@ -480,23 +480,23 @@ namespace Pellarex.Contabilita
                         if (Entity.GetMovimentoAnaliticoCdc().Righe.Count(r => r.State != EntityState.Deleted) > 0)
                         {
                             //Creo la collegata di Movimento Centri di Costo
-                            MovimentiCentriDiCostoCollegatiEngine epMC = CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCdcCollegatiDettagli");
-                            epMC.LinkedEngineName = "Movimento Analitico per Centro di Costo a dettagli collegato al Documento Corrente";
+                            MovimentiCentriDiCostoCollegatiEngine engineCollegato = CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCdcCollegatiDettagli");
+                            engineCollegato.LinkedEngineName = "Movimento Analitico per Centro di Costo a dettagli collegato al Documento Corrente";
 
-                            MovimentiCentriDiCostoCollegatiEntity mEntityC = null;
+                            MovimentiCentriDiCostoCollegatiEntity entityCollegata = null;
                             if (Entity.GetMovimentoAnaliticoCdc().Testa.IdMovCDC > 0)
                             {
-                                mEntityC = epMC.ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>(Entity.GetMovimentoAnaliticoCdc().Testa.IdMovCDC);
+                                entityCollegata = engineCollegato.ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>(Entity.GetMovimentoAnaliticoCdc().Testa.IdMovCDC);
                             }
                             else
                             {
-                                mEntityC = epMC.ExecuteRead<MovimentiCentriDiCostoCollegatiEntity>();
+                                entityCollegata = engineCollegato.ExecuteRead<MovimentiCentriDiCostoCollegatiEntity>();
                             }
-                            //Prepare mEntityC in base a Entity
-                            MovimentoAnaliticoCdcDettagliDAL.Prepare_PrimaNota(Entity, mEntityC);
+                            //Prepare entityCollegata in base a Entity
+                            MovimentoAnaliticoCdcDettagliDAL.Prepare_PrimaNota(Entity, entityCollegata);
 
-                            mMovimentoAnaliticoCdcDettagliCollegatoEntity = mEntityC;
-                            list.Add(epMC);
+                            mMovimentoAnaliticoCdcDettagliCollegatoEntity = entityCollegata;
+                            list.Add(engineCollegato);
                         }
                         else
                         {
@@ -515,10 +515,10 @@ namespace Pellarex.Contabilita
                 {
                     // The existing movement is reloaded and flagged Deleted, so removing it is
                     // left to the linked engine's own save.
-                    MovimentiCentriDiCostoCollegatiEngine epMC = CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCdcCollegatiDettagli");
-                    MovimentiCentriDiCostoCollegatiEntity mEntityC = epMC.ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>(Entity.IdMovCdcDettagliDaCancellare);
-                    mEntityC.EntityState = CardEntityState.Deleted;
-                    list.Add(epMC);
+                    MovimentiCentriDiCostoCollegatiEngine engineCollegato = CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCdcCollegatiDettagli");
+                    MovimentiCentriDiCostoCollegatiEntity entityCollegata = engineCollegato.ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>(Entity.IdMovCdcDettagliDaCancellare);
+                    entityCollegata.EntityState = CardEntityState.Deleted;
+                    list.Add(engineCollegato);
                 }
             }
         }

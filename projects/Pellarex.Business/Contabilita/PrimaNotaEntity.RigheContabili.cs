@@ -19,11 +19,11 @@ namespace Pellarex.Contabilita
             {
                 // Deleted rows are ignored. Any number of rows without an analytic account yields
                 // a single error.
-                int coundifferenzacoab = (from
+                int righeSenzaContoAnalitico = (from
                                               r in mMovimentiAnaliticiCDC.UnfilteredSlave
                                           where r.State != Pellarex.EstroAF.EntityState.Deleted && String.IsNullOrWhiteSpace(r.ContoAnalitico)
                                           select r).Count();
-                if (coundifferenzacoab > 0)
+                if (righeSenzaContoAnalitico > 0)
                 {
                     messageList.Add(new Pellarex.EstroAF.MessageItem("Alcuni movimenti analitici per centri di costo collegati non hanno definito il Conto Analitico", -1, MessageType.Error));
                 }

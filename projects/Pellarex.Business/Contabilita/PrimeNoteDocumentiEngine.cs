@@ -445,13 +445,13 @@ namespace Pellarex.Contabilita
             {
                 foreach (PrimaNotaRigaDocumento item in righeConCespiti)
                 {
-                    CespitiInAmmortamentoEngine item2 = this.CreateEngine<CespitiInAmmortamentoEngine>("CespitiInAmm");
-                    item2.LinkedEngineName = "Cespite in Ammortamento";
+                    CespitiInAmmortamentoEngine engineCespite = this.CreateEngine<CespitiInAmmortamentoEngine>("CespitiInAmm");
+                    engineCespite.LinkedEngineName = "Cespite in Ammortamento";
                     CespitiInAmmortamentoEntity CespitiEntity;
                     Cespiti.CespitiDataLayer mDB = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
                     if (String.IsNullOrWhiteSpace(item.CodiceCespite))
                     {
-                        CespitiEntity = item2.ExecuteRead<CespitiInAmmortamentoEntity>();
+                        CespitiEntity = engineCespite.ExecuteRead<CespitiInAmmortamentoEntity>();
                         if (Entity.EntityState != CardEntityState.Deleted)
                         {
                             mDB.FillCespiteInAmmortamento(CespitiEntity, item.DatiCespiti, Entity.IdPrimaNota, Entity.IdDocumentoCollegato);
@@ -481,11 +481,11 @@ namespace Pellarex.Contabilita
                     {
                         // Rows that already have an asset code regenerate that asset and do not
                         // move the counter.
-                        CespitiEntity = item2.ExecuteReadRegenerate<CespitiInAmmortamentoEntity>(item.CodiceCespite);
+                        CespitiEntity = engineCespite.ExecuteReadRegenerate<CespitiInAmmortamentoEntity>(item.CodiceCespite);
                         mDB.FillCespiteInAmmortamento(CespitiEntity, item.DatiCespiti, Entity.IdPrimaNota, Entity.IdDocumentoCollegato);
                     }
                     mCespitiDaCreareEntity.Add(CespitiEntity);
-                    linkedEntities.Add(item2);
+                    linkedEntities.Add(engineCespite);
                 }
             }
         }

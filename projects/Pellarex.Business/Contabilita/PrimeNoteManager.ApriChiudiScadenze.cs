@@ -124,7 +124,7 @@ namespace Pellarex.Contabilita
 
 			PrimaNotaRigaContabileBase riga = this.RigheContabili.CurrentItem as PrimaNotaRigaContabileBase;
 			ParametriScadenzeChiusura s = Entity.GeneraParametriScadenzeChiusura(riga);
-			List<RigaScadenza> oChiusuracePrecedenti = new List<RigaScadenza>();
+			List<RigaScadenza> chiusurePrecedenti = new List<RigaScadenza>();
 
 			if (Entity.EntityState == CardEntityState.None)
 				oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureSintetico", null, null, s, Entity.EntityState == CardEntityState.None);
@@ -147,7 +147,7 @@ namespace Pellarex.Contabilita
 					// Takes a copy of the closures before SetScadenze replaces them.
 					// RecuperaInfoAnalitica and the withholding step compare against this copy.
 					// When every closure is removed, the copy stays empty.
-					oChiusuracePrecedenti.AddRange(Entity.ScadenzeChiusura);
+					chiusurePrecedenti.AddRange(Entity.ScadenzeChiusura);
 					Entity.SetScadenze(oEDI.ScadenzeEDI, riga);
 				}
 				// The document currency is locked as soon as the dialog returns a result, even
@@ -171,7 +171,7 @@ namespace Pellarex.Contabilita
 
 					if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
 					{
-						RecuperaInfoAnalitica(riga, oEDI.ScadenzeEDI.Chiusure, oChiusuracePrecedenti);
+						RecuperaInfoAnalitica(riga, oEDI.ScadenzeEDI.Chiusure, chiusurePrecedenti);
 					}
 
 					// Withholding and social-security closures are posted only for suppliers, even
@@ -188,7 +188,7 @@ namespace Pellarex.Contabilita
 									riTot.ContoEnasarco = AlbeTorCommon.GetPianoDeiContiSemplificato(cz.AlbeTor, riTot.Conto);
 								}
 							}
-							EffettuaChiusuraScadenzePercipienti(riga, oEDI, oChiusuracePrecedenti);
+							EffettuaChiusuraScadenzePercipienti(riga, oEDI, chiusurePrecedenti);
 						}
 					}
 

@@ -237,10 +237,10 @@ public partial class PrimeNoteManager : UIManagerBase
         {
             // With zero or several heads on the row, only totals and deviation are refreshed. The
             // existing split is never redistributed.
-            foreach (TestaMovimentoAnaliticoCdcCollegatoEntity item2 in list)
+            foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testa in list)
             {
-                item2.TotaleImportoVB = rigaContabile.ImportoDare + rigaContabile.ImportoAvere;
-                item2.ScostamentoVB = item2.TotaleImportoVB - item2.MovimentoVB;
+                testa.TotaleImportoVB = rigaContabile.ImportoDare + rigaContabile.ImportoAvere;
+                testa.ScostamentoVB = testa.TotaleImportoVB - testa.MovimentoVB;
             }
         }
     }
@@ -350,11 +350,11 @@ public partial class PrimeNoteManager : UIManagerBase
         {
             Entity.SetDatiParcelle(Entity.ResultDatiParcella.DatiParcella);
             EstraiDatiParcella();
-            bool generaScadenze = AlbeTorCommon.GetPianoDeiConti(cz.AlbeTor, Entity.ResultDatiParcella.ImpostazioniPercipienti.ContoEnasarcoPercipiente).GeneraScadenze;
-            bool generaScadenze2 = AlbeTorCommon.GetPianoDeiConti(cz.AlbeTor, Entity.ResultDatiParcella.ImpostazioniPercipienti.ContoEnasarcoTotale).GeneraScadenze;
+            bool generaScadenzePercipiente = AlbeTorCommon.GetPianoDeiConti(cz.AlbeTor, Entity.ResultDatiParcella.ImpostazioniPercipienti.ContoEnasarcoPercipiente).GeneraScadenze;
+            bool generaScadenzeTotale = AlbeTorCommon.GetPianoDeiConti(cz.AlbeTor, Entity.ResultDatiParcella.ImpostazioniPercipienti.ContoEnasarcoTotale).GeneraScadenze;
             // The total Enasarco account's flag is passed before the percipient account's flag.
             // Keep this order in line with the parameters of AggiungiRigheContabiliPercipienti.
-            Entity.AggiungiRigheContabiliPercipienti(Entity.ResultDatiParcella.ImpostazioniPercipienti, parametriDatiParcelle.Divisa, parametriDatiParcelle.CambioEDI, idAnagrafica, generaScadenze2, generaScadenze);
+            Entity.AggiungiRigheContabiliPercipienti(Entity.ResultDatiParcella.ImpostazioniPercipienti, parametriDatiParcelle.Divisa, parametriDatiParcelle.CambioEDI, idAnagrafica, generaScadenzeTotale, generaScadenzePercipiente);
             // Row info and analytic info are rebuilt after the percipient rows are added, so the
             // new rows are included before totals are recalculated.
             AggiornaInfoRigaContabile();

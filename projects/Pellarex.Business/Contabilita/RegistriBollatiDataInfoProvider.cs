@@ -165,8 +165,7 @@ namespace Pellarex.Contabilita
                 }
                 registrBoll.Add(registroBollato);
             }
-            EntityDataInfoBase[] arrayRegBol = registrBoll.ToArray();
-            return arrayRegBol;
+            return registrBoll.ToArray();
         }
 
         private RegistriBollati CreaRegistro(string sezionaleIva, string codAttivita, bool margine)

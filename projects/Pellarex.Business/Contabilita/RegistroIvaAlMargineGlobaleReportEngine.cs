@@ -386,7 +386,7 @@ namespace Pellarex.Contabilita
             RegistriBollati rb = Entity.RegistriBollatiEDI;
             if (!Entity.TuttiSezionali)
             {
-                RegistriBollati rb2 = AlbeTorContabilita.GetRegistriBollati(AlbeTor, Entity.Anno, Entity.Periodo, Entity.TipoRegistro, null, true);
+                AlbeTorContabilita.GetRegistriBollati(AlbeTor, Entity.Anno, Entity.Periodo, Entity.TipoRegistro, null, true);
             }
             // The definitive flags for all sezionali are copied only when a valid bollati record
             // exists; otherwise they keep their previous values.

@@ -105,9 +105,7 @@ namespace Pellarex.Contabilita
 
             // Only rows with IsSelected = 1 are returned.
             var parameters = new DataParameter("@IsSelected", DataType.Int, (short)1);
-            var res = DataDBFactory.DBCreate().ExecuteRead<List<RigaRiclassificazioneBilancioConto>>(sql.ToString(), parameters);
-
-            return res;
+            return DataDBFactory.DBCreate().ExecuteRead<List<RigaRiclassificazioneBilancioConto>>(sql.ToString(), parameters);
         }
 
     }

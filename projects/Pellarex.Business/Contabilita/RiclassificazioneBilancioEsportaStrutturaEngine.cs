@@ -266,9 +266,7 @@ namespace Pellarex.Contabilita
         private int NumeroColonna(char colonna)
         {
             int nrColonne = (colonna - 'A') + 1;
-            var res = ((1 - 1) * 26) + nrColonne;
-
-            return res;
+            return ((1 - 1) * 26) + nrColonne;
         }
 
         /// <summary>

@@ -33,8 +33,8 @@ namespace Pellarex.Contabilita
 
             Entity.Parametri = param as RiclassificazioneBilancioRigaParamEntity;
             Entity.RigheBilancio = CreateRigheBilancioTempTable();
-            // This runs after the temp table at 35 is built, so it only shapes the table built by
-            // later Refresh calls.
+            // This runs after CreateRigheBilancioTempTable builds the temp table, so it only
+            // shapes the table built by later Refresh calls.
             Entity.BilancioCompleto = false;
             return mEntity;
         }

@@ -47,11 +47,11 @@ namespace Pellarex.Contabilita
             Entity.PeriodoTabellato = UtilityGestionale.DecodificaPeriodo(Entity.Trimestrale, Entity.Periodo);
 
             // Verifico se esiste la liquidazione per il periodo interessato
-            LiquidazioneIva liqui = AlbeTorContabilita.GetLiquidazioneIva(AlbeTor, Entity.Anno, Entity.Periodo, false);
+            LiquidazioneIva liquidazione = AlbeTorContabilita.GetLiquidazioneIva(AlbeTor, Entity.Anno, Entity.Periodo, false);
             // When no valid liquidation exists, LiquidazioneDefinitiva keeps its previous value.
-            if (liqui.IsValid)
+            if (liquidazione.IsValid)
             {
-                Entity.LiquidazioneDefinitiva = liqui.PeriodoDefinitivo;
+                Entity.LiquidazioneDefinitiva = liquidazione.PeriodoDefinitivo;
                 Entity.EsisteLiquidazione = true;
             }
             else

@@ -189,20 +189,20 @@ namespace Pellarex.Contabilita
                 {
                     // Public-body status is read only for customers. Other registry types keep it
                     // false.
-                    AnagraficaCliente anacl = AlbeTorCommon.GetAnagraficaCliente(this.AlbeTor, idAnagrafica);
-                    isEntePubblico = anacl.EntePubblico;
-                    isSplitPayment = anacl.SoggettoSplitPayment;
-                    codAzienda = anacl.CodAzienda;
+                    AnagraficaCliente anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(this.AlbeTor, idAnagrafica);
+                    isEntePubblico = anagraficaCliente.EntePubblico;
+                    isSplitPayment = anagraficaCliente.SoggettoSplitPayment;
+                    codAzienda = anagraficaCliente.CodAzienda;
                 }
 
                 //Se anagrafica fornitore valorizzo codazienda
                 if (tipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
                 {
-                    AnagraficaFornitore anafor = AlbeTorCommon.GetAnagraficaFornitore(this.AlbeTor, idAnagrafica);
-                    codAzienda = anafor.CodAzienda;
+                    AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(this.AlbeTor, idAnagrafica);
+                    codAzienda = anagraficaFornitore.CodAzienda;
                     // Suppliers store the negated flag, so split payment is true unless
                     // NoSoggettoSplitPayment is set.
-                    isSplitPayment = !anafor.NoSoggettoSplitPayment;
+                    isSplitPayment = !anagraficaFornitore.NoSoggettoSplitPayment;
                 }
             }
             // CodiceConto carries the possibly substituted account code, not necessarily the one

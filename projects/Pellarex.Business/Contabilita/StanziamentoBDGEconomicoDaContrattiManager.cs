@@ -162,10 +162,10 @@ namespace Pellarex.Contabilita
             // Keeps the wizard open. A selected row opens its allocation card.
             arg.CloseWindow = false;
 
-            RigaSelezioneGestioneStanziamento realgiaSelezionata = arg.CurrentItem as RigaSelezioneGestioneStanziamento;
-            if(realgiaSelezionata != null)
+            RigaSelezioneGestioneStanziamento rigaSelezionata = arg.CurrentItem as RigaSelezioneGestioneStanziamento;
+            if(rigaSelezionata != null)
             {
-                ClientCommand.ShowCard("GestioneStanziamento", realgiaSelezionata.IdGestioneStanziamento);
+                ClientCommand.ShowCard("GestioneStanziamento", rigaSelezionata.IdGestioneStanziamento);
             }
         }
 
@@ -173,10 +173,10 @@ namespace Pellarex.Contabilita
         {
             arg.CloseWindow = false;
 
-            RigaEsitoPositivoBDGEconomico realgiaSelezionata = arg.CurrentItem as RigaEsitoPositivoBDGEconomico;
-            if (realgiaSelezionata != null)
+            RigaEsitoPositivoBDGEconomico rigaSelezionata = arg.CurrentItem as RigaEsitoPositivoBDGEconomico;
+            if (rigaSelezionata != null)
             {
-                ClientCommand.ShowActiveCard("BudgetEconomico", realgiaSelezionata.IdBudget);
+                ClientCommand.ShowActiveCard("BudgetEconomico", rigaSelezionata.IdBudget);
             }
         }
 

@@ -55,12 +55,12 @@ namespace Pellarex.Distinte
             MessageList checks = new MessageList();
             primaNotaEngine.ExecuteCheckEntity(checks);
             DataDB dataDB = DataDBFactory.DBCreate();
-            string query1 = "UPDATE COGScadenze " +
+            string queryScadenze = "UPDATE COGScadenze " +
                             "SET StatoEffetto = 0, AnnotazioneModificata = CAST(0 AS BIT) " +
                             "WHERE IdDistinta = @IdDistinta ";
             // Unlinks the entry from the batch (IdPrimaNota 0) and clears the date, reference,
             // counters and totals.
-            string query2 = "UPDATE CogDistinte " +
+            string queryDistinta = "UPDATE CogDistinte " +
                             "SET StatoDistinta = 1, IdPrimaNota = 0, " +
                             "DataPresentazione = NULL, Riferimento = '', " +
                             "NrEffettiAttesaEsito = 0, NrEffettiPagati = 0, " +
@@ -81,8 +81,8 @@ namespace Pellarex.Distinte
                     // transaction, so none persists without the others.
                     dataDB.BeginTransaction();
                     primaNotaEngine.ExecuteUpdate(dataDB);
-                    dataDB.ExecuteCommand(query1, new DataParameter("@IdDistinta", DataType.Int, idDistinta));
-                    dataDB.ExecuteCommand(query2, new DataParameter("@IdDistinta", DataType.Int, idDistinta));
+                    dataDB.ExecuteCommand(queryScadenze, new DataParameter("@IdDistinta", DataType.Int, idDistinta));
+                    dataDB.ExecuteCommand(queryDistinta, new DataParameter("@IdDistinta", DataType.Int, idDistinta));
                     dataDB.CommitTransaction();
                 }
                 catch

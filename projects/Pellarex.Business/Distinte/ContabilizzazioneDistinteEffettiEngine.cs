@@ -79,7 +79,7 @@ namespace Pellarex.Distinte
 			{
 				DistinteEffettiEngine distinteEffettiEngine = CreateEngine<DistinteEffettiEngine>("DistintaEffetti");
 
-				DistinteEffettiEntity distinta2 = distinteEffettiEngine.ExecuteRead<DistinteEffettiEntity>(riga.GetField<int>("IdDistinta"), false);
+				DistinteEffettiEntity distinta = distinteEffettiEngine.ExecuteRead<DistinteEffettiEntity>(riga.GetField<int>("IdDistinta"), false);
 
 				PrimaNotaEngine primaNotaEngine = CreateEngine<PrimaNotaEngine>("PrimeNoteContabili");
 
@@ -90,19 +90,19 @@ namespace Pellarex.Distinte
 				// off unless they were declared blocking.
 				if (listaControllo)
 				{
-					distinta2.WarningOff = false;
+					distinta.WarningOff = false;
 					primaNota.WarningOff = false;
 				}
 				else
 				{
-					distinta2.WarningOff = !Entity.WarningBloccanti;
+					distinta.WarningOff = !Entity.WarningBloccanti;
 					primaNota.WarningOff = !Entity.WarningBloccanti;
 				}
 
-				this.CheckProvenienzaContabilizzazione(distinta2);
+				this.CheckProvenienzaContabilizzazione(distinta);
 
 				DataParameters parameters = new DataParameters();
-				parameters.Add("@idDistinta", DataType.Int, distinta2.IdDistinta);
+				parameters.Add("@idDistinta", DataType.Int, distinta.IdDistinta);
 				// SqlScadenze filters on StatoEffetto <> this value. Recalled instalments are
 				// therefore left out of both the entry rows and the total.
 				parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Richiamato);
@@ -120,7 +120,7 @@ namespace Pellarex.Distinte
 				// processed in this run.
 				if (dtScadenzeDistinta.Rows.Count == 0) continue;
 
-				CreaPrimaNotaContabile(primaNota, distinta2, dtScadenzeDistinta, totaleScadenze);
+				CreaPrimaNotaContabile(primaNota, distinta, dtScadenzeDistinta, totaleScadenze);
 
 				MessageList messages = primaNotaEngine.ExecuteCheckEntity();
 
@@ -135,81 +135,81 @@ namespace Pellarex.Distinte
 								// SBF batches wait for an outcome and the whole amount is
 								// awaiting. Other batches with fees allowed count as collected at
 								// once. Without fees, every batch is treated as awaiting.
-								if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
+								if (distinta.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 								{
-									distinta2.StatoDistinta = TipologieDistinte.PresentazioneEffettiSbfContabilizzata;
-									distinta2.ImportoEffettiAttesaEsitoVB = primaNota.TotaleDocumentoVB;
-									distinta2.NrEffettiAttesaEsito = distinta2.NumeroEffetti;
+									distinta.StatoDistinta = TipologieDistinte.PresentazioneEffettiSbfContabilizzata;
+									distinta.ImportoEffettiAttesaEsitoVB = primaNota.TotaleDocumentoVB;
+									distinta.NrEffettiAttesaEsito = distinta.NumeroEffetti;
 								}
 								else
 								{
-									distinta2.StatoDistinta = TipologieDistinte.IncassoEffettiContabilizzato;
-									distinta2.ImportoEffettiPagatiVB = primaNota.TotaleDocumentoVB;
-									distinta2.NrEffettiPagati = distinta2.NumeroEffetti;
+									distinta.StatoDistinta = TipologieDistinte.IncassoEffettiContabilizzato;
+									distinta.ImportoEffettiPagatiVB = primaNota.TotaleDocumentoVB;
+									distinta.NrEffettiPagati = distinta.NumeroEffetti;
 								}
 							}
 							else
 							{
-								distinta2.StatoDistinta = TipologieDistinte.PresentazioneEffettiSbfContabilizzata;
-								distinta2.ImportoEffettiAttesaEsitoVB = primaNota.TotaleDocumentoVB;
-								distinta2.NrEffettiAttesaEsito = distinta2.NumeroEffetti;
+								distinta.StatoDistinta = TipologieDistinte.PresentazioneEffettiSbfContabilizzata;
+								distinta.ImportoEffettiAttesaEsitoVB = primaNota.TotaleDocumentoVB;
+								distinta.NrEffettiAttesaEsito = distinta.NumeroEffetti;
 							}
 
-							distinta2.DataPresentazione = riga.GetField<DateTime>("DataPresentazione");
+							distinta.DataPresentazione = riga.GetField<DateTime>("DataPresentazione");
 
-							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
+							if (distinta.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 							{
 								primaNota.DaPresentazioneEffetti = true;
 							}
 							this.AddFeedback(string.Format("Creazione Prima Nota Presentazione {0}", primaNota.IdPrimaNota));
 
-							this.AddFeedback(string.Format("Aggiornamento Stato Distinta {0} ", distinta2.IdDistinta));
-							this.AddFeedback(string.Format("Aggiornamento Totali Distinta {0} ", distinta2.IdDistinta));
+							this.AddFeedback(string.Format("Aggiornamento Stato Distinta {0} ", distinta.IdDistinta));
+							this.AddFeedback(string.Format("Aggiornamento Totali Distinta {0} ", distinta.IdDistinta));
 
 							break;
 						}
 						case TipoOperazione.Accettazione:
 						{
-							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
+							if (distinta.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 							{
-								distinta2.StatoDistinta = TipologieDistinte.AccettazioneEffettiContabilizzata;
+								distinta.StatoDistinta = TipologieDistinte.AccettazioneEffettiContabilizzata;
 							}
 							else
 							{
-								distinta2.StatoDistinta = TipologieDistinte.IncassoEffettiContabilizzato;
-								distinta2.ImportoEffettiPagatiVB = primaNota.TotaleDocumentoVB;
+								distinta.StatoDistinta = TipologieDistinte.IncassoEffettiContabilizzato;
+								distinta.ImportoEffettiPagatiVB = primaNota.TotaleDocumentoVB;
 								// Paid bills are all bills less those already recalled. Example:
 								// 10 bills with 2 recalled gives 8. The cast is needed because the
 								// counters are short.
-								distinta2.NrEffettiPagati = (short)(distinta2.NumeroEffetti - distinta2.NrEffettiRichiamati);
-								distinta2.ImportoEffettiAttesaEsitoVB = 0;
-								distinta2.NrEffettiAttesaEsito = 0;
+								distinta.NrEffettiPagati = (short)(distinta.NumeroEffetti - distinta.NrEffettiRichiamati);
+								distinta.ImportoEffettiAttesaEsitoVB = 0;
+								distinta.NrEffettiAttesaEsito = 0;
 							}
 							this.AddFeedback(string.Format("Creazione Prima Nota Accettazione {0}", primaNota.IdPrimaNota));
 
-							this.AddFeedback(string.Format("Aggiornamento Stato Distinta {0} ", distinta2.IdDistinta));
-							this.AddFeedback(string.Format("Aggiornamento Totali Distinta {0} ", distinta2.IdDistinta));
+							this.AddFeedback(string.Format("Aggiornamento Stato Distinta {0} ", distinta.IdDistinta));
+							this.AddFeedback(string.Format("Aggiornamento Totali Distinta {0} ", distinta.IdDistinta));
 
 							break;
 						}
 					}
 
-					distinta2.IdPrimaNota = primaNota.IdPrimaNota;
-					distinta2.Riferimento = primaNota.Riferimento;
+					distinta.IdPrimaNota = primaNota.IdPrimaNota;
+					distinta.Riferimento = primaNota.Riferimento;
 
-					if (DBHelper.IsNullDate(distinta2.DataPresentazione))
+					if (DBHelper.IsNullDate(distinta.DataPresentazione))
 					{
-						distinta2.DataPresentazione = UserContext.Current.DataApplicazione;
+						distinta.DataPresentazione = UserContext.Current.DataApplicazione;
 					}
 
-					distinta2.EntityState = CardEntityState.Modified;
+					distinta.EntityState = CardEntityState.Modified;
 					MessageList messagesDistinte = distinteEffettiEngine.ExecuteCheckEntity();
 
-					if (distinta2.IsValidated)
+					if (distinta.IsValidated)
 					{
 						if (listaControllo)
 						{
-							AggiornaEsito(tblContabilizzate, primaNota, distinta2.IdDistinta);
+							AggiornaEsito(tblContabilizzate, primaNota, distinta.IdDistinta);
 						}
 						else
 						{
@@ -225,17 +225,17 @@ namespace Pellarex.Distinte
 
 								if (this.Entity.TipoOperazione == TipoOperazione.Presentazione)
 								{
-									this.AggiornaStatoEffettoPresentazione(distinta2.TipoPresentazione, distinta2.IdDistinta, distinta2.BancaDitta, db);
+									this.AggiornaStatoEffettoPresentazione(distinta.TipoPresentazione, distinta.IdDistinta, distinta.BancaDitta, db);
 								}
 
-								else this.AggiornaStatoEffettoAccettazione(distinta2.TipoPresentazione, distinta2.IdDistinta, db);
+								else this.AggiornaStatoEffettoAccettazione(distinta.TipoPresentazione, distinta.IdDistinta, db);
 
 
 								db.CommitTransaction();
 								// The outcome row is written after commit on a separate
 								// connection. It is not undone if the write fails, and it does not
 								// exist if the commit fails.
-								AggiornaEsito(tblContabilizzate, primaNota, distinta2.IdDistinta);
+								AggiornaEsito(tblContabilizzate, primaNota, distinta.IdDistinta);
 							}
 							catch
 							{
@@ -250,21 +250,21 @@ namespace Pellarex.Distinte
 					}
 					else
 					{
-						AggiornaEsito(tblEsitoNegativo.Master, primaNota, distinta2.IdDistinta);
+						AggiornaEsito(tblEsitoNegativo.Master, primaNota, distinta.IdDistinta);
 
 						for (int j = 0; j < messagesDistinte.Count; j++)
 						{
-							AggiornaEsitoNegativoSlave(tblEsitoNegativo.Slave, distinta2.IdDistinta, messagesDistinte[j].Text, messagesDistinte[j].Type);
+							AggiornaEsitoNegativoSlave(tblEsitoNegativo.Slave, distinta.IdDistinta, messagesDistinte[j].Text, messagesDistinte[j].Type);
 						}
 					}
 				}
 				else
 				{
-					AggiornaEsito(tblEsitoNegativo.Master, primaNota, distinta2.IdDistinta);
+					AggiornaEsito(tblEsitoNegativo.Master, primaNota, distinta.IdDistinta);
 
 					for (int i = 0; i < messages.Count; i++)
 					{
-						AggiornaEsitoNegativoSlave(tblEsitoNegativo.Slave, distinta2.IdDistinta, messages[i].Text, messages[i].Type);
+						AggiornaEsitoNegativoSlave(tblEsitoNegativo.Slave, distinta.IdDistinta, messages[i].Text, messages[i].Type);
 					}
 				}
 			}

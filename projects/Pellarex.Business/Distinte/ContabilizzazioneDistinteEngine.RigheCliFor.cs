@@ -228,8 +228,8 @@ namespace Pellarex.Distinte
 			if (primaNota.Impostazioni.RecuperaAnaComAperture)
 			{
 				MovimentiAnaliticiComDataLayer movimentiAnaliticiComDataLayer = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
-				RigaMovimentoAnaliticoComCollegatoEntity infoAnaliticaRigaApertura2 = movimentiAnaliticiComDataLayer.GetInfoAnaliticaRigaApertura(idScadenzaApertura, rataApertura);
-				if (infoAnaliticaRigaApertura2 != null)
+				RigaMovimentoAnaliticoComCollegatoEntity infoAnaliticaComRigaApertura = movimentiAnaliticiComDataLayer.GetInfoAnaliticaRigaApertura(idScadenzaApertura, rataApertura);
+				if (infoAnaliticaComRigaApertura != null)
 				{
 					if (pianoDeiConti.IsValid)
 					{
@@ -244,7 +244,7 @@ namespace Pellarex.Distinte
 					}
 					if (rigaContabile.GeneraMovimentoAnaliticoCom)
 					{
-						movimentiAnaliticiComDataLayer.AddMovimentoAnaliticoCom(primaNota, num, rigaContabile.CodiceConto, infoAnaliticaRigaApertura2.CodCommessa, infoAnaliticaRigaApertura2.CodSottoCommessa, cliFor ? infoAnaliticaRigaApertura2.ContoAnalitico : codiceContoForzato, infoAnaliticaRigaApertura2.CausaleAnalitica, infoAnaliticaRigaApertura2.CodLineaProdotto, infoAnaliticaRigaApertura2.CodUnitaBusiness, rigaContabile.IdRiga, rigaContabile.SezioneBilancio, 0, infoAnaliticaRigaApertura2.TipoMovimento);
+						movimentiAnaliticiComDataLayer.AddMovimentoAnaliticoCom(primaNota, num, rigaContabile.CodiceConto, infoAnaliticaComRigaApertura.CodCommessa, infoAnaliticaComRigaApertura.CodSottoCommessa, cliFor ? infoAnaliticaComRigaApertura.ContoAnalitico : codiceContoForzato, infoAnaliticaComRigaApertura.CausaleAnalitica, infoAnaliticaComRigaApertura.CodLineaProdotto, infoAnaliticaComRigaApertura.CodUnitaBusiness, rigaContabile.IdRiga, rigaContabile.SezioneBilancio, 0, infoAnaliticaComRigaApertura.TipoMovimento);
 					}
 				}
 			}

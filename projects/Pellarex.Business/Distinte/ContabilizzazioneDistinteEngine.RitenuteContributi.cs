@@ -92,12 +92,9 @@ namespace Pellarex.Distinte
         /// </summary>
         private void CreaRigheRitenutaAccontoAttiva(decimal totaleIrpefRitenutaAccontoAttiva, decimal totaleIrpefRitenutaAccontoAttivaVB, PrimaNotaContabileEntity primaNota)
         {
-            string codDaAccertare = string.Empty;
-            string codAccertata = string.Empty;
-
             ParametriAziendaVendite parAziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
-            codDaAccertare = parAziendaVendite.CodRitenutaAccontoAttivaDaAccertare;
-            codAccertata = parAziendaVendite.CodRitenutaAccontoAttivaAccertata;
+            string codDaAccertare = parAziendaVendite.CodRitenutaAccontoAttivaDaAccertare;
+            string codAccertata = parAziendaVendite.CodRitenutaAccontoAttivaAccertata;
 
             // The row is added to the entry's collection first and filled afterwards. The same
             // holds for every row created in this file.

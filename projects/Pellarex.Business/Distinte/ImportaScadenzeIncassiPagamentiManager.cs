@@ -184,11 +184,11 @@ namespace Pellarex.Distinte
                         ChiusuraAutomaticaParamEntity paramEntity = new ChiusuraAutomaticaParamEntity();
                         paramEntity.CambioEDI = Entity.Cambio;
 
-                        ChiusuraAutomaticaEntity result1 = ClientCommand.ShowModal<ChiusuraAutomaticaEntity>("ChiusuraAutomaticaScadenze", null, null, paramEntity, false);
+                        ChiusuraAutomaticaEntity chiusuraAutomatica = ClientCommand.ShowModal<ChiusuraAutomaticaEntity>("ChiusuraAutomaticaScadenze", null, null, paramEntity, false);
                         // A cancelled dialog or a zero amount leaves the rows untouched.
-                        if (result1 != null && result1.ImportoDaChiudere != 0.00M)
+                        if (chiusuraAutomatica != null && chiusuraAutomatica.ImportoDaChiudere != 0.00M)
                         {
-                            EffettuaChiusuraAutomatica(result1.ImportoDaChiudere);
+                            EffettuaChiusuraAutomatica(chiusuraAutomatica.ImportoDaChiudere);
                         }
                     }
                     break;

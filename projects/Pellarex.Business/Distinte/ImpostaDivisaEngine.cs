@@ -76,9 +76,7 @@ namespace Pellarex.Distinte
             sb.Append(" WHERE TempTableColumnState <> 3 ");
 
             DataDB db = DataDBFactory.DBCreate();
-            AggiornaDistintaResult result = db.ExecuteRead<AggiornaDistintaResult>(sb.ToString());
-
-            return result;
+            return db.ExecuteRead<AggiornaDistintaResult>(sb.ToString());
         }
 
         /// <summary>
@@ -150,8 +148,7 @@ namespace Pellarex.Distinte
             // sums, so this check covers only an empty result set.
             if (result.Rows.Count == 0)
                 return 0;
-            decimal differenza = DataTableHelper.GetField<decimal>(result.Rows[0], "DifferenzaCambioVB");
-            return differenza;
+            return DataTableHelper.GetField<decimal>(result.Rows[0], "DifferenzaCambioVB");
         }
 
         /// <summary>

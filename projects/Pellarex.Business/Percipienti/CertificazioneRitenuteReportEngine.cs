@@ -113,9 +113,7 @@ namespace Pellarex.Percipienti
       conservationInfo[0] = curEntity.Anno;
       conservationInfo[1] = curEntity.Periodo;
 
-      ResultEntity rr = CreateDataLayer<ConservazioneSostitutivaDataLayer>("ConservazioneSostitutivaDataLayer").InviaReportContabileADMS(itemName, file, conservationInfo);
-
-      return rr;
+      return CreateDataLayer<ConservazioneSostitutivaDataLayer>("ConservazioneSostitutivaDataLayer").InviaReportContabileADMS(itemName, file, conservationInfo);
     }
     #endregion
   }

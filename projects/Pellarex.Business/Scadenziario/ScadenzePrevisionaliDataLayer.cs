@@ -53,8 +53,7 @@ namespace Pellarex.Scadenziario
             // precision when inserted later.
             selectDocumenti.Append("WHERE 0 = 1 ");
 
-            TempTable tabellaDocumenti = CreateTempTable<RigaTemporaneoScadenze>("TemporaneoPrevisionale", selectDocumenti.ToString());
-            return tabellaDocumenti;
+            return CreateTempTable<RigaTemporaneoScadenze>("TemporaneoPrevisionale", selectDocumenti.ToString());
         }
 
         public void AggiungiDocumentiAttivi(TempTable ricalcoloPrevisionale, DataParameters parameters, DataDB db, bool daDocFinance)

@@ -1073,7 +1073,7 @@ namespace Pellarex.Solleciti
         private void ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState state, TempTableColumnIsSelected selected, TempTable1N tempTable)
         {
             StringBuilder query = new StringBuilder();
-            StringBuilder query1 = new StringBuilder();
+            StringBuilder querySlave = new StringBuilder();
 
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dp = new DataParameters();
@@ -1087,12 +1087,12 @@ namespace Pellarex.Solleciti
 
             db.ExecuteCommand(query.ToString(), dp);
 
-            query1.Clear();
-            query1.AppendFormat("UPDATE {0} ",tempTable.Slave.TableName);
-            query1.Append("SET TempTableColumnState = @TempTableColumnState, ");
-            query1.Append("IsSelected = @TempTableColumnIsSelected ");
+            querySlave.Clear();
+            querySlave.AppendFormat("UPDATE {0} ",tempTable.Slave.TableName);
+            querySlave.Append("SET TempTableColumnState = @TempTableColumnState, ");
+            querySlave.Append("IsSelected = @TempTableColumnIsSelected ");
 
-            db.ExecuteCommand(query1.ToString(), dp);
+            db.ExecuteCommand(querySlave.ToString(), dp);
 
             Refresh(tempTable);
         }

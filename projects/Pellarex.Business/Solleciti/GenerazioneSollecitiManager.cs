@@ -373,8 +373,8 @@ namespace Pellarex.Solleciti
             if (master != null)
             {
                 var param = new GenerazioneSollecitiDettaglioParamEntity(master.IdAnagrafica, Entity.RigheSolleciti.Slave.TableName, master.TotaleSollecitato);
-                GenerazioneSollecitiDettaglioEntity gsde = mServerCommand.GetEntity<GenerazioneSollecitiDettaglioEntity>(StdModalNames.GenerazioneSollecitiDettaglio, param);
-                arg.InputEntity = gsde;
+                GenerazioneSollecitiDettaglioEntity dettaglio = mServerCommand.GetEntity<GenerazioneSollecitiDettaglioEntity>(StdModalNames.GenerazioneSollecitiDettaglio, param);
+                arg.InputEntity = dettaglio;
             }
         }
 
