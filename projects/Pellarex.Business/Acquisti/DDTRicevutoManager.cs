@@ -142,10 +142,10 @@ namespace Pellarex.Acquisti
 									p1.RigheMP.Add(new RigaMPOLT(rigaDdt.IdRiga, rigaDettaglioEvasione.IdDocumentoCollegato,  rigaDettaglioEvasione.IdRigaDocumentoCollegato, rigaDdt.Quantita));
 								}
 							}
-							ChiusuraSaldoOLTResult result1 = AlbeTorAcquisti.GetChiusuraSaldoOLTResult(this.mServerCommand.AlbeTor, p1);
+							ChiusuraSaldoOLTResult chiusuraSaldoResult = AlbeTorAcquisti.GetChiusuraSaldoOLTResult(this.mServerCommand.AlbeTor, p1);
 
 							// Nothing is added when the result has no raw-material rows.
-							if (result1.RigheMP.Count > 0)
+							if (chiusuraSaldoResult.RigheMP.Count > 0)
 							{
 								//abbiamo le righe DDT delle materie prime
 								List<string> proprietaDaIgnorare = new List<string>();//creo una Lista di stringhe di appoggio
@@ -158,7 +158,7 @@ namespace Pellarex.Acquisti
 								proprietaDaIgnorare.Add(nameof(riga.Causale1));// come sopra
 								proprietaDaIgnorare.Add(nameof(riga.State));//Non copio lo stato riga vecchio
 								
-								foreach (RigaMPOLT rigaMP in result1.RigheMP)
+								foreach (RigaMPOLT rigaMP in chiusuraSaldoResult.RigheMP)
 								{
 									// Edits inside run without notifications, which is why the
 									// quantity calculations are started explicitly below.
@@ -173,10 +173,10 @@ namespace Pellarex.Acquisti
 											this.Entity.GetRigheDocumento<RigaDocumentoDDTRicevuto>().Add(nuovaRigaDdtMP);
 											EntityMapper.Copy(rigaDdtMP, nuovaRigaDdtMP,proprietaDaIgnorare);
 											nuovaRigaDdtMP.Quantita = rigaMP.Quantita;
-											nuovaRigaDdtMP.Causale1 = result1.CausaleScaricoChiusuraSaldo;
+											nuovaRigaDdtMP.Causale1 = chiusuraSaldoResult.CausaleScaricoChiusuraSaldo;
 											// The deposit is set from the returned result, after
 											// the reason has been assigned.
-											this.Entity.SetCausale1DepositoRiga(nuovaRigaDdtMP, result1.CausaleScaricoResult);
+											this.Entity.SetCausale1DepositoRiga(nuovaRigaDdtMP, chiusuraSaldoResult.CausaleScaricoResult);
 											// lanciare i calcoli per singola riga!! tramite OnDataChanged_Qta sing. riga
 											this.OnDataSlaveChanged_Qta(nuovaRigaDdtMP, nuovaRigaDdtMP.Quantita);
 											// Copio le righe per Magazzino dalla riga DDT clonata alla materia prima

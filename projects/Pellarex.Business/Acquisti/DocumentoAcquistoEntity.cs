@@ -383,8 +383,7 @@ namespace Pellarex.Acquisti
 
         protected override List<AccountMethodInfo> GetVBScriptAccountMethods()
         {
-            var vbScriptStandardRules = base.GetVBScriptAccountMethods();
-            return vbScriptStandardRules;
+            return base.GetVBScriptAccountMethods();
         }
 
         /// <summary>
@@ -412,32 +411,32 @@ namespace Pellarex.Acquisti
             if (TipoDocumento == TipologiaDocumento.BOLLA_DI_ACQUISTO_DA_CORRISPETTIVO)
                 return;
 
-            var rft = controparteResult as FornitoreResult;
-            if (rft != null)
+            var fornitoreResult = controparteResult as FornitoreResult;
+            if (fornitoreResult != null)
             {
-                Terzista = rft.Terzista;
-                ClasseQualificazione = rft.ClasseQualificazione;
+                Terzista = fornitoreResult.Terzista;
+                ClasseQualificazione = fornitoreResult.ClasseQualificazione;
             }
 
             if (TipoDocumento != TipologiaDocumento.BOLLA_DI_ACQUISTO_DA_CORRISPETTIVO)
-                Impostazioni.SetPercipiente(rft);
+                Impostazioni.SetPercipiente(fornitoreResult);
 
-            Impostazioni.IsSoggettoSplitPayment = rft.IsFornitoreSplitPayment;
+            Impostazioni.IsSoggettoSplitPayment = fornitoreResult.IsFornitoreSplitPayment;
 
             if (applicaDefault)
             {
                 if (TipoDocumento == TipologiaDocumento.BOLLA_DI_ACQUISTO_DA_CORRISPETTIVO)
                     return;
                 // With no supplier bank, BancaCliFor is reset to 0 rather than kept.
-                if (rft.IdBancaFornitore != 0)
-                    BancaCliFor = rft.IdBancaFornitore;
+                if (fornitoreResult.IdBancaFornitore != 0)
+                    BancaCliFor = fornitoreResult.IdBancaFornitore;
                 else
                     BancaCliFor = 0;
 
-                Impostazioni.SetEsenzione(rft.SoggettoDichiarazioneIntento, rft.AliquotaIvaEsente);
+                Impostazioni.SetEsenzione(fornitoreResult.SoggettoDichiarazioneIntento, fornitoreResult.AliquotaIvaEsente);
 
-                ReverseCharge = rft.ReverseCharge;
-                GeneraAutofattura = rft.GeneraAutofattura;
+                ReverseCharge = fornitoreResult.ReverseCharge;
+                GeneraAutofattura = fornitoreResult.GeneraAutofattura;
 
                 EscludiDaElenco = controparteResult.EscludiDaElenco;
             }

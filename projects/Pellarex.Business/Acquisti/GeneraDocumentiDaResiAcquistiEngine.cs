@@ -164,8 +164,7 @@ namespace Pellarex.Acquisti
         protected override ResultEntity ToPreviousState()
         {
 
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         protected override ResultEntity Action(string actionName)

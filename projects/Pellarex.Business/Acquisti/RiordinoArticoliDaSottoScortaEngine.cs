@@ -591,14 +591,14 @@ namespace Pellarex.Acquisti
             cmdSelect1.Append(@"ON S.IdAnagraficaInput = M.IdAnagraficaInput ");
 
             db.ExecuteCommand(cmdSelect1.ToString());
-            DataTable dt1 = new DataTable();
+            DataTable dtMaster = new DataTable();
 
             commandText.Clear();
             commandText.AppendFormat("SELECT * ");
             commandText.AppendFormat("FROM {0} S ", tt.Master.TableName);
-            db.ExecuteRead(dt1, commandText.ToString());
+            db.ExecuteRead(dtMaster, commandText.ToString());
 
-            foreach (DataRow dr in dt1.Rows)
+            foreach (DataRow dr in dtMaster.Rows)
             {
 
 
@@ -623,30 +623,30 @@ namespace Pellarex.Acquisti
                 var paramCmd1 = new DataParameters();
                 paramCmd1.Add(new DataParameter("IdDocRelationInfo", DataType.Int, dr.GetField<int>("IdDocRelationInfo")));
 
-                DataTable dt3 = new DataTable();
+                DataTable dtSlave = new DataTable();
                 cmdSelect1.Clear();
                 cmdSelect1.AppendFormat("SELECT * ");
                 cmdSelect1.AppendFormat("FROM {0} S ", tt.Slave.TableName);
                 cmdSelect1.Append(@"WHERE IdDocRelationInfo = @IdDocRelationInfo ");
 
-                db.ExecuteRead(dt3, cmdSelect1.ToString(), paramCmd1);
+                db.ExecuteRead(dtSlave, cmdSelect1.ToString(), paramCmd1);
 
-                foreach (DataRow dr1 in dt3.Rows)
+                foreach (DataRow drSlave in dtSlave.Rows)
                 {
-                    long SM997 = Logger.StartTime("Articolo:   " + dr1.GetField<string>("CodArt"), mItemName);                
+                    long SM997 = Logger.StartTime("Articolo:   " + drSlave.GetField<string>("CodArt"), mItemName);                
                     var rigaDocumentoOperativo = new RigaDocumentoOperativo();
 
                     rigaDocumentoOperativo.TipoRiga = TipoRigaDocumento.Articolo;
-                    rigaDocumentoOperativo.Articolo = dr1.GetField<string>("CodArt");
-                    rigaDocumentoOperativo.UnitaMisura = dr1.GetField<string>("CodUnMis");
-                    rigaDocumentoOperativo.UnitaMisuraBase = dr1.GetField<string>("CodUnMisBase");
-                    rigaDocumentoOperativo.Quantita = dr1.GetField<decimal>("Qta");
-                    rigaDocumentoOperativo.QuantitaBase = dr1.GetField<decimal>("QtaBase");
-                    rigaDocumentoOperativo.FattoreConversione = dr1.GetField<decimal>("FattoreConversione");
-                    rigaDocumentoOperativo.FattoreConversioneVariabile = dr1.GetField<bool>("FattoreConversioneVariabile");
+                    rigaDocumentoOperativo.Articolo = drSlave.GetField<string>("CodArt");
+                    rigaDocumentoOperativo.UnitaMisura = drSlave.GetField<string>("CodUnMis");
+                    rigaDocumentoOperativo.UnitaMisuraBase = drSlave.GetField<string>("CodUnMisBase");
+                    rigaDocumentoOperativo.Quantita = drSlave.GetField<decimal>("Qta");
+                    rigaDocumentoOperativo.QuantitaBase = drSlave.GetField<decimal>("QtaBase");
+                    rigaDocumentoOperativo.FattoreConversione = drSlave.GetField<decimal>("FattoreConversione");
+                    rigaDocumentoOperativo.FattoreConversioneVariabile = drSlave.GetField<bool>("FattoreConversioneVariabile");
 
                     rigaDocumentoOperativo.Iva =
-                        GetCodiceIva(dr1.GetField<string>("CodIva"), ordineAFornitoreEntity.IdAnagrafica);
+                        GetCodiceIva(drSlave.GetField<string>("CodIva"), ordineAFornitoreEntity.IdAnagrafica);
 
 
                     long PPRD = Logger.StartTime("prezziScontiProdottoRigaDocumento", mItemName);
@@ -668,7 +668,7 @@ namespace Pellarex.Acquisti
                                                              ordineAFornitoreEntity.CambioDocumentoEDI,
                                                              false,
                                                              TipologiaDocumento.DocRiordinoMateriali,
-                                                             ordineAFornitoreEntity.CastellettoIvaEDI.LeggiAliquotaIva(dr1.GetField<string>("CodIva")),
+                                                             ordineAFornitoreEntity.CastellettoIvaEDI.LeggiAliquotaIva(drSlave.GetField<string>("CodIva")),
                                                              (uint)Entity.ProprietaDocumentoAcquistoEDI.TipoValoreUnitario != 0, Entity.QuadraImpostaInValuta,
                                                              null, Entity.TipoScontoListino, Entity.ScontoAValoreUnitario);
 
@@ -688,8 +688,8 @@ namespace Pellarex.Acquisti
                         parameters4.Add(new DataParameter("@Imposta", DataType.Decimal, rigaDocumentoOperativo.Imposta));
                         parameters4.Add(new DataParameter("@Totale", DataType.Decimal, rigaDocumentoOperativo.Totale));
 
-                        parameters4.Add(new DataParameter("@IdAnagraficaInput", DataType.Int, dr1.GetField<int>("IdAnagraficaInput")));
-                        parameters4.Add(new DataParameter("@IdRiga", DataType.Int, dr1.GetField<int>("IdRiga")));
+                        parameters4.Add(new DataParameter("@IdAnagraficaInput", DataType.Int, drSlave.GetField<int>("IdAnagraficaInput")));
+                        parameters4.Add(new DataParameter("@IdRiga", DataType.Int, drSlave.GetField<int>("IdRiga")));
 
                         cmdSelect1.Clear();
                         cmdSelect1.AppendFormat("UPDATE S ", tt.Slave.TableName);

@@ -363,8 +363,7 @@ namespace Pellarex.Acquisti
     /// </summary>
     protected override List<string> GetEntityStates()
     {
-      var states = new List<string>(new string[] { "Filtri", "Selezione", "Simulazione", "ListaControllo", "Esito" });
-      return states;
+      return new List<string>(new string[] { "Filtri", "Selezione", "Simulazione", "ListaControllo", "Esito" });
     }
 
     /// <summary>

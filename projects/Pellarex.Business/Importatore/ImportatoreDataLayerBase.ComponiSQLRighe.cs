@@ -255,79 +255,79 @@ namespace Pellarex.Importatore
             SbOut.Append("R.ValoreUnitario, R.Totale ");
             sbReturn.Add(SbOut);
 
-            StringBuilder SbOut2 = new StringBuilder();
+            StringBuilder SbFrom = new StringBuilder();
             // INTO has to sit between the select list and FROM, so this builder must follow the
             // first one directly.
             if (mSoloStruttura)
             {
-                SbOut2.AppendFormat(" INTO {0} ", TempTablePlaceHolder);
+                SbFrom.AppendFormat(" INTO {0} ", TempTablePlaceHolder);
             }
-            SbOut2.Append("FROM {R} R ");
-            SbOut2.Append("INNER JOIN {T} T ON R.IdDoc = T.IdDoc ");
+            SbFrom.Append("FROM {R} R ");
+            SbFrom.Append("INNER JOIN {T} T ON R.IdDoc = T.IdDoc ");
             // The CTE is aliased DE here, so every DE column in the select list (QtaEvasa,
             // QtaLavorata, QtaCrossArea) refers to the per-row totals of the CTE, not to the
             // evasion table.
-            SbOut2.Append("INNER JOIN CTE DE ON R.IdDoc = DE.IdDoc AND R.IdRiga = DE.IdRiga ");
-            SbOut2.Append("INNER JOIN {C} C ON R.IdDoc = C.IdDoc ");
+            SbFrom.Append("INNER JOIN CTE DE ON R.IdDoc = DE.IdDoc AND R.IdRiga = DE.IdRiga ");
+            SbFrom.Append("INNER JOIN {C} C ON R.IdDoc = C.IdDoc ");
             if (Entity.Source == TipologiaDocumento.Preventivo || Entity.Source == TipologiaDocumento.PreventivoAcquisto)
             {
-                SbOut2.Append("INNER JOIN {O} O ON T.IdDoc = o.IdDoc ");
+                SbFrom.Append("INNER JOIN {O} O ON T.IdDoc = o.IdDoc ");
             }
             // The LEFT JOIN keeps these documents even without a matching anagrafica, which
             // matches the skipped IdAnagrafica filter above. RagioneSociale is then NULL.
             if (Entity.Source == TipologiaDocumento.Corrispettivo)
             {
-                SbOut2.Append("LEFT JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
+                SbFrom.Append("LEFT JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
             }
             else
             {
-                SbOut2.Append("INNER JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
+                SbFrom.Append("INNER JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
             }
-            SbOut2.Append("LEFT JOIN {AC} AC ON T.idAnagrafica = AC.idAnagrafica AND ");
-            SbOut2.Append("R.CodArt = AC.CodArt ");
+            SbFrom.Append("LEFT JOIN {AC} AC ON T.idAnagrafica = AC.idAnagrafica AND ");
+            SbFrom.Append("R.CodArt = AC.CodArt ");
             // For ODL, the inner joins require the article to have production data and a bill of
             // materials for the row revision. Other destinations keep rows that lack them.
             if (Entity.Destination != TipologiaDocumento.OrdineLavorazione)
             {
-                SbOut2.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
-                SbOut2.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
+                SbFrom.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
+                SbFrom.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
             }
             else
             {
-                SbOut2.Append("INNER JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
-                SbOut2.Append("INNER JOIN MAGArticoliProduzione ON R.CodArt = MAGArticoliProduzione.CodArt ");
-                SbOut2.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
+                SbFrom.Append("INNER JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
+                SbFrom.Append("INNER JOIN MAGArticoliProduzione ON R.CodArt = MAGArticoliProduzione.CodArt ");
+                SbFrom.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta AND R.IdRevisioneSL = PRDDistintaTesta.IdRevisione ");
             }
             if (Entity.Source == TipologiaDocumento.OrdineDaCliente && (Entity.Destination == TipologiaDocumento.FatturaImmediata ||
                 Entity.Destination == TipologiaDocumento.FatturaDifferita || Entity.Destination == TipologiaDocumento.SchedaLavoroPreview)
                 || (Entity.Source == TipologiaDocumento.Preventivo && Entity.Destination == TipologiaDocumento.OrdineDaCliente))
             {
-                SbOut2.Append("LEFT JOIN STDTipologieFatturazione TF on  T.CodTipologiaFat = TF.CodTipologia ");
+                SbFrom.Append("LEFT JOIN STDTipologieFatturazione TF on  T.CodTipologiaFat = TF.CodTipologia ");
             }
             // The LEFT JOIN subtracts quantities already loaded into the document being built, so
             // they are not offered twice. ISNULL turns rows with no link into zero.
-            SbOut2.Append("LEFT JOIN " + tempTableRigheDocumento.TableName + " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND " +
+            SbFrom.Append("LEFT JOIN " + tempTableRigheDocumento.TableName + " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND " +
             "R.IdRiga = TmpTableLink.IdRigaLink ");
             if (Entity.Source == TipologiaDocumento.CaricoMagazzino && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
-                SbOut2.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
+                SbFrom.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
             }
             if (Entity.Source == TipologiaDocumento.OrdineDaCliente && Entity.Destination == TipologiaDocumento.OrdineDaCliente)
             {
-                SbOut2.Append("INNER JOIN ATTProprieta ON T.CodProprieta = ATTProprieta.CodProprieta ");
+                SbFrom.Append("INNER JOIN ATTProprieta ON T.CodProprieta = ATTProprieta.CodProprieta ");
             }
             // The factor converts from the row unit to the unit stored on the linked row,
             // defaulting to the row unit itself. OUTER APPLY keeps the row even when the function
             // returns nothing.
-            SbOut2.Append("OUTER APPLY dbo.FUNFattoreConversione(R.CodArt,R.CodUnMis,ISNULL(TmpTableLink.UnitaMisura,R.CodUnMis),0) FC ");
-            SbOut2.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocTeste" : "PASDocTeste");
-            SbOut2.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
-            SbOut2.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
-            SbOut2.Replace("{O}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
+            SbFrom.Append("OUTER APPLY dbo.FUNFattoreConversione(R.CodArt,R.CodUnMis,ISNULL(TmpTableLink.UnitaMisura,R.CodUnMis),0) FC ");
+            SbFrom.Replace("{T}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocTeste" : "PASDocTeste");
+            SbFrom.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
+            SbFrom.Replace("{C}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocCoda" : "PASDocCoda");
+            SbFrom.Replace("{O}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocOfferte" : "PASDocOfferte");
             // Leads read their names from the CRM anagrafiche instead of the standard ones.
-            SbOut2.Replace("{A}", (Entity.Leads == false) ? "STDAnagrafiche" : "CRMAnagrafiche");
-            SbOut2.Replace("{AC}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "MAGArticoliClienti" : "MAGArticoliFornitori");
-            sbReturn.Add(SbOut2);
+            SbFrom.Replace("{A}", (Entity.Leads == false) ? "STDAnagrafiche" : "CRMAnagrafiche");
+            SbFrom.Replace("{AC}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "MAGArticoliClienti" : "MAGArticoliFornitori");
+            sbReturn.Add(SbFrom);
             // The WHERE part also fills parWhere, which is why it is passed by reference.
             sbReturn.Add(ComponiSQLWhere(ref parWhere));
 

@@ -48,12 +48,12 @@ namespace Pellarex.Importatore
                         // Only the source family decides which row table is read.
                         sql.Replace("{R}", (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo) ? "ATTDocRighe" : "PASDocRighe");
 
-                        DataParameters paramters = new DataParameters();
-                        paramters.Add(new DataParameter("@IdDoc", DataType.Int, dr.GetField<int>("IdDoc")));
-                        paramters.Add(new DataParameter("@RigaCollegata", DataType.Int, dr.GetField<int>("LinkCodArtPadre")));
+                        DataParameters parameters = new DataParameters();
+                        parameters.Add(new DataParameter("@IdDoc", DataType.Int, dr.GetField<int>("IdDoc")));
+                        parameters.Add(new DataParameter("@RigaCollegata", DataType.Int, dr.GetField<int>("LinkCodArtPadre")));
 
                         DataTable dtRigaPadre = new DataTable();
-                        db.ExecuteRead(dtRigaPadre, sql.ToString(), paramters);
+                        db.ExecuteRead(dtRigaPadre, sql.ToString(), parameters);
 
                         // If the parent row is not found, Tipo becomes 0 and the later siblings of
                         // that parent stay unflagged as well.

@@ -38,103 +38,103 @@ namespace Pellarex.Importatore
             var listaQuery = new List<StringBuilder>();
 
             #region ComponiPOPolato
-            var query3 = new StringBuilder();
+            var querySelect = new StringBuilder();
 
             // The leading semicolon ends any statement placed before this one, because T-SQL needs
             // that before a WITH. The CTE gives one row per source line with its fulfilment totals
             // summed over all its evasion details.
-            query3.Append("; WITH CTE AS ");
-            query3.Append("( ");
-            query3.Append("SELECT ");
-            query3.Append("R.IdDoc, R.IdRiga, ");
-            query3.Append("Chiusa = CASE WHEN R.TIPORIGA = 3 ");
-            query3.Append("THEN CASE WHEN R.TipoRiga = 3 ");
-            query3.Append("THEN DE.Chiusa ELSE CONVERT(bit, 0) END ");
+            querySelect.Append("; WITH CTE AS ");
+            querySelect.Append("( ");
+            querySelect.Append("SELECT ");
+            querySelect.Append("R.IdDoc, R.IdRiga, ");
+            querySelect.Append("Chiusa = CASE WHEN R.TIPORIGA = 3 ");
+            querySelect.Append("THEN CASE WHEN R.TipoRiga = 3 ");
+            querySelect.Append("THEN DE.Chiusa ELSE CONVERT(bit, 0) END ");
             // A line other than type 3 counts as closed when the closed details' full quantity
             // plus the open details' fulfilled quantity reaches the total. Example: details of 10
             // and 10, the first closed after 4 and the second with 6 fulfilled, give 10 + 6 = 16 <
             // 20, so the line stays open.
-            query3.Append("ELSE CASE WHEN SUM(CASE WHEN de.chiusa = 1 THEN de.qtadettaglio ELSE de.Qta END) >= SUM(de.QtaDettaglio) ");
-            query3.Append(" THEN CONVERT(bit, 1) ELSE CONVERT(bit, 0) END END, ");
-            query3.Append("SUM(DE.QtaDettaglioBase) as QtaDettaglioBase, ");
-            query3.Append("SUM(DE.QtaDettaglio) AS QtaDettaglio, ");
-            query3.Append("SUM(DE.Qta) AS QtaEvasa, ");
-            query3.Append("SUM(DE.QtaBase) AS QtaEvasaBase, ");
-            query3.Append("SUM(DE.QtaDettaglio - DE.Qta) AS QtaDaEvadere, ");
-            query3.Append("SUM(DE.QtaDettaglioBase - DE.QtaBase) AS QtaDaEvadereBase, ");
-            query3.Append("SUM(DE.QtaCrossAreaBase) as QtaCrossAreaBase, ");
-            query3.Append("SUM(DE.QtaCrossArea) AS QtaCrossArea, ");
+            querySelect.Append("ELSE CASE WHEN SUM(CASE WHEN de.chiusa = 1 THEN de.qtadettaglio ELSE de.Qta END) >= SUM(de.QtaDettaglio) ");
+            querySelect.Append(" THEN CONVERT(bit, 1) ELSE CONVERT(bit, 0) END END, ");
+            querySelect.Append("SUM(DE.QtaDettaglioBase) as QtaDettaglioBase, ");
+            querySelect.Append("SUM(DE.QtaDettaglio) AS QtaDettaglio, ");
+            querySelect.Append("SUM(DE.Qta) AS QtaEvasa, ");
+            querySelect.Append("SUM(DE.QtaBase) AS QtaEvasaBase, ");
+            querySelect.Append("SUM(DE.QtaDettaglio - DE.Qta) AS QtaDaEvadere, ");
+            querySelect.Append("SUM(DE.QtaDettaglioBase - DE.QtaBase) AS QtaDaEvadereBase, ");
+            querySelect.Append("SUM(DE.QtaCrossAreaBase) as QtaCrossAreaBase, ");
+            querySelect.Append("SUM(DE.QtaCrossArea) AS QtaCrossArea, ");
             if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
-                query3.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
-                query3.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
+                querySelect.Append("SUM(DE.QtaProdotta) AS QtaProdotta, ");
+                querySelect.Append("SUM(DE.QtaProdottaBase) AS QtaProdottaBase, ");
             } else
             {
-                query3.Append("SUM(DE.QtaTerzista) AS QtaTerzista, ");
-                query3.Append("SUM(DE.QtaTerzistaBase) AS QtaTerzistaBase, ");
-                query3.Append("SUM(DE.QtaLavorata) AS QtaLavorata, ");
-                query3.Append("SUM(DE.QtaLavorata) AS QtaLavorataBase, ");
-                query3.Append("SUM(DE.ValoreEvaso) AS ValoreEvaso, ");
+                querySelect.Append("SUM(DE.QtaTerzista) AS QtaTerzista, ");
+                querySelect.Append("SUM(DE.QtaTerzistaBase) AS QtaTerzistaBase, ");
+                querySelect.Append("SUM(DE.QtaLavorata) AS QtaLavorata, ");
+                querySelect.Append("SUM(DE.QtaLavorata) AS QtaLavorataBase, ");
+                querySelect.Append("SUM(DE.ValoreEvaso) AS ValoreEvaso, ");
             }
             // The line is flagged as imported as soon as any of its evasion details carries a link
             // type above zero.
-            query3.Append("RigaImportata = CONVERT(BIT, CASE WHEN SUM(DE.TipoDocumentoLink) > 0 THEN 1 ELSE 0 END) ");
-            query3.Append("FROM {T} AS T ");
-            query3.Append("INNER JOIN {R} AS R ON T.IdDoc = R.IdDoc ");
-            query3.Append("INNER JOIN {DR} AS DR ON R.IdDoc = DR.IdDoc AND R.IdRiga = DR.IDRiga AND DR.NrDettaglio = {NrDett} ");
-            query3.Append("INNER JOIN {DM} AS DM ON DR.IdDoc = DM.IdDoc AND DR.IDRiga = DM.IdRiga AND DR.NrDettaglio = DM.NrDettaglio ");
-            query3.Append("INNER JOIN {DE} AS DE ON DM.IdDoc = DE.IdDoc AND DM.IdRiga = DE.IdRiga AND DM.NrDettaglio = DE.NrDettaglio AND DM.NrDettaglioMov = DE.NrDettaglioMov ");
+            querySelect.Append("RigaImportata = CONVERT(BIT, CASE WHEN SUM(DE.TipoDocumentoLink) > 0 THEN 1 ELSE 0 END) ");
+            querySelect.Append("FROM {T} AS T ");
+            querySelect.Append("INNER JOIN {R} AS R ON T.IdDoc = R.IdDoc ");
+            querySelect.Append("INNER JOIN {DR} AS DR ON R.IdDoc = DR.IdDoc AND R.IdRiga = DR.IDRiga AND DR.NrDettaglio = {NrDett} ");
+            querySelect.Append("INNER JOIN {DM} AS DM ON DR.IdDoc = DM.IdDoc AND DR.IDRiga = DM.IdRiga AND DR.NrDettaglio = DM.NrDettaglio ");
+            querySelect.Append("INNER JOIN {DE} AS DE ON DM.IdDoc = DE.IdDoc AND DM.IdRiga = DE.IdRiga AND DM.NrDettaglio = DE.NrDettaglio AND DM.NrDettaglioMov = DE.NrDettaglioMov ");
             if (Entity.DDTProvenienteTerzista)
             {
-                query3.Append("INNER JOIN {RLAV} AS RLAV ON DE.IdDocumentoLink = RLAV.IdDoc ");
+                querySelect.Append("INNER JOIN {RLAV} AS RLAV ON DE.IdDocumentoLink = RLAV.IdDoc ");
             }
             // WHERE 0 = 1 returns no rows but keeps the column shape, so the temp table's
             // structure can be built without reading any data.
             if (mSoloStruttura)
             {
-                query3.Append("WHERE 0 = 1");
+                querySelect.Append("WHERE 0 = 1");
             } else
             {
-                query3.Append("WHERE T.TipoDocumento = @TipoDocumento ");
+                querySelect.Append("WHERE T.TipoDocumento = @TipoDocumento ");
                 if (!DBHelper.IsNullDate(Entity.DataDocumento))
                 {
-                    query3.Append("AND T.DataDocumento >= @DataDocumento ");
+                    querySelect.Append("AND T.DataDocumento >= @DataDocumento ");
                 }
                 // A counterpart of 0 means no counterpart filter. Purchase sources never filter on
                 // it here.
                 if (Entity.Source != TipologiaDocumento.Acquisto && Entity.Controparte != 0)
                 {
-                    query3.Append("AND T.IdAnagrafica = @IdAnagrafica ");
+                    querySelect.Append("AND T.IdAnagrafica = @IdAnagrafica ");
                 }
                 if (Entity.DDTProvenienteTerzista)
                 {
-                    query3.Append("AND DE.TipoDocumentoLink = 17 AND R.LinkCodArtPadre = 0 ");
-                    query3.Append("AND RLAV.TipoRiga = 8 ");
+                    querySelect.Append("AND DE.TipoDocumentoLink = 17 AND R.LinkCodArtPadre = 0 ");
+                    querySelect.Append("AND RLAV.TipoRiga = 8 ");
                 }
             }
             // Type 3 lines are also grouped by their closed flag, so each of them can give two CTE
             // rows, one open and one closed.
-            query3.Append("GROUP BY R.IdDoc, R.IdRiga, R.TipoRiga, CASE WHEN R.TipoRiga = 3 THEN DE.Chiusa ELSE CONVERT(bit, 0) END) ");
+            querySelect.Append("GROUP BY R.IdDoc, R.IdRiga, R.TipoRiga, CASE WHEN R.TipoRiga = 3 THEN DE.Chiusa ELSE CONVERT(bit, 0) END) ");
 
-            query3.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
-            query3.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
-            query3.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
-            query3.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocDettaglioMovimentazione":"PASDocDettaglioMovimentazione");
-            query3.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocDettaglioEvasione":"PASDocDettaglioEvasione");
+            querySelect.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            querySelect.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            querySelect.Replace("{DR}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocDettaglioRighe" : "PASDocDettaglioRighe");
+            querySelect.Replace("{DM}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocDettaglioMovimentazione":"PASDocDettaglioMovimentazione");
+            querySelect.Replace("{DE}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocDettaglioEvasione":"PASDocDettaglioEvasione");
 
             // Conto lavoro sent to a DDT without products coming back from the subcontractor reads
             // detail number 2. Every other case reads detail 1.
             if (Entity.Source == TipologiaDocumento.ContoLavoro && Entity.Destination == TipologiaDocumento.DDT && !Entity.EntrataProdottiTerzista)
             {
-                query3.Replace("{NrDett}", "2");
+                querySelect.Replace("{NrDett}", "2");
             } else
             {
-                query3.Replace("{NrDett}", "1");
+                querySelect.Replace("{NrDett}", "1");
             }
 
             if (Entity.DDTProvenienteTerzista)
             {
-                query3.Replace("{RLAV}", "PASDocRighe");
+                querySelect.Replace("{RLAV}", "PASDocRighe");
             }
 
             // The column list must follow the same order and the same conditions as the SELECT
@@ -142,104 +142,104 @@ namespace Pellarex.Importatore
             // both lists.
             if (!mSoloStruttura)
             {
-                query3.AppendFormat("INSERT INTO {0} ( ", mTempTesteRighe.Master.TableName);
-                query3.Append("Priorita, ChiusuraAValore, ");
+                querySelect.AppendFormat("INSERT INTO {0} ( ", mTempTesteRighe.Master.TableName);
+                querySelect.Append("Priorita, ChiusuraAValore, ");
                 if (Entity.Source == TipologiaDocumento.ContoLavoro && Entity.Destination == TipologiaDocumento.RigheDDTDaImpegnare)
                 {
-                    query3.Append("DataInvioMatPrime, ");
+                    querySelect.Append("DataInvioMatPrime, ");
                 }
-                query3.Append("DataEvasione, CodiceCIG, CodiceCUP, ");
-                query3.Append("DataDocumento, NumeroDocumento, TipoDocumento, ");
-                query3.Append("CodDivisa, RagioneSociale, IdDoc, Contatto  ");
-                query3.Append(", CodCDC, CodSottoCDC, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, ANADettaglio, ");
-                query3.Append("CodArea, NostroRif, VostroRif, IdAnagrafica, TipoAnagrafica  ");
+                querySelect.Append("DataEvasione, CodiceCIG, CodiceCUP, ");
+                querySelect.Append("DataDocumento, NumeroDocumento, TipoDocumento, ");
+                querySelect.Append("CodDivisa, RagioneSociale, IdDoc, Contatto  ");
+                querySelect.Append(", CodCDC, CodSottoCDC, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, ANADettaglio, ");
+                querySelect.Append("CodArea, NostroRif, VostroRif, IdAnagrafica, TipoAnagrafica  ");
                 if (Entity.Source == TipologiaDocumento.Acquisto)
                 {
-                    query3.Append(", CodReparto ");
+                    querySelect.Append(", CodReparto ");
                 }
-                query3.Append(") ");
+                querySelect.Append(") ");
             }
             // DISTINCT folds the one-row-per-line join down to one row per document header.
             if (Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
             {
-                query3.Append("SELECT DISTINCT ISNULL(T.Priorita,0) AS Priorita, CAST(0 AS BIT) AS ChiusuraAValore, ");
+                querySelect.Append("SELECT DISTINCT ISNULL(T.Priorita,0) AS Priorita, CAST(0 AS BIT) AS ChiusuraAValore, ");
             } else
             {
-                query3.Append("SELECT DISTINCT 0 AS Priorita, T.ChiusuraAValore, ");
+                querySelect.Append("SELECT DISTINCT 0 AS Priorita, T.ChiusuraAValore, ");
             }
             if (Entity.Source == TipologiaDocumento.ContoLavoro && Entity.Destination == TipologiaDocumento.RigheDDTDaImpegnare)
             {
-                query3.Append("T.DataInvioMatPrime, ");
+                querySelect.Append("T.DataInvioMatPrime, ");
             }
-            query3.Append("ISNULL(T.DataEvasione,T.DataEvasioneRichiesta) as DataEvasione, CodiceCIG, CodiceCUP, ");
-            query3.Append("T.DataDocumento, T.NumeroDocumento, T.TipoDocumento, ");
-            query3.Append("T.CodDivisa, A.RagioneSociale, T.IdDoc, Convert(bit,0) as Contatto  ");
-            query3.Append(", T.CodCDC, T.CodSottoCDC, T.CodCausaleAnaCom, T.CodCommessa, T.CodSottoCommessa, T.ANADettaglio, ");
-            query3.Append("T.CodArea, T.NostroRif, T.VostroRif, T.IdAnagrafica, T.TipoAnagrafica  ");
+            querySelect.Append("ISNULL(T.DataEvasione,T.DataEvasioneRichiesta) as DataEvasione, CodiceCIG, CodiceCUP, ");
+            querySelect.Append("T.DataDocumento, T.NumeroDocumento, T.TipoDocumento, ");
+            querySelect.Append("T.CodDivisa, A.RagioneSociale, T.IdDoc, Convert(bit,0) as Contatto  ");
+            querySelect.Append(", T.CodCDC, T.CodSottoCDC, T.CodCausaleAnaCom, T.CodCommessa, T.CodSottoCommessa, T.ANADettaglio, ");
+            querySelect.Append("T.CodArea, T.NostroRif, T.VostroRif, T.IdAnagrafica, T.TipoAnagrafica  ");
             if (Entity.Source == TipologiaDocumento.Acquisto)
             {
-                query3.Append(", T.CodReparto ");
+                querySelect.Append(", T.CodReparto ");
             }
 
             // The list is joined in order: SELECT, then FROM/JOIN, then WHERE. Each part depends
             // on the one before it.
-            listaQuery.Add(query3);
+            listaQuery.Add(querySelect);
             #endregion
 
             #region ComponiPOVuoto
 
-            var query4 = new StringBuilder();
+            var queryFrom = new StringBuilder();
             // In structure-only mode the empty result is selected INTO the placeholder table
             // instead of being inserted into the master temp table.
             if (mSoloStruttura)
             {
-                query4.AppendFormat("INTO {0} ", TempTablePlaceHolder);
+                queryFrom.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             }
-            query4.Append("FROM {T} T ");
+            queryFrom.Append("FROM {T} T ");
             // Purchase documents are kept even without a matching registry record, while other
             // sources drop documents that have no counterpart. Entity.Leads picks the CRM
             // registry.
             if (Entity.Source == TipologiaDocumento.Acquisto)
             {
-                query4.Append("LEFT JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
+                queryFrom.Append("LEFT JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
             } else
             {
-                query4.Append("INNER JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
+                queryFrom.Append("INNER JOIN {A} A ON T.IdAnagrafica = A.IdAnagrafica ");
             }
-            query4.Append("INNER JOIN {R} R ON T.IdDoc = R.IdDoc ");
+            queryFrom.Append("INNER JOIN {R} R ON T.IdDoc = R.IdDoc ");
             // The CTE is aliased DE here, so lines with no evasion details drop out of the result.
-            query4.Append("INNER JOIN CTE DE ON R.IdDoc = DE.IdDoc AND R.IdRiga = DE.IdRiga ");
-            query4.Append("INNER JOIN {C} C ON T.IdDoc = C.IdDoc ");
+            queryFrom.Append("INNER JOIN CTE DE ON R.IdDoc = DE.IdDoc AND R.IdRiga = DE.IdRiga ");
+            queryFrom.Append("INNER JOIN {C} C ON T.IdDoc = C.IdDoc ");
             if (Entity.Source == TipologiaDocumento.OffertaDiVendita || Entity.Source == TipologiaDocumento.Ordine)
             {
-                query4.Append("INNER JOIN {O} O ON T.IdDoc = o.IdDoc ");
+                queryFrom.Append("INNER JOIN {O} O ON T.IdDoc = o.IdDoc ");
             }
             // Links each source line to a line of the document being filled, when there is one, so
             // its unit of measure can be used.
-            query4.Append("LEFT JOIN " + tempTableRigheDocumento.TableName+ " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND ");
-            query4.Append("R.IdRiga = TmpTableLink.IdRigaLink ");
+            queryFrom.Append("LEFT JOIN " + tempTableRigheDocumento.TableName+ " AS TmpTableLink ON R.IdDoc = TmpTableLink.IdDocumentoLink AND ");
+            queryFrom.Append("R.IdRiga = TmpTableLink.IdRigaLink ");
             // The conversion factor turns the source unit into the destination line's unit. With
             // no linked line it falls back to the source unit.
-            query4.Append("OUTER APPLY dbo.FUNFattoreConversione(R.CodArt,R.CodUnMis,ISNULL(TmpTableLink.UnitaMisura,R.CodUnMis),0) FC ");
+            queryFrom.Append("OUTER APPLY dbo.FUNFattoreConversione(R.CodArt,R.CodUnMis,ISNULL(TmpTableLink.UnitaMisura,R.CodUnMis),0) FC ");
             // For materials orders to subcontractors, only articles that have production data and
             // a bill of materials are kept.
             if (Entity.Destination != TipologiaDocumento.OrdineMaterialiPerTerzisti)
             {
-                query4.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
-                query4.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
+                queryFrom.Append("LEFT JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
+                queryFrom.Append("LEFT JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
             } else
             {
-                query4.Append("INNER JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
-                query4.Append("INNER JOIN MAGArticoliProduzione ON R.CodArt = MAGArticoliProduzione.CodArt ");
-                query4.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
+                queryFrom.Append("INNER JOIN MAGAnagraficaArticoli ON R.CodArt = MAGAnagraficaArticoli.CodArt ");
+                queryFrom.Append("INNER JOIN MAGArticoliProduzione ON R.CodArt = MAGArticoliProduzione.CodArt ");
+                queryFrom.Append("INNER JOIN PRDDistintaTesta ON MAGAnagraficaArticoli.CodArt = PRDDistintaTesta.CodDistinta ");
             }
             if (Entity.Source == TipologiaDocumento.PropostaDiAcquisto && Entity.Destination == TipologiaDocumento.Vendita)
             {
-                query4.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
+                queryFrom.Append("INNER JOIN PASProprieta ON T.CodProprieta = PASProprieta.CodProprieta ");
             }
             if (Entity.Source == TipologiaDocumento.Vendita && Entity.Destination == TipologiaDocumento.Vendita)
             {
-                query4.Append("INNER JOIN ATTProprieta ON T.CodProprieta = ATTProprieta.CodProprieta ");
+                queryFrom.Append("INNER JOIN ATTProprieta ON T.CodProprieta = ATTProprieta.CodProprieta ");
             }
             if (Entity.Source == TipologiaDocumento.Vendita)
             {
@@ -247,17 +247,17 @@ namespace Pellarex.Importatore
                     || Entity.Destination == TipologiaDocumento.FatturaDDT
                     || Entity.Destination == TipologiaDocumento.FatturaAccompagnatoria)
                 {
-                    query4.Append(
+                    queryFrom.Append(
                         "LEFT JOIN STDTipologieFatturazione TF on  T.CodTipologiaFat = TF.CodTipologia ");
                 }
             }
-            query4.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
-            query4.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
-            query4.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocCoda":"PASDocCoda");
-            query4.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocOfferte":"PASDocOfferte");
-            query4.Replace("{A}", Entity.Leads?"CRMAnagrafiche":"STDAnagrafiche");
+            queryFrom.Replace("{T}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocTeste" : "PASDocTeste");
+            queryFrom.Replace("{R}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo ? "ATTDocRighe" : "PASDocRighe");
+            queryFrom.Replace("{C}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocCoda":"PASDocCoda");
+            queryFrom.Replace("{O}", Entity.TipoFamigliaSource == TipoFamigliaDocumento.CicloAttivo?"ATTDocOfferte":"PASDocOfferte");
+            queryFrom.Replace("{A}", Entity.Leads?"CRMAnagrafiche":"STDAnagrafiche");
 
-            listaQuery.Add(query4);
+            listaQuery.Add(queryFrom);
             #endregion
 
             #region ComponiWhere

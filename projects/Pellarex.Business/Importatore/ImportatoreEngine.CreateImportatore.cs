@@ -31,74 +31,74 @@ namespace Pellarex.Importatore
 			switch (mSource)
 			{
 				case TipologiaDocumento.OffertaDiVendita:
-					newRow = (RigaDocumentoOfferteDiVendita)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOfferteDiVendita>());
+					newRow = (RigaDocumentoOfferteDiVendita)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOfferteDiVendita>());
 					// The row is added to the same typed collection that CreateRow was given, so
 					// creating and adding use one list.
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOfferteDiVendita>(), newRow);
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOfferteDiVendita>(), newRow);
 					break;
 				case TipologiaDocumento.OrdineDaCliente:
-					newRow = (RigaDocumentoOrdineDaCliente)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>(), newRow);
+					newRow = (RigaDocumentoOrdineDaCliente)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>(), newRow);
 					break;
 				case TipologiaDocumento.DDTEmesso:
-					newRow = (RigaDocumentoDDTEmesso)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTEmesso>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTEmesso>(), newRow);
+					newRow = (RigaDocumentoDDTEmesso)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTEmesso>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTEmesso>(), newRow);
 					break;
 				case TipologiaDocumento.DDTRicevutoDaCliente:
-					newRow = (RigaDocumentoDDTRicevutoDaCliente)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevutoDaCliente>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevutoDaCliente>(), newRow);
+					newRow = (RigaDocumentoDDTRicevutoDaCliente)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevutoDaCliente>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevutoDaCliente>(), newRow);
 					break;
 				case TipologiaDocumento.FatturaEmessa:
-					newRow = (RigaDocumentoFatturaEmessa)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessa>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessa>(), newRow);
+					newRow = (RigaDocumentoFatturaEmessa)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessa>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessa>(), newRow);
 					break;
 				case TipologiaDocumento.FatturaEmessaProvvisoria:
-					newRow = (RigaDocumentoFatturaEmessaProvvisoria)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>(), newRow);
+					newRow = (RigaDocumentoFatturaEmessaProvvisoria)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaEmessaProvvisoria>(), newRow);
 					break;
 				case TipologiaDocumento.NotaDiCreditoEmessa:
-					newRow = (RigaDocumentoNotaDiCreditoEmessa)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessa>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessa>(), newRow);
+					newRow = (RigaDocumentoNotaDiCreditoEmessa)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessa>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessa>(), newRow);
 					break;
 				case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
-					newRow = (RigaDocumentoNotaDiCreditoEmessaProvvisoria)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessaProvvisoria>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessaProvvisoria>(), newRow);
+					newRow = (RigaDocumentoNotaDiCreditoEmessaProvvisoria)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessaProvvisoria>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoEmessaProvvisoria>(), newRow);
 					break;
 				case TipologiaDocumento.RicevutaFiscaleProvvisoria:
-					newRow = (RigaDocumentoRicevutaFiscaleProvvisoria)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRicevutaFiscaleProvvisoria>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRicevutaFiscaleProvvisoria>(), newRow);
+					newRow = (RigaDocumentoRicevutaFiscaleProvvisoria)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRicevutaFiscaleProvvisoria>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRicevutaFiscaleProvvisoria>(), newRow);
 					break;
 				case TipologiaDocumento.OrdineAFornitore:
-					newRow = (RigaDocumentoOrdineAFornitore)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineAFornitore>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineAFornitore>(), newRow);
+					newRow = (RigaDocumentoOrdineAFornitore)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineAFornitore>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineAFornitore>(), newRow);
 					break;
 				case TipologiaDocumento.DDTRicevuto:
-					newRow = (RigaDocumentoDDTRicevuto)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>(), newRow);
+					newRow = (RigaDocumentoDDTRicevuto)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>(), newRow);
 					break;
 				case TipologiaDocumento.RichiestaDiOffertaFornitore:
-					newRow = (RigaDocumentoRichiestaDiOffertaFornitore)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>(), newRow);
+					newRow = (RigaDocumentoRichiestaDiOffertaFornitore)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>(), newRow);
 					break;
 				case TipologiaDocumento.FatturaRicevuta:
-					newRow = (RigaDocumentoFatturaRicevuta)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevuta>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevuta>(), newRow);
+					newRow = (RigaDocumentoFatturaRicevuta)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevuta>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevuta>(), newRow);
 					break;
 				case TipologiaDocumento.FatturaRicevutaProvvisoria:
-					newRow = (RigaDocumentoFatturaRicevutaProvvisoria)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevutaProvvisoria>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevutaProvvisoria>(), newRow);
+					newRow = (RigaDocumentoFatturaRicevutaProvvisoria)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevutaProvvisoria>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoFatturaRicevutaProvvisoria>(), newRow);
 					break;
 				case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
-					newRow = (RigaDocumentoNotaDiCreditoRicevutaProvvisoria)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoRicevutaProvvisoria>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoRicevutaProvvisoria>(), newRow);
+					newRow = (RigaDocumentoNotaDiCreditoRicevutaProvvisoria)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoRicevutaProvvisoria>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoNotaDiCreditoRicevutaProvvisoria>(), newRow);
 					break;
 				case TipologiaDocumento.OrdineLavorazione:
-					newRow = (RigaDocumentoOrdineDiLavorazione)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>(), newRow);
+					newRow = (RigaDocumentoOrdineDiLavorazione)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>(), newRow);
 					break;
 				case TipologiaDocumento.RichiestaDiAcquisto:
-					newRow = (RigaDocumentoRichiestaDiAcquisto)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>());
-					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>(), newRow);
+					newRow = (RigaDocumentoRichiestaDiAcquisto)RigheDocumentoExt.CreateRow(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>());
+					RigheDocumentoExt.Add(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>(), newRow);
 					break;
 				// Sources without a case get no row and the method returns null. Callers must
 				// handle null.

@@ -23,13 +23,13 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void ImpostaQtasuLavorazioni()
         {
-            decimal num = decimal.One;
-            int num1 = 0;
+            decimal quantitaDaEvadere = decimal.One;
+            int idRigaPadreCollegata = 0;
             int testaPadreCollegato = 0;
             foreach (RigaDocumentoOperativo rigaDocumentoOperativo in this.mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>(x => x.TipoRiga == TipoRigaDocumento.Riga))
             {
                 decimal totalecollegato = 0M;
-                num1 = 0;
+                idRigaPadreCollegata = 0;
                 testaPadreCollegato = 0;
                 List<RigaDettaglioEvasioneCommon> list = this.mDocumentoOperativoEntity.DettaglioEvasione
                     .Where(a => a.IdDocumento == rigaDocumentoOperativo.IdDocumento && a.IdRiga == rigaDocumentoOperativo.IdRiga)
@@ -52,30 +52,28 @@ namespace Pellarex.Importatore
                     dbcreate.ExecuteRead(table, stringBuilder.ToString());
                     if (table.Rows.Count > 0)
                     {
-                        foreach (DataRow row in (InternalDataCollectionBase)table.Rows)
+                        foreach (DataRow row in table.Rows)
                             totalecollegato += row.GetField<decimal>("Qta");
                     }
 
                     // Only the ids of the last detail read are kept.
-                    num1 = dettaglioEvasioneCommon.IdRigaDocumentoCollegato;
+                    idRigaPadreCollegata = dettaglioEvasioneCommon.IdRigaDocumentoCollegato;
                     testaPadreCollegato = dettaglioEvasioneCommon.IdDocumentoCollegato;
                 }
-                num = rigaDocumentoOperativo.QuantitaDaEvadere;
-                List<RigaDettaglioEvasioneCommon> lista = ((IEnumerable<RigaDettaglioEvasioneCommon>)
-                    this.mDocumentoOperativoEntity.DettaglioEvasione)
+                quantitaDaEvadere = rigaDocumentoOperativo.QuantitaDaEvadere;
+                List<RigaDettaglioEvasioneCommon> lista = this.mDocumentoOperativoEntity.DettaglioEvasione
                     .Where(x => x.IdDocumento == testaPadreCollegato).ToList();
 
                 foreach (RigaDettaglioEvasioneCommon rigaEvasione in lista)
                 {
                     RigaDocumentoOperativo rigaDocumentoDdtRicevuto =
-                        ((IEnumerable<RigaDocumentoDDTRicevuto>)
-                            this.mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>())
+                        this.mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>()
                         .Where(a =>
                             a.IdDocumentoDdtRicevutoCollegato == rigaDocumentoOperativo.IdDocumento &&
                             a.IdRigaDdtRicevutoCollegato == rigaDocumentoOperativo.IdRiga &&
                             a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga).FirstOrDefault();
-                    if (rigaDocumentoDdtRicevuto != null && ((RigaDocumentoBase) rigaDocumentoDdtRicevuto).RigaCollegata == num1 && totalecollegato != 0M)
-                        rigaDocumentoDdtRicevuto.QuantitaDaEvadere = rigaDocumentoDdtRicevuto.Quantita / totalecollegato * num;
+                    if (rigaDocumentoDdtRicevuto != null && rigaDocumentoDdtRicevuto.RigaCollegata == idRigaPadreCollegata && totalecollegato != 0M)
+                        rigaDocumentoDdtRicevuto.QuantitaDaEvadere = rigaDocumentoDdtRicevuto.Quantita / totalecollegato * quantitaDaEvadere;
                 }
             }
         }
@@ -97,9 +95,9 @@ namespace Pellarex.Importatore
             }
             if (this.mRigheSpeseCommessa == null || this.mRigheSpeseCommessa.Count() <= 0)
                 return;
-            foreach (KeyValuePair<int, List<Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity>> righeSpeseCommessum in this.mRigheSpeseCommessa)
+            foreach (KeyValuePair<int, List<Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity>> righeSpeseCommessa in this.mRigheSpeseCommessa)
             {
-                foreach (Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity newItem in righeSpeseCommessum.Value)
+                foreach (Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity newItem in righeSpeseCommessa.Value)
                     this.mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(newItem);
             }
         }
@@ -111,13 +109,12 @@ namespace Pellarex.Importatore
         private void ModificaLinkDettagliReso(
           List<RigaDettaglioMovimentazioneBase> dettaglioMovimentazione)
         {
-            foreach (RigaDettaglioMovimentazioneBase rigaDettaglio in Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.NrDettaglioMovimentazioneLink != 0)).ToList())
+            foreach (RigaDettaglioMovimentazioneBase riga in Enumerable.Where<RigaDettaglioMovimentazioneBase>(dettaglioMovimentazione, a => a.NrDettaglioMovimentazioneLink != 0).ToList())
             {
-                RigaDettaglioMovimentazioneBase riga = rigaDettaglio;
                 // FirstOrDefault gives null when no partner exists; the partner is a sibling on
                 // the same document and row, with a different NrDettaglio, whose
                 // NrDettaglioMovimentazione equals the link.
-                RigaDettaglioMovimentazioneBase dettaglioMovimentazioneBase = Enumerable.FirstOrDefault<RigaDettaglioMovimentazioneBase>(Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio != riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazioneLink)));
+                RigaDettaglioMovimentazioneBase dettaglioMovimentazioneBase = Enumerable.FirstOrDefault<RigaDettaglioMovimentazioneBase>(Enumerable.Where<RigaDettaglioMovimentazioneBase>(dettaglioMovimentazione, a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio != riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazioneLink));
                 if (dettaglioMovimentazioneBase != null)
                 {
                     dettaglioMovimentazioneBase.FlagQtaDisponibile = Segno.Positivo;
@@ -144,15 +141,15 @@ namespace Pellarex.Importatore
             List<Pellarex.Common.RigaDettaglioMovimentazioneBase> dettaglioMovimentazioneBaseList = new List<Pellarex.Common.RigaDettaglioMovimentazioneBase>();
             if (dettaglioEvasione != null)
             {
-                using (IEnumerator<Pellarex.Common.RigaDettaglioEvasioneCommon> enumerator = ((IEnumerable<Pellarex.Common.RigaDettaglioEvasioneCommon>)dettaglioEvasione).Where<Pellarex.Common.RigaDettaglioEvasioneCommon>((Func<Pellarex.Common.RigaDettaglioEvasioneCommon, bool>)(a => !a.Chiusa)).GetEnumerator())
+                using (IEnumerator<Pellarex.Common.RigaDettaglioEvasioneCommon> enumerator = dettaglioEvasione.Where<Pellarex.Common.RigaDettaglioEvasioneCommon>(a => !a.Chiusa).GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         Pellarex.Common.RigaDettaglioEvasioneCommon rigaEvasione = enumerator.Current;
                         if (rigaEvasione != null)
                         {
-                            decimal num1 = 0M;
-                            decimal num2 = 0M;
+                            decimal qtaEvasa = 0M;
+                            decimal qtaEvasaBase = 0M;
 
                             if (dettagliMovimentazione != null)
                             {
@@ -165,25 +162,25 @@ namespace Pellarex.Importatore
                                 // other destination deducts the cross-area quantity.
                                 if (this.mFamigliaSource == this.mFamiglia || this.Entity.Destination == TipologiaDocumento.DDTEmesso || this.Entity.Destination == TipologiaDocumento.ResoVendite)
                                 {
-                                    num1 = rigaEvasione.QtaEvasa;
-                                    num2 = rigaEvasione.QtaEvasaBase;
+                                    qtaEvasa = rigaEvasione.QtaEvasa;
+                                    qtaEvasaBase = rigaEvasione.QtaEvasaBase;
                                 }
                                 else
                                 {
-                                    num1 = rigaEvasione.QtaCrossAreaEvasa;
-                                    num2 = rigaEvasione.QtaCrossAreaEvasaBase;
+                                    qtaEvasa = rigaEvasione.QtaCrossAreaEvasa;
+                                    qtaEvasaBase = rigaEvasione.QtaCrossAreaEvasaBase;
                                 }
                                 if (movimentazioneBase != null)
                                 {
                                     // Quantities are reduced in place on the caller's objects,
                                     // once for each open fulfilment row that matches; e.g. a
                                     // detail of 10 hit by rows of 3 and 2 ends at 5.
-                                    movimentazioneBase.QtaDettaglio = movimentazioneBase.QtaDettaglio - num1;
-                                    movimentazioneBase.QtaDettaglioBase = movimentazioneBase.QtaDettaglioBase - num2;
+                                    movimentazioneBase.QtaDettaglio = movimentazioneBase.QtaDettaglio - qtaEvasa;
+                                    movimentazioneBase.QtaDettaglioBase = movimentazioneBase.QtaDettaglioBase - qtaEvasaBase;
                                 }
                                 // Each touched detail goes into the result once, even when several
                                 // fulfilment rows match it.
-                                if (Enumerable.FirstOrDefault<Pellarex.Common.RigaDettaglioMovimentazioneBase>(Enumerable.Where<Pellarex.Common.RigaDettaglioMovimentazioneBase>((IEnumerable<Pellarex.Common.RigaDettaglioMovimentazioneBase>)dettaglioMovimentazioneBaseList, (Func<Pellarex.Common.RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga && a.NrDettaglio == rigaEvasione.NrDettaglio && a.NrDettaglioMovimentazione == rigaEvasione.NrDettaglioMovimentazione))) == null && movimentazioneBase != null)
+                                if (Enumerable.FirstOrDefault<Pellarex.Common.RigaDettaglioMovimentazioneBase>(Enumerable.Where<Pellarex.Common.RigaDettaglioMovimentazioneBase>(dettaglioMovimentazioneBaseList, a => a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga && a.NrDettaglio == rigaEvasione.NrDettaglio && a.NrDettaglioMovimentazione == rigaEvasione.NrDettaglioMovimentazione)) == null && movimentazioneBase != null)
                                     dettaglioMovimentazioneBaseList.Add(movimentazioneBase);
                             }
                         }

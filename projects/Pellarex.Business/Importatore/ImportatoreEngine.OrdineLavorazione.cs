@@ -146,7 +146,7 @@ namespace Pellarex.Importatore
             decimal oQuantitaOrdineMateriaPrima = 1;
             decimal oQuantitaOrdineProdottoFinitoTotaleDaEvadere = 1;
             int oIdRigaProdottoFinito = 0;
-            var righeDocumento = ((DocumentoCommonEntity)mDocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>();
+            var righeDocumento = mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>();
             foreach (var riga in righeDocumento)
             {
                 switch (riga.TipoRiga)
@@ -168,8 +168,8 @@ namespace Pellarex.Importatore
                                 riga.Deposito1_GestisceUbicazioni = riga.Deposito2_GestisceUbicazioni;
                                 riga.Deposito1_NumeroCoordinate = riga.Deposito2_NumeroCoordinate;
                                 riga.Deposito1_UbicazioniFacoltative = riga.Deposito2_UbicazioniFacoltative;
-                                ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetCausale1DepositoRiga(riga,
-                                    Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleScaricoMateriaPrima, ((DocumentoEntityBase)mDocumentoOperativoEntity).DataRegistrazione));
+                                mDocumentoOperativoEntity.SetCausale1DepositoRiga(riga,
+                                    Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleScaricoMateriaPrima, mDocumentoOperativoEntity.DataRegistrazione));
                                 riga.Causale2 = string.Empty;
                                 riga.Deposito2 = string.Empty;
                                 riga.Causale2_FlagQtaDisponibile = Segno.Nessuno;
@@ -196,14 +196,14 @@ namespace Pellarex.Importatore
                                 // in every case.
                                 if (!string.IsNullOrWhiteSpace(riga.Deposito1))
                                 {
-                                    ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetCausale1DepositoRiga(riga,
-                                        Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleEntrataMateriaPrimaReso, ((DocumentoEntityBase)mDocumentoOperativoEntity).DataRegistrazione));
+                                    mDocumentoOperativoEntity.SetCausale1DepositoRiga(riga,
+                                        Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(AlbeTor, parametriAziendaTerzisti.CausaleEntrataMateriaPrimaReso, mDocumentoOperativoEntity.DataRegistrazione));
                                 }
                                 riga.Deposito1 = parametriAziendaTerzisti.DepostioEntrataMateriaPrimaReso;
-                                ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetDeposito1(riga, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito1));
+                                mDocumentoOperativoEntity.SetDeposito1(riga, AlbeTorCommon.GetDeposito(AlbeTor, riga.Deposito1));
                                 if (!string.IsNullOrWhiteSpace(parametriAziendaTerzisti.CausaleUscitaMateriaPrimaReso))
                                 {
-                                    ((DocumentoCommonEntity)mDocumentoOperativoEntity).SetCausale2Magazzino(riga, AlbeTorCommon.GetCausaliMagazzino(AlbeTor, parametriAziendaTerzisti.CausaleUscitaMateriaPrimaReso));
+                                    mDocumentoOperativoEntity.SetCausale2Magazzino(riga, AlbeTorCommon.GetCausaliMagazzino(AlbeTor, parametriAziendaTerzisti.CausaleUscitaMateriaPrimaReso));
                                 }
                                 ((RigaDocumentoAcquisto)riga).ResoTerzista = true;
                             }
@@ -218,7 +218,7 @@ namespace Pellarex.Importatore
                         oIdRigaProdottoFinito = riga.IdRiga;
                         if (parametriAziendaTerzisti.ValorizzaAConsuntivo)
                         {
-                            riga.ValoreUnitario = CalcolaConsuntivoPF(((DocumentoCommonEntity)mDocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>(), riga);
+                            riga.ValoreUnitario = CalcolaConsuntivoPF(mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>(), riga);
                         }
                         riga.Causale2 = string.Empty;
                         riga.Deposito2 = string.Empty;

@@ -23,31 +23,30 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void SetRigheEntityLavorazioni(DataRow r, int indexOf)
         {
-            RigaDocumentoOperativo geometry = null;
-            geometry = CreaRigaEntity();
-            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluseOrdLav);
+            RigaDocumentoOperativo riga = CreaRigaEntity();
+            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(riga, r, indexOf, mProprietaEscluseOrdLav);
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
                 if (mDocumentoOperativoEntity.DettagliCdc)
                 {
-                    if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.ContainsKey(geometry.IdDocumento))
+                    if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
                     {
                         // Only allocations whose LinkIdRiga equals the source row's IdRiga belong
                         // to this line. The row's IdRiga is read again for every allocation
                         // tested.
-                        List<RigaMovimentoAnaliticoCdcCollegatoEntity> list2 = mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
-                        if (!mRigheSpeseCdcDettagli.ContainsKey(geometry.IdDocumento))
+                        List<RigaMovimentoAnaliticoCdcCollegatoEntity> righeCdc = mIdDocToMovCdcDettagli[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                        if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
                             // Allocations with a negative LinkIdRiga are tied to no single row.
                             // They are stored once per source document, on the first row of that
                             // document, so importing several rows from one document does not
                             // collect them again.
-                            mRigheSpeseCdcDettagli.Add(geometry.IdDocumento, mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                            mRigheSpeseCdcDettagli.Add(riga.IdDocumento, mIdDocToMovCdcDettagli[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
                         }
-                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item in list2)
+                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaCdcSorgente in righeCdc)
                         {
-                            RigaMovimentoAnaliticoCdcCollegatoEntity t = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
-                            EntityMapper.Copy(item, t, propertiesIgnoredCdcDettagli);
+                            RigaMovimentoAnaliticoCdcCollegatoEntity rigaCdc = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
+                            EntityMapper.Copy(rigaCdcSorgente, rigaCdc, propertiesIgnoredCdcDettagli);
                             // Amounts are reversed only for customer DDT to credit note and
                             // invoice to supplier credit note. Cost is reversed when it is
                             // non-zero; otherwise revenue is. If both are set, only the cost
@@ -55,22 +54,22 @@ namespace Pellarex.Importatore
                             // -150.
                             if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                             {
-                                if (t.CostoVB != 0m)
+                                if (rigaCdc.CostoVB != 0m)
                                 {
-                                    t.CostoVB *= -1m;
+                                    rigaCdc.CostoVB *= -1m;
                                 }
                                 else
                                 {
-                                    t.RicavoVB *= -1m;
+                                    rigaCdc.RicavoVB *= -1m;
                                 }
                             }
-                            t.LinkNrRiga = geometry.NumeroRiga;
-                            t.DescrizioneLinkIdRiga = $"Riga Nr. {t.LinkNrRiga}";
-                            mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(t);
+                            rigaCdc.LinkNrRiga = riga.NumeroRiga;
+                            rigaCdc.DescrizioneLinkIdRiga = $"Riga Nr. {rigaCdc.LinkNrRiga}";
+                            mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(rigaCdc);
                         }
                     }
                 }
-                else if (mIdMovCdcToMovCdc != null && mIdMovCdcToMovCdc.ContainsKey(geometry.LinkMovimentoAnaliticoCdc) && !Entity.RigheDocumentoList.Exists((RigaDocumentoImportatore rdl) => rdl.IdDocumentoCollegato == geometry.IdDocumento && mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First().IdRigheDoc.Contains(rdl.IdRigaDocumentoCollegato)))
+                else if (mIdMovCdcToMovCdc != null && mIdMovCdcToMovCdc.ContainsKey(riga.LinkMovimentoAnaliticoCdc) && !Entity.RigheDocumentoList.Exists((RigaDocumentoImportatore rdl) => rdl.IdDocumentoCollegato == riga.IdDocumento && mIdMovCdcToMovCdc[riga.LinkMovimentoAnaliticoCdc].Master.First().IdRigheDoc.Contains(rdl.IdRigaDocumentoCollegato)))
                 {
                     // Without per-line cost-centre details, the whole source movement is copied.
                     // This is skipped when an importer row from the same source document is listed
@@ -82,54 +81,54 @@ namespace Pellarex.Importatore
                     }
                     // A movement shared by several imported rows already has its header at this
                     // point. It and its lines are copied only once.
-                    TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity = mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.FirstOrDefault((TestaMovimentoAnaliticoCdcCollegatoEntity t) => t.IdMovCDC == geometry.LinkMovimentoAnaliticoCdc);
+                    TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity = mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.FirstOrDefault((TestaMovimentoAnaliticoCdcCollegatoEntity t) => t.IdMovCDC == riga.LinkMovimentoAnaliticoCdc);
                     if (testaMovimentoAnaliticoCdcCollegatoEntity == null)
                     {
-                        testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First();
-                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
-                        EntityMapper.Copy((AbstractUpdatableEntity)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
+                        testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[riga.LinkMovimentoAnaliticoCdc].Master.First();
+                        TestaMovimentoAnaliticoCdcCollegatoEntity testaCopiata = new TestaMovimentoAnaliticoCdcCollegatoEntity();
+                        EntityMapper.Copy((AbstractUpdatableEntity)testaMovimentoAnaliticoCdcCollegatoEntity, testaCopiata);
                         // The header and its copied lines keep the source IdRelation, so the lines
                         // stay attached to this header.
-                        testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
-                        mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
+                        testaCopiata.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
+                        mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaCopiata);
                         // UnfilteredSlave holds every line of the source movement, not just those
                         // matching the current header.
-                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item2 in mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
+                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoSorgente in mIdMovCdcToMovCdc[riga.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
                         {
                             RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
-                            EntityMapper.Copy((AbstractUpdatableEntity)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
-                            rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = item2.IdRelation;
+                            EntityMapper.Copy((AbstractUpdatableEntity)rigaMovimentoSorgente, rigaMovimentoAnaliticoCdcCollegatoEntity);
+                            rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = rigaMovimentoSorgente.IdRelation;
                             mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
                         }
                     }
                 }
                 // Job allocations are copied whether or not cost-centre details are on, and follow
                 // the same link, one-time collection and reversal rules.
-                if (mIdDocToMovCom != null && mIdDocToMovCom.ContainsKey(geometry.IdDocumento))
+                if (mIdDocToMovCom != null && mIdDocToMovCom.ContainsKey(riga.IdDocumento))
                 {
-                    List<RigaMovimentoAnaliticoComCollegatoEntity> list3 = mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
-                    if (!mRigheSpeseCommessa.ContainsKey(geometry.IdDocumento))
+                    List<RigaMovimentoAnaliticoComCollegatoEntity> righeCom = mIdDocToMovCom[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                    if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
                     {
-                        mRigheSpeseCommessa.Add(geometry.IdDocumento, mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                        mRigheSpeseCommessa.Add(riga.IdDocumento, mIdDocToMovCom[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
                     }
-                    foreach (RigaMovimentoAnaliticoComCollegatoEntity item3 in list3)
+                    foreach (RigaMovimentoAnaliticoComCollegatoEntity rigaComSorgente in righeCom)
                     {
-                        RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
-                        EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
+                        RigaMovimentoAnaliticoComCollegatoEntity rigaCom = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
+                        EntityMapper.Copy(rigaComSorgente, rigaCom, propertiesIgnoredCom);
                         if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                         {
-                            if (t2.CostoVB != 0m)
+                            if (rigaCom.CostoVB != 0m)
                             {
-                                t2.CostoVB *= -1m;
+                                rigaCom.CostoVB *= -1m;
                             }
                             else
                             {
-                                t2.RicavoVB *= -1m;
+                                rigaCom.RicavoVB *= -1m;
                             }
                         }
-                        t2.LinkNrRiga = geometry.NumeroRiga;
-                        t2.DescrizioneLinkIdRiga = $"Riga Nr. {t2.LinkNrRiga}";
-                        mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(t2);
+                        rigaCom.LinkNrRiga = riga.NumeroRiga;
+                        rigaCom.DescrizioneLinkIdRiga = $"Riga Nr. {rigaCom.LinkNrRiga}";
+                        mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(rigaCom);
                     }
                 }
             }
@@ -142,8 +141,7 @@ namespace Pellarex.Importatore
         /// </summary>
         protected virtual void SetRigheEntity(DataRow r, int indexOf)
         {
-            RigaDocumentoOperativo geometry = null;
-            geometry = CreaRigaEntity();
+            RigaDocumentoOperativo riga = CreaRigaEntity();
             // A DDT from a subcontractor does not copy the row. It becomes a comment line that
             // names the finished product and the source DDT. It keeps only the ids, quantity and
             // conversion factor needed to trace what was evaded.
@@ -164,70 +162,70 @@ namespace Pellarex.Importatore
                     // no description or ids.
                     foreach (DataRow dataRow in dt.Rows)
                     {
-                        geometry.TipoRiga = TipoRigaDocumento.Nota;
+                        riga.TipoRiga = TipoRigaDocumento.Nota;
                         // The date is written day first as dd/MM/yyyy.
-                        geometry.Descrizione = "Rif. PF " + DataTableHelper.GetField<string>(r, "CodArt") + " del DDT " + DataTableHelper.GetField<string>(dataRow, "NumeroDocumento") + " del " + DataTableHelper.GetField<DateTime>(dataRow, "DataDocumento").ToString("dd/MM/yyyy");
-                        geometry.IdDocumento = DataTableHelper.GetField<int>(r, "IdDoc");
-                        geometry.IdRiga = DataTableHelper.GetField<int>(r, "IdRiga");
-                        geometry.QuantitaDaEvadere = DataTableHelper.GetField<decimal>(r, "QtaDaEvadere");
-                        geometry.FattoreConversione = DataTableHelper.GetField<decimal>(r, "FattoreConversione");
+                        riga.Descrizione = "Rif. PF " + DataTableHelper.GetField<string>(r, "CodArt") + " del DDT " + DataTableHelper.GetField<string>(dataRow, "NumeroDocumento") + " del " + DataTableHelper.GetField<DateTime>(dataRow, "DataDocumento").ToString("dd/MM/yyyy");
+                        riga.IdDocumento = DataTableHelper.GetField<int>(r, "IdDoc");
+                        riga.IdRiga = DataTableHelper.GetField<int>(r, "IdRiga");
+                        riga.QuantitaDaEvadere = DataTableHelper.GetField<decimal>(r, "QtaDaEvadere");
+                        riga.FattoreConversione = DataTableHelper.GetField<decimal>(r, "FattoreConversione");
                     }
                 }
             }
             else
             {
                 // Properties in mProprietaEscluse are not copied from the row.
-                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluse);
-                ImpostaPesiColliArticoloDaImportazione(geometry, r);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(riga, r, indexOf, mProprietaEscluse);
+                ImpostaPesiColliArticoloDaImportazione(riga, r);
                 // Volume is carried over only when the destination is DOC.
                 if (Entity.Destination == TipologiaDocumento.Documento)
                 {
-                    ImpostaVolumeArticoloDaImportazione(r, geometry);
+                    ImpostaVolumeArticoloDaImportazione(r, riga);
                 }
                 // Packaging fees apply only to sales documents and never to comment lines.
-                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && geometry.TipoRiga != TipoRigaDocumento.Nota)
+                if (mFamiglia == TipoFamigliaDocumento.CicloAttivo && riga.TipoRiga != TipoRigaDocumento.Nota)
                 {
-                    ImpostaCONAI(geometry, r);
+                    ImpostaCONAI(riga, r);
                 }
                 if ((mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.OrdineAFornitore) || (mSource == TipologiaDocumento.Quotazione && mDestination == TipologiaDocumento.OrdiniConfermaPresaPerCassa))
                 {
-                    ImpostaRigaOrdineCliente(geometry, r);
+                    ImpostaRigaOrdineCliente(riga, r);
                 }
                 if (mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.BollaMovimentazione)
                 {
-                    ImpostaRigheMPS(geometry, r);
+                    ImpostaRigheMPS(riga, r);
                 }
                 if (mSource == TipologiaDocumento.RichiestaDiAcquisto)
                 {
-                    ImpostaRigaRichiestaDiAcquisto(geometry, r);
+                    ImpostaRigaRichiestaDiAcquisto(riga, r);
                 }
                 if (Entity.Source == TipologiaDocumento.BollaRicezioneFornitore && Entity.Destination == TipologiaDocumento.BollaInstallazioneCliente)
                 {
-                    ImpostaRigaDDTRicevutoDaCliente(geometry, r);
+                    ImpostaRigaDDTRicevutoDaCliente(riga, r);
                 }
                 if ((mSource == TipologiaDocumento.OrdineAFornitore && mDestination == TipologiaDocumento.DDTRicevuto) || (mSource == TipologiaDocumento.OrdineAFornitore && mDestination == TipologiaDocumento.Fattura))
                 {
-                    ImpostaRigaOrdineFornitore(geometry, r);
+                    ImpostaRigaOrdineFornitore(riga, r);
                 }
                 // Professional-fee details exist only for purchases. The cast below relies on this
                 // family check.
-                if (mFamiglia == TipoFamigliaDocumento.CicloPassivo && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
+                if (mFamiglia == TipoFamigliaDocumento.CicloPassivo && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(riga.IdDocumento))
                 {
                     // At most one fee row is taken per source row: the first whose LinkIdRiga
                     // matches IdRiga.
-                    RigaParcellaEntity parcellaEntity = mIdDocToParcelle[geometry.IdDocumento].DatiParcella.Righe.Where((RigaParcellaEntity rigaParc) => rigaParc.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).FirstOrDefault();
+                    RigaParcellaEntity parcellaEntity = mIdDocToParcelle[riga.IdDocumento].DatiParcella.Righe.Where((RigaParcellaEntity rigaParc) => rigaParc.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).FirstOrDefault();
                     if (parcellaEntity != null)
                     {
-                        RigaParcellaEntity rigaParcellaEntity = ((DocumentoAcquistoEntity)(object)mDocumentoOperativoEntity).GetDatiParcelle().Righe.CreateRow();
+                        RigaParcellaEntity rigaParcellaEntity = ((DocumentoAcquistoEntity)mDocumentoOperativoEntity).GetDatiParcelle().Righe.CreateRow();
                         EntityMapper.Copy(parcellaEntity, rigaParcellaEntity);
                         // The fee quantity follows the quantity being imported, not the quantity
                         // on the source fee row.
-                        rigaParcellaEntity.Qta = geometry.QuantitaDaEvadere;
+                        rigaParcellaEntity.Qta = riga.QuantitaDaEvadere;
                         // The fee row is relinked to the new line number, because the source row
                         // id does not exist in the new document.
-                        rigaParcellaEntity.LinkIdRiga = geometry.NumeroRiga;
-                        ((DocumentoAcquistoEntity)(object)mDocumentoOperativoEntity).GetDatiParcelle().Righe.Add(rigaParcellaEntity);
-                        ((DocumentoAcquistoEntity)(object)mDocumentoOperativoEntity).GetDatiParcelle().AggiornaImportiTestaParcella();
+                        rigaParcellaEntity.LinkIdRiga = riga.NumeroRiga;
+                        ((DocumentoAcquistoEntity)mDocumentoOperativoEntity).GetDatiParcelle().Righe.Add(rigaParcellaEntity);
+                        ((DocumentoAcquistoEntity)mDocumentoOperativoEntity).GetDatiParcelle().AggiornaImportiTestaParcella();
                     }
                 }
                 // Analytic allocations follow the same rules as in SetRigheEntityLavorazioni. Rows
@@ -237,37 +235,37 @@ namespace Pellarex.Importatore
                 {
                     if (mDocumentoOperativoEntity.DettagliCdc)
                     {
-                        if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.ContainsKey(geometry.IdDocumento))
+                        if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.ContainsKey(riga.IdDocumento))
                         {
-                            List<RigaMovimentoAnaliticoCdcCollegatoEntity> list2 = mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
-                            if (!mRigheSpeseCdcDettagli.ContainsKey(geometry.IdDocumento))
+                            List<RigaMovimentoAnaliticoCdcCollegatoEntity> righeCdc = mIdDocToMovCdcDettagli[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                            if (!mRigheSpeseCdcDettagli.ContainsKey(riga.IdDocumento))
                             {
-                                mRigheSpeseCdcDettagli.Add(geometry.IdDocumento, mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                                mRigheSpeseCdcDettagli.Add(riga.IdDocumento, mIdDocToMovCdcDettagli[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
                             }
-                            foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item in list2)
+                            foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaCdcSorgente in righeCdc)
                             {
-                                RigaMovimentoAnaliticoCdcCollegatoEntity t = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
-                                EntityMapper.Copy(item, t, propertiesIgnoredCdcDettagli);
+                                RigaMovimentoAnaliticoCdcCollegatoEntity rigaCdc = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
+                                EntityMapper.Copy(rigaCdcSorgente, rigaCdc, propertiesIgnoredCdcDettagli);
                                 if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                                 {
                                     // A non-zero cost is reversed; otherwise revenue is. Example:
                                     // CostoVB -80 becomes 80, and RicavoVB is left unchanged.
-                                    if (t.CostoVB != 0m)
+                                    if (rigaCdc.CostoVB != 0m)
                                     {
-                                        t.CostoVB *= -1m;
+                                        rigaCdc.CostoVB *= -1m;
                                     }
                                     else
                                     {
-                                        t.RicavoVB *= -1m;
+                                        rigaCdc.RicavoVB *= -1m;
                                     }
                                 }
-                                t.LinkNrRiga = geometry.NumeroRiga;
-                                t.DescrizioneLinkIdRiga = $"Riga Nr. {t.LinkNrRiga}";
-                                mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(t);
+                                rigaCdc.LinkNrRiga = riga.NumeroRiga;
+                                rigaCdc.DescrizioneLinkIdRiga = $"Riga Nr. {rigaCdc.LinkNrRiga}";
+                                mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(rigaCdc);
                             }
                         }
                     }
-                    else if (mIdMovCdcToMovCdc != null && mIdMovCdcToMovCdc.ContainsKey(geometry.LinkMovimentoAnaliticoCdc) && !Entity.RigheDocumentoList.Exists((RigaDocumentoImportatore rdl) => rdl.IdDocumentoCollegato == geometry.IdDocumento && mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First().IdRigheDoc.Contains(rdl.IdRigaDocumentoCollegato)))
+                    else if (mIdMovCdcToMovCdc != null && mIdMovCdcToMovCdc.ContainsKey(riga.LinkMovimentoAnaliticoCdc) && !Entity.RigheDocumentoList.Exists((RigaDocumentoImportatore rdl) => rdl.IdDocumentoCollegato == riga.IdDocumento && mIdMovCdcToMovCdc[riga.LinkMovimentoAnaliticoCdc].Master.First().IdRigheDoc.Contains(rdl.IdRigaDocumentoCollegato)))
                     {
                         if (mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC() == null)
                         {
@@ -275,52 +273,52 @@ namespace Pellarex.Importatore
                         }
                         // If the header is already present, an earlier imported row copied this
                         // movement, so nothing is added again.
-                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity = mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.FirstOrDefault((TestaMovimentoAnaliticoCdcCollegatoEntity t) => t.IdMovCDC == geometry.LinkMovimentoAnaliticoCdc);
+                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity = mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.FirstOrDefault((TestaMovimentoAnaliticoCdcCollegatoEntity t) => t.IdMovCDC == riga.LinkMovimentoAnaliticoCdc);
                         if (testaMovimentoAnaliticoCdcCollegatoEntity == null)
                         {
-                            testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First();
-                            TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
-                            EntityMapper.Copy((AbstractUpdatableEntity)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
-                            testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
-                            mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
+                            testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[riga.LinkMovimentoAnaliticoCdc].Master.First();
+                            TestaMovimentoAnaliticoCdcCollegatoEntity testaCopiata = new TestaMovimentoAnaliticoCdcCollegatoEntity();
+                            EntityMapper.Copy((AbstractUpdatableEntity)testaMovimentoAnaliticoCdcCollegatoEntity, testaCopiata);
+                            testaCopiata.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
+                            mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaCopiata);
                             // All movement lines are copied with their source IdRelation, so they
                             // stay paired with the copied header.
-                            foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item2 in mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
+                            foreach (RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoSorgente in mIdMovCdcToMovCdc[riga.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
                             {
                                 RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
-                                EntityMapper.Copy((AbstractUpdatableEntity)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
-                                rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = item2.IdRelation;
+                                EntityMapper.Copy((AbstractUpdatableEntity)rigaMovimentoSorgente, rigaMovimentoAnaliticoCdcCollegatoEntity);
+                                rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = rigaMovimentoSorgente.IdRelation;
                                 mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
                             }
                         }
                     }
                     // Job allocations are handled even when cost-centre details are on.
-                    if (mIdDocToMovCom != null && mIdDocToMovCom.ContainsKey(geometry.IdDocumento))
+                    if (mIdDocToMovCom != null && mIdDocToMovCom.ContainsKey(riga.IdDocumento))
                     {
-                        List<RigaMovimentoAnaliticoComCollegatoEntity> list3 = mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
-                        if (!mRigheSpeseCommessa.ContainsKey(geometry.IdDocumento))
+                        List<RigaMovimentoAnaliticoComCollegatoEntity> righeCom = mIdDocToMovCom[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                        if (!mRigheSpeseCommessa.ContainsKey(riga.IdDocumento))
                         {
-                            mRigheSpeseCommessa.Add(geometry.IdDocumento, mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                            mRigheSpeseCommessa.Add(riga.IdDocumento, mIdDocToMovCom[riga.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
                         }
-                        foreach (RigaMovimentoAnaliticoComCollegatoEntity item3 in list3)
+                        foreach (RigaMovimentoAnaliticoComCollegatoEntity rigaComSorgente in righeCom)
                         {
-                            RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
-                            EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
+                            RigaMovimentoAnaliticoComCollegatoEntity rigaCom = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
+                            EntityMapper.Copy(rigaComSorgente, rigaCom, propertiesIgnoredCom);
                             if ((mSource == TipologiaDocumento.DDTEmesso && mDestination == TipologiaDocumento.NotaDiCreditoEmessa) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoRicevuta))
                             {
-                                if (t2.CostoVB != 0m)
+                                if (rigaCom.CostoVB != 0m)
                                 {
-                                    t2.CostoVB *= -1m;
+                                    rigaCom.CostoVB *= -1m;
                                 }
                                 else
                                 {
-                                    t2.RicavoVB *= -1m;
+                                    rigaCom.RicavoVB *= -1m;
                                 }
                             }
                             // The new line number links the allocation back to this line.
-                            t2.LinkNrRiga = geometry.NumeroRiga;
-                            t2.DescrizioneLinkIdRiga = $"Riga Nr. {t2.LinkNrRiga}";
-                            mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(t2);
+                            rigaCom.LinkNrRiga = riga.NumeroRiga;
+                            rigaCom.DescrizioneLinkIdRiga = $"Riga Nr. {rigaCom.LinkNrRiga}";
+                            mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(rigaCom);
                         }
                     }
                 }

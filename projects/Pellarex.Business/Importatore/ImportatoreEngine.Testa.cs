@@ -57,24 +57,24 @@ namespace Pellarex.Importatore
             {               
                     // Credit-limit data is loaded and passed only when the document settings
                     // enable it.
-                    if (((DocumentoVenditaEntity)(object)documentoOperativoEntity).Impostazioni.FidoAbilitato)
+                    if (((DocumentoVenditaEntity)documentoOperativoEntity).Impostazioni.FidoAbilitato)
                     {
-                        controparteResult = AlbeTorVendite.GetControparteResult(base.AlbeTor, (DocumentoVenditaEntity)(object)documentoOperativoEntity, true, AlbeTorFido.GetFido(base.AlbeTor, documentoOperativoEntity.IdAnagrafica));
+                        controparteResult = AlbeTorVendite.GetControparteResult(base.AlbeTor, (DocumentoVenditaEntity)documentoOperativoEntity, true, AlbeTorFido.GetFido(base.AlbeTor, documentoOperativoEntity.IdAnagrafica));
                     }
                     else
                     {
-                        controparteResult = AlbeTorVendite.GetControparteResult(base.AlbeTor, (DocumentoVenditaEntity)(object)documentoOperativoEntity, true);
+                        controparteResult = AlbeTorVendite.GetControparteResult(base.AlbeTor, (DocumentoVenditaEntity)documentoOperativoEntity, true);
                     }
                 
 
                 // Whether an automatic comment is generated depends on the company parameters of
                 // the document's family.
                 flag = AlbeTorCommon.GetParametriAziendaVendite(base.AlbeTor).GeneraCommentoAutomatico;
-                if (!string.IsNullOrWhiteSpace(((DocumentoVenditaEntity)(object)documentoOperativoEntity).SezionaleIva))
+                if (!string.IsNullOrWhiteSpace(((DocumentoVenditaEntity)documentoOperativoEntity).SezionaleIva))
                 {
                     // The VAT section is looked up for the year of the registration date.
-                    sezionaliIVA = AlbeTorCommon.GetSezionaleIva(base.AlbeTor, TipoRegistro.Vendite, (short)((DocumentoEntityBase)documentoOperativoEntity).DataRegistrazione.Year, ((DocumentoVenditaEntity)(object)documentoOperativoEntity).SezionaleIva);
-                    ((DocumentoVenditaEntity)(object)documentoOperativoEntity).Impostazioni.SetSezionaleIva(sezionaliIVA);
+                    sezionaliIVA = AlbeTorCommon.GetSezionaleIva(base.AlbeTor, TipoRegistro.Vendite, (short)documentoOperativoEntity.DataRegistrazione.Year, ((DocumentoVenditaEntity)documentoOperativoEntity).SezionaleIva);
+                    ((DocumentoVenditaEntity)documentoOperativoEntity).Impostazioni.SetSezionaleIva(sezionaliIVA);
                 }
             }
             else
@@ -179,7 +179,7 @@ namespace Pellarex.Importatore
                 mIdDocToParcelle = new Dictionary<int, DatiParcellaResult>();
                 foreach (DataRow row in dataTable.Rows)
                 {
-                    int field = DataTableHelper.GetField<int>(row, "IdDoc");
+                    int idDoc = DataTableHelper.GetField<int>(row, "IdDoc");
                     if (DataTableHelper.GetField<int>(row, "IdParcella") != 0)
                     {
                         // Parcel amounts are read at the exchange rate of the document being
@@ -187,7 +187,7 @@ namespace Pellarex.Importatore
                         DatiParcellaResult value = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer").ReadDatiParcellaCompleti(DataTableHelper.GetField<int>(row, "IdParcella"), Entity.CambioDocumentoEDI);
                         // Keyed by IdDoc. Add throws if two rows carry the same IdDoc with a
                         // parcel.
-                        mIdDocToParcelle.Add(field, value);
+                        mIdDocToParcelle.Add(idDoc, value);
                     }
                 }
                 if (mIdDocToParcelle != null && mIdDocToParcelle.Count() > 0)
@@ -203,7 +203,7 @@ namespace Pellarex.Importatore
                     }
                     datiParcelle.IdParcella = -1;
                     datiParcellaResult.DatiParcella = datiParcelle;
-                    ((DocumentoAcquistoEntity)(object)documentoOperativoEntity).SetDatiParcelleResult(datiParcellaResult);
+                    ((DocumentoAcquistoEntity)documentoOperativoEntity).SetDatiParcelleResult(datiParcellaResult);
                 }
             }
             // Numbering is recomputed only for these destinations. When it has to be set but the
@@ -230,9 +230,9 @@ namespace Pellarex.Importatore
             if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione) && !string.IsNullOrWhiteSpace(mDocumentoOperativoEntity.CodCausaleCommessa))
             {
                 CausaleMovimentoAnalitico causaleMovimentoAnalitico = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(base.AlbeTor, mDocumentoOperativoEntity.CodCausaleCommessa);
-                ((DocumentoEntityBase)mDocumentoOperativoEntity).GeneraMovimentoCommessa = causaleMovimentoAnalitico.GeneraMovimentoCommessa;
-                ((DocumentoEntityBase)mDocumentoOperativoEntity).GeneraMovimentoCentroDiCosto = causaleMovimentoAnalitico.GeneraMovimentoCentroDiCosto;
-                ((DocumentoEntityBase)mDocumentoOperativoEntity).TipoRipartoCausaleAnalitica = causaleMovimentoAnalitico.TipoRipartizione;
+                mDocumentoOperativoEntity.GeneraMovimentoCommessa = causaleMovimentoAnalitico.GeneraMovimentoCommessa;
+                mDocumentoOperativoEntity.GeneraMovimentoCentroDiCosto = causaleMovimentoAnalitico.GeneraMovimentoCentroDiCosto;
+                mDocumentoOperativoEntity.TipoRipartoCausaleAnalitica = causaleMovimentoAnalitico.TipoRipartizione;
             }
             // DettagliCdc decides which cost-centre structures are created. Only the structures
             // for the active mode are used below.
@@ -256,57 +256,57 @@ namespace Pellarex.Importatore
                     mMovimentiAnaliticiComDataLayer = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
                 }
 
-                bool flag2 = false;
-                bool flag3 = false;
+                bool movimentoComManuale = false;
+                bool movimentoCdcManuale = false;
                 // New IdRelation values start at 1 and keep counting across all rows. They link
                 // each copied row to its copied header instead of to the source ids. For example,
                 // two source documents with two headers each give IdRelation 1, 2, 3 and 4.
                 int count = 1;
                 if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
                 {
-                    bool flag4 = false;
-                    foreach (DataRow row2 in dataTable.Rows)
+                    bool presentiCdcManuali = false;
+                    foreach (DataRow rigaSorgente in dataTable.Rows)
                     {
-                        int field2 = DataTableHelper.GetField<int>(row2, "IdDoc");
+                        int idDoc = DataTableHelper.GetField<int>(rigaSorgente, "IdDoc");
                         if (documentoOperativoEntity.DettagliCdc)
                         {
                             // In detail mode, only rows flagged as manual contribute, and they are
                             // read through their linked movement id. A duplicate IdDoc makes Add
                             // throw.
-                            if (DataTableHelper.GetField<bool>(row2, "MovANACdcDettagliManuale"))
+                            if (DataTableHelper.GetField<bool>(rigaSorgente, "MovANACdcDettagliManuale"))
                             {
-                                MovimentoAnaliticoCdc value3 = mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(DataTableHelper.GetField<int>(row2, "LinkMovimentoANACdc"), mFamiglia);
-                                if (value3 != null)
+                                MovimentoAnaliticoCdc movimentoCdcDettagli = mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(DataTableHelper.GetField<int>(rigaSorgente, "LinkMovimentoANACdc"), mFamiglia);
+                                if (movimentoCdcDettagli != null)
                                 {
-                                    flag3 = true;
-                                    mIdDocToMovCdcDettagli.Add(field2, value3);
+                                    movimentoCdcManuale = true;
+                                    mIdDocToMovCdcDettagli.Add(idDoc, movimentoCdcDettagli);
                                 }
                             }
                         }
                         else
                         {
-                            int field3 = DataTableHelper.GetField<int>(row2, "MovANACdcManuali");
+                            int movAnaCdcManuali = DataTableHelper.GetField<int>(rigaSorgente, "MovANACdcManuali");
                             // Records whether any source row had manual cost-centre movements,
                             // which triggers the message below.
-                            flag4 = flag4 || field3 > 0;
-                            if (field3 > 0)
+                            presentiCdcManuali = presentiCdcManuali || movAnaCdcManuali > 0;
+                            if (movAnaCdcManuali > 0)
                             {
-                                var observableList1N = mMovimentiAnaliticiCDCDataLayer.Read_Documento(field2, mFamiglia, false);
+                                var observableList1N = mMovimentiAnaliticiCDCDataLayer.Read_Documento(idDoc, mFamiglia, false);
                                 if (observableList1N != null)
                                 {
                                     foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity in observableList1N.Master)
                                     {
-                                        List<TestaMovimentoAnaliticoCdcCollegatoEntity> list = new List<TestaMovimentoAnaliticoCdcCollegatoEntity>();
-                                        List<RigaMovimentoAnaliticoCdcCollegatoEntity> list2 = new List<RigaMovimentoAnaliticoCdcCollegatoEntity>();
-                                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
+                                        List<TestaMovimentoAnaliticoCdcCollegatoEntity> testeCopiate = new List<TestaMovimentoAnaliticoCdcCollegatoEntity>();
+                                        List<RigaMovimentoAnaliticoCdcCollegatoEntity> righeCopiate = new List<RigaMovimentoAnaliticoCdcCollegatoEntity>();
+                                        TestaMovimentoAnaliticoCdcCollegatoEntity testaCopiata = new TestaMovimentoAnaliticoCdcCollegatoEntity();
                                         // When the source header is null, an empty header is kept,
                                         // and it still receives a new IdRelation.
                                         if (testaMovimentoAnaliticoCdcCollegatoEntity != null)
                                         {
-                                            EntityMapper.Copy(testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2, propertiesIgnoredCdc);
+                                            EntityMapper.Copy(testaMovimentoAnaliticoCdcCollegatoEntity, testaCopiata, propertiesIgnoredCdc);
                                         }
-                                        testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = count++;
-                                        testaMovimentoAnaliticoCdcCollegatoEntity2.IdRigheDoc = testaMovimentoAnaliticoCdcCollegatoEntity.IdRigheDoc;
+                                        testaCopiata.IdRelation = count++;
+                                        testaCopiata.IdRigheDoc = testaMovimentoAnaliticoCdcCollegatoEntity.IdRigheDoc;
                                         foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item in from r in observableList1N.UnfilteredSlave
                                                                                                   where r.IdMovCDC == testaMovimentoAnaliticoCdcCollegatoEntity.IdMovCDC
                                                                                                   select r)
@@ -316,24 +316,24 @@ namespace Pellarex.Importatore
                                             {
                                                 EntityMapper.Copy(item, rigaMovimentoAnaliticoCdcCollegatoEntity, propertiesIgnoredCdc);
                                             }
-                                            rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation;
-                                            list2.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
+                                            rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = testaCopiata.IdRelation;
+                                            righeCopiate.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
                                         }
-                                        list.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
+                                        testeCopiate.Add(testaCopiata);
                                         // Keyed by the source IdMovCDC. Dictionary.Add throws if
                                         // the same id is read twice.
-                                        mIdMovCdcToMovCdc.Add(testaMovimentoAnaliticoCdcCollegatoEntity.IdMovCDC, new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(list, list2, new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
+                                        mIdMovCdcToMovCdc.Add(testaMovimentoAnaliticoCdcCollegatoEntity.IdMovCDC, new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeCopiate, righeCopiate, new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
                                     }
                                 }
                             }
                         }
-                        if (DataTableHelper.GetField<bool>(row2, "MovANAComManuale"))
+                        if (DataTableHelper.GetField<bool>(rigaSorgente, "MovANAComManuale"))
                         {
-                            MovimentoAnaliticoCom value4 = mMovimentiAnaliticiComDataLayer.Read_Documento(DataTableHelper.GetField<int>(row2, "LinkMovimentoANACommesse"), mFamiglia);
-                            if (value4 != null)
+                            MovimentoAnaliticoCom movimentoCom = mMovimentiAnaliticiComDataLayer.Read_Documento(DataTableHelper.GetField<int>(rigaSorgente, "LinkMovimentoANACommesse"), mFamiglia);
+                            if (movimentoCom != null)
                             {
-                                flag2 = true;
-                                mIdDocToMovCom.Add(field2, value4);
+                                movimentoComManuale = true;
+                                mIdDocToMovCom.Add(idDoc, movimentoCom);
                             }
                         }
                     }
@@ -357,9 +357,9 @@ namespace Pellarex.Importatore
                                         nameof(TestaMovimentoAnaliticoComCollegatoEntity.DataRegistrazione),
                                         nameof(TestaMovimentoAnaliticoComCollegatoEntity.DataCompetenza)
                                     });
-                                // flag2 is set whenever an entry was added to the dictionary, so
+                                // movimentoComManuale is set whenever an entry was added to the dictionary, so
                                 // at this point it is always true.
-                                movimentoAnaliticoCom.Testa.MovimentoManuale = flag2;
+                                movimentoAnaliticoCom.Testa.MovimentoManuale = movimentoComManuale;
                                 mDocumentoOperativoEntity.SetMovimentoAnaliticoCom(movimentoAnaliticoCom);
                             }
                         }
@@ -381,14 +381,14 @@ namespace Pellarex.Importatore
                                         nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.DataRegistrazione),
                                         nameof(TestaMovimentoAnaliticoCdcCollegatoEntity.DataCompetenza)
                                     });
-                                // flag3 is set whenever an entry was added, so at this point it is
+                                // movimentoCdcManuale is set whenever an entry was added, so at this point it is
                                 // always true.
-                                movimentoAnaliticoCdc.Testa.MovimentoManuale = flag3;
+                                movimentoAnaliticoCdc.Testa.MovimentoManuale = movimentoCdcManuale;
                                 mDocumentoOperativoEntity.SetMovimentoAnaliticoCdcDettagli(movimentoAnaliticoCdc);
                             }
                         }
                     }
-                    if (flag4)
+                    if (presentiCdcManuali)
                     {
                         // With integrity control on, this is a warning with an empty suffix.
                         // Otherwise it is informational and the suffix mentions possible

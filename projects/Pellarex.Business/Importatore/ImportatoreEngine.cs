@@ -281,9 +281,9 @@ namespace Pellarex.Importatore
                                         // The header comes from Tables[0], and importatoreResult
                                         // is passed along with it.
                                         this.SetTestaEntity(this.mDocumentoOperativoEntity, this.Tables[0], importatoreResult);
-                                        foreach (DataRow dataRow2 in this.Tables[1].Rows)
+                                        foreach (DataRow dataRow in this.Tables[1].Rows)
                                         {
-                                            this.SetRigheEntity(dataRow2, this.Tables[1].Rows.IndexOf(dataRow2) + 1);
+                                            this.SetRigheEntity(dataRow, this.Tables[1].Rows.IndexOf(dataRow) + 1);
                                         }
                                         this.AggiungiRigheSpeseAnalitica();
                                         if (this.mSource == TipologiaDocumento.OrdineLavorazione)
@@ -314,9 +314,9 @@ namespace Pellarex.Importatore
                                                 {
                                                     if (this.Tables[11] != null)
                                                     {
-                                                        foreach (DataRow dataRow3 in this.Tables[11].Rows)
+                                                        foreach (DataRow dataRow in this.Tables[11].Rows)
                                                         {
-                                                            this.SetRigheServiziTrasportoEntity(dataRow3, this.Tables[11].Rows.IndexOf(dataRow3) + 1);
+                                                            this.SetRigheServiziTrasportoEntity(dataRow, this.Tables[11].Rows.IndexOf(dataRow) + 1);
                                                         }
                                                     }
                                                     // This runs after the trailer fill, because it reads
@@ -361,68 +361,68 @@ namespace Pellarex.Importatore
                                         // trailer, from the first row of Tables[3].
                                         if (this.mSource == TipologiaDocumento.OffertaDiVendita && this.mDestination == TipologiaDocumento.OffertaDiVendita)
                                         {
-                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(((OffertaDiVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaOfferta, this.Tables[3].Rows[0], 1, this.mProprietaEscluse);
+                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(((OffertaDiVenditaEntity)this.mDocumentoOperativoEntity).CodaOfferta, this.Tables[3].Rows[0], 1, this.mProprietaEscluse);
                                         }
                                         // Between two sales documents the PA trailer comes from
                                         // the first row of Tables[7].
                                         if (this.mFamiglia == TipoFamigliaDocumento.CicloAttivo && this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo)
                                         {
-                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(((DocumentoVenditaEntity)(object)this.mDocumentoOperativoEntity).CodaPA, this.Tables[7].Rows[0], 1, this.mProprietaEscluse);
+                                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(((DocumentoVenditaEntity)this.mDocumentoOperativoEntity).CodaPA, this.Tables[7].Rows[0], 1, this.mProprietaEscluse);
                                         }
                                     }
-                                    List<RigaDettaglioMovimentazioneBase> list2 = new List<RigaDettaglioMovimentazioneBase>();
-                                    foreach (DataRow dataRow4 in this.Tables[5].Rows)
+                                    List<RigaDettaglioMovimentazioneBase> dettagliMovimentazione = new List<RigaDettaglioMovimentazioneBase>();
+                                    foreach (DataRow dataRow in this.Tables[5].Rows)
                                     {
-                                        this.SetRigheDettaglioMovimentazioneEntity(list2, dataRow4, this.Tables[5].Rows.IndexOf(dataRow4) + 1);
+                                        this.SetRigheDettaglioMovimentazioneEntity(dettagliMovimentazione, dataRow, this.Tables[5].Rows.IndexOf(dataRow) + 1);
                                     }
                                     // When an order to a supplier becomes a draft order, its
                                     // coordinates are removed from the movement details before
                                     // they are handed to the entity.
                                     if (this.mSource == TipologiaDocumento.OrdineAFornitore && this.mDestination == TipologiaDocumento.BozzaOrdineFornitore)
                                     {
-                                        this.EliminaCoordinateOrdineFornitore(list2);
+                                        this.EliminaCoordinateOrdineFornitore(dettagliMovimentazione);
                                     }
                                     // This applies only when the import is not a subcontractor
                                     // product receipt, that is, when EntrataProdottiTerzista is
                                     // false.
                                     if (this.mSource == TipologiaDocumento.OrdineLavorazione && this.mDestination == TipologiaDocumento.BozzaOrdineFornitore && !this.Entity.EntrataProdottiTerzista)
                                     {
-                                        this.ModificaLinkDettagliReso(list2);
+                                        this.ModificaLinkDettagliReso(dettagliMovimentazione);
                                     }
                                     // The movement list is handed to the entity before the
                                     // subcontract block, which later appends rows from Tables[9]
-                                    // to this same list2.
-                                    this.mDocumentoOperativoEntity.SetDettagliMovimentazione(list2);
-                                    List<RigaDettaglioEvasioneCommon> list3 = new List<RigaDettaglioEvasioneCommon>();
-                                    foreach (DataRow dataRow5 in this.Tables[6].Rows)
+                                    // to this same dettagliMovimentazione.
+                                    this.mDocumentoOperativoEntity.SetDettagliMovimentazione(dettagliMovimentazione);
+                                    List<RigaDettaglioEvasioneCommon> dettaglioEvasione = new List<RigaDettaglioEvasioneCommon>();
+                                    foreach (DataRow dataRow in this.Tables[6].Rows)
                                     {
-                                        this.SetRigheDettaglioEvasioneEntity(list3, dataRow5, this.Tables[6].Rows.IndexOf(dataRow5) + 1);
+                                        this.SetRigheDettaglioEvasioneEntity(dettaglioEvasione, dataRow, this.Tables[6].Rows.IndexOf(dataRow) + 1);
                                     }
-                                    this.mDocumentoOperativoEntity.SetDettaglioEvasione(list3);
+                                    this.mDocumentoOperativoEntity.SetDettaglioEvasione(dettaglioEvasione);
                                     // Subcontract work rows are read only for a DDT coming from a
                                     // subcontractor, and only when the data layer filled slot 8.
                                     // Their movement and fulfilment details, and the quantity
                                     // update, follow only if at least one work row exists.
                                     if (this.Entity.DDTProvenienteTerzista && this.Tables[8] != null)
                                     {
-                                        foreach (DataRow dataRow6 in this.Tables[8].Rows)
+                                        foreach (DataRow dataRow in this.Tables[8].Rows)
                                         {
-                                            this.SetRigheEntityLavorazioni(dataRow6, this.Tables[8].Rows.IndexOf(dataRow6) + 1);
+                                            this.SetRigheEntityLavorazioni(dataRow, this.Tables[8].Rows.IndexOf(dataRow) + 1);
                                         }
                                         if (this.Tables[8].Rows.Count > 0)
                                         {
                                             if (this.Tables[9] != null)
                                             {
-                                                foreach (DataRow dataRow7 in this.Tables[9].Rows)
+                                                foreach (DataRow dataRow in this.Tables[9].Rows)
                                                 {
-                                                    this.SetRigheDettaglioMovimentazioneEntity(list2, dataRow7, this.Tables[9].Rows.IndexOf(dataRow7) + 1);
+                                                    this.SetRigheDettaglioMovimentazioneEntity(dettagliMovimentazione, dataRow, this.Tables[9].Rows.IndexOf(dataRow) + 1);
                                                 }
                                             }
                                             if (this.Tables[10] != null)
                                             {
-                                                foreach (DataRow dataRow8 in this.Tables[10].Rows)
+                                                foreach (DataRow dataRow in this.Tables[10].Rows)
                                                 {
-                                                    this.SetRigheDettaglioEvasioneEntity(list3, dataRow8, this.Tables[10].Rows.IndexOf(dataRow8) + 1);
+                                                    this.SetRigheDettaglioEvasioneEntity(dettaglioEvasione, dataRow, this.Tables[10].Rows.IndexOf(dataRow) + 1);
                                                 }
                                             }
                                             this.ImpostaQtasuLavorazioni();
@@ -438,12 +438,12 @@ namespace Pellarex.Importatore
                                     // only when headers are imported.
                                     if (this.mFamigliaSource == TipoFamigliaDocumento.CicloAttivo && this.mFamiglia == TipoFamigliaDocumento.CicloAttivo)
                                     {
-                                        List<RigaDettaglioAgenti> list4 = new List<RigaDettaglioAgenti>();
-                                        foreach (DataRow dataRow9 in this.Tables[4].Rows)
+                                        List<RigaDettaglioAgenti> dettaglioAgenti = new List<RigaDettaglioAgenti>();
+                                        foreach (DataRow dataRow in this.Tables[4].Rows)
                                         {
-                                            this.SetRigheAgentiEntity(list4, dataRow9, this.Tables[4].Rows.IndexOf(dataRow9) + 1);
+                                            this.SetRigheAgentiEntity(dettaglioAgenti, dataRow, this.Tables[4].Rows.IndexOf(dataRow) + 1);
                                         }
-                                        ((DocumentoVenditaEntity)(object)this.mDocumentoOperativoEntity).SetDettaglioAgenti(list4);
+                                        ((DocumentoVenditaEntity)this.mDocumentoOperativoEntity).SetDettaglioAgenti(dettaglioAgenti);
                                     }
                                     // The result carries the built document serialized with
                                     // DataContractSerialize, not the entity object itself.
@@ -472,9 +472,9 @@ namespace Pellarex.Importatore
             {
                 // Because of the && order, the casts to DocumentoVenditaEntity are evaluated only
                 // after the destination is an invoice and destinations are enabled.
-                if (this.Entity.Destination == TipologiaDocumento.Fattura && this.Entity.AbilitaGestioneDestini && documentoOperativoEntity.IdAnagrafica != ((DocumentoVenditaEntity)(object)documentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento)
+                if (this.Entity.Destination == TipologiaDocumento.Fattura && this.Entity.AbilitaGestioneDestini && documentoOperativoEntity.IdAnagrafica != ((DocumentoVenditaEntity)documentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento)
                 {
-                    AnagraficaCliente anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(this.AlbeTor, ((DocumentoVenditaEntity)(object)documentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento);
+                    AnagraficaCliente anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(this.AlbeTor, ((DocumentoVenditaEntity)documentoOperativoEntity).CodaDocumento.IdAnagraficaRiferimento);
                     if (anagraficaCliente.IsValid)
                     {
                         documentoOperativoEntity.ContoClienteFornitore = anagraficaCliente.Conto;

@@ -249,25 +249,25 @@ namespace Pellarex.Listini {
 					this.GestisciTipologiaPrezzo();
 				}
 
-				RigaProdottoListino riga2 = e.CurrentItem as RigaProdottoListino;
-				if (riga2 != null) {
+				RigaProdottoListino rigaProdotto = e.CurrentItem as RigaProdottoListino;
+				if (rigaProdotto != null) {
 					// A new product row takes its IdRiga from the current validity row's counter,
 					// which is raised first. For example, MaxIdRigaProdotti 7 gives IdRiga 8. A
 					// validity row must be selected, because rigaValidita is used without a null
 					// check.
-					if (riga2.IdRiga == 0) {
+					if (rigaProdotto.IdRiga == 0) {
 						RigaValiditaListino rigaValidita = this.RigheDateValidita.CurrentItem as RigaValiditaListino;
 						rigaValidita.MaxIdRigaProdotti = rigaValidita.MaxIdRigaProdotti + 1;
-						riga2.IdListino = this.Entity.IdListino;
-						riga2.IdValidita = rigaValidita.IdValidita;
-						riga2.IdRiga = rigaValidita.MaxIdRigaProdotti;
-						riga2.StatoOperazione = TempTableColumnState.Added;
+						rigaProdotto.IdListino = this.Entity.IdListino;
+						rigaProdotto.IdValidita = rigaValidita.IdValidita;
+						rigaProdotto.IdRiga = rigaValidita.MaxIdRigaProdotti;
+						rigaProdotto.StatoOperazione = TempTableColumnState.Added;
 					}
 
-					riga2.UltimaModifica = DateTime.Now;
+					rigaProdotto.UltimaModifica = DateTime.Now;
 
-					if (riga2.StatoOperazione == TempTableColumnState.Unchanged) {
-						riga2.StatoOperazione = TempTableColumnState.Modified;
+					if (rigaProdotto.StatoOperazione == TempTableColumnState.Unchanged) {
+						rigaProdotto.StatoOperazione = TempTableColumnState.Modified;
 					}
 
 					switch (e.Property) {
@@ -276,36 +276,36 @@ namespace Pellarex.Listini {
 						// A blank product code is not accepted and the previous code is restored.
 						// Otherwise the row is filled from the lookup that matches its product
 						// type.
-						if (String.IsNullOrWhiteSpace(riga2.Prodotto)) {
-							riga2.Prodotto = e.OldValue.ToString();
+						if (String.IsNullOrWhiteSpace(rigaProdotto.Prodotto)) {
+							rigaProdotto.Prodotto = e.OldValue.ToString();
 						}
 						else {
 							ProdottiOperativi prodotto = null;
 
-							switch (riga2.TipoProdotto) {
+							switch (rigaProdotto.TipoProdotto) {
 								case TipoArticolo.Articolo:
-								prodotto = AlbeTorCommon.GetProdottiArticoli(this.mServerCommand.AlbeTor, riga2.Prodotto);
-								this.Entity.SetRigaArticolo(riga2, prodotto);
+								prodotto = AlbeTorCommon.GetProdottiArticoli(this.mServerCommand.AlbeTor, rigaProdotto.Prodotto);
+								this.Entity.SetRigaArticolo(rigaProdotto, prodotto);
 								break;
 
 								case TipoArticolo.Servizio:
-								prodotto = AlbeTorCommon.GetProdottiServizi(this.mServerCommand.AlbeTor, riga2.Prodotto);
-								this.Entity.SetRigaServizio(riga2, prodotto);
+								prodotto = AlbeTorCommon.GetProdottiServizi(this.mServerCommand.AlbeTor, rigaProdotto.Prodotto);
+								this.Entity.SetRigaServizio(rigaProdotto, prodotto);
 								break;
 
 								case TipoArticolo.Lavorazione:
-								prodotto = AlbeTorCommon.GetProdottiLavorazioni(this.mServerCommand.AlbeTor, riga2.Prodotto);
-								this.Entity.SetRigaLavorazione(riga2, prodotto);
+								prodotto = AlbeTorCommon.GetProdottiLavorazioni(this.mServerCommand.AlbeTor, rigaProdotto.Prodotto);
+								this.Entity.SetRigaLavorazione(rigaProdotto, prodotto);
 								break;
 							}
 						}
 
-						this.ImpostaViewNameProdotto(riga2);
+						this.ImpostaViewNameProdotto(rigaProdotto);
 						break;
 
 						case "TipoProdotto":
 
-						this.ImpostaViewNameProdotto(riga2);
+						this.ImpostaViewNameProdotto(rigaProdotto);
 						break;
 
 						case "UtilizzaScalaQta":
@@ -315,16 +315,16 @@ namespace Pellarex.Listini {
 
 						// Se mi segno un articolo che ha scala quantità e metto spunta o voglio annullare la spunta, se c'è inserimento lo rimuovo cosi
 						// non toglie righe a vuoto dalla tabella di scala quantità.
-						ScalaQta scalaQta = this.Entity.ScalaQtaDaRimuovere.Where(a => a.IdRiga == riga2.IdRiga && a.IdValidita == riga2.IdValidita).FirstOrDefault();
+						ScalaQta scalaQta = this.Entity.ScalaQtaDaRimuovere.Where(a => a.IdRiga == rigaProdotto.IdRiga && a.IdValidita == rigaProdotto.IdValidita).FirstOrDefault();
 
 						if (scalaQta != null) {
 							this.Entity.ScalaQtaDaRimuovere.Remove(scalaQta);
 						}
 
-						if (riga2.UtilizzaScalaQta == false && (bool)e.OldValue == true) {
+						if (rigaProdotto.UtilizzaScalaQta == false && (bool)e.OldValue == true) {
 							scalaQta = new ScalaQta();
-							scalaQta.IdValidita = riga2.IdValidita;
-							scalaQta.IdRiga = riga2.IdRiga;
+							scalaQta.IdValidita = rigaProdotto.IdValidita;
+							scalaQta.IdRiga = rigaProdotto.IdRiga;
 							this.Entity.ScalaQtaDaRimuovere.Add(scalaQta);
 						}
 

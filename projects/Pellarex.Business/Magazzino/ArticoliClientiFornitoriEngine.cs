@@ -33,13 +33,13 @@ namespace Pellarex.Magazzino
         {
             var p = base.GetFormulas();
 
-            var pam = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             // The extra decimals formula is added only when warehouse precision is greater. For
             // example, warehouse 3 and general 2 adds QuantitaDecimaliVenMag = 3, while equal
             // values add nothing.
-            if (pam.PrecisioneQuantitaMagazzino > pam.PrecisioneQuantita)
-                p.Add(new DataParameter("QuantitaDecimaliVenMag", DataType.Int, pam.PrecisioneQuantitaMagazzino));
+            if (parametriAziendaMagazzino.PrecisioneQuantitaMagazzino > parametriAziendaMagazzino.PrecisioneQuantita)
+                p.Add(new DataParameter("QuantitaDecimaliVenMag", DataType.Int, parametriAziendaMagazzino.PrecisioneQuantitaMagazzino));
             return p;
         }
 

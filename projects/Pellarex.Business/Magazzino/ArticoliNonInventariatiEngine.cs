@@ -21,10 +21,10 @@ namespace Pellarex.Magazzino
         {
             base.Read(param);
 
-            var pam = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
+            var parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             // Replaces any deposit left by the base read with the company's default warehouse
             // deposit.
-            Entity.Deposito = pam.DepositoDefault;
+            Entity.Deposito = parametriAziendaMagazzino.DepositoDefault;
             // Must run after base.Read, because the fiscal year is looked up from
             // Entity.DataCalcolo.
             var esercizioCorrente = Pellarex.Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataCalcolo);

@@ -111,8 +111,7 @@ namespace Pellarex.Magazzino
             // ToArray builds a RigaDisponibileDettaglio[] that is returned through array
             // covariance, so storing another EntityDataInfoBase subtype into it would throw
             // ArrayTypeMismatchException. An empty list gives an empty array.
-            EntityDataInfoBase[] lrecEDIs = disponibileDettagli.ToArray<RigaDisponibileDettaglio>();
-            return lrecEDIs;
+            return disponibileDettagli.ToArray<RigaDisponibileDettaglio>();
 
         }
 

@@ -1416,14 +1416,13 @@ namespace Pellarex.Magazzino
             if (Entity.AbilitaGestioneAttributiDettagli && !string.IsNullOrWhiteSpace(Entity.CodiceFamigliaAttributi))
             {
                 // Each counter numbers the attributes of one data type in family order, so the
-                // n-th attribute of a type reads the n-th slot of that type. index1 counts text,
-                // index2 bool, index3 numeric and index4 date. For a family [Text, Numeric, Text,
-                // Date, Numeric] the slots are AttributoText1, AttributoNum1, AttributoText2,
-                // AttributoDate1 and AttributoNum2.
-                int index1 = 1;
-                int index2 = 1;
-                int index3 = 1;
-                int index4 = 1;
+                // n-th attribute of a type reads the n-th slot of that type. For a family [Text,
+                // Numeric, Text, Date, Numeric] the slots are AttributoText1, AttributoNum1,
+                // AttributoText2, AttributoDate1 and AttributoNum2.
+                int indiceTesto = 1;
+                int indiceBool = 1;
+                int indiceNumerico = 1;
+                int indiceData = 1;
                 Entity.FiltriAttributi.Clear();
 
                 // Slots stop at 10 for text and bool and at 5 for numeric and date. A family with
@@ -1434,7 +1433,7 @@ namespace Pellarex.Magazzino
                     switch (attributo.TipoDato)
                     {
                         case TipoDatoAttributo.String:
-                            // index1 advances for every text attribute, including tabellato and
+                            // indiceTesto advances for every text attribute, including tabellato and
                             // custom-view ones, so text slot numbers follow all text attributes of
                             // the family. Only free-text attributes send their real slot to
                             // GetTipoOperatoreTesto. Tabellato or custom-view ones send -1, which
@@ -1443,33 +1442,33 @@ namespace Pellarex.Magazzino
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
-                                Valore1 = GetValoreAttributo(attributo.TipoDato, index1),
+                                Valore1 = GetValoreAttributo(attributo.TipoDato, indiceTesto),
                                 Tabellato = attributo.Tabellato,
                                 IsPersView = !string.IsNullOrWhiteSpace(attributo.ViewName),
-                                TipoOperatoreTesto = GetTipoOperatoreTesto(attributo.Tabellato || !string.IsNullOrWhiteSpace(attributo.ViewName) ? -1 : index1)
+                                TipoOperatoreTesto = GetTipoOperatoreTesto(attributo.Tabellato || !string.IsNullOrWhiteSpace(attributo.ViewName) ? -1 : indiceTesto)
                             });
 
-                            index1++;
+                            indiceTesto++;
                             break;
                         case TipoDatoAttributo.Boolean:
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
-                                Valore1 = GetValoreAttributo(attributo.TipoDato, index2)
+                                Valore1 = GetValoreAttributo(attributo.TipoDato, indiceBool)
                             });
 
-                            index2++;
+                            indiceBool++;
                             break;
                         case TipoDatoAttributo.Date:
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
-                                Valore1 = GetValoreAttributo(attributo.TipoDato, index4),
-                                Valore2 = GetValoreAttributo(attributo.TipoDato, index4, 2),
-                                TipoOperatore = GetTipoOperatore(attributo.TipoDato, index4)
+                                Valore1 = GetValoreAttributo(attributo.TipoDato, indiceData),
+                                Valore2 = GetValoreAttributo(attributo.TipoDato, indiceData, 2),
+                                TipoOperatore = GetTipoOperatore(attributo.TipoDato, indiceData)
                             });
 
-                            index4++;
+                            indiceData++;
                             break;
                         case TipoDatoAttributo.Decimal:
                         case TipoDatoAttributo.NumericFixed:
@@ -1479,12 +1478,12 @@ namespace Pellarex.Magazzino
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
-                                Valore1 = GetValoreAttributo(attributo.TipoDato, index3),
-                                Valore2 = GetValoreAttributo(attributo.TipoDato, index3, 2),
-                                TipoOperatore = GetTipoOperatore(TipoDatoAttributo.Decimal, index3)
+                                Valore1 = GetValoreAttributo(attributo.TipoDato, indiceNumerico),
+                                Valore2 = GetValoreAttributo(attributo.TipoDato, indiceNumerico, 2),
+                                TipoOperatore = GetTipoOperatore(TipoDatoAttributo.Decimal, indiceNumerico)
                             });
 
-                            index3++;
+                            indiceNumerico++;
                             break;
                         default:
                             break;

@@ -193,18 +193,18 @@ namespace Pellarex.Magazzino
             DataTable data = new DataTable();
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters dataParameters = new DataParameters();
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
+            int idBollato = 0;
+            int righePeriodo = 0;
+            int righePeriodoPrecedente = 0;
             dataDB.Open();
-            num2 = CalcolaNumeroRighePeriodo(anno, mese);
-            num3 = CalcolaNumeroRighePeriodoPrecedente(anno, mese);
+            righePeriodo = CalcolaNumeroRighePeriodo(anno, mese);
+            righePeriodoPrecedente = CalcolaNumeroRighePeriodoPrecedente(anno, mese);
             dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@Anno", DataType.Int, anno));
             dataParameters.Add(new DataParameter("@Mese", DataType.Int, mese));
             dataParameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
             dataParameters.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
-            dataParameters.Add(new DataParameter("@GiorMagNrRighe", DataType.Int, num2 + num3));
+            dataParameters.Add(new DataParameter("@GiorMagNrRighe", DataType.Int, righePeriodo + righePeriodoPrecedente));
             string commandText = "SELECT * FROM COGBollati WHERE Anno = @Anno AND Mese = @Mese";
             dataDB.ExecuteRead(data, commandText, dataParameters);
             try
@@ -214,14 +214,14 @@ namespace Pellarex.Magazzino
                 // IDBollato. Otherwise a new id is taken from the COGBollati counter.
                 if (data.Rows.Count != 0)
                 {
-                    num = data.Rows[0].GetField<int>( "IDBollato");
-                    dataParameters.Add(new DataParameter("@idBollato", DataType.Int, num));
+                    idBollato = data.Rows[0].GetField<int>( "IDBollato");
+                    dataParameters.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
                     commandText = "UPDATE COGBollati SET Anno = @Anno, Mese = @Mese, Utente = @Utente, UltimaModifica = @UltimaModifica, \r\n                                                GiorMagStampato = 1, GiorMagNrRighe = @GiorMagNrRighe  \r\n                            WHERE IDBollato = @idBollato";
                 }
                 else
                 {
-                    num = GetNextCounter("COGBollati");
-                    dataParameters.Add(new DataParameter("@idBollato", DataType.Int, num));
+                    idBollato = GetNextCounter("COGBollati");
+                    dataParameters.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
                     commandText = "INSERT INTO COGBollati (Anno, Mese, IDBollato, GiorMagStampato, GiorMagNrRighe) \r\n                            VALUES (@Anno, @Mese, @idBollato, 1, @GiorMagNrRighe)";
                 }
                 dataDB.ExecuteCommand(commandText, dataParameters);

@@ -495,10 +495,10 @@ namespace Pellarex.Magazzino
                         {
                             if (codice == "Causale1")
                             {
-                                string sciv = dato.Value<string>();
-                                if (!string.IsNullOrWhiteSpace(sciv))
+                                string codiceCausale = dato.Value<string>();
+                                if (!string.IsNullOrWhiteSpace(codiceCausale))
                                 {
-                                    CausaliMagazzino tempCausale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, sciv);
+                                    CausaliMagazzino tempCausale = Pellarex.Common.AlbeTorCommon.GetCausaliMagazzino(mServerCommand.AlbeTor, codiceCausale);
 
                                     bool CausaleRigaIsDeposito2Depositi = tempCausale.MovimentoDaDepositoADeposito;
                                     Segno CausaleRigaSegnoCausaleTesta = tempCausale.SegnoCausale;

@@ -1094,52 +1094,51 @@ namespace Pellarex.Magazzino
         /// </summary>
         private decimal GetValoreProdottoFinito(RigaDocumentoAvanzamento rigaProdottoFinito, decimal totaleComponenti)
         {
-            var amc = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
+            var articoloMagazzinoDataLayer = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
             Common.ParametriAziendaMagazzino parametriAziendaMagazzino = new Common.ParametriAziendaMagazzino();
-            decimal totaleDoc1 = 0;
-            decimal totaleRigaPadre1 = 0;
-            decimal importoCosto1 = 0;
-            decimal importoFase1 = 0;
+            decimal valoreProdottoFinito = 0;
+            decimal importoCosti = 0;
+            decimal importoFasi = 0;
             switch (rigaProdottoFinito.TipoValorizzazione)
             {
                 case TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno:
-                    totaleDoc1 = 0;
+                    valoreProdottoFinito = 0;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoStandard:
-                    totaleDoc1 = amc.CostoStandard(rigaProdottoFinito.Articolo);
+                    valoreProdottoFinito = articoloMagazzinoDataLayer.CostoStandard(rigaProdottoFinito.Articolo);
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoMedio:
-                    totaleDoc1 = amc.CostoMedio(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
+                    valoreProdottoFinito = articoloMagazzinoDataLayer.CostoMedio(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.CostoAcquisto:
-                    totaleDoc1 = amc.CostoAcquisto(rigaProdottoFinito.Articolo);
+                    valoreProdottoFinito = articoloMagazzinoDataLayer.CostoAcquisto(rigaProdottoFinito.Articolo);
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.UltimoCosto:
-                    totaleDoc1 = amc.UltimoCosto(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
+                    valoreProdottoFinito = articoloMagazzinoDataLayer.UltimoCosto(rigaProdottoFinito.Articolo, parametriAziendaMagazzino.MagazzinoDefault, mMovimentoMagazzinoAvanzamentoOrdineProduzione.DataRegistrazione);
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponenti:
-                    totaleDoc1 = totaleComponenti;
+                    valoreProdottoFinito = totaleComponenti;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiCostiGenerici:
-                    importoCosto1 = GetValoreCosti(rigaProdottoFinito);
-                    totaleDoc1 = totaleComponenti + importoCosto1;
+                    importoCosti = GetValoreCosti(rigaProdottoFinito);
+                    valoreProdottoFinito = totaleComponenti + importoCosti;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasi:
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterne:
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterne:
-                    importoFase1 = GetValoreFasi(rigaProdottoFinito);
-                    totaleDoc1 = totaleComponenti + importoFase1;
+                    importoFasi = GetValoreFasi(rigaProdottoFinito);
+                    valoreProdottoFinito = totaleComponenti + importoFasi;
                     break;
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiCostiGenerici:
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiEsterneCostiGenerici:
                 case TipoValorizzazioneProdottoFinitoSemilavorati.TotaleComponentiFasiInterneCostiGenerici:
-                    importoFase1 = GetValoreFasi(rigaProdottoFinito);
-                    importoCosto1 = GetValoreCosti(rigaProdottoFinito);
-                    totaleDoc1 = totaleComponenti + importoFase1 + importoCosto1;
+                    importoFasi = GetValoreFasi(rigaProdottoFinito);
+                    importoCosti = GetValoreCosti(rigaProdottoFinito);
+                    valoreProdottoFinito = totaleComponenti + importoFasi + importoCosti;
                     break;
             }
             
-            return totaleDoc1;
+            return valoreProdottoFinito;
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void CodIva_BrowserFilter(BrowserFilterArg arg)
         {
-            //MAG-1526 mostro solamente un codIva valido
+            //mostro solamente un codIva valido
             if (Entity.AbilitaDataFineValidita)
             {
                 // A code is listed when FineValidita is on or after the application date, or when

@@ -995,8 +995,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 	private CastellettoIva CreaCastellettoIva()
 	{
-		CastellettoIva castelletto = new CastellettoIva(TipoFamigliaDocumento.CicloAttivo, Entity.CambioDocumentoEDI, Pellarex.Common.AlbeTorCommon.GetAliquotaIvaArray(AlbeTor));
-		return castelletto;
+		return new CastellettoIva(TipoFamigliaDocumento.CicloAttivo, Entity.CambioDocumentoEDI, Pellarex.Common.AlbeTorCommon.GetAliquotaIvaArray(AlbeTor));
 	}
 
 	private NumerazioneDocumento SetProssimoNumero(DataDB db)

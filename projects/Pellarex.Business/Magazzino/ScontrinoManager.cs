@@ -616,12 +616,12 @@ namespace Pellarex.Magazzino
 
                     case "IdListino":
 
-                        Listini.Listino l = Listini.AlbeTorListini.GetListino(mServerCommand.AlbeTor, riga.IdListino);
+                        Listini.Listino listino = Listini.AlbeTorListini.GetListino(mServerCommand.AlbeTor, riga.IdListino);
 
                         // An unknown price list id leaves prices, type and view untouched.
-                        if (l.IsValid)
+                        if (listino.IsValid)
                         {
-                            riga.TipoListino = l.TipoListino;
+                            riga.TipoListino = listino.TipoListino;
 
                             PrezziScontiProdottoRigaDocumento p = AlbeTorCommon.GetPrezziScontiProdottoRigaDocumentoScontrino(mServerCommand.AlbeTor, Entity, riga);
                             Entity.SetPrezziArticolo(riga, p);
@@ -634,11 +634,11 @@ namespace Pellarex.Magazzino
                         break;
 
                     case "IdListinoAcquisto":
-                        Listini.Listino l2 = Listini.AlbeTorListini.GetListino(mServerCommand.AlbeTor, riga.IdListinoAcquisto);
+                        Listini.Listino listinoAcquisto = Listini.AlbeTorListini.GetListino(mServerCommand.AlbeTor, riga.IdListinoAcquisto);
 
-                        if (l2.IsValid)
+                        if (listinoAcquisto.IsValid)
                         {
-                            riga.TipoListinoAcquisto = l2.TipoListino;
+                            riga.TipoListinoAcquisto = listinoAcquisto.TipoListino;
 
                             ImpostaViewNameListinoAcquisto(riga);
                         }

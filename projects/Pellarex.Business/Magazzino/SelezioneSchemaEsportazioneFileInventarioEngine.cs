@@ -62,8 +62,7 @@ namespace Pellarex.Magazzino
         #region Action
         protected override ResultEntity Action(string actionName)
         {
-            ResultEntity result = base.Action(actionName);
-            return result;
+            return base.Action(actionName);
         }
 
         /// <summary>

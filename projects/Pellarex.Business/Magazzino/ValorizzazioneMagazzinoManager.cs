@@ -81,7 +81,6 @@ namespace Pellarex.Magazzino
 
             CheckMagazzinoDaAggiornare();
 
-            //MAG-2091
             RigheDepositi.IsReadOnly = true;
             // The depot grid starts locked, with no adding or deleting. Its rows are filled
             // through SetMagazzino when Magazzino changes.
@@ -183,7 +182,6 @@ namespace Pellarex.Magazzino
                     }
                 case "Magazzino":
                     {
-                        //MAG-2091
                         List<Deposito> deposito = Pellarex.Common.AlbeTorCommon.GetDepositoArray(mServerCommand.AlbeTor, Entity.Magazzino);
 
                         Entity.SetMagazzino(deposito);

@@ -763,9 +763,7 @@ namespace Pellarex.Terzisti
 
         protected string GetNumerazioneDaProprieta(ProprietaDocumentoOperativo proprieta)
         {
-            var classeNumerazione = string.Empty;
-            classeNumerazione = proprieta.Bollettario;
-            return classeNumerazione;
+            return proprieta.Bollettario;
         }
     }
 

@@ -642,8 +642,7 @@ namespace Pellarex.Terzisti
         protected override EsplosioneDistintaBaseResultAcquisto EsplosioneDistintaBaseShow()
         {
             // The third argument is true only when the document is not being edited.
-            EsplosioneDistintaBaseResultAcquisto result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseTerzisti", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
-            return result;
+            return ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseTerzisti", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
         }
 
         protected override bool OnAllowAction_MovimentoAnaliticoCom()

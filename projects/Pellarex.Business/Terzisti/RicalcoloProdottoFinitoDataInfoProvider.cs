@@ -123,10 +123,10 @@ namespace Pellarex.Terzisti
             decimal valoreTotaleCostiMateriePrime = 0;
             decimal valoreTotaleCostiSemilavorati = 0;
 
-            //TFS 1198006
+            // A zero quantity is treated as one, so the per-unit shares below never divide by
+            // zero.
             if (quantitaProdottoFinito == decimal.Zero)
                 quantitaProdottoFinito = decimal.One;
-            //FINE TFS 1198006
 
             RicalcoloProdottoFinitoParamEntity parametriRicalcoloProdottoFinito = EDIParam as RicalcoloProdottoFinitoParamEntity;
 
