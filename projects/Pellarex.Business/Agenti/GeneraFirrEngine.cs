@@ -75,8 +75,7 @@ namespace Pellarex.Agenti
 
         protected override ResultEntity ToFirstState()
         {
-            var result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
 
@@ -119,8 +118,7 @@ namespace Pellarex.Agenti
 
         protected override ResultEntity ToPreviousState()
         {
-            var result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         #region Actions.

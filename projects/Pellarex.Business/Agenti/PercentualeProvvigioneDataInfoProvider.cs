@@ -75,36 +75,36 @@ namespace Pellarex.Agenti
                 par.Add(new DataParameter("CapoArea2", DataType.Int, (int)Parameters.FindByName("capoArea2").Value));
             }
 
-            List<ProvvigioneAgente> List = new List<ProvvigioneAgente>();
+            List<ProvvigioneAgente> provvigioni = new List<ProvvigioneAgente>();
 
             // The flag's presence, not its value, selects the header-agent path.
             if (!Parameters.Contains("gestioneAgentiinTesta"))
             {
 
-                List = LeggiProvvigioni(par);
+                provvigioni = LeggiProvvigioni(par);
 
-                if (List.Count > 0)
+                if (provvigioni.Count > 0)
                 {
                     // When both commission types are Nulla, or the article is excluded, every
                     // percentage is forced to zero. This overrides whatever the stored procedure
                     // returned.
                     if ((tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno && tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno) || escludidaProvv)
                     {
-                        foreach (ProvvigioneAgente v in List)
+                        foreach (ProvvigioneAgente provvigione in provvigioni)
                         {
-                            v.PercentualeAgente = 0;
+                            provvigione.PercentualeAgente = 0;
                         }
                     }
                     else
                     {
                         // Only rows the stored procedure left at zero are worked out again by
                         // article, customer and discount. Non-zero percentages are kept.
-                        foreach (ProvvigioneAgente v in List.Where(a => a.PercentualeAgente == 0))
+                        foreach (ProvvigioneAgente provvigione in provvigioni.Where(a => a.PercentualeAgente == 0))
                         {
-                            AgentiDataLayer l = CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
+                            AgentiDataLayer agentiDataLayer = CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
 
-                            v.PercentualeAgente = l.LeggiProvvigioniAgenti(
-                                v.IdAnagrafica, tipoProvvigione1,
+                            provvigione.PercentualeAgente = agentiDataLayer.LeggiProvvigioniAgenti(
+                                provvigione.IdAnagrafica, tipoProvvigione1,
                                 tipoProvvigione2, idClienteContatto, isContatto, categoriaClienteContatto,
                                 articolo, percentualeSconto, prezzoNettoRiga);
                         }
@@ -115,13 +115,13 @@ namespace Pellarex.Agenti
             {
                  // On this path each row starts from the standard percentage of the agent or area
                  // manager.
-                 List = LeggiProvvigioniAgentiinTesta(par);
+                 provvigioni = LeggiProvvigioniAgentiinTesta(par);
                 
                 if ((tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno && tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Nessuno) || escludidaProvv)
                 {
-                    foreach (ProvvigioneAgente v in List)
+                    foreach (ProvvigioneAgente provvigione in provvigioni)
                     {
-                        v.PercentualeAgente = 0;
+                        provvigione.PercentualeAgente = 0;
                     }
                 }
                 else
@@ -130,12 +130,12 @@ namespace Pellarex.Agenti
                     // the standard percentage, even when the result is zero.
                     if (tipoProvvigione1 == Pellarex.Enum.TipoProvvigioneAgente.Articolo)
                     {
-                        foreach (var v in List)
+                        foreach (var provvigione in provvigioni)
                         {
-                            AgentiDataLayer l = CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
+                            AgentiDataLayer agentiDataLayer = CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
 
-                            v.PercentualeAgente = l.LeggiProvvigioniAgenti(
-                              (int)v.IdAnagrafica, tipoProvvigione1,
+                            provvigione.PercentualeAgente = agentiDataLayer.LeggiProvvigioniAgenti(
+                              provvigione.IdAnagrafica, tipoProvvigione1,
                               tipoProvvigione2, idClienteContatto, isContatto, categoriaClienteContatto,
                               articolo, percentualeSconto, prezzoNettoRiga);
                         }
@@ -145,12 +145,12 @@ namespace Pellarex.Agenti
                     // only the manager's row is worked out again.
                     if (tipoProvvigione2 == Pellarex.Enum.TipoProvvigioneAgente.Articolo)
                     {
-                        foreach (var v in List.Where(a => a.PercentualeAgente == 0))
+                        foreach (var provvigione in provvigioni.Where(a => a.PercentualeAgente == 0))
                         {
-                            AgentiDataLayer l = CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
+                            AgentiDataLayer agentiDataLayer = CreateDataLayer<AgentiDataLayer>("AgentiDataLayer");
 
-                            v.PercentualeAgente = l.LeggiProvvigioniAgenti(
-                                (int)v.IdAnagrafica, tipoProvvigione1,
+                            provvigione.PercentualeAgente = agentiDataLayer.LeggiProvvigioniAgenti(
+                                provvigione.IdAnagrafica, tipoProvvigione1,
                                tipoProvvigione2, idClienteContatto, isContatto, categoriaClienteContatto,
                                 articolo, percentualeSconto, prezzoNettoRiga);
                         }
@@ -158,7 +158,7 @@ namespace Pellarex.Agenti
                 }
 
             }
-            return List.ToArray();
+            return provvigioni.ToArray();
         }
 
         /// <summary>
@@ -179,54 +179,54 @@ namespace Pellarex.Agenti
         protected virtual List<ProvvigioneAgente> LeggiProvvigioniAgentiinTesta(DataParameters par)
         {
             DataDB Db = DataDBFactory.DBCreate();
-            StringBuilder sq = new StringBuilder();
+            StringBuilder sqlAgente = new StringBuilder();
 
-            sq.Append("SELECT AG.IdAnagrafica, RagioneSociale, AG.PercProvvStd as Percentuale FROM STDAnagraficaAgenti AG");
-            sq.Append(@"
+            sqlAgente.Append("SELECT AG.IdAnagrafica, RagioneSociale, AG.PercProvvStd as Percentuale FROM STDAnagraficaAgenti AG");
+            sqlAgente.Append(@"
 	                        INNER JOIN STDAnagrafiche
 	                        ON AG.IdAnagrafica = STDANAGRAFICHE.IdAnagrafica");
-            sq.Append(@"
+            sqlAgente.Append(@"
                             WHERE AG.IdAnagrafica = @IdAgente");
-            DataParameters par1 = new DataParameters();
-            par1.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
-            List<ProvvigioneAgente> List = Db.ExecuteRead<List<ProvvigioneAgente>>(sq.ToString(), par1);
+            DataParameters parAgente = new DataParameters();
+            parAgente.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
+            List<ProvvigioneAgente> provvigioni = Db.ExecuteRead<List<ProvvigioneAgente>>(sqlAgente.ToString(), parAgente);
             if (par.FindByName("IdAgente2") != null && (int)par.FindByName("IdAgente2").Value != 0)
             {
-                StringBuilder sq1 = new StringBuilder();
-                sq1.Append("SELECT AG.IdAnagrafica, RagioneSociale, AG.PercProvvStd as Percentuale FROM STDAnagraficaAgenti AG ");
-                sq1.Append(@"
+                StringBuilder sqlAgente2 = new StringBuilder();
+                sqlAgente2.Append("SELECT AG.IdAnagrafica, RagioneSociale, AG.PercProvvStd as Percentuale FROM STDAnagraficaAgenti AG ");
+                sqlAgente2.Append(@"
    	                            INNER JOIN STDAnagrafiche
 	                            ON AG.IdAnagrafica = STDANAGRAFICHE.IdAnagrafica");
-                sq1.Append(@"
+                sqlAgente2.Append(@"
                                 WHERE AG.IdAnagrafica = @IdAgente");
-                DataParameters par2 = new DataParameters();
-                par2.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente2").Value));
-                List<ProvvigioneAgente> List1 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq1.ToString(), par2);
-                List.AddRange(List1);
+                DataParameters parAgente2 = new DataParameters();
+                parAgente2.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente2").Value));
+                List<ProvvigioneAgente> provvigioniAgente2 = Db.ExecuteRead<List<ProvvigioneAgente>>(sqlAgente2.ToString(), parAgente2);
+                provvigioni.AddRange(provvigioniAgente2);
             }
             if (par.FindByName("CapoArea1") != null && (int)par.FindByName("CapoArea1").Value != 0)
             {
-                StringBuilder sq2 = new StringBuilder();
+                StringBuilder sqlCapoArea1 = new StringBuilder();
                 // The manager's percentage is the agent's PercProvvCapoArea when that is non-zero,
                 // otherwise the manager's own PercProvvStd. Example: agent 0 and manager standard
                 // 2 gives 2. IdLinkAgente records the agent this manager row belongs to.
-                sq2.Append(@"SELECT @IdCapoArea as IdAnagrafica, RagioneSociale = (SELECT RagioneSociale FROM STDAnagrafiche WHERE IdAnagrafica = @IdCapoArea),
+                sqlCapoArea1.Append(@"SELECT @IdCapoArea as IdAnagrafica, RagioneSociale = (SELECT RagioneSociale FROM STDAnagrafiche WHERE IdAnagrafica = @IdCapoArea),
                                 CASE WHEN AG.PercProvvCapoArea <> 0 THEN AG.PercProvvCapoArea 
                                      ELSE (SELECT PercProvvStd FROM STDAnagraficaAgenti WHERE IdAnagrafica = @idCapoArea) 
                                 END as Percentuale , 
                                 AG.idAnagrafica as IdLinkAgente
                                 FROM STDAnagraficaAgenti AG
                                 WHERE AG.IdAnagrafica = @IdAgente");
-                DataParameters par2 = new DataParameters();
-                par2.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
-                par2.Add(new DataParameter("IdCapoArea", DataType.Int, (int)par.FindByName("CapoArea1").Value));
-                List<ProvvigioneAgente> List2 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq2.ToString(), par2);
-                List.AddRange(List2);
+                DataParameters parCapoArea1 = new DataParameters();
+                parCapoArea1.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
+                parCapoArea1.Add(new DataParameter("IdCapoArea", DataType.Int, (int)par.FindByName("CapoArea1").Value));
+                List<ProvvigioneAgente> provvigioniCapoArea1 = Db.ExecuteRead<List<ProvvigioneAgente>>(sqlCapoArea1.ToString(), parCapoArea1);
+                provvigioni.AddRange(provvigioniCapoArea1);
             }
             if (par.FindByName("CapoArea2") != null && par.FindByName("IdAgente2") != null && (int)par.FindByName("CapoArea2").Value != 0)
             {
-                StringBuilder sq3 = new StringBuilder();
-                sq3.Append(@"SELECT @IdCapoArea as IdAnagrafica, RagioneSociale = (SELECT RagioneSociale FROM STDAnagrafiche WHERE IdAnagrafica = @IdCapoArea), 
+                StringBuilder sqlCapoArea2 = new StringBuilder();
+                sqlCapoArea2.Append(@"SELECT @IdCapoArea as IdAnagrafica, RagioneSociale = (SELECT RagioneSociale FROM STDAnagrafiche WHERE IdAnagrafica = @IdCapoArea), 
                                 CASE WHEN AG.PercProvvCapoArea <> 0 THEN AG.PercProvvCapoArea 
                                      ELSE (SELECT PercProvvStd FROM STDAnagraficaAgenti WHERE IdAnagrafica = @idCapoArea) 
                                 END as Percentuale ,
@@ -234,17 +234,17 @@ namespace Pellarex.Agenti
                                 FROM STDAnagraficaAgenti AG
                                 WHERE AG.IdAnagrafica = @IdAgente");
 
-                DataParameters par3 = new DataParameters();
+                DataParameters parCapoArea2 = new DataParameters();
                 // Area manager 2 is tied to the second agent, so PercProvvCapoArea and
                 // IdLinkAgente come from IdAgente2's record.
-                par3.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente2").Value));
-                par3.Add(new DataParameter("IdCapoArea", DataType.Int, (int)par.FindByName("CapoArea2").Value));
-                List<ProvvigioneAgente> List3 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq3.ToString(), par3);
-                List.AddRange(List3);
+                parCapoArea2.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente2").Value));
+                parCapoArea2.Add(new DataParameter("IdCapoArea", DataType.Int, (int)par.FindByName("CapoArea2").Value));
+                List<ProvvigioneAgente> provvigioniCapoArea2 = Db.ExecuteRead<List<ProvvigioneAgente>>(sqlCapoArea2.ToString(), parCapoArea2);
+                provvigioni.AddRange(provvigioniCapoArea2);
 
             }
 
-            return List;
+            return provvigioni;
         } 
         #endregion
         #endregion

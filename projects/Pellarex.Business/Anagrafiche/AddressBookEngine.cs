@@ -174,8 +174,7 @@ namespace Pellarex.Anagrafiche
             }
 
             DataDB db = DataDBFactory.DBCreate();
-            List<AddressBookEntity> res = db.ExecuteRead<List<AddressBookEntity>>(query.ToString(), dataParameters);
-            return res;
+            return db.ExecuteRead<List<AddressBookEntity>>(query.ToString(), dataParameters);
         }
 
         /// <summary>

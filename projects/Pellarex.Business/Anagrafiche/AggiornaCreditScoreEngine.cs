@@ -196,9 +196,9 @@ namespace Pellarex.Anagrafiche
 			messageList.Add(new MessageItem("Anagrafica non aggiornata poiché il servizio Credit Score non ha trovato informazioni", -1, MessageType.Warning));
 			//
 			//Recupero Anagrafiche A che partono non sono presenti in B
-			foreach (RigaAnagraficaAnticipay item1 in listaAnagrafiche.Where(item1 => !creditScores.Any(item2 => item2.PartitaIva == item1.PartitaIva)).ToList())
+			foreach (RigaAnagraficaAnticipay anagrafica in listaAnagrafiche.Where(anagrafica => !creditScores.Any(creditScore => creditScore.PartitaIva == anagrafica.PartitaIva)).ToList())
 			{
-				AddEsitoNegativo(messageList, item1);
+				AddEsitoNegativo(messageList, anagrafica);
 			}
 		}
 
@@ -294,13 +294,13 @@ namespace Pellarex.Anagrafiche
 					continue;
 				}
 
-				foreach (var item1 in values)
+				foreach (var anagrafica in values)
 				{
-					if (item1 == null)
+					if (anagrafica == null)
 					{
 						continue;
 					}
-					UpdateDatiAnticipay(result, item1, riga, tmp);
+					UpdateDatiAnticipay(result, anagrafica, riga, tmp);
 				}
 			}
 

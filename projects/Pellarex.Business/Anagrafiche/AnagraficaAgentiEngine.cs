@@ -140,9 +140,9 @@ namespace Pellarex.Anagrafiche
 
             DataDB db = DataDBFactory.DBCreate();
             string query = "SELECT IdCapoArea FROM STDAnagraficaAgenti WHERE IdAnagrafica = @IdCapoArea";
-            DataParameter dataParameter1 = new DataParameter("IdCapoArea", DataType.Int, idCapoArea);
+            DataParameter dataParameter = new DataParameter("IdCapoArea", DataType.Int, idCapoArea);
             System.Data.DataTable dataTable = new System.Data.DataTable();
-            db.ExecuteRead(dataTable, query, dataParameter1);
+            db.ExecuteRead(dataTable, query, dataParameter);
             if (dataTable.Rows.Count > 0)
             {
                 res = dataTable.Rows[0].GetField<int>("IdCapoArea");

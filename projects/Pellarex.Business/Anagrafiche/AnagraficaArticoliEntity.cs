@@ -1823,14 +1823,14 @@ namespace Pellarex.Anagrafiche
                 // row, with or without a code, so it matches the row's place in the list.
                 int riga = 1;
 
-                foreach (RigaVarianti riga1 in CategorieVarianti)
+                foreach (RigaVarianti categoriaVariante in CategorieVarianti)
                 {
-                    if (!String.IsNullOrWhiteSpace(riga1.CodiceCategoria))
+                    if (!String.IsNullOrWhiteSpace(categoriaVariante.CodiceCategoria))
                     {
                         // Codes are compared with string equality, so "a" and "A" count as
                         // different categories. The nested count is quadratic, which the
                         // five-category limit keeps small.
-                        if (CategorieVarianti.Where(a => a.CodiceCategoria == riga1.CodiceCategoria).Count() > 1)
+                        if (CategorieVarianti.Where(a => a.CodiceCategoria == categoriaVariante.CodiceCategoria).Count() > 1)
                         {
                             messageList.Add(new MessageItem("Variante duplicata", -1, MessageType.Error));
                             // The loop stops at the first category code that occurs more than
@@ -1871,11 +1871,11 @@ namespace Pellarex.Anagrafiche
 
                 int riga = 1;
 
-                foreach (RigaVarianti riga1 in OpzioniConfigurazione)
+                foreach (RigaVarianti opzioneConfigurazione in OpzioniConfigurazione)
                 {
-                    if (!String.IsNullOrWhiteSpace(riga1.CodiceCategoria))
+                    if (!String.IsNullOrWhiteSpace(opzioneConfigurazione.CodiceCategoria))
                     {
-                        if (OpzioniConfigurazione.Where(a => a.CodiceCategoria == riga1.CodiceCategoria).Count() > 1)
+                        if (OpzioniConfigurazione.Where(a => a.CodiceCategoria == opzioneConfigurazione.CodiceCategoria).Count() > 1)
                         {
                             messageList.Add(new MessageItem("Opzione duplicata", -1, MessageType.Error));
                             // As with variants, the first repeated option code ends the loop. Only
@@ -1892,9 +1892,9 @@ namespace Pellarex.Anagrafiche
                     // An option may not reuse a code already listed among the variant categories.
                     // Each option row that does so adds its own message with its position and
                     // code. The comparison is exact string equality, so it is case-sensitive.
-                    if (CategorieVarianti.Where(a => a.CodiceCategoria == riga1.CodiceCategoria).Count() > 0)
+                    if (CategorieVarianti.Where(a => a.CodiceCategoria == opzioneConfigurazione.CodiceCategoria).Count() > 0)
                     {
-                        messageList.Add(new MessageItem("Opzioni - Riga: {0} - La categoria {1} è già utilizzata come Variante", -1, MessageType.Error, riga.ToString(), riga1.CodiceCategoria));
+                        messageList.Add(new MessageItem("Opzioni - Riga: {0} - La categoria {1} è già utilizzata come Variante", -1, MessageType.Error, riga.ToString(), opzioneConfigurazione.CodiceCategoria));
                     }
 
                     riga++;
@@ -2140,12 +2140,12 @@ namespace Pellarex.Anagrafiche
                 // tolerance percentage. Example: 10 packages of volume 2 with tolerance 5 give 10
                 // × (2 − 2 × 5 / 100) = 10 × 1.9 = 19. An empty packaging list sums to 0. The cast
                 // to decimal keeps the whole product in decimal arithmetic.
-                decimal result2 = RigheConfezioni.Sum((RigaConfezione a) => (decimal)a.NrMassumoConfezioni * (a.VolumeConfezione - a.VolumeConfezione * a.Tolleranza / 100m));
+                decimal volumeTotaleConfezioni = RigheConfezioni.Sum((RigaConfezione a) => (decimal)a.NrMassumoConfezioni * (a.VolumeConfezione - a.VolumeConfezione * a.Tolleranza / 100m));
 
                 // Only a total strictly above the parcel capacity is rejected. A total equal to
                 // VolumeConfezioneCollo passes. Example: rows totalling 19 pass against a capacity
                 // of 19 and fail against 18.
-                if (result2 > VolumeConfezioneCollo)
+                if (volumeTotaleConfezioni > VolumeConfezioneCollo)
                 {
                     messageList.Add(new MessageItem("La somma dei volumi indicate nelle righe delle confezioni supera il volume massimo consentito.", -1, "GestitoVarianti", MessageType.Error));
                 }

@@ -1811,30 +1811,30 @@ namespace Pellarex.Anagrafiche
 					}
 					break;
 				case "RigheConfezioni":
-					RigaConfezione riga1 = e.CurrentItem as RigaConfezione;
+					RigaConfezione rigaConfezione = e.CurrentItem as RigaConfezione;
 					switch (e.Property)
 					{
 						case "CodTipologiaConfezione":
-							if (!string.IsNullOrWhiteSpace(riga1.CodTipologiaConfezione))
+							if (!string.IsNullOrWhiteSpace(rigaConfezione.CodTipologiaConfezione))
 							{
-								TipologiaConfezione tc = AlbeTorTabelle.GetTipologiaConfezione(mServerCommand.AlbeTor, riga1.CodTipologiaConfezione);
+								TipologiaConfezione tc = AlbeTorTabelle.GetTipologiaConfezione(mServerCommand.AlbeTor, rigaConfezione.CodTipologiaConfezione);
 								if (tc.IsValid)
 								{
-									riga1.Descrizione = tc.Descrizione;
-									riga1.VolumeConfezione = tc.Volume;
+									rigaConfezione.Descrizione = tc.Descrizione;
+									rigaConfezione.VolumeConfezione = tc.Volume;
 									// Total volume is unit volume times maximum packages, for
 									// example 0.25 × 12 = 3. It is recomputed when either value
 									// changes.
-									riga1.VolumeTotaleConfezioni = riga1.VolumeConfezione * (decimal)(riga1.NrMassumoConfezioni);
+									rigaConfezione.VolumeTotaleConfezioni = rigaConfezione.VolumeConfezione * (decimal)(rigaConfezione.NrMassumoConfezioni);
 								}
 							}
 							else
 							{
-								riga1.Descrizione = string.Empty;
+								rigaConfezione.Descrizione = string.Empty;
 							}
 							break;
 						case "NrMassumoConfezioni":
-							riga1.VolumeTotaleConfezioni = riga1.VolumeConfezione * (decimal)(riga1.NrMassumoConfezioni);
+							rigaConfezione.VolumeTotaleConfezioni = rigaConfezione.VolumeConfezione * (decimal)(rigaConfezione.NrMassumoConfezioni);
 							break;
 					}
 					break;

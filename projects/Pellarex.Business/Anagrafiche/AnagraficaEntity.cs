@@ -722,8 +722,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected virtual List<string> ProprietaDaIgnorare()
         {
-            var propriet = new List<string>() { "IdAnagraficaManuale", "ControlloCodiceFiscaleBloccante", "CreaContoContabile", "ContoAppartenenza", "NumeroSconti", "Contatto" };
-            return propriet;
+            return new List<string>() { "IdAnagraficaManuale", "ControlloCodiceFiscaleBloccante", "CreaContoContabile", "ContoAppartenenza", "NumeroSconti", "Contatto" };
         }
 
         /// <summary>

@@ -163,7 +163,7 @@ namespace Pellarex.Anagrafiche
                 param.DataInizio = DateUtility.PrimoGiornoMese(UserContext.Current.DataApplicazione);
                 param.DataFine = DateUtility.UltimoGiornoMese(UserContext.Current.DataApplicazione);
                 param.Divisa = Entity.Divisa;
-                ClientCommand.ShowDataView("CruscottoLead", (AbstractDataViewEntity)null, param, (GenericParamEntity)null);
+                ClientCommand.ShowDataView("CruscottoLead", null, param, null);
             }
             else if (action == "RicercaPartitaIVA")
             {

@@ -1069,15 +1069,15 @@ namespace Pellarex.Anagrafiche
 			// Builds a text such as "12 KG = 1 CT", with quantities formatted by the user's
 			// quantity format. The base unit comes from the product, not from the row.
 			FormatInfo formatInfo = CurrentUserContext.QuantitaUnitaMisura(UserContext.Current);
-			string text = TypeExtensions.ToString(riga.QuantitaUnitaMisuraBase, formatInfo);
-			string text2 = TypeExtensions.ToString(riga.QuantitaUnitaMisuraSecondaria, formatInfo);
+			string quantitaBase = TypeExtensions.ToString(riga.QuantitaUnitaMisuraBase, formatInfo);
+			string quantitaSecondaria = TypeExtensions.ToString(riga.QuantitaUnitaMisuraSecondaria, formatInfo);
 			string unitaMisuraBase = this.Entity.UnitaMisuraBase;
 			string unitaMisuraSecondaria = riga.UnitaMisuraSecondaria;
 			TextItem esempioConversione = new TextItem("{0} {1} = {2} {3}", -1, new string[]
 			{
-				text,
+				quantitaBase,
 				unitaMisuraBase,
-				text2,
+				quantitaSecondaria,
 				unitaMisuraSecondaria
 			});
 			this.Entity.EsempioConversione = esempioConversione;

@@ -114,9 +114,7 @@ namespace Pellarex.Anagrafiche
         }
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity resultEntity = new ResultEntity();
-
-            return resultEntity;
+            return new ResultEntity();
         }
         protected override ResultEntity ToNextState()
         {

@@ -1033,21 +1033,21 @@ namespace Pellarex.Anagrafiche
             // DataApplicazione 15 March, an account ending 15 March is excluded and one ending 16
             // March is listed.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
-            arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, (object)null));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
         }
 
         private void ClasseAutorizzazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Offers only authorization classes flagged for payment list handling.
-            arg.Filters.Add(new DataParameter("ClasseAutorizzazione", "SoloGestioneDistintePagamenti", (string)null, DataType.Boolean, Operator.Equal, (object)true));
+            arg.Filters.Add(new DataParameter("ClasseAutorizzazione", "SoloGestioneDistintePagamenti", null, DataType.Boolean, Operator.Equal, true));
         }
 
         private void CodClassePreventiviDefault_BrowserFilter(BrowserFilterArg arg)
         {
             // The year comes from DataApplicazione, not the system clock, so the working date
             // picks which year's numbering classes are offered.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", (string)null, DataType.Int, Operator.Equal, (object)UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -1056,14 +1056,14 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CodCausaleCosto_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
         }
 
         private void CodCausaleRicavo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Ricavo));
+            arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Ricavo));
         }
 
         private void CentroDiCostoDefault_BrowserFilter(BrowserFilterArg arg)
@@ -1078,7 +1078,7 @@ namespace Pellarex.Anagrafiche
             // parameters with OR; without it they would combine with AND and the Undefined rows
             // would drop out.
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.Costi : (object)TipoRipartoCdcCom.Ricavi));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Entrambi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -1089,7 +1089,7 @@ namespace Pellarex.Anagrafiche
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.Costi : (object)TipoRipartoCdcCom.Ricavi));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Entrambi));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
         }
 
         /// <summary>
@@ -1098,7 +1098,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CodSottoCDC_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", (string)null, DataType.String, Operator.Equal, (object)this.Entity.ParametriAnalitica.CDCDefault));
+            arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", null, DataType.String, Operator.Equal, this.Entity.ParametriAnalitica.CDCDefault));
         }
 
         /// <summary>
@@ -1147,20 +1147,20 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleCaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
         }
 
         private void CausaleScaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
         }
 
         private void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
         }
 
         /// <summary>
@@ -1168,9 +1168,9 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleScaricoChiusuraSaldo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         /// <summary>
@@ -1178,15 +1178,15 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void ProprietaIQCloud_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("ConsideraPromozioni", "ConsideraPromozioni", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("DettagliMovimentazioneObbligatori", "DettagliMovimentazioneObbligatori", (string)null, DataType.Boolean, Operator.Equal, (object)false));
+            arg.Filters.Add(new DataParameter("ConsideraPromozioni", "ConsideraPromozioni", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DettagliMovimentazioneObbligatori", "DettagliMovimentazioneObbligatori", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void ClasseOrdineLavorazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Production order numbering classes are offered only for the year of
             // DataApplicazione.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", (string)null, DataType.Int, Operator.Equal, (object)UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -1195,38 +1195,38 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleUscitaMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         private void CausaleEntrataMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         private void CausaleCaricoProdottoFinito_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         private void CausaleScaricoMateriePrimeTerzisti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         private void CausaleCaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         private void CausaleScaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
         }
 
         /// <summary>
@@ -1234,14 +1234,14 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleCaricoProdottiFinitiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Positivo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Fornitore));
         }
 
         private void CausaleScaricoMaterialiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Fornitore));
         }
 
         /// <summary>
@@ -1252,7 +1252,7 @@ namespace Pellarex.Anagrafiche
         {
             if (string.IsNullOrWhiteSpace(this.Entity.ParametriProduzione.CentroDiLavoroDefault))
                 return;
-            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, (object)this.Entity.ParametriProduzione.CentroDiLavoroDefault));
+            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, this.Entity.ParametriProduzione.CentroDiLavoroDefault));
         }
 
         /// <summary>
@@ -1262,7 +1262,7 @@ namespace Pellarex.Anagrafiche
         {
             if (string.IsNullOrWhiteSpace(this.Entity.ParametriProduzione.OperaioDefault))
                 return;
-            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, (object)this.Entity.ParametriProduzione.OperaioDefault));
+            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, this.Entity.ParametriProduzione.OperaioDefault));
         }
 
         /// <summary>
@@ -1271,10 +1271,10 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void OperaioDefault_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, (object)false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
             if (string.IsNullOrWhiteSpace(this.Entity.ParametriProduzione.CentroDiLavoroDefault))
                 return;
-            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, (object)this.Entity.ParametriProduzione.CentroDiLavoroDefault));
+            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, this.Entity.ParametriProduzione.CentroDiLavoroDefault));
         }
 
         /// <summary>
@@ -1283,17 +1283,17 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleDefaultFasiEsterne_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Esterna));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Esterna));
         }
 
         private void CausaleDefaultFasiInterne_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Interna));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Interna));
         }
 
         private void CausaleDefaultFasiAttrezzaggio_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Attrezzaggio));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.Attrezzaggio));
         }
 
         private void ClasseDefaultNumerazioneCom_BrowserFilter(BrowserFilterArg arg)
@@ -1310,12 +1310,12 @@ namespace Pellarex.Anagrafiche
                 // The date check is grouped and AND-ed with Natura, so the ContoEconomico
                 // restriction applies in both branches.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND Natura";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, (object)null));
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.Economico));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, NaturaConto.Economico));
             }
             else
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.Economico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, NaturaConto.Economico));
         }
 
         /// <summary>
@@ -1324,7 +1324,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaliContabiliSplitPayment_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Int, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
         }
 
         /// <summary>
@@ -1332,13 +1332,13 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void ParametriPrepagati_ServizioPrepagato_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", (string)null, DataType.Int, Operator.Equal, (object)1));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, 1));
         }
 
         private void CausaleUtilizzoMaterialiPrelievo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Negativo));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Fornitore));
         }
 
         /// <summary>
@@ -1348,37 +1348,37 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected void CausaleCaricoVersamentoPF_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, 1));
         }
 
         protected void CausaleCaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)1));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, 0));
         }
 
         protected void CausaleScaricoMP_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)(-1)));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, -1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, 0));
         }
 
         protected void CausaleScaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)(-1)));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, -1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, 0));
         }
 
         protected void CausaleSfrido_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)1));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, 0));
         }
 
         /// <summary>
@@ -1386,12 +1386,12 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected void DepositoSfrido_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("GestisceUbicazioni", "GestisceUbicazioni", (string)null, DataType.Boolean, Operator.Equal, (object)false));
+            arg.Filters.Add(new DataParameter("GestisceUbicazioni", "GestisceUbicazioni", null, DataType.Boolean, Operator.Equal, false));
         }
 
         protected void CausaleAvanzamentoLavorazioneEsterna_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", (string)null, DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Esterna));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", null, DataType.Int, Operator.Equal, TipoFaseProduzione.Esterna));
         }
 
         private void DefaultContiAnalitici_BrowserFilter(BrowserFilterArg arg)
@@ -1402,8 +1402,8 @@ namespace Pellarex.Anagrafiche
             // or no end date. The parameter for a missing date is named FineValiditaNulla here and
             // must match the name in the pattern.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
-            arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, (object)null));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
         }
 
         /// <summary>
@@ -1412,13 +1412,13 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleTimesheet_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
         }
 
         private void CausaleNoteSpese_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
         }
 
         /// <summary>
@@ -1430,14 +1430,14 @@ namespace Pellarex.Anagrafiche
                 return;
             // The order property without VAT offers only properties whose unit value excludes VAT;
             // the VAT-inclusive one below offers only VAT-included ones.
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.NonIvato));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.NonIvato));
         }
 
         private void ProprietaOrdineIvato_BrowserFilter(BrowserFilterArg filters)
         {
             if (this.Entity == null)
                 return;
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.Ivato));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", null, DataType.Int, Operator.Equal, TipoValoreUnitario.Ivato));
         }
 
         /// <summary>
@@ -1445,7 +1445,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void Calendario_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoCalendario", "TipoCalendario", (string)null, DataType.Int, Operator.NotEqual, (object)TipoCalendarioProduzione.CalendarioRisorsa));
+            arg.Filters.Add(new DataParameter("TipoCalendario", "TipoCalendario", null, DataType.Int, Operator.NotEqual, TipoCalendarioProduzione.CalendarioRisorsa));
         }
 
         /// <summary>
@@ -1457,7 +1457,7 @@ namespace Pellarex.Anagrafiche
             string str = "AutorizzazioneDocumenti";
             if (!this.Entity.TemplateFound)
                 str = "Root";
-            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.String, Operator.Equal, (object)str));
+            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.String, Operator.Equal, str));
         }
 
         private void OnDataSlaveChanged_GestioneSplitPayment()

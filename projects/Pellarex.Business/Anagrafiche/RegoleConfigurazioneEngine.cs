@@ -202,19 +202,19 @@ namespace Pellarex.Anagrafiche
 
 		private void CancellaCategorieVariantiOpzioni(DataDB db)
 		{
-			DataParameter param1 = new DataParameter("Articolo", DataType.String, Entity.Articolo);
+			DataParameter param = new DataParameter("Articolo", DataType.String, Entity.Articolo);
 			string sql = @"DELETE FROM MAGRegoleConfigurazioneVarianti WHERE CodArt = @Articolo";
-			db.ExecuteCommand(sql, param1);
+			db.ExecuteCommand(sql, param);
 		}
 
 		private void CancellaVincoli(DataDB db)
 		{
-			DataParameter param1 = new DataParameter("Articolo", DataType.String, Entity.Articolo);
+			DataParameter paramVincoli = new DataParameter("Articolo", DataType.String, Entity.Articolo);
 			DataParameter paramValori = new DataParameter("Articolo", DataType.String, Entity.Articolo);
 			string sqlValori = @"DELETE FROM MAGRegoleConfigurazioneValori WHERE CodArt = @Articolo";
 			db.ExecuteCommand(sqlValori, paramValori);
 			string sql = @"DELETE FROM MAGRegoleConfigurazioneVincoli WHERE CodArt = @Articolo";
-			db.ExecuteCommand(sql, param1);
+			db.ExecuteCommand(sql, paramVincoli);
 		}
 
 		#endregion

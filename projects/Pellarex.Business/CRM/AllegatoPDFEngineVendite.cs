@@ -13,7 +13,7 @@ namespace Pellarex.CRM
         {
             // Throws InvalidCastException unless the engine derives from ReportEngineBase and its
             // read returns a FincatoContrattoEntity.
-            return (FincatoContrattoEntity)(object)((Pellarex.EstroAF.Engines.ReportEngineBase)engineReport).ExecuteRead(new Pellarex.EstroAF.GenericParamEntity());
+            return (FincatoContrattoEntity)((Pellarex.EstroAF.Engines.ReportEngineBase)engineReport).ExecuteRead(new Pellarex.EstroAF.GenericParamEntity());
         }
     }
 }

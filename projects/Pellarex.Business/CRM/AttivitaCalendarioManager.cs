@@ -79,8 +79,7 @@ namespace Pellarex.CRM
         {
             if (action == "Generate")
             {
-                MessageList valMessages = null;
-                return valMessages;
+                return null;
             }
             return null;
         }

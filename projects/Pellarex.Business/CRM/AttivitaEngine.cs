@@ -65,7 +65,7 @@ namespace Pellarex.CRM
 			// rejects the insert when filters are on.
 			if (!string.IsNullOrWhiteSpace(Entity.Operatore))
 			{
-				Entity.ScheduleID = (int)op.ScheduleID;
+				Entity.ScheduleID = op.ScheduleID;
 				if (Entity.GiornataInteraDaCalendarioOperatore)
 				{
 					Entity.IdCalendarioOperatore = op.IdCalendario;
@@ -77,7 +77,7 @@ namespace Pellarex.CRM
 			}
 
 			// Lo usiamo come base per i controlli sui diritti di modifica/cancellazione in caso di filtri mirati all'operatore collegato all'utente di CRM
-			Entity.ScheduleIDUtenteLogin = (int)op.ScheduleID;
+			Entity.ScheduleIDUtenteLogin = op.ScheduleID;
 			// Defaults to allowing work on others' activities. This is restricted only when
 			// activity filters are on. In that case a user with no linked operator gets false.
 			Entity.AttivitaPerAltri = true;
@@ -169,7 +169,7 @@ namespace Pellarex.CRM
 			OperatoreCalendario op = AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true, true);
 
 			// Lo usiamo come base per i controlli sui diritti di modifica/cancellazione in caso di filtri mirati all'operatore collegato all'utente di CRM
-			Entity.ScheduleIDUtenteLogin = (int)op.ScheduleID;
+			Entity.ScheduleIDUtenteLogin = op.ScheduleID;
 			Entity.AttivitaPerAltri = true;
 
 			if (Entity.ScheduleIDUtenteLogin > 0)
@@ -211,7 +211,7 @@ namespace Pellarex.CRM
 			OperatoreCalendario op = AlbeTorCRM.GetOperatore(AlbeTor, UserContext.Current.User, true, true);
 
 			// Lo usiamo come base per i controlli sui diritti di modifica/cancellazione in caso di filtri mirati all'operatore collegato all'utente di CRM
-			Entity.ScheduleIDUtenteLogin = (int)op.ScheduleID;
+			Entity.ScheduleIDUtenteLogin = op.ScheduleID;
 
 			StatoAttivita stAtt = AlbeTorCRM.GetStatoAttivita(AlbeTor, Entity.IdStatoAttivita);
 
@@ -270,7 +270,7 @@ namespace Pellarex.CRM
 			Entity.Operatore = op.Operatore;
 			if (!string.IsNullOrWhiteSpace(Entity.Operatore))
 			{
-				Entity.ScheduleID = (int)op.ScheduleID;
+				Entity.ScheduleID = op.ScheduleID;
 			}
 			else
 			{
@@ -278,7 +278,7 @@ namespace Pellarex.CRM
 			}
 
 			// Lo usiamo come base per i controlli sui diritti di modifica/cancellazione in caso di filtri mirati all'operatore collegato all'utente di CRM
-			Entity.ScheduleIDUtenteLogin = (int)op.ScheduleID;
+			Entity.ScheduleIDUtenteLogin = op.ScheduleID;
 
 			Entity.AttivitaPerAltri = true;
 			if (Entity.ScheduleIDUtenteLogin > 0)
@@ -522,10 +522,10 @@ namespace Pellarex.CRM
 				sb.Append("<b>Note:</b><br/>");
 				// Splits on every line-ending style. Empty lines are kept, each becoming its own
 				// <br/>.
-				string[] s = Entity.Description.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
-				foreach (string s2 in s)
+				string[] righeNote = Entity.Description.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+				foreach (string rigaNote in righeNote)
 				{
-					sb.AppendFormat("{0}<br/>", WebUtility.HtmlEncode(s2));
+					sb.AppendFormat("{0}<br/>", WebUtility.HtmlEncode(rigaNote));
 				}
 			}
 			return sb.ToString();

@@ -110,7 +110,7 @@ namespace Pellarex.CRM
           this.Entity.LabelID = clientParam.LabelID;
         }
         this.mDaAnagrafica = true;
-        this.ClientParam = (object) null;
+        this.ClientParam = null;
       }
       else
         this.mDaAnagrafica = false;
@@ -407,11 +407,11 @@ namespace Pellarex.CRM
     {
       if (this.Entity.IdAnagrafica == 0)
         return;
-      arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, (object) this.Entity.IdAnagrafica));
-      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, (object) this.Entity.TipoAnagrafica));
+      arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, this.Entity.IdAnagrafica));
+      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, this.Entity.TipoAnagrafica));
     }
 
-    private void Operatore_BrowserFilter(BrowserFilterArg arg) => arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.Equal, (object) true));
+    private void Operatore_BrowserFilter(BrowserFilterArg arg) => arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.Equal, true));
 
     /// <summary>
     /// Agents are offered only if their end of validity is on or after the application date, or is
@@ -422,8 +422,8 @@ namespace Pellarex.CRM
       if (!this.Entity.AbilitaGestioneDateValidita)
         return;
       arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, (object) UserContext.Current.DataApplicazione));
-      arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, (object) null));
+      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+      arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
     }
 
     /// <summary>
@@ -438,12 +438,12 @@ namespace Pellarex.CRM
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND TipoAnagrafica";
         else
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.GreatEqual, (object) this.Entity.StartDate));
-        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.Equal, (object) null));
+        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.GreatEqual, this.Entity.StartDate));
+        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.Equal, null));
       }
       if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
         return;
-      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, (object) this.Entity.TipoAnagrafica));
+      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, this.Entity.TipoAnagrafica));
     }
 
     /// <summary>
@@ -462,9 +462,9 @@ namespace Pellarex.CRM
     /// </summary>
     private void ImpostaDurataAppuntamento()
     {
-      DateTime dateTime1 = UtilityGestionale.AssegnaOrario(this.Entity.StartDate.Date, this.Entity.StartHour);
-      DateTime dateTime2 = UtilityGestionale.AssegnaOrario(this.Entity.EndDate.Date, this.Entity.EndHour);
-      this.mSecondiDurataAppuntamento = dateTime2.Subtract(dateTime1).TotalSeconds;
+      DateTime inizio = UtilityGestionale.AssegnaOrario(this.Entity.StartDate.Date, this.Entity.StartHour);
+      DateTime fine = UtilityGestionale.AssegnaOrario(this.Entity.EndDate.Date, this.Entity.EndHour);
+      this.mSecondiDurataAppuntamento = fine.Subtract(inizio).TotalSeconds;
     }
 
     /// <summary>

@@ -120,8 +120,7 @@ public class AttivitaTicketManager : UIManagerBase
 
     protected override bool OnAllowAction(string action)
     {
-        bool allow = base.OnAllowAction(action);
-        return allow;
+        return base.OnAllowAction(action);
     }
 
     protected override void OnAction(string action)

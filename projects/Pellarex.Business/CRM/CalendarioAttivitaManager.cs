@@ -111,8 +111,7 @@ namespace Pellarex.CRM
 
 		protected override MessageList OnBeforeAction(string action)
 		{
-			MessageList messageList = new MessageList();
-			return messageList;
+			return new MessageList();
 		}
 
 		protected override void OnAction(string action)

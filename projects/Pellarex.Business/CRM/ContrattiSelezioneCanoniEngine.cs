@@ -32,9 +32,7 @@ namespace Pellarex.CRM
 
         protected override ResultEntity Action(string actionName)
         {
-            ResultEntity res = new ResultEntity();
-
-            return res;
+            return new ResultEntity();
         }
         #endregion
     }

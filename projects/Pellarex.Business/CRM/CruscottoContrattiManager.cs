@@ -112,19 +112,19 @@ namespace Pellarex.CRM
                 case "CruscottoCliente":
                     // The customer dashboard always opens with the Cliente type and uses this
                     // screen's expiry range as its date range.
-                    ParametriAperturaCruscottoAttivitaOpportunita param1 = new ParametriAperturaCruscottoAttivitaOpportunita();
-                    param1.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Cliente;
-                    param1.IdAnagrafica = Entity.IdAnagrafica;
-                    param1.DataInizio = Entity.DataScadenzaDa;
-                    param1.DataFine = Entity.DataScadenzaA;
-                    ClientCommand.ShowDataView("CruscottoCliente", null, param1, null);
+                    ParametriAperturaCruscottoAttivitaOpportunita parametriCruscottoCliente = new ParametriAperturaCruscottoAttivitaOpportunita();
+                    parametriCruscottoCliente.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Cliente;
+                    parametriCruscottoCliente.IdAnagrafica = Entity.IdAnagrafica;
+                    parametriCruscottoCliente.DataInizio = Entity.DataScadenzaDa;
+                    parametriCruscottoCliente.DataFine = Entity.DataScadenzaA;
+                    ClientCommand.ShowDataView("CruscottoCliente", null, parametriCruscottoCliente, null);
                     break;
                 case "CruscottoGestioneAssistenza":
-                    ParametriAperturaCruscottoGestioneAssistenza param2 = new ParametriAperturaCruscottoGestioneAssistenza();
-                    param2.IdAnagrafica = Entity.IdAnagrafica;
-                    param2.DataInizio = Entity.DataScadenzaDa;
-                    param2.DataFine = Entity.DataScadenzaA;
-                    ClientCommand.ShowDataView("CruscottoGestioneAssistenza", null, param2, null);
+                    ParametriAperturaCruscottoGestioneAssistenza parametriCruscottoAssistenza = new ParametriAperturaCruscottoGestioneAssistenza();
+                    parametriCruscottoAssistenza.IdAnagrafica = Entity.IdAnagrafica;
+                    parametriCruscottoAssistenza.DataInizio = Entity.DataScadenzaDa;
+                    parametriCruscottoAssistenza.DataFine = Entity.DataScadenzaA;
+                    ClientCommand.ShowDataView("CruscottoGestioneAssistenza", null, parametriCruscottoAssistenza, null);
                     break;
             }
         }

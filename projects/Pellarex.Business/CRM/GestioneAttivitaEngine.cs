@@ -142,11 +142,11 @@ namespace Pellarex.CRM
                 {
                     // CheckRigheSelezionate always returns a list, which is empty when at least
                     // one row is selected.
-                    MessageList messageList1=null; 
-                        messageList1=CheckRigheSelezionate();
-                    if (messageList1 != null)
+                    MessageList messaggiSelezione=null; 
+                        messaggiSelezione=CheckRigheSelezionate();
+                    if (messaggiSelezione != null)
                     {
-                        messageList.Add(messageList1);
+                        messageList.Add(messaggiSelezione);
                     }
                 }
                 break;

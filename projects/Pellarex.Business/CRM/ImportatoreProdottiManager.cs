@@ -102,8 +102,7 @@ private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)
 
 protected override bool OnAllowAction(string action)
 {
-    bool res = base.OnAllowAction(action);
-    return res;
+    return base.OnAllowAction(action);
 }
 
 protected override void OnAction(string action)

@@ -109,14 +109,12 @@ namespace Pellarex.CRM
 		/// </summary>
 		protected override ResultEntity ToFirstState()
 		{            
-			ResultEntity result = new ResultEntity();
-			return result;
+			return new ResultEntity();
 		}
 
 		protected override ResultEntity ToLastState()
 		{
-			ResultEntity result = new ResultEntity();
-			return result;
+			return new ResultEntity();
 		}
 
 		/// <summary>
@@ -147,8 +145,7 @@ namespace Pellarex.CRM
 		}
 		protected override ResultEntity ToPreviousState()
 		{            
-			ResultEntity result = new ResultEntity();
-			return result;
+			return new ResultEntity();
 		}
 
 		/// <summary>

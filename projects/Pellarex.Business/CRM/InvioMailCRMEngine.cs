@@ -301,9 +301,7 @@ namespace Pellarex.CRM
 
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-
-            return result;
+            return new ResultEntity();
         }
 
 

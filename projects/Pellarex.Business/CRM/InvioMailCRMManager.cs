@@ -2604,8 +2604,7 @@ namespace Pellarex.CRM
         /// <returns></returns>
         private string SelezioneAllegato()
         {
-            string percorso = "";
-            return percorso;
+            return "";
         }
 
         /// <summary>

@@ -127,8 +127,7 @@ namespace Pellarex.CRM
         /// <returns></returns>
         protected override ResultEntity ToFirstState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
         /// <summary>
         /// Passa allo stato finale del wizard
@@ -136,8 +135,7 @@ namespace Pellarex.CRM
         /// <returns></returns>
         protected override ResultEntity ToLastState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
         /// <summary>
         /// Passa allo stato successivo del wizard
@@ -179,8 +177,7 @@ namespace Pellarex.CRM
         /// <returns></returns>
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         #region Private Methods

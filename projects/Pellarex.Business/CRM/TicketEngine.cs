@@ -578,8 +578,7 @@ namespace Pellarex.CRM
 
       // An empty table makes the query return 0, so the first id is 1. A highest id of 57 gives
       // 58.
-      int nResult = db.ExecuteScalar<int>(query, (DataParameters)null) + 1;
-      return nResult;
+      return db.ExecuteScalar<int>(query, (DataParameters)null) + 1;
     }
     #endregion
   }

@@ -53,10 +53,10 @@ namespace Pellarex.DistintaBase
             }
             else
             {
-                var info1 = AlbeTorDistintaBase.GetRevisioneDistintaBase(this.AlbeTor, Entity.EsplosioneDistintaBaseParamEntity.ProdottoFinito, Entity.EsplosioneDistintaBaseParamEntity.IdRevisione);
-                if (info1.IsValid)
+                var infoRevisione = AlbeTorDistintaBase.GetRevisioneDistintaBase(this.AlbeTor, Entity.EsplosioneDistintaBaseParamEntity.ProdottoFinito, Entity.EsplosioneDistintaBaseParamEntity.IdRevisione);
+                if (infoRevisione.IsValid)
                 {
-                    this.Entity.TipoValorizzazioneProdottoFinito = info1.TipoValorizzazioneProdottoFinito;
+                    this.Entity.TipoValorizzazioneProdottoFinito = infoRevisione.TipoValorizzazioneProdottoFinito;
                 }
             }
 

@@ -121,122 +121,122 @@ namespace Pellarex.DistintaBase
 		{
 			// The first character is dropped on the assumption that it is the leading "=".
 			string text = formula.Substring(1);
-			string text2 = FormulaParser.ConvertDecimalItaInDecimalEng(text).ToLower();
+			string parseFormula = FormulaParser.ConvertDecimalItaInDecimalEng(text).ToLower();
 			// A null code leaves its tag untouched in the formula.
 			if (codVariante1 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{V01}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante1).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{V01}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante1).ToLower());
 			}
 			if (codVariante2 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{V02}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante2).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{V02}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante2).ToLower());
 			}
 			if (codVariante3 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{V03}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante3).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{V03}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante3).ToLower());
 			}
 			if (codVariante4 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{V04}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante4).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{V04}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante4).ToLower());
 			}
 			if (codVariante5 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{V05}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante5).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{V05}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codVariante5).ToLower());
 			}
 			if (codOpzione1 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O01}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione1).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O01}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione1).ToLower());
 			}
 			if (codOpzione2 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O02}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione2).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O02}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione2).ToLower());
 			}
 			if (codOpzione3 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O03}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione3).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O03}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione3).ToLower());
 			}
 			if (codOpzione4 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O04}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione4).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O04}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione4).ToLower());
 			}
 			if (codOpzione5 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O05}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione5).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O05}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione5).ToLower());
 			}
 			if (codOpzione6 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O06}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione6).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O06}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione6).ToLower());
 			}
 			if (codOpzione7 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O07}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione7).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O07}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione7).ToLower());
 			}
 			if (codOpzione8 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O08}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione8).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O08}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione8).ToLower());
 			}
 			if (codOpzione9 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O09}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione9).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O09}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione9).ToLower());
 			}
 			if (codOpzione10 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O10}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione10).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O10}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione10).ToLower());
 			}
 			if (codOpzione11 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O11}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione11).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O11}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione11).ToLower());
 			}
 			if (codOpzione12 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O12}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione12).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O12}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione12).ToLower());
 			}
 			if (codOpzione13 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O13}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione13).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O13}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione13).ToLower());
 			}
 			if (codOpzione14 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O14}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione14).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O14}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione14).ToLower());
 			}
 			if (codOpzione15 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O15}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione15).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O15}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione15).ToLower());
 			}
 			if (codOpzione16 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O16}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione16).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O16}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione16).ToLower());
 			}
 			if (codOpzione17 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O17}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione17).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O17}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione17).ToLower());
 			}
 			if (codOpzione18 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O18}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione18).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O18}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione18).ToLower());
 			}
 			if (codOpzione19 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O19}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione19).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O19}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione19).ToLower());
 			}
 			if (codOpzione20 != null)
 			{
-				FormulaParser.ParseStringVarianteOpzione(ref text2, "{O20}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione20).ToLower());
+				FormulaParser.ParseStringVarianteOpzione(ref parseFormula, "{O20}".ToLower(), FormulaParser.ConvertDecimalItaInDecimalEng(codOpzione20).ToLower());
 			}
 			// F8 with the invariant culture always writes a point and eight decimals, whatever the
 			// server culture. For example 2.5 becomes 2.50000000.
-			text2 = text2.Replace("{QtaPadre}".ToLower(), qtaPadre.ToString("F8", CultureInfo.InvariantCulture));
-			text2 = text2.Replace("{Qta}".ToLower(), qtaLegame.ToString("F8", CultureInfo.InvariantCulture));
+			parseFormula = parseFormula.Replace("{QtaPadre}".ToLower(), qtaPadre.ToString("F8", CultureInfo.InvariantCulture));
+			parseFormula = parseFormula.Replace("{Qta}".ToLower(), qtaLegame.ToString("F8", CultureInfo.InvariantCulture));
 			// Quoted text codes become the decimal ASCII codes of their characters, run together
 			// with no separator, so text can be compared as a number. For example 'ab' becomes
 			// 9798.
-			text2 = FormulaParser.ConvertStringToNumer(text2);
+			parseFormula = FormulaParser.ConvertStringToNumer(parseFormula);
 			// The words or/and are mapped to the || and && operators that mXparser expects.
-			text2 = text2.Replace("OR", "||");
-			text2 = text2.Replace("AND", "&&");
-			text2 = text2.Replace("or", "||");
-			text2 = text2.Replace("and", "&&");
-			return text2;
+			parseFormula = parseFormula.Replace("OR", "||");
+			parseFormula = parseFormula.Replace("AND", "&&");
+			parseFormula = parseFormula.Replace("or", "||");
+			parseFormula = parseFormula.Replace("and", "&&");
+			return parseFormula;
 		}
 
 		private static bool CheckTagNotManaged(string parseFormula, ref List<string> errorTag)
@@ -254,9 +254,9 @@ namespace Pellarex.DistintaBase
 			}
 			// This pattern also matches the empty string at every position. Only matches that
 			// actually hold "!" are inspected.
-			foreach (object obj2 in Regex.Matches(parseFormula, "(!?)"))
+			foreach (object obj in Regex.Matches(parseFormula, "(!?)"))
 			{
-				Match match = (Match)obj2;
+				Match match = (Match)obj;
 				// A "!" is accepted only as part of "!=". One at the end of the formula is
 				// rejected.
 				if (match.Value.Contains("!") && (parseFormula.Length <= match.Index + 1 || parseFormula[match.Index + 1] != '='))

@@ -58,52 +58,52 @@ namespace Pellarex.DistintaBase
 
             // Figlio and Fitizio rows must use a quantity type of Specificata or Percentuale. Any
             // other value warns.
-            var worklist1 = righelegami.Where(a =>
+            var legamiSenzaTipoQuantita = righelegami.Where(a =>
                    (a.TipoFiglio is TipoRigaLegameDistintaBase.Figlio or TipoRigaLegameDistintaBase.DistintaGhost) &&
                    (a.TipoQuantita is not TipoQuantitaDistinta.Specificata and not TipoQuantitaDistinta.Percentuale))
                 .ToList<RigaLegameDistintaBase>();
-            if (worklist1.Count() > 0)
+            if (legamiSenzaTipoQuantita.Count() > 0)
             {
-                worklist1.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare un Tipo Quantità", -1, MessageType.Warning, a.Sequenza.ToString())); });
+                legamiSenzaTipoQuantita.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare un Tipo Quantità", -1, MessageType.Warning, a.Sequenza.ToString())); });
             }
 
             // Variante rows are checked on a zero Quantita rather than on the QuantitaCalcolo
             // formula.
-            var worklist2 = righelegami.Where(a =>
+            var legamiSenzaQuantita = righelegami.Where(a =>
                 ((a.TipoFiglio is TipoRigaLegameDistintaBase.Figlio or TipoRigaLegameDistintaBase.DistintaGhost) &&
                 (a.TipoQuantita == TipoQuantitaDistinta.Specificata && string.IsNullOrWhiteSpace(a.QuantitaCalcolo))) ||
                 (a.TipoFiglio == TipoRigaLegameDistintaBase.Variante && a.Quantita == decimal.Zero)).ToList<RigaLegameDistintaBase>();
-            if (worklist2.Count() > 0)
+            if (legamiSenzaQuantita.Count() > 0)
             {
-                worklist2.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Quantità", -1, MessageType.Warning, a.Sequenza.ToString())); });
+                legamiSenzaQuantita.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Quantità", -1, MessageType.Warning, a.Sequenza.ToString())); });
             }
 
             // A Percentuale row with both the percentage and the coefficient blank gets two
             // separate warnings, one from this check and one from the next.
-            var worklist3 = righelegami.Where(a =>
+            var legamiSenzaPercentuale = righelegami.Where(a =>
                 (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                 (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && string.IsNullOrWhiteSpace(a.QuantitaPercentualeCalcolo))).ToList<RigaLegameDistintaBase>();
-            if (worklist3.Count() > 0)
+            if (legamiSenzaPercentuale.Count() > 0)
             {
-                worklist3.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Quantità Percentuale", -1, MessageType.Warning, a.Sequenza.ToString())); });
+                legamiSenzaPercentuale.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Quantità Percentuale", -1, MessageType.Warning, a.Sequenza.ToString())); });
             }
 
-            var worklist4 = righelegami.Where(a =>
+            var legamiSenzaCoefficiente = righelegami.Where(a =>
                 (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                 (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && string.IsNullOrWhiteSpace(a.CoefficienteCalcolo))).ToList<RigaLegameDistintaBase>();
-            if (worklist4.Count() > 0)
+            if (legamiSenzaCoefficiente.Count() > 0)
             {
-                worklist4.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare un Coefficiente", -1, MessageType.Warning, a.Sequenza.ToString())); });
+                legamiSenzaCoefficiente.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare un Coefficiente", -1, MessageType.Warning, a.Sequenza.ToString())); });
             }
 
             // The source warehouse is required for Figlio and Fitizio rows whatever their quantity
             // type.
-            var worklist5 = righelegami.Where(a =>
+            var legamiSenzaDeposito = righelegami.Where(a =>
                 (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                 string.IsNullOrWhiteSpace(a.DepositoProvenienza)).ToList<RigaLegameDistintaBase>();
-            if (worklist5.Count() > 0)
+            if (legamiSenzaDeposito.Count() > 0)
             {
-                worklist5.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare il Deposito di Provenienza", -1, MessageType.Warning, a.Sequenza.ToString())); });
+                legamiSenzaDeposito.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare il Deposito di Provenienza", -1, MessageType.Warning, a.Sequenza.ToString())); });
             }
         }
 
@@ -113,11 +113,11 @@ namespace Pellarex.DistintaBase
 
             // Only added or modified phases of type Fase are checked, and other phase types are
             // ignored.
-            var worklist1 = Entity.GetRigheFasi<RigaFaseDistintaBaseNeutra>().Where(a => a.State is EntityState.Added or EntityState.Modified).ToList()
+            var fasiSenzaQuantita = Entity.GetRigheFasi<RigaFaseDistintaBaseNeutra>().Where(a => a.State is EntityState.Added or EntityState.Modified).ToList()
                 .Where(a => a.TipoFase is TipoFaseProduzione.Fase && string.IsNullOrWhiteSpace(a.QuantitaCalcolo)).ToList<RigaFaseDistintaBase>();
-            if (worklist1.Count() > 0)
+            if (fasiSenzaQuantita.Count() > 0)
             {
-                worklist1.ForEach(a => { messageList.Add(new MessageItem("Fasi - Sequenza: {0} - Impostare la Quantità", -1, MessageType.Warning, a.Sequenza.ToString())); });
+                fasiSenzaQuantita.ForEach(a => { messageList.Add(new MessageItem("Fasi - Sequenza: {0} - Impostare la Quantità", -1, MessageType.Warning, a.Sequenza.ToString())); });
             }
         }
 
@@ -133,7 +133,7 @@ namespace Pellarex.DistintaBase
             // When the entity comes from bill-of-materials maintenance, only added or modified
             // links are checked for provenance. Otherwise every link is checked, including
             // unchanged ones.
-            var worklist1 = (Entity.FromManutenzioneDistintaBase
+            var legamiSenzaProvenienza = (Entity.FromManutenzioneDistintaBase
                 ? Entity
                     .GetRigheLegami<RigaLegameDistintaBase>()
                     .Where(a => a.State is EntityState.Added or EntityState.Modified)
@@ -143,9 +143,9 @@ namespace Pellarex.DistintaBase
                 .Where(a =>
                     (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                     a.TipoProvenienza == TipoProvenienza.Nessuno).ToList<RigaLegameDistintaBase>();
-            if (worklist1.Count() > 0)
+            if (legamiSenzaProvenienza.Count() > 0)
             {
-                worklist1.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Non è stata impostata la Provenienza", -1, MessageType.Error, a.Sequenza.ToString())); });
+                legamiSenzaProvenienza.ForEach(a => { messageList.Add(new MessageItem("Legami - Sequenza: {0} - Non è stata impostata la Provenienza", -1, MessageType.Error, a.Sequenza.ToString())); });
             }
         }
 

@@ -92,8 +92,8 @@ namespace Pellarex.DistintaBase
                 if (legame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
                     legame.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito)
                 {
-                    var info1 = AlbeTorDistintaBase.GetRevisioneDistintaBase(this.AlbeTor, legame.CodiceFiglio, legame.IdRevisioneSemilavorato);
-                    if (legame.IdRevisioneSemilavorato == 0 || info1.IdDistinta == 0)
+                    var infoRevisione = AlbeTorDistintaBase.GetRevisioneDistintaBase(this.AlbeTor, legame.CodiceFiglio, legame.IdRevisioneSemilavorato);
+                    if (legame.IdRevisioneSemilavorato == 0 || infoRevisione.IdDistinta == 0)
                     {
                         legame.IdRevisioneSemilavorato = idRevSemilavorato;
                     }

@@ -17,7 +17,7 @@ namespace Pellarex.DistintaBase
 
     protected override Type GetGenericParameterType(string ediName)
     {
-      return (Type) null;
+      return null;
     }
 
     protected override EntityDataInfoBase CreateEDI(string entityName)
@@ -26,7 +26,7 @@ namespace Pellarex.DistintaBase
       // database, and that one is returned.
       this.mEntityInstance = new RigaLegameDistintaBaseResult();
       this.FillRigaLegameDistintaBaseResult();
-      return (EntityDataInfoBase) this.mEntityInstance;
+      return this.mEntityInstance;
     }
 
     protected virtual void FillRigaLegameDistintaBaseResult()
@@ -35,32 +35,32 @@ namespace Pellarex.DistintaBase
       StringBuilder queryString = new StringBuilder();
       DataParameters dataParameters = this.Parameters;
       // These parameters are cast directly, so each must be present with the matching type.
-      Enum.TipoRigaLegameDistintaBase tipoRigaLegameDistintaBase1 = (Enum.TipoRigaLegameDistintaBase) dataParameters["TipoFiglio"].Value;
-      bool flag = false;
-      int num1 = (int) dataParameters["IdDistintaSL"].Value;
-      string str1 = (string) dataParameters["Figlio"].Value;
-      // str1 keeps the code as received, for the IsCodiceDBNeutra comparison. str2 is the one that
-      // gets resolved.
-      string str2 = (string) dataParameters["Figlio"].Value;
-      int num2 = (int) dataParameters["IdRevisioneSL"].Value;
+      Enum.TipoRigaLegameDistintaBase tipoRigaLegameDistintaBase = (Enum.TipoRigaLegameDistintaBase) dataParameters["TipoFiglio"].Value;
+      bool isCodiceDBNeutra = false;
+      int idDistinta = (int) dataParameters["IdDistintaSL"].Value;
+      string figlioOld = (string) dataParameters["Figlio"].Value;
+      // figlioOld keeps the code as received, for the IsCodiceDBNeutra comparison. figlio is the
+      // one that gets resolved.
+      string figlio = (string) dataParameters["Figlio"].Value;
+      int idRevisione = (int) dataParameters["IdRevisioneSL"].Value;
       // Quantity ratio of 1 unless a bill header supplies one.
-      Decimal num3 = Decimal.One;
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Nessuno)
-        tipoRigaLegameDistintaBase1 = this.DeterminaTipoRiga(dataDb, dataParameters);
+      Decimal qtaRapportoDistinta = Decimal.One;
+      if (tipoRigaLegameDistintaBase == Enum.TipoRigaLegameDistintaBase.Nessuno)
+        tipoRigaLegameDistintaBase = this.DeterminaTipoRiga(dataDb, dataParameters);
       // Re-run the type check after resolution, since the base code may be a sub-assembly or
       // ghost.
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra)
+      if (tipoRigaLegameDistintaBase == Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra)
       {
-        str2 = this.DeterminaDistintaBaseNeutra(dataDb, str2, dataParameters);
-        tipoRigaLegameDistintaBase1 = this.DeterminaTipoRiga(dataDb, dataParameters);
+        figlio = this.DeterminaDistintaBaseNeutra(dataDb, figlio, dataParameters);
+        tipoRigaLegameDistintaBase = this.DeterminaTipoRiga(dataDb, dataParameters);
       }
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaBase || tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaGhost)
+      if (tipoRigaLegameDistintaBase == Enum.TipoRigaLegameDistintaBase.DistintaBase || tipoRigaLegameDistintaBase == Enum.TipoRigaLegameDistintaBase.DistintaGhost)
       {
         DataParameters pars = new DataParameters();
         DataTable dataTable;
         // A known bill id takes precedence over code and revision lookup. This query does not
         // select IsCodiceDBNeutra.
-        if (num1 != 0)
+        if (idDistinta != 0)
         {
           queryString.Clear();
           queryString.Append("SELECT TOP 1 AA.TipoArticoloProduzione AS TipoFiglio, ");
@@ -69,21 +69,21 @@ namespace Pellarex.DistintaBase
           queryString.Append("LEFT OUTER JOIN MAGAnagraficaArticoli AA ");
           queryString.Append("ON DT.CodDistinta = AA.CodArt ");
           queryString.Append("WHERE DT.IdDistinta = @IdDistinta ");
-          pars.Add(new DataParameter("IdDistinta", DataType.Int, (object) num1));
+          pars.Add(new DataParameter("IdDistinta", DataType.Int, idDistinta));
         }
         else
         {
-          str2 = this.DeterminaDistintaBaseNeutra(dataDb, str2, dataParameters);
+          figlio = this.DeterminaDistintaBaseNeutra(dataDb, figlio, dataParameters);
           // With no revision given, take the one stored on the product for the resolved code.
-          if (num2 == 0)
+          if (idRevisione == 0)
           {
-            Common.ProdottiArticoli prodottiArticoli = Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, str2);
+            Common.ProdottiArticoli prodottiArticoli = Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, figlio);
             if (prodottiArticoli != null)
-              num2 = prodottiArticoli.IdRevisione;
+              idRevisione = prodottiArticoli.IdRevisione;
           }
           // With no revision supplied or found on the product, TOP 1 with descending IdRevisione
           // picks the highest revision whose ghost flag matches the line type.
-          if (num2 == 0)
+          if (idRevisione == 0)
           {
             queryString.Append("SELECT TOP 1 AA.TipoArticoloProduzione AS TipoFiglio, ");
             // IsCodiceDBNeutra is true only when the bill has TipoDistinta 4 and is stored under
@@ -94,9 +94,9 @@ namespace Pellarex.DistintaBase
             queryString.Append("ON DT.CodDistinta = AA.CodArt ");
             queryString.Append("WHERE DT.CodDistinta = @Figlio AND DT.DistintaGhost = @DistintaGhost ");
             queryString.Append("ORDER BY DT.IdRevisione DESC ");
-            pars.Add(new DataParameter("Figlio", DataType.String, (object) str2));
-            pars.Add(new DataParameter("FiglioOLD", DataType.String, (object) str1));
-            pars.Add(new DataParameter("DistintaGhost", DataType.Boolean, tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaGhost));
+            pars.Add(new DataParameter("Figlio", DataType.String, figlio));
+            pars.Add(new DataParameter("FiglioOLD", DataType.String, figlioOld));
+            pars.Add(new DataParameter("DistintaGhost", DataType.Boolean, tipoRigaLegameDistintaBase == Enum.TipoRigaLegameDistintaBase.DistintaGhost));
           }
           else
           {
@@ -106,9 +106,9 @@ namespace Pellarex.DistintaBase
             queryString.Append("LEFT OUTER JOIN MAGAnagraficaArticoli AA ");
             queryString.Append("ON DT.CodDistinta = AA.CodArt ");
             queryString.Append("WHERE DT.CodDistinta = @Figlio AND DT.IdRevisione = @IdRevisione ");
-            pars.Add(new DataParameter("Figlio", DataType.String, (object) str2));
-            pars.Add(new DataParameter("FiglioOLD", DataType.String, (object) str1));
-            pars.Add(new DataParameter("IdRevisione", DataType.Int, (object) num2));
+            pars.Add(new DataParameter("Figlio", DataType.String, figlio));
+            pars.Add(new DataParameter("FiglioOLD", DataType.String, figlioOld));
+            pars.Add(new DataParameter("IdRevisione", DataType.Int, idRevisione));
           }
         }
         dataTable = new DataTable();
@@ -119,20 +119,20 @@ namespace Pellarex.DistintaBase
         {
           // The bill's ghost flag overrides the article's production type.
           if (DataTableHelper.GetField<bool>(dataTable.Rows[0], "DistintaGhost"))
-            tipoRigaLegameDistintaBase1 = Enum.TipoRigaLegameDistintaBase.DistintaGhost;
+            tipoRigaLegameDistintaBase = Enum.TipoRigaLegameDistintaBase.DistintaGhost;
           else
-            tipoRigaLegameDistintaBase1 = DataTableHelper.GetField<Enum.TipoRigaLegameDistintaBase>(dataTable.Rows[0], "TipoFiglio");
-          flag = DataTableHelper.GetField<bool>(dataTable.Rows[0], "IsCodiceDBNeutra");
-          num1 = DataTableHelper.GetField<int>(dataTable.Rows[0], "IdDistinta");
-          num2 = DataTableHelper.GetField<int>(dataTable.Rows[0], "IdRevisione");
-          num3 = DataTableHelper.GetField<Decimal>(dataTable.Rows[0], "QtaRapportoDistinta");
+            tipoRigaLegameDistintaBase = DataTableHelper.GetField<Enum.TipoRigaLegameDistintaBase>(dataTable.Rows[0], "TipoFiglio");
+          isCodiceDBNeutra = DataTableHelper.GetField<bool>(dataTable.Rows[0], "IsCodiceDBNeutra");
+          idDistinta = DataTableHelper.GetField<int>(dataTable.Rows[0], "IdDistinta");
+          idRevisione = DataTableHelper.GetField<int>(dataTable.Rows[0], "IdRevisione");
+          qtaRapportoDistinta = DataTableHelper.GetField<Decimal>(dataTable.Rows[0], "QtaRapportoDistinta");
         }
       }
       // A bill row with no matching article yields Non_Definito, so the type is worked out again
       // from the article itself.
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Nessuno)
-        tipoRigaLegameDistintaBase1 = this.DeterminaTipoRiga(dataDb, dataParameters);
-      switch (tipoRigaLegameDistintaBase1)
+      if (tipoRigaLegameDistintaBase == Enum.TipoRigaLegameDistintaBase.Nessuno)
+        tipoRigaLegameDistintaBase = this.DeterminaTipoRiga(dataDb, dataParameters);
+      switch (tipoRigaLegameDistintaBase)
       {
         case Enum.TipoRigaLegameDistintaBase.Nessuno:
         case Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra:
@@ -147,7 +147,7 @@ namespace Pellarex.DistintaBase
           queryString.Append("ON AA.CodArt = AP.CodArt ");
           queryString.Append("WHERE AA.CodArt = @Figlio");
           // Non_Definito and neutral lines are both reported with the neutral type.
-          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, (object) Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra));
+          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra));
           break;
         case Enum.TipoRigaLegameDistintaBase.DistintaGhost:
         case Enum.TipoRigaLegameDistintaBase.DistintaBase:
@@ -160,11 +160,11 @@ namespace Pellarex.DistintaBase
           queryString.Append("LEFT OUTER JOIN MAGArticoliProduzione AP ");
           queryString.Append("ON AA.CodArt = AP.CodArt ");
           queryString.Append("WHERE AA.CodArt = @Figlio");
-          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, (object) tipoRigaLegameDistintaBase1));
-          dataParameters.Add(new DataParameter("IsCodiceDBNeutra", DataType.Boolean, (object) flag));
-          dataParameters.Add(new DataParameter("IdDistinta", DataType.Int, (object) num1));
-          dataParameters.Add(new DataParameter("IdRevisione", DataType.Int, (object) num2));
-          dataParameters.Add(new DataParameter("QtaRapportoDistinta", DataType.Decimal, (object) num3));
+          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, tipoRigaLegameDistintaBase));
+          dataParameters.Add(new DataParameter("IsCodiceDBNeutra", DataType.Boolean, isCodiceDBNeutra));
+          dataParameters.Add(new DataParameter("IdDistinta", DataType.Int, idDistinta));
+          dataParameters.Add(new DataParameter("IdRevisione", DataType.Int, idRevisione));
+          dataParameters.Add(new DataParameter("QtaRapportoDistinta", DataType.Decimal, qtaRapportoDistinta));
           break;
         case Enum.TipoRigaLegameDistintaBase.ArticoloAccessorio:
           queryString.Clear();
@@ -172,7 +172,7 @@ namespace Pellarex.DistintaBase
           queryString.Append("AA.ImportoCosto As CostoUnit ");
           queryString.Append("FROM MAGAnagraficaArticoli AA ");
           queryString.Append("WHERE CodArt = @Figlio");
-          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, (object) tipoRigaLegameDistintaBase1));
+          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, tipoRigaLegameDistintaBase));
           break;
         case Enum.TipoRigaLegameDistintaBase.Distinta_Acquisto:
           queryString.Clear();
@@ -180,7 +180,7 @@ namespace Pellarex.DistintaBase
           queryString.Append("AA.CostoAcquisto As CostoUnit ");
           queryString.Append("FROM MAGAnagraficaArticoli AA ");
           queryString.Append("WHERE CodArt = @Figlio");
-          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, (object) tipoRigaLegameDistintaBase1));
+          dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, tipoRigaLegameDistintaBase));
           break;
       }
       // The result replaces the instance created in CreateEDI. The extra parameters are added to
@@ -194,14 +194,14 @@ namespace Pellarex.DistintaBase
       DataParameters parameters)
     {
       StringBuilder stringBuilder = new StringBuilder();
-      DataParameters parameters1 = new DataParameters();
+      DataParameters figlioParameters = new DataParameters();
       stringBuilder.Clear();
       stringBuilder.Append("Select CodArtBaseVariante ");
       stringBuilder.Append("FROM MAGArticoliDefinizioneVariante ");
       stringBuilder.Append("WHERE CodArt = @Figlio AND ISNULL(CodArtBaseVariante, '') <> '' ");
-      parameters1.Add(new DataParameter("Figlio", DataType.String, (object) figlio));
+      figlioParameters.Add(new DataParameter("Figlio", DataType.String, figlio));
       DataTable dataTable = new DataTable();
-      db.ExecuteRead(dataTable, stringBuilder.ToString(), parameters1);
+      db.ExecuteRead(dataTable, stringBuilder.ToString(), figlioParameters);
       // If several definitions exist, the first row returned is used.
       if (dataTable.Rows.Count > 0)
       {
@@ -219,7 +219,7 @@ namespace Pellarex.DistintaBase
           // and the final article query read the truncated code; a code resolved through its
           // variant base is only returned and leaves "Figlio" unchanged.
           parameters.Remove("Figlio");
-          parameters.Add(new DataParameter("Figlio", DataType.String, (object) figlio));
+          parameters.Add(new DataParameter("Figlio", DataType.String, figlio));
         }
       }
       return figlio;
@@ -242,8 +242,8 @@ namespace Pellarex.DistintaBase
       db.ExecuteRead(dataTable, stringBuilder.ToString(), parameters);
       if (dataTable.Rows.Count > 0)
       {
-        short field = DataTableHelper.GetField<short>(dataTable.Rows[0], "TipoArticolo");
-        switch (field)
+        short tipoArticolo = DataTableHelper.GetField<short>(dataTable.Rows[0], "TipoArticolo");
+        switch (tipoArticolo)
         {
           case 0:
             switch (DataTableHelper.GetField<short>(dataTable.Rows[0], "TipoArticoloProduzione"))

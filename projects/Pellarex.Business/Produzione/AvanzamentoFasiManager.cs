@@ -232,9 +232,9 @@ namespace Pellarex.Produzione
                         // to its previous value.
                         if (statoOrdineProduzioneResult.StatoOrdineProduzione == StatoChiusuraDocumento.Chiuso)
                         {
-                            MessageList messageList2 = new MessageList();
-                            messageList2.Add(new MessageItem("L'Ordine di produzione selezionato è Chiuso", -1, nameof(AvanzamentoFasiEntity.IdDocLink)));
-                            base.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList2);
+                            MessageList messaggiOrdineChiuso = new MessageList();
+                            messaggiOrdineChiuso.Add(new MessageItem("L'Ordine di produzione selezionato è Chiuso", -1, nameof(AvanzamentoFasiEntity.IdDocLink)));
+                            base.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messaggiOrdineChiuso);
                             this.Entity.IdDocLink = (int)e.OldValue;
                             break;
                         }

@@ -647,14 +647,14 @@ namespace Pellarex.Produzione
             #endregion
 
             #region Creazione TempTable esito negativo slave
-            var sql2 = new StringBuilder();
-            sql2.AppendFormat(@"SELECT CAST('' As Varchar(255)) AS RelationInfoErrori, CAST(0 As Integer) AS IdErrore, REPLICATE(100, '') AS Errore, CAST(0 As Integer) AS TipoErrore ");
-            sql2.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
+            var sqlSlave = new StringBuilder();
+            sqlSlave.AppendFormat(@"SELECT CAST('' As Varchar(255)) AS RelationInfoErrori, CAST(0 As Integer) AS IdErrore, REPLICATE(100, '') AS Errore, CAST(0 As Integer) AS TipoErrore ");
+            sqlSlave.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
             #endregion
 
             PropertyRelation joinIn = new PropertyRelation("RelationInfoErrori", "RelationInfoErrori", DataType.String);
             // Failure headers and their error rows are related through RelationInfoErrori.
-            return CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdini, RigaEsitoNegativoGenerazioneOrdini>("EsitoNegativo", sql.ToString(), null, sql2.ToString(), null, joinIn, false);
+            return CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdini, RigaEsitoNegativoGenerazioneOrdini>("EsitoNegativo", sql.ToString(), null, sqlSlave.ToString(), null, joinIn, false);
         }
 
         private void RiempiTabellaEsitoPositivo(TempTable esitoPositivo, OrdineProduzioneEntity ordineProduzioneEntity)
@@ -682,17 +682,17 @@ namespace Pellarex.Produzione
         private void RiempiTabelleEsitoNegativo(TempTable1N esitoNegativo, RigaDocumentoSelezioniMaster rigaProdottoFinito, MessageList messageList)
         {
             var sql = new StringBuilder();
-            var sql1 = new StringBuilder();
-            var sql2 = new StringBuilder();
-            var sql3 = new StringBuilder();
+            var colonne = new StringBuilder();
+            var valori = new StringBuilder();
+            var sqlRighe = new StringBuilder();
             var db = DataDBFactory.DBCreate();
             // The key joins the header to its error rows. Example: NumeroDistinta 12, Livello 1,
             // Sequenza 3 gives "12-1-3".
             var relationInfo = rigaProdottoFinito.NumeroDistinta + "-" + rigaProdottoFinito.Livello + "-" + rigaProdottoFinito.Sequenza;
 
-            sql1.Append("RelationInfoErrori, CodArt, QtaDaProdurre, Descrizione");
-            sql2.Append("@RelationInfoErrori, @CodArt, @QtaDaProdurre, @Descrizione ");
-            sql.AppendFormat(@"INSERT INTO {0} ({1}) VALUES ({2})", esitoNegativo.Master.TableName, sql1, sql2);
+            colonne.Append("RelationInfoErrori, CodArt, QtaDaProdurre, Descrizione");
+            valori.Append("@RelationInfoErrori, @CodArt, @QtaDaProdurre, @Descrizione ");
+            sql.AppendFormat(@"INSERT INTO {0} ({1}) VALUES ({2})", esitoNegativo.Master.TableName, colonne, valori);
 
             var dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@RelationInfoErrori", DataType.String, relationInfo));
@@ -703,7 +703,7 @@ namespace Pellarex.Produzione
             db.ExecuteCommand(sql.ToString(), dataParameters);
 
 
-            sql3.AppendFormat("INSERT INTO {0} (RelationInfoErrori, IdErrore, Errore, TipoErrore) VALUES (@RelationInfoErrori, @IdErrore, @Errore, @TipoErrore)", esitoNegativo.Slave.TableName);
+            sqlRighe.AppendFormat("INSERT INTO {0} (RelationInfoErrori, IdErrore, Errore, TipoErrore) VALUES (@RelationInfoErrori, @IdErrore, @Errore, @TipoErrore)", esitoNegativo.Slave.TableName);
 
             var counter = 0;
             foreach (MessageItem messageItem in messageList)
@@ -717,7 +717,7 @@ namespace Pellarex.Produzione
                 // The message type is stored as its numeric value.
                 dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(messageItem.Type)));
 
-                db.ExecuteCommand(sql3.ToString(), dataParameters);
+                db.ExecuteCommand(sqlRighe.ToString(), dataParameters);
             }
         }
 

@@ -213,8 +213,9 @@ namespace Pellarex.Produzione
                 }
             }
             base.PrepareUpdate();
-            // riga1 is the header link row used as the template for a zero-quantity detail.
-            RigaLegamiDocumentoOrdineProduzione riga1 = Entity.PreparaRigaLegameTesta();
+            // rigaLegameTesta is the header link row used as the template for a zero-quantity
+            // detail.
+            RigaLegamiDocumentoOrdineProduzione rigaLegameTesta = Entity.PreparaRigaLegameTesta();
             //se non ho righe di dettaglio movimentazioni le aggiungo sempre con la qta a zero
             if (Entity.DettagliMovimentazioneTesta.Count() == 0)
             {
@@ -229,17 +230,17 @@ namespace Pellarex.Produzione
                         case Segno.Positivo:
                             if (Entity.LottiCaricoAutomatico || Entity.MatricoleCaricoAutomatico || !Entity.Impostazioni.DettagliMovimentazioneObbligatori)
                             {
-                                Entity.AggiungiDettagliTesta(riga1);
+                                Entity.AggiungiDettagliTesta(rigaLegameTesta);
                             }
                             break;
                         case Segno.Nessuno:
-                            Entity.AggiungiDettagliTesta(riga1);
+                            Entity.AggiungiDettagliTesta(rigaLegameTesta);
                             break;
                     }
                 }
                 else
                 {
-                    Entity.AggiungiDettagliTesta(riga1);
+                    Entity.AggiungiDettagliTesta(rigaLegameTesta);
                 }
             }
             else
@@ -1429,17 +1430,17 @@ namespace Pellarex.Produzione
                     strSqlQty.Append("WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga AND NrDettaglio = @NrDettaglio AND NrDettaglioMov = @NrDettaglioMov AND NrDettaglioEvasione = @NrDettaglioEvasione ");
 
 
-                    foreach (RigaDettaglioEvasioneCommon riga1 in Entity.DettaglioEvasioneTesta)
+                    foreach (RigaDettaglioEvasioneCommon dettaglioEvasioneTesta in Entity.DettaglioEvasioneTesta)
                     {
                         DataParameters strSqlParameters = new DataParameters();
-                        strSqlParameters.Add(new DataParameter("@IdDoc", DataType.Int, riga1.IdDocumentoCollegato));
-                        strSqlParameters.Add(new DataParameter("@IdRiga", DataType.Int, riga1.IdRigaDocumentoCollegato));
-                        strSqlParameters.Add(new DataParameter("@NrDettaglio", DataType.Int, riga1.NrDettaglioDocumentoCollegato));
-                        strSqlParameters.Add(new DataParameter("@NrDettaglioMov", DataType.Int, riga1.NrDettaglioMovimentazioneDocumentoCollegato));
-                        strSqlParameters.Add(new DataParameter("@NrDettaglioEvasione", DataType.Int, riga1.NrDettaglioEvasioneDocumentoCollegato));
+                        strSqlParameters.Add(new DataParameter("@IdDoc", DataType.Int, dettaglioEvasioneTesta.IdDocumentoCollegato));
+                        strSqlParameters.Add(new DataParameter("@IdRiga", DataType.Int, dettaglioEvasioneTesta.IdRigaDocumentoCollegato));
+                        strSqlParameters.Add(new DataParameter("@NrDettaglio", DataType.Int, dettaglioEvasioneTesta.NrDettaglioDocumentoCollegato));
+                        strSqlParameters.Add(new DataParameter("@NrDettaglioMov", DataType.Int, dettaglioEvasioneTesta.NrDettaglioMovimentazioneDocumentoCollegato));
+                        strSqlParameters.Add(new DataParameter("@NrDettaglioEvasione", DataType.Int, dettaglioEvasioneTesta.NrDettaglioEvasioneDocumentoCollegato));
 
-                        strSqlParameters.Add(new DataParameter("@QtaProdotta", DataType.Double, riga1.QtaDettaglio));
-                        strSqlParameters.Add(new DataParameter("@QtaProdottaBase", DataType.Double, riga1.QtaDettaglioBase));
+                        strSqlParameters.Add(new DataParameter("@QtaProdotta", DataType.Double, dettaglioEvasioneTesta.QtaDettaglio));
+                        strSqlParameters.Add(new DataParameter("@QtaProdottaBase", DataType.Double, dettaglioEvasioneTesta.QtaDettaglioBase));
                         db.ExecuteCommand(strSqlQty.ToString(), strSqlParameters);
                     }
                 }
@@ -2041,8 +2042,7 @@ namespace Pellarex.Produzione
         private NumerazioneDocumento SetProssimoNumero(DataDB db)
         {
             NumerazioneDocumentoDataLayer dataLayer = this.CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
-            NumerazioneDocumento numerazione = dataLayer.SetProssimoNumero(db, this.Entity);
-            return numerazione;
+            return dataLayer.SetProssimoNumero(db, this.Entity);
         }
 
         /// <summary>Metodo per la propagazione della commessa dalla testa del documento

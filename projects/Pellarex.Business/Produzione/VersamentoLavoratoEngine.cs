@@ -204,9 +204,7 @@ namespace Pellarex.Produzione
         /// </summary>
         protected override ResultEntity ToPreviousState()
         {
-            var resultEntity = new ResultEntity();
-
-            return resultEntity;
+            return new ResultEntity();
         }
 
         /// <summary>

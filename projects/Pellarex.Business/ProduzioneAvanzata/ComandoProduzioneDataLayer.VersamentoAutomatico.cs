@@ -149,19 +149,17 @@ namespace Pellarex.ProduzioneAvanzata
         /// </summary>
         protected decimal GetMaxQtaPFProducibilePerFasiLavorate(ComandoProduzioneEntity comandoProduzioneEntity)
         {
-            var texto = new StringBuilder();
-            var dataParemeters = new DataParameters();
             var dataDB = DataDBFactory.DBCreate();
 
             var result = 0M;
 
-            dataParemeters = new DataParameters();
-            dataParemeters.Add(new DataParameter("IdDoc", DataType.Int, comandoProduzioneEntity.IdDocOrdineProduzione));
-            dataParemeters.Add(new DataParameter("IdRiga", DataType.Int, comandoProduzioneEntity.IdRigaFase));
-            dataParemeters.Add(new DataParameter("TipoRiga", DataType.Decimal, TipoFaseProduzione.Ultima));
-            dataParemeters.Add(new DataParameter("QtaLavorata", DataType.Decimal, comandoProduzioneEntity.QtaLavorata));
+            var dataParameters = new DataParameters();
+            dataParameters.Add(new DataParameter("IdDoc", DataType.Int, comandoProduzioneEntity.IdDocOrdineProduzione));
+            dataParameters.Add(new DataParameter("IdRiga", DataType.Int, comandoProduzioneEntity.IdRigaFase));
+            dataParameters.Add(new DataParameter("TipoRiga", DataType.Decimal, TipoFaseProduzione.Ultima));
+            dataParameters.Add(new DataParameter("QtaLavorata", DataType.Decimal, comandoProduzioneEntity.QtaLavorata));
 
-            texto = new StringBuilder();
+            var texto = new StringBuilder();
             
             // Each phase adds the command's QtaLavorata only to the phase the command belongs to
             // (@IdRiga). The worked total is divided by the phase quantity per finished product,
@@ -177,11 +175,11 @@ namespace Pellarex.ProduzioneAvanzata
             // Phases of type Ultima are excluded, so the last phase never limits the result.
             texto.Append("WHERE F.IdDoc = @IdDoc AND F.TipoRiga <> @TipoRiga ");
             
-            result = dataDB.ExecuteScalar<decimal>(texto.ToString(), dataParemeters);
+            result = dataDB.ExecuteScalar<decimal>(texto.ToString(), dataParameters);
             
             // It goes into the same collection so the second query still sees @IdDoc alongside the
             // computed value.
-            dataParemeters.Add(new DataParameter("MaxQtaPFProducibilePerFasiLavorate", DataType.Decimal, result));
+            dataParameters.Add(new DataParameter("MaxQtaPFProducibilePerFasiLavorate", DataType.Decimal, result));
 
             // When TipoFabbPrd is 2 and the lot is positive, the first result is rounded down to a
             // whole number of standard lots: 37 with a lot of 10 gives 30, and anything below one
@@ -197,7 +195,7 @@ namespace Pellarex.ProduzioneAvanzata
             
             texto.Append("WHERE T.IdDoc = @IdDoc ");
             
-            result = dataDB.ExecuteScalar<decimal>(texto.ToString(), dataParemeters);
+            result = dataDB.ExecuteScalar<decimal>(texto.ToString(), dataParameters);
 
             return result;
         }

@@ -285,7 +285,7 @@ namespace Pellarex.ProduzioneAvanzata
                             // Internal phases since the last external one are converted from
                             // seconds to working days and pushed forward before this external
                             // phase starts.
-                            ApplicaLeadTime(ref dataDataConsegnaFase, (decimal)HinGGxCalendario(tempoLavorazioniPrecedenti), Enum.TipologiaDeterminazioneTempi.ARitroso);
+                            ApplicaLeadTime(ref dataDataConsegnaFase, (decimal)SecondiInGiorniCalendario(tempoLavorazioniPrecedenti), Enum.TipologiaDeterminazioneTempi.ARitroso);
                             DateTime dataDataConsegna;
                             // If all three lead-time criteria are NonTenerne, the external phase
                             // takes no time and is delivered on its start date.
@@ -371,7 +371,7 @@ namespace Pellarex.ProduzioneAvanzata
             RiempiListaProposte();
         }
 
-        private int HinGGxCalendario(int tempoLavorazioniNonEsternePrecedenti)
+        private int SecondiInGiorniCalendario(int tempoLavorazioniNonEsternePrecedenti)
         {
             // The daily capacity is in hours, and 0 falls back to 24. For example, 30000 s is 8.33
             // h; at 8 h a day that is 1.04, which rounds up to 2 days.

@@ -162,9 +162,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             Entity.GetDataParameters(actionName);
 
-            ResultEntity resultEntity = new ResultEntity();
-
-            return resultEntity;
+            return new ResultEntity();
         }
 
 

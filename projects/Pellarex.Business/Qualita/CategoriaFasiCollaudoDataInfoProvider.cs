@@ -23,9 +23,7 @@ namespace Pellarex.Qualita
 			// Reads the single category whose code matches the CodCategoriaFasiCollaudo parameter,
 			// which the caller must supply under that exact name.
 			string sql = "SELECT * FROM QLTCategoriaFasiCollaudo WHERE CodCategoriaFasiCollaudo = @CodCategoriaFasiCollaudo";
-			CategoriaFasiCollaudo result = db.ExecuteRead<CategoriaFasiCollaudo>(sql, Parameters);
-
-			return result;
+			return db.ExecuteRead<CategoriaFasiCollaudo>(sql, Parameters);
 		}
 	}
 }

@@ -27,9 +27,7 @@ namespace Pellarex.Qualita
 			// callers must supply under that name. Every column of the row is read.
 			string query = @"SELECT *  
                                 FROM QLTClasseQualFornitori WHERE CodClasse = @CodClasseQualificazioneFornitore";
-			var result = db.ExecuteRead<ClasseQualificazioneFornitore>(query, this.Parameters);
-
-			return result;
+			return db.ExecuteRead<ClasseQualificazioneFornitore>(query, this.Parameters);
 		}
 	}
 }

@@ -23,9 +23,7 @@ namespace Pellarex.Qualita
 			// The column is CodClasse but the parameter is named CriterioQualificazione, so
 			// callers must pass it under that name. Only the listed columns are loaded.
 			string query = @"select CodClasse,Descrizione,PuntiIndicePrezzo,PuntiIndicePuntualita,PuntiIndiceQualita,QuestionariAnagrafici,CodCatFornitore from QLTCriteriQualFornitori where CodClasse = @CriterioQualificazione";
-            var result = db.ExecuteRead<CriterioQualificazioneFornitore>(query, this.Parameters);
-
-            return result;
+            return db.ExecuteRead<CriterioQualificazioneFornitore>(query, this.Parameters);
 		}
 	}
 }

@@ -23,9 +23,7 @@ namespace Pellarex.Qualita
 			// The column is CodLivello but the parameter is CodLivelloIspezione, so callers pass
 			// the level code under that name.
 			string sql = "SELECT * FROM QLTLivelloIspezione WHERE CodLivello = @CodLivelloIspezione";
-			LivelloIspezione result = db.ExecuteRead<LivelloIspezione>(sql, Parameters);
-
-			return result;
+			return db.ExecuteRead<LivelloIspezione>(sql, Parameters);
 		}
 	}
 }

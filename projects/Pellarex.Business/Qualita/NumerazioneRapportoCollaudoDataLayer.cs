@@ -48,8 +48,7 @@ namespace Pellarex.Qualita
             strutturaDocumento.CodiceNumerazione = rapportoCollaudoEntity.CodClasse;
             // true sends the request to the stored procedure, which returns the number assigned
             // for this save.
-            var numerazioneDocumento = this.CalcolaProssimoNumero(db, strutturaDocumento, true);
-            return numerazioneDocumento;
+            return this.CalcolaProssimoNumero(db, strutturaDocumento, true);
         }
 
         /// ------------------------------------------------------------------------------------

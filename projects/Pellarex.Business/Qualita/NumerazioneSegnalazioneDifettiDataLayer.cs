@@ -58,8 +58,7 @@ namespace Pellarex.Qualita
             // Passing false makes this a preview: the number is read from the class row and
             // nothing is written. Two previews in a row return the same number, and the number
             // reserved later can be higher if another save runs in between.
-            NumerazioneDocumento numerazioneDocumento = CalcolaProssimoNumero(db, strutturaDocumento, false);
-            return numerazioneDocumento;
+            return CalcolaProssimoNumero(db, strutturaDocumento, false);
         }
 
         /// ------------------------------------------------------------------------------------
@@ -81,8 +80,7 @@ namespace Pellarex.Qualita
             strutturaDocumento.CodiceNumerazione = segnalazioneDifettiNonConformitaEntity.CodClasse;
             // Passing true takes the number from the stored procedure instead of from the row read
             // here. Call it only from the save that stores the report.
-            var numerazioneDocumento = this.CalcolaProssimoNumero(db, strutturaDocumento, true);
-            return numerazioneDocumento;
+            return this.CalcolaProssimoNumero(db, strutturaDocumento, true);
         }
 
         /// ------------------------------------------------------------------------------------

@@ -256,10 +256,7 @@ namespace Pellarex.Qualita
 	                            INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)TipologiaDocumento.MovimentoDiMagazzino}
                                 WHERE a.IdDoc = @IdDoc AND a.TipoDocumento = {(short)TipologiaDocumento.RapportoCollaudo}";
 
-            List<RecordNavigazioneDocumenti> listaMovimentiMagazzino = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
-
-
-            return listaMovimentiMagazzino;
+            return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
         }
 
         /// <summary>
@@ -279,8 +276,7 @@ namespace Pellarex.Qualita
                             WHERE t.IdRapporto = @IdDoc ";
 
             DataDB db = DataDBFactory.DBCreate();
-            List<RecordNavigazioneDocumenti> primaRiga = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
-            return primaRiga;
+            return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
         }
     }
 }

@@ -25,9 +25,7 @@ namespace Pellarex.Qualita
 			// A defect report is found by the pair of report id and report row id. Both parameters
 			// must be supplied for the lookup.
 			string query = @"SELECT * FROM QLTSegnalazioneDifettiNonConformita WHERE IdRapportoLink = @IdRapportoLink AND IdRigaRapportoLink = @IdRigaRapportoLink";
-			var result = db.ExecuteRead<SegnalazioneDifettiNonConformita>(query, this.Parameters);
-
-			return result;
+			return db.ExecuteRead<SegnalazioneDifettiNonConformita>(query, this.Parameters);
 		}
 	}
 }

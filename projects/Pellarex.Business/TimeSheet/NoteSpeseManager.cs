@@ -133,9 +133,7 @@ namespace Pellarex.TimeSheet
 
         protected override MessageList OnBeforeAction(string action)
         {
-            MessageList messageList = new MessageList();
-
-            return messageList;
+            return new MessageList();
         }
 
         protected override void OnDataChanged(EstroAF.DataChangedEventArgs e)

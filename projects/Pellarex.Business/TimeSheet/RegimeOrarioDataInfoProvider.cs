@@ -25,9 +25,7 @@ namespace Pellarex.TimeSheet
         {
             var query = "SELECT * FROM TSHRegimeOrario WHERE CodRegimeOrario = @CodRegimeOrario";
 
-            var ret = DataDBFactory.DBCreate().ExecuteRead<RegimeOrario>(query, Parameters);
-
-            return ret;
+            return DataDBFactory.DBCreate().ExecuteRead<RegimeOrario>(query, Parameters);
         }
 
         protected override EntityDataInfoBase[] CreateEDIArray(string entityName)

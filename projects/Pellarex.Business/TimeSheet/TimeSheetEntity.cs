@@ -614,8 +614,7 @@ namespace Pellarex.TimeSheet
         public RigaTimeSheet AggiornaRigheTimeSheetTotali(RigaRiepilogoOre rigaRiepilogoOre, string proprieta)
         {
             DateTime dataProp = GetDataFromProprieta(proprieta);
-            RigaTimeSheet riga = AggiornaRigaTimeSheet(rigaRiepilogoOre, dataProp);
-            return riga;
+            return AggiornaRigaTimeSheet(rigaRiepilogoOre, dataProp);
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Pellarex.TimeSheet
          DataDB db = DataDBFactory.DBCreate();
          DataTable dt = new DataTable();
 
-         //step 3a: cerca link sul documento corrente
+         //cerca link sul documento corrente
          parameters.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
          string select = "SELECT Distinct IdTrasferta, TipoDocumento=72 FROM TSHTimeSheetRigheOre WHERE IdTimeSheet = @IdDoc and IdTrasferta <> 0";
 
@@ -136,7 +136,7 @@ namespace Pellarex.TimeSheet
       {
          DataParameters parameters = new DataParameters();
 
-         //step n: la precedenza passa dal documento all'evasione
+         //la precedenza passa dal documento all'evasione
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //NORD
          //[t] e [r] hanno parte della query in comune                         
@@ -164,7 +164,7 @@ namespace Pellarex.TimeSheet
       {
          DataParameters parameters = new DataParameters();
 
-         //step n: la precedenza passa dal documento all'evasione
+         //la precedenza passa dal documento all'evasione
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //[t] e [r] hanno parte della query in comune             
          parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));

@@ -44,9 +44,7 @@ namespace Pellarex.TimeSheet
                         left join ANASottoCentriCosto on ANASottoCentriCosto.CodSottoCdc = t.CodSottoCdc
                         WHERE IdTrasferta = @IdTrasferta");
 
-            var ret = DataDBFactory.DBCreate().ExecuteRead< Trasferta>(sb.ToString(),Parameters);
-
-            return ret;
+            return DataDBFactory.DBCreate().ExecuteRead< Trasferta>(sb.ToString(),Parameters);
         }
     }
 }

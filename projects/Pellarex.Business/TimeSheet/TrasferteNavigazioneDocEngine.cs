@@ -71,7 +71,7 @@ namespace Pellarex.TimeSheet
          DataDB db = DataDBFactory.DBCreate();
          DataTable dt = new DataTable();
 
-         //step 3a: cerca link sul documento corrente
+         //cerca link sul documento corrente
          parameters.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
 
          List<RecordNavigazioneDocumenti> documentiPrecedenti = new List<RecordNavigazioneDocumenti>();            
@@ -134,7 +134,7 @@ namespace Pellarex.TimeSheet
       {
          DataParameters parameters = new DataParameters();
 
-         //step n: la precedenza passa dal documento all'evasione
+         //la precedenza passa dal documento all'evasione
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //NORD
          //[t] e [r] hanno parte della query in comune                         
@@ -162,7 +162,7 @@ namespace Pellarex.TimeSheet
       {
          DataParameters parameters = new DataParameters();
 
-         //step n: la precedenza passa dal documento all'evasione
+         //la precedenza passa dal documento all'evasione
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //[t] e [r] hanno parte della query in comune             
          parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
