@@ -58,9 +58,9 @@ namespace Pellarex.Magazzino
             else
             {
                 String exMessage = "Password non valida.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(exMessage, TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(exMessage, TextItemStyle.Normal), UserMessageButton.OK, (risposta) =>
                 {
-                }, (result2) =>
+                }, (eccezione) =>
                 {
                 });
             }

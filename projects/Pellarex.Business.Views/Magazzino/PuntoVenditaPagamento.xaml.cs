@@ -259,11 +259,11 @@ namespace Pellarex.Magazzino
                 else
                 {
                     ClientCommand.ShowUserMessageAsync(new TextItem("Il codice lotteria deve essere di 8 caratteri."),
-                        Pellarex.EstroAF.UserMessageButton.OK, (result1) =>
+                        Pellarex.EstroAF.UserMessageButton.OK, (risposta) =>
                                 {
                                     return;
                                 },
-                                (result2) =>
+                                (eccezione) =>
                                 {
                                     return;
                                 }
@@ -273,11 +273,11 @@ namespace Pellarex.Magazzino
             else
             {
                 ClientCommand.ShowUserMessageAsync(new TextItem("Sono state impostate più di due tipologie di pagamento."),
-                    Pellarex.EstroAF.UserMessageButton.OK, (result1) =>
+                    Pellarex.EstroAF.UserMessageButton.OK, (risposta) =>
                             {
                                 return;
                             },
-                            (result2) =>
+                            (eccezione) =>
                             {
                                 return;
                             }

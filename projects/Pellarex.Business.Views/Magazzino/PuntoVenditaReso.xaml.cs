@@ -123,7 +123,7 @@ namespace Pellarex.Magazzino
             }
             else if (sberrore.Length == 0 && sbWarnLog.Length != 0)
             {
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(sbWarnLog.ToString() + "\nVuoi preseguire?", TextItemStyle.Normal), UserMessageButton.YesNo, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(sbWarnLog.ToString() + "\nVuoi preseguire?", TextItemStyle.Normal), UserMessageButton.YesNo, (risposta) =>
                 {
                     ResultEntity result = new ResultEntity();
 
@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
 
                     this.Output = result;
                     this.Close();
-                }, (result2) =>
+                }, (eccezione) =>
                 {
                 });
             }
@@ -144,9 +144,9 @@ namespace Pellarex.Magazzino
                     sberrore.AppendLine(sbWarnLog.ToString());
                 }
 
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextItemStyle.Normal), UserMessageButton.OK, (risposta) =>
                 {
-                }, (result2) =>
+                }, (eccezione) =>
                 {
                 });
             }
@@ -177,10 +177,10 @@ namespace Pellarex.Magazzino
 
                 sberrore.AppendLine("Progressivo dello scontrino di reso non corretto.");
 
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(sberrore.ToString(), TextItemStyle.Normal), UserMessageButton.OK, (risposta) =>
                 {
 
-                }, (result2) =>
+                }, (eccezione) =>
                 {
 
                 });

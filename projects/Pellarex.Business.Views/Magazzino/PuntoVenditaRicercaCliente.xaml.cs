@@ -53,9 +53,9 @@ namespace Pellarex.Magazzino
             else
             {
                 const string message = "Non è stato selezionato nessun Cliente.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(message, -1), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(message, -1), UserMessageButton.OK, (risposta) =>
                 {
-                }, (result2) =>
+                }, (eccezione) =>
                 {
                 });
             }

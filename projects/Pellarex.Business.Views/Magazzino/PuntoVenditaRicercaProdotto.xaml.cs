@@ -68,9 +68,9 @@ namespace Pellarex.Magazzino
             else
             {
                 const string message = "Non è stato selezionato nessun Prodotto.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(message, -1), UserMessageButton.OK, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(message, -1), UserMessageButton.OK, (risposta) =>
                 {
-                }, (result2) =>
+                }, (eccezione) =>
                 {
                 });
             }

@@ -140,9 +140,9 @@ namespace Pellarex.Magazzino
                     {
                         messaggeBox = messaggeBox + m.Text + Environment.NewLine;
                     }
-                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
+                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextItemStyle.Normal), UserMessageButton.OK, (risposta) =>
                     {
-                    }, (result2) =>
+                    }, (eccezione) =>
                     {
                     });
                 }
@@ -279,9 +279,9 @@ namespace Pellarex.Magazzino
                         {
                             messaggeBox = messaggeBox + m.Text + Environment.NewLine;
                         }
-                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextItemStyle.Normal), UserMessageButton.OK, (result1) =>
+                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggeBox, TextItemStyle.Normal), UserMessageButton.OK, (risposta) =>
                         {
-                        }, (result2) =>
+                        }, (eccezione) =>
                         {
                         });
                     }

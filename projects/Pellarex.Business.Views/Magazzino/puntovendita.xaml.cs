@@ -70,9 +70,9 @@ namespace Pellarex.Magazzino
             if (Entity.Operatori.Count == 1 && Entity.Operatori[0] == "Cassa Chiusa")
             {
                 String messaggio = "Attenzione, è necessario configurare almeno un operatore cassa";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggio), UserMessageButton.OK, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggio), UserMessageButton.OK, risposta =>
                 {
-                }, result2 =>
+                }, eccezione =>
                 {
                 });
 
@@ -129,9 +129,9 @@ namespace Pellarex.Magazzino
         {
             if (!isConnected)
             {
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioConnessione), UserMessageButton.OK, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioConnessione), UserMessageButton.OK, risposta =>
                 {
-                }, result2 =>
+                }, eccezione =>
                 {
                 });
                 this.Entity.MessaggioCassa = "Cassa Non Connessa";
@@ -217,9 +217,9 @@ namespace Pellarex.Magazzino
             else if (this.Entity.RigheScontrino.Where(a => a.Reso).Count() > 0)
             {
                 string message = "Non è possibile inserire uno scontrino con righe di reso e righe di vendita.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, risposta =>
                 {                    
-                }, result2 =>
+                }, eccezione =>
                 {
                 });
                 return;
@@ -298,9 +298,9 @@ namespace Pellarex.Magazzino
                         msg += item.Text + Environment.NewLine;
                     }
 
-                    this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                    this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                     {
-                    }, result2 =>
+                    }, eccezione =>
                     {
                     });
                 }
@@ -327,9 +327,9 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, res1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                             {
-                                            }, res2 =>
+                                            }, eccezione =>
                                             {
                                             });
                                         }
@@ -568,9 +568,9 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                             {
-                                            }, result2 =>
+                                            }, eccezione =>
                                             {
                                             });
                                         }
@@ -634,9 +634,9 @@ namespace Pellarex.Magazzino
                                                     msg += item.Text + Environment.NewLine;
                                                 }
 
-                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                 {
-                                                }, result2 =>
+                                                }, eccezione =>
                                                 {
                                                 });
                                             }
@@ -681,9 +681,9 @@ namespace Pellarex.Magazzino
                                                                         messaggi += item.Text + Environment.NewLine;
                                                                     }
 
-                                                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggi), UserMessageButton.OK, result1 =>
+                                                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggi), UserMessageButton.OK, risposta =>
                                                                     {
-                                                                    }, result2 =>
+                                                                    }, eccezione =>
                                                                     {
                                                                     });
                                                                 }
@@ -720,9 +720,9 @@ namespace Pellarex.Magazzino
                                                     string erroreStampa = string.Empty;
                                                     if (!this.mGestioneCassa.StampaScontrino(righeDaStamapare, Entity.TipoPagamento, Entity.ContanteVersato, abbuono, numeroArticoli, Entity.ScontrinoDiCortesia, Entity.Cassa, string.Empty, string.Empty, DBHelper.NullDateValue, dataParameters, out erroreStampa))
                                                     {
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.OK, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.OK, risposta =>
                                                     {
-                                                    }, result2 =>
+                                                    }, eccezione =>
                                                     {
                                                     });
                                                     }
@@ -788,9 +788,9 @@ namespace Pellarex.Magazzino
                                                     msg += item.Text + Environment.NewLine;
                                                 }
 
-                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                 {
-                                                }, result2 =>
+                                                }, eccezione =>
                                                 {
                                                 });
                                             }
@@ -801,9 +801,9 @@ namespace Pellarex.Magazzino
                                                     string erroreStampa = string.Empty;
                                                     if (!this.mGestioneCassa.StampaScontrino(righeDaStamapare, Entity.TipoPagamento, Entity.ContanteVersato, abbuono, numeroArticoli, Entity.ScontrinoDiCortesia, Entity.Cassa, resultEntity.Data["ProgressivoScontrino"].ToString(), resultEntity.Data["MatricolaRegistratore"] == null ? String.Empty : resultEntity.Data["MatricolaRegistratore"].ToString(), (DateTime)resultEntity.Data["DataScontrino"], null, out erroreStampa))
                                                     {
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.OK, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.OK, risposta =>
                                                     {
-                                                    }, result2 =>
+                                                    }, eccezione =>
                                                     {
                                                     });
                                                     }
@@ -856,9 +856,9 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                             {
-                                            }, result2 =>
+                                            }, eccezione =>
                                             {
                                             });
                                             Entity.IdAnagrafica = 0;
@@ -909,9 +909,9 @@ namespace Pellarex.Magazzino
                                 {
 
                                     string messMerce = "Non è possibile modificare una riga sconto merce collegata ad una promozione.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messMerce), UserMessageButton.OK, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messMerce), UserMessageButton.OK, risposta =>
                                     {
-                                    }, result2 =>
+                                    }, eccezione =>
                                     {
                                     });
                                     ewh.Set();
@@ -920,9 +920,9 @@ namespace Pellarex.Magazzino
                                 else if (!Entity.PermettiModificaPrezzoSconto && this.RigaSelezionata().TipoRiga != Enum.TipoRigaDocumento.Nota)
                                 {
                                     string mess = "Operatore non abilitato alla modifica della riga.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, risposta =>
                                     {
-                                    }, result2 =>
+                                    }, eccezione =>
                                     {
                                     });
                                     ewh.Set();
@@ -948,9 +948,9 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                         {
-                                                        }, result2 =>
+                                                        }, eccezione =>
                                                         {
                                                         });
                                                     }
@@ -1006,9 +1006,9 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                         {
-                                                        }, result2 =>
+                                                        }, eccezione =>
                                                         {
                                                         });
                                                     }
@@ -1051,9 +1051,9 @@ namespace Pellarex.Magazzino
                             else
                             {
                                 string message = "Selezionare la riga da modificare.";
-                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
+                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, risposta =>
                                 {
-                                }, result2 =>
+                                }, eccezione =>
                                 {
                                 });
                                 ewh.Set();
@@ -1079,9 +1079,9 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                             {
-                                            }, result2 =>
+                                            }, eccezione =>
                                             {
                                             });
                                             Entity.IdAnagrafica = 0;
@@ -1144,9 +1144,9 @@ namespace Pellarex.Magazzino
                                         string erroreAnnullamento = string.Empty;
                                         if (!this.mGestioneCassa.AnnullaScontrino(out erroreAnnullamento))
                                         {
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreAnnullamento), UserMessageButton.OK, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreAnnullamento), UserMessageButton.OK, risposta =>
                                         {
-                                        }, result2 =>
+                                        }, eccezione =>
                                         {
                                         });
                                         }
@@ -1164,9 +1164,9 @@ namespace Pellarex.Magazzino
                                 string errore = string.Empty;
                                 if (!this.mGestioneCassa.ApriCassetto(out errore))
                                 {
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errore), UserMessageButton.OK, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errore), UserMessageButton.OK, risposta =>
                                     {
-                                    }, result2 =>
+                                    }, eccezione =>
                                     {
                                     });
                                 }
@@ -1195,9 +1195,9 @@ namespace Pellarex.Magazzino
                                                     msg += item.Text + Environment.NewLine;
                                                 }
 
-                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                 {
-                                                }, result2 =>
+                                                }, eccezione =>
                                                 {
                                                 });
                                             }
@@ -1247,9 +1247,9 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                         {
-                                                        }, result2 =>
+                                                        }, eccezione =>
                                                         {
                                                         });
                                                     }
@@ -1272,9 +1272,9 @@ namespace Pellarex.Magazzino
                                     else
                                     {
                                         string mess = "Non è possibile imposatare i dettagli con una quantità maggiore di 1.";
-                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
+                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, risposta =>
                                         {
-                                        }, result2 =>
+                                        }, eccezione =>
                                         {
                                         });
                                         ewh.Set();
@@ -1284,9 +1284,9 @@ namespace Pellarex.Magazzino
                                 else
                                 {
                                     string mess = "Riga non gestita a dettagli manuali.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, risposta =>
                                     {
-                                    }, result2 =>
+                                    }, eccezione =>
                                     {
                                     });
                                     ewh.Set();
@@ -1296,9 +1296,9 @@ namespace Pellarex.Magazzino
                             else
                             {
                                 string message = "Selezionare la riga da modificare.";
-                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
+                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, risposta =>
                                 {
-                                }, result2 =>
+                                }, eccezione =>
                                 {
                                 });
                                 ewh.Set();
@@ -1331,9 +1331,9 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, risposta =>
                                                         {
-                                                        }, result2 =>
+                                                        }, eccezione =>
                                                         {
                                                         });
                                                     }
@@ -1380,9 +1380,9 @@ namespace Pellarex.Magazzino
                                 else
                                 {
                                     string mess = "Non è possibile modificare l'unità di misura di una riga di nota.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, risposta =>
                                     {
-                                    }, result2 =>
+                                    }, eccezione =>
                                     {
                                     });
                                     ewh.Set();
@@ -1392,9 +1392,9 @@ namespace Pellarex.Magazzino
                             else
                             {
                                 string message = "Selezionare la riga da modificare.";
-                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
+                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, risposta =>
                                 {
-                                }, result2 =>
+                                }, eccezione =>
                                 {
                                 });
                                 ewh.Set();
@@ -1595,14 +1595,14 @@ namespace Pellarex.Magazzino
             {
                 e.Cancel = true;
                 string message = "Sei sicuro abbandonare la registrazione ?";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.YesNo, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.YesNo, risposta =>
                 {
-                    if (result1 == UserMessageResult.Yes)
+                    if (risposta == UserMessageResult.Yes)
                     {
                         this.mCheckOnClosing = false;
                         this.Dispatcher.SafeInvoke(() => base.Close(), mCTS.Token);
                     }
-                }, result2 =>
+                }, eccezione =>
                 {
                 });
             }
@@ -1613,9 +1613,9 @@ namespace Pellarex.Magazzino
                     string messaggioChiusura = string.Empty;
                     if (!this.mGestioneCassa.Close(out messaggioChiusura))
                     {
-                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioChiusura), UserMessageButton.OK, result1 =>
+                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioChiusura), UserMessageButton.OK, risposta =>
                         {
-                        }, result2 =>
+                        }, eccezione =>
                         {
                         });
                     }

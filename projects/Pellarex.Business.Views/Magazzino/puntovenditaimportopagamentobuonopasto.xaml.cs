@@ -208,8 +208,8 @@ namespace Pellarex.Magazzino
                     catch (Exception)
                     {
                         ClientCommand.ShowUserMessageAsync("Dat", UserMessageButton.OK,
-                                result1 => 
-                                { }, result2 => 
+                                risposta => 
+                                { }, eccezione => 
                                 { });
                     }
                     

@@ -71,7 +71,7 @@ namespace Pellarex.Magazzino
                                     {
                                         errors += item.Text + Environment.NewLine;
                                     }
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errors, -1), UserMessageButton.OK, result1 => { }, result2 => { });
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errors, -1), UserMessageButton.OK, risposta => { }, eccezione => { });
                                     return;
                                 }
                                 // The caller gets the id and name read from the entity after the

@@ -287,7 +287,7 @@ namespace Pellarex.Magazzino
                 }
                 // The message is shown asynchronously, so false is returned without waiting for
                 // the user.
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(aritmeticaUserMessage, -1), UserMessageButton.OK, result1 => { }, result2 => { });
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(aritmeticaUserMessage, -1), UserMessageButton.OK, risposta => { }, eccezione => { });
                 return false;
             }
 

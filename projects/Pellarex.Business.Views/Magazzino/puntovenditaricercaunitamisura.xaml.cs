@@ -54,8 +54,8 @@ namespace Pellarex.Magazzino
                 string message = "Non è stata selezionata nessuna Unità di Misura.";
 
                 ClientCommand.ShowUserMessageAsync(message, UserMessageButton.OK,
-                                result1 =>
-                                { }, result2 =>
+                                risposta =>
+                                { }, eccezione =>
                                 { });
 
                 return;

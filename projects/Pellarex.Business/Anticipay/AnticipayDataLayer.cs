@@ -60,8 +60,7 @@ namespace Pellarex.Anticipay
 			// message.
 			if (string.IsNullOrEmpty(paramAzienda.TokenDH))
 			{
-				var res = GetTokenAutorizzazione(paramAzienda);
-				return res;
+				return GetTokenAutorizzazione(paramAzienda);
 			}
 
 			return String.Empty;

@@ -36,8 +36,7 @@ namespace Pellarex.Common
         /// </summary>
         protected override EntityDataInfoBase[] CreateEDIArray(string entityName)
         {
-            var uRifs = DataDBFactory.DBCreate().ExecuteRead<List<AnagraficaRiferimento>>("SELECT * FROM STDAnagRiferimenti WHERE IdAnagrafica = @IdAnagrafica", this.Parameters).ToArray();
-            return uRifs;
+            return DataDBFactory.DBCreate().ExecuteRead<List<AnagraficaRiferimento>>("SELECT * FROM STDAnagRiferimenti WHERE IdAnagrafica = @IdAnagrafica", this.Parameters).ToArray();
         }
     }
 }

@@ -237,28 +237,28 @@ namespace Pellarex.Common
             }
 
             var result = new System.Text.StringBuilder("");
-            string string2 = RagioneSociale2;
-            if (!string.IsNullOrWhiteSpace(string2))
+            string ragioneSociale2 = RagioneSociale2;
+            if (!string.IsNullOrWhiteSpace(ragioneSociale2))
             {
-                result.Append(string2);
+                result.Append(ragioneSociale2);
                 result.Append("\n");
             }
-            string miaStringa = PartitaIva;
-            string stringa2 = CodiceFiscale;
+            string partitaIva = PartitaIva;
+            string codiceFiscale = CodiceFiscale;
             // Only one tax identifier is printed: PartitaIva wins when both are filled, and
             // CodiceFiscale appears only when PartitaIva is null or whitespace.
-            if (!string.IsNullOrWhiteSpace(miaStringa))
+            if (!string.IsNullOrWhiteSpace(partitaIva))
             {
                 result.Append(new TextItem("PI", -1).Text);
                 result.Append(" ");
-                result.Append(miaStringa);
+                result.Append(partitaIva);
                 result.Append(" ");
             }
-            else if (!string.IsNullOrWhiteSpace(stringa2))
+            else if (!string.IsNullOrWhiteSpace(codiceFiscale))
             {
                 result.Append(new TextItem("CF", -1).Text);
                 result.Append(" ");
-                result.Append(stringa2);
+                result.Append(codiceFiscale);
                 result.Append(" ");
             }
             // The code line is always written, even when IdAnagrafica is 0. The label text already
@@ -266,50 +266,50 @@ namespace Pellarex.Common
             result.Append(new TextItem("Cod ", -1).Text);
             result.Append(IdAnagrafica.ToString());
             result.Append("\n");
-            string test = Indirizzo;
-            string test2 = Cap;
-            string stringa5 = Citta;
-            string test3 = Provincia;
-            if (!string.IsNullOrWhiteSpace(test))
+            string indirizzo = Indirizzo;
+            string cap = Cap;
+            string citta = Citta;
+            string provincia = Provincia;
+            if (!string.IsNullOrWhiteSpace(indirizzo))
             {
 
                 // The address is cut to 20 characters, e.g. "Via Giuseppe Garibaldi 10" (25)
                 // prints as "Via Giuseppe Garibal". Cap and Provincia are printed in full.
-                if (test.Length > 20)
+                if (indirizzo.Length > 20)
                 {
-                    result.Append(test.Substring(0, 20));
+                    result.Append(indirizzo.Substring(0, 20));
                 }
                 else
                 {
-                    result.Append(test);
+                    result.Append(indirizzo);
                 }
 
                 result.Append(" ");
             }
-            if (!string.IsNullOrWhiteSpace(test2))
+            if (!string.IsNullOrWhiteSpace(cap))
             {
-                result.Append(test2);
+                result.Append(cap);
                 result.Append(" ");
             }
-            if (!string.IsNullOrWhiteSpace(stringa5))
+            if (!string.IsNullOrWhiteSpace(citta))
             {
 
                 // The city is cut to 15 characters, e.g. "Reggio nell'Emilia" (18) prints as
                 // "Reggio nell'Emi".
-                if (stringa5.Length > 15)
+                if (citta.Length > 15)
                 {
-                    result.Append(stringa5.Substring(0, 15));
+                    result.Append(citta.Substring(0, 15));
                 }
                 else
                 {
-                    result.Append(stringa5);
+                    result.Append(citta);
                 }
 
                 result.Append(" ");
             }
-            if (!string.IsNullOrWhiteSpace(test3))
+            if (!string.IsNullOrWhiteSpace(provincia))
             {
-                result.Append(test3);
+                result.Append(provincia);
                 result.Append(" ");
             }
             // Every printed part is followed by a space, so a non-empty summary ends with a

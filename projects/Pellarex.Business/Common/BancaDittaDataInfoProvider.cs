@@ -106,8 +106,7 @@ namespace Pellarex.Common
 
             sb.Append("WHERE CodicePaeseIBAN = @CodicePaeseIBAN AND CheckDigitIBAN = @CheckDigitIBAN AND CodiceCIN = @CodiceCIN AND Abi = @Abi AND Cab = @Cab AND NumeroCc = @NumeroCc");
 
-            var uBanche = DataDBFactory.DBCreate().ExecuteRead<List<BancaDitta>>(sb.ToString(), this.Parameters).ToArray();
-            return uBanche;
+            return DataDBFactory.DBCreate().ExecuteRead<List<BancaDitta>>(sb.ToString(), this.Parameters).ToArray();
         }
     }
 }

@@ -20,8 +20,7 @@ namespace Pellarex.Common
 
 		protected override EntityDataInfoBase[] CreateEDIArray(string entityName)
 		{
-            var campi = DataDBFactory.DBCreate().ExecuteRead<List<CampoImportazioneLeads>>("SELECT TipoFamiglia, Codice, Descrizione FROM STDCampiSchemiImportazioneFile WHERE TipoFamiglia = @TipoFamiglia", this.Parameters).ToArray();
-			return campi;
+			return DataDBFactory.DBCreate().ExecuteRead<List<CampoImportazioneLeads>>("SELECT TipoFamiglia, Codice, Descrizione FROM STDCampiSchemiImportazioneFile WHERE TipoFamiglia = @TipoFamiglia", this.Parameters).ToArray();
 		}
 	}
 }

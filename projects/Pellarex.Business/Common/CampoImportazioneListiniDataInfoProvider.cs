@@ -22,8 +22,7 @@ namespace Pellarex.Common
 		{
             // The family is fixed at 0 in the query and no parameters are passed, so
             // this.Parameters is ignored.
-            var campi = DataDBFactory.DBCreate().ExecuteRead<List<CampoImportazioneListini>>("SELECT TipoFamiglia, Codice, Descrizione FROM STDCampiSchemiImportazioneFile WHERE TipoFamiglia = 0").ToArray();
-			return campi;
+			return DataDBFactory.DBCreate().ExecuteRead<List<CampoImportazioneListini>>("SELECT TipoFamiglia, Codice, Descrizione FROM STDCampiSchemiImportazioneFile WHERE TipoFamiglia = 0").ToArray();
 		}
 	}
 }

@@ -22,8 +22,7 @@ namespace Pellarex.Common
 		{
             // The family is fixed in the query and no parameters are passed, so the result never
             // depends on this.Parameters.
-            var campi = DataDBFactory.DBCreate().ExecuteRead<List<CampoImportazioneRiclassificazioneBilancio>>("SELECT TipoFamiglia, Codice, Descrizione FROM STDCampiSchemiImportazioneFile WHERE TipoFamiglia = 17").ToArray();
-			return campi;
+			return DataDBFactory.DBCreate().ExecuteRead<List<CampoImportazioneRiclassificazioneBilancio>>("SELECT TipoFamiglia, Codice, Descrizione FROM STDCampiSchemiImportazioneFile WHERE TipoFamiglia = 17").ToArray();
 		}
 	}
 }

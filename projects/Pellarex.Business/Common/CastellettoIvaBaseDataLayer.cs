@@ -19,8 +19,7 @@ namespace Pellarex.Common
         /// </summary>
         public CastellettoIva Read(TipoFamigliaDocumento tipoFamiglia, Cambio cambioDocumento)
         {
-            CastellettoIva castelletto = new CastellettoIva(tipoFamiglia, cambioDocumento, GetAliquoteIva());
-            return castelletto;
+            return new CastellettoIva(tipoFamiglia, cambioDocumento, GetAliquoteIva());
         }
 
         protected List<AliquotaIva> GetAliquoteIva()

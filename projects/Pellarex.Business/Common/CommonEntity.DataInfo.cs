@@ -31,7 +31,7 @@ namespace Pellarex.Common
 
             // This keeps the invariant mCambioCorrente = Fixing * 100 that every conversion relies
             // on. A fixing of 0 selects the no-conversion branch.
-            mCambioCorrente = Fixing * 100;
+            mCambioCorrente = Fixing * MOLTIPLICATORE;
         }
 
         [DataMember]
@@ -71,19 +71,19 @@ namespace Pellarex.Common
             if (mCambioCorrente == decimal.Zero) return TruncCurrency(valoreVB);
             // With an inverse rate the base-to-document direction multiplies instead of dividing.
             // ControvaloreVB below must stay its exact mirror.
-            if (CambioInverso) return ValutaDocumento.Arrotonda(valoreVB * mCambioCorrente / 100);
+            if (CambioInverso) return ValutaDocumento.Arrotonda(valoreVB * mCambioCorrente / MOLTIPLICATORE);
             // mCambioCorrente is Fixing times 100, so dividing and then multiplying by 100 amounts
             // to dividing by Fixing. For example, Fixing 1.1 gives 110, and 100 becomes 90.9090...
             // before currency rounding. The quotient is taken first, so it carries decimal
             // precision limits before the multiplication.
-            return ValutaDocumento.Arrotonda(valoreVB / mCambioCorrente * 100);
+            return ValutaDocumento.Arrotonda(valoreVB / mCambioCorrente * MOLTIPLICATORE);
         }
 
         public decimal ControvaloreVB(decimal valore)
         {
             if (mCambioCorrente == decimal.Zero) return TruncCurrency(valore);
-            if (CambioInverso) return ValutaBase.Arrotonda(valore / mCambioCorrente * 100);
-            return ValutaBase.Arrotonda(valore * mCambioCorrente / 100);
+            if (CambioInverso) return ValutaBase.Arrotonda(valore / mCambioCorrente * MOLTIPLICATORE);
+            return ValutaBase.Arrotonda(valore * mCambioCorrente / MOLTIPLICATORE);
         }
 
         public decimal ControValoreUnitario(decimal valore)
@@ -91,15 +91,15 @@ namespace Pellarex.Common
             // Unlike Controvalore, a zero rate here still applies the document currency's
             // unit-value rounding, not TruncCurrency.
             if (mCambioCorrente == decimal.Zero) return ValutaDocumento.ArrotondaValoreUnitario(valore);
-            if (CambioInverso) return ValutaDocumento.ArrotondaValoreUnitario(valore * mCambioCorrente / 100);
-            return ValutaDocumento.ArrotondaValoreUnitario(valore / mCambioCorrente * 100);
+            if (CambioInverso) return ValutaDocumento.ArrotondaValoreUnitario(valore * mCambioCorrente / MOLTIPLICATORE);
+            return ValutaDocumento.ArrotondaValoreUnitario(valore / mCambioCorrente * MOLTIPLICATORE);
         }
 
         public decimal ControValoreUnitarioVB(decimal valore)
         {
             if (mCambioCorrente == decimal.Zero) return ValutaBase.ArrotondaValoreUnitario(valore);
-            if (CambioInverso) return ValutaBase.ArrotondaValoreUnitario(valore / mCambioCorrente * 100);
-            return ValutaBase.ArrotondaValoreUnitario(valore * mCambioCorrente / 100);
+            if (CambioInverso) return ValutaBase.ArrotondaValoreUnitario(valore / mCambioCorrente * MOLTIPLICATORE);
+            return ValutaBase.ArrotondaValoreUnitario(valore * mCambioCorrente / MOLTIPLICATORE);
         }
 
         public void SetFixing(decimal fixing)
@@ -120,7 +120,7 @@ namespace Pellarex.Common
 
             // This must follow the Fixing assignment so the internal rate always equals Fixing
             // times 100.
-            mCambioCorrente = Fixing * 100;
+            mCambioCorrente = Fixing * MOLTIPLICATORE;
         }
 
     }

@@ -221,10 +221,10 @@ namespace Pellarex.Common
             AggiungiRigheSpeseMovimentoCommessaCollegato();
 
             // Aggiorno il link sulla riga padre di documenti trasporto
-            foreach (RigaDocumentoOperativo riga1 in mEntitySorgente.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata > 0))
+            foreach (RigaDocumentoOperativo rigaCollegata in mEntitySorgente.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaCollegata > 0))
             {
                 // This runs after all rows exist, once for each source row with RigaCollegata > 0.
-                AggiornaLinkPadre(mEntityDestinazione, riga1);
+                AggiornaLinkPadre(mEntityDestinazione, rigaCollegata);
             }
 
             // Memorizzo il documento di origine per inserire le note

@@ -305,26 +305,26 @@ namespace Pellarex.Common
 					{
 						int nrOriginale = idxOriginale < nrDettaglioMovimentazioneOriginali.Count ? nrDettaglioMovimentazioneOriginali[idxOriginale] : nrDettaglioMovimentazioneOriginale;
 						idxOriginale++;
-						var tmp = SetDettaglioEvasioneDocCollegato(rigaDettaglio);
-						righeDettaglioEvasioneFittizie.Add(tmp);
+						var dettaglioEvasione = SetDettaglioEvasioneDocCollegato(rigaDettaglio);
+						righeDettaglioEvasioneFittizie.Add(dettaglioEvasione);
 						// If the linked document already had a record with the same key, its links
 						// and fulfilled, cross-area and produced quantities are carried over so
 						// they are not reset.
-						var tmp2 = (from a in ctxDocCollegato where a.IdDocumento == tmp.IdDocumento && a.IdRiga == tmp.IdRiga && a.NrDettaglio == tmp.NrDettaglio && a.NrDettaglioMovimentazione == tmp.NrDettaglioMovimentazione && a.NrDettaglioEvasione == tmp.NrDettaglioEvasione select a).FirstOrDefault();
-						if (tmp2 != null)
+						var dettaglioEsistente = (from a in ctxDocCollegato where a.IdDocumento == dettaglioEvasione.IdDocumento && a.IdRiga == dettaglioEvasione.IdRiga && a.NrDettaglio == dettaglioEvasione.NrDettaglio && a.NrDettaglioMovimentazione == dettaglioEvasione.NrDettaglioMovimentazione && a.NrDettaglioEvasione == dettaglioEvasione.NrDettaglioEvasione select a).FirstOrDefault();
+						if (dettaglioEsistente != null)
 						{
-							tmp.TipoDocumentoCollegato = tmp2.TipoDocumentoCollegato;
-							tmp.IdDocumentoCollegato = tmp2.IdDocumentoCollegato;
-							tmp.IdRigaDocumentoCollegato = tmp2.IdRigaDocumentoCollegato;
-							tmp.NrDettaglioDocumentoCollegato = tmp2.NrDettaglioDocumentoCollegato;
-							tmp.NrDettaglioMovimentazioneDocumentoCollegato = tmp2.NrDettaglioMovimentazioneDocumentoCollegato;
-							tmp.NrDettaglioEvasioneDocumentoCollegato = tmp2.NrDettaglioEvasioneDocumentoCollegato;
-							tmp.QtaEvasa = tmp2.QtaEvasa;
-							tmp.QtaEvasaBase = tmp2.QtaEvasaBase;
-							tmp.QtaCrossAreaEvasa = tmp2.QtaCrossAreaEvasa;
-							tmp.QtaCrossAreaEvasaBase = tmp2.QtaCrossAreaEvasaBase;
-							tmp.QtaProdotta = tmp2.QtaProdotta;
-							tmp.QtaProdottaBase = tmp2.QtaProdottaBase;
+							dettaglioEvasione.TipoDocumentoCollegato = dettaglioEsistente.TipoDocumentoCollegato;
+							dettaglioEvasione.IdDocumentoCollegato = dettaglioEsistente.IdDocumentoCollegato;
+							dettaglioEvasione.IdRigaDocumentoCollegato = dettaglioEsistente.IdRigaDocumentoCollegato;
+							dettaglioEvasione.NrDettaglioDocumentoCollegato = dettaglioEsistente.NrDettaglioDocumentoCollegato;
+							dettaglioEvasione.NrDettaglioMovimentazioneDocumentoCollegato = dettaglioEsistente.NrDettaglioMovimentazioneDocumentoCollegato;
+							dettaglioEvasione.NrDettaglioEvasioneDocumentoCollegato = dettaglioEsistente.NrDettaglioEvasioneDocumentoCollegato;
+							dettaglioEvasione.QtaEvasa = dettaglioEsistente.QtaEvasa;
+							dettaglioEvasione.QtaEvasaBase = dettaglioEsistente.QtaEvasaBase;
+							dettaglioEvasione.QtaCrossAreaEvasa = dettaglioEsistente.QtaCrossAreaEvasa;
+							dettaglioEvasione.QtaCrossAreaEvasaBase = dettaglioEsistente.QtaCrossAreaEvasaBase;
+							dettaglioEvasione.QtaProdotta = dettaglioEsistente.QtaProdotta;
+							dettaglioEvasione.QtaProdottaBase = dettaglioEsistente.QtaProdottaBase;
 						}
 
 						// Fictitious rows get a fulfilment record on the linked side but do not

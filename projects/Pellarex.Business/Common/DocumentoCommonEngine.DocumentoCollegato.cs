@@ -188,7 +188,6 @@ namespace Pellarex.Common
         {
             DataParameters dataParameters = new DataParameters();
             StringBuilder sb = new StringBuilder();
-            dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             sb.AppendFormat("DELETE {0} ", Entity.TableNameDettagliRighe);
             sb.AppendFormat("WHERE {0} = @IdDoc", Entity.Pk);

@@ -233,7 +233,6 @@ namespace Pellarex.Common
             var par = new DataParameters();
             StringBuilder sb = new StringBuilder();
 
-            par = new DataParameters();
             par.Add(new DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Int, Entity.IdDocumento));
             sb.Append("SELECT DM.*, R.CodArt AS Articolo, AL.CodLotto Lotto, AM.CodMatricola Matricola, AM.CodMatricolaEsterna, ");
             // Each CASE takes the lot column when the detail has a lot, otherwise the serial

@@ -30,7 +30,7 @@ namespace Pellarex.Common
             // There are two timers. The inner one stops after the base preparation and detail
             // cleanup. The outer one spans the whole method.
             long logNumber = Logger.StartTime(null, mItemName);
-            long logNumber1 = Logger.StartTime("framework", mItemName);
+            long logNumberFramework = Logger.StartTime("framework", mItemName);
 
             EnsureEntityIsFreshOnCheckUpdate = true;
             base.PrepareUpdate();
@@ -40,7 +40,7 @@ namespace Pellarex.Common
             // This runs before the line loop, so the detail sums there are taken after this
             // cleanup.
             RimuoviDettagliAZero();
-            Logger.StopTime(logNumber1);
+            Logger.StopTime(logNumberFramework);
 
             //NOTE: le righe del ciclo di seguito vengono anche eliminate in SAADocumenti.SAA_DocumentiEngine.DeletePreviousData(DataDB db, object primaryKeyValue). Se modifichi qui, allinea anche lì.
             foreach (RigaDocumentoBase riga in Entity.GetRigheDocumento<RigaDocumentoBase>().Where(a => a.State != EntityState.Deleted))

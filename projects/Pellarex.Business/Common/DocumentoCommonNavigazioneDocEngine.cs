@@ -615,7 +615,7 @@ namespace Pellarex.Common
             List<RecordNavigazioneDocumenti> documenti = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(cmd, par);
             // Every result is marked as a child of the given document, at the given level.
             foreach (RecordNavigazioneDocumenti doc in documenti){
-                doc.TipoDocumento = (int)tipologiaDocumento;
+                doc.TipoDocumento = tipologiaDocumento;
                 doc.IdDoc = idDoc;
                 doc.LivelloLink = livello;
                 doc.ItemName = doc.ItemName;

@@ -82,7 +82,7 @@ namespace Pellarex.Common
                 SetHeaderRow(worksheet, dt);
                 SetRecords(worksheet, dt);
                 // AutoFit covers the whole used range, header and data rows alike.
-                worksheet.Cells[(worksheet as ExcelWorksheet).Dimension.Address].AutoFitColumns();
+                worksheet.Cells[worksheet.Dimension.Address].AutoFitColumns();
                 excelPackage.SaveAs(fi);
 
             }

@@ -31,11 +31,11 @@ namespace Pellarex.Common
 
             int i = 0;
 
-            foreach (string riga1 in righeFileTemp)
+            foreach (string lineaFile in righeFileTemp)
             {
                 // After splitting on "\n", the token "<newline>" is turned back into a line break,
                 // so a field can hold several lines.
-                righeFile[i] = riga1.Replace("<newline>", "\n");
+                righeFile[i] = lineaFile.Replace("<newline>", "\n");
                 i++;
             }
 
@@ -54,18 +54,18 @@ namespace Pellarex.Common
             }
 
 
-            foreach (string riga1 in righeFile)
+            foreach (string lineaFile in righeFile)
             {
-                rigaTxt = riga1;
+                rigaTxt = lineaFile;
 
-                if (!string.IsNullOrWhiteSpace(riga1))
+                if (!string.IsNullOrWhiteSpace(lineaFile))
                 {
                     // use the character into the separator if available
                     if (!string.IsNullOrWhiteSpace(mSchemaImportazione.TipoSeparatore))
                     {
                         // Every character of TipoSeparatore is a separator, so ";|" splits on
                         // either.
-                        string[] campiRiga = riga1.Split(mSchemaImportazione.TipoSeparatore.ToCharArray());
+                        string[] campiRiga = lineaFile.Split(mSchemaImportazione.TipoSeparatore.ToCharArray());
                         int contaCampo = 0;
 
                         foreach (var campo in mSchemaImportazione.Righe)
@@ -102,11 +102,11 @@ namespace Pellarex.Common
                         foreach (var campo in listaSeparatoreCampi)
                         {
                             // do convertion and check of if exit correct number of fields, wrong number copy only the valid readed fields.
-                            if (contaCampo + campo.NumeroCaratteri <= riga1.Length)
+                            if (contaCampo + campo.NumeroCaratteri <= lineaFile.Length)
                             {
                                 // Only trailing spaces are trimmed: width 6 over "AB12  " gives
                                 // "AB12".
-                                string testoDelCampo = riga1.Substring(contaCampo, campo.NumeroCaratteri).TrimEnd();
+                                string testoDelCampo = lineaFile.Substring(contaCampo, campo.NumeroCaratteri).TrimEnd();
                                 ImpostaCampiPerImportazione(campo.NomeCampo, testoDelCampo, riga, campo.DataType);
 
                                 contaCampo = contaCampo + campo.NumeroCaratteri;

@@ -18,7 +18,7 @@ namespace Pellarex.Common
         public FileDaImportareResult FillFileXLS<T>(TipologiaDocumento tipoDocumento) where T : RigaImportataBase, new()
         {
             mFileDaImportare = new FileDaImportareResult();
-            FileDaImportareResult filerigheresult = new FileDaImportareResult();
+            FileDaImportareResult risultatoRighe = new FileDaImportareResult();
             bool saltaRigaCorrente = false;
 
             if (!string.IsNullOrWhiteSpace(mFile))
@@ -27,9 +27,9 @@ namespace Pellarex.Common
                 {
                     int i;
 
-                    string stringatotale = mFile;
-                    string[] righeFile = stringatotale.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    string[] dettagliIntestazione = stringatotale.Substring(0, stringatotale.IndexOf("\n")).Split('\t');
+                    string testoFile = mFile;
+                    string[] righeFile = testoFile.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] dettagliIntestazione = testoFile.Substring(0, testoFile.IndexOf("\n")).Split('\t');
                     string[] valoriSingolaRiga = new string[dettagliIntestazione.Length];
 
                     for (i = 1; i < righeFile.Length; i++)
@@ -37,20 +37,20 @@ namespace Pellarex.Common
                         RigaImportataBase riga = null;
 
                         riga = (T)Activator.CreateInstance(typeof(T));
-                        valoriSingolaRiga = righeFile[i].Split('\t'); ;
+                        valoriSingolaRiga = righeFile[i].Split('\t');
 
-                        bool discart_row = false;
+                        bool rigaConValori = false;
                         foreach (string v in valoriSingolaRiga)
                         {
                             if (!string.IsNullOrWhiteSpace(v))
                             {
                                 // Set when at least one cell is not blank. An all-blank line keeps
                                 // the empty instance created above and is still checked.
-                                discart_row = true;
+                                rigaConValori = true;
                             }
                         }
 
-                        if (discart_row)
+                        if (rigaConValori)
                         {
                             riga = GetRigaImportata<T>(dettagliIntestazione, valoriSingolaRiga);
                         }
@@ -75,12 +75,12 @@ namespace Pellarex.Common
 
                         if (!saltaRigaCorrente)
                         {
-                            filerigheresult.RigheImportate.Add(riga);
+                            risultatoRighe.RigheImportate.Add(riga);
                             saltaRigaCorrente = false;
                         }
                         else
                         {
-                            filerigheresult.RigheNonLette.Add(riga);
+                            risultatoRighe.RigheNonLette.Add(riga);
                         }
                         
                     }
@@ -88,7 +88,7 @@ namespace Pellarex.Common
                 
             }
 
-            return filerigheresult;
+            return risultatoRighe;
         }
 
         /// <summary>

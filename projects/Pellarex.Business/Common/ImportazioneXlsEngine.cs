@@ -172,9 +172,9 @@ namespace Pellarex.Common
                                 if (i == 1 && ReadCellContent(cell).ToString() != valore)
                                     break;
                                 var name = excelWorksheet.Cells[1, cell.Start.Column].Text;
-                                var value1 = ReadCellContent(cell);
+                                var valoreCella = ReadCellContent(cell);
 
-                                JProperty jProperty = new JProperty(name, value1);
+                                JProperty jProperty = new JProperty(name, valoreCella);
                                 lstProperities.Add(jProperty);
                             }
 
@@ -203,21 +203,21 @@ namespace Pellarex.Common
         /// </summary>
         static object ReadCellContent(ExcelRangeBase cell)
         {
-            object value1 = " ";
+            object valoreCella = " ";
             switch (cell.Style.Numberformat.Format)
             {
                 case "0":
-                    value1 = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToInt32(cell.Value) : 0;
+                    valoreCella = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToInt32(cell.Value) : 0;
                     break;
                 case "0.0":
                 case "0.00":
                 case "#,##0.0":
                 case "#,##0.00":
-                    value1 = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToDecimal(cell.Value) : 0M;
+                    valoreCella = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToDecimal(cell.Value) : 0M;
                     break;
                 case "mm-dd-yy":
                 case "dd/mm/yyyy":
-                    value1 = !string.IsNullOrWhiteSpace(cell.Text) ? (cell.Value is double ? DateTime.FromOADate((double)cell.Value) : Convert.ToDateTime(cell.Value)) : DBHelper.NullDateValue;
+                    valoreCella = !string.IsNullOrWhiteSpace(cell.Text) ? (cell.Value is double ? DateTime.FromOADate((double)cell.Value) : Convert.ToDateTime(cell.Value)) : DBHelper.NullDateValue;
                     break;
                 default:
                     if (!string.IsNullOrWhiteSpace(cell.Text))
@@ -229,25 +229,25 @@ namespace Pellarex.Common
                             decimal num;
                             if (decimal.TryParse(cell.Text, out num))
                             {
-                                value1 = Convert.ToDecimal(cell.Value);
+                                valoreCella = Convert.ToDecimal(cell.Value);
                             }
                             else
-                                value1 = cell.Text;
+                                valoreCella = cell.Text;
                         }
                         else
                         {
-                            value1 = cell.Text;
+                            valoreCella = cell.Text;
                         }
                     }
                     else
                     {
-                        value1 = string.Empty;
+                        valoreCella = string.Empty;
                     }
 
                     break;
             }
 
-            return value1;
+            return valoreCella;
 
         }
 
@@ -260,21 +260,21 @@ namespace Pellarex.Common
         {
             if (!string.IsNullOrWhiteSpace(cell.Text))
             {
-                object value1 = " ";
+                object valoreCella = " ";
                 switch (cell.Style.Numberformat.Format)
                 {
                     case "0":
-                        value1 = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToInt32(cell.Value) : 0;
+                        valoreCella = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToInt32(cell.Value) : 0;
                         break;
                     case "0.0":
                     case "0.00":
                     case "#,##0.0":
                     case "#,##0.00":
-                        value1 = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToDecimal(cell.Value) : 0M;
+                        valoreCella = !string.IsNullOrWhiteSpace(cell.Text) ? Convert.ToDecimal(cell.Value) : 0M;
                         break;
                     case "mm-dd-yy":
                     case "dd/mm/yyyy":
-                        value1 = !string.IsNullOrWhiteSpace(cell.Text) ? (cell.Value is double ? DateTime.FromOADate((double)cell.Value) : Convert.ToDateTime(cell.Value)) : DBHelper.NullDateValue;
+                        valoreCella = !string.IsNullOrWhiteSpace(cell.Text) ? (cell.Value is double ? DateTime.FromOADate((double)cell.Value) : Convert.ToDateTime(cell.Value)) : DBHelper.NullDateValue;
                         break;
                     default:
                         if (!string.IsNullOrWhiteSpace(cell.Text))
@@ -284,28 +284,28 @@ namespace Pellarex.Common
                                 decimal num;
                                 if (decimal.TryParse(cell.Text, out num))
                                 {
-                                    value1 = Convert.ToDecimal(cell.Value);
+                                    valoreCella = Convert.ToDecimal(cell.Value);
                                 }
                                 else
-                                    value1 = cell.Text;
+                                    valoreCella = cell.Text;
                             }
                             else
                             {
-                                value1 = cell.Text;
+                                valoreCella = cell.Text;
                             }
                         }
                         else
                         {
-                            value1 = string.Empty;
+                            valoreCella = string.Empty;
                         }
 
                         break;
                 }
 
-                if (value1 == null)
-                    value1 = " ";
+                if (valoreCella == null)
+                    valoreCella = " ";
 
-                JProperty jProperty = new JProperty(excelWorksheetTeste.Cells[1, cell.Start.Column].Text, value1);
+                JProperty jProperty = new JProperty(excelWorksheetTeste.Cells[1, cell.Start.Column].Text, valoreCella);
                 entity.JProperties.Add(jProperty);
             }
         }

@@ -773,7 +773,7 @@ namespace Pellarex.Common
          if(tipoRegistro == Pellarex.Enum.TipoRegistro.Operativo)
             return GetItemName(tipoDocumento);
 
-         switch((TipologiaDocumento)tipoDocumento)
+         switch(tipoDocumento)
          {
             case Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva:
                return PrimaNotaDocumentoDefinitiva;

@@ -199,8 +199,7 @@ namespace Pellarex.Common
 
 		public string ReadLogFile()
 		{
-			var toReturn = File.ReadAllText(mLogFileName);
-			return toReturn;
+			return File.ReadAllText(mLogFileName);
 		}
 
 		public void OperationCompleted(bool successed)

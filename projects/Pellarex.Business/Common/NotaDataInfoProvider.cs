@@ -50,8 +50,7 @@ namespace Pellarex.Common
       // This also keeps NomeCampo's default branch out of reach from here.
       if (!ImportaNote(tipoDocumento))
       {
-        EntityDataInfoBase[] noteNonValide = new List<Nota>().ToArray();
-        return noteNonValide;
+        return new List<Nota>().ToArray();
       }
 
       //seleziono la tabella sql in base al tipo di nota

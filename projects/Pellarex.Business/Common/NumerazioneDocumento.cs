@@ -102,8 +102,8 @@ namespace Pellarex.Common
         /// </summary>
         public string FormattaNumeroDocumento(string numeroDocumento)
         {
-            long number1 = 0;
-            if (!long.TryParse(numeroDocumento, out number1))
+            long numero = 0;
+            if (!long.TryParse(numeroDocumento, out numero))
             {
                 return numeroDocumento;
             }

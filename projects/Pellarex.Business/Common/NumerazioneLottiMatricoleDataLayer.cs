@@ -311,7 +311,7 @@ namespace Pellarex.Common
 			}
 
 			// Codes longer than 50 characters are rebuilt with a shorter item code.
-			int len = Math.Max((short)50, (short)50);
+			int len = 50;
 			if (codice.Length > len)
 			{
 				int diff = codice.Length - len;

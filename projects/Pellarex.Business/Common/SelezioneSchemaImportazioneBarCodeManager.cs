@@ -869,7 +869,7 @@ namespace Pellarex.Common
 		protected virtual IEnumerable<RigaDocumentoCommonResult> GetArticoliInseritiGrouped()
 		{
 			// Raggruppo gli articoli inseriti e sommo la Quantita
-			var query3 = Entity.ArticoliInseriti
+			var articoliRaggruppati = Entity.ArticoliInseriti
 						.Cast<RigaDocumentoCommonResult>() // convert IEnumerable to IEnumerable<T>
 			.ToList()
 			.GroupBy(a => a.Articolo)
@@ -878,19 +878,19 @@ namespace Pellarex.Common
 				// The first entry of each article group is the instance kept in ArticoliInseriti,
 				// and it takes the group totals in place. Scans of the same article with 1, 2 and
 				// 1 become a single entry with 4.
-				var result2 = group.First();
+				var primoArticolo = group.First();
 				// The grouping key is Articolo alone, so different lots or serials of one article
 				// merge into one document row. Their details are rebuilt later from
 				// ListaArticoliInseriti, not from these entries.
-				result2.Quantita = group.Sum(a => a.Quantita);
-				result2.QuantitaBase = group.Sum(a => a.QuantitaBase);
-				return result2;
+				primoArticolo.Quantita = group.Sum(a => a.Quantita);
+				primoArticolo.QuantitaBase = group.Sum(a => a.QuantitaBase);
+				return primoArticolo;
 			})
 			.ToList();
 
 			// ToList above runs the projection once, so the totals are written once per call and
 			// not again on each enumeration.
-			return query3.AsEnumerable();
+			return articoliRaggruppati.AsEnumerable();
 		}
 
 		/// <summary>

@@ -161,15 +161,15 @@ namespace Pellarex.Common
         {
             var db = DataDBFactory.DBCreate();
 
-            var sb1 = new StringBuilder();
+            var sb = new StringBuilder();
             // The ordering text is appended as it stands, so it must be empty or a full ORDER BY
             // clause.
-            sb1.AppendFormat("Select {0} into {1} from {2} {3}", ElencoCampiValidi(tempMaster.TableName, db), TempTablePlaceHolder, tempMaster.TableName, ordinementoMaster);
-            var strSELECTMaster = sb1.ToString();
+            sb.AppendFormat("Select {0} into {1} from {2} {3}", ElencoCampiValidi(tempMaster.TableName, db), TempTablePlaceHolder, tempMaster.TableName, ordinementoMaster);
+            var strSELECTMaster = sb.ToString();
 
-            sb1.Clear();
-            sb1.AppendFormat("Select {0} into {1} from {2} {3}", ElencoCampiValidi(tempSlave.TableName, db), TempTablePlaceHolder, tempSlave.TableName, ordinamentoSlave);
-            var strSelectSlave = sb1.ToString();
+            sb.Clear();
+            sb.AppendFormat("Select {0} into {1} from {2} {3}", ElencoCampiValidi(tempSlave.TableName, db), TempTablePlaceHolder, tempSlave.TableName, ordinamentoSlave);
+            var strSelectSlave = sb.ToString();
 
             TempTable1N ret = base.CreateTempTable1N<M, S>(nometabella1N, strSELECTMaster, strSelectSlave, relation);
 

@@ -176,8 +176,7 @@ namespace Pellarex.Consolidati
         public static NotaIntegrativaTabelle GetNotaIntegrativaValoriTabella(this EDIAbstractFactoryBase instance, int idTabella, string azienda, string periodo)
         {
             NotaIntegrativaTabelleParamEntity dataParameters = new NotaIntegrativaTabelleParamEntity(idTabella, azienda, periodo);
-            var result = instance.GetEntityDataInfo<NotaIntegrativaTabelle>("NotaIntegrativaTabelle", dataParameters);
-            return result;
+            return instance.GetEntityDataInfo<NotaIntegrativaTabelle>("NotaIntegrativaTabelle", dataParameters);
         }
     }
 }

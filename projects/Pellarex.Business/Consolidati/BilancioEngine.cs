@@ -119,13 +119,13 @@ namespace Pellarex.Consolidati
                 var excelPackage = new ExcelPackage(fileInfo);
                 var workbook = excelPackage.Workbook;
                 var worksheet = workbook.Worksheets[1];
-                var dataTable1 = new System.Data.DataTable();
+                var datiBilancio = new System.Data.DataTable();
                 var sql = $"SELECT * FROM {tempTable.TableName}";
-                db.ExecuteRead(dataTable1, sql);
+                db.ExecuteRead(datiBilancio, sql);
                 var table = worksheet.Tables["DatiConsolidato"];
-                if (dataTable1.Rows.Count > 1)
-                    worksheet.InsertRow(2, dataTable1.Rows.Count - 1);
-                worksheet.Cells[@"A1"].LoadFromDataTable(dataTable1, true);
+                if (datiBilancio.Rows.Count > 1)
+                    worksheet.InsertRow(2, datiBilancio.Rows.Count - 1);
+                worksheet.Cells[@"A1"].LoadFromDataTable(datiBilancio, true);
                 excelPackage.Save();
                 excelPackage.Dispose();
                 result = new BilancioResult

@@ -230,11 +230,11 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                                     inner join {0} temp on temp.CodAzienda = scri.CodAzienda and temp.isSelected = 1 
                                     where scri.CodCausale = par.CodCausaleCancPartecipazioni ", Entity.Aziende.TableName);
 
-            List<TestaPartecipazione> generateReport1 = new List<TestaPartecipazione>();
-            generateReport1 = dataDB.ExecuteRead<List<TestaPartecipazione>>(stb.ToString(), param);
+            List<TestaPartecipazione> partecipazioniGiaElaborate = new List<TestaPartecipazione>();
+            partecipazioniGiaElaborate = dataDB.ExecuteRead<List<TestaPartecipazione>>(stb.ToString(), param);
 
-            if (generateReport1.Count > 0)
-                result.Data.Add("PartecipazioniGiaElaborate", generateReport1);
+            if (partecipazioniGiaElaborate.Count > 0)
+                result.Data.Add("PartecipazioniGiaElaborate", partecipazioniGiaElaborate);
 
             stb.Clear();
             stb.AppendFormat(@"select pt.*, per.CodPeriodo, Periodo = per.Descrizione 

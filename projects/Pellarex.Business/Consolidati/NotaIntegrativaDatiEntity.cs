@@ -236,21 +236,21 @@ namespace Pellarex.Consolidati
       // the same kind are ignored.
       RigaTipoTabelle colonna1 = notaIntegrativaTabelle.TipoTabellaEDI.Righe.FirstOrDefault(a => a.TipoColonna == TipoColonnaNotaIntegrativa.Valori);
       RigaTipoTabelle colonna2 = notaIntegrativaTabelle.TipoTabellaEDI.Righe.FirstOrDefault(a => a.TipoColonna == TipoColonnaNotaIntegrativa.Saldo);
-      int i1 = 0;
-      int i2 = 0;
+      int nrColonna1 = 0;
+      int nrColonna2 = 0;
       string colonna1Descrizione = null;
       string colonna2Descrizione = null;
 
       if (colonna1 != null)
       {
-        i1 = colonna1.NrRiga;
+        nrColonna1 = colonna1.NrRiga;
         // The field name follows the column number, so NrRiga 3 gives "Importo3".
-        colonna1Descrizione = "Importo" + i1;
+        colonna1Descrizione = "Importo" + nrColonna1;
       }
       if (colonna2 != null)
       {
-        i2 = colonna2.NrRiga;
-        colonna2Descrizione = "Importo" + i2;
+        nrColonna2 = colonna2.NrRiga;
+        colonna2Descrizione = "Importo" + nrColonna2;
       }
 
       foreach (NotaIntegrativaValoriTabelle righeValori in notaIntegrativaTabelle.RigheValori)
@@ -258,13 +258,13 @@ namespace Pellarex.Consolidati
         // Every NrRiga in RigheValori must match a row already on the grid.
         RigaNotaIntegrativaDatiEntity righeNota = RigheNotaIntegrativaDati.FirstOrDefault(a => a.NrRiga == righeValori.NrRiga);
         // Zero means no column was found, so a column numbered 0 would also be skipped.
-        if (i1 != 0)
+        if (nrColonna1 != 0)
         {
           // The Valori column receives the previous period's balance, and the Saldo column below
           // receives the current one.
           righeNota.Fields[colonna1Descrizione] = righeValori.SaldoEsPrecedente;
         }
-        if (i2 != 0)
+        if (nrColonna2 != 0)
         {
           righeNota.Fields[colonna2Descrizione] = righeValori.SaldoEsCorrente;
         }

@@ -36,8 +36,7 @@ namespace Pellarex.Consolidati
             var dataBase = EstroAF.DataDBFactory.DBCreate();
             var sqlQuery = "SELECT * FROM CNSPerimetroConsolidamento";
             // Reads the whole table with no filter and no parameters.
-            var array = dataBase.ExecuteRead<List<PerimetroConsolidamento>>(sqlQuery.ToString()).ToArray();
-            return array;
+            return dataBase.ExecuteRead<List<PerimetroConsolidamento>>(sqlQuery.ToString()).ToArray();
         }
 
         #endregion

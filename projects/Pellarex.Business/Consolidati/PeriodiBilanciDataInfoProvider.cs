@@ -42,8 +42,7 @@ namespace Pellarex.Consolidati
             var dataBase = EstroAF.DataDBFactory.DBCreate();
             // Returns every period, unfiltered.
             var sqlQuery = @"SELECT * FROM CNSPeriodi";
-            var array =  dataBase.ExecuteRead<List<PeriodiBilanci>>(sqlQuery.ToString()).ToArray();
-            return array;
+            return dataBase.ExecuteRead<List<PeriodiBilanci>>(sqlQuery.ToString()).ToArray();
         }
 
         #endregion

@@ -76,8 +76,7 @@ namespace Pellarex.Consolidati
 
         protected override ResultEntity ToFirstState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
         /// <summary>
         /// From "Filtri" this runs the whole chain: compute, select every account, generate for
@@ -143,8 +142,7 @@ namespace Pellarex.Consolidati
 
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         /// <summary>
@@ -216,9 +214,9 @@ namespace Pellarex.Consolidati
       ,[Squadratura]
         into {0}
   FROM {1} ", TempTablePlaceHolder, tempTables[0].TableName);
-            StringBuilder sb2 = new StringBuilder();
+            StringBuilder sbDettaglio = new StringBuilder();
             // Creo la temp del Dettaglio
-            sb2.AppendFormat(@"SELECT [CodContoImmobilizzi],
+            sbDettaglio.AppendFormat(@"SELECT [CodContoImmobilizzi],
        [IdCespite]
       ,[IdRiga]
       ,[NrRiga]
@@ -235,7 +233,7 @@ namespace Pellarex.Consolidati
       ,[Cespite]
         into {0}
   FROM {1} ", TempTablePlaceHolder, tempTables[1].TableName);
-            TempTable1N tempTable1N = CreateTempTable1N<ContiImmobilizzi, RigaQuotaAmmortamento>("SelezioneContiAmmortamento", sb.ToString(), sb2.ToString(), propertyRelation);
+            TempTable1N tempTable1N = CreateTempTable1N<ContiImmobilizzi, RigaQuotaAmmortamento>("SelezioneContiAmmortamento", sb.ToString(), sbDettaglio.ToString(), propertyRelation);
 
             Entity.SelezioneContiAmmortamento = tempTable1N;
             Entity.DeterminazioneQuoteScrittureTeste = tempTables[2];
@@ -262,22 +260,22 @@ namespace Pellarex.Consolidati
             sb.AppendFormat(@"INTO {0} ", TempTablePlaceHolder);
             sb.Append(@"from CNSScrittureTeste where 0 = 1 ");
 
-            StringBuilder sb2 = new StringBuilder();
-            sb2.Append(@"select *, Periodo = REPLICATE(40, '')  ");
-            sb2.AppendFormat(@"INTO {0} ", TempTablePlaceHolder);
-            sb2.Append(@"from CNSAmmortamentiTeste where 0 = 1 ");
+            StringBuilder sbMasterNegativo = new StringBuilder();
+            sbMasterNegativo.Append(@"select *, Periodo = REPLICATE(40, '')  ");
+            sbMasterNegativo.AppendFormat(@"INTO {0} ", TempTablePlaceHolder);
+            sbMasterNegativo.Append(@"from CNSAmmortamentiTeste where 0 = 1 ");
 
-            StringBuilder sb3 = new StringBuilder();
-            sb3.Append(@"SELECT IdCespite = Convert(int,0), REPLICATE(100, '') AS Messaggio ");
-            sb3.AppendFormat(@"INTO {0} ", TempTablePlaceHolder);
-            sb3.Append(@"from StdParametriAzienda where 0 = 1 ");
+            StringBuilder sbMessaggiNegativo = new StringBuilder();
+            sbMessaggiNegativo.Append(@"SELECT IdCespite = Convert(int,0), REPLICATE(100, '') AS Messaggio ");
+            sbMessaggiNegativo.AppendFormat(@"INTO {0} ", TempTablePlaceHolder);
+            sbMessaggiNegativo.Append(@"from StdParametriAzienda where 0 = 1 ");
 
             // Links each failed asset in the master to its messages in the slave through
             // IdCespite.
             PropertyRelation propertyRelation = new PropertyRelation("IdCespite", "IdCespite", DataType.Int);
 
             var tempTable = CreateTempTable<RigaEsitoGenerazioneScrittura>("EsitoPositivo", sb.ToString());
-            var tempTable1N = CreateTempTable1N<RigaQuotaAmmortamento, RigaEsitoNegativoGenerazioneAmmortamenti>("EsitoNegativo", sb2.ToString(), sb3.ToString(), propertyRelation);
+            var tempTable1N = CreateTempTable1N<RigaQuotaAmmortamento, RigaEsitoNegativoGenerazioneAmmortamenti>("EsitoNegativo", sbMasterNegativo.ToString(), sbMessaggiNegativo.ToString(), propertyRelation);
 
             if(Entity.EsitoPositivo != null)
                 DropTempTable(Entity.EsitoPositivo);
@@ -529,12 +527,12 @@ namespace Pellarex.Consolidati
             {
                 if (item.Type == MessageType.Error || (Entity.WarningBloccanti && item.Type == MessageType.Warning))
                 {
-                    DataParameters dataParameters2 = new DataParameters();
-                    dataParameters2.Add(new DataParameter("IdCespite", DataType.Int, RigaQuotaAmmortamento.IdCespite));
-                    dataParameters2.Add(new DataParameter("Messaggio", DataType.String, item.Text));
+                    DataParameters parametriMessaggio = new DataParameters();
+                    parametriMessaggio.Add(new DataParameter("IdCespite", DataType.Int, RigaQuotaAmmortamento.IdCespite));
+                    parametriMessaggio.Add(new DataParameter("Messaggio", DataType.String, item.Text));
                     sb.Clear();
                     sb.AppendFormat(@"insert into {0} (IdCespite, Messaggio) Values (@IdCespite,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);
-                    dataDB.ExecuteCommand(sb.ToString(), dataParameters2);
+                    dataDB.ExecuteCommand(sb.ToString(), parametriMessaggio);
                 }
             }
         }

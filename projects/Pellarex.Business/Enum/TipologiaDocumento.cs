@@ -116,7 +116,7 @@ namespace Pellarex.Enum
         Nota_di_credito_ricevuta_di_vendita = 115,
 
         /// <summary>
-        /// Document kinds that callers tell apart and that no member above means (s1 block), in the
+        /// Document kinds that callers tell apart and that no member above means, in the
         /// order first met. Provisional ones are their definitive type plus 50; 154 to 165 stay free for
         /// the provisional types of 104 to 115.
         /// </summary>

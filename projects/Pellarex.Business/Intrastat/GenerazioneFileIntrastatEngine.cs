@@ -1261,22 +1261,22 @@ namespace Pellarex.Intrastat
             }
             else 
             {
-                fileIntrastat.Append(((int)0).FormatoStringa<int>(1));            
+                fileIntrastat.Append(0.FormatoStringa<int>(1));            
             }
             
             // Both flags give 9 and only VariazioneCessazione gives 8. PrimaPresentazione alone,
             // or neither flag, gives 0.
             if (Entity.PrimaPresentazione && Entity.VariazioneCessazione)
             {
-                fileIntrastat.Append(((int)9).FormatoStringa<int>(1));      
+                fileIntrastat.Append(9.FormatoStringa<int>(1));      
             }
             else if (Entity.VariazioneCessazione)
             {
-                fileIntrastat.Append(((int)8).FormatoStringa<int>(1));      
+                fileIntrastat.Append(8.FormatoStringa<int>(1));      
             }
             else 
             {
-                fileIntrastat.Append(((int)0).FormatoStringa<int>(1));      
+                fileIntrastat.Append(0.FormatoStringa<int>(1));      
             }
             // The delegate's VAT number is written even when DatiDelegato is false. The record
             // prefix uses LeggiPartitaIva, but this header field never does.

@@ -482,8 +482,7 @@ namespace Pellarex.Intrastat
                 sql.AppendFormat(" AND I.TipoDocumento <> {0} ", ((int)TipologiaDocumento.ContabRegistroCespiti).ToString());
             }
 
-            TempTable tempTable = CreateTempTable<TestaDatiIntrastatManuali>("TabellaIntrastat", sql.ToString(), parameters);
-            return tempTable;
+            return CreateTempTable<TestaDatiIntrastatManuali>("TabellaIntrastat", sql.ToString(), parameters);
         }
     }
 }

@@ -1430,18 +1430,18 @@ namespace Pellarex.Servizi
                 DataTable personaleNoFluida = new DataTable();
                 // Rebuilt and re-read for every contract, so a worker paired in an earlier
                 // iteration already has IdFluida set and drops out of the candidates.
-                string query2 = "SELECT O.CodOperaio, O.Descrizione \r\n" +
+                string queryOperai = "SELECT O.CodOperaio, O.Descrizione \r\n" +
                                 "                          FROM PRDOperai O \r\n" +
                                 "                            INNER JOIN PRDOperaiInquadramento OI \r\n" +
                                 "                                ON O.CodOperaio = OI.CodOperaio \r\n" +
                                 "                          WHERE O.IdFluida IS NULL AND O.Disattivo = 0 AND ISNULL(OI.FineValidita, '31001231') >= @DataApplicazione ";
                 parameters.Add(new DataParameter("DataApplicazione", DataType.Date, EstroAF.UserContext.Current.DataApplicazione));
 
-                db.ExecuteRead(personaleNoFluida, query2, parameters);
-                foreach (DataRow rowcio in personaleNoFluida.Rows)
+                db.ExecuteRead(personaleNoFluida, queryOperai, parameters);
+                foreach (DataRow rigaOperaio in personaleNoFluida.Rows)
                 {
-                    string descrizione = rowcio["Descrizione"].ToString().ToLower();
-                    string cod_operaio = rowcio["CodOperaio"].ToString();
+                    string descrizione = rigaOperaio["Descrizione"].ToString().ToLower();
+                    string cod_operaio = rigaOperaio["CodOperaio"].ToString();
 
                     if (Personale_VerificaCorrispondenza(firstname_c_f, lastname_c_f, descrizione) == true)
                     {

@@ -603,8 +603,7 @@ namespace Pellarex.Servizi
                 item.barcodes.AddRange(listBarcodeTilby);
             }
 
-            string jsonIt = JsonHelper.Serialize(item);
-            return jsonIt;
+            return JsonHelper.Serialize(item);
         }
 
 
@@ -1880,8 +1879,7 @@ namespace Pellarex.Servizi
         /// </summary>
         protected virtual int EstraiIdTilby(string body)
         {
-            int idTilby = (int)JObject.Parse((body)).Property("id").Value;
-            return idTilby;
+            return (int)JObject.Parse((body)).Property("id").Value;
         }
 
         private string EstraiErroreTilby(string body)
@@ -2010,8 +2008,7 @@ namespace Pellarex.Servizi
         protected virtual HttpClient GetClienteTilby(string apiKey)
         {
             string tilbyUri = "https://api.tilby.com/";
-            HttpClient client = new HttpClient() { BaseAddress = new Uri(tilbyUri), DefaultRequestHeaders = { { "X-Api-Key", apiKey } } };
-            return client;
+            return new HttpClient() { BaseAddress = new Uri(tilbyUri), DefaultRequestHeaders = { { "X-Api-Key", apiKey } } };
         }
 
         /// <summary>
@@ -2233,8 +2230,7 @@ namespace Pellarex.Servizi
         protected virtual string DecimalToString(decimal value)
         {
             System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("it-IT");
-            string result = value.ToString("0.###############################", ci);
-            return result;
+            return value.ToString("0.###############################", ci);
         }
 
         /// <summary>

@@ -1481,8 +1481,7 @@ namespace Pellarex.Servizi
         {
             // The name is "MC_", the enum member name, "_" and a 17-digit timestamp, for example
             // "MC_LibroContabile_" followed by 17 digits. No extension is added.
-            string nomeFile = "MC_" + tipoMacroClasse.ToString() + "_" + GetLongDateFormattedString(DateTime.Now);
-            return nomeFile;
+            return "MC_" + tipoMacroClasse.ToString() + "_" + GetLongDateFormattedString(DateTime.Now);
         }
 
         /// <summary>

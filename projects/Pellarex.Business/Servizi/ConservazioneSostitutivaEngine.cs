@@ -106,8 +106,7 @@ namespace Pellarex.Servizi
         /// </summary>
         protected override ResultEntity ToFirstState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         /// <summary>
@@ -147,8 +146,7 @@ namespace Pellarex.Servizi
         /// </summary>
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         /// <summary>

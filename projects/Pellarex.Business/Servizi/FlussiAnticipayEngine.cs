@@ -317,8 +317,7 @@ namespace Pellarex.Servizi
             // by the two-digit year.
             string strGiorno = (data.Day.ToString().Length == 2) ? data.Day.ToString() : "0" + data.Day.ToString();
             string strMese = (data.Month.ToString().Length == 2) ? data.Month.ToString() : "0" + data.Month.ToString();
-            string risultato = strGiorno + strMese + data.ToString("yy");
-            return risultato;
+            return strGiorno + strMese + data.ToString("yy");
         }
 
         /// <summary>
@@ -332,8 +331,7 @@ namespace Pellarex.Servizi
             // The invariant culture keeps "." as the decimal separator whatever the user's
             // culture. The value is rounded to two decimals with no thousands separator, so 1234.5
             // gives "1234.50".
-            string risultato = string.Format(CultureInfo.InvariantCulture, "{0:0.00}", importo);
-            return risultato;
+            return string.Format(CultureInfo.InvariantCulture, "{0:0.00}", importo);
         }
 
         /// <summary>

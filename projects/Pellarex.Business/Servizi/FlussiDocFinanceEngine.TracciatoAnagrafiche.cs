@@ -104,8 +104,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
                         LEFT JOIN STDTipologiePagamento ON s.IdTipologiaPagamento = STDTipologiePagamento.IdTipologiaPagamento      
                         ORDER BY DataScadenza, TipoAnagrafica, IdAnagrafica, IdScadenza, NrRata";
 
-        var result = string.Format(query, this.Entity.TabellaScadenzeAperte.TableName);
-        return result;
+        return string.Format(query, this.Entity.TabellaScadenzeAperte.TableName);
     }
 
     private void EstraiTracciatoAnagrafiche()

@@ -42,8 +42,7 @@ namespace Pellarex.Servizi {
         /// Returns an empty list, so no action is ever blocked here.
         /// </summary>
         protected override MessageList OnBeforeAction(string action) {
-            MessageList m = new MessageList();
-            return m;
+            return new MessageList();
         }
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e) {
             base.OnDataSlaveChanged(e);

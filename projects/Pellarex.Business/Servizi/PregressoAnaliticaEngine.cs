@@ -33,18 +33,15 @@ namespace Pellarex.Servizi
         protected override void CheckEntity(MessageList messageList, WizardOperation operation) { }
         protected override ResultEntity ToFirstState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
         protected override ResultEntity ToNextState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
         /// <summary>
         /// The first, next and previous steps return empty results. Only reaching the last step

@@ -58,8 +58,7 @@ namespace Pellarex.Servizi
                 new DataParameter("@SoloEsclusi", DataType.Boolean, soloEsclusi)
             };
 
-            ObservableList<RigaEstrattoContoBanca> righe = DataDBFactory.DBCreate().ExecuteStoredProc<ObservableList<RigaEstrattoContoBanca>>("COGRigheEstrattoContoBanca", dataParameters);
-            return righe;
+            return DataDBFactory.DBCreate().ExecuteStoredProc<ObservableList<RigaEstrattoContoBanca>>("COGRigheEstrattoContoBanca", dataParameters);
         }
 
         private ObservableList<RigaEffetti> LeggiRigheEffetti(int idBancaDitta, DateTime dallaData, DateTime allaData, int giorniTolleranza)
@@ -109,8 +108,7 @@ namespace Pellarex.Servizi
                                 STDAnagrafiche.RagioneSociale, COGDistinte.NumeroDistinta, COGDistinte.DataDistinta, COGDistinte.TipoPresentazione, COGPrimeNoteRCont.CodConto, 
                                 STDBancheClienti.Descrizione 
                             ORDER BY COGScadenzeAperture.DataScadenza, Cliente, COGDistinte.DataDistinta, COGDistinte.NumeroDistinta";
-            ObservableList<RigaEffetti> righe = DataDBFactory.DBCreate().ExecuteRead<ObservableList<RigaEffetti>>(query, dataParameters);
-            return righe;
+            return DataDBFactory.DBCreate().ExecuteRead<ObservableList<RigaEffetti>>(query, dataParameters);
         }
 
         public ResultEntity SalvaRiconciliazioneEffetti(bool warningBloccanti, int idBancaDitta, string causaleContabile, string codProprieta, string sezionale,
@@ -536,15 +534,13 @@ namespace Pellarex.Servizi
         private short CercaUltimoNrRiga(int idPrimaNotaChiusura)
         {
             ContabilitaDataLayer contabilitaDataLayer = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
-            short res = contabilitaDataLayer.CercaUltimoNrRigaCogPrimeNoteRiferimenti(idPrimaNotaChiusura);
-            return res;
+            return contabilitaDataLayer.CercaUltimoNrRigaCogPrimeNoteRiferimenti(idPrimaNotaChiusura);
         }
 
         private bool CheckIsDocumentoSplitpayment(int idPN)
         {
             ContabilitaDataLayer contabilitaDataLayer = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
-            bool res = contabilitaDataLayer.CheckIsDocumentoSplitpayment(idPN);
-            return res;
+            return contabilitaDataLayer.CheckIsDocumentoSplitpayment(idPN);
         }
 
 
@@ -1028,8 +1024,7 @@ namespace Pellarex.Servizi
         {
             ContabilitaDataLayer contabilitaDataLayer = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
 
-            bool res = contabilitaDataLayer.VerificaLiquidazioneIvaChiusa(dataScadenza);
-            return res;
+            return contabilitaDataLayer.VerificaLiquidazioneIvaChiusa(dataScadenza);
         }
 
         private void EffettuaIncasso(int nrRigaEstrattoBanca, RigaEffetti rigaEffetto, PrimaNotaContabileEntity primaNota, BancaDitta banca,
@@ -1343,7 +1338,7 @@ namespace Pellarex.Servizi
         private string GetCommento(TipoCausaleCBIEffetto tipoOperazione, string numeroDistinta, DateTime dataDistinta)
         {
             string commento = string.Empty;
-            string commento2 = string.Empty;
+            string commentoCompleto = string.Empty;
 
             if (tipoOperazione == TipoCausaleCBIEffetto.Incasso)
             {
@@ -1358,10 +1353,10 @@ namespace Pellarex.Servizi
             // the whole text is over 50 characters, only the prefix is kept. Example: 17 + 10 + 5
             // characters, plus a 10-character short date, leave room for a batch number of up to 8
             // characters.
-            commento2 = commento + " Distinta " + numeroDistinta + " del " + dataDistinta.ToShortDateString();
-            if (commento2.Length <= 50)
+            commentoCompleto = commento + " Distinta " + numeroDistinta + " del " + dataDistinta.ToShortDateString();
+            if (commentoCompleto.Length <= 50)
             {
-                return commento2;
+                return commentoCompleto;
             }
             return commento;
         }

@@ -429,9 +429,9 @@ namespace Pellarex.Servizi
                         && (currentRow.IdScadenza == 0 || currentRow.TipoScadenzaCollegata == TipoRata.Apertura);
 
                 case "CMChiudiScadenze":
-                    RigaContabilePrimeNoteDaContabilizzare riga2 = RigheRiconcSlave.CurrentItem as RigaContabilePrimeNoteDaContabilizzare;
-                    return riga2 != null && riga2.GeneraScadenze == true
-                        && (riga2.IdScadenza == 0 || riga2.TipoScadenzaCollegata == TipoRata.Chiusura);
+                    RigaContabilePrimeNoteDaContabilizzare rigaCorrente = RigheRiconcSlave.CurrentItem as RigaContabilePrimeNoteDaContabilizzare;
+                    return rigaCorrente != null && rigaCorrente.GeneraScadenze == true
+                        && (rigaCorrente.IdScadenza == 0 || rigaCorrente.TipoScadenzaCollegata == TipoRata.Chiusura);
 
                 case "CMEliminaRiconciliazione":
                     // Undo needs at least one selected line that is reconciled in some way and not

@@ -80,13 +80,13 @@ namespace Pellarex.Servizi
             // needs a length other than 0.
             if( Estensione == TipoEstensioneFileImportazione.Txt && LunghezzaFissa )
             {
-                var rows1 = new RowValidations();
-                rows1.Add( new RowValidation<RigaSchemaImportazione>
+                var rows = new RowValidations();
+                rows.Add( new RowValidation<RigaSchemaImportazione>
                     {
                         Predicate = a => a.Lunghezza == 0,
                         Message = (row, pos) => new MessageItem( "Riga: {0} - Impostare la lunghezza fissa del campo", -1, MessageType.Error, pos )
                     } );
-                Righe.CheckValidationRules( rows1, messageList );
+                Righe.CheckValidationRules( rows, messageList );
             }
 
             // This runs last and for every family. Rows are compared on CodiceCampo, so two rows

@@ -237,8 +237,7 @@ namespace Pellarex.Servizi
                                     <P>La ringraziamo per l'attenzione e le porgiamo cordiali saluti.</P>
                                     <P>&nbsp;</P></BODY>";
 
-            var res = this.SendEMail(EMailData);
-            return res;
+            return this.SendEMail(EMailData);
         }
 
         private static string GenerazioneSetPassword(List<KeyValuePair<string, string>> passwordList, RigaUtentiServiziOnline utente)

@@ -717,8 +717,7 @@ namespace Pellarex.Servizi
 
         protected override ResultEntity ToPreviousState()
         {
-            ResultEntity result = new ResultEntity();
-            return result;
+            return new ResultEntity();
         }
 
         /// <summary>

@@ -1189,16 +1189,16 @@ namespace Pellarex.Servizi
                     }
                     if (string.IsNullOrWhiteSpace(htmlRicevutaPA) == false)
                     {
-                        byte[] content2 = System.Text.Encoding.UTF8.GetBytes(htmlRicevutaPA);
-                        string nomeFileRicevuta2 = "Esito Nr." + datiDoc.NumeroDocumento + " del " + datiDoc.DataDocumento.ToShortDateString().Replace("/", "-");
-                        this.CutFileName(ref nomeFileRicevuta2);
+                        byte[] contentPA = System.Text.Encoding.UTF8.GetBytes(htmlRicevutaPA);
+                        string nomeFileRicevutaPA = "Esito Nr." + datiDoc.NumeroDocumento + " del " + datiDoc.DataDocumento.ToShortDateString().Replace("/", "-");
+                        this.CutFileName(ref nomeFileRicevutaPA);
                         if (nid > 0)
                         {
-                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Xml, false);
+                            dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaEmessa) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFileRicevutaPA, contentPA, false, FeAttachmentType.Xml, false);
                         }
                         else
                         {
-                            dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFileRicevuta2, content2, false, FeAttachmentType.Xml, false);
+                            dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFileRicevutaPA, contentPA, false, FeAttachmentType.Xml, false);
                         }
                     }
                 }

@@ -93,8 +93,7 @@ namespace Pellarex.Statistiche
 
         protected override MessageList OnBeforeAction(string action)
         {
-            MessageList messageList = new MessageList();
-            return messageList;
+            return new MessageList();
         }
 
         protected override bool OnAllowAction(string action)

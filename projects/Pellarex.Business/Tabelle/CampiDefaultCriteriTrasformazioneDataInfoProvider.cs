@@ -50,8 +50,7 @@ namespace Pellarex.Tabelle
             dataPars.Add(new DataParameter("@IsDefault", DataType.Boolean, true));
             dataPars.Add(new DataParameter("@Famiglia", DataType.Int, (object)famigliaDocumentoOrigine));
 
-            EntityDataInfoBase[] TempList = dataDB.ExecuteRead<List<CampiDefaultCriteriTrasformazione>>(sb.ToString(), dataPars).ToArray();
-            return TempList;
+            return dataDB.ExecuteRead<List<CampiDefaultCriteriTrasformazione>>(sb.ToString(), dataPars).ToArray();
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Pellarex.Widgets
                         }
                     }
 
-                    DateTime dataAlle44 = DateTime.MinValue;
+                    DateTime dataPresuntaConsegna = DateTime.MinValue;
                     ArticoloMagazzinoDataLayer dlArticoloMagazzino = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
                     // The deposit is derived from the two movement reasons and deposits. A blank
                     // result falls back to the first deposit.
@@ -75,7 +75,7 @@ namespace Pellarex.Widgets
                             (Entity.Articolo,
                              deposito,
                              dataCalcolo,
-                             dataAlle44,
+                             dataPresuntaConsegna,
                              Entity.TipoControlloDisponibilita,
                              Entity.Quantita,
                              Entity.TipoDocumento,
