@@ -445,10 +445,10 @@ namespace Pellarex.EstroAF
             var entityList = ReflectionHelper.GetProperties(this.GetType()).Where(a => typeof(AbstractBindableEntity).IsAssignableFrom(a.PropertyType));
             foreach (PropertyInfo propInfo in entityList)
             {
-                var obj = propInfo.GetValue((object)templateEntity);
+                var obj = propInfo.GetValue(templateEntity);
                 if (obj != null)
                 {
-                    propInfo.SetValue((object)this, obj);
+                    propInfo.SetValue(this, obj);
                     AbstractUpdatableEntity updEntity = obj as AbstractUpdatableEntity;
                     if (updEntity != null)
                         updEntity.State = EntityState.Added;

@@ -419,13 +419,13 @@ namespace Pellarex.EstroAF
 					var pinfo = ReflectionHelper.GetProperty(GetType(), propname);
 					if (pinfo != null)
 					{
-						var entity11 = pinfo.GetValue(this, null);
-						if (entity11 != null)
+						var slaveEntity = pinfo.GetValue(this, null);
+						if (slaveEntity != null)
 						{
-							var ptypes = entity11.GetType().GetProperties();
+							var ptypes = slaveEntity.GetType().GetProperties();
 							foreach (var propInfo in ptypes)
 							{
-								VerifyRequiredOnProperty(messageList, propInfo, entity11);
+								VerifyRequiredOnProperty(messageList, propInfo, slaveEntity);
 							}
 						}
 					}

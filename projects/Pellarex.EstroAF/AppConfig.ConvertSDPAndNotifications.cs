@@ -346,8 +346,8 @@ namespace Pellarex.EstroAF
             }
 
             // Fix EntityQualifiedName Empty in Widget
-            var elementsListPart1 = config.XPathSelectElements("//Widget[@EntityQualifiedName=\"\"]");
-            foreach (XElement element in elementsListPart1)
+            var widgetsWithEmptyEntity = config.XPathSelectElements("//Widget[@EntityQualifiedName=\"\"]");
+            foreach (XElement element in widgetsWithEmptyEntity)
             {
                 // The placeholder follows the "Namespace.Type, Assembly" form of a qualified type
                 // name.
@@ -355,50 +355,50 @@ namespace Pellarex.EstroAF
             }
 
             // Fix EngineQualifiedName Empty in Widget
-            var elementsListPart2 = config.XPathSelectElements("//Widget[@EngineQualifiedName=\"\"]");
-            foreach (XElement element in elementsListPart2)
+            var widgetsWithEmptyEngine = config.XPathSelectElements("//Widget[@EngineQualifiedName=\"\"]");
+            foreach (XElement element in widgetsWithEmptyEngine)
             {
                 element.Attribute("EngineQualifiedName").Value = "ERROR.ERROR, ERROR";
             }
 
             // Fix Description Empty in AddLink
-            var elementsListPart3 = config.XPathSelectElements("//AddLink[@Description=\"\"]");
-            foreach (XElement element in elementsListPart3)
+            var addLinksWithEmptyDescription = config.XPathSelectElements("//AddLink[@Description=\"\"]");
+            foreach (XElement element in addLinksWithEmptyDescription)
             {
                 element.Attribute("Description").Value = "Descrizione";
             }
 
             // Fix Description Empty in AddPanel
-            var elementsListPart4 = config.XPathSelectElements("//AddPanel[@Description=\"\"]");
-            foreach (XElement element in elementsListPart4)
+            var addPanelsWithEmptyDescription = config.XPathSelectElements("//AddPanel[@Description=\"\"]");
+            foreach (XElement element in addPanelsWithEmptyDescription)
             {
                 element.Attribute("Description").Value = "Descrizione";
             }
 
             // Fix Table Empty in AddSearch
-            var elementsListPart5 = config.XPathSelectElements("//AddSearch[@Table=\"\"]");
-            foreach (XElement element in elementsListPart5)
+            var addSearchesWithEmptyTable = config.XPathSelectElements("//AddSearch[@Table=\"\"]");
+            foreach (XElement element in addSearchesWithEmptyTable)
             {
                 element.Attribute("Table").Value = "ERROR";
             }
 
             // Fix UIQualifiedName Empty in Dataview
-            var elementsListPart6 = config.XPathSelectElements("//Dataview[@UIQualifiedName=\"\"]");
-            foreach (XElement element in elementsListPart6)
+            var dataviewsWithEmptyUI = config.XPathSelectElements("//Dataview[@UIQualifiedName=\"\"]");
+            foreach (XElement element in dataviewsWithEmptyUI)
             {
                 element.Attribute("UIQualifiedName").Value = "ERROR.ERROR, ERROR";
             }
 
             // Fix EntityQualifiedName Empty in Dataview
-            var elementsListPart7 = config.XPathSelectElements("//Dataview[@EntityQualifiedName=\"\"]");
-            foreach (XElement element in elementsListPart7)
+            var dataviewsWithEmptyEntity = config.XPathSelectElements("//Dataview[@EntityQualifiedName=\"\"]");
+            foreach (XElement element in dataviewsWithEmptyEntity)
             {
                 element.Attribute("EntityQualifiedName").Value = "ERROR.ERROR, ERROR";
             }
 
             // Fix EngineQualifiedName Empty in Dataview
-            var elementsListPart8 = config.XPathSelectElements("//Dataview[@EngineQualifiedName=\"\"]");
-            foreach (XElement element in elementsListPart8)
+            var dataviewsWithEmptyEngine = config.XPathSelectElements("//Dataview[@EngineQualifiedName=\"\"]");
+            foreach (XElement element in dataviewsWithEmptyEngine)
             {
                 element.Attribute("EngineQualifiedName").Value = "ERROR.ERROR, ERROR";
             }

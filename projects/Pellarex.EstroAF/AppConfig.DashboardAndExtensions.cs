@@ -115,17 +115,13 @@ namespace Pellarex.EstroAF
         public static List<AreaInfo> GetDashboardArea()
         {
             IAppConfigDAL dal = CreateAppConfigDAL();
-            List<AreaInfo> listAreaInfo = dal.GetDashboardArea();
-
-            return listAreaInfo;
+            return dal.GetDashboardArea();
         }
 
         public static List<DashboardConfig> GetDashboardConfig(string codArea)
         {
             IAppConfigDAL dal = CreateAppConfigDAL();
-            List<DashboardConfig> listDashboardConfig = dal.GetDashboardConfig(codArea);
-
-            return listDashboardConfig;
+            return dal.GetDashboardConfig(codArea);
         }
 
         public static List<DashboardConfig> GetUserDashboardConfig()

@@ -57,21 +57,21 @@ namespace Pellarex.EstroAF
             #region Inserisce gli item con padre noto a DB e applicazione GUI
 
             // Elenco completo da aggiungere ordinati dall'elemento senza padre
-            List<MenuItemConfig> temp1 = fromScriptItems.Where(a => a.Type != ItemType.None).ToList();
+            List<MenuItemConfig> typedItems = fromScriptItems.Where(a => a.Type != ItemType.None).ToList();
 
             // elenco item con parte che inizia da icona personalizzata
             // non devono mai essere verificate le relazioni con il padre
-            List<MenuItemConfig> temp2 = fromScriptItems.Where(a => a.Type == ItemType.None).ToList();
+            List<MenuItemConfig> leafCustomItems = fromScriptItems.Where(a => a.Type == ItemType.None).ToList();
 
             //Affinchè possa avvenire l'aggiunta l'item deve assumere il valore TreeLevel >= 0
-            int totItems = temp2.Count;
+            int totItems = leafCustomItems.Count;
             // Each pass places at most one LeafCustom item and then restarts. With n items, n
             // passes are enough to place every item whose parent is parentFolder or is already in
-            // ret, whatever their order. Items whose parent never shows up stay in temp2 and are
+            // ret, whatever their order. Items whose parent never shows up stay in leafCustomItems and are
             // dropped.
-            for (int i = 0; i < totItems && temp2.Count > 0; i++)
+            for (int i = 0; i < totItems && leafCustomItems.Count > 0; i++)
             {
-                foreach (MenuItemConfig menuItem in temp2)
+                foreach (MenuItemConfig menuItem in leafCustomItems)
                 {
                     // Verifico se padri item da aggiungere coincidono con item passato
                     if (menuItem.Parent == parentFolder)
@@ -91,9 +91,9 @@ namespace Pellarex.EstroAF
                     if (menuItem.TreeLevel != -1)
                     {
                         ret.Add(menuItem);
-                        temp2.Remove(menuItem);
-                        // The break is required. Adding to ret and removing from temp2 while
-                        // iterating temp2 would make the next MoveNext throw
+                        leafCustomItems.Remove(menuItem);
+                        // The break is required. Adding to ret and removing from leafCustomItems while
+                        // iterating leafCustomItems would make the next MoveNext throw
                         // InvalidOperationException.
                         break;
                     }
@@ -107,7 +107,7 @@ namespace Pellarex.EstroAF
             List<string> enabledAreas = ExtensionConfig.Current.GetEnabledAreas();
 
             //Affinchè possa avvenire l'aggiunta l'item deve assumere il valore TreeLevel >= 0
-            foreach (MenuItemConfig menuItem in temp1)
+            foreach (MenuItemConfig menuItem in typedItems)
             {
                 // Items with no parent or with parent "root" (any case) are skipped outright, so
                 // they are never added here and never get IsMyMenu set.
@@ -162,8 +162,8 @@ namespace Pellarex.EstroAF
                     }
                 }
 
-                // Only temp1 items that reach this point get the personal-menu flag. LeafCustom
-                // items from temp2 keep whatever IsMyMenu they already had.
+                // Only items from typedItems that reach this point get the personal-menu flag. LeafCustom
+                // items from leafCustomItems keep whatever IsMyMenu they already had.
                 menuItem.IsMyMenu = personalMenuItems.Contains(menuItem.Name);
 
                 if (menuItem.TreeLevel != -1)

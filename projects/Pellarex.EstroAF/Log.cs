@@ -186,7 +186,6 @@ namespace Pellarex.EstroAF
       }
 
       mInternalDisableLogContext = false;
-      var items = sb.ToString().Split(';');
     }
     #endregion
 

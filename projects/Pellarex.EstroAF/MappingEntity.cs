@@ -33,19 +33,19 @@ namespace Pellarex.EstroAF
       }
 
       IList<PropertyMap> maps = GetMatchingProperties(sourceType, targetType);
-      var delegate4Properties = MapTypes(maps, sourceType, targetType, propertiesIgnored);
+      var copyProperties = MapTypes(maps, sourceType, targetType, propertiesIgnored);
       // Extension values are copied on every call, after the plain properties.
-      CopyPublicPropertiesDelegate delegate4 = (x, y) =>
+      CopyPublicPropertiesDelegate copyWithExtensions = (x, y) =>
       {
-        delegate4Properties(x, y);
+        copyProperties(x, y);
 
         // Copia proprietà estese
         CopyExtendedProperties(x, y);
       };
 
-      CacheManager.Add(typeof(EntityMapper), key, delegate4);
+      CacheManager.Add(typeof(EntityMapper), key, copyWithExtensions);
 
-      return delegate4;
+      return copyWithExtensions;
     }
 
     private static string MakeKey(Type sourceType, Type targetType, List<string> propertiesIgnored)
@@ -107,8 +107,7 @@ namespace Pellarex.EstroAF
 
       il.Emit(OpCodes.Ret);
 
-      CopyPublicPropertiesDelegate ret = (CopyPublicPropertiesDelegate)dynamicMethod.CreateDelegate(typeof(CopyPublicPropertiesDelegate));
-      return ret;
+      return (CopyPublicPropertiesDelegate)dynamicMethod.CreateDelegate(typeof(CopyPublicPropertiesDelegate));
     }
 
     private static IList<PropertyMap> GetMatchingProperties(Type sourceType, Type targetType)

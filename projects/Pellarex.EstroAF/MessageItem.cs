@@ -27,7 +27,7 @@ namespace Pellarex.EstroAF
     /// Constructors without a MessageType default to Error, and those without a property leave
     /// Property null.
     /// </summary>
-    public MessageItem(string message) : this(message, -1)
+    public MessageItem(string message) : this(message, NULL_ID)
     {
     }
 
@@ -41,11 +41,11 @@ namespace Pellarex.EstroAF
       this.mMessageType = MessageType.Error;
     }
 
-    public MessageItem(string message, MessageType messageType) : this(message, -1, messageType)
+    public MessageItem(string message, MessageType messageType) : this(message, NULL_ID, messageType)
     {
     }
 
-    public MessageItem(string message, MessageType messageType, params string[] args) : this(message, -1, messageType, args)
+    public MessageItem(string message, MessageType messageType, params string[] args) : this(message, NULL_ID, messageType, args)
     {
     }
 

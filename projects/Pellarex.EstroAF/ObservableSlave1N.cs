@@ -111,7 +111,7 @@ namespace Pellarex.EstroAF
             if (!String.IsNullOrEmpty(mRowKey))
             {
                 int keyNext = GetMaxRowKey(bindingList);
-                SafeSetValue(bindingList[index], mRowKey, (int)keyNext);
+                SafeSetValue(bindingList[index], mRowKey, keyNext);
             }
         }
         /// <summary>
@@ -228,7 +228,7 @@ namespace Pellarex.EstroAF
                     }
                     else
                     {
-                        rowNumber = Convert.ToInt32((((IFieldAccessor)bindingList[(int)Math.Max(index - 1, 0)]).Fields[mRowNumber]) as object) + 1;
+                        rowNumber = Convert.ToInt32(((IFieldAccessor)bindingList[Math.Max(index - 1, 0)]).Fields[mRowNumber]) + 1;
                     }
                     for (var i = index; i < bindingList.Count; i++)
                     {

@@ -519,8 +519,7 @@ namespace Pellarex.EstroAF
                 return null;
             }
 
-            XElement xItem = SerializeTemplateProperty(mi.Name, miType, miValue);
-            return xItem;
+            return SerializeTemplateProperty(mi.Name, miType, miValue);
         }
 
         /// <summary>

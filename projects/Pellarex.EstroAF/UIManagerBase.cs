@@ -934,10 +934,10 @@ namespace Pellarex.EstroAF
                 var oldEntity = mEntity;
                 // The old entity's script wrapper is disposed and detached before the swap. The
                 // new entity gets a fresh wrapper only after OnDataLoaded completes.
-                if (oldEntity is IEntityVBScript entity1)
+                if (oldEntity is IEntityVBScript scriptEntity)
                 {
-                    entity1.VBScriptWrapper?.Dispose();
-                    entity1.VBScriptWrapper = null;
+                    scriptEntity.VBScriptWrapper?.Dispose();
+                    scriptEntity.VBScriptWrapper = null;
                 }
                 mEntity = entity;
                 HasDataChanged = false;
@@ -1049,14 +1049,14 @@ namespace Pellarex.EstroAF
                     SuspendWidgetsManagement(mEntity);
                     ResumeWidgetsManagement(mEntity);
 
-                    var mgms = mWidgetsPropertyMap.GetWidgetController();
+                    var widgetControllers = mWidgetsPropertyMap.GetWidgetController();
 
-                    var mgmsRow = mWidgetsPropertyMap
+                    var rowWidgetControllers = mWidgetsPropertyMap
                         .Where(c => c.IsRowWidget)
                         .GroupBy(a => a.WidgetModelView)
                         .Select(b => b.Key);
 
-                    var toRaise = mgms.Except(mgmsRow);
+                    var toRaise = widgetControllers.Except(rowWidgetControllers);
 
 
                     foreach (var entry in toRaise)
@@ -2530,7 +2530,7 @@ namespace Pellarex.EstroAF
         /// </summary>
         void IUIManager.SafePost(Action<object> action, object state, CancellationToken token)
         {
-            List<ControlDescriptorState> state2 = GetControlDescriptorState();
+            List<ControlDescriptorState> controlStates = GetControlDescriptorState();
             bool raiseAllDelegateExecuted = false;
 
             // Only a UserSelectArg state asks for AllDelegateExecuted, which leads to
@@ -2556,7 +2556,7 @@ namespace Pellarex.EstroAF
                     }
                 },
                 RaiseAllDelegateExecuted = raiseAllDelegateExecuted,
-                State = state2
+                State = controlStates
             });
         }
 
@@ -2878,41 +2878,41 @@ namespace Pellarex.EstroAF
         /// </summary>
         internal ScriptColumnsInfo CreateScriptColumn(string colName, string controlDescriptorName, DataType dataType, string additionalProperty = null, ScriptControlDescriptorType descriptorType = ScriptControlDescriptorType.Control)
         {
-            ScriptColumnsInfo retValue1 = new ScriptColumnsInfo() { ControlDescriptorName = controlDescriptorName, Property = colName, ControlType = descriptorType, DataType = dataType };
+            ScriptColumnsInfo columnInfo = new ScriptColumnsInfo() { ControlDescriptorName = controlDescriptorName, Property = colName, ControlType = descriptorType, DataType = dataType };
 
             switch (descriptorType)
             {
                 case ScriptControlDescriptorType.ESCode:
-                    retValue1.ViewName = additionalProperty;
+                    columnInfo.ViewName = additionalProperty;
                     break;
                 case ScriptControlDescriptorType.ESModal:
-                    retValue1.ItemName = additionalProperty;
+                    columnInfo.ItemName = additionalProperty;
                     break;
                 case ScriptControlDescriptorType.ESComboBox:
-                    retValue1.EnumName = additionalProperty;
+                    columnInfo.EnumName = additionalProperty;
                     break;
                 case ScriptControlDescriptorType.ESTime:
                     // Convert.ToInt32 of a null string gives 0, so an ESTime column without
                     // additionalProperty gets format 0. A non-numeric string throws
                     // FormatException.
-                    retValue1.TimeInputFormat = Convert.ToInt32(additionalProperty);
+                    columnInfo.TimeInputFormat = Convert.ToInt32(additionalProperty);
                     break;
                 default:
                     switch (dataType)
                     {
                         case DataType.Decimal:
-                            retValue1.FormatInfoName = additionalProperty ?? "Valuta";
+                            columnInfo.FormatInfoName = additionalProperty ?? "Valuta";
                             break;
                         case DataType.Int:
-                            retValue1.FormatInfoName = additionalProperty ?? "Intero";
+                            columnInfo.FormatInfoName = additionalProperty ?? "Intero";
                             break;
                         case DataType.Double:
-                            retValue1.FormatInfoName = additionalProperty ?? "Numerico";
+                            columnInfo.FormatInfoName = additionalProperty ?? "Numerico";
                             break;
                     }
                     break;
             }
-            return retValue1;
+            return columnInfo;
         }
 
         /// <summary>

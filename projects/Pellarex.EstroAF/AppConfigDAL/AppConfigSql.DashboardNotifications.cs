@@ -408,9 +408,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         public List<JobEntity> ReadJobs()
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
-            List<JobEntity> list = db.ExecuteRead<List<JobEntity>>("SELECT * FROM SCHJOBS");
-
-            return list;
+            return db.ExecuteRead<List<JobEntity>>("SELECT * FROM SCHJOBS");
         }
 
         /// <summary>

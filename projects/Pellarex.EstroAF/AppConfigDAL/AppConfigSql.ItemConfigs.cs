@@ -269,8 +269,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var db = DataDBFactory.DBCreate(ConnectionString);
 
             // Only rows with IsDataField = 1, the unique-key row of each view, are listed.
-            var result = db.ExecuteRead<List<AvailableCodeView>>("select ViewName, description from ViewFieldBrowser where IsDataField = 1");
-            return result;
+            return db.ExecuteRead<List<AvailableCodeView>>("select ViewName, description from ViewFieldBrowser where IsDataField = 1");
         }
 
         public CodeConfig GetCodeConfig(string name)
@@ -488,9 +487,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@query", DataType.String, queryName));
 
-            var info = db.ExecuteRead<AutoCompleteConfig>("select * from AutoCompleteSql where QueryName = @query", parameters);
-
-            return info;
+            return db.ExecuteRead<AutoCompleteConfig>("select * from AutoCompleteSql where QueryName = @query", parameters);
         }
         #endregion
 
@@ -502,9 +499,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             parameters.Add(new DataParameter("@itemName", DataType.String, itemName));
 
 
-            var excelConfig = db.ExecuteRead<XmlImportExportConfig>("select * from XmlImportExportInfo where item = @itemName", parameters);
-            
-            return excelConfig;
+            return db.ExecuteRead<XmlImportExportConfig>("select * from XmlImportExportInfo where item = @itemName", parameters);
         }
 
         #endregion Xml Import Export
@@ -516,8 +511,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var list = GetWidgetItemList();
             // Matching ignores case and gives null when no widget has that name. The full list is
             // rebuilt on every call.
-            var result = list.FirstOrDefault(a => a.Name.ToLower() == widgetItem.ToLower());
-            return result;
+            return list.FirstOrDefault(a => a.Name.ToLower() == widgetItem.ToLower());
         }
 
         private List<WidgetConfig> GetWidgetItemList(string menuItem = null)
@@ -575,9 +569,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // item when one is passed. Distinct removes the repeats a widget gets from several
             // links. Union then adds every Dynamic widget whether it is linked or not, and the
             // result is sorted by Description.
-            var retVal = widgetItemList.Join(widgetMenuItemsList, a => a.Name.ToLower(), b => b.Item.ToLower(), (c, d) => { return c; }).Distinct().Union(widgetItemListDistinct).OrderBy(a => a.Description).ToList();
-
-            return retVal;
+            return widgetItemList.Join(widgetMenuItemsList, a => a.Name.ToLower(), b => b.Item.ToLower(), (c, d) => { return c; }).Distinct().Union(widgetItemListDistinct).OrderBy(a => a.Description).ToList();
         }
 
         #endregion Widget

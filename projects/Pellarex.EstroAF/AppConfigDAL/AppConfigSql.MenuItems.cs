@@ -83,10 +83,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
         /// </summary>
         public List<NavigatorNewItemShortcut> GetShortcuts()
         {
-            DataDB sql = DataDBFactory.DBCreate(ConnectionString);
+            DataDBFactory.DBCreate(ConnectionString);
             SyncModuleInfo();
-            var shortcuts = new List<NavigatorNewItemShortcut>();
-            return shortcuts;
+            return new List<NavigatorNewItemShortcut>();
         }
 
         #region GetMenuItem
@@ -370,8 +369,7 @@ group by CodArea";
             parameters.Add(new DataParameter("@UserName", DataType.String, user));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
-            var postits = sql.ExecuteStoredProc<List<UserPostit>>("GetUserPostits", parameters);
-            return postits;
+            return sql.ExecuteStoredProc<List<UserPostit>>("GetUserPostits", parameters);
         }
 
         public void UpdateUserPostit(UserPostit userPostit)
@@ -394,8 +392,7 @@ group by CodArea";
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             parameters.Add(new DataParameter("@DateNowCompare", DataType.Date, DateTime.UtcNow.ToIt()));
 
-            var reminder = sql.ExecuteStoredProc<List<UserReminder>>("GetUserReminders", parameters);
-            return reminder;
+            return sql.ExecuteStoredProc<List<UserReminder>>("GetUserReminders", parameters);
         }
 
         public void UpdateUserReminder(UserReminder userReminder)
@@ -433,8 +430,7 @@ group by CodArea";
             parameters.Add(new DataParameter("@UserName", DataType.String, user));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
-            var feed = sql.ExecuteStoredProc<List<UserFeed>>("GetUserFeeds", parameters);
-            return feed;
+            return sql.ExecuteStoredProc<List<UserFeed>>("GetUserFeeds", parameters);
         }
 
         public void UserUpdateFeed(UserFeed userFeed)

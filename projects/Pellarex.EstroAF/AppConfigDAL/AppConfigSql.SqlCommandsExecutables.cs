@@ -81,8 +81,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataParameters p = new DataParameters();
             p.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
 
-            List<ApplicationNotificationStatus> conf = db.ExecuteRead<List<ApplicationNotificationStatus>>("SELECT * FROM [ApplicationNotificationStatus] WHERE [IDTenant] = @IDTenant", p);
-            return conf;
+            return db.ExecuteRead<List<ApplicationNotificationStatus>>("SELECT * FROM [ApplicationNotificationStatus] WHERE [IDTenant] = @IDTenant", p);
         }
 
         public void SetApplicationNotificationLastDate(int idTenant, string name, DateTime date)
@@ -143,8 +142,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         /// <param name="notification">Notifica da controllare</param>
         private static List<ApplicationNotificationSecurityConfig> GetApplicationNotificationSecurity(ApplicationNotificationConfig notification)
         {
-            var extSecurity = ExtensionConfig.Current.GetApplicationNotificationSecurity(notification);
-            return extSecurity;
+            return ExtensionConfig.Current.GetApplicationNotificationSecurity(notification);
         }
 
         /// <summary>
@@ -152,8 +150,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         /// </summary>
         private static List<ApplicationNotificationReceiverConfig> GetApplicationNotificationReceivers(ApplicationNotificationConfig notification)
         {
-            var extReceivers = ExtensionConfig.Current.GetApplicationNotificationReceivers(notification);
-            return extReceivers;
+            return ExtensionConfig.Current.GetApplicationNotificationReceivers(notification);
         }
 
         private List<ApplicationNotificationConfig> GetMergedNotifications()
@@ -164,8 +161,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             p.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
-            List<ApplicationNotificationConfig> notifications = db.ExecuteRead<List<ApplicationNotificationConfig>>("SELECT * FROM FunSDPApplicationNotifications(@IdDeployment)", p);
-            return notifications;
+            return db.ExecuteRead<List<ApplicationNotificationConfig>>("SELECT * FROM FunSDPApplicationNotifications(@IdDeployment)", p);
         }
 
         public void DeleteApplicationNotificationStatus(int idTenant, string name)
@@ -303,8 +299,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             // Executables are scoped to the current user context's deployment through the
             // table-valued function.
-            List<ExecutableConfig> retVal = db.ExecuteRead<List<ExecutableConfig>>("SELECT * FROM FunSDPExecutable(@IdDeployment)", p);
-            return retVal;
+            return db.ExecuteRead<List<ExecutableConfig>>("SELECT * FROM FunSDPExecutable(@IdDeployment)", p);
         }
 
         public ExecutableStatus GetExecutableStatus(int idTenant, string executableName)

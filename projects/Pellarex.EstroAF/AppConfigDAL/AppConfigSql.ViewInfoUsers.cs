@@ -501,20 +501,20 @@ namespace Pellarex.EstroAF.AppConfigDAL
             StringBuilder sb = new StringBuilder();
             sb.Append("select * from Users where UserName = @user ");
             sb.Append("and IDTenant = @IDTenant");
-            UserEntity user2 = db.ExecuteRead<UserEntity>(sb.ToString(), parameters);
+            UserEntity userEntity = db.ExecuteRead<UserEntity>(sb.ToString(), parameters);
 
             try
             {
                 // Emails are looked up only when the user row exists, so a missing user returns
                 // null without a second query.
-                if (user2 != null)
-                    user2.UserEmailForDbSources = GetUserEmailForDbSources(user, idTenant);
+                if (userEntity != null)
+                    userEntity.UserEmailForDbSources = GetUserEmailForDbSources(user, idTenant);
             }
             catch (SqlException ex) when (ex.Number == 208 && ex.Message.ToLower().Contains("useremails"))
             {
                 // ignora e lascia UserEmailForDbSources a null
             }
-            return user2;
+            return userEntity;
         }
 
         /// <summary>

@@ -331,9 +331,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var cmdTxt = @"SELECT * FROM FunSDPODataFeeds(@IdDeployment)
 WHERE FeedName = @FeedName";
 
-            ODataFeedConfig res = dataDB.ExecuteRead<ODataFeedConfig>(cmdTxt, p);
-
-            return res;
+            return dataDB.ExecuteRead<ODataFeedConfig>(cmdTxt, p);
         }
 
         /// <summary>
@@ -349,9 +347,7 @@ WHERE FeedName = @FeedName";
 
             var cmdTxt = "SELECT * FROM FunSDPODataFeeds(@IdDeployment)";
 
-            List<ODataFeedConfig> res = dataDB.ExecuteRead<List<ODataFeedConfig>>(cmdTxt, p);
-
-            return res;
+            return dataDB.ExecuteRead<List<ODataFeedConfig>>(cmdTxt, p);
         }
 
         /// <summary>
@@ -391,9 +387,7 @@ WHERE FeedName = @FeedName";
                     WHERE m.ItemType = @FilterType
             ";
 
-            var result = dataDB.ExecuteRead<List<MenuItemConfig>>(cmdText, parameters);
-
-            return result;
+            return dataDB.ExecuteRead<List<MenuItemConfig>>(cmdText, parameters);
         }
 
         /// <summary>
@@ -421,9 +415,7 @@ WHERE FeedName = @FeedName";
             sb.Append("from DBSourcesFunctionality a inner join MenuModuleInfo b on a.IDTenant = b.IDTenant and a.CodModule = b.CodModule and b.Enabled <> 0 ");
             sb.Append("where dbsource = @dbsource and a.IDTenant = @IDTenant AND b.IDTenant = @IDTenant");
 
-            var result = dataDB.ExecuteRead<List<FunctionalityEntity>>(sb.ToString(), parameters);
-
-            return result;
+            return dataDB.ExecuteRead<List<FunctionalityEntity>>(sb.ToString(), parameters);
         }
 
         /// <summary>
@@ -448,7 +440,7 @@ WHERE FeedName = @FeedName";
             StringBuilder sbCmdTxt = new StringBuilder();
 
             // controllo accesso a DMS per dbsource
-            DataDB db05 = DataDBFactory.DBCreate(ConnectionString);
+            DataDB appConfigDb = DataDBFactory.DBCreate(ConnectionString);
             sbCmdTxt.AppendLine("DECLARE @DMSEnable bit = 0");
             sbCmdTxt.AppendLine("DECLARE @DMSMaxSize int = 0");
             sbCmdTxt.AppendLine("SELECT @DMSMaxSize = [DMSMaxFileSize] FROM [DBSources] WHERE [DBSource] = @DBSource AND [DMSType] <> 0 and IDTenant = @IDTenant ");
@@ -459,11 +451,11 @@ WHERE FeedName = @FeedName";
 
             DataTable dt =  new DataTable();
 
-            DataParameters parametideliri = new DataParameters();
-            parametideliri.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-            parametideliri.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
+            DataParameters dbSourceParameters = new DataParameters();
+            dbSourceParameters.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
+            dbSourceParameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
-            db05.ExecuteRead(dt, sbCmdTxt.ToString(), parametideliri);
+            appConfigDb.ExecuteRead(dt, sbCmdTxt.ToString(), dbSourceParameters);
 
             // The batch ends with an unconditional SELECT of the two variables, so exactly one row
             // comes back and Rows[0] is always present.
@@ -578,9 +570,7 @@ SELECT *
 FROM UserSettings S
 WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
 
-            var res = dataDB.ExecuteRead<UIUserSettings>(cmdTxt, p);
-
-            return res;
+            return dataDB.ExecuteRead<UIUserSettings>(cmdTxt, p);
         }
 
         /// <summary>
@@ -614,9 +604,7 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
             // Reads the deployment row of a single tenant.
             var cmdTxt = @"SELECT * FROM TenantDeployment WHERE IDTenant = @IdTenant";
 
-            var result = dataDB.ExecuteRead<TenantDeploymentEntity>(cmdTxt, p);
-
-            return result;
+            return dataDB.ExecuteRead<TenantDeploymentEntity>(cmdTxt, p);
         }
 
         /// <summary>
@@ -629,9 +617,7 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
 
             var cmdTxt = "SELECT * FROM TenantDeployment";
 
-            List<TenantDeploymentEntity> result = dataDB.ExecuteRead<List<TenantDeploymentEntity>>(cmdTxt);
-
-            return result;
+            return dataDB.ExecuteRead<List<TenantDeploymentEntity>>(cmdTxt);
         }
 
         public List<TenantDeploymentEntity> GetAllActiveTenants()
@@ -747,7 +733,7 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
                 return new List<AreaInfo>();
             }
 
-            DataDB db05 = DataDBFactory.DBCreate(ConnectionString);
+            DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters parameters = new DataParameters();
             List<string> areaParameterNames = new List<string>();
@@ -772,11 +758,11 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
             // more than once for several dashboards in the same area.
             sbCmdTxt.AppendLine("GROUP BY [Dashboards].[CodArea]");
 
-            var foundService = db05.ExecuteRead<List<AreaInfo>>(sbCmdTxt.ToString(), parameters);
+            var dashboardAreas = db.ExecuteRead<List<AreaInfo>>(sbCmdTxt.ToString(), parameters);
 
             // innesto fra aree menu e aree trovate nel DB
             return m.Join(
-                foundService,
+                dashboardAreas,
                 a => a.Area,
                 b => b.Area,
                 (c, d) => c

@@ -240,8 +240,7 @@ END", dp);
             dp.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
 
             string sSQL = "SELECT * FROM UserEmails WHERE IDTenant=@IDTenant AND userName=@userName";
-            List<UserEmailForDbSources> result = db.ExecuteRead<List<UserEmailForDbSources>>(sSQL, dp);
-            return result;
+            return db.ExecuteRead<List<UserEmailForDbSources>>(sSQL, dp);
         }
 
         public string SetupTFA()

@@ -614,8 +614,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             if (CacheManager.ContainsKey(GetType(), "GetMenuTree"))
             {
-                var result = CacheManager.Get<List<MenuItemConfig>>(GetType(), "GetMenuTree");
-                return result;
+                return CacheManager.Get<List<MenuItemConfig>>(GetType(), "GetMenuTree");
             }
             else
             {

@@ -258,9 +258,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             SetupHelper.FolderCreate(dir, FolderCreateEnum.SkipIfExists);
 
             var filename = itemName + ".js";
-            var filePath = Path.Combine(dir, filename);
-
-            return filePath;
+            return Path.Combine(dir, filename);
         }
 
         private JsonHelperOptions CreateJsonHelperOptions()

@@ -357,8 +357,7 @@ namespace Pellarex.EstroAF.Core
 
             using (var appDb = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString()))
             {
-                string obj = appDb.ExecuteScalar<string>(query, pars);
-                return obj;
+                return appDb.ExecuteScalar<string>(query, pars);
             }
         }
     }

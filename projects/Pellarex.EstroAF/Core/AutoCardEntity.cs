@@ -39,9 +39,7 @@ namespace Pellarex.EstroAF.Core
     {
       if (mExtStorage.Contains(name))
       {
-        var result = mExtStorage[name];
-
-        return (T)result;
+        return (T)mExtStorage[name];
       }
 
       return default(T);

@@ -127,8 +127,7 @@ namespace Pellarex.EstroAF.Core
             string sql = "SELECT convert(bigint, DATALENGTH([ContenutoFile])) FROM [DMSContenutoFile] WHERE [IDFile] = @IDFile";
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IDFile", DataType.Int, idFile));
-            long result = db.ExecuteScalar<long>(sql, parameters);
-            return result;
+            return db.ExecuteScalar<long>(sql, parameters);
         }
 
         public Boolean SaveFile(int idFile, int version, BinaryFileEntity binaryFile)
@@ -2035,8 +2034,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                     this.SaveCompanyDocumentMetadata(appDB, entity);
                 }
 
-                DMSDocInfo item1 = entity;
-                this.SaveFullTextSearchWithoutTransaction(appDB, new List<DMSDocInfo>{item1});
+                this.SaveFullTextSearchWithoutTransaction(appDB, new List<DMSDocInfo>{entity});
 
                 appDB.CommitTransaction();
 

@@ -246,11 +246,11 @@ namespace Pellarex.EstroAF.Core
             base.OnIsValid(messageList);
             // A null ClassTags is treated as an empty list. The
             // query is deferred, so each FirstOrDefault below runs it again over the current list.
-            IEnumerable<DMSClassTags> kvrt = (ClassTags ?? new List<DMSClassTags>()).Where(a => a.Operator == Operator.Between);
+            IEnumerable<DMSClassTags> betweenTags = (ClassTags ?? new List<DMSClassTags>()).Where(a => a.Operator == Operator.Between);
 
             // Stopping at the first Between tag with no second value means the comparison below
             // never casts a null OtherValue. Only that tag is reported.
-            DMSClassTags t = kvrt.FirstOrDefault(a => a.OtherValue == null);
+            DMSClassTags t = betweenTags.FirstOrDefault(a => a.OtherValue == null);
             if (t != null)
             {
                 messageList.Add(new MessageItem("Definire il secondo valore di confronto per il dato '{0}'", -1, MessageType.Warning, t.Description));
@@ -262,7 +262,7 @@ namespace Pellarex.EstroAF.Core
             // The numeric types go through Convert, so numeric strings also work. For example,
             // Integer with "5" and "3" gives 5 > 3 and the tag is flagged. Any other data type is
             // never flagged.
-            t = kvrt.FirstOrDefault(a => {
+            t = betweenTags.FirstOrDefault(a => {
                 switch (a.DataType)
                 {
                     case DataType.Date:

@@ -813,8 +813,7 @@ namespace Pellarex.EstroAF.Core
 		public List<MenuItemTimeout> GetAllMenuItemTimeout()
 		{
 			List<XmlMenuItemTimeoutEntity> menuItemsTimeout = XmlDeploymentDAL.GetMenuItemsTimeOuts();
-			List<MenuItemTimeout> itemsTimeout = menuItemsTimeout.Select(a => new MenuItemTimeout() { Item = a.Item, CommandTimeout = a.CommandTimeout }).ToList();
-			return itemsTimeout;
+			return menuItemsTimeout.Select(a => new MenuItemTimeout() { Item = a.Item, CommandTimeout = a.CommandTimeout }).ToList();
 		}
 
 		
@@ -1463,8 +1462,7 @@ namespace Pellarex.EstroAF.Core
 		public List<AvailableCodeView> GetAvailableCodeView()
 		{
 			this.GetConfiguratorWorkingDBSource();
-			List<AvailableCodeView> availableCodeView = XmlDeploymentDAL.GetAvaliableESCodes();
-			return availableCodeView;
+			return XmlDeploymentDAL.GetAvaliableESCodes();
 		}
 
 		public void AddExtension(EDIConfig config)

@@ -340,14 +340,14 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         private void ItemSubscribeChangedEvent(object item)
         {
-            if (item is INotifyPropertyChanging value)
+            if (item is INotifyPropertyChanging valueChanging)
             {
-                value.PropertyChanging += OnPropertyChanging;
+                valueChanging.PropertyChanging += OnPropertyChanging;
             }
 
-            if (item is INotifyPropertyChanged value2)
+            if (item is INotifyPropertyChanged valueChanged)
             {
-                value2.PropertyChanged += ChangedNotifier_PropertyChanged;
+                valueChanged.PropertyChanged += ChangedNotifier_PropertyChanged;
             }
         }
 

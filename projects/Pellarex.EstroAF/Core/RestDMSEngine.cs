@@ -80,16 +80,16 @@ namespace Pellarex.EstroAF.Core
         {
             DMSEngineCore dmsEngineCore = new DMSEngineCore();
             DMSSearchEntity searchEntity = dmsEngineCore.ExecuteReadDMSSearchEntity();
-            ResultEntity metadataList1 = dmsEngineCore.GetDMSMetadataList();
-            if (!metadataList1.Data.Contains("MetadataList"))
-                return (string)null;
-            searchEntity.MetadataList = metadataList1.Data.Get<List<DMSGroupedMetadataEntity>>("MetadataList");
+            ResultEntity metadataResult = dmsEngineCore.GetDMSMetadataList();
+            if (!metadataResult.Data.Contains("MetadataList"))
+                return null;
+            searchEntity.MetadataList = metadataResult.Data.Get<List<DMSGroupedMetadataEntity>>("MetadataList");
             // Every group is checked so that ReadClassTags covers all metadata groups.
-            searchEntity.MetadataList.ForEach((Action<DMSGroupedMetadataEntity>)(a => a.IsChecked = true));
+            searchEntity.MetadataList.ForEach(a => a.IsChecked = true);
             searchEntity.SearchMode = SearchMode.ByMetadata;
             dmsEngineCore.SetEntity(searchEntity);
-            ResultEntity metadataList2 = dmsEngineCore.ExecuteAction("ReadClassTags");
-            return JsonHelper.Serialize(metadataList2.Data.Get<List<DMSClassTags>>("ClassTags"));
+            ResultEntity classTagsResult = dmsEngineCore.ExecuteAction("ReadClassTags");
+            return JsonHelper.Serialize(classTagsResult.Data.Get<List<DMSClassTags>>("ClassTags"));
         }
 
         public string SearchByMetadata(List<DMSClassTags> searchParameters)
@@ -105,10 +105,10 @@ namespace Pellarex.EstroAF.Core
                 searchEntity.ClassTags = searchParameters;
                 // The supplied tags are flagged Updated so the search treats them as changed
                 // values.
-                searchEntity.ClassTags.ForEach((Action<DMSClassTags>)(a => a.State = EntityState.Modified));
+                searchEntity.ClassTags.ForEach(a => a.State = EntityState.Modified);
                 // Only groups whose Tag equals the Description of some search parameter are
                 // checked.
-                searchEntity.MetadataList.Where(a => searchParameters.FirstOrDefault(b => b.Description == a.Tag) != null).ToList().ForEach((Action<DMSGroupedMetadataEntity>)(a => a.IsChecked = true));
+                searchEntity.MetadataList.Where(a => searchParameters.FirstOrDefault(b => b.Description == a.Tag) != null).ToList().ForEach(a => a.IsChecked = true);
                 searchEntity.SearchMode = SearchMode.ByMetadata;
                 dmsEngineCore.SetEntity(searchEntity);
                 metadataList = dmsEngineCore.ExecuteAction("Refresh");
@@ -121,7 +121,7 @@ namespace Pellarex.EstroAF.Core
             Exception exception = new Exception("Ricerca fallita");
             StringBuilder sb = new StringBuilder();
             // Every message text goes on its own line in the exception's debug data.
-            Enumerable.ToList<string>((IEnumerable<string>)Enumerable.Select<MessageItem, string>((IEnumerable<MessageItem>)metadataList.MessageList, (Func<MessageItem, string>)(a => ((MessageItem)a).Text))).ForEach((Action<string>)(a => sb.AppendLine(a)));
+            Enumerable.ToList<string>(Enumerable.Select<MessageItem, string>(metadataList.MessageList, a => a.Text)).ForEach(a => sb.AppendLine(a));
             exception.AddDebugData(sb.ToString());
             throw exception;
         }
@@ -146,10 +146,10 @@ namespace Pellarex.EstroAF.Core
             {
                 // Null arguments are recorded as the text "null". For the content, only its length
                 // is recorded, never the bytes.
-                ex.AddInfo(nameof(itemName), (object)(itemName ?? "null"));
-                ex.AddInfo(nameof(pkValue), (object)(pkValue ?? "null"));
-                ex.AddInfo(nameof(fileName), (object)(fileName ?? "null"));
-                ex.AddInfo("fileContent.lenght", (object)(fileContent == null ? "null" : fileContent.Length.ToString()));
+                ex.AddInfo(nameof(itemName), itemName ?? "null");
+                ex.AddInfo(nameof(pkValue), pkValue ?? "null");
+                ex.AddInfo(nameof(fileName), fileName ?? "null");
+                ex.AddInfo("fileContent.lenght", fileContent == null ? "null" : fileContent.Length.ToString());
                 // A bare throw keeps the original stack trace.
                 throw;
             }
@@ -159,21 +159,20 @@ namespace Pellarex.EstroAF.Core
         {
             // Matches are copied to a list first, so keys are removed only after enumeration of
             // Data has finished.
-            Enumerable.ToList<KeyValuePair<string, object>>((IEnumerable<KeyValuePair<string, object>>)Enumerable.Where<KeyValuePair<string, object>>(Enumerable.OfType<KeyValuePair<string, object>>((System.Collections.IEnumerable)result.Data), (Func<KeyValuePair<string, object>, bool>)(a =>
+            Enumerable.ToList<KeyValuePair<string, object>>(Enumerable.Where<KeyValuePair<string, object>>(Enumerable.OfType<KeyValuePair<string, object>>(result.Data), a =>
             {
                 string str = a.Value as string;
                 if (str != null)
                     return str.StartsWith("##@@");
                 return false;
-            }))).ForEach((Action<KeyValuePair<string, object>>)(a => result.Data.Remove(a.Key)));
+            })).ForEach(a => result.Data.Remove(a.Key));
             // NewIDDocList is always added and is empty when there are no OperationTickets. For
             // example, tickets for IDDoc 5 and 9 give [5, 9].
-            List<DMSOperationTicket> operationTicketList = result.Data.Contains("OperationTickets") ? (List<DMSOperationTicket>)result.Data["OperationTickets"] : (List<DMSOperationTicket>)null;
-            List<int> intList = operationTicketList == null ? (List<int>)null : Enumerable.ToList<int>(Enumerable.Select<DMSOperationTicket, int>((IEnumerable<DMSOperationTicket>)operationTicketList, (Func<DMSOperationTicket, int>)(o => o.IDDoc)));
+            List<DMSOperationTicket> operationTicketList = result.Data.Contains("OperationTickets") ? (List<DMSOperationTicket>)result.Data["OperationTickets"] : null;
+            List<int> intList = operationTicketList == null ? null : Enumerable.ToList<int>(Enumerable.Select<DMSOperationTicket, int>(operationTicketList, o => o.IDDoc));
             if (intList == null)
                 intList = new List<int>();
-            List<int> list = intList;
-            result.Data.Add("NewIDDocList", (System.Collections.IList)list);
+            result.Data.Add("NewIDDocList", intList);
         }
     }
 }

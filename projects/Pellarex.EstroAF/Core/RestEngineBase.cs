@@ -159,7 +159,6 @@ namespace Pellarex.EstroAF.Core
         protected void SetExtensionProperty(ExtensionsStorage extStorage, string name, object value, EventWaitHandle ewhDataChanged, EventWaitHandle ewAllDataChangedCompeted)
         {
             ewhDataChanged.Reset();
-            string propName = "Extensions." + name;
             // Values are compared as strings, so a null and an empty string count as equal, and
             // the field is not written.
             if (Convert.ToString(extStorage[name]) != Convert.ToString(value))

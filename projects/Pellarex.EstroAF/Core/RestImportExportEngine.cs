@@ -133,8 +133,7 @@ namespace Pellarex.EstroAF.Core
 
 		private ImportEngine CreateImportEngine()
 		{
-			var engine = (ImportEngine)EngineFactory.CreateModal("Import", null);
-			return engine;
+			return (ImportEngine)EngineFactory.CreateModal("Import", null);
 		}
 
 		private ImportEntity PrepareImportEntity(string itemName, string fileName, Action<string> saveFileContent, ImportEngine engine)
@@ -185,8 +184,7 @@ namespace Pellarex.EstroAF.Core
 
 		private Engines.ExportEngine CreateExportEngine()
 		{
-			var engine = (Engines.ExportEngine)EngineFactory.CreateModal("Export", null);
-			return engine;
+			return (Engines.ExportEngine)EngineFactory.CreateModal("Export", null);
 		}
 
 		private ExportItemEntity PrepareExportEntity(string itemName, string pkvalue, Engines.ExportEngine engine)

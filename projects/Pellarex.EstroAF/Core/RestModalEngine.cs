@@ -66,13 +66,13 @@ namespace Pellarex.EstroAF.Core
 			if (!string.IsNullOrEmpty(action.Trim()))
 			{
 				//recupero l'entity per il tipo di entity che ha generato l'evento
-				entity = (AbstractModalEntity)(object)TypeHelper.InvokeMethod(managerSym, "GetEntity");
+				entity = (AbstractModalEntity)TypeHelper.InvokeMethod(managerSym, "GetEntity");
 
 				//recupero le propertis che sono di tipo PagedData con un TempTableEngine al loro interno
 				var tempTablePropInfos = entity.GetType().GetProperties()
 				   .Where(a => typeof(IPagedData).IsAssignableFrom(a.PropertyType) || typeof(IPagedData1N).IsAssignableFrom(a.PropertyType)).ToList();
 
-				var modalEngine = EngineFactory.CreateModal(((MenuItemConfig)(object)TypeHelper.InvokeMethod(managerSym, "GetMenuItemConfig")).Name, null);
+				var modalEngine = EngineFactory.CreateModal(((MenuItemConfig)TypeHelper.InvokeMethod(managerSym, "GetMenuItemConfig")).Name, null);
 				modalEngine.SetEntity(entity);
 				TypeHelper.InvokeMethod(managerSym, "SetEngine", modalEngine);
 

@@ -38,8 +38,7 @@ namespace Pellarex.EstroAF.Core
             // A new wizard is created for each read, so no state carries over from an earlier
             // request.
             var engine = EngineFactory.CreateWizard(itemName, null);
-            var resultEntity = engine.ExecuteRead();
-            return resultEntity;
+            return engine.ExecuteRead();
         }
 
 

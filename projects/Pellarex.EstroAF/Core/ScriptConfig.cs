@@ -216,8 +216,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public List<MenuItemTimeout> GetAllMenuItemTimeout()
         {
-            var result = ScriptExtensionDAL.ReadModalItems().Select(a => new MenuItemTimeout { Item = a.ItemName, CommandTimeout = a.CommandTimeout }).ToList();
-            return result;
+            return ScriptExtensionDAL.ReadModalItems().Select(a => new MenuItemTimeout { Item = a.ItemName, CommandTimeout = a.CommandTimeout }).ToList();
         }
 
         /// <summary>
@@ -225,8 +224,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public List<MenuItemConfig> GetAvailableModalItem()
         {
-            var result = ScriptExtensionDAL.ReadModalItems().Select(a => ToMenuItemConfig(a)).ToList();
-            return result;
+            return ScriptExtensionDAL.ReadModalItems().Select(a => ToMenuItemConfig(a)).ToList();
         }
 
         #region Converter

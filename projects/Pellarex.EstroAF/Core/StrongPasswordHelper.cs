@@ -31,9 +31,8 @@ namespace Pellarex.EstroAF.Core
 			//Verifica sicurezza della password
 
 			int charType = 0;
-			// Checks run in order and the first failure is returned. The minimum here is the
-			// literal 8.
-			if (newPassword.Length < 8)
+			// Checks run in order and the first failure is returned.
+			if (newPassword.Length < PASSWORD_LENGHT)
 				return PasswordStatus.TooShort;
 
 			if (!String.IsNullOrEmpty(password) && newPassword.Equals(password))

@@ -232,9 +232,7 @@ namespace Pellarex.EstroAF.Core
         {
             get
             {
-                string errorString = null;
-
-                return errorString;
+                return null;
             }
         }
         #endregion

@@ -66,8 +66,7 @@ namespace Pellarex.EstroAF.Core
             string endRelease = VersionHelper.GetMajorAndMinor(applicationRelease) + ".000";
             string majorMinor = VersionHelper.GetMajorAndMinor(packageVersion);
             majorMinor = majorMinor + ".000";
-            bool result = endRelease == majorMinor;
-            return result;
+            return endRelease == majorMinor;
         }
         
 

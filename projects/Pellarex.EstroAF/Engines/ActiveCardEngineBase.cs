@@ -273,7 +273,7 @@ namespace Pellarex.EstroAF.Engines
 				{
 					// Convert.ToInt16 throws OverflowException above 32767. The value is boxed as
 					// short so UpdateDataBag can unbox it as short.
-					this.mBusinessEntity.Fields[this.mConfig.PrimaryKey] = (short)Convert.ToInt16(counterLocal);
+					this.mBusinessEntity.Fields[this.mConfig.PrimaryKey] = Convert.ToInt16(counterLocal);
 				}
 				else
 				{

@@ -38,7 +38,7 @@ namespace Pellarex.EstroAF.Engines
                 // success message is still returned.
                 if (menuItemConfig != null)
                 {
-                    ScriptEditorEntityDefinitions result1 = new ScriptEditorEntityDefinitions();
+                    ScriptEditorEntityDefinitions entityDefinitions = new ScriptEditorEntityDefinitions();
                     // Cleared after the save and before the per-type lookups below, so those
                     // lookups do not reuse entries cached before the save.
                     AppConfig.ClearConfigCache();
@@ -48,10 +48,10 @@ namespace Pellarex.EstroAF.Engines
                         case ItemType.CardOneRow:
                         case ItemType.CardAuto:
                             CardEngineConfig cardEngineConfig = AppConfig.GetCardEngineConfig(itemName);
-                            result1.EntityExtension = cardEngineConfig.Extension.Definitions;
+                            entityDefinitions.EntityExtension = cardEngineConfig.Extension.Definitions;
                             // One slave entry per value in SlavesConfig, carrying its name and its
                             // own extension definitions.
-                            result1.SlaveDefinitions = cardEngineConfig.SlavesConfig.Select(a => new ScriptEditorSlaveEntityDefinitions()
+                            entityDefinitions.SlaveDefinitions = cardEngineConfig.SlavesConfig.Select(a => new ScriptEditorSlaveEntityDefinitions()
                             {
                                 SlaveName = a.Value.SlaveName,
                                 EntityExtension = a.Value.Extension.Definitions
@@ -59,18 +59,18 @@ namespace Pellarex.EstroAF.Engines
                             break;
                         case ItemType.Modal:
                             ModalConfig modalConfig = AppConfig.GetModalConfig(itemName);
-                            result1.EntityExtension = modalConfig.Extension.Definitions;
+                            entityDefinitions.EntityExtension = modalConfig.Extension.Definitions;
                             break;
                         case ItemType.Report:
                         case ItemType.ReportAuto:
                             ReportConfig reportConfig = AppConfig.GetReportConfig(itemName);
-                            result1.EntityExtension = reportConfig.Extension.Definitions;
+                            entityDefinitions.EntityExtension = reportConfig.Extension.Definitions;
                             break;
                         // Other item types serialize an empty definitions object.
                         default:
                             break;
                     }
-                    result.Data.Add("EntityExtensionDefinitions", JsonHelper.Serialize(result1));
+                    result.Data.Add("EntityExtensionDefinitions", JsonHelper.Serialize(entityDefinitions));
                 }
 
 

@@ -61,7 +61,6 @@ namespace Pellarex.EstroAF.Engines
 
         private void PrepareExecute(CrystalReportParams reportParams)
         {
-            DateTime startDate = DateTime.Now;
             UserContext userContext = UserContext.Current;
 
             // Checked before loading, so a missing file gets its own message.
@@ -349,8 +348,7 @@ namespace Pellarex.EstroAF.Engines
             rpt.Flush();
             rpt.Close();
             rpt.Dispose();
-            MemoryStream mem = new MemoryStream(fileBytes);
-            return mem;
+            return new MemoryStream(fileBytes);
         }
 
         public Stream Export(CrystalReportParams reportParams)

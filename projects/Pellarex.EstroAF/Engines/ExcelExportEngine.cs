@@ -861,8 +861,7 @@ namespace Pellarex.EstroAF.Engines
         {
             // OfType<T> drops nulls and items of other types.
             List<T> listTyped = collection.OfType<T>().ToList();
-            var result = exportEngine.BuildExcelFromCollection(listTyped, arg.Title, arg.ColumnDetail, arg.ExcelTemplateName);
-            return result;
+            return exportEngine.BuildExcelFromCollection(listTyped, arg.Title, arg.ColumnDetail, arg.ExcelTemplateName);
         }
         #endregion
 

@@ -88,17 +88,17 @@ namespace Pellarex.EstroAF.Engines
                 }
                 logMsg?.Write("Lettura configurazione", LogLevel.Detail);
 
-                #region configgggg
-                MenuItemConfig volo = AppConfig.GetMenuItem(Entity.ExportItemName);
+                #region config
+                MenuItemConfig menuItem = AppConfig.GetMenuItem(Entity.ExportItemName);
                 // A missing menu item stops the export before any temp table is created.
-                if (volo == null)
+                if (menuItem == null)
                 {
                     logMsg?.Write("MenuItemConfig " + Entity.ExportItemName + " non valido", LogLevel.Error);
                     throw new Exception("Voce di menù '" + Entity.ExportItemName + "' non definita");
                 }
                 
-                logMsg?.Write("Entity Type: " + (volo.EntityQualifiedName ?? "null"));
-                Type entityType = TypeHelper.Create(volo.EntityQualifiedName).GetType();
+                logMsg?.Write("Entity Type: " + (menuItem.EntityQualifiedName ?? "null"));
+                Type entityType = TypeHelper.Create(menuItem.EntityQualifiedName).GetType();
                 #endregion
 
                 #region get primary key
@@ -242,8 +242,7 @@ namespace Pellarex.EstroAF.Engines
             var logFileName = Entity.ExportItemName + "_" + Entity.ExportListName + "_" + DateHelper.ToHMS(DateTime.UtcNow.ToIt()) + ".txt";
             if (!FileHelper.IsValidName(logFileName))
                 logFileName = logFileName.RemoveForbiddenCharacters();
-            var logFile = Path.Combine(logFilePath, logFileName);
-            return logFile;
+            return Path.Combine(logFilePath, logFileName);
         }
         private void DoExportCore(ExportEngineParams exportParams)
         {
@@ -490,7 +489,6 @@ namespace Pellarex.EstroAF.Engines
                 list = new SqlSelectHelper(gridInfo.Sql);
                 list.Top = Entity.Top.ToString();
                 list.Select = tableName + card.PrimaryKeyName;
-                string orderBy = list.OrderBy;
 
                 if (filters != null && filters.Count > 0)
                 {

@@ -238,15 +238,15 @@ namespace Pellarex.EstroAF.Engines
                         // between the first and second dot is kept, so "a.b.c" becomes "b".
                         if (item.Contains('.'))
                         {
-                            List<string> lst1 = new List<string>();
-                            var temp1 = item.Split('.');
-                            int pos = temp1[0].LastIndexOf('(');
+                            List<string> itemParts = new List<string>();
+                            var dotParts = item.Split('.');
+                            int pos = dotParts[0].LastIndexOf('(');
                             if (pos != -1)
                             {
-                                lst1.Add(temp1[0].Substring(0, pos).Trim());
+                                itemParts.Add(dotParts[0].Substring(0, pos).Trim());
                             }
-                            lst1.Add(temp1[1].Trim());
-                            lst.Add(string.Join("(", lst1));
+                            itemParts.Add(dotParts[1].Trim());
+                            lst.Add(string.Join("(", itemParts));
                         }
                         else
                         {
@@ -2339,10 +2339,10 @@ namespace Pellarex.EstroAF.Engines
             else
             {
                 //Logica per tipo
-                Type type = TypeHelper.GetRowType(tempTable1N.Master.Data);
-                Type type2 = TypeHelper.GetRowType(tempTable1N.Slave.Data);
+                Type masterType = TypeHelper.GetRowType(tempTable1N.Master.Data);
+                Type slaveType = TypeHelper.GetRowType(tempTable1N.Slave.Data);
 
-                Refresh(type.AssemblyQualifiedName, type2.AssemblyQualifiedName, tempTable1N, refreshOptions, keepControlState);
+                Refresh(masterType.AssemblyQualifiedName, slaveType.AssemblyQualifiedName, tempTable1N, refreshOptions, keepControlState);
             }
         }
 

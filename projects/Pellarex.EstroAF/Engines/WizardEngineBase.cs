@@ -400,8 +400,7 @@ namespace Pellarex.EstroAF.Engines
         {
             DataDB db = DataDBFactory.DBCreate();
             string xml = db.ExecuteScalar<string>("select result from " + pollingTable);
-            ResultEntity result = ((ResultEntity)(SerializeHelper.DataContractDeserialize(xml)));
-            return result;
+            return (ResultEntity)SerializeHelper.DataContractDeserialize(xml);
         }
 
         private string CreatePollingTable()

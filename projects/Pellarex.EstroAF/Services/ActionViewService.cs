@@ -20,8 +20,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         public ActionViewConfig GetConfig(string itemName)
         {
-            var config = AppConfigEngine.GetActionViewConfig(itemName);
-            return config;
+            return AppConfigEngine.GetActionViewConfig(itemName);
         }
 
         /// <summary>

@@ -17,8 +17,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         public ActiveCardConfig GetConfig(string itemName)
         {
-            var config = AppConfigEngine.GetActiveCardConfig(itemName);
-            return config;
+            return AppConfigEngine.GetActiveCardConfig(itemName);
         }
 
         /// <summary>
@@ -29,8 +28,7 @@ namespace Pellarex.EstroAF.Services
             // Every call builds a new engine with EngineFactory.CreateActiveCard. Only Update
             // passes the entity to it.
             var hub = EngineFactory.CreateActiveCard(itemName, null);
-            var entity = hub.ExecuteRead();
-            return entity;
+            return hub.ExecuteRead();
 
         }
         /// <summary>
@@ -52,8 +50,7 @@ namespace Pellarex.EstroAF.Services
         public AbstractActiveCardEntity ReadFromEntity(string itemName, object pk)
         {
             var hub = EngineFactory.CreateActiveCard(itemName, null);
-            var entity = hub.ExecuteReadFromEntity(pk);
-            return entity;
+            return hub.ExecuteReadFromEntity(pk);
         }
 
         /// <summary>

@@ -41,8 +41,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         public SchemaDefaultInfos ReadXMLProperties(string itemName)
         {
-            var privateSchema = AppConfigEngine.ReadXMLProperties(itemName);
-            return privateSchema;
+            return AppConfigEngine.ReadXMLProperties(itemName);
         }
 
         /// <summary>
@@ -50,8 +49,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         public CardConfig GetConfig(string itemName)
         {
-            var config = AppConfigEngine.GetCardConfig(itemName);
-            return config;
+            return AppConfigEngine.GetCardConfig(itemName);
 
         }
 
@@ -70,8 +68,7 @@ namespace Pellarex.EstroAF.Services
         public AbstractCardEntity Read(string itemName)
         {
             var hub = CreateCardEngine(itemName);
-            var entity = hub.ExecuteRead();
-            return entity;
+            return hub.ExecuteRead();
 
         }
         /// <summary>
@@ -80,8 +77,7 @@ namespace Pellarex.EstroAF.Services
         public AbstractCardEntity Read(string itemName, object pkValue, bool onlyBrowsing)
         {
             var hub = CreateCardEngine(itemName);
-            var entity = hub.ExecuteRead(pkValue, onlyBrowsing);
-            return entity;
+            return hub.ExecuteRead(pkValue, onlyBrowsing);
         }
 
         /// <summary>
@@ -90,8 +86,7 @@ namespace Pellarex.EstroAF.Services
         public AbstractCardEntity ReadFromTemplate(string itemName, string templateName)
         {
             var cardEngine = CreateCardEngine(itemName);
-            var entity = cardEngine.ExecuteReadFromTemplate(templateName);
-            return entity;
+            return cardEngine.ExecuteReadFromTemplate(templateName);
         }
 
         /// <summary>
@@ -100,8 +95,7 @@ namespace Pellarex.EstroAF.Services
         public AbstractCardEntity ReadFromEntity(string itemName, object pk)
         {
             var cardEngine = CreateCardEngine(itemName);
-            var entity = cardEngine.ExecuteReadFromEntity(pk);
-            return entity;
+            return cardEngine.ExecuteReadFromEntity(pk);
         }
 
         /// <summary>

@@ -15,8 +15,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         public CodeWindowConfig GetConfig(string itemName)
         {
-            var config = AppConfigEngine.GetCodeWindowConfig(itemName);
-            return config;
+            return AppConfigEngine.GetCodeWindowConfig(itemName);
         }
 
 

@@ -28,9 +28,7 @@ namespace Pellarex.EstroAF.Services
         public PagerResult ESCodeRead(string viewName, short key, DataParameters filters, int page)
         {
             var codeEngine = new CodeEngine(viewName, key);
-            var result = codeEngine.GetPage(page, filters, false);
-
-            return result;
+            return codeEngine.GetPage(page, filters, false);
         }
 
         /// <summary>
@@ -39,8 +37,7 @@ namespace Pellarex.EstroAF.Services
         public PagerResult ESCodeFindAndRead(string viewName, short key, object value, DataParameters filters)
         {
             var codeEngine = new CodeEngine(viewName, key);
-            var result = codeEngine.FindPage(value, filters);
-            return result;
+            return codeEngine.FindPage(value, filters);
         }
 
         /// <summary>
@@ -50,8 +47,7 @@ namespace Pellarex.EstroAF.Services
         {
             // No lookup key is supplied to this call, so the engine is built with key 1.
             var codeEngine = new CodeEngine(viewName, (short)1);
-            var result = codeEngine.GetRecordCount(viewName, filters);
-            return result;
+            return codeEngine.GetRecordCount(viewName, filters);
         }
 
         /// <summary>
@@ -59,8 +55,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         public List<CodeConfig> ESCodeGetAllConfig()
         {
-            var configs = AppConfigEngine.GetAllCodeConfig();
-            return configs;
+            return AppConfigEngine.GetAllCodeConfig();
         }
 
         #endregion //ESCodeDescriptionLookup

@@ -86,8 +86,8 @@ namespace Pellarex.EstroAF.Services
 
             if (type != null)
             {
-                var type1 = typeof(IFieldAccessor);
-                if (!type1.IsAssignableFrom(type))
+                var fieldAccessorType = typeof(IFieldAccessor);
+                if (!fieldAccessorType.IsAssignableFrom(type))
                 {
                     throw new Exception($"{type} deve implementare IFieldAccessor");
                 }
@@ -203,9 +203,7 @@ namespace Pellarex.EstroAF.Services
             {
                 TempTableEngine.Update(tmpTable);
 
-                var res = TempTableEngine.GetTempTableData(tmpTable, filters, page, isMasterSlave, mRecordPerPage);
-
-                return res;
+                return TempTableEngine.GetTempTableData(tmpTable, filters, page, isMasterSlave, mRecordPerPage);
             }
             catch (Exception)
             {
@@ -221,9 +219,7 @@ namespace Pellarex.EstroAF.Services
             {
                 TempTableEngine.Update(tmpTable);
 
-                var res = TempTableEngine.GetTempTableDataArray(tmpTable, filters, page, mRecordPerPage);
-
-                return res;
+                return TempTableEngine.GetTempTableDataArray(tmpTable, filters, page, mRecordPerPage);
             }
             catch (Exception)
             {
@@ -256,9 +252,7 @@ namespace Pellarex.EstroAF.Services
             {
                 TempTableEngine.Update(pagedData1N);
 
-                var res = TempTableEngine.TempTable1NRead(pagedData1N, filters, page, mRecordPerPage);
-
-                return res;
+                return TempTableEngine.TempTable1NRead(pagedData1N, filters, page, mRecordPerPage);
             }
             catch (Exception)
             {
@@ -290,9 +284,7 @@ namespace Pellarex.EstroAF.Services
             {
                 TempTableEngine.Update(tmpTable);
 
-                var res = TempTableEngine.GetRecordCount(tmpTable, parameters);
-
-                return res;
+                return TempTableEngine.GetRecordCount(tmpTable, parameters);
             }
             catch (Exception)
             {
@@ -349,9 +341,7 @@ namespace Pellarex.EstroAF.Services
             {
                 TempTableEngine.Update(pagedData1N);
 
-                var res = TempTableEngine.GetMasterRecordCount(pagedData1N, parameters);
-
-                return res;
+                return TempTableEngine.GetMasterRecordCount(pagedData1N, parameters);
             }
             catch (Exception)
             {
@@ -398,9 +388,7 @@ namespace Pellarex.EstroAF.Services
             {
                 TempTableEngine.Update(pagedData1N);
 
-                var res = TempTableEngine.GetSlaveRecordCount(pagedData1N, masterCurrentPosition, parameters);
-
-                return res;
+                return TempTableEngine.GetSlaveRecordCount(pagedData1N, masterCurrentPosition, parameters);
             }
             catch (Exception)
             {

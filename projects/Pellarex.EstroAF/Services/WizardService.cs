@@ -36,9 +36,7 @@ namespace Pellarex.EstroAF.Services
         {
             var engine = EngineFactory.CreateWizard(itemName);
 
-            var ret = engine.ExecuteRead();
-
-            return ret;
+            return engine.ExecuteRead();
         }
 
         /// <summary>
@@ -51,9 +49,7 @@ namespace Pellarex.EstroAF.Services
         {
             var engine = EngineFactory.CreateWizard(itemName);
 
-            var ret = engine.ExecuteReadFromTemplate<AbstractWizardEntity>(templateName);
-
-            return ret;
+            return engine.ExecuteReadFromTemplate<AbstractWizardEntity>(templateName);
         }
 
         /// <summary>
@@ -73,9 +69,7 @@ namespace Pellarex.EstroAF.Services
 
                 TempTableEngine.Update(entity);
 
-                var ret = engine.ExecuteAction(actionName);
-
-                return ret;
+                return engine.ExecuteAction(actionName);
             }
             catch (Exception)
             {
@@ -138,9 +132,7 @@ namespace Pellarex.EstroAF.Services
 
             TempTableEngine.Update(entity);
 
-            var ret = engine.ExecuteSaveState(state);
-
-            return ret;
+            return engine.ExecuteSaveState(state);
         }
 
         /// <summary>
@@ -153,9 +145,7 @@ namespace Pellarex.EstroAF.Services
         {
             var engine = EngineFactory.CreateWizard(itemName);
 
-            var ret = engine.ExecuteDeleteState(wizardState);
-
-            return ret;
+            return engine.ExecuteDeleteState(wizardState);
         }
 
         /// <summary>
@@ -168,9 +158,7 @@ namespace Pellarex.EstroAF.Services
         {
             var engine = EngineFactory.CreateWizard(itemName);
 
-            var ret = engine.ExecuteOpenState(state);
-
-            return ret;
+            return engine.ExecuteOpenState(state);
         }
 
         /// <summary>
@@ -186,9 +174,7 @@ namespace Pellarex.EstroAF.Services
 
             TempTableEngine.Update(entity);
 
-            var ret = engine.ExecuteToFirstState();
-
-            return ret;
+            return engine.ExecuteToFirstState();
         }
 
         /// <summary>
@@ -228,9 +214,7 @@ namespace Pellarex.EstroAF.Services
 
             TempTableEngine.Update(entity);
 
-            var ret = engine.ExecuteToPreviousState();
-
-            return ret;
+            return engine.ExecuteToPreviousState();
         }
 
         /// <summary>
@@ -266,9 +250,7 @@ namespace Pellarex.EstroAF.Services
         {
             var engine = EngineFactory.CreateWizard(itemName);
 
-            var savedStates = engine.GetSavedStates();
-
-            return savedStates;
+            return engine.GetSavedStates();
         }
 
         /// <summary>
@@ -281,9 +263,7 @@ namespace Pellarex.EstroAF.Services
         {
             var engine = EngineFactory.CreateWizard(itemName);
 
-            var ret = engine.ExecuteCompletePolling(pollingTable);
-
-            return ret;
+            return engine.ExecuteCompletePolling(pollingTable);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)] // Non wrappo il metodo visto che lo uso solo in MasterDetail

@@ -655,7 +655,7 @@ namespace Pellarex.EstroAF.Engines.Core
 		{
 			try
 			{
-				smtpClient.Send(message); //.NET Framework può sollevare l'eccezione FileNotFoundException (GIT #151) 
+				smtpClient.Send(message); //.NET Framework può sollevare l'eccezione FileNotFoundException
 			}
 			catch (Exception ex)
 			{
